@@ -75,7 +75,7 @@ this.aecb.Cells().Shift(position, -count);
 this.aecb.ActiveCell().Shift(position, -count);
 if (this.aecb.FilterCount() != 0)
 {
-this.aecb.Filters().Shift(position, -count);
+this.aecb.Filters().MoveRange(position, -count);
 }
 if (this.aecb.Conditions().Count != 0)
 {
@@ -163,7 +163,7 @@ range.ClampExtent(start, -count);
 }
 if (this.aecb.FilterCount() != 0)
 {
-this.aecb.Filters().Remove(start, -count);
+this.aecb.Filters().ResizeRange(start, -count);
 }
 this.aecd.OffsetRangeBounds(start, -count);
 this.aecb.Rows2().Remove(start, -count);
@@ -383,7 +383,7 @@ this.aecb.Cells().Shift(position, count);
 this.aecb.ActiveCell().Shift(position, count);
 if (this.aecb.FilterCount() != 0)
 {
-this.aecb.Filters().Shift(position, count);
+this.aecb.Filters().MoveRange(position, count);
 }
 if (this.aecb.Conditions().Count != 0)
 {

@@ -141,7 +141,7 @@ internal partial class Allocator : IEnumerable
 		}
 		if (owner.FilterCount() != 0)
 		{
-			owner.Filters().aefa(A_0, A_1);
+			owner.Filters().ResizeRange(A_0, A_1);
 		}
 		owner.Rows2().ayfr(A_0, A_1);
 		owner.Subtotals2().amnx(A_0, A_1);

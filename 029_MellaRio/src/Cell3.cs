@@ -180,8 +180,8 @@ internal partial class Cell3 {
             context.fmo(cell);
             cell.Weight(1);
             values = expression.__n5feceb66ffc86f38d952786c(context, global::ValueKind.Reference);
-            while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != global::ValueKind.Array) {
-                Expression first = values.__nb7a56873cd771f2c446d369b(0, 0);
+            while (values.IsSingle && expression.__n5feceb66ffc86f38d952786c(context) != global::ValueKind.Array) {
+                Expression first = values.Resolve(0, 0);
                 if (first == null || object.ReferenceEquals(first, expression)) {
                     break;
                 }
@@ -194,7 +194,7 @@ internal partial class Cell3 {
             }
             cell.Weight(0);
             context.fmr();
-            ValueKind9 kind = values.__n5f9c4ab08cac7457e9111a30();
+            ValueKind9 kind = values.Kind;
             if (kind == ValueKind9.CellReference || kind == ValueKind9.CellReference3D || kind == ValueKind9.NameReference) {
                 if (!expand || context.flu > 1 || context.flv > 1) {
                     cursor = new StyledRangeCursor(range, values);
@@ -244,7 +244,7 @@ internal partial class Cell3 {
                 return null;
             }
             values = value.__n5feceb66ffc86f38d952786c(context, global::ValueKind.Array);
-            if (values.__n2c624232cdd221771294dfbb() && object.ReferenceEquals(values.__nb7a56873cd771f2c446d369b(0, 0), value)) {
+            if (values.IsSingle && object.ReferenceEquals(values.Resolve(0, 0), value)) {
                 return value;
             }
             value = FormulaEvaluator5.SliceValue(values, context, global::ValueKind.Array, row, column);

@@ -143,7 +143,7 @@ internal partial class CellFormat
       return;
     CellValue4 target = this.GetStyleRecordCopy();
     if (target != null)
-      target.aikn(other.GetStyleRecord());
+      target.CopyFrom(other.GetStyleRecord());
   }
 
   /// <summary>

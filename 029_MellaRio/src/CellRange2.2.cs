@@ -1104,16 +1104,16 @@ internal class CellRange2
    {
       foreach (CellContext context in this.Workbook.jtp())
       {
-         if (!context.oug())
+         if (!context.ShowHeaderRow())
             continue;
 
-         if (context.otz() < region.StartRow || context.otz() > region.StartColumn)
+         if (context.FirstRow() < region.StartRow || context.FirstRow() > region.StartColumn)
             continue;
 
-         if (context.oua() > region.EndColumn || context.oue() < region.EndRow)
+         if (context.FirstColumn() > region.EndColumn || context.LastColumn() < region.EndRow)
             continue;
 
-         context.ouo();
+         context.WriteHeaderNames();
       }
    }
 

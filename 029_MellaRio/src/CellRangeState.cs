@@ -296,7 +296,7 @@ internal class CellRangeState
 		Allocator context = mySheet.Context();
 		for (int i = 0; i < context.Cells().Count; i++)
 		{
-			Track track = context.Cells().GetAt(i);
+			Track track = context.Cells().BlockAt(i);
 			if (track.IsSelected())
 			{
 				track.SetSelected(false);
@@ -349,7 +349,7 @@ internal class CellRangeState
 		bool multiRow = myCellRange.LastX != myCellRange.FirstX;
 		for (int i = 0; i < context.Cells().Count; i++)
 		{
-			Track track = context.Cells().GetAt(i);
+			Track track = context.Cells().BlockAt(i);
 			if (track.Id() < row)
 			{
 				continue;
@@ -470,10 +470,10 @@ internal class CellRangeState
 		}
 		for (row = myCellRange.FirstX + 1; row <= lastRow; row++)
 		{
-			int trackIndex = context.Cells().FindIndex(row);
+			int trackIndex = context.Cells().FindBlockIndex(row);
 			if (trackIndex != -1)
 			{
-				Track track = context.Cells().GetAt(trackIndex);
+				Track track = context.Cells().BlockAt(trackIndex);
 				if (track.IsSelected() || track.Beats() == 0d)
 				{
 					continue;

@@ -49,8 +49,8 @@ internal class CellRangeStyle
 			if (m_value is CellContext)
 			{
 				CellContext context = (CellContext)m_value;
-				result.StartRow = context.GetHeaderRow() + 1;
-				result.StartColumn = context.GetLastRow();
+				result.StartRow = context.FirstRow() + 1;
+				result.StartColumn = context.LastRow();
 			}
 			else if (m_value is Worksheet3)
 			{

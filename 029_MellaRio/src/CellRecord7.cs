@@ -5,9 +5,9 @@ internal class CellRecord7
 {
 	#region [Field]
 
-	private RowCollection m_rows;
+	private TableColumns m_rows;
 	private string m_name;
-	internal FormulaInfo formula;
+	internal XmlColumnProperties formula;
 	internal int columnIndex;
 	private string m_caption;
 	private int m_index;
@@ -41,17 +41,17 @@ internal class CellRecord7
 
 	internal bool IsReady()
 	{
-		return m_rows.aqwe().owf();
+		return m_rows.Table().HasAutoFilter();
 	}
 
-	internal CellRecord7(RowCollection rows, string strName, int iIndex)
+	internal CellRecord7(TableColumns rows, string strName, int iIndex)
 	{
 		m_name = strName;
 		m_rows = rows;
 		m_index = iIndex;
 	}
 
-	internal CellRecord7(RowCollection rows)
+	internal CellRecord7(TableColumns rows)
 	{
 		m_rows = rows;
 	}
@@ -62,7 +62,7 @@ internal class CellRecord7
 	/// <param name="other">Column to copy from</param>
 	internal void CopyFrom(CellRecord7 other)
 	{
-		m_rows.aqwe().our().rmp().jsn();
+		m_rows.Table().Tables().Owner().jsn();
 
 		m_name = other.m_name;
 		m_index = other.m_index;
@@ -93,7 +93,7 @@ internal class CellRecord7
 
 	private Workbook2 GetWorkbook()
 	{
-		return m_rows.aqwe().our().rmp().jsn();
+		return m_rows.Table().Tables().Owner().jsn();
 	}
 
 	public string GetName()
@@ -108,11 +108,11 @@ internal class CellRecord7
 	public void SetName(string value)
 	{
 		m_name = value;
-		CellContext context = m_rows.aqwe();
-		if (context.oug())
+		CellContext context = m_rows.Table();
+		if (context.ShowHeaderRow())
 		{
-			SheetDataWriter writer = context.our().rmp().jsq();
-			writer.GetCellAtWithFlag(context.otz(), GetAbsoluteIndex(), false).SetStringValue(value);
+			SheetDataWriter writer = context.Tables().Owner().jsq();
+			writer.GetCellAtWithFlag(context.FirstRow(), GetAbsoluteIndex(), false).SetStringValue(value);
 		}
 	}
 
@@ -138,7 +138,7 @@ internal class CellRecord7
 
 	internal int GetAbsoluteIndex()
 	{
-		return m_rows.aqwe().oua() + GetIndex();
+		return m_rows.Table().FirstColumn() + GetIndex();
 	}
 
 	public CellKind4 GetKind()
@@ -156,14 +156,14 @@ internal class CellRecord7
 		{
 			return;
 		}
-		CellContext context = m_rows.aqwe();
+		CellContext context = m_rows.Table();
 		m_kind = value;
-		if (!context.oud())
+		if (!context.ShowTotalsRow())
 		{
 			return;
 		}
-		SheetDataWriter writer = context.our().rmp().jsq();
-		Cell3 cell = writer.GetCellAtWithFlag(context.ouc(), GetAbsoluteIndex(), false);
+		SheetDataWriter writer = context.Tables().Owner().jsq();
+		Cell3 cell = writer.GetCellAtWithFlag(context.LastRow(), GetAbsoluteIndex(), false);
 		if (value == CellKind4.None)
 		{
 			cell.SetObject(null);
@@ -187,7 +187,7 @@ internal class CellRecord7
 		int code = GetFunctionCode(kind);
 		builder.Append(code);
 		builder.Append(RecordTableEnumerator.b("", 4));
-		CellRange2 range = m_rows.aqwe().oun();
+		CellRange2 range = m_rows.Table().DataRange();
 		string text = DateConverter.asia(range.FirstRow, GetAbsoluteIndex());
 		builder.Append(text);
 		builder.Append(RecordTableEnumerator.b("", 4));
@@ -224,11 +224,11 @@ internal class CellRecord7
 
 	public CellRange2 GetRange()
 	{
-		CellContext context = m_rows.aqwe();
-		context.oua();
+		CellContext context = m_rows.Table();
+		context.FirstColumn();
 		GetIndex();
-		context.otz();
-		context.ouc();
+		context.FirstRow();
+		context.LastRow();
 		return null;
 	}
 

@@ -39,14 +39,14 @@ internal partial class CellWriter : PacketBase
         switch (conditions.Count)
         {
           case 1:
-            if (!conditions.IsDirty && conditions.aveg(0) is string)
+            if (!conditions.IsDirty && conditions[0] is string)
             {
               this.Write(new ObjectFormat(entry));
               return;
             }
             break;
           case 2:
-            if (!conditions.IsDirty && conditions.aveg(0) is string && conditions.aveg(1) is string)
+            if (!conditions.IsDirty && conditions[0] is string && conditions[1] is string)
             {
               this.Write(new ObjectFormat(entry));
               return;

@@ -8,8 +8,6 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 
 internal partial class ChartTextAreaWriter
 {
-	internal static string[][] LinePatternLabelsC;
-
 	public static void WriteChartFillBorder(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault)
 	{
 		ChartTextAreaWriter.WriteChartFillBorderWithOptions(writer, border, chart, useDefault, false);

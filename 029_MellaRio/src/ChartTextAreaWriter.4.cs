@@ -1,10 +1,5 @@
 internal partial class ChartTextAreaWriter
 {
-  internal static string[][] LinePatternLabelsB;
-  internal static string[][] EffectValues;
-  internal static string[][] LinePatternLabelsF;
-  internal static string[][] LightingNames;
-
   internal static void WriteShadow(
     System.Xml.XmlWriter writer,
     int presetIndex,

@@ -42,7 +42,7 @@ internal class CriteriaCollection : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Binding binding = GetCriteria(i);
-			if (MatchesCondition(value, binding.Mode(), binding.Value(), option))
+			if (MatchesCondition(value, binding.Mode, binding.Value, option))
 			{
 				if (MatchAny())
 				{
@@ -148,7 +148,7 @@ internal class CriteriaCollection : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Binding binding = GetCriteria(i);
-			if (MatchesCondition(cell, binding.Mode(), binding.Value(), option))
+			if (MatchesCondition(cell, binding.Mode, binding.Value, option))
 			{
 				if (MatchAny())
 				{

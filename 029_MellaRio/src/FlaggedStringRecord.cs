@@ -4,33 +4,33 @@ internal class FlaggedStringRecord : BiffRecord
 	{
 		recordId = 513;
 		int num = 6;
-		if (context.oub() != null)
+		if (context.StyleName() != null)
 		{
-			num += context.oub().Length * 2;
+			num += context.StyleName().Length * 2;
 		}
 		payload = new byte[num];
 		byte b = 0;
-		if (context.ovr())
+		if (context.ShowFirstColumn())
 		{
 			b |= 1;
 		}
-		if (context.ovs())
+		if (context.ShowLastColumn())
 		{
 			b |= 2;
 		}
-		if (context.ovt())
+		if (context.ShowRowStripes())
 		{
 			b |= 4;
 		}
-		if (context.ouy())
+		if (context.ShowColumnStripes())
 		{
 			b |= 8;
 		}
 		payload[0] = b;
-		if (context.oub() != null)
+		if (context.StyleName() != null)
 		{
 			int startIndex = 2;
-			BinarySerializer.WriteString(payload, ref startIndex, context.oub());
+			BinarySerializer.WriteString(payload, ref startIndex, context.StyleName());
 		}
 	}
 }

@@ -52,14 +52,14 @@ internal abstract partial class FormulaEvaluator5
     {
         OperatorNode node;
         if (criteria != null)
-            criteria = criteria.Calculate(context);
+            criteria = criteria.Reduce(context);
         if (criteria == null)
         {
             node = new EqualZeroToken();
             node.SetRightChild(DoubleConstant.Zero2, false);
             return node;
         }
-        if (criteria.Kind() != ValueKind9.String)
+        if (criteria.Kind != ValueKind9.String)
         {
             node = new EqualZeroToken();
             node.SetRightChild(criteria, false);
@@ -145,7 +145,7 @@ internal abstract partial class FormulaEvaluator5
                 else
                 {
                     StringValue value = new StringValue(operandText);
-                    byte token = node.Priority();
+                    byte token = node.Priority;
                     if (token == 11 || token == 14)
                         value.Prepare(context);
                     operand = value;
@@ -215,9 +215,9 @@ internal abstract partial class FormulaEvaluator5
     public static int CompareValues(Expression left, Expression right, ParseContext context, bool exact)
     {
         if (left != null)
-            left = left.Calculate(context);
+            left = left.Reduce(context);
         if (right != null)
-            right = right.Calculate(context);
+            right = right.Reduce(context);
         return CompareOperands(left, right, exact);
     }
 
@@ -232,36 +232,36 @@ internal abstract partial class FormulaEvaluator5
         if (right == null)
             return CompareWithEmpty(left);
 
-        switch (right.Kind())
+        switch (right.Kind)
         {
             case ValueKind9.Boolean:
                 return CompareWithBoolean(left, ((BoolValue)right).Value4());
             case ValueKind9.String:
-                switch (left.Kind())
+                switch (left.Kind)
                 {
                     case ValueKind9.Boolean:
                         return 1;
                     case ValueKind9.String:
                         if (exact && ((StringValue)left).IsSameAs((StringValue)right))
                             return 0;
-                        return string.Compare((string)left.Value(), (string)right.Value(), true);
+                        return string.Compare((string)left.Value, (string)right.Value, true);
                     case ValueKind9.Number:
                         return -1;
                     default:
-                        DiagnosticHelper.Trace("Operator is not valid for string and " + left.Kind());
+                        DiagnosticHelper.Trace("Operator is not valid for string and " + left.Kind);
                         return -1;
                 }
             case ValueKind9.Number:
                 return CompareWithNumber(left, ((DoubleConstant)right).Value5());
             default:
-                DiagnosticHelper.Trace("Operator is not valid for " + right.Kind());
+                DiagnosticHelper.Trace("Operator is not valid for " + right.Kind);
                 return -1;
         }
     }
 
     private static int CompareWithNumber(Expression value, double number)
     {
-        ValueKind9 kind = value.Kind();
+        ValueKind9 kind = value.Kind;
         switch (kind)
         {
             case ValueKind9.Boolean:
@@ -277,14 +277,14 @@ internal abstract partial class FormulaEvaluator5
                     return -1;
                 return 0;
             default:
-                DiagnosticHelper.Trace("Operator is not valid for number and " + value.Kind());
+                DiagnosticHelper.Trace("Operator is not valid for number and " + value.Kind);
                 return -1;
         }
     }
 
     private static int CompareWithBoolean(Expression value, bool flag)
     {
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case ValueKind9.Boolean:
                 if (flag == ((BoolValue)value).Value4())
@@ -294,19 +294,19 @@ internal abstract partial class FormulaEvaluator5
             case ValueKind9.Number:
                 return -1;
             default:
-                DiagnosticHelper.Trace("Operator is not valid for boolean and " + value.Kind());
+                DiagnosticHelper.Trace("Operator is not valid for boolean and " + value.Kind);
                 return -1;
         }
     }
 
     private static int CompareWithEmpty(Expression value)
     {
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case ValueKind9.Boolean:
                 return ((BoolValue)value).Value4() ? 1 : 0;
             case ValueKind9.String:
-                string text = (string)value.Value();
+                string text = (string)value.Value;
                 return text.Equals("") ? 0 : 1;
             case ValueKind9.Number:
                 double number = ((DoubleConstant)value).Value5();
@@ -316,7 +316,7 @@ internal abstract partial class FormulaEvaluator5
                     return 1;
                 return 0;
             default:
-                DiagnosticHelper.Trace("Operator is not valid for unknown and " + value.Kind());
+                DiagnosticHelper.Trace("Operator is not valid for unknown and " + value.Kind);
                 return 1;
         }
     }
@@ -325,26 +325,26 @@ internal abstract partial class FormulaEvaluator5
     {
         Expression operand = criteria.RightChild();
         if (operand != null)
-            operand = operand.Calculate(context);
+            operand = operand.Reduce(context);
         if (value != null)
-            value = value.Calculate(context);
+            value = value.Reduce(context);
         if (value == null)
-            return MatchesEmpty(operand, criteria.Priority());
+            return MatchesEmpty(operand, criteria.Priority);
         if (operand == null)
-            return criteria.Priority() == 14;
+            return criteria.Priority == 14;
 
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case ValueKind9.Error:
-                if (operand.Kind() != ValueKind9.Error)
-                    return criteria.Priority() == 14;
-                if (criteria.Priority() == 11)
+                if (operand.Kind != ValueKind9.Error)
+                    return criteria.Priority == 14;
+                if (criteria.Priority == 11)
                     return ((ErrorPtg)operand).GetErrorCode() == ((ErrorPtg)value).GetErrorCode();
-                if (criteria.Priority() == 14)
+                if (criteria.Priority == 14)
                     return ((ErrorPtg)operand).GetErrorCode() != ((ErrorPtg)value).GetErrorCode();
                 return false;
             case ValueKind9.Boolean:
-                switch (operand.Kind())
+                switch (operand.Kind)
                 {
                     case ValueKind9.Boolean:
                         break;
@@ -352,37 +352,37 @@ internal abstract partial class FormulaEvaluator5
                         value = new StringValue(((BoolValue)value).Value4() ? "TRUE" : "FALSE");
                         break;
                     default:
-                        return criteria.Priority() == 14;
+                        return criteria.Priority == 14;
                 }
                 break;
             case ValueKind9.String:
-                switch (operand.Kind())
+                switch (operand.Kind)
                 {
                     case ValueKind9.String:
-                        byte token = criteria.Priority();
+                        byte token = criteria.Priority;
                         if (token == 11)
                             return ((StringValue)operand).IsSameAs((StringValue)value);
                         if (token == 14)
                             return !((StringValue)operand).IsSameAs((StringValue)value);
                         break;
                     case ValueKind9.Number:
-                        if (criteria.Priority() != 11)
-                            return criteria.Priority() == 14;
+                        if (criteria.Priority != 11)
+                            return criteria.Priority == 14;
                         DoubleConstant number = ParseValue(((StringValue)value).Text(), context);
                         if (number == null)
                             return false;
                         return NumericZalnenor.ApproxEquals(number.Value5(), ((DoubleConstant)operand).Value5());
                     default:
-                        return criteria.Priority() == 14;
+                        return criteria.Priority == 14;
                 }
                 break;
         }
 
-        if (value.Kind() != operand.Kind())
-            return criteria.Priority() == 14;
+        if (value.Kind != operand.Kind)
+            return criteria.Priority == 14;
         criteria.SetLeftChild(value, false);
-        Expression result = criteria.Calculate(context);
-        if (result.Kind() != ValueKind9.Boolean)
+        Expression result = criteria.Reduce(context);
+        if (result.Kind != ValueKind9.Boolean)
             return false;
         return ((BoolValue)result).Value4();
     }
@@ -393,7 +393,7 @@ internal abstract partial class FormulaEvaluator5
         {
             if (value == null)
                 return true;
-            if (value.Kind() != ValueKind9.String)
+            if (value.Kind != ValueKind9.String)
                 return false;
             return "".Equals(((StringValue)value).Text());
         }
@@ -401,7 +401,7 @@ internal abstract partial class FormulaEvaluator5
         {
             if (value == null)
                 return false;
-            if (value.Kind() != ValueKind9.String)
+            if (value.Kind != ValueKind9.String)
                 return true;
             return !"".Equals(((StringValue)value).Text());
         }
@@ -429,7 +429,7 @@ internal abstract partial class FormulaEvaluator5
         {
             Expression item = args[i + offset];
             if (item != null)
-                item = item.Calculate(context);
+                item = item.Reduce(context);
             if (item == null)
             {
                 if (!HasFlagFour(binding))
@@ -437,7 +437,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = 0d;
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
             DoubleConstant number = item.ToNumber(context, binding);
             if (number == null)
@@ -453,13 +453,13 @@ internal abstract partial class FormulaEvaluator5
         {
             Expression item = args[i + offset];
             if (item != null)
-                item = item.Calculate(context);
+                item = item.Reduce(context);
             if (item == null)
             {
                 values[i] = false;
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
             BoolValue flag = item.ToBoolean(context);
             if (flag == null)
@@ -475,13 +475,13 @@ internal abstract partial class FormulaEvaluator5
         {
             Expression item = args[i + offset];
             if (item != null)
-                item = item.Calculate(context);
+                item = item.Reduce(context);
             if (item == null)
             {
                 values[i] = "";
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
             StringValue text = item.Lookup(context);
             if (text == null)
@@ -497,7 +497,7 @@ internal abstract partial class FormulaEvaluator5
         {
             Expression item = args[i + offset];
             if (item != null)
-                item = item.Calculate(context);
+                item = item.Reduce(context);
             if (item == null)
             {
                 if (!HasFlagFour(binding))
@@ -505,7 +505,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = context.NumberToDate(0d);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
             DoubleConstant number = item.ToNumber(context, Binding.One | Binding.Two | Binding.Four);
             if (number == null)
@@ -524,10 +524,10 @@ internal abstract partial class FormulaEvaluator5
         {
             Expression item = args[i + offset];
             if (item != null)
-                item = item.Calculate(context);
+                item = item.Reduce(context);
             if (item == null)
                 return ErrorPtg.NameError;
-            switch (item.Kind())
+            switch (item.Kind)
             {
                 case ValueKind9.Error:
                     return (ErrorPtg)item;
@@ -566,9 +566,9 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
-            values[i] = item.ToArray(context, kind);
+            values[i] = item.ToRange(context, kind);
             if (values[i].Kind == 0)
                 return (ErrorPtg)values[i].Resolve(0, 0);
         }
@@ -586,9 +586,9 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
-            ArrayRange range = item.ToArray(context, ValueKind.Number);
+            ArrayRange range = item.ToRange(context, ValueKind.Number);
             if (range.Kind == 0)
                 return (ErrorPtg)range.Resolve(0, 0);
             double[] line = new double[range.Size];
@@ -599,7 +599,7 @@ internal abstract partial class FormulaEvaluator5
             }
             range.Visit();
             item = ReadVector(range, line, context, binding, count, fill);
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
             if (count == 0)
             {
@@ -627,9 +627,9 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
                 return (ErrorPtg)item;
-            ArrayRange range = item.ToArray(context, ValueKind.Number);
+            ArrayRange range = item.ToRange(context, ValueKind.Number);
             if (range.Kind == 0)
                 return (ErrorPtg)range.Resolve(0, 0);
             double[][] matrix = new double[range.RowCount][];
@@ -657,7 +657,7 @@ internal abstract partial class FormulaEvaluator5
         bool allowEmpty = HasFlagFour(binding);
         while (range.MoveNext())
         {
-            Expression item = range.Current.Calculate(context);
+            Expression item = range.Current.Reduce(context);
             if (item == null)
             {
                 if (allowEmpty)
@@ -667,7 +667,7 @@ internal abstract partial class FormulaEvaluator5
                 else if (fill)
                     index++;
             }
-            else if (item.Kind() == ValueKind9.Error)
+            else if (item.Kind == ValueKind9.Error)
             {
                 if (count >= 0)
                     return item;
@@ -750,7 +750,7 @@ internal abstract partial class FormulaEvaluator5
                 }
             }
 
-            Expression item = range.Current.Calculate(context);
+            Expression item = range.Current.Reduce(context);
             if (item == null)
             {
                 if (allowEmpty)
@@ -759,7 +759,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
             {
                 if (count >= 0)
                     return (ErrorPtg)item;
@@ -836,7 +836,7 @@ internal abstract partial class FormulaEvaluator5
                 }
             }
 
-            Expression item = range.Current.Calculate(context);
+            Expression item = range.Current.Reduce(context);
             if (item == null)
             {
                 if (allowEmpty)
@@ -845,7 +845,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind() == ValueKind9.Error)
+            if (item.Kind == ValueKind9.Error)
             {
                 if (count >= 0)
                     return (ErrorPtg)item;
@@ -884,10 +884,10 @@ internal abstract partial class FormulaEvaluator5
     {
         if (value == null)
             return ErrorPtg.NotAvailable;
-        value = value.Calculate(context);
+        value = value.Reduce(context);
         if (value == null)
             return ErrorPtg.NotAvailable;
-        if (value.Kind() != ValueKind9.Number)
+        if (value.Kind != ValueKind9.Number)
             return ErrorPtg.NotAvailable;
         return value;
     }
@@ -904,7 +904,7 @@ internal abstract partial class FormulaEvaluator5
     {
         if (value == null)
             return null;
-        ValueKind9 kind = value.Kind();
+        ValueKind9 kind = value.Kind;
         if (kind == ValueKind9.Error)
             return value;
         switch (kind)
@@ -994,7 +994,7 @@ internal abstract partial class FormulaEvaluator5
 
     public static bool IsErrorValue(Expression value)
     {
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case ValueKind9.Reference:
             case ValueKind9.Area:

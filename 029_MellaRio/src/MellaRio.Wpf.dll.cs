@@ -114,8 +114,8 @@ internal class ValueRecord : BiffRecord
 	internal void EncodeValue(Binding binding)
 	{
 		int size = 10;
-		byte mode = ContentTypeCatalog.BorderEdgeToByte(binding.Mode());
-		object value = binding.Value();
+		byte mode = ContentTypeCatalog.BorderEdgeToByte(binding.Mode);
+		object value = binding.Value;
 		if (value == null)
 		{
 			this.data = new byte[size];

@@ -343,15 +343,15 @@ internal class NodeReader
 				PeriodWindow period = new PeriodWindow();
 				entry.SetValue(period);
 				int functionCode = BitConverter.ToInt32(this.buffer, 0);
-				period.SetFunction(ContentTypeCatalog.FunctionIdFromCode(functionCode));
+				period.FilterType = ContentTypeCatalog.FunctionIdFromCode(functionCode);
 				bool hasMaximum = this.buffer[4] == 1;
 				double value = BitConverter.ToDouble(this.buffer, 5);
 				double maximum = BitConverter.ToDouble(this.buffer, 13);
 				if (hasMaximum)
 				{
-					period.SetMaxValue(maximum);
+					period.End = maximum;
 				}
-				period.SetValue(value);
+				period.Start = value;
 				break;
 			}
 			case 172:
@@ -389,15 +389,15 @@ internal class NodeReader
 				byte edgeCode = this.buffer[1];
 				Binding binding = new Binding();
 				criteria.AddCriteria(binding);
-				binding.Mode(ContentTypeCatalog.BorderEdgeFromCode(edgeCode));
+				binding.Mode = ContentTypeCatalog.BorderEdgeFromCode(edgeCode);
 				if (valueType != 6)
 				{
-					binding.Value(BitConverter.ToDouble(this.buffer, 2));
+					binding.Value = BitConverter.ToDouble(this.buffer, 2);
 				}
 				else
 				{
 					string text = BinaryCodec.ReadSizedString(this.buffer, 10);
-					binding.Value(text);
+					binding.Value = text;
 				}
 				break;
 			}
@@ -413,7 +413,7 @@ internal class NodeReader
 			conditions.IsDirty = true;
 		}
 		int lookupCode = BitConverter.ToInt32(this.buffer, 4);
-		conditions.LookupName = ContentTypeCatalog.GetLookupName(lookupCode);
+		conditions.name = ContentTypeCatalog.GetLookupName(lookupCode);
 		while (true)
 		{
 			this.recordType = this.reader.ReadVarInt();

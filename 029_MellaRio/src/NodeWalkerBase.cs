@@ -333,7 +333,7 @@ internal abstract class NodeWalkerBase : TileBase
         // being combined.
         if (fka >= rowLimit || fkb >= columnLimit)
         {
-            fkc = ErrorPtg.rqt;
+            fkc = ErrorPtg.NotAvailable;
             return true;
         }
         // For a single row, single column or 1x1 grid, the cache-driven helpers fully handle the
@@ -606,7 +606,7 @@ internal abstract class NodeWalkerBase : TileBase
                     int slot = fkb - firstColumn;
                     if (lineCache[slot] != null)
                     {
-                        fkc = lineCache[slot].Owner;
+                        fkc = lineCache[slot].Owner();
                         return fkc != null;
                     }
                     for (int i = 0; i < Children.Length; i++)
@@ -646,7 +646,7 @@ internal abstract class NodeWalkerBase : TileBase
                     int slot = fka - firstRow;
                     if (lineCache[slot] != null)
                     {
-                        fkc = lineCache[slot].Owner;
+                        fkc = lineCache[slot].Owner();
                         return fkc != null;
                     }
                     for (int i = 0; i < Children.Length; i++)
@@ -875,7 +875,7 @@ internal abstract class NodeWalkerBase : TileBase
                 fkb += firstColumn;
                 return false;
             }
-            fkc = link.Owner;
+            fkc = link.Owner();
             if (fkc != null)
             {
                 fkb += firstColumn;
@@ -891,7 +891,7 @@ internal abstract class NodeWalkerBase : TileBase
         }
         if (fkb >= columnLimit)
         {
-            fkc = ErrorPtg.rqt;
+            fkc = ErrorPtg.NotAvailable;
             return true;
         }
         fkc = SharedValue();
@@ -925,7 +925,7 @@ internal abstract class NodeWalkerBase : TileBase
                 fka += firstRow;
                 return false;
             }
-            fkc = link.Owner;
+            fkc = link.Owner();
             if (fkc != null)
             {
                 fka += firstRow;
@@ -940,7 +940,7 @@ internal abstract class NodeWalkerBase : TileBase
         }
         if (fka >= rowLimit)
         {
-            fkc = ErrorPtg.rqt;
+            fkc = ErrorPtg.NotAvailable;
             return true;
         }
         fkc = SharedValue();
@@ -1108,7 +1108,7 @@ internal abstract class NodeWalkerBase : TileBase
         // the cache already holds a value for them.
         if (row >= rowLimit || column >= columnLimit)
         {
-            return ErrorPtg.rqt;
+            return ErrorPtg.NotAvailable;
         }
         bool rowInside = row >= firstRow && row <= lastRow;
         bool columnInside = column >= firstColumn && column <= lastColumn;

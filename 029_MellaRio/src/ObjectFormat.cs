@@ -113,14 +113,14 @@ internal class ObjectFormat
 			if (criteria.Count > 0)
 			{
 				Binding first = criteria.GetCriteria(0);
-				PrimaryType = first.Mode();
-				Text = first.Value();
+				PrimaryType = first.Mode;
+				Text = first.Value;
 			}
 			if (criteria.Count > 1)
 			{
 				Binding second = criteria.GetCriteria(1);
-				SecondaryType = second.Mode();
-				Value = second.Value();
+				SecondaryType = second.Mode;
+				Value = second.Value;
 			}
 			break;
 		}
@@ -134,7 +134,7 @@ internal class ObjectFormat
 			}
 			if (conditions.Count > 0)
 			{
-				object first = conditions.aveg(0);
+				object first = conditions[0];
 				if (first is DateSpec)
 				{
 					DateSpec date = (DateSpec)first;
@@ -154,7 +154,7 @@ internal class ObjectFormat
 			if (conditions.Count > 1)
 			{
 				Flags |= 1;
-				object second = conditions.aveg(1);
+				object second = conditions[1];
 				if (second is DateSpec)
 				{
 					DateSpec date = (DateSpec)second;

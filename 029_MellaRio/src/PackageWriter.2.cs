@@ -818,11 +818,11 @@ internal partial class PackageWriter
             writer.Flush();
             Package.zkh(RecordTableEnumerator.b("", 5) + partName, RecordTableEnumerator.b("", 5));
 
-            if (context.osp == null || context.osp.Count <= 0)
+            if (context.Relations == null || context.Relations.Count <= 0)
                 continue;
             ArrayList relations = new ArrayList();
-            foreach (string key in context.osp.Keys)
-                relations.Add(context.osp[key]);
+            foreach (string key in context.Relations.Keys)
+                relations.Add(context.Relations[key]);
             int slash = partName.LastIndexOf(RecordTableEnumerator.b("", 5));
             partName = RecordTableEnumerator.b("", 5) + partName.Substring(slash + 1) + RecordTableEnumerator.b("", 5);
             writer = XmlReaderFactory.aods(partName, Archive);

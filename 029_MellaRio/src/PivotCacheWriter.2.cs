@@ -623,7 +623,7 @@ internal partial class PivotCacheWriter
 			writer.WriteEndElement();
 		}
 
-		private void WriteRangeSet(XmlTextWriter writer, int[] indexes, CellFormula source)
+		private void WriteRangeSet(XmlTextWriter writer, int[] indexes, ReferenceToken2 source)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9));
 			if (indexes.Length >= 4)
@@ -642,20 +642,20 @@ internal partial class PivotCacheWriter
 			{
 				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), CellTokenMapper.ToInvariantString(indexes[0]));
 			}
-			if (source.Range != null)
+			if (source.Area != null)
 			{
-				if (source.Range.jzq() != null && source.Range.jzq().Length > 0)
+				if (source.Area.jzq() != null && source.Area.jzq().Length > 0)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Range.jzq());
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.jzq());
 				}
 				else
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Range.jzr());
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.jzr());
 				}
 			}
-			if (source.Sheet != null)
+			if (source.Name != null)
 			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Sheet.jsx());
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Name.jsx());
 			}
 			writer.WriteEndElement();
 		}
@@ -664,33 +664,33 @@ internal partial class PivotCacheWriter
 		{
 			if (cache.Areas != null)
 			{
-				CellFormula source = cache.Areas[0];
+				ReferenceToken2 source = cache.Areas[0];
 				writer.WriteStartElement(RecordTableEnumerator.b("横檶檼橅橄橛橘橎檂檾檰橃橅橂橑橄橊橑橍橝檲檾檹檸橚橐橄橛橍", 1));
-				if (source.Range != null)
+				if (source.Area != null)
 				{
-					if (source.Range.jzq() != null && source.Range.jzq().Length > 0)
+					if (source.Area.jzq() != null && source.Area.jzq().Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Range.jzq());
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.jzq());
 					}
 					else
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Range.jzr());
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.jzr());
 					}
 				}
-				else if (source.OtherRange != null)
+				else if (source.SecondArea != null)
 				{
-					if (source.OtherRange.jzq() != null && source.OtherRange.jzq().Length > 0)
+					if (source.SecondArea.jzq() != null && source.SecondArea.jzq().Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.OtherRange.jzq());
+						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.SecondArea.jzq());
 					}
 				}
-				if (source.Sheet != null && !source.IsTableRef)
+				if (source.Name != null && !source.IsQuoted)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("檇檹檅橏檼橃橑橞檾檲檹檸", 1), source.Sheet.jsx());
+					writer.WriteAttributeString(RecordTableEnumerator.b("檇檹檅橏檼橃橑橞檾檲檹檸", 1), source.Name.jsx());
 				}
-				if (source.Caption != null)
+				if (source.Alias != null)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("橉檿檶檯檽檾檹檸檀檽檶橇檼檰檳檹檾檰檲檼檵檎橆檴檸檱檽纊", 1), source.Caption);
+					writer.WriteAttributeString(RecordTableEnumerator.b("橉檿檶檯檽檾檹檸檀檽檶橇檼檰檳檹檾檰檲檼檵檎橆檴檸檱檽纊", 1), source.Alias);
 				}
 				writer.WriteEndElement();
 			}

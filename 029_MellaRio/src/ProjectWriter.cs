@@ -248,7 +248,7 @@ internal class ProjectWriter
                     familyRecord.WriteTo(output);
                     for (int conditionIndex = 0; conditionIndex < conditions.Count; conditionIndex++)
                     {
-                        object item = conditions.aveg(conditionIndex);
+                        object item = conditions[conditionIndex];
                         // Items are either DateSpec or strings. Any other type makes the string
                         // cast throw.
                         if (item is DateSpec)

@@ -1,4 +1,4 @@
-internal class RecordCollection4 : System.Collections.CollectionBase
+internal partial class RecordCollection4 : System.Collections.CollectionBase
 {
 	private SheetContext owner;
 
@@ -12,7 +12,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		CellContext record = FindRecord(row, column);
 		if (record != null)
 		{
-			return record.oty(row, column);
+			return record.GetCellFormat(row, column);
 		}
 		return null;
 	}
@@ -23,10 +23,10 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		for (int i = 0; i < source.Count; i++)
 		{
 			CellContext item = source[i];
-			owner.jsn().rcp++;
+			owner.jsn().LastTableId++;
 			string prefix = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);
-			CellContext copy = new CellContext(this, prefix + owner.jsn().rcp, owner.jsn().rcp);
-			copy.oty(item);
+			CellContext copy = new CellContext(this, prefix + owner.jsn().LastTableId, owner.jsn().LastTableId);
+			copy.CopyFrom(item);
 			InnerList.Add(copy);
 		}
 	}
@@ -36,7 +36,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			CellContext record = (CellContext)InnerList[i];
-			if (row < record.otz() || row > record.ouc() || column < record.oua() || column > record.oue())
+			if (row < record.FirstRow() || row > record.LastRow() || column < record.FirstColumn() || column > record.LastColumn())
 			{
 				continue;
 			}
@@ -60,7 +60,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 			for (int i = 0; i < InnerList.Count; i++)
 			{
 				CellContext record = (CellContext)InnerList[i];
-				if (record.ouq().ToUpper() == name.ToUpper())
+				if (record.Name().ToUpper() == name.ToUpper())
 				{
 					return record;
 				}
@@ -74,7 +74,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			CellContext record = (CellContext)InnerList[i];
-			if (record.ovo().ToUpper() == name.ToUpper())
+			if (record.DisplayName().ToUpper() == name.ToUpper())
 			{
 				return record;
 			}
@@ -84,10 +84,10 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 
 	public int AddRecord(int firstRow, int firstColumn, int lastRow, int lastColumn, bool flag)
 	{
-		owner.jsn().rcp++;
+		owner.jsn().LastTableId++;
 		string prefix = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
-		CellContext record = new CellContext(this, prefix + owner.jsn().rcp, owner.jsn().rcp);
-		record.oty(firstRow, firstColumn, lastRow, lastColumn, flag);
+		CellContext record = new CellContext(this, prefix + owner.jsn().LastTableId, owner.jsn().LastTableId);
+		record.SetRange(firstRow, firstColumn, lastRow, lastColumn, flag);
 		InnerList.Add(record);
 		return Count - 1;
 	}
@@ -100,10 +100,10 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		int lastRow;
 		int lastColumn;
 		DateConverter.asia(lastCell, out lastRow, out lastColumn);
-		owner.jsn().rcp++;
+		owner.jsn().LastTableId++;
 		string prefix = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
-		CellContext record = new CellContext(this, prefix + owner.jsn().rcp, owner.jsn().rcp);
-		record.oty(firstRow, firstColumn, lastRow, lastColumn, flag);
+		CellContext record = new CellContext(this, prefix + owner.jsn().LastTableId, owner.jsn().LastTableId);
+		record.SetRange(firstRow, firstColumn, lastRow, lastColumn, flag);
 		InnerList.Add(record);
 		return Count - 1;
 	}
@@ -112,7 +112,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			if (this[i].oup(row, column))
+			if (this[i].Covers(row, column))
 			{
 				RemoveAt(i--);
 			}
@@ -135,7 +135,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			if (!this[i].oty(firstRow, firstColumn, lastRow, lastColumn))
+			if (!this[i].LiesWithin(firstRow, firstColumn, lastRow, lastColumn))
 			{
 				return false;
 			}
@@ -147,7 +147,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			if (this[i].ouj(row, column))
+			if (this[i].ExtendsBeyond(row, column))
 			{
 				RemoveAt(i--);
 			}
@@ -164,7 +164,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			if (this[i].otx() == number)
+			if (this[i].Id() == number)
 			{
 				return this[i];
 			}
@@ -182,11 +182,11 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			CellContext record = this[i];
-			if (!record.owf())
+			if (!record.HasAutoFilter())
 			{
 				continue;
 			}
-			if (row == record.ovn().aecr().StartRow && column >= record.ovn().aecr().EndRow && column <= record.ovn().aecr().EndColumn)
+			if (row == record.AutoFilter().Bounds.StartRow && column >= record.AutoFilter().Bounds.EndRow && column <= record.AutoFilter().Bounds.EndColumn)
 			{
 				return true;
 			}
@@ -198,7 +198,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			this[i].owg();
+			this[i].ReadHeaderNames();
 		}
 	}
 
@@ -206,7 +206,7 @@ internal class RecordCollection4 : System.Collections.CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			this[i].ouo();
+			this[i].WriteHeaderNames();
 		}
 	}
 

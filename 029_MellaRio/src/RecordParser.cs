@@ -432,15 +432,15 @@ internal class RecordParser
                     byte comparison = data[1];
                     Binding binding = new Binding();
                     criteria.AddCriteria(binding);
-                    binding.Mode(ContentTypeCatalog.BorderEdgeFromCode(comparison));
+                    binding.Mode = ContentTypeCatalog.BorderEdgeFromCode(comparison);
                     if (valueType != 6)
                     {
-                        binding.Value((object)BitConverter.ToDouble(data, 2));
+                        binding.Value = (object)BitConverter.ToDouble(data, 2);
                     }
                     else
                     {
                         string text = BinaryCodec.ReadSizedString(data, 10);
-                        binding.Value((object)text);
+                        binding.Value = (object)text;
                     }
                     break;
                 }

@@ -729,7 +729,7 @@ internal partial class RecordParser2
                     if (entry.Kind() == ChartType2.Top10)
                     {
                         PivotField2 field = scanner.Cells().anyq(filter.RankIndex);
-                        field.limit = ((ItemState)entry.Value()).Priority();
+                        field.limit = ((ItemState)entry.Value()).Priority;
                     }
                 }
                 reader.Skip(1L);
@@ -922,15 +922,15 @@ internal partial class RecordParser2
                     byte comparison = data[1];
                     Binding binding = new Binding();
                     criteria.AddCriteria(binding);
-                    binding.Mode(ContentTypeCatalog.BorderEdgeFromCode(comparison));
+                    binding.Mode = ContentTypeCatalog.BorderEdgeFromCode(comparison);
                     if (valueType != 6)
                     {
-                        binding.Value((object)BitConverter.ToDouble(data, 2));
+                        binding.Value = (object)BitConverter.ToDouble(data, 2);
                     }
                     else
                     {
                         string text = BinaryCodec.ReadSizedString(data, 10);
-                        binding.Value((object)text);
+                        binding.Value = (object)text;
                     }
                     break;
                 default:

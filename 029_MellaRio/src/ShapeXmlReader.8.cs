@@ -25,7 +25,7 @@ internal partial class ShapeXmlReader
 			throw new ArgumentNullException(RecordTableEnumerator.GetString("", key));
 		}
 
-		XlsChartInterior interior = format.Interior();
+		XlsChartInterior interior = format.Interior;
 		int alpha = 100000;
 		if (interior != null)
 		{
@@ -41,9 +41,9 @@ internal partial class ShapeXmlReader
 		}
 
 		reader.Read();
-		if (format.HasBorder())
+		if (format.HasBorder)
 		{
-			format.Border().UseDefaultFormat = true;
+			format.Border.UseDefaultFormat = true;
 		}
 
 		while (reader.NodeType != XmlNodeType.EndElement)
@@ -86,7 +86,7 @@ internal partial class ShapeXmlReader
 			switch (index)
 			{
 			case 0:
-				ReadBorder(reader, format.Border(), worksheetReader);
+				ReadBorder(reader, format.Border, worksheetReader);
 				break;
 
 			case 1:
@@ -95,11 +95,11 @@ internal partial class ShapeXmlReader
 					reader.Skip();
 					break;
 				}
-				ReadInteriorColorIndex(reader, format.Interior(), worksheetReader, out alpha);
-				format.Fill().Transparency = 1f - alpha / 100000f;
-				if (format.Fill() != null)
+				ReadInteriorColorIndex(reader, format.Interior, worksheetReader, out alpha);
+				format.Fill.Transparency = 1f - alpha / 100000f;
+				if (format.Fill != null)
 				{
-					format.Fill().FillType = ShapeFillType.SolidColor;
+					format.Fill.FillType = ShapeFillType.SolidColor;
 				}
 				break;
 
@@ -109,7 +109,7 @@ internal partial class ShapeXmlReader
 					reader.Skip();
 					break;
 				}
-				ReadFill(reader, format.Fill(), worksheetReader);
+				ReadFill(reader, format.Fill, worksheetReader);
 				break;
 
 			case 3:
@@ -119,9 +119,9 @@ internal partial class ShapeXmlReader
 					break;
 				}
 				GradientStops stops = ReadGradientStops(reader, worksheetReader);
-				ApplyGradientFill(stops, format.Fill());
-				format.Fill().PreservedGradient = stops;
-				format.Interior().UseDefaultFormat = false;
+				ApplyGradientFill(stops, format.Fill);
+				format.Fill.PreservedGradient = stops;
+				format.Interior.UseDefaultFormat = false;
 				break;
 
 			case 4:
@@ -130,38 +130,38 @@ internal partial class ShapeXmlReader
 					reader.Skip();
 					break;
 				}
-				ReadShapeFill(reader, format.Fill(), relations, holder);
+				ReadShapeFill(reader, format.Fill, relations, holder);
 				break;
 
 			case 5:
-				if (format.Fill() == null)
+				if (format.Fill == null)
 				{
 					reader.Skip();
 					break;
 				}
-				format.Fill().FillType = ShapeFillType.Pattern;
-				format.Fill().Pattern = default(GradientPatternType);
-				format.Interior().Pattern = ExcelPatternType.None;
+				format.Fill.FillType = ShapeFillType.Pattern;
+				format.Fill.Pattern = default(GradientPatternType);
+				format.Interior.Pattern = ExcelPatternType.None;
 				reader.Skip();
 				break;
 
 			case 6:
-				ParseShadowElement(reader, format.Shadow(), relations, holder, worksheetReader);
+				ParseShadowElement(reader, format.Shadow, relations, holder, worksheetReader);
 				break;
 
 			case 7:
-				ReadFormat3D(reader, format.ThreeD(), relations, holder);
+				ReadFormat3D(reader, format.Format3D, relations, holder);
 				break;
 
 			case 8:
 				if (reader.MoveToAttribute(RecordTableEnumerator.GetString("", key)))
 				{
 					string material = reader.Value;
-					format.ThreeD().MaterialType = ParseMaterialType(material, reader);
+					format.Format3D.MaterialType = ParseMaterialType(material, reader);
 				}
 				else
 				{
-					format.ThreeD().MaterialType = XLSXChartMaterialType.None;
+					format.Format3D.MaterialType = XLSXChartMaterialType.None;
 				}
 
 				reader.MoveToElement();
@@ -202,7 +202,7 @@ internal partial class ShapeXmlReader
 						{
 							preset = reader.Value;
 						}
-						format.ThreeD().BevelTopType = ParseBevelType(width, height, preset, reader);
+						format.Format3D.BevelTopType = ParseBevelType(width, height, preset, reader);
 					}
 					else if (childName == RecordTableEnumerator.GetString("", key))
 					{
@@ -218,7 +218,7 @@ internal partial class ShapeXmlReader
 						{
 							preset = reader.Value;
 						}
-						format.ThreeD().BevelBottomType = ParseBevelType(width, height, preset, reader);
+						format.Format3D.BevelBottomType = ParseBevelType(width, height, preset, reader);
 					}
 					else
 					{

@@ -324,7 +324,7 @@ internal class StyleEntry2 {
         obj.AddCriteria(val);
     }
 
-#if AUTOFILTER_B_CRITERIA_FLAG
+#if AUTOFILTER_B
     // Out (MR34): A's criterion (Binding) has no Flag; nothing built calls this.
     /// <summary>
     /// True only for a Custom filter with exactly one NotEqual criterion whose Flag is set. Every

@@ -75,7 +75,7 @@ internal partial class SheetDataWriter : IEnumerable
 		}
 		if (document.jtp().Count != 0)
 		{
-			document.jtp().rmn(index, -count);
+			document.jtp().ShiftRows(index, -count);
 		}
 		if (document.jvx().Count != 0)
 		{
@@ -264,7 +264,7 @@ internal partial class SheetDataWriter : IEnumerable
 		}
 		if (document.jtp().Count != 0)
 		{
-			document.jtp().rmo(index, count);
+			document.jtp().ShiftColumns(index, count);
 		}
 	}
     public void PropagateFlagged(int index, bool flag)
@@ -346,7 +346,7 @@ internal partial class SheetDataWriter : IEnumerable
 		}
 		if (document.jtp().Count != 0)
 		{
-			document.jtp().rmn(index, count);
+			document.jtp().ShiftRows(index, count);
 		}
 		if (document.jvx().Count != 0)
 		{

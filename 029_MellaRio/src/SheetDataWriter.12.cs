@@ -210,7 +210,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     {
       CellContext context = records[index];
       // An item is removed only when it lies wholly inside the cleared range.
-      if (context.otz() < firstRow || context.ouc() > lastRow || context.oua() < firstColumn || context.oue() > lastColumn)
+      if (context.FirstRow() < firstRow || context.LastRow() > lastRow || context.FirstColumn() < firstColumn || context.LastColumn() > lastColumn)
       {
         continue;
       }

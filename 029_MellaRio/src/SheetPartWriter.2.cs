@@ -69,7 +69,7 @@ internal partial class SheetPartWriter
         for (int index = 0; index < records.Count; index++)
         {
             CellContext record = records[index];
-            if (record.osq == null || record.osq.Length <= 0)
+            if (record.PartName == null || record.PartName.Length <= 0)
             {
                 string target = string.Concat(RecordTableEnumerator.b("", 0), Context.zjt(), Context.zja);
                 string relationId = AddRelation(RecordTableEnumerator.b("", 0), target);

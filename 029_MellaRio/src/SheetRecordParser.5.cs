@@ -8,7 +8,7 @@ internal partial class SheetRecordParser
         ReadPayload(reader);
         Int16 kind = BitConverter.ToInt16(payload, 12);
         int cellId = BitConverter.ToInt32(payload, 14);
-        CellContext cell = Target.GetCells().FindCell(cellId);
+        CellContext cell = Target.jtp().FindByNumber(cellId);
         if (cell == null)
         {
             return;
@@ -28,39 +28,39 @@ internal partial class SheetRecordParser
             position = 54;
             if (linkLength != 0x00)
             {
-                position = this.ParseTokenSequence(position, cell.GetLinkTokens(), linkLength);
+                position = this.ParseTokenSequence(position, cell.HeaderRowFormat(), linkLength);
             }
             if (rangeLength != 0x00)
             {
-                position = this.ParseTokenSequence(position, cell.GetRangeTokens(), rangeLength);
+                position = this.ParseTokenSequence(position, cell.DataFormat(), rangeLength);
             }
             if (valueLength != 0x00)
             {
-                position = this.ParseTokenSequence(position, cell.GetValueTokens(), valueLength);
+                position = this.ParseTokenSequence(position, cell.TotalsRowFormat(), valueLength);
             }
         }
         else if (kind == 1)
         {
             byte options = payload[18];
-            cell.SetFirstOption((options & 0x01) != 0);
-            cell.SetSecondOption((options & 0x02) != 0);
-            cell.SetThirdOption((options & 0x04) != 0);
-            cell.SetFourthOption((options & 0x08) != 0);
+            cell.SetShowFirstColumn((options & 0x01) != 0);
+            cell.SetShowLastColumn((options & 0x02) != 0);
+            cell.SetShowRowStripes((options & 0x04) != 0);
+            cell.SetShowColumnStripes((options & 0x08) != 0);
             position += 2;
-            cell.SetName(this.ReadString(payload, ref position));
+            cell.SetStyleName(ReadString(payload, ref position));
         }
         else if (kind == 2)
         {
-            cell.SetDescription(this.ReadString(payload, ref position));
-            cell.SetAlternativeText(this.ReadString(payload, ref position));
+            cell.SetDisplayName(ReadString(payload, ref position));
+            cell.SetComment(ReadString(payload, ref position));
         }
     }
 
     private void ParseRecord(BinaryStreamReader reader)
     {
         payload = this.ReadPayload2(reader);
-        CellContext cell = new CellContext(Target.GetCells());
-        Target.GetCells().AddCell(cell);
+        CellContext cell = new CellContext(Target.jtp());
+        Target.jtp().Append(cell);
         if (payload[12] != 5)
         {
             cell.RawData = payload;
@@ -85,61 +85,61 @@ internal partial class SheetRecordParser
         }
 
         CellRange7 firstRange = (CellRange7)ranges[0];
-        cell.SetStartRow(firstRange.StartRow);
-        cell.SetStartColumn(firstRange.StartColumn);
-        cell.SetEndRow(firstRange.EndRow);
-        cell.SetEndColumn(firstRange.EndColumn);
+        cell.SetFirstRow(firstRange.StartRow);
+        cell.SetLastRow(firstRange.StartColumn);
+        cell.SetFirstColumn(firstRange.EndRow);
+        cell.SetLastColumn(firstRange.EndColumn);
 
         byte dataKind = payload[offset];
         if (dataKind == 0x02)
         {
-            cell.SetDataKind(DataKind.Linked);
+            cell.SetTableType(DataKind.Xml);
         }
         else if (dataKind == 0x03)
         {
-            cell.SetDataKind(DataKind.Embedded);
+            cell.SetTableType(DataKind.QueryTable);
         }
         else
         {
-            cell.SetDataKind(DataKind.None);
+            cell.SetTableType(DataKind.Worksheet);
         }
 
-        if (cell.GetObjectKind() != 0)
+        if (cell.TableType() != 0)
         {
             cell.RawData = payload;
             return;
         }
 
-        cell.SetIdentifier(BitConverter.ToInt32(payload, offset + 4));
-        cell.SetOptions(BitConverter.ToUInt32(payload, offset + 28));
-        if ((cell.GetFlags() & 2u) != 0)
+        cell.SetId(BitConverter.ToInt32(payload, offset + 4));
+        cell.SetFlags(BitConverter.ToUInt32(payload, offset + 28));
+        if ((cell.Flags() & 2u) != 0)
         {
-            cell.GetAnchor().Assign(cell.GetPosition());
+            cell.AutoFilter().SetBounds(cell.FirstRow(), cell.FirstColumn(), cell.LastColumn());
         }
-        cell.SetLeftOffset(BitConverter.ToInt32(payload, offset + 32));
-        cell.SetTopOffset(BitConverter.ToInt32(payload, offset + 36));
-        cell.SetRightOffset(BitConverter.ToInt32(payload, offset + 40));
-        cell.SetBottomOffset(BitConverter.ToInt32(payload, offset + 44));
-        cell.SetGuid(new byte[16]);
-        Array.Copy(payload, offset + 48, cell.GetGuid(), 0, 16);
+        cell.SetCachePosition(BitConverter.ToInt32(payload, offset + 32));
+        cell.SetCacheSize(BitConverter.ToInt32(payload, offset + 36));
+        cell.SetCacheLength(BitConverter.ToInt32(payload, offset + 40));
+        cell.SetEditMode(BitConverter.ToInt32(payload, offset + 44));
+        cell.SetHashParam(new byte[16]);
+        Array.Copy(payload, offset + 48, cell.HashParam(), 0, 16);
         offset += 64;
-        cell.SetLabel(this.ReadString(payload, ref offset));
+        cell.SetName(ReadString(payload, ref offset));
         int recordCount = BitConverter.ToUInt16(payload, offset);
         offset += 2;
-        if (cell.HasHyperlink())
+        if (cell.HasSharePointName())
         {
-            cell.SetHyperlink(this.ReadString(payload, ref offset));
+            cell.SetSharePointName(ReadString(payload, ref offset));
         }
-        if (cell.HasMacro())
+        if (cell.HasEntryId())
         {
-            cell.SetMacro(this.ReadString(payload, ref offset));
+            cell.SetEntryId(ReadString(payload, ref offset));
         }
 
         int recordIndex = 0;
         while (recordIndex < recordCount)
         {
-            CellRecord7 record = new CellRecord7(cell.GetRecords());
-            cell.GetRecords().Add(record);
+            CellRecord7 record = new CellRecord7(cell.Columns());
+            cell.Columns().Add(record);
             record.SetIndex(recordIndex);
             record.ordinal = BitConverter.ToInt32(payload, offset);
             record.rowCount = BitConverter.ToInt32(payload, offset + 4);
@@ -152,10 +152,10 @@ internal partial class SheetRecordParser
             int primaryLength = BitConverter.ToInt32(payload, offset + 28);
             BitConverter.ToInt32(payload, offset + 32);
             offset += 36;
-            record.SetText(this.ReadString(payload, ref offset));
-            if (!cell.UsesSharedCaption())
+            record.SetText(ReadString(payload, ref offset));
+            if (!cell.IsSingleCell())
             {
-                record.SetCaption(this.ReadString(payload, ref offset));
+                record.SetCaption(ReadString(payload, ref offset));
             }
             if (secondaryLength > 0)
             {
@@ -196,7 +196,7 @@ internal partial class SheetRecordParser
 
             if ((recordFlags & 0x00000400) != 0)
             {
-                record.SetTitle(this.ReadString(payload, ref offset));
+                record.SetTitle(ReadString(payload, ref offset));
             }
 
             if (payload[12] == 1)

@@ -158,14 +158,14 @@ internal partial class SheetXmlReader
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    WorksheetReader6.ReadSection(reader, valueReader.StyleData);
-                    for (int index = 0; index < valueReader.StyleData.GetEntries().Count; index++)
+                    WorksheetReader6.ReadSection(reader, valueReader.Sheet);
+                    for (int index = 0; index < valueReader.Sheet.CellStore().Count; index++)
                     {
-                        StyleEntry2 entry = valueReader.StyleData.GetEntries().GetEntry(index);
+                        StyleEntry2 entry = valueReader.Sheet.CellStore().GetEntry(index);
                         if (entry.Kind() == ChartType2.Top10)
                         {
                             PivotField2 field = Context.Cells().GetField(valueReader.RankIndex);
-                            field.limit = ((ItemState)entry.Value()).Priority();
+                            field.limit = ((ItemState)entry.Value()).Priority;
                         }
                     }
                 }

@@ -55,10 +55,10 @@ internal partial class SheetXmlWriter2 {
     }
     
     private string FormatCellValue(CellValue4 value, bool force) {
-        if (!value.ailt() && !force) {
+        if (!value.IsVisible() && !force) {
             return "";
         }
-        switch (value.ailh()) {
+        switch (value.GetLineStyle()) {
             case AlignmentKind6.Left:
                 return "";
             case AlignmentKind6.General:

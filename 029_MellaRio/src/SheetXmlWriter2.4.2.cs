@@ -141,7 +141,7 @@ internal partial class SheetXmlWriter2
             writer.WriteAttributeString("locale:", "ID" + "locale:", null, DefaultStrings.SharedText +
                 (idCounter = id = idCounter + 1));
             writer.WriteAttributeString("locale:", "Lang" + "locale:", null, "en-US" + "locale:");
-            WriteBorderElementWithFlag(value.ailb(), value, null, flag);
+            WriteBorderElementWithFlag(value.GetColor(), value, null, flag);
 
             writer.WriteEndElement();
             attributeValues.Add(key, DefaultStrings.SharedText + idCounter);

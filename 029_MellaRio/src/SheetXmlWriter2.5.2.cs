@@ -12,14 +12,14 @@ internal partial class SheetXmlWriter2
         const string i = "";
         writer.WriteStartElement(CellsColor.b(i, 12));
         writer.WriteAttributeString(CellsColor.b(i, 12), CellsColor.b(i, 12), null, FormatCellValue(value, false));
-        double width = value.GetLineWidth();
+        double width = value.GetWidth();
         if (width != 0)
         {
             double converted = NumberFormatter7.ConvertUnits(cellContext.GetUnit(), width);
             writer.WriteAttributeString(CellsColor.b(i, 12), CellsColor.b(i, 12), null,
                                         converted.ToString() + CellsColor.b(i, 12));
         }
-        if (value.HasColor())
+        if (value.IsColorSet())
         {
             Color valueColor = value.GetColor();
             if (valueColor.Name != null)
@@ -62,14 +62,14 @@ internal partial class SheetXmlWriter2
         const string i = "";
         writer.WriteStartElement(CellsColor.b(i, 4));
         writer.WriteAttributeString(CellsColor.b(i, 4), CellsColor.b(i, 4), null, FormatCellValue(value, isHtml));
-        double width = value.GetLineWidth();
+        double width = value.GetWidth();
         if (width != 0)
         {
             double converted = NumberFormatter7.ConvertUnits(cellContext.GetUnit(), width);
             writer.WriteAttributeString(CellsColor.b(i, 4), CellsColor.b(i, 4), null,
                                         converted.ToString() + CellsColor.b(i, 4));
         }
-        if (value.HasColor())
+        if (value.IsColorSet())
         {
             Color valueColor = value.GetColor();
             if (valueColor.Name != null)

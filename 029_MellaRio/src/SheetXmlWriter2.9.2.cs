@@ -61,8 +61,8 @@ internal partial class SheetXmlWriter2 {
         {
             return true;
         }
-        Color fillColor = A_1.iir().ailb();
-        if (!fillColor.Equals(A_0.iir().ailb()))
+        Color fillColor = A_1.iir().GetColor();
+        if (!fillColor.Equals(A_0.iir().GetColor()))
         {
             return true;
         }
@@ -93,7 +93,7 @@ internal partial class SheetXmlWriter2 {
         }
         writer.WriteEndElement();
     }
-    private void WriteOptionalTag(BorderPalette A_0) {
+    private void WriteOptionalTag(CellValue4 A_0) {
         int key = 10;
         if (A_0 == null)
         {

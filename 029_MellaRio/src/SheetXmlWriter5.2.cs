@@ -16,13 +16,13 @@ internal partial class SheetXmlWriter5
 		writer.WriteStartElement("");
 		writer.WriteAttributeString("", CellTokenMapper.akna);
 		WriteTableAttributes(writer);
-		if (context.ovm() != null && context.ovm().aecp() > 0)
+		if (context.HasAutoFilter() && context.AutoFilter().CellCount > 0)
 		{
-			SheetXmlWriter8.WriteItem(writer, context.ovm());
+			SheetXmlWriter8.WriteItem(writer, context.AutoFilter());
 		}
-		if (context.oso != null)
+		if (context.SortState != null)
 		{
-			SheetXmlWriter8.WriteItem(writer, context.oso);
+			SheetXmlWriter8.WriteItem(writer, context.SortState);
 		}
 		WriteColumns(writer);
 		WriteStyleInfo(writer);
@@ -35,20 +35,11 @@ internal partial class SheetXmlWriter5
 	{
 		string str;
 		writer.WriteStartElement("");
-		if (context.oub() != null && context.oub() != "")
+		if (context.StyleName() != null && context.StyleName() != "")
 		{
-			writer.WriteAttributeString("", context.oub());
+			writer.WriteAttributeString("", context.StyleName());
 		}
-		if (context.ovr())
-		{
-			str = "";
-		}
-		else
-		{
-			str = "";
-		}
-		writer.WriteAttributeString("", str);
-		if (context.ovs())
+		if (context.ShowFirstColumn())
 		{
 			str = "";
 		}
@@ -57,7 +48,7 @@ internal partial class SheetXmlWriter5
 			str = "";
 		}
 		writer.WriteAttributeString("", str);
-		if (context.ovt())
+		if (context.ShowLastColumn())
 		{
 			str = "";
 		}
@@ -66,7 +57,16 @@ internal partial class SheetXmlWriter5
 			str = "";
 		}
 		writer.WriteAttributeString("", str);
-		if (context.ouy())
+		if (context.ShowRowStripes())
+		{
+			str = "";
+		}
+		else
+		{
+			str = "";
+		}
+		writer.WriteAttributeString("", str);
+		if (context.ShowColumnStripes())
 		{
 			str = "";
 		}
@@ -81,12 +81,12 @@ internal partial class SheetXmlWriter5
 	private void WriteColumns(System.Xml.XmlTextWriter writer)
 	{
 		writer.WriteStartElement("");
-		int count = context.ouf().Count;
+		int count = context.Columns().Count;
 		writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(count));
 		int num = 0;
 		while (num < count)
 		{
-			WriteColumn(writer, context.ouf()[num]);
+			WriteColumn(writer, context.Columns()[num]);
 			num++;
 		}
 		writer.WriteEndElement();
@@ -132,9 +132,9 @@ internal partial class SheetXmlWriter5
 		if (column.formula != null)
 		{
 			writer.WriteStartElement("");
-			writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(column.formula.rmh));
-			writer.WriteAttributeString("", column.formula.rmi);
-			writer.WriteAttributeString("", column.formula.rmj);
+			writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(column.formula.MapId));
+			writer.WriteAttributeString("", column.formula.XPath);
+			writer.WriteAttributeString("", column.formula.XmlDataType);
 			writer.WriteEndElement();
 		}
 		if (column.GetAlias() != null)
@@ -163,60 +163,60 @@ internal partial class SheetXmlWriter5
 	private string BuildReference()
 	{
 		CellRange7 obj = default(CellRange7);
-		obj.StartRow = context.otz();
-		obj.EndRow = context.oua();
-		obj.StartColumn = context.ouc();
-		if (context.ouc() - context.otz() == 0)
+		obj.StartRow = context.FirstRow();
+		obj.EndRow = context.FirstColumn();
+		obj.StartColumn = context.LastRow();
+		if (context.LastRow() - context.FirstRow() == 0)
 		{
 			obj.StartColumn += 1;
 		}
-		obj.EndColumn = context.oue();
+		obj.EndColumn = context.LastColumn();
 		return CellTokenMapper.FormatAreaCore(obj);
 	}
 
 	private void WriteTableAttributes(System.Xml.XmlTextWriter writer)
 	{
-		string text = CellTokenMapper.ToInvariantString(context.otx());
+		string text = CellTokenMapper.ToInvariantString(context.Id());
 		writer.WriteAttributeString("", text);
-		text = context.ouq();
+		text = context.Name();
 		if (text != null)
 		{
 			writer.WriteAttributeString("", text);
 		}
-		text = context.ovo();
+		text = context.DisplayName();
 		if (text != null)
 		{
 			writer.WriteAttributeString("", text);
 		}
 		writer.WriteAttributeString("", BuildReference());
-		if (context.ous() != 0)
+		if (context.TableType() != 0)
 		{
-			writer.WriteAttributeString("", CellTokenMapper.ToDisplayName(context.ous()));
+			writer.WriteAttributeString("", CellTokenMapper.ToDisplayName(context.TableType()));
 		}
-		text = context.ovp();
+		text = context.Comment();
 		if (text != null)
 		{
 			writer.WriteAttributeString("", text);
 		}
-		if (context.ouv())
+		if (context.InsertRow())
 		{
 			writer.WriteAttributeString("", "");
 		}
-		int headerCount = context.ouk() == -1 ? 1 : context.ouk();
+		int headerCount = context.HeaderRowCount() == -1 ? 1 : context.HeaderRowCount();
 		if (headerCount != 1)
 		{
 			writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(headerCount));
 		}
-		if (context.oux())
+		if (context.ShowTotalsRow())
 		{
-			int totalsCount = context.ouh() > 1 ? context.ouh() : 1;
+			int totalsCount = context.TotalsRowCount() > 1 ? context.TotalsRowCount() : 1;
 			writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(totalsCount));
 		}
 		else
 		{
 			writer.WriteAttributeString("", "");
 		}
-		if (context.ovd())
+		if (context.Published())
 		{
 			writer.WriteAttributeString("", "");
 		}
@@ -250,22 +250,22 @@ internal partial class SheetXmlWriter5
 		{
 			writer.WriteAttributeString("", text);
 		}
-		if (context.ovk() != -1)
+		if (context.ConnectionId() != -1)
 		{
-			int num = context.ovk();
+			int num = context.ConnectionId();
 			writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(num));
 		}
 	}
 
 	private string GetSlotValue(int index)
 	{
-		if (context.otu == null)
+		if (context.DxfIds == null)
 		{
 			return null;
 		}
-		if (index >= 0 && index <= 5 && context.otu[index] != -1)
+		if (index >= 0 && index <= 5 && context.DxfIds[index] != -1)
 		{
-			return CellTokenMapper.ToInvariantString(context.otu[index]);
+			return CellTokenMapper.ToInvariantString(context.DxfIds[index]);
 		}
 		return null;
 	}

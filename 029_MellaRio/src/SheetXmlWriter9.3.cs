@@ -63,10 +63,10 @@ internal partial class SheetXmlWriter9
 				{
 					var binding = criteria.GetCriteria(index);
 					writer.WriteStartElement("spObj");
-					writer.WriteAttributeString("spRef", EnumTextConverter2.ToText(binding.Mode()));
-					if (binding.Value() != null)
+					writer.WriteAttributeString("spRef", EnumTextConverter2.ToText(binding.Mode));
+					if (binding.Value != null)
 					{
-						writer.WriteAttributeString("spVal", CellRangeState.FormatValue(binding.Value()));
+						writer.WriteAttributeString("spVal", CellRangeState.FormatValue(binding.Value));
 					}
 					writer.WriteEndElement();
 				}
@@ -77,14 +77,14 @@ internal partial class SheetXmlWriter9
 			{
 				var period = entry.Value() as PeriodWindow;
 				writer.WriteStartElement("spNumVal");
-				writer.WriteAttributeString("spVal", EnumTextConverter2.akpq(period.yxc()));
-				if (period.Start() != null)
+				writer.WriteAttributeString("spVal", EnumTextConverter2.FunctionCodeToText(period.FilterType));
+				if (period.Start != null)
 				{
-					writer.WriteAttributeString("spCultureInfo", CellRangeState.FormatValue(period.Start()));
+					writer.WriteAttributeString("spCultureInfo", CellRangeState.FormatValue(period.Start));
 				}
-				if (period.yxb() != null)
+				if (period.End != null)
 				{
-					writer.WriteAttributeString("spFormatVal", CellRangeState.FormatValue(period.yxb()));
+					writer.WriteAttributeString("spFormatVal", CellRangeState.FormatValue(period.End));
 				}
 				writer.WriteEndElement();
 				break;
@@ -97,13 +97,13 @@ internal partial class SheetXmlWriter9
 				{
 					writer.WriteAttributeString("spBlank", "true");
 				}
-				if (conditions.avef != null)
+				if (conditions.name != null)
 				{
-					writer.WriteAttributeString("spCalendar", conditions.avef);
+					writer.WriteAttributeString("spCalendar", conditions.name);
 				}
 				for (int index = 0; index < conditions.Count; index++)
 				{
-					object item = conditions.aveg(index);
+					object item = conditions[index];
 					if (!(item is DateSpec))
 					{
 						writer.WriteStartElement("spEnum");

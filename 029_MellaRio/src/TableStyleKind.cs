@@ -5,5 +5,13 @@ internal enum TableStyleKind : int
     Style2 = 2,
     Style3 = 3,
     Style4 = 4,
-    Style5 = 5
+    Style5 = 5,
+    // A date filter item's grouping (ECMA-376 ST_DateTimeGrouping), by ContentTypeCatalog.ErrorCodeFromCode/ErrorCodeToCode
+    // (the file's codes 0 year .. 5 second) and RecordParser4.8's date record.
+    Day = Style0,
+    Hour = Style1,
+    Minute = Style2,
+    Month = Style3,
+    Second = Style4,
+    Year = Style5
 }

@@ -214,7 +214,12 @@ internal enum SourceKind : byte
     First = 1,
     Second = 2,
     Third = 4,
-    Fourth = 8
+    Fourth = 8,
+    // The pivot cache source types under the names the cache readers and writers give them (MS-XLS SXVS).
+    Worksheet = 1,
+    External = 2,
+    Consolidation = 4,
+    Scenario = 16
 }
 
 internal enum PatternType
@@ -476,7 +481,16 @@ internal enum AnchorType
     Anchor3,
     Anchor4,
     Anchor5,
-    Anchor6
+    Anchor6,
+    // An auto-filter criterion's comparison, by ContentTypeCatalog.BorderEdgeFromCode/BorderEdgeToByte (the file's
+    // operator codes of MS-XLS AutoFilter: 1 <, 2 =, 3 <=, 4 >, 5 <>, 6 >=); Anchor6 is "no criterion" (code 0).
+    LessOrEqual = Anchor0,
+    Less = Anchor1,
+    Equal = Anchor2,
+    Greater = Anchor3,
+    NotEqual = Anchor4,
+    GreaterOrEqual = Anchor5,
+    None = Anchor6
 }
 
 internal enum ColorIndexKind

@@ -47,37 +47,37 @@ internal partial class WorksheetReader
 		}
 		CellRange7 range = CellTokenMapper.ParseArea(area);
 		currentSheet = new CellContext(sheetContext.jtp());
-		currentSheet.oty(range.StartRow);
-		currentSheet.oub(range.EndRow);
-		currentSheet.oud(range.StartColumn);
-		currentSheet.oue(range.EndColumn);
-		sheetContext.jtp().rmn(currentSheet);
+		currentSheet.SetFirstRow(range.StartRow);
+		currentSheet.SetFirstColumn(range.EndRow);
+		currentSheet.SetLastRow(range.StartColumn);
+		currentSheet.SetLastColumn(range.EndColumn);
+		sheetContext.jtp().Append(currentSheet);
 		string pendingCount = null;
 		while (reader.MoveToNextAttribute())
 		{
 			if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ova(CellTokenMapper.ParseInt32(reader.Value));
+				currentSheet.SetId(CellTokenMapper.ParseInt32(reader.Value));
 			}
 			if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ouk(reader.Value);
+				currentSheet.SetName(reader.Value);
 			}
 			if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.oup(reader.Value);
+				currentSheet.SetDisplayName(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ouj(reader.Value);
+				currentSheet.SetComment(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ouw(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetInsertRow(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ouk(CellTokenMapper.ParseInt32(reader.Value));
+				currentSheet.SetHeaderRowCount(CellTokenMapper.ParseInt32(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
@@ -90,39 +90,39 @@ internal partial class WorksheetReader
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.oup(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetPublished(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[0] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[0] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[1] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[1] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[2] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[2] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[3] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[3] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[4] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[4] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.otu[5] = CellTokenMapper.ParseInt32(reader.Value);
+				currentSheet.DxfIds[5] = CellTokenMapper.ParseInt32(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.ovl(CellTokenMapper.ParseInt32(reader.Value));
+				currentSheet.SetConnectionId(CellTokenMapper.ParseInt32(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 15))
 			{
-				currentSheet.oty(CellTokenMapper.ParseDataKind(reader.Value));
+				currentSheet.SetTableType(CellTokenMapper.ParseDataKind(reader.Value));
 			}
 		}
 		reader.MoveToElement();
@@ -130,8 +130,8 @@ internal partial class WorksheetReader
 		{
 			return;
 		}
-		currentSheet.oup(CellTokenMapper.ParseInt32(pendingCount));
-		currentSheet.ouy(currentSheet.ouh() != 0);
+		currentSheet.SetTotalsRowCount(CellTokenMapper.ParseInt32(pendingCount));
+		currentSheet.SetShowTotalsRow(currentSheet.TotalsRowCount() != 0);
 	}
 
 	internal void ReadSheetData(XmlTextReader _0027)
@@ -154,7 +154,7 @@ internal partial class WorksheetReader
 			}
 			if (_0027.LocalName == RecordTableEnumerator.b("", 13))
 			{
-				SheetReader3.ReadGroup(_0027, currentSheet.ovn());
+				SheetReader3.ReadGroup(_0027, currentSheet.AutoFilter());
 			}
 			else if (_0027.LocalName == RecordTableEnumerator.b("", 13))
 			{
@@ -166,8 +166,8 @@ internal partial class WorksheetReader
 			}
 			else if (_0027.LocalName == RecordTableEnumerator.b("", 13))
 			{
-				currentSheet.oso = new GridSorter(registry.Host);
-				SheetReader3.ReadSection(_0027, currentSheet.oso);
+				currentSheet.SortState = new GridSorter(registry.Host);
+				SheetReader3.ReadSection(_0027, currentSheet.SortState);
 			}
 			else
 			{
@@ -183,28 +183,28 @@ internal partial class WorksheetReader
 			reader.Skip();
 			return;
 		}
-		currentSheet.oty(RecordTableEnumerator.b("", 14));
+		currentSheet.SetStyleName(RecordTableEnumerator.b("", 14));
 		while (reader.MoveToNextAttribute())
 		{
 			if (reader.LocalName == RecordTableEnumerator.b("", 14))
 			{
-				currentSheet.oty(reader.Value);
+				currentSheet.SetStyleName(reader.Value);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 14))
 			{
-				currentSheet.ovs(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetShowFirstColumn(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 14))
 			{
-				currentSheet.ovl(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetShowLastColumn(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 14))
 			{
-				currentSheet.ouj(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetShowRowStripes(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 14))
 			{
-				currentSheet.oud(CellTokenMapper.MatchesKeyword(reader.Value));
+				currentSheet.SetShowColumnStripes(CellTokenMapper.MatchesKeyword(reader.Value));
 			}
 		}
 		reader.MoveToElement();
@@ -213,7 +213,7 @@ internal partial class WorksheetReader
 
 	private void ReadRows(XmlTextReader reader)
 	{
-		currentSheet.oty(new RowCollection(currentSheet));
+		currentSheet.SetColumns(new TableColumns(currentSheet));
 		if (reader.IsEmptyElement)
 		{
 			reader.Skip();
@@ -288,8 +288,8 @@ internal partial class WorksheetReader
 			reader.Skip();
 			return;
 		}
-		CellRecord7 record = new CellRecord7(currentSheet.ouf(), CellTokenMapper.UnescapeName(name), index);
-		currentSheet.ouf().aqwd(record);
+		CellRecord7 record = new CellRecord7(currentSheet.Columns(), CellTokenMapper.UnescapeName(name), index);
+		currentSheet.Columns().Add(record);
 		ReadRecordAttributes(reader, record);
 		if (reader.IsEmptyElement)
 		{
@@ -318,10 +318,10 @@ internal partial class WorksheetReader
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 4))
 			{
-				record.formula = new FormulaInfo();
-				record.formula.rmh = CellTokenMapper.ParseInt32(reader.GetAttribute(RecordTableEnumerator.b("", 4)));
-				record.formula.rmi = reader.GetAttribute(RecordTableEnumerator.b("", 4));
-				record.formula.rmj = reader.GetAttribute(RecordTableEnumerator.b("", 4));
+				record.formula = new XmlColumnProperties();
+				record.formula.MapId = CellTokenMapper.ParseInt32(reader.GetAttribute(RecordTableEnumerator.b("", 4)));
+				record.formula.XPath = reader.GetAttribute(RecordTableEnumerator.b("", 4));
+				record.formula.XmlDataType = reader.GetAttribute(RecordTableEnumerator.b("", 4));
 				reader.Skip();
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 4))

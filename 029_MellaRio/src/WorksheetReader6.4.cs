@@ -119,14 +119,14 @@ internal partial class WorksheetReader6
 				entry.SetKind(ChartType2.DynamicFilter);
 				PeriodWindow period = new PeriodWindow();
 				entry.SetValue(period);
-				period.yxb(EnumTextConverter2.ParseFunctionCode(typeText));
+				period.FilterType = EnumTextConverter2.ParseFunctionCode(typeText);
 				if (valueText != null && SpreadsheetUtilities.IsNumericLiteral(valueText))
 				{
-					period.yxc((object)EnumTextConverter2.ParseDouble(valueText));
+					period.Start = (object)EnumTextConverter2.ParseDouble(valueText);
 				}
 				if (maxValueText != null && SpreadsheetUtilities.IsNumericLiteral(maxValueText))
 				{
-					period.yxb((object)EnumTextConverter2.ParseDouble(maxValueText));
+					period.End = (object)EnumTextConverter2.ParseDouble(maxValueText);
 				}
 				reader.Skip();
 				break;
@@ -188,7 +188,7 @@ internal partial class WorksheetReader6
 		{
 			conditions.IsDirty = true;
 		}
-		conditions.avef = reader.GetAttribute(RecordTableEnumerator.b("", key));
+		conditions.name = reader.GetAttribute(RecordTableEnumerator.b("", key));
 		if (reader.IsEmptyElement)
 		{
 			reader.Skip();
@@ -305,14 +305,14 @@ internal partial class WorksheetReader6
 				string valueText = reader.GetAttribute(RecordTableEnumerator.b("", key));
 				Binding criterion = new Binding();
 				criteria.AddCriteria(criterion);
-				criterion.Mode(EnumTextConverter2.ParseFillPattern(operatorText));
+				criterion.Mode = EnumTextConverter2.ParseFillPattern(operatorText);
 				if (SpreadsheetUtilities.IsNumericLiteral(valueText))
 				{
-					criterion.Value(EnumTextConverter2.ParseDouble(valueText));
+					criterion.Value = EnumTextConverter2.ParseDouble(valueText);
 				}
 				else
 				{
-					criterion.Value(valueText);
+					criterion.Value = valueText;
 				}
 			}
 			reader.Skip();

@@ -445,25 +445,21 @@ internal interface IRecordConsumer
     void Consume(System.Collections.Generic.IList<MellaRio.Core.Parser.Biff_Records.IRecordStorage> records);
 }
 
+// the accessors as the properties its implementers (ChartFormatSnapshot, ChartSerieFormatAdapter) declare; IsAutoFormat was
+// implemented and read by none
 internal interface IChartFormat2
 {
-    [System.Runtime.CompilerServices.SpecialName]
-    bool IsAutoFormat();
+    bool HasBorder { get; }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    MellaRio.Core.Spreadsheet.Charts.XlsChartBorder Border();
+    MellaRio.Core.Spreadsheet.Charts.XlsChartBorder Border { get; }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    MellaRio.Core.Spreadsheet.Charts.XlsChartInterior Interior();
+    MellaRio.Core.Spreadsheet.Charts.XlsChartInterior Interior { get; }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    FillFormat4 Fill();
+    FillFormat4 Fill { get; }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    MellaRio.ChartShadow Shadow();
+    MellaRio.ChartShadow Shadow { get; }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    MellaRio.Format3D ThreeDFormat();
+    MellaRio.Format3D Format3D { get; }
 }
 
 internal enum ShadowType

@@ -129,3 +129,59 @@ internal class ConstantExpression : TileBase
         return this;
     }
 }
+
+// The element-wise binary operator node (BinaryExpression.2.cs): the value kind it was asked for and its operator
+// token, which its constructors set and its row/column slices pass on.
+internal partial class BinaryExpression
+{
+    private ValueKind context;
+    private byte operatorKind;
+}
+
+// The array constant {1,2;3,4} (CellGrid.ToRange) seen as an array value: its rows as written; a cell past the end
+// of a row is the #N/A error, as CellGrid.GetElement gives it.
+internal class spr3452 : TileBase
+{
+    private readonly Expression[][] rows;
+
+    public spr3452(Expression[][] rows)
+    {
+        this.rows = rows;
+        fjy = rows.Length;
+        fjz = rows.Length > 0 && rows[0] != null ? rows[0].Length : 0;
+    }
+
+    public override ValueKind9 Kind { get { return ValueKind9.Array; } }
+
+    public override Expression Resolve(int row, int column)
+    {
+        if (row < rows.Length && rows[row] != null && column < rows[row].Length)
+        {
+            return rows[row][column];
+        }
+        return ErrorPtg.NotAvailable;
+    }
+
+    public override ArrayRange GetRow(int index)
+    {
+        if (fjy == 1)
+        {
+            return this;
+        }
+        return new spr3452(new Expression[][] { rows[index] });
+    }
+
+    public override ArrayRange GetColumn(int index)
+    {
+        if (fjz == 1)
+        {
+            return this;
+        }
+        Expression[][] column = new Expression[rows.Length][];
+        for (int i = 0; i < rows.Length; i++)
+        {
+            column[i] = new Expression[] { Resolve(i, index) };
+        }
+        return new spr3452(column);
+    }
+}

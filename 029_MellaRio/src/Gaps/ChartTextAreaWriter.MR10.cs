@@ -31,4 +31,15 @@ internal partial class ChartTextAreaWriter
     internal static void awqz(XmlWriter writer, OColor color, bool isEmpty, IWorkbook book, double transparency) => WriteOpacityColorElement(writer, color, isEmpty, book, transparency);
 
     internal static void WriteFont(XmlWriter writer, IFont font, string nodeName, IWorkbook workbook, double defaultFontSize) => WriteFontElement(writer, font, nodeName, workbook, defaultFontSize);
+
+    // the c:spPr of a chart element (ChartTextAreaWriter.3.cs)
+    internal static void awqz(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault) => WriteChartFillBorder(writer, border, chart, useDefault);
+
+    internal static void WriteSpPrElement(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault) => WriteChartFillBorder(writer, border, chart, useDefault);
+
+    internal static void WriteShapeProperties(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault) => WriteChartFillBorder(writer, border, chart, useDefault);
+
+    internal static void awqz(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault, bool lineOption) => WriteChartFillBorderWithOptions(writer, border, chart, useDefault, lineOption);
+
+    internal static void WriteFrameFormat(XmlWriter writer, IChartFillBorder border, XlsChart chart, bool useDefault, bool lineOption, bool extendedOption) => WriteChartFillBorderForChart(writer, border, chart, useDefault, lineOption, extendedOption);
 }

@@ -105,6 +105,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private string m_name;
         private XlsChartBorder m_border;
         private XlsChartTextArea m_label;
+        // the shadow and 3-D format of the line's xlsx spPr
+        private MellaRio.ChartShadow m_shadow;
+        private MellaRio.Format3D m_format3D;
         // the number of the trend line's series when read (the yi of its DataFormat), to join its label to it
         private int m_seriesIndex = -1;
 
@@ -182,6 +185,20 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public IChartBorder Border
         {
             get { return m_border; }
+        }
+
+        internal MellaRio.ChartShadow GetShadow()
+        {
+            if (m_shadow == null)
+                m_shadow = new MellaRio.ChartShadow(ReservedHandle, this);
+            return m_shadow;
+        }
+
+        internal MellaRio.Format3D GetFormat3D()
+        {
+            if (m_format3D == null)
+                m_format3D = new MellaRio.Format3D(ReservedHandle, this);
+            return m_format3D;
         }
 
         public TrendLineType Type
@@ -391,6 +408,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
             TrendLineWriter result = (TrendLineWriter)MemberwiseClone();
             result.SetParent(parent);
             result.m_border = m_border.Clone(result);
+            if (m_shadow != null)
+                result.m_shadow = m_shadow.Clone(result);
+            if (m_format3D != null)
+                result.m_format3D = m_format3D.Clone(result);
             if (m_label != null)
                 result.m_label = (XlsChartTextArea)m_label.Clone(result, fontIndexes, newNames);
             return result;

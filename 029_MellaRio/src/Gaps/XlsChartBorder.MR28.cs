@@ -285,5 +285,9 @@ namespace MellaRio.Core
         MellaRio.Core.Spreadsheet.Charts.XlsChartBorder LineProperties { get; }
 
         bool HasFormat3D { get; }
+
+        MellaRio.ChartShadow Shadow { get; }
+
+        MellaRio.Format3D Format3D { get; }
     }
 }

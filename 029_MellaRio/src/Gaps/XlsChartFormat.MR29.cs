@@ -1124,6 +1124,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private ChartDropBarRecord m_record;
         private XlsChartBorder m_border;
         private XlsChartInterior m_interior;
+        private MellaRio.ChartShadow m_shadow;
+        private MellaRio.Format3D m_format3D;
         private List<BiffRecordRaw> m_otherRecords = new List<BiffRecordRaw>();
 
         internal XlsChartDropBar(IApplicationContext application, object parent)
@@ -1161,9 +1163,31 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_border; }
         }
 
+        // the DROPBAR block holds no 3-D format: only an xlsx spPr (sp3d/scene3d) gives one
         public bool HasFormat3D
         {
-            get { return false; }
+            get { return m_format3D != null; }
+        }
+
+        // the shadow of the bars (xlsx a:effectLst)
+        public MellaRio.ChartShadow Shadow
+        {
+            get
+            {
+                if (m_shadow == null)
+                    m_shadow = new MellaRio.ChartShadow(ReservedHandle, this);
+                return m_shadow;
+            }
+        }
+
+        public MellaRio.Format3D Format3D
+        {
+            get
+            {
+                if (m_format3D == null)
+                    m_format3D = new MellaRio.Format3D(ReservedHandle, this);
+                return m_format3D;
+            }
         }
 
         internal void Parse(IList<BiffRecordRaw> records, ref int pos)
@@ -1209,6 +1233,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
             result.m_record = (ChartDropBarRecord)m_record.Clone();
             result.m_border = m_border.Clone(result);
             result.m_interior = m_interior.Clone(result);
+            if (m_shadow != null)
+                result.m_shadow = m_shadow.Clone(result);
+            if (m_format3D != null)
+                result.m_format3D = m_format3D.Clone(result);
             result.m_otherRecords = m_otherRecords.ConvertAll(record => (BiffRecordRaw)record.Clone());
             return result;
         }

@@ -13,6 +13,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         protected XlsChartInterior m_interior;
         private Settings m_manualLayout;
         private bool m_isBorderCornersRound;
+        private MellaRio.ChartShadow m_shadow;
+        private MellaRio.Format3D m_format3D;
         // the records of the block after LineFormat and AreaFormat (GelFrame, ShapePropsStream, ...), kept as read
         private List<BiffRecordRaw> m_otherRecords = new List<BiffRecordRaw>();
 
@@ -81,10 +83,31 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return (XlsChartBorder)Border; }
         }
 
-        // the FRAME block holds no 3-D format
+        // the FRAME block holds no 3-D format: only an xlsx spPr (sp3d/scene3d) gives one
         public bool HasFormat3D
         {
-            get { return false; }
+            get { return m_format3D != null; }
+        }
+
+        // the shadow of the element (xlsx a:effectLst)
+        public MellaRio.ChartShadow Shadow
+        {
+            get
+            {
+                if (m_shadow == null)
+                    m_shadow = new MellaRio.ChartShadow(ReservedHandle, this);
+                return m_shadow;
+            }
+        }
+
+        public MellaRio.Format3D Format3D
+        {
+            get
+            {
+                if (m_format3D == null)
+                    m_format3D = new MellaRio.Format3D(ReservedHandle, this);
+                return m_format3D;
+            }
         }
 
         // Frame frt 4: the frame is drawn with a shadow
@@ -186,6 +209,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 result.m_interior = m_interior.Clone(result);
             if (m_manualLayout != null)
                 result.m_manualLayout = (Settings)m_manualLayout.Clone();
+            if (m_shadow != null)
+                result.m_shadow = m_shadow.Clone(result);
+            if (m_format3D != null)
+                result.m_format3D = m_format3D.Clone(result);
             result.m_otherRecords = m_otherRecords.ConvertAll(record => (BiffRecordRaw)record.Clone());
             return result;
         }

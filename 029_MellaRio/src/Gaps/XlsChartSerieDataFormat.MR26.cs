@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartSerieDataFormat : XlsObject, IChartSerieDataFormat
+    public class XlsChartSerieDataFormat : XlsObject, IChartSerieDataFormat, IChartFillBorder
     {
         private ChartDataFormatRecord2 m_dataFormat;
         private ChartDataFormatRecord m_3DDataFormat;
@@ -325,6 +325,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     m_3DFormat = new Format3D(ReservedHandle, this);
                 return m_3DFormat;
             }
+        }
+
+        // a 3-D format is given only by an xlsx spPr (sp3d/scene3d)
+        public bool HasFormat3D
+        {
+            get { return m_3DFormat != null; }
         }
 
         // the series is of a type that draws markers (the 2-D line, scatter, unfilled radar and stock types)

@@ -5,6 +5,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core;
 using MellaRio;
+using MellaRio.Core.Interfaces;
 using System.Collections.Generic;
 using System.Collections;
 using System;
