@@ -644,18 +644,18 @@ internal partial class PivotCacheWriter
 			}
 			if (source.Area != null)
 			{
-				if (source.Area.jzq() != null && source.Area.jzq().Length > 0)
+				if (source.Area.Name != null && source.Area.Name.Length > 0)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.jzq());
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.Name);
 				}
 				else
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.jzr());
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.Reference);
 				}
 			}
 			if (source.Name != null)
 			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Name.jsx());
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Name.SheetName());
 			}
 			writer.WriteEndElement();
 		}
@@ -668,25 +668,25 @@ internal partial class PivotCacheWriter
 				writer.WriteStartElement(RecordTableEnumerator.b("横檶檼橅橄橛橘橎檂檾檰橃橅橂橑橄橊橑橍橝檲檾檹檸橚橐橄橛橍", 1));
 				if (source.Area != null)
 				{
-					if (source.Area.jzq() != null && source.Area.jzq().Length > 0)
+					if (source.Area.Name != null && source.Area.Name.Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.jzq());
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.Name);
 					}
 					else
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.jzr());
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.Reference);
 					}
 				}
 				else if (source.SecondArea != null)
 				{
-					if (source.SecondArea.jzq() != null && source.SecondArea.jzq().Length > 0)
+					if (source.SecondArea.Name != null && source.SecondArea.Name.Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.SecondArea.jzq());
+						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.SecondArea.Name);
 					}
 				}
 				if (source.Name != null && !source.IsQuoted)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("檇檹檅橏檼橃橑橞檾檲檹檸", 1), source.Name.jsx());
+					writer.WriteAttributeString(RecordTableEnumerator.b("檇檹檅橏檼橃橑橞檾檲檹檸", 1), source.Name.SheetName());
 				}
 				if (source.Alias != null)
 				{
