@@ -64,38 +64,38 @@ internal class ArrowShape2 : ElementRenderer
                 {
                     // An entry whose id is neither 327 nor 328 leaves angle and thickness at zero
                     // rather than falling back to the defaults.
-                    ShapeProperty first = (ShapeProperty)adjustments[0];
-                    if (first.GetId() == Adjust1Id)
+                    PathToken first = (PathToken)adjustments[0];
+                    if (first.Code == Adjust1Id)
                     {
-                        angle = Convert.ToInt32(first.GetValue());
+                        angle = Convert.ToInt32(first.Value);
                         thickness = DefaultThickness;
                     }
-                    else if (first.GetId() == Adjust2Id)
+                    else if (first.Code == Adjust2Id)
                     {
                         angle = DefaultAngle;
-                        thickness = Convert.ToInt32(first.GetValue());
+                        thickness = Convert.ToInt32(first.Value);
                     }
                     break;
                 }
                 case 2:
                 {
-                    ShapeProperty first = (ShapeProperty)adjustments[0];
-                    ShapeProperty second = (ShapeProperty)adjustments[1];
-                    if (first.GetId() == Adjust1Id && second.GetId() == Adjust2Id)
+                    PathToken first = (PathToken)adjustments[0];
+                    PathToken second = (PathToken)adjustments[1];
+                    if (first.Code == Adjust1Id && second.Code == Adjust2Id)
                     {
-                        angle = Convert.ToInt32(first.GetValue());
-                        thickness = Convert.ToInt32(second.GetValue());
+                        angle = Convert.ToInt32(first.Value);
+                        thickness = Convert.ToInt32(second.Value);
                     }
-                    else if (first.GetId() == Adjust1Id && second.GetId() == Adjust3Id)
+                    else if (first.Code == Adjust1Id && second.Code == Adjust3Id)
                     {
-                        angle = Convert.ToInt32(first.GetValue());
+                        angle = Convert.ToInt32(first.Value);
                         thickness = DefaultThickness;
                     }
-                    else if (first.GetId() == Adjust2Id && second.GetId() == Adjust3Id)
+                    else if (first.Code == Adjust2Id && second.Code == Adjust3Id)
                     {
                         // With 328 first, its value is the thickness, and 329 is ignored.
                         angle = DefaultAngle;
-                        thickness = Convert.ToInt32(first.GetValue());
+                        thickness = Convert.ToInt32(first.Value);
                     }
                     break;
                 }

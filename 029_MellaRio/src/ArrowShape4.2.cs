@@ -38,26 +38,26 @@ class ArrowShape4 : ElementRenderer
             case 1:
                 // With a single adjustment, its property id decides which dimension it sets. The
                 // other dimension keeps its default ratio.
-                if (((ShapeProperty)element.Geometry.Adjustments[0]).GetPropertyId() != 327)
+                if (((PathToken)element.Geometry.Adjustments[0]).Code != 327)
                 {
                     b = bounds.Width * 0.74703705f;
                     // Values are on a 0..21600 scale of the height, one margin per side. A value
                     // of 5400 on a height of 100 gives 100 - 2*25 = 50.
-                    a = bounds.Height - 2 * (Convert.ToSingle(((ShapeProperty)element.Geometry.Adjustments[0]).GetValue()) / 21600f * bounds.Height);
+                    a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Height);
                 }
                 else
                 {
                     // Scaled against the width. A value of 10800 on a width of 200 puts the head
                     // start at x offset 100.
-                    b = Convert.ToSingle(((ShapeProperty)element.Geometry.Adjustments[0]).GetValue()) / 21600f * bounds.Width;
+                    b = Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Width;
                     a = bounds.Height - 2 * (bounds.Height * 0.2336574f);
                 }
                 break;
             case 2:
                 // With two adjustments, the order is fixed: the first is the head start and the
                 // second is the shaft margin. Property ids are not checked here.
-                b = Convert.ToSingle(((ShapeProperty)element.Geometry.Adjustments[0]).GetValue()) / 21600f * bounds.Width;
-                a = bounds.Height - 2 * (Convert.ToSingle(((ShapeProperty)element.Geometry.Adjustments[1]).GetValue()) / 21600f * bounds.Height);
+                b = Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Width;
+                a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Geometry.Adjustments[1]).Value) / 21600f * bounds.Height);
                 break;
             default:
                 a = bounds.Height - 2 * (bounds.Height * 0.2336574f);

@@ -59,29 +59,29 @@ internal class BlockArrowShape : ElementRenderer
 		// last draw, since the array is replaced only here.
 		if (dJObjectCollection.Count > 0)
 		{
-			foreach (ShapeProperty item in dJObjectCollection)
+			foreach (PathToken item in dJObjectCollection)
 			{
-				switch (item.GetId())
+				switch (item.Code)
 				{
 				// Ids 327 to 332 map in order to the six adjust slots; any other id is ignored,
 				// and a repeated id leaves the last value seen.
 				case 327:
-					x = Convert.ToInt32(item.GetValue());
+					x = Convert.ToInt32(item.Value);
 					break;
 				case 328:
-					y = Convert.ToInt32(item.GetValue());
+					y = Convert.ToInt32(item.Value);
 					break;
 				case 329:
-					z = Convert.ToInt32(item.GetValue());
+					z = Convert.ToInt32(item.Value);
 					break;
 				case 330:
-					xayAdjust = Convert.ToInt32(item.GetValue());
+					xayAdjust = Convert.ToInt32(item.Value);
 					break;
 				case 331:
-					aAdjust = Convert.ToInt32(item.GetValue());
+					aAdjust = Convert.ToInt32(item.Value);
 					break;
 				case 332:
-					xayAdjust2 = Convert.ToInt32(item.GetValue());
+					xayAdjust2 = Convert.ToInt32(item.Value);
 					break;
 				}
 			}

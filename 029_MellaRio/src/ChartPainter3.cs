@@ -972,15 +972,15 @@ internal struct ChartPainter3
         }
         else
         {
-            foreach (ShapeProperty property in adjustments)
+            foreach (PathToken property in adjustments)
             {
-                if (property.PropertyId() == 327)
+                if (property.Code == 327)
                 {
-                    adjustX = System.Convert.ToSingle(property.Value());
+                    adjustX = System.Convert.ToSingle(property.Value);
                 }
-                if (property.PropertyId() == 328)
+                if (property.Code == 328)
                 {
-                    adjustY = System.Convert.ToSingle(property.Value());
+                    adjustY = System.Convert.ToSingle(property.Value);
                 }
             }
             extentX = System.Math.Abs(shape.Width() * (adjustX / 21600f));
@@ -1388,10 +1388,10 @@ internal struct ChartPainter3
         float extraWidth = 0f;
         float extraHeight = 0f;
         float offset = 0f;
-        if (shape.Geometry.Adjustments.Count > 0 && ((ShapeProperty)shape.Geometry.Adjustments[0]).PropertyId() == 327)
+        if (shape.Geometry.Adjustments.Count > 0 && ((PathToken)shape.Geometry.Adjustments[0]).Code == 327)
         {
             float extent = shape.Width() > shape.Height() ? shape.Width() : shape.Height();
-            offset = extent * (System.Convert.ToSingle(((ShapeProperty)shape.Geometry.Adjustments[0]).Value()) - 10800f) / 21600f;
+            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Geometry.Adjustments[0]).Value) - 10800f) / 21600f;
         }
         if (shape.Spacing().BeginArrow() != ArrowStyle.None)
         {
@@ -1456,7 +1456,7 @@ internal struct ChartPainter3
         float extent = shape.Width() > shape.Height() ? shape.Width() : shape.Height();
         if (shape.Geometry != null)
         {
-            offset = extent * (System.Convert.ToSingle(((ShapeProperty)shape.Geometry.Adjustments[0]).Value()) - 10800f) / 21600f;
+            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Geometry.Adjustments[0]).Value) - 10800f) / 21600f;
         }
         else
         {
@@ -1571,10 +1571,10 @@ internal struct ChartPainter3
         float weight = shape.Spacing().Weight();
         if (shape.Geometry.Adjustments.Count > 0)
         {
-            left = ((ShapeProperty)shape.Geometry.Adjustments[0]).Value() / 21600f * width;
-            top = ((ShapeProperty)shape.Geometry.Adjustments[1]).Value() / 21600f * height;
-            right = ((ShapeProperty)shape.Geometry.Adjustments[2]).Value() / 21600f * width;
-            bottom = ((ShapeProperty)shape.Geometry.Adjustments[3]).Value() / 21600f * height;
+            left = ((PathToken)shape.Geometry.Adjustments[0]).Value / 21600f * width;
+            top = ((PathToken)shape.Geometry.Adjustments[1]).Value / 21600f * height;
+            right = ((PathToken)shape.Geometry.Adjustments[2]).Value / 21600f * width;
+            bottom = ((PathToken)shape.Geometry.Adjustments[3]).Value / 21600f * height;
         }
         if (left > 0f && top > 0f && right > 0f && bottom > 0f && top > height && bottom > height)
         {

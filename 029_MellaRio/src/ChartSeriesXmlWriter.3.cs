@@ -71,7 +71,7 @@ internal partial class ChartSeriesXmlWriter
 
         if (chart.HasPlotArea && (chart.PlotArea as MellaRio.Core.Spreadsheet.Charts.XlsChartPlotArea).HasManualLayout)
         {
-            ChartXmlHelper.WriteLayout(writer, (chart.PlotArea as MellaRio.Core.Spreadsheet.Charts.XlsChartPlotArea).ManualLayout);
+            ChartXmlHelper.WriteTextAttributes(writer, (chart.PlotArea as MellaRio.Core.Spreadsheet.Charts.XlsChartPlotArea).ManualLayout);
         }
 
         int serieCount = chart.Series.Count;

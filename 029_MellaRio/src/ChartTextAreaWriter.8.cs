@@ -152,7 +152,7 @@ internal partial class ChartTextAreaWriter
         }
     }
 
-    internal static void WriteTextAttributes(XmlWriter writer, Settings settings)
+    internal static void WriteTextAttributes(XmlWriter writer, ChartManualLayout settings)
     {
         if (writer == null)
             throw new ArgumentNullException("");
@@ -160,24 +160,24 @@ internal partial class ChartTextAreaWriter
         writer.WriteStartElement("", "");
         writer.WriteStartElement("", "");
 
-        if (!string.IsNullOrEmpty(settings.attr))
-            WriteAttributeElement(writer, "", "", settings.attr);
-        if (!string.IsNullOrEmpty(settings.attu))
-            WriteAttributeElement(writer, "", "", settings.attu);
-        if (!string.IsNullOrEmpty(settings.attv))
-            WriteAttributeElement(writer, "", "", settings.attv);
-        if (!string.IsNullOrEmpty(settings.atts))
-            WriteAttributeElement(writer, "", "", settings.atts);
-        if (!string.IsNullOrEmpty(settings.attt))
-            WriteAttributeElement(writer, "", "", settings.attt);
-        if (!string.IsNullOrEmpty(settings.attw))
-            WriteAttributeElement(writer, "", "", settings.attw);
-        if (!string.IsNullOrEmpty(settings.attx))
-            WriteAttributeElement(writer, "", "", settings.attx);
-        if (!string.IsNullOrEmpty(settings.atty))
-            WriteAttributeElement(writer, "", "", settings.atty);
-        if (!string.IsNullOrEmpty(settings.keywords))
-            WriteAttributeElement(writer, "", "", settings.keywords);
+        if (!string.IsNullOrEmpty(settings.LayoutTarget))
+            WriteAttributeElement(writer, "", "", settings.LayoutTarget);
+        if (!string.IsNullOrEmpty(settings.XMode))
+            WriteAttributeElement(writer, "", "", settings.XMode);
+        if (!string.IsNullOrEmpty(settings.YMode))
+            WriteAttributeElement(writer, "", "", settings.YMode);
+        if (!string.IsNullOrEmpty(settings.WidthMode))
+            WriteAttributeElement(writer, "", "", settings.WidthMode);
+        if (!string.IsNullOrEmpty(settings.HeightMode))
+            WriteAttributeElement(writer, "", "", settings.HeightMode);
+        if (!string.IsNullOrEmpty(settings.Left))
+            WriteAttributeElement(writer, "", "", settings.Left);
+        if (!string.IsNullOrEmpty(settings.Top))
+            WriteAttributeElement(writer, "", "", settings.Top);
+        if (!string.IsNullOrEmpty(settings.Width))
+            WriteAttributeElement(writer, "", "", settings.Width);
+        if (!string.IsNullOrEmpty(settings.Height))
+            WriteAttributeElement(writer, "", "", settings.Height);
 
         writer.WriteEndElement();
         writer.WriteEndElement();

@@ -162,11 +162,11 @@ internal partial class ChartXmlWriter
         }
         else
         {
-            Settings settings = new Settings();
+            ChartManualLayout settings = new ChartManualLayout();
             if (legendImpl.InnerLayoutTarget)
                 settings.LayoutTarget = RecordTableEnumerator.b("show-legend-key", 11);
             if (legendImpl.Height >= 0)
-                settings.keywords = (legendImpl.Height / 4000d).ToString(CultureInfo.InvariantCulture);
+                settings.Height = (legendImpl.Height / 4000d).ToString(CultureInfo.InvariantCulture);
             if (legendImpl.Width >= 0)
                 settings.Width = (legendImpl.Width / 4000d).ToString(CultureInfo.InvariantCulture);
             if (legendImpl.X >= 0)

@@ -60,35 +60,35 @@ internal class CloudShape : ElementRenderer
             {
                 while (enumerator.MoveNext())
                 {
-                    ShapeProperty property = (ShapeProperty)enumerator.Current;
+                    PathToken property = (PathToken)enumerator.Current;
                     // Ids 327 to 334 map to slots 0 to 7 of adjustValues, in the same order as the
                     // Formulas table. Any other id is ignored, and a later duplicate id overwrites
                     // an earlier one.
-                    switch (property.GetId())
+                    switch (property.Code)
                     {
                         case 327:
-                            num = Convert.ToInt32(property.GetValue());
+                            num = Convert.ToInt32(property.Value);
                             break;
                         case 328:
-                            num2 = Convert.ToInt32(property.GetValue());
+                            num2 = Convert.ToInt32(property.Value);
                             break;
                         case 329:
-                            num3 = Convert.ToInt32(property.GetValue());
+                            num3 = Convert.ToInt32(property.Value);
                             break;
                         case 330:
-                            num4 = Convert.ToInt32(property.GetValue());
+                            num4 = Convert.ToInt32(property.Value);
                             break;
                         case 331:
-                            num5 = Convert.ToInt32(property.GetValue());
+                            num5 = Convert.ToInt32(property.Value);
                             break;
                         case 332:
-                            num6 = Convert.ToInt32(property.GetValue());
+                            num6 = Convert.ToInt32(property.Value);
                             break;
                         case 333:
-                            num7 = Convert.ToInt32(property.GetValue());
+                            num7 = Convert.ToInt32(property.Value);
                             break;
                         case 334:
-                            num8 = Convert.ToInt32(property.GetValue());
+                            num8 = Convert.ToInt32(property.Value);
                             break;
                     }
                 }

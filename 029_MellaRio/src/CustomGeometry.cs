@@ -12,7 +12,7 @@ class ArcSectorShape : ElementRenderer
 		float x = bounds.X, y = bounds.Y, width = bounds.Width, height = bounds.Height;
 		float margin = 0;
 		if (element.PropertyTable.Properties.Count > 0)
-			margin = height / 2 * (1 - Convert.ToSingle(((ShapeProperty)element.PropertyTable.Properties[0]).GetValue()) / 10800f);
+			margin = height / 2 * (1 - Convert.ToSingle(((PathToken)element.PropertyTable.Properties[0]).Value) / 10800f);
 		else
 			margin = height / 2 * 0.24898148f;
 		// inset grows as margin shrinks, so innerHeight equals 2 * margin; e.g. height 100 with
@@ -195,8 +195,8 @@ class GuidedPresetShape : ElementRenderer
 		ArrayList attrs = element.PropertyTable.Properties;
 		// The adjust value is taken only when the first stored property has id 327; otherwise it
 		// falls back to 0.
-		if (attrs.Count > 0 && ((ShapeProperty)attrs[0]).GetPropertyId() == 327)
-			val = System.Convert.ToInt32(((ShapeProperty)attrs[0]).GetValue());
+		if (attrs.Count > 0 && ((PathToken)attrs[0]).Code == 327)
+			val = System.Convert.ToInt32(((PathToken)attrs[0]).Value);
 		else val = 0;
 
 		adjustValues = new int[] { val, };
@@ -328,28 +328,28 @@ class FramedPresetShape : ElementRenderer
 
 		if (element.PropertyTable.Properties.Count > 0)
 		{
-			foreach (ShapeProperty v in attrs)
+			foreach (PathToken v in attrs)
 			{
-				switch (v.GetPropertyId())
+				switch (v.Code)
 				{
 					#region Select
 					case 327:
-						gdRef5Adj = Convert.ToInt32(v.GetValue());
+						gdRef5Adj = Convert.ToInt32(v.Value);
 						break;
 					case 328:
-						gdRef2Adj = Convert.ToInt32(v.GetValue());
+						gdRef2Adj = Convert.ToInt32(v.Value);
 						break;
 					case 329:
-						gdRef8Adj = Convert.ToInt32(v.GetValue());
+						gdRef8Adj = Convert.ToInt32(v.Value);
 						break;
 					case 330:
-						gdRef7Adj = Convert.ToInt32(v.GetValue());
+						gdRef7Adj = Convert.ToInt32(v.Value);
 						break;
 					case 331:
-						gdRef3Adj = Convert.ToInt32(v.GetValue());
+						gdRef3Adj = Convert.ToInt32(v.Value);
 						break;
 					case 332:
-						gdRef6Adj = Convert.ToInt32(v.GetValue());
+						gdRef6Adj = Convert.ToInt32(v.Value);
 						break;
 					#endregion
 				}

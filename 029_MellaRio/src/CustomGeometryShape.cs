@@ -54,36 +54,36 @@ internal class CustomGeometryShape : ElementRenderer
             // A single adjustment with any other property id leaves both values 0.
             if (count == 1)
             {
-                if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 327)
+                if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327)
                 {
-                    value = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[0]).Value());
+                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
                     value2 = 2100;
                 }
-                else if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 328)
+                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328)
                 {
                     value = 15100;
-                    value2 = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[0]).Value());
+                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
                 }
             }
             else if (count == 2)
             {
-                if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 327
-                    && ((ShapeProperty)element.ShapeData.Adjustments[1]).PropertyId() == 328)
+                if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327
+                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 328)
                 {
-                    value = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[0]).Value());
-                    value2 = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[1]).Value());
+                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
+                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[1]).Value);
                 }
-                else if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 327
-                    && ((ShapeProperty)element.ShapeData.Adjustments[1]).PropertyId() == 329)
+                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327
+                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 329)
                 {
-                    value = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[0]).Value());
+                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
                     value2 = 2100;
                 }
-                else if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 328
-                    && ((ShapeProperty)element.ShapeData.Adjustments[1]).PropertyId() == 329)
+                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328
+                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 329)
                 {
                     value = 15100;
-                    value2 = System.Convert.ToInt32(((ShapeProperty)element.ShapeData.Adjustments[0]).Value());
+                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
                 }
             }
             else

@@ -38,25 +38,25 @@ internal class CylinderShape : ElementRenderer
         // 50.
         if (element.ShapeData.Adjustments.Count == 2)
         {
-            num = height * Convert.ToSingle(((ShapeProperty)element.ShapeData.Adjustments[0]).Value()) / 21600f;
-            num2 = height * Convert.ToSingle(((ShapeProperty)element.ShapeData.Adjustments[1]).Value()) / 21600f;
+            num = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
+            num2 = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[1]).Value) / 21600f;
         }
         else if (element.ShapeData.Adjustments.Count == 1)
         {
             // A single adjustment sets whichever of the two values its property id names, and the
             // other keeps its default.
-            if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 327)
+            if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327)
             {
-                num = height * Convert.ToSingle(((ShapeProperty)element.ShapeData.Adjustments[0]).Value()) / 21600f;
+                num = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
             }
             else
             {
                 num = height / 10.0f;
             }
 
-            if (((ShapeProperty)element.ShapeData.Adjustments[0]).PropertyId() == 328)
+            if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328)
             {
-                num2 = height * Convert.ToSingle(((ShapeProperty)element.ShapeData.Adjustments[0]).Value()) / 21600f;
+                num2 = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
             }
             else
             {

@@ -41,7 +41,7 @@ internal class GradientFillWriter
 			WriteGradientStop(writer, stops[index], workbook);
 		}
 		writer.WriteEndElement();
-		if (stops.GradientType == GradientType.Linear)
+		if (stops.GradientType == GradientType.Liniar)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 			int angle = stops.Angle;

@@ -46,7 +46,7 @@ internal class GradientStopsSerializer
         writer.WriteEndElement();
 
         // Gradient type
-        if (stops.GradientType == GradientType.Linear)
+        if (stops.GradientType == GradientType.Liniar)
         {
             writer.WriteStartElement(Path.b(@"311C616B46405567|7.12.737", 2), Path.b(@"311C616B46405567|7.12.737", 2));
 

@@ -254,7 +254,7 @@ internal partial class PackageWriter3
   {
    ReaderContext sheet = (ReaderContext)entries.Current;
    sheet.gkd = State;
-   FileLocation location = (FileLocation)State.GetMappings()[sheet.gjs];
+   FileLocation location = (FileLocation)State.ReadMappings()[sheet.gjs];
    string fileName = Path.GetFileName(location.path);
    if(location.path.StartsWith(RecordTableEnumerator.b("",key)))
    {

@@ -137,7 +137,7 @@ internal partial class PresetGeometry : ElementRenderer
 		}
 		else
 		{
-			int num5 = Convert.ToInt32(((ShapeProperty)element.Geometry.Adjustments[0]).Value());
+			int num5 = Convert.ToInt32(((PathToken)element.Geometry.Adjustments[0]).Value);
 			adjustValues = new int[1] { num5 };
 		}
 		ShapeGeometry geom = new ShapeGeometry(vertices, commands, formulas, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
@@ -159,7 +159,7 @@ internal partial class PresetGeometry : ElementRenderer
 		RectangleF rectangleF = element.Bounds();
 		float num = 0f;
 		// The default here is 1736, which differs from the 1800 used for the outline.
-		num = ((element.Geometry.Adjustments.Count <= 0) ? 1736f : Convert.ToSingle(((ShapeProperty)element.Geometry.Adjustments[0]).Value()));
+		num = ((element.Geometry.Adjustments.Count <= 0) ? 1736f : Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value));
 		RectangleF rectangleF2 = element.Bounds();
 		float height = rectangleF2.Width;
 		RectangleF rectangleF3 = element.Bounds();

@@ -119,52 +119,52 @@ internal class PresetShape3 : ElementRenderer
             {
                 case 1:
                     {
-                        if (((ShapeProperty)this.element.arum.aedg[0]).vpv() == 327)
+                        if (((PathToken)this.element.arum.aedg[0]).Code == 327)
                         {
-                            adjust1 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
+                            adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
                             adjust2 = 19400;
                             adjust3 = 7200;
                         }
                         else
                         {
-                            if (((ShapeProperty)this.element.arum.aedg[0]).vpv() == 328)
+                            if (((PathToken)this.element.arum.aedg[0]).Code == 328)
                             {
                                 adjust1 = 13000;
-                                adjust2 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
+                                adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
                                 adjust3 = 7200;
                             }
                             else
                             {
                                 adjust1 = 13000;
                                 adjust2 = 19400;
-                                adjust3 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
+                                adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
                             }
                         }
                         break;
                     }
                 case 2:
                     {
-                        if (((ShapeProperty)this.element.arum.aedg[0]).vpv() == 327 && ((ShapeProperty)this.element.arum.aedg[1]).vpv() == 328)
+                        if (((PathToken)this.element.arum.aedg[0]).Code == 327 && ((PathToken)this.element.arum.aedg[1]).Code == 328)
                         {
-                            adjust1 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
-                            adjust2 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[1]).vpu());
+                            adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                            adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
                             adjust3 = 7200;
                         }
                         else
                         {
-                            if (((ShapeProperty)this.element.arum.aedg[0]).vpv() == 327 && ((ShapeProperty)this.element.arum.aedg[1]).vpv() == 329)
+                            if (((PathToken)this.element.arum.aedg[0]).Code == 327 && ((PathToken)this.element.arum.aedg[1]).Code == 329)
                             {
-                                adjust1 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
+                                adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
                                 adjust2 = 19400;
-                                adjust3 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[1]).vpu());
+                                adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
                             }
                             else
                             {
-                                if (((ShapeProperty)this.element.arum.aedg[0]).vpv() == 328 && ((ShapeProperty)this.element.arum.aedg[1]).vpv() == 329)
+                                if (((PathToken)this.element.arum.aedg[0]).Code == 328 && ((PathToken)this.element.arum.aedg[1]).Code == 329)
                                 {
                                     adjust1 = 13000;
-                                    adjust2 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
-                                    adjust3 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[1]).vpu());
+                                    adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                                    adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
                                 }
                             }
                         }
@@ -172,9 +172,9 @@ internal class PresetShape3 : ElementRenderer
                     }
                 case 3:
                     {
-                        adjust1 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[0]).vpu());
-                        adjust2 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[1]).vpu());
-                        adjust3 = Convert.ToInt32(((ShapeProperty)this.element.arum.aedg[2]).vpu());
+                        adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                        adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
+                        adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[2]).Value);
                         break;
                     }
                 default:

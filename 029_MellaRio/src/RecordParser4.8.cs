@@ -205,7 +205,7 @@ internal partial class RecordParser4
 		{
 			StyleEntry2 entry = format.CreateRecord(state.CellStore());
 			state.CellStore().AddRecord(entry);
-			state.HasPendingCell = false;
+			state.isEdit = false;
 		}
 	}
 

@@ -1243,9 +1243,9 @@ internal partial class ShapeRenderer4
                 continue;
             }
             int value = protection.GetValue(key);
-            ShapeProperty property = new ShapeProperty();
-            property.SetId((int)key);
-            property.SetValue(value);
+            PathToken property = new PathToken();
+            property.Code = (int)key;
+            property.Value = value;
             shape.Parameters.Items.Add(property);
         }
     }

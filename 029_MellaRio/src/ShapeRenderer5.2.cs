@@ -37,7 +37,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		{
 			// The adjustment is a fraction of 21600, so a value of 5400 on a height of 80 gives a
 			// depth of 20.
-			depth = bounds.Height * Convert.ToSingle(((ShapeProperty)element.arum.aedg[0]).vpu()) / 21600f;
+			depth = bounds.Height * Convert.ToSingle(((PathToken)element.arum.aedg[0]).Value) / 21600f;
 		}
 
 		if (!element.Handles().vpo())

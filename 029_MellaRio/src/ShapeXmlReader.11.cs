@@ -86,12 +86,12 @@ internal partial class ShapeXmlReader
         {
             GradientPresetType preset = presets[index];
             GradientStops presetStops = XlsShapeFill.ddm(preset);
-            if (presetStops.cyi(gradientStops))
+            if (presetStops.Equals(gradientStops))
             {
                 result = preset;
                 break;
             }
-            if (presetStops.cyi(invertedStops))
+            if (presetStops.Equals(invertedStops))
             {
                 isInverted = true;
                 result = preset;

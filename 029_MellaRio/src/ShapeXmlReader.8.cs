@@ -279,7 +279,7 @@ internal partial class ShapeXmlReader
 		reader.Read();
 	}
 
-	internal static void ReadScene3D(XmlReader reader, Settings settings, WorkbookDataHolder holder)
+	internal static void ReadScene3D(XmlReader reader, ChartManualLayout settings, WorkbookDataHolder holder)
 	{
 		int key = 7;
 		if (reader == null)
@@ -338,39 +338,39 @@ internal partial class ShapeXmlReader
 						{
 						case 0:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value0 = reader.Value;
+							settings.LayoutTarget = reader.Value;
 							break;
 						case 1:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value1 = reader.Value;
+							settings.Left = reader.Value;
 							break;
 						case 2:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value2 = reader.Value;
+							settings.Top = reader.Value;
 							break;
 						case 3:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value3 = reader.Value;
+							settings.Width = reader.Value;
 							break;
 						case 4:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.keywords = reader.Value;
+							settings.Height = reader.Value;
 							break;
 						case 5:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value5 = reader.Value;
+							settings.XMode = reader.Value;
 							break;
 						case 6:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value6 = reader.Value;
+							settings.YMode = reader.Value;
 							break;
 						case 7:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value7 = reader.Value;
+							settings.WidthMode = reader.Value;
 							break;
 						case 8:
 							reader.MoveToAttribute(RecordTableEnumerator.GetString("", key));
-							settings.Value8 = reader.Value;
+							settings.HeightMode = reader.Value;
 							break;
 						}
 					}

@@ -278,7 +278,7 @@ internal partial class SheetReader
 			{
 				PartInfo part = new PartInfo();
 				string id = reader.GetAttribute(RecordTableEnumerator.b("½ÎÛÆó", key), this.relationshipNamespace);
-				Hashtable locations = this.registry.GetMappings();
+				Hashtable locations = this.registry.ReadMappings();
 				if (!locations.ContainsKey(id))
 				{
 					throw new RecordException(ErrorCode.InvalidFormat, RecordTableEnumerator.b("ÎÑÜÍáÞÀûýýýÆÍÐçÏÀÀýÍÜáÞÀ", key) + id + RecordTableEnumerator.b("ÉÉÏÜææÞûìÜáÙàÔÞÀÀàÀ¬ð,", key));
@@ -312,7 +312,7 @@ internal partial class SheetReader
 			{
 				PartInfo part = new PartInfo();
 				string id = reader.GetAttribute(RecordTableEnumerator.b("¾¿ÏÇà", key), this.relationshipNamespace);
-				Hashtable locations = this.registry.GetMappings();
+				Hashtable locations = this.registry.ReadMappings();
 				if (!locations.ContainsKey(id))
 				{
 					throw new RecordException(ErrorCode.InvalidFormat, RecordTableEnumerator.b("ÀÁËÉÒòÝæ₏¦ÉÊÁ¬ÝÀÞÀ`Ð.", key) + id + RecordTableEnumerator.b("ÉÊÁ¬Üæ₏¦ÉÊÁ¬đâîá÷â`Ð.", key));

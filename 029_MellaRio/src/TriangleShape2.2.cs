@@ -22,7 +22,7 @@ internal class TriangleShape2 : ElementRenderer
         // 50. With no adjustments, the apex sits at mid width.
         if (element.Adjustments.Items.Count > 0)
         {
-            num = bounds.Width * Convert.ToSingle(((ShapeProperty)element.Adjustments.Items[0]).GetValue()) / 21600f;
+            num = bounds.Width * Convert.ToSingle(((PathToken)element.Adjustments.Items[0]).Value) / 21600f;
         }
         else
         {

@@ -1048,7 +1048,7 @@ internal partial class Workbook2
             {
                 LoadOptions loadOptions = new LoadOptions();
                 loadOptions.UseFastReader = true;
-                loadOptions.ReaderSettings.SetEnabled(false);
+                loadOptions.ReaderSettings.IsEnabled = false;
                 source = new Workbook2(path, loadOptions);
             }
             ArrayList details = link.Details();

@@ -210,7 +210,7 @@ internal partial class WorkbookLoader
 			dataPage = OpenXmlReader(archive, fallback);
 		}
 		Hashtable hashtable = RecordXmlReader.ReadRecordTable(dataPage);
-		registry.AssignMappings(hashtable);
+		registry.SetMappings(hashtable);
 		dataPage.Close();
 		FileLocation location = RecordXmlReader.FindRecordByName(hashtable, "".b(-1402239860));
 		if (location != null)
@@ -337,7 +337,7 @@ internal partial class WorkbookLoader
 			recordReader = new SheetRecordReader2(registry);
 		}
 		Hashtable hashtable = registry.ReadMappings();
-		IEnumerator enumerator = registry.ListEntries().Values.GetEnumerator();
+		IEnumerator enumerator = registry.GetEntries().Values.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			ReaderContext context = (ReaderContext)enumerator.Current;
@@ -351,7 +351,7 @@ internal partial class WorkbookLoader
 				}
 			}
 		}
-		enumerator = registry.ListEntries().Values.GetEnumerator();
+		enumerator = registry.GetEntries().Values.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			ReaderContext context = (ReaderContext)enumerator.Current;

@@ -131,11 +131,32 @@ internal class ConstantExpression : TileBase
 }
 
 // The element-wise binary operator node (BinaryExpression.2.cs): the value kind it was asked for and its operator
-// token, which its constructors set and its row/column slices pass on.
+// token, which its constructors set and its row/column slices pass on; one cell of it is the same operator over the
+// operands' cells (as ArrayFormula does for a function), made by OperatorNode.Create from the token.
 internal partial class BinaryExpression
 {
     private ValueKind context;
     private byte operatorKind;
+
+    protected override Expression CreateValue(int row, int column, OwnershipLink owner)
+    {
+        Expression[] values = new Expression[Children.Length];
+        for (int i = 0; i < values.Length; i++)
+        {
+            values[i] = FormulaEvaluator5.SliceValue(Children[i], Source, context, row, column);
+        }
+        return Combine(values, owner);
+    }
+
+    protected override Expression Combine(Expression[] values, OwnershipLink owner)
+    {
+        OperatorNode node = OperatorNode.Create(operatorKind);
+        // The operands stay owned by the formula they were read from.
+        node.SetLeftChild(values != null ? values[0] : null, false);
+        node.SetRightChild(values != null ? values[1] : null, false);
+        node.Operand = owner;
+        return node;
+    }
 }
 
 // The array constant {1,2;3,4} (CellGrid.ToRange) seen as an array value: its rows as written; a cell past the end

@@ -11,7 +11,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private ChartFrameRecord m_frame;
         protected XlsChartBorder m_border;
         protected XlsChartInterior m_interior;
-        private Settings m_manualLayout;
+        private ChartManualLayout m_manualLayout;
         private bool m_isBorderCornersRound;
         private MellaRio.ChartShadow m_shadow;
         private MellaRio.Format3D m_format3D;
@@ -129,12 +129,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_manualLayout != null; }
         }
 
-        internal Settings ManualLayout
+        internal ChartManualLayout ManualLayout
         {
             get
             {
                 if (m_manualLayout == null)
-                    m_manualLayout = new Settings();
+                    m_manualLayout = new ChartManualLayout();
                 return m_manualLayout;
             }
         }
@@ -208,7 +208,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (m_interior != null)
                 result.m_interior = m_interior.Clone(result);
             if (m_manualLayout != null)
-                result.m_manualLayout = (Settings)m_manualLayout.Clone();
+                result.m_manualLayout = (ChartManualLayout)m_manualLayout.Clone();
             if (m_shadow != null)
                 result.m_shadow = m_shadow.Clone(result);
             if (m_format3D != null)

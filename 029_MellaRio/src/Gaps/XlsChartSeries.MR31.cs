@@ -338,7 +338,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
     public class XlsChartDataLabels : XlsObject, IChartDataLabels, IChartTextAreaExtended
     {
         private XlsChartTextArea m_textArea;
-        private Settings m_manualLayout;
+        private ChartManualLayout m_manualLayout;
         private bool m_hasSeriesName;
         private bool m_showLeaderLines;
         private string m_delimiter;
@@ -426,12 +426,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_manualLayout != null; }
         }
 
-        internal Settings ManualLayout
+        internal ChartManualLayout ManualLayout
         {
             get
             {
                 if (m_manualLayout == null)
-                    m_manualLayout = new Settings();
+                    m_manualLayout = new ChartManualLayout();
                 return m_manualLayout;
             }
         }
@@ -547,7 +547,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (m_textArea != null)
                 result.m_textArea = (XlsChartTextArea)m_textArea.Clone(result, fontIndexes, newNames);
             if (m_manualLayout != null)
-                result.m_manualLayout = (Settings)m_manualLayout.Clone();
+                result.m_manualLayout = (ChartManualLayout)m_manualLayout.Clone();
             return result;
         }
     }

@@ -58,7 +58,7 @@ namespace MellaRio.Core.Spreadsheet
                     LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
                         ? FileFormat2.Xls : FileFormat2.Xlsx);
                     if (!String.IsNullOrEmpty(PasswordToOpen))
-                        loadOptions.amve(PasswordToOpen);
+                        loadOptions.SetPassword(PasswordToOpen);
                     documentCache = new Workbook2(stream, loadOptions);
                 }
                 if (imageOrPrintOptions == null)
@@ -133,7 +133,7 @@ namespace MellaRio.Core.Spreadsheet
                     LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
                         ? FileFormat2.Xls : FileFormat2.Xlsx);
                     if (!String.IsNullOrEmpty(PasswordToOpen))
-                        loadOptions.amve(PasswordToOpen);
+                        loadOptions.SetPassword(PasswordToOpen);
                     documentCache = new Workbook2(stream, loadOptions);
                 }
                 if (imageOrPrintOptions == null)
@@ -178,7 +178,7 @@ namespace MellaRio.Core.Spreadsheet
                     LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
                         ? FileFormat2.Xls : FileFormat2.Xlsx);
                     if (!String.IsNullOrEmpty(PasswordToOpen))
-                        loadOptions.amve(PasswordToOpen);
+                        loadOptions.SetPassword(PasswordToOpen);
                     documentCache = new Workbook2(stream, loadOptions);
                 }
                 if (imageOrPrintOptions == null)
@@ -283,7 +283,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
             if (!string.IsNullOrEmpty(PasswordToOpen))
-                loadOptions.amve(PasswordToOpen);
+                loadOptions.SetPassword(PasswordToOpen);
             Workbook2 importDoc;
             if (workbookStream != null && workbookStream.Length != 0)
             {
@@ -356,7 +356,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
             if (!string.IsNullOrEmpty(PasswordToOpen))
-                loadOptions.amve(PasswordToOpen);
+                loadOptions.SetPassword(PasswordToOpen);
             if (stream != null && stream.Length != 0)
                 documentCache = new Workbook2(stream, loadOptions);
             else

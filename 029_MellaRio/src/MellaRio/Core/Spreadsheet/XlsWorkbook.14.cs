@@ -429,7 +429,7 @@ namespace MellaRio.Core.Spreadsheet
                         param = new LoadOptions(FileFormat2.Version2010);
 
                     if (!string.IsNullOrEmpty(PasswordToOpen))
-                        param.amve(PasswordToOpen);
+                        param.SetPassword(PasswordToOpen);
 
                     documentCache = new Workbook2(memoryStream, param);
                 }

@@ -33,7 +33,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 
             WorksheetXmlReader worksheetReader = chart.ParentWorkbook.DataHolder.GetWorksheetReader();
 
-            Settings layoutDataHolder = null;
+            ChartManualLayout layoutDataHolder = null;
             chartLegend.TextArea.FontName = ChartStringConstant.strArialName;
 
             if (!isEmptyElement)
@@ -76,7 +76,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                             break;
 
                         case ChartStringConstant.strLayout:
-                            layoutDataHolder = new Settings();
+                            layoutDataHolder = new ChartManualLayout();
                             ShapeXmlReader.ReadScene3D(reader, layoutDataHolder, chart.ParentWorkbook.DataHolder);
 
                             XlsChartLegend legend = chartLegend as XlsChartLegend;
@@ -86,13 +86,13 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                                 legend.Y = (int)((double.Parse(layoutDataHolder.Top) * 4000d) + 0.5);
                             if (!string.IsNullOrEmpty(layoutDataHolder.Width))
                                 legend.Width = (int)((double.Parse(layoutDataHolder.Width) * 4000d) + 0.5);
-                            if (!string.IsNullOrEmpty(layoutDataHolder.keywords))
-                                legend.Height = (int)((double.Parse(layoutDataHolder.keywords) * 4000d) + 0.5);
+                            if (!string.IsNullOrEmpty(layoutDataHolder.Height))
+                                legend.Height = (int)((double.Parse(layoutDataHolder.Height) * 4000d) + 0.5);
 
                             legend.InnerLayoutTarget = ChartStringConstant.strInner.Equals(layoutDataHolder.LayoutTarget);
                             legend.IsHMode = !ChartStringConstant.strEdge.Equals(layoutDataHolder.HeightMode);
                             legend.IsWMode = !ChartStringConstant.strEdge.Equals(layoutDataHolder.WidthMode);
-                            legend.IsXMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.XLocationMode);
+                            legend.IsXMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.XMode);
                             legend.IsYMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.YLocationMode);
                             break;
 

@@ -182,7 +182,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         {
                             chart.HasPlotArea = true;
                         }
-                        ShapeXmlReader.ReadManualLayout(reader, ((XlsChartPlotArea)chart.PlotArea).ManualLayout,
+                        ShapeXmlReader.ReadScene3D(reader, ((XlsChartPlotArea)chart.PlotArea).ManualLayout,
                             chart.ParentWorkbook.DataHolder);
                         break;
                     case 1:
