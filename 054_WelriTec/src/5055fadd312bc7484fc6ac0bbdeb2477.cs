@@ -46,9 +46,9 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
             {
                 spr᪁ child = enumerator.Current;
                 sprᯊ item;
-                if (child.dph() is kw)
+                if (child.dph() is TextSegment)
                 {
-                    item = (child.dph() as kw).ᜂ();
+                    item = (child.dph() as TextSegment).Source;
                 }
                 else
                 {
@@ -115,9 +115,9 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
             {
                 spr᪁ child = enumerator.Current;
                 sprᯊ item;
-                if (child.dph() is kw)
+                if (child.dph() is TextSegment)
                 {
-                    item = (child.dph() as kw).ᜂ();
+                    item = (child.dph() as TextSegment).Source;
                 }
                 else
                 {
@@ -185,9 +185,9 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
         WelriTec.Formatting.ParagraphFormat paragraphFormat = A_0.Format;
         RectangleF rect = new RectangleF(A_3 - single2, A_4, size.Width, size.Height);
         float width = size.Width;
-        sprᯫ textFormat = new sprᯫ();
-        textFormat.ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal;
-        this.ᜀ(mark, format, paragraphFormat, rect, width, textFormat);
+        TextFrameDrawingInfo textFormat = new TextFrameDrawingInfo();
+        textFormat.TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal;
+        this.DrawText(mark, format, paragraphFormat, rect, width, textFormat);
     }
 
     private string ᜀ(nf A_0)
@@ -219,7 +219,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
             {
                 return lineChild.dpe().Y;
             }
-            if (lineChild.dph() is kw)
+            if (lineChild.dph() is TextSegment)
             {
                 return lineChild.dpe().Y;
             }

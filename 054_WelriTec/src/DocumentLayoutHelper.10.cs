@@ -386,7 +386,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			float top = (float)(LayoutMetrics.hva().Y - eio().__n4a44dc15364204a80fe80e90().ucr() + y);
 			DocumentLayout.skf(new System.Drawing.RectangleF(left, top, (float)width, (float)height));
 		}
-		DocumentLayout.skf((LayoutContext as ColumnStateHandle).lqt().ejv());
+		DocumentLayout.skf((LayoutContext as SectionLayouter).Options.GetJustification());
 
 		if (!(item is DocPicture))
 		{

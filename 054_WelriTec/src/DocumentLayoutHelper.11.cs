@@ -150,12 +150,12 @@ internal partial class DocumentLayoutHelper : LayoutBase
             RectangleF bounds = this.LayoutMetrics.hva();
             if (bounds.Width > 0f)
             {
-                if (((ColumnStateHandle)this.LayoutContext).lqt().ejv() != WelriTec.Documents.TabJustification.Right
-                    && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() != WelriTec.Documents.TabJustification.Centered)
+                if (((SectionLayouter)this.LayoutContext).Options.GetJustification() != WelriTec.Documents.TabJustification.Right
+                    && ((SectionLayouter)this.LayoutContext).Options.GetJustification() != WelriTec.Documents.TabJustification.Centered)
                 {
                     return this.LayoutMetrics.hva().Width;
                 }
-                if (this.IsInTableCell() && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() == WelriTec.Documents.TabJustification.Right)
+                if (this.IsInTableCell() && ((SectionLayouter)this.LayoutContext).Options.GetJustification() == WelriTec.Documents.TabJustification.Right)
                 {
                     return this.LayoutMetrics.hva().Width;
                 }
@@ -188,7 +188,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
         else
         {
-            parts = block.Split(this.eiq(), this.LayoutMetrics.hva().Size, ((ColumnStateHandle)this.LayoutContext).lqo().Width, tabPosition);
+            parts = block.Split(this.eiq(), this.LayoutMetrics.hva().Size, ((SectionLayouter)this.LayoutContext).LastBounds.Width, tabPosition);
         }
         this.eib = global::LayoutState.NotFitted;
         if (parts == null)

@@ -67,7 +67,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				}
 			}
 			AdjustBoundsAndSize(ref bounds, ref size);
-			if ((eij as ColumnStateHandle).lqn() || (eij as ColumnStateHandle).lqp())
+			if ((eij as SectionLayouter).HasOverflow || (eij as SectionLayouter).IsFloating)
 			{
 				(owner as TextRange).Text = ClipboardData.b("", stringKey);
 			}

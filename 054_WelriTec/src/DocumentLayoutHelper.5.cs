@@ -40,23 +40,23 @@ internal partial class DocumentLayoutHelper : LayoutBase {
     }
 
     private void ApplyTabAlignment(ref System.Drawing.RectangleF A_0, ref System.Drawing.SizeF A_1) {
-        ColumnStateHandle context = (object)LayoutContext as ColumnStateHandle;
+        SectionLayouter context = (object)LayoutContext as SectionLayouter;
         float num = A_0.X;
-        float num2 = A_0.X - (context.lqt().GetPosition() - context.lqu());
-        if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Centered && num2 / 2f < context.lqu()) {
-            num = context.lqt().GetPosition() + num2 / 2f;
-            if (A_0.Right < context.lqt().GetPosition() + num2 / 2f) {
+        float num2 = A_0.X - (context.Options.GetPosition() - context.Spacing);
+        if (context.Options.GetJustification() == WelriTec.Documents.TabJustification.Centered && num2 / 2f < context.Spacing) {
+            num = context.Options.GetPosition() + num2 / 2f;
+            if (A_0.Right < context.Options.GetPosition() + num2 / 2f) {
                 num = A_0.Right;
             }
             A_0.Width -= num - A_0.X;
             A_0.X = num;
             ejc(A_0);
-        } else if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Right && A_0.X < context.lqt().GetPosition()) {
-            num = context.lqt().GetPosition();
+        } else if (context.Options.GetJustification() == WelriTec.Documents.TabJustification.Right && A_0.X < context.Options.GetPosition()) {
+            num = context.Options.GetPosition();
             A_0.Width -= num - A_0.X;
             A_0.X = num;
             ejc(A_0);
-        } else if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Decimal) {
+        } else if (context.Options.GetJustification() == WelriTec.Documents.TabJustification.Decimal) {
             AlignToDecimalTab(ref A_0, ref num, num2);
         }
 
@@ -78,9 +78,9 @@ internal partial class DocumentLayoutHelper : LayoutBase {
 
         Section section = FindOwnerSection(s);
         if (section != null && section.Columns.Count > 1) {
-            ColumnStateHandle columnState = (object)eja() as ColumnStateHandle;
-            if (columnState != null && columnState.lqv() > 0) {
-                int columnCount = columnState.lqv();
+            SectionLayouter columnState = (object)eja() as SectionLayouter;
+            if (columnState != null && columnState.ItemIndex > 0) {
+                int columnCount = columnState.ItemIndex;
                 float columnOffset = 0f;
                 for (int i = 0; i < columnCount; i++) {
                     columnOffset += section.Columns[i].Width + section.Columns[i].Space;
@@ -128,9 +128,9 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             && !IsFollowedByTabbedText()) {
             A_1.Width = 0f;
         }
-        context.lql(num3);
+        context.Spacing = num3;
         tabLayout.SetExtraOffset(num3);
-        context.lql(tabLayout.CurrentTab);
+        context.Options = tabLayout.CurrentTab;
     }
 
     private bool IsEnclosedWord(string A_0) {
@@ -148,10 +148,10 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             }
         }
         float width = this.eiq().rqj(ownerParagraph, num2, num);
-        ColumnStateHandle context = (object)LayoutContext as ColumnStateHandle;
-        if (width < context.lqu()) {
+        SectionLayouter context = (object)LayoutContext as SectionLayouter;
+        if (width < context.Spacing) {
             A_2 -= width;
-            A_1 = context.lqt().GetPosition() + A_2;
+            A_1 = context.Options.GetPosition() + A_2;
             A_0.Width -= A_1 - A_0.X;
             A_0.X = A_1;
             this.ejc(A_0);

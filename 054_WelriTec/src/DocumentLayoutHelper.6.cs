@@ -223,7 +223,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
                 current = current.Owner;
             }
             if (current is WelriTec.Section) {
-                availableWidth = (LayoutContext as ColumnStateHandle).lqo().Width;
+                availableWidth = (LayoutContext as SectionLayouter).LastBounds.Width;
             } else if (current is WelriTec.Table) {
                 availableWidth = (item.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).LayoutWidth;
             }

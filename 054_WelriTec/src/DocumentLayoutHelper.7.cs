@@ -71,11 +71,11 @@ internal partial class DocumentLayoutHelper : LayoutBase
             float sectionHeight = (owner as Section).PageSetup.ClientHeight;
             pageHeight = (owner as Section).PageSetup.PageSize.Height;
             pageWidth = (owner as Section).PageSetup.PageSize.Width;
-            areaHeight = ((this.LayoutContext as ColumnStateHandle).lqo()).Height;
-            areaWidth = ((this.LayoutContext as ColumnStateHandle).lqo()).Width;
+            areaHeight = ((this.LayoutContext as SectionLayouter).LastBounds).Height;
+            areaWidth = ((this.LayoutContext as SectionLayouter).LastBounds).Width;
 
             if (metrics.cdw())
-                areaWidth = (this.LayoutContext as ColumnStateHandle).lqo().Width - (float)(
+                areaWidth = (this.LayoutContext as SectionLayouter).LastBounds.Width - (float)(
                     metrics.__n4fc82b26aecb47d2868c4efb().ucp() + metrics.__n4fc82b26aecb47d2868c4efb().ucq() +
                     metrics.ccq() + metrics.ccy());
             else if ((owner as Section).Columns.Count != 1)
@@ -342,10 +342,10 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             // Inside a table cell, the position is compared with the cell's right limit plus an
             // extra offset, before the general right-edge check.
-            if ((this.LayoutContext as ColumnStateHandle).lqt().ejw() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).GetContentLeft() + this.eiq().rqs(this.GetOwner() as DocumentObject))
+            if ((this.LayoutContext as SectionLayouter).Options.GetPosition() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).GetContentLeft() + this.eiq().rqs(this.GetOwner() as DocumentObject))
                 return true;
         }
 
-        return (this.LayoutContext as ColumnStateHandle).lqt().ejw() >= this.LayoutMetrics.hvb().Right;
+        return (this.LayoutContext as SectionLayouter).Options.GetPosition() >= this.LayoutMetrics.hvb().Right;
     }
 }

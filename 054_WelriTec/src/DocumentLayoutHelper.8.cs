@@ -11,7 +11,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		bool fits = false;
 		if (!eio().__n5feceb66ffc86f38d952786c() || LayoutMath.pdm(size.Width, LayoutMetrics.hus()) > 0 || LayoutMath.pdm(size.Height, LayoutMetrics.hut(), false) > 0)
 		{
-			double columnRight = (LayoutContext as ColumnStateHandle).lqt().ejw();
+			double columnRight = (LayoutContext as SectionLayouter).Options.GetPosition();
 			RectangleF area = LayoutMetrics.hvb();
 			if (LayoutMath.pdm(columnRight, Math.Abs(area.Right)) > 0)
 			{
@@ -181,12 +181,12 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		}
 
 		BlockLayout[] fragments = null;
-		float availableWidth = (LayoutContext as ColumnStateHandle).lqo().Width;
+		float availableWidth = (LayoutContext as SectionLayouter).LastBounds.Width;
 		WelriTec.Fields.TextRange textRange = GetOwner() as WelriTec.Fields.TextRange;
 		if (textRange.OwnerParagraph != null)
 		{
 			CellContentMetrics metrics = ((IIndexable)textRange.OwnerParagraph).GetLayoutInfo() as CellContentMetrics;
-			RectangleF columnBounds = (LayoutContext as ColumnStateHandle).lqo();
+			RectangleF columnBounds = (LayoutContext as SectionLayouter).LastBounds;
 			if (!metrics.cdw())
 			{
 				availableWidth = columnBounds.Width - (float)(metrics.__n4fc82b26aecb47d2868c4efb().ucp() + metrics.__n4fc82b26aecb47d2868c4efb().ucq() + metrics.ccy());

@@ -55,7 +55,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             return;
         }
-        if ((this.LayoutContext as ColumnStateHandle).lqs())
+        if ((this.LayoutContext as SectionLayouter).IsHeaderFooter)
         {
             return;
         }
@@ -64,7 +64,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             return;
         }
 
-        RectangleF area = (this.LayoutContext as ColumnStateHandle).lqo();
+        RectangleF area = (this.LayoutContext as SectionLayouter).LastBounds;
         for (int i = 0; i < ColumnBalancer.floatingBounds.Count; i++)
         {
             RectangleF floating = ColumnBalancer.floatingBounds[i];

@@ -59,7 +59,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
         }
         else if (element is FieldWrapper)
         {
-            owner = ((element as FieldWrapper).GetField() as DocumentObject).Owner;
+            owner = ((element as FieldWrapper).GetTextRange() as DocumentObject).Owner;
         }
         else if (element is ParagraphHolder)
         {

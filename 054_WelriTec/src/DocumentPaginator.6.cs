@@ -178,8 +178,8 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 		IField field;
 		if (node.GetElement() is IField)
 			field = node.GetElement() as IField;
-		else if (node.GetElement() is FieldWrapper && (node.GetElement() as FieldWrapper).GetField() is IField)
-			field = (node.GetElement() as FieldWrapper).GetField() as IField;
+		else if (node.GetElement() is FieldWrapper && (node.GetElement() as FieldWrapper).GetTextRange() is IField)
+			field = (node.GetElement() as FieldWrapper).GetTextRange() as IField;
 		else
 			field = null;
 

@@ -340,19 +340,19 @@ partial class FloatingLayoutChecker : LayoutBase {
 		} else {
 			zOrder = 0;
 		}
-		FloatingItem floatingItem = new FloatingItem();
-		floatingItem.cyz(p);
-		floatingItem.cyz(true);
-		floatingItem.cyz(LayoutGeometry);
-		floatingItem.czc(jfc().cvg());
-		floatingItem.cyz(zOrder);
+		FloatingLayoutArgs floatingItem = new FloatingLayoutArgs();
+		floatingItem.Picture(p);
+		floatingItem.IsMarked(true);
+		floatingItem.Source(LayoutGeometry);
+		floatingItem.IsVisible(jfc().cvg());
+		floatingItem.Position(zOrder);
 		// In-front and top-and-bottom items always go in the upper list, and behind items in the
 		// lower list, whatever their order value.
 		if (infoLayout.fbb().fao() == TextWrappingStyle.InFrontOfText || infoLayout.fbb().fao() == TextWrappingStyle.TopAndBottom) {
 			jfc().csn().hmr(floatingItem);
 			return;
 		}
-		if (infoLayout.fbb().fao() == TextWrappingStyle.Behind || floatingItem.cyy().TextWrappingStyleEx == TextWrappingStyle.Behind) {
+		if (infoLayout.fbb().fao() == TextWrappingStyle.Behind || floatingItem.Picture().TextWrappingStyleEx == TextWrappingStyle.Behind) {
 			jfc().csn().hmp(floatingItem);
 			return;
 		}

@@ -243,9 +243,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			}
 			else
 			{
-				// A negative measured width, when emf() holds, moves the start right by that
+				// A negative measured width, when IsDrawingEnabled() holds, moves the start right by that
 				// amount so the run is drawn to the left of where it ends.
-				if (textSize.Width < 0f && emf())
+				if (textSize.Width < 0f && IsDrawingEnabled())
 				{
 					totalwidth -= textSize.Width;
 				}

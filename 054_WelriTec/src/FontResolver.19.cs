@@ -79,7 +79,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
         else
         {
-            if (ext.Width < 0 && emf())
+            if (ext.Width < 0 && IsDrawingEnabled())
             {
                 total_width -= ext.Width;
             }

@@ -89,7 +89,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         FieldWrapper field = node.iua() as FieldWrapper;
         char[] spaces = new char[] { ' ' };
         if (field != null) {
-            string fieldText = field.mls();
+            string fieldText = field.GetText();
             if (fieldText == null) {
                 return false;
             }
@@ -144,7 +144,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             if (child.iua() is WelriTec.Fields.TextRange) {
                 text = (child.iua() as WelriTec.Fields.TextRange).Text;
             } else if (child.iua() is FieldWrapper) {
-                text = (child.iua() as FieldWrapper).mls();
+                text = (child.iua() as FieldWrapper).GetText();
             } else {
                 text = string.Empty;
             }
@@ -153,7 +153,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 if (child.iua() is WelriTec.Fields.TextRange) {
                     range = child.iua() as WelriTec.Fields.TextRange;
                 } else if (child.iua() is FieldWrapper) {
-                    range = (child.iua() as FieldWrapper).mlt() as WelriTec.Fields.TextRange;
+                    range = (child.iua() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
                 } else {
                     range = null;
                 }
@@ -219,7 +219,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                     if (child.iua() is WelriTec.Fields.TextRange) {
                         range = child.iua() as WelriTec.Fields.TextRange;
                     } else {
-                        range = (child.iua() as FieldWrapper).mlt() as WelriTec.Fields.TextRange;
+                        range = (child.iua() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
                     }
                     FontMetrics rangeMetrics = GetRangeMetricsDefault(range);
                     ascentRatio = (float)(rangeMetrics.eqz() / (rangeMetrics.eqz() + rangeMetrics.erd()));

@@ -364,7 +364,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                item = (node.iua() as FieldWrapper).mlt();
+                item = (node.iua() as FieldWrapper).GetTextRange();
             }
             TextRange range = item as TextRange;
 
@@ -375,7 +375,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                text = (node.iua() as FieldWrapper).mls();
+                text = (node.iua() as FieldWrapper).GetText();
             }
 
             char[] chars = text.ToCharArray();

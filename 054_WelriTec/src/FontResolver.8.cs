@@ -284,7 +284,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         foreach (LayoutNode child in firstLine.iub())
         {
             IHasIdentity item = child.iua() is FieldWrapper
-                ? (child.iua() as FieldWrapper).mlt()
+                ? (child.iua() as FieldWrapper).GetTextRange()
                 : child.iua();
             if (item is TextRange && maxHeight < child.itw().Height)
             {
@@ -322,7 +322,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         foreach (LayoutNode child in firstLine.iub())
         {
             IHasIdentity item = child.iua() is FieldWrapper
-                ? (child.iua() as FieldWrapper).mlt()
+                ? (child.iua() as FieldWrapper).GetTextRange()
                 : child.iua();
             if (item is TextRange && maxHeight < child.itw().Height)
             {

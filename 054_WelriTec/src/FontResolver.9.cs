@@ -125,7 +125,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         RenderState format = new RenderState();
 
         if (A_1.iua() is FieldWrapper)
-            format.esf = (A_1.iua() as FieldWrapper).mlu();
+            format.esf = (A_1.iua() as FieldWrapper).GetPunctuationMarks();
         else if (((A_1.iua() as TextRange).hk as BlockSpacing).evo())
             format.esf = ((A_1.iua() as TextRange).hk as BlockSpacing).evn();
 

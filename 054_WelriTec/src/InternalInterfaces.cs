@@ -113,6 +113,7 @@ internal interface ITextWidget : ISplittable, ITextMeasurer
 	TextMetrics GetMetrics(spr᪼ context, bool includeSpacing);
 }
 
+#if WELRITEC_ICONTENTFORMATTER
 internal interface IContentFormatter
 {
 	string FormatIndex(int index);
@@ -124,6 +125,7 @@ internal interface IContentFormatter
 	string Description { get; }
 	bool IsReadOnly { get; set; }
 }
+#endif
 
 internal interface IFloatingItem
 {

@@ -13,7 +13,7 @@ internal class LayoutArea : ILayoutArea
 	private ParagraphLayouter layouter;
 	private RectangleF lastBounds;
 	private bool isHeaderFooter;
-	private TabStopCollection.TabStop layoutContext;
+	private TabLayoutInfo.TabStop layoutContext;
 	private float topOffset;
 	private RectangleF contentBounds;
 	private PointF origin;
@@ -146,13 +146,13 @@ internal class LayoutArea : ILayoutArea
 		}
 	}
 
-	internal TabStopCollection.TabStop LayoutContext
+	internal TabLayoutInfo.TabStop LayoutContext
 	{
 		get
 		{
 			if (this.layoutContext == null)
 			{
-				this.layoutContext = new TabStopCollection.TabStop();
+				this.layoutContext = new TabLayoutInfo.TabStop();
 			}
 			return this.layoutContext;
 		}

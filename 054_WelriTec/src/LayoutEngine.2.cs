@@ -34,9 +34,9 @@ internal partial class LayoutEngine : IDisposable
     {
         for (int i = 0; i < FloatingObjects().Count; i++)
         {
-            if (ReferenceEquals(FloatingObjects()[i].GetSource(), box.GetElement()))
+            if (ReferenceEquals(FloatingObjects()[i].Parent, box.GetElement()))
             {
-                FloatingItem item = FloatingObjects()[i];
+                WrapShape item = FloatingObjects()[i];
                 FloatingObjects().Remove(item);
                 if (ActiveFloats().Contains(item))
                 {
@@ -152,30 +152,30 @@ internal partial class LayoutEngine : IDisposable
         if (FloatingObjects().Count > 0)
         {
             FloatingObjects().Sort();
-            foreach (FloatingItem item in FloatingObjects())
+            foreach (WrapShape item in FloatingObjects())
             {
-                if (widget != null && item.GetSource() != null && ReferenceEquals(widget, item.GetSource()))
+                if (widget != null && item.Parent != null && ReferenceEquals(widget, item.Parent))
                 {
                     continue;
                 }
-                bottom = Math.Max(bottom, item.GetBounds().Bottom);
+                bottom = Math.Max(bottom, item.Bounds.Bottom);
             }
         }
         return bottom;
     }
 
     /// <summary>
-    /// Returns an empty FloatingItem rather than null, so callers always get an object. With one or
+    /// Returns an empty WrapShape rather than null, so callers always get an object. With one or
     /// no border box the search is skipped, except in compatibility mode 15.
     /// </summary>
-    internal FloatingItem FindContainingItem(RectangleF rect, ILayoutWidget widget)
+    internal WrapShape FindContainingItem(RectangleF rect, ILayoutWidget widget)
     {
         if (Borders().Count <= 1 && SectionPageSetup().Document.Settings.GetCompatibilityMode() != 15)
         {
-            return new FloatingItem();
+            return new WrapShape();
         }
 
-        FloatingItem result = new FloatingItem();
+        WrapShape result = new WrapShape();
         if (FloatingObjects().Count <= 0)
         {
             return result;
@@ -232,24 +232,24 @@ internal partial class LayoutEngine : IDisposable
             }
         }
 
-        foreach (FloatingItem item in FloatingObjects())
+        foreach (WrapShape item in FloatingObjects())
         {
             // The region is cloned so that Intersect does not change the item's stored region. The
             // using block frees the GDI+ region handle.
-            using (Region region = item.GetRegion().Clone())
+            using (Region region = item.ClipRegion.Clone())
             {
                 region.Intersect(rect);
                 if (!region.IsVisible(rect))
                 {
                     continue;
                 }
-                if (inFrame && item.IsInFrame())
+                if (inFrame && item.IsAnchored)
                 {
                     continue;
                 }
                 // Skips the widget's own floating item, so content is never reported as
                 // overlapping itself.
-                if (item.GetSource() != null && widget != null && ReferenceEquals(item.GetSource(), widget))
+                if (item.Parent != null && widget != null && ReferenceEquals(item.Parent, widget))
                 {
                     continue;
                 }
@@ -258,7 +258,7 @@ internal partial class LayoutEngine : IDisposable
                 // Table content matches only non-frame items in the same cell. Body content
                 // matches any item once there are at least two border boxes, but only non-frame
                 // items otherwise.
-                if (inTable && !inFrame && item.IsInTable() == inTable && !item.IsInFrame() && item.GetOwnerCell() == cell)
+                if (inTable && !inFrame && item.IsEnabled == inTable && !item.IsAnchored && item.Cell == cell)
                 {
                     matches = true;
                 }
@@ -266,13 +266,13 @@ internal partial class LayoutEngine : IDisposable
                 {
                     matches = true;
                 }
-                else if (Borders().Count < 2 && !item.IsInFrame() && !inTable && !inFrame)
+                else if (Borders().Count < 2 && !item.IsAnchored && !inTable && !inFrame)
                 {
                     matches = true;
                 }
                 else
                 {
-                    matches = inTable && inFrame && item.IsInTable() && item.IsInFrame();
+                    matches = inTable && inFrame && item.IsEnabled && item.IsAnchored;
                 }
 
                 if (matches)
@@ -280,7 +280,7 @@ internal partial class LayoutEngine : IDisposable
                     result = item;
                     // Passes the clipped scans on with the result, so callers see only the
                     // overlapping part, not the whole object.
-                    result.SetRegionScans(region.GetRegionScans(new Matrix()));
+                    result.Rectangles = region.GetRegionScans(new Matrix());
                     return result;
                 }
             }
@@ -295,14 +295,14 @@ internal partial class LayoutEngine : IDisposable
         if (FloatingObjects().Count > 0)
         {
             FloatingObjects().Sort();
-            foreach (FloatingItem item in FloatingObjects())
+            foreach (WrapShape item in FloatingObjects())
             {
-                using (Region region = item.GetRegion().Clone())
+                using (Region region = item.ClipRegion.Clone())
                 {
                     region.Intersect(rect);
-                    if (item.GetRegion().IsVisible(rect)
-                        && item.IsInTable() == inTable
-                        && IsDescendantOf(widget, item.GetSource() as DocumentObject))
+                    if (item.ClipRegion.IsVisible(rect)
+                        && item.IsEnabled == inTable
+                        && IsDescendantOf(widget, item.Parent as DocumentObject))
                     {
                         found = true;
                         break;
@@ -336,12 +336,12 @@ internal partial class LayoutEngine : IDisposable
         if (FloatingObjects().Count > 0)
         {
             FloatingObjects().Sort();
-            foreach (FloatingItem item in FloatingObjects())
+            foreach (WrapShape item in FloatingObjects())
             {
-                using (Region region = item.GetRegion().Clone())
+                using (Region region = item.ClipRegion.Clone())
                 {
                     region.Intersect(rect);
-                    if (item.GetRegion().IsVisible(rect))
+                    if (item.ClipRegion.IsVisible(rect))
                     {
                         found = true;
                         break;
@@ -356,12 +356,12 @@ internal partial class LayoutEngine : IDisposable
     /// The list must not be empty. Returns the item with the greatest bottom, and on a tie the
     /// earliest one is kept.
     /// </summary>
-    private FloatingItem ClearObjects(List<FloatingItem> items)
+    private WrapShape ClearObjects(List<WrapShape> items)
     {
-        FloatingItem lowest = items[0];
+        WrapShape lowest = items[0];
         for (int i = 1; i < items.Count; i++)
         {
-            if (lowest.GetBounds().Bottom < items[i].GetBounds().Bottom)
+            if (lowest.Bounds.Bottom < items[i].Bounds.Bottom)
             {
                 lowest = items[i];
             }

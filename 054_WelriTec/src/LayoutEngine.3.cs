@@ -200,28 +200,28 @@ internal partial class LayoutEngine : IDisposable
 
         while (true)
         {
-            FloatingItem baseShape = FindContainingItem(rec, (ILayoutWidget)breakText);
+            WrapShape baseShape = FindContainingItem(rec, (ILayoutWidget)breakText);
 
             // Move past the floating objects which the text wraps around.
             while (true)
             {
-                if (baseShape.GetBounds().IsEmpty)
+                if (baseShape.Bounds.IsEmpty)
                 {
                     break;
                 }
 
-                TextWrappingStyle wrappingStyle = baseShape.GetFormat().GetTextWrappingStyle();
+                TextWrappingStyle wrappingStyle = baseShape.Format.WrappingStyle;
                 if (wrappingStyle != TextWrappingStyle.Square && wrappingStyle != TextWrappingStyle.Through &&
                     wrappingStyle != TextWrappingStyle.Tight)
                 {
                     break;
                 }
 
-                if (baseShape.GetOwner() is ParagraphBase && paragraph.Items.Contains(baseShape.GetOwner() as DocumentObject))
+                if (baseShape.Parent is ParagraphBase && paragraph.Items.Contains(baseShape.Parent as DocumentObject))
                 {
                     isAnchored = true;
                     if (lastItem != null &&
-                        paragraph.Items.InnerList.IndexOf(baseShape.GetOwner()) > paragraph.Items.InnerList.IndexOf(lastItem))
+                        paragraph.Items.InnerList.IndexOf(baseShape.Parent) > paragraph.Items.InnerList.IndexOf(lastItem))
                     {
                         offset = 0f;
                         break;
@@ -231,7 +231,7 @@ internal partial class LayoutEngine : IDisposable
                 RectangleF placed = PlaceInLine(baseShape, location, left, right, size, ref offset);
                 if (placed.IsEmpty)
                 {
-                    baseShape = new FloatingItem();
+                    baseShape = new WrapShape();
                 }
                 else
                 {
@@ -246,7 +246,7 @@ internal partial class LayoutEngine : IDisposable
 
             // Try the following line.
             RectangleF nextRec = new RectangleF(new PointF(offset, nextLocation.Y), size);
-            if (FindContainingItem(nextRec, (ILayoutWidget)breakText).GetBounds().IsEmpty)
+            if (FindContainingItem(nextRec, (ILayoutWidget)breakText).Bounds.IsEmpty)
             {
                 return offset;
             }
@@ -256,7 +256,7 @@ internal partial class LayoutEngine : IDisposable
         }
     }
 
-    private RectangleF PlaceInLine(FloatingItem item, PointF location, float left, float right, SizeF size, ref float offset)
+    private RectangleF PlaceInLine(WrapShape item, PointF location, float left, float right, SizeF size, ref float offset)
     {
         // There is no room in the line at all.
         if (right < 0f)
@@ -266,7 +266,7 @@ internal partial class LayoutEngine : IDisposable
         }
 
         // If the rectangle starts within the floating object and there is room after it, place it right after the object.
-        RectangleF bounds = item.GetBounds();
+        RectangleF bounds = item.Bounds;
         if (location.X >= bounds.X && location.X < bounds.Right && bounds.Right < right)
         {
             offset = bounds.Right;

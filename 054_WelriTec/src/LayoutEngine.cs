@@ -31,8 +31,8 @@ internal partial class LayoutEngine : IDisposable
     private DrawingObjectList headerObjects;
     private DrawingObjectList footerObjects;
     private DrawingObjectList bodyObjects;
-    private List<FloatingItem> floatingObjects = null;
-    private List<FloatingItem> activeFloats = null;
+    private List<WrapShape> floatingObjects = null;
+    private List<WrapShape> activeFloats = null;
     private bool isDirty;
     private float verticalOffset;
     private int layoutPass;
@@ -180,32 +180,32 @@ internal partial class LayoutEngine : IDisposable
     }
 
 
-    internal List<FloatingItem> FloatingObjects()
+    internal List<WrapShape> FloatingObjects()
     {
         if (floatingObjects == null)
         {
-            floatingObjects = new List<FloatingItem>();
+            floatingObjects = new List<WrapShape>();
             
         }
         return floatingObjects;
     }
 
-    internal void FloatingObjects(List<FloatingItem> value)
+    internal void FloatingObjects(List<WrapShape> value)
     {
         floatingObjects = value;
     }
 
-    internal List<FloatingItem> ActiveFloats()
+    internal List<WrapShape> ActiveFloats()
     {
         if (activeFloats == null)
         {
-            activeFloats = new List<FloatingItem>();
+            activeFloats = new List<WrapShape>();
             
         }
         return activeFloats;
     }
 
-    internal void ActiveFloats(List<FloatingItem> value)
+    internal void ActiveFloats(List<WrapShape> value)
     {
         activeFloats = value;
     }
@@ -478,7 +478,7 @@ internal partial class LayoutEngine : IDisposable
     {
         if (floatingObjects != null && floatingObjects.Count > 0)
         {
-            foreach (FloatingItem item in floatingObjects)
+            foreach (WrapShape item in floatingObjects)
                 item.Dispose();
             floatingObjects.Clear();
         }
@@ -525,7 +525,7 @@ internal partial class LayoutEngine : IDisposable
     
     internal void InitFloatingObjects()
     {
-        floatingObjects = new List<FloatingItem>();
+        floatingObjects = new List<WrapShape>();
     }
     internal void RemoveFootnote(FootnoteEntry entry)
     {
@@ -567,13 +567,13 @@ internal partial class LayoutEngine : IDisposable
         
     }
 
-    internal void AddFloatingObject(FloatingItem item)
+    internal void AddFloatingObject(WrapShape item)
     {
         // The full list keeps every item once, excluded items included. Only items that are not
         // excluded also enter ActiveFloats, and they appear there at most once.
         if (!FloatingObjects().Contains(item))
             FloatingObjects().Add(item);
-        if (item.IsExcluded())
+        if (item.IsHidden)
             return;
         if (!ActiveFloats().Contains(item))
             ActiveFloats().Add(item);

@@ -44,7 +44,7 @@ internal partial class LayoutNode : System.IDisposable
 			else if (nodes[i].iua() is FieldWrapper)
 			{
 				FieldWrapper field = nodes[i].iua() as FieldWrapper;
-				field.mls(texts[i].TrimEnd(' '));
+				field.SetText(texts[i].TrimEnd(' '));
 				SizeF sizeF = field.__nd4735e3a265e16eee03f5971(resolver);
 				float widthDelta = nodes[i].itw().Width - sizeF.Width;
 				extraWidth = (nodes[i].iua().Identity().__nf5ca38f748a1d6eaf726b8a4() ? widthDelta : (widthDelta + extraWidth));
@@ -101,7 +101,7 @@ internal partial class LayoutNode : System.IDisposable
 		}
 		else if (node.iua() is FieldWrapper)
 		{
-			textRange = (node.iua() as FieldWrapper).mlt() as WelriTec.Fields.TextRange;
+			textRange = (node.iua() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
 			runMetrics = resolver.GetRangeMetricsDefault(textRange);
 		}
 		else if (node.iua() is WelriTec.Fields.Footnote)

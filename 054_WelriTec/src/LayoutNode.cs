@@ -50,7 +50,7 @@ internal partial class LayoutNode : IDisposable
 		float total = 0f;
 		if (field != null)
 		{
-			float fieldWidth = field.mlv();
+			float fieldWidth = field.GetCompressedWidth();
 			total = 0f + fieldWidth;
 		}
 		int i = 0;
@@ -65,9 +65,9 @@ internal partial class LayoutNode : IDisposable
 
 	private void CompressGroups(List<TextRange> ranges, FieldWrapper field, FontResolver resolver)
 	{
-		if (field != null && field.mlu().Count > 0)
+		if (field != null && field.GetPunctuationMarks().Count > 0)
 		{
-			CompressPunctuation(field.mlu(), field.mls().Length);
+			CompressPunctuation(field.GetPunctuationMarks(), field.GetText().Length);
 			if (ranges.Count > 0)
 			{
 				ranges[0].kd(resolver, true);
@@ -77,7 +77,7 @@ internal partial class LayoutNode : IDisposable
 		}
 		// When the field's marks were already paired with the first range, that range is skipped
 		// here so it is not compressed twice.
-		int start = ((field != null && field.mlu().Count > 0) ? 1 : 0);
+		int start = ((field != null && field.GetPunctuationMarks().Count > 0) ? 1 : 0);
 		for (int j = start; j < ranges.Count; j++)
 		{
 			ranges[j].kd(resolver, true);
@@ -95,11 +95,11 @@ internal partial class LayoutNode : IDisposable
 		{
 			return;
 		}
-		if (!string.IsNullOrEmpty(field.mls()) && CharClassifier2.etj(field.mls()[field.mls().Length - 1]) && !CharClassifier2.eth(range.Text[0]) && field.mlu().Count > 0)
+		if (!string.IsNullOrEmpty(field.GetText()) && CharClassifier2.etj(field.GetText()[field.GetText().Length - 1]) && !CharClassifier2.eth(range.Text[0]) && field.GetPunctuationMarks().Count > 0)
 		{
-			field.mlu().RemoveAt(field.mlu().Count - 1);
+			field.GetPunctuationMarks().RemoveAt(field.GetPunctuationMarks().Count - 1);
 		}
-		if (!string.IsNullOrEmpty(field.mls()) && !CharClassifier2.eti(field.mls()[field.mls().Length - 1]) && CharClassifier2.eti(range.Text[0]) && (range.hk as BlockSpacing).evn().Count > 0)
+		if (!string.IsNullOrEmpty(field.GetText()) && !CharClassifier2.eti(field.GetText()[field.GetText().Length - 1]) && CharClassifier2.eti(range.Text[0]) && (range.hk as BlockSpacing).evn().Count > 0)
 		{
 			(range.hk as BlockSpacing).evn().RemoveAt(0);
 		}
@@ -173,9 +173,9 @@ internal partial class LayoutNode : IDisposable
 	{
 		if (!(mark.Style() is TextRange) || ((mark.Style() as TextRange).hk as BlockSpacing).evn().Count <= 0)
 		{
-			if (mark.Style() is FieldWrapper && (mark.Style() as FieldWrapper).mlu().Count > 0)
+			if (mark.Style() is FieldWrapper && (mark.Style() as FieldWrapper).GetPunctuationMarks().Count > 0)
 			{
-				(mark.Style() as FieldWrapper).mlu().Remove(mark);
+				(mark.Style() as FieldWrapper).GetPunctuationMarks().Remove(mark);
 			}
 			return;
 		}

@@ -95,7 +95,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 }
                 else if (item_info.iua() is FieldWrapper)
                 {
-                    para = (item_info.iua() as FieldWrapper).mlt() as IField;
+                    para = (item_info.iua() as FieldWrapper).GetTextRange() as IField;
                 }
                 if (realStyleRefField != para)
                 {
@@ -157,7 +157,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 }
                 else if (itemInfo.iua() is FieldWrapper)
                 {
-                    para = (itemInfo.iua() as FieldWrapper).mlt() as IField;
+                    para = (itemInfo.iua() as FieldWrapper).GetTextRange() as IField;
                 }
                 // A node matches a field either directly or through a FieldWrapper, and matching
                 // is by reference.

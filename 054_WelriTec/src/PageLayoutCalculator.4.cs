@@ -62,7 +62,7 @@ internal partial class PageLayoutCalculator : IDisposable
             RectangleF shapeBounds = shape.Bounds;
             if (!shapeBounds.IsEmpty)
             {
-                TextWrappingStyle style = shape.Format.ᜁ();
+                TextWrappingStyle style = shape.Format.WrappingStyle;
                 if (style == TextWrappingStyle.Square || style == TextWrappingStyle.Through || style == TextWrappingStyle.Tight)
                 {
                     bool place = true;

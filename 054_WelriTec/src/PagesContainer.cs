@@ -7,10 +7,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
     /// <summary>
     /// Draws one run and returns its measured width, which is halved for a single adjusted symbol
     /// and excludes any per-character spacing. Per-character drawing is used only when the measured
-    /// width is positive and the style has one of the values ᜀ or ᜆ nonzero or ᜅ set; otherwise the
+    /// width is positive and the style has one of the values TextDirection or Offset nonzero or IsEnabled set; otherwise the
     /// whole string is drawn in one call.
     /// </summary>
-    private float ᜀ(string text, sprᯫ style, Font font, Color color, RectangleF bounds, StringFormat format, bool adjustSymbolWidth)
+    private float ᜀ(string text, TextFrameDrawingInfo style, Font font, Color color, RectangleF bounds, StringFormat format, bool adjustSymbolWidth)
     {
         float angle = 0f;
         float flowAngle = 0f;
@@ -32,7 +32,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 // is.
                 text = (font.Underline && !string.IsNullOrEmpty(text)) ? text.Replace(' ', '\u00a0') : text;
             }
-            SizeF size = ᜀ(text, font, format, style.ᜈ);
+            SizeF size = ᜀ(text, font, format, style.Scale);
             // Only a one-character run with adjustSymbolWidth set is adjusted. The overload
             // without that flag never takes this branch.
             if (text.Length == 1 && adjustSymbolWidth)
@@ -56,7 +56,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
             float y = bounds.Y;
             // A run that measures zero or negative width skips per-character drawing even if
             // spacing or small caps are set.
-            if (size.Width > 0f && (style.ᜀ != 0 || style.ᜆ != 0f || style.ᜅ))
+            if (size.Width > 0f && (style.TextDirection != 0 || style.Offset != 0f || style.IsEnabled))
             {
                 char[] array = text.ToCharArray();
                 for (int i = 0; i < array.Length; i++)
@@ -64,17 +64,17 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     char c = array[i];
                     Font charFont = font;
                     string charText = c.ToString();
-                    SizeF charSize = ᜀ(charText, charFont, format, style.ᜈ);
+                    SizeF charSize = ᜀ(charText, charFont, format, style.Scale);
                     // The location is recomputed for every character from the running x; the y
                     // value does not change within the run.
                     PointF charLocation = ᜀ(new PointF(x, y), 0f, 0);
-                    if (style.ᜅ && (char.IsLower(c) || c == '\u00a0' || c == ' '))
+                    if (style.IsEnabled && (char.IsLower(c) || c == '\u00a0' || c == ' '))
                     {
                         // In small caps the character is measured before it is upper-cased, so the
                         // advance uses the lowercase width even though a different font draws it.
                         // Both kinds of space count as lowercase here so that they advance the
                         // same way.
-                        charSize = ᜀ(charText, charFont, format, style.ᜅ);
+                        charSize = ᜀ(charText, charFont, format, style.IsEnabled);
                         charText = charText.ToUpper();
                         charFont = ᜆ(font);
                         // The rectangle covering this character is passed to ᜀ with the original
@@ -95,7 +95,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             // With no ᜁ box, rotation happens around the origin and the shift uses
                             // the page size ᜩ. With a box, its own corner and size are used and
                             // the location is recomputed from the style.
-                            if (style.ᜁ.IsEmpty)
+                            if (style.Bounds.IsEmpty)
                             {
                                 ᜐ().TranslateTransform(0f, 0f);
                                 ᜐ().RotateTransform(flowAngle);
@@ -103,15 +103,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             }
                             else
                             {
-                                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
-                                ᜐ().TranslateTransform(0f, -style.ᜁ.Width);
+                                ᜐ().TranslateTransform(0f, -style.Bounds.Width);
                                 charLocation = ᜀ(style, x, y);
                             }
                         }
                         else if (flowAngle == 270f)
                         {
-                            if (style.ᜁ.IsEmpty)
+                            if (style.Bounds.IsEmpty)
                             {
                                 ᜐ().TranslateTransform(0f, 0f);
                                 ᜐ().RotateTransform(flowAngle);
@@ -122,9 +122,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             }
                             else
                             {
-                                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
-                                ᜐ().TranslateTransform(-style.ᜁ.Height, 0f);
+                                ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
                                 charLocation = ᜀ(style, x, y);
                             }
                         }
@@ -136,7 +136,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             // After rotating 270 degrees, shifting by -width along the rotated X
                             // axis brings the glyph back into its cell.
                             ᜐ().TranslateTransform(-charSize.Width, 0f);
-                            if (style.ᜈ > 0f && style.ᜈ != 1f)
+                            if (style.Scale > 0f && style.Scale != 1f)
                             {
                                 GraphicsState scaleState = ᜐ().Save();
                                 // The location is applied a second time before scaling, so the
@@ -145,7 +145,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 // Only X is scaled; ᜈ at or below 0, or exactly 1, draws without
                                 // scaling. The advance still comes from measuring with ᜈ passed
                                 // in.
-                                ᜐ().ScaleTransform(style.ᜈ, 1f);
+                                ᜐ().ScaleTransform(style.Scale, 1f);
                                 ᜐ().DrawString(charText, charFont, brush, 0f, 0f, format);
                                 ᜐ().Restore(scaleState);
                             }
@@ -161,11 +161,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             // above, so the glyphs end up upright.
                             ᜐ().RotateTransform(-flowAngle);
                             ᜐ().TranslateTransform(-charSize.Height, 0f);
-                            if (style.ᜈ > 0f && style.ᜈ != 1f)
+                            if (style.Scale > 0f && style.Scale != 1f)
                             {
                                 GraphicsState scaleState = ᜐ().Save();
                                 ᜐ().TranslateTransform(charLocation.X, charLocation.Y);
-                                ᜐ().ScaleTransform(style.ᜈ, 1f);
+                                ᜐ().ScaleTransform(style.Scale, 1f);
                                 ᜐ().DrawString(charText, charFont, brush, 0f, 0f, format);
                                 ᜐ().Restore(scaleState);
                             }
@@ -174,11 +174,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 ᜐ().DrawString(charText, charFont, brush, 0f, 0f, format);
                             }
                         }
-                        else if (style.ᜈ > 0f && style.ᜈ != 1f)
+                        else if (style.Scale > 0f && style.Scale != 1f)
                         {
                             GraphicsState scaleState = ᜐ().Save();
                             ᜐ().TranslateTransform(charLocation.X, charLocation.Y);
-                            ᜐ().ScaleTransform(style.ᜈ, 1f);
+                            ᜐ().ScaleTransform(style.Scale, 1f);
                             ᜐ().DrawString(charText, charFont, brush, 0f, 0f, format);
                             ᜐ().Restore(scaleState);
                         }
@@ -194,7 +194,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         GraphicsState state = ᜐ().Save();
                         if (flowAngle == 90f)
                         {
-                            if (style.ᜁ.IsEmpty)
+                            if (style.Bounds.IsEmpty)
                             {
                                 ᜐ().TranslateTransform(0f, 0f);
                                 ᜐ().RotateTransform(flowAngle);
@@ -202,15 +202,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             }
                             else
                             {
-                                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
-                                ᜐ().TranslateTransform(0f, -style.ᜁ.Width);
+                                ᜐ().TranslateTransform(0f, -style.Bounds.Width);
                                 charLocation = ᜀ(style, x, y);
                             }
                         }
                         else if (flowAngle == 270f)
                         {
-                            if (style.ᜁ.IsEmpty)
+                            if (style.Bounds.IsEmpty)
                             {
                                 ᜐ().TranslateTransform(0f, 0f);
                                 ᜐ().RotateTransform(flowAngle);
@@ -218,17 +218,17 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             }
                             else
                             {
-                                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
-                                ᜐ().TranslateTransform(-style.ᜁ.Height, 0f);
+                                ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
                                 charLocation = ᜀ(style, x, y);
                             }
                         }
-                        if (style.ᜈ > 0f && style.ᜈ != 1f)
+                        if (style.Scale > 0f && style.Scale != 1f)
                         {
                             GraphicsState scaleState = ᜐ().Save();
                             ᜐ().TranslateTransform(charLocation.X, charLocation.Y);
-                            ᜐ().ScaleTransform(style.ᜈ, 1f);
+                            ᜐ().ScaleTransform(style.Scale, 1f);
                             ᜐ().DrawString(charText, charFont, brush, 0f, 0f, format);
                             ᜐ().Restore(scaleState);
                         }
@@ -241,9 +241,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     // The advance is the measured character width. The added spacing is handled
                     // separately and is not counted in the returned width.
                     x += charSize.Width;
-                    if (style.ᜆ != 0f)
+                    if (style.Offset != 0f)
                     {
-                        float spacing = style.ᜆ;
+                        float spacing = style.Offset;
                         // The spacing gap is handed to ᜀ with the base font, so it is treated like
                         // a drawn span, for example to carry underline across the gap.
                         ᜀ(font, color, new RectangleF(x, y, spacing, bounds.Height), format);
@@ -254,8 +254,8 @@ internal partial class spr᪺ : RendererBase, IDisposable
             else
             {
                 // A negative width moves the start point right by its absolute value, but only
-                // when ᜊ() holds.
-                if (size.Width < 0f && ᜊ())
+                // when IsDrawingEnabled() holds.
+                if (size.Width < 0f && IsDrawingEnabled())
                 {
                     x -= size.Width;
                 }
@@ -265,7 +265,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     GraphicsState outerState = ᜐ().Save();
                     if (flowAngle == 90f)
                     {
-                        if (style.ᜁ.IsEmpty)
+                        if (style.Bounds.IsEmpty)
                         {
                             ᜐ().TranslateTransform(0f, 0f);
                             ᜐ().RotateTransform(flowAngle);
@@ -273,15 +273,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         }
                         else
                         {
-                            ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                            ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
-                            ᜐ().TranslateTransform(0f, -style.ᜁ.Width);
+                            ᜐ().TranslateTransform(0f, -style.Bounds.Width);
                             location = ᜀ(style, x, y);
                         }
                     }
                     else if (flowAngle == 270f)
                     {
-                        if (style.ᜁ.IsEmpty)
+                        if (style.Bounds.IsEmpty)
                         {
                             ᜐ().TranslateTransform(0f, 0f);
                             ᜐ().RotateTransform(flowAngle);
@@ -289,9 +289,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         }
                         else
                         {
-                            ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                            ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
-                            ᜐ().TranslateTransform(-style.ᜁ.Height, 0f);
+                            ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
                             location = ᜀ(style, x, y);
                         }
                     }
@@ -301,11 +301,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         ᜐ().TranslateTransform(location.X, location.Y);
                         ᜐ().RotateTransform(angle);
                         ᜐ().TranslateTransform(-size.Width, 0f);
-                        if (style.ᜈ > 0f && style.ᜈ != 1f)
+                        if (style.Scale > 0f && style.Scale != 1f)
                         {
                             GraphicsState scaleState = ᜐ().Save();
                             ᜐ().TranslateTransform(location.X, location.Y);
-                            ᜐ().ScaleTransform(style.ᜈ, 1f);
+                            ᜐ().ScaleTransform(style.Scale, 1f);
                             ᜐ().DrawString(text, font, brush, 0f, 0f, format);
                             ᜐ().Restore(scaleState);
                         }
@@ -319,11 +319,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         ᜐ().TranslateTransform(location.X, location.Y);
                         ᜐ().RotateTransform(-flowAngle);
                         ᜐ().TranslateTransform(-size.Height, 0f);
-                        if (style.ᜈ > 0f && style.ᜈ != 1f)
+                        if (style.Scale > 0f && style.Scale != 1f)
                         {
                             GraphicsState scaleState = ᜐ().Save();
                             ᜐ().TranslateTransform(location.X, location.Y);
-                            ᜐ().ScaleTransform(style.ᜈ, 1f);
+                            ᜐ().ScaleTransform(style.Scale, 1f);
                             ᜐ().DrawString(text, font, brush, 0f, 0f, format);
                             ᜐ().Restore(scaleState);
                         }
@@ -332,11 +332,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             ᜐ().DrawString(text, font, brush, 0f, 0f, format);
                         }
                     }
-                    else if (style.ᜈ > 0f && style.ᜈ != 1f)
+                    else if (style.Scale > 0f && style.Scale != 1f)
                     {
                         GraphicsState scaleState = ᜐ().Save();
                         ᜐ().TranslateTransform(location.X, location.Y);
-                        ᜐ().ScaleTransform(style.ᜈ, 1f);
+                        ᜐ().ScaleTransform(style.Scale, 1f);
                         ᜐ().DrawString(text, font, brush, 0f, 0f, format);
                         ᜐ().Restore(scaleState);
                     }
@@ -352,7 +352,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     GraphicsState state = ᜐ().Save();
                     if (flowAngle == 90f)
                     {
-                        if (style.ᜁ.IsEmpty)
+                        if (style.Bounds.IsEmpty)
                         {
                             ᜐ().TranslateTransform(0f, 0f);
                             ᜐ().RotateTransform(flowAngle);
@@ -360,15 +360,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         }
                         else
                         {
-                            ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                            ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
-                            ᜐ().TranslateTransform(0f, -style.ᜁ.Width);
+                            ᜐ().TranslateTransform(0f, -style.Bounds.Width);
                             location = ᜀ(style, x, y);
                         }
                     }
                     else if (flowAngle == 270f)
                     {
-                        if (style.ᜁ.IsEmpty)
+                        if (style.Bounds.IsEmpty)
                         {
                             ᜐ().TranslateTransform(0f, 0f);
                             ᜐ().RotateTransform(flowAngle);
@@ -376,17 +376,17 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         }
                         else
                         {
-                            ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                            ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
-                            ᜐ().TranslateTransform(-style.ᜁ.Height, 0f);
+                            ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
                             location = ᜀ(style, x, y);
                         }
                     }
-                    if (style.ᜈ > 0f && style.ᜈ != 1f)
+                    if (style.Scale > 0f && style.Scale != 1f)
                     {
                         GraphicsState scaleState = ᜐ().Save();
                         ᜐ().TranslateTransform(location.X, location.Y);
-                        ᜐ().ScaleTransform(style.ᜈ, 1f);
+                        ᜐ().ScaleTransform(style.Scale, 1f);
                         ᜐ().DrawString(text, font, brush, 0f, 0f, format);
                         ᜐ().Restore(scaleState);
                     }
@@ -404,7 +404,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         }
     }
 
-    private float ᜀ(string text, sprᯫ style, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format)
+    private float ᜀ(string text, TextFrameDrawingInfo style, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format)
     {
         return ᜀ(text, style, font, color, bounds, format, adjustSymbolWidth: false);
     }

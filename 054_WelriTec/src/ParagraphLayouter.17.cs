@@ -366,7 +366,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             else
             {
                 float spanHeight = area.Height;
-                if (IsDirty() && !ᜊ())
+                if (IsDirty() && !IsDrawingEnabled())
                     spanHeight = float.MaxValue;
 
                 RectangleF spanRect = new RectangleF(area.X, area.Y, spanWidth, spanHeight);

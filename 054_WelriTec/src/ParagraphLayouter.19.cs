@@ -244,7 +244,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			{
 				// A negative width in right-to-left text moves the start to the right by that
 				// amount before drawing.
-				if (textSize.Width < 0f && IsRightToLeft())
+				if (textSize.Width < 0f && IsDrawingEnabled())
 				{
 					x -= textSize.Width;
 				}

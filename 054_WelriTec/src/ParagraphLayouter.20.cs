@@ -71,7 +71,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             return size.Width;
         }
 
-        if (size.Width < 0f && IsRightToLeft())
+        if (size.Width < 0f && IsDrawingEnabled())
         {
             x -= size.Width;
         }

@@ -69,9 +69,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         for (int i = 0; i < block.Children().Count; i++)
         {
             LayoutBlock current = block.Children().GetItem(i);
-            TabStopCollection tabs = current.Owner().GetLayoutInfo() as TabStopCollection;
+            TabLayoutInfo tabs = current.Owner().GetLayoutInfo() as TabLayoutInfo;
             // A child counts as right-aligned text only if it follows a right tab and is not
-            // itself a tab, since tab children carry a TabStopCollection.
+            // itself a tab, since tab children carry a TabLayoutInfo.
             bool isRightText = current.TabAlignment == WelriTec.Documents.TabJustification.Right && tabs == null;
             bool isLast = i == block.Children().Count - 1;
 
@@ -83,7 +83,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 {
                     start = i;
                     pending = false;
-                    TabStopCollection previousTabs = block.Children().GetItem(i - 1).Owner().GetLayoutInfo() as TabStopCollection;
+                    TabLayoutInfo previousTabs = block.Children().GetItem(i - 1).Owner().GetLayoutInfo() as TabLayoutInfo;
                     if (previousTabs == null)
                     {
                         offset = 0f;
@@ -149,7 +149,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 {
                     LayoutBlock item = block.Children().GetItem(start);
                     if (item.TabAlignment == WelriTec.Documents.TabJustification.Right
-                        && !(item.Owner().GetLayoutInfo() is TabStopCollection))
+                        && !(item.Owner().GetLayoutInfo() is TabLayoutInfo))
                     {
                         DocPicture picture = item.Owner() as DocPicture;
                         // Pictures floating in front of or behind text are not part of the line
@@ -185,7 +185,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         for (int i = 0; i < block.Children().Count; i++)
         {
             LayoutBlock current = block.Children().GetItem(i);
-            TabStopCollection tabs = current.Owner().GetLayoutInfo() as TabStopCollection;
+            TabLayoutInfo tabs = current.Owner().GetLayoutInfo() as TabLayoutInfo;
             bool isCenteredText = current.TabAlignment == WelriTec.Documents.TabJustification.Centered && tabs == null;
             bool isLast = i == block.Children().Count - 1;
 
@@ -195,7 +195,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 pendingCenter = false;
                 if (i > 0)
                 {
-                    TabStopCollection previousTabs = block.Children().GetItem(i - 1).Owner().GetLayoutInfo() as TabStopCollection;
+                    TabLayoutInfo previousTabs = block.Children().GetItem(i - 1).Owner().GetLayoutInfo() as TabLayoutInfo;
                     int lastIndex = FindParagraphIndex(block, centerStart);
                     // Centre tabs place the middle of the text on the stop, so only half the run
                     // width counts against the room.
@@ -241,7 +241,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 {
                     LayoutBlock item = block.Children().GetItem(centerStart);
                     if (item.TabAlignment == WelriTec.Documents.TabJustification.Centered
-                        && !(item.Owner().GetLayoutInfo() is TabStopCollection))
+                        && !(item.Owner().GetLayoutInfo() is TabLayoutInfo))
                     {
                         RectangleF itemBounds = item.Bounds();
                         item.Bounds(new RectangleF(itemBounds.X + offset, itemBounds.Y, itemBounds.Width, itemBounds.Height));

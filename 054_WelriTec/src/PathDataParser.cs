@@ -218,11 +218,11 @@ internal class PathDataParser
             // restarts at zero with each segment.
             if ( isOdd )
             {
-                newValue = new Coordinate(newValue.GetValue() + m_curYOffset);
+                newValue = new Coordinate(newValue.GetLevel() + m_curYOffset);
             }
             else
             {
-                newValue = new Coordinate(newValue.GetValue() + m_curXOffset);
+                newValue = new Coordinate(newValue.GetLevel() + m_curXOffset);
             }
         }
         else
@@ -230,11 +230,11 @@ internal class PathDataParser
             if ( isOdd )
             {
                 // Absolute values become the base for later relative values, one per axis.
-                m_curYOffset = newValue.GetValue();
+                m_curYOffset = newValue.GetLevel();
             }
             else
             {
-                m_curXOffset = newValue.GetValue();
+                m_curXOffset = newValue.GetLevel();
             }
         }
 

@@ -213,20 +213,20 @@ internal class PathParser
         {
             if (isEnd)
             {
-                value = new CoordinateValue(value.pgj() + endOffset);
+                value = new CoordinateValue(value.GetLevel() + endOffset);
             }
             else
             {
-                value = new CoordinateValue(value.pgj() + startOffset);
+                value = new CoordinateValue(value.GetLevel() + startOffset);
             }
         }
         else if (isEnd)
         {
-            endOffset = value.pgj();
+            endOffset = value.GetLevel();
         }
         else
         {
-            startOffset = value.pgj();
+            startOffset = value.GetLevel();
         }
         coordinateList.Add(value);
         coordinateCount++;

@@ -1,4 +1,4 @@
-internal class SolverContainerRecord : ShapeGroup2 {
+internal class SolverContainerRecord : ShapeContainer {
     internal SolverContainerRecord(WelriTec.Document document) : base(WelriTec.Core.Escher.MSOFBT.msofbtSolverContainer, document) {
     }
 }

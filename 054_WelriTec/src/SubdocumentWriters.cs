@@ -11,16 +11,14 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.nae(document);
 		this.WriteFontTable(context);
 		context.__nd4735e3a265e16eee03f5971(document);
-		document.WriteProtected = context.jtf().GetFib().oup();
-		document.HasPicture = context.jtf().GetFib().osx();
-		if (context.jtf().GetFib().onf() > 0)
-			document.WordVersion = context.jtf().GetFib().onf();
-		else
-			document.WordVersion = context.jtf().GetFib().opg();
+		document.WriteProtected = context.Context.Styles.Fib.oup();
+		document.HasPicture = context.Context.Styles.Fib.HasPictures;
+		// FibVersion holds nFibNew when the FIB has one, else nFib (FileInformationBlock.Read).
+		document.WordVersion = (int)context.Context.Styles.Fib.FibVersion;
 		this.WriteDocumentOptions(context);
 		document.arp = true;
 		this.WriteStyles(context);
-		this.WriteDefaultFonts(document, context.jtf());
+		this.WriteDefaultFonts(document, context.Context.Styles);
 		document.FontSubstitutionTable = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e().GetProperties();
 		this.WriteEscherData(context);
 		this.ResetState();
@@ -47,7 +45,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		document.arp = false;
 	}
 
-	private void WriteDefaultFonts(WelriTec.Document document, TableStream tableStream)
+	private void WriteDefaultFonts(WelriTec.Document document, WordBinaryDocument tableStream)
 	{
 		if (document.Styles != null
 			&& document.Styles.Count > 0
@@ -62,10 +60,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 		else
 		{
-			document.DefaultFontNameTable.lxr(tableStream.GetTitle());
-			document.DefaultFontNameTable.lxs(tableStream.GetAuthor());
-			document.DefaultFontNameTable.lxt(tableStream.GetKeywords());
-			document.DefaultFontNameTable.lxq(tableStream.GetSubject());
+			document.DefaultFontNameTable.lxr(tableStream.NormalStyleName);
+			document.DefaultFontNameTable.lxs(tableStream.HeadingStyleName);
+			document.DefaultFontNameTable.lxt(tableStream.ListStyleName);
+			document.DefaultFontNameTable.lxq(tableStream.TitleStyleName);
 		}
 	}
 
@@ -463,7 +461,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private bool HasSubdocument(CompoundDocumentFile context, WelriTec.Core.WordSubdocument subdocument)
 	{
-		return context.jtf().HasSubdocument(subdocument);
+		return context.Context.Styles.HasSubdocument(subdocument);
 	}
 
 	protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
@@ -581,7 +579,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	protected override void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 properties)
 	{
-		bool flag = chunk.jtf().GetFib().onf() > 193;
+		bool flag = (int)chunk.Context.Styles.Fib.FibVersion > 193;
 		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(properties, flag);
 		if (textBox != null)
 		{

@@ -54,7 +54,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 && !(CurrentTable.OwnerTextBody is WelriTec.TableCell)
                 && margins != null)
             {
-                System.Drawing.RectangleF pageBounds = (LayoutContext as ColumnStateHandle).GetPageBounds();
+                System.Drawing.RectangleF pageBounds = (LayoutContext as SectionLayouter).LastBounds;
                 if (width + format.Paddings.Right < margins.Right)
                 {
                     bounds.X = pageBounds.Width + margins.Left;

@@ -217,7 +217,7 @@ internal partial class TableLayoutEngine : LayoutBase
             && qbe.TableFormat.Positioning.VertRelationTo == WelriTec.VerticalRelation.Page
             && !(qbe.OwnerTextBody is WelriTec.TableCell))
         {
-            RectangleF columnBounds = ((object)eij as ColumnStateHandle).lqo();
+            RectangleF columnBounds = ((object)eij as SectionLayouter).LastBounds;
             bounds.Height = columnBounds.Height;
         }
     }

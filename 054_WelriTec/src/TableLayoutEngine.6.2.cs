@@ -84,7 +84,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         element.skf(bounds);
-        RectangleF columnArea = (LayoutContext as ColumnStateHandle).lqo();
+        RectangleF columnArea = (LayoutContext as SectionLayouter).LastBounds;
         if (columnArea.Right < element.sli().Right)
         {
             TableCell ownerCell = element.skh() is TableCell
@@ -99,11 +99,11 @@ internal partial class TableLayoutEngine : LayoutBase
                 if (section.Columns.Count > 1)
                 {
                     int columnIndex = GetCurrentColumnIndex(section);
-                    RectangleF currentColumnArea = (LayoutContext as ColumnStateHandle).lqo();
+                    RectangleF currentColumnArea = (LayoutContext as SectionLayouter).LastBounds;
                     if (currentColumnArea.Right + section.Columns[columnIndex].Space < element.sli().Right)
                     {
                         element.skf(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey));
-                        RectangleF area = (LayoutContext as ColumnStateHandle).lqo();
+                        RectangleF area = (LayoutContext as SectionLayouter).LastBounds;
                         element.skm(area.Right + section.Columns[columnIndex].Space);
                     }
                 }

@@ -89,7 +89,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                 fontStyle |= System.Drawing.FontStyle.Underline;
             }
             if (baseProps.ᜎ() != 0 || baseProps.ᜏ().Strikeout) {
-                if (textRange.Text.Trim(' ') == string.Empty && !(((sprᯊ)textRange).ᜁ() is sprᾩ)) {
+                if (textRange.Text.Trim(' ') == string.Empty && !(((LayoutElement2)textRange).GetLayoutInfo() is TabLayoutInfo)) {
                     if (textRange.NextSibling == null) {
                         fontStyle &= ~System.Drawing.FontStyle.Strikeout;
                         fontStyle &= ~System.Drawing.FontStyle.Underline;

@@ -30,11 +30,11 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                         // A ratio of 1 gives non-text items the whole slack, so they end up
                         // bottom-aligned in the line.
                         float ratio = 1f;
-                        if (item.dph() is WelriTec.Fields.TextRange || item.dph() is kw)
+                        if (item.dph() is WelriTec.Fields.TextRange || item.dph() is TextSegment)
                         {
                             WelriTec.Fields.TextRange textRange = item.dph() is WelriTec.Fields.TextRange
                                 ? item.dph() as WelriTec.Fields.TextRange
-                                : (item.dph() as kw).ᜂ() as WelriTec.Fields.TextRange;
+                                : (item.dph() as TextSegment).Source as WelriTec.Fields.TextRange;
                             FontMetrics metrics = ᜆ(textRange);
                             // Each item moves down by its share of the extra space, split by
                             // ascent over ascent plus descent. With ascent 12, descent 4 and 8
@@ -163,7 +163,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
         for (int index = 0; index < A_0.ᜈ().Count; ++index)
         {
             spr᪁ item = A_0.ᜈ().ᜀ(index);
-            sprᾩ tab = item.dph().GetLayoutInfo() as sprᾩ;
+            TabLayoutInfo tab = item.dph().GetLayoutInfo() as TabLayoutInfo;
             // A non-decimal item or a tab item closes the current run and applies the pending
             // offset. shiftDecimal is cleared so later calls move nothing until a new run starts.
             if (item.doz() != WelriTec.Documents.TabJustification.Decimal || tab != null)
@@ -184,15 +184,15 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             if (index != A_0.ᜈ().Count - 1)
                 continue;
             aligned = ᜀ(A_0, start, shiftDecimal, index, offset, false);
-            if (item.dph().GetLayoutInfo() is sprᾩ)
+            if (item.dph().GetLayoutInfo() is TabLayoutInfo)
             {
-                sprᾩ lastTab = item.dph().GetLayoutInfo() as sprᾩ;
+                TabLayoutInfo lastTab = item.dph().GetLayoutInfo() as TabLayoutInfo;
                 // A trailing decimal tab is stretched so its right edge reaches the tab stop
                 // position.
-                if (lastTab.cfd.ᜁ() == WelriTec.Documents.TabJustification.Decimal)
+                if (lastTab.currentTab.GetJustification() == WelriTec.Documents.TabJustification.Decimal)
                 {
                     System.Drawing.RectangleF rect = item.dpe();
-                    item.ᜁ(new System.Drawing.RectangleF(rect.X, rect.Y, lastTab.cfd.ᜂ() - rect.X, rect.Height));
+                    item.ᜁ(new System.Drawing.RectangleF(rect.X, rect.Y, lastTab.currentTab.GetPosition() - rect.X, rect.Height));
                 }
             }
         }
@@ -249,7 +249,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             {
                 if (item.doz() != WelriTec.Documents.TabJustification.Decimal)
                     continue;
-                if (item.dph().GetLayoutInfo() is sprᾩ)
+                if (item.dph().GetLayoutInfo() is TabLayoutInfo)
                     continue;
                 if (!shiftDecimal)
                     continue;
@@ -286,8 +286,8 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             available = ᜀ(para);
             // Outside a cell, the tab is taken from the item just before the run, so A_1 must be
             // at least 1. The tab position becomes a distance from the run's left edge.
-            sprᾩ sprᾩ = A_0.ᜈ().ᜀ(A_1 - 1).dph().GetLayoutInfo() as sprᾩ;
-            tabPosition = sprᾩ.cfd.ᜂ() - A_0.ᜈ().ᜀ(A_1).dpe().X;
+            TabLayoutInfo previousTab = A_0.ᜈ().ᜀ(A_1 - 1).dph().GetLayoutInfo() as TabLayoutInfo;
+            tabPosition = previousTab.currentTab.GetPosition() - A_0.ᜈ().ᜀ(A_1).dpe().X;
         }
         if (textWidth < tabPosition)
         {

@@ -82,7 +82,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
             sprᯍ item = widget.ᜈ().ᜀ(j).dpy();
             bool flag6 = item is WelriTec.Fields.TextRange
                 || item is Symbol
-                || (item is le && (item as le).ᜂ() is WelriTec.Fields.TextRange)
+                || (item is TextSegment && (item as TextSegment).Source is WelriTec.Fields.TextRange)
                 || (item is DocPicture && (item as DocPicture).TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline);
             if (flag6)
             {

@@ -157,8 +157,8 @@ internal partial class spr᪺ : RendererBase, IDisposable
     internal void DrawNoticeText()
     {
       string text = WelriTec.BookmarkStart.b("", 4);
-      sprᯫ format = new sprᯫ();
-      format.ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal;
+      TextFrameDrawingInfo format = new TextFrameDrawingInfo();
+      format.TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal;
       ᜀ(text, format, new Font(WelriTec.BookmarkStart.b("", 4), 11f), Color.Red,
         new RectangleF(0f, 0f, float.MaxValue, float.MaxValue), new StringFormat());
     }

@@ -270,12 +270,12 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
 		{
 			return false;
 		}
-		sprᾩ layout = ((WelriTec.DocumentObject)previous).ᜀ as sprᾩ;
-		if (layout == null || (int)layout.ᜆ() != 0)
+		TabLayoutInfo layout = ((WelriTec.DocumentObject)previous).LayoutInfo as TabLayoutInfo;
+		if (layout == null || (int)layout.GetJustification() != 0)
 		{
 			return false;
 		}
-		return layout.ᜄ() + size.Width > limit;
+		return layout.GetSpacing() + size.Width > limit;
 	}
 
 	internal bool ᜅ(string A_0)

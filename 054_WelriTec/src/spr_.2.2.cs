@@ -55,7 +55,7 @@ using Fields = WelriTec.Fields;
 
                 // Only text-like items and bookmarks set the position below; inline pictures and
                 // text boxes have already recorded their right edge above.
-                if (!(span.dpy() is Fields.TextRange || span.dpy() is le || span.dpy() is DocOleObject
+                if (!(span.dpy() is Fields.TextRange || span.dpy() is TextSegment || span.dpy() is DocOleObject
                     || span.dpy() is BookmarkStart || span.dpy() is BookmarkEnd))
                 {
                     continue;
@@ -162,12 +162,12 @@ using Fields = WelriTec.Fields;
         private bool ᜁ(spr᪃ para, bool isOverflowPath)
         {
             var range = (para.dpy() as Fields.TextRange);
-            var textRange = para.dpy() as le;
+            var textRange = para.dpy() as TextSegment;
             char[] charsToTrim = new char[] { ' ' };
 
             if (textRange != null)
             {
-                string curentsentenceString = textRange.ᜅ();
+                string curentsentenceString = textRange.GetText();
                 if (curentsentenceString == null)
                 {
                     return false;
@@ -233,7 +233,7 @@ using Fields = WelriTec.Fields;
             for (int i = row.ᜈ().Count - 1; i >= 0; i--)
             {
                 spr᪃ span = row.ᜈ().ᜀ(i);
-                if (!(span.dpy() is Fields.TextRange) && !(span.dpy() is le))
+                if (!(span.dpy() is Fields.TextRange) && !(span.dpy() is TextSegment))
                 {
                     break;
                 }
@@ -245,7 +245,7 @@ using Fields = WelriTec.Fields;
                 }
                 else
                 {
-                    sentString = (span.dpy() as le).ᜅ();
+                    sentString = (span.dpy() as TextSegment).GetText();
                 }
 
                 // Text ending with this marker is trimmed of trailing spaces and remeasured, and
@@ -259,12 +259,12 @@ using Fields = WelriTec.Fields;
                     }
                     else
                     {
-                        range = (span.dpy() as le).ᜂ() as Fields.TextRange;
+                        range = (span.dpy() as TextSegment).Source as Fields.TextRange;
                     }
 
                     if (range == null)
                     {
-                        // An le item without a text range behind it cannot be measured, so it is
+                        // A TextSegment item without a text range behind it cannot be measured, so it is
                         // skipped.
                         continue;
                     }

@@ -19,15 +19,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
         RectangleF cellBounds = default(RectangleF);
         TextDirection sectionTextDirection = TextDirection.TopToBottom;
         bool hasSection = false;
-        var drawingInfo = new sprᯫ();
+        var drawingInfo = new TextFrameDrawingInfo();
 
-        if (context.dph() is kw)
+        if (context.dph() is TextSegment)
         {
-            drawingInfo.ᜉ = (context.dph() as kw).ᜃ();
+            drawingInfo.Items = (context.dph() as TextSegment).ᜃ();
         }
         else if ((((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cey())
         {
-            drawingInfo.ᜉ = (((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cex();
+            drawingInfo.Items = (((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cex();
         }
 
         if (documentObject.Owner is Paragraph && (documentObject.Owner as Paragraph).Owner is TableCell)
@@ -38,7 +38,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
             cellVerticalAlignment = tableCell.CellFormat.VerticalAlignment;
             paragraphAlignment = (documentObject.Owner as Paragraph).Format.HorizontalAlignment;
             isInCell = true;
-            drawingInfo.ᜇ = ᜀ(tableCell);
+            drawingInfo.Paddings = ᜀ(tableCell);
         }
 
         Section section = textRange.ᝎ();
@@ -53,19 +53,19 @@ internal partial class spr᪺ : RendererBase, IDisposable
             switch (sectionTextDirection)
             {
                 case TextDirection.TopToBottom:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal;
                     break;
                 case TextDirection.RightToLeft:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.Vertical;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.Vertical;
                     break;
                 case TextDirection.LeftToRight:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
                     break;
                 case TextDirection.TopToBottomRotated:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
                     break;
                 case TextDirection.RightToLeftRotated:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
                     break;
             }
         }
@@ -75,34 +75,34 @@ internal partial class spr᪺ : RendererBase, IDisposable
             switch (cellTextDirection)
             {
                 case TextDirection.TopToBottom:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal;
-                    drawingInfo.ᜁ = cellBounds;
-                    drawingInfo.ᜃ = paragraphAlignment;
-                    drawingInfo.ᜂ = cellVerticalAlignment;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal;
+                    drawingInfo.Bounds = cellBounds;
+                    drawingInfo.HorizontalAlignment = paragraphAlignment;
+                    drawingInfo.VerticalAlignment = cellVerticalAlignment;
                     break;
                 case TextDirection.RightToLeft:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
-                    drawingInfo.ᜁ = cellBounds;
-                    drawingInfo.ᜃ = paragraphAlignment;
-                    drawingInfo.ᜂ = cellVerticalAlignment;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
+                    drawingInfo.Bounds = cellBounds;
+                    drawingInfo.HorizontalAlignment = paragraphAlignment;
+                    drawingInfo.VerticalAlignment = cellVerticalAlignment;
                     break;
                 case TextDirection.LeftToRight:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
-                    drawingInfo.ᜁ = cellBounds;
-                    drawingInfo.ᜃ = paragraphAlignment;
-                    drawingInfo.ᜂ = cellVerticalAlignment;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
+                    drawingInfo.Bounds = cellBounds;
+                    drawingInfo.HorizontalAlignment = paragraphAlignment;
+                    drawingInfo.VerticalAlignment = cellVerticalAlignment;
                     break;
                 case TextDirection.TopToBottomRotated:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
-                    drawingInfo.ᜁ = cellBounds;
-                    drawingInfo.ᜃ = paragraphAlignment;
-                    drawingInfo.ᜂ = cellVerticalAlignment;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
+                    drawingInfo.Bounds = cellBounds;
+                    drawingInfo.HorizontalAlignment = paragraphAlignment;
+                    drawingInfo.VerticalAlignment = cellVerticalAlignment;
                     break;
                 case TextDirection.RightToLeftRotated:
-                    drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.Vertical;
-                    drawingInfo.ᜁ = cellBounds;
-                    drawingInfo.ᜃ = paragraphAlignment;
-                    drawingInfo.ᜂ = cellVerticalAlignment;
+                    drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.Vertical;
+                    drawingInfo.Bounds = cellBounds;
+                    drawingInfo.HorizontalAlignment = paragraphAlignment;
+                    drawingInfo.VerticalAlignment = cellVerticalAlignment;
                     break;
             }
         }
@@ -113,12 +113,12 @@ internal partial class spr᪺ : RendererBase, IDisposable
             bool isBidi = paragraph.Format.IsBidi;
             if (isBidi)
             {
-                drawingInfo.ᜀ = WelriTec.Rendering.DrawingTextDirection.RightToLeft;
-                drawingInfo.ᜁ = context.dpe();
+                drawingInfo.TextDirection = WelriTec.Rendering.DrawingTextDirection.RightToLeft;
+                drawingInfo.Bounds = context.dpe();
                 if (paragraph.Owner is Body && paragraph.Owner.Owner is Section)
                 {
                     Section ownerSection = paragraph.Owner.Owner as Section;
-                    drawingInfo.ᜄ = ownerSection.PageSetup;
+                    drawingInfo.PageSetup = ownerSection.PageSetup;
                 }
             }
         }
@@ -126,15 +126,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
         float left = context.dpe().Left;
         float top = context.dpe().Top;
         float height = context.dpe().Height;
-        sprᾩ linkedItem = ((WelriTec.DocumentObject)textRange).ᜀ as sprᾩ;
+        TabLayoutInfo linkedItem = ((WelriTec.DocumentObject)textRange).LayoutInfo as TabLayoutInfo;
         float offset = 0f;
         if (linkedItem != null)
         {
             ᜀ(textRange, context, ref text);
             textRange.Text = "";
-            if (linkedItem.ᜂ() == 0)
+            if (linkedItem.GetLeader() == 0)
             {
-                offset = linkedItem.ᜄ();
+                offset = linkedItem.GetSpacing();
             }
         }
 
@@ -209,7 +209,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 drawBounds = new RectangleF(left, top, textSize.Width, height);
             }
 
-            ᜀ(text, characterFormat, paragraphFormat, drawBounds, context.dpe().Width, drawingInfo);
+            DrawText(text, characterFormat, paragraphFormat, drawBounds, context.dpe().Width, drawingInfo);
         }
 
         ᜀ(textRange, context);
@@ -321,11 +321,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
         WelriTec.Formatting.ParagraphFormat format = footnote.OwnerParagraph.Format;
         RectangleF end3 = end2;
         float width = context.dpe().Width;
-        sprᯫ drawingTextInfo = new sprᯫ
+        TextFrameDrawingInfo drawingTextInfo = new TextFrameDrawingInfo
         {
-            ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal
+            TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal
         };
-        ᜀ(addText, character_Format, format, end3, width, drawingTextInfo);
+        DrawText(addText, character_Format, format, end3, width, drawingTextInfo);
         textRange = null;
     }
 

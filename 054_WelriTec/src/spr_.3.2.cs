@@ -57,7 +57,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                     // Pieces that are not text keep a ratio of 1 and are pushed down by the whole
                     // height difference.
                     float ratio = 1f;
-                    if ((item.dpy() is TextRange) || (item.dpy() is le))
+                    if ((item.dpy() is TextRange) || (item.dpy() is TextSegment))
                     {
                         TextRange textRange;
                         if (item.dpy() is TextRange)
@@ -66,7 +66,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                         }
                         else
                         {
-                            textRange = (item.dpy() as le).ᜂ() as TextRange;
+                            textRange = (item.dpy() as TextSegment).Source as TextRange;
                         }
                         FontMetrics textMetrics = ᜆ(textRange);
                         // The ratio is the share of the font's height above the baseline in the

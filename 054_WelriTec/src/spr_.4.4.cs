@@ -108,7 +108,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
 
         float p = 0;
         float s = 0;
-        sprᯫ rotateInfo = new sprᯫ();
+        TextFrameDrawingInfo rotateInfo = new TextFrameDrawingInfo();
 
         // For a picture inside a table cell, the drawing is translated using the cell's position
         // and offset, and the cell's text direction picks the horizontal shift.
@@ -150,19 +150,19 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 switch (textDirection)
                 {
                     case TextDirection.LeftToRight:
-                        rotateInfo.ᜀ = DrawingTextDirection.BottomToTop;
+                        rotateInfo.TextDirection = DrawingTextDirection.BottomToTop;
                         break;
 
                     case TextDirection.RightToLeftRotated:
-                        rotateInfo.ᜀ = DrawingTextDirection.TopToBottom;
+                        rotateInfo.TextDirection = DrawingTextDirection.TopToBottom;
                         break;
 
                     case TextDirection.RightToLeft:
-                        rotateInfo.ᜀ = DrawingTextDirection.Vertical;
+                        rotateInfo.TextDirection = DrawingTextDirection.Vertical;
                         break;
 
                     case TextDirection.TopToBottomRotated:
-                        rotateInfo.ᜀ = DrawingTextDirection.HorizontalEastAsiaRotation;
+                        rotateInfo.TextDirection = DrawingTextDirection.HorizontalEastAsiaRotation;
                         break;
 
                     default:

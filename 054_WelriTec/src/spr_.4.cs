@@ -21,14 +21,14 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		TextDirection textDirection2 = TextDirection.TopToBottom;
 		bool flag2 = false;
 		bool flag3 = false;
-		sprᯮ val = new sprᯮ();
-		if (A_1.dpy() is le)
+		TextFrameDrawingInfo val = new TextFrameDrawingInfo();
+		if (A_1.dpy() is TextSegment)
 		{
-			val.ᜉ = ((le)A_1.dpy()).ᜃ();
+			val.Items = ((TextSegment)A_1.dpy()).ᜃ();
 		}
 		else if ((((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfp())
 		{
-			val.ᜉ = (((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfo();
+			val.Items = (((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfo();
 		}
 		if (documentObject.Owner is Paragraph && ((Paragraph)documentObject.Owner).Owner is TableCell)
 		{
@@ -38,7 +38,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			verticalAlignment = cell.CellFormat.VerticalAlignment;
 			horizontalAlignment = ((Paragraph)documentObject.Owner).Format.HorizontalAlignment;
 			flag = true;
-			val.ᜇ = ᜀ(cell);
+			val.Paddings = ᜀ(cell);
 		}
 		Section val2 = A_0.ᝎ();
 		if (val2 != null)
@@ -51,21 +51,21 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			switch (textDirection2)
 			{
 			case TextDirection.TopToBottom:
-				val.ᜀ = DrawingTextDirection.Horizontal;
+				val.TextDirection = DrawingTextDirection.Horizontal;
 				break;
 			case TextDirection.RightToLeft:
-				val.ᜀ = DrawingTextDirection.Vertical;
+				val.TextDirection = DrawingTextDirection.Vertical;
 				break;
 			case TextDirection.LeftToRightRotated:
 				break;
 			case TextDirection.LeftToRight:
-				val.ᜀ = DrawingTextDirection.BottomToTop;
+				val.TextDirection = DrawingTextDirection.BottomToTop;
 				break;
 			case TextDirection.TopToBottomRotated:
-				val.ᜀ = DrawingTextDirection.HorizontalEastAsiaRotation;
+				val.TextDirection = DrawingTextDirection.HorizontalEastAsiaRotation;
 				break;
 			case TextDirection.RightToLeftRotated:
-				val.ᜀ = DrawingTextDirection.TopToBottom;
+				val.TextDirection = DrawingTextDirection.TopToBottom;
 				break;
 			}
 		}
@@ -74,36 +74,36 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			switch (textDirection)
 			{
 			case TextDirection.TopToBottom:
-				val.ᜀ = DrawingTextDirection.Horizontal;
-				val.ᜁ = bounds;
-				val.ᜃ = horizontalAlignment;
-				val.ᜂ = verticalAlignment;
+				val.TextDirection = DrawingTextDirection.Horizontal;
+				val.Bounds = bounds;
+				val.HorizontalAlignment = horizontalAlignment;
+				val.VerticalAlignment = verticalAlignment;
 				break;
 			case TextDirection.RightToLeft:
-				val.ᜀ = DrawingTextDirection.TopToBottom;
-				val.ᜁ = bounds;
-				val.ᜃ = horizontalAlignment;
-				val.ᜂ = verticalAlignment;
+				val.TextDirection = DrawingTextDirection.TopToBottom;
+				val.Bounds = bounds;
+				val.HorizontalAlignment = horizontalAlignment;
+				val.VerticalAlignment = verticalAlignment;
 				break;
 			case TextDirection.LeftToRightRotated:
 				break;
 			case TextDirection.LeftToRight:
-				val.ᜀ = DrawingTextDirection.BottomToTop;
-				val.ᜁ = bounds;
-				val.ᜃ = horizontalAlignment;
-				val.ᜂ = verticalAlignment;
+				val.TextDirection = DrawingTextDirection.BottomToTop;
+				val.Bounds = bounds;
+				val.HorizontalAlignment = horizontalAlignment;
+				val.VerticalAlignment = verticalAlignment;
 				break;
 			case TextDirection.TopToBottomRotated:
-				val.ᜀ = DrawingTextDirection.HorizontalEastAsiaRotation;
-				val.ᜁ = bounds;
-				val.ᜃ = horizontalAlignment;
-				val.ᜂ = verticalAlignment;
+				val.TextDirection = DrawingTextDirection.HorizontalEastAsiaRotation;
+				val.Bounds = bounds;
+				val.HorizontalAlignment = horizontalAlignment;
+				val.VerticalAlignment = verticalAlignment;
 				break;
 			case TextDirection.RightToLeftRotated:
-				val.ᜀ = DrawingTextDirection.Vertical;
-				val.ᜁ = bounds;
-				val.ᜃ = horizontalAlignment;
-				val.ᜂ = verticalAlignment;
+				val.TextDirection = DrawingTextDirection.Vertical;
+				val.Bounds = bounds;
+				val.HorizontalAlignment = horizontalAlignment;
+				val.VerticalAlignment = verticalAlignment;
 				break;
 			}
 		}
@@ -113,12 +113,12 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			flag3 = val3.Format.IsBidi;
 			if (flag3)
 			{
-				val.ᜀ = DrawingTextDirection.RightToLeft;
-				val.ᜁ = A_1.dpv();
+				val.TextDirection = DrawingTextDirection.RightToLeft;
+				val.Bounds = A_1.dpv();
 				if (val3.Owner is Body && val3.Owner.Owner is Section)
 				{
 					Section section = val3.Owner.Owner as Section;
-					val.ᜄ = section.PageSetup;
+					val.PageSetup = section.PageSetup;
 				}
 			}
 		}
@@ -312,9 +312,9 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		SizeF textSize = ᜀ(textRange, A_2);
 		num = displayRect.Y;
 		RectangleF bounds2 = new RectangleF(x, num, textSize.Width + A_1.ᜩ(), height);
-		ᜀ(A_2, characterFormat, A_0.OwnerParagraph.Format, bounds2, A_1.dpv().Width, new sprᯮ
+		ᜀ(A_2, characterFormat, A_0.OwnerParagraph.Format, bounds2, A_1.dpv().Width, new TextFrameDrawingInfo
 		{
-			ᜀ = DrawingTextDirection.Horizontal
+			TextDirection = DrawingTextDirection.Horizontal
 		});
 		textRange = null;
 	}

@@ -135,12 +135,12 @@ internal partial class spr᪺ : RendererBase, IDisposable
         return destMatrix;
     }
 
-    internal void DrawText(string text, CharacterFormat ownerFormat, ParagraphFormat paraFormat, RectangleF layoutRect, float widthspace, sprᯫ _state)
+    internal void DrawText(string text, CharacterFormat ownerFormat, ParagraphFormat paraFormat, RectangleF layoutRect, float widthspace, TextFrameDrawingInfo _state)
     {
         DrawText(text, ownerFormat, paraFormat, layoutRect, widthspace, _state, CharacterCategory.Ascii);
     }
 
-    internal void DrawText(string text, CharacterFormat ownerFormat, ParagraphFormat paraFormat, RectangleF layoutRect, float widthspace, sprᯫ _state, CharacterCategory charType)
+    internal void DrawText(string text, CharacterFormat ownerFormat, ParagraphFormat paraFormat, RectangleF layoutRect, float widthspace, TextFrameDrawingInfo _state, CharacterCategory charType)
     {
         if (text == null)
             return;
@@ -150,10 +150,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
 
         float spaceWidth = 0;
         sprᲆ fontState = ((sprឋ)ownerFormat).ᜀ() as sprᲆ;
-        _state.ᜅ = fontState.ᜊ();
-        _state.ᜆ = fontState.ᜉ();
-        _state.ᜈ = fontState.ᜂ();
-        _ = _state.ᜀ;
+        _state.IsEnabled = fontState.ᜊ();
+        _state.Offset = fontState.ᜉ();
+        _state.Scale = fontState.ᜂ();
+        _ = _state.TextDirection;
         Font textFont = null;
         StringFormat strFormat = null;
         Color textColor = Color.Black;
@@ -304,27 +304,27 @@ internal partial class spr᪺ : RendererBase, IDisposable
         }
     }
 
-    private string[] SplitText(string text, sprᯫ _state)
+    private string[] SplitText(string text, TextFrameDrawingInfo _state)
     {
-        if (_state.ᜉ == null)
+        if (_state.Items == null)
         {
             string[] value = new string[1];
             value[0] = text;
             return value;
         }
 
-        string[] spilt = new string[_state.ᜉ.Count + 1];
-        if (_state.ᜉ.Count <= 0)
+        string[] spilt = new string[_state.Items.Count + 1];
+        if (_state.Items.Count <= 0)
         {
             spilt[0] = text;
             return spilt;
         }
 
         int start = 0;
-        int flagIndex = _state.ᜉ.Count;
+        int flagIndex = _state.Items.Count;
         for (int i = 0; i < flagIndex; i++)
         {
-            ct bounds = _state.ᜉ[i];
+            ct bounds = _state.Items[i];
 
             if (bounds.ᜂ() >= text.Length - 1 || bounds.ᜂ() == start)
             {

@@ -11,7 +11,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 	/// Draws one justified line word by word, spreading the leftover line width across the gaps
 	/// between words. A null string draws nothing.
 	/// </summary>
-	internal void ᜀ(string A_0, CharacterFormat A_1, ParagraphFormat A_2, RectangleF A_3, spr᪃ A_4, sprᯮ A_5)
+	internal void ᜀ(string A_0, CharacterFormat A_1, ParagraphFormat A_2, RectangleF A_3, spr᪃ A_4, TextFrameDrawingInfo A_5)
 	{
 		if (A_0 == null)
 		{
@@ -22,11 +22,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		A_0 = A_0.Replace('\u001e'.ToString(), WelriTec.BookmarkStart.b("✉", 3));
 		A_0 = A_0.Replace('\u00ad'.ToString(), WelriTec.BookmarkStart.b("✉", 3));
 		lq layoutInfo = ((sprឌ)A_1).ᜀ() as lq;
-		A_5.ᜅ = layoutInfo.ᜊ();
-		A_5.ᜆ = layoutInfo.ᜉ();
-		A_5.ᜈ = layoutInfo.ᜂ();
+		A_5.IsEnabled = layoutInfo.ᜊ();
+		A_5.Offset = layoutInfo.ᜉ();
+		A_5.Scale = layoutInfo.ᜂ();
 		bool rightToLeft = false;
-		if (A_5.ᜀ == DrawingTextDirection.RightToLeft)
+		if (A_5.TextDirection == DrawingTextDirection.RightToLeft)
 		{
 			rightToLeft = true;
 		}
@@ -262,7 +262,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			else
 			{
 				float wordHeight = A_3.Height;
-				if (cax() && !ᜊ())
+				if (cax() && !IsDrawingEnabled())
 				{
 					// The height is unbounded so that the word is never clipped vertically.
 					wordHeight = float.MaxValue;

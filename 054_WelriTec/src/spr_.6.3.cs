@@ -60,7 +60,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
             object child = area.ᜈ().ᜀ(j).dph();
             if (child is TextRange
                 || child is Symbol
-                || (child is kw && (child as kw).ᜂ() is TextRange)
+                || (child is TextSegment && (child as TextSegment).Source is TextRange)
                 || (child is DocPicture && (child as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
             {
                 float min = result;

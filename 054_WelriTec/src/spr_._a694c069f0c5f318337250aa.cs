@@ -4,11 +4,11 @@ using System.Drawing.Drawing2D;
 
 internal partial class spr᪼ : RendererBase, IDisposable
 {
-    private float ᜀ(string A_0, sprᯮ A_1, Font A_2, Color A_3, RectangleF A_4, StringFormat A_5, bool A_6)
+    private float ᜀ(string A_0, TextFrameDrawingInfo A_1, Font A_2, Color A_3, RectangleF A_4, StringFormat A_5, bool A_6)
     {
         float angle = 0f;
         float rotation = 0f;
-        ᜀ(A_1, ref angle, ref rotation);
+        GetVertDirPosition(A_1, ref angle, ref rotation);
         using (SolidBrush brush = new SolidBrush(A_3))
         {
             // Underlined spaces become no-break spaces so the underline is drawn under them; the
@@ -22,7 +22,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                 A_0 = A_0.Replace('\u00A0', ' ');
             }
 
-            SizeF size = ᜀ(A_0, A_2, A_5, A_1.ᜈ);
+            SizeF size = ᜀ(A_0, A_2, A_5, A_1.Scale);
             // Half-width punctuation only applies to a single-character run when the caller asks
             // for it; the measured width is halved, so the returned advance is halved too.
             if (A_0.Length == 1 && A_6)
@@ -44,24 +44,24 @@ internal partial class spr᪼ : RendererBase, IDisposable
             float y = A_4.Y;
             // Character-by-character drawing is needed when any per-character adjustment applies;
             // a zero or negative measured width skips it and the run is drawn whole.
-            if (size.Width > 0f && (A_1.ᜀ != 0 || A_1.ᜆ != 0f || A_1.ᜅ))
+            if (size.Width > 0f && (A_1.TextDirection != 0 || A_1.Offset != 0f || A_1.IsEnabled))
             {
                 foreach (char ch in A_0.ToCharArray())
                 {
                     Font font = A_2;
                     string text = ch.ToString();
-                    SizeF charSize = ᜀ(text, font, A_5, A_1.ᜈ);
-                    PointF origin = ᜀ(new PointF(x, y), 0f, 0);
+                    SizeF charSize = ᜀ(text, font, A_5, A_1.Scale);
+                    PointF origin = MovePoint(new PointF(x, y), 0f, 0);
                     // Lowercase letters and spaces are drawn as capitals in a smaller font,
                     // shifted down so their baseline matches the full-size font's baseline.
-                    if (A_1.ᜅ && (char.IsLower(ch) || ch == '\u00A0' || ch == ' '))
+                    if (A_1.IsEnabled && (char.IsLower(ch) || ch == '\u00A0' || ch == ' '))
                     {
-                        charSize = ᜀ(text, font, A_5, A_1.ᜅ);
+                        charSize = ᜀ(text, font, A_5, A_1.IsEnabled);
                         text = text.ToUpper();
                         font = ᜆ(A_2);
                         ᜀ(A_2, A_3, new RectangleF(x, y, charSize.Width, A_4.Height), A_5);
                         double baseline = ᜉ(A_2).ᜇ();
-                        origin = ᜀ(new PointF(x, y + (float)(baseline - ᜉ(font).ᜇ())), 0f, 0);
+                        origin = MovePoint(new PointF(x, y + (float)(baseline - ᜉ(font).ᜇ())), 0f, 0);
                     }
 
                     DrawTextRun(text, font, brush, A_1, angle, rotation, x, y, origin, charSize, A_5);
@@ -69,9 +69,9 @@ internal partial class spr᪼ : RendererBase, IDisposable
                     // The pen advances by each character's own width plus the letter spacing,
                     // while the returned value stays the width measured for the whole run.
                     x += charSize.Width;
-                    if (A_1.ᜆ != 0f)
+                    if (A_1.Offset != 0f)
                     {
-                        float spacing = A_1.ᜆ;
+                        float spacing = A_1.Offset;
                         ᜀ(A_2, A_3, new RectangleF(x, y, spacing, A_4.Height), A_5);
                         x += spacing;
                     }
@@ -80,11 +80,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
             else
             {
                 // A negative measured width moves the start right by its magnitude before drawing.
-                if (size.Width < 0f && ᜊ())
+                if (size.Width < 0f && IsDrawingEnabled())
                 {
                     x -= size.Width;
                 }
-                PointF origin = ᜀ(new PointF(x, y), 0f, 0);
+                PointF origin = MovePoint(new PointF(x, y), 0f, 0);
                 DrawTextRun(A_0, A_2, brush, A_1, angle, rotation, x, y, origin, size, A_5);
             }
             return size.Width;
@@ -94,12 +94,12 @@ internal partial class spr᪼ : RendererBase, IDisposable
     /// <summary>
     /// Convenience overload that draws without the half-width punctuation adjustment.
     /// </summary>
-    private float ᜀ(string A_0, sprᯮ A_1, __ndf9c5f253ebabc29df565b46 A_2, Color A_3, RectangleF A_4, StringFormat A_5)
+    private float ᜀ(string A_0, TextFrameDrawingInfo A_1, __ndf9c5f253ebabc29df565b46 A_2, Color A_3, RectangleF A_4, StringFormat A_5)
     {
         return ᜀ(A_0, A_1, A_2, A_3, A_4, A_5, false);
     }
 
-    private void DrawTextRun(string text, Font font, Brush brush, sprᯮ style, float angle, float rotation, float x, float y, PointF origin, SizeF size, StringFormat format)
+    private void DrawTextRun(string text, Font font, Brush brush, TextFrameDrawingInfo style, float angle, float rotation, float x, float y, PointF origin, SizeF size, StringFormat format)
     {
         if (ᜅ(text))
         {
@@ -115,18 +115,18 @@ internal partial class spr᪼ : RendererBase, IDisposable
                 ᜐ().TranslateTransform(origin.X, origin.Y);
                 ᜐ().RotateTransform(angle);
                 ᜐ().TranslateTransform(-size.Width, 0f);
-                DrawScaledText(text, font, brush, origin, false, style.ᜈ, format);
+                DrawScaledText(text, font, brush, origin, false, style.Scale, format);
             }
             else if (angle == 0f && rotation == 90f)
             {
                 ᜐ().TranslateTransform(origin.X, origin.Y);
                 ᜐ().RotateTransform(-rotation);
                 ᜐ().TranslateTransform(-size.Height, 0f);
-                DrawScaledText(text, font, brush, origin, false, style.ᜈ, format);
+                DrawScaledText(text, font, brush, origin, false, style.Scale, format);
             }
             else
             {
-                DrawScaledText(text, font, brush, origin, true, style.ᜈ, format);
+                DrawScaledText(text, font, brush, origin, true, style.Scale, format);
             }
             ᜐ().Restore(innerState);
             ᜐ().Restore(outerState);
@@ -135,7 +135,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
         {
             GraphicsState state = ᜐ().Save();
             origin = ApplyTextRotation(style, rotation, x, y, origin, false);
-            DrawScaledText(text, font, brush, origin, true, style.ᜈ, format);
+            DrawScaledText(text, font, brush, origin, true, style.Scale, format);
             ᜐ().Restore(state);
         }
     }
@@ -144,11 +144,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
     /// Changes the current transform for 90 or 270 degree rotation; the caller must save the
     /// graphics state first and restore it afterwards.
     /// </summary>
-    private PointF ApplyTextRotation(sprᯮ style, float rotation, float x, float y, PointF origin, bool shiftDown)
+    private PointF ApplyTextRotation(TextFrameDrawingInfo style, float rotation, float x, float y, PointF origin, bool shiftDown)
     {
         if (rotation == 90f)
         {
-            if (style.ᜁ.IsEmpty)
+            if (style.Bounds.IsEmpty)
             {
                 ᜐ().TranslateTransform(0f, 0f);
                 ᜐ().RotateTransform(rotation);
@@ -156,15 +156,15 @@ internal partial class spr᪼ : RendererBase, IDisposable
             }
             else
             {
-                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                 ᜐ().RotateTransform(rotation);
-                ᜐ().TranslateTransform(0f, -style.ᜁ.Width);
+                ᜐ().TranslateTransform(0f, -style.Bounds.Width);
                 origin = ᜀ(style, x, y);
             }
         }
         else if (rotation == 270f)
         {
-            if (style.ᜁ.IsEmpty)
+            if (style.Bounds.IsEmpty)
             {
                 ᜐ().TranslateTransform(0f, 0f);
                 ᜐ().RotateTransform(rotation);
@@ -179,9 +179,9 @@ internal partial class spr᪼ : RendererBase, IDisposable
             }
             else
             {
-                ᜐ().TranslateTransform(style.ᜁ.X, style.ᜁ.Y);
+                ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                 ᜐ().RotateTransform(rotation);
-                ᜐ().TranslateTransform(-style.ᜁ.Height, 0f);
+                ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
                 origin = ᜀ(style, x, y);
             }
         }

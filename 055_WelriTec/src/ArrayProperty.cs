@@ -64,8 +64,8 @@ internal class ArrayProperty : SerializableRecord
 
 			for (int i = 0; i < pt.Length; i++)
 			{
-				wri.Write(DecodeFlaggedInt(pt[i].ᜂ()));
-				wri.Write(DecodeFlaggedInt(pt[i].ᜁ()));
+				wri.Write(DecodeFlaggedInt(pt[i].GetFirst()));
+				wri.Write(DecodeFlaggedInt(pt[i].GetSecond()));
 			}
 		}
 	}
@@ -302,8 +302,8 @@ internal class ArrayProperty : SerializableRecord
     	        nt.ᜄ = ( flags & 0x4) != 0;
     	        nt.ᜆ = ( flags & 0x2 ) != 0;
     	        nt.ᜅ = ( flags & 0x1 ) != 0;
-    	        nt.ᜇ = new Boundary( ReadCoordinate( rdr, true).ᜂ() );
-    	        nt.ᜈ = new Boundary( ReadCoordinate( rdr, true).ᜂ() );
+    	        nt.ᜇ = new Boundary( ReadCoordinate( rdr, true).GetLevel() );
+    	        nt.ᜈ = new Boundary( ReadCoordinate( rdr, true).GetLevel() );
     	        nt.ᜉ = ReadCoordinate( rdr, ( flags & 0x800) != 0 );
     	        nt.ᜊ = ReadCoordinate( rdr, ( flags & 0x1000 ) != 0 );
     	        nt.ᜋ = ReadCoordinate( rdr, ( flags & 0x80 ) != 0 );
@@ -348,9 +348,9 @@ internal class ArrayProperty : SerializableRecord
 
 	internal static int DecodeFlaggedInt( CoordinateValue mi )
 	{
-		int val = mi.ᜂ();
+		int val = mi.GetLevel();
 
-		if( mi.ᜁ() && IsSmallIndex( val ) )
+		if( mi.IsEnabled() && IsSmallIndex( val ) )
 			val |= HasExtendedArrayValue;
 
 		return val;

@@ -10,7 +10,7 @@ using WelriTec;
     {
         private void BuildTabLeader(TextRange textRange, spr᪁ layout, ref string leader)
         {
-            sprᾩ tabInfo = ((WelriTec.DocumentObject)textRange).ᜀ as sprᾩ;
+            TabLayoutInfo tabInfo = ((WelriTec.DocumentObject)textRange).LayoutInfo as TabLayoutInfo;
             leader = string.Empty;
             StringFormat format = ᜁ(textRange.CharacterFormat);
             if (ᜄ(textRange) && textRange.OwnerParagraph.ParaStyle != null)
@@ -24,7 +24,7 @@ using WelriTec;
                 BuildLineLeader(textRange, layout, format, ref leader);
             }
 
-            switch (tabInfo.ᜂ())
+            switch (tabInfo.GetLeader())
             {
                 case WelriTec.Documents.TabLeader.Dotted:
                     BuildDottedLeader(textRange, layout, format, ref leader);
@@ -200,7 +200,7 @@ using WelriTec;
                     characterFormat = (hyperlink.Field.NextSibling.NextSibling as TextRange).CharacterFormat;
                 }
 
-                ᜀ(text, characterFormat, paragraphFormat, layout.dpe(), layout.dpe().Width, new sprᯫ { ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal });
+                DrawText(text, characterFormat, paragraphFormat, layout.dpe(), layout.dpe().Width, new TextFrameDrawingInfo { TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal });
             }
 
             ᜀ(hyperlink, layout.dpe());
@@ -221,7 +221,7 @@ using WelriTec;
                     paragraph = (field.Owner as SDTInlineContent).OwnerParagraph;
                 }
 
-                ᜀ(layout.dpc(), field.CharacterFormat, paragraph.Format, layout.dpe(), layout.dpe().Width, new sprᯫ { ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal });
+                DrawText(layout.dpc(), field.CharacterFormat, paragraph.Format, layout.dpe(), layout.dpe().Width, new TextFrameDrawingInfo { TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal });
             }
 
             if (hasSwitch)
@@ -239,7 +239,7 @@ using WelriTec;
             }
             else
             {
-                string value = (mergeField.Value == string.Empty || layout.dph() is kw) ? mergeField.Text : mergeField.Value;
+                string value = (mergeField.Value == string.Empty || layout.dph() is TextSegment) ? mergeField.Text : mergeField.Value;
                 fieldText = string.Concat(mergeField.TextBefore, value, mergeField.TextAfter);
                 fieldText = mergeField.ᜋ(fieldText);
             }
@@ -281,7 +281,7 @@ using WelriTec;
                 }
 
                 bzx = mergeField.TextItems[i] as TextRange;
-                string itemText = (mergeField.Value == string.Empty || layout.dph() is kw) ? bzx.Text : mergeField.Value;
+                string itemText = (mergeField.Value == string.Empty || layout.dph() is TextSegment) ? bzx.Text : mergeField.Value;
                 characterFormat = bzx.CharacterFormat;
                 if (i == 0)
                 {
@@ -303,7 +303,7 @@ using WelriTec;
                     itemSize = ᜁ(itemText, bzx.CharacterFormat.Font, ᜁ(bzx.CharacterFormat));
                 }
 
-                ᜀ(itemText, characterFormat, paragraphFormat, bounds, layout.dpe().Width, new sprᯫ { ᜀ = WelriTec.Rendering.DrawingTextDirection.Horizontal });
+                DrawText(itemText, characterFormat, paragraphFormat, bounds, layout.dpe().Width, new TextFrameDrawingInfo { TextDirection = WelriTec.Rendering.DrawingTextDirection.Horizontal });
                 bounds.X += itemSize.Width;
                 bounds.Width -= itemSize.Width;
             }

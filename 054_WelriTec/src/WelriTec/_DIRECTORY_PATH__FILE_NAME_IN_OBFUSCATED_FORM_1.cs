@@ -40,13 +40,13 @@ using WelriTec;
 				{
 					right = item.dpe().Right;
 				}
-				if (!(item.dph() is TextRange) && !(item.dph() is kw) && !(item.dph() is DocOleObject) && !(item.dph() is BookmarkStart) && !(item.dph() is BookmarkEnd))
+				if (!(item.dph() is TextRange) && !(item.dph() is TextSegment) && !(item.dph() is DocOleObject) && !(item.dph() is BookmarkStart) && !(item.dph() is BookmarkEnd))
 				{
 					continue;
 				}
 				if (adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Center || adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Right)
 				{
-					sprᾩ paragraphStyle = item.dph().GetLayoutInfo() as sprᾩ;
+					TabLayoutInfo paragraphStyle = item.dph().GetLayoutInfo() as TabLayoutInfo;
 					if (paragraphStyle != null && (item.doz() == WelriTec.Documents.TabJustification.Right || item.doz() == WelriTec.Documents.TabJustification.Centered))
 					{
 						int tabEnd = index;
@@ -55,14 +55,14 @@ using WelriTec;
 							tabEnd = ᜀ(A_0, index + 1);
 						}
 						float offset;
-						if (paragraphStyle.ᜄ() != 0f)
+						if (paragraphStyle.GetSpacing() != 0f)
 						{
-							offset = paragraphStyle.ᜄ();
+							offset = paragraphStyle.GetSpacing();
 						}
 						else
 						{
 							RectangleF itemBounds = item.dpe();
-							offset = paragraphStyle.cfd.ᜂ() - itemBounds.X;
+							offset = paragraphStyle.currentTab.GetPosition() - itemBounds.X;
 						}
 						if (tabEnd == count - 1)
 						{
@@ -117,14 +117,14 @@ using WelriTec;
 		private bool ᜁ(spr᪁ A_0, bool A_1)
 		{
 			TextRange textRange = A_0.dph() as TextRange;
-			kw kw = A_0.dph() as kw;
+			TextSegment segment = A_0.dph() as TextSegment;
 			char[] trimChars = new char[1]
 			{
 				' '
 			};
-			if (kw != null)
+			if (segment != null)
 			{
-				string text = kw.ᜅ();
+				string text = segment.GetText();
 				if (text == null)
 				{
 					return false;
@@ -228,9 +228,9 @@ using WelriTec;
 				{
 					text = (item.dph() as TextRange).Text;
 				}
-				else if (item.dph() is kw)
+				else if (item.dph() is TextSegment)
 				{
-					text = (item.dph() as kw).ᜅ();
+					text = (item.dph() as TextSegment).GetText();
 				}
 				else
 				{
@@ -243,9 +243,9 @@ using WelriTec;
 					{
 						textRange = item.dph() as TextRange;
 					}
-					else if (item.dph() is kw)
+					else if (item.dph() is TextSegment)
 					{
-						textRange = (item.dph() as kw).ᜂ() as TextRange;
+						textRange = (item.dph() as TextSegment).Source as TextRange;
 					}
 					else
 					{

@@ -125,7 +125,7 @@ using WelriTec;
 				}
 				if (formatData.ᜎ() != 0 || formatData.fcw())
 				{
-					if (textRange.Text.Trim(' ') == string.Empty && !(((sprᯊ)textRange).ᜁ() is sprᾩ))
+					if (textRange.Text.Trim(' ') == string.Empty && !(((LayoutElement2)textRange).GetLayoutInfo() is TabLayoutInfo))
 					{
 						if (textRange.NextSibling == null)
 						{

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 using WelriTec;
     internal partial class spr᪺ : RendererBase, IDisposable
 	{
-        private float ᜀ(string text, sprᯫ layout, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format, bool adjustSingleChar)
+        private float ᜀ(string text, TextFrameDrawingInfo layout, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format, bool adjustSingleChar)
         {
             float offset = 0f;
             float angle = 0f;
@@ -15,7 +15,7 @@ using WelriTec;
             SolidBrush solidBrush = new SolidBrush(color);
             try
             {
-                SizeF size = ᜀ(text, font, format, layout.ᜈ);
+                SizeF size = ᜀ(text, font, format, layout.Scale);
                 text = ᜁ(text);
                 if (text.Length == 1 && adjustSingleChar)
                 {
@@ -31,7 +31,7 @@ using WelriTec;
                 }
                 float x = bounds.X;
                 float y = bounds.Y;
-                if (size.Width > 0f && (layout.ᜀ != 0 || layout.ᜆ != 0f || layout.ᜅ))
+                if (size.Width > 0f && (layout.TextDirection != 0 || layout.Offset != 0f || layout.IsEnabled))
                 {
                     char[] chars = text.ToCharArray();
                     for (int i = 0; i < chars.Length; i++)
@@ -39,11 +39,11 @@ using WelriTec;
                         char ch = chars[i];
                         __ndf9c5f253ebabc29df565b46 charFont = font;
                         string charText = ch.ToString();
-                        SizeF charSize = ᜀ(charText, charFont, format, layout.ᜈ);
+                        SizeF charSize = ᜀ(charText, charFont, format, layout.Scale);
                         PointF point = ᜀ(new PointF(x, y), 0f, 0);
-                        if (layout.ᜅ && (char.IsLower(ch) || ch == '\u00A0' || ch == ' '))
+                        if (layout.IsEnabled && (char.IsLower(ch) || ch == '\u00A0' || ch == ' '))
                         {
-                            charSize = ᜀ(charText, charFont, format, layout.ᜅ);
+                            charSize = ᜀ(charText, charFont, format, layout.IsEnabled);
                             charText = charText.ToUpper();
                             charFont = ᜄ(font);
                             ᜀ(font, color, new RectangleF(x, y, charSize.Width, bounds.Height), format);
@@ -68,9 +68,9 @@ using WelriTec;
                             ᜍ().ᜀ(charText, charFont, color, point, charSize, matrix, format);
                         }
                         x += charSize.Width;
-                        if (layout.ᜆ != 0f)
+                        if (layout.Offset != 0f)
                         {
-                            float spacing = layout.ᜆ;
+                            float spacing = layout.Offset;
                             ᜀ(font, color, new RectangleF(x, y, spacing, bounds.Height), format);
                             x += spacing;
                         }
@@ -78,7 +78,7 @@ using WelriTec;
                 }
                 else
                 {
-                    if (size.Width < 0f && ᜊ())
+                    if (size.Width < 0f && IsDrawingEnabled())
                     {
                         x -= size.Width;
                     }
@@ -118,12 +118,12 @@ using WelriTec;
             return text;
         }
 
-        private TransformMatrix ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle)
+        private TransformMatrix ᜀ(TextFrameDrawingInfo layout, float x, float y, ref PointF point, float angle)
         {
             return ᜀ(layout, x, y, ref point, angle, false, 0f);
         }
 
-        private TransformMatrix ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle, bool rotateBack, float offset)
+        private TransformMatrix ᜀ(TextFrameDrawingInfo layout, float x, float y, ref PointF point, float angle, bool rotateBack, float offset)
         {
             TransformMatrix matrix = null;
             if (angle == 0f)
@@ -133,13 +133,13 @@ using WelriTec;
             matrix = new TransformMatrix();
             if (angle == 90f)
             {
-                if (!layout.ᜁ.IsEmpty)
+                if (!layout.Bounds.IsEmpty)
                 {
-                    float boundsX = layout.ᜁ.X;
-                    float boundsY = layout.ᜁ.Y;
+                    float boundsX = layout.Bounds.X;
+                    float boundsY = layout.Bounds.Y;
                     matrix.Translate(boundsX, boundsY);
                     matrix.Rotate(angle);
-                    matrix.Translate(0f, -layout.ᜁ.Width);
+                    matrix.Translate(0f, -layout.Bounds.Width);
                     point = ᜀ(layout, x, y);
                 }
                 else
@@ -151,13 +151,13 @@ using WelriTec;
             }
             else if (angle == 270f)
             {
-                if (!layout.ᜁ.IsEmpty)
+                if (!layout.Bounds.IsEmpty)
                 {
-                    float boundsX = layout.ᜁ.X;
-                    float boundsY = layout.ᜁ.Y;
+                    float boundsX = layout.Bounds.X;
+                    float boundsY = layout.Bounds.Y;
                     matrix.Translate(boundsX, boundsY);
                     matrix.Rotate(angle);
-                    matrix.Translate(-layout.ᜁ.Height, 0f);
+                    matrix.Translate(-layout.Bounds.Height, 0f);
                     point = ᜀ(layout, x, y);
                 }
                 else

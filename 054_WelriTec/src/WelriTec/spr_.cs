@@ -203,8 +203,8 @@ using WelriTec;
                 RectangleF bounds = box.dpv();
                 RectangleF rectangleF = box.dpv();
                 float width = rectangleF.Width;
-                sprᯮ textOptions = new sprᯮ();
-                textOptions.ᜀ = DrawingTextDirection.Horizontal;
+                TextFrameDrawingInfo textOptions = new TextFrameDrawingInfo();
+                textOptions.TextDirection = DrawingTextDirection.Horizontal;
                 ᜀ(text, characterFormat, paragraphFormat, bounds, width, textOptions);
             }
 
@@ -231,8 +231,8 @@ using WelriTec;
                 RectangleF bounds = box.dpv();
                 RectangleF rectangleF = box.dpv();
                 float width = rectangleF.Width;
-                sprᯮ textOptions = new sprᯮ();
-                textOptions.ᜀ = DrawingTextDirection.Horizontal;
+                TextFrameDrawingInfo textOptions = new TextFrameDrawingInfo();
+                textOptions.TextDirection = DrawingTextDirection.Horizontal;
                 ᜀ(owner, characterFormat, format, bounds, width, textOptions);
             }
 
@@ -253,7 +253,7 @@ using WelriTec;
             }
             else
             {
-                string value = (mergeField.Value == string.Empty || box.dpy() is le) ? mergeField.Text : mergeField.Value;
+                string value = (mergeField.Value == string.Empty || box.dpy() is TextSegment) ? mergeField.Text : mergeField.Value;
                 text = mergeField.TextBefore + value + mergeField.TextAfter;
                 text = mergeField.ᜋ(text);
             }
@@ -295,7 +295,7 @@ using WelriTec;
                 }
 
                 cao = mergeField.TextItems[j] as TextRange;
-                string text2 = (mergeField.Value == string.Empty || box.dpy() is le) ? cao.Text : mergeField.Value;
+                string text2 = (mergeField.Value == string.Empty || box.dpy() is TextSegment) ? cao.Text : mergeField.Value;
                 characterFormat = cao.CharacterFormat;
                 if (j == 0)
                 {
@@ -319,8 +319,8 @@ using WelriTec;
 
                 RectangleF rectangleF = box.dpv();
                 float width = rectangleF.Width;
-                sprᯮ textOptions = new sprᯮ();
-                textOptions.ᜀ = DrawingTextDirection.Horizontal;
+                TextFrameDrawingInfo textOptions = new TextFrameDrawingInfo();
+                textOptions.TextDirection = DrawingTextDirection.Horizontal;
                 ᜀ(text2, characterFormat, format, rect, width, textOptions);
                 rect.X += size.Width;
                 rect.Width -= size.Width;

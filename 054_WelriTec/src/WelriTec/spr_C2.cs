@@ -71,7 +71,7 @@ using WelriTec;
             while (i <= endIndex)
             {
                 spr᪁ paragraphElement = lineElement.ᜈ().ᜀ(i);
-                if (paragraphElement.dph() is TextRange || paragraphElement.dph() is kw)
+                if (paragraphElement.dph() is TextRange || paragraphElement.dph() is TextSegment)
                 {
                     decimalChar = 0;
                     sprᯊ entity;
@@ -81,7 +81,7 @@ using WelriTec;
                     }
                     else
                     {
-                        entity = (paragraphElement.dph() as kw).ᜂ();
+                        entity = (paragraphElement.dph() as TextSegment).Source;
                     }
                     TextRange textRange = entity as TextRange;
                     string val;
@@ -91,7 +91,7 @@ using WelriTec;
                     }
                     else
                     {
-                        val = (paragraphElement.dph() as kw).ᜅ();
+                        val = (paragraphElement.dph() as TextSegment).GetText();
                     }
                     char[] textArray = val.ToCharArray();
                     int j = 0;
@@ -197,7 +197,7 @@ using WelriTec;
             int index = startIndex;
             while (index < lineElement.ᜈ().Count)
             {
-                sprᾩ s = (lineElement.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ);
+                TabLayoutInfo s = (lineElement.ᜈ().ᜀ(index).dph().GetLayoutInfo() as TabLayoutInfo);
                 if (s != null)
                 {
                     return index - 1;
@@ -325,8 +325,8 @@ using WelriTec;
             ParagraphFormat paraFormat = paragraph.Format;
             RectangleF pageTextBounds = new RectangleF(x, y, Math.Abs(distanceFromRight), size.Height);
             float ldistanceFromRight = Math.Abs(distanceFromRight);
-            sprᯫ textRenderContext = new sprᯫ();
-            textRenderContext.ᜀ = DrawingTextDirection.Horizontal;
+            TextFrameDrawingInfo textRenderContext = new TextFrameDrawingInfo();
+            textRenderContext.TextDirection = DrawingTextDirection.Horizontal;
             this.ᜀ(text, cf, paraFormat, pageTextBounds, ldistanceFromRight, textRenderContext, paragraphLayoutInfo.ᝋ());
             if (paragraphLayoutInfo.ᜫ() == null)
             {

@@ -49,9 +49,9 @@ using System.Security;
             foreach (spr᪃ line in lineBody.ᜈ())
             {
                 sprᯍ body;
-                if (line.dpy() is le)
+                if (line.dpy() is TextSegment)
                 {
-                    body = (line.dpy() as le).ᜂ();
+                    body = (line.dpy() as TextSegment).Source;
                 }
                 else
                 {
@@ -113,9 +113,9 @@ using System.Security;
             foreach (spr᪃ line in lineBody.ᜈ())
             {
                 sprᯍ body;
-                if (line.dpy() is le)
+                if (line.dpy() is TextSegment)
                 {
-                    body = (line.dpy() as le).ᜂ();
+                    body = (line.dpy() as TextSegment).Source;
                 }
                 else
                 {
@@ -180,8 +180,8 @@ using System.Security;
                     textoSize = ᜁ(texto, borders.ᜮ().Font, (StringFormat)null);
                 }
 
-                sprᯮ options = new sprᯮ();
-                options.ᜀ = DrawingTextDirection.Horizontal;
+                TextFrameDrawingInfo options = new TextFrameDrawingInfo();
+                options.TextDirection = DrawingTextDirection.Horizontal;
                 // The run is placed offset units to the left of x, so it ends near x, and it is
                 // drawn horizontally whatever the text direction.
                 ᜀ(texto, borders.ᜮ(), paragraph.Format, new RectangleF(x - offset, y, textoSize.Width, textoSize.Height), textoSize.Width, options);
@@ -245,7 +245,7 @@ using System.Security;
                 // Returns the Y of the first run, field, inline picture or inline text box.
                 // Floating pictures and text boxes are skipped because they do not set where the
                 // text begins.
-                if (frame.dpy() is TextRange || frame.dpy() is le
+                if (frame.dpy() is TextRange || frame.dpy() is TextSegment
                     || (frame.dpy() is DocPicture
                     && (frame.dpy() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
                     || (frame.dpy() is Table

@@ -63,14 +63,14 @@ using WelriTec;
 			bool canStartGroup = true;
 			for (int index = 0; index < line.ᜈ().Count; index++)
 			{
-				sprᾩ ownerLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ;
+				TabLayoutInfo ownerLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as TabLayoutInfo;
 				if (line.ᜈ().ᜀ(index).doz() == WelriTec.Documents.TabJustification.Right && ownerLayout == null)
 				{
 					if (canStartGroup && index >= 1)
 					{
 						pendingIndex = index;
 						canStartGroup = false;
-						sprᾩ previousLayout = line.ᜈ().ᜀ(index - 1).dph().GetLayoutInfo() as sprᾩ;
+						TabLayoutInfo previousLayout = line.ᜈ().ᜀ(index - 1).dph().GetLayoutInfo() as TabLayoutInfo;
 						if (previousLayout == null)
 						{
 							offset = 0f;
@@ -85,16 +85,16 @@ using WelriTec;
 							// From compatibility mode 15 up, a tab stop past the right boundary
 							// (client width plus left margin) is clamped to that boundary before
 							// the available width is measured.
-							if (compatibilityMode >= 15 && previousLayout.cfd.ᜂ() > rightBoundary)
+							if (compatibilityMode >= 15 && previousLayout.currentTab.GetPosition() > rightBoundary)
 							{
-								previousLayout.ᜀ(rightBoundary - line.ᜈ().ᜀ(pendingIndex).dpe().X);
+								previousLayout.SetSpacing(rightBoundary - line.ᜈ().ᜀ(pendingIndex).dpe().X);
 							}
 							// A nonzero stored width wins; otherwise the space runs from the tab
 							// stop back to the group's first run. Example: stop at 300, group
 							// starts at 220, gives 80.
-							float availableWidth = previousLayout.ᜄ() != 0f
-								? previousLayout.ᜄ()
-								: previousLayout.cfd.ᜂ() - line.ᜈ().ᜀ(pendingIndex).dpe().X;
+							float availableWidth = previousLayout.GetSpacing() != 0f
+								? previousLayout.GetSpacing()
+								: previousLayout.currentTab.GetPosition() - line.ᜈ().ᜀ(pendingIndex).dpe().X;
 							// When the group is wider than the space and its right edge stays
 							// short of the page boundary, the run before the group takes the whole
 							// available width and the group overflows past the stop instead of
@@ -130,10 +130,10 @@ using WelriTec;
 					while (pendingIndex <= index)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(pendingIndex);
-						// Only right-aligned runs not owned by an sprᾩ move. Pictures in front of
+						// Only right-aligned runs not owned by a TabLayoutInfo move. Pictures in front of
 						// or behind text keep their position because they do not flow with the
 						// line.
-						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is TabLayoutInfo))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -155,7 +155,7 @@ using WelriTec;
 					while (pendingIndex <= index)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(pendingIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is TabLayoutInfo))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -168,13 +168,13 @@ using WelriTec;
 						canStartGroup = true;
 						pendingIndex++;
 					}
-					sprᾩ lastLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ;
+					TabLayoutInfo lastLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as TabLayoutInfo;
 					// A trailing right tab with nothing after it stretches its run to the tab
 					// stop.
-					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Right)
+					if (lastLayout != null && lastLayout.currentTab.GetJustification() == WelriTec.Documents.TabJustification.Right)
 					{
 						RectangleF lastBounds = line.ᜈ().ᜀ(index).dpe();
-						line.ᜈ().ᜀ(index).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.cfd.ᜂ() - lastBounds.X, lastBounds.Height));
+						line.ᜈ().ᜀ(index).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.currentTab.GetPosition() - lastBounds.X, lastBounds.Height));
 					}
 				}
 			}
@@ -185,7 +185,7 @@ using WelriTec;
 			int centerIndex = 0;
 			for (int current = 0; current < line.ᜈ().Count; current++)
 			{
-				sprᾩ centerOwner = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as sprᾩ;
+				TabLayoutInfo centerOwner = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as TabLayoutInfo;
 				if (line.ᜈ().ᜀ(current).doz() == WelriTec.Documents.TabJustification.Centered && centerOwner == null)
 				{
 					if (canStartCenterGroup)
@@ -194,13 +194,13 @@ using WelriTec;
 						canStartCenterGroup = false;
 						if (current > 0)
 						{
-							sprᾩ previousLayout = line.ᜈ().ᜀ(current - 1).dph().GetLayoutInfo() as sprᾩ;
+							TabLayoutInfo previousLayout = line.ᜈ().ᜀ(current - 1).dph().GetLayoutInfo() as TabLayoutInfo;
 							int lastRunIndex = ᜀ(line, centerIndex);
 							// Half the group width, so the group's middle sits on the stop.
 							// Example: stop 200, group from 150 to 190: half is 20, space is 50,
 							// offset 30.
 							float halfWidth = (line.ᜈ().ᜀ(lastRunIndex).dpe().Right - line.ᜈ().ᜀ(centerIndex).dpe().X) / 2f;
-							float centerWidth = previousLayout.cfd.ᜂ() - line.ᜈ().ᜀ(centerIndex).dpe().X;
+							float centerWidth = previousLayout.currentTab.GetPosition() - line.ᜈ().ᜀ(centerIndex).dpe().X;
 							if (halfWidth < centerWidth)
 							{
 								offset = centerWidth - halfWidth;
@@ -209,7 +209,7 @@ using WelriTec;
 								// For stops inside the boundary, the right limit also gives up the
 								// amount read from the line's owner, so a shifted group keeps
 								// clear of it.
-								if (previousLayout.cfd.ᜂ() < rightLimit)
+								if (previousLayout.currentTab.GetPosition() < rightLimit)
 								{
 									rightLimit -= (float)line.dph().GetLayoutInfo().ᜡ().ᜇ();
 								}
@@ -232,7 +232,7 @@ using WelriTec;
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is TabLayoutInfo))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -246,7 +246,7 @@ using WelriTec;
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is TabLayoutInfo))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -254,11 +254,11 @@ using WelriTec;
 						centerIndex++;
 					}
 					canStartCenterGroup = true;
-					sprᾩ lastLayout = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as sprᾩ;
-					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Centered)
+					TabLayoutInfo lastLayout = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as TabLayoutInfo;
+					if (lastLayout != null && lastLayout.currentTab.GetJustification() == WelriTec.Documents.TabJustification.Centered)
 					{
 						RectangleF lastBounds = line.ᜈ().ᜀ(current).dpe();
-						line.ᜈ().ᜀ(current).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.cfd.ᜂ() - lastBounds.X, lastBounds.Height));
+						line.ᜈ().ᜀ(current).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.currentTab.GetPosition() - lastBounds.X, lastBounds.Height));
 					}
 				}
 			}

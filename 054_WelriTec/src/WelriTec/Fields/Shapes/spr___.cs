@@ -92,9 +92,9 @@ using WelriTec.Fields.Shapes;
         /// Directions not listed here leave both ref values exactly as the caller passed them, so
         /// callers must initialise them first.
         /// </summary>
-        private void GetVertDirPosition(sprᯮ graphicsHelper, ref float textRotation, ref float txRot)
+        private void GetVertDirPosition(TextFrameDrawingInfo graphicsHelper, ref float textRotation, ref float txRot)
         {
-            switch (graphicsHelper.ᜀ)
+            switch (graphicsHelper.TextDirection)
             {
                 case DrawingTextDirection.Horizontal:
                     textRotation = 0f;
@@ -120,7 +120,7 @@ using WelriTec.Fields.Shapes;
         }
 
         private PointF GetPDFInitialPoint(
-            sprᯮ graphicsHelper,
+            TextFrameDrawingInfo graphicsHelper,
             float tempWidth,
             float tempHeight)
         {
@@ -128,21 +128,21 @@ using WelriTec.Fields.Shapes;
             float marginLeft = 0f;
             // Margins only take part for Top and Middle with Left alignment. Bottom never adds
             // them.
-            if (!graphicsHelper.ᜇ.IsEmpty)
+            if (!graphicsHelper.Paddings.IsEmpty)
             {
-                var Margins = graphicsHelper.ᜇ;
+                var Margins = graphicsHelper.Paddings;
                 marginTop = Margins.Top;
                 marginLeft = Margins.Left;
             }
 
             PointF tempPoint = new PointF(tempWidth, tempHeight);
-            RectangleF bounds = graphicsHelper.ᜁ;
+            RectangleF bounds = graphicsHelper.Bounds;
             if (bounds.IsEmpty)
             {
                 return tempPoint;
             }
 
-            DrawingTextDirection textDirection = graphicsHelper.ᜀ;
+            DrawingTextDirection textDirection = graphicsHelper.TextDirection;
             // HorizontalEastAsiaRotation and Horizontal fall through unchanged with the raw
             // (tempWidth, tempHeight).
             if (textDirection != DrawingTextDirection.Vertical
@@ -152,8 +152,8 @@ using WelriTec.Fields.Shapes;
                 return tempPoint;
             }
 
-            var HA = graphicsHelper.ᜃ;
-            var VA = graphicsHelper.ᜂ;
+            var HA = graphicsHelper.HorizontalAlignment;
+            var VA = graphicsHelper.VerticalAlignment;
             if (HA != HorizontalAlignment.Left
                 && HA != HorizontalAlignment.Center
                 && HA != HorizontalAlignment.Right
@@ -204,7 +204,7 @@ using WelriTec.Fields.Shapes;
 
         private float DrawString(
             string str,
-            sprᯮ graphicsHelper,
+            TextFrameDrawingInfo graphicsHelper,
             Font printFont,
             Color printColor,
             RectangleF rectangle,
