@@ -4,7 +4,7 @@ internal partial class BinaryExpression : NodeWalkerBase
 		: base(A_1, ResolveOperands(A_0.LeftChild(), A_0.RightChild(), A_1, A_2))
 	{
 		context = A_2;
-		operatorKind = A_0.__n4fc82b26aecb47d2868c4efb();
+		operatorKind = A_0.Priority;
 	}
 
 	public BinaryExpression(byte A_0, Expression A_1, Expression A_2, ParseContext A_3, ValueKind A_4)

@@ -101,7 +101,7 @@ internal class CellImageRenderer : CfThresholdBase
         return result;
     }
 
-    public override RenderContext2 __n5feceb66ffc86f38d952786c(RectangleF bounds, double[] scale, Alignment7 verticalAlignment)
+    public override ShapeGroup __n5feceb66ffc86f38d952786c(RectangleF bounds, double[] scale, Alignment7 verticalAlignment)
     {
         int count = m_iconSet.Items.Count;
         int index = GetIconIndex();
@@ -122,13 +122,13 @@ internal class CellImageRenderer : CfThresholdBase
         {
             image = GetIconImage(m_iconSet.Stops[index].ikl(), m_iconSet.Stops[index].ikk());
         }
-        RenderContext2 result = new RenderContext2();
-        RenderContext2 icon = new RenderContext2();
+        ShapeGroup result = new ShapeGroup();
+        ShapeGroup icon = new ShapeGroup();
         if (image == null)
         {
             return result;
         }
-        ((ShapeContainer)icon).__nd6d824abba4afde81129c71d((ChartPageData)image);
+        ((PaintTarget)icon).__nd6d824abba4afde81129c71d((ChartPageData)image);
         float factor = (float)Math.Min(scale[0], scale[1]);
         float top = 0f;
         float left = bounds.Left;
@@ -150,7 +150,7 @@ internal class CellImageRenderer : CfThresholdBase
         }
         icon.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix(factor, 0f, 0f, factor, left, top));
         result.__n7b1a278f5abe8e9da907fc9c(GeometryConverter.__n29db0c6782dbd5000559ef4d(bounds));
-        ((ShapeContainer)result).__nd6d824abba4afde81129c71d((ChartPageData)icon);
+        ((PaintTarget)result).__nd6d824abba4afde81129c71d((ChartPageData)icon);
         return result;
     }
 

@@ -199,7 +199,7 @@ internal partial class CellRecordWriter : IDisposable
         }
     }
 
-    internal RenderContext2 ToChartBitmap(Worksheet2 sheet)
+    internal ShapeGroup ToChartBitmap(Worksheet2 sheet)
     {
         if (!IsExportable(sheet))
         {

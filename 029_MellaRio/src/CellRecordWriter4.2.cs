@@ -212,7 +212,7 @@ internal partial class CellRecordWriter4 : ExportPage
                 }
                 float width = (float)(this.metrics.GetColumnWidthInches(image.Column()) * 72 * this.aypi[0]);
                 float height = (float)(this.metrics.GetRowHeightInches(image.Row()) * 72 * this.aypi[1]);
-                new RenderContext2();
+                new ShapeGroup();
                 ConverterSetting setting = new ConverterSetting();
                 setting.ImageFormat = ImageFormat.Emf;
                 MemoryStream stream = new MemoryStream();

@@ -100,16 +100,16 @@ internal partial class CellRecordWriter4 : ExportPage
                 }
 
                 //draw the element to page
-                RenderContext2 context;
+                ShapeGroup context;
                 // Auto shapes that have no fill kind and no effect kind are drawn as vector
                 // content through a scaled transform; all other elements are placed as a picture.
                 if (block.Element().Style2() == ShapeKind5.AutoShape
                     && block.Element().Appearance.GetFillKind() == 0
                     && block.Element().Appearance.GetEffectKind() == 0)
                 {
-                    context = new RenderContext2();
-                    RenderContext2 drawing = DrawingFactory.CreateRenderContext(block.Element());
-                    ((ShapeContainer)context).AddChild((ChartPageData)drawing);
+                    context = new ShapeGroup();
+                    ShapeGroup drawing = DrawingFactory.CreateRenderContext(block.Element());
+                    ((PaintTarget)context).AddChild((ChartPageData)drawing);
                     context.SetTransform(new TransformMatrix());
                     context.GetTransform().Translate(Bounds.OriginX, Bounds.OriginY);
                     context.GetTransform().Scale((float)aypi[0], (float)aypi[1]);

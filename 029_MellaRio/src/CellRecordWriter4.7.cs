@@ -6,14 +6,14 @@ using System.IO;
 
 internal partial class CellRecordWriter4 : ExportPage
 {
-	private RenderContext2 BuildScaledPicture(Block block, Stream imageStream, RectangleF destRect)
+	private ShapeGroup BuildScaledPicture(Block block, Stream imageStream, RectangleF destRect)
 	{
 		CachedImage picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
 		SizeF sizeF = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
 		imageStream.Position = 0L;
 		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), sizeF, imageStream);
-		RenderContext2 context = new RenderContext2();
-		((ShapeContainer)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
+		ShapeGroup context = new ShapeGroup();
+		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
 		context.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
@@ -24,7 +24,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		return context;
 	}
 
-	private RenderContext2 BuildRotatedPicture(Block block, Stream imageStream, RectangleF destRect)
+	private ShapeGroup BuildRotatedPicture(Block block, Stream imageStream, RectangleF destRect)
 	{
 		int stringKey = 17;
 		int width = 0;
@@ -47,12 +47,12 @@ internal partial class CellRecordWriter4 : ExportPage
 		SizeF naturalSize = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
 		imageStream.Position = 0L;
 		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), naturalSize, imageStream);
-		RenderContext2 context = new RenderContext2();
+		ShapeGroup context = new ShapeGroup();
 		if (picture.__n9537f32ec7599e1ae953af6c().__n4ec9599fc203d176a301536c() * picture.__n9537f32ec7599e1ae953af6c().__neb1e33e8a81b697b75855af6() < 0.0001)
 		{
 			return context;
 		}
-		((ShapeContainer)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
+		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
 		float left = 0f;
 		float top = 0f;
 		SizeF sizeF = picture.__n482d9673cfee5de391f97fde();
@@ -77,7 +77,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			RenderedImages[block] = cell;
 			ChartLayoutItem item = new ChartLayoutItem(new RectangleF(destRect.X, destRect.Y, destRect.Width, destRect.Height), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey) + block.GetHashCode());
 			ShapeByItem[block] = item;
-			((ShapeContainer)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+			((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
 		}
 		else
 		{
@@ -86,7 +86,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		return context;
 	}
 
-	private RenderContext2 BuildCroppedPicture(Block block, Stream imageStream, RectangleF destRect)
+	private ShapeGroup BuildCroppedPicture(Block block, Stream imageStream, RectangleF destRect)
 	{
 		int stringKey = 6;
 		BitmapFormat format = BitmapFactory.rof(imageStream);
@@ -131,12 +131,12 @@ internal partial class CellRecordWriter4 : ExportPage
 		SizeF naturalSize = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
 		imageStream.Position = 0L;
 		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), naturalSize, imageStream);
-		RenderContext2 context = new RenderContext2();
+		ShapeGroup context = new ShapeGroup();
 		if (picture.__n9537f32ec7599e1ae953af6c().__n4ec9599fc203d176a301536c() * picture.__n9537f32ec7599e1ae953af6c().__neb1e33e8a81b697b75855af6() < 0.0001)
 		{
 			return context;
 		}
-		((ShapeContainer)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
+		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
 		BorderSet crop = block.izf().get_Border();
 		double cropLeft = crop.eed();
 		double cropRight = crop.eee();
@@ -169,7 +169,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			RenderedImages[block] = cell;
 			ChartLayoutItem item = new ChartLayoutItem(new RectangleF(destRect.X, destRect.Y, destRect.Width, destRect.Height), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey) + block.GetHashCode());
 			ShapeByItem[block] = item;
-			((ShapeContainer)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+			((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
 		}
 		else
 		{
@@ -193,7 +193,7 @@ internal partial class CellRecordWriter4 : ExportPage
 				return;
 			}
 			RectangleF destRect = new RectangleF(Bounds.avvc + Bounds.avvv, Bounds.avvd + Bounds.avvw, Bounds.avvb, Bounds.avva);
-			RenderContext2 context = null;
+			ShapeGroup context = null;
 			if (block.izm() != RecordKind.Metafile)
 			{
 				context = BuildCroppedPicture(block, memoryStream, destRect);
@@ -294,7 +294,7 @@ internal partial class CellRecordWriter4 : ExportPage
 				parts[5] = range.Content().GetColumn();
 				ChartLayoutItem item = new ChartLayoutItem(rect, string.Concat(parts));
 				ShapeByItem[range.Content()] = item;
-				((ShapeContainer)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+				((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
 			}
 			else
 			{
@@ -316,7 +316,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 	}
 
-	public RenderContext2 CreatePicture()
+	public ShapeGroup CreatePicture()
 	{
 		if (ayou.juh().tyt() == null || ayou.juh().tyt().Length <= 0)
 		{
@@ -325,9 +325,9 @@ internal partial class CellRecordWriter4 : ExportPage
 		return ayqz();
 	}
 
-	public RenderContext2 CreateDrawing()
+	public ShapeGroup CreateDrawing()
 	{
-		Bounds.avuu = new RenderContext2();
+		Bounds.avuu = new ShapeGroup();
 		Bounds.avwz();
 		Bounds.avww();
 		Bounds.avxa();

@@ -10,16 +10,16 @@ using System.Threading;
 using Microsoft.Win32;
 internal partial class CellRecordWriter4: ExportPage
 {
-public RenderContext2 LayoutRows(ref System.Drawing.RectangleF A_0)
+public ShapeGroup LayoutRows(ref System.Drawing.RectangleF A_0)
 {
 int d,e,g,l,n,o;
 float a,b;
-    RenderContext2 c;
+    ShapeGroup c;
     double i;
     PageBounds2 r;
     a=0;
     b=0;
-    c=new RenderContext2();
+    c=new ShapeGroup();
     Bounds.avuu=c;
     aypa=0;
     leftOffset=0;
@@ -121,16 +121,16 @@ float a,b;
     return c;
 }
 
-public RenderContext2 LayoutColumns(ref System.Drawing.RectangleF A_0)
+public ShapeGroup LayoutColumns(ref System.Drawing.RectangleF A_0)
 {
 int d,e,g,i;
 float a,b;
-    RenderContext2 c;
+    ShapeGroup c;
     double l;
     PageBounds2 n;
     a=0;
     b=0;
-    c=new RenderContext2();
+    c=new ShapeGroup();
     Bounds.avuu=c;
     aypa=0;
     leftOffset=0;

@@ -174,7 +174,7 @@ internal partial class CellRecordWriter4 : ExportPage
         }
     }
 
-    private static void CopyRecords(ChartImageOptions options, RenderContext2 target)
+    private static void CopyRecords(ChartImageOptions options, ShapeGroup target)
     {
         for (int i = 0; i < options.Records.Count; i++)
         {
@@ -183,7 +183,7 @@ internal partial class CellRecordWriter4 : ExportPage
                 continue;
             }
 
-            RenderContext2 record = (RenderContext2)options.Records[i];
+            ShapeGroup record = (ShapeGroup)options.Records[i];
             if (record == null)
             {
                 continue;
@@ -198,7 +198,7 @@ internal partial class CellRecordWriter4 : ExportPage
         }
     }
 
-    private RenderContext2 BuildSheetContent(float left, float top, float[] headerSize)
+    private ShapeGroup BuildSheetContent(float left, float top, float[] headerSize)
     {
         for (int column = layout.Data.FirstColumn; column <= layout.Data.LastColumn; column++)
         {
@@ -210,7 +210,7 @@ internal partial class CellRecordWriter4 : ExportPage
             Markers.RowIndexes.Add(row);
         }
 
-        RenderContext2 content = new RenderContext2();
+        ShapeGroup content = new ShapeGroup();
         System.Drawing.SizeF headerCell = LayoutHelper.MeasureHeader(layout.Data.LastRow, workbook.GetInnerBook().GetStandardFont(), scaleFactors);
         float width = headerCell.Width, height = headerCell.Height;
         headerSize[0] = width;
@@ -307,7 +307,7 @@ internal partial class CellRecordWriter4 : ExportPage
         System.Drawing.RectangleF rowArea = default(System.Drawing.RectangleF);
         System.Drawing.RectangleF columnArea = default(System.Drawing.RectangleF);
         scaleFactors = layout.Samples;
-        RenderContext2 rowContent = LayoutRows(ref rowArea);
+        ShapeGroup rowContent = LayoutRows(ref rowArea);
         System.Drawing.RectangleF clip = default(System.Drawing.RectangleF);
         clip.X = rowArea.X - 0.5f;
         clip.Y = rowArea.Y - 0.5f;
@@ -315,7 +315,7 @@ internal partial class CellRecordWriter4 : ExportPage
         clip.Height = rowArea.Height + 1;
         rowContent.SetClip(GeometryConverter.CreateClip(clip));
         page.Add(rowContent);
-        RenderContext2 columnContent = LayoutColumns(ref columnArea);
+        ShapeGroup columnContent = LayoutColumns(ref columnArea);
         clip.X = columnArea.X - 0.5f;
         clip.Y = columnArea.Y - 0.5f;
         clip.Width = columnArea.Width + 1;
@@ -323,7 +323,7 @@ internal partial class CellRecordWriter4 : ExportPage
         columnContent.SetClip(GeometryConverter.CreateClip(clip));
         page.Add(columnContent);
         float[] headerSize = new float[2];
-        RenderContext2 headings = null;
+        ShapeGroup headings = null;
         if (sheet.GetPageSetup().IsPrintHeadings())
         {
             headings = this.BuildSheetContent((float)layout.Left * 72 / 2.54f, (float)layout.Top * 72 / 2.54f, headerSize);
@@ -346,7 +346,7 @@ internal partial class CellRecordWriter4 : ExportPage
         {
             for (shapes = base.GetItems().GetEnumerator(); shapes.MoveNext();)
             {
-                ShapeContainer shape = (ShapeContainer)shapes.Current;
+                PaintTarget shape = (PaintTarget)shapes.Current;
                 shape.SetParent(page);
                 page.Add(shape);
             }
@@ -366,7 +366,7 @@ internal partial class CellRecordWriter4 : ExportPage
             ((ChartPageRenderer)options).Options.Bounds = CreateCursor();
         }
 
-        RenderContext2 picture = CreatePicture();
+        ShapeGroup picture = CreatePicture();
         CopyRecords(Markers, picture);
         picture.SetClip(GeometryConverter.CreateClip(new System.Drawing.RectangleF(layout.Bounds.X - 1.5f, layout.Bounds.Y - 1.5f, (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)) + 3, (float)System.Math.Ceiling(layout.Bounds.Height + 3))));
         picture.SetTransform(new TransformMatrix());
@@ -392,7 +392,7 @@ internal partial class CellRecordWriter4 : ExportPage
         this.DrawPage(page);
         if (outputKind == TokenKind4.Group)
         {
-            RenderContext2 copy = new RenderContext2();
+            ShapeGroup copy = new ShapeGroup();
             System.Collections.ArrayList items = page.GetItems();
             for (int index = 0; index < items.Count; index++)
             {
@@ -418,7 +418,7 @@ internal partial class CellRecordWriter4 : ExportPage
     {
         leftOffset = left;
         topOffset = top;
-        Bounds.Content = new RenderContext2();
+        Bounds.Content = new ShapeGroup();
         this.LayoutPage(pageBounds);
     }
 

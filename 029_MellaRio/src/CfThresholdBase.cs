@@ -3,7 +3,7 @@ using System.Collections;
 
 internal abstract class CfThresholdBase
 {
-    public abstract RenderContext2 __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds, double[] values, Alignment7 alignment);
+    public abstract ShapeGroup __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds, double[] values, Alignment7 alignment);
 
     public abstract bool __n5feceb66ffc86f38d952786c();
 

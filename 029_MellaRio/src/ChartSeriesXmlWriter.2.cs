@@ -157,38 +157,38 @@ internal partial class ChartSeriesXmlWriter
         }
         else
         {
-            LegendLayoutAttributes attributes = new LegendLayoutAttributes();
+            ChartManualLayout attributes = new ChartManualLayout();
             if(xls.InnerLayoutTarget)
-                attributes.layoutTarget = "";
+                attributes.LayoutTarget = "";
             if(xls.Height >= 0)
             {
                 double h = xls.Height / 4000.0d;
-                attributes.h = h.ToString(CultureInfo.InvariantCulture);
+                attributes.Height = h.ToString(CultureInfo.InvariantCulture);
             }
             if(xls.Width >= 0)
             {
                 double w = xls.Width / 4000.0d;
-                attributes.w = w.ToString(CultureInfo.InvariantCulture);
+                attributes.Width = w.ToString(CultureInfo.InvariantCulture);
             }
             if(xls.X >= 0)
             {
                 double x = xls.X / 4000.0d;
-                attributes.x = x.ToString(CultureInfo.InvariantCulture);
+                attributes.Left = x.ToString(CultureInfo.InvariantCulture);
             }
             if(xls.Y >= 0)
             {
                 double y = xls.Y / 4000.0d;
-                attributes.y = y.ToString(CultureInfo.InvariantCulture);
+                attributes.Top = y.ToString(CultureInfo.InvariantCulture);
             }
             if(!xls.IsHMode && xls.Height >= 0)
-                attributes.hMode = "";
+                attributes.HeightMode = "";
             if(!xls.IsWMode && xls.Width >= 0)
-                attributes.wMode = "";
+                attributes.WidthMode = "";
             if(xls.IsXMode && xls.X >= 0)
-                attributes.xMode = "";
+                attributes.XMode = "";
             if(xls.IsYMode && xls.Y >= 0)
-                attributes.yMode = "";
-            ChartXmlHelper.WriteLayout(writer, attributes);
+                attributes.YMode = "";
+            ChartXmlHelper.WriteTextAttributes(writer, attributes);
         }
 
         if(legend.IncludeInLayout)

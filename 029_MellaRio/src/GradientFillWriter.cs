@@ -90,7 +90,7 @@ internal class GradientFillWriter
 		writer.WriteStartElement(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 		int position = stop.Position;
 		writer.WriteAttributeString(RecordTableEnumerator.b("", key), position.ToString());
-		ChartXmlHelper.awqz(writer, stop.OColor.apm(workbook), stop.Transparency, stop.Tint, stop.Shade);
+		ChartXmlHelper.WriteColorAndSizes(writer, stop.OColor.ToDrawingColor(workbook), stop.Transparency, stop.Tint, stop.Shade);
 		writer.WriteEndElement();
 	}
 }

@@ -103,7 +103,7 @@ internal class GradientStopsSerializer
         writer.WriteAttributeString(Path.b(@"311C616B46405567|7.12.737", 13), position.ToString());
 
         // Color
-        ChartTextAreaWriter.WriteColorAndSizes(writer, stop.OColor.GetColor(workbook), stop.Transparency, stop.Tint, stop.Shade);
+        ChartTextAreaWriter.WriteColorAndSizes(writer, stop.OColor.ToDrawingColor(workbook), stop.Transparency, stop.Tint, stop.Shade);
 
         writer.WriteEndElement();
     }

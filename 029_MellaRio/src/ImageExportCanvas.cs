@@ -135,7 +135,7 @@ internal class ImageExportCanvas : ExportCanvasBase {
 		return;
 	}
 
-	public override RenderContext2 GetGraphics()
+	public override ShapeGroup GetGraphics()
 	{
 		if (m_drawingState != null)
 			m_drawingState.Reset();

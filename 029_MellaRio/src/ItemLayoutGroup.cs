@@ -24,7 +24,7 @@ internal class ItemLayoutGroup
 		}
 	}
 
-	public void RenderItems(ref RenderContext2 context, PointF origin)
+	public void RenderItems(ref ShapeGroup context, PointF origin)
 	{
 		float x = origin.X;
 		float y = 0f;

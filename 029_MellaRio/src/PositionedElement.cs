@@ -3,5 +3,5 @@ abstract class PositionedElement
     public float OffsetX;
     public float OffsetY;
 
-    public abstract void Translate(ref RenderContext2 context, System.Drawing.PointF point);
+    public abstract void Translate(ref ShapeGroup context, System.Drawing.PointF point);
 }

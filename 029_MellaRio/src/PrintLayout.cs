@@ -8,7 +8,7 @@ internal class PrintLayout
 {
 	protected ArrayList items;
 
-	protected RenderContext2 renderContext;
+	protected ShapeGroup renderContext;
 
 	protected PlotLayout pageSetup;
 
@@ -28,7 +28,7 @@ internal class PrintLayout
 
 	private Workbook3 workbook;
 
-	public PrintLayout(RenderContext2 renderContext, PlotLayout pageSetup, PageMargins2 margins, Alignment7 alignment, Alignment7 placement, Workbook3 workbook)
+	public PrintLayout(ShapeGroup renderContext, PlotLayout pageSetup, PageMargins2 margins, Alignment7 alignment, Alignment7 placement, Workbook3 workbook)
 	{
 		this.items = new ArrayList();
 		this.InitBlocks();

@@ -19,7 +19,7 @@ internal class RichTextLayout
 	private static Regex runPattern;
 	private static Regex breakPattern;
 
-	internal void RenderLines(RenderContext2 A_0)
+	internal void RenderLines(ShapeGroup A_0)
 	{
 		for (int idx=0;idx<Lines.Count; idx++)
 		{
@@ -100,7 +100,7 @@ internal class RichTextLayout
 				element.UnderlineType = (int)node.Segment.Owner.FontFamily;
 				if (node.Segment.Mode != ItemKind.Hidden)
 				{
-					((ShapeContainer)A_0).AddElement((ChartPageData)element);
+					((PaintTarget)A_0).AddElement((ChartPageData)element);
 				}
 				num2++;
 			}

@@ -14,10 +14,10 @@ internal class StreamImage : PositionedElement
         imageSize = size;
     }
 
-    public override void Translate(ref RenderContext2 context, PointF location)
+    public override void Translate(ref ShapeGroup context, PointF location)
     {
         PointF position = new PointF(location.X, location.Y - imageSize.Height);
         CachedImage image = CachedImage.Create(position, imageSize, imageStream);
-        ((ShapeContainer)context).AddShape((ChartPageData)image);
+        ((PaintTarget)context).AddShape((ChartPageData)image);
     }
 }

@@ -25,7 +25,7 @@ internal class TextBlockElement : PositionedElement
 		OffsetY = sizeF.Width;
 	}
 
-	public override void Translate(ref RenderContext2 context, PointF location)
+	public override void Translate(ref ShapeGroup context, PointF location)
 	{
 		float x = location.X;
 		float y = location.Y;
@@ -42,7 +42,7 @@ internal class TextBlockElement : PositionedElement
 		return new SizeF(width, size.Height);
 	}
 
-	private void DrawText(ref RenderContext2 context, SplitSegment source, PointF location)
+	private void DrawText(ref ShapeGroup context, SplitSegment source, PointF location)
 	{
 		FontDescriptor font = CreateFont(source);
 		if (source.Text.Length <= 0)
@@ -53,7 +53,7 @@ internal class TextBlockElement : PositionedElement
 		source.Text = source.Text.Replace('\r', ' ');
 		TextElement2 element = new TextElement2(font.ToFont(), color, new PointF(location.X, location.Y - font.Ascent()), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
 		element.FamilyIndex = (int)source.Owner.FontFamily();
-		((ShapeContainer)context).Add(element);
+		((PaintTarget)context).Add(element);
 	}
 
 	private FontDescriptor CreateFont(SplitSegment source)

@@ -1122,7 +1122,7 @@ internal partial class Worksheet2
         }
     }
 
-    internal RenderContext2 CreateImage()
+    internal ShapeGroup CreateImage()
     {
         using (CellRecordWriter writer = new CellRecordWriter(null))
         {

@@ -206,3 +206,14 @@ internal class spr3452 : TileBase
         return new spr3452(column);
     }
 }
+
+// The element-wise function call node (MellaRio.Formula.Formulas.Refers.Sheets3D.Offset.cs): the fields its
+// constructors set and its cell copies read.
+internal partial class ArrayFormula
+{
+    private FunctionDefinition definition;
+    private FunctionExpression expression;
+    private bool forceValueKind;
+    private bool paramInRow;
+    private Expression[] defaultOperands;
+}

@@ -93,7 +93,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                             legend.IsHMode = !ChartStringConstant.strEdge.Equals(layoutDataHolder.HeightMode);
                             legend.IsWMode = !ChartStringConstant.strEdge.Equals(layoutDataHolder.WidthMode);
                             legend.IsXMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.XMode);
-                            legend.IsYMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.YLocationMode);
+                            legend.IsYMode = ChartStringConstant.strFactor.Equals(layoutDataHolder.YMode);
                             break;
 
                         case ChartStringConstant.strOverlay:
