@@ -62,7 +62,62 @@ internal enum CellKind
     Code971 = 0x3cb,
     Code972 = 0x3cc,
     Code974 = 0x3ce,
-    Code981 = 0x3d5
+    Code981 = 0x3d5,
+    // The callers' names of the codes (MS-XLS COUNTRY, Windows country codes), as RecordParser4.5.MapCodeToEnum
+    // reads them from the record and LocaleIdentifiers turns them into locale ids; 0 is no country (None), and
+    // General, the country of a new workbook (Workbook2; its twin Workbook3 passes None there).
+    None = Code0,
+    UnitedStates = Code1,
+    Canada = Code2,
+    LatinAmerica = Code3,
+    Russia = Code7,
+    Egypt = Code20,
+    Greece = Code30,
+    Netherlands = Code31,
+    Belgium = Code32,
+    France = Code33,
+    Spain = Code34,
+    Hungary = Code36,
+    Italy = Code39,
+    Switzerland = Code41,
+    Austria = Code43,
+    UnitedKingdom = Code44,
+    Denmark = Code45,
+    Sweden = Code46,
+    Norway = Code47,
+    Poland = Code48,
+    Germany = Code49,
+    Mexico = Code52,
+    Brazil = Code55,
+    Australia = Code61,
+    NewZealand = Code64,
+    Thailand = Code66,
+    Japan = Code81,
+    SouthKorea = Code82,
+    Korea = Code82,
+    Vietnam = Code84,
+    China = Code86,
+    Turkey = Code90,
+    India = Code91,
+    Algeria = Code213,
+    Tunisia = Code216,
+    Libya = Code218,
+    Portugal = Code351,
+    Iceland = Code354,
+    Finland = Code358,
+    CzechRepublic = Code420,
+    Taiwan = Code886,
+    Lebanon = Code961,
+    Jordan = Code962,
+    Syria = Code963,
+    Iraq = Code964,
+    Kuwait = Code965,
+    SaudiArabia = Code966,
+    UnitedArabEmirates = Code971,
+    Israel = Code972,
+    Qatar = Code974,
+    Iran = Code981,
+    General = Code0
 }
 
 /// <summary>
@@ -1110,7 +1165,19 @@ internal enum FileFormat2
     Format5 = 5,
     Format15 = 15,
     Format16 = 0x10,
-    Format255 = 0xff
+    Format255 = 0xff,
+    // The callers' names, where the twin detectors SpreadsheetUtilities.DetectFileFormat (numbers) and
+    // FormatDetector.DetectFormat (names) pair them: a compound (OLE) file, a zip package and its
+    // binary-workbook extensions, and the two byte-order-mark kinds. Workbook2 and XlsWorkbook.10/.14 give
+    // the other names of the first two (XlsWorkbook saves Version97to2003 as Xls, otherwise Xlsx).
+    Xls = Format5,
+    Excel97 = Format5,
+    Version97to2003 = Format5,
+    Xlsx = Format6,
+    Version2010 = Format6,
+    Xlsb = Format14,
+    Csv = Format15,
+    Html = Format12
 }
 
 [Flags]

@@ -181,7 +181,7 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				this.SaveAs(memoryStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
 				memoryStream.Position = 0L;
-				LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+				LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
 				if (!string.IsNullOrEmpty(this.PasswordToOpen))
 				{
 					xlsPasswordProvider.SetPassword(this.PasswordToOpen);
@@ -207,7 +207,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.SaveAs(memoryStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
 					memoryStream.Position = 0L;
-					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
 					if (!string.IsNullOrEmpty(this.PasswordToOpen))
 					{
 						xlsPasswordProvider.SetPassword(this.PasswordToOpen);
@@ -233,7 +233,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.SaveAs(memoryStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
 					memoryStream.Position = 0L;
-					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
 					if (!string.IsNullOrEmpty(this.PasswordToOpen))
 					{
 						xlsPasswordProvider.SetPassword(this.PasswordToOpen);
@@ -258,7 +258,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.SaveAs(memoryStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
 					memoryStream.Position = 0L;
-					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+					LoadOptions xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
 					if (!string.IsNullOrEmpty(this.PasswordToOpen))
 					{
 						xlsPasswordProvider.SetPassword(this.PasswordToOpen);
@@ -286,7 +286,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 SaveAs(stm, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
                 stm.Position = 0;
-                LoadOptions saveToImageProvider = new LoadOptions(FileFormat2.Excel97to2003);
+                LoadOptions saveToImageProvider = new LoadOptions(FileFormat2.Xlsx);
                 if (this.PasswordToOpen != null &&this.PasswordToOpen.Length != 0)
                 {
                     saveToImageProvider.SetPassword(PasswordToOpen);
@@ -329,7 +329,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     SaveAs(memoryStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
                     memoryStream.Position = 0L;
-                    xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+                    xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
                 }
                 catch (Exception ex)
                 {
@@ -337,11 +337,11 @@ namespace MellaRio.Core.Spreadsheet
                     {
                         if (this.FullFileName.ToLower().Contains(RecordTableEnumerator.b(")G=@/jM<n", 3)))
                         {
-                            xlsPasswordProvider = new LoadOptions(FileFormat2.Excel97to2003);
+                            xlsPasswordProvider = new LoadOptions(FileFormat2.Xlsx);
                         }
                         else
                         {
-                            xlsPasswordProvider = new LoadOptions(FileFormat2.Excel95);
+                            xlsPasswordProvider = new LoadOptions(FileFormat2.Xls);
                         }
                     }
                     else
