@@ -1,4 +1,4 @@
-internal class CellLayout : CellBorderState
+internal partial class CellLayout : CellBorderState
 {
     private WelriTec.TableCell cell;
     private bool isMergedWithPrevious;

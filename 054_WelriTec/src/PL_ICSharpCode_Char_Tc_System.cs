@@ -113,6 +113,7 @@ internal class DefaultRecord : RecordBase {
     }
 }
 
+#if WELRITEC_FIELDRECORD_LIST // a counted list of FieldRecord entries (read/written at an fc/lcb pair); nothing built names it (its namers ArchiveEncryptor.cs and EncryptedPackageWriter.cs are out and call Records/Write, which it lacks) (WT41 S21)
 internal class RecordCollection : IEnumerable {
     internal void ReadRecords (BinaryReader A_0, IntPairRecord2 A_1) {
         if (A_1.afff == 0) {
@@ -155,3 +156,4 @@ internal class RecordCollection : IEnumerable {
     }
     readonly ArrayList records = new ArrayList ();
 }
+#endif

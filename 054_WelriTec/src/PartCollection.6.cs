@@ -25,11 +25,11 @@ internal class PartCollection : System.Collections.IEnumerable
         }
     }
 
-    public FieldRecord this[string name]
+    public ResourceFile this[string name]
     {
         get
         {
-            return (FieldRecord)parts[name];
+            return (ResourceFile)parts[name];
         }
     }
 
@@ -38,26 +38,26 @@ internal class PartCollection : System.Collections.IEnumerable
         return parts.GetValueList().GetEnumerator();
     }
 
-    public void SavePart(FieldRecord part)
+    public void SavePart(ResourceFile part)
     {
         if (writer != null)
         {
-            part.achq().Position = 0L;
-            writer.AddEntry(TrimLeadingSlash(part.achn()), part.achq());
-            part.achq().Close();
-            part.achr(null);
+            part.Content().Position = 0L;
+            writer.AddEntry(TrimLeadingSlash(part.Path()), part.Content());
+            part.Content().Close();
+            part.Content(null);
         }
-        parts.Add(part.achn(), part);
+        parts.Add(part.Path(), part);
     }
 
     public void SaveAll()
     {
-        foreach (FieldRecord current in pendingParts)
+        foreach (ResourceFile current in pendingParts)
         {
-            current.achq().Position = 0L;
-            writer.AddEntry(TrimLeadingSlash(current.achn()), current.achq());
-            current.achq().Close();
-            current.achr(null);
+            current.Content().Position = 0L;
+            writer.AddEntry(TrimLeadingSlash(current.Path()), current.Content());
+            current.Content().Close();
+            current.Content(null);
         }
     }
 

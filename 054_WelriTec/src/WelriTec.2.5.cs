@@ -118,6 +118,7 @@ internal class CalloutShapeWriter {
     }
 }
 #endif
+#if WELRITEC_PACKAGEBASE_COPY // package base over FieldRecord parts, PartCollection and UniqueNameRegistry relationships: abstract, no subclass in any folder, named only by UniqueNameRegistry.cs (out); the built package part is ResourceFile (ResourceFile.global.cs) (WT41 S21)
 internal abstract class PackageBase {
     private const string PathSeparator = "/";
     private const string ParentPrefix = "../";
@@ -291,6 +292,7 @@ internal abstract class PackageBase {
         registry = new UniqueNameRegistry("");
     }
 }
+#endif
 internal class PackageWriter : PackageWriterBase {
     private readonly PackageOptions options;
     private readonly System.IO.Stream stream;

@@ -348,22 +348,22 @@ internal partial class spr᪼ : RendererBase, IDisposable
         bool flag4 = previousCell != null;
         if (flag4)
         {
-            sprᯙ sprᯙ = ((sprᯍ)previousCell).ᜁ() as sprᯙ;
-            bool flag5 = sprᯙ.ᜋ();
+            CellLayout sprᯙ = ((LayoutElement2)previousCell).GetLayoutInfo() as CellLayout;
+            bool flag5 = sprᯙ.HasRightBorder();
             if (flag5)
             {
-                float num = t.ᜀ(sprᯙ.ᜉ() * 0.65f);
+                float num = t.ᜀ(sprᯙ.GetRightBorderWidth() * 0.65f);
                 result = new RectangleF(new PointF(t.ᜀ(result.X + num), result.Y), new SizeF(t.ᜀ(result.Width - num), result.Height));
             }
         }
         bool flag6 = cellAbove != null;
         if (flag6)
         {
-            sprᯙ sprᯙ2 = ((sprᯍ)cellAbove).ᜁ() as sprᯙ;
-            bool flag7 = sprᯙ2.ᜍ();
+            CellLayout sprᯙ2 = ((LayoutElement2)cellAbove).GetLayoutInfo() as CellLayout;
+            bool flag7 = sprᯙ2.HasBottomBorder();
             if (flag7)
             {
-                float num2 = t.ᜀ(sprᯙ2.lsu() * 0.65f);
+                float num2 = t.ᜀ(sprᯙ2.GetBottomBorderWidth() * 0.65f);
                 result = new RectangleF(new PointF(result.X, t.ᜀ(result.Y + num2)), new SizeF(result.Width, t.ᜀ(result.Height - num2)));
             }
         }

@@ -15,8 +15,8 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
                 thicknessSpace = table.TableFormat.CellSpacingEx * 2f;
             }
 
-            bool adjust = (((sprᯍ)previous).ᜁ() as sprᯙ).ᜋ();
-            float offset = (((sprᯍ)previous).ᜁ() as sprᯙ).ᜉ();
+            bool adjust = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).HasRightBorder();
+            float offset = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).GetRightBorderWidth();
             float rx = previous.Bounds.Right + offset + thicknessSpace;
 
             if (adjust && t.ᜀ(rx, bounds.Left, 0.001f) != 0) {
@@ -27,7 +27,7 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
         ᜀ(color, bounds);
 
         float halfBorder = System.Math.Max(cell.CellFormat.Borders.Top.LineWidth / 2f, cell.CellFormat.Borders.Bottom.LineWidth / 2f);
-        int index = (((sprᯍ)cell).ᜁ() as sprᯙ).ᜑ();
+        int index = (((LayoutElement2)cell).GetLayoutInfo() as CellLayout).ColumnIndex;
 
         if (index == 0 && cell.CellFormat.Borders.Left.BorderType == WelriTec.Documents.BorderStyle.Cleared) {
             ᜀ(color, new System.Drawing.RectangleF(bounds.X - halfBorder, bounds.Y, halfBorder, bounds.Height));

@@ -52,8 +52,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		bool drawLeftPerRow = false;
 		bool drawRightPerRow = false;
 		bool hasCellSpacing = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing > 0f;
-		int cellIndex = (((sprᯍ)cell).ᜁ() as sprᯙ).ᜑ();
-		int rowIndex = (((sprᯍ)cell.OwnerRow).ᜁ() as nt).ᜣ();
+		int cellIndex = (((LayoutElement2)cell).GetLayoutInfo() as CellLayout).ColumnIndex;
+		int rowIndex = (((LayoutElement2)cell.OwnerRow).GetLayoutInfo() as CellLayoutInfo).Index();
 		int lastCellIndex = cell.OwnerRow.Cells.Count - 1;
 		if (cell.OwnerRow.Cells[lastCellIndex].CellFormat.HorizontalMerge == CellMerge.Continue)
 		{	// skip trailing horizontally merged cells
@@ -113,11 +113,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		}
 
 		Border nextCellLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-		nt cellRenderInfo = cellLayout.dpy().GetLayoutInfo() as nt;
-		sprᯙ cellInfo = cellLayout.dpy().GetLayoutInfo() as sprᯙ;
+		CellLayoutInfo cellRenderInfo = cellLayout.dpy().GetLayoutInfo() as CellLayoutInfo;
+		CellLayout cellInfo = cellLayout.dpy().GetLayoutInfo() as CellLayout;
 		bool isSplitted = (parentLayout.dpy() as i).ᜁ().IsSplitted;
-		bool isFirstFragment = (ownerLayout.dpy().GetLayoutInfo() as nt).gby();
-		bool isLastFragment = (ownerLayout.dpy().GetLayoutInfo() as nt).ᜠ();
+		bool isFirstFragment = (ownerLayout.dpy().GetLayoutInfo() as CellLayoutInfo).IsFirstRow();
+		bool isLastFragment = (ownerLayout.dpy().GetLayoutInfo() as CellLayoutInfo).IsLastRow();
 		bool skipTop = cellInfo.ᜏ() && (!isFirstFragment || !isSplitted);
 		bool skipBottom = cellInfo.lss() && (!isLastFragment || isFirstFragment || !isSplitted);
 		bool skipLeft = cellInfo.ᜌ();
@@ -178,10 +178,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				{
 					ᜀ(leftBorder, new PointF(cellBounds.Left, cellBounds.Top), new PointF(cellBounds.Left, cellBounds.Bottom));
 				}
-				if (cellRenderInfo is sprᯙ)
+				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as sprᯙ).ᜄ(leftBorder.LineWidth);
-					(cellRenderInfo as sprᯙ).ᜅ(true);
+					(cellRenderInfo as CellLayout).SetLeftBorderWidth(leftBorder.LineWidth);
+					(cellRenderInfo as CellLayout).SetHasLeftBorder(true);
 				}
 			}
 		}
@@ -198,10 +198,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			if (topBorder.BorderType != BorderStyle.None)
 			{
 				ᜀ(topBorder, new PointF(cellBounds.Left, cellBounds.Top), new PointF(cellBounds.Right, cellBounds.Top));
-				if (cellRenderInfo is sprᯙ)
+				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as sprᯙ).ᜃ(topBorder.LineWidth);
-					(cellRenderInfo as sprᯙ).ᜃ(true);
+					(cellRenderInfo as CellLayout).SetTopBorderWidth(topBorder.LineWidth);
+					(cellRenderInfo as CellLayout).SetHasTopBorder(true);
 				}
 			}
 		}
@@ -239,10 +239,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				{
 					ᜀ(rightBorder, new PointF(cellBounds.Right, cellBounds.Top), new PointF(cellBounds.Right, cellBounds.Bottom));
 				}
-				if (cellRenderInfo is sprᯙ)
+				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as sprᯙ).ᜀ(rightBorder.LineWidth);
-					(cellRenderInfo as sprᯙ).ᜄ(true);
+					(cellRenderInfo as CellLayout).SetRightBorderWidth(rightBorder.LineWidth);
+					(cellRenderInfo as CellLayout).SetHasRightBorder(true);
 				}
 			}
 		}
@@ -260,10 +260,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			if (bottomToDraw.BorderType != BorderStyle.None)
 			{
 				ᜀ(bottomToDraw, new PointF(cellBounds.Left, cellBounds.Bottom), new PointF(cellBounds.Right, cellBounds.Bottom));
-				if (cellRenderInfo is sprᯙ)
+				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as sprᯙ).ᜁ(bottomToDraw.LineWidth);
-					(cellRenderInfo as sprᯙ).ᜂ(true);
+					(cellRenderInfo as CellLayout).SetBottomBorderWidth(bottomToDraw.LineWidth);
+					(cellRenderInfo as CellLayout).SetHasBottomBorder(true);
 				}
 			}
 		}
