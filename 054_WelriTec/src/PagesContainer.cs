@@ -16,7 +16,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         float flowAngle = 0f;
         // angle and flowAngle start at zero and are filled in from the style; only 0, 90 and 270
         // get special handling below, and any other value draws unrotated.
-        ᜀ(style, ref angle, ref flowAngle);
+        GetVertDirPosition(style, ref angle, ref flowAngle);
         using (SolidBrush brush = new SolidBrush(color))
         {
             // On this path non-breaking spaces become ordinary spaces, so any underline applied
@@ -67,7 +67,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     SizeF charSize = ᜀ(charText, charFont, format, style.Scale);
                     // The location is recomputed for every character from the running x; the y
                     // value does not change within the run.
-                    PointF charLocation = ᜀ(new PointF(x, y), 0f, 0);
+                    PointF charLocation = MovePoint(new PointF(x, y), 0f, 0);
                     if (style.IsEnabled && (char.IsLower(c) || c == '\u00a0' || c == ' '))
                     {
                         // In small caps the character is measured before it is upper-cased, so the
@@ -82,7 +82,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                         ᜀ(font, color, new RectangleF(x, y, charSize.Width, bounds.Height), format);
                         // The glyph moves down by the difference between the two fonts' ᜇ values,
                         // which keeps the smaller capital on the line of the full-size text.
-                        charLocation = ᜀ(new PointF(x, y + (float)(ᜉ(font).ᜇ() - ᜉ(charFont).ᜇ())), 0f, 0);
+                        charLocation = MovePoint(new PointF(x, y + (float)(ᜉ(font).ᜇ() - ᜉ(charFont).ᜇ())), 0f, 0);
                     }
                     if (ᜅ(charText))
                     {
@@ -106,7 +106,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
                                 ᜐ().TranslateTransform(0f, -style.Bounds.Width);
-                                charLocation = ᜀ(style, x, y);
+                                charLocation = GetPDFInitialPoint(style, x, y);
                             }
                         }
                         else if (flowAngle == 270f)
@@ -125,7 +125,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
                                 ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
-                                charLocation = ᜀ(style, x, y);
+                                charLocation = GetPDFInitialPoint(style, x, y);
                             }
                         }
                         GraphicsState innerState = ᜐ().Save();
@@ -205,7 +205,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
                                 ᜐ().TranslateTransform(0f, -style.Bounds.Width);
-                                charLocation = ᜀ(style, x, y);
+                                charLocation = GetPDFInitialPoint(style, x, y);
                             }
                         }
                         else if (flowAngle == 270f)
@@ -221,7 +221,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                                 ᜐ().RotateTransform(flowAngle);
                                 ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
-                                charLocation = ᜀ(style, x, y);
+                                charLocation = GetPDFInitialPoint(style, x, y);
                             }
                         }
                         if (style.Scale > 0f && style.Scale != 1f)
@@ -259,7 +259,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 {
                     x -= size.Width;
                 }
-                PointF location = ᜀ(new PointF(x, y), 0f, 0);
+                PointF location = MovePoint(new PointF(x, y), 0f, 0);
                 if (ᜅ(text))
                 {
                     GraphicsState outerState = ᜐ().Save();
@@ -276,7 +276,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
                             ᜐ().TranslateTransform(0f, -style.Bounds.Width);
-                            location = ᜀ(style, x, y);
+                            location = GetPDFInitialPoint(style, x, y);
                         }
                     }
                     else if (flowAngle == 270f)
@@ -292,7 +292,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
                             ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
-                            location = ᜀ(style, x, y);
+                            location = GetPDFInitialPoint(style, x, y);
                         }
                     }
                     GraphicsState innerState = ᜐ().Save();
@@ -363,7 +363,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
                             ᜐ().TranslateTransform(0f, -style.Bounds.Width);
-                            location = ᜀ(style, x, y);
+                            location = GetPDFInitialPoint(style, x, y);
                         }
                     }
                     else if (flowAngle == 270f)
@@ -379,7 +379,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                             ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                             ᜐ().RotateTransform(flowAngle);
                             ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
-                            location = ᜀ(style, x, y);
+                            location = GetPDFInitialPoint(style, x, y);
                         }
                     }
                     if (style.Scale > 0f && style.Scale != 1f)

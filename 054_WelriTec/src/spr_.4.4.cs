@@ -168,7 +168,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     default:
                         break;
                 }
-                ᜀ(rotateInfo, ref p, ref s);
+                GetVertDirPosition(rotateInfo, ref p, ref s);
             }
         }
 
@@ -260,7 +260,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 if (A_1.dph().GetLayoutInfo().ᜟ())
                 {
                     ᜍ().ᜀ();
-                    PointF origin = ᜀ(new PointF(b.X, b.Y), 0f, 0);
+                    PointF origin = MovePoint(new PointF(b.X, b.Y), 0f, 0);
                     matrix = ᜀ(rotateInfo, b.X, b.Y, ref origin, s, true, b.Height);
                     ᜍ().ᜀ(bmp, new RectangleF(0, 0, b.Height, b.Width), matrix);
                     ᜍ().ᜃ();

@@ -159,7 +159,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                 ᜐ().RotateTransform(rotation);
                 ᜐ().TranslateTransform(0f, -style.Bounds.Width);
-                origin = ᜀ(style, x, y);
+                origin = GetPDFInitialPoint(style, x, y);
             }
         }
         else if (rotation == 270f)
@@ -182,7 +182,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                 ᜐ().TranslateTransform(style.Bounds.X, style.Bounds.Y);
                 ᜐ().RotateTransform(rotation);
                 ᜐ().TranslateTransform(-style.Bounds.Height, 0f);
-                origin = ᜀ(style, x, y);
+                origin = GetPDFInitialPoint(style, x, y);
             }
         }
         return origin;

@@ -11,7 +11,7 @@ using WelriTec;
             float offset = 0f;
             float angle = 0f;
             float result;
-            ᜀ(layout, ref offset, ref angle);
+            GetVertDirPosition(layout, ref offset, ref angle);
             SolidBrush solidBrush = new SolidBrush(color);
             try
             {
@@ -40,7 +40,7 @@ using WelriTec;
                         __ndf9c5f253ebabc29df565b46 charFont = font;
                         string charText = ch.ToString();
                         SizeF charSize = ᜀ(charText, charFont, format, layout.Scale);
-                        PointF point = ᜀ(new PointF(x, y), 0f, 0);
+                        PointF point = MovePoint(new PointF(x, y), 0f, 0);
                         if (layout.IsEnabled && (char.IsLower(ch) || ch == '\u00A0' || ch == ' '))
                         {
                             charSize = ᜀ(charText, charFont, format, layout.IsEnabled);
@@ -52,7 +52,7 @@ using WelriTec;
                             FontMetrics fontMetrics = ᜇ(font);
                             double fontHeight = fontMetrics.ᜇ();
                             FontMetrics smallMetrics = ᜇ(charFont);
-                            point = ᜀ(new PointF(pointX, pointY + (float)(fontHeight - smallMetrics.ᜇ())), 0f, 0);
+                            point = MovePoint(new PointF(pointX, pointY + (float)(fontHeight - smallMetrics.ᜇ())), 0f, 0);
                         }
                         if (ᜅ(charText))
                         {
@@ -82,7 +82,7 @@ using WelriTec;
                     {
                         x -= size.Width;
                     }
-                    PointF point = ᜀ(new PointF(x, y), 0f, 0);
+                    PointF point = MovePoint(new PointF(x, y), 0f, 0);
                     if (bya())
                     {
                         TransformMatrix matrix = ᜀ(layout, x, y, ref point, angle);
@@ -140,7 +140,7 @@ using WelriTec;
                     matrix.Translate(boundsX, boundsY);
                     matrix.Rotate(angle);
                     matrix.Translate(0f, -layout.Bounds.Width);
-                    point = ᜀ(layout, x, y);
+                    point = GetPDFInitialPoint(layout, x, y);
                 }
                 else
                 {
@@ -158,7 +158,7 @@ using WelriTec;
                     matrix.Translate(boundsX, boundsY);
                     matrix.Rotate(angle);
                     matrix.Translate(-layout.Bounds.Height, 0f);
-                    point = ᜀ(layout, x, y);
+                    point = GetPDFInitialPoint(layout, x, y);
                 }
                 else
                 {
