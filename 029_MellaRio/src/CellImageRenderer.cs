@@ -128,7 +128,7 @@ internal class CellImageRenderer : CfThresholdBase
         {
             return result;
         }
-        ((PaintTarget)icon).__nd6d824abba4afde81129c71d((ChartPageData)image);
+        ((PaintTarget)icon).Add((ChartPageData)image);
         float factor = (float)Math.Min(scale[0], scale[1]);
         float top = 0f;
         float left = bounds.Left;
@@ -148,9 +148,9 @@ internal class CellImageRenderer : CfThresholdBase
         {
             left = bounds.Left + bounds.Width / 2f - 6f * factor;
         }
-        icon.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix(factor, 0f, 0f, factor, left, top));
-        result.__n7b1a278f5abe8e9da907fc9c(GeometryConverter.__n29db0c6782dbd5000559ef4d(bounds));
-        ((PaintTarget)result).__nd6d824abba4afde81129c71d((ChartPageData)icon);
+        icon.SetTransform(new TransformMatrix(factor, 0f, 0f, factor, left, top));
+        result.SetClip(GeometryConverter.__n29db0c6782dbd5000559ef4d(bounds));
+        ((PaintTarget)result).Add((ChartPageData)icon);
         return result;
     }
 

@@ -109,7 +109,7 @@ internal partial class CellRecordWriter4 : ExportPage
                 {
                     context = new ShapeGroup();
                     ShapeGroup drawing = DrawingFactory.CreateRenderContext(block.Element());
-                    ((PaintTarget)context).AddChild((ChartPageData)drawing);
+                    ((PaintTarget)context).Add((ChartPageData)drawing);
                     context.SetTransform(new TransformMatrix());
                     context.GetTransform().Translate(Bounds.OriginX, Bounds.OriginY);
                     context.GetTransform().Scale((float)aypi[0], (float)aypi[1]);

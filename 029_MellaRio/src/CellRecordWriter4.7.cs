@@ -13,14 +13,14 @@ internal partial class CellRecordWriter4 : ExportPage
 		imageStream.Position = 0L;
 		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), sizeF, imageStream);
 		ShapeGroup context = new ShapeGroup();
-		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
-		context.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix());
+		((PaintTarget)context).Add((ChartPageData)picture);
+		context.SetTransform(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
 		scaleX = (float)(destRect.Width / picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf());
 		scaleY = (float)(destRect.Height / picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
-		context.__n7b1a278f5abe8e9da907fc9c().__n2c624232cdd221771294dfbb(destRect.X, destRect.Y);
-		context.__n7b1a278f5abe8e9da907fc9c().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().__n2c624232cdd221771294dfbb(destRect.X, destRect.Y);
+		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
 		return context;
 	}
 
@@ -52,7 +52,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		{
 			return context;
 		}
-		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
+		((PaintTarget)context).Add((ChartPageData)picture);
 		float left = 0f;
 		float top = 0f;
 		SizeF sizeF = picture.__n482d9673cfee5de391f97fde();
@@ -60,13 +60,13 @@ internal partial class CellRecordWriter4 : ExportPage
 		SizeF sizeF2 = picture.__n482d9673cfee5de391f97fde();
 		float imageHeight = sizeF2.Height;
 		RectangleF linkRect = new RectangleF(left - 0.5f, top - 0.5f, imageWidth + 1f, imageHeight + 1f);
-		context.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix());
+		context.SetTransform(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
 		scaleX = destRect.Width / imageWidth;
 		scaleY = destRect.Height / imageHeight;
-		context.__n7b1a278f5abe8e9da907fc9c().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
-		context.__n7b1a278f5abe8e9da907fc9c().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
+		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
 		if (block.izf().GetNote() == null)
 		{
 			return context;
@@ -77,7 +77,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			RenderedImages[block] = cell;
 			ChartLayoutItem item = new ChartLayoutItem(new RectangleF(destRect.X, destRect.Y, destRect.Width, destRect.Height), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey) + block.GetHashCode());
 			ShapeByItem[block] = item;
-			((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+			((PaintTarget)Bounds.avuu).Add((ChartPageData)item);
 		}
 		else
 		{
@@ -136,7 +136,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		{
 			return context;
 		}
-		((PaintTarget)context).__nd6d824abba4afde81129c71d((ChartPageData)picture);
+		((PaintTarget)context).Add((ChartPageData)picture);
 		BorderSet crop = block.izf().get_Border();
 		double cropLeft = crop.eed();
 		double cropRight = crop.eee();
@@ -151,14 +151,14 @@ internal partial class CellRecordWriter4 : ExportPage
 		SizeF sizeF4 = picture.__n482d9673cfee5de391f97fde();
 		float visibleHeight = (float)(sizeF4.Height * (1d - cropTop - cropBottom));
 		RectangleF clipRect = new RectangleF(left - 0.5f, top - 0.5f, visibleWidth + 1f, visibleHeight + 1f);
-		context.__n7b1a278f5abe8e9da907fc9c(GeometryConverter.__n29db0c6782dbd5000559ef4d(clipRect));
-		context.__n7b1a278f5abe8e9da907fc9c(new TransformMatrix());
+		context.SetClip(GeometryConverter.__n29db0c6782dbd5000559ef4d(clipRect));
+		context.SetTransform(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
 		scaleX = destRect.Width / visibleWidth;
 		scaleY = destRect.Height / visibleHeight;
-		context.__n7b1a278f5abe8e9da907fc9c().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
-		context.__n7b1a278f5abe8e9da907fc9c().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
+		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
 		if (block.izf().GetNote() == null)
 		{
 			return context;
@@ -169,7 +169,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			RenderedImages[block] = cell;
 			ChartLayoutItem item = new ChartLayoutItem(new RectangleF(destRect.X, destRect.Y, destRect.Width, destRect.Height), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey) + block.GetHashCode());
 			ShapeByItem[block] = item;
-			((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+			((PaintTarget)Bounds.avuu).Add((ChartPageData)item);
 		}
 		else
 		{
@@ -294,7 +294,7 @@ internal partial class CellRecordWriter4 : ExportPage
 				parts[5] = range.Content().GetColumn();
 				ChartLayoutItem item = new ChartLayoutItem(rect, string.Concat(parts));
 				ShapeByItem[range.Content()] = item;
-				((PaintTarget)Bounds.avuu).__nd6d824abba4afde81129c71d((ChartPageData)item);
+				((PaintTarget)Bounds.avuu).Add((ChartPageData)item);
 			}
 			else
 			{

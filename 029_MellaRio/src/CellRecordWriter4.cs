@@ -332,13 +332,13 @@ internal partial class CellRecordWriter4 : ExportPage
         if (rowContent.GetItems().Count > 0)
         {
             rowContent.SetTransform(new TransformMatrix());
-            rowContent.CreateCursor().Translate((float)layout.Left * 72 / 2.54f + headerSize[0], (float)layout.Top * 72 / 2.54f + headerSize[1]);
+            rowContent.GetTransform().Translate((float)layout.Left * 72 / 2.54f + headerSize[0], (float)layout.Top * 72 / 2.54f + headerSize[1]);
         }
 
         if (columnContent.GetItems().Count > 0)
         {
             columnContent.SetTransform(new TransformMatrix());
-            columnContent.CreateCursor().Translate((float)layout.Left * 72 / 2.54f + rowArea.Width + headerSize[0], (float)layout.Top * 72 / 2.54f + headerSize[1]);
+            columnContent.GetTransform().Translate((float)layout.Left * 72 / 2.54f + rowArea.Width + headerSize[0], (float)layout.Top * 72 / 2.54f + headerSize[1]);
         }
 
         System.Collections.IEnumerator shapes = null;
@@ -373,11 +373,11 @@ internal partial class CellRecordWriter4 : ExportPage
         page.Add(picture);
         if (sheet.IsRightToLeft())
         {
-            picture.CreateCursor().Translate(-layout.Bounds.Right - (float)layout.Right * 72 / 2.54f + (float)paperWidth * 72 + rowArea.Width + headerSize[0], -layout.Bounds.Y + (float)layout.Top * 72 / 2.54f + columnArea.Height + headerSize[1]);
+            picture.GetTransform().Translate(-layout.Bounds.Right - (float)layout.Right * 72 / 2.54f + (float)paperWidth * 72 + rowArea.Width + headerSize[0], -layout.Bounds.Y + (float)layout.Top * 72 / 2.54f + columnArea.Height + headerSize[1]);
         }
         else
         {
-            picture.CreateCursor().Translate(-layout.Bounds.X + (float)layout.Left * 72 / 2.54f + rowArea.Width + headerSize[0], -layout.Bounds.Y + (float)layout.Top * 72 / 2.54f + columnArea.Height + headerSize[1]);
+            picture.GetTransform().Translate(-layout.Bounds.X + (float)layout.Left * 72 / 2.54f + rowArea.Width + headerSize[0], -layout.Bounds.Y + (float)layout.Top * 72 / 2.54f + columnArea.Height + headerSize[1]);
         }
 
         if (headings != null)

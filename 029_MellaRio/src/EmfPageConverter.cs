@@ -123,7 +123,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 			element.Set(ColorConverter.FromColor(Color.Black));
 		}
 		element.Set(new PointF(this.ConvertUnit(x), this.ConvertUnit(y + element.GetFont().GetAscent())));
-		((PaintTarget)recordedContent).AddElement(element);
+		((PaintTarget)recordedContent).Add(element);
 	}
 
 	internal override float ConvertUnit(float value, float resolution)
@@ -158,7 +158,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		float num = (float)UnitConverter2.PixelsToPoints(pixelWidth, this.PageScale());
 		float y = (float)UnitConverter2.PixelsToPoints(pixelHeight, this.DpiX());
 		CanvasTarget canvas = new CanvasTarget(new SizeF(num, y), 0);
-		((PaintTarget)canvas).AddElement(pathRoot);
+		((PaintTarget)canvas).Add(pathRoot);
 		GraphicsUnit pageUnit = GraphicsUnit.Pixel;
 		if (imageFormat.Equals(ImageFormat.Emf))
 		{

@@ -84,11 +84,11 @@ internal class GradientShapeBuilder : CellContent
                 );
 
             ShapeGroup group = new ShapeGroup();
-            group.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(barBounds));
+            group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(barBounds));
 
             foreach (ClipPath outline in outlines)
             {
-                group.__n16dc368a89b428b248548431(outline);
+                group.Add(outline);
             }
             result = group;
         }

@@ -211,7 +211,7 @@ internal class GradientShapeFill : CommonWrapper, IGradient, IOptimizedUpdate
 		base.EndUpdate();
 		if (base.BeginCallsCount == 0)
 		{
-			XlsWorkbook xlsWorkbook = ((ExtendedFormat2)shapeFill.Parent).__n8527a891e224136950ff32ca();
+			XlsWorkbook xlsWorkbook = ((ExtendedFormat2)shapeFill.Parent).GetWorkbook();
 			xlsWorkbook.SetChanged();
 			if (changed != null)
 			{

@@ -123,10 +123,10 @@ internal partial class ImageRenderer : CanvasTarget
                 {
                     maf = new ShapeGroup();
                     ShapeGroup page = PageImageExporter2.RenderPageImage(layout.Sheet());
-                    ((PaintTarget)maf).__n16dc368a89b428b248548431((DrawingElement)page);
-                    maf.__nad57366865126e55649ecb23(new TransformMatrix());
-                    maf.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(Margins.X, Margins.Y);
-                    maf.__nad57366865126e55649ecb23().__n19581e27de7ced00ff1ce50b((float)pageScale[0], (float)pageScale[1]);
+                    ((PaintTarget)maf).Add((DrawingElement)page);
+                    maf.SetTransform(new TransformMatrix());
+                    maf.GetTransform().__n2c624232cdd221771294dfbb(Margins.X, Margins.Y);
+                    maf.GetTransform().__n19581e27de7ced00ff1ce50b((float)pageScale[0], (float)pageScale[1]);
                 }
                 else
                 {

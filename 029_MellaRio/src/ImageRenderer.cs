@@ -177,7 +177,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
 
         TextElement2 value = new TextElement2(new FontCache(RecordTableEnumerator.b("", num2), 10f, FontStyle.Regular).ToDescriptor(), Color.Red, new PointF(10f, 20f), string.Concat(RecordTableEnumerator.b("", num2), SpreadsheetUtilities.GetDefaultSheetName()));
-        ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)value);
+        ((PaintTarget)target).Add((DrawingElement)value);
     }
 
     private static void CopyMatchingGroups(ChartCanvas canvas, ShapeGroup target)
@@ -194,7 +194,7 @@ internal partial class ImageRenderer : CanvasTarget
             ShapeGroup group = (ShapeGroup)canvas.__n6b51d431df5d7f141cbececc[index];
             if (group != null && group.__n5ef6fdf32513aa7cd11f72be().__nad57366865126e55649ecb23(region))
             {
-                ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)group);
+                ((PaintTarget)target).Add((DrawingElement)group);
             }
         }
     }
@@ -219,7 +219,7 @@ internal partial class ImageRenderer : CanvasTarget
         headerSize[1] = height;
         ClipPath frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, 0f, width, height), true);
         frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-        ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)frame);
+        ((PaintTarget)result).Add((DrawingElement)frame);
         float x = width;
         FontCache font = new FontCache(Workbook.Sheets().rid().FontName(), (int)Math.Max(Workbook.Sheets().rid().IntegerSize() * pageScale[1], 2d), Workbook.Sheets().rid().ToFontStyle());
 
@@ -235,10 +235,10 @@ internal partial class ImageRenderer : CanvasTarget
 
             frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(x, 0f, width, height), true);
             frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-            ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)frame);
+            ((PaintTarget)result).Add((DrawingElement)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.Descent2 * pageScale[1])), label);
-            ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)text);
+            ((PaintTarget)result).Add((DrawingElement)text);
             x += width;
         }
 
@@ -258,14 +258,14 @@ internal partial class ImageRenderer : CanvasTarget
 
             frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, y, width, rowHeight), true);
             frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-            ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)frame);
+            ((PaintTarget)result).Add((DrawingElement)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.Descent2 * pageScale[1])), label);
-            ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)text);
+            ((PaintTarget)result).Add((DrawingElement)text);
             y += rowHeight;
         }
 
-        result.__nad57366865126e55649ecb23(new TransformMatrix(1f, 0f, 0f, 1f, offsetX, offsetY));
+        result.SetTransform(new TransformMatrix(1f, 0f, 0f, 1f, offsetX, offsetY));
         return result;
     }
 
@@ -303,7 +303,7 @@ internal partial class ImageRenderer : CanvasTarget
 
         if (ConverterSettings == null || !ConverterSettings.IsRegionClip)
         {
-            ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)RenderWithLayoutWriter());
+            ((PaintTarget)target).Add((DrawingElement)RenderWithLayoutWriter());
         }
 
         ClipStartColumn = Layout.PageCount;
@@ -320,16 +320,16 @@ internal partial class ImageRenderer : CanvasTarget
         clip.Y = rowBounds.Y - 0.5f;
         clip.Width = rowBounds.Width + 1f;
         clip.Height = rowBounds.Height + 1f;
-        rowHeaders.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(clip));
-        ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)rowHeaders);
+        rowHeaders.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(clip));
+        ((PaintTarget)target).Add((DrawingElement)rowHeaders);
 
         ShapeGroup columnHeaders = LayoutColumns(ref columnBounds);
         clip.X = columnBounds.X - 0.5f;
         clip.Y = columnBounds.Y - 0.5f;
         clip.Width = columnBounds.Width + 1f;
         clip.Height = columnBounds.Height + 1f;
-        columnHeaders.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(clip));
-        ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)columnHeaders);
+        columnHeaders.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(clip));
+        ((PaintTarget)target).Add((DrawingElement)columnHeaders);
 
         float[] headerSize = new float[2];
         ShapeGroup headings = null;
@@ -339,22 +339,22 @@ internal partial class ImageRenderer : CanvasTarget
             headings = BuildHeadings((float)Layout.LeftMarginCm * 72f / 2.54f, (float)Layout.TopMarginCm * 72f / 2.54f, headerSize);
         }
 
-        if (((PaintTarget)rowHeaders).__n9f1f9dce319c4700ef28ec8c().Count > 0)
+        if (((PaintTarget)rowHeaders).GetItems().Count > 0)
         {
-            rowHeaders.__nad57366865126e55649ecb23(new TransformMatrix());
-            rowHeaders.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
+            rowHeaders.SetTransform(new TransformMatrix());
+            rowHeaders.GetTransform().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
         }
 
-        if (((PaintTarget)columnHeaders).__n9f1f9dce319c4700ef28ec8c().Count > 0)
+        if (((PaintTarget)columnHeaders).GetItems().Count > 0)
         {
-            columnHeaders.__nad57366865126e55649ecb23(new TransformMatrix());
-            columnHeaders.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
+            columnHeaders.SetTransform(new TransformMatrix());
+            columnHeaders.GetTransform().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
         }
 
         foreach (PaintTarget child in base.__n9f1f9dce319c4700ef28ec8c())
         {
             ((DrawingElement)child).__nad57366865126e55649ecb23((PaintTarget)target);
-            ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)child);
+            ((PaintTarget)target).Add((DrawingElement)child);
         }
 
         canvas.__n3fdba35f04dc8c462986c992 = GetPageSize();
@@ -367,26 +367,26 @@ internal partial class ImageRenderer : CanvasTarget
 
         ShapeGroup content = Render();
         CopyMatchingGroups(Canvas, content);
-        content.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(Layout.Bounds.X - 1.5f, Layout.Bounds.Y - 1.5f, (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 3f, (float)Math.Ceiling((double)(Layout.Bounds.Height + 3f)))));
-        content.__nad57366865126e55649ecb23(new TransformMatrix());
-        ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)content);
+        content.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(Layout.Bounds.X - 1.5f, Layout.Bounds.Y - 1.5f, (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 3f, (float)Math.Ceiling((double)(Layout.Bounds.Height + 3f)))));
+        content.SetTransform(new TransformMatrix());
+        ((PaintTarget)target).Add((DrawingElement)content);
 
         if (Book.IsGridShown())
         {
-            content.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(-Layout.Bounds.Right - (float)Layout.RightMarginCm * 72f / 2.54f + (float)LeftMargin * 72f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
+            content.GetTransform().__n2c624232cdd221771294dfbb(-Layout.Bounds.Right - (float)Layout.RightMarginCm * 72f / 2.54f + (float)LeftMargin * 72f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
         }
         else
         {
-            content.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(-Layout.Bounds.X + (float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
+            content.GetTransform().__n2c624232cdd221771294dfbb(-Layout.Bounds.X + (float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
         }
 
         if (headings != null)
         {
-            headings.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(-0.5f, -0.5f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 1f, columnBounds.Height + (float)Math.Ceiling((double)(Layout.Bounds.Height + 1f)) + headerSize[1])));
+            headings.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(-0.5f, -0.5f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 1f, columnBounds.Height + (float)Math.Ceiling((double)(Layout.Bounds.Height + 1f)) + headerSize[1])));
             ClipPath border = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, 0f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)), columnBounds.Height + (float)Math.Ceiling((double)Layout.Bounds.Height) + headerSize[1]), true);
             border.__nad57366865126e55649ecb23(new DashedPen(Color.Black));
-            ((PaintTarget)headings).__n16dc368a89b428b248548431((DrawingElement)border);
-            ((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)headings);
+            ((PaintTarget)headings).Add((DrawingElement)border);
+            ((PaintTarget)target).Add((DrawingElement)headings);
         }
 
         AddEvaluationNotice(target);
@@ -394,11 +394,11 @@ internal partial class ImageRenderer : CanvasTarget
         if (layoutMode2 == BuiltinFormat.Combined)
         {
             ShapeGroup copy = new ShapeGroup();
-            ArrayList children = ((PaintTarget)target).__n9f1f9dce319c4700ef28ec8c();
+            ArrayList children = ((PaintTarget)target).GetItems();
             for (int index = 0; index < children.Count; index++)
             {
                 DrawingElement element = (DrawingElement)children[index];
-                ((PaintTarget)copy).__nad57366865126e55649ecb23(index, element.__n1253e9373e781b7500266caa());
+                ((PaintTarget)copy).Insert(index, element.__n1253e9373e781b7500266caa());
             }
 
             base.__n16dc368a89b428b248548431((DrawingElement)copy);
@@ -408,7 +408,7 @@ internal partial class ImageRenderer : CanvasTarget
             ((DrawingElement)target).__nad57366865126e55649ecb23(Canvas);
         }
 
-        content.__nad57366865126e55649ecb23((ClipPath)null);
+        content.SetClip((ClipPath)null);
         ((DrawingElement)content).__nad57366865126e55649ecb23((PaintTarget)null);
     }
 

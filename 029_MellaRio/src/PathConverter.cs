@@ -9,7 +9,7 @@ internal class PathConverter
         ClipPath result = new ClipPath();
         PathSegmentGroup group = new PathSegmentGroup();
         group.__nad57366865126e55649ecb23(false);
-        ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)group);
+        ((PaintTarget)result).Add((DrawingElement)group);
         GraphicsPathIterator iterator = new GraphicsPathIterator(path);
 
         int subpathStart;
@@ -21,7 +21,7 @@ internal class PathConverter
             {
                 group = new PathSegmentGroup();
                 group.__nad57366865126e55649ecb23(false);
-                ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)group);
+                ((PaintTarget)result).Add((DrawingElement)group);
             }
 
             byte type;
@@ -29,8 +29,8 @@ internal class PathConverter
             int end;
             while (iterator.NextPathType(out type, out start, out end) > 0)
             {
-                if (((PaintTarget)group).__n9f1f9dce319c4700ef28ec8c() == null
-                    || ((PaintTarget)group).__n9f1f9dce319c4700ef28ec8c().Count == 0)
+                if (((PaintTarget)group).GetItems() == null
+                    || ((PaintTarget)group).GetItems().Count == 0)
                 {
                     group.__nad57366865126e55649ecb23(new PointF(graphics.igb(path.PathPoints[subpathStart].X), graphics.igb(path.PathPoints[subpathStart].Y)));
                 }
@@ -45,7 +45,7 @@ internal class PathConverter
                         points[position++] = graphics.igb(path.PathPoints[index].Y);
                     }
                     LineSegment line = new LineSegment(points);
-                    ((PaintTarget)group).__n16dc368a89b428b248548431((DrawingElement)line);
+                    ((PaintTarget)group).Add((DrawingElement)line);
                 }
                 else if (type == 3)
                 {
@@ -62,7 +62,7 @@ internal class PathConverter
                         curve.__n4b227777d4dd1fc61c6f884f(new PointF(graphics.igb(path.PathPoints[index + 3].X), graphics.igb(path.PathPoints[index + 3].Y)));
                         CurveGroup curves = new CurveGroup();
                         curves.__nad57366865126e55649ecb23(curve);
-                        ((PaintTarget)group).__n16dc368a89b428b248548431((DrawingElement)curves);
+                        ((PaintTarget)group).Add((DrawingElement)curves);
                     }
                 }
                 else

@@ -100,7 +100,7 @@ internal class RichTextLayout
 				element.UnderlineType = (int)node.Segment.Owner.FontFamily;
 				if (node.Segment.Mode != ItemKind.Hidden)
 				{
-					((PaintTarget)A_0).AddElement((ChartPageData)element);
+					((PaintTarget)A_0).Add((ChartPageData)element);
 				}
 				num2++;
 			}

@@ -144,7 +144,7 @@ internal class RichTextLayout2
 					element.__n8527a891e224136950ff32ca = (int)position.Owner.Token.UnderlineKind();
 					if (position.Owner.Limit != BorderStyle2.Hidden)
 					{
-						((PaintTarget)target).__n16dc368a89b428b248548431((DrawingElement)element);
+						((PaintTarget)target).Add((DrawingElement)element);
 					}
 					index++;
 				}

@@ -274,6 +274,7 @@ internal partial class SheetRecordParser
         return nXStringResult;
     }
 
+#if SHEETRECORDPARSER_B // instance record readers of the B .xls sheet reader (its other files are out of the build, session 21 MR41); ParseRecord above is built for FormulaRecord2
     private byte[] ReadPayload2(BinaryStreamReader reader)
     {
         ReadPayload(reader);
@@ -463,4 +464,5 @@ internal partial class SheetRecordParser
         }
         Target.jvv().ypw(colorName, rgbColor);
     }
+#endif
 }

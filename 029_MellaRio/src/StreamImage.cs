@@ -18,6 +18,6 @@ internal class StreamImage : PositionedElement
     {
         PointF position = new PointF(location.X, location.Y - imageSize.Height);
         CachedImage image = CachedImage.Create(position, imageSize, imageStream);
-        ((PaintTarget)context).AddShape((ChartPageData)image);
+        ((PaintTarget)context).Add((ChartPageData)image);
     }
 }

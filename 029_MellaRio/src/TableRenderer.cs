@@ -175,10 +175,10 @@ internal class TableRenderer
       group.__nad57366865126e55649ecb23(new ClipRegion(area));
     else
       group.__nad57366865126e55649ecb23((ClipRegion)null);
-    group.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(area));
+    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(area));
     foreach (ClipPath outline in outlines)
-      ((PaintTarget)group).__n16dc368a89b428b248548431(outline);
-    ((PaintTarget)this.BorderGroup).__n16dc368a89b428b248548431(group);
+      ((PaintTarget)group).Add(outline);
+    ((PaintTarget)this.BorderGroup).Add(group);
   }
 
   private BrushBase GetBrush(Color color)
@@ -206,12 +206,12 @@ internal class TableRenderer
     color = Color.FromArgb(255, this.BorderColor);
     frame.__nad57366865126e55649ecb23(this.GetBrush(color));
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).__n16dc368a89b428b248548431(frame);
+    ((PaintTarget)group).Add(frame);
     if (!IsPrinting)
       group.__nad57366865126e55649ecb23(new ClipRegion(area));
     else
       group.__nad57366865126e55649ecb23((ClipRegion)null);
-    ((PaintTarget)this.BorderGroup).__n16dc368a89b428b248548431(group);
+    ((PaintTarget)this.BorderGroup).Add(group);
   }
 
   internal void DrawHatchFill(RectangleF area)
@@ -225,12 +225,12 @@ internal class TableRenderer
     HatchBrush2 brush = new HatchBrush2(hatch, ColorConverter.__ne7f6c011776e8db7cd330b54(color1), ColorConverter.__ne7f6c011776e8db7cd330b54(color2));
     fill.__nad57366865126e55649ecb23((BrushBase)brush);
     ShapeGroup s = new ShapeGroup();
-    ((PaintTarget)s).__n16dc368a89b428b248548431(fill);
+    ((PaintTarget)s).Add(fill);
     if (!IsPrinting)
       s.__nad57366865126e55649ecb23(new ClipRegion(area));
     else
       s.__nad57366865126e55649ecb23((ClipRegion)null);
-    ((PaintTarget)this.BorderGroup).__n16dc368a89b428b248548431(s);
+    ((PaintTarget)this.BorderGroup).Add(s);
   }
 
   internal void DrawRowContent()
@@ -275,7 +275,7 @@ internal class TableRenderer
   {
     if (this.TextMeasurer.Comments().uax())
       this.DrawCellGrid(x, y);
-    ((PaintTarget)this.OutputGroup).__n16dc368a89b428b248548431(this.ContentGroup);
+    ((PaintTarget)this.OutputGroup).Add(this.ContentGroup);
     this.DrawnKeys.Clear();
   }
 
@@ -415,18 +415,18 @@ internal class TableRenderer
 
   internal void FlushOutput()
   {
-    ((PaintTarget)this.OutputGroup).__n16dc368a89b428b248548431(this.BorderGroup);
+    ((PaintTarget)this.OutputGroup).Add(this.BorderGroup);
   }
 
   internal void FlushHighlight()
   {
     if (this.HighlightGroup != null)
-      ((PaintTarget)this.OutputGroup).__n16dc368a89b428b248548431(this.HighlightGroup);
+      ((PaintTarget)this.OutputGroup).Add(this.HighlightGroup);
   }
 
   internal void FlushFrame()
   {
-    ((PaintTarget)this.OutputGroup).__n16dc368a89b428b248548431(this.FrameGroup);
+    ((PaintTarget)this.OutputGroup).Add(this.FrameGroup);
   }
 
   internal void BuildCells()
@@ -983,7 +983,7 @@ internal class TableRenderer
       if (segment == null)
         return;
       segment.__n7b1a278f5abe8e9da907fc9c = pen;
-      ((PaintTarget)target).__n16dc368a89b428b248548431(segment);
+      ((PaintTarget)target).Add(segment);
       return;
     }
 
@@ -1069,12 +1069,12 @@ internal class TableRenderer
     }
     firstLine.__nad57366865126e55649ecb23(pen);
     secondLine.__nad57366865126e55649ecb23(pen);
-    ((PaintTarget)target).__n16dc368a89b428b248548431(firstLine);
-    ((PaintTarget)target).__n16dc368a89b428b248548431(secondLine);
+    ((PaintTarget)target).Add(firstLine);
+    ((PaintTarget)target).Add(secondLine);
     DashedPen gapPen = new DashedPen(Color.White, lineWidth / 1.6f);
     gapPen.__n8527a891e224136950ff32ca(LineCap.Flat, LineCap.Flat, DashCap.Flat);
     middleLine.__nad57366865126e55649ecb23(gapPen);
-    ((PaintTarget)target).__n16dc368a89b428b248548431(middleLine);
+    ((PaintTarget)target).Add(middleLine);
   }
 
   private void DrawSegments(ArrayList segments, int row, int column, float x, float y, float width, float height)
@@ -1161,27 +1161,27 @@ internal class TableRenderer
   public void ApplyTransform()
   {
     float angle = 0f;
-    TransformGroup.__nad57366865126e55649ecb23((TransformMatrix)null);
+    TransformGroup.SetTransform((TransformMatrix)null);
     if (RotationAngle < -float.Epsilon)
     {
       angle = -RotationAngle;
-      TransformGroup.__nad57366865126e55649ecb23(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-      TransformGroup.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
+      TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
+      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
       double radians = RotationAngle * Math.PI / 180d;
-      TransformGroup.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(Bounds.Left - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Top, MatrixOrder.Append);
+      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Left - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Top, MatrixOrder.Append);
       return;
     }
     if (RotationAngle > float.Epsilon)
     {
       angle = -RotationAngle;
-      TransformGroup.__nad57366865126e55649ecb23(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-      TransformGroup.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
+      TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
+      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
       double radians = RotationAngle * Math.PI / 180d;
-      TransformGroup.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(Bounds.Right - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Bottom, MatrixOrder.Append);
+      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Right - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Bottom, MatrixOrder.Append);
       return;
     }
-    TransformGroup.__nad57366865126e55649ecb23(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-    TransformGroup.__nad57366865126e55649ecb23().__n2c624232cdd221771294dfbb(Bounds.Left, Bounds.Bottom, MatrixOrder.Append);
+    TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
+    TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Left, Bounds.Bottom, MatrixOrder.Append);
   }
 
   internal void SetDisplayName(string name)
@@ -1244,15 +1244,15 @@ internal class TableRenderer
     FontCache font = FontCache.GetCached(text.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(X, Y + Height - font.Descent2), text.Text, text.Token.IsSuperscript(), text.Token.IsSubscript());
     TransformGroup = new ShapeGroup();
-    ((PaintTarget)TransformGroup).__n16dc368a89b428b248548431(element);
+    ((PaintTarget)TransformGroup).Add(element);
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).__n16dc368a89b428b248548431(TransformGroup);
-    group.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(X, Y, Width, Height)));
+    ((PaintTarget)group).Add(TransformGroup);
+    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(X, Y, Width, Height)));
     if (!IsPrinting)
       group.__nad57366865126e55649ecb23(new ClipRegion(X, Y, Width, Height));
     else
       group.__nad57366865126e55649ecb23((ClipRegion)null);
-    ((PaintTarget)FrameGroup).__n16dc368a89b428b248548431(group);
+    ((PaintTarget)FrameGroup).Add(group);
   }
 
   public void DrawPageContent()
@@ -1281,23 +1281,23 @@ internal class TableRenderer
     if (NeedsRedraw)
     {
       LabelElement label = new LabelElement(Bounds, Label);
-      ((PaintTarget)FrameGroup).__n16dc368a89b428b248548431(label);
+      ((PaintTarget)FrameGroup).Add(label);
       NeedsRedraw = false;
     }
     ApplyTransform();
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).__n16dc368a89b428b248548431(TransformGroup);
+    ((PaintTarget)group).Add(TransformGroup);
     float leftOverflow = 0f;
     float rightOverflow = 0f;
     if (CurrentSide == (ItemKind)1 && !CurrentCell.IsCollapsed())
       ComputeOverflow(Bounds.Width, Width, ref leftOverflow, ref rightOverflow);
     RectangleF area = new RectangleF(X - leftOverflow - 0.3f, Y - 0.3f, Width + leftOverflow + rightOverflow + 0.6f, Height + 0.6f);
-    group.__nad57366865126e55649ecb23(ClipPath.__n37834f2f25762f23e1f74a53(area));
+    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(area));
     if (IsPrinting)
       group.__nad57366865126e55649ecb23((ClipRegion)null);
     else if (RotationAngle == 0f)
       group.__nad57366865126e55649ecb23(new ClipRegion(area));
-    ((PaintTarget)FrameGroup).__n16dc368a89b428b248548431(group);
+    ((PaintTarget)FrameGroup).Add(group);
   }
 
   public SizeF MeasureText(string text, FontInfo2 font)
@@ -1354,7 +1354,7 @@ internal class TableRenderer
 
   public void AddElement(DrawingElement element)
   {
-    ((PaintTarget)ImageGroup).__n16dc368a89b428b248548431(element);
+    ((PaintTarget)ImageGroup).Add(element);
   }
 
   public void AddImage(Stream stream)
@@ -1363,7 +1363,7 @@ internal class TableRenderer
     RectangleF area = new RectangleF(X + OffsetX, Y + OffsetY, Width, Height);
     if (CurrentCell == null)
     {
-      ((PaintTarget)ImageGroup).__n16dc368a89b428b248548431(image);
+      ((PaintTarget)ImageGroup).Add(image);
       return;
     }
     if (!IsPrinting)
@@ -1385,11 +1385,11 @@ internal class TableRenderer
     {
       ShapeGroup group = new ShapeGroup();
       ImageContent image = (ImageContent)imageTable.abek(i);
-      ((PaintTarget)group).__n16dc368a89b428b248548431(image);
+      ((PaintTarget)group).Add(image);
       group.__nad57366865126e55649ecb23(image.__n031b4af5197ec30a926f48cf);
-      ((PaintTarget)ImageGroup).__n16dc368a89b428b248548431(group);
+      ((PaintTarget)ImageGroup).Add(group);
     }
-    ((PaintTarget)OutputGroup).__n16dc368a89b428b248548431(ImageGroup);
+    ((PaintTarget)OutputGroup).Add(ImageGroup);
     imageTable = new ByteTableReader();
   }
 
@@ -1424,7 +1424,7 @@ internal class TableRenderer
         continue;
       if (HighlightGroup == null)
         HighlightGroup = new ShapeGroup();
-      ((PaintTarget)HighlightGroup).__n16dc368a89b428b248548431(group);
+      ((PaintTarget)HighlightGroup).Add(group);
       if (content.__n5feceb66ffc86f38d952786c())
         continue;
       if (CurrentCell.Children() != null)

@@ -83,7 +83,7 @@ internal partial class ImageRenderer : CanvasTarget {
 					range.Shape().Column()
 				}));
 				this.aysf[range.Shape()] = label;
-				((PaintTarget)this.Margins.OutputGroup).__n16dc368a89b428b248548431(label);
+				((PaintTarget)this.Margins.OutputGroup).Add(label);
 			}
 			else
 			{
