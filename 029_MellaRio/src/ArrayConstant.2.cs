@@ -20,9 +20,9 @@ internal class ArrayConstant : PairNode
     }
 
     [SpecialName]
-    public override ValueKind9 Operand()
+    public override SlotKind Operand()
     {
-        return ValueKind9.Function;
+        return SlotKind.Function;
     }
 
     [SpecialName]
@@ -126,7 +126,7 @@ internal class ArrayConstant : PairNode
 
     public override bool IsSame(Expression other)
     {
-        if (other.GetNodeKind() != ValueKind9.Function)
+        if (other.GetNodeKind() != SlotKind.Function)
             return false;
         ArrayConstant array = (ArrayConstant)other;
         return this.function.GetName() == array.function.GetName() && FormulaEvaluator5.ArraysEqual(this.elements, array.elements);

@@ -40,9 +40,9 @@ internal partial class BinaryExpression : NodeWalkerBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind9 Kind
+	public override SlotKind Kind
 	{
-		get { return ValueKind9.Area; }
+		get { return SlotKind.Area; }
 	}
 
 	public override ArrayRange GetRow(int A_0)

@@ -310,8 +310,8 @@ internal partial class Cell3
             entry.Origin = SpreadsheetConstants.ZeroDouble;
             return;
         }
-        ValueKind9 kind = expression.GetKind();
-        if (kind == ValueKind9.Error)
+        SlotKind kind = expression.GetKind();
+        if (kind == SlotKind.Error)
         {
             ErrorPtg error = (ErrorPtg)expression;
             if (error.GetErrorCode() != ErrorValue2.Num)
@@ -322,7 +322,7 @@ internal partial class Cell3
             entry.Origin = "";
             return;
         }
-        if (kind == ValueKind9.Double)
+        if (kind == SlotKind.Number)
         {
             double number = ((DoubleConstant)expression).Value5();
             if (double.IsInfinity(number) || double.IsNaN(number))

@@ -64,7 +64,7 @@ internal partial class Cell3 {
         if (expression != null) {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append('=');
-            if (expression.GetValueKind() == ValueKind9.Array && "".Equals(((ArrayConstant)expression).Context3().GetName())) {
+            if (expression.GetValueKind() == SlotKind.Array && "".Equals(((ArrayConstant)expression).Context3().GetName())) {
                 builder.Append('{');
                 expression.AppendTo(builder, context);
                 builder.Append('}');

@@ -194,8 +194,8 @@ internal partial class Cell3 {
             }
             cell.Weight(0);
             context.fmr();
-            ValueKind9 kind = values.Kind;
-            if (kind == ValueKind9.CellReference || kind == ValueKind9.CellReference3D || kind == ValueKind9.NameReference) {
+            SlotKind kind = values.Kind;
+            if (kind == SlotKind.CellReference || kind == SlotKind.CellReference3D || kind == SlotKind.NameReference) {
                 if (!expand || context.flu > 1 || context.flv > 1) {
                     cursor = new StyledRangeCursor(range, values);
                     context.fmb(key, cursor);

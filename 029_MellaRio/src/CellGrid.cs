@@ -18,9 +18,9 @@ internal class CellGrid : ExprNode
         get { return m_rows; }
     }
 
-    public override ValueKind9 Root
+    public override SlotKind Root
     {
-        get { return ValueKind9.Array; }
+        get { return SlotKind.Array; }
     }
 
     public override object Operand
@@ -93,7 +93,7 @@ internal class CellGrid : ExprNode
 
     public override bool IsSame(Expression modelItem)
     {
-        if (modelItem.__n6b51d431df5d7f141cbececc() != ValueKind9.Array)
+        if (modelItem.__n6b51d431df5d7f141cbececc() != SlotKind.Array)
         {
             return false;
         }

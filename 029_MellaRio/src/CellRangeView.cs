@@ -61,9 +61,9 @@ internal class CellRangeView : ArrayRange
         return new AreaPtg2(new AreaRange(offsetSheets, firstColumn + column, firstRow + row, firstColumn + column, firstRow + row));
     }
 
-    public ValueKind9 ViewKind
+    public SlotKind ViewKind
     {
-        get { return ValueKind9.Area; }
+        get { return SlotKind.Area; }
     }
 
     public void Reset()

@@ -12,9 +12,9 @@ internal partial class DoubleConstant : ExprNode
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind9 Operand()
+	public override SlotKind Operand()
 	{
-		return ValueKind9.Number;
+		return SlotKind.Number;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -83,7 +83,7 @@ internal partial class DoubleConstant : ExprNode
 
 	public override bool IsSame(Expression A_0)
 	{
-		if (A_0.__n6b51d431df5d7f141cbececc() == ValueKind9.Number)
+		if (A_0.__n6b51d431df5d7f141cbececc() == SlotKind.Number)
 		{
 			// Equality uses exact double comparison, so 0.1+0.2 does not equal 0.3.
 			return ((DoubleConstant)A_0).udh == udh;

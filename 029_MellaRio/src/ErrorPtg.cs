@@ -32,11 +32,11 @@ internal partial class ErrorPtg : ExprNode
 		return m_errorCode;
 	}
 
-	public override ValueKind9 Operand
+	public override SlotKind Operand
 	{
 		get
 		{
-			return ValueKind9.Error;
+			return SlotKind.Error;
 		}
 	}
 

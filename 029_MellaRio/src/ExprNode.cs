@@ -9,7 +9,7 @@ internal abstract class ExprNode : Expression
 {
     public abstract void AppendTo(System.Text.StringBuilder builder, ParseContext context);
     public abstract byte Priority { get; }
-    public abstract override ValueKind9 Kind { get; }
+    public abstract override SlotKind Kind { get; }
     public abstract override object Value { get; }
 
     private Expression parent;

@@ -4,7 +4,7 @@
 internal abstract class Expression
 {
     public abstract Expression Root { get; }
-    public abstract ValueKind9 Kind { get; }
+    public abstract SlotKind Kind { get; }
     public abstract object Value { get; }
     public abstract Expression Reduce(ParseContext context);
     public abstract DoubleConstant ToNumber(ParseContext context, Binding binding);

@@ -26,7 +26,7 @@ internal class FilteredRangeWrapper : ArrayRange {
 		return source.RowCount() < 2;
 	}
 
-	public ValueKind9 Descriptor() {
+	public SlotKind Descriptor() {
 		return source.Descriptor();
 	}
 

@@ -314,10 +314,10 @@ internal partial class FormulaDecoder2
                             Expression ipgDefName = (Expression)objStack.Pop();
                             switch (ipgDefName.GetKind())
                             {
-                                case ValueKind9.FunctionCall:
+                                case SlotKind.Function:
                                     priFuncVar = (ArrayConstant)ipgDefName;
                                     break;
-                                case ValueKind9.NameReference:
+                                case SlotKind.Name:
                                     IndexedReference priNameRef = (IndexedReference)ipgDefName;
                                     string strFuncName;
                                     if (!priNameRef.IsBound())

@@ -59,7 +59,7 @@ internal abstract partial class FormulaEvaluator5
             node.SetRightChild(DoubleConstant.Zero2, false);
             return node;
         }
-        if (criteria.Kind != ValueKind9.String)
+        if (criteria.Kind != SlotKind.Text)
         {
             node = new EqualZeroToken();
             node.SetRightChild(criteria, false);
@@ -234,24 +234,24 @@ internal abstract partial class FormulaEvaluator5
 
         switch (right.Kind)
         {
-            case ValueKind9.Boolean:
+            case SlotKind.Boolean:
                 return CompareWithBoolean(left, ((BoolValue)right).Value4());
-            case ValueKind9.String:
+            case SlotKind.Text:
                 switch (left.Kind)
                 {
-                    case ValueKind9.Boolean:
+                    case SlotKind.Boolean:
                         return 1;
-                    case ValueKind9.String:
+                    case SlotKind.Text:
                         if (exact && ((StringValue)left).IsSameAs((StringValue)right))
                             return 0;
                         return string.Compare((string)left.Value, (string)right.Value, true);
-                    case ValueKind9.Number:
+                    case SlotKind.Number:
                         return -1;
                     default:
                         DiagnosticHelper.Trace("Operator is not valid for string and " + left.Kind);
                         return -1;
                 }
-            case ValueKind9.Number:
+            case SlotKind.Number:
                 return CompareWithNumber(left, ((DoubleConstant)right).Value5());
             default:
                 DiagnosticHelper.Trace("Operator is not valid for " + right.Kind);
@@ -261,13 +261,13 @@ internal abstract partial class FormulaEvaluator5
 
     private static int CompareWithNumber(Expression value, double number)
     {
-        ValueKind9 kind = value.Kind;
+        SlotKind kind = value.Kind;
         switch (kind)
         {
-            case ValueKind9.Boolean:
-            case ValueKind9.String:
+            case SlotKind.Boolean:
+            case SlotKind.Text:
                 return 1;
-            case ValueKind9.Number:
+            case SlotKind.Number:
                 double current = ((DoubleConstant)value).Value5();
                 if (NumericZalnenor.ApproxEquals(current, number))
                     return 0;
@@ -286,12 +286,12 @@ internal abstract partial class FormulaEvaluator5
     {
         switch (value.Kind)
         {
-            case ValueKind9.Boolean:
+            case SlotKind.Boolean:
                 if (flag == ((BoolValue)value).Value4())
                     return 0;
                 return flag ? -1 : 1;
-            case ValueKind9.String:
-            case ValueKind9.Number:
+            case SlotKind.Text:
+            case SlotKind.Number:
                 return -1;
             default:
                 DiagnosticHelper.Trace("Operator is not valid for boolean and " + value.Kind);
@@ -303,12 +303,12 @@ internal abstract partial class FormulaEvaluator5
     {
         switch (value.Kind)
         {
-            case ValueKind9.Boolean:
+            case SlotKind.Boolean:
                 return ((BoolValue)value).Value4() ? 1 : 0;
-            case ValueKind9.String:
+            case SlotKind.Text:
                 string text = (string)value.Value;
                 return text.Equals("") ? 0 : 1;
-            case ValueKind9.Number:
+            case SlotKind.Number:
                 double number = ((DoubleConstant)value).Value5();
                 if (number < 0d)
                     return -1;
@@ -335,37 +335,37 @@ internal abstract partial class FormulaEvaluator5
 
         switch (value.Kind)
         {
-            case ValueKind9.Error:
-                if (operand.Kind != ValueKind9.Error)
+            case SlotKind.Error:
+                if (operand.Kind != SlotKind.Error)
                     return criteria.Priority == 14;
                 if (criteria.Priority == 11)
                     return ((ErrorPtg)operand).GetErrorCode() == ((ErrorPtg)value).GetErrorCode();
                 if (criteria.Priority == 14)
                     return ((ErrorPtg)operand).GetErrorCode() != ((ErrorPtg)value).GetErrorCode();
                 return false;
-            case ValueKind9.Boolean:
+            case SlotKind.Boolean:
                 switch (operand.Kind)
                 {
-                    case ValueKind9.Boolean:
+                    case SlotKind.Boolean:
                         break;
-                    case ValueKind9.String:
+                    case SlotKind.Text:
                         value = new StringValue(((BoolValue)value).Value4() ? "TRUE" : "FALSE");
                         break;
                     default:
                         return criteria.Priority == 14;
                 }
                 break;
-            case ValueKind9.String:
+            case SlotKind.Text:
                 switch (operand.Kind)
                 {
-                    case ValueKind9.String:
+                    case SlotKind.Text:
                         byte token = criteria.Priority;
                         if (token == 11)
                             return ((StringValue)operand).IsSameAs((StringValue)value);
                         if (token == 14)
                             return !((StringValue)operand).IsSameAs((StringValue)value);
                         break;
-                    case ValueKind9.Number:
+                    case SlotKind.Number:
                         if (criteria.Priority != 11)
                             return criteria.Priority == 14;
                         DoubleConstant number = ParseValue(((StringValue)value).Text(), context);
@@ -382,7 +382,7 @@ internal abstract partial class FormulaEvaluator5
             return criteria.Priority == 14;
         criteria.SetLeftChild(value, false);
         Expression result = criteria.Reduce(context);
-        if (result.Kind != ValueKind9.Boolean)
+        if (result.Kind != SlotKind.Boolean)
             return false;
         return ((BoolValue)result).Value4();
     }
@@ -393,7 +393,7 @@ internal abstract partial class FormulaEvaluator5
         {
             if (value == null)
                 return true;
-            if (value.Kind != ValueKind9.String)
+            if (value.Kind != SlotKind.Text)
                 return false;
             return "".Equals(((StringValue)value).Text());
         }
@@ -401,7 +401,7 @@ internal abstract partial class FormulaEvaluator5
         {
             if (value == null)
                 return false;
-            if (value.Kind != ValueKind9.String)
+            if (value.Kind != SlotKind.Text)
                 return true;
             return !"".Equals(((StringValue)value).Text());
         }
@@ -437,7 +437,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = 0d;
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             DoubleConstant number = item.ToNumber(context, binding);
             if (number == null)
@@ -459,7 +459,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = false;
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             BoolValue flag = item.ToBoolean(context);
             if (flag == null)
@@ -481,7 +481,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = "";
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             StringValue text = item.Lookup(context);
             if (text == null)
@@ -505,7 +505,7 @@ internal abstract partial class FormulaEvaluator5
                 values[i] = context.NumberToDate(0d);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             DoubleConstant number = item.ToNumber(context, Binding.One | Binding.Two | Binding.Four);
             if (number == null)
@@ -529,9 +529,9 @@ internal abstract partial class FormulaEvaluator5
                 return ErrorPtg.NameError;
             switch (item.Kind)
             {
-                case ValueKind9.Error:
+                case SlotKind.Error:
                     return (ErrorPtg)item;
-                case ValueKind9.String:
+                case SlotKind.Text:
                     try
                     {
                         values[i] = new ComplexNumber(((StringValue)item).Text());
@@ -545,7 +545,7 @@ internal abstract partial class FormulaEvaluator5
                         return ErrorPtg.NameError;
                     }
                     break;
-                case ValueKind9.Number:
+                case SlotKind.Number:
                     values[i] = new ComplexNumber(((DoubleConstant)item).Value5(), 0d);
                     break;
                 default:
@@ -566,7 +566,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             values[i] = item.ToRange(context, kind);
             if (values[i].Kind == 0)
@@ -586,7 +586,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             ArrayRange range = item.ToRange(context, ValueKind.Number);
             if (range.Kind == 0)
@@ -599,7 +599,7 @@ internal abstract partial class FormulaEvaluator5
             }
             range.Visit();
             item = ReadVector(range, line, context, binding, count, fill);
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             if (count == 0)
             {
@@ -627,7 +627,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
                 return (ErrorPtg)item;
             ArrayRange range = item.ToRange(context, ValueKind.Number);
             if (range.Kind == 0)
@@ -667,7 +667,7 @@ internal abstract partial class FormulaEvaluator5
                 else if (fill)
                     index++;
             }
-            else if (item.Kind == ValueKind9.Error)
+            else if (item.Kind == SlotKind.Error)
             {
                 if (count >= 0)
                     return item;
@@ -759,7 +759,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
             {
                 if (count >= 0)
                     return (ErrorPtg)item;
@@ -845,7 +845,7 @@ internal abstract partial class FormulaEvaluator5
                     return FromInt(count);
                 continue;
             }
-            if (item.Kind == ValueKind9.Error)
+            if (item.Kind == SlotKind.Error)
             {
                 if (count >= 0)
                     return (ErrorPtg)item;
@@ -887,7 +887,7 @@ internal abstract partial class FormulaEvaluator5
         value = value.Reduce(context);
         if (value == null)
             return ErrorPtg.NotAvailable;
-        if (value.Kind != ValueKind9.Number)
+        if (value.Kind != SlotKind.Number)
             return ErrorPtg.NotAvailable;
         return value;
     }
@@ -904,21 +904,21 @@ internal abstract partial class FormulaEvaluator5
     {
         if (value == null)
             return null;
-        ValueKind9 kind = value.Kind;
-        if (kind == ValueKind9.Error)
+        SlotKind kind = value.Kind;
+        if (kind == SlotKind.Error)
             return value;
         switch (kind)
         {
-            case ValueKind9.Name:
-            case ValueKind9.Reference:
-            case ValueKind9.Area:
+            case SlotKind.Name:
+            case SlotKind.Reference:
+            case SlotKind.Area:
                 if (value.ReferenceStatus(context) != 0)
                     return null;
                 Expression next = value.Simplify(context);
                 if (ReferenceEquals(next, value))
                     return null;
                 return ResolveFinal(next, context);
-            case ValueKind9.Array:
+            case SlotKind.Array:
                 return value;
             default:
                 return null;
@@ -996,9 +996,9 @@ internal abstract partial class FormulaEvaluator5
     {
         switch (value.Kind)
         {
-            case ValueKind9.Reference:
-            case ValueKind9.Area:
-            case ValueKind9.Array:
+            case SlotKind.Reference:
+            case SlotKind.Area:
+            case SlotKind.Array:
                 return true;
             default:
                 return false;

@@ -24,9 +24,9 @@ internal partial class FormulaToken3 : ExprNode
         get { return offset; }
     }
 
-    public override ValueKind9 NodeKind
+    public override SlotKind NodeKind
     {
-        get { return ValueKind9.Extended; }
+        get { return SlotKind.Extended; }
     }
 
     public override object Operand
@@ -96,7 +96,7 @@ internal partial class FormulaToken3 : ExprNode
 
     public override bool IsSame(Expression other)
     {
-        if (other.Kind != ValueKind9.Extended)
+        if (other.Kind != SlotKind.Extended)
         {
             return false;
         }

@@ -31,9 +31,9 @@ internal partial class IndexedReference : ExprNode
 	}
 
 	[SpecialName]
-	public override ValueKind9 KindCore()
+	public override SlotKind KindCore()
 	{
-		return ValueKind9.IndexedReference;
+		return SlotKind.Name;
 	}
 
 	[SpecialName]
@@ -209,10 +209,10 @@ internal partial class IndexedReference : ExprNode
 			this.cell = saved;
 			return saved.CreateEmptyValue(context);
 		}
-		ValueKind9 kind = expression.Kind();
+		SlotKind kind = expression.Kind();
 		// Operators and calls are simplified in a named-formula context with class 2 for result
 		// and arguments, while plain operands keep the caller's context.
-		if (kind == ValueKind9.Operator || kind == ValueKind9.Call)
+		if (kind == SlotKind.Binary || kind == SlotKind.Function)
 		{
 			context = this.CreateContext(context);
 		}
@@ -222,7 +222,7 @@ internal partial class IndexedReference : ExprNode
 
 	private Expression ApplyLocalSheet(Expression expression, ParseContext context)
 	{
-		if (expression == null || expression.Kind() != ValueKind9.Area || this.IsBound() || ((NameRecord)this.record).LocalSheet() <= 0)
+		if (expression == null || expression.Kind() != SlotKind.Area || this.IsBound() || ((NameRecord)this.record).LocalSheet() <= 0)
 		{
 			return expression;
 		}
@@ -384,7 +384,7 @@ internal partial class IndexedReference : ExprNode
 	{
 		switch (expression.Kind())
 		{
-		case ValueKind9.Operator:
+		case SlotKind.Binary:
 		{
 			OperatorNode node = (OperatorNode)expression;
 			int depth = 0;
@@ -405,7 +405,7 @@ internal partial class IndexedReference : ExprNode
 			}
 			return depth;
 		}
-		case ValueKind9.Grid:
+		case SlotKind.Array:
 		{
 			if (kind == ValueKind.Reference)
 			{
@@ -420,7 +420,7 @@ internal partial class IndexedReference : ExprNode
 			}
 			return 0;
 		}
-		case ValueKind9.Call:
+		case SlotKind.Function:
 		{
 			int depth = 0;
 			ArrayConstant call = (ArrayConstant)expression;
@@ -453,9 +453,9 @@ internal partial class IndexedReference : ExprNode
 			}
 			return depth;
 		}
-		case ValueKind9.IndexedReference:
+		case SlotKind.Name:
 			return ((IndexedReference)expression).GetArrayDepth(context, kind);
-		case ValueKind9.Area:
+		case SlotKind.Area:
 		{
 			AreaRange area = ((AreaPtg2)expression).GetWorksheet();
 			// Any relative edge makes the area depend on where it is evaluated, so it returns 2
@@ -483,6 +483,6 @@ internal partial class IndexedReference : ExprNode
 	{
 		// Equality is by record identity only, so two nodes that share a record are equal whatever
 		// their index.
-		return other.Kind() == ValueKind9.IndexedReference && this.record == ((IndexedReference)other).record;
+		return other.Kind() == SlotKind.Name && this.record == ((IndexedReference)other).record;
 	}
 }

@@ -65,7 +65,7 @@ internal partial class LayoutGroup : ArrayRange
         return _Readers[groupIndex].Resolve(pageIndex / _Readers[groupIndex].ColumnCount, pageIndex % _Readers[groupIndex].ColumnCount);
     }
 
-    public ValueKind9 Kind { get { return ValueKind9.MultipleRow; } }
+    public SlotKind Kind { get { return SlotKind.MultipleRow; } }
     private int _SuccCurrentIndex = -1;
     public void Visit()
     {

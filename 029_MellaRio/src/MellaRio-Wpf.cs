@@ -170,9 +170,9 @@ internal abstract class OperatorNode : PairNode
 	}
 
 	[SpecialName]
-	public override ValueKind9 NodeKind()
+	public override SlotKind NodeKind()
 	{
-		return ValueKind9.Operator;
+		return SlotKind.Operator;
 	}
 
 	[SpecialName]
@@ -228,7 +228,7 @@ internal abstract class OperatorNode : PairNode
 	/// </summary>
 	public override bool IsSame(Expression other)
 	{
-		if (other.NodeKind() != ValueKind9.Operator)
+		if (other.NodeKind() != SlotKind.Operator)
 		{
 			return false;
 		}

@@ -94,11 +94,11 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// <summary>
   /// Gets the kind of the node.
   /// </summary>
-  public override ValueKind9 Kind
+  public override SlotKind Kind
   {
     get
     {
-      return ValueKind9.Function;
+      return SlotKind.Function;
     }
   }
 
@@ -205,7 +205,7 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// </returns>
   private static bool IsReferenceFunction(Expression token)
   {
-    if (token.GetValueKind() != ValueKind9.Function)
+    if (token.GetValueKind() != SlotKind.Function)
     {
       return false;
     }

@@ -29,7 +29,7 @@ internal class OffsetView : ArrayRange {
     	return source.Total() < 2;
     }
 
-    public ValueKind9 Root() {
+    public SlotKind Root() {
     	return source.Root();
     }
 

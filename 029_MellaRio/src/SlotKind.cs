@@ -19,5 +19,9 @@ internal enum SlotKind
 	Value12,
 	Value13,
 	Value14,
-	Value15
+	Value15,
+	// The formula value kinds under the names the formula engine gives them, where the code numbers them: kind 0
+	// is the error (FormulaHelpers' vector and table readers test a range for kind 0 and return its first cell as
+	// the ErrorToken; the twin FormulaEvaluator5.2 readers do the same with an ErrorPtg).
+	Error = Value0
 }

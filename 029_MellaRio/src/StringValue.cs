@@ -23,9 +23,9 @@ internal partial class StringValue : ExprNode
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind9 Root()
+	public override SlotKind Root()
 	{
-		return ValueKind9.String;
+		return SlotKind.Text;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

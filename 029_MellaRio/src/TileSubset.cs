@@ -15,8 +15,8 @@ internal partial class TileSubset : TileBase {
         }
         tileCount = tileWidth;
     }
-    public override ValueKind9 GetKind() {
-        return ValueKind9.Area;
+    public override SlotKind GetKind() {
+        return SlotKind.Area;
     }
     public override Expression GetValue(int column, int row) {
         int sheet;

@@ -12,7 +12,7 @@ internal interface ArrayRange
     int ColumnCount { get; }
     int Size { get; }
     bool IsSingle { get; }
-    ValueKind9 Kind { get; }
+    SlotKind Kind { get; }
     Expression Resolve(int row, int column);
     ArrayRange GetRow(int index);
     ArrayRange GetColumn(int index);
@@ -44,7 +44,7 @@ internal abstract class TileBase : ArrayRange
     public virtual int ColumnCount { get { return fjz; } }
     public int Size { get { return RowCount * ColumnCount; } }
     public bool IsSingle { get { return RowCount == 1 && ColumnCount == 1; } }
-    public abstract ValueKind9 Kind { get; }
+    public abstract SlotKind Kind { get; }
     public abstract Expression Resolve(int row, int column);
     public abstract ArrayRange GetRow(int index);
     public abstract ArrayRange GetColumn(int index);
@@ -112,7 +112,7 @@ internal class ConstantExpression : TileBase
         fjz = 1;
     }
 
-    public override ValueKind9 Kind { get { return value == null ? default(ValueKind9) : value.Kind; } }
+    public override SlotKind Kind { get { return value == null ? default(SlotKind) : value.Kind; } }
 
     public override Expression Resolve(int row, int column)
     {
@@ -172,7 +172,7 @@ internal class spr3452 : TileBase
         fjz = rows.Length > 0 && rows[0] != null ? rows[0].Length : 0;
     }
 
-    public override ValueKind9 Kind { get { return ValueKind9.Array; } }
+    public override SlotKind Kind { get { return SlotKind.Array; } }
 
     public override Expression Resolve(int row, int column)
     {

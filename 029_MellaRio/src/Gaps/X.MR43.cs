@@ -49,7 +49,7 @@ internal class spr23 : TileBase
         }
     }
 
-    public override ValueKind9 Kind { get { return ValueKind9.Area; } }
+    public override SlotKind Kind { get { return SlotKind.Area; } }
 
     public override Expression Resolve(int row, int column)
     {
@@ -96,14 +96,14 @@ internal class spr1924 : TileBase
     private readonly int columnOffset;
     private readonly int rowOffset;
     private readonly int stride;
-    private readonly ValueKind9 kind;
+    private readonly SlotKind kind;
 
-    public spr1924(Expression[] values, bool columnMajor, int columnOffset, int columns, int rowOffset, int rows, ValueKind9 kind)
+    public spr1924(Expression[] values, bool columnMajor, int columnOffset, int columns, int rowOffset, int rows, SlotKind kind)
         : this(values, columnMajor, columnOffset, columns, rowOffset, rows, kind, columnMajor ? rows : columns)
     {
     }
 
-    private spr1924(Expression[] values, bool columnMajor, int columnOffset, int columns, int rowOffset, int rows, ValueKind9 kind, int stride)
+    private spr1924(Expression[] values, bool columnMajor, int columnOffset, int columns, int rowOffset, int rows, SlotKind kind, int stride)
     {
         this.values = values;
         this.columnMajor = columnMajor;
@@ -115,7 +115,7 @@ internal class spr1924 : TileBase
         fjz = columns;
     }
 
-    public override ValueKind9 Kind { get { return kind; } }
+    public override SlotKind Kind { get { return kind; } }
 
     public override Expression Resolve(int row, int column)
     {
@@ -172,7 +172,7 @@ internal class spr4402 : TileBase
         fjz = lastColumn - firstColumn + 1;
     }
 
-    public override ValueKind9 Kind { get { return ValueKind9.Area; } }
+    public override SlotKind Kind { get { return SlotKind.Area; } }
 
     public override Expression Resolve(int row, int column)
     {

@@ -26,9 +26,9 @@ namespace MellaRio.Core.Spreadsheet.Formula
             return reference != null && reference.Major != A_0.fmg();
         }
 
-        public override ValueKind9 Operand()
+        public override SlotKind Operand()
         {
-            return ValueKind9.kfu;
+            return SlotKind.apfl;
         }
 
         public override object __n4e07408562bedb8b60ce05c1()
@@ -190,7 +190,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
                 {
                     return new spr23(A_0, track, this.kff.abdf(), this.kff.abdk());
                 }
-                return new spr1924(null, false, 0, this.kff.abda(), 0, 1, ValueKind9.kfu);
+                return new spr1924(null, false, 0, this.kff.abda(), 0, 1, SlotKind.apfl);
             }
             else
             {

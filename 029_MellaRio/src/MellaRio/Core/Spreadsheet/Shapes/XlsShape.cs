@@ -1606,7 +1606,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
             for (int id = 384; id <= 412; id++)
             {
-                options.RemoveOption(id);
+                options.RemoveMsoOption(id);
             }
         }
 
