@@ -1,4 +1,4 @@
-internal partial class CellLayout : CellBorderState
+internal class CellLayout : CellBorderState
 {
     private WelriTec.TableCell cell;
     private bool isMergedWithPrevious;

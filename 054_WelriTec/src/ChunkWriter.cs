@@ -14,7 +14,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 
 [CLSCompliant(false)]
-internal abstract class ChunkWriter : IDocumentEditor
+internal abstract partial class ChunkWriter : IDocumentEditor
 {
     const int SpaceToIgnore = 2;
 
@@ -112,12 +112,12 @@ internal abstract class ChunkWriter : IDocumentEditor
 
     public DocumentDrawing GetDrawing()
     {
-        return Model.Styles.feo();
+        return Model.Styles.Drawings;
     }
 
     public void SetDrawing(DocumentDrawing value)
     {
-        Model.Styles.fea(value);
+        Model.Styles.Drawings = value;
     }
 
     public CompoundStorage GetStreams()
@@ -162,9 +162,9 @@ internal abstract class ChunkWriter : IDocumentEditor
             GetFormat().IsEnabled = true;
             GetOtherProps().ego(true);
             if (hidden)
-                GetFormat().Sprms.vgn(9291);
+                GetFormat().Sprms.RemoveById(9291);
             if (vanish)
-                GetFormat().Sprms.vgn(9292);
+                GetFormat().Sprms.RemoveById(9292);
         }
 
         for (int i = 0; i < count; i++)
@@ -177,7 +177,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (count > 1)
         {
             if (!targetFlag)
-                Target().eel().vgs();
+                Target().Entries.ClearEntries();
             if (hidden)
                 GetFormat().Hidden = true;
             if (vanish)
@@ -196,7 +196,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         bool bold = GetFormat().Bold;
         WriteText(text);
         if (!Target().egg())
-            Target().eel().vgs();
+            Target().Entries.ClearEntries();
         if (bold)
             GetFormat().Bold = bold;
     }
@@ -265,7 +265,7 @@ internal abstract class ChunkWriter : IDocumentEditor
                 WriteCharChunk('\u0001');
                 return;
             case WordChunkType.Shape:
-                Target().ees(0);
+                Target().Ordinal = 0;
                 Target().eet(true);
                 WriteCharChunk('\b');
                 Target().eet(false);
@@ -356,7 +356,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         bool targetFlag = Target().egg();
         Target().ego(true);
         int offset = CurrentCharOffset();
-        ChunkInfo begin = BeginField(FieldTypeNames.edy(code));
+        ChunkInfo begin = BeginField(FieldTypeNames.Parse(code));
         AddFieldChar(begin, offset);
         InsertText(code);
         Target().ego(targetFlag);
@@ -449,7 +449,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         WriteChunk(WordChunkType.FieldBeginMark);
         InsertText(text);
         WriteChunk(WordChunkType.FieldEndMark);
-        Target().eel().vgs();
+        Target().Entries.ClearEntries();
         Target().ego(targetFlag);
     }
 
@@ -479,13 +479,13 @@ internal abstract class ChunkWriter : IDocumentEditor
         bool hasResult = false;
         if (formField != null)
         {
-            hasResult = formField.qxl() == FormFieldType.TextInput;
+            hasResult = formField.FieldType() == FormFieldType.TextInput;
             if (formField.qxn() == 1)
                 hasResult = true;
         }
 
         int offset = CurrentCharOffset();
-        ChunkInfo begin = BeginField(FieldTypeNames.edy(code));
+        ChunkInfo begin = BeginField(FieldTypeNames.Parse(code));
         AddFieldChar(begin, offset);
         InsertText(code);
         Target().ego(false);
@@ -494,9 +494,9 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (formField != null)
         {
             formField.qxo(Streams.dug());
-            Target().egx(true);
-            Target().ees(dataPosition);
-            Target().efw(true);
+            Target().Linked = true;
+            Target().Ordinal = dataPosition;
+            Target().Distributed = true;
             Target().eet(true);
             WriteChunk(WordChunkType.Image);
             Target().ego(true);
@@ -535,9 +535,9 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (picture.HasImage)
         {
             ImageOffset = (int)Streams.dug().Position;
-            Target().ees(ImageOffset);
+            Target().Ordinal = ImageOffset;
             Target().eet(true);
-            Model.Parser.tsk(picture, height, width);
+            Model.Parser.WritePicture(picture, height, width);
             WriteChunk(WordChunkType.Image);
             Target().eet(false);
         }
@@ -576,7 +576,7 @@ internal abstract class ChunkWriter : IDocumentEditor
                     break;
 
                 format.hnw(keys[i]);
-                Model.Styles.fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
+                Model.Styles.ShapeTable.AddTextRecord((ShapeProperties2)format, Subdocument2, offset);
                 reused = true;
                 break;
             }
@@ -586,7 +586,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         {
             AssignShapeId(format);
             SavePicture(picture, existing, format);
-            Model.Styles.fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
+            Model.Styles.ShapeTable.AddTextRecord((ShapeProperties2)format, Subdocument2, offset);
         }
     }
 
@@ -610,7 +610,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         int offset = CurrentCharOffset();
         ShapeProperties2 properties = new ShapeProperties2();
         TextBoxFormatConverter.WriteShapeProperties(properties, format);
-        Model.Styles.fdu().ioi(properties, Subdocument2, offset);
+        Model.Styles.ShapeTable.AddTextRecord(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
         return format.TextBoxShapeID;
     }
@@ -630,13 +630,13 @@ internal abstract class ChunkWriter : IDocumentEditor
         properties.hoh(0);
         properties.hop(true);
         properties.hoh(TextWrappingStyle.InFrontOfText);
-        Model.Styles.fdu().ioi(properties, Subdocument2, offset);
+        Model.Styles.ShapeTable.AddTextRecord(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
 
         ImageOffset = (int)Streams.dug().Position;
-        Target().ees(ImageOffset);
+        Target().Ordinal = ImageOffset;
         Target().eet(true);
-        ImageOffset = Model.Parser.tsk(format);
+        ImageOffset = Model.Parser.WriteTextBox(format);
         WriteChunk(WordChunkType.Image);
         Target().eet(false);
         IsEmpty();
@@ -662,7 +662,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         }
 
         int offset = CurrentCharOffset();
-        Model.Styles.fdu().ioi(group.ewe(), Subdocument2, offset);
+        Model.Styles.ShapeTable.AddTextRecord(group.ewe(), Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
     }
 
@@ -673,15 +673,15 @@ internal abstract class ChunkWriter : IDocumentEditor
     {
         if (image.vmz() && image.vna() != -1)
         {
-            Target().ees(image.vna());
-            Target().efb(true);
+            Target().Ordinal = image.vna();
+            Target().HasFormula = true;
         }
         else
         {
             int position = (int)Streams.dug().Position;
             ImageOffset = position;
-            Target().ees(ImageOffset);
-            ImageOffset = Model.Parser.tsk(image);
+            Target().Ordinal = ImageOffset;
+            ImageOffset = Model.Parser.WriteShape(image);
             if (position == ImageOffset)
                 Streams.dug().Position += 1L;
         }
@@ -696,15 +696,15 @@ internal abstract class ChunkWriter : IDocumentEditor
     /// <param name="name">Bookmark Name.</param>
     public void SaveBookmarkStart(string name, BookmarkStart bookmarkStart)
     {
-        Model.Styles.fei().ehs(name);
+        Model.Styles.ListTable.Add(name);
         int offset = CurrentCharOffset();
-        Model.Styles.fej().mle(offset);
-        int id = Model.Styles.fei().ehr(name);
+        Model.Styles.ListLevels.mle(offset);
+        int id = Model.Styles.ListTable.IndexOf(name);
 
         if (bookmarkStart.ColumnLast <= -1 || id == -1)
             return;
 
-        ListLevelTable bookmarks = Model.Styles.fej();
+        ListLevelTable bookmarks = Model.Styles.ListLevels;
         bookmarks.mla(id, true);
         bookmarks.mla(id, bookmarkStart.ColumnFirst);
         bookmarks.mkz(id, bookmarkStart.ColumnLast + 1);
@@ -716,11 +716,11 @@ internal abstract class ChunkWriter : IDocumentEditor
     /// <param name="name">Bookmark Name.</param>
     public void RemoveBookmark(string name)
     {
-        int index = Model.Styles.fei().ehr(name);
+        int index = Model.Styles.ListTable.IndexOf(name);
         if (index == -1)
             return;
         int offset = CurrentCharOffset();
-        Model.Styles.fej().mld(index, offset);
+        Model.Styles.ListLevels.mld(index, offset);
     }
 
     /// <summary>
@@ -742,7 +742,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         GetDrawing().AddSubdocumentShape(WordSubdocument.HeaderFooter, curShape);
 
         int offset = CurrentCharOffset();
-        Model.Styles.fdu().ioi(group, Subdocument2, offset);
+        Model.Styles.ShapeTable.AddTextRecord(group, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
     }
 
@@ -778,9 +778,9 @@ internal abstract class ChunkWriter : IDocumentEditor
     {
         PropertySet2 properties = null;
         if (!useOtherProps)
-            properties = Props.efe();
+            properties = Props.GetCharacterProperties();
         else
-            properties = OtherProps.efe();
+            properties = OtherProps.GetCharacterProperties();
 
         Model.Navigator.pee((uint)Streams.due().Position, properties);
     }
@@ -905,9 +905,9 @@ internal abstract class ChunkWriter : IDocumentEditor
         text.CopyTo(data, 29);
         writer.Write(data);
 
-        Target().egx(true);
-        Target().ees(position);
-        Target().efw(true);
+        Target().Linked = true;
+        Target().Ordinal = position;
+        Target().Distributed = true;
         Target().eet(true);
         WriteChunk(WordChunkType.Image);
         Target().ego(true);
@@ -915,7 +915,7 @@ internal abstract class ChunkWriter : IDocumentEditor
 
     protected void AddFieldChar(ChunkInfo info, int offset)
     {
-        Model.Styles.fep().hqn(Subdocument2, info, offset);
+        Model.Styles.OfficeArt.hqn(Subdocument2, info, offset);
     }
 
     public void WriteTextBoxFormat(TextBoxFormat format)

@@ -257,8 +257,8 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			CellLayout cellLayout = ((LayoutElement2)tableCell).GetLayoutInfo() as CellLayout;
 			if (cellLayout.IsBordersResolved)
 			{
-				float num = FloatComparer.Round(cellLayout.PaddingBottom * 0.65f);
-				rectangleF = new RectangleF(new PointF(FloatComparer.Round(rectangleF.X + num), rectangleF.Y), new SizeF(FloatComparer.Round(rectangleF.Width - num), rectangleF.Height));
+				float num = NumericHelper.Round(cellLayout.PaddingBottom * 0.65f);
+				rectangleF = new RectangleF(new PointF(NumericHelper.Round(rectangleF.X + num), rectangleF.Y), new SizeF(NumericHelper.Round(rectangleF.Width - num), rectangleF.Height));
 			}
 		}
 		if (upperCell != null)
@@ -266,8 +266,8 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			CellLayout cellLayout2 = ((LayoutElement2)upperCell).GetLayoutInfo() as CellLayout;
 			if (cellLayout2.IsHorizontalMergeContinue)
 			{
-				float num2 = FloatComparer.Round(cellLayout2.PaddingRight * 0.65f);
-				rectangleF = new RectangleF(new PointF(rectangleF.X, FloatComparer.Round(rectangleF.Y + num2)), new SizeF(rectangleF.Width, FloatComparer.Round(rectangleF.Height - num2)));
+				float num2 = NumericHelper.Round(cellLayout2.PaddingRight * 0.65f);
+				rectangleF = new RectangleF(new PointF(rectangleF.X, NumericHelper.Round(rectangleF.Y + num2)), new SizeF(rectangleF.Width, NumericHelper.Round(rectangleF.Height - num2)));
 			}
 		}
 		return rectangleF;

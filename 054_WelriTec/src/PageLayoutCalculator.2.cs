@@ -128,7 +128,7 @@ internal partial class PageLayoutCalculator : IDisposable
                 RectangleF tableBounds = FirstPageHeaders.GetItem(i).Bounds();
                 tableElement.SetHeight(tableHeight - tableBounds.Height);
             }
-            FirstPageHeaders.RemoveItem(i);
+            FirstPageHeaders.RemoveAt(i);
             // Keeps Distance in step with the number of entries just removed.
             Distance = Distance - 1;
             ((block.Owner() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
@@ -244,7 +244,7 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         // Compatibility version 15 uses the first item's bottom directly. Assumes layoutItems is
         // non-empty and item 0 is owned by a HeaderFooter.
-        if ((layoutItems.GetItem(0).Owner() as HeaderFooter).Document.Settings.GetCompatibilityVersion() == 15)
+        if ((layoutItems.GetItem(0).Owner() as HeaderFooter).Document.Settings.GetCompatibilityMode() == 15)
         {
             return GetFirstRowBottom();
         }
@@ -284,9 +284,9 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return bottom;
         }
-        // Normalised before reading bounds. Shapes owned by the given element are skipped, so the
+        // Sorted before reading bounds. Shapes owned by the given element are skipped, so the
         // element does not limit itself.
-        FloatingShapes.Normalize();
+        FloatingShapes.SortShapes();
         foreach (WrapShape shape in FloatingShapes)
         {
             if (element != null && shape.Parent != null && (object)element == (object)shape.Parent)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using WelriTec;
 using WelriTec.Documents;
+using WelriTec.Documents.Rendering;
 using WelriTec.Fields;
 
 internal partial class PageLayoutCalculator : IDisposable
@@ -45,18 +46,18 @@ internal partial class PageLayoutCalculator : IDisposable
 		float right = left + section.PageSetup.ClientWidth - size.Width;
 		location = new PointF(left, location.Y);
 		RectangleF bounds = new RectangleF(location, size);
-		CellLayout layout = GetLayoutForElement(bounds, (IHasIdentity)range);
+		WrapShape layout = FindTopLayoutItem(bounds, (LayoutElement2)range);
 		while (true)
 		{
 			bool arrange = false;
 			RectangleF layoutBounds = layout.Bounds;
 			if (!layoutBounds.IsEmpty)
 			{
-				TextWrappingStyle wrapping = layout.Style().GetTextWrappingStyle();
+				TextWrappingStyle wrapping = layout.Format.WrappingStyle;
 				if (wrapping == TextWrappingStyle.Square || wrapping == TextWrappingStyle.Through || wrapping == TextWrappingStyle.Tight)
 				{
 					arrange = true;
-					object owner = layout.Owner();
+					object owner = layout.Parent;
 					if (owner != null && owner is ParagraphBase && paragraph.Items.Contains((DocumentObject)owner))
 					{
 						isWrapped = true;
@@ -73,11 +74,11 @@ internal partial class PageLayoutCalculator : IDisposable
 				RectangleF arranged = ArrangeWrappedObject(layout, location, left, right, size, ref offset);
 				if (arranged.IsEmpty)
 				{
-					layout = new CellLayout();
+					layout = new WrapShape();
 				}
 				else
 				{
-					layout = GetLayoutForElement(arranged, (IHasIdentity)range);
+					layout = FindTopLayoutItem(arranged, (LayoutElement2)range);
 				}
 				continue;
 			}
@@ -86,7 +87,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				return offset;
 			}
 			RectangleF nextBounds = new RectangleF(new PointF(offset, limit.Y), size);
-			layout = GetLayoutForElement(nextBounds, (IHasIdentity)range);
+			layout = FindTopLayoutItem(nextBounds, (LayoutElement2)range);
 			RectangleF nextLayoutBounds = layout.Bounds;
 			if (nextLayoutBounds.IsEmpty)
 			{
@@ -94,11 +95,11 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			location = nextBounds.Location;
 			bounds = nextBounds;
-			layout = GetLayoutForElement(bounds, (IHasIdentity)range);
+			layout = FindTopLayoutItem(bounds, (LayoutElement2)range);
 		}
 	}
 
-	private RectangleF ArrangeWrappedObject(CellLayout layout, PointF location, float left, float right, SizeF size, ref float offset)
+	private RectangleF ArrangeWrappedObject(WrapShape layout, PointF location, float left, float right, SizeF size, ref float offset)
 	{
 		if (right < 0f)
 		{
@@ -148,15 +149,15 @@ internal partial class PageLayoutCalculator : IDisposable
 			LayoutNode node = GetLayoutNodes().ItemAt(index);
 			if (index < 1)
 			{
-				layoutState = TextAnchor2.Top;
+				drawState = DrawPageState.DrawHeader;
 			}
 			else if (index == 1)
 			{
-				layoutState = TextAnchor2.Middle;
+				drawState = DrawPageState.DrawFooter;
 			}
 			else
 			{
-				layoutState = TextAnchor2.Bottom;
+				drawState = DrawPageState.DrawBody;
 			}
 			node.Render(renderer);
 			if (index == 1)
@@ -202,7 +203,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			using (Pen pen = new Pen(Color.Black, 0.5f))
 			{
-				renderer.GetGraphics().DrawLine(pen, start, end);
+				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
 		foreach (LayoutNode node in GetFootnoteNodes())
@@ -233,7 +234,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			using (Pen pen = new Pen(Color.Black, 0.5f))
 			{
-				renderer.GetGraphics().DrawLine(pen, start, end);
+				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
 		foreach (LayoutNode node in GetEndnoteNodes())
@@ -290,7 +291,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			else
 			{
-				state = renderer.GetGraphics().Save();
+				state = renderer.eml().Save();
 			}
 			RectangleF? clip = entry.GetNode().GetClipBounds();
 			if (clip.HasValue)
@@ -303,7 +304,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				}
 				else
 				{
-					Graphics graphics = renderer.GetGraphics();
+					Graphics graphics = renderer.eml();
 					RectangleF? graphicsClip = entry.GetNode().GetClipBounds();
 					graphics.SetClip(graphicsClip.Value, CombineMode.Intersect);
 				}
@@ -311,9 +312,9 @@ internal partial class PageLayoutCalculator : IDisposable
 			if (table.IsTextBox && table.TextBoxFormat.Rotation != 0f && !renderer.IsCanvasOutput())
 			{
 				RectangleF nodeBounds = entry.GetNode().GetBounds();
-				renderer.GetGraphics().TranslateTransform(nodeBounds.X + nodeBounds.Width / 2f, nodeBounds.Y + nodeBounds.Height / 2f);
-				renderer.GetGraphics().RotateTransform(table.TextBoxFormat.Rotation);
-				renderer.GetGraphics().TranslateTransform(-(nodeBounds.X + nodeBounds.Width / 2f), -(nodeBounds.Y + nodeBounds.Height / 2f));
+				renderer.eml().TranslateTransform(nodeBounds.X + nodeBounds.Width / 2f, nodeBounds.Y + nodeBounds.Height / 2f);
+				renderer.eml().RotateTransform(table.TextBoxFormat.Rotation);
+				renderer.eml().TranslateTransform(-(nodeBounds.X + nodeBounds.Width / 2f), -(nodeBounds.Y + nodeBounds.Height / 2f));
 			}
 			entry.GetNode().Render(renderer);
 			entry.GetNode().SetClipped(true);
@@ -326,7 +327,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				}
 				else
 				{
-					renderer.GetGraphics().ResetClip();
+					renderer.eml().ResetClip();
 				}
 			}
 			if (renderer.IsCanvasOutput())
@@ -335,7 +336,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			else
 			{
-				renderer.GetGraphics().Restore(state);
+				renderer.eml().Restore(state);
 			}
 		}
 	}

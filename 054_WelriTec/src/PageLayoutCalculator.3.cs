@@ -24,9 +24,9 @@ internal partial class PageLayoutCalculator : IDisposable
         if (this.FloatingShapes.Count <= 0)
             return result;
 
-        // The collection is refreshed before enumerating so that clip regions and flags are
-        // current.
-        this.FloatingShapes.Refresh();
+        // The collection is sorted before enumerating, so the sort order decides which overlap
+        // is found first.
+        this.FloatingShapes.SortShapes();
         bool blnOwnFlg = false;
         bool rightocaccess = false;
         Table table = null;
@@ -125,7 +125,7 @@ internal partial class PageLayoutCalculator : IDisposable
         bounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         if (this.FloatingShapes.Count > 0)
         {
-            this.FloatingShapes.Refresh();
+            this.FloatingShapes.SortShapes();
             foreach (WrapShape r in this.FloatingShapes)
             {
                 using (Region region = r.ClipRegion.Clone())
@@ -160,7 +160,7 @@ internal partial class PageLayoutCalculator : IDisposable
         bounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         if (this.FloatingShapes.Count > 0)
         {
-            this.FloatingShapes.Refresh();
+            this.FloatingShapes.SortShapes();
             foreach (WrapShape r in this.FloatingShapes)
             {
                 using (Region region = r.ClipRegion.Clone())
@@ -260,7 +260,7 @@ internal partial class PageLayoutCalculator : IDisposable
             else
             {
                 // Paragraphs outside cells take the frame flag from their layout info.
-                return (((LayoutElement2)ownerPara).GetLayoutInfo() as sprἺ).GetIsFrame();
+                return (((LayoutElement2)ownerPara).GetLayoutInfo() as ParagraphLayoutInfo).IsFrame;
             }
         }
         else
@@ -273,7 +273,7 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         if (paragraph == null)
             return false;
-        if ((((LayoutElement2)paragraph).GetLayoutInfo() as sprἺ).GetIsFrame())
+        if ((((LayoutElement2)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).IsFrame)
             return true;
         // This assumes the paragraph's third owner is a Table. A different owner there would
         // throw.

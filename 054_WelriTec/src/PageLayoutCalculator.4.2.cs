@@ -67,11 +67,11 @@ internal partial class PageLayoutCalculator : IDisposable {
         List<IField> realStyleRef;
         if (sectionPages)
         {
-            realStyleRef = this.lhx();
+            realStyleRef = this.FooterFields;
         }
         else
         {
-            realStyleRef = this.lhw();
+            realStyleRef = this.HeaderFields;
         }
         FieldType type = sectionPages ? FieldType.FieldSectionPages : FieldType.FieldNumPages;
         for (int i = 0; i < realStyleRef.Count; i++)
@@ -86,7 +86,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 continue;
             }
-            foreach (LayoutNode item_info in this.lhz())
+            foreach (LayoutNode item_info in this.Shapes)
             {
                 IField para = null;
                 if (item_info.iua() is IField)
@@ -104,14 +104,14 @@ internal partial class PageLayoutCalculator : IDisposable {
                 // A section-pages field is only filled in on nodes whose owning section matches
                 // the current one. Nodes with an empty itu value are always filled in.
                 if (realStyleRefField.Type == FieldType.FieldSectionPages
-                    && this.lih() != null
+                    && this.SectionSource != null
                     && realStyleRefField.OwnerParagraph != null
                     && !string.IsNullOrEmpty(item_info.itu())
-                    && this.lih() != realStyleRefField.OwnerParagraph.adoe())
+                    && this.SectionSource != realStyleRefField.OwnerParagraph.GetOwnerSection())
                 {
                     continue;
                 }
-                item_info.Equals((realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.lih().PageSetup.PageNumberStyle));
+                item_info.SetText((realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle));
             }
         }
     }
@@ -120,7 +120,7 @@ internal partial class PageLayoutCalculator : IDisposable {
 
     internal void UpdateFieldResults(DocumentPaginator paginator)
     {
-        List<IField> realStyleRef = this.lhy();
+        List<IField> realStyleRef = this.EvenFields;
 
         for (int num = 0; num < realStyleRef.Count; num++)
         {
@@ -137,7 +137,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 continue;
             }
-            string bookMk = (realStyleRefField as Field).pi();
+            string bookMk = (realStyleRefField as Field).Code;
             string[] numArray = bookMk.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             // The field code needs at least two space-separated tokens, and the second is taken as
             // the bookmark name. A shorter code throws here.
@@ -148,7 +148,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 pageNo = paginator.bookmarkIndices[bookMk];
             }
-            foreach (LayoutNode itemInfo in this.lhz())
+            foreach (LayoutNode itemInfo in this.Shapes)
             {
                 IField para = null;
                 if (itemInfo.iua() is WelriTec.Interface.IField)
@@ -163,7 +163,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 // is by reference.
                 if (realStyleRefField == para)
                 {
-                    itemInfo.Equals((realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.lih().PageSetup.PageNumberStyle));
+                    itemInfo.SetText((realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle));
                 }
             }
         }
@@ -174,9 +174,9 @@ internal partial class PageLayoutCalculator : IDisposable {
     internal float MeasureContentHeight()
     {
         float height = 0f;
-        foreach (LayoutNode current in this.lho())
+        foreach (LayoutBlock current in this.FirstPageHeaders)
         {
-            height += current.itw().Height;
+            height += current.Bounds().Height;
         }
         if (height == 0f)
         {
@@ -197,18 +197,18 @@ internal partial class PageLayoutCalculator : IDisposable {
     {
         float min;
         float psaceAsBlank = 0f;
-        if (this.lho().Count > 0)
+        if (this.FirstPageHeaders.Count > 0)
         {
             // The target bottom is whichever is higher: item 1's top, or the bottom of the client
             // area below the top margin.
-            min = Math.Min(this.lhn().iuu(1).itw().Y, (this.pageSetup.ClientHeight + this.lif().Margins.Top));
-            psaceAsBlank = this.lho().iuq().itw().Height;
+            min = Math.Min(this.HeaderFooters.GetItem(1).Bounds().Y, (this.pageSetup.ClientHeight + this.Layout.Margins.Top));
+            psaceAsBlank = this.FirstPageHeaders.GetLast().Bounds().Height;
             // The last item moves so that its bottom lands on the target. The items before it then
             // move up by its height, which keeps the stack packed above it.
-            this.lho().iuq().ShiftLayout(0.0, (min - this.lho().iuq().itw().Y - psaceAsBlank), true);
-            for (int i = 0; i <= this.lho().Count - 2; i++)
+            this.FirstPageHeaders.GetLast().Move(0.0, (min - this.FirstPageHeaders.GetLast().Bounds().Y - psaceAsBlank), true);
+            for (int i = 0; i <= this.FirstPageHeaders.Count - 2; i++)
             {
-                this.lho().iuu(i).ShiftLayout(0.0, -psaceAsBlank, true);
+                this.FirstPageHeaders.GetItem(i).Move(0.0, -psaceAsBlank, true);
             }
         }
         // Returns the height of the last item, or 0 when there are no items.
@@ -219,7 +219,7 @@ internal partial class PageLayoutCalculator : IDisposable {
 
     internal void AddLayoutItem(LayoutNode node)
     {
-        this.lhz().Add(node);
+        this.Shapes.Add(node);
     }
 
 
@@ -227,14 +227,14 @@ internal partial class PageLayoutCalculator : IDisposable {
     public void AddMainField(IField field)
 #pragma warning restore 0108
     {
-        this.lhw().Add(field);
+        this.HeaderFields.Add(field);
     }
 
 #pragma warning disable 0108
     public void AddSecondaryField(IField field)
 #pragma warning restore 0108
     {
-        this.lhx().Add(field);
+        this.FooterFields.Add(field);
     }
 
 
@@ -246,9 +246,9 @@ internal partial class PageLayoutCalculator : IDisposable {
         float marginTop = 0f;
         float marginBottom = 0f;
         MarginsF margins = this.pageSetup.Margins;
-        // On odd page indices, when the document setting zff is on, the left and right margins
+        // On odd page indices, when the document setting MirrorMargins is on, the left and right margins
         // swap sides so facing pages mirror each other.
-        if (this.lii() % 2 == 1 && this.section.Document.Settings.zff)
+        if (this.SectionIndex % 2 == 1 && this.section.Document.Settings.MirrorMargins)
         {
             // A margin of -0.05 is treated as unset and counts as zero instead of being subtracted
             // from the page size.
@@ -261,7 +261,7 @@ internal partial class PageLayoutCalculator : IDisposable {
         {
             marginLeft = margins.Left;
         }
-        if (this.lii() % 2 == 1 && this.section.Document.Settings.zff)
+        if (this.SectionIndex % 2 == 1 && this.section.Document.Settings.MirrorMargins)
         {
             if (margins.Left != -0.05f)
             {
@@ -311,7 +311,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 marginLeft = marginLeft + gutter;
             }
-            else if ((this.lii() + 1) % 2 == 1)
+            else if ((this.SectionIndex + 1) % 2 == 1)
             {
                 marginLeft = marginLeft + gutter;
             }

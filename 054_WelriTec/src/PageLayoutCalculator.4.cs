@@ -24,7 +24,7 @@ internal partial class PageLayoutCalculator : IDisposable
         TextRange range = paragraph.ksc();
         if (range == null)
         {
-            range = new TextRange((IDocument)paragraph.Document);
+            range = new TextRange(paragraph.Document);
             range.ApplyCharacterFormat(paragraph.BreakCharacterFormat);
         }
 
@@ -50,7 +50,7 @@ internal partial class PageLayoutCalculator : IDisposable
             size = layouter.MeasureStringWithFont(text, layouter.GetFont(range.CharacterFormat), (StringFormat)null);
         }
 
-        Section section = paragraph.ᝎ();
+        Section section = paragraph.GetOwnerSection();
         float left = section.PageSetup.Margins.Left;
         float right = left + section.PageSetup.ClientWidth - size.Width;
         position = new PointF(left, position.Y);

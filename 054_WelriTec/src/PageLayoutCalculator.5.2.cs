@@ -10,16 +10,16 @@ internal partial class PageLayoutCalculator : IDisposable
         // A margin of -0.05f is treated as unset and read as 0 in every rectangle below.
         MarginsF margins = pageSetup.Margins;
         float left;
-        // On odd pages (lii() % 2 == 1) with the document setting zff on, left and right margins
+        // On odd pages (SectionIndex % 2 == 1) with the document setting MirrorMargins on, left and right margins
         // trade places, so the body's left edge comes from the right margin.
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             left = margins.Right == -0.05f ? 0 : margins.Right;
         else
             left = margins.Left == -0.05f ? 0 : margins.Left;
         left = left == -0.05f ? 0 : left;
 
         float right;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             right = margins.Left == -0.05f ? 0 : margins.Left;
         else
             right = margins.Right == -0.05f ? 0 : margins.Right;
@@ -53,14 +53,14 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         MarginsF margins = pageSetup.Margins;
         float left;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             left = margins.Right == -0.05f ? 0 : margins.Right;
         else
             left = margins.Left == -0.05f ? 0 : margins.Left;
         left = left == -0.05f ? 0 : left;
 
         float right;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             right = margins.Left == -0.05f ? 0 : margins.Left;
         else
             right = margins.Right == -0.05f ? 0 : margins.Right;
@@ -78,7 +78,7 @@ internal partial class PageLayoutCalculator : IDisposable
             pageSetup.FooterDistance = 36;
 
         // The gutter goes to exactly one edge: the top when GutterAtTop is set, otherwise the
-        // left, except that with different odd and even headers it goes on the right when lii() is
+        // left, except that with different odd and even headers it goes on the right when SectionIndex is
         // odd.
         if (gutter > 0)
         {
@@ -86,7 +86,7 @@ internal partial class PageLayoutCalculator : IDisposable
                 top += gutter;
             else if (!pageSetup.DifferentOddAndEvenPagesHeaderFooter)
                 left += gutter;
-            else if ((lii() + 1) % 2 != 1)
+            else if ((SectionIndex + 1) % 2 != 1)
                 right += gutter;
             else
                 left += gutter;
@@ -101,14 +101,14 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         MarginsF margins = setup.Margins;
         float left;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             left = margins.Right == -0.05f ? 0 : margins.Right;
         else
             left = margins.Left == -0.05f ? 0 : margins.Left;
         left = left == -0.05f ? 0 : left;
 
         float right;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             right = margins.Left == -0.05f ? 0 : margins.Left;
         else
             right = margins.Right == -0.05f ? 0 : margins.Right;
@@ -140,7 +140,7 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         var margins = pageSetup.Margins;
         float offset;
-        if (lii() % 2 == 1 && section.Document.Settings.zff)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
             offset = margins.Right == -0.05f ? 0 : margins.Right;
         else
             offset = margins.Left == -0.05f ? 0 : margins.Left;

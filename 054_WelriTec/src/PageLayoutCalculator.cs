@@ -20,7 +20,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	private List<IField> headerFields;
 	private List<IField> footerFields;
 	private List<IField> evenFields;
-	private List<LayoutBlock> shapes;
+	private List<LayoutNode> shapes;
 	private ChildItemList firstPageHeaders;
 	private ChildItemList firstPageFooters;
 	private BorderItemList borderSetPrimary;
@@ -132,7 +132,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				// With no source section or document, version 11 is returned as the default.
 				return 11;
 			}
-			return SectionSource.Document.Settings.GetWordVersion();
+			return (byte)SectionSource.Document.Settings.GetCompatibilityMode();
 		}
 	}
 
@@ -196,13 +196,13 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 	}
 
-	internal List<LayoutBlock> Shapes
+	internal List<LayoutNode> Shapes
 	{
 		get
 		{
 			if (shapes == null)
 			{
-				shapes = new List<LayoutBlock>();
+				shapes = new List<LayoutNode>();
 			}
 			return shapes;
 		}
@@ -323,7 +323,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			// Mirror margins swap left and right on sections whose SectionIndex is odd, so with
 			// mirroring on, index 1 takes Margins.Right as its left margin and index 2 takes
 			// Margins.Left again.
-			if (SectionIndex % 2 == 1 && section.Document.Settings.UseMirrorMargins)
+			if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
 			{
 				// A margin stored as exactly -0.05 is read as zero; any other value, negatives
 				// included, is returned unchanged.
@@ -345,7 +345,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			float result = 0f;
 			// Same odd-index swap as LeftMargin, so for any one index the two properties never
 			// return the same side's margin twice.
-			if (SectionIndex % 2 == 1 && section.Document.Settings.UseMirrorMargins)
+			if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
 			{
 				result = (margins.Left == -0.05f) ? 0f : margins.Left;
 			}

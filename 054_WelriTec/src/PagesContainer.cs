@@ -406,6 +406,6 @@ internal partial class spr᪺ : RendererBase, IDisposable
 
     private float ᜀ(string text, TextFrameDrawingInfo style, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format)
     {
-        return ᜀ(text, style, font, color, bounds, format, adjustSymbolWidth: false);
+        return ᜀ(text, style, font.GetFont(), color, bounds, format, adjustSymbolWidth: false);
     }
 }

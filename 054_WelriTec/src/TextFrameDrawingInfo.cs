@@ -11,6 +11,6 @@ internal class TextFrameDrawingInfo
 	public bool IsEnabled;
 	public float Offset;
 	public WelriTec.Formatting.Paddings Paddings;
-	public List<ct> Items;
+	public List<MarkerState> Items;
 	public float Scale = 1f;
 }

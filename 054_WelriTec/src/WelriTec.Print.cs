@@ -349,22 +349,22 @@ internal partial class spr᪼ : RendererBase, IDisposable
         if (flag4)
         {
             CellLayout sprᯙ = ((LayoutElement2)previousCell).GetLayoutInfo() as CellLayout;
-            bool flag5 = sprᯙ.HasRightBorder();
+            bool flag5 = sprᯙ.IsBordersResolved;
             if (flag5)
             {
-                float num = t.ᜀ(sprᯙ.GetRightBorderWidth() * 0.65f);
-                result = new RectangleF(new PointF(t.ᜀ(result.X + num), result.Y), new SizeF(t.ᜀ(result.Width - num), result.Height));
+                float num = NumericHelper.Round(sprᯙ.PaddingBottom * 0.65f);
+                result = new RectangleF(new PointF(NumericHelper.Round(result.X + num), result.Y), new SizeF(NumericHelper.Round(result.Width - num), result.Height));
             }
         }
         bool flag6 = cellAbove != null;
         if (flag6)
         {
             CellLayout sprᯙ2 = ((LayoutElement2)cellAbove).GetLayoutInfo() as CellLayout;
-            bool flag7 = sprᯙ2.HasBottomBorder();
+            bool flag7 = sprᯙ2.IsHorizontalMergeContinue;
             if (flag7)
             {
-                float num2 = t.ᜀ(sprᯙ2.GetBottomBorderWidth() * 0.65f);
-                result = new RectangleF(new PointF(result.X, t.ᜀ(result.Y + num2)), new SizeF(result.Width, t.ᜀ(result.Height - num2)));
+                float num2 = NumericHelper.Round(sprᯙ2.PaddingRight * 0.65f);
+                result = new RectangleF(new PointF(result.X, NumericHelper.Round(result.Y + num2)), new SizeF(result.Width, NumericHelper.Round(result.Height - num2)));
             }
         }
         return result;

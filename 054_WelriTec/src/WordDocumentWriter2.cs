@@ -367,7 +367,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
         bool primaryFlag = PrimaryBody().fmw();
         PrimaryBody().flx(true);
         int chunkPosition = CurrentChunkPosition();
-        FieldDescriptor begin = BeginField(FieldCodeParser.ihg(code));
+        FieldDescriptor begin = BeginField(FieldTypeNames.Parse(code));
         AddFieldDescriptor(begin, chunkPosition);
         RemoveBookmark(code);
         PrimaryBody().flx(primaryFlag);
@@ -489,7 +489,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
         }
 
         int chunkPosition = CurrentChunkPosition();
-        FieldDescriptor begin = BeginField(FieldCodeParser.ihg(code));
+        FieldDescriptor begin = BeginField(FieldTypeNames.Parse(code));
         AddFieldDescriptor(begin, chunkPosition);
         RemoveBookmark(code);
         PrimaryBody().flx(false);

@@ -15,8 +15,8 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
                 thicknessSpace = table.TableFormat.CellSpacingEx * 2f;
             }
 
-            bool adjust = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).HasRightBorder();
-            float offset = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).GetRightBorderWidth();
+            bool adjust = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).IsBordersResolved;
+            float offset = (((LayoutElement2)previous).GetLayoutInfo() as CellLayout).PaddingBottom;
             float rx = previous.Bounds.Right + offset + thicknessSpace;
 
             if (adjust && t.ᜀ(rx, bounds.Left, 0.001f) != 0) {

@@ -23,7 +23,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
 
         if (context.dph() is TextSegment)
         {
-            drawingInfo.Items = (context.dph() as TextSegment).ᜃ();
+            drawingInfo.Items = (context.dph() as TextSegment).GetPunctuationMarks();
         }
         else if ((((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cey())
         {

@@ -24,7 +24,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		TextFrameDrawingInfo val = new TextFrameDrawingInfo();
 		if (A_1.dpy() is TextSegment)
 		{
-			val.Items = ((TextSegment)A_1.dpy()).ᜃ();
+			val.Items = ((TextSegment)A_1.dpy()).GetPunctuationMarks();
 		}
 		else if ((((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfp())
 		{

@@ -324,9 +324,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
         int flagIndex = _state.Items.Count;
         for (int i = 0; i < flagIndex; i++)
         {
-            ct bounds = _state.Items[i];
+            MarkerState bounds = _state.Items[i];
 
-            if (bounds.ᜂ() >= text.Length - 1 || bounds.ᜂ() == start)
+            if (bounds.Width() >= text.Length - 1 || bounds.Width() == start)
             {
                 spilt[i] = text.Substring(start, 1);
                 ++start;
@@ -334,8 +334,8 @@ internal partial class spr᪺ : RendererBase, IDisposable
                 return spilt;
             }
 
-            spilt[i] = text.Substring(start, bounds.ᜂ() - start);
-            start = bounds.ᜂ();
+            spilt[i] = text.Substring(start, bounds.Width() - start);
+            start = bounds.Width();
 
             if (i == flagIndex - 1)
                 spilt[i + 1] = text.Substring(start);

@@ -315,10 +315,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             prevCellFormat = ((sprᯊ)previousCell).ᜁ() as sprᯖ;
             if (prevCellFormat.ᜋ())
             {
-                float horizontalSpacing = t.ᜀ(prevCellFormat.ᜉ() * 0.65f);
+                float horizontalSpacing = NumericHelper.Round(prevCellFormat.ᜉ() * 0.65f);
 
-                result = new RectangleF(new PointF(t.ᜀ(result.X + horizontalSpacing), result.Y),
-                    new SizeF(t.ᜀ(result.Width - horizontalSpacing), result.Height));
+                result = new RectangleF(new PointF(NumericHelper.Round(result.X + horizontalSpacing), result.Y),
+                    new SizeF(NumericHelper.Round(result.Width - horizontalSpacing), result.Height));
             }
         }
 
@@ -327,10 +327,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             aboveCellFormat = ((sprᯊ)aboveCell).ᜁ() as sprᯖ;
             if (aboveCellFormat.ᜍ())
             {
-                float verticalSpacing = t.ᜀ(aboveCellFormat.lsg() * 0.65f);
+                float verticalSpacing = NumericHelper.Round(aboveCellFormat.lsg() * 0.65f);
 
-                result = new RectangleF(new PointF(result.X, t.ᜀ(result.Y + verticalSpacing)),
-                    new SizeF(result.Width, t.ᜀ(result.Height - verticalSpacing)));
+                result = new RectangleF(new PointF(result.X, NumericHelper.Round(result.Y + verticalSpacing)),
+                    new SizeF(result.Width, NumericHelper.Round(result.Height - verticalSpacing)));
             }
         }
 

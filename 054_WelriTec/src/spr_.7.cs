@@ -118,10 +118,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		bool isSplitted = (parentLayout.dpy() as i).ᜁ().IsSplitted;
 		bool isFirstFragment = (ownerLayout.dpy().GetLayoutInfo() as CellLayoutInfo).IsFirstRow();
 		bool isLastFragment = (ownerLayout.dpy().GetLayoutInfo() as CellLayoutInfo).IsLastRow();
-		bool skipTop = cellInfo.ᜏ() && (!isFirstFragment || !isSplitted);
-		bool skipBottom = cellInfo.lss() && (!isLastFragment || isFirstFragment || !isSplitted);
-		bool skipLeft = cellInfo.ᜌ();
-		bool skipRight = cellInfo.ᜎ();
+		bool skipTop = cellInfo.IsMergedWithPrevious && (!isFirstFragment || !isSplitted);
+		bool skipBottom = cellInfo.IsSpanStart && (!isLastFragment || isFirstFragment || !isSplitted);
+		bool skipLeft = cellInfo.IsHorizontalMergeStart;
+		bool skipRight = cellInfo.IsVerticalMergeStart;
 		skipRight &= nextCellLeft.BorderType != BorderStyle.Cleared;
 		if (nextCellIndex == cellIndex)
 			skipRight = false;
@@ -180,8 +180,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				}
 				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as CellLayout).SetLeftBorderWidth(leftBorder.LineWidth);
-					(cellRenderInfo as CellLayout).SetHasLeftBorder(true);
+					(cellRenderInfo as CellLayout).PaddingTop = leftBorder.LineWidth;
+					(cellRenderInfo as CellLayout).IsBorderCollapsed = true;
 				}
 			}
 		}
@@ -200,8 +200,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				ᜀ(topBorder, new PointF(cellBounds.Left, cellBounds.Top), new PointF(cellBounds.Right, cellBounds.Top));
 				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as CellLayout).SetTopBorderWidth(topBorder.LineWidth);
-					(cellRenderInfo as CellLayout).SetHasTopBorder(true);
+					(cellRenderInfo as CellLayout).PaddingLeft = topBorder.LineWidth;
+					(cellRenderInfo as CellLayout).IsVerticalMergeContinue = true;
 				}
 			}
 		}
@@ -241,8 +241,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				}
 				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as CellLayout).SetRightBorderWidth(rightBorder.LineWidth);
-					(cellRenderInfo as CellLayout).SetHasRightBorder(true);
+					(cellRenderInfo as CellLayout).PaddingBottom = rightBorder.LineWidth;
+					(cellRenderInfo as CellLayout).IsBordersResolved = true;
 				}
 			}
 		}
@@ -262,8 +262,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				ᜀ(bottomToDraw, new PointF(cellBounds.Left, cellBounds.Bottom), new PointF(cellBounds.Right, cellBounds.Bottom));
 				if (cellRenderInfo is CellLayout)
 				{
-					(cellRenderInfo as CellLayout).SetBottomBorderWidth(bottomToDraw.LineWidth);
-					(cellRenderInfo as CellLayout).SetHasBottomBorder(true);
+					(cellRenderInfo as CellLayout).PaddingRight = bottomToDraw.LineWidth;
+					(cellRenderInfo as CellLayout).IsHorizontalMergeContinue = true;
 				}
 			}
 		}

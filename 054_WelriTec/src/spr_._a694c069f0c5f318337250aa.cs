@@ -96,7 +96,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
     /// </summary>
     private float ᜀ(string A_0, TextFrameDrawingInfo A_1, __ndf9c5f253ebabc29df565b46 A_2, Color A_3, RectangleF A_4, StringFormat A_5)
     {
-        return ᜀ(A_0, A_1, A_2, A_3, A_4, A_5, false);
+        return ᜀ(A_0, A_1, A_2.GetFont(), A_3, A_4, A_5, false);
     }
 
     private void DrawTextRun(string text, Font font, Brush brush, TextFrameDrawingInfo style, float angle, float rotation, float x, float y, PointF origin, SizeF size, StringFormat format)

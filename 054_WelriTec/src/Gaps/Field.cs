@@ -21,6 +21,8 @@ namespace WelriTec.Fields
 
 		private FieldMark m_end;
 
+		private int m_sourceFieldType = (int)FieldType.FieldUnknown;
+
 		public Field(Document doc)
 			: base(doc)
 		{
@@ -88,5 +90,15 @@ namespace WelriTec.Fields
 		/// Set by the readers while the items of the field (code and result) are being gathered, until its end mark.
 		/// </summary>
 		internal bool IsFieldRange { get; set; }
+
+		/// <summary>
+		/// The field type code (flt) a binary reader found for a field whose kind is unknown here; the .doc writers
+		/// put it back in the field begin character so the code survives a round trip.
+		/// </summary>
+		internal int SourceFieldType
+		{
+			get { return m_sourceFieldType; }
+			set { m_sourceFieldType = value; }
+		}
 	}
 }
