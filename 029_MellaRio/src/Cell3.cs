@@ -195,7 +195,7 @@ internal partial class Cell3 {
             cell.Weight(0);
             context.fmr();
             SlotKind kind = values.Kind;
-            if (kind == SlotKind.CellReference || kind == SlotKind.CellReference3D || kind == SlotKind.NameReference) {
+            if (kind == SlotKind.Reference || kind == SlotKind.Area || kind == SlotKind.Area3D) {
                 if (!expand || context.flu > 1 || context.flv > 1) {
                     cursor = new StyledRangeCursor(range, values);
                     context.fmb(key, cursor);

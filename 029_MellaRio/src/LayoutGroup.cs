@@ -65,7 +65,7 @@ internal partial class LayoutGroup : ArrayRange
         return _Readers[groupIndex].Resolve(pageIndex / _Readers[groupIndex].ColumnCount, pageIndex % _Readers[groupIndex].ColumnCount);
     }
 
-    public SlotKind Kind { get { return SlotKind.MultipleRow; } }
+    public SlotKind Kind { get { return SlotKind.Composite; } }
     private int _SuccCurrentIndex = -1;
     public void Visit()
     {
