@@ -137,7 +137,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 		if (GetLayoutNodes().Count > 2)
 		{
-			renderer.DrawWatermark(GetDocument().Watermark, this);
+			renderer.DrawWatermark(CurrentHeaderFooter.Watermark, this);
 		}
 		if (!GetPageSetup().IsFrontPageBorder)
 		{
