@@ -915,7 +915,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
 
     protected void AddFieldChar(ChunkInfo info, int offset)
     {
-        Model.Styles.OfficeArt.hqn(Subdocument2, info, offset);
+        Model.Styles.OfficeArt.AddEntry(Subdocument2, info, offset);
     }
 
     public void WriteTextBoxFormat(TextBoxFormat format)

@@ -675,7 +675,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 	public override ChunkInfo GetCurrentChunk()
 	{
 		int position = this.__n4b227777d4dd1fc61c6f884f(this.Cursor.GetRangeStart(), 1);
-		return this.Context.Styles.OfficeArt.hqn(this.Subdocument, position);
+		return this.Context.Styles.OfficeArt.GetOrCreateEntry(this.Subdocument, position);
 	}
 
 	public override ShapeProperties2 __n19581e27de7ced00ff1ce50b()

@@ -137,7 +137,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         set { Context.Styles.Drawings = value; }
     }
 
-    public OfficeArtStore OfficeArt
+    public SubdocumentTable OfficeArt
     {
         get { return Context.Styles.OfficeArt; }
     }
@@ -1192,7 +1192,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     private int GetAnchorDistance(int start, int end)
     {
         int distance = end - start;
-        SortedItemList<int, ChunkInfo> anchors = Context.Styles.OfficeArt.hqn(Subdocument);
+        SortedItemList<int, ChunkInfo> anchors = Context.Styles.OfficeArt.GetSubdocument(Subdocument);
         if (anchors == null)
             return distance;
 

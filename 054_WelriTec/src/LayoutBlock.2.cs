@@ -56,11 +56,11 @@ internal partial class LayoutBlock : IDisposable
             TextRange obj = list[list.Count - 1];
             // With no following range, a mark at the very end of the last run is dropped, so
             // trailing punctuation on the line is never counted.
-            if ((((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().Count > 0
+            if (obj.CompressedPunctuations.Count > 0
                 && obj.TextLength > 0
                 && PunctuationRules.IsPunctuation(obj.Text[obj.TextLength - 1]))
             {
-                (((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().Count - 1);
+                obj.CompressedPunctuations.RemoveAt(obj.CompressedPunctuations.Count - 1);
             }
         }
 
@@ -129,9 +129,9 @@ internal partial class LayoutBlock : IDisposable
         if (!string.IsNullOrEmpty(fieldResult.ᜅ())
             && !PunctuationRules.IsOpeningPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
             && PunctuationRules.IsOpeningPunctuation(firstTextRange.Text[0])
-            && (((WelriTec.DocumentObject)firstTextRange).ᜀ as LayoutElement).cfu().Count > 0)
+            && firstTextRange.CompressedPunctuations.Count > 0)
         {
-            (((WelriTec.DocumentObject)firstTextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+            firstTextRange.CompressedPunctuations.RemoveAt(0);
         }
     }
 
@@ -143,35 +143,35 @@ internal partial class LayoutBlock : IDisposable
         }
         // The previous run's last mark is removed when its final character is followed by a
         // different kind of character, or when the next run has no marks at all.
-        if ((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count > 0)
+        if (firstRange.CompressedPunctuations.Count > 0)
         {
             if (nextRange.Text.Length > 0
                 && firstRange.TextLength > 0
                 && PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
                 && !PunctuationRules.IsPunctuation(nextRange.Text[0]))
             {
-                (((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+                firstRange.CompressedPunctuations.RemoveAt(firstRange.CompressedPunctuations.Count - 1);
             }
             else if (PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
                 && nextRange.CompressedPunctuations.Count == 0)
             {
-                (((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+                firstRange.CompressedPunctuations.RemoveAt(firstRange.CompressedPunctuations.Count - 1);
             }
         }
-        if ((((WelriTec.DocumentObject)nextRange).ᜀ as LayoutElement).cfu().Count > 0
+        if (nextRange.CompressedPunctuations.Count > 0
             && firstRange.TextLength > 0
             && !PunctuationRules.IsOpeningPunctuation(firstRange.Text[firstRange.TextLength - 1])
             && PunctuationRules.IsOpeningPunctuation(nextRange.Text[0]))
         {
-            (((WelriTec.DocumentObject)nextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+            nextRange.CompressedPunctuations.RemoveAt(0);
         }
     }
 
-    private void MergeSequentialMarks(List<Cell2> lists, int textCount)
+    private void MergeSequentialMarks(List<MarkerState> lists, int textCount)
     {
         // A single mark survives only when it sits on the last character, e.g. textCount 5 needs
         // position 4.
-        if (lists.Count == 1 && lists[0].ᜂ() != textCount - 1)
+        if (lists.Count == 1 && lists[0].Width() != textCount - 1)
         {
             RemoveMark(lists[0]);
             return;
@@ -184,25 +184,25 @@ internal partial class LayoutBlock : IDisposable
         // tests are re-evaluated against the shrunken list.
         for (int num = 0; num < lists.Count; num++)
         {
-            if (num == 0 && lists[num].ᜂ() != 0 && PunctuationRules.IsOpeningPunctuation(lists[num].ᜁ()))
+            if (num == 0 && lists[num].Width() != 0 && PunctuationRules.IsOpeningPunctuation(lists[num].Marker()))
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num == lists.Count - 1 && lists[num].ᜂ() != textCount - 1 && PunctuationRules.IsClosingPunctuation(lists[num].ᜁ()))
+            else if (num == lists.Count - 1 && lists[num].Width() != textCount - 1 && PunctuationRules.IsClosingPunctuation(lists[num].Marker()))
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num > 0 && PunctuationRules.IsOpeningPunctuation(lists[num].ᜁ()) && lists[num - 1].ᜂ() + 1 != lists[num].ᜂ())
+            else if (num > 0 && PunctuationRules.IsOpeningPunctuation(lists[num].Marker()) && lists[num - 1].Width() + 1 != lists[num].Width())
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num < lists.Count - 1 && PunctuationRules.IsClosingPunctuation(lists[num].ᜁ()) && lists[num].ᜂ() + 1 != lists[num + 1].ᜂ())
+            else if (num < lists.Count - 1 && PunctuationRules.IsClosingPunctuation(lists[num].Marker()) && lists[num].Width() + 1 != lists[num + 1].Width())
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
@@ -215,17 +215,17 @@ internal partial class LayoutBlock : IDisposable
     /// A mark is removed from whichever owner holds it; one with an owner of any other type is left
     /// in place.
     /// </summary>
-    private void RemoveMark(Cell2 firstList)
+    private void RemoveMark(MarkerState firstList)
     {
-        if (firstList.ᜄ() is TextRange
-            && (((WelriTec.DocumentObject)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Count > 0)
+        if (firstList.Style() is TextRange
+            && (firstList.Style() as TextRange).CompressedPunctuations.Count > 0)
         {
-            (((WelriTec.DocumentObject)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Remove(firstList);
+            (firstList.Style() as TextRange).CompressedPunctuations.Remove(firstList);
             return;
         }
-        if (firstList.ᜄ() is DrawingShape && (firstList.ᜄ() as DrawingShape).ᜃ().Count > 0)
+        if (firstList.Style() is DrawingShape && (firstList.Style() as DrawingShape).ᜃ().Count > 0)
         {
-            (firstList.ᜄ() as DrawingShape).ᜃ().Remove(firstList);
+            (firstList.Style() as DrawingShape).ᜃ().Remove(firstList);
         }
     }
 }

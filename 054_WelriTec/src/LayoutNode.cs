@@ -42,9 +42,9 @@ internal partial class LayoutNode : IDisposable
 			TextRange last = ranges[ranges.Count - 1];
 			// With nothing following, a trailing mark on the last range has no neighbour to pair
 			// with.
-			if ((last.hk as BlockSpacing).evn().Count > 0 && last.TextLength > 0 && CharClassifier2.eth(last.Text[last.TextLength - 1]))
+			if (last.CompressedPunctuations.Count > 0 && last.TextLength > 0 && PunctuationRules.IsPunctuation(last.Text[last.TextLength - 1]))
 			{
-				(last.hk as BlockSpacing).evn().RemoveAt((last.hk as BlockSpacing).evn().Count - 1);
+				last.CompressedPunctuations.RemoveAt(last.CompressedPunctuations.Count - 1);
 			}
 		}
 		float total = 0f;
@@ -95,13 +95,13 @@ internal partial class LayoutNode : IDisposable
 		{
 			return;
 		}
-		if (!string.IsNullOrEmpty(field.GetText()) && CharClassifier2.etj(field.GetText()[field.GetText().Length - 1]) && !CharClassifier2.eth(range.Text[0]) && field.GetPunctuationMarks().Count > 0)
+		if (!string.IsNullOrEmpty(field.GetText()) && PunctuationRules.IsClosingPunctuation(field.GetText()[field.GetText().Length - 1]) && !PunctuationRules.IsPunctuation(range.Text[0]) && field.GetPunctuationMarks().Count > 0)
 		{
 			field.GetPunctuationMarks().RemoveAt(field.GetPunctuationMarks().Count - 1);
 		}
-		if (!string.IsNullOrEmpty(field.GetText()) && !CharClassifier2.eti(field.GetText()[field.GetText().Length - 1]) && CharClassifier2.eti(range.Text[0]) && (range.hk as BlockSpacing).evn().Count > 0)
+		if (!string.IsNullOrEmpty(field.GetText()) && !PunctuationRules.IsOpeningPunctuation(field.GetText()[field.GetText().Length - 1]) && PunctuationRules.IsOpeningPunctuation(range.Text[0]) && range.CompressedPunctuations.Count > 0)
 		{
-			(range.hk as BlockSpacing).evn().RemoveAt(0);
+			range.CompressedPunctuations.RemoveAt(0);
 		}
 	}
 
@@ -113,20 +113,20 @@ internal partial class LayoutNode : IDisposable
 		}
 		// A trailing compression mark on the previous range is kept only while the next range also
 		// starts with a mark-class character and carries marks of its own.
-		if ((previous.hk as BlockSpacing).evn().Count > 0)
+		if (previous.CompressedPunctuations.Count > 0)
 		{
-			if (next.Text.Length > 0 && previous.TextLength > 0 && CharClassifier2.eth(previous.Text[previous.TextLength - 1]) && !CharClassifier2.eth(next.Text[0]))
+			if (next.Text.Length > 0 && previous.TextLength > 0 && PunctuationRules.IsPunctuation(previous.Text[previous.TextLength - 1]) && !PunctuationRules.IsPunctuation(next.Text[0]))
 			{
-				(previous.hk as BlockSpacing).evn().RemoveAt((previous.hk as BlockSpacing).evn().Count - 1);
+				previous.CompressedPunctuations.RemoveAt(previous.CompressedPunctuations.Count - 1);
 			}
-			else if (CharClassifier2.eth(previous.Text[previous.TextLength - 1]) && next.CompressedPunctuations.Count == 0)
+			else if (PunctuationRules.IsPunctuation(previous.Text[previous.TextLength - 1]) && next.CompressedPunctuations.Count == 0)
 			{
-				(previous.hk as BlockSpacing).evn().RemoveAt((previous.hk as BlockSpacing).evn().Count - 1);
+				previous.CompressedPunctuations.RemoveAt(previous.CompressedPunctuations.Count - 1);
 			}
 		}
-		if ((next.hk as BlockSpacing).evn().Count > 0 && previous.TextLength > 0 && !CharClassifier2.eti(previous.Text[previous.TextLength - 1]) && CharClassifier2.eti(next.Text[0]))
+		if (next.CompressedPunctuations.Count > 0 && previous.TextLength > 0 && !PunctuationRules.IsOpeningPunctuation(previous.Text[previous.TextLength - 1]) && PunctuationRules.IsOpeningPunctuation(next.Text[0]))
 		{
-			(next.hk as BlockSpacing).evn().RemoveAt(0);
+			next.CompressedPunctuations.RemoveAt(0);
 		}
 	}
 
@@ -147,14 +147,14 @@ internal partial class LayoutNode : IDisposable
 		}
 		for (int i = 0; i < marks.Count; i++)
 		{
-			// An opening-class mark (eti) must be first at offset 0 or follow the previous mark
-			// directly; a closing-class mark (etj) must be last at the final offset or be followed
+			// An opening mark must be first at offset 0 or follow the previous mark
+			// directly; a closing mark must be last at the final offset or be followed
 			// directly by the next. For example, marks at offsets 3 and 4 touch, while 3 and 5 do
 			// not.
-			if ((i == 0 && marks[i].Width() != 0 && CharClassifier2.eti(marks[i].Marker()))
-				|| (i == marks.Count - 1 && marks[i].Width() != length - 1 && CharClassifier2.etj(marks[i].Marker()))
-				|| (i > 0 && CharClassifier2.eti(marks[i].Marker()) && marks[i - 1].Width() + 1 != marks[i].Width())
-				|| (i < marks.Count - 1 && CharClassifier2.etj(marks[i].Marker()) && marks[i].Width() + 1 != marks[i + 1].Width()))
+			if ((i == 0 && marks[i].Width() != 0 && PunctuationRules.IsOpeningPunctuation(marks[i].Marker()))
+				|| (i == marks.Count - 1 && marks[i].Width() != length - 1 && PunctuationRules.IsClosingPunctuation(marks[i].Marker()))
+				|| (i > 0 && PunctuationRules.IsOpeningPunctuation(marks[i].Marker()) && marks[i - 1].Width() + 1 != marks[i].Width())
+				|| (i < marks.Count - 1 && PunctuationRules.IsClosingPunctuation(marks[i].Marker()) && marks[i].Width() + 1 != marks[i + 1].Width()))
 			{
 				RemovePunctuationMark(marks[i]);
 				// Removing from the list shifts the later marks down, so the index steps back to
@@ -171,7 +171,7 @@ internal partial class LayoutNode : IDisposable
 	/// </summary>
 	private void RemovePunctuationMark(MarkerState mark)
 	{
-		if (!(mark.Style() is TextRange) || ((mark.Style() as TextRange).hk as BlockSpacing).evn().Count <= 0)
+		if (!(mark.Style() is TextRange) || (mark.Style() as TextRange).CompressedPunctuations.Count <= 0)
 		{
 			if (mark.Style() is FieldWrapper && (mark.Style() as FieldWrapper).GetPunctuationMarks().Count > 0)
 			{
@@ -179,6 +179,6 @@ internal partial class LayoutNode : IDisposable
 			}
 			return;
 		}
-		((mark.Style() as TextRange).hk as BlockSpacing).evn().Remove(mark);
+		(mark.Style() as TextRange).CompressedPunctuations.Remove(mark);
 	}
 }

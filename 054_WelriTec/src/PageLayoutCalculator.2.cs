@@ -151,11 +151,11 @@ internal partial class PageLayoutCalculator : IDisposable
         InlineShapes.Add(shape);
     }
 
-    internal void Attach(BlockReference item)
+    internal void Attach(BorderItem item)
     {
         // Any earlier reference to the same block is dropped first, so the list keeps at most one
         // entry per block. The match uses Equals, while RemovePending compares references.
-        Detach(item.Block());
+        Detach(item.GetNode());
         if (!BorderSetFirst.Contains(item))
         {
             BorderSetFirst.Add(item);
@@ -167,8 +167,8 @@ internal partial class PageLayoutCalculator : IDisposable
         int count = BorderSetFirst.Count;
         for (int i = 0; i < count; i++)
         {
-            BlockReference item = BorderSetFirst[i];
-            if (item.Block().Equals(block))
+            BorderItem item = BorderSetFirst[i];
+            if (item.GetNode().Equals(block))
             {
                 BorderSetFirst.RemoveAt(i);
                 return;
@@ -195,7 +195,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void AddToPending(BlockReference item)
+    internal void AddToPending(BorderItem item)
     {
         if (!BorderSetPrimary.Contains(item))
         {
@@ -208,8 +208,8 @@ internal partial class PageLayoutCalculator : IDisposable
         int count = BorderSetPrimary.Count;
         for (int i = 0; i < count; i++)
         {
-            BlockReference item = BorderSetPrimary[i];
-            if ((object)item.Block() == (object)block)
+            BorderItem item = BorderSetPrimary[i];
+            if ((object)item.GetNode() == (object)block)
             {
                 BorderSetPrimary.RemoveAt(i);
                 return;
@@ -217,7 +217,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Register(BlockReference item)
+    internal void Register(BorderItem item)
     {
         if (!BorderSetFirst.Contains(item))
         {

@@ -143,7 +143,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			DrawBorders(this, renderer);
 		}
-		RenderShapes(GetHeaderFooterShapes(), renderer, true);
+		RenderShapes(BorderSetPrimary, renderer, true);
 		for (int index = 0; index < GetLayoutNodes().Count; index++)
 		{
 			LayoutNode node = GetLayoutNodes().ItemAt(index);
@@ -162,13 +162,13 @@ internal partial class PageLayoutCalculator : IDisposable
 			node.Render(renderer);
 			if (index == 1)
 			{
-				RenderShapes(GetBodyShapes(), renderer, true);
-				RenderShapes(GetFloatingShapes(), renderer, true);
-				RenderShapes(GetHeaderFooterShapes(), renderer, false);
+				RenderShapes(BorderSetEven, renderer, true);
+				RenderShapes(BorderSetFirst, renderer, true);
+				RenderShapes(BorderSetPrimary, renderer, false);
 			}
 		}
-		RenderShapes(GetBodyShapes(), renderer, false);
-		RenderShapes(GetFloatingShapes(), renderer, false);
+		RenderShapes(BorderSetEven, renderer, false);
+		RenderShapes(BorderSetFirst, renderer, false);
 		if (GetPageSetup().IsFrontPageBorder)
 		{
 			DrawBorders(this, renderer);
@@ -243,7 +243,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 	}
 
-	internal void RenderShapes(ShapeList shapes, FontResolver renderer, bool behindText)
+	internal void RenderShapes(BorderItemList shapes, FontResolver renderer, bool behindText)
 	{
 		if (shapes.Count <= 0)
 		{
@@ -253,7 +253,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		int count = shapes.Count;
 		for (int index = 0; index < count; index++)
 		{
-			ShapeEntry entry = shapes[index];
+			BorderItem entry = shapes[index];
 			if (entry.IsBehindText() != behindText)
 			{
 				continue;
@@ -277,12 +277,12 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				continue;
 			}
-			if (!(entry.GetNode().GetOwner() is Table))
+			if (!(entry.GetNode().GetElement() is Table))
 			{
 				entry.GetNode().Render(renderer);
 				continue;
 			}
-			Table table = entry.GetNode().GetOwner() as Table;
+			Table table = entry.GetNode().GetElement() as Table;
 			entry.GetNode().SetClipped(false);
 			GraphicsState state = null;
 			if (renderer.IsCanvasOutput())

@@ -11,39 +11,39 @@ using WelriTec.Interface;
 
 internal partial class PageLayoutCalculator : IDisposable {
 
-    internal void WriteFloatingShapes(SortedList<int, ShapeEntry> shapes, FontResolver resolver, bool behindText)
+    internal void WriteFloatingShapes(SortedList<int, BorderItem> shapes, FontResolver resolver, bool behindText)
     {
-        foreach (KeyValuePair<int, ShapeEntry> app in shapes)
+        foreach (KeyValuePair<int, BorderItem> app in shapes)
         {
-            ShapeEntry behindPara = app.Value;
+            BorderItem behindPara = app.Value;
             // Only shapes on the requested side of the text are drawn, so callers make one pass
             // for behind-text shapes and another for the rest.
-            if (behindPara.esw() != behindText)
+            if (behindPara.IsBehindText() != behindText)
             {
                 continue;
             }
             // The order matters: pictures first, then groups, then other shapes. Entries with no
             // esr fall back to rendering est, and are skipped when est is null.
-            if (behindPara.esr() != null && behindPara.esr().HasImage)
+            if (behindPara.GetShape() != null && behindPara.GetShape().HasImage)
             {
-                resolver.RenderPicture(behindPara.esr(), behindPara.est(), behindPara.esu());
+                resolver.RenderPicture(behindPara.GetShape(), behindPara.GetNode(), behindPara.GetImageMode());
                 continue;
             }
-            if (behindPara.esr() != null && behindPara.esr().ShapeInfo is ShapeGroup)
+            if (behindPara.GetShape() != null && behindPara.GetShape().ShapeInfo is ShapeGroup)
             {
-                resolver.RenderShape2(behindPara.esr().ShapeInfo, behindPara.est());
+                resolver.RenderShape2(behindPara.GetShape().ShapeInfo, behindPara.GetNode());
                 continue;
             }
-            if (behindPara.esr() != null)
+            if (behindPara.GetShape() != null)
             {
-                resolver.RenderShape2(behindPara.esr() as ShapeObject, behindPara.est());
+                resolver.RenderShape2(behindPara.GetShape() as ShapeObject, behindPara.GetNode());
                 continue;
             }
-            if (behindPara.est() == null)
+            if (behindPara.GetNode() == null)
             {
                 continue;
             }
-            behindPara.est().Render(resolver);
+            behindPara.GetNode().Render(resolver);
         }
     }
 

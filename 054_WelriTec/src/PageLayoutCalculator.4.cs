@@ -289,55 +289,55 @@ internal partial class PageLayoutCalculator : IDisposable
     /// <summary>
     /// Draws the floating shapes that lie in front of or behind the text.
     /// </summary>
-    internal void DrawShapes(sprᰤ shapes, ParagraphLayouter layouter, bool behindText)
+    internal void DrawShapes(BorderItemList shapes, ParagraphLayouter layouter, bool behindText)
     {
         if (shapes.Count <= 0)
         {
             return;
         }
 
-        shapes.ᜀ();
+        shapes.SortByZOrder();
         int count = shapes.Count;
         for (int i = 0; i < count; i++)
         {
-            sprᩪ entry = shapes[i];
-            if (entry.ᜁ() != behindText)
+            BorderItem entry = shapes[i];
+            if (entry.IsBehindText() != behindText)
             {
                 continue;
             }
 
-            if (entry.ᜂ() != null && entry.ᜂ().HasImage)
+            if (entry.GetShape() != null && entry.GetShape().HasImage)
             {
-                layouter.ᜀ(entry.ᜂ(), entry.ᜄ(), entry.ᜅ());
+                layouter.ᜀ(entry.GetShape(), entry.GetNode(), entry.GetImageMode());
                 continue;
             }
 
-            if (entry.ᜂ() != null && entry.ᜂ().ShapeInfo != null && entry.ᜂ().ShapeInfo is ShapeGroup)
+            if (entry.GetShape() != null && entry.GetShape().ShapeInfo != null && entry.GetShape().ShapeInfo is ShapeGroup)
             {
-                layouter.ᜀ(entry.ᜂ().ShapeInfo, entry.ᜄ());
+                layouter.ᜀ(entry.GetShape().ShapeInfo, entry.GetNode());
                 continue;
             }
 
-            if (entry.ᜂ() != null)
+            if (entry.GetShape() != null)
             {
-                layouter.ᜀ((ShapeObject)entry.ᜂ(), entry.ᜄ());
+                layouter.ᜀ((ShapeObject)entry.GetShape(), entry.GetNode());
                 continue;
             }
 
-            if (entry.ᜄ() == null)
+            if (entry.GetNode() == null)
             {
                 continue;
             }
 
-            object owner = entry.ᜄ().Owner();
+            object owner = entry.GetNode().GetElement();
             if (!(owner is Table))
             {
-                entry.ᜄ().Render(layouter);
+                entry.GetNode().Render(layouter);
                 continue;
             }
 
             Table table = owner as Table;
-            entry.ᜄ().IsLastOnLine(false);
+            entry.GetNode().IsLastOnLine(false);
             GraphicsState state = null;
             if (!layouter.byx())
             {
@@ -348,34 +348,34 @@ internal partial class PageLayoutCalculator : IDisposable
                 layouter.ᜍ().ᜀ();
             }
 
-            RectangleF? clip = entry.ᜄ().ClipRegion();
+            RectangleF? clip = entry.GetNode().ClipRegion();
             if (clip.HasValue)
             {
                 if (!layouter.byx())
                 {
                     Graphics graphics = layouter.ᜐ();
-                    RectangleF? region = entry.ᜄ().ClipRegion();
+                    RectangleF? region = entry.GetNode().ClipRegion();
                     graphics.SetClip(region.Value, CombineMode.Intersect);
                 }
                 else
                 {
                     ClipController clipController = layouter.ᜍ();
-                    RectangleF? region = entry.ᜄ().ClipRegion();
+                    RectangleF? region = entry.GetNode().ClipRegion();
                     clipController.ᜀ(region.Value);
                 }
             }
 
             if (table.IsTextBox && table.TextBoxFormat.Rotation != 0f && !layouter.byx())
             {
-                RectangleF blockBounds = entry.ᜄ().Bounds();
+                RectangleF blockBounds = entry.GetNode().GetBounds();
                 layouter.ᜐ().TranslateTransform(blockBounds.X + blockBounds.Width / 2f, blockBounds.Y + blockBounds.Height / 2f);
                 layouter.ᜐ().RotateTransform(table.TextBoxFormat.Rotation);
                 layouter.ᜐ().TranslateTransform(-(blockBounds.X + blockBounds.Width / 2f), -(blockBounds.Y + blockBounds.Height / 2f));
             }
 
-            entry.ᜄ().Render(layouter);
-            entry.ᜄ().IsLastOnLine(true);
-            RectangleF? drawnClip = entry.ᜄ().ClipRegion();
+            entry.GetNode().Render(layouter);
+            entry.GetNode().IsLastOnLine(true);
+            RectangleF? drawnClip = entry.GetNode().ClipRegion();
             if (drawnClip.HasValue)
             {
                 if (!layouter.byx())

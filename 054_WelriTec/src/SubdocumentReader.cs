@@ -62,7 +62,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
     public override ChunkInfo GetCurrentChunk()
     {
         int position = this.GetCharacterPosition(this.Cursor.GetAnchor(), 1);
-        return this.Context.GetFileInfo().GetChunkTable().FindChunk(this.Subdocument, position);
+        return this.Context.GetFileInfo().GetChunkTable().GetOrCreateEntry(this.Subdocument, position);
     }
 
     public virtual void Initialize()

@@ -138,18 +138,18 @@ internal class SubdocumentTable : RecordBase3
 	/// </summary>
 	/// <param name="fib">Header holding the table positions.</param>
 	/// <param name="tableReader">Table reader.</param>
-	internal SubdocumentTable(ChunkHeader fib, BinaryReader tableReader) : base()
+	internal SubdocumentTable(FileInformationBlock fib, BinaryReader tableReader) : base()
 	{
 		this.subdocuments = new Dictionary<WordSubdocument, SortedItemList<int, FieldDescriptor>>();
 		this.tableReader = tableReader;
 
-		LoadSubdocument(WordSubdocument.Main, fib.abqa(), fib.abqq());
-		LoadSubdocument(WordSubdocument.HeaderFooter, fib.abmh(), fib.abop());
-		LoadSubdocument(WordSubdocument.Footnote, fib.aboq(), fib.abnb());
-		LoadSubdocument(WordSubdocument.Annotation, fib.abot(), fib.abov());
-		LoadSubdocument(WordSubdocument.Endnote, fib.abtc(), fib.abqr());
-		LoadSubdocument(WordSubdocument.TextBox, fib.abnu(), fib.abmr());
-		LoadSubdocument(WordSubdocument.HeaderTextBox, fib.abou(), fib.abpo());
+		LoadSubdocument(WordSubdocument.Main, fib.Clx.Slot16.int_0, fib.Clx.Slot16.int_1);
+		LoadSubdocument(WordSubdocument.HeaderFooter, fib.Clx.Slot17.int_0, fib.Clx.Slot17.int_1);
+		LoadSubdocument(WordSubdocument.Footnote, fib.Clx.Slot18.int_0, fib.Clx.Slot18.int_1);
+		LoadSubdocument(WordSubdocument.Annotation, fib.Clx.Slot19.int_0, fib.Clx.Slot19.int_1);
+		LoadSubdocument(WordSubdocument.Endnote, fib.Clx.Slot48.int_0, fib.Clx.Slot48.int_1);
+		LoadSubdocument(WordSubdocument.TextBox, fib.Clx.Slot57.int_0, fib.Clx.Slot57.int_1);
+		LoadSubdocument(WordSubdocument.HeaderTextBox, fib.Clx.Slot59.int_0, fib.Clx.Slot59.int_1);
 	}
 
 	/// <summary>
@@ -194,7 +194,7 @@ internal class SubdocumentTable : RecordBase3
 	/// <param name="docStream">Doc stream.</param>
 	/// <param name="fibWrapper">Header holding the table positions.</param>
 	/// <param name="lastPosition">Last position.</param>
-	internal void WriteSubdocuments(Stream docStream, ChunkHeader fibWrapper, int lastPosition)
+	internal void WriteSubdocuments(Stream docStream, FileInformationBlock fibWrapper, int lastPosition)
 	{
 		this.stream = docStream;
 		this.lastPosition = lastPosition;
@@ -204,57 +204,57 @@ internal class SubdocumentTable : RecordBase3
 			//Main subdocument
 			if (GetMainSubdocument() != null)
 			{
-				fibWrapper.abqp((int)stream.Position);
+				fibWrapper.Clx.Slot16.int_0 = (int)stream.Position;
 				Write(GetMainSubdocument());
-				fibWrapper.abqr((int)(stream.Position - fibWrapper.abqa()));
+				fibWrapper.Clx.Slot16.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot16.int_0);
 			}
 
 			//HeaderFooter subdocument
 			if (GetHeaderFooterSubdocument() != null)
 			{
-				fibWrapper.abqs((int)stream.Position);
+				fibWrapper.Clx.Slot17.int_0 = (int)stream.Position;
 				Write(GetHeaderFooterSubdocument());
-				fibWrapper.abng((int)(stream.Position - fibWrapper.abmh()));
+				fibWrapper.Clx.Slot17.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot17.int_0);
 			}
 
 			//Footnote subdocument
 			if (GetFootnoteSubdocument() != null)
 			{
-				fibWrapper.abor((int)stream.Position);
+				fibWrapper.Clx.Slot18.int_0 = (int)stream.Position;
 				Write(GetFootnoteSubdocument());
-				fibWrapper.abos((int)(stream.Position - fibWrapper.aboq()));
+				fibWrapper.Clx.Slot18.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot18.int_0);
 			}
 
 			//Annotation subdocument
 			if (GetAnnotationSubdocument() != null)
 			{
-				fibWrapper.abou((int)stream.Position);
+				fibWrapper.Clx.Slot19.int_0 = (int)stream.Position;
 				Write(GetAnnotationSubdocument());
-				fibWrapper.abmu((int)(stream.Position - fibWrapper.abot()));
+				fibWrapper.Clx.Slot19.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot19.int_0);
 			}
 
 			//Endnote subdocument
 			if (GetEndnoteSubdocument() != null)
 			{
-				fibWrapper.abtd((int)stream.Position);
+				fibWrapper.Clx.Slot48.int_0 = (int)stream.Position;
 				Write(GetEndnoteSubdocument());
-				fibWrapper.abqk((int)(stream.Position - fibWrapper.abtc()));
+				fibWrapper.Clx.Slot48.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot48.int_0);
 			}
 
 			//TextBox subdocument
 			if (GetTextBoxSubdocument() != null)
 			{
-				fibWrapper.abqd((int)stream.Position);
+				fibWrapper.Clx.Slot57.int_0 = (int)stream.Position;
 				Write(GetTextBoxSubdocument());
-				fibWrapper.absq((int)(stream.Position - fibWrapper.abnu()));
+				fibWrapper.Clx.Slot57.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot57.int_0);
 			}
 
 			//Header TextBox subdocument
 			if (GetHeaderTextBoxSubdocument() != null)
 			{
-				fibWrapper.abnl((int)stream.Position);
+				fibWrapper.Clx.Slot59.int_0 = (int)stream.Position;
 				Write(GetHeaderTextBoxSubdocument());
-				fibWrapper.absb((int)(stream.Position - fibWrapper.abou()));
+				fibWrapper.Clx.Slot59.int_1 = (int)(stream.Position - fibWrapper.Clx.Slot59.int_0);
 			}
 		}
 	}
@@ -283,7 +283,7 @@ internal class SubdocumentTable : RecordBase3
 				FieldDescriptor current = entries.GetByIndex(count);
 
 				//A field end entry has the char code 0x15
-				if (current.CharCode == 21)
+				if (current.CharCode() == 21)
 				{
 					parent = current;
 					break;
@@ -292,7 +292,7 @@ internal class SubdocumentTable : RecordBase3
 				count++;
 			}
 
-			entry.Parent = parent;
+			entry.Parent(parent);
 		}
 		return entry;
 	}
@@ -339,11 +339,11 @@ internal class SubdocumentTable : RecordBase3
 
 		while (i < l)
 		{
-			RecordBase3.cjg(stream, entries.GetKey(i));
+			RecordBase3.WriteInt32(stream, entries.GetKey(i));
 			i++;
 		}
 
-		RecordBase3.cjg(stream, lastPosition);
+		RecordBase3.WriteInt32(stream, lastPosition);
 
 		int j = 0;
         FieldDescriptor entry = null;

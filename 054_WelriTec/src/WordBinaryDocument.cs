@@ -96,7 +96,7 @@ internal class WordBinaryDocument
 
     private EndnoteTable endnotes;
 
-    private OfficeArtStore officeArt;
+    private SubdocumentTable officeArt;
 
     private byte[] summaryData;
 
@@ -168,7 +168,7 @@ internal class WordBinaryDocument
     internal ResourceTable GetAnnotations() { return comments; }
 
     // The drawing store, whose anchors the subdocument readers look up by position (as CompoundDocumentFile.GetCurrentChunk does).
-    internal OfficeArtStore GetChunkTable() { return OfficeArt; }
+    internal SubdocumentTable GetChunkTable() { return OfficeArt; }
 
     internal FootnoteTable Footnotes
     {
@@ -376,12 +376,12 @@ internal class WordBinaryDocument
         }
     }
 
-    internal OfficeArtStore OfficeArt
+    internal SubdocumentTable OfficeArt
     {
         get
         {
             if (officeArt == null)
-                officeArt = new OfficeArtStore();
+                officeArt = new SubdocumentTable();
             return officeArt;
         }
         set
@@ -1312,7 +1312,7 @@ internal class WordBinaryDocument
             return;
         int pieceIndex = pieceTable.PieceCount();
         int offset = (byte)(pieceTable.Offsets[pieceIndex] + 1u);
-        officeArt.Save(stream, doc, offset);
+        officeArt.WriteSubdocuments(stream, doc, offset);
     }
 
     /// <summary>
@@ -1322,7 +1322,7 @@ internal class WordBinaryDocument
     /// <param name="stream"> </param>
     private void ReadOfficeArt(FileInformationBlock doc, Stream stream)
     {
-        officeArt = new OfficeArtStore(doc, new BinaryReader(stream));
+        officeArt = new SubdocumentTable(doc, new BinaryReader(stream));
     }
 
     private void WriteListTable(Stream stream, FileInformationBlock doc)

@@ -25,9 +25,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
         {
             drawingInfo.Items = (context.dph() as TextSegment).GetPunctuationMarks();
         }
-        else if ((((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cey())
+        else if ((context.dph() as TextRange).CompressedPunctuations.Count > 0)
         {
-            drawingInfo.Items = (((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cex();
+            drawingInfo.Items = (context.dph() as TextRange).CompressedPunctuations;
         }
 
         if (documentObject.Owner is Paragraph && (documentObject.Owner as Paragraph).Owner is TableCell)

@@ -26,9 +26,9 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		{
 			val.Items = ((TextSegment)A_1.dpy()).GetPunctuationMarks();
 		}
-		else if ((((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfp())
+		else if ((A_1.dpy() as TextRange).CompressedPunctuations.Count > 0)
 		{
-			val.Items = (((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfo();
+			val.Items = (A_1.dpy() as TextRange).CompressedPunctuations;
 		}
 		if (documentObject.Owner is Paragraph && ((Paragraph)documentObject.Owner).Owner is TableCell)
 		{

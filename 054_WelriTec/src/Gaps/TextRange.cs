@@ -7,7 +7,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A run of text with one character format.
 	/// </summary>
-	public class TextRange : ParagraphBase, ITextRange
+	public partial class TextRange : ParagraphBase, ITextRange
 	{
 		private string m_text = string.Empty;
 
