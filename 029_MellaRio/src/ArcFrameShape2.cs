@@ -22,7 +22,7 @@ internal class ArcFrameShape2 : ShapeRenderer7
 		float height = rect.Height;
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// Orientations other than 1 to 4 leave the path empty, so nothing is drawn.
-		switch (Shape.Orientation)
+		switch (Shape.Flip)
 		{
 		case 2:
 			graphicsPath.AddArc(x, y, width, height, -45f, 300f);

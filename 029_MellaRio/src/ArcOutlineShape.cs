@@ -32,7 +32,7 @@ internal class ArcOutlineShape : ShapeRenderer7
         // The path brush is built over the full bounds so the fill spans the whole shape, not only
         // the cap.
         gp.AddRectangle(rect);
-        System.Drawing.Brush sbr = CapRenderer.CreatePathBrush(this.Shape.GetFillFormat(), gp);
+        System.Drawing.Brush sbr = CapRenderer.CreatePathBrush(this.Shape.GetFill(), gp);
         System.Drawing.Pen pen = CapRenderer.CreatePen(this.Shape.GetLineFormat());
 
         // Default cap height is 17% of the shape height when no adjustment is present, e.g. a
@@ -48,7 +48,7 @@ internal class ArcOutlineShape : ShapeRenderer7
 
         points = new System.Drawing.PointF[4];
 
-        if (!this.Shape.GetFillFormat().IsNoFill())
+        if (!this.Shape.GetFill().IsNoFill())
         {
             // A zero cap height leaves nothing to curve, so the fill falls back to a plain
             // rectangle.

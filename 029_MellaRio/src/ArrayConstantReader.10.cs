@@ -156,7 +156,7 @@ internal partial struct ArrayConstantReader
             A_2 = 1d;
             if (!A_3.PrintComments())
             {
-                A_3.SetMinimum(0d);
+                A_3.BottomMargin(0d);
             }
             if (!A_3.CenterVertically())
             {
@@ -169,11 +169,11 @@ internal partial struct ArrayConstantReader
             // through ToScale only for auto-scaled axes.
             if (!A_3.PrintComments())
             {
-                A_1 = A_3.IsAutoScaled() ? A_3.ToScale(A_3.BottomMargin()) : A_3.BottomMargin();
+                A_1 = A_3.IsAutoScaled() ? A_3.ToLog(A_3.BottomMargin()) : A_3.BottomMargin();
             }
             if (!A_3.CenterVertically())
             {
-                A_2 = A_3.IsAutoScaled() ? A_3.ToScale(A_3.LeftMargin()) : A_3.LeftMargin();
+                A_2 = A_3.IsAutoScaled() ? A_3.ToLog(A_3.LeftMargin()) : A_3.LeftMargin();
             }
         }
         return AllElementsValid(A_0);

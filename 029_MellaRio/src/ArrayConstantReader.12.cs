@@ -124,12 +124,12 @@ internal partial struct ArrayConstantReader
         // passed through ScaleValue first.
         if (!A_3.PrintComments())
         {
-            A_1 = A_3.IsAutoScaled() ? A_3.ScaleValue(A_3.BottomMargin()) : A_3.BottomMargin();
+            A_1 = A_3.IsAutoScaled() ? A_3.ToLog(A_3.BottomMargin()) : A_3.BottomMargin();
         }
 
         if (!A_3.CenterVertically())
         {
-            A_2 = A_3.IsAutoScaled() ? A_3.ScaleValue(A_3.LeftMargin()) : A_3.LeftMargin();
+            A_2 = A_3.IsAutoScaled() ? A_3.ToLog(A_3.LeftMargin()) : A_3.LeftMargin();
         }
 
         // The bounds are always written; the return value only reports whether every series has
@@ -265,7 +265,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                A_2 = A_4.ScaleValue(A_4.BottomMargin());
+                A_2 = A_4.ToLog(A_4.BottomMargin());
             }
         }
 
@@ -277,7 +277,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                A_3 = A_4.ScaleValue(A_4.LeftMargin());
+                A_3 = A_4.ToLog(A_4.LeftMargin());
             }
         }
 
@@ -333,7 +333,7 @@ internal partial struct ArrayConstantReader
     {
         A_0.values = A_1.values;
         A_0.Offset(A_1.LeftMargin());
-        A_0.SetLimit(A_1.BottomMargin());
+        A_0.BottomMargin(A_1.BottomMargin());
         A_0.IsIntervalAuto(A_1.PaperSize());
         A_0.Interval(A_1.TopMargin());
         A_0.Orientation(A_1.PaperSource());

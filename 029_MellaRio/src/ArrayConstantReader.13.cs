@@ -45,13 +45,13 @@ internal partial struct ArrayConstantReader
 			axis.Offset(d);
 			value_Maximum = d;
 			max = d;
-			axis.SetMinimum(0d);
+			axis.BottomMargin(0d);
 		}
 		else if (value_Maximum <= value_Minimum)
 		{
 			if (!axis.CenterVertically() && axis.PrintComments())
 			{
-				axis.SetMinimum(value_Maximum - 1d);
+				axis.BottomMargin(value_Maximum - 1d);
 				value_Minimum = axis.BottomMargin();
 			}
 			else if (axis.CenterVertically() && !axis.PrintComments())
@@ -74,7 +74,7 @@ internal partial struct ArrayConstantReader
 			}
 			if (value_Minimum == -100d && axis.PrintComments())
 			{
-				axis.SetMinimum(-100d);
+				axis.BottomMargin(-100d);
 			}
 			axis.ZoomEnabled(majorIsAuto);
 			axis.CenterVertically(minorIsAuto);
@@ -147,7 +147,7 @@ internal partial struct ArrayConstantReader
 			return;
 		}
 		axis.Offset((double)values[0]);
-		axis.SetMinimum((double)values[values.Count - 1]);
+		axis.BottomMargin((double)values[values.Count - 1]);
 		if (axis.PrintGridlines())
 		{
 			axis.Interval(majorUnit);

@@ -77,12 +77,12 @@ internal partial struct ArrayConstantReader {
                                 start += majorUnit;
                             }
                         }
-                        axis.LowerOffset(start);
+                        axis.BottomMargin(start);
                         minimum = start;
                     }
                 } else {
                     if (axis.PrintComments() && axis.CenterVertically()) {
-                        axis.LowerOffset(0d);
+                        axis.BottomMargin(0d);
                     }
                     minimum = 0d;
                 }
@@ -140,7 +140,7 @@ internal partial struct ArrayConstantReader {
                 // A minimum of zero, or a single positive value, pins the lower bound to zero. The
                 // next test can then override boundsMode to 1 when the maximum is also zero.
                 if (dataMinimum == 0d || (dataMaximum == dataMinimum && dataMaximum > 0d)) {
-                    axis.LowerOffset(0d);
+                    axis.BottomMargin(0d);
                     boundsMode = 2;
                     minimum = 0d;
                 }
@@ -222,7 +222,7 @@ internal partial struct ArrayConstantReader {
                         lower = RenderHelpers.RoundToDigits(lower, digits);
                         lower += majorUnit;
                     }
-                    axis.LowerOffset(lower - majorUnit);
+                    axis.BottomMargin(lower - majorUnit);
                     // The minimum is then read back from the axis after it has been set, rather
                     // than taken from the local value.
                     dataMinimum = axis.BottomMargin();
@@ -230,7 +230,7 @@ internal partial struct ArrayConstantReader {
                 }
             } else {
                 if (axis.PrintComments() && axis.CenterVertically()) {
-                    axis.LowerOffset(0d);
+                    axis.BottomMargin(0d);
                     dataMinimum = axis.BottomMargin();
                 }
                 minimum = 0d;
@@ -277,7 +277,7 @@ internal partial struct ArrayConstantReader {
             // Unlike the gridline path, only an exact zero pins a bound here; a single nonzero
             // value does not.
             if (dataMinimum == 0d) {
-                axis.LowerOffset(0d);
+                axis.BottomMargin(0d);
                 boundsMode = 2;
                 minimum = 0d;
             }

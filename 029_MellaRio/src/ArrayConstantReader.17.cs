@@ -25,7 +25,7 @@ internal partial struct ArrayConstantReader
 			axis.Offset(1d);
 			maximum = 1d;
 			tickMaximum = 1d;
-			axis.__nef2d127de37b942baad06145(0d);
+			axis.BottomMargin(0d);
 			autoMaximum = false;
 			autoMinimum = false;
 		}
@@ -48,7 +48,7 @@ internal partial struct ArrayConstantReader
 			}
 			if (minimum == -100d && autoMinimum)
 			{
-				axis.__nef2d127de37b942baad06145(-100d);
+				axis.BottomMargin(-100d);
 			}
 		}
 
@@ -80,7 +80,7 @@ internal partial struct ArrayConstantReader
 			return;
 		}
 		axis.Offset((double)ticks[0]);
-		axis.__nef2d127de37b942baad06145((double)ticks[ticks.Count - 1]);
+		axis.BottomMargin((double)ticks[ticks.Count - 1]);
 		axis.Interval(step);
 		if (axis.DraftQuality())
 		{

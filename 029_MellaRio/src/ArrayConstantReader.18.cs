@@ -78,7 +78,7 @@ internal partial struct ArrayConstantReader
 		}
 
 		ResolveArrayResult(axis);
-		if (axis.GetOrientation() == Orientation2.Date)
+		if (axis.Orientation() == Orientation2.Date)
 		{
 			BuildGroups(canvas, axis, bounds, kind, primary, option);
 			return;
@@ -158,12 +158,12 @@ internal partial struct ArrayConstantReader
 
 		if (axis.isSelectable)
 		{
-			axis.Start(1d);
+			axis.BottomMargin(1d);
 			axis.Offset(maxWidth > top ? maxWidth : top);
 		}
 		else
 		{
-			axis.Start(1d);
+			axis.BottomMargin(1d);
 			axis.Offset(maxWidth);
 		}
 
@@ -210,8 +210,8 @@ internal partial struct ArrayConstantReader
 			return;
 		}
 
-		bool matches = MatchesArrayType(nodes, axis.GetOrientation());
-		if (axis.GetOrientation() == Orientation2.Automatic)
+		bool matches = MatchesArrayType(nodes, axis.Orientation());
+		if (axis.Orientation() == Orientation2.Automatic)
 		{
 			if (matches)
 			{
@@ -248,7 +248,7 @@ internal partial struct ArrayConstantReader
 
 	private static bool CanReadAsArray(LogarithmicAxis axis)
 	{
-		if (axis.GetOrientation() == Orientation2.Category)
+		if (axis.Orientation() == Orientation2.Category)
 		{
 			return false;
 		}
@@ -272,8 +272,8 @@ internal partial struct ArrayConstantReader
 			return false;
 		}
 
-		bool matches = MatchesArrayType(nodes, axis.GetOrientation());
-		if (axis.GetOrientation() == Orientation2.Automatic)
+		bool matches = MatchesArrayType(nodes, axis.Orientation());
+		if (axis.Orientation() == Orientation2.Automatic)
 		{
 			return matches;
 		}

@@ -102,7 +102,7 @@ internal partial struct ArrayConstantReader
 		}
 		if (axis.PrintComments())
 		{
-			axis.__nef2d127de37b942baad06145((double)LabelRenderer.sre(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
+			axis.BottomMargin((double)LabelRenderer.sre(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
 		}
 		if (axis.ShowGridLines())
 		{

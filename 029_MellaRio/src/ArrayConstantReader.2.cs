@@ -112,7 +112,7 @@ internal partial struct ArrayConstantReader
             }
             SizeF barLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
             Size barSize = A_0.HorizontalBar().Legend().Measure(barLimit);
-            if ((A_0.RulerTopHost().Alignment() == AlignMode.Fixed) != A_0.RulerTopHost().FitToPage())
+            if ((A_0.RulerTopHost().State() == AlignMode.Fixed) != A_0.RulerTopHost().FitToPage())
                 A_0.HorizontalBar().isVisibleLine = false;
             DockInRect(A_0.HorizontalBar(), ref bounds, primaryFramed, barSize);
         }
@@ -134,7 +134,7 @@ internal partial struct ArrayConstantReader
             ApplyRotationToggle(A_0.RulerTopHost(), primaryFramed);
             SizeF topLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
             Size topSize = A_0.RulerTopHost().Legend().Measure(topLimit);
-            if ((A_0.HorizontalBar().Alignment() == AlignMode.Fixed) != A_0.HorizontalBar().FitToPage())
+            if ((A_0.HorizontalBar().State() == AlignMode.Fixed) != A_0.HorizontalBar().FitToPage())
                 A_0.RulerTopHost().isVisibleLine = false;
             DockInRect(A_0.RulerTopHost(), ref bounds, primaryFramed, topSize);
         }
@@ -368,7 +368,7 @@ internal partial struct ArrayConstantReader
             {
                 A_0.VerticalBar().values = A_0.HorizontalBar().values;
                 A_0.VerticalBar().Offset(A_0.HorizontalBar().LeftMargin());
-                A_0.VerticalBar().Maximum(A_0.HorizontalBar().BottomMargin());
+                A_0.VerticalBar().BottomMargin(A_0.HorizontalBar().BottomMargin());
                 A_0.VerticalBar().Interval(A_0.HorizontalBar().TopMargin());
                 A_0.VerticalBar().Step(A_0.HorizontalBar().RightMargin());
             }

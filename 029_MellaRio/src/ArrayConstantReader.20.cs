@@ -46,7 +46,7 @@ internal partial struct ArrayConstantReader
         int end = (int)axis.BottomMargin();
         ValueRange type = axis.Kind();
         int labelCount;
-        if (axis.IsBetweenTicks() || chartAxis.IsPrinting())
+        if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
         {
             labelCount = LabelRenderer.CountLabels(type, start, end, axis.Owner2().IsDirty()) + 1;
         }
@@ -203,7 +203,7 @@ internal partial struct ArrayConstantReader
         else if (axis.PrintGridlines() && !axis.DraftQuality())
         {
             int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitSpan(axis.PaperSource(), start, end, axis.Owner2().IsDirty()) / axis.RightMargin()));
-            if (axis.IsBetweenTicks() || chartAxis.IsPrinting())
+            if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
             {
                 labelCount = unitCount + 1;
             }
@@ -398,7 +398,7 @@ internal partial struct ArrayConstantReader
                 return;
             }
             int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitSpan(axis.PaperSize(), start, end, axis.Owner2().IsDirty()) / axis.TopMargin()));
-            if (axis.IsBetweenTicks() || chartAxis.IsPrinting())
+            if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
             {
                 labelCount = unitCount + 1;
             }

@@ -25,7 +25,7 @@ internal partial struct ArrayConstantReader
             axis.Offset(10d);
             maximum = 10d;
             originalMaximum = 10d;
-            axis.__nef2d127de37b942baad06145(1d);
+            axis.BottomMargin(1d);
         }
 
         bool centerVertically = axis.CenterVertically();
@@ -41,7 +41,7 @@ internal partial struct ArrayConstantReader
             }
             if (minimum >= 1d && axis.PrintComments())
             {
-                axis.__nef2d127de37b942baad06145(1d);
+                axis.BottomMargin(1d);
             }
         }
 
@@ -75,11 +75,11 @@ internal partial struct ArrayConstantReader
         {
             return;
         }
-        axis.Offset(axis.apaf((double)values[0]));
-        axis.__nef2d127de37b942baad06145(axis.apaf((double)values[values.Count - 1]));
+        axis.Offset(axis.FromLog((double)values[0]));
+        axis.BottomMargin(axis.FromLog((double)values[values.Count - 1]));
         if (axis.PrintGridlines())
         {
-            axis.Interval(axis.apaf(step));
+            axis.Interval(axis.FromLog(step));
         }
         if (axis.DraftQuality())
         {
@@ -99,7 +99,7 @@ internal partial struct ArrayConstantReader
         }
         else
         {
-            step = axis.apae(axis.TopMargin());
+            step = axis.ToLog(axis.TopMargin());
             low = (int)minimum;
             high = (int)maximum + step;
         }
@@ -111,12 +111,12 @@ internal partial struct ArrayConstantReader
             mode = 3;
             if (low >= 0d && high >= 0d)
             {
-                axis.__nef2d127de37b942baad06145(axis.apaf(0d));
+                axis.BottomMargin(axis.FromLog(0d));
                 mode = 2;
                 lower = 0d;
                 return;
             }
-            axis.__nef2d127de37b942baad06145(axis.apaf(low));
+            axis.BottomMargin(axis.FromLog(low));
             mode = 2;
             lower = low;
             return;
@@ -125,7 +125,7 @@ internal partial struct ArrayConstantReader
         if (axis.CenterVertically())
         {
             mode = 2;
-            lower = axis.apae(axis.BottomMargin());
+            lower = axis.ToLog(axis.BottomMargin());
             minimum = lower;
             return;
         }
@@ -133,16 +133,16 @@ internal partial struct ArrayConstantReader
         if (axis.PrintComments())
         {
             mode = 1;
-            upper = axis.apae(axis.LeftMargin());
+            upper = axis.ToLog(axis.LeftMargin());
             maximum = upper;
             return;
         }
 
         mode = 2;
-        lower = axis.apae(axis.BottomMargin());
-        upper = axis.apae(axis.LeftMargin());
-        minimum = axis.apae(axis.BottomMargin());
-        maximum = axis.apae(axis.LeftMargin());
+        lower = axis.ToLog(axis.BottomMargin());
+        upper = axis.ToLog(axis.LeftMargin());
+        minimum = axis.ToLog(axis.BottomMargin());
+        maximum = axis.ToLog(axis.LeftMargin());
     }
 
     private static void CollectOperandValues(LogarithmicAxis axis, int mode, double step, double lower, double upper, ArrayList values, double originalMaximum, double originalMinimum, bool centerVertically, bool printComments, bool isPercent)
@@ -246,7 +246,7 @@ internal partial struct ArrayConstantReader
         Size textSize = default(Size);
         for (int index = 0; index < axis.values.Count; index++)
         {
-            double value = axis.apaf((double)axis.values[index]);
+            double value = axis.FromLog((double)axis.values[index]);
             if (series.IsUnaryOperator())
             {
                 value /= 100d;

@@ -53,9 +53,9 @@ internal partial struct ArrayConstantReader
         preview.OverlayHost().UpdateLayout();
         Rectangle plotArea = preview.OverlayHost().Bounds;
         float primaryOffsetX = InterpolateOffset(preview.RulerTopHost(), plotArea.X, plotArea.Width, primaryFramed);
-        double primaryScale = preview.RulerTopHost().Scale();
+        double primaryScale = preview.RulerTopHost().Minimum();
         float secondaryOffsetX = InterpolateOffset(preview.RulerLeftHost(), plotArea.X, plotArea.Width, secondaryFramed);
-        double secondaryScale = preview.RulerLeftHost().Scale();
+        double secondaryScale = preview.RulerLeftHost().Minimum();
         float primaryOffsetY = InterpolateOffset(preview.RulerTopHost(), plotArea.Y, plotArea.Height, primaryFramed);
         float secondaryOffsetY = InterpolateOffset(preview.RulerLeftHost(), plotArea.Y, plotArea.Height, secondaryFramed);
         float primaryBarY = InterpolatePosition(preview.HorizontalBar(), plotArea.Y, plotArea.Height, primaryFramed, primary);
@@ -308,21 +308,21 @@ internal partial struct ArrayConstantReader
         {
             LabelRenderer.DrawRadialLabels2(canvas, primary, preview.HorizontalBar(), plotArea);
         }
-        else if (preview.HorizontalBar().IsVisible() && primaryKind != PatternKind2.Kind57 && primaryKind != PatternKind2.Kind59)
+        else if (preview.HorizontalBar().IsEnabled() && primaryKind != PatternKind2.Kind57 && primaryKind != PatternKind2.Kind59)
         {
             // Framed groups place bar labels by X offset; Kind60 and Kind12 use value labels by Y
             // offset.
             if (primaryFramed)
             {
-                LabelRenderer.DrawNodes(canvas, preview.HorizontalBar(), preview.RulerTopHost().IsCrossed(), primaryOffsetX, plotArea, primaryWidth);
+                LabelRenderer.DrawNodes(canvas, preview.HorizontalBar(), preview.RulerTopHost().FitToPage(), primaryOffsetX, plotArea, primaryWidth);
             }
             else if (primaryKind == PatternKind2.Kind60 || primaryKind == PatternKind2.Kind12)
             {
-                LabelRenderer.DrawValueLabels(canvas, preview.HorizontalBar(), preview.RulerTopHost().IsCrossed(), primaryOffsetY, plotArea, primaryFirst);
+                LabelRenderer.DrawValueLabels(canvas, preview.HorizontalBar(), preview.RulerTopHost().FitToPage(), primaryOffsetY, plotArea, primaryFirst);
             }
             else
             {
-                LabelRenderer.DrawItems(canvas, preview.HorizontalBar(), preview.RulerTopHost().IsCrossed(), primaryOffsetY, plotArea, primaryWidth, primaryFramed);
+                LabelRenderer.DrawItems(canvas, preview.HorizontalBar(), preview.RulerTopHost().FitToPage(), primaryOffsetY, plotArea, primaryWidth, primaryFramed);
             }
         }
 
@@ -331,27 +331,27 @@ internal partial struct ArrayConstantReader
         {
             LabelRenderer.DrawRadialLabels2(canvas, secondary, preview.VerticalBar(), plotArea);
         }
-        else if (preview.VerticalBar().IsVisible() && secondaryKind != PatternKind2.Kind57 && secondaryKind != PatternKind2.Kind59)
+        else if (preview.VerticalBar().IsEnabled() && secondaryKind != PatternKind2.Kind57 && secondaryKind != PatternKind2.Kind59)
         {
             if (secondaryFramed)
             {
-                LabelRenderer.DrawNodes(canvas, preview.VerticalBar(), preview.RulerLeftHost().IsCrossed(), secondaryOffsetX, plotArea, secondaryWidth);
+                LabelRenderer.DrawNodes(canvas, preview.VerticalBar(), preview.RulerLeftHost().FitToPage(), secondaryOffsetX, plotArea, secondaryWidth);
             }
             else if (secondaryKind == PatternKind2.Kind60 || secondaryKind == PatternKind2.Kind12)
             {
-                LabelRenderer.DrawValueLabels(canvas, preview.VerticalBar(), preview.RulerLeftHost().IsCrossed(), secondaryOffsetY, plotArea, secondaryFirst);
+                LabelRenderer.DrawValueLabels(canvas, preview.VerticalBar(), preview.RulerLeftHost().FitToPage(), secondaryOffsetY, plotArea, secondaryFirst);
             }
             else
             {
-                LabelRenderer.DrawItems(canvas, preview.VerticalBar(), preview.RulerLeftHost().IsCrossed(), secondaryOffsetY, plotArea, secondaryWidth, secondaryFramed);
+                LabelRenderer.DrawItems(canvas, preview.VerticalBar(), preview.RulerLeftHost().FitToPage(), secondaryOffsetY, plotArea, secondaryWidth, secondaryFramed);
             }
         }
 
-        if (preview.RulerTopHost().IsVisible())
+        if (preview.RulerTopHost().IsEnabled())
         {
             if (primaryFramed)
             {
-                LabelRenderer.DrawAxisLabels(canvas, preview.RulerTopHost(), preview.HorizontalBar().IsCrossed(), primaryBarY, plotArea, primaryFirst);
+                LabelRenderer.DrawAxisLabels(canvas, preview.RulerTopHost(), preview.HorizontalBar().FitToPage(), primaryBarY, plotArea, primaryFirst);
             }
             else if (primaryKind == PatternKind2.Kind57 || primaryKind == PatternKind2.Kind59)
             {
@@ -359,15 +359,15 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                LabelRenderer.DrawSeriesLabels(canvas, preview.RulerTopHost(), preview.HorizontalBar().IsCrossed(), primaryBarX, plotArea, primaryFirst);
+                LabelRenderer.DrawSeriesLabels(canvas, preview.RulerTopHost(), preview.HorizontalBar().FitToPage(), primaryBarX, plotArea, primaryFirst);
             }
         }
 
-        if (preview.RulerLeftHost().IsVisible())
+        if (preview.RulerLeftHost().IsEnabled())
         {
             if (secondaryFramed)
             {
-                LabelRenderer.DrawAxisLabels(canvas, preview.RulerLeftHost(), preview.VerticalBar().IsCrossed(), secondaryBarY, plotArea, secondaryFirst);
+                LabelRenderer.DrawAxisLabels(canvas, preview.RulerLeftHost(), preview.VerticalBar().FitToPage(), secondaryBarY, plotArea, secondaryFirst);
             }
             else if (secondaryKind == PatternKind2.Kind57 || secondaryKind == PatternKind2.Kind59)
             {
@@ -375,7 +375,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                LabelRenderer.DrawSeriesLabels(canvas, preview.RulerLeftHost(), preview.VerticalBar().IsCrossed(), secondaryBarX, plotArea, secondaryFirst);
+                LabelRenderer.DrawSeriesLabels(canvas, preview.RulerLeftHost(), preview.VerticalBar().FitToPage(), secondaryBarX, plotArea, secondaryFirst);
             }
         }
 
@@ -402,26 +402,26 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (preview.HorizontalBar().Title().IsVisible())
+        if (preview.HorizontalBar().Legend().IsVisible())
         {
-            preview.HorizontalBar().Title().Draw();
+            preview.HorizontalBar().Legend().Draw();
         }
 
-        if (preview.RulerTopHost().Title().IsVisible())
+        if (preview.RulerTopHost().Legend().IsVisible())
         {
-            preview.RulerTopHost().Title().Draw();
+            preview.RulerTopHost().Legend().Draw();
         }
 
         // Secondary axis titles appear only when a secondary series exists, even if marked
         // visible.
-        if (preview.VerticalBar().Title().IsVisible() && secondary.Count > 0)
+        if (preview.VerticalBar().Legend().IsVisible() && secondary.Count > 0)
         {
-            preview.VerticalBar().Title().Draw();
+            preview.VerticalBar().Legend().Draw();
         }
 
-        if (preview.RulerLeftHost().Title().IsVisible() && secondary.Count > 0)
+        if (preview.RulerLeftHost().Legend().IsVisible() && secondary.Count > 0)
         {
-            preview.RulerLeftHost().Title().Draw();
+            preview.RulerLeftHost().Legend().Draw();
         }
 
         // When printing, the legend area is matched to the overlay's X and width; in the second

@@ -177,7 +177,7 @@ internal partial struct ArrayConstantReader {
         }
         ApplyRecordFlags(pages, preview.HorizontalBar());
         preview.VerticalBar().isSelectable = preview.HorizontalBar().isSelectable;
-        preview.VerticalBar().IsLinked(preview.HorizontalBar().IsLinked());
+        preview.VerticalBar().IsBetweenCategories(preview.HorizontalBar().IsBetweenCategories());
     }
 
     private static void ApplyRecordFlags(SegmentCollection segments, LogarithmicAxis axis) {
@@ -192,7 +192,7 @@ internal partial struct ArrayConstantReader {
         }
         if (hasPattern60) {
             if (!hasOther) {
-                axis.IsLinked(false);
+                axis.IsBetweenCategories(false);
             } else {
                 axis.isSelectable = true;
             }

@@ -25,7 +25,7 @@ internal partial struct ArrayConstantReader
 
             if (series.IsPrefixOperator())
             {
-                series.MarkerFormat().aelk(markerColor);
+                series.MarkerFormat().SetColor(markerColor);
                 if (preview.ActivePage() <= 8)
                 {
                     WriteNumberCell(series.MarkerFormat(), 3);
@@ -47,21 +47,21 @@ internal partial struct ArrayConstantReader
             {
                 if (preview.ActivePage() >= 9 && preview.ActivePage() <= 16)
                 {
-                    series.MarkerFormat().aelk(Color.FromArgb(255, BalanceColorChannels(accentColor)));
+                    series.MarkerFormat().SetColor(Color.FromArgb(255, BalanceColorChannels(accentColor)));
                     WriteNumberCell(series.MarkerFormat(), 1);
                 }
                 else if (preview.ActivePage() == 33)
                 {
                     Color shaded = preview.StyleSetHost().qcd().akiv(darkColor, 0.925);
                     shaded = Color.FromArgb(255, shaded);
-                    series.MarkerFormat().aelk(shaded);
+                    series.MarkerFormat().SetColor(shaded);
                     WriteNumberCell(series.MarkerFormat(), 1);
                 }
                 else if (preview.ActivePage() == 34)
                 {
                     Color tinted = preview.StyleSetHost().qcd().akiw(markerColor, 0.5);
                     tinted = Color.FromArgb(255, tinted);
-                    series.MarkerFormat().aelk(tinted);
+                    series.MarkerFormat().SetColor(tinted);
                     WriteNumberCell(series.MarkerFormat(), 1);
                 }
 
@@ -71,7 +71,7 @@ internal partial struct ArrayConstantReader
                     Color stepColor = preview.StyleSetHost().qcd().akix(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex), step));
                     stepColor = preview.StyleSetHost().qcd().akiw(stepColor, 0.5);
                     stepColor = Color.FromArgb(255, stepColor);
-                    series.MarkerFormat().aelk(stepColor);
+                    series.MarkerFormat().SetColor(stepColor);
                     WriteNumberCell(series.MarkerFormat(), 1);
                 }
             }
@@ -150,7 +150,7 @@ internal partial struct ArrayConstantReader
 
                 if (series.IsPrefixOperator())
                 {
-                    point.GetMainController().aelk(fillColor);
+                    point.GetMainController().SetColor(fillColor);
                     if (preview.ActivePage() <= 8)
                     {
                         WriteNumberCell(point.GetMainController(), 3);
@@ -172,21 +172,21 @@ internal partial struct ArrayConstantReader
                 {
                     if (preview.ActivePage() >= 9 && preview.ActivePage() <= 16)
                     {
-                        point.GetMainController().aelk(Color.FromArgb(255, BalanceColorChannels(accentColor)));
+                        point.GetMainController().SetColor(Color.FromArgb(255, BalanceColorChannels(accentColor)));
                         WriteNumberCell(point.GetMainController(), 1);
                     }
                     else if (preview.ActivePage() == 33)
                     {
                         Color shaded = preview.StyleSetHost().qcd().akiv(darkColor, 0.925);
                         shaded = Color.FromArgb(255, shaded);
-                        point.GetMainController().aelk(shaded);
+                        point.GetMainController().SetColor(shaded);
                         WriteNumberCell(point.GetMainController(), 1);
                     }
                     else if (preview.ActivePage() == 34)
                     {
                         Color tinted = preview.StyleSetHost().qcd().akiw(markerColor, 0.5);
                         tinted = Color.FromArgb(255, tinted);
-                        point.GetMainController().aelk(tinted);
+                        point.GetMainController().SetColor(tinted);
                         WriteNumberCell(point.GetMainController(), 1);
                     }
 
@@ -196,7 +196,7 @@ internal partial struct ArrayConstantReader
                         Color stepColor = preview.StyleSetHost().qcd().akix(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex), step));
                         stepColor = preview.StyleSetHost().qcd().akiw(stepColor, 0.5);
                         stepColor = Color.FromArgb(255, stepColor);
-                        point.GetMainController().aelk(stepColor);
+                        point.GetMainController().SetColor(stepColor);
                         WriteNumberCell(point.GetMainController(), 1);
                     }
                 }

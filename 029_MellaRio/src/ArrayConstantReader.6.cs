@@ -26,7 +26,7 @@ internal partial struct ArrayConstantReader
             int steps;
             // Between-tick placement or printing widens the date range by one step so the last
             // category gets a full slot.
-            if (axis.IsBetweenTicks() || owner.IsPrinting())
+            if (axis.IsBetweenCategories() || owner.IsPrinting())
             {
                 upper = LabelRenderer.AddSteps(range, range, 1, upper, owner.IsDirty());
                 steps = LabelRenderer.CountSteps(range, upper, lower, axis.Owner2().IsDirty());
@@ -46,7 +46,7 @@ internal partial struct ArrayConstantReader
             int crossing = LabelRenderer.RoundToStep(range, (int)axis.LegendInterface(), owner.IsDirty());
             // Maximum alignment pins the crossing to the top of the range, then the same clamp
             // applies.
-            if (axis.AlignmentMode() == AlignMode.Maximum)
+            if (axis.State() == AlignMode.Maximum)
             {
                 crossing = upper;
             }
@@ -74,7 +74,7 @@ internal partial struct ArrayConstantReader
         // Category axis: positions are category indexes running from 1 up to the widest segment's
         // count.
         int maximum = MaxGroupWidth(segments.Items());
-        if (axis.IsBetweenTicks() || owner.IsPrinting())
+        if (axis.IsBetweenCategories() || owner.IsPrinting())
         {
             // Between-tick placement adds one extra slot so that categories sit between ticks.
             maximum++;
@@ -89,7 +89,7 @@ internal partial struct ArrayConstantReader
         }
 
         double value = axis.LegendInterface();
-        if (axis.AlignmentMode() == AlignMode.Maximum)
+        if (axis.State() == AlignMode.Maximum)
         {
             value = maximum;
         }
@@ -118,10 +118,10 @@ internal partial struct ArrayConstantReader
 
         // On auto-scaled axes the interpolation runs in logarithm space, so equal ratios map to
         // equal distances.
-        value = axis.IsAutoScaled() ? axis.ToLogarithm(axis.LegendInterface()) : axis.LegendInterface();
-        double high = axis.IsAutoScaled() ? axis.ToLogarithm(axis.LeftMargin()) : axis.LeftMargin();
-        double low = axis.IsAutoScaled() ? axis.ToLogarithm(axis.BottomMargin()) : axis.BottomMargin();
-        if (axis.AlignmentMode() == AlignMode.Maximum)
+        value = axis.IsAutoScaled() ? axis.ToLog(axis.LegendInterface()) : axis.LegendInterface();
+        double high = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double low = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+        if (axis.State() == AlignMode.Maximum)
         {
             value = high;
         }
@@ -139,7 +139,7 @@ internal partial struct ArrayConstantReader
         }
 
         // Stored in data units, so a logarithm-space value is converted back first.
-        axis.Minimum(axis.IsAutoScaled() ? axis.FromLogarithm(value) : value);
+        axis.Minimum(axis.IsAutoScaled() ? axis.FromLog(value) : value);
         if (invert)
         {
             return (float)(start + (high - value) / (high - low) * length);
@@ -185,7 +185,7 @@ internal partial struct ArrayConstantReader
                 return;
         }
 
-        if (valueAxis.AlignmentMode() == AlignMode.Maximum)
+        if (valueAxis.State() == AlignMode.Maximum)
         {
             if (valueAxis.FitToPage())
             {
@@ -196,7 +196,7 @@ internal partial struct ArrayConstantReader
                 axis.index = 2;
             }
         }
-        else if (valueAxis.AlignmentMode() == AlignMode.Automatic)
+        else if (valueAxis.State() == AlignMode.Automatic)
         {
             if (valueAxis.Mode2() == ElementKind.Zero || valueAxis.Mode2() == ElementKind.Origin)
             {
@@ -218,7 +218,7 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (valueAxis.AlignmentMode() != AlignMode.Custom)
+        if (valueAxis.State() != AlignMode.Custom)
         {
             return;
         }
@@ -231,7 +231,7 @@ internal partial struct ArrayConstantReader
             // Repeats the category clamp used in InterpolatePosition; a crossing at the first
             // category puts the axis on the edge.
             int maximum = MaxGroupWidth(segments.Items());
-            if (valueAxis.IsBetweenTicks() || preview.IsPrinting())
+            if (valueAxis.IsBetweenCategories() || preview.IsPrinting())
             {
                 maximum++;
             }
@@ -243,7 +243,7 @@ internal partial struct ArrayConstantReader
             }
 
             double position = valueAxis.LegendInterface();
-            if (valueAxis.AlignmentMode() == AlignMode.Maximum)
+            if (valueAxis.State() == AlignMode.Maximum)
             {
                 position = maximum;
             }

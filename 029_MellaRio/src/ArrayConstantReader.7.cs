@@ -67,7 +67,7 @@ internal partial struct ArrayConstantReader
         }
         // During printing, a non-vertical axis is forced to index 0 with no tick panes and no gap.
         // The switch below then returns without reserving any space.
-        if (preview.IsPrinting() && axis.GetOrientation() != Orientation2.Vertical)
+        if (preview.IsPrinting() && axis.Orientation() != Orientation2.Vertical)
         {
             axis.index = 0;
             axis.TickAlignment(PaneKind.None);
@@ -92,7 +92,7 @@ internal partial struct ArrayConstantReader
             case 2:
                 if (preview.OverlayHost().IsEnabled() || (!preview.OverlayView().IsEnabled() && !preview.IsReadOnly()))
                 {
-                    if (preview.IsPrinting() && axis.GetOrientation() == Orientation2.Vertical)
+                    if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                     {
                         bounds.Y += itemSize.Height + gap;
                         // Vertical axes in print also reserve ExtraSpacing below the chart, in
@@ -104,7 +104,7 @@ internal partial struct ArrayConstantReader
                     bounds.Height -= itemSize.Height + gap;
                     return;
                 }
-                if (preview.IsPrinting() && axis.GetOrientation() == Orientation2.Vertical)
+                if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                 {
                     preview.BoundsTop -= itemSize.Height + gap;
                     preview.BoundsHeight += itemSize.Height + gap + ExtraSpacing;
@@ -116,7 +116,7 @@ internal partial struct ArrayConstantReader
             case 3:
                 if (preview.OverlayHost().IsEnabled() || (!preview.OverlayView().IsEnabled() && !preview.IsReadOnly()))
                 {
-                    if (preview.IsPrinting() && axis.GetOrientation() == Orientation2.Vertical)
+                    if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                     {
                         // In this case, only ExtraSpacing is reserved. The crossing-based fit in
                         // ArrangeItems is skipped.
@@ -126,7 +126,7 @@ internal partial struct ArrayConstantReader
                     ArrangeItems(LabelRenderer.ResolveCellStyle(axis), ref bounds, horizontal, itemSize, gap);
                     return;
                 }
-                if (preview.IsPrinting() && axis.GetOrientation() == Orientation2.Vertical)
+                if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                 {
                     preview.BoundsHeight += ExtraSpacing;
                     return;
@@ -152,12 +152,12 @@ internal partial struct ArrayConstantReader
         }
         // On auto-scaled axes, all three values are converted with ToScale first. This keeps the
         // ratio below in one scale space.
-        double value = (axis.IsAutoScaled() ? axis.ToScale(axis.LegendInterface()) : axis.LegendInterface());
-        double maximum = (axis.IsAutoScaled() ? axis.ToScale(axis.LeftMargin()) : axis.LeftMargin());
-        double minimum = (axis.IsAutoScaled() ? axis.ToScale(axis.BottomMargin()) : axis.BottomMargin());
+        double value = (axis.IsAutoScaled() ? axis.ToLog(axis.LegendInterface()) : axis.LegendInterface());
+        double maximum = (axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin());
+        double minimum = (axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin());
         // With maximum alignment, the axis crosses at the far end, whatever the stored crossing
         // value is.
-        if (axis.Alignment() == AlignMode.Maximum)
+        if (axis.State() == AlignMode.Maximum)
         {
             value = maximum;
         }

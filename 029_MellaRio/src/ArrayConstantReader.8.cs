@@ -124,16 +124,16 @@ internal partial struct ArrayConstantReader
 
 			if (primary.IsErrorLiteral() && showHorizontal)
 			{
-				preview.HorizontalBar().MaxWidth = maxLabelSize.Width;
-				preview.HorizontalBar().MaxHeight = maxLabelSize.Height;
-				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.HorizontalBar().TextFormat().Font());
-				preview.HorizontalBar().TextFormat().Padding(sampleSize.Width / 2);
-				horizontalPadding = preview.HorizontalBar().TextFormat().Padding();
-				for (int index = 0; index < preview.HorizontalBar().Labels.Count; index++)
+				preview.HorizontalBar().leftMargin = maxLabelSize.Width;
+				preview.HorizontalBar().topMargin = maxLabelSize.Height;
+				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.HorizontalBar().Painter().Font());
+				preview.HorizontalBar().Painter().Padding(sampleSize.Width / 2);
+				horizontalPadding = preview.HorizontalBar().Painter().Padding();
+				for (int index = 0; index < preview.HorizontalBar().values.Count; index++)
 				{
-					string text = preview.HorizontalBar().Labels[index].ToString();
-					System.Drawing.Font font = preview.HorizontalBar().TextFormat().Font();
-					int rotation = preview.HorizontalBar().TextFormat().Rotation();
+					string text = preview.HorizontalBar().values[index].ToString();
+					System.Drawing.Font font = preview.HorizontalBar().Painter().Font();
+					int rotation = preview.HorizontalBar().Painter().Depth();
 					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.GetCanvas(), text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
 					if (size.Width > labelSize.Width)
 					{
@@ -148,16 +148,16 @@ internal partial struct ArrayConstantReader
 
 			if (secondary.IsErrorLiteral() && showVertical)
 			{
-				preview.VerticalBar().MaxWidth = maxLabelSize.Width;
-				preview.VerticalBar().MaxHeight = maxLabelSize.Height;
-				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.VerticalBar().TextFormat().Font());
-				preview.VerticalBar().TextFormat().Padding(sampleSize.Width / 2);
-				verticalPadding = preview.VerticalBar().TextFormat().Padding();
-				for (int index = 0; index < preview.VerticalBar().Labels.Count; index++)
+				preview.VerticalBar().leftMargin = maxLabelSize.Width;
+				preview.VerticalBar().topMargin = maxLabelSize.Height;
+				System.Drawing.Size sampleSize = RotatedTextHelper.MeasureTextSize(canvas, RecordTableEnumerator.GetString("", sampleTextKey), preview.VerticalBar().Painter().Font());
+				preview.VerticalBar().Painter().Padding(sampleSize.Width / 2);
+				verticalPadding = preview.VerticalBar().Painter().Padding();
+				for (int index = 0; index < preview.VerticalBar().values.Count; index++)
 				{
-					string text = preview.VerticalBar().Labels[index].ToString();
-					System.Drawing.Font font = preview.VerticalBar().TextFormat().Font();
-					int rotation = preview.VerticalBar().TextFormat().Rotation();
+					string text = preview.VerticalBar().values[index].ToString();
+					System.Drawing.Font font = preview.VerticalBar().Painter().Font();
+					int rotation = preview.VerticalBar().Painter().Depth();
 					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.GetCanvas(), text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
 					if (size.Width > labelSize.Width)
 					{
@@ -185,13 +185,13 @@ internal partial struct ArrayConstantReader
 		{
 			if (primary.IsErrorLiteral() && showHorizontal)
 			{
-				preview.HorizontalBar().MaxWidth = maxLabelSize.Width;
-				preview.HorizontalBar().MaxHeight = maxLabelSize.Height;
+				preview.HorizontalBar().leftMargin = maxLabelSize.Width;
+				preview.HorizontalBar().topMargin = maxLabelSize.Height;
 			}
 			if (secondary.IsErrorLiteral() && showVertical)
 			{
-				preview.VerticalBar().MaxWidth = maxLabelSize.Width;
-				preview.VerticalBar().MaxHeight = maxLabelSize.Height;
+				preview.VerticalBar().leftMargin = maxLabelSize.Width;
+				preview.VerticalBar().topMargin = maxLabelSize.Height;
 			}
 		}
 

@@ -174,7 +174,7 @@ internal partial struct ArrayConstantReader
                         tick -= axis.TopMargin();
                     }
 
-                    axis.Maximum((double)values[values.Count - 1]);
+                    axis.BottomMargin((double)values[values.Count - 1]);
                 }
 
                 if (minus < 0.0 && value + minus <= axis.BottomMargin()
@@ -187,7 +187,7 @@ internal partial struct ArrayConstantReader
                         tick -= axis.TopMargin();
                     }
 
-                    axis.Maximum((double)values[values.Count - 1]);
+                    axis.BottomMargin((double)values[values.Count - 1]);
                 }
             }
         }
@@ -213,7 +213,7 @@ internal partial struct ArrayConstantReader
 
         // When the crossing axis crosses at its maximum, tick labels use the Start-side positions,
         // otherwise the End-side ones. CanStart and the flag each swap inside and outside.
-        if (crossAxis.Alignment() == AlignMode.AtMaximum)
+        if (crossAxis.State() == AlignMode.AtMaximum)
         {
             if (flag)
             {

@@ -53,7 +53,7 @@ class ArrowShape10 : ShapeRenderer7
         // shaft edge, so the shaft thickness is num5 and is centred on the middle line.
         num11 = (height / 2f) - num6;
         num12 = (height / 2f) - (num5 / 2f);
-        switch (base.Shape.Orientation)
+        switch (base.Shape.Flip)
         {
             case 1:
             case 2:

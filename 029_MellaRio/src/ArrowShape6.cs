@@ -21,7 +21,7 @@ class ArrowShape6 : ShapeRenderer7
         {
             start = new System.Drawing.PointF(Shape.GetLeft() + rect.Right / 2f, Shape.GetTop());
             end = new System.Drawing.PointF(Shape.GetLeft() + rect.Right / 2f, Shape.GetTop() + Shape.GetHeight());
-            if (Shape.Direction == 1 || Shape.Direction == 4)
+            if (Shape.Flip == 1 || Shape.Flip == 4)
             {
                 path.AddLine(start, end);
             }
@@ -34,7 +34,7 @@ class ArrowShape6 : ShapeRenderer7
         {
             start = new System.Drawing.PointF(Shape.GetLeft(), Shape.GetTop() + rect.Bottom / 2f);
             end = new System.Drawing.PointF(Shape.GetLeft() + Shape.GetWidth(), Shape.GetTop() + rect.Bottom / 2f);
-            if (Shape.Direction == 1 || Shape.Direction == 2)
+            if (Shape.Flip == 1 || Shape.Flip == 2)
             {
                 path.AddLine(start, end);
             }
@@ -49,7 +49,7 @@ class ArrowShape6 : ShapeRenderer7
             bottomLeft = new System.Drawing.PointF(rect.X, rect.Height);
             bottomRight = new System.Drawing.PointF(rect.Width, rect.Height);
             topRight = new System.Drawing.PointF(rect.Width, rect.Y);
-            switch (Shape.Direction)
+            switch (Shape.Flip)
             {
                 case 1:
                     {

@@ -255,9 +255,9 @@ internal partial class AxisScaleSolver
         }
 
         string text = "";
-        for (int i = 0; i < chart.TickValues.Count; i++)
+        for (int i = 0; i < chart.tickValues.Count; i++)
         {
-            double num = System.Convert.ToDouble(chart.TickValues[i]);
+            double num = System.Convert.ToDouble(chart.tickValues[i]);
             if (IsOperatorCode(chartType))
             {
                 num /= 100.0;
@@ -283,11 +283,11 @@ internal partial class AxisScaleSolver
         float num3;
         if (bHorizontal)
         {
-            num3 = size.Width * (chart.TickValues.Count - 1);
+            num3 = size.Width * (chart.tickValues.Count - 1);
         }
         else
         {
-            num3 = size.Height * (chart.TickValues.Count - 1);
+            num3 = size.Height * (chart.tickValues.Count - 1);
         }
         return (int)(num3 + 0.5);
     }

@@ -130,7 +130,7 @@ internal partial class AxisScaleSolver
     internal static void SolveTicks(ChartLayout layout, double minValue, double maxValue, PatternKind2 valueKind, float axisLength, bool autoScale, ChartSeriesGroup group, bool autoMin, bool autoMax, bool autoUnit)
     {
         layout.Model();
-        ArrayList values = layout.TickValues;
+        ArrayList values = layout.tickValues;
         if (layout.Scaling() == Alignment6.Logarithmic)
         {
             return;
@@ -170,8 +170,8 @@ internal partial class AxisScaleSolver
             }
         }
 
-        double lastValue = (double)layout.TickValues[layout.TickValues.Count - 1];
-        double firstValue = (double)layout.TickValues[0];
+        double lastValue = (double)layout.tickValues[layout.tickValues.Count - 1];
+        double firstValue = (double)layout.tickValues[0];
         int roundMode;
         if (autoMin && autoMax)
         {
@@ -212,7 +212,7 @@ internal partial class AxisScaleSolver
     private static void SolveScaleRef(ref double majorUnit, ChartLayout layout, ChartSeriesGroup group, float axisLength, int roundMode, double lastValue, double firstValue, double lower, double upper, bool autoMin, bool autoMax, bool isPercent)
     {
         ChartView view = layout.Model();
-        ArrayList values = layout.TickValues;
+        ArrayList values = layout.tickValues;
         if (layout.Scaling() == Alignment6.Logarithmic)
         {
             return;
@@ -223,7 +223,7 @@ internal partial class AxisScaleSolver
         }
 
         float labelWidth = layout.Renderer().MeasuredWidth();
-        float spacing = axisLength / (layout.TickValues.Count - 1);
+        float spacing = axisLength / (layout.tickValues.Count - 1);
         if (spacing / labelWidth > 9f && (IsValueToken(view) || !autoMin || !autoMax))
         {
             NormalizeDown(ref majorUnit);
@@ -254,9 +254,9 @@ internal partial class AxisScaleSolver
         bool useLabelFormat = style.IsSourceLinked() && label != null;
 
         float minWidth = 2.1474836E+09f;
-        for (int index = 0; index < layout.TickValues.Count; index++)
+        for (int index = 0; index < layout.tickValues.Count; index++)
         {
-            double value = (double)layout.TickValues[index];
+            double value = (double)layout.tickValues[index];
             if (IsOperatorCode(valueKind))
             {
                 value /= 100d;

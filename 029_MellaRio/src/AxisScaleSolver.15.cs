@@ -223,7 +223,7 @@ internal partial class AxisScaleSolver
         {
             foreach (ChartSeriesGroup group in series)
             {
-                if (group.ldg() != (PatternKind2)60)
+                if (group.GetBaseType() != (PatternKind2)60)
                 {
                     primary.AttachElement(group);
                 }
@@ -243,7 +243,7 @@ internal partial class AxisScaleSolver
             primary = series;
         }
         CollectLabelValues(layout);
-        if (layout.__n4e07408562bedb8b60ce05c1() == (Orientation2)2)
+        if (layout.PrimaryScale() == (Orientation2)2)
         {
             BuildChartSeries(canvas, layout, bounds, kind, primary, flag);
             return;
@@ -313,7 +313,7 @@ internal partial class AxisScaleSolver
                 groups.Add(new TreeNode3(null, value));
             }
         }
-        layout.__n4e07408562bedb8b60ce05c1(1.0);
+        layout.UpperLimit(1.0);
         if (layout.isPrinting)
         {
             // The limit is the larger of the point count and the rounded secondary maximum, so no
@@ -334,7 +334,7 @@ internal partial class AxisScaleSolver
     /// </summary>
     private static void CollectLabelValues(ChartLayout layout)
     {
-        if ((int)layout.__n4e07408562bedb8b60ce05c1() != 0)
+        if ((int)layout.PrimaryScale() != 0)
         {
             return;
         }

@@ -159,7 +159,7 @@ internal partial class AxisScaleSolver {
     private static void BuildChartSeries(Canvas canvas, ChartLayout layout, Rectangle bounds, PatternKind2 kind, ElementList seriesList, bool refresh)
     {
         ChartView sheetInner = layout.Model();
-        ArrayList tempRange = layout.AxisValues;
+        ArrayList tempRange = layout.tickValues;
         ArrayList columnRanges = new ArrayList();
 
         if (layout.Connection() != 0)
@@ -252,7 +252,7 @@ internal partial class AxisScaleSolver {
         }
         if (layout.PrintComments())
         {
-            layout.MinimumValue(CellRenderer3.ToAxisValue(layout.PrimaryUnit(), (int)sortedColumnNumbers[0], sheetInner.IsDirty()));
+            layout.UpperLimit(CellRenderer3.ToAxisValue(layout.PrimaryUnit(), (int)sortedColumnNumbers[0], sheetInner.IsDirty()));
         }
         if (layout.IsInitialized())
         {

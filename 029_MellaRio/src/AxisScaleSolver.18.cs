@@ -58,7 +58,7 @@ internal partial class AxisScaleSolver
 		first = (int)layout.LeftMargin();
 		last = (int)layout.BottomMargin();
 		unit = layout.PrimaryUnit();
-		if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+		if (layout.IsBetweenCategories() || view.IsPrinting())
 		{
 			// Here one slot more than the span returns is counted. Otherwise the count is at least
 			// 1, so later per-label arithmetic never works on an empty axis.
@@ -203,7 +203,7 @@ internal partial class AxisScaleSolver
 			// Number of ticks at the current major spacing, rounded up. It is used instead of the
 			// raw item count when major gridlines drive the layout.
 			gridCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSource(), first, last, layout.Model().IsDirty()) / layout.RightMargin()));
-			if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = gridCount + 1;
 			}
@@ -415,7 +415,7 @@ internal partial class AxisScaleSolver
 				return;
 			}
 			rotatedCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
-			if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = rotatedCount + 1;
 			}
@@ -456,7 +456,7 @@ internal partial class AxisScaleSolver
 				return;
 			}
 			plainCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
-			if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = plainCount + 1;
 			}

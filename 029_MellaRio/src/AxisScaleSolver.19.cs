@@ -25,7 +25,7 @@ internal partial class AxisScaleSolver
 			layout.LowerLimit(10.0);
 			maxValue = 10.0;
 			originalMax = 10.0;
-			layout.__n4e07408562bedb8b60ce05c1(1.0);
+			layout.UpperLimit(1.0);
 		}
 		bool centerVertically = layout.CenterVertically();
 		bool printComments = layout.PrintComments();
@@ -40,7 +40,7 @@ internal partial class AxisScaleSolver
 			}
 			if (minValue >= 1.0 && layout.PrintComments())
 			{
-				layout.__n4e07408562bedb8b60ce05c1(1.0);
+				layout.UpperLimit(1.0);
 			}
 		}
 		double upper = 0.0;
@@ -79,7 +79,7 @@ internal partial class AxisScaleSolver
 			return;
 		}
 		layout.LowerLimit(DrawingUtils.PowerOfTen((double)ticks[0]));
-		layout.__n4e07408562bedb8b60ce05c1(DrawingUtils.PowerOfTen((double)ticks[ticks.Count - 1]));
+		layout.UpperLimit(DrawingUtils.PowerOfTen((double)ticks[ticks.Count - 1]));
 		if (layout.PrintGridlines())
 		{
 			layout.LowerBound(DrawingUtils.PowerOfTen(step));
@@ -112,12 +112,12 @@ internal partial class AxisScaleSolver
 		{
 			if (low >= 0.0 && high >= 0.0)
 			{
-				layout.__n4e07408562bedb8b60ce05c1(DrawingUtils.PowerOfTen(0.0));
+				layout.UpperLimit(DrawingUtils.PowerOfTen(0.0));
 				mode = 2;
 				lower = 0.0;
 				return;
 			}
-			layout.__n4e07408562bedb8b60ce05c1(DrawingUtils.PowerOfTen(low));
+			layout.UpperLimit(DrawingUtils.PowerOfTen(low));
 			mode = 2;
 			lower = low;
 			return;
@@ -235,9 +235,9 @@ internal partial class AxisScaleSolver
 			useFormat = true;
 		}
 		int extent = 0;
-		for (int i = 0; i < layout.net.Count; i++)
+		for (int i = 0; i < layout.tickValues.Count; i++)
 		{
-			double value = DrawingUtils.PowerOfTen((double)layout.net[i]);
+			double value = DrawingUtils.PowerOfTen((double)layout.tickValues[i]);
 			if (group.IsFormulaType())
 			{
 				value /= 100.0;
@@ -250,11 +250,11 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				text = CellRenderer3.avnm(layout, value);
+				text = CellRenderer3.FormatAxisLabel(layout, value);
 			}
 			Size area = new Size(bounds.Width, bounds.Height);
 			Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().__nd59eced1ded07f84c145592f(), text, style.__nef2d127de37b942baad06145(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
-			bool isEdge = i == 0 || i == layout.net.Count - 1;
+			bool isEdge = i == 0 || i == layout.tickValues.Count - 1;
 			if (horizontal)
 			{
 				if (isEdge)

@@ -155,7 +155,7 @@ internal partial class AxisScaleSolver
             Size size = ElementRenderer.MeasureText(canvas, view.GetXAxis().Scroller(), area);
             // With automatic alignment the X axis title stays interactive only while the title box
             // fits the page. With any other alignment the rule is inverted.
-            if (view.GetTitleBox().GetAlignMode() == AlignMode.Auto)
+            if (view.GetTitleBox().UpdateStatus() == AlignMode.Auto)
             {
                 if (!view.GetTitleBox().FitToPage())
                 {
@@ -176,7 +176,7 @@ internal partial class AxisScaleSolver
                 ? new SizeF(rect.Width * 0.9f, rect.Height * 0.2f)
                 : new SizeF(rect.Width * 0.2f, rect.Height * 0.9f);
             Size size = ElementRenderer.MeasureText(canvas, view.GetTitleBox().Scroller(), area);
-            if (view.GetXAxis().GetAlignMode() == AlignMode.Auto)
+            if (view.GetXAxis().UpdateStatus() == AlignMode.Auto)
             {
                 if (!view.GetXAxis().FitToPage())
                 {
@@ -511,7 +511,7 @@ internal partial class AxisScaleSolver
                 // No regions are laid out for the Y axis, so both axes line up.
                 view.GetYAxis().tickValues = view.GetXAxis().tickValues;
                 view.GetYAxis().LowerLimit(view.GetXAxis().LeftMargin());
-                view.GetYAxis().SetBottomMargin(view.GetXAxis().BottomMargin());
+                view.GetYAxis().UpperLimit(view.GetXAxis().BottomMargin());
                 view.GetYAxis().LowerBound(view.GetXAxis().TopMargin());
                 view.GetYAxis().UpperBound(view.GetXAxis().RightMargin());
             }

@@ -76,9 +76,9 @@ internal partial class AxisScaleSolver
 
 		Rectangle plotBounds = view.GetPlotArea().Bounds;
 		float primaryX = InterpolateValue(view.GetTitleBox(), plotBounds.X, plotBounds.Width, primaryFlag);
-		double primaryCross = view.GetTitleBox().GetCrossValue();
+		double primaryCross = view.GetTitleBox().ZoomLevel();
 		float secondaryX = InterpolateValue(view.GetLegend(), plotBounds.X, plotBounds.Width, secondaryFlag);
-		double secondaryCross = view.GetLegend().GetCrossValue();
+		double secondaryCross = view.GetLegend().ZoomLevel();
 		float primaryY = InterpolateValue(view.GetTitleBox(), plotBounds.Y, plotBounds.Height, primaryFlag);
 		float secondaryY = InterpolateValue(view.GetLegend(), plotBounds.Y, plotBounds.Height, secondaryFlag);
 		float primaryAxisY = InterpolateAxisPosition(view.GetXAxis(), plotBounds.Y, plotBounds.Height, primaryFlag, primary);
@@ -197,59 +197,59 @@ internal partial class AxisScaleSolver
 			// Each chart kind lays out its shapes now and returns rows that are drawn later in one
 			// pass per family, so all lines, areas/columns/scatter, bars and radial segments each
 			// paint together.
-			if (group.IsOfKind(new PatternKind2[] { PatternKind2.Line }))
+			if (group.IsAnyType(new PatternKind2[] { PatternKind2.Line }))
 			{
 				lineRows.AddRange(LabelLayout.BuildLabelRows(canvas, group, plotBounds, size, cross, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.LineStacked }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.LineStacked }))
 			{
 				lineRows.AddRange(LabelLayout.BuildSeriesRows(canvas, group, plotBounds, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.LineStacked100 }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.LineStacked100 }))
 			{
 				lineRows.AddRange(LabelLayout.LayoutBars(canvas, group, plotBounds, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.Area, PatternKind2.Area3D }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.Area, PatternKind2.Area3D }))
 			{
 				labelRows.AddRange(LabelLayout.LayoutLabels(canvas, group, plotBounds, size, cross, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.AreaStacked, PatternKind2.AreaStacked3D }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.AreaStacked, PatternKind2.AreaStacked3D }))
 			{
 				labelRows.AddRange(LabelLayout.BuildLayout(canvas, group, plotBounds, size, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.AreaStacked100, PatternKind2.AreaStacked100_3D }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.AreaStacked100, PatternKind2.AreaStacked100_3D }))
 			{
 				labelRows.AddRange(LabelLayout.RenderSeries(canvas, group, plotBounds, size, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.Bar }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.Bar }))
 			{
 				barRows.AddRange(BarChartRenderer.LayoutAxisRows(canvas, view, group, plotBounds, position, cross, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.BarStacked }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.BarStacked }))
 			{
 				barRows.AddRange(BarChartRenderer.LayoutColumns(canvas, view, group, plotBounds, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.BarStacked100 }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.BarStacked100 }))
 			{
 				barRows.AddRange(BarChartRenderer.LayoutBars(canvas, view, group, plotBounds, count));
 			}
-			else if (group.HasKind(new PatternKind2[] { PatternKind2.Bubble }))
+			else if (group.IsAnyBaseType(new PatternKind2[] { PatternKind2.Bubble }))
 			{
 				labelRows.AddRange(SeriesLayout.ComputeLabels(canvas, group, plotBounds, size, cross, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.Column }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.Column }))
 			{
 				labelRows.AddRange(ChartLayout3.LayoutPoints(canvas, view, group, plotBounds, size, cross, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.ColumnStacked }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.ColumnStacked }))
 			{
 				labelRows.AddRange(ChartLayout3.LayoutStackedSeries(canvas, view, group, plotBounds, size, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.ColumnStacked100 }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.ColumnStacked100 }))
 			{
 				labelRows.AddRange(ChartLayout3.LayoutSeries(canvas, view, group, plotBounds, size, count));
 			}
-			else if (group.HasKind(new PatternKind2[] { PatternKind2.Pie, PatternKind2.Doughnut }) && !pieDrawn)
+			else if (group.IsAnyBaseType(new PatternKind2[] { PatternKind2.Pie, PatternKind2.Doughnut }) && !pieDrawn)
 			{
 				PieChartRenderer2.RenderNode(canvas, plotBounds, group);
 				pieDrawn = true;
@@ -258,7 +258,7 @@ internal partial class AxisScaleSolver
 			{
 				radialRows.AddRange(RadialPlotter.LayoutRadialPoints(canvas, group, plotBounds, count));
 			}
-			else if (group.IsOfKind(new PatternKind2[] { PatternKind2.Scatter, PatternKind2.ScatterLine }))
+			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.Scatter, PatternKind2.ScatterLine }))
 			{
 				labelRows.AddRange(ChartRenderer2.PlotSeries(canvas, group, plotBounds, size, cross, count));
 			}
@@ -329,15 +329,15 @@ internal partial class AxisScaleSolver
 			{
 				// A log/category flag on the axis selects header-band drawing; percent-type groups
 				// get their own layout; otherwise a regular value band is drawn.
-				CellRenderer3.DrawHeaderBand(canvas, view.GetXAxis(), view.GetTitleBox().IsReversed(), primaryX, plotBounds, primaryCount);
+				CellRenderer3.DrawHeaderBand(canvas, view.GetXAxis(), view.GetTitleBox().FitToPage(), primaryX, plotBounds, primaryCount);
 			}
 			else if (primaryGroup.IsPercentType())
 			{
-				CellRenderer3.LayoutItem(canvas, view.GetXAxis(), view.GetTitleBox().IsReversed(), primaryY, plotBounds, primaryGroup);
+				CellRenderer3.LayoutItem(canvas, view.GetXAxis(), view.GetTitleBox().FitToPage(), primaryY, plotBounds, primaryGroup);
 			}
 			else
 			{
-				CellRenderer3.DrawAxisBand(canvas, view.GetXAxis(), view.GetTitleBox().IsReversed(), primaryY, plotBounds, primaryCount, primaryFlag);
+				CellRenderer3.DrawAxisBand(canvas, view.GetXAxis(), view.GetTitleBox().FitToPage(), primaryY, plotBounds, primaryCount, primaryFlag);
 			}
 		}
 
@@ -349,15 +349,15 @@ internal partial class AxisScaleSolver
 		{
 			if (secondaryFlag)
 			{
-				CellRenderer3.DrawHeaderBand(canvas, view.GetYAxis(), view.GetLegend().IsReversed(), secondaryX, plotBounds, secondaryCount);
+				CellRenderer3.DrawHeaderBand(canvas, view.GetYAxis(), view.GetLegend().FitToPage(), secondaryX, plotBounds, secondaryCount);
 			}
 			else if (secondaryGroup.IsPercentType())
 			{
-				CellRenderer3.LayoutItem(canvas, view.GetYAxis(), view.GetLegend().IsReversed(), secondaryY, plotBounds, secondaryGroup);
+				CellRenderer3.LayoutItem(canvas, view.GetYAxis(), view.GetLegend().FitToPage(), secondaryY, plotBounds, secondaryGroup);
 			}
 			else
 			{
-				CellRenderer3.DrawAxisBand(canvas, view.GetYAxis(), view.GetLegend().IsReversed(), secondaryY, plotBounds, secondaryCount, secondaryFlag);
+				CellRenderer3.DrawAxisBand(canvas, view.GetYAxis(), view.GetLegend().FitToPage(), secondaryY, plotBounds, secondaryCount, secondaryFlag);
 			}
 		}
 
@@ -365,7 +365,7 @@ internal partial class AxisScaleSolver
 		{
 			if (primaryFlag)
 			{
-				CellRenderer3.DrawAxisLabels(canvas, view.GetTitleBox(), view.GetXAxis().IsReversed(), primaryAxisY, plotBounds, primaryGroup);
+				CellRenderer3.DrawAxisLabels(canvas, view.GetTitleBox(), view.GetXAxis().FitToPage(), primaryAxisY, plotBounds, primaryGroup);
 			}
 			else if (primaryGroup.IsLogicalType())
 			{
@@ -373,7 +373,7 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				CellRenderer3.DrawSeriesLabels(canvas, view.GetTitleBox(), view.GetXAxis().IsReversed(), primaryAxisX, plotBounds, primaryGroup);
+				CellRenderer3.DrawSeriesLabels(canvas, view.GetTitleBox(), view.GetXAxis().FitToPage(), primaryAxisX, plotBounds, primaryGroup);
 			}
 		}
 
@@ -381,7 +381,7 @@ internal partial class AxisScaleSolver
 		{
 			if (secondaryFlag)
 			{
-				CellRenderer3.DrawAxisLabels(canvas, view.GetLegend(), view.GetYAxis().IsReversed(), secondaryAxisY, plotBounds, secondaryGroup);
+				CellRenderer3.DrawAxisLabels(canvas, view.GetLegend(), view.GetYAxis().FitToPage(), secondaryAxisY, plotBounds, secondaryGroup);
 			}
 			else if (secondaryGroup.IsLogicalType())
 			{
@@ -391,7 +391,7 @@ internal partial class AxisScaleSolver
 			{
 				// The reversed state passed here is read from the X axis, not the Y axis used for
 				// the secondary band above.
-				CellRenderer3.DrawSeriesLabels(canvas, view.GetLegend(), view.GetXAxis().IsReversed(), secondaryAxisX, plotBounds, secondaryGroup);
+				CellRenderer3.DrawSeriesLabels(canvas, view.GetLegend(), view.GetXAxis().FitToPage(), secondaryAxisX, plotBounds, secondaryGroup);
 			}
 		}
 
@@ -406,31 +406,31 @@ internal partial class AxisScaleSolver
 			ChartRenderer4.RenderDataLabels(canvas, group);
 		}
 
-		if (view.GetXAxis().GetTitle().IsVisible())
+		if (view.GetXAxis().Scroller().IsVisible())
 		{
-			view.GetXAxis().GetTitle().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetXAxis().GetTitle().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetXAxis().GetTitle());
+			view.GetXAxis().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
+			view.GetXAxis().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			ElementRenderer.RenderSourceElement(view, view.GetXAxis().Scroller());
 		}
-		if (view.GetTitleBox().GetTitle().IsVisible())
+		if (view.GetTitleBox().Scroller().IsVisible())
 		{
-			view.GetTitleBox().GetTitle().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetTitleBox().GetTitle().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetTitleBox().GetTitle());
+			view.GetTitleBox().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
+			view.GetTitleBox().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			ElementRenderer.RenderSourceElement(view, view.GetTitleBox().Scroller());
 		}
 		// Secondary axis titles appear only when at least one series actually uses the secondary
 		// axis.
-		if (view.GetYAxis().GetTitle().IsVisible() && secondary.Count > 0)
+		if (view.GetYAxis().Scroller().IsVisible() && secondary.Count > 0)
 		{
-			view.GetYAxis().GetTitle().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetYAxis().GetTitle().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetYAxis().GetTitle());
+			view.GetYAxis().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
+			view.GetYAxis().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			ElementRenderer.RenderSourceElement(view, view.GetYAxis().Scroller());
 		}
-		if (view.GetLegend().GetTitle().IsVisible() && secondary.Count > 0)
+		if (view.GetLegend().Scroller().IsVisible() && secondary.Count > 0)
 		{
-			view.GetLegend().GetTitle().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetLegend().GetTitle().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetLegend().GetTitle());
+			view.GetLegend().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
+			view.GetLegend().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			ElementRenderer.RenderSourceElement(view, view.GetLegend().Scroller());
 		}
 
 		// When printing, the sheet region is aligned with the plot area's X and width. It is

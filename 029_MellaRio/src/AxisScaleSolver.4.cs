@@ -30,9 +30,9 @@ internal partial class AxisScaleSolver
 		}
 		else
 		{
-			A_0.GetYAxis().SetVisible(false);
+			A_0.GetYAxis().IsVisible(false);
 			A_0.GetYAxis().Scroller().SetText("");
-			A_0.GetLegend().SetVisible(false);
+			A_0.GetLegend().IsVisible(false);
 			A_0.GetLegend().Scroller().SetText("");
 		}
 		return "";
@@ -136,9 +136,9 @@ internal partial class AxisScaleSolver
 				A_0.set_IsDirty(false);
 				if (group.GetLayoutMode() != (AxisKind)1)
 				{
-					A_0.GetYAxis().SetVisible(false);
+					A_0.GetYAxis().IsVisible(false);
 					A_0.GetYAxis().Scroller().SetText("");
-					A_0.GetLegend().SetVisible(false);
+					A_0.GetLegend().IsVisible(false);
 					A_0.GetLegend().Scroller().SetText("");
 					A_0.GetYAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetYAxis().TertiaryAxis().SetAlignment((TextAlign)0);
@@ -147,9 +147,9 @@ internal partial class AxisScaleSolver
 				}
 				else
 				{
-					A_0.GetXAxis().SetVisible(false);
+					A_0.GetXAxis().IsVisible(false);
 					A_0.GetXAxis().Scroller().SetText("");
-					A_0.GetTitleBox().SetVisible(false);
+					A_0.GetTitleBox().IsVisible(false);
 					A_0.GetTitleBox().Scroller().SetText("");
 					A_0.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
@@ -181,11 +181,11 @@ internal partial class AxisScaleSolver
 			{
 				if (group.GetLayoutMode() != (AxisKind)1)
 				{
-					A_0.GetYAxis().SetAutoScale(false);
+					A_0.GetYAxis().IsBetweenCategories(false);
 				}
 				else
 				{
-					A_0.GetXAxis().SetAutoScale(false);
+					A_0.GetXAxis().IsBetweenCategories(false);
 				}
 			}
 		}
@@ -193,7 +193,7 @@ internal partial class AxisScaleSolver
 		{
 			AxisScaleSolver.WriteRowRecords(series, A_0.GetXAxis());
 			A_0.GetYAxis().isPrinting = A_0.GetXAxis().isPrinting;
-			A_0.GetYAxis().SetAutoScale(A_0.GetXAxis().GetAutoScale());
+			A_0.GetYAxis().IsBetweenCategories(A_0.GetXAxis().IsBetweenCategories());
 		}
 		else
 		{
@@ -224,7 +224,7 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				A_1.SetAutoScale(false);
+				A_1.IsBetweenCategories(false);
 			}
 		}
 	}

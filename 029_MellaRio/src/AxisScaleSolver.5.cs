@@ -30,7 +30,7 @@ internal partial class AxisScaleSolver
 				lineColorIndex += 8;
 			}
 			Color lineColor = A_0.GetPalette(group.IsSelected()).GetColor(lineColorIndex);
-			group.AreaFormat().SetColor(areaColor);
+			group.GetAreaFormat().SetColor(areaColor);
 
 			if (!group.IsSelected())
 			{

@@ -22,9 +22,9 @@ internal partial class AxisScaleSolver
     layout.LabelPrecision(((int) style.TextFont().Size - 1) / 3 + 1);
     // Digits are 70 percent of the limit, rounded, and are then kept below the limit and at least
     // one; a limit of 10 gives 7.
-    layout.LabelDigits((int) (layout.DigitLimit() * 0.7f + 0.5f));
-    if (layout.LabelDigits() == layout.DigitLimit())
-      layout.LabelDigits(layout.DigitLimit() - 1);
+    layout.LabelDigits((int) (layout.LabelPrecision() * 0.7f + 0.5f));
+    if (layout.LabelDigits() == layout.LabelPrecision())
+      layout.LabelDigits(layout.LabelPrecision() - 1);
     if (layout.LabelDigits() < 1)
       layout.LabelDigits(1);
   }
@@ -202,7 +202,7 @@ internal partial class AxisScaleSolver
     double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
     // AlignMode.Maximum pins the value to the top of the range before clamping, so the scroller
     // source is ignored in that mode.
-    if (layout.AxisMode() == AlignMode.Maximum)
+    if (layout.UpdateStatus() == AlignMode.Maximum)
       value = maximum;
     if (value > maximum)
       value = maximum;
@@ -230,7 +230,7 @@ internal partial class AxisScaleSolver
     float position = 0.0f;
     bool reversed = isVertical ? !layout.FitToPage() : layout.FitToPage();
     ChartView view = layout.Model();
-    if (layout.AxisMode() == AlignMode.TimeScale)
+    if (layout.UpdateStatus() == AlignMode.TimeScale)
     {
       ValueRange range = layout.PrimaryUnit();
       int maximum = (int) layout.LeftMargin();
@@ -251,7 +251,7 @@ internal partial class AxisScaleSolver
           span = 1;
       }
       int index = CellRenderer3.IndexOfValue(range, (int) layout.ScrollerSource(), view.IsDirty());
-      if (layout.AxisMode() == AlignMode.Maximum)
+      if (layout.UpdateStatus() == AlignMode.Maximum)
         index = maximum;
       if (index > maximum)
         index = maximum;
@@ -278,7 +278,7 @@ internal partial class AxisScaleSolver
     if (count <= first)
       count = 2;
     double value = layout.ScrollerSource();
-    if (layout.AxisMode() == AlignMode.Maximum)
+    if (layout.UpdateStatus() == AlignMode.Maximum)
       value = count;
     if (value > count)
       value = count;
@@ -292,7 +292,7 @@ internal partial class AxisScaleSolver
       value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
       double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
       double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
-      if (layout.AxisMode() == AlignMode.Maximum)
+      if (layout.UpdateStatus() == AlignMode.Maximum)
         value = maximum;
       if (value > maximum)
         value = maximum;

@@ -104,8 +104,8 @@ internal partial class AxisScaleSolver {
             return;
         }
         labelLimit = new System.Drawing.SizeF(chart.Width * 0.3f, (float)(chart.Height));
-        showXLabels = chart.GetXAxis().GetTickLabelPosition() != Alignment6.None;
-        showYLabels = chart.GetYAxis().GetTickLabelPosition() != Alignment6.None;
+        showXLabels = chart.GetXAxis().Scaling() != Alignment6.None;
+        showYLabels = chart.GetYAxis().Scaling() != Alignment6.None;
         if (chart.GetPlotArea().IsVisible()) {
             bounds.Inflate(-13, -13);
             labelWidth = 0;
@@ -113,13 +113,13 @@ internal partial class AxisScaleSolver {
             xMargin = 0;
             yMargin = 0;
             if (firstGroup.IsLogicalType() && showXLabels) {
-                xSample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetXAxis().GetLabelFormat().GetFont());
-                chart.GetXAxis().GetLabelFormat().SetMargin(xSample.Width / 2);
-                xMargin = chart.GetXAxis().GetLabelFormat().GetMargin();
-                for (xIndex = 0; xIndex < chart.GetXAxis().Labels.Count; xIndex++) {
-                    xText = (chart.GetXAxis().Labels[xIndex].ToString());
-                    xFont = chart.GetXAxis().GetLabelFormat().GetFont();
-                    xRotation = chart.GetXAxis().GetLabelFormat().GetRotation();
+                xSample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetXAxis().Renderer().TextFont());
+                chart.GetXAxis().Renderer().SetMargin(xSample.Width / 2);
+                xMargin = chart.GetXAxis().Renderer().GetMargin();
+                for (xIndex = 0; xIndex < chart.GetXAxis().tickValues.Count; xIndex++) {
+                    xText = (chart.GetXAxis().tickValues[xIndex].ToString());
+                    xFont = chart.GetXAxis().Renderer().TextFont();
+                    xRotation = chart.GetXAxis().Renderer().GetDepth();
                     xLabelSize = TextMeasure.MeasureRotatedSize(chart.GetCanvas(), xText, xRotation, xFont, labelLimit, PatternKind.Center, PatternKind.Center);
                     if (xLabelSize.Width > labelWidth) {
                         labelWidth = xLabelSize.Width;
@@ -128,17 +128,17 @@ internal partial class AxisScaleSolver {
                         labelHeight = xLabelSize.Height;
                     }
                 }
-                chart.GetXAxis().LabelMaxWidth = labelLimit.Width;
-                chart.GetXAxis().LabelMaxHeight = labelLimit.Height;
+                chart.GetXAxis().tickWidth = labelLimit.Width;
+                chart.GetXAxis().tickHeight = labelLimit.Height;
             }
             if (secondGroup.IsLogicalType() && showYLabels) {
-                ySample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetYAxis().GetLabelFormat().GetFont());
-                chart.GetYAxis().GetLabelFormat().SetMargin(ySample.Width / 2);
-                yMargin = chart.GetYAxis().GetLabelFormat().GetMargin();
-                for (yIndex = 0; yIndex < chart.GetYAxis().Labels.Count; yIndex++) {
-                    yText = (chart.GetYAxis().Labels[yIndex].ToString());
-                    yFont = chart.GetYAxis().GetLabelFormat().GetFont();
-                    yRotation = chart.GetYAxis().GetLabelFormat().GetRotation();
+                ySample = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringIndex), chart.GetYAxis().Renderer().TextFont());
+                chart.GetYAxis().Renderer().SetMargin(ySample.Width / 2);
+                yMargin = chart.GetYAxis().Renderer().GetMargin();
+                for (yIndex = 0; yIndex < chart.GetYAxis().tickValues.Count; yIndex++) {
+                    yText = (chart.GetYAxis().tickValues[yIndex].ToString());
+                    yFont = chart.GetYAxis().Renderer().TextFont();
+                    yRotation = chart.GetYAxis().Renderer().GetDepth();
                     yLabelSize = TextMeasure.MeasureRotatedSize(chart.GetCanvas(), yText, yRotation, yFont, labelLimit, PatternKind.Center, PatternKind.Center);
                     if (yLabelSize.Width > labelWidth) {
                         labelWidth = yLabelSize.Width;
@@ -147,8 +147,8 @@ internal partial class AxisScaleSolver {
                         labelHeight = yLabelSize.Height;
                     }
                 }
-                chart.GetYAxis().LabelMaxWidth = labelLimit.Width;
-                chart.GetYAxis().LabelMaxHeight = labelLimit.Height;
+                chart.GetYAxis().tickWidth = labelLimit.Width;
+                chart.GetYAxis().tickHeight = labelLimit.Height;
             }
             if (labelHeight > 0) {
                 if (xMargin < yMargin) {
@@ -159,12 +159,12 @@ internal partial class AxisScaleSolver {
             bounds.Inflate(-labelWidth, -labelHeight);
         } else {
             if (firstGroup.IsLogicalType() && showXLabels) {
-                chart.GetXAxis().LabelMaxWidth = labelLimit.Width;
-                chart.GetXAxis().LabelMaxHeight = labelLimit.Height;
+                chart.GetXAxis().tickWidth = labelLimit.Width;
+                chart.GetXAxis().tickHeight = labelLimit.Height;
             }
             if (secondGroup.IsLogicalType() && showYLabels) {
-                chart.GetYAxis().LabelMaxWidth = labelLimit.Width;
-                chart.GetYAxis().LabelMaxHeight = labelLimit.Height;
+                chart.GetYAxis().tickWidth = labelLimit.Width;
+                chart.GetYAxis().tickHeight = labelLimit.Height;
             }
         }
         DrawingUtils.CenterSquare(ref bounds);

@@ -175,7 +175,7 @@ internal partial class AxisScaleSolver
 
         // The anchor side flips when exactly one of the maximum alignment and the fit flag holds;
         // with both or neither set, the element goes top or left.
-        bool atMaximum = source.Alignment() == AlignMode.Maximum;
+        bool atMaximum = source.UpdateStatus() == AlignMode.Maximum;
         if (atMaximum != source.FitToPage())
         {
             // Whether the primary flag matches the connection check picks between the horizontal

@@ -63,7 +63,7 @@ internal partial struct BarChartLayout
         }
         // Between-tick axes, and printing, give every category a full slot. On-tick axes need one
         // slot fewer, since the first and last bars are centred on the edges.
-        if (categoryAxis.IsBetweenTicks() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             slotCount = categories;
         }
@@ -101,7 +101,7 @@ internal partial struct BarChartLayout
             // position and the bars stack.
             offset = seriesPosition * (barWidth - overlapWidth);
             float barLeft = (float)slotWidth * pointIndex + gapSpace / 2f + offset;
-            if (!categoryAxis.IsBetweenTicks() && !preview.IsPrinting())
+            if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())
             {
                 // On-tick layout moves the bar back half a slot so that it is centred on its tick.
                 barLeft -= (float)(slotWidth / 2d);
@@ -381,7 +381,7 @@ internal partial struct BarChartLayout
                 start = previousAbove ? new PointF(previousBounds.Left, previousBounds.Top) : new PointF(previousBounds.Left, previousBounds.Bottom);
                 end = currentAbove ? new PointF(currentBounds.Right, currentBounds.Top) : new PointF(currentBounds.Right, currentBounds.Bottom);
             }
-            series.SurfaceFormat().AddLine(start, end);
+            series.SurfaceFormat().DrawLine(start, end);
         }
 
         // An empty current entry leaves the previous one in place, so a connector can span a

@@ -30,7 +30,7 @@ internal partial struct BarChartLayout
             valueAxis = workbook.RulerLeftHost();
         }
 
-        if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+        if (categoryAxis.Orientation() == Orientation2.Vertical)
         {
             return LayoutNodes(canvas, series, bounds, baseline);
         }

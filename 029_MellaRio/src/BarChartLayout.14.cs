@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 		int segmentCount = segments.Count;
 		LogarithmicAxis valueAxis = A_1.RulerTopHost();
 		LogarithmicAxis categoryAxis = A_1.HorizontalBar();
-		if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+		if (categoryAxis.Orientation() == Orientation2.Vertical)
 		{
 			BuildGroupedLayout(A_0, A_1, A_2, A_3);
 			return;
@@ -66,7 +66,7 @@ internal partial struct BarChartLayout
 				{
 					continue;
 				}
-				double baseValue = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+				double baseValue = valueAxis.ToLog(node.GetWidthValue());
 				// The bar length is the distance from A_3 to the axis-mapped value, as a fraction
 				// of the axis span, scaled to the plot extent. The span LeftMargin - BottomMargin
 				// must not be zero, or the length becomes infinite or NaN.
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout
 				{
 					continue;
 				}
-				double baseValue = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+				double baseValue = valueAxis.ToLog(node.GetWidthValue());
 				float length = (float)RenderHelpers.SubtractWithPrecision(A_3, baseValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * A_1.HeaderBandHost().aehk();
 				if (valueAxis.FitToPage())
 				{
@@ -202,7 +202,7 @@ internal partial struct BarChartLayout
 		{
 			origin = A_1.HeaderBandHost().aehh() - (float)Math.Abs((valueAxis.LeftMargin() - baseline) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * A_1.HeaderBandHost().aehk();
 		}
-		if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+		if (categoryAxis.Orientation() == Orientation2.Vertical)
 		{
 			BuildStackedLayout(A_0, A_1, origin, A_2);
 			return;

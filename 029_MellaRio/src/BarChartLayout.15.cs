@@ -24,7 +24,7 @@ internal partial struct BarChartLayout
       baseline = preview.HeaderBandHost().aehh() - (float) Math.Abs(valueAxis.LeftMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().aehk();
     else
       baseline = preview.HeaderBandHost().aehh() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().aehk();
-    if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+    if (categoryAxis.Orientation() == Orientation2.Vertical)
     {
       LayoutLabelsBackward(canvas, preview, baseline, baseValue);
       return;
@@ -234,7 +234,7 @@ internal partial struct BarChartLayout
     LogarithmicAxis valueAxis = preview.RulerTopHost();
     LogarithmicAxis categoryAxis = preview.HorizontalBar();
     // Vertical category axes are handed to LayoutSunburst instead.
-    if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+    if (categoryAxis.Orientation() == Orientation2.Vertical)
     {
       LayoutSunburst(canvas, preview, baseline, baseValue);
       return;
@@ -281,7 +281,7 @@ internal partial struct BarChartLayout
           LayoutNode node = points.GetSample(pointIndex);
           if (node == null || node.__n5feceb66ffc86f38d952786c())
             continue;
-          double value = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+          double value = valueAxis.ToLog(node.GetWidthValue());
           // Unlike the stacked layouts, height here is the distance from baseValue to the
           // axis-converted value, not a percentage of a total.
           float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
@@ -333,7 +333,7 @@ internal partial struct BarChartLayout
           LayoutNode node = points.GetSample(pointIndex);
           if (node == null || node.__n5feceb66ffc86f38d952786c())
             continue;
-          double value = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+          double value = valueAxis.ToLog(node.GetWidthValue());
           float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
           if (valueAxis.FitToPage())
             height = -height;

@@ -83,7 +83,7 @@ internal partial struct BarChartLayout {
                         continue;
                     }
 
-                    double value = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+                    double value = valueAxis.ToLog(node.GetWidthValue());
                     // Bar length is the distance from baseValue, scaled by the value axis span
                     // onto the plot extent. The sign gives the direction, and reversing the value
                     // axis flips it.
@@ -145,7 +145,7 @@ internal partial struct BarChartLayout {
                         continue;
                     }
 
-                    double value = valueAxis.__n4e07408562bedb8b60ce05c1(node.GetWidthValue());
+                    double value = valueAxis.ToLog(node.GetWidthValue());
                     float length = (float)RenderHelpers.SubtractWithPrecision(baseValue, value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();
                     if (valueAxis.FitToPage()) {
                         length = -length;

@@ -13,7 +13,7 @@ internal partial struct BarChartLayout
 		SegmentCollection segments = preview.PageListHost();
 		LogarithmicAxis valueAxis = preview.RulerTopHost();
 		LogarithmicAxis categoryAxis = preview.HorizontalBar();
-		if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+		if (categoryAxis.Orientation() == Orientation2.Vertical)
 		{
 			LayoutChildren(canvas, preview, offset, baseValue);
 			return;
@@ -21,9 +21,9 @@ internal partial struct BarChartLayout
 		float depthRatio = preview.ZoomWidth() / 100f;
 		float gapRatio = preview.ZoomHeight() / 100f;
 		ArrayList labels = new ArrayList();
-		double maxValue = valueAxis.IsAutoScaled() ? valueAxis.ToLogScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minValue = valueAxis.IsAutoScaled() ? valueAxis.ToLogScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLogScale(baseValue) : baseValue;
+		double maxValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
 		bool centered = categoryAxis.IsBetweenCategories() || preview.IsPrinting();
 		int slotCount;
 		if (centered)
@@ -90,7 +90,7 @@ internal partial struct BarChartLayout
 						shapes.Add(null);
 						continue;
 					}
-					double value = valueAxis.GetScaledValue(node.GetWidthValue());
+					double value = valueAxis.ToLog(node.GetWidthValue());
 					// Height is the base-to-value distance as a fraction of the axis range times
 					// plot height, e.g. base 0, value 50 and range 0..100 on a 200-pixel band give
 					// -100.
@@ -158,7 +158,7 @@ internal partial struct BarChartLayout
 					{
 						continue;
 					}
-					double value = valueAxis.GetScaledValue(node.GetWidthValue());
+					double value = valueAxis.ToLog(node.GetWidthValue());
 					float height = (float)(baseValue - value) / (float)(maxValue - minValue) * preview.HeaderBandHost().GetHeight();
 					if (valueAxis.FitToPage())
 					{

@@ -15,7 +15,7 @@ internal partial struct BarChartLayout
 		ValueRange gridLine = axis2.Kind();
 		int @int = (int)axis2.BottomMargin();
 		int int2 = (int)axis2.LeftMargin();
-		bool flag = axis2.IsCrossBetween() || A_1.IsPrinting();
+		bool flag = axis2.IsBetweenCategories() || A_1.IsPrinting();
 		int categorySteps;
 		if (flag)
 		{
@@ -104,7 +104,7 @@ internal partial struct BarChartLayout
 					}
 					continue;
 				}
-				double scaled = axis.TransformValue(node.GetWidthValue());
+				double scaled = axis.ToLog(node.GetWidthValue());
 				// Height is the share of the axis span between the baseline A_3 and the scaled
 				// value. Example: A_3=0, scaled=50, span 0..100, band 200 gives -100, which is 100
 				// up in screen coordinates.

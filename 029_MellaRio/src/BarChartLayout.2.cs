@@ -37,10 +37,10 @@ internal partial struct BarChartLayout
         }
         // Axis limits are passed through ScaleValue when auto-scaled, so the baseline A_4 must be
         // scaled the same way for the heights to match.
-        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
         if (valueAxis.IsAutoScaled())
-            A_4 = valueAxis.ScaleValue(A_4);
+            A_4 = valueAxis.ToLog(A_4);
         ArrayList placements = new ArrayList();
         int pointCount = categories.Count;
         ValueRange range = categoryAxis.Kind();
@@ -237,7 +237,7 @@ internal partial struct BarChartLayout
         if (color.IsEmpty)
             fill.SetForeColor(Color.White);
         if (line.Kind() != TextAlign.None)
-            line.SetLineColor(Color.Black);
+            line.SetColor(Color.Black);
     }
 
     internal static void DrawAllLabels(Canvas A_0, PagePreview A_1, ArrayList A_2)

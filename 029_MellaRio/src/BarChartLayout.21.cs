@@ -62,7 +62,7 @@ internal partial struct BarChartLayout
 			}
 		}
 		canvas.FillPath(brush, graphicsPath);
-		Pen pen = node.GetMainController().CreatePen(graphicsPath);
+		Pen pen = node.GetMainController().CreatePenForPath(graphicsPath);
 		canvas.DrawLine(pen, front[0], back[0]);
 		canvas.DrawLine(pen, back[0], back[1]);
 		canvas.DrawLine(pen, back[1], front[1]);
@@ -190,7 +190,7 @@ internal partial struct BarChartLayout
 				}
 			}
 		}
-		double scaled = axis.Transform(node.GetWidthValue());
+		double scaled = axis.ToLog(node.GetWidthValue());
 		if (node.GetWidthValue() >= baseline)
 		{
 			// No value overshoots on this side, so 1 is returned instead of dividing by zero.

@@ -9,7 +9,7 @@ internal partial struct BarChartLayout {
         var brushFactory = node.GetChildLayoutField();
         var outline = new System.Drawing.Drawing2D.GraphicsPath();
         outline.AddPolygon(points);
-        var pen = node.GetMainController().CreatePen(outline);
+        var pen = node.GetMainController().CreatePenForPath(outline);
         // The front quad is always outlined, even when depth is 0, so a flat bar still gets an
         // edge.
         canvas.DrawLine(pen, points[0], points[1]);

@@ -169,7 +169,7 @@ internal partial struct BarChartLayout {
 		GraphicsPath graphicsPath = new GraphicsPath();
 		PointF[] pointArray = ToPointArray(points);
 		graphicsPath.AddLines(pointArray);
-		Pen pen = format.GetMainController().CreatePen(graphicsPath);
+		Pen pen = format.GetMainController().CreatePenForPath(graphicsPath);
 		canvas.DrawPath(pen, graphicsPath);
 		pen.Dispose();
 	}

@@ -18,7 +18,7 @@ internal partial struct BarChartLayout
 			return;
 
 		graphicsPath.AddCurve(curvePoints);
-		pen = series.MarkerFormat().CreatePen(graphicsPath);
+		pen = series.MarkerFormat().CreatePenForPath(graphicsPath);
 
 		float lineTension = 0.3f;
 		float curveTension = 0.5f;

@@ -26,9 +26,9 @@ internal partial struct BarChartLayout
 
 		SegmentCollection segments = preview.PageListHost();
 		float gapRatio = series.GapWidth() / 100f;
-		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToAxisValue(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToAxisValue(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		origin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisValue(origin) : origin;
+		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		origin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(origin) : origin;
 
 		bool drawDropLines = series.IsHidden();
 		LineFormat dropLine = series.LineFormat();
@@ -43,7 +43,7 @@ internal partial struct BarChartLayout
 		// When the axis crosses between categories, or when printing, each category gets a whole
 		// slot and its point sits at the slot centre. Otherwise the points sit on slot edges, so n
 		// categories need only n-1 slots.
-		if (categoryAxis.IsCrossBetween() || preview.IsPrinting())
+		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
 		{
 			slotCount = categoryCount;
 		}
@@ -91,7 +91,7 @@ internal partial struct BarChartLayout
 				// With slotWidth 100, point 2 lands at x 201 from the edge, or 251 once the
 				// half-slot centring below is added.
 				double px = (float)slotWidth * pointIdx + 1f;
-				if (categoryAxis.IsCrossBetween() || preview.IsPrinting())
+				if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
 					px += (float)(slotWidth / 2d);
 				// A reversed category axis mirrors the position across the plot width.
 				if (categoryAxis.FitToPage())

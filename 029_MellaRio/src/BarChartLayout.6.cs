@@ -37,11 +37,11 @@ internal partial struct BarChartLayout
 
         // On an auto-scaled axis the bounds and the origin are converted with ScaleValue, so that
         // the height computed below compares values in the same units.
-        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
         if (valueAxis.IsAutoScaled())
         {
-            origin = valueAxis.ScaleValue(origin);
+            origin = valueAxis.ToLog(origin);
         }
 
         bool hasDropLines = series.IsHidden();

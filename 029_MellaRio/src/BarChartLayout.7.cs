@@ -254,7 +254,7 @@ internal partial struct BarChartLayout
 				// A visible outline takes one pixel off the height, and the +1 below restores it.
 				// The net height is unchanged when the outline is shown and one pixel larger when
 				// it is not.
-				if (node.GetMainController().IsVisible())
+				if (node.GetMainController().HasVisibleLine())
 				{
 					barHeight--;
 				}

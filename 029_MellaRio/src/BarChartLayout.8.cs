@@ -27,7 +27,7 @@ internal partial struct BarChartLayout
         }
         // A vertical category axis means the chart is drawn sideways, so that layout goes through
         // PlotSeries instead.
-        if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+        if (categoryAxis.Orientation() == Orientation2.Vertical)
         {
             return PlotSeries(canvas, series, plotArea, lineBottom);
         }

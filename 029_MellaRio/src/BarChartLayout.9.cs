@@ -59,7 +59,7 @@ internal partial struct BarChartLayout
         int columnCount;
         // When this flag is set or the preview is printing, points sit in the middle of their
         // column, so one extra column is reserved for the half column at each end.
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             columnCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty()) + 1;
         }
@@ -126,7 +126,7 @@ internal partial struct BarChartLayout
                 // barWidth keeps the last category's value and is only used later for up/down bar
                 // width.
                 barWidth = (float)(columnWidth * LabelRenderer.srg(range, LabelRenderer.sre(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, preview.IsDirty()), category, preview.IsDirty()));
-                if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     offset += (float)(columnWidth / 2d);
                 }

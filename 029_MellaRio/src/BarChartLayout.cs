@@ -28,9 +28,9 @@ internal partial struct BarChartLayout
 		{
 			return CollectLabelPlacements(canvas, series, bounds, baseline, value);
 		}
-		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		value = valueAxis.IsAutoScaled() ? valueAxis.ToScale(value) : value;
+		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		value = valueAxis.IsAutoScaled() ? valueAxis.ToLog(value) : value;
 		float overlap = 0f;
 		float gapWidth = 1.5f;
 		ChartSeries2 first = preview.PageListHost().FindFirst(axisKind);

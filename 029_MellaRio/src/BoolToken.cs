@@ -82,7 +82,7 @@ internal class BoolToken : NodeBase
 
     public override bool Equals(IRangeFormatter other)
     {
-        if (other.DataType == SlotKind.Boolean)
+        if (other.DataType() == SlotKind.Boolean)
             return ((BoolToken)other).m_value == this.m_value;
         return false;
     }

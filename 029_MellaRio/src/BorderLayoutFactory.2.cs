@@ -57,7 +57,7 @@ internal partial class BorderLayoutFactory
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
 
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[8]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[7]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[6]);
@@ -126,7 +126,7 @@ internal partial class BorderLayoutFactory
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 6, 0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 6, 0);
 
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[8]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[7]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[6]);
@@ -196,7 +196,7 @@ internal partial class BorderLayoutFactory
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 7, 0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 7, 0);
 
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[8]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[7]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[6]);
@@ -266,7 +266,7 @@ internal partial class BorderLayoutFactory
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 8, 0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 8, 0);
 
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[8]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[7]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[6]);
@@ -335,7 +335,7 @@ internal partial class BorderLayoutFactory
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 9, 0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 9, 0);
 
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[8]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[7]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[6]);
@@ -401,7 +401,7 @@ internal partial class BorderLayoutFactory
 
         eSR.SetStyle(8, CellsColor.GetColor("", color), ColorKind.Theme, 1, 0);
         eSR.SetStyle(7, CellsColor.GetColor("", color), ColorKind.Theme, 1, 0);
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[6]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[5]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[4]);
@@ -465,7 +465,7 @@ internal partial class BorderLayoutFactory
 
         eSR.SetStyle(8, CellsColor.GetColor("", color), ColorKind.Theme, 4, 0);
         eSR.SetStyle(7, CellsColor.GetColor("", color), ColorKind.Theme, 4, 0);
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[6]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[5]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[4]);
@@ -529,7 +529,7 @@ internal partial class BorderLayoutFactory
 
         eSR.SetStyle(8, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
         eSR.SetStyle(7, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
-        TableStyle cellstyle = new TableStyle(book.EditionAssociator, CellsColor.GetColor("", color));
+        TableStyle cellstyle = new TableStyle(book.GetTableStyles(), CellsColor.GetColor("", color));
         cellstyle.AddStyle(TableStyleElementType.WholeTable, 1, arrayExcelStyle[6]);
         cellstyle.AddStyle(TableStyleElementType.HeaderRow, 1, arrayExcelStyle[5]);
         cellstyle.AddStyle(TableStyleElementType.TotalRow, 1, arrayExcelStyle[4]);

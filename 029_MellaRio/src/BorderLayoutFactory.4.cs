@@ -54,7 +54,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(0, CellsColor.b("", key), ColorKind.Theme, 7, 0.39997558519241921);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 7, 0.39997558519241921);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -117,7 +117,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(0, CellsColor.b("", key), ColorKind.Theme, 8, 0.39997558519241921);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 8, 0.39997558519241921);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -180,7 +180,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(0, CellsColor.b("", key), ColorKind.Theme, 9, 0.39997558519241921);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 9, 0.39997558519241921);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -253,7 +253,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(8, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -326,7 +326,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(8, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -399,7 +399,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(8, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -472,7 +472,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(8, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);
@@ -545,7 +545,7 @@ internal partial class BorderLayoutFactory
 		cell.SetBorder(8, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 		cell.SetBorder(7, CellsColor.b("", key), ColorKind.Theme, 0, 0.0);
 
-		TableStyle style = new TableStyle(workbook.GetInnerFont(), CellsColor.b("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.b("", key));
 		style.UpdateMember(TableStyleElementType.WholeTable, 1, cells[6]);
 		style.UpdateMember(TableStyleElementType.HeaderRow, 1, cells[5]);
 		style.UpdateMember(TableStyleElementType.TotalRow, 1, cells[4]);

@@ -70,7 +70,7 @@ internal class CalloutShape5 : ShapeRenderer7
         PointF[] point = new PointF[8];
         // Orientations 1 and 2 point right, and 3 and 4 point left as a mirror image. Any other
         // orientation leaves every point at the origin, so the polygon collapses.
-        switch (Shape.Orientation)
+        switch (Shape.Flip)
         {
             case 1:
             case 2:

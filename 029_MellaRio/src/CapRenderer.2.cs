@@ -171,7 +171,7 @@ internal partial struct CapRenderer
 
         // Wrapping is on only when the rotation angle is a whole multiple of 90, including 0. Any
         // other angle is laid out on one line.
-        bool vWrap = A_1.GetRotationAngle() % 90 == 0;
+        bool vWrap = A_1.Rotation() % 90 == 0;
         vLayout.RenderWithWrap(A_0, vWrap);
     }
 

@@ -66,8 +66,8 @@ internal partial struct CapRenderer
             }
         }
 
-        float position_X = slot.position_X();
-        float position_Y = slot.position_Y();
+        float position_X = slot.X();
+        float position_Y = slot.Y();
         RectangleF extent = slot.extent();
         float width = extent.Width + extraWidth;
         RectangleF extent2 = slot.extent();
@@ -217,19 +217,19 @@ internal partial struct CapRenderer
         // On each axis the bound takes the larger of the computed reach and the plain extent.
         if (num > slot.shape_width() && num2 > slot.shape_height())
         {
-            rect = new RectangleF(slot.position_X(), slot.position_Y(), num, num2);
+            rect = new RectangleF(slot.X(), slot.Y(), num, num2);
         }
         else if (num > slot.shape_width() && num2 < slot.shape_height())
         {
-            rect = new RectangleF(slot.position_X(), slot.position_Y(), num, slot.extent().Height);
+            rect = new RectangleF(slot.X(), slot.Y(), num, slot.extent().Height);
         }
         else if (num < slot.shape_width() && num2 > slot.shape_height())
         {
-            rect = new RectangleF(slot.position_X(), slot.position_Y(), slot.extent().Width, num2);
+            rect = new RectangleF(slot.X(), slot.Y(), slot.extent().Width, num2);
         }
         else if (num < slot.shape_width() && num2 < slot.shape_height())
         {
-            rect = new RectangleF(slot.position_X(), slot.position_Y(), slot.extent().Width, slot.extent().Height);
+            rect = new RectangleF(slot.X(), slot.Y(), slot.extent().Width, slot.extent().Height);
         }
 
         // The rectangle is inflated by half the line width on every side, so the stroke centred on
@@ -256,7 +256,7 @@ internal partial struct CapRenderer
         float height = 0f;
         width = Math.Abs(num2) + Math.Abs(num3);
         height = Math.Abs(num) + Math.Abs(num4);
-        RectangleF rect = new RectangleF(slot.position_X(), slot.position_Y(), width, height);
+        RectangleF rect = new RectangleF(slot.X(), slot.Y(), width, height);
         // Inflate adds the full line width on each side, so each dimension grows by twice the line
         // width.
         rect.Inflate(slot.line_format().Scale(), slot.line_format().Scale());
@@ -279,7 +279,7 @@ internal partial struct CapRenderer
         float height = 0f;
         width = Math.Abs(num2) + Math.Abs(num3);
         height = Math.Abs(num) + Math.Abs(num4);
-        RectangleF rect = new RectangleF(slot.position_X(), slot.position_Y(), width, height);
+        RectangleF rect = new RectangleF(slot.X(), slot.Y(), width, height);
         rect.Inflate(slot.line_format().Scale(), slot.line_format().Scale());
 
         // When either end carries an arrowhead, 4 is added to the shorter side of the box to leave
@@ -315,7 +315,7 @@ internal partial struct CapRenderer
         float height = 0f;
         width = Math.Abs(num2) + Math.Abs(num3);
         height = Math.Abs(num) + Math.Abs(num4);
-        RectangleF result = new RectangleF(slot.position_X(), slot.position_Y(), width, height);
+        RectangleF result = new RectangleF(slot.X(), slot.Y(), width, height);
         // This gives the same result as GetRotatedBounds2.
         result.Inflate(slot.line_format().Scale(), slot.line_format().Scale());
         return result;
@@ -432,7 +432,7 @@ internal partial struct CapRenderer
 
         // The origin stays at the shape position even when a label point lies left of or above it.
         // The overflow only enlarges the size.
-        RectangleF result = new RectangleF(slot.position_X(), slot.position_Y(), slot.shape_width() + extraWidth, slot.shape_height() + extraHeight);
+        RectangleF result = new RectangleF(slot.X(), slot.Y(), slot.shape_width() + extraWidth, slot.shape_height() + extraHeight);
         result.Inflate(slot.line_format().Scale() / 2f, slot.line_format().Scale() / 2f);
         return result;
     }

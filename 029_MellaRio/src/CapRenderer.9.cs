@@ -50,7 +50,7 @@ internal partial struct CapRenderer {
     internal static RectangleF GetRotatedBounds(ShapeStyle5 shape) {
         double sine, a1, a2, bheight, bwidth, n, alpha;
         RectangleF rec = shape.GetBounds();
-        float angle = shape.GetRotation();
+        float angle = shape.Rotation();
 
         double x = rec.Width;
         double y = rec.Height;
@@ -86,7 +86,7 @@ internal partial struct CapRenderer {
         x = shape.GetLeft() + shape.GetBounds().Width / 2;
         y = shape.GetTop() + shape.GetBounds().Height / 2;
         matrix = new Matrix(shape.IsFlipHorizontal() ? -1 : 1, 0, 0, shape.IsFlipVertical() ? -1 : 1, shape.IsFlipHorizontal() ? x * 2 : 0, shape.IsFlipVertical() ? y * 2 : 0);
-        matrix.RotateAt((float)(shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -shape.GetRotation() : shape.GetRotation()), new PointF(x, y));
+        matrix.RotateAt((float)(shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -shape.Rotation() : shape.Rotation()), new PointF(x, y));
         return matrix;
     }
 }

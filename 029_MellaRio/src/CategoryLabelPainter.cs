@@ -29,8 +29,8 @@ internal struct CategoryLabelPainter
 
         if (style.IsUnderlined())
         {
-            style.GetBorders().aelk(headerBounds);
-            style.GetBorders().aelk(rowBounds);
+            style.GetBorders().DrawRectangle(headerBounds);
+            style.GetBorders().DrawRectangle(rowBounds);
         }
 
         float rowHeight = (float)rowHeaderSize.Height / (float)rows.Count;
@@ -42,7 +42,7 @@ internal struct CategoryLabelPainter
                 float lineLeft = rowBounds.Left;
                 float lineY = rowBounds.Top + i * rowHeight;
                 float lineRight = rowBounds.Right;
-                style.GetBorders().aelk(lineLeft, lineY, lineRight, lineY);
+                style.GetBorders().DrawLine(lineLeft, lineY, lineRight, lineY);
             }
         }
 
@@ -68,7 +68,7 @@ internal struct CategoryLabelPainter
                 float lineX = left + columnWidth * column;
                 float lineTop = headerBounds.Top;
                 float lineBottom = lineTop + style.Indent();
-                style.GetBorders().aelk(lineX, lineTop, lineX, lineBottom);
+                style.GetBorders().DrawLine(lineX, lineTop, lineX, lineBottom);
             }
 
             int index = column;
@@ -138,7 +138,7 @@ internal struct CategoryLabelPainter
                 {
                     float lineX = left + (column + 1) * columnWidth;
                     float lineBottom = rowTop + rowHeight;
-                    style.GetBorders().aelk(lineX, rowTop, lineX, lineBottom);
+                    style.GetBorders().DrawLine(lineX, rowTop, lineX, lineBottom);
                 }
 
                 if (column > series.Points().Count - 1)
@@ -209,7 +209,7 @@ internal struct CategoryLabelPainter
                                                      PatternKind.Center, textRender);
 
                 if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
-                    style.GetBorders().aelk(position, lineTop, position, levelTop);
+                    style.GetBorders().DrawLine(position, lineTop, position, levelTop);
 
                 if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
                 {
@@ -228,7 +228,7 @@ internal struct CategoryLabelPainter
             }
 
             if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
-                style.GetBorders().aelk(position, lineTop, position, levelTop);
+                style.GetBorders().DrawLine(position, lineTop, position, levelTop);
 
             if (downwards)
                 levelTop += spacing + labelSize.Height;

@@ -12,7 +12,7 @@ internal class Cell2
 
 	internal int position;
 
-	internal CellRangeStyle cursor;
+	internal CellRangeState cursor;
 
 	internal string TextValue;
 
@@ -27,12 +27,12 @@ internal class Cell2
 		int textId = 18;
 		position = -1;
 		index = -1;
-		cursor = new CellRangeStyle(context, this);
-		cursor.Address = RecordTableEnumerator.b("", textId);
+		cursor = new CellRangeState(context.Worksheet, this);
+		cursor.SetAddress(RecordTableEnumerator.b("", textId));
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public CellRangeStyle Cursor()
+	public CellRangeState Cursor()
 	{
 		return cursor;
 	}
@@ -52,47 +52,47 @@ internal class Cell2
 	[System.Runtime.CompilerServices.SpecialName]
 	public string Text()
 	{
-		CellRangeStyle style = Cursor();
+		CellRangeState style = Cursor();
 		if (style == null)
 		{
 			return TextValue;
 		}
-		EntryCollection2 formats = style.FormatList();
-		SheetCellState state = formats[0];
-		CellChangeKind changeKind = state.Kind;
-		if (changeKind == CellChangeKind.Items)
+		StyleEntryCollection formats = style.Cells;
+		StyleEntry2 state = formats.GetEntry(0);
+		ChartType2 changeKind = state.Kind();
+		if (changeKind == ChartType2.Custom)
 		{
-			FilterCollection2 items = (FilterCollection2)state.Content();
-			ArrayItem item = items[0];
-			return item.img().ToString();
+			CriteriaCollection items = (CriteriaCollection)state.Value();
+			Binding item = items.GetCriteria(0);
+			return item.Value.ToString();
 		}
-		if (changeKind != CellChangeKind.Span)
+		if (changeKind != ChartType2.Top10)
 		{
 			return TextValue;
 		}
-		CellSpanInfo span = (CellSpanInfo)state.Content();
-		return CellTokenMapper.ToInvariantString(span.frw());
+		ItemState span = (ItemState)state.Value();
+		return CellTokenMapper.ToInvariantString(span.Priority);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public void SetText(string value)
 	{
-		CellRangeStyle style = Cursor();
+		CellRangeState style = Cursor();
 		if (style != null)
 		{
-			EntryCollection2 formats = style.FormatList();
-			SheetCellState state = formats[0];
-			CellChangeKind changeKind = state.Kind;
-			if (changeKind == CellChangeKind.Items)
+			StyleEntryCollection formats = style.Cells;
+			StyleEntry2 state = formats.GetEntry(0);
+			ChartType2 changeKind = state.Kind();
+			if (changeKind == ChartType2.Custom)
 			{
-				FilterCollection2 items = (FilterCollection2)state.Content();
-				ArrayItem item = items[0];
-				item.imf(value);
+				CriteriaCollection items = (CriteriaCollection)state.Value();
+				Binding item = items.GetCriteria(0);
+				item.Value = value;
 			}
-			else if (changeKind == CellChangeKind.Span)
+			else if (changeKind == ChartType2.Top10)
 			{
-				CellSpanInfo span = (CellSpanInfo)state.Content();
-				span.frw(CellTokenMapper.ParseInt32(value));
+				ItemState span = (ItemState)state.Value();
+				span.Priority = CellTokenMapper.ParseInt32(value);
 			}
 		}
 		TextValue = value;
@@ -101,49 +101,49 @@ internal class Cell2
 	[System.Runtime.CompilerServices.SpecialName]
 	public string Label()
 	{
-		CellRangeStyle style = Cursor();
+		CellRangeState style = Cursor();
 		if (style == null)
 		{
 			return labelValue;
 		}
-		EntryCollection2 formats = style.FormatList();
-		SheetCellState state = formats[0];
-		CellChangeKind changeKind = state.Kind;
-		if (changeKind != CellChangeKind.Items)
+		StyleEntryCollection formats = style.Cells;
+		StyleEntry2 state = formats.GetEntry(0);
+		ChartType2 changeKind = state.Kind();
+		if (changeKind != ChartType2.Custom)
 		{
 			return labelValue;
 		}
-		FilterCollection2 items = (FilterCollection2)state.Content();
+		CriteriaCollection items = (CriteriaCollection)state.Value();
 		if (items.Count <= 1)
 		{
 			return labelValue;
 		}
-		ArrayItem item = items[1];
-		return item.img().ToString();
+		Binding item = items.GetCriteria(1);
+		return item.Value.ToString();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public void SetLabel(string value)
 	{
-		CellRangeStyle style = Cursor();
+		CellRangeState style = Cursor();
 		if (style != null)
 		{
-			EntryCollection2 formats = style.FormatList();
-			SheetCellState state = formats[0];
-			CellChangeKind changeKind = state.Kind;
-			if (changeKind == CellChangeKind.Items)
+			StyleEntryCollection formats = style.Cells;
+			StyleEntry2 state = formats.GetEntry(0);
+			ChartType2 changeKind = state.Kind();
+			if (changeKind == ChartType2.Custom)
 			{
-				FilterCollection2 items = (FilterCollection2)state.Content();
+				CriteriaCollection items = (CriteriaCollection)state.Value();
 				if (items.Count > 1)
 				{
-					ArrayItem item = items[1];
-					item.imf(value);
+					Binding item = items.GetCriteria(1);
+					item.Value = value;
 				}
 			}
-			else if (changeKind == CellChangeKind.Span)
+			else if (changeKind == ChartType2.Top10)
 			{
-				CellSpanInfo span = (CellSpanInfo)state.Content();
-				span.frw(CellTokenMapper.ParseInt32(value));
+				ItemState span = (ItemState)state.Value();
+				span.Priority = CellTokenMapper.ParseInt32(value);
 			}
 		}
 		labelValue = value;

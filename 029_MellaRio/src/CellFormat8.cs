@@ -36,7 +36,7 @@ internal class CellFormat8
 
 	internal short FillIndex;
 
-	internal LockMode Font = null;
+	internal LockMode Font;
 
 	internal bool IsStyleApplied;
 

@@ -149,7 +149,7 @@ internal class CellImageRenderer : CfThresholdBase
             left = bounds.Left + bounds.Width / 2f - 6f * factor;
         }
         icon.SetTransform(new TransformMatrix(factor, 0f, 0f, factor, left, top));
-        result.SetClip(GeometryConverter.__n29db0c6782dbd5000559ef4d(bounds));
+        result.SetClip(ClipPath.CreateClip(bounds));
         ((PaintTarget)result).Add((ChartPageData)icon);
         return result;
     }

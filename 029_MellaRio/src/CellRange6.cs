@@ -1027,7 +1027,7 @@ internal partial class CellRange6
 
     internal void RemoveMergedOverlapping(RangeBounds bounds)
     {
-        foreach (SheetRegion region in this.SheetData().Regions)
+        foreach (SheetRegion region in this.SheetData().Regions())
         {
             if (!region.IsUnitScale())
             {

@@ -73,7 +73,7 @@ internal partial class CellRangeScanner {
         }
         return 0;
     }
-    internal CellRangeScanner(Workbook3 workbook) {
+    internal CellRangeScanner(PivotTableList workbook) {
         Level2 = -1;
         AllowFilter = true;
         AllowGroup = true;

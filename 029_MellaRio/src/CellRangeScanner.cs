@@ -2,7 +2,7 @@ using System.Collections;
 
 internal partial class CellRangeScanner
 {
-	internal Workbook3 Book;
+	internal PivotTableList Book;
 	internal SheetTableRecord CacheFields;
 	internal PropertyRecord5 Charts;
 	internal PivotCache2 Data;
@@ -315,7 +315,7 @@ internal partial class CellRangeScanner
 		}
 	}
 
-	internal CellRangeScanner(Workbook3 book, PivotCache2 cache, int baseIndex, short baseColumn, string name)
+	internal CellRangeScanner(PivotTableList book, PivotCache2 cache, int baseIndex, short baseColumn, string name)
 	{
 		int stringKey = 0;
 		Level2 = -1;

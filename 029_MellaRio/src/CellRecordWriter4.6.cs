@@ -123,7 +123,7 @@ internal partial class CellRecordWriter4 : ExportPage
                 {
                     // When the element is not clipped, the clip is widened by half a unit on each
                     // side so edge pixels are not cut off.
-                    context.SetClip(new BoundsRect(area.X - 0.5f, area.Y - 0.5f, area.Width + 1f, area.Height + 1f));
+                    context.SetClip(new ClipRegion(area.X - 0.5f, area.Y - 0.5f, area.Width + 1f, area.Height + 1f));
                 }
                 Bounds.Add((ChartPageData)context);
             }

@@ -19,8 +19,8 @@ internal partial class CellRecordWriter4 : ExportPage
 		float scaleY = 1f;
 		scaleX = (float)(destRect.Width / picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf());
 		scaleY = (float)(destRect.Height / picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
-		context.GetTransform().__n2c624232cdd221771294dfbb(destRect.X, destRect.Y);
-		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().Translate(destRect.X, destRect.Y);
+		context.GetTransform().Scale(scaleX, scaleY);
 		return context;
 	}
 
@@ -65,8 +65,8 @@ internal partial class CellRecordWriter4 : ExportPage
 		float scaleY = 1f;
 		scaleX = destRect.Width / imageWidth;
 		scaleY = destRect.Height / imageHeight;
-		context.GetTransform().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
-		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().Translate(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
+		context.GetTransform().Scale(scaleX, scaleY);
 		if (block.izf().GetNote() == null)
 		{
 			return context;
@@ -151,14 +151,14 @@ internal partial class CellRecordWriter4 : ExportPage
 		SizeF sizeF4 = picture.__n482d9673cfee5de391f97fde();
 		float visibleHeight = (float)(sizeF4.Height * (1d - cropTop - cropBottom));
 		RectangleF clipRect = new RectangleF(left - 0.5f, top - 0.5f, visibleWidth + 1f, visibleHeight + 1f);
-		context.SetClip(GeometryConverter.__n29db0c6782dbd5000559ef4d(clipRect));
+		context.SetClip(ClipPath.CreateClip(clipRect));
 		context.SetTransform(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
 		scaleX = destRect.Width / visibleWidth;
 		scaleY = destRect.Height / visibleHeight;
-		context.GetTransform().__n2c624232cdd221771294dfbb(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
-		context.GetTransform().__n19581e27de7ced00ff1ce50b(scaleX, scaleY);
+		context.GetTransform().Translate(-left * scaleX + destRect.X, -top * scaleY + destRect.Y);
+		context.GetTransform().Scale(scaleX, scaleY);
 		if (block.izf().GetNote() == null)
 		{
 			return context;
@@ -204,11 +204,11 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 			if (Bounds.avwp || ignoreClip)
 			{
-				context.__n7b1a278f5abe8e9da907fc9c((BoundsRect)null);
+				context.SetClip((ClipRegion)null);
 			}
 			else
 			{
-				context.__n7b1a278f5abe8e9da907fc9c(new BoundsRect(new RectangleF(Bounds.avvc + Bounds.avvv, Bounds.avvd + Bounds.avvw, Bounds.avvb, Bounds.avva)));
+				context.SetClip(new ClipRegion(new RectangleF(Bounds.avvc + Bounds.avvv, Bounds.avvd + Bounds.avvw, Bounds.avvb, Bounds.avva)));
 			}
 			Bounds.avwx((ChartPageData)context);
 		}

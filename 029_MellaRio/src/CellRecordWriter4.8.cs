@@ -209,10 +209,10 @@ float a,b;
     return c;
 }
 
-public BoundsRect CreateCursor()
+public ClipRegion CreateCursor()
 {
-BoundsRect a;
-    a=new BoundsRect(ayow.Bounds);
+ClipRegion a;
+    a=new ClipRegion(ayow.Bounds);
     return a;
 }
 private sealed class LayoutIterator: System.Collections.Generic.IEnumerable<Block>,System.Collections.Generic.IEnumerator<Block>

@@ -215,8 +215,8 @@ internal partial class CellRecordWriter4 : ExportPage
         float width = headerCell.Width, height = headerCell.Height;
         headerSize[0] = width;
         headerSize[1] = height;
-        GeometryConverter cell = GeometryConverter.CreateRectangle(new System.Drawing.RectangleF(0, 0, width, height), true);
-        cell.SetStroke(new FillSegment(System.Drawing.Color.Black, 1f));
+        ClipPath cell = ClipPath.CreateRectangle(new System.Drawing.RectangleF(0, 0, width, height), true);
+        cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
         content.Add(cell);
         float x = width;
         FontDescriptor font = new FontDescriptor(workbook.GetInnerBook().GetStandardFont().FontName(), (int)System.Math.Max(workbook.GetInnerBook().GetStandardFont().FontSizePoints() * scaleFactors[1], 2), workbook.GetInnerBook().GetStandardFont().Style());
@@ -230,8 +230,8 @@ internal partial class CellRecordWriter4 : ExportPage
                 continue;
             }
 
-            cell = GeometryConverter.CreateRectangle(new System.Drawing.RectangleF(x, 0, width, height), true);
-            cell.SetStroke(new FillSegment(System.Drawing.Color.Black, 1f));
+            cell = ClipPath.CreateRectangle(new System.Drawing.RectangleF(x, 0, width, height), true);
+            cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
             content.Add(cell);
             float textWidth = LayoutHelper.MeasureText(columnName, workbook.GetInnerBook().GetStandardFont(), scaleFactors[1], 0);
             TextElement2 label = new TextElement2(font.CreateFont(), System.Drawing.Color.Black, new System.Drawing.PointF(x + (width - textWidth) / 2, (float)(height - font.GetHeight() * scaleFactors[1])), columnName);
@@ -252,8 +252,8 @@ internal partial class CellRecordWriter4 : ExportPage
                 continue;
             }
 
-            cell = GeometryConverter.CreateRectangle(new System.Drawing.RectangleF(0, y, width, rowHeight), true);
-            cell.SetStroke(new FillSegment(System.Drawing.Color.Black, 1f));
+            cell = ClipPath.CreateRectangle(new System.Drawing.RectangleF(0, y, width, rowHeight), true);
+            cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
             content.Add(cell);
             float textWidth = LayoutHelper.MeasureText(rowName, workbook.GetInnerBook().GetStandardFont(), scaleFactors[1], 0);
             TextElement2 label = new TextElement2(font.CreateFont(), System.Drawing.Color.Black, new System.Drawing.PointF((width - textWidth) / 2, (float)(y + rowHeight - font.GetHeight() * scaleFactors[1])), rowName);
@@ -313,14 +313,14 @@ internal partial class CellRecordWriter4 : ExportPage
         clip.Y = rowArea.Y - 0.5f;
         clip.Width = rowArea.Width + 1;
         clip.Height = rowArea.Height + 1;
-        rowContent.SetClip(GeometryConverter.CreateClip(clip));
+        rowContent.SetClip(ClipPath.CreateClip(clip));
         page.Add(rowContent);
         ShapeGroup columnContent = LayoutColumns(ref columnArea);
         clip.X = columnArea.X - 0.5f;
         clip.Y = columnArea.Y - 0.5f;
         clip.Width = columnArea.Width + 1;
         clip.Height = columnArea.Height + 1;
-        columnContent.SetClip(GeometryConverter.CreateClip(clip));
+        columnContent.SetClip(ClipPath.CreateClip(clip));
         page.Add(columnContent);
         float[] headerSize = new float[2];
         ShapeGroup headings = null;
@@ -368,7 +368,7 @@ internal partial class CellRecordWriter4 : ExportPage
 
         ShapeGroup picture = CreatePicture();
         CopyRecords(Markers, picture);
-        picture.SetClip(GeometryConverter.CreateClip(new System.Drawing.RectangleF(layout.Bounds.X - 1.5f, layout.Bounds.Y - 1.5f, (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)) + 3, (float)System.Math.Ceiling(layout.Bounds.Height + 3))));
+        picture.SetClip(ClipPath.CreateClip(new System.Drawing.RectangleF(layout.Bounds.X - 1.5f, layout.Bounds.Y - 1.5f, (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)) + 3, (float)System.Math.Ceiling(layout.Bounds.Height + 3))));
         picture.SetTransform(new TransformMatrix());
         page.Add(picture);
         if (sheet.IsRightToLeft())
@@ -382,9 +382,9 @@ internal partial class CellRecordWriter4 : ExportPage
 
         if (headings != null)
         {
-            headings.SetClip(GeometryConverter.CreateClip(new System.Drawing.RectangleF(-0.5f, -0.5f, rowArea.Width + headerSize[0] + (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)) + 1, columnArea.Height + (float)System.Math.Ceiling(layout.Bounds.Height + 1) + headerSize[1])));
-            GeometryConverter border = GeometryConverter.CreateRectangle(new System.Drawing.RectangleF(0, 0, rowArea.Width + headerSize[0] + (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)), columnArea.Height + (float)System.Math.Ceiling(layout.Bounds.Height) + headerSize[1]), true);
-            border.SetStroke(new FillSegment(System.Drawing.Color.Black));
+            headings.SetClip(ClipPath.CreateClip(new System.Drawing.RectangleF(-0.5f, -0.5f, rowArea.Width + headerSize[0] + (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)) + 1, columnArea.Height + (float)System.Math.Ceiling(layout.Bounds.Height + 1) + headerSize[1])));
+            ClipPath border = ClipPath.CreateRectangle(new System.Drawing.RectangleF(0, 0, rowArea.Width + headerSize[0] + (float)System.Math.Ceiling(System.Math.Min(layout.Bounds.Width, layout.OffsetX)), columnArea.Height + (float)System.Math.Ceiling(layout.Bounds.Height) + headerSize[1]), true);
+            border.SetPen(new DashedPen(System.Drawing.Color.Black));
             headings.Add(border);
             page.Add(headings);
         }
@@ -408,7 +408,7 @@ internal partial class CellRecordWriter4 : ExportPage
         }
 
         headings = null;
-        picture.SetClip(null);
+        picture.SetClip((ClipPath)null);
         picture.SetParent(null);
         picture = null;
         page = null;

@@ -16,7 +16,7 @@ internal partial class CellRenderer
 		}
 	}
 
-	internal static void DrawCellRange(Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, ShapeGroup context)
+	internal static void DrawCellRange(Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, FlagSet context)
 	{
 		using (System.Drawing.Graphics graphics = CellRenderer.CreateMeasureGraphics())
 		{
@@ -138,7 +138,7 @@ internal partial class CellRenderer
 		return sheet.xkq().areu().zuy(row, column);
 	}
 
-	private static void AutoFitColumns(System.Drawing.Graphics graphics, Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, ShapeGroup context)
+	private static void AutoFitColumns(System.Drawing.Graphics graphics, Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, FlagSet context)
 	{
 		int padding = sheet.xlv().fgr() + sheet.xlv().fgq() + 2;
 		CellFormat7 defaultFormat = sheet.xlv().fgi();
@@ -152,7 +152,7 @@ internal partial class CellRenderer
 				{
 					continue;
 				}
-				if (context.afrx() && column.apep())
+				if (context.Underline() && column.apep())
 				{
 					skippedColumns[column.apeh()] = true;
 				}

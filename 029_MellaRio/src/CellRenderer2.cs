@@ -430,13 +430,13 @@ internal partial struct CellRenderer2
         }
         else if (!useGroups)
         {
-            if (pointIndex >= layout.CategoryValues.Count)
+            if (pointIndex >= layout.tickValues.Count)
             {
                 categoryText = "";
             }
             else
             {
-                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.CategoryValues[pointIndex], format, flag);
+                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.tickValues[pointIndex], format, flag);
             }
         }
         else
@@ -614,17 +614,17 @@ internal partial struct CellRenderer2
         }
         else if (!useGroups)
         {
-            if (pointIndex >= layout.CategoryValues.Count)
+            if (pointIndex >= layout.tickValues.Count)
             {
                 categoryText = "";
             }
             else
             {
-                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.CategoryValues[pointIndex], format, flag);
+                categoryText = FormatValue(layout.Model().GetFormatContext(), layout.tickValues[pointIndex], format, flag);
             }
-            if (pointIndex < layout.CategoryValues.Count && useSourceFormat)
+            if (pointIndex < layout.tickValues.Count && useSourceFormat)
             {
-                categoryNegative = IsNonNegativeNumber(layout.CategoryValues[pointIndex], format);
+                categoryNegative = IsNonNegativeNumber(layout.tickValues[pointIndex], format);
             }
         }
         else

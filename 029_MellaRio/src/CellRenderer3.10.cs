@@ -19,11 +19,11 @@ internal partial struct CellRenderer3
 			return new Size(0, 0);
 		}
 		bool isDateAxis = false;
-		if (layout.GetOrientation() == Orientation2.Vertical)
+		if (layout.PrimaryScale() == Orientation2.Vertical)
 		{
 			isDateAxis = true;
 			layout.IsEnabled(false);
-			layout.SetCopies(1);
+			layout.Copies(1);
 		}
 		ArrayList values = (ArrayList)layout.tickValues.Clone();
 		if (layout.IsUpdating())
@@ -78,7 +78,7 @@ internal partial struct CellRenderer3
 		{
 			labelCount = values.Count;
 		}
-		else if (layout.IsCrossBetween() || view.IsPrinting())
+		else if (layout.IsBetweenCategories() || view.IsPrinting())
 		{
 			labelCount = count;
 		}
@@ -155,7 +155,7 @@ internal partial struct CellRenderer3
 						if ((Math.Abs(style.GetDepth()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
 							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
 						{
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -177,7 +177,7 @@ internal partial struct CellRenderer3
 						if ((Math.Abs(style.GetDepth()) == 0 && cellSize.Width < sampleSize.Width)
 							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Width < sampleSize.Height))
 						{
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -359,7 +359,7 @@ internal partial struct CellRenderer3
 							lastWidth = width;
 							lastHeight = height;
 							lastExtent = cellSize.Height;
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -368,15 +368,15 @@ internal partial struct CellRenderer3
 						lastWidth = width;
 						lastHeight = height;
 						lastExtent = cellSize.Width;
-						layout.SetCopies(layout.Copies() + stepIncrement);
+						layout.Copies(layout.Copies() + stepIncrement);
 						continue;
 					}
 					if (layout.Copies() > 1)
 					{
-						layout.SetCopies(layout.Copies() - stepIncrement);
+						layout.Copies(layout.Copies() - stepIncrement);
 						if (layout.Copies() < 1)
 						{
-							layout.SetCopies(1);
+							layout.Copies(1);
 						}
 						settled = true;
 						continue;
@@ -441,7 +441,7 @@ internal partial struct CellRenderer3
 						if ((Math.Abs(style.GetDepth()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
 							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
 						{
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -461,12 +461,12 @@ internal partial struct CellRenderer3
 					{
 						if (Math.Abs(style.GetDepth()) == 0 && cellSize.Width < sampleSize.Width)
 						{
-							layout.SetCopies(layout.Copies() + 1);
+							layout.Copies(layout.Copies() + 1);
 							continue;
 						}
 						if (Math.Abs(style.GetDepth()) == 90 && cellSize.Width < sampleSize.Height)
 						{
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -533,7 +533,7 @@ internal partial struct CellRenderer3
 						{
 							lastWidth = width;
 							lastHeight = height;
-							layout.SetCopies(layout.Copies() + stepIncrement);
+							layout.Copies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
@@ -541,15 +541,15 @@ internal partial struct CellRenderer3
 					{
 						lastWidth = width;
 						lastHeight = height;
-						layout.SetCopies(layout.Copies() + stepIncrement);
+						layout.Copies(layout.Copies() + stepIncrement);
 						continue;
 					}
 					if (layout.Copies() > 1)
 					{
-						layout.SetCopies(layout.Copies() - stepIncrement);
+						layout.Copies(layout.Copies() - stepIncrement);
 						if (layout.Copies() < 1)
 						{
-							layout.SetCopies(1);
+							layout.Copies(1);
 						}
 						settled = true;
 						continue;
@@ -690,7 +690,7 @@ internal partial struct CellRenderer3
 		}
 		if (levels != null && levels.Length > 0 && categories.Count > 0)
 		{
-			layout.SetCopies(1);
+			layout.Copies(1);
 			int levelRotation = 0;
 			if (vertical)
 			{

@@ -245,7 +245,7 @@ internal partial struct CellRenderer3
 	{
 		string format = layout.Renderer().Caption();
 		bool sourceLinked = layout.Renderer().IsEnabled();
-		if ((layout.Connection() != ElementKind.PrimaryCategory && layout.Connection() != ElementKind.SecondaryCategory) || layout.CategoryType() != Orientation2.Time)
+		if ((layout.Connection() != ElementKind.PrimaryCategory && layout.Connection() != ElementKind.SecondaryCategory) || layout.PrimaryScale() != Orientation2.Time)
 		{
 			return CellRenderer2.FormatValue(layout.Model().RendererHost(), value, format, sourceLinked);
 		}

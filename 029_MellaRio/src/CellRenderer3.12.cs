@@ -287,8 +287,8 @@ internal partial struct CellRenderer3
         {
             view.GetXAxis().Direction(Alignment6.None);
             view.GetDataLabels().Direction(Alignment6.None);
-            view.GetXAxis().SetVisible(false);
-            view.GetDataLabels().SetVisible(false);
+            view.GetXAxis().IsVisible(false);
+            view.GetDataLabels().IsVisible(false);
         }
         else if (view.GetXAxis().Scaling() == Alignment6.High)
         {

@@ -392,7 +392,7 @@ internal partial struct CellRenderer3
 
 	private static string GetLabelText(ChartLayout layout, ChartView view, ArrayList labels, ArrayList nodes, int index, bool lookupNodes, bool lookupByKey)
 	{
-		string text = avnm(layout, labels[index]);
+		string text = FormatAxisLabel(layout, labels[index]);
 		if (!lookupNodes)
 		{
 			return text;

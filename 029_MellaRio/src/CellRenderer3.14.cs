@@ -5,7 +5,7 @@ using System.Drawing;
 internal partial struct CellRenderer3 {
     private static float MeasureLabelWidth(Canvas A_0, ChartLayout A_1, ChartSeriesGroup A_2) {
         ChartView view = A_1.Model();
-        ArrayList values = A_1.net;
+        ArrayList values = A_1.tickValues;
         TextStyle style = A_1.Renderer();
         string format = "";
         bool hasValue = false;
@@ -53,7 +53,7 @@ internal partial struct CellRenderer3 {
 
     internal static Rectangle GetLabelBounds(Canvas A_0, ChartLayout A_1, int A_2, bool A_3) {
         // Works on a copy of the label list so the layout's own list is untouched.
-        ArrayList items = (ArrayList)A_1.net.Clone();
+        ArrayList items = (ArrayList)A_1.tickValues.Clone();
         ChartView view = A_1.Model();
         bool rotated = true;
         PointF[] corners;
@@ -67,10 +67,10 @@ internal partial struct CellRenderer3 {
         bool reoriented = false;
         // Rotated axes with orientation 2 are switched to orientation 1 and disabled for this
         // layout; the flag picks a count taken from the X axis index range.
-        if (rotated && A_1.__n4e07408562bedb8b60ce05c1() == (Orientation2)2) {
+        if (rotated && A_1.PrimaryScale() == (Orientation2)2) {
             reoriented = true;
             A_1.IsEnabled(false);
-            A_1.__n4e07408562bedb8b60ce05c1(1);
+            A_1.PrimaryScale((Orientation2)1);
         }
 
         ChartLayout crossLayout = view.GetTitleBox();
@@ -96,7 +96,7 @@ internal partial struct CellRenderer3 {
         }
 
         float labelOffset = A_1.Renderer().__n5feceb66ffc86f38d952786c();
-        bool centered = A_1.__n5feceb66ffc86f38d952786c() || view.IsPrinting();
+        bool centered = A_1.IsBetweenCategories() || view.IsPrinting();
 
         int count = 0;
         if (!rotated) {
@@ -113,8 +113,8 @@ internal partial struct CellRenderer3 {
                 }
             }
         } else {
-            int minIndex = (int)view.GetXAxis().__nb17ef6d19c7a5b1ee83b907c();
-            int maxIndex = (int)view.GetXAxis().__nf5ca38f748a1d6eaf726b8a4();
+            int minIndex = (int)view.GetXAxis().LeftMargin();
+            int maxIndex = (int)view.GetXAxis().BottomMargin();
             ValueRange range = A_1.PrimaryUnit();
             if (centered) {
                 // Centred placement needs one slot more than the range count; edge placement keeps

@@ -30,23 +30,23 @@ internal partial struct CellRenderer3
         {
             rot = PatternKind.Left;
             posX = standLineStart.X;
-            posX += renderer.TickLength();
+            posX += renderer.LabelPrecision();
         }
         else
         {
             posX = standLineStart.X - renderer.tickWidth;
-            posX -= renderer.TickLength();
+            posX -= renderer.LabelPrecision();
         }
 
         ArrayList majors = renderer.tickValues;
-        double max = renderer.IsLogScale() ? DrawingUtils.Log10Value(renderer.LeftMargin()) : renderer.LeftMargin();
-        double min = renderer.IsLogScale() ? DrawingUtils.Log10Value(renderer.BottomMargin()) : renderer.BottomMargin();
-        double interval = renderer.IsLogScale() ? DrawingUtils.Log10Value(renderer.TopMargin()) : renderer.TopMargin();
+        double max = renderer.IsUpdating() ? DrawingUtils.Log10Value(renderer.LeftMargin()) : renderer.LeftMargin();
+        double min = renderer.IsUpdating() ? DrawingUtils.Log10Value(renderer.BottomMargin()) : renderer.BottomMargin();
+        double interval = renderer.IsUpdating() ? DrawingUtils.Log10Value(renderer.TopMargin()) : renderer.TopMargin();
 
         for (int i = 0; i < renderer.tickValues.Count; i++)
         {
             double value = (double)renderer.tickValues[i];
-            double tempValue = renderer.IsLogScale() ? DrawingUtils.PowerOfTen(value) : value;
+            double tempValue = renderer.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
 
             if (i - 1 > 0)
             {
@@ -73,7 +73,7 @@ internal partial struct CellRenderer3
                     formatStr = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 0);
                 }
 
-                if (!renderer.IsLogScale())
+                if (!renderer.IsUpdating())
                     tempValue = tempValue * Math.Pow(10d, (double)(int)renderer.LegendPanel().DisplayUnit());
 
                 Color bkColor = majorTick.ForeColor();
@@ -138,12 +138,12 @@ internal partial struct CellRenderer3
 
         if (bOutSide)
         {
-            LineStyleRenderer.DrawLineCoords(x, standStart, standEnd, standStart + renderer.TickLength(), standEnd, renderer.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(x, standStart, standEnd, standStart + renderer.LabelPrecision(), standEnd, renderer.PrimaryAxis());
         }
 
         if (bInside)
         {
-            LineStyleRenderer.DrawLineCoords(x, standStart - renderer.TickLength(), standEnd, standStart, standEnd, renderer.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(x, standStart - renderer.LabelPrecision(), standEnd, standStart, standEnd, renderer.PrimaryAxis());
         }
     }
 

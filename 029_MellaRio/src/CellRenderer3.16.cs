@@ -122,16 +122,16 @@ internal partial struct CellRenderer3
             Color color = style.ForeColor();
             // An index past the value list still takes a slot, but it gets an empty label in the
             // default colour.
-            if (item < layout.values.Count)
+            if (item < layout.tickValues.Count)
             {
-                text = FormatLabel(layout, layout.values[item]);
-                color = CellRenderer2.PickColor(layout.values[item], style.Caption(), color);
+                text = FormatLabel(layout, layout.tickValues[item]);
+                color = CellRenderer2.PickColor(layout.tickValues[item], style.Caption(), color);
                 if (style.ShowNames() && categories.Count > 0)
                 {
                     string name = item < categories.Count ? ((TreeNode3)categories[item]).GetName() : "";
                     bool hasValue = item < categories.Count ? ((TreeNode3)categories[item]).HasValue() : false;
-                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.values[item], name, hasValue);
-                    color = CellRenderer2.PickColor(layout.values[item], name, color);
+                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.tickValues[item], name, hasValue);
+                    color = CellRenderer2.PickColor(layout.tickValues[item], name, color);
                 }
             }
 

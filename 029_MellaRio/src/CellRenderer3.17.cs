@@ -15,24 +15,24 @@ internal partial struct CellRenderer3
         // Set when the two title-box values compared below are equal; in that case labels are not
         // drawn when the render-options value is negative.
         flag = false;
-        if (activeGrid.GetTitleBox().__nf5ca38f748a1d6eaf726b8a4() == activeGrid.GetTitleBox().__n5f9c4ab08cac7457e9111a30())
+        if (activeGrid.GetTitleBox().BottomMargin() == activeGrid.GetTitleBox().ZoomLevel())
         {
             flag = true;
         }
 
         double crossDistance;
-        if (activeGrid.GetTitleBox().__n2c624232cdd221771294dfbb())
+        if (activeGrid.GetTitleBox().FitToPage())
         {
-            crossDistance = activeGrid.GetTitleBox().__nb17ef6d19c7a5b1ee83b907c() - activeGrid.GetTitleBox().__n5f9c4ab08cac7457e9111a30();
+            crossDistance = activeGrid.GetTitleBox().LeftMargin() - activeGrid.GetTitleBox().ZoomLevel();
         }
         else
         {
-            crossDistance = activeGrid.GetTitleBox().__n5f9c4ab08cac7457e9111a30() - activeGrid.GetTitleBox().__nf5ca38f748a1d6eaf726b8a4();
+            crossDistance = activeGrid.GetTitleBox().ZoomLevel() - activeGrid.GetTitleBox().BottomMargin();
         }
         // Fraction of the range between the two title-box bounds, scaled by the grid style value
         // and truncated toward zero. For example, a distance of 25 over a range of 100 with a
         // scale of 200 gives 50.
-        int crossOffset = (int)(crossDistance / (activeGrid.GetTitleBox().__nb17ef6d19c7a5b1ee83b907c() - activeGrid.GetTitleBox().__nf5ca38f748a1d6eaf726b8a4()) * activeGrid.GetGridStyle().gco());
+        int crossOffset = (int)(crossDistance / (activeGrid.GetTitleBox().LeftMargin() - activeGrid.GetTitleBox().BottomMargin()) * activeGrid.GetGridStyle().gco());
         if (crossOffset != 0)
         {
             // The shifted copy of the axis line is drawn only when the offset is non-zero, so a
@@ -75,7 +75,7 @@ internal partial struct CellRenderer3
         int leftMargin = (int)layout.LeftMargin();
         int bottomMargin = (int)layout.BottomMargin();
         ValueRange unit = layout.PrimaryUnit();
-        bool onTickMarks = layout.__n5feceb66ffc86f38d952786c() || activeGrid.IsPrinting();
+        bool onTickMarks = layout.IsBetweenCategories() || activeGrid.IsPrinting();
 
         // Number of label slots along the axis. With tick-mark placement there is one more slot.
         // Otherwise the count is forced to at least 1 so the step sizes below never divide by
@@ -98,7 +98,7 @@ internal partial struct CellRenderer3
         // each label depends on that direction.
         float num6 = (float)(gridPosition[1].X - gridPosition[0].X) / num4;
         float num7 = (float)(gridPosition[1].Y - gridPosition[0].Y) / num4;
-        System.Collections.ArrayList labels = layout.net;
+        System.Collections.ArrayList labels = layout.tickValues;
         for (int i = 0; i < labels.Count; i++)
         {
             int index = i;
@@ -108,7 +108,7 @@ internal partial struct CellRenderer3
             {
                 index = labels.Count - 1 - i;
             }
-            object value2 = layout.net[index];
+            object value2 = layout.tickValues[index];
             string text = "";
             System.Drawing.Color color = horizonralLineInfo.ForeColor();
             text = avnm(layout, value2);

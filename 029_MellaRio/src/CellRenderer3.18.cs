@@ -87,9 +87,9 @@ internal partial struct CellRenderer3
                 : IsTickInRange(posY, start.Y, end.Y))
             {
                 if (majorFirst)
-                    DrawTickMark(canvas, layout, horizontal, true, posX, posY, layout.MajorTickLength());
+                    DrawTickMark(canvas, layout, horizontal, true, posX, posY, layout.LabelPrecision());
                 if (majorSecond)
-                    DrawTickMark(canvas, layout, horizontal, false, posX, posY, layout.MajorTickLength());
+                    DrawTickMark(canvas, layout, horizontal, false, posX, posY, layout.LabelPrecision());
                 posX += layout.FirstPageNumber() * stepX;
                 posY += layout.FirstPageNumber() * stepY;
             }

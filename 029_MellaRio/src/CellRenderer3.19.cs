@@ -47,7 +47,7 @@ internal partial struct CellRenderer3
         int left = (int)layout.LeftMargin();
         int bottom = (int)layout.BottomMargin();
         ValueRange range = layout.PrimaryUnit();
-        bool inclusive = layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting();
+        bool inclusive = layout.IsBetweenCategories() || view.IsPrinting();
 
         // This is the number of intervals between the ends. When inclusive, one more interval is
         // added. Zero is raised to 1 so the step sizes below never divide by zero.
@@ -140,12 +140,12 @@ internal partial struct CellRenderer3
                 {
                     if (majorAbove)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x, y - layout.__nef2d127de37b942baad06145(), x, y, layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x, y - layout.LabelPrecision(), x, y, layout.PrimaryAxis());
                     }
 
                     if (majorBelow)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x, y + layout.__nef2d127de37b942baad06145(), layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x, y + layout.LabelPrecision(), layout.PrimaryAxis());
                     }
 
                     // Each advance is the base step times a multiplier, so a major mark falls only
@@ -295,12 +295,12 @@ internal partial struct CellRenderer3
                 {
                     if (majorRight)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.__nef2d127de37b942baad06145(), y, layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.LabelPrecision(), y, layout.PrimaryAxis());
                     }
 
                     if (majorLeft)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x - layout.__nef2d127de37b942baad06145(), y, x, y, layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
                     }
 
                     x += stepX * avno(range, avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()), (int)layout.BottomMargin(), layout.Model().IsDirty());

@@ -95,7 +95,7 @@ internal partial struct CellRenderer3
         {
             return;
         }
-        PatternKind2 valueKind = seriesGroup.ldg();
+        PatternKind2 valueKind = seriesGroup.GetBaseType();
         TextStyle style = layout.Renderer();
         ShapeElement firstShape = seriesGroup.lcu().ncx(0);
         string format = firstShape.GetSubtitleText();
@@ -110,7 +110,7 @@ internal partial struct CellRenderer3
         TextFormat legend = layout.LegendPanel();
         PatternKind alignment = PatternKind.Right;
         float labelX = 0f;
-        float padding = 2 * layout.__nef2d127de37b942baad06145();
+        float padding = 2 * layout.LabelPrecision();
         float halfHeight = layout.tickHeight / 2f;
         if (layout.selectedIndex == 1)
         {
@@ -141,7 +141,7 @@ internal partial struct CellRenderer3
         }
 
         legend.Metrics().aema.Y = plotArea.Y;
-        ArrayList values = layout.net;
+        ArrayList values = layout.tickValues;
         double scaleMax = layout.EffectiveLowerLimit();
         double scaleMin = layout.EffectiveUpperLimit();
         double unit = layout.EffectiveLowerBoundValue();
@@ -187,7 +187,7 @@ internal partial struct CellRenderer3
                     }
                     else
                     {
-                        text = avnm(layout, value);
+                        text = FormatAxisLabel(layout, value);
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
                     RectangleF labelRect = new RectangleF(labelX, y - halfHeight, layout.tickWidth - padding, layout.tickHeight);
@@ -235,7 +235,7 @@ internal partial struct CellRenderer3
                     }
                     else
                     {
-                        text = avnm(layout, value);
+                        text = FormatAxisLabel(layout, value);
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
                     RectangleF labelRect = new RectangleF(labelX, y - halfHeight, layout.tickWidth - padding, layout.tickHeight);

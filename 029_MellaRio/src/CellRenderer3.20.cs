@@ -24,7 +24,7 @@ internal partial struct CellRenderer3
         if (labelStyle.IsSourceLinked() && firstSeries != null)
             useSeriesFormat = true;
 
-        float labelTop = corners[0].Y + A_1.MajorTickLength();
+        float labelTop = corners[0].Y + A_1.LabelPrecision();
         ArrayList values = A_1.tickValues;
 
         double maximum;
@@ -153,9 +153,9 @@ internal partial struct CellRenderer3
             || Math.Round(x) == Math.Round(end.X))
         {
             if (inside)
-                LineStyleRenderer.DrawLineCoords(A_0, x, y - A_1.MajorTickLength(), x, y, A_1.PrimaryAxis());
+                LineStyleRenderer.DrawLineCoords(A_0, x, y - A_1.LabelPrecision(), x, y, A_1.PrimaryAxis());
             if (outside)
-                LineStyleRenderer.DrawLineCoords(A_0, x, y, x, y + A_1.MajorTickLength(), A_1.PrimaryAxis());
+                LineStyleRenderer.DrawLineCoords(A_0, x, y, x, y + A_1.LabelPrecision(), A_1.PrimaryAxis());
             x += step * (float)A_1.TopMargin();
         }
 
@@ -196,7 +196,7 @@ internal partial struct CellRenderer3
         if (A_1.Model().GetPlotArea().IsHidden())
             return;
 
-        if (A_1.GetOrientation() == Orientation2.Custom)
+        if (A_1.PrimaryScale() == Orientation2.Custom)
         {
             PaintNode(A_0, A_1);
             return;

@@ -40,7 +40,7 @@ internal partial struct CellRenderer3
             corners[0].X += shift;
         }
 
-        ArrayList labelIndexes = layout.labelIndexes;
+        ArrayList labelIndexes = layout.tickValues;
         float labelOffset = layout.Renderer().Offset();
         float halfHeight = layout.tickHeight / 2f;
         PatternKind horizontalAlignment = PatternKind.Right;
@@ -57,7 +57,7 @@ internal partial struct CellRenderer3
 
         for (int index = 0; index < labelIndexes.Count; index++)
         {
-            int value = int.Parse(layout.labelIndexes[index].ToString());
+            int value = int.Parse(layout.tickValues[index].ToString());
             int position = CountUnits(unit, value, minimum, layout.Model().IsDirty());
             float distance = (float)(slotHeight * position);
             // Labels sit in the middle of their slot rather than on its lower edge.
@@ -77,13 +77,13 @@ internal partial struct CellRenderer3
 
             // The position is worked out before this check, but only every Copies-th label is
             // drawn, and none when scaling is None.
-            if (layout.Scaling() == Alignment6.None || index % layout.Copies() != 0 || index >= layout.labelIndexes.Count)
+            if (layout.Scaling() == Alignment6.None || index % layout.Copies() != 0 || index >= layout.tickValues.Count)
             {
                 continue;
             }
 
             Color color = style.ForeColor();
-            string text = GetLabelText(layout, value);
+            string text = FormatAxisLabel(layout, value);
             // The colour is first chosen from the axis caption format and then replaced by the
             // matching category label's format when labels come from the source.
             color = CellRenderer2.PickColor(value, style.Caption(), color);
@@ -192,11 +192,11 @@ internal partial struct CellRenderer3
                 {
                     if (majorRight)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.TickLength(), y, layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.LabelPrecision(), y, layout.PrimaryAxis());
                     }
                     if (majorLeft)
                     {
-                        LineStyleRenderer.DrawLineCoords(canvas, x - layout.TickLength(), y, x, y, layout.PrimaryAxis());
+                        LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
                     }
 
                     float middle = y - layout.FirstPageNumber() * step / 2f;
@@ -204,11 +204,11 @@ internal partial struct CellRenderer3
                     {
                         if (minorRight)
                         {
-                            LineStyleRenderer.DrawLineCoords(canvas, x, middle, x + layout.TickLength(), middle, layout.PrimaryAxis());
+                            LineStyleRenderer.DrawLineCoords(canvas, x, middle, x + layout.LabelPrecision(), middle, layout.PrimaryAxis());
                         }
                         if (minorLeft)
                         {
-                            LineStyleRenderer.DrawLineCoords(canvas, x - layout.TickLength(), middle, x, middle, layout.PrimaryAxis());
+                            LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), middle, x, middle, layout.PrimaryAxis());
                         }
                     }
 
@@ -226,11 +226,11 @@ internal partial struct CellRenderer3
                     {
                         if (minorRight)
                         {
-                            LineStyleRenderer.DrawLineCoords(canvas, x, middle, x + layout.TickLength(), middle, layout.PrimaryAxis());
+                            LineStyleRenderer.DrawLineCoords(canvas, x, middle, x + layout.LabelPrecision(), middle, layout.PrimaryAxis());
                         }
                         if (minorLeft)
                         {
-                            LineStyleRenderer.DrawLineCoords(canvas, x - layout.TickLength(), middle, x, middle, layout.PrimaryAxis());
+                            LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), middle, x, middle, layout.PrimaryAxis());
                         }
                     }
                 }
@@ -300,7 +300,7 @@ internal partial struct CellRenderer3
             double span;
             // On a time category axis the span is counted in date units plus one, so each date
             // gets a slot; otherwise it is the plain numeric range, maximum minus minimum.
-            if (layout.Connection() == 0 && layout.CategoryKind() == Orientation2.Time)
+            if (layout.Connection() == 0 && layout.PrimaryScale() == Orientation2.Time)
             {
                 span = CountUnits(unit, (int)layout.LeftMargin(), (int)layout.BottomMargin(), layout.Model().IsDirty()) + 1;
             }
@@ -318,11 +318,11 @@ internal partial struct CellRenderer3
             {
                 if (majorRight)
                 {
-                    LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.TickLength(), y, layout.PrimaryAxis());
+                    LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.LabelPrecision(), y, layout.PrimaryAxis());
                 }
                 if (majorLeft)
                 {
-                    LineStyleRenderer.DrawLineCoords(canvas, x - layout.TickLength(), y, x, y, layout.PrimaryAxis());
+                    LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
                 }
                 // Each major step spans the unit count from the axis minimum to the next major
                 // value, times the height of one unit, so date scales step by whole calendar units

@@ -79,20 +79,20 @@ internal partial struct CellRenderer3
 		}
 		// Each label gets an equal slice of the edge. A label count of zero makes these steps
 		// infinite or NaN, but then the loop below never runs.
-		float stepX = (corners[1].X - corners[0].X) / layout.labels.Count;
-		float stepY = (corners[1].Y - corners[0].Y) / layout.labels.Count;
+		float stepX = (corners[1].X - corners[0].X) / layout.tickValues.Count;
+		float stepY = (corners[1].Y - corners[0].Y) / layout.tickValues.Count;
 		PatternKind horizontal = PatternKind.Center;
 		PatternKind vertical = PatternKind.Center;
-		for (int index = 0; index < layout.labels.Count; index++)
+		for (int index = 0; index < layout.tickValues.Count; index++)
 		{
 			int labelIndex = index;
 			// With reversed order the text is taken from the far end while the slot position still
 			// follows index.
 			if (layout.FitToPage())
 			{
-				labelIndex = layout.labels.Count - 1 - index;
+				labelIndex = layout.tickValues.Count - 1 - index;
 			}
-			string text = GetLabelText(layout, layout.labels[labelIndex]);
+			string text = FormatAxisLabel(layout, layout.tickValues[labelIndex]);
 			// The text is fetched before this skip, so every label is read, even ones not drawn.
 			// Only every Copies()-th label is drawn.
 			if (layout.Scaling() == Alignment6.None || labelIndex % layout.Copies() != 0)
@@ -208,6 +208,6 @@ internal partial struct CellRenderer3
 				DrawAlignedText(canvas, Rectangle.Round(bounds), text, textStyle.GetDepth(), textStyle.TextFont(), textStyle.ForeColor(), horizontal, vertical);
 			}
 		}
-		DrawDashedPath(canvas, layout, offset, layout.labels.Count);
+		DrawDashedPath(canvas, layout, offset, layout.tickValues.Count);
 	}
 }

@@ -71,11 +71,11 @@ internal partial struct CellRenderer3
         }
         if (drawAfter)
         {
-            LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.TickLength(), y, layout.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(canvas, x, y, x + layout.LabelPrecision(), y, layout.PrimaryAxis());
         }
         if (drawBefore)
         {
-            LineStyleRenderer.DrawLineCoords(canvas, x - layout.TickLength(), y, x, y, layout.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(canvas, x - layout.LabelPrecision(), y, x, y, layout.PrimaryAxis());
         }
     }
 

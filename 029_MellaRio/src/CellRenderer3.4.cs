@@ -8,7 +8,7 @@ internal partial struct CellRenderer3 {
         if (DrawingUtils.IsDegenerate(bounds)) {
             return;
         }
-        if (layout.__n4e07408562bedb8b60ce05c1() == Orientation2.Depth) {
+        if (layout.PrimaryScale() == Orientation2.Depth) {
             DrawDataLabels(canvas, layout, flip, axisY, bounds);
             return;
         }
@@ -19,7 +19,7 @@ internal partial struct CellRenderer3 {
         // selectedIndex 0 means no labels; any other value pushes the labels past the tick length
         // as well as the base offset.
         if (layout.selectedIndex != 0) {
-            offset += layout.__nef2d127de37b942baad06145() + layout.LabelDigits();
+            offset += layout.LabelPrecision() + layout.LabelDigits();
         }
         float labelTop = 0f;
         if (layout.selectedIndex == 1) {
@@ -73,7 +73,7 @@ internal partial struct CellRenderer3 {
         // boundaries, giving count - 1 gaps. A single point is clamped to one division so the step
         // never divides by zero. Example: width 400, 5 points gives a step of 400 in 5 or 100 in
         // 4, so 80 or 100.
-        if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting()) {
+        if (layout.IsBetweenCategories() || view.IsPrinting()) {
             divisions = count;
         } else {
             divisions = count - 1;
@@ -89,7 +89,7 @@ internal partial struct CellRenderer3 {
             double cellEnd = (index + 1) * step;
             // In boundary mode the cell is shifted back half a step so the label is centred on the
             // point rather than on the gap after it.
-            if (!layout.__n5feceb66ffc86f38d952786c() && !layout.Model().IsPrinting()) {
+            if (!layout.IsBetweenCategories() && !layout.Model().IsPrinting()) {
                 cellEnd -= step / 2d;
             }
             float majorPos;
@@ -108,7 +108,7 @@ internal partial struct CellRenderer3 {
             }
             // Only every Copies()-th category gets a label, and only while a value exists in
             // layout.net for it.
-            if (layout.selectedIndex != 0 && index % layout.Copies() == 0 && index < layout.net.Count) {
+            if (layout.selectedIndex != 0 && index % layout.Copies() == 0 && index < layout.tickValues.Count) {
                 string text = "";
                 System.Drawing.Color color = textStyle.ForeColor();
                 if (useCategoryNames) {
@@ -122,11 +122,11 @@ internal partial struct CellRenderer3 {
                     if (index < categories.Count) {
                         hasValue = ((TreeNode3)categories[index]).HasValue();
                     }
-                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.net[index], name, hasValue);
-                    color = CellRenderer2.PickColor(layout.net[index], name, color);
+                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.tickValues[index], name, hasValue);
+                    color = CellRenderer2.PickColor(layout.tickValues[index], name, color);
                 } else {
-                    text = avnm(layout, layout.net[index]);
-                    color = CellRenderer2.PickColor(layout.net[index], textStyle.Caption(), color);
+                    text = FormatAxisLabel(layout, layout.tickValues[index]);
+                    color = CellRenderer2.PickColor(layout.tickValues[index], textStyle.Caption(), color);
                 }
                 float labelHeight = layout.gapX;
                 System.Drawing.Size measured = TextMeasure.MeasureRotatedSize(canvas, text, textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), labelBox, PatternKind.Center, PatternKind.Center);
@@ -296,10 +296,10 @@ internal partial struct CellRenderer3 {
             break;
         }
         if (drawAbove) {
-            LineStyleRenderer.DrawLineCoords(canvas, x, y - layout.__nef2d127de37b942baad06145(), x, y, layout.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(canvas, x, y - layout.LabelPrecision(), x, y, layout.PrimaryAxis());
         }
         if (drawBelow) {
-            LineStyleRenderer.DrawLineCoords(canvas, x, y, x, y + layout.__nef2d127de37b942baad06145(), layout.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(canvas, x, y, x, y + layout.LabelPrecision(), layout.PrimaryAxis());
         }
     }
     /// <summary>

@@ -12,7 +12,7 @@ internal partial struct CellRenderer3
         float labelTop = 0f;
         float offset = layout.Renderer().LabelOffset();
         if (layout.selectedIndex != 0)
-            offset += layout.TickMarkLength();
+            offset += layout.LabelPrecision();
 
         float labelY = 0f;
         if (layout.selectedIndex == 1)
@@ -66,7 +66,7 @@ internal partial struct CellRenderer3
         int start = (int)layout.LeftMargin();
         int end = (int)layout.BottomMargin();
         ValueRange range = layout.PrimaryUnit();
-        if (view.GetXAxis().IsCrossBetween() || view.IsPrinting())
+        if (view.GetXAxis().IsBetweenCategories() || view.IsPrinting())
         {
             stepCount = CountSteps(range, start, end, layout.Model().IsDirty()) + 1;
         }
@@ -198,7 +198,7 @@ internal partial struct CellRenderer3
         LineStyleRenderer.DrawLineCoords(canvas, bounds.X, axisY, bounds.Right, axisY, layout.PrimaryAxis());
         TextFormat title = layout.LegendPanel();
         float labelTop = 0f;
-        float tickSpace = 2 * layout.TickMarkLength();
+        float tickSpace = 2 * layout.LabelPrecision();
         float halfWidth = layout.tickWidth / 2f;
 
         if (layout.selectedIndex == 1)

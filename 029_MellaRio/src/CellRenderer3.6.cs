@@ -125,7 +125,7 @@ internal partial struct CellRenderer3
         float rotatedX = 0f;
         // Labels sit clear of the axis by the tick length, the LabelDigits extent and the text
         // spacing together.
-        float offset = layout.TickLength() + layout.LabelDigits() + layout.Renderer().Spacing();
+        float offset = layout.LabelPrecision() + layout.LabelDigits() + layout.Renderer().Spacing();
         float halfHeight = layout.tickHeight / 2f;
         PatternKind alignment = PatternKind.Right;
         float labelExtent = 0f;
@@ -180,7 +180,7 @@ internal partial struct CellRenderer3
         // When labels sit between ticks or the view is printing, each category gets its own cell;
         // otherwise n labels mark n-1 intervals, clamped to 1 so a single label does not divide by
         // zero.
-        if (layout.IsBetweenTicks() || view.IsPrinting())
+        if (layout.IsBetweenCategories() || view.IsPrinting())
         {
             divisions = count;
         }
@@ -222,7 +222,7 @@ internal partial struct CellRenderer3
             // labelOffset is measured from the first cell edge; between-tick placement adds half a
             // cell. E.g. cellHeight 20, index 0 gives 30 instead of 20.
             double labelOffset = (index + 1) * cellHeight;
-            if (layout.IsBetweenTicks() || layout.Model().IsPrinting())
+            if (layout.IsBetweenCategories() || layout.Model().IsPrinting())
             {
                 labelOffset += cellHeight / 2d;
             }
@@ -243,7 +243,7 @@ internal partial struct CellRenderer3
             }
 
             //Draw text.
-            if (layout.selectedIndex != 0 && index % layout.Copies() == 0 && index < layout.labelValues.Count)
+            if (layout.selectedIndex != 0 && index % layout.Copies() == 0 && index < layout.tickValues.Count)
             {
                 string text;
                 Color color = style.ForeColor();
@@ -252,13 +252,13 @@ internal partial struct CellRenderer3
                     // A label index past the source labels gets an empty format and no value.
                     string format = index < labels.Count ? ((TreeNode3)labels[index]).GetName() : "";
                     bool hasValue = index < labels.Count ? ((TreeNode3)labels[index]).HasValue() : false;
-                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.labelValues[index], format, hasValue);
-                    color = CellRenderer2.PickColor(layout.labelValues[index], format, color);
+                    text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.tickValues[index], format, hasValue);
+                    color = CellRenderer2.PickColor(layout.tickValues[index], format, color);
                 }
                 else
                 {
-                    text = FormatLabel(layout, layout.labelValues[index]);
-                    color = CellRenderer2.PickColor(layout.labelValues[index], style.Caption(), color);
+                    text = FormatLabel(layout, layout.tickValues[index]);
+                    color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
                 }
 
                 RectangleF textBounds = new RectangleF(textX, labelY - halfHeight, layout.gapY, layout.gapX);

@@ -81,7 +81,7 @@ internal partial struct CellRenderer3
 	/// </summary>
 	private static void RenderNodes(Canvas canvas, ChartLayout layout, bool reversed, float x, global::System.Drawing.Rectangle bounds)
 	{
-		global::System.Collections.ArrayList values = layout.net;
+		global::System.Collections.ArrayList values = layout.tickValues;
 		ChartView view = layout.Model();
 		LineStyleRenderer.DrawLineCoords(canvas, x, bounds.Y, x, bounds.Bottom, layout.PrimaryAxis());
 		float labelX = 0f;
@@ -144,7 +144,7 @@ internal partial struct CellRenderer3
 		// The extra step here leaves room for the half-step label shift applied later, so labels
 		// sit between ticks. Otherwise at least one step is kept so the height division never
 		// divides by zero.
-		if (view.GetXAxis().__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+		if (view.GetXAxis().IsBetweenCategories() || view.IsPrinting())
 		{
 			stepCount = CountSteps(unit, start, end, layout.Model().IsDirty()) + 1;
 		}
@@ -174,13 +174,13 @@ internal partial struct CellRenderer3
 		for (int index = 0; index < values.Count; index++)
 		{
 			// Each entry must parse as an int; a non-numeric entry throws a FormatException.
-			int value = int.Parse(layout.net[index].ToString());
+			int value = int.Parse(layout.tickValues[index].ToString());
 			int offsetSteps = CountSteps(unit, value, end, layout.Model().IsDirty());
 			float labelOffset = (float)(stepHeight * offsetSteps);
 			// Major tick positions accumulate from the start edge, so each step depends on every
 			// earlier entry.
 			tickStep = (float)(stepHeight * CountSteps(unit, NextStep(layout.PrimaryUnit(), layout.PaperSize(), (int)layout.TopMargin(), value, layout.Model().IsDirty()), value, layout.Model().IsDirty()));
-			if (layout.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				labelOffset += (float)(stepHeight / 2d);
 			}
@@ -206,26 +206,26 @@ internal partial struct CellRenderer3
 				{
 					string name = "";
 					bool hasValue = false;
-					text = GetLabelText(layout, layout.net[index]);
-					color = CellRenderer2.PickColor(layout.net[index], style.Caption(), color);
+					text = FormatAxisLabel(layout, layout.tickValues[index]);
+					color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
 					// The first node whose converted value equals this entry supplies the name;
 					// without a match the plain label text stays.
 					foreach (TreeNode3 node in nodes)
 					{
-						if (AxisScaleSolver.ConvertToInt(node.__n5feceb66ffc86f38d952786c(), view.IsDirty()) == global::System.Convert.ToInt32(layout.net[index]))
+						if (AxisScaleSolver.ConvertToInt(node.__n5feceb66ffc86f38d952786c(), view.IsDirty()) == global::System.Convert.ToInt32(layout.tickValues[index]))
 						{
 							name = node.GetName();
 							hasValue = node.HasValue();
-							text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.net[index], name, hasValue);
-							color = CellRenderer2.PickColor(layout.net[index], name, color);
+							text = CellRenderer2.FormatValue(layout.Model().RendererHost(), layout.tickValues[index], name, hasValue);
+							color = CellRenderer2.PickColor(layout.tickValues[index], name, color);
 							break;
 						}
 					}
 				}
 				else
 				{
-					text = GetLabelText(layout, layout.net[index]);
-					color = CellRenderer2.PickColor(layout.net[index], style.Caption(), color);
+					text = FormatAxisLabel(layout, layout.tickValues[index]);
+					color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
 				}
 				global::System.Drawing.RectangleF labelRect = new global::System.Drawing.RectangleF(labelX, labelY, layout.tickWidth, layout.tickHeight);
 				DrawAlignedText(canvas, global::System.Drawing.Rectangle.Round(labelRect), text, style.__nef2d127de37b942baad06145(), style.TextFont(), color, alignment, PatternKind.Center);

@@ -47,7 +47,7 @@ internal partial struct CellRenderer3
 			for (int index = 0; index < layout.tickValues.Count; index++)
 			{
 				double value = Convert.ToDouble(values[index]);
-				double displayValue = layout.IsLogarithmic() ? DrawingUtils.PowerOfTen(value) : value;
+				double displayValue = layout.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
 				bool drawLabel;
 				if (index - 1 > 0)
 				{
@@ -84,7 +84,7 @@ internal partial struct CellRenderer3
 		}
 		if (layout.Model().HasSecondaryAxis && layout == layout.Model().SecondaryValueAxis())
 		{
-			if (layout.IsLogarithmic())
+			if (layout.IsUpdating())
 			{
 				max = DrawingUtils.Log10Value(layout.leftMargin);
 				min = DrawingUtils.Log10Value(layout.topMargin);
@@ -116,7 +116,7 @@ internal partial struct CellRenderer3
 				{
 					if (!layout.SecondaryAxis().IsEmpty() && layout.Fill() != PaneKind.None && !layout.TertiaryAxis().IsEmpty() && layout.ShowGridlines())
 					{
-						DrawRadarTick(canvas, layout, centerX, centerY, tickRadius, layout.TickLength(), angle);
+						DrawRadarTick(canvas, layout, centerX, centerY, tickRadius, layout.LabelPrecision(), angle);
 					}
 					angle -= step;
 				}
@@ -176,12 +176,12 @@ internal partial struct CellRenderer3
 		int width = 0;
 		int height = 0;
 		ArrayList values = layout.tickValues;
-		double majorUnit = layout.IsLogarithmic() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
+		double majorUnit = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
 		double epsilon = 1E-10;
 		for (int index = 0; index < layout.tickValues.Count; index++)
 		{
 			double value = Convert.ToDouble(values[index]);
-			double displayValue = layout.IsLogarithmic() ? DrawingUtils.PowerOfTen(value) : value;
+			double displayValue = layout.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
 			if (index - 1 > 0)
 			{
 				if (Math.Abs(DrawingUtils.SubtractWithPrecision(majorUnit, Math.Abs(DrawingUtils.SubtractWithPrecision(value, Convert.ToDouble(values[index - 1]))))) / majorUnit > 10000000000.0)
@@ -198,7 +198,7 @@ internal partial struct CellRenderer3
 				displayValue /= 100d;
 				numberFormat = RecordTableEnumerator.b("", 9);
 			}
-			if (!layout.IsLogarithmic())
+			if (!layout.IsUpdating())
 			{
 				displayValue = displayValue * Math.Pow(10d, (double)(int)layout.LegendPanel().DisplayUnit());
 			}
@@ -223,11 +223,11 @@ internal partial struct CellRenderer3
 		}
 		if (vertical)
 		{
-			height += (int)(2 * layout.TickLength() + 0.5);
+			height += (int)(2 * layout.LabelPrecision() + 0.5);
 		}
 		else
 		{
-			width += (int)(2 * layout.TickLength() + 0.5);
+			width += (int)(2 * layout.LabelPrecision() + 0.5);
 		}
 		layout.tickWidth = width;
 		layout.tickHeight = height;

@@ -22,7 +22,7 @@ internal partial struct CellRenderer3 {
         bool horizontal = rotated == category;
 
         double scale;
-        bool isDateAxis = layout.__n4e07408562bedb8b60ce05c1() == Orientation2.Date && category;
+        bool isDateAxis = layout.PrimaryScale() == Orientation2.Date && category;
         double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
         double majorUnit = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
         bool stepByCategory = !group.IsPercentType() && category;

@@ -10,7 +10,7 @@ internal partial class CellTokenMapper
                 if (record.IsVisible())
                 {
                     element = (Element3)record;
-                    if (element.aatu() is CellRangeStyle)
+                    if (element.aatu() is CellRangeState)
                     {
                         return false;
                     }

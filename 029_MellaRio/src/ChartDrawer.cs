@@ -45,9 +45,9 @@ internal class ChartDrawer : ShapeRenderer7
 		int num4 = 0;
 		while (num4 < num3)
 		{
-			if (!this.Shape.GetFillFormat().IsNone())
+			if (!this.Shape.GetFill().IsNone())
 			{
-				Brush brush = CapRenderer.CreatePathBrush(this.Shape.GetFillFormat(), paths[num4]);
+				Brush brush = CapRenderer.CreatePathBrush(this.Shape.GetFill(), paths[num4]);
 				this.Canvas.FillPath(brush, paths[num4]);
 			}
 			if (!this.Shape.GetLineFormat().IsNone())

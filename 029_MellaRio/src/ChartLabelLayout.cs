@@ -79,7 +79,7 @@ internal struct ChartLabelLayout
 		if (!hasDepth)
 		{
 			view.GetDataLabels().Scroller().SetText("");
-			view.GetDataLabels().SetVisible(false);
+			view.GetDataLabels().IsVisible(false);
 		}
 		int gap = AxisScaleSolver.ControlGap;
 		// The working rectangle starts as the view less the outer margin on each side. A negative
@@ -179,8 +179,8 @@ internal struct ChartLabelLayout
 		bool showGrid = view.GetTitleBox().DraftQuality();
 		bool zoom = view.GetTitleBox().CenterVertically();
 		bool center = view.GetTitleBox().PrintComments();
-		AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().labels, view.GetChartType(), bounds, isBar, series.ElementAt(0));
-		AxisScaleSolver.LayoutRegions(canvas, view.GetXAxis(), view.GetXAxis().labels, bounds, view.GetChartType(), series, isBar);
+		AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().tickValues, view.GetChartType(), bounds, isBar, series.ElementAt(0));
+		AxisScaleSolver.LayoutRegions(canvas, view.GetXAxis(), view.GetXAxis().tickValues, bounds, view.GetChartType(), series, isBar);
 		if (hasDepth)
 		{
 			FillSeriesLabels(view);
@@ -466,14 +466,14 @@ internal struct ChartLabelLayout
 		{
 			int extent = AxisScaleSolver.GetLabelExtent(canvas, view.GetTitleBox(), isBar, view.GetDataSeries().ElementAt(0), bounds);
 			int limit = isBar ? DrawingUtils.RoundUp(view.GetGridStyle().GetWidth()) : DrawingUtils.RoundUp(view.GetGridStyle().GetHeight());
-			if (fitToPage && view.GetTitleBox().labels.Count > 3 && extent > limit && limit != 0)
+			if (fitToPage && view.GetTitleBox().tickValues.Count > 3 && extent > limit && limit != 0)
 			{
-				view.GetTitleBox().labels.Clear();
+				view.GetTitleBox().tickValues.Clear();
 				view.GetTitleBox().FitToPageEnabled(fitToPage);
 				view.GetTitleBox().ShowGridlinesEnabled(showGrid);
 				view.GetTitleBox().ZoomEnabled(zoom);
 				view.GetTitleBox().CenterVertically(center);
-				AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().labels, view.GetDataSeries().ElementAt(0).GetChartType(), bounds, isBar, view.GetDataSeries().ElementAt(0));
+				AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().tickValues, view.GetDataSeries().ElementAt(0).GetChartType(), bounds, isBar, view.GetDataSeries().ElementAt(0));
 			}
 		}
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().IsVisible() && view.GetXAxis().ShowGridlines())
@@ -763,9 +763,9 @@ internal struct ChartLabelLayout
 				group.SetVaryColors(true);
 			}
 			view.set_IsDirty(false);
-			view.GetXAxis().SetVisible(false);
+			view.GetXAxis().IsVisible(false);
 			view.GetXAxis().Scroller().SetText("");
-			view.GetTitleBox().SetVisible(false);
+			view.GetTitleBox().IsVisible(false);
 			view.GetTitleBox().Scroller().SetText("");
 			view.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 			view.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
@@ -1322,14 +1322,14 @@ internal struct ChartLabelLayout
 	private static void FillSeriesLabels(ChartView view)
 	{
 		ChartLayout labels = view.GetDataLabels();
-		ArrayList names = view.GetDataLabels().labels;
+		ArrayList names = view.GetDataLabels().tickValues;
 		IList groups = view.GetDataSeries().SortedCopy();
 		for (int i = 0; i < groups.Count; i++)
 		{
 			ChartSeriesGroup group = (ChartSeriesGroup)groups[i];
 			names.Add(group.BuildDisplayName());
 		}
-		labels.SetMinimum(0d);
+		labels.UpperLimit(0d);
 		labels.LowerLimit((double)groups.Count);
 		labels.LowerBound((double)labels.FirstPageNumber());
 		labels.UpperBound(labels.TopMargin() / 2d);

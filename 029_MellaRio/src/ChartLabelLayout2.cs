@@ -157,9 +157,9 @@ internal struct ChartLabelLayout2
 			percentFormat = labels.GetText();
 		}
 		seriesName = A_0.Name();
-		if (A_1 < axis.CategoryLabels.Count)
+		if (A_1 < axis.tickValues.Count)
 		{
-			categoryText = CellRenderer2.FormatValue(chart.RendererHost(), axis.CategoryLabels[A_1], numberFormat, formatFlag);
+			categoryText = CellRenderer2.FormatValue(chart.RendererHost(), axis.tickValues[A_1], numberFormat, formatFlag);
 		}
 		else
 		{
@@ -179,9 +179,9 @@ internal struct ChartLabelLayout2
 				categoryFormat = "";
 				categoryFlag = false;
 			}
-			if (A_1 >= 0 && A_1 < axis.CategoryLabels.Count)
+			if (A_1 >= 0 && A_1 < axis.tickValues.Count)
 			{
-				categoryText = CellRenderer2.FormatValue(chart.RendererHost(), axis.CategoryLabels[A_1], categoryFormat, categoryFlag);
+				categoryText = CellRenderer2.FormatValue(chart.RendererHost(), axis.tickValues[A_1], categoryFormat, categoryFlag);
 			}
 			else
 			{

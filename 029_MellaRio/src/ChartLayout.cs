@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class ChartLayout : CellWriter2
+internal partial class ChartLayout : CellWriter2
 {
     private ChartView chartView;
     internal ArrayList tickValues = new ArrayList();

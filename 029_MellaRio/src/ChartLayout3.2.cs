@@ -29,7 +29,7 @@ internal partial struct ChartLayout3
         }
 
         // Date category axes are laid out by a separate routine.
-        if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Date)
+        if (categoryAxis.PrimaryScale() == Orientation2.Date)
         {
             return LayoutChart(canvas, view, group, bounds, baseline, kind);
         }
@@ -49,7 +49,7 @@ internal partial struct ChartLayout3
 
         ElementList series = view.GetDataSeries();
         bool hidden = group.IsHidden();
-        ElementStyle style = group.lcx();
+        ElementStyle style = group.GetLineStyle();
         int divisions = 0;
         int slotCount = pointCount;
         if (categoryAxis.isPrinting)
@@ -60,7 +60,7 @@ internal partial struct ChartLayout3
         // When points sit between tick marks, each point gets its own slot. Otherwise points sit
         // on the ticks, so n points leave n-1 gaps, never fewer than one, which keeps the division
         // below from being by zero.
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             divisions = slotCount;
         }
@@ -106,7 +106,7 @@ internal partial struct ChartLayout3
                 ShapeElement sample = samples.ncx(pointIndex);
                 double x = (float)step * pointIndex + 1f;
                 // In between-ticks mode the point moves to the centre of its slot.
-                if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
                 {
                     x += (float)(step / 2d);
                 }
@@ -213,7 +213,7 @@ internal partial struct ChartLayout3
                 // it that is laid out alongside it.
                 if (current.Equals((object)group))
                 {
-                    ChartSeries3 errorBar = group.lco();
+                    ChartSeries3 errorBar = group.GetFillSeries();
                     double upper = 0d;
                     double lower = 0d;
                     float upperHeight = 0f;

@@ -23,7 +23,7 @@ internal partial struct ChartLayout3
         ChartLayout XaxisModel = chart.GetXAxis();
         // A vertical X axis uses a different layout in SubdivideSegment, so this method stops
         // here.
-        if (XaxisModel.GetOrientation() == Orientation2.Vertical)
+        if (XaxisModel.PrimaryScale() == Orientation2.Vertical)
         {
             SubdivideSegment(sheet, chart, startAngle, axisMaxValue);
             return;
@@ -36,7 +36,7 @@ internal partial struct ChartLayout3
         // When bars sit between tick marks (or the chart is printing), each category gets a full
         // band, so the height splits into verDivideNum parts. Otherwise ticks sit on categories
         // and there are verDivideNum - 1 gaps.
-        bool betweenCategories = XaxisModel.IsCrossBetween() || chart.IsPrinting();
+        bool betweenCategories = XaxisModel.IsBetweenCategories() || chart.IsPrinting();
         if (betweenCategories)
         {
             divideCount = verDivideNum;
@@ -73,7 +73,7 @@ internal partial struct ChartLayout3
                 {
                     index = axisLabelCol.Count - 1 - index;
                 }
-                if (chart.GetDataLabels().IsReversed())
+                if (chart.GetDataLabels().FitToPage())
                 {
                     index = axisLabelCol.Count - 1 - index;
                 }
@@ -222,7 +222,7 @@ internal partial struct ChartLayout3
                 {
                     index = axisLabelCol.Count - 1 - index;
                 }
-                if (chart.GetDataLabels().IsReversed())
+                if (chart.GetDataLabels().FitToPage())
                 {
                     index = axisLabelCol.Count - 1 - index;
                 }

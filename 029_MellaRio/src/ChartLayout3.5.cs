@@ -20,7 +20,7 @@ internal partial struct ChartLayout3
 		int minCategory = (int)categoryAxis.BottomMargin();
 		int maxCategory = (int)categoryAxis.LeftMargin();
 		int categoryCount;
-		bool betweenCategories = categoryAxis.IsCrossBetween() || view.IsPrinting();
+		bool betweenCategories = categoryAxis.IsBetweenCategories() || view.IsPrinting();
 		// When values sit between tick marks, one extra slot is reserved. For example, categories
 		// 1 to 5 span an offset of 4, which gives 5 slots instead of 4.
 		if (betweenCategories)

@@ -11,7 +11,7 @@ internal partial struct ChartLayout3
 		ChartLayout titleBox = view.GetTitleBox();
 		ChartLayout xAxis = view.GetXAxis();
 		// A vertical category axis uses the other overload, which takes no category count.
-		if (xAxis.GetOrientation() == Orientation2.Vertical)
+		if (xAxis.PrimaryScale() == Orientation2.Vertical)
 		{
 			DrawSeries(canvas, view, baseLine, extent, percentStacked);
 			return;
@@ -33,7 +33,7 @@ internal partial struct ChartLayout3
 		System.Collections.ArrayList labels = new System.Collections.ArrayList();
 		int slots;
 		// Printing always spaces categories between tick marks.
-		bool betweenTicks = xAxis.IsBetweenTickMarks() || view.IsPrinting();
+		bool betweenTicks = xAxis.IsBetweenCategories() || view.IsPrinting();
 		if (betweenTicks)
 		{
 			slots = count;

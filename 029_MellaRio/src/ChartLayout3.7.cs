@@ -39,7 +39,7 @@ internal partial struct ChartLayout3
         int maximum = (int)categoryAxis.BottomMargin();
         int minimum = (int)categoryAxis.LeftMargin();
         int slots;
-        bool between = categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting();
+        bool between = categoryAxis.IsBetweenCategories() || view.IsPrinting();
         if (between)
         {
             // When points sit between tick marks one extra slot is needed, and each point moves

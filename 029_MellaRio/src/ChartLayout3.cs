@@ -32,7 +32,7 @@ internal partial struct ChartLayout3
             valueAxis = view.GetTitleBox();
         }
 
-        if (categoryAxis.GetAxisType() == Orientation2.Date)
+        if (categoryAxis.PrimaryScale() == Orientation2.Date)
         {
             return ComputeStackedPoints(canvas, view, series, bounds, baseline, kind);
         }

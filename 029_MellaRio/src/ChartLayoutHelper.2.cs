@@ -31,10 +31,10 @@ internal partial struct ChartLayoutHelper
 
         // For auto-scaled axes the margins and the crossing value are converted into axis units,
         // so all three share one scale before widths are computed.
-        double maxValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisValue(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisValue(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        double maxValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
         if (valueAxis.IsAutoScaled())
-            crossValue = valueAxis.ToAxisValue(crossValue);
+            crossValue = valueAxis.ToLog(crossValue);
 
         float overlap = series.Overlap() / 100f;
         float gapWidth = series.GapWidth() / 100f;

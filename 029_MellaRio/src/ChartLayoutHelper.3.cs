@@ -44,7 +44,7 @@ internal partial struct ChartLayoutHelper
             // right edge, which mirrors the bars.
             origin = bounds.Right - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Width;
         }
-        if (categoryAxis.GetCategoryType() == Orientation2.Date)
+        if (categoryAxis.Orientation() == Orientation2.Date)
         {
             // Date category axes use their own layout and skip the slot arithmetic below.
             return LayoutSeriesBars(canvas, preview, series, bounds, origin);

@@ -41,7 +41,7 @@ internal partial struct ChartLayoutHelper
         int rangeEnd = (int)categoryAxis.LeftMargin();
 
         int slotCount;
-        if (categoryAxis.IsOnTickMarks() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             // With ticks on marks or while printing, one extra slot is counted so bars can sit on
             // the tick positions at both ends.
@@ -71,7 +71,7 @@ internal partial struct ChartLayoutHelper
             category = LabelRenderer.NormalizeCategory(range, category, preview.IsDirty());
             int slot = LabelRenderer.CountCategories(range, category, rangeStart, preview.IsDirty());
             float slotOffset = (float)(slotHeight * slot);
-            if (!categoryAxis.IsOnTickMarks() && !preview.IsPrinting())
+            if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())
             {
                 // Between tick marks, bars are centered in their slot, so the offset moves back
                 // half a slot.

@@ -40,7 +40,7 @@ internal partial struct ChartLayoutHelper
 			originX = bounds.X + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Width;
 		}
 
-		if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+		if (categoryAxis.Orientation() == Orientation2.Vertical)
 		{
 			return BuildSeriesLayout(canvas, preview, series, bounds, originX);
 		}

@@ -424,7 +424,7 @@ internal partial struct ChartLayoutHelper
                     continue;
                 }
 
-                double scaled = valueAxis.ScaleValue(node.GetWidthValue());
+                double scaled = valueAxis.ToLog(node.GetWidthValue());
                 // The length is measured from origin in axis units and scaled to plot width; a
                 // reversed axis negates it so bars grow leftward.
                 float length = (float)(scaled - origin) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().PlotWidth();

@@ -69,7 +69,7 @@ internal partial struct ChartLayoutHelper
                     continue;
                 }
 
-                double value = valueAxis.TransformValue(node.GetWidthValue());
+                double value = valueAxis.ToLog(node.GetWidthValue());
                 // The pixel length is measured from origin and scaled by the value axis span. For
                 // example, origin 0, value 25, an axis from 0 to 100 and a width of 400 give 100
                 // px.
@@ -111,7 +111,7 @@ internal partial struct ChartLayoutHelper
             baseline = preview.HeaderBandHost().Left();
         }
 
-        if (categoryAxis.GetAxisType() == Orientation2.TimeScale)
+        if (categoryAxis.Orientation() == Orientation2.TimeScale)
         {
             PlaceStackedLabels(canvas, preview, baseline, origin);
             return;
@@ -319,7 +319,7 @@ internal partial struct ChartLayoutHelper
             baseline = preview.HeaderBandHost().Left() + (float)Math.Abs(valueAxis.BottomMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin())) * preview.HeaderBandHost().Width();
         }
 
-        if (categoryAxis.GetAxisType() == Orientation2.TimeScale)
+        if (categoryAxis.Orientation() == Orientation2.TimeScale)
         {
             LayoutChart(canvas, preview, baseline, origin);
             return;

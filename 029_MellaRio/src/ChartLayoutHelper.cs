@@ -24,14 +24,14 @@ internal partial struct ChartLayoutHelper {
             barSeriesCount = segments.CountByKeyAndMarker(AxisKind.Secondary, PatternKind2.Bar);
         }
 
-        if (categoryAxis.GetOrientation() == Orientation2.Vertical) {
+        if (categoryAxis.Orientation() == Orientation2.Vertical) {
             return BuildLayout(canvas, preview, series, area, origin, crossValue);
         }
 
         //get params of the value axis
-        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-        crossValue = valueAxis.IsAutoScaled() ? valueAxis.ToScale(crossValue) : crossValue;
+        double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        crossValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(crossValue) : crossValue;
 
         float overlap = series.Overlap() / 100f;
         float gapWidth = series.GapWidth() / 100f;
@@ -221,8 +221,8 @@ internal partial struct ChartLayoutHelper {
         if (node.GetChildLayoutField().GetLayoutMode() != 0) {
             node.GetChildLayoutField().SetBounds(bounds);
         }
-        bounds.Width -= node.GetMainController().GetBorderWidth() / 2f;
-        bounds.Height -= node.GetMainController().GetBorderWidth() / 2f;
+        bounds.Width -= node.GetMainController().ComputeWidth() / 2f;
+        bounds.Height -= node.GetMainController().ComputeWidth() / 2f;
         node.GetMainController().SetBounds(bounds);
     }
 

@@ -32,14 +32,14 @@ internal struct ChartPainter
 
         // On auto-scaled axes the limits and the baseline are turned into log values so they share
         // the scale that positions the points.
-        double minY = yAxis.IsAutoScaled() ? yAxis.ToLogValue(yAxis.BottomMargin()) : yAxis.BottomMargin();
-        double maxY = yAxis.IsAutoScaled() ? yAxis.ToLogValue(yAxis.LeftMargin()) : yAxis.LeftMargin();
+        double minY = yAxis.IsAutoScaled() ? yAxis.ToLog(yAxis.BottomMargin()) : yAxis.BottomMargin();
+        double maxY = yAxis.IsAutoScaled() ? yAxis.ToLog(yAxis.LeftMargin()) : yAxis.LeftMargin();
         if (yAxis.IsAutoScaled())
-            baselineValue = yAxis.ToLogValue(baselineValue);
-        double minX = xAxis.IsAutoScaled() ? xAxis.ToLogValue(xAxis.BottomMargin()) : xAxis.BottomMargin();
-        double maxX = xAxis.IsAutoScaled() ? xAxis.ToLogValue(xAxis.LeftMargin()) : xAxis.LeftMargin();
+            baselineValue = yAxis.ToLog(baselineValue);
+        double minX = xAxis.IsAutoScaled() ? xAxis.ToLog(xAxis.BottomMargin()) : xAxis.BottomMargin();
+        double maxX = xAxis.IsAutoScaled() ? xAxis.ToLog(xAxis.LeftMargin()) : xAxis.LeftMargin();
         if (xAxis.IsAutoScaled())
-            xAxis.ToLogValue(xAxis.TopMargin());
+            xAxis.ToLog(xAxis.TopMargin());
         else
             xAxis.TopMargin();
 
@@ -220,7 +220,7 @@ internal struct ChartPainter
                 canvas.FillEllipse(new SolidBrush(Color.White), ellipse);
         }
 
-        point.GetMainController().AddPath(path);
+        point.GetMainController().DrawPath(path);
         width = ellipse.Width;
         return true;
     }
@@ -466,7 +466,7 @@ internal struct ChartPainter
                     if (autoYMax)
                         yAxis.Offset((double)yValues[0]);
                     if (autoYMin)
-                        yAxis.SetMinimum((double)yValues[yValues.Count - 1]);
+                        yAxis.BottomMargin((double)yValues[yValues.Count - 1]);
                     if (autoYUnit)
                         yAxis.Interval(yUnit);
                     if (autoYMinorUnit)
@@ -596,7 +596,7 @@ internal struct ChartPainter
             if (autoXMax)
                 xAxis.Offset((double)xValues[0]);
             if (autoXMin)
-                xAxis.SetMinimum((double)xValues[xValues.Count - 1]);
+                xAxis.BottomMargin((double)xValues[xValues.Count - 1]);
             if (autoXUnit)
                 xAxis.Interval(xUnit);
             if (autoXMinorUnit)

@@ -32,7 +32,7 @@ internal partial struct ChartPointBuilder
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path, 0.6666667f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
 
             tempPoints = new PointF[4];
             tempPoints[0] = points[0];
@@ -42,7 +42,7 @@ internal partial struct ChartPointBuilder
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path, 0.6666667f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
         else
         {
@@ -54,7 +54,7 @@ internal partial struct ChartPointBuilder
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path, 0.6666667f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
 
             tempPoints = new PointF[4];
             tempPoints[0] = points[4];
@@ -64,7 +64,7 @@ internal partial struct ChartPointBuilder
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path, 0.6666667f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
 
         // Above 360 no side wall is added; at or below it the wall joins the two quads through
@@ -81,7 +81,7 @@ internal partial struct ChartPointBuilder
             // The side wall uses a 0.5 factor while the end faces use 0.6666667, so the wall is
             // shaded differently from the faces.
             factory.Transform(path, 0.5f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
     }
 
@@ -104,7 +104,7 @@ internal partial struct ChartPointBuilder
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(points);
             factory.Transform(path);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
         else if (preview.ShadowSize() <= 270)
         {
@@ -117,7 +117,7 @@ internal partial struct ChartPointBuilder
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
     }
 
@@ -173,7 +173,7 @@ internal partial struct ChartPointBuilder
             // Split points are computed even when the edges do not cross; they are only used in
             // the reversed branch, and only after a crossing is confirmed.
             bool crosses = TrySplitEdge(lastRow, firstRow, i, out split);
-            if (preview.RulerTopHost().IsReversed())
+            if (preview.RulerTopHost().FitToPage())
             {
                 if (!crosses)
                 {
@@ -192,7 +192,7 @@ internal partial struct ChartPointBuilder
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
                 factory.Transform(path, 0.6666667f);
-                node.GetMainController().AddPath(path);
+                node.GetMainController().DrawPath(path);
 
                 edge = (PointF[])lastRow[i];
                 source = split[0].Y >= edge[0].Y ? (PointF[])firstRow[i] : edge;
@@ -203,7 +203,7 @@ internal partial struct ChartPointBuilder
                 path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
                 factory.Transform(path, 0.6666667f);
-                node.GetMainController().AddPath(path);
+                node.GetMainController().DrawPath(path);
             }
             else if (IsBelowEdge(lastRow, firstRow, i))
             {
@@ -217,7 +217,7 @@ internal partial struct ChartPointBuilder
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
                 factory.Transform(path, 0.6666667f);
-                node.GetMainController().AddPath(path);
+                node.GetMainController().DrawPath(path);
             }
         }
 
@@ -249,7 +249,7 @@ internal partial struct ChartPointBuilder
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(tempPoints);
             factory.Transform(path, 0.5f);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
 
         for (int i = 1; i < rows.Count; i++)
@@ -282,7 +282,7 @@ internal partial struct ChartPointBuilder
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(points);
             factory.Transform(path);
-            node.GetMainController().AddPath(path);
+            node.GetMainController().DrawPath(path);
         }
     }
 

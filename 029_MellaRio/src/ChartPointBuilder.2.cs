@@ -34,7 +34,7 @@ internal partial struct ChartPointBuilder
 
         // A date category axis places points by date offset instead of by index, so the work moves
         // to the overload that reads the category dates.
-        if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Date)
+        if (categoryAxis.Orientation() == Orientation2.Date)
         {
             return BuildSeriesPoints(canvas, preview, series, plotArea, baseline, axisKind);
         }
@@ -67,7 +67,7 @@ internal partial struct ChartPointBuilder
         // division. Otherwise points sit on slot edges, so n points span n - 1 slots. The floor of
         // 1 keeps the division below from being by zero.
         int slotCount;
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             slotCount = divisions;
         }
@@ -113,7 +113,7 @@ internal partial struct ChartPointBuilder
                 // The 1f shifts every point one pixel right of the slot edge. When the category
                 // axis is reversed, x is measured back from the right edge.
                 double x = (float)slotWidth * pointIndex + 1f;
-                if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     x += (float)(slotWidth / 2d);
                 }
@@ -288,7 +288,7 @@ internal partial struct ChartPointBuilder
         int slotCount;
         // The slot count is the span from minimum to maximum in the axis units. The mid-slot mode
         // adds one slot so the last date also gets a full slot.
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             slotCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty()) + 1;
         }
@@ -336,7 +336,7 @@ internal partial struct ChartPointBuilder
                 float x = (float)(slotWidth * offset);
                 // The return value of this call is discarded, so it has no effect on x.
                 LabelRenderer.srg(range, LabelRenderer.sre(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), date, preview.IsDirty()), date, preview.IsDirty());
-                if (categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     x += (float)(slotWidth / 2d);
                 }

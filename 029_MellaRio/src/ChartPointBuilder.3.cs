@@ -30,7 +30,7 @@ internal partial struct ChartPointBuilder
             categoryAxis = preview.HorizontalBar();
             valueAxis = preview.RulerTopHost();
         }
-        if (categoryAxis.GetOrientation() == Orientation2.Date)
+        if (categoryAxis.Orientation() == Orientation2.Date)
         {
             return BuildPlotPoints(canvas, preview, series, bounds, baseline, axisKind);
         }
@@ -61,7 +61,7 @@ internal partial struct ChartPointBuilder
         }
         // Between-tick placement, and printing, give each category a full slot, so the width
         // splits into categoryCount divisions; otherwise points sit on ticks and need one fewer.
-        if (categoryAxis.IsBetweenTicks() || preview.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
             divisions = categoryCount;
         }
@@ -103,7 +103,7 @@ internal partial struct ChartPointBuilder
                 LayoutNode sample = samples.GetSample(pointIndex);
                 // Points start one pixel in from the left edge of each slot.
                 double x = (float)step * pointIndex + 1f;
-                if (categoryAxis.IsBetweenTicks() || preview.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     x += (float)(step / 2d);
                 }

@@ -20,7 +20,7 @@ internal partial struct ChartPointBuilder
         LogarithmicAxis categoryAxis = preview.HorizontalBar();
         // A vertical category axis is handled by RenderRecursive instead of this horizontal
         // layout.
-        if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+        if (categoryAxis.Orientation() == Orientation2.Vertical)
         {
             RenderRecursive(canvas, preview, depth, crossValue);
             return;
@@ -31,7 +31,7 @@ internal partial struct ChartPointBuilder
         // When the axis crosses between categories, or while printing, each category owns a whole
         // step and points sit at step centres; otherwise points sit on the step boundaries, giving
         // one step fewer.
-        bool between = categoryAxis.IsCrossBetween() || preview.IsPrinting();
+        bool between = categoryAxis.IsBetweenCategories() || preview.IsPrinting();
         int divisions;
         if (between)
         {

@@ -14,7 +14,7 @@ internal partial struct ChartPointBuilder
 		ValueRange range = categoryAxis.Kind();
 		int bottom = (int)categoryAxis.BottomMargin();
 		int left = (int)categoryAxis.LeftMargin();
-		bool betweenCategories = categoryAxis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting();
+		bool betweenCategories = categoryAxis.IsBetweenCategories() || preview.IsPrinting();
 		int categoryCount;
 		if (betweenCategories)
 		{
@@ -52,7 +52,7 @@ internal partial struct ChartPointBuilder
 				// Below 180 degrees series are visited last to first and categories first to last;
 				// the reversed flag on the corner bar then flips the series order once more.
 				int seriesPosition = angle < 180 ? series.Count - 1 - s : s;
-				if (preview.CornerBarHost().__n2c624232cdd221771294dfbb())
+				if (preview.CornerBarHost().FitToPage())
 				{
 					seriesPosition = series.Count - 1 - seriesPosition;
 				}
@@ -157,7 +157,7 @@ internal partial struct ChartPointBuilder
 			for (int s = 0; s < series.Count; s++)
 			{
 				int seriesPosition = angle < 270 ? s : series.Count - 1 - s;
-				if (preview.CornerBarHost().__n2c624232cdd221771294dfbb())
+				if (preview.CornerBarHost().FitToPage())
 				{
 					seriesPosition = series.Count - 1 - seriesPosition;
 				}

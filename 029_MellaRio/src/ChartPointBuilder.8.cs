@@ -16,7 +16,7 @@ internal partial struct ChartPointBuilder
 	    LogarithmicAxis valueAxis = preview.RulerTopHost();
 	    LogarithmicAxis categoryAxis = preview.HorizontalBar();
 	    // A vertical category axis is handed to BuildPaths, which lays out the points on its own.
-	    if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+	    if (categoryAxis.Orientation() == Orientation2.Vertical)
 	    {
 		    BuildPaths(canvas, preview, offset, scale, isPercent);
 		    return;

@@ -27,7 +27,7 @@ internal partial struct ChartPointBuilder
 		ValueRange range = categoryAxis.Kind();
 		int valueCount = (int)categoryAxis.BottomMargin();
 		int startValue = (int)categoryAxis.LeftMargin();
-		bool centered = categoryAxis.IsCrossBetween() || preview.IsPrinting();
+		bool centered = categoryAxis.IsBetweenCategories() || preview.IsPrinting();
 		int slotCount;
 		if (centered)
 		{

@@ -31,17 +31,17 @@ internal partial struct ChartPointBuilder
 		}
 		// A date category axis places points by date unit rather than by index, so that layout is
 		// handed to BuildBarPoints.
-		if (categoryAxis.AxisOrientation() == Orientation2.Date)
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			return BuildBarPoints(canvas, preview, series, bounds, baseline, (float)baseValue);
 		}
 		// On an auto-scaled axis the limits and the base value are mapped through ScaleValue, so
 		// all three sit on the same scale before the offsets are taken.
-		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ScaleValue(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double maximum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minimum = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
 		if (valueAxis.IsAutoScaled())
 		{
-			baseValue = valueAxis.ScaleValue(baseValue);
+			baseValue = valueAxis.ToLog(baseValue);
 		}
 		bool isHidden = series.IsHidden();
 		LineFormat lineFormat = series.LineFormat();

@@ -373,7 +373,7 @@ internal partial struct ChartRenderer2
 
         if (!yAxis.IsUpdating())
         {
-            ArrayList yTicks = yAxis.TickValues;
+            ArrayList yTicks = yAxis.tickValues;
             bool yChanged = false;
             // Growing by one major step adds a tick at the bottom; the list is ordered from
             // largest to smallest.
@@ -394,7 +394,7 @@ internal partial struct ChartRenderer2
             }
             // More than 11 ticks triggers doubling the step, but only when a bubble still comes
             // within 35% of a major step of an end tick.
-            if (autoMajorY && yAxis.TickValues.Count > 11)
+            if (autoMajorY && yAxis.tickValues.Count > 11)
             {
                 double threshold = yMajor * 0.35;
                 if (minY - markerY - (double)yTicks[yTicks.Count - 1] < threshold || (double)yTicks[0] - (maxY + markerY) < threshold)
@@ -467,7 +467,7 @@ internal partial struct ChartRenderer2
                     }
                     if (autoMinY)
                     {
-                        yAxis.SetMinimum((double)yTicks[yTicks.Count - 1]);
+                        yAxis.UpperLimit((double)yTicks[yTicks.Count - 1]);
                     }
                     if (autoMajorY)
                     {
@@ -488,7 +488,7 @@ internal partial struct ChartRenderer2
         {
             return;
         }
-        ArrayList xTicks = xAxis.TickValues;
+        ArrayList xTicks = xAxis.tickValues;
         bool xChanged = false;
         if (autoMinX && minX - markerX <= xMin)
         {
@@ -596,7 +596,7 @@ internal partial struct ChartRenderer2
             }
             if (autoMinX)
             {
-                xAxis.SetMinimum((double)xTicks[xTicks.Count - 1]);
+                xAxis.UpperLimit((double)xTicks[xTicks.Count - 1]);
             }
             if (autoMajorX)
             {

@@ -10,7 +10,7 @@ internal partial struct ChartRenderer4
 	{
 		foreach (ChartSeriesGroup group in chart.GetDataSeries())
 		{
-			if (group.GetTrendlines().Count == 0)
+			if (group.GetEntries().Count == 0)
 			{
 				continue;
 			}
@@ -23,13 +23,13 @@ internal partial struct ChartRenderer4
 			{
 				axis = chart.GetYAxis();
 			}
-			for (int i = 0; i < group.GetTrendlines().Count; i++)
+			for (int i = 0; i < group.GetEntries().Count; i++)
 			{
 				double[] yValues;
 				double[] xValues;
 				CollectValues(group, axis, out yValues, out xValues);
 				double rSquared = 0.0;
-				PageView trendline = group.GetTrendlines().GetItem(i);
+				PageView trendline = group.GetEntries().GetEntry(i);
 				if (!trendline.GetViewOptions().IsVisible() || xValues.Length < 2 || yValues.Length < 2)
 				{
 					continue;
@@ -63,9 +63,9 @@ internal partial struct ChartRenderer4
 		{
 			return;
 		}
-		for (int i = 0; i < group.GetTrendlines().Count; i++)
+		for (int i = 0; i < group.GetEntries().Count; i++)
 		{
-			PageView trendline = group.GetTrendlines().GetItem(i);
+			PageView trendline = group.GetEntries().GetEntry(i);
 			if (!trendline.GetViewOptions().IsVisible() || !HasValidCoefficients(trendline.GetColumnWidths()))
 			{
 				continue;
@@ -117,7 +117,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -208,7 +208,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -293,7 +293,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -356,9 +356,9 @@ internal partial struct ChartRenderer4
 		{
 			return;
 		}
-		for (int i = 0; i < group.GetTrendlines().Count; i++)
+		for (int i = 0; i < group.GetEntries().Count; i++)
 		{
-			PageView trendline = group.GetTrendlines().GetItem(i);
+			PageView trendline = group.GetEntries().GetEntry(i);
 			if (!trendline.GetViewOptions().IsVisible() || !HasValidCoefficients(trendline.GetColumnWidths()))
 			{
 				continue;
@@ -410,7 +410,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -501,7 +501,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -585,7 +585,7 @@ internal partial struct ChartRenderer4
 		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
 		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetScaleType() == Orientation2.Time)
+		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
@@ -916,13 +916,13 @@ internal partial struct ChartRenderer4
 	internal static void RenderDataLabels(Canvas canvas, ChartSeriesGroup group)
 	{
 		bool belowPoint = false;
-		if (group.GetPatternKind() == PatternKind2.Bar || group.GetPatternKind() == PatternKind2.BarStacked || group.GetPatternKind() == PatternKind2.BarStacked100)
+		if (group.GetBaseType() == PatternKind2.Bar || group.GetBaseType() == PatternKind2.BarStacked || group.GetBaseType() == PatternKind2.BarStacked100)
 		{
 			belowPoint = true;
 		}
-		for (int index = 0; index < group.GetTrendlines().Count; index++)
+		for (int index = 0; index < group.GetEntries().Count; index++)
 		{
-			PageView trendline = group.GetTrendlines().GetItem(index);
+			PageView trendline = group.GetEntries().GetEntry(index);
 			if (!trendline.GetViewOptions().IsVisible() || !HasValidCoefficients(trendline.GetColumnWidths()))
 			{
 				continue;

@@ -241,7 +241,7 @@ internal class ChartShapeRenderer : ShapeRenderer7
         var smoothingMode = Canvas.SmoothingMode();
 
         Canvas.SmoothingMode(SmoothingMode.AntiAlias);
-        var pen = CapRenderer.CreatePen(Shape.LineFormat());
+        var pen = CapRenderer.CreatePen(Shape.GetLine());
         var graphicsPaths = geometry.BuildPaths(rect.X, rect.Y, rect.Width, rect.Height);
         var count = graphicsPaths.Length;
         if (count == 0)
@@ -251,13 +251,13 @@ internal class ChartShapeRenderer : ShapeRenderer7
 
         for (var index = 0; index < count; index++)
         {
-            if (!Shape.FillFormat().IsNone())
+            if (!Shape.GetFill().IsNone())
             {
-                var brush = CapRenderer.CreatePathBrush(Shape.FillFormat(), graphicsPaths[index]);
+                var brush = CapRenderer.CreatePathBrush(Shape.GetFill(), graphicsPaths[index]);
                 Canvas.FillPath(brush, graphicsPaths[index]);
             }
 
-            if (!Shape.LineFormat().IsNone())
+            if (!Shape.GetLine().IsNone())
             {
                 Canvas.DrawPath(pen, graphicsPaths[index]);
             }

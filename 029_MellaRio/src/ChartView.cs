@@ -101,13 +101,13 @@ internal class ChartView : IRecordReader
         this.xAxis = new ChartLayout(this, (ElementKind)(0));
 
         this.yAxis = new ChartLayout(this, (ElementKind)(2));
-        this.yAxis.__n4e07408562bedb8b60ce05c1(false);
+        this.yAxis.IsVisible(false);
 
         this.titleBox = new ChartLayout(this, (ElementKind)(1));
         this.legend = new ChartLayout(this, (ElementKind)(3));
-        this.legend.__n4e07408562bedb8b60ce05c1(false);
+        this.legend.IsVisible(false);
         this.dataLabels = new ChartLayout(this, ((ElementKind)(4)));
-        this.dataLabels.__n4e07408562bedb8b60ce05c1(IsEmfExportable());
+        this.dataLabels.IsVisible(IsEmfExportable());
         this.renderOptions = new CaptionLabel(this);
         this.isPrinting = false;
         this.gridVisible = true;

@@ -44,7 +44,7 @@ internal class ColorScaleRenderer : CellContent
 			int blue = (int)((high.B - low.B) * ratio + low.B);
 			Color fill = Color.FromArgb(255, red, green, blue);
 			ShapeGroup group = new ShapeGroup();
-			ClipPath path = ClipPath.FromRectangle(rect);
+			ClipPath path = ClipPath.CreateRectangle(rect);
 			path.SetBrush(new ColorBrush(ColorConverter.FromColor(fill)));
 			((PaintTarget)group).Add(path);
 			return group;
@@ -100,7 +100,7 @@ internal class ColorScaleRenderer : CellContent
 			int blue = (int)((high.B - low.B) * ratio + low.B);
 			Color fill = Color.FromArgb(255, red, green, blue);
 			ShapeGroup group = new ShapeGroup();
-			ClipPath path = ClipPath.FromRectangle(rect);
+			ClipPath path = ClipPath.CreateRectangle(rect);
 			path.SetBrush(new ColorBrush(ColorConverter.FromColor(fill)));
 			((PaintTarget)group).Add(path);
 			return group;

@@ -27,7 +27,7 @@ internal class ContentArranger : ShapeRenderer7
     if (!(shape.GetLine().GetWidth() <= 1f))
       canvas.DrawRectangle(pen, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
     else
-      canvas.DrawRectangle(pen, shape.GetFrameBounds().X, shape.GetFrameBounds().Y, shape.GetWidth(), shape.GetHeight());
+      canvas.DrawRectangle(pen, shape.GetFrame().X, shape.GetFrame().Y, shape.GetWidth(), shape.GetHeight());
     shape.GetLine().SetHeadKind(headKind);
     shape.GetLine().SetTailKind(tailKind);
   }

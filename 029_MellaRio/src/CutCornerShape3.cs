@@ -32,7 +32,7 @@ internal class CutCornerShape3 : ShapeRenderer7
         System.Drawing.PointF[] points = new System.Drawing.PointF[4];
         // Orientations 1 and 3 lean the top edge right, 2 and 4 lean it left; any other value
         // leaves all four points at the origin.
-        switch (Shape.Orientation)
+        switch (Shape.Flip)
         {
             case 1:
             case 3:
@@ -85,6 +85,6 @@ internal class CutCornerShape3 : ShapeRenderer7
             textRect.Width -= padding + inset;
         }
 
-        CapRenderer.DrawRotatedText(Canvas, Shape, textRect, Shape.GetText(), Shape.GetTextOptions(), Shape.GetFont(), Shape.GetTextColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
+        CapRenderer.DrawRotatedText(Canvas, Shape, textRect, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetTextColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
     }
 }

@@ -55,7 +55,7 @@ internal ArrowShape7(Canvas canvas, float left, float top, ShapeStyle5 shape) : 
     // Flip kind 3 turns the canvas by half a turn, 2 mirrors it vertically and 4 mirrors it
     // horizontally; other values leave the transform unchanged. The translation keeps the shape
     // inside its bounds after the negation.
-    switch (Shape.FlipKind)
+    switch (Shape.Flip)
     {
         case 3:
             rotate = new Matrix(-1, 0, 0, -1, Shape.GetBounds().Width, Shape.GetBounds().Height);

@@ -24,7 +24,7 @@ internal class DownArrowShape : ShapeRenderer7 {
         xh = width / 2 - adjx / 2;
         PointF[] pointsF = new PointF[11];
         var path = new GraphicsPath();
-        switch (Shape.Orientation) {
+        switch (Shape.Flip) {
             case 2:
             case 3:
                 pointsF[0] = new PointF(OriginalLeft, OriginalTop);

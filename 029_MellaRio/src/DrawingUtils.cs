@@ -172,7 +172,7 @@ internal struct DrawingUtils
 
 	internal static void RemoveInvalidEntries(ChartLayout layout, ArrayList entries, ElementList series)
 	{
-		if (layout.GetOrientation() != Orientation2.Logarithmic)
+		if (layout.PrimaryScale() != Orientation2.Logarithmic)
 		{
 			return;
 		}
@@ -232,12 +232,12 @@ internal struct DrawingUtils
 			{
 				if (group.GetLayoutMode() == AxisKind.Primary)
 				{
-					if (view.GetXAxis().GetOrientation() == Orientation2.Logarithmic)
+					if (view.GetXAxis().PrimaryScale() == Orientation2.Logarithmic)
 					{
 						TrimEntry(view.GetXAxis(), view.GetDataSeries().FirstGroups(), seriesList, ref sampleIndex, samples, position);
 					}
 				}
-				else if (view.GetYAxis().GetOrientation() == Orientation2.Logarithmic)
+				else if (view.GetYAxis().PrimaryScale() == Orientation2.Logarithmic)
 				{
 					TrimEntry(view.GetYAxis(), view.GetDataSeries().SecondGroups(), seriesList, ref sampleIndex, samples, position);
 				}

@@ -111,8 +111,8 @@ internal class ElementList : System.Collections.CollectionBase	,IRecordCollectio
         // every series already present.
         ChartSeriesGroup group = new ChartSeriesGroup(chartView, this, kind);
         group.SetIndex(this.Count);
-        group.SetOrder(this.Count);
-        group.SetDrawOrder(this.Count);
+        group.Order(this.Count);
+        group.ZOrder(this.Count);
         this.InnerList.Add(group);
         return group;
     }
@@ -280,7 +280,7 @@ internal class ElementList : System.Collections.CollectionBase	,IRecordCollectio
         System.Collections.ArrayList list2 = new System.Collections.ArrayList();
         foreach (ChartSeriesGroup group in list)
         {
-            if (group.MatchesAny(tags) && group.GetLayoutMode() == kind)
+            if (group.IsAnyType(tags) && group.GetLayoutMode() == kind)
             {
                 list2.Add(group);
             }

@@ -13,7 +13,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 	{
 	}
 
-	public override Bitmap GetBitmap()
+	public override Bitmap CreateBitmap()
 	{
 		return null;
 	}
@@ -27,7 +27,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		throw new NotSupportedException();
 	}
 
-	protected override void SetClip(Region region, CombineMode combineMode)
+	protected override void SetClipCore(Region region, CombineMode combineMode)
 	{
 	}
 
@@ -142,18 +142,18 @@ internal class EmfPageConverter : EmfGraphicsBase
 		{
 			parentSurface.Paint();
 		}
-		if (!TransformMatrix.AreEqual(pathRoot.GetMatrix(), null))
+		if (!TransformMatrix.AreEqual(pathRoot.GetTransform(), null))
 		{
-			pathRoot.GetMatrix().Scale(0.75f, 0.75f);
+			pathRoot.GetTransform().Scale(0.75f, 0.75f);
 		}
 		else
 		{
-			pathRoot.SetMatrix(new TransformMatrix(0.75f, 0f, 0f, 0.75f, 0f, 0f));
+			pathRoot.SetTransform(new TransformMatrix(0.75f, 0f, 0f, 0.75f, 0f, 0f));
 		}
 		return pathRoot;
 	}
 
-	public override void ResetClip()
+	public override void Prepare()
 	{
 		float num = (float)UnitConverter2.PixelsToPoints(pixelWidth, this.PageScale());
 		float y = (float)UnitConverter2.PixelsToPoints(pixelHeight, this.DpiX());

@@ -160,7 +160,7 @@ internal partial class EntryIndexer : IDisposable
         WriteStyleProperties((ViewNode)Sheet.OverlayNode(), Output.OverlayView());
         // Both bits of the mask 24 must be set for the stored raw position to be copied; one bit
         // alone is not enough.
-        if ((Sheet.Flags() & 24) == 24)
+        if ((Sheet.Flags & 24) == 24)
         {
             Output.OverlayView().SetLeft(Sheet.OverlayNode().GetLeftRaw());
             Output.OverlayView().SetTop(Sheet.OverlayNode().GetTopRaw());

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class FlipTransformStep : ShapeRenderer7 {
     internal FlipTransformStep(Canvas canvas, float left, float top, ShapeStyle5 shape) : base(canvas, left, top, shape) {
-        switch (Shape.FlipType) {
+        switch (Shape.Flip) {
         case 3:
             System.Drawing.Drawing2D.Matrix bothFlip = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetBounds().Width, Shape.GetBounds().Height);
             Canvas.MultiplyTransform(bothFlip);

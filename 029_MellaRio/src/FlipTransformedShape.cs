@@ -388,13 +388,13 @@ internal class FlipTransformedShape : ShapeRenderer7
         padding = CapRenderer.MeasureFontPadding(Shape.Font());
         // Padding is added on the side the text aligns to: left and justify move the start, right
         // and distributed shorten the width.
-        if (Shape.HorizontalAlignment == ShapeStyleKind.Left ||
-            Shape.HorizontalAlignment == ShapeStyleKind.Justify)
+        if (Shape.HorizontalAlign == ShapeStyleKind.Left ||
+            Shape.HorizontalAlign == ShapeStyleKind.Justify)
         {
             rect2.X += padding;
         }
-        else if (Shape.HorizontalAlignment == ShapeStyleKind.Right ||
-                 Shape.HorizontalAlignment == ShapeStyleKind.Distributed)
+        else if (Shape.HorizontalAlign == ShapeStyleKind.Right ||
+                 Shape.HorizontalAlign == ShapeStyleKind.Distributed)
         {
             rect2.Width -= padding;
         }
@@ -411,7 +411,7 @@ internal class FlipTransformedShape : ShapeRenderer7
         // The insets move the rectangle up and left without changing its size.
         rect2.X -= insetX;
         rect2.Y -= insetY;
-        CapRenderer.DrawRotatedText(Canvas, Shape, rect2, Shape.Text, Shape.TextRotation, Shape.Font,
-            Shape.ForeColor, Shape.HorizontalAlignment, Shape.VerticalAlignment);
+        CapRenderer.DrawRotatedText(Canvas, Shape, rect2, Shape.Text, Shape.WrapMode, Shape.Font,
+            Shape.ForeColor, Shape.HorizontalAlign, Shape.VerticalAlign);
     }
 }

@@ -9,7 +9,7 @@ internal class FlippedShape3 : ShapeRenderer7 {
 		{
 		case 3:
 		{
-			System.Drawing.Drawing2D.Matrix flipBoth = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetFlipBounds().Width, Shape.GetFlipBounds().Height);
+			System.Drawing.Drawing2D.Matrix flipBoth = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.GetFrame().Width, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(flipBoth);
 			break;
 		}
@@ -20,14 +20,14 @@ internal class FlippedShape3 : ShapeRenderer7 {
 			float m21 = 0f;
 			float m22 = -1f;
 			float dx = 0f;
-			System.Drawing.RectangleF flipBounds = Shape.GetFlipBounds();
+			System.Drawing.RectangleF flipBounds = Shape.GetFrame();
 			System.Drawing.Drawing2D.Matrix flipVertical = new System.Drawing.Drawing2D.Matrix(m11, m12, m21, m22, dx, flipBounds.Height);
 			Canvas.MultiplyTransform(flipVertical);
 			break;
 		}
 		case 4:
 		{
-			System.Drawing.Drawing2D.Matrix flipHorizontal = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetFlipBounds().Width, 0f);
+			System.Drawing.Drawing2D.Matrix flipHorizontal = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(flipHorizontal);
 			break;
 		}
@@ -57,14 +57,14 @@ internal class FlippedShape3 : ShapeRenderer7 {
 				if (!Shape.Fill().IsNone())
 				{
 					System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
-					graphicsPath.AddRectangle(new System.Drawing.RectangleF(Shape.Left(), Shape.Top(), Shape.Width(), Shape.Height()));
+					graphicsPath.AddRectangle(new System.Drawing.RectangleF(Shape.X(), Shape.Y(), Shape.Width(), Shape.Height()));
 					System.Drawing.Brush brush = CapRenderer.CreatePathBrush(Shape.Fill(), graphicsPath);
-					Canvas.FillRectangle(brush, Shape.Left(), Shape.Top(), Shape.Width(), Shape.Height());
+					Canvas.FillRectangle(brush, Shape.X(), Shape.Y(), Shape.Width(), Shape.Height());
 				}
 				if (!Shape.Line().IsNone())
 				{
 					System.Drawing.Pen pen = CapRenderer.CreatePen(Shape.Line());
-					Canvas.DrawRectangle(pen, Shape.Left(), Shape.Top(), Shape.Width(), Shape.Height());
+					Canvas.DrawRectangle(pen, Shape.X(), Shape.Y(), Shape.Width(), Shape.Height());
 				}
 				DrawLabel();
 				return;
@@ -188,16 +188,16 @@ internal class FlippedShape3 : ShapeRenderer7 {
 			rect.Inflate((float)(0f - Shape.Line().Width()) / 2f, (float)(0f - Shape.Line().Width()) / 2f);
 		}
 		float padding = CapRenderer.MeasureFontPadding(Shape.Font());
-		if (Shape.HorizontalAlignment() == ShapeStyleKind.Left || Shape.HorizontalAlignment() == ShapeStyleKind.LeftIndent)
+		if (Shape.GetHorizontalAlignment() == ShapeStyleKind.Left || Shape.GetHorizontalAlignment() == ShapeStyleKind.LeftIndent)
 		{
 			rect.X += padding;
 		}
-		else if (Shape.HorizontalAlignment() == ShapeStyleKind.Right || Shape.HorizontalAlignment() == ShapeStyleKind.RightIndent)
+		else if (Shape.GetHorizontalAlignment() == ShapeStyleKind.Right || Shape.GetHorizontalAlignment() == ShapeStyleKind.RightIndent)
 		{
 			rect.Width -= padding;
 		}
 		rect.X += (float)Shape.TextOffset().OffsetX();
 		rect.Y += (float)Shape.TextOffset().OffsetY();
-		CapRenderer.DrawRotatedText(Canvas, Shape, rect, Shape.Text(), Shape.TextFormat(), Shape.Font(), Shape.FontColor(), Shape.HorizontalAlignment(), Shape.VerticalAlignment());
+		CapRenderer.DrawRotatedText(Canvas, Shape, rect, Shape.Text(), Shape.GetTextFormat(), Shape.Font(), Shape.GetFontColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
 	}
 }

@@ -229,11 +229,11 @@ internal class FlippedShape4 : ShapeRenderer7
         float padding = CapRenderer.MeasureFontPadding(this.Shape.GetFont());
         // For left or centre alignment, the padding moves the start to the right. For right or
         // justify alignment, it narrows the box instead.
-        if (this.Shape.GetHorizontalKind() == ShapeStyleKind.Left || this.Shape.GetHorizontalKind() == ShapeStyleKind.Center)
+        if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Left || this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Center)
         {
             rect.X += padding;
         }
-        else if (this.Shape.GetHorizontalKind() == ShapeStyleKind.Right || this.Shape.GetHorizontalKind() == ShapeStyleKind.Justify)
+        else if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Right || this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Justify)
         {
             rect.Width -= padding;
         }
@@ -247,6 +247,6 @@ internal class FlippedShape4 : ShapeRenderer7
         // inset.
         rect.X -= x61;
         rect.Y -= y61;
-        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rect, this.Shape.GetText(), this.Shape.GetTextFormat(), this.Shape.GetFont(), this.Shape.GetFontColor(), this.Shape.GetHorizontalKind(), this.Shape.GetVerticalKind());
+        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rect, this.Shape.GetText(), this.Shape.GetTextFormat(), this.Shape.GetFont(), this.Shape.GetFontColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
 	}
 }

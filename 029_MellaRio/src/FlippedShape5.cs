@@ -114,14 +114,14 @@ internal class FlippedShape5 : ShapeRenderer7
 		}
 		// When mirrored, points are reflected across the width, so the overflow past the right
 		// edge becomes the left overflow and replaces the shift.
-		if (Shape.aote())
+		if (Shape.IsFlipHorizontal())
 		{
 			tipX = -tipX + width;
 			anchorX = -anchorX + width;
 			bendX = -bendX + width;
 			offsetX = rightOverflow;
 		}
-		if (Shape.aotd())
+		if (Shape.IsFlipVertical())
 		{
 			tipY = -tipY + height;
 			anchorY = -anchorY + height;
@@ -194,11 +194,11 @@ internal class FlippedShape5 : ShapeRenderer7
 		{
 			offsetY = -minY;
 		}
-		if (Shape.aote())
+		if (Shape.IsFlipHorizontal())
 		{
 			offsetX = rightOverflow;
 		}
-		if (Shape.aotd())
+		if (Shape.IsFlipVertical())
 		{
 			offsetY = bottomOverflow;
 		}

@@ -126,7 +126,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			}
 			// After mirroring, a point past the left edge lands past the right edge and the
 			// reverse, so the shift comes from the overflow on the other side.
-			if (Shape.aote())
+			if (Shape.IsFlipHorizontal())
 			{
 				x1 = -x1 + width;
 				x2 = -x2 + width;
@@ -134,7 +134,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				x4 = -x4 + width;
 				offsetX = overflowX;
 			}
-			if (Shape.aotd())
+			if (Shape.IsFlipVertical())
 			{
 				y1 = -y1 + height;
 				y2 = -y2 + height;
@@ -245,11 +245,11 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			{
 				offsetY = -minY;
 			}
-			if (Shape.aote())
+			if (Shape.IsFlipHorizontal())
 			{
 				offsetX = overflowX;
 			}
-			if (Shape.aotd())
+			if (Shape.IsFlipVertical())
 			{
 				offsetY = overflowY;
 			}

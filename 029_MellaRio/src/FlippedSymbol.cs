@@ -18,7 +18,7 @@ class FlippedSymbol : ShapeRenderer7
         // Orientation 1 and any value other than 2, 3 or 4 leave the canvas transform unchanged.
         // Each case multiplies onto the existing canvas transform, so the flip composes with
         // whatever transform is already set.
-        switch (Shape.Orientation)
+        switch (Shape.Flip)
         {
             case 4:
                 {

@@ -797,12 +797,15 @@ A_2= !picture.IsShared();
 return cell.Data().GetRange();
 }
 
+#if AUTOFILTER_B
+// Out (MR49): B twin of SpreadsheetHelpers.GetValueAndFlags over CellRangeStyle (the B autofilter, out); no caller.
 public static CellRange7 ResolveRecordEntry(CellRangeStyle A_0, out bool A_1, out bool A_2)
 {
 A_1= !(A_0.Address == null);
 A_2=A_0.HasFormats;
 return A_0.Bounds;
 }
+#endif
 
 #if AUTOFILTER_B
 // Out (MR34): B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is now A's StyleEntry2; no caller.

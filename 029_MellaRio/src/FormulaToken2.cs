@@ -86,7 +86,7 @@ internal class FormulaToken2 : NodeBase {
     }
 
     public override bool IsSameAs ( IRangeFormatter other ) {
-        if ( other.DataType != SlotKind.Extended )
+        if ( other.DataType() != SlotKind.Extended )
             return false;
 
         FormulaToken2 token = (FormulaToken2)other;

@@ -58,7 +58,7 @@ internal class FramePainter : ShapeRenderer7 {
       else
          size = 13630f * (Shape.GetWidth() > Shape.GetHeight() ? Shape.GetHeight() : Shape.GetWidth()) / 100000f;
       float c = size;
-      int orientation = Shape.Orientation;
+      int orientation = Shape.Flip;
       // Only orientations 1 to 4 add figures; any other value returns an empty path, so nothing is
       // filled or outlined and only the label is drawn.
       switch (orientation) {

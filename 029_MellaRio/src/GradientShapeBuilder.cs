@@ -84,7 +84,7 @@ internal class GradientShapeBuilder : CellContent
                 );
 
             ShapeGroup group = new ShapeGroup();
-            group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(barBounds));
+            group.SetClip(ClipPath.CreateClip(barBounds));
 
             foreach (ClipPath outline in outlines)
             {

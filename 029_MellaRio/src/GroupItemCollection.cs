@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class GroupItemCollection : CollectionBase {
+internal partial class GroupItemCollection : CollectionBase {
     private SheetContext owner;
 
     internal GroupItemCollection(SheetContext owner) {

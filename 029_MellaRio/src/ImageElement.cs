@@ -19,6 +19,6 @@ internal class ImageElement : DrawableElement
 	{
 		PointF pointF = new PointF(location.X, location.Y - imageSize.Height);
 		ImageContent content = ImageContent.Create(pointF, imageSize, imageStream);
-		((PaintTarget)target).Add((DrawingElement)content);
+		((PaintTarget)target).Add((ChartPageData)content);
 	}
 }

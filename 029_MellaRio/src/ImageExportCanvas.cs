@@ -172,8 +172,8 @@ internal class ImageExportCanvas : ExportCanvasBase {
 			bitmap = new Bitmap(m_width, m_height);
 			graphics = Graphics.FromImage(bitmap);
 			graphics.PageUnit = pageunit;
-			ChartPageRenderer renderer = new ChartPageRenderer();
-			renderer.RenderRecord(picture, graphics);
+			ChartPainter2 renderer = new ChartPainter2();
+			renderer.Render(picture, graphics);
 
 			bitmap.Save(m_output, m_imageFormat);
 		}finally{
@@ -201,8 +201,8 @@ internal class ImageExportCanvas : ExportCanvasBase {
 
 			graphics2 = Graphics.FromImage(metafile);
 			graphics2.PageUnit = pageunit;
-			ChartPageRenderer renderer = new ChartPageRenderer();
-			renderer.RenderRecord(picture, graphics2);
+			ChartPainter2 renderer = new ChartPainter2();
+			renderer.Render(picture, graphics2);
 		}
 		finally
 		{

@@ -123,10 +123,10 @@ internal partial class ImageRenderer : CanvasTarget
                 {
                     maf = new ShapeGroup();
                     ShapeGroup page = PageImageExporter2.RenderPageImage(layout.Sheet());
-                    ((PaintTarget)maf).Add((DrawingElement)page);
+                    ((PaintTarget)maf).Add((ChartPageData)page);
                     maf.SetTransform(new TransformMatrix());
-                    maf.GetTransform().__n2c624232cdd221771294dfbb(Margins.X, Margins.Y);
-                    maf.GetTransform().__n19581e27de7ced00ff1ce50b((float)pageScale[0], (float)pageScale[1]);
+                    maf.GetTransform().Translate(Margins.X, Margins.Y);
+                    maf.GetTransform().Scale((float)pageScale[0], (float)pageScale[1]);
                 }
                 else
                 {
@@ -136,7 +136,7 @@ internal partial class ImageRenderer : CanvasTarget
                 {
                     // The clip rectangle is grown by half a point on every side, so anti-aliased
                     // edges on the image bound are not cut off.
-                    maf.__nad57366865126e55649ecb23(new ClipRegion(imgBound.X - 0.5f, imgBound.Y - 0.5f, imgBound.Width + 1f, imgBound.Height + 1f));
+                    maf.SetClip(new ClipRegion(imgBound.X - 0.5f, imgBound.Y - 0.5f, imgBound.Width + 1f, imgBound.Height + 1f));
                 }
                 Margins.AddElement(maf);
             }

@@ -122,13 +122,13 @@ internal partial class ImageRenderer : CanvasTarget
 			{
 				Cell nativeResourceImage = (Cell)ayse[shape.Sheet().GetImageData()];
 				aysh[shape] = nativeResourceImage;
-				LabelElement resourceLabel = new LabelElement(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
+				ChartLayoutItem resourceLabel = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
 				aysf[shape] = resourceLabel;
 				Margins.OutputGroup.Add(resourceLabel);
 			}
 			else
 			{
-				mainImg.SetLabel(new LabelElement(clipRect, shape.Sheet().GetImageData().GetName()));
+				mainImg.SetLabel(new ChartLayoutItem(clipRect, shape.Sheet().GetImageData().GetName()));
 			}
 		}
 
@@ -288,7 +288,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 			cropRect = new RectangleF(x - 0.5f, y - 0.5f, width + 1, height + 1);
 
-			group.SetClip(ClipPath.FromRectangle(cropRect));
+			group.SetClip(ClipPath.CreateClip(cropRect));
 			group.SetTransform(new TransformMatrix());
 
 			float v5 = 1, v6 = 1;
@@ -305,13 +305,13 @@ internal partial class ImageRenderer : CanvasTarget
 			{
 				Cell nativeResourceImage = (Cell)ayse[shape.Sheet().GetImageData()];
 				aysh[shape] = nativeResourceImage;
-				LabelElement object2 = new LabelElement(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
+				ChartLayoutItem object2 = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
 				aysf[shape] = object2;
 				Margins.OutputGroup.Add(object2);
 			}
 			else
 			{
-				mainImg.SetLabel(new LabelElement(cropRect, shape.Sheet().GetImageData().GetName()));
+				mainImg.SetLabel(new ChartLayoutItem(cropRect, shape.Sheet().GetImageData().GetName()));
 			}
 		}
 

@@ -132,7 +132,7 @@ internal partial class ImageRenderer : CanvasTarget
 
         PageDimensions[0] = LeftMargin * 72d;
         PageDimensions[1] = TopMargin * 72d;
-        base.__nad57366865126e55649ecb23(new SizeF((float)PageDimensions[0], (float)PageDimensions[1]));
+        base.SetPageSize(new SizeF((float)PageDimensions[0], (float)PageDimensions[1]));
         ContentWidth = (LeftMargin - (Book.ActiveCell().uah() + Book.ActiveCell().uak())) * 72d;
         ContentHeight = (TopMargin - (Book.ActiveCell().tzw() + Book.ActiveCell().uan())) * 72d;
         pages = Layout.Pages;
@@ -177,7 +177,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
 
         TextElement2 value = new TextElement2(new FontCache(RecordTableEnumerator.b("", num2), 10f, FontStyle.Regular).ToDescriptor(), Color.Red, new PointF(10f, 20f), string.Concat(RecordTableEnumerator.b("", num2), SpreadsheetUtilities.GetDefaultSheetName()));
-        ((PaintTarget)target).Add((DrawingElement)value);
+        ((PaintTarget)target).Add((ChartPageData)value);
     }
 
     private static void CopyMatchingGroups(ChartCanvas canvas, ShapeGroup target)
@@ -192,9 +192,9 @@ internal partial class ImageRenderer : CanvasTarget
             }
 
             ShapeGroup group = (ShapeGroup)canvas.__n6b51d431df5d7f141cbececc[index];
-            if (group != null && group.__n5ef6fdf32513aa7cd11f72be().__nad57366865126e55649ecb23(region))
+            if (group != null && group.GetBounds().IntersectsWith(region))
             {
-                ((PaintTarget)target).Add((DrawingElement)group);
+                ((PaintTarget)target).Add((ChartPageData)group);
             }
         }
     }
@@ -217,9 +217,9 @@ internal partial class ImageRenderer : CanvasTarget
         float height = cornerSize.Height;
         headerSize[0] = width;
         headerSize[1] = height;
-        ClipPath frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, 0f, width, height), true);
-        frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-        ((PaintTarget)result).Add((DrawingElement)frame);
+        ClipPath frame = ClipPath.CreateRectangle(new RectangleF(0f, 0f, width, height), true);
+        frame.SetPen(new DashedPen(Color.Black, 1f));
+        ((PaintTarget)result).Add((ChartPageData)frame);
         float x = width;
         FontCache font = new FontCache(Workbook.Sheets().rid().FontName(), (int)Math.Max(Workbook.Sheets().rid().IntegerSize() * pageScale[1], 2d), Workbook.Sheets().rid().ToFontStyle());
 
@@ -233,12 +233,12 @@ internal partial class ImageRenderer : CanvasTarget
                 continue;
             }
 
-            frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(x, 0f, width, height), true);
-            frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-            ((PaintTarget)result).Add((DrawingElement)frame);
+            frame = ClipPath.CreateRectangle(new RectangleF(x, 0f, width, height), true);
+            frame.SetPen(new DashedPen(Color.Black, 1f));
+            ((PaintTarget)result).Add((ChartPageData)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.Descent2 * pageScale[1])), label);
-            ((PaintTarget)result).Add((DrawingElement)text);
+            ((PaintTarget)result).Add((ChartPageData)text);
             x += width;
         }
 
@@ -256,12 +256,12 @@ internal partial class ImageRenderer : CanvasTarget
                 continue;
             }
 
-            frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, y, width, rowHeight), true);
-            frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
-            ((PaintTarget)result).Add((DrawingElement)frame);
+            frame = ClipPath.CreateRectangle(new RectangleF(0f, y, width, rowHeight), true);
+            frame.SetPen(new DashedPen(Color.Black, 1f));
+            ((PaintTarget)result).Add((ChartPageData)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.Descent2 * pageScale[1])), label);
-            ((PaintTarget)result).Add((DrawingElement)text);
+            ((PaintTarget)result).Add((ChartPageData)text);
             y += rowHeight;
         }
 
@@ -269,7 +269,7 @@ internal partial class ImageRenderer : CanvasTarget
         return result;
     }
 
-    public override void __nad57366865126e55649ecb23(ChartCanvas canvas)
+    public override void Render(ChartCanvas canvas)
     {
         parseSettings.Parent(new AxisScale(Workbook, true));
         Canvas = canvas;
@@ -297,13 +297,13 @@ internal partial class ImageRenderer : CanvasTarget
             target = new CanvasTarget((float)PageDimensions[0], (float)PageDimensions[1]);
         }
 
-        base.__nad57366865126e55649ecb23(target.__n0fd42b3f73c448b34940b339());
+        base.SetPageSize(target.GetPageSize());
         canvas.__n8527a891e224136950ff32ca.Clear();
         canvas.__ne629fa6598d732768f7c726b.Clear();
 
         if (ConverterSettings == null || !ConverterSettings.IsRegionClip)
         {
-            ((PaintTarget)target).Add((DrawingElement)RenderWithLayoutWriter());
+            ((PaintTarget)target).Add((ChartPageData)RenderWithLayoutWriter());
         }
 
         ClipStartColumn = Layout.PageCount;
@@ -320,16 +320,16 @@ internal partial class ImageRenderer : CanvasTarget
         clip.Y = rowBounds.Y - 0.5f;
         clip.Width = rowBounds.Width + 1f;
         clip.Height = rowBounds.Height + 1f;
-        rowHeaders.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(clip));
-        ((PaintTarget)target).Add((DrawingElement)rowHeaders);
+        rowHeaders.SetClip(ClipPath.CreateClip(clip));
+        ((PaintTarget)target).Add((ChartPageData)rowHeaders);
 
         ShapeGroup columnHeaders = LayoutColumns(ref columnBounds);
         clip.X = columnBounds.X - 0.5f;
         clip.Y = columnBounds.Y - 0.5f;
         clip.Width = columnBounds.Width + 1f;
         clip.Height = columnBounds.Height + 1f;
-        columnHeaders.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(clip));
-        ((PaintTarget)target).Add((DrawingElement)columnHeaders);
+        columnHeaders.SetClip(ClipPath.CreateClip(clip));
+        ((PaintTarget)target).Add((ChartPageData)columnHeaders);
 
         float[] headerSize = new float[2];
         ShapeGroup headings = null;
@@ -342,19 +342,19 @@ internal partial class ImageRenderer : CanvasTarget
         if (((PaintTarget)rowHeaders).GetItems().Count > 0)
         {
             rowHeaders.SetTransform(new TransformMatrix());
-            rowHeaders.GetTransform().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
+            rowHeaders.GetTransform().Translate((float)Layout.LeftMarginCm * 72f / 2.54f + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
         }
 
         if (((PaintTarget)columnHeaders).GetItems().Count > 0)
         {
             columnHeaders.SetTransform(new TransformMatrix());
-            columnHeaders.GetTransform().__n2c624232cdd221771294dfbb((float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
+            columnHeaders.GetTransform().Translate((float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], (float)Layout.TopMarginCm * 72f / 2.54f + headerSize[1]);
         }
 
-        foreach (PaintTarget child in base.__n9f1f9dce319c4700ef28ec8c())
+        foreach (PaintTarget child in base.GetItems())
         {
-            ((DrawingElement)child).__nad57366865126e55649ecb23((PaintTarget)target);
-            ((PaintTarget)target).Add((DrawingElement)child);
+            ((ChartPageData)child).SetParent((PaintTarget)target);
+            ((PaintTarget)target).Add((ChartPageData)child);
         }
 
         canvas.__n3fdba35f04dc8c462986c992 = GetPageSize();
@@ -367,26 +367,26 @@ internal partial class ImageRenderer : CanvasTarget
 
         ShapeGroup content = Render();
         CopyMatchingGroups(Canvas, content);
-        content.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(Layout.Bounds.X - 1.5f, Layout.Bounds.Y - 1.5f, (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 3f, (float)Math.Ceiling((double)(Layout.Bounds.Height + 3f)))));
+        content.SetClip(ClipPath.CreateClip(new RectangleF(Layout.Bounds.X - 1.5f, Layout.Bounds.Y - 1.5f, (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 3f, (float)Math.Ceiling((double)(Layout.Bounds.Height + 3f)))));
         content.SetTransform(new TransformMatrix());
-        ((PaintTarget)target).Add((DrawingElement)content);
+        ((PaintTarget)target).Add((ChartPageData)content);
 
         if (Book.IsGridShown())
         {
-            content.GetTransform().__n2c624232cdd221771294dfbb(-Layout.Bounds.Right - (float)Layout.RightMarginCm * 72f / 2.54f + (float)LeftMargin * 72f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
+            content.GetTransform().Translate(-Layout.Bounds.Right - (float)Layout.RightMarginCm * 72f / 2.54f + (float)LeftMargin * 72f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
         }
         else
         {
-            content.GetTransform().__n2c624232cdd221771294dfbb(-Layout.Bounds.X + (float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
+            content.GetTransform().Translate(-Layout.Bounds.X + (float)Layout.LeftMarginCm * 72f / 2.54f + rowBounds.Width + headerSize[0], -Layout.Bounds.Y + (float)Layout.TopMarginCm * 72f / 2.54f + columnBounds.Height + headerSize[1]);
         }
 
         if (headings != null)
         {
-            headings.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(-0.5f, -0.5f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 1f, columnBounds.Height + (float)Math.Ceiling((double)(Layout.Bounds.Height + 1f)) + headerSize[1])));
-            ClipPath border = ClipPath.__nad57366865126e55649ecb23(new RectangleF(0f, 0f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)), columnBounds.Height + (float)Math.Ceiling((double)Layout.Bounds.Height) + headerSize[1]), true);
-            border.__nad57366865126e55649ecb23(new DashedPen(Color.Black));
-            ((PaintTarget)headings).Add((DrawingElement)border);
-            ((PaintTarget)target).Add((DrawingElement)headings);
+            headings.SetClip(ClipPath.CreateClip(new RectangleF(-0.5f, -0.5f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)) + 1f, columnBounds.Height + (float)Math.Ceiling((double)(Layout.Bounds.Height + 1f)) + headerSize[1])));
+            ClipPath border = ClipPath.CreateRectangle(new RectangleF(0f, 0f, rowBounds.Width + headerSize[0] + (float)Math.Ceiling(Math.Min((double)Layout.Bounds.Width, Layout.Scale)), columnBounds.Height + (float)Math.Ceiling((double)Layout.Bounds.Height) + headerSize[1]), true);
+            border.SetPen(new DashedPen(Color.Black));
+            ((PaintTarget)headings).Add((ChartPageData)border);
+            ((PaintTarget)target).Add((ChartPageData)headings);
         }
 
         AddEvaluationNotice(target);
@@ -397,19 +397,19 @@ internal partial class ImageRenderer : CanvasTarget
             ArrayList children = ((PaintTarget)target).GetItems();
             for (int index = 0; index < children.Count; index++)
             {
-                DrawingElement element = (DrawingElement)children[index];
-                ((PaintTarget)copy).Insert(index, element.__n1253e9373e781b7500266caa());
+                ChartPageData element = (ChartPageData)children[index];
+                ((PaintTarget)copy).Insert(index, element.Clone());
             }
 
-            base.__n16dc368a89b428b248548431((DrawingElement)copy);
+            base.Add((ChartPageData)copy);
         }
         else
         {
-            ((DrawingElement)target).__nad57366865126e55649ecb23(Canvas);
+            target.Render(Canvas);
         }
 
         content.SetClip((ClipPath)null);
-        ((DrawingElement)content).__nad57366865126e55649ecb23((PaintTarget)null);
+        ((ChartPageData)content).SetParent((PaintTarget)null);
     }
 
     private void DrawRangeAt(CellRange5 cells, float x, float y)

@@ -60,16 +60,16 @@ internal class IrregularPolygonShape : ShapeRenderer7
 			bounds.Inflate(-(this.Shape.Line().Width() / 2f), -(this.Shape.Line().Width() / 2f));
 		}
 		float padding = CapRenderer.MeasureFontPadding(this.Shape.Font());
-		if (this.Shape.HorizontalAlignment() == ShapeStyleKind.Left || this.Shape.HorizontalAlignment() == ShapeStyleKind.TopLeft)
+		if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Left || this.Shape.GetHorizontalAlignment() == ShapeStyleKind.TopLeft)
 		{
 			bounds.X += padding;
 		}
-		else if (this.Shape.HorizontalAlignment() == ShapeStyleKind.Right || this.Shape.HorizontalAlignment() == ShapeStyleKind.TopRight)
+		else if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Right || this.Shape.GetHorizontalAlignment() == ShapeStyleKind.TopRight)
 		{
 			bounds.Width -= padding;
 		}
 		bounds.X += (float)this.Shape.TextMargins().Left();
 		bounds.Y += (float)this.Shape.TextMargins().Top();
-		CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.TextFormat(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.HorizontalAlignment(), this.Shape.VerticalAlignment());
+		CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.GetTextFormat(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
 	}
 }

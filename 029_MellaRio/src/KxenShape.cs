@@ -98,13 +98,13 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 
 		// After a horizontal mirror the overhang on the right becomes the overhang on the left, so
 		// the right offset takes its place; the vertical case does the same with top and bottom.
-		if (Shape.IsFlipH())
+		if (Shape.IsFlipHorizontal())
 		{
 			x1 = -x1 + rectangleWidth;
 			x2 = -x2 + rectangleWidth;
 			offsetLeft = offsetRight;
 		}
-		if (Shape.IsFlipV())
+		if (Shape.IsFlipVertical())
 		{
 			y1 = -y1 + rectangleHeight;
 			y2 = -y2 + rectangleHeight;
@@ -186,11 +186,11 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 			offsetTop = -minY;
 		}
 
-		if (Shape.IsFlipH())
+		if (Shape.IsFlipHorizontal())
 		{
 			offsetLeft = offsetRight;
 		}
-		if (Shape.IsFlipV())
+		if (Shape.IsFlipVertical())
 		{
 			offsetTop = offsetBottom;
 		}

@@ -52,10 +52,10 @@ internal partial struct LabelLayout
 		layout.BottomMargin();
 		layout.LeftMargin();
 		bool showDropLines = group.IsHidden();
-		ElementStyle dropLineStyle = group.lcx();
-		ElementStyle highLowStyle = group.lcy();
-		TextBoxLayout upFrame = group.lda();
-		TextBoxLayout downFrame = group.ldb();
+		ElementStyle dropLineStyle = group.GetLineStyle();
+		ElementStyle highLowStyle = group.GetSeriesLineStyle();
+		TextBoxLayout upFrame = group.GetCategoryLabels();
+		TextBoxLayout downFrame = group.GetValueLabels();
 		int columnCount = columns.Count;
 		ValueRange valueRange = axis.PrimaryUnit();
 		int startColumn = (int)axis.BottomMargin();
@@ -65,7 +65,7 @@ internal partial struct LabelLayout
 		// With this flag or when printing, there is one extra division and points are centred in
 		// their column. Otherwise a zero count is raised to 1 so the column width division cannot
 		// be by zero.
-		if (axis.__n5feceb66ffc86f38d952786c() || chartView.IsPrinting())
+		if (axis.IsBetweenCategories() || chartView.IsPrinting())
 		{
 			divisions = CellRenderer3.avno(valueRange, endColumn, startColumn, group.lcm().IsDirty()) + 1;
 		}
@@ -132,7 +132,7 @@ internal partial struct LabelLayout
 				int columnPosition = CellRenderer3.avno(valueRange, column, startColumn, group.lcm().IsDirty());
 				float offset = (float)(columnWidth * columnPosition);
 				barWidth = (float)(columnWidth * CellRenderer3.avno(valueRange, CellRenderer3.avnm(axis.PrimaryUnit(), axis.PaperSize(), (int)axis.TopMargin(), column, group.lcm().IsDirty()), column, group.lcm().IsDirty()));
-				if (axis.__n5feceb66ffc86f38d952786c() || chartView.IsPrinting())
+				if (axis.IsBetweenCategories() || chartView.IsPrinting())
 				{
 					offset += (float)(columnWidth / 2d);
 				}
@@ -191,7 +191,7 @@ internal partial struct LabelLayout
 				// height. For example, a stacked 30 on a span of 100 and a height of 200 gives 60
 				// pixels. The span comes from LeftMargin minus BottomMargin.
 				float height = (float)Math.Abs(stacked) / (float)(layout.LeftMargin() - layout.BottomMargin()) * bounds.Height;
-				ChartSeries3 trend = group.lco();
+				ChartSeries3 trend = group.GetFillSeries();
 				if (trend != null && trend.__n4e07408562bedb8b60ce05c1() != (ChartKind)2)
 				{
 					PointF anchor = new PointF(x, origin);
@@ -299,7 +299,7 @@ internal partial struct LabelLayout
 			{
 				if (pen == null)
 				{
-					pen = LineStyleRenderer.CreateDashedPen(current.lcq());
+					pen = LineStyleRenderer.CreateDashedPen(current.GetMarkerFormat());
 				}
 				DrawSmoothedPath(canvas, current, (IList)points, pen, bounds);
 			}
@@ -377,7 +377,7 @@ internal partial struct LabelLayout
 				}
 			}
 
-			if (group.IsExploded() && hasMax && hasMin && TryPlaceLabel(layout.__nef2d127de37b942baad06145(), bounds, ref pointX, ref maxY, ref pointX, ref minY))
+			if (group.IsExploded() && hasMax && hasMin && TryPlaceLabel(layout.LabelPrecision(), bounds, ref pointX, ref maxY, ref pointX, ref minY))
 			{
 				LineStyleRenderer.DrawLineCoords(canvas, pointX, maxY, pointX, minY, highLowStyle);
 			}

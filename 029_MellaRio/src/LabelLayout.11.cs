@@ -25,7 +25,7 @@ internal partial struct LabelLayout
       valueAxis = view.GetLegend();
       groupCount = seriesList.CountByKindAndTag(AxisKind.Secondary, pattern);
     }
-    if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Horizontal)
+    if (categoryAxis.PrimaryScale() == Orientation2.Horizontal)
       return LayoutRows(canvas, group, bounds);
     float baseline;
     if (valueAxis.FitToPage())
@@ -39,7 +39,7 @@ internal partial struct LabelLayout
     int count = categoryCount;
     if (categoryAxis.isPrinting)
       count = (int) categoryAxis.LeftMargin();
-    if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+    if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
     {
       slots = count;
     }
@@ -72,7 +72,7 @@ internal partial struct LabelLayout
       float left = (float) slotWidth * index + gapSpace / 2f + shift;
       // When the slot count is one less than the category count, categories sit on the slot edges
       // rather than in their centres, so the bar moves back half a slot.
-      if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+      if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
         left -= (float) (slotWidth / 2d);
       if (categoryAxis.FitToPage())
         left = bounds.X + bounds.Width - left - barWidth;
@@ -131,7 +131,7 @@ internal partial struct LabelLayout
       bool isEmpty = false;
       if (height == 0f)
         isEmpty = true;
-      ChartSeries3 errorBars = group.lco();
+      ChartSeries3 errorBars = group.GetFillSeries();
       if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.Horizontal)
       {
         System.Drawing.PointF anchor = new System.Drawing.PointF(left + barWidth / 2f, baseline);

@@ -24,7 +24,7 @@ internal partial struct LabelLayout
         }
 
         // A vertical category axis is handed to LayoutBars and skips this line layout entirely.
-        if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+        if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
             return LayoutBars(canvas, series, bounds, bottom);
 
         float baseline;
@@ -37,10 +37,10 @@ internal partial struct LabelLayout
         int seriesCount = allSeries.Count;
         float gapRatio = series.GapWidth() / 100f;
         bool showDropLines = series.IsHidden();
-        ElementStyle dropLines = series.GetDropLines();
-        ElementStyle highLowLines = series.GetHighLowLines();
-        TextBoxLayout upBars = series.GetUpBars();
-        TextBoxLayout downBars = series.GetDownBars();
+        ElementStyle dropLines = series.GetLineStyle();
+        ElementStyle highLowLines = series.GetSeriesLineStyle();
+        TextBoxLayout upBars = series.GetCategoryLabels();
+        TextBoxLayout downBars = series.GetValueLabels();
         ArrayList labels = new ArrayList();
 
         int categoryCount = pointCount;
@@ -48,7 +48,7 @@ internal partial struct LabelLayout
             categoryCount = (int)categoryAxis.LeftMargin();
 
         int divisions;
-        if (categoryAxis.CrossesBetween() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             divisions = categoryCount;
         }
@@ -105,7 +105,7 @@ internal partial struct LabelLayout
                 double x = (float)step * index + 1f;
                 // With CrossesBetween, or while printing, each point is centred in its division
                 // instead of sitting on its edge.
-                if (categoryAxis.CrossesBetween() || view.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
                     x += (float)(step / 2d);
                 if (!categoryAxis.FitToPage())
                     x = bounds.X + x;

@@ -48,10 +48,10 @@ internal partial struct LabelLayout
         }
 
         bool showDropLines = group.IsHidden();
-        ElementStyle dropLineStyle = group.GetDropLines();
-        ElementStyle highLowLineStyle = group.GetHighLowLines();
-        TextBoxLayout upBars = group.GetUpBars();
-        TextBoxLayout downBars = group.GetDownBars();
+        ElementStyle dropLineStyle = group.GetLineStyle();
+        ElementStyle highLowLineStyle = group.GetSeriesLineStyle();
+        TextBoxLayout upBars = group.GetCategoryLabels();
+        TextBoxLayout downBars = group.GetValueLabels();
         int categoryCount = categories.Count;
         ValueRange baseUnit = categoryAxis.PrimaryUnit();
         int minCategory = (int)categoryAxis.BottomMargin();
@@ -61,7 +61,7 @@ internal partial struct LabelLayout
         // Between-tick placement, or printing, needs one extra slot so each category gets a
         // centred half-slot; otherwise zero units is raised to one so the slot width below never
         // divides by zero.
-        if (categoryAxis.IsBetweenTicks() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             slotCount = CellRenderer3.CountUnits(baseUnit, maxCategory, minCategory, group.GetChartView().IsDirty()) + 1;
         }
@@ -137,7 +137,7 @@ internal partial struct LabelLayout
                 // The bar width is the number of slots from this category to the next step of the
                 // category axis; the last value computed is reused by the up/down bars.
                 barWidth = (float)(slotWidth * CellRenderer3.CountUnits(baseUnit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.GetChartView().IsDirty()), category, group.GetChartView().IsDirty()));
-                if (categoryAxis.IsBetweenTicks() || view.IsPrinting())
+                if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
                 {
                     offset += (float)(slotWidth / 2d);
                 }

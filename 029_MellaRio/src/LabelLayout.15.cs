@@ -12,7 +12,7 @@ internal partial struct LabelLayout {
 		int seriesCount = seriesList.Count;
 		ChartLayout valueAxis = view.GetTitleBox();
 		ChartLayout categoryAxis = view.GetXAxis();
-		if (categoryAxis.GetCategoryType() == Orientation2.Date) {
+		if (categoryAxis.PrimaryScale() == Orientation2.Date) {
 			BuildStackedLabels(canvas, view, baseline, crossValue);
 			return;
 		}
@@ -159,7 +159,7 @@ internal partial struct LabelLayout {
 		} else {
 			baseline = view.GetGridStyle().GetPlotBottom() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * view.GetGridStyle().GetPlotHeight();
 		}
-		if (categoryAxis.GetCategoryType() == Orientation2.Date) {
+		if (categoryAxis.PrimaryScale() == Orientation2.Date) {
 			BuildSeriesLabels(canvas, view, baseline, crossValue);
 			return;
 		}

@@ -24,7 +24,7 @@ internal partial struct LabelLayout {
 			baseline = view.GetGridStyle().GetBaseline() - (float)System.Math.Abs(valueAxis.BottomMargin() / (float)(valueAxis.LeftMargin()
 			- valueAxis.BottomMargin())) * view.GetGridStyle().GetHeight();
 		}
-		if (categoryAxis.GetOrientation() == Orientation2.Horizontal) {
+		if (categoryAxis.PrimaryScale() == Orientation2.Horizontal) {
 			LayoutLabels(canvas, view, baseline, originValue);
 			return;
 		}
@@ -281,7 +281,7 @@ internal partial struct LabelLayout {
 		ElementList series = view.GetDataSeries();
 		ChartLayout valueAxis = view.GetTitleBox();
 		ChartLayout categoryAxis = view.GetXAxis();
-		if (categoryAxis.GetOrientation() == Orientation2.Horizontal) {
+		if (categoryAxis.PrimaryScale() == Orientation2.Horizontal) {
 			LayoutSegments(canvas, view, center, originValue);
 			return;
 		}

@@ -23,7 +23,7 @@ internal partial struct LabelLayout
         int bottom = (int)xAxis.BottomMargin();
         int left = (int)xAxis.LeftMargin();
 
-        bool between = xAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting();
+        bool between = xAxis.IsBetweenCategories() || view.IsPrinting();
 
         int steps;
         if (between)

@@ -53,7 +53,7 @@ internal partial struct LabelLayout
         }
 
         bool percent = kind == DataSourceInfo.ColumnPercentStacked || kind == DataSourceInfo.BarPercentStacked;
-        bool stacked = seriesGroup.IsStacked();
+        bool stacked = seriesGroup.IsStackedType();
         if (stacked || seriesGroup.IsFormulaType())
         {
             if (stacked && percent)

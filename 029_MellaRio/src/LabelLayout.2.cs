@@ -85,7 +85,7 @@ internal partial struct LabelLayout
 
         int slots;
 
-        if (axis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (axis.IsBetweenCategories() || view.IsPrinting())
         {
             slots = CellRenderer3.avno(range, end, start, group.lcm().IsDirty()) + 1;
         }
@@ -116,7 +116,7 @@ internal partial struct LabelLayout
 
             // On a category axis that is not crossed between categories, slot positions mark bar
             // centres, so the offset moves back half a slot to the slot's left edge.
-            if (!axis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+            if (!axis.IsBetweenCategories() && !view.IsPrinting())
             {
                 offset -= (float)(slotWidth / 2.0);
             }
@@ -166,7 +166,7 @@ internal partial struct LabelLayout
             float height = (float)(maxValue - value) / (float)(max - min) * area.Height;
             bool isEmpty = height == 0f;
 
-            ChartSeries3 errorBars = group.lco();
+            ChartSeries3 errorBars = group.GetFillSeries();
             if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.None)
             {
                 PointF location = new PointF(x + barWidth / 2f, baseline);
@@ -329,7 +329,7 @@ internal partial struct LabelLayout
             bounds.X = (int)bounds.X;
         }
 
-        bool flag = shape.Owner().ncx().lcr().__n5feceb66ffc86f38d952786c();
+        bool flag = shape.Owner().ncx().GetErrorBars().__n5feceb66ffc86f38d952786c();
         if (!shape.PageSetup().gdl)
         {
             flag = shape.PageSetup().__n5feceb66ffc86f38d952786c();

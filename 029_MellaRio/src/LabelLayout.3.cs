@@ -66,7 +66,7 @@ internal partial struct LabelLayout
 		// Stacked bars keep the label inside the bar. A negative label is lifted until its bottom
 		// plus CellMargin is no lower than the bar bottom. A positive label is lowered to the bar
 		// top.
-		if (elements.ElementAt(seriesIndex).HasKind(new PatternKind2[] { PatternKind2.StackedBar }))
+		if (elements.ElementAt(seriesIndex).IsAnyBaseType(new PatternKind2[] { PatternKind2.StackedBar }))
 		{
 			if (isNegative)
 			{

@@ -32,7 +32,7 @@ internal partial struct LabelLayout
 		}
 		// Orientation 2 on the category axis skips category placement and hands off to
 		// CollectSegments with baseValue narrowed to float.
-		if (categoryAxis.GetOrientation() == (Orientation2)2)
+		if (categoryAxis.PrimaryScale() == (Orientation2)2)
 		{
 			return CollectSegments(canvas, series, bounds, baseY, (double)(float)baseValue);
 		}
@@ -47,10 +47,10 @@ internal partial struct LabelLayout
 			baseValue = DrawingUtils.Log10Value(baseValue);
 		}
 		bool showDropLines = series.IsHidden();
-		ElementStyle dropLineStyle = series.GetDropLineStyle();
-		ElementStyle highLowStyle = series.GetHighLowLineStyle();
-		TextBoxLayout upBars = series.GetUpBars();
-		TextBoxLayout downBars = series.GetDownBars();
+		ElementStyle dropLineStyle = series.GetLineStyle();
+		ElementStyle highLowStyle = series.GetSeriesLineStyle();
+		TextBoxLayout upBars = series.GetCategoryLabels();
+		TextBoxLayout downBars = series.GetValueLabels();
 		int categoryCount = pointCount;
 		if (categoryAxis.isPrinting)
 		{
@@ -59,7 +59,7 @@ internal partial struct LabelLayout
 		int divisions;
 		// Crossing between categories gives each point its own slot; otherwise points sit on the
 		// edges, so N points span N-1 gaps, e.g. 5 points in 400 px gives step 100.
-		if (categoryAxis.IsCrossBetween() || view.IsPrinting())
+		if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 		{
 			divisions = categoryCount;
 		}
@@ -117,7 +117,7 @@ internal partial struct LabelLayout
 				pen = LineStyleRenderer.CreateDashedPen(sample.CommandQueue());
 				// The extra 1 shifts every point one pixel right of the computed slot.
 				double x = (float)step * pointIndex + 1f;
-				if (categoryAxis.IsCrossBetween() || view.IsPrinting())
+				if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 				{
 					x += (float)(step / 2d);
 				}

@@ -114,16 +114,16 @@ internal partial struct LabelLayout
 		double minAxisValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
 		minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(minValue) : minValue;
 		bool drawDropLines = group.IsHidden();
-		ElementStyle dropLineStyle = group.lcx();
-		ElementStyle highLowStyle = group.lcy();
-		TextBoxLayout downBar = group.lda();
-		TextBoxLayout upBar = group.ldb();
+		ElementStyle dropLineStyle = group.GetLineStyle();
+		ElementStyle highLowStyle = group.GetSeriesLineStyle();
+		TextBoxLayout downBar = group.GetCategoryLabels();
+		TextBoxLayout upBar = group.GetValueLabels();
 		int categoryCount = categories.Count;
 		ValueRange unit = categoryAxis.PrimaryUnit();
 		int axisMin = (int)categoryAxis.BottomMargin();
 		int axisMax = (int)categoryAxis.LeftMargin();
 		int slotCount;
-		if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+		if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 		{
 			// When points sit between tick marks, one extra slot is added so the last category has
 			// room for the half-slot shift below.
@@ -186,7 +186,7 @@ internal partial struct LabelLayout
 				int slot = CellRenderer3.avno(unit, category, axisMin, group.lcm().IsDirty());
 				float offsetX = (float)(slotWidth * slot);
 				barWidth = (float)(slotWidth * CellRenderer3.avno(unit, CellRenderer3.avnm(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.lcm().IsDirty()), category, group.lcm().IsDirty()));
-				if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+				if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 				{
 					offsetX += (float)(slotWidth / 2d);
 				}
@@ -204,7 +204,7 @@ internal partial struct LabelLayout
 				// The height is a share of the axis span, e.g. value 30, min 0, span 100 and a
 				// plot height of 200 give 60 pixels.
 				float height = (float)((value - minValue) / (maxValue - minAxisValue) * plotArea.Height);
-				ChartSeries3 errorBars = group.lco();
+				ChartSeries3 errorBars = group.GetFillSeries();
 				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.Hidden)
 				{
 					System.Drawing.PointF errorPoint = new System.Drawing.PointF(x, baseY);
@@ -280,7 +280,7 @@ internal partial struct LabelLayout
 				{
 					// If no point had a pen of its own, the series-level line format is used for
 					// the path.
-					pen = LineStyleRenderer.CreateDashedPen(current.lcq());
+					pen = LineStyleRenderer.CreateDashedPen(current.GetMarkerFormat());
 				}
 				DrawSmoothedPath(canvas, group, (System.Collections.IList)points, pen, plotArea);
 			}
@@ -356,7 +356,7 @@ internal partial struct LabelLayout
 					hasLast = true;
 				}
 			}
-			if (group.IsExploded() && hasValue && hasRange && TryPlaceLabel(valueAxis.__nef2d127de37b942baad06145(), plotArea, ref lineX, ref maxY, ref lineX, ref minY))
+			if (group.IsExploded() && hasValue && hasRange && TryPlaceLabel(valueAxis.LabelPrecision(), plotArea, ref lineX, ref maxY, ref lineX, ref minY))
 			{
 				LineStyleRenderer.DrawLineCoords(canvas, lineX, maxY, lineX, minY, highLowStyle);
 			}

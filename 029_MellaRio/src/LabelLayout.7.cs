@@ -84,7 +84,7 @@ internal partial struct LabelLayout
 			valueAxis = view.GetLegend();
 			seriesCount = elements.CountByKindAndTag((AxisKind)2, tag);
 		}
-		if (categoryAxis.__n4e07408562bedb8b60ce05c1() == (Orientation2)2)
+		if (categoryAxis.PrimaryScale() == (Orientation2)2)
 		{
 			return BuildSegments(canvas, group, plotArea);
 		}
@@ -111,7 +111,7 @@ internal partial struct LabelLayout
 			pointCount = (int)categoryAxis.LeftMargin();
 		}
 		int categoryCount;
-		if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+		if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 		{
 			categoryCount = pointCount;
 		}
@@ -146,7 +146,7 @@ internal partial struct LabelLayout
 			float left = (float)categoryWidth * pointIndex + gapSpace / 2f + offset;
 			// Bars are centred on tick marks rather than between them here, so each bar shifts
 			// left by half a category.
-			if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+			if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
 			{
 				left -= (float)(categoryWidth / 2d);
 			}
@@ -198,7 +198,7 @@ internal partial struct LabelLayout
 			// Distance from the baseline to the far end of the stack, including this bar.
 			float top = (float)Math.Abs(stackedValue) / valueRange * plotArea.Height;
 			bool isEmpty = height == 0f;
-			ChartSeries3 series = group.lco();
+			ChartSeries3 series = group.GetFillSeries();
 			if (series != null && series.__n4e07408562bedb8b60ce05c1() != (ChartKind)2)
 			{
 				// The error-bar anchor is placed at the outer end of the stacked bar, not at the
@@ -358,7 +358,7 @@ internal partial struct LabelLayout
 				start = previousAtTop ? new PointF(previousBounds.Left, previousBounds.Top) : new PointF(previousBounds.Left, previousBounds.Bottom);
 				end = currentAtTop ? new PointF(currentBounds.Right, currentBounds.Top) : new PointF(currentBounds.Right, currentBounds.Bottom);
 			}
-			LineStyleRenderer.DrawLineBetween(canvas, start, end, group.ldc());
+			LineStyleRenderer.DrawLineBetween(canvas, start, end, group.GetSurfaceFormat());
 		}
 		// A skipped bar leaves previous unchanged, so the next drawn bar connects across the gap.
 		if (current.Count > 0)

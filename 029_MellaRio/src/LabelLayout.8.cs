@@ -57,7 +57,7 @@ internal partial struct LabelLayout
         int upper = (int)valueAxis.LeftMargin();
 
         int categoryCount;
-        if (valueAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (valueAxis.IsBetweenCategories() || view.IsPrinting())
         {
             // One extra slot is added in this mode, because bars are not shifted back by half a
             // category below.
@@ -88,7 +88,7 @@ internal partial struct LabelLayout
             category = CellRenderer3.avnm(unit, category, group.lcm().IsDirty());
             int position = CellRenderer3.avno(unit, category, lower, group.lcm().IsDirty());
             float offset = (float)(categoryWidth * position);
-            if (!valueAxis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+            if (!valueAxis.IsBetweenCategories() && !view.IsPrinting())
             {
                 // Pulls the category back by half a slot to match the count that has no extra
                 // slot.
@@ -176,7 +176,7 @@ internal partial struct LabelLayout
                     skipFill = true;
                 }
 
-                ChartSeries3 errorBars = group.lco();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.None)
                 {
                     PointF anchor = new PointF(left + barWidth / 2f, baseline);

@@ -28,7 +28,7 @@ internal partial struct LabelLayout
 			categoryAxis = view.GetXAxis();
 			valueAxis = view.GetTitleBox();
 		}
-		if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+		if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
 		{
 			return LayoutBarSegments(canvas, group, bounds, dropLineBottom);
 		}
@@ -49,10 +49,10 @@ internal partial struct LabelLayout
 		valueAxis.BottomMargin();
 		valueAxis.LeftMargin();
 		bool drawDropLines = group.IsHidden();
-		ElementStyle dropLineStyle = group.GetDropLineStyle();
-		ElementStyle highLowStyle = group.GetHighLowLineStyle();
-		TextBoxLayout upBars = group.GetUpBars();
-		TextBoxLayout downBars = group.GetDownBars();
+		ElementStyle dropLineStyle = group.GetLineStyle();
+		ElementStyle highLowStyle = group.GetSeriesLineStyle();
+		TextBoxLayout upBars = group.GetCategoryLabels();
+		TextBoxLayout downBars = group.GetValueLabels();
 		int divisions = 0;
 		int pointCount = categoryCount;
 		if (categoryAxis.isPrinting)

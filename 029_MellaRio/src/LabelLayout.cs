@@ -26,7 +26,7 @@ internal partial struct LabelLayout
 			valueAxis = view.GetLegend();
 			groupCount = series.CountOfKind(AxisKind.Secondary);
 		}
-		if (categoryAxis.GetOrientation() == Orientation2.Vertical)
+		if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
 		{
 			return BuildLabelRows(canvas, group, plotArea, baseline, origin);
 		}

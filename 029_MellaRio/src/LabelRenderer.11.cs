@@ -97,7 +97,7 @@ internal partial struct LabelRenderer
         {
             return true;
         }
-        if (axis.__n5feceb66ffc86f38d952786c()
+        if (axis.IsBetweenCategories()
             || axis.Painter().__nef2d127de37b942baad06145() != 0
             || series.LastToken() == (PatternKind2)57
             || series.LastToken() == (PatternKind2)59)
@@ -125,7 +125,7 @@ internal partial struct LabelRenderer
         {
             return false;
         }
-        if (!axis.__n5feceb66ffc86f38d952786c())
+        if (!axis.IsBetweenCategories())
         {
             return false;
         }
@@ -242,7 +242,7 @@ internal partial struct LabelRenderer
         string format = axis.Painter().Caption();
         bool linked = axis.Painter().IsEnabled();
         string text = "";
-        if ((axis.Mode2() == (ElementKind)0 || axis.Mode2() == (ElementKind)2) && axis.__n4e07408562bedb8b60ce05c1() == (Orientation2)2)
+        if ((axis.Mode2() == (ElementKind)0 || axis.Mode2() == (ElementKind)2) && axis.Orientation() == (Orientation2)2)
         {
             date = SerialToDate((double)System.Convert.ToInt32(value), axis.Owner2().IsDirty());
             if (format != "")

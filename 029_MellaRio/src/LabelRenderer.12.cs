@@ -47,14 +47,14 @@ internal partial struct LabelRenderer
         }
 
         ArrayList values = axis.values;
-        double maximum = axis.IsAutoScaled() ? axis.ToScale(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.IsAutoScaled() ? axis.ToScale(axis.BottomMargin()) : axis.BottomMargin();
-        double interval = axis.IsAutoScaled() ? axis.ToScale(axis.TopMargin()) : axis.TopMargin();
+        double maximum = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+        double interval = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
 
         for (int index = 0; index < axis.values.Count; index++)
         {
             double position = (double)axis.values[index];
-            double labelValue = axis.IsAutoScaled() ? axis.FromScale(position) : position;
+            double labelValue = axis.IsAutoScaled() ? axis.FromLog(position) : position;
 
             bool isMajor;
             if (index - 1 <= 0)
@@ -117,11 +117,11 @@ internal partial struct LabelRenderer
 
     private static void DrawHorizontalRule(Canvas canvas, LogarithmicAxis axis, float x, float y)
     {
-        if (axis.MajorTickMark() == PaneKind.None)
+        if (axis.TickAlignment() == PaneKind.None)
         {
             return;
         }
-        if (!axis.MajorAxis().IsVisible())
+        if (!axis.MajorAxis().HasVisibleLine())
         {
             return;
         }
@@ -130,7 +130,7 @@ internal partial struct LabelRenderer
         preview.HeaderBandHost();
         bool drawRight = false;
         bool drawLeft = false;
-        switch (axis.MajorTickMark())
+        switch (axis.TickAlignment())
         {
             case PaneKind.Cross:
                 drawRight = true;
@@ -170,7 +170,7 @@ internal partial struct LabelRenderer
         {
             return;
         }
-        if (!axis.MajorAxis().IsVisible())
+        if (!axis.MajorAxis().HasVisibleLine())
         {
             return;
         }

@@ -3,7 +3,7 @@ internal partial struct LabelRenderer
     internal static void RenderBranch(Canvas canvas, LogarithmicAxis axis, int labelCount, System.Drawing.Rectangle bounds, bool flag) {
         if (axis.Owner2().OverlayHost().gbe()) return;
 
-        if (axis.__n4e07408562bedb8b60ce05c1() == (Orientation2)2) {
+        if (axis.Orientation() == (Orientation2)2) {
             DrawLabels3(canvas, axis);
             return;
         }
@@ -25,8 +25,8 @@ internal partial struct LabelRenderer
         // threshold), scaled by the band length. For example, a range of 0 to 100 with minimum 25
         // over a band of 200 gives 25/100*200 = 50. Casting to int truncates toward zero.
         int shift = (int)(minimum / (offset - threshold) * preview.HeaderBandHost().aehk());
-        if (shift != 0) axis.MajorAxis().aelk(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
-        if (preview.BorderSize() >= 0) axis.MajorAxis().aelk(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
+        if (shift != 0) axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
+        if (preview.BorderSize() >= 0) axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
 
         if (axis.Scaling() == (Alignment6)2) { 
             corners[0].Y -= shift;
@@ -41,7 +41,7 @@ internal partial struct LabelRenderer
         if (axis.Scaling() != (Alignment6)3) margin += axis.ColumnCount() + axis.RowCount();
 
         bool between;
-        if (axis.__n5feceb66ffc86f38d952786c()) between = true;
+        if (axis.IsBetweenCategories()) between = true;
         else between = preview.IsPrinting();
 
         int steps;

@@ -15,17 +15,17 @@ internal partial struct LabelRenderer
         PointF[] corners = LayoutPlanner.ComputeRotatedCorners(preview);
         // Distance from the start of the other axis's range to the crossing point, measured from
         // Maximum when that axis is reversed so the offset always counts from the drawn origin.
-        double crossOffset = ((!preview.RulerTopHost().IsReversed()) ? (preview.RulerTopHost().CrossesAt() - preview.RulerTopHost().Minimum()) : (preview.RulerTopHost().Maximum() - preview.RulerTopHost().CrossesAt()));
+        double crossOffset = ((!preview.RulerTopHost().FitToPage()) ? (preview.RulerTopHost().Minimum() - preview.RulerTopHost().BottomMargin()) : (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().Minimum()));
         // Scales the offset into drawing units; e.g. range 0..100 crossing at 25 over an extent of
         // 200 gives a shift of 50. A zero-width range divides by zero here.
-        int shift = (int)(crossOffset / (preview.RulerTopHost().Maximum() - preview.RulerTopHost().Minimum()) * preview.HeaderBandHost().Extent());
+        int shift = (int)(crossOffset / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().Extent());
         if (shift != 0)
         {
-            axis.MajorAxis().SetLine(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
+            axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y - shift, corners[1].X, corners[1].Y - shift);
         }
         if (preview.BorderSize() >= 0)
         {
-            axis.MajorAxis().SetLine(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
+            axis.MajorAxis().DrawLine(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
         }
         // Labels follow the shifted line only when placed next to the axis; otherwise they stay at
         // the unshifted edge.
@@ -60,7 +60,7 @@ internal partial struct LabelRenderer
         ValueRange range = axis.Kind();
         // Between-tick layout has one more slot than the counted ticks, since labels sit in the
         // intervals rather than on the marks.
-        bool betweenTicks = axis.IsCrossBetween() || preview.IsPrinting();
+        bool betweenTicks = axis.IsBetweenCategories() || preview.IsPrinting();
         int count;
         if (betweenTicks)
         {

@@ -17,7 +17,7 @@ internal partial struct LabelRenderer
             return;
         }
 
-        if (!axis.MajorAxis().IsVisible())
+        if (!axis.MajorAxis().HasVisibleLine())
         {
             return;
         }
@@ -25,7 +25,7 @@ internal partial struct LabelRenderer
         // When the axis crosses between categories there is one interval per count; otherwise
         // ticks sit on the categories, leaving count - 1 intervals.
         bool useFullCount;
-        if (axis.IsCrossBetween())
+        if (axis.IsBetweenCategories())
         {
             useFullCount = true;
         }

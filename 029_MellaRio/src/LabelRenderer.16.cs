@@ -31,7 +31,7 @@ internal partial struct LabelRenderer
             int bottomMargin = (int)axis.BottomMargin();
             ValueRange range = axis.Kind();
 
-            bool extraStep = axis.__n5feceb66ffc86f38d952786c() || preview.IsPrinting();
+            bool extraStep = axis.IsBetweenCategories() || preview.IsPrinting();
 
             int steps;
             // With the extra step the axis gets one more interval than srg reports. Otherwise a
@@ -118,9 +118,9 @@ internal partial struct LabelRenderer
                         // Major ticks are ColumnCount long. They reach upward from the axis point,
                         // downward from it, or both for Cross.
                         if (majorAbove)
-                            axis.MajorAxis().aelk(x, y - axis.ColumnCount(), x, y);
+                            axis.MajorAxis().DrawLine(x, y - axis.ColumnCount(), x, y);
                         if (majorBelow)
-                            axis.MajorAxis().aelk(x, y, x, y + axis.ColumnCount());
+                            axis.MajorAxis().DrawLine(x, y, x, y + axis.ColumnCount());
                         x += stepX * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                         y += stepY * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
@@ -157,9 +157,9 @@ internal partial struct LabelRenderer
                         // Minor ticks use RowCount as their length, on the sides chosen from
                         // PrintRange.
                         if (minorAbove)
-                            axis.MajorAxis().aelk(x, y - axis.RowCount(), x, y);
+                            axis.MajorAxis().DrawLine(x, y - axis.RowCount(), x, y);
                         if (minorBelow)
-                            axis.MajorAxis().aelk(x, y, x, y + axis.RowCount());
+                            axis.MajorAxis().DrawLine(x, y, x, y + axis.RowCount());
                         x += stepX * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                         y += stepY * srg(range, sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
@@ -201,9 +201,9 @@ internal partial struct LabelRenderer
                         || Math.Round((double)y) == Math.Round((double)end.Y))
                     {
                         if (majorRight)
-                            axis.MajorAxis().aelk(x, y, x + axis.ColumnCount(), y);
+                            axis.MajorAxis().DrawLine(x, y, x + axis.ColumnCount(), y);
                         if (majorLeft)
-                            axis.MajorAxis().aelk(x - axis.ColumnCount(), y, x, y);
+                            axis.MajorAxis().DrawLine(x - axis.ColumnCount(), y, x, y);
                         x += stepX * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                         y += stepY * srg(range, sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()), (int)axis.BottomMargin(), axis.Owner2().IsDirty());
                     }
@@ -237,9 +237,9 @@ internal partial struct LabelRenderer
                         || Math.Round((double)y) == Math.Round((double)end.Y))
                     {
                         if (minorRight)
-                            axis.MajorAxis().aelk(x, y, x + axis.RowCount(), y);
+                            axis.MajorAxis().DrawLine(x, y, x + axis.RowCount(), y);
                         if (minorLeft)
-                            axis.MajorAxis().aelk(x - axis.RowCount(), y, x, y);
+                            axis.MajorAxis().DrawLine(x - axis.RowCount(), y, x, y);
                         // IsDirty is read once per tick here and reused for both the X and the Y
                         // advance.
                         bool dirty = axis.Owner2().IsDirty();

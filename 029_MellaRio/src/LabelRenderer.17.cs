@@ -24,12 +24,12 @@ internal partial struct LabelRenderer {
         }
         float top = corners[0].Y + axis.ColumnCount();
         ArrayList values = axis.values;
-        double maximum = axis.IsAutoScaled() ? axis.ToScale(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.IsAutoScaled() ? axis.ToScale(axis.BottomMargin()) : axis.BottomMargin();
-        double step = axis.IsAutoScaled() ? axis.ToScale(axis.TopMargin()) : axis.TopMargin();
+        double maximum = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+        double step = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
         for (int index = 0; index < axis.values.Count; index++) {
             double raw = (double)axis.values[index];
-            double value = axis.IsAutoScaled() ? axis.FromScale(raw) : raw;
+            double value = axis.IsAutoScaled() ? axis.FromLog(raw) : raw;
             bool draw;
             if (index - 1 <= 0) {
                 draw = index + 1 >= values.Count
@@ -73,16 +73,16 @@ internal partial struct LabelRenderer {
 
     static private void DrawBorders(Canvas chart, LogarithmicAxis axis) {
         PagePreview preview = axis.Owner2();
-        if (axis.MajorTickMark() == PaneKind.None && axis.PrintRange() == PaneKind.None) {
+        if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None) {
             return;
         }
-        if (!axis.MajorAxis().IsLineVisible()) {
+        if (!axis.MajorAxis().HasVisibleLine()) {
             return;
         }
         PointF[] corners = LayoutPlanner.ComputeRotatedCorners(preview);
         bool inside = false;
         bool outside = false;
-        switch (axis.MajorTickMark()) {
+        switch (axis.TickAlignment()) {
         case PaneKind.Cross:
             inside = true;
             outside = true;

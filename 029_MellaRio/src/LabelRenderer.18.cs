@@ -104,7 +104,7 @@ internal partial struct LabelRenderer
 
         if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
             return;
-        if (!axis.MajorAxis().IsVisible())
+        if (!axis.MajorAxis().HasVisibleLine())
             return;
 
         PointF[] corners = LayoutPlanner.ComputeRotatedCorners(preview);
@@ -189,7 +189,7 @@ internal partial struct LabelRenderer
 
         if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
             return;
-        if (!axis.MajorAxis().IsVisible())
+        if (!axis.MajorAxis().HasVisibleLine())
             return;
 
         PointF[] corners = LayoutPlanner.ComputeRotatedCorners(preview);
@@ -218,7 +218,7 @@ internal partial struct LabelRenderer
             double stepCount;
             // For a time category in mode 0, steps come from the step-index mapping; otherwise the
             // axis is linear in raw value units.
-            if (axis.Mode2() == 0 && axis.CategoryType() == Orientation2.Time)
+            if (axis.Mode2() == 0 && axis.Orientation() == Orientation2.Time)
                 stepCount = GetStepIndex(range, (int)axis.LeftMargin(), (int)axis.BottomMargin(), axis.Owner2().IsDirty()) + 1;
             else
                 stepCount = axis.LeftMargin() - axis.BottomMargin();

@@ -41,12 +41,12 @@ internal partial struct LabelRenderer
         {
             // The endpoints are read here without the shift applied; a non-negative border size
             // then overwrites this line with the unshifted endpoints.
-            axis.MajorAxis().SetLine(endpoints[0].X, endpoints[0].Y - shift,
+            axis.MajorAxis().DrawLine(endpoints[0].X, endpoints[0].Y - shift,
                                      endpoints[1].X, endpoints[1].Y - shift);
         }
         if (preview.BorderSize() >= 0)
         {
-            axis.MajorAxis().SetLine(endpoints[0].X, endpoints[0].Y,
+            axis.MajorAxis().DrawLine(endpoints[0].X, endpoints[0].Y,
                                      endpoints[1].X, endpoints[1].Y);
         }
         // Only the Opposite scaling moves the label endpoints themselves, so the label slots

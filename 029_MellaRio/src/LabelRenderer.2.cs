@@ -42,7 +42,7 @@ internal partial struct LabelRenderer
                             }
                             if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                             {
-                                axis.MinorAxis().aelk(current, previous);
+                                axis.MinorAxis().DrawLine(current, previous);
                                 previous = current;
                             }
                         }
@@ -69,7 +69,7 @@ internal partial struct LabelRenderer
                             }
                             if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                             {
-                                axis.LabelAxis().aelk(current, previous);
+                                axis.LabelAxis().DrawLine(current, previous);
                                 previous = current;
                             }
                         }
@@ -80,10 +80,10 @@ internal partial struct LabelRenderer
             return;
         }
 
-        double end = axis.IsAutoScaled() ? axis.apae(axis.dataMinimum) : axis.dataMinimum;
-        double start = axis.IsAutoScaled() ? axis.apae(axis.dataMaximum) : axis.dataMaximum;
-        double majorStep = axis.IsAutoScaled() ? axis.apae(axis.viewMinimum) : axis.viewMinimum;
-        double minorStep = axis.IsAutoScaled() ? axis.apae(axis.viewMaximum) : axis.viewMaximum;
+        double end = axis.IsAutoScaled() ? axis.ToLog(axis.dataMinimum) : axis.dataMinimum;
+        double start = axis.IsAutoScaled() ? axis.ToLog(axis.dataMaximum) : axis.dataMaximum;
+        double majorStep = axis.IsAutoScaled() ? axis.ToLog(axis.viewMinimum) : axis.viewMinimum;
+        double minorStep = axis.IsAutoScaled() ? axis.ToLog(axis.viewMaximum) : axis.viewMaximum;
 
         if (majorStep > 0d)
         {
@@ -103,7 +103,7 @@ internal partial struct LabelRenderer
                         }
                         if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                         {
-                            axis.MinorAxis().aelk(current, previous);
+                            axis.MinorAxis().DrawLine(current, previous);
                             previous = current;
                         }
                     }
@@ -130,7 +130,7 @@ internal partial struct LabelRenderer
                         }
                         if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                         {
-                            axis.LabelAxis().aelk(current, previous);
+                            axis.LabelAxis().DrawLine(current, previous);
                             previous = current;
                         }
                     }
@@ -155,7 +155,7 @@ internal partial struct LabelRenderer
         bool linked = firstPoint.GetIsEnabled();
         bool useSourceFormat = format.__n4e07408562bedb8b60ce05c1() && firstPoint != null;
 
-        axis.MajorAxis().aelk(axisPosition, (float)bounds.Y, axisPosition, (float)bounds.Bottom);
+        axis.MajorAxis().DrawLine(axisPosition, (float)bounds.Y, axisPosition, (float)bounds.Bottom);
         CellRenderer renderer = axis.Cursor();
         PatternKind alignment = PatternKind.Far;
         float left = 0f;
@@ -192,9 +192,9 @@ internal partial struct LabelRenderer
 
         renderer.SheetContext.gac.Y = bounds.Y;
         ArrayList values = axis.values;
-        double maximum = axis.IsAutoScaled() ? axis.apae(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.IsAutoScaled() ? axis.apae(axis.BottomMargin()) : axis.BottomMargin();
-        double majorUnit = axis.IsAutoScaled() ? axis.apae(axis.TopMargin()) : axis.TopMargin();
+        double maximum = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+        double majorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
         double tolerance = 1e-10;
 
         if (format.__nef2d127de37b942baad06145() == 1000)
@@ -207,7 +207,7 @@ internal partial struct LabelRenderer
             for (int index = 0; index < values.Count; index++)
             {
                 double raw = Convert.ToDouble(values[index]);
-                double value = axis.IsAutoScaled() ? axis.apaf(raw) : raw;
+                double value = axis.IsAutoScaled() ? axis.FromLog(raw) : raw;
 
                 bool skip;
                 if (index - 1 <= 0)
@@ -259,7 +259,7 @@ internal partial struct LabelRenderer
             for (int index = values.Count - 1; index >= 0; index--)
             {
                 double raw = Convert.ToDouble(values[index]);
-                double value = axis.IsAutoScaled() ? axis.apaf(raw) : raw;
+                double value = axis.IsAutoScaled() ? axis.FromLog(raw) : raw;
 
                 bool skip;
                 if (index - 1 <= 0)

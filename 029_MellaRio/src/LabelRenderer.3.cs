@@ -65,11 +65,11 @@ internal partial struct LabelRenderer
         {
             // Forward marks extend ColumnCount units past x, and backward marks extend the same
             // distance before it. Cross draws both, so the mark is centred on x.
-            axis.MajorAxis().aelk(x, y, x + axis.ColumnCount(), y);
+            axis.MajorAxis().DrawLine(x, y, x + axis.ColumnCount(), y);
         }
         if (drawBackward)
         {
-            axis.MajorAxis().aelk(x - axis.ColumnCount(), y, x, y);
+            axis.MajorAxis().DrawLine(x - axis.ColumnCount(), y, x, y);
         }
     }
 
@@ -161,11 +161,11 @@ internal partial struct LabelRenderer
             {
                 // Here the mark length comes from RowCount, not ColumnCount as in the single-mark
                 // method.
-                axis.MajorAxis().aelk(x, position, x + axis.RowCount(), position);
+                axis.MajorAxis().DrawLine(x, position, x + axis.RowCount(), position);
             }
             if (drawBackward)
             {
-                axis.MajorAxis().aelk(x - axis.RowCount(), position, x, position);
+                axis.MajorAxis().DrawLine(x - axis.RowCount(), position, x, position);
             }
             position += step;
         }

@@ -108,7 +108,7 @@ internal partial struct LabelRenderer
 		int divisions;
 		// Between-tick mode and printing give each item its own slot; otherwise items sit on
 		// ticks, so n items span n-1 gaps, with at least one to avoid division by zero.
-		if (axis.CrossesBetween() || preview.IsPrinting())
+		if (axis.IsBetweenCategories() || preview.IsPrinting())
 		{
 			divisions = count;
 		}
@@ -129,7 +129,7 @@ internal partial struct LabelRenderer
 		for (int i = 0; i < count; i++)
 		{
 			double offset = (i + 1) * step;
-			if (!axis.CrossesBetween() && !axis.Owner2().IsPrinting())
+			if (!axis.IsBetweenCategories() && !axis.Owner2().IsPrinting())
 			{
 				// Shifts the label back half a slot so it centres on the tick rather than between
 				// ticks.
@@ -263,7 +263,7 @@ internal partial struct LabelRenderer
 			{
 				// Skips a tick within half a line width of the previous one so coinciding ticks
 				// are not drawn twice.
-				if (tickX >= bounds.X && tickX <= bounds.X + bounds.Width && Math.Abs(lastGuide - tickX) > axis.MajorAxis().LineWidth() / 2f)
+				if (tickX >= bounds.X && tickX <= bounds.X + bounds.Width && Math.Abs(lastGuide - tickX) > axis.MajorAxis().ComputeWidth() / 2f)
 				{
 					DrawGuide(canvas, axis, reversed, tickX, linePosition, bounds);
 					lastGuide = tickX;
@@ -277,7 +277,7 @@ internal partial struct LabelRenderer
 				{
 					ruleX -= (float)(step * axis.FirstPageNumber() / 2d);
 				}
-				if (ruleX > bounds.X && ruleX < bounds.X + bounds.Width && Math.Abs(lastRule - ruleX) > axis.MajorAxis().LineWidth() / 2f)
+				if (ruleX > bounds.X && ruleX < bounds.X + bounds.Width && Math.Abs(lastRule - ruleX) > axis.MajorAxis().ComputeWidth() / 2f)
 				{
 					DrawRule(canvas, axis, reversed, ruleX, linePosition, bounds);
 					lastRule = ruleX;

@@ -230,7 +230,7 @@ internal partial struct LabelRenderer
             cellWidth = (float)(step * SpanLength(range, NextIndex(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), value, axis.Owner2().IsDirty()), value, axis.Owner2().IsDirty()));
             // Centred or printed labels sit in the middle of their cell. For example, index 2 with
             // a step of 100 lands at 250.
-            if (axis.IsCentered() || preview.IsPrinting())
+            if (axis.IsBetweenCategories() || preview.IsPrinting())
             {
                 offset += (float)(step / 2d);
             }

@@ -7,7 +7,7 @@ internal partial struct LabelRenderer {
     private static void DrawVerticalAxisLabels(Canvas canvas, LogarithmicAxis axis, bool isSecondary, float position, System.Drawing.Rectangle bounds) {
         ArrayList values = axis.values;
         PagePreview preview = axis.Owner2();
-        axis.MajorAxis().SetLine(position, (float)bounds.Y, position, (float)bounds.Bottom);
+        axis.MajorAxis().DrawLine(position, (float)bounds.Y, position, (float)bounds.Bottom);
         float labelX = 0f;
         float spacing = axis.Painter().Spacing();
         PatternKind alignment = PatternKind.Far;
@@ -58,7 +58,7 @@ internal partial struct LabelRenderer {
         // When the bar is padded or the preview is printing, one extra interval is reserved so
         // that labels sit between slots. Otherwise a zero count is raised to one, which keeps the
         // division that follows from being by zero.
-        if (preview.HorizontalBar().IsPadded() || preview.IsPrinting()) {
+        if (preview.HorizontalBar().IsBetweenCategories() || preview.IsPrinting()) {
             intervalCount = CountIntervals(range, start, end, axis.Owner2().IsDirty()) + 1;
         } else {
             intervalCount = CountIntervals(range, start, end, axis.Owner2().IsDirty());
@@ -87,7 +87,7 @@ internal partial struct LabelRenderer {
             span = (float)(step * CountIntervals(range, next, value, axis.Owner2().IsDirty()));
             // Between-tick or printing layout shifts each label by half a step, so it is centred
             // within its slot.
-            if (axis.IsBetweenTicks() || preview.IsPrinting()) {
+            if (axis.IsBetweenCategories() || preview.IsPrinting()) {
                 offset += (float)(step / 2d);
             }
             if (axis.FitToPage()) {
@@ -166,7 +166,7 @@ internal partial struct LabelRenderer {
             return;
         }
 
-        axis.MajorAxis().SetLine((float)bounds.X, position, (float)bounds.Right, position);
+        axis.MajorAxis().DrawLine((float)bounds.X, position, (float)bounds.Right, position);
         PagePreview preview = axis.Owner2();
         CellRenderer renderer = axis.Cursor();
         float labelY = 0f;
@@ -206,14 +206,14 @@ internal partial struct LabelRenderer {
         ArrayList values = axis.values;
         // When auto-scaling is on, the margins are converted with ToScale so that they share a
         // space with the stored values; the label text is converted back with FromScale.
-        double maximum = axis.IsAutoScaled() ? axis.ToScale(axis.LeftMargin()) : axis.LeftMargin();
-        double minimum = axis.IsAutoScaled() ? axis.ToScale(axis.BottomMargin()) : axis.BottomMargin();
-        double interval = axis.IsAutoScaled() ? axis.ToScale(axis.TopMargin()) : axis.TopMargin();
+        double maximum = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double minimum = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
+        double interval = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
 
         if (axis.FitToPage()) {
             for (int i = values.Count - 1; i >= 0; i--) {
                 double value = Convert.ToDouble(values[i]);
-                double displayValue = axis.IsAutoScaled() ? axis.FromScale(value) : value;
+                double displayValue = axis.IsAutoScaled() ? axis.FromLog(value) : value;
                 bool aligned;
                 // Only the preceding neighbour is compared when i is at least 2; index 1 falls
                 // through and is compared with the following value instead, and a lone value
@@ -258,7 +258,7 @@ internal partial struct LabelRenderer {
         } else {
             for (int i = 0; i < values.Count; i++) {
                 double value = Convert.ToDouble(values[i]);
-                double displayValue = axis.IsAutoScaled() ? axis.FromScale(value) : value;
+                double displayValue = axis.IsAutoScaled() ? axis.FromLog(value) : value;
                 bool aligned;
                 if (i - 1 > 0) {
                     aligned = Math.Abs(RenderHelpers.SubtractWithPrecision(value, Convert.ToDouble(values[i - 1]))) == interval;

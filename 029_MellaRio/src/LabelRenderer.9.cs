@@ -33,7 +33,7 @@ internal partial struct LabelRenderer {
             double spokeX = centerX + radius * Math.Cos(angle);
             double spokeY = centerY - radius * Math.Sin(angle);
             PointF spokeEnd = new PointF((float)spokeX, (float)spokeY);
-            axis.MajorAxis().AddLine(spokeEnd, center);
+            axis.MajorAxis().DrawLine(spokeEnd, center);
         }
 
         axis.values.Sort();
@@ -46,7 +46,7 @@ internal partial struct LabelRenderer {
         if (axis.ShowGridlines() && axis.Scaling() != Alignment6.None) {
             for (int index = 0; index < axis.values.Count; index++) {
                 double value = Convert.ToDouble(values[index]);
-                double labelValue = axis.IsAutoScaled() ? axis.FromLogScale(value) : value;
+                double labelValue = axis.IsAutoScaled() ? axis.FromLog(value) : value;
 
                 bool draw;
                 if (index - 1 > 0) {
@@ -83,10 +83,10 @@ internal partial struct LabelRenderer {
         }
 
         if (axis.Owner2().hasRulerAxis && object.ReferenceEquals(axis, axis.Owner2().RulerTopHost())) {
-            rangeEnd = axis.IsAutoScaled() ? axis.ToLogScale(axis.dataMinimum) : axis.dataMinimum;
-            rangeStart = axis.IsAutoScaled() ? axis.ToLogScale(axis.dataMaximum) : axis.dataMaximum;
-            majorUnit = axis.IsAutoScaled() ? axis.ToLogScale(axis.viewMinimum) : axis.viewMinimum;
-            minorUnit = axis.IsAutoScaled() ? axis.ToLogScale(axis.viewMaximum) : axis.viewMaximum;
+            rangeEnd = axis.IsAutoScaled() ? axis.ToLog(axis.dataMinimum) : axis.dataMinimum;
+            rangeStart = axis.IsAutoScaled() ? axis.ToLog(axis.dataMaximum) : axis.dataMaximum;
+            majorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.viewMinimum) : axis.viewMinimum;
+            minorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.viewMaximum) : axis.viewMaximum;
         } else {
             rangeEnd = axis.EffectiveOffset();
             rangeStart = axis.EffectiveThreshold();
@@ -100,7 +100,7 @@ internal partial struct LabelRenderer {
                 double tickAngle = Math.PI / 2;
                 for (int spoke = 0; spoke < spokeCount; spoke++) {
                     if (!axis.MinorAxis().IsHidden()
-                        && axis.MinorTickKind() != PaneKind.None
+                        && axis.TickAlignment() != PaneKind.None
                         && !axis.LabelAxis().IsHidden()
                         && axis.ShowGridlines()) {
                         AddRadialTick(axis, centerX, centerY, tickRadius, tickAngle, axis.ColumnCount());
@@ -135,7 +135,7 @@ internal partial struct LabelRenderer {
         double endX = centerX + length * Math.Cos(angle - halfAngle);
         double endY = centerY - length * Math.Sin(angle - halfAngle);
         PointF end = new PointF((float)endX, (float)endY);
-        axis.MajorAxis().AddLine(start, end);
+        axis.MajorAxis().DrawLine(start, end);
     }
 
     internal static Size MeasureRadialLabels(Canvas canvas, LogarithmicAxis axis, ChartSeries2 series, bool addToHeight) {
@@ -164,22 +164,22 @@ internal partial struct LabelRenderer {
         ArrayList values = axis.values;
 
         if (axis.IsAutoScaled()) {
-            axis.ToLogScale(axis.LeftMargin());
+            axis.ToLog(axis.LeftMargin());
         } else {
             axis.LeftMargin();
         }
         if (axis.IsAutoScaled()) {
-            axis.ToLogScale(axis.BottomMargin());
+            axis.ToLog(axis.BottomMargin());
         } else {
             axis.BottomMargin();
         }
 
-        double interval = axis.IsAutoScaled() ? axis.ToLogScale(axis.TopMargin()) : axis.TopMargin();
+        double interval = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
         double tolerance = 1e-10;
 
         for (int index = 0; index < axis.values.Count; index++) {
             double value = Convert.ToDouble(values[index]);
-            double labelValue = axis.IsAutoScaled() ? axis.FromLogScale(value) : value;
+            double labelValue = axis.IsAutoScaled() ? axis.FromLog(value) : value;
 
             if (index - 1 > 0) {
                 double gap = Math.Abs(RenderHelpers.SubtractWithPrecision(value, Convert.ToDouble(values[index - 1])));

@@ -7,7 +7,7 @@ internal partial struct LabelRenderer
     {
         if (RenderHelpers.HasPositiveSize(bounds))
             return;
-        if (!axis.MinorAxis().IsVisible() && !axis.LabelAxis().IsVisible())
+        if (!axis.MinorAxis().HasVisibleLine() && !axis.LabelAxis().HasVisibleLine())
             return;
 
         ElementKind kind = axis.Mode2();
@@ -17,10 +17,10 @@ internal partial struct LabelRenderer
         bool horizontal = rotated == primaryKind;
         int length = horizontal ? bounds.Height : bounds.Width;
 
-        bool isDate = axis.AxisOrientation() == Orientation2.Date && primaryKind;
+        bool isDate = axis.Orientation() == Orientation2.Date && primaryKind;
 
-        double limit = axis.IsAutoScaled() ? axis.TransformValue(axis.LeftMargin()) : axis.LeftMargin();
-        double majorUnit = axis.IsAutoScaled() ? axis.TransformValue(axis.TopMargin()) : axis.TopMargin();
+        double limit = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+        double majorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
 
         // Value axes, and category axes whose series reports IsLogicalOperator, are scaled
         // continuously. Other category axes are measured in whole category or date steps.
@@ -30,8 +30,8 @@ internal partial struct LabelRenderer
         double scale;
         if (continuous)
         {
-            max = axis.IsAutoScaled() ? axis.TransformValue(axis.LeftMargin()) : axis.LeftMargin();
-            min = axis.IsAutoScaled() ? axis.TransformValue(axis.BottomMargin()) : axis.BottomMargin();
+            max = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
+            min = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
             // Pixels per axis unit. For example, 200 pixels over a range of 0 to 50 gives 4.
             scale = length / (max - min);
         }
@@ -78,7 +78,7 @@ internal partial struct LabelRenderer
         }
 
         // Major gridlines
-        if (axis.MinorAxis().IsVisible() && majorUnit > 0d)
+        if (axis.MinorAxis().HasVisibleLine() && majorUnit > 0d)
         {
             double value = min;
             while (value <= limit)
@@ -131,8 +131,8 @@ internal partial struct LabelRenderer
             int exponent = RenderHelpers.GetOrderOfMagnitude(logBase);
             // Step holds the transformed base, and the outer loop advances one decade at a time in
             // transformed units.
-            double step = axis.TransformValue(logBase);
-            if (!axis.LabelAxis().IsVisible() || !(logBase > 0d))
+            double step = axis.ToLog(logBase);
+            if (!axis.LabelAxis().HasVisibleLine() || !(logBase > 0d))
                 return;
 
             // The loop runs one step past the limit so that the minor lines of the last partial
@@ -142,7 +142,7 @@ internal partial struct LabelRenderer
                 for (int multiplier = 1; multiplier <= 10; multiplier++)
                 {
                     double position = Math.Pow((double)multiplier, (double)exponent) * Math.Pow(10d, decade);
-                    position = axis.TransformValue(position);
+                    position = axis.ToLog(position);
                     // Multiplier 1 marks a decade boundary. It is drawn only for the first decade,
                     // because later boundaries come from the multiplier 10 of the previous decade.
                     if (multiplier == 1 && decade != min)
@@ -168,7 +168,7 @@ internal partial struct LabelRenderer
 
         // Linear minor gridlines
         double minorUnit = axis.RightMargin();
-        if (!axis.LabelAxis().IsVisible() || !(minorUnit > 0d))
+        if (!axis.LabelAxis().HasVisibleLine() || !(minorUnit > 0d))
             return;
 
         int majorSpan = 0;
@@ -189,7 +189,7 @@ internal partial struct LabelRenderer
             {
                 int units = CountDateUnits(axis.Kind(), (int)current, (int)min, axis.Owner2().IsDate1904());
                 offset = scale * units;
-                if (units % majorSpan == 0 && axis.MinorAxis().IsVisible())
+                if (units % majorSpan == 0 && axis.MinorAxis().HasVisibleLine())
                     onMajor = true;
             }
             else
@@ -198,7 +198,7 @@ internal partial struct LabelRenderer
                 // A minor line whose distance from the minimum is a whole multiple of the major
                 // unit coincides with a major gridline. It is skipped only when major lines are
                 // visible.
-                if (RenderHelpers.SubtractWithPrecision(current, min) % majorUnit == 0d && axis.MinorAxis().IsVisible())
+                if (RenderHelpers.SubtractWithPrecision(current, min) % majorUnit == 0d && axis.MinorAxis().HasVisibleLine())
                     onMajor = true;
             }
 

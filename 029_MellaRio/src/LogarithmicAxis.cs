@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class LogarithmicAxis : CellWriter2
+internal partial class LogarithmicAxis : CellWriter2
 {
 	private PagePreview owner;
 	private ElementKind mode;

@@ -287,6 +287,9 @@ internal class Cursor2
     }
 }
 
+#if AUTOFILTER_B
+// Out (MR49): the B autofilter's custom-filter matcher over SheetCellState; named only by IntegerRecord (out, named by no file)
+// and by the B readers (SheetReader3.4, SheetRecordReader.2, out). A keeps this content in StyleEntry2's CriteriaCollection.
 /// <summary>
 /// Checks whether the fill of a cell matches a row style.
 /// </summary>
@@ -447,6 +450,7 @@ internal class CellBorderMatcher
         m_brush = shape.ForegroundFill;
     }
 }
+#endif
 
 /// <summary>
 /// Exports a chart with the renderer matching its kind.

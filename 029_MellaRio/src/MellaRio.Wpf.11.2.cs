@@ -252,6 +252,9 @@ class StringCellRecord2 : PacketBase
 		}
 
 
+#if SORTSTATE_B
+		// Out (MR49): the SORTDATA record of the B sort state (GridSorter's condition FormulaReference, out); StringCellRecord2 is
+		// named by no built file (its writer WorksheetRecordWriter.cs is out).
 		/// <summary>
 		/// Fills the array with associated data.
 		/// </summary>
@@ -303,6 +306,7 @@ class StringCellRecord2 : PacketBase
 			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndRow), 0, data, 22, 4);
 			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndColumn), 0, data, 26, 4);
 		}
+#endif
 	}
 class PrefixRecord : PacketBase
 	{

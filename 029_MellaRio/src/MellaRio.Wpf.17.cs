@@ -165,7 +165,7 @@ internal struct RenderHelpers
 
 	internal static void PruneEmptyItems(LogarithmicAxis axis, ArrayList items, SegmentCollection segments)
 	{
-		if (axis.GetOrientation() != Orientation2.Value)
+		if (axis.Orientation() != Orientation2.Value)
 		{
 			return;
 		}
@@ -224,12 +224,12 @@ internal struct RenderHelpers
 			{
 				if (series.Visibility() == AxisKind.Primary)
 				{
-					if (preview.HorizontalBar().GetOrientation() == Orientation2.Value)
+					if (preview.HorizontalBar().Orientation() == Orientation2.Value)
 					{
 						AppendBoundaryLabels(preview.HorizontalBar(), preview.PageListHost().PrimaryList(), segments, ref index, samples, position);
 					}
 				}
-				else if (preview.VerticalBar().GetOrientation() == Orientation2.Value)
+				else if (preview.VerticalBar().Orientation() == Orientation2.Value)
 				{
 					AppendBoundaryLabels(preview.VerticalBar(), preview.PageListHost().SecondaryList(), segments, ref index, samples, position);
 				}

@@ -14,7 +14,7 @@ internal partial class AxisScaleSolver
         minValue = 0.0;
         maxValue = 0.0;
         ChartSeriesGroup mainChart = (ChartSeriesGroup)charts[0];
-        if (mainChart.IsNumberType())
+        if (mainChart.IsNumericType())
         {
             hasBounds = true;
             // Running totals are taken across groups for each point, so each bound is the highest
@@ -30,7 +30,7 @@ internal partial class AxisScaleSolver
                         ChartSeriesGroup bar = (ChartSeriesGroup)charts[i];
                         // This is break, not continue, so groups after the first non-number group
                         // are never added to the stack.
-                        if (!bar.IsNumberType())
+                        if (!bar.IsNumericType())
                             break;
 
                         ShapeElement valObject = bar.GetValues().GetItem(sheetDataCounter);
@@ -76,7 +76,7 @@ internal partial class AxisScaleSolver
                     for (int i = 0; i < charts.Count; i++)
                     {
                         ChartSeriesGroup bar = (ChartSeriesGroup)charts[i];
-                        if (!bar.IsNumberType())
+                        if (!bar.IsNumericType())
                             break;
 
                         ShapeElement valObject = bar.GetValues().GetItem(sheetDataCounter);

@@ -21,7 +21,7 @@ internal class BadgeShape : ShapeRenderer7
 		PointF[] points = new PointF[7];
 		// Directions 1 and 4 put a point at the top centre, 2 and 3 flip it so the point is at the
 		// bottom; any other value leaves all seven points at zero and the path collapses.
-		switch (Shape.Direction)
+		switch (Shape.Flip)
 		{
 		case 1:
 		case 4:
@@ -90,9 +90,9 @@ internal class ShapePainter2 : ShapeRenderer7
 		{
 			// Each path is filled before it is stroked so the outline stays visible on top of the
 			// fill.
-			if (!Shape.GetFillFormat().IsNoFill())
+			if (!Shape.GetFill().IsNoFill())
 			{
-				Brush brush = CapRenderer.CreatePathBrush(Shape.GetFillFormat(), paths[i]);
+				Brush brush = CapRenderer.CreatePathBrush(Shape.GetFill(), paths[i]);
 				Canvas.FillPath(brush, paths[i]);
 			}
 			if (!Shape.GetLineFormat().IsNoLine())
@@ -180,7 +180,7 @@ internal class ArrowShape3 : ShapeRenderer7
 		RectangleF coordinates = new RectangleF(x, y, width, height);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(coordinates);
-		Brush brush = CapRenderer.CreatePathBrush(Shape.GetFillFormat(), graphicsPath);
+		Brush brush = CapRenderer.CreatePathBrush(Shape.GetFill(), graphicsPath);
 		Pen pen = CapRenderer.CreatePen(Shape.GetLineFormat());
 		if (Shape.Adjustments == null)
 		{
@@ -243,7 +243,7 @@ internal class ArrowShape3 : ShapeRenderer7
 		};
 		// All five faces are filled with one brush built over the outer rectangle, so a gradient
 		// spans the whole frame rather than each face.
-		if (!Shape.GetFillFormat().IsNoFill())
+		if (!Shape.GetFill().IsNoFill())
 		{
 			Canvas.FillPolygon(brush, topFace);
 			Canvas.FillPolygon(brush, rightFace);

@@ -128,7 +128,7 @@ internal partial class AxisScaleSolver
 
     private static void CopyState(ChartLayout target, ChartLayout source)
     {
-        target.scaleValue = source.scaleValue;
+        target.tickValues = source.tickValues;
         target.LowerLimit(source.LeftMargin());
         target.UpperLimit(source.BottomMargin());
         target.LowerUnit(source.PaperSize());
@@ -139,7 +139,7 @@ internal partial class AxisScaleSolver
 
     private static void CopyCachedValues(ChartLayout layout)
     {
-        layout.savedScaleValue = layout.scaleValue;
+        layout.entries = layout.tickValues;
         layout.leftMargin = layout.LeftMargin();
         layout.topMargin = layout.BottomMargin();
         layout.rightMargin = layout.TopMargin();

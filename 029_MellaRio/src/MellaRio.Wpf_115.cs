@@ -67,8 +67,8 @@ internal class ImageRecordFactory
         FillStyle(shape, style);
         if (!style.IsChild)
         {
-            style.SetLeft(0f);
-            style.SetTop(0f);
+            style.X(0f);
+            style.Y(0f);
         }
         if (!style.IsRenderable())
             return;
@@ -97,8 +97,8 @@ internal class ImageRecordFactory
         FillStyle(shape, style);
         if (!style.IsChild)
         {
-            style.SetLeft(0f);
-            style.SetTop(0f);
+            style.X(0f);
+            style.Y(0f);
         }
         if (!style.IsRenderable())
             return;
@@ -130,8 +130,8 @@ internal class ImageRecordFactory
         FillStyle(shape, style);
         if (!style.IsChild)
         {
-            style.SetLeft(0f);
-            style.SetTop(0f);
+            style.X(0f);
+            style.Y(0f);
         }
         if (!style.IsRenderable())
             return;
@@ -144,11 +144,11 @@ internal class ImageRecordFactory
     internal static bool HasTransparentFill(ShapeStyle5 style)
     {
         bool result = false;
-        if (style.GetKind() != ShadowKind.Group)
+        if (style.Kind != ShadowKind.Group)
             return result;
         foreach (ShapeStyle5 child in style.items)
         {
-            if (child.GetKind() != ShadowKind.Group)
+            if (child.Kind != ShadowKind.Group)
             {
                 if (child.GetFill() == null)
                     continue;
@@ -198,8 +198,8 @@ internal class ImageRecordFactory
         FillStyle(shape, style);
         if (!style.IsChild)
         {
-            style.SetLeft(0f);
-            style.SetTop(0f);
+            style.X(0f);
+            style.Y(0f);
         }
         if (!style.IsRenderable())
             return null;
@@ -256,7 +256,7 @@ internal class ImageRecordFactory
         margins.SetLeft(textFrame.Height() * (shape.GetColumnInfo().GetDpiY() / 72));
         margins.SetRight(textFrame.Padding() * (shape.GetColumnInfo().GetDpiY() / 72));
         style.SetMargins(margins);
-        if (style.GetKind() == ShadowKind.None)
+        if (style.Kind == ShadowKind.None)
             return;
         if (shape.IsHidden())
             return;
@@ -267,24 +267,24 @@ internal class ImageRecordFactory
         if (shape.IsNestedShape())
         {
             float[] position = GetPosition(shape);
-            style.SetLeft(position[0]);
-            style.SetTop(position[1]);
+            style.X(position[0]);
+            style.Y(position[1]);
         }
         else
         {
-            style.SetLeft((float)shape.GetColumnOffset());
-            style.SetTop((float)shape.GetRowOffset());
+            style.X((float)shape.GetColumnOffset());
+            style.Y((float)shape.GetRowOffset());
         }
 
         if (shape.IsNestedShape() || shape.Options() == CellErrorValue.StraightConnector1 || shape.Options() == CellErrorValue.BentConnector)
         {
-            style.SetWidth((float)shape.GetWidthPixels());
-            style.SetHeight((float)shape.GetHeightPixels());
+            style.Width((float)shape.GetWidthPixels());
+            style.Height((float)shape.GetHeightPixels());
         }
         else
         {
-            style.SetWidth((float)bounds[2]);
-            style.SetHeight((float)bounds[3]);
+            style.Width((float)bounds[2]);
+            style.Height((float)bounds[3]);
         }
 
         style.isRotatable = shape.IsGrouped2();
@@ -304,7 +304,7 @@ internal class ImageRecordFactory
             else
                 text = shape.GetSheetLayout().Evaluate(formula).ToString();
             if (text != null)
-                style.SetText(text);
+                style.Text(text);
         }
 
         switch (shape.Mode())
@@ -340,7 +340,7 @@ internal class ImageRecordFactory
                     {
                         DrawingObject child = (DrawingObject)ordered[i];
                         ShapeStyle5 childStyle = new ShapeStyle5(Map(child.Mode()));
-                        childStyle.Parent = style;
+                        childStyle.parent = style;
                         childStyle.IsChild = true;
                         if (child.Mode() == ShapeKind.Chart)
                         {
@@ -386,7 +386,7 @@ internal class ImageRecordFactory
                 {
                     VisibilityController checkBox = (VisibilityController)shape;
                     ApplyText(checkBox.GetProps(), style);
-                    style.SetSelectionMode(Map(checkBox.ResolveState()));
+                    style.Formatting = Map(checkBox.ResolveState());
                     break;
                 }
             case ShapeKind.OptionButton:
@@ -394,9 +394,9 @@ internal class ImageRecordFactory
                     DataItem optionButton = (DataItem)shape;
                     ApplyText(optionButton.GetProps(), style);
                     if (optionButton.IsDirty())
-                        style.SetSelectionMode(SelectionMode.Checked);
+                        style.Formatting = SelectionMode.Checked;
                     else
-                        style.SetSelectionMode(SelectionMode.Unchecked);
+                        style.Formatting = SelectionMode.Unchecked;
                     break;
                 }
             case ShapeKind.DialogFrame:
@@ -410,10 +410,10 @@ internal class ImageRecordFactory
                     for (int row = listBox.ParseFormula().FirstRow; row <= listBox.ParseFormula().LastRow; row++)
                     {
                         string item = listBox.GetSheetLayout().GetCells().GetCell(row, listBox.ParseFormula().FirstColumn, false).DisplayText();
-                        style.GetItems().Add(item);
+                        style.Items.Add(item);
                     }
                     if (listBox.GetColumnIndexes() != null)
-                        style.SetSelectedIndexes(listBox.GetColumnIndexes());
+                        style.Siblings = listBox.GetColumnIndexes();
                     break;
                 }
             case ShapeKind.Frame:
@@ -427,10 +427,10 @@ internal class ImageRecordFactory
                     for (int row = comboBox.Range().FirstRow; row <= comboBox.Range().LastRow; row++)
                     {
                         string item = comboBox.GetSheetLayout().GetCells().GetCell(row, comboBox.Range().FirstColumn, false).DisplayText();
-                        style.GetItems().Add(item);
+                        style.Items.Add(item);
                     }
                     if (comboBox.Text() != null)
-                        style.SetCaption(comboBox.Text());
+                        style.Caption = comboBox.Text();
                     break;
                 }
             case ShapeKind.Embedded:
@@ -463,7 +463,7 @@ internal class ImageRecordFactory
     {
         style.SetFlipVertical(shape.get_Context().GetTransform().IsFlippedVertically());
         style.SetFlipHorizontal(shape.get_Context().GetTransform().IsFlippedHorizontally());
-        style.SetRotation(shape.Height);
+        style.Rotation(shape.Height);
     }
 
     private static void ApplyParagraphs(DrawingObject shape, ShapeStyle5 style)
@@ -492,7 +492,7 @@ internal class ImageRecordFactory
             groups.Add(collection);
         }
         itemList.SetItems(groups);
-        style.SetItemList(itemList);
+        style.Container = itemList;
     }
 
     private static PathCommand Map(CategoryKind kind)
@@ -737,15 +737,15 @@ internal class ImageRecordFactory
     private static void ApplyText(RangeSegmenter segments, ShapeStyle5 style, bool keepText)
     {
         if (!keepText)
-            style.SetText(segments.Text());
+            style.Text(segments.Text());
         if (style.GetText() == null)
-            style.SetText(string.Empty);
+            style.Text(string.Empty);
         if (style.GetText() == "")
             return;
         if (segments.CurrentRange() != null)
         {
-            style.SetFont(CreateFont(segments.Range()));
-            style.SetFontColor(Color.FromArgb(255, segments.Range().Color()));
+            style.Font(CreateFont(segments.Range()));
+            style.TextColor(Color.FromArgb(255, segments.Range().Color()));
         }
         style.SetKind(Map(segments.Kind()));
         style.SetAlignment(Map(segments.Alignment()));
@@ -772,7 +772,7 @@ internal class ImageRecordFactory
             string piece = text.Substring(start, length);
             FontInfo2 fontInfo = part.CurrentTarget() == null ? segments.Range() : part.Target();
             Font font = CreateFont(fontInfo);
-            style.SetFontColor(Color.FromArgb(255, fontInfo.Color()));
+            style.TextColor(Color.FromArgb(255, fontInfo.Color()));
             TextPiece label = new TextPiece(piece, font, Color.FromArgb(255, fontInfo.Color()), LabelMode.Rich);
             style.GetRuns().Add(label);
         }
@@ -1322,7 +1322,7 @@ internal class ImageRecordFactory
 
     private static void ApplyRotation(DrawingObject shape, ShapeStyle5 style)
     {
-        style.SetRotation((int)shape.HeightValue);
+        style.Rotation((int)shape.HeightValue);
     }
 
     private static void ApplyFlip(DrawingObject shape, ShapeStyle5 style)

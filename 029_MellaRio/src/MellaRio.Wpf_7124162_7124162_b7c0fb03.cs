@@ -213,7 +213,7 @@ internal partial struct BarChartLayout
         }
 
         // A category axis in Standard orientation is handed to the bar layout instead.
-        if (categoryAxis.GetOrientation() == Orientation2.Standard)
+        if (categoryAxis.Orientation() == Orientation2.Standard)
         {
             return BuildBarLayout(canvas, series, bounds);
         }

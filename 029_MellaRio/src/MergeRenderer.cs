@@ -9,7 +9,7 @@ internal class MergeRenderer : ShapeRenderer7
 	{
 		if (Shape.FlipMode == 4)
 		{
-			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrameBounds().Width, 0f);
+			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(matrix);
 		}
 	}

@@ -14,7 +14,7 @@ internal class MirrorTransformShape : ShapeRenderer7
 	{
 		// Orientation 3 mirrors both axes, 2 mirrors only the vertical axis, and 4 mirrors only
 		// the horizontal axis. Any other value leaves the canvas as it is.
-		switch (Shape.Orientation)
+		switch (Shape.Flip)
 		{
 		case 3:
 		{
@@ -219,7 +219,7 @@ internal class MirrorTransformShape : ShapeRenderer7
 		float insetX = 0f;
 		float insetY = 0f;
 		// A text inset is taken off only when the parent's kind is 0.
-		if (Shape.Parent != null && Shape.Parent.GetKind() == 0)
+		if (Shape.parent != null && Shape.parent.Kind == 0)
 		{
 			GetTextInset(Shape, out insetX, out insetY);
 		}

@@ -21,13 +21,13 @@ internal class OutlineBuilder
 			{
 			case 1:
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right, bounds.Bottom), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
 			case 2:
 				segment = new ColoredSegment(new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Right, bounds.Top), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -43,18 +43,18 @@ internal class OutlineBuilder
 				float offsetX = (float)((double)bounds.Width * Math.Sin(angle) * Math.Sin(angle));
 				float offsetY = (float)((double)offsetX * Math.Tan(angle));
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right - offsetX, bounds.Bottom - offsetY), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right, bounds.Bottom));
+				path = ClipPath.CreatePolygon(bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right, bounds.Bottom));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				// This entry is the diagonal itself, drawn with a dashed pen in endColor between
 				// the two gradient triangles.
-				path = ClipPath.Create(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Left, bounds.Top));
+				path = ClipPath.CreateLine(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Left, bounds.Top));
 				path.SetBrush(new DashedPen(endColor));
 				arrayList.Add(path);
 				// This is the mirror of the first gradient: it starts at the bottom-left corner
 				// and meets the diagonal at the matching point.
 				segment = new ColoredSegment(new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Left + offsetX, bounds.Top + offsetY), startColor, endColor, 1f);
-				path = ClipPath.Create(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Left, bounds.Bottom), bounds.Location);
+				path = ClipPath.CreatePolygon(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Left, bounds.Bottom), bounds.Location);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -66,13 +66,13 @@ internal class OutlineBuilder
 			{
 			case 1:
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Right, bounds.Bottom), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
 			case 2:
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Bottom), bounds.Location, startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -84,14 +84,14 @@ internal class OutlineBuilder
 				float offsetX = (float)((double)bounds.Width * Math.Sin(angle) * Math.Sin(angle));
 				float offsetY = (float)((double)offsetX * Math.Tan(angle));
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Left + offsetX, bounds.Bottom - offsetY), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom));
+				path = ClipPath.CreatePolygon(bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom));
 				path.SetBrush(segment);
 				arrayList.Add(path);
-				path = ClipPath.Create(new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Right, bounds.Top));
+				path = ClipPath.CreateLine(new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Right, bounds.Top));
 				path.SetBrush(new DashedPen(endColor));
 				arrayList.Add(path);
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Right - offsetX, bounds.Top + offsetY), startColor, endColor, 1f);
-				path = ClipPath.Create(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom));
+				path = ClipPath.CreatePolygon(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -111,21 +111,21 @@ internal class OutlineBuilder
 			// The left triangle's gradient runs horizontally from the left edge to the centre's X
 			// coordinate.
 			segment = new ColoredSegment(new PointF(bounds.Left, bounds.Top), new PointF(center.X, bounds.Top), endColor, startColor, 1f);
-			path = ClipPath.Create(topLeft, center, bottomLeft);
+			path = ClipPath.CreatePolygon(topLeft, center, bottomLeft);
 			path.SetBrush(segment);
 			arrayList.Add(path);
 			// The top triangle's gradient runs vertically from the top edge down to the centre's Y
 			// coordinate.
 			segment = new ColoredSegment(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Left, center.Y), endColor, startColor, 1f);
-			path = ClipPath.Create(topLeft, center, topRight);
+			path = ClipPath.CreatePolygon(topLeft, center, topRight);
 			path.SetBrush(segment);
 			arrayList.Add(path);
 			segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(center.X, bounds.Top), endColor, startColor, 1f);
-			path = ClipPath.Create(topRight, center, bottomRight);
+			path = ClipPath.CreatePolygon(topRight, center, bottomRight);
 			path.SetBrush(segment);
 			arrayList.Add(path);
 			segment = new ColoredSegment(new PointF(bounds.Right, bounds.Bottom), new PointF(bounds.Right, center.Y), endColor, startColor, 1f);
-			path = ClipPath.Create(bottomRight, center, bottomLeft);
+			path = ClipPath.CreatePolygon(bottomRight, center, bottomLeft);
 			path.SetBrush(segment);
 			arrayList.Add(path);
 			break;
@@ -135,13 +135,13 @@ internal class OutlineBuilder
 			{
 			case 1:
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Left, bounds.Bottom), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
 			case 2:
 				segment = new ColoredSegment(new PointF(bounds.Left, bounds.Bottom), bounds.Location, startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -150,11 +150,11 @@ internal class OutlineBuilder
 				// edge and end at the middle line, so startColor sits at both edges and endColor
 				// at the middle.
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Left, bounds.Top + bounds.Height / 2f), startColor, endColor, 1f);
-				path = ClipPath.Create(new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height / 2f)));
+				path = ClipPath.CreateRectangle(new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height / 2f)));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				segment = new ColoredSegment(new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Left, bounds.Top + bounds.Height / 2f), startColor, endColor, 1f);
-				path = ClipPath.Create(new RectangleF(bounds.Left, bounds.Top + bounds.Height / 2f, bounds.Width, bounds.Height / 2f));
+				path = ClipPath.CreateRectangle(new RectangleF(bounds.Left, bounds.Top + bounds.Height / 2f, bounds.Width, bounds.Height / 2f));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -165,13 +165,13 @@ internal class OutlineBuilder
 			{
 			case 1:
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Right, bounds.Top), startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
 			case 2:
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), bounds.Location, startColor, endColor, 1f);
-				path = ClipPath.Create(bounds);
+				path = ClipPath.CreateRectangle(bounds);
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;
@@ -179,11 +179,11 @@ internal class OutlineBuilder
 				// The cell is cut into left and right halves, mirrored the same way as the
 				// horizontal case above.
 				segment = new ColoredSegment(bounds.Location, new PointF(bounds.Right - bounds.Width / 2f, bounds.Top), startColor, endColor, 1f);
-				path = ClipPath.Create(new RectangleF(bounds.Left, bounds.Top, bounds.Width / 2f, bounds.Height));
+				path = ClipPath.CreateRectangle(new RectangleF(bounds.Left, bounds.Top, bounds.Width / 2f, bounds.Height));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				segment = new ColoredSegment(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Right - bounds.Width / 2f, bounds.Top), startColor, endColor, 1f);
-				path = ClipPath.Create(new RectangleF(bounds.Left + bounds.Width / 2f, bounds.Top, bounds.Width / 2f, bounds.Height));
+				path = ClipPath.CreateRectangle(new RectangleF(bounds.Left + bounds.Width / 2f, bounds.Top, bounds.Width / 2f, bounds.Height));
 				path.SetBrush(segment);
 				arrayList.Add(path);
 				break;

@@ -174,9 +174,9 @@ internal class OrientedPageRenderer : ShapeRenderer7
 
 		float left = OriginalLeft;
 		float top = OriginalTop;
-		RectangleF widthRect = Shape.GetShapeRect();
+		RectangleF widthRect = Shape.GetFrame();
 		float width = widthRect.Width;
-		RectangleF heightRect = Shape.GetShapeRect();
+		RectangleF heightRect = Shape.GetFrame();
 		float height = heightRect.Height;
 		RectangleF bounds = new RectangleF(left, top, width, height);
 
@@ -209,17 +209,17 @@ internal class OrientedPageRenderer : ShapeRenderer7
 	{
 		float insetX = 0f;
 		float insetY = 0f;
-		RectangleF xRect = Shape.GetShapeRect();
+		RectangleF xRect = Shape.GetFrame();
 		float x = xRect.X;
-		RectangleF xWidthRect = Shape.GetShapeRect();
+		RectangleF xWidthRect = Shape.GetFrame();
 		float x0 = x + xWidthRect.Width * 0.16f;
-		RectangleF yRect = Shape.GetShapeRect();
+		RectangleF yRect = Shape.GetFrame();
 		float y = yRect.Y;
-		RectangleF yHeightRect = Shape.GetShapeRect();
+		RectangleF yHeightRect = Shape.GetFrame();
 		float y0 = y + yHeightRect.Height * 0.23f;
-		RectangleF widthRect = Shape.GetShapeRect();
+		RectangleF widthRect = Shape.GetFrame();
 		float width = widthRect.Width * 0.6f;
-		RectangleF heightRect = Shape.GetShapeRect();
+		RectangleF heightRect = Shape.GetFrame();
 		RectangleF textRect = new RectangleF(x0, y0, width, heightRect.Height * 0.6f);
 		if (!Shape.GetLine().IsNone())
 		{

@@ -14,17 +14,17 @@ class OrientedRectangleShape : ShapeRenderer7
         // Orientation 3 mirrors both axes, 2 flips vertically and 4 horizontally; the translation
         // keeps the flipped frame inside its original width and height. Any other value leaves the
         // canvas untouched.
-        if (base.Shape.Orientation == 3)
+        if (base.Shape.Flip == 3)
         {
             Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, (float) base.Shape.GetFrame().Width, (float) base.Shape.GetFrame().Height);
             base.Canvas.MultiplyTransform(matrix);
         }
-        else if (base.Shape.Orientation == 2)
+        else if (base.Shape.Flip == 2)
         {
             Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, base.Shape.GetFrame().Height);
             base.Canvas.MultiplyTransform(matrix);
         }
-        else if (base.Shape.Orientation == 4)
+        else if (base.Shape.Flip == 4)
         {
             Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, base.Shape.GetFrame().Width, 0f);
             base.Canvas.MultiplyTransform(matrix);
@@ -112,14 +112,14 @@ class OrientedRectangleShape : ShapeRenderer7
         }
         // A horizontal flip mirrors each x around the width, so the shift must come from the
         // overhang on the right side instead of the left.
-        if (base.Shape.GetFlipH())
+        if (base.Shape.IsFlipHorizontal())
         {
             num5 = -num5 + width;
             num7 = -num7 + width;
             num9 = -num9 + width;
             dx = num15;
         }
-        if (base.Shape.GetFlipV())
+        if (base.Shape.IsFlipVertical())
         {
             num6 = -num6 + height;
             num8 = -num8 + height;
@@ -213,14 +213,14 @@ class OrientedRectangleShape : ShapeRenderer7
         {
             num18 = num16 - height;
         }
-        if (base.Shape.GetFlipH())
+        if (base.Shape.IsFlipHorizontal())
         {
             num7 = -num7 + width;
             num9 = -num9 + width;
             num11 = -num11 + width;
             x = num17;
         }
-        if (base.Shape.GetFlipV())
+        if (base.Shape.IsFlipVertical())
         {
             num8 = -num8 + height;
             num10 = -num10 + height;
@@ -254,6 +254,6 @@ class OrientedRectangleShape : ShapeRenderer7
         }
         rectf.X -= topLeftAdjusting_dx;
         rectf.Y -= topLeftAdjusting_dy;
-        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rectf, base.Shape.GetText(), base.Shape.GetTextOptions(), base.Shape.GetFont(), base.Shape.GetTextColor(), base.Shape.GetHorizontalAlignment(), base.Shape.GetVerticalAlignment());
+        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rectf, base.Shape.GetText(), base.Shape.GetTextFormat(), base.Shape.GetFont(), base.Shape.GetTextColor(), base.Shape.GetHorizontalAlignment(), base.Shape.GetVerticalAlignment());
     }
 }

@@ -518,7 +518,7 @@ internal class PackageWriter2
 
     private void WriteColors(PackageWriter4 part)
     {
-        Workbook3 colors = part.Workbook.Colors;
+        PivotTableList colors = part.Workbook.Colors;
         if (colors == null)
         {
             return;

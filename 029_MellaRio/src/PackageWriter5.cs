@@ -77,7 +77,7 @@ internal class PackageWriter5
 		while (i < this.Workbook.Sheets().Count)
 		{
 			sheet = this.Workbook.Sheets().GetSheet(i);
-			Workbook3 colors = sheet.Colors;
+			PivotTableList colors = sheet.Colors;
 			if (sheet.PrintMode() == BoundSheetType.Worksheet && colors != null && colors.Count > 0)
 			{
 				j = 0;

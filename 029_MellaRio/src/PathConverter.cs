@@ -8,8 +8,8 @@ internal class PathConverter
     {
         ClipPath result = new ClipPath();
         PathSegmentGroup group = new PathSegmentGroup();
-        group.__nad57366865126e55649ecb23(false);
-        ((PaintTarget)result).Add((DrawingElement)group);
+        group.SetFilled(false);
+        ((PaintTarget)result).Add((ChartPageData)group);
         GraphicsPathIterator iterator = new GraphicsPathIterator(path);
 
         int subpathStart;
@@ -17,11 +17,11 @@ internal class PathConverter
         bool closed;
         while (iterator.NextSubpath(out subpathStart, out subpathEnd, out closed) > 0)
         {
-            if (group.__n16dc368a89b428b248548431())
+            if (((PaintTarget)group).GetItems().Count > 0)
             {
                 group = new PathSegmentGroup();
-                group.__nad57366865126e55649ecb23(false);
-                ((PaintTarget)result).Add((DrawingElement)group);
+                group.SetFilled(false);
+                ((PaintTarget)result).Add((ChartPageData)group);
             }
 
             byte type;
@@ -32,7 +32,7 @@ internal class PathConverter
                 if (((PaintTarget)group).GetItems() == null
                     || ((PaintTarget)group).GetItems().Count == 0)
                 {
-                    group.__nad57366865126e55649ecb23(new PointF(graphics.igb(path.PathPoints[subpathStart].X), graphics.igb(path.PathPoints[subpathStart].Y)));
+                    group.SetStartPoint(new PointF(graphics.igb(path.PathPoints[subpathStart].X), graphics.igb(path.PathPoints[subpathStart].Y)));
                 }
 
                 if (type == 1)
@@ -45,7 +45,7 @@ internal class PathConverter
                         points[position++] = graphics.igb(path.PathPoints[index].Y);
                     }
                     LineSegment line = new LineSegment(points);
-                    ((PaintTarget)group).Add((DrawingElement)line);
+                    ((PaintTarget)group).Add((ChartPageData)line);
                 }
                 else if (type == 3)
                 {
@@ -56,13 +56,13 @@ internal class PathConverter
                     for (int index = start; index < end; index += 3)
                     {
                         BezierCurve curve = default(BezierCurve);
-                        curve.__nef2d127de37b942baad06145(new PointF(graphics.igb(path.PathPoints[index].X), graphics.igb(path.PathPoints[index].Y)));
-                        curve.__n7902699be42c8a8e46fbbb45(new PointF(graphics.igb(path.PathPoints[index + 1].X), graphics.igb(path.PathPoints[index + 1].Y)));
-                        curve.__ne7f6c011776e8db7cd330b54(new PointF(graphics.igb(path.PathPoints[index + 2].X), graphics.igb(path.PathPoints[index + 2].Y)));
-                        curve.__n4b227777d4dd1fc61c6f884f(new PointF(graphics.igb(path.PathPoints[index + 3].X), graphics.igb(path.PathPoints[index + 3].Y)));
+                        curve.SetStart(new PointF(graphics.igb(path.PathPoints[index].X), graphics.igb(path.PathPoints[index].Y)));
+                        curve.SetControl1(new PointF(graphics.igb(path.PathPoints[index + 1].X), graphics.igb(path.PathPoints[index + 1].Y)));
+                        curve.SetControl2(new PointF(graphics.igb(path.PathPoints[index + 2].X), graphics.igb(path.PathPoints[index + 2].Y)));
+                        curve.SetEnd(new PointF(graphics.igb(path.PathPoints[index + 3].X), graphics.igb(path.PathPoints[index + 3].Y)));
                         CurveGroup curves = new CurveGroup();
-                        curves.__nad57366865126e55649ecb23(curve);
-                        ((PaintTarget)group).Add((DrawingElement)curves);
+                        curves.Add(curve);
+                        ((PaintTarget)group).Add((ChartPageData)curves);
                     }
                 }
                 else
@@ -72,7 +72,7 @@ internal class PathConverter
 
                 if (closed)
                 {
-                    group.__nad57366865126e55649ecb23(true);
+                    group.SetFilled(true);
                 }
             }
         }

@@ -63,7 +63,7 @@ internal partial struct PieChartRenderer
             pathLegendKeys.AddPath(graphicsPath, false);
             arrayList.Add(graphicsPath);
             point.GetChildLayoutField().__n5feceb66ffc86f38d952786c(graphicsPath);
-            point.GetMainController().aelk(graphicsPath);
+            point.GetMainController().DrawPath(graphicsPath);
 
             startAngle += sweepAngle;
             midAngleBase -= sweepAngle;

@@ -187,7 +187,7 @@ internal partial struct PieChartRenderer
             {
                 outline.AddPie(mainBounds.X, mainBounds.Y, mainBounds.Width, mainBounds.Height, (float)startAngle, (float)sweepAngle);
             }
-            point.GetMainController().AddPath(outline);
+            point.GetMainController().DrawPath(outline);
             if (point.GetCachedHeight() > 0f)
             {
                 canvas.ResetTransform();
@@ -270,7 +270,7 @@ internal partial struct PieChartRenderer
             {
                 outline.AddPie(secondBounds.X, secondBounds.Y, secondBounds.Width, secondBounds.Height, (float)startAngle, (float)sweepAngle);
             }
-            point.GetMainController().AddPath(outline);
+            point.GetMainController().DrawPath(outline);
             if (point.GetCachedHeight() > 0f)
             {
                 canvas.ResetTransform();
@@ -327,8 +327,8 @@ internal partial struct PieChartRenderer
                     upperEnd.X += (float)(shift * Math.Cos(sliceAngle));
                     upperEnd.Y -= (float)(shift * Math.Sin(sliceAngle));
                 }
-                series.SurfaceFormat().AddLine(upperStart, upperEnd);
-                series.SurfaceFormat().AddLine(lowerStart, lowerEnd);
+                series.SurfaceFormat().DrawLine(upperStart, upperEnd);
+                series.SurfaceFormat().DrawLine(lowerStart, lowerEnd);
             }
             else
             {
@@ -374,8 +374,8 @@ internal partial struct PieChartRenderer
                     upperEnd.X += (float)(shift * Math.Cos(sliceAngle));
                     upperEnd.Y -= (float)(shift * Math.Sin(sliceAngle));
                 }
-                series.SurfaceFormat().AddLine(upperStart, upperEnd);
-                series.SurfaceFormat().AddLine(lowerStart, lowerEnd);
+                series.SurfaceFormat().DrawLine(upperStart, upperEnd);
+                series.SurfaceFormat().DrawLine(lowerStart, lowerEnd);
             }
         }
 

@@ -96,7 +96,7 @@ internal partial struct PieChartRenderer2
                 LabelPosition position = label.GetAnchor();
                 if (position == LabelPosition.BestFit || position == LabelPosition.Automatic)
                 {
-                    DrawArrowSegments(canvas, pieArea, slicePaths, group.lcz(), labelBounds, label.Origin, leaderLength);
+                    DrawArrowSegments(canvas, pieArea, slicePaths, group.GetAreaFormat(), labelBounds, label.Origin, leaderLength);
                 }
             }
 

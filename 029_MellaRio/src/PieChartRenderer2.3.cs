@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer2
         int primarySize = view.ExportWidth;
         int secondarySize = view.ExportHeight;
         _ = view.ExportScale;
-        ShapeElement groupShape = group.lcl();
+        ShapeElement groupShape = group.GetShape();
         // The main pie's center is placed primarySize to the right of the left edge, and the
         // secondary pie's center secondarySize to the left of the right edge, both at mid-height.
         int primaryCenterX = bounds.X + primarySize;
@@ -377,8 +377,8 @@ internal partial struct PieChartRenderer2
                     secondaryUpper.X += (float)(explosion * Math.Cos(direction));
                     secondaryUpper.Y -= (float)(explosion * Math.Sin(direction));
                 }
-                LineStyleRenderer.DrawLineBetween(canvas, primaryUpper, secondaryUpper, group.ldc());
-                LineStyleRenderer.DrawLineBetween(canvas, primaryLower, secondaryLower, group.ldc());
+                LineStyleRenderer.DrawLineBetween(canvas, primaryUpper, secondaryUpper, group.GetSurfaceFormat());
+                LineStyleRenderer.DrawLineBetween(canvas, primaryLower, secondaryLower, group.GetSurfaceFormat());
             }
             else
             {
@@ -424,13 +424,13 @@ internal partial struct PieChartRenderer2
                     secondaryUpper.X += (float)(explosion * Math.Cos(direction));
                     secondaryUpper.Y -= (float)(explosion * Math.Sin(direction));
                 }
-                LineStyleRenderer.DrawLineBetween(canvas, primaryUpper, secondaryUpper, group.ldc());
-                LineStyleRenderer.DrawLineBetween(canvas, primaryLower, secondaryLower, group.ldc());
+                LineStyleRenderer.DrawLineBetween(canvas, primaryUpper, secondaryUpper, group.GetSurfaceFormat());
+                LineStyleRenderer.DrawLineBetween(canvas, primaryLower, secondaryLower, group.GetSurfaceFormat());
             }
         }
 
         // Data labels of both pies.
-        PageOverlay overlay = group.lcn();
+        PageOverlay overlay = group.GetOverlay();
         // Label angles run clockwise: startAngle is decreased by each sweep, and the midpoint used
         // is startAngle - sweep / 2.
         startAngle = primaryTotal == 0d ? 0d : Math.Abs(primaryValues[0]) / primaryTotal * 180d;

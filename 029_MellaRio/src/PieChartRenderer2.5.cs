@@ -317,8 +317,8 @@ internal partial struct PieChartRenderer2
                     topLineEnd.X += offset;
                     bottomLineEnd.X += offset;
                 }
-                LineStyleRenderer.DrawLineBetween(g, topLineEnd, barTopPoint, data.GetSeriesLines());
-                LineStyleRenderer.DrawLineBetween(g, bottomLineEnd, barBottomPoint, data.GetSeriesLines());
+                LineStyleRenderer.DrawLineBetween(g, topLineEnd, barTopPoint, data.GetSurfaceFormat());
+                LineStyleRenderer.DrawLineBetween(g, bottomLineEnd, barBottomPoint, data.GetSurfaceFormat());
             }
             else
             {
@@ -333,8 +333,8 @@ internal partial struct PieChartRenderer2
                     maxPoint.X += offset;
                     minPoint.X += offset;
                 }
-                LineStyleRenderer.DrawLineBetween(g, maxPoint, barTopPoint, data.GetSeriesLines());
-                LineStyleRenderer.DrawLineBetween(g, minPoint, barBottomPoint, data.GetSeriesLines());
+                LineStyleRenderer.DrawLineBetween(g, maxPoint, barTopPoint, data.GetSurfaceFormat());
+                LineStyleRenderer.DrawLineBetween(g, minPoint, barBottomPoint, data.GetSurfaceFormat());
             }
         }
 

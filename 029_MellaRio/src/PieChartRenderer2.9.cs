@@ -69,9 +69,9 @@ internal partial struct PieChartRenderer2
 		string category = "";
 		if (A_3 != -1)
 		{
-			if (A_3 < axis.Values.Count)
+			if (A_3 < axis.tickValues.Count)
 			{
-				category = CellRenderer2.FormatValue(chartView.RendererHost(), axis.Values[A_3], format, flag);
+				category = CellRenderer2.FormatValue(chartView.RendererHost(), axis.tickValues[A_3], format, flag);
 			}
 		}
 		else
@@ -92,9 +92,9 @@ internal partial struct PieChartRenderer2
 			}
 			if (A_3 != -1)
 			{
-				if (A_3 < axis.Values.Count)
+				if (A_3 < axis.tickValues.Count)
 				{
-					category = CellRenderer2.FormatValue(chartView.RendererHost(), axis.Values[A_3], groupFormat, groupFlag);
+					category = CellRenderer2.FormatValue(chartView.RendererHost(), axis.tickValues[A_3], groupFormat, groupFlag);
 				}
 			}
 			else
@@ -231,9 +231,9 @@ internal partial struct PieChartRenderer2
 		string category = "";
 		if (A_3 != -1)
 		{
-			if (A_3 < axis.Values.Count)
+			if (A_3 < axis.tickValues.Count)
 			{
-				category = CellRenderer2.FormatValue(A_1.RendererHost(), axis.Values[A_3], format, flag);
+				category = CellRenderer2.FormatValue(A_1.RendererHost(), axis.tickValues[A_3], format, flag);
 			}
 		}
 		else
@@ -255,18 +255,18 @@ internal partial struct PieChartRenderer2
 			}
 			if (A_3 != -1)
 			{
-				if (A_3 < axis.Values.Count)
+				if (A_3 < axis.tickValues.Count)
 				{
-					category = CellRenderer2.FormatValue(A_1.RendererHost(), axis.Values[A_3], groupFormat, groupFlag);
+					category = CellRenderer2.FormatValue(A_1.RendererHost(), axis.tickValues[A_3], groupFormat, groupFlag);
 				}
 			}
 			else
 			{
 				category = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 			}
-			if (A_3 >= 0 && A_3 < axis.Values.Count)
+			if (A_3 >= 0 && A_3 < axis.tickValues.Count)
 			{
-				categoryRed = CellRenderer2.IsNonNegativeNumber(axis.Values[A_3], groupFormat);
+				categoryRed = CellRenderer2.IsNonNegativeNumber(axis.tickValues[A_3], groupFormat);
 			}
 		}
 		string text;

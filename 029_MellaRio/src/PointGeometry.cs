@@ -334,7 +334,7 @@ internal struct PointGeometry
     internal static void DrawRotatedShape(Canvas canvas, ShapeStyle5 style)
     {
         System.Drawing.RectangleF bounds = style.aosi();
-        if (style.aosh() == 0)
+        if (style.Rotation() == 0)
         {
             canvas.RotateTransform(0.01f);
         }
@@ -354,14 +354,14 @@ internal struct PointGeometry
                 {
                     canvas.TranslateTransform(bounds.X, bounds.Y);
                     canvas.TranslateTransform(halfWidth, halfHeight);
-                    canvas.RotateTransform((float)style.aosh());
+                    canvas.RotateTransform((float)style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                     canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
                     canvas.TranslateTransform(centerX, centerY);
-                    canvas.RotateTransform((float)style.aosh());
+                    canvas.RotateTransform((float)style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
@@ -382,21 +382,21 @@ internal struct PointGeometry
                 {
                     canvas.TranslateTransform(bounds.X, bounds.Y);
                     canvas.TranslateTransform(halfWidth, halfHeight);
-                    canvas.RotateTransform((float)style.aosh());
+                    canvas.RotateTransform((float)style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                     canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
                     canvas.TranslateTransform(centerX, centerY);
-                    canvas.RotateTransform((float)style.aosh());
+                    canvas.RotateTransform((float)style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
         }
         else
         {
-            canvas.RotateTransform((float)style.aosh());
+            canvas.RotateTransform((float)style.Rotation());
         }
         if (!style.aosj().absu())
         {
@@ -520,7 +520,7 @@ internal struct PointGeometry
         float margin = 5f;
         float boxSize = 12f;
         System.Drawing.RectangleF box = new System.Drawing.RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - boxSize) / 2f, boxSize, boxSize);
-        if (style.aosy() == SelectionMode.Mixed)
+        if (style.Formatting == SelectionMode.Mixed)
         {
             System.Drawing.Brush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, System.Drawing.Color.Black, System.Drawing.Color.White);
             canvas.FillRectangle(brush, box.X, box.Y, box.Width, box.Height);
@@ -530,7 +530,7 @@ internal struct PointGeometry
             System.Drawing.Brush brush2 = new System.Drawing.SolidBrush(System.Drawing.Color.White);
             canvas.FillRectangle(brush2, box.X, box.Y, box.Width, box.Height);
         }
-        if (style.aosy() == SelectionMode.Checked)
+        if (style.Formatting == SelectionMode.Checked)
         {
             System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
             graphicsPath.AddLine(box.X + 3f, box.Y + 6f, box.X + 5f, box.Y + 8f);
@@ -560,7 +560,7 @@ internal struct PointGeometry
         canvas.DrawArc(new System.Drawing.Pen(System.Drawing.Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
         System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
         canvas.FillPie(brush, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
-        if (style.aosy() == SelectionMode.Checked)
+        if (style.Formatting == SelectionMode.Checked)
         {
             canvas.FillPie(new System.Drawing.SolidBrush(System.Drawing.Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
         }
@@ -590,15 +590,15 @@ internal struct PointGeometry
         System.Drawing.SizeF sizeF = canvas.MeasureString("", style.aosl());
         float itemHeight = sizeF.Height;
         float itemTop = bounds.Y + 1f;
-        int index = style.aota();
-        while (style.aosz() != null && index < style.aosz().Count && itemTop < bounds.Bottom - 1f)
+        int index = style.Tag;
+        while (style.Items != null && index < style.Items.Count && itemTop < bounds.Bottom - 1f)
         {
-            string text = Convert.ToString(style.aosz()[index]);
+            string text = Convert.ToString(style.Items[index]);
             System.Drawing.RectangleF itemRectangle = new System.Drawing.RectangleF(bounds.X + 1f, itemTop, listRectangle.Width - 2f, itemHeight);
             canvas.DrawString(text, style.aosl(), new System.Drawing.SolidBrush(style.aosm()), itemRectangle);
-            if (style.aotb() != null)
+            if (style.Siblings != null)
             {
-                foreach (object selected in style.aotb())
+                foreach (object selected in style.Siblings)
                 {
                     if (Convert.ToInt16(selected) == index)
                     {
@@ -625,10 +625,10 @@ internal struct PointGeometry
         System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollRectangle.X, scrollRectangle.Bottom - 11f, scrollWidth, 11f);
         DrawScrollButton(canvas, downButton);
         canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
-        if (style.aosz() != null && lastIndex - style.aota() < style.aosz().Count - 1)
+        if (style.Items != null && lastIndex - style.Tag < style.Items.Count - 1)
         {
-            float thumbHeight = (float)(lastIndex + 1) / style.aosz().Count * (bounds.Height - upButton.Height - downButton.Height);
-            float thumbOffset = (float)(style.aota() + 1) / style.aosz().Count * (bounds.Height - upButton.Height - downButton.Height);
+            float thumbHeight = (float)(lastIndex + 1) / style.Items.Count * (bounds.Height - upButton.Height - downButton.Height);
+            float thumbOffset = (float)(style.Tag + 1) / style.Items.Count * (bounds.Height - upButton.Height - downButton.Height);
             System.Drawing.RectangleF thumb = new System.Drawing.RectangleF(scrollRectangle.X, scrollRectangle.Y + upButton.Height + thumbOffset, scrollWidth, thumbHeight);
             DrawScrollButton(canvas, thumb);
         }
@@ -658,11 +658,11 @@ internal struct PointGeometry
             graphicsPath.AddLine(textArea.X, textArea.Y, textArea.X, textArea.Bottom);
             graphicsPath.AddLine(textArea.X, textArea.Bottom, textArea.Right, textArea.Bottom);
             canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
-            if (style.aotc() != null && style.aotc() != "")
+            if (style.Caption != null && style.Caption != "")
             {
                 System.Drawing.RectangleF clientRectangle = new System.Drawing.RectangleF(style.aosf(), style.aosg(), style.aosb(), style.aosd());
                 clientRectangle.X += 5f;
-                CapRenderer.DrawRotatedText(canvas, style, clientRectangle, style.aotc(), style.aosr(), style.aosl(), style.aosm(), ShapeStyleKind.Left, ShapeStyleKind.Center);
+                CapRenderer.DrawRotatedText(canvas, style, clientRectangle, style.Caption, style.aosr(), style.aosl(), style.aosm(), ShapeStyleKind.Left, ShapeStyleKind.Center);
             }
         }
         System.Drawing.RectangleF button = new System.Drawing.RectangleF(bounds.Right - buttonSize, bounds.Y, buttonSize, bounds.Height);
@@ -825,13 +825,13 @@ internal struct PointGeometry
         float sourceWidth = (float)(image.Size.Width * (1.0 - cropLeft - cropRight));
         float sourceHeight = (float)(image.Size.Height * (1.0 - cropTop - cropBottom));
         System.Drawing.RectangleF sourceRectangle = new System.Drawing.RectangleF(sourceX - 0.5f, sourceY - 0.5f, sourceWidth + 1f, sourceHeight + 1f);
-        if (style.aosh() != 0 && style.aord)
+        if (style.Rotation() != 0 && style.aord)
         {
             int halfWidth = (int)(style.aosb() / 2f);
             int halfHeight = (int)(style.aosd() / 2f);
             canvas.TranslateTransform(style.aosf(), style.aosg());
             canvas.TranslateTransform((float)halfWidth, (float)halfHeight);
-            canvas.RotateTransform((float)style.aosh());
+            canvas.RotateTransform((float)style.Rotation());
             canvas.TranslateTransform(-style.aosb() / 2f, -style.aosd() / 2f);
             canvas.TranslateTransform(-style.aosf(), -style.aosg());
         }
@@ -839,27 +839,27 @@ internal struct PointGeometry
         {
             if (style.aord)
             {
-                if (style.aote())
+                if (style.IsFlipHorizontal())
                 {
                     image.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
                 }
-                if (style.aotd())
+                if (style.IsFlipVertical())
                 {
                     image.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
                 }
             }
             canvas.DrawImage(image, style.aosf(), style.aosg(), style.aosb(), style.aosd());
         }
-        else if (style.aord && (style.aote() || style.aotd()))
+        else if (style.aord && (style.IsFlipHorizontal() || style.IsFlipVertical()))
         {
             System.Drawing.Bitmap cropped = new System.Drawing.Bitmap((int)sourceRectangle.Width, (int)sourceRectangle.Height);
             System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(cropped);
             graphics.DrawImage(image, new System.Drawing.RectangleF(0f, 0f, sourceRectangle.Width, sourceRectangle.Height), sourceRectangle, System.Drawing.GraphicsUnit.Pixel);
-            if (style.aote())
+            if (style.IsFlipHorizontal())
             {
                 cropped.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
             }
-            if (style.aotd())
+            if (style.IsFlipVertical())
             {
                 cropped.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
             }

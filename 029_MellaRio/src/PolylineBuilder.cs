@@ -21,11 +21,11 @@ internal struct PolylineBuilder
 			valueAxis = chart.RulerLeftHost();
 		}
 
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.apae(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.apae(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		crossValue = valueAxis.IsAutoScaled() ? valueAxis.apae(crossValue) : crossValue;
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.apae(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.apae(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		crossValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(crossValue) : crossValue;
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 		series.IsHidden();
 		series.LineFormat();
 		series.LabelFormat();
@@ -41,7 +41,7 @@ internal struct PolylineBuilder
 			// On this kind of category axis the loop runs up to the axis maximum rather than
 			// pointCount.
 			count = (int)categoryAxis.LeftMargin();
-			if (categoryAxis.__n5feceb66ffc86f38d952786c())
+			if (categoryAxis.IsBetweenCategories())
 			{
 				// The range is widened by one slot, and line 65 then centres each point in its
 				// slot. For example, 0 to 4 over 500 px gives a step of 100, so category 2 lands
@@ -64,7 +64,7 @@ internal struct PolylineBuilder
 			}
 
 			double posX = (float)step * (node.GetScaleFactor() - categoryMin);
-			if (categoryAxis.__n5feceb66ffc86f38d952786c())
+			if (categoryAxis.IsBetweenCategories())
 			{
 				posX += (float)step / 2f;
 			}
@@ -172,8 +172,8 @@ internal struct PolylineBuilder
 			bool outsideY = true;
 			if (categoryAxis.IsAutoScaled())
 			{
-				if (Math.Round(categoryAxis.apaf(node.GetScaleFactor()), xDigits) <= Math.Round(categoryAxis.apaf(categoryMax), xDigits)
-					&& Math.Round(categoryAxis.apaf(node.GetScaleFactor()), xDigits) >= Math.Round(categoryAxis.apaf(categoryMin), xDigits))
+				if (Math.Round(categoryAxis.FromLog(node.GetScaleFactor()), xDigits) <= Math.Round(categoryAxis.FromLog(categoryMax), xDigits)
+					&& Math.Round(categoryAxis.FromLog(node.GetScaleFactor()), xDigits) >= Math.Round(categoryAxis.FromLog(categoryMin), xDigits))
 				{
 					outsideX = false;
 				}
@@ -185,8 +185,8 @@ internal struct PolylineBuilder
 
 			if (valueAxis.IsAutoScaled())
 			{
-				if (Math.Round(valueAxis.apaf(node.GetWidthValue()), yDigits) <= Math.Round(valueAxis.apaf(valueMax), yDigits)
-					&& Math.Round(valueAxis.apaf(node.GetWidthValue()), yDigits) >= Math.Round(valueAxis.apaf(valueMin), yDigits))
+				if (Math.Round(valueAxis.FromLog(node.GetWidthValue()), yDigits) <= Math.Round(valueAxis.FromLog(valueMax), yDigits)
+					&& Math.Round(valueAxis.FromLog(node.GetWidthValue()), yDigits) >= Math.Round(valueAxis.FromLog(valueMin), yDigits))
 				{
 					outsideY = false;
 				}

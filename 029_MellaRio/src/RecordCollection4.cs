@@ -186,7 +186,7 @@ internal partial class RecordCollection4 : System.Collections.CollectionBase
 			{
 				continue;
 			}
-			if (row == record.AutoFilter().Bounds.StartRow && column >= record.AutoFilter().Bounds.EndRow && column <= record.AutoFilter().Bounds.EndColumn)
+			if (row == record.AutoFilter().CurrentRange.FirstRow && column >= record.AutoFilter().CurrentRange.FirstColumn && column <= record.AutoFilter().CurrentRange.LastColumn)
 			{
 				return true;
 			}

@@ -438,7 +438,7 @@ internal class RecordList5 : CollectionBase
 
     public bool IsLocked
     {
-        get { return context.prp.krn(0).Printable; }
+        get { return context.prp.krn(0).Printable(); }
         set
         {
             switch (context.puf())
@@ -449,12 +449,12 @@ internal class RecordList5 : CollectionBase
                 case FunctionId.PieExploded:
                 case FunctionId.Pie3DExploded:
                 case FunctionId.BarOfPie:
-                    context.prp.krn(0).Printable = value;
+                    context.prp.krn(0).Printable(value);
                     return;
             }
             if (Count == 1)
             {
-                context.prp.krn(0).Printable = value;
+                context.prp.krn(0).Printable(value);
             }
         }
     }

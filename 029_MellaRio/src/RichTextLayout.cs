@@ -131,7 +131,7 @@ internal partial class RichTextLayout
                     element.Underline = (int)run.Owner.Token.UnderlineKind();
                     if (run.Owner.Limit != BorderStyle2.Hidden)
                     {
-                        ((PaintTarget)group).Add((DrawingElement)element);
+                        ((PaintTarget)group).Add((ChartPageData)element);
                     }
                     index++;
                 }

@@ -24,7 +24,7 @@ internal class RightArrowShape2 : ShapeRenderer7 {
         xh = height / 2 - adjx / 2;
         GraphicsPath path = new GraphicsPath();
         PointF[] pointsF = new PointF[11];
-        switch (Shape.Orientation) {
+        switch (Shape.Flip) {
             case 3:
             case 4:
                 pointsF[0] = new PointF(OriginalLeft + width - yh, OriginalTop);

@@ -35,7 +35,7 @@ internal class ScrollShapeRenderer : ShapeRenderer7
 			radius = height / 35f;
 			middle = 3f * height / 6f;
 		}
-		switch (Shape.Orientation)
+		switch (Shape.Flip)
 		{
 		case 1:
 		case 2:

@@ -20,15 +20,15 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 	{
 		float num = OriginalLeft;
 		float num2 = OriginalTop;
-		float width = Shape.getBounds().Width;
-		float height = Shape.getBounds().Height;
+		float width = Shape.GetBounds().Width;
+		float height = Shape.GetBounds().Height;
 		RectangleF rectangleF = new RectangleF(num, num2, width, height);
 		// The current smoothing mode is saved here and restored as the last step, so the
 		// anti-aliasing set for this shape does not leak into later drawing.
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		Brush brush = CapRenderer.CreateFillBrush(Shape.getFill(), rectangleF);
-		Pen pen = CapRenderer.CreatePen(Shape.getLine());
+		Brush brush = CapRenderer.CreateFillBrush(Shape.GetFill(), rectangleF);
+		Pen pen = CapRenderer.CreatePen(Shape.GetLine());
 		PointF[] array = new PointF[7];
 		// Bevel depth in drawing units, as a fraction of the height. Without an adjustment it is
 		// 24% of the height, so a 50-high shape gets a 12-unit bevel.
@@ -48,7 +48,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 		{
 			num3 = rectangleF.Height * 0.24f;
 		}
-		if (!Shape.getFill().isNone())
+		if (!Shape.GetFill().isNone())
 		{
 			// A zero depth collapses every bevel face, so the whole bounds are filled as one plain
 			// rectangle.
@@ -81,7 +81,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath.CloseFigure();
 					// Top face, shaded with a gradient built over a band as tall as the bevel,
 					// using the parameters 1 and 20.
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect, 1f, 20f), graphicsPath);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect, 1f, 20f), graphicsPath);
 					GraphicsPath graphicsPath2 = new GraphicsPath();
 					graphicsPath2.AddLine(array[0], array[3]);
 					graphicsPath2.AddLine(array[3], array[5]);
@@ -99,7 +99,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath3.AddLine(array[5], array[3]);
 					graphicsPath3.CloseFigure();
 					// Right face, with its gradient built over a strip as wide as the bevel.
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect2, 0.8f, 0f), graphicsPath3);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect2, 0.8f, 0f), graphicsPath3);
 					break;
 				}
 				// Mirrored layout: the plain face sits top-left, and the bevels run along the
@@ -127,7 +127,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath5.AddLine(array[4], array[5]);
 					graphicsPath5.AddLine(array[5], array[3]);
 					graphicsPath5.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect3, 0.8f, 0f), graphicsPath5);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect3, 0.8f, 0f), graphicsPath5);
 					GraphicsPath graphicsPath6 = new GraphicsPath();
 					RectangleF rect4 = new RectangleF(num + width - num3, num2, num3, height);
 					graphicsPath6.AddLine(array[0], array[3]);
@@ -135,7 +135,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath6.AddLine(array[5], array[6]);
 					graphicsPath6.AddLine(array[6], array[0]);
 					graphicsPath6.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect4, 1f, 20f), graphicsPath6);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect4, 1f, 20f), graphicsPath6);
 					break;
 				}
 				// Layout with the plain face on the upper right, and the bevel faces on the left
@@ -163,7 +163,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath8.AddLine(array[5], array[0]);
 					graphicsPath8.AddLine(array[0], array[1]);
 					graphicsPath8.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect5, 0.8f, 0f), graphicsPath8);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect5, 0.8f, 0f), graphicsPath8);
 					GraphicsPath graphicsPath9 = new GraphicsPath();
 					RectangleF rect6 = new RectangleF(num, num2, width, num3);
 					graphicsPath9.AddLine(array[4], array[5]);
@@ -171,7 +171,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath9.AddLine(array[6], array[3]);
 					graphicsPath9.AddLine(array[3], array[4]);
 					graphicsPath9.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect6, 1f, 20f), graphicsPath9);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect6, 1f, 20f), graphicsPath9);
 					break;
 				}
 				// Layout with the bevel faces on the top and left, and the plain face in the lower
@@ -192,7 +192,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath10.AddLine(array[2], array[3]);
 					graphicsPath10.AddLine(array[3], array[0]);
 					graphicsPath10.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect7, 1f, 20f), graphicsPath10);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect7, 1f, 20f), graphicsPath10);
 					GraphicsPath graphicsPath11 = new GraphicsPath();
 					RectangleF rect8 = new RectangleF(num, num2, width, num3);
 					graphicsPath11.AddLine(array[3], array[0]);
@@ -200,7 +200,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 					graphicsPath11.AddLine(array[6], array[5]);
 					graphicsPath11.AddLine(array[5], array[3]);
 					graphicsPath11.CloseFigure();
-					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.getFill(), rect8, 0.8f, 0f), graphicsPath11);
+					Canvas.FillPath(CapRenderer.CreateGradientBrush(Shape.GetFill(), rect8, 0.8f, 0f), graphicsPath11);
 					GraphicsPath graphicsPath12 = new GraphicsPath();
 					graphicsPath12.AddLine(array[3], array[2]);
 					graphicsPath12.AddLine(array[2], array[4]);
@@ -213,7 +213,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 				}
 			}
 		}
-		if (!Shape.getLine().isNone())
+		if (!Shape.GetLine().isNone())
 		{
 			// With no bevel depth the outline is an ellipse on integer-truncated bounds, not the
 			// rectangle filled above.

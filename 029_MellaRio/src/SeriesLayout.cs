@@ -33,10 +33,10 @@ internal partial struct SeriesLayout
         double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 
         group.IsHidden();
-        group.lcx();
-        group.lcy();
-        group.lda();
-        group.ldb();
+        group.GetLineStyle();
+        group.GetSeriesLineStyle();
+        group.GetCategoryLabels();
+        group.GetValueLabels();
         ArrayList labels = new ArrayList();
         // Pixels per category unit; a zero category range gives an infinite or NaN step, since
         // this is floating-point division.
@@ -45,7 +45,7 @@ internal partial struct SeriesLayout
         if (categoryAxis.isPrinting)
         {
             count = (int)categoryAxis.LeftMargin();
-            if (categoryAxis.__n5feceb66ffc86f38d952786c())
+            if (categoryAxis.IsBetweenCategories())
             {
                 // One extra unit of width leaves half a step of padding at each end, matching the
                 // half-step shift applied to each point below.
@@ -76,7 +76,7 @@ internal partial struct SeriesLayout
             pen = LineStyleRenderer.CreateDashedPen(point.CommandQueue());
 
             double left = (float)step * (point.GetScaleFactor() - categoryMin);
-            if (categoryAxis.__n5feceb66ffc86f38d952786c())
+            if (categoryAxis.IsBetweenCategories())
             {
                 left += (float)step / 2f;
             }
@@ -95,7 +95,7 @@ internal partial struct SeriesLayout
             // Signed pixel distance from the base value; with value range 0..100 and height 200, a
             // value 25 above base gives 50.
             double offset = (value - baseValue) / (valueMax - valueMin) * plotArea.Height;
-            ChartSeries3 horizontalBars = group.lcp();
+            ChartSeries3 horizontalBars = group.GetSecondarySeries();
             PointF anchor = new PointF((float)left, baseline);
             double minus = 0d;
             double plus = 0d;
@@ -135,7 +135,7 @@ internal partial struct SeriesLayout
                 horizontalBars.AddPoint(anchor, minusLength, plusLength);
             }
 
-            ChartSeries3 verticalBars = group.lco();
+            ChartSeries3 verticalBars = group.GetFillSeries();
             minus = 0d;
             plus = 0d;
             minusLength = 0f;
@@ -191,7 +191,7 @@ internal partial struct SeriesLayout
         // If every point was skipped, the group's own line style still supplies a pen for drawing.
         if (pen == null)
         {
-            pen = LineStyleRenderer.CreateDashedPen(group.lcq());
+            pen = LineStyleRenderer.CreateDashedPen(group.GetMarkerFormat());
         }
         LabelLayout.DrawSmoothedPath(canvas, group, points, pen, plotArea);
         LabelLayout.DrawClippedPoints(canvas, group, points, plotArea);

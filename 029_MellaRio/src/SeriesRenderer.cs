@@ -36,7 +36,7 @@ internal partial struct SeriesRenderer
 					GetSeriesData(series, axis, out yValues, out xValues);
 					double rSquared = 0d;
 					DrawingItem trendline = series.ValueItems().GetItem(index);
-					if (!trendline.Style.IsVisible())
+					if (!trendline.Style.HasVisibleLine())
 					{
 						continue;
 					}
@@ -85,7 +85,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
+			if (!trendline.Style.HasVisibleLine() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}
@@ -109,7 +109,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawLinearTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -130,13 +130,13 @@ internal partial struct SeriesRenderer
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -196,13 +196,13 @@ internal partial struct SeriesRenderer
 		{
 			endTop -= endHeight;
 		}
-		trendline.Style.Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
+		trendline.Style.DrawLine((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
 		trendline.Location = new PointF((float)endLeft, (float)endTop);
 	}
 
 	private static void DrawCurveTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -220,16 +220,16 @@ internal partial struct SeriesRenderer
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
 		}
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -287,7 +287,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawMovingAverageTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -305,16 +305,16 @@ internal partial struct SeriesRenderer
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
 		}
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -380,7 +380,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
+			if (!trendline.Style.HasVisibleLine() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}
@@ -404,7 +404,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawRotatedLinearTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -425,13 +425,13 @@ internal partial struct SeriesRenderer
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -491,13 +491,13 @@ internal partial struct SeriesRenderer
 		{
 			endLeft += endWidth;
 		}
-		trendline.Style.Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
+		trendline.Style.DrawLine((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
 		trendline.Location = new PointF((float)endLeft, (float)endTop);
 	}
 
 	private static void DrawRotatedCurveTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -515,16 +515,16 @@ internal partial struct SeriesRenderer
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
 		}
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -580,7 +580,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawRotatedMovingAverageTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.Style.IsVisible())
+		if (!trendline.Style.HasVisibleLine())
 		{
 			return;
 		}
@@ -598,16 +598,16 @@ internal partial struct SeriesRenderer
 			categoryAxis = preview.HorizontalBar();
 			valueAxis = preview.RulerTopHost();
 		}
-		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToAxisScale(baseValue) : baseValue;
+		double valueMin = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsAutoScaled() ? valueAxis.ToLog(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		baseValue = valueAxis.IsAutoScaled() ? valueAxis.ToLog(baseValue) : baseValue;
 		double startX;
 		double endX;
 		GetXRange(series, trendline, out startX, out endX);
-		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToAxisScale(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-		if (categoryAxis.GetAxisType() == Orientation2.Date)
+		double interval = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
 			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
@@ -734,7 +734,7 @@ internal partial struct SeriesRenderer
 		{
 			path.AddCurve(array);
 		}
-		trendline.Style.Draw(path);
+		trendline.Style.DrawPath(path);
 	}
 
 	private static void GetSeriesData(ChartSeries2 series, LogarithmicAxis axis, out double[] yValues, out double[] xValues)
@@ -967,7 +967,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
+			if (!trendline.Style.HasVisibleLine() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}

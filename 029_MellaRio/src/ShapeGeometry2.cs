@@ -50,7 +50,7 @@ internal class ShapeGeometry2 : ShapeRenderer7
 			path.AddLine(points[2], points[0]);
 			return path;
 		}
-		switch (this.Shape.Direction)
+		switch (this.Shape.Flip)
 		{
 			case 1:
 			case 2:

@@ -93,7 +93,7 @@ internal partial class ShapeNode : ConverterContext
 
     public SheetModel Exporter;
 
-    public BorderSettings BorderSettings;
+    public CellStyle9 BorderSettings;
 
     private RectangleF outerBounds;
 

@@ -46,7 +46,7 @@ internal class ShapeOutlineDrawer : ShapeRenderer7
         // Orientation picks the folded corner: 1 bottom-right, 2 top-right, 3 top-left, 4
         // bottom-left. Any other value leaves outline and fold as all-origin points, so nothing
         // visible is drawn.
-        switch (Shape.Orientation)
+        switch (Shape.Flip)
         {
             case 1:
                 point1 = new System.Drawing.PointF(left, top);

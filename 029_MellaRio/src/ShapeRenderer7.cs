@@ -59,7 +59,7 @@ internal class ShapeRenderer7 : IDisposable
         // Each shape family picks its own transform. The canvas is modified in place, so the
         // renderer must be created just before drawing and the caller's transform state must allow
         // for it.
-        switch (Shape.ShapeType())
+        switch (Shape.Style)
         {
             case CellErrorValue.Line:
             case CellErrorValue.StraightConnector1:
@@ -97,7 +97,7 @@ internal class ShapeRenderer7 : IDisposable
                     // A ribbon that is not flipped vertically is turned an extra 180 degrees. The
                     // new angle is written back to the shape, so building a second renderer for
                     // the same shape adds another 180.
-                    this.Shape.SetRotation(this.Shape.Rotation() + 180);
+                    this.Shape.Rotation(this.Shape.Rotation() + 180);
                     this.RotateCanvas(this.Shape.Rotation());
                 }
                 break;
@@ -106,7 +106,7 @@ internal class ShapeRenderer7 : IDisposable
                 {
                     // Ribbon2 is the mirror case of Ribbon: the extra 180 degrees applies only
                     // when it is flipped vertically, and it is also written back to the shape.
-                    this.Shape.SetRotation(this.Shape.Rotation() + 180);
+                    this.Shape.Rotation(this.Shape.Rotation() + 180);
                     this.RotateCanvas(this.Shape.Rotation());
                 }
                 else
@@ -147,13 +147,13 @@ internal class ShapeRenderer7 : IDisposable
         float centerY;
         if (isSideways)
         {
-            centerX = shape.Top() + shape.Height() / 2.0f;
-            centerY = shape.Left() + shape.Width() / 2.0f;
+            centerX = shape.Y() + shape.Height() / 2.0f;
+            centerY = shape.X() + shape.Width() / 2.0f;
         }
         else
         {
-            centerX = shape.Left() + shape.Width() / 2.0f;
-            centerY = shape.Top() + shape.Height() / 2.0f;
+            centerX = shape.X() + shape.Width() / 2.0f;
+            centerY = shape.Y() + shape.Height() / 2.0f;
         }
         matrix.RotateAt((float)rotation, new PointF(centerX, centerY));
         if (isSideways)
@@ -176,7 +176,7 @@ internal class ShapeRenderer7 : IDisposable
         System.Drawing.Drawing2D.GraphicsPath path = this.CreateBasePath(bounds);
         // The outline path is stored on the shape, so the last outline drawn replaces any earlier
         // one.
-        this.Shape.SetPath(path);
+        this.Shape.Path = path;
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = canvas.SmoothingMode();
         System.Drawing.Pen pen = CapRenderer.CreatePen(this.Shape.Line());
         // Anti-aliasing is turned on only for lines 2 points or thicker. The previous mode is
@@ -255,7 +255,7 @@ internal class ShapeRenderer7 : IDisposable
     {
         insetX = 0.0f;
         insetY = 0.0f;
-        if (shape.ShapeType() != CellErrorValue.WedgeRRectCallout && shape.ShapeType() != CellErrorValue.WedgeRectCallout)
+        if (shape.Style != CellErrorValue.WedgeRRectCallout && shape.Style != CellErrorValue.WedgeRectCallout)
         {
             return;
         }
@@ -331,19 +331,19 @@ internal class ShapeRenderer7 : IDisposable
             bounds.Inflate(-(this.Shape.Line().Weight() / 2.0f), -(this.Shape.Line().Weight() / 2.0f));
         }
         padding = CapRenderer.MeasureFontPadding(this.Shape.Font());
-        if (this.Shape.HorizontalAlignment() == ShapeStyleKind.Right)
+        if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Right)
         {
             bounds.X += padding;
         }
-        else if (this.Shape.HorizontalAlignment() == ShapeStyleKind.Distributed)
+        else if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Distributed)
         {
             bounds.X += padding;
         }
-        else if (this.Shape.HorizontalAlignment() == 0)
+        else if (this.Shape.GetHorizontalAlignment() == 0)
         {
             bounds.Width -= padding;
         }
-        else if (this.Shape.HorizontalAlignment() == ShapeStyleKind.Justify)
+        else if (this.Shape.GetHorizontalAlignment() == ShapeStyleKind.Justify)
         {
             bounds.Width -= padding;
         }
@@ -355,7 +355,7 @@ internal class ShapeRenderer7 : IDisposable
             float offset = (this.Shape.Font().Height - bounds.Height) / 2.0f;
             bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - offset, bounds.Width, (float)this.Shape.Font().Height);
         }
-        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.TextOptions(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.HorizontalAlignment(), this.Shape.VerticalAlignment());
+        CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.GetTextFormat(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
     }
 
     private void RotateCanvas(int angle)
@@ -376,13 +376,13 @@ internal class ShapeRenderer7 : IDisposable
         float centerY;
         if (isSideways)
         {
-            centerX = shape.Top() + shape.Height() / 2.0f;
-            centerY = shape.Left() + shape.Width() / 2.0f;
+            centerX = shape.Y() + shape.Height() / 2.0f;
+            centerY = shape.X() + shape.Width() / 2.0f;
         }
         else
         {
-            centerX = shape.Left() + shape.Width() / 2.0f;
-            centerY = shape.Top() + shape.Height() / 2.0f;
+            centerX = shape.X() + shape.Width() / 2.0f;
+            centerY = shape.Y() + shape.Height() / 2.0f;
         }
         // The flip is a reflection about the centre: scale by -1, then translate by 2 * center.
         Matrix matrix = new Matrix(
@@ -401,7 +401,7 @@ internal class ShapeRenderer7 : IDisposable
             {
                 if (rotation == 270 && !shape.IsFlipVertical() && !shape.IsFlipHorizontal())
                 {
-                    matrix.Translate(shape.Height() / 2.0f - shape.Width() / 2.0f, shape.Left() + shape.Width() / 2.0f);
+                    matrix.Translate(shape.Height() / 2.0f - shape.Width() / 2.0f, shape.X() + shape.Width() / 2.0f);
                 }
             }
             else

@@ -936,7 +936,7 @@ builder[builder.Length - 1] == separator)
     {
         get
         {
-            return Groups.GetAt(0).Rotation;
+            return Groups.GetAt(0).Rotation();
         }
         set
         {
@@ -952,7 +952,7 @@ RecordTableEnumerator.GetString("", 0)
     {
         get
         {
-            return Groups.GetAt(0).ZoomPercent;
+            return Groups.GetAt(0).ZoomPercent();
         }
         set
         {

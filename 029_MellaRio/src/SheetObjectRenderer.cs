@@ -144,8 +144,8 @@ internal class SheetObjectRenderer : CellContent
         {
             left = rectangle.Left + rectangle.Width / 2f - 6f * scale;
         }
-        iconGroup.Apply(new TransformMatrix(scale, 0f, 0f, scale, left, top));
-        group.Apply(ClipPath.FromRectangle(rectangle));
+        iconGroup.SetTransform(new TransformMatrix(scale, 0f, 0f, scale, left, top));
+        group.SetClip(ClipPath.CreateClip(rectangle));
         ((PaintTarget)group).Add(iconGroup);
         return group;
     }

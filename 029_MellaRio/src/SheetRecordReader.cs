@@ -99,12 +99,12 @@ internal class SheetRecordReader
 
     internal void BuildIndexTable()
     {
-        this.model.Pending(new Hashtable());
+        this.model.Pending = new Hashtable();
         for (int i = 0; i < this.fonts.Count; i++)
         {
             FontInfo2 font = (FontInfo2)this.fonts[i];
             this.context.rfo(font);
-            this.model.Pending().Add(i, font.Index());
+            this.model.Pending.Add(i, font.Index());
         }
 
         CellFormatRecords records = this.context.rhv();
@@ -142,7 +142,7 @@ internal class SheetRecordReader
                 if (name.Equals(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1)))
                 {
                     style.Flags((byte)252);
-                    records.yqz(0, style);
+                    records.SetRecordAt(0, style);
                     styleIndexes[i] = 0;
                 }
                 else
@@ -173,7 +173,7 @@ internal class SheetRecordReader
             }
             else
             {
-                records.yqz(15, format);
+                records.SetRecordAt(15, format);
                 this.context.rfz(format);
                 format.SheetIndex(0);
                 this.packageReader.Model.Sheets.Add(0, 15);
@@ -208,7 +208,7 @@ internal class SheetRecordReader
             target.Rotation(source.IndentLevel);
             target.IsShrunk(source.WrapText);
             target.IsUnderlined(source.IsShrinkToFit);
-            target.amim(source.Font);
+            target.ReadingOrder(source.Font);
         }
         target.HasLeftBorder(source.IsPatternSet);
 
@@ -337,7 +337,7 @@ internal class SheetRecordReader
         try
         {
             CellReference2 entry = new CellReference2(style.Entries(), ContentTypeCatalog.CellErrorKindFromCode(kind));
-            entry.Index(index);
+            entry.Index = index;
             entry.valueIndex = valueIndex;
             style.Entries().AddEntry(entry);
         }
@@ -458,13 +458,13 @@ internal class SheetRecordReader
                     switch (this.buffer[offset + 4])
                     {
                         case 1:
-                            wrapper.Inner.amim((LockMode)1);
+                            wrapper.Inner.ReadingOrder((LockMode)1);
                             break;
                         case 2:
-                            wrapper.Inner.amim((LockMode)2);
+                            wrapper.Inner.ReadingOrder((LockMode)2);
                             break;
                         default:
-                            wrapper.Inner.amim((LockMode)0);
+                            wrapper.Inner.ReadingOrder((LockMode)0);
                             break;
                     }
                     break;
@@ -478,10 +478,10 @@ internal class SheetRecordReader
                     wrapper.Content().SetNameMode(BinaryCodec.ReadShortString(this.buffer, offset + 4), (ConnectorKind2)0);
                     break;
                 case 25:
-                    wrapper.Content().Weight((int)BitConverter.ToInt16(this.buffer, offset + 4));
+                    wrapper.Content().Weight = (int)BitConverter.ToInt16(this.buffer, offset + 4);
                     break;
                 case 26:
-                    wrapper.Content().UnderlineKind(ContentTypeCatalog.ReferenceTypeFromCode(BitConverter.ToInt16(this.buffer, offset + 4)));
+                    wrapper.Content().SetUnderlineKind(ContentTypeCatalog.ReferenceTypeFromCode(BitConverter.ToInt16(this.buffer, offset + 4)));
                     break;
                 case 27:
                     switch (this.buffer[offset + 4])
@@ -495,22 +495,22 @@ internal class SheetRecordReader
                     }
                     break;
                 case 28:
-                    wrapper.Content().IsItalic(this.buffer[offset + 4] != 0);
+                    wrapper.Content().SetIsItalic(this.buffer[offset + 4] != 0);
                     break;
                 case 29:
-                    wrapper.Content().IsStrikeout(this.buffer[offset + 4] != 0);
+                    wrapper.Content().SetIsStrikeout(this.buffer[offset + 4] != 0);
                     break;
                 case 34:
-                    wrapper.Content().CharSet(this.buffer[offset + 4]);
+                    wrapper.Content().CharSet = this.buffer[offset + 4];
                     break;
                 case 35:
-                    wrapper.Content().FontFamily(this.buffer[offset + 4]);
+                    wrapper.Content().FontFamily = this.buffer[offset + 4];
                     break;
                 case 36:
-                    wrapper.Content().HeightTwips((int)BitConverter.ToInt16(this.buffer, offset + 4));
+                    wrapper.Content().HeightTwips = (int)BitConverter.ToInt16(this.buffer, offset + 4);
                     break;
                 case 37:
-                    wrapper.Content().StyleName(ContentTypeCatalog.GetCompressionLabel(this.buffer[offset + 4]));
+                    wrapper.Content().StyleName = ContentTypeCatalog.GetCompressionLabel(this.buffer[offset + 4]);
                     break;
                 case 38:
                     wrapper.Inner.Name2(BinaryCodec.ReadShortString(this.buffer, offset + 4));
@@ -685,12 +685,12 @@ internal class SheetRecordReader
         FontInfo2 font = new FontInfo2(this.context, null, false);
         this.fonts.Add(font);
         int offset = 0;
-        font.HeightTwips((int)BitConverter.ToInt16(this.buffer, offset));
+        font.HeightTwips = (int)BitConverter.ToInt16(this.buffer, offset);
         offset += 2;
-        font.IsItalic((this.buffer[offset] & 2) != 0);
-        font.IsStrikeout((this.buffer[offset] & 8) != 0);
+        font.SetIsItalic((this.buffer[offset] & 2) != 0);
+        font.SetIsStrikeout((this.buffer[offset] & 8) != 0);
         offset += 2;
-        font.Weight((int)BitConverter.ToInt16(this.buffer, offset));
+        font.Weight = (int)BitConverter.ToInt16(this.buffer, offset);
         offset += 2;
         switch (this.buffer[offset])
         {
@@ -702,10 +702,10 @@ internal class SheetRecordReader
                 break;
         }
         offset += 2;
-        font.UnderlineKind(ContentTypeCatalog.ReferenceTypeFromCode(this.buffer[offset]));
+        font.SetUnderlineKind(ContentTypeCatalog.ReferenceTypeFromCode(this.buffer[offset]));
         offset++;
-        font.FontFamily(this.buffer[offset++]);
-        font.CharSet(this.buffer[offset++]);
+        font.FontFamily = this.buffer[offset++];
+        font.CharSet = this.buffer[offset++];
         offset++;
         bool flag = false;
         font.formatData = ReadBoxedValue(this.buffer, offset, out flag);

@@ -28,7 +28,10 @@ internal class SheetView
     private int lastRow;
     private int rowStep;
     private int colStep;
+#if MELLARIO_SHAPE_RECORDS_B
+    // Out with CellGeometry (session 22, MR50; MellaRio.csproj block "session 22 MR50"): no built file calls these.
     private CellGeometry filter;
+#endif
     private bool isEnabled;
     private FormatInfo4 metrics;
     private CellReference2 cacheEntry;
@@ -318,6 +321,7 @@ internal class SheetView
         this.colStep = value;
     }
 
+#if MELLARIO_SHAPE_RECORDS_B
     [System.Runtime.CompilerServices.SpecialName]
     public bool HasFilter()
     {
@@ -335,6 +339,7 @@ internal class SheetView
     {
         this.filter = value;
     }
+#endif
 
     [System.Runtime.CompilerServices.SpecialName]
     public bool IsEnabled()

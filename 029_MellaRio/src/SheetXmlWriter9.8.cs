@@ -156,7 +156,7 @@ internal partial class SheetXmlWriter9
 
     private void WriteRowGroups(XmlTextWriter writer)
     {
-        Workbook3 colors = this.worksheet.Colors;
+        PivotTableList colors = this.worksheet.Colors;
         if (colors == null || colors.Count <= 0)
             return;
         for (int index1 = 0; index1 < colors.Count; ++index1)

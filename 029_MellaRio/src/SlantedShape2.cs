@@ -11,7 +11,7 @@ class SlantedShape2 : ShapeRenderer7
     {
         float x = rect.X, y = rect.Y, width = rect.Width, height = rect.Height;
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        switch (Shape.Direction)
+        switch (Shape.Flip)
         {
             case 1:
             case 2:

@@ -951,10 +951,10 @@ internal struct LayoutPlanner
 			preview.HorizontalBar().Legend().Text("");
 			preview.RulerTopHost().IsVisible(false);
 			preview.RulerTopHost().Legend().Text("");
-			preview.HorizontalBar().MinorAxis().SetAlignment(TextAlign.None);
-			preview.HorizontalBar().LabelAxis().SetAlignment(TextAlign.None);
-			preview.RulerTopHost().MinorAxis().SetAlignment(TextAlign.None);
-			preview.RulerTopHost().LabelAxis().SetAlignment(TextAlign.None);
+			preview.HorizontalBar().MinorAxis().Kind(TextAlign.None);
+			preview.HorizontalBar().LabelAxis().Kind(TextAlign.None);
+			preview.RulerTopHost().MinorAxis().Kind(TextAlign.None);
+			preview.RulerTopHost().LabelAxis().Kind(TextAlign.None);
 		}
 		if (preview.BorderSize() < 1)
 		{

@@ -11,19 +11,19 @@ internal class SunRenderer : ShapeRenderer7
 		{
 		case 4:
 		{
-			Matrix matrix2 = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrameBounds().Width, 0f);
+			Matrix matrix2 = new Matrix(-1f, 0f, 0f, 1f, Shape.GetFrame().Width, 0f);
 			Canvas.MultiplyTransform(matrix2);
 			break;
 		}
 		case 2:
 		{
-			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetFrameBounds().Height);
+			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		case 3:
 		{
-			Matrix matrix3 = new Matrix(-1f, 0f, 0f, -1f, Shape.GetFrameBounds().Width, Shape.GetFrameBounds().Height);
+			Matrix matrix3 = new Matrix(-1f, 0f, 0f, -1f, Shape.GetFrame().Width, Shape.GetFrame().Height);
 			Canvas.MultiplyTransform(matrix3);
 			break;
 		}

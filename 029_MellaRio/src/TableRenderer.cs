@@ -172,10 +172,10 @@ internal class TableRenderer
     ArrayList outlines = OutlineBuilder.BuildOutline(backColor, foreColor, area, CurrentCell.Parent().FillStyle(), CurrentCell.Parent().FillIndex());
     ShapeGroup group = new ShapeGroup();
     if (!IsPrinting)
-      group.__nad57366865126e55649ecb23(new ClipRegion(area));
+      group.SetClip(new ClipRegion(area));
     else
-      group.__nad57366865126e55649ecb23((ClipRegion)null);
-    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(area));
+      group.SetClip((ClipRegion)null);
+    group.SetClip(ClipPath.CreateClip(area));
     foreach (ClipPath outline in outlines)
       ((PaintTarget)group).Add(outline);
     ((PaintTarget)this.BorderGroup).Add(group);
@@ -188,7 +188,7 @@ internal class TableRenderer
       BrushBase brush;
       if ((brush = (BrushBase)exporter.Fonts[color.ToArgb()]) == null)
       {
-        brush = new ColorBrush(ColorConverter.__ne7f6c011776e8db7cd330b54(color));
+        brush = new ColorBrush(ColorConverter.FromColor(color));
         exporter.Fonts[color.ToArgb()] = brush;
       }
       return brush;
@@ -202,34 +202,34 @@ internal class TableRenderer
       return;
     if (BorderColor.IsEmpty)
       return;
-    ClipPath frame = ClipPath.__nad57366865126e55649ecb23(new RectangleF(this.X, this.Y, this.Width + 0.15f, this.Height + 0.15f), true);
+    ClipPath frame = ClipPath.CreateRectangle(new RectangleF(this.X, this.Y, this.Width + 0.15f, this.Height + 0.15f), true);
     color = Color.FromArgb(255, this.BorderColor);
-    frame.__nad57366865126e55649ecb23(this.GetBrush(color));
+    frame.SetBrush(this.GetBrush(color));
     ShapeGroup group = new ShapeGroup();
     ((PaintTarget)group).Add(frame);
     if (!IsPrinting)
-      group.__nad57366865126e55649ecb23(new ClipRegion(area));
+      group.SetClip(new ClipRegion(area));
     else
-      group.__nad57366865126e55649ecb23((ClipRegion)null);
+      group.SetClip((ClipRegion)null);
     ((PaintTarget)this.BorderGroup).Add(group);
   }
 
   internal void DrawHatchFill(RectangleF area)
   {
-    ClipPath fill = ClipPath.__nad57366865126e55649ecb23(area, true);
+    ClipPath fill = ClipPath.CreateRectangle(area, true);
     HatchStyle hatch = ColorConverter2.zro(this.CurrentCell.Parent().PatternKind());
     Color color1 = Color.FromArgb(255, this.CurrentCell.Parent().BackColor());
     Color color2 = Color.FromArgb(255, this.CurrentCell.Parent().FontColor());
     if (CurrentCell.Parent().amhr.fqf())
       color2 = Color.White;
-    HatchBrush2 brush = new HatchBrush2(hatch, ColorConverter.__ne7f6c011776e8db7cd330b54(color1), ColorConverter.__ne7f6c011776e8db7cd330b54(color2));
-    fill.__nad57366865126e55649ecb23((BrushBase)brush);
+    HatchBrush2 brush = new HatchBrush2(hatch, ColorConverter.FromColor(color1), ColorConverter.FromColor(color2));
+    fill.SetBrush((BrushBase)brush);
     ShapeGroup s = new ShapeGroup();
     ((PaintTarget)s).Add(fill);
     if (!IsPrinting)
-      s.__nad57366865126e55649ecb23(new ClipRegion(area));
+      s.SetClip(new ClipRegion(area));
     else
-      s.__nad57366865126e55649ecb23((ClipRegion)null);
+      s.SetClip((ClipRegion)null);
     ((PaintTarget)this.BorderGroup).Add(s);
   }
 
@@ -864,7 +864,7 @@ internal class TableRenderer
     if (IsPreview)
       color = Color.Black;
     DashedPen pen = new DashedPen(color, lineWidth);
-    pen.__n8527a891e224136950ff32ca(1f);
+    pen.SetWidth(1f);
     float dash = lineWidth * 5f;
     float dot = lineWidth * 2f;
     float space = lineWidth * 2f;
@@ -874,65 +874,65 @@ internal class TableRenderer
     switch ((ImageLayer)line[2])
     {
       case (ImageLayer)1:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dot, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dot + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dot, space });
+        pen.SetDashOffset(x % (dot + space));
         break;
       case (ImageLayer)2:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Solid);
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dot, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space));
+        pen.SetDashStyle(DashStyle.Solid);
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dot, space });
+        pen.SetDashOffset(x % (dash + space));
         break;
       case (ImageLayer)3:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space, dot, space, dot, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space + dot + space + dot + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space, dot, space, dot, space });
+        pen.SetDashOffset(x % (dash + space + dot + space + dot + space));
         break;
       case (ImageLayer)4:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space, dot, space });
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space, dot, space });
         break;
       case (ImageLayer)5:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space });
+        pen.SetDashOffset(x % (dash + space));
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Square, LineCap.Square, DashCap.Flat);
+          pen.SetLineCap(LineCap.Square, LineCap.Square, DashCap.Flat);
         break;
       case (ImageLayer)6:
       case (ImageLayer)11:
       case (ImageLayer)12:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Solid);
+        pen.SetDashStyle(DashStyle.Solid);
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Flat, LineCap.Flat, DashCap.Flat);
+          pen.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
         break;
       case (ImageLayer)7:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space, dot, space, dot, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space + dot + space + dot + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space, dot, space, dot, space });
+        pen.SetDashOffset(x % (dash + space + dot + space + dot + space));
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Square, LineCap.Square, DashCap.Flat);
+          pen.SetLineCap(LineCap.Square, LineCap.Square, DashCap.Flat);
         break;
       case (ImageLayer)8:
       case (ImageLayer)9:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space, dot, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space + dot + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space, dot, space });
+        pen.SetDashOffset(x % (dash + space + dot + space));
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Square, LineCap.Square, DashCap.Flat);
+          pen.SetLineCap(LineCap.Square, LineCap.Square, DashCap.Flat);
         break;
       case (ImageLayer)10:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Custom);
-        pen.__ne629fa6598d732768f7c726b(new float[] { dash, space });
-        pen.__ne629fa6598d732768f7c726b(x % (dash + space));
+        pen.SetDashStyle(DashStyle.Custom);
+        pen.SetDashPattern(new float[] { dash, space });
+        pen.SetDashOffset(x % (dash + space));
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Square, LineCap.Square, DashCap.Flat);
+          pen.SetLineCap(LineCap.Square, LineCap.Square, DashCap.Flat);
         break;
       case (ImageLayer)13:
-        pen.__n8527a891e224136950ff32ca(DashStyle.Solid);
+        pen.SetDashStyle(DashStyle.Solid);
         if (squareCaps)
-          pen.__n8527a891e224136950ff32ca(LineCap.Flat, LineCap.Flat, DashCap.Flat);
+          pen.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
         break;
     }
     int key;
@@ -1009,9 +1009,9 @@ internal class TableRenderer
           outerEnd = PositionScorer.ScoreStep(TextMeasurer, row, column, row, column - 1, (BorderEdge)8) * (float)Scale[1];
           middleStart = PositionScorer.ScoreLinePair(TextMeasurer, row, column, row, column - 1, (BorderEdge)4, row - 1, column, (BorderEdge)1) * (float)Scale[1];
           middleEnd = PositionScorer.ScoreLinePair(TextMeasurer, row, column, row, column - 1, (BorderEdge)8, row + CurrentCell.Span(), column, (BorderEdge)1) * (float)Scale[1];
-          firstLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x - lineWidth / 2f, y + outerStart), new PointF(x - lineWidth / 2f, y + height - outerEnd));
-          secondLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + lineWidth / 2f, y + innerStart), new PointF(x + lineWidth / 2f, y + height - innerEnd));
-          middleLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x, y + middleStart), new PointF(x, y + height - middleEnd));
+          firstLine = ClipPath.CreateLine(new PointF(x - lineWidth / 2f, y + outerStart), new PointF(x - lineWidth / 2f, y + height - outerEnd));
+          secondLine = ClipPath.CreateLine(new PointF(x + lineWidth / 2f, y + innerStart), new PointF(x + lineWidth / 2f, y + height - innerEnd));
+          middleLine = ClipPath.CreateLine(new PointF(x, y + middleStart), new PointF(x, y + height - middleEnd));
         }
         break;
       case 1:
@@ -1025,9 +1025,9 @@ internal class TableRenderer
           outerEnd = PositionScorer.ScoreStep(TextMeasurer, row, column, row - 1, column, (BorderEdge)2) * (float)Scale[0];
           middleStart = PositionScorer.ScoreLinePair(TextMeasurer, row, column, row - 1, column, (BorderEdge)1, row, column - 1, (BorderEdge)4) * (float)Scale[0];
           middleEnd = PositionScorer.ScoreLinePair(TextMeasurer, row, column, row - 1, column, (BorderEdge)2, row, column + CurrentCell.Step(), (BorderEdge)4) * (float)Scale[0];
-          firstLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + innerStart, y + lineWidth / 2f), new PointF(x + width - innerEnd, y + lineWidth / 2f));
-          secondLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + outerStart, y - lineWidth / 2f), new PointF(x + width - outerEnd, y - lineWidth / 2f));
-          middleLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + middleStart, y), new PointF(x + width - middleEnd, y));
+          firstLine = ClipPath.CreateLine(new PointF(x + innerStart, y + lineWidth / 2f), new PointF(x + width - innerEnd, y + lineWidth / 2f));
+          secondLine = ClipPath.CreateLine(new PointF(x + outerStart, y - lineWidth / 2f), new PointF(x + width - outerEnd, y - lineWidth / 2f));
+          middleLine = ClipPath.CreateLine(new PointF(x + middleStart, y), new PointF(x + width - middleEnd, y));
         }
         break;
       case 2:
@@ -1043,9 +1043,9 @@ internal class TableRenderer
           outerEnd = PositionScorer.ScoreStep(TextMeasurer, edgeRow, edgeColumn, edgeRow, edgeColumn + 1, (BorderEdge)8) * (float)Scale[1];
           middleStart = PositionScorer.ScoreLinePair(TextMeasurer, edgeRow, edgeColumn, edgeRow, edgeColumn + 1, (BorderEdge)4, edgeRow - 1, edgeColumn, (BorderEdge)2) * (float)Scale[1];
           middleEnd = PositionScorer.ScoreLinePair(TextMeasurer, edgeRow, edgeColumn, edgeRow, edgeColumn + 1, (BorderEdge)8, edgeRow + 1, edgeColumn, (BorderEdge)2) * (float)Scale[1];
-          firstLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x - lineWidth + width, y + outerStart), new PointF(x - lineWidth + width, y + height - outerEnd));
-          secondLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + lineWidth + width, y + innerStart), new PointF(x + lineWidth + width, y + height - innerEnd));
-          middleLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + width, y + middleStart), new PointF(x + width, y + height - middleEnd));
+          firstLine = ClipPath.CreateLine(new PointF(x - lineWidth + width, y + outerStart), new PointF(x - lineWidth + width, y + height - outerEnd));
+          secondLine = ClipPath.CreateLine(new PointF(x + lineWidth + width, y + innerStart), new PointF(x + lineWidth + width, y + height - innerEnd));
+          middleLine = ClipPath.CreateLine(new PointF(x + width, y + middleStart), new PointF(x + width, y + height - middleEnd));
         }
         break;
       case 3:
@@ -1061,19 +1061,19 @@ internal class TableRenderer
           outerEnd = PositionScorer.ScoreStep(TextMeasurer, edgeRow, edgeColumn, edgeRow + 1, edgeColumn, (BorderEdge)2) * (float)Scale[0];
           middleStart = PositionScorer.ScoreLinePair(TextMeasurer, edgeRow, edgeColumn, edgeRow + 1, edgeColumn, (BorderEdge)1, edgeRow, edgeColumn - 1, (BorderEdge)8) * (float)Scale[0];
           middleEnd = PositionScorer.ScoreLinePair(TextMeasurer, edgeRow, edgeColumn, edgeRow + 1, edgeColumn, (BorderEdge)2, edgeRow, edgeColumn + CurrentCell.Step(), (BorderEdge)8) * (float)Scale[0];
-          firstLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + innerStart, y + height - lineWidth), new PointF(x + width - innerEnd, y + height - lineWidth));
-          secondLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + outerStart, y + height + lineWidth), new PointF(x + width - outerEnd, y + height + lineWidth));
-          middleLine = ClipPath.__nad57366865126e55649ecb23(new PointF(x + middleStart, y + height), new PointF(x + width - middleEnd, y + height));
+          firstLine = ClipPath.CreateLine(new PointF(x + innerStart, y + height - lineWidth), new PointF(x + width - innerEnd, y + height - lineWidth));
+          secondLine = ClipPath.CreateLine(new PointF(x + outerStart, y + height + lineWidth), new PointF(x + width - outerEnd, y + height + lineWidth));
+          middleLine = ClipPath.CreateLine(new PointF(x + middleStart, y + height), new PointF(x + width - middleEnd, y + height));
         }
         break;
     }
-    firstLine.__nad57366865126e55649ecb23(pen);
-    secondLine.__nad57366865126e55649ecb23(pen);
+    firstLine.SetPen(pen);
+    secondLine.SetPen(pen);
     ((PaintTarget)target).Add(firstLine);
     ((PaintTarget)target).Add(secondLine);
     DashedPen gapPen = new DashedPen(Color.White, lineWidth / 1.6f);
-    gapPen.__n8527a891e224136950ff32ca(LineCap.Flat, LineCap.Flat, DashCap.Flat);
-    middleLine.__nad57366865126e55649ecb23(gapPen);
+    gapPen.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
+    middleLine.SetPen(gapPen);
     ((PaintTarget)target).Add(middleLine);
   }
 
@@ -1166,22 +1166,22 @@ internal class TableRenderer
     {
       angle = -RotationAngle;
       TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
+      TransformGroup.GetTransform().RotateAt(angle, new PointF(0f, 0f));
       double radians = RotationAngle * Math.PI / 180d;
-      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Left - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Top, MatrixOrder.Append);
+      TransformGroup.GetTransform().Translate(Bounds.Left - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Top, MatrixOrder.Append);
       return;
     }
     if (RotationAngle > float.Epsilon)
     {
       angle = -RotationAngle;
       TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(angle, new PointF(0f, 0f));
+      TransformGroup.GetTransform().RotateAt(angle, new PointF(0f, 0f));
       double radians = RotationAngle * Math.PI / 180d;
-      TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Right - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Bottom, MatrixOrder.Append);
+      TransformGroup.GetTransform().Translate(Bounds.Right - (float)(Bounds.Height * Math.Cos(radians)), Bounds.Bottom, MatrixOrder.Append);
       return;
     }
     TransformGroup.SetTransform(new TransformMatrix(1f * Zoom, 0f, 0f, 1f * Zoom, 0f, 0f));
-    TransformGroup.GetTransform().__n2c624232cdd221771294dfbb(Bounds.Left, Bounds.Bottom, MatrixOrder.Append);
+    TransformGroup.GetTransform().Translate(Bounds.Left, Bounds.Bottom, MatrixOrder.Append);
   }
 
   internal void SetDisplayName(string name)
@@ -1247,11 +1247,11 @@ internal class TableRenderer
     ((PaintTarget)TransformGroup).Add(element);
     ShapeGroup group = new ShapeGroup();
     ((PaintTarget)group).Add(TransformGroup);
-    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(new RectangleF(X, Y, Width, Height)));
+    group.SetClip(ClipPath.CreateClip(new RectangleF(X, Y, Width, Height)));
     if (!IsPrinting)
-      group.__nad57366865126e55649ecb23(new ClipRegion(X, Y, Width, Height));
+      group.SetClip(new ClipRegion(X, Y, Width, Height));
     else
-      group.__nad57366865126e55649ecb23((ClipRegion)null);
+      group.SetClip((ClipRegion)null);
     ((PaintTarget)FrameGroup).Add(group);
   }
 
@@ -1280,7 +1280,7 @@ internal class TableRenderer
     LayoutText();
     if (NeedsRedraw)
     {
-      LabelElement label = new LabelElement(Bounds, Label);
+      ChartLayoutItem label = new ChartLayoutItem(Bounds, Label);
       ((PaintTarget)FrameGroup).Add(label);
       NeedsRedraw = false;
     }
@@ -1292,11 +1292,11 @@ internal class TableRenderer
     if (CurrentSide == (ItemKind)1 && !CurrentCell.IsCollapsed())
       ComputeOverflow(Bounds.Width, Width, ref leftOverflow, ref rightOverflow);
     RectangleF area = new RectangleF(X - leftOverflow - 0.3f, Y - 0.3f, Width + leftOverflow + rightOverflow + 0.6f, Height + 0.6f);
-    group.SetClip(ClipPath.__n37834f2f25762f23e1f74a53(area));
+    group.SetClip(ClipPath.CreateClip(area));
     if (IsPrinting)
-      group.__nad57366865126e55649ecb23((ClipRegion)null);
+      group.SetClip((ClipRegion)null);
     else if (RotationAngle == 0f)
-      group.__nad57366865126e55649ecb23(new ClipRegion(area));
+      group.SetClip(new ClipRegion(area));
     ((PaintTarget)FrameGroup).Add(group);
   }
 
@@ -1352,7 +1352,7 @@ internal class TableRenderer
       imageTable = new ByteTableReader();
   }
 
-  public void AddElement(DrawingElement element)
+  public void AddElement(ChartPageData element)
   {
     ((PaintTarget)ImageGroup).Add(element);
   }
@@ -1367,9 +1367,9 @@ internal class TableRenderer
       return;
     }
     if (!IsPrinting)
-      ImageGroup.__nad57366865126e55649ecb23(new ClipRegion(area));
+      ImageGroup.SetClip(new ClipRegion(area));
     else
-      ImageGroup.__nad57366865126e55649ecb23((ClipRegion)null);
+      ImageGroup.SetClip((ClipRegion)null);
   }
 
   public ImageContent CreateImage(Stream stream, DrawingObject drawing)

@@ -66,7 +66,7 @@ internal partial class TableStyleFactory
 		format.SetColor(2, ColorKind.Theme, 9, 0d);
 		format.SetColor(8, CellsColor.Decrypt("", key), ColorKind.Theme, 0, 0d);
 
-		TableStyle style = new TableStyle(workbook.GetOwner(), CellsColor.Decrypt("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.Decrypt("", key));
 		style.SetElement(TableStyleElementType.WholeTable, 1, formats[11]);
 		style.SetElement(TableStyleElementType.FirstHeaderCell, 1, formats[10]);
 		style.SetElement(TableStyleElementType.SlicerUnselectedItemWithNoData, 1, formats[9]);
@@ -154,7 +154,7 @@ internal partial class TableStyleFactory
 		format.SetColor(2, ColorKind.Theme, 5, 0.5999938962981048d);
 		format.SetColor(7, CellsColor.Decrypt("", key), ColorKind.Theme, 5, 0.7999816888943144d);
 
-		TableStyle style = new TableStyle(workbook.GetOwner(), CellsColor.Decrypt("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.Decrypt("", key));
 		style.SetElement(TableStyleElementType.WholeTable, 1, formats[9]);
 		style.SetElement(TableStyleElementType.FirstHeaderCell, 1, formats[8]);
 		style.SetElement(TableStyleElementType.SlicerUnselectedItemWithNoData, 1, formats[7]);
@@ -240,7 +240,7 @@ internal partial class TableStyleFactory
 		format.SetColor(2, ColorKind.Theme, 6, 0.5999938962981048d);
 		format.SetColor(7, CellsColor.Decrypt("", key), ColorKind.Theme, 6, 0.7999816888943144d);
 
-		TableStyle style = new TableStyle(workbook.GetOwner(), CellsColor.Decrypt("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.Decrypt("", key));
 		style.SetElement(TableStyleElementType.WholeTable, 1, formats[9]);
 		style.SetElement(TableStyleElementType.FirstHeaderCell, 1, formats[8]);
 		style.SetElement(TableStyleElementType.SlicerUnselectedItemWithNoData, 1, formats[7]);
@@ -326,7 +326,7 @@ internal partial class TableStyleFactory
 		format.SetColor(2, ColorKind.Theme, 7, 0.5999938962981048d);
 		format.SetColor(7, CellsColor.Decrypt("", key), ColorKind.Theme, 7, 0.7999816888943144d);
 
-		TableStyle style = new TableStyle(workbook.GetOwner(), CellsColor.Decrypt("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.Decrypt("", key));
 		style.SetElement(TableStyleElementType.WholeTable, 1, formats[9]);
 		style.SetElement(TableStyleElementType.FirstHeaderCell, 1, formats[8]);
 		style.SetElement(TableStyleElementType.SlicerUnselectedItemWithNoData, 1, formats[7]);
@@ -412,7 +412,7 @@ internal partial class TableStyleFactory
 		format.SetColor(2, ColorKind.Theme, 8, 0.5999938962981048d);
 		format.SetColor(7, CellsColor.Decrypt("", key), ColorKind.Theme, 8, 0.7999816888943144d);
 
-		TableStyle style = new TableStyle(workbook.GetOwner(), CellsColor.Decrypt("", key));
+		TableStyle style = new TableStyle(workbook.GetTableStyles(), CellsColor.Decrypt("", key));
 		style.SetElement(TableStyleElementType.WholeTable, 1, formats[9]);
 		style.SetElement(TableStyleElementType.FirstHeaderCell, 1, formats[8]);
 		style.SetElement(TableStyleElementType.SlicerUnselectedItemWithNoData, 1, formats[7]);

@@ -285,11 +285,11 @@ internal class TextBoxLayout : ITextLayout
         {
             if (anchorObject is ChartSeriesGroup)
             {
-                pattern = ((ChartSeriesGroup)anchorObject).ldg();
+                pattern = ((ChartSeriesGroup)anchorObject).GetBaseType();
             }
             else
             {
-                pattern = ((ShapeElement)anchorObject).Owner().ncx().ldg();
+                pattern = ((ShapeElement)anchorObject).Owner().ncx().GetBaseType();
             }
             if (pattern == PatternKind2.Radar || pattern == PatternKind2.Surface)
             {
@@ -531,11 +531,11 @@ internal class TextBoxLayout : ITextLayout
         {
             if (anchorObject is ChartSeriesGroup)
             {
-                pattern = ((ChartSeriesGroup)anchorObject).ldg();
+                pattern = ((ChartSeriesGroup)anchorObject).GetBaseType();
             }
             else
             {
-                pattern = ((ShapeElement)anchorObject).Owner().ncx().ldg();
+                pattern = ((ShapeElement)anchorObject).Owner().ncx().GetBaseType();
             }
         }
 

@@ -53,7 +53,7 @@ internal class TextRunRenderer : DrawableElement
       run.Text = run.Text.Replace('\r', ' ');
       TextElement2 element = new TextElement2(font.ToDescriptor(), color, new System.Drawing.PointF(location.X, location.Y - font.Descent2), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
       element.UnderlineStyle = (int)run.Token.UnderlineType();
-      ((PaintTarget)group).Add((DrawingElement)element);
+      ((PaintTarget)group).Add((ChartPageData)element);
     }
   }
 

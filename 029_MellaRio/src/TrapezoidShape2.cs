@@ -28,7 +28,7 @@ internal class TrapezoidShape2 : ShapeRenderer7
             return graphicsPath;
         }
         array = new PointF[4];
-        int orientation = this.Shape.Orientation;
+        int orientation = this.Shape.Flip;
         if (orientation == 1 || orientation == 4)
         {
             array[0] = new PointF(high + this.OriginalLeft, this.OriginalTop);

@@ -19,8 +19,8 @@ internal class WaveShapeRenderer : ShapeRenderer7
     /// </summary>
     internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
-        float left = Shape.Left();
-        float top = Shape.Top();
+        float left = Shape.X();
+        float top = Shape.Y();
         float width = Shape.Width();
         float height = Shape.Height();
         return this.CreateWavePath(left, top, width, height);

@@ -19,7 +19,7 @@ internal partial class Worksheet2
     private WorkbookContext workbook;
     private CellRangeCollection2 cellRanges;
     internal ItemCollection4 Protection;
-    internal Workbook3 Colors;
+    internal PivotTableList Colors;
     private RecordCollection2 recordItems;
     private RecordList8 recordList;
     private ItemCollection3 items3;
@@ -147,10 +147,10 @@ internal partial class Worksheet2
         return Protection;
     }
 
-    internal Workbook3 Colors2()
+    internal PivotTableList Colors2()
     {
         if (Colors == null)
-            Colors = new Workbook3(this);
+            Colors = new PivotTableList(this);
         return Colors;
     }
 

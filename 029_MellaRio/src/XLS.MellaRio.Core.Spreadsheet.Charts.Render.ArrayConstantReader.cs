@@ -323,7 +323,7 @@ internal partial struct ArrayConstantReader
         bool rev = A_3 ? !A_0.FitToPage() : A_0.FitToPage();
         if (A_0.IsAutoScaled())
         {
-            num = A_0.ToLogValue(A_0.LegendInterface());
+            num = A_0.ToLog(A_0.LegendInterface());
         }
         else
         {
@@ -331,7 +331,7 @@ internal partial struct ArrayConstantReader
         }
         if (A_0.IsAutoScaled())
         {
-            num2 = A_0.ToLogValue(A_0.LeftMargin());
+            num2 = A_0.ToLog(A_0.LeftMargin());
         }
         else
         {
@@ -339,13 +339,13 @@ internal partial struct ArrayConstantReader
         }
         if (A_0.IsAutoScaled())
         {
-            num3 = A_0.ToLogValue(A_0.BottomMargin());
+            num3 = A_0.ToLog(A_0.BottomMargin());
         }
         else
         {
             num3 = A_0.BottomMargin();
         }
-        if (A_0.Alignment() == AlignMode.Reversed)
+        if (A_0.State() == AlignMode.Reversed)
         {
             num = num2;
         }
@@ -357,7 +357,7 @@ internal partial struct ArrayConstantReader
         {
             num = num3;
         }
-        A_0.Minimum(A_0.IsAutoScaled() ? A_0.FromLogValue(num) : num);
+        A_0.Minimum(A_0.IsAutoScaled() ? A_0.FromLog(num) : num);
         if (rev)
         {
             valpZap = (float) (A_1 + (((num - num3) / (num2 - num3)) * A_2));

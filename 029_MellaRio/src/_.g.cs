@@ -74,7 +74,7 @@ internal partial class ImageRenderer : CanvasTarget {
 				}
 				this.aysh[range.Shape()] = imgObj;
 				System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.Margins.X, this.Margins.Y, this.Margins.Width, this.Margins.Height);
-				LabelElement label = new LabelElement(bounds, string.Concat(new object[]  {
+				ChartLayoutItem label = new ChartLayoutItem(bounds, string.Concat(new object[]  {
 					"CDataType:",
 					range.Shape().Context().Document().RowCount(),
 					";DataIndex:",

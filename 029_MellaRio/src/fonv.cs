@@ -10,8 +10,8 @@ internal class ArcBorderShape:ShapeRenderer7 {
 	float insetHeight;
 
 	internal ArcBorderShape( Canvas A_0 , float A_1, float A_2, ShapeStyle5 A_3 ) : base ( A_0, A_1, A_2, A_3 ) {
-if(!Shape.IsFlippedHorizontally()) { Shape.SetRotation(180); 		return;}
-Shape.SetRotation(0);
+if(!Shape.IsFlippedHorizontally()) { Shape.Rotation(180); 		return;}
+Shape.Rotation(0);
 	}
 
 	internal override void Draw() {

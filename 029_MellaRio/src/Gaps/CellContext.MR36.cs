@@ -26,7 +26,7 @@ internal partial class CellContext
 	private bool showRowStripes;
 	private bool showColumnStripes;
 	private TableColumns columns;
-	private CellRangeStyle autoFilter;
+	private CellRangeState autoFilter;
 	private SheetShape headerRowFormat;
 	private SheetShape dataFormat;
 	private SheetShape totalsRowFormat;
@@ -41,7 +41,7 @@ internal partial class CellContext
 
 	// headerRowDxfId, dataDxfId, totalsRowDxfId, headerRowBorderDxfId, tableBorderDxfId, totalsRowBorderDxfId
 	internal int[] DxfIds = new int[] { -1, -1, -1, -1, -1, -1 };
-	internal GridSorter SortState;
+	internal ScreenModel SortState;
 	// relationships of the table part, written beside it
 	internal Hashtable Relations;
 	internal string PartName;
@@ -115,11 +115,11 @@ internal partial class CellContext
 
 	internal bool HasAutoFilter() { return autoFilter != null; }
 
-	internal CellRangeStyle AutoFilter()
+	internal CellRangeState AutoFilter()
 	{
 		if (autoFilter == null)
 		{
-			autoFilter = new CellRangeStyle(tables.Owner(), this);
+			autoFilter = new CellRangeState(tables.Owner().Worksheet, this);
 		}
 		return autoFilter;
 	}
