@@ -153,7 +153,7 @@ internal partial class spr᪺ : RendererBase, IDisposable {
 
     private RectangleF GetColumnBounds(global::WelriTec.Documents.Paragraph paragraph, spr᪁ widget) {
         RectangleF result = widget.dpe();
-        WelriTec.Section section = paragraph.ᝎ();
+        WelriTec.Section section = paragraph.GetOwnerSection();
         if (section != null) {
             if (section.Columns.Count > 1) {
                 int columnIndex = widget.dos();

@@ -266,7 +266,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		{
 			return default(SizeF);
 		}
-		lq settings = ((sprឌ)characterFormat).ᜀ() as lq;
+		lq settings = ((sprឌ)characterFormat).Format as lq;
 		SizeF size = default(SizeF);
 		StringFormat format = null;
 		Font font = null;
@@ -287,22 +287,22 @@ internal partial class spr᪼ : RendererBase, IDisposable
 				format = ᜁ(characterFormat);
 			}
 		}
-		if (settings.ᜊ())
+		if (settings.IsSmallCaps())
 		{
 			if (byr())
 			{
-				size = ᜀ(text, renderFont, format, settings.ᜊ());
+				size = ᜀ(text, renderFont, format, settings.IsSmallCaps());
 			}
 			else
 			{
-				size = ᜀ(text, font, format, settings.ᜊ());
+				size = ᜀ(text, font, format, settings.IsSmallCaps());
 			}
 		}
 		else
 		{
 			// All-capital text is upper-cased before it is measured, and the later spacing step
 			// uses that same upper-cased string.
-			if (settings.ᜆ())
+			if (settings.IsAllCaps())
 			{
 				text = text.ToUpper();
 			}
@@ -320,20 +320,20 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			format.Dispose();
 			format = null;
 		}
-		if (settings.ᜍ())
+		if (settings.IsBidi())
 		{
 			// A negative width is turned positive before scaling and spacing are applied.
 			size = new SizeF(Math.Abs(size.Width), size.Height);
 		}
-		if (settings.ᜂ() != 1f && settings.ᜂ() > 0f)
+		if (settings.GetTextScale() != 1f && settings.GetTextScale() > 0f)
 		{
-			size = new SizeF(size.Width * settings.ᜂ(), size.Height);
+			size = new SizeF(size.Width * settings.GetTextScale(), size.Height);
 		}
-		if (string.IsNullOrEmpty(text) || settings.ᜉ() == 0f)
+		if (string.IsNullOrEmpty(text) || settings.GetCharacterSpacing() == 0f)
 		{
 			return size;
 		}
-		size = ᜀ(size, text.Length, settings.ᜉ());
+		size = ᜀ(size, text.Length, settings.GetCharacterSpacing());
 		return size;
 	}
 }

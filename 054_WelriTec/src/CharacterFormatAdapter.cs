@@ -3,7 +3,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal class CharacterFormatAdapter : FormatBase2
+internal partial class CharacterFormatAdapter : FormatBase2
 {
     internal string tag;
     private CharacterFormat characterFormat;

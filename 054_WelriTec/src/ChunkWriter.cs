@@ -553,8 +553,8 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         WriteChunk(WordChunkType.Shape);
 
         ShapeRecordBuilder existing = null;
-        if (GetDrawing().ShapeIndex().ContainsKey(format.hnv()))
-            existing = GetDrawing().ShapeIndex()[format.hnv()] as ShapeRecordBuilder;
+        if (GetDrawing().ShapeIndex().ContainsKey(format.GetId()))
+            existing = GetDrawing().ShapeIndex()[format.GetId()] as ShapeRecordBuilder;
 
         int[] keys = new int[GetDrawing().ShapeIndex().Count];
         GetDrawing().ShapeIndex().Keys.CopyTo(keys, 0);
@@ -575,8 +575,8 @@ internal abstract partial class ChunkWriter : IDocumentEditor
                 if (picture.Document != null && picture.Document.Escher == null && Subdocument2 == WordSubdocument.HeaderFooter)
                     break;
 
-                format.hnw(keys[i]);
-                Model.Styles.ShapeTable.AddTextRecord((ShapeProperties2)format, Subdocument2, offset);
+                format.SetId(keys[i]);
+                Model.Styles.ShapeTable.AddTextRecord((FloatingShapeLayout)format, Subdocument2, offset);
                 reused = true;
                 break;
             }
@@ -586,7 +586,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         {
             AssignShapeId(format);
             SavePicture(picture, existing, format);
-            Model.Styles.ShapeTable.AddTextRecord((ShapeProperties2)format, Subdocument2, offset);
+            Model.Styles.ShapeTable.AddTextRecord((FloatingShapeLayout)format, Subdocument2, offset);
         }
     }
 
@@ -608,7 +608,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
             WriteTextBoxFormat(format);
 
         int offset = CurrentCharOffset();
-        ShapeProperties2 properties = new ShapeProperties2();
+        FloatingShapeLayout properties = new FloatingShapeLayout();
         TextBoxFormatConverter.WriteShapeProperties(properties, format);
         Model.Styles.ShapeTable.AddTextRecord(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
@@ -621,15 +621,15 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     public int SaveInlineTextBox(TextBoxFormat format)
     {
         format.TextBoxShapeID = NextShapeId;
-        ShapeProperties2 properties = new ShapeProperties2();
+        FloatingShapeLayout properties = new FloatingShapeLayout();
         TextBoxFormatConverter.WriteShapeProperties(properties, format);
         WriteTextBoxFormat(format);
         WriteFieldStart(ClipboardData.b("", 0), true);
 
         int offset = CurrentCharOffset();
-        properties.hoh(0);
-        properties.hop(true);
-        properties.hoh(TextWrappingStyle.InFrontOfText);
+        properties.SetWrapType(0);
+        properties.SetAnchorLocked(true);
+        properties.SetWrapStyle(TextWrappingStyle.InFrontOfText);
         Model.Styles.ShapeTable.AddTextRecord(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
 
@@ -728,7 +728,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     /// </summary>
     public void SaveWatermark(WatermarkBase watermark, UnitConverter converter, float angle)
     {
-        ShapeProperties2 group = GetDefaultTextBoxFormat();
+        FloatingShapeLayout group = GetDefaultTextBoxFormat();
 
         ShapeRecordBuilder curShape;
         if (watermark.Type == WatermarkType.TextWatermark)
@@ -843,10 +843,10 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     {
         if (shape is PictureFormat)
         {
-            shape.hnw(NextPictureId);
+            shape.SetId(NextPictureId);
             return;
         }
-        shape.hnw(NextShapeId);
+        shape.SetId(NextShapeId);
     }
 
     protected ChunkInfo BeginField(FieldType type)
@@ -983,34 +983,34 @@ internal abstract partial class ChunkWriter : IDocumentEditor
 
     #region InsertWatermark
 
-    private ShapeProperties2 GetDefaultTextBoxFormat()
+    private FloatingShapeLayout GetDefaultTextBoxFormat()
     {
-        ShapeProperties2 properties = new ShapeProperties2();
-        properties.hon(2000);
-        properties.hop(2000);
-        properties.hoh(HorizontalOrigin.Column);
-        properties.hoh(VerticalOrigin.Paragraph);
-        properties.hoh(TextWrappingStyle.InFrontOfText);
-        properties.hoh(TextWrappingType.Both);
+        FloatingShapeLayout properties = new FloatingShapeLayout();
+        properties.SetHeight(2000);
+        properties.SetWidth(2000);
+        properties.SetHorizontalOrigin(HorizontalOrigin.Column);
+        properties.SetVerticalOrigin(VerticalOrigin.Paragraph);
+        properties.SetWrapStyle(TextWrappingStyle.InFrontOfText);
+        properties.SetWrapType(TextWrappingType.Both);
         return properties;
     }
 
-    private ShapeRecordBuilder WriteTextWatermark(WatermarkBase watermark, ShapeProperties2 txtbxproperties, UnitConverter converter)
+    private ShapeRecordBuilder WriteTextWatermark(WatermarkBase watermark, FloatingShapeLayout txtbxproperties, UnitConverter converter)
     {
         TextWatermark txtwmark = watermark as TextWatermark;
         ShapeRecordBuilder curShape = new ShapeRecordBuilder(watermark.Document);
         curShape.ApplyTextWatermark(GetHeaderFooterType(), txtwmark);
         if (txtwmark.ShapeHeightInPixels != -1)
         {
-            txtbxproperties.hon(txtwmark.ShapeHeightInPixels);
-            txtbxproperties.hop(txtwmark.ShapeWidthInPixels);
+            txtbxproperties.SetHeight(txtwmark.ShapeHeightInPixels);
+            txtbxproperties.SetWidth(txtwmark.ShapeWidthInPixels);
         }
         else
         {
-            txtbxproperties.hon((int)(txtwmark.ShapeSize.Height * 13.43f));
-            txtbxproperties.hop((int)(txtwmark.ShapeSize.Width * 13.88f));
+            txtbxproperties.SetHeight((int)(txtwmark.ShapeSize.Height * 13.43f));
+            txtbxproperties.SetWidth((int)(txtwmark.ShapeSize.Width * 13.88f));
         }
-        txtbxproperties.hnw(NextShapeId);
+        txtbxproperties.SetId(NextShapeId);
         curShape.GetShapeRecord().ukw(NextShapeId);
         NextShapeId++;
         curShape.SetHidden(true);
@@ -1018,7 +1018,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         return curShape;
     }
 
-    private ShapeRecordBuilder WriteImageWatermark(WatermarkBase watermark, ShapeProperties2 group, UnitConverter converter, float angle)
+    private ShapeRecordBuilder WriteImageWatermark(WatermarkBase watermark, FloatingShapeLayout group, UnitConverter converter, float angle)
     {
         ShapeRecordBuilder curShape = new ShapeRecordBuilder(watermark.Document);
         PictureWatermark pictWmark = watermark as PictureWatermark;
@@ -1030,9 +1030,9 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         float hmtopoints = 15;
         float height = converter.iqk(size.Height, Spire.Layouting.PrintUnits.Point) * hmtopoints;
         float widt = converter.iqk(size.Width, Spire.Layouting.PrintUnits.Point) * hmtopoints;
-        group.hop((int)((widt / 100) * pictWmark.Scaling));
-        group.hon((int)((height / 100) * pictWmark.Scaling));
-        group.hnw(NextPictureId);
+        group.SetWidth((int)((widt / 100) * pictWmark.Scaling));
+        group.SetHeight((int)((height / 100) * pictWmark.Scaling));
+        group.SetId(NextPictureId);
         curShape.GetShapeRecord().ukw(NextPictureId);
         NextPictureId++;
         curShape.SetHidden(true);

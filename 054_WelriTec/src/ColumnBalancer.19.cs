@@ -124,9 +124,9 @@ internal partial class ColumnBalancer : LayoutBase
     // The block counts as first unless an earlier block already ends exactly where these bounds
     // begin.
     bool isFirstBlock = true;
-    if (eje().hyw().Count > 1 && eje().hzj() != null && eje().hzj().vkc().Count >= 2)
+    if (eje().hyw().Count > 1 && eje().GetActiveItem() != null && eje().GetActiveItem().vkc().Count >= 2)
     {
-      System.Drawing.RectangleF firstBounds = eje().hzj().vkc()[0].Bounds();
+      System.Drawing.RectangleF firstBounds = eje().GetActiveItem().vkc()[0].Bounds();
       if (firstBounds.Bottom == bounds.Top)
       {
         isFirstBlock = false;
@@ -182,7 +182,7 @@ internal partial class ColumnBalancer : LayoutBase
         System.Drawing.RectangleF clientArea = ejd().hvp();
         System.Drawing.SizeF itemSize = MeasureElementSize(layouter);
         System.Drawing.RectangleF itemRect = new System.Drawing.RectangleF(clientArea.Location, new System.Drawing.SizeF(bounds.Width, itemSize.Height));
-        Spire.CompoundFile.Doc.ShapeRegion region = eje().hzj().vkg(itemRect, layouter.GetOwner());
+        Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(itemRect, layouter.GetOwner());
 
         // Each pass shifts the item rectangle past the floating shape it overlaps and tests again,
         // until no overlap remains or no room is left.
@@ -209,12 +209,12 @@ internal partial class ColumnBalancer : LayoutBase
             itemRect = new System.Drawing.RectangleF(wrapped.Location, itemRect.Size);
           }
 
-          region = eje().hzj().vkg(itemRect, layouter.GetOwner());
+          region = eje().GetActiveItem().vkg(itemRect, layouter.GetOwner());
         }
       }
 
       layouter.ejc().__n4b227777d4dd1fc61c6f884f(ejc().__ne7f6c011776e8db7cd330b54());
-      layouter.eje().rqy(ejd());
+      layouter.eje().SetLayoutArea(ejd());
       ProcessLayouter(layouter);
       DispatchLayoutState(layouter);
 

@@ -65,7 +65,7 @@ internal partial class ColumnBalancer : LayoutBase
             {
                 foreach (object shapeTextBox in shape.GetTextBoxes())
                 {
-                    (shapeTextBox as ParagraphBase).ada(shape.OwnerBase);
+                    (shapeTextBox as ParagraphBase).SetOwner(shape.OwnerBase);
                     return LayoutBase.ejl(shapeTextBox as LayoutElement2, eix, eiw.hvg());
                 }
             }
@@ -75,7 +75,7 @@ internal partial class ColumnBalancer : LayoutBase
             {
                 Paragraph interParagraph = xmlItem.OwnerParagraph;
                 item = xmlItem.Picture;
-                (item as DocPicture).ada(interParagraph);
+                (item as DocPicture).SetOwner(interParagraph);
             }
 
             LayoutParagraph(item);
@@ -184,7 +184,7 @@ internal partial class ColumnBalancer : LayoutBase
                 return LayoutBase.ejl(item, eix, eiw.hvi());
             }
 
-            textBox.ShapeInfo.ada(textBox.Owner);
+            textBox.ShapeInfo.SetOwner(textBox.Owner);
             textBox.ShapeInfo.SetParentObject(textBox);
             return LayoutBase.ejl((LayoutElement2)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
         }

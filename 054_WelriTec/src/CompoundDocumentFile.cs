@@ -243,12 +243,12 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 
 	private void FixShapeOrder()
 	{
-		if (this.Context.Styles == null || this.Context.Styles.ShapeTableOrNull == null || this.Context.Styles.ShapeTableOrNull.ioi() == null)
+		if (this.Context.Styles == null || this.Context.Styles.ShapeTableOrNull == null || this.Context.Styles.ShapeTableOrNull.MainTextRecords() == null)
 		{
 			return;
 		}
-		WelriTec.Collections.SortedItemList<int, ShapeProperties2> shapes = (WelriTec.Collections.SortedItemList<int, ShapeProperties2>)this.Context.Styles.ShapeTableOrNull.ioi().CloneAll();
-		foreach (System.Collections.Generic.KeyValuePair<int, ShapeProperties2> entry in shapes)
+		WelriTec.Collections.SortedItemList<int, FloatingShapeLayout> shapes = (WelriTec.Collections.SortedItemList<int, FloatingShapeLayout>)this.Context.Styles.ShapeTableOrNull.MainTextRecords().CloneAll();
+		foreach (System.Collections.Generic.KeyValuePair<int, FloatingShapeLayout> entry in shapes)
 		{
 			int key = entry.Key;
 			long position = this.jsi(key, this.Cursor.GetRangeStart(), 1) - 2L;
@@ -260,9 +260,9 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			{
 				continue;
 			}
-			ShapeProperties2 shape = this.Context.Styles.ShapeTableOrNull.ioi()[key];
-			this.Context.Styles.ShapeTableOrNull.ioi().Remove(key);
-			this.Context.Styles.ShapeTableOrNull.ioi().Add(key - 1, shape);
+			FloatingShapeLayout shape = this.Context.Styles.ShapeTableOrNull.MainTextRecords()[key];
+			this.Context.Styles.ShapeTableOrNull.MainTextRecords().Remove(key);
+			this.Context.Styles.ShapeTableOrNull.MainTextRecords().Add(key - 1, shape);
 		}
 	}
 
@@ -678,14 +678,14 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		return this.Context.Styles.OfficeArt.GetOrCreateEntry(this.Subdocument, position);
 	}
 
-	public override ShapeProperties2 __n19581e27de7ced00ff1ce50b()
+	public override FloatingShapeLayout GetShapeProperties()
 	{
 		int position = this.__n4b227777d4dd1fc61c6f884f(this.Cursor.GetRangeStart(), 1);
 		if (this.Context.Styles.ShapeTableOrNull == null)
 		{
 			return null;
 		}
-		return this.Context.Styles.ShapeTableOrNull.iol(this.Subdocument, position);
+		return this.Context.Styles.ShapeTableOrNull.GetTextRecord(this.Subdocument, position);
 	}
 
 	public override void SavePosition()

@@ -259,7 +259,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return Context.CreateChunkStream(FileStream, Range.efv(), document);
     }
 
-    public virtual ShapeProperties2 GetShapeProperties()
+    public virtual FloatingShapeLayout GetShapeProperties()
     {
         return null;
     }
@@ -267,13 +267,13 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     public ComponentBase ReadShape()
     {
         Release();
-        ShapeProperties2 properties = GetShapeProperties();
+        FloatingShapeLayout properties = GetShapeProperties();
         if (properties == null)
             return null;
 
         ShapeRecordBuilder shape = null;
-        if (Drawings.ShapeIndex().ContainsKey(properties.hnv()))
-            shape = Drawings.ShapeIndex()[properties.hnv()] as ShapeRecordBuilder;
+        if (Drawings.ShapeIndex().ContainsKey(properties.GetId()))
+            shape = Drawings.ShapeIndex()[properties.GetId()] as ShapeRecordBuilder;
 
         ComponentBase component = null;
         if (shape == null)
@@ -309,13 +309,13 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (this is HeaderFooterPart)
         {
             Release();
-            ShapeProperties2 properties = GetShapeProperties();
+            FloatingShapeLayout properties = GetShapeProperties();
             if (properties == null)
                 return false;
 
             ShapeRecordBuilder shape = null;
-            if (Drawings.ShapeIndex().ContainsKey(properties.hnv()))
-                shape = Drawings.ShapeIndex()[properties.hnv()] as ShapeRecordBuilder;
+            if (Drawings.ShapeIndex().ContainsKey(properties.GetId()))
+                shape = Drawings.ShapeIndex()[properties.GetId()] as ShapeRecordBuilder;
 
             if (shape != null && IsWatermarkShape(shape))
             {
@@ -327,8 +327,8 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                 else if (shape.GetShapeRecord().ull() == EscherShapeType.msosptTextPlainText)
                 {
                     ApplyTextWatermark(shape, document);
-                    (document.Watermark as TextWatermark).ShapeHeightInPixels = properties.hos();
-                    (document.Watermark as TextWatermark).ShapeWidthInPixels = properties.hot();
+                    (document.Watermark as TextWatermark).ShapeHeightInPixels = properties.GetHeight();
+                    (document.Watermark as TextWatermark).ShapeWidthInPixels = properties.GetWidth();
                 }
                 else if (shape.GetShapeRecord().ull() == EscherShapeType.msosptPictureFrame
                     || shape.GetShapeRecord().ull() == EscherShapeType.msosptCustomShape)
@@ -724,7 +724,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return result;
     }
 
-    private TableInfo CreateTextBox(ShapeRecordBuilder shape, ShapeProperties2 properties)
+    private TableInfo CreateTextBox(ShapeRecordBuilder shape, FloatingShapeLayout properties)
     {
         TableInfo textBox = new TableInfo();
         ApplyShapeLayout(properties, textBox, shape);
@@ -732,7 +732,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return textBox;
     }
 
-    private ShapeInfo CreatePicture(ShapeRecordBuilder shape, ShapeProperties2 properties)
+    private ShapeInfo CreatePicture(ShapeRecordBuilder shape, FloatingShapeLayout properties)
     {
         ShapeContainer container = ShapeRecordBuilder.ToPictureShape((OfficeArtRecord)shape);
         ShapeInfo picture = null;
@@ -782,7 +782,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             watermark.Layout = WatermarkLayout.Horizontal;
     }
 
-    private void ApplyPictureWatermark(ShapeRecordBuilder shape, Document document, ShapeProperties2 properties)
+    private void ApplyPictureWatermark(ShapeRecordBuilder shape, Document document, FloatingShapeLayout properties)
     {
         document.awo(WatermarkType.PictureWatermark);
         PictureWatermark watermark = document.Watermark as PictureWatermark;
@@ -795,8 +795,8 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             {
                 watermark.WordPicture.cws(blip.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971());
                 watermark.OriginalPib = shape.GetShapeIdValue();
-                float height = properties.hos() / 20f;
-                float width = properties.hot() / 20f;
+                float height = properties.GetHeight() / 20f;
+                float width = properties.GetWidth() / 20f;
                 if (width == watermark.WordPicture.Width)
                 {
                     if (height == watermark.WordPicture.Height)
@@ -816,23 +816,23 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         watermark.IsWashout = washoutBrightness != uint.MaxValue || washoutContrast != uint.MaxValue;
     }
 
-    private void ApplyShapeLayout(ShapeProperties2 properties, ComponentBase component, ShapeRecordBuilder shape)
+    private void ApplyShapeLayout(FloatingShapeLayout properties, ComponentBase component, ShapeRecordBuilder shape)
     {
-        component.GetOwner().hon(properties.hos());
-        component.GetOwner().hoh(properties.hog());
-        component.GetOwner().hoh(properties.hoi());
-        component.GetOwner().hnw(properties.hnv());
-        component.GetOwner().hoh(properties.hoj());
-        component.GetOwner().hoh(properties.hok());
-        component.GetOwner().hop(properties.hot());
-        component.GetOwner().hny(properties.hnx());
-        component.GetOwner().hoc(properties.hob());
-        component.GetOwner().hoe(properties.hod());
-        component.GetOwner().hoa(properties.hnz());
-        component.GetOwner().hnw(properties.hnv());
+        component.GetOwner().SetHeight(properties.GetHeight());
+        component.GetOwner().SetHorizontalOrigin(properties.GetHorizontalOrigin());
+        component.GetOwner().SetVerticalOrigin(properties.GetVerticalOrigin());
+        component.GetOwner().SetId(properties.GetId());
+        component.GetOwner().SetWrapStyle(properties.GetWrapStyle());
+        component.GetOwner().SetWrapType(properties.GetWrapType());
+        component.GetOwner().SetWidth(properties.GetWidth());
+        component.GetOwner().SetLeft(properties.GetLeft());
+        component.GetOwner().SetRight(properties.GetRight());
+        component.GetOwner().SetBottom(properties.GetBottom());
+        component.GetOwner().SetTop(properties.GetTop());
+        component.GetOwner().SetId(properties.GetId());
 
         ShapeAlignmentBase owner = component.GetOwner();
-        owner.hnw(this is HeaderFooterPart);
+        owner.SetIsProtected(this is HeaderFooterPart);
 
         if (shape.GetShapeLayout() != null)
         {
@@ -873,9 +873,9 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
         uint flags = shape.GetPropertyValue(959);
         if (flags == uint.MaxValue)
-            component.GetOwner().hon(false);
+            component.GetOwner().SetBehindText(false);
         else
-            component.GetOwner().hon((flags & 32u) == 32u);
+            component.GetOwner().SetBehindText((flags & 32u) == 32u);
     }
 
     private void ApplyTextBoxFormat(TableInfo textBox, ShapeRecordBuilder shape)

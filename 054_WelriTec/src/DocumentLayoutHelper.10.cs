@@ -80,8 +80,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
 					footerDistance = section.PageSetup.FooterDistance;
 					headerDistance = section.PageSetup.HeaderDistance;
 
-					float headerExtent = eiq().hyv() != null ? eiq().hyv().vkf() - headerDistance : 0f;
-					float footerExtent = eiq().hyv() != null ? eiq().hyv().vkg() - footerDistance : 0f;
+					float headerExtent = eiq().GetActiveItem() != null ? eiq().GetActiveItem().vkf() - headerDistance : 0f;
+					float footerExtent = eiq().GetActiveItem() != null ? eiq().GetActiveItem().vkg() - footerDistance : 0f;
 					// When header content reaches past the header distance, the top margin is
 					// raised to at least the header distance. For example, a margin of 20 with a
 					// distance of 36 becomes 36.
@@ -182,10 +182,10 @@ internal partial class DocumentLayoutHelper : LayoutBase
 					case VerticalOrigin.BottomMarginArea:
 						footerHeight = 0f;
 						// The footer height comes from the second entry of the layout list unless
-						// rqm() is set, in which case the footer distance is used.
-						if (!eiq().rqm())
+						// IsRunning is set (laying out the header/footer), in which case the footer distance is used.
+						if (!eiq().IsRunning)
 						{
-							footerHeight = eiq().hyv().vjn()[1].sli().Height;
+							footerHeight = eiq().GetActiveItem().vjn()[1].sli().Height;
 						}
 						else
 						{
@@ -261,7 +261,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 						useMargin = false;
 						if (section == null)
 						{
-							columnLeft = eiq().hyv().vjr(paragraph, new System.Drawing.PointF(LayoutMetrics.hva().X, (float)y), eiq(), ref useMargin);
+							columnLeft = eiq().GetActiveItem().vjr(paragraph, new System.Drawing.PointF(LayoutMetrics.hva().X, (float)y), eiq(), ref useMargin);
 							// A column offset of zero, or useMargin set by vjr, means no column
 							// start was found, so the current or section left margin is used
 							// instead.
@@ -285,7 +285,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 							}
 							else
 							{
-								columnLeft = eiq().hyv().vjr(paragraph, new System.Drawing.PointF(section.PageSetup.Margins.Left, (float)y), eiq(), ref useMargin);
+								columnLeft = eiq().GetActiveItem().vjr(paragraph, new System.Drawing.PointF(section.PageSetup.Margins.Left, (float)y), eiq(), ref useMargin);
 							}
 							if (columnLeft == 0f || useMargin)
 							{
@@ -460,7 +460,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			&& wrapShape.GetStyle().icn() != TextWrappingStyle.Behind
 			&& wrapShape.GetStyle().icn() != TextWrappingStyle.InFrontOfText)
 		{
-			eiq().hyv().vjr(wrapShape);
+			eiq().GetActiveItem().vjr(wrapShape);
 		}
 
 		// The order index comes from OrderIndex for image pictures, from ShapeInfo otherwise, and
@@ -483,7 +483,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		record.Picture = item as DocPicture;
 		record.IsLocked = true;
 		record.Source = DocumentLayout;
-		record.IsDirty = eiq().rqm();
+		record.IsDirty = eiq().IsRunning;
 		record.Position = orderIndex;
 
 		TextWrappingStyle wrapStyle = wrapShape.GetStyle().icn();
@@ -491,24 +491,24 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		// the sign of the order index is checked.
 		if (wrapStyle == TextWrappingStyle.InFrontOfText || wrapStyle == TextWrappingStyle.TopAndBottom)
 		{
-			eiq().hyv().vkc(record);
+			eiq().GetActiveItem().vkc(record);
 			return;
 		}
 		if (wrapStyle == TextWrappingStyle.Behind || record.Picture.TextWrappingStyleEx == TextWrappingStyle.Behind)
 		{
-			eiq().hyv().vjr(record);
+			eiq().GetActiveItem().vjr(record);
 			return;
 		}
 		// For the remaining non-inline styles, a positive index goes to vkc and a negative one to
 		// vjr; an index of zero is not registered.
 		if (orderIndex > 0L && wrapStyle != TextWrappingStyle.Inline)
 		{
-			eiq().hyv().vkc(record);
+			eiq().GetActiveItem().vkc(record);
 			return;
 		}
 		if (orderIndex < 0L && wrapStyle != TextWrappingStyle.Inline)
 		{
-			eiq().hyv().vjr(record);
+			eiq().GetActiveItem().vjr(record);
 		}
 	}
 }

@@ -47,7 +47,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
     {
         double position = 0.0;
         BoxSpacing spacing = (picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec;
-        double contentWidth = this.eiq().rqs((WelriTec.DocumentObject)picture) + spacing.__n4a44dc15364204a80fe80e90().ucp() + spacing.__n4a44dc15364204a80fe80e90().ucq();
+        double contentWidth = this.eiq().GetAvailableHeight((WelriTec.DocumentObject)picture) + spacing.__n4a44dc15364204a80fe80e90().ucp() + spacing.__n4a44dc15364204a80fe80e90().ucq();
         double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec as CellLayout).GetContentLeft() - spacing.__n4a44dc15364204a80fe80e90().ucp();
         switch (picture.HorizontalOrigin)
         {
@@ -228,7 +228,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             {
                 textRange = null;
             }
-            size = this.eiq().rqj(textRange, Spire.CompoundFile.Doc.ClipboardData.b("0f0102070b0200", 5));
+            size = this.eiq().MeasureText(textRange, Spire.CompoundFile.Doc.ClipboardData.b("0f0102070b0200", 5));
             size.Width = 0f;
         }
         if (!this.LayoutMetrics.hur(size))

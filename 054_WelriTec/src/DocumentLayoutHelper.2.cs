@@ -186,13 +186,13 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		if (!isFitted && owner is TextRange)
 		{
 			string rangeText = (owner as TextRange).Text;
-			if (rangeText.Length == 1 && eiq().rqp(rangeText[0]) && !eiq().rqo(rangeText[0]))
+			if (rangeText.Length == 1 && PunctuationRules.IsPunctuation(rangeText[0]) && !PunctuationRules.IsOpeningPunctuation(rangeText[0]))
 			{
 				isFitted = true;
 			}
-			else if (rangeText.Length > 1 && eiq().rqp(rangeText[rangeText.Length - 1]) && !eiq().rqo(rangeText[rangeText.Length - 1]))
+			else if (rangeText.Length > 1 && PunctuationRules.IsPunctuation(rangeText[rangeText.Length - 1]) && !PunctuationRules.IsOpeningPunctuation(rangeText[rangeText.Length - 1]))
 			{
-				SizeF trimmedSize = eiq().rqj(owner as TextRange, rangeText.Substring(0, rangeText.Length - 1));
+				SizeF trimmedSize = eiq().MeasureText(owner as TextRange, rangeText.Substring(0, rangeText.Length - 1));
 				Paragraph punctuationParagraph = (owner as TextRange).OwnerParagraph;
 				if (trimmedSize.Width <= bounds.Width && trimmedSize.Height <= bounds.Height
 					&& punctuationParagraph != null && punctuationParagraph.Format.OverflowPunc)
@@ -236,7 +236,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				&& segmentRange != null && segmentRange.OwnerEmptyParagraph == null)
 			{
 				segmentText = segmentText.TrimEnd(new char[] { ' ' });
-				SizeF textSize = eiq().rqj(segmentRange, segmentText);
+				SizeF textSize = eiq().MeasureText(segmentRange, segmentText);
 				bool canFit;
 				if (segmentText.Length > 0 && bounds.Width > 0f && bounds.Height > 0f
 					&& textSize.Width <= bounds.Width && textSize.Height <= bounds.Height)
@@ -284,7 +284,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			{
 				pictureText = null;
 			}
-			Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().hyv().vjr(eie.sli(), eie.skh());
+			Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().GetActiveItem().vjr(eie.sli(), eie.skh());
 
 			bool layoutAsBlock = (eie.skh() is TextRange || eie.skh() is TextSegment)
 				&& !geometry.GetBounds().IsEmpty
@@ -374,7 +374,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				float offset = 0f;
 				RectangleF fragmentBounds = bounds;
 				RectangleF shapeArea = new RectangleF(bounds.Location, size);
-				Spire.CompoundFile.Doc.ShapeRegion shape = eiq().hyv().vjr(shapeArea, (IIndexable)GetOwner());
+				Spire.CompoundFile.Doc.ShapeRegion shape = eiq().GetActiveItem().vjr(shapeArea, (IIndexable)GetOwner());
 				if (GetOwner() is TextRange
 					&& !shape.GetBounds().IsEmpty
 					&& shape.GetStyle().icn() != default(TextWrappingStyle)
@@ -439,10 +439,10 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			eie.skm(true);
 		}
 
-		if (eiq().rqm()
+		if (eiq().IsRunning
 			&& eie.skh() is DocPicture
 			&& (eie.skh() as DocPicture).TextWrappingStyle == default(TextWrappingStyle)
-			&& eie.sli().Right > eiq().hyv().vjz().PageSize.Width)
+			&& eie.sli().Right > eiq().GetActiveItem().vjz().PageSize.Width)
 		{
 			eie.skv(true);
 		}

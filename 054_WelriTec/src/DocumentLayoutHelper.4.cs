@@ -67,7 +67,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             nextWord = parts[0].TrimEnd(' ');
         else
             nextWord = next.Text.TrimEnd(' ');
-        SizeF nextSize = eiq().rqj(next, nextWord);
+        SizeF nextSize = eiq().MeasureText(next, nextWord);
 
         if (range.Owner != null && range.Owner.Owner != null && range.Owner.Owner is TableCell)
         {
@@ -94,7 +94,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 if (previous != null && previous.Text.Contains(separator))
                 {
                     string tail = previous.Text.Substring(previous.Text.LastIndexOf(separator) + 1);
-                    precedingWidth += eiq().rqj(tail, eiq().rqr(previous.CharacterFormat), (StringFormat)null).Width;
+                    precedingWidth += eiq().MeasureText(tail, eiq().GetFont(previous.CharacterFormat), (StringFormat)null).Width;
                 }
                 if (precedingWidth + nextSize.Width > cellWidth - indent)
                 {
@@ -109,7 +109,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
 
         RectangleF fragmentArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-        Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().hyv().vjr(fragmentArea, (IIndexable)range);
+        Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().GetActiveItem().vjr(fragmentArea, (IIndexable)range);
         float tolerance = nextSize.Width > 0.5 ? -0.4f : -1f;
         float spareWidth = (float)Math.Round((double)(lineWidth - size.Width - nextSize.Width), 1);
         if (spareWidth > tolerance)
@@ -164,9 +164,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
             bool breakBefore;
             if (text.EndsWith(separator) || nextWord.StartsWith(separator) || text.Length <= 0 || nextWord.Length <= 0)
                 breakBefore = true;
-            else if (udh(text[text.Length - 1]) && !eiq().rqo(text[text.Length - 1]) && eiq().rqo(nextWord[0]))
+            else if (udh(text[text.Length - 1]) && !PunctuationRules.IsOpeningPunctuation(text[text.Length - 1]) && PunctuationRules.IsOpeningPunctuation(nextWord[0]))
                 breakBefore = true;
-            else if (char.IsPunctuation(nextWord, 0) && eiq().rqo(nextWord[0]))
+            else if (char.IsPunctuation(nextWord, 0) && PunctuationRules.IsOpeningPunctuation(nextWord[0]))
                 breakBefore = true;
             else
                 breakBefore = eiq().rqs(text) || eiq().rqs(nextWord) || previousBreaks;
@@ -174,7 +174,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             if (breakBefore)
             {
                 if (!text.Contains(separator) && !udh(text) && !text.StartsWith(separator) && text.Length > 0
-                    && eiq().rqo(text[text.Length - 1]) && previousRange != null
+                    && PunctuationRules.IsOpeningPunctuation(text[text.Length - 1]) && previousRange != null
                     && !previousText.EndsWith(separator) && !previousText.Contains(separator) && !previousBreaks)
                 {
                     int runCount = 1;
@@ -190,7 +190,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     if (run != null && !run.Text.EndsWith(separator))
                     {
                         string tail = run.Text.Substring(run.Text.LastIndexOf(separator) + 1);
-                        runsWidth += eiq().rqj(tail, run.CharacterFormat.Font, (StringFormat)null).Width;
+                        runsWidth += eiq().MeasureText(tail, run.CharacterFormat.Font, (StringFormat)null).Width;
                     }
                     if ((inCell ? runsWidth <= cellWidth : runsWidth <= availableWidth) && run != null
                         && runCount <= GetTarget().eir().slk().Count)
@@ -245,7 +245,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     for (int index = text.Length - 1; index >= 0; index--)
                     {
                         string character = text.Substring(index, 1);
-                        if (char.IsPunctuation(character.ToCharArray()[0]) && eiq().rqp(character.ToCharArray()[0]))
+                        if (char.IsPunctuation(character.ToCharArray()[0]) && PunctuationRules.IsPunctuation(character.ToCharArray()[0]))
                         {
                             splitIndex = index + 1;
                             split = true;
@@ -254,8 +254,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     }
                     if (split)
                     {
-                        splitIndex += eiq().rqr(text, splitIndex);
-                        if (splitIndex == 1 && eiq().rqo(range.Text.ToCharArray()[0]))
+                        splitIndex += PunctuationRules.FindLineBreakIndex(text, splitIndex);
+                        if (splitIndex == 1 && PunctuationRules.IsOpeningPunctuation(range.Text.ToCharArray()[0]))
                         {
                             segments[0] = new TextSegment((ITextWidget)range, string.Empty);
                             segments[1] = new TextSegment((ITextWidget)range, text.TrimStart());
@@ -285,7 +285,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             else
             {
                 Paragraph nextParagraph = next.OwnerParagraph;
-                if (nextParagraph != null && eiq().rqp(nextWord[0]))
+                if (nextParagraph != null && PunctuationRules.IsPunctuation(nextWord[0]))
                 {
                     string following = nextParagraph.Text.Substring(next.StartPos);
                     if (following.TrimEnd().Length == 1)
@@ -311,9 +311,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     string source = text;
                     int spaceIndex = source.LastIndexOf(' ');
                     string head = source.Substring(0, spaceIndex);
-                    SizeF headSize = eiq().rqj(head, range.CharacterFormat.Font, (StringFormat)null);
+                    SizeF headSize = eiq().MeasureText(head, range.CharacterFormat.Font, (StringFormat)null);
                     RectangleF headArea = new RectangleF(area.Location, headSize);
-                    geometry = eiq().hyv().vjr(headArea, (IIndexable)range);
+                    geometry = eiq().GetActiveItem().vjr(headArea, (IIndexable)range);
                     while (!geometry.GetBounds().IsEmpty)
                     {
                         spaceIndex = head.LastIndexOf(' ');
@@ -322,9 +322,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
                             break;
                         }
                         head = head.Substring(0, spaceIndex);
-                        headSize = eiq().rqj(head, range.CharacterFormat.Font, (StringFormat)null);
+                        headSize = eiq().MeasureText(head, range.CharacterFormat.Font, (StringFormat)null);
                         headArea = new RectangleF(area.Location, headSize);
-                        geometry = eiq().hyv().vjr(headArea, (IIndexable)range);
+                        geometry = eiq().GetActiveItem().vjr(headArea, (IIndexable)range);
                     }
                     segments[0] = new TextSegment((ITextWidget)range, source.Substring(0, spaceIndex + 1));
                     segments[1] = new TextSegment((ITextWidget)range, source.Substring(spaceIndex + 1, source.Length - spaceIndex - 1).TrimStart());
@@ -349,7 +349,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     if (run != null && !run.Text.EndsWith(separator))
                     {
                         string tail = run.Text.Substring(run.Text.LastIndexOf(separator) + 1);
-                        runsWidth += eiq().rqj(tail, run.CharacterFormat.Font, (StringFormat)null).Width;
+                        runsWidth += eiq().MeasureText(tail, run.CharacterFormat.Font, (StringFormat)null).Width;
                     }
                     if ((inCell ? runsWidth <= cellWidth : runsWidth <= availableWidth) && run != null
                         && GetTarget().eir().slk().Count > 0 && runCount <= GetTarget().eir().slk().Count)

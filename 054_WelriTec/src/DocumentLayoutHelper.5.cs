@@ -147,7 +147,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
                 break;
             }
         }
-        float width = this.eiq().rqj(ownerParagraph, num2, num);
+        float width = this.eiq().MeasureParagraphText(ownerParagraph, num2, num);
         SectionLayouter context = (object)LayoutContext as SectionLayouter;
         if (width < context.Spacing) {
             A_2 -= width;

@@ -187,7 +187,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             // is not a TextRange fails at this point.
             if (textRange.OwnerParagraph != null) {
                 if (textRange.OwnerParagraph.IsInCell) {
-                    objectWidth = eiq().rqs((WelriTec.DocumentObject)textRange);
+                    objectWidth = eiq().GetAvailableHeight((WelriTec.DocumentObject)textRange);
                     if (size.Width > objectWidth) {
                         result = true;
                     }
@@ -199,7 +199,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         }
 
         if (GetOwner() is WelriTec.Fields.Symbol && (GetOwner() as WelriTec.Fields.Symbol).OwnerParagraph.IsInCell) {
-            objectWidth = eiq().rqs(GetOwner() as WelriTec.DocumentObject);
+            objectWidth = eiq().GetAvailableHeight(GetOwner() as WelriTec.DocumentObject);
             if (size.Width > objectWidth) {
                 result = true;
             }

@@ -79,14 +79,14 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     metrics.__n4fc82b26aecb47d2868c4efb().ucp() + metrics.__n4fc82b26aecb47d2868c4efb().ucq() +
                     metrics.ccq() + metrics.ccy());
             else if ((owner as Section).Columns.Count != 1)
-                areaWidth = this.eiq().rqj(owner as Section);
+                areaWidth = this.eiq().GetClientWidth(owner as Section);
             else
                 areaWidth = (owner as Section).PageSetup.ClientWidth;
 
             // With two or more column entries, the area height comes from the column state instead
             // of the current column rectangle.
-            if (this.eiq().hyv().vjn().Count >= 2)
-                areaHeight = this.eiq().hyv().vko();
+            if (this.eiq().GetActiveItem().vjn().Count >= 2)
+                areaHeight = this.eiq().GetActiveItem().vko();
 
             if (picture.VerticalOrigin == VerticalOrigin.Paragraph &&
                 picture.TextWrappingStyle != TextWrappingStyle.Inline)
@@ -167,13 +167,13 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     return false;
             }
 
-            float remainingHeight = this.eiq().hyv().vjz().ClientHeight;
+            float remainingHeight = this.eiq().GetActiveItem().vjz().ClientHeight;
             // Subtracts the heights of the first two entries, so the list is expected to hold at
             // least two entries whenever this branch runs.
-            if (!this.eiq().rqm())
+            if (!this.eiq().IsRunning)
             {
-                RectangleF firstRect = this.eiq().hyv().vjn()[0].sli();
-                RectangleF secondRect = this.eiq().hyv().vjn()[1].sli();
+                RectangleF firstRect = this.eiq().GetActiveItem().vjn()[0].sli();
+                RectangleF secondRect = this.eiq().GetActiveItem().vjn()[1].sli();
                 remainingHeight = remainingHeight - firstRect.Height - secondRect.Height;
             }
 
@@ -322,7 +322,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         // Trailing whitespace is left out of the measurement, so spaces at a line end do not force
         // a wrap. Whitespace-only text keeps the passed size.
         if (tempStr != tempTrim && !string.IsNullOrEmpty(tempTrim))
-            textSize = this.eiq().rqj(text, tempTrim);
+            textSize = this.eiq().MeasureText(text, tempTrim);
 
         // For text that does not match the pattern, the paragraph's right-side metric is
         // subtracted from the width before checking again.
@@ -342,7 +342,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             // Inside a table cell, the position is compared with the cell's right limit plus an
             // extra offset, before the general right-edge check.
-            if ((this.LayoutContext as SectionLayouter).Options.GetPosition() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).GetContentLeft() + this.eiq().rqs(this.GetOwner() as DocumentObject))
+            if ((this.LayoutContext as SectionLayouter).Options.GetPosition() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).GetContentLeft() + this.eiq().GetAvailableHeight(this.GetOwner() as DocumentObject))
                 return true;
         }
 

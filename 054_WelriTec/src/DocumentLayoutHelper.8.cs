@@ -125,7 +125,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 
 		WelriTec.Fields.TextRange next = owner.NextSibling as WelriTec.Fields.TextRange;
 		string text = next.Text;
-		SizeF textSize = eiq().rqj(next, next.Text);
+		SizeF textSize = eiq().MeasureText(next, next.Text);
 		if (text.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || owner.Text.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || ((IIndexable)next).GetLayoutInfo() is TabLayout)
 		{
 			eie = null;
@@ -144,7 +144,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			{
 				break;
 			}
-			textSize += eiq().rqj(next, next.Text);
+			textSize += eiq().MeasureText(next, next.Text);
 			text += next.Text;
 		}
 
@@ -197,7 +197,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			}
 			if (textRange.OwnerParagraph.IsInCell)
 			{
-				availableWidth = eiq().rqs((DocumentObject)textRange);
+				availableWidth = eiq().GetAvailableHeight((DocumentObject)textRange);
 			}
 		}
 
@@ -283,7 +283,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		{
 			next.CharacterFormat.FontSize = owner.CharacterFormat.FontSize;
 		}
-		SizeF headSize = eiq().rqj(next.Text.Substring(0, next.Text.IndexOf(Spire.CompoundFile.Doc.ClipboardData.b("", 12)) + 1), eiq().rqn(next), (StringFormat)null);
+		SizeF headSize = eiq().MeasureText(next.Text.Substring(0, next.Text.IndexOf(Spire.CompoundFile.Doc.ClipboardData.b("", 12)) + 1), eiq().GetFont(next), (StringFormat)null);
 		if (size.Width > bounds.Width)
 		{
 			return false;

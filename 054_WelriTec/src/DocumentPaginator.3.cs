@@ -157,7 +157,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
         if (Pages[pageIndex].GetLayoutItems().Count == 0)
             return;
 
-        resolver.DrawSectionBorders(GetSection() as Section, Pages[pageIndex].GetLayoutItems().GetItem(0).Bounds());
+        resolver.DrawSectionBorders(GetSection() as Section, Pages[pageIndex].GetLayoutItems().GetItem(0).GetBounds());
     }
 
     internal PageFragment[] RenderFragments(int startIndex, int pageCount)

@@ -147,8 +147,8 @@ ColumnOffset = 0;
 columnIndex = 0;
 if(PendingPage != null)
 {
-PendingPage.eff = CurrentPage;
-PendingPage.efe = Pages;
+PendingPage.CurrentPage = CurrentPage;
+PendingPage.Pages = Pages;
 }
 }
 
@@ -402,7 +402,7 @@ else
 {
 s = c - p.Top;
 }
-ElementCollection ly = GetActiveItem().lhn().iuu(GetActiveItem().lhn().Count - 1).iub();
+LayoutNodeCollection ly = GetActiveItem().lhn().iuu(GetActiveItem().lhn().Count - 1).iub();
 for(int by = 0;by < A_0.Columns.Count;by++)
 {
 if(by >= b || by + 1 >= A_0.Columns.Count)

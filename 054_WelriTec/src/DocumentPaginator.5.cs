@@ -143,7 +143,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
         hb2.Arrange(footer, footerSource, PendingPage);
         hb2.RemoveArrangeCallback(new LayoutContext2.ArrangeCallback(CollectFloatingObjects));
 
-        PendingPage.SetHeaderFooterMode(false);
+        PendingPage.IsRunning = false;
     }
 
     /// <summary>

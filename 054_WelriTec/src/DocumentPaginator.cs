@@ -388,7 +388,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
         return this.styleTable;
     }
 
-    internal void ehk(System.Collections.Generic.Dictionary<System.String, FontResource> value)
+    internal void SetStyleTable(System.Collections.Generic.Dictionary<System.String, FontResource> value)
     {
         this.styleTable = value;
     }

@@ -8,7 +8,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 {
 	private Stream stream;
 
-	private SortedItemList<WordSubdocument, SortedItemList<int, ShapeProperties2>> textRecords;
+	private SortedItemList<WordSubdocument, SortedItemList<int, FloatingShapeLayout>> textRecords;
 
 	private SortedItemList<WordSubdocument, SortedItemList<int, CharacterPropertyList>> paragraphRecords;
 
@@ -18,7 +18,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 
 	private int headerCharacterLimit;
 
-	internal SortedItemList<int, ShapeProperties2> MainTextRecords()
+	internal SortedItemList<int, FloatingShapeLayout> MainTextRecords()
 	{
 		if (textRecords.ContainsKey(WordSubdocument.Main))
 		{
@@ -45,7 +45,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 		return null;
 	}
 
-	internal SortedItemList<int, ShapeProperties2> HeaderTextRecords()
+	internal SortedItemList<int, FloatingShapeLayout> HeaderTextRecords()
 	{
 		if (textRecords.ContainsKey(WordSubdocument.HeaderFooter))
 		{
@@ -95,16 +95,16 @@ internal class DocumentTableWriter : BinaryIoHelper
 
 	internal DocumentTableWriter()
 	{
-		textRecords = new SortedItemList<WordSubdocument, SortedItemList<int, ShapeProperties2>>();
+		textRecords = new SortedItemList<WordSubdocument, SortedItemList<int, FloatingShapeLayout>>();
 		characterRecords = new SortedItemList<WordSubdocument, SortedItemList<int, TileRecord>>();
 		paragraphRecords = new SortedItemList<WordSubdocument, SortedItemList<int, CharacterPropertyList>>();
 	}
 
-	internal void AddTextRecord(ShapeProperties2 record, WordSubdocument subdocument, int position)
+	internal void AddTextRecord(FloatingShapeLayout record, WordSubdocument subdocument, int position)
 	{
 		if (!textRecords.ContainsKey(subdocument))
 		{
-			SortedItemList<int, ShapeProperties2> sortedItemList = new SortedItemList<int, ShapeProperties2>();
+			SortedItemList<int, FloatingShapeLayout> sortedItemList = new SortedItemList<int, FloatingShapeLayout>();
 			textRecords.Add(subdocument, sortedItemList);
 		}
 		textRecords[subdocument].Add(position, record);
@@ -202,11 +202,11 @@ internal class DocumentTableWriter : BinaryIoHelper
 		return record.pvs();
 	}
 
-	internal ShapeProperties2 GetTextRecord(WordSubdocument subdocument, int index)
+	internal FloatingShapeLayout GetTextRecord(WordSubdocument subdocument, int index)
 	{
 		// Reading the dictionary directly requires the subdocument to be present. After
 		// WriteDocumentTables, both Main and HeaderFooter always have an entry.
-		SortedItemList<int, ShapeProperties2> sortedItemList = textRecords[subdocument];
+		SortedItemList<int, FloatingShapeLayout> sortedItemList = textRecords[subdocument];
 		if (sortedItemList != null)
 		{
 			return sortedItemList[index];
@@ -217,7 +217,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 	private void ReadTextRecords(WordSubdocument subdocument, int offset, int length)
 	{
 		stream.Position = offset;
-		SortedItemList<int, ShapeProperties2> sortedItemList = new SortedItemList<int, ShapeProperties2>();
+		SortedItemList<int, FloatingShapeLayout> sortedItemList = new SortedItemList<int, FloatingShapeLayout>();
 		// Unlike the paragraph and character readers, this stores an empty list even for a zero
 		// length, so the text accessors return an empty list rather than null after a read.
 		textRecords[subdocument] = sortedItemList;
@@ -233,7 +233,7 @@ internal class DocumentTableWriter : BinaryIoHelper
 		// position array here.
 		for (int i = 0; i < last; i++)
 		{
-			ShapeProperties2 value = new ShapeProperties2(stream);
+			FloatingShapeLayout value = new FloatingShapeLayout(stream);
 			sortedItemList.Add(array[i], value);
 		}
 	}
@@ -370,16 +370,16 @@ internal class DocumentTableWriter : BinaryIoHelper
 		}
 	}
 
-	private void WriteTextList(SortedItemList<int, ShapeProperties2> list, int limit)
+	private void WriteTextList(SortedItemList<int, FloatingShapeLayout> list, int limit)
 	{
 		foreach (int key in list.Keys)
 		{
 			WriteInt32(stream, key);
 		}
 		WriteInt32(stream, limit);
-		foreach (ShapeProperties2 record in list.Values)
+		foreach (FloatingShapeLayout record in list.Values)
 		{
-			record.hoh(stream);
+			record.WriteTo(stream);
 		}
 	}
 

@@ -107,7 +107,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (!table.IsHasCaculatedCellWidth)
             table.bzh();
         WriteRowFormat(table.TableFormat, table);
-        WriteTableGrid(table);
+        WriteTable2(table);
         WriteRows(table.Rows);
         writer.aezq();
     }
@@ -125,7 +125,7 @@ internal partial class DocxPackageWriter : IDisposable
             else
                 WriteRow(row, isCellInsertRevision, isCellDeleteRevision);
             FlushPendingProperties();
-            cellBookmarkIds.Clear();
+            cellGroupBookmarkIds.Clear();
         }
     }
 
@@ -155,15 +155,15 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void FlushPendingProperties()
     {
-        if (orderedIds.Count > 0)
+        if (pendingBookmarkIds.Count > 0)
         {
             int begin = 0, end;
-            end = orderedIds.Count;
+            end = pendingBookmarkIds.Count;
             for (int i = begin; i < end; i++)
             {
-                WriteTableGridCol(orderedIds[i]);
+                WriteIdElement(pendingBookmarkIds[i]);
             }
-            orderedIds.Clear();
+            pendingBookmarkIds.Clear();
         }
     }
 
@@ -196,7 +196,7 @@ internal partial class DocxPackageWriter : IDisposable
             BookmarkStart bookmarkStart = structureCell.ayx() as BookmarkStart;
             if (bookmarkStart != null)
             {
-                fieldActive = true;
+                inBookmark = true;
                 WriteBookmarkStart(bookmarkStart);
             }
         }
@@ -217,9 +217,9 @@ internal partial class DocxPackageWriter : IDisposable
         {
             BookmarkEnd bookmarkEnd = structureCell.ayz() as BookmarkEnd;
             if (bookmarkEnd != null)
-                TrackBookmark(bookmarkEnd);
+                WriteBookmarkEnd(bookmarkEnd);
         }
-        fieldActive = false;
+        inBookmark = false;
     }
 
     private void WriteCell(TableCell cell)

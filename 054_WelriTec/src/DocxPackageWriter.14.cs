@@ -67,13 +67,13 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
         if (rowFormat.BackColor != Color.Empty)
         {
-            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.kod(rowFormat.BackColor));
+            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.ColorToHex(rowFormat.BackColor));
         }
         else
         {
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
         }
-        string value = this.kod(rowFormat.TextureStyle);
+        string value = this.GetTextureName(rowFormat.TextureStyle);
         this.writer.aezq(BookmarkStart.b("", key), BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         this.writer.aezq();
     }

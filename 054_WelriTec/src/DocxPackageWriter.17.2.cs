@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : IDisposable
 				WritePicture2(A_0 as DocPicture);
 				break;
 			case DocumentObjectType.Field:
-				ActiveFieldStack().Push(A_0 as WelriTec.Fields.Field);
+				EnsurePendingFields().Push(A_0 as WelriTec.Fields.Field);
 				WriteField2(A_0 as WelriTec.Fields.Field);
 				break;
 			case DocumentObjectType.FieldMark:
@@ -281,9 +281,9 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		writer.aexu(BookmarkStart.b("", num), namespaceMap[BookmarkStart.b("", num)]);
 		stringBuilder.Remove(0, stringBuilder.Length);
-		stringBuilder.Append(BookmarkStart.b("", num) + Delimiter);
-		stringBuilder.Append(A_0.FontName.Replace(FontNamePrefix, string.Empty));
-		stringBuilder.Append(Delimiter);
+		stringBuilder.Append(BookmarkStart.b("", num) + QuoteString);
+		stringBuilder.Append(A_0.FontName.Replace(NullString, string.Empty));
+		stringBuilder.Append(QuoteString);
 		if (A_0.FontSize == 36f || A_0.FontSize == 144f)
 		{
 			stringBuilder.Append(BookmarkStart.b("", num));
@@ -295,7 +295,7 @@ internal partial class DocxPackageWriter : IDisposable
 			stringBuilder.Append(BookmarkStart.b("", num));
 		}
 		writer.aext(BookmarkStart.b("", num), stringBuilder.ToString());
-		writer.aext(BookmarkStart.b("", num), A_0.Text.Replace(FontNamePrefix, string.Empty));
+		writer.aext(BookmarkStart.b("", num), A_0.Text.Replace(NullString, string.Empty));
 		writer.aexs();
 		writer.aexs();
 		writer.aexs();
@@ -314,8 +314,8 @@ internal partial class DocxPackageWriter : IDisposable
 		string text = ConvertPictureWatermark(A_0);
 		writer.aext(BookmarkStart.b("", num), text);
 		writer.aexu(BookmarkStart.b("", num), namespaceMap[BookmarkStart.b("", num)]);
-		imageRelationId = NextIdentifier();
-		writer.aexr(BookmarkStart.b("", num), namespaceMap[BookmarkStart.b("", num)], imageRelationId);
+		imageKey = NextIdentifier();
+		writer.aexr(BookmarkStart.b("", num), namespaceMap[BookmarkStart.b("", num)], imageKey);
 		if (A_0.IsWashout)
 		{
 			writer.aext(BookmarkStart.b("", num), BookmarkStart.b("", num));

@@ -70,17 +70,17 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteText(GetCaseSwitch2(field.TextFormat));
         if (field.Value == "")
         {
-            field.m_fieldValue = BookMarkLinkPrefix;
+            field.m_fieldValue = QuoteString;
         }
         else if (field.Value != string.Empty
             && field.Value.Contains("")
             && field.Value.Length > 1
             && !field.Value.StartsWith("")
-            && !field.Value.Contains(BookMarkLinkPrefix)
+            && !field.Value.Contains(QuoteString)
             && field.Type != FieldType.FieldFormula
             && field.Type != FieldType.FieldExpression)
         {
-            field.m_fieldValue = BookMarkLinkPrefix + field.Value + BookMarkLinkPrefix;
+            field.m_fieldValue = QuoteString + field.Value + QuoteString;
         }
         WriteUntilSeparator(field.Value);
         WriteUntilSeparator(field.m_formattingString);
@@ -159,7 +159,7 @@ internal partial class DocxPackageWriter : IDisposable
         return;
     }
 
-    writer.WriteText(BookMarkLinkPrefix + fieldName + BookMarkLinkPrefix);
+    writer.WriteText(QuoteString + fieldName + QuoteString);
     writer.WriteEndElement();
     writer.WriteEndElement();
 
@@ -189,11 +189,11 @@ internal partial class DocxPackageWriter : IDisposable
         picture.UpdateShapeSize(field.Owner);
     }
 
-    string attribute = ResolvePictureId(picture, false, null);
+    string attribute = ResolvePictureSource(picture, false, null);
     string code1 = RegisterReference(fieldName, field);
 
     string shapesStyle = "width:" + picture.Width.ToString() + "px; height:" + picture.Height.ToString() + "px; ";
-    shapesStyle = shapesStyle.Replace(BookMarkLinkPrefix, "'");
+    shapesStyle = shapesStyle.Replace(QuoteString, "'");
 
     writer.WriteStartElement("table", namespaceMap["table"]);
     writer.WriteStartElement("tr", namespaceMap["tr"]);
@@ -275,7 +275,7 @@ internal partial class DocxPackageWriter : IDisposable
     Dictionary<string, string> value;
     HeaderFooter hf;
     string headerFooterKey;
-    code = BookMarkLinkPrefix + code;
+    code = QuoteString + code;
     string codeKey = NextIdentifier();
     hf = field.OwnerParagraph.GetOwnerHeaderFooter();
     if (hf == null)

@@ -17,7 +17,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         string code = field.Code;
         string fieldId = NextIdentifier();
-        string value = field.Value.Replace(this.adip, string.Empty);
+        string value = field.Value.Replace(this.QuoteString, string.Empty);
 
         string text = ExtractArgument(code);
 
@@ -36,11 +36,11 @@ internal partial class DocxPackageWriter : IDisposable
             && text.IndexOf(WelriTec.Collections.ColumnCollection.b("˒˙˕", 2)) == -1
             && text.IndexOf(WelriTec.Collections.ColumnCollection.b("˒˙˕", 2)) == -1)
         {
-            text = text.Replace(this.adio + this.adio, WelriTec.Collections.ColumnCollection.b("˒˙˕", 2));
+            text = text.Replace(this.BackSlashString + this.BackSlashString, WelriTec.Collections.ColumnCollection.b("˒˙˕", 2));
 
             if (text.Length > 2 && text.Substring(0, 3) == WelriTec.Collections.ColumnCollection.b("˒˙˕", 2))
                 text = text.Remove(0, 3);
-            else if (field.IsLocal || field.FormattingString.IndexOf(this.adio + this.adio + WelriTec.Collections.ColumnCollection.b("˒˙˕", 2)) != -1)
+            else if (field.IsLocal || field.FormattingString.IndexOf(this.BackSlashString + this.BackSlashString + WelriTec.Collections.ColumnCollection.b("˒˙˕", 2)) != -1)
                 text = text.Insert(0, WelriTec.Collections.ColumnCollection.b("˒˙˕", 2));
         }
 

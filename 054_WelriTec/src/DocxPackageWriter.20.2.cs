@@ -130,8 +130,8 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
         else
         {
-            var start = code.IndexOf(Delimiter, 0) + 1;
-            var end = code.LastIndexOf(Delimiter, code.Length - 1);
+            var start = code.IndexOf(QuoteString, 0) + 1;
+            var end = code.LastIndexOf(QuoteString, code.Length - 1);
             if (start == 0 && end == -1)
             {
                 result = code.Replace("\"", string.Empty).Trim();
@@ -150,7 +150,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     void RegisterFieldValue(WelriTec.Fields.Field field)
     {
         string identifier = NextIdentifier();
-        string href = field.Value.Replace(Delimiter, string.Empty);
+        string href = field.Value.Replace(QuoteString, string.Empty);
         string code = field.pl();
         string value = ExtractFieldValue(code);
         if (!string.IsNullOrEmpty(value) && !href.Equals(value))
@@ -226,7 +226,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
         if (isLocalLink)
         {
-            writer.aexr("HTML_hyperlink", namespaceMap["HTML_hyperlink"], field.Value.Replace(Delimiter, string.Empty));
+            writer.aexr("HTML_hyperlink", namespaceMap["HTML_hyperlink"], field.Value.Replace(QuoteString, string.Empty));
             return;
         }
         writer.aexs("HTML_hyperlink", "HTML_hyperlink", namespaceMap["HTML_hyperlink"], identifier);

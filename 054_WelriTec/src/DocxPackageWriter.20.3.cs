@@ -99,13 +99,13 @@ internal partial class DocxPackageWriter:IDisposable
         switch (captionFormat)
         {
             case TextFormat.Uppercase:
-                return adio + ColumnCollection.b("沚阞礠܂", 16);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 16);
             case TextFormat.Lowercase:
-                return adio + ColumnCollection.b("沚阞礠܂", 16);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 16);
             case TextFormat.FirstCapital:
-                return adio + ColumnCollection.b("沚阞礠܂", 16);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 16);
             case TextFormat.Titlecase:
-                return adio + ColumnCollection.b("沚阞礠܂", 16);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 16);
         }
 
         return string.Empty;
@@ -116,11 +116,11 @@ internal partial class DocxPackageWriter:IDisposable
         switch (captionFormat)
         {
             case CaptionNumberingFormat.Roman:
-                return adio + ColumnCollection.b("沚阞礠܂", 15);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 15);
             case CaptionNumberingFormat.Alphabetic:
-                return adio + ColumnCollection.b("沚阞礠܂", 15);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 15);
             case CaptionNumberingFormat.Number:
-                return adio + ColumnCollection.b("沚阞礠܂", 15);
+                return BackSlashString + ColumnCollection.b("沚阞礠܂", 15);
         }
 
         return string.Empty;

@@ -8,13 +8,13 @@ internal partial class DocxPackageWriter : System.IDisposable
         {
             this.knl(true);
             this.footnoteSectionOpen = true;
-            this.GetEndnotes().Add(this.depth, footnote);
+            this.GetEndnotes().Add(this.noteCounter, footnote);
         }
         else
         {
             this.knj(true);
             this.endnoteSectionOpen = true;
-            this.GetFootnotes().Add(this.depth, footnote);
+            this.GetFootnotes().Add(this.noteCounter, footnote);
         }
         this.writer.aezt(WelriTec.BookmarkStart.b("", 2), this.tagNames[WelriTec.BookmarkStart.b("", 2)]);
         this.WriteRunProperties(footnote.MarkerCharacterFormat);
@@ -22,9 +22,9 @@ internal partial class DocxPackageWriter : System.IDisposable
         this.writer.aezt(referenceName, this.tagNames[WelriTec.BookmarkStart.b("", 2)]);
         string markValue = footnote.IsAutoNumbered ? WelriTec.BookmarkStart.b("", 2) : WelriTec.BookmarkStart.b("", 2);
         this.writer.aezp(WelriTec.BookmarkStart.b("", 2), this.tagNames[WelriTec.BookmarkStart.b("", 2)], markValue);
-        this.writer.aezp(WelriTec.BookmarkStart.b("", 2), this.tagNames[WelriTec.BookmarkStart.b("", 2)], this.depth.ToString());
+        this.writer.aezp(WelriTec.BookmarkStart.b("", 2), this.tagNames[WelriTec.BookmarkStart.b("", 2)], this.noteCounter.ToString());
         this.writer.aezq();
-        this.depth++;
+        this.noteCounter++;
         if (!footnote.IsAutoNumbered)
         {
             if (footnote.SymbolCode != 0)
@@ -103,10 +103,10 @@ internal partial class DocxPackageWriter : System.IDisposable
             int footnoteCount = this.document.FootnoteNodes2010.Count;
             for (int i = 0; i < footnoteCount; i++)
             {
-                if (i < this.footnoteIds.Count)
+                if (i < this.columnIndexes.Count)
                 {
                     System.IO.Stream xmlNode = this.document.FootnoteNodes2010[i];
-                    int footnoteId = this.footnoteIds[i];
+                    int footnoteId = this.columnIndexes[i];
                     this.WriteXmlPart(xmlNode, footnoteId.ToString());
                 }
             }
@@ -250,13 +250,13 @@ internal partial class DocxPackageWriter : System.IDisposable
         switch (textFormat)
         {
             case WelriTec.Documents.TextFormat.Uppercase:
-                return this.Backslash + WelriTec.BookmarkStart.b("", 1);
+                return this.BackSlashString + WelriTec.BookmarkStart.b("", 1);
             case WelriTec.Documents.TextFormat.Lowercase:
-                return this.Backslash + WelriTec.BookmarkStart.b("", 1);
+                return this.BackSlashString + WelriTec.BookmarkStart.b("", 1);
             case WelriTec.Documents.TextFormat.FirstCapital:
-                return this.Backslash + WelriTec.BookmarkStart.b("", 1);
+                return this.BackSlashString + WelriTec.BookmarkStart.b("", 1);
             case WelriTec.Documents.TextFormat.Titlecase:
-                return this.Backslash + WelriTec.BookmarkStart.b("", 1);
+                return this.BackSlashString + WelriTec.BookmarkStart.b("", 1);
         }
         return string.Empty;
     }

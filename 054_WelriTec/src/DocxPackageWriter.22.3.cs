@@ -178,7 +178,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
                 picture.LoadImage(textBox.Fill.ImageBytes);
             }
             picture.aei = textBox.Owner;
-            string pictureId = ResolvePictureId(picture, false, null);
+            string pictureId = ResolvePictureSource(picture, false, null);
             writer.vco(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
             writer.vco(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
             writer.vcp(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)], pictureId);

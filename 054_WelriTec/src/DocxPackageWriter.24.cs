@@ -131,12 +131,12 @@ internal partial class DocxPackageWriter : System.IDisposable {
                 fillColor = format.FillEfects.Gradient.Color1;
             }
             if (!fillColor.IsEmpty) {
-                writer.WriteAttributeString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key) + FormatColor(fillColor));
+                writer.WriteAttributeString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key) + ColorToHex(fillColor));
             }
         }
 
         if (format.LineColor != Color.Empty) {
-            writer.WriteAttributeString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key) + FormatColor(format.LineColor));
+            writer.WriteAttributeString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key) + ColorToHex(format.LineColor));
         }
         if (format.LineWidth > 0f) {
             writer.WriteAttributeString(WelriTec.BookmarkStart.b("", key), format.LineWidth.ToString().Replace(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key)) + WelriTec.BookmarkStart.b("", key));

@@ -35,8 +35,8 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		private string NextId()
 		{
-			string result = this.hashTableSize.ToString();
-			this.hashTableSize++;
+			string result = this.hashBucketCount.ToString();
+			this.hashBucketCount++;
 			return result;
 		}
 		private void WriteFillFormat(TextBox A_0)

@@ -213,17 +213,17 @@ internal partial class DocxPackageWriter:IDisposable
         }
       }
 
-      private string WrapStyleName(BreakClearType A_0)
+      private string WrapStyleName(LineBreakClear A_0)
       {
         switch (A_0)
         {
-          case BreakClearType.Left:
+          case LineBreakClear.Left:
             return BookmarkStart.b("\uE87F", 10);
-          case BreakClearType.Right:
+          case LineBreakClear.Right:
             return BookmarkStart.b("\uE87F", 10);
-          case BreakClearType.All:
+          case LineBreakClear.All:
             return BookmarkStart.b("\uE87F", 10);
-          case BreakClearType.None:
+          case LineBreakClear.None:
           default:
             return BookmarkStart.b("\uE87F", 10);
         }

@@ -224,14 +224,14 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
         Dictionary<string, DictionaryEntry> dictionary;
-        if (this.HeaderFooterEntries().ContainsKey(text))
+        if (this.GetNestedEntries().ContainsKey(text))
         {
-            dictionary = this.HeaderFooterEntries()[text];
+            dictionary = this.GetNestedEntries()[text];
         }
         else
         {
             dictionary = new Dictionary<string, DictionaryEntry>();
-            this.HeaderFooterEntries().Add(text, dictionary);
+            this.GetNestedEntries().Add(text, dictionary);
         }
         dictionary.Add(id, entry);
     }

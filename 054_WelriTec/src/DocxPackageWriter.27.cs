@@ -29,7 +29,7 @@ internal partial class DocxPackageWriter : IDisposable
                 && propertyName == BookmarkStart.b("", 19)
                 && reader.Value != null && reader.Value.Length > 0)
             {
-                string newRelationId = GetNewRId();
+                string newRelationId = NextIdentifier();
                 writer.WriteAttributeString(reader.Prefix, reader.LocalName, reader.NamespaceURI, newRelationId);
                 relationIds.Add(newRelationId);
             }
@@ -55,7 +55,7 @@ internal partial class DocxPackageWriter : IDisposable
                     || propertyName == BookmarkStart.b("", 18))
                 && reader.Value != null && reader.Value.Length > 0)
             {
-                string newRId = GetNewRId();
+                string newRId = NextIdentifier();
                 writer.WriteAttributeString(reader.Prefix, reader.LocalName, reader.NamespaceURI, newRId);
                 relationIds.Add(newRId);
             }
@@ -116,7 +116,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             if (result != null)
             {
-                result.Value = GetNewRId();
+                result.Value = NextIdentifier();
                 relationIds.Add(result.Value);
             }
         }
@@ -147,7 +147,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         field = new Field(document);
         field.Type = FieldType.FieldEmbed;
-        GetOpenFields().Push(field);
+        EnsureFieldStack().Push(field);
         hasBodyPart = true;
         WriteShape(oleObject);
     }
@@ -183,7 +183,7 @@ internal partial class DocxPackageWriter : IDisposable
             headerFooterKey = FindHeaderFooterKey(container as HeaderFooter);
         }
 
-        if ((headerFooterKey == null || GetHeaderFooterOleStreams().ContainsKey(headerFooterKey))
+        if ((headerFooterKey == null || NestedStreamParts.ContainsKey(headerFooterKey))
             && GetOleRelationIds().ContainsKey(oleObject.OleStorageName)
             && oleObject.LinkType == OleLinkType.Embed)
         {
@@ -194,7 +194,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
 
-        relationId = GetNewRId();
+        relationId = NextIdentifier();
         writer.WriteAttributeString(BookmarkStart.b("", 18), tagNames[BookmarkStart.b("", 18)], relationId);
         if (!GetOleRelationIds().ContainsKey(oleObject.OleStorageName) && oleObject.LinkType == OleLinkType.Embed)
         {
@@ -218,15 +218,15 @@ internal partial class DocxPackageWriter : IDisposable
             progIdKey = GetOleProgIdKey(oleObject.OleObjectType);
             if (container.DocumentObjectType != DocumentObjectType.HeaderFooter)
             {
-                GetOleStreams().Add(progIdKey, ReadOleObjectData(oleObject));
+                StreamParts.Add(progIdKey, ReadOleObjectData(oleObject));
             }
             else
             {
-                if (!GetHeaderFooterOleStreams().ContainsKey(headerFooterKey))
+                if (!NestedStreamParts.ContainsKey(headerFooterKey))
                 {
-                    GetHeaderFooterOleStreams().Add(headerFooterKey, new Dictionary<string, Stream>());
+                    NestedStreamParts.Add(headerFooterKey, new Dictionary<string, Stream>());
                 }
-                GetHeaderFooterOleStreams()[headerFooterKey].Add(progIdKey, ReadOleObjectData(oleObject));
+                NestedStreamParts[headerFooterKey].Add(progIdKey, ReadOleObjectData(oleObject));
             }
             linkPath = BookmarkStart.b("", 18) + progIdKey;
         }

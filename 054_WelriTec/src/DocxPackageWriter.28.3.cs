@@ -19,7 +19,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.WriteString(ColumnCollection.b("", 12));
         this.writer.WriteEndElement();
         this.writer.WriteStartElement(ColumnCollection.b("", 12), this.namespaceMap[ColumnCollection.b("", 12)]);
-        this.writer.WriteString(this.adio + ColumnCollection.b("", 12));
+        this.writer.WriteString(this.BackSlashString + ColumnCollection.b("", 12));
         this.writer.WriteEndElement();
     }
 

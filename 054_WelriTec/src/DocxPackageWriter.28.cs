@@ -151,7 +151,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.WriteString(BookmarkStart.b("", 13));
         this.writer.WriteEndElement();
         this.writer.WriteStartElement(BookmarkStart.b("", 13), this.tagNames[BookmarkStart.b("", 13)]);
-        this.writer.WriteString(this.Backslash + BookmarkStart.b("", 13));
+        this.writer.WriteString(this.BackSlashString + BookmarkStart.b("", 13));
         this.writer.WriteEndElement();
     }
 

@@ -194,27 +194,27 @@ internal partial class DocxPackageWriter : IDisposable
 		stringBuilder.Append(field.FieldName);
 		if (field.TextBefore != string.Empty)
 		{
-			stringBuilder.Append(ColumnCollection.b("", 18) + adio + ColumnCollection.b("", 18));
+			stringBuilder.Append(ColumnCollection.b("", 18) + BackSlashString + ColumnCollection.b("", 18));
 			stringBuilder.Append(field.TextBefore);
 		}
 		if (field.TextAfter != string.Empty)
 		{
-			stringBuilder.Append(ColumnCollection.b("", 18) + adio + ColumnCollection.b("", 18));
+			stringBuilder.Append(ColumnCollection.b("", 18) + BackSlashString + ColumnCollection.b("", 18));
 			stringBuilder.Append(field.TextAfter);
 		}
 		if (!string.IsNullOrEmpty(field.DateFormat))
 		{
-			stringBuilder.Append(ColumnCollection.b("", 18) + adio + ColumnCollection.b("", 18));
-			stringBuilder.Append(adip + field.DateFormat + adip);
+			stringBuilder.Append(ColumnCollection.b("", 18) + BackSlashString + ColumnCollection.b("", 18));
+			stringBuilder.Append(QuoteString + field.DateFormat + QuoteString);
 		}
 		if (!string.IsNullOrEmpty(field.NumberFormat))
 		{
-			stringBuilder.Append(ColumnCollection.b("", 18) + adio + ColumnCollection.b("", 18));
-			stringBuilder.Append(adip + field.NumberFormat + adip);
+			stringBuilder.Append(ColumnCollection.b("", 18) + BackSlashString + ColumnCollection.b("", 18));
+			stringBuilder.Append(QuoteString + field.NumberFormat + QuoteString);
 		}
 		if (field.TextFormat != TextFormat.None)
 		{
-			stringBuilder.Append(ColumnCollection.b("", 18) + adio + ColumnCollection.b("", 18));
+			stringBuilder.Append(ColumnCollection.b("", 18) + BackSlashString + ColumnCollection.b("", 18));
 			stringBuilder.Append(GetCaseSwitch(field.TextFormat));
 		}
 		stringBuilder.Append(field.FormattingString);

@@ -114,7 +114,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (fieldMark.Type == WelriTec.Documents.FieldMarkType.FieldEnd && PeekPendingField() != null)
 		{
-			GetPendingFields().Pop();
+			EnsurePendingFields().Pop();
 		}
 	}
 

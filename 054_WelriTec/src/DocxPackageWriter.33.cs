@@ -175,7 +175,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 
 	internal string ResolvePictureSource(WelriTec.Fields.DocPicture picture, bool isOleImage, WelriTec.Fields.DocOleObject oleObject)
 	{
-		string id = NextPictureId();
+		string id = NextIdentifier();
 
 		//Find the first owner
 		WelriTec.Interface.IDocumentObject i;
@@ -240,7 +240,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 		else
 		{
 			//获得id
-			string id = NextPictureId();
+			string id = NextIdentifier();
 			pictures.Add(id, image);
 			return id;
 		}

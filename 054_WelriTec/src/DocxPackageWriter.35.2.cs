@@ -81,11 +81,11 @@ internal partial class DocxPackageWriter : IDisposable
 
         shapeWriter.__n6f4b6612125fb3a0daecd279().jgx(writer);
 
-        PropertyFormatter.WriteShapeCounter(bufferSize);
+        PropertyFormatter.WriteShapeCounter(_maxObjectId);
 
         obj.Accept(shapeWriter);
 
-        bufferSize = PropertyFormatter.ReadShapeCounter();
+        _maxObjectId = PropertyFormatter.ReadShapeCounter();
 
         shapeWriter.__n6f4b6612125fb3a0daecd279().jgw().aexw();
 

@@ -7,7 +7,7 @@ using WelriTec.Collections;
 
 internal partial class DocxPackageWriter : System.IDisposable {
     private void WritePicture2(DocPicture picture) {
-        string pictureId = this.ResolvePictureId(picture, false, null);
+        string pictureId = this.ResolvePictureSource(picture, false, null);
         this.writer.vcr(WelriTec.Collections.ColumnCollection.b("", 15), this.namespaceMap[WelriTec.Collections.ColumnCollection.b("", 15)]);
         if (!picture.LockAspectRatio) {
             this.writer.vcr(WelriTec.Collections.ColumnCollection.b("", 15), this.namespaceMap[WelriTec.Collections.ColumnCollection.b("", 15)]);

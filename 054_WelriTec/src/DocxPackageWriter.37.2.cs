@@ -177,10 +177,10 @@ internal partial class DocxPackageWriter : System.IDisposable
     if (!this.bookmarkIds.ContainsKey(bookmarkEnd.Name))
       return;
     int id = this.bookmarkIds[bookmarkEnd.Name];
-    if (!bookmarkEnd.IsCellGroupBkmk || !this.openBookmarkIds.Contains(id))
+    if (!bookmarkEnd.IsCellGroupBkmk || !this.cellGroupBookmarkIds.Contains(id))
       this.WriteIdElement(id);
     else
-      this.closedBookmarkIds.Add(id);
+      this.pendingBookmarkIds.Add(id);
   }
 
   private void WriteIdElement(int id)
@@ -199,7 +199,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     else
       this.bookmarkIds.Add(name, num);
     if (bookmarkStart.ColumnFirst >= 0 && bookmarkStart.ColumnLast >= 0)
-      this.openBookmarkIds.Add(num);
+      this.cellGroupBookmarkIds.Add(num);
     this.writer.aext(WelriTec.BookmarkStart.b("geo局", 7), WelriTec.BookmarkStart.b("geo局", 7), this.namespaceMap[WelriTec.BookmarkStart.b("geo局", 7)]);
     if (bookmarkStart.ColumnFirst >= 0)
       this.writer.aexs(WelriTec.BookmarkStart.b("geo局", 7), WelriTec.BookmarkStart.b("geo局", 7), this.namespaceMap[WelriTec.BookmarkStart.b("geo局", 7)], bookmarkStart.ColumnFirst.ToString());
@@ -210,12 +210,12 @@ internal partial class DocxPackageWriter : System.IDisposable
     this.writer.aexs();
   }
 
-  private void WriteBreakType(WelriTec.Documents.BreakType breakType) => this.WriteBreakRange((WelriTec.Fields.TextRange) null, breakType, BreakClearType.None);
+  private void WriteBreakType(WelriTec.Documents.BreakType breakType) => this.WriteBreakRange((WelriTec.Fields.TextRange) null, breakType, WelriTec.Documents.LineBreakClear.None);
 
   private void WriteBreakRange(
     WelriTec.Fields.TextRange textRange,
     WelriTec.Documents.BreakType breakType,
-    BreakClearType clearType)
+    WelriTec.Documents.LineBreakClear clearType)
   {
     this.writer.aexu(WelriTec.BookmarkStart.b("geo$煤", 19), this.namespaceMap[WelriTec.BookmarkStart.b("geo$煤", 19)]);
     if (textRange != null && breakType == WelriTec.Documents.BreakType.LineBreak)
@@ -225,7 +225,7 @@ internal partial class DocxPackageWriter : System.IDisposable
       this.writer.aexr(WelriTec.BookmarkStart.b("geo$煤", 19), this.namespaceMap[WelriTec.BookmarkStart.b("geo$煤", 19)], WelriTec.BookmarkStart.b("geo$煤", 19));
     else if (breakType == WelriTec.Documents.BreakType.PageBreak)
       this.writer.aexr(WelriTec.BookmarkStart.b("geo$煤", 19), this.namespaceMap[WelriTec.BookmarkStart.b("geo$煤", 19)], WelriTec.BookmarkStart.b("geo$煤", 19));
-    else if (clearType != BreakClearType.None)
+    else if (clearType != WelriTec.Documents.LineBreakClear.None)
       this.writer.aexr(WelriTec.BookmarkStart.b("geo$煤", 19), this.namespaceMap[WelriTec.BookmarkStart.b("geo$煤", 19)], this.WrapStyleName(clearType));
     this.writer.aexs();
     this.writer.aexs();

@@ -93,15 +93,15 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void SaveHeaderFootersOfType(HeaderFooterType type, Document doc)
     {
-        if (this.kmf().Count == 0)
+        if (this.GetHeaderFootersByType().Count == 0)
         {
             return;
         }
-        if (!this.kmf().ContainsKey(type))
+        if (!this.GetHeaderFootersByType().ContainsKey(type))
         {
             return;
         }
-        Dictionary<string, HeaderFooter> dictionary = this.kmf()[type];
+        Dictionary<string, HeaderFooter> dictionary = this.GetHeaderFootersByType()[type];
         HeaderFooter headerFooter = null;
         foreach (string key in dictionary.Keys)
         {

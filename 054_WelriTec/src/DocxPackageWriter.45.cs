@@ -39,11 +39,11 @@ internal partial class DocxPackageWriter : System.IDisposable {
     }
     private void WriteOverrideTables(WelriTec.Collections.ListOverrideCollection overrides) {
         int key = 14;
-        if (levelOverrides == null || levelOverrides.Count == 0) {
+        if (levelNumbers == null || levelNumbers.Count == 0) {
             return;
         }
-        foreach (int abstractId in levelOverrides.Keys) {
-            System.Collections.Generic.Dictionary<int, string> entries = levelOverrides[abstractId];
+        foreach (int abstractId in levelNumbers.Keys) {
+            System.Collections.Generic.Dictionary<int, string> entries = levelNumbers[abstractId];
             foreach (int numberId in entries.Keys) {
                 string styleName = entries[numberId];
                 writer.WriteStartElement(WelriTec.BookmarkStart.b("brFs ..048125", key), tagNames[WelriTec.BookmarkStart.b("2LTF ..b9fab1", key)]);

@@ -151,13 +151,13 @@ internal partial class DocxPackageWriter : IDisposable
 			if (!this.PartEntryMap().ContainsKey(partKey))
 			{
 				Dictionary<string, ImageReference> dic = new Dictionary<string, ImageReference>();
-				dic.Add(this.imageRelationId, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
+				dic.Add(this.imageKey, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
 				this.PartEntryMap().Add(partKey, dic);
 			}
 			else
 			{
 				Dictionary<string, ImageReference> dic = this.imageRecordsByPart[partKey];
-				dic.Add(this.imageRelationId, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
+				dic.Add(this.imageKey, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
 			}
 		}
 		if (this.currentParagraph != null)

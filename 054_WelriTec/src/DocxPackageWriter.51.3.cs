@@ -31,6 +31,6 @@ internal partial class DocxPackageWriter : IDisposable
     }
     void ApplyParagraphFormat(ParagraphFormat format, Paragraph para)
     {
-        this.WriteParagraph(format, para, false);
+        this.WriteParagraphFormat(format, para, false);
     }
 }

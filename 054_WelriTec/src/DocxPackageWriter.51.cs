@@ -154,7 +154,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else if (format.TextColor != Color.Empty)
             {
-                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], kod(format.TextColor));
+                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], ColorToHex(format.TextColor));
             }
             writer.aezq();
         }
@@ -199,7 +199,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(770))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], kod(format.EmphasisVal));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], ToAttributeValue(format.EmphasisVal));
             writer.aezq();
         }
         if (format.HasKey(220))
@@ -229,10 +229,10 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(140))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], kod(format.UnderlineStyle));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], GetUnderlineStyleValue(format.UnderlineStyle));
             if (format.HasKey(450) && format.UnderlineColor != Color.Empty)
             {
-                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], kod(format.UnderlineColor));
+                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], ColorToHex(format.UnderlineColor));
             }
             writer.aezq();
         }

@@ -109,6 +109,7 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteCharacterProperties(format.FormatRevision.Attributes() as CharacterFormat);
 		writer.aexs();
 	}
+#if WELRITEC_DPW532_WRITECHARACTERFORMAT // name clash with the built run-properties writer WriteCharacterFormat (.49.3); this rPr-with-locale helper is called by no built piece (WT53 S22)
 	private void WriteCharacterFormat(CharacterFormat format)
 	{
 		WriteEmptyRevision(BookmarkStart.b("", 16));
@@ -120,6 +121,7 @@ internal partial class DocxPackageWriter : IDisposable
 		writer.aexs();
 		writer.aexs();
 	}
+#endif
 	private void WriteXmlProps(FormatBase format)
 	{
 		if (format.jcn())

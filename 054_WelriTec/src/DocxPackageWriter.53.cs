@@ -123,6 +123,6 @@ private void WriteColors(CharacterFormat A_0)
 
 private void WriteParagraph(ParagraphFormat A_0, Paragraph A_1)
 {
-  this.WriteFormatBase(A_0, A_1, false);
+  this.WriteParagraphFormat(A_0, A_1, false);
 }
 }

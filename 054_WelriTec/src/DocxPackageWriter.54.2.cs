@@ -91,27 +91,27 @@ internal partial class DocxPackageWriter : IDisposable
         {
             switch (format.FrameWrapType)
             {
-                case WrapType.Auto:
+                case FrameTextWrap.Auto:
                     wrap = BookmarkStart.b("", key);
                     break;
 
-                case WrapType.NotBeside:
+                case FrameTextWrap.NotBeside:
                     wrap = BookmarkStart.b("", key);
                     break;
 
-                case WrapType.Around:
+                case FrameTextWrap.Around:
                     wrap = BookmarkStart.b("", key);
                     break;
 
-                case WrapType.Tight:
+                case FrameTextWrap.Tight:
                     wrap = BookmarkStart.b("", key);
                     break;
 
-                case WrapType.Through:
+                case FrameTextWrap.Through:
                     wrap = BookmarkStart.b("", key);
                     break;
 
-                case WrapType.None:
+                case FrameTextWrap.None:
                     wrap = BookmarkStart.b("", key);
                     break;
             }

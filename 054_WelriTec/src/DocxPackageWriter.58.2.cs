@@ -344,9 +344,9 @@ internal partial class DocxPackageWriter : IDisposable
             nextListId = listFormat.Document.ListStyles.Count + 1;
         }
 
-        if (GetListNameMap().ContainsKey(listStyleId))
+        if (NumberingTable.ContainsKey(listStyleId))
         {
-            Dictionary<int, string> dictListStyles = GetListNameMap()[listStyleId];
+            Dictionary<int, string> dictListStyles = NumberingTable[listStyleId];
             bool isContainSameListStyle = false;
             foreach (int key in dictListStyles.Keys)
             {
@@ -378,11 +378,11 @@ internal partial class DocxPackageWriter : IDisposable
     /// <returns></returns>
     private int RegisterListName(int levelIndex, string listStyleName)
     {
-        if (!GetListNameMap().ContainsKey(levelIndex))
+        if (!NumberingTable.ContainsKey(levelIndex))
         {
-            GetListNameMap().Add(levelIndex, new Dictionary<int, string>());
+            NumberingTable.Add(levelIndex, new Dictionary<int, string>());
         }
-        GetListNameMap()[levelIndex].Add(nextListId, listStyleName);
+        NumberingTable[levelIndex].Add(nextListId, listStyleName);
 
         int lfoListNumber = nextListId;
 

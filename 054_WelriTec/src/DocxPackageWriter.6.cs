@@ -172,9 +172,9 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
 
-        if (documentVariables == null)
+        if (entryValues == null)
         {
-            documentVariables = new Dictionary<string, string>();
+            entryValues = new Dictionary<string, string>();
         }
 
         string target = string.Empty;
@@ -189,9 +189,9 @@ internal partial class DocxPackageWriter : IDisposable
             }
 
             string hash = ImageHash.Compute(image.GetImageBytes());
-            if (documentVariables.ContainsKey(hash))
+            if (entryValues.ContainsKey(hash))
             {
-                target = documentVariables[hash];
+                target = entryValues[hash];
             }
             else if (image.GetImageBytes() != null)
             {
@@ -199,7 +199,7 @@ internal partial class DocxPackageWriter : IDisposable
                 string name = key.Replace(BookmarkStart.b("", stringKey), "");
                 string extension = image.IsMetafile() ? BookmarkStart.b("", stringKey) : BookmarkStart.b("", stringKey);
                 target = prefix + name + extension;
-                documentVariables.Add(hash, target);
+                entryValues.Add(hash, target);
 
                 if (archive.IndexOfEntry(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
                 {

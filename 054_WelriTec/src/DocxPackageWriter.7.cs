@@ -17,11 +17,11 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		string relationType = null;
 		string target = string.Empty;
-		if (!GetHeaderFooterParts().ContainsKey(type))
+		if (!GetHeaderFootersByType().ContainsKey(type))
 		{
 			return;
 		}
-		Dictionary<string, HeaderFooter> dictionary = this.GetHeaderFooterParts()[type];
+		Dictionary<string, HeaderFooter> dictionary = this.GetHeaderFootersByType()[type];
 		foreach (string key in dictionary.Keys)
 		{
 			if (type == HeaderFooterType.HeaderEven || type == HeaderFooterType.HeaderFirstPage || type == HeaderFooterType.HeaderOdd)
@@ -98,7 +98,7 @@ internal partial class DocxPackageWriter : IDisposable
 		case BackgroundType.Gradient:
 		{
 			BackgroundGradient gradient = background.Gradient;
-			this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.FormatColor(gradient.Color1));
+			this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.ColorToHex(gradient.Color1));
 			this.WriteGradientFirstColor(gradient);
 			break;
 		}
@@ -106,11 +106,11 @@ internal partial class DocxPackageWriter : IDisposable
 		case BackgroundType.Texture:
 			if (background.ImageBytes != null)
 			{
-				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.FormatColor(background.Color));
+				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.ColorToHex(background.Color));
 				this.writer.WriteStartElement(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)]);
 				if (background.FillType != BackgroundFillKind.Picture)
 				{
-					this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.FormatColor(background.Color));
+					this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.ColorToHex(background.Color));
 				}
 				this.writer.WriteStartElement(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)]);
 				DocPicture docPicture = new DocPicture(background.Document);
@@ -119,7 +119,7 @@ internal partial class DocxPackageWriter : IDisposable
 				string text = this.FindOrAddPictureKey(this.GetPictureMap(), docPicture.ImageRecord);
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], text);
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], background.FillBlipName);
-				this.writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11) + this.FormatColor(background.Gradient.Color2));
+				this.writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11) + this.ColorToHex(background.Gradient.Color2));
 				if (background.FillType == BackgroundFillKind.Pattern)
 				{
 					this.writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
@@ -137,7 +137,7 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			break;
 		case BackgroundType.Color:
-			this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.FormatColor(background.Color));
+			this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.ColorToHex(background.Color));
 			break;
 		}
 		this.writer.WriteEndElement();
@@ -148,7 +148,7 @@ internal partial class DocxPackageWriter : IDisposable
 		this.writer.WriteStartElement(BookmarkStart.b("", 7), this.tagNames[BookmarkStart.b("", 7)]);
 		if (!(gradient.Color1 == Color.White))
 		{
-			this.writer.WriteAttributeString(BookmarkStart.b("", 7), BookmarkStart.b("", 7) + this.FormatColor(gradient.Color1));
+			this.writer.WriteAttributeString(BookmarkStart.b("", 7), BookmarkStart.b("", 7) + this.ColorToHex(gradient.Color1));
 		}
 		this.writer.WriteStartElement(BookmarkStart.b("", 7), this.tagNames[BookmarkStart.b("", 7)]);
 		this.WriteGradientSecondColor(gradient);
@@ -250,7 +250,7 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			else
 			{
-				this.writer.WriteAttributeString(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + this.FormatColor(gradient.Color2));
+				this.writer.WriteAttributeString(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + this.ColorToHex(gradient.Color2));
 			}
 		}
 	}

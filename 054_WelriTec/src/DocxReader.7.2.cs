@@ -96,7 +96,7 @@ internal partial class DocxReader : IDisposable
 									field.IsFieldRange = false;
 								if (!string.IsNullOrEmpty(paragraph.StyleName))
 									((IStyleHolder)paragraph).ApplyStyle(paragraph.StyleName);
-								Section section = (paragraph as Paragraph).ᝎ();
+								Section section = (paragraph as Paragraph).GetOwnerSection();
 								if (paragraph.Items != null && paragraph.Items.Count > 0
 									&& !(paragraph.Owner is HeaderFooter)
 									&& paragraph.Owner is Body

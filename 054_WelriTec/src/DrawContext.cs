@@ -124,26 +124,26 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
     }
     internal System.Drawing.Font GetFont(WelriTec.Formatting.CharacterFormat format, WelriTec.CharacterCategory category) {
         int key = 19;
-        lq fontInfo = ((sprឌ)format).ᜀ() as lq;
+        lq fontInfo = ((sprឌ)format).Format as lq;
         System.Drawing.RectangleF bounds = default(System.Drawing.RectangleF);
-        System.Drawing.Font font = fontInfo.ᜏ();
+        System.Drawing.Font font = fontInfo.GetFont();
         System.Drawing.FontStyle style = font.Style;
-        WelriTec.Documents.FontTypeHint hint = fontInfo.ᜅ();
+        WelriTec.Documents.FontTypeHint hint = fontInfo.GetFontTypeHint();
         string fontName = ᜀ(fontInfo, hint);
         switch (category) {
         case WelriTec.CharacterCategory.FarEast:
-            fontName = fontInfo.ᜌ();
+            fontName = fontInfo.GetFontNameFarEast();
             break;
         case WelriTec.CharacterCategory.ComplexScript:
-            fontName = fontInfo.ᜐ();
+            fontName = fontInfo.GetFontNameBidi();
             break;
         default:
             if (category == WelriTec.CharacterCategory.Other && !format.IdctHint) {
-                fontName = fontInfo.ᜃ();
+                fontName = fontInfo.GetFontNameNonFarEast();
             }
             break;
         }
-        float size = ᜀ(fontInfo.ᜑ(), font, ref bounds);
+        float size = ᜀ(fontInfo.GetSubSuperScript(), font, ref bounds);
         if (format.CharStyleName != null
             && format.CharStyleName.ToLower().Equals(WelriTec.BookmarkStart.b("", key))
             && format.UnderlineStyle == WelriTec.Documents.UnderlineStyle.Single
@@ -160,8 +160,8 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
                 style &= ~System.Drawing.FontStyle.Underline;
             }
         }
-        if (format.Bidi && !string.IsNullOrEmpty(fontInfo.ᜐ()) && fontInfo.ᜄ() != format.FontNameBidi) {
-            fontName = fontInfo.ᜐ();
+        if (format.Bidi && !string.IsNullOrEmpty(fontInfo.GetFontNameBidi()) && fontInfo.GetFontName() != format.FontNameBidi) {
+            fontName = fontInfo.GetFontNameBidi();
         }
         font = ᜂ(fontName, size, style, format);
         if (category != WelriTec.CharacterCategory.FarEast || ᜁ(font)) {

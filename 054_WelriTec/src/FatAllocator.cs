@@ -29,7 +29,7 @@ internal class FatAllocator
             fat.Add(System.BitConverter.ToInt32(entry, 0));
     }
 
-    public FatAllocator(CompoundFile2 file, System.IO.Stream source, sprḮ header, AllocationParams parameters)
+    public FatAllocator(CompoundFile2 file, System.IO.Stream source, MasterSectorTable header, AllocationParams parameters)
     {
         int key = 16;
         if (file == null)
@@ -37,7 +37,7 @@ internal class FatAllocator
         if (source == null)
             throw new System.ArgumentNullException(WelriTec.BookmarkStart.b("", key));
         stream = file.ᜉ();
-        System.Collections.Generic.List<int> entries = header.Entries();
+        System.Collections.Generic.List<int> entries = header.Entries;
         int blockSize = parameters.ᜁ();
         sectorShift = parameters.ᜍ();
         byte[] buffer = new byte[blockSize];
@@ -198,7 +198,7 @@ internal class FatAllocator
         return head;
     }
 
-    public void SaveTable(System.IO.Stream target, sprḮ header, AllocationParams parameters)
+    public void SaveTable(System.IO.Stream target, MasterSectorTable header, AllocationParams parameters)
     {
         int entryCount = fat.Count;
         int blockSize = parameters.ᜁ();
@@ -212,7 +212,7 @@ internal class FatAllocator
         byte[] buffer = new byte[blockSize];
         header.PrepareBlocks(fatSectorCount, this);
         EnsureFatSectors(fatSectorCount, header);
-        System.Collections.Generic.List<int> entries = header.Entries();
+        System.Collections.Generic.List<int> entries = header.Entries;
         for (int i = 0, next = 0; i < fatSectorCount; ++i)
         {
             next = FillBlock(next, buffer);
@@ -223,12 +223,12 @@ internal class FatAllocator
         }
     }
 
-    private void EnsureFatSectors(int required, sprḮ header)
+    private void EnsureFatSectors(int required, MasterSectorTable header)
     {
         int key = 3;
         if (header == null)
             throw new System.ArgumentNullException(WelriTec.BookmarkStart.b("", key));
-        System.Collections.Generic.List<int> entries = header.Entries();
+        System.Collections.Generic.List<int> entries = header.Entries;
         int existing = entries.Count;
         if (existing >= required)
             return;

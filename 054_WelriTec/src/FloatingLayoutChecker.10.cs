@@ -59,7 +59,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		BoxSpacing spacing = (picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutBox;
 		// The width includes both paddings, while left excludes the left padding. Adding the left
 		// padding back to left gives the cell's content edge.
-		double width = GetEngine().GetWidth(picture) + spacing.GetPadding().GetLeft() + spacing.GetPadding().GetRight();
+		double width = GetEngine().GetAvailableHeight(picture) + spacing.GetPadding().GetLeft() + spacing.GetPadding().GetRight();
 		double left = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutBox as CellLayout).GetLeft() - spacing.GetPadding().GetLeft();
 		HorizontalOrigin horizontalOrigin = picture.HorizontalOrigin;
 		if (horizontalOrigin == HorizontalOrigin.Margin || horizontalOrigin == HorizontalOrigin.Column)

@@ -169,11 +169,11 @@ internal partial class FloatingLayoutChecker : LayoutBase {
         if (needsSplit == false && element is WelriTec.Fields.TextRange)
         {
             string text = (element as WelriTec.Fields.TextRange).Text;
-            if (text.Length == 1 && GetDrawingContext().IsPunctuationChar(text[0]) && GetDrawingContext().IsOpeningChar(text[0]) == false)
+            if (text.Length == 1 && PunctuationRules.IsPunctuation(text[0]) && PunctuationRules.IsOpeningPunctuation(text[0]) == false)
             {
                 needsSplit = true;
             }
-            else if (text.Length > 1 && GetDrawingContext().IsPunctuationChar(text[text.Length - 1]) && GetDrawingContext().IsOpeningChar(text[text.Length - 1]) == false)
+            else if (text.Length > 1 && PunctuationRules.IsPunctuation(text[text.Length - 1]) && PunctuationRules.IsOpeningPunctuation(text[text.Length - 1]) == false)
             {
                 System.Drawing.SizeF trimmedSize = GetDrawingContext().MeasureString(element as WelriTec.Fields.TextRange, text.Substring(0, text.Length - 1));
                 WelriTec.Documents.Paragraph ownerParagraph = (element as WelriTec.Fields.TextRange).OwnerParagraph;
@@ -235,7 +235,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             else if (element is ContainerItem)
                 text = (element as ContainerItem).GetText();
 
-            FloatingItemInfo floatingItem = GetDrawingContext().GetLayouter().FindFloatingItem(layoutNode.GetBounds(), layoutNode.GetItem());
+            FloatingItemInfo floatingItem = GetDrawingContext().GetActiveItem().FindFloatingItem(layoutNode.GetBounds(), layoutNode.GetItem());
 
             bool wrapsText = false;
             if (layoutNode.GetItem() is WelriTec.Fields.TextRange || layoutNode.GetItem() is ContainerItem)
@@ -297,7 +297,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             {
                 float offset = 0f;
                 System.Drawing.RectangleF runBounds = new System.Drawing.RectangleF(A_0.Location, size);
-                FloatingItemInfo floatingItem = GetDrawingContext().GetLayouter().FindFloatingItem(runBounds, (DocumentItem)Owner);
+                FloatingItemInfo floatingItem = GetDrawingContext().GetActiveItem().FindFloatingItem(runBounds, (DocumentItem)Owner);
                 if (Owner is WelriTec.Fields.TextRange
                     && floatingItem.GetBounds().IsEmpty == false
                     && floatingItem.GetWrapFormat().GetTextWrappingStyle() != WelriTec.Documents.TextWrappingStyle.Inline
@@ -353,9 +353,9 @@ internal partial class FloatingLayoutChecker : LayoutBase {
                 layoutNode.SetEndsWithLineBreak(true);
             }
 
-            if (GetDrawingContext().IsPictureOverflowCheck() && layoutNode.GetItem() is WelriTec.Fields.DocPicture
+            if (GetDrawingContext().IsRunning && layoutNode.GetItem() is WelriTec.Fields.DocPicture
                 && (layoutNode.GetItem() as WelriTec.Fields.DocPicture).TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline
-                && layoutNode.GetBounds().Right > GetDrawingContext().GetLayouter().GetCurrentPageSetup().PageSize.Width)
+                && layoutNode.GetBounds().Right > GetDrawingContext().GetActiveItem().GetCurrentPageSetup().PageSize.Width)
             {
                 layoutNode.SetNotFittedHorizontally(true);
             }

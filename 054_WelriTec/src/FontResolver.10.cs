@@ -32,14 +32,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		RectangleF clientBounds = footnotePainter.GetClientBounds();
 
 		if (GetUsePsConversion())
-			PaintTextRangeForPs(footnoteMarkerTextRange, ref clientBounds);
+			GetTextRangeFont(footnoteMarkerTextRange, ref clientBounds);
 		else
 		{
-			PaintTextRange(footnoteMarkerTextRange, ref clientBounds);
+			GetTextRangeFont(footnoteMarkerTextRange, ref clientBounds).GetFont();
 			CreateStringFormat(footnoteMarkerTextRange.CharacterFormat);
 		}
 
-		SizeF sizeOfStr = PrintText(footnoteMarkerTextRange, formatString);
+		SizeF sizeOfStr = MeasureText(footnoteMarkerTextRange, formatString);
 		float top = clientBounds.Y;
 
 		RectangleF markerBounds = new RectangleF(left, top,
@@ -244,13 +244,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		if (GetUsePsConversion())
 		{
-			while (MeasureText(newStr, ResolveScriptRunFont(textRange, textRange.CharacterFormat, ref clientBounds),
+			while (MeasureText(newStr, GetTextRangeFont(textRange, textRange.CharacterFormat, ref clientBounds),
 				format).Width <= textPainter.GetClientBounds().Width)
 				newStr = newStr + BookmarkStart.GetBookmarkId("", 5);
 		}
 		else
 		{
-			while (MeasureFormattedText(newStr, GetScriptRunFont(textRange, textRange.CharacterFormat, ref clientBounds),
+			while (MeasureFormattedText(newStr, GetTextRangeFont(textRange, textRange.CharacterFormat, ref clientBounds).GetFont(),
 				format).Width <= textPainter.GetClientBounds().Width)
 				newStr = newStr + BookmarkStart.GetBookmarkId("", 5);
 		}
@@ -292,7 +292,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				new PointF(layoutNode.GetClientBounds().X, layoutNode.GetClientBounds().Y + offset),
 				new SizeF(symbolSize.Width, symbolSize.Height));
 			PointF location = new PointF(bounds.X, bounds.Y);
-			GetRenderer().DrawString(text, font, textColor, location, bounds.Size,
+			GetPsRenderer().DrawString(text, font, textColor, location, bounds.Size,
 				(TransformMatrix)null, (StringFormat)null);
 			return;
 		}

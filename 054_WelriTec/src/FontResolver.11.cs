@@ -100,7 +100,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			SizeF size;
 			if (GetUsePsConversion())
 			{
-				size = MeasureText(itemText, ema(SelectedRange.CharacterFormat), CreateStringFormat(SelectedRange.CharacterFormat));
+				size = MeasureText(itemText, ResolveDefaultFont(SelectedRange.CharacterFormat), CreateStringFormat(SelectedRange.CharacterFormat));
 			}
 			else
 			{

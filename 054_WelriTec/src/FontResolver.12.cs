@@ -63,7 +63,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     disposable.Dispose();
                 }
             }
-            GetWriter().DrawShape(bounds.Location, shape.GetGeometry());
+            GetPsRenderer().DrawShape(bounds.Location, shape.GetGeometry());
         }
         else
         {
@@ -176,7 +176,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         TransformMatrix matrix = null;
         if (GetUsePsConversion())
         {
-            GetWriter().SaveState();
+            GetPsRenderer().SaveState();
         }
         else
         {
@@ -270,7 +270,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (GetUsePsConversion())
         {
-            GetWriter().SetClip(clipRect);
+            GetPsRenderer().SetClip(clipRect);
         }
         else if (!node.GetObject().Identity().IsVerticalText())
         {
@@ -313,21 +313,21 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 if (node.GetObject().Identity().IsVerticalText())
                 {
-                    GetWriter().SaveState();
+                    GetPsRenderer().SaveState();
                     PointF offset = RotatePointQuarter(new PointF(bounds.X, bounds.Y), 0f, 0);
                     matrix = CreateTransformWithOffset(state, bounds.X, bounds.Y, ref offset, textAngle, true, bounds.Height);
-                    GetWriter().DrawImage(effectImage, new RectangleF(0f, 0f, bounds.Height, bounds.Width), matrix);
-                    GetWriter().RestoreState();
+                    GetPsRenderer().DrawImage(effectImage, new RectangleF(0f, 0f, bounds.Height, bounds.Width), matrix);
+                    GetPsRenderer().RestoreState();
                 }
                 else if (matrix != null)
                 {
-                    GetWriter().SaveState();
-                    GetWriter().DrawImage(effectImage, new RectangleF(bounds.Location, layoutBounds.Size), matrix);
-                    GetWriter().RestoreState();
+                    GetPsRenderer().SaveState();
+                    GetPsRenderer().DrawImage(effectImage, new RectangleF(bounds.Location, layoutBounds.Size), matrix);
+                    GetPsRenderer().RestoreState();
                 }
                 else
                 {
-                    GetWriter().DrawImage(effectImage, bounds);
+                    GetPsRenderer().DrawImage(effectImage, bounds);
                 }
             }
             else
@@ -340,13 +340,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     GetCanvas().TranslateTransform(0f, 0f);
                     GetCanvas().RotateTransform(textAngle);
-                    GetCanvas().TranslateTransform(0f, -canvasSize.Width);
+                    GetCanvas().TranslateTransform(0f, -pageSize.Width);
                 }
                 else if (textAngle == 270f)
                 {
                     GetCanvas().TranslateTransform(0f, 0f);
                     GetCanvas().RotateTransform(textAngle);
-                    GetCanvas().TranslateTransform(0f, canvasSize.Height);
+                    GetCanvas().TranslateTransform(0f, pageSize.Height);
                 }
 
                 GraphicsState innerState = GetCanvas().Save();
@@ -389,7 +389,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 if (GetUsePsConversion())
                 {
-                    GetWriter().DrawImage(image, bounds);
+                    GetPsRenderer().DrawImage(image, bounds);
                 }
                 else
                 {
@@ -403,7 +403,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // that, so they are not clipped to the picture.
         if (GetUsePsConversion())
         {
-            GetWriter().ResetClip();
+            GetPsRenderer().ResetClip();
         }
         else
         {
@@ -412,7 +412,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (GetUsePsConversion())
         {
-            GetWriter().RestoreState();
+            GetPsRenderer().RestoreState();
         }
         else
         {

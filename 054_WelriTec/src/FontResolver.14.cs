@@ -281,7 +281,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
 
         var width = 0f;
-        var formatAdapter = ((IContentProvider)A_1).GetFormatAdapter() as CharacterFormatAdapter;
+        var formatAdapter = ((IContentProvider)A_1).Format as CharacterFormatAdapter;
         A_5.SmallCaps = formatAdapter.IsSmallCaps();
         A_5.Strikeout = formatAdapter.IsStrikeout();
         A_5.DoubleStrikeout = formatAdapter.IsDoubleStrikeout();
@@ -293,12 +293,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             if (UseListStyle)
             {
-                resolvedFont = ResolveStyleFont(A_1, A_6);
+                resolvedFont = ResolveFontForScript(A_1, A_6);
             }
             else
             {
                 var bounds = A_3;
-                resolvedFont = ResolveRangeFont(SelectedRange, A_1, ref bounds);
+                resolvedFont = GetTextRangeFont(SelectedRange, A_1, ref bounds);
             }
         }
         else
@@ -331,7 +331,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (!A_1.TextBackgroundColor.IsEmpty && A_1.HasKey(9))
         {
-            FillRectangle(A_1.TextBackgroundColor, new RectangleF(A_3.X, top, A_4, height));
+            FillSolidRectangle(A_1.TextBackgroundColor, new RectangleF(A_3.X, top, A_4, height));
         }
 
         if (A_1.HighlightColor != Color.Empty && A_1.HasKey(20))
@@ -352,7 +352,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 highlightColor = Color.FromArgb(255, 128, 128, 128);
             }
 
-            FillRectangle(highlightColor, new RectangleF(A_3.X, top, A_3.Width, height));
+            FillSolidRectangle(highlightColor, new RectangleF(A_3.X, top, A_3.Width, height));
         }
 
         var array = SplitTextByMatches(A_0, A_5);

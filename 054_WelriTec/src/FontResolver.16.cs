@@ -20,10 +20,10 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		}
 		text = text.Replace('\u001E'.ToString(), "");
 		text = text.Replace('\u00AD'.ToString(), "");
-		CharacterFormatAdapter obj = ((IContentProvider)charFormat).GetContent() as CharacterFormatAdapter;
-		state.SmallCaps = obj.GetSmallCaps();
+		CharacterFormatAdapter obj = ((IContentProvider)charFormat).Format as CharacterFormatAdapter;
+		state.SmallCaps = obj.IsSmallCaps();
 		state.CharacterSpacing = obj.GetCharacterSpacing();
-		state.Scale = obj.GetScale();
+		state.Scale = obj.GetTextScale();
 		bool distribute = false;
 		if (state.Alignment == TextWrapSide.Distribute)
 		{
@@ -45,7 +45,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		{
 			if (this.GetUsePsConversion())
 			{
-				(this.GetPsCanvas()).FillRectangle(charFormat.TextBackgroundColor, textBounds);
+				(this.GetPsRenderer()).FillRectangle(charFormat.TextBackgroundColor, textBounds);
 			}
 			else
 			{
@@ -65,15 +65,15 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 
 		if (this.GetUsePsConversion())
 		{
-			font = this.ResolveRenderFont(this.SelectedRange, charFormat, ref preBound);
+			font = this.GetTextRangeFont(this.SelectedRange, charFormat, ref preBound);
 		}
 		else
 		{
-			fontSize = this.ResolveDrawingFont(this.SelectedRange, charFormat, ref preBound);
+			fontSize = this.GetTextRangeFont(this.SelectedRange, charFormat, ref preBound).GetFont();
 			stringFormat = this.CreateStringFormat(charFormat);
 		}
 		#endregion
-		if (obj.GetAllCaps())
+		if (obj.IsAllCaps())
 			text = text.ToUpper();
 		if (node.TrimsTrailingSpaces())
 		{
@@ -112,7 +112,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 			}
 			if (this.GetUsePsConversion())
 			{
-				(this.GetPsCanvas()).FillRectangle(charFormat.HighlightColor, textBounds.X, textBounds.Y, highlightSize.Width + node.GetExtraWidth(), highlightSize.Height);
+				(this.GetPsRenderer()).FillRectangle(charFormat.HighlightColor, textBounds.X, textBounds.Y, highlightSize.Width + node.GetExtraWidth(), highlightSize.Height);
 			}
 			else
 			{
@@ -134,7 +134,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		{
 			size = this.MeasureFormattedText(Agtext, fontSize, stringFormat);
 		}
-		if (obj.GetSmallCaps())
+		if (obj.IsSmallCaps())
 		{
 			if (this.GetUsePsConversion())
 			{

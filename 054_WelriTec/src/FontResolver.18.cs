@@ -42,12 +42,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			// X=90.
 			if (str.Length == 1 && letterCapital)
 			{
-				if (CharClassifier2.eti(str[0]))
+				if (PunctuationRules.IsOpeningPunctuation(str[0]))
 				{
 					textSize.Width = textSize.Width / 2f;
 					bounds.X -= textSize.Width;
 				}
-				else if (CharClassifier2.etj(str[0]))
+				else if (PunctuationRules.IsClosingPunctuation(str[0]))
 				{
 					textSize.Width = textSize.Width / 2f;
 				}
@@ -101,7 +101,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 							{
 								eml().TranslateTransform(0f, 0f);
 								eml().RotateTransform(rotateAngle);
-								eml().TranslateTransform(0f, -canvasSize.Width);
+								eml().TranslateTransform(0f, -pageSize.Width);
 							}
 							else
 							{
@@ -117,7 +117,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 							{
 								eml().TranslateTransform(0f, 0f);
 								eml().RotateTransform(rotateAngle);
-								eml().TranslateTransform(0f, canvasSize.Height);
+								eml().TranslateTransform(0f, pageSize.Height);
 							}
 							else
 							{
@@ -183,7 +183,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 							{
 								eml().TranslateTransform(0f, 0f);
 								eml().RotateTransform(rotateAngle);
-								eml().TranslateTransform(0f, -canvasSize.Width);
+								eml().TranslateTransform(0f, -pageSize.Width);
 							}
 							else
 							{
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 							{
 								eml().TranslateTransform(0f, 0f);
 								eml().RotateTransform(rotateAngle);
-								eml().TranslateTransform(-canvasSize.Height, 0f);
+								eml().TranslateTransform(-pageSize.Height, 0f);
 							}
 							else
 							{
@@ -262,7 +262,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						{
 							eml().TranslateTransform(0f, 0f);
 							eml().RotateTransform(rotateAngle);
-							eml().TranslateTransform(0f, -canvasSize.Width);
+							eml().TranslateTransform(0f, -pageSize.Width);
 						}
 						else
 						{
@@ -278,7 +278,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						{
 							eml().TranslateTransform(0f, 0f);
 							eml().RotateTransform(rotateAngle);
-							eml().TranslateTransform(0f, canvasSize.Height);
+							eml().TranslateTransform(0f, pageSize.Height);
 						}
 						else
 						{
@@ -339,7 +339,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						{
 							eml().TranslateTransform(0f, 0f);
 							eml().RotateTransform(rotateAngle);
-							eml().TranslateTransform(0f, -canvasSize.Width);
+							eml().TranslateTransform(0f, -pageSize.Width);
 						}
 						else
 						{
@@ -355,7 +355,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 						{
 							eml().TranslateTransform(0f, 0f);
 							eml().RotateTransform(rotateAngle);
-							eml().TranslateTransform(-canvasSize.Height, 0f);
+							eml().TranslateTransform(-pageSize.Height, 0f);
 						}
 						else
 						{

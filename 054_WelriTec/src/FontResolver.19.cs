@@ -18,12 +18,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         A_0 = StripControlChars(A_0);
         if (A_0.Length == 1 && A_6)
         {
-            if (CharClassifier2.eti(A_0[0]))
+            if (PunctuationRules.IsOpeningPunctuation(A_0[0]))
             {
                 ext.Width = ext.Width / 2;
                 A_4.X -= ext.Width;
             }
-            else if (CharClassifier2.etj(A_0[0]))
+            else if (PunctuationRules.IsClosingPunctuation(A_0[0]))
             {
                 ext.Width = ext.Width / 2;
             }
@@ -64,7 +64,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     {
                         matrix = CreateTransform(A_1, total_width, total_height, ref point_super_sub, super_sub_extra_line_height);
                     }
-                    elu().hfr(s, font, A_3, point_super_sub, char_ext, matrix, A_5);
+                    GetPsRenderer().DrawString(s, font, A_3, point_super_sub, char_ext, matrix, A_5);
                 }
                 total_width += char_ext.Width;
 
@@ -87,7 +87,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (GetUsePsConversion())
             {
                 TransformMatrix matrix = CreateTransform(A_1, total_width, total_height, ref point, super_sub_extra_line_height);
-                elu().hfr(A_0, A_2, A_3, point, ext, matrix, A_5);
+                GetPsRenderer().DrawString(A_0, A_2, A_3, point, ext, matrix, A_5);
             }
         }
         return ext.Width;
@@ -124,7 +124,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     matrix.Translate(0, 0);
                     matrix.Rotate(A_4);
-                    matrix.Translate(0, -canvasSize.Width);
+                    matrix.Translate(0, -pageSize.Width);
                 }
                 else
                 {
@@ -142,7 +142,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     matrix.Translate(0, 0);
                     matrix.Rotate(A_4);
-                    matrix.Translate(0, canvasSize.Height);
+                    matrix.Translate(0, pageSize.Height);
                 }
                 else
                 {
@@ -187,16 +187,16 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             times += 1;
         }
-        elu().hfs();
-        elu().hfr(A_2);
+        GetPsRenderer().SaveState();
+        GetPsRenderer().SetClip(A_2);
         float x_left = A_2.X;
         for (int i = 0; i < times; i++)
         {
-            elu().hfr(s1, A_0, A_1, x_left, A_2.Y, A_3);
+            GetPsRenderer().DrawString(s1, A_0, A_1, x_left, A_2.Y, A_3);
             x_left += width;
         }
-        elu().hfu();
-        elu().hft();
+        GetPsRenderer().ResetClip();
+        GetPsRenderer().RestoreState();
     }
 
     private void DrawClippedText(System.Drawing.Font A_0, System.Drawing.Color A_1, RectangleF A_2, System.Drawing.StringFormat A_3)
@@ -249,7 +249,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         string font_name = A_0.Name;
         float size = (float)Math.Round(A_0.Size * 0.8f, 2);
         FontStyle style = (A_0.Style & ~FontStyle.Underline);
-        return emg(font_name, font_name, size, style);
+        return CreateFontFromFamily(font_name, font_name, size, style);
     }
 
     private ResolvedFont ScaleFontDescriptor(ResolvedFont A_0)

@@ -49,7 +49,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                 SizeF size;
                                 SizeF size2;
                                 size = item.itw().Size;
-                                size2 = elx(field, item.itu());
+                                size2 = MeasureText(field, item.itu());
                                 float width = size.Width - size2.Width;
                                 item.isl(new System.Drawing.RectangleF(item.itw().Location, new System.Drawing.SizeF(item.itw().Width - width, item.itw().Height)));
                                 switch (alignment)
@@ -328,12 +328,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 bkv.Width = frameWidth;
             }
-            elx(e, bkv);
+            FillSolidRectangle(e, bkv);
         }
         else
         {
             bkv = new System.Drawing.RectangleF(((Section)a).PageSetup.Margins.Left + paragraph.Format.LeftIndent, bkv.Y, ((Section)a).PageSetup.ClientWidth - paragraph.Format.LeftIndent - paragraph.Format.RightIndent, bkv.Height);
-            elx(e, bkv);
+            FillSolidRectangle(e, bkv);
         }
     }
 }

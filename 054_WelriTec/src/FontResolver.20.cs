@@ -32,8 +32,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // float.MinValue means no column edge was measured. The clip then extends one point
             // past the page, so nothing is cut on that side.
             float clipLeft = leftBorderX == float.MinValue ? -1f : leftBorderX;
-            float clipRight = rightBorderX == float.MinValue ? ema().Width + 1f : rightBorderX;
-            RectangleF clipBounds = new RectangleF(clipLeft, -1f, clipRight - clipLeft, ema().Height + 1f);
+            float clipRight = rightBorderX == float.MinValue ? pageSize.Width + 1f : rightBorderX;
+            RectangleF clipBounds = new RectangleF(clipLeft, -1f, clipRight - clipLeft, pageSize.Height + 1f);
             // The same clip is applied to both output paths. The matching restore at the end of
             // the method must follow the same branch, or the clip leaks into later drawing.
             if (!GetUsePsConversion())
@@ -43,8 +43,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                elu().hfs();
-                elu().hfr(clipBounds);
+                GetPsRenderer().SaveState();
+                GetPsRenderer().SetClip(clipBounds);
             }
         }
 
@@ -397,12 +397,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // Each line is drawn 0.6 of its width outside the edge. The ends are adjusted by
                 // half the width difference so that corners meet neighbouring sides of a different
                 // thickness.
-                elx(leftBorder, new PointF(bounds.Left - leftWidth * 0.6f, bounds.Top + (leftWidth - topWidth) / 2f - topWidth * 0.6f), new PointF(bounds.Left - leftWidth * 0.6f, bottomY - (leftWidth - bottomWidth) / 2f + bottomWidth * 0.6f));
+                DrawBorderLine(leftBorder, new PointF(bounds.Left - leftWidth * 0.6f, bounds.Top + (leftWidth - topWidth) / 2f - topWidth * 0.6f), new PointF(bounds.Left - leftWidth * 0.6f, bottomY - (leftWidth - bottomWidth) / 2f + bottomWidth * 0.6f));
             }
 
             if (topBorder.BorderType != BorderStyle.None && drawTop)
             {
-                elx(topBorder, new PointF(bounds.Left + (topWidth - leftWidth) / 2f, bounds.Top - topWidth * 0.6f), new PointF(bounds.Right - (topWidth - rightWidth) / 2f, bounds.Top - topWidth * 0.6f));
+                DrawBorderLine(topBorder, new PointF(bounds.Left + (topWidth - leftWidth) / 2f, bounds.Top - topWidth * 0.6f), new PointF(bounds.Right - (topWidth - rightWidth) / 2f, bounds.Top - topWidth * 0.6f));
             }
 
             if (rightBorder.BorderType != BorderStyle.None)
@@ -411,18 +411,18 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // real border is painted over any overlap.
                 if (rightBorder.Shadow)
                 {
-                    elx(rightBorder, new PointF(bounds.Right + rightWidth * 0.6f + rightWidth, bounds.Top - (rightWidth - topWidth) / 2f - topWidth * 0.6f + topWidth), new PointF(bounds.Right + rightWidth * 0.6f + rightWidth, bounds.Bottom + (rightWidth - bottomWidth) / 2f + bottomWidth * 0.6f + bottomWidth), Color.Black);
+                    DrawBorderLine(rightBorder, new PointF(bounds.Right + rightWidth * 0.6f + rightWidth, bounds.Top - (rightWidth - topWidth) / 2f - topWidth * 0.6f + topWidth), new PointF(bounds.Right + rightWidth * 0.6f + rightWidth, bounds.Bottom + (rightWidth - bottomWidth) / 2f + bottomWidth * 0.6f + bottomWidth), Color.Black);
                 }
-                elx(rightBorder, new PointF(bounds.Right + rightWidth * 0.6f, bounds.Top + (rightWidth - topWidth) / 2f - topWidth * 0.6f), new PointF(bounds.Right + rightWidth * 0.6f, bottomY - (rightWidth - bottomWidth) / 2f + bottomWidth * 0.6f));
+                DrawBorderLine(rightBorder, new PointF(bounds.Right + rightWidth * 0.6f, bounds.Top + (rightWidth - topWidth) / 2f - topWidth * 0.6f), new PointF(bounds.Right + rightWidth * 0.6f, bottomY - (rightWidth - bottomWidth) / 2f + bottomWidth * 0.6f));
             }
 
             if (bottomBorder.BorderType != BorderStyle.None && drawBottom)
             {
                 if (bottomBorder.Shadow)
                 {
-                    elx(bottomBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f + leftWidth, bottomY + bottomWidth * 0.6f + bottomWidth), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f + leftWidth, bottomY + bottomWidth * 0.6f + bottomWidth), Color.Black);
+                    DrawBorderLine(bottomBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f + leftWidth, bottomY + bottomWidth * 0.6f + bottomWidth), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f + leftWidth, bottomY + bottomWidth * 0.6f + bottomWidth), Color.Black);
                 }
-                elx(bottomBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f, bottomY + bottomWidth * 0.6f), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f, bottomY + bottomWidth * 0.6f));
+                DrawBorderLine(bottomBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f, bottomY + bottomWidth * 0.6f), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f, bottomY + bottomWidth * 0.6f));
                 bottomDrawn = true;
             }
 
@@ -433,7 +433,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 && !nextBorders.NoBorderEx
                 && horizontalBorder.BorderType != BorderStyle.None)
             {
-                elx(horizontalBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f, bottomY + horizontalWidth * 0.6f), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f, bottomY + horizontalWidth * 0.6f));
+                DrawBorderLine(horizontalBorder, new PointF(bounds.Left + (bottomWidth - leftWidth) / 2f, bottomY + horizontalWidth * 0.6f), new PointF(bounds.Right - (bottomWidth - rightWidth) / 2f, bottomY + horizontalWidth * 0.6f));
             }
         }
 
@@ -451,8 +451,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                elu().hfu();
-                elu().hft();
+                GetPsRenderer().ResetClip();
+                GetPsRenderer().RestoreState();
             }
         }
     }

@@ -66,10 +66,10 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
     {
       return;
     }
-    // With PS conversion on, the fill goes to elu().hfr instead of eml(), and no brush is created.
+    // With PS conversion on, the fill goes to GetPsRenderer().FillRectangle instead of eml(), and no brush is created.
     if(this.GetUsePsConversion())
     {
-      this.elu().hfr(color, bounds);
+      this.GetPsRenderer().FillRectangle(color, bounds);
       return;
     }
     // The brush is disposed as soon as this one rectangle is filled.

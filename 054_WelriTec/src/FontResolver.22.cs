@@ -31,12 +31,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     {
       MeasureColumnEdges(section, node);
       float clipLeft = (leftBorderX == float.MinValue) ? -1f : leftBorderX;
-      float clipRight = (rightBorderX == float.MinValue) ? ema().Width + 1f : rightBorderX;
-      RectangleF clip = new RectangleF(clipLeft, -1f, clipRight - clipLeft, ema().Height);
+      float clipRight = (rightBorderX == float.MinValue) ? pageSize.Width + 1f : rightBorderX;
+      RectangleF clip = new RectangleF(clipLeft, -1f, clipRight - clipLeft, pageSize.Height);
       if (GetUsePsConversion())
       {
-        elu().hfs();
-        elu().hfr(clip);
+        GetPsRenderer().SaveState();
+        GetPsRenderer().SetClip(clip);
       }
       else
       {
@@ -158,11 +158,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
           for (int k = 0; k < count; k++)
           {
             RectangleF part = node.isv()[k];
-            this.elx(left, new PointF(part.Left, part.Top), new PointF(part.Left, part.Bottom));
+            this.DrawBorderLine(left, new PointF(part.Left, part.Top), new PointF(part.Left, part.Bottom));
           }
         }
         else
-          this.elx(left, new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom));
+          this.DrawBorderLine(left, new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom));
         if (layoutProps != null)
         {
           layoutProps.agyf(left.LineWidth);
@@ -182,7 +182,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         top = (borders.Horizontal.BorderType != BorderStyle.None) ? borders.Horizontal : rowBorders.Horizontal;
       if (top.BorderType != BorderStyle.None)
       {
-        this.elx(top, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top));
+        this.DrawBorderLine(top, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top));
         if (layoutProps != null)
         {
           layoutProps.agyb(top.LineWidth);
@@ -218,12 +218,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (nextVisible || right.BorderPosition == Border.ef.Right)
             {
               RectangleF part = node.isv()[k];
-              this.elx(right, new PointF(part.Right, part.Top), new PointF(part.Right, part.Bottom));
+              this.DrawBorderLine(right, new PointF(part.Right, part.Top), new PointF(part.Right, part.Bottom));
             }
           }
         }
         else
-          this.elx(right, new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom));
+          this.DrawBorderLine(right, new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom));
         if (layoutProps != null)
         {
           layoutProps.agyl(right.LineWidth);
@@ -246,7 +246,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
       }
       if (bottom.BorderType != BorderStyle.None)
       {
-        this.elx(bottom, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Bottom));
+        this.DrawBorderLine(bottom, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Bottom));
         if (layoutProps != null)
         {
           layoutProps.agyj(bottom.LineWidth);
@@ -257,17 +257,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
     Border diagonalDown = (borders.DiagonalDown.BorderType != BorderStyle.None) ? borders.DiagonalDown : rowBorders.DiagonalDown;
     if (diagonalDown.BorderType != BorderStyle.None)
-      this.elx(diagonalDown, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Bottom));
+      this.DrawBorderLine(diagonalDown, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Bottom));
     Border diagonalUp = (borders.DiagonalUp.BorderType != BorderStyle.None) ? borders.DiagonalUp : rowBorders.DiagonalUp;
     if (diagonalUp.BorderType != BorderStyle.None)
-      this.elx(diagonalUp, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Top));
+      this.DrawBorderLine(diagonalUp, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Top));
 
     if (!alignBordersAndEdges)
       return;
     if (GetUsePsConversion())
     {
-      elu().hfu();
-      elu().hft();
+      GetPsRenderer().ResetClip();
+      GetPsRenderer().RestoreState();
     }
     else if (state != null)
     {

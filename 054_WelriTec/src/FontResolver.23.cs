@@ -234,7 +234,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	{
 		if (GetUsePsConversion())
 		{
-			elu().hfr(color, new RectangleF(0f, 0f, width, height));
+			GetPsRenderer().FillRectangle(color, new RectangleF(0f, 0f, width, height));
 			return;
 		}
 		using (SolidBrush brush = new SolidBrush(color))
@@ -356,7 +356,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			if (GetUsePsConversion())
 			{
-				elu().hfr(image, bounds);
+				GetPsRenderer().DrawImage(image, bounds);
 			}
 			else
 			{
@@ -373,7 +373,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			matrix.Translate(centerX, centerY);
 			matrix.Rotate(-45f);
 			matrix.Translate(-centerX, -centerY);
-			elu().hfr(image, bounds, matrix);
+			GetPsRenderer().DrawImage(image, bounds, matrix);
 		}
 		else
 		{

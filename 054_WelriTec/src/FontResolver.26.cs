@@ -61,24 +61,24 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		start = new PointF(box.X, box.Y);
 		end = new PointF(box.Right, box.Y);
-		this.elu().hfr(pen, start, end);
+		this.GetPsRenderer().DrawLine(pen, start, end);
 		start = new PointF(box.Right, box.Y);
 		end = new PointF(box.Right, box.Bottom);
-		this.elu().hfr(pen, start, end);
+		this.GetPsRenderer().DrawLine(pen, start, end);
 		start = new PointF(box.Right, box.Bottom);
 		end = new PointF(box.X, box.Bottom);
-		this.elu().hfr(pen, start, end);
+		this.GetPsRenderer().DrawLine(pen, start, end);
 		start = new PointF(box.X, box.Bottom);
 		end = new PointF(box.X, box.Y);
-		this.elu().hfr(pen, start, end);
+		this.GetPsRenderer().DrawLine(pen, start, end);
 		if (checkBox.Checked)
 		{
 			start = new PointF(box.X, box.Y);
 			end = new PointF(box.Right, box.Bottom);
-			this.elu().hfr(pen, start, end);
+			this.GetPsRenderer().DrawLine(pen, start, end);
 			start = new PointF(box.Right, box.Top);
 			end = new PointF(box.Left, box.Bottom);
-			this.elu().hfr(pen, start, end);
+			this.GetPsRenderer().DrawLine(pen, start, end);
 		}
 	}
 
@@ -169,11 +169,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 	private double GetLineSpacing(ResolvedFont font)
 	{
-		if (!this.els().ContainsKey(font))
+		if (!this.GetResolvedFontMetricsCache().ContainsKey(font))
 		{
 			this.GetRunAscent(font);
 		}
-		FontMetrics metrics = this.els()[font];
+		FontMetrics metrics = this.GetResolvedFontMetricsCache()[font];
 		return metrics.ere();
 	}
 
@@ -288,11 +288,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 	private double GetFontLineSpacing(Font font)
 	{
-		if (!this.elq().ContainsKey(font))
+		if (!this.GetFontMetricsCache().ContainsKey(font))
 		{
 			this.GetFontMetrics(font);
 		}
-		FontMetrics metrics = this.elq()[font];
+		FontMetrics metrics = this.GetFontMetricsCache()[font];
 		return metrics.ere();
 	}
 

@@ -214,11 +214,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (GetUsePsConversion())
         {
-            resolvedFont = ema(characterFormat);
+            resolvedFont = ResolveDefaultFont(characterFormat);
         }
         else
         {
-            font = elt(characterFormat);
+            font = GetFont(characterFormat);
             if (format == null)
             {
                 ownsFormat = true;
@@ -226,16 +226,16 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
         }
 
-        if (adapter.mzw())
+        if (adapter.IsSmallCaps())
         {
             if (GetUsePsConversion())
-                size = MeasureTextLayout(text, resolvedFont, format, adapter.mzw());
+                size = MeasureTextLayout(text, resolvedFont, format, adapter.IsSmallCaps());
             else
-                size = MeasureString6(text, font, format, adapter.mzw());
+                size = MeasureString6(text, font, format, adapter.IsSmallCaps());
         }
         else
         {
-            if (adapter.mzx())
+            if (adapter.IsAllCaps())
                 text = text.ToUpper();
 
             if (GetUsePsConversion())
@@ -250,14 +250,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             format = null;
         }
 
-        if (adapter.mzv())
+        if (adapter.IsBidi())
             size = new SizeF(Math.Abs(size.Width), size.Height);
 
-        if (adapter.mzy() != 1f && adapter.mzy() > 0f)
-            size = new SizeF(size.Width * adapter.mzy(), size.Height);
+        if (adapter.GetTextScale() != 1f && adapter.GetTextScale() > 0f)
+            size = new SizeF(size.Width * adapter.GetTextScale(), size.Height);
 
-        if (!string.IsNullOrEmpty(text) && adapter.mzz() != 0f)
-            size = OffsetWidth(size, text.Length, adapter.mzz());
+        if (!string.IsNullOrEmpty(text) && adapter.GetCharacterSpacing() != 0f)
+            size = OffsetWidth(size, text.Length, adapter.GetCharacterSpacing());
 
         return size;
     }

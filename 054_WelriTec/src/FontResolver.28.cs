@@ -13,7 +13,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (this.GetUsePsConversion())
             return this.GetRunFontMetrics(this.ResolveRunFont(range, range.CharacterFormat, ref bounds, isFormatted));
         else
-            return this.GetFontMetrics(this.ResolveRunSystemFont(range, range.CharacterFormat, ref bounds, isFormatted));
+            return this.GetFontMetrics(this.ResolveRunFont(range, range.CharacterFormat, ref bounds, isFormatted).GetFont());
     }
 
     internal FontMetrics GetRangeMetricsDefault(TextRange range)
@@ -24,7 +24,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     internal FontMetrics GetSymbolMetrics(Symbol symbol)
     {
         if (this.GetUsePsConversion())
-            return this.GetRunFontMetrics(this.ResolveFormatFont(symbol.CharacterFormat));
+            return this.GetRunFontMetrics(this.ResolveDefaultFont(symbol.CharacterFormat));
         else
             return this.GetFontMetrics(symbol.CharacterFormat.Font);
     }
@@ -32,17 +32,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     internal FontMetrics GetShapeMetrics(ShapeObject shape)
     {
         if (this.GetUsePsConversion())
-            return this.GetRunFontMetrics(this.ResolveFormatFont(shape.CharacterFormat));
+            return this.GetRunFontMetrics(this.ResolveDefaultFont(shape.CharacterFormat));
         else
-            return this.GetFontMetrics(this.GetFormatFont(shape.CharacterFormat));
+            return this.GetFontMetrics(this.GetFont(shape.CharacterFormat));
     }
 
     internal FontMetrics GetParagraphMetrics(Paragraph paragraph)
     {
         if (this.GetUsePsConversion())
-            return this.GetRunFontMetrics(this.ResolveFormatFont(paragraph.BreakCharacterFormat));
+            return this.GetRunFontMetrics(this.ResolveDefaultFont(paragraph.BreakCharacterFormat));
         else
-            return this.GetFontMetrics(this.GetFormatFont(paragraph.BreakCharacterFormat));
+            return this.GetFontMetrics(this.GetFont(paragraph.BreakCharacterFormat));
     }
 
     internal FontMetrics GetFontMetrics(Font font)
@@ -215,7 +215,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     private void SubstituteFont(CharacterFormat format, string fontName, ref Font font)
     {
         if (null != format.Document && fontName != font.Name && format.Document.FontSubstitutionTable.ContainsKey(fontName))
-            font = this.CreateSubstituteFont(format.Document.FontSubstitutionTable[fontName], font.Size, font.Style, format);
+            font = this.BuildFont(format.Document.FontSubstitutionTable[fontName], font.Size, font.Style, format);
     }
 
     internal bool IsWithinHyperlink(TextRange range)

@@ -66,7 +66,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 	internal ResolvedFont ResolveFontForScript(CharacterFormat format, Alignment3 script)
 	{
-		CharacterFormatAdapter adapter = ((IContentProvider)format).GetContent() as CharacterFormatAdapter;
+		CharacterFormatAdapter adapter = ((IContentProvider)format).Format as CharacterFormatAdapter;
 		RectangleF bounds = default(RectangleF);
 		ResolvedFont font = CreateFont(adapter.GetFontName(), adapter.GetFontSize(), adapter.GetFontStyle());
 		FontStyle fontStyle = font.GetStyle();
@@ -75,15 +75,15 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		switch (script)
 		{
 		case Alignment3.Ascii:
-			fontName = adapter.GetAsciiFontName();
+			fontName = adapter.GetFontNameAscii();
 			break;
 		case Alignment3.ComplexScript:
-			fontName = adapter.GetComplexScriptFontName();
+			fontName = adapter.GetFontNameBidi();
 			break;
 		case Alignment3.Other:
 			if (!format.IdctHint)
 			{
-				fontName = adapter.GetHighAnsiFontName();
+				fontName = adapter.GetFontNameNonFarEast();
 			}
 			break;
 		}
@@ -106,9 +106,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				fontStyle |= FontStyle.Underline;
 			}
 		}
-		if (format.Bidi && !string.IsNullOrEmpty(adapter.GetComplexScriptFontName()) && adapter.GetFontName() != format.FontNameBidi)
+		if (format.Bidi && !string.IsNullOrEmpty(adapter.GetFontNameBidi()) && adapter.GetFontName() != format.FontNameBidi)
 		{
-			fontName = adapter.GetComplexScriptFontName();
+			fontName = adapter.GetFontNameBidi();
 		}
 		font = ResolveFontRun(fontName, size, fontStyle, format);
 		if (script != Alignment3.Ascii || HasNonLatinFont(font))

@@ -17,7 +17,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
 			color = System.Drawing.Color.Empty;
 		}
 		if (!color.IsEmpty) {
-			this.PaintBackground(color, bounds);
+			this.FillSolidRectangle(color, bounds);
 		}
 	}
 

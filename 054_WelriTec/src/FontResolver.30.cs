@@ -13,7 +13,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             throw new NullReferenceException("");
         }
-        CharacterFormatAdapter formatInfo = ((IContentProvider)format).GetContent() as CharacterFormatAdapter;
+        CharacterFormatAdapter formatInfo = ((IContentProvider)format).Format as CharacterFormatAdapter;
         if (range == null)
         {
             return ResolveDefaultFont(format);
@@ -71,7 +71,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     if (rangeFormat.HasValue(235))
                     {
-                        fontName = formatInfo.GetFarEastFontName();
+                        fontName = formatInfo.GetFontNameFarEast();
                     }
                 }
                 else if (rangeFormat.HasValue(2))
@@ -85,18 +85,18 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 switch (category)
                 {
                     case Alignment3.Default:
-                        fontName = formatInfo.GetAsciiFontName();
+                        fontName = formatInfo.GetFontNameAscii();
                         break;
                     case Alignment3.EastAsia:
-                        fontName = formatInfo.GetFarEastFontName();
+                        fontName = formatInfo.GetFontNameFarEast();
                         break;
                     case Alignment3.ComplexScript:
-                        fontName = formatInfo.GetBidiFontName();
+                        fontName = formatInfo.GetFontNameBidi();
                         break;
                     case Alignment3.Unspecified:
                         if (!rangeFormat.IdctHint)
                         {
-                            fontName = formatInfo.GetNonFarEastFontName();
+                            fontName = formatInfo.GetFontNameNonFarEast();
                         }
                         break;
                 }
@@ -153,7 +153,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 fontSize = 0.5f;
             }
             font = ResolveFontRun(fontName, fontSize, fontStyle, format);
-            if (formatInfo.IsBidi() && !string.IsNullOrEmpty(formatInfo.GetBidiFontName()) && formatInfo.GetFontName() != formatInfo.GetBidiFontName())
+            if (formatInfo.IsBidi() && !string.IsNullOrEmpty(formatInfo.GetFontNameBidi()) && formatInfo.GetFontName() != formatInfo.GetFontNameBidi())
             {
                 return CreateFont(rangeFormat.FontNameBidi, fontSize, rangeFormat.FontStyle);
             }

@@ -47,7 +47,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				refSavedObj.SetSourcePage(GetDepth());
 				hyperObj.Add(refSavedObj.GetTarget(), refSavedObj);
 				if (!ContainsBookmark(refSavedObj.GetTarget()))
-					GetReferenceEntries().Add(hyperObj);
+					GetBookmarkScopes().Add(hyperObj);
 				foreach (BookmarkLevel childObject in GetBookmarkLevels())
 				{
 					if (childObject.Name == refSavedObj.GetTarget())
@@ -102,7 +102,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		refSavedObj.SetSourcePage(GetDepth());
 		hyperObj.Add(refSavedObj.GetTarget(), refSavedObj);
 		if (!ContainsBookmark(refSavedObj.GetTarget()))
-			GetReferenceEntries().Add(hyperObj);
+			GetBookmarkScopes().Add(hyperObj);
 		List<BookmarkLevel> list = GetBookmarkLevels();
 		foreach (BookmarkLevel childObject in list)
 		{
@@ -148,7 +148,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 	private bool ContainsBookmark(string uri)
 	{
-		foreach (Dictionary<string, BookmarkEntry2> hyperDic in GetReferenceEntries())
+		foreach (Dictionary<string, BookmarkEntry2> hyperDic in GetBookmarkScopes())
 			if (hyperDic.ContainsKey(uri))
 				return true;
 		return false;

@@ -56,7 +56,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
         }
         else
         {
-            resolvedFont = ResolveFontForHint(charFormat, Alignment3.Default);
+            resolvedFont = ResolveFontForScript(charFormat, Alignment3.Default);
         }
 
         System.Drawing.StringFormat format = CreateDefaultStringFormat();
@@ -110,7 +110,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
                 }
                 else
                 {
-                    GetRenderer().DrawString(text, resolvedFont, color, location.X, location.Y, format);
+                    GetPsRenderer().DrawString(text, resolvedFont, color, location.X, location.Y, format);
                 }
             }
 

@@ -160,8 +160,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 else
                 {
-                    numberSpacing = els(font);
-                    lineSpacing = els(lineFont);
+                    numberSpacing = (float)GetFontLineSpacing(font);
+                    lineSpacing = (float)GetFontLineSpacing(lineFont);
                 }
                 top -= numberSpacing - lineSpacing;
             }
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         Image image = ApplyPictureEffects(picture, bounds.Width, bounds.Height);
         if (GetUsePsConversion())
         {
-            elu().hfr(image, bounds);
+            GetPsRenderer().DrawImage(image, bounds);
             return;
         }
         eml().DrawImage(image, bounds);
@@ -278,7 +278,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         Paragraph paragraph = node.iua() is Paragraph
             ? node.iua() as Paragraph
             : (node.iua() as ParagraphHolder).cqq() as Paragraph;
-        font = elt(paragraph.BreakCharacterFormat);
+        font = GetFont(paragraph.BreakCharacterFormat);
         LayoutNode firstLine = node.iub().iuu(0);
         float maxHeight = 0f;
         foreach (LayoutNode child in firstLine.iub())
@@ -289,7 +289,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (item is TextRange && maxHeight < child.itw().Height)
             {
                 maxHeight = child.itw().Height;
-                font = elt(item as TextRange);
+                font = GetFont(item as TextRange);
             }
         }
 
@@ -316,7 +316,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         Paragraph paragraph = node.iua() is Paragraph
             ? node.iua() as Paragraph
             : (node.iua() as ParagraphHolder).cqq() as Paragraph;
-        font = ema(paragraph.BreakCharacterFormat);
+        font = ResolveDefaultFont(paragraph.BreakCharacterFormat);
         LayoutNode firstLine = node.iub().iuu(0);
         float maxHeight = 0f;
         foreach (LayoutNode child in firstLine.iub())
@@ -327,7 +327,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (item is TextRange && maxHeight < child.itw().Height)
             {
                 maxHeight = child.itw().Height;
-                font = ema(item as TextRange);
+                font = GetTextRangeFont(item as TextRange);
             }
         }
 

@@ -20,7 +20,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             SizeF count_buf;
 
             if (GetUsePsConversion())
-                count_buf = MeasureText(text_for_bookmark, ema(A_1.pct()), null);
+                count_buf = MeasureText(text_for_bookmark, ResolveDefaultFont(A_1.pct()), null);
             else
                 count_buf = MeasureFormattedText(text_for_bookmark, A_1.pct().Font, null);
 
@@ -38,7 +38,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             SizeF s;
 
             if (GetUsePsConversion())
-                s = MeasureText(buf, ema(A_1.pct()), null);
+                s = MeasureText(buf, ResolveDefaultFont(A_1.pct()), null);
             else
                 s = MeasureFormattedText(buf, A_1.pct().Font, null);
 
@@ -242,15 +242,15 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (GetUsePsConversion())
         {
-            wordsize = elx(A_0, ref bounds);
+            wordsize = GetTextRangeFont(A_0, ref bounds);
         }
         else
         {
-            w = emg(A_0, ref bounds);
+            w = GetTextRangeFont(A_0, ref bounds).GetFont();
             x = CreateStringFormat(A_0.CharacterFormat);
         }
 
-        SizeF size = elx(A_0, A_2);
+        SizeF size = MeasureText(A_0, A_2);
         top = bounds.Y;
         RectangleF word_bounds = new RectangleF(left, top, size.Width + A_1.itr() + tab_margin, height);
         ParagraphFormat pf = null;
@@ -332,12 +332,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             link_next = true;
 
         if (!link_prev)
-            elx(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.X, cloB.Bottom));
+            DrawBorderLine(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.X, cloB.Bottom));
 
         if (!link_next)
-            elx(border, new PointF(cloB.Right, cloB.Y), new PointF(cloB.Right, cloB.Bottom));
+            DrawBorderLine(border, new PointF(cloB.Right, cloB.Y), new PointF(cloB.Right, cloB.Bottom));
 
-        elx(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.Right, cloB.Y));
-        elx(border, new PointF(cloB.X, cloB.Bottom), new PointF(cloB.Right, cloB.Bottom));
+        DrawBorderLine(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.Right, cloB.Y));
+        DrawBorderLine(border, new PointF(cloB.X, cloB.Bottom), new PointF(cloB.Right, cloB.Bottom));
     }
 }

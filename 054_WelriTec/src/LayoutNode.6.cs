@@ -36,7 +36,7 @@ internal partial class LayoutNode : System.IDisposable
 			{
 				WelriTec.Fields.TextRange textRange = nodes[i].iua() as WelriTec.Fields.TextRange;
 				nodes[i].isj(texts[i].TrimEnd(' '));
-				SizeF sizeF = resolver.elx(textRange, textRange.Text.TrimEnd(' '));
+				SizeF sizeF = resolver.MeasureText(textRange, textRange.Text.TrimEnd(' '));
 				float widthDelta = nodes[i].itw().Width - sizeF.Width;
 				extraWidth = (nodes[i].iua().Identity().__nf5ca38f748a1d6eaf726b8a4() ? widthDelta : (widthDelta + extraWidth));
 				nodes[i].isl(new RectangleF(nodes[i].itw().Location, new SizeF(sizeF.Width, nodes[i].itw().Height)));
@@ -110,7 +110,7 @@ internal partial class LayoutNode : System.IDisposable
 		}
 		else if (node.iua() is WelriTec.Fields.Symbol)
 		{
-			runMetrics.era(resolver.elx(node.iua() as WelriTec.Fields.Symbol));
+			runMetrics.era(resolver.GetSymbolMetrics(node.iua() as WelriTec.Fields.Symbol));
 		}
 		WelriTec.Documents.TextAlignment textAlignment = paragraph.Format.TextAlignment;
 		WelriTec.Documents.TextDirection textDirection = paragraph.adoe().TextDirection;

@@ -62,7 +62,7 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return null;
         }
-        LayoutBlock block = HeaderFooters.GetItem(2);
+        LayoutNode block = HeaderFooters.GetItem(2);
         DocumentObject container = GetContainer(block.Children().FirstItem());
         if (container is Section)
         {
@@ -79,19 +79,19 @@ internal partial class PageLayoutCalculator : IDisposable
     /// Walks down first children until an owner maps to a document object. Returns null when a
     /// block has no owner match and no children.
     /// </summary>
-    private DocumentObject GetContainer(LayoutBlock block)
+    private DocumentObject GetContainer(LayoutNode block)
     {
         if (block == null)
         {
             return null;
         }
-        if (block.Owner() is Section || block.Owner() is Paragraph || block.Owner() is Table)
+        if (block.GetElement() is Section || block.GetElement() is Paragraph || block.GetElement() is Table)
         {
-            return block.Owner() as DocumentObject;
+            return block.GetElement() as DocumentObject;
         }
-        if (block.Owner() is LayoutContainer)
+        if (block.GetElement() is ParagraphHolder)
         {
-            return (block.Owner() as LayoutContainer).Root() as DocumentObject;
+            return (block.GetElement() as ParagraphHolder).cqq() as DocumentObject;
         }
         if (block.Children().Count <= 0)
         {
@@ -100,38 +100,38 @@ internal partial class PageLayoutCalculator : IDisposable
         return GetContainer(block.Children().FirstItem());
     }
 
-    internal void RemoveFootnote(LayoutBlock block)
+    internal void RemoveFootnote(LayoutNode block)
     {
         for (int i = 0; i < FirstPageHeaders.Count; i++)
         {
-            if ((object)FirstPageHeaders.GetItem(i).Parent() != (object)block)
+            if ((object)FirstPageHeaders.GetItem(i).GetParent() != (object)block)
             {
                 continue;
             }
             // The footnote's height was added to its paragraph, and to the row and table when the
             // paragraph is in a cell. Those heights are reduced by the same amount so the
             // containers shrink back.
-            Paragraph paragraph = (block.Owner() as Footnote).OwnerParagraph;
+            Paragraph paragraph = (block.GetElement() as Footnote).OwnerParagraph;
             LayoutElement paraElement = paragraph.LayoutInfo as LayoutElement;
             float paraHeight = paraElement.GetHeight();
-            RectangleF bounds = FirstPageHeaders.GetItem(i).Bounds();
+            RectangleF bounds = FirstPageHeaders.GetItem(i).GetBounds();
             paraElement.SetHeight(paraHeight - bounds.Height);
             if (paragraph.IsInCell)
             {
                 TableRow row = paragraph.Owner.Owner as TableRow;
                 LayoutElement rowElement = row.LayoutInfo as LayoutElement;
                 float rowHeight = rowElement.GetHeight();
-                RectangleF rowBounds = FirstPageHeaders.GetItem(i).Bounds();
+                RectangleF rowBounds = FirstPageHeaders.GetItem(i).GetBounds();
                 rowElement.SetHeight(rowHeight - rowBounds.Height);
                 LayoutElement tableElement = row.OwnerTable.LayoutInfo as LayoutElement;
                 float tableHeight = tableElement.GetHeight();
-                RectangleF tableBounds = FirstPageHeaders.GetItem(i).Bounds();
+                RectangleF tableBounds = FirstPageHeaders.GetItem(i).GetBounds();
                 tableElement.SetHeight(tableHeight - tableBounds.Height);
             }
             FirstPageHeaders.RemoveAt(i);
             // Keeps Distance in step with the number of entries just removed.
             Distance = Distance - 1;
-            ((block.Owner() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
+            ((block.GetElement() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
             // Only the first entry whose parent is the block is removed.
             return;
         }
@@ -162,7 +162,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Detach(LayoutBlock block)
+    internal void Detach(LayoutNode block)
     {
         int count = BorderSetFirst.Count;
         for (int i = 0; i < count; i++)
@@ -176,11 +176,11 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Untrack(LayoutBlock block)
+    internal void Untrack(LayoutNode block)
     {
         for (int i = 0; i < FloatingShapes.Count; i++)
         {
-            if ((object)FloatingShapes[i].Parent != (object)block.Owner())
+            if ((object)FloatingShapes[i].Parent != (object)block.GetElement())
             {
                 continue;
             }
@@ -203,7 +203,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void RemovePending(LayoutBlock block)
+    internal void RemovePending(LayoutNode block)
     {
         int count = BorderSetPrimary.Count;
         for (int i = 0; i < count; i++)
@@ -231,32 +231,32 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return 0f;
         }
-        RectangleF bounds = layoutItems.GetItem(0).Bounds();
+        RectangleF bounds = layoutItems.GetItem(0).GetBounds();
         // A first item of zero height counts as no header, even if its bottom is nonzero.
         if (bounds.Height == 0f)
         {
             return 0f;
         }
-        return layoutItems.GetItem(0).Bounds().Bottom;
+        return layoutItems.GetItem(0).GetBounds().Bottom;
     }
 
     internal float GetHeaderHeight()
     {
         // Compatibility version 15 uses the first item's bottom directly. Assumes layoutItems is
         // non-empty and item 0 is owned by a HeaderFooter.
-        if ((layoutItems.GetItem(0).Owner() as HeaderFooter).Document.Settings.GetCompatibilityMode() == 15)
+        if ((layoutItems.GetItem(0).GetElement() as HeaderFooter).Document.Settings.GetCompatibilityMode() == 15)
         {
             return GetFirstRowBottom();
         }
         float height = 0f;
-        foreach (LayoutBlock block in layoutItems.GetItem(0).Children())
+        foreach (LayoutNode block in layoutItems.GetItem(0).Children())
         {
             // Tables with text wrapping float and do not push the header down.
-            if (block.Owner() is Table && (block.Owner() as Table).TableFormat.WrapTextAround)
+            if (block.GetElement() is Table && (block.GetElement() as Table).TableFormat.WrapTextAround)
             {
                 continue;
             }
-            height = Math.Max(height, block.Bounds().Bottom);
+            height = Math.Max(height, block.GetBounds().Bottom);
         }
         return height;
     }
@@ -267,7 +267,7 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return 0f;
         }
-        RectangleF bounds = layoutItems.GetItem(1).Bounds();
+        RectangleF bounds = layoutItems.GetItem(1).GetBounds();
         // An empty footer with no height leaves no reserved space.
         if (bounds.Height <= 0f && layoutItems.GetItem(1).Children().Count <= 0)
         {

@@ -135,18 +135,18 @@ internal partial class PageLayoutCalculator : IDisposable
 			SizeF pageHeight = GetPageSetup().PageSize;
 			renderer.FillBackground(backgroundColor, width, (int)pageHeight.Height);
 		}
-		if (GetLayoutNodes().Count > 2)
+		if (HeaderFooters.Count > 2)
 		{
 			renderer.DrawWatermark(CurrentHeaderFooter.Watermark, this);
 		}
 		if (!GetPageSetup().IsFrontPageBorder)
 		{
-			DrawBorders(this, renderer);
+			ApplyPageBorders(this, renderer);
 		}
 		RenderShapes(BorderSetPrimary, renderer, true);
-		for (int index = 0; index < GetLayoutNodes().Count; index++)
+		for (int index = 0; index < HeaderFooters.Count; index++)
 		{
-			LayoutNode node = GetLayoutNodes().ItemAt(index);
+			LayoutNode node = HeaderFooters.ItemAt(index);
 			if (index < 1)
 			{
 				drawState = DrawPageState.DrawHeader;
@@ -171,7 +171,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		RenderShapes(BorderSetFirst, renderer, false);
 		if (GetPageSetup().IsFrontPageBorder)
 		{
-			DrawBorders(this, renderer);
+			ApplyPageBorders(this, renderer);
 		}
 		DrawHeaderLines(renderer);
 		DrawFooterLines(renderer);
@@ -179,16 +179,16 @@ internal partial class PageLayoutCalculator : IDisposable
 
 	private void DrawHeaderLines(FontResolver renderer)
 	{
-		if (GetFootnoteNodes().Count <= 0)
+		if (FirstPageFooters.Count <= 0)
 		{
 			return;
 		}
-		RectangleF firstBounds = GetFootnoteNodes().ItemAt(0).GetBounds();
+		RectangleF firstBounds = FirstPageFooters.ItemAt(0).GetBounds();
 		float startX = firstBounds.Location.X;
-		RectangleF firstTop = GetFootnoteNodes().ItemAt(0).GetBounds();
+		RectangleF firstTop = FirstPageFooters.ItemAt(0).GetBounds();
 		PointF start = new PointF(startX, firstTop.Y - 6f);
 		PointF end = new PointF(start.X + 144f, start.Y);
-		if (GetFootnoteNodes().ItemAt(0).GetOwner() is ParagraphHolder)
+		if (FirstPageFooters.ItemAt(0).GetElement() is ParagraphHolder)
 		{
 			end = new PointF(start.X + GetPageSetup().ClientWidth, start.Y);
 		}
@@ -206,7 +206,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
-		foreach (LayoutNode node in GetFootnoteNodes())
+		foreach (LayoutNode node in FirstPageFooters)
 		{
 			node.Render(renderer);
 		}
@@ -214,13 +214,13 @@ internal partial class PageLayoutCalculator : IDisposable
 
 	private void DrawFooterLines(FontResolver renderer)
 	{
-		if (GetEndnoteNodes().Count <= 0)
+		if (FirstPageHeaders.Count <= 0)
 		{
 			return;
 		}
-		RectangleF firstBounds = GetEndnoteNodes().ItemAt(0).GetBounds();
+		RectangleF firstBounds = FirstPageHeaders.ItemAt(0).GetBounds();
 		float startX = firstBounds.Location.X;
-		RectangleF firstTop = GetEndnoteNodes().ItemAt(0).GetBounds();
+		RectangleF firstTop = FirstPageHeaders.ItemAt(0).GetBounds();
 		PointF start = new PointF(startX, firstTop.Y - 6f);
 		PointF end = new PointF(start.X + 144f, start.Y);
 		if (renderer.IsCanvasOutput())
@@ -237,7 +237,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
-		foreach (LayoutNode node in GetEndnoteNodes())
+		foreach (LayoutNode node in FirstPageHeaders)
 		{
 			node.Render(renderer);
 		}
@@ -260,7 +260,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			if (entry.GetShape() != null && entry.GetShape().HasImage)
 			{
-				renderer.RenderShapeImage(entry.GetShape(), entry.GetNode(), entry.GetImageMode());
+				renderer.RenderPicture(entry.GetShape(), entry.GetNode(), entry.GetImageMode());
 				continue;
 			}
 			if (entry.GetShape() != null && entry.GetShape().ShapeInfo != null && entry.GetShape().ShapeInfo is ShapeGroup)

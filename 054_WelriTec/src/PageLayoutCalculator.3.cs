@@ -298,7 +298,7 @@ internal partial class PageLayoutCalculator : IDisposable
         return table.IsFrame;
     }
 
-    internal float ComputeTextBoxY(WelriTec.Documents.Paragraph paragraph, LayoutBase layout, PointF position, ParagraphLayouter layouter, TextBoxFormat format)
+    internal float ComputeTextBoxY(WelriTec.Documents.Paragraph paragraph, LayoutBase layout, PointF position, FontResolver layouter, TextBoxFormat format)
     {
         // p keeps the caller's position before Y is moved to the layout top. Behind and in-front
         // shapes use the moved point as origin, and wrapped shapes keep the original one.
@@ -315,15 +315,15 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal float ComputeTextBoxPosition(WelriTec.Documents.Paragraph paragraph, PointF position, ParagraphLayouter layouter, PointF origin)
+    internal float ComputeTextBoxPosition(WelriTec.Documents.Paragraph paragraph, PointF position, FontResolver layouter, PointF origin)
     {
         // The flag written by the measurement is discarded.
         bool a = false; 
         return this.ComputeTextBoxPositionWithFlag(paragraph, position, layouter, origin, ref a);
     }
     
-    internal float ComputeTextBoxPositionWithFlag(WelriTec.Documents.Paragraph paragraph, PointF position, ParagraphLayouter layouter, PointF origin, ref bool flag)
+    internal float ComputeTextBoxPositionWithFlag(WelriTec.Documents.Paragraph paragraph, PointF position, FontResolver layouter, PointF origin, ref bool flag)
     {
-        return this.MeasureParagraphHeight(paragraph, position, layouter, origin, ref flag, null);
+        return this.LayoutParagraph(paragraph, position, layouter, origin, ref flag, null);
     }
 }

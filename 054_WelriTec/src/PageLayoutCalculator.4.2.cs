@@ -174,9 +174,9 @@ internal partial class PageLayoutCalculator : IDisposable {
     internal float MeasureContentHeight()
     {
         float height = 0f;
-        foreach (LayoutBlock current in this.FirstPageHeaders)
+        foreach (LayoutNode current in this.FirstPageHeaders)
         {
-            height += current.Bounds().Height;
+            height += current.GetBounds().Height;
         }
         if (height == 0f)
         {
@@ -201,14 +201,14 @@ internal partial class PageLayoutCalculator : IDisposable {
         {
             // The target bottom is whichever is higher: item 1's top, or the bottom of the client
             // area below the top margin.
-            min = Math.Min(this.HeaderFooters.GetItem(1).Bounds().Y, (this.pageSetup.ClientHeight + this.Layout.Margins.Top));
-            psaceAsBlank = this.FirstPageHeaders.GetLast().Bounds().Height;
+            min = Math.Min(this.HeaderFooters.GetItem(1).GetBounds().Y, (this.pageSetup.ClientHeight + this.Layout.Margins.Top));
+            psaceAsBlank = this.FirstPageHeaders.GetLast().GetBounds().Height;
             // The last item moves so that its bottom lands on the target. The items before it then
             // move up by its height, which keeps the stack packed above it.
-            this.FirstPageHeaders.GetLast().Move(0.0, (min - this.FirstPageHeaders.GetLast().Bounds().Y - psaceAsBlank), true);
+            this.FirstPageHeaders.GetLast().ShiftLayout(0.0, (min - this.FirstPageHeaders.GetLast().GetBounds().Y - psaceAsBlank), true);
             for (int i = 0; i <= this.FirstPageHeaders.Count - 2; i++)
             {
-                this.FirstPageHeaders.GetItem(i).Move(0.0, -psaceAsBlank, true);
+                this.FirstPageHeaders.GetItem(i).ShiftLayout(0.0, -psaceAsBlank, true);
             }
         }
         // Returns the height of the last item, or 0 when there are no items.

@@ -68,9 +68,9 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             headerExtent = 0f;
         }
-        else if ((this.HeaderFooters.Count > 0) && (this.HeaderFooters.GetItem(0).Bounds().Height > 0f))
+        else if ((this.HeaderFooters.Count > 0) && (this.HeaderFooters.GetItem(0).GetBounds().Height > 0f))
         {
-            headerExtent = this.pageSetup.HeaderDistance + this.HeaderFooters.GetItem(0).Bounds().Height;
+            headerExtent = this.pageSetup.HeaderDistance + this.HeaderFooters.GetItem(0).GetBounds().Height;
         }
         else if ((this.HeaderFooters.Count > 0) && (this.HeaderFooters.GetItem(0).Children().Count == 0))
         {
@@ -91,9 +91,9 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             footerExtent = 0f;
         }
-        else if ((this.HeaderFooters.Count > 1) && (this.HeaderFooters.GetItem(1).Bounds().Height > 0f))
+        else if ((this.HeaderFooters.Count > 1) && (this.HeaderFooters.GetItem(1).GetBounds().Height > 0f))
         {
-            footerExtent = this.pageSetup.FooterDistance + this.HeaderFooters.GetItem(1).Bounds().Height;
+            footerExtent = this.pageSetup.FooterDistance + this.HeaderFooters.GetItem(1).GetBounds().Height;
         }
         else if ((this.HeaderFooters.Count > 1) && (this.HeaderFooters.GetItem(1).Children().Count == 0))
         {
@@ -189,14 +189,14 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return paragraph;
         }
-        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         // Only blocks with children are examined, so a leaf whose owner is a Paragraph is never
         // returned.
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.Owner() is Paragraph)
+            if (block.GetElement() is Paragraph)
             {
-                paragraph = block.Owner() as Paragraph;
+                paragraph = block.GetElement() as Paragraph;
                 break;
             }
             block = block.Children().GetItem(block.Children().Count - 1);
@@ -207,17 +207,17 @@ internal partial class PageLayoutCalculator : IDisposable
     /// <summary>
     /// Same walk as FindLastParagraph, but it returns the layout block rather than its owner.
     /// </summary>
-    internal LayoutBlock FindLastNode()
+    internal LayoutNode FindLastNode()
     {
-        LayoutBlock result = null;
+        LayoutNode result = null;
         if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.Owner() is Paragraph)
+            if (block.GetElement() is Paragraph)
             {
                 result = block;
                 break;
@@ -228,25 +228,25 @@ internal partial class PageLayoutCalculator : IDisposable
     }
 
     /// <summary>
-    /// Returns the first block on the last-child path that is owned by a Section or by a LayoutNode
-    /// whose Root is a Section.
+    /// Returns the first block on the last-child path that is owned by a Section or by a ParagraphHolder
+    /// whose cqq() is a Section.
     /// </summary>
-    internal LayoutBlock FindEnclosingSection()
+    internal LayoutNode FindEnclosingSection()
     {
-        LayoutBlock result = null;
+        LayoutNode result = null;
         if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.Owner() is Section)
+            if (block.GetElement() is Section)
             {
                 result = block;
                 break;
             }
-            if ((block.Owner() is LayoutNode) && ((block.Owner() as LayoutNode).Root() is Section))
+            if ((block.GetElement() is ParagraphHolder) && ((block.GetElement() as ParagraphHolder).cqq() is Section))
             {
                 result = block;
                 break;

@@ -10,7 +10,7 @@ internal partial class PageLayoutCalculator : IDisposable
 {
 	#region Data members
 
-	private ChildItemList layoutItems;
+	private LayoutNodeCollection layoutItems;
 	private PageSetup pageSetup;
 	private HeadersFooters headersFooters;
 	private HeaderFooter currentHeaderFooter;
@@ -21,8 +21,8 @@ internal partial class PageLayoutCalculator : IDisposable
 	private List<IField> footerFields;
 	private List<IField> evenFields;
 	private List<LayoutNode> shapes;
-	private ChildItemList firstPageHeaders;
-	private ChildItemList firstPageFooters;
+	private LayoutNodeCollection firstPageHeaders;
+	private LayoutNodeCollection firstPageFooters;
 	private BorderItemList borderSetPrimary;
 	private BorderItemList borderSetFirst;
 	private BorderItemList borderSetEven;
@@ -79,39 +79,39 @@ internal partial class PageLayoutCalculator : IDisposable
 		set { isVisible = value; }
 	}
 
-	public ChildItemList HeaderFooters
+	public LayoutNodeCollection HeaderFooters
 	{
 		get
 		{
 			if (layoutItems == null)
 			{
-				// The list is created on first read with no parent block and this calculator as
-				// owner, so this getter never returns null.
-				layoutItems = new ChildItemList((LayoutBlock)null, this);
+				// The list is created on first read with no parent node, so this getter never
+				// returns null.
+				layoutItems = new LayoutNodeCollection();
 			}
 			return layoutItems;
 		}
 	}
 
-	internal ChildItemList FirstPageHeaders
+	internal LayoutNodeCollection FirstPageHeaders
 	{
 		get
 		{
 			if (firstPageHeaders == null)
 			{
-				firstPageHeaders = new ChildItemList((LayoutBlock)null, this);
+				firstPageHeaders = new LayoutNodeCollection();
 			}
 			return firstPageHeaders;
 		}
 	}
 
-	internal ChildItemList FirstPageFooters
+	internal LayoutNodeCollection FirstPageFooters
 	{
 		get
 		{
 			if (firstPageFooters == null)
 			{
-				firstPageFooters = new ChildItemList((LayoutBlock)null, this);
+				firstPageFooters = new LayoutNodeCollection();
 			}
 			return firstPageFooters;
 		}
@@ -457,7 +457,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		floatingShapes = null;
 	}
 
-	private void ApplyPageBorders(PageLayoutCalculator A_0, ParagraphLayouter A_1)
+	private void ApplyPageBorders(PageLayoutCalculator A_0, FontResolver A_1)
 	{
 		bool applyBorders = false;
 		PageBordersApplyType applyType = A_0.Layout.PageBordersApplyType;
@@ -490,11 +490,11 @@ internal partial class PageLayoutCalculator : IDisposable
 		// the first two blocks' bounds frame the page borders and any further blocks are ignored.
 		if (A_0.HeaderFooters.Count <= 1)
 		{
-			A_1.DrawSectionBorders(section as Section, A_0.HeaderFooters.GetItem(0).Bounds());
+			A_1.DrawSectionBorders(section as Section, A_0.HeaderFooters.GetItem(0).GetBounds());
 			return;
 		}
 		// The cast assumes section is a Section; any other ISection gives null here.
-		A_1.DrawPageBorders((section as Section).PageSetup, A_0.HeaderFooters.GetItem(0).Bounds(), A_0.HeaderFooters.GetItem(1).Bounds());
+		A_1.DrawPageBorders((section as Section).PageSetup, A_0.HeaderFooters.GetItem(0).GetBounds(), A_0.HeaderFooters.GetItem(1).GetBounds());
 	}
 
 	internal void InitializeFloatingShapes()

@@ -250,7 +250,7 @@ internal class ParagraphFormat2 : ParagraphLayoutInfo
 	{
 		if (useRunFont)
 		{
-			return resolver.MeasureText(text, resolver.CreateRunFont(ListCharacterFormat), null);
+			return resolver.MeasureText(text, resolver.ResolveDefaultFont(ListCharacterFormat), null);
 		}
 		return resolver.MeasureFormattedText(text, ListCharacterFormat.Font, null);
 	}

@@ -262,7 +262,7 @@ internal class ParagraphLayout : BoxMetrics
             if (level.IsEmptyPicture && level.PicBullet == null)
             {
                 if (useResolvedFormat)
-                    numberSize = resolver.MeasureText(GetListText(), resolver.ResolveFormat(GetListCharacterFormat()), null);
+                    numberSize = resolver.MeasureText(GetListText(), resolver.ResolveDefaultFont(GetListCharacterFormat()), null);
                 else
                     numberSize = resolver.MeasureTextWithFont(GetListText(), GetListCharacterFormat().Font, null);
             }
@@ -270,7 +270,7 @@ internal class ParagraphLayout : BoxMetrics
             {
                 SizeF textSize;
                 if (useResolvedFormat)
-                    textSize = resolver.MeasureText(GetListText(), resolver.ResolveFormat(GetListCharacterFormat()), null);
+                    textSize = resolver.MeasureText(GetListText(), resolver.ResolveDefaultFont(GetListCharacterFormat()), null);
                 else
                     textSize = resolver.MeasureTextWithFont(GetListText(), GetListCharacterFormat().Font, null);
                 SizeF pictureSize = resolver.GetPictureSize(level.PicBullet);
@@ -294,7 +294,7 @@ internal class ParagraphLayout : BoxMetrics
 
             float spaceWidth;
             if (useResolvedFormat)
-                spaceWidth = resolver.MeasureText(BookmarkStart.b("", 19), resolver.ResolveFormat(GetListCharacterFormat()), null).Width;
+                spaceWidth = resolver.MeasureText(BookmarkStart.b("", 19), resolver.ResolveDefaultFont(GetListCharacterFormat()), null).Width;
             else
                 spaceWidth = resolver.MeasureTextWithFont(BookmarkStart.b("", 19), GetListCharacterFormat().Font, null).Width;
             SetSuffixWidth(offset + spaceWidth);
@@ -311,7 +311,7 @@ internal class ParagraphLayout : BoxMetrics
             if (level.IsEmptyPicture && level.PicBullet == null)
             {
                 if (useResolvedFormat)
-                    numberSize = resolver.MeasureText(GetListText(), resolver.ResolveFormat(GetListCharacterFormat()), null);
+                    numberSize = resolver.MeasureText(GetListText(), resolver.ResolveDefaultFont(GetListCharacterFormat()), null);
                 else
                     numberSize = resolver.MeasureTextWithFont(GetListText(), GetListCharacterFormat().Font, null);
             }
@@ -319,7 +319,7 @@ internal class ParagraphLayout : BoxMetrics
             {
                 SizeF textSize;
                 if (useResolvedFormat)
-                    textSize = resolver.MeasureText(GetListText(), resolver.ResolveFormat(GetListCharacterFormat()), null);
+                    textSize = resolver.MeasureText(GetListText(), resolver.ResolveDefaultFont(GetListCharacterFormat()), null);
                 else
                     textSize = resolver.MeasureTextWithFont(GetListText(), GetListCharacterFormat().Font, null);
                 SizeF pictureSize = resolver.GetPictureSize(level.PicBullet);

@@ -112,7 +112,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     }
     else
     {
-      Section section = picture.ᝎ();
+      Section section = picture.GetOwnerSection();
       if (section != null)
       {
         switch (section.TextDirection)

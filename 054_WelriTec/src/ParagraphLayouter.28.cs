@@ -107,7 +107,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         }
         if (docPicture.WidthPercent > 0 || docPicture.HeightPercent > 0)
         {
-            Section section = docPicture.ᝎ();
+            Section section = docPicture.GetOwnerSection();
             if (section != null)
             {
                 float pageWidth = section.PageSetup.PageSize.Width;

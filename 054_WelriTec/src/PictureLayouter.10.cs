@@ -178,7 +178,7 @@ internal partial class PictureLayouter : LayoutBase
 
 						case VerticalOrigin.BottomMarginArea:
 							float footerHeight = 0f;
-							if (this.eje().rrb())
+							if (this.eje().IsRunning)
 							{
 								footerHeight = footerDistance;
 							}
@@ -501,7 +501,7 @@ internal partial class PictureLayouter : LayoutBase
 		group.rsn(picture);
 		group.rsq(true);
 		group.rsn(this.PageBounds);
-		group.rsn(this.eje().rrb());
+		group.rsn(this.eje().IsRunning);
 		group.rsn(orderIndex);
 
 		// In-front and top-and-bottom pictures always go in the front queue. Behind pictures go in

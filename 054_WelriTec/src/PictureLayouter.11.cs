@@ -63,7 +63,7 @@ internal partial class PictureLayouter : LayoutBase
         double position = 0;
         IDualEndpoint cellLayout = (picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo;
 
-        double availableWidth = GetPainter().GetContentWidth(picture) + cellLayout.Primary().GetLeft() + cellLayout.Primary().GetRight();
+        double availableWidth = GetPainter().GetAvailableHeight(picture) + cellLayout.Primary().GetLeft() + cellLayout.Primary().GetRight();
         double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentLeft() - cellLayout.Primary().GetLeft();
 
         switch (picture.HorizontalOrigin)

@@ -132,13 +132,13 @@ internal partial class PictureLayouter : LayoutBase
         if (!fits && element is TextRange)
         {
             string runText = (element as TextRange).Text;
-            if (runText.Length == 1 && eje().rre(runText[0]) && !eje().rrd(runText[0]))
+            if (runText.Length == 1 && PunctuationRules.IsPunctuation(runText[0]) && !PunctuationRules.IsOpeningPunctuation(runText[0]))
             {
                 fits = true;
             }
-            else if (runText.Length > 1 && eje().rre(runText[runText.Length - 1]) && !eje().rrd(runText[runText.Length - 1]))
+            else if (runText.Length > 1 && PunctuationRules.IsPunctuation(runText[runText.Length - 1]) && !PunctuationRules.IsOpeningPunctuation(runText[runText.Length - 1]))
             {
-                SizeF trimmedSize = eje().rqy(element as TextRange, runText.Substring(0, runText.Length - 1));
+                SizeF trimmedSize = eje().MeasureText(element as TextRange, runText.Substring(0, runText.Length - 1));
                 Paragraph runParagraph = (element as TextRange).OwnerParagraph;
                 if (trimmedSize.Width <= area.Width && trimmedSize.Height <= area.Height
                     && runParagraph != null && runParagraph.Format.OverflowPunc)
@@ -156,7 +156,7 @@ internal partial class PictureLayouter : LayoutBase
                 && elementRun != null && elementRun.OwnerEmptyParagraph == null)
             {
                 trimmed = trimmed.TrimEnd(' ');
-                SizeF trimmedSize = eje().rqy(elementRun, trimmed);
+                SizeF trimmedSize = eje().MeasureText(elementRun, trimmed);
                 bool fitsArea = trimmed.Length > 0
                     ? area.Width > 0f && area.Height > 0f && trimmedSize.Width <= area.Width && trimmedSize.Height <= area.Height
                     : area.Height > 0f && trimmedSize.Height <= area.Height;
@@ -185,7 +185,7 @@ internal partial class PictureLayouter : LayoutBase
             string elementText = element is TextRange
                 ? (element as TextRange).Text
                 : (element is TextSegment ? (element as TextSegment).hrw() : null);
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().hzj().vkg(PageBounds.Bounds(), PageBounds.Owner());
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(PageBounds.Bounds(), PageBounds.Owner());
             bool updateStatus = !(PageBounds.Owner() is TextRange || PageBounds.Owner() is TextSegment)
                 || region.GetBounds().IsEmpty
                 || region.GetStyle().icn() == TextWrappingStyle.Inline
@@ -242,7 +242,7 @@ internal partial class PictureLayouter : LayoutBase
                 && !string.IsNullOrEmpty(previousText) && !previousText.EndsWith(ClipboardData.b("", 3))
                 && !char.IsPunctuation(previousText, previousText.Length - 1))
             {
-                Spire.CompoundFile.Doc.ShapeRegion region = eje().hzj().vkg(new RectangleF(area.Location, size), (LayoutElement2)Host());
+                Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(new RectangleF(area.Location, size), (LayoutElement2)Host());
                 if (Host() is TextRange && !region.GetBounds().IsEmpty
                     && region.GetStyle().icn() != TextWrappingStyle.Inline
                     && region.GetStyle().icn() != TextWrappingStyle.Behind
@@ -289,9 +289,9 @@ internal partial class PictureLayouter : LayoutBase
             PageBounds.IsOpen(true);
         }
 
-        if (eje().rrb() && PageBounds.Owner() is DocPicture
+        if (eje().IsRunning && PageBounds.Owner() is DocPicture
             && (PageBounds.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
-            && PageBounds.Bounds().Right > eje().hzj().vko().PageSize.Width)
+            && PageBounds.Bounds().Right > eje().GetActiveItem().vko().PageSize.Width)
         {
             PageBounds.IsFloating(true);
         }

@@ -115,7 +115,7 @@ internal partial class PictureLayouter : LayoutBase {
 		}
 
 		RectangleF textArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-		Spire.CompoundFile.Doc.ShapeRegion region = Measurer().FloatingRegions().FindOverlap(textArea, range);
+		Spire.CompoundFile.Doc.ShapeRegion region = Measurer().GetActiveItem().FindOverlap(textArea, range);
 		RectangleF regionBounds;
 		float tolerance;
 		if (nextSize.Width > 0.5) {
@@ -166,10 +166,10 @@ internal partial class PictureLayouter : LayoutBase {
 				keepTogether = true;
 			} else {
 				keepTogether = false;
-				if (IsBreakingPunctuation(text[text.Length - 1]) && !Measurer().IsNoBreakChar(text[text.Length - 1]) && Measurer().IsNoBreakChar(nextWord[0])) {
+				if (IsBreakingPunctuation(text[text.Length - 1]) && !PunctuationRules.IsOpeningPunctuation(text[text.Length - 1]) && PunctuationRules.IsOpeningPunctuation(nextWord[0])) {
 					keepTogether = true;
 				}
-				if (!keepTogether && char.IsPunctuation(nextWord, 0) && Measurer().IsNoBreakChar(nextWord[0])) {
+				if (!keepTogether && char.IsPunctuation(nextWord, 0) && PunctuationRules.IsOpeningPunctuation(nextWord[0])) {
 					keepTogether = true;
 				}
 				if (!keepTogether && (Measurer().IsNoBreakText(text) || Measurer().IsNoBreakText(nextWord) || previousIsSpecial)) {
@@ -182,7 +182,7 @@ internal partial class PictureLayouter : LayoutBase {
 					&& !IsSpecialPhrase(text)
 					&& !text.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))
 					&& text.Length > 0
-					&& Measurer().IsNoBreakChar(text[text.Length - 1])
+					&& PunctuationRules.IsOpeningPunctuation(text[text.Length - 1])
 					&& previousRange != null
 					&& !previousText.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))
 					&& !previousText.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))
@@ -258,15 +258,15 @@ internal partial class PictureLayouter : LayoutBase {
 					int breakIndex = 0;
 					for (int i = text.Length - 1; i >= 0; i--) {
 						string character = text.Substring(i, 1);
-						if (char.IsPunctuation(character.ToCharArray()[0]) && Measurer().IsClosingPunctuation(character.ToCharArray()[0])) {
+						if (char.IsPunctuation(character.ToCharArray()[0]) && PunctuationRules.IsPunctuation(character.ToCharArray()[0])) {
 							breakIndex = i + 1;
 							splitFound = true;
 							break;
 						}
 					}
 					if (splitFound) {
-						breakIndex += Measurer().GetBreakAdjustment(text, breakIndex);
-						if (breakIndex == 1 && Measurer().IsNoBreakChar(range.Text.ToCharArray()[0])) {
+						breakIndex += PunctuationRules.FindLineBreakIndex(text, breakIndex);
+						if (breakIndex == 1 && PunctuationRules.IsOpeningPunctuation(range.Text.ToCharArray()[0])) {
 							parts[0] = new TextSegment(range, string.Empty);
 							parts[1] = new TextSegment(range, text.TrimStart(new char[0]));
 							if (text == Spire.CompoundFile.Doc.ClipboardData.b("", stringKey)) {
@@ -283,7 +283,7 @@ internal partial class PictureLayouter : LayoutBase {
 				}
 			} else {
 				Paragraph nextParagraph = next.OwnerParagraph;
-				if (nextParagraph != null && Measurer().IsClosingPunctuation(nextWord[0])) {
+				if (nextParagraph != null && PunctuationRules.IsPunctuation(nextWord[0])) {
 					string restText = nextParagraph.Text.Substring(next.StartPos);
 					if (restText.TrimEnd(new char[0]).Length == 1) {
 						return null;
@@ -311,7 +311,7 @@ internal partial class PictureLayouter : LayoutBase {
 					string head = fullText.Substring(0, lastSpace);
 					SizeF headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
 					textArea = new RectangleF(area.Location, headSize);
-					region = Measurer().FloatingRegions().FindOverlap(textArea, range);
+					region = Measurer().GetActiveItem().FindOverlap(textArea, range);
 					regionBounds = region.GetBounds();
 					while (!regionBounds.IsEmpty) {
 						lastSpace = head.LastIndexOf(' ');
@@ -321,7 +321,7 @@ internal partial class PictureLayouter : LayoutBase {
 						head = head.Substring(0, lastSpace);
 						headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
 						textArea = new RectangleF(area.Location, headSize);
-						region = Measurer().FloatingRegions().FindOverlap(textArea, range);
+						region = Measurer().GetActiveItem().FindOverlap(textArea, range);
 						regionBounds = region.GetBounds();
 					}
 					parts[0] = new TextSegment(range, fullText.Substring(0, lastSpace + 1));

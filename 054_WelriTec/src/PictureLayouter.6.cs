@@ -236,7 +236,7 @@ internal partial class PictureLayouter : LayoutBase
         {
             if (textRange.OwnerParagraph.IsInCell)
             {
-                float textWidth = eje().rrh((WelriTec.DocumentObject)textRange);
+                float textWidth = eje().GetAvailableHeight((WelriTec.DocumentObject)textRange);
                 if (size.Width > textWidth)
                 {
                     result = true;
@@ -252,7 +252,7 @@ internal partial class PictureLayouter : LayoutBase
         // Symbols in cells are compared against their own measured width from rrh.
         if (Host() is WelriTec.Fields.Symbol && (Host() as WelriTec.Fields.Symbol).OwnerParagraph.IsInCell)
         {
-            float symbolWidth = eje().rrh(Host() as WelriTec.DocumentObject);
+            float symbolWidth = eje().GetAvailableHeight(Host() as WelriTec.DocumentObject);
             if (size.Width > symbolWidth)
             {
                 result = true;

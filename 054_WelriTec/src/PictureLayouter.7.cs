@@ -300,7 +300,7 @@ internal partial class PictureLayouter : LayoutBase
         if( IsInTableCellText() ) {
             WelriTec.TableCell cell = (Host() as WelriTec.Fields.TextRange).OwnerParagraph.OwnerTextBody as WelriTec.TableCell;
             if( (ParentLayouter as SectionLayouter).Options().XPosition() >=
-                (cell.CellLayout as CellLayoutInfo).ContentRight() + eje().GetHorizontalOffset(Host() as WelriTec.DocumentObject) ) {
+                (cell.CellLayout as CellLayoutInfo).ContentRight() + eje().GetAvailableHeight(Host() as WelriTec.DocumentObject) ) {
                 return true;
             }
         }

@@ -146,7 +146,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 			if ((Host() as TextRange).OwnerParagraph.IsInCell)
 			{
-				availableWidth = eje().rrh((DocumentObject)(Host() as TextRange));
+				availableWidth = eje().GetAvailableHeight((DocumentObject)(Host() as TextRange));
 			}
 		}
 		if (ejc() is TabStopLayout)
@@ -229,7 +229,7 @@ internal partial class PictureLayouter : LayoutBase
 		{
 			textRange.CharacterFormat.FontSize = (Host() as TextRange).CharacterFormat.FontSize;
 		}
-		SizeF pageSize = eje().rqy(textRange.Text.Substring(0, textRange.Text.IndexOf(ClipboardData.b("", 2)) + 1), eje().rrc(textRange), (StringFormat)null);
+		SizeF pageSize = eje().MeasureText(textRange.Text.Substring(0, textRange.Text.IndexOf(ClipboardData.b("", 2)) + 1), eje().GetFont(textRange), (StringFormat)null);
 		if (A_0.Width > A_1.Width)
 		{
 			return false;

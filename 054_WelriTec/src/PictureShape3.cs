@@ -19,26 +19,26 @@ internal partial class PictureShape3 : GroupShape2
 	{
 		get
 		{
-			return this.nex;
+			return this.blip;
 		}
 		set
 		{
-			this.nex = value;
+			this.blip = value;
 		}
 	}
 
 	internal int GetBlipIndex()
 	{
-		if (this.PropertyRecord.heu() != null)
+		if (this.PropertyRecord.GetBlipPropertyOrNull() != null)
 		{
-			return (int)this.PropertyRecord.heu().ief();
+			return (int)this.PropertyRecord.GetBlipPropertyOrNull().FlagValue();
 		}
 		return -1;
 	}
 
 	internal void SetBlipIndex(int index)
 	{
-		this.PropertyRecord.heu().ieg((uint)index);
+		this.PropertyRecord.GetBlipPropertyOrNull().FlagValue((uint)index);
 	}
 
 	internal EscherShapeProperties ShapeAtom
@@ -53,43 +53,43 @@ internal partial class PictureShape3 : GroupShape2
 		}
 	}
 
-	internal PropertyRecord PropertyRecord
+	internal EscherOptRecord PropertyRecord
 	{
 		get
 		{
-			return this.FindByType(typeof(PropertyRecord)) as PropertyRecord;
+			return this.FindByType(typeof(EscherOptRecord)) as EscherOptRecord;
 		}
 	}
 
 	internal int GetSecondaryBlipIndex()
 	{
-		if (this.PropertyRecord.hev() != null)
+		if (this.PropertyRecord.GetPropertyOrNull() != null)
 		{
-			return (int)this.PropertyRecord.hev().ief();
+			return (int)this.PropertyRecord.GetPropertyOrNull().FlagValue();
 		}
 		return -1;
 	}
 
 	internal void SetPictureBlipIndex(int index)
 	{
-		FlagsRecord flags = null;
+		FlaggedRecord flags = null;
 		if (this.PropertyRecord == null)
 		{
 			throw new ArgumentNullException(ColumnCollection.b("⦞ᵡ↸傉憋攭氥摥垉ῥ皡", 12));
 		}
-		flags = (this.PropertyRecord.hew()[128] as FlagsRecord);
+		flags = (this.PropertyRecord.GetProperties()[128] as FlaggedRecord);
 		if (flags == null)
 		{
 			throw new ArgumentException(ColumnCollection.b("⦞ᵡ↸傉憋攭氥摥垉⍋ㅍ", 12));
 		}
-		flags.ieg((uint)index);
+		flags.FlagValue((uint)index);
 	}
 
-	internal ShapePosition ShapePosition
+	internal ShapeLayoutRecord ShapePosition
 	{
 		get
 		{
-			return this.FindByType(typeof(ShapePosition)) as ShapePosition;
+			return this.FindByType(typeof(ShapeLayoutRecord)) as ShapeLayoutRecord;
 		}
 	}
 
@@ -97,11 +97,11 @@ internal partial class PictureShape3 : GroupShape2
 	{
 		get
 		{
-			return this.ney;
+			return this.isHidden;
 		}
 		set
 		{
-			this.ney = value;
+			this.isHidden = value;
 		}
 	}
 
@@ -111,22 +111,22 @@ internal partial class PictureShape3 : GroupShape2
 
 	public uint GetPropertyValue(int propertyId)
 	{
-		PropertyRecord properties = this.PropertyRecord;
+		EscherOptRecord properties = this.PropertyRecord;
 		if (properties != null)
 		{
-			return properties.hex(propertyId);
+			return properties.GetPropertyValue(propertyId);
 		}
 		return uint.MaxValue;
 	}
 
 	public byte[] GetComplexPropertyBytes(int propertyId)
 	{
-		PropertyRecord properties = this.PropertyRecord;
+		EscherOptRecord properties = this.PropertyRecord;
 		if (properties == null)
 		{
 			return null;
 		}
-		return properties.__n6b86b273ff34fce19d6b804e(propertyId);
+		return properties.GetPropertyBytes(propertyId);
 	}
 
 	internal bool HasFillProperties()
@@ -135,7 +135,7 @@ internal partial class PictureShape3 : GroupShape2
 		{
 			return false;
 		}
-		if (!this.PropertyRecord.hew().ContainsKey(447))
+		if (!this.PropertyRecord.GetProperties().ContainsKey(447))
 		{
 			return true;
 		}
@@ -300,23 +300,23 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag10(true);
 		shapeAtom.Instance(1025);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
-		properties.hew().oxo(new FlagsRecord(447, false, 1048576u));
-		properties.hew().oxo(new FlagsRecord(459, false, 0u));
-		properties.hew().oxo(new FlagsRecord(511, false, 524288u));
-		properties.hew().oxo(new FlagsRecord(772, false, 9u));
-		properties.hew().oxo(new FlagsRecord(831, false, 65537u));
-		properties.GetHeader().heb(properties.hew().Count);
-		ClientData clientData = new ClientData(this.ownerDocument);
-		clientData.cor(new byte[]
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
+		properties.GetProperties().AddEntry(new FlaggedRecord(447, false, 1048576u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(459, false, 0u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(511, false, 524288u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(772, false, 9u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(831, false, 65537u));
+		properties.GetHeader().Instance = properties.GetProperties().Count;
+		ClientDataRecord clientData = new ClientDataRecord(this.ownerDocument);
+		clientData.SetBuffer(new byte[]
 		{
 			1,
 			0,
 			0,
 			0
 		});
-		ShapePosition position = new ShapePosition(this.ownerDocument);
-		position.eze(6291520u);
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
+		position.SetPositionFlags(6291520u);
 		this.Children().Add(shapeAtom);
 		this.Children().Add(properties);
 		this.Children().Add(position);
@@ -343,8 +343,8 @@ internal partial class PictureShape3 : GroupShape2
 			{
 				this.Blip = new BlipStoreEntry(this.ownerDocument);
 				this.Blip.__n5feceb66ffc86f38d952786c(background.ImageRecord);
-				this.PropertyRecord.hew().Remove(390);
-				this.PropertyRecord.hew().Remove(384);
+				this.PropertyRecord.GetProperties().Remove(390);
+				this.PropertyRecord.GetProperties().Remove(384);
 				escher.uha.fbi().Children().Add(this.Blip);
 				int index = escher.uha.fbi().Children().Count;
 				this.ApplyBackgroundFill(background, index);
@@ -356,7 +356,7 @@ internal partial class PictureShape3 : GroupShape2
 		}
 		if (background.Type != BackgroundType.Color)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), 1310740u, 447, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), 1310740u, 447, false);
 		}
 	}
 
@@ -365,12 +365,12 @@ internal partial class PictureShape3 : GroupShape2
 		if (gradient.Color1 != Color.White)
 		{
 			uint color1 = ColorConverter.ewk(gradient.Color1);
-			this.SetPropertyValue(this.PropertyRecord.hew(), color1, 385, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), color1, 385, false);
 		}
 		if (gradient.Color2 != Color.White)
 		{
 			uint color2 = ColorConverter.ewk(gradient.Color2);
-			this.SetPropertyValue(this.PropertyRecord.hew(), color2, 387, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), color2, 387, false);
 		}
 		this.ApplyShadingAngle(gradient.ShadingStyle);
 		this.ApplyShadingType(gradient.ShadingStyle);
@@ -382,19 +382,19 @@ internal partial class PictureShape3 : GroupShape2
 	{
 		if (background.Type == BackgroundType.Picture)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), 3u, 384, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), 3u, 384, false);
 		}
 		else
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), 2u, 384, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), 2u, 384, false);
 		}
 		if (background.PictureBackColor != Color.White)
 		{
 			uint backColor = ColorConverter.ewk(background.PictureBackColor);
-			this.SetPropertyValue(this.PropertyRecord.hew(), backColor, 387, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), backColor, 387, false);
 		}
-		this.SetPropertyValue(this.PropertyRecord.hew(), (uint)blipIndex, 390, true);
-		this.SetPropertyValue(this.PropertyRecord.hew(), 2u, 392, false);
+		this.SetPropertyValue(this.PropertyRecord.GetProperties(), (uint)blipIndex, 390, true);
+		this.SetPropertyValue(this.PropertyRecord.GetProperties(), 2u, 392, false);
 	}
 
 	internal void ApplyFillColor(Color color)
@@ -402,19 +402,19 @@ internal partial class PictureShape3 : GroupShape2
 		uint colorValue = ColorConverter.ewk(color);
 		if (colorValue == 4278190080u)
 		{
-			this.SetPropertyBits(this.PropertyRecord.hew(), 447, 16, 4, 0, 1048576u);
+			this.SetPropertyBits(this.PropertyRecord.GetProperties(), 447, 16, 4, 0, 1048576u);
 			return;
 		}
 		uint white = ColorConverter.ewm(Color.White, true);
-		this.SetPropertyBits(this.PropertyRecord.hew(), 447, 16, 4, 1, 1048592u);
+		this.SetPropertyBits(this.PropertyRecord.GetProperties(), 447, 16, 4, 1, 1048592u);
 		if (colorValue != white)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), colorValue, 385, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), colorValue, 385, false);
 		}
 		uint opacity = this.ToOpacityValue(color.A);
 		if (opacity != uint.MaxValue)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), opacity, 386, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), opacity, 386, false);
 		}
 	}
 
@@ -424,54 +424,54 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.ShapeType(EscherShapeType.msosptTextPlainText);
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
 		if (watermark.Layout == WatermarkLayout.Diagonal)
 		{
-			properties.hew().oxo(new FlagsRecord(4, false, 20643840u));
+			properties.GetProperties().AddEntry(new FlaggedRecord(4, false, 20643840u));
 		}
 		watermark.Text = ((watermark.Text == null) ? string.Empty : watermark.Text);
 		byte[] textBytes = Encoding.Unicode.GetBytes(watermark.Text.EndsWith(ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5)) ? watermark.Text : (watermark.Text + ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5)));
-		BinaryShapeEntry textEntry = new BinaryShapeEntry(192, false, textBytes.Length);
-		textEntry.hfp(textBytes);
-		properties.hew().oxo(textEntry);
+		BinaryBlip textEntry = new BinaryBlip(192, false, textBytes.Length);
+		textEntry.Data = textBytes;
+		properties.GetProperties().AddEntry(textEntry);
 		uint fontSize = (uint)((int)watermark.FontSize << 16);
-		properties.hew().oxo(new FlagsRecord(195, false, fontSize));
+		properties.GetProperties().AddEntry(new FlaggedRecord(195, false, fontSize));
 		byte[] fontBytes = Encoding.Unicode.GetBytes(watermark.FontName.EndsWith(ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5)) ? watermark.FontName : (watermark.FontName + ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5)));
-		BinaryShapeEntry fontEntry = new BinaryShapeEntry(197, false, fontBytes.Length);
-		fontEntry.hfp(fontBytes);
-		properties.hew().oxo(fontEntry);
+		BinaryBlip fontEntry = new BinaryBlip(197, false, fontBytes.Length);
+		fontEntry.Data = fontBytes;
+		properties.GetProperties().AddEntry(fontEntry);
 		uint color = ColorConverter.ewk(watermark.Color);
-		properties.hew().oxo(new FlagsRecord(385, false, color));
+		properties.GetProperties().AddEntry(new FlaggedRecord(385, false, color));
 		if (watermark.Semitransparent)
 		{
-			properties.hew().oxo(new FlagsRecord(386, false, 32768u));
+			properties.GetProperties().AddEntry(new FlaggedRecord(386, false, 32768u));
 		}
-		properties.hew().oxo(new FlagsRecord(447, false, 1048529u));
-		properties.hew().oxo(new FlagsRecord(511, false, 524288u));
-		properties.hew().oxo(new FlagsRecord(959, false, 2097184u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(447, false, 1048529u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(511, false, 524288u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(959, false, 2097184u));
 		string name = ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5) + index.ToString() + ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 5);
 		byte[] nameBytes = Encoding.Unicode.GetBytes(name);
-		BinaryShapeEntry nameEntry = new BinaryShapeEntry(896, false, nameBytes.Length);
-		nameEntry.hfp(nameBytes);
-		properties.hew().oxo(nameEntry);
-		properties.GetHeader().heb(properties.hew().Count);
-		ShapePosition position = new ShapePosition(this.ownerDocument);
-		position.eyw(2u);
-		position.eza(2u);
-		position.eyy(0u);
-		position.ezb(0u);
-		position.ezb(false);
-		position.eyu(false);
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[]
+		BinaryBlip nameEntry = new BinaryBlip(896, false, nameBytes.Length);
+		nameEntry.Data = nameBytes;
+		properties.GetProperties().AddEntry(nameEntry);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
+		position.SetHorizontalAlignment(2u);
+		position.SetVerticalAlignment(2u);
+		position.SetHorizontalRelation(0u);
+		position.SetVerticalRelation(0u);
+		position.SetLayoutInCell(false);
+		position.SetAllowOverlap(false);
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[]
 		{
 			2,
 			0,
 			0,
 			0
 		});
-		ClientData clientData = new ClientData(this.ownerDocument);
-		clientData.cor(new byte[]
+		ClientDataRecord clientData = new ClientDataRecord(this.ownerDocument);
+		clientData.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -492,22 +492,22 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.ShapeType(EscherShapeType.msosptPictureFrame);
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
-		properties.hew().oxo(new FlagsRecord(260, true, 1u));
-		properties.hew().oxo(new FlagsRecord(262, false, 2u));
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
+		properties.GetProperties().AddEntry(new FlaggedRecord(260, true, 1u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(262, false, 2u));
 		if (watermark.IsWashout)
 		{
-			properties.hew().oxo(new FlagsRecord(264, false, 19661u));
-			properties.hew().oxo(new FlagsRecord(265, false, 22938u));
+			properties.GetProperties().AddEntry(new FlaggedRecord(264, false, 19661u));
+			properties.GetProperties().AddEntry(new FlaggedRecord(265, false, 22938u));
 		}
-		properties.hew().oxo(new FlagsRecord(511, false, 524288u));
-		properties.hew().oxo(new FlagsRecord(959, false, 2097184u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(511, false, 524288u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(959, false, 2097184u));
 		string name = ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 6) + index.ToString() + ColumnCollection.b("⦢ᵡ↸傉憋攭氥摥垉ῥ皡", 6);
 		byte[] nameBytes = Encoding.Unicode.GetBytes(name);
-		BinaryShapeEntry nameEntry = new BinaryShapeEntry(896, false, nameBytes.Length);
-		nameEntry.hfp(nameBytes);
-		properties.hew().oxo(nameEntry);
-		properties.GetHeader().heb(properties.hew().Count);
+		BinaryBlip nameEntry = new BinaryBlip(896, false, nameBytes.Length);
+		nameEntry.Data = nameBytes;
+		properties.GetProperties().AddEntry(nameEntry);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 		if (watermark.OriginalPib == -1)
 		{
 			if (watermark.WordPicture.IsMetaFile)
@@ -530,23 +530,23 @@ internal partial class PictureShape3 : GroupShape2
 			entry.__n5feceb66ffc86f38d952786c(blip);
 			this.Blip = entry;
 		}
-		ShapePosition position = new ShapePosition(this.ownerDocument);
-		position.eyw(2u);
-		position.eza(2u);
-		position.eyy(0u);
-		position.ezb(0u);
-		position.ezb(false);
-		position.eyu(false);
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[]
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
+		position.SetHorizontalAlignment(2u);
+		position.SetVerticalAlignment(2u);
+		position.SetHorizontalRelation(0u);
+		position.SetVerticalRelation(0u);
+		position.SetLayoutInCell(false);
+		position.SetAllowOverlap(false);
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[]
 		{
 			2,
 			0,
 			0,
 			0
 		});
-		ClientData clientData = new ClientData(this.ownerDocument);
-		clientData.cor(new byte[]
+		ClientDataRecord clientData = new ClientDataRecord(this.ownerDocument);
+		clientData.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -577,14 +577,14 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
 		this.Children().Add(shapeAtom);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
 		if (picture.PictureShape.sll() != null && picture.PictureShape.sll().PropertyRecord != null)
 		{
-			properties = (picture.PictureShape.sll().PropertyRecord.CloneRecord() as PropertyRecord);
+			properties = (picture.PictureShape.sll().PropertyRecord.Duplicate() as EscherOptRecord);
 		}
 		this.Children().Add(properties);
 		this.ApplyPictureOptions(settings);
-		properties.GetHeader().heb(properties.hew().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 		BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
 		entry.GetHeader().heb((int)blip.GetBlipType());
 		entry.__n6b86b273ff34fce19d6b804e().MajorVersion = (int)blip.GetBlipType();
@@ -594,10 +594,10 @@ internal partial class PictureShape3 : GroupShape2
 		entry.__n6b86b273ff34fce19d6b804e().SecondOffset = 1;
 		entry.__n5feceb66ffc86f38d952786c(blip);
 		this.Blip = entry;
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[4]);
-		ClientData clientData = new ClientData(this.ownerDocument);
-		clientData.cor(new byte[]
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[4]);
+		ClientDataRecord clientData = new ClientDataRecord(this.ownerDocument);
+		clientData.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -607,14 +607,14 @@ internal partial class PictureShape3 : GroupShape2
 		this.Children().Add(anchor);
 		this.Children().Add(clientData);
 		this.ShapeAtom.Orientation(settings.cka());
-		ShapePosition position = new ShapePosition(this.ownerDocument);
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
 		this.Children().Add(position);
-		position.eyw((uint)settings.cld());
-		position.eyy((uint)settings.ckl());
-		position.eza((uint)settings.clf());
-		position.ezb((uint)settings.ckn());
-		position.ezb(picture.LayoutInCell);
-		position.eyu(picture.AllowOverlap);
+		position.SetHorizontalAlignment((uint)settings.cld());
+		position.SetHorizontalRelation((uint)settings.ckl());
+		position.SetVerticalAlignment((uint)settings.clf());
+		position.SetVerticalRelation((uint)settings.ckn());
+		position.SetLayoutInCell(picture.LayoutInCell);
+		position.SetAllowOverlap(picture.AllowOverlap);
 		return this;
 	}
 
@@ -625,21 +625,21 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.ShapeType(EscherShapeType.msosptPictureFrame);
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
-		properties.hew().oxo(new FlagsRecord(260, true, 1u));
-		properties.hew().oxo(new FlagsRecord(262, false, 2u));
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
+		properties.GetProperties().AddEntry(new FlaggedRecord(260, true, 1u));
+		properties.GetProperties().AddEntry(new FlaggedRecord(262, false, 2u));
 		if (!string.IsNullOrEmpty(picture.AlternativeText))
 		{
-			if (properties.hew().ContainsKey(897))
+			if (properties.GetProperties().ContainsKey(897))
 			{
-				properties.hew().Remove(897);
+				properties.GetProperties().Remove(897);
 			}
 			byte[] bytes = Encoding.Unicode.GetBytes(picture.AlternativeText + ColumnCollection.b("⦣ᵡ↸傉憋攭氥摥垉ῥ皡", 11));
-			BinaryShapeEntry item = new BinaryShapeEntry(897, false, bytes.Length);
-			item.hfp(bytes);
-			properties.hew().oxo(item);
+			BinaryBlip item = new BinaryBlip(897, false, bytes.Length);
+			item.Data = bytes;
+			properties.GetProperties().AddEntry(item);
 		}
-		properties.GetHeader().heb(properties.hew().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 		if (picture.ImageRecord.IsStored())
 		{
 			blip = new BlipShape(picture.ImageRecord, this.ownerDocument);
@@ -659,8 +659,8 @@ internal partial class PictureShape3 : GroupShape2
 		entry.__n6b86b273ff34fce19d6b804e().SecondOffset = 1;
 		entry.__n5feceb66ffc86f38d952786c(true);
 		entry.__n5feceb66ffc86f38d952786c(blip);
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[]
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[]
 		{
 			0,
 			0,
@@ -701,14 +701,14 @@ internal partial class PictureShape3 : GroupShape2
 			this.Children().Add(picture.PictureShape.sll().ShapePosition);
 			return this;
 		}
-		ShapePosition position = new ShapePosition(this.ownerDocument);
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
 		this.Children().Add(position);
-		position.eyw((uint)settings.cld());
-		position.eyy((uint)settings.ckl());
-		position.eza((uint)settings.clf());
-		position.ezb((uint)settings.ckn());
-		position.ezb(picture.LayoutInCell);
-		position.eyu(picture.AllowOverlap);
+		position.SetHorizontalAlignment((uint)settings.cld());
+		position.SetHorizontalRelation((uint)settings.ckl());
+		position.SetVerticalAlignment((uint)settings.clf());
+		position.SetVerticalRelation((uint)settings.ckn());
+		position.SetLayoutInCell(picture.LayoutInCell);
+		position.SetAllowOverlap(picture.AllowOverlap);
 		return this;
 	}
 
@@ -721,41 +721,41 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
 		this.Children().Add(shapeAtom);
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[4]);
-		ClientData clientData = new ClientData(this.ownerDocument);
-		clientData.cor(new byte[]
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[4]);
+		ClientDataRecord clientData = new ClientDataRecord(this.ownerDocument);
+		clientData.SetBuffer(new byte[]
 		{
 			1,
 			0,
 			0,
 			0
 		});
-		TextboxData textboxData = new TextboxData(this.ownerDocument);
-		textboxData.TextIndex((int)format.TextBoxIdentificator);
+		ClientTextboxRecord textboxData = new ClientTextboxRecord(this.ownerDocument);
+		textboxData.TextboxId((int)format.TextBoxIdentificator);
 		this.Children().Add(anchor);
 		this.Children().Add(clientData);
 		this.Children().Add(textboxData);
-		ShapePosition position = new ShapePosition(this.ownerDocument);
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
 		this.Children().Add(position);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
 		this.Children().Add(properties);
-		format.ParentTextBox.xf(properties.hew(), position.eyt(), shapeAtom.Flag10());
-		properties.GetHeader().heb(properties.hew().Count);
+		format.ParentTextBox.xf(properties.GetProperties(), position.GetProperties(), shapeAtom.Flag10());
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 		this.ApplyTextBoxFormat(format);
-		this.ShapePosition.eyw((uint)format.HorizontalAlignment);
-		this.ShapePosition.eza((uint)format.VerticalAlignment);
+		this.ShapePosition.SetHorizontalAlignment((uint)format.HorizontalAlignment);
+		this.ShapePosition.SetVerticalAlignment((uint)format.VerticalAlignment);
 		if (format.TextWrappingStyle != TextWrappingStyle.Inline)
 		{
-			this.ShapePosition.eyy((uint)format.HorizontalOrigin);
-			this.ShapePosition.ezb((uint)format.VerticalOrigin);
+			this.ShapePosition.SetHorizontalRelation((uint)format.HorizontalOrigin);
+			this.ShapePosition.SetVerticalRelation((uint)format.VerticalOrigin);
 		}
 		else
 		{
-			this.ShapePosition.eyy(3u);
-			this.ShapePosition.ezb(3u);
-			this.ShapePosition.eze(6291456u);
-			this.ShapePosition.eyu(65537u);
+			this.ShapePosition.SetHorizontalRelation(3u);
+			this.ShapePosition.SetVerticalRelation(3u);
+			this.ShapePosition.SetPositionFlags(6291456u);
+			this.ShapePosition.SetLayoutFlags(65537u);
 		}
 		this.ShapeAtom.Instance(format.TextBoxShapeID);
 		return this;
@@ -786,19 +786,19 @@ internal partial class PictureShape3 : GroupShape2
 		shapeAtom.ShapeType(EscherShapeType.msosptPictureFrame);
 		shapeAtom.Flag11(true);
 		shapeAtom.Flag9(true);
-		PropertyRecord properties = new PropertyRecord(this.ownerDocument);
-		properties.hew().oxo(new FlagsRecord(127, false, 20971840u));
-		properties.GetHeader().heb(properties.hew().Count);
-		ChildAnchor anchor = new ChildAnchor(this.ownerDocument);
-		anchor.cor(new byte[]
+		EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
+		properties.GetProperties().AddEntry(new FlaggedRecord(127, false, 20971840u));
+		properties.GetHeader().Instance = properties.GetProperties().Count;
+		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
+		anchor.SetBuffer(new byte[]
 		{
 			0,
 			0,
 			0,
 			128
 		});
-		ShapePosition position = new ShapePosition(this.ownerDocument);
-		position.eyu(65537u);
+		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
+		position.SetLayoutFlags(65537u);
 		this.Children().Add(shapeAtom);
 		this.Children().Add(properties);
 		this.Children().Add(position);
@@ -810,10 +810,10 @@ internal partial class PictureShape3 : GroupShape2
 	{
 		if (this.PropertyRecord == null)
 		{
-			PropertyRecord properties = new PropertyRecord(this.ownerDocument);
-			properties.hew().oxo(new FlagsRecord(260, true, 1u));
-			properties.hew().oxo(new FlagsRecord(262, false, 2u));
-			properties.GetHeader().heb(properties.hew().Count);
+			EscherOptRecord properties = new EscherOptRecord(this.ownerDocument);
+			properties.GetProperties().AddEntry(new FlaggedRecord(260, true, 1u));
+			properties.GetProperties().AddEntry(new FlaggedRecord(262, false, 2u));
+			properties.GetHeader().Instance = properties.GetProperties().Count;
 			this.Children().Add(properties);
 		}
 	}
@@ -856,9 +856,9 @@ internal partial class PictureShape3 : GroupShape2
 	internal override EscherRecordBase2 CloneRecord()
 	{
 		PictureShape3 result = (PictureShape3)base.CloneRecord();
-		if (this.nex != null)
+		if (this.blip != null)
 		{
-			result.Blip = (BlipStoreEntry)this.nex.CloneRecord();
+			result.Blip = (BlipStoreEntry)this.blip.CloneRecord();
 		}
 		result.ownerDocument = this.ownerDocument;
 		return result;
@@ -904,20 +904,20 @@ internal partial class PictureShape3 : GroupShape2
 	internal void ResetShapeFlags()
 	{
 		this.ShapeAtom.Flag4(false);
-		if (this.PropertyRecord.hew().ContainsKey(267))
+		if (this.PropertyRecord.GetProperties().ContainsKey(267))
 		{
-			this.PropertyRecord.hew().Remove(267);
+			this.PropertyRecord.GetProperties().Remove(267);
 		}
-		FlagsRecord flags = (FlagsRecord)this.PropertyRecord.hew()[319];
+		FlaggedRecord flags = (FlaggedRecord)this.PropertyRecord.GetProperties()[319];
 		if (flags != null)
 		{
-			flags.ieg((uint)BinaryIoHelper.InsertIntBits((int)flags.ief(), 1, 1, 0));
+			flags.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)flags.FlagValue(), 1, 1, 0));
 		}
 	}
 
 	internal void ApplyTextBoxFormat(TextBoxFormat format)
 	{
-		EntryMap2 properties = this.PropertyRecord.hew();
+		RecordIndex properties = this.PropertyRecord.GetProperties();
 		if (format.Rotation != 0f)
 		{
 			uint rotation = (uint)(format.Rotation * 65536f);
@@ -931,11 +931,11 @@ internal partial class PictureShape3 : GroupShape2
 		{
 			properties.Remove(128);
 		}
-		properties.oxo(new FlagsRecord(128, false, (uint)format.TextBoxIdentificator));
+		properties.AddEntry(new FlaggedRecord(128, false, (uint)format.TextBoxIdentificator));
 		if (properties.ContainsKey(138))
 		{
 			properties.Remove(138);
-			properties.oxo(new FlagsRecord(138, false, (uint)format.TextBoxShapeID));
+			properties.AddEntry(new FlaggedRecord(138, false, (uint)format.TextBoxShapeID));
 		}
 		float lineWidth = format.LineWidth * 12700f;
 		if (format.LineWidth != 0.75f)
@@ -1007,7 +1007,7 @@ internal partial class PictureShape3 : GroupShape2
 
 	internal void ApplyPictureOptions(PictureSettings settings)
 	{
-		EntryMap2 properties = this.PropertyRecord.hew();
+		RecordIndex properties = this.PropertyRecord.GetProperties();
 		if (!properties.ContainsKey(260))
 		{
 			this.SetPropertyValue(properties, 1u, 260, true);
@@ -1016,7 +1016,7 @@ internal partial class PictureShape3 : GroupShape2
 		{
 			this.SetPropertyValue(properties, 2u, 262, false);
 		}
-		this.PropertyRecord.het().hfg(settings.GetIsVisible());
+		this.PropertyRecord.GetFlagsRecord().hfg(settings.GetIsVisible());
 		if (!string.IsNullOrEmpty(settings.GetDescription()))
 		{
 			if (properties.ContainsKey(897))
@@ -1024,9 +1024,9 @@ internal partial class PictureShape3 : GroupShape2
 				properties.Remove(897);
 			}
 			byte[] bytes = Encoding.Unicode.GetBytes(settings.GetDescription() + ColumnCollection.b("⦣ᵡ↸傉憋攭氥摥垉晋敇ㅽ", 1));
-			BinaryShapeEntry item = new BinaryShapeEntry(897, false, bytes.Length);
-			item.hfp(bytes);
-			properties.oxo(item);
+			BinaryBlip item = new BinaryBlip(897, false, bytes.Length);
+			item.Data = bytes;
+			properties.AddEntry(item);
 		}
 		if (settings.cks())
 		{
@@ -1137,33 +1137,33 @@ internal partial class PictureShape3 : GroupShape2
 		}
 	}
 
-	private void SetPropertyValue(EntryMap2 properties, uint value, int propertyId, bool isBlipId)
+	private void SetPropertyValue(RecordIndex properties, uint value, int propertyId, bool isBlipId)
 	{
 		if (properties.ContainsKey(propertyId))
 		{
-			FlagsRecord flags = (FlagsRecord)properties[propertyId];
-			if (flags.ief() != value)
+			FlaggedRecord flags = (FlaggedRecord)properties[propertyId];
+			if (flags.FlagValue() != value)
 			{
-				flags.ieg(value);
+				flags.FlagValue(value);
 			}
 			return;
 		}
-		properties.oxo(new FlagsRecord(propertyId, isBlipId, value));
+		properties.AddEntry(new FlaggedRecord(propertyId, isBlipId, value));
 	}
 
-	private void SetPropertyBits(EntryMap2 properties, int propertyId, int mask, int shift, int bitValue, uint defaultValue)
+	private void SetPropertyBits(RecordIndex properties, int propertyId, int mask, int shift, int bitValue, uint defaultValue)
 	{
 		if (properties.ContainsKey(propertyId))
 		{
-			FlagsRecord flags = (FlagsRecord)properties[propertyId];
-			int current = (int)BinaryIoHelper.ExtractUIntBits(flags.ief(), mask, shift);
+			FlaggedRecord flags = (FlaggedRecord)properties[propertyId];
+			int current = (int)BinaryIoHelper.ExtractUIntBits(flags.FlagValue(), mask, shift);
 			if (current != bitValue)
 			{
-				flags.ieg((uint)BinaryIoHelper.InsertIntBits((int)flags.ief(), mask, shift, bitValue));
+				flags.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)flags.FlagValue(), mask, shift, bitValue));
 			}
 			return;
 		}
-		properties.oxo(new FlagsRecord(propertyId, false, defaultValue));
+		properties.AddEntry(new FlaggedRecord(propertyId, false, defaultValue));
 	}
 
 	private uint ToOpacityValue(byte alpha)
@@ -1234,7 +1234,7 @@ internal partial class PictureShape3 : GroupShape2
 			angle = 4292018176u;
 			break;
 		}
-		this.SetPropertyValue(this.PropertyRecord.hew(), angle, 395, false);
+		this.SetPropertyValue(this.PropertyRecord.GetProperties(), angle, 395, false);
 	}
 
 	private void ApplyShadingFocus(GradientShadingStyle style, GradientShadingVariant variant)
@@ -1258,7 +1258,7 @@ internal partial class PictureShape3 : GroupShape2
 		}
 		if (focus != 0u)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), focus, 396, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), focus, 396, false);
 		}
 	}
 
@@ -1277,7 +1277,7 @@ internal partial class PictureShape3 : GroupShape2
 			fillType = 7u;
 			break;
 		}
-		this.SetPropertyValue(this.PropertyRecord.hew(), fillType, 384, false);
+		this.SetPropertyValue(this.PropertyRecord.GetProperties(), fillType, 384, false);
 	}
 
 	private void ApplyFillRect(GradientShadingStyle style, GradientShadingVariant variant)
@@ -1304,19 +1304,19 @@ internal partial class PictureShape3 : GroupShape2
 		}
 		if (fillToLeft != 0u)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), fillToLeft, 397, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), fillToLeft, 397, false);
 		}
 		if (fillToRight != 0u)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), fillToRight, 399, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), fillToRight, 399, false);
 		}
 		if (fillToTop != 0u)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), fillToTop, 398, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), fillToTop, 398, false);
 		}
 		if (fillToBottom != 0u)
 		{
-			this.SetPropertyValue(this.PropertyRecord.hew(), fillToBottom, 400, false);
+			this.SetPropertyValue(this.PropertyRecord.GetProperties(), fillToBottom, 400, false);
 		}
 	}
 }

@@ -303,13 +303,13 @@ internal partial class RtfDocumentReader : IDisposable
 				currentShape.LimoY = int.Parse(value);
 				break;
 			case 59:
-				currentShape.BWMode = ShapeValueParser.ParseBlackWhiteMode(value);
+				currentShape.BlackWhiteMode(ShapeValueParser.ParseBlackWhiteMode(value));
 				break;
 			case 60:
-				currentShape.BWMode = ShapeValueParser.ParseBlackWhiteMode(value);
+				currentShape.BlackWhiteMode(ShapeValueParser.ParseBlackWhiteMode(value));
 				break;
 			case 61:
-				currentShape.BWMode = ShapeValueParser.ParseBlackWhiteMode(value);
+				currentShape.BlackWhiteMode(ShapeValueParser.ParseBlackWhiteMode(value));
 				break;
 			case 62:
 				currentShape.SetAttribute(644, int.Parse(value));

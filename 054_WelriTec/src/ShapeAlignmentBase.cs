@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 
 [CLSCompliant(false)]
-internal class ShapeAlignmentBase : ShapeProperties2
+internal class ShapeAlignmentBase : FloatingShapeLayout
 {
 	protected ShapeHorizontalAlignment horizontalAlignment;
 

@@ -79,13 +79,13 @@ internal class ShapeAttributes : FormatBase
 
         // Copy of the border sides
         if (PropertiesHash.ContainsKey(4107))
-            clonedCollection.PropertiesHash[4107] = (PropertiesHash[4107] as BorderSide).method_46();
+            clonedCollection.PropertiesHash[4107] = (PropertiesHash[4107] as Border).Clone();
         if (PropertiesHash.ContainsKey(4109))
-            clonedCollection.PropertiesHash[4109] = (PropertiesHash[4109] as BorderSide).method_46();
+            clonedCollection.PropertiesHash[4109] = (PropertiesHash[4109] as Border).Clone();
         if (PropertiesHash.ContainsKey(4106))
-            clonedCollection.PropertiesHash[4106] = (PropertiesHash[4106] as BorderSide).method_46();
+            clonedCollection.PropertiesHash[4106] = (PropertiesHash[4106] as Border).Clone();
         if (PropertiesHash.ContainsKey(4108))
-            clonedCollection.PropertiesHash[4108] = (PropertiesHash[4108] as BorderSide).method_46();
+            clonedCollection.PropertiesHash[4108] = (PropertiesHash[4108] as Border).Clone();
 
         return clonedCollection;
     }
@@ -93,26 +93,26 @@ internal class ShapeAttributes : FormatBase
     internal bool GetFlag944()
     {
         // The cast assumes the stored or default value is a bool; the default for 944 is true.
-        return (bool)method_36(944);
+        return (bool)GetPropertyValue(944);
     }
 
     internal bool GetFlag954()
     {
         // The default for 954 is false.
-        return (bool)method_36(954);
+        return (bool)GetPropertyValue(954);
     }
 
     internal long GetLongValue()
     {
         // The default for 4154 is the long 0L, so the unboxing cast to long succeeds; an int
         // stored under this key would throw InvalidCastException.
-        return (long)method_36(4154);
+        return (long)GetPropertyValue(4154);
     }
 
     internal TextWrappingStyle GetTextWrappingStyle()
     {
         // With nothing stored, this returns InFrontOfText, the same as DefaultWrappingStyle.
-        return (TextWrappingStyle)method_36(4097);
+        return (TextWrappingStyle)GetPropertyValue(4097);
     }
 
     internal void SetTextWrappingStyle(TextWrappingStyle style)
@@ -122,42 +122,42 @@ internal class ShapeAttributes : FormatBase
 
     internal TextWrappingType GetTextWrappingType()
     {
-        return (TextWrappingType)method_36(4098);
+        return (TextWrappingType)GetPropertyValue(4098);
     }
 
     internal ShapeHorizontalAlignment GetHorizontalAlignment()
     {
-        return (ShapeHorizontalAlignment)method_36(911);
+        return (ShapeHorizontalAlignment)GetPropertyValue(911);
     }
 
     internal ShapeVerticalAlignment GetVerticalAlignment()
     {
-        return (ShapeVerticalAlignment)method_36(913);
+        return (ShapeVerticalAlignment)GetPropertyValue(913);
     }
 
     internal RelativeHorizontalPosition GetHorizontalRelative()
     {
-        return (RelativeHorizontalPosition)method_36(912);
+        return (RelativeHorizontalPosition)GetPropertyValue(912);
     }
 
     internal RelativeVerticalPosition GetVerticalRelative()
     {
-        return (RelativeVerticalPosition)method_36(914);
+        return (RelativeVerticalPosition)GetPropertyValue(914);
     }
 
     internal ShapeType GetShapeType()
     {
-        return (ShapeType)method_36(4155);
+        return (ShapeType)GetPropertyValue(4155);
     }
 
     internal double GetWidthValue()
     {
-        return (double)method_36(4129);
+        return (double)GetPropertyValue(4129);
     }
 
     internal double GetHeightValue()
     {
-        return (double)method_36(4130);
+        return (double)GetPropertyValue(4130);
     }
 
     /// <summary>
@@ -172,7 +172,7 @@ internal class ShapeAttributes : FormatBase
     internal Borders GetBorders()
     {
         // The as cast yields null if key 5500 holds something other than Borders.
-        return method_36(5500) as Borders;
+        return GetPropertyValue(5500) as Borders;
     }
 
     /// <summary>
@@ -180,32 +180,32 @@ internal class ShapeAttributes : FormatBase
     /// </summary>
     internal byte[] GetImageData()
     {
-        return method_36(4102) as byte[];
+        return GetPropertyValue(4102) as byte[];
     }
 
     internal sprぎ GetFillFormat()
     {
-        return method_36(6015) as sprぎ;
+        return GetPropertyValue(6015) as sprぎ;
     }
 
     internal sprぎ GetLineFormat()
     {
-        return method_36(6053) as sprぎ;
+        return GetPropertyValue(6053) as sprぎ;
     }
 
     internal sprぎ GetGlowFormat()
     {
-        return method_36(4200) as sprぎ;
+        return GetPropertyValue(4200) as sprぎ;
     }
 
     internal sprぎ GetExtrusionFormat()
     {
-        return method_36(6010) as sprぎ;
+        return GetPropertyValue(6010) as sprぎ;
     }
 
     internal sprぎ GetShadowFormat()
     {
-        return method_36(6050) as sprぎ;
+        return GetPropertyValue(6050) as sprぎ;
     }
 
     /// <summary>
@@ -255,39 +255,39 @@ internal class ShapeAttributes : FormatBase
         }
         if (HasKey(6015))
         {
-            (method_36(6015) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6015) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(6053))
         {
-            (method_36(6053) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6053) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(4200))
         {
-            (method_36(4200) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(4200) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(6010))
         {
-            (method_36(6010) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6010) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(6050))
         {
-            (method_36(6050) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6050) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(4178))
         {
-            (method_36(4178) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(4178) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(4170))
         {
-            (method_36(4170) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(4170) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(6042))
         {
-            (method_36(6042) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6042) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
         if (HasKey(6040))
         {
-            (method_36(6040) as sprぎ).CloneRelationsTo(document_0, nextOwner);
+            (GetPropertyValue(6040) as sprぎ).CloneRelationsTo(document_0, nextOwner);
         }
     }
 
@@ -389,13 +389,13 @@ internal class ShapeAttributes : FormatBase
             case 129:
                 // Keys 129 and 131 share one smethod_46 input, 7.2, and keys 130 and 132 share
                 // another, 3.6.
-                return sprザ.smethod_46(7.2);
+                return UnitConverter.PointsToEmu(7.2);
             case 130:
-                return sprザ.smethod_46(3.6);
+                return UnitConverter.PointsToEmu(3.6);
             case 131:
-                return sprザ.smethod_46(7.2);
+                return UnitConverter.PointsToEmu(7.2);
             case 132:
-                return sprザ.smethod_46(3.6);
+                return UnitConverter.PointsToEmu(3.6);
             case 133:
                 return Choice42.Value0;
             case 134:
@@ -431,9 +431,9 @@ internal class ShapeAttributes : FormatBase
             case 195:
                 // smethod_79 is called with 1.0 here and for several other keys; the same helper
                 // gives the default for key 195 from DefaultWrapDistance, which is 36.0.
-                return sprザ.smethod_79(DefaultWrapDistance);
+                return UnitConverter.DoubleToFixed(DefaultWrapDistance);
             case 196:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 197:
                 return "Arial";
             case 240:
@@ -463,7 +463,7 @@ internal class ShapeAttributes : FormatBase
             case 263:
                 return Color.Empty;
             case 264:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 265:
                 return 0;
             case 266:
@@ -526,11 +526,11 @@ internal class ShapeAttributes : FormatBase
             case 385:
                 return Color.White;
             case 386:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 387:
                 return Color.White;
             case 388:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 391:
                 return string.Empty;
             case 395:
@@ -575,7 +575,7 @@ internal class ShapeAttributes : FormatBase
             case 448:
                 return Color.Black;
             case 449:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 450:
                 return Color.White;
             case 452:
@@ -625,7 +625,7 @@ internal class ShapeAttributes : FormatBase
             case 514:
                 return Color.FromArgb(203, 203, 203);
             case 516:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 517:
                 return 25400;
             case 518:
@@ -635,13 +635,13 @@ internal class ShapeAttributes : FormatBase
             case 520:
                 return 0;
             case 521:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 522:
                 return 0;
             case 523:
                 return 0;
             case 524:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 525:
                 return 0;
             case 526:
@@ -799,13 +799,13 @@ internal class ShapeAttributes : FormatBase
             case 832:
                 return Choice393.Value3;
             case 833:
-                return sprザ.smethod_46(6.0);
+                return UnitConverter.PointsToEmu(6.0);
             case 834:
                 return Choice391.Value0;
             case 835:
                 return Choice392.Value3;
             case 836:
-                return sprザ.smethod_46(9.0);
+                return UnitConverter.PointsToEmu(9.0);
             case 837:
                 return 0;
             case 889:
@@ -833,11 +833,11 @@ internal class ShapeAttributes : FormatBase
                 // defaults unchanged.
                 return CreateDefaultWrapPolygon();
             case 900:
-                return sprザ.smethod_46(9.0);
+                return UnitConverter.PointsToEmu(9.0);
             case 901:
                 return 0;
             case 902:
-                return sprザ.smethod_46(9.0);
+                return UnitConverter.PointsToEmu(9.0);
             case 903:
                 return 0;
             case 909:
@@ -905,15 +905,15 @@ internal class ShapeAttributes : FormatBase
             case 1284:
                 return null;
             case 1285:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 1286:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 1287:
                 return 12;
             case 1288:
                 return null;
             case 1289:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 1340:
                 return false;
             case 1341:
@@ -1115,7 +1115,7 @@ internal class ShapeAttributes : FormatBase
             case 4203:
                 return 0;
             case 4204:
-                return sprザ.smethod_79(1.0);
+                return UnitConverter.DoubleToFixed(1.0);
             case 5000:
                 // The identifier default is the all-zero GUID string held in EmptyGuid.
                 return EmptyGuid;
@@ -1234,14 +1234,14 @@ internal class ShapeAttributes : FormatBase
     /// The wrap polygon is a closed square: five points where the last repeats the first, with
     /// corners at 0 and 21535 on each axis.
     /// </summary>
-    private PolygonPoint[] CreateDefaultWrapPolygon()
+    private AttributePair[] CreateDefaultWrapPolygon()
     {
-        PolygonPoint[] points = new PolygonPoint[5];
-        points[0] = new PolygonPoint(0, 0);
-        points[1] = new PolygonPoint(0, 21535);
-        points[2] = new PolygonPoint(21535, 21535);
-        points[3] = new PolygonPoint(21535, 0);
-        points[4] = new PolygonPoint(0, 0);
+        AttributePair[] points = new AttributePair[5];
+        points[0] = new AttributePair(0, 0);
+        points[1] = new AttributePair(0, 21535);
+        points[2] = new AttributePair(21535, 21535);
+        points[3] = new AttributePair(21535, 0);
+        points[4] = new AttributePair(0, 0);
         return points;
     }
 
@@ -1252,7 +1252,7 @@ internal class ShapeAttributes : FormatBase
     /// </summary>
     internal static object GetDefault(int int_10)
     {
-        return defaultInstance.method_36(int_10);
+        return defaultInstance.GetPropertyValue(int_10);
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ internal partial class ShapeContainer : EscherObject
             EscherObject child = container.Children()[i] as EscherObject;
             if (child is ShapeContainer2)
             {
-                if ((child as ShapeContainer2).get_Shape().coq() == shapeId)
+                if ((child as ShapeContainer2).Shape.ShapeId() == shapeId)
                 {
                     container.Children().Remove(child);
                     removed = true;
@@ -67,9 +67,9 @@ internal partial class ShapeContainer : EscherObject
             }
             // Text box id records receive the current textId after any preceding options record
             // has advanced it.
-            if (child is EscherTextBoxId)
+            if (child is ClientTextboxRecord)
             {
-                (child as EscherTextBoxId).tkb(textId);
+                (child as ClientTextboxRecord).TextboxId(textId);
             }
             if (child is ShapeContainer)
             {
@@ -95,7 +95,7 @@ internal partial class ShapeContainer : EscherObject
             }
             if (child is EscherShape)
             {
-                result = (child as EscherShape).coq();
+                result = (child as EscherShape).ShapeId();
                 break;
             }
             if (child is ShapeContainer)
@@ -123,7 +123,7 @@ internal partial class ShapeContainer : EscherObject
             }
             if (child is EscherShape)
             {
-                (child as EscherShape).coq(shapeId);
+                (child as EscherShape).ShapeId(shapeId);
                 done = true;
                 break;
             }
@@ -227,7 +227,7 @@ internal partial class ShapeContainer : EscherObject
             EscherObject child = Children()[i] as EscherObject;
             if (child is ShapeContainer2)
             {
-                if ((child as ShapeContainer2).get_Shape().com())
+                if ((child as ShapeContainer2).Shape.IsOleShape())
                 {
                     ShapeContainer2 shapeContainer = child as ShapeContainer2;
                     shapeContainer.ResetShapeFlags();
@@ -248,26 +248,26 @@ internal partial class ShapeContainer : EscherObject
     {
         int originalId = textId;
         EscherSimpleProperty property = null;
-        if (options.gdh().ContainsKey(128))
+        if (options.GetProperties().ContainsKey(128))
         {
-            property = options.gdh()[128] as EscherSimpleProperty;
+            property = options.GetProperties()[128] as EscherSimpleProperty;
             textId = textId + 65536;
             property.FlagValue((uint)textId);
         }
         // This cast assumes the container is a ShapeContainer2 whenever property 267 is present.
-        if (options.gdh().ContainsKey(267) && (this as ShapeContainer2).get_Shape().coh() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptHostControl)
+        if (options.GetProperties().ContainsKey(267) && (this as ShapeContainer2).Shape.ShapeType() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptHostControl)
         {
-            property = options.gdh()[267] as EscherSimpleProperty;
+            property = options.GetProperties()[267] as EscherSimpleProperty;
             if (originalId == textId)
             {
                 textId = textId + 65536;
             }
             property.FlagValue((uint)textId);
         }
-        if (options.gdh().ContainsKey(138))
+        if (options.GetProperties().ContainsKey(138))
         {
-            property = options.gdh()[138] as EscherSimpleProperty;
-            options.gdh().Remove(138);
+            property = options.GetProperties()[138] as EscherSimpleProperty;
+            options.GetProperties().Remove(138);
         }
     }
 
@@ -277,26 +277,26 @@ internal partial class ShapeContainer : EscherObject
     /// </summary>
     private void AssignShapeId(EscherShape shape, WelriTec.Collections.TextBoxItemCollection textBoxes, ref int shapeId, ref int pictureId, ref int textBoxIndex)
     {
-        if (shape.coh() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptPictureFrame)
+        if (shape.ShapeType() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptPictureFrame)
         {
-            shape.coq(pictureId);
+            shape.ShapeId(pictureId);
             pictureId = pictureId + 1;
             return;
         }
-        shape.coq(shapeId);
+        shape.ShapeId(shapeId);
         shapeId = shapeId + 1;
         if (textBoxes == null)
         {
             return;
         }
         ShapeContainer2 owner = this as ShapeContainer2;
-        if (owner == null || owner.get_Properties() == null)
+        if (owner == null || owner.Properties == null)
         {
             return;
         }
         // Only shapes with the gdg property or host controls are linked to the next text box in
         // the collection.
-        if (owner.get_Properties().gdg() == null && owner.get_Shape().coh() != WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptHostControl)
+        if (owner.Properties.GetPropertyOrNull() == null && owner.Shape.ShapeType() != WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptHostControl)
         {
             return;
         }
@@ -304,7 +304,7 @@ internal partial class ShapeContainer : EscherObject
         {
             return;
         }
-        (textBoxes[textBoxIndex] as WelriTec.Fields.TextBox).Spid = shape.coq();
+        (textBoxes[textBoxIndex] as WelriTec.Fields.TextBox).Spid = shape.ShapeId();
         textBoxIndex = textBoxIndex + 1;
     }
 

@@ -18,11 +18,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		get
 		{
-			return this.ksd;
+			return this.blip;
 		}
 		set
 		{
-			this.ksd = value;
+			this.blip = value;
 		}
 	}
 
@@ -30,15 +30,15 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		get
 		{
-			if (this.Properties.gdf() != null)
+			if (this.Properties.GetBlipPropertyOrNull() != null)
 			{
-				return (int)this.Properties.gdf().gwv();
+				return (int)this.Properties.GetBlipPropertyOrNull().FlagValue();
 			}
 			return -1;
 		}
 		set
 		{
-			this.Properties.gdf().gww((uint)value);
+			this.Properties.GetBlipPropertyOrNull().FlagValue((uint)value);
 		}
 	}
 
@@ -66,9 +66,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		get
 		{
-			if (this.Properties.gdg() != null)
+			if (this.Properties.GetPropertyOrNull() != null)
 			{
-				return (int)this.Properties.gdg().gwv();
+				return (int)this.Properties.GetPropertyOrNull().FlagValue();
 			}
 			return -1;
 		}
@@ -80,7 +80,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			throw new ArgumentNullException(ColumnCollection.b("௤噦唨橪⩬⵮⽰ၲᄴ\u1338ᐺᘼᠾḀᨂ☄ⴆ␸➊㜌⤎❐", 5));
 		}
-		EscherSimpleProperty spr = this.Properties.gdh()[128] as EscherSimpleProperty;
+		EscherSimpleProperty spr = this.Properties.GetProperties()[128] as EscherSimpleProperty;
 		if (spr == null)
 		{
 			throw new ArgumentException(ColumnCollection.b("௤噦唨橪⩬⵮⽰ၲᄴ\u1338ᐺᘼᠾḀᨂ☄ⴆ␸␊Ⰼⴎ⠐ⴒ␔⤖䅘嘚", 5));
@@ -88,11 +88,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 		spr.FlagValue((uint)A_0);
 	}
 
-	internal EscherClientAnchor Placement
+	internal ShapeLayoutRecord Placement
 	{
 		get
 		{
-			return this.FindChildByClrType(typeof(EscherClientAnchor)) as EscherClientAnchor;
+			return this.FindChildByClrType(typeof(ShapeLayoutRecord)) as ShapeLayoutRecord;
 		}
 	}
 
@@ -100,11 +100,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		get
 		{
-			return this.kse;
+			return this.isHidden;
 		}
 		set
 		{
-			this.kse = value;
+			this.isHidden = value;
 		}
 	}
 
@@ -117,7 +117,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		EscherOptRecord spr = this.Properties;
 		if (spr != null)
 		{
-			return spr.gdi(A_0);
+			return spr.GetPropertyValue(A_0);
 		}
 		return uint.MaxValue;
 	}
@@ -127,7 +127,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		EscherOptRecord spr = this.Properties;
 		if (spr != null)
 		{
-			return spr.__n6b86b273ff34fce19d6b804e(A_0);
+			return spr.GetPropertyBytes(A_0);
 		}
 		return null;
 	}
@@ -142,7 +142,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			return false;
 		}
-		if (!this.Properties.gdh().ContainsKey(447))
+		if (!this.Properties.GetProperties().ContainsKey(447))
 		{
 			return true;
 		}
@@ -315,28 +315,28 @@ internal partial class ShapeContainer2 : ShapeContainer
 	internal ShapeContainer2 AddRectangleShape()
 	{
 		EscherShape obj = new EscherShape(this.cnz);
-		obj.coq(EscherShapeType.msosptRectangle);
-		obj.cor(true);
-		obj.cou(true);
-		obj.cov(true);
-		obj.coq(1025);
+		obj.ShapeType(EscherShapeType.msosptRectangle);
+		obj.HasShapePath(true);
+		obj.HasAnchor(true);
+		obj.IsBackground(true);
+		obj.ShapeId(1025);
 		EscherOptRecord spr = new EscherOptRecord(this.cnz);
-		spr.gdh().lxr(new EscherSimpleProperty(447, false, 1048576u));
-		spr.gdh().lxr(new EscherSimpleProperty(459, false, 0u));
-		spr.gdh().lxr(new EscherSimpleProperty(511, false, 524288u));
-		spr.gdh().lxr(new EscherSimpleProperty(772, false, 9u));
-		spr.gdh().lxr(new EscherSimpleProperty(831, false, 65537u));
-		spr.coa().gcp(spr.gdh().Count);
-		EscherClientTextbox spr2 = new EscherClientTextbox(this.cnz);
-		spr2.cpz(new byte[]
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(447, false, 1048576u));
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(459, false, 0u));
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(511, false, 524288u));
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(772, false, 9u));
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(831, false, 65537u));
+		spr.GetHeader().Instance = spr.GetProperties().Count;
+		ClientDataRecord spr2 = new ClientDataRecord(this.cnz);
+		spr2.SetBuffer(new byte[]
 		{
 			1,
 			0,
 			0,
 			0
 		});
-		EscherClientAnchor spr3 = new EscherClientAnchor(this.cnz);
-		spr3.ega(6291520u);
+		ShapeLayoutRecord spr3 = new ShapeLayoutRecord(this.cnz);
+		spr3.SetPositionFlags(6291520u);
 		this.Children().Add(obj);
 		this.Children().Add(spr);
 		this.Children().Add(spr3);
@@ -362,11 +362,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 		case BackgroundType.Texture:
 			if (A_1.ImageBytes != null || A_1.Picture != null)
 			{
-				this.ksd = new EscherBlip(this.cnz);
-				this.ksd.__n5feceb66ffc86f38d952786c(A_1.ImageRecord);
-				this.Properties.gdh().Remove(390);
-				this.Properties.gdh().Remove(384);
-				escher.qac.eie().Children().Add(this.ksd);
+				this.blip = new EscherBlip(this.cnz);
+				this.blip.__n5feceb66ffc86f38d952786c(A_1.ImageRecord);
+				this.Properties.GetProperties().Remove(390);
+				this.Properties.GetProperties().Remove(384);
+				escher.qac.eie().Children().Add(this.blip);
 				int num = escher.qac.eie().Children().Count;
 				this.ApplyPictureBackground(A_1, num);
 			}
@@ -377,7 +377,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		if (A_1.Type != BackgroundType.Color)
 		{
-			this.SetProperty(this.Properties.gdh(), 1310740u, 447, false);
+			this.SetProperty(this.Properties.GetProperties(), 1310740u, 447, false);
 		}
 	}
 
@@ -386,12 +386,12 @@ internal partial class ShapeContainer2 : ShapeContainer
 		if (A_0.Color1 != Color.White)
 		{
 			uint a_ = ColorConverter.edg(A_0.Color1);
-			this.SetProperty(this.Properties.gdh(), a_, 385, false);
+			this.SetProperty(this.Properties.GetProperties(), a_, 385, false);
 		}
 		if (A_0.Color2 != Color.White)
 		{
 			uint a_2 = ColorConverter.edg(A_0.Color2);
-			this.SetProperty(this.Properties.gdh(), a_2, 387, false);
+			this.SetProperty(this.Properties.GetProperties(), a_2, 387, false);
 		}
 		this.SetGradientAngle(A_0.ShadingStyle);
 		this.SetGradientFillType(A_0.ShadingStyle);
@@ -403,19 +403,19 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		if (A_0.Type == BackgroundType.Picture)
 		{
-			this.SetProperty(this.Properties.gdh(), 3u, 384, false);
+			this.SetProperty(this.Properties.GetProperties(), 3u, 384, false);
 		}
 		else
 		{
-			this.SetProperty(this.Properties.gdh(), 2u, 384, false);
+			this.SetProperty(this.Properties.GetProperties(), 2u, 384, false);
 		}
 		if (A_0.PictureBackColor != Color.White)
 		{
 			uint a_ = ColorConverter.edg(A_0.PictureBackColor);
-			this.SetProperty(this.Properties.gdh(), a_, 387, false);
+			this.SetProperty(this.Properties.GetProperties(), a_, 387, false);
 		}
-		this.SetProperty(this.Properties.gdh(), (uint)A_1, 390, true);
-		this.SetProperty(this.Properties.gdh(), 2u, 392, false);
+		this.SetProperty(this.Properties.GetProperties(), (uint)A_1, 390, true);
+		this.SetProperty(this.Properties.GetProperties(), 2u, 392, false);
 	}
 
 	internal void ApplyColor(Color A_0)
@@ -423,76 +423,76 @@ internal partial class ShapeContainer2 : ShapeContainer
 		uint a_ = ColorConverter.edg(A_0);
 		if (a_ == 4278190080u)
 		{
-			this.SetPropertyBits(this.Properties.gdh(), 447, 16, 4, 0, 1048576u);
+			this.SetPropertyBits(this.Properties.GetProperties(), 447, 16, 4, 0, 1048576u);
 			return;
 		}
 		uint a_2 = ColorConverter.edi(Color.White, true);
-		this.SetPropertyBits(this.Properties.gdh(), 447, 16, 4, 1, 1048592u);
+		this.SetPropertyBits(this.Properties.GetProperties(), 447, 16, 4, 1, 1048592u);
 		if (a_ != a_2)
 		{
-			this.SetProperty(this.Properties.gdh(), a_, 385, false);
+			this.SetProperty(this.Properties.GetProperties(), a_, 385, false);
 		}
 		uint a_3 = this.ToTransparency(A_0.A);
 		if (a_3 != uint.MaxValue)
 		{
-			this.SetProperty(this.Properties.gdh(), a_3, 386, false);
+			this.SetProperty(this.Properties.GetProperties(), a_3, 386, false);
 		}
 	}
 
 	internal void AddTextWatermark(int A_0, TextWatermark A_1)
 	{
 		EscherShape spr = new EscherShape(this.cnz);
-		spr.coq(EscherShapeType.msosptTextPlainText);
-		spr.cou(true);
-		spr.cor(true);
+		spr.ShapeType(EscherShapeType.msosptTextPlainText);
+		spr.HasAnchor(true);
+		spr.HasShapePath(true);
 		EscherOptRecord spr2 = new EscherOptRecord(this.cnz);
 		if (A_1.Layout == WatermarkLayout.Diagonal)
 		{
-			spr2.gdh().lxr(new EscherSimpleProperty(4, false, 20643840u));
+			spr2.GetProperties().AddEntry(new EscherSimpleProperty(4, false, 20643840u));
 		}
 		A_1.Text = ((A_1.Text == null) ? string.Empty : A_1.Text);
 		byte[] bytes = Encoding.Unicode.GetBytes(A_1.Text.EndsWith("\0") ? A_1.Text : (A_1.Text + "\0"));
-		EscherComplexProperty record = new EscherComplexProperty(192, false, bytes.Length);
-		record.gdr(bytes);
-		spr2.gdh().lxr(record);
+		BinaryBlip record = new BinaryBlip(192, false, bytes.Length);
+		record.Data = bytes;
+		spr2.GetProperties().AddEntry(record);
 		uint val = (uint)((int)A_1.FontSize << 16);
-		spr2.gdh().lxr(new EscherSimpleProperty(195, false, val));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(195, false, val));
 		byte[] bytes2 = Encoding.Unicode.GetBytes(A_1.FontName.EndsWith("\0") ? A_1.FontName : (A_1.FontName + "\0"));
-		EscherComplexProperty record2 = new EscherComplexProperty(197, false, bytes2.Length);
-		record2.gdr(bytes2);
-		spr2.gdh().lxr(record2);
+		BinaryBlip record2 = new BinaryBlip(197, false, bytes2.Length);
+		record2.Data = bytes2;
+		spr2.GetProperties().AddEntry(record2);
 		uint val2 = ColorConverter.edg(A_1.Color);
-		spr2.gdh().lxr(new EscherSimpleProperty(385, false, val2));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(385, false, val2));
 		if (A_1.Semitransparent)
 		{
-			spr2.gdh().lxr(new EscherSimpleProperty(386, false, 32768u));
+			spr2.GetProperties().AddEntry(new EscherSimpleProperty(386, false, 32768u));
 		}
-		spr2.gdh().lxr(new EscherSimpleProperty(447, false, 1048529u));
-		spr2.gdh().lxr(new EscherSimpleProperty(511, false, 524288u));
-		spr2.gdh().lxr(new EscherSimpleProperty(959, false, 2097184u));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(447, false, 1048529u));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(511, false, 524288u));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(959, false, 2097184u));
 		string s = "\0" + A_0.ToString() + "\0";
 		byte[] bytes3 = Encoding.Unicode.GetBytes(s);
-		EscherComplexProperty record3 = new EscherComplexProperty(896, false, bytes3.Length);
-		record3.gdr(bytes3);
-		spr2.gdh().lxr(record3);
-		spr2.coa().gcp(spr2.gdh().Count);
-		EscherClientAnchor spr3 = new EscherClientAnchor(this.cnz);
-		spr3.efs(2u);
-		spr3.efw(2u);
-		spr3.efu(0u);
-		spr3.efx(0u);
-		spr3.efx(false);
-		spr3.efq(false);
-		EscherClientData spr4 = new EscherClientData(this.cnz);
-		spr4.cpz(new byte[]
+		BinaryBlip record3 = new BinaryBlip(896, false, bytes3.Length);
+		record3.Data = bytes3;
+		spr2.GetProperties().AddEntry(record3);
+		spr2.GetHeader().Instance = spr2.GetProperties().Count;
+		ShapeLayoutRecord spr3 = new ShapeLayoutRecord(this.cnz);
+		spr3.SetHorizontalAlignment(2u);
+		spr3.SetVerticalAlignment(2u);
+		spr3.SetHorizontalRelation(0u);
+		spr3.SetVerticalRelation(0u);
+		spr3.SetLayoutInCell(false);
+		spr3.SetAllowOverlap(false);
+		ClientAnchorRecord spr4 = new ClientAnchorRecord(this.cnz);
+		spr4.SetBuffer(new byte[]
 		{
 			2,
 			0,
 			0,
 			0
 		});
-		EscherClientTextbox spr5 = new EscherClientTextbox(this.cnz);
-		spr5.cpz(new byte[]
+		ClientDataRecord spr5 = new ClientDataRecord(this.cnz);
+		spr5.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -510,25 +510,25 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		BlipInfo spr = null;
 		EscherShape spr2 = new EscherShape(this.cnz);
-		spr2.coq(EscherShapeType.msosptPictureFrame);
-		spr2.cou(true);
-		spr2.cor(true);
+		spr2.ShapeType(EscherShapeType.msosptPictureFrame);
+		spr2.HasAnchor(true);
+		spr2.HasShapePath(true);
 		EscherOptRecord spr3 = new EscherOptRecord(this.cnz);
-		spr3.gdh().lxr(new EscherSimpleProperty(260, true, 1u));
-		spr3.gdh().lxr(new EscherSimpleProperty(262, false, 2u));
+		spr3.GetProperties().AddEntry(new EscherSimpleProperty(260, true, 1u));
+		spr3.GetProperties().AddEntry(new EscherSimpleProperty(262, false, 2u));
 		if (A_1.IsWashout)
 		{
-			spr3.gdh().lxr(new EscherSimpleProperty(264, false, 19661u));
-			spr3.gdh().lxr(new EscherSimpleProperty(265, false, 22938u));
+			spr3.GetProperties().AddEntry(new EscherSimpleProperty(264, false, 19661u));
+			spr3.GetProperties().AddEntry(new EscherSimpleProperty(265, false, 22938u));
 		}
-		spr3.gdh().lxr(new EscherSimpleProperty(511, false, 524288u));
-		spr3.gdh().lxr(new EscherSimpleProperty(959, false, 2097184u));
+		spr3.GetProperties().AddEntry(new EscherSimpleProperty(511, false, 524288u));
+		spr3.GetProperties().AddEntry(new EscherSimpleProperty(959, false, 2097184u));
 		string s = "\0" + A_0.ToString() + "\0";
 		byte[] bytes = Encoding.Unicode.GetBytes(s);
-		EscherComplexProperty record = new EscherComplexProperty(896, false, bytes.Length);
-		record.gdr(bytes);
-		spr3.gdh().lxr(record);
-		spr3.coa().gcp(spr3.gdh().Count);
+		BinaryBlip record = new BinaryBlip(896, false, bytes.Length);
+		record.Data = bytes;
+		spr3.GetProperties().AddEntry(record);
+		spr3.GetHeader().Instance = spr3.GetProperties().Count;
 		if (A_1.OriginalPib == -1)
 		{
 			if (A_1.WordPicture.IsMetaFile)
@@ -551,23 +551,23 @@ internal partial class ShapeContainer2 : ShapeContainer
 			spr4.__n5feceb66ffc86f38d952786c(spr);
 			this.Blip = spr4;
 		}
-		EscherClientAnchor spr7 = new EscherClientAnchor(this.cnz);
-		spr7.efs(2u);
-		spr7.efw(2u);
-		spr7.efu(0u);
-		spr7.efx(0u);
-		spr7.efx(false);
-		spr7.efq(false);
-		EscherClientData spr5 = new EscherClientData(this.cnz);
-		spr5.cpz(new byte[]
+		ShapeLayoutRecord spr7 = new ShapeLayoutRecord(this.cnz);
+		spr7.SetHorizontalAlignment(2u);
+		spr7.SetVerticalAlignment(2u);
+		spr7.SetHorizontalRelation(0u);
+		spr7.SetVerticalRelation(0u);
+		spr7.SetLayoutInCell(false);
+		spr7.SetAllowOverlap(false);
+		ClientAnchorRecord spr5 = new ClientAnchorRecord(this.cnz);
+		spr5.SetBuffer(new byte[]
 		{
 			2,
 			0,
 			0,
 			0
 		});
-		EscherClientTextbox spr6 = new EscherClientTextbox(this.cnz);
-		spr6.cpz(new byte[]
+		ClientDataRecord spr6 = new ClientDataRecord(this.cnz);
+		spr6.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -597,9 +597,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 			x = new EscherPictureBlip(A_0.ImageRecord, a_, this.cnz);
 		}
 		EscherShape spr = new EscherShape(this.cnz);
-		spr.coq(EscherShapeType.msosptPictureFrame);
-		spr.cou(true);
-		spr.cor(true);
+		spr.ShapeType(EscherShapeType.msosptPictureFrame);
+		spr.HasAnchor(true);
+		spr.HasShapePath(true);
 		this.Children().Add(spr);
 		EscherOptRecord spr2 = new EscherOptRecord(this.cnz);
 		if (A_0.PictureShape.onl() != null && A_0.PictureShape.onl().Properties != null)
@@ -608,7 +608,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		this.Children().Add(spr2);
 		this.ApplyPictureProperties(A_1);
-		spr2.coa().gcp(spr2.gdh().Count);
+		spr2.GetHeader().Instance = spr2.GetProperties().Count;
 		EscherBlip spr4 = new EscherBlip(this.cnz);
 		spr4.coa().gcp((int)x.cpb());
 		spr4.__n6b86b273ff34fce19d6b804e().eii = (int)x.cpb();
@@ -618,10 +618,10 @@ internal partial class ShapeContainer2 : ShapeContainer
 		spr4.__n6b86b273ff34fce19d6b804e().ein = 1;
 		spr4.__n5feceb66ffc86f38d952786c(x);
 		this.Blip = spr4;
-		EscherClientData spr5 = new EscherClientData(this.cnz);
-		spr5.cpz(new byte[4]);
-		EscherClientTextbox spr6 = new EscherClientTextbox(this.cnz);
-		spr6.cpz(new byte[]
+		ClientAnchorRecord spr5 = new ClientAnchorRecord(this.cnz);
+		spr5.SetBuffer(new byte[4]);
+		ClientDataRecord spr6 = new ClientDataRecord(this.cnz);
+		spr6.SetBuffer(new byte[]
 		{
 			1,
 			0,
@@ -631,14 +631,14 @@ internal partial class ShapeContainer2 : ShapeContainer
 		this.Children().Add(spr5);
 		this.Children().Add(spr6);
 		this.Shape.coq(A_1.clk());
-		EscherClientAnchor spr3 = new EscherClientAnchor(this.cnz);
+		ShapeLayoutRecord spr3 = new ShapeLayoutRecord(this.cnz);
 		this.Children().Add(spr3);
-		spr3.efs((uint)A_1.cmn());
-		spr3.efu((uint)A_1.clw());
-		spr3.efw((uint)A_1.cmp());
-		spr3.efx((uint)A_1.cly());
-		spr3.efx(A_0.LayoutInCell);
-		spr3.efq(A_0.AllowOverlap);
+		spr3.SetHorizontalAlignment((uint)A_1.cmn());
+		spr3.SetHorizontalRelation((uint)A_1.clw());
+		spr3.SetVerticalAlignment((uint)A_1.cmp());
+		spr3.SetVerticalRelation((uint)A_1.cly());
+		spr3.SetLayoutInCell(A_0.LayoutInCell);
+		spr3.SetAllowOverlap(A_0.AllowOverlap);
 		return this;
 	}
 
@@ -651,24 +651,24 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		BlipInfo spr = null;
 		EscherShape spr3 = new EscherShape(this.cnz);
-		spr3.coq(EscherShapeType.msosptPictureFrame);
-		spr3.cou(true);
-		spr3.cor(true);
+		spr3.ShapeType(EscherShapeType.msosptPictureFrame);
+		spr3.HasAnchor(true);
+		spr3.HasShapePath(true);
 		EscherOptRecord spr2 = new EscherOptRecord(this.cnz);
-		spr2.gdh().lxr(new EscherSimpleProperty(260, true, 1u));
-		spr2.gdh().lxr(new EscherSimpleProperty(262, false, 2u));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(260, true, 1u));
+		spr2.GetProperties().AddEntry(new EscherSimpleProperty(262, false, 2u));
 		if (!string.IsNullOrEmpty(A_0.AlternativeText))
 		{
-			if (spr2.gdh().ContainsKey(897))
+			if (spr2.GetProperties().ContainsKey(897))
 			{
-				spr2.gdh().Remove(897);
+				spr2.GetProperties().Remove(897);
 			}
 			byte[] bytes = Encoding.Unicode.GetBytes(A_0.AlternativeText + '\0');
-			EscherComplexProperty record = new EscherComplexProperty(897, false, bytes.Length);
-			record.gdr(bytes);
-			spr2.gdh().lxr(record);
+			BinaryBlip record = new BinaryBlip(897, false, bytes.Length);
+			record.Data = bytes;
+			spr2.GetProperties().AddEntry(record);
 		}
-		spr2.coa().gcp(spr2.gdh().Count);
+		spr2.GetHeader().Instance = spr2.GetProperties().Count;
 		if (!A_0.ImageRecord.IsStored())
 		{
 			bool a_ = this.IsBitmapFormat(A_0.ImageRecord.GetImageFormat());
@@ -687,8 +687,8 @@ internal partial class ShapeContainer2 : ShapeContainer
 		spr6.__n6b86b273ff34fce19d6b804e().ein = 1;
 		spr6.__n5feceb66ffc86f38d952786c(true);
 		spr6.__n5feceb66ffc86f38d952786c(spr);
-		EscherClientData spr7 = new EscherClientData(this.cnz);
-		spr7.cpz(new byte[]
+		ClientAnchorRecord spr7 = new ClientAnchorRecord(this.cnz);
+		spr7.SetBuffer(new byte[]
 		{
 			0,
 			0,
@@ -730,14 +730,14 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		else
 		{
-			EscherClientAnchor spr5 = new EscherClientAnchor(this.cnz);
+			ShapeLayoutRecord spr5 = new ShapeLayoutRecord(this.cnz);
 			this.Children().Add(spr5);
-			spr5.efs((uint)spr4.cmn());
-			spr5.efu((uint)spr4.clw());
-			spr5.efw((uint)spr4.cmp());
-			spr5.efx((uint)spr4.cly());
-			spr5.efx(A_0.LayoutInCell);
-			spr5.efq(A_0.AllowOverlap);
+			spr5.SetHorizontalAlignment((uint)spr4.cmn());
+			spr5.SetHorizontalRelation((uint)spr4.clw());
+			spr5.SetVerticalAlignment((uint)spr4.cmp());
+			spr5.SetVerticalRelation((uint)spr4.cly());
+			spr5.SetLayoutInCell(A_0.LayoutInCell);
+			spr5.SetAllowOverlap(A_0.AllowOverlap);
 		}
 		return this;
 	}
@@ -752,47 +752,47 @@ internal partial class ShapeContainer2 : ShapeContainer
 		EscherShape spr = new EscherShape(this.cnz);
 		A_0.ParentShape.vs();
 		spr.coq(A_0.ParentShape.FSPA.clk());
-		spr.coq((EscherShapeType)A_0.ParentShape.ShapeType);
-		spr.cou(true);
-		spr.cor(true);
+		spr.ShapeType((EscherShapeType)A_0.ParentShape.ShapeType);
+		spr.HasAnchor(true);
+		spr.HasShapePath(true);
 		this.Children().Add(spr);
-		EscherClientData spr2 = new EscherClientData(this.cnz);
-		spr2.cpz(new byte[4]);
-		EscherClientTextbox spr3 = new EscherClientTextbox(this.cnz);
-		spr3.cpz(new byte[]
+		ClientAnchorRecord spr2 = new ClientAnchorRecord(this.cnz);
+		spr2.SetBuffer(new byte[4]);
+		ClientDataRecord spr3 = new ClientDataRecord(this.cnz);
+		spr3.SetBuffer(new byte[]
 		{
 			1,
 			0,
 			0,
 			0
 		});
-		EscherTextBoxId spr4 = new EscherTextBoxId(this.cnz);
-		spr4.tkb((int)A_0.TextBoxIdentificator);
+		ClientTextboxRecord spr4 = new ClientTextboxRecord(this.cnz);
+		spr4.TextboxId((int)A_0.TextBoxIdentificator);
 		this.Children().Add(spr2);
 		this.Children().Add(spr3);
 		this.Children().Add(spr4);
-		EscherClientAnchor spr5 = new EscherClientAnchor(this.cnz);
+		ShapeLayoutRecord spr5 = new ShapeLayoutRecord(this.cnz);
 		this.Children().Add(spr5);
 		EscherOptRecord spr6 = new EscherOptRecord(this.cnz);
 		this.Children().Add(spr6);
-		A_0.ParentShape.wm(spr6.gdh(), spr5.efp(), spr.coo());
-		spr6.coa().gcp(spr6.gdh().Count);
+		A_0.ParentShape.wm(spr6.GetProperties(), spr5.GetProperties(), spr.coo());
+		spr6.GetHeader().Instance = spr6.GetProperties().Count;
 		this.ApplyTextBoxFormat(A_0);
-		this.Placement.efs((uint)A_0.HorizontalAlignment);
-		this.Placement.efw((uint)A_0.VerticalAlignment);
+		this.Placement.SetHorizontalAlignment((uint)A_0.HorizontalAlignment);
+		this.Placement.SetVerticalAlignment((uint)A_0.VerticalAlignment);
 		if (A_0.TextWrappingStyle == TextWrappingStyle.Inline)
 		{
-			this.Placement.efu(3u);
-			this.Placement.efx(3u);
-			this.Placement.ega(6291456u);
-			this.Placement.efq(65537u);
+			this.Placement.SetHorizontalRelation(3u);
+			this.Placement.SetVerticalRelation(3u);
+			this.Placement.SetPositionFlags(6291456u);
+			this.Placement.SetLayoutFlags(65537u);
 		}
 		else
 		{
-			this.Placement.efu((uint)A_0.HorizontalOrigin);
-			this.Placement.efx((uint)A_0.VerticalOrigin);
+			this.Placement.SetHorizontalRelation((uint)A_0.HorizontalOrigin);
+			this.Placement.SetVerticalRelation((uint)A_0.VerticalOrigin);
 		}
-		this.Shape.coq(A_0.TextBoxShapeID);
+		this.Shape.ShapeId(A_0.TextBoxShapeID);
 		return this;
 	}
 
@@ -818,22 +818,22 @@ internal partial class ShapeContainer2 : ShapeContainer
 	internal ShapeContainer2 AddPictureFrameShape()
 	{
 		EscherShape obj = new EscherShape(this.cnz);
-		obj.coq(EscherShapeType.msosptPictureFrame);
-		obj.cou(true);
-		obj.cor(true);
+		obj.ShapeType(EscherShapeType.msosptPictureFrame);
+		obj.HasAnchor(true);
+		obj.HasShapePath(true);
 		EscherOptRecord spr = new EscherOptRecord(this.cnz);
-		spr.gdh().lxr(new EscherSimpleProperty(127, false, 20971840u));
-		spr.coa().gcp(spr.gdh().Count);
-		EscherClientData spr2 = new EscherClientData(this.cnz);
-		spr2.cpz(new byte[]
+		spr.GetProperties().AddEntry(new EscherSimpleProperty(127, false, 20971840u));
+		spr.GetHeader().Instance = spr.GetProperties().Count;
+		ClientAnchorRecord spr2 = new ClientAnchorRecord(this.cnz);
+		spr2.SetBuffer(new byte[]
 		{
 			0,
 			0,
 			0,
 			128
 		});
-		EscherClientAnchor spr3 = new EscherClientAnchor(this.cnz);
-		spr3.efq(65537u);
+		ShapeLayoutRecord spr3 = new ShapeLayoutRecord(this.cnz);
+		spr3.SetLayoutFlags(65537u);
 		this.Children().Add(obj);
 		this.Children().Add(spr);
 		this.Children().Add(spr3);
@@ -846,9 +846,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 		if (this.Properties == null)
 		{
 			EscherOptRecord obj = new EscherOptRecord(this.cnz);
-			obj.gdh().lxr(new EscherSimpleProperty(260, true, 1u));
-			obj.gdh().lxr(new EscherSimpleProperty(262, false, 2u));
-			obj.coa().gcp(obj.gdh().Count);
+			obj.GetProperties().AddEntry(new EscherSimpleProperty(260, true, 1u));
+			obj.GetProperties().AddEntry(new EscherSimpleProperty(262, false, 2u));
+			obj.GetHeader().Instance = obj.GetProperties().Count;
 			this.Children().Add(obj);
 		}
 	}
@@ -881,7 +881,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			return null;
 		}
-		if (record.coh() == EscherShapeType.msosptPictureFrame || record.coh() == EscherShapeType.msosptNotPrimitive)
+		if (record.ShapeType() == EscherShapeType.msosptPictureFrame || record.ShapeType() == EscherShapeType.msosptNotPrimitive)
 		{
 			return spr.Blip.ydi();
 		}
@@ -891,9 +891,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 	internal override EscherObject Clone()
 	{
 		ShapeContainer2 spr = (ShapeContainer2)base.Clone();
-		if (this.ksd != null)
+		if (this.blip != null)
 		{
-			spr.Blip = (EscherBlip)this.ksd.Clone();
+			spr.Blip = (EscherBlip)this.blip.Clone();
 		}
 		spr.cnz = this.cnz;
 		return spr;
@@ -936,12 +936,12 @@ internal partial class ShapeContainer2 : ShapeContainer
 
 	internal void ResetShapeFlags()
 	{
-		this.Shape.col(false);
-		if (this.Properties.gdh().ContainsKey(267))
+		this.Shape.IsOleShape(false);
+		if (this.Properties.GetProperties().ContainsKey(267))
 		{
-			this.Properties.gdh().Remove(267);
+			this.Properties.GetProperties().Remove(267);
 		}
-		EscherSimpleProperty spr = (EscherSimpleProperty)this.Properties.gdh()[319];
+		EscherSimpleProperty spr = (EscherSimpleProperty)this.Properties.GetProperties()[319];
 		if (spr != null)
 		{
 			spr.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)spr.FlagValue(), 1, 1, 0));
@@ -950,7 +950,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 
 	internal void ApplyTextBoxFormat(TextBoxFormat A_0)
 	{
-		EscherPropertyTable spr = this.Properties.gdh();
+		RecordIndex spr = this.Properties.GetProperties();
 		if ((double)A_0.Rotation != 0.0)
 		{
 			uint val4 = (uint)(A_0.Rotation * 65536f);
@@ -964,11 +964,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			spr.Remove(128);
 		}
-		spr.lxr(new EscherSimpleProperty(128, false, (uint)A_0.TextBoxIdentificator));
+		spr.AddEntry(new EscherSimpleProperty(128, false, (uint)A_0.TextBoxIdentificator));
 		if (spr.ContainsKey(138))
 		{
 			spr.Remove(138);
-			spr.lxr(new EscherSimpleProperty(138, false, (uint)A_0.TextBoxShapeID));
+			spr.AddEntry(new EscherSimpleProperty(138, false, (uint)A_0.TextBoxShapeID));
 		}
 		float lineWidth = A_0.LineWidth * 12700f;
 		if (A_0.LineWidth != 0.75f)
@@ -1042,7 +1042,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 
 	internal void ApplyPictureProperties(PictureProperties A_0)
 	{
-		EscherPropertyTable spr = this.Properties.gdh();
+		RecordIndex spr = this.Properties.GetProperties();
 		if (!spr.ContainsKey(260))
 		{
 			this.SetProperty(spr, 1u, 260, true);
@@ -1058,9 +1058,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 				spr.Remove(897);
 			}
 			byte[] bytes = Encoding.Unicode.GetBytes(A_0.cnl() + '\0');
-			EscherComplexProperty record = new EscherComplexProperty(897, false, bytes.Length);
-			record.gdr(bytes);
-			spr.lxr(record);
+			BinaryBlip record = new BinaryBlip(897, false, bytes.Length);
+			record.Data = bytes;
+			spr.AddEntry(record);
 		}
 		if (A_0.cmc())
 		{
@@ -1147,7 +1147,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 	}
 
-	private void SetProperty(EscherPropertyTable A_0, uint A_1, int A_2, bool A_3)
+	private void SetProperty(RecordIndex A_0, uint A_1, int A_2, bool A_3)
 	{
 		if (A_0.ContainsKey(A_2))
 		{
@@ -1161,12 +1161,12 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		else
 		{
-			A_0.lxr(new EscherSimpleProperty(A_2, A_3, A_1));
+			A_0.AddEntry(new EscherSimpleProperty(A_2, A_3, A_1));
 			return;
 		}
 	}
 
-	private void SetPropertyBits(EscherPropertyTable A_0, int A_1, int A_2, int A_3, int A_4, uint A_5)
+	private void SetPropertyBits(RecordIndex A_0, int A_1, int A_2, int A_3, int A_4, uint A_5)
 	{
 		if (A_0.ContainsKey(A_1))
 		{
@@ -1178,7 +1178,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 			}
 			return;
 		}
-		A_0.lxr(new EscherSimpleProperty(A_1, false, A_5));
+		A_0.AddEntry(new EscherSimpleProperty(A_1, false, A_5));
 	}
 
 	private uint ToTransparency(byte A_0)
@@ -1249,7 +1249,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			a_ = 4292018176u;
 		}
-		this.SetProperty(this.Properties.gdh(), a_, 395, false);
+		this.SetProperty(this.Properties.GetProperties(), a_, 395, false);
 	}
 
 	private void SetGradientFocus(GradientShadingStyle A_0, GradientShadingVariant A_1)
@@ -1289,7 +1289,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		if (a_ != 0u)
 		{
-			this.SetProperty(this.Properties.gdh(), a_, 396, false);
+			this.SetProperty(this.Properties.GetProperties(), a_, 396, false);
 		}
 	}
 
@@ -1308,7 +1308,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			a_ = 7u;
 		}
-		this.SetProperty(this.Properties.gdh(), a_, 384, false);
+		this.SetProperty(this.Properties.GetProperties(), a_, 384, false);
 	}
 
 	private void SetGradientFillRect(GradientShadingStyle A_0, GradientShadingVariant A_1)
@@ -1348,19 +1348,19 @@ internal partial class ShapeContainer2 : ShapeContainer
 		}
 		if (a_ != 0u)
 		{
-			this.SetProperty(this.Properties.gdh(), a_, 397, false);
+			this.SetProperty(this.Properties.GetProperties(), a_, 397, false);
 		}
 		if (a_2 != 0u)
 		{
-			this.SetProperty(this.Properties.gdh(), a_2, 399, false);
+			this.SetProperty(this.Properties.GetProperties(), a_2, 399, false);
 		}
 		if (a_3 != 0u)
 		{
-			this.SetProperty(this.Properties.gdh(), a_3, 398, false);
+			this.SetProperty(this.Properties.GetProperties(), a_3, 398, false);
 		}
 		if (a_4 != 0u)
 		{
-			this.SetProperty(this.Properties.gdh(), a_4, 400, false);
+			this.SetProperty(this.Properties.GetProperties(), a_4, 400, false);
 		}
 	}
 }

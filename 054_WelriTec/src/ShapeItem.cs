@@ -19,13 +19,13 @@ internal partial class ShapeItem : DefaultDocumentItem, DocElement
 	}
 
 	[SpecialName]
-	internal ShapeProperties2 GetFormat()
+	internal FloatingShapeLayout GetFormat()
 	{
 		return ewm;
 	}
 
 	[SpecialName]
-	internal void SetFormat(ShapeProperties2 value)
+	internal void SetFormat(FloatingShapeLayout value)
 	{
 		ewm = value;
 	}
@@ -93,7 +93,7 @@ internal partial class ShapeItem : DefaultDocumentItem, DocElement
 	internal ShapeItem(IDocument doc)
 		: base((WelriTec.Document)doc)
 	{
-		ewm = new ShapeProperties2();
+		ewm = new FloatingShapeLayout();
 		ewn = new TextBoxItemCollection(doc);
 		m_charFormat = new CharacterFormat(doc);
 		epv(WelriTec.Fields.Shape.ShapeType.Group);
@@ -102,7 +102,7 @@ internal partial class ShapeItem : DefaultDocumentItem, DocElement
 	internal ShapeItem(IDocument doc, WelriTec.Fields.Shape.ShapeType type)
 		: base((WelriTec.Document)doc)
 	{
-		ewm = new ShapeProperties2();
+		ewm = new FloatingShapeLayout();
 		ewn = new TextBoxItemCollection(doc);
 		m_charFormat = new CharacterFormat(doc);
 		epv(type);
@@ -132,7 +132,7 @@ internal partial class ShapeItem : DefaultDocumentItem, DocElement
 		ShapeItem obj = (ShapeItem)base.CloneImpl();
 		if (GetFormat() != null)
 		{
-			obj.ewm = GetFormat().hpi();
+			obj.ewm = GetFormat().Clone();
 		}
 		obj.ewn = new TextBoxItemCollection(Document);
 		ewn.arh(obj.ewn);

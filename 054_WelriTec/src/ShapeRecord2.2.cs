@@ -207,10 +207,10 @@ internal class ShapeRecord2
 			width = (int)System.Math.Round(shape.Width * (double)widthScale);
 			height = (int)System.Math.Round(shape.Height * (double)heightScale);
 		}
-		topBorder = shape.ShapePr.Borders.Top;
-		leftBorder = shape.ShapePr.Borders.Left;
-		bottomBorder = shape.ShapePr.Borders.Bottom;
-		rightBorder = shape.ShapePr.Borders.Right;
+		topBorder = shape.ShapePr.GetBorders().Top;
+		leftBorder = shape.ShapePr.GetBorders().Left;
+		bottomBorder = shape.ShapePr.GetBorders().Bottom;
+		rightBorder = shape.ShapePr.GetBorders().Right;
 		System.Drawing.SizeF sizeF = RotateSize(shape.Size, shape.Rotation);
 		scaleX = (int)System.Math.Round((double)(sizeF.Width / shape.Width) * 1000.0);
 		scaleY = (int)System.Math.Round((double)(sizeF.Height / shape.Height) * 1000.0);
@@ -291,19 +291,19 @@ internal class ShapeRecord2
 		shape.uv();
 		if (leftBorder != null)
 		{
-			leftBorder.ajpz(shape.ShapePr.Borders.Left);
+			leftBorder.ajpz(shape.ShapePr.GetBorders().Left);
 		}
 		if (topBorder != null)
 		{
-			topBorder.ajpz(shape.ShapePr.Borders.Top);
+			topBorder.ajpz(shape.ShapePr.GetBorders().Top);
 		}
 		if (rightBorder != null)
 		{
-			rightBorder.ajpz(shape.ShapePr.Borders.Right);
+			rightBorder.ajpz(shape.ShapePr.GetBorders().Right);
 		}
 		if (bottomBorder != null)
 		{
-			bottomBorder.ajpz(shape.ShapePr.Borders.Bottom);
+			bottomBorder.ajpz(shape.ShapePr.GetBorders().Bottom);
 		}
 	}
 

@@ -70,9 +70,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetShapeIdValue()
 	{
-		if (this.GetShapeProperties().GetShapeIdEntry() != null)
+		if (this.GetShapeProperties().GetBlipPropertyOrNull() != null)
 		{
-			return (int)this.GetShapeProperties().GetShapeIdEntry().GetValue();
+			return (int)this.GetShapeProperties().GetBlipPropertyOrNull().FlagValue();
 		}
 		return -1;
 	}
@@ -80,7 +80,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetShapeIdValue(int value)
 	{
-		this.GetShapeProperties().GetShapeIdEntry().SetValue((uint)value);
+		this.GetShapeProperties().GetBlipPropertyOrNull().FlagValue((uint)value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -175,7 +175,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		if (properties != null)
 		{
-			return properties.GetComplexData(propertyId);
+			return properties.GetPropertyBytes(propertyId);
 		}
 
 		return null;
@@ -757,7 +757,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		this.GetChildRecords().Add(anchor);
 		this.GetChildRecords().Add(clientData);
 
-		this.GetShapeRecord().SetShapeId(rtfFormat.GetShapeId());
+		this.GetShapeRecord().SetShapeId(rtfFormat.GetId());
 
 		ShapeLayoutRecord layout = new ShapeLayoutRecord(this.OwnerDocument);
 		this.GetChildRecords().Add(layout);
@@ -1276,7 +1276,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			properties.AddEntry(nameBlip);
 		}
 
-		if (pictureFormat.IsBelowText())
+		if (pictureFormat.GetBehindText())
 		{
 			this.SetPropertyBits(properties, 959, 32, 5, 1, 2097184u);
 		}

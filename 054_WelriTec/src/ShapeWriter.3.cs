@@ -442,10 +442,10 @@ internal class ShapeWriter
 
     private static void BuildBorderTexts(ShapeDefinition definition, ShapeAttributes attributes, ShapeBase shape)
     {
-        definition.properties.adgb.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Top.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Top.LineWidth), definition.fillHex);
-        definition.properties.adgc.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Bottom.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Bottom.LineWidth), definition.fillHex);
-        definition.properties.adgd.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Left.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Left.LineWidth), definition.fillHex);
-        definition.properties.adge.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Right.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Right.LineWidth), definition.fillHex);
+        definition.properties.adgb.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.GetBorders().Top.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.GetBorders().Top.LineWidth), definition.fillHex);
+        definition.properties.adgc.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.GetBorders().Bottom.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.GetBorders().Bottom.LineWidth), definition.fillHex);
+        definition.properties.adgd.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.GetBorders().Left.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.GetBorders().Left.LineWidth), definition.fillHex);
+        definition.properties.adge.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.GetBorders().Right.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.GetBorders().Right.LineWidth), definition.fillHex);
         definition.properties.adgb.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginTop);
         definition.properties.adgc.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginBottom);
         definition.properties.adgd.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginLeft);

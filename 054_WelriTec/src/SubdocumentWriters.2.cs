@@ -68,7 +68,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return chunkType == WelriTec.Core.WordChunkType.EndOfSubdocText;
         }
 
-        protected override void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 shape)
+        protected override void WriteTextBox(DocumentChunkReader chunk, FloatingShapeLayout shape)
         {
             // Version values above 193 select the newer text-box format rules.
             bool isNewerFormat = chunk.GetReader().GetFib().GetVersion() > 193;
@@ -83,7 +83,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             // The order index comes from the drawing containers by shape id, which keeps the text
             // box's stacking order.
-            textBox.Format.OrderIndex = GetOrderIndex(mzz.Escher.GetContainers(), shape.GetShapeId());
+            textBox.Format.OrderIndex = GetOrderIndex(mzz.Escher.GetContainers(), shape.GetId());
             CharacterSprmHelper.ApplyFromPropertyContainer(chunk, textBox.CharacterFormat);
             naa().Items.Add(textBox);
         }
@@ -399,17 +399,17 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return result;
         }
 
-        internal WelriTec.Fields.TextBox GetTextBox(ShapeProperties2 shape, bool isNewerFormat)
+        internal WelriTec.Fields.TextBox GetTextBox(FloatingShapeLayout shape, bool isNewerFormat)
         {
-            WelriTec.Fields.TextBox textBox = textBoxes.GetTextBox(shape.GetShapeId());
+            WelriTec.Fields.TextBox textBox = textBoxes.GetTextBox(shape.GetId());
             if (textBox == null)
             {
                 return null;
             }
             ShapeContainer container = null;
-            if (mzz.Escher.GetContainers().ContainsKey(shape.GetShapeId()))
+            if (mzz.Escher.GetContainers().ContainsKey(shape.GetId()))
             {
-                container = mzz.Escher.GetContainers()[shape.GetShapeId()] as ShapeContainer;
+                container = mzz.Escher.GetContainers()[shape.GetId()] as ShapeContainer;
             }
             ShapeFormatHelper.ApplyTextBoxFormat(container, shape, textBox.Format, isNewerFormat);
             return textBox;

@@ -577,13 +577,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 	{
 	}
 
-	protected override void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 properties)
+	protected override void WriteTextBox(DocumentChunkReader chunk, FloatingShapeLayout properties)
 	{
 		bool flag = (int)chunk.Context.Styles.Fib.FibVersion > 193;
 		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(properties, flag);
 		if (textBox != null)
 		{
-			textBox.Format.OrderIndex = this.nae(this.mzz.Escher.mew(), properties.hoj());
+			textBox.Format.OrderIndex = this.nae(this.mzz.Escher.mew(), properties.GetId());
 			CharacterSprmHelper.ApplyFromPropertyContainer((PropertyContainer)chunk, textBox.CharacterFormat);
 			this.naa().Items.Add(textBox);
 		}
@@ -607,7 +607,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		if (this.nbl != null)
 		{
 			WelriTec.Fields.TextBox textBox = null;
-			if (shape.GetFormat().hoj() > 0)
+			if (shape.GetFormat().GetId() > 0)
 			{
 				textBox = this.nbl.GetTextBox(shape.GetFormat(), false);
 			}

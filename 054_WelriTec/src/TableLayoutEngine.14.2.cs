@@ -172,7 +172,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                     if (picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
                                         && picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
                                     {
-                                        minWidth = eiq().rqn(picture).Width;
+                                        minWidth = eiq().GetPictureSize(picture).Width;
                                     }
                                 }
                                 else if (paragraph.WidgetCollection[0] is ContentWrapper)
@@ -183,7 +183,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                         && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
                                         && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
                                     {
-                                        minWidth = eiq().rqn(wrapper.umy()).Width;
+                                        minWidth = eiq().GetPictureSize(wrapper.umy()).Width;
                                     }
                                     else if (wrapper.umz() != null
                                         && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.Behind
@@ -221,11 +221,11 @@ internal partial class TableLayoutEngine : LayoutBase
                                         if (lineItem is WelriTec.Fields.TextRange)
                                         {
                                             lineWidth += (lineItem as LayoutItem).__nd4735e3a265e16eee03f5971(eiq()).Width;
-                                            maxWordWidth = System.Math.Max(maxWordWidth, eiq().rqj(lineItem as WelriTec.Fields.TextRange, Spire.CompoundFile.Doc.ClipboardData.b("", 5)).Width);
+                                            maxWordWidth = System.Math.Max(maxWordWidth, eiq().MeasureText(lineItem as WelriTec.Fields.TextRange, Spire.CompoundFile.Doc.ClipboardData.b("", 5)).Width);
                                         }
                                         else if (lineItem is WelriTec.Fields.DocPicture)
                                         {
-                                            lineWidth = eiq().rqn(lineItem as WelriTec.Fields.DocPicture).Width;
+                                            lineWidth = eiq().GetPictureSize(lineItem as WelriTec.Fields.DocPicture).Width;
                                         }
                                         else if (lineItem is WelriTec.Fields.TextBox)
                                         {

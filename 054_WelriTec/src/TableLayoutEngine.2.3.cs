@@ -24,7 +24,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
         this.qbl = area;
 
-        if (!this.eiq().rqm())
+        if (!this.eiq().IsRunning)
         {
             RectangleF available = area;
             if (this.qbe.IsTextBox
@@ -127,7 +127,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 if (previous is Table)
                 {
                     Table previousTable = previous as Table;
-                    if (previousTable.LastLayoutPage == this.eiq().hyv()
+                    if (previousTable.LastLayoutPage == this.eiq().GetActiveItem()
                         && previousTable.TableFormat.HorizontalAlignment == RowAlignment.Left
                         && area.Y < previousTable.bfm.Bottom)
                     {
@@ -154,7 +154,7 @@ internal partial class TableLayoutEngine : LayoutBase
         Font font = this.qbe.Rows[0].Cells[0].LastParagraph != null
             ? this.qbe.Rows[0].Cells[0].LastParagraph.BreakCharacterFormat.Font
             : this.qbe.Rows[0].Cells[0].CharacterFormat.Font;
-        SizeF textSize = this.eiq().rqj("", font, (StringFormat)null);
+        SizeF textSize = this.eiq().MeasureText("", font, (StringFormat)null);
         textSize.Width = this.qbe.LayoutWidth;
         Section ownerSection = this.qbe.bhq();
         RectangleF tableBounds = this.qbe.TableBounds;
@@ -178,7 +178,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         if (this.qbe.IsTextBox
-            && !this.eiq().rqm()
+            && !this.eiq().IsRunning
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText)
@@ -202,10 +202,10 @@ internal partial class TableLayoutEngine : LayoutBase
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind)
         {
-            this.qbm.Push(this.eiq().hyv().vjv());
+            this.qbm.Push(this.eiq().GetActiveItem().vjv());
             this.qbo.Push(ColumnBalancer.floatingBounds);
             this.qbn.Push(ColumnBalancer.floatingWrapStyles);
-            this.eiq().hyv().vjw(new List<ShapeGeometry>());
+            this.eiq().GetActiveItem().vjw(new List<ShapeGeometry>());
             ColumnBalancer.floatingBounds = new List<RectangleF>();
             ColumnBalancer.floatingWrapStyles = new List<TextWrappingStyle>();
         }
@@ -241,7 +241,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
         this.qck();
         this.LayoutTableCell();
-        this.qbe.LastLayoutPage = this.eiq().hyv();
+        this.qbe.LastLayoutPage = this.eiq().GetActiveItem();
 
         if (this.qbe.IsTextBox
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText
@@ -249,7 +249,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             if (this.qbm.Count > 0)
             {
-                this.eiq().hyv().vjw((List<ShapeGeometry>)this.qbm.Pop());
+                this.eiq().GetActiveItem().vjw((List<ShapeGeometry>)this.qbm.Pop());
             }
             if (this.qbo.Count > 0)
             {
@@ -280,7 +280,7 @@ internal partial class TableLayoutEngine : LayoutBase
             wrapShape.Style().ica(TextWrappingType.Both);
             if (!(this.qbe.Owner is TableCell) || !(this.qbe.Owner.Owner.Owner as Table).IsTextBox)
             {
-                this.eiq().hyv().vjr(wrapShape);
+                this.eiq().GetActiveItem().vjr(wrapShape);
             }
             return this.eie;
         }
@@ -302,31 +302,31 @@ internal partial class TableLayoutEngine : LayoutBase
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline
             && !this.qbe.TextBox.Format.IsInShape)
         {
-            this.eiq().hyv().vjr(textBoxShape);
+            this.eiq().GetActiveItem().vjr(textBoxShape);
         }
 
         PictureRecord item = new PictureRecord();
         item.Picture = null;
         item.IsLocked = false;
         item.Source = this.eie;
-        item.IsDirty = this.eiq().rqm();
+        item.IsDirty = this.eiq().IsRunning;
         item.Position = this.qbe.TextBoxFormat.OrderIndex;
 
         if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText)
         {
-            this.eiq().hyv().vkc(item);
+            this.eiq().GetActiveItem().vkc(item);
             item.Source.ska(true);
         }
         else if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind)
         {
-            this.eiq().hyv().vjr(item);
+            this.eiq().GetActiveItem().vjr(item);
             item.Source.ska(true);
         }
         else if (this.qbe.TextBoxFormat.OrderIndex > 0L)
         {
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
-                this.eiq().hyv().vkc(item);
+                this.eiq().GetActiveItem().vkc(item);
                 item.Source.ska(true);
             }
         }
@@ -334,7 +334,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
-                this.eiq().hyv().vjr(item);
+                this.eiq().GetActiveItem().vjr(item);
                 item.Source.ska(true);
             }
         }

@@ -155,7 +155,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     && table.TextBox.OwnerParagraph != null)
                 {
                     WelriTec.Documents.Paragraph paragraph = table.TextBox.OwnerParagraph;
-                    float paragraphPosition = eiq().hyv().vjr(paragraph, (object)((IIndexable)paragraph).GetLayoutInfo() as CellContentMetrics, bounds.Location, eiq(), table.TextBoxFormat);
+                    float paragraphPosition = eiq().GetActiveItem().vjr(paragraph, (object)((IIndexable)paragraph).GetLayoutInfo() as CellContentMetrics, bounds.Location, eiq(), table.TextBoxFormat);
                     // A zero paragraph position means none was found, and the table's own offset
                     // is used instead: added within a cell, absolute otherwise.
                     if (paragraphPosition != 0f)

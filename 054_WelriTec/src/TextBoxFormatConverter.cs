@@ -45,7 +45,7 @@ internal class TextBoxFormatConverter
             format.NoLine = context.ovf();
             format.TextWrappingStyle = context.hoj();
             format.TextWrappingType = context.hok();
-            format.WrappingMode = context.ovh();
+            format.TextBoxWrapMode = context.ovh();
             format.IsBelowText = context.hom();
             format.IsFitShapeToText = context.hoq();
             format.TextBoxIdentificator = context.ovm();
@@ -93,7 +93,7 @@ internal class TextBoxFormatConverter
             context.ovg(format.NoLine);
             context.hoh(format.TextWrappingStyle);
             context.hoh(format.TextWrappingType);
-            context.ovg(format.WrappingMode);
+            context.ovg(format.TextBoxWrapMode);
             context.hon(format.IsBelowText);
             context.hoa(format.IsFitShapeToText);
             context.hnw(format.TextBoxShapeID);
@@ -104,21 +104,21 @@ internal class TextBoxFormatConverter
         /// When preserveOrigins is true, the origins already on the format are kept unless the
         /// shape layout supplies its own.
         /// </summary>
-        internal static void ReadShapeProperties(ShapeRecordBuilder builder, ShapeProperties2 shapeProperties, WelriTec.Formatting.TextBoxFormat format, bool preserveOrigins)
+        internal static void ReadShapeProperties(ShapeRecordBuilder builder, FloatingShapeLayout shapeProperties, WelriTec.Formatting.TextBoxFormat format, bool preserveOrigins)
         {
-            format.HorizontalPosition = shapeProperties.hnx() / 20f;
-            format.VerticalPosition = shapeProperties.hnz() / 20f;
+            format.HorizontalPosition = shapeProperties.GetLeft() / 20f;
+            format.VerticalPosition = shapeProperties.GetTop() / 20f;
             if (!preserveOrigins)
             {
-                format.HorizontalOrigin = shapeProperties.hog();
-                format.VerticalOrigin = shapeProperties.hoi();
+                format.HorizontalOrigin = shapeProperties.GetHorizontalOrigin();
+                format.VerticalOrigin = shapeProperties.GetVerticalOrigin();
             }
-            format.Width = shapeProperties.hot() / 20f;
-            format.Height = shapeProperties.hos() / 20f;
-            format.TextWrappingStyle = shapeProperties.hoj();
-            format.TextWrappingType = shapeProperties.hok();
-            format.IsHeaderTextBox = shapeProperties.hof();
-            format.TextBoxShapeID = shapeProperties.hnv();
+            format.Width = shapeProperties.GetWidth() / 20f;
+            format.Height = shapeProperties.GetHeight() / 20f;
+            format.TextWrappingStyle = shapeProperties.GetWrapStyle();
+            format.TextWrappingType = shapeProperties.GetWrapType();
+            format.IsHeaderTextBox = shapeProperties.GetIsProtected();
+            format.TextBoxShapeID = shapeProperties.GetId();
             format.aav(builder, format.Document);
             // Each of the following properties is optional. uint.MaxValue means absent, and an
             // absent property leaves the format's value untouched unless an else branch resets it.
@@ -141,7 +141,7 @@ internal class TextBoxFormatConverter
             num2 = builder.GetPropertyValue(133);
             if (num2 != uint.MaxValue)
             {
-                format.WrappingMode = (WelriTec.WrapMode)(int)num2;
+                format.TextBoxWrapMode = (WelriTec.WrapMode)(int)num2;
             }
             num2 = builder.GetPropertyValue(191);
             if (num2 != uint.MaxValue)
@@ -262,19 +262,19 @@ internal class TextBoxFormatConverter
             ReadInternalMargins(builder, format);
         }
 
-        internal static void WriteShapeProperties(ShapeProperties2 shapeProperties, WelriTec.Formatting.TextBoxFormat format)
+        internal static void WriteShapeProperties(FloatingShapeLayout shapeProperties, WelriTec.Formatting.TextBoxFormat format)
         {
-            shapeProperties.hny((int)Math.Round(format.HorizontalPosition * 20f));
-            shapeProperties.hoa((int)Math.Round(format.VerticalPosition * 20f));
-            shapeProperties.hop((int)Math.Round(format.Width * 20f));
-            shapeProperties.hon((int)Math.Round(format.Height * 20f));
-            shapeProperties.hoh(format.HorizontalOrigin);
-            shapeProperties.hoh(format.VerticalOrigin);
-            shapeProperties.hoh(format.TextWrappingStyle);
-            shapeProperties.hoh(format.TextWrappingType);
-            shapeProperties.hon(format.IsBelowText);
-            shapeProperties.hoa(format.IsFitShapeToText);
-            shapeProperties.hnw(format.TextBoxShapeID);
+            shapeProperties.SetLeft((int)Math.Round(format.HorizontalPosition * 20f));
+            shapeProperties.SetTop((int)Math.Round(format.VerticalPosition * 20f));
+            shapeProperties.SetWidth((int)Math.Round(format.Width * 20f));
+            shapeProperties.SetHeight((int)Math.Round(format.Height * 20f));
+            shapeProperties.SetHorizontalOrigin(format.HorizontalOrigin);
+            shapeProperties.SetVerticalOrigin(format.VerticalOrigin);
+            shapeProperties.SetWrapStyle(format.TextWrappingStyle);
+            shapeProperties.SetWrapType(format.TextWrappingType);
+            shapeProperties.SetBehindText(format.IsBelowText);
+            shapeProperties.SetIsLayoutLocked(format.IsFitShapeToText);
+            shapeProperties.SetId(format.TextBoxShapeID);
         }
 
         /// <summary>

@@ -143,10 +143,10 @@ internal class TextMeasurer
         if (currentElement is TextRange)
         {
             TextRange range = currentElement as TextRange;
-            CharacterFormatAdapter adapter = ((IContentProvider)range.CharacterFormat).GetContent() as CharacterFormatAdapter;
-            if (adapter.GetScale() != 1f && adapter.GetScale() > 0f)
+            CharacterFormatAdapter adapter = ((IContentProvider)range.CharacterFormat).Format as CharacterFormatAdapter;
+            if (adapter.GetTextScale() != 1f && adapter.GetTextScale() > 0f)
             {
-                textRect.Width = textRect.Width * adapter.GetScale();
+                textRect.Width = textRect.Width * adapter.GetTextScale();
             }
             if (adapter.GetCharacterSpacing() != 0f)
             {
@@ -714,23 +714,23 @@ internal class TextMeasurer
         {
             if (range.IsBalanceWidthCharOfSingleByteAndDoubleByte)
             {
-                width = LayoutEngine.MeasureRange(range, text).Width;
+                width = LayoutEngine.MeasureText(range, text).Width;
             }
             else
             {
-                CharacterFormatAdapter adapter = ((IContentProvider)range.CharacterFormat).GetContent() as CharacterFormatAdapter;
+                CharacterFormatAdapter adapter = ((IContentProvider)range.CharacterFormat).Format as CharacterFormatAdapter;
                 if (adapter.HasTextEffects())
                 {
-                    width = LayoutEngine.MeasureRange(range, text).Width;
+                    width = LayoutEngine.MeasureText(range, text).Width;
                 }
                 else if (adapter.IsAllCaps())
                 {
-                    width = LayoutEngine.MeasureRange(range, text.ToUpper()).Width;
+                    width = LayoutEngine.MeasureText(range, text.ToUpper()).Width;
                 }
 
-                if (adapter.GetScale() != 1f && adapter.GetScale() > 0f)
+                if (adapter.GetTextScale() != 1f && adapter.GetTextScale() > 0f)
                 {
-                    width *= adapter.GetScale();
+                    width *= adapter.GetTextScale();
                 }
 
                 if (adapter.GetCharacterSpacing() != 0f)

@@ -3,26 +3,26 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
         if (format == null && textRange == null) {
             throw new System.NullReferenceException(WelriTec.BookmarkStart.b("", 14));
         }
-        sprᲆ baseProps = ((sprឋ)format).ᜀ() as sprᲆ;
+        sprᲆ baseProps = ((sprឋ)format).Format as sprᲆ;
         if (textRange == null) {
             return ᜃ(format);
         }
         WelriTec.Documents.Paragraph paragraph = textRange.OwnerParagraph;
-        if (paragraph == null && baseProps.ᜏ() != null && textRange.OwnerEmptyParagraph != null) {
+        if (paragraph == null && baseProps.GetFont() != null && textRange.OwnerEmptyParagraph != null) {
             return ᜃ(format);
         }
         System.Drawing.Font font = null;
         if (textRange.CharacterFormat == null) {
-            font = baseProps.ᜏ();
+            font = baseProps.GetFont();
         }
         else {
             WelriTec.Formatting.CharacterFormat charFormat = textRange.CharacterFormat;
-            sprᲆ props = ((sprឋ)format).ᜀ() as sprᲆ;
-            font = props.ᜏ();
+            sprᲆ props = ((sprឋ)format).Format as sprᲆ;
+            font = props.GetFont();
             System.Drawing.FontStyle fontStyle = font.Style;
-            WelriTec.Documents.FontTypeHint hint = props.ᜅ();
+            WelriTec.Documents.FontTypeHint hint = props.GetFontTypeHint();
             string fontName = ᜀ(props, hint);
-            float fontSize = ᜀ(props.ᜑ(), font, ref bounds, ignoreBounds);
+            float fontSize = ᜀ(props.GetSubSuperScript(), font, ref bounds, ignoreBounds);
             string charStyleName = textRange.CharacterFormat.CharStyleName;
             if (charStyleName != WelriTec.BookmarkStart.b("", 14) || !ᜄ(textRange)) {
                 if (textRange.CharacterFormat.CharStyle != null) {
@@ -41,34 +41,34 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                     }
                 }
                 if (charFormat.HasValue(190)) {
-                    fontSize = props.ᜈ();
+                    fontSize = props.GetFontSize();
                 }
                 if (textRange is WelriTec.Fields.Field) {
-                    fontSize = props.ᜈ();
+                    fontSize = props.GetFontSize();
                 }
                 if (hint == WelriTec.Documents.FontTypeHint.EastAsia) {
                     if (charFormat.HasValue(235)) {
-                        fontName = props.ᜌ();
+                        fontName = props.GetFontNameFarEast();
                     }
                 }
                 else if (charFormat.HasValue(2)) {
-                    fontName = props.ᜄ();
+                    fontName = props.GetFontName();
                 }
             }
             WelriTec.CharacterCategory category = textRange.CharacterCategory;
             switch (category) {
                 case WelriTec.CharacterCategory.Ascii:
-                    fontName = props.fcv();
+                    fontName = props.GetFontNameAscii();
                     break;
                 case WelriTec.CharacterCategory.FarEast:
-                    fontName = props.ᜌ();
+                    fontName = props.GetFontNameFarEast();
                     break;
                 case WelriTec.CharacterCategory.ComplexScript:
-                    fontName = props.ᜐ();
+                    fontName = props.GetFontNameBidi();
                     break;
                 default:
                     if (category == WelriTec.CharacterCategory.Other && !charFormat.IdctHint) {
-                        fontName = props.ᜃ();
+                        fontName = props.GetFontNameNonFarEast();
                     }
                     break;
             }
@@ -81,14 +81,14 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                 }
             }
             bool keepSize = charFormat.CharStyleName != null && charFormat.CharStyleName == WelriTec.BookmarkStart.b("", 14) && ᜄ(textRange);
-            if (!keepSize && baseProps.ᜑ() != 0 && !ignoreBounds) {
+            if (!keepSize && baseProps.GetSubSuperScript() != 0 && !ignoreBounds) {
                 System.Drawing.RectangleF area = bounds;
                 fontSize = ᜀ(textRange, format, ref area);
             }
             if (charFormat.CharStyleName != null && charFormat.CharStyleName.ToLower().Equals(WelriTec.BookmarkStart.b("", 14)) && !ᜄ(textRange) && !format.HasKey(140)) {
                 fontStyle |= System.Drawing.FontStyle.Underline;
             }
-            if (baseProps.ᜎ() != 0 || baseProps.ᜏ().Strikeout) {
+            if (baseProps.GetUnderlineStyle() != 0 || baseProps.GetFont().Strikeout) {
                 if (textRange.Text.Trim(' ') == string.Empty && !(((LayoutElement2)textRange).GetLayoutInfo() is TabLayoutInfo)) {
                     if (textRange.NextSibling == null) {
                         fontStyle &= ~System.Drawing.FontStyle.Strikeout;
@@ -104,7 +104,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                 fontSize = 0.5f;
             }
             font = ᜂ(fontName, fontSize, fontStyle, format);
-            if (props.ᜍ() && !string.IsNullOrEmpty(props.ᜐ()) && props.ᜄ() != props.ᜐ()) {
+            if (props.IsBidi() && !string.IsNullOrEmpty(props.GetFontNameBidi()) && props.GetFontName() != props.GetFontNameBidi()) {
                 return new System.Drawing.Font(charFormat.FontNameBidi, fontSize, charFormat.Font.Style);
             }
         }

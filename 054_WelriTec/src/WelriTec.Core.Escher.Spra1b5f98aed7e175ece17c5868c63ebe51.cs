@@ -245,8 +245,8 @@ internal class GroupShape2 : EscherRecordBase2
                 this.AssignShapeId(item as EscherShapeProperties, textBoxes, ref shapeId, ref pictureId, ref textBoxIndex);
             else if (item is GroupShape2)
                 (item as GroupShape2).AssignShapeIds(textBoxes, ref shapeId, ref pictureId, ref textIndex, ref textBoxIndex);
-            else if (item is PropertyRecord)
-                UpdateTextboxIds(item as PropertyRecord, ref textIndex);
+            else if (item is EscherOptRecord)
+                UpdateTextboxIds(item as EscherOptRecord, ref textIndex);
             else if (item is TextboxData)
                 (item as TextboxData).TextIndex(textIndex);
         }
@@ -443,31 +443,31 @@ internal class GroupShape2 : EscherRecordBase2
     /// control reuses that value when 128 already advanced it, and advances only if 128 was absent.
     /// Property 138 is dropped.
     /// </summary>
-    private void UpdateTextboxIds(PropertyRecord properties, ref int textIndex)
+    private void UpdateTextboxIds(EscherOptRecord properties, ref int textIndex)
     {
         int startIndex = textIndex;
 
-        FlagsRecord propertyValue = null;
-        if (properties.hew().ContainsKey(128))
+        FlaggedRecord propertyValue = null;
+        if (properties.GetProperties().ContainsKey(128))
         {
-            propertyValue = properties.hew()[128] as FlagsRecord;
+            propertyValue = properties.GetProperties()[128] as FlaggedRecord;
             textIndex = textIndex + 65536;
-            propertyValue.ieg((uint)textIndex);
+            propertyValue.FlagValue((uint)textIndex);
         }
 
-        if (properties.hew().ContainsKey(267)
+        if (properties.GetProperties().ContainsKey(267)
             && (this as PictureShape3).get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
         {
-            propertyValue = properties.hew()[267] as FlagsRecord;
+            propertyValue = properties.GetProperties()[267] as FlaggedRecord;
             if (startIndex == textIndex)
                 textIndex = textIndex + 65536;
-            propertyValue.ieg((uint)textIndex);
+            propertyValue.FlagValue((uint)textIndex);
         }
 
-        if (properties.hew().ContainsKey(138))
+        if (properties.GetProperties().ContainsKey(138))
         {
-            propertyValue = properties.hew()[138] as FlagsRecord;
-            properties.hew().Remove(138);
+            propertyValue = properties.GetProperties()[138] as FlaggedRecord;
+            properties.GetProperties().Remove(138);
         }
     }
 
@@ -491,7 +491,7 @@ internal class GroupShape2 : EscherRecordBase2
         // textBoxIndex is not checked against textBoxes.Count, so more qualifying shapes than text
         // boxes would index past the end.
         if (textBoxes != null && pictureShape != null && pictureShape.get_PropertyRecord() != null
-            && (pictureShape.get_PropertyRecord().hev() != null
+            && (pictureShape.get_PropertyRecord().GetPropertyOrNull() != null
                 || pictureShape.get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
             && textBoxes.Count > 0)
         {

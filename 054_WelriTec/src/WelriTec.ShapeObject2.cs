@@ -71,7 +71,7 @@ internal partial class ShapeObject2 : ShapeBase
         formatData = new ShapeFormat();
         textBoxes = new TextBoxItemCollection(document);
         m_charFormat = new CharacterFormat(document);
-        hqf(ShapeType.Group);
+        SetShapeType(ShapeType.Group);
     }
 
     internal ShapeObject2(IDocument document, ShapeType shapeType) : base((Document)document)
@@ -79,7 +79,7 @@ internal partial class ShapeObject2 : ShapeBase
         formatData = new ShapeFormat();
         textBoxes = new TextBoxItemCollection(document);
         m_charFormat = new CharacterFormat(document);
-        hqf(shapeType);
+        SetShapeType(shapeType);
     }
 
     internal override void Attach(Paragraph paragraph, int index)
@@ -110,7 +110,7 @@ internal partial class ShapeObject2 : ShapeBase
 
         if (FormatData() != null)
         {
-            obj.formatData = FormatData().fri();
+            obj.formatData = FormatData().Clone();
         }
 
         obj.isDirty = true;
@@ -138,16 +138,16 @@ internal partial class ShapeObject2 : ShapeBase
         int key = 1;
         base.WriteXmlAttributes(writer);
         writer.WriteValue(BookmarkStart.b("<;", key), ParagraphItemType.ShapeObject);
-        writer.WriteValue(BookmarkStart.b("LHL\u0002", key), formatData.fqj());
-        writer.WriteValue(BookmarkStart.b("LHl/MS", key), formatData.frb());
-        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqv());
-        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqw());
-        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqx());
-        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqy());
-        writer.WriteValue(BookmarkStart.b("LHL\u0004", key), formatData.fql());
-        writer.WriteValue(BookmarkStart.b("LHp\u0002", key), formatData.fqn());
-        writer.WriteValue(BookmarkStart.b("LHBl", key), formatData.fre());
-        writer.WriteValue(BookmarkStart.b("LHsS", key), formatData.frf());
+        writer.WriteValue(BookmarkStart.b("LHL\u0002", key), formatData.ShapeId);
+        writer.WriteValue(BookmarkStart.b("LHl/MS", key), formatData.IsBelowText);
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.HorizontalOrigin);
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.VerticalOrigin);
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.WrappingStyle);
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.WrappingType);
+        writer.WriteValue(BookmarkStart.b("LHL\u0004", key), formatData.Left);
+        writer.WriteValue(BookmarkStart.b("LHp\u0002", key), formatData.Top);
+        writer.WriteValue(BookmarkStart.b("LHBl", key), formatData.Width);
+        writer.WriteValue(BookmarkStart.b("LHsS", key), formatData.Height);
         writer.WriteValue(BookmarkStart.b("LHSl", key), formatData.frg());
         writer.WriteValue(BookmarkStart.b("LHsl<S", key), isAnchored);
     }
@@ -159,52 +159,52 @@ internal partial class ShapeObject2 : ShapeBase
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqk(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.ShapeId = reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqk(reader.ReadBoolean(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.IsBelowText = reader.ReadBoolean(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqs((HorizontalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(HorizontalOrigin)));
+            formatData.HorizontalOrigin = (HorizontalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(HorizontalOrigin));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqs((VerticalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(VerticalOrigin)));
+            formatData.VerticalOrigin = (VerticalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(VerticalOrigin));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqs((TextWrappingStyle)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingStyle)));
+            formatData.WrappingStyle = (TextWrappingStyle)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingStyle));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqs((TextWrappingType)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingType)));
+            formatData.WrappingType = (TextWrappingType)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingType));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqm(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.Left = reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqo(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.Top = reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fra(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.Width = reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
         {
-            formatData.fqu(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+            formatData.Height = reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key));
         }
 
         if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
@@ -239,36 +239,36 @@ internal partial class ShapeObject2 : ShapeBase
         if (hry() != null && (int)hry() > 0)
         {
             float height = ResolveRelative(hsa(), (float)(int)hry());
-            if (height > 0f && hro() != height)
+            if (height > 0f && Height != height)
             {
-                __n4b227777d4dd1fc61c6f884f((double)height);
+                Height = (double)height;
             }
         }
 
         if (hrx() != null && (int)hrx() > 0)
         {
             float width = ResolveRelative(hrz(), (float)(int)hrx());
-            if (width > 0f && width != hrn())
+            if (width > 0f && width != Width)
             {
-                __n4a44dc15364204a80fe80e90((double)width);
+                Width = (double)width;
             }
         }
 
         if (hrv() != null && (int)hrv() != 0)
         {
             float horizontal = ResolveRelative(hse(), (float)(int)hrv());
-            if (horizontal != 0f && hrj() != horizontal)
+            if (horizontal != 0f && Left != horizontal)
             {
-                __n4fc82b26aecb47d2868c4efb((double)horizontal);
+                Left = (double)horizontal;
             }
         }
 
         if (hrw() != null && (int)hrw() != 0)
         {
             float vertical = ResolveRelative(hsf(), (float)(int)hrw());
-            if (vertical != 0f && hrk() != vertical)
+            if (vertical != 0f && Top != vertical)
             {
-                ((IShapeTarget)this).__nd4735e3a265e16eee03f5971((double)vertical);
+                Top = (double)vertical;
             }
         }
 
@@ -287,11 +287,11 @@ internal partial class ShapeObject2 : ShapeBase
 
         DocPicture picture = new DocPicture(Document);
         picture.ShapeInfo = this;
-        picture.jo(Owner);
-        picture.Height = (float)hro();
-        picture.Width = (float)hrn();
-        picture.HorizontalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)hrj() / 20f) : ((float)hrj());
-        picture.VerticalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)hrk() / 20f) : ((float)hrk());
+        picture.SetOwner(Owner);
+        picture.Height = (float)Height;
+        picture.Width = (float)Width;
+        picture.HorizontalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)Left / 20f) : ((float)Left);
+        picture.VerticalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)Top / 20f) : ((float)Top);
 
         if (hqz())
         {
@@ -309,7 +309,7 @@ internal partial class ShapeObject2 : ShapeBase
                 {
                     float width = (float)(clientWidth * hvq().jjn() / 100d);
                     picture.Width = width;
-                    __n4a44dc15364204a80fe80e90((double)width);
+                    Width = (double)width;
                 }
 
                 switch (hvq().jjo())
@@ -324,8 +324,8 @@ internal partial class ShapeObject2 : ShapeBase
             }
         }
 
-        picture.TextWrappingStyle = hsi();
-        picture.TextWrappingType = hsj();
+        picture.TextWrappingStyle = TextWrappingStyle;
+        picture.TextWrappingType = TextWrappingType;
         picture.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
         picture.VerticalAlignment = (ShapeVerticalAlignment)hsh();
         picture.HorizontalOrigin = (HorizontalOrigin)hse();
@@ -365,10 +365,10 @@ internal partial class ShapeObject2 : ShapeBase
             default:
                 if (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup)
                 {
-                    return (float)hrj() / 20f;
+                    return (float)Left / 20f;
                 }
 
-                return (float)hrj();
+                return (float)Left;
         }
     }
 
@@ -390,7 +390,7 @@ internal partial class ShapeObject2 : ShapeBase
             case RelativeVerticalPosition.Margin:
                 return clientHeight * value / 1000f;
             default:
-                return (float)hrk();
+                return (float)Top;
         }
     }
 
@@ -412,7 +412,7 @@ internal partial class ShapeObject2 : ShapeBase
             case RelativeHeight.Margin:
                 return clientHeight * value / 1000f;
             default:
-                return (float)hro();
+                return (float)Height;
         }
     }
 
@@ -434,7 +434,7 @@ internal partial class ShapeObject2 : ShapeBase
             case RelativeWidth.Margin:
                 return clientWidth * value / 1000f;
             default:
-                return (float)hrn();
+                return (float)Width;
         }
     }
 
@@ -446,18 +446,18 @@ internal partial class ShapeObject2 : ShapeBase
         }
 
         TextBox textBox = TextBoxes()[0].Clone() as TextBox;
-        textBox.jo(FindOwnerParagraph());
-        textBox.Format.Width = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrn()) : ((float)hrn() / 20f));
-        textBox.Format.Height = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hro()) : ((float)hro() / 20f));
-        textBox.Format.TextWrappingStyle = hsi();
-        textBox.Format.TextWrappingType = hsj();
+        textBox.SetOwner(FindOwnerParagraph());
+        textBox.Format.Width = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Width) : ((float)Width / 20f));
+        textBox.Format.Height = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Height) : ((float)Height / 20f));
+        textBox.Format.TextWrappingStyle = TextWrappingStyle;
+        textBox.Format.TextWrappingType = TextWrappingType;
         textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
         textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)hsh();
         textBox.Format.HorizontalOrigin = (HorizontalOrigin)hse();
         textBox.Format.VerticalOrigin = (VerticalOrigin)hsf();
-        textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrj()) : ((float)hrj() / 20f));
-        textBox.Format.VerticalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrk()) : ((float)hrk() / 20f));
-        textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? hsw() : ((ShapeGroup2)Owner).hsw());
+        textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Left) : ((float)Left / 20f));
+        textBox.Format.VerticalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Top) : ((float)Top / 20f));
+        textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ZOrder : ((ShapeGroup2)Owner).ZOrder());
         textBox.Format.NoLine = true;
         textBox.Format.FillColor = Color.Empty;
         textBox.Format.LineWidth = 0f;
@@ -522,7 +522,7 @@ internal partial class ShapeObject2 : ShapeBase
             if (documentObject is ShapeGroup2)
             {
                 group = (ShapeGroup2)documentObject;
-                list.Add(group.hrq().Location);
+                list.Add(group.Location());
             }
 
             documentObject = documentObject.Owner;
@@ -541,18 +541,18 @@ internal partial class ShapeObject2 : ShapeBase
         }
 
         bool inGroup = group != null && group.DocumentObjectType == DocumentObjectType.ShapeGroup;
-        textBox.jo(documentObject);
+        textBox.SetOwner(documentObject);
         textBox.Format.Width = shape.hrq().Width;
         textBox.Format.Height = shape.hrq().Height;
-        textBox.Format.TextWrappingStyle = shape.hsi();
-        textBox.Format.TextWrappingType = shape.hsj();
+        textBox.Format.TextWrappingStyle = shape.TextWrappingStyle;
+        textBox.Format.TextWrappingType = shape.TextWrappingType;
         textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)shape.hsg();
         textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)shape.hsh();
         textBox.Format.HorizontalOrigin = (HorizontalOrigin)shape.hse();
         textBox.Format.VerticalOrigin = (VerticalOrigin)shape.hsf();
-        textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.hrj()));
-        textBox.Format.VerticalPosition = (inGroup ? offset.Y : ((float)shape.hrk()));
-        textBox.Format.OrderIndex = (inGroup ? group.hsw() : shape.hsw());
+        textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.Left));
+        textBox.Format.VerticalPosition = (inGroup ? offset.Y : ((float)shape.Top));
+        textBox.Format.OrderIndex = (inGroup ? group.ZOrder() : shape.ZOrder);
         textBox.Format.NoLine = true;
         textBox.Format.FillColor = Color.Empty;
         textBox.Format.LineWidth = 0f;
@@ -567,10 +567,10 @@ internal partial class ShapeObject2 : ShapeBase
             textBox.Format.TextAnchor = ToVerticalAlignment(shape.hvn().rlo());
             textBox.Format.TextBoxWrapMode = shape.hvn().rln();
             textBox.Format.IsFitShapeToText = shape.hvn().rlm();
-            textBox.Format.InternalMargin.cix((float)shape.hvn().rll());
-            textBox.Format.InternalMargin.ciu((float)shape.hvn().rlh());
-            textBox.Format.InternalMargin.civ((float)shape.hvn().rlj());
-            textBox.Format.InternalMargin.ciw((float)shape.hvn().rlk());
+            textBox.Format.InternalMargin.Left = (float)shape.hvn().rll();
+            textBox.Format.InternalMargin.Top = (float)shape.hvn().rlh();
+            textBox.Format.InternalMargin.Right = (float)shape.hvn().rlj();
+            textBox.Format.InternalMargin.Bottom = (float)shape.hvn().rlk();
             textBox.Format.LayoutFlowAlt = (TextDirection)shape.hvn().rli();
         }
 

@@ -922,9 +922,9 @@ internal class WordBinaryDocument
             case WordSubdocument.Annotation:
                 return comments != null && comments.ItemCount() > 0;
             case WordSubdocument.TextBox:
-                return shapeTable != null && shapeTable.MainParagraphRecords != null && shapeTable.MainParagraphRecords.Count > 0;
+                return shapeTable != null && shapeTable.MainParagraphRecords() != null && shapeTable.MainParagraphRecords().Count > 0;
             case WordSubdocument.HeaderTextBox:
-                return shapeTable != null && shapeTable.HeaderParagraphRecords != null && shapeTable.HeaderParagraphRecords.Count > 0;
+                return shapeTable != null && shapeTable.HeaderParagraphRecords() != null && shapeTable.HeaderParagraphRecords().Count > 0;
             default:
                 return true;
         }

@@ -602,7 +602,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
             return WriteNewTextBox(format);
         }
 
-        if (existing != null && existing.PropertyRecord.hev() != null)
+        if (existing != null && existing.PropertyRecord.GetPropertyOrNull() != null)
         {
             ReuseTextBox(existing, format);
         }
@@ -1119,7 +1119,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
             return;
         }
         RegisterShape(record.ShapeAtom.Instance(), NextShapeId, record);
-        record.PropertyRecord.hev().ief();
+        record.PropertyRecord.GetPropertyOrNull().FlagValue();
         format.TextBoxShapeID = NextShapeId;
         record.AssignShapeIds(null, ref NextShapeId, ref NextPictureId, ref textBoxIdentifier, ref ShapeTextIndex);
         format.TextBoxIdentificator = (float)textBoxIdentifier;
@@ -1143,11 +1143,11 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
             return;
         }
 
-        if (record.PropertyRecord == null || record.PropertyRecord.heu() == null)
+        if (record.PropertyRecord == null || record.PropertyRecord.GetBlipPropertyOrNull() == null)
         {
             return;
         }
-        Sections().uhj((int)record.PropertyRecord.heu().ief(), record.Blip);
+        Sections().uhj((int)record.PropertyRecord.GetBlipPropertyOrNull().FlagValue(), record.Blip);
         ApplySettings(record, settings);
     }
 

@@ -447,7 +447,7 @@ internal class XmlParagraphItem : ParagraphBase, IPictureContainer, IDocumentObj
         {
             Shape.SetOwner(Owner);
             (Shape as ShapeObject).ParentContainer = this;
-            return (Shape as ShapeObject).ToPicture(makeClone);
+            return (Shape as ShapeObject).CreatePicture(makeClone);
         }
         return null;
     }

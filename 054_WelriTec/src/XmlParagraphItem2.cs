@@ -282,7 +282,7 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
     {
         if (Drawing is ShapeItem)
         {
-            Drawing.ada(this.Owner);
+            Drawing.SetOwner(this.Owner);
             (Drawing as ShapeItem).SetParentObject(this);
             return (Drawing as ShapeItem).__n4e07408562bedb8b60ce05c1(isTransparent);
         }

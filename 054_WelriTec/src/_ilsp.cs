@@ -112,7 +112,7 @@ internal class FootnoteChunkWriter : SubdocumentWriter
 [System.CLSCompliantAttribute(false)]
 internal partial class HeaderFooterWriter : SubdocumentWriter
 {
- internal HeaderFooterWriter(WordBinaryWriter writer) : base(writer)
+ internal HeaderFooterWriter(WordDocumentWriter writer) : base(writer)
  {
   this.m_subdocument = WelriTec.Core.WordSubdocument.HeaderFooter;
  }
@@ -201,7 +201,7 @@ internal class AnnotationWriter : SubdocumentWriter
 [System.CLSCompliantAttribute(false)]
 internal class EndnoteWriter : SubdocumentWriter
 {
- internal EndnoteWriter(WordBinaryWriter writer) : base(writer)
+ internal EndnoteWriter(WordDocumentWriter writer) : base(writer)
  {
   this.m_subdocument = WelriTec.Core.WordSubdocument.Endnote;
  }
@@ -227,7 +227,7 @@ internal class EndnoteWriter : SubdocumentWriter
 [System.CLSCompliantAttribute(false)]
 internal partial class TextBoxWriter : SubdocumentWriter
 {
- internal TextBoxWriter(WordBinaryWriter writer) : base(writer)
+ internal TextBoxWriter(WordDocumentWriter writer) : base(writer)
  {
   this.m_subdocument = WelriTec.Core.WordSubdocument.TextBox;
  }
@@ -285,7 +285,7 @@ internal partial class TextBoxWriter : SubdocumentWriter
 [System.CLSCompliantAttribute(false)]
 internal class HeaderTextBoxWriter : TextBoxWriter
 {
- internal HeaderTextBoxWriter(WordBinaryWriter writer) : base(writer)
+ internal HeaderTextBoxWriter(WordDocumentWriter writer) : base(writer)
  {
   this.m_subdocument = WelriTec.Core.WordSubdocument.HeaderTextBox;
  }

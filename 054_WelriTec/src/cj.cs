@@ -99,7 +99,7 @@ internal partial class spr᪼ : RendererBase, System.IDisposable
 			}
 			else
 			{
-				section = paragraph.ᝎ();
+				section = paragraph.GetOwnerSection();
 			}
 			// For a page with several columns the page margin is not used, and the right edge
 			// stays at the layout width minus indents.

@@ -166,11 +166,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
       switch (A_1)
       {
         case FontTypeHint.EastAsia:
-          return A_0.ᜌ();
+          return A_0.GetFontNameFarEast();
         case FontTypeHint.ComplexScript:
-          return A_0.ᜐ();
+          return A_0.GetFontNameBidi();
         default:
-          return A_0.ᜄ();
+          return A_0.GetFontName();
       }
     }
     return A_0.fcc;

@@ -139,7 +139,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         }
 
         WelriTec.Formatting.CharacterFormat characterFormat = textRange.CharacterFormat;
-        ((sprឋ)characterFormat).ᜀ();
+        _ = ((sprឋ)characterFormat).Format;
         RectangleF textBounds = context.dpe();
         StringFormat stringFormat = null;
         System.Drawing.Font font = null;
@@ -301,7 +301,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         RectangleF doj4 = context.dpe();
         float height = doj4.Height;
         WelriTec.Formatting.CharacterFormat characterFormat = textRange.CharacterFormat;
-        ((sprឋ)characterFormat).ᜀ();
+        _ = ((sprឋ)characterFormat).Format;
         RectangleF end = context.dpe();
         if (bya())
         {

@@ -217,7 +217,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 	RectangleF ᜁ(Paragraph paragraph, spr᪃ layoutInfo)
 	{
 		RectangleF r = layoutInfo.dpv();
-		Section st = paragraph.ᝎ();
+		Section st = paragraph.GetOwnerSection();
 		if (st != null)
 		{
 			if (st.Columns.Count > 1)

@@ -143,7 +143,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         {
             // The section's text direction is mapped to a drawing direction, which then sets the
             // rotation angles p and s.
-            Section sec = A_0.ᝎ();
+            Section sec = A_0.GetOwnerSection();
             if (sec != null)
             {
                 TextDirection textDirection = sec.TextDirection;

@@ -146,7 +146,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			}
 		}
 		CharacterFormat characterFormat = A_0.CharacterFormat;
-		((sprឌ)characterFormat).ᜀ();
+		_ = ((sprឌ)characterFormat).Format;
 		RectangleF displayRect = A_1.dpv();
 		StringFormat format = null;
 		Font font = null;
@@ -298,7 +298,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		bounds = A_1.dpv();
 		float height = bounds.Height;
 		CharacterFormat characterFormat = textRange.CharacterFormat;
-		((sprឌ)characterFormat).ᜀ();
+		_ = ((sprឌ)characterFormat).Format;
 		RectangleF displayRect = A_1.dpv();
 		if (byr())
 		{

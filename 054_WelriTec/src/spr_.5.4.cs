@@ -149,10 +149,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             return;
 
         float spaceWidth = 0;
-        sprᲆ fontState = ((sprឋ)ownerFormat).ᜀ() as sprᲆ;
-        _state.IsEnabled = fontState.ᜊ();
-        _state.Offset = fontState.ᜉ();
-        _state.Scale = fontState.ᜂ();
+        sprᲆ fontState = ((sprឋ)ownerFormat).Format as sprᲆ;
+        _state.IsEnabled = fontState.IsSmallCaps();
+        _state.Offset = fontState.GetCharacterSpacing();
+        _state.Scale = fontState.GetTextScale();
         _ = _state.TextDirection;
         Font textFont = null;
         StringFormat strFormat = null;
@@ -246,12 +246,12 @@ internal partial class spr᪺ : RendererBase, IDisposable
             text = str.Replace('\x00ad'.ToString(), "&");
             text = text.Replace('\u0016', ' ');
 
-            if (fontState.ᜆ())
+            if (fontState.IsAllCaps())
                 text = text.ToUpper();
 
             if (caa)
             {
-                if (fontState.ᜊ())
+                if (fontState.IsSmallCaps())
                 {
                     SizeF size = bya()
                         ? ᜀ(text, pdfFont, (StringFormat)null, true)

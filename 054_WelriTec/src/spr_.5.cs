@@ -21,10 +21,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		// drawn.
 		A_0 = A_0.Replace('\u001e'.ToString(), WelriTec.BookmarkStart.b("✉", 3));
 		A_0 = A_0.Replace('\u00ad'.ToString(), WelriTec.BookmarkStart.b("✉", 3));
-		lq layoutInfo = ((sprឌ)A_1).ᜀ() as lq;
-		A_5.IsEnabled = layoutInfo.ᜊ();
-		A_5.Offset = layoutInfo.ᜉ();
-		A_5.Scale = layoutInfo.ᜂ();
+		lq layoutInfo = ((sprឌ)A_1).Format as lq;
+		A_5.IsEnabled = layoutInfo.IsSmallCaps();
+		A_5.Offset = layoutInfo.GetCharacterSpacing();
+		A_5.Scale = layoutInfo.GetTextScale();
 		bool rightToLeft = false;
 		if (A_5.TextDirection == DrawingTextDirection.RightToLeft)
 		{
@@ -70,7 +70,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			font = ᜁ(cao, A_1, ref bounds);
 			stringFormat = ᜁ(A_1);
 		}
-		if (layoutInfo.ᜆ())
+		if (layoutInfo.IsAllCaps())
 		{
 			A_0 = A_0.ToUpper();
 		}
@@ -115,12 +115,12 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			}
 		}
 		SizeF textSize = (byr() ? ᜀ(text, renderFont, stringFormat) : ᜁ(text, font, stringFormat));
-		if (layoutInfo.ᜊ())
+		if (layoutInfo.IsSmallCaps())
 		{
 			textSize = (byr() ? ᜀ(text, renderFont, stringFormat, true) : ᜀ(text, font, stringFormat, true));
 		}
 		textSize = new SizeF(Math.Abs(textSize.Width), Math.Abs(textSize.Height));
-		if (layoutInfo.ᜉ() != 0f)
+		if (layoutInfo.GetCharacterSpacing() != 0f)
 		{
 			textSize = ᜀ(textSize, A_0.Length, A_1.CharacterSpacing);
 		}

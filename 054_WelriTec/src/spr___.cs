@@ -95,7 +95,7 @@ internal partial class spr᪼ : RendererBase, System.IDisposable
         }
         if (picture.WidthPercent > 0 || picture.HeightPercent > 0)
         {
-            Section section = picture.ᝎ();
+            Section section = picture.GetOwnerSection();
             if (section != null)
             {
                 float pageWidth = section.PageSetup.PageSize.Width;

@@ -334,7 +334,7 @@ internal partial class sprᷞ : sprℬ
         // For this wrapper type, the host paragraph is taken from the item it wraps.
         if (element is spr᭑)
         {
-            paragraphItem = (element as spr᭑).ᜂ() as ParagraphBase;
+            paragraphItem = (element as spr᭑).Source as ParagraphBase;
         }
         Paragraph hostParagraph = paragraphItem.OwnerParagraph;
         // Content inside an inline SDT reports its paragraph through the SDT.

@@ -20,7 +20,7 @@ internal partial class sprᷞ : sprℬ
         WelriTec.Fields.TextRange textRange = ᜅ() as WelriTec.Fields.TextRange;
         if (textRange == null && ᜅ() is spr᭑)
         {
-            textRange = (ᜅ() as spr᭑).ᜂ() as WelriTec.Fields.TextRange;
+            textRange = (ᜅ() as spr᭑).Source as WelriTec.Fields.TextRange;
         }
         if (textRange == null)
         {

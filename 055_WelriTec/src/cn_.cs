@@ -14,7 +14,7 @@ internal partial class sprᷞ : sprℬ {
 		}
 		else if (element is spr᭑)
 		{
-			textRange = (element as spr᭑).ᜂ() as WelriTec.Fields.TextRange;
+			textRange = (element as spr᭑).Source as WelriTec.Fields.TextRange;
 		}
 		if (textRange != null)
 		{

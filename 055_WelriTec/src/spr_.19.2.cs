@@ -196,7 +196,7 @@ partial class sprᷯ : sprℾ
         }
         else if (ᜆ() is spr᭘)
         {
-            textRange = (ᜆ() as spr᭘).ᜂ() as TextRange;
+            textRange = (ᜆ() as spr᭘).Source as TextRange;
         }
         else
         {
@@ -206,7 +206,7 @@ partial class sprᷯ : sprℾ
         // Only single-character text is checked against the cell or container width, because one
         // character cannot be broken further across lines.
         bool isSingleCharacter = (textRange != null && textRange.Text.Length == 1)
-            || (ᜆ() is spr᭘ && (ᜆ() as spr᭘).ᜃ() != null && (ᜆ() as spr᭘).ᜃ().Length == 1);
+            || (ᜆ() is spr᭘ && (ᜆ() as spr᭘).GetText() != null && (ᜆ() as spr᭘).GetText().Length == 1);
 
         float availableWidth;
         if (isSingleCharacter && textRange.OwnerParagraph != null)

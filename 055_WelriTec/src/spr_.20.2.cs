@@ -52,9 +52,9 @@ internal partial class sprᷯ : sprℾ
 		{
 			textRange = node as TextRange;
 		}
-		else if (node is spr᭘ && (node as spr᭘).ᜂ() is TextRange)
+		else if (node is spr᭘ && (node as spr᭘).Source is TextRange)
 		{
-			textRange = (node as spr᭘).ᜂ() as TextRange;
+			textRange = (node as spr᭘).Source as TextRange;
 		}
 		if (textRange != null)
 		{

@@ -369,7 +369,7 @@ internal partial class sprᷯ : sprℾ
 		// can be found; an SDT inline parent is skipped the same way.
 		if ((object)entity is spr᭘)
 		{
-			paragraphItem = (object)((object)entity as spr᭘).ᜂ() as WelriTec.Fields.ParagraphBase;
+			paragraphItem = (object)((object)entity as spr᭘).Source as WelriTec.Fields.ParagraphBase;
 		}
 
 		ownerParagraph = paragraphItem.OwnerParagraph;

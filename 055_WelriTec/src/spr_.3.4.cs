@@ -214,9 +214,9 @@ internal partial class sprᷞ : sprℬ
         {
             textRange = ᜅ() as TextRange;
         }
-        else if (ᜅ() is spr᭑ && (ᜅ() as spr᭑).ᜂ() is TextRange)
+        else if (ᜅ() is spr᭑ && (ᜅ() as spr᭑).Source is TextRange)
         {
-            textRange = (ᜅ() as spr᭑).ᜂ() as TextRange;
+            textRange = (ᜅ() as spr᭑).Source as TextRange;
         }
         Paragraph paragraph = textRange.OwnerParagraph != null ? textRange.OwnerParagraph : textRange.OwnerEmptyParagraph;
         if (paragraph == null || !(paragraph.Owner is TableCell))
@@ -252,10 +252,10 @@ internal partial class sprᷞ : sprℬ
             textRange = ᜅ() as TextRange;
             text = textRange.Text;
         }
-        else if (ᜅ() is spr᭑ && (ᜅ() as spr᭑).ᜂ() is TextRange)
+        else if (ᜅ() is spr᭑ && (ᜅ() as spr᭑).Source is TextRange)
         {
-            textRange = (ᜅ() as spr᭑).ᜂ() as TextRange;
-            text = (ᜅ() as spr᭑).ᜃ();
+            textRange = (ᜅ() as spr᭑).Source as TextRange;
+            text = (ᜅ() as spr᭑).GetText();
         }
         if (textRange == null || text == null)
         {

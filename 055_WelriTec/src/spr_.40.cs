@@ -29,9 +29,9 @@ internal partial class sprᷞ : sprℬ
         {
             textRange = (object)ᜅ() as WelriTec.Fields.TextRange;
         }
-        else if (ᜅ() is spr᭑ && ((object)ᜅ() as spr᭑).ᜂ() is WelriTec.Fields.TextRange)
+        else if (ᜅ() is spr᭑ && ((object)ᜅ() as spr᭑).Source is WelriTec.Fields.TextRange)
         {
-            textRange = (object)((object)ᜅ() as spr᭑).ᜂ() as WelriTec.Fields.TextRange;
+            textRange = (object)((object)ᜅ() as spr᭑).Source as WelriTec.Fields.TextRange;
         }
         else
         {
@@ -89,7 +89,7 @@ internal partial class sprᷞ : sprℬ
         System.Drawing.SizeF lineSize = size;
         if (textRange != null)
         {
-            string text = (ᜅ() is WelriTec.Fields.TextRange) ? ((object)ᜅ() as WelriTec.Fields.TextRange).Text : ((object)ᜅ() as spr᭑).ᜃ();
+            string text = (ᜅ() is WelriTec.Fields.TextRange) ? ((object)ᜅ() as WelriTec.Fields.TextRange).Text : ((object)ᜅ() as spr᭑).GetText();
             WelriTec.Documents.Paragraph ownerParagraph = textRange.OwnerParagraph;
             if (textRange.StartPos == 0 && !string.IsNullOrEmpty(text) && text == textRange.Text && ownerParagraph != null)
             {
@@ -159,9 +159,9 @@ internal partial class sprᷞ : sprℬ
         if (!keepWhole && A_0.Height < 1f)
         {
             WelriTec.Documents.Paragraph cellParagraph = null;
-            if (item is WelriTec.Fields.TextRange || (item is spr᭑ && ((object)item as spr᭑).ᜂ() is WelriTec.Fields.TextRange))
+            if (item is WelriTec.Fields.TextRange || (item is spr᭑ && ((object)item as spr᭑).Source is WelriTec.Fields.TextRange))
             {
-                WelriTec.Fields.TextRange range = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange) : ((object)((object)item as spr᭑).ᜂ() as WelriTec.Fields.TextRange);
+                WelriTec.Fields.TextRange range = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange) : ((object)((object)item as spr᭑).Source as WelriTec.Fields.TextRange);
                 if (range.OwnerParagraph != null)
                 {
                     cellParagraph = range.OwnerParagraph;
@@ -195,8 +195,8 @@ internal partial class sprᷞ : sprℬ
         }
         if (!keepWhole && (item is WelriTec.Fields.TextRange || item is spr᭑))
         {
-            string end = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange).Text : ((object)item as spr᭑).ᜃ();
-            WelriTec.Fields.TextRange range = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange) : ((object)((object)item as spr᭑).ᜂ() as WelriTec.Fields.TextRange);
+            string end = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange).Text : ((object)item as spr᭑).GetText();
+            WelriTec.Fields.TextRange range = (item is WelriTec.Fields.TextRange) ? ((object)item as WelriTec.Fields.TextRange) : ((object)((object)item as spr᭑).Source as WelriTec.Fields.TextRange);
             if (!string.IsNullOrEmpty(end) && !end.Contains(WelriTec.BookmarkStart.b("", 5)) && range != null)
             {
                 end = end.TrimEnd(new char[1]
@@ -322,9 +322,9 @@ internal partial class sprᷞ : sprℬ
                 && ((object)item as WelriTec.Fields.TextRange).NextSibling is WelriTec.Break
                 && ((object)((object)item as WelriTec.Fields.TextRange).NextSibling as WelriTec.Break).BreakType == WelriTec.Documents.BreakType.LineBreak)
             || (item is spr᭑
-                && ((object)item as spr᭑).ᜂ() is WelriTec.Fields.TextRange
-                && ((object)((object)item as spr᭑).ᜂ() as WelriTec.Fields.TextRange).NextSibling is WelriTec.Break
-                && ((object)((object)((object)item as spr᭑).ᜂ() as WelriTec.Fields.TextRange).NextSibling as WelriTec.Break).BreakType == WelriTec.Documents.BreakType.LineBreak))
+                && ((object)item as spr᭑).Source is WelriTec.Fields.TextRange
+                && ((object)((object)item as spr᭑).Source as WelriTec.Fields.TextRange).NextSibling is WelriTec.Break
+                && ((object)((object)((object)item as spr᭑).Source as WelriTec.Fields.TextRange).NextSibling as WelriTec.Break).BreakType == WelriTec.Documents.BreakType.LineBreak))
         {
             eka.ᜂ(true);
         }

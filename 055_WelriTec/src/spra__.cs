@@ -28,9 +28,9 @@ internal partial class sprᷯ : sprℾ {
 		{
 			textRange = ᜆ() as WelriTec.Fields.TextRange;
 		}
-		else if (ᜆ() is spr᭘ && (ᜆ() as spr᭘).ᜂ() is WelriTec.Fields.TextRange)
+		else if (ᜆ() is spr᭘ && (ᜆ() as spr᭘).Source is WelriTec.Fields.TextRange)
 		{
-			textRange = (ᜆ() as spr᭘).ᜂ() as WelriTec.Fields.TextRange;
+			textRange = (ᜆ() as spr᭘).Source as WelriTec.Fields.TextRange;
 		}
 		if (textRange == null)
 		{

@@ -6,7 +6,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// The character format of a run or of a style; values not set are inherited from the base format.
 	/// </summary>
-	public class CharacterFormat : WordAttrCollection
+	public partial class CharacterFormat : WordAttrCollection
 	{
 		internal const int TextBackgroundColorKey = 9;
 		internal const int HighlightColorKey = 20;

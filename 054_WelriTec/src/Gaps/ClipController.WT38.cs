@@ -154,6 +154,32 @@ internal class ClipController
 		}
 	}
 
+	// The same fills, pictures and lines under the names the FontResolver rendering calls them by (FontResolver.16/.21/.23/.24/.26).
+	internal void FillRectangle(Color color, RectangleF bounds)
+	{
+		ᜀ(color, bounds);
+	}
+
+	internal void FillRectangle(Color color, float x, float y, float width, float height)
+	{
+		ᜀ(color, x, y, width, height);
+	}
+
+	internal void DrawImage(Image image, RectangleF bounds)
+	{
+		ᜀ(image, bounds);
+	}
+
+	internal void DrawImage(Image image, RectangleF bounds, TransformMatrix matrix)
+	{
+		ᜀ(image, bounds, matrix);
+	}
+
+	internal void DrawLine(Pen pen, PointF start, PointF end)
+	{
+		ᜀ(pen, start, end);
+	}
+
 	private static Matrix ToMatrix(TransformMatrix matrix)
 	{
 		return new Matrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY);

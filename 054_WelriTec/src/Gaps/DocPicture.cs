@@ -266,7 +266,7 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
-		/// Part of the image cut off at the left, in points.
+		/// Part of the image cut off at the left, as a fraction of the image width (negative: space added).
 		/// </summary>
 		public float CropFromLeft
 		{
@@ -406,5 +406,118 @@ namespace WelriTec.Fields
 		/// True when the wrap polygon's points were edited by hand (the wrapPolygon "edited" attribute).
 		/// </summary>
 		internal bool IsEditWrapPolygonPoint { get; set; }
+
+		/// <summary>
+		/// Vertices of the wrap polygon (tight/through wrapping), or null.
+		/// </summary>
+		internal AttributePair[] WrapPolygon { get; set; }
+
+		/// <summary>
+		/// What WidthPercent and HeightPercent are relative to.
+		/// </summary>
+		internal HorizontalOrigin RelationWidth { get; set; }
+
+		internal VerticalOrigin RelationHeight { get; set; }
+
+		/// <summary>
+		/// Set by the layout once the picture was laid out again after a first pass moved it.
+		/// </summary>
+		internal bool HasRelayout { get; set; }
+
+		/// <summary>
+		/// The OLE object this picture shows, or null.
+		/// </summary>
+		internal DocOleObject EmbedOleObject { get; set; }
+
+		/// <summary>
+		/// Picture colour flags (MS-ODRAW pictureGray, pictureBiLevel).
+		/// </summary>
+		internal bool GrayScale { get; set; }
+
+		internal bool BiLevel { get; set; }
+
+		/// <summary>
+		/// True when a border around the picture draws a line.
+		/// </summary>
+		internal bool HasBorder
+		{
+			get { return m_borders != null && !m_borders.NoBorder; }
+		}
+
+		/// <summary>
+		/// The section the picture belongs to, through its owners (as Paragraph.GetOwnerSection); null when it is in none.
+		/// </summary>
+		internal Section GetOwnerSection()
+		{
+			OwnerHolder owner = OwnerBase;
+			while (owner != null && !(owner is Section))
+			{
+				owner = owner.OwnerBase;
+			}
+			return (Section)owner;
+		}
+
+		/// <summary>
+		/// True when a side of the image is cropped (or padded).
+		/// </summary>
+		internal bool IsCrop
+		{
+			get { return m_cropFromLeft != 0f || m_cropFromTop != 0f || m_cropFromRight != 0f || m_cropFromBottom != 0f; }
+		}
+
+		/// <summary>
+		/// True when no side is padded, so the kept part lies inside the image.
+		/// </summary>
+		internal bool IsPositivelyCrop
+		{
+			get { return m_cropFromLeft >= 0f && m_cropFromTop >= 0f && m_cropFromRight >= 0f && m_cropFromBottom >= 0f; }
+		}
+
+		/// <summary>
+		/// The part of the image that is kept, in the image's pixels (empty without an image).
+		/// </summary>
+		internal RectangleF CropRectangle
+		{
+			get
+			{
+				if (m_image == null)
+				{
+					return RectangleF.Empty;
+				}
+				float width = m_image.Width;
+				float height = m_image.Height;
+				return new RectangleF(width * m_cropFromLeft, height * m_cropFromTop,
+					width * (1f - m_cropFromLeft - m_cropFromRight), height * (1f - m_cropFromTop - m_cropFromBottom));
+			}
+		}
+
+		/// <summary>
+		/// The hyperlink field whose result holds the picture (in the same paragraph), or null.
+		/// </summary>
+		internal Field OwnerHyperlinkField
+		{
+			get
+			{
+				Paragraph paragraph = OwnerParagraph;
+				if (paragraph == null)
+				{
+					return null;
+				}
+				int index = paragraph.ChildObjects.IndexOf(this);
+				for (int i = index - 1; i >= 0; i--)
+				{
+					Field hyperlink = paragraph.ChildObjects[i] as Field;
+					if (hyperlink != null && hyperlink.Type == FieldType.FieldHyperlink)
+					{
+						if (hyperlink.End == null || hyperlink.End.OwnerParagraph != paragraph || paragraph.ChildObjects.IndexOf(hyperlink.End) > index)
+						{
+							return hyperlink;
+						}
+						return null;
+					}
+				}
+				return null;
+			}
+		}
 	}
 }

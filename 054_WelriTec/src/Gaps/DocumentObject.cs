@@ -168,6 +168,34 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The layout data under the name the table and cell layouters read it by (DocumentLayoutHelper, TableLayoutEngine:
+		/// aec), typed as the layout data base they take their spacings and flags from.
+		/// </summary>
+		internal LayoutContainer2 aec
+		{
+			get { return LayoutInfo as LayoutContainer2; }
+		}
+
+		/// <summary>
+		/// The section the node is in, through its owners (the node itself when it is a section); null when it is in
+		/// none. The layout code's names for it: OwnerSection, aow (as Paragraph.GetOwnerSection for a paragraph).
+		/// </summary>
+		internal Section OwnerSection()
+		{
+			OwnerHolder owner = this;
+			while (owner != null && !(owner is Section))
+			{
+				owner = owner.OwnerBase;
+			}
+			return owner as Section;
+		}
+
+		internal Section aow()
+		{
+			return OwnerSection();
+		}
+
+		/// <summary>
 		/// Drops the layout data so the next layout pass makes it anew.
 		/// </summary>
 		internal virtual void ResetLayoutInfo()

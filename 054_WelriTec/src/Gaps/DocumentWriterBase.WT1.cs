@@ -62,7 +62,7 @@ internal abstract class DocumentWriterBase
 	{
 	}
 
-	protected virtual void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 properties)
+	protected virtual void WriteTextBox(DocumentChunkReader chunk, FloatingShapeLayout properties)
 	{
 	}
 
@@ -192,7 +192,7 @@ internal abstract class DocumentWriterBase
 				case WordChunkType.Shape:
 					if (!this.CanWrite(chunk))
 					{
-						ShapeProperties2 properties = chunk.GetShapeProperties();
+						FloatingShapeLayout properties = chunk.GetShapeProperties();
 						if (properties != null)
 						{
 							this.StartParagraph(chunk);

@@ -100,5 +100,90 @@ namespace WelriTec.Fields
 			get { return m_sourceFieldType; }
 			set { m_sourceFieldType = value; }
 		}
+
+		/// <summary>
+		/// The text of a page number result (PAGE, NUMPAGES, SECTIONPAGES, PAGEREF; written from PageLayoutCalculator.4.2's
+		/// callers): a general-format switch of the field (ECMA-376 17.16.4.3: \* Arabic, ALPHABETIC, alphabetic, ROMAN,
+		/// roman) wins, else the section's page number style; text that is no positive number is returned as it is.
+		/// </summary>
+		internal string oz(string number, string switches, PageNumberStyle style)
+		{
+			int value;
+			if (!int.TryParse(number, out value) || value <= 0)
+			{
+				return number;
+			}
+			string format = null;
+			if (!string.IsNullOrEmpty(switches))
+			{
+				string[] parts = switches.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+				for (int i = 0; i + 1 < parts.Length; i++)
+				{
+					if (parts[i] == "\\*" && (parts[i + 1] == "Arabic" || parts[i + 1] == "ALPHABETIC" || parts[i + 1] == "alphabetic" || parts[i + 1] == "ROMAN" || parts[i + 1] == "roman"))
+					{
+						format = parts[i + 1];
+						break;
+					}
+				}
+			}
+			if (format == null)
+			{
+				switch (style)
+				{
+					case PageNumberStyle.RomanUpper:
+						format = "ROMAN";
+						break;
+					case PageNumberStyle.RomanLower:
+						format = "roman";
+						break;
+					case PageNumberStyle.LetterUpper:
+						format = "ALPHABETIC";
+						break;
+					case PageNumberStyle.LetterLower:
+						format = "alphabetic";
+						break;
+					case PageNumberStyle.NumberInDash:
+						return "- " + value + " -";
+					default:
+						format = "Arabic";
+						break;
+				}
+			}
+			switch (format)
+			{
+				case "ROMAN":
+					return ToRoman(value);
+				case "roman":
+					return ToRoman(value).ToLowerInvariant();
+				case "ALPHABETIC":
+					return ToLetters(value);
+				case "alphabetic":
+					return ToLetters(value).ToLowerInvariant();
+				default:
+					return value.ToString();
+			}
+		}
+
+		private static string ToRoman(int value)
+		{
+			int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
+			string[] digits = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+			System.Text.StringBuilder result = new System.Text.StringBuilder();
+			for (int i = 0; i < values.Length; i++)
+			{
+				while (value >= values[i])
+				{
+					result.Append(digits[i]);
+					value -= values[i];
+				}
+			}
+			return result.ToString();
+		}
+
+		// A..Z, then AA..ZZ, AAA.. (the letter repeated once per round of the alphabet).
+		private static string ToLetters(int value)
+		{
+			return new string((char)('A' + (value - 1) % 26), (value - 1) / 26 + 1);
+		}
 	}
 }

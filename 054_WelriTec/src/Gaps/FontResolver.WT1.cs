@@ -73,9 +73,9 @@ internal partial class FontResolver
         return first.BorderType == second.BorderType && first.Color == second.Color && first.LineWidth == second.LineWidth;
     }
 
-    // Draws one border line on the page (DrawBorderLine of the other renderings); a cleared border, and a border of no
+    // Draws one border line on the page (as FontResolver.9/.20/.24 and the other renderings call it); a cleared border, and a border of no
     // style that has no width, draws nothing.
-    internal void elx(Border border, PointF start, PointF end)
+    internal void DrawBorderLine(Border border, PointF start, PointF end)
     {
         if (border.BorderType == BorderStyle.Cleared)
             return;

@@ -173,9 +173,10 @@ internal partial class LayoutNode : IDisposable
 		return this.spaceWidth;
 	}
 
+	// Stored as a magnitude, as LayoutBlock's twin (AbsoluteOffset) stores it: the scaling pass hands a shrink in as a negative width.
 	internal void SetSpaceWidth(float value)
 	{
-		this.spaceWidth = value;
+		this.spaceWidth = Math.Abs(value);
 	}
 
 	internal float GetExtraWidth()
@@ -243,13 +244,31 @@ internal class LayoutNodeCollection : List<LayoutNode>
 		base.Remove(node);
 	}
 
-	// First node, or null when there is none.
+	// Last node, or null when there is none (the paginator measures the footnote stack from its first top to this
+	// node's bottom; twin ParagraphLayouter.21 Children().GetLast()).
 	internal LayoutNode iuq()
 	{
-		return this.Count > 0 ? this[0] : null;
+		return this.GetLast();
 	}
 
-	// The same members under the names the other layout passes call them by.
+	// Empties the list (twin ChildItemList.ClearItems in LayoutBlock.8 ResetLayout).
+	internal void iuv()
+	{
+		this.Clear();
+	}
+
+	// Adds a node with the owner as its parent (the paginator's name for ius).
+	internal void AddNode(LayoutNode node)
+	{
+		this.ius(node);
+	}
+
+	// The same members under the names the other layout passes call them by (ᜀ: the cj/ck renderings, as on ChildItemList).
+	internal LayoutNode ᜀ(int index)
+	{
+		return this[index];
+	}
+
 	internal LayoutNode ItemAt(int index)
 	{
 		return this[index];
@@ -287,6 +306,6 @@ internal class LayoutNodeCollection : List<LayoutNode>
 
 	internal LayoutNode FirstItem()
 	{
-		return this.iuq();
+		return this.Count > 0 ? this[0] : null;
 	}
 }

@@ -11,7 +11,7 @@ internal partial class PageLayoutCalculator
 		return Layout;
 	}
 
-	internal ChildItemList GetLayoutItems()
+	internal LayoutNodeCollection GetLayoutItems()
 	{
 		return layoutItems;
 	}

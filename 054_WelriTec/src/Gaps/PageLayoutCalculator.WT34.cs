@@ -6,7 +6,7 @@ using WelriTec.Interface;
 
 internal partial class PageLayoutCalculator
 {
-	internal ChildItemList ᜡ()
+	internal LayoutNodeCollection ᜡ()
 	{
 		return HeaderFooters;
 	}

@@ -305,5 +305,57 @@ namespace WelriTec.Fields.Shape
 		{
 			m_shapeType = shapeType;
 		}
+
+		/// <summary>
+		/// The size in points (as SizeInPoints), the name the layout and the writers use.
+		/// </summary>
+		internal SizeF Size
+		{
+			get { return SizeInPoints; }
+		}
+
+		/// <summary>
+		/// True while the shape is the picture of a picture bullet (the readers mark it, the writers skip it).
+		/// </summary>
+		internal bool IsPictureBullet { get; set; }
+
+		/// <summary>
+		/// The paragraph item the shape is drawn in (XmlParagraphItem, PictureParagraph), or null.
+		/// </summary>
+		internal WelriTec.DocumentObject ParentContainer { get; set; }
+
+		/// <summary>
+		/// The z-order number the writer hands out while it saves the shapes.
+		/// </summary>
+		internal int TempZIndex { get; set; }
+
+		/// <summary>
+		/// The hyperlink field whose result holds the shape (in the same paragraph), or null.
+		/// </summary>
+		internal WelriTec.Fields.Field OwnerHyperlinkField
+		{
+			get
+			{
+				Paragraph paragraph = OwnerParagraph;
+				if (paragraph == null)
+				{
+					return null;
+				}
+				int index = paragraph.ChildObjects.IndexOf(this);
+				for (int i = index - 1; i >= 0; i--)
+				{
+					WelriTec.Fields.Field hyperlink = paragraph.ChildObjects[i] as WelriTec.Fields.Field;
+					if (hyperlink != null && hyperlink.Type == FieldType.FieldHyperlink)
+					{
+						if (hyperlink.End == null || hyperlink.End.OwnerParagraph != paragraph || paragraph.ChildObjects.IndexOf(hyperlink.End) > index)
+						{
+							return hyperlink;
+						}
+						return null;
+					}
+				}
+				return null;
+			}
+		}
 	}
 }

@@ -1,6 +1,9 @@
 // ShapeObject members its callers use and src/ShapeObject.cs lacks: the key read it calls, and the line/fill flags as properties.
 internal partial class ShapeObject
 {
+	// True when the shape stands in a header or footer (the RTF reader's shape flag; picture and text exporters read it).
+	internal bool IsHeaderAutoShape { get; set; }
+
 	// The text boxes of the auto shape (its ShapeObject2 text boxes), as the .doc readers and writers name them.
 	internal WelriTec.Collections.TextBoxItemCollection AutoShapeTextCollection
 	{

@@ -25,5 +25,16 @@ namespace WelriTec.Collections
 		{
 			return Values[index];
 		}
+
+		// A copy holding the same entries, for callers that walk it while they move keys in this list (CompoundDocumentFile).
+		internal SortedItemList<TKey, TValue> CloneAll()
+		{
+			SortedItemList<TKey, TValue> copy = new SortedItemList<TKey, TValue>();
+			foreach (KeyValuePair<TKey, TValue> entry in this)
+			{
+				copy.Add(entry.Key, entry.Value);
+			}
+			return copy;
+		}
 	}
 }

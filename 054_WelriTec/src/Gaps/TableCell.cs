@@ -20,6 +20,15 @@ namespace WelriTec
 			get { return DocumentObjectType.TableCell; }
 		}
 
+		/// <summary>
+		/// The cell's layout data (column index, resolved borders, merge state: CellLayout), which the table layouters
+		/// read as aec and cast to CellLayout.
+		/// </summary>
+		protected override void CreateLayoutInfo()
+		{
+			LayoutInfo = new CellLayout(this);
+		}
+
 		public CellFormat CellFormat
 		{
 			get

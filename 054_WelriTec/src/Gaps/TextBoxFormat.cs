@@ -246,6 +246,8 @@ namespace WelriTec.Formatting
 			TextBoxFormat clone = (TextBoxFormat)MemberwiseClone();
 			clone.SetOwner(doc, null);
 			clone.m_internalMargin = new MarginsF(m_internalMargin.Left, m_internalMargin.Top, m_internalMargin.Right, m_internalMargin.Bottom);
+			clone.Adjustment = new System.Collections.Generic.List<int>(Adjustment);
+			clone.DocxStyleProps = new System.Collections.Generic.List<string>(DocxStyleProps);
 			return clone;
 		}
 
@@ -253,5 +255,76 @@ namespace WelriTec.Formatting
 		/// True when the wrap polygon's points were edited by hand (the wrapPolygon "edited" attribute).
 		/// </summary>
 		internal bool IsEditWrapPolygonPoint { get; set; }
+
+		/// <summary>
+		/// Vertices of the wrap polygon (tight/through wrapping), or null.
+		/// </summary>
+		internal AttributePair[] WrapPolygon { get; set; }
+
+		/// <summary>
+		/// Distance between the text box and the text wrapped around it, in points.
+		/// </summary>
+		public float WrapDistanceLeft { get; set; }
+
+		public float WrapDistanceTop { get; set; }
+
+		public float WrapDistanceRight { get; set; }
+
+		public float WrapDistanceBottom { get; set; }
+
+		public bool AllowOverlap { get; set; } = true;
+
+		/// <summary>
+		/// How text wraps inside the box (MS-ODRAW wrapText, property 133).
+		/// </summary>
+		internal WelriTec.WrapMode TextBoxWrapMode { get; set; }
+
+		/// <summary>
+		/// What WidthPercent and HeightPercent are relative to.
+		/// </summary>
+		internal HorizontalOrigin RelationWidth { get; set; }
+
+		internal VerticalOrigin RelationHeight { get; set; }
+
+		/// <summary>
+		/// Position relative to the page or margin, in percent (0 when not set).
+		/// </summary>
+		internal float LeftPercent { get; set; }
+
+		internal float TopPercent { get; set; }
+
+		/// <summary>
+		/// The shape type of the box (202, msosptTextBox, unless read otherwise).
+		/// </summary>
+		internal int ShapeTypeId { get; set; } = 202;
+
+		internal bool IsHeaderTextBox { get; set; }
+
+		internal float Opacity { get; set; }
+
+		internal bool TextUpRight { get; set; }
+
+		/// <summary>
+		/// The shape's adjust values, in order.
+		/// </summary>
+		internal System.Collections.Generic.List<int> Adjustment { get; set; } = new System.Collections.Generic.List<int>();
+
+		/// <summary>
+		/// Style entries ("name:value") read from the source and written back as they were.
+		/// </summary>
+		internal System.Collections.Generic.List<string> DocxStyleProps { get; private set; } = new System.Collections.Generic.List<string>();
+
+		internal bool HasDocxProps
+		{
+			get { return DocxStyleProps.Count > 0; }
+		}
+
+		/// <summary>
+		/// The text box this format belongs to.
+		/// </summary>
+		internal WelriTec.Fields.TextBox ParentTextBox
+		{
+			get { return OwnerBase as WelriTec.Fields.TextBox; }
+		}
 	}
 }

@@ -437,7 +437,7 @@ namespace WelriTec
             {
                 Shape.SetOwner(Owner);
                 (Shape as ShapeObject).ParentContainer = this;
-                return (Shape as ShapeObject).ToPicture(flag);
+                return (Shape as ShapeObject).CreatePicture(flag);
             }
             return null;
         }

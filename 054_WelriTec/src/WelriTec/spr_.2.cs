@@ -75,34 +75,34 @@ using WelriTec;
         internal __ndf9c5f253ebabc29df565b46 ᜀ(CharacterFormat format, CharacterCategory category)
         {
             __ndf9c5f253ebabc29df565b46 _rect;
-            lq obFormat = ((sprឌ)format).ᜀ() as lq;
+            lq obFormat = ((sprឌ)format).Format as lq;
             RectangleF _boundRect = new RectangleF();
 
             float _size;
 
-            _rect = ᜀ(obFormat.ᜄ(), obFormat.ᜈ(), obFormat.ᜇ());
+            _rect = ᜀ(obFormat.GetFontName(), obFormat.GetFontSize(), obFormat.GetFontStyle());
             FontStyle style = _rect.ᜂ();
-            FontTypeHint _hint = obFormat.ᜅ();
+            FontTypeHint _hint = obFormat.GetFontTypeHint();
 
             string _text = ᜀ(obFormat, _hint);
 
             switch (category)
             {
                 case CharacterCategory.FarEast:
-                    _text = obFormat.ᜌ();
+                    _text = obFormat.GetFontNameFarEast();
                     break;
                 case CharacterCategory.ComplexScript:
-                    _text = obFormat.ᜐ();
+                    _text = obFormat.GetFontNameBidi();
                     break;
                 case CharacterCategory.Other:
                     if (!format.IdctHint)
                     {
-                        _text = obFormat.ᜃ();
+                        _text = obFormat.GetFontNameNonFarEast();
                     }
                     break;
             }
 
-            _size = ᜀ(obFormat.ᜑ(), _rect, ref _boundRect);
+            _size = ᜀ(obFormat.GetSubSuperScript(), _rect, ref _boundRect);
 
             if (format.CharStyleName != null
                 && format.CharStyleName.ToLower().Equals(BookmarkStart.b("", 16))
@@ -126,9 +126,9 @@ using WelriTec;
                 }
             }
 
-            if (format.Bidi && !string.IsNullOrEmpty(obFormat.ᜐ()) && obFormat.ᜄ() != format.FontNameBidi)
+            if (format.Bidi && !string.IsNullOrEmpty(obFormat.GetFontNameBidi()) && obFormat.GetFontName() != format.FontNameBidi)
             {
-                _text = obFormat.ᜐ();
+                _text = obFormat.GetFontNameBidi();
             }
 
             _rect = ᜁ(_text, _size, style, format);

@@ -14,26 +14,26 @@ using Formatting = WelriTec.Formatting;
 			int key = 15;
 			if (format == null && textRange == null)
 				throw new NullReferenceException(BookmarkStart.b("", key));
-			lq baseFormat = ((sprឌ)format).ᜀ() as lq;
+			lq baseFormat = ((sprឌ)format).Format as lq;
 			if (textRange == null)
 				return ᜂ(format);
 			Documents.Paragraph paragraph = textRange.OwnerParagraph;
-			if (paragraph == null && !string.IsNullOrEmpty(baseFormat.ᜄ()) && textRange.OwnerEmptyParagraph != null)
+			if (paragraph == null && !string.IsNullOrEmpty(baseFormat.GetFontName()) && textRange.OwnerEmptyParagraph != null)
 				return ᜂ(format);
 			__ndf9c5f253ebabc29df565b46 font = null;
 			if (textRange.CharacterFormat == null)
 			{
-				font = ᜀ(baseFormat.ᜄ(), baseFormat.ᜈ(), baseFormat.ᜇ());
+				font = ᜀ(baseFormat.GetFontName(), baseFormat.GetFontSize(), baseFormat.GetFontStyle());
 			}
 			else
 			{
 				Formatting.CharacterFormat charFormat = textRange.CharacterFormat;
-				lq rangeFormat = ((sprឌ)format).ᜀ() as lq;
-				font = ᜀ(rangeFormat.ᜄ(), rangeFormat.ᜈ(), rangeFormat.ᜇ());
+				lq rangeFormat = ((sprឌ)format).Format as lq;
+				font = ᜀ(rangeFormat.GetFontName(), rangeFormat.GetFontSize(), rangeFormat.GetFontStyle());
 				FontStyle style = font.ᜂ();
-				Documents.FontTypeHint hint = rangeFormat.ᜅ();
+				Documents.FontTypeHint hint = rangeFormat.GetFontTypeHint();
 				string fontName = ᜀ(rangeFormat, hint);
-				float size = ᜀ(rangeFormat.ᜑ(), font, ref bounds, skipAdjust);
+				float size = ᜀ(rangeFormat.GetSubSuperScript(), font, ref bounds, skipAdjust);
 				string styleName = textRange.CharacterFormat.CharStyleName;
 				if (!(styleName == BookmarkStart.b("", key) && ᜄ(textRange)))
 				{
@@ -50,34 +50,34 @@ using Formatting = WelriTec.Formatting;
 							size = styleFormat.FontSize;
 					}
 					if (charFormat.HasValue(190))
-						size = rangeFormat.ᜈ();
+						size = rangeFormat.GetFontSize();
 					if (textRange is Fields.Field)
-						size = rangeFormat.ᜈ();
+						size = rangeFormat.GetFontSize();
 					if (hint == Documents.FontTypeHint.EastAsia)
 					{
 						if (charFormat.HasValue(235))
-							fontName = rangeFormat.ᜌ();
+							fontName = rangeFormat.GetFontNameFarEast();
 					}
 					else if (charFormat.HasValue(2))
 					{
-						fontName = rangeFormat.ᜄ();
+						fontName = rangeFormat.GetFontName();
 					}
 				}
 				CharacterCategory category = textRange.CharacterCategory;
 				switch (category)
 				{
 					case CharacterCategory.Ascii:
-						fontName = rangeFormat.fdo();
+						fontName = rangeFormat.GetFontNameAscii();
 						break;
 					case CharacterCategory.FarEast:
-						fontName = rangeFormat.ᜌ();
+						fontName = rangeFormat.GetFontNameFarEast();
 						break;
 					case CharacterCategory.ComplexScript:
-						fontName = rangeFormat.ᜐ();
+						fontName = rangeFormat.GetFontNameBidi();
 						break;
 					case CharacterCategory.Other:
 						if (!charFormat.IdctHint)
-							fontName = rangeFormat.ᜃ();
+							fontName = rangeFormat.GetFontNameNonFarEast();
 						break;
 				}
 				if (ᜄ(textRange))
@@ -89,7 +89,7 @@ using Formatting = WelriTec.Formatting;
 				}
 				if (!(charFormat.CharStyleName != null && charFormat.CharStyleName == BookmarkStart.b("", key) && ᜄ(textRange)))
 				{
-					if (baseFormat.ᜑ() != 0 && !skipAdjust)
+					if (baseFormat.GetSubSuperScript() != 0 && !skipAdjust)
 					{
 						RectangleF area = bounds;
 						size = ᜀ(textRange, format, ref area);
@@ -99,7 +99,7 @@ using Formatting = WelriTec.Formatting;
 				{
 					style |= FontStyle.Underline;
 				}
-				if ((baseFormat.ᜎ() != 0 || baseFormat.fdp()) && textRange.Text.Trim(' ') == string.Empty && !(((sprᯍ)textRange).ᜁ() is sprᾭ))
+				if ((baseFormat.GetUnderlineStyle() != 0 || baseFormat.IsStrikeout()) && textRange.Text.Trim(' ') == string.Empty && !(((sprᯍ)textRange).ᜁ() is sprᾭ))
 				{
 					if (textRange.NextSibling == null)
 					{
@@ -121,7 +121,7 @@ using Formatting = WelriTec.Formatting;
 				if (size == 0f)
 					size = 0.5f;
 				font = ᜁ(fontName, size, style, format);
-				if (rangeFormat.ᜍ() && !string.IsNullOrEmpty(rangeFormat.ᜐ()) && rangeFormat.ᜄ() != rangeFormat.ᜐ())
+				if (rangeFormat.IsBidi() && !string.IsNullOrEmpty(rangeFormat.GetFontNameBidi()) && rangeFormat.GetFontName() != rangeFormat.GetFontNameBidi())
 					return ᜀ(charFormat.FontNameBidi, size, charFormat.FontStyle);
 			}
 			if (textRange.CharacterCategory == CharacterCategory.FarEast && !IsFontValid(font))

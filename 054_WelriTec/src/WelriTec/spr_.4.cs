@@ -14,13 +14,13 @@ using WelriTec;
 			{
 				throw new NullReferenceException(BookmarkStart.b("", topBottomMargins));
 			}
-			sprᲆ formatData = ((sprឋ)format).ᜀ() as sprᲆ;
+			sprᲆ formatData = ((sprឋ)format).Format as sprᲆ;
 			if (textRange == null)
 			{
 				return this.ᜂ(format);
 			}
 			Paragraph paragraph = textRange.OwnerParagraph;
-			if (paragraph == null && !string.IsNullOrEmpty(formatData.ᜄ()) && textRange.OwnerEmptyParagraph != null)
+			if (paragraph == null && !string.IsNullOrEmpty(formatData.GetFontName()) && textRange.OwnerEmptyParagraph != null)
 			{
 				return this.ᜂ(format);
 			}
@@ -28,16 +28,16 @@ using WelriTec;
 			CharacterFormat runFormat = textRange.CharacterFormat;
 			if (runFormat == null)
 			{
-				font = this.ᜀ(formatData.ᜄ(), formatData.ᜈ(), formatData.ᜇ());
+				font = this.ᜀ(formatData.GetFontName(), formatData.GetFontSize(), formatData.GetFontStyle());
 			}
 			else
 			{
-				sprᲆ fontData = ((sprឋ)format).ᜀ() as sprᲆ;
-				font = this.ᜀ(fontData.ᜄ(), fontData.ᜈ(), fontData.ᜇ());
+				sprᲆ fontData = ((sprឋ)format).Format as sprᲆ;
+				font = this.ᜀ(fontData.GetFontName(), fontData.GetFontSize(), fontData.GetFontStyle());
 				FontStyle style = font.ᜂ();
-				FontTypeHint hint = fontData.ᜅ();
+				FontTypeHint hint = fontData.GetFontTypeHint();
 				string fontName = this.ᜀ(fontData, hint);
-				float fontSize = this.ᜀ(fontData.ᜑ(), font, ref bounds, isMeasuring);
+				float fontSize = this.ᜀ(fontData.GetSubSuperScript(), font, ref bounds, isMeasuring);
 				string charStyleName = textRange.CharacterFormat.CharStyleName;
 				if (!(charStyleName == BookmarkStart.b("", topBottomMargins) && this.ᜄ(textRange)))
 				{
@@ -63,40 +63,40 @@ using WelriTec;
 					}
 					if (runFormat.HasValue(190))
 					{
-						fontSize = fontData.ᜈ();
+						fontSize = fontData.GetFontSize();
 					}
 					if (textRange is Field)
 					{
-						fontSize = fontData.ᜈ();
+						fontSize = fontData.GetFontSize();
 					}
 					if (hint == FontTypeHint.EastAsia)
 					{
 						if (runFormat.HasValue(235))
 						{
-							fontName = fontData.ᜌ();
+							fontName = fontData.GetFontNameFarEast();
 						}
 					}
 					else if (runFormat.HasValue(2))
 					{
-						fontName = fontData.ᜄ();
+						fontName = fontData.GetFontName();
 					}
 				}
 				CharacterCategory category = textRange.CharacterCategory;
 				switch (category)
 				{
 					case CharacterCategory.Ascii:
-						fontName = fontData.fcv();
+						fontName = fontData.GetFontNameAscii();
 						break;
 					case CharacterCategory.FarEast:
-						fontName = fontData.ᜌ();
+						fontName = fontData.GetFontNameFarEast();
 						break;
 					case CharacterCategory.ComplexScript:
-						fontName = fontData.ᜐ();
+						fontName = fontData.GetFontNameBidi();
 						break;
 					default:
 						if (category == CharacterCategory.Other && !runFormat.IdctHint)
 						{
-							fontName = fontData.ᜃ();
+							fontName = fontData.GetFontNameNonFarEast();
 						}
 						break;
 				}
@@ -113,7 +113,7 @@ using WelriTec;
 				}
 				if (!(runFormat.CharStyleName != null && runFormat.CharStyleName == BookmarkStart.b("", topBottomMargins) && this.ᜄ(textRange)))
 				{
-					if (formatData.ᜑ() != 0 && !isMeasuring)
+					if (formatData.GetSubSuperScript() != 0 && !isMeasuring)
 					{
 						RectangleF area = bounds;
 						fontSize = this.ᜀ(textRange, format, ref area);
@@ -123,7 +123,7 @@ using WelriTec;
 				{
 					style |= FontStyle.Underline;
 				}
-				if (formatData.ᜎ() != 0 || formatData.fcw())
+				if (formatData.GetUnderlineStyle() != 0 || formatData.IsStrikeout())
 				{
 					if (textRange.Text.Trim(' ') == string.Empty && !(((LayoutElement2)textRange).GetLayoutInfo() is TabLayoutInfo))
 					{
@@ -152,7 +152,7 @@ using WelriTec;
 					fontSize = 0.5f;
 				}
 				font = this.ᜁ(fontName, fontSize, style, format);
-				if (fontData.ᜍ() && !string.IsNullOrEmpty(fontData.ᜐ()) && fontData.ᜄ() != fontData.ᜐ())
+				if (fontData.IsBidi() && !string.IsNullOrEmpty(fontData.GetFontNameBidi()) && fontData.GetFontName() != fontData.GetFontNameBidi())
 				{
 					return this.ᜀ(runFormat.FontNameBidi, fontSize, runFormat.FontStyle);
 				}

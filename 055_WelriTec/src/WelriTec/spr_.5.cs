@@ -111,7 +111,7 @@ namespace WelriTec
 
             TextRange textRange;
             if (owner is spr᭘)
-                textRange = (owner as spr᭘).ᜂ() as TextRange;
+                textRange = (owner as spr᭘).Source as TextRange;
             else
                 textRange = owner as TextRange;
             Paragraph parentPara = textRange.OwnerParagraph;
@@ -255,10 +255,10 @@ namespace WelriTec
             }
             else if (this.ᜆ() is spr᭘)
             {
-                if ((this.ᜆ() as spr᭘).ᜂ() is TextRange)
+                if ((this.ᜆ() as spr᭘).Source is TextRange)
                 {
-                    objParagraph = ((this.ᜆ() as spr᭘).ᜂ() as TextRange).OwnerParagraph;
-                    objTextRange = (this.ᜆ() as spr᭘).ᜂ() as TextRange;
+                    objParagraph = ((this.ᜆ() as spr᭘).Source as TextRange).OwnerParagraph;
+                    objTextRange = (this.ᜆ() as spr᭘).Source as TextRange;
                 }
             }
 
@@ -301,15 +301,15 @@ namespace WelriTec
                 return false;
             }
 
-            if ((this.ᜆ() as spr᭘).ᜃ() == null)
+            if ((this.ᜆ() as spr᭘).GetText() == null)
             {
                 return false;
             }
 
-            if ((this.ᜆ() as spr᭘).ᜃ().Contains("mailto"))
+            if ((this.ᜆ() as spr᭘).GetText().Contains("mailto"))
                 return true;
 
-            return (this.ᜆ() as spr᭘).ᜃ().Contains("GOTOBUTTON");
+            return (this.ᜆ() as spr᭘).GetText().Contains("GOTOBUTTON");
         }
 
         #endregion

@@ -79,7 +79,7 @@ using WelriTec;
 						{
 							int lastRunIndex = ᜀ(line, pendingIndex);
 							float groupWidth = line.ᜈ().ᜀ(lastRunIndex).dpe().Right - line.ᜈ().ᜀ(pendingIndex).dpe().X;
-							Section section = bzw.ᝎ();
+							Section section = bzw.GetOwnerSection();
 							int compatibilityMode = section.Document.Settings.ᜂ();
 							float rightBoundary = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
 							// From compatibility mode 15 up, a tab stop past the right boundary
@@ -204,7 +204,7 @@ using WelriTec;
 							if (halfWidth < centerWidth)
 							{
 								offset = centerWidth - halfWidth;
-								Section section = bzw.ᝎ();
+								Section section = bzw.GetOwnerSection();
 								float rightLimit = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
 								// For stops inside the boundary, the right limit also gives up the
 								// amount read from the line's owner, so a shifted group keeps

@@ -23,7 +23,7 @@ using WelriTec.Documents.Rendering;
 			{
 				return;
 			}
-			Section section = paragraph.ᝎ();
+			Section section = paragraph.GetOwnerSection();
 			if (section == null)
 			{
 				return;

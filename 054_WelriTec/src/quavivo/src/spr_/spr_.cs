@@ -102,7 +102,7 @@ using System.Drawing.Text;
             }
             if (picture.WidthPercent > 0 || picture.HeightPercent > 0)
             {
-                Section section = picture.ᝎ();
+                Section section = picture.GetOwnerSection();
                 if (section != null)
                 {
                     float pageWidth = section.PageSetup.PageSize.Width;

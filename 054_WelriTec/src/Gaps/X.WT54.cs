@@ -1,0 +1,55 @@
+// Aliases joining names the shape callers use to the types that hold them (WT54).
+// TextBoxWrapMode = WelriTec.WrapMode: the text box's wrapText (MS-ODRAW property 133, MSOWRAPMODE: square 0, by points 1, none 2, ...), as spr.3 casts property 133 and the .doc reader stores it.
+global using TextBoxWrapMode = WelriTec.WrapMode;
+// TextWrapMode = WelriTec.WrapMode: the same wrapText (property 133) under the name other renderings use (ShapeFormatWriter sets attribute 133 with it, DocxPackageWriter.24 writes "none"/"square" from it).
+global using TextWrapMode = WelriTec.WrapMode;
+
+// ShapeObject2's own state, as its accessors (FormatData, TextBoxes, IsAnchored, CharFormat, HostObject, Location), constructors and CloneImpl use it; the class file names these fields but declares none.
+internal partial class ShapeObject2
+{
+	private ShapeFormat formatData;
+
+	private WelriTec.Collections.TextBoxItemCollection textBoxes;
+
+	private bool isAnchored;
+
+	private WelriTec.Formatting.CharacterFormat m_charFormat;
+
+	private WelriTec.DocumentObject host;
+
+	private System.Drawing.PointF location;
+}
+
+// DrawingShape's own state as its members use it (GetImage/GetImageBytes caches, ScaleFactor, ZOrder, ChildObjects, the size limits its static constructor sets); the class file names these fields but declares none.
+internal partial class DrawingShape
+{
+	private static double maxSize;
+
+	private static double minSize;
+
+	private System.Drawing.Image cachedImage;
+
+	private byte[] imageBytes;
+
+	private int? scaleFactor;
+
+	private int zOrder;
+
+	private WelriTec.Collections.DocumentObjectCollection childObjects;
+}
+
+// PictureShape3's own state behind its Blip and IsHidden properties (the class file uses the fields but declares none).
+internal partial class PictureShape3
+{
+	private BlipStoreEntry blip;
+
+	private bool isHidden;
+}
+
+// ShapeContainer2's own state behind its Blip and IsHidden properties (the class file uses the fields but declares none).
+internal partial class ShapeContainer2
+{
+	private EscherBlip blip;
+
+	private bool isHidden;
+}
