@@ -18,11 +18,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 	{
 		get
 		{
-			return this.blip;
+			return this.ksd;
 		}
 		set
 		{
-			this.blip = value;
+			this.ksd = value;
 		}
 	}
 
@@ -362,11 +362,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 		case BackgroundType.Texture:
 			if (A_1.ImageBytes != null || A_1.Picture != null)
 			{
-				this.blip = new EscherBlip(this.cnz);
-				this.blip.__n5feceb66ffc86f38d952786c(A_1.ImageRecord);
+				this.ksd = new EscherBlip(this.cnz);
+				this.ksd.__n5feceb66ffc86f38d952786c(A_1.ImageRecord);
 				this.Properties.GetProperties().Remove(390);
 				this.Properties.GetProperties().Remove(384);
-				escher.qac.eie().Children().Add(this.blip);
+				escher.qac.eie().Children().Add(this.ksd);
 				int num = escher.qac.eie().Children().Count;
 				this.ApplyPictureBackground(A_1, num);
 			}
@@ -891,9 +891,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 	internal override EscherObject Clone()
 	{
 		ShapeContainer2 spr = (ShapeContainer2)base.Clone();
-		if (this.blip != null)
+		if (this.ksd != null)
 		{
-			spr.Blip = (EscherBlip)this.blip.Clone();
+			spr.Blip = (EscherBlip)this.ksd.Clone();
 		}
 		spr.cnz = this.cnz;
 		return spr;

@@ -1,5 +1,6 @@
 // DocxPackageWriter half written from its callers (.9.2 permission ranges; .34.2/.5.2/.6.2 part image records; .33/.4 nested
-// part images; .30 field marks): the permission id table and the lazy accessors over fields the built pieces declare.
+// part images; .30 field marks; .39.2 section header/footer references): the permission id table, the lazy accessors over fields
+// the built pieces declare, and the header/footer registration the part writer (SaveHeaderFootersOfType) reads back.
 using System.Collections.Generic;
 using WelriTec;
 using WelriTec.Fields;
@@ -25,6 +26,16 @@ internal partial class DocxPackageWriter
 			imageRecords = new Dictionary<string, Dictionary<string, ImageData2>>();
 		}
 		return imageRecords;
+	}
+
+	// Records a header/footer under its type and relationship id, as .4's SaveHeaderFootersOfType and .7's WriteHeaderFooter read them.
+	private void RegisterHeaderFooter(HeaderFooter headerFooter, WelriTec.Documents.HeaderFooterType type, string key)
+	{
+		if (!GetHeaderFootersByType().ContainsKey(type))
+		{
+			GetHeaderFootersByType().Add(type, new Dictionary<string, HeaderFooter>());
+		}
+		GetHeaderFootersByType()[type].Add(key, headerFooter);
 	}
 
 	// The innermost field still open, or null when none is.
