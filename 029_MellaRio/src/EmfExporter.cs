@@ -8,7 +8,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 /// <summary>
 /// Represents the class which tools convert a Excel file into Emf
 /// </summary>
-internal class EmfExporter : GraphicsWrapper
+internal partial class EmfExporter : GraphicsWrapper
 {
     #region Fields
     private static EmfType emfType = EmfType.EmfOnly;
@@ -44,7 +44,7 @@ internal class EmfExporter : GraphicsWrapper
 
     #region methods
 
-    public override void Convert()
+    public override void Prepare()
     {
         //some member variables
         MemoryStream stream;
@@ -293,12 +293,12 @@ internal class EmfExporter : GraphicsWrapper
     }
 
 
-    public override Bitmap ResetClip()
+    public override Bitmap CreateBitmap()
     {
         throw new InvalidOperationException("NoUse");
     }
 
-    public override void Flush()
+    public override void Paint()
     {
         if (this.Graphics != null)
         {

@@ -111,7 +111,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 	private void AddText(string text, Font font, Brush brush, float x, float y)
 	{
 		TextElement2 element = new TextElement2();
-		element.Set(EmfGraphicsBase.ToTransformMatrix(transformState.GetMatrix().Clone()));
+		element.Set(EmfGraphicsBase.ToTransformMatrix(transformState.Transform().Clone()));
 		element.Set(text);
 		element.Set(((FontFactory)ServiceLocator.GetService()).CreateFont(font.Name, this.GetFontSizeInPoints(font), font.Style));
 		if (brush is SolidBrush)

@@ -32,7 +32,7 @@ internal class PathConverter
                 if (((PaintTarget)group).GetItems() == null
                     || ((PaintTarget)group).GetItems().Count == 0)
                 {
-                    group.SetStartPoint(new PointF(graphics.igb(path.PathPoints[subpathStart].X), graphics.igb(path.PathPoints[subpathStart].Y)));
+                    group.SetStartPoint(new PointF(graphics.ConvertUnit(path.PathPoints[subpathStart].X), graphics.ConvertUnit(path.PathPoints[subpathStart].Y)));
                 }
 
                 if (type == 1)
@@ -41,8 +41,8 @@ internal class PathConverter
                     int position = 0;
                     for (int index = start; index <= end; index++)
                     {
-                        points[position++] = graphics.igb(path.PathPoints[index].X);
-                        points[position++] = graphics.igb(path.PathPoints[index].Y);
+                        points[position++] = graphics.ConvertUnit(path.PathPoints[index].X);
+                        points[position++] = graphics.ConvertUnit(path.PathPoints[index].Y);
                     }
                     LineSegment line = new LineSegment(points);
                     ((PaintTarget)group).Add((ChartPageData)line);
@@ -56,10 +56,10 @@ internal class PathConverter
                     for (int index = start; index < end; index += 3)
                     {
                         BezierCurve curve = default(BezierCurve);
-                        curve.SetStart(new PointF(graphics.igb(path.PathPoints[index].X), graphics.igb(path.PathPoints[index].Y)));
-                        curve.SetControl1(new PointF(graphics.igb(path.PathPoints[index + 1].X), graphics.igb(path.PathPoints[index + 1].Y)));
-                        curve.SetControl2(new PointF(graphics.igb(path.PathPoints[index + 2].X), graphics.igb(path.PathPoints[index + 2].Y)));
-                        curve.SetEnd(new PointF(graphics.igb(path.PathPoints[index + 3].X), graphics.igb(path.PathPoints[index + 3].Y)));
+                        curve.SetStart(new PointF(graphics.ConvertUnit(path.PathPoints[index].X), graphics.ConvertUnit(path.PathPoints[index].Y)));
+                        curve.SetControl1(new PointF(graphics.ConvertUnit(path.PathPoints[index + 1].X), graphics.ConvertUnit(path.PathPoints[index + 1].Y)));
+                        curve.SetControl2(new PointF(graphics.ConvertUnit(path.PathPoints[index + 2].X), graphics.ConvertUnit(path.PathPoints[index + 2].Y)));
+                        curve.SetEnd(new PointF(graphics.ConvertUnit(path.PathPoints[index + 3].X), graphics.ConvertUnit(path.PathPoints[index + 3].Y)));
                         CurveGroup curves = new CurveGroup();
                         curves.Add(curve);
                         ((PaintTarget)group).Add((ChartPageData)curves);

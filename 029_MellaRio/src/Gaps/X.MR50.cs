@@ -737,3 +737,15 @@ internal class ChartLayoutItem : ChartPageData
 		return name;
 	}
 }
+
+// The metafile type the EMF exporter chose (EMF+ for a chart or page preview saved as EmfPlus), for the page converter's metafile.
+internal partial class EmfExporter
+{
+	internal static System.Drawing.Imaging.EmfType MetafileType
+	{
+		get
+		{
+			return emfType;
+		}
+	}
+}

@@ -205,6 +205,24 @@ internal partial class SheetContext
 
     internal ShapeCollection DrawingObjects() { return Shapes; }
 
+    // The same 3-D view under the names the Chart3d record writer (ParameterBlock.ApplyFlags) reads, field by field:
+    // anRot, anElev, pcDist, pcHeight, pcDepth, pcGap, then the auto-scaling and right-angle-axes flags.
+    internal int GetWidth() { return Rotation; }
+
+    internal int GetHeight() { return Elevation; }
+
+    internal int GetDepthLimit() { return Perspective; }
+
+    internal int GetStride() { return HeightPercent; }
+
+    internal int GetCapacity() { return DepthPercent; }
+
+    internal int GetMode() { return GapWidth; }
+
+    internal bool IsAutoScaled() { return AutoScaling; }
+
+    internal bool HasRightAngleAxes() { return RightAngleAxes; }
+
     // Image export under the callers' names (SaveToStream/SaveToFile/ToBitmap by argument types).
     internal void SaveToImage(System.IO.Stream stream, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting) { SaveToStream(stream, setting); }
 
@@ -259,6 +277,12 @@ internal partial class Worksheet2
     // text boxes (SheetRecord3), check boxes (VisibilityController), OLE objects (EmbeddedObject).
     internal RecordCollection2 PictureList() { return GetRecordItems(); }
 
+    internal RecordCollection2 PictureShapes() { return GetRecordItems(); }
+
+    internal ItemCollection5 EmbeddedObjects() { return GetItems5(); }
+
+    internal ItemCollection5 GetEmbeddedObjects() { return GetItems5(); }
+
     internal ItemCollection3 TextBoxes() { return GetItems3(); }
 
     internal Shapes2 CheckBoxes() { return GetShapes2(); }
@@ -271,6 +295,16 @@ internal partial class Worksheet2
 
     // The sheet's named regions (RecordList8 of SheetRegion) and its drawing shapes (ShapeCollection).
     internal RecordList8 Regions() { return GetRecordList(); }
+
+    internal RecordList8 GetRegions() { return GetRecordList(); }
+
+    internal System.Drawing.Color GetTabColor() { return TabColor(); }
+
+    internal int GetSheetIndex() { return Count(); }
+
+    internal int SheetIndexValue() { return Count(); }
+
+    internal string GetSheetName() { return SheetName(); }
 
     internal ShapeCollection GetShapes() { return Sorting(); }
 
@@ -296,6 +330,35 @@ internal partial class WorkbookContext
     // The running number of the regions the sheets' region lists make (RecordList8 counts it up and names the new
     // region with it).
     internal int rfg;
+
+    // The cell formats: find-or-add of a cell's format, index returned (rhv().AddFormat), and the default cell format
+    // (XF 15, which UpsertRecord compares a new format with).
+    internal int rfl(CellFormat7 format) { return rhv().AddFormat(format); }
+
+    internal CellFormat7 rhx() { return rhv()[15]; }
+
+    internal int AddFormat(CellFormat7 format) { return rhv().AddFormat(format); }
+
+    internal CellFormat7 GetFormat(int index) { return rhv().GetFormat(index); }
+
+    internal Worksheet2 SheetAt(int index) { return GetSheet(index); }
+
+    internal int ActiveSheetIndex() { return activeSheetIndex; }
+
+    // The sheet of a name (sheet names compare without case, as SheetContext.UpdateRanges compares them), or null.
+    internal Worksheet2 FindByName(string name)
+    {
+        foreach (Worksheet2 sheet in sheets)
+        {
+            if (string.Compare(sheet.SheetName(), name, true) == 0)
+            {
+                return sheet;
+            }
+        }
+        return null;
+    }
+
+    internal Worksheet2 GetByName(string name) { return FindByName(name); }
 
     // The active sheet and the first visible tab (WINDOW1 itabCur at offset 10, itabFirst at 12, as MellaRio.2 writes
     // them; SetActiveSheetIndex/rgr(int) set them).
