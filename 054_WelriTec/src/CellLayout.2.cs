@@ -116,7 +116,7 @@ internal class CellLayout : CellBorderState
         // CellLayout, starts at column 0.
         if (cell.PreviousSibling != null)
         {
-            previous = ((object)(cell.PreviousSibling as LayoutElement2).GetLayoutInfo()) as CellLayout;
+            previous = (cell.PreviousSibling as WelriTec.DocumentObject).LayoutInfo as CellLayout;
         }
         if (previous != null)
         {

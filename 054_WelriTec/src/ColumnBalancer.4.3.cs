@@ -60,10 +60,10 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            ShapeItem shape = item as ShapeItem;
+            ShapeObject2 shape = item as ShapeObject2;
             if (shape != null && shape.DocumentObjectType == DocumentObjectType.TextBox)
             {
-                foreach (object shapeTextBox in shape.GetTextBoxes())
+                foreach (object shapeTextBox in shape.TextBoxes())
                 {
                     (shapeTextBox as ParagraphBase).SetOwner(shape.OwnerBase);
                     return LayoutBase.ejl(shapeTextBox as LayoutElement2, eix, eiw.hvg());
@@ -173,7 +173,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            if (item is ShapeItem || item is FieldSeparatorNode || item is GroupedShapeObject || item is XmlParagraphItem2)
+            if (item is ShapeObject2 || item is FieldSeparatorNode || item is GroupedShapeObject || item is XmlParagraphItem2)
             {
                 return LayoutBase.ejl(item, eix, eiw.hvg(), ejk());
             }

@@ -34,7 +34,7 @@ internal partial class ColumnBalancer : LayoutBase {
          }
       }
 
-      if (item is ShapeItem) {
+      if (item is ShapeObject2) {
          ClipFrameToBottom();
          return;
       }

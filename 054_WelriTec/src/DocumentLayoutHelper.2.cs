@@ -442,7 +442,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		if (eiq().IsRunning
 			&& eie.skh() is DocPicture
 			&& (eie.skh() as DocPicture).TextWrappingStyle == default(TextWrappingStyle)
-			&& eie.sli().Right > eiq().GetActiveItem().vjz().PageSize.Width)
+			&& eie.sli().Right > eiq().GetActiveItem().GetPageSetup().PageSize.Width)
 		{
 			eie.skv(true);
 		}

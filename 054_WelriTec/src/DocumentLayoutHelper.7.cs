@@ -167,7 +167,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     return false;
             }
 
-            float remainingHeight = this.eiq().GetActiveItem().vjz().ClientHeight;
+            float remainingHeight = this.eiq().GetActiveItem().GetPageSetup().ClientHeight;
             // Subtracts the heights of the first two entries, so the list is expected to hold at
             // least two entries whenever this branch runs.
             if (!this.eiq().IsRunning)

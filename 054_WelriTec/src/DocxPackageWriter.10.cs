@@ -84,7 +84,7 @@ internal partial class DocxPackageWriter : IDisposable
         for (int i = 0; i < body.Items.Count; i++)
         {
             item = body.Items[i];
-            WriteRegion(item, false);
+            WriteBodyRegion(item, false);
         }
         if (body != null)
         {
@@ -246,7 +246,7 @@ internal partial class DocxPackageWriter : IDisposable
             while (itemCount < cell.Items.Count)
             {
                 item = cell.Items[itemCount];
-                WriteRegion(item, false);
+                WriteBodyRegion(item, false);
                 itemCount++;
             }
             if (cell.Items.LastItem.DocumentObjectType == DocumentObjectType.Table)

@@ -102,7 +102,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             isDirty = true;
         }
 
-        if (IsFieldContentParagraph(item))
+        if (IsInsideTextBoxField(item))
             return;
 
         revisionWritten = TryWriteRevision(item);
@@ -111,7 +111,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         switch (documentObjectType)
         {
             case WelriTec.Documents.DocumentObjectType.StructureDocumentTagInline:
-                WriteInlineSdt(item as WelriTec.Documents.StructureDocumentTagInline);
+                WriteInlineStructureTag(item as WelriTec.Documents.StructureDocumentTagInline);
                 break;
             case WelriTec.Documents.DocumentObjectType.Picture:
                 WritePicture3(item as WelriTec.Fields.DocPicture);
@@ -191,7 +191,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 WriteShape(item as DocumentWrapper);
                 break;
             default:
-                ExportRun(item);
+                ProcessParagraph(item);
                 break;
         }
 
@@ -272,7 +272,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             return;
 
         writer.vcr(WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)]);
-        ExportRun((WelriTec.Fields.ParagraphBase)ruby.adby());
+        ProcessParagraph((WelriTec.Fields.ParagraphBase)ruby.adby());
         writer.vcq();
     }
 }

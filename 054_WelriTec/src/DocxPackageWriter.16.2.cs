@@ -192,7 +192,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (string.IsNullOrEmpty(paragraph.Text) && paragraph.RemoveEmpty)
             return;
 
-        if (paragraph.Format.PageBreakAfter && !IsInHeaderFooterOrTextBox(paragraph))
+        if (paragraph.Format.PageBreakAfter && !IsInNonBodyContainer(paragraph))
             InsertPageBreak(paragraph);
 
         // Write the paragraph begin element

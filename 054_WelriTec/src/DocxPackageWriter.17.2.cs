@@ -81,9 +81,9 @@ internal partial class DocxPackageWriter : IDisposable
 				}
 				break;
 			case DocumentObjectType.Shape:
-				if (A_0.OwnerParagraph != null && FindStoryOwner(A_0.OwnerParagraph) is HeaderFooter)
+				if (A_0.OwnerParagraph != null && GetOwnerContainer(A_0.OwnerParagraph) is HeaderFooter)
 				{
-					headerFooterType = (FindStoryOwner(A_0.OwnerParagraph) as HeaderFooter).Type;
+					headerFooterType = (GetOwnerContainer(A_0.OwnerParagraph) as HeaderFooter).Type;
 					inHeaderFooter = true;
 				}
 				ExportShape(A_0 as ShapeObject);
@@ -103,7 +103,7 @@ internal partial class DocxPackageWriter : IDisposable
 				break;
 			case DocumentObjectType.Break:
 				@break = A_0 as Break;
-				if (@break.BreakType != BreakType.PageBreak || !IsInHeaderFooterOrTextBox(A_0))
+				if (@break.BreakType != BreakType.PageBreak || !IsInNonBodyContainer(A_0))
 				{
 					WriteBreakElement(@break);
 				}

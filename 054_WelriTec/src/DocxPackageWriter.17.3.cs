@@ -136,7 +136,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
     }
 
-    WriteNullFieldStart();
+    WriteFieldEnd();
     writer.WriteStartElement("", namespaceMap[""]);
     writer.WriteStartElement("", namespaceMap[""]);
     writer.WriteAttribute("", "", "", "");
@@ -152,8 +152,8 @@ internal partial class DocxPackageWriter : IDisposable
         if (!mergeField.ConvertedToText)
         {
             WriteMergeField(mergeField);
-            WriteDelimiterBlock();
-            WriteTrailerBlock();
+            WriteSeparator();
+            WriteTrailer();
             mergeField.IsSkip = true;
         }
         return;
@@ -163,7 +163,7 @@ internal partial class DocxPackageWriter : IDisposable
     writer.WriteEndElement();
     writer.WriteEndElement();
 
-    WriteDelimiterBlock();
+    WriteSeparator();
     isWriteImage = false;
     picture = null;
     foreach (DocumentObject item in field.Range)
@@ -181,7 +181,7 @@ internal partial class DocxPackageWriter : IDisposable
         image = LoadImageSource(fieldName);
         if (image == null)
         {
-            WriteTrailerBlock();
+            WriteTrailer();
             return;
         }
         picture = new DocPicture(field.Document);
@@ -207,7 +207,7 @@ internal partial class DocxPackageWriter : IDisposable
     writer.WriteEndElement();
     writer.WriteEndElement();
     SkipFieldMarks(field);
-    WriteTrailerBlock();
+    WriteTrailer();
  }
 
  public Image LoadImageSource(string source)

@@ -66,7 +66,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         {
             text = field.Code;
         }
-        writer.aext(StripControlChars(text));
+        writer.aext(CleanText(text));
         writer.aexs();
         writer.aexs();
     }
@@ -173,7 +173,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             }
         }
         bool checkComment = true;
-        if (FindStoryOwner(field.hg()) is WelriTec.HeaderFooter || inHeaderFooter)
+        if (GetOwnerContainer(field.hg()) is WelriTec.HeaderFooter || inHeaderFooter)
         {
             string key = string.Empty;
             foreach (WelriTec.Documents.HeaderFooterType type in headerFootersByType.Keys)
@@ -181,7 +181,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 Dictionary<string, WelriTec.HeaderFooter> headerFooters = headerFootersByType[type];
                 foreach (string name in headerFooters.Keys)
                 {
-                    if (headerFooters[name] == FindStoryOwner(field) as WelriTec.HeaderFooter
+                    if (headerFooters[name] == GetOwnerContainer(field) as WelriTec.HeaderFooter
                         || (headerFooters[name].Type == headerFooterType && inHeaderFooter))
                     {
                         key = name;

@@ -261,7 +261,7 @@ internal partial class DocxPackageWriter:IDisposable
                 writer.WriteStartElement(ColumnCollection.b("沚阞礠܂", 1), namespaceMap[ColumnCollection.b("沚阞礠܂", 1)]);
                 WriteCharacterFormat(field.CharacterFormat);
                 string s = text.Substring(i, 1);
-                WriteTextWithBreaks(s, false);
+                WriteTextSegment(s, false);
                 writer.WriteEndElement();
             }
         }
@@ -271,7 +271,7 @@ internal partial class DocxPackageWriter:IDisposable
             WriteCharacterFormat(field.TextRange.CharacterFormat);
             if (field.TextRange.Text != string.Empty)
             {
-                WriteTextWithBreaks(field.TextRange.Text, false);
+                WriteTextSegment(field.TextRange.Text, false);
             }
             writer.WriteEndElement();
         }

@@ -211,7 +211,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         this.writer.aezp(WelriTec.BookmarkStart.b("", 15), this.tagNames[WelriTec.BookmarkStart.b("", 15)], id.ToString());
         foreach (WelriTec.BodyRegion bodyRegion in footnote.TextBody.Items)
         {
-            this.WriteRegion(bodyRegion, false);
+            this.WriteBodyRegion(bodyRegion, false);
         }
         this.writer.aezq();
     }

@@ -21,7 +21,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             float distanceRight = textBox.Format.WrapDistanceRight * 12700f;
             writer.vco(ColumnCollection.b("", stringKey), distanceRight.ToString());
             writer.vco(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey));
-            writer.vco(ColumnCollection.b("", stringKey), ToUnsignedString(textBox.Format.OrderIndex));
+            writer.vco(ColumnCollection.b("", stringKey), ToUnsignedText(textBox.Format.OrderIndex));
 
             string behindText;
             if (textBox.Format.IsBelowText || textBox.Format.OrderIndex < 0) {
@@ -50,7 +50,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             writer.vcq();
 
             writer.vcr(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
-            writer.vco(ColumnCollection.b("", stringKey), FormatHorizontalOriginName(textBox.Format.HorizontalOrigin));
+            writer.vco(ColumnCollection.b("", stringKey), HorizontalOriginName(textBox.Format.HorizontalOrigin));
             if (textBox.Format.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None) {
                 writer.vcr(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
                 string horizontalAlign = HorizontalAlignmentValue(textBox.Format.HorizontalAlignment);

@@ -24,7 +24,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             float distanceRight = textBox.Format.WrapDistanceRight * 12700f;
             writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), distanceRight.ToString());
             writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
-            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatUInt32(textBox.Format.OrderIndex));
+            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), ToUnsignedText(textBox.Format.OrderIndex));
 
             string behindText;
             if (textBox.Format.IsBelowText || textBox.Format.OrderIndex < 0)

@@ -90,7 +90,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		private void WriteImageFill(TextBox A_0)
 		{
-			DocumentObject owner = this.FindStoryOwner(A_0);
+			DocumentObject owner = this.GetOwnerContainer(A_0);
 			Background fillEfects = A_0.Format.FillEfects;
 			string text = this.NextIdentifier();
 			DocPicture imageRecord = new DocPicture(A_0.Document);

@@ -135,20 +135,20 @@ internal partial class DocxPackageWriter : IDisposable
 				int count = field.TextItems.Count;
 				for (int i = 0; i < count; i++)
 				{
-					ExportRun(field.TextItems[i]);
+					ProcessParagraph(field.TextItems[i]);
 				}
 			}
 			else
 			{
 				writer.WriteStartElement(ColumnCollection.b("", 16), namespaceMap[ColumnCollection.b("", 16)]);
 				WriteCharacterFormat(field.CharacterFormat);
-				WriteTextWithBreaks(field.Text, false);
+				WriteTextSegment(field.Text, false);
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
 			return;
 		}
-		WriteNullFieldStart();
+		WriteFieldEnd();
 		writer.WriteStartElement(ColumnCollection.b("", 16), namespaceMap[ColumnCollection.b("", 16)]);
 		WriteCharacterFormat(field.CharacterFormat);
 		if (field.CharacterFormat.IsDeleteRevision)
@@ -163,23 +163,23 @@ internal partial class DocxPackageWriter : IDisposable
 		writer.WriteString(BuildFieldCode(field));
 		writer.WriteEndElement();
 		writer.WriteEndElement();
-		WriteDelimiterBlock();
+		WriteSeparator();
 		if (field.TextItems.Count > 0)
 		{
 			int count = field.TextItems.Count;
 			for (int i = 0; i < count; i++)
 			{
-				ExportRun(field.TextItems[i]);
+				ProcessParagraph(field.TextItems[i]);
 			}
 		}
 		else
 		{
 			writer.WriteStartElement(ColumnCollection.b("", 16), namespaceMap[ColumnCollection.b("", 16)]);
 			WriteCharacterFormat(field.CharacterFormat);
-			WriteTextWithBreaks(field.Text, false);
+			WriteTextSegment(field.Text, false);
 			writer.WriteEndElement();
 		}
-		WriteTrailerBlock();
+		WriteTrailer();
 	}
 
 	private string BuildFieldCode(MergeField field)

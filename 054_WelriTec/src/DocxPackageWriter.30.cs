@@ -49,7 +49,7 @@ internal partial class DocxPackageWriter : IDisposable
 			combined = mergeField.anw(combined);
 			writer.aezt(BookmarkStart.b(string.Empty, 1), tagNames[BookmarkStart.b(string.Empty, 1)]);
 			WriteRunProperties(mergeField.CharacterFormat);
-			WriteTextWithBreaks(combined, mergeField.CharacterFormat.IsDeleteRevision);
+			WriteTextSegment(combined, mergeField.CharacterFormat.IsDeleteRevision);
 			writer.aezq();
 			return;
 		}

@@ -181,11 +181,11 @@ internal partial class DocxPackageWriter: System.IDisposable
 		WelriTec.Interface.IDocumentObject i;
 		if (isOleImage)
 		{
-			i = FindOleContainer(oleObject);
+			i = ExportPicture(oleObject);
 		}
 		else
 		{
-			i = FindPictureContainer(picture);
+			i = GetPictureContainer(picture);
 		}
 
 		MarkPictureKind(picture);

@@ -20,7 +20,7 @@ partial class DocxPackageWriter : IDisposable
 				if (!(item is TextRange)) return;
 				if (item.PreviousSibling != null && (item.PreviousSibling.PreviousSibling is Field) && (item.PreviousSibling.PreviousSibling as Field).Type == FieldType.FieldFileName) 
 					return;
-				if (IsFieldCodeDefault(item))
+				if (HasHyperlinkField(item))
 					return;
 
 				TextRange textRange = item as TextRange;

@@ -176,7 +176,7 @@ internal partial class DocxPackageWriter : IDisposable
             writer.vcr(spr3141.acnp(1, 0x134), this.namespaceMap[spr3141.acnp(1, 0x134)]);
             writer.vcq();
         }
-        WriteDefaultSection();
+        WriteEmptySection();
         if (this.adit.HasDocxProps)
         {
             for (int i = 0; i < this.adit.DocxProps.Count; i++)
@@ -196,7 +196,7 @@ internal partial class DocxPackageWriter : IDisposable
             {
                 continue;
             }
-            this.RewriteNamespaces(this.adit.DocxProps2010[j], true);
+            this.RewriteXml(this.adit.DocxProps2010[j], true);
         }
         adps();
         WriteSettingsPairs();

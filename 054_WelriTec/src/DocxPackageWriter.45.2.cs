@@ -365,7 +365,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (!settings.Paddings().IsDefault && settings.HasValue(2))
         {
             this.writer.aexu(WelriTec.BookmarkStart.b("", 5), this.namespaceMap[WelriTec.BookmarkStart.b("", 5)]);
-            this.WriteCellPadding(settings.Paddings());
+            this.WritePaddings(settings.Paddings());
             this.writer.aexs();
         }
 

@@ -15,12 +15,12 @@ internal partial class DocxPackageWriter : IDisposable
         {
             if (format.IsInsertRevision)
             {
-                WriteRevisionFields(BookmarkStart.b("", 13), format.InsertRevision.nvi(), format.InsertRevision.nvk());
+                WriteRevisionEntry(BookmarkStart.b("", 13), format.InsertRevision.nvi(), format.InsertRevision.nvk());
                 writer.aezq();
             }
             if (format.IsDeleteRevision)
             {
-                WriteRevisionFields(BookmarkStart.b("", 13), format.DeleteRevision.nvi(), format.DeleteRevision.nvk());
+                WriteRevisionEntry(BookmarkStart.b("", 13), format.DeleteRevision.nvi(), format.DeleteRevision.nvk());
                 writer.aezq();
             }
         }
@@ -193,7 +193,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(310))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], ResolveTextEffectName(format.TextEffect));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], TextEffectName(format.TextEffect));
             writer.aezq();
         }
         if (format.HasKey(770))

@@ -53,7 +53,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (paragraph != null && paragraph.IsInCell && this.isStyleOpen)
         {
             this.isStyleOpen = false;
-            this.FindStoryOwner(paragraph);
+            this.GetOwnerContainer(paragraph);
         }
         if (format.HasValue(1461))
         {

@@ -24,7 +24,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 			return;
 		}
 		writer.WriteStartElement(borderType, tagNames[WelriTec.BookmarkStart.b("", 2)]);
-		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], GetBorderStyleName(borderStyle));
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], GetBorderStyleValue(borderStyle));
 		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], num.ToString());
 		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], space.ToString());
 		if (!border.Color.IsEmpty && !(border.Color == System.Drawing.Color.Black))

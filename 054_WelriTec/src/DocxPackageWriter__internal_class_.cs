@@ -250,12 +250,12 @@ internal partial class DocxPackageWriter : IDisposable
             ownerTable = rowFormat.OwnerRow.OwnerTable;
             if (ownerTable.IsDeleteRevision)
             {
-                WriteBareRevision(BookmarkStart.b("", key));
+                WriteEmptyRevision(BookmarkStart.b("", key));
                 writer.aezq();
             }
             else if (ownerTable.IsInsertRevision)
             {
-                WriteBareRevision(BookmarkStart.b("", key));
+                WriteEmptyRevision(BookmarkStart.b("", key));
                 writer.aezq();
             }
         }
@@ -263,12 +263,12 @@ internal partial class DocxPackageWriter : IDisposable
         {
             if (rowFormat.IsDeleteRevision)
             {
-                WriteBareRevision(BookmarkStart.b("", key));
+                WriteEmptyRevision(BookmarkStart.b("", key));
                 writer.aezq();
             }
             else if (rowFormat.IsInsertRevision)
             {
-                WriteBareRevision(BookmarkStart.b("", key));
+                WriteEmptyRevision(BookmarkStart.b("", key));
                 writer.aezq();
             }
         }

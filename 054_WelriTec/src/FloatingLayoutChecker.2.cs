@@ -355,7 +355,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
 
             if (GetDrawingContext().IsRunning && layoutNode.GetItem() is WelriTec.Fields.DocPicture
                 && (layoutNode.GetItem() as WelriTec.Fields.DocPicture).TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline
-                && layoutNode.GetBounds().Right > GetDrawingContext().GetActiveItem().GetCurrentPageSetup().PageSize.Width)
+                && layoutNode.GetBounds().Right > GetDrawingContext().GetActiveItem().GetPageSetup().PageSize.Width)
             {
                 layoutNode.SetNotFittedHorizontally(true);
             }

@@ -269,11 +269,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     internal void DrawText(string A_0, WelriTec.Formatting.CharacterFormat A_1,
         WelriTec.Formatting.ParagraphFormat A_2, RectangleF A_3, float A_4, RenderState A_5)
     {
-        DrawTextWithStyle(A_0, A_1, A_2, A_3, A_4, A_5, default(Alignment3));
+        DrawTextWithStyle(A_0, A_1, A_2, A_3, A_4, A_5, default(WelriTec.CharacterCategory));
     }
 
     internal void DrawTextWithStyle(string A_0, WelriTec.Formatting.CharacterFormat A_1,
-        WelriTec.Formatting.ParagraphFormat A_2, RectangleF A_3, float A_4, RenderState A_5, Alignment3 A_6)
+        WelriTec.Formatting.ParagraphFormat A_2, RectangleF A_3, float A_4, RenderState A_5, WelriTec.CharacterCategory A_6)
     {
         if (A_0 == null || A_3.Height == 0f)
         {

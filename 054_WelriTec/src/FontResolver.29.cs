@@ -61,10 +61,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 	internal ResolvedFont ResolveDefaultFont(CharacterFormat format)
 	{
-		return ResolveFontForScript(format, Alignment3.Default);
+		return ResolveFontForScript(format, WelriTec.CharacterCategory.Ascii);
 	}
 
-	internal ResolvedFont ResolveFontForScript(CharacterFormat format, Alignment3 script)
+	internal ResolvedFont ResolveFontForScript(CharacterFormat format, WelriTec.CharacterCategory script)
 	{
 		CharacterFormatAdapter adapter = ((IContentProvider)format).Format as CharacterFormatAdapter;
 		RectangleF bounds = default(RectangleF);
@@ -74,13 +74,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		string fontName = GetFontNameFromInfo(adapter, fontTypeHint);
 		switch (script)
 		{
-		case Alignment3.Ascii:
-			fontName = adapter.GetFontNameAscii();
+		case WelriTec.CharacterCategory.FarEast:
+			fontName = adapter.GetFontNameFarEast();
 			break;
-		case Alignment3.ComplexScript:
+		case WelriTec.CharacterCategory.ComplexScript:
 			fontName = adapter.GetFontNameBidi();
 			break;
-		case Alignment3.Other:
+		case WelriTec.CharacterCategory.Other:
 			if (!format.IdctHint)
 			{
 				fontName = adapter.GetFontNameNonFarEast();
@@ -111,7 +111,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			fontName = adapter.GetFontNameBidi();
 		}
 		font = ResolveFontRun(fontName, size, fontStyle, format);
-		if (script != Alignment3.Ascii || HasNonLatinFont(font))
+		if (script != WelriTec.CharacterCategory.FarEast || HasNonLatinFont(font))
 		{
 			return font;
 		}

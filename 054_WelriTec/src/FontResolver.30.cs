@@ -81,19 +81,19 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             if (range != null && rangeFormat != null)
             {
-                Alignment3 category = range.CharacterCategory;
+                WelriTec.CharacterCategory category = range.CharacterCategory;
                 switch (category)
                 {
-                    case Alignment3.Default:
+                    case WelriTec.CharacterCategory.Ascii:
                         fontName = formatInfo.GetFontNameAscii();
                         break;
-                    case Alignment3.EastAsia:
+                    case WelriTec.CharacterCategory.FarEast:
                         fontName = formatInfo.GetFontNameFarEast();
                         break;
-                    case Alignment3.ComplexScript:
+                    case WelriTec.CharacterCategory.ComplexScript:
                         fontName = formatInfo.GetFontNameBidi();
                         break;
-                    case Alignment3.Unspecified:
+                    case WelriTec.CharacterCategory.Other:
                         if (!rangeFormat.IdctHint)
                         {
                             fontName = formatInfo.GetFontNameNonFarEast();
@@ -158,7 +158,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 return CreateFont(rangeFormat.FontNameBidi, fontSize, rangeFormat.FontStyle);
             }
         }
-        if (range.CharacterCategory == Alignment3.EastAsia && !HasNonLatinFont(font))
+        if (range.CharacterCategory == WelriTec.CharacterCategory.FarEast && !HasNonLatinFont(font))
         {
             ResolvedFont paragraphFont = ResolveParagraphFont(range, font);
             if (paragraphFont != null)

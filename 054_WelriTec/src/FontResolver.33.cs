@@ -52,11 +52,11 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
         System.Drawing.Font font = null;
         if (!GetUsePsConversion())
         {
-            font = CreateFontForHint(charFormat, Alignment3.Default);
+            font = GetFont(charFormat);
         }
         else
         {
-            resolvedFont = ResolveFontForScript(charFormat, Alignment3.Default);
+            resolvedFont = ResolveFontForScript(charFormat, WelriTec.CharacterCategory.Ascii);
         }
 
         System.Drawing.StringFormat format = CreateDefaultStringFormat();

@@ -291,7 +291,7 @@ internal partial class PictureLayouter : LayoutBase
 
         if (eje().IsRunning && PageBounds.Owner() is DocPicture
             && (PageBounds.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
-            && PageBounds.Bounds().Right > eje().GetActiveItem().vko().PageSize.Width)
+            && PageBounds.Bounds().Right > eje().GetActiveItem().GetPageSetup().PageSize.Width)
         {
             PageBounds.IsFloating(true);
         }

@@ -145,7 +145,7 @@ partial class ShapeTable
 
 		if (bDrwPrp == ShapeKind.Main && _shapeCurrent != null)
 		{
-			ShapeItem sher = parsr.ToGroupRecord((WelriTec.Fields.Shape.ShapeBase)_shapeCurrent, ShapeAnchorMode.Group);
+			ShapeContainer2 sher = parsr.ToGroupRecord((WelriTec.Fields.Shape.ShapeBase)_shapeCurrent, ShapeAnchorMode.Group);
 			str.GetChildren().Add(sher);
 		}
 
@@ -240,8 +240,8 @@ partial class ShapeTable
 					break;
 
 				case ElementKind2.ShapeContainer:
-					ShapeItem sher = (ShapeItem) parMapped;
-					if (sher.GetShapeInfo().IsPatriarch() && !sher.GetShapeInfo().IsDeleted())
+					ShapeContainer2 sher = (ShapeContainer2) parMapped;
+					if (sher.Shape.IsPatriarch() && !sher.Shape.IsDeleted())
 					{
 						_shapeCurrent = parsr.ToShape(sher);
 					}

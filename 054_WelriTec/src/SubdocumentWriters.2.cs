@@ -93,7 +93,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return chunk.ReadWatermark(mzz);
         }
 
-        protected override void WriteShape(int childId, ShapeItem shapeItem)
+        protected override void WriteShape(int childId, ShapeObject2 shapeItem)
         {
             if (textBoxWriter == null)
             {
@@ -105,8 +105,8 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 return;
             }
             // A shape that owns a text box is marked fixed before the box is attached.
-            shapeItem.SetIsFixed(true);
-            shapeItem.GetTextBoxes().Add(textBox);
+            shapeItem.IsAnchored(true);
+            shapeItem.TextBoxes().Add(textBox);
         }
 
         protected override void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture docPicture)
@@ -420,7 +420,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return textBoxes.GetTextBox(shapeId);
         }
 
-        internal WelriTec.Fields.TextBox FetchTextBox(int shapeId, ShapeItem shapeItem)
+        internal WelriTec.Fields.TextBox FetchTextBox(int shapeId, ShapeObject2 shapeItem)
         {
             WelriTec.Fields.TextBox textBox = textBoxes.GetTextBox(shapeId);
             if (textBox == null)
@@ -434,7 +434,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             // Always uses the newer format rules, unlike the overload that checks the file
             // version.
-            ShapeFormatHelper.ApplyTextBoxFormat(container, shapeItem.GetFormat(), textBox.Format, true);
+            ShapeFormatHelper.ApplyTextBoxFormat(container, shapeItem.FormatData(), textBox.Format, true);
             return textBox;
         }
     }

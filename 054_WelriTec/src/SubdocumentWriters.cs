@@ -602,14 +602,14 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	protected override void WriteShape(int shapeIndex, ShapeItem shape)
+	protected override void WriteShape(int shapeIndex, ShapeObject2 shape)
 	{
 		if (this.nbl != null)
 		{
 			WelriTec.Fields.TextBox textBox = null;
-			if (shape.GetFormat().GetId() > 0)
+			if (shape.FormatData().ShapeId > 0)
 			{
-				textBox = this.nbl.GetTextBox(shape.GetFormat(), false);
+				textBox = this.nbl.GetTextBox(shape.FormatData(), false);
 			}
 			else
 			{
@@ -617,9 +617,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			}
 			if (textBox != null)
 			{
-				shape.SetIsFixed(false);
-				textBox.CharacterFormat.ApplyBase(shape.GetCharFormat());
-				shape.GetTextBoxes().Add(textBox);
+				shape.IsAnchored(false);
+				textBox.CharacterFormat.ApplyBase(shape.CharFormat());
+				shape.TextBoxes().Add(textBox);
 			}
 		}
 	}

@@ -280,11 +280,11 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
     #region members
     internal DocPicture CreatePicture(bool isTransparent)
     {
-        if (Drawing is ShapeItem)
+        if (Drawing is ShapeObject2)
         {
             Drawing.SetOwner(this.Owner);
-            (Drawing as ShapeItem).SetParentObject(this);
-            return (Drawing as ShapeItem).__n4e07408562bedb8b60ce05c1(isTransparent);
+            (Drawing as ShapeObject2).HostObject(this);
+            return (Drawing as ShapeObject2).CreatePicture(isTransparent);
         }
         return null;
     }

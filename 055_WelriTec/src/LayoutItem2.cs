@@ -190,9 +190,9 @@ internal abstract class LayoutItem2
 	public static LayoutItem2 CreateWithFlag(LayoutContext element, ElementHost host, float width, bool flag)
 	{
 		LayoutItem layoutItem = element as LayoutItem;
-		if (element is ShapeItem)
+		if (element is ShapeObject2)
 		{
-			layoutItem = (element as ShapeItem).CreatePicture(flag);
+			layoutItem = (element as ShapeObject2).CreatePicture(flag);
 		}
 		if (element is FloatingShape)
 		{

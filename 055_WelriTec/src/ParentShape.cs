@@ -2,7 +2,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal class ParentShape : ShapeItem
+internal class ParentShape : ShapeObject2
 {
     #region Constructors
 

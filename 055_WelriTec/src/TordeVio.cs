@@ -434,11 +434,11 @@ internal class ItemCollection2 : IEnumerable
 		}
 	}
 
-	internal ShapeItem this[int index]
+	internal ShapeObject2 this[int index]
 	{
 		get
 		{
-			return (ShapeItem)items[index];
+			return (ShapeObject2)items[index];
 		}
 	}
 
@@ -447,7 +447,7 @@ internal class ItemCollection2 : IEnumerable
 		return items.GetEnumerator();
 	}
 
-	internal void Add(ShapeItem item)
+	internal void Add(ShapeObject2 item)
 	{
 		items.Add(item);
 	}

@@ -2,13 +2,13 @@
 using System.Drawing;
 
 /// <summary>
-/// A document item that the layout places and the page renderer draws: ShapeItem and XmlParagraphItem2 implement it,
+/// A document item that the layout places and the page renderer draws: XmlParagraphItem2 implements it (so did the shape class rendering ShapeItem.cs, out of the build),
 /// IMeasurableShape and ITextRenderer extend it, the line fitters split text runs into pieces of it.
 /// </summary>
 internal interface DocElement
 {
 	/// <summary>
-	/// Draws the item into the given laid-out block (ShapeItem: painter.DrawObject(this, block)).
+	/// Draws the item into the given laid-out block (ShapeItem.cs: painter.DrawObject(this, block)).
 	/// </summary>
 	void __n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block);
 
@@ -18,7 +18,7 @@ internal interface DocElement
 	void __n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block);
 
 	/// <summary>
-	/// The size the item takes (ShapeItem: painter.MeasureObject(this)).
+	/// The size the item takes (ShapeItem.cs: painter.MeasureObject(this)).
 	/// </summary>
 	SizeF __nd4735e3a265e16eee03f5971(FontResolver painter);
 }

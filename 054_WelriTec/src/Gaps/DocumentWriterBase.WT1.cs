@@ -70,7 +70,7 @@ internal abstract class DocumentWriterBase
 	{
 	}
 
-	protected virtual void WriteShape(int shapeIndex, ShapeItem shape)
+	protected virtual void WriteShape(int shapeIndex, ShapeObject2 shape)
 	{
 	}
 

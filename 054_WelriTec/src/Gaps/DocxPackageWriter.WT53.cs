@@ -1,6 +1,4 @@
-// DocxPackageWriter half written from its callers (.9.2 permission ranges; .34.2/.5.2/.6.2 part image records; .33/.4 nested
-// part images; .30 field marks; .39.2 section header/footer references): the permission id table, the lazy accessors over fields
-// the built pieces declare, and the header/footer registration the part writer (SaveHeaderFootersOfType) reads back.
+// DocxPackageWriter half written from its callers (.9.2 permissions, .34.2/.5.2/.6.2 and .33/.4 part images, .30 field marks, .39.2 section header/footer references): the permission id table, lazy accessors over fields the built pieces declare, the header/footer registration.
 using System.Collections.Generic;
 using WelriTec;
 using WelriTec.Fields;

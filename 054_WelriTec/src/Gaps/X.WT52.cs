@@ -258,6 +258,22 @@ internal partial class CharacterFormatAdapter
 	}
 }
 
+namespace WelriTec.Fields
+{
+	public partial class TextRange
+	{
+		/// <summary>
+		/// The script category of the run's text (ascii, East Asian, complex script), which picks the font name the
+		/// renderer uses for it: the class of its first character that is neither ascii nor unclassified, as the list
+		/// text's category is worked out (ParagraphFormat2: DocumentIoHelpers.ClassifyString).
+		/// </summary>
+		internal WelriTec.CharacterCategory CharacterCategory
+		{
+			get { return (WelriTec.CharacterCategory)DocumentIoHelpers.ClassifyString(this.Text); }
+		}
+	}
+}
+
 namespace WelriTec.Formatting
 {
 	public partial class CharacterFormat : IContentProvider

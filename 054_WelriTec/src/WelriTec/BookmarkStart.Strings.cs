@@ -17,6 +17,8 @@ namespace WelriTec
 
 		internal static string GetString(string text, int key) { return text; }
 
+		internal static string GetBookmarkId(string text, int key) { return text; }
+
 		internal static string GetResourceString(string text, int key) { return text; }
 
 		internal static string GetText(string text, int key) { return text; }
