@@ -180,7 +180,7 @@ class AdjustablePolygonShape : ShapeRenderer4
         dx5 = w / 2 - dx1 / 2;
         System.Drawing.PointF[] p = new PointF[11];
         System.Drawing.Drawing2D.GraphicsPath p1 = new System.Drawing.Drawing2D.GraphicsPath();
-        int direction = this.Shape.direction;
+        int direction = this.Shape.level;
         // Directions 1 and 4 draw the arrow pointing down: the body runs from the top edge to
         // depth t, then narrows to the tip at the bottom centre.
         if (direction == 1 || direction == 4)

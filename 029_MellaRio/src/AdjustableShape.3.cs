@@ -132,14 +132,14 @@ internal class AdjustableShape : ShapeRenderer2
 		ShapeGeometry geometry = new ShapeGeometry(vertices, segmentInfo, formulas, this.adjustValues, textRects, 21600, 21600, 10800, 10800, gluePoints);
 		// A fill still at its default colour is overwritten with white on the item itself, so the
 		// change outlasts this draw.
-		if (Item.GetFill().HasDefaultColor())
+		if (Item.Fill.HasBorder())
 		{
-			Item.GetFill().SetColor(Color.White);
+			Item.Fill.SetTint(Color.White);
 		}
 		// Line colour, line width and fill colour are read after the white substitution, so the
 		// renderer sees the final fill.
-		ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.EllipseRibbon, left, top, width, height, Item.GetLine().GetColor(), Item.GetLine().GetWidth(), Item.GetFill().GetColor(), geometry);
-		renderer.SetRotation((float)Item.GetRotation());
+		ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.EllipseRibbon, left, top, width, height, Item.GetLine().GetColor(), Item.GetLine().GetWidth(), Item.Fill.GetTint(), geometry);
+		renderer.SetRotation((float)Item.Rotation);
 		renderer.Draw(Canvas, Item, bounds);
 		base.RenderItem();
 	}

@@ -261,7 +261,7 @@ internal partial class Allocator : IEnumerable
 		{
 			FormulaTable.AppendClones(source.FormulaTable);
 		}
-		ChartStore.tzj(source.ChartStore, options);
+		ChartStore.CopyFrom(source.ChartStore, options);
 		if (source.aeck.Count > 0)
 		{
 			for (int k = 0; k < source.aeck.Count; k++)

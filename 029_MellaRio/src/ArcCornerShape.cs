@@ -17,7 +17,7 @@ internal class ArcCornerShape : ShapeRenderer4
 		float height = bounds.Height;
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// Only types 1 to 4 add geometry; any other type yields an empty path.
-		switch (Shape.Type)
+		switch (Shape.level)
 		{
 		case 1:
 		{

@@ -19,7 +19,7 @@ internal class ArcRectangleShape : ElementRenderer
 		float height = bounds.Height;
         
 		System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
-		switch (element.ShapeType)
+		switch (element.SubShapeIndex)
 		{
 			case 3:
 			case 4:

@@ -35,10 +35,10 @@ internal class ArcShape : ShapeRenderer2
 		// The geometry is laid out on a 21600 by 21600 coordinate space, and int.MinValue passes
 		// no explicit limit for the two following parameters.
 		ShapeGeometry shapePath = new ShapeGeometry(Vertices, Segments, Formulas, adjustValues, (TextRect[])null, 21600, 21600, int.MinValue, int.MinValue, ConnectionSites);
-		ShapeRenderer3 instance = new ShapeRenderer3(ShapeKind.CurvedConnector3, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), shapePath);
-		instance.afxm((float)Item.apvk());
-		instance.afxp(Item.apwg());
-		instance.afxm(Item.apwf());
+		ShapeRenderer3 instance = new ShapeRenderer3(ShapeKind.CurvedConnector3, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.Fill.GetTint(), shapePath);
+		instance.afxm((float)Item.Rotation);
+		instance.afxp(Item.Highlighted);
+		instance.afxm(Item.Checked);
 		instance.afxm(Canvas, Item, bounds);
 	}
 
@@ -146,12 +146,12 @@ internal class BorderShape : ShapeRenderer2
 		ShapeGeometry shapePath = new ShapeGeometry(Vertices, Segments, Formulas, adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionSites);
 		// When the condition holds, White is stored on the item itself before being read back for
 		// the renderer, so the item stays changed after drawing.
-		if (Item.apvm().qtg())
+		if (Item.Fill.HasBorder())
 		{
-			Item.apvm().qte(System.Drawing.Color.White);
+			Item.Fill.SetTint(System.Drawing.Color.White);
 		}
-		ShapeRenderer3 instance = new ShapeRenderer3(ShapeKind.Callout1, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), shapePath);
-		instance.afxm((float)Item.apvk());
+		ShapeRenderer3 instance = new ShapeRenderer3(ShapeKind.Callout1, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.Fill.GetTint(), shapePath);
+		instance.afxm((float)Item.Rotation);
 		instance.afxm(Canvas, Item, bounds);
 		base.RenderItem();
 	}

@@ -205,8 +205,8 @@ internal class ArcShape3 : ShapeRenderer4
 		{
 			rect.Width -= num;
 		}
-		rect.X += (float)Shape.arxe().abzj();
-		rect.Y += (float)Shape.arxe().abzl();
+		rect.X += (float)Shape.getShadow().GetLeft();
+		rect.Y += (float)Shape.getShadow().GetTop();
 		GraphicsHelper.DrawTextInBounds(Canvas, Shape, rect, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
 	}
 }

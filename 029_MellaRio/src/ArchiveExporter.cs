@@ -182,7 +182,7 @@ internal class ArchiveExporter
 
 	private void WriteNamedRanges()
 	{
-		NamedRangeCollection ranges = workbook.Sheets().NamedRanges();
+		NamedRangeCollection ranges = workbook.Sheets().NamedRanges;
 		foreach (CellRecord item in ranges)
 		{
 			CellSerializer serializer = new CellSerializer();

@@ -49,7 +49,7 @@ internal class ArrowShape2 : ElementRenderer
         canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
-        ArrayList adjustments = element.AdjustData.Values;
+        ArrayList adjustments = element.Parameters.Items;
         // When the list is empty, the previous adjustValues are kept, so a later call reuses
         // whatever an earlier call stored.
         if (adjustments.Count > 0)

@@ -31,33 +31,33 @@ class ArrowShape4 : ElementRenderer
         GraphicsPath graphicsPath = new GraphicsPath();
         // A count of 0 or 3 and above falls to the defaults. With three or more, none of the
         // adjustment values are read.
-        int count = element.Geometry.Adjustments.Count;
+        int count = element.Parameters.Items.Count;
 
         switch (count)
         {
             case 1:
                 // With a single adjustment, its property id decides which dimension it sets. The
                 // other dimension keeps its default ratio.
-                if (((PathToken)element.Geometry.Adjustments[0]).Code != 327)
+                if (((PathToken)element.Parameters.Items[0]).Code != 327)
                 {
                     b = bounds.Width * 0.74703705f;
                     // Values are on a 0..21600 scale of the height, one margin per side. A value
                     // of 5400 on a height of 100 gives 100 - 2*25 = 50.
-                    a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Height);
+                    a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f * bounds.Height);
                 }
                 else
                 {
                     // Scaled against the width. A value of 10800 on a width of 200 puts the head
                     // start at x offset 100.
-                    b = Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Width;
+                    b = Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f * bounds.Width;
                     a = bounds.Height - 2 * (bounds.Height * 0.2336574f);
                 }
                 break;
             case 2:
                 // With two adjustments, the order is fixed: the first is the head start and the
                 // second is the shaft margin. Property ids are not checked here.
-                b = Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value) / 21600f * bounds.Width;
-                a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Geometry.Adjustments[1]).Value) / 21600f * bounds.Height);
+                b = Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f * bounds.Width;
+                a = bounds.Height - 2 * (Convert.ToSingle(((PathToken)element.Parameters.Items[1]).Value) / 21600f * bounds.Height);
                 break;
             default:
                 a = bounds.Height - 2 * (bounds.Height * 0.2336574f);
@@ -97,7 +97,7 @@ class ArrowShape4 : ElementRenderer
 
         // A Direction outside 1 to 4 leaves every vertex at the origin, so the figure collapses to
         // a point.
-        switch (element.Direction)
+        switch (element.SubShapeIndex)
         {
             case 1:
             case 2:

@@ -79,7 +79,7 @@ internal class ArrowShape8 : ShapeRenderer4
 		float shaftBottom = bounds.Height - (bounds.Height - shaftHeight) / 2f + bounds.Y;
 		// Orientations 1 and 2 point right and 3 and 4 point left, mirroring headOffset from the
 		// right edge. For any other value the seven points stay at the origin.
-		switch (Shape.Orientation)
+		switch (Shape.level)
 		{
 		case 1:
 		case 2:

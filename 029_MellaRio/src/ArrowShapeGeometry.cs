@@ -81,7 +81,7 @@ internal class ArrowShapeGeometry : ShapeRenderer4
         }
         // All four orientations produce the same ten points, so rotation or flipping has to happen
         // elsewhere.
-        int orientation = Shape.orientation;
+        int orientation = Shape.level;
         switch (orientation)
         {
             case 1:

@@ -17,7 +17,7 @@ internal class BannerShape : ShapeRenderer2
 	{
 		GraphicsPath path = new GraphicsPath();
 		PointF[] corners = new PointF[4];
-		int variant = this.Item.Variant;
+		int variant = this.Item.Level;
 		switch (variant)
 		{
 		// Variant 1 places the wave at the bottom. The right corner sits at 80% of the height and

@@ -45,7 +45,7 @@ internal class BlockArrowShape : ElementRenderer
 		RectangleF rect = new RectangleF(num, num2, num3, num4);
 		canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		ArrayList dJObjectCollection = element.Adjustments.Items;
+		ArrayList dJObjectCollection = element.Parameters.Items;
 		// Defaults match the field initializer; an adjustment id that is absent keeps its default
 		// value.
 		int x = -10080;

@@ -72,7 +72,7 @@ internal class BlockArrowShape2 : ShapeRenderer4
         // Geometry uses a 21600 by 21600 coordinate space; the renderer scales it to the shape's
         // width and height.
         PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout1, left, top, width, height, Shape.getLine().getColor(), Shape.getLine().getWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout1, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
         renderer.SetRotation((float)Shape.getAngle());
         renderer.Render(Canvas, Shape, bounds);
         // Label text is drawn after the outline so it sits on top.

@@ -18,7 +18,7 @@ internal class BracketShape2 : ShapeRenderer4
 		float width = rect.Width;
 		float height = rect.Height;
 		GraphicsPath graphicsPath = new GraphicsPath();
-		switch (Shape.Orientation)
+		switch (Shape.level)
 		{
 		case 1:
 		case 2:

@@ -87,10 +87,10 @@ internal class CacheWriter
 		PageSetup2 pageSetup = sheetAllocator.Comments();
 		writer.WriteInt16(42);
 		writer.WriteInt16(2);
-		writer.WriteInt16(pageSetup.uaj() ? 1 : 0);
+		writer.WriteInt16(pageSetup.PrintHeadings ? 1 : 0);
 		writer.WriteInt16(43);
 		writer.WriteInt16(2);
-		writer.WriteInt16(pageSetup.uax() ? 1 : 0);
+		writer.WriteInt16(pageSetup.PrintGridlines ? 1 : 0);
 		writer.WriteInt16(130);
 		writer.WriteInt16(2);
 		writer.WriteInt16(1);
@@ -117,7 +117,7 @@ internal class CacheWriter
 		// The flag bytes are edited in place. Bit 0 of the second byte is set when tzy() is false,
 		// and bits 6 and 7 of the first byte follow the two palette flags.
 		byte[] array = BitConverter.GetBytes(worksheet.optionFlags);
-		if (pageSetup.tzy())
+		if (pageSetup.IsPercentScale)
 		{
 			array[1] &= 254;
 		}
@@ -152,7 +152,7 @@ internal class CacheWriter
 		footerTable.WriteTo(writer);
 		writer.WriteInt16(131);
 		writer.WriteInt16(2);
-		if (pageSetup.tzu())
+		if (pageSetup.CenterHorizontally())
 		{
 			writer.WriteInt16(1);
 		}
@@ -162,7 +162,7 @@ internal class CacheWriter
 		}
 		writer.WriteInt16(132);
 		writer.WriteInt16(2);
-		if (pageSetup.tzv())
+		if (pageSetup.CenterVertically())
 		{
 			writer.WriteInt16(1);
 		}
@@ -173,38 +173,38 @@ internal class CacheWriter
 		// Each margin record is written only when its test value is non-negative, so a negative
 		// value leaves that margin out. Note that the test and the written value come from
 		// different accessors.
-		if (pageSetup.uag() >= 0.0)
+		if (pageSetup.LeftMarginCm >= 0.0)
 		{
 			writer.WriteInt16(38);
 			writer.WriteInt16(8);
-			writer.Write(pageSetup.uah());
+			writer.Write(pageSetup.LeftMargin());
 		}
-		if (pageSetup.uai() >= 0.0)
+		if (pageSetup.RightMarginCm >= 0.0)
 		{
 			writer.WriteInt16(39);
 			writer.WriteInt16(8);
-			writer.Write(pageSetup.uak());
+			writer.Write(pageSetup.RightMargin());
 		}
-		if (pageSetup.ual() >= 0.0)
+		if (pageSetup.TopMarginCm >= 0.0)
 		{
 			writer.WriteInt16(40);
 			writer.WriteInt16(8);
-			writer.Write(pageSetup.tzw());
+			writer.Write(pageSetup.TopMargin());
 		}
-		if (pageSetup.uam() >= 0.0)
+		if (pageSetup.BottomMarginCm >= 0.0)
 		{
 			writer.WriteInt16(41);
 			writer.WriteInt16(8);
-			writer.Write(pageSetup.uan());
+			writer.Write(pageSetup.BottomMargin());
 		}
-		if (pageSetup.uaf() != null)
+		if (pageSetup.PrinterData != null)
 		{
 			ContinuePacket continueRecord = new ContinuePacket();
-			continueRecord.SetData(pageSetup.uaf());
+			continueRecord.SetData(pageSetup.PrinterData);
 			continueRecord.WriteTo(writer);
 		}
 		MarkerPacket markerPacket = new MarkerPacket();
-		markerPacket.SetPayload(pageSetup.uba());
+		markerPacket.SetPayload(pageSetup.GetSetupRecord());
 		markerPacket.WriteTo(writer);
 		DescriptorWriter descriptorWriter = new DescriptorWriter();
 		descriptorWriter.WriteDescriptor(pageSetup);
@@ -284,10 +284,10 @@ internal class CacheWriter
 			ResourceTreeWriter resourceTreeWriter = new ResourceTreeWriter(workbookContext, worksheet, worksheet.CurrentSorting(), writer);
 			resourceTreeWriter.WriteResources();
 		}
-		if (worksheet.Context().Comments().ubm() != null && worksheet.Context().Comments().ubm().Count != 0)
+		if (worksheet.Context().Comments().GetExistingHeaderFooterShapes() != null && worksheet.Context().Comments().GetExistingHeaderFooterShapes().Count != 0)
 		{
 			FragmentedFrame fragmentedFrame = new FragmentedFrame();
-			fragmentedFrame.ConfigureTiming(allocator.Comments().ubm());
+			fragmentedFrame.ConfigureTiming(allocator.Comments().GetExistingHeaderFooterShapes());
 			fragmentedFrame.WriteTiming(writer);
 		}
 		CellRangeCollection2 cells = worksheet.Rows();

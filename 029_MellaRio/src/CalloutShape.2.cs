@@ -139,12 +139,12 @@ internal class CalloutShape : ShapeRenderer2
 		geometry = new ShapeGeometry(Vertices, SegmentInfo, Formulas, adjustValues, TextRects, 21600, 21600, Int32.MinValue, Int32.MinValue, ConnectionPoints, ConnectionDirections);
 		// An automatic fill is turned into white before the renderer reads the fore color, so the
 		// arrow is never drawn with an unresolved fill.
-		if (Item.GetFill().IsAuto())
+		if (Item.Fill.HasBorder())
 		{
-			Item.GetFill().SetForeColor(Color.White);
+			Item.Fill.SetTint(Color.White);
 		}
-		var renderer = new ShapeRenderer3(ShapeKind.BentArrow, left, top, width, height, Item.GetLine().GetColor(), Item.GetLine().GetWidth(), Item.GetFill().GetForeColor(), geometry);
-		renderer.SetRotation((Single)Item.GetRotation());
+		var renderer = new ShapeRenderer3(ShapeKind.BentArrow, left, top, width, height, Item.GetLine().GetColor(), Item.GetLine().GetWidth(), Item.Fill.GetTint(), geometry);
+		renderer.SetRotation((Single)Item.Rotation);
 		renderer.Draw(Canvas, Item, bounds);
 		// The base rendering runs after the shape is drawn, so anything it paints lands on top of
 		// the arrow.

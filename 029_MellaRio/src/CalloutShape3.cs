@@ -31,7 +31,7 @@ internal class CalloutShape3 : ShapeRenderer4
         float frontWidth = bounds.Width - 2 * offsetX;
         bounds = Shape.getBoundsRect();
         RectangleF front = new RectangleF(frontLeft, frontTop, frontWidth, bounds.Height - 2 * offsetY);
-        Pen pen = GraphicsHelper.CreatePen(Shape.getLine());
+        Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
         GraphicsPath boundsPath = new GraphicsPath();
         boundsPath.AddRectangle(Shape.getBoundsRect());
         Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), boundsPath);
@@ -82,7 +82,7 @@ internal class CalloutShape3 : ShapeRenderer4
             Canvas.FillPath(brush, backFill);
         }
 
-        if (!Shape.getLine().isHidden())
+        if (!Shape.getHandleStyle().IsActive())
         {
             // Outlines repeat the fill geometry exactly so strokes line up with the filled areas.
             GraphicsPath frontOutline = new GraphicsPath();
@@ -136,9 +136,9 @@ internal class CalloutShape3 : ShapeRenderer4
         // Clears any transform so the text is positioned in untransformed canvas coordinates.
         Canvas.ResetTransform();
         RectangleF textRect = Shape.getBoundsRect();
-        if (!Shape.getLine().isHidden())
+        if (!Shape.getHandleStyle().IsActive())
         {
-            textRect.Inflate(-(Shape.getLine().getWidth() / 2), -(Shape.getLine().getWidth() / 2));
+            textRect.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2), -(Shape.getHandleStyle().BorderWidth() / 2));
         }
 
         if (Shape.getStartCap() == ShapeStyleKind.Left)
@@ -157,9 +157,9 @@ internal class CalloutShape3 : ShapeRenderer4
             textRect.X = textRect.X + distributedScale;
         }
 
-        textRect.X += (float)Shape.getTextOffset().getX();
+        textRect.X += (float)Shape.getShadow().GetLeft();
         // Moves the text down past the two rear-sheet offsets.
-        textRect.Y += (float)Shape.getTextOffset().getY() + offsetY * 2;
+        textRect.Y += (float)Shape.getShadow().GetTop() + offsetY * 2;
         // Narrows by three horizontal offsets to keep text clear of the rear sheets.
         textRect.Width -= offsetX * 3;
         // A rectangle shorter than the font is grown to one line height, keeping the same center.

@@ -32,7 +32,7 @@ internal class CanShape : ShapeRenderer4
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         rect = new RectangleF(OriginX, OriginY, width, totalHeight);
         brush = GraphicsHelper.CreateFillBrushForRect(Shape.getSelectionHandler(), rect);
-        pen = GraphicsHelper.CreatePen(Shape.getLine());
+        pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
         // height is the vertical radius of each quarter arc; yCrop is the distance from the top to
         // the middle point.
         float height = 0;
@@ -74,7 +74,7 @@ internal class CanShape : ShapeRenderer4
         }
         // Modes 1 and 2 give the same shape, as do modes 3 and 4; the two groups open to opposite
         // sides. Any other mode draws no fill and no outline.
-        switch (Shape.flipMode)
+        switch (Shape.level)
         {
             case 1:
             case 2:
@@ -94,7 +94,7 @@ internal class CanShape : ShapeRenderer4
                     // shape can spread past its bounding rectangle.
                     Canvas.FillPath(brush, finalpath);
                 }
-                if (!Shape.getLine().isNoLine())
+                if (!Shape.getHandleStyle().IsActive())
                 {
                     Canvas.DrawArc(pen, left + width / 2, top, width, 2 * height, 270, -90);
                     Canvas.DrawArc(pen, left - width / 2, top + yCrop - 2 * height, width, 2 * height, 0, 90);
@@ -118,7 +118,7 @@ internal class CanShape : ShapeRenderer4
                     finalpath1.CloseFigure();
                     Canvas.FillPath(brush, finalpath1);
                 }
-                if (!Shape.getLine().isNoLine())
+                if (!Shape.getHandleStyle().IsActive())
                 {
                     Canvas.DrawArc(pen, left - width / 2, top, width, 2 * height, 270, 90);
                     Canvas.DrawArc(pen, left + width / 2, top + yCrop - 2 * height, width, 2 * height, 180, -90);

@@ -52,7 +52,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
             }
             else
             {
-                switch (Shape.arwl)
+                switch (Shape.level)
                 {
                     case 1:
                     case 4:
@@ -162,7 +162,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
             }
             else
             {
-                switch (Shape.arwl)
+                switch (Shape.level)
                 {
                     case 1:
                     case 4:
@@ -237,12 +237,12 @@ internal class CapsuleBorderPainter : ShapeRenderer4
             rectangle.Width -= line_thickness;
         }
 
-        rectangle.X += (float)Shape.arxe().abzj();
+        rectangle.X += (float)Shape.getShadow().GetLeft();
         // Text starts below the cap, so capHeight from the last Draw call is added to the top
         // margin.
-        rectangle.Y += (float)Shape.arxe().abzl() + capHeight;
-        rectangle.Width -= (float)Shape.arxe().abzk();
-        rectangle.Height -= (float)Shape.arxe().abzm();
+        rectangle.Y += (float)Shape.getShadow().GetTop() + capHeight;
+        rectangle.Width -= (float)Shape.getShadow().GetRight();
+        rectangle.Height -= (float)Shape.getShadow().GetBottom();
 
         // When the margins leave less than one line, the box grows to one font height around its
         // centre, spreading upward by half the shortfall.

@@ -8,16 +8,16 @@ internal partial struct CellPainter {
 
     internal static void PaintHeaderCell(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
-        RectangleF bounds = node.apwh();
+        RectangleF bounds = node.OuterBounds;
 
         if (!node.apvf().afuo())
             bounds.Inflate(-(node.apvf().afuv() / 2f), -(node.apvf().afuv() / 2f));
 
         float indent = PaintFactory.auev(node.apvn());
 
-        if (node.apvp() == ShapeKind2.Left || node.apvp() == ShapeKind2.Center)
+        if (node.StartKind == ShapeKind2.Left || node.StartKind == ShapeKind2.Center)
             bounds.X += indent;
-        else if (node.apvp() == ShapeKind2.General || node.apvp() == ShapeKind2.Right)
+        else if (node.StartKind == ShapeKind2.General || node.StartKind == ShapeKind2.Right)
             bounds.Width -= indent;
 
         bounds.X += (float)node.apvb().aira();
@@ -28,7 +28,7 @@ internal partial struct CellPainter {
             bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, (float)node.apvn().Height);
         }
 
-        PaintFactory.auev(context, node, bounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
+        PaintFactory.auev(context, node, bounds, node.apvy(), node.ResizeMode, node.apvn(), node.apvo(), node.StartKind, node.EndKind);
     }
 
     internal static void PaintArrowConnector(Canvas context, ShapeNode node) {
@@ -45,10 +45,10 @@ internal partial struct CellPainter {
         double endOffset = endStyle == PaintSource.Open ? lineWidth * 0.6f : 0d;
 
         if (node.apve() == 0f) {
-            PointF start = new PointF(node.apwh().X, node.apwh().Y);
-            PointF end = new PointF(node.apwh().X, node.apvl().Bottom);
+            PointF start = new PointF(node.OuterBounds.X, node.OuterBounds.Y);
+            PointF end = new PointF(node.OuterBounds.X, node.Bounds.Bottom);
 
-            if (node.apui == 1 || node.apui == 4) {
+            if (node.Level == 1 || node.Level == 4) {
                 start.Y += (float)beginOffset;
                 end.Y -= (float)endOffset;
                 context.DrawLine(pen, start, end);
@@ -65,7 +65,7 @@ internal partial struct CellPainter {
             PointF start = new PointF(node.apvh(), node.apvj());
             PointF end = new PointF(node.apvh() + node.apve(), node.apvj());
 
-            if (node.apui == 1 || node.apui == 2) {
+            if (node.Level == 1 || node.Level == 2) {
                 start.X += (float)beginOffset;
                 end.X -= (float)endOffset;
                 context.DrawLine(pen, start, end);
@@ -84,41 +84,41 @@ internal partial struct CellPainter {
         double endX = node.apve() * endOffset / length;
         double endY = node.apvg() * endOffset / length;
 
-        PointF topLeft = new PointF(node.apwh().X, node.apwh().Y);
-        PointF bottomLeft = new PointF(node.apwh().X, node.apwh().Y + node.apvg());
-        PointF bottomRight = new PointF(node.apwh().X + node.apve(), node.apwh().Y + node.apvg());
-        PointF topRight = new PointF(node.apwh().X + node.apve(), node.apwh().Y);
+        PointF topLeft = new PointF(node.OuterBounds.X, node.OuterBounds.Y);
+        PointF bottomLeft = new PointF(node.OuterBounds.X, node.OuterBounds.Y + node.apvg());
+        PointF bottomRight = new PointF(node.OuterBounds.X + node.apve(), node.OuterBounds.Y + node.apvg());
+        PointF topRight = new PointF(node.OuterBounds.X + node.apve(), node.OuterBounds.Y);
 
-        if (node.apui == 1) {
+        if (node.Level == 1) {
             topLeft.X += (float)beginX;
             topLeft.Y += (float)beginY;
             bottomRight.X -= (float)endX;
             bottomRight.Y -= (float)endY;
             context.DrawLine(pen, topLeft, bottomRight);
             node.StartPoint = topLeft;
-            node.apur = bottomRight;
+            node.EndPoint = bottomRight;
             return;
         }
 
-        if (node.apui == 2) {
+        if (node.Level == 2) {
             bottomLeft.X += (float)beginX;
             bottomLeft.Y -= (float)beginY;
             topRight.X -= (float)endX;
             topRight.Y += (float)endY;
             context.DrawLine(pen, bottomLeft, topRight);
             node.StartPoint = bottomLeft;
-            node.apur = topRight;
+            node.EndPoint = topRight;
             return;
         }
 
-        if (node.apui == 3) {
+        if (node.Level == 3) {
             bottomRight.X -= (float)beginX;
             bottomRight.Y -= (float)beginY;
             topLeft.X += (float)endX;
             topLeft.Y += (float)endY;
             context.DrawLine(pen, bottomRight, topLeft);
             node.StartPoint = bottomRight;
-            node.apur = topLeft;
+            node.EndPoint = topLeft;
             return;
         }
 
@@ -128,21 +128,21 @@ internal partial struct CellPainter {
         bottomLeft.Y -= (float)endY;
         context.DrawLine(pen, topRight, bottomLeft);
         node.StartPoint = topRight;
-        node.apur = bottomLeft;
+        node.EndPoint = bottomLeft;
     }
 
     internal static void PaintFooterCell(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
-        RectangleF bounds = node.apvl();
+        RectangleF bounds = node.Bounds;
 
         if (!node.apvf().afuo())
             bounds.Inflate(-(node.apvf().afuv() / 2f), -(node.apvf().afuv() / 2f));
 
         float indent = PaintFactory.auev(node.apvn());
 
-        if (node.apvp() == ShapeKind2.Left || node.apvp() == ShapeKind2.Center)
+        if (node.StartKind == ShapeKind2.Left || node.StartKind == ShapeKind2.Center)
             bounds.X += indent;
-        else if (node.apvp() == ShapeKind2.General || node.apvp() == ShapeKind2.Right)
+        else if (node.StartKind == ShapeKind2.General || node.StartKind == ShapeKind2.Right)
             bounds.Width -= indent + 5f;
 
         bounds.X += (float)node.apvb().aira();
@@ -153,14 +153,14 @@ internal partial struct CellPainter {
             bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, (float)node.apvn().Height);
         }
 
-        PaintFactory.auev(context, node, bounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
+        PaintFactory.auev(context, node, bounds, node.apvy(), node.ResizeMode, node.apvn(), node.apvo(), node.StartKind, node.EndKind);
     }
 
     internal static void PaintLabelCell(Canvas context, ShapeNode node) {
-        RectangleF bounds = node.apvl();
+        RectangleF bounds = node.Bounds;
 
-        if (!node.apvm().qtd()) {
-            Brush brush = PaintFactory.auev(node.apvm(), node.apvl());
+        if (!node.Fill.IsNone()) {
+            Brush brush = PaintFactory.auev(node.Fill, node.Bounds);
             context.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
 
@@ -171,7 +171,7 @@ internal partial struct CellPainter {
             context.DrawEllipse(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
 
-        RectangleF textBounds = node.apvl();
+        RectangleF textBounds = node.Bounds;
 
         if (!node.apvf().afuo())
             textBounds.Inflate(-(node.apvf().afuv() / 2f), -(node.apvf().afuv() / 2f));
@@ -179,9 +179,9 @@ internal partial struct CellPainter {
         textBounds = GetInscribedRectangle(textBounds, node.apvn().Height);
         float indent = PaintFactory.auev(node.apvn());
 
-        if (node.apvp() == ShapeKind2.Left || node.apvp() == ShapeKind2.Center)
+        if (node.StartKind == ShapeKind2.Left || node.StartKind == ShapeKind2.Center)
             textBounds.X += indent;
-        else if (node.apvp() == ShapeKind2.General || node.apvp() == ShapeKind2.Right)
+        else if (node.StartKind == ShapeKind2.General || node.StartKind == ShapeKind2.Right)
             textBounds.Width -= indent;
 
         if (textBounds.Height < node.apvn().Height) {
@@ -189,11 +189,11 @@ internal partial struct CellPainter {
             textBounds = new RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, (float)node.apvn().Height);
         }
 
-        PaintFactory.auev(context, node, textBounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
+        PaintFactory.auev(context, node, textBounds, node.apvy(), node.ResizeMode, node.apvn(), node.apvo(), node.StartKind, node.EndKind);
     }
 
     internal static void PaintPlainCell(Canvas context, ShapeNode node) {
-        RectangleF bounds = node.apvl();
+        RectangleF bounds = node.Bounds;
 
         if (bounds.Height < node.apvn().Height) {
             float shift = (node.apvn().Height - bounds.Height) / 2f;
@@ -232,7 +232,7 @@ internal partial struct CellPainter {
         Color shadow = Color.FromKnownColor(KnownColor.ControlDark);
         Color highlight = Color.White;
         Color dark = Color.Black;
-        RectangleF bounds = node.apvl();
+        RectangleF bounds = node.Bounds;
 
         context.FillRectangle((Brush)new SolidBrush(face), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
@@ -252,8 +252,8 @@ internal partial struct CellPainter {
         context.DrawPath(new Pen(dark), darkPath);
 
         RectangleF previousClip = context.ClipBounds();
-        context.SetClip(node.apvl());
-        PaintFactory.auev(context, node, node.apvl(), node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
+        context.SetClip(node.Bounds);
+        PaintFactory.auev(context, node, node.Bounds, node.apvy(), node.ResizeMode, node.apvn(), node.apvo(), node.StartKind, node.EndKind);
         context.SetClip(previousClip);
     }
 
@@ -265,12 +265,12 @@ internal partial struct CellPainter {
         float boxSize = 10f;
         RectangleF box = new RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - boxSize) / 2f, boxSize, boxSize);
 
-        if (node.apwa() == Hyperlink.Checked) {
+        if (node.Hyperlink == Hyperlink.Checked) {
             GraphicsPath checkMark = new GraphicsPath();
             checkMark.AddLine(box.X + 3f, box.Y + 6f, box.X + 5f, box.Y + 8f);
             checkMark.AddLine(box.X + 5f, box.Y + 8f, box.X + 7f, box.Y + 4f);
             context.DrawPath(new Pen(Color.Black), checkMark);
-        } else if (node.apwa() == Hyperlink.Mixed) {
+        } else if (node.Hyperlink == Hyperlink.Mixed) {
             Brush hatch = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
             context.FillRectangle(hatch, box.X, box.Y, box.Width, box.Height);
         }
@@ -299,7 +299,7 @@ internal partial struct CellPainter {
         Brush background = new SolidBrush(Color.White);
         context.FillPie(background, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
 
-        if (node.apwa() == Hyperlink.Checked)
+        if (node.Hyperlink == Hyperlink.Checked)
             context.FillPie((Brush)new SolidBrush(Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
 
         SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
@@ -314,7 +314,7 @@ internal partial struct CellPainter {
     internal static void PaintListGrid(Canvas context, ShapeNode node) {
         int num2 = 10;
 
-        RectangleF rectangleF = node.apvl();
+        RectangleF rectangleF = node.Bounds;
         float num3 = 14f;
 
         RectangleF layoutRectangle = new RectangleF(rectangleF.X, rectangleF.Y, rectangleF.Width - num3, rectangleF.Height);
@@ -331,17 +331,17 @@ internal partial struct CellPainter {
         float rowHeight = sizeF.Height;
 
         float num7 = rectangleF.Y + 1f;
-        int index = node.apwc();
+        int index = node.Index;
 
-        while (node.apwb() != null && index < node.apwb().Count && num7 < rectangleF.Bottom - 1f) {
-            string text = Convert.ToString(node.apwb()[index]);
+        while (node.PrimaryList != null && index < node.PrimaryList.Count && num7 < rectangleF.Bottom - 1f) {
+            string text = Convert.ToString(node.PrimaryList[index]);
 
             RectangleF layoutRectangle2 = new RectangleF(rectangleF.X + 1f, num7, layoutRectangle.Width - 2f, rowHeight);
 
             context.DrawString(text, node.apvn(), (Brush)new SolidBrush(node.apvo()), layoutRectangle2);
 
-            if (node.apwd() != null) {
-                foreach (object selected in node.apwd()) {
+            if (node.SecondaryList != null) {
+                foreach (object selected in node.SecondaryList) {
                     if (Convert.ToInt16(selected) == index)
                         context.DrawRectangle(new Pen(Color.Black), layoutRectangle2.X, layoutRectangle2.Y, layoutRectangle2.Width, layoutRectangle2.Height);
                 }
@@ -374,14 +374,14 @@ internal partial struct CellPainter {
         DrawButtonFace(context, rectangleF2);
         context.FillRectangle((Brush)new SolidBrush(Color.Black), rectangleF2.X + 5f, rectangleF2.Y + 5f, 2f, 2f);
 
-        if (node.apwb() == null)
+        if (node.PrimaryList == null)
             return;
 
-        if (num13 - node.apwc() >= node.apwb().Count - 1)
+        if (num13 - node.Index >= node.PrimaryList.Count - 1)
             return;
 
-        float thumbHeight = (float)(num13 + 1) / node.apwb().Count * (rectangleF.Height - arrowUp.Height - rectangleF2.Height);
-        float thumbOffset = (float)(node.apwc() + 1) / node.apwb().Count * (rectangleF.Height - arrowUp.Height - rectangleF2.Height);
+        float thumbHeight = (float)(num13 + 1) / node.PrimaryList.Count * (rectangleF.Height - arrowUp.Height - rectangleF2.Height);
+        float thumbOffset = (float)(node.Index + 1) / node.PrimaryList.Count * (rectangleF.Height - arrowUp.Height - rectangleF2.Height);
 
         RectangleF thumb = new RectangleF(scrollBar.X, scrollBar.Y + arrowUp.Height + thumbOffset, num3, thumbHeight);
 
@@ -407,7 +407,7 @@ internal partial struct CellPainter {
     }
 
     internal static void PaintComboBox(Canvas context, ShapeNode node) {
-        RectangleF bounds = node.apvl();
+        RectangleF bounds = node.Bounds;
         context.FillRectangle((Brush)new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
         float buttonSize = 0f;
@@ -426,10 +426,10 @@ internal partial struct CellPainter {
             framePath.AddLine(textArea.X, textArea.Bottom, textArea.Right, textArea.Bottom);
             context.DrawPath(new Pen(Color.Black), framePath);
 
-            if (node.apwe() != null && node.apwe() != "") {
+            if (node.Caption != null && node.Caption != "") {
                 RectangleF textRect = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
                 textRect.X += 5f;
-                PaintFactory.auev(context, node, textRect, node.apwe(), node.apvt(), node.apvn(), node.apvo(), ShapeKind2.Left, ShapeKind2.Top);
+                PaintFactory.auev(context, node, textRect, node.Caption, node.ResizeMode, node.apvn(), node.apvo(), ShapeKind2.Left, ShapeKind2.Top);
             }
         }
 
@@ -457,12 +457,12 @@ internal partial struct CellPainter {
     internal static void PaintArrowLine(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
 
-        RectangleF textBounds = node.apvl();
+        RectangleF textBounds = node.Bounds;
         textBounds.Inflate(-3f, -1f);
         PaintFactory.auev(context, node, textBounds, node.apvy(), ResizeMode.Clip, node.apvn(), Color.Black, ShapeKind2.Left, ShapeKind2.Center);
 
         if (node.StartPoint != PointF.Empty) {
-            RectangleF bounds = node.apvl();
+            RectangleF bounds = node.Bounds;
             PointF point = new PointF(bounds.X, bounds.Y);
             PointF point2 = new PointF(bounds.Right, bounds.Y);
             PointF point3 = new PointF(bounds.Right, bounds.Bottom);
@@ -486,8 +486,8 @@ internal partial struct CellPainter {
     internal static void PaintPicture(Canvas context, ShapeNode node) {
         RectangleF bounds = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
 
-        if (!node.apvm().qtd()) {
-            Brush brush = PaintFactory.auev(node.apvm(), bounds);
+        if (!node.Fill.IsNone()) {
+            Brush brush = PaintFactory.auev(node.Fill, bounds);
             context.FillRectangle(brush, bounds);
         }
 
@@ -678,11 +678,11 @@ internal partial struct CellPainter {
     }
 
     private static void PaintBackground(Canvas context, ShapeNode node) {
-        if (!node.apvm().qtd()) {
+        if (!node.Fill.IsNone()) {
             GraphicsPath graphicsPath = new GraphicsPath();
-            graphicsPath.AddRectangle(node.apvl());
-            Brush brush = PaintFactory.auev(node.apvm(), graphicsPath);
-            context.FillRectangle(brush, node.apvl());
+            graphicsPath.AddRectangle(node.Bounds);
+            Brush brush = PaintFactory.auev(node.Fill, graphicsPath);
+            context.FillRectangle(brush, node.Bounds);
         }
 
         if (!node.apvf().afuo()) {

@@ -13,8 +13,8 @@ internal partial struct CellPainter {
          bounds.Width -= fontScale;
       }
 
-      bounds.X += (float)shape.arxe().abzj();
-      bounds.Y += (float)shape.arxe().abzl();
+      bounds.X += (float)shape.getShadow().GetLeft();
+      bounds.Y += (float)shape.getShadow().GetTop();
       if (bounds.Height < shape.getFont().Height) {
          float shift = (shape.getFont().Height - bounds.Height) / 2f;
          bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - shift, bounds.Width, shape.getFont().Height);
@@ -35,7 +35,7 @@ internal partial struct CellPainter {
       if (shape.getWidth() == 0f) {
          System.Drawing.PointF top = new System.Drawing.PointF(shape.GetBounds().X, shape.GetBounds().Y);
          System.Drawing.PointF bottom = new System.Drawing.PointF(shape.GetBounds().X, shape.getBoundsRect().Bottom);
-         if (shape.arwl == 1 || shape.arwl == 4) {
+         if (shape.level == 1 || shape.level == 4) {
             top.Y += (float)startInset;
             bottom.Y -= (float)endInset;
             canvas.DrawLine(pen, top, bottom);
@@ -51,7 +51,7 @@ internal partial struct CellPainter {
       if (shape.getHeight() == 0f) {
          System.Drawing.PointF left = new System.Drawing.PointF(shape.arxk(), shape.getY());
          System.Drawing.PointF right = new System.Drawing.PointF(shape.arxk() + shape.getWidth(), shape.getY());
-         if (shape.arwl == 1 || shape.arwl == 2) {
+         if (shape.level == 1 || shape.level == 2) {
             left.X += (float)startInset;
             right.X -= (float)endInset;
             canvas.DrawLine(pen, left, right);
@@ -74,14 +74,14 @@ internal partial struct CellPainter {
       System.Drawing.PointF bottomLeft = new System.Drawing.PointF(bounds.X, bounds.Y + shape.getHeight());
       System.Drawing.PointF bottomRight = new System.Drawing.PointF(bounds.X + shape.getWidth(), bounds.Y + shape.getHeight());
       System.Drawing.PointF topRight = new System.Drawing.PointF(bounds.X + shape.getWidth(), bounds.Y);
-      switch (shape.arwl) {
+      switch (shape.level) {
          case 1:
             topLeft.X += (float)startDx;
             topLeft.Y += (float)startDy;
             bottomRight.X -= (float)endDx;
             bottomRight.Y -= (float)endDy;
             canvas.DrawLine(pen, topLeft, bottomRight);
-            shape.arwt = topLeft;
+            shape.pivot = topLeft;
             shape.pivot = bottomRight;
             break;
          case 2:
@@ -90,7 +90,7 @@ internal partial struct CellPainter {
             topRight.X -= (float)endDx;
             topRight.Y += (float)endDy;
             canvas.DrawLine(pen, bottomLeft, topRight);
-            shape.arwt = bottomLeft;
+            shape.pivot = bottomLeft;
             shape.pivot = topRight;
             break;
          case 3:
@@ -99,7 +99,7 @@ internal partial struct CellPainter {
             topLeft.X += (float)endDx;
             topLeft.Y += (float)endDy;
             canvas.DrawLine(pen, bottomRight, topLeft);
-            shape.arwt = bottomRight;
+            shape.pivot = bottomRight;
             shape.pivot = topLeft;
             break;
          default:
@@ -108,7 +108,7 @@ internal partial struct CellPainter {
             bottomLeft.X += (float)endDx;
             bottomLeft.Y -= (float)endDy;
             canvas.DrawLine(pen, topRight, bottomLeft);
-            shape.arwt = topRight;
+            shape.pivot = topRight;
             shape.pivot = bottomLeft;
             break;
       }
@@ -127,8 +127,8 @@ internal partial struct CellPainter {
          bounds.Width -= fontScale + 5f;
       }
 
-      bounds.X += (float)shape.arxe().abzj();
-      bounds.Y += (float)shape.arxe().abzl();
+      bounds.X += (float)shape.getShadow().GetLeft();
+      bounds.Y += (float)shape.getShadow().GetTop();
       if (bounds.Height < shape.getFont().Height) {
          float shift = (shape.getFont().Height - bounds.Height) / 2f;
          bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - shift, bounds.Width, shape.getFont().Height);
@@ -374,7 +374,7 @@ internal partial struct CellPainter {
       System.Drawing.RectangleF textBounds = shape.getBoundsRect();
       textBounds.Inflate(-3f, -1f);
       GraphicsHelper.DrawTextInBounds(canvas, shape, textBounds, shape.getLabel(), (ValueKind7)2, shape.getFont(), System.Drawing.Color.Black, (ShapeStyleKind)7, (ShapeStyleKind)9);
-      if (shape.arwt != System.Drawing.PointF.Empty) {
+      if (shape.pivot != System.Drawing.PointF.Empty) {
          System.Drawing.RectangleF bounds = shape.getBoundsRect();
          System.Drawing.PointF topLeft = new System.Drawing.PointF(bounds.X, bounds.Y);
          System.Drawing.PointF topRight = new System.Drawing.PointF(bounds.Right, bounds.Y);
@@ -382,15 +382,15 @@ internal partial struct CellPainter {
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          pen.StartCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
          System.Drawing.PointF end;
-         if (topLeft.X > shape.arwt.X) {
+         if (topLeft.X > shape.pivot.X) {
             end = topLeft;
-         } else if (bottomRight.Y < shape.arwt.Y) {
+         } else if (bottomRight.Y < shape.pivot.Y) {
             end = bottomRight;
          } else {
             end = topRight;
          }
 
-         canvas.DrawLine(pen, shape.arwt, end);
+         canvas.DrawLine(pen, shape.pivot, end);
       }
    }
    internal static void DrawPictureCell(Canvas canvas, Shape shape) {

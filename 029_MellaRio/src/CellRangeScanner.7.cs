@@ -62,16 +62,16 @@ internal partial class CellRangeScanner
 		string str2 = "" + FormatDetector.ColumnNumberToLetters(destRange.FirstY) + "" + FormatDetector.ColumnNumberToLetters(destRange.FirstY);
 		if (value)
 		{
-			if (pageSetup.tzp() == null || pageSetup.tzp().Equals(""))
+			if (pageSetup.PrintTitleRows() == null || pageSetup.PrintTitleRows().Equals(""))
 			{
-				pageSetup.tzq(str);
-				pageSetup.tzo(str2);
+				pageSetup.PrintTitleRows(str);
+				pageSetup.PrintTitleColumns(str2);
 			}
 		}
-		else if (Filtered() && pageSetup.tzp() != null && pageSetup.tzp().Equals(str))
+		else if (Filtered() && pageSetup.PrintTitleRows() != null && pageSetup.PrintTitleRows().Equals(str))
 		{
-			pageSetup.tzq(null);
-			pageSetup.tzo(null);
+			pageSetup.PrintTitleRows(null);
+			pageSetup.PrintTitleColumns(null);
 		}
 		CellStyles.SetFlag(value, 2);
 	}

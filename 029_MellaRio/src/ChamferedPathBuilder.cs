@@ -18,7 +18,7 @@ internal class ChamferedPathBuilder : ShapeRenderer4
 		float width = bounds.Width;
 		float height = bounds.Height;
 		PointF[] array = new PointF[4];
-		int num = Shape.Orientation;
+		int num = Shape.level;
 		// An orientation outside 1 to 4 leaves all four points at the origin, so the polygon is
 		// degenerate.
 		switch (num)

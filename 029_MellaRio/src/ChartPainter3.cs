@@ -598,10 +598,10 @@ internal struct ChartPainter3
                 insetY = shape.Height() * beginLength / diagonal;
                 break;
         }
-        double tipX = (shape.Direction == 1 || shape.Direction == 2) ? shape.X() + insetX : shape.Bounds().Right - insetX;
-        double tipY = (shape.Direction == 1 || shape.Direction == 4) ? shape.Y() + insetY : shape.Bounds().Bottom - insetY;
+        double tipX = (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 2) ? shape.X() + insetX : shape.Bounds().Right - insetX;
+        double tipY = (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 4) ? shape.Y() + insetY : shape.Bounds().Bottom - insetY;
         double fromX, fromY, toX, toY;
-        switch (shape.Direction)
+        switch (shape.SubShapeIndex)
         {
             case 2:
                 fromX = shape.Bounds().X;
@@ -643,8 +643,8 @@ internal struct ChartPainter3
             double halfLength = beginLength / 2f;
             insetX = shape.Width() * halfLength / diagonal;
             insetY = shape.Height() * halfLength / diagonal;
-            double cornerX = (shape.Direction == 1 || shape.Direction == 2) ? shape.X() - insetX : shape.Bounds().Right + insetX;
-            double cornerY = (shape.Direction == 1 || shape.Direction == 4) ? shape.Y() - insetY : shape.Bounds().Bottom + insetY;
+            double cornerX = (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 2) ? shape.X() - insetX : shape.Bounds().Right + insetX;
+            double cornerY = (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 4) ? shape.Y() - insetY : shape.Bounds().Bottom + insetY;
             points.Add(new System.Drawing.PointF((float)cornerX, (float)cornerY));
         }
         float endWidth = 0f;
@@ -689,10 +689,10 @@ internal struct ChartPainter3
                 insetY = shape.Height() * endLength / diagonal;
                 break;
         }
-        double endTipX = (shape.Direction == 3 || shape.Direction == 4) ? shape.X() + insetX : shape.Bounds().Right - insetX;
-        double endTipY = (shape.Direction == 3 || shape.Direction == 2) ? shape.Y() + insetY : shape.Bounds().Bottom - insetY;
+        double endTipX = (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 4) ? shape.X() + insetX : shape.Bounds().Right - insetX;
+        double endTipY = (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 2) ? shape.Y() + insetY : shape.Bounds().Bottom - insetY;
         double endFromX, endFromY, endToX, endToY;
-        switch (shape.Direction)
+        switch (shape.SubShapeIndex)
         {
             case 1:
                 endFromX = shape.Bounds().Right;
@@ -734,8 +734,8 @@ internal struct ChartPainter3
             double halfLength = endLength / 2f;
             insetX = shape.Width() * halfLength / diagonal;
             insetY = shape.Height() * halfLength / diagonal;
-            double cornerX = (shape.Direction == 3 || shape.Direction == 4) ? shape.X() - insetX : shape.Bounds().Right + insetX;
-            double cornerY = (shape.Direction == 3 || shape.Direction == 2) ? shape.Y() - insetY : shape.Bounds().Bottom + insetY;
+            double cornerX = (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 4) ? shape.X() - insetX : shape.Bounds().Right + insetX;
+            double cornerY = (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 2) ? shape.Y() - insetY : shape.Bounds().Bottom + insetY;
             points.Add(new System.Drawing.PointF((float)cornerX, (float)cornerY));
             if (lineStyle.EndArrow() == ArrowStyle.Oval)
             {
@@ -882,7 +882,7 @@ internal struct ChartPainter3
         double beginInsetX = frame.Width * beginInset / diagonal;
         double beginInsetY = frame.Height * beginInset / diagonal;
         double startX, startArrowX, startY, startArrowY;
-        if (shape.Direction == 1 || shape.Direction == 2)
+        if (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 2)
         {
             startX = frame.X + offsetX;
             startArrowX = frame.X + beginInsetX;
@@ -892,7 +892,7 @@ internal struct ChartPainter3
             startX = frame.Right - offsetX;
             startArrowX = frame.Right - beginInsetX;
         }
-        if (shape.Direction == 1 || shape.Direction == 4)
+        if (shape.SubShapeIndex == 1 || shape.SubShapeIndex == 4)
         {
             startY = frame.Y + offsetY;
             startArrowY = frame.Y + beginInsetY;
@@ -904,11 +904,11 @@ internal struct ChartPainter3
         }
         if (lineStyle.BeginArrow() != ArrowStyle.None)
         {
-            shape.StartPoint = new System.Drawing.PointF((float)startArrowX, (float)startArrowY);
+            shape.Offset = new System.Drawing.PointF((float)startArrowX, (float)startArrowY);
         }
         else
         {
-            shape.StartPoint = new System.Drawing.PointF((float)startX, (float)startY);
+            shape.Offset = new System.Drawing.PointF((float)startX, (float)startY);
         }
         double endInset = 0d;
         switch (lineStyle.EndArrow())
@@ -926,7 +926,7 @@ internal struct ChartPainter3
         double endInsetX = frame.Width * endInset / diagonal;
         double endInsetY = frame.Height * endInset / diagonal;
         double endX, endArrowX, endY, endArrowY;
-        if (shape.Direction == 3 || shape.Direction == 4)
+        if (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 4)
         {
             endX = frame.X + offsetX;
             endArrowX = frame.X + endInsetX;
@@ -936,7 +936,7 @@ internal struct ChartPainter3
             endX = frame.Right - offsetX;
             endArrowX = frame.Right - endInsetX;
         }
-        if (shape.Direction == 3 || shape.Direction == 2)
+        if (shape.SubShapeIndex == 3 || shape.SubShapeIndex == 2)
         {
             endY = frame.Y + offsetY;
             endArrowY = frame.Y + endInsetY;
@@ -962,7 +962,7 @@ internal struct ChartPainter3
         float extentY;
         float adjustX = 1111f;
         float adjustY = 26041f;
-        System.Collections.ArrayList adjustments = shape.Geometry.Adjustments;
+        System.Collections.ArrayList adjustments = shape.Parameters.Items;
         if (adjustments.Count <= 0)
         {
             adjustX = 1111f;
@@ -1388,10 +1388,10 @@ internal struct ChartPainter3
         float extraWidth = 0f;
         float extraHeight = 0f;
         float offset = 0f;
-        if (shape.Geometry.Adjustments.Count > 0 && ((PathToken)shape.Geometry.Adjustments[0]).Code == 327)
+        if (shape.Parameters.Items.Count > 0 && ((PathToken)shape.Parameters.Items[0]).Code == 327)
         {
             float extent = shape.Width() > shape.Height() ? shape.Width() : shape.Height();
-            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Geometry.Adjustments[0]).Value) - 10800f) / 21600f;
+            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Parameters.Items[0]).Value) - 10800f) / 21600f;
         }
         if (shape.Spacing().BeginArrow() != ArrowStyle.None)
         {
@@ -1454,9 +1454,9 @@ internal struct ChartPainter3
         float offset;
         float weight = shape.Spacing().Weight();
         float extent = shape.Width() > shape.Height() ? shape.Width() : shape.Height();
-        if (shape.Geometry != null)
+        if (shape.Parameters != null)
         {
-            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Geometry.Adjustments[0]).Value) - 10800f) / 21600f;
+            offset = extent * (System.Convert.ToSingle(((PathToken)shape.Parameters.Items[0]).Value) - 10800f) / 21600f;
         }
         else
         {
@@ -1569,12 +1569,12 @@ internal struct ChartPainter3
         float width = shape.Width();
         float height = shape.Height();
         float weight = shape.Spacing().Weight();
-        if (shape.Geometry.Adjustments.Count > 0)
+        if (shape.Parameters.Items.Count > 0)
         {
-            left = ((PathToken)shape.Geometry.Adjustments[0]).Value / 21600f * width;
-            top = ((PathToken)shape.Geometry.Adjustments[1]).Value / 21600f * height;
-            right = ((PathToken)shape.Geometry.Adjustments[2]).Value / 21600f * width;
-            bottom = ((PathToken)shape.Geometry.Adjustments[3]).Value / 21600f * height;
+            left = ((PathToken)shape.Parameters.Items[0]).Value / 21600f * width;
+            top = ((PathToken)shape.Parameters.Items[1]).Value / 21600f * height;
+            right = ((PathToken)shape.Parameters.Items[2]).Value / 21600f * width;
+            bottom = ((PathToken)shape.Parameters.Items[3]).Value / 21600f * height;
         }
         if (left > 0f && top > 0f && right > 0f && bottom > 0f && top > height && bottom > height)
         {

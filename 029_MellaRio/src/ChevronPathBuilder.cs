@@ -78,7 +78,7 @@ internal class ChevronPathBuilder : ShapeRenderer4 {
         }
         // Orientations 1 and 4 give identical points, as do orientations 2 and 3. Any other value
         // leaves the points at (0,0), so the path collapses to a single point.
-        orientation = Shape.arwl;
+        orientation = Shape.level;
         switch (orientation)
         {
             case 1:

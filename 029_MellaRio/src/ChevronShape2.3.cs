@@ -15,7 +15,7 @@ internal class ChevronShape2 : ShapeRenderer2 {
 		}
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 		System.Drawing.PointF[] points = new System.Drawing.PointF[6];
-		int direction = (int)base.Item.apui;
+		int direction = (int)base.Item.Level;
 		switch (direction) {
 		case 1:
 		case 2:
@@ -46,18 +46,18 @@ internal class ChevronShape2 : ShapeRenderer2 {
 		return graphicsPath;
 	}
 	internal override void RenderItem() {
-		System.Drawing.RectangleF rect = this.Item.apvl();
+		System.Drawing.RectangleF rect = this.Item.Bounds;
 		if (!this.Item.apvf().afuo()) {
 			rect.Inflate(-(this.Item.apvf().afuv() / 2f), -(this.Item.apvf().afuv() / 2f));
 		}
-		float size = this.Item.apvl().Width / 3f;
+		float size = this.Item.Bounds.Width / 3f;
 		float num = PaintFactory.auev(this.Item.apvn());
-		ShapeKind2 kind = this.Item.apvp();
+		ShapeKind2 kind = this.Item.StartKind;
 		if (kind == (ShapeKind2)7 || kind == (ShapeKind2)9) {
 			rect.X += num + size;
 		} else if (kind == (ShapeKind2)0 || kind == (ShapeKind2)8) {
 			rect.Width -= num + size;
 		}
-		PaintFactory.auev(this.Canvas, this.Item, rect, this.Item.apvy(), this.Item.apvt(), this.Item.apvn(), this.Item.apvo(), this.Item.apvp(), this.Item.apvq());
+		PaintFactory.auev(this.Canvas, this.Item, rect, this.Item.apvy(), this.Item.ResizeMode, this.Item.apvn(), this.Item.apvo(), this.Item.StartKind, this.Item.EndKind);
 	}
 }

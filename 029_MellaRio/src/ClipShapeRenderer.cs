@@ -13,11 +13,11 @@ internal class ClipShapeRenderer : ShapeRenderer2
     /// </summary>
     private static void DrawBackground(Canvas context, ShapeNode node)
     {
-        if (!node.GetFill().IsNone())
+        if (!node.Fill.IsNone())
         {
             GraphicsPath path = new GraphicsPath();
             path.AddRectangle(node.GetBounds());
-            Brush brush = PaintFactory.CreateBrush(node.GetFill(), path);
+            Brush brush = PaintFactory.CreateBrush(node.Fill, path);
             context.FillRectangle(brush, node.GetBounds());
         }
 
@@ -48,7 +48,7 @@ internal class ClipShapeRenderer : ShapeRenderer2
             bounds.Inflate(-(Item.GetLine().GetWidth() / 2f), -(Item.GetLine().GetWidth() / 2f));
         }
 
-        float boxSize = PaintFactory.MeasureBox(Item.GetBoxSize());
+        float boxSize = PaintFactory.MeasureBox(Item.Font);
         // These kinds show the box at the left, so the text area starts one box width further
         // right.
         if (Item.GetKind() == ShapeKind2.CheckBox || Item.GetKind() == ShapeKind2.OptionButton)
@@ -67,12 +67,12 @@ internal class ClipShapeRenderer : ShapeRenderer2
 
         // A text area shorter than the box grows to the box height and moves up by half the
         // difference, keeping it centred; e.g. height 10 with box 16 moves up 3.
-        if (bounds.Height < Item.GetBoxSize().Height)
+        if (bounds.Height < Item.Font.Height)
         {
-            float shift = (Item.GetBoxSize().Height - bounds.Height) / 2f;
-            bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Item.GetBoxSize().Height);
+            float shift = (Item.Font.Height - bounds.Height) / 2f;
+            bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Item.Font.Height);
         }
 
-        PaintFactory.DrawContent(Canvas, Item, bounds, Item.GetText(), Item.GetFont(), Item.GetBoxSize(), Item.GetState(), Item.GetKind(), Item.GetStyle());
+        PaintFactory.DrawContent(Canvas, Item, bounds, Item.Text, Item.GetFont(), Item.Font, Item.GetState(), Item.GetKind(), Item.GetStyle());
     }
 }

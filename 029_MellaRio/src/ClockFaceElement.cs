@@ -20,14 +20,14 @@ internal class ClockFaceElement : ShapeRenderer4 {
 		float width=Shape.getBoundsRect().Width;
 		float height=Shape.getBoundsRect().Height;
 		RectangleF bounds=new RectangleF(left,top,width,height);
-		Pen pen=GraphicsHelper.CreatePen(Shape.getLineFormat());
+		Pen pen=GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		GraphicsPath path=new GraphicsPath();
 		path.AddEllipse(bounds);
 		Brush brush=GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(),path);
 		if (!Shape.getSelectionHandler().IsNoFill()) {
 			Canvas.FillEllipse(brush,bounds);
 		}
-		if (!Shape.getLineFormat().IsNoLine()) {
+		if (!Shape.getHandleStyle().IsActive()) {
 			Canvas.DrawEllipse(pen,left,top,width,height);
 			// Sine is subtracted because screen y grows downward. Each endpoint lies on the
 			// ellipse, using the half-width and half-height as its radii.

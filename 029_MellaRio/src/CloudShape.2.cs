@@ -42,7 +42,7 @@ internal class CloudShape : ElementRenderer
         RectangleF bounds = new RectangleF(x, y, width, height);
         canvas.ResetState();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-        ArrayList items = element.Adjustments.Items;
+        ArrayList items = element.Parameters.Items;
         int num = 23400;
         int num2 = 24400;
         int num3 = 25200;

@@ -463,7 +463,7 @@ internal class ColorConverter2
         }
         if (font.FontName() == RecordTableEnumerator.b("", 11) && font.IntegerSize() == 10)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 0.9422492401215805 };
@@ -485,7 +485,7 @@ internal class ColorConverter2
         }
         if (font.FontName() == RecordTableEnumerator.b("", 11) && font.IntegerSize() == 11)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 0.950920245398773 };
@@ -503,7 +503,7 @@ internal class ColorConverter2
         }
         if (font.FontName().StartsWith(RecordTableEnumerator.b("", 11)) && font.IntegerSize() == 9)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -521,7 +521,7 @@ internal class ColorConverter2
         }
         if (font.FontName().StartsWith(RecordTableEnumerator.b("", 11)) && font.IntegerSize() == 10)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -539,7 +539,7 @@ internal class ColorConverter2
         }
         if (font.FontName().StartsWith(RecordTableEnumerator.b("", 11)) && font.IntegerSize() == 11)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -557,7 +557,7 @@ internal class ColorConverter2
         }
         if (font.FontName().StartsWith(RecordTableEnumerator.b("", 11)) && font.IntegerSize() == 12)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -575,7 +575,7 @@ internal class ColorConverter2
         }
         if (font.FontName() == RecordTableEnumerator.b("", 11) && font.IntegerSize() == 9)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -597,7 +597,7 @@ internal class ColorConverter2
         }
         if (font.FontName() == RecordTableEnumerator.b("", 11) && font.IntegerSize() == 11)
         {
-            switch (sheet.ActiveCell().ubd())
+            switch (sheet.ActiveCell().PrintQuality)
             {
                 case 96:
                     return new double[] { 1.001543209876543, 0.9480122324159022 };
@@ -641,7 +641,7 @@ internal class ColorConverter2
         {
             return new double[] { 0.9006410256410257, 0.9548387096774194 };
         }
-        switch (sheet.ActiveCell().ubd())
+        switch (sheet.ActiveCell().PrintQuality)
         {
             case 96:
                 return new double[] { 1.001543209876543, 1.0010764262648009 };
@@ -666,12 +666,12 @@ internal class ColorConverter2
         double[] factors = GetFontScaleFactors(sheet);
         double titleWidth = 0.0;
         double titleHeight = 0.0;
-        if (setup.tzy() || (setup.uap() == 0 && setup.uaq() == 0))
+        if (setup.IsPercentScale || (setup.FitToPagesTall == 0 && setup.FitToPagesWide == 0))
         {
-            double zoom = setup.uay() / 100.0;
+            double zoom = setup.Zoom() / 100.0;
             return new double[] { zoom, zoom };
         }
-        if (setup.uaq() != 0)
+        if (setup.FitToPagesWide != 0)
         {
             for (int column = firstTitleColumn; column <= lastTitleColumn && column >= 0; column++)
             {
@@ -683,7 +683,7 @@ internal class ColorConverter2
                 scale[0] = 0.1;
             }
         }
-        if (setup.uap() != 0)
+        if (setup.FitToPagesTall != 0)
         {
             for (int row = firstTitleRow; row <= lastTitleRow && row >= 0; row++)
             {
@@ -696,7 +696,7 @@ internal class ColorConverter2
                 scale[1] = 0.1;
             }
         }
-        if (setup.uap() == 0 && setup.uaq() == 0)
+        if (setup.FitToPagesTall == 0 && setup.FitToPagesWide == 0)
         {
             scale[0] *= factors[0];
             scale[1] *= factors[1];
@@ -713,7 +713,7 @@ internal class ColorConverter2
             {
                 scale = factors;
             }
-            else if (setup.uap() == setup.uaq() && setup.uaq() == 1 && Math.Abs((scale[0] - scale[1]) / scale[0]) < 0.15)
+            else if (setup.FitToPagesTall == setup.FitToPagesWide && setup.FitToPagesWide == 1 && Math.Abs((scale[0] - scale[1]) / scale[0]) < 0.15)
             {
                 return scale;
             }
@@ -734,7 +734,7 @@ internal class ColorConverter2
         double totalWidth = 0.0;
         Allocator cells = sheet.Context();
         PageSetup2 setup = sheet.ActiveCell();
-        if (setup.tzy())
+        if (setup.IsPercentScale)
         {
             return scale;
         }
@@ -742,12 +742,12 @@ internal class ColorConverter2
         {
             totalWidth += cells.GetColumnWidthInches(column) * 72.0;
         }
-        totalWidth += titleWidth * (setup.uaq() - 1);
+        totalWidth += titleWidth * (setup.FitToPagesWide - 1);
         if (totalWidth == 0.0)
         {
             return scale;
         }
-        scale = setup.uaq() * pageWidth / totalWidth;
+        scale = setup.FitToPagesWide * pageWidth / totalWidth;
         return scale;
     }
 
@@ -757,7 +757,7 @@ internal class ColorConverter2
         double totalHeight = 0.0;
         Allocator cells = sheet.Context();
         PageSetup2 setup = sheet.ActiveCell();
-        if (setup.tzy())
+        if (setup.IsPercentScale)
         {
             return scale;
         }
@@ -765,20 +765,20 @@ internal class ColorConverter2
         {
             totalHeight += cells.GetWidthInInches(row) * 72.0;
         }
-        totalHeight += titleHeight * (setup.uap() - 1);
+        totalHeight += titleHeight * (setup.FitToPagesTall - 1);
         if (totalHeight == 0.0)
         {
             return scale;
         }
-        scale = setup.uap() * pageHeight / totalHeight;
+        scale = setup.FitToPagesTall * pageHeight / totalHeight;
         return scale;
     }
 
     internal static void GetPrintableArea(Worksheet2 sheet, out double width, out double height, double pageWidth, double pageHeight)
     {
         PageSetup2 setup = sheet.ActiveCell();
-        width = (pageWidth - (setup.uah() + setup.uak())) * 72.0;
-        height = (pageHeight - (setup.tzw() + setup.uan())) * 72.0;
+        width = (pageWidth - (setup.LeftMargin() + setup.RightMargin())) * 72.0;
+        height = (pageHeight - (setup.TopMargin() + setup.BottomMargin())) * 72.0;
     }
 
     private static string EscapeName(string name)
@@ -831,7 +831,7 @@ internal class ColorConverter2
 
     internal static void GetPaperSize(PageSetup2 pageSetup, out double width, out double height)
     {
-        switch ((int)pageSetup.tzm())
+        switch ((int)pageSetup.PaperSize())
         {
             case 1:
             case 2:
@@ -990,7 +990,7 @@ internal class ColorConverter2
                 height = Math.Round(11.692913385826772, 2);
                 break;
         }
-        if (pageSetup.uav() == 0)
+        if (pageSetup.Orientation() == 0)
         {
             double swap = width;
             width = height;
@@ -1527,7 +1527,7 @@ internal class ColorConverter2
 
     internal static void GetTitleColumns(Worksheet2 sheet, ArrayList ranges, ref int firstColumn, ref int lastColumn)
     {
-        string titles = sheet.ActiveCell().tzn();
+        string titles = sheet.ActiveCell().PrintTitleColumns();
         if (titles == null)
         {
             firstColumn = -1;
@@ -1562,7 +1562,7 @@ internal class ColorConverter2
 
     internal static void GetTitleRows(Worksheet2 sheet, ArrayList ranges, ref int firstRow, ref int lastRow)
     {
-        string titles = sheet.ActiveCell().tzp();
+        string titles = sheet.ActiveCell().PrintTitleRows();
         if (titles == null)
         {
             firstRow = -1;

@@ -93,7 +93,7 @@ internal class ComplexCrossShape : ShapeRenderer4
 		float num11 = width / 2f - num9;
 		// Seventeen points make a single polygon.
 		PointF[] array = new PointF[17];
-		switch (Shape.Orientation)
+		switch (Shape.level)
 		{
 		// Orientations 1 and 4 put the arrowhead at the top and the bar along the bottom edge.
 		case 1:

@@ -111,7 +111,7 @@ internal class ComplexPathShape : ShapeRenderer4
 		{
 			Shape.getSelectionHandler().SetColor(Color.White);
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout90, x, y, width, height, Shape.getLine().GetColor(), Shape.getLine().GetWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout90, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
 		renderer.SetRotation((float)Shape.getAngle());
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();

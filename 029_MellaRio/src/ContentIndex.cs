@@ -2,7 +2,7 @@ using System.Collections;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ContentIndex
+internal partial class ContentIndex
 {
 	internal Workbook2 Owner;
 

@@ -18,7 +18,7 @@ internal class CornerCutShape : ElementRenderer
         PointF[] array = new PointF[5];
         // CutCorner 1 cuts top-left, 2 bottom-left, 3 bottom-right and 4 top-right. Any other
         // value leaves all five points at (0,0), so the path is empty in effect.
-        switch (this.element.CutCorner)
+        switch (this.element.SubShapeIndex)
         {
             case 1:
                 // Example: a 100x50 rectangle at the origin gets (20,0) and (0,10) in place of the

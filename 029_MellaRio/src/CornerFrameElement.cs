@@ -15,7 +15,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 		float y=Shape.getY();
 		float width=Shape.getWidth();
 		float height=Shape.getHeight();
-		Pen pen=GraphicsHelper.CreatePen(Shape.getLineFormat());
+		Pen pen=GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		// Parts 2 and 4 get a scaled brush (0.8 factor), so those folded pieces fill in a
 		// different shade from parts 0, 1 and 3.
 		GraphicsPath part0Path = this.CreatePartPath(x,y,width,height,0);
@@ -37,7 +37,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 			Canvas.FillPath(part2Brush,part2Path);
 			Canvas.FillPath(part4Brush,part4Path);
 		}
-		if (!Shape.getLineFormat().IsNoLine()) {
+		if (!Shape.getHandleStyle().IsActive()) {
 			Canvas.DrawPath(pen,part0Path);
 			Canvas.DrawPath(pen,part1Path);
 			Canvas.DrawPath(pen,part2Path);
@@ -66,7 +66,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 		}
 		// Orientation 1 rolls at the top right, 2 at the bottom right, 3 at the bottom left, and 4
 		// at the top left, going by the coordinates each case uses.
-		int orientation=Shape.orientation;
+		int orientation=Shape.level;
 		switch (orientation) {
 		case 1:
 			if (part==0) {

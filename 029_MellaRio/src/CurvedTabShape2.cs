@@ -15,7 +15,7 @@ internal class CurvedTabShape2 : ShapeRenderer4
 	{
 		GraphicsPath path = new GraphicsPath();
 		PointF[] corners = new PointF[4];
-		switch (Shape.variant)
+		switch (Shape.level)
 		{
 			// Variants 1 and 4 curve the bottom edge, with the right side ending at 80% or 93% of
 			// the height and the left side at the other value.

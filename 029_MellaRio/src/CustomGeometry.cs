@@ -11,8 +11,8 @@ class ArcSectorShape : ElementRenderer
 	{
 		float x = bounds.X, y = bounds.Y, width = bounds.Width, height = bounds.Height;
 		float margin = 0;
-		if (element.PropertyTable.Properties.Count > 0)
-			margin = height / 2 * (1 - Convert.ToSingle(((PathToken)element.PropertyTable.Properties[0]).Value) / 10800f);
+		if (element.Parameters.Items.Count > 0)
+			margin = height / 2 * (1 - Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 10800f);
 		else
 			margin = height / 2 * 0.24898148f;
 		// inset grows as margin shrinks, so innerHeight equals 2 * margin; e.g. height 100 with
@@ -192,7 +192,7 @@ class GuidedPresetShape : ElementRenderer
 		RectangleF rect = new RectangleF(x, y, width, height);
 
 		int val = 0;
-		ArrayList attrs = element.PropertyTable.Properties;
+		ArrayList attrs = element.Parameters.Items;
 		// The adjust value is taken only when the first stored property has id 327; otherwise it
 		// falls back to 0.
 		if (attrs.Count > 0 && ((PathToken)attrs[0]).Code == 327)
@@ -322,11 +322,11 @@ class FramedPresetShape : ElementRenderer
 
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
-		ArrayList attrs = element.PropertyTable.Properties;
+		ArrayList attrs = element.Parameters.Items;
 		int gdRef5Adj = -10080, gdRef2Adj = 24300, gdRef8Adj = -3600,
 			gdRef7Adj = 4050, gdRef3Adj = -1800, gdRef6Adj = 4050;
 
-		if (element.PropertyTable.Properties.Count > 0)
+		if (element.Parameters.Items.Count > 0)
 		{
 			foreach (PathToken v in attrs)
 			{

@@ -48,42 +48,42 @@ internal class CustomGeometryShape : ElementRenderer
 
         // Only properties 327 and 328 supply values. Whichever of the two is missing falls back to
         // 15100 or 2100 respectively, which differ from the field's 2900.
-        if (element.ShapeData.Adjustments.Count > 0)
+        if (element.Parameters.Items.Count > 0)
         {
-            int count = element.ShapeData.Adjustments.Count;
+            int count = element.Parameters.Items.Count;
             // A single adjustment with any other property id leaves both values 0.
             if (count == 1)
             {
-                if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327)
+                if (((PathToken)element.Parameters.Items[0]).Code == 327)
                 {
-                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
+                    value = System.Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
                     value2 = 2100;
                 }
-                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328)
+                else if (((PathToken)element.Parameters.Items[0]).Code == 328)
                 {
                     value = 15100;
-                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
+                    value2 = System.Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
                 }
             }
             else if (count == 2)
             {
-                if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327
-                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 328)
+                if (((PathToken)element.Parameters.Items[0]).Code == 327
+                    && ((PathToken)element.Parameters.Items[1]).Code == 328)
                 {
-                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
-                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[1]).Value);
+                    value = System.Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
+                    value2 = System.Convert.ToInt32(((PathToken)element.Parameters.Items[1]).Value);
                 }
-                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327
-                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 329)
+                else if (((PathToken)element.Parameters.Items[0]).Code == 327
+                    && ((PathToken)element.Parameters.Items[1]).Code == 329)
                 {
-                    value = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
+                    value = System.Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
                     value2 = 2100;
                 }
-                else if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328
-                    && ((PathToken)element.ShapeData.Adjustments[1]).Code == 329)
+                else if (((PathToken)element.Parameters.Items[0]).Code == 328
+                    && ((PathToken)element.Parameters.Items[1]).Code == 329)
                 {
                     value = 15100;
-                    value2 = System.Convert.ToInt32(((PathToken)element.ShapeData.Adjustments[0]).Value);
+                    value2 = System.Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
                 }
             }
             else

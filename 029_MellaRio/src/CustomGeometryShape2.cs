@@ -133,13 +133,13 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 						CustomGeometryShape2.ConnectionPoints);
 		// The fill is set to white when qtg reports true, before qte is read for the renderer
 		// below.
-		if (Item.apvm().qtg())
-			Item.apvm().qte(Color.White);
+		if (Item.Fill.HasBorder())
+			Item.Fill.SetTint(Color.White);
 
 		renderer = new ShapeRenderer3(ShapeKind.Callout3, left, top, width, height,
 						Item.apvf().afur(), Item.apvf().afuv(),
-						Item.apvm().qte(), geometry);
-		renderer.afxm((float)Item.apvk());
+						Item.Fill.GetTint(), geometry);
+		renderer.afxm((float)Item.Rotation);
 		renderer.afxm(Canvas, Item, bounds);
 		base.RenderItem();
 	}

@@ -19,7 +19,7 @@ class CutCornerPathBuilder:ShapeRenderer2
 
 		System.Drawing.PointF[] points=new System.Drawing.PointF[5];
 
-		int orientation=Item.Orientation;
+		int orientation=Item.Level;
 
 		switch(orientation)
 			{

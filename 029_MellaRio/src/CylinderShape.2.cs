@@ -36,27 +36,27 @@ internal class CylinderShape : ElementRenderer
         // Both adjustment values are fractions of the height in 21600ths. num is the corner
         // radius, and num2 is the height of the point; for a height of 100 the defaults are 10 and
         // 50.
-        if (element.ShapeData.Adjustments.Count == 2)
+        if (element.Parameters.Items.Count == 2)
         {
-            num = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
-            num2 = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[1]).Value) / 21600f;
+            num = height * Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f;
+            num2 = height * Convert.ToSingle(((PathToken)element.Parameters.Items[1]).Value) / 21600f;
         }
-        else if (element.ShapeData.Adjustments.Count == 1)
+        else if (element.Parameters.Items.Count == 1)
         {
             // A single adjustment sets whichever of the two values its property id names, and the
             // other keeps its default.
-            if (((PathToken)element.ShapeData.Adjustments[0]).Code == 327)
+            if (((PathToken)element.Parameters.Items[0]).Code == 327)
             {
-                num = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
+                num = height * Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f;
             }
             else
             {
                 num = height / 10.0f;
             }
 
-            if (((PathToken)element.ShapeData.Adjustments[0]).Code == 328)
+            if (((PathToken)element.Parameters.Items[0]).Code == 328)
             {
-                num2 = height * Convert.ToSingle(((PathToken)element.ShapeData.Adjustments[0]).Value) / 21600f;
+                num2 = height * Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f;
             }
             else
             {
@@ -69,7 +69,7 @@ internal class CylinderShape : ElementRenderer
             num2 = (float)(3 * height / 6);
         }
 
-        int style = element.ShapeStyle;
+        int style = element.SubShapeIndex;
 
         // Styles 1 and 2 open the brace to the left, with the point on the right; styles 3 and 4
         // mirror it. Any other style draws no shape, but the text is still drawn.

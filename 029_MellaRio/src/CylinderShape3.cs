@@ -25,7 +25,7 @@ internal class CylinderShape3 : ShapeRenderer4
 		// The rectangle path only sizes the fill brush; it is never drawn itself.
 		graphicsPath.AddRectangle(rect);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
-		Pen pen = GraphicsHelper.CreatePen(Shape.getLine());
+		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		if (!Shape.getSelectionHandler().IsEmpty())
 		{
 			// The top ellipse and the body are filled separately; the body runs from the centre of
@@ -40,7 +40,7 @@ internal class CylinderShape3 : ShapeRenderer4
 			graphicsPath2.CloseFigure();
 			Canvas.FillPath(brush, graphicsPath2);
 		}
-		if (!Shape.getLine().IsEmpty())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			Canvas.DrawEllipse(pen, x, y, width, height / 3f);
 			// This repeats the lower half of the top ellipse, already stroked by DrawEllipse.

@@ -86,7 +86,7 @@ internal class DecagonShape : ShapeRenderer4
 
         // Points 0–2 form the top head and 5–7 the bottom head; 3–4 and 8–9 are the stem edges.
         // The stem is centred by the margin (Width - stemWidth) / 2.
-        switch (Shape.arwl)
+        switch (Shape.level)
         {
             case 1:
             case 2:

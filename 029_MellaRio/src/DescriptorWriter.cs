@@ -40,7 +40,7 @@ internal class DescriptorWriter : PacketBase
 		data[1] = 8;
 		// Bytes 0 to 27 stay zero apart from the two tag bytes at the start.
 		int pos = 28;
-		data[pos] = setup.ubh();
+		data[pos] = setup.HeaderFooterFlags;
 		pos += 2;
 		// Length slots are always reserved, even for absent strings, which leave theirs zero.
 		if (evenHeader != null)

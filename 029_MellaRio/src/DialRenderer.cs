@@ -14,51 +14,51 @@ internal class DialRenderer : ShapeRenderer2
         System.Drawing.Drawing2D.SmoothingMode oldMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
-        System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginX, OriginY, Item.apvl().Width, Item.apvl().Height);
+        System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginX, OriginY, Item.Bounds.Width, Item.Bounds.Height);
         System.Drawing.Drawing2D.GraphicsPath facePath = new System.Drawing.Drawing2D.GraphicsPath();
         facePath.AddEllipse(bounds);
-        System.Drawing.Brush faceBrush = PaintFactory.auev(Item.apvm(), facePath);
+        System.Drawing.Brush faceBrush = PaintFactory.auev(Item.Fill, facePath);
         System.Drawing.Pen pen = PaintFactory.auev(Item.apvf());
         // The face is filled and then outlined. The outline uses a fresh pen from the factory
         // rather than the one already stored in pen.
         Canvas.FillEllipse(faceBrush, bounds);
         Canvas.FillEllipse(PaintFactory.auev(Item.apvf()), bounds);
-        Item.apvm().qte();
+        Item.Fill.GetTint();
 
         System.Drawing.Drawing2D.GraphicsPath leftEyePath = new System.Drawing.Drawing2D.GraphicsPath();
         // Each eye is 10% of the size of the bounds. The left eye starts 30% of the way in
         // horizontally and 30% down; the right eye starts 60% of the way in.
-        leftEyePath.AddEllipse(Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        leftEyePath.AddEllipse(Item.apvh() + Item.Bounds.Width * 0.3f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
         System.Drawing.Brush leftEyeBrush;
         // When qtg() holds, the eye brush is fitted to the eye's own path. Otherwise it is fitted
         // to the whole face bounds, which spreads the gradient across the face.
-        if (Item.apvm().qtg()) {
-            leftEyeBrush = PaintFactory.auev(Item.apvm(), leftEyePath, 0.8f, 0f);
+        if (Item.Fill.HasBorder()) {
+            leftEyeBrush = PaintFactory.auev(Item.Fill, leftEyePath, 0.8f, 0f);
         }
         else {
-            leftEyeBrush = PaintFactory.auev(Item.apvm(), bounds, 0.8f, 0f);
+            leftEyeBrush = PaintFactory.auev(Item.Fill, bounds, 0.8f, 0f);
         }
-        Canvas.FillEllipse(leftEyeBrush, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
-        Canvas.DrawEllipse(pen, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.FillEllipse(leftEyeBrush, Item.apvh() + Item.Bounds.Width * 0.3f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
+        Canvas.DrawEllipse(pen, Item.apvh() + Item.Bounds.Width * 0.3f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
 
         System.Drawing.Drawing2D.GraphicsPath rightEyePath = new System.Drawing.Drawing2D.GraphicsPath();
-        rightEyePath.AddEllipse(Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        rightEyePath.AddEllipse(Item.apvh() + Item.Bounds.Width * 0.6f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
         System.Drawing.Brush rightEyeBrush;
-        if (Item.apvm().qtg()) {
-            rightEyeBrush = PaintFactory.auev(Item.apvm(), rightEyePath, 0.8f, 0f);
+        if (Item.Fill.HasBorder()) {
+            rightEyeBrush = PaintFactory.auev(Item.Fill, rightEyePath, 0.8f, 0f);
         }
         else {
-            rightEyeBrush = PaintFactory.auev(Item.apvm(), bounds, 0.8f, 0f);
+            rightEyeBrush = PaintFactory.auev(Item.Fill, bounds, 0.8f, 0f);
         }
-        Canvas.FillEllipse(rightEyeBrush, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
-        Canvas.DrawEllipse(pen, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.FillEllipse(rightEyeBrush, Item.apvh() + Item.Bounds.Width * 0.6f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
+        Canvas.DrawEllipse(pen, Item.apvh() + Item.Bounds.Width * 0.6f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
 
         // The mouth spans 2/9 to 7/9 of the width and is centred at 75% of the height. Its nominal
         // height is 1/10 of the height.
-        float mouthLeft = 2f * Item.apvl().Width / 9f;
-        float mouthTop = 7f * Item.apvl().Height / 10f;
-        float mouthWidth = 5f * Item.apvl().Width / 9f;
-        float mouthHeight = 1f * Item.apvl().Height / 10f;
+        float mouthLeft = 2f * Item.Bounds.Width / 9f;
+        float mouthTop = 7f * Item.Bounds.Height / 10f;
+        float mouthWidth = 5f * Item.Bounds.Width / 9f;
+        float mouthHeight = 1f * Item.Bounds.Height / 10f;
         float bend = 0f;
         float radius = 0f;
         float sweep = 0f;

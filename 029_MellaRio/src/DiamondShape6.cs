@@ -49,8 +49,8 @@ internal class DiamondShape6 : ShapeRenderer4
         {
             textBounds.Width -= scale;
         }
-        textBounds.X += (float)Shape.getPosition().getX() + (float)Shape.getWidth() * 0.26f;
-        textBounds.Y += (float)Shape.getPosition().getY() + (float)Shape.getHeight() * 0.2f;
+        textBounds.X += (float)Shape.getShadow().GetLeft() + (float)Shape.getWidth() * 0.26f;
+        textBounds.Y += (float)Shape.getShadow().GetTop() + (float)Shape.getHeight() * 0.2f;
         // Keeps the box at least one line tall, growing it evenly up and down; a 10 high box with
         // a 14 font becomes 14 high and moves up 2.
         if (textBounds.Height < Shape.getFont().Height)

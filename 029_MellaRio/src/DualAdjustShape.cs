@@ -128,8 +128,8 @@ internal class DualAdjustShape : ShapeRenderer4
                     b,
                     c,
                     d,
-                    Shape.getBorder().getColor(),
-                    Shape.getBorder().getWeight(),
+                    Shape.getHandleStyle().BorderColor(),
+                    Shape.getHandleStyle().BorderWidth(),
                     Shape.getSelectionHandler().getColor(),
                     l);
 

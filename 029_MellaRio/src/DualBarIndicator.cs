@@ -49,7 +49,7 @@ internal class DualBarIndicator : ShapeRenderer4
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(rect);
         Brush fill = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), path);
-        System.Drawing.Pen stroke = GraphicsHelper.CreatePen(Shape.getLine());
+        System.Drawing.Pen stroke = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 
         // The arrowhead's base sits at width - limit, and the shaft is inset by barOffset from the
         // top and the bottom.
@@ -79,7 +79,7 @@ internal class DualBarIndicator : ShapeRenderer4
             Canvas.FillRectangle(fill, bottom);
             Canvas.FillPath(fill, arrow);
         }
-        if (!Shape.getLine().IsVisible())
+        if (!Shape.getHandleStyle().IsVisible())
         {
             Canvas.DrawRectangle(stroke, x, y + barOffset, p2, barHeight);
             Canvas.DrawRectangle(stroke, x + 0.06444f * scale, y + barOffset, p3, barHeight);

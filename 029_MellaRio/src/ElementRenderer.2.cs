@@ -121,7 +121,7 @@ internal class ElementRenderer : IDisposable
 			return;
 		}
 		
-		if (element.HasOwnRotation || element.IsRotated)
+		if (element.Marked || element.Flagged)
 		{
 			RotateAroundCenter(shape.Angle());
 			return;

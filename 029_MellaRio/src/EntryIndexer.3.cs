@@ -257,7 +257,7 @@ internal partial class EntryIndexer : IDisposable {
             for (int index = 0; index < item.PointsRef().Count; index++) {
                 WriteNodeAtLevel(entry, item.PointsRef().GetPoint(index), index);
             }
-            if (Sheet.ChartKind() == FunctionId.Doughnut || Sheet.ChartKind() == FunctionId.Pie) {
+            if (Sheet.ChartKind == FunctionId.Doughnut || Sheet.ChartKind == FunctionId.Pie) {
                 WriteNodeAtLevel(entry, item.DefaultPointRef(), item.PointsRef().Count);
             }
         }
@@ -270,7 +270,7 @@ internal partial class EntryIndexer : IDisposable {
             for (int index = 0; index < item.PointsRef().Count; index++) {
                 WriteNode(entry, item.PointsRef().GetPoint(index));
             }
-            if (Sheet.ChartKind() == FunctionId.Doughnut || Sheet.ChartKind() == FunctionId.Pie) {
+            if (Sheet.ChartKind == FunctionId.Doughnut || Sheet.ChartKind == FunctionId.Pie) {
                 WriteNode(entry, item.DefaultPointRef());
             }
         }

@@ -309,7 +309,7 @@ internal partial class EntryIndexer : IDisposable
             this.Output = this.TableOutput;
         }
         this.Output.Apply(SpreadsheetUtilities.GetDefaultSheetName());
-        this.Output.SetMode(this.Sheet.Shapes().Owner().Parent().Workbook().Document().ViewMode());
+        this.Output.SetMode(this.Sheet.Shapes.Owner().Parent().Workbook().Document().ViewMode());
         this.FillDocumentInfo();
         this.Rebuild();
         this.WriteCollection();
@@ -335,7 +335,7 @@ internal partial class EntryIndexer : IDisposable
         }
         this.FillColorPalette(this.Sheet.Parent().Workbook());
         this.Output.Apply(Formatter.ToColorCode(this.Sheet.Kind()));
-        this.Output.SetFlags(this.Sheet.Flags());
+        this.Output.SetFlags(this.Sheet.Flags);
         this.WriteRootInfo();
         this.WriteItemProperties();
         this.WriteContent();

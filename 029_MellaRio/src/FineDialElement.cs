@@ -80,9 +80,9 @@ internal override void RenderContent()
     var textBounds = Shape.getBoundsRect();
     textBounds.Width -= innerOffset;
     textBounds.Height -= innerOffset;
-    if (!Shape.getLineFormat().IsEmpty())
+    if (!Shape.getHandleStyle().IsActive())
     {
-        textBounds.Inflate(-(Shape.getLineFormat().GetWidth() / 2f), -(Shape.getLineFormat().GetWidth() / 2f));
+        textBounds.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2f), -(Shape.getHandleStyle().BorderWidth() / 2f));
     }
 
     var fontScale = GraphicsHelper.GetFontScale(Shape.getFont());
@@ -95,8 +95,8 @@ internal override void RenderContent()
         textBounds.Width -= fontScale;
     }
 
-    textBounds.X += (float)Shape.getTextMargin().getLeft() + innerOffset / 2f;
-    textBounds.Y += (float)Shape.getTextMargin().getTop() + innerOffset / 2f;
+    textBounds.X += (float)Shape.getShadow().GetLeft() + innerOffset / 2f;
+    textBounds.Y += (float)Shape.getShadow().GetTop() + innerOffset / 2f;
 
     // Keep at least one line of text visible
     if (textBounds.Height < Shape.getFont().Height)

@@ -17,7 +17,7 @@ internal class FivePointPathShape : ShapeRenderer4
 		PointF[] array = new PointF[5];
 		// Directions 1 and 4 give an apex at the top, and 2 and 3 give one at the bottom. Any
 		// other value leaves all five points at the origin, which gives a degenerate path.
-		int direction = Shape.Direction;
+		int direction = Shape.level;
 		switch (direction)
 		{
 		case 1:

@@ -9,28 +9,28 @@ internal class FlaggedHeaderPayload : BiffRecord {
         // Bit 1 needs ubb and a zero uav, bit 4 follows tzt, bit 16 goes with the value at 16, and
         // bit 32 follows tzz.
         ushort flags = 0;
-        if (setup.ubb()) {
-            if (setup.uav() == 0) {
+        if (setup.HasPrinterSettings) {
+            if (setup.Orientation() == 0) {
                 flags |= 1;
             }
 
-            Array.Copy(BitConverter.GetBytes(setup.uat()), 0, data, 0, 4);
-            Array.Copy(BitConverter.GetBytes(setup.tzq()), 0, data, 4, 4);
-            Array.Copy(BitConverter.GetBytes(setup.ubc()), 0, data, 8, 4);
-            Array.Copy(BitConverter.GetBytes(setup.tzo()), 0, data, 12, 4);
+            Array.Copy(BitConverter.GetBytes(setup.PaperSizeValue), 0, data, 0, 4);
+            Array.Copy(BitConverter.GetBytes(setup.HorizontalResolution), 0, data, 4, 4);
+            Array.Copy(BitConverter.GetBytes(setup.VerticalResolution), 0, data, 8, 4);
+            Array.Copy(BitConverter.GetBytes(setup.Copies), 0, data, 12, 4);
         }
 
         // When uaz is true, bytes 16-17 stay zero and bit 16 stays clear.
-        if (!setup.uaz()) {
-            Array.Copy(BitConverter.GetBytes((ushort)setup.uao()), 0, data, 16, 2);
+        if (!setup.AutoFirstPageNumber) {
+            Array.Copy(BitConverter.GetBytes((ushort)setup.FirstPageNumber()), 0, data, 16, 2);
             flags |= 16;
         }
 
-        if (setup.tzt()) {
+        if (setup.BlackAndWhite()) {
             flags |= 4;
         }
 
-        if (setup.tzz()) {
+        if (setup.Draft()) {
             flags |= 32;
         }
 

@@ -56,49 +56,49 @@ internal class FormatBuilder
 		string str1;
 		string str2;
 		int num1 = 0;
-		if (this.pageSetup.ubj() && pageNumber == 1)
+		if (this.pageSetup.DifferentFirst() && pageNumber == 1)
 		{
 			if (this.isHeader)
 			{
-				str = this.pageSetup.ubd(0);
-				str1 = this.pageSetup.ubd(1);
-				str2 = this.pageSetup.ubd(2);
+				str = this.pageSetup.GetFirstPageHeaderText(0);
+				str1 = this.pageSetup.GetFirstPageHeaderText(1);
+				str2 = this.pageSetup.GetFirstPageHeaderText(2);
 			}
 			else
 			{
-				str = this.pageSetup.uaj(0);
-				str1 = this.pageSetup.uaj(1);
-				str2 = this.pageSetup.uaj(2);
+				str = this.pageSetup.GetFirstPageFooterText(0);
+				str1 = this.pageSetup.GetFirstPageFooterText(1);
+				str2 = this.pageSetup.GetFirstPageFooterText(2);
 			}
 		}
-		else if (this.pageSetup.ubi() && pageNumber % 2 == 0)
+		else if (this.pageSetup.DifferentOddEven() && pageNumber % 2 == 0)
 		{
 			if (this.isHeader)
 			{
-				str = this.pageSetup.uak(0);
-				str1 = this.pageSetup.uak(1);
-				str2 = this.pageSetup.uak(2);
+				str = this.pageSetup.GetEvenPageHeaderText(0);
+				str1 = this.pageSetup.GetEvenPageHeaderText(1);
+				str2 = this.pageSetup.GetEvenPageHeaderText(2);
 			}
 			else
 			{
-				str = this.pageSetup.tzq(0);
-				str1 = this.pageSetup.tzq(1);
-				str2 = this.pageSetup.tzq(2);
+				str = this.pageSetup.GetEvenPageFooterText(0);
+				str1 = this.pageSetup.GetEvenPageFooterText(1);
+				str2 = this.pageSetup.GetEvenPageFooterText(2);
 			}
 		}
 		else
 		{
 			if (this.isHeader)
 			{
-				str = this.pageSetup.tzo(0);
-				str1 = this.pageSetup.tzo(1);
-				str2 = this.pageSetup.tzo(2);
+				str = this.pageSetup.GetHeaderText(0);
+				str1 = this.pageSetup.GetHeaderText(1);
+				str2 = this.pageSetup.GetHeaderText(2);
 			}
 			else
 			{
-				str = this.pageSetup.uac(0);
-				str1 = this.pageSetup.uac(1);
-				str2 = this.pageSetup.uac(2);
+				str = this.pageSetup.GetFooterText(0);
+				str1 = this.pageSetup.GetFooterText(1);
+				str2 = this.pageSetup.GetFooterText(2);
 			}
 		}
 		if (str != null)

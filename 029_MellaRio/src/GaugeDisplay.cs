@@ -110,12 +110,12 @@ internal class GaugeDisplay : ShapeRenderer2
 		// remaining parameters unset.
 		ShapeGeometry geometry = new ShapeGeometry(Vertices, Segments, Formulas, adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, Handles);
 		// An automatic fill is replaced with white before the colour is read for the renderer.
-		if (Item.GetFill().IsAuto())
+		if (Item.Fill.HasBorder())
 		{
-			Item.GetFill().FillColor(Color.White);
+			Item.Fill.SetTint(Color.White);
 		}
-		ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.CurvedUpArrow, left, top, width, height, Item.GetLine().GetWeight(), Item.GetLine().GetColor(), Item.GetFill().FillColor(), geometry);
-		renderer.SetRotation(Item.GetRotation());
+		ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.CurvedUpArrow, left, top, width, height, Item.GetLine().GetWeight(), Item.GetLine().GetColor(), Item.Fill.GetTint(), geometry);
+		renderer.SetRotation(Item.Rotation);
 		renderer.Draw(Canvas, Item, bounds);
 		// Base rendering runs after the shape is drawn, so its output lies on top.
 		base.RenderItem();

@@ -129,7 +129,7 @@ internal class GeometryShape : ShapeRenderer4
         {
             Shape.getSelectionHandler().setFillColor(Color.White);
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.EllipseRibbon, x, y, width, height, Shape.getLine().getColor(), Shape.getLine().getWidth(), Shape.getSelectionHandler().getFillColor(), shadowData);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.EllipseRibbon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getFillColor(), shadowData);
         renderer.SetAngle((float)Shape.getAngle());
         renderer.Draw(Canvas, Shape, imgRect);
         // Text is drawn after the outline so the label sits on top of it.

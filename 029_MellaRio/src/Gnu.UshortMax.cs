@@ -20,17 +20,17 @@ internal partial class WorksheetReader6 {
       }
 
       if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzy(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.LeftMargin(EnumTextConverter2.ParseDouble(reader.Value));
       } else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzk(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.RightMargin(EnumTextConverter2.ParseDouble(reader.Value));
       } else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzm(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.TopMargin(EnumTextConverter2.ParseDouble(reader.Value));
       } else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzo(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.BottomMargin(EnumTextConverter2.ParseDouble(reader.Value));
       } else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzs(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.HeaderMargin(EnumTextConverter2.ParseDouble(reader.Value));
       } else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-        setup.tzj(EnumTextConverter2.ParseDouble(reader.Value));
+        setup.FooterMargin(EnumTextConverter2.ParseDouble(reader.Value));
       }
     }
 
@@ -45,23 +45,23 @@ internal partial class WorksheetReader6 {
     }
 
     PageSetup2 setup = Context.ActiveCell();
-    setup.uaj(false);
-    setup.uak(false);
-    setup.tzm(false);
-    setup.tzw(false);
+    setup.PrintGridlines = false;
+    setup.PrintHeadings = false;
+    setup.CenterHorizontally(false);
+    setup.CenterVertically(false);
     while (reader.MoveToNextAttribute()) {
       if (reader.NamespaceURI != "") {
         continue;
       }
 
       if (reader.LocalName == RecordTableEnumerator.b("", 11) && reader.Value == RecordTableEnumerator.b("", 11)) {
-        setup.uaj(true);
+        setup.PrintGridlines = true;
       } else if (reader.LocalName == RecordTableEnumerator.b("", 11) && reader.Value == RecordTableEnumerator.b("", 11)) {
-        setup.uak(true);
+        setup.PrintHeadings = true;
       } else if (reader.LocalName == RecordTableEnumerator.b("", 11) && reader.Value == RecordTableEnumerator.b("", 11)) {
-        setup.tzm(true);
+        setup.CenterHorizontally(true);
       } else if (reader.LocalName == RecordTableEnumerator.b("", 11) && reader.Value == RecordTableEnumerator.b("", 11)) {
-        setup.tzw(true);
+        setup.CenterVertically(true);
       }
     }
 

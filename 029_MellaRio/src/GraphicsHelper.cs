@@ -629,7 +629,7 @@ internal struct GraphicsHelper
 
     internal static RectangleF CalculateTextBounds(Shape shape)
     {
-        ShapeStyle3 style = shape.getLineStyle();
+        ShapeStyle3 style = shape.getHandleStyle();
         RectangleF bounds = shape.getBoundsRect();
         ArrayList points = new ArrayList();
         points.Add(new PointF(shape.getX(), shape.getY()));
@@ -684,17 +684,17 @@ internal struct GraphicsHelper
                 break;
         }
         double tipX;
-        if (shape.direction == 1 || shape.direction == 2)
+        if (shape.level == 1 || shape.level == 2)
             tipX = shape.getX() + offsetX;
         else
             tipX = bounds.Right - offsetX;
         double tipY;
-        if (shape.direction == 1 || shape.direction == 4)
+        if (shape.level == 1 || shape.level == 4)
             tipY = shape.getY() + offsetY;
         else
             tipY = bounds.Bottom - offsetY;
         double startX, startY, endX, endY;
-        switch (shape.direction)
+        switch (shape.level)
         {
             case 1:
                 startX = bounds.X;
@@ -739,12 +739,12 @@ internal struct GraphicsHelper
             offsetX = shape.getWidth() * half / diagonal;
             offsetY = shape.getHeight() * half / diagonal;
             double cornerX;
-            if (shape.direction == 1 || shape.direction == 2)
+            if (shape.level == 1 || shape.level == 2)
                 cornerX = shape.getX() - offsetX;
             else
                 cornerX = bounds.Right + offsetX;
             double cornerY;
-            if (shape.direction == 1 || shape.direction == 4)
+            if (shape.level == 1 || shape.level == 4)
                 cornerY = shape.getY() - offsetY;
             else
                 cornerY = bounds.Bottom + offsetY;
@@ -795,17 +795,17 @@ internal struct GraphicsHelper
                 break;
         }
         double endTipX;
-        if (shape.direction == 3 || shape.direction == 4)
+        if (shape.level == 3 || shape.level == 4)
             endTipX = shape.getX() + endOffsetX;
         else
             endTipX = bounds.Right - endOffsetX;
         double endTipY;
-        if (shape.direction == 3 || shape.direction == 2)
+        if (shape.level == 3 || shape.level == 2)
             endTipY = shape.getY() + endOffsetY;
         else
             endTipY = bounds.Bottom - endOffsetY;
         double lineEndX, lineEndY, lineStartX, lineStartY;
-        switch (shape.direction)
+        switch (shape.level)
         {
             case 1:
                 lineEndX = bounds.Right;
@@ -850,12 +850,12 @@ internal struct GraphicsHelper
             endOffsetX = shape.getWidth() * half / endDiagonal;
             endOffsetY = shape.getHeight() * half / endDiagonal;
             double cornerX;
-            if (shape.direction == 3 || shape.direction == 4)
+            if (shape.level == 3 || shape.level == 4)
                 cornerX = shape.getX() - endOffsetX;
             else
                 cornerX = bounds.Right + endOffsetX;
             double cornerY;
-            if (shape.direction == 3 || shape.direction == 2)
+            if (shape.level == 3 || shape.level == 2)
                 cornerY = shape.getY() - endOffsetY;
             else
                 cornerY = bounds.Bottom + endOffsetY;
@@ -959,7 +959,7 @@ internal struct GraphicsHelper
 
     internal static void UpdateConnectionPoints(Shape shape)
     {
-        ShapeStyle3 style = shape.getLineStyle();
+        ShapeStyle3 style = shape.getHandleStyle();
         if (style.IsActive())
             return;
         float lineWidth = style.BorderWidth();
@@ -985,7 +985,7 @@ internal struct GraphicsHelper
         double startInsetX = bounds.Width * startInset / diagonal;
         double startInsetY = bounds.Height * startInset / diagonal;
         double lineStartX, startX;
-        if (shape.direction == 1 || shape.direction == 2)
+        if (shape.level == 1 || shape.level == 2)
         {
             lineStartX = bounds.X + shiftX;
             startX = bounds.X + startInsetX;
@@ -996,7 +996,7 @@ internal struct GraphicsHelper
             startX = bounds.Right - startInsetX;
         }
         double lineStartY, startY;
-        if (shape.direction == 1 || shape.direction == 4)
+        if (shape.level == 1 || shape.level == 4)
         {
             lineStartY = bounds.Y + shiftY;
             startY = bounds.Y + startInsetY;
@@ -1007,9 +1007,9 @@ internal struct GraphicsHelper
             startY = bounds.Bottom - startInsetY;
         }
         if (style.Offset() != ArrowHead.None)
-            shape.startPoint = new PointF((float)startX, (float)startY);
+            shape.anchor = new PointF((float)startX, (float)startY);
         else
-            shape.startPoint = new PointF((float)lineStartX, (float)lineStartY);
+            shape.anchor = new PointF((float)lineStartX, (float)lineStartY);
 
         double endInset = 0d;
         switch (style.Origin())
@@ -1027,7 +1027,7 @@ internal struct GraphicsHelper
         double endInsetX = bounds.Width * endInset / diagonal;
         double endInsetY = bounds.Height * endInset / diagonal;
         double lineEndX, endX;
-        if (shape.direction == 3 || shape.direction == 4)
+        if (shape.level == 3 || shape.level == 4)
         {
             lineEndX = bounds.X + shiftX;
             endX = bounds.X + endInsetX;
@@ -1038,7 +1038,7 @@ internal struct GraphicsHelper
             endX = bounds.Right - endInsetX;
         }
         double lineEndY, endY;
-        if (shape.direction == 3 || shape.direction == 2)
+        if (shape.level == 3 || shape.level == 2)
         {
             lineEndY = bounds.Y + shiftY;
             endY = bounds.Y + endInsetY;
@@ -1106,7 +1106,7 @@ internal struct GraphicsHelper
             result = new RectangleF(shape.getX(), shape.getY(), labelWidth, labelHeight + bounds.Height + 1f);
         else
             result = new RectangleF(shape.getX(), shape.getY(), bounds.Width, labelHeight + bounds.Height + 1f);
-        result.Inflate(shape.getLineStyle().BorderWidth(), shape.getLineStyle().BorderWidth());
+        result.Inflate(shape.getHandleStyle().BorderWidth(), shape.getHandleStyle().BorderWidth());
         return result;
     }
 
@@ -1116,17 +1116,17 @@ internal struct GraphicsHelper
         bool hasStartArrow = false;
         bool hasEndArrow = false;
         ArrowHead kind = ArrowHead.Triangle;
-        if (shape.getLineStyle().Offset() != ArrowHead.None)
+        if (shape.getHandleStyle().Offset() != ArrowHead.None)
         {
-            kind = shape.getLineStyle().Offset();
+            kind = shape.getHandleStyle().Offset();
             hasStartArrow = true;
         }
-        if (shape.getLineStyle().Origin() != ArrowHead.None)
+        if (shape.getHandleStyle().Origin() != ArrowHead.None)
         {
-            kind = shape.getLineStyle().Origin();
+            kind = shape.getHandleStyle().Origin();
             hasEndArrow = true;
         }
-        float lineWidth = shape.getLineStyle().BorderWidth();
+        float lineWidth = shape.getHandleStyle().BorderWidth();
         if (!(lineWidth <= 1f))
             return result;
         RectangleF bounds = shape.getBoundsRect();
@@ -1240,7 +1240,7 @@ internal struct GraphicsHelper
             float size = shape.getWidth() > shape.getHeight() ? shape.getWidth() : shape.getHeight();
             offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).Value) - 10800f) / 21600f;
         }
-        ShapeStyle3 style = shape.getLineStyle();
+        ShapeStyle3 style = shape.getHandleStyle();
         if (style.Offset() != ArrowHead.None)
             GetArrowSize(style.Offset(), style.Target(), style.Effect(), style, ref arrowWidth, ref startHeight);
         if (style.Origin() != ArrowHead.None)
@@ -1278,7 +1278,7 @@ internal struct GraphicsHelper
         float width = System.Math.Abs(widthCos) + System.Math.Abs(heightCos);
         float height = System.Math.Abs(widthSin) + System.Math.Abs(heightSin);
         rectangleF = new RectangleF(shape.getX(), shape.getY(), width, height);
-        rectangleF.Inflate(shape.getLineStyle().BorderWidth(), shape.getLineStyle().BorderWidth());
+        rectangleF.Inflate(shape.getHandleStyle().BorderWidth(), shape.getHandleStyle().BorderWidth());
         return rectangleF;
     }
 
@@ -1290,7 +1290,7 @@ internal struct GraphicsHelper
         float extraWidth = 0f;
         float extraHeight = 0f;
         float offset = 0f;
-        float value = shape.getLineStyle().BorderWidth();
+        float value = shape.getHandleStyle().BorderWidth();
         if (shape.canvas != null)
         {
             float size = shape.getWidth() > shape.getHeight() ? shape.getWidth() : shape.getHeight();
@@ -1301,7 +1301,7 @@ internal struct GraphicsHelper
             float size = shape.getWidth() > shape.getHeight() ? shape.getWidth() : shape.getHeight();
             offset = size * 10800f / 21600f;
         }
-        ShapeStyle3 style = shape.getLineStyle();
+        ShapeStyle3 style = shape.getHandleStyle();
         if (style.Offset() != ArrowHead.None)
             GetArrowSize(style.Offset(), style.Target(), style.Effect(), style, ref arrowWidth, ref startHeight);
         if (style.Origin() != ArrowHead.None)
@@ -1429,7 +1429,7 @@ internal struct GraphicsHelper
         float adjustY2 = 0f;
         float width = shape.getWidth();
         float height = shape.getHeight();
-        float value = shape.getLineStyle().BorderWidth();
+        float value = shape.getHandleStyle().BorderWidth();
         if (shape.canvas.adjustments.Count > 0)
         {
             adjustX1 = ((PathToken)shape.canvas.adjustments[0]).Value / 21600f * width;

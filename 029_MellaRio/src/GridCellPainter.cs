@@ -23,12 +23,12 @@ internal class GridCellPainter : ShapeRenderer4
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(rectangleF);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
-		Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		if (!Shape.getSelectionHandler().isNone())
 		{
 			Canvas.FillRectangle(brush, rectangleF);
 		}
-		if (!Shape.getLineFormat().isNone())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			Canvas.DrawRectangle(pen, num, num2, width, height);
 			// For a width of 80 the inner lines fall 10 and 70 units from the left edge.
@@ -51,11 +51,11 @@ internal class GridCellPainter : ShapeRenderer4
 		float width = Shape.getBoundsRect().Width * 3f / 4f;
 		float height = Shape.getBoundsRect().Height;
 		RectangleF orgBounds = new RectangleF(x, y, width, height);
-		if (!Shape.getLineFormat().isNone())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			// The bounds shrink by half the line width on each side, so the text does not overlap
 			// the stroked border.
-			orgBounds.Inflate(-(Shape.getLineFormat().getWidth() / 2f), -(Shape.getLineFormat().getWidth() / 2f));
+			orgBounds.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2f), -(Shape.getHandleStyle().BorderWidth() / 2f));
 		}
 		float num2 = GraphicsHelper.GetFontScale(Shape.getFont());
 		// Depending on the start cap, the font scale either shifts the label right or trims its
@@ -70,8 +70,8 @@ internal class GridCellPainter : ShapeRenderer4
 		}
 		// The label is also offset by the left margin plus one eighth of the shape width, which
 		// clears the left inner line.
-		orgBounds.X += (float)Shape.getMargins().getLeft() + Shape.getWidth() / 8f;
-		orgBounds.Y += (float)Shape.getMargins().getTop();
+		orgBounds.X += (float)Shape.getShadow().GetLeft() + Shape.getWidth() / 8f;
+		orgBounds.Y += (float)Shape.getShadow().GetTop();
 		// A box shorter than the font is grown to the font height around its centre. For example,
 		// a height of 10 with a font height of 16 moves Y up by 3.
 		if (orgBounds.Height < Shape.getFont().Height)

@@ -84,7 +84,7 @@ internal class HeptagonShape : ShapeRenderer4
             }
         }
 
-        switch (Shape.arwl)
+        switch (Shape.level)
         {
             case 1:
             case 4:

@@ -41,7 +41,7 @@ internal class HexagonArrowShape:ShapeRenderer4
 					inset=((float) width-(float) width*0.7343981f);
 				}
 				int direction;
-				direction=Shape.orientation;
+				direction=Shape.level;
 				// Any orientation other than 1 to 4 leaves the path empty.
 				switch (direction)
 				{
@@ -83,11 +83,11 @@ internal class HexagonArrowShape:ShapeRenderer4
 		{
 				RectangleF textBounds;
 				textBounds=Shape.getBoundsRect();
-				if (!Shape.getLine().IsHidden())
+				if (!Shape.getHandleStyle().IsActive())
 				{
 					// Half the line width is taken off each side so the text stays inside the
 					// stroke.
-					textBounds.Inflate(-(Shape.getLine().GetWidth()/2), -(Shape.getLine().GetWidth()/2));
+					textBounds.Inflate(-(Shape.getHandleStyle().BorderWidth()/2), -(Shape.getHandleStyle().BorderWidth()/2));
 				}
 				RectangleF shapeBounds;
 				shapeBounds=Shape.getBoundsRect();

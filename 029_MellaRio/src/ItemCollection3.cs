@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ItemCollection3 : CollectionBase
+internal partial class ItemCollection3 : CollectionBase
 {
 	private ShapeCollection shapes;
 

@@ -6,7 +6,7 @@ using System.Reflection;
 /// InnerList, so CollectionBase hooks never run.
 /// </summary>
 [DefaultMember("Item")]
-internal class ItemCollection5 : CollectionBase
+internal partial class ItemCollection5 : CollectionBase
 {
     private ShapeCollection shapes;
 

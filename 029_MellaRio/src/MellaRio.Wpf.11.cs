@@ -159,7 +159,7 @@ internal class ShapePainter4 : ShapeRenderer4
 		{
 			Shape.getSelectionHandler().SetColor(Color.White);
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout90, left, top, width, height, Shape.getLineFormat().GetColor(), Shape.getLineFormat().GetWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout90, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
 		renderer.SetRotation(Shape.getAngle());
 		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
@@ -279,7 +279,7 @@ internal class ShapeOutline : ShapeRenderer4
 		// Shaft thickness is centred vertically. For example, a height of 100 with a shaftHeight
 		// of 60 gives a shaftTop of 20.
 		float shaftTop = (bounds.Height - shaftHeight) / 2f;
-		switch (Shape.Direction)
+		switch (Shape.level)
 		{
 		// Directions 1 and 2 point left, and the head is measured from the right edge.
 		case 1:

@@ -106,7 +106,7 @@ internal class FrameShape2 : ShapeRenderer4
         {
             Shape.getSelectionHandler().setFillColor(Color.White);
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout2, x, y, width, height, Shape.getLine().getColor(), Shape.getLine().getWeight(), Shape.getSelectionHandler().getFillColor(), geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout2, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getFillColor(), geometry);
         renderer.SetRotation(Shape.getAngle());
         renderer.Render(Canvas, Shape, bounds);
         // Text is drawn after the geometry so it sits on top of the filled body.

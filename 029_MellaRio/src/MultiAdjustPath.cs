@@ -73,7 +73,7 @@ internal class MultiAdjustPath : ShapeRenderer4
             new PointF[9];
         // Orientations 1 and 2 point the head up and down near the right edge; 3 and 4 do the same
         // near the left edge. Any other value leaves every point at the origin.
-        switch (Shape.orientation)
+        switch (Shape.level)
         {
             case 1:
                 array[0] = new System.Drawing.PointF(a + (c - 2f * g), b + i);

@@ -132,7 +132,7 @@ internal class MultiPathShape : ShapeRenderer4
 		System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
 		System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-		System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+		System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		System.Drawing.Drawing2D.GraphicsPath[] paths = CreatePaths(bounds);
 		System.Drawing.Brush brush = null;
 		if (paths == null)
@@ -151,7 +151,7 @@ internal class MultiPathShape : ShapeRenderer4
 				brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), paths[i]);
 				Canvas.FillPath(brush, paths[i]);
 			}
-			if (!Shape.getLineFormat().IsNone())
+			if (!Shape.getHandleStyle().IsActive())
 			{
 				Canvas.DrawPath(pen, paths[i]);
 			}

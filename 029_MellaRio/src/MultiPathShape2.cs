@@ -83,7 +83,7 @@ internal class MultiPathShape2 : ShapeRenderer2
 
       // Every supported direction uses the same horizontal outline; for any other value all points
       // stay at the origin.
-      switch (this.Item.Direction)
+      switch (this.Item.Level)
       {
         case 1:
         case 2:

@@ -789,15 +789,15 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			{
 				throw new CriteriaException(StatusCode.Warn, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
 			}
-			if (sheet.Context().Comments().IsPrintAreaDirty())
+			if (sheet.Context().Comments().IsPrintAreaChanged)
 			{
 				UpdatePrintArea(sheet, i);
-				sheet.Context().Comments().SetPrintAreaDirty(false);
+				sheet.Context().Comments().IsPrintAreaChanged = false;
 			}
-			if (sheet.Context().Comments().IsPrintTitlesDirty())
+			if (sheet.Context().Comments().IsPrintTitlesChanged)
 			{
 				UpdatePrintTitles(sheet, i);
-				sheet.Context().Comments().SetPrintTitlesDirty(false);
+				sheet.Context().Comments().IsPrintTitlesChanged = false;
 			}
 		}
 	}

@@ -80,7 +80,7 @@ internal override GraphicsPath CreatePath(RectangleF bounds) {
     PointF[] points = new PointF[11];
     GraphicsPath path = new GraphicsPath();
     // Only directions 1 to 4 fill the points; any other value leaves all eleven at the origin.
-    switch (Shape.Direction) {
+    switch (Shape.level) {
     // Directions 1 and 4 point the arrow up, with the box along the bottom edge.
     case 1:
     case 4:

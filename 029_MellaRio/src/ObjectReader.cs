@@ -147,12 +147,12 @@ internal class ObjectReader
         // hold at least 48 bytes.
         this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
         PageSetup2 setup = this.sheet.ActiveCell();
-        setup.SetLeftMargin(BitConverter.ToDouble(this.buffer, 0));
-        setup.SetRightMargin(BitConverter.ToDouble(this.buffer, 8));
-        setup.SetTopMargin(BitConverter.ToDouble(this.buffer, 16));
-        setup.SetBottomMargin(BitConverter.ToDouble(this.buffer, 24));
-        setup.SetHeaderMargin(BitConverter.ToDouble(this.buffer, 32));
-        setup.SetFooterMargin(BitConverter.ToDouble(this.buffer, 40));
+        setup.LeftMargin(BitConverter.ToDouble(this.buffer, 0));
+        setup.RightMargin(BitConverter.ToDouble(this.buffer, 8));
+        setup.TopMargin(BitConverter.ToDouble(this.buffer, 16));
+        setup.BottomMargin(BitConverter.ToDouble(this.buffer, 24));
+        setup.HeaderMargin(BitConverter.ToDouble(this.buffer, 32));
+        setup.FooterMargin(BitConverter.ToDouble(this.buffer, 40));
     }
 
     private void ReadPrintOptions()
@@ -163,40 +163,40 @@ internal class ObjectReader
         // orientation. Value 8 keeps only the orientation. Value 1 selects landscape.
         if ((this.buffer[18] & 2) == 0)
         {
-            setup.SetPaperSize((PaperSize3)BitConverter.ToInt32(this.buffer, 0));
-            setup.SetScale(BitConverter.ToInt32(this.buffer, 4));
-            setup.SetCopies(BitConverter.ToInt32(this.buffer, 8));
+            setup.PaperSize((PaperSize3)BitConverter.ToInt32(this.buffer, 0));
+            setup.SetZoom(BitConverter.ToInt32(this.buffer, 4));
+            setup.Copies = BitConverter.ToInt32(this.buffer, 8);
             if ((this.buffer[18] & 8) == 0)
             {
-                setup.SetOrientation((this.buffer[18] & 1) != 0 ? FlagKind.Landscape : FlagKind.Portrait);
+                setup.Orientation((this.buffer[18] & 1) != 0 ? FlagKind.Landscape : FlagKind.Portrait);
             }
         }
         // Value 16 means an explicit first page number, read as an Int16 at offset 16. Without it,
         // the auto setting is left as it was.
         if ((this.buffer[18] & 16) != 0)
         {
-            setup.SetFirstPageNumber((int)BitConverter.ToInt16(this.buffer, 16));
-            setup.SetAutoFirstPageNumber(false);
+            setup.FirstPageNumber((int)BitConverter.ToInt16(this.buffer, 16));
+            setup.AutoFirstPageNumber = false;
         }
         // Black-and-white (4) and draft (32) are always applied, whatever the other bits say.
-        setup.SetBlackAndWhite((this.buffer[18] & 4) != 0);
-        setup.SetDraft((this.buffer[18] & 32) != 0);
+        setup.BlackAndWhite((this.buffer[18] & 4) != 0);
+        setup.Draft((this.buffer[18] & 32) != 0);
     }
 
     private void ReadHeaderFooter()
     {
         this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
         PageSetup2 setup = this.sheet.ActiveCell();
-        setup.SetHeaderFooterFlags(this.buffer[0]);
+        setup.HeaderFooterFlags = this.buffer[0];
         // Six strings follow from offset 2 in a fixed order, and each call moves the offset on.
         // Reordering these calls would shift every later section.
         int offset = 2;
-        this.ReadSections(ref offset, (i, s) => setup.SetOddHeader(i, s));
-        this.ReadSections(ref offset, (i, s) => setup.SetOddFooter(i, s));
-        this.ReadSections(ref offset, (i, s) => setup.SetEvenHeader(i, s));
-        this.ReadSections(ref offset, (i, s) => setup.SetEvenFooter(i, s));
-        this.ReadSections(ref offset, (i, s) => setup.SetFirstHeader(i, s));
-        this.ReadSections(ref offset, (i, s) => setup.SetFirstFooter(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetHeader(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetFooter(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetEvenPageHeader(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetEvenPageFooter(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetFirstPageHeader(i, s));
+        this.ReadSections(ref offset, (i, s) => setup.SetFirstPageFooter(i, s));
     }
 
     private void ReadSections(ref int offset, Action<int, string> apply)

@@ -19,7 +19,7 @@ internal class OutlineShape : ShapeRenderer4
         float width = bounds.Width;
         float height = bounds.Height;
         GraphicsPath graphicsPath = new GraphicsPath();
-        int direction = Shape.direction;
+        int direction = Shape.level;
         // Directions 1 and 3 and directions 2 and 4 give mirror-image waves by flipping arc sweep
         // signs; any other value returns an empty path.
         switch (direction)
@@ -54,10 +54,10 @@ internal class OutlineShape : ShapeRenderer4
         // coordinates.
         Canvas.ResetTransform();
         RectangleF textRectF = Shape.getBoundsRect();
-        if (!Shape.getLine().isEmpty())
+        if (!Shape.getHandleStyle().IsActive())
         {
             // Insets by half the line width so text does not overlap the stroke.
-            textRectF.Inflate(-(Shape.getLine().getWidth() / 2f), -(Shape.getLine().getWidth() / 2f));
+            textRectF.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2f), -(Shape.getHandleStyle().BorderWidth() / 2f));
         }
         float fontNormalSpaceCount = GraphicsHelper.GetFontScale(Shape.getFont());
         if (Shape.getStartCap() == ShapeStyleKind.Left || Shape.getStartCap() == ShapeStyleKind.LeftJustified)
@@ -70,9 +70,9 @@ internal class OutlineShape : ShapeRenderer4
             // gap on the right.
             textRectF.Width -= fontNormalSpaceCount;
         }
-        textRectF.X += (float)Shape.getTextMargin().getLeft();
+        textRectF.X += (float)Shape.getShadow().GetLeft();
         // Adds 0.2 of the shape height to move text below the top wave band.
-        textRectF.Y += (float)Shape.getTextMargin().getTop() + 0.2f * Shape.getHeight();
+        textRectF.Y += (float)Shape.getShadow().GetTop() + 0.2f * Shape.getHeight();
         // A rectangle shorter than one line of text is grown to the font height around its centre;
         // for example height 10 with a font height 16 moves Y up by 3.
         if (textRectF.Height < Shape.getFont().Height)

@@ -685,7 +685,7 @@ internal class PackageLoader
                 ArchiveEntry entry = _archive.ffk(path);
                 Stream stream = _archive.fer(entry);
                 byte[] data = StreamHelper2.ReadStreamBytes(stream, false);
-                item.Schema.ActiveCell().tzo(data);
+                item.Schema.ActiveCell().PrinterData = data;
             }
         }
 
@@ -816,7 +816,7 @@ internal class PackageLoader
 
             stream.Read(data, 0, (int)entry.fjb());
 
-            PictureShape picture = item.Schema.ActiveCell().tzj(setting.Name(), data);
+            PictureShape picture = item.Schema.ActiveCell().AddImage(setting.Name(), data);
             setting.ApplyStyle(picture, _workbook.Sheets().rii());
             _workbook.adae.glt.Add(Path.GetFileName(imagePath));
         }

@@ -228,7 +228,7 @@ internal class PackageWriter4
 		{
 			return;
 		}
-		byte[] data = this.Workbook.ActiveCell().GetData();
+		byte[] data = this.Workbook.ActiveCell().PrinterData;
 		bool added = false;
 		if (data != null && data.Length > 0)
 		{

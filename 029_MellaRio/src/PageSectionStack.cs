@@ -59,17 +59,17 @@ internal class PageSectionStack
 		this.converter = error;
 
 		float pageLeft;
-		if (worksheet.tzl())
-			pageLeft = (float)worksheet.uah() * 72;
+		if (worksheet.AlignWithMargins())
+			pageLeft = (float)worksheet.LeftMargin() * 72;
 		else
 			pageLeft = 54;
 
-		float pageTop = Math.Max((float)worksheet.uae() * 72, 1f);
-		float pageBottom = Math.Max((float)worksheet.uad() * 72, 1f);
+		float pageTop = Math.Max((float)worksheet.HeaderMargin() * 72, 1f);
+		float pageBottom = Math.Max((float)worksheet.FooterMargin() * 72, 1f);
 
 		float pageRight;
-		if (worksheet.tzl())
-			pageRight = (float)worksheet.uak() * 72;
+		if (worksheet.AlignWithMargins())
+			pageRight = (float)worksheet.RightMargin() * 72;
 		else
 			pageRight = 54;
 
@@ -92,24 +92,24 @@ internal class PageSectionStack
 		}
 		Area = new RectangleF(pointStart, size);
 
-		if (worksheet.ubk())
+		if (worksheet.ScaleWithDocument())
 		{
-			if (worksheet.uay() != 100)
+			if (worksheet.Zoom() != 100)
 			{
 				Dimensions = Layout.Values;
 			}
-			else if (worksheet.uav() == FlagKind.Landscape)
+			else if (worksheet.Orientation() == FlagKind.Landscape)
 			{
-				if (worksheet.uaq() != 0)
+				if (worksheet.FitToPagesWide != 0)
 					Dimensions[0] = Layout.Values[0];
-				if (worksheet.uap() != 0)
+				if (worksheet.FitToPagesTall != 0)
 					Dimensions[1] = Layout.Values[1];
 			}
 			else
 			{
-				if (worksheet.uaq() != 0)
+				if (worksheet.FitToPagesWide != 0)
 					Dimensions[1] = Layout.Values[1];
-				if (worksheet.uap() != 0)
+				if (worksheet.FitToPagesTall != 0)
 					Dimensions[0] = Layout.Values[0];
 			}
 		}

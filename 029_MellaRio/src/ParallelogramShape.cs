@@ -17,7 +17,7 @@ internal class ParallelogramShape : ShapeRenderer4
 		float offset = 0.21f * Math.Min(bounds.Width, bounds.Height);
 		// Orientations 1 and 3 lean one way and 2 and 4 the other. For any other value the points
 		// stay at the origin and the polygon has no area.
-		switch (Shape.Orientation)
+		switch (Shape.level)
 		{
 		case 1:
 		case 3:

@@ -198,7 +198,7 @@ internal class ParametricPolygonShape : ShapeRenderer4
         path = new GraphicsPath();
         points = new PointF[11];
         // Any orientation other than 1 to 4 adds no figure, and the returned path is empty.
-        orientation = this.Shape.arwl;
+        orientation = this.Shape.level;
         switch (orientation)
         {
             case 1:

@@ -40,7 +40,7 @@ internal class PentagonRenderer : ShapeRenderer4
 		array = new System.Drawing.PointF[3];
 		// Directions 1 and 4 draw the star point-up; 2 and 3 mirror it vertically within the box.
 		// Any other value yields an empty path.
-		switch (Shape.direction)
+		switch (Shape.level)
 		{
 			case 1:
 			case 4:

@@ -13,7 +13,7 @@ internal class PentagonShape3 : ShapeRenderer4
 		System.Drawing.PointF[] points = new System.Drawing.PointF[5];
 		// Orientations 2 and 3 put the peak at the top, while 1 and 4 put it at the bottom. The
 		// slanted edges take 20% of the height.
-		switch (Shape.orientation)
+		switch (Shape.level)
 		{
 		case 2:
 		case 3:

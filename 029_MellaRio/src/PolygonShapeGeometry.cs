@@ -189,7 +189,7 @@ internal class PolygonShapeGeometry : ShapeRenderer4
         shaftTop = height / 2f - shaftHeight / 2f;
         graphicsPath = new GraphicsPath();
         points = new PointF[11];
-        orientation = this.Shape.Orientation;
+        orientation = this.Shape.level;
         // Orientations 1 and 2 mirror the shape so the arrow points left with the callout on the
         // right. Orientations 3 and 4 put the callout on the left and point the arrow right. Any
         // other orientation returns an empty path.

@@ -131,13 +131,13 @@ internal partial class PresetGeometry : ElementRenderer
 		canvas.SaveState();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		// The adjustment is read as an integer here but as a float in RenderShape.
-		if (element.Geometry.Adjustments.Count <= 0)
+		if (element.Parameters.Items.Count <= 0)
 		{
 			adjustValues = new int[1] { 1800 };
 		}
 		else
 		{
-			int num5 = Convert.ToInt32(((PathToken)element.Geometry.Adjustments[0]).Value);
+			int num5 = Convert.ToInt32(((PathToken)element.Parameters.Items[0]).Value);
 			adjustValues = new int[1] { num5 };
 		}
 		ShapeGeometry geom = new ShapeGeometry(vertices, commands, formulas, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
@@ -159,7 +159,7 @@ internal partial class PresetGeometry : ElementRenderer
 		RectangleF rectangleF = element.Bounds();
 		float num = 0f;
 		// The default here is 1736, which differs from the 1800 used for the outline.
-		num = ((element.Geometry.Adjustments.Count <= 0) ? 1736f : Convert.ToSingle(((PathToken)element.Geometry.Adjustments[0]).Value));
+		num = ((element.Parameters.Items.Count <= 0) ? 1736f : Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value));
 		RectangleF rectangleF2 = element.Bounds();
 		float height = rectangleF2.Width;
 		RectangleF rectangleF3 = element.Bounds();

@@ -136,16 +136,16 @@ internal class PresetGeometryShape : ShapeRenderer2
             this.adjustValues = new int[] { adjust1, adjust2 };
         }
         ShapeGeometry geometry = new ShapeGeometry(vertices, segments, formulas, this.adjustValues, (TextRect[])null, 21600, 21600, int.MinValue, int.MinValue, gluePoints);
-        // When apvm().qtg() reports true, the fill colour is forced to white before the renderer
+        // When the fill holds a brush builder (Fill.HasBorder()), the fill colour is forced to white before the renderer
         // reads it.
-        if (Item.apvm().qtg())
+        if (Item.Fill.HasBorder())
         {
-            Item.apvm().qte(Color.White);
+            Item.Fill.SetTint(Color.White);
         }
-        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.BlockArc, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), geometry);
+        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.BlockArc, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.Fill.GetTint(), geometry);
         // The line width must be set before drawing, because the following call renders onto the
         // canvas.
-        renderer.afxm((float)Item.apvk());
+        renderer.afxm((float)Item.Rotation);
         renderer.afxm(Canvas, Item, rect);
     }
     #endregion

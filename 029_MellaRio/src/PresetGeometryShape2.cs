@@ -52,12 +52,12 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         ShapeGeometry geometry = new ShapeGeometry(Vertices, SegmentInfo, Formulas, this.adjustments, TextRects, 0x5460, 0x5460, -2147483648, -2147483648, ConnectionPoints);
         // Auto colour is replaced with white in the item's own fill, so the change stays after
         // drawing.
-        if (this.Item.GetFill().IsAutoColor())
+        if (this.Item.Fill.HasBorder())
         {
-            this.Item.GetFill().SetForeColor(System.Drawing.Color.White);
+            this.Item.Fill.SetTint(System.Drawing.Color.White);
         }
-        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.LeftBracket, left, top, width, height, this.Item.GetLine().GetColor(), this.Item.GetLine().GetWidth(), this.Item.GetFill().GetForeColor(), geometry);
-        renderer.SetRotation((float)this.Item.GetRotation());
+        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.LeftBracket, left, top, width, height, this.Item.GetLine().GetColor(), this.Item.GetLine().GetWidth(), this.Item.Fill.GetTint(), geometry);
+        renderer.SetRotation((float)this.Item.Rotation);
         renderer.Draw(this.Canvas, this.Item, bounds);
     }
 

@@ -99,9 +99,9 @@ internal class PresetShape : ShapeRenderer2
         }
 
         ShapeGeometry geometry = new ShapeGeometry(Vertices, Segments, Formulas, adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, Handles);
-        if (Item.GetFill().IsAutomatic())
+        if (Item.Fill.HasBorder())
         {
-            Item.GetFill().SetColor(Color.White);
+            Item.Fill.SetTint(Color.White);
         }
 
         ShapeRenderer3 renderer = new ShapeRenderer3(
@@ -112,9 +112,9 @@ internal class PresetShape : ShapeRenderer2
             height,
             Item.GetLine().GetColor(),
             Item.GetLine().GetWidth(),
-            Item.GetFill().GetColor(),
+            Item.Fill.GetTint(),
             geometry);
-        renderer.SetRotation((float)Item.GetRotation());
+        renderer.SetRotation((float)Item.Rotation);
         renderer.Render(Canvas, Item, bounds);
         base.RenderItem();
     }

@@ -79,12 +79,12 @@ internal class PresetShape2 : ShapeRenderer2 {
 
         // When this check on the fill is true, white is written back to the item before its colour
         // is read for the renderer. This changes the item's own state.
-        if (Item.apvm().qtg()) {
-            Item.apvm().qte(System.Drawing.Color.White);
+        if (Item.Fill.HasBorder()) {
+            Item.Fill.SetTint(System.Drawing.Color.White);
         }
 
-        renderer = new ShapeRenderer3(ShapeKind.Callout90, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), geometry);
-        renderer.afxm((float)Item.apvk());
+        renderer = new ShapeRenderer3(ShapeKind.Callout90, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.Fill.GetTint(), geometry);
+        renderer.afxm((float)Item.Rotation);
         renderer.afxm(Canvas, Item, bounds);
         base.RenderItem();
     }

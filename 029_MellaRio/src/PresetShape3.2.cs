@@ -112,59 +112,59 @@ internal class PresetShape3 : ElementRenderer
         int adjust1 = 0;
         int adjust2 = 0;
         int adjust3 = 0;
-        if (this.element.arum.aedg.Count > 0)
+        if (this.element.Parameters.Items.Count > 0)
         {
-            int count = this.element.arum.aedg.Count;
+            int count = this.element.Parameters.Items.Count;
             switch (count)
             {
                 case 1:
                     {
-                        if (((PathToken)this.element.arum.aedg[0]).Code == 327)
+                        if (((PathToken)this.element.Parameters.Items[0]).Code == 327)
                         {
-                            adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                            adjust1 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
                             adjust2 = 19400;
                             adjust3 = 7200;
                         }
                         else
                         {
-                            if (((PathToken)this.element.arum.aedg[0]).Code == 328)
+                            if (((PathToken)this.element.Parameters.Items[0]).Code == 328)
                             {
                                 adjust1 = 13000;
-                                adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                                adjust2 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
                                 adjust3 = 7200;
                             }
                             else
                             {
                                 adjust1 = 13000;
                                 adjust2 = 19400;
-                                adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                                adjust3 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
                             }
                         }
                         break;
                     }
                 case 2:
                     {
-                        if (((PathToken)this.element.arum.aedg[0]).Code == 327 && ((PathToken)this.element.arum.aedg[1]).Code == 328)
+                        if (((PathToken)this.element.Parameters.Items[0]).Code == 327 && ((PathToken)this.element.Parameters.Items[1]).Code == 328)
                         {
-                            adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
-                            adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
+                            adjust1 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
+                            adjust2 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[1]).Value);
                             adjust3 = 7200;
                         }
                         else
                         {
-                            if (((PathToken)this.element.arum.aedg[0]).Code == 327 && ((PathToken)this.element.arum.aedg[1]).Code == 329)
+                            if (((PathToken)this.element.Parameters.Items[0]).Code == 327 && ((PathToken)this.element.Parameters.Items[1]).Code == 329)
                             {
-                                adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
+                                adjust1 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
                                 adjust2 = 19400;
-                                adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
+                                adjust3 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[1]).Value);
                             }
                             else
                             {
-                                if (((PathToken)this.element.arum.aedg[0]).Code == 328 && ((PathToken)this.element.arum.aedg[1]).Code == 329)
+                                if (((PathToken)this.element.Parameters.Items[0]).Code == 328 && ((PathToken)this.element.Parameters.Items[1]).Code == 329)
                                 {
                                     adjust1 = 13000;
-                                    adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
-                                    adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
+                                    adjust2 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
+                                    adjust3 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[1]).Value);
                                 }
                             }
                         }
@@ -172,9 +172,9 @@ internal class PresetShape3 : ElementRenderer
                     }
                 case 3:
                     {
-                        adjust1 = Convert.ToInt32(((PathToken)this.element.arum.aedg[0]).Value);
-                        adjust2 = Convert.ToInt32(((PathToken)this.element.arum.aedg[1]).Value);
-                        adjust3 = Convert.ToInt32(((PathToken)this.element.arum.aedg[2]).Value);
+                        adjust1 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[0]).Value);
+                        adjust2 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[1]).Value);
+                        adjust3 = Convert.ToInt32(((PathToken)this.element.Parameters.Items[2]).Value);
                         break;
                     }
                 default:

@@ -98,12 +98,12 @@ internal class PresetShape4 : ShapeRenderer2
 		ShapeGeometry a_ = new ShapeGeometry(Vertices, SegmentInfo, Formulas, this.Adjustments, TextRects, 21600, 21600, -2147483648, -2147483648, ConnectionPoints);
 		// Only when the shape asks for a fill is its fill colour forced to white before the
 		// renderer reads it.
-		if (Item.apvm().qtg())
+		if (Item.Fill.HasBorder())
 		{
-			Item.apvm().qte(Color.White);
+			Item.Fill.SetTint(Color.White);
 		}
-		ShapeRenderer3 spr2 = new ShapeRenderer3((ShapeKind)46, num, num2, num3, num4, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), a_);
-		spr2.afxm((float)Item.apvk());
+		ShapeRenderer3 spr2 = new ShapeRenderer3((ShapeKind)46, num, num2, num3, num4, Item.apvf().afur(), Item.apvf().afuv(), Item.Fill.GetTint(), a_);
+		spr2.afxm((float)Item.Rotation);
 		spr2.afxm(Canvas, Item, destRect);
 		base.RenderItem();
 	}

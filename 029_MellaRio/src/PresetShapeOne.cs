@@ -155,7 +155,7 @@ internal class PresetShapeOne : ShapeRenderer4
 		{
 			Shape.getSelectionHandler().setColor(Color.White);
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout3, x, y, width, height, Shape.getLine().getColor(), Shape.getLine().getWidth(), Shape.getSelectionHandler().getColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getColor(), geometry);
 		renderer.SetRotation((float)Shape.getAngle());
 		renderer.Render(Canvas, Shape, bounds);
 		// The content is drawn after the outline so that it sits on top.

@@ -16,7 +16,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         System.Drawing.Drawing2D.SmoothingMode oldMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(
             System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-        System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getLine());
+        System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
         System.Drawing.PointF[] points = new System.Drawing.PointF[7];
 
         // The first adjust value is on a 0 to 21600 scale of the height; 10800 on a 100-high area
@@ -32,7 +32,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         // rectangle.
         if (!Shape.getSelectionHandler().isEmpty()) {
             if (depth != 0) {
-                int variant = Shape.presetKind;
+                int variant = Shape.level;
                 // Each orientation fills the front face unshaded and the two side faces with a
                 // scaled brush; the later face paints over any overlap with the earlier ones.
                 SetCorners(points, area, variant);
@@ -67,9 +67,9 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         }
 
         // The outline is drawn after the fills so the faces do not cover it.
-        if (!Shape.getLine().isNone()) {
+        if (!Shape.getHandleStyle().IsActive()) {
             if (depth != 0) {
-                int variant = Shape.presetKind;
+                int variant = Shape.level;
                 int[] edges = null;
                 switch (variant) {
                     case 1:
@@ -194,9 +194,9 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         // Width drops by the depth and the top moves down by it, so text sits beside the depth
         // edge and off the top face.
         bounds.Width -= depth;
-        if (!Shape.getLine().isNone()) {
+        if (!Shape.getHandleStyle().IsActive()) {
             // Half the line width is taken off each side so text stays inside the stroke.
-            bounds.Inflate(-(Shape.getLine().getWidth() / 2f), -(Shape.getLine().getWidth() / 2f));
+            bounds.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2f), -(Shape.getHandleStyle().BorderWidth() / 2f));
         }
         float indent = GraphicsHelper.GetFontScale(Shape.getFont());
         ShapeStyleKind kind = Shape.getStartCap();
@@ -205,8 +205,8 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         } else if (kind == ShapeStyleKind.Right || kind == ShapeStyleKind.RightIndent) {
             bounds.Width -= indent;
         }
-        bounds.X += (float)Shape.getMargins().getLeft();
-        bounds.Y += (float)Shape.getMargins().getTop() + depth;
+        bounds.X += (float)Shape.getShadow().GetLeft();
+        bounds.Y += (float)Shape.getShadow().GetTop() + depth;
         // A box shorter than one font line grows to that height around its centre; height 10 with
         // font height 16 gives a shift of 3.
         if (bounds.Height < Shape.getFont().Height) {

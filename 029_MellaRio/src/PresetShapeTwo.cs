@@ -141,7 +141,7 @@ internal class PresetShapeTwo : ShapeRenderer4
 			Shape.getSelectionHandler().setColor(Color.White);
 		}
 		// The kind value selects the accent-bar callout drawing in the shared renderer.
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout3, x, y, width, height, Shape.getLine().getColor(), Shape.getLine().getWidth(), Shape.getSelectionHandler().getColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getColor(), geometry);
 		renderer.SetRotation((float)Shape.getAngle());
 		renderer.Render(Canvas, Shape, bounds);
 		base.RenderContent();

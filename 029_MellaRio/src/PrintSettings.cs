@@ -75,35 +75,35 @@ internal class PrintSettings
 		if (PrintAll)
 		{
 			// The cast truncates toward zero, so 99.9 percent is written as 99.
-			A_0.tzx((int)Percent);
+			A_0.Zoom((int)Percent);
 		}
 		else
 		{
-			A_0.tzv((int)LeftOffset);
-			A_0.tzl((int)TopOffset);
+			A_0.FitToPagesWide = (int)LeftOffset;
+			A_0.FitToPagesTall = (int)TopOffset;
 		}
-		A_0.tzj(Format);
-		A_0.tzj(Mode);
-		A_0.tzj(Template);
-		A_0.tzm(AutoFit);
-		A_0.tzw(Centered);
-		A_0.tzy(RightMargin);
-		A_0.tzk(BottomMargin);
-		A_0.tzs(LeftMargin);
-		A_0.tzj(TopMargin);
+		A_0.PaperSize(Format);
+		A_0.Orientation(Mode);
+		A_0.Order = Template;
+		A_0.CenterHorizontally(AutoFit);
+		A_0.CenterVertically(Centered);
+		A_0.LeftMargin(RightMargin);
+		A_0.RightMargin(BottomMargin);
+		A_0.HeaderMargin(LeftMargin);
+		A_0.FooterMargin(TopMargin);
 		// The values sent here are sums, not the header and footer margins alone; with defaults,
 		// 0.7874 + 0.2953 = 1.0827.
-		A_0.tzm(LeftMargin + HeaderMargin);
-		A_0.tzo(TopMargin + FooterMargin);
-		A_0.uaa(Draft);
+		A_0.TopMargin(LeftMargin + HeaderMargin);
+		A_0.BottomMargin(TopMargin + FooterMargin);
+		A_0.Draft(Draft);
 		// The page index is written only when Repeating is false.
 		if (!Repeating)
 		{
-			A_0.uam(PageIndex);
+			A_0.FirstPageNumber(PageIndex);
 		}
 		// Enabled maps inversely: true gives 0, false gives 1.
-		A_0.tzj((Alignment5)(Enabled ? 0 : 1));
-		A_0.uaj(Collated);
-		A_0.uak(PrintInReverse);
+		A_0.PrintComments = (Alignment5)(Enabled ? 0 : 1);
+		A_0.PrintGridlines = Collated;
+		A_0.PrintHeadings = PrintInReverse;
 	}
 }

@@ -1,7 +1,7 @@
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordList8 : CollectionBase
+internal partial class RecordList8 : CollectionBase
 {
     #region ** fields
     private Worksheet2 fParentSheet;

@@ -956,7 +956,7 @@ internal class RecordParser
     {
         data = packageReader.ReadPrefixedBytes(reader);
         PageSetup2 setup = worksheet.ActiveCell();
-        setup.SetHeaderFooterFlags(data[0]);
+        setup.HeaderFooterFlags = data[0];
         int offset = 2;
         string[] parts;
         string text = BinaryCodec.ReadString(data, ref offset);
@@ -967,7 +967,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetOddHeader(i, parts[i]);
+                    setup.SetHeader(i, parts[i]);
                 }
             }
         }
@@ -979,7 +979,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetOddFooter(i, parts[i]);
+                    setup.SetFooter(i, parts[i]);
                 }
             }
         }
@@ -991,7 +991,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetEvenHeader(i, parts[i]);
+                    setup.SetEvenPageHeader(i, parts[i]);
                 }
             }
         }
@@ -1003,7 +1003,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetEvenFooter(i, parts[i]);
+                    setup.SetEvenPageFooter(i, parts[i]);
                 }
             }
         }
@@ -1015,7 +1015,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetFirstHeader(i, parts[i]);
+                    setup.SetFirstPageHeader(i, parts[i]);
                 }
             }
         }
@@ -1027,7 +1027,7 @@ internal class RecordParser
             {
                 if (parts[i] != null)
                 {
-                    setup.SetFirstFooter(i, parts[i]);
+                    setup.SetFirstPageFooter(i, parts[i]);
                 }
             }
         }
@@ -1067,7 +1067,7 @@ internal class RecordParser
         PageSetup2 setup = worksheet.ActiveCell();
         if ((data[32] & 4) == 0)
         {
-            setup.SetPaperSize((PaperSize3)BitConverter.ToInt32(data, 0));
+            setup.PaperSize((PaperSize3)BitConverter.ToInt32(data, 0));
             if (fitToPage)
             {
                 setup.SetFitToPagesWide(BitConverter.ToInt32(data, 24));
@@ -1077,42 +1077,42 @@ internal class RecordParser
             {
                 setup.SetZoom(BitConverter.ToInt32(data, 4));
             }
-            setup.SetPrintQuality(BitConverter.ToInt32(data, 8));
-            setup.SetVerticalResolution(BitConverter.ToInt32(data, 12));
+            setup.PrintQuality = BitConverter.ToInt32(data, 8);
+            setup.VerticalResolution = BitConverter.ToInt32(data, 12);
             if ((data[32] & 64) == 0)
             {
-                setup.SetOrientation((data[32] & 2) != 0 ? FlagKind.Landscape : FlagKind.Portrait);
+                setup.Orientation((data[32] & 2) != 0 ? FlagKind.Landscape : FlagKind.Portrait);
             }
         }
         if ((data[32] & 128) != 0)
         {
-            setup.SetFirstPageNumber(BitConverter.ToInt32(data, 20));
-            setup.SetAutoFirstPageNumber(false);
+            setup.FirstPageNumber(BitConverter.ToInt32(data, 20));
+            setup.AutoFirstPageNumber = false;
         }
-        setup.SetOrder((data[32] & 1) == 0 ? VisibilityState2.DownThenOver : VisibilityState2.OverThenDown);
-        setup.SetBlackAndWhite((data[32] & 8) != 0);
-        setup.SetDraft((data[32] & 16) != 0);
+        setup.Order = (data[32] & 1) == 0 ? VisibilityState2.DownThenOver : VisibilityState2.OverThenDown;
+        setup.BlackAndWhite((data[32] & 8) != 0);
+        setup.Draft((data[32] & 16) != 0);
         if ((data[32] & 32) != 0)
         {
-            setup.SetPrintComments(Alignment5.InPlace);
+            setup.PrintComments = Alignment5.InPlace;
         }
         if ((data[33] & 1) != 0)
         {
-            setup.SetPrintComments(Alignment5.AtEnd);
+            setup.PrintComments = Alignment5.AtEnd;
         }
         switch ((data[33] & 6) >> 1)
         {
             case 0:
-                setup.SetPrintErrors(HAlign.Displayed);
+                setup.PrintErrors = HAlign.Displayed;
                 break;
             case 1:
-                setup.SetPrintErrors(HAlign.Blank);
+                setup.PrintErrors = HAlign.Blank;
                 break;
             case 2:
-                setup.SetPrintErrors(HAlign.Dash);
+                setup.PrintErrors = HAlign.Dash;
                 break;
             case 3:
-                setup.SetPrintErrors(HAlign.NotAvailable);
+                setup.PrintErrors = HAlign.NotAvailable;
                 break;
         }
     }
@@ -1121,22 +1121,22 @@ internal class RecordParser
     {
         data = packageReader.ReadPrefixedBytes(reader);
         PageSetup2 setup = worksheet.ActiveCell();
-        setup.SetCenterHorizontally((data[0] & 1) != 0);
-        setup.SetCenterVertically((data[0] & 2) != 0);
-        setup.SetPrintHeadings((data[0] & 4) != 0);
-        setup.SetPrintGridlines((data[0] & 24) == 24);
+        setup.CenterHorizontally((data[0] & 1) != 0);
+        setup.CenterVertically((data[0] & 2) != 0);
+        setup.PrintHeadings = (data[0] & 4) != 0;
+        setup.PrintGridlines = (data[0] & 24) == 24;
     }
 
     internal void ReadPageMargins()
     {
         data = packageReader.ReadPrefixedBytes(reader);
         PageSetup2 setup = worksheet.ActiveCell();
-        setup.SetLeftMargin(BitConverter.ToDouble(data, 0));
-        setup.SetRightMargin(BitConverter.ToDouble(data, 8));
-        setup.SetTopMargin(BitConverter.ToDouble(data, 16));
-        setup.SetBottomMargin(BitConverter.ToDouble(data, 24));
-        setup.SetHeaderMargin(BitConverter.ToDouble(data, 32));
-        setup.SetFooterMargin(BitConverter.ToDouble(data, 40));
+        setup.LeftMargin(BitConverter.ToDouble(data, 0));
+        setup.RightMargin(BitConverter.ToDouble(data, 8));
+        setup.TopMargin(BitConverter.ToDouble(data, 16));
+        setup.BottomMargin(BitConverter.ToDouble(data, 24));
+        setup.HeaderMargin(BitConverter.ToDouble(data, 32));
+        setup.FooterMargin(BitConverter.ToDouble(data, 40));
     }
 
     internal void ReadColorPalette()

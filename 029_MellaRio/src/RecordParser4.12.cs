@@ -359,7 +359,7 @@ internal partial class RecordParser4
         {
             int drawingId = BitConverter.ToInt16(recordData, pos + 8) >> 4;
             shapes = new ShapeCollection(context, CurrentSheet, context.ris(), pageSetup, drawingId);
-            pageSetup.tzj(shapes);
+            pageSetup.SetHeaderFooterShapes(shapes);
             pos += 16;
             shapes.trm().mif().tuy(BitConverter.ToInt32(recordData, pos));
             shapes.trm().mif().tva(BitConverter.ToInt32(recordData, pos + 4));
@@ -369,7 +369,7 @@ internal partial class RecordParser4
         }
         if (shapes == null)
         {
-            shapes = pageSetup.ubl();
+            shapes = pageSetup.HeaderFooterShapes;
         }
 
         PictureShape shape = null;

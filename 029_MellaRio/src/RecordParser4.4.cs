@@ -352,8 +352,8 @@ internal partial class RecordParser4
                 && context.Sheet(name.Index() - 1).ActiveCell().PrintArea() == null)
             {
                 FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
-                context.Sheet(name.Index() - 1).ActiveCell().SetPrintArea(first);
-                context.Sheet(name.Index() - 1).ActiveCell().SetPrintAreaChanged(false);
+                context.Sheet(name.Index() - 1).ActiveCell().PrintArea = first;
+                context.Sheet(name.Index() - 1).ActiveCell().IsPrintAreaChanged = false;
             }
         }
         else if (text == RecordTableEnumerator.b("", stringKey))
@@ -363,9 +363,9 @@ internal partial class RecordParser4
                 && context.Sheet(name.Index() - 1).ActiveCell().PrintTitleColumns() == null)
             {
                 FormulaReaderDispatcher.DispatchNames(name, false, out first, out second);
-                context.Sheet(name.Index() - 1).ActiveCell().SetPrintTitleRows(first);
-                context.Sheet(name.Index() - 1).ActiveCell().SetPrintTitleColumns(second);
-                context.Sheet(name.Index() - 1).ActiveCell().SetPrintTitlesChanged(false);
+                context.Sheet(name.Index() - 1).ActiveCell().PrintTitleRows(first);
+                context.Sheet(name.Index() - 1).ActiveCell().PrintTitleColumns(second);
+                context.Sheet(name.Index() - 1).ActiveCell().IsPrintTitlesChanged = false;
             }
         }
     }

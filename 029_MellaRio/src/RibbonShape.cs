@@ -140,7 +140,7 @@ int adjust8;
 					Shape.getSelectionHandler().SetColor(Color.White);
 				}
 				ShapeRenderer9 renderer;
-				renderer=new ShapeRenderer9(ShapeKind3.Ribbon, left, top, width, height, Shape.getLine().GetColor(), Shape.getLine().GetWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+				renderer=new ShapeRenderer9(ShapeKind3.Ribbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
 				// Rotation is applied by the renderer, so bounds stay the unrotated box.
 				renderer.SetRotation(((float) Shape.getAngle()));
 				renderer.Render(Canvas, Shape, bounds);

@@ -125,7 +125,7 @@ int adjust6;
 					Shape.getSelectionHandler().SetColor(Color.White);
 				}
 				ShapeRenderer9 renderer;
-				renderer=new ShapeRenderer9(ShapeKind3.RibbonCompact, left, top, width, height, Shape.getLine().GetColor(), Shape.getLine().GetWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+				renderer=new ShapeRenderer9(ShapeKind3.RibbonCompact, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
 				renderer.SetRotation(((float) Shape.getAngle()));
 				renderer.Render(Canvas, Shape, bounds);
 				base.RenderContent();

@@ -12,7 +12,7 @@ internal class RingShape : ShapeRenderer2
 __n5feceb66ffc86f38d952786c(RectangleF bounds)
     {
         float left = CurrentX, top = CurrentY;
-        float width = Item.apvl().Width, height = Item.apvl().Height;
+        float width = Item.Bounds.Width, height = Item.Bounds.Height;
         float ratio = 0f;
         if (Item.Cursor.aire.Count > 0)
         {

@@ -20,7 +20,7 @@ class RoundedTabPathBuilder:ShapeRenderer2
 
 		System.Drawing.Drawing2D.GraphicsPath path=new System.Drawing.Drawing2D.GraphicsPath();
 
-		int orientation=Item.Orientation;
+		int orientation=Item.Level;
 
 		switch(orientation)
 			{
@@ -94,6 +94,6 @@ class RoundedTabPathBuilder:ShapeRenderer2
 			textBounds=new System.Drawing.RectangleF(textBounds.X,textBounds.Y-shift,textBounds.Width,Item.GetFont().Height);
 			}
 
-		PaintFactory.DrawText(Canvas,Item,textBounds,Item.GetText(),Item.GetTextColor(),Item.GetFont(),Item.GetTextAlignment(),Item.GetTextPosition(),Item.GetLineAlignment());
+		PaintFactory.DrawText(Canvas,Item,textBounds,Item.Text,Item.ForeColor,Item.GetFont(),Item.StartKind,Item.GetTextPosition(),Item.GetLineAlignment());
 		}
 	}

@@ -24,7 +24,7 @@ internal class RoundedTabShape : ShapeRenderer4
 		float y = Shape.getY();
 		float width = Shape.getWidth();
 		float height = Shape.getHeight();
-		Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		GraphicsPath graphicsPath = this.CreateTabPath(x, y, width, height, 0);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
 		GraphicsPath graphicsPath2 = this.CreateTabPath(x, y, width, height, 1);
@@ -45,7 +45,7 @@ internal class RoundedTabShape : ShapeRenderer4
 			Canvas.FillPath(brush4, graphicsPath4);
 			Canvas.FillPath(brush5, graphicsPath5);
 		}
-		if (!Shape.getLineFormat().IsNoLine())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			Canvas.DrawPath(pen, graphicsPath);
 			Canvas.DrawPath(pen, graphicsPath2);

@@ -32,7 +32,7 @@ internal class ScrollShape : ShapeRenderer4
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         RectangleF rectangle = new RectangleF(px, py, width, height);
         Brush FillBrush = GraphicsHelper.CreateFillBrushForRect(Shape.getSelectionHandler(), rectangle);
-        Pen LinePen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+        Pen LinePen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 
         float round = 0, calculround = 0;
         if (Shape.canvas.Guides.Count == 2)
@@ -66,7 +66,7 @@ internal class ScrollShape : ShapeRenderer4
 
         // FlipMode 1 and 2 draw the curls on one side of the centre line and 3 and 4 mirror them;
         // any other value skips the outline and fill, and only the content is rendered.
-        switch (Shape.FlipMode)
+        switch (Shape.level)
         {
             case 1:
             case 2:
@@ -88,7 +88,7 @@ internal class ScrollShape : ShapeRenderer4
                     gp.CloseFigure();
                     Canvas.FillPath(FillBrush, gp);
                 }
-                if (!Shape.getLineFormat().IsNoLine())
+                if (!Shape.getHandleStyle().IsActive())
                 {
                     // The outline is drawn as separate strokes, so no closing segment is stroked.
                     Canvas.DrawArc(LinePen, px - width / 2, py, width, 2 * round, 270, 90);
@@ -113,7 +113,7 @@ internal class ScrollShape : ShapeRenderer4
                     gp1.CloseFigure();
                     Canvas.FillPath(FillBrush, gp1);
                 }
-                if (!Shape.getLineFormat().IsNoLine())
+                if (!Shape.getHandleStyle().IsActive())
                 {
                     Canvas.DrawArc(LinePen, px + width / 2, py, width, 2 * round, 270, -90);
                     Canvas.DrawArc(LinePen, px - width / 2, py + calculround - 2 * round, width, 2 * round, 0, 90);

@@ -22,9 +22,9 @@ internal class ScrollShape2 : ShapeRenderer2
         this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Drawing2D.GraphicsPath boundsPath = new System.Drawing.Drawing2D.GraphicsPath();
         boundsPath.AddRectangle(bounds);
-        System.Drawing.Brush brush = PaintFactory.CreateBrush(this.Item.GetFill(), boundsPath);
+        System.Drawing.Brush brush = PaintFactory.CreateBrush(this.Item.Fill, boundsPath);
         System.Drawing.Pen pen = PaintFactory.CreatePen(this.Item.GetLine());
-        if (!this.Item.GetFill().IsNone())
+        if (!this.Item.Fill.IsNone())
         {
             this.Canvas.FillEllipse(brush, left + (((2f * width) / 3f)), top, width / 3f, height);
             System.Drawing.Drawing2D.GraphicsPath bodyPath = new System.Drawing.Drawing2D.GraphicsPath();

@@ -24,9 +24,9 @@ internal class SegmentedBar : ShapeRenderer2
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(rect);
-		Brush brush = PaintFactory.CreateBrush(Item.GetFill(), graphicsPath);
+		Brush brush = PaintFactory.CreateBrush(Item.Fill, graphicsPath);
 		Pen pen = PaintFactory.CreatePen(Item.GetLine());
-		if (!Item.GetFill().IsEmpty())
+		if (!Item.Fill.IsNone())
 		{
 			Canvas.FillRectangle(brush, rect);
 		}
@@ -51,11 +51,11 @@ internal class SegmentedBar : ShapeRenderer2
 			rectangleF.Inflate(0f - Item.GetLine().GetWidth() / 2f, 0f - Item.GetLine().GetWidth() / 2f);
 		}
 		float num = PaintFactory.GetIndent(Item.GetFont());
-		if (Item.GetHorizontalAlignment() == ShapeKind2.Left || Item.GetHorizontalAlignment() == ShapeKind2.Distributed)
+		if (Item.StartKind == ShapeKind2.Left || Item.StartKind == ShapeKind2.Distributed)
 		{
 			rectangleF.X += num;
 		}
-		else if (Item.GetHorizontalAlignment() == ShapeKind2.General || Item.GetHorizontalAlignment() == ShapeKind2.Right)
+		else if (Item.StartKind == ShapeKind2.General || Item.StartKind == ShapeKind2.Right)
 		{
 			rectangleF.Width -= num;
 		}
@@ -68,6 +68,6 @@ internal class SegmentedBar : ShapeRenderer2
 			float num3 = ((float)Item.GetFont().Height - rectangleF.Height) / 2f;
 			rectangleF = new RectangleF(rectangleF.X, rectangleF.Y - num3, rectangleF.Width, Item.GetFont().Height);
 		}
-		PaintFactory.DrawText(Canvas, Item, rectangleF, Item.GetText(), Item.GetTextFill(), Item.GetFont(), Item.GetVerticalAlignment(), Item.GetHorizontalAlignment(), Item.GetTextDirection());
+		PaintFactory.DrawText(Canvas, Item, rectangleF, Item.Text, Item.GetTextFill(), Item.GetFont(), Item.EndKind, Item.StartKind, Item.GetTextDirection());
 	}
 }

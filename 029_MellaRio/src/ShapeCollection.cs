@@ -2294,7 +2294,7 @@ internal class ShapeCollection : CollectionBase
 			ShapeKind kind = this[index].Mode();
 			if (kind == ShapeKind.Chart)
 			{
-				ShapeCollection shapes = ((StyledCell)this[index]).Style25().Shapes();
+				ShapeCollection shapes = ((StyledCell)this[index]).Style25().Shapes;
 				if (shapes != null && shapes.UsesPicture(id))
 				{
 					return true;
@@ -2331,7 +2331,7 @@ internal class ShapeCollection : CollectionBase
 			ShapeKind kind = this[index].Mode();
 			if (kind == ShapeKind.Chart)
 			{
-				ShapeCollection shapes = ((StyledCell)this[index]).Style25().Shapes();
+				ShapeCollection shapes = ((StyledCell)this[index]).Style25().Shapes;
 				if (shapes != null)
 				{
 					shapes.ShiftPictureIds(id);

@@ -49,7 +49,7 @@ internal partial class ShapeCollection2 : CollectionBase
 			while (enumerator.MoveNext())
 			{
 				var obj = (ShapeNode)enumerator.Current;
-				obj.Render(context, false);
+				obj.Draw(context, false);
 			}
 		}
 		finally

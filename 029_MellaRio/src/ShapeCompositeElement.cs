@@ -7,7 +7,7 @@ internal ShapeCompositeElement(Canvas canvas, float offsetX, float offsetY, Shap
 {
     // Applied once, at construction, to the canvas transform. Every later drawing call on this
     // canvas is mirrored within the shape's own width and height.
-    switch (Shape.Flip)
+    switch (Shape.level)
     {
         case ShapeFlip.Both: // Mirror image left-to-right and top-to-bottom 
             // Maps x to Width - x and y to Height - y, a point reflection about the centre of the
@@ -44,7 +44,7 @@ internal override void DrawShape()
     GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), p);
 
     // Create border pen
-    var pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+    var pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 
     // Create graphics paths for the ribbon parts
 
@@ -80,7 +80,7 @@ internal override void DrawShape()
     }
 
     // Draw outlines
-    if (!Shape.getLineFormat().IsEmpty())
+    if (!Shape.getHandleStyle().IsActive())
     {
         Canvas.DrawPath(pen, pathCloud1);
         Canvas.DrawPath(pen, pathCloud2);

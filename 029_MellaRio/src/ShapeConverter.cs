@@ -43,7 +43,7 @@ internal class ShapeConverter {
         ApplyShapeFormatting(shape, img);
         // A top-level shape is moved to the origin so that it is drawn at the canvas corner. The
         // canvas is only as large as the shape's bounds.
-        if (!img.isChild) {
+        if (!img.isMarked) {
             img.setX(0f);
             img.setY(0f);
         }
@@ -69,7 +69,7 @@ internal class ShapeConverter {
 
         var img = new Shape(MapShapeKind(shape.Mode()));
         ApplyShapeFormatting(shape, img);
-        if (!img.isChild) {
+        if (!img.isMarked) {
             img.setX(0f);
             img.setY(0f);
         }
@@ -93,7 +93,7 @@ internal class ShapeConverter {
 
         var img = new Shape(MapShapeKind(shape.Mode()));
         ApplyShapeFormatting(shape, img);
-        if (!img.isChild) {
+        if (!img.isMarked) {
             img.setX(0f);
             img.setY(0f);
         }
@@ -117,7 +117,7 @@ internal class ShapeConverter {
 
         var img = new Shape(MapShapeKind(shape.Mode()));
         ApplyShapeFormatting(shape, img);
-        if (!img.isChild) {
+        if (!img.isMarked) {
             img.setX(0f);
             img.setY(0f);
         }
@@ -140,7 +140,7 @@ internal class ShapeConverter {
 
         var img = new Shape(MapShapeKind(shape.Mode()));
         ApplyShapeFormatting(shape, img);
-        if (!img.isChild) {
+        if (!img.isMarked) {
             img.setX(0f);
             img.setY(0f);
         }
@@ -273,12 +273,12 @@ internal class ShapeConverter {
                     // its group-relative position in place instead of moving it to the origin.
                     var _slEmuRow = new Shape(MapShapeKind(_slTableRow.Mode()));
                     _slEmuRow.parent = target;
-                    _slEmuRow.isChild = true;
+                    _slEmuRow.isMarked = true;
                     // Chart children carry their chart context with them, because chart content is
                     // not converted through ApplyShapeFormatting.
                     if (_slTableRow.Mode() == ShapeKind.Chart) {
                         _slEmuRow.isSelected = true;
-                        _slEmuRow.chartContext = ((StyledCell)(object)_slTableRow).Style25();
+                        _slEmuRow.sheetContext = ((StyledCell)(object)_slTableRow).Style25();
                     }
                     ApplyShapeFormatting(_slTableRow, _slEmuRow);
                     target.members.Add(_slEmuRow);
@@ -306,12 +306,12 @@ internal class ShapeConverter {
                 ApplyFormat(_slMediaShape.GetProps(), target);
                 break;
             case ShapeKind.Camera:
-                target.source = shape;
+                target.drawingObject = shape;
                 break;
             // The order matters because several ApplyFormat overloads write the same outline
             // fields. The overload called later overwrites values set by an earlier one.
             case ShapeKind.Polygon:
-                target.source = shape;
+                target.drawingObject = shape;
                 ApplyEdgeFlags(shape, target);
                 ApplyFormat((CodedRecord)(object)shape, target);
                 ApplyAdjustValues(shape, target);
@@ -376,7 +376,7 @@ internal class ShapeConverter {
                 ApplyFormat(_slTextBoxShape.GetTarget().GetProps(), target);
                 break;
             case ShapeKind.AutoShape:
-                target.source = shape;
+                target.drawingObject = shape;
                 ApplyEdgeFlags(shape, target);
                 ApplyFormat((ParagraphFormat)(object)shape, target);
                 ApplyAdjustValues(shape, target);
@@ -688,13 +688,13 @@ internal class ShapeConverter {
     /// </summary>
     private static void ApplyEdgeFlags(DrawingObject shape, Shape target) {
         if (shape.get_Context().GetProtection().IsHidden() && shape.get_Context().GetProtection().IsLocked())
-            target.edgeMode = 3;
+            target.level = 3;
         else if (shape.get_Context().GetProtection().IsHidden() && !shape.get_Context().GetProtection().IsLocked())
-            target.edgeMode = 4;
+            target.level = 4;
         else if (!shape.get_Context().GetProtection().IsHidden() && shape.get_Context().GetProtection().IsLocked())
-            target.edgeMode = 2;
+            target.level = 2;
         else
-            target.edgeMode = 1;
+            target.level = 1;
     }
 
     /// <summary>

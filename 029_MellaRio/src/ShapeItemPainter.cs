@@ -13,15 +13,15 @@ private static void DrawFrame(Canvas canvas, Shape shape) {
     }
     // Arrow heads are cleared while the pen is built so the ellipse outline carries none, then
     // restored so the border keeps them.
-    if (!shape.getBorder().isHidden()) {
-        ArrowHead c = shape.getBorder().getBeginArrow();
-        ArrowHead d = shape.getBorder().getEndArrow();
-        shape.getBorder().setBeginArrow(default(ArrowHead));
-        shape.getBorder().setEndArrow(default(ArrowHead));
-        Pen e = GraphicsHelper.CreatePen(shape.getBorder());
+    if (!shape.getHandleStyle().IsActive()) {
+        ArrowHead c = shape.getHandleStyle().Offset();
+        ArrowHead d = shape.getHandleStyle().Origin();
+        shape.getHandleStyle().Offset(default(ArrowHead));
+        shape.getHandleStyle().Origin(default(ArrowHead));
+        Pen e = GraphicsHelper.CreatePen(shape.getHandleStyle());
         canvas.DrawEllipse(e, shape.getX(), shape.getY(), shape.getWidth(), shape.getHeight());
-        shape.getBorder().setBeginArrow(c);
-        shape.getBorder().setEndArrow(d);
+        shape.getHandleStyle().Offset(c);
+        shape.getHandleStyle().Origin(d);
     }
 }
 
@@ -29,8 +29,8 @@ internal override void ArrangeContent() {
     DrawFrame(Canvas, Shape);
     RectangleF a = Shape.getBoundsRect();
     // Shrinks the text area by half the border weight so the label stays inside the stroke.
-    if (!Shape.getBorder().isHidden()) {
-        a.Inflate(-(Shape.getBorder().getWeight() / 2F), -(Shape.getBorder().getWeight() / 2F));
+    if (!Shape.getHandleStyle().IsActive()) {
+        a.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2F), -(Shape.getHandleStyle().BorderWidth() / 2F));
     }
     float b = GraphicsHelper.GetFontScale(Shape.getFont());
     if (Shape.getStartCap() == ShapeStyleKind.Left || Shape.getStartCap() == ShapeStyleKind.Distributed) {
@@ -38,8 +38,8 @@ internal override void ArrangeContent() {
     } else if (Shape.getStartCap() == ShapeStyleKind.General || Shape.getStartCap() == ShapeStyleKind.Right) {
         a.Width -= b + 5F;
     }
-    a.X += (float)Shape.getTextOffset().getOffsetX();
-    a.Y += (float)Shape.getTextOffset().getOffsetY();
+    a.X += (float)Shape.getShadow().GetLeft();
+    a.Y += (float)Shape.getShadow().GetTop();
     // A box shorter than one line of the font is grown to the font height, kept centred on its old
     // middle.
     if (a.Height < Shape.getFont().Height) {

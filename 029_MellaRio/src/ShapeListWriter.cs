@@ -22,7 +22,7 @@ internal class ShapeListWriter
 		writer.WriteAttributeString("", "mc", null, "");
 		WriteHeader(writer);
 		WriteLayout(writer);
-		ShapeCollection shapes = packageWriter.Workbook.jwz().ubm();
+		ShapeCollection shapes = packageWriter.Workbook.jwz().GetExistingHeaderFooterShapes();
 		for (int index = 0; index < shapes.Count; index++)
 		{
 			PictureShape shape = (PictureShape)shapes.trj(index);

@@ -71,7 +71,7 @@ internal partial class ShapeNode : ConverterContext
 
     private bool highlighted;
 
-    private FillSource fill;
+    private ElementStyle2 fill;
 
     private ShapeStyle2 border;
 
@@ -115,7 +115,7 @@ internal partial class ShapeNode : ConverterContext
     {
         this.collection = collection;
         this.kind = kind;
-        fill = new FillSource(this);
+        fill = new ElementStyle2(this);
         border = new ShapeStyle2(this);
     }
 
@@ -211,7 +211,7 @@ internal partial class ShapeNode : ConverterContext
         get { return new RectangleF(x, y, width, height); }
     }
 
-    public FillSource Fill
+    public ElementStyle2 Fill
     {
         get { return fill; }
         set { fill = value; }

@@ -219,8 +219,8 @@ class ShapeRenderer10 : ShapeRenderer4
         {
             this.Shape.getSelectionHandler().FillColor(System.Drawing.Color.White);
         }
-        ShapeRenderer9 cs = new ShapeRenderer9(ShapeKind3.CircularArrow, left, top, width, height, this.Shape.getLineFormat().getColor(),
-           this.Shape.getLineFormat().getWidth(), this.Shape.getSelectionHandler().FillColor(), custom);
+        ShapeRenderer9 cs = new ShapeRenderer9(ShapeKind3.CircularArrow, left, top, width, height, this.Shape.getHandleStyle().BorderColor(),
+           this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().FillColor(), custom);
         // The rotation must be set before Draw is called for it to apply to this drawing.
         cs.SetRotation((float)this.Shape.getAngle());
         cs.Draw(Canvas, Shape, r);

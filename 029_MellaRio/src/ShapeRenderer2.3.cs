@@ -40,14 +40,14 @@ internal class ShapeRenderer2 : IDisposable
         switch (Item.apwj())
         {
             case CommandId.VerticalText:
-                if (Item.apvk() == 270)
+                if (Item.Rotation == 270)
                 {
                     Rotate(180);
                     return;
                 }
                 // Any VerticalText angle other than 270 rotates by the shape's own angle; 270 is
                 // replaced by a half turn about the center.
-                Rotate(item.apvk());
+                Rotate(item.Rotation);
                 return;
             case CommandId.RoundRectangle:
             case CommandId.Oval:
@@ -56,7 +56,7 @@ internal class ShapeRenderer2 : IDisposable
                 // the rotation matrix that swaps center axes is used.
                 if (Item.apvg() <= Item.apvf().afuv())
                 {
-                    Rotate(Item.apvk());
+                    Rotate(Item.Rotation);
                     return;
                 }
                 if (Item.apve() <= Item.apvf().afuv())
@@ -77,42 +77,42 @@ internal class ShapeRenderer2 : IDisposable
                 Canvas.MultiplyTransform(CreateOrientationMatrix(Item));
                 return;
             case CommandId.VerticalUpText:
-                if (Item.apwf())
+                if (Item.Checked)
                 {
-                    if (Item.apvk() > 0)
+                    if (Item.Rotation > 0)
                     {
-                        Rotate(Item.apvk());
+                        Rotate(Item.Rotation);
                     }
                     return;
                 }
                 // Writes the shape's angle back as angle plus 180 before rotating, so the node
                 // keeps the adjusted value after construction.
-                Item.apuy(Item.apvk() + 180);
-                Rotate(Item.apvk());
+                Item.Rotation = Item.Rotation + 180;
+                Rotate(Item.Rotation);
                 return;
             case CommandId.RLVerticalText:
-                if (Item.apwf())
+                if (Item.Checked)
                 {
-                    // Same half-turn adjustment as VerticalUpText, but applied when apwf is set
+                    // Same half-turn adjustment as VerticalUpText, but applied when Checked is set
                     // rather than when it is clear.
-                    Item.apuy(Item.apvk() + 180);
-                    Rotate(Item.apvk());
+                    Item.Rotation = Item.Rotation + 180;
+                    Rotate(Item.Rotation);
                     return;
                 }
-                if (Item.apvk() > 0)
+                if (Item.Rotation > 0)
                 {
-                    Rotate(Item.apvk());
+                    Rotate(Item.Rotation);
                 }
                 return;
             default:
                 // Zero or negative angles leave the canvas untransformed.
-                if (Item.apvk() <= 0)
+                if (Item.Rotation <= 0)
                 {
                     return;
                 }
-                if (Item.apul || Item.apun)
+                if (Item.Embedded || Item.Linked)
                 {
-                    Rotate(item.apvk());
+                    Rotate(item.Rotation);
                     return;
                 }
                 Canvas.MultiplyTransform(CreateRotationMatrix(Item));
@@ -151,7 +151,7 @@ internal class ShapeRenderer2 : IDisposable
         RectangleF bounds = new RectangleF(x, y, width, height);
         GraphicsPath path = this.CreatePath(bounds);
         // The brush is built from the path, so the path must exist before the brush is requested.
-        Brush brush = PaintFactory.auev(Item.apvm(), path);
+        Brush brush = PaintFactory.auev(Item.Fill, path);
         SmoothingMode previousMode = graphics.SmoothingMode();
         if (Item.apvf().afuv() > 2)
         {
@@ -208,21 +208,21 @@ internal class ShapeRenderer2 : IDisposable
     internal virtual void Render()
     {
         // Fill runs before the outline so the stroke is painted over the fill edge.
-        if (!Item.apvm().qtd())
+        if (!Item.Fill.IsNone())
         {
             this.FillShape(Canvas,
                 OriginX,
                 OriginY,
-                Item.apvl().Width,
-                Item.apvl().Height);
+                Item.Bounds.Width,
+                Item.Bounds.Height);
         }
         if (!Item.apvf().afuo())
         {
             this.DrawShape(Canvas,
                 OriginX,
                 OriginY,
-                Item.apvl().Width,
-                Item.apvl().Height);
+                Item.Bounds.Width,
+                Item.Bounds.Height);
         }
         this.RenderItem();
     }
@@ -230,7 +230,7 @@ internal class ShapeRenderer2 : IDisposable
     internal virtual void RenderItem()
     {
         Canvas.ResetTransform();
-        RectangleF textBounds = Item.apvl();
+        RectangleF textBounds = Item.Bounds;
         if (!Item.apvf().afuo())
         {
             // The text area shrinks by half the outline width on each side so text does not sit
@@ -239,7 +239,7 @@ internal class ShapeRenderer2 : IDisposable
                 -(Item.apvf().afuv() / 2));
         }
         float indent = PaintFactory.auev(Item.apvn());
-        switch (Item.apvp())
+        switch (Item.StartKind)
         {
             case ShapeKind2.ExplosionBack1:
             case ShapeKind2.ExplosionBack3:
@@ -270,11 +270,11 @@ internal class ShapeRenderer2 : IDisposable
         PaintFactory.auev(Canvas, Item,
             textBounds,
             Item.apvy(),
-            Item.apvt(),
+            Item.ResizeMode,
             Item.apvn(),
             Item.apvo(),
-            Item.apvp(),
-            Item.apvq());
+            Item.StartKind,
+            Item.EndKind);
     }
 
     /// <summary>
@@ -285,8 +285,8 @@ internal class ShapeRenderer2 : IDisposable
     {
         RectangleF bounds = new RectangleF(OriginX,
             OriginY,
-            Item.apvl().Width,
-            Item.apvl().Height);
+            Item.Bounds.Width,
+            Item.Bounds.Height);
         PointF center = new PointF(bounds.X + (bounds.Width / 2),
             bounds.Y + (bounds.Height / 2));
         Canvas.TranslateTransform(center.X,
@@ -300,7 +300,7 @@ internal class ShapeRenderer2 : IDisposable
     {
         Matrix matrix = new Matrix();
         int angle;
-        angle = node.apvk();
+        angle = node.Rotation;
         float centerX;
         float centerY;
         // For angles near 90 or 270 the center coordinates use swapped extents, since the rotated
@@ -332,7 +332,7 @@ internal class ShapeRenderer2 : IDisposable
         float centerX;
         float centerY;
         int angle;
-        angle = node.apvk();
+        angle = node.Rotation;
         if ((angle >= 45 && angle < 135) || (angle >= 225 && angle < 315))
         {
             centerX = node.apvj() + node.apvg() / 2;
@@ -348,15 +348,15 @@ internal class ShapeRenderer2 : IDisposable
         // mirrors across the center line rather than across the origin.
         Matrix matrix = new Matrix
         (
-             node.apwg() ? -1 : 1, 0,
-             0, node.apwf() ? -1 : 1,
-             node.apwg() ? centerX * 2 : 0,
-             node.apwf() ? centerY * 2 : 0
+             node.Highlighted ? -1 : 1, 0,
+             0, node.Checked ? -1 : 1,
+             node.Highlighted ? centerX * 2 : 0,
+             node.Checked ? centerY * 2 : 0
         );
         matrix.
             RotateAt
             (
-                (node.apwg() ^ node.apwf()) ? -node.apvk() : node.apvk(),
+                (node.Highlighted ^ node.Checked) ? -node.Rotation : node.Rotation,
                 new PointF(centerX, centerY)
             );
 
@@ -371,10 +371,10 @@ internal class ShapeRenderer2 : IDisposable
     private Matrix CreateFlipMatrix(ShapeNode node)
     {
         Matrix matrix = new Matrix(
-            node.apwg() ? -1 : 1, 0,
-            0, node.apwf() ? -1 : 1,
-            node.apwg() ? node.apwh().Width : 0,
-            node.apwf() ? node.apwh().Height : 0
+            node.Highlighted ? -1 : 1, 0,
+            0, node.Checked ? -1 : 1,
+            node.Highlighted ? node.OuterBounds.Width : 0,
+            node.Checked ? node.OuterBounds.Height : 0
         );
 
         return matrix;

@@ -36,10 +36,10 @@ internal partial class ShapeRenderer4
         ApplyElementProperties(element, shape);
         // A top-level shape is moved to 0,0 so the image starts at its top-left corner. Nested
         // shapes keep their positions.
-        if (!shape.IsNested)
+        if (!shape.Marked)
         {
-            shape.SetLeft(0f);
-            shape.SetTop(0f);
+            shape.SetX(0f);
+            shape.SetY(0f);
         }
         if (!shape.IsRenderable())
         {
@@ -69,10 +69,10 @@ internal partial class ShapeRenderer4
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));
         ApplyElementProperties(element, shape);
-        if (!shape.IsNested)
+        if (!shape.Marked)
         {
-            shape.SetLeft(0f);
-            shape.SetTop(0f);
+            shape.SetX(0f);
+            shape.SetY(0f);
         }
         if (!shape.IsRenderable())
         {
@@ -98,10 +98,10 @@ internal partial class ShapeRenderer4
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));
         ApplyElementProperties(element, shape);
-        if (!shape.IsNested)
+        if (!shape.Marked)
         {
-            shape.SetLeft(0f);
-            shape.SetTop(0f);
+            shape.SetX(0f);
+            shape.SetY(0f);
         }
         if (!shape.IsRenderable())
         {
@@ -133,10 +133,10 @@ internal partial class ShapeRenderer4
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));
         ApplyElementProperties(element, shape);
-        if (!shape.IsNested)
+        if (!shape.Marked)
         {
-            shape.SetLeft(0f);
-            shape.SetTop(0f);
+            shape.SetX(0f);
+            shape.SetY(0f);
         }
         if (!shape.IsRenderable())
         {
@@ -159,10 +159,10 @@ internal partial class ShapeRenderer4
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));
         ApplyElementProperties(element, shape);
-        if (!shape.IsNested)
+        if (!shape.Marked)
         {
-            shape.SetLeft(0f);
-            shape.SetTop(0f);
+            shape.SetX(0f);
+            shape.SetY(0f);
         }
         if (!shape.IsRenderable())
         {
@@ -229,7 +229,7 @@ internal partial class ShapeRenderer4
             margins.set_Right(layout.Top() * (element.GetFormat().DpiY() / 72));
             margins.set_Bottom(layout.Height() * (element.GetFormat().DpiY() / 72));
         }
-        shape.SetMargins(margins);
+        shape.SetSelection(margins);
         // For unknown kinds, non-drawable sizes and wrapped elements, only the margins are
         // applied. Position, size, fill and line stay unset.
         if (shape.Kind() == ShapeKind.Unknown)
@@ -250,13 +250,13 @@ internal partial class ShapeRenderer4
         if (element.HasParentView())
         {
             float[] offsets = ComputeTransformOffsets(element);
-            shape.SetLeft(offsets[0]);
-            shape.SetTop(offsets[1]);
+            shape.SetX(offsets[0]);
+            shape.SetY(offsets[1]);
         }
         else
         {
-            shape.SetLeft((float)element.GetColumnPixels());
-            shape.SetTop((float)element.GetRowHeight());
+            shape.SetX((float)element.GetColumnPixels());
+            shape.SetY((float)element.GetRowHeight());
         }
         // Lines and connectors take their raw width and height instead of the rotated anchors.
         // IsDrawable lets one of those dimensions be zero.
@@ -309,14 +309,14 @@ internal partial class ShapeRenderer4
                     childShape.Parent = shape;
                     // Nested children are never moved to the origin by the render entry points.
                     // They keep positions taken from their parent-view offsets.
-                    childShape.IsNested = true;
+                    childShape.Marked = true;
                     if (child.Source() == RecordKind.Chart)
                     {
-                        childShape.IsChart = true;
+                        childShape.RenderAsImage = true;
                         childShape.ChartSheet = ((SharedFormulaRecord2)ordered[index]).FormulaSource();
                     }
                     ApplyElementProperties(child, childShape);
-                    shape.NestedShapes.Add(childShape);
+                    shape.SubShapes.Add(childShape);
                 }
                 break;
             }
@@ -760,7 +760,7 @@ internal partial class ShapeRenderer4
         if (text.ReadTable() != null)
         {
             shape.SetFont(CreateFont(text.BuildTable()));
-            shape.SetTextColor(Color.FromArgb(255, text.BuildTable().Color()));
+            shape.SetColor(Color.FromArgb(255, text.BuildTable().Color()));
         }
         shape.SetHorizontalAlignment(ToTextRenderingHint(text.StartKind));
         shape.SetTextOrientation(ToStringAlignment(text.EndKind));
@@ -787,7 +787,7 @@ internal partial class ShapeRenderer4
             Font font = CreateFont(segment.Font());
             // The shape's text colour is overwritten on each pass, so it ends as the last
             // segment's colour.
-            shape.SetTextColor(Color.FromArgb(255, segment.Font().Color()));
+            shape.SetColor(Color.FromArgb(255, segment.Font().Color()));
             TextRun run = new TextRun(part, font, Color.FromArgb(255, segment.Font().Color()), RunKind2.Text);
             shape.Children().Add(run);
         }
@@ -800,19 +800,19 @@ internal partial class ShapeRenderer4
         // Flip modes are encoded as 1 for none, 2 for horizontal, 3 for both and 4 for vertical.
         if (horizontal && vertical)
         {
-            shape.FlipMode = 3;
+            shape.SubShapeIndex = 3;
         }
         else if (horizontal)
         {
-            shape.FlipMode = 2;
+            shape.SubShapeIndex = 2;
         }
         else if (vertical)
         {
-            shape.FlipMode = 4;
+            shape.SubShapeIndex = 4;
         }
         else
         {
-            shape.FlipMode = 1;
+            shape.SubShapeIndex = 1;
         }
     }
 
@@ -1253,7 +1253,7 @@ internal partial class ShapeRenderer4
     private static void ApplyRotation(CellStyle9 element, DiagramShape shape)
     {
         // The cast truncates, so 45.7 degrees becomes 45.
-        shape.SetRotation((int)element.get_RotationDegrees());
+        shape.SetAngle((int)element.get_RotationDegrees());
     }
 
     private static void ApplyDisplaySettings(CellStyle9 element, DiagramShape shape)
@@ -1268,7 +1268,7 @@ internal partial class ShapeRenderer4
         settings.Label = spec.Label();
         settings.Style = ToSettingsStyle(spec.LineStyle());
         settings.Theme = ToColorTheme(spec.Theme());
-        shape.SetDisplaySettings(settings);
+        shape.SetParent(settings);
     }
 
     private static SettingsStyle ToSettingsStyle(LineStyleKind style)

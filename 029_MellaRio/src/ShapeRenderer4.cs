@@ -59,11 +59,11 @@ internal partial class ShapeRenderer4 : IDisposable
 			case CellErrorValue.StraightConnector1:
 				// A line no taller than its pen weight is treated as horizontal and a plain centre
 				// rotation suffices; one no wider is treated as vertical and only flipped.
-				if (shape.getHeight() <= shape.getLine().getWeight())
+				if (shape.getHeight() <= shape.getHandleStyle().BorderWidth())
 				{
 					Rotate(shape.getAngle());
 				}
-				else if (shape.getWidth() <= shape.getLine().getWeight())
+				else if (shape.getWidth() <= shape.getHandleStyle().BorderWidth())
 				{
 					Canvas.MultiplyTransform(this.CreateFlipMatrix(Shape));
 				}
@@ -114,7 +114,7 @@ internal partial class ShapeRenderer4 : IDisposable
 			default:
 				if (shape.getAngle() > 0)
 				{
-					if (shape.isMirrored || shape.isGrouped)
+					if (shape.isMarked || shape.isGrouped)
 					{
 						Rotate(shape.getAngle());
 					}
@@ -140,9 +140,9 @@ internal partial class ShapeRenderer4 : IDisposable
 	{
 		RectangleF rect = new RectangleF(x, y, width, height);
 		GraphicsPath graphicsPath = CreatePath(rect);
-		Pen pen = GraphicsHelper.CreatePen(this.Shape.getLine());
+		Pen pen = GraphicsHelper.CreatePen(this.Shape.getHandleStyle());
 		SmoothingMode smoothingMode = canvas.SmoothingMode();
-		if (Shape.getLine().getWeight() > 2f)
+		if (Shape.getHandleStyle().BorderWidth() > 2f)
 		{
 			// The second call replaces the first, so HighQuality is the mode in effect for pens
 			// heavier than 2.
@@ -160,7 +160,7 @@ internal partial class ShapeRenderer4 : IDisposable
 		GraphicsPath graphicsPath = CreatePath(rect);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(this.Shape.getSelectionHandler(), graphicsPath);
 		SmoothingMode smoothingMode = canvas.SmoothingMode();
-		if (Shape.getLine().getWeight() > 2f)
+		if (Shape.getHandleStyle().BorderWidth() > 2f)
 		{
 			canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 			canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.HighQuality);
@@ -225,7 +225,7 @@ internal partial class ShapeRenderer4 : IDisposable
 		{
 			FillShape(Canvas, OriginX, OriginY, Shape.getBoundsRect().Width, Shape.getBoundsRect().Height);
 		}
-		if (!Shape.getLine().isEmpty())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			DrawOutline(Canvas, OriginX, OriginY, Shape.getBoundsRect().Width, Shape.getBoundsRect().Height);
 		}
@@ -238,11 +238,11 @@ internal partial class ShapeRenderer4 : IDisposable
 		RectangleF rect = Shape.getBoundsRect();
 		// Text is laid out without the shape transform, using the untransformed bounds.
 		Canvas.ResetTransform();
-		if (!Shape.getLine().isEmpty())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			// Shrinking by half the pen weight on each side keeps text inside the stroke, e.g.
 			// weight 4 inflates by -2.
-			rect.Inflate(-(Shape.getLine().getWeight() / 2f), -(Shape.getLine().getWeight() / 2f));
+			rect.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2f), -(Shape.getHandleStyle().BorderWidth() / 2f));
 		}
 		scale = GraphicsHelper.GetFontScale(Shape.getFont());
 		if (Shape.getStartCap() == ShapeStyleKind.Indent || Shape.getStartCap() == ShapeStyleKind.Distributed)
@@ -253,10 +253,10 @@ internal partial class ShapeRenderer4 : IDisposable
 		{
 			rect.Width -= scale;
 		}
-		rect.X += (float)Shape.getMargins().getLeft();
-		rect.Y += (float)Shape.getMargins().getTop();
-		rect.Width -= (float)Shape.getMargins().getRight();
-		rect.Height -= (float)Shape.getMargins().getBottom();
+		rect.X += (float)Shape.getShadow().GetLeft();
+		rect.Y += (float)Shape.getShadow().GetTop();
+		rect.Width -= (float)Shape.getShadow().GetRight();
+		rect.Height -= (float)Shape.getShadow().GetBottom();
 		// When the text area is shorter than one font line it is grown to that height and kept
 		// centred, e.g. height 10 with font 16 moves Y up by 3.
 		if (rect.Height < Shape.getFont().Height)

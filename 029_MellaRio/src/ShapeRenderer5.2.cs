@@ -27,7 +27,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = ChartPainter3.CreateLinePen(element.Spacing());
 		PointF[] points = new PointF[7];
-		if (element.arum.aedg.Count <= 0)
+		if (element.Parameters.Items.Count <= 0)
 		{
 			// With no adjustment value the bevel depth defaults to 24% of the height, e.g. a
 			// height of 50 gives a depth of 12.
@@ -37,7 +37,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		{
 			// The adjustment is a fraction of 21600, so a value of 5400 on a height of 80 gives a
 			// depth of 20.
-			depth = bounds.Height * Convert.ToSingle(((PathToken)element.arum.aedg[0]).Value) / 21600f;
+			depth = bounds.Height * Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f;
 		}
 
 		if (!element.Handles().vpo())
@@ -49,7 +49,7 @@ internal class ShapeRenderer5 : ElementRenderer
 			}
 			else
 			{
-				switch (element.arua)
+				switch (element.SubShapeIndex)
 				{
 				case 1:
 				{
@@ -216,7 +216,7 @@ internal class ShapeRenderer5 : ElementRenderer
 			}
 			else
 			{
-				switch (element.arua)
+				switch (element.SubShapeIndex)
 				{
 				case 1:
 				{

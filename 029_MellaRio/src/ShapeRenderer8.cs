@@ -64,7 +64,7 @@ internal class ShapeRenderer8 : ShapeRenderer4
 			// Only the first aefw token is read, and its value must convert to a float.
 			num = System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) * (Shape.getWidth() > Shape.getHeight() ? Shape.getHeight() : Shape.getWidth()) / 21600f;
 		}
-		switch (Shape.arwl) {
+		switch (Shape.level) {
 		case 1:
 			switch (part) {
 			case 0:

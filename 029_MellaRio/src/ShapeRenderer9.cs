@@ -529,7 +529,7 @@ internal class ShapeRenderer9
 							outline = pen;
 							break;
 						default:
-							outline = GraphicsHelper.CreatePen(shape.getLineFormat());
+							outline = GraphicsHelper.CreatePen(shape.getHandleStyle());
 							break;
 					}
 				}

@@ -18,7 +18,7 @@ internal class ScrollPathShape : ShapeRenderer4
 		GraphicsPath path = new GraphicsPath();
 		// The outline is built only for orientations 1 to 4. Any other value returns an empty
 		// path.
-		switch (Shape.orientation)
+		switch (Shape.level)
 		{
 			case 1:
 			case 2:
@@ -54,7 +54,7 @@ internal class ShapePainter : ShapeRenderer4
 		// back at the end.
 		SmoothingMode oldMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		RectangleF bounds = new RectangleF(OriginX, OriginY, Shape.getWidth(), Shape.getHeight());
 
 		// The fill is drawn before the outline so the ring and cross lines stay on top of it.
@@ -66,7 +66,7 @@ internal class ShapePainter : ShapeRenderer4
 			Canvas.FillEllipse(brush, bounds);
 		}
 
-		if (!Shape.getLineFormat().isNoLine())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			PointF[] points = new PointF[4];
 			points[0] = new PointF(bounds.X, bounds.Bottom / 2f);
@@ -154,7 +154,7 @@ internal class ArrowPathShape : ShapeRenderer4
 		// The points run shaft top, head base, tip, head base, shaft bottom, then the notch in the
 		// tail. Orientations 3 and 4 mirror this so the arrow points left. Any other orientation
 		// leaves all eight points at the origin.
-		switch (Shape.orientation)
+		switch (Shape.level)
 		{
 			case 1:
 			case 2:

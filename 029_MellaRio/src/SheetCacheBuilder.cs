@@ -351,22 +351,22 @@ internal class SheetCacheBuilder
 				RegisterFonts(arrayList, FooterRuns);
 			}
 		}
-		HasAlternateHeaders = setup.UsesAlternateHeaders();
+		HasAlternateHeaders = setup.DifferentOddEven();
 		if (!HasAlternateHeaders)
 		{
 			return;
 		}
-		text = setup.GetAlternateHeader(0);
+		text = setup.GetEvenPageHeader(0);
 		ParseAlternateHeader(text, 0, RecordTableEnumerator.GetString("", 5));
-		text = setup.GetAlternateHeader(1);
+		text = setup.GetEvenPageHeader(1);
 		ParseAlternateHeader(text, 1, RecordTableEnumerator.GetString("", 5));
-		text = setup.GetAlternateHeader(2);
+		text = setup.GetEvenPageHeader(2);
 		ParseAlternateHeader(text, 2, RecordTableEnumerator.GetString("", 5));
-		text = setup.GetAlternateFooter(0);
+		text = setup.GetEvenPageFooter(0);
 		ParseAlternateFooter(text, 0, RecordTableEnumerator.GetString("", 5));
-		text = setup.GetAlternateFooter(1);
+		text = setup.GetEvenPageFooter(1);
 		ParseAlternateFooter(text, 1, RecordTableEnumerator.GetString("", 5));
-		text = setup.GetAlternateFooter(2);
+		text = setup.GetEvenPageFooter(2);
 		ParseAlternateFooter(text, 2, RecordTableEnumerator.GetString("", 5));
 		if (AlternateHeaderRuns != null || AlternateFooterRuns != null)
 		{

@@ -181,7 +181,7 @@ internal class SheetDataReader
                 Worksheet2 target = recordIndex.GetEntry(index);
                 int separatorIndex = reference.IndexOf('!');
                 reference = reference.Substring(separatorIndex + 1);
-                target.ActiveCell().uac(reference);
+                target.ActiveCell().PrintArea = reference;
                 reader.Read();
                 continue;
             }
@@ -195,18 +195,18 @@ internal class SheetDataReader
                     int start = reference.IndexOf('!') + 1;
                     string area = reference.Substring(start);
                     if (IsRowReference(area))
-                        sheet.ActiveCell().tzq(area);
+                        sheet.ActiveCell().PrintTitleRows(area);
                     else
-                        sheet.ActiveCell().tzo(area);
+                        sheet.ActiveCell().PrintTitleColumns(area);
                 }
                 else
                 {
                     string part = reference.Substring(0, commaIndex);
                     int start = part.IndexOf('!') + 1;
-                    sheet.ActiveCell().tzo(part.Substring(start));
+                    sheet.ActiveCell().PrintTitleColumns(part.Substring(start));
                     part = reference.Substring(commaIndex + 1);
                     start = part.IndexOf('!') + 1;
-                    sheet.ActiveCell().tzq(part.Substring(start));
+                    sheet.ActiveCell().PrintTitleRows(part.Substring(start));
                 }
                 reader.Read();
                 continue;

@@ -303,7 +303,7 @@ internal partial class SheetImageRenderer
             return picture;
         }
 
-        int shapeIndex = pageSetup.FindPictureIndex(isHeader, section);
+        int shapeIndex = pageSetup.FindImageIndex(isHeader, section);
         if (shapeIndex < 0)
         {
             return null;

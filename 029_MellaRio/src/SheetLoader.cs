@@ -153,8 +153,8 @@ internal class SheetLoader
             string sheetName;
             string cellRange;
             FormulaReaderDispatcher.DispatchNames(record, true, out sheetName, out cellRange);
-            pageSetup.uac(sheetName);
-            pageSetup.tzk(false);
+            pageSetup.PrintArea = sheetName;
+            pageSetup.IsPrintAreaChanged = false;
         }
         else if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6))
         {
@@ -166,9 +166,9 @@ internal class SheetLoader
             string sheetName2;
             string cellRange2;
             FormulaReaderDispatcher.DispatchNames(record, false, out sheetName2, out cellRange2);
-            pageSetup2.tzq(sheetName2);
-            pageSetup2.tzo(cellRange2);
-            pageSetup2.tzs(false);
+            pageSetup2.PrintTitleRows(sheetName2);
+            pageSetup2.PrintTitleColumns(cellRange2);
+            pageSetup2.IsPrintTitlesChanged = false;
         }
     }
     private void ReadExternals()

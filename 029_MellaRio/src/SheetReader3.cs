@@ -39,11 +39,11 @@ internal partial class SheetReader3
         }
         if (this.headerRowEnd != -1)
         {
-            this.sheet.ActiveCell().tzq("" + (this.headerRowStart + 1) + ":" + (this.headerRowEnd + 1));
+            this.sheet.ActiveCell().PrintTitleRows("" + (this.headerRowStart + 1) + ":" + (this.headerRowEnd + 1));
         }
         if (this.headerColumnEnd != -1)
         {
-            this.sheet.ActiveCell().tzo("" + FormatDetector.ColumnNumberToLetters(this.headerColumnStart) + "" + FormatDetector.ColumnNumberToLetters(this.headerColumnEnd));
+            this.sheet.ActiveCell().PrintTitleColumns("" + FormatDetector.ColumnNumberToLetters(this.headerColumnStart) + "" + FormatDetector.ColumnNumberToLetters(this.headerColumnEnd));
         }
         int threshold = this.defaultRowCount + 255 - this.lastColumn;
         double columnWidth = 64.8;
@@ -89,7 +89,7 @@ internal partial class SheetReader3
         range = range.Replace(this.sheet.SheetName() + "!", "");
         range = range.Replace(' ', ',');
         range = range.Replace("$", "$");
-        this.sheet.ActiveCell().uac(range);
+        this.sheet.ActiveCell().PrintArea = range;
     }
 
     internal void ReadSheet(System.Xml.XmlTextReader reader)

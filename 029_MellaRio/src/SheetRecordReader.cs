@@ -37,7 +37,7 @@ internal class SheetRecordReader
     {
         this.reader = input;
         this.ReadPaletteColors();
-        this.reader.stj(0);
+        this.reader.Position = 0;
         ArrayList formats = null;
         bool isCellFormat = false;
         while (true)
@@ -286,7 +286,7 @@ internal class SheetRecordReader
         ObjectNameCollection names = this.context.rix();
         this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
         int offset = 4;
-        names.aqyh(BinaryCodec.ReadSizedString(this.buffer, offset));
+        names.SetText(BinaryCodec.ReadSizedString(this.buffer, offset));
         if (names.Text() == null)
         {
             offset += 4;
@@ -295,7 +295,7 @@ internal class SheetRecordReader
         {
             offset += 4 + names.Text().Length * 2;
         }
-        names.aqyj(BinaryCodec.ReadSizedString(this.buffer, offset));
+        names.SetBaseName(BinaryCodec.ReadSizedString(this.buffer, offset));
     }
 
     private void ReadNamedStyle()
@@ -303,7 +303,7 @@ internal class SheetRecordReader
         this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
         string name = BinaryCodec.ReadSizedString(this.buffer, 6);
         int index = this.context.rix().AddEntryPlain(name);
-        NamedStyle style = this.context.rix().aqyh(index);
+        NamedStyle style = this.context.rix().Item(index);
         style.SetIsEnabled((this.buffer[0] & 2) != 0);
         style.SetIsLocked((this.buffer[0] & 4) != 0);
         while (true)
@@ -532,11 +532,11 @@ internal class SheetRecordReader
         if (stops != 0)
         {
             template.Weights = new double[stops];
-            template.amxt = new ColorValue2[stops];
+            template.Colors = new ColorValue2[stops];
             for (int i = 0; i < stops; i++)
             {
                 template.Weights[i] = (double)positions[i];
-                template.amxt[i] = (ColorValue2)colors[i];
+                template.Colors[i] = (ColorValue2)colors[i];
             }
             ShapeTemplate.ApplyTo(template, wrapper.Inner);
         }

@@ -740,8 +740,8 @@ internal class SheetRecordReader3
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
-            _context.rgm(name.Index() - 1).ActiveCell().uac(first);
-            _context.rgm(name.Index() - 1).ActiveCell().tzk(false);
+            _context.rgm(name.Index() - 1).ActiveCell().PrintArea = first;
+            _context.rgm(name.Index() - 1).ActiveCell().IsPrintAreaChanged = false;
             return;
         }
         if (text == "")
@@ -751,9 +751,9 @@ internal class SheetRecordReader3
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, false, out first, out second);
-            _context.rgm(name.Index() - 1).ActiveCell().tzq(first);
-            _context.rgm(name.Index() - 1).ActiveCell().tzo(second);
-            _context.rgm(name.Index() - 1).ActiveCell().tzs(false);
+            _context.rgm(name.Index() - 1).ActiveCell().PrintTitleRows(first);
+            _context.rgm(name.Index() - 1).ActiveCell().PrintTitleColumns(second);
+            _context.rgm(name.Index() - 1).ActiveCell().IsPrintTitlesChanged = false;
         }
     }
 

@@ -97,7 +97,7 @@ partial class RecordWriter2 {
 		if (AttributeValues != null) {
 			for (int i = 0; i < AttributeValues.Length; i++) {
 				if (!string.IsNullOrEmpty(AttributeValues[i])) {
-					pageSetup.uac(i, AttributeValues[i]);
+					pageSetup.SetHeader(i, AttributeValues[i]);
 				}
 			}
 		}
@@ -105,7 +105,7 @@ partial class RecordWriter2 {
 		if (ElementValues != null) {
 			for (int i = 0; i < ElementValues.Length; i++) {
 				if (!string.IsNullOrEmpty(ElementValues[i])) {
-					pageSetup.tzj(i, ElementValues[i]);
+					pageSetup.SetFooter(i, ElementValues[i]);
 				}
 			}
 		}
@@ -114,12 +114,12 @@ partial class RecordWriter2 {
 			return;
 		}
 
-		pageSetup.ubd(true);
+		pageSetup.DifferentOddEven(true);
 
 		if (Names != null) {
 			for (int i = 0; i < Names.Length; i++) {
 				if (!string.IsNullOrEmpty(Names[i])) {
-					pageSetup.tzo(i, Names[i]);
+					pageSetup.SetEvenPageHeader(i, Names[i]);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ partial class RecordWriter2 {
 		if (Suffixes != null) {
 			for (int i = 0; i < Suffixes.Length; i++) {
 				if (!string.IsNullOrEmpty(Suffixes[i])) {
-					pageSetup.uaj(i, Suffixes[i]);
+					pageSetup.SetEvenPageFooter(i, Suffixes[i]);
 				}
 			}
 		}

@@ -116,7 +116,7 @@ internal partial class SheetXmlWriter5
         writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, RecordTableEnumerator.b("", 7) + (builder.Sheet.RowCount() + 1));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, builder.SheetId);
 
-        string printArea = builder.Sheet.ActiveCell().GetPrintArea();
+        string printArea = builder.Sheet.ActiveCell().PrintArea;
         if (printArea != null && printArea != "")
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 7), RecordTableEnumerator.b("", 7), null, SpreadsheetHelpers.FormatFormulaArguments(printArea, builder.SheetName));

@@ -49,7 +49,7 @@ internal partial class SheetXmlWriter7
 	private void WritePageSetup(PageSetup2 pageSetup)
 	{
 		writer.WriteStartElement(RecordTableEnumerator.b("", 14));
-		if ((int)pageSetup.uav() != 0)
+		if ((int)pageSetup.Orientation() != 0)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
@@ -62,38 +62,38 @@ internal partial class SheetXmlWriter7
 		SpreadsheetUtilities.GetPaperDimensions(pageSetup, out width, out height);
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(width, 4)) + RecordTableEnumerator.b("", 14));
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(height, 4)) + RecordTableEnumerator.b("", 14));
-		if (!pageSetup.tzy())
+		if (!pageSetup.IsPercentScale)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.uaq()));
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.uap()));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.FitToPagesWide));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.FitToPagesTall));
 		}
 		else
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.uay()) + RecordTableEnumerator.b("", 14));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.Zoom()) + RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.uar() == VisibilityState2.Hidden)
+		if (pageSetup.Order == VisibilityState2.Hidden)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
-		else if (pageSetup.uar() == VisibilityState2.Visible)
+		else if (pageSetup.Order == VisibilityState2.Visible)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
-		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.uah(), 4)) + RecordTableEnumerator.b("", 14));
-		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.uak(), 4)) + RecordTableEnumerator.b("", 14));
-		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.uae(), 4)) + RecordTableEnumerator.b("", 14));
-		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.uad(), 4)) + RecordTableEnumerator.b("", 14));
-		if (!pageSetup.uaz())
+		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.LeftMargin(), 4)) + RecordTableEnumerator.b("", 14));
+		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.RightMargin(), 4)) + RecordTableEnumerator.b("", 14));
+		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.HeaderMargin(), 4)) + RecordTableEnumerator.b("", 14));
+		writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.FooterMargin(), 4)) + RecordTableEnumerator.b("", 14));
+		if (!pageSetup.AutoFirstPageNumber)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.uao()));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.FirstPageNumber()));
 		}
 		else
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.tzu())
+		if (pageSetup.CenterHorizontally())
 		{
-			if (!pageSetup.tzv())
+			if (!pageSetup.CenterVertically())
 			{
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 			}
@@ -102,24 +102,24 @@ internal partial class SheetXmlWriter7
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 			}
 		}
-		else if (pageSetup.tzv())
+		else if (pageSetup.CenterVertically())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
 		StringBuilder stringBuilder = new StringBuilder(RecordTableEnumerator.b("", 14));
-		if (pageSetup.uaj())
+		if (pageSetup.PrintHeadings)
 		{
 			stringBuilder.Append(RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.uax())
+		if (pageSetup.PrintGridlines)
 		{
 			stringBuilder.Append(RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.tzz())
+		if (pageSetup.Draft())
 		{
 			stringBuilder.Append(RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.uaw() != Alignment5.Center)
+		if (pageSetup.PrintComments != Alignment5.Center)
 		{
 			stringBuilder.Append(RecordTableEnumerator.b("", 14));
 		}
@@ -146,14 +146,14 @@ internal partial class SheetXmlWriter7
 		writer.WriteStartElement(RecordTableEnumerator.b("", 2));
 		if (isHeader)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.tzw() - pageSetup.uae(), 4)) + RecordTableEnumerator.b("", 2));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.TopMargin() - pageSetup.HeaderMargin(), 4)) + RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));
 		}
 		else
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.uan() - pageSetup.uad(), 4)) + RecordTableEnumerator.b("", 2));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, SpreadsheetHelpers.FormatDoubleInvariant(Math.Round(pageSetup.BottomMargin() - pageSetup.FooterMargin(), 4)) + RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2), (string)null, RecordTableEnumerator.b("", 2));

@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter9
 		{
 			anchoredValue = "true";
 		}
-		if (this.worksheet.ActiveCell().tzy() && tabName == null && this.worksheet.objectFlags.fqf() && !writeOutline
+		if (this.worksheet.ActiveCell().IsPercentScale && tabName == null && this.worksheet.objectFlags.fqf() && !writeOutline
 			&& pictureName == null && dirtyValue == null && anchoredValue == null)
 		{
 			return;
@@ -279,7 +279,7 @@ internal partial class SheetXmlWriter9
 			}
 			writer.WriteEndElement();
 		}
-		if (!this.worksheet.ActiveCell().tzy())
+		if (!this.worksheet.ActiveCell().IsPercentScale)
 		{
 			writer.WriteStartElement("spFit");
 			writer.WriteAttributeString("spFitToPage", "true");

@@ -7,81 +7,81 @@ internal partial class SheetXmlWriter9
     {
         PageSetup2 pageSetup = afen.ActiveCell();
         A_0.WriteStartElement("sheetPr");
-     if (pageSetup.uax())
+     if (pageSetup.PrintGridlines)
     {
         A_0.WriteAttributeString("enableFormatConditionsCalculation", "1");
     }
-     if (pageSetup.uaj())
+     if (pageSetup.PrintHeadings)
     {
         A_0.WriteAttributeString("transitionEvaluation", "1");
     }
-     if (pageSetup.tzu())
+     if (pageSetup.CenterHorizontally())
     {
         A_0.WriteAttributeString("tab", "1");
     }
-     if (pageSetup.tzv())
+     if (pageSetup.CenterVertically())
     {
         A_0.WriteAttributeString("published", "1");
     }
         A_0.WriteEndElement();
         A_0.WriteStartElement("sheetPr");
-        A_0.WriteAttributeString("filterMode", EnumTextConverter2.ToInvariantString(pageSetup.uah()));
-        A_0.WriteAttributeString("enableOutlining", EnumTextConverter2.ToInvariantString(pageSetup.uak()));
-        A_0.WriteAttributeString("tabColor", EnumTextConverter2.ToInvariantString(pageSetup.tzw()));
-        A_0.WriteAttributeString("tabConsidered", EnumTextConverter2.ToInvariantString(pageSetup.uan()));
-        A_0.WriteAttributeString("trimCells", EnumTextConverter2.ToInvariantString(pageSetup.uae()));
-        A_0.WriteAttributeString("conditionalTextRule", EnumTextConverter2.ToInvariantString(pageSetup.uad()));
+        A_0.WriteAttributeString("filterMode", EnumTextConverter2.ToInvariantString(pageSetup.LeftMargin()));
+        A_0.WriteAttributeString("enableOutlining", EnumTextConverter2.ToInvariantString(pageSetup.RightMargin()));
+        A_0.WriteAttributeString("tabColor", EnumTextConverter2.ToInvariantString(pageSetup.TopMargin()));
+        A_0.WriteAttributeString("tabConsidered", EnumTextConverter2.ToInvariantString(pageSetup.BottomMargin()));
+        A_0.WriteAttributeString("trimCells", EnumTextConverter2.ToInvariantString(pageSetup.HeaderMargin()));
+        A_0.WriteAttributeString("conditionalTextRule", EnumTextConverter2.ToInvariantString(pageSetup.FooterMargin()));
         A_0.WriteEndElement();
         A_0.WriteStartElement("chartsheetPr");
-     if (pageSetup.tzt())
+     if (pageSetup.BlackAndWhite())
     {
         A_0.WriteAttributeString("transitionEntry", "1");
     }
-     if (pageSetup.uaw() != Alignment5.Vertical)
+     if (pageSetup.PrintComments != Alignment5.Vertical)
     {
-        A_0.WriteAttributeString("direction", EnumTextConverter2.FormatReferenceStyle(pageSetup.uaw()));
+        A_0.WriteAttributeString("direction", EnumTextConverter2.FormatReferenceStyle(pageSetup.PrintComments));
     }
-     if (pageSetup.tzz())
+     if (pageSetup.Draft())
     {
         A_0.WriteAttributeString("lockSize", "1");
     }
-     if (pageSetup.tzs() != HAlign.Center)
+     if (pageSetup.PrintErrors != HAlign.Center)
     {
-        A_0.WriteAttributeString("filterMode", EnumTextConverter2.FormatAnchorMode(pageSetup.tzs()));
+        A_0.WriteAttributeString("filterMode", EnumTextConverter2.FormatAnchorMode(pageSetup.PrintErrors));
     }
-     if (!pageSetup.uaz())
+     if (!pageSetup.AutoFirstPageNumber)
     {
-        A_0.WriteAttributeString("codeName", EnumTextConverter2.ToInvariantString(pageSetup.uao()));
+        A_0.WriteAttributeString("codeName", EnumTextConverter2.ToInvariantString(pageSetup.FirstPageNumber()));
         A_0.WriteAttributeString("published", "0");
     }
-     if (pageSetup.uap() != 1)
+     if (pageSetup.FitToPagesTall != 1)
     {
-        A_0.WriteAttributeString("firstSheet", EnumTextConverter2.ToInvariantString(pageSetup.uap()));
+        A_0.WriteAttributeString("firstSheet", EnumTextConverter2.ToInvariantString(pageSetup.FitToPagesTall));
     }
-     if (pageSetup.uaq() != 1)
+     if (pageSetup.FitToPagesWide != 1)
     {
-        A_0.WriteAttributeString("lastSheet", EnumTextConverter2.ToInvariantString(pageSetup.uaq()));
+        A_0.WriteAttributeString("lastSheet", EnumTextConverter2.ToInvariantString(pageSetup.FitToPagesWide));
     }
-     if (pageSetup.ubd() > 0)
+     if (pageSetup.PrintQuality > 0)
     {
          if (!pageSetup.isAutomaticScale)
     {
-        A_0.WriteAttributeString("rangeCount", EnumTextConverter2.ToInvariantString(pageSetup.ubd()));
-        A_0.WriteAttributeString("rangeTotal", EnumTextConverter2.ToInvariantString(pageSetup.ubd()));
+        A_0.WriteAttributeString("rangeCount", EnumTextConverter2.ToInvariantString(pageSetup.PrintQuality));
+        A_0.WriteAttributeString("rangeTotal", EnumTextConverter2.ToInvariantString(pageSetup.PrintQuality));
     }
     }
-        A_0.WriteAttributeString("syncHorizontal", EnumTextConverter2.ToInvariantString(pageSetup.uav()));
-     if (pageSetup.uar() != 0)
+        A_0.WriteAttributeString("syncHorizontal", EnumTextConverter2.ToInvariantString(pageSetup.Orientation()));
+     if (pageSetup.Order != 0)
     {
-        A_0.WriteAttributeString("syncRef", EnumTextConverter2.ToInvariantString(pageSetup.uar()));
+        A_0.WriteAttributeString("syncRef", EnumTextConverter2.ToInvariantString(pageSetup.Order));
     }
-     if (pageSetup.tzm() != PaperSize3.Letter)
+     if (pageSetup.PaperSize() != PaperSize3.Letter)
     {
-        A_0.WriteAttributeString("sizeCode", EnumTextConverter2.ToInvariantString((int)pageSetup.tzm()));
+        A_0.WriteAttributeString("sizeCode", EnumTextConverter2.ToInvariantString((int)pageSetup.PaperSize()));
     }
-     if (pageSetup.uay() != 100)
+     if (pageSetup.Zoom() != 100)
     {
-        A_0.WriteAttributeString("zoomScale", EnumTextConverter2.ToInvariantString(pageSetup.uay()));
+        A_0.WriteAttributeString("zoomScale", EnumTextConverter2.ToInvariantString(pageSetup.Zoom()));
     }
          string sourceRef = definedNames.afag;
      if (sourceRef != null)
@@ -145,28 +145,28 @@ internal partial class SheetXmlWriter9
      private void WriteHeaderFooter(System.Xml.XmlTextWriter A_0)
     {
         PageSetup2 pageSetup = afen.ActiveCell();
-         string firstHeader = this.FormatSection(pageSetup.tzk(0), 0) + this.FormatSection(pageSetup.tzk(1), 1) + this.FormatSection(pageSetup.tzk(2), 2);
-         string firstFooter = this.FormatSection(pageSetup.uax(0), 0) + this.FormatSection(pageSetup.uax(1), 1) + this.FormatSection(pageSetup.uax(2), 2);
-         string evenHeader = this.FormatSection(pageSetup.tzw(0), 0) + this.FormatSection(pageSetup.tzw(1), 1) + this.FormatSection(pageSetup.tzw(2), 2);
-         string evenFooter = this.FormatSection(pageSetup.tzm(0), 0) + this.FormatSection(pageSetup.tzm(1), 1) + this.FormatSection(pageSetup.tzm(2), 2);
-         string oddHeader = this.FormatSection(pageSetup.tzt(0), 0) + this.FormatSection(pageSetup.tzt(1), 1) + this.FormatSection(pageSetup.tzt(2), 2);
-         string oddFooter = this.FormatSection(pageSetup.ubg(0), 0) + this.FormatSection(pageSetup.ubg(1), 1) + this.FormatSection(pageSetup.ubg(2), 2);
+         string firstHeader = this.FormatSection(pageSetup.GetFirstPageHeader(0), 0) + this.FormatSection(pageSetup.GetFirstPageHeader(1), 1) + this.FormatSection(pageSetup.GetFirstPageHeader(2), 2);
+         string firstFooter = this.FormatSection(pageSetup.GetFirstPageFooter(0), 0) + this.FormatSection(pageSetup.GetFirstPageFooter(1), 1) + this.FormatSection(pageSetup.GetFirstPageFooter(2), 2);
+         string evenHeader = this.FormatSection(pageSetup.GetEvenPageHeader(0), 0) + this.FormatSection(pageSetup.GetEvenPageHeader(1), 1) + this.FormatSection(pageSetup.GetEvenPageHeader(2), 2);
+         string evenFooter = this.FormatSection(pageSetup.GetEvenPageFooter(0), 0) + this.FormatSection(pageSetup.GetEvenPageFooter(1), 1) + this.FormatSection(pageSetup.GetEvenPageFooter(2), 2);
+         string oddHeader = this.FormatSection(pageSetup.GetHeader(0), 0) + this.FormatSection(pageSetup.GetHeader(1), 1) + this.FormatSection(pageSetup.GetHeader(2), 2);
+         string oddFooter = this.FormatSection(pageSetup.GetFooter(0), 0) + this.FormatSection(pageSetup.GetFooter(1), 1) + this.FormatSection(pageSetup.GetFooter(2), 2);
      if (firstHeader.Length > 0 || firstFooter.Length > 0 || evenHeader.Length > 0 || evenFooter.Length > 0 || oddHeader.Length > 0 || oddFooter.Length > 0)
     {
         A_0.WriteStartElement("outlinePr");
-     if (pageSetup.ubi())
+     if (pageSetup.DifferentOddEven())
     {
             A_0.WriteAttributeString("applyBordersStyles", "1");
     }
-     if (pageSetup.ubj())
+     if (pageSetup.DifferentFirst())
     {
             A_0.WriteAttributeString("applyFillStyles", "1");
     }
-     if (!pageSetup.ubk())
+     if (!pageSetup.ScaleWithDocument())
     {
             A_0.WriteAttributeString("applyAlignFontStyles", "1");
     }
-     if (!pageSetup.tzl())
+     if (!pageSetup.AlignWithMargins())
     {
             A_0.WriteAttributeString("kwmIndexMode", "1");
     }

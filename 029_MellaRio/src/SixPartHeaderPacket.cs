@@ -10,11 +10,11 @@ internal class SixPartHeaderPacket : BiffRecord
 	{
 		recordId = 476;
 		data = new byte[48];
-		Array.Copy(BitConverter.GetBytes(A_0.uah()), 0, data, 0, 8);
-		Array.Copy(BitConverter.GetBytes(A_0.uak()), 0, data, 8, 8);
-		Array.Copy(BitConverter.GetBytes(A_0.tzw()), 0, data, 16, 8);
-		Array.Copy(BitConverter.GetBytes(A_0.uan()), 0, data, 24, 8);
-		Array.Copy(BitConverter.GetBytes(A_0.uae()), 0, data, 32, 8);
-		Array.Copy(BitConverter.GetBytes(A_0.uad()), 0, data, 40, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.LeftMargin()), 0, data, 0, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.RightMargin()), 0, data, 8, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.TopMargin()), 0, data, 16, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.BottomMargin()), 0, data, 24, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.HeaderMargin()), 0, data, 32, 8);
+		Array.Copy(BitConverter.GetBytes(A_0.FooterMargin()), 0, data, 40, 8);
 	}
 }

@@ -30,7 +30,7 @@ internal class SkewedPanel : ElementRenderer
 		PointF[] pointFArray = new PointF[4];
 		// For example, bounds 100 by 40 give a skew of 8.4.
 		float skew = 0.210000f * Math.Min(bounds.Width, bounds.Height);
-		int direction = this.element.Direction;
+		int direction = this.element.SubShapeIndex;
 		// Directions 1 and 3 slant one way and 2 and 4 the other; any other value leaves all four
 		// points at the origin.
 		switch (direction)

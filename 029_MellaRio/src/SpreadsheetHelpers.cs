@@ -136,7 +136,7 @@ internal class SpreadsheetHelpers
     internal static void ParseRowColumn(PageSetup2 A_0, out int A_1, out int A_2)
     {
         A_2 = A_1 = -1;
-        string formula = A_0.tzn();
+        string formula = A_0.PrintTitleColumns();
         if (formula == null || formula == "")
             return;
 
@@ -161,7 +161,7 @@ internal class SpreadsheetHelpers
     internal static void ParseAddressIndices(PageSetup2 A_0, out int A_1, out int A_2)
     {
         A_2 = A_1 = -1;
-        string formula = A_0.tzp();
+        string formula = A_0.PrintTitleRows();
         if (formula == null || formula == "")
             return;
 

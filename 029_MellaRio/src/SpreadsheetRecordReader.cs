@@ -65,42 +65,42 @@ internal partial class SpreadsheetRecordReader {
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzm(recordData);
+						sheet.pvw().ParseHeaderRecord(recordData);
 					}
 					break;
 				case 0x15:
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzq(recordData);
+						sheet.pvw().ParseFooterRecord(recordData);
 					}
 					break;
 				case 0x26:
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzy(BitConverter.ToDouble(recordData, 0));
+						sheet.pvw().LeftMargin(BitConverter.ToDouble(recordData, 0));
 					}
 					break;
 				case 0x27:
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzk(BitConverter.ToDouble(recordData, 0));
+						sheet.pvw().RightMargin(BitConverter.ToDouble(recordData, 0));
 					}
 					break;
 				case 0x28:
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzm(BitConverter.ToDouble(recordData, 0));
+						sheet.pvw().TopMargin(BitConverter.ToDouble(recordData, 0));
 					}
 					break;
 				case 0x29:
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0)
 					{
-						sheet.pvw().tzo(BitConverter.ToDouble(recordData, 0));
+						sheet.pvw().BottomMargin(BitConverter.ToDouble(recordData, 0));
 					}
 					break;
 				case 0x33:
@@ -136,7 +136,7 @@ internal partial class SpreadsheetRecordReader {
 					ReadPayload();
 					if (recordData != null && recordData.Length != 0 && !sheet.pvw().tzk())
 					{
-						sheet.pvw().tzj(recordData);
+						sheet.pvw().ParseSetupRecord(recordData);
 						sheet.pvw().tzl(true);
 					}
 					break;

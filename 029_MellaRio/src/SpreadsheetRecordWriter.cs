@@ -65,7 +65,7 @@ internal class SpreadsheetRecordWriter
     ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);
     anchor.WritePosition(this.sheet.PlotFrame());
     anchor.WriteTo(this.writer);
-    FunctionId kind = this.sheet.ChartKind();
+    FunctionId kind = this.sheet.ChartKind;
     if (this.sheet.ChartItems.Count != 0)
       kind = this.sheet.ChartItems.GetFirst(false).Kind();
     if (ShapeCollection2.IsNonVisible(kind))
@@ -111,7 +111,7 @@ internal class SpreadsheetRecordWriter
     this.writer.Write(4147);
     ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);
     anchor.WriteTo(this.writer);
-    FunctionId kind = this.sheet.ChartKind();
+    FunctionId kind = this.sheet.ChartKind;
     ChartOptions firstOptions = this.sheet.ChartItems.GetFirst(true);
     if (firstOptions != null)
       kind = firstOptions.Kind();
@@ -879,7 +879,7 @@ internal class SpreadsheetRecordWriter
 
   private void WriteParameters()
   {
-    if (!ShapeCollection2.IsFormType(this.sheet.ChartKind()))
+    if (!ShapeCollection2.IsFormType(this.sheet.ChartKind))
       return;
     ParameterBlock parameterBlock = new ParameterBlock();
     parameterBlock.ApplyFlags(this.sheet);

@@ -169,7 +169,7 @@ internal class SpreadsheetUtilities
 	{
 		width = 0d;
 		height = 0d;
-		switch (pageSetup.tzm())
+		switch (pageSetup.PaperSize())
 		{
 		case (PaperSize3)1:
 			width = Math.Round(8.5, 2);
@@ -332,7 +332,7 @@ internal class SpreadsheetUtilities
 			height = Math.Round(11.692913385826772, 2);
 			break;
 		}
-		if ((int)pageSetup.uav() == 0)
+		if ((int)pageSetup.Orientation() == 0)
 		{
 			double swap = width;
 			width = height;

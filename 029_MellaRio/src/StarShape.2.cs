@@ -25,7 +25,7 @@ internal class StarShape : ElementRenderer
 		float width = A_0.Width;
 		float height = A_0.Height;
 		PointF[] array = new PointF[11];
-		switch (element.Flip)
+		switch (element.SubShapeIndex)
 		{
 		case ShapeFlip.None:
 			// Each point is a fraction of width and height. For a 100 by 200 box, point 1 lands at

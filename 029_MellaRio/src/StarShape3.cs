@@ -28,7 +28,7 @@ internal class StarShape3 : ShapeRenderer4
         points = new PointF[11];
         // Any flipMode other than 1 to 4 leaves every point at the default (0,0), so the polygon
         // collapses to a single point at the surface origin.
-        switch (Shape.flipMode)
+        switch (Shape.level)
         {
             // Modes 3 and 2 are horizontal mirrors of each other: each x fraction f in one becomes
             // 1 - f in the other, e.g. 0.3 and 0.7.

@@ -9,12 +9,12 @@ internal class StyleSerializer : BiffRecord
 
 	internal void SerializeStyle(PageSetup2 A_0)
 	{
-		string text = A_0.GetFirstHeader(0) + A_0.GetFirstHeader(1) + A_0.GetFirstHeader(2);
-		string text2 = A_0.GetFirstFooter(0) + A_0.GetFirstFooter(1) + A_0.GetFirstFooter(2);
-		string text3 = A_0.GetEvenHeader(0) + A_0.GetEvenHeader(1) + A_0.GetEvenHeader(2);
-		string text4 = A_0.GetEvenFooter(0) + A_0.GetEvenFooter(1) + A_0.GetEvenFooter(2);
-		string text5 = A_0.GetOddHeader(0) + A_0.GetOddHeader(1) + A_0.GetOddHeader(2);
-		string text6 = A_0.GetOddFooter(0) + A_0.GetOddFooter(1) + A_0.GetOddFooter(2);
+		string text = A_0.GetFirstPageHeader(0) + A_0.GetFirstPageHeader(1) + A_0.GetFirstPageHeader(2);
+		string text2 = A_0.GetFirstPageFooter(0) + A_0.GetFirstPageFooter(1) + A_0.GetFirstPageFooter(2);
+		string text3 = A_0.GetEvenPageHeader(0) + A_0.GetEvenPageHeader(1) + A_0.GetEvenPageHeader(2);
+		string text4 = A_0.GetEvenPageFooter(0) + A_0.GetEvenPageFooter(1) + A_0.GetEvenPageFooter(2);
+		string text5 = A_0.GetHeader(0) + A_0.GetHeader(1) + A_0.GetHeader(2);
+		string text6 = A_0.GetFooter(0) + A_0.GetFooter(1) + A_0.GetFooter(2);
 		int num = 26 + 2 * text.Length + 2 * text2.Length + 2 * text3.Length + 2 * text4.Length + 2 * text5.Length + 2 * text6.Length;
 		data = new byte[num];
 		if (text.Length <= 0 && text2.Length <= 0 && text3.Length <= 0 && text4.Length <= 0 && text5.Length <= 0 && text6.Length <= 0)

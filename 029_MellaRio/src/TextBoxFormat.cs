@@ -377,9 +377,9 @@ internal class TextBoxFormat : LayerState
         {
             SheetContext sourceContext = source.GetContext().Document();
             SheetContext targetContext = this.GetContext().Document();
-            IRecordProperties sourceProperties = CellFactory.Create(sourceContext.Workbook(), sourceContext);
+            IRecordProperties sourceProperties = CellFactory.Create(sourceContext.Workbook, sourceContext);
             sourceProperties.SetTokenBytes(source.data);
-            IRecordProperties targetProperties = CellFactory.Create(targetContext.Workbook(), targetContext);
+            IRecordProperties targetProperties = CellFactory.Create(targetContext.Workbook, targetContext);
             targetProperties.CopyWithRemap(sourceProperties, sourceContext.GetIndex(), options);
             this.data = targetProperties.Data();
         }

@@ -31,7 +31,7 @@ class TextLabelShape : ShapeRenderer4
         base.Shape.getSelectionHandler().GetFillInfo().Refresh();
 
         TextEffectRenderer renderer = new TextEffectRenderer();
-        renderer.DrawLine(base.Shape.getSelectionHandler().GetColor(), base.Shape.getLineFormat().GetColor(), (int) base.Shape.getLineFormat().GetWeight());
+        renderer.DrawLine(base.Shape.getSelectionHandler().GetColor(), base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
         if (outline.IsVisible())
         {
             renderer.SetClip(true);
@@ -54,7 +54,7 @@ class TextLabelShape : ShapeRenderer4
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(rect);
         Brush brush = GraphicsHelper.CreateFillBrushForPath(base.Shape.getSelectionHandler(), path);
-        renderer.DrawLineBrush(brush, base.Shape.getLineFormat().GetColor(), (int) base.Shape.getLineFormat().GetWeight());
+        renderer.DrawLineBrush(brush, base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
         renderer.DrawText(canvas, fontFamily, regular, state.GetLevel() + 12, state.GetTitle(), new Point(-10, 0), stringFormat);
     }
 }

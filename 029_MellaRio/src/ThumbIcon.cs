@@ -34,10 +34,10 @@ internal class ThumbIcon : ShapeRenderer2
 		// rather than restarting on each one.
 		GraphicsPath fillArea = new GraphicsPath();
 		fillArea.AddRectangle(Item.GetBounds());
-		Brush brush = PaintFactory.CreateBrush(Item.GetFill(), fillArea);
+		Brush brush = PaintFactory.CreateBrush(Item.Fill, fillArea);
 		// All fills happen before any outline, so a later fill never covers an earlier outline.
 		// Front, middle and back are filled in that order.
-		if (!Item.GetFill().IsNone())
+		if (!Item.Fill.IsNone())
 		{
 			GraphicsPath frontPath = new GraphicsPath();
 			PointF[] frontPoints = new PointF[4];
@@ -134,12 +134,12 @@ internal class ThumbIcon : ShapeRenderer2
 			// stroke.
 			textBounds.Inflate(-(Item.GetLine().GetWidth() / 2f), -(Item.GetLine().GetWidth() / 2f));
 		}
-		float indent = PaintFactory.GetIndent(Item.GetTextSize());
-		if (Item.GetTextAlignment() == ShapeKind2.Left || Item.GetTextAlignment() == ShapeKind2.Distributed)
+		float indent = PaintFactory.GetIndent(Item.Font);
+		if (Item.StartKind == ShapeKind2.Left || Item.StartKind == ShapeKind2.Distributed)
 		{
 			textBounds.X += indent;
 		}
-		else if (Item.GetTextAlignment() == ShapeKind2.Start || Item.GetTextAlignment() == ShapeKind2.Right)
+		else if (Item.StartKind == ShapeKind2.Start || Item.StartKind == ShapeKind2.Right)
 		{
 			textBounds.Width -= indent;
 		}
@@ -150,11 +150,11 @@ internal class ThumbIcon : ShapeRenderer2
 		textBounds.Width -= this.offsetX * 3f;
 		// When the box is shorter than the measured text, it grows to the text height and stays
 		// centred on its original middle.
-		if (textBounds.Height < (float)Item.GetTextSize().Height)
+		if (textBounds.Height < (float)Item.Font.Height)
 		{
-			float shift = ((float)Item.GetTextSize().Height - textBounds.Height) / 2f;
-			textBounds = new RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, (float)Item.GetTextSize().Height);
+			float shift = ((float)Item.Font.Height - textBounds.Height) / 2f;
+			textBounds = new RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, (float)Item.Font.Height);
 		}
-		PaintFactory.DrawText(Canvas, Item, textBounds, Item.GetText(), Item.GetFont(), Item.GetTextSize(), Item.GetTextColor(), Item.GetTextAlignment(), Item.GetTextFormat());
+		PaintFactory.DrawText(Canvas, Item, textBounds, Item.Text, Item.GetFont(), Item.Font, Item.ForeColor, Item.StartKind, Item.GetTextFormat());
 	}
 }

@@ -36,7 +36,7 @@ internal class TrapezoidPath : ShapeRenderer4
         }
         // Orientations 1 and 4 narrow the bottom edge and 2 and 3 narrow the top. Any other value
         // leaves all four points at the origin.
-        switch (Shape.orientation)
+        switch (Shape.level)
         {
             case 1:
             case 4:

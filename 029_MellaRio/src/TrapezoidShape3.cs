@@ -17,7 +17,7 @@ internal class TrapezoidShape3 : ShapeRenderer4
 		PointF[] points = new PointF[4];
 		// Types 2 and 3 narrow the top edge and types 1 and 4 narrow the bottom edge, each inset
 		// by 20% of the width on both sides.
-		switch (Shape.Type)
+		switch (Shape.level)
 		{
 		case 2:
 		case 3:

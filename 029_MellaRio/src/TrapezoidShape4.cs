@@ -33,7 +33,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 			points = new PointF[4];
 			// Orientations 1 and 3 narrow one diagonal and 2 and 4 the other; any other value
 			// leaves the points unset and the AddLine calls fail.
-			switch (Shape.arwl)
+			switch (Shape.level)
 			{
 			case 1:
 				points[0] = new PointF(inset + StartX, StartY);
@@ -96,8 +96,8 @@ internal class TrapezoidShape4 : ShapeRenderer4
 		{
 			textBounds.Width -= fontScale + quarterWidth;
 		}
-		textBounds.X += (float)Shape.arxe().abzj();
-		textBounds.Y += (float)Shape.arxe().abzl();
+		textBounds.X += (float)Shape.getShadow().GetLeft();
+		textBounds.Y += (float)Shape.getShadow().GetTop();
 		GraphicsHelper.DrawTextInBounds(Canvas, Shape, textBounds, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
 	}
 }

@@ -22,7 +22,7 @@ internal class TrianglePathBuilder2 : ShapeRenderer4 {
         else width = bounds.Width / 2f;
         path = new System.Drawing.Drawing2D.GraphicsPath();
         points = new System.Drawing.PointF[3];
-        orientation = Shape.arwl;
+        orientation = Shape.level;
         // Orientations 2 and 3 put the apex at the bottom, and orientations 1 and 4 put it at the
         // top. Any other value leaves all three points at (0,0).
         switch (orientation)

@@ -25,10 +25,10 @@ internal class TriangleShape : ShapeRenderer2
         int height = (int)this.Item.apvg();
         var bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
         ShapeGeometry geometry = new ShapeGeometry(vertices, segmentInfo, (ShapeGuide[])null, (int[])null, (TextRect[])null, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
-        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.BentConnector2, left, top, width, height, this.Item.apvf().afur(), this.Item.apvf().afuv(), this.Item.apvm().qte(), geometry);
-        renderer.afxm((float)this.Item.apvk());
-        renderer.afxp(this.Item.apwg());
-        renderer.afxm(this.Item.apwf());
+        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.BentConnector2, left, top, width, height, this.Item.apvf().afur(), this.Item.apvf().afuv(), this.Item.Fill.GetTint(), geometry);
+        renderer.afxm((float)this.Item.Rotation);
+        renderer.afxp(this.Item.Highlighted);
+        renderer.afxm(this.Item.Checked);
         renderer.afxm(this.Canvas, this.Item, bounds);
     }
 

@@ -20,9 +20,9 @@ internal class TriangleShape2 : ElementRenderer
         float num;
         // Only the first adjustment is used. For example, a value of 5400 on a width of 200 gives
         // 50. With no adjustments, the apex sits at mid width.
-        if (element.Adjustments.Items.Count > 0)
+        if (element.Parameters.Items.Count > 0)
         {
-            num = bounds.Width * Convert.ToSingle(((PathToken)element.Adjustments.Items[0]).Value) / 21600f;
+            num = bounds.Width * Convert.ToSingle(((PathToken)element.Parameters.Items[0]).Value) / 21600f;
         }
         else
         {
@@ -30,7 +30,7 @@ internal class TriangleShape2 : ElementRenderer
         }
         // Points are placed from initialX and initialY rather than from bounds.X and bounds.Y.
         // Variants 1 and 4 point upward, and variants 2 and 3 point downward.
-        switch (element.Variant)
+        switch (element.SubShapeIndex)
         {
             case 1:
                 array[0] = new PointF(num + initialX, initialY);

@@ -13,7 +13,7 @@ internal class TriangleShapeGeometry : ShapeRenderer4
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         System.Drawing.PointF[] points = new System.Drawing.PointF[3];
-        int orientation = Shape.orientation;
+        int orientation = Shape.level;
         switch (orientation)
         {
             case 1:

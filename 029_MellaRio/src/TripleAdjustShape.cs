@@ -141,8 +141,8 @@ internal class TripleAdjustShape : ShapeRenderer4
                     b,
                     c,
                     d,
-                    Shape.getBorder().getColor(),
-                    Shape.getBorder().getWeight(),
+                    Shape.getHandleStyle().BorderColor(),
+                    Shape.getHandleStyle().BorderWidth(),
                     Shape.getSelectionHandler().getColor(),
                     n);
 

@@ -172,7 +172,7 @@ internal class WaveShape2 : ShapeRenderer4
 		{
 			Shape.getSelectionHandler().SetColor(Color.White);
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Sun, x, y, width, height, Shape.getLine().GetColor(), Shape.getLine().GetWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Sun, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
 		// Rotation is applied by the renderer; the bounds handed to Draw stay unrotated.
 		renderer.SetRotation((float)Shape.getAngle());
 		renderer.Draw(Canvas, Shape, bounds);

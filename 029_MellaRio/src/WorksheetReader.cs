@@ -732,7 +732,7 @@ internal partial class WorksheetReader
                     if(bang == -1)
                     {
                         formula = this.StripSheetNames(formula);
-                        sheet.ActiveCell().SetPrintArea(formula);
+                        sheet.ActiveCell().PrintArea = formula;
                     }
                     else
                     {
@@ -740,7 +740,7 @@ internal partial class WorksheetReader
                         if(prefix.Equals(Excel.Collections.RecordTableEnumerator.Get(693) + sheet.SheetName() + Excel.Collections.RecordTableEnumerator.Get(694)))
                         {
                             formula = this.StripSheetNames(formula);
-                            sheet.ActiveCell().SetPrintArea(formula);
+                            sheet.ActiveCell().PrintArea = formula;
                         }
                     }
                 }
@@ -755,10 +755,10 @@ internal partial class WorksheetReader
                     {
                         string part = formula.Substring(0, comma);
                         int start = part.LastIndexOf('!') + 1;
-                        sheet.ActiveCell().SetTitleColumns(part.Substring(start));
+                        sheet.ActiveCell().PrintTitleColumns(part.Substring(start));
                         part = formula.Substring(comma + 1);
                         start = part.LastIndexOf('!') + 1;
-                        sheet.ActiveCell().SetTitleRows(part.Substring(start));
+                        sheet.ActiveCell().PrintTitleRows(part.Substring(start));
                     }
                     else
                     {
@@ -767,10 +767,10 @@ internal partial class WorksheetReader
                         switch(this.GetRangeKind(range))
                         {
                             case 1:
-                                sheet.ActiveCell().SetTitleRows(range);
+                                sheet.ActiveCell().PrintTitleRows(range);
                                 break;
                             case 2:
-                                sheet.ActiveCell().SetTitleColumns(range);
+                                sheet.ActiveCell().PrintTitleColumns(range);
                                 break;
                         }
                     }

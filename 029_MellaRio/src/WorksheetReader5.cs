@@ -233,7 +233,7 @@ internal class WorksheetReader5
                 for (int i = 0; i < 3; i++)
                 {
                     if (sections[i] != null)
-                        setup.uac(i, sections[i]);
+                        setup.SetHeader(i, sections[i]);
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
@@ -242,7 +242,7 @@ internal class WorksheetReader5
                 for (int i = 0; i < 3; i++)
                 {
                     if (sections[i] != null)
-                        setup.tzj(i, sections[i]);
+                        setup.SetFooter(i, sections[i]);
                 }
             }
             else
@@ -298,35 +298,31 @@ internal class WorksheetReader5
                 continue;
             if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.Value == RecordTableEnumerator.b("", key))
             {
-                setup.tzt(true);
+                setup.BlackAndWhite(true);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzj(EnumTextConverter2.ParseReferenceStyle(reader.Value));
+                setup.PrintComments = EnumTextConverter2.ParseReferenceStyle(reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.Value == RecordTableEnumerator.b("", key))
             {
-                setup.uaa(true);
+                setup.Draft(true);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzj(EnumTextConverter2.ParseAnchorMode(reader.Value));
+                setup.PrintErrors = EnumTextConverter2.ParseAnchorMode(reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.uam(EnumTextConverter2.ParseInt(reader.Value));
+                setup.FirstPageNumber(EnumTextConverter2.ParseInt(reader.Value));
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzl(EnumTextConverter2.ParseInt(reader.Value));
+                setup.FitToPagesTall = EnumTextConverter2.ParseInt(reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzv(EnumTextConverter2.ParseInt(reader.Value));
-            }
-            else if (reader.LocalName == RecordTableEnumerator.b("", key))
-            {
-                TrySetResolution(setup, reader.Value);
+                setup.FitToPagesWide = EnumTextConverter2.ParseInt(reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
@@ -334,21 +330,25 @@ internal class WorksheetReader5
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzj(EnumTextConverter2.ParseReferenceKind(reader.Value));
+                TrySetResolution(setup, reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzj(EnumTextConverter2.ParseSheetScope(reader.Value));
+                setup.Orientation(EnumTextConverter2.ParseReferenceKind(reader.Value));
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                setup.tzj((PaperSize3)EnumTextConverter2.ParseInt(reader.Value));
+                setup.Order = EnumTextConverter2.ParseSheetScope(reader.Value);
+            }
+            else if (reader.LocalName == RecordTableEnumerator.b("", key))
+            {
+                setup.PaperSize((PaperSize3)EnumTextConverter2.ParseInt(reader.Value));
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
                 int scale = EnumTextConverter2.ParseInt(reader.Value);
                 if (scale >= 10 && scale <= 400)
-                    setup.tzx(scale);
+                    setup.Zoom(scale);
             }
         }
         reader.MoveToElement();
@@ -359,7 +359,7 @@ internal class WorksheetReader5
     {
         try
         {
-            setup.tzs(EnumTextConverter2.ParseInt(value));
+            setup.PrintQuality = EnumTextConverter2.ParseInt(value);
         }
         catch
         {
@@ -368,17 +368,17 @@ internal class WorksheetReader5
 
     private void ApplyPageSetupDefaults(PageSetup2 setup)
     {
-        setup.tzt(false);
-        setup.tzj(Alignment5.Default);
-        setup.uaa(false);
-        setup.tzj(HAlign.Center);
-        setup.uam(1);
-        setup.tzl(1);
-        setup.tzv(1);
-        setup.tzs(600);
-        setup.tzj(VisibilityState2.Visible);
-        setup.tzj(PaperSize3.Letter);
-        setup.tzx(100);
+        setup.BlackAndWhite(false);
+        setup.PrintComments = Alignment5.Default;
+        setup.Draft(false);
+        setup.PrintErrors = HAlign.Center;
+        setup.FirstPageNumber(1);
+        setup.FitToPagesTall = 1;
+        setup.FitToPagesWide = 1;
+        setup.PrintQuality = 600;
+        setup.Order = VisibilityState2.Visible;
+        setup.PaperSize(PaperSize3.Letter);
+        setup.Zoom(100);
     }
 
     private void ReadPageMargins(XmlTextReader reader)
@@ -395,17 +395,17 @@ internal class WorksheetReader5
             if (reader.NamespaceURI != "")
                 continue;
             if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzy(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.LeftMargin(EnumTextConverter2.ParseDouble(reader.Value));
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzk(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.RightMargin(EnumTextConverter2.ParseDouble(reader.Value));
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzm(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.TopMargin(EnumTextConverter2.ParseDouble(reader.Value));
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzo(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.BottomMargin(EnumTextConverter2.ParseDouble(reader.Value));
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzs(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.HeaderMargin(EnumTextConverter2.ParseDouble(reader.Value));
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
-                setup.tzj(EnumTextConverter2.ParseDouble(reader.Value));
+                setup.FooterMargin(EnumTextConverter2.ParseDouble(reader.Value));
         }
         reader.MoveToElement();
         reader.Skip();

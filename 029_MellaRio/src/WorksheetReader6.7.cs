@@ -17,28 +17,28 @@ internal partial class WorksheetReader6
                 {
                     if (reader.Value == "")
                     {
-                        pageSetup.ubd(true);
+                        pageSetup.DifferentOddEven(true);
                     }
                 }
                 else if (reader.LocalName == "")
                 {
                     if (reader.Value == "")
                     {
-                        pageSetup.tzv(true);
+                        pageSetup.DifferentFirst(true);
                     }
                 }
                 else if (reader.LocalName == "")
                 {
                     if (reader.Value == "")
                     {
-                        pageSetup.uax(false);
+                        pageSetup.ScaleWithDocument(false);
                     }
                 }
                 else if (reader.LocalName == "")
                 {
                     if (reader.Value == "")
                     {
-                        pageSetup.tzj(false);
+                        pageSetup.AlignWithMargins(false);
                     }
                 }
             }
@@ -65,7 +65,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.uac(index, sections[index]);
+                        pageSetup.SetHeader(index, sections[index]);
                     }
                 }
             }
@@ -76,7 +76,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.tzj(index, sections[index]);
+                        pageSetup.SetFooter(index, sections[index]);
                     }
                 }
             }
@@ -87,7 +87,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.tzo(index, sections[index]);
+                        pageSetup.SetEvenPageHeader(index, sections[index]);
                     }
                 }
             }
@@ -98,7 +98,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.uaj(index, sections[index]);
+                        pageSetup.SetEvenPageFooter(index, sections[index]);
                     }
                 }
             }
@@ -109,7 +109,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.tzm(index, sections[index]);
+                        pageSetup.SetFirstPageHeader(index, sections[index]);
                     }
                 }
             }
@@ -120,7 +120,7 @@ internal partial class WorksheetReader6
                 {
                     if (sections[index] != null)
                     {
-                        pageSetup.tzq(index, sections[index]);
+                        pageSetup.SetFirstPageFooter(index, sections[index]);
                     }
                 }
             }
@@ -198,19 +198,19 @@ internal partial class WorksheetReader6
             {
                 if (reader.LocalName == "" && reader.Value == "")
                 {
-                    pageSetup.tzt(true);
+                    pageSetup.BlackAndWhite(true);
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.tzj(EnumTextConverter2.ParseReferenceStyle(reader.Value));
+                    pageSetup.PrintComments = EnumTextConverter2.ParseReferenceStyle(reader.Value);
                 }
                 else if (reader.LocalName == "" && reader.Value == "")
                 {
-                    pageSetup.uaa(true);
+                    pageSetup.Draft(true);
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.tzj(EnumTextConverter2.ParseAnchorMode(reader.Value));
+                    pageSetup.PrintErrors = EnumTextConverter2.ParseAnchorMode(reader.Value);
                 }
                 else if (reader.LocalName == "")
                 {
@@ -222,15 +222,11 @@ internal partial class WorksheetReader6
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.uan(EnumTextConverter2.ParseInt(reader.Value));
+                    pageSetup.SetFitToPagesTall(EnumTextConverter2.ParseInt(reader.Value));
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.uai(EnumTextConverter2.ParseInt(reader.Value));
-                }
-                else if (reader.LocalName == "")
-                {
-                    ApplyShortValue(pageSetup, reader.Value);
+                    pageSetup.SetFitToPagesWide(EnumTextConverter2.ParseInt(reader.Value));
                 }
                 else if (reader.LocalName == "")
                 {
@@ -238,22 +234,26 @@ internal partial class WorksheetReader6
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.tzj(EnumTextConverter2.ParseReferenceKind(reader.Value));
+                    ApplyShortValue(pageSetup, reader.Value);
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.tzj(EnumTextConverter2.ParseSheetScope(reader.Value));
+                    pageSetup.Orientation(EnumTextConverter2.ParseReferenceKind(reader.Value));
                 }
                 else if (reader.LocalName == "")
                 {
-                    pageSetup.tzj((PaperSize3)EnumTextConverter2.ParseInt(reader.Value));
+                    pageSetup.Order = EnumTextConverter2.ParseSheetScope(reader.Value);
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.PaperSize((PaperSize3)EnumTextConverter2.ParseInt(reader.Value));
                 }
                 else if (reader.LocalName == "")
                 {
                     int scale = EnumTextConverter2.ParseInt(reader.Value);
                     if (scale >= 10 && scale <= 400)
                     {
-                        pageSetup.tzy(scale);
+                        pageSetup.SetZoom(scale);
                     }
                 }
             }
@@ -264,7 +264,7 @@ internal partial class WorksheetReader6
         {
             try
             {
-                pageSetup.uam(EnumTextConverter2.ParseInt(firstPageNumber));
+                pageSetup.FirstPageNumber(EnumTextConverter2.ParseInt(firstPageNumber));
             }
             catch
             {
@@ -277,7 +277,7 @@ internal partial class WorksheetReader6
         {
             try
             {
-                pageSetup.tzs(EnumTextConverter2.ParseInt(value));
+                pageSetup.PrintQuality = EnumTextConverter2.ParseInt(value);
             }
             catch
             {
@@ -286,22 +286,22 @@ internal partial class WorksheetReader6
     }
     private void ApplyDefaultSettings(PageSetup2 pageSetup)
     {
-        pageSetup.tzt(false);
-        pageSetup.tzj(Alignment5.Top);
-        pageSetup.uaa(false);
-        pageSetup.tzj(HAlign.Center);
-        pageSetup.uam(1);
-        pageSetup.uad(true);
-        pageSetup.tzs(600);
-        pageSetup.tzj(VisibilityState2.Visible);
-        pageSetup.tzj(PaperSize3.Letter);
-        pageSetup.uax(true);
-        pageSetup.tzj(true);
-        pageSetup.ubd(false);
-        pageSetup.tzv(false);
-        if (pageSetup.tzy())
+        pageSetup.BlackAndWhite(false);
+        pageSetup.PrintComments = Alignment5.Top;
+        pageSetup.Draft(false);
+        pageSetup.PrintErrors = HAlign.Center;
+        pageSetup.FirstPageNumber(1);
+        pageSetup.AutoFirstPageNumber = true;
+        pageSetup.PrintQuality = 600;
+        pageSetup.Order = VisibilityState2.Visible;
+        pageSetup.PaperSize(PaperSize3.Letter);
+        pageSetup.ScaleWithDocument(true);
+        pageSetup.AlignWithMargins(true);
+        pageSetup.DifferentOddEven(false);
+        pageSetup.DifferentFirst(false);
+        if (pageSetup.IsPercentScale)
         {
-            pageSetup.tzx(100);
+            pageSetup.Zoom(100);
         }
     }
 }

@@ -97,40 +97,40 @@ internal partial class WorksheetXmlWriter
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num));
         }
-        if (setup.ReferenceStyle() != (Alignment5)1)
+        if (setup.PrintComments != (Alignment5)1)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatReferenceStyle(setup.ReferenceStyle()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatReferenceStyle(setup.PrintComments));
         }
         if (setup.Draft())
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num));
         }
-        if (setup.AnchorMode() != (HAlign)2)
+        if (setup.PrintErrors != (HAlign)2)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatAnchorMode(setup.AnchorMode()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatAnchorMode(setup.PrintErrors));
         }
-        if (!setup.IsAutoFirstPageNumber())
+        if (!setup.AutoFirstPageNumber)
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.FirstPageNumber()));
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num));
         }
-        if (setup.FitToWidth() != 1)
+        if (setup.FitToPagesWide != 1)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.FitToWidth()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.FitToPagesWide));
         }
-        if (setup.FitToHeight() != 1)
+        if (setup.FitToPagesTall != 1)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.FitToHeight()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.FitToPagesTall));
         }
-        if (setup.Resolution() > 0)
+        if (setup.PrintQuality > 0)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.Resolution()));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.Resolution()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.PrintQuality));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.PrintQuality));
         }
         writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatOrientation(setup.Orientation()));
-        if ((int)setup.PageOrder() != 0)
+        if ((int)setup.Order != 0)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToText(setup.PageOrder()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToText(setup.Order));
         }
         if (setup.PaperSize() != (PaperSize3)1)
         {
@@ -207,7 +207,7 @@ internal partial class WorksheetXmlWriter
             codeName = this.worksheet.Pictures.CodeName;
         }
         string tabName = this.worksheet.TabDisplay();
-        if (codeName == null && this.pageSetup.UsesDefaultScaling() && tabName == null && this.worksheet.objectFlags.IsDefault())
+        if (codeName == null && this.pageSetup.IsPercentScale && tabName == null && this.worksheet.objectFlags.IsDefault())
         {
             return;
         }
@@ -220,7 +220,7 @@ internal partial class WorksheetXmlWriter
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), codeName);
         }
-        if (!this.pageSetup.UsesDefaultScaling())
+        if (!this.pageSetup.IsPercentScale)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", num));
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num));

@@ -99,50 +99,50 @@ internal class AxisFormatRecord : BiffRecord
 		recordId = 478;
 		data = new byte[38];
 		ushort num = 0;
-		if (setup.ubb())
+		if (setup.HasPrinterSettings)
 		{
-			if (setup.uav() == HAlign.const_0)
+			if (setup.Orientation() == HAlign.const_0)
 			{
 				num |= 2;
 			}
-			Array.Copy(BitConverter.GetBytes(setup.uat()), 0, data, 0, 4);
-			Array.Copy(BitConverter.GetBytes(setup.uay()), 0, data, 4, 4);
-			Array.Copy(BitConverter.GetBytes(setup.tzq()), 0, data, 8, 4);
-			Array.Copy(BitConverter.GetBytes(setup.ubc()), 0, data, 12, 4);
-			Array.Copy(BitConverter.GetBytes(setup.tzo()), 0, data, 16, 4);
+			Array.Copy(BitConverter.GetBytes(setup.PaperSizeValue), 0, data, 0, 4);
+			Array.Copy(BitConverter.GetBytes(setup.Zoom()), 0, data, 4, 4);
+			Array.Copy(BitConverter.GetBytes(setup.HorizontalResolution), 0, data, 8, 4);
+			Array.Copy(BitConverter.GetBytes(setup.VerticalResolution), 0, data, 12, 4);
+			Array.Copy(BitConverter.GetBytes(setup.Copies), 0, data, 16, 4);
 		}
 		else
 		{
 			num |= 4;
 		}
-		if (setup.uaw() != Alignment5.const_1)
+		if (setup.PrintComments != Alignment5.const_1)
 		{
 			num |= 32;
-			if (setup.uaw() == Alignment5.const_2)
+			if (setup.PrintComments == Alignment5.const_2)
 			{
 				num |= 256;
 			}
 		}
-		if (setup.tzz())
+		if (setup.Draft())
 		{
 			num |= 16;
 		}
-		if (!setup.uaz())
+		if (!setup.AutoFirstPageNumber)
 		{
-			Array.Copy(BitConverter.GetBytes(setup.uao()), 0, data, 20, 4);
+			Array.Copy(BitConverter.GetBytes(setup.FirstPageNumber()), 0, data, 20, 4);
 			num |= 128;
 		}
-		Array.Copy(BitConverter.GetBytes(setup.uaq()), 0, data, 24, 4);
-		Array.Copy(BitConverter.GetBytes(setup.uap()), 0, data, 28, 4);
-		if (setup.uar() == VisibilityState2.const_1)
+		Array.Copy(BitConverter.GetBytes(setup.FitToPagesWide), 0, data, 24, 4);
+		Array.Copy(BitConverter.GetBytes(setup.FitToPagesTall), 0, data, 28, 4);
+		if (setup.Order == VisibilityState2.const_1)
 		{
 			num |= 1;
 		}
-		if (setup.tzt())
+		if (setup.BlackAndWhite())
 		{
 			num |= 8;
 		}
-		switch (setup.tzs())
+		switch (setup.PrintErrors)
 		{
 		case HAlign.const_0:
 			num |= 256;

@@ -4,8 +4,8 @@ using System;
 using System.Collections;
 
 // The chart model (SheetContext.cs). Its getters are named in declaration order (puf ChartKind, pug GroupItems,
-// puh Records, pui TextBlock, ..., pul Margins, pum BoundedValue, pun..pur the five element formats, put BinaryPart),
-// its one-argument setters all ptd (overloads by argument type).
+// puh Records, pui TextBlock, ..., pul Margins, pum BoundedValue, pun..pur the axes, put BinaryPart); its one-argument
+// setters share a few names (ptd, ptj, ptz, pva, ...) as overloads by argument type.
 internal partial class SheetContext
 {
     // The chart's data reference record (CellStyleReader.3: new ReferenceRecord(), Caption, Address).
@@ -35,7 +35,8 @@ internal partial class SheetContext
     // The chart area (BoundedValue: its display is the default font of the other elements).
     internal BoundedValue pum() { return BoundedValue; }
 
-    // The element formats: primary pair (pun, puo), secondary pair (puq, pup), and the text format.
+    // The axes (ChartElementFormat): primary category and value (pun, puo), secondary value and category (pup, puq),
+    // series axis (pur); the writers pass them as pairs.
     internal ChartElementFormat pun() { return DefaultFormat; }
 
     internal ChartElementFormat puo() { return NumberFormat; }
@@ -430,6 +431,13 @@ internal partial class Workbook2
 
     internal bool adcb() { return IsPendingState(); }
 
+    // The package content index of the file the workbook was read from (contentIndex), as the .xlsb/.xlsx package
+    // writer copies the unread parts from it.
+    internal ContentIndex Original
+    {
+        get { return contentIndex; }
+    }
+
     internal bool IsBiffFormat() { return !IsPendingState(); }
 }
 
@@ -530,4 +538,74 @@ internal partial class GroupItemCollection
     internal SheetContext krn() { return GetOwner(); }
 
     internal SheetContext GetSheetContext() { return GetOwner(); }
+}
+
+// The sheet's shape and region lists (Worksheet2.GetItems5/GetItems3/GetRecordItems/GetRecordList) under the names
+// ShapeCollection and the region readers give their add, remove and item-at.
+internal partial class ItemCollection5
+{
+    internal void Add(EmbeddedObject item) { AddItem(item); }
+
+    internal void Remove(EmbeddedObject item) { RemoveItem(item); }
+}
+
+internal partial class ItemCollection3
+{
+    internal int Add(SheetRecord3 item) { return AddItem(item); }
+
+    internal void Remove(SheetRecord3 item) { RemoveItem(item); }
+}
+
+internal partial class RecordCollection2
+{
+    internal int Add(PictureShape picture) { return AddItem(picture); }
+
+    internal void Remove(PictureShape picture) { RemoveItem(picture); }
+
+    internal PictureShape GetShape(int index) { return this[index]; }
+
+    internal PictureShape GetItem(int index) { return this[index]; }
+}
+
+internal partial class RecordList8
+{
+    internal int Add(SheetRegion region) { return Append(region); }
+
+    internal SheetRegion GetAt(int index) { return this[index]; }
+
+    internal SheetRegion RegionAt(int index) { return this[index]; }
+
+    internal SheetRegion GetRegion(int index) { return this[index]; }
+
+    internal SheetRegion rpb(int index) { return this[index]; }
+
+    internal CellFormat7 rpb(int row, int column) { return GetCell(row, column); }
+}
+
+// The package content index (ContentIndex.cs) under the names the package writer (SpreadsheetPackageWriter) gives its
+// members: the project part path (ActivePath), the part pairs (Children), the source-package reader (ExportOptions),
+// a folder link, the parts already read (ContainsName: not copied again), the merge of read entries.
+internal partial class ContentIndex
+{
+    internal string ProjectPath
+    {
+        get { return ActivePath; }
+        set { ActivePath = value; }
+    }
+
+    internal ArrayList FilePairs
+    {
+        get { return Children; }
+    }
+
+    internal EmbeddedStreamReader Reader
+    {
+        get { return ExportOptions; }
+    }
+
+    internal LinkInfo FindLink(string name) { return FindFolder(name); }
+
+    internal bool IsGenerated(string name) { return ContainsName(name); }
+
+    internal void AddEntries(ICollection entries) { MergeCollection(entries); }
 }

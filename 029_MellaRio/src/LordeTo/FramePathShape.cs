@@ -108,7 +108,7 @@ namespace LordeTo {
 				// For the vertical stroke, apui 1 or 4 keeps the order start to end, and any other
 				// value reverses it. The horizontal stroke below pairs apui 1 with 2 instead, so
 				// the same apui can run in opposite directions depending on which axis is flat.
-				if ( Item.apui == 1 || Item.apui == 4 ) {
+				if ( Item.Level == 1 || Item.Level == 4 ) {
 					path.AddLine(start, end);
 				}
 				else {
@@ -199,7 +199,7 @@ namespace LordeTo {
 						end = new System.Drawing.PointF(Item.apvh() + offsetX + bounds.Width, Item.apvj() + offsetY + bounds.Height / 2f);
 						break;
 				}
-				if ( Item.apui == 1 || Item.apui == 2 ) {
+				if ( Item.Level == 1 || Item.Level == 2 ) {
 					path.AddLine(start, end);
 				}
 				else {
@@ -224,7 +224,7 @@ namespace LordeTo {
 					// flags. apui 1 and 2 draw their pair forward, while 3 and 4 draw it backward.
 					// Insets use 4 * afuv, or 1 * afuv at the lightly marked end. For example,
 					// afuv 0.5 gives 2 and 0.5.
-					orientation = Item.apui;
+					orientation = Item.Level;
 					switch ( orientation ) {
 						case 1:
 							if ( Item.apvf().afuv() > 1f ) {
@@ -383,7 +383,7 @@ namespace LordeTo {
 					// Styles 2 to 5 share the geometry between the forward and backward apui
 					// pairs. Only the drawing order changes: 1 and 2 draw forward, while 3 and 4
 					// draw backward.
-					orientation = Item.apui;
+					orientation = Item.Level;
 					switch ( orientation ) {
 						case 1:
 						case 3:
@@ -430,7 +430,7 @@ namespace LordeTo {
 					}
 					break;
 				case (PaintSource)3:
-					orientation = Item.apui;
+					orientation = Item.Level;
 					switch ( orientation ) {
 						case 1:
 						case 3:
@@ -472,7 +472,7 @@ namespace LordeTo {
 					}
 					break;
 				case (PaintSource)4:
-					orientation = Item.apui;
+					orientation = Item.Level;
 					switch ( orientation ) {
 						case 1:
 						case 3:
@@ -516,7 +516,7 @@ namespace LordeTo {
 					}
 					break;
 				case (PaintSource)5:
-					orientation = Item.apui;
+					orientation = Item.Level;
 					switch ( orientation ) {
 						case 1:
 						case 3:
@@ -593,7 +593,7 @@ namespace LordeTo {
 			// Drawing is skipped when afuo is true, matching the early empty-path return above.
 			// The smoothing mode is still restored in that case.
 			if ( !Item.apvf().afuo() ) {
-				this.@__n5feceb66ffc86f38d952786c(Canvas, OriginX, OriginY, Item.apwh().Width, Item.apwh().Height);
+				this.@__n5feceb66ffc86f38d952786c(Canvas, OriginX, OriginY, Item.OuterBounds.Width, Item.OuterBounds.Height);
 			}
 			// The restore is not in a finally block, so an exception thrown during drawing leaves
 			// the canvas in AntiAlias mode.

@@ -41,10 +41,10 @@ namespace MellaRio.Core.Spreadsheet
                 imageOrPrintOptions.ImageFormat = ImageFormat.Tiff;
                 ArrayList arrayList = new ArrayList();
                 Worksheet2 targetSheet = documentCache.Sheets().GetSheet(sheetIndex);
-                string printArea = targetSheet.ActiveCell().GetPrintArea();
+                string printArea = targetSheet.ActiveCell().PrintArea;
                 if (firstRow != 0 || firstColumn != 0 || lastColumn != 0 || lastRow != 0)
                 {
-                    targetSheet.ActiveCell().SetPrintArea(FormatDetector.FormatCellAddress(firstRow, firstColumn) + RecordTableEnumerator.b("", 0) + FormatDetector.FormatCellAddress(lastRow, lastColumn));
+                    targetSheet.ActiveCell().PrintArea = FormatDetector.FormatCellAddress(firstRow, firstColumn) + RecordTableEnumerator.b("", 0) + FormatDetector.FormatCellAddress(lastRow, lastColumn);
                 }
                 if (documentCache.ExportSettings() == null)
                 {
@@ -66,10 +66,10 @@ namespace MellaRio.Core.Spreadsheet
                     item.SetBorderStyle(ViewMode3.Hidden);
                     arrayList.Add(item.RowCount());
                 }
-                targetSheet.ActiveCell().SetTopMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.TopMargin);
-                targetSheet.ActiveCell().SetLeftMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.LeftMargin);
-                targetSheet.ActiveCell().SetBottomMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.BottomMargin);
-                targetSheet.ActiveCell().SetRightMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.RightMargin);
+                targetSheet.ActiveCell().TopMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.TopMargin);
+                targetSheet.ActiveCell().LeftMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.LeftMargin);
+                targetSheet.ActiveCell().BottomMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.BottomMargin);
+                targetSheet.ActiveCell().RightMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.RightMargin);
                 PageExporter exporter = new PageExporter(documentCache, imageOrPrintOptions);
                 if (outputValueEmf == null)
                 {
@@ -91,7 +91,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     targetSheet.SetBorderStyle(ViewMode3.Hidden);
                 }
-                targetSheet.ActiveCell().SetPrintArea(printArea);
+                targetSheet.ActiveCell().PrintArea = printArea;
                 imageOrPrintOptions.SheetFitToPage = sheetFitToPage;
             }
             bans = false;
@@ -137,10 +137,10 @@ namespace MellaRio.Core.Spreadsheet
 
                 ArrayList hiddenSheetIndexs = new ArrayList();
                 Worksheet2 targetSheet = documentCache.Sheets().GetSheet(sheetIndex);
-                string pageArea = targetSheet.ActiveCell().GetPrintArea();
+                string pageArea = targetSheet.ActiveCell().PrintArea;
                 if (firstRow != 0 || firstColumn != 0 || lastColumn != 0 || lastRow != 0)
                 {
-                    targetSheet.ActiveCell().SetPrintArea(FormatDetector.FormatCellAddress(firstRow, firstColumn) + RecordTableEnumerator.b("", 5) + FormatDetector.FormatCellAddress(lastRow, lastColumn));
+                    targetSheet.ActiveCell().PrintArea = FormatDetector.FormatCellAddress(firstRow, firstColumn) + RecordTableEnumerator.b("", 5) + FormatDetector.FormatCellAddress(lastRow, lastColumn);
                 }
                 if (documentCache.ExportSettings() == null)
                 {
@@ -160,10 +160,10 @@ namespace MellaRio.Core.Spreadsheet
                     work.SetBorderStyle(ViewMode3.Hidden);
                     hiddenSheetIndexs.Add(work.RowCount());
                 }
-                targetSheet.ActiveCell().SetTopMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.TopMargin);
-                targetSheet.ActiveCell().SetLeftMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.LeftMargin);
-                targetSheet.ActiveCell().SetBottomMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.BottomMargin);
-                targetSheet.ActiveCell().SetRightMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.RightMargin);
+                targetSheet.ActiveCell().TopMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.TopMargin);
+                targetSheet.ActiveCell().LeftMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.LeftMargin);
+                targetSheet.ActiveCell().BottomMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.BottomMargin);
+                targetSheet.ActiveCell().RightMargin(InnerWorkBook.Worksheets[sheetIndex].PageSetup.RightMargin);
                 PageExporter helper = new PageExporter(documentCache, converterSetting);
 
                 _list = helper.GetImageBuffers();
@@ -178,7 +178,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     targetSheet.SetBorderStyle(ViewMode3.Hidden);
                 }
-                targetSheet.ActiveCell().SetPrintArea(pageArea);
+                targetSheet.ActiveCell().PrintArea = pageArea;
                 converterSetting.SheetFitToPage = sheetFitToPage;
             }
             bans = false;
