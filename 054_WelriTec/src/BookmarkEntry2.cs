@@ -1,6 +1,6 @@
 using WelriTec;
 
-internal class BookmarkEntry2
+internal partial class BookmarkEntry2
 {
 	private string bookmarkName;
 

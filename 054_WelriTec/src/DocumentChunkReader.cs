@@ -790,10 +790,10 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (shape.GetShapeIdValue() > 0)
         {
             int index = shape.GetShapeIdValue() - 1;
-            BlipStoreEntryRecord blip = Drawings.DrawingGroup.hnd().hmy()[index] as BlipStoreEntryRecord;
-            if (blip != null && blip.__n5feceb66ffc86f38d952786c() != null)
+            PictureBlipEntry blip = Drawings.DrawingGroup.hnd().hmy()[index] as PictureBlipEntry;
+            if (blip != null && blip.Blip() != null)
             {
-                watermark.WordPicture.cws(blip.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971());
+                watermark.WordPicture.cws(blip.Blip().__nd4735e3a265e16eee03f5971());
                 watermark.OriginalPib = shape.GetShapeIdValue();
                 float height = properties.GetHeight() / 20f;
                 float width = properties.GetWidth() / 20f;

@@ -100,9 +100,9 @@ internal class DocumentDrawing
         for (int i = 0; i < count; i++)
         {
             OfficeArtRecord escherRecord = m_drawingGroup.hnd().hmy()[i] as OfficeArtRecord;
-            if (escherRecord is BlipStoreEntryRecord)
+            if (escherRecord is PictureBlipEntry)
             {
-                (escherRecord as BlipStoreEntryRecord).pvi(stream);
+                (escherRecord as PictureBlipEntry).SaveBlip(stream);
             }
             else
             {
@@ -299,13 +299,13 @@ internal class DocumentDrawing
             }
         }
     }
-    internal void ReplaceGroupChild(int index, BlipStoreEntryRecord entry)
+    internal void ReplaceGroupChild(int index, PictureBlipEntry entry)
     {
         foreach (OfficeArtRecord escherRecord in m_drawingGroup.hmy())
         {
             if (escherRecord is BlipStoreContainer && index <= (escherRecord as BlipStoreContainer).hmy().Count)
             {
-                ((escherRecord as BlipStoreContainer).hmy()[index - 1] as BlipStoreEntryRecord).__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(entry.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971());
+                ((escherRecord as BlipStoreContainer).hmy()[index - 1] as PictureBlipEntry).Blip().__n5feceb66ffc86f38d952786c(entry.Blip().__nd4735e3a265e16eee03f5971());
                 break;
             }
         }
@@ -334,8 +334,8 @@ internal class DocumentDrawing
             BlipStoreContainer blipStore = m_drawingGroup.hnd();
             if (blipStore.hmy().Count >= index)
             {
-                BlipStoreEntryRecord entry = (BlipStoreEntryRecord)blipStore.hmy()[index - 1];
-                if (entry.__n5feceb66ffc86f38d952786c() != null)
+                PictureBlipEntry entry = (PictureBlipEntry)blipStore.hmy()[index - 1];
+                if (entry.Blip() != null)
                 {
                     result = true;
                 }
@@ -357,8 +357,8 @@ internal class DocumentDrawing
                     BlipStoreContainer blipStore = m_drawingGroup.hnd();
                     if (blipIndex >= 0 && blipStore != null && blipIndex < blipStore.hmy().Count)
                     {
-                        BlipStoreEntryRecord entry = blipStore.hmy()[blipIndex] as BlipStoreEntryRecord;
-                        entry.pvh(stream);
+                        PictureBlipEntry entry = blipStore.hmy()[blipIndex] as PictureBlipEntry;
+                        entry.LoadBlip(stream);
                         shape.SetPicture(entry);
                     }
                 }

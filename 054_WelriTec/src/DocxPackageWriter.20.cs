@@ -47,7 +47,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
         string rootName = string.Empty;
         string noteName = string.Empty;
-        this.writer = this.koo((System.IO.Stream)memoryStream);
+        this.writer = this.CreateWriter((System.IO.Stream)memoryStream);
         System.Collections.Generic.Dictionary<int, WelriTec.Fields.Footnote> dictionary = isEndnote ? this.endnotes : this.footnotes;
         if (dictionary != null)
         {

@@ -269,7 +269,7 @@ internal partial class DocxPackageWriter : IDisposable
             style = style + ColumnCollection.b("", 8) + size.ToString().Replace(ColumnCollection.b("", 8), ColumnCollection.b("", 8)) + ColumnCollection.b("", 8);
             return style;
         }
-        return GetPictureAttributes(picture);
+        return GetPictureLayout(picture);
     }
     #endregion
 

@@ -24,7 +24,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         if (picture.EmbedOleObject != null)
             this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 15), shapeId);
         this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 15), WelriTec.Collections.ColumnCollection.b("", 15));
-        string attributes = this.GetPictureAttributes(picture);
+        string attributes = this.GetPictureLayout(picture);
         this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 15), attributes);
         if (picture.WrapPolygon != null && picture.WrapPolygon.Length > 0) {
             string polygon = this.FormatPolygon(picture.WrapPolygon);

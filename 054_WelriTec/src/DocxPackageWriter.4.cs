@@ -17,7 +17,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         tagNames = document.DocxNameSpace.xke()["components"];
         MemoryStream stream = new MemoryStream();
-        writer = koo(stream);
+        writer = CreateWriter(stream);
         writer.aezt("components", this.tagNames["components"]);
         kod(stream, this.knn(), "componentEntry", "component");
         writer.aezq();
@@ -34,7 +34,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         this.tagNames = this.document.DocxNameSpace.xke()["vbaData"];
         MemoryStream stream = new MemoryStream();
-        this.writer = this.koo(stream);
+        this.writer = this.CreateWriter(stream);
         this.writer.aezr("vbaData", "attr", this.tagNames["xmlns"]);
         this.writer.aezq("name", "attr", null, this.tagNames["Name"]);
         this.writer.aezq("Language", "attr", null, this.tagNames["Language"]);
@@ -126,7 +126,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.isPictureWatermark = false;
         this.tagNames = this.document.DocxNameSpace.xke()[BookmarkStart.b("", 1)];
         MemoryStream stream = new MemoryStream();
-        this.writer = this.koo(stream);
+        this.writer = this.CreateWriter(stream);
         this.writer.aezr("hdr", "hdr", this.tagNames["hdr"]);
         this.writer.aezq(BookmarkStart.b("", 1), BookmarkStart.b("", 1), null, this.tagNames[BookmarkStart.b("", 1)]);
         this.writer.aezq(BookmarkStart.b("", 1), BookmarkStart.b("", 1), null, this.tagNames[BookmarkStart.b("", 1)]);

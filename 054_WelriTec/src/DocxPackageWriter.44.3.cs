@@ -94,7 +94,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (this.adit.ProtectionType != ProtectionType.NoProtection)
         {
-            this.WriteDocumentProtection(this.adit.ProtectionType, this.adit.EnforceDocProt);
+            this.WriteProtection(this.adit.ProtectionType, this.adit.EnforceDocProt);
         }
         if (this.adit.Sections[0].PageSetup.GutterAtTop)
         {

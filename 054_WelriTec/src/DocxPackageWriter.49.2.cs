@@ -53,7 +53,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             this.writer.WriteAttributeString("type", this.namespaceMap["w"], styleId.Replace("HYPERLINK", string.Empty));
             this.writer.WriteEndElement();
         }
-        ApplyFontProperties(dummyCharFormat);
+        WriteCharacterFormat2(dummyCharFormat);
         if (dummyCharFormat.HasKey(268))
             WriteCharacterFlag((short)268, "webHidden", dummyCharFormat);
         if (dummyCharFormat.HasKey(60))

@@ -31,7 +31,7 @@ internal partial class DocxPackageWriter : IDisposable
 			writer.WriteAttributeString(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)], styleId.Replace(ColumnCollection.b("", stringKey), string.Empty));
 			writer.WriteEndElement();
 		}
-		WriteCharacterFonts(format);
+		WriteCharacterFormat2(format);
 		if (format.HasKey(268))
 		{
 			WriteCharacterFlag((short)268, ColumnCollection.b("", stringKey), format);
@@ -250,7 +250,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (format.HasKey(380) || format.HasKey(390))
 		{
-			WriteLocale(format);
+			WriteLocaleIds(format);
 		}
 		WriteLigatures(format);
 		WriteNumberForm(format);

@@ -99,14 +99,14 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		WriteRevisionInfo(BookmarkStart.b("", 12), format.FormatRevision);
 		writer.aexu(BookmarkStart.b("", 12), namespaceMap[BookmarkStart.b("", 12)]);
-		WriteParagraphFormat(format.FormatRevision.Attributes() as ParagraphFormat, null, true);
+		WriteParagraphFormat(format.FormatRevision.Attributes as ParagraphFormat, null, true);
 		writer.aexs();
 		writer.aexs();
 	}
 	private void WriteCharacterFormatRevision(CharacterFormat format)
 	{
 		WriteRevisionInfo(BookmarkStart.b("", 4), format.FormatRevision);
-		WriteCharacterProperties(format.FormatRevision.Attributes() as CharacterFormat);
+		WriteCharacterProperties(format.FormatRevision.Attributes as CharacterFormat);
 		writer.aexs();
 	}
 #if WELRITEC_DPW532_WRITECHARACTERFORMAT // name clash with the built run-properties writer WriteCharacterFormat (.49.3); this rPr-with-locale helper is called by no built piece (WT53 S22)

@@ -72,7 +72,7 @@ internal partial class DocxPackageWriter : IDisposable
 				if (item.Label().StartsWith(ColumnCollection.b("", 12)))
 				{
 					string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭩", 12) + item.Label();
-					string data = MatchHeaderKey(item.Label());
+					string data = NormalizeName(item.Label());
 					WriteEscapedEntry(ms, fldName, data);
 				}
 			}
@@ -83,7 +83,7 @@ internal partial class DocxPackageWriter : IDisposable
 			foreach (ContentItem item in adit.GlossaryContainer.EnsureFiles().Values)
 			{
 				string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭿䔽䜿圁", 12) + item.Label();
-				string data = MatchHeaderKeyIgnoreCase(item.Label());
+				string data = NormalizeLowerName(item.Label());
 				WriteEscapedEntry(ms, fldName, data);
 			}
 		}
@@ -134,7 +134,7 @@ internal partial class DocxPackageWriter : IDisposable
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
 
-		WriteAllHeaderFooters(ms);
+		WriteHeaderFooters(ms);
 
 		if (hasChanges && changeCount > 0)
 		{
@@ -163,7 +163,7 @@ internal partial class DocxPackageWriter : IDisposable
 		foreach (ContentItem item in adby.EnsureFiles().Values)
 		{
 			string fldName = ColumnCollection.b("䔉喋名䠏", 7) + item.Label();
-			string data = MatchHeaderKey(item.Label());
+			string data = NormalizeName(item.Label());
 			WriteEscapedEntry(A_1, fldName, data);
 		}
 	}

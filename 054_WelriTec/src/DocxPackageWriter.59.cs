@@ -22,7 +22,7 @@ partial class DocxPackageWriter :IDisposable
 					 string a , b;
 					 a = ( BookmarkStart.b("", 5) + a1.fcj());
 					 b = ( NormalizeName(a1.fcj()));
-					 kod(A_1, a, b);
+					 WriteEscapedEntry(A_1, a, b);
 				}
 			}
 		}
@@ -177,9 +177,9 @@ partial class DocxPackageWriter :IDisposable
 	 void WriteHeaderFooterKeys(HeaderFooterType A_0, MemoryStream A_1){
 
 		string b , a;
-		if (kmf().ContainsKey(A_0))
+		if (GetHeaderFootersByType().ContainsKey(A_0))
 		{
-			Dictionary<string, HeaderFooter> c  = kmf()[A_0];
+			Dictionary<string, HeaderFooter> c  = GetHeaderFootersByType()[A_0];
 			foreach ( string d in c.Keys)
 			{
 				if (A_0 == HeaderFooterType.HeaderEven ||
@@ -194,7 +194,7 @@ partial class DocxPackageWriter :IDisposable
 					 b  = ( BookmarkStart.b("", 8) + d.Replace(BookmarkStart.b("", 8), "") + BookmarkStart.b("", 8));
 					 a  = ( BookmarkStart.b("", 8));
 				}
-				kod(A_1, b, a);
+				WriteEscapedEntry(A_1, b, a);
 			}
 		}
 		return;

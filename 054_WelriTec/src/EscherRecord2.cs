@@ -138,7 +138,7 @@ internal class EscherRecord2 : BinaryIoHelper
 				return new DrawingGroupContainer(Document);
 
 			case MSOFBT.msofbtBSE:
-				return new BlipStoreEntryRecord(Document);
+				return new PictureBlipEntry(Document);
 
 			case MSOFBT.msofbtDg:
 				return new DrawingGroupRecord(Document);

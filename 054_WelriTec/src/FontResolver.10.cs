@@ -45,7 +45,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		RectangleF markerBounds = new RectangleF(left, top,
 			sizeOfStr.Width + footnotePainter.GetLeftMargin(), height);
 		RenderState renderState = new RenderState();
-		renderState.WrapSide = TextWrapSide.Both;
+		renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
 		DrawText(formatString, fontInfo, footnote.OwnerParagraph.Format,
 			markerBounds, footnotePainter.GetClientBounds().Width, renderState);
 	}
@@ -336,7 +336,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				format = (hyperlink.Field.NextSibling.NextSibling as TextRange).CharacterFormat;
 
 			RenderState renderState = new RenderState();
-			renderState.WrapSide = TextWrapSide.Both;
+			renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
 			DrawText(text, format, paragraphFormat, layoutNode.GetClientBounds(),
 				layoutNode.GetClientBounds().Width, renderState);
 		}
@@ -365,7 +365,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				owner = (field.Owner as SDTInlineContent).OwnerParagraph;
 
 			RenderState renderState = new RenderState();
-			renderState.WrapSide = TextWrapSide.Both;
+			renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
 			DrawText(textPainter.GetText(), field.CharacterFormat, owner.Format,
 				textPainter.GetClientBounds(), textPainter.GetClientBounds().Width, renderState);
 		}

@@ -109,7 +109,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			DrawText(itemText, characterFormat, paragraphFormat, bounds, node.itw().Width, new RenderState
 			{
-				erw = TextWrapSide.Both
+				erw = WelriTec.Rendering.DrawingTextDirection.Horizontal
 			});
 			bounds.X += size.Width;
 			bounds.Width -= size.Width;

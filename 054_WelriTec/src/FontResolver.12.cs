@@ -218,16 +218,16 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 switch (section.TextDirection)
                 {
                     case TextDirection.LeftToRight:
-                        state.Direction = TextWrapSide.LeftToRight;
+                        state.Direction = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
                         break;
                     case TextDirection.RightToLeftRotated:
-                        state.Direction = TextWrapSide.RightToLeftRotated;
+                        state.Direction = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
                         break;
                     case TextDirection.RightToLeft:
-                        state.Direction = TextWrapSide.RightToLeft;
+                        state.Direction = WelriTec.Rendering.DrawingTextDirection.Vertical;
                         break;
                     case TextDirection.TopToBottomRotated:
-                        state.Direction = TextWrapSide.TopToBottomRotated;
+                        state.Direction = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
                         break;
                 }
                 SetRotationAngles(state, ref angle, ref textAngle);

@@ -95,23 +95,23 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     {
 		switch (state.erw)
 		{
-			case TextWrapSide.VerticalAscending:
+			case WelriTec.Rendering.DrawingTextDirection.BottomToTop:
 				textAngle = 270f;
 				layoutAngle = 270f;
 				break;
-			case TextWrapSide.VerticalWithAllLettersRotate90:
+			case WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation:
 				textAngle = 270f;
 				layoutAngle = 0f;
 				break;
-			case TextWrapSide.Horizontal:
+			case WelriTec.Rendering.DrawingTextDirection.Horizontal:
 				textAngle = 0f;
 				layoutAngle = 0f;
 				break;
-			case TextWrapSide.VerticalDescending:
+			case WelriTec.Rendering.DrawingTextDirection.Vertical:
 				textAngle = 0f;
 				layoutAngle = 90f;
 				break;
-			case TextWrapSide.VerticalWithAllLettersRotate270:
+			case WelriTec.Rendering.DrawingTextDirection.TopToBottom:
 				textAngle = 90f;
 				layoutAngle = 90f;
 				break;
@@ -134,12 +134,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return new System.Drawing.PointF(x, y);
         }
         // Only the three rotated flows are realigned; horizontal flow and
-        // VerticalWithAllLettersRotate90 keep the origin.
+        // HorizontalEastAsiaRotation keep the origin.
         switch (state.erw)
         {
-            case TextWrapSide.VerticalDescending:
-            case TextWrapSide.VerticalWithAllLettersRotate270:
-            case TextWrapSide.VerticalAscending:
+            case WelriTec.Rendering.DrawingTextDirection.Vertical:
+            case WelriTec.Rendering.DrawingTextDirection.TopToBottom:
+            case WelriTec.Rendering.DrawingTextDirection.BottomToTop:
                 break;
             default:
                 return new System.Drawing.PointF(x, y);

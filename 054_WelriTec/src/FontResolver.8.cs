@@ -192,7 +192,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
 
         UseListStyle = true;
-        DrawTextWithStyle(info.pcp(), info.pct(), paragraph.Format, new RectangleF(x, y, Math.Abs(offset), size.Height), Math.Abs(offset), new RenderState { erw = TextWrapSide.Both }, info.pcq());
+        DrawTextWithStyle(info.pcp(), info.pct(), paragraph.Format, new RectangleF(x, y, Math.Abs(offset), size.Height), Math.Abs(offset), new RenderState { erw = WelriTec.Rendering.DrawingTextDirection.Horizontal }, info.pcq());
 
         if (info.pcx() == null)
         {

@@ -42,7 +42,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             else
                 s = MeasureFormattedText(buf, A_1.pct().Font, null);
 
-            DrawText(buf, A_1.pct(), A_0.Format, new RectangleF(A_3 - line_width, A_4, s.Width, s.Height), s.Width, new RenderState() { erw = TextWrapSide.TopToBottom });
+            DrawText(buf, A_1.pct(), A_0.Format, new RectangleF(A_3 - line_width, A_4, s.Width, s.Height), s.Width, new RenderState() { erw = WelriTec.Rendering.DrawingTextDirection.Horizontal });
         }
     }
 
@@ -152,19 +152,19 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             switch (section_direction)
             {
                 case TextDirection.TopToBottom:
-                    format.erw = TextWrapSide.TopToBottom;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.Horizontal;
                     break;
                 case TextDirection.RightToLeft:
-                    format.erw = TextWrapSide.RightToLeft;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.Vertical;
                     break;
                 case TextDirection.LeftToRight:
-                    format.erw = TextWrapSide.LeftToRight;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
                     break;
                 case TextDirection.TopToBottomRotated:
-                    format.erw = TextWrapSide.TopToBottomRotated;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
                     break;
                 case TextDirection.RightToLeftRotated:
-                    format.erw = TextWrapSide.RightToLeftRotated;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
                     break;
             }
         }
@@ -174,31 +174,31 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             switch (cell_direction)
             {
                 case TextDirection.TopToBottom:
-                    format.erw = TextWrapSide.TopToBottom;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.Horizontal;
                     format.erx = cell_bounds;
                     format.erz = eow;
                     format.ery = evv;
                     break;
                 case TextDirection.RightToLeft:
-                    format.erw = TextWrapSide.RightToLeftRotated;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.TopToBottom;
                     format.erx = cell_bounds;
                     format.erz = eow;
                     format.ery = evv;
                     break;
                 case TextDirection.LeftToRight:
-                    format.erw = TextWrapSide.LeftToRight;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.BottomToTop;
                     format.erx = cell_bounds;
                     format.erz = eow;
                     format.ery = evv;
                     break;
                 case TextDirection.TopToBottomRotated:
-                    format.erw = TextWrapSide.TopToBottomRotated;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.HorizontalEastAsiaRotation;
                     format.erx = cell_bounds;
                     format.erz = eow;
                     format.ery = evv;
                     break;
                 case TextDirection.RightToLeftRotated:
-                    format.erw = TextWrapSide.RightToLeft;
+                    format.erw = WelriTec.Rendering.DrawingTextDirection.Vertical;
                     format.erx = cell_bounds;
                     format.erz = eow;
                     format.ery = evv;
@@ -212,7 +212,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             para_bidi = c.Format.IsBidi;
             if (para_bidi)
             {
-                format.erw = TextWrapSide.Bidi;
+                format.erw = WelriTec.Rendering.DrawingTextDirection.RightToLeft;
                 format.erx = A_1.itw();
                 if (c.Owner is Body && c.Owner.Owner is Section)
                     format.esa = (c.Owner.Owner as Section).PageSetup;

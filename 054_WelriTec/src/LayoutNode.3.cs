@@ -28,7 +28,7 @@ internal partial class LayoutNode : IDisposable
             else if (current.GetContent() is FieldWrapper)
             {
                 paragraphBase = 
-                    (current.GetContent() as FieldWrapper).GetWrapped() as ParagraphBase;
+                    (current.GetContent() as FieldWrapper).GetTextRange() as ParagraphBase;
             }
             // Only runs with a zero character Position count, so raised or lowered text does not
             // pull the top up; if no child qualifies the result stays float.MaxValue.
@@ -86,7 +86,7 @@ internal partial class LayoutNode : IDisposable
     {
         for (int i = 0; i < this.Children().Count; i++)
         {
-            LayoutNode layoutNode = this.Children().NodeAt(i);
+            LayoutNode layoutNode = this.Children().GetAt(i);
             if (layoutNode.GetContent().Identity().IsHidden())
             {
                 continue;
@@ -105,12 +105,12 @@ internal partial class LayoutNode : IDisposable
         this.bounds = new RectangleF(new PointF(
             (float)(this.bounds.X + offsetX), 
             (float)(this.bounds.Y + offsetY)), this.bounds.Size);
-        RectangleF innerBounds = this.GetInnerBounds();
+        RectangleF innerBounds = this.GetContentBounds();
         if (!innerBounds.IsEmpty)
         {
-            this.SetInnerBounds(new RectangleF(new PointF(
-                (float)(this.GetInnerBounds().X + offsetX),
-                (float)(this.GetInnerBounds().Y + offsetY)), this.GetInnerBounds().Size));
+            this.SetContentBounds(new RectangleF(new PointF(
+                (float)(this.GetContentBounds().X + offsetX),
+                (float)(this.GetContentBounds().Y + offsetY)), this.GetContentBounds().Size));
         }
         for (int i = 0; i < this.Children().Count; i++)
         {
@@ -120,9 +120,9 @@ internal partial class LayoutNode : IDisposable
             if (this.contentNode is TableCell &&
                 !(this.contentNode as TableCell).OwnerRow.OwnerTable.IsTextBox)
             {
-                (this.contentNode.Identity() as CellLayout2).SetTop(this.bounds.Y);
+                (this.contentNode.Identity() as CellBorderState).SetContentTop(this.bounds.Y);
             }
-            LayoutNode layoutNode = this.Children().NodeAt(i);
+            LayoutNode layoutNode = this.Children().GetAt(i);
             if (layoutNode == null)
             {
                 continue;
@@ -130,7 +130,7 @@ internal partial class LayoutNode : IDisposable
             // Absolutely positioned tables never recurse through the generic path below: they move
             // only when anchored to a paragraph and moveFloating is set, and otherwise stay put.
             if (layoutNode.GetContent() is Table &&
-                ((TableModel)(layoutNode.GetContent() as Table)).GetTableFormat().UseAbsolutePosition)
+                ((TableModel)(layoutNode.GetContent() as Table)).GetLayout().UseAbsolutePosition)
             {
                 Table table = layoutNode.GetContent() as Table;
                 // An inline text box anchored to a paragraph moves fully with its parent, while
@@ -138,12 +138,12 @@ internal partial class LayoutNode : IDisposable
                 if (table.IsTextBox &&
                     (table.TextBox as TextBox).ShapeInfo != null &&
                     (table.TextBox as TextBox).ShapeInfo.TextWrappingStyle == TextWrappingStyle.Inline &&
-                    ((TableModel)table).GetTableFormat().TablePosition.VertRelationTo == VerticalRelation.Paragraph &&
+                    ((TableModel)table).GetLayout().TablePosition.VertRelationTo == VerticalRelation.Paragraph &&
                     moveFloating)
                 {
                     layoutNode.ShiftLayout(offsetX, offsetY, moveFloating);
                 }
-                else if ((((TableModel)table).GetTableFormat().TablePosition.VertRelationTo ==
+                else if ((((TableModel)table).GetLayout().TablePosition.VertRelationTo ==
                     VerticalRelation.Paragraph) && moveFloating)
                 {
                     layoutNode.ShiftLayout(0.0, offsetY, moveFloating);
@@ -154,12 +154,12 @@ internal partial class LayoutNode : IDisposable
             // at the old position if not offset here as well.
             if (layoutNode.GetContent() is TableCell)
             {
-                for (int j = 0; j < layoutNode.LineBounds().Count; j++)
+                for (int j = 0; j < layoutNode.isv().Count; j++)
                 {
-                    RectangleF value = layoutNode.LineBounds()[j];
+                    RectangleF value = layoutNode.isv()[j];
                     value.X = (float)(value.X + offsetX);
                     value.Y = (float)(value.Y + offsetY);
-                    layoutNode.LineBounds()[j] = value;
+                    layoutNode.isv()[j] = value;
                 }
             }
             // Non-inline pictures move only vertically, and only when anchored to paragraph, line
@@ -204,34 +204,34 @@ internal partial class LayoutNode : IDisposable
                 this.GetBounds().Y - origin.Y, 
                 this.GetBounds().Width, 
                 this.GetBounds().Height));
-            RectangleF rectangleF2 = this.GetInnerBounds();
+            RectangleF rectangleF2 = this.GetContentBounds();
             if (!rectangleF2.IsEmpty)
             {
-                this.SetInnerBounds(new RectangleF(
-                    this.GetInnerBounds().X - origin.X, 
-                    this.GetInnerBounds().Y - origin.Y, 
-                    this.GetInnerBounds().Width,
-                    this.GetInnerBounds().Height));
+                this.SetContentBounds(new RectangleF(
+                    this.GetContentBounds().X - origin.X, 
+                    this.GetContentBounds().Y - origin.Y, 
+                    this.GetContentBounds().Width,
+                    this.GetContentBounds().Height));
             }
         }
         for (int i = 0; i < this.Children().Count; i++)
         {
             // Nodes with children rebase themselves and their subtree; leaves are moved here
             // directly, skipping empty bounds so unplaced leaves keep zero bounds.
-            if (this.Children().NodeAt(i).Children().Count > 0)
+            if (this.Children().GetAt(i).Children().Count > 0)
             {
-                this.Children().NodeAt(i).AdjustToOrigin(origin);
+                this.Children().GetAt(i).AdjustToOrigin(origin);
             }
             else
             {
-                RectangleF rectangleF3 = this.Children().NodeAt(i).GetBounds();
+                RectangleF rectangleF3 = this.Children().GetAt(i).GetBounds();
                 if (!rectangleF3.IsEmpty)
                 {
-                    this.Children().NodeAt(i).SetBounds(new RectangleF(
-                        this.Children().NodeAt(i).GetBounds().X - origin.X, 
-                        this.Children().NodeAt(i).GetBounds().Y - origin.Y, 
-                        this.Children().NodeAt(i).GetBounds().Width, 
-                        this.Children().NodeAt(i).GetBounds().Height));
+                    this.Children().GetAt(i).SetBounds(new RectangleF(
+                        this.Children().GetAt(i).GetBounds().X - origin.X, 
+                        this.Children().GetAt(i).GetBounds().Y - origin.Y, 
+                        this.Children().GetAt(i).GetBounds().Width, 
+                        this.Children().GetAt(i).GetBounds().Height));
                 }
             }
         }
@@ -259,22 +259,22 @@ internal partial class LayoutNode : IDisposable
         }
         for (int num2 = 0; num2 < this.Children().Count; num2++)
         {
-            LayoutNode layoutNode = this.Children().NodeAt(num2);
+            LayoutNode layoutNode = this.Children().GetAt(num2);
             float num = 0f;
             // num sums the widths of earlier in-flow paragraph-like siblings, so a later child
             // gets only the width remaining in the cell after them.
             for (int num3 = num2 - 1; num3 >= 0; num3--)
             {
-                if (this.Children().NodeAt(num3) == null || 
-                    this.IsInFlow(this.Children().NodeAt(num3)))
+                if (this.Children().GetAt(num3) == null || 
+                    this.IsInTextFlow(this.Children().GetAt(num3)))
                 {
-                    if (this.Children().NodeAt(num3).GetContent() is ParagraphBase)
+                    if (this.Children().GetAt(num3).GetContent() is ParagraphBase)
                     {
-                        num += this.Children().NodeAt(num3).GetBounds().Width;
+                        num += this.Children().GetAt(num3).GetBounds().Width;
                     }
                 }
             }
-            if (layoutNode == null || !this.IsInFlow(layoutNode))
+            if (layoutNode == null || !this.IsInTextFlow(layoutNode))
             {
                 continue;
             }
@@ -319,7 +319,7 @@ internal partial class LayoutNode : IDisposable
         float num = 0f;
         for (int i = 0; i < this.Children().Count; i++)
         {
-            RectangleF rectangleF = this.Children().NodeAt(i).GetBounds();
+            RectangleF rectangleF = this.Children().GetAt(i).GetBounds();
             num += rectangleF.Width;
         }
         // Width becomes exactly the sum of child widths and may shrink; overlapping or stacked
@@ -336,7 +336,7 @@ internal partial class LayoutNode : IDisposable
         float num = 0f;
         for (int i = 0; i < this.Children().Count; i++)
         {
-            RectangleF rectangleF = this.Children().NodeAt(i).GetBounds();
+            RectangleF rectangleF = this.Children().GetAt(i).GetBounds();
             num += rectangleF.Width;
         }
         // Unlike ResizeWidthToChildren this only grows the width; for example children of 30 and
@@ -356,10 +356,10 @@ internal partial class LayoutNode : IDisposable
         {
             return;
         }
-        this.SetLineTop(this.Children().NodeAt(this.index).GetBounds().Y);
+        this.SetLineTop(this.Children().GetAt(this.index).GetBounds().Y);
         // The baseline lies the flow's ascent below the reference child's top and is shared by
         // every child.
-        this.contentTop = this.Children().NodeAt(this.index).GetBounds().Y + (float)this.flow.GetAscent();
+        this.contentTop = this.Children().GetAt(this.index).GetBounds().Y + (float)this.flow.GetAscent();
         foreach (LayoutNode current in this.Children())
         {
             current.SetBaseline(this.contentTop);

@@ -93,7 +93,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 
 		Column column = (this.section.Columns.Count > columnIndex) ? this.section.Columns[columnIndex] : null;
-		RectangleF bounds = this.GetColumnBounds(column, offset);
+		RectangleF bounds = this.ComputeFooterBounds(column, offset);
 		if (column != null)
 		{
 			// The offset advances by the column width plus spacing only when a column exists at
@@ -105,9 +105,9 @@ internal partial class PageLayoutCalculator : IDisposable
 
 	internal void Dispose2()
 	{
-		if (this.frames != null && this.frames.Count > 0)
+		if (this.layoutItems != null && this.layoutItems.Count > 0)
 		{
-			this.frames.iuv();
+			this.layoutItems.iuv();
 		}
 	}
 }

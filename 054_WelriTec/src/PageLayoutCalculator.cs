@@ -87,7 +87,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				// The list is created on first read with no parent node, so this getter never
 				// returns null.
-				layoutItems = new LayoutNodeCollection();
+				layoutItems = new LayoutNodeCollection(this);
 			}
 			return layoutItems;
 		}
@@ -99,7 +99,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			if (firstPageHeaders == null)
 			{
-				firstPageHeaders = new LayoutNodeCollection();
+				firstPageHeaders = new LayoutNodeCollection(this);
 			}
 			return firstPageHeaders;
 		}
@@ -111,7 +111,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			if (firstPageFooters == null)
 			{
-				firstPageFooters = new LayoutNodeCollection();
+				firstPageFooters = new LayoutNodeCollection(this);
 			}
 			return firstPageFooters;
 		}

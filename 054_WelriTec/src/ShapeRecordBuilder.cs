@@ -49,20 +49,20 @@ using WelriTec.Interface;
 
 internal partial class ShapeRecordBuilder : EscherContainerBase
 {
-	private BlipStoreEntryRecord picture;
+	private PictureBlipEntry picture;
 
 	private bool isHidden;
 
 	#region Properties
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BlipStoreEntryRecord GetPicture()
+	internal PictureBlipEntry GetPicture()
 	{
 		return this.picture;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetPicture(BlipStoreEntryRecord value)
+	internal void SetPicture(PictureBlipEntry value)
 	{
 		this.picture = value;
 	}
@@ -249,16 +249,16 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return null;
 		}
 
-		BlipStoreEntryRecord entry = (BlipStoreEntryRecord)drawing.DrawingGroup.GetBlipStore().GetChildRecords()[(int)pictureIndex - 1];
+		PictureBlipEntry entry = (PictureBlipEntry)drawing.DrawingGroup.GetBlipStore().GetChildRecords()[(int)pictureIndex - 1];
 
-		if (entry.GetBlip() == null)
+		if (entry.Blip() == null)
 		{
 			return null;
 		}
 
 		try
 		{
-			return entry.GetBlip().GetImageData();
+			return entry.Blip().GetImageData();
 		}
 		catch
 		{
@@ -280,16 +280,16 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return null;
 		}
 
-		BlipStoreEntryRecord entry = (BlipStoreEntryRecord)drawing.DrawingGroup.GetBlipStore().GetChildRecords()[(int)pictureIndex - 1];
+		PictureBlipEntry entry = (PictureBlipEntry)drawing.DrawingGroup.GetBlipStore().GetChildRecords()[(int)pictureIndex - 1];
 
-		if (entry.GetBlip() == null)
+		if (entry.Blip() == null)
 		{
 			return null;
 		}
 
 		try
 		{
-			return entry.GetBlip().GetData();
+			return entry.Blip().GetData();
 		}
 		catch
 		{
@@ -432,7 +432,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			case WelriTec.Documents.BackgroundType.Texture:
 				if (background.ImageBytes != null || background.Picture != null)
 				{
-					this.picture = new BlipStoreEntryRecord(this.OwnerDocument);
+					this.picture = new PictureBlipEntry(this.OwnerDocument);
 					this.picture.SetBlip(background.ImageRecord);
 					this.GetShapeProperties().GetProperties().Remove(390);
 					this.GetShapeProperties().GetProperties().Remove(384);
@@ -668,13 +668,13 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			}
 
 			System.Guid uid = blip.GetUid();
-			BlipStoreEntryRecord entry = new BlipStoreEntryRecord(this.OwnerDocument);
-			entry.GetHeader().SetInstance((int)blip.GetLength());
-			entry.GetEmbeddedHeader().MajorVersion = (int)blip.GetLength();
-			entry.GetEmbeddedHeader().MinorVersion = (int)blip.GetLength();
-			entry.GetEmbeddedHeader().Uid = uid.ToByteArray();
-			entry.GetEmbeddedHeader().Format = 255;
-			entry.GetEmbeddedHeader().DataOffset = 1;
+			PictureBlipEntry entry = new PictureBlipEntry(this.OwnerDocument);
+			entry.GetHeader().Instance = (int)blip.GetLength();
+			entry.BseRecord().MajorVersion = (int)blip.GetLength();
+			entry.BseRecord().MinorVersion = (int)blip.GetLength();
+			entry.BseRecord().Uid = uid.ToByteArray();
+			entry.BseRecord().Format = 255;
+			entry.BseRecord().DataOffset = 1;
 			entry.SetBlip(blip);
 			this.SetPicture(entry);
 		}
@@ -737,14 +737,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		this.ApplyPictureOptions(rtfFormat);
 		properties.GetHeader().Instance = properties.GetProperties().Count;
 
-		BlipStoreEntryRecord entry = new BlipStoreEntryRecord(this.OwnerDocument);
+		PictureBlipEntry entry = new PictureBlipEntry(this.OwnerDocument);
 
-		entry.GetHeader().SetInstance((int)blip.GetLength());
-		entry.GetEmbeddedHeader().MajorVersion = (int)blip.GetLength();
-		entry.GetEmbeddedHeader().MinorVersion = (int)blip.GetLength();
-		entry.GetEmbeddedHeader().Uid = blip.GetUid().ToByteArray();
-		entry.GetEmbeddedHeader().Format = 255;
-		entry.GetEmbeddedHeader().DataOffset = 1;
+		entry.GetHeader().Instance = (int)blip.GetLength();
+		entry.BseRecord().MajorVersion = (int)blip.GetLength();
+		entry.BseRecord().MinorVersion = (int)blip.GetLength();
+		entry.BseRecord().Uid = blip.GetUid().ToByteArray();
+		entry.BseRecord().Format = 255;
+		entry.BseRecord().DataOffset = 1;
 		entry.SetBlip(blip);
 
 		this.SetPicture(entry);
@@ -774,7 +774,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	public ShapeRecordBuilder ApplyPicture(WelriTec.Fields.DocPicture docPicture)
 	{
 		ShapeContainer blip = null;
-		BlipStoreEntryRecord entry = null;
+		PictureBlipEntry entry = null;
 
 		ShapeRecord shape =
 			new ShapeRecord(this.OwnerDocument);
@@ -816,13 +816,13 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		}
 
 		System.Guid uid = blip.GetUid();
-		entry = new BlipStoreEntryRecord(this.OwnerDocument);
-		entry.GetHeader().SetInstance((int)blip.GetLength());
-		entry.GetEmbeddedHeader().MajorVersion = (int)blip.GetLength();
-		entry.GetEmbeddedHeader().MinorVersion = (int)blip.GetLength();
-		entry.GetEmbeddedHeader().Uid = uid.ToByteArray();
-		entry.GetEmbeddedHeader().Format = 255;
-		entry.GetEmbeddedHeader().DataOffset = 1;
+		entry = new PictureBlipEntry(this.OwnerDocument);
+		entry.GetHeader().Instance = (int)blip.GetLength();
+		entry.BseRecord().MajorVersion = (int)blip.GetLength();
+		entry.BseRecord().MinorVersion = (int)blip.GetLength();
+		entry.BseRecord().Uid = uid.ToByteArray();
+		entry.BseRecord().Format = 255;
+		entry.BseRecord().DataOffset = 1;
 		entry.SetHasBlip(true);
 		entry.SetBlip(blip);
 
@@ -999,7 +999,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		if (builder != null && container.Count > 1)
 		{
-			builder.SetPicture(container[1] as BlipStoreEntryRecord);
+			builder.SetPicture(container[1] as PictureBlipEntry);
 		}
 
 		return builder;
@@ -1026,14 +1026,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return null;
 		}
 
-		if (builder.GetPicture().GetBlip() == null)
+		if (builder.GetPicture().Blip() == null)
 		{
 			return null;
 		}
 
 		if (shape.GetShapeType() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptPictureFrame)
 		{
-			return builder.GetPicture().GetBlip();
+			return builder.GetPicture().Blip();
 		}
 
 		if (shape.GetShapeType() != WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptNotPrimitive)
@@ -1041,7 +1041,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return null;
 		}
 
-		return builder.GetPicture().GetBlip();
+		return builder.GetPicture().Blip();
 	}
 
 	internal override OfficeArtRecord Clone()
@@ -1050,7 +1050,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		if (picture != null)
 		{
-			copy.SetPicture((BlipStoreEntryRecord)picture.Duplicate());
+			copy.SetPicture((PictureBlipEntry)picture.Duplicate());
 		}
 
 		copy.OwnerDocument = OwnerDocument;
@@ -1078,28 +1078,28 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		GetPicture().OwnerDocument = document;
 		GetPicture().GetHeader().OwnerDocument = document;
 
-		if (GetPicture().GetBlip() == null)
+		if (GetPicture().Blip() == null)
 		{
 			return;
 		}
 
-		GetPicture().GetBlip().OwnerDocument = document;
-		GetPicture().GetBlip().GetHeader().OwnerDocument = document;
+		GetPicture().Blip().OwnerDocument = document;
+		GetPicture().Blip().GetHeader().OwnerDocument = document;
 
-		System.Drawing.Size imageSize = GetPicture().GetBlip().GetImageData().GetSize();
-		System.Drawing.Imaging.ImageFormat imageFormat = GetPicture().GetBlip().GetImageData().GetImageFormat();
+		System.Drawing.Size imageSize = GetPicture().Blip().GetImageData().GetSize();
+		System.Drawing.Imaging.ImageFormat imageFormat = GetPicture().Blip().GetImageData().GetImageFormat();
 
-		if (GetPicture().GetBlip() is LinkedImage)
+		if (GetPicture().Blip() is LinkedImage)
 		{
-			(GetPicture().GetBlip() as LinkedImage).SetImageData(document.Images.FindOrAdd(GetPicture().GetBlip().GetImageData().imageBytes, true));
+			(GetPicture().Blip() as LinkedImage).SetImageData(document.Images.FindOrAdd(GetPicture().Blip().GetImageData().imageBytes, true));
 		}
 		else
 		{
-			GetPicture().GetBlip().SetImageData(document.Images.Add(GetPicture().GetBlip().GetImageData().LoadBytes()));
+			GetPicture().Blip().SetImageData(document.Images.Add(GetPicture().Blip().GetImageData().LoadBytes()));
 		}
 
-		GetPicture().GetBlip().GetImageData().SetSize(imageSize);
-		GetPicture().GetBlip().GetImageData().SetImageFormat(imageFormat);
+		GetPicture().Blip().GetImageData().SetSize(imageSize);
+		GetPicture().Blip().GetImageData().SetImageFormat(imageFormat);
 	}
 
 	internal void ApplyTextBoxDefaults()

@@ -719,7 +719,7 @@ internal class TextMeasurer
             else
             {
                 CharacterFormatAdapter adapter = ((IContentProvider)range.CharacterFormat).Format as CharacterFormatAdapter;
-                if (adapter.HasTextEffects())
+                if (adapter.IsSmallCaps())
                 {
                     width = LayoutEngine.MeasureText(range, text).Width;
                 }

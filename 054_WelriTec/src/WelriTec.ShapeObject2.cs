@@ -236,36 +236,36 @@ internal partial class ShapeObject2 : ShapeBase
         Paragraph paragraph = Owner as Paragraph;
         Document document = Document;
 
-        if (hry() != null && (int)hry() > 0)
+        if (GetHeightPercent() != null && (int)GetHeightPercent() > 0)
         {
-            float height = ResolveRelative(hsa(), (float)(int)hry());
+            float height = ResolveRelative(GetRelativeHeight(), (float)(int)GetHeightPercent());
             if (height > 0f && Height != height)
             {
                 Height = (double)height;
             }
         }
 
-        if (hrx() != null && (int)hrx() > 0)
+        if (GetWidthPercent() != null && (int)GetWidthPercent() > 0)
         {
-            float width = ResolveRelative(hrz(), (float)(int)hrx());
+            float width = ResolveRelative(GetRelativeWidth(), (float)(int)GetWidthPercent());
             if (width > 0f && width != Width)
             {
                 Width = (double)width;
             }
         }
 
-        if (hrv() != null && (int)hrv() != 0)
+        if (GetLeftPercent() != null && (int)GetLeftPercent() != 0)
         {
-            float horizontal = ResolveRelative(hse(), (float)(int)hrv());
+            float horizontal = ResolveRelative(ShapePr.GetHorizontalRelative(), (float)(int)GetLeftPercent());
             if (horizontal != 0f && Left != horizontal)
             {
                 Left = (double)horizontal;
             }
         }
 
-        if (hrw() != null && (int)hrw() != 0)
+        if (GetTopPercent() != null && (int)GetTopPercent() != 0)
         {
-            float vertical = ResolveRelative(hsf(), (float)(int)hrw());
+            float vertical = ResolveRelative(ShapePr.GetVerticalRelative(), (float)(int)GetTopPercent());
             if (vertical != 0f && Top != vertical)
             {
                 Top = (double)vertical;
@@ -293,7 +293,7 @@ internal partial class ShapeObject2 : ShapeBase
         picture.HorizontalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)Left / 20f) : ((float)Left);
         picture.VerticalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)Top / 20f) : ((float)Top);
 
-        if (hqz())
+        if (IsHorizontalRule)
         {
             DocumentObject owner = Owner;
             while (owner != null && !(owner is Section))
@@ -326,11 +326,11 @@ internal partial class ShapeObject2 : ShapeBase
 
         picture.TextWrappingStyle = TextWrappingStyle;
         picture.TextWrappingType = TextWrappingType;
-        picture.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
-        picture.VerticalAlignment = (ShapeVerticalAlignment)hsh();
-        picture.HorizontalOrigin = (HorizontalOrigin)hse();
-        picture.VerticalOrigin = (VerticalOrigin)hsf();
-        picture.LayoutInCell = hsn();
+        picture.HorizontalAlignment = (ShapeHorizontalAlignment)ShapePr.GetHorizontalAlignment();
+        picture.VerticalAlignment = (ShapeVerticalAlignment)ShapePr.GetVerticalAlignment();
+        picture.HorizontalOrigin = (HorizontalOrigin)ShapePr.GetHorizontalRelative();
+        picture.VerticalOrigin = (VerticalOrigin)ShapePr.GetVerticalRelative();
+        picture.LayoutInCell = ShapePr.GetFlag944();
         return picture;
     }
 
@@ -451,10 +451,10 @@ internal partial class ShapeObject2 : ShapeBase
         textBox.Format.Height = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Height) : ((float)Height / 20f));
         textBox.Format.TextWrappingStyle = TextWrappingStyle;
         textBox.Format.TextWrappingType = TextWrappingType;
-        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
-        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)hsh();
-        textBox.Format.HorizontalOrigin = (HorizontalOrigin)hse();
-        textBox.Format.VerticalOrigin = (VerticalOrigin)hsf();
+        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)ShapePr.GetHorizontalAlignment();
+        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)ShapePr.GetVerticalAlignment();
+        textBox.Format.HorizontalOrigin = (HorizontalOrigin)ShapePr.GetHorizontalRelative();
+        textBox.Format.VerticalOrigin = (VerticalOrigin)ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Left) : ((float)Left / 20f));
         textBox.Format.VerticalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Top) : ((float)Top / 20f));
         textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ZOrder : ((ShapeGroup2)Owner).ZOrder());
@@ -516,7 +516,7 @@ internal partial class ShapeObject2 : ShapeBase
         DocumentObject documentObject = shape.Owner;
         ShapeGroup2 group = null;
         List<PointF> list = new List<PointF>();
-        list.Add(shape.hrq().Location);
+        list.Add(shape.GetBounds().Location);
         while (documentObject != null && !(documentObject is Paragraph))
         {
             if (documentObject is ShapeGroup2)
@@ -542,14 +542,14 @@ internal partial class ShapeObject2 : ShapeBase
 
         bool inGroup = group != null && group.DocumentObjectType == DocumentObjectType.ShapeGroup;
         textBox.SetOwner(documentObject);
-        textBox.Format.Width = shape.hrq().Width;
-        textBox.Format.Height = shape.hrq().Height;
+        textBox.Format.Width = shape.GetBounds().Width;
+        textBox.Format.Height = shape.GetBounds().Height;
         textBox.Format.TextWrappingStyle = shape.TextWrappingStyle;
         textBox.Format.TextWrappingType = shape.TextWrappingType;
-        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)shape.hsg();
-        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)shape.hsh();
-        textBox.Format.HorizontalOrigin = (HorizontalOrigin)shape.hse();
-        textBox.Format.VerticalOrigin = (VerticalOrigin)shape.hsf();
+        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)shape.ShapePr.GetHorizontalAlignment();
+        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)shape.ShapePr.GetVerticalAlignment();
+        textBox.Format.HorizontalOrigin = (HorizontalOrigin)shape.ShapePr.GetHorizontalRelative();
+        textBox.Format.VerticalOrigin = (VerticalOrigin)shape.ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.Left));
         textBox.Format.VerticalPosition = (inGroup ? offset.Y : ((float)shape.Top));
         textBox.Format.OrderIndex = (inGroup ? group.ZOrder() : shape.ZOrder);

@@ -173,7 +173,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
           return A_0.GetFontName();
       }
     }
-    return A_0.fcc;
+    return BookmarkStart.b("", 16);
   }
   private StringAlignment ᜀ(ParagraphFormat A_0)
   {

@@ -4,9 +4,9 @@ using System.IO;
 using WelriTec;
 using WelriTec.Core.Escher;
 
-internal class PictureBlipEntry : EscherRecord
+internal class PictureBlipEntry : OfficeArtRecord
 {
-	private BseRecord bseRecord;
+	private EmbeddedObjectHeader bseRecord;
 
 	private BlipData blip;
 
@@ -15,26 +15,26 @@ internal class PictureBlipEntry : EscherRecord
 	internal PictureBlipEntry(Document document)
 		: base(MSOFBT.msofbtBSE, 2, document)
 	{
-		bseRecord = new BseRecord();
+		bseRecord = new EmbeddedObjectHeader();
 	}
 
-	protected override void ReadHeader(Stream stream)
+	protected override void ReadBody(Stream stream)
 	{
 		bseRecord.Read(stream);
-		if (Header().Length() > 36)
+		if (GetHeader().Length > 36)
 		{
 			hasBlip = true;
-			blip = BlipFactory.Read(stream, document) as BlipData;
+			blip = EscherRecord2.Read(stream, document) as BlipData;
 		}
 	}
 
-	protected override void WriteRecord(Stream stream)
+	protected override void WriteBody(Stream stream)
 	{
 		int start = Convert.ToInt32(stream.Position);
 		bseRecord.Write(stream);
 		if (hasBlip && blip != null)
 		{
-			bseRecord.Size = blip.Save(stream);
+			bseRecord.DataSize = blip.Save(stream);
 			int end = Convert.ToInt32(stream.Position);
 			stream.Position = start;
 			bseRecord.Write(stream);
@@ -45,18 +45,18 @@ internal class PictureBlipEntry : EscherRecord
 	internal void LoadBlip(Stream stream)
 	{
 		long position = stream.Position;
-		stream.Position = bseRecord.Offset;
-		blip = BlipFactory.Read(stream, document) as BlipData;
+		stream.Position = bseRecord.DataCount;
+		blip = EscherRecord2.Read(stream, document) as BlipData;
 		stream.Position = position;
 	}
 
 	internal void SaveBlip(Stream stream)
 	{
-		bseRecord.Offset = (int)stream.Position;
-		bseRecord.Size = 0;
+		bseRecord.DataCount = (int)stream.Position;
+		bseRecord.DataSize = 0;
 		if (blip != null)
 		{
-			bseRecord.Size = blip.Save(stream);
+			bseRecord.DataSize = blip.Save(stream);
 		}
 	}
 
@@ -72,14 +72,14 @@ internal class PictureBlipEntry : EscherRecord
 			bool isPngOrBmp = IsPngOrBmp(reader.Format());
 			loadedBlip = new CompressedBlipReader(reader, isPngOrBmp, document);
 		}
-		Header().SetInstance((int)loadedBlip.BlipType());
-		BseRecord().BlipTypeWin32 = (int)loadedBlip.BlipType();
-		BseRecord().BlipTypeMacOS = (int)loadedBlip.BlipType();
-		BseRecord record = BseRecord();
+		GetHeader().Instance = (int)loadedBlip.BlipType();
+		BseRecord().MajorVersion = (int)loadedBlip.BlipType();
+		BseRecord().MinorVersion = (int)loadedBlip.BlipType();
+		EmbeddedObjectHeader record = BseRecord();
 		Guid uid = loadedBlip.Uid();
 		record.Uid = uid.ToByteArray();
-		BseRecord().Tag = 255;
-		BseRecord().ReferenceCount = 1;
+		BseRecord().Format = 255;
+		BseRecord().DataOffset = 1;
 		SetBlip(loadedBlip);
 	}
 
@@ -93,7 +93,7 @@ internal class PictureBlipEntry : EscherRecord
 		blip = value;
 	}
 
-	internal BseRecord BseRecord()
+	internal EmbeddedObjectHeader BseRecord()
 	{
 		return bseRecord;
 	}
@@ -108,16 +108,16 @@ internal class PictureBlipEntry : EscherRecord
 		hasBlip = value;
 	}
 
-	internal override EscherRecord CreateCopy()
+	internal override OfficeArtRecord Duplicate()
 	{
 		PictureBlipEntry copy = new PictureBlipEntry(document);
 		copy.hasBlip = hasBlip;
-		copy.bseRecord = bseRecord.Copy();
+		copy.bseRecord = bseRecord.Clone();
 		if (blip != null)
 		{
 			copy.blip = (BlipData)blip.Clone();
 		}
-		copy.SetInstance(Header().Instance());
+		copy.GetHeader().Instance = GetHeader().Instance;
 		copy.document = document;
 		return copy;
 	}

@@ -15,7 +15,7 @@ internal partial class FontResolver
 		/// <summary>
 		/// Text flow of the run (cell or section text direction, right-to-left paragraph).
 		/// </summary>
-		internal TextWrapSide erw;
+		internal WelriTec.Rendering.DrawingTextDirection erw;
 
 		/// <summary>
 		/// Frame the rotated or right-to-left text is aligned in (the cell bounds, the run bounds).
@@ -66,13 +66,13 @@ internal partial class FontResolver
 
 		internal bool DoubleStrikeout;
 
-		internal TextWrapSide WrapSide
+		internal WelriTec.Rendering.DrawingTextDirection WrapSide
 		{
 			get { return erw; }
 			set { erw = value; }
 		}
 
-		internal TextWrapSide Direction
+		internal WelriTec.Rendering.DrawingTextDirection Direction
 		{
 			get { return erw; }
 			set { erw = value; }

@@ -6,7 +6,7 @@ using System.Drawing;
 /// <summary>
 /// One laid-out item: the document item it shows (iua), the nodes laid out inside it (iub: lines of a
 /// paragraph, runs of a line, rows of a table ...), its bounds on the page (itw/isl) and the node it
-/// sits in (ity). The other parts of the class (LayoutNode.cs, .2, .4, .6) justify lines, fit header,
+/// sits in (ity; set by LayoutNode.3 SetParent). The other parts of the class (LayoutNode.cs, .2, .3, .4, .6) justify lines, move nodes, fit header,
 /// footer and frame bounds and draw the node over these members.
 /// </summary>
 internal partial class LayoutNode : IDisposable
@@ -55,11 +55,6 @@ internal partial class LayoutNode : IDisposable
 	internal LayoutNode ity()
 	{
 		return this.parent;
-	}
-
-	internal void SetParentNode(LayoutNode node)
-	{
-		this.parent = node;
 	}
 
 	// The same members under the names the other layout passes call them by.
@@ -205,11 +200,14 @@ internal partial class LayoutNode : IDisposable
 }
 
 /// <summary>
-/// The child nodes of a laid-out node, in layout order; a node added here gets the owner as its parent.
+/// The child nodes of a laid-out node, in layout order; a node added here gets the owner as its parent. The node lists of a
+/// page (PageLayoutCalculator) have the page instead, and a node added to them gets it as its page (LayoutNode.itz).
 /// </summary>
 internal class LayoutNodeCollection : List<LayoutNode>
 {
 	private readonly LayoutNode owner;
+
+	private readonly PageLayoutCalculator page;
 
 	internal LayoutNodeCollection()
 	{
@@ -218,6 +216,11 @@ internal class LayoutNodeCollection : List<LayoutNode>
 	internal LayoutNodeCollection(LayoutNode owner)
 	{
 		this.owner = owner;
+	}
+
+	internal LayoutNodeCollection(PageLayoutCalculator page)
+	{
+		this.page = page;
 	}
 
 	internal LayoutNode iuu(int index)
@@ -234,7 +237,11 @@ internal class LayoutNodeCollection : List<LayoutNode>
 	{
 		if (this.owner != null)
 		{
-			node.SetParentNode(this.owner);
+			node.SetParent(this.owner);
+		}
+		if (this.page != null)
+		{
+			node.SetHost(this.page);
 		}
 		base.Add(node);
 	}

@@ -10,7 +10,7 @@ namespace WelriTec.Documents
 	/// A paragraph: its items (text ranges, fields, pictures, breaks, ...), its format and the format of its
 	/// paragraph mark.
 	/// </summary>
-	public class Paragraph : DocumentContainer, IParagraph
+	public partial class Paragraph : DocumentContainer, IParagraph
 	{
 		private ParagraphFormat m_format;
 

@@ -357,5 +357,57 @@ namespace WelriTec.Fields.Shape
 				return null;
 			}
 		}
+
+		/// <summary>
+		/// The percent width, height and positions (MS-ODRAW pctHoriz, pctVert, pctHorizPos, pctVertPos: keys 1984-1987) as
+		/// set on the shape itself, else null.
+		/// </summary>
+		internal object GetWidthPercent()
+		{
+			return GetDirectShapeAttr(1984);
+		}
+
+		internal object GetHeightPercent()
+		{
+			return GetDirectShapeAttr(1985);
+		}
+
+		internal object GetLeftPercent()
+		{
+			return GetDirectShapeAttr(1986);
+		}
+
+		internal object GetTopPercent()
+		{
+			return GetDirectShapeAttr(1987);
+		}
+
+		/// <summary>
+		/// What the percent width and height are taken of (sizerelh, sizerelv: keys 1988, 1989).
+		/// </summary>
+		internal RelativeWidth GetRelativeWidth()
+		{
+			return (RelativeWidth)GetShapeAttr(1988);
+		}
+
+		internal RelativeHeight GetRelativeHeight()
+		{
+			return (RelativeHeight)GetShapeAttr(1989);
+		}
+
+		internal bool IsHorizontalRule
+		{
+			get { return (bool)GetShapeAttr(948); }
+		}
+
+		internal RectangleF GetBounds()
+		{
+			return new RectangleF((float)Left, (float)Top, (float)Width, (float)Height);
+		}
+
+		private object GetDirectShapeAttr(int key)
+		{
+			return HasShapeAttr(key) ? GetShapeAttr(key) : null;
+		}
 	}
 }

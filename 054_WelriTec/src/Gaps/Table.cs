@@ -7,7 +7,7 @@ namespace WelriTec
 	/// <summary>
 	/// A table: its rows and the format of the whole table.
 	/// </summary>
-	public class Table : DocumentContainer
+	public partial class Table : DocumentContainer
 	{
 		private RowFormat m_tableFormat;
 

@@ -173,15 +173,6 @@ internal partial class PageLayoutCalculator
 	{
 		CurrentSection = value;
 	}
-
-	// Empties the page's node list when the paginator drops its pages (twin PageLayoutCalculator.8 ReleaseItems).
-	internal void Dispose2()
-	{
-		if (layoutItems != null && layoutItems.Count > 0)
-		{
-			layoutItems.iuv();
-		}
-	}
 }
 
 internal partial class LayoutNode

@@ -1,0 +1,170 @@
+// Written from its callers (FontResolver.32, DocumentPaginator, PageLayout): gaps of session 22 WT57.
+using System.Drawing;
+
+/// <summary>
+/// A bookmark hyperlink or TOC entry found while a page is drawn: the bookmark it points to (the target), where the
+/// link stands (source bounds and page) and where the bookmark stands (target bounds, page and text).
+/// </summary>
+internal partial class BookmarkEntry2
+{
+	private RectangleF sourceBounds;
+	private int sourcePage;
+	private RectangleF targetBounds;
+	private int targetPage;
+	private string targetText;
+	private bool isTocLink;
+	private string text;
+	private int level;
+
+	internal BookmarkEntry2()
+	{
+	}
+
+	internal string GetTarget()
+	{
+		return bookmarkName;
+	}
+
+	internal void SetTarget(string value)
+	{
+		bookmarkName = value;
+	}
+
+	internal void SetSourceBounds(RectangleF value)
+	{
+		sourceBounds = value;
+	}
+
+	internal void SetSourcePage(int value)
+	{
+		sourcePage = value;
+	}
+
+	internal void SetTargetBounds(RectangleF value)
+	{
+		targetBounds = value;
+	}
+
+	internal void SetTargetPage(int value)
+	{
+		targetPage = value;
+	}
+
+	internal void SetTargetText(string value)
+	{
+		targetText = value;
+	}
+
+	internal void SetIsTocLink(bool value)
+	{
+		isTocLink = value;
+	}
+
+	internal void SetText(string value)
+	{
+		text = value;
+	}
+
+	internal int GetLevel()
+	{
+		return level;
+	}
+
+	internal void SetLevel(int value)
+	{
+		level = value;
+	}
+}
+
+namespace WelriTec.Documents
+{
+	/// <summary>
+	/// Layout state of a paragraph the layouters keep on it between passes.
+	/// </summary>
+	public partial class Paragraph
+	{
+		/// <summary>
+		/// Whether LastTabPosition has been worked out from the tab stops (the layouters compute it once per paragraph).
+		/// </summary>
+		internal bool HasCalculatedTabPosition { get; set; }
+
+		/// <summary>
+		/// Position of the last real tab stop of the paragraph.
+		/// </summary>
+		internal float LastTabPosition { get; set; }
+
+		/// <summary>
+		/// Set when the last tab stop lies at or beyond the client width of the page, so items after it stand out of the area.
+		/// </summary>
+		internal bool IsItemsOutOfArea { get; set; }
+
+		/// <summary>
+		/// The list label text the layout made for the paragraph; the text writers write it before the paragraph text.
+		/// </summary>
+		internal string ListText { get; set; }
+
+		/// <summary>
+		/// The items of the paragraph as the layouters walk them.
+		/// </summary>
+		internal WelriTec.Interface.IDocumentObjectCollection WidgetCollection
+		{
+			get { return ChildObjects; }
+		}
+
+		/// <summary>
+		/// Whether the paragraph has items (the builders drop an empty last paragraph and clear a filled one).
+		/// </summary>
+		internal bool HasChildElements
+		{
+			get { return ChildObjects.Count > 0; }
+		}
+
+		/// <summary>
+		/// Set once a framed paragraph has been laid out a second time, so it is not laid out again (as DocPicture.HasRelayout).
+		/// </summary>
+		internal bool HasRelayout { get; set; }
+	}
+}
+
+namespace WelriTec
+{
+	/// <summary>
+	/// Layout state of a table the layouters keep on it between passes.
+	/// </summary>
+	public partial class Table
+	{
+		/// <summary>
+		/// Bounds of the laid-out table (of a floating table: its absolute area).
+		/// </summary>
+		internal System.Drawing.RectangleF TableBounds { get; set; }
+
+		/// <summary>
+		/// Whether the cell widths of the table have been worked out.
+		/// </summary>
+		internal bool IsHasCaculatedCellWidth { get; set; }
+
+		/// <summary>
+		/// Whether the table has been split over pages or columns.
+		/// </summary>
+		internal bool IsSplitted { get; set; }
+
+		/// <summary>
+		/// The frame settings of a table in a frame: those of the first paragraph of its first cell, as the layouters read
+		/// them (ColumnBalancer.7.3, BodyLayouter.7, DocumentLayouter2.9).
+		/// </summary>
+		internal WelriTec.Formatting.ParagraphFormat FrameFormat
+		{
+			get { return Rows[0].Cells[0].Paragraphs[0].Format; }
+		}
+
+		internal short FrameX
+		{
+			get { return FrameFormat.FrameX; }
+		}
+
+		internal short FrameY
+		{
+			get { return FrameFormat.FrameY; }
+		}
+	}
+}
