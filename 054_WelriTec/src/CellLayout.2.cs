@@ -159,7 +159,7 @@ internal class CellLayout : CellBorderState
         float top = this.cell.CellFormat.Paddings.Top;
         float bottom = this.cell.CellFormat.Paddings.Bottom;
         int column = this.ColumnIndex;
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
+        int row = (this.cell.OwnerRow.LayoutInfo as CellBorderState).Index();
         int lastColumn = this.cell.OwnerRow.Cells.Count - 1;
         int lastRow = this.cell.OwnerRow.OwnerTable.Rows.Count - 1;
         float leftBorder = this.GetLeftBorderWidth(column);
@@ -432,15 +432,15 @@ internal class CellLayout : CellBorderState
         // neighbour's row up to this one. Those layouts must already exist.
         if (cellBorders.Right.BorderType == WelriTec.Documents.BorderStyle.Cleared)
         {
-            int nextRow = (((object)((LayoutElement2)nextCell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
-            int ownRow = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
+            int nextRow = (nextCell.OwnerRow.LayoutInfo as CellBorderState).Index();
+            int ownRow = (this.cell.OwnerRow.LayoutInfo as CellBorderState).Index();
             if (nextRow < ownRow)
             {
                 if (nextCell.CellFormat.Borders.Left.BorderType == WelriTec.Documents.BorderStyle.Cleared)
                 {
-                    (((object)((LayoutElement2)nextCell).GetLayoutInfo()) as CellLayout).IsHorizontalMergeStart = true;
+                    (nextCell.LayoutInfo as CellLayout).IsHorizontalMergeStart = true;
                 }
-                int nextCellColumn = (((object)((LayoutElement2)nextCell).GetLayoutInfo()) as CellLayout).ColumnIndex;
+                int nextCellColumn = (nextCell.LayoutInfo as CellLayout).ColumnIndex;
                 if (nextCellColumn > 0)
                 {
                     for (int rowIndex = nextRow; rowIndex < ownRow; rowIndex++)
@@ -448,7 +448,7 @@ internal class CellLayout : CellBorderState
                         int mappedColumn = this.MapColumnIndex(nextCell, nextCellColumn, rowIndex);
                         if (mappedColumn > 0)
                         {
-                            (((object)((LayoutElement2)this.cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[mappedColumn - 1]).GetLayoutInfo()) as CellLayout).IsVerticalMergeStart = false;
+                            (this.cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[mappedColumn - 1].LayoutInfo as CellLayout).IsVerticalMergeStart = false;
                         }
                     }
                 }
@@ -539,7 +539,7 @@ internal class CellLayout : CellBorderState
     /// </summary>
     private WelriTec.TableCell GetVerticalMergeOrigin(int column)
     {
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
+        int row = (this.cell.OwnerRow.LayoutInfo as CellBorderState).Index();
         if (row > 0 && this.cell.CellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Continue)
         {
             int mappedColumn = this.MapColumnIndex(this.cell, column, row - 1);

@@ -264,7 +264,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
         // then get the same shift so they stay aligned with it.
         float shift = -node.GetBounds().Height;
         node.ShiftLayout(0d, shift, true);
-        node.ApplyPageSetup(GetActiveItem().GetPageSetup());
+        node.UpdateFooterBounds(GetActiveItem().GetPageSetup());
         GetActiveItem().HeaderFooterNodes().AddNode(node);
         KeepObjectOnPage(node);
         OffsetFloatingObjects(shift);

@@ -219,12 +219,12 @@ internal partial class DocxPackageWriter : IDisposable
         {
             return;
         }
-        if (this.GetUsedFontNames().Count <= 0)
+        if (this.TextRuns.Count <= 0)
         {
             return;
         }
         Font2 fontInfo = null;
-        foreach (string current in this.GetUsedFontNames())
+        foreach (string current in this.TextRuns)
         {
             string fontName = current;
             FontStyle fontStyle = FontStyle.Regular;

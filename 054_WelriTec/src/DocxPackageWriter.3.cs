@@ -173,11 +173,11 @@ internal partial class DocxPackageWriter : IDisposable {
   }
 
   private void ResetCounter() {
-    nameCounter = 0;
+    idCounter = 0;
   }
 
   private string NextName() {
-    return string.Format("image{0}", ++nameCounter);
+    return string.Format("image{0}", ++idCounter);
   }
 
   private string ToXmlValue(FontContext format) {

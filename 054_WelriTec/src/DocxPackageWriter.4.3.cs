@@ -203,13 +203,13 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void ResetPartCounter()
     {
-        partCounter = 0;
+        idCounter = 0;
     }
 
     private string NextPartName()
     {
-        partCounter = partCounter + 1;
-        return string.Format("", partCounter);
+        idCounter = idCounter + 1;
+        return string.Format("", idCounter);
     }
 
     private string FontStyleName(EmbeddedFontStyle style)

@@ -147,9 +147,9 @@ internal partial class DocxPackageWriter : IDisposable
         else if (italic)
             key += WelriTec.BookmarkStart.b("", 3);
 
-        if (GetUsedFontKeys().Contains(key))
+        if (TextRuns.Contains(key))
             return;
-        GetUsedFontKeys().Add(key);
+        TextRuns.Add(key);
     }
 
     private bool HasAnyFontProperty(CharacterFormat format)

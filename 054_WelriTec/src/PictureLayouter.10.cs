@@ -374,7 +374,7 @@ internal partial class PictureLayouter : LayoutBase
 		// When the layout is collapsed, an inline picture taller than the available width has its
 		// height recomputed from the width minus the cell padding. The owner must then be a table
 		// cell.
-		if (this.ejc().IsCollapsed()
+		if (this.ejc().IsCollapsed
 			&& item is DocPicture
 			&& (this.Host() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
 			&& height > this.LayoutGeometry.hvo().Width)

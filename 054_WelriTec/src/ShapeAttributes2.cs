@@ -4,10 +4,10 @@ using Color = System.Drawing.Color;
 using SD = WelriTec;
 internal class ShapeAttributes2
 {
-    private readonly IPropertyBag properties;
+    private readonly WelriTec.Fields.Shape.ShapeBase properties;
     internal static readonly Color DefaultLineColor;
 
-    internal ShapeAttributes2(IPropertyBag propertyBag)
+    internal ShapeAttributes2(WelriTec.Fields.Shape.ShapeBase propertyBag)
     {
         this.properties = propertyBag;
     }
@@ -111,7 +111,7 @@ internal class ShapeAttributes2
     private object GetProperty(int index)
     {
         for (;;) {
-            return this.properties.Read(index);
+            return this.properties.GetShapeAttr(index);
         }
     }
 

@@ -305,14 +305,14 @@ internal partial class ShapeObject2 : ShapeBase
             if (section != null)
             {
                 float clientWidth = section.PageSetup.ClientWidth;
-                if (hvq().jjn() > 0d)
+                if (HorizontalRuleFormat.GetWidth() > 0d)
                 {
-                    float width = (float)(clientWidth * hvq().jjn() / 100d);
+                    float width = (float)(clientWidth * HorizontalRuleFormat.GetWidth() / 100d);
                     picture.Width = width;
                     Width = (double)width;
                 }
 
-                switch (hvq().jjo())
+                switch (HorizontalRuleFormat.GetHorizontalAlignment())
                 {
                     case ShapeHorizontalAlignment.Center:
                         picture.HorizontalPosition = (clientWidth - picture.Width) / 2f;
@@ -562,16 +562,16 @@ internal partial class ShapeObject2 : ShapeBase
         textBox.ShapeInfo = (inGroup ? ((IShapeTarget)group) : ((IShapeTarget)shape));
         textBox.Format.IsInGroupShape = inGroup;
 
-        if (shape.hvn() != null)
+        if (shape.TextBoxProperties != null)
         {
-            textBox.Format.TextAnchor = ToVerticalAlignment(shape.hvn().rlo());
-            textBox.Format.TextBoxWrapMode = shape.hvn().rln();
-            textBox.Format.IsFitShapeToText = shape.hvn().rlm();
-            textBox.Format.InternalMargin.Left = (float)shape.hvn().rll();
-            textBox.Format.InternalMargin.Top = (float)shape.hvn().rlh();
-            textBox.Format.InternalMargin.Right = (float)shape.hvn().rlj();
-            textBox.Format.InternalMargin.Bottom = (float)shape.hvn().rlk();
-            textBox.Format.LayoutFlowAlt = (TextDirection)shape.hvn().rli();
+            textBox.Format.TextAnchor = ToVerticalAlignment(shape.TextBoxProperties.VerticalAnchor);
+            textBox.Format.TextBoxWrapMode = shape.TextBoxProperties.WrapMode;
+            textBox.Format.IsFitShapeToText = shape.TextBoxProperties.rlm();
+            textBox.Format.InternalMargin.Left = (float)shape.TextBoxProperties.InsetLeft;
+            textBox.Format.InternalMargin.Top = (float)shape.TextBoxProperties.InsetTop;
+            textBox.Format.InternalMargin.Right = (float)shape.TextBoxProperties.InsetRight;
+            textBox.Format.InternalMargin.Bottom = (float)shape.TextBoxProperties.InsetBottom;
+            textBox.Format.LayoutFlowAlt = (TextDirection)shape.TextBoxProperties.TextFlow;
         }
 
         return textBox;

@@ -456,9 +456,9 @@ internal class BezierMath
 }
 internal class TextBoxProperties
 {
-    private readonly PropertyBag2 properties;
+    private readonly WelriTec.Fields.Shape.ShapeBase properties;
     
-    internal TextBoxProperties(PropertyBag2 propertyBag )
+    internal TextBoxProperties(WelriTec.Fields.Shape.ShapeBase propertyBag )
     {
         properties = propertyBag;
     }

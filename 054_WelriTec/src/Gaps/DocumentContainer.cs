@@ -7,7 +7,7 @@ namespace WelriTec
 	/// A node that has children (document, section, body, paragraph, table, ...). Each kind makes its own child
 	/// collection, which may accept only some kinds of children.
 	/// </summary>
-	public abstract class DocumentContainer : DocumentObject, ICompositeObject
+	public abstract partial class DocumentContainer : DocumentObject, ICompositeObject
 	{
 		private DocumentObjectCollection m_childObjects;
 

@@ -405,6 +405,22 @@ namespace WelriTec.Fields.Shape
 			return new RectangleF((float)Left, (float)Top, (float)Width, (float)Height);
 		}
 
+		/// <summary>
+		/// The text box view of the shape's text properties (insets, wrap mode, anchor, text flow).
+		/// </summary>
+		internal TextBoxProperties TextBoxProperties
+		{
+			get { return new TextBoxProperties(this); }
+		}
+
+		/// <summary>
+		/// The horizontal rule view of the shape's properties (percent width, alignment).
+		/// </summary>
+		internal ShapeAttributes2 HorizontalRuleFormat
+		{
+			get { return new ShapeAttributes2(this); }
+		}
+
 		private object GetDirectShapeAttr(int key)
 		{
 			return HasShapeAttr(key) ? GetShapeAttr(key) : null;

@@ -102,6 +102,17 @@ namespace WelriTec
 			return OwnerTable != null ? OwnerTable.Rows.IndexOf(this) : -1;
 		}
 
+		/// <summary>
+		/// The row's layout data: cells side by side, with the row's position in its table, which the cell layout data reads
+		/// the row by (CellLayout.2: (OwnerRow.LayoutInfo as CellBorderState).Index()).
+		/// </summary>
+		protected override void CreateLayoutInfo()
+		{
+			CellBorderState info = new CellBorderState(Spire.Layouting.ChildrenLayoutDirection.Horizontal);
+			info.SetIndex(GetRowIndex());
+			LayoutInfo = info;
+		}
+
 		protected override object CloneImpl()
 		{
 			TableRow clone = (TableRow)base.CloneImpl();

@@ -112,14 +112,6 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
-		/// Whether the paragraph has items (the builders drop an empty last paragraph and clear a filled one).
-		/// </summary>
-		internal bool HasChildElements
-		{
-			get { return ChildObjects.Count > 0; }
-		}
-
-		/// <summary>
 		/// Set once a framed paragraph has been laid out a second time, so it is not laid out again (as DocPicture.HasRelayout).
 		/// </summary>
 		internal bool HasRelayout { get; set; }
@@ -128,6 +120,17 @@ namespace WelriTec.Documents
 
 namespace WelriTec
 {
+	public abstract partial class DocumentContainer
+	{
+		/// <summary>
+		/// Whether the node has children (the builders and writers drop an empty last paragraph, clear a filled cell).
+		/// </summary>
+		internal bool HasChildElements
+		{
+			get { return ChildObjects.Count > 0; }
+		}
+	}
+
 	/// <summary>
 	/// Layout state of a table the layouters keep on it between passes.
 	/// </summary>
@@ -149,6 +152,16 @@ namespace WelriTec
 		internal bool IsSplitted { get; set; }
 
 		/// <summary>
+		/// Whether the first row of the table did not fit and was split (the table layouter lays the table out again then).
+		/// </summary>
+		internal bool IsSplitFirstRow { get; set; }
+
+		/// <summary>
+		/// The page the table was last laid out on (a following table on the same page is placed under it).
+		/// </summary>
+		internal PageLayoutCalculator LastLayoutPage { get; set; }
+
+		/// <summary>
 		/// The frame settings of a table in a frame: those of the first paragraph of its first cell, as the layouters read
 		/// them (ColumnBalancer.7.3, BodyLayouter.7, DocumentLayouter2.9).
 		/// </summary>
@@ -166,5 +179,29 @@ namespace WelriTec
 		{
 			get { return FrameFormat.FrameY; }
 		}
+	}
+}
+
+internal abstract partial class LayoutBase
+{
+	/// <summary>
+	/// The layout data of the item this layouter lays out, under the name the picture layouter and the column balancer
+	/// (.4.3, .19) read it by (ejc(RectangleF) is the layout-area setter).
+	/// </summary>
+	internal LayoutContainer2 ejc()
+	{
+		return jfa();
+	}
+}
+
+internal partial class LayoutContainer2
+{
+	/// <summary>
+	/// The paddings of the layout data, as the picture layouter reads them (PictureLayouter.10/.11 Primary(); the twin
+	/// FloatingPictureLayout.12 reads GetPaddings() there).
+	/// </summary>
+	internal BorderSpacing Primary()
+	{
+		return Paddings;
 	}
 }
