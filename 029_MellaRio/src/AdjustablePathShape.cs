@@ -124,13 +124,13 @@ class AdjustablePathShape : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(pathVertices, pathSegments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
 		// When this check is true the fill colour is set to white before it is passed to the
 		// renderer.
-		if (base.Shape.getSelectionHandler().vsf())
+		if (base.Shape.getSelectionHandler().HasFill())
 		{
-			base.Shape.getSelectionHandler().vsd(Color.White);
+			base.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.BorderCallout2, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().vsd(), geometry);
-		shapeRenderer.akif((float)base.Shape.getAngle());
-		shapeRenderer.akif(base.Canvas, base.Shape, rect);
+		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.BorderCallout2, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().OutlineColor, geometry);
+		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
 	}
 }

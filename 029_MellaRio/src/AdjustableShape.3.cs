@@ -58,60 +58,60 @@ internal class AdjustableShape : ShapeRenderer2
 		int adjust3 = 0;
 		// With no stored adjustments, adjustValues keeps its previous contents instead of being
 		// reset to the defaults.
-		if (Item.Cursor.Adjustments.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
-			switch (Item.Cursor.Adjustments.Count)
+			switch (Item.Cursor.Items.Count)
 			{
 			case 1:
 				// With one value, id 327 fills the first handle, 328 the second, and any other id,
 				// not only 329, fills the third.
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust2 = 5400;
 					adjust3 = 18900;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 328)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328)
 				{
 					adjust1 = 5400;
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust3 = 18900;
 				}
 				else
 				{
 					adjust1 = 5400;
 					adjust2 = 5400;
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 				}
 				break;
 			// A two-value pair in any order not listed below leaves all three handles at zero, not
 			// at the defaults.
 			case 2:
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 328)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 					adjust3 = 18900;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust2 = 5400;
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 328 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
 					adjust1 = 5400;
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
 				break;
 			// With three values, ids are not checked; list order alone decides which handle
 			// receives each value.
 			case 3:
-				adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-				adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
-				adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[2]).GetValue());
+				adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+				adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
+				adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[2]).Value);
 				break;
 			// More than three values falls back to all defaults.
 			default:

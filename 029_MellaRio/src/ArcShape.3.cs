@@ -23,10 +23,10 @@ internal class ArcShape : ShapeRenderer2
 		int height = (int)Item.apvg();
 		var bounds = new System.Drawing.RectangleF(left, top, width, height);
 		int val = default;
-		var commands = Item.Cursor.aire;
+		var commands = Item.Cursor.Items;
 		// Only the first command is examined, and only when its id is 327. Any other first
 		// command, or an empty list, leaves the adjustment at 0.
-		if (commands.Count > 0 && ((PathCommand)(commands[0])).ayot() == 327) val = System.Convert.ToInt32(((PathCommand)(commands[0])).ayos());
+		if (commands.Count > 0 && ((PathToken)(commands[0])).Code == 327) val = System.Convert.ToInt32(((PathToken)(commands[0])).Value);
 		else val = 0;
 		adjustValues = new int[1]
 		{
@@ -106,32 +106,32 @@ internal class BorderShape : ShapeRenderer2
 		var bounds = new System.Drawing.RectangleF(left, top, width, height);
 		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-		var commands = Item.Cursor.aire;
+		var commands = Item.Cursor.Items;
 		// These defaults match the field initializer, so an adjustment that is absent from the
 		// commands keeps the same value as when there are no commands at all.
 		int a = -8280;
 		int b = 24300;
 		int c = -1800;
 		int d = 4050;
-		if (Item.Cursor.aire.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
 			// If a command id repeats, its last occurrence wins. Ids other than 327 to 330 are
 			// ignored.
-			foreach (PathCommand item in commands)
+			foreach (PathToken item in commands)
 			{
-				switch (item.ayot())
+				switch (item.Code)
 				{
 				case 327:
-					a = System.Convert.ToInt32(item.ayos());
+					a = System.Convert.ToInt32(item.Value);
 					break;
 				case 328:
-					b = System.Convert.ToInt32(item.ayos());
+					b = System.Convert.ToInt32(item.Value);
 					break;
 				case 329:
-					c = System.Convert.ToInt32(item.ayos());
+					c = System.Convert.ToInt32(item.Value);
 					break;
 				case 330:
-					d = System.Convert.ToInt32(item.ayos());
+					d = System.Convert.ToInt32(item.Value);
 					break;
 				}
 			}

@@ -158,7 +158,7 @@ internal class ArcShape3 : ShapeRenderer4
 			{
 				Canvas.DrawEllipse(myPen, rect);
 			}
-			if (!Shape.getSelectionHandler().vsc())
+			if (!Shape.getSelectionHandler().IsVisible)
 			{
 				GraphicsPath graphicsPath = new GraphicsPath();
 				graphicsPath.AddRectangle(rect);
@@ -170,13 +170,13 @@ internal class ArcShape3 : ShapeRenderer4
 			return;
 		}
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRects, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
-		if (Shape.getSelectionHandler().vsf())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().vsd(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)63, num, num2, num3, num4, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
-		renderer.akif(Shape.getAngle());
-		renderer.akif(Canvas, Shape, rect);
+		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)63, num, num2, num3, num4, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = Shape.getAngle();
+		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
 	}
 

@@ -131,13 +131,13 @@ internal class ArcShape4 : ShapeRenderer4
 		PathGeometry2 shapePath = new PathGeometry2(ArcShape4.shapePoints, ArcShape4.shapeSegInfo, ArcShape4.shapeParam, this.mAdjData, ArcShape4.shapeSeg, 21600, 21600, 10800, 10800, ArcShape4.shapeAdj);
 		// An automatic selection colour is forced to white before the colour is passed to the
 		// renderer.
-		if (base.Shape.getSelectionHandler().getIsAuto())
+		if (base.Shape.getSelectionHandler().HasFill())
 		{
-			base.Shape.getSelectionHandler().setColor(Color.White);
+			base.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.Arc, num, num2, w, h, base.Shape.getOrigin().getX(), base.Shape.getOrigin().getY(), base.Shape.getSelectionHandler().getColor(), shapePath);
-		shapeRenderer.SetRotation((float)base.Shape.getAngle());
-		shapeRenderer.DrawShape(base.Canvas, base.Shape, bounds);
+		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.Arc, num, num2, w, h, base.Shape.getHandleStyle().BorderColor(), base.Shape.getHandleStyle().BorderWidth(), base.Shape.getSelectionHandler().OutlineColor, shapePath);
+		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Draw(base.Canvas, base.Shape, bounds);
 		// Content is drawn after the shape so it sits on top.
 		base.RenderContent();
 	}

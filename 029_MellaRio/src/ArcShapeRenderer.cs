@@ -27,14 +27,14 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		Pen pen = GraphicsHelper.CreatePen(Shape.arxi());
 		Canvas.FillEllipse(faceBrush, faceBounds);
 		Canvas.DrawEllipse(GraphicsHelper.CreatePen(Shape.arxi()), faceBounds);
-		Shape.getSelectionHandler().vsd();
+		_ = Shape.getSelectionHandler().OutlineColor;
 
 		GraphicsPath leftEyePath = new GraphicsPath();
 		leftEyePath.AddEllipse(Shape.arxk() + Shape.getBoundsRect().Width * 0.3f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
 		Brush leftEyeBrush = null;
 		// The eye fill is fitted either to the eye's own path or to the whole face bounds,
-		// depending on vsf; both use the same 0.8 scale.
-		if( Shape.getSelectionHandler().vsf())
+		// depending on HasFill(); both use the same 0.8 scale.
+		if( Shape.getSelectionHandler().HasFill())
 		{
 			leftEyeBrush = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), leftEyePath, 0.8f, 0f);
 		}
@@ -48,7 +48,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		GraphicsPath rightEyePath = new GraphicsPath();
 		rightEyePath.AddEllipse(Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
 		Brush rightEyeBrush = null;
-		if( Shape.getSelectionHandler().vsf())
+		if( Shape.getSelectionHandler().HasFill())
 		{
 			rightEyeBrush = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), rightEyePath, 0.8f, 0f);
 		}

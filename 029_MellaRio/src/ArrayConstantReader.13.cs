@@ -124,7 +124,7 @@ internal partial struct ArrayConstantReader
 
 		while (axis.PrintGridlines() && values.Count > 3 && scaleCount > axisLength && axisLength != 0)
 		{
-			PatternKind2 kind = axis.Owner2().Kind();
+			PatternKind2 kind = axis.Owner2().ViewModeValue();
 			bool isCompactKind = kind == PatternKind2.Kind63
 				|| kind == PatternKind2.Kind60
 				|| kind == PatternKind2.Kind61

@@ -239,7 +239,7 @@ internal partial struct ArrayConstantReader
             }
         }
         Size area = new Size(bounds.Width, bounds.Height);
-        Size measured = RotatedTextHelper.MeasureRotatedText(axis.Owner2().__nd59eced1ded07f84c145592f(), longestText, format.__nef2d127de37b942baad06145(), format.Font, area, PatternKind.Center, PatternKind.Center);
+        Size measured = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, longestText, format.__nef2d127de37b942baad06145(), format.Font, area, PatternKind.Center, PatternKind.Center);
         float width;
         int count = axis.values.Count - 1;
         if (horizontal)

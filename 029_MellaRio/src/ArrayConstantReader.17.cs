@@ -159,8 +159,8 @@ internal partial struct ArrayConstantReader
 				text = LabelRenderer.sre(axis, (object)value);
 			}
 
-			Size available = new Size(axis.Owner2().__n5feceb66ffc86f38d952786c(), axis.Owner2().Height());
-			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().__nd59eced1ded07f84c145592f(), text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
+			Size available = new Size(axis.Owner2().Width(), axis.Owner2().Height());
+			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
 			if (textSize.Width < minimumWidth)
 			{
 				minimumWidth = textSize.Width;

@@ -5,7 +5,7 @@ internal partial struct ArrayConstantReader
 {
     internal static void ArrangeLayout(PagePreview A_0)
     {
-        Canvas canvas = A_0.GetCanvas();
+        Canvas canvas = A_0.Canvas;
         SegmentCollection segments = A_0.PageListHost();
         if (A_0.PageListHost().Count == 0) return;
         if (MaxGroupWidth(A_0.PageListHost().Items()) == 0) return;
@@ -53,13 +53,13 @@ internal partial struct ArrayConstantReader
         Rectangle centered = A_0.CenteredBounds();
         Rectangle bounds = new Rectangle(Margin + centered.X, Margin + centered.Y, centered.Width - Margin * 2, centered.Height - Margin * 2);
 
-        if (A_0.ZoomControlHost().IsVisible())
+        if (A_0.ZoomControlHost().HasText())
         {
             SizeF zoomLimit = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.5f);
-            Size zoomSize = A_0.ZoomControlHost().Measure(zoomLimit);
-            A_0.ZoomControlHost().Viewport().OriginalBounds.X = (A_0.Width() - zoomSize.Width) / 2;
-            A_0.ZoomControlHost().Viewport().OriginalBounds.Y = A_0.CenteredBounds().Y + Margin;
-            A_0.ZoomControlHost().Viewport().OriginalBounds.Size = zoomSize;
+            Size zoomSize = A_0.ZoomControlHost().MeasureRotatedSize(zoomLimit);
+            A_0.ZoomControlHost().Context().OriginalBounds.X = (A_0.Width() - zoomSize.Width) / 2;
+            A_0.ZoomControlHost().Context().OriginalBounds.Y = A_0.CenteredBounds().Y + Margin;
+            A_0.ZoomControlHost().Context().OriginalBounds.Size = zoomSize;
             bounds.Y += zoomSize.Height + Spacing;
             bounds.Height -= zoomSize.Height + Spacing;
         }
@@ -89,7 +89,7 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (A_0.HorizontalBar().Legend().IsVisible())
+        if (A_0.HorizontalBar().Legend().HasText())
         {
             ApplyRotationToggle(A_0.HorizontalBar(), primaryFramed);
             var barRotation = A_0.HorizontalBar().LegendInterface();
@@ -111,12 +111,12 @@ internal partial struct ArrayConstantReader
                 topRotation.SetRotation(topRotation.GetRotation() + 1);
             }
             SizeF barLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
-            Size barSize = A_0.HorizontalBar().Legend().Measure(barLimit);
+            Size barSize = A_0.HorizontalBar().Legend().MeasureRotatedSize(barLimit);
             if ((A_0.RulerTopHost().State() == AlignMode.Fixed) != A_0.RulerTopHost().FitToPage())
                 A_0.HorizontalBar().isVisibleLine = false;
             DockInRect(A_0.HorizontalBar(), ref bounds, primaryFramed, barSize);
         }
-        else if (A_0.RulerTopHost().Legend().IsVisible())
+        else if (A_0.RulerTopHost().Legend().HasText())
         {
             var topRotation = A_0.RulerTopHost().LegendInterface();
             if (A_0.RulerTopHost().Pane() == AnchorKind2.Near)
@@ -129,17 +129,17 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (A_0.RulerTopHost().Legend().IsVisible())
+        if (A_0.RulerTopHost().Legend().HasText())
         {
             ApplyRotationToggle(A_0.RulerTopHost(), primaryFramed);
             SizeF topLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
-            Size topSize = A_0.RulerTopHost().Legend().Measure(topLimit);
+            Size topSize = A_0.RulerTopHost().Legend().MeasureRotatedSize(topLimit);
             if ((A_0.HorizontalBar().State() == AlignMode.Fixed) != A_0.HorizontalBar().FitToPage())
                 A_0.RulerTopHost().isVisibleLine = false;
             DockInRect(A_0.RulerTopHost(), ref bounds, primaryFramed, topSize);
         }
 
-        if (A_0.VerticalBar().Legend().IsVisible() && secondary.Count > 0)
+        if (A_0.VerticalBar().Legend().HasText() && secondary.Count > 0)
         {
             ApplyRotationToggle(A_0.VerticalBar(), secondaryFramed);
             var verticalRotation = A_0.VerticalBar().LegendInterface();
@@ -152,13 +152,13 @@ internal partial struct ArrayConstantReader
                 verticalRotation.SetRotation(verticalRotation.GetRotation() + 1);
             }
             SizeF verticalLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
-            Size verticalSize = A_0.VerticalBar().Legend().Measure(verticalLimit);
+            Size verticalSize = A_0.VerticalBar().Legend().MeasureRotatedSize(verticalLimit);
             if (primaryFramed == secondaryFramed) A_0.VerticalBar().isVisibleLine = !A_0.HorizontalBar().isVisibleLine;
             else A_0.VerticalBar().isVisibleLine = !A_0.RulerTopHost().isVisibleLine;
             DockInRect(A_0.VerticalBar(), ref bounds, secondaryFramed, verticalSize);
         }
 
-        if (A_0.RulerLeftHost().Legend().IsVisible() && secondary.Count > 0)
+        if (A_0.RulerLeftHost().Legend().HasText() && secondary.Count > 0)
         {
             ApplyRotationToggle(A_0.RulerLeftHost(), secondaryFramed);
             var leftRotation = A_0.RulerLeftHost().LegendInterface();
@@ -171,7 +171,7 @@ internal partial struct ArrayConstantReader
                 leftRotation.SetRotation(leftRotation.GetRotation() + 1);
             }
             SizeF leftLimit = new SizeF(A_0.Width() * 0.9f, A_0.Height() * 0.9f);
-            Size leftSize = A_0.RulerLeftHost().Legend().Measure(leftLimit);
+            Size leftSize = A_0.RulerLeftHost().Legend().MeasureRotatedSize(leftLimit);
             if (primaryFramed == secondaryFramed) A_0.RulerLeftHost().isVisibleLine = !A_0.RulerTopHost().isVisibleLine;
             else A_0.RulerLeftHost().isVisibleLine = !A_0.HorizontalBar().isVisibleLine;
             DockInRect(A_0.RulerLeftHost(), ref bounds, secondaryFramed, leftSize);
@@ -199,8 +199,8 @@ internal partial struct ArrayConstantReader
                 A_0.OverlayHost().SetOffsetX(4000 - A_0.OverlayHost().GetSpanX());
             if (A_0.OverlayHost().GetOffsetY() + A_0.OverlayHost().GetLineCount() > 4000)
                 A_0.OverlayHost().SetOffsetY(4000 - A_0.OverlayHost().GetLineCount());
-            bounds.X = A_0.OverlayHost().GetLeft();
-            bounds.Y = A_0.OverlayHost().GetTop();
+            bounds.X = A_0.OverlayHost().Left;
+            bounds.Y = A_0.OverlayHost().GetLineCount();
             bounds.Width = A_0.OverlayHost().GetExtentWidth();
             bounds.Height = A_0.OverlayHost().GetExtentHeight();
             if (bounds.Right > A_0.Width()) bounds.Width = A_0.Width() - bounds.X;
@@ -642,25 +642,25 @@ internal partial struct ArrayConstantReader
 
         if (!RenderHelpers.HasPositiveSize(bounds) && !A_0.OverlayHost().IsEnabled())
         {
-            if (A_0.HorizontalBar().Legend().IsVisible())
+            if (A_0.HorizontalBar().Legend().HasText())
                 AlignToBounds(A_0.HorizontalBar(), outer, primaryFramed);
-            if (A_0.VerticalBar().Legend().IsVisible() && secondary.Count > 0)
+            if (A_0.VerticalBar().Legend().HasText() && secondary.Count > 0)
                 AlignToBounds(A_0.VerticalBar(), outer, secondaryFramed);
-            if (A_0.RulerTopHost().Legend().IsVisible())
+            if (A_0.RulerTopHost().Legend().HasText())
                 AlignToBounds(A_0.RulerTopHost(), outer, primaryFramed);
-            if (A_0.RulerLeftHost().Legend().IsVisible() && secondary.Count > 0)
+            if (A_0.RulerLeftHost().Legend().HasText() && secondary.Count > 0)
                 AlignToBounds(A_0.RulerLeftHost(), outer, secondaryFramed);
         }
 
         A_0.OverlayHost().Refresh();
         Rectangle overlayBounds = A_0.OverlayHost().Bounds;
-        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.HorizontalBar().Legend().IsVisible())
+        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.HorizontalBar().Legend().HasText())
             AlignToContainer(A_0.HorizontalBar(), primaryFramed, overlayBounds);
-        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerTopHost().Legend().IsVisible())
+        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerTopHost().Legend().HasText())
             AlignToContainer(A_0.RulerTopHost(), primaryFramed, overlayBounds);
-        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.VerticalBar().Legend().IsVisible() && secondary.Count > 0)
+        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.VerticalBar().Legend().HasText() && secondary.Count > 0)
             AlignToContainer(A_0.VerticalBar(), secondaryFramed, overlayBounds);
-        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerLeftHost().Legend().IsVisible() && secondary.Count > 0)
+        if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerLeftHost().Legend().HasText() && secondary.Count > 0)
             AlignToContainer(A_0.RulerLeftHost(), secondaryFramed, overlayBounds);
 
         if (A_0.OverlayHost().IsEnabled() && A_0.RulerTopHost().ShowGridlines()

@@ -19,7 +19,7 @@ internal partial struct ArrayConstantReader
         bool vert = axis.Painter().IsRotatable();
         Size sz =
             RotatedTextHelper.
-            MeasureRotatedArea(chartAxis.GetCanvas(),
+            MeasureRotatedArea(chartAxis.Canvas,
             formatText, 0, axis.Painter().Font(), size,
             PatternKind.TopLeft,
             PatternKind.TopLeft);
@@ -59,7 +59,7 @@ internal partial struct ArrayConstantReader
                 labelCount = LabelRenderer.CountLabels(type, start, end, axis.Owner2().IsDirty());
                 Size textSize =
                  RotatedTextHelper.MeasureRotatedArea(chartAxis.
-                           GetCanvas(),
+                           Canvas,
                            "200.-221", 0,
                            axis.Painter().Font(), size,
                            PatternKind.TopLeft,

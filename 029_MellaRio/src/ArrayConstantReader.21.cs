@@ -264,7 +264,7 @@ internal partial struct ArrayConstantReader
             }
 
             Size available = new Size(bounds.Width, bounds.Height);
-            textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().__nd59eced1ded07f84c145592f(), text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
+            textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
 
             bool isEdge = index == 0 || index == axis.values.Count - 1;
             if (horizontal)

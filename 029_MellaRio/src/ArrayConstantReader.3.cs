@@ -11,9 +11,9 @@ internal partial struct ArrayConstantReader
             ArrangeLayout(preview);
         }
 
-        TextRenderingHint savedHint = preview.GetCanvas().TextRenderingHint();
+        TextRenderingHint savedHint = preview.Canvas.TextRenderingHint();
         SeriesRenderer.DrawChartSeries(preview);
-        Canvas canvas = preview.GetCanvas();
+        Canvas canvas = preview.Canvas;
         SegmentCollection allSeries = preview.PageListHost();
         // With no series, or when no group has any width, nothing is drawn and the canvas is not
         // refreshed; the hint saved above needs no restore because it has not been changed yet.
@@ -50,7 +50,7 @@ internal partial struct ArrayConstantReader
         int primaryWidth = MaxGroupWidth(primary.Items());
         int secondaryWidth = MaxGroupWidth(secondary.Items());
         bool collapsed = preview.OverlayHost().IsCollapsed();
-        preview.OverlayHost().UpdateLayout();
+        preview.OverlayHost().UpdateBounds();
         Rectangle plotArea = preview.OverlayHost().Bounds;
         float primaryOffsetX = InterpolateOffset(preview.RulerTopHost(), plotArea.X, plotArea.Width, primaryFramed);
         double primaryScale = preview.RulerTopHost().Minimum();
@@ -290,7 +290,7 @@ internal partial struct ArrayConstantReader
         BarChartLayout.DrawLabelRows(canvas, preview, lineItems);
         ChartLayoutHelper.RenderCells(canvas, preview, plotArea, cellItems);
         BorderRenderer.DrawSegments(canvas, preview, borderItems);
-        if (preview.ZoomControlHost().IsVisible())
+        if (preview.ZoomControlHost().HasText())
         {
             preview.ZoomControlHost().Draw();
         }
@@ -402,24 +402,24 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (preview.HorizontalBar().Legend().IsVisible())
+        if (preview.HorizontalBar().Legend().HasText())
         {
             preview.HorizontalBar().Legend().Draw();
         }
 
-        if (preview.RulerTopHost().Legend().IsVisible())
+        if (preview.RulerTopHost().Legend().HasText())
         {
             preview.RulerTopHost().Legend().Draw();
         }
 
         // Secondary axis titles appear only when a secondary series exists, even if marked
         // visible.
-        if (preview.VerticalBar().Legend().IsVisible() && secondary.Count > 0)
+        if (preview.VerticalBar().Legend().HasText() && secondary.Count > 0)
         {
             preview.VerticalBar().Legend().Draw();
         }
 
-        if (preview.RulerLeftHost().Legend().IsVisible() && secondary.Count > 0)
+        if (preview.RulerLeftHost().Legend().HasText() && secondary.Count > 0)
         {
             preview.RulerLeftHost().Legend().Draw();
         }

@@ -30,9 +30,9 @@ internal partial struct ArrayConstantReader {
         reference = new ChartSeries2(preview, null, PatternKind2.Pattern14);
         if (secondary.Count <= 0) {
             preview.VerticalBar().IsVisible(false);
-            preview.VerticalBar().Legend().SetText("");
+            preview.VerticalBar().Legend().Text("");
             preview.RulerLeftHost().IsVisible(false);
-            preview.RulerLeftHost().Legend().SetText("");
+            preview.RulerLeftHost().Legend().Text("");
         } else {
             reference = secondary.SegmentAt(0);
         }
@@ -136,18 +136,18 @@ internal partial struct ArrayConstantReader {
                 preview.AxesVisible(false);
                 if (series.Visibility() != AxisKind.Primary) {
                     preview.VerticalBar().IsVisible(false);
-                    preview.VerticalBar().Legend().SetText("");
+                    preview.VerticalBar().Legend().Text("");
                     preview.RulerLeftHost().IsVisible(false);
-                    preview.RulerLeftHost().Legend().SetText("");
+                    preview.RulerLeftHost().Legend().Text("");
                     preview.VerticalBar().MinorAxis().Kind(TextAlign.None);
                     preview.VerticalBar().LabelAxis().Kind(TextAlign.None);
                     preview.RulerLeftHost().MinorAxis().Kind(TextAlign.None);
                     preview.RulerLeftHost().LabelAxis().Kind(TextAlign.None);
                 } else {
                     preview.HorizontalBar().IsVisible(false);
-                    preview.HorizontalBar().Legend().SetText("");
+                    preview.HorizontalBar().Legend().Text("");
                     preview.RulerTopHost().IsVisible(false);
-                    preview.RulerTopHost().Legend().SetText("");
+                    preview.RulerTopHost().Legend().Text("");
                     preview.HorizontalBar().MinorAxis().Kind(TextAlign.None);
                     preview.HorizontalBar().LabelAxis().Kind(TextAlign.None);
                     preview.RulerTopHost().MinorAxis().Kind(TextAlign.None);
@@ -157,14 +157,14 @@ internal partial struct ArrayConstantReader {
                 preview.AxesVisible(false);
                 if (series.Visibility() != AxisKind.Primary) {
                     preview.VerticalBar().Orientation(Orientation2.Vertical);
-                    preview.VerticalBar().Legend().SetText("");
-                    preview.RulerLeftHost().Legend().SetText("");
+                    preview.VerticalBar().Legend().Text("");
+                    preview.RulerLeftHost().Legend().Text("");
                     preview.VerticalBar().MinorAxis().Kind(TextAlign.None);
                     preview.VerticalBar().LabelAxis().Kind(TextAlign.None);
                 } else {
                     preview.HorizontalBar().Orientation(Orientation2.Vertical);
-                    preview.HorizontalBar().Legend().SetText("");
-                    preview.RulerTopHost().Legend().SetText("");
+                    preview.HorizontalBar().Legend().Text("");
+                    preview.RulerTopHost().Legend().Text("");
                     preview.HorizontalBar().MinorAxis().Kind(TextAlign.None);
                     preview.HorizontalBar().LabelAxis().Kind(TextAlign.None);
                 }

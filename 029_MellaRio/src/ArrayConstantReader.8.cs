@@ -134,7 +134,7 @@ internal partial struct ArrayConstantReader
 					string text = preview.HorizontalBar().values[index].ToString();
 					System.Drawing.Font font = preview.HorizontalBar().Painter().Font();
 					int rotation = preview.HorizontalBar().Painter().Depth();
-					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.GetCanvas(), text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
+					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.Canvas, text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
 					if (size.Width > labelSize.Width)
 					{
 						labelSize.Width = size.Width;
@@ -158,7 +158,7 @@ internal partial struct ArrayConstantReader
 					string text = preview.VerticalBar().values[index].ToString();
 					System.Drawing.Font font = preview.VerticalBar().Painter().Font();
 					int rotation = preview.VerticalBar().Painter().Depth();
-					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.GetCanvas(), text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
+					System.Drawing.Size size = RotatedTextHelper.MeasureRotatedArea(preview.Canvas, text, rotation, font, maxLabelSize, PatternKind.Center, PatternKind.Center);
 					if (size.Width > labelSize.Width)
 					{
 						labelSize.Width = size.Width;

@@ -130,13 +130,13 @@ internal class ArrowShape5 : ShapeRenderer4
 		// Geometry is laid out on a 21600 by 21600 grid and scaled to the shape bounds.
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRects, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
 		// When this check holds, the fill colour is forced to white before the renderer reads it.
-		if (Shape.getSelectionHandler().vsf())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().vsd(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)180, num, num2, num3, num4, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
-		renderer.akif(Shape.getAngle());
-		renderer.akif(Canvas, Shape, rect);
+		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)180, num, num2, num3, num4, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = Shape.getAngle();
+		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
 	}
 }

@@ -23,24 +23,24 @@ internal class ArrowShapeGeometry : ShapeRenderer2
 		float num7 = 0f;
 		// Two adjustments give head length, then shaft thickness; defaults are 0.2333 of width and
 		// 0.4667 of height.
-		if (Item.Cursor.Adjustments.Count == 2)
+		if (Item.Cursor.Items.Count == 2)
 		{
-			num7 = num3 * (Convert.ToSingle(21600 - ((PathCommand)Item.Cursor.Adjustments[0]).GetValue()) / 21600f);
-			num8 = num4 * Convert.ToSingle(10800 - ((PathCommand)Item.Cursor.Adjustments[1]).GetValue()) / 10800f;
+			num7 = num3 * (Convert.ToSingle(21600 - ((PathToken)Item.Cursor.Items[0]).Value) / 21600f);
+			num8 = num4 * Convert.ToSingle(10800 - ((PathToken)Item.Cursor.Items[1]).Value) / 10800f;
 		}
-		else if (Item.Cursor.Adjustments.Count == 1)
+		else if (Item.Cursor.Items.Count == 1)
 		{
 			// With a single adjustment, id 327 means it holds head length; otherwise it holds
 			// shaft thickness.
-			if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327)
+			if (((PathToken)Item.Cursor.Items[0]).Code == 327)
 			{
-				num7 = num3 * (Convert.ToSingle(21600 - ((PathCommand)Item.Cursor.Adjustments[0]).GetValue()) / 21600f);
+				num7 = num3 * (Convert.ToSingle(21600 - ((PathToken)Item.Cursor.Items[0]).Value) / 21600f);
 				num8 = num4 * 0.46666667f;
 			}
 			else
 			{
 				num7 = num3 * 0.23333333f;
-				num8 = num4 * Convert.ToSingle(10800 - ((PathCommand)Item.Cursor.Adjustments[0]).GetValue()) / 10800f;
+				num8 = num4 * Convert.ToSingle(10800 - ((PathToken)Item.Cursor.Items[0]).Value) / 10800f;
 			}
 		}
 		else

@@ -21,25 +21,25 @@ internal class ArrowTabShape : ShapeRenderer2
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// Adjustments are in a 21600-unit coordinate space, so each value is divided by 21600 and
 		// scaled to the bounds. Example: value 16200 on a height of 100 gives 75.
-		switch (this.Item.Cursor.Adjustments.Count)
+		switch (this.Item.Cursor.Items.Count)
 		{
 		case 1:
 			// A lone adjustment with index 327 sets the shaft length from the top; any other lone
 			// index sets the shaft inset from each side.
-			if (((PathCommand)this.Item.Cursor.Adjustments[0]).GetIndex() == 327)
+			if (((PathToken)this.Item.Cursor.Items[0]).Code == 327)
 			{
-				shaftLength = bounds.Height - Convert.ToSingle(((PathCommand)this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f * bounds.Height;
+				shaftLength = bounds.Height - Convert.ToSingle(((PathToken)this.Item.Cursor.Items[0]).Value) / 21600f * bounds.Height;
 				// Default inset is about 24.8% of the width per side, leaving a shaft of about
 				// half the width.
 				shaftWidth = bounds.Width - 2f * (bounds.Width * 0.24842593f);
 				break;
 			}
-			shaftWidth = bounds.Width - 2f * (Convert.ToSingle(((PathCommand)this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f) * bounds.Width;
+			shaftWidth = bounds.Width - 2f * (Convert.ToSingle(((PathToken)this.Item.Cursor.Items[0]).Value) / 21600f) * bounds.Width;
 			shaftLength = bounds.Height * 0.74819446f;
 			break;
 		case 2:
-			shaftWidth = bounds.Width - 2f * (Convert.ToSingle(((PathCommand)this.Item.Cursor.Adjustments[1]).GetValue()) / 21600f) * bounds.Width;
-			shaftLength = Convert.ToSingle(((PathCommand)this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f * bounds.Height;
+			shaftWidth = bounds.Width - 2f * (Convert.ToSingle(((PathToken)this.Item.Cursor.Items[1]).Value) / 21600f) * bounds.Width;
+			shaftLength = Convert.ToSingle(((PathToken)this.Item.Cursor.Items[0]).Value) / 21600f * bounds.Height;
 			break;
 		default:
 			shaftLength = bounds.Height * 0.74819446f;

@@ -53,11 +53,11 @@ internal partial class AxisScaleSolver
 		{
 			if (horizontal)
 			{
-				available = (int)layout.Model().GetGridStyle().gcm();
+				available = (int)layout.Model().GetGridStyle().OffsetY();
 			}
 			else
 			{
-				available = (int)layout.Model().GetGridStyle().gco();
+				available = (int)layout.Model().GetGridStyle().Margin();
 			}
 		}
 		else if (horizontal)

@@ -100,7 +100,7 @@ internal partial class AxisScaleSolver
             view.get_Height() - EdgeMargin * 2);
 
         // Chart title at the top
-        if (view.GetSeriesFactory().IsVisible())
+        if (view.GetSeriesFactory().HasLabel())
         {
             // The chart title may use at most 80% of the width and half of the height. The rest of
             // rect drops by the title height plus ControlGap.
@@ -146,7 +146,7 @@ internal partial class AxisScaleSolver
         }
 
         // Axis titles
-        if (view.GetXAxis().Scroller().IsVisible())
+        if (view.GetXAxis().Scroller().HasLabel())
         {
             ApplyToggleState(view.GetXAxis(), primaryRotated);
             SizeF area = primaryRotated
@@ -169,7 +169,7 @@ internal partial class AxisScaleSolver
             DockChildToEdge(view.GetXAxis(), ref rect, primaryRotated, size);
         }
 
-        if (view.GetTitleBox().Scroller().IsVisible())
+        if (view.GetTitleBox().Scroller().HasLabel())
         {
             ApplyToggleState(view.GetTitleBox(), primaryRotated);
             SizeF area = primaryRotated
@@ -190,7 +190,7 @@ internal partial class AxisScaleSolver
             DockChildToEdge(view.GetTitleBox(), ref rect, primaryRotated, size);
         }
 
-        if (view.GetYAxis().Scroller().IsVisible() && secondaryGroups.Count > 0)
+        if (view.GetYAxis().Scroller().HasLabel() && secondaryGroups.Count > 0)
         {
             ApplyToggleState(view.GetYAxis(), secondaryRotated);
             SizeF area = secondaryRotated
@@ -211,7 +211,7 @@ internal partial class AxisScaleSolver
             DockChildToEdge(view.GetYAxis(), ref rect, secondaryRotated, size);
         }
 
-        if (view.GetLegend().Scroller().IsVisible() && secondaryGroups.Count > 0)
+        if (view.GetLegend().Scroller().HasLabel() && secondaryGroups.Count > 0)
         {
             ApplyToggleState(view.GetLegend(), secondaryRotated);
             SizeF area = secondaryRotated
@@ -288,19 +288,19 @@ internal partial class AxisScaleSolver
                 rect.Height = view.get_Height() - LargeGap - rect.Y;
             }
 
-            if (view.GetXAxis().Scroller().IsVisible())
+            if (view.GetXAxis().Scroller().HasLabel())
             {
                 AlignToAnchor(view.GetXAxis(), rect, primaryRotated);
             }
-            if (view.GetYAxis().Scroller().IsVisible() && secondaryGroups.Count > 0)
+            if (view.GetYAxis().Scroller().HasLabel() && secondaryGroups.Count > 0)
             {
                 AlignToAnchor(view.GetYAxis(), rect, secondaryRotated);
             }
-            if (view.GetTitleBox().Scroller().IsVisible())
+            if (view.GetTitleBox().Scroller().HasLabel())
             {
                 AlignToAnchor(view.GetTitleBox(), rect, primaryRotated);
             }
-            if (view.GetLegend().Scroller().IsVisible() && secondaryGroups.Count > 0)
+            if (view.GetLegend().Scroller().HasLabel() && secondaryGroups.Count > 0)
             {
                 AlignToAnchor(view.GetLegend(), rect, secondaryRotated);
             }
@@ -310,7 +310,7 @@ internal partial class AxisScaleSolver
         // this method measures margins against this rectangle, so it must be taken before
         // ArrangeInRect shrinks rect.
         Rectangle outer = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
-        view.GetPlotArea().bounds = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
+        view.GetPlotArea().initialBounds = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
         bool panesReset = false;
         bool numericCategory = CanEvaluateCell(view.GetXAxis()) || IsNumericCategory(view.GetChartType());
 
@@ -747,24 +747,24 @@ internal partial class AxisScaleSolver
         {
             ArrangeRegions(canvas, view, primaryGroup, secondaryGroup, ref rect);
         }
-        view.GetPlotArea().bounds = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
+        view.GetPlotArea().initialBounds = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
         SheetLayout2.CenterInRect(view.GetChartBorder(), rect);
 
         // Titles are centered only after the plot area is final, so they line up with the trimmed
         // rectangle.
-        if (view.GetXAxis().Scroller().IsVisible())
+        if (view.GetXAxis().Scroller().HasLabel())
         {
             CenterOnParent(view.GetXAxis(), primaryRotated);
         }
-        if (view.GetTitleBox().Scroller().IsVisible())
+        if (view.GetTitleBox().Scroller().HasLabel())
         {
             CenterOnParent(view.GetTitleBox(), primaryRotated);
         }
-        if (view.GetYAxis().Scroller().IsVisible() && secondaryGroups.Count > 0)
+        if (view.GetYAxis().Scroller().HasLabel() && secondaryGroups.Count > 0)
         {
             CenterOnParent(view.GetYAxis(), secondaryRotated);
         }
-        if (view.GetLegend().Scroller().IsVisible() && secondaryGroups.Count > 0)
+        if (view.GetLegend().Scroller().HasLabel() && secondaryGroups.Count > 0)
         {
             CenterOnParent(view.GetLegend(), secondaryRotated);
         }

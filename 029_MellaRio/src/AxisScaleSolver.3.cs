@@ -130,19 +130,19 @@ internal partial class AxisScaleSolver
 		for (int index = 0; index < series.Count; index++)
 		{
 			PageOverlay overlay = series.ElementAt(index).GetOverlay();
-			overlay.GetDocument().SetWidth(view.GetPlotArea().Bounds.Width);
-			overlay.GetDocument().SetHeight(view.GetPlotArea().Bounds.Height);
+			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
 			for (int point = 0; point < series.GetItem(index).PointsRef().Count; point++)
 			{
 				PageOverlay pointOverlay = series.ElementAt(index).GetPoints().GetItem(point).GetOverlay();
-				pointOverlay.GetDocument().SetWidth(view.GetPlotArea().Bounds.Width);
-				pointOverlay.GetDocument().SetHeight(view.GetPlotArea().Bounds.Height);
+				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
 			}
 			for (int viewIndex = 0; viewIndex < series.ElementAt(index).GetViews().Count; viewIndex++)
 			{
 				PageView pageView = series.ElementAt(index).GetViews().ViewAt(viewIndex);
-				pageView.GetRenderer().GetDocument().SetWidth(view.GetPlotArea().Bounds.Width);
-				pageView.GetRenderer().GetDocument().SetHeight(view.GetPlotArea().Bounds.Height);
+				pageView.GetRenderer().GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+				pageView.GetRenderer().GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
 			}
 		}
 
@@ -308,7 +308,7 @@ internal partial class AxisScaleSolver
 		LabelLayout.DrawLabels(canvas, view, labelRows);
 		BarChartRenderer.RenderRows(canvas, view, plotBounds, barRows);
 		RadialPlotter.DrawPlotSegments(canvas, view, radialRows);
-		if (view.GetSeriesFactory().IsVisible())
+		if (view.GetSeriesFactory().HasLabel())
 		{
 			ElementRenderer.RenderSourceElement(view, view.GetSeriesFactory());
 		}
@@ -406,30 +406,30 @@ internal partial class AxisScaleSolver
 			ChartRenderer4.RenderDataLabels(canvas, group);
 		}
 
-		if (view.GetXAxis().Scroller().IsVisible())
+		if (view.GetXAxis().Scroller().HasLabel())
 		{
-			view.GetXAxis().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetXAxis().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			view.GetXAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+			view.GetXAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetXAxis().Scroller());
 		}
-		if (view.GetTitleBox().Scroller().IsVisible())
+		if (view.GetTitleBox().Scroller().HasLabel())
 		{
-			view.GetTitleBox().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetTitleBox().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			view.GetTitleBox().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+			view.GetTitleBox().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetTitleBox().Scroller());
 		}
 		// Secondary axis titles appear only when at least one series actually uses the secondary
 		// axis.
-		if (view.GetYAxis().Scroller().IsVisible() && secondary.Count > 0)
+		if (view.GetYAxis().Scroller().HasLabel() && secondary.Count > 0)
 		{
-			view.GetYAxis().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetYAxis().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			view.GetYAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+			view.GetYAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetYAxis().Scroller());
 		}
-		if (view.GetLegend().Scroller().IsVisible() && secondary.Count > 0)
+		if (view.GetLegend().Scroller().HasLabel() && secondary.Count > 0)
 		{
-			view.GetLegend().Scroller().GetFrame().SetHeight(view.GetPlotArea().Bounds.Height);
-			view.GetLegend().Scroller().GetFrame().SetWidth(view.GetPlotArea().Bounds.Width);
+			view.GetLegend().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+			view.GetLegend().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetLegend().Scroller());
 		}
 

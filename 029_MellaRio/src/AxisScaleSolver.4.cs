@@ -31,9 +31,9 @@ internal partial class AxisScaleSolver
 		else
 		{
 			A_0.GetYAxis().IsVisible(false);
-			A_0.GetYAxis().Scroller().SetText("");
+			A_0.GetYAxis().Scroller().SetLabel("");
 			A_0.GetLegend().IsVisible(false);
-			A_0.GetLegend().Scroller().SetText("");
+			A_0.GetLegend().Scroller().SetLabel("");
 		}
 		return "";
 	}
@@ -137,9 +137,9 @@ internal partial class AxisScaleSolver
 				if (group.GetLayoutMode() != (AxisKind)1)
 				{
 					A_0.GetYAxis().IsVisible(false);
-					A_0.GetYAxis().Scroller().SetText("");
+					A_0.GetYAxis().Scroller().SetLabel("");
 					A_0.GetLegend().IsVisible(false);
-					A_0.GetLegend().Scroller().SetText("");
+					A_0.GetLegend().Scroller().SetLabel("");
 					A_0.GetYAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetYAxis().TertiaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetLegend().SecondaryAxis().SetAlignment((TextAlign)0);
@@ -148,9 +148,9 @@ internal partial class AxisScaleSolver
 				else
 				{
 					A_0.GetXAxis().IsVisible(false);
-					A_0.GetXAxis().Scroller().SetText("");
+					A_0.GetXAxis().Scroller().SetLabel("");
 					A_0.GetTitleBox().IsVisible(false);
-					A_0.GetTitleBox().Scroller().SetText("");
+					A_0.GetTitleBox().Scroller().SetLabel("");
 					A_0.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetTitleBox().SecondaryAxis().SetAlignment((TextAlign)0);
@@ -163,16 +163,16 @@ internal partial class AxisScaleSolver
 				if (group.GetLayoutMode() != (AxisKind)1)
 				{
 					A_0.GetYAxis().PrimaryScale((Orientation2)1);
-					A_0.GetYAxis().Scroller().SetText("");
-					A_0.GetLegend().Scroller().SetText("");
+					A_0.GetYAxis().Scroller().SetLabel("");
+					A_0.GetLegend().Scroller().SetLabel("");
 					A_0.GetYAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetYAxis().TertiaryAxis().SetAlignment((TextAlign)0);
 				}
 				else
 				{
 					A_0.GetXAxis().PrimaryScale((Orientation2)1);
-					A_0.GetXAxis().Scroller().SetText("");
-					A_0.GetTitleBox().Scroller().SetText("");
+					A_0.GetXAxis().Scroller().SetLabel("");
+					A_0.GetTitleBox().Scroller().SetLabel("");
 					A_0.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 					A_0.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
 				}

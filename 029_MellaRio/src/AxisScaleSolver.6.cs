@@ -92,7 +92,7 @@ internal partial class AxisScaleSolver
     {
       if (layout.isInteractive)
       {
-        layout.Scroller().Frame().bounds.X = area.X;
+        layout.Scroller().GetRenderer().initialBounds.X = area.X;
         // A vertical interactive child is docked on the left edge, so both the origin and the
         // width of the area move.
         area.X += size.Width + AxisScaleSolver.ControlGap;
@@ -100,7 +100,7 @@ internal partial class AxisScaleSolver
       }
       else
       {
-        layout.Scroller().Frame().bounds.X = area.Right - size.Width;
+        layout.Scroller().GetRenderer().initialBounds.X = area.Right - size.Width;
         area.Width -= size.Width + AxisScaleSolver.ControlGap;
       }
     }
@@ -110,22 +110,22 @@ internal partial class AxisScaleSolver
       {
         // Horizontal placement is the opposite way round: the interactive child goes at the bottom
         // and the other at the top.
-        layout.Scroller().Frame().bounds.Y = area.Bottom - size.Height;
+        layout.Scroller().GetRenderer().initialBounds.Y = area.Bottom - size.Height;
         area.Height -= size.Height + AxisScaleSolver.ControlGap;
       }
       else
       {
-        layout.Scroller().Frame().bounds.Y = area.Y;
+        layout.Scroller().GetRenderer().initialBounds.Y = area.Y;
         area.Y += size.Height + AxisScaleSolver.ControlGap;
         area.Height -= size.Height + AxisScaleSolver.ControlGap;
       }
     }
-    layout.Scroller().Frame().bounds.Size = size;
+    layout.Scroller().GetRenderer().initialBounds.Size = size;
   }
 
   private static void AlignToAnchor(ChartLayout layout, Rectangle anchor, bool isVertical)
   {
-    Size size = new Size(layout.Scroller().Frame().bounds.Size.Width, layout.Scroller().Frame().bounds.Size.Height);
+    Size size = new Size(layout.Scroller().GetRenderer().initialBounds.Size.Width, layout.Scroller().GetRenderer().initialBounds.Size.Height);
     ChartView view = layout.Model();
     if (layout.Connection() == ElementKind.Bar || layout.Connection() == ElementKind.StackedBar)
       isVertical = !isVertical;
@@ -133,16 +133,16 @@ internal partial class AxisScaleSolver
     {
       if (layout.isInteractive)
       {
-        if (layout.Scroller().Frame().IsHorizontalClamped())
+        if (layout.Scroller().GetRenderer().IsHorizontalClamped())
         {
           if (anchor.X < size.Width + AxisScaleSolver.EdgeMargin)
-            layout.Scroller().Frame().bounds.X = anchor.X - size.Width;
+            layout.Scroller().GetRenderer().initialBounds.X = anchor.X - size.Width;
           else
-            layout.Scroller().Frame().bounds.X = anchor.X - size.Width;
+            layout.Scroller().GetRenderer().initialBounds.X = anchor.X - size.Width;
         }
         else
         {
-          layout.Scroller().Frame().bounds.X = anchor.X - size.Width - AxisScaleSolver.EdgeMargin;
+          layout.Scroller().GetRenderer().initialBounds.X = anchor.X - size.Width - AxisScaleSolver.EdgeMargin;
         }
       }
       else
@@ -150,11 +150,11 @@ internal partial class AxisScaleSolver
         // The child sits right of the anchor when the view has room for it plus EdgeMargin;
         // otherwise a clamped frame is pulled back inside the right edge.
         if (view.GetWidth() - anchor.Right >= size.Width + AxisScaleSolver.EdgeMargin)
-          layout.Scroller().Frame().bounds.X = anchor.Right;
-        else if (layout.Scroller().Frame().IsHorizontalClamped())
-          layout.Scroller().Frame().bounds.X = view.GetWidth() - size.Width - AxisScaleSolver.EdgeMargin;
+          layout.Scroller().GetRenderer().initialBounds.X = anchor.Right;
+        else if (layout.Scroller().GetRenderer().IsHorizontalClamped())
+          layout.Scroller().GetRenderer().initialBounds.X = view.GetWidth() - size.Width - AxisScaleSolver.EdgeMargin;
         else
-          layout.Scroller().Frame().bounds.X = anchor.Right;
+          layout.Scroller().GetRenderer().initialBounds.X = anchor.Right;
       }
     }
     else
@@ -162,20 +162,20 @@ internal partial class AxisScaleSolver
       if (layout.isInteractive)
       {
         if (view.get_Height() - anchor.Bottom >= size.Height + AxisScaleSolver.EdgeMargin)
-          layout.Scroller().Frame().bounds.Y = anchor.Bottom;
-        else if (layout.Scroller().Frame().IsVerticalClamped())
-          layout.Scroller().Frame().bounds.Y = view.get_Height() - size.Height - AxisScaleSolver.EdgeMargin;
+          layout.Scroller().GetRenderer().initialBounds.Y = anchor.Bottom;
+        else if (layout.Scroller().GetRenderer().IsVerticalClamped())
+          layout.Scroller().GetRenderer().initialBounds.Y = view.get_Height() - size.Height - AxisScaleSolver.EdgeMargin;
         else
-          layout.Scroller().Frame().bounds.Y = anchor.Bottom;
+          layout.Scroller().GetRenderer().initialBounds.Y = anchor.Bottom;
       }
       else
       {
         if (anchor.Y >= size.Height + AxisScaleSolver.EdgeMargin)
-          layout.Scroller().Frame().bounds.Y = anchor.Y - size.Height;
-        else if (layout.Scroller().Frame().IsVerticalClamped())
-          layout.Scroller().Frame().bounds.Y = size.Height + AxisScaleSolver.EdgeMargin;
+          layout.Scroller().GetRenderer().initialBounds.Y = anchor.Y - size.Height;
+        else if (layout.Scroller().GetRenderer().IsVerticalClamped())
+          layout.Scroller().GetRenderer().initialBounds.Y = size.Height + AxisScaleSolver.EdgeMargin;
         else
-          layout.Scroller().Frame().bounds.Y = anchor.Y - size.Height;
+          layout.Scroller().GetRenderer().initialBounds.Y = anchor.Y - size.Height;
       }
     }
   }
@@ -186,9 +186,9 @@ internal partial class AxisScaleSolver
     if (layout.Connection() == ElementKind.Bar || layout.Connection() == ElementKind.StackedBar)
       isVertical = !isVertical;
     if (isVertical)
-      layout.Scroller().Frame().bounds.Y = view.GetPlotArea().bounds.Y + (view.GetPlotArea().bounds.Height - layout.Scroller().Frame().bounds.Height) / 2;
+      layout.Scroller().GetRenderer().initialBounds.Y = view.GetPlotArea().initialBounds.Y + (view.GetPlotArea().initialBounds.Height - layout.Scroller().GetRenderer().initialBounds.Height) / 2;
     else
-      layout.Scroller().Frame().bounds.X = view.GetPlotArea().bounds.X + (view.GetPlotArea().bounds.Width - layout.Scroller().Frame().bounds.Width) / 2;
+      layout.Scroller().GetRenderer().initialBounds.X = view.GetPlotArea().initialBounds.X + (view.GetPlotArea().initialBounds.Width - layout.Scroller().GetRenderer().initialBounds.Width) / 2;
   }
 
   internal static float InterpolateValue(ChartLayout layout, int start, int length, bool isVertical)

@@ -299,8 +299,8 @@ internal partial struct BarChartLayout
 				y = below ? point.Y - size.Height : point.Y;
 			}
 			renderer.Source().Bounds = new Rectangle(RenderHelpers.RoundToInt(x), RenderHelpers.RoundToInt(y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
-			renderer.Source().UpdateLayout();
-			CellTextRenderer.DrawContentInRectangle(A_0, A_1.HorizontalBar(), segments, seriesIndex, sampleIndex, renderer.Source().ContentBounds);
+			renderer.Source().UpdateBounds();
+			CellTextRenderer.DrawContentInRectangle(A_0, A_1.HorizontalBar(), segments, seriesIndex, sampleIndex, renderer.Source().Bounds);
 		}
 	}
 }

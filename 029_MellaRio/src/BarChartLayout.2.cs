@@ -302,8 +302,8 @@ internal partial struct BarChartLayout
                 y += A_4.Y - y;
             }
         }
-        label.Source().LabelBounds = new Rectangle(RenderHelpers.RoundToInt(x), RenderHelpers.RoundToInt(y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
-        label.Source().UpdateLayout();
-        CellTextRenderer.DrawContentInRectangle(A_0, A_1, segments, A_2, A_3, label.Source().TextBounds);
+        label.Source().OriginalBounds = new Rectangle(RenderHelpers.RoundToInt(x), RenderHelpers.RoundToInt(y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
+        label.Source().UpdateBounds();
+        CellTextRenderer.DrawContentInRectangle(A_0, A_1, segments, A_2, A_3, label.Source().Bounds);
     }
 }

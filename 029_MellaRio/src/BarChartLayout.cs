@@ -222,21 +222,21 @@ internal partial struct BarChartLayout
 
 	private static void ClipCell(Canvas canvas, CellViewport cell, RectangleF bounds)
 	{
-		cell.Fill().FillRectangle(bounds);
-		if (!cell.Border().IsVisible())
+		cell.Fill().FillArea(bounds);
+		if (!cell.Line.HasVisibleLine())
 		{
 			return;
 		}
 		// Half the border width is taken off so the stroke stays inside the filled area; the
 		// height is floored at 1 so the border still draws.
-		if (bounds.Width > cell.Border().Width() / 2f)
+		if (bounds.Width > cell.Line.ComputeWidth() / 2f)
 		{
-			bounds.Width -= cell.Border().Width() / 2f;
+			bounds.Width -= cell.Line.ComputeWidth() / 2f;
 		}
 		if (bounds.Height < 1f)
 		{
 			bounds.Height = 1f;
 		}
-		cell.Border().DrawRectangle(bounds);
+		cell.Line.DrawRectangle(bounds);
 	}
 }

@@ -64,8 +64,8 @@ internal class BlockArrowVariantShape : ShapeRenderer4
         // Coordinates are in a 21600 unit square scaled to the shape's bounds.
         PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout90, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.SetRotation((float)Shape.getAngle());
-        renderer.Render(Canvas, Shape, bounds);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
     }
 

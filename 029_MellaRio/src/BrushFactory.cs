@@ -344,7 +344,7 @@ internal class BrushFactory : BrushHost {
             return;
         }
         Brush brush = CreateBrush(brushPath, brightness);
-        Canvas canvas = preview.__nd59eced1ded07f84c145592f();
+        Canvas canvas = preview.Canvas;
         canvas.FillPath(brush, path);
         ReleaseBrush(brush);
     }

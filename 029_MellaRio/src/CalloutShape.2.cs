@@ -89,42 +89,42 @@ internal class CalloutShape : ShapeRenderer2
 		Int32 second = 0;
 		// Adjustments override the defaults of 15100 and 2900 only when present, and a replaced
 		// array then persists in this instance for later renders.
-		if (Item.Cursor.Adjustments.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
-			Int32 count = Item.Cursor.Adjustments.Count;
+			Int32 count = Item.Cursor.Items.Count;
 			if (count == 1)
 			{
 				// One adjustment is matched by its id: 327 supplies the first value and 328 the
 				// second, and the missing value falls back to its default.
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327)
 				{
-					first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					second = 2100;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 328)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328)
 				{
 					first = 15100;
-					second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					second = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 				}
 			}
 			else if (count == 2)
 			{
 				// With two adjustments the ids must come in the order shown; any other pairing
 				// leaves both values at zero.
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 328)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328)
 				{
-					first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-					second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+					second = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
-					first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					second = 2100;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetId() == 328 && ((PathCommand)Item.Cursor.Adjustments[1]).GetId() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
 					first = 15100;
-					second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					second = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 				}
 			}
 			else

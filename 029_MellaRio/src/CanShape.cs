@@ -78,7 +78,7 @@ internal class CanShape : ShapeRenderer4
         {
             case 1:
             case 2:
-                if (!Shape.getSelectionHandler().isNoFill())
+                if (!Shape.getSelectionHandler().IsVisible)
                 {
                     // The fill path runs along the same arcs and lines as the outline below, so
                     // the fill and the stroke match.
@@ -106,7 +106,7 @@ internal class CanShape : ShapeRenderer4
                 break;
             case 3:
             case 4:
-                if (!Shape.getSelectionHandler().isNoFill())
+                if (!Shape.getSelectionHandler().IsVisible)
                 {
                     GraphicsPath finalpath1 = new GraphicsPath();
                     finalpath1.AddArc(left - width / 2, top, width, 2 * height, 270, 90);

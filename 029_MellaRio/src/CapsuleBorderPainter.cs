@@ -42,7 +42,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
         System.Drawing.PointF[] points = new System.Drawing.PointF[4];
 
         // Fill
-        if (!Shape.getSelectionHandler().vsc())
+        if (!Shape.getSelectionHandler().IsVisible)
         {
             // A zero cap means no ellipse to shade, so the whole bounds are filled with the plain
             // fill brush.
@@ -70,13 +70,13 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                         points[3] = new System.Drawing.PointF(StartX, capHeight + (rectangle.Height - 2f * capHeight) + capHeight / 2f + StartY);
 
                         System.Drawing.Brush brush;
-                        if (Shape.getSelectionHandler().vsf())
+                        if (Shape.getSelectionHandler().HasFill())
                         {
                             brush = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), graphicsPath_1, 0.8f, 0f);
                         }
                         else
                         {
-                            System.Drawing.Color color_fg = Shape.getSelectionHandler().vsd();
+                            System.Drawing.Color color_fg = Shape.getSelectionHandler().OutlineColor;
                             // A non-white foreground gives the cap a scaled, shaded brush so it
                             // stands apart from the body; with white the cap uses the body fill.
                             if (color_fg.ToArgb() != System.Drawing.Color.White.ToArgb())
@@ -119,13 +119,13 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                         points[3] = new System.Drawing.PointF(StartX, capHeight / 2f + StartY);
 
                         System.Drawing.Brush brush_candidate;
-                        if (Shape.getSelectionHandler().vsf())
+                        if (Shape.getSelectionHandler().HasFill())
                         {
                             brush_candidate = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), graphicsPath_1, 0.8f, 0f);
                         }
                         else
                         {
-                            System.Drawing.Color color_bg = Shape.getSelectionHandler().vsd();
+                            System.Drawing.Color color_bg = Shape.getSelectionHandler().OutlineColor;
                             if (color_bg.ToArgb() != System.Drawing.Color.White.ToArgb())
                                 brush_candidate = GraphicsHelper.CreateFillBrushForRectScaled(Shape.getSelectionHandler(), rectangleFBottomTop, 0.8f, 80f);
                             else

@@ -14,9 +14,9 @@ internal struct CategoryLabelPainter
         System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), style.__n5feceb66ffc86f38d952786c());
         int headerOffset = markerSize.Width * style.GetSheet().HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
         PagePreview sheet = style.GetSheet();
-        System.Drawing.Text.TextRenderingHint savedHint = sheet.__nd59eced1ded07f84c145592f().TextRenderingHint();
-        if (sheet.CanvasHost().gas().aime())
-            sheet.__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c(System.Drawing.Text.TextRenderingHint.AntiAlias);
+        System.Drawing.Text.TextRenderingHint savedHint = sheet.Canvas.TextRenderingHint();
+        if (sheet.CanvasHost().Fill().aime())
+            sheet.Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
         sheet.ViewModeValue();
         bool reversed = sheet.HorizontalBar().FitToPage();
@@ -99,7 +99,7 @@ internal struct CategoryLabelPainter
             IList firstBucket = buckets[0];
             ModelNode firstItem = (ModelNode)firstBucket[0];
             string firstText = CellTextRenderer.FormatValue(sheet.RendererHost(), firstItem.__n5feceb66ffc86f38d952786c(), firstItem.GetName(), firstItem.HasValue());
-            RotatedTextHelper.MeasureRotatedText(bucketAxis.Owner2().__nd59eced1ded07f84c145592f(), firstText, 0, font, new System.Drawing.Size(width, style.Spacing()), PatternKind.Center, PatternKind.Center);
+            RotatedTextHelper.MeasureRotatedText(bucketAxis.Owner2().Canvas, firstText, 0, font, new System.Drawing.Size(width, style.Spacing()), PatternKind.Center, PatternKind.Center);
             float lineTop = top;
             bool downwards = false;
             float bucketTop = rowBounds.Top;
@@ -166,8 +166,8 @@ internal struct CategoryLabelPainter
         if (brush != null)
             brush.Dispose();
 
-        if (sheet.CanvasHost().gas().aime())
-            sheet.__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c(savedHint);
+        if (sheet.CanvasHost().Fill().aime())
+            sheet.Canvas.__n5feceb66ffc86f38d952786c(savedHint);
     }
 
     private static void DrawBucketHeaders(Canvas graphics, ArrayList[] buckets, float left, float top, float spacing, bool downwards,
@@ -307,11 +307,11 @@ internal struct CategoryLabelPainter
             height = (int)(textSize.Height + 0.5) + 1 + SheetLayout.CellPadding;
         }
 
-        if (width > style.GetSheet().__n5feceb66ffc86f38d952786c())
-            width = style.GetSheet().__n5feceb66ffc86f38d952786c();
+        if (width > style.GetSheet().Width())
+            width = style.GetSheet().Width();
 
-        if (width > style.GetSheet().CanvasHost().__n4523540f1504cd17100c4835() - 2 * ArrayConstantReader.Margin)
-            width = style.GetSheet().CanvasHost().__n4523540f1504cd17100c4835() - 2 * ArrayConstantReader.Margin;
+        if (width > style.GetSheet().CanvasHost().Width - 2 * ArrayConstantReader.Margin)
+            width = style.GetSheet().CanvasHost().Width - 2 * ArrayConstantReader.Margin;
 
         return new System.Drawing.Size(width, height * style.GetSheet().PageListView().Count);
     }

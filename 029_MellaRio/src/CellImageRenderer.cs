@@ -30,7 +30,7 @@ internal class CellImageRenderer : CfThresholdBase
         m_range = range;
     }
 
-    private CachedImage GetIconImage(Cell5 iconKind, int index)
+    private ImageContent GetIconImage(Cell5 iconKind, int index)
     {
         string key = string.Concat(new object[]
         {
@@ -39,7 +39,7 @@ internal class CellImageRenderer : CfThresholdBase
             index,
             RecordTableEnumerator.b("", 5)
         });
-        CachedImage image = (CachedImage)s_images[key];
+        ImageContent image = (ImageContent)s_images[key];
         lock (s_images)
         {
             if (image == null)
@@ -49,7 +49,7 @@ internal class CellImageRenderer : CfThresholdBase
                 byte[] data = new byte[(int)entry.fgn()];
                 reader.Read(data, 0, data.Length);
                 MemoryStream stream = new MemoryStream(data);
-                image = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), new SizeF(12f, 12f), stream);
+                image = ImageContent.FromStream(new PointF(0f, 0f), new SizeF(12f, 12f), stream);
                 s_images[key] = image;
             }
         }
@@ -113,7 +113,7 @@ internal class CellImageRenderer : CfThresholdBase
         {
             index = count - 1 - index;
         }
-        CachedImage image = null;
+        ImageContent image = null;
         if (m_iconSet.Kind != Cell5.Custom)
         {
             image = GetIconImage(m_iconSet.Kind, index);

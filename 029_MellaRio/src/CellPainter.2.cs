@@ -20,8 +20,8 @@ internal partial struct CellPainter {
         else if (node.StartKind == ShapeKind2.General || node.StartKind == ShapeKind2.Right)
             bounds.Width -= indent;
 
-        bounds.X += (float)node.apvb().aira();
-        bounds.Y += (float)node.apvb().airc();
+        bounds.X += (float)node.Marker.GetLeft();
+        bounds.Y += (float)node.Marker.GetTop();
 
         if (bounds.Height < node.apvn().Height) {
             float shift = (node.apvn().Height - bounds.Height) / 2f;
@@ -145,8 +145,8 @@ internal partial struct CellPainter {
         else if (node.StartKind == ShapeKind2.General || node.StartKind == ShapeKind2.Right)
             bounds.Width -= indent + 5f;
 
-        bounds.X += (float)node.apvb().aira();
-        bounds.Y += (float)node.apvb().airc();
+        bounds.X += (float)node.Marker.GetLeft();
+        bounds.Y += (float)node.Marker.GetTop();
 
         if (bounds.Height < node.apvn().Height) {
             float shift = (node.apvn().Height - bounds.Height) / 2f;

@@ -138,7 +138,7 @@ internal partial struct CellPainter {
    }
    internal static void DrawFilledCell(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
-      if (!shape.getSelectionHandler().vsc()) {
+      if (!shape.getSelectionHandler().IsVisible) {
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForRect(shape.getSelectionHandler(), shape.getBoundsRect());
          canvas.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
@@ -395,7 +395,7 @@ internal partial struct CellPainter {
    }
    internal static void DrawPictureCell(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
-      if (!shape.getSelectionHandler().vsc()) {
+      if (!shape.getSelectionHandler().IsVisible) {
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForRect(shape.getSelectionHandler(), bounds);
          canvas.FillRectangle(brush, bounds);
       }
@@ -563,7 +563,7 @@ internal partial struct CellPainter {
       return new System.Drawing.RectangleF(left, top, side, side);
    }
    private static void DrawBackground(Canvas canvas, Shape shape) {
-      if (!shape.getSelectionHandler().vsc()) {
+      if (!shape.getSelectionHandler().IsVisible) {
          System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
          path.AddRectangle(shape.getBoundsRect());
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), path);

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
     private void LayoutPage(PageBounds2 A_0)
     {
@@ -217,7 +217,7 @@ internal partial class CellRecordWriter4 : ExportPage
                 setting.ImageFormat = ImageFormat.Emf;
                 MemoryStream stream = new MemoryStream();
                 image.SaveToStream(stream, setting);
-                CachedImage cachedImage = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF((float)num, (float)num1), new SizeF(width, height), stream);
+                ImageContent cachedImage = ImageContent.FromStream(new PointF((float)num, (float)num1), new SizeF(width, height), stream);
                 this.Bounds.avwx(cachedImage);
             }
         }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
 	private void SplitIntoRuns(CellRange6 range)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
 	private const int TextKey = 14;
 

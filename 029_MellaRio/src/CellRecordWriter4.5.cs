@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
     private static string BuildRepeatedText(int width, FontFormat font)
     {

@@ -5,7 +5,7 @@ using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
     #region Private Functoin
 

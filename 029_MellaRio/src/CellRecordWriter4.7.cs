@@ -4,21 +4,21 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
 	private ShapeGroup BuildScaledPicture(Block block, Stream imageStream, RectangleF destRect)
 	{
-		CachedImage picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
-		SizeF sizeF = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
+		ImageContent picture = ImageContent.FromStream(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
+		SizeF sizeF = new SizeF((float)picture.GetSource().GetWidth(), (float)picture.GetSource().GetHeight());
 		imageStream.Position = 0L;
-		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), sizeF, imageStream);
+		picture = ImageContent.FromStream(new PointF(0f, 0f), sizeF, imageStream);
 		ShapeGroup context = new ShapeGroup();
 		((PaintTarget)context).Add((ChartPageData)picture);
 		context.SetTransform(new TransformMatrix());
 		float scaleX = 1f;
 		float scaleY = 1f;
-		scaleX = (float)(destRect.Width / picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf());
-		scaleY = (float)(destRect.Height / picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
+		scaleX = (float)(destRect.Width / picture.GetSource().GetWidth());
+		scaleY = (float)(destRect.Height / picture.GetSource().GetHeight());
 		context.GetTransform().Translate(destRect.X, destRect.Y);
 		context.GetTransform().Scale(scaleX, scaleY);
 		return context;
@@ -43,21 +43,21 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 			destRect = new RectangleF(destRect.X + offsetX, destRect.Y + offsetY, (float)width, (float)height);
 		}
-		CachedImage picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
-		SizeF naturalSize = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
+		ImageContent picture = ImageContent.FromStream(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
+		SizeF naturalSize = new SizeF((float)picture.GetSource().GetWidth(), (float)picture.GetSource().GetHeight());
 		imageStream.Position = 0L;
-		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), naturalSize, imageStream);
+		picture = ImageContent.FromStream(new PointF(0f, 0f), naturalSize, imageStream);
 		ShapeGroup context = new ShapeGroup();
-		if (picture.__n9537f32ec7599e1ae953af6c().__n4ec9599fc203d176a301536c() * picture.__n9537f32ec7599e1ae953af6c().__neb1e33e8a81b697b75855af6() < 0.0001)
+		if (picture.GetSource().GetPixelWidth() * picture.GetSource().GetPixelHeight() < 0.0001)
 		{
 			return context;
 		}
 		((PaintTarget)context).Add((ChartPageData)picture);
 		float left = 0f;
 		float top = 0f;
-		SizeF sizeF = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF = picture.GetSize();
 		float imageWidth = sizeF.Width;
-		SizeF sizeF2 = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF2 = picture.GetSize();
 		float imageHeight = sizeF2.Height;
 		RectangleF linkRect = new RectangleF(left - 0.5f, top - 0.5f, imageWidth + 1f, imageHeight + 1f);
 		context.SetTransform(new TransformMatrix());
@@ -81,7 +81,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 		else
 		{
-			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(linkRect, block.izf().GetNote().GetAddress()));
+			picture.SetLabel(new ChartLayoutItem(linkRect, block.izf().GetNote().GetAddress()));
 		}
 		return context;
 	}
@@ -127,12 +127,12 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 		}
 		imageStream.Seek(0L, SeekOrigin.Begin);
-		CachedImage picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
-		SizeF naturalSize = new SizeF((float)picture.__n9537f32ec7599e1ae953af6c().__n785f3ec7eb32f30b90cd0fcf(), (float)picture.__n9537f32ec7599e1ae953af6c().__nf5ca38f748a1d6eaf726b8a4());
+		ImageContent picture = ImageContent.FromStream(new PointF(0f, 0f), new SizeF((float)block.izf().GetWidthPointsScaled(), (float)block.izf().GetHeightPointsScaled()), imageStream);
+		SizeF naturalSize = new SizeF((float)picture.GetSource().GetWidth(), (float)picture.GetSource().GetHeight());
 		imageStream.Position = 0L;
-		picture = CachedImage.__n7b1a278f5abe8e9da907fc9c(new PointF(0f, 0f), naturalSize, imageStream);
+		picture = ImageContent.FromStream(new PointF(0f, 0f), naturalSize, imageStream);
 		ShapeGroup context = new ShapeGroup();
-		if (picture.__n9537f32ec7599e1ae953af6c().__n4ec9599fc203d176a301536c() * picture.__n9537f32ec7599e1ae953af6c().__neb1e33e8a81b697b75855af6() < 0.0001)
+		if (picture.GetSource().GetPixelWidth() * picture.GetSource().GetPixelHeight() < 0.0001)
 		{
 			return context;
 		}
@@ -142,13 +142,13 @@ internal partial class CellRecordWriter4 : ExportPage
 		double cropRight = crop.eee();
 		double cropTop = crop.eeb();
 		double cropBottom = crop.eec();
-		SizeF sizeF = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF = picture.GetSize();
 		float left = (float)(sizeF.Width * cropLeft);
-		SizeF sizeF2 = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF2 = picture.GetSize();
 		float top = (float)(sizeF2.Height * cropTop);
-		SizeF sizeF3 = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF3 = picture.GetSize();
 		float visibleWidth = (float)(sizeF3.Width * (1d - cropLeft - cropRight));
-		SizeF sizeF4 = picture.__n482d9673cfee5de391f97fde();
+		SizeF sizeF4 = picture.GetSize();
 		float visibleHeight = (float)(sizeF4.Height * (1d - cropTop - cropBottom));
 		RectangleF clipRect = new RectangleF(left - 0.5f, top - 0.5f, visibleWidth + 1f, visibleHeight + 1f);
 		context.SetClip(ClipPath.CreateClip(clipRect));
@@ -173,7 +173,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 		else
 		{
-			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(clipRect, block.izf().GetNote().GetAddress()));
+			picture.SetLabel(new ChartLayoutItem(clipRect, block.izf().GetNote().GetAddress()));
 		}
 		return context;
 	}

@@ -8,7 +8,7 @@ using System.Collections;
 using System.Xml.Serialization;
 using System.Threading;
 using Microsoft.Win32;
-internal partial class CellRecordWriter4: ExportPage
+internal partial class CellRecordWriter4: CanvasTarget
 {
 public ShapeGroup LayoutRows(ref System.Drawing.RectangleF A_0)
 {
@@ -100,7 +100,7 @@ float a,b;
     }
     for ( o=aypn; o <= aypo; o ++ )
     {
-        Markers.__n6b51d431df5d7f141cbececc.Add(o);
+        Markers.ColumnIndexes.Add(o);
     }
     A_0.X=0;
     A_0.Y=0;
@@ -191,7 +191,7 @@ float a,b;
     for ( i=aypl; i <= aypm; i ++ )
     {
     l=ayou.jsq().aeac(i);
-    Markers.__n3fdba35f04dc8c462986c992.Add(i);
+    Markers.RowIndexes.Add(i);
     LayoutLine(i,aypl,bounds.akuy,aypm,bounds.akva);
     Bounds.avvd+=((float)(l*72*aypi[1]));
     }

@@ -1,4 +1,4 @@
-internal partial class CellRecordWriter4 : ExportPage
+internal partial class CellRecordWriter4 : CanvasTarget
 {
     internal const int LastColumnIndex = 16383;
     internal const int MaxOutlineLevel = 8;
@@ -43,7 +43,7 @@ internal partial class CellRecordWriter4 : ExportPage
     private PageBounds2 bounds;
     internal FontFormat DefaultFont;
     internal MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ConverterSettings;
-    internal ChartImageOptions Markers;
+    internal ChartCanvas Markers;
     private Spire.License.InternalLicense license;
     private bool isSheetRender;
     private Block currentBlock;
@@ -148,7 +148,7 @@ internal partial class CellRecordWriter4 : ExportPage
     private FormatContext formatContext;
     internal TokenKind4 outputKind;
 
-    private void DrawPage(ExportPage page)
+    private void DrawPage(CanvasTarget page)
     {
         Spire.License.LicenseType licenseType = Spire.License.LicenseType.Free;
         if (license == null || !LicenseChecker.IsValid(license))
@@ -174,7 +174,7 @@ internal partial class CellRecordWriter4 : ExportPage
         }
     }
 
-    private static void CopyRecords(ChartImageOptions options, ShapeGroup target)
+    private static void CopyRecords(ChartCanvas options, ShapeGroup target)
     {
         for (int i = 0; i < options.Records.Count; i++)
         {
@@ -265,7 +265,7 @@ internal partial class CellRecordWriter4 : ExportPage
         return content;
     }
 
-    public override void Render(ChartImageOptions options)
+    public override void Render(ChartCanvas options)
     {
         formatContext.SetCriteria(new SeriesCalculator(workbook, true));
         Markers = options;
@@ -278,18 +278,18 @@ internal partial class CellRecordWriter4 : ExportPage
             isSheetRender = true;
         }
 
-        ExportPage page = null;
+        CanvasTarget page = null;
         if (ConverterSettings != null && ConverterSettings.IsRegionClip)
         {
-            page = new ExportPage((float)layout.Bounds.Width, (float)layout.Bounds.Height);
+            page = new CanvasTarget((float)layout.Bounds.Width, (float)layout.Bounds.Height);
         }
         else if (ConverterSettings != null && ConverterSettings.SheetFitToPage)
         {
-            page = new ExportPage(layout.Bounds.Width + (float)layout.Left * 72 / 2.54f + (float)layout.Right * 72 / 2.54f, layout.Bounds.Height + (float)layout.Top * 72 / 2.54f + (float)layout.Bottom * 72 / 2.54f);
+            page = new CanvasTarget(layout.Bounds.Width + (float)layout.Left * 72 / 2.54f + (float)layout.Right * 72 / 2.54f, layout.Bounds.Height + (float)layout.Top * 72 / 2.54f + (float)layout.Bottom * 72 / 2.54f);
         }
         else
         {
-            page = new ExportPage((float)pageSize[0], (float)pageSize[1]);
+            page = new CanvasTarget((float)pageSize[0], (float)pageSize[1]);
         }
 
         base.SetPageSize(page.GetPageSize());
@@ -361,9 +361,9 @@ internal partial class CellRecordWriter4 : ExportPage
         }
 
         options.Bounds = CreateCursor();
-        if ((options as ChartPageRenderer) != null)
+        if ((options as ChartPainter2) != null)
         {
-            ((ChartPageRenderer)options).Options.Bounds = CreateCursor();
+            ((ChartPainter2)options).Options.Bounds = CreateCursor();
         }
 
         ShapeGroup picture = CreatePicture();

@@ -24,7 +24,7 @@ internal partial class CellRenderer : IDocumentReader
     {
         this.viewport = new CellViewport(preview, owner, AreaKind.TextBox, BrushStyle.NoFill);
         this.pageNumber = 0;
-        this.viewport.gas().__n5feceb66ffc86f38d952786c(TextAlign.Left);
+        this.viewport.Fill().__n5feceb66ffc86f38d952786c(TextAlign.Left);
         this.primaryMode = PatternKind.Center;
         this.secondaryMode = PatternKind.Center;
         this.isReady = true;
@@ -89,8 +89,8 @@ internal partial class CellRenderer : IDocumentReader
     {
         if (this.Status != 0 && this.IsOpen)
         {
-            this.viewport.gbg();
-            RotatedTextHelper.DrawRotatedText(this.viewport.gaq().__nd59eced1ded07f84c145592f(), this.viewport.Bounds, this.Name, this.PageNumber, this.viewport.__n670671cd97404156226e5079(), this.viewport.__n4e07408562bedb8b60ce05c1(), this.Primary, this.SecondaryMode);
+            this.viewport.UpdateBounds();
+            RotatedTextHelper.DrawRotatedText(this.viewport.Preview().Canvas, this.viewport.Bounds, this.Name, this.PageNumber, this.viewport.Font(), this.viewport.Color(), this.Primary, this.SecondaryMode);
         }
     }
 
@@ -99,7 +99,7 @@ internal partial class CellRenderer : IDocumentReader
         Size size = new Size(0, 0);
         if (this.Status != 0 && this.IsOpen)
         {
-            size = RotatedTextHelper.MeasureRotatedTextArea(this.viewport.gaq().__nd59eced1ded07f84c145592f(), this.Name, this.PageNumber, this.viewport.__n670671cd97404156226e5079(), available, this.Primary, this.SecondaryMode);
+            size = RotatedTextHelper.MeasureRotatedTextArea(this.viewport.Preview().Canvas, this.Name, this.PageNumber, this.viewport.Font(), available, this.Primary, this.SecondaryMode);
         }
         this.viewport.OriginalBounds.Size = size;
         return size;

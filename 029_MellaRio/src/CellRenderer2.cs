@@ -495,7 +495,7 @@ internal partial struct CellRenderer2
         }
 
         string separator = ToDisplayText(label.GetFillStyle());
-        Font font = label.GetDocument().GetFont();
+        Font font = label.GetDocument().CellFont();
         int angle = label.GetIndex();
         PatternKind horizontal = label.GetHorizontalAlign();
         PatternKind vertical = label.GetVerticalAlign();
@@ -689,8 +689,8 @@ internal partial struct CellRenderer2
         }
 
         string separator = ToDisplayText(label.GetFillStyle());
-        Font font = label.GetDocument().GetFont();
-        Color color = label.GetDocument().GetColor();
+        Font font = label.GetDocument().CellFont();
+        Color color = label.GetDocument().FontColor();
         int angle = label.GetIndex();
         PatternKind horizontal = label.GetHorizontalAlign();
         PatternKind vertical = label.GetVerticalAlign();
@@ -705,8 +705,8 @@ internal partial struct CellRenderer2
         int frameWidth = label.GetIsCollapsed() ? width + 2 * CellMargin : width;
         int frameHeight = height + 2 * CellMargin;
         label.GetDocument().Bounds = new Rectangle(frameLeft, frameTop, frameWidth, frameHeight);
-        BrushFactory3.FillRectangle(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().Fill());
-        LineStyleRenderer.DrawRectangleOutline(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().Border());
+        BrushFactory3.FillRectangle(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetTextFlow());
+        LineStyleRenderer.DrawRectangleOutline(canvas, GraphicsUtilities.ToRectangleF(label.GetDocument().Bounds), label.GetDocument().GetFormatSettings());
 
         if (label.GetIsCollapsed())
         {

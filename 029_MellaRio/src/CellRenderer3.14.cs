@@ -89,7 +89,7 @@ internal partial struct CellRenderer3 {
         // Offset of the crossing point along the cross axis, scaled to the plot height; e.g. cross
         // 20 on a 0..100 range with height 200 gives 40 pixels. A zero-width range makes this a
         // division by zero.
-        int shift = (int)(crossValue / (lowerLimit - upperLimit) * view.GetGridStyle().gco());
+        int shift = (int)(crossValue / (lowerLimit - upperLimit) * view.GetGridStyle().Margin());
         if (A_1.Scaling() == (Alignment6)2) {
             corners[0].Y -= shift;
             corners[1].Y -= shift;
@@ -134,7 +134,7 @@ internal partial struct CellRenderer3 {
         // label.
         if (rotated && A_3) {
             stepX = 0f;
-            stepY = (float)(view.GetGridStyle().gco() / count);
+            stepY = (float)(view.GetGridStyle().Margin() / count);
         }
 
         double angle;

@@ -47,7 +47,7 @@ internal partial struct CellRenderer3
         }
         // Scales the crossing position to pixels of grid height; for example, position 2 across a
         // range of -10 with height 200 gives -40, which moves the drawn line down by 40.
-        int lineOffset = (int)(position / (lower - upper) * view.GetGridStyle().GetHeight());
+        int lineOffset = (int)(position / (lower - upper) * view.GetGridStyle().Margin());
         // A second line is drawn only when the crossing point is moved off the base edge.
         if (lineOffset != 0)
         {

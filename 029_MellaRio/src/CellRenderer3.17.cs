@@ -32,7 +32,7 @@ internal partial struct CellRenderer3
         // Fraction of the range between the two title-box bounds, scaled by the grid style value
         // and truncated toward zero. For example, a distance of 25 over a range of 100 with a
         // scale of 200 gives 50.
-        int crossOffset = (int)(crossDistance / (activeGrid.GetTitleBox().LeftMargin() - activeGrid.GetTitleBox().BottomMargin()) * activeGrid.GetGridStyle().gco());
+        int crossOffset = (int)(crossDistance / (activeGrid.GetTitleBox().LeftMargin() - activeGrid.GetTitleBox().BottomMargin()) * activeGrid.GetGridStyle().Margin());
         if (crossOffset != 0)
         {
             // The shifted copy of the axis line is drawn only when the offset is non-zero, so a

@@ -115,14 +115,14 @@ internal partial struct CellRenderer3
         if (layout.selectedIndex == 1)
         {
             labelX = plotArea.X - layout.tickWidth;
-            legend.Metrics().aema.X = (int)labelX - legend.Metrics().aema.Width;
+            legend.Metrics().initialBounds.X = (int)labelX - legend.Metrics().initialBounds.Width;
         }
         else if (layout.selectedIndex == 2)
         {
             alignment = PatternKind.Left;
             labelX = plotArea.Right;
             labelX += padding;
-            legend.Metrics().aema.X = (int)(labelX + layout.tickWidth);
+            legend.Metrics().initialBounds.X = (int)(labelX + layout.tickWidth);
         }
         else if (layout.selectedIndex == 3)
         {
@@ -131,16 +131,16 @@ internal partial struct CellRenderer3
                 alignment = PatternKind.Left;
                 labelX = axisX;
                 labelX += padding;
-                legend.Metrics().aema.X = (int)(labelX + layout.tickWidth);
+                legend.Metrics().initialBounds.X = (int)(labelX + layout.tickWidth);
             }
             else
             {
                 labelX = axisX - layout.tickWidth;
-                legend.Metrics().aema.X = (int)labelX - legend.Metrics().aema.Width;
+                legend.Metrics().initialBounds.X = (int)labelX - legend.Metrics().initialBounds.Width;
             }
         }
 
-        legend.Metrics().aema.Y = plotArea.Y;
+        legend.Metrics().initialBounds.Y = plotArea.Y;
         ArrayList values = layout.tickValues;
         double scaleMax = layout.EffectiveLowerLimit();
         double scaleMin = layout.EffectiveUpperLimit();
@@ -246,8 +246,8 @@ internal partial struct CellRenderer3
         }
 
         DrawSegment(canvas, layout, isOpposite, axisX, (float)plotArea.Y, (float)plotArea.Bottom);
-        legend.Metrics().__nef2d127de37b942baad06145(plotArea.Width);
-        legend.Metrics().__n6b86b273ff34fce19d6b804e(plotArea.Height);
+        legend.Metrics().SetFallbackWidth(plotArea.Width);
+        legend.Metrics().SetFallbackHeight(plotArea.Height);
         ElementRenderer.RenderSourceElement(layout.Model(), legend);
     }
 }

@@ -65,7 +65,7 @@ internal partial struct CellRenderer3
                 continue;
             }
 
-            float position = (float)((rawValue - minimum) / (maximum - minimum) * chart.GetGridStyle().GetWidth());
+            float position = (float)((rawValue - minimum) / (maximum - minimum) * chart.GetGridStyle().OffsetY());
             if (A_1.FitToPage())
                 position = corners[1].X - position;
             else
@@ -213,10 +213,10 @@ internal partial struct CellRenderer3
         else
             crossOffset = chart.GetTitleBox().ScrollerSource() - chart.GetTitleBox().BottomMargin();
 
-        int offset = (int)(crossOffset / (chart.GetTitleBox().LeftMargin() - chart.GetTitleBox().BottomMargin()) * chart.GetGridStyle().GetWidth());
-        LineStyleRenderer.DrawLineCoords(A_0, corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - chart.GetGridStyle().GetHeight(), A_1.PrimaryAxis());
+        int offset = (int)(crossOffset / (chart.GetTitleBox().LeftMargin() - chart.GetTitleBox().BottomMargin()) * chart.GetGridStyle().OffsetY());
+        LineStyleRenderer.DrawLineCoords(A_0, corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - chart.GetGridStyle().Margin(), A_1.PrimaryAxis());
         if (offset > 0)
-            LineStyleRenderer.DrawLineCoords(A_0, corners[0].X + offset, corners[0].Y, corners[0].X + offset, corners[0].Y - chart.GetGridStyle().GetHeight(), A_1.PrimaryAxis());
+            LineStyleRenderer.DrawLineCoords(A_0, corners[0].X + offset, corners[0].Y, corners[0].X + offset, corners[0].Y - chart.GetGridStyle().Margin(), A_1.PrimaryAxis());
 
         if (A_1.Scaling() == Alignment6.High)
             corners[0].X += offset;
@@ -224,7 +224,7 @@ internal partial struct CellRenderer3
         float indent = A_1.Renderer().Indent();
         PatternKind horizontalAlignment = PatternKind.Far;
         float left = corners[0].X - A_1.gapY - indent;
-        float rowHeight = chart.GetGridStyle().GetHeight() / A_2;
+        float rowHeight = chart.GetGridStyle().Margin() / A_2;
         TextStyle labelStyle = A_1.Renderer();
         ArrayList categories = A_1.Model().GetDataSeries().GetCategories();
         bool useCategoryFormat = false;
@@ -238,7 +238,7 @@ internal partial struct CellRenderer3
 
             float top;
             if (A_1.FitToPage())
-                top = (float)(corners[0].Y - chart.GetGridStyle().GetHeight() + center) - A_1.gapX / 2f;
+                top = (float)(corners[0].Y - chart.GetGridStyle().Margin() + center) - A_1.gapX / 2f;
             else
                 top = (float)(corners[0].Y - center) - A_1.gapX / 2f;
 
@@ -296,7 +296,7 @@ internal partial struct CellRenderer3
 
         float levelTop;
         if (A_1.FitToPage())
-            levelTop = corners[0].Y - chart.GetGridStyle().GetHeight();
+            levelTop = corners[0].Y - chart.GetGridStyle().Margin();
         else
             levelTop = corners[0].Y;
 

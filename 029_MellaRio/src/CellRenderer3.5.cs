@@ -205,29 +205,29 @@ internal partial struct CellRenderer3
         {
             labelTop = bounds.Bottom;
             labelTop += tickSpace;
-            title.Metrics().bounds.Y = (int)(labelTop + layout.tickHeight);
+            title.Metrics().initialBounds.Y = (int)(labelTop + layout.tickHeight);
         }
         else if (layout.selectedIndex == 2)
         {
             labelTop = bounds.Y - layout.tickHeight;
-            title.Metrics().bounds.Y = (int)labelTop - title.Metrics().TextHeight();
+            title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().TextHeight();
         }
         else if (layout.selectedIndex == 3)
         {
             if (isAbove)
             {
                 labelTop = axisY - layout.tickHeight;
-                title.Metrics().bounds.Y = (int)labelTop - title.Metrics().TextHeight();
+                title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().TextHeight();
             }
             else
             {
                 labelTop = axisY;
                 labelTop += tickSpace;
-                title.Metrics().bounds.Y = (int)(labelTop + layout.tickHeight);
+                title.Metrics().initialBounds.Y = (int)(labelTop + layout.tickHeight);
             }
         }
 
-        title.Metrics().bounds.X = bounds.Right - title.Metrics().bounds.Width;
+        title.Metrics().initialBounds.X = bounds.Right - title.Metrics().initialBounds.Width;
         ArrayList values = layout.tickValues;
         layout.EffectiveLowerLimit();
         layout.EffectiveUpperLimit();

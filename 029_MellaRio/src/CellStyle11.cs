@@ -204,7 +204,7 @@ internal class CellStyle11 : ControlBase
 
 	internal float GetScaledWidth()
 	{
-		return RenderHelpers.CeilingToInt(GetSheet().__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(Font()));
+		return RenderHelpers.CeilingToInt(GetSheet().Canvas.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(Font()));
 	}
 
 	internal System.Drawing.Size Size()

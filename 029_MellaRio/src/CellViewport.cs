@@ -346,9 +346,9 @@ internal class CellViewport : ITextLayout
                 }
 
                 this.Bounds.X = newLeft >= 0 ? newLeft : 0;
-                if (this.Bounds.Right > this.preview.__n5feceb66ffc86f38d952786c())
+                if (this.Bounds.Right > this.preview.Width())
                 {
-                    this.Bounds.X = this.preview.__n5feceb66ffc86f38d952786c() - this.Bounds.Width;
+                    this.Bounds.X = this.preview.Width() - this.Bounds.Width;
                 }
 
                 this.sizeAuto = true;
@@ -357,9 +357,9 @@ internal class CellViewport : ITextLayout
             {
                 newLeft = this.GetPixelLeft();
                 this.Bounds.X = newLeft >= 0 ? newLeft : 0;
-                if (this.Bounds.Right > this.preview.__n5feceb66ffc86f38d952786c())
+                if (this.Bounds.Right > this.preview.Width())
                 {
-                    this.Bounds.X = this.preview.__n5feceb66ffc86f38d952786c() - this.Bounds.Width;
+                    this.Bounds.X = this.preview.Width() - this.Bounds.Width;
                 }
             }
         }
@@ -462,7 +462,7 @@ internal class CellViewport : ITextLayout
     internal void Refresh()
     {
         this.UpdateBounds();
-        this.brushFactory.aimf();
+        this.brushFactory.ApplyStyleDefaults();
         this.lineFormat.UpdateThemeColor();
     }
 
@@ -531,7 +531,7 @@ internal class CellViewport : ITextLayout
 
     internal float GetFontHeight()
     {
-        return RenderHelpers.CeilingToInt(this.Preview().__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(this.Font));
+        return RenderHelpers.CeilingToInt(this.Preview().Canvas.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(this.Font));
     }
 
     internal bool IsBoundsEmpty()
@@ -578,12 +578,12 @@ internal class CellViewport : ITextLayout
             return;
         }
 
-        if (this.Bounds.X + this.Bounds.Width >= this.preview.__n5feceb66ffc86f38d952786c() - 2)
+        if (this.Bounds.X + this.Bounds.Width >= this.preview.Width() - 2)
         {
-            this.Bounds.Width -= this.Bounds.X + this.Bounds.Width - this.preview.__n5feceb66ffc86f38d952786c() + 2;
+            this.Bounds.Width -= this.Bounds.X + this.Bounds.Width - this.preview.Width() + 2;
         }
 
-        this.Fill().__n5feceb66ffc86f38d952786c(this.Bounds);
+        this.Fill().FillArea(this.Bounds);
         this.Line.DrawRectangle(this.Bounds);
     }
 

@@ -21,10 +21,10 @@ internal class ChartImageExporter
 		graphics2.PageUnit = GraphicsUnit.Point;
 		graphics2.Clear(Color.White);
 		ChartPainter2 painter = (ChartPainter2)canvas;
-		painter.__n19581e27de7ced00ff1ce50b = true;
-		painter.__nb17ef6d19c7a5b1ee83b907c = setting.ChartImageType;
-		painter.__n6f4b6612125fb3a0daecd279(renderer, graphics2);
-		canvas.__nb7a56873cd771f2c446d369b();
+		painter.IsMetafileOutput = true;
+		painter.ImageFormat = setting.ChartImageType;
+		painter.Render(renderer, graphics2);
+		canvas.Complete();
 		graphics2.Save();
 		graphics2.Dispose();
 		metafile.Dispose();

@@ -78,7 +78,7 @@ internal struct ChartLabelLayout
 		// for it.
 		if (!hasDepth)
 		{
-			view.GetDataLabels().Scroller().SetText("");
+			view.GetDataLabels().Scroller().SetLabel("");
 			view.GetDataLabels().IsVisible(false);
 		}
 		int gap = AxisScaleSolver.ControlGap;
@@ -90,15 +90,15 @@ internal struct ChartLabelLayout
 		{
 			bounds.Height = 0;
 		}
-		if (view.GetSeriesFactory().IsVisible())
+		if (view.GetSeriesFactory().HasLabel())
 		{
 			// The chart title may use at most 80% of each side and is centred horizontally at the
 			// top margin.
 			SizeF maxTitleSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.8f);
 			Size chartTitleSize = ElementRenderer.MeasureText(canvas, view.GetSeriesFactory(), maxTitleSize);
-			view.GetSeriesFactory().GetFrame().bounds.X = (view.Width - chartTitleSize.Width) / 2;
-			view.GetSeriesFactory().GetFrame().bounds.Y = outerMargin;
-			view.GetSeriesFactory().GetFrame().bounds.Size = chartTitleSize;
+			view.GetSeriesFactory().GetRenderer().initialBounds.X = (view.Width - chartTitleSize.Width) / 2;
+			view.GetSeriesFactory().GetRenderer().initialBounds.Y = outerMargin;
+			view.GetSeriesFactory().GetRenderer().initialBounds.Size = chartTitleSize;
 			bounds.Y += chartTitleSize.Height + gap;
 			bounds.Height -= chartTitleSize.Height + gap;
 		}
@@ -121,7 +121,7 @@ internal struct ChartLabelLayout
 			}
 		}
 		ChartLabelLayout2.ApplyNumericInset(view, ref bounds);
-		view.GetPlotArea().bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		view.GetPlotArea().initialBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		if (view.GetPlotArea().IsAutoLayout())
 		{
 			int inset = AxisScaleSolver.LargeGap;
@@ -134,18 +134,18 @@ internal struct ChartLabelLayout
 		{
 			view.SetSelectionBounds(view.GetPlotArea().GetLayoutBounds());
 			// Manual layout positions are clamped so that position plus size never passes 4000.
-			if (view.GetPlotArea().GetLayoutX() + view.GetPlotArea().GetLayoutWidth() > 4000)
+			if (view.GetPlotArea().BoundsLeft() + view.GetPlotArea().BoundsWidth() > 4000)
 			{
-				view.GetPlotArea().SetLayoutX(4000 - view.GetPlotArea().GetLayoutWidth());
+				view.GetPlotArea().BoundsLeft(4000 - view.GetPlotArea().BoundsWidth());
 			}
-			if (view.GetPlotArea().GetLayoutY() + view.GetPlotArea().GetLayoutHeight() > 4000)
+			if (view.GetPlotArea().GetLineCount() + view.GetPlotArea().BoundsHeight() > 4000)
 			{
-				view.GetPlotArea().SetLayoutY(4000 - view.GetPlotArea().GetLayoutHeight());
+				view.GetPlotArea().BoundsTop(4000 - view.GetPlotArea().BoundsHeight());
 			}
-			bounds.X = view.GetPlotArea().GetPixelX();
-			bounds.Y = view.GetPlotArea().GetPixelY();
-			bounds.Width = view.GetPlotArea().GetPixelWidth();
-			bounds.Height = view.GetPlotArea().GetPixelHeight();
+			bounds.X = view.GetPlotArea().ComputeLeft();
+			bounds.Y = view.GetPlotArea().ComputeTop();
+			bounds.Width = view.GetPlotArea().ComputeWidth();
+			bounds.Height = view.GetPlotArea().ComputeHeight();
 			// A 5-pixel inset from the manual position, with the far edges clipped to stay 5
 			// pixels inside the view.
 			bounds.X += 5;
@@ -164,12 +164,12 @@ internal struct ChartLabelLayout
 				int inset = AxisScaleSolver.LargeGap;
 				view.SetSelectionBounds(new Rectangle(bounds.X - inset, bounds.Y - inset, DrawingUtils.RoundHalfUp(bounds.Width * (1f - 2f * inset / view.Width)), DrawingUtils.RoundHalfUp(bounds.Height * (1f - 2f * inset / view.get_Height()))));
 			}
-			view.GetPlotArea().bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+			view.GetPlotArea().initialBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		}
 		view.SetBounds(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
 		// The plot area bounds are set once more after the manual branch, so both branches leave
 		// the same rectangle.
-		view.GetPlotArea().bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		view.GetPlotArea().initialBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		double maxValue;
 		double minValue;
 		// TryGetExtent fills the max and min values. hasExtent records whether the series gave a
@@ -194,15 +194,15 @@ internal struct ChartLabelLayout
 		ShapeRenderer2.RenderShape(view, bounds, isBar);
 		CellRenderer3.ResetBorderStates(view);
 		Rectangle outer = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().IsVisible() && view.GetXAxis().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().HasLabel() && view.GetXAxis().ShowGridlines())
 		{
 			PlaceAxisTitle(canvas, view.GetXAxis(), outer, ref bounds, isBar);
 		}
-		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().Scroller().IsVisible() && view.GetTitleBox().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().Scroller().HasLabel() && view.GetTitleBox().ShowGridlines())
 		{
 			PlaceAxisTitle(canvas, view.GetTitleBox(), outer, ref bounds, isBar);
 		}
-		if (!DrawingUtils.IsDegenerate(bounds) && hasDepth && view.GetDataLabels().Scroller().IsVisible() && view.GetDataLabels().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && hasDepth && view.GetDataLabels().Scroller().HasLabel() && view.GetDataLabels().ShowGridlines())
 		{
 			PlaceDepthAxisTitle(canvas, view.GetDataLabels(), ref bounds);
 		}
@@ -317,10 +317,10 @@ internal struct ChartLabelLayout
 			else
 			{
 				PointF anchor = GetAnchorPoint(view);
-				if (anchor.X < view.GetGridStyle().GetCenterX())
+				if (anchor.X < view.GetGridStyle().CenterX())
 				{
 					int space = (int)(anchor.X - bounds.X);
-					space -= view.GetTitleBox().Scroller().GetFrame().bounds.Size.Width;
+					space -= view.GetTitleBox().Scroller().GetRenderer().initialBounds.Size.Width;
 					if (space < titleSize.Width)
 					{
 						bounds.X += titleSize.Width;
@@ -340,7 +340,7 @@ internal struct ChartLabelLayout
 				// that side.
 				if (view.GetRenderOptionsView() < 0)
 				{
-					float top = anchor.Y - view.GetGridStyle().GetHeight();
+					float top = anchor.Y - view.GetGridStyle().Margin();
 					RectangleF viewBounds = view.GetBounds();
 					if (top - viewBounds.Y < titleSize.Height / 2)
 					{
@@ -363,7 +363,7 @@ internal struct ChartLabelLayout
 		// labels measured again. Otherwise the later overflow check would use stale sizes.
 		if (isBar && fitToPage)
 		{
-			AxisScaleSolver.SolveTicks(view.GetTitleBox(), minValue, maxValue, view.GetChartType(), view.GetGridStyle().GetWidth(), isBar, series.ElementAt(0), zoom, center, fitToPage);
+			AxisScaleSolver.SolveTicks(view.GetTitleBox(), minValue, maxValue, view.GetChartType(), view.GetGridStyle().OffsetY(), isBar, series.ElementAt(0), zoom, center, fitToPage);
 			CellRenderer3.MeasureSeriesLabels(canvas, view.GetTitleBox(), series.ElementAt(0), isBar);
 		}
 		Size axisSize = CellRenderer3.MeasureLabelArea(canvas, view.GetXAxis(), bounds, maxChildren, isBar, series.ElementAt(0));
@@ -465,7 +465,7 @@ internal struct ChartLabelLayout
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().ShowGridlines())
 		{
 			int extent = AxisScaleSolver.GetLabelExtent(canvas, view.GetTitleBox(), isBar, view.GetDataSeries().ElementAt(0), bounds);
-			int limit = isBar ? DrawingUtils.RoundUp(view.GetGridStyle().GetWidth()) : DrawingUtils.RoundUp(view.GetGridStyle().GetHeight());
+			int limit = isBar ? DrawingUtils.RoundUp(view.GetGridStyle().OffsetY()) : DrawingUtils.RoundUp(view.GetGridStyle().Margin());
 			if (fitToPage && view.GetTitleBox().tickValues.Count > 3 && extent > limit && limit != 0)
 			{
 				view.GetTitleBox().tickValues.Clear();
@@ -476,15 +476,15 @@ internal struct ChartLabelLayout
 				AxisScaleSolver.LayoutColumn(canvas, view.GetTitleBox(), minValue, maxValue, hasExtent, view.GetTitleBox().tickValues, view.GetDataSeries().ElementAt(0).GetChartType(), bounds, isBar, view.GetDataSeries().ElementAt(0));
 			}
 		}
-		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().IsVisible() && view.GetXAxis().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && view.GetXAxis().Scroller().HasLabel() && view.GetXAxis().ShowGridlines())
 		{
 			PositionAxisTitle(view.GetXAxis(), bounds, isBar, titleSize, axisSize, axisSpacing);
 		}
-		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().Scroller().IsVisible() && view.GetTitleBox().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && view.GetTitleBox().Scroller().HasLabel() && view.GetTitleBox().ShowGridlines())
 		{
 			PositionAxisTitle(view.GetTitleBox(), bounds, isBar, titleSize, axisSize, axisSpacing);
 		}
-		if (!DrawingUtils.IsDegenerate(bounds) && view.GetDataLabels().Scroller().IsVisible() && view.GetDataLabels().ShowGridlines())
+		if (!DrawingUtils.IsDegenerate(bounds) && view.GetDataLabels().Scroller().HasLabel() && view.GetDataLabels().ShowGridlines())
 		{
 			Size labelArea = depthLabelSize;
 			if (view.GetDataLabels().Scaling() != (Alignment6)3)
@@ -502,18 +502,18 @@ internal struct ChartLabelLayout
 					// The depth title sits beside the middle of the slanted depth edge. In octants
 					// 0, 4 and 8 it goes to the right; in 3 and 7 it goes to the left, less its
 					// own width. Other octants keep the X set earlier.
-					view.GetDataLabels().Scroller().GetFrame().bounds.X = (int)(Math.Abs(edge[0].X + edge[1].X) / 2f + GetRotatedOffset(view, labelArea));
+					view.GetDataLabels().Scroller().GetRenderer().initialBounds.X = (int)(Math.Abs(edge[0].X + edge[1].X) / 2f + GetRotatedOffset(view, labelArea));
 					break;
 				case 3:
 				case 7:
-					view.GetDataLabels().Scroller().GetFrame().bounds.X = (int)(Math.Abs(edge[0].X + edge[1].X) / 2f - view.GetDataLabels().Scroller().GetFrame().bounds.Width - GetRotatedOffset(view, labelArea));
+					view.GetDataLabels().Scroller().GetRenderer().initialBounds.X = (int)(Math.Abs(edge[0].X + edge[1].X) / 2f - view.GetDataLabels().Scroller().GetRenderer().initialBounds.Width - GetRotatedOffset(view, labelArea));
 					break;
 				}
-				view.GetDataLabels().Scroller().GetFrame().bounds.Y = (int)(Math.Abs(edge[0].Y + edge[1].Y) / 2f);
+				view.GetDataLabels().Scroller().GetRenderer().initialBounds.Y = (int)(Math.Abs(edge[0].Y + edge[1].Y) / 2f);
 			}
 			else if (view.GetRenderOptionsView() >= 0)
 			{
-				view.GetDataLabels().Scroller().GetFrame().bounds.X = (int)((edge[0].X + edge[1].X) / 2f - view.GetDataLabels().Scroller().GetFrame().bounds.Width / 2);
+				view.GetDataLabels().Scroller().GetRenderer().initialBounds.X = (int)((edge[0].X + edge[1].X) / 2f - view.GetDataLabels().Scroller().GetRenderer().initialBounds.Width / 2);
 			}
 		}
 		// In front-facing octants the table is placed again at the leftmost front corner and made
@@ -564,11 +564,11 @@ internal struct ChartLabelLayout
 		}
 		bool isBar = AxisScaleSolver.IsNavigationKey(view.GetChartType());
 		int maxChildren = view.GetDataSeries().MaxChildCount();
-		float horizontalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)view.GetGridStyle().GetLeft(), (int)view.GetGridStyle().GetWidth(), isBar);
+		float horizontalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)view.GetGridStyle().Zoom(), (int)view.GetGridStyle().OffsetY(), isBar);
 		double scale = view.GetTitleBox().ScrollerSource();
-		float verticalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)(view.GetGridStyle().GetBottom() - view.GetGridStyle().GetHeight()), (int)view.GetGridStyle().GetHeight(), isBar);
-		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)(view.GetGridStyle().GetBottom() - view.GetGridStyle().GetHeight()), (int)view.GetGridStyle().GetHeight(), isBar, view.GetDataSeries());
-		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)view.GetGridStyle().GetLeft(), (int)view.GetGridStyle().GetWidth(), isBar, view.GetDataSeries());
+		float verticalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()), (int)view.GetGridStyle().Margin(), isBar);
+		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()), (int)view.GetGridStyle().Margin(), isBar, view.GetDataSeries());
+		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)view.GetGridStyle().Zoom(), (int)view.GetGridStyle().OffsetY(), isBar, view.GetDataSeries());
 		ChartSeriesGroup firstGroup = (ChartSeriesGroup)view.GetDataSeries().SortedCopy()[0];
 		if (firstGroup.IsStringType())
 		{
@@ -584,13 +584,13 @@ internal struct ChartLabelLayout
 		for (int i = 0; i < series.Count; i++)
 		{
 			PageOverlay overlay = series.ElementAt(i).GetOverlay();
-			overlay.GetDocument().SetWidth(view.GetPlotArea().innerBounds.Width);
-			overlay.GetDocument().SetHeight(view.GetPlotArea().innerBounds.Height);
+			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().innerBounds.Width);
+			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().innerBounds.Height);
 			for (int j = 0; j < series.GroupAt(i).PointsRef().Count; j++)
 			{
 				PageOverlay pointOverlay = series.ElementAt(i).GetPoints().ItemAt(j).GetOverlay();
-				pointOverlay.GetDocument().SetWidth(view.GetPlotArea().innerBounds.Width);
-				pointOverlay.GetDocument().SetHeight(view.GetPlotArea().innerBounds.Height);
+				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().innerBounds.Width);
+				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().innerBounds.Height);
 			}
 		}
 		ShapeRenderer2.PaintShapeOutline(canvas, view, isBar);
@@ -693,19 +693,19 @@ internal struct ChartLabelLayout
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}
-		if (view.GetTitleBox().Scroller().IsVisible() && view.GetTitleBox().ShowGridlines())
+		if (view.GetTitleBox().Scroller().HasLabel() && view.GetTitleBox().ShowGridlines())
 		{
 			RenderTitle(view, canvas, view.GetTitleBox());
 		}
-		if (view.GetXAxis().Scroller().IsVisible() && view.GetXAxis().ShowGridlines())
+		if (view.GetXAxis().Scroller().HasLabel() && view.GetXAxis().ShowGridlines())
 		{
 			RenderTitle(view, canvas, view.GetXAxis());
 		}
-		if (view.GetDataLabels().Scroller().IsVisible() && view.GetDataLabels().ShowGridlines())
+		if (view.GetDataLabels().Scroller().HasLabel() && view.GetDataLabels().ShowGridlines())
 		{
 			RenderTitle(view, canvas, view.GetDataLabels());
 		}
-		if (view.GetSeriesFactory().IsVisible())
+		if (view.GetSeriesFactory().HasLabel())
 		{
 			ElementRenderer.RenderElement(view, view.GetSeriesFactory());
 		}
@@ -764,9 +764,9 @@ internal struct ChartLabelLayout
 			}
 			view.set_IsDirty(false);
 			view.GetXAxis().IsVisible(false);
-			view.GetXAxis().Scroller().SetText("");
+			view.GetXAxis().Scroller().SetLabel("");
 			view.GetTitleBox().IsVisible(false);
-			view.GetTitleBox().Scroller().SetText("");
+			view.GetTitleBox().Scroller().SetLabel("");
 			view.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
 			view.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
 			view.GetTitleBox().SecondaryAxis().SetAlignment((TextAlign)0);
@@ -790,7 +790,7 @@ internal struct ChartLabelLayout
 	/// </summary>
 	private static PointF[] BuildCorners(ChartView view, out int octant)
 	{
-		PointF center = new PointF(view.GetGridStyle().GetCenterX(), view.GetGridStyle().GetBottom());
+		PointF center = new PointF(view.GetGridStyle().CenterX(), view.GetGridStyle().OffsetX());
 		int angle = view.ShadowSize() % 90;
 		if (angle >= 45)
 		{
@@ -808,12 +808,12 @@ internal struct ChartLabelLayout
 		// In octants 0, 3, 4, 7 and 8 the grid width runs across the screen and depth recedes. In
 		// the other octants the two are swapped, because the box is seen from its side.
 		case 8:
-			width = view.GetGridStyle().GetWidth();
-			depth = view.GetGridStyle().GetDepth();
+			width = view.GetGridStyle().OffsetY();
+			depth = view.GetGridStyle().PageWidth();
 			break;
 		default:
-			width = view.GetGridStyle().GetDepth();
-			depth = view.GetGridStyle().GetWidth();
+			width = view.GetGridStyle().PageWidth();
+			depth = view.GetGridStyle().OffsetY();
 			break;
 		}
 		// dx is the sideways shift of the back edge from the folded rotation; dy is the vertical
@@ -1073,9 +1073,9 @@ internal struct ChartLabelLayout
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.8f);
 			titleSize = ElementRenderer.MeasureText(view.GetCanvas(), axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
 			PointF anchor = GetAnchorPoint(view);
-			if (anchor.X < view.GetGridStyle().GetCenterX())
+			if (anchor.X < view.GetGridStyle().CenterX())
 			{
 				int space = (int)(anchor.X - outer.X);
 				if (space < titleSize.Width)
@@ -1091,8 +1091,8 @@ internal struct ChartLabelLayout
 				int space = (int)(bounds.Right - anchor.X);
 				if (space < titleSize.Width)
 				{
-					axis.Scroller().GetFrame().bounds.X = bounds.Right - titleSize.Width;
-					axis.Scroller().GetFrame().bounds.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
+					axis.Scroller().GetRenderer().initialBounds.X = bounds.Right - titleSize.Width;
+					axis.Scroller().GetRenderer().initialBounds.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
 					bounds.Width -= titleSize.Width;
 				}
 			}
@@ -1104,8 +1104,8 @@ internal struct ChartLabelLayout
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
-			axis.Scroller().GetFrame().bounds.Y = bounds.Bottom - titleSize.Height - padding;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Y = bounds.Bottom - titleSize.Height - padding;
 			int space = bounds.Bottom - (int)corners[0].Y;
 			if (space < titleSize.Height + padding)
 			{
@@ -1115,23 +1115,23 @@ internal struct ChartLabelLayout
 		}
 		if (view.GetRenderOptionsView() <= 0)
 		{
-			axis.Scroller().SetText("");
+			axis.Scroller().SetLabel("");
 			return;
 		}
 		if (corners[0].Y == corners[1].Y)
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
 			if (originalIsBar)
 			{
-				axis.Scroller().GetFrame().bounds.Y = bounds.Bottom - titleSize.Height - padding;
+				axis.Scroller().GetRenderer().initialBounds.Y = bounds.Bottom - titleSize.Height - padding;
 			}
 			else
 			{
 				// Outside the isBar layout, a level-edge title is anchored to the outer rectangle,
 				// not the shrunken one, so it sits at the chart's bottom.
-				axis.Scroller().GetFrame().bounds.Y = outer.Bottom - titleSize.Height - padding * 4;
+				axis.Scroller().GetRenderer().initialBounds.Y = outer.Bottom - titleSize.Height - padding * 4;
 			}
 			int space = bounds.Bottom - (int)corners[0].Y;
 			if (space < titleSize.Height + padding)
@@ -1143,7 +1143,7 @@ internal struct ChartLabelLayout
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.3f, bounds.Height * 0.3f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
 			int centerX = (int)Math.Abs(corners[0].X + corners[1].X) / 2;
 			switch (view.ShadowSize() / 45)
 			{
@@ -1189,8 +1189,8 @@ internal struct ChartLabelLayout
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
-			axis.Scroller().GetFrame().bounds.Y = bounds.Bottom - titleSize.Height - padding;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Y = bounds.Bottom - titleSize.Height - padding;
 			int space = bounds.Bottom - (int)edge[0].Y;
 			if (space < titleSize.Height + padding)
 			{
@@ -1199,15 +1199,15 @@ internal struct ChartLabelLayout
 		}
 		if (view.GetRenderOptionsView() <= 0)
 		{
-			axis.Scroller().SetText("");
+			axis.Scroller().SetLabel("");
 			return;
 		}
 		if (edge[0].Y == edge[1].Y)
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
-			axis.Scroller().GetFrame().bounds.Y = bounds.Bottom - titleSize.Height - padding;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Y = bounds.Bottom - titleSize.Height - padding;
 			int space = bounds.Bottom - (int)edge[0].Y;
 			if (space < titleSize.Height + padding)
 			{
@@ -1218,7 +1218,7 @@ internal struct ChartLabelLayout
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.3f, bounds.Height * 0.3f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
-			axis.Scroller().GetFrame().bounds.Size = titleSize;
+			axis.Scroller().GetRenderer().initialBounds.Size = titleSize;
 			int centerX = (int)Math.Abs(edge[0].X + edge[1].X) / 2;
 			switch (view.ShadowSize() / 45)
 			{
@@ -1275,12 +1275,12 @@ internal struct ChartLabelLayout
 		}
 		if (vertical)
 		{
-			Size titleSize = axis.Scroller().GetFrame().bounds.Size;
+			Size titleSize = axis.Scroller().GetRenderer().initialBounds.Size;
 			PointF anchor = GetAnchorPoint(view);
-			if (anchor.X < view.GetGridStyle().GetCenterX())
+			if (anchor.X < view.GetGridStyle().CenterX())
 			{
-				axis.Scroller().GetFrame().bounds.X = (axis.Scaling() == (Alignment6)3) ? (int)(anchor.X - titleSize.Width) : (int)(anchor.X - offset.Width - titleSize.Width);
-				axis.Scroller().GetFrame().bounds.Y = (int)(anchor.Y - view.GetGridStyle().GetHeight() / 2f - titleSize.Height / 2);
+				axis.Scroller().GetRenderer().initialBounds.X = (axis.Scaling() == (Alignment6)3) ? (int)(anchor.X - titleSize.Width) : (int)(anchor.X - offset.Width - titleSize.Width);
+				axis.Scroller().GetRenderer().initialBounds.Y = (int)(anchor.Y - view.GetGridStyle().Margin() / 2f - titleSize.Height / 2);
 				return;
 			}
 			int space = (int)(bounds.Right - anchor.X);
@@ -1288,8 +1288,8 @@ internal struct ChartLabelLayout
 			{
 				return;
 			}
-			axis.Scroller().GetFrame().bounds.X = (axis.Scaling() == (Alignment6)3) ? (int)anchor.X : (int)(anchor.X + offset.Width);
-			axis.Scroller().GetFrame().bounds.Y = (int)(anchor.Y - view.GetGridStyle().GetHeight() / 2f - titleSize.Height / 2);
+			axis.Scroller().GetRenderer().initialBounds.X = (axis.Scaling() == (Alignment6)3) ? (int)anchor.X : (int)(anchor.X + offset.Width);
+			axis.Scroller().GetRenderer().initialBounds.Y = (int)(anchor.Y - view.GetGridStyle().Margin() / 2f - titleSize.Height / 2);
 			return;
 		}
 		PointF[] corners = GetRotatedCorners(view);
@@ -1297,7 +1297,7 @@ internal struct ChartLabelLayout
 		{
 			if (view.GetRenderOptionsView() >= 0)
 			{
-				axis.Scroller().GetFrame().bounds.X = (int)((corners[0].X + corners[1].X) / 2f - axis.Scroller().GetFrame().bounds.Width / 2);
+				axis.Scroller().GetRenderer().initialBounds.X = (int)((corners[0].X + corners[1].X) / 2f - axis.Scroller().GetRenderer().initialBounds.Width / 2);
 			}
 			return;
 		}
@@ -1306,13 +1306,13 @@ internal struct ChartLabelLayout
 		// others put it on the right.
 		if ((rotation >= 45 && rotation < 90) || (rotation >= 225 && rotation < 270))
 		{
-			axis.Scroller().GetFrame().bounds.X = (int)(Math.Abs(corners[0].X + corners[1].X) / 2f - axis.Scroller().GetFrame().bounds.Width - GetRotatedOffset(view, offset));
+			axis.Scroller().GetRenderer().initialBounds.X = (int)(Math.Abs(corners[0].X + corners[1].X) / 2f - axis.Scroller().GetRenderer().initialBounds.Width - GetRotatedOffset(view, offset));
 		}
 		else
 		{
-			axis.Scroller().GetFrame().bounds.X = (int)(Math.Abs(corners[0].X + corners[1].X) / 2f + GetRotatedOffset(view, offset));
+			axis.Scroller().GetRenderer().initialBounds.X = (int)(Math.Abs(corners[0].X + corners[1].X) / 2f + GetRotatedOffset(view, offset));
 		}
-		axis.Scroller().GetFrame().bounds.Y = (int)(Math.Abs(corners[0].Y + corners[1].Y) / 2f);
+		axis.Scroller().GetRenderer().initialBounds.Y = (int)(Math.Abs(corners[0].Y + corners[1].Y) / 2f);
 	}
 
 	/// <summary>

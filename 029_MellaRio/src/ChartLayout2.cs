@@ -232,7 +232,7 @@ internal partial struct ChartLayout2
             desComposite.Render(series);
             Rectangle rect = bounds;
             LayoutLabels(canvas, desComposite);
-            if (series.Workbook().OverlayHost().IsAutoSize())
+            if (series.Workbook().OverlayHost().IsEnabled())
             {
                 SizeF largestSize = MeasureLabelOverflow(bounds, series);
                 if (largestSize.Width > bounds.Width * 0.3f)

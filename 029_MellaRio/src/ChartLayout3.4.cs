@@ -51,7 +51,7 @@ internal partial struct ChartLayout3
 
         // For example, a height of 300 with verDivideNum 4 gives 75 per band between categories,
         // or 100 on the ticks.
-        float interSpaceY = chart.GetGridStyle().GetHeight() / divideCount;
+        float interSpaceY = chart.GetGridStyle().Margin() / divideCount;
         float interval_0 = 0f;
         // The depth step shrinks as vertical zoom grows. For example, interSpaceY 75 with zoomX 1
         // and zoomY 1 gives 37.5.
@@ -115,7 +115,7 @@ internal partial struct ChartLayout3
                     }
                     // Bar length in pixels is measured from axisMaxValue. For example, max 100,
                     // value 40, a margin difference of 100 and a width of 200 give 120.
-                    float posX = (float)(axisMaxValue - pointValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().GetWidth();
+                    float posX = (float)(axisMaxValue - pointValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                     if (ChartAxes.FitToPage())
                     {
                         // A fit-to-page title box mirrors the bar to the other side.
@@ -141,7 +141,7 @@ internal partial struct ChartLayout3
                         if (pointIndex == 0)
                         {
                             float middleY = 0;
-                            middleY = chart.GetGridStyle().GetHeight() / 2f;
+                            middleY = chart.GetGridStyle().Margin() / 2f;
                             middleY = chart.GetGridStyle().GetTop() + middleY;
                             double middleValue = 0d;
                             // With an odd count the middle point is used. With an even count the
@@ -158,7 +158,7 @@ internal partial struct ChartLayout3
                                 ShapeElement behindUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2 - 1);
                                 middleValue = (frontUnitAxisPoint.GetWidthValue() + behindUnitAxisPoint.GetWidthValue()) / 2d;
                             }
-                            float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().GetWidth();
+                            float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                             if (ChartAxes.FitToPage())
                             {
                                 middleX = -middleX;
@@ -258,7 +258,7 @@ internal partial struct ChartLayout3
                         pointValue = point.GetWidthValue();
                         axisUnit = point;
                     }
-                    float posX = (float)(axisMaxValue - pointValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().GetWidth();
+                    float posX = (float)(axisMaxValue - pointValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                     if (ChartAxes.FitToPage())
                     {
                         posX = -posX;
@@ -276,7 +276,7 @@ internal partial struct ChartLayout3
                         if (pointIndex == 0)
                         {
                             float middleY = 0;
-                            middleY = chart.GetGridStyle().GetHeight() / 2f;
+                            middleY = chart.GetGridStyle().Margin() / 2f;
                             middleY = chart.GetGridStyle().GetTop() + middleY;
                             double middleValue = 0d;
                             if (verDivideNum % 2 != 0)
@@ -290,7 +290,7 @@ internal partial struct ChartLayout3
                                 ShapeElement behindUnitAxisPoint = xPointArray.GetPoint(verDivideNum / 2 - 1);
                                 middleValue = (frontUnitAxisPoint.GetWidthValue() + behindUnitAxisPoint.GetWidthValue()) / 2d;
                             }
-                            float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().GetWidth();
+                            float middleX = (float)(axisMaxValue - middleValue) / (float)(ChartAxes.LeftMargin() - ChartAxes.BottomMargin()) * chart.GetGridStyle().OffsetY();
                             if (ChartAxes.FitToPage())
                             {
                                 middleX = -middleX;

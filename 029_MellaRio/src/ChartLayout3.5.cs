@@ -38,7 +38,7 @@ internal partial struct ChartLayout3
 			}
 		}
 
-		float categoryWidth = view.GetGridStyle().GetWidth() / categoryCount;
+		float categoryWidth = view.GetGridStyle().OffsetY() / categoryCount;
 		float segmentDepth = categoryWidth * depthRatio / (1f + heightRatio);
 		ArrayList faces = new ArrayList();
 		IList orderedGroups = seriesList.SortedCopy();
@@ -83,7 +83,7 @@ internal partial struct ChartLayout3
 				category = CellRenderer3.AdjustCategoryIndex(categoryRange, category, view.IsDirty());
 				int offset = CellRenderer3.GetCategoryOffset(categoryRange, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
 				float shift = (float)(categoryWidth * offset);
-				float left = view.GetGridStyle().GetLeft() + shift;
+				float left = view.GetGridStyle().Zoom() + shift;
 				if (betweenCategories)
 				{
 					// Shifts the segment to the middle of its slot so it lines up with the extra
@@ -108,7 +108,7 @@ internal partial struct ChartLayout3
 				// Height is the share of the value range between the crossing value and the point,
 				// scaled to the grid. For example, crossing 0, value 50, range 0 to 100 and a grid
 				// height of 200 give -100.
-				float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+				float height = (float)(crossValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				if (valueAxis.FitToPage())
 				{
 					height = -height;
@@ -136,8 +136,8 @@ internal partial struct ChartLayout3
 						continue;
 					}
 
-					float center = view.GetGridStyle().GetWidth() / 2f;
-					center = view.GetGridStyle().GetLeft() + center;
+					float center = view.GetGridStyle().OffsetY() / 2f;
+					center = view.GetGridStyle().Zoom() + center;
 					double middleValue;
 					if (categoryTotal % 2 != 0)
 					{
@@ -150,7 +150,7 @@ internal partial struct ChartLayout3
 						middleValue = (upper.GetWidthValue() + lower.GetWidthValue()) / 2d;
 					}
 
-					float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+					float middleHeight = (float)(crossValue - middleValue) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 					if (valueAxis.FitToPage())
 					{
 						middleHeight = -middleHeight;

@@ -24,11 +24,11 @@ internal partial struct ChartLayout3
 			// The zero line sits LeftMargin/(LeftMargin-BottomMargin) of the grid height up from
 			// the bottom. For example, 10/(10-(-10)) on a 200-high grid puts it 100 above the
 			// bottom. FitToPage measures from the top instead.
-			zeroLine = (float)view.GetGridStyle().GetBottom() - (float)titleBox.LeftMargin() / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().GetHeight();
+			zeroLine = (float)view.GetGridStyle().OffsetX() - (float)titleBox.LeftMargin() / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
 		}
 		else
 		{
-			zeroLine = (float)(view.GetGridStyle().GetBottom() - view.GetGridStyle().GetHeight()) + (float)titleBox.LeftMargin() / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().GetHeight();
+			zeroLine = (float)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()) + (float)titleBox.LeftMargin() / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
 		}
 		System.Collections.ArrayList labels = new System.Collections.ArrayList();
 		int slots;
@@ -47,13 +47,13 @@ internal partial struct ChartLayout3
 				slots = 1;
 			}
 		}
-		float step = view.GetGridStyle().GetWidth() / slots;
+		float step = view.GetGridStyle().OffsetY() / slots;
 		float halfWidth = step * widthRatio / (1f + heightRatio);
 		System.Collections.ArrayList rows = new System.Collections.ArrayList();
 		System.Collections.ArrayList baseRow = new System.Collections.ArrayList();
 		for (int column = 0; column < count; column++)
 		{
-			float x = view.GetGridStyle().GetLeft() + step * column;
+			float x = view.GetGridStyle().Zoom() + step * column;
 			if (betweenTicks)
 			{
 				x += step / 2f;
@@ -81,7 +81,7 @@ internal partial struct ChartLayout3
 			{
 				int slot = column;
 				float left = step * slot;
-				left = view.GetGridStyle().GetLeft() + left;
+				left = view.GetGridStyle().Zoom() + left;
 				if (betweenTicks)
 				{
 					left += step / 2f;
@@ -132,11 +132,11 @@ internal partial struct ChartLayout3
 					}
 					// For example, stacked 30 of total 120 is 25%. With an axis span of 100 and a
 					// grid height of 200, the offset is 50.
-					offset = (float)stacked * 100f / (float)total / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().GetHeight();
+					offset = (float)stacked * 100f / (float)total / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
 				}
 				else
 				{
-					offset = (float)stacked / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().GetHeight();
+					offset = (float)stacked / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
 				}
 				if (titleBox.FitToPage())
 				{

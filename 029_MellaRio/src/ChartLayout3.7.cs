@@ -26,11 +26,11 @@ internal partial struct ChartLayout3
             // The origin is where value zero sits: the axis span LeftMargin - BottomMargin is
             // mapped onto gco, and the zero position is measured from gcl, from the other end when
             // the value axis is reversed.
-            origin = (float)view.GetGridStyle().gcl() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().gco();
+            origin = (float)view.GetGridStyle().OffsetX() - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
         }
         else
         {
-            origin = (float)(view.GetGridStyle().gcl() - view.GetGridStyle().gco()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().gco();
+            origin = (float)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()) + (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
         }
 
         //label entries for all series
@@ -57,7 +57,7 @@ internal partial struct ChartLayout3
             }
         }
 
-        float slotSize = view.GetGridStyle().gcm() / slots;
+        float slotSize = view.GetGridStyle().OffsetY() / slots;
         // The spacing ratio shares the slot with the gap: with widthRatio 1 and spacingRatio 0.5 a
         // 30-pixel slot gives a 20-pixel bar.
         float barWidth = slotSize * widthRatio / (1f + spacingRatio);
@@ -72,7 +72,7 @@ internal partial struct ChartLayout3
             int position = int.Parse(categories[category].ToString());
             position = CellRenderer3.avnm(range, position, view.IsDirty());
             int offset = CellRenderer3.avno(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
-            float left = view.GetGridStyle().gck() + (float)(slotSize * offset);
+            float left = view.GetGridStyle().Zoom() + (float)(slotSize * offset);
             if (between)
             {
                 left += slotSize / 2f;
@@ -105,7 +105,7 @@ internal partial struct ChartLayout3
                 int position = int.Parse(categories[category].ToString());
                 position = CellRenderer3.avnm(range, position, view.IsDirty());
                 int offset = CellRenderer3.avno(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
-                float left = view.GetGridStyle().gck() + (float)(slotSize * offset);
+                float left = view.GetGridStyle().Zoom() + (float)(slotSize * offset);
                 if (between)
                 {
                     left += slotSize / 2f;
@@ -161,11 +161,11 @@ internal partial struct ChartLayout3
                     }
                     // Example: with stacked 30 and total 120 the top sits at 25 on a 0 to 100
                     // axis, which is scaled by gco over the axis span.
-                    height = (float)stacked * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().gco();
+                    height = (float)stacked * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
                 }
                 else
                 {
-                    height = (float)stacked / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().gco();
+                    height = (float)stacked / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
                 }
                 if (valueAxis.FitToPage())
                 {

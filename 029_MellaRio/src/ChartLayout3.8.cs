@@ -102,7 +102,7 @@ internal partial struct ChartLayout3
     {
         PointF[] pts = new PointF[2];
 
-        float end = view.GetGridStyle().GetBaseline();
+        float end = view.GetGridStyle().OffsetX();
 
         if (value <= end)
         {

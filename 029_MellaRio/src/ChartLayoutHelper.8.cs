@@ -249,7 +249,7 @@ internal partial struct ChartLayoutHelper
                 (int) sizeF.Width, (int) sizeF.Height);
             // Bounds must be updated before ContentBounds is read for rendering.
             label.Source().UpdateBounds();
-            CellTextRenderer.RenderContent(canvas, preview.HorizontalBar(), segments, seriesIndex, pointIndex, label.Source().ContentBounds);
+            CellTextRenderer.RenderContent(canvas, preview.HorizontalBar(), segments, seriesIndex, pointIndex, label.Source().Bounds);
         }
     }
 

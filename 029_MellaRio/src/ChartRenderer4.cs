@@ -941,29 +941,29 @@ internal partial struct ChartRenderer4
 						box = new Rectangle((int)trendline.Origin.X - boxSize.Width / 2, (int)trendline.Origin.Y + 10, boxSize.Width, boxSize.Height);
 					}
 					richOverlay.GetDocument().Bounds = box;
-					richOverlay.GetDocument().UpdateLayout();
-					RectangleF richBounds = new RectangleF((float)richOverlay.GetDocument().LayoutBounds.X, (float)richOverlay.GetDocument().LayoutBounds.Y, (float)richOverlay.GetDocument().GetWidth(), (float)richOverlay.GetDocument().LayoutBounds.Height);
+					richOverlay.GetDocument().Layout();
+					RectangleF richBounds = new RectangleF((float)richOverlay.GetDocument().currentBounds.X, (float)richOverlay.GetDocument().currentBounds.Y, (float)richOverlay.GetDocument().GetWidth(), (float)richOverlay.GetDocument().currentBounds.Height);
 					DrawRichText(canvas, richBounds, richOverlay);
 				}
 				else if (text != "")
 				{
 					PageOverlay textOverlay = trendline.GetRenderer();
 					SizeF pageSize = new SizeF((float)trendline.GetWorkbook().GetWidth(), (float)trendline.GetWorkbook().get_Height());
-					Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, textOverlay.GetIndex(), textOverlay.GetDocument().GetTextFont(), pageSize, textOverlay.GetHorizontalAlign(), textOverlay.GetVerticalAlign());
+					Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, textOverlay.GetIndex(), textOverlay.GetDocument().CellFont(), pageSize, textOverlay.GetHorizontalAlign(), textOverlay.GetVerticalAlign());
 					Rectangle textRect = new Rectangle((int)trendline.Origin.X - textSize.Width - 8, (int)trendline.Origin.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 					if (belowPoint)
 					{
 						textRect = new Rectangle((int)trendline.Origin.X - textSize.Width / 2, (int)trendline.Origin.Y + 10, textSize.Width, textSize.Height);
 					}
 					textOverlay.GetDocument().Bounds = textRect;
-					textOverlay.GetDocument().UpdateLayout();
-					RectangleF textBounds = new RectangleF((float)textOverlay.GetDocument().LayoutBounds.X, (float)textOverlay.GetDocument().LayoutBounds.Y, (float)textOverlay.GetDocument().LayoutBounds.Width, (float)textOverlay.GetDocument().LayoutBounds.Height);
+					textOverlay.GetDocument().Layout();
+					RectangleF textBounds = new RectangleF((float)textOverlay.GetDocument().currentBounds.X, (float)textOverlay.GetDocument().currentBounds.Y, (float)textOverlay.GetDocument().currentBounds.Width, (float)textOverlay.GetDocument().currentBounds.Height);
 					CellRenderer2.ClipToPage(ref textBounds, trendline.GetWorkbook());
 					RectangleF textFrame = textBounds;
 					textFrame.Inflate(0f, 4f);
-					BrushFactory3.FillRectangle(canvas, textFrame, textOverlay.GetDocument().GetFill());
-					LineStyleRenderer.DrawRectangleOutline(canvas, textFrame, textOverlay.GetDocument().GetBorder());
-					CellRenderer2.DrawCellText(canvas, textOverlay, Rectangle.Round(textBounds), text, textOverlay.GetIndex(), textOverlay.GetDocument().GetTextFont(), textOverlay.GetDocument().GetTextColor(), textOverlay.GetHorizontalAlign(), textOverlay.GetVerticalAlign());
+					BrushFactory3.FillRectangle(canvas, textFrame, textOverlay.GetDocument().GetTextFlow());
+					LineStyleRenderer.DrawRectangleOutline(canvas, textFrame, textOverlay.GetDocument().GetFormatSettings());
+					CellRenderer2.DrawCellText(canvas, textOverlay, Rectangle.Round(textBounds), text, textOverlay.GetIndex(), textOverlay.GetDocument().CellFont(), textOverlay.GetDocument().FontColor(), textOverlay.GetHorizontalAlign(), textOverlay.GetVerticalAlign());
 				}
 				continue;
 			}
@@ -1249,13 +1249,13 @@ internal partial struct ChartRenderer4
 				labelBounds = new RectangleF(trendline.Origin.X - width / 2f, trendline.Origin.Y + 10f, width, height);
 			}
 			overlay.GetDocument().Bounds = Rectangle.Round(labelBounds);
-			overlay.GetDocument().UpdateLayout();
-			RectangleF contentBounds = GraphicsUtilities.ToRectangleF(GraphicsUtilities.CloneRectangle(overlay.GetDocument().LayoutBounds));
+			overlay.GetDocument().Layout();
+			RectangleF contentBounds = GraphicsUtilities.ToRectangleF(GraphicsUtilities.CloneRectangle(overlay.GetDocument().currentBounds));
 			CellRenderer2.ClipToPage(ref contentBounds, trendline.GetWorkbook());
 			RectangleF frame = GraphicsUtilities.CloneRectangleF(contentBounds);
 			frame.Inflate(2f, 4f);
-			BrushFactory3.FillRectangle(canvas, frame, overlay.GetDocument().GetFill());
-			LineStyleRenderer.DrawRectangleOutline(canvas, frame, overlay.GetDocument().GetBorder());
+			BrushFactory3.FillRectangle(canvas, frame, overlay.GetDocument().GetTextFlow());
+			LineStyleRenderer.DrawRectangleOutline(canvas, frame, overlay.GetDocument().GetFormatSettings());
 			PointF position = contentBounds.Location;
 			float equationIndent = 0f;
 			float rSquaredIndent = 0f;
@@ -1271,26 +1271,26 @@ internal partial struct ChartRenderer4
 			{
 				if (equationParts.Count == 1)
 				{
-					canvas.DrawString(equation, overlay.GetDocument().GetTextFont(), (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
+					canvas.DrawString(equation, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
 				}
 				else
 				{
 					position.X += equationIndent;
 					position.Y += equationShift;
 					string basePart = (string)equationParts[0];
-					canvas.DrawString(basePart, overlay.GetDocument().GetTextFont(), (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
-					SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().GetTextFont());
+					canvas.DrawString(basePart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+					SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().CellFont());
 					position.X += baseSize.Width;
 					position.Y -= equationShift;
 					string exponentPart = (string)equationParts[1];
-					canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
+					canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
 					if (equationParts.Count > 2)
 					{
 						SizeF exponentSize = TextMeasure.MeasureUnwrappedText(canvas, exponentPart, smallFont);
 						position.X += exponentSize.Width;
 						position.Y += equationShift;
 						string restPart = (string)equationParts[2];
-						canvas.DrawString(restPart, overlay.GetDocument().GetTextFont(), (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
+						canvas.DrawString(restPart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
 					}
 				}
 			}
@@ -1301,19 +1301,19 @@ internal partial struct ChartRenderer4
 				position.X += rSquaredIndent;
 				position.Y += rSquaredShift;
 				string basePart = (string)rSquaredParts[0];
-				canvas.DrawString(basePart, overlay.GetDocument().GetTextFont(), (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
-				SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().GetTextFont());
+				canvas.DrawString(basePart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+				SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().CellFont());
 				position.X += baseSize.Width;
 				position.Y -= rSquaredShift;
 				string exponentPart = (string)rSquaredParts[1];
-				canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
+				canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
 				if (rSquaredParts.Count > 2)
 				{
 					SizeF exponentSize = TextMeasure.MeasureUnwrappedText(canvas, exponentPart, smallFont);
 					position.X += exponentSize.Width;
 					position.Y += rSquaredShift;
 					string restPart = (string)rSquaredParts[2];
-					canvas.DrawString(restPart, overlay.GetDocument().GetTextFont(), (Brush)new SolidBrush(overlay.GetDocument().GetTextColor()), position);
+					canvas.DrawString(restPart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
 				}
 			}
 		}
@@ -1324,7 +1324,7 @@ internal partial struct ChartRenderer4
 		TextAlignment alignment = new TextAlignment();
 		alignment.Horizontal(TextMeasure.ToStringAlignment(overlay.GetHorizontalAlign()));
 		alignment.Vertical(TextMeasure.ToStringAlignment(overlay.GetVerticalAlign()));
-		TextBlockLayout layout = new TextBlockLayout(bounds, alignment, overlay.GetEntries(), overlay.GetDocument().GetTextFont());
+		TextBlockLayout layout = new TextBlockLayout(bounds, alignment, overlay.GetEntries(), overlay.GetDocument().CellFont());
 		layout.Draw(canvas);
 	}
 

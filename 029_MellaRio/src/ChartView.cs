@@ -10,7 +10,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class ChartView : IRecordReader
+internal partial class ChartView : IRecordReader
 {
     #region 字段
 
@@ -672,7 +672,7 @@ internal class ChartView : IRecordReader
 
     internal Color GetChartColor()
     {
-        return this.chartArea.__n4e07408562bedb8b60ce05c1();
+        return this.chartArea.FontColor();
     }
 
     internal int ExportWidth

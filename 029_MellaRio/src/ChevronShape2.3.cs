@@ -8,8 +8,8 @@ internal class ChevronShape2 : ShapeRenderer2 {
 		float width = bounds.Width;
 		float height = bounds.Height;
 		float indent;
-		if (base.Item.Cursor.aire.Count > 0) {
-			indent = width - width * (System.Convert.ToSingle(((PathCommand)base.Item.Cursor.aire[0]).ayos()) / 21600f);
+		if (base.Item.Cursor.Items.Count > 0) {
+			indent = width - width * (System.Convert.ToSingle(((PathToken)base.Item.Cursor.Items[0]).Value) / 21600f);
 		} else {
 			indent = width - width * 0.7343981f;
 		}

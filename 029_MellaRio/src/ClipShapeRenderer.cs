@@ -51,19 +51,19 @@ internal class ClipShapeRenderer : ShapeRenderer2
         float boxSize = PaintFactory.MeasureBox(Item.Font);
         // These kinds show the box at the left, so the text area starts one box width further
         // right.
-        if (Item.GetKind() == ShapeKind2.CheckBox || Item.GetKind() == ShapeKind2.OptionButton)
+        if (Item.StartKind == ShapeKind2.CheckBox || Item.StartKind == ShapeKind2.OptionButton)
         {
             bounds.X += boxSize;
         }
-        else if (Item.GetKind() == ShapeKind2.None || Item.GetKind() == ShapeKind2.ListBox)
+        else if (Item.StartKind == ShapeKind2.None || Item.StartKind == ShapeKind2.ListBox)
         {
             // For these kinds the text area loses the box width plus a 5-unit gap from its right
             // side.
             bounds.Width -= boxSize + 5f;
         }
 
-        bounds.X += (float)Item.GetOffset().GetX();
-        bounds.Y += (float)Item.GetOffset().GetY();
+        bounds.X += (float)Item.Marker.GetLeft();
+        bounds.Y += (float)Item.Marker.GetTop();
 
         // A text area shorter than the box grows to the box height and moves up by half the
         // difference, keeping it centred; e.g. height 10 with box 16 moves up 3.
@@ -73,6 +73,6 @@ internal class ClipShapeRenderer : ShapeRenderer2
             bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Item.Font.Height);
         }
 
-        PaintFactory.DrawContent(Canvas, Item, bounds, Item.Text, Item.GetFont(), Item.Font, Item.GetState(), Item.GetKind(), Item.GetStyle());
+        PaintFactory.DrawContent(Canvas, Item, bounds, Item.Text, Item.GetFont(), Item.Font, Item.ForeColor, Item.StartKind, Item.EndKind);
     }
 }

@@ -24,7 +24,7 @@ internal class ClockFaceElement : ShapeRenderer4 {
 		GraphicsPath path=new GraphicsPath();
 		path.AddEllipse(bounds);
 		Brush brush=GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(),path);
-		if (!Shape.getSelectionHandler().IsNoFill()) {
+		if (!Shape.getSelectionHandler().IsVisible) {
 			Canvas.FillEllipse(brush,bounds);
 		}
 		if (!Shape.getHandleStyle().IsActive()) {

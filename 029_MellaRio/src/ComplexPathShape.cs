@@ -107,12 +107,12 @@ internal class ComplexPathShape : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
 		// An automatic fill colour is replaced by white, which changes the shape's own fill
 		// setting and not just this drawing.
-		if (Shape.getSelectionHandler().IsAutoColor())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().SetColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout90, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
-		renderer.SetRotation((float)Shape.getAngle());
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout90, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}

@@ -28,7 +28,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 		Brush part3Brush=GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(),part3Path);
 		GraphicsPath part4Path = this.CreatePartPath(x,y,width,height,4);
 		Brush part4Brush=GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(),part4Path,0.8f,0f);
-		if (!Shape.getSelectionHandler().IsNoFill()) {
+		if (!Shape.getSelectionHandler().IsVisible) {
 			// Part 3 is filled before part 2 so the part 2 fill lands on top of it; the outlines
 			// below are drawn after all fills, so no fill covers a stroke.
 			Canvas.FillPath(part0Brush,part0Path);

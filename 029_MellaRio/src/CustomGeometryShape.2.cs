@@ -37,30 +37,30 @@ internal class CustomGeometryShape : ShapeRenderer2
       RectangleF rectangleF = new RectangleF((float) num1, (float) num2, (float) num3, (float) num4);
       this.Canvas.Reset();
       this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-      ArrayList adjustments = this.Item.Cursor.Adjustments;
+      ArrayList adjustments = this.Item.Cursor.Items;
       int val1_1 = -1800;
       int val1_2 = 24300;
       int val1_3 = -1800;
       int val1_4 = 4050;
       // Ids 327 to 330 set the four adjustment slots; other ids are ignored. An id that is missing
       // keeps its default for this draw, not the value from an earlier draw.
-      if (this.Item.Cursor.Adjustments.Count > 0)
+      if (this.Item.Cursor.Items.Count > 0)
       {
-        foreach (PathCommand command in adjustments)
+        foreach (PathToken command in adjustments)
         {
-          switch (command.GetId())
+          switch (command.Code)
           {
             case 327:
-              val1_1 = Convert.ToInt32(command.GetValue());
+              val1_1 = Convert.ToInt32(command.Value);
               break;
             case 328:
-              val1_2 = Convert.ToInt32(command.GetValue());
+              val1_2 = Convert.ToInt32(command.Value);
               break;
             case 329:
-              val1_3 = Convert.ToInt32(command.GetValue());
+              val1_3 = Convert.ToInt32(command.Value);
               break;
             case 330:
-              val1_4 = Convert.ToInt32(command.GetValue());
+              val1_4 = Convert.ToInt32(command.Value);
               break;
           }
         }

@@ -80,7 +80,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
-		adjustments = Item.Cursor.aire;
+		adjustments = Item.Cursor.Items;
 		adjust1 = 23400;
 		adjust2 = 24400;
 		adjust3 = 25200;
@@ -95,31 +95,31 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		if (adjustments.Count > 0) {
 			// Ids 327 to 334 map in order to adjust1 through adjust8; an unknown id is ignored and
 			// a repeated id keeps its last value.
-			foreach (PathCommand command in adjustments) {
-				switch (command.ayot()) {
+			foreach (PathToken command in adjustments) {
+				switch (command.Code) {
 					case 327:
-						adjust1 = Convert.ToInt32(command.ayos());
+						adjust1 = Convert.ToInt32(command.Value);
 						break;
 					case 328:
-						adjust2 = Convert.ToInt32(command.ayos());
+						adjust2 = Convert.ToInt32(command.Value);
 						break;
 					case 329:
-						adjust3 = Convert.ToInt32(command.ayos());
+						adjust3 = Convert.ToInt32(command.Value);
 						break;
 					case 330:
-						adjust4 = Convert.ToInt32(command.ayos());
+						adjust4 = Convert.ToInt32(command.Value);
 						break;
 					case 331:
-						adjust5 = Convert.ToInt32(command.ayos());
+						adjust5 = Convert.ToInt32(command.Value);
 						break;
 					case 332:
-						adjust6 = Convert.ToInt32(command.ayos());
+						adjust6 = Convert.ToInt32(command.Value);
 						break;
 					case 333:
-						adjust7 = Convert.ToInt32(command.ayos());
+						adjust7 = Convert.ToInt32(command.Value);
 						break;
 					case 334:
-						adjust8 = Convert.ToInt32(command.ayos());
+						adjust8 = Convert.ToInt32(command.Value);
 						break;
 				}
 			}
@@ -131,7 +131,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		geometry = new ShapeGeometry(CustomGeometryShape2.Vertices, CustomGeometryShape2.SegmentInfo, CustomGeometryShape2.Formulas, adjustValues, CustomGeometryShape2.TextRects,
 						21600, 21600, int.MinValue, int.MinValue,
 						CustomGeometryShape2.ConnectionPoints);
-		// The fill is set to white when qtg reports true, before qte is read for the renderer
+		// The fill is set to white when HasBorder() reports true, before GetTint() is read for the renderer
 		// below.
 		if (Item.Fill.HasBorder())
 			Item.Fill.SetTint(Color.White);

@@ -18,7 +18,7 @@ internal class CutCornerShape : ShapeRenderer2
 		var path = new GraphicsPath();
 		var array = new PointF[12];
 		var single = 0f;
-		if (Item.Cursor.Adjustments.Count <= 0)
+		if (Item.Cursor.Items.Count <= 0)
 		{
 			// The default cut is 24% of the shorter side; an adjustment gives it in 1/21600 units,
 			// so 5400 on a 100 by 80 box gives a cut of 20.
@@ -26,7 +26,7 @@ internal class CutCornerShape : ShapeRenderer2
 		}
 		else
 		{
-			single = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathCommand)Item.Cursor.Adjustments[0]).GetValue()) / 21600f;
+			single = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600f;
 		}
 		// A cut of zero or less falls back to the plain bounds.
 		if (single <= 0f)

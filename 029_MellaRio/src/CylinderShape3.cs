@@ -26,7 +26,7 @@ internal class CylinderShape3 : ShapeRenderer4
 		graphicsPath.AddRectangle(rect);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
 		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
-		if (!Shape.getSelectionHandler().IsEmpty())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			// The top ellipse and the body are filled separately; the body runs from the centre of
 			// the top ellipse (height/6) to the centre of the bottom ellipse (5*height/6). With

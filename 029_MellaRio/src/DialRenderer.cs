@@ -30,7 +30,7 @@ internal class DialRenderer : ShapeRenderer2
         // horizontally and 30% down; the right eye starts 60% of the way in.
         leftEyePath.AddEllipse(Item.apvh() + Item.Bounds.Width * 0.3f + img, Item.apvj() + Item.Bounds.Height * 0.3f + img, Item.Bounds.Width * 0.1f, Item.Bounds.Height * 0.1f);
         System.Drawing.Brush leftEyeBrush;
-        // When qtg() holds, the eye brush is fitted to the eye's own path. Otherwise it is fitted
+        // When Fill.HasBorder() holds, the eye brush is fitted to the eye's own path. Otherwise it is fitted
         // to the whole face bounds, which spreads the gradient across the face.
         if (Item.Fill.HasBorder()) {
             leftEyeBrush = PaintFactory.auev(Item.Fill, leftEyePath, 0.8f, 0f);
@@ -63,8 +63,8 @@ internal class DialRenderer : ShapeRenderer2
         float radius = 0f;
         float sweep = 0f;
 
-        if (Item.Cursor.aire.Count > 0) {
-            float adjust = System.Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos());
+        if (Item.Cursor.Items.Count > 0) {
+            float adjust = System.Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value);
             // An adjust value of 16473 gives a straight mouth. Each 1888 away from it bends the
             // mouth by one mouth height: values below bend it one way and values above bend it the
             // other. For example, 18361 gives bend = mouthHeight.

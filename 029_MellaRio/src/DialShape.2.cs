@@ -20,7 +20,7 @@ internal class DialShape : ShapeRenderer2
         float width = bounds.Width;
         float height = bounds.Height;
         float depth;
-        if (Item.Cursor.aire.Count <= 0)
+        if (Item.Cursor.Items.Count <= 0)
         {
             // With no adjust value, the inner radius is 0.7708333 of the half height. With an
             // adjust value, it is scaled by 1 - value/10800.
@@ -28,7 +28,7 @@ internal class DialShape : ShapeRenderer2
         }
         else
         {
-            depth = height / 2f * (1f - Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 10800f);
+            depth = height / 2f * (1f - Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 10800f);
         }
         float gap = bounds.Height / 2f - depth;
         float innerHeight = height - 2f * gap;

@@ -34,9 +34,9 @@ internal class DiamondShape6 : ShapeRenderer4
         // Text box is 47% by 60% of the shape, roughly the largest rectangle that stays inside the
         // diamond once shifted by 26% and 20% below.
         textBounds = new RectangleF(Shape.getBoundsRect().X, Shape.getBoundsRect().Y, Shape.getBoundsRect().Width * 0.47f, Shape.getBoundsRect().Height * 0.6f);
-        if (!Shape.getStyle().IsActive)
+        if (!Shape.getHandleStyle().IsActive())
         {
-            textBounds.Inflate(-(Shape.getStyle().BorderWidth / 2), -(Shape.getStyle().BorderWidth / 2));
+            textBounds.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2), -(Shape.getHandleStyle().BorderWidth() / 2));
         }
         scale = GraphicsHelper.GetFontScale(Shape.getFont());
         // These start caps move the text one font-scale unit right; the other pair trims the same

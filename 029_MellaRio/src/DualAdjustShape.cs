@@ -116,9 +116,9 @@ internal class DualAdjustShape : ShapeRenderer4
                 connectionDirections);
 
         // A missing fill is stored as white on the shape before it is drawn.
-        if (Shape.getSelectionHandler().isEmpty())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().setColor(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
         ShapeRenderer9
             renderer =
@@ -130,11 +130,11 @@ internal class DualAdjustShape : ShapeRenderer4
                     d,
                     Shape.getHandleStyle().BorderColor(),
                     Shape.getHandleStyle().BorderWidth(),
-                    Shape.getSelectionHandler().getColor(),
+                    Shape.getSelectionHandler().OutlineColor,
                     l);
 
-        renderer.SetRotation(Shape.getAngle());
-        renderer.DrawShape(Canvas, Shape, e);
+        renderer.Rotation = Shape.getAngle();
+        renderer.Draw(Canvas, Shape, e);
         base.RenderContent();
     }
     static DualAdjustShape()

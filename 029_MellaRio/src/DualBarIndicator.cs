@@ -79,7 +79,7 @@ internal class DualBarIndicator : ShapeRenderer4
             Canvas.FillRectangle(fill, bottom);
             Canvas.FillPath(fill, arrow);
         }
-        if (!Shape.getHandleStyle().IsVisible())
+        if (!Shape.getHandleStyle().IsActive())
         {
             Canvas.DrawRectangle(stroke, x, y + barOffset, p2, barHeight);
             Canvas.DrawRectangle(stroke, x + 0.06444f * scale, y + barOffset, p3, barHeight);

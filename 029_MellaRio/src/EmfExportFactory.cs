@@ -32,7 +32,7 @@ internal class EmfExportFactory
             ((EmfImageExporter)result).SetHost(new GraphicsMeasurer(snapshot));
         }
 
-        reference.__n5feceb66ffc86f38d952786c(result);
+        reference.Register(result);
         return result;
     }
 }

@@ -89,7 +89,7 @@ internal class EmfImageExporter : GraphicsWrapper
             }
             else
             {
-                m_objectReference.Paint();
+                m_objectReference.Render();
                 SaveBitmap(m_bitmap, m_stream);
             }
         }
@@ -119,7 +119,7 @@ internal class EmfImageExporter : GraphicsWrapper
                 return ScaleToDpi(m_bitmap);
             }
 
-            m_objectReference.Paint();
+            m_objectReference.Render();
             return m_bitmap;
         }
         finally

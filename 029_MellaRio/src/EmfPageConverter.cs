@@ -140,7 +140,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 	{
 		if (parentSurface != null)
 		{
-			parentSurface.Paint();
+			parentSurface.Render();
 		}
 		if (!TransformMatrix.AreEqual(pathRoot.GetTransform(), null))
 		{

@@ -1,6 +1,6 @@
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class ExportJob : IObjectReference
+internal partial class ExportJob : IObjectReference
 {
     private ConverterSetting settings;
     private SheetContext2 context;

@@ -85,13 +85,13 @@ internal class FrameShape : ShapeRenderer4 {
         // later.
         geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, Adjustments, TextRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionPoints);
         // The selection colour is set to white only when the handler reports true.
-        if (Shape.getSelectionHandler().vsf())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().vsd(System.Drawing.Color.White);
+            Shape.getSelectionHandler().OutlineColor = System.Drawing.Color.White;
         }
-        renderer = new ShapeRenderer9(ShapeKind3.Callout3, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
-        renderer.akif((float)Shape.getAngle());
-        renderer.akif(Canvas, Shape, bounds);
+        renderer = new ShapeRenderer9(ShapeKind3.Callout3, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
     }
     static FrameShape() {

@@ -42,60 +42,60 @@ internal class GaugeDisplay : ShapeRenderer2
 		int adjust1 = 0;
 		int adjust2 = 0;
 		int adjust3 = 0;
-		if (Item.Cursor.Adjustments.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
 			// Adjustments are matched by index: 327, 328 and 329 map to the first, second and
 			// third values, and any missing one takes its default.
-			switch (Item.Cursor.Adjustments.Count)
+			switch (Item.Cursor.Items.Count)
 			{
 			case 1:
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == 327)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust2 = 19400;
 					adjust3 = 7200;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == 328)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust3 = 7200;
 				}
 				else
 				{
 					adjust1 = 13000;
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 				}
 				// A single adjustment that is neither 327 nor 328 is taken as the third value.
 				break;
 			case 2:
-				if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == 328)
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 					adjust3 = 7200;
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == 327 && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
-					adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+					adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
-				else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == 328 && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == 329)
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-					adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+					adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+					adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
 				}
 				// Two adjustments in an unmatched index pair leave all three values at zero, and
 				// those zeros are still stored.
 				break;
 			// Three adjustments are taken by position, without checking their indexes.
 			case 3:
-				adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-				adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
-				adjust3 = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[2]).GetValue());
+				adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+				adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
+				adjust3 = Convert.ToInt32(((PathToken)Item.Cursor.Items[2]).Value);
 				break;
 			// More than three adjustments fall back to all three defaults.
 			default:

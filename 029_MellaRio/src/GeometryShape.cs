@@ -125,12 +125,12 @@ internal class GeometryShape : ShapeRenderer4
         // shape bounds by the renderer.
         PathGeometry2 shadowData = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, 10800, 10800, connectionSites);
         // An automatic fill is resolved to white before drawing.
-        if (Shape.getSelectionHandler().isAutomatic())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().setFillColor(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.EllipseRibbon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getFillColor(), shadowData);
-        renderer.SetAngle((float)Shape.getAngle());
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.EllipseRibbon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, shadowData);
+        renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, imgRect);
         // Text is drawn after the outline so the label sits on top of it.
         base.RenderContent();

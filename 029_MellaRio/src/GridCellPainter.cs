@@ -24,7 +24,7 @@ internal class GridCellPainter : ShapeRenderer4
 		graphicsPath.AddRectangle(rectangleF);
 		Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
 		Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
-		if (!Shape.getSelectionHandler().isNone())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			Canvas.FillRectangle(brush, rectangleF);
 		}

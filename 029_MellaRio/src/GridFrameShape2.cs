@@ -27,7 +27,7 @@ class GridFrameShape2 : ShapeRenderer4
 		// shapes on this canvas are unaffected.
 		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen narrPen = GraphicsHelper.CreatePen(base.Shape.arxi());
-		if (!base.Shape.getSelectionHandler().vsc())
+		if (!base.Shape.getSelectionHandler().IsVisible)
 		{
 			base.Canvas.FillRectangle(brush, rect);
 		}

@@ -18,36 +18,36 @@ internal class GuidedPresetShape : ShapeRenderer2
 		RectangleF rect = new RectangleF((float)x, (float)y, (float)width, (float)height);
 		Canvas.GetSmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		ArrayList adjustValueList = Item.Cursor.AdjustValues;
+		ArrayList adjustValueList = Item.Cursor.Items;
 		int adjust1 = -10080;
 		int adjust2 = 24300;
 		int adjust3 = -3600;
 		int adjust4 = 4050;
 		int adjust5 = -1800;
 		int adjust6 = 4050;
-		if (Item.Cursor.AdjustValues.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
-			foreach (PathCommand command in adjustValueList)
+			foreach (PathToken command in adjustValueList)
 			{
-				switch (command.GetId())
+				switch (command.Code)
 				{
 				case 327:
-					adjust1 = Convert.ToInt32(command.GetValue());
+					adjust1 = Convert.ToInt32(command.Value);
 					break;
 				case 328:
-					adjust2 = Convert.ToInt32(command.GetValue());
+					adjust2 = Convert.ToInt32(command.Value);
 					break;
 				case 329:
-					adjust3 = Convert.ToInt32(command.GetValue());
+					adjust3 = Convert.ToInt32(command.Value);
 					break;
 				case 330:
-					adjust4 = Convert.ToInt32(command.GetValue());
+					adjust4 = Convert.ToInt32(command.Value);
 					break;
 				case 331:
-					adjust5 = Convert.ToInt32(command.GetValue());
+					adjust5 = Convert.ToInt32(command.Value);
 					break;
 				case 332:
-					adjust6 = Convert.ToInt32(command.GetValue());
+					adjust6 = Convert.ToInt32(command.Value);
 					break;
 				}
 			}

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 /// <summary>
-/// Implementers must supply GetRealObject for IObjectReference and must also supply Dispose.
+/// Implementers must supply the IObjectReference members (Register, Render) and must also supply Dispose.
 /// </summary>
 internal interface IRecordReader : IObjectReference, IDisposable
 {

@@ -18,7 +18,7 @@ internal class ImageElement : DrawableElement
 	public override void Draw(ref ShapeGroup target, PointF location)
 	{
 		PointF pointF = new PointF(location.X, location.Y - imageSize.Height);
-		ImageContent content = ImageContent.Create(pointF, imageSize, imageStream);
+		ImageContent content = ImageContent.FromStream(pointF, imageSize, imageStream);
 		((PaintTarget)target).Add((ChartPageData)content);
 	}
 }

@@ -153,8 +153,8 @@ internal class ImageExportCanvas : ExportCanvasBase {
 		float width = (float)NumericHelper2.PixelToPoint(m_width, GetDpiX());
 		float height = (float)NumericHelper2.PixelToPoint(m_height, GetDpiY());
 
-		ExportPage picture = new ExportPage(new SizeF(width, height), 0);
-		picture.AddRecord(m_renderContext);
+		CanvasTarget picture = new CanvasTarget(new SizeF(width, height), 0);
+		picture.Add(m_renderContext);
 		
 		GraphicsUnit pageunit = GraphicsUnit.Pixel;
 
@@ -164,7 +164,7 @@ internal class ImageExportCanvas : ExportCanvasBase {
 			SaveBitmap(picture, pageunit);
 	}
 
-	private void SaveBitmap(ExportPage picture, GraphicsUnit pageunit)
+	private void SaveBitmap(CanvasTarget picture, GraphicsUnit pageunit)
 	{
 		Bitmap bitmap = null;
 		System.Drawing.Graphics graphics = null;
@@ -184,7 +184,7 @@ internal class ImageExportCanvas : ExportCanvasBase {
 		}
 	}
 
-	private void SaveMetafile(ExportPage picture, GraphicsUnit pageunit)
+	private void SaveMetafile(CanvasTarget picture, GraphicsUnit pageunit)
 	{
 		Bitmap bitmap = null;
 		System.Drawing.Graphics graphics = null;

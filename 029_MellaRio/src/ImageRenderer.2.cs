@@ -200,7 +200,7 @@ internal partial class ImageRenderer : CanvasTarget
 				setting.ImageFormat = ImageFormat.Emf;
 				MemoryStream stream = new MemoryStream();
 				shape.SaveToStream(stream, setting);
-				ImageContent image = ImageContent.__nad57366865126e55649ecb23(new PointF((float)left, (float)top), new SizeF(width, height), stream);
+				ImageContent image = ImageContent.FromStream(new PointF((float)left, (float)top), new SizeF(width, height), stream);
 				Margins.AddElement(image);
 				stream = null;
 			}

@@ -323,7 +323,7 @@ internal partial class ImageRenderer : CanvasTarget
 
     private void RenderCell2(CellRange4 cell)
     {
-        Margins.LayoutOptions = aysw;
+        Margins.LayoutOptions = Canvas;
         RenderCell(cell);
         Margins.CurrentCell = cell;
         Margins.RenderRecords();

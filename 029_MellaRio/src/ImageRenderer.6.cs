@@ -67,7 +67,7 @@ internal partial class ImageRenderer : CanvasTarget
         setting = new ConverterSetting();
         // The default output format. Any branch below that passes a format explicitly does not use
         // this setting.
-        setting.ImageFormat = aysw.__nb17ef6d19c7a5b1ee83b907c;
+        setting.ImageFormat = Canvas.ImageFormat;
         // The pixel size is saved here and written back at the end, because exporting can change
         // the sheet's pixel dimensions.
         width = layout.Sheet().GetWidthPixels();
@@ -182,7 +182,7 @@ internal partial class ImageRenderer : CanvasTarget
         // is loaded as an Image and goes through the adjustments and re-encoding below.
         if ((fmt == ImageEncoding.Emf) || (fmt == ImageEncoding.Wmf))
         {
-            if (aysw.__nb17ef6d19c7a5b1ee83b907c == ImageFormat.Emf)
+            if (Canvas.ImageFormat == ImageFormat.Emf)
             {
                 s.Seek(0L, SeekOrigin.Begin);
                 cellCache[index] = s;
@@ -422,7 +422,7 @@ internal partial class ImageRenderer : CanvasTarget
         pic.StyledCell.SetWidthPixels((int)(pic.StyledCell.GetWidthPixels() * (pageScale[0] / imageRatio)));
         pic.StyledCell.SetHeightPixels((int)(pic.StyledCell.GetHeightPixels() * (pageScale[1] / imageRatio)));
         s = new MemoryStream();
-        pic.ptd(s, aysw.__nb17ef6d19c7a5b1ee83b907c);
+        pic.SaveToImage(s, Canvas.ImageFormat);
         s.Seek(0L, SeekOrigin.Begin);
         // The chart's original pixel size is restored after the export, so repeated renders do not
         // compound the scaling.

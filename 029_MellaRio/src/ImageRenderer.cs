@@ -182,16 +182,16 @@ internal partial class ImageRenderer : CanvasTarget
 
     private static void CopyMatchingGroups(ChartCanvas canvas, ShapeGroup target)
     {
-        ClipRegion region = canvas.__n3fdba35f04dc8c462986c992;
+        ClipRegion region = canvas.Bounds;
 
-        for (int index = 0; index < canvas.__n6b51d431df5d7f141cbececc.Count; index++)
+        for (int index = 0; index < canvas.Records.Count; index++)
         {
-            if (canvas.__n6b51d431df5d7f141cbececc[index] == null)
+            if (canvas.Records[index] == null)
             {
                 continue;
             }
 
-            ShapeGroup group = (ShapeGroup)canvas.__n6b51d431df5d7f141cbececc[index];
+            ShapeGroup group = (ShapeGroup)canvas.Records[index];
             if (group != null && group.GetBounds().IntersectsWith(region))
             {
                 ((PaintTarget)target).Add((ChartPageData)group);
@@ -203,12 +203,12 @@ internal partial class ImageRenderer : CanvasTarget
     {
         for (int column = Layout.Options.StartCol; column <= Layout.Options.EndCol; column++)
         {
-            Canvas.__n8527a891e224136950ff32ca.Add(column);
+            Canvas.ColumnIndexes.Add(column);
         }
 
         for (int row = Layout.Options.StartRow; row <= Layout.Options.EndRow; row++)
         {
-            Canvas.__ne629fa6598d732768f7c726b.Add(row);
+            Canvas.RowIndexes.Add(row);
         }
 
         ShapeGroup result = new ShapeGroup();
@@ -223,9 +223,9 @@ internal partial class ImageRenderer : CanvasTarget
         float x = width;
         FontCache font = new FontCache(Workbook.Sheets().rid().FontName(), (int)Math.Max(Workbook.Sheets().rid().IntegerSize() * pageScale[1], 2d), Workbook.Sheets().rid().ToFontStyle());
 
-        for (int index = 0; index < Canvas.__n8527a891e224136950ff32ca.Count; index++)
+        for (int index = 0; index < Canvas.ColumnIndexes.Count; index++)
         {
-            int column = (int)Canvas.__n8527a891e224136950ff32ca[index];
+            int column = (int)Canvas.ColumnIndexes[index];
             string label = FormatDetector.ColumnNumberToLetters(column);
             width = (float)(allocator.GetColumnWidthInches(column) * 72d * pageScale[0]);
             if (width <= 0.001f)
@@ -245,9 +245,9 @@ internal partial class ImageRenderer : CanvasTarget
         width = cornerSize.Width;
         float y = height;
 
-        for (int index = 0; index < Canvas.__ne629fa6598d732768f7c726b.Count; index++)
+        for (int index = 0; index < Canvas.RowIndexes.Count; index++)
         {
-            int row = (int)Canvas.__ne629fa6598d732768f7c726b[index];
+            int row = (int)Canvas.RowIndexes[index];
             int rowNumber = row + 1;
             string label = rowNumber.ToString();
             float rowHeight = (float)(allocator.GetWidthInInches(row) * 72d * pageScale[1]);
@@ -298,8 +298,8 @@ internal partial class ImageRenderer : CanvasTarget
         }
 
         base.SetPageSize(target.GetPageSize());
-        canvas.__n8527a891e224136950ff32ca.Clear();
-        canvas.__ne629fa6598d732768f7c726b.Clear();
+        canvas.ColumnIndexes.Clear();
+        canvas.RowIndexes.Clear();
 
         if (ConverterSettings == null || !ConverterSettings.IsRegionClip)
         {
@@ -357,12 +357,12 @@ internal partial class ImageRenderer : CanvasTarget
             ((PaintTarget)target).Add((ChartPageData)child);
         }
 
-        canvas.__n3fdba35f04dc8c462986c992 = GetPageSize();
+        canvas.Bounds = GetPageSize();
 
         ChartPainter2 painter = canvas as ChartPainter2;
         if (painter != null)
         {
-            ((ChartCanvas)painter.__n4b227777d4dd1fc61c6f884f).__n3fdba35f04dc8c462986c992 = GetPageSize();
+            ((ChartCanvas)painter.Options).Bounds = GetPageSize();
         }
 
         ShapeGroup content = Render();

@@ -19,9 +19,9 @@ internal partial struct LabelLayout {
 		ArrayList labels = new ArrayList();
 		// Float division, so a categoryCount of zero yields an infinite width rather than an
 		// exception. The loop below then does not run.
-		float categoryWidth = view.GetGridStyle().GetPlotWidth() / categoryCount;
-		float barWidth = view.GetGridStyle().GetBarWidth(false, categoryCount, seriesCount);
-		float depth = view.GetGridStyle().GetDepth();
+		float categoryWidth = view.GetGridStyle().OffsetY() / categoryCount;
+		float barWidth = view.GetGridStyle().ComputeScale(false, categoryCount, seriesCount);
+		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetTitleBoxView() / 100f;
 		// One scale is shared by every point in the chart. BuildStackedLabels resets it per
 		// category instead.
@@ -45,7 +45,7 @@ internal partial struct LabelLayout {
 				int seriesIndex = series.GetIndex();
 				float offset = seriesPosition * barWidth;
 				float left = categoryWidth * position + gap / 2f + offset;
-				left = view.GetGridStyle().GetPlotLeft() + left;
+				left = view.GetGridStyle().Zoom() + left;
 				SampleCollection points = series.GetPoints();
 				int pointIndex = position;
 				// A FitToPage category axis mirrors only the data index. The point drawn at a
@@ -63,7 +63,7 @@ internal partial struct LabelLayout {
 				// Height is the signed fraction of the value-axis span times the plot height. For
 				// example, crossValue 0, value 50, axis 0..100 and plot height 200 give -100. If
 				// the axis maximum equals its minimum, the division yields an infinity or NaN.
-				float height = (float) (crossValue - value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
+				float height = (float) (crossValue - value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				// A FitToPage value axis flips the sign so the bar grows in the opposite
 				// direction.
 				if (valueAxis.FitToPage()) {
@@ -92,9 +92,9 @@ internal partial struct LabelLayout {
 		// The +1 counts both ends of the axis range, so a range covering three units produces four
 		// slots.
 		int slotCount = CellRenderer3.GetUnitOffset(unit, maxValue, minValue, view.IsDirty()) + 1;
-		float slotWidth = view.GetGridStyle().GetPlotWidth() / slotCount;
-		float barWidth = view.GetGridStyle().GetBarWidth(false, slotCount, seriesCount);
-		float depth = view.GetGridStyle().GetDepth();
+		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
+		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, seriesCount);
+		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetTitleBoxView() / 100f;
 		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
@@ -110,7 +110,7 @@ internal partial struct LabelLayout {
 			slot = CellRenderer3.AlignToUnit(unit, slot, view.IsDirty());
 			int slotIndex = CellRenderer3.GetUnitOffset(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
 			float categoryLeft = (float) (slotWidth * slotIndex);
-			categoryLeft += view.GetGridStyle().GetPlotLeft() + gap / 2f;
+			categoryLeft += view.GetGridStyle().Zoom() + gap / 2f;
 			IList sorted = seriesList.SortedCopy();
 			// Reset per category, unlike BuildBarLabels where it carries across all categories.
 			double scale = 1d;
@@ -133,7 +133,7 @@ internal partial struct LabelLayout {
 					continue;
 				}
 				double value = valueAxis.ClampToRange(point.GetWidthValue());
-				float height = (float) (crossValue - value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
+				float height = (float) (crossValue - value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				if (valueAxis.FitToPage()) {
 					height = -height;
 				}
@@ -155,27 +155,27 @@ internal partial struct LabelLayout {
 		// the maximum instead of the minimum.
 		float baseline = 0f;
 		if (view.GetTitleBox().FitToPage()) {
-			baseline = view.GetGridStyle().GetPlotBottom() - (float) Math.Abs(valueAxis.LeftMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * view.GetGridStyle().GetPlotHeight();
+			baseline = view.GetGridStyle().OffsetX() - (float) Math.Abs(valueAxis.LeftMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * view.GetGridStyle().Margin();
 		} else {
-			baseline = view.GetGridStyle().GetPlotBottom() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * view.GetGridStyle().GetPlotHeight();
+			baseline = view.GetGridStyle().OffsetX() - (float) Math.Abs(valueAxis.BottomMargin() / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin())) * view.GetGridStyle().Margin();
 		}
 		if (categoryAxis.PrimaryScale() == Orientation2.Date) {
 			BuildSeriesLabels(canvas, view, baseline, crossValue);
 			return;
 		}
 		ArrayList labels = new ArrayList();
-		float categoryWidth = view.GetGridStyle().GetPlotWidth() / categoryCount;
+		float categoryWidth = view.GetGridStyle().OffsetY() / categoryCount;
 		// Stacked segments share one bar per category, so the width is requested for a single
 		// series.
-		float barWidth = view.GetGridStyle().GetBarWidth(false, categoryCount, 1);
-		float depth = view.GetGridStyle().GetDepth();
+		float barWidth = view.GetGridStyle().ComputeScale(false, categoryCount, 1);
+		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetTitleBoxView() / 100f;
 		for (int category = 0; category < categoryCount; category++) {
 			int position = category;
 			if (view.ShadowSize() > 180) {
 				position = categoryCount - 1 - category;
 			}
-			float left = view.GetGridStyle().GetPlotLeft() + categoryWidth * position + gap / 2f;
+			float left = view.GetGridStyle().Zoom() + categoryWidth * position + gap / 2f;
 			// Rows are collected over all series of one category first, because the row layout
 			// needs every segment before ComputeLayoutRows runs.
 			ArrayList rows = new ArrayList();
@@ -200,8 +200,8 @@ internal partial struct LabelLayout {
 				if (!visible) {
 					continue;
 				}
-				float bottom = (float) bottomValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
-				float top = (float) topValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
+				float bottom = (float) bottomValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
+				float top = (float) topValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				float labelBase;
 				// For a FitToPage axis, labels move down by the segment height. Otherwise they
 				// move up, and bottom is negated so that it points upward.
@@ -246,9 +246,9 @@ internal partial struct LabelLayout {
 		int minValue = (int) categoryAxis.BottomMargin();
 		ValueRange unit = categoryAxis.PrimaryUnit();
 		int slotCount = CellRenderer3.GetUnitOffset(unit, maxValue, minValue, view.IsDirty()) + 1;
-		float slotWidth = view.GetGridStyle().GetPlotWidth() / slotCount;
-		float barWidth = view.GetGridStyle().GetBarWidth(false, slotCount, 1);
-		float depth = view.GetGridStyle().GetDepth();
+		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
+		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, 1);
+		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetTitleBoxView() / 100f;
 		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
@@ -263,7 +263,7 @@ internal partial struct LabelLayout {
 			slot = CellRenderer3.AlignToUnit(unit, slot, view.IsDirty());
 			int slotIndex = CellRenderer3.GetUnitOffset(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
 			float slotOffset = (float) (slotWidth * slotIndex);
-			float left = view.GetGridStyle().GetPlotLeft() + gap / 2f + slotOffset;
+			float left = view.GetGridStyle().Zoom() + gap / 2f + slotOffset;
 			ArrayList rows = new ArrayList();
 			IList sorted = seriesList.SortedCopy();
 			for (int seriesPosition = 0; seriesPosition < sorted.Count; seriesPosition++) {
@@ -284,8 +284,8 @@ internal partial struct LabelLayout {
 				if (!visible) {
 					continue;
 				}
-				float bottom = (float) bottomValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
-				float top = (float) topValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().GetPlotHeight();
+				float bottom = (float) bottomValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
+				float top = (float) topValue / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				float labelBase;
 				if (valueAxis.FitToPage()) {
 					labelBase = baseline + (top - bottom);

@@ -17,12 +17,12 @@ internal partial struct LabelLayout {
 			// between the axis end and zero. When FitToPage is set on the value axis, LeftMargin
 			// is measured instead of BottomMargin. For example, LeftMargin 100, BottomMargin -50
 			// and height 300 give |-50/150|*300 = 100 without FitToPage.
-			baseline = view.GetGridStyle().GetBaseline() - (float)System.Math.Abs(valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin()
-			- valueAxis.BottomMargin())) * view.GetGridStyle().GetHeight();
+			baseline = view.GetGridStyle().OffsetX() - (float)System.Math.Abs(valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin()
+			- valueAxis.BottomMargin())) * view.GetGridStyle().Margin();
 		}
 		else {
-			baseline = view.GetGridStyle().GetBaseline() - (float)System.Math.Abs(valueAxis.BottomMargin() / (float)(valueAxis.LeftMargin()
-			- valueAxis.BottomMargin())) * view.GetGridStyle().GetHeight();
+			baseline = view.GetGridStyle().OffsetX() - (float)System.Math.Abs(valueAxis.BottomMargin() / (float)(valueAxis.LeftMargin()
+			- valueAxis.BottomMargin())) * view.GetGridStyle().Margin();
 		}
 		if (categoryAxis.PrimaryScale() == Orientation2.Horizontal) {
 			LayoutLabels(canvas, view, baseline, originValue);
@@ -33,13 +33,13 @@ internal partial struct LabelLayout {
 		positions = new System.Collections.ArrayList();
 		// categoryCount must be nonzero here, because a zero count yields an infinite band step.
 		bandStep = view.GetGridStyle()
-		.GetWidth() / categoryCount;
+		.OffsetY() / categoryCount;
 		bandWidth = view.GetGridStyle()
-		.GetBandWidth(
+		.ComputeScale(
 		false, categoryCount, 1
 		);
 		depth = view.GetGridStyle()
-		.GetDepth();
+		.PageWidth();
 		// The gap is a percentage of the band width. Half of it is added to each band's left edge
 		// so the bar sits centred.
 		gap = bandWidth * view.GetTitleBoxView() / 100f;
@@ -52,7 +52,7 @@ internal partial struct LabelLayout {
 			}
 			float left;
 			left = view.GetGridStyle()
-			.GetLeft() + bandStep * category + gap / 2f;
+			.Zoom() + bandStep * category + gap / 2f;
 			System.Collections.ArrayList rows;
 			rows = new System.Collections.ArrayList();
 			System.Collections.IList groups;
@@ -94,9 +94,9 @@ internal partial struct LabelLayout {
 				// example, start 20 with total 80 gives 25%. With a range of 100 and a height of
 				// 400, that is 100 px.
 				startOffset = (float)start * 100f / (float)total / (float)(valueAxis.LeftMargin()
-				- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+				- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				endOffset = (float)end * 100f / (float)total / (float)(valueAxis.LeftMargin()
-				- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+				- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				// On a reversed value axis, segments grow downward from the baseline. Otherwise
 				// they grow upward, and the start offset is negated to match.
 				if (valueAxis.FitToPage()) {
@@ -164,13 +164,13 @@ internal partial struct LabelLayout {
 		categoryCount = CellRenderer3.GetCategorySpan(unit, minimum, maximum, view.IsDirty()) + 1;
 		float bandStep, bandWidth, depth, gap;
 		bandStep = view.GetGridStyle()
-		.GetWidth() / categoryCount;
+		.OffsetY() / categoryCount;
 		bandWidth = view.GetGridStyle()
-		.GetBandWidth(
+		.ComputeScale(
 		false, categoryCount, 1
 		);
 		depth = view.GetGridStyle()
-		.GetDepth();
+		.PageWidth();
 		gap = bandWidth * view.GetTitleBoxView() / 100f;
 		System.Collections.ArrayList categories;
 		categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
@@ -191,7 +191,7 @@ internal partial struct LabelLayout {
 			span = CellRenderer3.GetCategorySpan(unit, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
 			offset = bandStep * span;
 			left = view.GetGridStyle()
-			.GetLeft() + gap / 2f + offset;
+			.Zoom() + gap / 2f + offset;
 			System.Collections.ArrayList rows;
 			System.Collections.IList groups;
 			rows = new System.Collections.ArrayList();
@@ -228,9 +228,9 @@ internal partial struct LabelLayout {
 				}
 				float startOffset, endOffset, top;
 				startOffset = (float)start * 100f / (float)total / (float)(valueAxis.LeftMargin()
-				- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+				- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				endOffset = (float)end * 100f / (float)total / (float)(valueAxis.LeftMargin()
-				- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+				- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 				if (valueAxis.FitToPage()) {
 					top = baseline + (endOffset - startOffset);
 				}
@@ -293,7 +293,7 @@ internal partial struct LabelLayout {
 		positions = new System.Collections.ArrayList();
 		float bandStep, barWidth, gap, barDepth;
 		bandStep = view.GetGridStyle()
-		.GetWidth() / categoryCount;
+		.OffsetY() / categoryCount;
 		// The band is split between the bar and the gap. For example, a 100 px band with a gap of
 		// 50% gives a 66.7 px bar and a 33.3 px gap.
 		barWidth = bandStep / (1f + gapRatio);
@@ -331,7 +331,7 @@ internal partial struct LabelLayout {
 					}
 					float left;
 					left = bandStep * category + gap / 2f;
-					left = view.GetGridStyle().GetLeft() + left;
+					left = view.GetGridStyle().Zoom() + left;
 					int pointIndex = category;
 					if (categoryAxis.FitToPage()) {
 						pointIndex = categoryCount - 1 - category;
@@ -347,7 +347,7 @@ internal partial struct LabelLayout {
 					// originValue. A value equal to the origin gives zero height.
 					value = valueAxis.ClampToRange(element.GetWidthValue());
 					height = (float)(originValue - value) / (float)(valueAxis.LeftMargin()
-					- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+					- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 					if (valueAxis.FitToPage()) {
 						height = -height;
 					}
@@ -393,7 +393,7 @@ internal partial struct LabelLayout {
 						)groups[groupIndex];
 						seriesIndex = group.GetIndex();
 						left = bandStep * category + gap / 2f;
-						left = view.GetGridStyle().GetLeft() + left;
+						left = view.GetGridStyle().Zoom() + left;
 						samples = group.GetSamples();
 						int pointIndex = category;
 						if (categoryAxis.FitToPage()) {
@@ -410,7 +410,7 @@ internal partial struct LabelLayout {
 						float height;
 						value = valueAxis.ClampToRange(element.GetWidthValue());
 						height = (float)(originValue - value) / (float)(valueAxis.LeftMargin()
-						- valueAxis.BottomMargin()) * view.GetGridStyle().GetHeight();
+						- valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
 						if (valueAxis.FitToPage()) {
 							height = -height;
 						}

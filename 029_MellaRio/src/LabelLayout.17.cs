@@ -20,7 +20,7 @@ internal partial struct LabelLayout
         // Add one so that both the first and the last category get a slot.
         int categorySlots = CellRenderer3.CategoryOffset(range, firstCategory, lastCategory, view.IsDirty()) + 1;
         // For example, a plot 600 wide with 4 slots gives each category 150.
-        float categoryWidth = view.GetGridStyle().PlotWidth() / categorySlots;
+        float categoryWidth = view.GetGridStyle().OffsetY() / categorySlots;
         // With a category width of 150 and a gap ratio of 1.5, the bar width is 150 / 2.5 = 60 and
         // the gap is 90. Adding half the gap to left centres the bar in its slot.
         float barWidth = categoryWidth / (1f + gapRatio);
@@ -60,7 +60,7 @@ internal partial struct LabelLayout
                     int category = int.Parse(categories[categoryPos].ToString());
                     category = CellRenderer3.MapCategory(range, category, view.IsDirty());
                     int offset = CellRenderer3.CategoryOffset(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
-                    float left = view.GetGridStyle().PlotLeft() + categoryWidth * offset + gap / 2f;
+                    float left = view.GetGridStyle().Zoom() + categoryWidth * offset + gap / 2f;
                     // On a reversed category axis the sample index runs against the screen
                     // position. The element is looked up by that index, and the label is keyed by
                     // it too.
@@ -75,7 +75,7 @@ internal partial struct LabelLayout
                     // This gives the signed height on screen. For example, with base 0, value 50,
                     // an axis from 0 to 100 and a plot height of 400, the result is (0 - 50) / 100
                     // * 400 = -200. A negative height means the bar rises above the base.
-                    float height = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().PlotHeight();
+                    float height = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
                     // A reversed value axis mirrors the bar about the base line, so the sign is
                     // flipped after scaling.
                     if (valueAxis.FitToPage())
@@ -106,7 +106,7 @@ internal partial struct LabelLayout
                 int category = int.Parse(categories[categoryPos].ToString());
                 category = CellRenderer3.MapCategory(range, category, view.IsDirty());
                 int offset = CellRenderer3.CategoryOffset(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
-                float left = view.GetGridStyle().PlotLeft() + categoryWidth * offset + gap / 2f;
+                float left = view.GetGridStyle().Zoom() + categoryWidth * offset + gap / 2f;
                 for (int i = 0; i < series.Count; i++)
                 {
                     int seriesPos = rotation < 270 ? i : series.Count - 1 - i;
@@ -124,7 +124,7 @@ internal partial struct LabelLayout
                         continue;
                     }
                     double value = valueAxis.ClampToRange(element.GetWidthValue());
-                    float height = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().PlotHeight();
+                    float height = (float)(baseValue - value) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * view.GetGridStyle().Margin();
                     if (valueAxis.FitToPage())
                     {
                         height = -height;
@@ -185,7 +185,7 @@ internal partial struct LabelLayout
                 divisions = 1;
             }
         }
-        float categoryWidth = view.GetGridStyle().PlotWidth() / divisions;
+        float categoryWidth = view.GetGridStyle().OffsetY() / divisions;
         float barDepth = categoryWidth * widthPercent / (1f + depthRatio);
         ArrayList segments = new ArrayList();
         IList series = seriesList.SortedCopy();
@@ -206,7 +206,7 @@ internal partial struct LabelLayout
                 for (int j = 0; j < categoryCount; j++)
                 {
                     int categoryPos = rotation < 180 ? j : categoryCount - 1 - j;
-                    float left = view.GetGridStyle().PlotLeft() + categoryWidth * categoryPos;
+                    float left = view.GetGridStyle().Zoom() + categoryWidth * categoryPos;
                     if (betweenCategories)
                     {
                         // Between categories, a point sits in the middle of its interval rather
@@ -223,7 +223,7 @@ internal partial struct LabelLayout
                         continue;
                     }
                     double value = valueAxis.ClampToRange(element.GetWidthValue());
-                    float height = (float)(baseValue - value) / (float)(maximum - minimum) * view.GetGridStyle().PlotHeight();
+                    float height = (float)(baseValue - value) / (float)(maximum - minimum) * view.GetGridStyle().Margin();
                     if (valueAxis.FitToPage())
                     {
                         height = -height;
@@ -264,7 +264,7 @@ internal partial struct LabelLayout
                 for (int j = 0; j < categoryCount; j++)
                 {
                     int categoryPos = rotation < 270 ? j : categoryCount - 1 - j;
-                    float left = view.GetGridStyle().PlotLeft() + categoryWidth * categoryPos;
+                    float left = view.GetGridStyle().Zoom() + categoryWidth * categoryPos;
                     if (betweenCategories)
                     {
                         left += categoryWidth / 2f;
@@ -276,7 +276,7 @@ internal partial struct LabelLayout
                         continue;
                     }
                     double value = valueAxis.ClampToRange(element.GetWidthValue());
-                    float height = (float)(baseValue - value) / (float)(maximum - minimum) * view.GetGridStyle().PlotHeight();
+                    float height = (float)(baseValue - value) / (float)(maximum - minimum) * view.GetGridStyle().Margin();
                     if (valueAxis.FitToPage())
                     {
                         height = -height;

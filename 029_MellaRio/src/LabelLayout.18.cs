@@ -41,7 +41,7 @@ internal partial struct LabelLayout
             }
         }
 
-        float step = view.GetGridStyle().gcm() / steps;
+        float step = view.GetGridStyle().OffsetY() / steps;
         // Column width is the step scaled by the zoom ratio. For example, step 40, zoomX 1 and
         // zoomY 1 give 20.
         float width = step * zoomX / (1f + zoomY);
@@ -87,7 +87,7 @@ internal partial struct LabelLayout
                     category = CellRenderer3.avnm(unit, category, view.IsDirty());
                     int slot = CellRenderer3.avno(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
                     float offset = (float)(step * slot);
-                    float position = view.GetGridStyle().gck() + offset;
+                    float position = view.GetGridStyle().Zoom() + offset;
                     if (between)
                     {
                         position += step / 2f;
@@ -113,7 +113,7 @@ internal partial struct LabelLayout
                     // Height is the distance from baseValue, scaled by the axis span to gco. For
                     // example, base 0, value 50, span 100 and gco 200 give -100. A zero span
                     // divides by zero and gives an infinite or NaN height.
-                    float height = (float)(baseValue - value) / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().gco();
+                    float height = (float)(baseValue - value) / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
                     if (titleBox.FitToPage())
                     {
                         height = -height;
@@ -176,7 +176,7 @@ internal partial struct LabelLayout
                     category = CellRenderer3.avnm(unit, category, view.IsDirty());
                     int slot = CellRenderer3.avno(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
                     float offset = (float)(step * slot);
-                    float position = view.GetGridStyle().gck() + offset;
+                    float position = view.GetGridStyle().Zoom() + offset;
                     if (between)
                     {
                         position += step / 2f;
@@ -195,7 +195,7 @@ internal partial struct LabelLayout
                     }
 
                     double value = titleBox.ClampToRange(sample.GetWidthValue());
-                    float height = (float)(baseValue - value) / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().gco();
+                    float height = (float)(baseValue - value) / (float)(titleBox.LeftMargin() - titleBox.BottomMargin()) * view.GetGridStyle().Margin();
                     if (titleBox.FitToPage())
                     {
                         height = -height;
@@ -400,15 +400,15 @@ internal partial struct LabelLayout
             PointF anchor = (PointF)entry[2];
 
             PageOverlay label = series.ElementAt(seriesIndex).lcu().ncx(pointIndex).ChildShapes();
-            SizeF size = CellRenderer2.MeasureCell(canvas, view.GetXAxis(), series, seriesIndex, pointIndex, (int)view.GetGridStyle().gcm());
+            SizeF size = CellRenderer2.MeasureCell(canvas, view.GetXAxis(), series, seriesIndex, pointIndex, (int)view.GetGridStyle().OffsetY());
             float left = anchor.X - size.Width / 2f;
             float top = anchor.Y - size.Height / 2f;
 
             // The position is rounded half up and the size is rounded up, so the box never comes
             // out smaller than the measured text.
-            label.GetDocument().aema = new Rectangle(DrawingUtils.RoundHalfUp(left), DrawingUtils.RoundHalfUp(top), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
-            label.GetDocument().aemv();
-            CellRenderer2.PaintCellRect(canvas, view.GetXAxis(), series, seriesIndex, pointIndex, label.GetDocument().aelz);
+            label.GetDocument().initialBounds = new Rectangle(DrawingUtils.RoundHalfUp(left), DrawingUtils.RoundHalfUp(top), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
+            label.GetDocument().Layout();
+            CellRenderer2.PaintCellRect(canvas, view.GetXAxis(), series, seriesIndex, pointIndex, label.GetDocument().currentBounds);
         }
     }
 }

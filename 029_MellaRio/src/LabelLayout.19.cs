@@ -162,7 +162,7 @@ internal partial struct LabelLayout
         PointF pointCenter;
         PointF[] c;
         int revAngle;
-        pointCenter = new PointF(A_0.GetGridStyle().GetLeft() + A_0.GetGridStyle().GetWidth() / 2f, A_1);
+        pointCenter = new PointF(A_0.GetGridStyle().Zoom() + A_0.GetGridStyle().OffsetY() / 2f, A_1);
 
         // Only the angle within its quarter turn matters here, folded to 0..45 degrees; e.g. 100
         // gives 10, and 80 also gives 10.
@@ -315,7 +315,7 @@ internal partial struct LabelLayout
         ChartLayout layout = A_1.GetDataLabels();
 
         // Width of one column slot; A_7 must be non-zero.
-        float w = A_1.GetGridStyle().GetPlotWidth() / A_7;
+        float w = A_1.GetGridStyle().OffsetY() / A_7;
         float middleCol = A_7 / 2f;
 
         // Counting is mirrored, so column 1 becomes column A_7.

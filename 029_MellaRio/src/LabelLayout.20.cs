@@ -11,7 +11,7 @@ internal partial struct LabelLayout
     // Inner edge is centred inside the outer one: with extent 40 and ratio 0.5 it starts 10 past
     // start.
     float inner = start + extent * (1f - ratio) / 2f;
-    float step = view.GetGridStyle().GetDepth() / count;
+    float step = view.GetGridStyle().PageWidth() / count;
     float half = count / 2f;
     if (layout.FitToPage())
       index = count + 1 - index;
@@ -94,7 +94,7 @@ internal partial struct LabelLayout
     float middle = start + extent / 2f;
     float gap = width * view.ZoomHeight() / 100f;
     ChartLayout layout = view.GetDataLabels();
-    float step = view.GetGridStyle().GetDepth() / count;
+    float step = view.GetGridStyle().PageWidth() / count;
     float half = count / 2f;
     if (layout.FitToPage())
       index = count + 1 - index;

@@ -31,7 +31,7 @@ internal partial struct LabelLayout
                 break;
         }
 
-        float baseline = view.GetGridStyle().GetBaseline();
+        float baseline = view.GetGridStyle().OffsetX();
         position += offset;
         width /= 2f;
         ChartLayout layout = view.GetDataLabels();
@@ -171,7 +171,7 @@ internal partial struct LabelLayout
     private static void DrawTaperedBar(Canvas canvas, ShapeElement shape, ChartView view, float start, float width, float depth, float position, float yOffset, float upperScale, float lowerScale)
     {
         System.Drawing.PointF[] points = new System.Drawing.PointF[8];
-        float baseline = view.GetGridStyle().GetBaseline();
+        float baseline = view.GetGridStyle().OffsetX();
         // First pass fills slots 0/3 and 4/7 (opposite = 3); second pass fills 1/2 and 5/6
         // (opposite = 1), so each face pairs a near and far corner.
         int opposite = 3;

@@ -7,7 +7,7 @@ internal partial struct LabelLayout
 {
     private static void BuildPetalLayer(Canvas canvas, ShapeElement shape, ChartView view, float left, float width, float radiusY, float perspective, float thickness, float bottomScale, float topScale)
     {
-        float centerX = view.GetGridStyle().GetCenterX();
+        float centerX = view.GetGridStyle().CenterX();
         shape.Owner().EnsureLayout();
         Hashtable topPoints = new Hashtable();
         Hashtable bottomPoints = new Hashtable();
@@ -94,7 +94,7 @@ internal partial struct LabelLayout
 
     private static PointF ComputeArcPoint(Canvas canvas, ShapeElement shape, ChartView view, float left, float width, float radiusY, float perspective, float thickness, float bottomScale, float topScale, double angle)
     {
-        float centerX = view.GetGridStyle().GetCenterX();
+        float centerX = view.GetGridStyle().CenterX();
         float midX = left + width / 2f;
         double radian = angle * Math.PI / 180d;
         // The radiusY argument is replaced here with half the width times the sine. The vertical

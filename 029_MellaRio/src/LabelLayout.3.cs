@@ -81,8 +81,8 @@ internal partial struct LabelLayout
 			}
 		}
 		overlay.GetDocument().Bounds = new Rectangle(DrawingUtils.RoundHalfUp(x), DrawingUtils.RoundHalfUp(y), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
-		overlay.GetDocument().UpdateLayout();
-		CellRenderer2.PaintCellBounds(canvas, layout, elements, seriesIndex, pointIndex, overlay.GetDocument().LayoutBounds);
+		overlay.GetDocument().Layout();
+		CellRenderer2.PaintCellBounds(canvas, layout, elements, seriesIndex, pointIndex, overlay.GetDocument().currentBounds);
 	}
 
 	internal static void DrawSmoothedPath(Canvas canvas, ChartSeriesGroup series, IList points, Pen pen, Rectangle clip)

@@ -68,7 +68,7 @@ internal partial struct LabelLayout
 		}
 		// The rectangle origin is rounded half-up and the size rounded up, so the label box is
 		// never smaller than the measured text.
-		label.GetDocument().aema = new System.Drawing.Rectangle(DrawingUtils.RoundHalfUp(dataLabelRectX), DrawingUtils.RoundHalfUp(dataLabelRectY), DrawingUtils.RoundUp(labelSize.Width), DrawingUtils.RoundUp(labelSize.Height));
+		label.GetDocument().initialBounds = new System.Drawing.Rectangle(DrawingUtils.RoundHalfUp(dataLabelRectX), DrawingUtils.RoundHalfUp(dataLabelRectY), DrawingUtils.RoundUp(labelSize.Width), DrawingUtils.RoundUp(labelSize.Height));
 		// Layout runs after the bounds are set, and the painted bounds are read from currentBounds
 		// afterwards, so the order matters.
 		label.GetDocument().Layout();

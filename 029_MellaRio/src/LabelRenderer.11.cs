@@ -206,7 +206,7 @@ internal partial struct LabelRenderer
                 }
                 text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)value, numberFormat, linked);
             }
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().__nd59eced1ded07f84c145592f(), text, format.__nef2d127de37b942baad06145(), format.Font, axis.Owner2().OverlayHost().gac.Size, (PatternKind)1, (PatternKind)1);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, format.__nef2d127de37b942baad06145(), format.Font, axis.Owner2().OverlayHost().OriginalBounds.Size, (PatternKind)1, (PatternKind)1);
             if (index == 0)
             {
                 first = vertical ? size.Width / 2 : size.Height / 2;

@@ -287,7 +287,7 @@ internal partial struct LabelRenderer
             ModelNode node = (ModelNode)first[0];
             string caption = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
 
-            RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().__nd59eced1ded07f84c145592f(), caption, 0, format.Font, new System.Drawing.SizeF(bounds.Width, bounds.Height), (PatternKind)1, (PatternKind)1);
+            RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, caption, 0, format.Font(), new System.Drawing.SizeF(bounds.Width, bounds.Height), (PatternKind)1, (PatternKind)1);
 
             if (axis.FitToPage()) 
                 posX = corners[1].X;

@@ -227,7 +227,7 @@ internal partial struct LabelRenderer {
         IList firstLevel = levels[0];
         ModelNode firstNode = (ModelNode)firstLevel[0];
         string firstText = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.GetValue(), firstNode.GetName(), firstNode.HasValue());
-        RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().GetCanvas(), firstText, 0, format.Font, new SizeF((float)rectangle.Width, (float)rectangle.Height), PatternKind.Center, PatternKind.Center);
+        RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, firstText, 0, format.Font(), new SizeF((float)rectangle.Width, (float)rectangle.Height), PatternKind.Center, PatternKind.Center);
         float nodeTop;
         if (axis.FitToPage()) {
             nodeTop = corners[0].Y - preview.HeaderBandHost().GetHeight();

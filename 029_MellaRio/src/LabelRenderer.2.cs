@@ -165,14 +165,14 @@ internal partial struct LabelRenderer
         if (axis.index == 1)
         {
             left = axisPosition - axis.leftMargin;
-            renderer.SheetContext.gac.X = (int)left - renderer.SheetContext.gac.Width;
+            renderer.SheetContext.OriginalBounds.X = (int)left - renderer.SheetContext.OriginalBounds.Width;
         }
         else if (axis.index == 2)
         {
             alignment = PatternKind.Near;
             left = bounds.Right;
             left += gap;
-            renderer.SheetContext.gac.X = (int)(left + axis.leftMargin);
+            renderer.SheetContext.OriginalBounds.X = (int)(left + axis.leftMargin);
         }
         else if (axis.index == 3)
         {
@@ -181,16 +181,16 @@ internal partial struct LabelRenderer
                 alignment = PatternKind.Near;
                 left = axisPosition;
                 left += gap;
-                renderer.SheetContext.gac.X = (int)(left + axis.leftMargin);
+                renderer.SheetContext.OriginalBounds.X = (int)(left + axis.leftMargin);
             }
             else
             {
                 left = axisPosition - axis.leftMargin;
-                renderer.SheetContext.gac.X = (int)left - renderer.SheetContext.gac.Width;
+                renderer.SheetContext.OriginalBounds.X = (int)left - renderer.SheetContext.OriginalBounds.Width;
             }
         }
 
-        renderer.SheetContext.gac.Y = bounds.Y;
+        renderer.SheetContext.OriginalBounds.Y = bounds.Y;
         ArrayList values = axis.values;
         double maximum = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
         double minimum = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();

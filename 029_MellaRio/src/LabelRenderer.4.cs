@@ -220,7 +220,7 @@ internal partial struct LabelRenderer
 				}
 				else
 				{
-					DrawAngledText(preview.DrawingCanvas(), labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Depth(), format.Font, color, axis.Pane());
+					DrawAngledText(preview.Canvas, labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Depth(), format.Font(), color, axis.Pane());
 				}
 			}
 
@@ -294,7 +294,7 @@ internal partial struct LabelRenderer
 		IList firstLevel = levels[0];
 		ModelNode firstNode = (ModelNode)firstLevel[0];
 		string sample = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.Value(), firstNode.GetName(), firstNode.HasValue());
-		Size sampleSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().DrawingCanvas(), sample, 0, format.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
+		Size sampleSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, sample, 0, format.Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
 		float lineStart = 0f;
 		bool upward = true;
 		if (axis.index == 1)

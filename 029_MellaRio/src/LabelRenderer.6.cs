@@ -273,7 +273,7 @@ internal partial struct LabelRenderer
 				int leaves = CountLeaves((IValueHolder)item);
 				float span = (float)(leaves * step);
 				string text = CellTextRenderer.FormatValue(preview.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
-				Canvas measureCanvas = axis.Owner2().MeasureCanvas();
+				Canvas measureCanvas = axis.Owner2().Canvas;
 				// Text is measured at 90 degrees, matching how it is drawn below.
 				size = RotatedTextHelper.MeasureRotatedTextArea(measureCanvas, text, 90, format.Font(), new SizeF((float)bounds.Size.Width, (float)bounds.Size.Height), PatternKind.Center, PatternKind.Center);
 				float textX;

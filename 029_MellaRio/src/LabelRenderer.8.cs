@@ -70,7 +70,7 @@ internal partial struct LabelRenderer
 
             System.Drawing.Font font = format.Font();
             int rotation = format.TextRotation();
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().GetCanvas(), text, rotation, font, area, PatternKind.Center, PatternKind.Center);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, text, rotation, font, area, PatternKind.Center, PatternKind.Center);
             // Anchor point just outside the plot edge, with y positive upwards.
             double dx = (radius + distance) * System.Math.Cos(angle);
             double dy = (radius + distance) * System.Math.Sin(angle);

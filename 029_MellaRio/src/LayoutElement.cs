@@ -82,7 +82,7 @@ internal class LayoutElement : IPropertyHolder
 			}
 			// A fifth of the size, rounded up and floored at 4; e.g. size 30 gives 6, size 10
 			// gives 4.
-			int num = (int)Math.Ceiling((double)this.metrics.Size * 0.2);
+			int num = (int)Math.Ceiling((double)this.metrics.GetFontHeight() * 0.2);
 			if (num < 4)
 			{
 				return 4;
@@ -94,7 +94,7 @@ internal class LayoutElement : IPropertyHolder
 	{
 			// Floored differently from inner padding: a result under 3 becomes 4, so 3 itself
 			// stays 3.
-			int num = (int)Math.Ceiling((double)this.metrics.Size * 0.2);
+			int num = (int)Math.Ceiling((double)this.metrics.GetFontHeight() * 0.2);
 			if (this.metrics.Font() == null)
 			{
 				return 0;
@@ -124,7 +124,7 @@ internal class LayoutElement : IPropertyHolder
 				num = 0.6f;
 				num += this.metrics.Font().Size * 0.02f;
 			}
-			int num2 = (int)Math.Ceiling((double)this.metrics.Size * (double)num);
+			int num2 = (int)Math.Ceiling((double)this.metrics.GetFontHeight() * (double)num);
 			if (num2 < 3)
 			{
 				return 3;
@@ -148,7 +148,7 @@ internal class LayoutElement : IPropertyHolder
 
 	internal System.Drawing.SizeF GetPreferredSize()
 	{
-			return new System.Drawing.SizeF((float)this.GetWidth, this.metrics.Size);
+			return new System.Drawing.SizeF((float)this.GetWidth, this.metrics.GetFontHeight());
 		}
 
 	internal float GetOffsetX()
@@ -158,7 +158,7 @@ internal class LayoutElement : IPropertyHolder
 				return 0f;
 			}
 			// Shifts left by a quarter of the size, e.g. -5 for size 20.
-			return -(this.metrics.Size * 0.25f);
+			return -(this.metrics.GetFontHeight() * 0.25f);
 		}
 
 	internal float GetOffsetY()
@@ -178,7 +178,7 @@ internal class LayoutElement : IPropertyHolder
 				num = 0.6f;
 				num += this.metrics.Font().Size * 0.02f;
 			}
-			int num2 = (int)Math.Ceiling((double)this.metrics.Size * (double)num);
+			int num2 = (int)Math.Ceiling((double)this.metrics.GetFontHeight() * (double)num);
 			if (num2 < 3)
 			{
 				return 3f;

@@ -155,12 +155,12 @@ internal class ShapePainter4 : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(pathPoints, pathSegments, guides, adjustValues, textRects, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
 		// Without a set colour the renderer would receive an empty colour, so a white default is
 		// applied before it is read.
-		if (Shape.getSelectionHandler().IsEmpty())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().SetColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout90, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
-		renderer.SetRotation(Shape.getAngle());
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout90, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, rect);
 		RenderContent();
 	}

@@ -338,7 +338,7 @@ internal partial struct LabelRenderer
             }
             if (index == 0)
             {
-                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), RecordTableEnumerator.Decrypt("", 8), painter.Depth(), painter.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
+                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, RecordTableEnumerator.Decrypt("", 8), painter.Depth(), painter.Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
                 axis.Painter().SetWidth(sample.Width * axis.Painter().Width() / baseWidth);
             }
         }

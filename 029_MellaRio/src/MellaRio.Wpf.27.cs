@@ -393,13 +393,13 @@ internal class GuidedShape : ShapeRenderer4
 		Point[] vertexPoints = NoPoints;
 		RectangleF coordinates = new RectangleF((float)x, (float)y, (float)width, (float)height);
 		PathGeometry2 geometry = new PathGeometry2(Vertices, Segments, null, null, null, geometryWidth, geometryHeight, minX, minY, vertexPoints);
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector2, x, y, width, height, Shape.getFormat().getForeColor(), Shape.getFormat().getBackColor(), Shape.getSelectionHandler().getMode(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector2, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation, hidden and locked state are copied onto the renderer before Render, which
 		// draws using them.
-		renderer.SetRotation((float)Shape.getAngle());
-		renderer.SetHidden(Shape.getIsHidden());
-		renderer.SetLocked(Shape.getIsLocked());
-		renderer.Render(Canvas, Shape, coordinates);
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.FlipHorizontal = Shape.getIsHidden();
+		renderer.FlipVertical = Shape.getIsLocked();
+		renderer.Draw(Canvas, Shape, coordinates);
 	}
 }
 internal class ShapeStyle6

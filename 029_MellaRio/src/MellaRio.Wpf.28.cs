@@ -12,7 +12,7 @@ internal partial struct PieChartRenderer
 	/// </summary>
 	private static bool IsLabelVisible(Canvas canvas, float startAngle, float endAngle, float sweepAngle, float radius, float explosion, RectangleF labelBounds, DataLabelRenderer label)
 	{
-		PagePreview frame = label.Source().Frame();
+		PagePreview frame = label.Source().Preview();
 		GraphicsPath framePath = new GraphicsPath();
 		RectangleF frameRect = new RectangleF((float)(-frame.Width() / 2), (float)(-frame.Height() / 2), (float)frame.Width(), (float)frame.Height());
 		framePath.AddRectangle(frameRect);

@@ -264,8 +264,8 @@ internal partial class AxisScaleSolver
         else
         {
             available = horizontal
-                ? (int)layout.Model().GetGridStyle().GetWidth()
-                : (int)layout.Model().GetGridStyle().GetHeight();
+                ? (int)layout.Model().GetGridStyle().OffsetY()
+                : (int)layout.Model().GetGridStyle().Margin();
         }
 
         bool compact = false;

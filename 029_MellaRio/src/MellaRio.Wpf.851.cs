@@ -80,11 +80,11 @@ internal class RightArrowShape : ShapeRenderer4
             };
         }
         PathGeometry2 geometry = new PathGeometry2(pathPoints, pathCommands, guides, adjustments, null, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BentConnector5, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getFillColor(), geometry);
-        renderer.SetRotation(Shape.getAngle());
-        renderer.SetHidden(Shape.getIsHidden());
-        renderer.SetLocked(Shape.getIsLocked());
-        renderer.Render(Canvas, Shape, bounds);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BentConnector5, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+        renderer.Rotation = Shape.getAngle();
+        renderer.FlipHorizontal = Shape.getIsHidden();
+        renderer.FlipVertical = Shape.getIsLocked();
+        renderer.Draw(Canvas, Shape, bounds);
     }
 
     

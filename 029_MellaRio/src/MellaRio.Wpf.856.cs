@@ -102,13 +102,13 @@ internal class FrameShape2 : ShapeRenderer4
         PathGeometry2 geometry = new PathGeometry2(pathPoints, pathCommands, guides, adjustments, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
         // A default fill is replaced with white so the callout body is opaque; this changes the
         // shape's own fill setting, not just this render.
-        if (Shape.getSelectionHandler().isDefault())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().setFillColor(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout2, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getFillColor(), geometry);
-        renderer.SetRotation(Shape.getAngle());
-        renderer.Render(Canvas, Shape, bounds);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout2, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+        renderer.Rotation = Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
         // Text is drawn after the geometry so it sits on top of the filled body.
         base.RenderContent();
     }

@@ -5,7 +5,7 @@ using System.IO;
 
 internal class MetafileRenderer
 {
-	internal static void RenderToMetafile(CellRecordWriter4 page, Stream output, ChartImageOptions options, ConverterSetting setting)
+	internal static void RenderToMetafile(CellRecordWriter4 page, Stream output, ChartCanvas options, ConverterSetting setting)
 	{
 		int[] size = new int[2]
 		{
@@ -24,9 +24,9 @@ internal class MetafileRenderer
 			{
 				metafileGraphics.PageUnit = GraphicsUnit.Point;
 				metafileGraphics.Clear(Color.White);
-				ChartPageRenderer renderer = (ChartPageRenderer)options;
+				ChartPainter2 renderer = (ChartPainter2)options;
 				renderer.IsMetafileOutput = true;
-				renderer.ImageType = setting.ChartImageType;
+				renderer.ImageFormat = setting.ChartImageType;
 				renderer.Render((ChartPageData)page, metafileGraphics);
 				options.Complete();
 				metafileGraphics.Save();

@@ -146,7 +146,7 @@ internal class MultiPathShape : ShapeRenderer4
 		}
 		for (int i = 0; i < count; i++)
 		{
-			if (!Shape.getSelectionHandler().IsNone())
+			if (!Shape.getSelectionHandler().IsVisible)
 			{
 				brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), paths[i]);
 				Canvas.FillPath(brush, paths[i]);

@@ -23,27 +23,27 @@ internal class MultiPathShape2 : ShapeRenderer2
       float num2 = 1f;
       PointF[] p = new PointF[10];
       GraphicsPath graphicsPath = new GraphicsPath();
-      int count = this.Item.Cursor.Adjustments.Count;
+      int count = this.Item.Cursor.Items.Count;
       // With one adjustment, id 327 sets the head length and any other id sets the shaft inset.
       // With two, both apply in order. With none, or with more than two, defaults are used: a
       // 100-high box gives a shaft of 100 - 2 * 23.37 = 53.27.
       switch (count)
       {
         case 1:
-          if (((PathCommand) this.Item.Cursor.Adjustments[0]).GetId() == 327)
+          if (((PathToken) this.Item.Cursor.Items[0]).Code == 327)
           {
-            num2 = bounds.Width - Convert.ToSingle(((PathCommand) this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f * bounds.Width;
+            num2 = bounds.Width - Convert.ToSingle(((PathToken) this.Item.Cursor.Items[0]).Value) / 21600f * bounds.Width;
             num1 = bounds.Height - 2f * (bounds.Height * 0.2336574f);
           }
           else
           {
             num2 = bounds.Width * 0.74703705f;
-            num1 = bounds.Height - 2f * (Convert.ToSingle(((PathCommand) this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f * bounds.Height);
+            num1 = bounds.Height - 2f * (Convert.ToSingle(((PathToken) this.Item.Cursor.Items[0]).Value) / 21600f * bounds.Height);
           }
           break;
         case 2:
-          num2 = bounds.Width - Convert.ToSingle(((PathCommand) this.Item.Cursor.Adjustments[0]).GetValue()) / 21600f * bounds.Width;
-          num1 = bounds.Height - 2f * (Convert.ToSingle(((PathCommand) this.Item.Cursor.Adjustments[1]).GetValue()) / 21600f * bounds.Height);
+          num2 = bounds.Width - Convert.ToSingle(((PathToken) this.Item.Cursor.Items[0]).Value) / 21600f * bounds.Width;
+          num1 = bounds.Height - 2f * (Convert.ToSingle(((PathToken) this.Item.Cursor.Items[1]).Value) / 21600f * bounds.Height);
           break;
         default:
           num1 = bounds.Height - 2f * (bounds.Height * 0.2336574f);

@@ -425,7 +425,7 @@ internal class PackageWriter4
 			return;
 		}
 		this.DefinedNames = new ImageRelationsBuilder();
-		ShapeCollection shapes = this.Workbook.ActiveCell().GetShapes();
+		ShapeCollection shapes = this.Workbook.ActiveCell().GetExistingHeaderFooterShapes();
 		if (shapes == null || shapes.Count == 0)
 		{
 			return;

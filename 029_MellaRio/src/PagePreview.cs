@@ -6,7 +6,7 @@ using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PagePreview : IRecordReader
+internal partial class PagePreview : IRecordReader
 {
 	private Canvas canvas;
 	private LogarithmicAxis horizontalBar;
@@ -74,13 +74,13 @@ internal class PagePreview : IRecordReader
 		activePage = 2;
 		styleSet = new ContextHolder();
 		canvasViewport = new CellViewport(this, this, AreaKind.Canvas, BrushStyle.Canvas);
-		canvasViewport.__ne7f6c011776e8db7cd330b54(480);
-		canvasViewport.__n6b86b273ff34fce19d6b804e(288);
+		canvasViewport.Width = 480;
+		canvasViewport.Height = 288;
 		canvasViewport.__n4e07408562bedb8b60ce05c1();
-		canvasViewport.gau(font);
+		canvasViewport.SetFont(font);
 		if (!color.IsEmpty)
 		{
-			canvasViewport.gau(color);
+			canvasViewport.Color(color);
 		}
 
 		horizontalBar = new LogarithmicAxis(this, ElementKind.HorizontalBar);
@@ -123,10 +123,10 @@ internal class PagePreview : IRecordReader
 
 	public int Width()
 	{
-			if (canvasViewport.__n4523540f1504cd17100c4835() == 0)
+			if (canvasViewport.Width == 0)
 				return 1;
 
-			return canvasViewport.__n4523540f1504cd17100c4835();
+			return canvasViewport.Width;
 		}
 
 	public void Width(int value)
@@ -134,15 +134,15 @@ internal class PagePreview : IRecordReader
 			if (value < 1)
 				throw new Exception(RecordTableEnumerator.b("E40A3AA628A096705201972763A229E6BC59", 10));
 
-			canvasViewport.__ne7f6c011776e8db7cd330b54(value);
+			canvasViewport.Width = value;
 		}
 
 	public int Height()
 	{
-			if (canvasViewport.__n535fa30d7e25dd8a49f15367() == 0)
+			if (canvasViewport.Height == 0)
 				return 1;
 
-			return canvasViewport.__n535fa30d7e25dd8a49f15367();
+			return canvasViewport.Height;
 		}
 
 	public void Height(int value)
@@ -150,7 +150,7 @@ internal class PagePreview : IRecordReader
 			if (value < 1)
 				throw new Exception(RecordTableEnumerator.b("F81A045760AAEBFC8739B85D5384EF340390BE65DEFB7D5945A32F359D3E82", 13));
 
-			canvasViewport.__n6b86b273ff34fce19d6b804e(value);
+			canvasViewport.Height = value;
 		}
 
 	public int OffsetX()
@@ -514,10 +514,10 @@ internal class PagePreview : IRecordReader
 	}
 
 	internal Font FontValue()
-	{ return canvasViewport.__n670671cd97404156226e5079(); }
+	{ return canvasViewport.Font(); }
 
 	internal Color ColorValue()
-	{ return canvasViewport.__n4e07408562bedb8b60ce05c1(); }
+	{ return canvasViewport.Color(); }
 
 	internal int DpiValueHost()
 	{ return dpiValue; }
@@ -567,8 +567,8 @@ internal class PagePreview : IRecordReader
 	{
 		get
 		{
-			CanvasHost().gat().aelo();
-			int snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
+			CanvasHost().Line.UpdateThemeColor();
+			int snapRectangle = CanvasHost().Line.ComputeWidth();
 			if (snapRectangle > 1)
 			{
 				return new Size(Width() + snapRectangle, Height() + snapRectangle);
@@ -580,8 +580,8 @@ internal class PagePreview : IRecordReader
 
 	internal Rectangle CenteredBounds()
 	{
-			CanvasHost().gat().aelo();
-			int snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
+			CanvasHost().Line.UpdateThemeColor();
+			int snapRectangle = CanvasHost().Line.ComputeWidth();
 			int scaleWidth = snapRectangle / 2;
 			int originRectangle = scaleWidth;
 
@@ -611,8 +611,8 @@ internal class PagePreview : IRecordReader
 
 	public void RenderPreview()
 	{
-		CanvasHost().gat().aelo();
-		CanvasHost().gas().aimf();
+		CanvasHost().Line.UpdateThemeColor();
+		CanvasHost().Fill().ApplyStyleDefaults();
 		renderPending = true;
 		if (CanRenderPage())
 			LayoutPlanner.RenderElement(this);
@@ -650,9 +650,9 @@ internal class PagePreview : IRecordReader
 		Rectangle clipRect;
 		float w, h;
 
-		snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
-		CanvasHost().gat().aelo();
-		CanvasHost().gas().aimf();
+		snapRectangle = CanvasHost().Line.ComputeWidth();
+		CanvasHost().Line.UpdateThemeColor();
+		CanvasHost().Fill().ApplyStyleDefaults();
 		imgSize = PageSize;
 		clipRect = new Rectangle(0, 0, imgSize.Width, imgSize.Height);
 
@@ -671,8 +671,8 @@ internal class PagePreview : IRecordReader
 
 		if (AllowZoom)
 		{
-			CanvasHost().gas().__n5feceb66ffc86f38d952786c(clipRect);
-			CanvasHost().gat().aelk(rtImg);
+			CanvasHost().Fill().FillArea(clipRect);
+			CanvasHost().Line.DrawRectangle(rtImg);
 			return;
 		}
 
@@ -691,8 +691,8 @@ internal class PagePreview : IRecordReader
 		path.AddLine(x, y + height - r * 2, x, y + r);
 		path.AddArc(x, y, r * 2, r * 2, 180f, 90f);
 		path.CloseFigure();
-		CanvasHost().gas().__n5feceb66ffc86f38d952786c(path);
-		CanvasHost().gat().aelk(path);
+		CanvasHost().Fill().FillArea(path);
+		CanvasHost().Line.DrawPath(path);
 	}
 
 	private void SavePicture()

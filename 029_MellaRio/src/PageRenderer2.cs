@@ -246,13 +246,13 @@ internal partial class DataLabelRenderer : IWorkbookStream
     private ChartSeries2 FindSeries()
     {
         ChartSeries2 series = null;
-        if (this.source.gar() is ChartSeries2)
+        if (this.source.Source is ChartSeries2)
         {
-            series = (ChartSeries2)this.source.gar();
+            series = (ChartSeries2)this.source.Source;
         }
-        else if (this.source.gar() is LayoutNode)
+        else if (this.source.Source is LayoutNode)
         {
-            series = ((LayoutNode)this.source.gar()).GetParentHost().fzp();
+            series = ((LayoutNode)this.source.Source).GetParentHost().fzp();
         }
 
         return series;
@@ -368,7 +368,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
     internal int GetFontTier()
     {
         // With no font there is nothing to measure, so 0 is returned before the size is read.
-        if (this.Source().__n670671cd97404156226e5079() == null)
+        if (this.Source().Font() == null)
         {
             return 0;
         }
@@ -376,7 +376,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
         float factor;
         // Fonts of 6pt or smaller use the larger factor, so small text is not scaled down as
         // sharply.
-        if (this.Source().__n670671cd97404156226e5079().Size <= 6f)
+        if (this.Source().Font().Size <= 6f)
         {
             factor = 0.6f;
         }
@@ -396,7 +396,7 @@ internal partial class DataLabelRenderer : IWorkbookStream
 
     internal int GetLineHeight()
     {
-        if (this.Source().__n670671cd97404156226e5079() == null)
+        if (this.Source().Font() == null)
         {
             return 0;
         }

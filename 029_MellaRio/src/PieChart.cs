@@ -439,8 +439,8 @@ internal class PieChart : IDisposable
   }
   this.SetExplode(explode);
   DataLabelRenderer dataLabels = series.DataLabels();
-  this.LabelFont = dataLabels.Source().__n670671cd97404156226e5079();
-  this.SetLabelColor(dataLabels.Source().__n4e07408562bedb8b60ce05c1());
+  this.LabelFont = dataLabels.Source().Font();
+  this.SetLabelColor(dataLabels.Source().Color());
   this.Layout();
   if (this.ShowLabels)
   {
@@ -504,13 +504,13 @@ internal class PieChart : IDisposable
     ratio = 0.01;
    }
    float fontSize;
-   if (label.Source().gat().HasKind())
+   if (label.Source().Line.HasKind())
    {
-    fontSize = preview.__n5feceb66ffc86f38d952786c() * 0.175f;
+    fontSize = preview.Width() * 0.175f;
    }
    else
    {
-    fontSize = preview.__n5feceb66ffc86f38d952786c() * 0.2f;
+    fontSize = preview.Width() * 0.2f;
    }
    float height = preview.Height();
    SizeF size = PieChartRenderer.MeasureText(canvas, preview.PageListHost(), series.SeriesIndex(), node.IndexInParent(), ratio, fontSize, height, 0d);
@@ -537,9 +537,9 @@ internal class PieChart : IDisposable
      AdjustCenteredLabel(slice, ref location, angle, size);
      RectangleF customRect = new RectangleF(RenderHelpers.CeilingToInt(location.X), RenderHelpers.CeilingToInt(location.Y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
      preview.aiok(ref customRect);
-     label.Source().gac = RenderHelpers.CloneRectangle(Rectangle.Round(customRect));
-     label.Source().gaz();
-     location = new PointF(label.Source().gab.X, label.Source().gab.Y);
+     label.Source().OriginalBounds = RenderHelpers.CloneRectangle(Rectangle.Round(customRect));
+     label.Source().UpdateBounds();
+     location = new PointF(label.Source().Bounds.X, label.Source().Bounds.Y);
      break;
     default:
      location = slice.__n5feceb66ffc86f38d952786c(0.47f, out angle);

@@ -55,7 +55,7 @@ internal partial struct PieChartRenderer
       percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_4, percentFormat, options.ShowLegendKey());
     }
     string separator = CellTextRenderer.FormatCellText(options);
-    System.Drawing.Font font = options.Source().GetFont();
+    System.Drawing.Font font = options.Source().Font();
     int num = options.GetIndex();
     PatternKind horizontalAlign = options.GetHorizontalAlign();
     PatternKind verticalAlign = options.GetVerticalAlign();

@@ -106,14 +106,14 @@ internal partial struct PieChartRenderer
 
         string separator = CellTextRenderer.FormatCellText(label);
         Font font = label.Source().Font();
-        Color color = label.Source().TextColor();
+        Color color = label.Source().Color();
         int rotation = label.GetIndex();
         PatternKind horzAlign = label.GetHorizontalAlign();
         PatternKind vertAlign = label.GetVerticalAlign();
         SizeF keySize = new SizeF((float)label.GetLayoutMode(), (float)label.GetLineHeight());
-        label.Source().LayoutBounds = new Rectangle((int)bounds.X, (int)bounds.Y, (int)bounds.Width, (int)bounds.Height);
-        label.Source().DrawBounds = label.Source().LayoutBounds;
-        label.Source().UpdateLayout();
+        label.Source().OriginalBounds = new Rectangle((int)bounds.X, (int)bounds.Y, (int)bounds.Width, (int)bounds.Height);
+        label.Source().Bounds = label.Source().OriginalBounds;
+        label.Source().UpdateBounds();
 
         int x;
         if (label.ShowLegendKey())

@@ -412,11 +412,11 @@ internal partial struct PieChartRenderer
             float fontSize;
             if (labels.Source().GetTextFormat().IsAutoScaled())
             {
-                fontSize = preview.BaseFontSize() * 0.175f;
+                fontSize = preview.Width() * 0.175f;
             }
             else
             {
-                fontSize = preview.BaseFontSize() * 0.2f;
+                fontSize = preview.Width() * 0.2f;
             }
             // ratio temporarily holds the combined value for measuring and is recomputed below for
             // drawing.
@@ -541,11 +541,11 @@ internal partial struct PieChartRenderer
             // position comes from ActualBounds.
             if (labels.GetAnchor() == LabelPosition.Custom)
             {
-                labels.Source().RequestedBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
+                labels.Source().OriginalBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
                     RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-                labels.Source().UpdateLayout();
-                labelX = labels.Source().ActualBounds.X;
-                labelY = labels.Source().ActualBounds.Y;
+                labels.Source().UpdateBounds();
+                labelX = labels.Source().Bounds.X;
+                labelY = labels.Source().Bounds.Y;
             }
             RectangleF textBounds = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
             DrawCellText(canvas, preview, seriesIndex, index - 1, ratio, textBounds, values[0]);

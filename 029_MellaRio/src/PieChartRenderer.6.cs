@@ -263,9 +263,9 @@ internal partial struct PieChartRenderer
 
             float fontSize;
             if (labels.Source().GetFormat().UsesSmallFont())
-                fontSize = preview.GetBaseFontSize() * 0.175f;
+                fontSize = preview.Width() * 0.175f;
             else
-                fontSize = preview.GetBaseFontSize() * 0.2f;
+                fontSize = preview.Width() * 0.2f;
 
             // A zero total gives a fixed 0.01 share instead of dividing by zero.
             double labelValue = total == 0d ? 0.01 : mainValues[k] / total;
@@ -351,11 +351,11 @@ internal partial struct PieChartRenderer
             // returned by the layout replaces the computed one.
             if (labels.GetAnchor() == LabelPosition.Custom)
             {
-                labels.Source().ManualBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
+                labels.Source().OriginalBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
                     RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-                labels.Source().UpdateLayout();
-                labelX = labels.Source().Location.X;
-                labelY = labels.Source().Location.Y;
+                labels.Source().UpdateBounds();
+                labelX = labels.Source().Bounds.X;
+                labelY = labels.Source().Bounds.Y;
             }
 
             RectangleF labelRect = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
@@ -386,9 +386,9 @@ internal partial struct PieChartRenderer
 
             float fontSize;
             if (labels.Source().GetFormat().UsesSmallFont())
-                fontSize = preview.GetBaseFontSize() * 0.175f;
+                fontSize = preview.Width() * 0.175f;
             else
-                fontSize = preview.GetBaseFontSize() * 0.2f;
+                fontSize = preview.Width() * 0.2f;
 
             double barHeight = Math.Abs(secondValues[k]) / secondTotal * 2d * barSize;
             double labelX = barLeft;
@@ -417,11 +417,11 @@ internal partial struct PieChartRenderer
 
             if (labels.GetAnchor() == LabelPosition.Custom)
             {
-                labels.Source().ManualBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
+                labels.Source().OriginalBounds = new Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY),
                     RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-                labels.Source().UpdateLayout();
-                labelX = labels.Source().Location.X;
-                labelY = labels.Source().Location.Y;
+                labels.Source().UpdateBounds();
+                labelX = labels.Source().Bounds.X;
+                labelY = labels.Source().Bounds.Y;
             }
 
             RectangleF labelRect = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);

@@ -138,11 +138,11 @@ internal partial struct PieChartRenderer
 				// offsets the wider glyphs.
 				if (!label.Source().GetTextFormat().IsBold())
 				{
-					fontSize = preview.GetFontSize() * 0.2f;
+					fontSize = preview.Width() * 0.2f;
 				}
 				else
 				{
-					fontSize = preview.GetFontSize() * 0.175f;
+					fontSize = preview.Width() * 0.175f;
 				}
 				double ratio;
 				// When every value is zero, a fixed ratio of 0.01 stands in so the percentage text
@@ -179,9 +179,9 @@ internal partial struct PieChartRenderer
 				if (label.GetAnchor() == LabelPosition.Manual)
 				{
 					label.Source().Bounds = new System.Drawing.Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY), RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-					label.Source().Arrange();
-					labelX = label.Source().ArrangedBounds.X;
-					labelY = label.Source().ArrangedBounds.Y;
+					label.Source().UpdateBounds();
+					labelX = label.Source().Bounds.X;
+					labelY = label.Source().Bounds.Y;
 				}
 				System.Drawing.RectangleF labelRect = new System.Drawing.RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
 				DrawCellText(canvas, preview, seriesIndex, pointIndex, ratio, labelRect, 0d);
@@ -324,11 +324,11 @@ internal partial struct PieChartRenderer
 				float fontSize;
 				if (!label.Source().GetTextFormat().IsBold())
 				{
-					fontSize = preview.GetFontSize() * 0.2f;
+					fontSize = preview.Width() * 0.2f;
 				}
 				else
 				{
-					fontSize = preview.GetFontSize() * 0.175f;
+					fontSize = preview.Width() * 0.175f;
 				}
 				double ratio;
 				if (total == 0d)
@@ -360,9 +360,9 @@ internal partial struct PieChartRenderer
 				if (label.GetAnchor() == LabelPosition.Manual)
 				{
 					label.Source().Bounds = new System.Drawing.Rectangle(RenderHelpers.CeilingToInt(labelX), RenderHelpers.CeilingToInt(labelY), RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-					label.Source().Arrange();
-					labelX = label.Source().ArrangedBounds.X;
-					labelY = label.Source().ArrangedBounds.Y;
+					label.Source().UpdateBounds();
+					labelX = label.Source().Bounds.X;
+					labelY = label.Source().Bounds.Y;
 				}
 				System.Drawing.RectangleF labelRect = new System.Drawing.RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
 				DrawCellText(canvas, preview, seriesIndex, pointIndex, ratio, labelRect, 0d);

@@ -10,7 +10,7 @@ internal partial struct PieChartRenderer
         // Auto size shrinks the plot so outside labels fit. Labels are laid out on a trial inner
         // rectangle only to find which ones overlap; those grouped ones are then left out of the
         // shift measure.
-        if (series.Workbook().OverlayHost().IsAutoSize())
+        if (series.Workbook().OverlayHost().IsEnabled())
         {
             float inset = 0f;
             inset = ComputeLabelInset(bounds, series);
@@ -188,11 +188,11 @@ internal partial struct PieChartRenderer
             float spacing;
             if (!label.Source().GetFrame().HasBorder())
             {
-                spacing = preview.FontSize() * 0.2f;
+                spacing = preview.Width() * 0.2f;
             }
             else
             {
-                spacing = preview.FontSize() * 0.175f;
+                spacing = preview.Width() * 0.175f;
             }
             double ratio;
             // With an all-zero series every slice gets a nominal 1% share, so MeasureText never
@@ -298,10 +298,10 @@ internal partial struct PieChartRenderer
             // computed outside-end spot.
             if (label.GetAnchor() == LabelPosition.Custom)
             {
-                label.Source().ManualBounds = new Rectangle(RenderHelpers.CeilingToInt(x), RenderHelpers.CeilingToInt(y), RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
-                label.Source().UpdateLayout();
-                x = label.Source().Location.X;
-                y = label.Source().Location.Y;
+                label.Source().OriginalBounds = new Rectangle(RenderHelpers.CeilingToInt(x), RenderHelpers.CeilingToInt(y), RenderHelpers.CeilingToInt(labelSize.Width), RenderHelpers.CeilingToInt(labelSize.Height));
+                label.Source().UpdateBounds();
+                x = label.Source().Bounds.X;
+                y = label.Source().Bounds.Y;
             }
             RectangleF labelBounds = new RectangleF((float)x, (float)y, labelSize.Width, labelSize.Height);
             // Both running angles advance by this slice's sweep so the next slice starts where

@@ -124,7 +124,7 @@ internal partial struct PieChartRenderer2
 		}
 		string percent = CellRenderer2.FormatValue(chartView.RendererHost(), A_4, left, flag);
 		string separator = CellRenderer2.ResolveCellText(label);
-		Font cr = label.GetDocument().GetFont();
+		Font cr = label.GetDocument().CellFont();
 		int single = label.GetIndex();
 		PatternKind horizontalAlign = label.GetHorizontalAlign();
 		PatternKind verticalAlign = label.GetVerticalAlign();
@@ -296,8 +296,8 @@ internal partial struct PieChartRenderer2
 		}
 		string percent = CellRenderer2.FormatValue(A_1.RendererHost(), A_4, left, flag);
 		string separator = CellRenderer2.ResolveCellText(label);
-		Font cr = label.GetDocument().GetFont();
-		Color white = label.GetDocument().GetColor();
+		Font cr = label.GetDocument().CellFont();
+		Color white = label.GetDocument().FontColor();
 		int single = label.GetIndex();
 		PatternKind horizontalAlign = label.GetHorizontalAlign();
 		PatternKind verticalAlign = label.GetVerticalAlign();

@@ -26,113 +26,113 @@ internal class PolygonShape2 : ShapeRenderer2 {
 		// Which case applies depends only on how many adjustments are stored and, for one to
 		// three, on the ids in stored order; an order or mix not listed leaves all four insets at
 		// zero.
-		count = Item.Cursor.aire.Count;
+		count = Item.Cursor.Items.Count;
 		switch (count) {
 			// With a single adjustment, 327 sets sideInset, 328 headInset, 329 headDepth, and any
 			// other id sets stemInset; the rest fall back to defaults.
 			case 1:
-				if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327) {
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327) {
 					// Defaults in 21600ths of the bounds: headInset 5200 (about 24% of width),
 					// headDepth 2630, stemInset 8193; 0.25462964 equals 5500 / 21600 for
 					// sideInset.
 					headInset = bounds.Width * 5200.0f / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 329) {
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 329) {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
 				else {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 				}
 				break;
 
 			case 2:
-				if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 328) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329) {
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329) {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 330) {
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 330) {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 330) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 330) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 329 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 330) {
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 329 && ((PathToken)Item.Cursor.Items[1]).Code == 330) {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
 				}
 				break;
 
 			case 3:
-				if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[2]).ayot() == 329) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[2]).ayos()) / 21600.0f;
+				if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328 && ((PathToken)Item.Cursor.Items[2]).Code == 329) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
 					stemInset = bounds.Width * 8193.0f / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329 && ((PathCommand)Item.Cursor.aire[2]).ayot() == 330) {
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329 && ((PathToken)Item.Cursor.Items[2]).Code == 330) {
 					headInset = bounds.Width * 5200.0f / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[2]).ayos()) / 21600.0f;
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329 && ((PathCommand)Item.Cursor.aire[2]).ayot() == 330) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f;
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329 && ((PathToken)Item.Cursor.Items[2]).Code == 330) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f;
 					sideInset = bounds.Height * 0.25462964f;
-					headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[2]).ayos()) / 21600.0f;
+					headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
 				}
-				else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[2]).ayot() == 330) {
-					headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-					sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
+				else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328 && ((PathToken)Item.Cursor.Items[2]).Code == 330) {
+					headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+					sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
 					headDepth = bounds.Height * 2630.0f / 21600.0f;
-					stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[2]).ayos()) / 21600.0f;
+					stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
 				}
 				break;
 
 			// Four adjustments are read by position with no id check: index 0 is sideInset, 1
 			// headInset, 2 headDepth, 3 stemInset.
 			case 4:
-				headInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[1]).ayos()) / 21600.0f;
-				sideInset = bounds.Height * (Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) / 21600.0f);
-				headDepth = bounds.Height * Convert.ToSingle(((PathCommand)Item.Cursor.aire[2]).ayos()) / 21600.0f;
-				stemInset = bounds.Width * Convert.ToSingle(((PathCommand)Item.Cursor.aire[3]).ayos()) / 21600.0f;
+				headInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[1]).Value) / 21600.0f;
+				sideInset = bounds.Height * (Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600.0f);
+				headDepth = bounds.Height * Convert.ToSingle(((PathToken)Item.Cursor.Items[2]).Value) / 21600.0f;
+				stemInset = bounds.Width * Convert.ToSingle(((PathToken)Item.Cursor.Items[3]).Value) / 21600.0f;
 				break;
 
 			// Zero adjustments, or more than four, use all defaults.

@@ -92,40 +92,40 @@ internal class PresetGeometryShape : ShapeRenderer2
         int adjust2 = 0;
         // With no stored entries the earlier adjustValues stay in place; otherwise they are
         // replaced by the pair chosen below.
-        if (Item.Cursor.aire.Count > 0)
+        if (Item.Cursor.Items.Count > 0)
         {
-            int count = Item.Cursor.aire.Count;
+            int count = Item.Cursor.Items.Count;
             // An entry tagged 327 sets the first value and 328 sets the second; the other slot
             // keeps its default.
             if (count == 1)
             {
-                if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327)
+                if (((PathToken)Item.Cursor.Items[0]).Code == 327)
                 {
-                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                     adjust2 = 5400;
                 }
-                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328)
+                else if (((PathToken)Item.Cursor.Items[0]).Code == 328)
                 {
                     adjust1 = 11796480;
-                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                 }
             }
             else if (count == 2)
             {
-                if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 328)
+                if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 328)
                 {
-                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
-                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[1]).ayos());
+                    adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+                    adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
                 }
-                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329)
+                else if (((PathToken)Item.Cursor.Items[0]).Code == 327 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
                 {
-                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust1 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                     adjust2 = 5400;
                 }
-                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329)
+                else if (((PathToken)Item.Cursor.Items[0]).Code == 328 && ((PathToken)Item.Cursor.Items[1]).Code == 329)
                 {
                     adjust1 = 11796480;
-                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust2 = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                 }
             }
             else

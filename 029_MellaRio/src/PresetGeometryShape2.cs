@@ -32,12 +32,12 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         // Only the first adjust value is read, and any further ones are ignored.
-        if (this.Item.Cursor.AdjustValues.Count > 0)
+        if (this.Item.Cursor.Items.Count > 0)
         {
             // Convert.ToInt32 throws if the stored value cannot be converted.
             this.adjustments = new int[]
 			{
-				System.Convert.ToInt32(((PathCommand)this.Item.Cursor.AdjustValues[0]).GetValue())
+				System.Convert.ToInt32(((PathToken)this.Item.Cursor.Items[0]).Value)
 			};
         }
         else

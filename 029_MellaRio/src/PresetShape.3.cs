@@ -36,58 +36,58 @@ internal class PresetShape : ShapeRenderer2
         int first = 0;
         int second = 0;
         int third = 0;
-        if (Item.Cursor.Adjustments.Count > 0)
+        if (Item.Cursor.Items.Count > 0)
         {
-            int count = Item.Cursor.Adjustments.Count;
+            int count = Item.Cursor.Items.Count;
             switch (count)
             {
                 case 1:
-                    if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == FirstAdjust)
+                    if (((PathToken)Item.Cursor.Items[0]).Code == FirstAdjust)
                     {
-                        first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+                        first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                         second = 19400;
                         third = 7200;
                     }
-                    else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == SecondAdjust)
+                    else if (((PathToken)Item.Cursor.Items[0]).Code == SecondAdjust)
                     {
                         first = 13000;
-                        second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+                        second = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                         third = 7200;
                     }
                     else
                     {
                         first = 13000;
                         second = 19400;
-                        third = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+                        third = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                     }
                     break;
                 case 2:
-                    if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == FirstAdjust
-                        && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == SecondAdjust)
+                    if (((PathToken)Item.Cursor.Items[0]).Code == FirstAdjust
+                        && ((PathToken)Item.Cursor.Items[1]).Code == SecondAdjust)
                     {
-                        first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-                        second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+                        first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+                        second = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
                         third = 7200;
                     }
-                    else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == FirstAdjust
-                        && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == ThirdAdjust)
+                    else if (((PathToken)Item.Cursor.Items[0]).Code == FirstAdjust
+                        && ((PathToken)Item.Cursor.Items[1]).Code == ThirdAdjust)
                     {
-                        first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
+                        first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
                         second = 19400;
-                        third = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+                        third = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
                     }
-                    else if (((PathCommand)Item.Cursor.Adjustments[0]).GetIndex() == SecondAdjust
-                        && ((PathCommand)Item.Cursor.Adjustments[1]).GetIndex() == ThirdAdjust)
+                    else if (((PathToken)Item.Cursor.Items[0]).Code == SecondAdjust
+                        && ((PathToken)Item.Cursor.Items[1]).Code == ThirdAdjust)
                     {
                         first = 13000;
-                        second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-                        third = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
+                        second = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+                        third = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
                     }
                     break;
                 case 3:
-                    first = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[0]).GetValue());
-                    second = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[1]).GetValue());
-                    third = Convert.ToInt32(((PathCommand)Item.Cursor.Adjustments[2]).GetValue());
+                    first = Convert.ToInt32(((PathToken)Item.Cursor.Items[0]).Value);
+                    second = Convert.ToInt32(((PathToken)Item.Cursor.Items[1]).Value);
+                    third = Convert.ToInt32(((PathToken)Item.Cursor.Items[2]).Value);
                     break;
                 default:
                     first = 13000;

@@ -40,7 +40,7 @@ internal class PresetShape2 : ShapeRenderer2 {
         bounds = new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height);
         Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-        commands = Item.Cursor.aire;
+        commands = Item.Cursor.Items;
         // The adjustment ids 327..330 map to the four handle values. Any handle that is not
         // present keeps the default shown here.
         adjust1 = -1800;
@@ -50,20 +50,20 @@ internal class PresetShape2 : ShapeRenderer2 {
 
         // The array is only replaced when commands exist, so an empty list keeps the previous
         // adjustValues.
-        if (Item.Cursor.aire.Count > 0) {
-            foreach (PathCommand command in commands) {
-                if (command.ayot() == 329) {
+        if (Item.Cursor.Items.Count > 0) {
+            foreach (PathToken command in commands) {
+                if (command.Code == 329) {
                     // Convert.ToInt32 throws if the stored value cannot be converted to an int.
-                    adjust3 = System.Convert.ToInt32(command.ayos());
+                    adjust3 = System.Convert.ToInt32(command.Value);
                 } else {
-                    if (command.ayot() == 330) {
-                        adjust4 = System.Convert.ToInt32(command.ayos());
+                    if (command.Code == 330) {
+                        adjust4 = System.Convert.ToInt32(command.Value);
                     } else {
-                        if (command.ayot() == 328) {
-                            adjust2 = System.Convert.ToInt32(command.ayos());
+                        if (command.Code == 328) {
+                            adjust2 = System.Convert.ToInt32(command.Value);
                         } else {
-                            if (command.ayot() == 327) {
-                                adjust1 = System.Convert.ToInt32(command.ayos());
+                            if (command.Code == 327) {
+                                adjust1 = System.Convert.ToInt32(command.Value);
                             }
                         }
                     }

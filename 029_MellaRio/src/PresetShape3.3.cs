@@ -77,7 +77,7 @@ internal class PresetShape3 : ShapeRenderer2
 		Canvas.SaveState();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
-		ArrayList adjustments = Item.Cursor.Adjustments;
+		ArrayList adjustments = Item.Cursor.Items;
 		int adjust1 = -8280;
 		int adjust2 = 24300;
 		int adjust3 = -1800;
@@ -86,25 +86,25 @@ internal class PresetShape3 : ShapeRenderer2
 		// repeated id lets the last one win.
 		if (adjustments.Count > 0)
 		{
-			foreach (PathCommand command in adjustments)
+			foreach (PathToken command in adjustments)
 			{
-				if (command.GetId() == 327)
+				if (command.Code == 327)
 				{
 					// Convert.ToInt32 rounds fractional values to the nearest integer and throws
 					// on values outside the Int32 range.
-					adjust1 = Convert.ToInt32(command.GetValue());
+					adjust1 = Convert.ToInt32(command.Value);
 				}
-				if (command.GetId() == 328)
+				if (command.Code == 328)
 				{
-					adjust2 = Convert.ToInt32(command.GetValue());
+					adjust2 = Convert.ToInt32(command.Value);
 				}
-				if (command.GetId() == 329)
+				if (command.Code == 329)
 				{
-					adjust3 = Convert.ToInt32(command.GetValue());
+					adjust3 = Convert.ToInt32(command.Value);
 				}
-				if (command.GetId() == 330)
+				if (command.Code == 330)
 				{
-					adjust4 = Convert.ToInt32(command.GetValue());
+					adjust4 = Convert.ToInt32(command.Value);
 				}
 			}
 			adjustValues = new int[] { adjust1, adjust2, adjust3, adjust4 };

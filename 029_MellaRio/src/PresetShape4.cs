@@ -20,7 +20,7 @@ internal class PresetShape4 : ShapeRenderer2
 		RectangleF destRect = new RectangleF(num, num2, num3, num4);
 		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-		ArrayList aire = Item.Cursor.aire;
+		ArrayList aire = Item.Cursor.Items;
 		int num5 = 23400;
 		int num6 = 24400;
 		int num7 = 25200;
@@ -29,51 +29,51 @@ internal class PresetShape4 : ShapeRenderer2
 		int num10 = 4050;
 		int num11 = 23400;
 		int num12 = 4050;
-		if (Item.Cursor.aire.Count > 0)
+		if (Item.Cursor.Items.Count > 0)
 		{
 			foreach (object obj in aire)
 			{
-				PathCommand spr = (PathCommand)obj;
-				if (spr.ayot() == 334)
+				PathToken spr = (PathToken)obj;
+				if (spr.Code == 334)
 				{
 					// Convert.ToInt32 throws on a value that is not numeric or lies outside the
 					// int range, which aborts the whole draw.
-					num12 = Convert.ToInt32(spr.ayos());
+					num12 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 328)
+				if (spr.Code == 328)
 				{
-					num6 = Convert.ToInt32(spr.ayos());
+					num6 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 329)
+				if (spr.Code == 329)
 				{
-					num7 = Convert.ToInt32(spr.ayos());
+					num7 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 330)
+				if (spr.Code == 330)
 				{
-					num8 = Convert.ToInt32(spr.ayos());
+					num8 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 331)
+				if (spr.Code == 331)
 				{
-					num9 = Convert.ToInt32(spr.ayos());
+					num9 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 332)
+				if (spr.Code == 332)
 				{
-					num10 = Convert.ToInt32(spr.ayos());
+					num10 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 333)
+				if (spr.Code == 333)
 				{
-					num11 = Convert.ToInt32(spr.ayos());
+					num11 = Convert.ToInt32(spr.Value);
 					continue;
 				}
-				if (spr.ayot() == 327)
+				if (spr.Code == 327)
 				{
-					num5 = Convert.ToInt32(spr.ayos());
+					num5 = Convert.ToInt32(spr.Value);
 					continue;
 				}
 			}

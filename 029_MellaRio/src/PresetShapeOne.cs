@@ -151,13 +151,13 @@ internal class PresetShapeOne : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, Int32.MinValue, Int32.MinValue, connectionSites);
 		// When selection is enabled the handler colour is forced to white before it is passed to
 		// the renderer.
-		if (Shape.getSelectionHandler().isEnabled())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().setColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getColor(), geometry);
-		renderer.SetRotation((float)Shape.getAngle());
-		renderer.Render(Canvas, Shape, bounds);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Draw(Canvas, Shape, bounds);
 		// The content is drawn after the outline so that it sits on top.
 		base.RenderContent();
 	}

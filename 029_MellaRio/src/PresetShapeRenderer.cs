@@ -30,7 +30,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
 
         // Faces are filled only when there is a fill; a zero depth falls back to a plain white
         // rectangle.
-        if (!Shape.getSelectionHandler().isEmpty()) {
+        if (!Shape.getSelectionHandler().IsVisible) {
             if (depth != 0) {
                 int variant = Shape.level;
                 // Each orientation fills the front face unshaded and the two side faces with a

@@ -136,14 +136,14 @@ internal class PresetShapeTwo : ShapeRenderer4
 			this.adjustValues = new int[] { adjust1, adjust2, adjust3, adjust4, adjust5, adjust6, adjust7, adjust8 };
 		}
 		PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, Int32.MinValue, Int32.MinValue, connectionSites);
-		if (Shape.getSelectionHandler().isEnabled())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().setColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		// The kind value selects the accent-bar callout drawing in the shared renderer.
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().getColor(), geometry);
-		renderer.SetRotation((float)Shape.getAngle());
-		renderer.Render(Canvas, Shape, bounds);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}
 }

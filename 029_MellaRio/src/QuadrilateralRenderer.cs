@@ -63,9 +63,9 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 		Brush lightBrush = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), centerPath, 1f, 0f);
 		Brush centerBrush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), centerPath);
 
-		// Fills are skipped when vsc is true, and outlines when avic is true. Both checks are
+		// Fills are skipped when IsVisible is true, and outlines when avic is true. Both checks are
 		// independent of each other.
-		if( !Shape.getSelectionHandler().vsc())
+		if( !Shape.getSelectionHandler().IsVisible)
 		{
 			Canvas.FillPolygon(lightBrush, topSide);
 			Canvas.FillPolygon(darkBrush, rightSide);

@@ -130,16 +130,16 @@ internal class RadialGauge2 : ShapeRenderer4
         {
             adjustValues = new int[1] { 1800 };
         }
-        if (Shape.getSelectionHandler().vsf())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().vsd(System.Drawing.Color.White);
+            Shape.getSelectionHandler().OutlineColor = System.Drawing.Color.White;
         }
         PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Formulas, adjustValues, TextBoxRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionSites);
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracePair, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracePair, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
         // Rotation has to be set before drawing, as the next call paints with whatever angle is
         // current.
-        renderer.akif((float)Shape.getAngle());
-        renderer.akif(Canvas, Shape, bounds);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
         // Text is drawn after the outline, so it sits on top of the brace strokes.
         RenderContent();
     }

@@ -25,7 +25,7 @@ class RadialSegmentPathBuilder:ShapeRenderer2
 			{
 			// The first value is read on a scale of 10800, so 10800 puts the inner corners at the
 			// centre and 0 pushes them out to the height's edges.
-			ratio=System.Convert.ToSingle(((PathCommand)Item.Cursor.Items[0]).GetValue())/10800f;
+			ratio=System.Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value)/10800f;
 
 			inset=height/2f*(1f-ratio);
 			}

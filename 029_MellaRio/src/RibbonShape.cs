@@ -135,15 +135,15 @@ int adjust8;
 
 				// A shape with no fill is given white, so the outline is drawn filled rather than
 				// see-through.
-				if (Shape.getSelectionHandler().IsEmpty())
+				if (Shape.getSelectionHandler().HasFill())
 				{
-					Shape.getSelectionHandler().SetColor(Color.White);
+					Shape.getSelectionHandler().OutlineColor = Color.White;
 				}
 				ShapeRenderer9 renderer;
-				renderer=new ShapeRenderer9(ShapeKind3.Ribbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+				renderer=new ShapeRenderer9(ShapeKind3.Ribbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 				// Rotation is applied by the renderer, so bounds stay the unrotated box.
-				renderer.SetRotation(((float) Shape.getAngle()));
-				renderer.Render(Canvas, Shape, bounds);
+				renderer.Rotation = ((float) Shape.getAngle());
+				renderer.Draw(Canvas, Shape, bounds);
 				// Label text is drawn after the outline so it sits on top of the fill.
 				base.RenderContent();
 		}

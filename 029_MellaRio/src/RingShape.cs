@@ -14,9 +14,9 @@ __n5feceb66ffc86f38d952786c(RectangleF bounds)
         float left = CurrentX, top = CurrentY;
         float width = Item.Bounds.Width, height = Item.Bounds.Height;
         float ratio = 0f;
-        if (Item.Cursor.aire.Count > 0)
+        if (Item.Cursor.Items.Count > 0)
         {
-            ratio = Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) /
+            ratio = Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) /
                 21600f;
         }
         else

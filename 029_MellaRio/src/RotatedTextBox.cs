@@ -114,18 +114,18 @@ internal class RotatedTextBox : IDocumentSession
         {
             return;
         }
-        if (viewport.Owner() is LogarithmicAxis && viewport.Preview().OverlayHost().IsSuspended())
+        if (viewport.Source is LogarithmicAxis && viewport.Preview().OverlayHost().IsSuspended())
         {
             return;
         }
-        Canvas canvas = viewport.Preview().GetCanvas();
-        TextRenderingHint oldHint = viewport.Preview().GetCanvas().TextRenderingHint();
+        Canvas canvas = viewport.Preview().Canvas;
+        TextRenderingHint oldHint = viewport.Preview().Canvas.TextRenderingHint();
         if (viewport.Preview().CanvasHost().TextOptions().AntiAlias() && viewport.TextOptions().AntiAlias())
         {
             canvas.TextRenderingHint(TextRenderingHint.AntiAlias);
         }
 
-        viewport.UpdateLayout();
+        viewport.UpdateBounds();
         int centerX = viewport.Bounds.X + viewport.Bounds.Width / 2;
         int centerY = viewport.Bounds.Y + viewport.Bounds.Height / 2;
         RectangleF area = new RectangleF((float)(-textSize.Width / 2), (float)(-textSize.Height / 2), (float)textSize.Width, (float)textSize.Height);
@@ -144,7 +144,7 @@ internal class RotatedTextBox : IDocumentSession
         }
         else
         {
-            RotatedTextHelper.DrawRotatedTextBounds(canvas, area, Title(), 0, viewport.Font(), viewport.FontColor(), HorizontalAlignment(), Secondary());
+            RotatedTextHelper.DrawRotatedTextBounds(canvas, area, Title(), 0, viewport.Font(), viewport.Color(), HorizontalAlignment(), Secondary());
         }
 
         canvas.ResetTransform();
@@ -164,12 +164,12 @@ internal class RotatedTextBox : IDocumentSession
             alignment.Vertical(StringAlignment.Center);
             RectangleF area = new RectangleF(0f, 0f, bounds.Width, bounds.Height);
             TextBlockLayout layout = new TextBlockLayout(area, alignment, TextRuns(), Context().Font());
-            RectangleF measured = layout.Layout(Context().Preview().GetCanvas());
+            RectangleF measured = layout.Layout(Context().Preview().Canvas);
             size = new Size((int)(measured.Width + 0.5), (int)(measured.Height + 0.5));
         }
         else
         {
-            Canvas canvas = viewport.Preview().GetCanvas();
+            Canvas canvas = viewport.Preview().Canvas;
             if (Title().Length > 0 && Title().Substring(Title().Length - 1, 1) == RecordTableEnumerator.GetString("", 9))
             {
                 string trimmed = Title().Substring(0, Title().Length - 1);

@@ -17,11 +17,11 @@ internal class RoundRectShape : ShapeRenderer2
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
-		bool flag = Item.Cursor.Adjustments.Count > 0;
+		bool flag = Item.Cursor.Items.Count > 0;
 		Single single;
 		if (flag)
 		{
-			single = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathCommand)Item.Cursor.Adjustments[0]).GetValue()) / 21600f;
+			single = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Item.Cursor.Items[0]).Value) / 21600f;
 		}
 		else
 		{

@@ -80,10 +80,10 @@ class RoundedTabPathBuilder:ShapeRenderer2
 			else if(Item.GetTextPosition()==ShapeKind2.Right||Item.GetTextPosition()==ShapeKind2.RightCenter)
 				textBounds.Width-=indent;
 
-		textBounds.X+=(float)Item.GetOffset().GetX();
+		textBounds.X+=(float)Item.Marker.GetLeft();
 
 		// Moving the text down by 20% of the height keeps it below the top wave.
-		textBounds.Y+=(float)Item.GetOffset().GetY()+0.2f*Item.GetHeight();
+		textBounds.Y+=(float)Item.Marker.GetTop()+0.2f*Item.GetHeight();
 
 		// A box shorter than one line of the font grows to the font height, centred on the old
 		// box, so the text is not clipped.

@@ -37,7 +37,7 @@ internal class RoundedTabShape : ShapeRenderer4
 		Brush brush4 = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), graphicsPath4, 0.8f, 0f);
 		GraphicsPath graphicsPath5 = this.CreateTabPath(x, y, width, height, 4);
 		Brush brush5 = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), graphicsPath5, 0.8f, 0f);
-		if (!Shape.getSelectionHandler().IsNoFill())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			Canvas.FillPath(brush, graphicsPath);
 			Canvas.FillPath(brush2, graphicsPath2);

@@ -70,7 +70,7 @@ internal class ScrollShape : ShapeRenderer4
         {
             case 1:
             case 2:
-                if (!Shape.getSelectionHandler().IsNoFill())
+                if (!Shape.getSelectionHandler().IsVisible)
                 {
                     GraphicsPath gp = new GraphicsPath();
                     // Each arc's bounding box is the full width and 2 * round high, placed so the
@@ -101,7 +101,7 @@ internal class ScrollShape : ShapeRenderer4
                 break;
             case 3:
             case 4:
-                if (!Shape.getSelectionHandler().IsNoFill())
+                if (!Shape.getSelectionHandler().IsVisible)
                 {
                     GraphicsPath gp1 = new GraphicsPath();
                     gp1.AddArc(px + width / 2, py, width, 2 * round, 270, -90);

@@ -59,8 +59,8 @@ internal class SegmentedBar : ShapeRenderer2
 		{
 			rectangleF.Width -= num;
 		}
-		rectangleF.X += (float)Item.GetMargins().GetLeft() + Item.GetWidth() / 8f;
-		rectangleF.Y += (float)Item.GetMargins().GetTop();
+		rectangleF.X += (float)Item.Marker.GetLeft() + Item.GetWidth() / 8f;
+		rectangleF.Y += (float)Item.Marker.GetTop();
 		// When the box is shorter than one line of text, it is grown to the font height around its
 		// centre; for a height 10 and font 16 it moves up by 3.
 		if (rectangleF.Height < Item.GetFont().Height)

@@ -985,29 +985,29 @@ internal partial struct SeriesRenderer
 						contentBounds = new Rectangle((int)trendline.Location.X - contentSize.Width / 2, (int)trendline.Location.Y + 10, contentSize.Width, contentSize.Height);
 					}
 					content.Source().Bounds = contentBounds;
-					content.Source().Arrange();
-					RectangleF textBounds = new RectangleF(content.Source().ActualBounds.X, content.Source().ActualBounds.Y, content.Source().GetWidth(), content.Source().ActualBounds.Height);
+					content.Source().UpdateBounds();
+					RectangleF textBounds = new RectangleF(content.Source().Bounds.X, content.Source().Bounds.Y, content.Source().GetWidth(), content.Source().Bounds.Height);
 					DrawLabelText(canvas, textBounds, content);
 				}
 				else if (text != "")
 				{
 					DataLabelRenderer label = trendline.Content;
 					SizeF area = new SizeF((float)trendline.Style.GetPlotArea().GetWidth(), (float)trendline.Style.GetPlotArea().GetHeight());
-					Size textSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, label.GetIndex(), label.Source().GetFont(), area, label.GetHorizontalAlign(), label.GetVerticalAlign());
+					Size textSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, label.GetIndex(), label.Source().Font(), area, label.GetHorizontalAlign(), label.GetVerticalAlign());
 					Rectangle labelBounds = new Rectangle((int)trendline.Location.X - textSize.Width - 8, (int)trendline.Location.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 					if (isBarChart)
 					{
 						labelBounds = new Rectangle((int)trendline.Location.X - textSize.Width / 2, (int)trendline.Location.Y + 10, textSize.Width, textSize.Height);
 					}
 					label.Source().Bounds = labelBounds;
-					label.Source().Arrange();
-					RectangleF actualBounds = new RectangleF(label.Source().ActualBounds.X, label.Source().ActualBounds.Y, label.Source().ActualBounds.Width, label.Source().ActualBounds.Height);
+					label.Source().UpdateBounds();
+					RectangleF actualBounds = new RectangleF(label.Source().Bounds.X, label.Source().Bounds.Y, label.Source().Bounds.Width, label.Source().Bounds.Height);
 					trendline.Style.GetPlotArea().Clamp(ref actualBounds);
 					RectangleF frame = actualBounds;
 					frame.Inflate(0f, 4f);
-					label.Source().GetBackground().Fill(frame);
-					label.Source().GetBorder().Draw(frame);
-					CellTextRenderer.DrawRotatedText(canvas, label, Rectangle.Round(actualBounds), text, label.GetIndex(), label.Source().GetFont(), label.Source().GetColor(), label.GetHorizontalAlign(), label.GetVerticalAlign());
+					label.Source().Fill().FillArea(frame);
+					label.Source().Line.DrawRectangle(frame);
+					CellTextRenderer.DrawRotatedText(canvas, label, Rectangle.Round(actualBounds), text, label.GetIndex(), label.Source().Font(), label.Source().Color(), label.GetHorizontalAlign(), label.GetVerticalAlign());
 				}
 				continue;
 			}
@@ -1242,24 +1242,24 @@ internal partial struct SeriesRenderer
 				continue;
 			}
 			DataLabelRenderer labelContent = trendline.Content;
-			Font smallFont = new Font(labelContent.Source().GetFont().FontFamily, labelContent.Source().GetFont().Size * 0.7f);
+			Font smallFont = new Font(labelContent.Source().Font().FontFamily, labelContent.Source().Font().Size * 0.7f);
 			SizeF equationSize = new SizeF(0f, 0f);
 			if (equationLines.Count > 0)
 			{
 				if (equationLines.Count == 1)
 				{
-					equationSize = RotatedTextHelper.MeasureUnwrappedText(canvas, equation, labelContent.Source().GetFont());
+					equationSize = RotatedTextHelper.MeasureUnwrappedText(canvas, equation, labelContent.Source().Font());
 				}
 				else
 				{
-					SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)equationLines[0], labelContent.Source().GetFont());
+					SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)equationLines[0], labelContent.Source().Font());
 					equationSize.Width += partSize.Width;
 					equationSize.Height += partSize.Height;
 					partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)equationLines[1], smallFont);
 					equationSize.Width += partSize.Width;
 					if (equationLines.Count > 2)
 					{
-						partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)equationLines[2], labelContent.Source().GetFont());
+						partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)equationLines[2], labelContent.Source().Font());
 						equationSize.Width += partSize.Width;
 					}
 				}
@@ -1267,12 +1267,12 @@ internal partial struct SeriesRenderer
 			SizeF rSquaredSize = new SizeF(0f, 0f);
 			if (rSquaredLines.Count > 0)
 			{
-				SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)rSquaredLines[0], labelContent.Source().GetFont());
+				SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)rSquaredLines[0], labelContent.Source().Font());
 				rSquaredSize.Width += partSize.Width;
 				rSquaredSize.Height += partSize.Height;
 				partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)rSquaredLines[1], smallFont);
 				rSquaredSize.Width += partSize.Width;
-				partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)rSquaredLines[2], labelContent.Source().GetFont());
+				partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, (string)rSquaredLines[2], labelContent.Source().Font());
 				rSquaredSize.Width += partSize.Width;
 			}
 			float equationRise = equationSize.Height / 4f;
@@ -1293,13 +1293,13 @@ internal partial struct SeriesRenderer
 				box = new RectangleF(trendline.Location.X - boxWidth / 2f, trendline.Location.Y + 10f, boxWidth, boxHeight);
 			}
 			labelContent.Source().Bounds = Rectangle.Round(box);
-			labelContent.Source().Arrange();
-			RectangleF labelBox = new RectangleF(labelContent.Source().ActualBounds.X, labelContent.Source().ActualBounds.Y, labelContent.Source().ActualBounds.Width, labelContent.Source().ActualBounds.Height);
+			labelContent.Source().UpdateBounds();
+			RectangleF labelBox = new RectangleF(labelContent.Source().Bounds.X, labelContent.Source().Bounds.Y, labelContent.Source().Bounds.Width, labelContent.Source().Bounds.Height);
 			trendline.Style.GetPlotArea().Clamp(ref labelBox);
 			RectangleF labelFrame = labelBox;
 			labelFrame.Inflate(2f, 4f);
-			labelContent.Source().GetBackground().Fill(labelFrame);
-			labelContent.Source().GetBorder().Draw(labelFrame);
+			labelContent.Source().Fill().FillArea(labelFrame);
+			labelContent.Source().Line.DrawRectangle(labelFrame);
 			PointF position = labelBox.Location;
 			float equationIndent = 0f;
 			float rSquaredIndent = 0f;
@@ -1315,26 +1315,26 @@ internal partial struct SeriesRenderer
 			{
 				if (equationLines.Count == 1)
 				{
-					canvas.DrawString(equation, labelContent.Source().GetFont(), new SolidBrush(labelContent.Source().GetColor()), position);
+					canvas.DrawString(equation, labelContent.Source().Font(), new SolidBrush(labelContent.Source().Color()), position);
 				}
 				else
 				{
 					position.X += equationIndent;
 					position.Y += equationRise;
 					string firstPart = (string)equationLines[0];
-					canvas.DrawString(firstPart, labelContent.Source().GetFont(), new SolidBrush(labelContent.Source().GetColor()), position);
-					SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, firstPart, labelContent.Source().GetFont());
+					canvas.DrawString(firstPart, labelContent.Source().Font(), new SolidBrush(labelContent.Source().Color()), position);
+					SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, firstPart, labelContent.Source().Font());
 					position.X += partSize.Width;
 					position.Y -= equationRise;
 					string secondPart = (string)equationLines[1];
-					canvas.DrawString(secondPart, smallFont, new SolidBrush(labelContent.Source().GetColor()), position);
+					canvas.DrawString(secondPart, smallFont, new SolidBrush(labelContent.Source().Color()), position);
 					if (equationLines.Count > 2)
 					{
 						partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, secondPart, smallFont);
 						position.X += partSize.Width;
 						position.Y += equationRise;
 						string thirdPart = (string)equationLines[2];
-						canvas.DrawString(thirdPart, labelContent.Source().GetFont(), new SolidBrush(labelContent.Source().GetColor()), position);
+						canvas.DrawString(thirdPart, labelContent.Source().Font(), new SolidBrush(labelContent.Source().Color()), position);
 					}
 				}
 			}
@@ -1345,19 +1345,19 @@ internal partial struct SeriesRenderer
 				position.X += rSquaredIndent;
 				position.Y += rSquaredRise;
 				string firstPart = (string)rSquaredLines[0];
-				canvas.DrawString(firstPart, labelContent.Source().GetFont(), new SolidBrush(labelContent.Source().GetColor()), position);
-				SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, firstPart, labelContent.Source().GetFont());
+				canvas.DrawString(firstPart, labelContent.Source().Font(), new SolidBrush(labelContent.Source().Color()), position);
+				SizeF partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, firstPart, labelContent.Source().Font());
 				position.X += partSize.Width;
 				position.Y -= rSquaredRise;
 				string secondPart = (string)rSquaredLines[1];
-				canvas.DrawString(secondPart, smallFont, new SolidBrush(labelContent.Source().GetColor()), position);
+				canvas.DrawString(secondPart, smallFont, new SolidBrush(labelContent.Source().Color()), position);
 				if (rSquaredLines.Count > 2)
 				{
 					partSize = RotatedTextHelper.MeasureUnwrappedText(canvas, secondPart, smallFont);
 					position.X += partSize.Width;
 					position.Y += rSquaredRise;
 					string thirdPart = (string)rSquaredLines[2];
-					canvas.DrawString(thirdPart, labelContent.Source().GetFont(), new SolidBrush(labelContent.Source().GetColor()), position);
+					canvas.DrawString(thirdPart, labelContent.Source().Font(), new SolidBrush(labelContent.Source().Color()), position);
 				}
 			}
 		}
@@ -1368,7 +1368,7 @@ internal partial struct SeriesRenderer
 		TextAlignment alignment = new TextAlignment();
 		alignment.Horizontal(RotatedTextHelper.ToStringAlignment(label.GetHorizontalAlign()));
 		alignment.Vertical(RotatedTextHelper.ToStringAlignment(label.GetVerticalAlign()));
-		TextBlockLayout layout = new TextBlockLayout(bounds, alignment, label.Pages(), label.Source().GetFont());
+		TextBlockLayout layout = new TextBlockLayout(bounds, alignment, label.Pages(), label.Source().Font());
 		layout.Draw(canvas);
 	}
 

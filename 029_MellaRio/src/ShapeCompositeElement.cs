@@ -70,7 +70,7 @@ internal override void DrawShape()
     var brushCloudE = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), pathCloudE, 0.8f, 0);
 
     // Draw fills
-    if (!Shape.getSelectionHandler().IsEmpty())
+    if (!Shape.getSelectionHandler().IsVisible)
     {
         Canvas.FillPath(brushCloud1, pathCloud1);
         Canvas.FillPath(brushCloud2, pathCloud2);

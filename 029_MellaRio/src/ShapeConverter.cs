@@ -442,30 +442,30 @@ internal class ShapeConverter {
         if (!shape.Fill().HasFill())
             return;
         var _slBlipFill = shape.Drawing();
-        var _slBlip = target.getSelectionHandler().CreateBrushFactory();
-        target.getSelectionHandler().Assign(_slBlip);
+        var _slBlip = target.getSelectionHandler().Fill;
+        target.getSelectionHandler().Fill = _slBlip;
 
         switch (_slBlipFill.GetMode()) {
             // No fill is expressed as opaque white with the brush cleared.
             case FillKind.None:
-                target.getSelectionHandler().Assign(false);
-                target.getSelectionHandler().Assign(AdjustColor(0.0, System.Drawing.Color.White));
-                target.getSelectionHandler().Assign((BrushFactory2)null);
+                target.getSelectionHandler().IsVisible = false;
+                target.getSelectionHandler().OutlineColor = AdjustColor(0.0, System.Drawing.Color.White);
+                target.getSelectionHandler().Fill = (BrushFactory2)null;
                 break;
             case FillKind.Automatic:
-                target.getSelectionHandler().Assign(true);
+                target.getSelectionHandler().IsVisible = true;
                 break;
             case FillKind.Solid:
-                target.getSelectionHandler().Assign(false);
-                target.getSelectionHandler().Assign(AdjustColor(_slBlipFill.GetFontHandler().Transparency(), _slBlipFill.GetFontHandler().Color()));
-                target.getSelectionHandler().Assign((BrushFactory2)null);
+                target.getSelectionHandler().IsVisible = false;
+                target.getSelectionHandler().OutlineColor = AdjustColor(_slBlipFill.GetFontHandler().Transparency(), _slBlipFill.GetFontHandler().Color());
+                target.getSelectionHandler().Fill = (BrushFactory2)null;
                 break;
             case FillKind.Gradient:
-                target.getSelectionHandler().Assign(false);
+                target.getSelectionHandler().IsVisible = false;
                 ApplyGradient(shape, _slBlip.GetGradientFill());
                 break;
             case FillKind.Picture:
-                target.getSelectionHandler().Assign(false);
+                target.getSelectionHandler().IsVisible = false;
                 ApplyTexture(_slBlipFill, _slBlip.GetTextureBuilder());
                 // Picture bytes are decoded with Image.FromStream and cropped to the shape's
                 // bounds. A texture with no payload keeps only its tiling settings.
@@ -478,7 +478,7 @@ internal class ShapeConverter {
                 }
                 break;
             case FillKind.Pattern:
-                target.getSelectionHandler().Assign(false);
+                target.getSelectionHandler().IsVisible = false;
                 // Hatch colours with alpha 0 are made opaque so that the pattern stays visible.
                 _slBlip.SetHatch(EnsureOpaque(shape.Fill().ForeColor()),
                     EnsureOpaque(shape.Fill().BackColor()),
@@ -620,27 +620,27 @@ internal class ShapeConverter {
     /// border.
     /// </summary>
     private static void ApplyLine(DrawingObject shape, Shape target) {
-        target.getOutline().SetValue(!shape.Borders().Visible());
+        target.getHandleStyle().IsActive(!shape.Borders().Visible());
         if (!shape.Borders().Visible())
             return;
         var _slOutline = shape.Borders();
-        target.getOutline().SetValue(Map(_slOutline.LineStyle()));
-        target.getOutline().SetValue(Map(_slOutline.FillMode()));
+        target.getHandleStyle().Kind(Map(_slOutline.LineStyle()));
+        target.getHandleStyle().Fill(Map(_slOutline.FillMode()));
         // Line width is converted from points to pixels and rounded. For example, 0.75 pt at 96
         // dpi gives 1.0 px, and (int)(1.0+0.5) = 1. The minimum of 1 px keeps thin lines from
         // disappearing.
-        target.getOutline().SetValue((float)(int) (_slOutline.LineWidth() * shape.GetSheet().DpiY() / 72d + 0.5));
-        if (target.getOutline().GetWidth() < 1f)
-            target.getOutline().SetValue(1f);
-        target.getOutline().SetOption(AdjustColor(_slOutline.Transparency(), _slOutline.FillColor()));
+        target.getHandleStyle().BorderWidth((float)(int) (_slOutline.LineWidth() * shape.GetSheet().DpiY() / 72d + 0.5));
+        if (target.getHandleStyle().BorderWidth() < 1f)
+            target.getHandleStyle().BorderWidth(1f);
+        target.getHandleStyle().BorderColor(AdjustColor(_slOutline.Transparency(), _slOutline.FillColor()));
     }
     private static void ApplyFormat(CellFormatOptions format, Shape target) {
-        target.getOutline().SetValue(Map(format.Flags()));
-        target.getOutline().SetValue(Map(format.Weight()));
-        target.getOutline().SetOption(Map(format.Alignment()));
-        target.getOutline().SetOption(Map(format.Mode9()));
-        target.getOutline().SetOption(Map(format.Level()));
-        target.getOutline().SetValue(Map(format.Style26()));
+        target.getHandleStyle().Offset(Map(format.Flags()));
+        target.getHandleStyle().Effect(Map(format.Weight()));
+        target.getHandleStyle().Target(Map(format.Alignment()));
+        target.getHandleStyle().Origin(Map(format.Mode9()));
+        target.getHandleStyle().Mask(Map(format.Level()));
+        target.getHandleStyle().Source(Map(format.Style26()));
     }
     /// <summary>
     /// Null or empty text leaves the label, font and alignment unchanged.

@@ -42,13 +42,13 @@ internal class ShapeDrawer2 : ShapeRenderer4
 			this.adjustValues = new int[1] { adjustValue };
 		}
 		PathGeometry2 shapePath = new PathGeometry2(ShapeDrawer2.Vertices, ShapeDrawer2.Segments, ShapeDrawer2.Guides, this.adjustValues, ShapeDrawer2.TextRectangles, 21600, 21600, int.MinValue, int.MinValue, ShapeDrawer2.ConnectionPoints);
-		if (Shape.getSelectionHandler().vsf())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().vsd(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)86, num2, num3, num4, num5, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), shapePath);
-		renderer.akif(Shape.getAngle());
-		renderer.akif(Canvas, Shape, rect);
+		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)86, num2, num3, num4, num5, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, shapePath);
+		renderer.Rotation = Shape.getAngle();
+		renderer.Draw(Canvas, Shape, rect);
 		base.RenderContent();
 	}
 

@@ -104,13 +104,13 @@ internal class ShapeEight : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionSites);
 		// Forces a white selection color when the handler reports true, before it is passed to the
 		// renderer.
-		if (Shape.getSelectionHandler().vsf())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().vsd(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)105, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
-		renderer.akif((float)Shape.getAngle());
-		renderer.akif(Canvas, Shape, bounds);
+		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)105, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}
 

@@ -5,7 +5,7 @@ internal class ShapeItemPainter : ShapeRenderer4 {
 internal ShapeItemPainter(Canvas canvas, float startX, float startY, Shape shape) : base(canvas, startX, startY, shape) { }
 
 private static void DrawFrame(Canvas canvas, Shape shape) {
-    if (!shape.getSelectionHandler().isEmpty()) {
+    if (!shape.getSelectionHandler().IsVisible) {
         GraphicsPath a = new GraphicsPath();
         a.AddRectangle(shape.getBoundsRect());
         Brush b = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), a);

@@ -81,7 +81,7 @@ internal partial class ShapeNode : ConverterContext
 
     private TextLabel4 label;
 
-    private Marker marker;
+    private Margins marker;
 
     public ShapeNode Parent;
 
@@ -97,7 +97,7 @@ internal partial class ShapeNode : ConverterContext
 
     private RectangleF outerBounds;
 
-    public CursorShape Cursor;
+    public ParameterList Cursor;
 
     private ShapeData kind;
 
@@ -142,7 +142,7 @@ internal partial class ShapeNode : ConverterContext
         set { label = value; }
     }
 
-    internal Marker Marker
+    internal Margins Marker
     {
         get { return marker; }
         set { marker = value; }

@@ -215,14 +215,14 @@ class ShapeRenderer10 : ShapeRenderer4
 
         // The default fill is replaced with white before the fill colour is read below, so that
         // ShapeRenderer9 receives white rather than the default.
-        if (this.Shape.getSelectionHandler().IsDefaultFill())
+        if (this.Shape.getSelectionHandler().HasFill())
         {
             this.Shape.getSelectionHandler().FillColor(System.Drawing.Color.White);
         }
         ShapeRenderer9 cs = new ShapeRenderer9(ShapeKind3.CircularArrow, left, top, width, height, this.Shape.getHandleStyle().BorderColor(),
            this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().FillColor(), custom);
         // The rotation must be set before Draw is called for it to apply to this drawing.
-        cs.SetRotation((float)this.Shape.getAngle());
+        cs.Rotation = (float)this.Shape.getAngle();
         cs.Draw(Canvas, Shape, r);
         // This runs after the arrow has been drawn, so the content is drawn over the shape.
         base.RenderContent();

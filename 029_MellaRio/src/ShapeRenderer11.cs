@@ -47,13 +47,13 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		// coordinates taken from guides or adjustments instead of fixed values.
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRects, 21600, 21600, Unset, Unset, connectionSites, connectionDirections);
 		// An automatic fill colour is replaced by white before the renderer copies it.
-		if (Shape.getSelectionHandler().IsAutomatic())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().setColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Moon, x, y, width, height, Shape.getOutline().getWeight(), Shape.getOutline().getDashStyle(), Shape.getSelectionHandler().getColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Moon, x, y, width, height, Shape.getOutline().getWeight(), Shape.getOutline().getDashStyle(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation must be set before Draw so the path is transformed when it is drawn.
-		renderer.Rotate((float)Shape.getAngle());
+		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}

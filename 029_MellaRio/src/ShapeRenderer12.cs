@@ -51,15 +51,15 @@ internal class ShapeRenderer12 : ShapeRenderer4
 
         // When the selection handler reports true, its colour is forced to white before it is read
         // back for the renderer.
-        if (Shape.getSelectionHandler().vsf())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().vsd(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
 
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.LeftBracket, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.LeftBracket, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
         // Rotation is applied before drawing, so the outline is rotated with the shape.
-        renderer.akif((float)Shape.getAngle());
-        renderer.akif(Canvas, Shape, bounds);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
     }
 
     static ShapeRenderer12()

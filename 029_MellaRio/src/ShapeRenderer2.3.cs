@@ -251,10 +251,10 @@ internal class ShapeRenderer2 : IDisposable
                 break;
         }
 
-        textBounds.X += Item.apvb().aira();
-        textBounds.Y += Item.apvb().airc();
-        textBounds.Width -= Item.apvb().airb();
-        textBounds.Height -= Item.apvb().aird();
+        textBounds.X += (float)Item.Marker.GetLeft();
+        textBounds.Y += (float)Item.Marker.GetTop();
+        textBounds.Width -= (float)Item.Marker.GetRight();
+        textBounds.Height -= (float)Item.Marker.GetBottom();
 
         // When the inner area is shorter than the text block, it is grown to the text height and
         // moved up by half the shortfall to stay centered; e.g. area 20 and text 30 shift Y up by

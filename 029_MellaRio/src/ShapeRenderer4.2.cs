@@ -420,7 +420,7 @@ internal partial class ShapeRenderer4
                     }
                     if (listBox.ColumnIndexes() != null)
                     {
-                        shape.SetListSelection((IList)listBox.ColumnIndexes());
+                        shape.SetSegments((IList)listBox.ColumnIndexes());
                     }
                 }
                 break;
@@ -483,8 +483,8 @@ internal partial class ShapeRenderer4
     /// </summary>
     private static void ApplyFlip(CellStyle9 element, DiagramShape shape)
     {
-        shape.SetFlipVertical(element.GetView().Flip().Vertical());
-        shape.SetFlipHorizontal(element.GetView().Flip().Horizontal());
+        shape.SetLocked(element.GetView().Flip().Vertical());
+        shape.SetHidden(element.GetView().Flip().Horizontal());
     }
 
     private static bool IsDrawable(CellStyle9 element)
@@ -762,9 +762,9 @@ internal partial class ShapeRenderer4
             shape.SetFont(CreateFont(text.BuildTable()));
             shape.SetColor(Color.FromArgb(255, text.BuildTable().Color()));
         }
-        shape.SetHorizontalAlignment(ToTextRenderingHint(text.StartKind));
+        shape.SetAlignment(ToTextRenderingHint(text.StartKind));
         shape.SetTextOrientation(ToStringAlignment(text.EndKind));
-        shape.SetVerticalAlignment(ToCompositingMode(text.Style));
+        shape.SetWeight(ToCompositingMode(text.Style));
         if (!text.HasRuns)
         {
             return;
@@ -1367,7 +1367,7 @@ internal partial class ShapeRenderer4
         shadow.SetOpacity(outline.Opacity());
         shadow.SetRadius(outline.Radius());
         shadow.SetDirection(outline.Direction());
-        shape.SetShadow(shadow);
+        shape.SetLayer(shadow);
     }
 
     private static SegmentKind2 ToSegmentKind(FormulaOwner kind)

@@ -221,7 +221,7 @@ internal partial class ShapeRenderer4 : IDisposable
 
 	internal virtual void Render()
 	{
-		if (!Shape.getSelectionHandler().isEmpty())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			FillShape(Canvas, OriginX, OriginY, Shape.getBoundsRect().Width, Shape.getBoundsRect().Height);
 		}

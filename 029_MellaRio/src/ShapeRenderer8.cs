@@ -26,9 +26,9 @@ internal class ShapeRenderer8 : ShapeRenderer4
 		System.Drawing.Brush brush4 = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), path4);
 		System.Drawing.Drawing2D.GraphicsPath path5 = this.CreateBorderPath(num, num2, width, height, 4);
 		System.Drawing.Brush brush5 = GraphicsHelper.CreateFillBrushForPathScaled(Shape.getSelectionHandler(), path5, 0.8f, 0f);
-		// Fills are skipped entirely when vsc() is true. Parts 3 and 2 are filled after the rest
+		// Fills are skipped entirely when IsVisible is true. Parts 3 and 2 are filled after the rest
 		// so they sit on top of the body and the strip.
-		if (!Shape.getSelectionHandler().vsc()) {
+		if (!Shape.getSelectionHandler().IsVisible) {
 			Canvas.FillPath(brush, path);
 			Canvas.FillPath(brush2, path2);
 			Canvas.FillPath(brush4, path4);

@@ -107,14 +107,14 @@ internal class ShapeSeven : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionSites);
 		// When the selection handler reports true, its color is forced to white before that color
 		// is read for the fill below.
-		if (Shape.getSelectionHandler().vsf())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().vsd(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)104, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().vsd(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)104, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// The angle is set before drawing so the rotation applies to the path that is rendered.
-		renderer.akif((float)Shape.getAngle());
-		renderer.akif(Canvas, Shape, bounds);
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}
 

@@ -93,9 +93,9 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         // The outline is defined in a 21600 x 21600 coordinate space; the geometry scales it to
         // the shape's width and height.
         PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, adjustValues, (PointPair[])null, 21600, 21600, int.MinValue, int.MinValue, ConnectionPoints);
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Arc, x, y, width, height, Shape.getStyle().getFill(), Shape.getStyle().getLine(), Shape.getSelectionHandler().getTransform(), geometry);
-        renderer.SetRotation((float)Shape.getAngle());
-        renderer.Render(Canvas, Shape, bounds);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Arc, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, bounds);
     }
 
     static ShapeTypeRenderer()

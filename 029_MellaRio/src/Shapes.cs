@@ -58,7 +58,7 @@ internal class ShapePainter : ShapeRenderer4
 		RectangleF bounds = new RectangleF(OriginX, OriginY, Shape.getWidth(), Shape.getHeight());
 
 		// The fill is drawn before the outline so the ring and cross lines stay on top of it.
-		if (!Shape.getSelectionHandler().isNoFill())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			GraphicsPath path = new GraphicsPath();
 			path.AddEllipse(bounds);

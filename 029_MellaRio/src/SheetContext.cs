@@ -1027,7 +1027,7 @@ Workbook.GetBookIndex(), Worksheet.RowCount);
                     Worksheet2 sheet = clonedWorkbook.Records().GetWorksheet(i);
                     if (sheet == clonedWorkbook)
                         continue;
-                    Worksheet2 target = workbook.FindWorksheet(sheet.SheetName);
+                    Worksheet2 target = workbook.FindWorksheet(sheet.SheetName());
                     if (target == null)
                         continue;
                     int[] sheetIndexes = clonedWorkbook.Records().GetReferences().FindIndex(

@@ -281,7 +281,7 @@ internal partial class SheetImageRenderer
     {
         PictureShape picture = null;
         pageSetup = Context.ActiveCell();
-        ShapeCollection shapes = pageSetup.HeaderShapes();
+        ShapeCollection shapes = pageSetup.GetExistingHeaderFooterShapes();
         int section = 0;
         ItemKind kind = Options.Alignment;
         if (kind == ItemKind.Center)

@@ -56,9 +56,9 @@ struct SheetLayout
         {
             if (hasPrefix)
             {
-                return new System.Drawing.SizeF(DefaultValues.DefaultCount, element.Metrics().LineHeight());
+                return new System.Drawing.SizeF(DefaultValues.DefaultCount, element.Metrics().GetFontHeight());
             }
-            return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().LineHeight());
+            return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().GetFontHeight());
         }
         float width = nameSize.Height * DefaultValues.DefaultRatio;
         float height = nameSize.Height;
@@ -306,7 +306,7 @@ struct SheetLayout
             }
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(x + markerSize.Width, y, textWidth, textHeight);
             System.Drawing.SizeF textSize = canvas.MeasureString(text, element.Metrics().Font());
-            canvas.DrawString(text, element.Metrics().Font(), new System.Drawing.SolidBrush(element.Metrics().TextColor()), textBounds);
+            canvas.DrawString(text, element.Metrics().Font(), new System.Drawing.SolidBrush(element.Metrics().Color()), textBounds);
             if (totalWidth > boundsWidth - CellPadding)
             {
                 x += itemWidth;
@@ -437,7 +437,7 @@ struct SheetLayout
         }
         if ((result.Width == 0f))
         {
-            return new System.Drawing.SizeF(0f, element.Metrics().LineHeight());
+            return new System.Drawing.SizeF(0f, element.Metrics().GetFontHeight());
         }
         return result;
     }
@@ -517,7 +517,7 @@ struct SheetLayout
         System.Drawing.SizeF labelsSize = MeasureLabelsSize(canvas, element, series);
         if ((labelsSize.Width == 0.0f))
         {
-            return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().LineHeight());
+            return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().GetFontHeight());
         }
         float width = (labelsSize.Height * ContentRatio);
         float height = labelsSize.Height;
@@ -527,7 +527,7 @@ struct SheetLayout
     {
         if (!element.Metrics().IsEnabled())
         {
-            return element.Metrics().SavedSize();
+            return element.Metrics().GetPixelSize();
         }
         SampleCollection2 samples = series.Points();
         int width;
@@ -569,9 +569,9 @@ struct SheetLayout
                 width = element.Metrics().Preview().Width();
             }
         }
-        if (height > element.Metrics().Preview().CanvasHost().ZoomWidth() - (2 * ArrayConstantReader.Margin))
+        if (height > element.Metrics().Preview().CanvasHost().Height - (2 * ArrayConstantReader.Margin))
         {
-            height = element.Metrics().Preview().CanvasHost().ZoomWidth() - (2 * ArrayConstantReader.Margin);
+            height = element.Metrics().Preview().CanvasHost().Height - (2 * ArrayConstantReader.Margin);
         }
         return new System.Drawing.Size(width, height);
     }
@@ -596,7 +596,7 @@ struct SheetLayout
                 x = (preview.CenteredBounds().Right - margin - size.Width);
                 if (element.Metrics().Preview().ZoomControlHost().HasTitle())
                 {
-                    y = (preview.CenteredBounds().Y + margin + element.Metrics().Preview().ZoomControlHost().TitleViewport().OriginalBounds.Height + spacing);
+                    y = (preview.CenteredBounds().Y + margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 }
                 else
                 {
@@ -626,7 +626,7 @@ struct SheetLayout
                 break;
             case LayoutMode2.Top:
                 x = ((preview.Width() - size.Width) / 2);
-                y = (preview.CenteredBounds().Y + margin + element.Metrics().Preview().ZoomControlHost().TitleViewport().OriginalBounds.Height + spacing);
+                y = (preview.CenteredBounds().Y + margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 bounds.Y += size.Height + spacing;
                 bounds.Height -= size.Height + spacing;
                 break;
@@ -657,7 +657,7 @@ struct SheetLayout
                 x = (width - margin - size.Width);
                 if (element.Metrics().Preview().ZoomControlHost().HasTitle())
                 {
-                    y = (margin + element.Metrics().Preview().ZoomControlHost().TitleViewport().OriginalBounds.Height + spacing);
+                    y = (margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 }
                 else
                 {
@@ -677,8 +677,8 @@ struct SheetLayout
                 bounds.Width -= size.Width + spacing;
                 break;
             case LayoutMode2.NotDocked:
-                x = element.Metrics().ManualX();
-                y = element.Metrics().ManualY();
+                x = element.Metrics().GetPixelLeft();
+                y = element.Metrics().GetPixelTop();
                 element.Metrics().OriginalBounds.X = ((int)((x)));
                 element.Metrics().OriginalBounds.Y = ((int)((y)));
                 element.Metrics().OriginalBounds.Size = size;
@@ -690,7 +690,7 @@ struct SheetLayout
                 break;
             case LayoutMode2.Top:
                 x = ((width - size.Width) / 2);
-                y = (margin + element.Metrics().Preview().ZoomControlHost().TitleViewport().OriginalBounds.Height + spacing);
+                y = (margin + element.Metrics().Preview().ZoomControlHost().Context().OriginalBounds.Height + spacing);
                 bounds.Y += size.Height + spacing;
                 bounds.Height -= size.Height + spacing;
                 break;
@@ -707,7 +707,7 @@ struct SheetLayout
         CellViewport metrics = element.Metrics();
         if (!metrics.IsEnabled())
         {
-            System.Drawing.Size savedSize = metrics.SavedSize();
+            System.Drawing.Size savedSize = metrics.GetPixelSize();
             System.Drawing.SizeF fitSize = MeasureFitSize(canvas, element, new System.Drawing.SizeF(preview.Width(), preview.Height()));
             RenderHelpers.CeilingToInt(preferredSize.Width + fitSize.Width);
             switch (element.Mode())
@@ -736,7 +736,7 @@ struct SheetLayout
         if ((element.Mode() == LayoutMode2.Top) || (element.Mode() == LayoutMode2.Bottom)
             || ((element.Mode() == LayoutMode2.NotDocked) && !element.Visible()))
         {
-            System.Drawing.SizeF area = new System.Drawing.SizeF((float)(preview.Width() - 2 * ArrayConstantReader.Margin), (float)(preview.CanvasHost().ZoomWidth() / 2 - ArrayConstantReader.Margin));
+            System.Drawing.SizeF area = new System.Drawing.SizeF((float)(preview.Width() - 2 * ArrayConstantReader.Margin), (float)(preview.CanvasHost().Height / 2 - ArrayConstantReader.Margin));
             System.Drawing.SizeF fitSize = MeasureFitSize(canvas, element, area);
             int itemWidth = RenderHelpers.CeilingToInt(preferredSize.Width + fitSize.Width);
             int availableWidth = RenderHelpers.RoundToInt(area.Width) - innerPadding;
@@ -752,7 +752,7 @@ struct SheetLayout
                 element.IsVisible(false);
                 width = innerPadding + columns * itemWidth + outerPadding;
                 height = RenderHelpers.CeilingToInt((float)itemCount / (float)columns) * (RenderHelpers.CeilingToInt(fitSize.Height) + outerPadding) + 2 * innerPadding;
-                int maxHeight = preview.CanvasHost().ZoomWidth() / 2 - ArrayConstantReader.Margin;
+                int maxHeight = preview.CanvasHost().Height / 2 - ArrayConstantReader.Margin;
                 if (height > maxHeight)
                 {
                     int total = 0;
@@ -778,15 +778,15 @@ struct SheetLayout
                 width = innerPadding + totalWidth + outerPadding;
                 height = RenderHelpers.CeilingToInt(wrappedSize.Height + 2 * innerPadding);
             }
-            if (height > preview.CanvasHost().ZoomWidth() - 2 * ArrayConstantReader.Margin)
+            if (height > preview.CanvasHost().Height - 2 * ArrayConstantReader.Margin)
             {
-                height = preview.CanvasHost().ZoomWidth() - 2 * ArrayConstantReader.Margin;
+                height = preview.CanvasHost().Height - 2 * ArrayConstantReader.Margin;
             }
         }
         else
         {
             element.IsVisible(true);
-            int maxHeight = preview.CanvasHost().ZoomWidth() - 2 * ArrayConstantReader.Margin;
+            int maxHeight = preview.CanvasHost().Height - 2 * ArrayConstantReader.Margin;
             int maxWidth = preview.Width() / 3;
             System.Drawing.SizeF area = new System.Drawing.SizeF((float)maxWidth, (float)maxHeight);
             System.Drawing.SizeF fitSize = MeasureFitSize(canvas, element, area);
@@ -832,7 +832,7 @@ struct SheetLayout
         {
             return element.GetPreferredSize();
         }
-        return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().LineHeight());
+        return new System.Drawing.SizeF(element.GetLabelWidth(), element.Metrics().GetFontHeight());
     }
     internal static System.Drawing.SizeF MeasureFitSize(Canvas canvas, LayoutElement element, System.Drawing.SizeF area)
     {
@@ -909,14 +909,14 @@ struct SheetLayout
             }
             spaceX = (float)(availableWidth - cellWidth * columns) / (float)columns;
             spaceY = (float)(boundsHeight - textSize.Height * rows) / rows;
-            lineCount = RenderHelpers.CeilingToInt(textSize.Height / element.Metrics().LineHeight());
+            lineCount = RenderHelpers.CeilingToInt(textSize.Height / element.Metrics().GetFontHeight());
         }
         else
         {
             columns = itemCount;
             rows = 1;
             spaceX = (float)(boundsWidth - innerPadding - totalWidth) / (float)columns;
-            spaceY = (float)(boundsHeight - element.Metrics().LineHeight() * rows) / rows;
+            spaceY = (float)(boundsHeight - element.Metrics().GetFontHeight() * rows) / rows;
             singleRow = true;
         }
         if (spaceX < 0f)
@@ -961,9 +961,9 @@ struct SheetLayout
             {
                 canvas.DrawString(text, item.Font(), new System.Drawing.SolidBrush(item.Color()), textOrigin.X, textOrigin.Y, format);
                 System.Drawing.Size layoutSize = element.Metrics().Bounds.Size;
-                if (layoutSize.Height < element.Metrics().LineHeight())
+                if (layoutSize.Height < element.Metrics().GetFontHeight())
                 {
-                    layoutSize.Height = RenderHelpers.RoundToInt(element.Metrics().LineHeight() + 1f);
+                    layoutSize.Height = RenderHelpers.RoundToInt(element.Metrics().GetFontHeight() + 1f);
                 }
                 System.Drawing.SizeF measured = RotatedTextHelper.MeasureEllipsizedText(canvas, text, item.Font(), layoutSize);
                 x += boxSize.Width + measured.Width + 2 * outerPadding;
@@ -1054,7 +1054,7 @@ struct SheetLayout
     }
     private static int ComputeLineWidth(LayoutElement element)
     {
-        if (element.Metrics().LineHeight() <= 8f)
+        if (element.Metrics().GetFontHeight() <= 8f)
         {
             return 1;
         }

@@ -19,12 +19,12 @@ internal struct SheetLayout2
 
     private static SizeF MeasureWidestSeriesName(Canvas canvas, ShapeLayout layout)
     {
-        ElementList series = layout.Metrics().Chart().GetDataSeries();
+        ElementList series = layout.Metrics().GetSheet().GetDataSeries();
         SizeF result = new SizeF(0f, 0f);
         for (int index = 0; index < series.Count; index++)
         {
             ChartSeriesGroup group = series.ElementAt(index);
-            SizeF size = canvas.MeasureString(group.Name(), layout.Metrics().GetFont());
+            SizeF size = canvas.MeasureString(group.Name(), layout.Metrics().CellFont());
             if (result.Width < size.Width)
                 result.Width = size.Width;
             if (result.Height < size.Height)
@@ -54,7 +54,7 @@ internal struct SheetLayout2
     internal static SizeF MeasureContent(Canvas canvas, ShapeLayout layout)
     {
         SizeF nameSize = MeasureWidestSeriesName(canvas, layout);
-        bool lineKeys = HasLineKeys(layout.Metrics().Chart().GetDataSeries());
+        bool lineKeys = HasLineKeys(layout.Metrics().GetSheet().GetDataSeries());
         if (nameSize.Width == 0f)
         {
             if (lineKeys)
@@ -371,26 +371,26 @@ internal struct SheetLayout2
 
     internal static void DrawTextItems(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        if (!layout.Metrics().IsFlowLayout())
+        if (!layout.Metrics().IsEnabled())
         {
             DrawTextBlock(canvas, layout, group);
             return;
         }
         layout.Metrics().Prepare();
         int count = layout.GetEntryCount(group);
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
         SampleCollection points = group.GetPoints();
         chart.GetTitleBox().Update();
         RoundedPainter.PaintRoundedBorder(canvas, layout.Metrics());
         float maxTextHeight = chart.get_Height() / 3f;
         SizeF keySize = MeasureContent(canvas, layout);
-        int textWidth = layout.Metrics().ContentBounds.Width - CellPadding - (int)keySize.Width;
+        int textWidth = layout.Metrics().currentBounds.Width - CellPadding - (int)keySize.Width;
         SizeF textBox = new SizeF((float)textWidth, maxTextHeight);
         SizeF itemSize = MeasureItemsInBox(canvas, layout, group, textBox);
         int entryWidth = (int)(keySize.Width + itemSize.Width);
-        int areaWidth = layout.Metrics().ContentBounds.Width;
-        int areaHeight = layout.Metrics().ContentBounds.Height;
+        int areaWidth = layout.Metrics().currentBounds.Width;
+        int areaHeight = layout.Metrics().currentBounds.Height;
         int columns = DrawingUtils.RoundDown((float)(areaWidth - CellPadding) / (float)entryWidth);
         if (columns < 1)
             columns = 1;
@@ -410,23 +410,23 @@ internal struct SheetLayout2
             columnGap = (areaWidth - CellPadding - totalWidth) / count;
             rowGap = (int)((areaHeight - itemSize.Height * rows) / rows);
         }
-        float left = layout.Metrics().ContentBounds.X + CellPadding;
-        float top = layout.Metrics().ContentBounds.Y;
+        float left = layout.Metrics().currentBounds.X + CellPadding;
+        float top = layout.Metrics().currentBounds.Y;
         left += (float)columnGap / 2f;
         top += (float)rowGap / 2f;
         GraphicsState state = canvas.Save();
         canvas.ClipBounds();
-        canvas.SetClip(layout.Metrics().ContentBounds);
+        canvas.SetClip(layout.Metrics().currentBounds);
         float textInset = CellPadding;
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
-        SizeF lineSize = canvas.MeasureString(RecordTableEnumerator.GetString("", 13), layout.Metrics().GetFont(), int.MaxValue, format);
+        SizeF lineSize = canvas.MeasureString(RecordTableEnumerator.GetString("", 13), layout.Metrics().CellFont(), int.MaxValue, format);
         float lineHeight = lineSize.Height;
         ArrayList categories;
         if (group.GetLayoutMode() != AxisKind.Primary)
             categories = chart.GetDataSeries().SecondGroups();
         else
             categories = chart.GetDataSeries().FirstGroups();
-        float bottom = layout.Metrics().ContentBounds.Y + layout.Metrics().ContentBounds.Height;
+        float bottom = layout.Metrics().currentBounds.Y + layout.Metrics().currentBounds.Height;
         for (int number = 1; number <= points.Count; number++)
         {
             if (layout.IsEntryHidden(number - 1))
@@ -445,19 +445,19 @@ internal struct SheetLayout2
             if (top + keySize.Height > bottom)
                 cellHeight -= top + keySize.Height - bottom;
             RectangleF cell = new RectangleF(left + keySize.Width, top, cellWidth, cellHeight);
-            SizeF textSize = canvas.MeasureString(text, layout.Metrics().GetFont(), new SizeF((float)textWidth, maxTextHeight));
-            SizeF fitSize = canvas.MeasureString(text, layout.Metrics().GetFont(), new SizeF(cellWidth - textInset * 2f, maxTextHeight), format);
+            SizeF textSize = canvas.MeasureString(text, layout.Metrics().CellFont(), new SizeF((float)textWidth, maxTextHeight));
+            SizeF fitSize = canvas.MeasureString(text, layout.Metrics().CellFont(), new SizeF(cellWidth - textInset * 2f, maxTextHeight), format);
             float middle = cell.Y + keySize.Height / 2f;
             RectangleF textBounds = new RectangleF(cell.X + textInset, middle - lineHeight / 2f - 0.5f, fitSize.Width, fitSize.Height);
             textBounds.Height += 1f;
-            canvas.DrawString(text, layout.Metrics().GetFont(), (Brush)new SolidBrush(layout.Metrics().GetTextColor()), textBounds, format);
+            canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textBounds, format);
             if (totalWidth > areaWidth - CellPadding)
             {
                 left += entryWidth;
                 left += columnGap;
                 if (number % columns == 0)
                 {
-                    left = layout.Metrics().ContentBounds.X + CellPadding + (float)columnGap / 2f;
+                    left = layout.Metrics().currentBounds.X + CellPadding + (float)columnGap / 2f;
                     top += itemSize.Height;
                     top += rowGap;
                 }
@@ -475,7 +475,7 @@ internal struct SheetLayout2
     {
         layout.Metrics().Prepare();
         int count = layout.GetEntryCount(group);
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         chart.GetChartType();
         SampleCollection points = group.GetPoints();
         chart.GetTitleBox().Update();
@@ -487,8 +487,8 @@ internal struct SheetLayout2
         float offset = layout.GetOffset();
         float spacing = layout.GetSpacing();
         int lineCount = 1;
-        int areaWidth = layout.Metrics().ContentBounds.Width;
-        int areaHeight = layout.Metrics().ContentBounds.Height;
+        int areaWidth = layout.Metrics().currentBounds.Width;
+        int areaHeight = layout.Metrics().currentBounds.Height;
         float columnGap = 0f;
         float rowGap = 0f;
         SizeF itemSize = SizeF.Empty;
@@ -501,7 +501,7 @@ internal struct SheetLayout2
         int rows;
         if (totalWidth > areaWidth - border)
         {
-            int availableWidth = layout.Metrics().ContentBounds.Width - border - markerSize;
+            int availableWidth = layout.Metrics().currentBounds.Width - border - markerSize;
             int textWidth = availableWidth - (int)keySize.Width;
             textBox = new SizeF((float)textWidth, maxTextHeight);
             itemSize = MeasureWithinSize(canvas, layout, group, textBox);
@@ -512,7 +512,7 @@ internal struct SheetLayout2
             rows = DrawingUtils.RoundUp((float)count / (float)columns);
             columnGap = (float)(availableWidth - entryWidth * columns) / (float)columns;
             rowGap = (float)(areaHeight - itemSize.Height * rows) / rows;
-            lineCount = DrawingUtils.RoundUp(itemSize.Height / layout.Metrics().GetLineHeight());
+            lineCount = DrawingUtils.RoundUp(itemSize.Height / layout.Metrics().ComputeScale());
         }
         else
         {
@@ -533,15 +533,15 @@ internal struct SheetLayout2
         {
             rowGap = spacing;
         }
-        float left = layout.Metrics().ContentBounds.X;
-        float top = layout.Metrics().ContentBounds.Y;
+        float left = layout.Metrics().currentBounds.X;
+        float top = layout.Metrics().currentBounds.Y;
         left += border;
         left += (float)columnGap / 2f;
         if (rowGap > 0f)
             top += (float)rowGap / 2f;
         GraphicsState state = canvas.Save();
         canvas.ClipBounds();
-        canvas.SetClip(layout.Metrics().ContentBounds);
+        canvas.SetClip(layout.Metrics().currentBounds);
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
         ArrayList categories;
         if (group.GetLayoutMode() != AxisKind.Primary)
@@ -552,7 +552,7 @@ internal struct SheetLayout2
         {
             if (layout.IsEntryHidden(number - 1))
                 continue;
-            if (top > layout.Metrics().ContentBounds.Bottom)
+            if (top > layout.Metrics().currentBounds.Bottom)
                 break;
             RectangleF keyBounds = new RectangleF(left, top, keySize.Width, keySize.Height);
             DrawItemAtIndex(canvas, keyBounds, group, number - 1);
@@ -567,20 +567,20 @@ internal struct SheetLayout2
                 float cellWidth = DrawingUtils.RoundUp(textBox.Width);
                 float cellHeight = DrawingUtils.RoundUp(textBox.Height);
                 RectangleF cell = new RectangleF(textOrigin.X, textOrigin.Y, cellWidth, cellHeight);
-                canvas.DrawString(text, layout.Metrics().GetFont(), (Brush)new SolidBrush(layout.Metrics().GetTextColor()), cell, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), cell, format);
                 left += entryWidth;
                 left += columnGap;
                 if (number % columns == 0)
                 {
-                    left = layout.Metrics().ContentBounds.X + border + (float)columnGap / 2f;
+                    left = layout.Metrics().currentBounds.X + border + (float)columnGap / 2f;
                     top += itemSize.Height;
                     top += rowGap;
                 }
             }
             else
             {
-                canvas.DrawString(text, layout.Metrics().GetFont(), (Brush)new SolidBrush(layout.Metrics().GetTextColor()), textOrigin.X, textOrigin.Y, format);
-                SizeF textSize = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().GetFont(), layout.Metrics().ContentBounds.Size);
+                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
+                SizeF textSize = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().CellFont(), layout.Metrics().currentBounds.Size);
                 left += keySize.Width + textSize.Width + 2 * markerSize;
                 left += columnGap;
             }
@@ -651,7 +651,7 @@ internal struct SheetLayout2
     {
         SampleCollection points = group.GetPoints();
         SizeF result = new SizeF(0f, 0f);
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         ArrayList categories;
         if (group.GetLayoutMode() != AxisKind.Primary)
             categories = chart.GetDataSeries().SecondGroups();
@@ -661,7 +661,7 @@ internal struct SheetLayout2
         {
             for (int number = 1; number <= points.Count; number++)
             {
-                SizeF size = GraphicsUtilities.ToSizeF(TextMeasure.MeasureRotatedSize(canvas, number.ToString(), 0, layout.Metrics().GetFont(), box, PatternKind.Center, PatternKind.Center));
+                SizeF size = GraphicsUtilities.ToSizeF(TextMeasure.MeasureRotatedSize(canvas, number.ToString(), 0, layout.Metrics().CellFont(), box, PatternKind.Center, PatternKind.Center));
                 if (result.Width < size.Width)
                     result.Width = size.Width;
                 if (result.Height < size.Height)
@@ -675,13 +675,13 @@ internal struct SheetLayout2
                 SizeF size;
                 if (categories.Count < points.Count)
                 {
-                    size = canvas.MeasureString(RecordTableEnumerator.GetString("", 0), layout.Metrics().GetFont());
+                    size = canvas.MeasureString(RecordTableEnumerator.GetString("", 0), layout.Metrics().CellFont());
                 }
                 else
                 {
                     TreeNode3 category = (TreeNode3)categories[index];
                     string text = FormatCategory(chart, category, chart.IsDirty());
-                    size = GraphicsUtilities.ToSizeF(TextMeasure.MeasureRotatedSize(canvas, text, 0, layout.Metrics().GetFont(), box, PatternKind.Center, PatternKind.Center));
+                    size = GraphicsUtilities.ToSizeF(TextMeasure.MeasureRotatedSize(canvas, text, 0, layout.Metrics().CellFont(), box, PatternKind.Center, PatternKind.Center));
                 }
                 if (result.Width < size.Width)
                     result.Width = size.Width;
@@ -708,7 +708,7 @@ internal struct SheetLayout2
 
     internal static SizeF MeasureTextColumn(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         SampleCollection points = group.GetPoints();
         SizeF result = new SizeF(0f, 0f);
         ArrayList categories;
@@ -720,7 +720,7 @@ internal struct SheetLayout2
         {
             for (int number = 1; number <= points.Count; number++)
             {
-                SizeF size = canvas.MeasureString(number.ToString(), layout.Metrics().GetFont());
+                SizeF size = canvas.MeasureString(number.ToString(), layout.Metrics().CellFont());
                 result.Width += size.Width;
                 if (result.Height < size.Height)
                     result.Height = size.Height;
@@ -733,13 +733,13 @@ internal struct SheetLayout2
                 SizeF size;
                 if (categories.Count < points.Count)
                 {
-                    size = canvas.MeasureString(RecordTableEnumerator.GetString("", 16), layout.Metrics().GetFont());
+                    size = canvas.MeasureString(RecordTableEnumerator.GetString("", 16), layout.Metrics().CellFont());
                 }
                 else
                 {
                     TreeNode3 category = (TreeNode3)categories[index];
                     string text = FormatCategory(chart, category, chart.IsDirty());
-                    size = canvas.MeasureString(text, layout.Metrics().GetFont());
+                    size = canvas.MeasureString(text, layout.Metrics().CellFont());
                 }
                 result.Width += size.Width;
                 if (result.Height < size.Height)
@@ -751,7 +751,7 @@ internal struct SheetLayout2
 
     internal static SizeF MeasureBulletArea(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        SizeF size = MeasureItemsInBox(canvas, layout, group, new SizeF((float)layout.Workbook().get_Width(), layout.Workbook().get_Height() / 3f));
+        SizeF size = MeasureItemsInBox(canvas, layout, group, new SizeF((float)layout.Workbook().Width, layout.Workbook().get_Height() / 3f));
         float width = size.Height * LineSpacingFactor;
         float height = size.Height;
         return new SizeF(width, height);
@@ -759,8 +759,8 @@ internal struct SheetLayout2
 
     internal static Size MeasureLayoutSize(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        if (!layout.Metrics().IsFlowLayout())
-            return layout.Metrics().GetFixedSize();
+        if (!layout.Metrics().IsEnabled())
+            return layout.Metrics().ComputeSize();
         group.GetPoints();
         int count = layout.GetEntryCount(group);
         int width;
@@ -771,7 +771,7 @@ internal struct SheetLayout2
             || (layout.Mode() == LayoutMode2.Floating && !layout.Visible());
         if (horizontal)
         {
-            SizeF box = new SizeF((float)(layout.Workbook().get_Width() - 2 * AxisScaleSolver.EdgeMargin), (float)(plotHeight / 2 - AxisScaleSolver.EdgeMargin));
+            SizeF box = new SizeF((float)(layout.Workbook().Width - 2 * AxisScaleSolver.EdgeMargin), (float)(plotHeight / 2 - AxisScaleSolver.EdgeMargin));
             SizeF keySize = MeasureContent(canvas, layout);
             SizeF itemSize = MeasureItemsInBox(canvas, layout, group, box);
             int entryWidth = (int)(keySize.Width + itemSize.Width) + 1;
@@ -812,7 +812,7 @@ internal struct SheetLayout2
         else
         {
             int maxHeight = plotHeight - 2 * AxisScaleSolver.EdgeMargin;
-            int maxWidth = layout.Workbook().get_Width() / 3;
+            int maxWidth = layout.Workbook().Width / 3;
             SizeF box = new SizeF((float)maxWidth, (float)maxHeight);
             SizeF keySize = MeasureContent(canvas, layout);
             SizeF itemSize = MeasureItemsInBox(canvas, layout, group, box);
@@ -832,7 +832,7 @@ internal struct SheetLayout2
         float y = 0f;
         Size size = MeasureLayoutSize(canvas, layout, group);
         int chartHeight = layout.Workbook().get_Height();
-        int chartWidth = layout.Workbook().get_Width();
+        int chartWidth = layout.Workbook().Width;
         int margin = AxisScaleSolver.EdgeMargin;
         int gap = AxisScaleSolver.ControlGap;
         layout.Metrics().Bounds.Size = size;
@@ -845,7 +845,7 @@ internal struct SheetLayout2
                 break;
             case LayoutMode2.Corner:
                 x = chartWidth - margin - size.Width;
-                if (!layout.Workbook().GetSeriesFactory().IsVisible())
+                if (!layout.Workbook().GetSeriesFactory().HasLabel())
                     y = margin;
                 else
                     y = margin + layout.Workbook().GetSeriesFactory().GetTitle().Bounds.Height + gap;
@@ -860,8 +860,8 @@ internal struct SheetLayout2
                 area.Width -= size.Width + gap;
                 break;
             case LayoutMode2.Floating:
-                x = layout.Metrics().GetCustomLeft() * layout.Workbook().get_Width() / 4000;
-                y = layout.Metrics().GetCustomTop() * layout.Workbook().get_Height() / 4000;
+                x = layout.Metrics().BoundsLeft() * layout.Workbook().Width / 4000;
+                y = layout.Metrics().GetLineCount() * layout.Workbook().get_Height() / 4000;
                 break;
             case LayoutMode2.Right:
                 x = chartWidth - margin - size.Width;
@@ -885,7 +885,7 @@ internal struct SheetLayout2
     {
         SampleCollection points = group.GetPoints();
         SizeF result = new SizeF(0f, 0f);
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         ArrayList categories;
         if (group.GetLayoutMode() != AxisKind.Primary)
             categories = chart.GetDataSeries().SecondGroups();
@@ -896,7 +896,7 @@ internal struct SheetLayout2
             for (int number = 1; number <= points.Count; number++)
             {
                 string label = number.ToString();
-                SizeF size = TextMeasure.MeasureWrappedText(canvas, label, layout.Metrics().GetFont(), box);
+                SizeF size = TextMeasure.MeasureWrappedText(canvas, label, layout.Metrics().CellFont(), box);
                 if (size.Width > result.Width)
                     result.Width = size.Width;
                 if (size.Height > result.Height)
@@ -917,7 +917,7 @@ internal struct SheetLayout2
                     TreeNode3 category = (TreeNode3)categories[index];
                     text = FormatCategory(chart, category, chart.IsDirty());
                 }
-                SizeF size = TextMeasure.MeasureWrappedText(canvas, text, layout.Metrics().GetFont(), box);
+                SizeF size = TextMeasure.MeasureWrappedText(canvas, text, layout.Metrics().CellFont(), box);
                 if (size.Width > result.Width)
                     result.Width = size.Width;
                 if (size.Height > result.Height)
@@ -930,7 +930,7 @@ internal struct SheetLayout2
     internal static SizeF MeasureLabelSize(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
         int markerSize = layout.GetMarkerSize();
-        ChartView chart = layout.Metrics().Chart();
+        ChartView chart = layout.Metrics().GetSheet();
         SampleCollection points = group.GetPoints();
         SizeF result = new SizeF(0f, 0f);
         ArrayList categories;
@@ -943,7 +943,7 @@ internal struct SheetLayout2
             for (int number = 1; number <= points.Count; number++)
             {
                 string label = number.ToString();
-                SizeF size = TextMeasure.MeasureWrappedTextInSize(canvas, label, layout.Metrics().GetFont(), layout.Metrics().ContentBounds.Size);
+                SizeF size = TextMeasure.MeasureWrappedTextInSize(canvas, label, layout.Metrics().CellFont(), layout.Metrics().currentBounds.Size);
                 size.Width += 2 * markerSize;
                 result.Width += size.Width;
                 if (result.Height < size.Height)
@@ -964,7 +964,7 @@ internal struct SheetLayout2
                     TreeNode3 category = (TreeNode3)categories[index];
                     text = FormatCategory(chart, category, chart.IsDirty());
                 }
-                SizeF size = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().GetFont(), layout.Metrics().ContentBounds.Size);
+                SizeF size = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().CellFont(), layout.Metrics().currentBounds.Size);
                 size.Width += 2 * markerSize;
                 result.Width += size.Width;
                 if (result.Height < size.Height)
@@ -984,8 +984,8 @@ internal struct SheetLayout2
         float x = 0f;
         float y = 0f;
         Size size = MeasureCellSize(canvas, layout);
-        int chartHeight = layout.Metrics().Chart().get_Height();
-        int chartWidth = layout.Metrics().Chart().get_Width();
+        int chartHeight = layout.Metrics().GetSheet().get_Height();
+        int chartWidth = layout.Metrics().GetSheet().Width;
         int margin = AxisScaleSolver.EdgeMargin;
         int gap = AxisScaleSolver.ControlGap;
         switch (layout.Mode())
@@ -997,10 +997,10 @@ internal struct SheetLayout2
                 break;
             case LayoutMode2.Corner:
                 x = chartWidth - margin - size.Width;
-                if (!layout.Metrics().Chart().GetSeriesFactory().IsVisible())
+                if (!layout.Metrics().GetSheet().GetSeriesFactory().HasLabel())
                     y = margin;
                 else
-                    y = margin + layout.Metrics().Chart().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                    y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetTitle().Bounds.Height + gap;
                 area.Width -= size.Width + gap;
                 if (area.Height > size.Height * 2)
                 {
@@ -1015,8 +1015,8 @@ internal struct SheetLayout2
                 area.Width -= size.Width + gap;
                 break;
             case LayoutMode2.Floating:
-                x = layout.Metrics().GetCustomX();
-                y = layout.Metrics().GetCustomY();
+                x = layout.Metrics().ComputeLeft();
+                y = layout.Metrics().ComputeTop();
                 break;
             case LayoutMode2.Right:
                 x = chartWidth - margin - size.Width;
@@ -1025,7 +1025,7 @@ internal struct SheetLayout2
                 break;
             case LayoutMode2.Top:
                 x = (chartWidth - size.Width) / 2;
-                y = margin + layout.Metrics().Chart().GetSeriesFactory().GetTitle().Bounds.Height + gap;
+                y = margin + layout.Metrics().GetSheet().GetSeriesFactory().GetTitle().Bounds.Height + gap;
                 area.Y += size.Height + gap;
                 area.Height -= size.Height + gap;
                 break;
@@ -1039,10 +1039,10 @@ internal struct SheetLayout2
     internal static Size MeasureCellSize(Canvas canvas, ShapeLayout layout)
     {
         SizeF spacing = MeasureSpacing(canvas, layout);
-        ChartView chart = layout.Metrics().Chart();
-        if (!layout.Metrics().IsFlowLayout())
+        ChartView chart = layout.Metrics().GetSheet();
+        if (!layout.Metrics().IsEnabled())
         {
-            Size fixedSize = layout.Metrics().GetFixedSize();
+            Size fixedSize = layout.Metrics().ComputeSize();
             SizeF entries = MeasureEntries(canvas, layout, new SizeF((float)chart.Width, (float)chart.get_Height()));
             int entryWidth = DrawingUtils.RoundUp(spacing.Width + entries.Width);
             if (DrawingUtils.RoundDown(fixedSize.Width / entryWidth) < 2)
@@ -1122,7 +1122,7 @@ internal struct SheetLayout2
 
     internal static SizeF MeasureStrings(Canvas canvas, ShapeLayout layout, SizeF box)
     {
-        layout.Metrics().Chart();
+        layout.Metrics().GetSheet();
         ElementCollection2 cells = layout.PendingShapes();
         SizeF result = new SizeF(0f, 0f);
         int markerSize = layout.GetMarkerSize();
@@ -1131,7 +1131,7 @@ internal struct SheetLayout2
             string text = cells.ItemAt(index).get_Text();
             if (cells.ItemAt(index).IsHidden())
                 continue;
-            SizeF size = TextMeasure.MeasureWrappedText(canvas, text, layout.Metrics().GetFont(), box);
+            SizeF size = TextMeasure.MeasureWrappedText(canvas, text, layout.Metrics().CellFont(), box);
             size.Width += 2 * markerSize;
             result.Width += size.Width;
             if (result.Height < size.Height)
@@ -1144,7 +1144,7 @@ internal struct SheetLayout2
     {
         if (layout.PendingShapes().HasMatch())
             return layout.GetSize();
-        return new SizeF((float)layout.GetPadding(), layout.Metrics().GetLineHeight());
+        return new SizeF((float)layout.GetPadding(), layout.Metrics().ComputeScale());
     }
 
     internal static SizeF MeasureEntries(Canvas canvas, ShapeLayout layout, SizeF box)
@@ -1157,7 +1157,7 @@ internal struct SheetLayout2
             TextCell cell = cells.ItemAt(index);
             if (cell.IsHidden())
                 continue;
-            SizeF size = TextMeasure.MeasureWrappedText(canvas, cell.get_Text(), layout.Metrics().GetFont(), box);
+            SizeF size = TextMeasure.MeasureWrappedText(canvas, cell.get_Text(), layout.Metrics().CellFont(), box);
             size.Width += 2 * markerSize;
             if (result.Width < size.Width)
                 result.Width = size.Width;
@@ -1181,8 +1181,8 @@ internal struct SheetLayout2
         float offset = layout.GetOffset();
         float spacing = layout.GetSpacing();
         int lineCount = 1;
-        int areaWidth = layout.Metrics().ContentBounds.Width;
-        int areaHeight = layout.Metrics().ContentBounds.Height;
+        int areaWidth = layout.Metrics().currentBounds.Width;
+        int areaHeight = layout.Metrics().currentBounds.Height;
         float columnGap = 0f;
         float rowGap = 0f;
         SizeF itemSize = SizeF.Empty;
@@ -1195,7 +1195,7 @@ internal struct SheetLayout2
         int rows;
         if (totalWidth > areaWidth - border)
         {
-            int availableWidth = layout.Metrics().ContentBounds.Width - border;
+            int availableWidth = layout.Metrics().currentBounds.Width - border;
             int textWidth = availableWidth - (int)keySize.Width;
             textBox = new SizeF((float)textWidth, maxTextHeight);
             itemSize = MeasureEntries(canvas, layout, textBox);
@@ -1215,7 +1215,7 @@ internal struct SheetLayout2
             }
             columnGap = (float)(availableWidth - entryWidth * columns) / (float)columns;
             rowGap = (float)(areaHeight - itemSize.Height * rows) / rows;
-            lineCount = DrawingUtils.RoundUp(itemSize.Height / layout.Metrics().GetLineHeight());
+            lineCount = DrawingUtils.RoundUp(itemSize.Height / layout.Metrics().ComputeScale());
         }
         else
         {
@@ -1236,19 +1236,19 @@ internal struct SheetLayout2
         {
             rowGap = spacing;
         }
-        float left = layout.Metrics().ContentBounds.X;
-        float top = layout.Metrics().ContentBounds.Y;
+        float left = layout.Metrics().currentBounds.X;
+        float top = layout.Metrics().currentBounds.Y;
         left += border;
         left += (float)columnGap / 2f;
         top += (float)Math.Abs(rowGap) / 2f;
         GraphicsState state = canvas.Save();
         canvas.ClipBounds();
-        canvas.SetClip(layout.Metrics().ContentBounds);
+        canvas.SetClip(layout.Metrics().currentBounds);
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
         for (int index = 0; index < entries.Count; index++)
         {
             TextCell entry = (TextCell)entries[index];
-            if (top > layout.Metrics().ContentBounds.Bottom)
+            if (top > layout.Metrics().currentBounds.Bottom)
                 break;
             RectangleF keyBounds = new RectangleF(left, top, keySize.Width, keySize.Height);
             DrawEntry(canvas, layout, keyBounds, entry);
@@ -1259,23 +1259,23 @@ internal struct SheetLayout2
                 float cellWidth = DrawingUtils.RoundUp(textBox.Width);
                 float cellHeight = DrawingUtils.RoundUp(textBox.Height);
                 RectangleF cell = new RectangleF(textOrigin.X, textOrigin.Y, cellWidth, cellHeight);
-                canvas.DrawString(text, layout.Metrics().GetFont(), (Brush)new SolidBrush(layout.Metrics().GetTextColor()), cell, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), cell, format);
                 left += entryWidth;
                 left += columnGap;
                 if ((index + 1) % columns == 0)
                 {
-                    left = layout.Metrics().ContentBounds.X + border + (float)columnGap / 2f;
+                    left = layout.Metrics().currentBounds.X + border + (float)columnGap / 2f;
                     top += itemSize.Height;
                     top += rowGap;
                 }
             }
             else
             {
-                canvas.DrawString(text, layout.Metrics().GetFont(), (Brush)new SolidBrush(layout.Metrics().GetTextColor()), textOrigin.X, textOrigin.Y, format);
-                Size measureBox = layout.Metrics().ContentBounds.Size;
-                if (measureBox.Height < layout.Metrics().GetLineHeight())
-                    measureBox.Height = DrawingUtils.RoundHalfUp(layout.Metrics().GetLineHeight() + 1f);
-                SizeF textExtent = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().GetFont(), measureBox);
+                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
+                Size measureBox = layout.Metrics().currentBounds.Size;
+                if (measureBox.Height < layout.Metrics().ComputeScale())
+                    measureBox.Height = DrawingUtils.RoundHalfUp(layout.Metrics().ComputeScale() + 1f);
+                SizeF textExtent = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().CellFont(), measureBox);
                 left += keySize.Width + textExtent.Width + 2 * markerSize;
                 left += columnGap;
             }

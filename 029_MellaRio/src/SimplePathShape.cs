@@ -111,15 +111,15 @@ class SimplePathShape : ShapeRenderer4
 			adjustValues = new int[4] { num, num2, num3, num4 };
 		}
 		PathGeometry2 geometry = new PathGeometry2(pathVertices, pathSegments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
-		if (base.Shape.getSelectionHandler().vsf())
+		if (base.Shape.getSelectionHandler().HasFill())
 		{
-			base.Shape.getSelectionHandler().vsd(Color.White);
+			base.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		// The geometry is in 21600 units, and the renderer scales it to the left, top, width and
 		// height given here.
-		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.AccentCallout1, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().vsd(), geometry);
-		shapeRenderer.akif((float)base.Shape.getAngle());
-		shapeRenderer.akif(base.Canvas, base.Shape, rect);
+		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.AccentCallout1, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().OutlineColor, geometry);
+		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
 	}
 }

@@ -14,7 +14,7 @@ internal struct LayoutPlanner
 	/// </summary>
 	internal static void ArrangeLayout(PagePreview preview)
 	{
-		Canvas canvas = preview.GetCanvas();
+		Canvas canvas = preview.Canvas;
 		SegmentCollection segments = preview.PageListHost();
 		if (preview.PageListHost().Count == 0)
 		{
@@ -125,18 +125,18 @@ internal struct LayoutPlanner
 		// manual plot area layout
 		if (!preview.OverlayHost().IsManual())
 		{
-			if (preview.OverlayHost().LayoutTop() + preview.OverlayHost().LayoutHeight() > 4000)
+			if (preview.OverlayHost().GetLineCount() + preview.OverlayHost().Height > 4000)
 			{
-				preview.OverlayHost().SetLayoutTop(4000 - preview.OverlayHost().LayoutHeight());
+				preview.OverlayHost().SetLineCount(4000 - preview.OverlayHost().Height);
 			}
-			if (preview.OverlayHost().LayoutLeft() + preview.OverlayHost().LayoutWidth() > 4000)
+			if (preview.OverlayHost().Left + preview.OverlayHost().Width > 4000)
 			{
-				preview.OverlayHost().SetLayoutLeft(4000 - preview.OverlayHost().LayoutWidth());
+				preview.OverlayHost().Left = 4000 - preview.OverlayHost().Width;
 			}
-			area.X = preview.OverlayHost().PixelX();
-			area.Y = preview.OverlayHost().PixelY();
-			area.Width = preview.OverlayHost().PixelWidth();
-			area.Height = preview.OverlayHost().PixelHeight();
+			area.X = preview.OverlayHost().GetPixelLeft();
+			area.Y = preview.OverlayHost().GetPixelTop();
+			area.Width = preview.OverlayHost().GetPixelWidth();
+			area.Height = preview.OverlayHost().GetPixelHeight();
 			if (area.Right > preview.Width())
 			{
 				area.Width = preview.Width() - area.X;
@@ -767,8 +767,8 @@ internal struct LayoutPlanner
 	internal static void RenderElement(PagePreview preview)
 	{
 		ArrangeLayout(preview);
-		Canvas canvas = preview.GetCanvas();
-		TextRenderingHint savedHint = preview.GetCanvas().TextRenderingHint();
+		Canvas canvas = preview.Canvas;
+		TextRenderingHint savedHint = preview.Canvas.TextRenderingHint();
 		if (preview.PageListHost().Count == 0)
 		{
 			return;
@@ -857,7 +857,7 @@ internal struct LayoutPlanner
 
 		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.OverlayHost().Fill().NeedsSmoothing())
 		{
-			preview.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
+			preview.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
 		if (preview.RulerTopHost().ShowGridlines())
 		{
@@ -887,7 +887,7 @@ internal struct LayoutPlanner
 		}
 		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.OverlayHost().Fill().NeedsSmoothing())
 		{
-			preview.GetCanvas().SetTextRenderingHint(savedHint);
+			preview.Canvas.SetTextRenderingHint(savedHint);
 		}
 
 		if (preview.RulerTopHost().Legend().HasText() && preview.RulerTopHost().ShowGridlines())
@@ -917,7 +917,7 @@ internal struct LayoutPlanner
 
 		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.ToolbarHost().Frame().Fill().NeedsSmoothing())
 		{
-			preview.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
+			preview.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
 		if (preview.ViewModeValue() == PatternKind2.Doughnut || preview.ViewModeValue() == PatternKind2.Pie || preview.ToolbarHost().UseItemRendering)
 		{
@@ -929,7 +929,7 @@ internal struct LayoutPlanner
 		}
 		if (preview.CanvasHost().Fill().NeedsSmoothing() && preview.ToolbarHost().Frame().Fill().NeedsSmoothing())
 		{
-			preview.GetCanvas().SetTextRenderingHint(savedHint);
+			preview.Canvas.SetTextRenderingHint(savedHint);
 		}
 	}
 

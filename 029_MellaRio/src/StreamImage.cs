@@ -17,7 +17,7 @@ internal class StreamImage : PositionedElement
     public override void Translate(ref ShapeGroup context, PointF location)
     {
         PointF position = new PointF(location.X, location.Y - imageSize.Height);
-        CachedImage image = CachedImage.Create(position, imageSize, imageStream);
+        ImageContent image = ImageContent.FromStream(position, imageSize, imageStream);
         ((PaintTarget)context).Add((ChartPageData)image);
     }
 }

@@ -36,7 +36,7 @@ internal class SymbolPainter : IStreamReader
 		float num = 96f;
 		canvas = new BrushFactory(preview, owner, AreaKind.Marker);
 		stroke = new LineFormat(preview, BrushStyle.Marker);
-		Canvas item = preview.GetCanvas();
+		Canvas item = preview.Canvas;
 		if (item != null)
 		{
 			num = item.PageScale();
@@ -154,7 +154,7 @@ internal class SymbolPainter : IStreamReader
 		}
 		// Falls back to 96 dpi when the preview has no canvas.
 		float num = 96f;
-		Canvas item = preview.GetCanvas();
+		Canvas item = preview.Canvas;
 		if (item != null)
 		{
 			num = item.PageScale();

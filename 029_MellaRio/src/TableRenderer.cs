@@ -1359,7 +1359,7 @@ internal class TableRenderer
 
   public void AddImage(Stream stream)
   {
-    ImageContent image = ImageContent.__nad57366865126e55649ecb23(new PointF(X + OffsetX, Y + OffsetY), new SizeF(Width, Height), stream);
+    ImageContent image = ImageContent.FromStream(new PointF(X + OffsetX, Y + OffsetY), new SizeF(Width, Height), stream);
     RectangleF area = new RectangleF(X + OffsetX, Y + OffsetY, Width, Height);
     if (CurrentCell == null)
     {
@@ -1374,7 +1374,7 @@ internal class TableRenderer
 
   public ImageContent CreateImage(Stream stream, DrawingObject drawing)
   {
-    ImageContent image = ImageContent.__nad57366865126e55649ecb23(new PointF(X + OffsetX, Y + OffsetY), new SizeF(Width, Height), stream);
+    ImageContent image = ImageContent.FromStream(new PointF(X + OffsetX, Y + OffsetY), new SizeF(Width, Height), stream);
     imageTable.abeh((drawing.GetSheetLayout().jxq() + 1) * 100000 + drawing.FindIndex(), image);
     return image;
   }
@@ -1386,7 +1386,7 @@ internal class TableRenderer
       ShapeGroup group = new ShapeGroup();
       ImageContent image = (ImageContent)imageTable.abek(i);
       ((PaintTarget)group).Add(image);
-      group.__nad57366865126e55649ecb23(image.__n031b4af5197ec30a926f48cf);
+      group.SetClip(image.GetBounds());
       ((PaintTarget)ImageGroup).Add(group);
     }
     ((PaintTarget)OutputGroup).Add(ImageGroup);

@@ -51,7 +51,7 @@ internal class TextCell : ElementBase
 		{
 			if (source is ShapeLayout)
 			{
-				font = ((ShapeLayout)source).Metrics().GetFont();
+				font = ((ShapeLayout)source).Metrics().CellFont();
 			}
 			else if (source is CaptionLabel)
 			{
@@ -80,7 +80,7 @@ internal class TextCell : ElementBase
 		}
 		if (source is ShapeLayout)
 		{
-			return ((ShapeLayout)source).Metrics().GetColor();
+			return ((ShapeLayout)source).Metrics().FontColor();
 		}
 		else
 		{

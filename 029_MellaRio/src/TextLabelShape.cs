@@ -31,7 +31,7 @@ class TextLabelShape : ShapeRenderer4
         base.Shape.getSelectionHandler().GetFillInfo().Refresh();
 
         TextEffectRenderer renderer = new TextEffectRenderer();
-        renderer.DrawLine(base.Shape.getSelectionHandler().GetColor(), base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
+        renderer.DrawLine(base.Shape.getSelectionHandler().OutlineColor, base.Shape.getHandleStyle().BorderColor(), (int) base.Shape.getHandleStyle().BorderWidth());
         if (outline.IsVisible())
         {
             renderer.SetClip(true);

@@ -128,9 +128,9 @@ internal class TripleAdjustShape : ShapeRenderer4
 
         // A missing fill colour is written back to the shape as white, so the shape stays changed
         // after drawing.
-        if (Shape.getSelectionHandler().isEmpty())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().setColor(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
 
         ShapeRenderer9
@@ -143,12 +143,12 @@ internal class TripleAdjustShape : ShapeRenderer4
                     d,
                     Shape.getHandleStyle().BorderColor(),
                     Shape.getHandleStyle().BorderWidth(),
-                    Shape.getSelectionHandler().getColor(),
+                    Shape.getSelectionHandler().OutlineColor,
                     n);
 
         // Rotation must be set before DrawShape, because drawing reads it.
-        renderer.SetRotation(Shape.getAngle());
-        renderer.DrawShape(Canvas, Shape, e);
+        renderer.Rotation = Shape.getAngle();
+        renderer.Draw(Canvas, Shape, e);
         // Text and other content are drawn after the outline so they appear on top.
         base.RenderContent();
     }

@@ -848,131 +848,131 @@ internal partial class ValueConverter2
         switch (ruleType)
         {
             case 1:
-                rule.RuleType(ValueKind3.CellIs);
+                rule.Category(ValueKind3.CellIs);
                 return;
             case 2:
                 switch (template)
                 {
                     case 7:
-                        rule.RuleType(ValueKind3.UniqueValues);
+                        rule.Category(ValueKind3.UniqueValues);
                         return;
                     case 8:
                         switch (textOperator)
                         {
                             case 0:
-                                rule.RuleType(ValueKind3.ContainsText);
+                                rule.Category(ValueKind3.ContainsText);
                                 return;
                             case 1:
-                                rule.RuleType(ValueKind3.NotContainsText);
+                                rule.Category(ValueKind3.NotContainsText);
                                 return;
                             case 2:
-                                rule.RuleType(ValueKind3.BeginsWith);
+                                rule.Category(ValueKind3.BeginsWith);
                                 return;
                             case 3:
-                                rule.RuleType(ValueKind3.EndsWith);
+                                rule.Category(ValueKind3.EndsWith);
                                 return;
                         }
 
-                        rule.RuleType(ValueKind3.ContainsText);
+                        rule.Category(ValueKind3.ContainsText);
                         return;
                     case 9:
-                        rule.RuleType(ValueKind3.ContainsBlanks);
+                        rule.Category(ValueKind3.ContainsBlanks);
                         return;
                     case 10:
-                        rule.RuleType(ValueKind3.NotContainsBlanks);
+                        rule.Category(ValueKind3.NotContainsBlanks);
                         return;
                     case 11:
-                        rule.RuleType(ValueKind3.ContainsErrors);
+                        rule.Category(ValueKind3.ContainsErrors);
                         return;
                     case 12:
-                        rule.RuleType(ValueKind3.NotContainsErrors);
+                        rule.Category(ValueKind3.NotContainsErrors);
                         return;
                     case 13:
                     case 14:
-                        rule.RuleType(ValueKind3.Expression);
+                        rule.Category(ValueKind3.Expression);
                         return;
                     case 15:
-                        rule.TimePeriod(LinkInfo.Today);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.Today);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 16:
-                        rule.TimePeriod(LinkInfo.Tomorrow);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.Tomorrow);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 17:
-                        rule.TimePeriod(LinkInfo.Yesterday);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.Yesterday);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 18:
-                        rule.TimePeriod(LinkInfo.Last7Days);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.Last7Days);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 19:
-                        rule.TimePeriod(LinkInfo.LastMonth);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.LastMonth);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 20:
-                        rule.TimePeriod(LinkInfo.NextMonth);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.NextMonth);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 21:
-                        rule.TimePeriod(LinkInfo.ThisWeek);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.ThisWeek);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 22:
-                        rule.TimePeriod(LinkInfo.NextWeek);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.NextWeek);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 23:
-                        rule.TimePeriod(LinkInfo.LastWeek);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.LastWeek);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 24:
-                        rule.TimePeriod(LinkInfo.ThisMonth);
-                        rule.RuleType(ValueKind3.TimePeriod);
+                        rule.Link(LinkInfo.ThisMonth);
+                        rule.Category(ValueKind3.TimePeriod);
                         return;
                     case 25:
-                        rule.RuleType(ValueKind3.AboveAverage);
+                        rule.Category(ValueKind3.AboveAverage);
                         rule.Extension().IsAboveAverage(true);
                         rule.Extension().IsEqualAverage(false);
                         rule.Extension().StdDev(BitConverter.ToInt32(data, 16));
                         return;
                     case 26:
-                        rule.RuleType(ValueKind3.AboveAverage);
+                        rule.Category(ValueKind3.AboveAverage);
                         rule.Extension().IsAboveAverage(false);
                         rule.Extension().IsEqualAverage(false);
                         rule.Extension().StdDev(BitConverter.ToInt32(data, 16));
                         return;
                     case 27:
-                        rule.RuleType(ValueKind3.DuplicateValues);
+                        rule.Category(ValueKind3.DuplicateValues);
                         return;
                     case 28:
-                        rule.RuleType(ValueKind3.Expression);
+                        rule.Category(ValueKind3.Expression);
                         return;
                     case 29:
-                        rule.RuleType(ValueKind3.AboveAverage);
+                        rule.Category(ValueKind3.AboveAverage);
                         rule.Extension().IsAboveAverage(true);
                         rule.Extension().IsEqualAverage(true);
                         rule.Extension().StdDev(BitConverter.ToInt32(data, 16));
                         return;
                     case 30:
-                        rule.RuleType(ValueKind3.AboveAverage);
+                        rule.Category(ValueKind3.AboveAverage);
                         rule.Extension().IsAboveAverage(false);
                         rule.Extension().IsEqualAverage(true);
                         rule.Extension().StdDev(BitConverter.ToInt32(data, 16));
                         return;
                 }
 
-                rule.RuleType(ValueKind3.Expression);
+                rule.Category(ValueKind3.Expression);
                 return;
             case 3:
-                rule.RuleType(ValueKind3.ColorScale);
+                rule.Category(ValueKind3.ColorScale);
                 return;
             case 4:
-                rule.RuleType(ValueKind3.DataBar);
+                rule.Category(ValueKind3.DataBar);
                 return;
             case 5:
-                rule.RuleType(ValueKind3.Top10);
+                rule.Category(ValueKind3.Top10);
                 DisplayOptions options = new DisplayOptions();
                 rule.Top10(options);
                 options.IsEnabled = (data[28] & 8) != 0;
@@ -980,7 +980,7 @@ internal partial class ValueConverter2
                 options.Thickness = BitConverter.ToInt32(data, 16);
                 return;
             case 6:
-                rule.RuleType(ValueKind3.IconSet);
+                rule.Category(ValueKind3.IconSet);
                 return;
         }
 

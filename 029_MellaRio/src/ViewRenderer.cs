@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds the zoom, offsets, page width and margin as plain floats with no range checks.
 /// </summary>
-internal class ViewRenderer : ISessionHost
+internal partial class ViewRenderer : ISessionHost
 {
 	private ChartView view;
 

@@ -133,14 +133,14 @@ int adjust8;
 				PathGeometry2 geometry=new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRectangles, 21600, 21600, -2147483648, -2147483648, connectionSites);
 
 				// A shape with no fill is given white so the outline is drawn filled.
-				if (Shape.getSelectionHandler().IsEmpty())
+				if (Shape.getSelectionHandler().HasFill())
 				{
-					Shape.getSelectionHandler().SetColor(Color.White);
+					Shape.getSelectionHandler().OutlineColor = Color.White;
 				}
 				ShapeRenderer9 renderer;
-				renderer=new ShapeRenderer9(ShapeKind3.WaveRibbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
-				renderer.SetRotation(((float) Shape.getAngle()));
-				renderer.Render(Canvas, Shape, bounds);
+				renderer=new ShapeRenderer9(ShapeKind3.WaveRibbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+				renderer.Rotation = ((float) Shape.getAngle());
+				renderer.Draw(Canvas, Shape, bounds);
 				base.RenderContent();
 		}
 

@@ -168,13 +168,13 @@ internal class WaveShape2 : ShapeRenderer4
 		PathGeometry2 geometry = new PathGeometry2(vertices, segmentInfo, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionPoints);
 		// An automatic fill is changed to white on the shape itself, so later reads of the colour
 		// see white.
-		if (Shape.getSelectionHandler().IsAutoColor())
+		if (Shape.getSelectionHandler().HasFill())
 		{
-			Shape.getSelectionHandler().SetColor(Color.White);
+			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Sun, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().GetColor(), geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Sun, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation is applied by the renderer; the bounds handed to Draw stay unrotated.
-		renderer.SetRotation((float)Shape.getAngle());
+		renderer.Rotation = (float)Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 	}

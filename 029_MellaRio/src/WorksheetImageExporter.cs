@@ -71,7 +71,7 @@ internal class WorksheetImageExporter
         this.workbook = workbook;
         this.setting = setting;
         exporter = new PageImageExporter(this.workbook, setting);
-        exporter.renderer = new ChartPageRenderer();
+        exporter.renderer = new ChartPainter2();
         if (setting.ImageFormat == System.Drawing.Imaging.ImageFormat.Tiff)
         {
             exporter.ExportPageCount(this.setting);

@@ -159,13 +159,13 @@ internal partial struct ArrayConstantReader
         {
             if (A_0.isVisibleLine)
             {
-                A_0.Legend().Frame().Bounds.X = A_1.X;
+                A_0.Legend().Context().OriginalBounds.X = A_1.X;
                 A_1.X += size.Width + Spacing;
                 A_1.Width -= size.Width + Spacing;
             }
             else
             {
-                A_0.Legend().Frame().Bounds.X = A_1.Right - size.Width;
+                A_0.Legend().Context().OriginalBounds.X = A_1.Right - size.Width;
                 A_1.Width -= size.Width + Spacing;
             }
         }
@@ -173,24 +173,24 @@ internal partial struct ArrayConstantReader
         {
             if (A_0.isVisibleLine)
             {
-                A_0.Legend().Frame().Bounds.Y = A_1.Bottom - size.Height;
+                A_0.Legend().Context().OriginalBounds.Y = A_1.Bottom - size.Height;
                 A_1.Height -= size.Height + Spacing;
             }
             else
             {
-                A_0.Legend().Frame().Bounds.Y = A_1.Y;
+                A_0.Legend().Context().OriginalBounds.Y = A_1.Y;
                 A_1.Y += size.Height + Spacing;
                 A_1.Height -= size.Height + Spacing;
             }
         }
-        A_0.Legend().Frame().Bounds.Size = size;
+        A_0.Legend().Context().OriginalBounds.Size = size;
     }
 
     private static void AlignToBounds(LogarithmicAxis A_0, Rectangle A_1, bool A_2)
     {
         Rectangle rectangle3;
         Rectangle rectangle2;
-        Size size = new Size(A_0.Legend().Frame().Bounds.Size.Width, A_0.Legend().Frame().Bounds.Size.Height);
+        Size size = new Size(A_0.Legend().Context().OriginalBounds.Size.Width, A_0.Legend().Context().OriginalBounds.Size.Height);
         PagePreview r0 = A_0.Owner2();
         if ((A_0.Mode2() == ElementKind.Rotated90) || (A_0.Mode2() == ElementKind.Rotated270))
         {
@@ -200,7 +200,7 @@ internal partial struct ArrayConstantReader
         {
             if (A_0.isVisibleLine)
             {
-                A_0.Legend().Frame().Bounds.X = A_1.X - size.Width;
+                A_0.Legend().Context().OriginalBounds.X = A_1.X - size.Width;
             }
             else
             {
@@ -208,11 +208,11 @@ internal partial struct ArrayConstantReader
                 if (((rectangle2.Right - A_1.Right) < (size.Width + Margin)) && A_0.Legend().Frame().CanMoveHorizontally())
                 {
                     rectangle3 = r0.CenteredBounds();
-                    A_0.Legend().Frame().Bounds.X = (rectangle3.Right - size.Width) - Margin;
+                    A_0.Legend().Context().OriginalBounds.X = (rectangle3.Right - size.Width) - Margin;
                 }
                 else
                 {
-                    A_0.Legend().Frame().Bounds.X = A_1.Right;
+                    A_0.Legend().Context().OriginalBounds.X = A_1.Right;
                 }
             }
         }
@@ -224,40 +224,40 @@ internal partial struct ArrayConstantReader
                 if (((rectangle2.Bottom - A_1.Bottom) < (size.Height + Margin)) && A_0.Legend().Frame().CanMoveVertically())
                 {
                     rectangle3 = r0.CenteredBounds();
-                    A_0.Legend().Frame().Bounds.Y = (rectangle3.Bottom - size.Height) - Margin;
+                    A_0.Legend().Context().OriginalBounds.Y = (rectangle3.Bottom - size.Height) - Margin;
                 }
                 else
                 {
-                    A_0.Legend().Frame().Bounds.Y = A_1.Bottom;
+                    A_0.Legend().Context().OriginalBounds.Y = A_1.Bottom;
                 }
             }
             else
             {
                 if ((A_1.Y < (size.Height + Margin)) && A_0.Legend().Frame().CanMoveVertically())
                 {
-                    A_0.Legend().Frame().Bounds.Y = size.Height + Margin;
+                    A_0.Legend().Context().OriginalBounds.Y = size.Height + Margin;
                 }
                 else
                 {
-                    A_0.Legend().Frame().Bounds.Y = A_1.Y - size.Height;
+                    A_0.Legend().Context().OriginalBounds.Y = A_1.Y - size.Height;
                 }
             }
         }
-        if (A_0.Legend().Frame().Bounds.X < 0)
+        if (A_0.Legend().Context().OriginalBounds.X < 0)
         {
-            A_0.Legend().Frame().Bounds.X = 0;
+            A_0.Legend().Context().OriginalBounds.X = 0;
         }
-        else if (A_0.Legend().Frame().Bounds.Right > r0.Width())
+        else if (A_0.Legend().Context().OriginalBounds.Right > r0.Width())
         {
-            A_0.Legend().Frame().MoveToX(r0.Width() - A_0.Legend().Frame().Bounds.Width);
+            A_0.Legend().Context().OriginalBounds.X = r0.Width() - A_0.Legend().Context().OriginalBounds.Width;
         }
-        if (A_0.Legend().Frame().Bounds.Y < 0)
+        if (A_0.Legend().Context().OriginalBounds.Y < 0)
         {
-            A_0.Legend().Frame().Bounds.Y = 0;
+            A_0.Legend().Context().OriginalBounds.Y = 0;
         }
-        else if (A_0.Legend().Frame().Bounds.Bottom > r0.Height())
+        else if (A_0.Legend().Context().OriginalBounds.Bottom > r0.Height())
         {
-            A_0.Legend().Frame().Bounds.Y = r0.Height() - A_0.Legend().Frame().Bounds.Height;
+            A_0.Legend().Context().OriginalBounds.Y = r0.Height() - A_0.Legend().Context().OriginalBounds.Height;
         }
     }
 
@@ -270,18 +270,18 @@ internal partial struct ArrayConstantReader
         }
         if (A_1)
         {
-            A_0.Legend().Frame().Bounds.Y = A_2.Y + ((A_2.Height - A_0.Legend().Frame().Bounds.Height) / 2);
-            if (A_0.Legend().Frame().Bounds.Y < A_2.Y)
+            A_0.Legend().Context().OriginalBounds.Y = A_2.Y + ((A_2.Height - A_0.Legend().Context().OriginalBounds.Height) / 2);
+            if (A_0.Legend().Context().OriginalBounds.Y < A_2.Y)
             {
-                A_0.Legend().Frame().Bounds.Y = A_2.Y;
+                A_0.Legend().Context().OriginalBounds.Y = A_2.Y;
             }
         }
         else
         {
-            A_0.Legend().Frame().Bounds.X = A_2.X + ((A_2.Width - A_0.Legend().Frame().Bounds.Width) / 2);
-            if (A_0.Legend().Frame().Bounds.X < A_2.X)
+            A_0.Legend().Context().OriginalBounds.X = A_2.X + ((A_2.Width - A_0.Legend().Context().OriginalBounds.Width) / 2);
+            if (A_0.Legend().Context().OriginalBounds.X < A_2.X)
             {
-                A_0.Legend().Frame().Bounds.X = A_2.X;
+                A_0.Legend().Context().OriginalBounds.X = A_2.X;
             }
         }
     }

@@ -129,7 +129,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		if (this.Margins.Height * this.Margins.Width != 0f)
 		{
 			stream = new System.IO.MemoryStream();
-			context.ptd(stream, this.aysw.__nb17ef6d19c7a5b1ee83b907c);
+			context.SaveToImage(stream, this.Canvas.ImageFormat);
 			stream.Seek(0L, System.IO.SeekOrigin.Begin);
 			if (stream.Length > 0L)
 			{
@@ -299,7 +299,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		}
 		for (int column = this.ClipStartColumn; column <= this.ClipEndColumn; column++)
 		{
-			this.aysw.__n8527a891e224136950ff32ca.Add(column);
+			this.Canvas.ColumnIndexes.Add(column);
 		}
 		bounds.X = 0f;
 		bounds.Y = 0f;
@@ -366,7 +366,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		for (int row = this.ayrt; row <= this.Bottom; row++)
 		{
 			double rowHeight = this.Book.Context().GetWidthInInches(row);
-			this.aysw.__ne629fa6598d732768f7c726b.Add(row);
+			this.Canvas.RowIndexes.Add(row);
 			this.LayoutPageSpan(row, this.ayrt, this.ayst.StartCol, this.Bottom, this.ayst.EndCol);
 			this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
 		}

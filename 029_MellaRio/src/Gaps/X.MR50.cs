@@ -553,11 +553,47 @@ internal class DashedPen : BrushBase
 	}
 }
 
-// Paints the page drawing model onto a GDI+ surface (EmfPageConverter, ImageExportCanvas): groups under their transform and
-// clip, path shapes filled with their brush and stroked with their pen. Items of other kinds are not drawn.
-internal class ChartPainter2
+// Paints the page drawing model onto a GDI+ surface (EmfPageConverter, ImageExportCanvas, the sheet image and metafile exporters):
+// groups under their transform and clip, path shapes filled with their brush and stroked with their pen, pictures into their
+// rectangle. Items of other kinds are not drawn. As a canvas it paints the pages rendered while it holds a surface.
+internal class ChartPainter2 : ChartCanvas
 {
-	public void Render(PaintTarget page, Graphics graphics)
+	private Graphics surface;
+	// the canvas whose bounds the pictures of a page are shown in: the painter itself
+	internal ChartCanvas Options;
+	internal bool IsMetafileOutput;
+
+	public ChartPainter2()
+	{
+		Options = this;
+	}
+
+	// Renders a page (a sheet page builds itself first) or an item onto the surface.
+	public void Render(ChartPageData page, Graphics graphics)
+	{
+		surface = graphics;
+		CanvasTarget target = page as CanvasTarget;
+		if (target != null)
+		{
+			target.Render(this);
+		}
+		else
+		{
+			Paint(page, graphics);
+		}
+	}
+
+	protected internal override void PaintPage(CanvasTarget page)
+	{
+		PaintItems(page, surface);
+	}
+
+	public override void Complete()
+	{
+		surface = null;
+	}
+
+	private void PaintItems(PaintTarget page, Graphics graphics)
 	{
 		foreach (ChartPageData item in page.GetItems())
 		{
@@ -585,7 +621,7 @@ internal class ChartPainter2
 					graphics.SetClip(clip, CombineMode.Intersect);
 				}
 			}
-			Render(group, graphics);
+			PaintItems(group, graphics);
 			graphics.Restore(state);
 			return;
 		}
@@ -595,10 +631,16 @@ internal class ChartPainter2
 			PaintPath(shape, graphics);
 			return;
 		}
+		ImageContent picture = item as ImageContent;
+		if (picture != null)
+		{
+			PaintImage(picture, graphics);
+			return;
+		}
 		PaintTarget container = item as PaintTarget;
 		if (container != null)
 		{
-			Render(container, graphics);
+			PaintItems(container, graphics);
 		}
 	}
 
@@ -629,6 +671,17 @@ internal class ChartPainter2
 				}
 			}
 		}
+	}
+
+	private static void PaintImage(ImageContent picture, Graphics graphics)
+	{
+		InterpolationMode mode = graphics.InterpolationMode;
+		if (picture.IsInterpolate())
+		{
+			graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+		}
+		graphics.DrawImage(picture.GetSource().GetImage(), new RectangleF(picture.GetLocation(), picture.GetSize()));
+		graphics.InterpolationMode = mode;
 	}
 
 	private static Matrix ToMatrix(TransformMatrix transform)

@@ -59,8 +59,11 @@ internal partial class SheetContext
     // The chart's page setup (PageSetup2: margins, header/footer records).
     internal PageSetup2 pvw() { return PageSetup; }
 
-    // The chart's shapes (ShapeCollection).
+    // The chart's shapes (ShapeCollection), made on first use (puc) or as they are (pud, as ContentIndex peeks at a
+    // sheet's CurrentSorting()).
     internal ShapeCollection puc() { return Shapes; }
+
+    internal ShapeCollection pud() { return PeekShapes(); }
 
     // The chart groups as a field name (RecordList5/SheetXmlWriter.6: prp.krn(i), prp.Count).
     internal GroupItemCollection prp
@@ -74,7 +77,8 @@ internal partial class SheetContext
     // The font cursor of a stored display position (FindRowOrderItem).
     internal LayoutCursor pto(int position) { return FindRowOrderItem(position); }
 
-    // The source reference text ("Sheet!range"), which Worksheet2.SetSheetName rewrites when a sheet is renamed.
+    // The pivot table a pivot chart is drawn from ("Sheet!name", MS-XLS SXViewLink, the "[file]" prefix dropped;
+    // UpdateRanges finds the table by it), which Worksheet2.SetSheetName rewrites when the sheet is renamed.
     internal string ptk() { return ReferenceText; }
 
     internal void ptd(string value) { ReferenceText = value; }
@@ -97,6 +101,9 @@ internal partial class SheetContext
 
     internal CellMargins OverlayNode() { return Margins; }
 
+    // The plot area as the BIFF chart reader names it (AxisParent rectangle, Pos record; no fill when no frame is read).
+    internal CellMargins GetView() { return Margins; }
+
     internal BoundedValue RootNode() { return BoundedValue; }
 
     internal TextBlock2 Title() { return TextBlock; }
@@ -111,6 +118,8 @@ internal partial class SheetContext
     internal RecordList5 Series() { return Records; }
 
     internal RecordList5 GetRecords() { return Records; }
+
+    internal RecordList5 GetEntries() { return Records; }
 
     internal FunctionId GetFunctionId() { return ChartKind; }
 
@@ -155,7 +164,8 @@ internal partial class SheetContext
 
     // The 3-D view (MS-XLS Chart3d, read field by field by SpreadsheetRecordReader.5: anRot, anElev, pcDist, pcHeight,
     // pcDepth, pcGap, then fPerspective (right-angle axes when clear) and f3DScaling), the sheet-properties flags
-    // byte (ptd(byte), bits 8 and 16 as ptq() reads them) and the scale (two 16.16 fixed values) under the setter names.
+    // byte (ptd(byte), bits 8 and 16 as ptq() reads them) and the plot growth (MS-XLS PlotGrowth: two 16.16 fixed
+    // values, ScaleX/ScaleY) under the setter names.
     internal void pva(int value) { Rotation = value; }
 
     internal void ptj(int value) { Elevation = value; }
@@ -184,7 +194,8 @@ internal partial class SheetContext
 
     internal void ptz(double value) { ScaleY = value; }
 
-    // The legend shown (set false when a chart starts, true when its legend is read).
+    // The legend shown (set false when a chart starts, true when its legend is read; the getter of the same property is
+    // puz(): getters and setters are named apart).
     internal void pva(bool value) { IsContentShown = value; }
 
     // More readable names of the BIFF chart reader/writer: the chart groups, the chart type (set without resetting
@@ -224,6 +235,25 @@ internal partial class SheetContext
 
     internal bool HasRightAngleAxes() { return RightAngleAxes; }
 
+    // How blank cells are plotted (AlignKind: gap, zero, interpolated), the chart's shape on the sheet (StyledCell: its
+    // offsets and size in pixels, the base of the 1/4000 element positions), the gap depth under the writers' name
+    // (written when not 150, as pvf()), and the chart style (Zoom: 1 to 48, -1 when not set; 41-48 are the dark styles).
+    internal AlignKind DisplayBlanksAs() { return AlignKind; }
+
+    internal StyledCell GetShape() { return StyledCell; }
+
+    internal StyledCell GetDrawing() { return StyledCell; }
+
+    internal StyledCell GetViewport() { return StyledCell; }
+
+    internal int GetZoomPercent() { return GapWidth; }
+
+    internal int ptc() { return GetZoom(); }
+
+    // A 3-D chart kind (IsFormKind): the XML parser then gives the plot-area fill to the walls, the writer writes the
+    // series axis.
+    internal bool pvz() { return IsFormKind; }
+
     // Image export under the callers' names (SaveToStream/SaveToFile/ToBitmap by argument types).
     internal void SaveToImage(System.IO.Stream stream, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting) { SaveToStream(stream, setting); }
 
@@ -262,9 +292,18 @@ internal partial class Worksheet2
 
     internal Workbook2 ParentBook() { return Document(); }
 
+    internal Workbook2 GetApplication() { return Document(); }
+
+    // The sheet's visibility as the readers set it (state 1 hidden: (false, false); 2 very hidden: (false, true)).
+    internal void jvd(bool visible, bool veryHidden) { SetVisibilityState(visible, veryHidden); }
+
     internal int jxq() { return Count(); }
 
     internal int GetIndex() { return Count(); }
+
+    // Right-to-left (bit 64 of the sheet's window options, MS-XLS WINDOW2 fRightToLeft; the flags default to 0xB6 as
+    // WINDOW2's): the table renderer mirrors X when it is set. IsGridShown() is the accessor of that bit.
+    internal bool jwa() { return IsGridShown(); }
 
     internal int Index() { return Count(); }
 
@@ -306,6 +345,9 @@ internal partial class Worksheet2
     internal int SheetIndexValue() { return Count(); }
 
     internal string GetSheetName() { return SheetName(); }
+
+    // The sheet's cells (Context(): the Allocator, GetCell/GetCellFlagged).
+    internal Allocator GetCells() { return Context(); }
 
     internal ShapeCollection GetShapes() { return Sorting(); }
 
@@ -361,6 +403,23 @@ internal partial class WorkbookContext
 
     internal Worksheet2 GetByName(string name) { return FindByName(name); }
 
+    internal Worksheet2 FindWorksheet(string name) { return FindByName(name); }
+
+    internal Worksheet2 FindSheet(string name) { return FindByName(name); }
+
+    internal int GetSheetCount() { return Count; }
+
+    // The own book's index in the linked-book list (rgu()), under the formula evaluators' name.
+    internal int CurrentBookIndex() { return rgu(); }
+
+    // The standard font's digit width and cell padding under the names of the column-width readers
+    // (((width * 8 + padding) / 8 + 1) * 8).
+    internal int MaxDigitWidth() { return GetMaxDigitWidth(); }
+
+    internal int CharacterWidth() { return GetMaxDigitWidth(); }
+
+    internal int CellPadding() { return GetPadding(); }
+
     // The active sheet and the first visible tab (WINDOW1 itabCur at offset 10, itabFirst at 12, as MellaRio.2 writes
     // them; SetActiveSheetIndex/rgr(int) set them).
     internal int rgt() { return activeSheetIndex; }
@@ -376,6 +435,8 @@ internal partial class WorkbookContext
     internal object GetFormulaSource() { return formulaSource; }
 
     internal object GetCurrentOwner() { return formulaSource; }
+
+    internal object rfn() { return formulaSource; }
 
     // The sheet list itself, under the name the pivot writers give it after GetWorkbook().
     internal WorkbookContext GetContext() { return this; }
@@ -439,6 +500,15 @@ internal partial class Workbook2
     }
 
     internal bool IsBiffFormat() { return !IsPendingState(); }
+
+    internal bool IsLegacyFormat() { return !IsPendingState(); }
+
+    // The sheet list under the formula evaluators' name, and the file's full path (FilePath()).
+    internal WorkbookContext GetWorksheets() { return sheets; }
+
+    internal string GetFullPath() { return FilePath(); }
+
+    internal string FileName() { return FilePath(); }
 }
 
 // Written from its callers: the pivot tables of one sheet (Worksheet2.Colors2(), made with the sheet; each
@@ -608,4 +678,14 @@ internal partial class ContentIndex
     internal bool IsGenerated(string name) { return ContainsName(name); }
 
     internal void AddEntries(ICollection entries) { MergeCollection(entries); }
+}
+
+// The sheet's cell store (Allocator.cs): the three-argument GetCell of the formula evaluators and list readers, which
+// use the cell at once (so false makes it when missing), with GetCell(row, column)'s other flags.
+internal partial class Allocator
+{
+    internal Cell GetCell(int row, int column, bool existingOnly)
+    {
+        return aeca.GetOrCreateCell(row, column, existingOnly, false, false);
+    }
 }

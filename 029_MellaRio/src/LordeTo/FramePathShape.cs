@@ -593,7 +593,7 @@ namespace LordeTo {
 			// Drawing is skipped when afuo is true, matching the early empty-path return above.
 			// The smoothing mode is still restored in that case.
 			if ( !Item.apvf().afuo() ) {
-				this.@__n5feceb66ffc86f38d952786c(Canvas, OriginX, OriginY, Item.OuterBounds.Width, Item.OuterBounds.Height);
+				this.DrawShape(Canvas, OriginX, OriginY, Item.OuterBounds.Width, Item.OuterBounds.Height);
 			}
 			// The restore is not in a finally block, so an exception thrown during drawing leaves
 			// the canvas in AntiAlias mode.
