@@ -24,9 +24,9 @@ internal partial class DocxPackageWriter:IDisposable
         if (A_0.VerticalOrigin != VerticalOrigin.Paragraph)
           positionToStyle = this.VerticalOriginName(A_0.VerticalOrigin);
         if (A_0.HorizontalAlignment != ShapeHorizontalAlignment.None)
-          style = AlignmentHelper.abhk(A_0.HorizontalAlignment);
+          style = A_0.HorizontalAlignment.ToString();
         if (A_0.VerticalAlignment != ShapeVerticalAlignment.None)
-          verticalAlignment1 = AlignmentHelper.abhk(A_0.VerticalAlignment);
+          verticalAlignment1 = A_0.VerticalAlignment.ToString();
         Color color = Color.Empty;
         if (A_0.TextWrappingStyle != TextWrappingStyle.Inline)
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));

@@ -29,12 +29,12 @@ internal partial class DocxPackageWriter : System.IDisposable
     if (picture.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灣", 4));
-      stringBuilder.Append(AlignmentHelper.abhk(picture.HorizontalAlignment).ToLower());
+      stringBuilder.Append(picture.HorizontalAlignment.ToString().ToLower());
     }
     if (picture.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灢", 4));
-      stringBuilder.Append(AlignmentHelper.abhk(picture.VerticalAlignment).ToLower());
+      stringBuilder.Append(picture.VerticalAlignment.ToString().ToLower());
     }
     if (picture.OrderIndex != int.MaxValue)
     {

@@ -198,7 +198,7 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void WriteParagraphFormat(TableStyle2 tableStyle)
     {
-        if (!tableStyle.__n5feceb66ffc86f38d952786c().IsDefault)
+        if (!tableStyle.GetParagraphFormat().IsDefault)
         {
             this.writer.aexu(WelriTec.BookmarkStart.b("", 15), this.namespaceMap[WelriTec.BookmarkStart.b("", 15)]);
 
@@ -218,7 +218,7 @@ internal partial class DocxPackageWriter : IDisposable
                 this.WriteOptionalValues(-1, tableStyle.GetListFormat().ListLevelNumber);
             }
 
-            this.WriteParagraphFormat(tableStyle.__n5feceb66ffc86f38d952786c(), null);
+            this.WriteParagraphFormat(tableStyle.GetParagraphFormat(), null);
             this.writer.aexs();
         }
 
@@ -227,36 +227,36 @@ internal partial class DocxPackageWriter : IDisposable
             this.WriteCharacterProperties(tableStyle.CharacterFormat);
         }
 
-        if (!(tableStyle.__n4e07408562bedb8b60ce05c1().IsDefault))
+        if (!(tableStyle.GetTableFormat().IsDefault))
         {
-            this.WriteRowAlignment(tableStyle.__n4e07408562bedb8b60ce05c1());
+            this.WriteRowAlignment(tableStyle.GetTableFormat());
         }
 
-        if (!(tableStyle.GetFrameFormat().IsDefault))
+        if (!(tableStyle.GetRowFormat().IsDefault))
         {
-            this.WriteFrameProperties(tableStyle.GetFrameFormat());
+            this.WriteRowFormat(tableStyle.GetRowFormat());
         }
 
-        if (!(tableStyle.GetBorders().IsDefault))
+        if (!(tableStyle.GetCellFormat().IsDefault))
         {
-            this.WriteListStyle(tableStyle.GetBorders());
+            this.WriteListStyle(tableStyle.GetCellFormat());
         }
 
-        foreach (KeyValuePair<BorderStyle5, FormatRule> pair in tableStyle.GetEntries())
+        foreach (KeyValuePair<WelriTec.Documents.ConditionalFormattingCode, TableStyle2> pair in tableStyle.GetConditionalStyles())
         {
             this.WriteProperty(pair.Key, pair.Value);
         }
     }
 
-    private void WriteProperty(BorderStyle5 kind, FormatRule rule)
+    private void WriteProperty(WelriTec.Documents.ConditionalFormattingCode kind, TableStyle2 rule)
     {
         this.writer.aext(WelriTec.BookmarkStart.b("", 16), WelriTec.BookmarkStart.b("", 16), this.namespaceMap[WelriTec.BookmarkStart.b("", 16)]);
         this.writer.aexr(WelriTec.BookmarkStart.b("", 16), this.namespaceMap[WelriTec.BookmarkStart.b("", 16)], this.GetPropertyName(kind));
 
-        if (!(rule.iuk().IsDefault))
+        if (!(rule.GetParagraphFormat().IsDefault))
         {
             this.writer.aexu(WelriTec.BookmarkStart.b("", 16), this.namespaceMap[WelriTec.BookmarkStart.b("", 16)]);
-            this.WriteParagraphFormat(rule.iuk(), null);
+            this.WriteParagraphFormat(rule.GetParagraphFormat(), null);
             this.writer.aexs();
         }
 
@@ -265,74 +265,74 @@ internal partial class DocxPackageWriter : IDisposable
             this.WriteCharacterProperties(rule.CharacterFormat);
         }
 
-        if (!(rule.iun().IsDefault))
+        if (!(rule.GetTableFormat().IsDefault))
         {
-            this.WriteRowAlignment(rule.iun());
+            this.WriteRowAlignment(rule.GetTableFormat());
         }
 
-        if (!(rule.ium().IsDefault))
+        if (!(rule.GetRowFormat().IsDefault))
         {
-            this.WriteFrameProperties(rule.ium());
+            this.WriteRowFormat(rule.GetRowFormat());
         }
 
-        if (!(rule.iul().IsDefault))
+        if (!(rule.GetCellFormat().IsDefault))
         {
-            this.WriteListStyle(rule.iul());
+            this.WriteListStyle(rule.GetCellFormat());
         }
 
         this.writer.aexs();
     }
 
-    private string GetPropertyName(BorderStyle5 kind)
+    private string GetPropertyName(WelriTec.Documents.ConditionalFormattingCode kind)
     {
         string name;
         switch (kind)
         {
-            case BorderStyle5.FirstRow:
+            case WelriTec.Documents.ConditionalFormattingCode.FirstRow:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.LastRow:
+            case WelriTec.Documents.ConditionalFormattingCode.LastRow:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.FirstColumn:
+            case WelriTec.Documents.ConditionalFormattingCode.FirstColumn:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.LastColumn:
+            case WelriTec.Documents.ConditionalFormattingCode.LastColumn:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.OddColumnBanding:
+            case WelriTec.Documents.ConditionalFormattingCode.OddColumnBanding:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.EvenColumnBanding:
+            case WelriTec.Documents.ConditionalFormattingCode.EvenColumnBanding:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.OddRowBanding:
+            case WelriTec.Documents.ConditionalFormattingCode.OddRowBanding:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.EvenRowBanding:
+            case WelriTec.Documents.ConditionalFormattingCode.EvenRowBanding:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.TopRightCell:
+            case WelriTec.Documents.ConditionalFormattingCode.FirstRowLastCell:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.TopLeftCell:
+            case WelriTec.Documents.ConditionalFormattingCode.FirstRowFirstCell:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.BottomRightCell:
+            case WelriTec.Documents.ConditionalFormattingCode.LastRowLastCell:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 
-            case BorderStyle5.BottomLeftCell:
+            case WelriTec.Documents.ConditionalFormattingCode.LastRowFirstCell:
                 name = WelriTec.BookmarkStart.b("", 6);
                 break;
 

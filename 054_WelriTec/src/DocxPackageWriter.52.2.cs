@@ -202,7 +202,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.TextAlignment != TextAlignment.Auto)
         {
             this.writer.aexu(spr11981.z16, this.namespaceMap[spr11981.z16]);
-            this.writer.aexs(spr11981.z16, spr11981.z16, this.namespaceMap[spr11981.z16], AlignmentHelper.abhk(format.TextAlignment).ToLower());
+            this.writer.aexs(spr11981.z16, spr11981.z16, this.namespaceMap[spr11981.z16], format.TextAlignment.ToString().ToLower());
             this.writer.aexs();
         }
         if (format.OwnerBase is Paragraph)

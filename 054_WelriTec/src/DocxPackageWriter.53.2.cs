@@ -40,9 +40,9 @@ internal partial class DocxPackageWriter : IDisposable
 	}
 	private bool WriteRevisionIfAny(ParagraphBase item)
 	{
-		if (!item.IsDeleteRevision)
+		if (!item.CharacterFormat.IsDeleteRevision)
 		{
-			if (item.IsInsertRevision)
+			if (item.CharacterFormat.IsInsertRevision)
 			{
 				WriteRevision(BookmarkStart.b("", 10), item);
 				return true;
@@ -124,7 +124,7 @@ internal partial class DocxPackageWriter : IDisposable
 #endif
 	private void WriteXmlProps(FormatBase format)
 	{
-		if (format.jcn())
+		if (format.HasXmlProps())
 		{
 			int count = format.XmlProps.Count;
 			for (int i = 0; i < count; i++)
@@ -132,7 +132,7 @@ internal partial class DocxPackageWriter : IDisposable
 				XmlNode node = format.XmlProps[i];
 				if (node.NodeType == XmlNodeType.Element)
 				{
-					node.WriteTo(writer.aexq());
+					node.WriteTo(writer.Writer);
 				}
 			}
 		}

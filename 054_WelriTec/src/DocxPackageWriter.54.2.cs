@@ -32,7 +32,7 @@ internal partial class DocxPackageWriter : IDisposable
             string horizontalAnchor;
             if (format.FrameHorizontalAnchor != 0)
             {
-                horizontalAnchor = AlignmentHelper.abhk(format.FrameHorizontalAnchor).ToLower();
+                horizontalAnchor = format.FrameHorizontalAnchor.ToString().ToLower();
             }
             else
             {
@@ -42,7 +42,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(12))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameVerticalAnchor).ToLower());
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], format.FrameVerticalAnchor.ToString().ToLower());
         }
         if (format.Frame.HasKey(3))
         {
@@ -50,7 +50,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(8))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameHorizontalPosition).ToLower());
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], format.FrameHorizontalPosition.ToString().ToLower());
         }
         if (format.Frame.HasKey(4))
         {
@@ -58,7 +58,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(15))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameVerticalPosition).ToLower());
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], format.FrameVerticalPosition.ToString().ToLower());
         }
         if (format.Frame.HasKey(17))
         {
@@ -184,7 +184,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             return "en-US";
         }
-        return AlignmentHelper.abhk((LocaleIDs) localeId);
+        return ((LocaleIDs) localeId).ToString().Replace('_', '-');
     }
 
     private void WriteCharacterFlag(short key, string elementName, CharacterFormat format)

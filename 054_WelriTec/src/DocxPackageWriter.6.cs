@@ -164,7 +164,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    private void WriteDictionaryEntries(MemoryStream memoryStream, Dictionary<string, ImageData2> images)
+    private void WriteDictionaryEntries(MemoryStream memoryStream, Dictionary<string, ImageData> images)
     {
         int stringKey = 4;
         if (images == null)
@@ -180,7 +180,7 @@ internal partial class DocxPackageWriter : IDisposable
         string target = string.Empty;
         foreach (string key in images.Keys)
         {
-            ImageData2 image = images[key];
+            ImageData image = images[key];
             if (image == null)
             {
                 target = BookmarkStart.b("", stringKey);
@@ -188,12 +188,12 @@ internal partial class DocxPackageWriter : IDisposable
                 continue;
             }
 
-            string hash = ImageHash.Compute(image.GetImageBytes());
+            string hash = ImageHash.Compute(image.LoadBytes());
             if (entryValues.ContainsKey(hash))
             {
                 target = entryValues[hash];
             }
-            else if (image.GetImageBytes() != null)
+            else if (image.LoadBytes() != null)
             {
                 string prefix = BookmarkStart.b("", stringKey);
                 string name = key.Replace(BookmarkStart.b("", stringKey), "");
@@ -203,7 +203,7 @@ internal partial class DocxPackageWriter : IDisposable
 
                 if (archive.IndexOfEntry(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
                 {
-                    archive.AddEntry(target, new MemoryStream(image.GetImageBytes()), false, FileAttributes.Archive);
+                    archive.AddEntry(target, new MemoryStream(image.LoadBytes()), false, FileAttributes.Archive);
                 }
             }
 

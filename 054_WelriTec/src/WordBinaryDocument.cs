@@ -670,7 +670,7 @@ internal class WordBinaryDocument
         ChunkBlock[] result = new ChunkBlock[length];
         for (int i = 0; i < length; i++)
         {
-            result[i] = new ChunkBlock(listTable.ItemAt(i), listLevels.StartAt(i), listLevels.FormatAt(i),
+            result[i] = new ChunkBlock(listTable[i], listLevels.StartAt(i), listLevels.FormatAt(i),
                 listLevels.TextAt(i), listLevels.AlignmentAt(i), listLevels.StyleAt(i));
             result[i].SetIndex(i);
         }

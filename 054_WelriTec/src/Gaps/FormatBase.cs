@@ -355,6 +355,12 @@ namespace WelriTec.Formatting
 			}
 		}
 
+		// True when the reader kept xml property elements for the format (the package writers then write XmlProps back).
+		internal bool HasXmlProps()
+		{
+			return m_xmlProps != null && m_xmlProps.Count > 0;
+		}
+
 		private List<System.IO.Stream> m_xmlProps2010;
 
 		/// <summary>

@@ -163,6 +163,15 @@ namespace WelriTec.Formatting
 			set { this[HorizontalAlignmentKey] = value; }
 		}
 
+		/// <summary>
+		/// Automatic hyphenation is off for the paragraph (key 1410: the .doc readers set it from sprmPFNoAutoHyph).
+		/// </summary>
+		internal bool SuppressAutoHyphens
+		{
+			get { return HasValue(1410) && (bool)this[1410]; }
+			set { this[1410] = value; }
+		}
+
 		public bool KeepLines
 		{
 			get { return (bool)this[KeepLinesKey]; }
