@@ -72,7 +72,7 @@ if (this.aecb.IsPrinting())
 {
 this.aecb.Cells().Shift(position, -count);
 }
-this.aecb.ActiveCell().Shift(position, -count);
+this.aecb.ActiveCell().OnColumnsRemoved(position, -count);
 if (this.aecb.FilterCount() != 0)
 {
 this.aecb.Filters().MoveRange(position, -count);
@@ -175,7 +175,7 @@ if (this.aecb.IsPrinting())
 {
 this.aecb.Cells().Remove(start, -count);
 }
-this.aecb.ActiveCell().Remove(start, -count);
+this.aecb.ActiveCell().OnRowsRemoved(start, -count);
 if (this.aecb.Calculator().Count != 0)
 {
 this.aecb.Calculator().Remove(start, -count);
@@ -380,7 +380,7 @@ if (this.aecb.IsPrinting())
 {
 this.aecb.Cells().Shift(position, count);
 }
-this.aecb.ActiveCell().Shift(position, count);
+this.aecb.ActiveCell().OnColumnsRemoved(position, count);
 if (this.aecb.FilterCount() != 0)
 {
 this.aecb.Filters().MoveRange(position, count);

@@ -149,7 +149,7 @@ internal partial class Allocator : IEnumerable
 		{
 			owner.Cells().kdj(A_0, A_1);
 		}
-		owner.ActiveCell().tzm(A_0, A_1);
+		owner.ActiveCell().OnRowsRemoved(A_0, A_1);
 		if (owner.Calculator().Count != 0)
 		{
 			owner.Calculator().ouf(A_0, A_1);

@@ -211,7 +211,7 @@ internal partial struct ArrayConstantReader
                 bounds.Height -= captionHeight - (A_0.Height() - bounds.Bottom);
         }
 
-        A_0.SetPlotArea(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        A_0.SetClipBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         A_0.OverlayHost().OriginalBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         Rectangle initial = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         bool labelsHidden = false;
@@ -230,10 +230,10 @@ internal partial struct ArrayConstantReader
                 A_0.VerticalBarView().TickAlignment(PaneKind.None);
                 labelsHidden = true;
             }
-            Size labelSize = CategoryLabelPainter.MeasureLabels(canvas, A_0.CategoryLabels());
-            A_0.CategoryLabels().SetSize(labelSize);
-            int labelBodyHeight = CategoryLabelPainter.MeasureLabelHeight(canvas, A_0.CategoryLabels(), new Rectangle(bounds.X, bounds.Y, bounds.Width - labelSize.Width, bounds.Height));
-            A_0.CategoryLabels().SetHeight(labelBodyHeight);
+            Size labelSize = CategoryLabelPainter.GetRowHeaderSize(canvas, A_0.RendererStyle);
+            A_0.RendererStyle.Set(labelSize);
+            int labelBodyHeight = CategoryLabelPainter.ComputeHeaderHeight(canvas, A_0.RendererStyle, new Rectangle(bounds.X, bounds.Y, bounds.Width - labelSize.Width, bounds.Height));
+            A_0.RendererStyle.Set(labelBodyHeight);
             labelHeight = labelSize.Height + labelBodyHeight;
             if (A_0.OverlayHost().IsEnabled() || !A_0.IsReadOnly())
             {
@@ -242,18 +242,18 @@ internal partial struct ArrayConstantReader
                 bounds.Height -= labelHeight;
                 if (hasArray)
                 {
-                    A_0.CategoryLabels().LabelBounds.X = bounds.X;
-                    A_0.CategoryLabels().LabelBounds.Y = bounds.Bottom;
-                    A_0.CategoryLabels().LabelBounds.Width = bounds.Width;
+                    A_0.RendererStyle.Bounds.X = bounds.X;
+                    A_0.RendererStyle.Bounds.Y = bounds.Bottom;
+                    A_0.RendererStyle.Bounds.Width = bounds.Width;
                     bounds.Height -= MaxCells;
                 }
             }
             else
             {
-                A_0.OuterLeft -= labelSize.Width;
-                A_0.OuterWidth += labelSize.Width;
-                A_0.OuterHeight += labelHeight;
-                if (hasArray) A_0.CategoryLabels().LabelBounds.Y = bounds.Bottom + MaxCells;
+                A_0.ClipX -= labelSize.Width;
+                A_0.ClipWidth += labelSize.Width;
+                A_0.ClipHeight += labelHeight;
+                if (hasArray) A_0.RendererStyle.Bounds.Y = bounds.Bottom + MaxCells;
             }
         }
 
@@ -265,10 +265,10 @@ internal partial struct ArrayConstantReader
         {
             LogarithmicAxis sharedAxis = PickLeading(A_0);
             extentFound = ComputeRange(primary.Items(), secondary.Items(), out extentLow, out extentHigh, sharedAxis);
-            A_0.SharedRangeLow = extentLow;
-            A_0.SharedRangeHigh = extentHigh;
-            A_0.HasSharedRange = true;
-            A_0.SharedAxis = sharedAxis;
+            A_0.ScrollX = extentLow;
+            A_0.ScrollY = extentHigh;
+            A_0.PendingLayout = true;
+            A_0.ActiveBar = sharedAxis;
         }
         else
         {
@@ -278,9 +278,9 @@ internal partial struct ArrayConstantReader
         bool topDraftQuality = A_0.RulerTopHost().DraftQuality();
         bool topCenterVertically = A_0.RulerTopHost().CenterVertically();
         bool topPrintComments = A_0.RulerTopHost().PrintComments();
-        if (A_0.HasSharedRange)
+        if (A_0.PendingLayout)
         {
-            if (ReferenceEquals(A_0.SharedAxis, A_0.RulerTopHost()))
+            if (ReferenceEquals(A_0.ActiveBar, A_0.RulerTopHost()))
                 LayoutAxis(canvas, A_0.RulerTopHost(), extentHigh, extentLow, extentFound, A_0.RulerTopHost().values, primarySeries.LastToken(), bounds, primaryFramed, primary.SegmentAt(0));
             else
                 LayoutAxis(canvas, A_0.RulerLeftHost(), extentHigh, extentLow, extentFound, A_0.RulerLeftHost().values, secondarySeries.LastToken(), bounds, secondaryFramed, secondary.SegmentAt(0));
@@ -295,7 +295,7 @@ internal partial struct ArrayConstantReader
                 SnapshotState(A_0.RulerLeftHost());
             }
             LogarithmicAxis trailing = PickTrailing(A_0);
-            CopyFrom(trailing, A_0.SharedAxis);
+            CopyFrom(trailing, A_0.ActiveBar);
         }
         else
         {
@@ -357,7 +357,7 @@ internal partial struct ArrayConstantReader
 
         if (secondary.Count > 0)
         {
-            if (!A_0.HasSharedRange)
+            if (!A_0.PendingLayout)
             {
                 double low, high;
                 bool found = TryGetExtent(secondary.Items(), out low, out high, A_0.RulerLeftHost());
@@ -433,16 +433,16 @@ internal partial struct ArrayConstantReader
                 }
                 else
                 {
-                    if (bounds.X - A_0.OuterLeft < spacing)
+                    if (bounds.X - A_0.ClipX < spacing)
                     {
-                        int shift = (int)(spacing - (bounds.X - A_0.OuterLeft));
-                        A_0.OuterLeft -= shift;
-                        A_0.OuterWidth += shift;
+                        int shift = (int)(spacing - (bounds.X - A_0.ClipX));
+                        A_0.ClipX -= shift;
+                        A_0.ClipWidth += shift;
                     }
-                    if (A_0.OuterLeft + A_0.OuterWidth - bounds.Right < tick)
+                    if (A_0.ClipX + A_0.ClipWidth - bounds.Right < tick)
                     {
-                        int shift = (int)(tick - (A_0.OuterLeft + A_0.OuterWidth - bounds.Right));
-                        A_0.OuterWidth += shift;
+                        int shift = (int)(tick - (A_0.ClipX + A_0.ClipWidth - bounds.Right));
+                        A_0.ClipWidth += shift;
                     }
                 }
             }
@@ -464,16 +464,16 @@ internal partial struct ArrayConstantReader
                 }
                 else
                 {
-                    if (bounds.Y - A_0.OuterTop < tick)
+                    if (bounds.Y - A_0.ClipY < tick)
                     {
-                        int shift = (int)(tick - (bounds.Y - A_0.OuterTop));
-                        A_0.OuterTop -= shift;
-                        A_0.OuterHeight += shift;
+                        int shift = (int)(tick - (bounds.Y - A_0.ClipY));
+                        A_0.ClipY -= shift;
+                        A_0.ClipHeight += shift;
                     }
-                    if (A_0.OuterTop + A_0.OuterHeight - bounds.Bottom < spacing)
+                    if (A_0.ClipY + A_0.ClipHeight - bounds.Bottom < spacing)
                     {
-                        int shift = (int)(spacing - (A_0.OuterTop + A_0.OuterHeight - bounds.Bottom));
-                        A_0.OuterHeight += shift;
+                        int shift = (int)(spacing - (A_0.ClipY + A_0.ClipHeight - bounds.Bottom));
+                        A_0.ClipHeight += shift;
                     }
                 }
             }
@@ -503,16 +503,16 @@ internal partial struct ArrayConstantReader
                 }
                 else
                 {
-                    if (bounds.Y - A_0.OuterTop < tick)
+                    if (bounds.Y - A_0.ClipY < tick)
                     {
-                        int shift = (int)(tick - (bounds.Y - A_0.OuterTop));
-                        A_0.OuterTop -= shift;
-                        A_0.OuterHeight += shift;
+                        int shift = (int)(tick - (bounds.Y - A_0.ClipY));
+                        A_0.ClipY -= shift;
+                        A_0.ClipHeight += shift;
                     }
-                    if (A_0.OuterTop + A_0.OuterHeight - bounds.Bottom < spacing)
+                    if (A_0.ClipY + A_0.ClipHeight - bounds.Bottom < spacing)
                     {
-                        int shift = (int)(spacing - (A_0.OuterTop + A_0.OuterHeight - bounds.Bottom));
-                        A_0.OuterHeight += shift;
+                        int shift = (int)(spacing - (A_0.ClipY + A_0.ClipHeight - bounds.Bottom));
+                        A_0.ClipHeight += shift;
                     }
                 }
             }
@@ -534,16 +534,16 @@ internal partial struct ArrayConstantReader
                 }
                 else
                 {
-                    if (bounds.X - A_0.OuterLeft < spacing)
+                    if (bounds.X - A_0.ClipX < spacing)
                     {
-                        int shift = (int)(spacing - (bounds.X - A_0.OuterLeft));
-                        A_0.OuterLeft -= shift;
-                        A_0.OuterWidth += shift;
+                        int shift = (int)(spacing - (bounds.X - A_0.ClipX));
+                        A_0.ClipX -= shift;
+                        A_0.ClipWidth += shift;
                     }
-                    if (A_0.OuterLeft + A_0.OuterWidth - bounds.Right < tick)
+                    if (A_0.ClipX + A_0.ClipWidth - bounds.Right < tick)
                     {
-                        int shift = (int)(tick - (A_0.OuterLeft + A_0.OuterWidth - bounds.Right));
-                        A_0.OuterWidth += shift;
+                        int shift = (int)(tick - (A_0.ClipX + A_0.ClipWidth - bounds.Right));
+                        A_0.ClipWidth += shift;
                     }
                 }
             }
@@ -636,7 +636,7 @@ internal partial struct ArrayConstantReader
             FitTextToBounds(canvas, A_0, primarySeries, secondarySeries, ref bounds);
         }
         A_0.OverlayHost().OriginalBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-        Rectangle outer = new Rectangle(A_0.OuterLeft, A_0.OuterTop, A_0.OuterWidth, A_0.OuterHeight);
+        Rectangle outer = new Rectangle(A_0.ClipX, A_0.ClipY, A_0.ClipWidth, A_0.ClipHeight);
         if (A_0.IsReadOnly() && A_0.IsPrinting() && hasArray && labelHeight != 0)
             outer.Height -= labelHeight - Spacing;
 

@@ -432,17 +432,17 @@ internal partial struct ArrayConstantReader
             bool alignToOverlay = CanReadAsArray(preview.HorizontalBar()) || IsErrorKind(preview.ViewModeValue());
             if (alignToOverlay)
             {
-                preview.LegendArea().Bounds.X = preview.OverlayHost().Bounds.X;
-                preview.LegendArea().Bounds.Width = preview.OverlayHost().Bounds.Width;
+                preview.RendererStyle.Bounds.X = preview.OverlayHost().Bounds.X;
+                preview.RendererStyle.Bounds.Width = preview.OverlayHost().Bounds.Width;
             }
             else
             {
-                preview.LegendArea().Bounds.X = preview.OverlayHost().Bounds.X;
-                preview.LegendArea().Bounds.Y = preview.OverlayHost().Bounds.Bottom;
-                preview.LegendArea().Bounds.Width = preview.OverlayHost().Bounds.Width;
+                preview.RendererStyle.Bounds.X = preview.OverlayHost().Bounds.X;
+                preview.RendererStyle.Bounds.Y = preview.OverlayHost().Bounds.Bottom;
+                preview.RendererStyle.Bounds.Width = preview.OverlayHost().Bounds.Width;
             }
 
-            CategoryLabelPainter.DrawLabels(canvas, preview.LegendArea(), preview.LegendArea().Bounds.X, preview.LegendArea().Bounds.Y, preview.LegendArea().Bounds.Width, primaryFramed);
+            CategoryLabelPainter.Draw(canvas, preview.RendererStyle, preview.RendererStyle.Bounds.X, preview.RendererStyle.Bounds.Y, preview.RendererStyle.Bounds.Width, primaryFramed);
         }
 
         bool showAll = preview.ToolbarHost().ShowAll;

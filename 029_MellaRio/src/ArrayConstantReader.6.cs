@@ -289,8 +289,8 @@ internal partial struct ArrayConstantReader
                     // down by the same amount.
                     if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
                     {
-                        preview.areaHeight += labelSize.Height;
-                        preview.areaHeight += titleSize.Height;
+                        preview.ClipHeight += labelSize.Height;
+                        preview.ClipHeight += titleSize.Height;
                         preview.PlotArea().location.Y += labelSize.Height + titleSize.Height;
                     }
                     else
@@ -303,10 +303,10 @@ internal partial struct ArrayConstantReader
                 case 2:
                     if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
                     {
-                        preview.areaTop -= labelSize.Height;
-                        preview.areaHeight += labelSize.Height;
-                        preview.areaTop -= titleSize.Height;
-                        preview.areaHeight += titleSize.Height;
+                        preview.ClipY -= labelSize.Height;
+                        preview.ClipHeight += labelSize.Height;
+                        preview.ClipY -= titleSize.Height;
+                        preview.ClipHeight += titleSize.Height;
                     }
                     else
                     {
@@ -343,16 +343,16 @@ internal partial struct ArrayConstantReader
                         // the plot area width is reserved.
                         if (labelSize.Width + titleSize.Width > areaSize.Width)
                         {
-                            preview.areaLeft -= labelSize.Width + titleSize.Width - areaSize.Width;
-                            preview.areaWidth += labelSize.Width + titleSize.Width - areaSize.Width;
+                            preview.ClipX -= labelSize.Width + titleSize.Width - areaSize.Width;
+                            preview.ClipWidth += labelSize.Width + titleSize.Width - areaSize.Width;
                         }
                     }
                     else
                     {
-                        preview.areaLeft -= labelSize.Width;
-                        preview.areaWidth += labelSize.Width;
-                        preview.areaLeft -= titleSize.Width;
-                        preview.areaWidth += titleSize.Width;
+                        preview.ClipX -= labelSize.Width;
+                        preview.ClipWidth += labelSize.Width;
+                        preview.ClipX -= titleSize.Width;
+                        preview.ClipWidth += titleSize.Width;
                     }
                 }
                 else if (preview.IsPrinting())
@@ -376,8 +376,8 @@ internal partial struct ArrayConstantReader
             case 2:
                 if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
                 {
-                    preview.areaWidth += labelSize.Width;
-                    preview.areaWidth += titleSize.Width;
+                    preview.ClipWidth += labelSize.Width;
+                    preview.ClipWidth += titleSize.Width;
                 }
                 else
                 {
@@ -396,22 +396,22 @@ internal partial struct ArrayConstantReader
     /// </summary>
     private static void ClampToContainer(PagePreview preview, ref Rectangle bounds)
     {
-        int leftGap = bounds.X - preview.areaLeft;
-        int rightGap = preview.areaLeft + preview.areaWidth - bounds.Right;
-        int topGap = bounds.Y - preview.areaTop;
-        int bottomGap = preview.areaTop + preview.areaHeight - bounds.Bottom;
-        if (preview.areaLeft < 0)
+        int leftGap = bounds.X - preview.ClipX;
+        int rightGap = preview.ClipX + preview.ClipWidth - bounds.Right;
+        int topGap = bounds.Y - preview.ClipY;
+        int bottomGap = preview.ClipY + preview.ClipHeight - bounds.Bottom;
+        if (preview.ClipX < 0)
         {
-            preview.areaLeft = 0;
+            preview.ClipX = 0;
             int right = bounds.Right;
             bounds.X = leftGap;
             // Keeps the right edge fixed while the left edge moves.
             bounds.Width = right - bounds.X;
         }
 
-        if (preview.areaWidth > preview.Width())
+        if (preview.ClipWidth > preview.Width())
         {
-            preview.areaWidth = preview.Width();
+            preview.ClipWidth = preview.Width();
         }
 
         // The right limit leaves the same right gap that existed before clamping.
@@ -421,17 +421,17 @@ internal partial struct ArrayConstantReader
             bounds.Width = maxRight - bounds.X;
         }
 
-        if (preview.areaTop < 0)
+        if (preview.ClipY < 0)
         {
-            preview.areaTop = 0;
+            preview.ClipY = 0;
             int bottom = bounds.Bottom;
             bounds.Y = topGap;
             bounds.Height = bottom - bounds.Y;
         }
 
-        if (preview.areaHeight > preview.Height())
+        if (preview.ClipHeight > preview.Height())
         {
-            preview.areaHeight = preview.Height();
+            preview.ClipHeight = preview.Height();
         }
 
         // Same rule vertically: the bottom keeps its original gap to the area edge.

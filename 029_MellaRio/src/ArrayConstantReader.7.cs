@@ -40,13 +40,13 @@ internal partial struct ArrayConstantReader
                         Size layoutSize = preview.Layout().GetSize();
                         if (itemSize.Width + gap > layoutSize.Width)
                         {
-                            preview.BoundsLeft -= itemSize.Width + gap - layoutSize.Width;
-                            preview.BoundsWidth += itemSize.Width + gap - layoutSize.Width;
+                            preview.ClipX -= itemSize.Width + gap - layoutSize.Width;
+                            preview.ClipWidth += itemSize.Width + gap - layoutSize.Width;
                         }
                         return;
                     }
-                    preview.BoundsLeft -= itemSize.Width + gap;
-                    preview.BoundsWidth += itemSize.Width + gap;
+                    preview.ClipX -= itemSize.Width + gap;
+                    preview.ClipWidth += itemSize.Width + gap;
                     return;
                 case 2:
                     if (preview.OverlayHost().IsEnabled() || (!preview.OverlayView().IsEnabled() && !preview.IsReadOnly()))
@@ -54,7 +54,7 @@ internal partial struct ArrayConstantReader
                         bounds.Width -= itemSize.Width + gap;
                         return;
                     }
-                    preview.BoundsWidth += itemSize.Width + gap;
+                    preview.ClipWidth += itemSize.Width + gap;
                     return;
                 case 3:
                     // Index 3 places labels at the axis crossing point, so the space depends on
@@ -84,7 +84,7 @@ internal partial struct ArrayConstantReader
                     bounds.Height -= itemSize.Height + gap;
                     return;
                 }
-                preview.BoundsHeight += itemSize.Height + gap;
+                preview.ClipHeight += itemSize.Height + gap;
                 // Pushes the layout down by the same amount the bounds grew, so the layout stays
                 // in step with the enlarged area.
                 preview.Layout().Location.Y += itemSize.Height + gap;
@@ -106,12 +106,12 @@ internal partial struct ArrayConstantReader
                 }
                 if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                 {
-                    preview.BoundsTop -= itemSize.Height + gap;
-                    preview.BoundsHeight += itemSize.Height + gap + ExtraSpacing;
+                    preview.ClipY -= itemSize.Height + gap;
+                    preview.ClipHeight += itemSize.Height + gap + ExtraSpacing;
                     return;
                 }
-                preview.BoundsTop -= itemSize.Height + gap;
-                preview.BoundsHeight += itemSize.Height + gap;
+                preview.ClipY -= itemSize.Height + gap;
+                preview.ClipHeight += itemSize.Height + gap;
                 return;
             case 3:
                 if (preview.OverlayHost().IsEnabled() || (!preview.OverlayView().IsEnabled() && !preview.IsReadOnly()))
@@ -128,7 +128,7 @@ internal partial struct ArrayConstantReader
                 }
                 if (preview.IsPrinting() && axis.Orientation() == Orientation2.Vertical)
                 {
-                    preview.BoundsHeight += ExtraSpacing;
+                    preview.ClipHeight += ExtraSpacing;
                     return;
                 }
                 ArrangeItems(LabelRenderer.ResolveCellStyle(axis), ref bounds, horizontal, itemSize, gap);
@@ -208,12 +208,12 @@ internal partial struct ArrayConstantReader
                     }
                     else if (!axis.FitToPage())
                     {
-                        owner.BoundsLeft -= overflow;
-                        owner.BoundsWidth += overflow;
+                        owner.ClipX -= overflow;
+                        owner.ClipWidth += overflow;
                     }
                     else
                     {
-                        owner.BoundsWidth += overflow;
+                        owner.ClipWidth += overflow;
                     }
                 }
                 // Rescales the position to the trimmed width. Example: position 100 on an original
@@ -247,12 +247,12 @@ internal partial struct ArrayConstantReader
                 }
                 else if (!axis.FitToPage())
                 {
-                    owner.BoundsHeight += overflow;
+                    owner.ClipHeight += overflow;
                 }
                 else
                 {
-                    owner.BoundsTop -= overflow;
-                    owner.BoundsHeight += overflow;
+                    owner.ClipY -= overflow;
+                    owner.ClipHeight += overflow;
                 }
             }
             position = bounds.Height * position / start.Height;

@@ -42,17 +42,17 @@ internal partial struct ArrayConstantReader
 					{
 						preview.OffsetX(secondDiameter);
 					}
-					preview.PieSize(preview.SecondPieSize() * 100 / secondSize);
+					preview.DpiValueHost(preview.OffsetX() * 100 / secondSize);
 				}
 				else
 				{
 					if (diameter > bounds.Height / 2)
 					{
-						preview.PieSize(bounds.Height / 2);
+						preview.DpiValueHost(bounds.Height / 2);
 					}
 					else
 					{
-						preview.PieSize(diameter);
+						preview.DpiValueHost(diameter);
 					}
 					preview.OffsetX((int)(preview.DpiValueHost() * secondSize / 100f));
 				}
@@ -89,17 +89,17 @@ internal partial struct ArrayConstantReader
 				{
 					preview.OffsetX(barHeight);
 				}
-				preview.PieSize(preview.SecondPieSize() * 100 / secondSize);
+				preview.DpiValueHost(preview.OffsetX() * 100 / secondSize);
 			}
 			else
 			{
 				if (pieDiameter > bounds.Height / 2)
 				{
-					preview.PieSize(bounds.Height / 2);
+					preview.DpiValueHost(bounds.Height / 2);
 				}
 				else
 				{
-					preview.PieSize(pieDiameter);
+					preview.DpiValueHost(pieDiameter);
 				}
 				preview.OffsetX((int)(preview.DpiValueHost() * secondSize / 100f));
 			}

@@ -39,7 +39,7 @@ internal partial struct CellRenderer3
 		// Crossing offset in pixels: the position's share of the lower-to-upper span, scaled by
 		// the grid length. With lower 0, upper 100, position reduced to -25 and length 200, this
 		// gives 50.
-		int offset = (int)(position / (lower - upper) * view.GetGridStyle().GetLength());
+		int offset = (int)(position / (lower - upper) * view.GetGridStyle().Margin());
 		if (offset != 0)
 		{
 			// The shifted axis line is drawn only when the crossing falls off the edge; an offset

@@ -319,7 +319,7 @@ internal partial struct LabelLayout
                 break;
         }
 
-        float middle = view.GetGridStyle().gcq();
+        float middle = view.GetGridStyle().CenterX();
         position += shift;
         if (position <= middle)
         {
@@ -366,7 +366,7 @@ internal partial struct LabelLayout
                 break;
         }
 
-        float middle = view.GetGridStyle().gcq();
+        float middle = view.GetGridStyle().CenterX();
         position += shift;
 
         float distance;

@@ -311,7 +311,7 @@ internal partial struct LabelLayout
     {
         float alignY = A_5 * A_1.ZoomHeight() / 100f;
         PointF[] c = new PointF[2];
-        float pageRight = A_1.GetGridStyle().GetMidline();
+        float pageRight = A_1.GetGridStyle().CenterX();
         ChartLayout layout = A_1.GetDataLabels();
 
         // Width of one column slot; A_7 must be non-zero.

@@ -5,7 +5,7 @@ internal partial struct LabelLayout
     // Gap is the width scaled by the zoom percentage, e.g. width 10 at zoom 150 gives 15.
     float gap = width * view.ZoomHeight() / 100f;
     System.Drawing.PointF[] points = new System.Drawing.PointF[8];
-    float center = view.GetGridStyle().GetCenter();
+    float center = view.GetGridStyle().CenterX();
     ChartLayout layout = view.GetDataLabels();
     float outer = start;
     // Inner edge is centred inside the outer one: with extent 40 and ratio 0.5 it starts 10 past
@@ -88,7 +88,7 @@ internal partial struct LabelLayout
 
   private static void BuildLeaderPoints(Canvas canvas, ShapeElement shape, ChartView view, float originX, float offsetY, float start, float extent, float width, int index, int count, float ratio)
   {
-    float center = view.GetGridStyle().GetCenter();
+    float center = view.GetGridStyle().CenterX();
     System.Collections.Hashtable outerPoints = new System.Collections.Hashtable();
     System.Collections.Hashtable innerPoints = new System.Collections.Hashtable();
     float middle = start + extent / 2f;

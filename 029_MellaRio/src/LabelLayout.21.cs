@@ -36,7 +36,7 @@ internal partial struct LabelLayout
         width /= 2f;
         ChartLayout layout = view.GetDataLabels();
         float zoomOffset = height * view.ZoomHeight() / 100f;
-        float step = view.GetGridStyle().GetExtent() / count;
+        float step = view.GetGridStyle().PageWidth() / count;
         float middle = count / 2f;
 
         if (layout.FitToPage())

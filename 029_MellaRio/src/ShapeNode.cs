@@ -9,9 +9,9 @@ internal partial class ShapeNode : ConverterContext
 
     private Color foreColor = Color.Black;
 
-    private ShapeKind2 startKind = ShapeKind2.Standard;
+    private ShapeKind2 startKind = ShapeKind2.Left;
 
-    private ShapeKind2 endKind = ShapeKind2.Extended;
+    private ShapeKind2 endKind = ShapeKind2.Top;
 
     private ResizeMode resizeMode = ResizeMode.Both;
 

@@ -54,11 +54,11 @@ internal struct LayoutPlanner
 		{
 			if (preview.BorderSize() < 0)
 			{
-				preview.SetBorderSize(0);
+				preview.BorderSize(0);
 			}
 			if (preview.BorderSize() > 44)
 			{
-				preview.SetBorderSize(44);
+				preview.BorderSize(44);
 			}
 			if (preview.ShadowSize() < 0)
 			{
@@ -180,12 +180,12 @@ internal struct LayoutPlanner
 		if (!RenderHelpers.HasPositiveSize(area) && preview.IsPrinting())
 		{
 			ArrayConstantReader.PopulateEntries(preview);
-			Size headerSize = CategoryLabelPainter.MeasureHeaderSize(canvas, preview.DataTable());
-			preview.DataTable().SetHeaderSize(headerSize);
-			int bodyHeight = CategoryLabelPainter.MeasureBodyHeight(canvas, preview.DataTable(), area);
-			preview.DataTable().SetBodyHeight(bodyHeight);
+			Size headerSize = CategoryLabelPainter.GetRowHeaderSize(canvas, preview.RendererStyle);
+			preview.RendererStyle.Set(headerSize);
+			int bodyHeight = CategoryLabelPainter.ComputeHeaderHeight(canvas, preview.RendererStyle, area);
+			preview.RendererStyle.Set(bodyHeight);
 			int tableHeight = headerSize.Height + bodyHeight;
-			preview.DataTable().Bounds.Height = tableHeight;
+			preview.RendererStyle.Bounds.Height = tableHeight;
 			if (preview.BorderSize() > 0 && !isFrame)
 			{
 				switch (octant)
@@ -397,7 +397,7 @@ internal struct LayoutPlanner
 					int needed = radialSize.Width;
 					if (preview.IsPrinting())
 					{
-						needed -= preview.DataTable().HeaderSize().Width;
+						needed -= preview.RendererStyle.Size().Width;
 					}
 					if (room < needed)
 					{
@@ -608,12 +608,12 @@ internal struct LayoutPlanner
 		// data table growth
 		if (!RenderHelpers.HasPositiveSize(area) && preview.IsPrinting())
 		{
-			int measuredHeight = CategoryLabelPainter.MeasureBodyHeight(canvas, preview.DataTable(), area);
-			if (measuredHeight > preview.DataTable().BodyHeight())
+			int measuredHeight = CategoryLabelPainter.ComputeHeaderHeight(canvas, preview.RendererStyle, area);
+			if (measuredHeight > preview.RendererStyle.Spacing())
 			{
-				preview.DataTable().SetBodyHeight(measuredHeight);
-				int growth = measuredHeight - preview.DataTable().BodyHeight();
-				preview.DataTable().Bounds.Height += growth;
+				preview.RendererStyle.Set(measuredHeight);
+				int growth = measuredHeight - preview.RendererStyle.Spacing();
+				preview.RendererStyle.Bounds.Height += growth;
 				if (preview.BorderSize() > 0 && !isFrame)
 				{
 					switch (octant)
@@ -640,11 +640,11 @@ internal struct LayoutPlanner
 							if (ShouldShrink(preview))
 							{
 								area.Height -= growth;
-								preview.DataTable().Bounds.Y -= growth;
+								preview.RendererStyle.Bounds.Y -= growth;
 							}
 							else
 							{
-								preview.DataTable().Bounds.Y += growth;
+								preview.RendererStyle.Bounds.Y += growth;
 								area.Height += growth;
 							}
 							break;
@@ -655,11 +655,11 @@ internal struct LayoutPlanner
 					if (ShouldShrink(preview))
 					{
 						area.Height -= growth;
-						preview.DataTable().Bounds.Y -= growth;
+						preview.RendererStyle.Bounds.Y -= growth;
 					}
 					else
 					{
-						preview.DataTable().Bounds.Y += growth;
+						preview.RendererStyle.Bounds.Y += growth;
 						area.Height += growth;
 					}
 				}
@@ -752,9 +752,9 @@ internal struct LayoutPlanner
 					case 7:
 					case 8:
 						int top = tableCorners[0].X < tableCorners[1].X ? 0 : 1;
-						preview.DataTable().Bounds.X = (int)tableCorners[top].X;
-						preview.DataTable().Bounds.Y = (int)tableCorners[top].Y;
-						preview.DataTable().Bounds.Width = (int)Math.Abs(tableCorners[1].X - tableCorners[0].X);
+						preview.RendererStyle.Bounds.X = (int)tableCorners[top].X;
+						preview.RendererStyle.Bounds.Y = (int)tableCorners[top].Y;
+						preview.RendererStyle.Bounds.Width = (int)Math.Abs(tableCorners[1].X - tableCorners[0].X);
 						break;
 				}
 			}
@@ -908,7 +908,7 @@ internal struct LayoutPlanner
 		}
 		if (preview.IsPrinting())
 		{
-			CategoryLabelPainter.Paint(canvas, preview.DataTable(), preview.DataTable().Bounds.X, preview.DataTable().Bounds.Y, preview.DataTable().Bounds.Width, isFrame);
+			CategoryLabelPainter.Draw(canvas, preview.RendererStyle, preview.RendererStyle.Bounds.X, preview.RendererStyle.Bounds.Y, preview.RendererStyle.Bounds.Width, isFrame);
 		}
 		if (!preview.IsGridVisible())
 		{
@@ -958,11 +958,11 @@ internal struct LayoutPlanner
 		}
 		if (preview.BorderSize() < 1)
 		{
-			preview.SetBorderSize(1);
+			preview.BorderSize(1);
 		}
 		if (preview.BorderSize() > 90)
 		{
-			preview.SetBorderSize(90);
+			preview.BorderSize(90);
 		}
 	}
 
@@ -1515,9 +1515,9 @@ internal struct LayoutPlanner
 
 	private static void PlaceDataTable(PagePreview preview, Rectangle area, Size headerSize)
 	{
-		preview.DataTable().Bounds.X = area.X + headerSize.Width;
-		preview.DataTable().Bounds.Y = area.Bottom;
-		preview.DataTable().Bounds.Width = area.Width - headerSize.Width;
+		preview.RendererStyle.Bounds.X = area.X + headerSize.Width;
+		preview.RendererStyle.Bounds.Y = area.Bottom;
+		preview.RendererStyle.Bounds.Width = area.Width - headerSize.Width;
 	}
 
 	private static void HideValueAxisLabels(PagePreview preview)

@@ -134,10 +134,10 @@ internal partial class SpreadsheetRecordReader {
 					break;
 				case 0xA1:
 					ReadPayload();
-					if (recordData != null && recordData.Length != 0 && !sheet.pvw().tzk())
+					if (recordData != null && recordData.Length != 0 && !sheet.pvw().IsModified)
 					{
 						sheet.pvw().ParseSetupRecord(recordData);
-						sheet.pvw().tzl(true);
+						sheet.pvw().IsModified = true;
 					}
 					break;
 				case 0xE9:

@@ -178,7 +178,7 @@ internal class WorksheetReader5
                     {
                         string fitValue = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         if (fitValue != null && fitValue == RecordTableEnumerator.b("", key))
-                            pageSetup.tzo(true);
+                            pageSetup.IsPercentScale = false;
                     }
                     reader.Skip();
                 }

@@ -48,11 +48,11 @@ internal partial class WorksheetReader6
 					PageSetup2 pageSetup = Context.ActiveCell();
 					if (setting == RecordTableEnumerator.b("", 3))
 					{
-						pageSetup.tzo(true);
+						pageSetup.IsPercentScale = false;
 					}
 					else
 					{
-						pageSetup.tzo(false);
+						pageSetup.IsPercentScale = true;
 					}
 				}
 				reader.Skip();
