@@ -734,13 +734,13 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
     private ShapeInfo CreatePicture(ShapeRecordBuilder shape, FloatingShapeLayout properties)
     {
-        ShapeContainer container = ShapeRecordBuilder.ToPictureShape((OfficeArtRecord)shape);
+        BlipData container = ShapeRecordBuilder.ToPictureShape((OfficeArtRecord)shape);
         ShapeInfo picture = null;
         if (container != null)
         {
             try
             {
-                picture = new ShapeInfo(container.__nd4735e3a265e16eee03f5971());
+                picture = new ShapeInfo(container.GetImageData());
             }
             catch (ArgumentException)
             {
@@ -793,7 +793,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             PictureBlipEntry blip = Drawings.DrawingGroup.hnd().hmy()[index] as PictureBlipEntry;
             if (blip != null && blip.Blip() != null)
             {
-                watermark.WordPicture.cws(blip.Blip().__nd4735e3a265e16eee03f5971());
+                watermark.WordPicture.SetImageRecord(blip.Blip().GetImageData());
                 watermark.OriginalPib = shape.GetShapeIdValue();
                 float height = properties.GetHeight() / 20f;
                 float width = properties.GetWidth() / 20f;

@@ -305,7 +305,7 @@ internal class DocumentDrawing
         {
             if (escherRecord is BlipStoreContainer && index <= (escherRecord as BlipStoreContainer).hmy().Count)
             {
-                ((escherRecord as BlipStoreContainer).hmy()[index - 1] as PictureBlipEntry).Blip().__n5feceb66ffc86f38d952786c(entry.Blip().__nd4735e3a265e16eee03f5971());
+                ((escherRecord as BlipStoreContainer).hmy()[index - 1] as PictureBlipEntry).Blip().SetImageData(entry.Blip().GetImageData());
                 break;
             }
         }

@@ -19,7 +19,7 @@ using WelriTec.Interface;
 
 
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
     /// <summary>
     /// Writes all endnotes into the endnote subdocument.

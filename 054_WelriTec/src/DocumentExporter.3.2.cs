@@ -8,7 +8,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
 	private void FillHeadersFooters()
 	{

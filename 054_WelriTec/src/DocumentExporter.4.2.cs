@@ -8,7 +8,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
 	#region Handlers
 

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
     private void AssignListPictureBullets()
     {

@@ -12,7 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
     void ApplyDefaultParagraphStyle()
     {

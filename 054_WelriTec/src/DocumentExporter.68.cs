@@ -10,7 +10,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal sealed partial class DocumentExporter
+internal sealed partial class DocExporter
 {
     private const string OleLinkName = "OLE_LINK";
     private int formatSeed = 1720085641;
@@ -120,7 +120,7 @@ internal sealed partial class DocumentExporter
         return this.bookmarks;
     }
 
-    internal DocumentExporter()
+    internal DocExporter()
     {
         ConfigurationStore.myp().myq().Clear();
     }

@@ -118,7 +118,7 @@ b.PageSetup = a;
 (document as Document).OnPageLayout(b);
 (GetSection() as Section).LayoutPageSetup = a;
 }
-ISettings s = (GetSection() as IHasIdentity).Identity();
+LayoutInfo s = (GetSection() as IHasIdentity).Identity();
 s.__n5feceb66ffc86f38d952786c(s.__n624b60c58c9d8bfb6ff1886c() + 1);
 (GetSection() as IHasIdentity).Identity().__nc2356069e9d1e79ca9243781(false);
 (GetSection() as IHasIdentity).Identity().__n785f3ec7eb32f30b90cd0fcf(false);

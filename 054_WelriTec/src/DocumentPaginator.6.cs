@@ -339,7 +339,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 		if (!isDisposed || GetSection().BreakCode != SectionBreakType.NoBreak)
 			return bodyRect;
 
-		ISettings settings = (GetSection() as IHasIdentity).Identity();
+		LayoutInfo settings = (GetSection() as IHasIdentity).Identity();
 		settings.SetContainerAndSplitIndex(settings.GetContainerAndSplitIndex() + 1);
 
 		bool restart = currentSection.PageSetup.RestartPageNumbering && currentSection.PreviousSibling != null && PageNumberRestarted;

@@ -334,17 +334,17 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
 
     private void ApplyFloatingBounds(System.Collections.Generic.Dictionary<WelriTec.Fields.DocPicture, System.Drawing.RectangleF> pictureBounds)
     {
-        if (GetActiveItem().CellLayouts().Count <= 0) {
+        if (GetActiveItem().FloatingShapes.Count <= 0) {
             return;
         }
         if (pictureBounds == null || pictureBounds.Count <= 0) {
             return;
         }
-        foreach (CellLayout cell in GetActiveItem().CellLayouts()) {
-            if (!cell.IsComplete()) {
+        foreach (WrapShape cell in GetActiveItem().FloatingShapes) {
+            if (!cell.IsWrapped) {
                 continue;
             }
-            IHasIdentity owner = cell.Owner();
+            IHasIdentity owner = cell.Parent as IHasIdentity;
             if (!(owner is WelriTec.Fields.DocPicture)) {
                 continue;
             }
@@ -356,7 +356,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
             // Only completed cells owned by a clamped picture take the widened bounds, and their
             // clip region is cleared so the moved picture is not cut off.
             cell.Bounds = new System.Drawing.RectangleF(rect.Location, rect.Size);
-            cell.ClipRegion(null);
+            cell.ClipRegion = null;
         }
     }
 }

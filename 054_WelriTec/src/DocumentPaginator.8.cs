@@ -17,18 +17,18 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
 	/// </summary>
 	private void OffsetFloatingObjects(float A_0)
 	{
-		if (GetActiveItem().lia().Count <= 0)
+		if (GetActiveItem().FloatingShapes.Count <= 0)
 		{
 			return;
 		}
-		foreach (CellLayout _pair in GetActiveItem().lia())
+		foreach (WrapShape _pair in GetActiveItem().FloatingShapes)
 		{
 			// Entries that are not complete are left where they are.
-			if (!_pair.IsComplete)
+			if (!_pair.IsWrapped)
 			{
 				continue;
 			}
-			IHasIdentity _entity = _pair.Owner;
+			IHasIdentity _entity = _pair.Parent as IHasIdentity;
 			if (_entity is Table)
 			{
 				Table _table = _entity as Table;
@@ -58,7 +58,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
 		}
 	}
 
-	private void OffsetItemVertically(CellLayout A_0, float A_1)
+	private void OffsetItemVertically(WrapShape A_0, float A_1)
 	{
 		if (null == A_0)
 		{

@@ -127,7 +127,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			return;
 		}
 		TableCell tableCell = (GetCurrentItem() as TextRange).OwnerParagraph.Owner as TableCell;
-		CellLayoutInfo cellLayoutInfo = ((DocumentItem)tableCell).Identity();
+		CellLayoutInfo cellLayoutInfo = (CellLayoutInfo)((DocumentItem)tableCell).Identity();
 		RectangleF bounds = LayoutGeometry.GetBounds();
 		// A correction is made only when the run starts left of the cell. Otherwise the width is
 		// left unchanged.

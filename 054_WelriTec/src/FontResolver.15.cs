@@ -93,8 +93,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             spacing = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx * 2f;
         }
         float width = tableCell.LayoutWidth;
-        float left = (float)(((IHasIdentity)tableCell).Identity().Paddings().Left() + ((IHasIdentity)tableCell).Identity().Margins().Left() - spacing);
-        float right = (float)(((IHasIdentity)tableCell).Identity().Paddings().Right() + ((IHasIdentity)tableCell).Identity().Margins().Right() - spacing);
+        float left = (float)(((IHasIdentity)tableCell).Identity().Paddings.Left + ((IHasIdentity)tableCell).Identity().Margins.Left - spacing);
+        float right = (float)(((IHasIdentity)tableCell).Identity().Paddings.Right + ((IHasIdentity)tableCell).Identity().Margins.Right - spacing);
         width = width - left - right;
         return width;
     }

@@ -297,7 +297,7 @@ using WelriTec.Collections;
 				cellSpacing = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx;
 			}
 			float num = cellProperties.GetCellWidth();
-			CellFormat2 cellFormat = ((IHasIdentity)tableCell).Identity();
+			WelriTec.CellFormat2 cellFormat = ((IHasIdentity)tableCell).Identity();
 			float left = (float)(cellFormat.StartRange().GetLeft() + cellFormat.EndRange().GetLeft() - cellSpacing);
 			float right = (float)(cellFormat.StartRange().GetRight() + cellFormat.EndRange().GetRight() - cellSpacing);
 			float top = (float)(cellFormat.StartRange().GetTop() + cellFormat.EndRange().GetTop() - cellSpacing);

@@ -13,7 +13,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
         }
 
         PageLayoutCalculator calculator = node.GetLayoutCalculator();
-        if (calculator == null || calculator.GetTextAnchor() != TextAnchor2.Body)
+        if (calculator == null || calculator.GetTextAnchor() != WelriTec.Documents.Rendering.DrawPageState.DrawBody)
         {
             return;
         }

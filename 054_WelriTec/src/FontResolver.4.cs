@@ -177,7 +177,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
             b = new RectangleF(b.Location, frameSize);
         }
 
-        if (node.itz() != null && node.itz().lhk() == TextAnchor2.Bottom
+        if (node.itz() != null && node.itz().lhk() == WelriTec.Documents.Rendering.DrawPageState.DrawBody
             && node.itz().lhn().Count > 2 && !paragraph.adod())
         {
             RectangleF nextBounds = node.itz().lhn().iuu(1).itw();

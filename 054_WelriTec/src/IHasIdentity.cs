@@ -1,4 +1,4 @@
 internal partial interface IHasIdentity
 {
-	ISettings Identity();
+	LayoutInfo Identity();
 }

@@ -293,7 +293,7 @@ internal partial class LayoutNode : IDisposable
                     // maxHeight 90 for its content.
                     maxHeight = cellHeight - (float)(((IHasIdentity)(documentObject as TableCell))
                         .Identity().GetPadding().GetVertical() + 
-                        ((IHasIdentity)(documentObject as TableCell)).Identity().GetSpacing().GetVertical());
+                        ((IHasIdentity)(documentObject as TableCell)).Identity().GetMargins().GetVertical());
                 }
                 else
                 {
@@ -301,7 +301,7 @@ internal partial class LayoutNode : IDisposable
                     // preceding paragraphs leaves maxWidth 136.
                     maxWidth = cellWidth - (float)(((IHasIdentity)(documentObject as TableCell))
                         .Identity().GetPadding().GetHorizontal() + 
-                        ((IHasIdentity)(documentObject as TableCell)).Identity().GetSpacing().GetHorizontal()) - num;
+                        ((IHasIdentity)(documentObject as TableCell)).Identity().GetMargins().GetHorizontal()) - num;
                 }
             }
             // Preceding content can exceed the cell, so the width is floored at zero before

@@ -617,7 +617,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	internal void ApplyPictureWatermark(int index, WelriTec.PictureWatermark watermark)
 	{
-		ShapeContainer blip = null;
+		BlipData blip = null;
 		ShapeRecord shape = new ShapeRecord(this.OwnerDocument);
 		shape.SetShapeType(WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptPictureFrame);
 		shape.SetHasAnchor(true);
@@ -705,7 +705,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	public ShapeRecordBuilder ApplyPictureWithOptions(WelriTec.Fields.DocPicture docPicture, PictureFormat rtfFormat)
 	{
-		ShapeContainer blip = null;
+		BlipData blip = null;
 
 		if (docPicture.ImageRecord.IsStored())
 		{
@@ -773,7 +773,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	public ShapeRecordBuilder ApplyPicture(WelriTec.Fields.DocPicture docPicture)
 	{
-		ShapeContainer blip = null;
+		BlipData blip = null;
 		PictureBlipEntry entry = null;
 
 		ShapeRecord shape =
@@ -993,7 +993,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	public static ShapeRecordBuilder Load(int size, System.IO.Stream stream, WelriTec.Document document)
 	{
-		EscherContainer container = new EscherContainer(document);
+		EscherContainerBase container = new EscherContainerBase(document);
 		container.Read(stream, size);
 		ShapeRecordBuilder builder = container[0] as ShapeRecordBuilder;
 
@@ -1005,7 +1005,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		return builder;
 	}
 
-	public static ShapeContainer ToPictureShape(OfficeArtRecord record)
+	public static BlipData ToPictureShape(OfficeArtRecord record)
 	{
 		if (record == null)
 		{
@@ -1060,14 +1060,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	internal override void Attach(WelriTec.Document document)
 	{
 		OwnerDocument = document;
-		GetHeader().OwnerDocument = document;
+		GetHeader().Document = document;
 
 		foreach (object child in GetChildRecords())
 		{
 			OfficeArtRecord record = (OfficeArtRecord)child;
 
 			record.OwnerDocument = document;
-			record.GetHeader().OwnerDocument = document;
+			record.GetHeader().Document = document;
 		}
 
 		if (this.GetPicture() == null)
@@ -1076,7 +1076,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		}
 
 		GetPicture().OwnerDocument = document;
-		GetPicture().GetHeader().OwnerDocument = document;
+		GetPicture().GetHeader().Document = document;
 
 		if (GetPicture().Blip() == null)
 		{
@@ -1084,7 +1084,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		}
 
 		GetPicture().Blip().OwnerDocument = document;
-		GetPicture().Blip().GetHeader().OwnerDocument = document;
+		GetPicture().Blip().GetHeader().Document = document;
 
 		System.Drawing.Size imageSize = GetPicture().Blip().GetImageData().GetSize();
 		System.Drawing.Imaging.ImageFormat imageFormat = GetPicture().Blip().GetImageData().GetImageFormat();

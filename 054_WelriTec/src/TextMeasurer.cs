@@ -432,7 +432,7 @@ internal class TextMeasurer
         PointF origin = LayoutEngine.GetLayoutArea().GetBounds().Location;
 
         Size textSize = resolvedFont != null ? MeasureWithMetrics(text, resolvedFont) : MeasureTextSize(text, textFont);
-        CellLayout cell = LayoutEngine.GetActiveItem().GetLayoutForElement(new RectangleF(origin, textSize), currentElement);
+        WrapShape cell = LayoutEngine.GetActiveItem().FindTopLayoutItem(new RectangleF(origin, textSize), currentElement as LayoutElement2);
 
         if (maxWidth > 0f && width <= maxWidth && cell.Bounds.IsEmpty)
         {
@@ -479,7 +479,7 @@ internal class TextMeasurer
                     ? MeasureWithMetrics(candidate.ToString(), resolvedFont)
                     : MeasureTextSize(candidate.ToString(), textFont);
                 RectangleF candidateRect = new RectangleF(location, new SizeF(candidateSize.Width, candidateSize.Height));
-                CellLayout candidateCell = LayoutEngine.GetActiveItem().GetLayoutForElement(candidateRect, currentElement);
+                WrapShape candidateCell = LayoutEngine.GetActiveItem().FindTopLayoutItem(candidateRect, currentElement as LayoutElement2);
                 float right = candidateRect.Right + candidateCell.Bounds.Width;
                 float candidateWidth = MeasureWidth(candidate.ToString());
                 char lastChar = candidate[candidate.Length - 1];
@@ -632,9 +632,9 @@ internal class TextMeasurer
         return result;
     }
 
-    private static bool IsOutOfFlow(CellLayout cell)
+    private static bool IsOutOfFlow(WrapShape cell)
     {
-        TextWrappingStyle wrappingStyle = cell.Style.GetTextWrappingStyle();
+        TextWrappingStyle wrappingStyle = cell.Format.WrappingStyle;
         return wrappingStyle == TextWrappingStyle.Inline
             || wrappingStyle == TextWrappingStyle.InFrontOfText
             || wrappingStyle == TextWrappingStyle.Behind

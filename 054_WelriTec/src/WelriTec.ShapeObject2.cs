@@ -566,7 +566,7 @@ internal partial class ShapeObject2 : ShapeBase
         {
             textBox.Format.TextAnchor = ToVerticalAlignment(shape.TextBoxProperties.VerticalAnchor);
             textBox.Format.TextBoxWrapMode = shape.TextBoxProperties.WrapMode;
-            textBox.Format.IsFitShapeToText = shape.TextBoxProperties.rlm();
+            textBox.Format.IsFitShapeToText = shape.TextBoxProperties.AllowOverlap;
             textBox.Format.InternalMargin.Left = (float)shape.TextBoxProperties.InsetLeft;
             textBox.Format.InternalMargin.Top = (float)shape.TextBoxProperties.InsetTop;
             textBox.Format.InternalMargin.Right = (float)shape.TextBoxProperties.InsetRight;

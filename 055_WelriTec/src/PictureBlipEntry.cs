@@ -60,23 +60,23 @@ internal class PictureBlipEntry : OfficeArtRecord
 		}
 	}
 
-	internal void LoadFromReader(IRecordReader reader)
+	internal void LoadFromReader(ImageData reader)
 	{
 		BlipData loadedBlip;
-		if (reader.IsEmbedded())
+		if (reader.IsStored())
 		{
-			loadedBlip = new EmbeddedBlip(reader, document);
+			loadedBlip = new LinkedImage(reader, document);
 		}
 		else
 		{
-			bool isPngOrBmp = IsPngOrBmp(reader.Format());
-			loadedBlip = new CompressedBlipReader(reader, isPngOrBmp, document);
+			bool isPngOrBmp = IsPngOrBmp(reader.GetImageFormat());
+			loadedBlip = new BlipImageRecord(reader, isPngOrBmp, document);
 		}
-		GetHeader().Instance = (int)loadedBlip.BlipType();
-		BseRecord().MajorVersion = (int)loadedBlip.BlipType();
-		BseRecord().MinorVersion = (int)loadedBlip.BlipType();
+		GetHeader().Instance = (int)loadedBlip.GetLength();
+		BseRecord().MajorVersion = (int)loadedBlip.GetLength();
+		BseRecord().MinorVersion = (int)loadedBlip.GetLength();
 		EmbeddedObjectHeader record = BseRecord();
-		Guid uid = loadedBlip.Uid();
+		Guid uid = loadedBlip.GetUid();
 		record.Uid = uid.ToByteArray();
 		BseRecord().Format = 255;
 		BseRecord().DataOffset = 1;

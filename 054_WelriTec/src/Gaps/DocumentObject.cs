@@ -9,7 +9,7 @@ namespace WelriTec
 	/// Base of every node of the document tree: its owner, its siblings in the owner's child list, cloning and
 	/// visiting.
 	/// </summary>
-	public abstract class DocumentObject : DocumentSerializable, IDocumentObject
+	public abstract class DocumentObject : DocumentSerializable, IDocumentObject, IHasIdentity, LayoutElement2
 	{
 		protected DocumentObject(Document doc)
 			: base(doc)
@@ -174,6 +174,42 @@ namespace WelriTec
 		internal LayoutContainer2 aec
 		{
 			get { return LayoutInfo as LayoutContainer2; }
+		}
+
+		/// <summary>
+		/// The node as a laid-out item (LayoutNode's item): its layout data.
+		/// </summary>
+		LayoutContainer2 IHasIdentity.Identity()
+		{
+			return aec;
+		}
+
+		/// <summary>
+		/// Drawing steps of a laid-out item around its child nodes; items that draw themselves there (shapes) re-implement them.
+		/// </summary>
+		void IHasIdentity.RenderBefore(FontResolver painter, LayoutNode node)
+		{
+		}
+
+		void IHasIdentity.RenderAfter(FontResolver painter, LayoutNode node)
+		{
+		}
+
+		/// <summary>
+		/// The node as the item of the block layouters (LayoutBlock's element, a WrapShape's Parent): its layout data; items
+		/// that draw into their blocks (PictureParagraph) re-implement the drawing steps.
+		/// </summary>
+		object LayoutElement2.GetLayoutInfo()
+		{
+			return LayoutInfo;
+		}
+
+		void LayoutElement2.RenderBackground(ParagraphLayouter layouter, LayoutBlock block)
+		{
+		}
+
+		void LayoutElement2.RenderDecorations(ParagraphLayouter layouter, LayoutBlock block)
+		{
 		}
 
 		/// <summary>

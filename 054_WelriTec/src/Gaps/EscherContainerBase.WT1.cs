@@ -26,6 +26,33 @@ internal class EscherContainerBase : OfficeArtRecord
 		return children;
 	}
 
+	internal int Count
+	{
+		get { return children.Count; }
+	}
+
+	internal OfficeArtRecord this[int index]
+	{
+		get { return (OfficeArtRecord)children[index]; }
+	}
+
+	/// <summary>
+	/// Reads records one after another over the next size bytes (a .doc picture's data block: its shape container, then its blip store entries).
+	/// </summary>
+	internal void Read(Stream stream, int size)
+	{
+		children.Clear();
+		long end = stream.Position + size;
+		while (stream.Position < end)
+		{
+			OfficeArtRecord child = EscherRecord2.Read(stream, document);
+			if (child != null)
+			{
+				children.Add(child);
+			}
+		}
+	}
+
 	internal ArrayList hmy()
 	{
 		return children;

@@ -1,4 +1,4 @@
-// Written from its callers (FontResolver.32, DocumentPaginator, PageLayout): gaps of session 22 WT57.
+// Written from its callers (FontResolver.8/.32, DocumentPaginator, the layouters and writers): gaps of session 22 WT57 (page link entry, paragraph/table layout state, layout data of a layouter's owner).
 using System.Drawing;
 
 /// <summary>
@@ -203,5 +203,25 @@ internal partial class LayoutContainer2
 	internal BorderSpacing Primary()
 	{
 		return Paddings;
+	}
+}
+
+internal partial class ParagraphLayoutInfo
+{
+	// Method-style names the column balancer, the floating checker and the page renderer read these values under
+	// (FontResolver.8 pcw() is the list number alignment, as the twin DocumentPainter.7 reads info.NumberAlignment).
+	internal bool IsKeepLinesTogether()
+	{
+		return KeepLines;
+	}
+
+	internal float GetFirstLineIndent()
+	{
+		return FirstLineIndent;
+	}
+
+	internal WelriTec.Documents.ListNumberAlignment pcw()
+	{
+		return NumberAlignment;
 	}
 }
