@@ -247,7 +247,7 @@ internal class DocumentDrawing
             return -1;
         }
         EscherContainerBase dptContainerClone = (EscherContainerBase)(object)ShapeIndex()[originalShapeId].Duplicate();
-        dptContainerClone.hnb(newShapeId);
+        dptContainerClone.TrySetShapeId(newShapeId);
         doc.Escher.AddSubdocumentShape(refDoc, (OfficeArtRecord)dptContainerClone);
         dptContainerClone.hmz(doc);
         return newShapeId;
@@ -257,7 +257,7 @@ internal class DocumentDrawing
         foreach (object obj2 in TopRecords)
         {
             EscherContainerBase element = (EscherContainerBase)obj2;
-            element.hnc();
+            element.Reset2();
         }
     }
     internal void RemoveShape(int shapeId, bool isHeaderFooter)

@@ -138,6 +138,38 @@ internal class EscherContainerBase : OfficeArtRecord
 		return removed;
 	}
 
+	/// <summary>
+	/// Writes the shape id into the first shape record found depth-first; false when the tree holds none.
+	/// </summary>
+	internal bool TrySetShapeId(int shapeId)
+	{
+		for (int i = 0; i < children.Count; i++)
+		{
+			if (children[i] is EscherContainerBase)
+			{
+				if ((children[i] as EscherContainerBase).TrySetShapeId(shapeId))
+				{
+					return true;
+				}
+			}
+			else if (children[i] is ShapeRecord)
+			{
+				(children[i] as ShapeRecord).SetShapeId(shapeId);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	internal override void Reset2()
+	{
+		base.Reset2();
+		foreach (OfficeArtRecord child in children)
+		{
+			child.Reset2();
+		}
+	}
+
 	protected override void ReadBody(Stream stream)
 	{
 		children.Clear();
