@@ -433,7 +433,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 				if (background.ImageBytes != null || background.Picture != null)
 				{
 					this.picture = new PictureBlipEntry(this.OwnerDocument);
-					this.picture.SetBlip(background.ImageRecord);
+					this.picture.LoadFromReader(background.ImageRecord);
 					this.GetShapeProperties().GetProperties().Remove(390);
 					this.GetShapeProperties().GetProperties().Remove(384);
 					drawing.DrawingGroup.GetBlipStore().GetChildRecords().Add(this.picture);
