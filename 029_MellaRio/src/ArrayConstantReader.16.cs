@@ -305,7 +305,7 @@ internal partial struct ArrayConstantReader
         double previousStep = step;
         double count = (upper - lower) / step;
         // The tick limit is 10 for the two kinds IsLineBreak matches and 11 otherwise.
-        int limit = IsLineBreak(axis.Owner2().__n39fa9ec190eee7b6f4dff110()) ? 10 : 11;
+        int limit = IsLineBreak(axis.Owner2().ViewModeValue()) ? 10 : 11;
         // Too many intervals, or exactly the limit with the lower bound equal to aiob, means the
         // step moves one rung up the ladder. The bounds are not recalculated here.
         if (count > limit || (axis.Owner2().aiob == lower && count == limit))

@@ -184,21 +184,21 @@ internal partial struct ArrayConstantReader
             if (A_0.OverlayHost().GetBounds().Y < 0)
             {
                 var overlay = A_0.OverlayHost();
-                int offsetY = overlay.GetOffsetY();
-                overlay.SetOffsetY(offsetY + A_0.OverlayHost().GetBounds().Y);
-                A_0.OverlayHost().SetInset(0);
+                int offsetY = overlay.Height;
+                overlay.Height = offsetY + A_0.OverlayHost().GetBounds().Y;
+                A_0.OverlayHost().SetLineCount(0);
             }
             if (A_0.OverlayHost().GetBounds().X < 0)
             {
                 var overlay = A_0.OverlayHost();
-                int offsetX = overlay.GetOffsetX();
-                overlay.SetOffsetX(offsetX + A_0.OverlayHost().GetBounds().X);
-                A_0.OverlayHost().SetInset(0);
+                int offsetX = overlay.Width;
+                overlay.Width = offsetX + A_0.OverlayHost().GetBounds().X;
+                A_0.OverlayHost().Left = 0;
             }
-            if (A_0.OverlayHost().GetOffsetX() + A_0.OverlayHost().GetSpanX() > 4000)
-                A_0.OverlayHost().SetOffsetX(4000 - A_0.OverlayHost().GetSpanX());
-            if (A_0.OverlayHost().GetOffsetY() + A_0.OverlayHost().GetLineCount() > 4000)
-                A_0.OverlayHost().SetOffsetY(4000 - A_0.OverlayHost().GetLineCount());
+            if (A_0.OverlayHost().Width + A_0.OverlayHost().Left > 4000)
+                A_0.OverlayHost().Width = 4000 - A_0.OverlayHost().Left;
+            if (A_0.OverlayHost().Height + A_0.OverlayHost().GetLineCount() > 4000)
+                A_0.OverlayHost().Height = 4000 - A_0.OverlayHost().GetLineCount();
             bounds.X = A_0.OverlayHost().Left;
             bounds.Y = A_0.OverlayHost().GetLineCount();
             bounds.Width = A_0.OverlayHost().GetExtentWidth();
@@ -775,6 +775,6 @@ internal partial struct ArrayConstantReader
         }
 
         ApplyPartAlignments(A_0);
-        A_0.IsArranged = true;
+        A_0.ClipEnabled = true;
     }
 }

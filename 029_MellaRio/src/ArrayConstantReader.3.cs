@@ -6,7 +6,7 @@ internal partial struct ArrayConstantReader
 {
     internal static void PaintLayout(PagePreview preview)
     {
-        if (!preview.IsArranged)
+        if (!preview.ClipEnabled)
         {
             ArrangeLayout(preview);
         }
@@ -49,7 +49,7 @@ internal partial struct ArrayConstantReader
         bool secondaryFramed = IsFrameKind(secondaryFirst.LastToken());
         int primaryWidth = MaxGroupWidth(primary.Items());
         int secondaryWidth = MaxGroupWidth(secondary.Items());
-        bool collapsed = preview.OverlayHost().IsCollapsed();
+        bool collapsed = preview.OverlayHost().IsBoundsEmpty();
         preview.OverlayHost().UpdateBounds();
         Rectangle plotArea = preview.OverlayHost().Bounds;
         float primaryOffsetX = InterpolateOffset(preview.RulerTopHost(), plotArea.X, plotArea.Width, primaryFramed);
@@ -151,9 +151,9 @@ internal partial struct ArrayConstantReader
                 // A shared ruler overrides the per-series choice: every series uses the offsets of
                 // whichever ruler is active, while the group width still follows the series' own
                 // axis.
-                if (preview.UseSharedRuler)
+                if (preview.PendingLayout)
                 {
-                    if (!object.ReferenceEquals(preview.RulerTopHost(), preview.ActiveRuler))
+                    if (!object.ReferenceEquals(preview.RulerTopHost(), preview.ActiveBar))
                     {
                         offsetX = secondaryOffsetX;
                         scale = secondaryScale;

@@ -133,7 +133,7 @@ internal partial struct ArrayConstantReader {
                 if (series.IsAutoNamed()) {
                     series.IsInvertedFlag(true);
                 }
-                preview.AxesVisible(false);
+                preview.IsDirty(false);
                 if (series.Visibility() != AxisKind.Primary) {
                     preview.VerticalBar().IsVisible(false);
                     preview.VerticalBar().Legend().Text("");
@@ -154,7 +154,7 @@ internal partial struct ArrayConstantReader {
                     preview.RulerTopHost().LabelAxis().Kind(TextAlign.None);
                 }
             } else if (kind == PatternKind2.Pattern57 || kind == PatternKind2.Pattern59) {
-                preview.AxesVisible(false);
+                preview.IsDirty(false);
                 if (series.Visibility() != AxisKind.Primary) {
                     preview.VerticalBar().Orientation(Orientation2.Vertical);
                     preview.VerticalBar().Legend().Text("");

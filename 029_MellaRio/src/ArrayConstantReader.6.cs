@@ -287,7 +287,7 @@ internal partial struct ArrayConstantReader
                 case 1:
                     // Side 1 on a horizontal axis adds to the area height and moves the plot area
                     // down by the same amount.
-                    if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
+                    if (!preview.OverlayHost().IsEnabled() && (preview.OverlayView().IsEnabled() || preview.IsReadOnly()))
                     {
                         preview.ClipHeight += labelSize.Height;
                         preview.ClipHeight += titleSize.Height;
@@ -301,7 +301,7 @@ internal partial struct ArrayConstantReader
 
                     break;
                 case 2:
-                    if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
+                    if (!preview.OverlayHost().IsEnabled() && (preview.OverlayView().IsEnabled() || preview.IsReadOnly()))
                     {
                         preview.ClipY -= labelSize.Height;
                         preview.ClipHeight += labelSize.Height;
@@ -318,7 +318,7 @@ internal partial struct ArrayConstantReader
 
                     break;
                 case 3:
-                    if (preview.OverlayHost().IsDocked() && preview.IsPrinting())
+                    if (preview.OverlayHost().IsEnabled() && preview.IsPrinting())
                     {
                         // Next-to axes reserve a fixed 5 pixels only while printing with a docked
                         // overlay host.
@@ -334,7 +334,7 @@ internal partial struct ArrayConstantReader
         switch (axis.index)
         {
             case 1:
-                if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
+                if (!preview.OverlayHost().IsEnabled() && (preview.OverlayView().IsEnabled() || preview.IsReadOnly()))
                 {
                     if (preview.IsPrinting())
                     {
@@ -374,7 +374,7 @@ internal partial struct ArrayConstantReader
 
                 break;
             case 2:
-                if (!preview.OverlayHost().IsDocked() && (preview.OverlayView().IsDocked() || preview.IsReadOnly()))
+                if (!preview.OverlayHost().IsEnabled() && (preview.OverlayView().IsEnabled() || preview.IsReadOnly()))
                 {
                     preview.ClipWidth += labelSize.Width;
                     preview.ClipWidth += titleSize.Width;

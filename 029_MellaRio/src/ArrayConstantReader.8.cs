@@ -56,7 +56,7 @@ internal partial struct ArrayConstantReader
 					}
 					preview.OffsetX((int)(preview.DpiValueHost() * secondSize / 100f));
 				}
-				preview.HorizontalBarView((int)(preview.DpiValueHost() * gap / 100f));
+				preview.ScreenDpiHost((int)(preview.DpiValueHost() * gap / 100f));
 				return;
 			}
 
@@ -103,7 +103,7 @@ internal partial struct ArrayConstantReader
 				}
 				preview.OffsetX((int)(preview.DpiValueHost() * secondSize / 100f));
 			}
-			preview.HorizontalBarView((int)(preview.DpiValueHost() * gap / 100f));
+			preview.ScreenDpiHost((int)(preview.DpiValueHost() * gap / 100f));
 			return;
 		}
 

@@ -265,7 +265,7 @@ internal partial struct ArrayConstantReader
         // Entries follow the sorted series order, and each one gets its series index so it stays
         // linked to that series.
         ArrayList arrayList = sheet.PageListHost().GetSortedCopy();
-        ItemCollection2 item = sheet.Legend().Entries();
+        ItemCollection2 item = sheet.RendererStyle.GetShadow();
         int num = 0;
         while (num < arrayList.Count)
         {

@@ -62,7 +62,7 @@ internal partial class AxisScaleSolver
 		bool secondaryFlag = IsNavigationKey(secondaryGroup.GetKind());
 		int primaryCount = GetLargestCount(primary.InnerElements());
 		int secondaryCount = GetLargestCount(secondary.InnerElements());
-		bool skipSeries = view.GetPlotArea().IsHidden();
+		bool skipSeries = view.GetPlotArea().HasValidBounds();
 
 		// Pie charts get no rounded plot border; their border is reset instead.
 		if (primaryGroup.NextToken() == PatternKind2.Pie || primaryGroup.NextToken() == PatternKind2.PieExploded)
@@ -130,19 +130,19 @@ internal partial class AxisScaleSolver
 		for (int index = 0; index < series.Count; index++)
 		{
 			PageOverlay overlay = series.ElementAt(index).GetOverlay();
-			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
-			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
+			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			for (int point = 0; point < series.GetItem(index).PointsRef().Count; point++)
 			{
 				PageOverlay pointOverlay = series.ElementAt(index).GetPoints().GetItem(point).GetOverlay();
-				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
-				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
+				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			}
 			for (int viewIndex = 0; viewIndex < series.ElementAt(index).GetViews().Count; viewIndex++)
 			{
 				PageView pageView = series.ElementAt(index).GetViews().ViewAt(viewIndex);
-				pageView.GetRenderer().GetDocument().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
-				pageView.GetRenderer().GetDocument().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
+				pageView.GetRenderer().GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
+				pageView.GetRenderer().GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			}
 		}
 
@@ -408,28 +408,28 @@ internal partial class AxisScaleSolver
 
 		if (view.GetXAxis().Scroller().HasLabel())
 		{
-			view.GetXAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
-			view.GetXAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+			view.GetXAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
+			view.GetXAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetXAxis().Scroller());
 		}
 		if (view.GetTitleBox().Scroller().HasLabel())
 		{
-			view.GetTitleBox().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
-			view.GetTitleBox().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+			view.GetTitleBox().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
+			view.GetTitleBox().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetTitleBox().Scroller());
 		}
 		// Secondary axis titles appear only when at least one series actually uses the secondary
 		// axis.
 		if (view.GetYAxis().Scroller().HasLabel() && secondary.Count > 0)
 		{
-			view.GetYAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
-			view.GetYAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+			view.GetYAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
+			view.GetYAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetYAxis().Scroller());
 		}
 		if (view.GetLegend().Scroller().HasLabel() && secondary.Count > 0)
 		{
-			view.GetLegend().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().Bounds.Height);
-			view.GetLegend().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().Bounds.Width);
+			view.GetLegend().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
+			view.GetLegend().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 			ElementRenderer.RenderSourceElement(view, view.GetLegend().Scroller());
 		}
 
@@ -445,14 +445,14 @@ internal partial class AxisScaleSolver
 			bool keepVertical = CanEvaluateCell(view.GetXAxis()) || IsNumericCategory(view.GetChartType());
 			if (!keepVertical)
 			{
-				view.GetRenderOptions().Area.X = view.GetPlotArea().Bounds.X;
-				view.GetRenderOptions().Area.Y = view.GetPlotArea().Bounds.Bottom;
-				view.GetRenderOptions().Area.Width = view.GetPlotArea().Bounds.Width;
+				view.GetRenderOptions().Area.X = view.GetPlotArea().currentBounds.X;
+				view.GetRenderOptions().Area.Y = view.GetPlotArea().currentBounds.Bottom;
+				view.GetRenderOptions().Area.Width = view.GetPlotArea().currentBounds.Width;
 			}
 			else
 			{
-				view.GetRenderOptions().Area.X = view.GetPlotArea().Bounds.X;
-				view.GetRenderOptions().Area.Width = view.GetPlotArea().Bounds.Width;
+				view.GetRenderOptions().Area.X = view.GetPlotArea().currentBounds.X;
+				view.GetRenderOptions().Area.Width = view.GetPlotArea().currentBounds.Width;
 			}
 			SheetPrinter.DrawWorksheet(canvas, view.GetRenderOptions(), primaryFlag);
 			if (view.GetChartArea().GetTextFormat().UseAntiAlias())

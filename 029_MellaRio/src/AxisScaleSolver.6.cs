@@ -133,7 +133,7 @@ internal partial class AxisScaleSolver
     {
       if (layout.isInteractive)
       {
-        if (layout.Scroller().GetRenderer().IsHorizontalClamped())
+        if (layout.Scroller().GetRenderer().IsWrapped())
         {
           if (anchor.X < size.Width + AxisScaleSolver.EdgeMargin)
             layout.Scroller().GetRenderer().initialBounds.X = anchor.X - size.Width;
@@ -151,7 +151,7 @@ internal partial class AxisScaleSolver
         // otherwise a clamped frame is pulled back inside the right edge.
         if (view.GetWidth() - anchor.Right >= size.Width + AxisScaleSolver.EdgeMargin)
           layout.Scroller().GetRenderer().initialBounds.X = anchor.Right;
-        else if (layout.Scroller().GetRenderer().IsHorizontalClamped())
+        else if (layout.Scroller().GetRenderer().IsWrapped())
           layout.Scroller().GetRenderer().initialBounds.X = view.GetWidth() - size.Width - AxisScaleSolver.EdgeMargin;
         else
           layout.Scroller().GetRenderer().initialBounds.X = anchor.Right;
@@ -163,7 +163,7 @@ internal partial class AxisScaleSolver
       {
         if (view.get_Height() - anchor.Bottom >= size.Height + AxisScaleSolver.EdgeMargin)
           layout.Scroller().GetRenderer().initialBounds.Y = anchor.Bottom;
-        else if (layout.Scroller().GetRenderer().IsVerticalClamped())
+        else if (layout.Scroller().GetRenderer().IsVisible())
           layout.Scroller().GetRenderer().initialBounds.Y = view.get_Height() - size.Height - AxisScaleSolver.EdgeMargin;
         else
           layout.Scroller().GetRenderer().initialBounds.Y = anchor.Bottom;
@@ -172,7 +172,7 @@ internal partial class AxisScaleSolver
       {
         if (anchor.Y >= size.Height + AxisScaleSolver.EdgeMargin)
           layout.Scroller().GetRenderer().initialBounds.Y = anchor.Y - size.Height;
-        else if (layout.Scroller().GetRenderer().IsVerticalClamped())
+        else if (layout.Scroller().GetRenderer().IsVisible())
           layout.Scroller().GetRenderer().initialBounds.Y = size.Height + AxisScaleSolver.EdgeMargin;
         else
           layout.Scroller().GetRenderer().initialBounds.Y = anchor.Y - size.Height;

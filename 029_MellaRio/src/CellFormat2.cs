@@ -1,4 +1,4 @@
-internal class CellFormat2
+internal partial class CellFormat2
 {
     private object handler;
 

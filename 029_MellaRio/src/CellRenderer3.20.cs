@@ -6,7 +6,7 @@ internal partial struct CellRenderer3
 {
     internal static void DrawLabels(Canvas A_0, ChartLayout A_1)
     {
-        if (A_1.Model().GetPlotArea().IsHidden())
+        if (A_1.Model().GetPlotArea().HasValidBounds())
             return;
 
         ChartView chart = A_1.Model();
@@ -193,7 +193,7 @@ internal partial struct CellRenderer3
 
     internal static void DrawNestedLabels(Canvas A_0, ChartLayout A_1, int A_2, Rectangle A_3)
     {
-        if (A_1.Model().GetPlotArea().IsHidden())
+        if (A_1.Model().GetPlotArea().HasValidBounds())
             return;
 
         if (A_1.PrimaryScale() == Orientation2.Custom)

@@ -210,14 +210,14 @@ internal partial struct CellRenderer3
         else if (layout.selectedIndex == 2)
         {
             labelTop = bounds.Y - layout.tickHeight;
-            title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().TextHeight();
+            title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().ComputeHeight();
         }
         else if (layout.selectedIndex == 3)
         {
             if (isAbove)
             {
                 labelTop = axisY - layout.tickHeight;
-                title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().TextHeight();
+                title.Metrics().initialBounds.Y = (int)labelTop - title.Metrics().ComputeHeight();
             }
             else
             {

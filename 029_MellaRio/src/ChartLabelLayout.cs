@@ -122,7 +122,7 @@ internal struct ChartLabelLayout
 		}
 		ChartLabelLayout2.ApplyNumericInset(view, ref bounds);
 		view.GetPlotArea().initialBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-		if (view.GetPlotArea().IsAutoLayout())
+		if (view.GetPlotArea().IsEnabled())
 		{
 			int inset = AxisScaleSolver.LargeGap;
 			// For an automatic plot layout the selection frame starts inset pixels outside the
@@ -578,23 +578,23 @@ internal struct ChartLabelLayout
 		{
 			RoundedPainter.PaintRoundedBorder(canvas, view.GetPlotArea());
 		}
-		Rectangle plotBounds = view.GetPlotArea().innerBounds;
+		Rectangle plotBounds = view.GetPlotArea().currentBounds;
 		// Overlay documents of every series and every point are sized to the plot's inner area
 		// before drawing, so fills scale to the final plot.
 		for (int i = 0; i < series.Count; i++)
 		{
 			PageOverlay overlay = series.ElementAt(i).GetOverlay();
-			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().innerBounds.Width);
-			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().innerBounds.Height);
+			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
+			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			for (int j = 0; j < series.GroupAt(i).PointsRef().Count; j++)
 			{
 				PageOverlay pointOverlay = series.ElementAt(i).GetPoints().ItemAt(j).GetOverlay();
-				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().innerBounds.Width);
-				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().innerBounds.Height);
+				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
+				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			}
 		}
 		ShapeRenderer2.PaintShapeOutline(canvas, view, isBar);
-		if (!view.GetPlotArea().IsHidden())
+		if (!view.GetPlotArea().HasValidBounds())
 		{
 			// Chart types not listed draw no series, though the axes and legend are still painted.
 			switch (view.GetChartType())
@@ -1014,7 +1014,7 @@ internal struct ChartLabelLayout
 
 	private static void RenderTitle(ChartView view, Canvas canvas, ChartLayout axis)
 	{
-		if (axis.Model().GetPlotArea().IsHidden())
+		if (axis.Model().GetPlotArea().HasValidBounds())
 		{
 			return;
 		}

@@ -934,15 +934,15 @@ internal partial struct ChartRenderer4
 				if (trendline.GetRenderer().HasEntries())
 				{
 					PageOverlay richOverlay = trendline.GetRenderer();
-					Size boxSize = new Size(richOverlay.GetDocument().GetWidth(), richOverlay.GetDocument().GetHeight());
+					Size boxSize = new Size(richOverlay.GetDocument().ComputeWidth(), richOverlay.GetDocument().ComputeHeight());
 					Rectangle box = new Rectangle((int)trendline.Origin.X - boxSize.Width - 8, (int)trendline.Origin.Y - boxSize.Height / 2, boxSize.Width, boxSize.Height);
 					if (belowPoint)
 					{
 						box = new Rectangle((int)trendline.Origin.X - boxSize.Width / 2, (int)trendline.Origin.Y + 10, boxSize.Width, boxSize.Height);
 					}
-					richOverlay.GetDocument().Bounds = box;
+					richOverlay.GetDocument().currentBounds = box;
 					richOverlay.GetDocument().Layout();
-					RectangleF richBounds = new RectangleF((float)richOverlay.GetDocument().currentBounds.X, (float)richOverlay.GetDocument().currentBounds.Y, (float)richOverlay.GetDocument().GetWidth(), (float)richOverlay.GetDocument().currentBounds.Height);
+					RectangleF richBounds = new RectangleF((float)richOverlay.GetDocument().currentBounds.X, (float)richOverlay.GetDocument().currentBounds.Y, (float)richOverlay.GetDocument().ComputeWidth(), (float)richOverlay.GetDocument().currentBounds.Height);
 					DrawRichText(canvas, richBounds, richOverlay);
 				}
 				else if (text != "")

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ShapeColorFormat
+internal partial class ShapeColorFormat
 {
    private SheetContext context;
    internal object target;

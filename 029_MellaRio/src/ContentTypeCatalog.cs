@@ -197,21 +197,21 @@ internal class ContentTypeCatalog
     }
     #endregion
 
-    #region Convert to LineStyle5
-    internal static LineStyle5 ReferenceTypeFromCode(int value)
+    #region Convert to FontUnderlineType
+    internal static MellaRio.FontUnderlineType ReferenceTypeFromCode(int value)
     {
         switch (value)
         {
             case 1:
-                return LineStyle5.Style1;
+                return MellaRio.FontUnderlineType.Single;
             case 2:
-                return LineStyle5.Style2;
+                return MellaRio.FontUnderlineType.Double;
             case 33:
-                return LineStyle5.Style3;
+                return MellaRio.FontUnderlineType.SingleAccounting;
             case 34:
-                return LineStyle5.Style4;
+                return MellaRio.FontUnderlineType.DoubleAccounting;
             default:
-                return LineStyle5.Style0;
+                return MellaRio.FontUnderlineType.None;
         }
     }
     #endregion

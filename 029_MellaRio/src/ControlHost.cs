@@ -1,4 +1,4 @@
-internal class ControlHost : ShapeColorFormat
+internal partial class ControlHost : ShapeColorFormat
 {
 	internal ElementRecord SurfaceManager;
 	protected ChartItem OverlayPart;

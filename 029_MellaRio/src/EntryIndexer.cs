@@ -220,7 +220,7 @@ internal partial class EntryIndexer : IDisposable
             IRecordReader output = null;
             try
             {
-                if (sheet.Parent().Workbook().IsPending())
+                if (sheet.Parent().Workbook().IsPending)
                 {
                     output = renderer.BuildTable(sheet);
                 }

@@ -7,7 +7,7 @@ internal partial class IndexRange
     internal IndexRange()
     {
         this.Label = null;
-        this.FirstIndex(-1);
-        this.LastIndex(-1);
+        this.FirstIndex = -1;
+        this.LastIndex = -1;
     }
 }

@@ -6,7 +6,7 @@ using System.Drawing;
 internal partial struct LabelRenderer {
     static internal void Print(Canvas chart, LogarithmicAxis axis) {
         int formatKey = 16;
-        if (axis.Owner2().OverlayHost().IsHidden()) {
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty()) {
             return;
         }
         PagePreview preview = axis.Owner2();
@@ -148,7 +148,7 @@ internal partial struct LabelRenderer {
 
     static internal void DrawHeaderLevel(
             Canvas chart, LogarithmicAxis axis, int levelCount, System.Drawing.Rectangle rectangle) {
-        if (axis.Owner2().OverlayHost().IsHidden()) {
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty()) {
             return;
         }
         if (axis.LabelOrientation() == Orientation2.Vertical) {

@@ -9,7 +9,7 @@ internal partial struct LabelRenderer
     /// </summary>
     internal static void DrawLabels(Canvas canvas, LogarithmicAxis axis)
     {
-        if (axis.Owner2().OverlayHost().IsSuspended())
+        if (axis.Owner2().OverlayHost().IsBoundsEmpty())
         {
             return;
         }

@@ -33,7 +33,7 @@ internal partial struct LabelRenderer
         else if (axis.index == 2)
         {
             top = bounds.Y - axis.topMargin;
-            renderer.SheetContext.Bounds.Y = (int)top - renderer.SheetContext.TextHeight();
+            renderer.SheetContext.Bounds.Y = (int)top - renderer.SheetContext.GetPixelHeight();
         }
         else if (axis.index == 3)
         {
@@ -46,7 +46,7 @@ internal partial struct LabelRenderer
             else
             {
                 top = baseline - axis.topMargin;
-                renderer.SheetContext.Bounds.Y = (int)top - renderer.SheetContext.TextHeight();
+                renderer.SheetContext.Bounds.Y = (int)top - renderer.SheetContext.GetPixelHeight();
             }
         }
         renderer.SheetContext.Bounds.X = bounds.Right - renderer.SheetContext.Bounds.Width;

@@ -25,7 +25,7 @@ internal class NameEntryPacket : BiffRecord
             }
         }
         int num6 = ContentTypeCatalog.LookupRecordIndex(text);
-        Array.Copy(BitConverter.GetBytes(A_0.FirstIndex()), 0, data, 0, 4);
+        Array.Copy(BitConverter.GetBytes(A_0.FirstIndex), 0, data, 0, 4);
         int num7 = 0;
         if (num6 != -1)
         {

@@ -127,7 +127,7 @@ internal class PartBuilder
     {
         IndexRange range=new IndexRange();
         range.Label=label;
-        range.FirstIndex(firstIndex);
+        range.FirstIndex = firstIndex;
         names.Add(range);
     }
     private short GetFormatIndex(CellFormat7 format)

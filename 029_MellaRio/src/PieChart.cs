@@ -536,7 +536,7 @@ internal class PieChart : IDisposable
      location = slice.__n5feceb66ffc86f38d952786c(0.5f, out angle);
      AdjustCenteredLabel(slice, ref location, angle, size);
      RectangleF customRect = new RectangleF(RenderHelpers.CeilingToInt(location.X), RenderHelpers.CeilingToInt(location.Y), RenderHelpers.CeilingToInt(size.Width), RenderHelpers.CeilingToInt(size.Height));
-     preview.aiok(ref customRect);
+     preview.AdjustRectBorderLimit(ref customRect);
      label.Source().OriginalBounds = RenderHelpers.CloneRectangle(Rectangle.Round(customRect));
      label.Source().UpdateBounds();
      location = new PointF(label.Source().Bounds.X, label.Source().Bounds.Y);
@@ -565,7 +565,7 @@ internal class PieChart : IDisposable
    // The label rectangle is stored on the slice before the next slices are placed, so that
    // AvoidOverlap sees it when placing later labels.
    slice.ascz().GetFooterBar().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(new Rectangle((int)labelRect.X, (int)labelRect.Y, (int)labelRect.Width, (int)labelRect.Height));
-   preview.aiok(ref labelRect);
+   preview.AdjustRectBorderLimit(ref labelRect);
    PieChartRenderer.DrawCellText(canvas, preview, series.SeriesIndex(), node.IndexInParent(), ratio, labelRect, 0d);
    if (!node.GetParentHost().Axis().IsEnabled())
    {

@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer
     #region Internal
     internal static void DrawCellText(Canvas canvas, PagePreview preview, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double value)
     {
-        preview.AdjustBounds(ref bounds);
+        preview.AdjustRectBorderLimit(ref bounds);
         ChartSeries2 series = preview.PageListHost().GetSeries(seriesIndex);
         LayoutNode point = series.Points().GetItem(pointIndex);
         if (point == null)

@@ -98,7 +98,7 @@ internal partial struct PieChartRenderer
             dY = cy - dY;
 
             System.Drawing.RectangleF rect = renderer.LabelBounds;
-            preview.aiok(ref rect);
+            preview.AdjustRectBorderLimit(ref rect);
             DrawCellText(canvas, preview, seriesIndex, j, dot, rect, 0);
 
             renderer.LabelAnchorPoint = new System.Drawing.PointF((float) dX, (float) dY);

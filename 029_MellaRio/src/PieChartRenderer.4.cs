@@ -9,7 +9,7 @@ internal partial struct PieChartRenderer
         // mainRadius, secondRadius and spacing fix the horizontal layout; whatever width is left
         // over becomes the margin, split evenly on both sides.
         int mainRadius = preview.DpiValueHost();
-        int secondRadius = preview.SecondaryRadius();
+        int secondRadius = preview.OffsetX();
         int spacing = preview.ScreenDpiHost();
         LayoutNode current = series.CurrentPoint();
         // Example: width 500, mainRadius 150, spacing 40, secondRadius 80 gives margin 500 - (300

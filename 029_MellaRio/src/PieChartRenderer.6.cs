@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer
     private static void DrawLabeledPie(Canvas canvas, PagePreview preview, Rectangle bounds, ChartSeries2 series)
     {
         int pieRadius = preview.DpiValueHost();
-        int barSize = preview.GetSecondaryRadius();
+        int barSize = preview.OffsetX();
         int gapWidth = preview.ScreenDpiHost();
         LayoutNode otherPoint = series.CurrentPoint();
         // freeWidth is the horizontal space left over, split evenly on both sides to centre the

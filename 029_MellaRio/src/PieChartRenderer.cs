@@ -213,7 +213,7 @@ internal partial struct PieChartRenderer
             double x = (1d + explosion) * r * Math.Cos(angle);
             double y = (1d + explosion) * r * Math.Sin(angle);
             RectangleF labelRect = label.LabelRect;
-            preview.AdjustLabelBounds(ref labelRect);
+            preview.AdjustRectBorderLimit(ref labelRect);
             DrawCellText(canvas, preview, seriesIndex, i, value, labelRect, 0d);
             label.LabelAnchorPoint = new PointF((float)(centerX + x), (float)(centerY - y));
             if (series.IsEnabled() && label.GetAnchor() == LabelPosition.Callout)

@@ -9,7 +9,7 @@ internal partial struct PieChartRenderer2
         LayoutLevels(canvas, view, bounds, group);
         ArrayList clusters;
 
-        if (group.GetChartView().GetPlotArea().IsAutoLayout())
+        if (group.GetChartView().GetPlotArea().IsEnabled())
         {
             float margin = MeasureSliceWidthFromRect(bounds, group);
             // The margin is capped at 30% of the width, so the trial rectangle keeps at least 40%

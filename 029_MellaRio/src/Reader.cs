@@ -36,7 +36,7 @@ internal partial class RecordParser4
                     return;
                 case 0x0C:
                     ReadRecordPayload(reader);
-                    context.GetWorkbook().GetCalculationSettings().SetIterationCount(BitConverter.ToUInt16(recordData, 0));
+                    context.GetWorkbook().GetSettings().Iterations(BitConverter.ToUInt16(recordData, 0));
                     break;
                 case 0x0D:
                     {
@@ -45,13 +45,13 @@ internal partial class RecordParser4
                         switch (mode)
                         {
                             case 0:
-                                context.GetWorkbook().GetCalculationSettings().SetCalcMode(CalcMode.Manual);
+                                context.GetWorkbook().GetSettings().Protection(CalcMode.Manual);
                                 break;
                             case 1:
-                                context.GetWorkbook().GetCalculationSettings().SetCalcMode(CalcMode.Automatic);
+                                context.GetWorkbook().GetSettings().Protection(CalcMode.Automatic);
                                 break;
                             default:
-                                context.GetWorkbook().GetCalculationSettings().SetCalcMode(CalcMode.AutomaticExceptTables);
+                                context.GetWorkbook().GetSettings().Protection(CalcMode.AutomaticExceptTables);
                                 break;
                         }
                         break;
@@ -62,11 +62,11 @@ internal partial class RecordParser4
                     break;
                 case 0x10:
                     ReadRecordPayload(reader);
-                    context.GetWorkbook().GetCalculationSettings().SetMaxChange(BitConverter.ToDouble(recordData, 0));
+                    context.GetWorkbook().GetSettings().Tolerance(BitConverter.ToDouble(recordData, 0));
                     break;
                 case 0x11:
                     ReadRecordPayload(reader);
-                    context.GetWorkbook().GetCalculationSettings().SetIterationEnabled(recordData[0] == 1);
+                    context.GetWorkbook().GetSettings().IsCalculated(recordData[0] == 1);
                     break;
                 case 0x12:
                     ReadRecordPayload(reader);
@@ -80,14 +80,14 @@ internal partial class RecordParser4
                     ReadRecordPayload(reader);
                     if (recordData != null && recordData.Length != 0)
                     {
-                        Drawings.GetPageSetup().SetHeaderData(recordData);
+                        Drawings.GetPageSetup().ParseHeaderRecord(recordData);
                     }
                     break;
                 case 0x15:
                     ReadRecordPayload(reader);
                     if (recordData != null && recordData.Length != 0)
                     {
-                        Drawings.GetPageSetup().SetFooterData(recordData);
+                        Drawings.GetPageSetup().ParseFooterRecord(recordData);
                     }
                     break;
                 case 0x1A:
@@ -110,7 +110,7 @@ internal partial class RecordParser4
                         {
                             leftMargin = 0d;
                         }
-                        Drawings.GetPageSetup().SetLeftMargin(leftMargin);
+                        Drawings.GetPageSetup().LeftMargin(leftMargin);
                         break;
                     }
                 case 0x27:
@@ -121,7 +121,7 @@ internal partial class RecordParser4
                         {
                             rightMargin = 0d;
                         }
-                        Drawings.GetPageSetup().SetRightMargin(rightMargin);
+                        Drawings.GetPageSetup().RightMargin(rightMargin);
                         break;
                     }
                 case 0x28:
@@ -132,7 +132,7 @@ internal partial class RecordParser4
                         {
                             topMargin = 0d;
                         }
-                        Drawings.GetPageSetup().SetTopMargin(topMargin);
+                        Drawings.GetPageSetup().TopMargin(topMargin);
                         break;
                     }
                 case 0x29:
@@ -143,16 +143,16 @@ internal partial class RecordParser4
                         {
                             bottomMargin = 0d;
                         }
-                        Drawings.GetPageSetup().SetBottomMargin(bottomMargin);
+                        Drawings.GetPageSetup().BottomMargin(bottomMargin);
                         break;
                     }
                 case 0x2A:
                     ReadRecordPayload(reader);
-                    Drawings.GetPageSetup().SetPrintHeadings(recordData[0] != 0 || recordData[1] != 0);
+                    Drawings.GetPageSetup().PrintHeadings = recordData[0] != 0 || recordData[1] != 0;
                     break;
                 case 0x2B:
                     ReadRecordPayload(reader);
-                    Drawings.GetPageSetup().SetPrintGridlines(recordData[0] != 0 || recordData[1] != 0);
+                    Drawings.GetPageSetup().PrintGridlines = recordData[0] != 0 || recordData[1] != 0;
                     break;
                 case 0x41:
                     ReadHeader(reader);
@@ -214,7 +214,7 @@ internal partial class RecordParser4
                             Array.Copy(part, 0, printerData, position, part.Length);
                             position += part.Length;
                         }
-                        CurrentSheet.GetDrawings().GetPageSetup().SetPrinterSettings(printerData);
+                        Drawings.GetPageSetup().PrinterData = printerData;
                         break;
                     }
                 case 0x55:
@@ -234,7 +234,7 @@ internal partial class RecordParser4
                 case 0x81:
                     ReadRecordPayload(reader);
                     CurrentSheet.WsBoolFlags = BitConverter.ToInt16(recordData, 0);
-                    Drawings.GetPageSetup().SetPercentScale((CurrentSheet.WsBoolFlags & 256) == 0);
+                    Drawings.GetPageSetup().IsPercentScale = (CurrentSheet.WsBoolFlags & 256) == 0;
                     if ((CurrentSheet.WsBoolFlags & 64) == 0)
                     {
                         CurrentSheet.GetOutline().SummaryRowBelow = false;
@@ -246,11 +246,11 @@ internal partial class RecordParser4
                     break;
                 case 0x83:
                     ReadRecordPayload(reader);
-                    Drawings.GetPageSetup().SetCenterHorizontally(recordData[0] != 0 || recordData[1] != 0);
+                    Drawings.GetPageSetup().CenterHorizontally(recordData[0] != 0 || recordData[1] != 0);
                     break;
                 case 0x84:
                     ReadRecordPayload(reader);
-                    Drawings.GetPageSetup().SetCenterVertically(recordData[0] != 0 || recordData[1] != 0);
+                    Drawings.GetPageSetup().CenterVertically(recordData[0] != 0 || recordData[1] != 0);
                     break;
                 case 0x90:
                     ReadRecordPayload(reader);
@@ -261,12 +261,12 @@ internal partial class RecordParser4
                     {
                         ReadRecordPayload(reader);
                         ushort width = BitConverter.ToUInt16(recordData, 0);
-                        double standardWidth = (width - context.GetColumnWidthPadding()) / 256d;
+                        double standardWidth = (width - context.rie()) / 256d;
                         if (standardWidth < 0d)
                         {
                             standardWidth = 0d;
                         }
-                        Drawings.SetStandardWidth(standardWidth);
+                        Drawings.SetScaleValue(standardWidth);
                         break;
                     }
                 case 0x9B:
@@ -275,15 +275,15 @@ internal partial class RecordParser4
                 case 0x9D:
                     {
                         ReadRecordPayload(reader);
-                        CellRecord filterName = context.GetNames().FindName("", CurrentSheet.GetSheetIndex());
+                        CellRecord filterName = context.GetNamedRanges().FindByName("", CurrentSheet.GetSheetIndex());
                         if (filterName != null)
                         {
-                            CurrentSheet.GetAutoFilter().SetFilterName(filterName);
+                            CurrentSheet.Filters().LoadFrom(filterName);
                         }
                         break;
                     }
                 case 0x9E:
-                    ReadCell(reader, CurrentSheet.GetAutoFilter());
+                    ReadCell(reader, CurrentSheet.Filters());
                     break;
                 case 0xA0:
                     {
@@ -299,10 +299,10 @@ internal partial class RecordParser4
                     }
                 case 0xA1:
                     ReadRecordPayload(reader);
-                    if (!Drawings.GetPageSetup().IsSetupLoaded())
+                    if (!Drawings.GetPageSetup().IsModified)
                     {
-                        Drawings.GetPageSetup().SetSetupData(recordData);
-                        Drawings.GetPageSetup().SetSetupLoaded(true);
+                        Drawings.GetPageSetup().ParseSetupRecord(recordData);
+                        Drawings.GetPageSetup().IsModified = true;
                     }
                     recordType = reader.ReadUInt16(headerBuffer);
                     if (recordType == 0x89C)
@@ -476,7 +476,7 @@ internal partial class RecordParser4
                     LoadObjects(reader);
                     break;
                 case 0x87E:
-                    ReadStyle(reader, CurrentSheet.GetAutoFilter());
+                    ReadStyle(reader, CurrentSheet.Filters());
                     break;
                 case 0x88B:
                     ReadPageLayoutView(reader);
@@ -488,7 +488,7 @@ internal partial class RecordParser4
                         int sortType = recordData[12] >> 3 & 7;
                         if (sortType == 2)
                         {
-                            screen = CurrentSheet.GetAutoFilter().GetScreenModel();
+                            screen = CurrentSheet.Filters().Drawings;
                         }
                         if (screen != null)
                         {

@@ -380,7 +380,7 @@ internal partial class RecordParser4
             {
                 scaled = (pixels - 5) / 7d;
             }
-            Drawings.FormatTable().aoio(scaled);
+            Drawings.FormatTable().Scale = scaled;
         }
         recordType = reader.ReadUInt16(headerBuffer);
         if (recordType != 512)

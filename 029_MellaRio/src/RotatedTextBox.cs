@@ -114,7 +114,7 @@ internal class RotatedTextBox : IDocumentSession
         {
             return;
         }
-        if (viewport.Source is LogarithmicAxis && viewport.Preview().OverlayHost().IsSuspended())
+        if (viewport.Source is LogarithmicAxis && viewport.Preview().OverlayHost().IsBoundsEmpty())
         {
             return;
         }

@@ -978,7 +978,7 @@ internal partial struct SeriesRenderer
 				if (trendline.Content.HasPages())
 				{
 					DataLabelRenderer content = trendline.Content;
-					Size contentSize = new Size(content.Source().GetWidth(), content.Source().GetHeight());
+					Size contentSize = new Size(content.Source().GetPixelWidth(), content.Source().GetPixelHeight());
 					Rectangle contentBounds = new Rectangle((int)trendline.Location.X - contentSize.Width - 8, (int)trendline.Location.Y - contentSize.Height / 2, contentSize.Width, contentSize.Height);
 					if (isBarChart)
 					{
@@ -986,7 +986,7 @@ internal partial struct SeriesRenderer
 					}
 					content.Source().Bounds = contentBounds;
 					content.Source().UpdateBounds();
-					RectangleF textBounds = new RectangleF(content.Source().Bounds.X, content.Source().Bounds.Y, content.Source().GetWidth(), content.Source().Bounds.Height);
+					RectangleF textBounds = new RectangleF(content.Source().Bounds.X, content.Source().Bounds.Y, content.Source().GetPixelWidth(), content.Source().Bounds.Height);
 					DrawLabelText(canvas, textBounds, content);
 				}
 				else if (text != "")

@@ -191,7 +191,7 @@ internal class SheetRecordReader
         for (int i = 0; i < sheets.Count; i++)
         {
             Allocator allocator = sheets.rgm(i).jvi();
-            allocator.FormatTable().aoio(ratio);
+            allocator.FormatTable().Scale = ratio;
         }
     }
 

@@ -42,7 +42,7 @@ internal partial class SheetXmlWriter10
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.anct + ++idCounter);
         writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, spr3158.spr1854("BIFF8.Border.Diagonal"));
 
-        this.szc(color, fillStyle, sheet.pum().GetLayer().mxi());
+        this.WriteTextProperties(color, fillStyle, sheet.pum().GetLayer().mxi());
 
         writer.WriteEndElement();
 
@@ -59,8 +59,8 @@ internal partial class SheetXmlWriter10
             writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.Diagonal"));
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, DefaultTexts.anct + ++idCounter);
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.Diagonal"), spr3158.spr1854("BIFF8.Border.Diagonal"), null, spr3158.spr1854("BIFF8.Border.Diagonal"));
-            this.szc(color, fillStyle, item.GetLayer().mxi());
-            this.szc(font);
+            this.WriteTextProperties(color, fillStyle, item.GetLayer().mxi());
+            this.WriteFontElement(font);
             writer.WriteEndElement();
             attributeValues.Add(key, DefaultTexts.anct + idCounter);
         }
@@ -94,8 +94,8 @@ internal partial class SheetXmlWriter10
             writer.WriteEndElement();
         }
 
-        this.szc(color, fillStyle, font.GetLayer().mxi());
-        this.szc(nativeFont);
+        this.WriteTextProperties(color, fillStyle, font.GetLayer().mxi());
+        this.WriteFontElement(nativeFont);
         writer.WriteEndElement();
         attributeValues.Add(backgroundRelationKey, DefaultTexts.anct + idCounter);
     }
@@ -109,7 +109,7 @@ internal partial class SheetXmlWriter10
 
         this.szh();
 
-        this.szc(sheet.pul().GetLayer().mxe(), sheet.pul().GetSurface(), text.GetLayer().mxi());
+        this.WriteTextProperties(sheet.pul().GetLayer().mxe(), sheet.pul().GetSurface(), text.GetLayer().mxi());
         writer.WriteEndElement();
 
         attributeValues.Add(RootKey, DefaultTexts.anct + idCounter);
@@ -199,11 +199,11 @@ internal partial class SheetXmlWriter10
                 }
                 if (cellItem != null)
                 {
-                    this.szc(cellItem.ErrorBarsRef().__n4e07408562bedb8b60ce05c1(), rtf.MaxBound, rtf.FormatData().mxi());
+                    this.WriteTextProperties(cellItem.ErrorBarsRef().__n4e07408562bedb8b60ce05c1(), rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 else
                 {
-                    this.szc(rtf.FormatData().mxe(), rtf.MaxBound, rtf.FormatData().mxi());
+                    this.WriteTextProperties(rtf.FormatData().mxe(), rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 writer.WriteEndElement();
                 attributeValues.Add(ItemPrefix + index, DefaultTexts.anct + idCounter);
@@ -233,7 +233,7 @@ internal partial class SheetXmlWriter10
                     {
                         this.WriteCellValue(current);
                     }
-                    this.szc(current.Anchor().mxe(), current.Bounds(), current.Anchor().mxi());
+                    this.WriteTextProperties(current.Anchor().mxe(), current.Bounds(), current.Anchor().mxi());
                     writer.WriteEndElement();
                     attributeValues.Add(CellPrefix + entryIndex + index, DefaultTexts.anct + idCounter);
                 }
@@ -274,7 +274,7 @@ internal partial class SheetXmlWriter10
             writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"));
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), null, DefaultTexts.anct + ++idCounter);
             writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"), null, spr3158.spr1854("BIFF8.Border.HorizontalPageBreak"));
-            this.szc(sheet.pvk().mxe(), sheet.pvk().mxq(), sheet.pvk().mxi());
+            this.WriteTextProperties(sheet.pvk().mxe(), sheet.pvk().mxq(), sheet.pvk().mxi());
             writer.WriteEndElement();
             attributeValues.Add(HeaderKey, DefaultTexts.anct + idCounter);
         }

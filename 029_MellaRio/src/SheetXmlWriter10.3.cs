@@ -16,7 +16,7 @@ internal partial class SheetXmlWriter10
             this.idCounter++;
             xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
             this.writer.WriteAttributeString("item", "item", null, "item");
-            this.WriteOptionalElement(this.sheet.pvi().mxe(), this.sheet.pvi().mxq(), this.sheet.pvi().mxi());
+            this.WriteTextProperties(this.sheet.pvi().mxe(), this.sheet.pvi().mxq(), this.sheet.pvi().mxi());
             this.writer.WriteEndElement();
             this.attributeValues.Add(this.FooterKey, DefaultTexts.anct + this.idCounter);
         }
@@ -108,8 +108,8 @@ internal partial class SheetXmlWriter10
         this.writer.WriteAttributeString("t", "t", null, "t");
         this.writer.WriteAttributeString("t", "t", null, this.nodeTypeNameA);
         this.WritePrintOptions(format);
-        this.WriteOptionalElement(format.Fill().mxe(), format.Border(), format.Fill().mxi());
-        this.WriteCellContent(format.Glow().BuildRecords());
+        this.WriteTextProperties(format.Fill().mxe(), format.Border(), format.Fill().mxi());
+        this.WriteFontElement(format.Glow().BuildRecords());
         this.writer.WriteEndElement();
         this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
     }
@@ -126,8 +126,8 @@ internal partial class SheetXmlWriter10
         this.writer.WriteAttributeString("t", "t", null, "t");
         this.writer.WriteAttributeString("t", "t", null, this.mergeKey);
         this.WriteSheetOptions(format);
-        this.WriteOptionalElement(format.Fill().mxe(), format.Border(), format.Fill().mxi());
-        this.WriteCellContent(format.Glow().BuildRecords());
+        this.WriteTextProperties(format.Fill().mxe(), format.Border(), format.Fill().mxi());
+        this.WriteFontElement(format.Glow().BuildRecords());
         this.writer.WriteEndElement();
         this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
     }

@@ -123,7 +123,7 @@ internal struct LayoutPlanner
 		preview.OverlayHost().Bounds = new Rectangle(area.X, area.Y, area.Width, area.Height);
 
 		// manual plot area layout
-		if (!preview.OverlayHost().IsManual())
+		if (!preview.OverlayHost().IsEnabled())
 		{
 			if (preview.OverlayHost().GetLineCount() + preview.OverlayHost().Height > 4000)
 			{
@@ -778,7 +778,7 @@ internal struct LayoutPlanner
 			return;
 		}
 		bool isFrame = ArrayConstantReader.IsFrameKind(preview.ViewModeValue());
-		bool collapsed = preview.OverlayHost().IsCollapsed();
+		bool collapsed = preview.OverlayHost().IsBoundsEmpty();
 		int segmentCount = preview.PageListHost().MaxSegmentCount();
 		float horizontalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame);
 		double rulerValue = preview.RulerTopHost().LegendInterface();
@@ -946,7 +946,7 @@ internal struct LayoutPlanner
 			{
 				series.IsInvertedFlag(true);
 			}
-			preview.SetAxesVisible(false);
+			preview.IsDirty(false);
 			preview.HorizontalBar().IsVisible(false);
 			preview.HorizontalBar().Legend().Text("");
 			preview.RulerTopHost().IsVisible(false);
@@ -1165,7 +1165,7 @@ internal struct LayoutPlanner
 
 	private static void DrawAxisTitle(PagePreview preview, Canvas canvas, LogarithmicAxis axis)
 	{
-		if (preview.OverlayHost().IsCollapsed())
+		if (preview.OverlayHost().IsBoundsEmpty())
 		{
 			return;
 		}
@@ -1510,7 +1510,7 @@ internal struct LayoutPlanner
 
 	private static bool ShouldShrink(PagePreview preview)
 	{
-		return preview.OverlayHost().IsManual() || !preview.IsReadOnly();
+		return preview.OverlayHost().IsEnabled() || !preview.IsReadOnly();
 	}
 
 	private static void PlaceDataTable(PagePreview preview, Rectangle area, Size headerSize)

@@ -81,7 +81,7 @@ internal class ThemedPanel : ControlHost
 		{
 			if (!ShapeCollection2.IsTextBased(context.GetObjectKind()))
 			{
-				DisplayColor(Color.FromArgb(192, 192, 192));
+				DisplayColor(System.Drawing.Color.FromArgb(192, 192, 192));
 			}
 		}
 		else

@@ -311,9 +311,9 @@ internal class WorksheetReader3
         for (int i = 0; i < styleCount; i++)
         {
             IndexRange cellStyle = (IndexRange)m_styles[i];
-            if (cellStyle.FirstIndex() < styleXfCount)
+            if (cellStyle.FirstIndex < styleXfCount)
             {
-                RangeFormat styleXf = (RangeFormat)m_arrStyleXFs[cellStyle.FirstIndex()];
+                RangeFormat styleXf = (RangeFormat)m_arrStyleXFs[cellStyle.FirstIndex];
                 styleXf.DataBar = cellStyle;
             }
         }
@@ -699,17 +699,17 @@ internal class WorksheetReader3
                 }
                 else if (reader.LocalName == RecordTableEnumerator.b("", 7))
                 {
-                    cellStyle.FirstIndex(EnumTextConverter2.ParseInt(reader.Value));
+                    cellStyle.FirstIndex = EnumTextConverter2.ParseInt(reader.Value);
                 }
                 else if (reader.LocalName == RecordTableEnumerator.b("", 7))
                 {
-                    cellStyle.LastIndex(EnumTextConverter2.ParseInt(reader.Value));
+                    cellStyle.LastIndex = EnumTextConverter2.ParseInt(reader.Value);
                 }
             }
             reader.MoveToElement();
         }
         reader.Skip();
-        if (cellStyle.FirstIndex() < 0 || cellStyle.FirstIndex() >= m_arrStyleXFs.Count)
+        if (cellStyle.FirstIndex < 0 || cellStyle.FirstIndex >= m_arrStyleXFs.Count)
         {
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", 7));
         }

@@ -311,7 +311,7 @@ internal class WorksheetXmlWriter2 {
         foreach (IndexRange range in names) {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), range.Label);
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(range.FirstIndex()));
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(range.FirstIndex));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

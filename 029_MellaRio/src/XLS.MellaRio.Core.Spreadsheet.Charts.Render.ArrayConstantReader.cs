@@ -205,7 +205,7 @@ internal partial struct ArrayConstantReader
             else
             {
                 rectangle2 = r0.CenteredBounds();
-                if (((rectangle2.Right - A_1.Right) < (size.Width + Margin)) && A_0.Legend().Frame().CanMoveHorizontally())
+                if (((rectangle2.Right - A_1.Right) < (size.Width + Margin)) && A_0.Legend().Context().IsWrapped())
                 {
                     rectangle3 = r0.CenteredBounds();
                     A_0.Legend().Context().OriginalBounds.X = (rectangle3.Right - size.Width) - Margin;
@@ -221,7 +221,7 @@ internal partial struct ArrayConstantReader
             if (A_0.isVisibleLine)
             {
                 rectangle2 = r0.CenteredBounds();
-                if (((rectangle2.Bottom - A_1.Bottom) < (size.Height + Margin)) && A_0.Legend().Frame().CanMoveVertically())
+                if (((rectangle2.Bottom - A_1.Bottom) < (size.Height + Margin)) && A_0.Legend().Context().IsVisible())
                 {
                     rectangle3 = r0.CenteredBounds();
                     A_0.Legend().Context().OriginalBounds.Y = (rectangle3.Bottom - size.Height) - Margin;
@@ -233,7 +233,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                if ((A_1.Y < (size.Height + Margin)) && A_0.Legend().Frame().CanMoveVertically())
+                if ((A_1.Y < (size.Height + Margin)) && A_0.Legend().Context().IsVisible())
                 {
                     A_0.Legend().Context().OriginalBounds.Y = size.Height + Margin;
                 }

@@ -627,7 +627,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 ExcelChartType type = ParentXlsChart.ChartType;
-                return XlsChart.IsScatterChartType(type) || Array.IndexOf(XlsChart.BubbleChartTypes, type) != -1;
+                return Array.IndexOf(XlsChart.ScatterChartTypes, type) != -1 || Array.IndexOf(XlsChart.BubbleChartTypes2, type) != -1;
             }
         }
     }
