@@ -198,7 +198,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             return;
         }
-        if (info.pcx().evu() == DocPictureWrapTextType.None)
+        if (info.pcx().TabLeader == TabLeader.NoLeader)
         {
             return;
         }

@@ -50,17 +50,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     {
         string ret = string.Empty;
 
-        switch (A_0.pcx().evu())
+        switch (A_0.pcx().TabLeader)
         {
-            case PageNumberStyle2.emi:
+            case TabLeader.Dotted:
                 ret = WelriTec.BookmarkStart.b("", 12);
                 break;
 
-            case PageNumberStyle2.ems:
+            case TabLeader.Hyphenated:
                 ret = WelriTec.BookmarkStart.b("", 12);
                 break;
 
-            case PageNumberStyle2.ejz:
+            case TabLeader.Single:
                 ret = WelriTec.BookmarkStart.b("", 12);
                 break;
         }

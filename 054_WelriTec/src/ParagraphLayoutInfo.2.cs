@@ -220,7 +220,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             this.ListCharacterFormat.ApplyBase(this.Paragraph.BreakCharacterFormat);
             this.ListText = ((Document)this.Document).GetListText(this.Paragraph, listFormat, listLevel, (LocaleIDs)this.ListCharacterFormat.LocaleIdASCII);
             this.Paragraph.ListText = this.ListText;
-            this.ListTextDirection = XmlReaderFactory.GetTextDirection(this.ListText);
+            this.ListTextDirection = TextFormatHelpers.GetStringCategory(this.ListText);
 
             if (!listLevel.IsEmptyPicture && listLevel.PicBullet != null)
             {

@@ -29,6 +29,15 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The section's layout data: its body stacked top to bottom, with the count of pages laid out in the section and
+		/// the column-balance flags (DocumentPaginator.4/.6, BodyLayoutPass.3).
+		/// </summary>
+		protected override void CreateLayoutInfo()
+		{
+			LayoutInfo = new LayoutContainer2(Spire.Layouting.ChildrenLayoutDirection.Vertical);
+		}
+
+		/// <summary>
 		/// The main text of the section; made on first use.
 		/// </summary>
 		public Body Body

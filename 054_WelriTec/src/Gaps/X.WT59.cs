@@ -156,6 +156,7 @@ internal class LinkedImage : BlipData
 }
 
 // OfficeArtBlipJPEG/PNG/DIB: uids, the tag byte 0xFF, then the picture; a DIB has no BITMAPFILEHEADER in the record.
+// A new one is JPEG unless the picture is a bitmap kind (PNG; a BMP file goes as DIB).
 internal class BlipImageRecord : BlipData
 {
 	internal BlipImageRecord(Document doc)
@@ -171,15 +172,15 @@ internal class BlipImageRecord : BlipData
 			GetHeader().Type = MSOFBT.msofbtBlipJPEG;
 			GetHeader().Instance = 0x46A;
 		}
-		else if (imageData.GetImageFormat().Equals(ImageFormat.Png))
-		{
-			GetHeader().Type = MSOFBT.msofbtBlipPNG;
-			GetHeader().Instance = 0x6E0;
-		}
-		else
+		else if (imageData.GetImageFormat().Equals(ImageFormat.Bmp))
 		{
 			GetHeader().Type = MSOFBT.msofbtBlipDIB;
 			GetHeader().Instance = 0x7A8;
+		}
+		else
+		{
+			GetHeader().Type = MSOFBT.msofbtBlipPNG;
+			GetHeader().Instance = 0x6E0;
 		}
 		uid = Guid.NewGuid();
 		uid2 = uid;

@@ -1,0 +1,77 @@
+// Written from its callers (WT62): the section's layout data (page count and column-balance state) and the paginator's visitor joins.
+
+// The section's layout data (Section.CreateLayoutInfo) as the page layouter reads it through Identity(): the count of pages
+// laid out in the section (the twins call it GetPageCount/SetPageCount, PageLayouter.6 and DocumentLayouter.2) and the
+// column-balance state BodyLayoutPass.3 sets and a new page or section clears (DocumentPaginator.4, twin DocumentLayouter.6).
+internal partial class LayoutContainer2
+{
+	private int sectionPageCount;
+
+	private bool columnsMerged;
+
+	private bool balanceRequested;
+
+	private bool hasColumnBreak;
+
+	private float balancedHeight;
+
+	internal int GetContainerAndSplitIndex()
+	{
+		return sectionPageCount;
+	}
+
+	internal void SetContainerAndSplitIndex(int value)
+	{
+		sectionPageCount = value;
+	}
+
+	internal int GetCount()
+	{
+		return sectionPageCount;
+	}
+
+	// The section's page count, which the SECTIONPAGES fields of its pages show (DocumentPaginator.7 ApplyItems).
+	internal int GetIndex()
+	{
+		return sectionPageCount;
+	}
+
+	internal void SetValue(int value)
+	{
+		sectionPageCount = value;
+	}
+
+	internal int __n624b60c58c9d8bfb6ff1886c()
+	{
+		return sectionPageCount;
+	}
+
+	internal void __n5feceb66ffc86f38d952786c(int value)
+	{
+		sectionPageCount = value;
+	}
+
+	// The balanced columns were laid out again at the end of the section (BodyLayoutPass.3, with the height).
+	internal void __n785f3ec7eb32f30b90cd0fcf(bool value)
+	{
+		columnsMerged = value;
+	}
+
+	// The columns are balanced before a continuous section break (BodyLayoutPass.3, with the height).
+	internal void __n535fa30d7e25dd8a49f15367(bool value)
+	{
+		balanceRequested = value;
+	}
+
+	// A column break was laid out in the section (BookmarkTextFitter.2).
+	internal void __nc2356069e9d1e79ca9243781(bool value)
+	{
+		hasColumnBreak = value;
+	}
+
+	// The height of the balanced columns.
+	internal void __n6b86b273ff34fce19d6b804e(float value)
+	{
+		balancedHeight = value;
+	}
+}

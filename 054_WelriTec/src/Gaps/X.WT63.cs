@@ -1,0 +1,95 @@
+// Written from its callers: the list-number drawing state of the paragraph layout data (FontResolver.8/.9, twin DocumentPainter.7) and the renderer's paragraph content top (port of FontResolver.18.3 ComputeBorderOffset).
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+
+internal partial class ParagraphLayoutInfo
+{
+	// Script category of the list text (set by the list initializer, ParagraphLayoutInfo.2), which picks its font.
+	internal CharacterCategory ListTextDirection { get; set; }
+
+	// The tab stop after the list number (its leader fills the gap to the text).
+	internal Tab ListTabStop { get; set; }
+
+	// Left edge of the drawn list number, kept by the renderer.
+	internal float NumberX { get; set; }
+
+	// Names the page renderer reads these under (twin DocumentPainter.7: ListWidth, CharacterCategory, NumberX, Tab).
+	internal float pce()
+	{
+		return TabPosition;
+	}
+
+	internal CharacterCategory pcq()
+	{
+		return ListTextDirection;
+	}
+
+	internal void pcn(float x)
+	{
+		NumberX = x;
+	}
+
+	internal Tab pcx()
+	{
+		return ListTabStop;
+	}
+}
+
+internal partial class FontResolver
+{
+	// Top of a paragraph's first inline content, where its borders and shading start (FontResolver.2/.4/.20): the
+	// LayoutNode port of the out FontResolver.18.3 ComputeBorderOffset(LayoutItem) (itg/itk/itl/iue/ite = itw/iua/iub/iuu/itu;
+	// the split text piece TextFragment.mku() = TextSegment.Source; the text widget DocumentElement2 = ITextWidget;
+	// the layout data's pbc() = ParagraphLayoutInfo.DrawTopBorder, as ParagraphLayoutFormatter and ParagraphLayoutInfo.2 use them).
+	private float emg(LayoutNode item)
+	{
+		int stringKey = 16;
+		float offset = item.itw().Top;
+		if (!(item.iua() is Paragraph))
+		{
+			return offset;
+		}
+		if (!(item.iua() as Paragraph).Format.Borders.NoBorder && !(item.iua().Identity() as ParagraphLayoutInfo).DrawTopBorder)
+		{
+			return offset;
+		}
+		LayoutNode parent = item;
+		item = item.iub().iuu(0);
+		if (item.itu() == BookmarkStart.b("", stringKey) && FloatComparer.taldaren((double)item.itw().Width, 0d, 0.005) <= 0)
+		{
+			offset = item.itw().Bottom;
+			int index = 1;
+			int count = parent.iub().Count;
+			while (index < count)
+			{
+				LayoutNode sibling = parent.iub().iuu(index);
+				if (sibling.itu() != BookmarkStart.b("", stringKey) || FloatComparer.taldaren((double)item.itw().Width, 0d, 0.005) > 0)
+				{
+					item = sibling;
+					break;
+				}
+				offset = sibling.itw().Bottom;
+				index++;
+			}
+		}
+		if (item.iub().Count > 0 && item.iub().iuu(0).iua() is ITextWidget)
+		{
+			offset = item.iub().iuu(0).itw().Y;
+		}
+		int childCount = item.iub().Count;
+		for (int i = 0; i < childCount; i++)
+		{
+			IHasIdentity element = item.iub().iuu(i).iua();
+			if (element is TextRange || element is Symbol || (element is TextSegment && (element as TextSegment).Source is TextRange) || (element is DocPicture && (element as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
+			{
+				offset = System.Math.Min(offset, item.iub().iuu(i).itw().Top);
+			}
+			else if (item.itu() == BookmarkStart.b("", stringKey) && item.itw().Width <= 0f)
+			{
+				offset = item.itw().Bottom;
+			}
+		}
+		return offset;
+	}
+}
