@@ -19,7 +19,7 @@ internal partial class BodyLayouter
         if (info == null)
             return false;
 
-        if (info.CanSplit())
+        if (info.IsKeepWithNext())
         {
             item = FindSplitNode(item, containerNode, containerNode.GetChildren().Count - 1);
             CommitSplit(item);
@@ -58,7 +58,7 @@ internal partial class BodyLayouter
         int lastIndex = index;
         ParagraphLayoutInfo info = item.Identity() as ParagraphLayoutInfo;
 
-        if (index == 0 && info.CanSplit())
+        if (index == 0 && info.IsKeepWithNext())
         {
             LayoutNode firstNode = parent.GetChildren()[0];
             parent.GetChildren().RemoveAt(0);
@@ -67,12 +67,12 @@ internal partial class BodyLayouter
             return item;
         }
 
-        while (info != null && index > 0 && info.CanSplit())
+        while (info != null && index > 0 && info.IsKeepWithNext())
         {
             int previousIndex = index - 1;
             DocumentItem previousItem = parent.GetChildren()[previousIndex].GetItem();
             info = previousItem.Identity() as ParagraphLayoutInfo;
-            if (info != null && !info.CanSplit())
+            if (info != null && !info.IsKeepWithNext())
             {
                 // Stops at the first non-splittable predecessor. Trailing nodes after it may be
                 // dropped.

@@ -669,11 +669,11 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     /// <summary>
     /// Writes the image data or a reference to it.
     /// </summary>
-    public void SaveImage(ImageLocator image)
+    public void SaveImage(IPictureShape image)
     {
-        if (image.vmz() && image.vna() != -1)
+        if (image.IsWritten() && image.GetWrittenOffset() != -1)
         {
-            Target().Ordinal = image.vna();
+            Target().Ordinal = image.GetWrittenOffset();
             Target().HasFormula = true;
         }
         else
@@ -883,11 +883,11 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         Target().ego(false);
         int position = (int)Streams.dug().Position;
         BinaryWriter writer = new BinaryWriter(Streams.dug());
-        BinaryDataBlock block = new BinaryDataBlock();
-        block.pye = 29 + (field.Value.Length + 1) * 2 + block.pyf;
-        block.pzs(Streams.dug());
+        PictureDescriptor block = new PictureDescriptor();
+        block.TotalSize = 29 + (field.Value.Length + 1) * 2 + block.HeaderSize;
+        block.Write(Streams.dug());
 
-        byte[] data = new byte[block.pye - block.pyf];
+        byte[] data = new byte[block.TotalSize - block.HeaderSize];
         data[0] = 8;
         string header = ClipboardData.b("", 12);
         string[] parts = header.Split(new char[] { ' ' });

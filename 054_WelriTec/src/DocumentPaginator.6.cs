@@ -261,7 +261,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 	/// Listens Splitting Elemement event
 	/// </summary>
 	/// <returns>True if a layout area is available</returns>
-	bool LayoutBase.OnSplitElement(out RectangleF LayoutSize, out RectangleF actualSize, ref int containerIndex, ref bool containerSplitted, bool toDraw)
+	bool IPageLayoutVisitor.Arrange(out RectangleF LayoutSize, out RectangleF actualSize, ref int containerIndex, ref bool containerSplitted, bool toDraw)
 	{
 		int columnCount = GetSection().Columns.Count;
 		if (!toDraw)

@@ -135,7 +135,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
         }
     }
 
-    void LayoutBase.Visit(LayoutNode node)
+    void IPageLayoutVisitor.Visit(LayoutNode node)
     {
         // Adds the node's own height, then gathers its children's heights separately, so the visit
         // records both.

@@ -137,7 +137,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
 		}
 	}
 
-	internal class DualPassVisitor : LayoutBase
+	internal class DualPassVisitor : IPageLayoutVisitor
 	{
 		private DocumentPaginator owner;
 		private bool useAlternate;

@@ -92,11 +92,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         ResolvedFont resolvedFont = null;
         if (GetUsePsConversion())
         {
-            resolvedFont = elx(info.pct(), info.pcq());
+            resolvedFont = ResolveFontForScript(info.pct(), info.pcq());
         }
         else
         {
-            font = emg(info.pct(), info.pcq());
+            font = CreateStyleFont(info.pct(), info.pcq());
         }
 
         if (info.pby())

@@ -5,7 +5,7 @@ using WelriTec.Formatting;
 internal class ImageStreamWriter
 {
     private MemoryStream stream;
-    private BinaryDataBlock header = new BinaryDataBlock();
+    private PictureDescriptor header = new PictureDescriptor();
     internal ImageStreamWriter(MemoryStream output)
     {
         stream = output;
@@ -13,39 +13,39 @@ internal class ImageStreamWriter
     [System.Runtime.CompilerServices.SpecialName]
     internal MemoryStream GetStream() { return stream; }
     [System.Runtime.CompilerServices.SpecialName]
-    internal BinaryDataBlock GetHeader() { return header; }
+    internal PictureDescriptor GetHeader() { return header; }
     internal int WritePicture(DocPicture picture, int height, int width)
     {
-        if (!picture.PictureShape.vmw().pzr().nnl())
+        if (picture.PictureShape.GetDescriptor().HasSize)
         {
-            header = picture.PictureShape.vmw().pzu();
+            header = picture.PictureShape.GetDescriptor().Clone();
         }
-        header.pzs(height, width, picture.HeightScale, picture.WidthScale);
-        header.pzl = 0;
-        header.pyg = 100;
-        header.pyk = 8;
+        header.SetDimensions(height, width, picture.HeightScale, picture.WidthScale);
+        header.MetafileHandle = 0;
+        header.MappingMode = 100;
+        header.PictureKind = 8;
         ShapeRecordBuilder seriesRepr = new ShapeRecordBuilder(picture.Document);
         seriesRepr.ApplyPicture(picture);
         long start = stream.Position;
         stream.Position += 68;
         seriesRepr.WriteTo((Stream)stream);
         int end = (int)stream.Position;
-        header.pye = (int)(end - start);
-        header.pyf = 68;
+        header.TotalSize = (int)(end - start);
+        header.HeaderSize = 68;
         stream.Position = start;
-        header.pzs((Stream)stream);
+        header.Write((Stream)stream);
         stream.Position = end;
         return end;
     }
 
-    internal int WriteShape(ImageLocator shape)
+    internal int WriteShape(IPictureShape shape)
     {
-        ShapeRecordBuilder builder = shape.vmy();
+        ShapeRecordBuilder builder = shape.GetContainer();
         if (builder != null)
         {
-            if (shape.vmw().pyf != 68)
+            if (shape.GetDescriptor().HeaderSize != 68)
             {
-                shape.vmw().pzs((Stream)stream);
+                shape.GetDescriptor().Write((Stream)stream);
                 builder.WriteTo((Stream)stream);
             }
             else
@@ -54,26 +54,26 @@ internal class ImageStreamWriter
                 stream.Position += 68;
                 builder.WriteTo((Stream)stream);
                 int checkPosition = (int)stream.Position;
-                shape.vmw().pye = (int)(checkPosition - seriesLen);
-                shape.vmw().pyf = 68;
+                shape.GetDescriptor().TotalSize = (int)(checkPosition - seriesLen);
+                shape.GetDescriptor().HeaderSize = 68;
                 stream.Position = seriesLen;
-                shape.vmw().pzs((Stream)stream);
+                shape.GetDescriptor().Write((Stream)stream);
                 stream.Position = checkPosition;
             }
         }
-        else if (shape.vmw() != null && shape.vnb() != null)
+        else if (shape.GetDescriptor() != null && shape.GetImageBytes() != null)
         {
             long start = stream.Position;
             stream.Position += 68;
 
             BinaryWriter logger = new BinaryWriter(stream);
-            logger.Write(shape.vnb());
+            logger.Write(shape.GetImageBytes());
 
             int end = (int)stream.Position;
-            shape.vmw().pye = (int)(end - start);
-            shape.vmw().pyf = 68;
+            shape.GetDescriptor().TotalSize = (int)(end - start);
+            shape.GetDescriptor().HeaderSize = 68;
             stream.Position = start;
-            shape.vmw().pzs((Stream)stream);
+            shape.GetDescriptor().Write((Stream)stream);
             stream.Position = end;
         }
         return (int)stream.Position;
@@ -83,20 +83,20 @@ internal class ImageStreamWriter
     {
         ShapeRecordBuilder builder = new ShapeRecordBuilder(textBox.Document);
         builder.CreatePictureShape();
-        new BinaryDataBlock();
+        new PictureDescriptor();
         int height = (int)System.Math.Round((double)(textBox.Height * 20));
         int width = (int)System.Math.Round((double)(textBox.Width * 20));
-        header.pzs(height, width, 100, 100);
+        header.SetDimensions(height, width, 100, 100);
         long start = (int)stream.Position;
         stream.Position += 68;
         builder.WriteTo((Stream)stream);
         long end = (int)stream.Position;
-        header.pye = (int)(end - start);
-        header.pyf = 68;
-        header.pyg = 100;
-        header.pyk = 2;
+        header.TotalSize = (int)(end - start);
+        header.HeaderSize = 68;
+        header.MappingMode = 100;
+        header.PictureKind = 2;
         stream.Position = start;
-        header.pzs((Stream)stream);
+        header.Write((Stream)stream);
         stream.Position = end;
         return (int)stream.Position;
     }

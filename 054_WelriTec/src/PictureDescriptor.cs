@@ -7,7 +7,7 @@ using WelriTec.Fields;
 using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 
-internal class PictureDescriptor
+internal partial class PictureDescriptor
 {
 	internal const int DefaultHeaderSize = 68;
 

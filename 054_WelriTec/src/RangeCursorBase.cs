@@ -137,12 +137,12 @@ internal abstract class RangeCursorBase
         return true;
     }
 
-    private SectorTable GetSectorTable()
+    private CharacterPropertyPage GetSectorTable()
     {
         return Context.peg(elementTableIndex);
     }
 
-    private SectionRecord GetSectionRecord()
+    private ParagraphPropertyPage GetSectionRecord()
     {
         return Context.pei(runTableIndex);
     }
@@ -165,12 +165,12 @@ internal abstract class RangeCursorBase
     /// </summary>
     internal bool AdvanceElement()
     {
-        SectorTable table = GetSectorTable();
+        CharacterPropertyPage table = GetSectorTable();
         if (elementIndex < table.GetSectorCount() - 1)
         {
             elementIndex++;
         }
-        else if (elementTableIndex + 1 <= Context.peh().FootnotePlc().__n5feceb66ffc86f38d952786c() - 1)
+        else if (elementTableIndex + 1 <= Context.peh().FootnotePlc.ItemCount() - 1)
         {
             elementTableIndex++;
             elementIndex = 0;
@@ -191,12 +191,12 @@ internal abstract class RangeCursorBase
     /// </summary>
     internal bool AdvanceRun()
     {
-        SectionRecord record = GetSectionRecord();
+        ParagraphPropertyPage record = GetSectionRecord();
         if (runIndex < record.eds() - 1)
         {
             runIndex++;
         }
-        else if (runTableIndex + 1 <= Context.peh().EndnotePlc().__n5feceb66ffc86f38d952786c() - 1)
+        else if (runTableIndex + 1 <= Context.peh().EndnotePlc.ItemCount() - 1)
         {
             runTableIndex++;
             runIndex = 0;

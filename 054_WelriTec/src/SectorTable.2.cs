@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 
 [CLSCompliant(false)]
-internal class SectorTable : BinaryIoHelper
+internal class CharacterPropertyPage : BinaryIoHelper
 {
 	private const Int32 EntrySize = 4;
 	private uint[] offsets;
@@ -45,16 +45,16 @@ internal class SectorTable : BinaryIoHelper
 		return 512;
 	}
 
-	internal SectorTable()
+	internal CharacterPropertyPage()
 	{
 	}
-	internal SectorTable(DataBlock block)
+	internal CharacterPropertyPage(DiskPage block)
 	{
 		this.ReadFrom(block);
 	}
 
 	// преобразовать данные из массива
-	private void ReadFrom(DataBlock block)
+	private void ReadFrom(DiskPage block)
 	{
 		// получить массив данных
 		byte[] data = block.GetData();
@@ -78,9 +78,9 @@ internal class SectorTable : BinaryIoHelper
 	}
 
 	// преобразовать данные в массив
-	private DataBlock BuildBlock()
+	private DiskPage BuildBlock()
 	{
-		DataBlock result = new DataBlock();
+		DiskPage result = new DiskPage();
 
 		Int32 count = this.GetSectorCount();
 		Int32 total = 0;
@@ -132,10 +132,10 @@ internal class SectorTable : BinaryIoHelper
 	}
 
 	// преобразовать данные в массив
-	internal override Int32 FillBuffer(byte[] buffer, Int32 offset)
+	internal override Int32 CopyToBuffer(byte[] buffer, Int32 offset)
 	{
 		// создать результирующий массив
-		DataBlock tmp = this.BuildBlock();
+		DiskPage tmp = this.BuildBlock();
 
 		return tmp.CopyTo(buffer, offset);
 	}

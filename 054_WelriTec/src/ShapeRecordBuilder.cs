@@ -728,9 +728,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 
-		if (docPicture.PictureShape.GetEscherShape() != null && docPicture.PictureShape.GetEscherShape().GetShapeProperties() != null)
+		if (docPicture.PictureShape.GetContainer() != null && docPicture.PictureShape.GetContainer().GetShapeProperties() != null)
 		{
-			properties = docPicture.PictureShape.GetEscherShape().GetShapeProperties().Duplicate() as EscherOptRecord;
+			properties = docPicture.PictureShape.GetContainer().GetShapeProperties().Duplicate() as EscherOptRecord;
 		}
 
 		this.GetChildRecords().Add(properties);
@@ -834,9 +834,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		this.GetChildRecords().Add(properties);
 		this.GetChildRecords().Add(anchor);
 
-		if (docPicture.PictureShape.GetEscherShape() != null && docPicture.PictureShape.GetEscherShape().GetShapeLayout() != null)
+		if (docPicture.PictureShape.GetContainer() != null && docPicture.PictureShape.GetContainer().GetShapeLayout() != null)
 		{
-			this.GetChildRecords().Add(docPicture.PictureShape.GetEscherShape().GetShapeLayout());
+			this.GetChildRecords().Add(docPicture.PictureShape.GetContainer().GetShapeLayout());
 		}
 
 		this.SetPicture(entry);

@@ -8,7 +8,7 @@ namespace WelriTec.Fields
 	/// A picture in a paragraph: the image, its size in points (and as a percentage of the image), its
 	/// position when it floats, wrapping and cropping.
 	/// </summary>
-	public class DocPicture : ParagraphBase
+	public partial class DocPicture : ParagraphBase
 	{
 		private Image m_image;
 		private byte[] m_imageBytes;

@@ -1,4 +1,8 @@
 // Written from its callers (WT62): the section's layout data (page count and column-balance state) and the paginator's visitor joins.
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
 
 // The section's layout data (Section.CreateLayoutInfo) as the page layouter reads it through Identity(): the count of pages
 // laid out in the section (the twins call it GetPageCount/SetPageCount, PageLayouter.6 and DocumentLayouter.2) and the
@@ -73,5 +77,29 @@ internal partial class LayoutContainer2
 	internal void __n6b86b273ff34fce19d6b804e(float value)
 	{
 		balancedHeight = value;
+	}
+}
+
+// The page visitor the layout driver lays a body out for (the paginator and its header/footer DualPassVisitor implement it):
+// it hands out the next column area, takes each finished column, says whether layout goes on with the rest of a split
+// container, and measures the nodes laid out above a section break (twins: the area/block callbacks of DocumentLayouter.4.2/.5.2,
+// ElementRenderer of the LayoutBlock layouters).
+internal interface IPageLayoutVisitor
+{
+	bool Arrange(out RectangleF pageBounds, out RectangleF columnBounds, ref int columnIndex, ref bool isSplit, bool toDraw);
+
+	void Process(LayoutNode node);
+
+	bool TryHandle(ParagraphHolder remainder, LayoutState state, LayoutNode node, ref bool handled);
+
+	void Visit(LayoutNode node);
+}
+
+internal partial class DocumentPaginator : IPageLayoutVisitor
+{
+	// A finished body column goes to the page's node list after the header and footer (twin DocumentLayouter.5.2).
+	void IPageLayoutVisitor.Process(LayoutNode node)
+	{
+		GetActiveItem().HeaderFooterNodes().AddNode(node);
 	}
 }
