@@ -55,7 +55,7 @@ internal partial class LayoutContainer2
 		sectionPageCount = value;
 	}
 
-	// The balanced columns were laid out again at the end of the section (BodyLayoutPass.3, with the height).
+	// The columns were laid out again once merged (BodyLayoutPass.3, with the height; twin Section.ReLayout, ColumnBalancer.2.2).
 	internal void __n785f3ec7eb32f30b90cd0fcf(bool value)
 	{
 		columnsMerged = value;
@@ -67,7 +67,7 @@ internal partial class LayoutContainer2
 		balanceRequested = value;
 	}
 
-	// A column break was laid out in the section (BookmarkTextFitter.2).
+	// A column break was laid out in the section (BookmarkTextFitter.2; twin Section.IsColumnsBreak, PictureLayouter.2).
 	internal void __nc2356069e9d1e79ca9243781(bool value)
 	{
 		hasColumnBreak = value;
@@ -101,5 +101,43 @@ internal partial class DocumentPaginator : IPageLayoutVisitor
 	void IPageLayoutVisitor.Process(LayoutNode node)
 	{
 		GetActiveItem().HeaderFooterNodes().AddNode(node);
+	}
+
+	// After a column: a break that goes on into a new section first closes the balanced-column record, a column or page
+	// break is recorded, and the section state starts over when the rest belongs to another section (twin DocumentLayouter.5.2).
+	bool IPageLayoutVisitor.TryHandle(ParagraphHolder remainder, LayoutState state, LayoutNode node, ref bool handled)
+	{
+		if (remainder == null)
+		{
+			throw new System.ArgumentNullException();
+		}
+		if (remainder.Count2 < 1)
+		{
+			throw new DLSException("");
+		}
+		IRenderSurface item = remainder[0];
+		WelriTec.Interface.ISection section = item as WelriTec.Interface.ISection;
+		if (section == null && item is ParagraphHolder)
+		{
+			section = (item as ParagraphHolder).Parent as WelriTec.Interface.ISection;
+		}
+		bool recorded = AddColumnRecord(section, node, handled);
+		if (!recorded && section != null && handled)
+		{
+			return false;
+		}
+		handled = HandleBreakElement(node, handled, recorded);
+		if (section == null)
+		{
+			throw new DLSException("");
+		}
+		if (currentSection != section)
+		{
+			currentSection = section;
+			(currentSection as IHasIdentity).Identity().__n785f3ec7eb32f30b90cd0fcf(false);
+			(currentSection as IHasIdentity).Identity().__nc2356069e9d1e79ca9243781(false);
+			ResetSectionState();
+		}
+		return true;
 	}
 }
