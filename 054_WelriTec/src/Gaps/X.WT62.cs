@@ -113,7 +113,7 @@ internal partial class DocumentPaginator : IPageLayoutVisitor
 		}
 		if (remainder.Count2 < 1)
 		{
-			throw new DLSException("");
+			throw new WelriTec.Documents.DLSException("");
 		}
 		IRenderSurface item = remainder[0];
 		WelriTec.Interface.ISection section = item as WelriTec.Interface.ISection;
@@ -129,7 +129,7 @@ internal partial class DocumentPaginator : IPageLayoutVisitor
 		handled = HandleBreakElement(node, handled, recorded);
 		if (section == null)
 		{
-			throw new DLSException("");
+			throw new WelriTec.Documents.DLSException("");
 		}
 		if (currentSection != section)
 		{
