@@ -297,7 +297,7 @@ internal partial struct ArrayConstantReader
 
         // Anti-aliasing is switched on only for the axis labels; the hint saved at the start is
         // restored afterwards under the same condition, so both tests must stay the same.
-        if (preview.CanvasHost().Style().SmoothText())
+        if (preview.CanvasHost().Fill().IsTransparent)
         {
             canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
         }
@@ -379,7 +379,7 @@ internal partial struct ArrayConstantReader
             }
         }
 
-        if (preview.CanvasHost().Style().SmoothText())
+        if (preview.CanvasHost().Fill().IsTransparent)
         {
             canvas.SetTextRenderingHint(savedHint);
         }
@@ -388,7 +388,7 @@ internal partial struct ArrayConstantReader
         // each legend entry.
         for (int index = 0; index < ordered.Count; index++)
         {
-            bool smooth = preview.CanvasHost().Style().SmoothText() && preview.OverlayHost().Style().SmoothText();
+            bool smooth = preview.CanvasHost().Fill().IsTransparent && preview.OverlayHost().Fill().IsTransparent;
             if (smooth)
             {
                 canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
@@ -396,7 +396,7 @@ internal partial struct ArrayConstantReader
 
             ChartSeries2 series = (ChartSeries2)ordered[index];
             SeriesRenderer.DrawSeriesLegend(canvas, series);
-            if (preview.CanvasHost().Style().SmoothText() && preview.OverlayHost().Style().SmoothText())
+            if (preview.CanvasHost().Fill().IsTransparent && preview.OverlayHost().Fill().IsTransparent)
             {
                 canvas.SetTextRenderingHint(savedHint);
             }
@@ -448,7 +448,7 @@ internal partial struct ArrayConstantReader
         bool showAll = preview.ToolbarHost().ShowAll;
         if (preview.IsGridVisible())
         {
-            if (preview.CanvasHost().Style().SmoothText() && preview.ToolbarHost().Label().Style().SmoothText())
+            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Label().Fill().IsTransparent)
             {
                 canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
             }
@@ -481,7 +481,7 @@ internal partial struct ArrayConstantReader
                 SheetLayout.DrawGroupLabels(canvas, preview.ToolbarHost(), primaryFramed, primaryFirst);
             }
 
-            if (preview.CanvasHost().Style().SmoothText() && preview.ToolbarHost().Label().Style().SmoothText())
+            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Label().Fill().IsTransparent)
             {
                 canvas.SetTextRenderingHint(savedHint);
             }

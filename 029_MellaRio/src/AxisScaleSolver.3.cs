@@ -314,7 +314,7 @@ internal partial class AxisScaleSolver
 		}
 		// Anti-aliasing is turned on only around axis bands and axis labels and restored right
 		// after. Series shapes and data labels keep the caller's hint.
-		if (view.GetChartArea().GetTextFormat().UseAntiAlias())
+		if (view.GetChartArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 		}
@@ -395,7 +395,7 @@ internal partial class AxisScaleSolver
 			}
 		}
 
-		if (view.GetChartArea().GetTextFormat().UseAntiAlias())
+		if (view.GetChartArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}
@@ -438,7 +438,7 @@ internal partial class AxisScaleSolver
 		// a numeric category type; otherwise its Y is left as it was.
 		if (view.IsPrinting())
 		{
-			if (view.GetChartArea().GetTextFormat().UseAntiAlias())
+			if (view.GetChartArea().GetTextFlow().IsTransparent)
 			{
 				view.GetCanvas().SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 			}
@@ -455,7 +455,7 @@ internal partial class AxisScaleSolver
 				view.GetRenderOptions().Area.Width = view.GetPlotArea().currentBounds.Width;
 			}
 			SheetPrinter.DrawWorksheet(canvas, view.GetRenderOptions(), primaryFlag);
-			if (view.GetChartArea().GetTextFormat().UseAntiAlias())
+			if (view.GetChartArea().GetTextFlow().IsTransparent)
 			{
 				view.GetCanvas().SetTextRenderingHint(savedHint);
 			}
@@ -467,7 +467,7 @@ internal partial class AxisScaleSolver
 		{
 			return;
 		}
-		if (view.GetChartArea().GetTextFormat().UseAntiAlias() && view.GetChartBorder().GetArea().GetTextFormat().UseAntiAlias())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 		}
@@ -501,7 +501,7 @@ internal partial class AxisScaleSolver
 			SheetLayout2.DrawTextItems(canvas, view.GetChartBorder(), legendGroup);
 		}
 
-		if (view.GetChartArea().GetTextFormat().UseAntiAlias() && view.GetChartBorder().GetArea().GetTextFormat().UseAntiAlias())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}

@@ -3,7 +3,7 @@ internal class CellRange : spr3037 {
 	private int firstRow;
 	private int columnCount;
 	private ParseContext context;
-	private CellRange3 sheets;
+	private CellAddress sheets;
 
 	public CellRange(ParseContext ctx, CellReference rna) {
 		this.context = ctx;
@@ -12,9 +12,9 @@ internal class CellRange : spr3037 {
 		this.columnCount = rna.tld() - this.firstColumn + 1;
 		this.tiw = rna.tlf() - this.firstRow + 1;
 		this.sheets = rna.tkw();
-		if (this.sheets.artg < this.sheets.arth)
+		if (this.sheets.RowIndex < this.sheets.SheetIndex)
 		{
-			this.tiv = this.columnCount * (this.sheets.arth - this.sheets.artg + 1);
+			this.tiv = this.columnCount * (this.sheets.SheetIndex - this.sheets.RowIndex + 1);
 		}
 		else
 		{
@@ -39,14 +39,14 @@ internal class CellRange : spr3037 {
 		int sheet;
 		if (c >= this.columnCount)
 		{
-			sheet = this.sheets.artg + c / this.columnCount;
+			sheet = this.sheets.RowIndex + c / this.columnCount;
 			c %= this.columnCount;
 		}
 		else
 		{
-			sheet = this.sheets.artg;
+			sheet = this.sheets.RowIndex;
 		}
-		return CellValueEvaluator.aklb(OffsetResolver.awdq(this.context.arrw(), (int)this.sheets.artf, sheet, this.firstColumn + c, this.firstRow + r), this.context);
+		return CellValueEvaluator.aklb(OffsetResolver.awdq(this.context.arrw(), (int)this.sheets.ColumnIndex, sheet, this.firstColumn + c, this.firstRow + r), this.context);
 	}
 
 	public override AreaTag __n5feceb66ffc86f38d952786c(int ofs) {
@@ -54,15 +54,15 @@ internal class CellRange : spr3037 {
 		{
 			return this;
 		}
-		CellRange3 range;
+		CellAddress range;
 		if (this.tiv <= this.columnCount)
 		{
 			range = this.sheets;
 		}
 		else
 		{
-			ushort sheet = (ushort)(this.sheets.artg + ofs / this.columnCount);
-			range = new CellRange3(this.sheets.artf, sheet, sheet);
+			ushort sheet = (ushort)(this.sheets.RowIndex + ofs / this.columnCount);
+			range = new CellAddress(this.sheets.ColumnIndex, sheet, sheet);
 			ofs %= this.columnCount;
 		}
 		int c = this.firstColumn + ofs;

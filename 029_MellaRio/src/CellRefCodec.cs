@@ -11,13 +11,13 @@ class CellRefCodec
         ExternalLink info = default;
         string linkAddr = default, extBook = default;
         int temp01 = default;
-        CellRange3 range;
+        CellAddress range;
         int first, second, last;
 
         range = book.GetExternSheets().GetItem(index);
-        first = range.BookIndex;
-        second = range.FirstSheetIndex;
-        last = range.LastSheetIndex;
+        first = range.ColumnIndex;
+        second = range.RowIndex;
+        last = range.SheetIndex;
 
         if (first == book.GetSelfLinkIndex())
         {
@@ -333,8 +333,8 @@ class DefinedName
         RangeCollection3 cellTables = wb.GetExternSheets();
         for (i = 0; i < cellTables.Count; i++)
         {
-            CellRange3 var01 = cellTables.GetItem(i);
-            if (var01.BookIndex == refTableNumber)
+            CellAddress var01 = cellTables.GetItem(i);
+            if (var01.ColumnIndex == refTableNumber)
                 usedNameID[(object)i] = (object)i; //add variable
         }
 

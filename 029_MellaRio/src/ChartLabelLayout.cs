@@ -659,7 +659,7 @@ internal struct ChartLabelLayout
 				break;
 			}
 		}
-		if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetPlotArea().GetStyle().IsSmoothed())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetPlotArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -689,7 +689,7 @@ internal struct ChartLabelLayout
 		{
 			CellRenderer3.LayoutLabels(canvas, view.GetDataLabels());
 		}
-		if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetPlotArea().GetStyle().IsSmoothed())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetPlotArea().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}
@@ -711,12 +711,12 @@ internal struct ChartLabelLayout
 		}
 		if (view.IsPrinting())
 		{
-			if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetPlotArea().GetStyle().IsSmoothed())
+			if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetPlotArea().GetTextFlow().IsTransparent)
 			{
 				view.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
 			}
 			SheetPrinter.DrawWorksheet(canvas, view.GetRenderOptions(), isBar);
-			if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetPlotArea().GetStyle().IsSmoothed())
+			if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetPlotArea().GetTextFlow().IsTransparent)
 			{
 				view.GetCanvas().SetTextRenderingHint(savedHint);
 			}
@@ -726,7 +726,7 @@ internal struct ChartLabelLayout
 		{
 			return;
 		}
-		if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetChartBorder().GetFrame().GetStyle().IsSmoothed())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetFrame().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -738,7 +738,7 @@ internal struct ChartLabelLayout
 		{
 			SheetLayout2.DrawEntries(canvas, view.GetChartBorder(), isBar, firstGroup);
 		}
-		if (view.GetChartArea().GetStyle().IsSmoothed() && view.GetChartBorder().GetFrame().GetStyle().IsSmoothed())
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetFrame().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}

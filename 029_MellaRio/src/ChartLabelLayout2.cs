@@ -303,7 +303,7 @@ internal struct ChartLabelLayout2
 				ratio = 0.01;
 			}
 			float fontSize;
-			if (labels.GetDocument().GetFont().IsBold())
+			if (labels.GetDocument().GetFormatSettings().HasMode())
 			{
 				fontSize = chart.GetWidth() * 0.175f;
 			}

@@ -290,7 +290,7 @@ internal partial struct ChartLayout2
             }
 
             float fontSize;
-            if (dataLabel.Source().GetFrame().IsCompact())
+            if (dataLabel.Source().Line.HasKind())
             {
                 fontSize = style.Width() * 0.175f;
             }

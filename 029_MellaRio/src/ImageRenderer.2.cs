@@ -15,7 +15,7 @@ internal partial class ImageRenderer : CanvasTarget
 		int endRow = range.EndRow;
 		int startColumn = range.StartCol;
 		int endColumn = range.EndCol;
-		ayrk = 0.0;
+		extraOffset = 0.0;
 		Margins.StartRow = startRow;
 		Margins.StartColumn = startColumn;
 		Margins.EndRow = endRow;
@@ -26,13 +26,13 @@ internal partial class ImageRenderer : CanvasTarget
 		Margins.ResetDrawState();
 		Margins.EnsureOverlay();
 		Margins.IsPrinting = false;
-		Margins.Y = ayri;
+		Margins.Y = originY;
 		Margins.X = originX;
 		Margins.avys = pageScale;
 		int hiddenRows = 0;
 		for (int row = startRow; row <= endRow; row++)
 		{
-			float rowHeight = (float)pageScale[1] * (float)aysd.GetRowHeight(row);
+			float rowHeight = (float)pageScale[1] * (float)allocator.GetRowHeight(row);
 			if (rowHeight != 0f)
 			{
 				hiddenRows = 0;
@@ -49,11 +49,11 @@ internal partial class ImageRenderer : CanvasTarget
 			Margins.Y += rowHeight;
 		}
 		range = LayoutCells(range, false);
-		Margins.LayoutCells(originX, ayri, this);
-		Margins.LayoutRows(originX, ayri, this);
+		Margins.LayoutCells(originX, originY, this);
+		Margins.LayoutRows(originX, originY, this);
 		Margins.FlushOutput();
 		Margins.FlushHighlight();
-		Margins.Render(originX, ayri);
+		Margins.Render(originX, originY);
 		Margins.FlushFrame();
 		Margins.RenderPages();
 	}
@@ -61,16 +61,16 @@ internal partial class ImageRenderer : CanvasTarget
 	private IEnumerable<CellLayout> EnumerateRanges(ArrayList items)
 	{
 		ItemIterator iterator = new ItemIterator(-2);
-		iterator.ayto = this;
+		iterator.owner = this;
 		iterator.SourceItems = items;
 		return iterator;
 	}
 
 	private CellRange5 LayoutCells(CellRange5 range, bool autoFit)
 	{
-		if (ayry != null)
+		if (breaks != null)
 		{
-			foreach (CellLayout layout in ayry)
+			foreach (CellLayout layout in breaks)
 			{
 				if (!ColorConverter2.zro(layout, range, layoutMode))
 				{
@@ -82,14 +82,14 @@ internal partial class ImageRenderer : CanvasTarget
 					continue;
 				}
 				double x = originX;
-				double y = ayri;
+				double y = originY;
 				for (int row = range.StartRow; row < layout.FirstRow(); row++)
 				{
-					y += aysd.GetWidthInInches(row) * 72.0 * pageScale[1];
+					y += allocator.GetWidthInInches(row) * 72.0 * pageScale[1];
 				}
 				for (int row = range.StartRow - 1; row >= layout.FirstRow(); row--)
 				{
-					y -= aysd.GetWidthInInches(row) * 72.0 * pageScale[1];
+					y -= allocator.GetWidthInInches(row) * 72.0 * pageScale[1];
 				}
 				if (layout.Sheet().elh() == CellErrorValue.Vertical270 || layout.Sheet().elh() == CellErrorValue.Vertical)
 				{
@@ -139,11 +139,11 @@ internal partial class ImageRenderer : CanvasTarget
 				Margins.Y = (float)y;
 				for (int column = range.StartCol; column < layout.FirstColumn(); column++)
 				{
-					x += aysd.GetColumnWidthInches(column) * 72.0 * pageScale[0];
+					x += allocator.GetColumnWidthInches(column) * 72.0 * pageScale[0];
 				}
 				for (int column = range.StartCol - 1; column >= layout.FirstColumn(); column--)
 				{
-					x -= aysd.GetColumnWidthInches(column) * 72.0 * pageScale[0];
+					x -= allocator.GetColumnWidthInches(column) * 72.0 * pageScale[0];
 				}
 				Margins.X = (float)x;
 				if (autoFit)
@@ -184,17 +184,17 @@ internal partial class ImageRenderer : CanvasTarget
 					continue;
 				}
 				double left = originX;
-				double top = ayri;
+				double top = originY;
 				for (int row = range.StartRow; row < shape.Top(); row++)
 				{
-					top += aysd.GetWidthInInches(row) * 72.0 * pageScale[1];
+					top += allocator.GetWidthInInches(row) * 72.0 * pageScale[1];
 				}
 				for (int column = range.StartCol; column < shape.Left(); column++)
 				{
-					left += aysd.GetColumnWidthInches(column) * 72.0 * pageScale[0];
+					left += allocator.GetColumnWidthInches(column) * 72.0 * pageScale[0];
 				}
-				float width = (float)(aysd.GetColumnWidthInches(shape.Left()) * 72.0 * pageScale[0]);
-				float height = (float)(aysd.GetWidthInInches(shape.Top()) * 72.0 * pageScale[1]);
+				float width = (float)(allocator.GetColumnWidthInches(shape.Left()) * 72.0 * pageScale[0]);
+				float height = (float)(allocator.GetWidthInInches(shape.Top()) * 72.0 * pageScale[1]);
 				new ShapeGroup();
 				ConverterSetting setting = new ConverterSetting();
 				setting.ImageFormat = ImageFormat.Emf;
@@ -228,7 +228,7 @@ internal partial class ImageRenderer : CanvasTarget
 			}
 			for (int column = startColumn; column < firstColumn; column++)
 			{
-				offset += (float)aysd.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
+				offset += (float)allocator.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
 			}
 			Margins.Width = 0f;
 			Margins.GapX = 0;
@@ -237,38 +237,38 @@ internal partial class ImageRenderer : CanvasTarget
 				int hiddenColumns = 0;
 				for (int column = firstColumn; column < cell.Column() + cell.Step() + hiddenColumns && column <= 16383; column++)
 				{
-					if (aysd.GetColumnWidth2(column) == 0)
+					if (allocator.GetColumnWidth2(column) == 0)
 					{
 						hiddenColumns++;
 					}
-					float columnWidth = (float)aysd.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
+					float columnWidth = (float)allocator.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
 					Margins.Width += columnWidth;
-					Margins.GapX += aysd.GetColumnWidth2(column);
+					Margins.GapX += allocator.GetColumnWidth2(column);
 				}
 			}
 			else
 			{
 				for (int column = firstColumn; column <= cell.Column() && column <= 16383; column++)
 				{
-					float columnWidth = (float)aysd.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
+					float columnWidth = (float)allocator.GetColumnWidthInches(column) * 72f * (float)pageScale[0];
 					Margins.Width += columnWidth;
-					Margins.GapX += aysd.GetColumnWidth2(column);
+					Margins.GapX += allocator.GetColumnWidth2(column);
 				}
 			}
 			left += offset;
 			if (ClipStartColumn > 0 && startColumn > ClipStartColumn)
 			{
-				left += (float)ayrk;
+				left += (float)extraOffset;
 			}
 			if (Book.IsGridShown())
 			{
-				Margins.X = ayre.Bounds.Right - (left - ayre.Bounds.Left) - Margins.Width + 1f;
+				Margins.X = Layout.Bounds.Right - (left - Layout.Bounds.Left) - Margins.Width + 1f;
 			}
 			else
 			{
 				Margins.X = left;
 			}
-			if (IsSegmentVisible(aysd, cell))
+			if (IsSegmentVisible(allocator, cell))
 			{
 				RenderCell2(cell);
 			}

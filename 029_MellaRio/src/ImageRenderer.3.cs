@@ -8,7 +8,7 @@ internal partial class ImageRenderer : CanvasTarget
             spanStart.asrt += output.Text;
             if (output.Token == null)
             {
-                output.Token = new FontInfo2(ayrd.Sheets, null);
+                output.Token = new FontInfo2(Workbook.Sheets(), null);
             }
             bool hasWideChars = false;
             if (string.IsNullOrEmpty(output.Text))
@@ -29,16 +29,16 @@ internal partial class ImageRenderer : CanvasTarget
             System.Drawing.FontStyle style = output.Token.ToFontStyle();
             if (hasWideChars && !XlsWorkbookLoader.IsMatchingFont(output.Token.FontName(), style, output.Text))
             {
-                FontInfo2 font = ayrd.PageLayout.amjl();
-                FontInfo2 item = new FontInfo2(ayrd.Sheets, null);
+                FontInfo2 font = Workbook.PageLayout.amjl();
+                FontInfo2 item = new FontInfo2(Workbook.Sheets(), null);
                 item.CopyFrom(output.Token);
                 if (XlsWorkbookLoader.IsMatchingFont(font.FontName(), style, output.Text))
                 {
                     item.SetFontName(font.FontName());
                 }
-                else if (XlsWorkbookLoader.IsMatchingFont(this.aysu.FontName, style, output.Text))
+                else if (XlsWorkbookLoader.IsMatchingFont(this.DefaultFont.FontName(), style, output.Text))
                 {
-                    item.SetFontName(this.aysu.FontName);
+                    item.SetFontName(this.DefaultFont.FontName());
                 }
                 else
                 {
@@ -59,8 +59,8 @@ internal partial class ImageRenderer : CanvasTarget
             string[] candidates = new string[]
             {
                 output.Token.FontName(),
-                ayrd.PageLayout.amjl().FontName,
-                this.aysu.FontName,
+                Workbook.PageLayout.amjl().FontName,
+                this.DefaultFont.FontName(),
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4),
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)
             };
@@ -115,11 +115,11 @@ internal partial class ImageRenderer : CanvasTarget
                 if (foundFont != currentFont && currentFont >= 0)
                 {
                     TextMeasurer previous = fonts[currentFont] as TextMeasurer;
-                    FontInfo2 segmentFont = new FontInfo2(ayrd.Sheets, null);
+                    FontInfo2 segmentFont = new FontInfo2(Workbook.Sheets(), null);
                     segmentFont.CopyFrom(output.Token);
                     segmentFont.SetFontName(previous.FamilyName);
                     int endIndex = charCount == 2 ? i - 1 : i;
-                    Segment2.AddSegment(spans, output.Text, startIndex, endIndex, segmentFont, ayrd);
+                    Segment2.AddSegment(spans, output.Text, startIndex, endIndex, segmentFont, Workbook);
                     startIndex = endIndex;
                 }
                 currentFont = foundFont;
@@ -130,10 +130,10 @@ internal partial class ImageRenderer : CanvasTarget
                 if (i == chars.Length - 1)
                 {
                     TextMeasurer last = fonts[currentFont] as TextMeasurer;
-                    FontInfo2 contiguousFont = new FontInfo2(ayrd.Sheets, null);
+                    FontInfo2 contiguousFont = new FontInfo2(Workbook.Sheets(), null);
                     contiguousFont.CopyFrom(output.Token);
                     contiguousFont.SetFontName(last.FamilyName);
-                    Segment2.AddSegment(spans, output.Text, startIndex, i + 1, contiguousFont, ayrd);
+                    Segment2.AddSegment(spans, output.Text, startIndex, i + 1, contiguousFont, Workbook);
                 }
             }
         }

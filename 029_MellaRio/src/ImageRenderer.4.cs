@@ -6,7 +6,7 @@ internal partial class ImageRenderer : CanvasTarget
 	private CellRange4 BuildCellLayout(int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		CellRange4 layout = new CellRange4(row, column);
-		Cell cell = aysd.GetCellOrCreate(row, column);
+		Cell cell = allocator.GetCellOrCreate(row, column);
 		if (cell != null)
 		{
 			if (cell.IsFormula())
@@ -20,7 +20,7 @@ internal partial class ImageRenderer : CanvasTarget
 		layout.Shape(cell);
 		layout.Level(layout.Column());
 
-		if (ayse != null && ayse.ContainsValue(cell))
+		if (SharedLookup != null && SharedLookup.ContainsValue(cell))
 		{
 			layout.Label(string.Concat(new object[]
 			{
@@ -33,22 +33,22 @@ internal partial class ImageRenderer : CanvasTarget
 			}));
 			if (layout.Label() != null && layout.Label().Length > 0)
 			{
-				int recordIndex = FindRecordIndex(ayss, layout);
-				float left = (float)(ayre.LeftMarginCm / (double)2.54f * 72.0);
-				float top = (float)(ayre.TopMarginCm / (double)2.54f * 72.0);
+				int recordIndex = FindRecordIndex(items, layout);
+				float left = (float)(Layout.LeftMarginCm / (double)2.54f * 72.0);
+				float top = (float)(Layout.TopMarginCm / (double)2.54f * 72.0);
 				object[] position = new object[5];
 				position[0] = recordIndex;
 				position[1] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.j_.b(-14269373, -7);
-				position[2] = left + Margins.X - ((PageLayout)ayss[recordIndex]).Bounds.X;
+				position[2] = left + Margins.X - ((PageLayout)items[recordIndex]).Bounds.X;
 				position[3] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.j_.b(1556167793, -7);
-				position[4] = (float)(aysr[1] - (Margins.Y + top - ((PageLayout)ayss[recordIndex]).Bounds.Y));
-				aysg[layout.Shape()] = string.Concat(position);
+				position[4] = (float)(PageDimensions[1] - (Margins.Y + top - ((PageLayout)items[recordIndex]).Bounds.Y));
+				LookupB[layout.Shape()] = string.Concat(position);
 			}
 		}
 
-		if (ayrs != null)
+		if (pages != null)
 		{
-			foreach (CellRange5 region in ayrs)
+			foreach (CellRange5 region in pages)
 			{
 				if (row < region.StartRow || row > region.EndRow || column < region.StartCol || column > region.EndCol)
 				{
@@ -64,22 +64,22 @@ internal partial class ImageRenderer : CanvasTarget
 				}
 				if (region.StartRow > lastRow || region.StartRow < firstRow || region.EndRow > lastRow || region.EndRow < firstRow)
 				{
-					int top = Math.Max(ayrt, region.StartRow);
+					int top = Math.Max(FirstPage, region.StartRow);
 					int bottom = Math.Min(Bottom, region.EndRow);
-					layout.Zoom(ColorConverter2.zro(aysd, top, region.StartCol, bottom, region.EndCol, region));
+					layout.Zoom(ColorConverter2.zro(allocator, top, region.StartCol, bottom, region.EndCol, region));
 				}
 				else
 				{
-					layout.Zoom(ColorConverter2.zro(aysd, firstRow, firstColumn, lastRow, lastColumn, region));
+					layout.Zoom(ColorConverter2.zro(allocator, firstRow, firstColumn, lastRow, lastColumn, region));
 				}
 				layout.Step(0);
 				for (int col = column; col <= region.EndCol; col++)
 				{
-					if (aysd.GetColumnWidth2(col) != 0)
+					if (allocator.GetColumnWidth2(col) != 0)
 					{
 						layout.Step(layout.Step() + 1);
 					}
-					else if (aysd.FormatTable().aoiu(col).vol() && layout.Level() == col)
+					else if (allocator.FormatTable().aoiu(col).vol() && layout.Level() == col)
 					{
 						layout.Level(layout.Level() + 1);
 					}
@@ -87,7 +87,7 @@ internal partial class ImageRenderer : CanvasTarget
 				layout.Span(0);
 				for (int r = row; r <= region.EndRow; r++)
 				{
-					if (aysd.GetWidthInPixels(r) != 0)
+					if (allocator.GetWidthInPixels(r) != 0)
 					{
 						layout.Span(layout.Span() + 1);
 					}
@@ -109,7 +109,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (layout.Parent() == null)
 		{
-			layout.Parent(ColorConverter2.zro(aysd, cell, row, column, Format, ayst));
+			layout.Parent(ColorConverter2.zro(allocator, cell, row, column, Format, range));
 		}
 
 		if (Book.jwh() != null && Book.jwh().Count > 0)
@@ -119,10 +119,10 @@ internal partial class ImageRenderer : CanvasTarget
 				CellFormat7 conditional = Book.jwh().rpb(row, column);
 				if (conditional != null)
 				{
-					CellFormat7 merged = new CellFormat7(ayrd.Sheets());
+					CellFormat7 merged = new CellFormat7(Workbook.Sheets());
 					merged.CopyFrom(layout.Parent());
 					layout.Parent(merged);
-					RecordCopier.MergeWithParent(layout.Parent(), conditional, ayrd.Sheets().rhx());
+					RecordCopier.MergeWithParent(layout.Parent(), conditional, Workbook.Sheets().rhx());
 				}
 			}
 			catch
@@ -132,7 +132,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (cell != null)
 		{
-			StyledText styled = cell.sdy(aysy);
+			StyledText styled = cell.sdy(parseSettings);
 			if (!ColorHelper.IsEmptyColor(styled.BackColor()))
 			{
 				layout.Parent().Rules().viv(styled.BackColor());
@@ -176,7 +176,7 @@ internal partial class ImageRenderer : CanvasTarget
 					else
 					{
 						bool numberFits = false;
-						layout.Label(ColorConverter2.zro(cell.ToDouble(), aysd.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+						layout.Label(ColorConverter2.zro(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 						layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 					}
 					break;
@@ -217,13 +217,13 @@ internal partial class ImageRenderer : CanvasTarget
 				else if (kind == ValueKind8.Number)
 				{
 					bool numberFits = false;
-					layout.Label(ColorConverter2.zro(cell.ToDouble(), aysd.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+					layout.Label(ColorConverter2.zro(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 					layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 				}
 				else if (kind == ValueKind8.String)
 				{
 					bool textFits = false;
-					layout.Label(ColorConverter2.zro(aysd.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
+					layout.Label(ColorConverter2.zro(allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
 					layout.Format(textFits ? ItemKind.Left : ItemKind.Right);
 				}
 				layout.Format(ItemKind.Right);
@@ -245,7 +245,7 @@ internal partial class ImageRenderer : CanvasTarget
 				layout.Children(new ArrayList());
 				Segment2 overflow = new Segment2();
 				overflow.Token = layout.Parent().Rules();
-				overflow.Text = ColorConverter2.zro(aysd.GetColumnWidth2(layout.Column()), '#', layout.Parent().Rules());
+				overflow.Text = ColorConverter2.zro(allocator.GetColumnWidth2(layout.Column()), '#', layout.Parent().Rules());
 				layout.Children().Add(overflow);
 				layout.asrt = overflow.Text;
 			}
@@ -312,26 +312,26 @@ internal partial class ImageRenderer : CanvasTarget
 
 	private long FindRegionKey(int row, int column)
 	{
-		if (ayrs == null || ayrs.Count <= 0)
+		if (pages == null || pages.Count <= 0)
 		{
 			return -1L;
 		}
-		for (int i = ayrs.Count - 1; i >= 0; i--)
+		for (int i = pages.Count - 1; i >= 0; i--)
 		{
-			CellRange5 region = (CellRange5)ayrs[i];
+			CellRange5 region = (CellRange5)pages[i];
 			if (region.StartRow > row || region.EndRow < row || region.StartCol > column || region.EndCol < column)
 			{
 				continue;
 			}
 			for (int col = region.StartCol; col <= region.EndCol; col++)
 			{
-				if (aysd.GetColumnWidth2(col) <= 0)
+				if (allocator.GetColumnWidth2(col) <= 0)
 				{
 					continue;
 				}
 				for (int r = region.StartRow; r <= region.EndRow; r++)
 				{
-					if (aysd.GetWidthInPixels(r) > 0)
+					if (allocator.GetWidthInPixels(r) > 0)
 					{
 						return ((long)region.StartRow << 20) + region.StartCol;
 					}

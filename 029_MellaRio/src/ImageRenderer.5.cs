@@ -81,7 +81,7 @@ internal partial class ImageRenderer : CanvasTarget
         ArrayList cells = new ArrayList();
         for (int column = firstColumn; column <= lastColumn; column++)
         {
-            if (aysd.GetColumnWidth2(column) == 0 && FindRegionKey(row, column) < 0L)
+            if (allocator.GetColumnWidth2(column) == 0 && FindRegionKey(row, column) < 0L)
             {
                 continue;
             }
@@ -99,7 +99,7 @@ internal partial class ImageRenderer : CanvasTarget
                 CellRange4 previous = cell;
                 if (!cell.Parent().IsShrunk() && cell.Colors() == ValueKind8.String && !cell.Parent().IsUnderlined())
                 {
-                    while (!TryAdvanceCell(cell, previous, next, ref position, ref column, cells) && column < ayso)
+                    while (!TryAdvanceCell(cell, previous, next, ref position, ref column, cells) && column < EndColumn)
                     {
                         next = BuildCellLayout(row, column + 1, firstRow, firstColumn, lastRow, lastColumn);
                     }
@@ -140,9 +140,9 @@ internal partial class ImageRenderer : CanvasTarget
             {
                 continue;
             }
-            int available = cell.CountVisibleColumns(aysd) - (int)(ColorConverter2.zro(cell.Parent().Indent(), Format.Rules(), 1d) * 1.3333);
-            ((AxisScale)aysy.alzg()).Scale(available - 2);
-            ((AxisScale)aysy.alzg()).CurrentIndex(cell.Shape().sfi());
+            int available = cell.CountVisibleColumns(allocator) - (int)(ColorConverter2.zro(cell.Parent().Indent(), Format.Rules(), 1d) * 1.3333);
+            ((AxisScale)parseSettings.alzg()).Scale(available - 2);
+            ((AxisScale)parseSettings.alzg()).CurrentIndex(cell.Shape().sfi());
             switch (cell.Colors())
             {
                 case ValueKind8.General:
@@ -150,8 +150,8 @@ internal partial class ImageRenderer : CanvasTarget
                 case ValueKind8.Formula:
                     if (cell.Colors() != ValueKind8.Formula || Math.Abs(cell.Shape().sfa()) != 0d || cell.IsVisible())
                     {
-                        StyledText styled = cell.Shape().sdy(aysy, cell.Parent());
-                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || aysy.alzg().__n5feceb66ffc86f38d952786c(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
+                        StyledText styled = cell.Shape().sdy(parseSettings, cell.Parent());
+                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.alzg().__n5feceb66ffc86f38d952786c(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
                         {
                             segment.Text = styled.Text();
                         }
@@ -176,7 +176,7 @@ internal partial class ImageRenderer : CanvasTarget
                 case ValueKind8.Number:
                     if (Math.Abs(cell.Shape().sfa()) != 0d || cell.IsVisible())
                     {
-                        StyledText plain = cell.Shape().sdy(aysy);
+                        StyledText plain = cell.Shape().sdy(parseSettings);
                         if (plain.IsDirty())
                         {
                             segment.Text = BuildWrappedText(available, segment.Token);
@@ -198,7 +198,7 @@ internal partial class ImageRenderer : CanvasTarget
 
     internal bool TryAdvanceCell(CellRange4 cell, CellRange4 previous, CellRange4 next, ref float position, ref int column, ArrayList cells)
     {
-        if (aysd.GetColumnWidth2(next.Column()) != 0)
+        if (allocator.GetColumnWidth2(next.Column()) != 0)
         {
             if (next.IsMerged() || next.IsCollapsed())
             {
@@ -209,7 +209,7 @@ internal partial class ImageRenderer : CanvasTarget
                 return true;
             }
         }
-        double covered = cell.TotalHeight(aysd);
+        double covered = cell.TotalHeight(allocator);
         if (!(position >= covered))
         {
             return true;
@@ -233,7 +233,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
         next.LeftBorder(null);
         previous.RightBorder(null);
-        if (aysd.GetColumnWidth2(next.Column()) != 0)
+        if (allocator.GetColumnWidth2(next.Column()) != 0)
         {
             cell.Step(cell.Step() + 1);
         }
@@ -298,7 +298,7 @@ internal partial class ImageRenderer : CanvasTarget
         {
             return;
         }
-        int overflow = cell.Position() - cell.CountVisibleColumns(aysd);
+        int overflow = cell.Position() - cell.CountVisibleColumns(allocator);
         if (overflow <= 0)
         {
             return;
@@ -311,7 +311,7 @@ internal partial class ImageRenderer : CanvasTarget
             {
                 break;
             }
-            overflow -= aysd.GetColumnWidth2(previous.Column());
+            overflow -= allocator.GetColumnWidth2(previous.Column());
             cell.direction = -1;
             span++;
             previous.RightBorder(null);

@@ -118,12 +118,12 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (shape.Sheet().GetImageData() != null)
 		{
-			if (this.ayse != null && this.ayse.ContainsKey(shape.Sheet().GetImageData()))
+			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(shape.Sheet().GetImageData()))
 			{
-				Cell nativeResourceImage = (Cell)ayse[shape.Sheet().GetImageData()];
-				aysh[shape] = nativeResourceImage;
+				Cell nativeResourceImage = (Cell)SharedLookup[shape.Sheet().GetImageData()];
+				LookupC[shape] = nativeResourceImage;
 				ChartLayoutItem resourceLabel = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
-				aysf[shape] = resourceLabel;
+				LookupA[shape] = resourceLabel;
 				Margins.OutputGroup.Add(resourceLabel);
 			}
 			else
@@ -301,12 +301,12 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (shape.Sheet().GetImageData() != null)
 		{
-			if (this.ayse != null && this.ayse.ContainsKey(shape.Sheet().GetImageData()))
+			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(shape.Sheet().GetImageData()))
 			{
-				Cell nativeResourceImage = (Cell)ayse[shape.Sheet().GetImageData()];
-				aysh[shape] = nativeResourceImage;
+				Cell nativeResourceImage = (Cell)SharedLookup[shape.Sheet().GetImageData()];
+				LookupC[shape] = nativeResourceImage;
 				ChartLayoutItem object2 = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
-				aysf[shape] = object2;
+				LookupA[shape] = object2;
 				Margins.OutputGroup.Add(object2);
 			}
 			else

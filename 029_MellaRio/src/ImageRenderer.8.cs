@@ -21,7 +21,7 @@ internal partial class ImageRenderer : CanvasTarget {
 
 					case 0:
 						state = -1;
-						aytt = Items.GetEnumerator();
+						listEnumerator = Items.GetEnumerator();
 						state = 1;
 						resumeInner = false;
 						break;
@@ -39,34 +39,34 @@ internal partial class ImageRenderer : CanvasTarget {
 				}
 				while (true) {
 					if (!resumeInner) {
-						if (!aytt.MoveNext()) {
+						if (!listEnumerator.MoveNext()) {
 							DisposeItemEnumerator();
 							break;
 						}
-						aytr = (CellLayout)aytt.Current;
+						item = (CellLayout)listEnumerator.Current;
 						// A block with null, zero or one sub-block is yielded as it is; only
 						// blocks with two or more children are expanded.
-						if (aytr.Items == null || aytr.Items.Count <= 1) {
-							aytl = aytr;
+						if (item.Items == null || item.Items.Count <= 1) {
+							current = item;
 							state = 5;
 							result = true;
 							break;
 						}
 						// Set before the children are enumerated so EnumerateRanges sees this
 						// block as the current page frame.
-						ayto.pageFrame = aytr;
-						foreach (CellLayout child in aytr.Items) {
+						owner.pageFrame = item;
+						foreach (CellLayout child in item.Items) {
 							// Children are shifted in place, so walking the same list twice shifts
 							// them twice.
-							child.SetBounds((aytr.ColumnOffset() + child.ColumnOffset()), (aytr.FirstRow() + child.FirstRow()), (aytr.FirstColumn() + child.FirstColumn()), (aytr.RowOffset() + child.RowOffset()));
+							child.SetBounds((item.ColumnOffset() + child.ColumnOffset()), (item.FirstRow() + child.FirstRow()), (item.FirstColumn() + child.FirstColumn()), (item.RowOffset() + child.RowOffset()));
 						}
-						NodeEnumerator = ayto.EnumerateRanges(aytr.Items).GetEnumerator();
+						NodeEnumerator = owner.EnumerateRanges(item.Items).GetEnumerator();
 						state = 3;
 					}
 					resumeInner = false;
 					if (NodeEnumerator.MoveNext()) {
-						ayts = NodeEnumerator.Current;
-						aytl = ayts;
+						nextItem = NodeEnumerator.Current;
+						current = nextItem;
 						state = 4;
 						result = true;
 						break;
@@ -88,7 +88,7 @@ internal partial class ImageRenderer : CanvasTarget {
 
 			[DebuggerHidden]
 			get {
-				return this.aytl;
+				return this.current;
 			}
 		}
 
@@ -121,7 +121,7 @@ internal partial class ImageRenderer : CanvasTarget {
 
 			[DebuggerHidden]
 			get {
-				return this.aytl;
+				return this.current;
 			}
 		}
 
@@ -133,7 +133,7 @@ internal partial class ImageRenderer : CanvasTarget {
 
 		private void DisposeItemEnumerator() {
 			this.state = -1;
-			this.Disposable = this.aytt as IDisposable;
+			this.Disposable = this.listEnumerator as IDisposable;
 			if (this.Disposable != null) {
 				this.Disposable.Dispose();
 			}

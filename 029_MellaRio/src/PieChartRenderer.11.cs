@@ -39,11 +39,11 @@ internal partial struct PieChartRenderer
     string valueFormat = options.ShowPercentage() ? "" : options.NumberFormat();
     string valueText;
     if (A_3 == -1)
-      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_7, valueFormat, options.ShowLegendKey());
+      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_7, valueFormat, options.GetIsExpanded());
     else if (useSourceFormat)
       valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
     else
-      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) point.GetWidthValue(), valueFormat, options.ShowLegendKey());
+      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) point.GetWidthValue(), valueFormat, options.GetIsExpanded());
     string percentText;
     if (options.GetIsActive())
     {
@@ -52,7 +52,7 @@ internal partial struct PieChartRenderer
     else
     {
       string percentFormat = options.NumberFormat() == "" ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) : options.NumberFormat();
-      percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_4, percentFormat, options.ShowLegendKey());
+      percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_4, percentFormat, options.GetIsExpanded());
     }
     string separator = CellTextRenderer.FormatCellText(options);
     System.Drawing.Font font = options.Source().Font();
@@ -93,11 +93,11 @@ internal partial struct PieChartRenderer
     if (text == "")
       return new System.Drawing.SizeF(0f, 0f);
     System.Drawing.SizeF sizeF;
-    if (options.ShowLegendKey())
+    if (options.GetIsExpanded())
       sizeF = new System.Drawing.SizeF((float) size.Width + keySize.Width, (float) size.Height);
     else
       sizeF = new System.Drawing.SizeF((float) size.Width, (float) size.Height);
-    if (options.ShowLegendKey())
+    if (options.GetIsExpanded())
       sizeF.Width += 2 * CellTextRenderer.Padding;
     sizeF.Height += 2 * CellTextRenderer.Padding;
     return sizeF;

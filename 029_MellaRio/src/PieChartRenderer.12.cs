@@ -72,7 +72,7 @@ internal partial struct PieChartRenderer
         {
             if (pointIndex == -1)
             {
-                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), value, valueFormat, label.ShowLegendKey());
+                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), value, valueFormat, label.GetIsExpanded());
             }
             else
             {
@@ -83,9 +83,9 @@ internal partial struct PieChartRenderer
         else
         {
             if (pointIndex == -1)
-                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), value, valueFormat, label.ShowLegendKey());
+                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), value, valueFormat, label.GetIsExpanded());
             else
-                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), point.GetWidthValue(), valueFormat, label.ShowLegendKey());
+                valueText = CellTextRenderer.FormatValue(preview.RendererHost(), point.GetWidthValue(), valueFormat, label.GetIsExpanded());
         }
 
         // Percentage text of the point
@@ -101,7 +101,7 @@ internal partial struct PieChartRenderer
                 percentFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2);
             else
                 percentFormat = label.NumberFormat();
-            percentText = CellTextRenderer.FormatValue(preview.RendererHost(), percent, percentFormat, label.ShowLegendKey());
+            percentText = CellTextRenderer.FormatValue(preview.RendererHost(), percent, percentFormat, label.GetIsExpanded());
         }
 
         string separator = CellTextRenderer.FormatCellText(label);
@@ -116,20 +116,20 @@ internal partial struct PieChartRenderer
         label.Source().UpdateBounds();
 
         int x;
-        if (label.ShowLegendKey())
+        if (label.GetIsExpanded())
             x = (int)(bounds.X + CellTextRenderer.Padding);
         else
             x = (int)bounds.X;
         int y = (int)bounds.Y + CellTextRenderer.Padding;
 
         int width;
-        if (label.ShowLegendKey())
+        if (label.GetIsExpanded())
             width = (int)(bounds.Width - 2 * CellTextRenderer.Padding);
         else
             width = (int)bounds.Width;
         int height = (int)bounds.Height - 2 * CellTextRenderer.Padding;
 
-        if (label.ShowLegendKey())
+        if (label.GetIsExpanded())
         {
             RectangleF keyRect = new RectangleF(bounds.X + CellTextRenderer.Padding, bounds.Y + CellTextRenderer.Padding, keySize.Width, keySize.Height);
             SheetLayout.DrawLegendKey(canvas, keyRect, series, pointIndex);

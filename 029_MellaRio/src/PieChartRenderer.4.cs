@@ -410,7 +410,7 @@ internal partial struct PieChartRenderer
                 explosion = point.GetCachedHeight() / 100f;
             }
             float fontSize;
-            if (labels.Source().GetTextFormat().IsAutoScaled())
+            if (labels.Source().Line.HasKind())
             {
                 fontSize = preview.Width() * 0.175f;
             }

@@ -262,7 +262,7 @@ internal partial struct PieChartRenderer
             }
 
             float fontSize;
-            if (labels.Source().GetFormat().UsesSmallFont())
+            if (labels.Source().Line.HasKind())
                 fontSize = preview.Width() * 0.175f;
             else
                 fontSize = preview.Width() * 0.2f;
@@ -385,7 +385,7 @@ internal partial struct PieChartRenderer
                 labels = bar.GetFooterElement();
 
             float fontSize;
-            if (labels.Source().GetFormat().UsesSmallFont())
+            if (labels.Source().Line.HasKind())
                 fontSize = preview.Width() * 0.175f;
             else
                 fontSize = preview.Width() * 0.2f;

@@ -134,9 +134,8 @@ internal partial struct PieChartRenderer
 				}
 				DataLabelRenderer label = points.GetSample(pointIndex).GetFooterElement();
 				float fontSize;
-				// Bold labels use a slightly smaller font factor, 0.175 instead of 0.2, which
-				// offsets the wider glyphs.
-				if (!label.Source().GetTextFormat().IsBold())
+				// A label whose frame has a border line gets 0.175 of the width instead of 0.2.
+				if (!label.Source().Line.HasKind())
 				{
 					fontSize = preview.Width() * 0.2f;
 				}
@@ -322,7 +321,7 @@ internal partial struct PieChartRenderer
 				}
 				DataLabelRenderer label = points.GetSample(pointIndex).GetFooterElement();
 				float fontSize;
-				if (!label.Source().GetTextFormat().IsBold())
+				if (!label.Source().Line.HasKind())
 				{
 					fontSize = preview.Width() * 0.2f;
 				}

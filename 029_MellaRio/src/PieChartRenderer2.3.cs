@@ -461,8 +461,8 @@ internal partial struct PieChartRenderer2
                 offsetRatio = shape.GetCachedHeight() / 100f;
             }
             float fontSize;
-            // The label font is 17.5% or 20% of the view value, chosen by the document flag.
-            if (overlay.GetDocument().aemp().avny())
+            // The label font is 17.5% or 20% of the view value, chosen by whether the label frame has a border line.
+            if (overlay.GetDocument().GetFormatSettings().HasMode())
             {
                 fontSize = view.__n5feceb66ffc86f38d952786c() * 0.175f;
             }

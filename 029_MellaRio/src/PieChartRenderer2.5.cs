@@ -377,7 +377,7 @@ internal partial struct PieChartRenderer2
                 explosion = serie1.GetCachedHeight() / 100f;
             }
             float maxWidth;
-            if (labels.GetDocument().GetOptions().ShowLegendKey())
+            if (labels.GetDocument().GetFormatSettings().HasMode())
             {
                 maxWidth = view.GetWidth() * 0.175f;
             }
@@ -470,7 +470,7 @@ internal partial struct PieChartRenderer2
                 labels = bar.ChildShapes();
             }
             float maxWidth;
-            if (labels.GetDocument().GetOptions().ShowLegendKey())
+            if (labels.GetDocument().GetFormatSettings().HasMode())
             {
                 maxWidth = view.GetWidth() * 0.175f;
             }

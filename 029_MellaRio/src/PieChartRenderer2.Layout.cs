@@ -195,7 +195,7 @@ internal partial struct PieChartRenderer2
             PageOverlay overlay = shape.ChildShapes();
 
             float fontSize;
-            if (overlay.GetDocument().GetFont().IsDefault())
+            if (overlay.GetDocument().GetFormatSettings().HasMode())
                 fontSize = view.GetFontSize() * 0.175f;
             else
                 fontSize = view.GetFontSize() * 0.2f;

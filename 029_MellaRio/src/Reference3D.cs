@@ -160,9 +160,9 @@ internal partial class Reference3D : ArrayBase {
 			return operand;
 		}
 		CellReference reference = ((ReferenceFormula)(object)operand).Context();
-		CellRange3 range = reference.GetSheetRange();
-		if (range == null || range.FirstSheet != 65534 || range.LastSheet != 65534
-			|| context.Workbook().ExternalBooks().Get((int)range.BookIndex).GetKind() != RecordKind.Internal) {
+		CellAddress range = reference.GetSheetRange();
+		if (range == null || range.RowIndex != 65534 || range.SheetIndex != 65534
+			|| context.Workbook().ExternalBooks().Get((int)range.ColumnIndex).GetKind() != RecordKind.Internal) {
 			return operand;
 		}
 		reference = new CellReference(reference);
@@ -225,7 +225,7 @@ internal partial class Reference3D : ArrayBase {
 		case 90:
 		case 122: {
 			CellReference cell = new CellReference();
-			cell.SetSheets(context.CreateSheetRange((int)context.Workbook().ExternSheets().Get(index - 1).BookIndex, (int)BitConverter.ToUInt16(tokens, offset + 1), (int)BitConverter.ToUInt16(tokens, offset + 3)));
+			cell.SetSheets(context.CreateSheetRange((int)context.Workbook().ExternSheets().Get(index - 1).ColumnIndex, (int)BitConverter.ToUInt16(tokens, offset + 1), (int)BitConverter.ToUInt16(tokens, offset + 3)));
 			cell.SetRow((int)BitConverter.ToUInt16(tokens, offset + 5));
 			cell.SetColumn(BitConverter.ToUInt16(tokens, offset + 7) & 0x3FFF);
 			byte flags = tokens[offset + 8];
@@ -238,7 +238,7 @@ internal partial class Reference3D : ArrayBase {
 		case 91:
 		case 123: {
 			CellReference area = new CellReference();
-			area.SetSheets(context.CreateSheetRange((int)context.Workbook().ExternSheets().Get(index - 1).BookIndex, (int)BitConverter.ToUInt16(tokens, offset + 1), (int)BitConverter.ToUInt16(tokens, offset + 3)));
+			area.SetSheets(context.CreateSheetRange((int)context.Workbook().ExternSheets().Get(index - 1).ColumnIndex, (int)BitConverter.ToUInt16(tokens, offset + 1), (int)BitConverter.ToUInt16(tokens, offset + 3)));
 			area.SetRow((int)BitConverter.ToUInt16(tokens, offset + 5));
 			area.SetLastRow((int)BitConverter.ToUInt16(tokens, offset + 7));
 			area.SetColumn(BitConverter.ToUInt16(tokens, offset + 9) & 0x3FFF);
@@ -359,8 +359,8 @@ internal partial class Reference3D : ArrayBase {
 			RecordKind kind = record.Owner().GetKind();
 			if (kind == RecordKind.Local) {
 				if (context != null) {
-					CellRange3 range = context.Workbook().ExternSheets().Get(index - 1);
-					NameUtil.AppendSheetRange(context, (int)range.BookIndex, (int)range.FirstSheet, (int)range.LastSheet, builder);
+					CellAddress range = context.Workbook().ExternSheets().Get(index - 1);
+					NameUtil.AppendSheetRange(context, (int)range.ColumnIndex, (int)range.RowIndex, (int)range.SheetIndex, builder);
 				}
 				builder.Append('!');
 			}

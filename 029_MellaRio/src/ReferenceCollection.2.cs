@@ -131,12 +131,12 @@ internal partial class ReferenceCollection : CollectionBase
 		}
 		for (int num2 = 0; num2 < sourceBook.ffa().Count; num2++)
 		{
-			CellRange3 range = sourceBook.ffa().wuu(num2);
-			if (range.artf != linkIndex)
+			CellAddress range = sourceBook.ffa().wuu(num2);
+			if (range.ColumnIndex != linkIndex)
 			{
 				continue;
 			}
-			int value = targetBook.ffa().wuu((ushort)num, range.artg, range.arth);
+			int value = targetBook.ffa().wuu((ushort)num, range.RowIndex, range.SheetIndex);
 			if (indexMap[num2] == null)
 			{
 				indexMap.Add(num2, value);

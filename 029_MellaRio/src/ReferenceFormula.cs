@@ -16,8 +16,8 @@ class ReferenceFormula : ArrayBase
 
 	internal bool IsOtherRow(ParseContext accessor)
 	{
-		CellRange3 rangeAddress = this.GetSheetAddress(accessor);
-		return rangeAddress != null && rangeAddress.BookIndex != accessor.BookIndex();
+		CellAddress rangeAddress = this.GetSheetAddress(accessor);
+		return rangeAddress != null && rangeAddress.ColumnIndex != accessor.BookIndex();
 	}
 
 	public override NodeKind5 GetNodeKind()
@@ -53,8 +53,8 @@ class ReferenceFormula : ArrayBase
 
 	public override Operand Evaluate(ParseContext accessor)
 	{
-		CellRange3 rangeAddress = this.GetSheetAddress(accessor);
-		if (rangeAddress != null && rangeAddress.FirstSheet != rangeAddress.LastSheet)
+		CellAddress rangeAddress = this.GetSheetAddress(accessor);
+		if (rangeAddress != null && rangeAddress.RowIndex != rangeAddress.SheetIndex)
 		{
 			return ErrorValue2.Reference;
 		}
@@ -84,7 +84,7 @@ class ReferenceFormula : ArrayBase
 		return this.ReadCell(accessor, this.GetSheetAddress(accessor), this.iWorkbook.FirstRow() + relativeShiftRowsIndex, this.iWorkbook.FirstColumn() + relativeShiftColumnsIndex, false);
 	}
 
-	private Operand GetCellValue(ParseContext accessor, CellRange3 rangeAddress, int myFirstRow, int myFirstCol, bool allowArrays)
+	private Operand GetCellValue(ParseContext accessor, CellAddress rangeAddress, int myFirstRow, int myFirstCol, bool allowArrays)
 	{
 		if (this.iWorkbook.FirstRow() == this.iWorkbook.LastRow())
 		{
@@ -120,20 +120,20 @@ class ReferenceFormula : ArrayBase
 		return this.ReadCell(accessor, rangeAddress, myFirstRow, myFirstCol, allowArrays);
 	}
 
-	private Operand ReadCell(ParseContext accessor, CellRange3 rangeAddress, int row, int column, bool allowArrays)
+	private Operand ReadCell(ParseContext accessor, CellAddress rangeAddress, int row, int column, bool allowArrays)
 	{
 		EvaluationContext2 cell;
 		if (rangeAddress == null)
 		{
 			cell = accessor.Sheet.Cells().GetCell(row, column);
 		}
-		else if (rangeAddress.BookIndex != accessor.BookIndex())
+		else if (rangeAddress.ColumnIndex != accessor.BookIndex())
 		{
-			return CellValueEvaluator.GetValue(OffsetResolver.GetExternalCell(accessor.Workbook(), rangeAddress.BookIndex, rangeAddress.FirstSheet, row, column), accessor);
+			return CellValueEvaluator.GetValue(OffsetResolver.GetExternalCell(accessor.Workbook(), rangeAddress.ColumnIndex, rangeAddress.RowIndex, row, column), accessor);
 		}
-		else if (rangeAddress.FirstSheet < accessor.Workbook().Count)
+		else if (rangeAddress.RowIndex < accessor.Workbook().Count)
 		{
-			cell = accessor.Workbook().GetSheet(rangeAddress.FirstSheet).Cells().GetCell(row, column);
+			cell = accessor.Workbook().GetSheet(rangeAddress.RowIndex).Cells().GetCell(row, column);
 		}
 		else
 		{
@@ -159,20 +159,20 @@ class ReferenceFormula : ArrayBase
 		return cell.GetValue(accessor);
 	}
 
-	private CellRange3 GetSheetAddress(ParseContext accessor)
+	private CellAddress GetSheetAddress(ParseContext accessor)
 	{
-		CellRange3 rangeAddress = this.iWorkbook.GetAddress();
-		if (rangeAddress != null && rangeAddress.FirstSheet == 65534 && rangeAddress.LastSheet == 65534
-			&& accessor.Workbook().References().GetReference(rangeAddress.BookIndex).Kind() == RecordKind.SelfReference)
+		CellAddress rangeAddress = this.iWorkbook.GetAddress();
+		if (rangeAddress != null && rangeAddress.RowIndex == 65534 && rangeAddress.SheetIndex == 65534
+			&& accessor.Workbook().References().GetReference(rangeAddress.ColumnIndex).Kind() == RecordKind.SelfReference)
 		{
 			rangeAddress = null;
 		}
 		return rangeAddress;
 	}
 
-	internal bool IsInSheet(CellRange3 rangeAddress, ParseContext accessor)
+	internal bool IsInSheet(CellAddress rangeAddress, ParseContext accessor)
 	{
-		return rangeAddress != null && rangeAddress.BookIndex == accessor.BookIndex() && rangeAddress.FirstSheet >= accessor.Workbook().Count;
+		return rangeAddress != null && rangeAddress.ColumnIndex == accessor.BookIndex() && rangeAddress.RowIndex >= accessor.Workbook().Count;
 	}
 
 	public override Operand Simplify(ParseContext accessor)
@@ -186,7 +186,7 @@ class ReferenceFormula : ArrayBase
 
 	public override AreaTag ToArea(ParseContext sheetAccessor, ValueKind2 desiredClass)
 	{
-		CellRange3 address = this.GetSheetAddress(sheetAccessor);
+		CellAddress address = this.GetSheetAddress(sheetAccessor);
 		if (this.IsInSheet(address, sheetAccessor))
 		{
 			return new EmptyResult((Operand)ErrorValue2.Reference);
@@ -208,13 +208,13 @@ class ReferenceFormula : ArrayBase
 			{
 				tokenValue = CellValueEvaluator.GetValue(sheetAccessor.Sheet.Cells().GetCell(this.iWorkbook.FirstRow(), this.iWorkbook.FirstColumn()), sheetAccessor);
 			}
-			else if (address.BookIndex != sheetAccessor.BookIndex())
+			else if (address.ColumnIndex != sheetAccessor.BookIndex())
 			{
-				tokenValue = CellValueEvaluator.GetValue(OffsetResolver.GetExternalCell(sheetAccessor.Workbook(), address.BookIndex, address.FirstSheet, this.iWorkbook.FirstRow(), this.iWorkbook.FirstColumn()), sheetAccessor);
+				tokenValue = CellValueEvaluator.GetValue(OffsetResolver.GetExternalCell(sheetAccessor.Workbook(), address.ColumnIndex, address.RowIndex, this.iWorkbook.FirstRow(), this.iWorkbook.FirstColumn()), sheetAccessor);
 			}
 			else
 			{
-				tokenValue = CellValueEvaluator.GetValue(sheetAccessor.Workbook().GetSheet(address.FirstSheet).Cells().GetCell(this.iWorkbook.FirstRow(), this.iWorkbook.FirstColumn()), sheetAccessor);
+				tokenValue = CellValueEvaluator.GetValue(sheetAccessor.Workbook().GetSheet(address.RowIndex).Cells().GetCell(this.iWorkbook.FirstRow(), this.iWorkbook.FirstColumn()), sheetAccessor);
 			}
 			return new EmptyResult(tokenValue, NodeKind5.Reference);
 		}
@@ -233,23 +233,23 @@ class ReferenceFormula : ArrayBase
 			sheetAccessor.SetCachedArea(this.iWorkbook, address, ptg);
 			return ptg;
 		}
-		if (address.BookIndex != sheetAccessor.BookIndex())
+		if (address.ColumnIndex != sheetAccessor.BookIndex())
 		{
 			ptg = new CellRange(sheetAccessor, this.iWorkbook);
 			sheetAccessor.SetCachedArea(this.iWorkbook, address, null);
 			return ptg;
 		}
 		Workbook2 referenceManager = sheetAccessor.Workbook();
-		if (address.FirstSheet == address.LastSheet)
+		if (address.RowIndex == address.SheetIndex)
 		{
-			ptg = this.CreateArea(sheetAccessor, referenceManager.GetSheet(address.FirstSheet).Cells());
+			ptg = this.CreateArea(sheetAccessor, referenceManager.GetSheet(address.RowIndex).Cells());
 		}
 		else
 		{
-			AreaTag[] ptgs = new AreaTag[address.LastSheet - address.FirstSheet + 1];
+			AreaTag[] ptgs = new AreaTag[address.SheetIndex - address.RowIndex + 1];
 			for (int num = 0; num < ptgs.Length; num++)
 			{
-				ptgs[num] = this.CreateArea(sheetAccessor, referenceManager.GetSheet(address.FirstSheet + num).Cells());
+				ptgs[num] = this.CreateArea(sheetAccessor, referenceManager.GetSheet(address.RowIndex + num).Cells());
 			}
 			ptg = new ArrayPart(ptgs, this.iWorkbook.RowCount(), this.iWorkbook.ColumnCount());
 		}

@@ -120,7 +120,7 @@ internal class RotatedTextBox : IDocumentSession
         }
         Canvas canvas = viewport.Preview().Canvas;
         TextRenderingHint oldHint = viewport.Preview().Canvas.TextRenderingHint();
-        if (viewport.Preview().CanvasHost().TextOptions().AntiAlias() && viewport.TextOptions().AntiAlias())
+        if (viewport.Preview().CanvasHost().Fill().IsTransparent && viewport.Fill().IsTransparent)
         {
             canvas.TextRenderingHint(TextRenderingHint.AntiAlias);
         }
@@ -148,7 +148,7 @@ internal class RotatedTextBox : IDocumentSession
         }
 
         canvas.ResetTransform();
-        if (viewport.Preview().CanvasHost().TextOptions().AntiAlias() && viewport.TextOptions().AntiAlias())
+        if (viewport.Preview().CanvasHost().Fill().IsTransparent && viewport.Fill().IsTransparent)
         {
             canvas.TextRenderingHint(oldHint);
         }

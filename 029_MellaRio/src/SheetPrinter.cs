@@ -17,7 +17,7 @@ internal struct SheetPrinter
 		}
 		ChartView spr = A_1.Owner();
 		TextRenderingHint textRenderingHint = spr.GetCanvas().TextRenderingHint();
-		if (spr.GetChartArea().GetFormat().UseAntiAlias())
+		if (spr.GetChartArea().GetTextFlow().IsTransparent)
 		{
 			spr.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -130,7 +130,7 @@ internal struct SheetPrinter
 				((IDisposable)brush).Dispose();
 			}
 		}
-		if (spr.GetChartArea().GetFormat().UseAntiAlias())
+		if (spr.GetChartArea().GetTextFlow().IsTransparent)
 		{
 			spr.GetCanvas().SetTextRenderingHint(textRenderingHint);
 		}

@@ -399,7 +399,7 @@ internal class TableRenderer
           if (!renderer.Book.jwa())
             X = left;
           else
-            X = renderer.ayre.nqv.Right - (left - renderer.ayre.nqv.Left) - width + 1f;
+            X = renderer.Layout.Bounds.Right - (left - renderer.Layout.Bounds.Left) - width + 1f;
           Y = top;
           Height = height;
           Width = width;
@@ -703,7 +703,7 @@ internal class TableRenderer
             if (!renderer.Book.jwa())
               X = left;
             else
-              X = renderer.ayre.nqv.Right - (left - renderer.ayre.nqv.Left) - width + 1f;
+              X = renderer.Layout.Bounds.Right - (left - renderer.Layout.Bounds.Left) - width + 1f;
             Y = top;
             DrawEdge(ContentGroup, 1, line, row, column, X, Y, width, width);
           }
@@ -789,7 +789,7 @@ internal class TableRenderer
           if (!renderer.Book.jwa())
             X = left;
           else
-            X = renderer.ayre.nqv.Right - (left - renderer.ayre.nqv.Left) - (float)line[0] + 1f;
+            X = renderer.Layout.Bounds.Right - (left - renderer.Layout.Bounds.Left) - (float)line[0] + 1f;
           Y = top;
           DrawEdge(ContentGroup, 0, line, row, column, X, Y, height, height);
         }

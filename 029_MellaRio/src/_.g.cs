@@ -40,8 +40,8 @@ internal partial class ImageRenderer : CanvasTarget {
 	private void RenderCell(CellRange4 range) {
 		CellFormat7 format;
 		System.Drawing.Color color;
-		Margins.Height = (float)range.SumValues(this.Book, range.Row2(), this.ayre.RowEnd, range.Span()) * (float)this.pageScale[1];
-		Margins.GapY = range.CountValues(this.Book, range.Row2(), this.ayre.RowEnd, range.Span());
+		Margins.Height = (float)range.SumValues(this.Book, range.Row2(), this.Layout.RowEnd, range.Span()) * (float)this.pageScale[1];
+		Margins.GapY = range.CountValues(this.Book, range.Row2(), this.Layout.RowEnd, range.Span());
 		Margins.CurrentSide = range.Format();
 		Margins.AnchorSide = range.Parent().Alignment();
 		if (this.Book.ActiveCell().tzt())
@@ -64,15 +64,15 @@ internal partial class ImageRenderer : CanvasTarget {
 		color = ColorConverter2.zro(format);
 		if (range.Provider() != null)
 		{
-			if (this.ayse != null && this.ayse.ContainsKey(range.Provider()))
+			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(range.Provider()))
 			{
 				Cell imgObj;
-				imgObj = (Cell)this.ayse[range.Provider()];
+				imgObj = (Cell)this.SharedLookup[range.Provider()];
 				if (range.Shape() == null)
 				{
-					range.Shape(this.aysd.GetCellFlagged(range.Row2(), range.Column(), false));
+					range.Shape(this.allocator.GetCellFlagged(range.Row2(), range.Column(), false));
 				}
-				this.aysh[range.Shape()] = imgObj;
+				this.LookupC[range.Shape()] = imgObj;
 				System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.Margins.X, this.Margins.Y, this.Margins.Width, this.Margins.Height);
 				ChartLayoutItem label = new ChartLayoutItem(bounds, string.Concat(new object[]  {
 					"CDataType:",
@@ -82,13 +82,13 @@ internal partial class ImageRenderer : CanvasTarget {
 					";Row:",
 					range.Shape().Column()
 				}));
-				this.aysf[range.Shape()] = label;
+				this.LookupA[range.Shape()] = label;
 				((PaintTarget)this.Margins.OutputGroup).Add(label);
 			}
 			else
 			{
 				int nIndex;
-				nIndex = range.Provider().aufa(this.ayrd.Sheets());
+				nIndex = range.Provider().aufa(this.Workbook.Sheets());
 				switch (nIndex)
 				{
 				case 0:
@@ -121,11 +121,11 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.avys = this.pageScale;
 		float ptfEme = (float)(context.StyledCell.eme() * this.pageScale[0]);
 		float ptfEmj = (float)(context.StyledCell.emj() * this.pageScale[1]);
-		float vSizeRatio = (float)System.Math.Min((this.aysr[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.aysr[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
+		float vSizeRatio = (float)System.Math.Min((this.PageDimensions[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.PageDimensions[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
 		this.Margins.Width = ptfEme * vSizeRatio;
 		this.Margins.Height = ptfEmj * vSizeRatio;
-		this.ayre.Scale = this.aysr[0];
-		this.ayre.Zoom = this.aysr[1];
+		this.Layout.Scale = this.PageDimensions[0];
+		this.Layout.Zoom = this.PageDimensions[1];
 		if (this.Margins.Height * this.Margins.Width != 0f)
 		{
 			stream = new System.IO.MemoryStream();
@@ -140,25 +140,25 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.Render(0f, 0f);
 	}
 	public ShapeGroup RenderSheetPreview() {
-		this.aysd = this.Book.Context();
-		PageLayout layout = this.ayre;
+		this.allocator = this.Book.Context();
+		PageLayout layout = this.Layout;
 		this.layoutMode = layout.Flags;
-		this.Book = this.ayrd.Sheets().rgm(this.layoutMode);
+		this.Book = this.Workbook.Sheets().rgm(this.layoutMode);
 		this.pageScale = layout.Values;
-		this.aysl = layout.Options.StartRow;
-		this.aysm = layout.Options.EndRow;
-		this.aysn = layout.Options.StartCol;
-		this.aysp = layout.Options.StartRow;
+		this.RowOffset = layout.Options.StartRow;
+		this.ColumnOffset = layout.Options.EndRow;
+		this.StartColumn = layout.Options.StartCol;
+		this.StartRow = layout.Options.StartRow;
 		this.LeftMargin = layout.Width;
-		this.ayrm = layout.Height;
-		this.ayrn = layout.Scale;
-		this.ayro = layout.Zoom;
-		this.ayrt = layout.FirstPage;
+		this.TopMargin = layout.Height;
+		this.ContentWidth = layout.Scale;
+		this.ContentHeight = layout.Zoom;
+		this.FirstPage = layout.FirstPage;
 		this.Bottom = layout.LastPage;
 		this.ClipStartColumn = layout.PageCount;
 		this.ClipEndColumn = layout.PageIndex;
-		this.ayry = layout.Breaks;
-		this.ayrs = layout.Pages;
+		this.breaks = layout.Breaks;
+		this.pages = layout.Pages;
 		float y = layout.Bounds.Y;
 		float x = layout.Bounds.X;
 		if (this.Book.PrintMode() == ErrorKind.agp)
@@ -172,32 +172,32 @@ internal partial class ImageRenderer : CanvasTarget {
 			{
 			}
 		}
-		CellRange5 range = new CellRange5(this.aysl, this.aysn, this.aysm, layout.Options.EndCol);
-		this.ayte(range, x, y);
+		CellRange5 range = new CellRange5(this.RowOffset, this.StartColumn, this.ColumnOffset, layout.Options.EndCol);
+		this.DrawRangeAt(range, x, y);
 		return this.Margins.OutputGroup;
 	}
 	public ShapeGroup RenderRange() {
-		this.aysd = this.Book.Context();
-		PageLayout layout = this.ayre;
+		this.allocator = this.Book.Context();
+		PageLayout layout = this.Layout;
 		this.layoutMode = layout.Flags;
-		this.Book = this.ayrd.Sheets().rgm(this.layoutMode);
+		this.Book = this.Workbook.Sheets().rgm(this.layoutMode);
 		this.pageScale = layout.Values;
-		this.aysl = layout.Options.StartRow;
-		this.aysm = layout.Options.EndRow;
-		this.aysn = System.Math.Min(layout.Options.StartCol, this.aysn);
-		this.aysp = System.Math.Min(layout.Options.StartRow, this.aysp);
+		this.RowOffset = layout.Options.StartRow;
+		this.ColumnOffset = layout.Options.EndRow;
+		this.StartColumn = System.Math.Min(layout.Options.StartCol, this.StartColumn);
+		this.StartRow = System.Math.Min(layout.Options.StartRow, this.StartRow);
 		this.LeftMargin = layout.Width;
-		this.ayrm = layout.Height;
-		this.ayrn = layout.Scale;
-		this.ayro = layout.Zoom;
-		this.ayrt = layout.FirstPage;
+		this.TopMargin = layout.Height;
+		this.ContentWidth = layout.Scale;
+		this.ContentHeight = layout.Zoom;
+		this.FirstPage = layout.FirstPage;
 		this.Bottom = layout.LastPage;
 		this.ClipStartColumn = layout.PageCount;
 		this.ClipEndColumn = layout.PageIndex;
-		this.ayry = layout.Breaks;
-		this.ayrs = layout.Pages;
-		this.aysl = layout.Options.StartRow;
-		this.aysm = layout.Options.EndRow;
+		this.breaks = layout.Breaks;
+		this.pages = layout.Pages;
+		this.RowOffset = layout.Options.StartRow;
+		this.ColumnOffset = layout.Options.EndRow;
 		float y = layout.Bounds.Y;
 		float x = layout.Bounds.X;
 		if (this.Book.PrintMode() == ErrorKind.agp)
@@ -212,8 +212,8 @@ internal partial class ImageRenderer : CanvasTarget {
 			}
 		}
 		CellRange5 range;
-		range = new CellRange5(this.aysl, layout.Options.StartCol, this.aysm, layout.Options.EndCol);
-		this.ayte(range, x, y);
+		range = new CellRange5(this.RowOffset, layout.Options.StartCol, this.ColumnOffset, layout.Options.EndCol);
+		this.DrawRangeAt(range, x, y);
 		return this.Margins.OutputGroup;
 	}
 	public ShapeGroup Render() {
@@ -229,8 +229,8 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.CreateFrameGroup();
 		this.Margins.ResetDrawState();
 		this.Margins.EnsureOverlay();
-		this.ayrr = new FormatBuilder(this.ayrd, this.Margins);
-		this.ayrr.ApplyRecord(this.Book, this.PageNumber, this.ayrg, this.ayre);
+		this.formatBuilder = new FormatBuilder(this.Workbook, this.Margins);
+		this.formatBuilder.ApplyRecord(this.Book, this.PageNumber, this.PageColumn, this.Layout);
 		this.Margins.FlushOutput();
 		this.Margins.FlushFrame();
 		this.Margins.RenderPages();
@@ -244,13 +244,13 @@ internal partial class ImageRenderer : CanvasTarget {
 		totalHeight = 0f;
 		group = new ShapeGroup();
 		this.Margins.OutputGroup = group;
-		this.ayri = 0f;
+		this.originY = 0f;
 		this.originX = 0f;
 		this.Margins.X = 0f;
 		this.Margins.Y = 0f;
 		bounds.Width = 0f;
 		bounds.Height = 0f;
-		if (this.ClipStartColumn < 0 || this.ClipEndColumn < 0 || this.ClipStartColumn >= this.ayst.StartCol)
+		if (this.ClipStartColumn < 0 || this.ClipEndColumn < 0 || this.ClipStartColumn >= this.range.StartCol)
 		{
 			return group;
 		}
@@ -258,43 +258,43 @@ internal partial class ImageRenderer : CanvasTarget {
 		{
 			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
 		}
-		for (int k = this.ayst.StartRow; k <= this.ayst.EndRow; k++)
+		for (int k = this.range.StartRow; k <= this.range.EndRow; k++)
 		{
 			totalHeight += (float)(this.Book.Context().GetRowHeight(k) * this.pageScale[1]);
 		}
-		for (int i = this.ayrt; i <= this.Bottom && i >= 0; i++)
+		for (int i = this.FirstPage; i <= this.Bottom && i >= 0; i++)
 		{
-			if (i < this.ayst.StartRow || i > this.ayst.EndRow)
+			if (i < this.range.StartRow || i > this.range.EndRow)
 			{
 				totalHeight += (float)(this.Book.Context().GetWidthInInches(i) * 72.0 * this.pageScale[1]);
 			}
 		}
-		this.Margins.StartRow = this.ayst.StartRow;
-		this.Margins.StartColumn = System.Math.Min(this.ayst.StartCol, this.ClipStartColumn);
-		this.Margins.EndRow = this.ayst.EndRow;
-		this.Margins.EndColumn = System.Math.Max(this.ayst.EndCol, this.ClipEndColumn);
+		this.Margins.StartRow = this.range.StartRow;
+		this.Margins.StartColumn = System.Math.Min(this.range.StartCol, this.ClipStartColumn);
+		this.Margins.EndRow = this.range.EndRow;
+		this.Margins.EndColumn = System.Math.Max(this.range.EndCol, this.ClipEndColumn);
 		this.Margins.TextMeasurer = this.Book.Context();
 		this.Margins.ResetCaches();
 		this.Margins.CreateFrameGroup();
 		this.Margins.ResetDrawState();
 		this.Margins.EnsureOverlay();
 		this.Margins.IsPrinting = true;
-		this.ayri = 0f;
+		this.originY = 0f;
 		this.originX = 0f;
 		this.Margins.avys = this.pageScale;
-		for (int row = this.ayrt; row <= this.Bottom && row >= 0; row++)
+		for (int row = this.FirstPage; row <= this.Bottom && row >= 0; row++)
 		{
-			if (row < this.ayst.StartRow || row > this.ayst.EndRow)
+			if (row < this.range.StartRow || row > this.range.EndRow)
 			{
 				double rowHeight = this.Book.Context().GetWidthInInches(row);
-				this.LayoutPageSpan(row, this.ayst.StartRow, this.ClipStartColumn, this.ayst.EndRow, this.ClipEndColumn);
+				this.LayoutPageSpan(row, this.range.StartRow, this.ClipStartColumn, this.range.EndRow, this.ClipEndColumn);
 				this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
 			}
 		}
-		for (int row = this.ayst.StartRow; row <= this.ayst.EndRow; row++)
+		for (int row = this.range.StartRow; row <= this.range.EndRow; row++)
 		{
 			double rowHeight = this.Book.Context().GetWidthInInches(row);
-			this.LayoutPageSpan(row, this.ayst.StartRow, this.ClipStartColumn, this.ayst.EndRow, this.ClipEndColumn);
+			this.LayoutPageSpan(row, this.range.StartRow, this.ClipStartColumn, this.range.EndRow, this.ClipEndColumn);
 			this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
 		}
 		for (int column = this.ClipStartColumn; column <= this.ClipEndColumn; column++)
@@ -307,8 +307,8 @@ internal partial class ImageRenderer : CanvasTarget {
 		bounds.Height = totalHeight;
 		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
 		this.LayoutCells(range, true);
-		this.Margins.LayoutCells(this.originX, this.ayri, this);
-		this.Margins.LayoutRows(this.originX, this.ayri, this);
+		this.Margins.LayoutCells(this.originX, this.originY, this);
+		this.Margins.LayoutRows(this.originX, this.originY, this);
 		this.Margins.FlushOutput();
 		this.Margins.FlushFrame();
 		this.Margins.Render(0f, 0f);
@@ -324,17 +324,17 @@ internal partial class ImageRenderer : CanvasTarget {
 		totalHeight = 0f;
 		group = new ShapeGroup();
 		this.Margins.OutputGroup = group;
-		this.ayri = 0f;
+		this.originY = 0f;
 		this.originX = 0f;
 		this.Margins.X = 0f;
 		this.Margins.Y = 0f;
 		bounds.Width = 0f;
 		bounds.Height = 0f;
-		if (this.ayrt < 0 || this.Bottom < 0 || this.ayrt >= this.ayst.StartRow)
+		if (this.FirstPage < 0 || this.Bottom < 0 || this.FirstPage >= this.range.StartRow)
 		{
 			return group;
 		}
-		for (int j = this.ayst.StartCol; j <= this.ayst.EndCol; j++)
+		for (int j = this.range.StartCol; j <= this.range.EndCol; j++)
 		{
 			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
 		}
@@ -342,7 +342,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		{
 			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
 		}
-		for (int k = this.ayrt; k <= this.Bottom && k >= 0; k++)
+		for (int k = this.FirstPage; k <= this.Bottom && k >= 0; k++)
 		{
 			totalHeight += (float)(this.Book.Context().GetWidthInInches(k) * 72.0 * this.pageScale[1]);
 		}
@@ -350,32 +350,32 @@ internal partial class ImageRenderer : CanvasTarget {
 		bounds.Y = 0f;
 		bounds.Width = totalWidth;
 		bounds.Height = totalHeight;
-		this.Margins.StartRow = System.Math.Min(this.ayrt, this.ayst.StartRow);
-		this.Margins.StartColumn = this.ayst.StartCol;
-		this.Margins.EndRow = System.Math.Max(this.Bottom, this.ayst.EndRow);
-		this.Margins.EndColumn = this.ayst.EndCol;
+		this.Margins.StartRow = System.Math.Min(this.FirstPage, this.range.StartRow);
+		this.Margins.StartColumn = this.range.StartCol;
+		this.Margins.EndRow = System.Math.Max(this.Bottom, this.range.EndRow);
+		this.Margins.EndColumn = this.range.EndCol;
 		this.Margins.TextMeasurer = this.Book.Context();
 		this.Margins.ResetCaches();
 		this.Margins.CreateFrameGroup();
 		this.Margins.ResetDrawState();
 		this.Margins.EnsureOverlay();
 		this.originX = 0f;
-		this.ayri = 0f;
+		this.originY = 0f;
 		this.Margins.avys = this.pageScale;
 		this.Margins.IsPrinting = true;
-		for (int row = this.ayrt; row <= this.Bottom; row++)
+		for (int row = this.FirstPage; row <= this.Bottom; row++)
 		{
 			double rowHeight = this.Book.Context().GetWidthInInches(row);
 			this.Canvas.RowIndexes.Add(row);
-			this.LayoutPageSpan(row, this.ayrt, this.ayst.StartCol, this.Bottom, this.ayst.EndCol);
+			this.LayoutPageSpan(row, this.FirstPage, this.range.StartCol, this.Bottom, this.range.EndCol);
 			this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
 		}
 		bounds.Width = totalWidth;
 		bounds.Height = totalHeight;
 		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
 		this.LayoutCells(range, true);
-		this.Margins.LayoutCells(this.originX, this.ayri, this);
-		this.Margins.LayoutRows(this.originX, this.ayri, this);
+		this.Margins.LayoutCells(this.originX, this.originY, this);
+		this.Margins.LayoutRows(this.originX, this.originY, this);
 		this.Margins.FlushOutput();
 		this.Margins.FlushFrame();
 		this.Margins.Render(0f, 0f);
@@ -384,7 +384,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		return group;
 	}
 	public ClipRegion GetPageSize() {
-		ClipRegion result = new ClipRegion(this.ayre.Bounds);
+		ClipRegion result = new ClipRegion(this.Layout.Bounds);
 		return result;
 	}
 	private sealed partial class ItemIterator : System.Collections.Generic.IEnumerable<CellLayout>, System.Collections.Generic.IEnumerator<CellLayout> {

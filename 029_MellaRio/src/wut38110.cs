@@ -3,10 +3,10 @@ using System.Collections;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 internal class RangeCollection3:CollectionBase{
 internal void SortByFirstValue(int sheetIndex){
-int index,insertAt;CellRange3 range;
+int index,insertAt;CellAddress range;
 insertAt=0;
-for(index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf!=sheetIndex)
+for(index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex!=sheetIndex)
 continue;
 if(index>insertAt){
 InnerList.RemoveAt(index);
@@ -17,126 +17,126 @@ insertAt++;
 }
 internal void CopyValuesTo(ArrayList values){
 int index;
-CellRange3 range;
-for(index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-values.Add(range.artf);
-values.Add(range.artg);
-values.Add(range.arth);
+CellAddress range;
+for(index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+values.Add(range.ColumnIndex);
+values.Add(range.RowIndex);
+values.Add(range.SheetIndex);
 }
 }
-public CellRange3 this[int index]{
+public CellAddress this[int index]{
 get{
 if(index>=InnerList.Count){
 return null;}
-return (CellRange3)(InnerList[index]);
+return (CellAddress)(InnerList[index]);
 }
 }
 internal void CloneFrom(RangeCollection3 source){
 InnerList.Clear();
 for(int i=0;i<source.Count;i++){
-CellRange3 range=source[i];
-CellRange3 copy=new CellRange3(range.artf,range.artg,range.arth);
+CellAddress range=source[i];
+CellAddress copy=new CellAddress(range.ColumnIndex,range.RowIndex,range.SheetIndex);
 InnerList.Add(copy);
 }
 }
 internal int FindOrAddRange(ushort sheetIndex,ushort first,ushort last){
-CellRange3 range=null;
-for(int index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex)
-if(range.artg==first)
-if(range.arth==last)
+CellAddress range=null;
+for(int index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex)
+if(range.RowIndex==first)
+if(range.SheetIndex==last)
 return index;
 }
-CellRange3 added=new CellRange3(sheetIndex,first,last);
+CellAddress added=new CellAddress(sheetIndex,first,last);
 InnerList.Add(added);
 return InnerList.Count-1;
 }
 internal int AddRange(ushort sheetIndex,ushort first,ushort last){
-CellRange3 range=new CellRange3(sheetIndex,first,last);
+CellAddress range=new CellAddress(sheetIndex,first,last);
 InnerList.Add(range);
 return Count-1;
 }
 internal void AdjustAfterRemoval(ushort removed,int sheetIndex){
 for(int i=0;i<Count;i++){
-CellRange3 range=(CellRange3)(InnerList[i]);
-if(range.artf!=sheetIndex)
+CellAddress range=(CellAddress)(InnerList[i]);
+if(range.ColumnIndex!=sheetIndex)
 continue;
-if(removed>=range.artg&&removed<=range.arth){
-range.artg=65535;
-range.arth=65535;
+if(removed>=range.RowIndex&&removed<=range.SheetIndex){
+range.RowIndex=65535;
+range.SheetIndex=65535;
 }else
-if(removed<range.artg&&removed<range.arth&&range.artg<65534&&range.arth<65534){
-range.artg=(ushort)(range.artg-1);
-range.arth=(ushort)(range.arth-1);
+if(removed<range.RowIndex&&removed<range.SheetIndex&&range.RowIndex<65534&&range.SheetIndex<65534){
+range.RowIndex=(ushort)(range.RowIndex-1);
+range.SheetIndex=(ushort)(range.SheetIndex-1);
 }
 }
 }
 internal void ExtendRange(int sheetIndex,	int inserted,	int limit){
 for(int i=0;i<Count;i++)
 {
-CellRange3 range=(CellRange3)(InnerList[i]);
-if(range.artf!=sheetIndex)
+CellAddress range=(CellAddress)(InnerList[i]);
+if(range.ColumnIndex!=sheetIndex)
 continue;
-if(range.artg<limit&&range.artg>=inserted)
-range.artg=(ushort)((int)range.artg + 1);
-if(range.arth<limit&&range.arth>=inserted)
-range.arth=(ushort)((int)range.arth + 1);
+if(range.RowIndex<limit&&range.RowIndex>=inserted)
+range.RowIndex=(ushort)((int)range.RowIndex + 1);
+if(range.SheetIndex<limit&&range.SheetIndex>=inserted)
+range.SheetIndex=(ushort)((int)range.SheetIndex + 1);
 }
-CellRange3 added=new CellRange3((ushort)sheetIndex,(ushort)inserted,(ushort)inserted);
+CellAddress added=new CellAddress((ushort)sheetIndex,(ushort)inserted,(ushort)inserted);
 InnerList.Add(added);
 }
 internal void ResizeRange(int sheetIndex,int from,int to){
 for(int i=0;i<Count;i++){
-CellRange3 range=(CellRange3)(InnerList[i]);
-if(range.artf!=sheetIndex)
+CellAddress range=(CellAddress)(InnerList[i]);
+if(range.ColumnIndex!=sheetIndex)
 continue;
-if(from==range.artg){
-if(from==range.arth){
-range.artg=(ushort)to;
-range.arth=(ushort)to;
-}else if(to<range.arth){
-range.artg=(ushort)to;
+if(from==range.RowIndex){
+if(from==range.SheetIndex){
+range.RowIndex=(ushort)to;
+range.SheetIndex=(ushort)to;
+}else if(to<range.SheetIndex){
+range.RowIndex=(ushort)to;
 }else{
-range.arth=(ushort)(range.arth-1);
+range.SheetIndex=(ushort)(range.SheetIndex-1);
 }
-}else if(from<range.artg){
-if(to>=range.artg){
-range.artg=(ushort)(range.artg-1);
-if(to>=range.arth)
-range.arth=(ushort)(range.arth-1);
+}else if(from<range.RowIndex){
+if(to>=range.RowIndex){
+range.RowIndex=(ushort)(range.RowIndex-1);
+if(to>=range.SheetIndex)
+range.SheetIndex=(ushort)(range.SheetIndex-1);
 }
-}else if(from<range.arth){
-if(to>=range.arth)
+}else if(from<range.SheetIndex){
+if(to>=range.SheetIndex)
 {
-range.arth=(ushort)(range.arth-1);
-}else if(to<=range.artg)
+range.SheetIndex=(ushort)(range.SheetIndex-1);
+}else if(to<=range.RowIndex)
 {
-range.artg=(ushort)(range.artg+1);
+range.RowIndex=(ushort)(range.RowIndex+1);
 }
-}else if(from==range.arth){
-if(to>range.artg)
+}else if(from==range.SheetIndex){
+if(to>range.RowIndex)
 {
-range.arth=(ushort)to;
+range.SheetIndex=(ushort)to;
 }else
 {
-range.artg=(ushort)(range.artg+1);
+range.RowIndex=(ushort)(range.RowIndex+1);
 }
-}else if(to<=range.arth){
-range.arth=(ushort)(range.arth+1);
-if(to<=range.artg)
-range.artg=(ushort)(range.artg+1);
+}else if(to<=range.SheetIndex){
+range.SheetIndex=(ushort)(range.SheetIndex+1);
+if(to<=range.RowIndex)
+range.RowIndex=(ushort)(range.RowIndex+1);
 }
 }
 }
 internal int FindOrAddCell(int sheetIndex,	int first,	int last){
 for(int index=0;index<Count;index++){
-CellRange3 range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex&&range.artg==first&&range.arth==last)
+CellAddress range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex&&range.RowIndex==first&&range.SheetIndex==last)
 {
 return index;
 }
 }
-CellRange3 added=new CellRange3((ushort)sheetIndex,(ushort)first,(ushort)last);
+CellAddress added=new CellAddress((ushort)sheetIndex,(ushort)first,(ushort)last);
 InnerList.Add(added);
 return Count-1;
 }
@@ -144,40 +144,40 @@ internal int GetOrAddIndex(Boolean addMissing,int sheetIndex,int row){
 int found=FindOrAddRow(sheetIndex,row);
 if(addMissing)
 if(found==-1){
-CellRange3 added=new CellRange3((ushort)sheetIndex,(ushort)row,(ushort)row);
+CellAddress added=new CellAddress((ushort)sheetIndex,(ushort)row,(ushort)row);
 InnerList.Add(added);
 return Count-1;
 }
 return found;
 }
 internal int FindOrAddRow(int sheetIndex,	int row){
-CellRange3 range=null;
+CellAddress range=null;
 if(row==-1)
 row=65535;
-for(int index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex)
-if(row==range.artg)
-if(row==range.arth)
+for(int index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex)
+if(row==range.RowIndex)
+if(row==range.SheetIndex)
 return index;
 }
 if(row!=65535)
 return -1;
-CellRange3 added=new CellRange3((ushort)sheetIndex,(ushort)row,(ushort)row);
+CellAddress added=new CellAddress((ushort)sheetIndex,(ushort)row,(ushort)row);
 InnerList.Add(added);
 return Count-1;
 }
 internal int[] FindAllIndices(int sheetIndex,int row)
 {
-CellRange3 range=null;
+CellAddress range=null;
 ArrayList arraylist=null;
 if(row==-1)
 row=65535;
 arraylist=new ArrayList();
 for(int index=0;index<Count;index++)
 {
-range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex)
-if(row==range.artg && row==range.arth)
+range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex)
+if(row==range.RowIndex && row==range.SheetIndex)
 {
 arraylist.Add(index);
 }
@@ -187,7 +187,7 @@ if(arraylist.Count==0)
 if(row!=65535)
 return new int[]{-1};
 int[] _out=new int[1];
-_out[0]=InnerList.Add(new CellRange3((ushort)sheetIndex,(ushort)row,(ushort)row));
+_out[0]=InnerList.Add(new CellAddress((ushort)sheetIndex,(ushort)row,(ushort)row));
 return _out;
 }
 int[] _out1=new int[arraylist.Count];
@@ -198,21 +198,21 @@ _out1[i]=(int)arraylist[i];
 return _out1;
 }
 internal int IndexOfRange(int sheetIndex,	int first,	int last){
-CellRange3 range=null;
-for(int index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex)
-if(range.artg==first)
-if(range.arth==last)
+CellAddress range=null;
+for(int index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex)
+if(range.RowIndex==first)
+if(range.SheetIndex==last)
 return index;
 }
 return -1;
 }
 internal int FindOrAddEntry(int sheetIndex	,int first	,int last ,Boolean addMissing){
-CellRange3 range=null;
-for(int index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf==sheetIndex)
-if(first==range.artg)
-if(last ==range.arth)
+CellAddress range=null;
+for(int index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex==sheetIndex)
+if(first==range.RowIndex)
+if(last ==range.SheetIndex)
 return index;
 }
 if(addMissing)
@@ -221,30 +221,30 @@ else
 return -1;
 }
 internal int GetFirstValue(int index){
-return this[index].artf;
+return this[index].ColumnIndex;
 }
 internal int GetSecondValue(int index){
-return this[index].artg;
+return this[index].RowIndex;
 }
 internal void ApplyColumnMap(int sheetIndex,	Hashtable map){
 int index;
-CellRange3 range;
-for(index=0;index<Count;index++){range=(CellRange3)(InnerList[index]);
-if(range.artf!=sheetIndex)
+CellAddress range;
+for(index=0;index<Count;index++){range=(CellAddress)(InnerList[index]);
+if(range.ColumnIndex!=sheetIndex)
 continue;
-int first=range.artg;
-int last=range.arth;
+int first=range.RowIndex;
+int last=range.SheetIndex;
 if(map[first]!=null)
-range.artg=(ushort)(int)map[first];
+range.RowIndex=(ushort)(int)map[first];
 if(map[last]!=null)
-range.arth=(ushort)(int)map[last];
+range.SheetIndex=(ushort)(int)map[last];
 }
 }
 internal int FindValueByKey(Workbook2 workbook,int index){
-CellRange3 range=this[index];
-if(range.artf==workbook.ffe())
-if(range.artg==range.arth)
-return range.artg;
+CellAddress range=this[index];
+if(range.ColumnIndex==workbook.ffe())
+if(range.RowIndex==range.SheetIndex)
+return range.RowIndex;
 return -1;
 }
 }

@@ -135,6 +135,33 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 ExcelChartType.CylinderStacked, ExcelChartType.CylinderBarStacked, ExcelChartType.ConeStacked,
                 ExcelChartType.ConeBarStacked, ExcelChartType.PyramidStacked, ExcelChartType.PyramidBarStacked
             };
+
+            // (MR63) series types that can share a chart with other types or go on the secondary axis (XlsChartSerie
+            // ApplyChartType, UsePrimaryAxis): the 2-D groups; a 3-D scene (Chart3d: 3-D, cylinder/cone/pyramid, surface),
+            // a stock chart (its own group formats) and a pie drawn in 3-D take the whole chart
+            BarChartTypes = new ExcelChartType[]
+            {
+                ExcelChartType.ColumnClustered, ExcelChartType.ColumnStacked, ExcelChartType.Column100PercentStacked,
+                ExcelChartType.BarClustered, ExcelChartType.BarStacked, ExcelChartType.Bar100PercentStacked,
+                ExcelChartType.Line, ExcelChartType.LineStacked, ExcelChartType.Line100PercentStacked, ExcelChartType.LineMarkers,
+                ExcelChartType.LineMarkersStacked, ExcelChartType.LineMarkers100PercentStacked,
+                ExcelChartType.Pie, ExcelChartType.PieOfPie, ExcelChartType.PieExploded, ExcelChartType.PieBar,
+                ExcelChartType.ScatterMarkers, ExcelChartType.ScatterSmoothedLineMarkers, ExcelChartType.ScatterSmoothedLine,
+                ExcelChartType.ScatterLineMarkers, ExcelChartType.ScatterLine,
+                ExcelChartType.Area, ExcelChartType.AreaStacked, ExcelChartType.Area100PercentStacked,
+                ExcelChartType.Doughnut, ExcelChartType.DoughnutExploded,
+                ExcelChartType.Radar, ExcelChartType.RadarMarkers, ExcelChartType.RadarFilled,
+                ExcelChartType.Bubble, ExcelChartType.Bubble3D
+            };
+            // a chart whose series already differ in type: a series changing type finds or makes a group of its own
+            // (ApplyChartType -> ResetFormatsForType)
+            ConeChartTypes = new ExcelChartType[] { ExcelChartType.CombinationChart };
+            // horizontal bars cannot share the axes of vertical groups (ECMA-376 barDir bar: category axis on the left),
+            // so in a combination they go on the secondary axes (ResetFormatsForType, UpdateSerieAxisGroup)
+            ColumnChartTypes = new ExcelChartType[]
+            {
+                ExcelChartType.BarClustered, ExcelChartType.BarStacked, ExcelChartType.Bar100PercentStacked
+            };
         }
     }
 }
