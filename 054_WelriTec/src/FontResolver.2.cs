@@ -110,7 +110,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (paragraph.Format.TextureStyle != TextureStyle.TextureNone)
         {
             RectangleF textureBounds = MeasureParagraph(paragraph, node);
-            emg(paragraph.Format.TextureStyle, paragraph.Format.ForeColor, paragraph.Format.BackColor, textureBounds);
+            PaintTextureStyle(paragraph.Format.TextureStyle, paragraph.Format.ForeColor, paragraph.Format.BackColor, textureBounds);
         }
 
         if (node.iua() is Paragraph && node.iub().Count > 0 && node.iub().iuu(0).iua() is Paragraph)

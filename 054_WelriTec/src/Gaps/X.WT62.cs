@@ -141,3 +141,20 @@ internal partial class DocumentPaginator : IPageLayoutVisitor
 		return true;
 	}
 }
+
+namespace WelriTec.Documents
+{
+	// The library's document exception: layout and load faults throw it, DLSSerializationException extends it.
+	internal class DLSException : System.Exception
+	{
+		public DLSException(string message)
+			: base(message)
+		{
+		}
+
+		public DLSException(string message, System.Exception innerException)
+			: base(message, innerException)
+		{
+		}
+	}
+}
