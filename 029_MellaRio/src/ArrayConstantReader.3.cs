@@ -448,7 +448,7 @@ internal partial struct ArrayConstantReader
         bool showAll = preview.ToolbarHost().ShowAll;
         if (preview.IsGridVisible())
         {
-            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Label().Fill().IsTransparent)
+            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Metrics().Fill().IsTransparent)
             {
                 canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
             }
@@ -481,7 +481,7 @@ internal partial struct ArrayConstantReader
                 SheetLayout.DrawGroupLabels(canvas, preview.ToolbarHost(), primaryFramed, primaryFirst);
             }
 
-            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Label().Fill().IsTransparent)
+            if (preview.CanvasHost().Fill().IsTransparent && preview.ToolbarHost().Metrics().Fill().IsTransparent)
             {
                 canvas.SetTextRenderingHint(savedHint);
             }

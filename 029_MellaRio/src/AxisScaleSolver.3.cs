@@ -467,7 +467,7 @@ internal partial class AxisScaleSolver
 		{
 			return;
 		}
-		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetArea().GetTextFlow().IsTransparent)
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().Metrics().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 		}
@@ -501,7 +501,7 @@ internal partial class AxisScaleSolver
 			SheetLayout2.DrawTextItems(canvas, view.GetChartBorder(), legendGroup);
 		}
 
-		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetArea().GetTextFlow().IsTransparent)
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().Metrics().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}

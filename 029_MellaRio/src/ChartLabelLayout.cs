@@ -726,7 +726,7 @@ internal struct ChartLabelLayout
 		{
 			return;
 		}
-		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetFrame().GetTextFlow().IsTransparent)
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().Metrics().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
@@ -738,7 +738,7 @@ internal struct ChartLabelLayout
 		{
 			SheetLayout2.DrawEntries(canvas, view.GetChartBorder(), isBar, firstGroup);
 		}
-		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().GetFrame().GetTextFlow().IsTransparent)
+		if (view.GetChartArea().GetTextFlow().IsTransparent && view.GetChartBorder().Metrics().GetTextFlow().IsTransparent)
 		{
 			view.GetCanvas().SetTextRenderingHint(savedHint);
 		}

@@ -28,7 +28,7 @@ internal partial class ImageRenderer : CanvasTarget
 		Margins.IsPrinting = false;
 		Margins.Y = originY;
 		Margins.X = originX;
-		Margins.avys = pageScale;
+		Margins.Scale = pageScale;
 		int hiddenRows = 0;
 		for (int row = startRow; row <= endRow; row++)
 		{

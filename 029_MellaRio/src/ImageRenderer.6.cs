@@ -41,7 +41,7 @@ internal partial class ImageRenderer : CanvasTarget
             arg.OffsetX = (float)(b1.Left * pageScale[0]) * 72f / pageMetrics.rii();
             TableRenderer avg = Margins;
             RectangleF b2 = layout.Sheet().GetBounds();
-            avg.avye = (float)(b2.Top * pageScale[1]) * 72f / pageMetrics.rgm();
+            avg.OffsetY = (float)(b2.Top * pageScale[1]) * 72f / pageMetrics.rgm();
             TableRenderer col = Margins;
             RectangleF b3 = layout.Sheet().GetBounds();
             col.Width = System.Math.Max((float)(b3.Width * pageScale[0]), 1f) * 72f / pageMetrics.rii();
@@ -56,7 +56,7 @@ internal partial class ImageRenderer : CanvasTarget
             arg.OffsetX = (float)(b1.Left * pageScale[0]) * 72f / 96f;
             TableRenderer avg = Margins;
             RectangleF b2 = layout.Sheet().GetBounds();
-            avg.avye = (float)(b2.Top * pageScale[1]) * 72f / 96f;
+            avg.OffsetY = (float)(b2.Top * pageScale[1]) * 72f / 96f;
             TableRenderer col = Margins;
             RectangleF b3 = layout.Sheet().GetBounds();
             col.Width = System.Math.Max((float)(b3.Width * pageScale[0]), 1f) * 72f / 96f;
@@ -103,13 +103,13 @@ internal partial class ImageRenderer : CanvasTarget
             {
                 if (layout.Kind() == ShapeKind.Group)
                 {
-                    imgBound = new RectangleF(Margins.X + Margins.OffsetX, Margins.Y + Margins.avye,
+                    imgBound = new RectangleF(Margins.X + Margins.OffsetX, Margins.Y + Margins.OffsetY,
                         (float)(bounds.Width * pageScale[0] * 72d / pageMetrics.rii()),
                         (float)(bounds.Height * pageScale[1] * 72d / pageMetrics.rgm()));
                 }
                 else
                 {
-                    imgBound = new RectangleF(Margins.X + Margins.OffsetX, Margins.Y + Margins.avye,
+                    imgBound = new RectangleF(Margins.X + Margins.OffsetX, Margins.Y + Margins.OffsetY,
                         (float)(bounds.Width * pageScale[0] * 72d / 96d),
                         (float)(bounds.Height * pageScale[1] * 72d / 96d));
                 }

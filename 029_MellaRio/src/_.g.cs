@@ -117,8 +117,8 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.EnsureOverlay();
 		this.Margins.Segments = null;
 		this.Margins.OffsetX = 0f;
-		this.Margins.avye = 0f;
-		this.Margins.avys = this.pageScale;
+		this.Margins.OffsetY = 0f;
+		this.Margins.Scale = this.pageScale;
 		float ptfEme = (float)(context.StyledCell.eme() * this.pageScale[0]);
 		float ptfEmj = (float)(context.StyledCell.emj() * this.pageScale[1]);
 		float vSizeRatio = (float)System.Math.Min((this.PageDimensions[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.PageDimensions[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
@@ -281,7 +281,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.IsPrinting = true;
 		this.originY = 0f;
 		this.originX = 0f;
-		this.Margins.avys = this.pageScale;
+		this.Margins.Scale = this.pageScale;
 		for (int row = this.FirstPage; row <= this.Bottom && row >= 0; row++)
 		{
 			if (row < this.range.StartRow || row > this.range.EndRow)
@@ -361,7 +361,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.EnsureOverlay();
 		this.originX = 0f;
 		this.originY = 0f;
-		this.Margins.avys = this.pageScale;
+		this.Margins.Scale = this.pageScale;
 		this.Margins.IsPrinting = true;
 		for (int row = this.FirstPage; row <= this.Bottom; row++)
 		{
