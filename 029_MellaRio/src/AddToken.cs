@@ -10,7 +10,7 @@ internal class AddToken : BinaryExpression
         get { return 3; }
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void ToString(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("+");
     }

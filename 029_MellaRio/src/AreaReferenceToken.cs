@@ -15,7 +15,7 @@ internal class AreaReferenceToken : NodeBase
         return khx;
     }
 
-    internal bool HasRowMismatch(FormulaCell cell)
+    internal bool HasRowMismatch(FormulaEvaluationCell cell)
     {
         CellAddress address = ResolveAddress(cell);
         return address != null && address.ColumnIndex != cell.FormatVersion();
@@ -31,7 +31,7 @@ internal class AreaReferenceToken : NodeBase
         return khx;
     }
 
-    public override OperandKind GetMode(FormulaCell cell)
+    public override OperandKind GetMode(FormulaEvaluationCell cell)
     {
         return 0;
     }
@@ -52,7 +52,7 @@ internal class AreaReferenceToken : NodeBase
         return true;
     }
 
-    public override IRangeFormatter __nef2d127de37b942baad06145(FormulaCell cell)
+    public override IRangeFormatter __nef2d127de37b942baad06145(FormulaEvaluationCell cell)
     {
         CellAddress address = ResolveAddress(cell);
         if (address != null && address.RowIndex != address.SheetIndex)
@@ -80,13 +80,13 @@ internal class AreaReferenceToken : NodeBase
         return returnValue;
     }
 
-    public override IRangeFormatter EvaluateOffset(int rowOffset, int columnOffset, FormulaCell cell)
+    public override IRangeFormatter EvaluateOffset(int rowOffset, int columnOffset, FormulaEvaluationCell cell)
     {
         return EvaluateAt(cell, ResolveAddress(cell), khx.FirstRow() + rowOffset,
                khx.FirstColumn() + columnOffset, false);
     }
 
-    private IRangeFormatter IntersectAndEvaluate(FormulaCell cell, CellAddress address, int row, int column,
+    private IRangeFormatter IntersectAndEvaluate(FormulaEvaluationCell cell, CellAddress address, int row, int column,
                                                  bool resolveFormulas)
     {
         if (khx.FirstRow() == khx.LastRow())
@@ -117,7 +117,7 @@ internal class AreaReferenceToken : NodeBase
         return EvaluateAt(cell, address, row, column, resolveFormulas);
     }
 
-    private IRangeFormatter EvaluateAt(FormulaCell cell, CellAddress address, int row, int column,
+    private IRangeFormatter EvaluateAt(FormulaEvaluationCell cell, CellAddress address, int row, int column,
                                        bool resolveFormulas)
     {
         Cell target;
@@ -140,7 +140,7 @@ internal class AreaReferenceToken : NodeBase
         return FormulaHelpers.ResolveSource(target, cell);
     }
 
-    private IRangeFormatter ResolveCell(Cell target, FormulaCell cell)
+    private IRangeFormatter ResolveCell(Cell target, FormulaEvaluationCell cell)
     {
         if (target == null)
             return null;
@@ -149,7 +149,7 @@ internal class AreaReferenceToken : NodeBase
         return target.CreateEmptyValue(cell);
     }
 
-    private CellAddress ResolveAddress(FormulaCell cell)
+    private CellAddress ResolveAddress(FormulaEvaluationCell cell)
     {
         CellAddress address = khx.Key();
         if (address != null && address.RowIndex == 65534 && address.SheetIndex == 65534 &&
@@ -160,7 +160,7 @@ internal class AreaReferenceToken : NodeBase
         return address;
     }
 
-    internal bool IsBeyondSheet(CellAddress address, FormulaCell cell)
+    internal bool IsBeyondSheet(CellAddress address, FormulaEvaluationCell cell)
     {
         if (address != null && address.ColumnIndex == cell.FormatVersion() &&
             address.RowIndex >= cell.Table().Count)
@@ -168,14 +168,14 @@ internal class AreaReferenceToken : NodeBase
         return false;
     }
 
-    public override IRangeFormatter Bind(FormulaCell cell)
+    public override IRangeFormatter Bind(FormulaEvaluationCell cell)
     {
         if (IsBeyondSheet(ResolveAddress(cell), cell))
             return ErrorToken.rtn;
         return this;
     }
 
-    public override IRowCollection Resolve(FormulaCell cell, OperandKind kind)
+    public override IRowCollection Resolve(FormulaEvaluationCell cell, OperandKind kind)
     {
         CellAddress address = ResolveAddress(cell);
         if (IsBeyondSheet(address, cell))
@@ -256,7 +256,7 @@ internal class AreaReferenceToken : NodeBase
         return retValue;
     }
 
-    private IRowCollection CreateCursor(FormulaCell cell, Allocator allocator)
+    private IRowCollection CreateCursor(FormulaEvaluationCell cell, Allocator allocator)
     {
         Track track = null;
 
@@ -276,7 +276,7 @@ internal class AreaReferenceToken : NodeBase
         }
     }
 
-    public override void AppendTo(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 2;
         if (khx.Key() != null)

@@ -9,12 +9,12 @@ internal class AreaReferenceToken2 : FormulaToken2
     {
     }
 
-    public override OperandKind GetMode(FormulaCell cell)
+    public override OperandKind GetMode(FormulaEvaluationCell cell)
     {
         return OperandKind.Reference;
     }
 
-    public override IRangeFormatter Bind(FormulaCell cell)
+    public override IRangeFormatter Bind(FormulaEvaluationCell cell)
     {
         byte[] data = Data();
         int offset = Offset();
@@ -74,17 +74,17 @@ internal class AreaReferenceToken2 : FormulaToken2
         return new AreaReferenceToken(new CellRange3(context.GetExternSheets().ResolveSheet(externIndex), firstRow, firstColumn, lastRow, lastColumn));
     }
 
-    public override IRangeFormatter Shift(int rowOffset, int columnOffset, FormulaCell cell)
+    public override IRangeFormatter Shift(int rowOffset, int columnOffset, FormulaEvaluationCell cell)
     {
         return Bind(cell).Shift(rowOffset, columnOffset, cell);
     }
 
-    public virtual IRowCollection GetValues(FormulaCell cell, OperandKind kind)
+    public virtual IRowCollection GetValues(FormulaEvaluationCell cell, OperandKind kind)
     {
         return Bind(cell).GetValues(cell, kind);
     }
 
-    public override void AppendFormula(StringBuilder builder, FormulaCell cell)
+    public override void AppendFormula(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int stringKey = 15;
         byte[] data = Data();

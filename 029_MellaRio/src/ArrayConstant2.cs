@@ -24,7 +24,7 @@ internal class ArrayConstant2 : NodeBase
         return values;
     }
 
-    public override OperandKind GetMode(FormulaCell cell)
+    public override OperandKind GetMode(FormulaEvaluationCell cell)
     {
         return OperandKind.Array;
     }
@@ -34,17 +34,17 @@ internal class ArrayConstant2 : NodeBase
         return 32;
     }
 
-    public override IRangeFormatter FirstValue(FormulaCell cell)
+    public override IRangeFormatter FirstValue(FormulaEvaluationCell cell)
     {
         return values[0][0];
     }
 
-    public override IRowCollection GetRows(FormulaCell cell, OperandKind kind)
+    public override IRowCollection GetRows(FormulaEvaluationCell cell, OperandKind kind)
     {
         return new CellArrayRange(values);
     }
 
-    public override IRangeFormatter GetValueAt(int row, int column, FormulaCell cell)
+    public override IRangeFormatter GetValueAt(int row, int column, FormulaEvaluationCell cell)
     {
         if (row >= values.Length || values[row] == null || column >= values[row].Length)
         {
@@ -53,7 +53,7 @@ internal class ArrayConstant2 : NodeBase
         return values[row][column];
     }
 
-    public override void AppendTo(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell)
     {
         builder.Append('{');
         if (values != null)

@@ -51,12 +51,12 @@ internal class BoolToken : NodeBase
         get { return true; }
     }
 
-    public override BoolToken ResolveReference(FormulaCell cell)
+    public override BoolToken ResolveReference(FormulaEvaluationCell cell)
     {
         return this;
     }
 
-    public override NumberValue2 ToNumber(FormulaCell cell, MarkerKind kind)
+    public override NumberValue2 ToNumber(FormulaEvaluationCell cell, MarkerKind kind)
     {
         if (!FormulaHelpers.HasSecondFlag(kind))
             return null;
@@ -70,12 +70,12 @@ internal class BoolToken : NodeBase
         return new NumberValue2(number);
     }
 
-    public override TextCriteria Lookup(FormulaCell cell)
+    public override TextCriteria Lookup(FormulaEvaluationCell cell)
     {
         return new TextCriteria(FormulaParserConst.BoolToString(m_value));
     }
 
-    public override void AppendTo(StringBuilder resultString, FormulaCell cell)
+    public override void AppendTo(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append(FormulaParserConst.BoolToString(m_value));
     }

@@ -84,7 +84,7 @@ internal class BufferCursor : FormulaParserBase
     }
   }
 
-  public override CellRange3 ParseRange(FormulaCell cell)
+  public override CellRange3 ParseRange(FormulaEvaluationCell cell)
   {
     switch (this.buffer[this.position])
     {
@@ -329,7 +329,7 @@ internal class BufferCursor : FormulaParserBase
     }
   }
 
-  public override ErrorToken ParseOperand(FormulaCell cell)
+  public override ErrorToken ParseOperand(FormulaEvaluationCell cell)
   {
     switch (this.buffer[this.position])
     {

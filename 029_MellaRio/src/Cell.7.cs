@@ -181,7 +181,7 @@ internal partial class Cell
         if (!attribute.IsHandleValid()) return state == 15;
         return attribute.GetHandle() == state;
     }
-    internal void WriteValue(IRangeFormatter value, FormulaCell formula, bool copyContext)
+    internal void WriteValue(IRangeFormatter value, FormulaEvaluationCell formula, bool copyContext)
     {
         if (value == null || value.__n4e07408562bedb8b60ce05c1())
         {
@@ -190,7 +190,7 @@ internal partial class Cell
         }
         if (copyContext)
         {
-            formula = new FormulaCell(formula);
+            formula = new FormulaEvaluationCell(formula);
             this.Attach(formula);
         }
         if (!formula.IsDirty)
@@ -268,7 +268,7 @@ internal partial class Cell
         }
         entry.adnn = value.Value();
     }
-    internal bool IsReadable(FormulaCell formula)
+    internal bool IsReadable(FormulaEvaluationCell formula)
     {
         switch (this.Mode())
         {
@@ -279,7 +279,7 @@ internal partial class Cell
                 return false;
         }
     }
-    internal bool Commit(FormulaCell formula)
+    internal bool Commit(FormulaEvaluationCell formula)
     {
         switch (this.Mode())
         {
@@ -293,7 +293,7 @@ internal partial class Cell
         }
         return false;
     }
-    internal IRangeFormatter ReadValue(FormulaCell formula)
+    internal IRangeFormatter ReadValue(FormulaEvaluationCell formula)
     {
         IRangeFormatter result = null;
         if (this.IsArray())
@@ -315,11 +315,11 @@ internal partial class Cell
         else result.__n5feceb66ffc86f38d952786c(new HandlerBinding());
         return result;
     }
-    internal IRangeFormatter CreateEmptyValue(FormulaCell formula)
+    internal IRangeFormatter CreateEmptyValue(FormulaEvaluationCell formula)
     {
         return FormulaHelpers.WrapValue(this.UnwrapValue(), formula);
     }
-    internal void Attach(FormulaCell formula)
+    internal void Attach(FormulaEvaluationCell formula)
     {
         if (!object.ReferenceEquals(formula.Range, this.context.Document()))
         {

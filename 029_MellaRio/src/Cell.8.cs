@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 internal partial class Cell {
-    private IRangeFormatter ParseFormula(FormulaCell A_0, bool A_1)
+    private IRangeFormatter ParseFormula(FormulaEvaluationCell A_0, bool A_1)
     {
         FormulaParser6 parser;
         byte[] data;
@@ -82,10 +82,10 @@ internal partial class Cell {
     [System.Runtime.CompilerServices.SpecialName]
     internal string Formula()
     {
-        return this.RenderFormula(new FormulaCell(context.Document()));
+        return this.RenderFormula(new FormulaEvaluationCell(context.Document()));
     }
 
-    internal string RenderFormula(FormulaCell prgc)
+    internal string RenderFormula(FormulaEvaluationCell prgc)
     {
         IRangeFormatter op;
         Attach(prgc);

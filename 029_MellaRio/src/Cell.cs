@@ -72,7 +72,7 @@ internal partial class Cell
 
 	internal void SaveAndRender(bool isDirty, FormatOptions options, bool isEnabled)
 	{
-		FormulaCell formula = new FormulaCell(context.Document());
+		FormulaEvaluationCell formula = new FormulaEvaluationCell(context.Document());
 		formula.IsEnabled = isEnabled;
 		formula.Options = options;
 		formula.IsDirty = isDirty;
@@ -80,7 +80,7 @@ internal partial class Cell
 		WriteRecord(formula);
 	}
 
-	internal void WriteRecord(FormulaCell formula)
+	internal void WriteRecord(FormulaEvaluationCell formula)
 	{
 		int num = 16;
 		if (IsArray())
@@ -166,7 +166,7 @@ internal partial class Cell
 		WriteValue(value, formula, false);
 	}
 
-	private SheetCellRegion ReadRecord(FormulaCell formula, bool rebuild)
+	private SheetCellRegion ReadRecord(FormulaEvaluationCell formula, bool rebuild)
 	{
 		int num = 9;
 		Attach(formula);
@@ -299,7 +299,7 @@ internal partial class Cell
 		return builder;
 	}
 
-	private IRangeFormatter ResolveRef(IRowCollection rows, FormulaCell formula, int row, int column)
+	private IRangeFormatter ResolveRef(IRowCollection rows, FormulaEvaluationCell formula, int row, int column)
 	{
 		IRangeFormatter value = FormulaHelpers.ReadSlice(rows, formula, OperandKind.Value, row, column);
 		while (value != null && value.__n5feceb66ffc86f38d952786c(formula) != OperandKind.Value)

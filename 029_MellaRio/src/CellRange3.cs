@@ -324,7 +324,7 @@ internal class CellRange3
 		return MatchesKey(other.key);
 	}
 
-	public bool Matches(CellRange3 other, FormulaCell cell)
+	public bool Matches(CellRange3 other, FormulaEvaluationCell cell)
 	{
 		if (firstRow != other.firstRow)
 		{
@@ -387,7 +387,7 @@ internal class CellRange3
 		return key.SheetIndex == address.SheetIndex;
 	}
 
-	internal bool MatchesKeyWith(CellAddress address, FormulaCell cell)
+	internal bool MatchesKeyWith(CellAddress address, FormulaEvaluationCell cell)
 	{
 		if (ReferenceEquals(key, address))
 		{

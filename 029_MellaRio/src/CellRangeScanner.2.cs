@@ -1,7 +1,7 @@
 using System.Collections;
 
 internal partial class CellRangeScanner {
-    internal ArrayList FindCells(Node condition, bool useBaseBounds, FormulaCell context) {
+    internal ArrayList FindCells(Node condition, bool useBaseBounds, FormulaEvaluationCell context) {
         var matches = new ArrayList();
         var bounds = default(RangeBounds);
         if (useBaseBounds) {

@@ -4,7 +4,7 @@ internal class CellRefParser
     /// IsActive picks A1 parsing; otherwise the text is read as row/column-number notation. Every
     /// parser returns null, never throws, on text it rejects.
     /// </summary>
-    public static CellRange3 ParseReference(FormulaCell cell, char[] chars, int start, int end, AccessKind kind)
+    public static CellRange3 ParseReference(FormulaEvaluationCell cell, char[] chars, int start, int end, AccessKind kind)
     {
         if (cell.IsActive)
         {
@@ -14,7 +14,7 @@ internal class CellRefParser
         return ParseR1C1Reference(cell, chars, start, end, kind);
     }
 
-    public static CellRange3 ParseA1Reference(FormulaCell cell, char[] chars, int start, int end, AccessKind kind)
+    public static CellRange3 ParseA1Reference(FormulaEvaluationCell cell, char[] chars, int start, int end, AccessKind kind)
     {
         CellRange3 range = ParseA1Part(cell, chars, start, end);
         if (range == null)
@@ -77,7 +77,7 @@ internal class CellRefParser
         range.Locked(true);
     }
 
-    private static void UseLastRow(CellRange3 range, FormulaCell cell)
+    private static void UseLastRow(CellRange3 range, FormulaEvaluationCell cell)
     {
         range.FirstRow(cell.MaxRows());
         range.IsVisible(true);
@@ -85,7 +85,7 @@ internal class CellRefParser
         range.Selected(true);
     }
 
-    private static void UseLastColumn(CellRange3 range, FormulaCell cell)
+    private static void UseLastColumn(CellRange3 range, FormulaEvaluationCell cell)
     {
         range.FirstColumn(cell.MaxColumns());
         range.Enabled(true);
@@ -97,7 +97,7 @@ internal class CellRefParser
     /// Columns are read as base-26 letters with A as 1, so "AB" gives 1*26+2 = 28 and becomes index
     /// 27. Rows are 1-based digits and are stored 0-based.
     /// </summary>
-    public static CellRange3 ParseA1Part(FormulaCell cell, char[] chars, int start, int end)
+    public static CellRange3 ParseA1Part(FormulaEvaluationCell cell, char[] chars, int start, int end)
     {
         bool absoluteColumn = chars[start] == '$';
         if (absoluteColumn)
@@ -206,7 +206,7 @@ internal class CellRefParser
         return range;
     }
 
-    public static CellRange3 ParseR1C1Reference(FormulaCell cell, char[] chars, int start, int end, AccessKind kind)
+    public static CellRange3 ParseR1C1Reference(FormulaEvaluationCell cell, char[] chars, int start, int end, AccessKind kind)
     {
         CellRange3 range = ParseR1C1Part(cell, chars, start, end);
         if (range == null)
@@ -267,7 +267,7 @@ internal class CellRefParser
     /// is true. Absolute numbers are 1-based; bracketed or missing numbers are offsets from
     /// cell.Row or cell.Column.
     /// </summary>
-    public static CellRange3 ParseR1C1Part(FormulaCell cell, char[] chars, int start, int end)
+    public static CellRange3 ParseR1C1Part(FormulaEvaluationCell cell, char[] chars, int start, int end)
     {
         int row = -1;
         int column = -1;

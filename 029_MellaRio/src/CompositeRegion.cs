@@ -13,7 +13,7 @@ internal class CompositeRegion : IRowCollection
 
 	private int current;
 
-	public CompositeRegion(ReferenceToken token, FormulaCell cell, OperandKind kind)
+	public CompositeRegion(ReferenceToken token, FormulaEvaluationCell cell, OperandKind kind)
 	{
 		// -1 means no enumeration is active until Reset is called.
 		current = -1;
@@ -285,7 +285,7 @@ internal class CompositeRegion : IRowCollection
 		}
 	}
 
-	private void Collect(IRangeFormatter token, FormulaCell cell, OperandKind kind, ArrayList list)
+	private void Collect(IRangeFormatter token, FormulaEvaluationCell cell, OperandKind kind, ArrayList list)
 	{
 		if (token != null)
 		{

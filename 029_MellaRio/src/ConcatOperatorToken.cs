@@ -8,7 +8,7 @@ internal class ConcatOperatorToken : Node
         return (byte)8;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         builder.Append(RecordTableEnumerator.b("", 18));
     }
@@ -18,7 +18,7 @@ internal class ConcatOperatorToken : Node
         return 5;
     }
 
-    protected override IRangeFormatter Compute(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
     {
         string leftText = null;
         IRangeFormatter operand = this.LeftChild();

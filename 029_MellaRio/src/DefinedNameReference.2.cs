@@ -34,7 +34,7 @@ internal partial class DefinedNameReference : NodeBase
 		return this.source;
 	}
 
-	public override OperandKind Evaluate(FormulaCell cell)
+	public override OperandKind Evaluate(FormulaEvaluationCell cell)
 	{
 		if (this.IsExternal())
 		{
@@ -78,7 +78,7 @@ internal partial class DefinedNameReference : NodeBase
 		return true;
 	}
 
-	public virtual IRangeFormatter Calculate(FormulaCell cell)
+	public virtual IRangeFormatter Calculate(FormulaEvaluationCell cell)
 	{
 		if (this.owner != null && this.owner.IsEnabledFor(cell))
 		{
@@ -111,7 +111,7 @@ internal partial class DefinedNameReference : NodeBase
 		return result;
 	}
 
-	public override IRangeFormatter Bind(FormulaCell cell)
+	public override IRangeFormatter Bind(FormulaEvaluationCell cell)
 	{
 		if (this.resolver != null && !this.resolver.IsReadable(cell))
 		{
@@ -174,7 +174,7 @@ internal partial class DefinedNameReference : NodeBase
 		return result;
 	}
 
-	private IRangeFormatter ResolveOperand(IRangeFormatter operand, FormulaCell cell)
+	private IRangeFormatter ResolveOperand(IRangeFormatter operand, FormulaEvaluationCell cell)
 	{
 		if (this.resolver != null)
 		{
@@ -194,7 +194,7 @@ internal partial class DefinedNameReference : NodeBase
 		return this.AdjustSheetReference(operand, cell);
 	}
 
-	private IRangeFormatter AdjustSheetReference(IRangeFormatter operand, FormulaCell cell)
+	private IRangeFormatter AdjustSheetReference(IRangeFormatter operand, FormulaEvaluationCell cell)
 	{
 		if (operand == null)
 		{
@@ -237,9 +237,9 @@ internal partial class DefinedNameReference : NodeBase
 		return operand;
 	}
 
-	private FormulaCell CreateContext(FormulaCell cell)
+	private FormulaEvaluationCell CreateContext(FormulaEvaluationCell cell)
 	{
-		FormulaCell context = new FormulaCell(cell);
+		FormulaEvaluationCell context = new FormulaEvaluationCell(cell);
 		if (this.resolver != null)
 		{
 			this.resolver.Attach(context);
@@ -251,7 +251,7 @@ internal partial class DefinedNameReference : NodeBase
 		return context;
 	}
 
-	private IRangeFormatter ParseDefinition(FormulaCell cell)
+	private IRangeFormatter ParseDefinition(FormulaEvaluationCell cell)
 	{
 		IRangeFormatter cached = cell.GetCachedBlock(this.source);
 		if (cached != null)
@@ -261,7 +261,7 @@ internal partial class DefinedNameReference : NodeBase
 		return new FormulaParser6(cell).ParseToken(this.GetData(), 0, -1, false);
 	}
 
-	public override IRowCollection Resolve(FormulaCell cell, OperandKind kind)
+	public override IRowCollection Resolve(FormulaEvaluationCell cell, OperandKind kind)
 	{
 		cell = this.CreateContext(cell);
 		IRangeFormatter result = this.ResolveOperand(this.Bind(cell), cell);
@@ -272,7 +272,7 @@ internal partial class DefinedNameReference : NodeBase
 		return result.Resolve(cell, kind);
 	}
 
-	public override IRangeFormatter EvaluateOffset(int row, int column, FormulaCell cell)
+	public override IRangeFormatter EvaluateOffset(int row, int column, FormulaEvaluationCell cell)
 	{
 		IRangeFormatter result = this.Bind(cell);
 		if (result == null)
@@ -282,7 +282,7 @@ internal partial class DefinedNameReference : NodeBase
 		return result.EvaluateOffset(row, column, cell);
 	}
 
-	private IRangeFormatter ParseFormula(FormulaCell cell, bool flag)
+	private IRangeFormatter ParseFormula(FormulaEvaluationCell cell, bool flag)
 	{
 		byte[] data = this.GetData();
 		if (data == null)
@@ -352,7 +352,7 @@ internal partial class DefinedNameReference : NodeBase
 		return ((CellRecord)this.source).Data();
 	}
 
-	private int GetRank(FormulaCell cell, OperandKind kind)
+	private int GetRank(FormulaEvaluationCell cell, OperandKind kind)
 	{
 		IRangeFormatter definition = this.ParseDefinition(cell);
 		if (definition == null)
@@ -362,7 +362,7 @@ internal partial class DefinedNameReference : NodeBase
 		return this.GetOperandRank(cell, definition, kind);
 	}
 
-	private int GetOperandRank(FormulaCell cell, IRangeFormatter operand, OperandKind kind)
+	private int GetOperandRank(FormulaEvaluationCell cell, IRangeFormatter operand, OperandKind kind)
 	{
 		switch (operand.DataType())
 		{
@@ -462,7 +462,7 @@ internal partial class DefinedNameReference : NodeBase
 		}
 	}
 
-	public override void AppendTo(StringBuilder builder, FormulaCell cell)
+	public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell)
 	{
 		if (this.nameIndex > 0)
 		{

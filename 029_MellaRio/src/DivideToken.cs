@@ -10,7 +10,7 @@ internal class DivideToken : BinaryExpression
         get { return 6; }
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void ToString(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("/");
     }

@@ -13,7 +13,7 @@ internal class EqualToken : NodeResolver
         return 11;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 11;
         builder.Append(RecordTableEnumerator.b("", key));

@@ -56,7 +56,7 @@ internal class ErrorToken : NodeBase
         return true;
     }
 
-    public override void AppendTo(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    public override void AppendTo(System.Text.StringBuilder sb, FormulaEvaluationCell referenceSheet)
     {
         // external reference?
         if (m_sheet != null)

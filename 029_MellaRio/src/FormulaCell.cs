@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections;
 
-internal class FormulaCell
+internal class FormulaEvaluationCell
 {
 	#region Fields
 
@@ -40,22 +40,22 @@ internal class FormulaCell
 
 	#region Constructors
 
-	static FormulaCell()
+	static FormulaEvaluationCell()
 	{
 		frameLimitError = new RecordParseException();
 	}
 
-	public FormulaCell(Workbook2 workbook)
+	public FormulaEvaluationCell(Workbook2 workbook)
 	{
 		Initialize(workbook);
 	}
 
-	public FormulaCell(Worksheet2 worksheet)
+	public FormulaEvaluationCell(Worksheet2 worksheet)
 	{
 		Initialize(worksheet);
 	}
 
-	public FormulaCell(Workbook2 workbook, BuiltinFormat format)
+	public FormulaEvaluationCell(Workbook2 workbook, BuiltinFormat format)
 	{
 		Initialize(workbook);
 		state.Flags = format;
@@ -65,7 +65,7 @@ internal class FormulaCell
 		}
 	}
 
-	public FormulaCell(FormulaCell other)
+	public FormulaEvaluationCell(FormulaEvaluationCell other)
 	{
 		Mode = other.Mode;
 		Context = other.Context;

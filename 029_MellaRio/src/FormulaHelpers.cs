@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal abstract class FormulaHelpers
 {
-	public static IRangeFormatter ReadSlice(IRowCollection rows, FormulaCell context, OperandKind kind, int rowIndex, int columnIndex)
+	public static IRangeFormatter ReadSlice(IRowCollection rows, FormulaEvaluationCell context, OperandKind kind, int rowIndex, int columnIndex)
 	{
 		if (rows == null)
 		{
@@ -48,7 +48,7 @@ internal abstract class FormulaHelpers
 		return result;
 	}
 
-	public static NumberValue2 ParseNumberOrDate(string text, FormulaCell context)
+	public static NumberValue2 ParseNumberOrDate(string text, FormulaEvaluationCell context)
 	{
 		Annotation entry = RecordParser3.ResolveEntry(text, context.Source().GetFormatInfo());
 		if (entry == null)
@@ -67,7 +67,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static NumberValue2 ParseCellValue(string text, FormulaCell context)
+	public static NumberValue2 ParseCellValue(string text, FormulaEvaluationCell context)
 	{
 		Annotation entry = RecordParser3.ResolveEntry(text, context.Source().GetFormatInfo());
 		if (entry == null)
@@ -82,7 +82,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static Node ParseToken(IRangeFormatter criteria, FormulaCell context)
+	public static Node ParseToken(IRangeFormatter criteria, FormulaEvaluationCell context)
 	{
 		Node node;
 		if (criteria != null)
@@ -188,13 +188,13 @@ internal abstract class FormulaHelpers
 		return node;
 	}
 
-	public static void ApplyContext(Cell cell, FormulaCell context)
+	public static void ApplyContext(Cell cell, FormulaEvaluationCell context)
 	{
-		FormulaCell copy = new FormulaCell(context);
+		FormulaEvaluationCell copy = new FormulaEvaluationCell(context);
 		cell.WriteRecord(copy);
 	}
 
-	public static IRangeFormatter ResolveSource(Cell cell, FormulaCell context)
+	public static IRangeFormatter ResolveSource(Cell cell, FormulaEvaluationCell context)
 	{
 		if (cell == null)
 		{
@@ -202,17 +202,17 @@ internal abstract class FormulaHelpers
 		}
 		if (cell.IsRecord() && cell.IsReadable(context))
 		{
-			return cell.ReadValue(new FormulaCell(context));
+			return cell.ReadValue(new FormulaEvaluationCell(context));
 		}
 		return cell.CreateEmptyValue(context);
 	}
 
-	public static IRangeFormatter FromDateTime(DateTime value, FormulaCell context)
+	public static IRangeFormatter FromDateTime(DateTime value, FormulaEvaluationCell context)
 	{
 		return context.CreateDateValue(value);
 	}
 
-	public static IRangeFormatter WrapValue(object value, FormulaCell context)
+	public static IRangeFormatter WrapValue(object value, FormulaEvaluationCell context)
 	{
 		if (value == null)
 		{
@@ -263,7 +263,7 @@ internal abstract class FormulaHelpers
 		}
 	}
 
-	public static int CompareValues(IRangeFormatter left, IRangeFormatter right, FormulaCell context, bool ignoreCase)
+	public static int CompareValues(IRangeFormatter left, IRangeFormatter right, FormulaEvaluationCell context, bool ignoreCase)
 	{
 		if (left != null)
 		{
@@ -401,7 +401,7 @@ internal abstract class FormulaHelpers
 		return 1;
 	}
 
-	public static bool MatchesCriteria(IRangeFormatter value, Node criteria, FormulaCell context)
+	public static bool MatchesCriteria(IRangeFormatter value, Node criteria, FormulaEvaluationCell context)
 	{
 		IRangeFormatter operand = criteria.RightChild();
 		if (operand != null)
@@ -544,7 +544,7 @@ internal abstract class FormulaHelpers
 		return (flags & MarkerKind.Third) != 0;
 	}
 
-	public static ErrorToken FillDoubles(IRangeFormatter[] args, FormulaCell context, int offset, double[] values, MarkerKind flags)
+	public static ErrorToken FillDoubles(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, double[] values, MarkerKind flags)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -576,7 +576,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillBooleans(IRangeFormatter[] args, FormulaCell context, int offset, bool[] values)
+	public static ErrorToken FillBooleans(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, bool[] values)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -604,7 +604,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillStrings(IRangeFormatter[] args, FormulaCell context, int offset, string[] values)
+	public static ErrorToken FillStrings(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, string[] values)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -632,7 +632,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillDates(IRangeFormatter[] args, FormulaCell context, int offset, DateTime[] values, MarkerKind flags)
+	public static ErrorToken FillDates(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, DateTime[] values, MarkerKind flags)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -668,7 +668,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillSeries(IRangeFormatter[] args, FormulaCell context, int offset, ComplexNumber[] values)
+	public static ErrorToken FillSeries(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, ComplexNumber[] values)
 	{
 		string units = null;
 		for (int i = 0; i < values.Length; i++)
@@ -714,7 +714,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillArrays(IRangeFormatter[] args, FormulaCell context, int offset, IRowCollection[] values, OperandKind kind, int errorCode)
+	public static ErrorToken FillArrays(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, IRowCollection[] values, OperandKind kind, int errorCode)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -740,7 +740,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillMatrix(IRangeFormatter[] args, FormulaCell context, int offset, double[][] matrix, MarkerKind flags, int errorCode, bool fill, double fillValue)
+	public static ErrorToken FillMatrix(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, double[][] matrix, MarkerKind flags, int errorCode, bool fill, double fillValue)
 	{
 		for (int i = 0; i < matrix.Length; i++)
 		{
@@ -791,7 +791,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken FillCube(IRangeFormatter[] args, FormulaCell context, int offset, double[][][] cube, MarkerKind flags, int errorCode, double fillValue)
+	public static ErrorToken FillCube(IRangeFormatter[] args, FormulaEvaluationCell context, int offset, double[][][] cube, MarkerKind flags, int errorCode, double fillValue)
 	{
 		for (int i = 0; i < cube.Length; i++)
 		{
@@ -838,7 +838,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static IRangeFormatter ReadVector(IRowCollection rows, double[] values, FormulaCell context, MarkerKind flags, int errorCode, bool keepPositions)
+	public static IRangeFormatter ReadVector(IRowCollection rows, double[] values, FormulaEvaluationCell context, MarkerKind flags, int errorCode, bool keepPositions)
 	{
 		int count = 0;
 		bool fillBlanks = HasThirdFlag(flags);
@@ -914,7 +914,7 @@ internal abstract class FormulaHelpers
 		return new NumberValue2(count);
 	}
 
-	public static ErrorToken ReadMatrix(IRowCollection rows, double[][] matrix, FormulaCell context, MarkerKind flags, int errorCode)
+	public static ErrorToken ReadMatrix(IRowCollection rows, double[][] matrix, FormulaEvaluationCell context, MarkerKind flags, int errorCode)
 	{
 		int row = 0;
 		int column = 0;
@@ -1034,7 +1034,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static ErrorToken ReadObjectMatrix(IRowCollection rows, IRangeFormatter[][] matrix, FormulaCell context, MarkerKind flags, int errorCode)
+	public static ErrorToken ReadObjectMatrix(IRowCollection rows, IRangeFormatter[][] matrix, FormulaEvaluationCell context, MarkerKind flags, int errorCode)
 	{
 		int row = 0;
 		int column = 0;
@@ -1154,7 +1154,7 @@ internal abstract class FormulaHelpers
 		return null;
 	}
 
-	public static IRangeFormatter Dereference(IRangeFormatter value, FormulaCell context)
+	public static IRangeFormatter Dereference(IRangeFormatter value, FormulaEvaluationCell context)
 	{
 		if (value == null)
 		{
@@ -1172,7 +1172,7 @@ internal abstract class FormulaHelpers
 		return value;
 	}
 
-	public static IRangeFormatter ResolveOrEmpty(IRangeFormatter value, FormulaCell context)
+	public static IRangeFormatter ResolveOrEmpty(IRangeFormatter value, FormulaEvaluationCell context)
 	{
 		value = ResolveNested(value, context);
 		if (value != null)
@@ -1182,7 +1182,7 @@ internal abstract class FormulaHelpers
 		return ErrorToken.NotAvailable;
 	}
 
-	public static IRangeFormatter ResolveNested(IRangeFormatter value, FormulaCell context)
+	public static IRangeFormatter ResolveNested(IRangeFormatter value, FormulaEvaluationCell context)
 	{
 		if (value == null)
 		{

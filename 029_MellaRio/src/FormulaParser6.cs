@@ -8,10 +8,10 @@ using System.Text;
 /// </summary>
 internal class FormulaParser6
 {
-	private FormulaCell cell;
+	private FormulaEvaluationCell cell;
 	private FormulaParserBase reader;
 
-	public FormulaParser6(FormulaCell cell)
+	public FormulaParser6(FormulaEvaluationCell cell)
 	{
 		this.cell = cell;
 		if (this.cell.IsExtendedFormat)

@@ -9,7 +9,7 @@ internal abstract class FormulaParserBase
 
 	public abstract void Load(byte[] buffer, int offset, int count);
 
-	public abstract CellRange3 ParseRange(FormulaCell cell);
+	public abstract CellRange3 ParseRange(FormulaEvaluationCell cell);
 
 	public abstract IRangeFormatter[][] GetRows();
 

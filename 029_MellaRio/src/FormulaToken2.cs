@@ -35,7 +35,7 @@ internal class FormulaToken2 : NodeBase {
     #endregion
 
     #region Methods
-    public override IRangeFormatter Bind ( FormulaCell cell ) {
+    public override IRangeFormatter Bind ( FormulaEvaluationCell cell ) {
         byte tokenType = m_data[m_offset];
         if ( tokenType != 24 )
             return null;
@@ -55,7 +55,7 @@ internal class FormulaToken2 : NodeBase {
         return new ErrorToken ( ErrorValue2.InvalidReference );
     }
 
-    public override void AppendTo ( StringBuilder builder, FormulaCell cell ) {
+    public override void AppendTo ( StringBuilder builder, FormulaEvaluationCell cell ) {
         byte tokenType = m_data[m_offset];
         if ( tokenType != 24 )
             return;

@@ -13,7 +13,7 @@ internal class GreaterOrEqualToken : NodeResolver
         return 12;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 7;
         builder.Append(RecordTableEnumerator.b("", key));

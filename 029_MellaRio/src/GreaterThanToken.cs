@@ -13,7 +13,7 @@ internal class GreaterThanToken : NodeResolver
         return 13;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 14;
         builder.Append(RecordTableEnumerator.b("", key));

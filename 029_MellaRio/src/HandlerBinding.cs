@@ -6,7 +6,7 @@ internal class HandlerBinding
 
 	private bool isBound;
 
-	public bool IsEnabledFor(FormulaCell cell)
+	public bool IsEnabledFor(FormulaEvaluationCell cell)
 	{
 		return isBound;
 	}
@@ -21,7 +21,7 @@ internal class HandlerBinding
 		handler = value;
 	}
 
-	public void Bind(FormulaCell cell, IRangeFormatter formatter)
+	public void Bind(FormulaEvaluationCell cell, IRangeFormatter formatter)
 	{
 		isBound = true;
 		handler = formatter;

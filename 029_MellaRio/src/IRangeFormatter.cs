@@ -24,16 +24,16 @@ internal interface IRangeFormatter
     IRangeFormatter Root();
 
     // Other methods
-    void AppendTo(StringBuilder builder, FormulaCell cell);
+    void AppendTo(StringBuilder builder, FormulaEvaluationCell cell);
 
     /// <summary>
-    /// Bind, Resolve and Offset each take the FormulaCell that gives the context for the result.
+    /// Bind, Resolve and Offset each take the FormulaEvaluationCell that gives the context for the result.
     /// </summary>
-    IRangeFormatter Bind(FormulaCell cell);
+    IRangeFormatter Bind(FormulaEvaluationCell cell);
 
-    IRangeFormatter Resolve(FormulaCell cell);
+    IRangeFormatter Resolve(FormulaEvaluationCell cell);
 
-    IRowCollection GetRows(FormulaCell cell, OperandKind kind);
+    IRowCollection GetRows(FormulaEvaluationCell cell, OperandKind kind);
 
     [System.Runtime.CompilerServices.SpecialName]
     HandlerBinding Items();
@@ -52,7 +52,7 @@ internal interface IRangeFormatter
     [System.Runtime.CompilerServices.SpecialName]
     Cell CreateLink();
 
-    IRangeFormatter Offset(int rowOffset, int columnOffset, FormulaCell cell);
+    IRangeFormatter Offset(int rowOffset, int columnOffset, FormulaEvaluationCell cell);
 
     bool Contains(int row, int column);
 }

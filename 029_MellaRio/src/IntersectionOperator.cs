@@ -8,7 +8,7 @@ internal class IntersectionOperator : ReducibleNode
         return 15;
     }
 
-    public override void AppendOperator(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    public override void AppendOperator(System.Text.StringBuilder sb, FormulaEvaluationCell referenceSheet)
     {
         const string Flag = "W:W";
         sb.Append(Flag);
@@ -19,7 +19,7 @@ internal class IntersectionOperator : ReducibleNode
         return 5;
     }
 
-    protected override IRangeFormatter Combine(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
+    protected override IRangeFormatter Combine(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaEvaluationCell refSheet)
     {
         if (thisSheet == null || thisSheet.RowIndex == thisSheet.SheetIndex)
         {

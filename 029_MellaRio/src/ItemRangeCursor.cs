@@ -18,7 +18,7 @@ internal class ItemRangeCursor : IRowCollection
 
 	private readonly Track track;
 
-	private readonly FormulaCell cell;
+	private readonly FormulaEvaluationCell cell;
 
 	private int position;
 
@@ -26,7 +26,7 @@ internal class ItemRangeCursor : IRowCollection
 
 	private IRangeFormatter currentValue;
 
-	public ItemRangeCursor(FormulaCell cell, Track track, int firstColumn, int lastColumn)
+	public ItemRangeCursor(FormulaEvaluationCell cell, Track track, int firstColumn, int lastColumn)
 	{
 		this.cell = cell;
 		this.track = track;

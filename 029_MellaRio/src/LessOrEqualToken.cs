@@ -13,7 +13,7 @@ internal class LessOrEqualToken : NodeResolver
         return 10;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 9;
         builder.Append(RecordTableEnumerator.b("", key));

@@ -13,7 +13,7 @@ internal class LessThanToken : NodeResolver
         return 9;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 5;
         builder.Append(RecordTableEnumerator.b("", key));

@@ -4,13 +4,13 @@
 /// </summary>
 class LinearRegion : SparseRangeBase
 {
-    FormulaCell owner;
+    FormulaEvaluationCell owner;
     int firstRow;
     int firstColumn;
     int rowCount;
     CellAddress address;
 
-    public LinearRegion(FormulaCell cell, CellRange3 range)
+    public LinearRegion(FormulaEvaluationCell cell, CellRange3 range)
     {
         owner = cell;
         firstRow = range.FirstRow();

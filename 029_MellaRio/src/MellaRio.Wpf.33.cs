@@ -255,22 +255,22 @@ internal partial class CellFormatWriter : ValueWriterBase {
 }
 
 internal partial class BinaryFormula : PatternMatcher {
-    public BinaryFormula(Node node, FormulaCell cell, OperandKind kind) : base(cell, CreateOperands(node.LeftChild(), node.RightChild(), cell, kind)) {
+    public BinaryFormula(Node node, FormulaEvaluationCell cell, OperandKind kind) : base(cell, CreateOperands(node.LeftChild(), node.RightChild(), cell, kind)) {
         operandKind = kind;
         options = node.OptionFlags();
     }
 
-    public BinaryFormula(byte flags, IRangeFormatter left, IRangeFormatter right, FormulaCell cell, OperandKind kind) : base(cell, CreateOperands(left, right, cell, kind)) {
+    public BinaryFormula(byte flags, IRangeFormatter left, IRangeFormatter right, FormulaEvaluationCell cell, OperandKind kind) : base(cell, CreateOperands(left, right, cell, kind)) {
         operandKind = kind;
         options = flags;
     }
 
-    private BinaryFormula(byte flags, FormulaCell cell, IRowCollection left, IRowCollection right, OperandKind kind) : base(cell, new IRowCollection[] { left, right }) {
+    private BinaryFormula(byte flags, FormulaEvaluationCell cell, IRowCollection left, IRowCollection right, OperandKind kind) : base(cell, new IRowCollection[] { left, right }) {
         operandKind = kind;
         options = flags;
     }
 
-    private static IRowCollection[] CreateOperands(IRangeFormatter left, IRangeFormatter right, FormulaCell cell, OperandKind kind) {
+    private static IRowCollection[] CreateOperands(IRangeFormatter left, IRangeFormatter right, FormulaEvaluationCell cell, OperandKind kind) {
         IRowCollection[] operands = new IRowCollection[2];
         if (left != null) {
             operands[0] = left.ToRowCollection(cell, kind);
@@ -345,19 +345,19 @@ internal partial class NumberValue2 : NodeBase {
         }
     }
 
-    public override NumberValue2 Adjust(FormulaCell cell, MarkerKind kind) {
+    public override NumberValue2 Adjust(FormulaEvaluationCell cell, MarkerKind kind) {
         return this;
     }
 
-    public override TextCriteria Lookup(FormulaCell cell) {
+    public override TextCriteria Lookup(FormulaEvaluationCell cell) {
         return new TextCriteria(number.ToString());
     }
 
-    public override BoolToken ToBoolean(FormulaCell cell) {
+    public override BoolToken ToBoolean(FormulaEvaluationCell cell) {
         return new BoolToken(!(number == 0d));
     }
 
-    public override void AppendTo(StringBuilder builder, FormulaCell cell) {
+    public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell) {
         if (number >= 1e+21 || Math.Abs(number) <= 1e-21) {
             builder.Append(number.ToString());
             return;

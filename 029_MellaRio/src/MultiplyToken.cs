@@ -10,7 +10,7 @@ internal class MultiplyToken : BinaryExpression
         get { return 5; }
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void ToString(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("*");
     }

@@ -6,7 +6,7 @@ using System.Text;
 /// </summary>
 internal abstract class NodeBase : IRangeFormatter
 {
-    public abstract void AppendTo(StringBuilder builder, FormulaCell cell);
+    public abstract void AppendTo(StringBuilder builder, FormulaEvaluationCell cell);
 
     public abstract byte TokenCode();
 
@@ -35,18 +35,18 @@ internal abstract class NodeBase : IRangeFormatter
       return this;
     }
 
-    public virtual OperandKind GetMode(FormulaCell cell) {
+    public virtual OperandKind GetMode(FormulaEvaluationCell cell) {
       return OperandKind.Value;
     }
 
-    public virtual IRangeFormatter Bind(FormulaCell cell) {
+    public virtual IRangeFormatter Bind(FormulaEvaluationCell cell) {
       return this;
     }
 
     /// <summary>
     /// With a link, the value is read back from the linked cell instead of being bound here.
     /// </summary>
-    public virtual IRangeFormatter Evaluate(FormulaCell cell) {
+    public virtual IRangeFormatter Evaluate(FormulaEvaluationCell cell) {
       Cell link = CreateLink();
       if (link != null) {
         if (link.Commit(cell)) {
@@ -74,7 +74,7 @@ internal abstract class NodeBase : IRangeFormatter
       return false;
     }
 
-    public virtual IRangeFormatter ElementAt(int row, int column, FormulaCell cell)
+    public virtual IRangeFormatter ElementAt(int row, int column, FormulaEvaluationCell cell)
     {
       return this;
     }
@@ -83,7 +83,7 @@ internal abstract class NodeBase : IRangeFormatter
     /// A null result becomes an empty number only when the marker has the third flag; otherwise
     /// null means no number.
     /// </summary>
-    public virtual NumberValue2 ToNumber(FormulaCell cell, MarkerKind marker)
+    public virtual NumberValue2 ToNumber(FormulaEvaluationCell cell, MarkerKind marker)
     {
       IRangeFormatter value = Evaluate(cell);
       if (value == null) {
@@ -96,24 +96,24 @@ internal abstract class NodeBase : IRangeFormatter
       return value.ToNumber(cell, marker);
     }
 
-    public virtual TextCriteria Lookup(FormulaCell cell) {
+    public virtual TextCriteria Lookup(FormulaEvaluationCell cell) {
       IRangeFormatter value = Evaluate(cell);
       if (value == null || value == this) return null;
       return value.Lookup(cell);
     }
 
-    public virtual BoolToken ToBool(FormulaCell cell) {
+    public virtual BoolToken ToBool(FormulaEvaluationCell cell) {
       IRangeFormatter value = Evaluate(cell);
       if (value == null || value == this) return null;
       return value.ToBool(cell);
     }
 
-    public virtual IRowCollection GetRows(FormulaCell cell, OperandKind kind)
+    public virtual IRowCollection GetRows(FormulaEvaluationCell cell, OperandKind kind)
     {
       return new EmptyCursor(this);
     }
 
-    public virtual string ToString(FormulaCell cell)
+    public virtual string ToString(FormulaEvaluationCell cell)
     {
       StringBuilder builder = new StringBuilder();
       AppendTo(builder, cell);

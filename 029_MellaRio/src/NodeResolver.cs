@@ -6,7 +6,7 @@ internal abstract class NodeResolver : Node
 	/// An operand of data type 0 is returned as the result; the left one is checked first, so it
 	/// wins when both are of that type.
 	/// </summary>
-	protected override IRangeFormatter Compute(FormulaCell cell)
+	protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
 	{
 		IRangeFormatter left = LeftChild();
 		if (left != null)

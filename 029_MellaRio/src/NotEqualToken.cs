@@ -13,7 +13,7 @@ internal class NotEqualToken : NodeResolver
         return 14;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int key = 1;
         builder.Append(RecordTableEnumerator.b("", key));

@@ -9,7 +9,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 {
     #region Fields
 
-    protected readonly FormulaCell Context;
+    protected readonly FormulaEvaluationCell Context;
     protected readonly IRowCollection[] Elements;
     private readonly int firstRow;
     private readonly int lastRow;
@@ -48,7 +48,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 
     #region Constructors
 
-    public PatternMatcher(FormulaCell context, IRowCollection[] elements)
+    public PatternMatcher(FormulaEvaluationCell context, IRowCollection[] elements)
     {
         Context = context;
         Elements = elements;

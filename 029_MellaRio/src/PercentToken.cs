@@ -10,7 +10,7 @@ internal class PercentToken : ScalarExpression
         return 20;
     }
 
-    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("%");
     }

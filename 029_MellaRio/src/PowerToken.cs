@@ -11,7 +11,7 @@ internal class PowerToken : BinaryExpression
         get { return 7; }
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void ToString(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("^");
     }

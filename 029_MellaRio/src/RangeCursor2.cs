@@ -23,7 +23,7 @@ internal class RangeCursor2 : IRowCollection
 
     private readonly int usedLastColumn;
 
-    private readonly FormulaCell formulaCell;
+    private readonly FormulaEvaluationCell formulaCell;
 
     private readonly CellRunList rows;
 
@@ -45,7 +45,7 @@ internal class RangeCursor2 : IRowCollection
 
     private IRangeFormatter current;
 
-    public RangeCursor2(FormulaCell formulaCell, Allocator allocator, int firstRow, int firstColumn, int lastRow, int lastColumn)
+    public RangeCursor2(FormulaEvaluationCell formulaCell, Allocator allocator, int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
         this.formulaCell = formulaCell;
         rows = allocator.Cells();

@@ -14,11 +14,11 @@ internal partial class ReferenceFormatter
             A_1.Append(A_0.SheetIndex);
         }
     }
-    public static void AppendFormulaPart(FormulaCell A_0, int A_1, StringBuilder A_2)
+    public static void AppendFormulaPart(FormulaEvaluationCell A_0, int A_1, StringBuilder A_2)
     {
         AppendReferenceToken(A_0, A_0.Table().rgr().klz(A_1), A_2);
     }
-    public static void AppendReferenceToken(FormulaCell A_0, CellAddress A_1, StringBuilder A_2)
+    public static void AppendReferenceToken(FormulaEvaluationCell A_0, CellAddress A_1, StringBuilder A_2)
     {
         WorkbookContext rgVar = A_0.Table();
         int num = A_1.ColumnIndex;
@@ -61,7 +61,7 @@ internal partial class ReferenceFormatter
         }
         A_2.Append(A_0.QuoteString(text));
     }
-    public static void AppendExternalReference(FormulaCell A_0, int A_1, int A_2, int A_3, StringBuilder A_4)
+    public static void AppendExternalReference(FormulaEvaluationCell A_0, int A_1, int A_2, int A_3, StringBuilder A_4)
     {
         WorkbookContext rgVar = A_0.Table();
         Hyperlink3 alqVar = rgVar.rgg().ahio(A_1);
@@ -145,7 +145,7 @@ internal partial class ReferenceFormatter
         }
         A_4.Append('\'');
     }
-    public static bool RequiresQuoting(string A_0, FormulaCell A_1)
+    public static bool RequiresQuoting(string A_0, FormulaEvaluationCell A_1)
     {
         if (A_0 == null || A_0.Equals(""))
         {
@@ -187,7 +187,7 @@ internal partial class ReferenceFormatter
         }
         return ParsesAsReference(A_1, array, 0, array.Length);
     }
-    public static bool ParsesAsReference(FormulaCell A_0, char[] A_1, int A_2, int A_3)
+    public static bool ParsesAsReference(FormulaEvaluationCell A_0, char[] A_1, int A_2, int A_3)
     {
         CellRange3 fptVar = CellRefParser.ParseA1Part(A_0, A_1, 0, A_1.Length);
         if (fptVar != null && fptVar.FirstRow() > -1 && fptVar.FirstColumn() > -1)
@@ -201,7 +201,7 @@ internal partial class ReferenceFormatter
     {
         return A_0.IndexOf(' ') > -1;
     }
-    public static bool IsBracketedReference(string A_0, FormulaCell A_1)
+    public static bool IsBracketedReference(string A_0, FormulaEvaluationCell A_1)
     {
         if (A_0.IndexOf('[') > -1 || A_0.IndexOf(']') > -1)
         {

@@ -7,7 +7,7 @@ internal class ReferenceToken : Node
         return 16;
     }
 
-    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
         builder.Append(cell.ListSeparator());
     }
@@ -17,17 +17,17 @@ internal class ReferenceToken : Node
         return 6;
     }
 
-    public override IRangeFormatter Bind(FormulaCell cell)
+    public override IRangeFormatter Bind(FormulaEvaluationCell cell)
     {
         return this;
     }
 
-    protected override IRangeFormatter Compute(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
     {
         return this;
     }
 
-    public override IRowCollection __n5feceb66ffc86f38d952786c(FormulaCell cell, OperandKind kind)
+    public override IRowCollection __n5feceb66ffc86f38d952786c(FormulaEvaluationCell cell, OperandKind kind)
     {
         return new CompositeRegion(this, cell, kind);
     }

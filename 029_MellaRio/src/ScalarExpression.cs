@@ -13,7 +13,7 @@ internal abstract class ScalarExpression : Node
 	/// <summary>
 	/// No operand, or one that evaluates to null, yields the default number rather than an error.
 	/// </summary>
-	protected override IRangeFormatter Compute(FormulaCell cell)
+	protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
 	{
 		IRangeFormatter operand = Items();
 		if (operand == null)

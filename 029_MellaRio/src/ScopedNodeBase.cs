@@ -6,7 +6,7 @@ internal abstract class ScopedNodeBase : NodeBase
     private HandlerBinding binding;
     private Cell link;
 
-    protected abstract IRangeFormatter Compute(FormulaCell cell);
+    protected abstract IRangeFormatter Compute(FormulaEvaluationCell cell);
 
     public override HandlerBinding Items()
     {
@@ -29,12 +29,12 @@ internal abstract class ScopedNodeBase : NodeBase
         return true;
     }
 
-    public override IRangeFormatter ElementAt(int row, int column, FormulaCell cell)
+    public override IRangeFormatter ElementAt(int row, int column, FormulaEvaluationCell cell)
     {
         return FormulaHelpers.ReadSlice(GetRows(cell, OperandKind.Reference), cell, OperandKind.Reference, row, column);
     }
 
-    public override IRangeFormatter Bind(FormulaCell cell)
+    public override IRangeFormatter Bind(FormulaEvaluationCell cell)
     {
         // An enabled handler wins over both the link and computing.
         if (binding != null && binding.IsEnabledFor(cell))

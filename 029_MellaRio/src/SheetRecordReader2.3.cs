@@ -893,15 +893,15 @@ internal class SheetRecordReader2
 				PeriodRange range = new PeriodRange();
 				element.qrp((object)range);
 				int format = BitConverter.ToInt32(data, 0);
-				range.ofy(ValueConverter2.ParseBuiltInFormat(format));
+				range.SetPeriod(ValueConverter2.ParseBuiltInFormat(format));
 				bool hasEnd = data[4] == 1;
 				double start = BitConverter.ToDouble(data, 5);
 				double end = BitConverter.ToDouble(data, 13);
 				if (hasEnd)
 				{
-					range.ofy((object)end);
+					range.SetEnd((object)end);
 				}
-				range.ofz((object)start);
+				range.SetStart((object)start);
 				break;
 			}
 			case 172:

@@ -10,7 +10,7 @@ internal class SubtractToken : BinaryExpression
         get { return 4; }
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void ToString(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("-");
     }

@@ -45,19 +45,19 @@ internal class TextCriteria : NodeBase
         get { return true; }
     }
 
-    public override NumberValue2 Resolve(FormulaCell cell, MarkerKind kind)
+    public override NumberValue2 Resolve(FormulaEvaluationCell cell, MarkerKind kind)
     {
         if (FormulaHelpers.HasFirstFlag(kind))
             return FormulaHelpers.ParseNumber(text, cell);
         return null;
     }
 
-    public override TextCriteria Lookup(FormulaCell cell)
+    public override TextCriteria Lookup(FormulaEvaluationCell cell)
     {
         return this;
     }
 
-    public override BoolToken Evaluate(FormulaCell cell)
+    public override BoolToken Evaluate(FormulaEvaluationCell cell)
     {
         int stringKey = 6;
         string upper = text.ToUpper();
@@ -68,7 +68,7 @@ internal class TextCriteria : NodeBase
         return null;
     }
 
-    public override void AppendTo(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int stringKey = 0;
         builder.Append('"');
@@ -76,7 +76,7 @@ internal class TextCriteria : NodeBase
         builder.Append('"');
     }
 
-    public void Compile(FormulaCell cell)
+    public void Compile(FormulaEvaluationCell cell)
     {
         if (text != null && text != "")
             matcher = cell.LookupOrCreate(text);

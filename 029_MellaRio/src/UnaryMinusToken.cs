@@ -8,7 +8,7 @@ internal class UnaryMinusToken : ScalarExpression
         return 19;
     }
 
-    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("-");
     }

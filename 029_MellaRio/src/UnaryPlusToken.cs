@@ -11,7 +11,7 @@ internal class UnaryPlusToken : ScalarExpression
         return 18;
     }
 
-    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaEvaluationCell cell)
     {
         resultString.Append("");
     }
@@ -21,7 +21,7 @@ internal class UnaryPlusToken : ScalarExpression
         return 2;
     }
 
-    protected override IRangeFormatter Compute(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
     {
         IRangeFormatter operand = Items();
 

@@ -8,7 +8,7 @@ internal class UnionOperator : ReducibleNode
         return 0x11;
     }
 
-    public override void AppendOperator(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    public override void AppendOperator(System.Text.StringBuilder sb, FormulaEvaluationCell referenceSheet)
     {
         const string Flag = "$1:$1";
         sb.Append(Flag);
@@ -19,7 +19,7 @@ internal class UnionOperator : ReducibleNode
         return 1;
     }
 
-    protected override IRangeFormatter Combine(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
+    protected override IRangeFormatter Combine(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaEvaluationCell refSheet)
     {
         if (first.IsSingleCell() && last.IsSingleCell())
         {

@@ -803,7 +803,7 @@ internal partial class Workbook2
 
     internal void ValidateCells(bool markDirty, FormatOptions formatOptions)
     {
-        FormulaCell formulaCell = new FormulaCell(this);
+        FormulaEvaluationCell formulaCell = new FormulaEvaluationCell(this);
         formulaCell.Options = formatOptions;
         formulaCell.IsDirty = markDirty;
         for (int i = 0; i < sheets.Count; i++)

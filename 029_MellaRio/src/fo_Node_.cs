@@ -11,7 +11,7 @@ internal abstract class Node : ScopedNodeBase
     public abstract int Precedence();
 
     public abstract void AppendOperator(StringBuilder builder,
-        FormulaCell cell);
+        FormulaEvaluationCell cell);
 
     public virtual bool IsUnary()
     {
@@ -80,7 +80,7 @@ internal abstract class Node : ScopedNodeBase
     /// The result is an array when either child classifies as one, and a value otherwise, so an
     /// operator with no children counts as a value.
     /// </summary>
-    public override OperandKind GetMode(FormulaCell cell)
+    public override OperandKind GetMode(FormulaEvaluationCell cell)
     {
         if (LeftChild() != null)
         {
@@ -105,7 +105,7 @@ internal abstract class Node : ScopedNodeBase
     /// Writes the children in order with the operator between them, so prefix and postfix forms
     /// come from whichever child is null.
     /// </summary>
-    public override void AppendTo(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaEvaluationCell cell)
     {
         if (leftChild != null)
         {
@@ -137,7 +137,7 @@ internal abstract class Node : ScopedNodeBase
     /// operand classifies as an array. Otherwise the node binds to a single result and compiles
     /// that. When binding yields null, the result is an empty cursor over null.
     /// </summary>
-    public override IRowCollection Compile(FormulaCell cell,
+    public override IRowCollection Compile(FormulaEvaluationCell cell,
         OperandKind mode)
     {
         if (cell.HasItems())
@@ -504,7 +504,7 @@ internal abstract class Node : ScopedNodeBase
 internal abstract class ReducibleNode : Node
 {
     protected abstract IRangeFormatter Combine(CellRange3 first,
-        CellRange3 second, CellAddress address, FormulaCell cell);
+        CellRange3 second, CellAddress address, FormulaEvaluationCell cell);
 
     /// <summary>
     /// Reduces both operands to references before combining them. An operand that binds to an error
@@ -512,7 +512,7 @@ internal abstract class ReducibleNode : Node
     /// operand must be an area, or the result is a value error; when both are missing, null is
     /// returned.
     /// </summary>
-    protected override IRangeFormatter Compute(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaEvaluationCell cell)
     {
         IRangeFormatter left = LeftChild();
         IRangeFormatter right = RightChild();
@@ -629,7 +629,7 @@ internal abstract class ReducibleNode : Node
     /// <summary>
     /// Unlike the base Compile, a null binding returns null here rather than an empty cursor.
     /// </summary>
-    public override IRowCollection Compile(FormulaCell cell, OperandKind mode)
+    public override IRowCollection Compile(FormulaEvaluationCell cell, OperandKind mode)
     {
         IRangeFormatter bound = Bind(cell);
         if (bound == null)
@@ -643,7 +643,7 @@ internal abstract class ReducibleNode : Node
     /// <summary>
     /// Area operators always yield a reference, whatever their operands are.
     /// </summary>
-    public override OperandKind GetMode(FormulaCell cell)
+    public override OperandKind GetMode(FormulaEvaluationCell cell)
     {
         return OperandKind.Reference;
     }

@@ -1057,6 +1057,26 @@ namespace MellaRio.Core.Spreadsheet.Charts
             m_secondary.IsPrimary = false;
         }
 
+        // a serie moves its group to the other axes: alone in it, the group itself goes over keeping its order; shared, a copy
+        // of it goes over under newOrder (the order the serie takes)
+        internal void ChangeShallowAxis(bool toPrimary, int order, bool copy, int newOrder)
+        {
+            XlsChartFormatCollection from = toPrimary ? m_secondary : m_primary;
+            XlsChartFormatCollection to = toPrimary ? m_primary : m_secondary;
+            if (!toPrimary && to.Count == 0)
+                ((ChartAxesGroup)to.Parent).InitializeAxes(true);
+            XlsChartFormat format = from[order];
+            if (copy)
+            {
+                XlsChartFormat clone = format.Clone(to);
+                clone.DrawingZOrder = newOrder;
+                to.Add(clone);
+                return;
+            }
+            from.Remove(format);
+            to.Add(format);
+        }
+
         // the chart type of the chart: that of its series when they agree, a combination chart otherwise
         public ExcelChartType DetectChartType(IEnumerable series)
         {

@@ -144,6 +144,16 @@ namespace MellaRio.Core.Spreadsheet.Charts
             return result;
         }
 
+        // the drawing order a new chart group of the type takes: the first order no group on either axis uses
+        // (MS-XLS ChartFormat icrt: the orders of the groups are unique across both axis groups)
+        internal int FindOrderByType(ExcelChartType type)
+        {
+            int order = 0;
+            while (m_chart.PrimaryFormats.ContainsIndex(order) || m_chart.SecondaryFormats.ContainsIndex(order))
+                order++;
+            return order;
+        }
+
         public bool HasSecondaryAxisSeries()
         {
             foreach (XlsChartSerie serie in this)

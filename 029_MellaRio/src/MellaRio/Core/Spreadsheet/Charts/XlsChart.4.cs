@@ -770,6 +770,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public bool HasDataTable
         {
             get { return this.hasDataTable; }
+            set { this.hasDataTable = value; }
         }
 
         /// <summary>

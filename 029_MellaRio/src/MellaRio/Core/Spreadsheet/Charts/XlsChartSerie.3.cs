@@ -97,7 +97,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 ChartGroup = newGroup;
 
                 if (groupCount == 1)
-                    chart.PrimaryParentAxis.GetCommonAxis().Remove(commonFormat);
+                    chart.PrimaryParentAxis.GetDefaultFormats().Remove(commonFormat);
 
                 if (Array.IndexOf(XlsChart.DataLabelChartTypes, serieType) != -1 && SerieType != serieType)
                     SerieType = serieType;
@@ -126,7 +126,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
 
             bool up = groupCount != 1;
-            chart.PrimaryParentAxis.GetCommonAxis().ChangeShallowAxis(primaryAxis, chartGroup, up, newGroup);
+            chart.PrimaryParentAxis.GetDefaultFormats().ChangeShallowAxis(primaryAxis, chartGroup, up, newGroup);
 
             if (up)
                 ChartGroup = newGroup;
