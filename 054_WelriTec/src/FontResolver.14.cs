@@ -310,7 +310,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             else
             {
                 var bounds = A_3;
-                font = CreateRangeFont(SelectedRange, A_1, ref bounds);
+                font = GetTextRangeFont(SelectedRange, A_1, ref bounds).GetFont();
             }
 
             format = CreateStringFormat(A_1);

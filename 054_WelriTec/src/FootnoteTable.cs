@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using WelriTec;
 
-internal class FootnoteTable
+internal partial class FootnoteTable
 {
 	private readonly FootnoteType noteType;
 

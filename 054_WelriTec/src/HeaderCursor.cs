@@ -36,8 +36,8 @@ internal class HeaderCursor : RangeCursorBase
             Anchor = (int)Context.peh().ConvertCpToFileOffset((uint)baseCp);
             RangeEnd = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.pee().onv()));
         }
-        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable().umq()[Index]));
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable().umq()[Index + 1]));
+        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable.SectionOffsets()[Index]));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable.SectionOffsets()[Index + 1]));
         Refresh();
         return RangeStart;
     }
@@ -46,7 +46,7 @@ internal class HeaderCursor : RangeCursorBase
     {
         Index++;
         int baseCp = Context.pee().onr() + Context.pee().ont();
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable().umq()[Index + 1]));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().SectionTable.SectionOffsets()[Index + 1]));
     }
 
     /// <summary>

@@ -146,7 +146,7 @@ internal class IndexTable : IDisposable
 		if (fib.onv() > 0 && contentTable != null)
 		{
 			int start = fib.onr() + fib.ont();
-			int delta = contentTable.umq()[6];
+			int delta = contentTable.SectionOffsets()[6];
 			int end = start + delta;
 			if (valueOffsets != null)
 			{

@@ -21,8 +21,8 @@ internal class LineCursor : RangeCursorBase
             Anchor = (int)Context.peh().ConvertCpToFileOffset((uint)baseCp);
             RangeEnd = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.pee().oob()));
         }
-        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Endnotes().__n2c624232cdd221771294dfbb(Index)));
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Endnotes().__n2c624232cdd221771294dfbb(Index + 1)));
+        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Endnotes.PositionMap.dnf(Index)));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Endnotes.PositionMap.dnf(Index + 1)));
         Refresh();
         return RangeStart;
     }
@@ -36,7 +36,7 @@ internal class LineCursor : RangeCursorBase
         {
             uint baseCp = (uint)(Context.pee().onr() + Context.pee().ont() + Context.pee().onv() + Context.pee().onz());
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Endnotes().__n2c624232cdd221771294dfbb(Index + 1)));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Endnotes.PositionMap.dnf(Index + 1)));
             return true;
         }
         return false;

@@ -23,8 +23,8 @@ internal class ParagraphCursor : RangeCursorBase
             Anchor = (int)Context.peh().ConvertCpToFileOffset((uint)baseCp);
             RangeEnd = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.pee().ont()));
         }
-        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Footnotes().__n2c624232cdd221771294dfbb(Index)));
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Footnotes().__n2c624232cdd221771294dfbb(Index + 1)));
+        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Footnotes.PositionMap.dnf(Index)));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Footnotes.PositionMap.dnf(Index + 1)));
         Refresh();
         return RangeStart;
     }
@@ -38,7 +38,7 @@ internal class ParagraphCursor : RangeCursorBase
         {
             uint baseCp = (uint)Context.pee().onr();
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Footnotes().__n2c624232cdd221771294dfbb(Index + 1)));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Footnotes.PositionMap.dnf(Index + 1)));
             return true;
         }
         return false;

@@ -12,7 +12,7 @@ using WelriTec.Core.DataStreamParser.Escher;
 /// This class represents Word Document in memory.
 /// </summary>
 [CLSCompliant(false)]
-internal class WordBinaryDocument
+internal partial class WordBinaryDocument
 {
     #region Const
     /// <summary>
@@ -94,7 +94,7 @@ internal class WordBinaryDocument
 
     private FootnoteTable footnotes;
 
-    private EndnoteTable endnotes;
+    private FootnoteTable endnotes;
 
     private SubdocumentTable officeArt;
 
@@ -178,7 +178,7 @@ internal class WordBinaryDocument
         }
     }
 
-    internal EndnoteTable Endnotes
+    internal FootnoteTable Endnotes
     {
         get
         {
@@ -1411,7 +1411,7 @@ internal class WordBinaryDocument
     private void ReadEndnotes(FileInformationBlock doc, Stream stream)
     {
         if (doc.EndnotesLength() > 0 || doc.EndnotesOffset() > 0)
-            endnotes = new EndnoteTable(stream, doc);
+            endnotes = new FootnoteTable(stream, doc);
     }
 
     /// <summary>

@@ -127,7 +127,7 @@ internal abstract class RecordBase
 		}
 	}
 
-	private int EntryCount()
+	internal int EntryCount()
 	{
 		if (itemSize != 0)
 		{

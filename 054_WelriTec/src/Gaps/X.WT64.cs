@@ -9,7 +9,7 @@ using System.IO;
 /// table stream point at, read from the WordDocument stream, and the CHPX/PAPX runs the writer registers at their file offsets.
 /// </summary>
 [CLSCompliant(false)]
-internal class ChunkReader
+internal partial class ChunkReader
 {
 	private readonly FileInformationBlock fib;
 
