@@ -370,7 +370,7 @@ internal class ColorConverter2
     {
         CellFormat7 format = new CellFormat7(sheet.Context());
         Cell cell = sheet.GetCellOrCreate(range.StartRow, range.StartCol);
-        CellRange5 bounds = new CellRange5(firstRow, firstColumn, lastRow, lastColumn);
+        CellRange5 bounds = CellRange5.FromCoordinates(firstColumn, firstRow, lastColumn, lastRow);
         CellFormat7 source = GetCellFormat(sheet, cell, range.StartRow, range.EndCol, sheet.Context().rhx(), bounds);
         sheet.GetCellOrCreate(range.EndRow, range.EndCol);
         format.CopyFrom(source);

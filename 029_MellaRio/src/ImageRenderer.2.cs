@@ -72,7 +72,7 @@ internal partial class ImageRenderer : CanvasTarget
 		{
 			foreach (CellLayout layout in breaks)
 			{
-				if (!ColorConverter2.zro(layout, range, layoutMode))
+				if (!ColorConverter2.IntersectsRange(layout, range, layoutMode))
 				{
 					continue;
 				}

@@ -66,11 +66,11 @@ internal partial class ImageRenderer : CanvasTarget
 				{
 					int top = Math.Max(FirstPage, region.StartRow);
 					int bottom = Math.Min(Bottom, region.EndRow);
-					layout.Zoom(ColorConverter2.zro(allocator, top, region.StartCol, bottom, region.EndCol, region));
+					layout.Zoom(ColorConverter2.CreateRangeFormat(allocator, top, region.StartCol, bottom, region.EndCol, region));
 				}
 				else
 				{
-					layout.Zoom(ColorConverter2.zro(allocator, firstRow, firstColumn, lastRow, lastColumn, region));
+					layout.Zoom(ColorConverter2.CreateRangeFormat(allocator, firstRow, firstColumn, lastRow, lastColumn, region));
 				}
 				layout.Step(0);
 				for (int col = column; col <= region.EndCol; col++)
@@ -109,7 +109,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (layout.Parent() == null)
 		{
-			layout.Parent(ColorConverter2.zro(allocator, cell, row, column, Format, range));
+			layout.Parent(ColorConverter2.GetCellFormat(allocator, cell, row, column, Format, range));
 		}
 
 		if (Book.jwh() != null && Book.jwh().Count > 0)
@@ -176,7 +176,7 @@ internal partial class ImageRenderer : CanvasTarget
 					else
 					{
 						bool numberFits = false;
-						layout.Label(ColorConverter2.zro(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+						layout.Label(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 						layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 					}
 					break;
@@ -202,8 +202,8 @@ internal partial class ImageRenderer : CanvasTarget
 				if (layout.Parent().Indent() != 0)
 				{
 					layout.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
-					layout.Zoom(72f * (float)ColorConverter2.zro(layout.Parent().Indent(), Format.Rules(), pageScale[1]) / 96f);
-					layout.Position(layout.Position() + (int)ColorConverter2.zro(layout.Parent().Indent(), Format.Rules(), 1.0));
+					layout.Zoom(72f * (float)ColorConverter2.GetIndentSpacing(layout.Parent().Indent(), Format.Rules(), pageScale[1]) / 96f);
+					layout.Position(layout.Position() + (int)ColorConverter2.GetIndentSpacing(layout.Parent().Indent(), Format.Rules(), 1.0));
 				}
 				layout.Format(ItemKind.Left);
 				break;
@@ -211,19 +211,19 @@ internal partial class ImageRenderer : CanvasTarget
 				if (layout.Parent().Indent() != 0)
 				{
 					layout.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
-					layout.Zoom(72f * (float)ColorConverter2.zro(layout.Parent().Indent(), Format.Rules(), pageScale[1]) / 96f);
-					layout.Position(layout.Position() + (int)ColorConverter2.zro(layout.Parent().Indent(), Format.Rules(), 1.0));
+					layout.Zoom(72f * (float)ColorConverter2.GetIndentSpacing(layout.Parent().Indent(), Format.Rules(), pageScale[1]) / 96f);
+					layout.Position(layout.Position() + (int)ColorConverter2.GetIndentSpacing(layout.Parent().Indent(), Format.Rules(), 1.0));
 				}
 				else if (kind == ValueKind8.Number)
 				{
 					bool numberFits = false;
-					layout.Label(ColorConverter2.zro(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+					layout.Label(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 					layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 				}
 				else if (kind == ValueKind8.String)
 				{
 					bool textFits = false;
-					layout.Label(ColorConverter2.zro(allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
+					layout.Label(ColorConverter2.GetTextSectionPadding(allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
 					layout.Format(textFits ? ItemKind.Left : ItemKind.Right);
 				}
 				layout.Format(ItemKind.Right);
@@ -245,7 +245,7 @@ internal partial class ImageRenderer : CanvasTarget
 				layout.Children(new ArrayList());
 				Segment2 overflow = new Segment2();
 				overflow.Token = layout.Parent().Rules();
-				overflow.Text = ColorConverter2.zro(allocator.GetColumnWidth2(layout.Column()), '#', layout.Parent().Rules());
+				overflow.Text = ColorConverter2.RepeatToWidth(allocator.GetColumnWidth2(layout.Column()), '#', layout.Parent().Rules());
 				layout.Children().Add(overflow);
 				layout.asrt = overflow.Text;
 			}
@@ -283,7 +283,7 @@ internal partial class ImageRenderer : CanvasTarget
 			Segment2 single = (Segment2)layout.Children()[0];
 			string savedText = single.Token.vja();
 			single.Token.viv(layout.Parent().Rules());
-			single.Token.viv(ColorConverter2.zro(layout.Parent(), layout.Parent().Rules(), cell));
+			single.Token.viv(ColorConverter2.GetValueColor(layout.Parent(), layout.Parent().Rules(), cell));
 			single.Token.vja(savedText);
 		}
 
@@ -295,11 +295,11 @@ internal partial class ImageRenderer : CanvasTarget
 			}
 			if (layout.Parent() != null)
 			{
-				segment.Position = ColorConverter2.zro(segment.Text, segment.Token, 1.0, layout.Parent().Rotation2());
+				segment.Position = ColorConverter2.MeasureRotatedText(segment.Text, segment.Token, 1.0, layout.Parent().Rotation2());
 			}
 			else
 			{
-				segment.Position = ColorConverter2.zro(segment.Text, segment.Token, 1.0);
+				segment.Position = ColorConverter2.MeasureTextWidth(segment.Text, segment.Token, 1.0);
 			}
 			layout.Position(layout.Position() + segment.Position);
 		}

@@ -12,7 +12,7 @@ internal partial class ImageRenderer : CanvasTarget
         {
             return text;
         }
-        int charWidth = (int)(ColorConverter2.zro(RecordTableEnumerator.b("", 15), font, 1d) / 10d);
+        int charWidth = (int)(ColorConverter2.MeasureTextWidth(RecordTableEnumerator.b("", 15), font, 1d) / 10d);
         int count = (width - 2) / charWidth;
         for (int i = 0; i < count; i++)
         {
@@ -27,7 +27,7 @@ internal partial class ImageRenderer : CanvasTarget
         {
             return value.ToString();
         }
-        int charWidth = (int)(ColorConverter2.zro(RecordTableEnumerator.b("", 5), font, 1d) / 6d);
+        int charWidth = (int)(ColorConverter2.MeasureTextWidth(RecordTableEnumerator.b("", 5), font, 1d) / 6d);
         int digits = (width - 2) / charWidth;
         if (value >= 0d)
         {
@@ -140,9 +140,9 @@ internal partial class ImageRenderer : CanvasTarget
             {
                 continue;
             }
-            int available = cell.CountVisibleColumns(allocator) - (int)(ColorConverter2.zro(cell.Parent().Indent(), Format.Rules(), 1d) * 1.3333);
-            ((AxisScale)parseSettings.alzg()).Scale(available - 2);
-            ((AxisScale)parseSettings.alzg()).CurrentIndex(cell.Shape().sfi());
+            int available = cell.CountVisibleColumns(allocator) - (int)(ColorConverter2.GetIndentSpacing(cell.Parent().Indent(), Format.Rules(), 1d) * 1.3333);
+            ((AxisScale)parseSettings.Parent).Scale = available - 2;
+            ((AxisScale)parseSettings.Parent).CurrentIndex = cell.Shape().sfi();
             switch (cell.Colors())
             {
                 case ValueKind8.General:
@@ -151,7 +151,7 @@ internal partial class ImageRenderer : CanvasTarget
                     if (cell.Colors() != ValueKind8.Formula || Math.Abs(cell.Shape().sfa()) != 0d || cell.IsVisible())
                     {
                         StyledText styled = cell.Shape().sdy(parseSettings, cell.Parent());
-                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.alzg().__n5feceb66ffc86f38d952786c(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
+                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.Parent.GetCount(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
                         {
                             segment.Text = styled.Text();
                         }
@@ -257,7 +257,7 @@ internal partial class ImageRenderer : CanvasTarget
             return;
         }
         head = text.Substring(0, length);
-        int headWidth = ColorConverter2.zro(head, font, 1d, 0);
+        int headWidth = ColorConverter2.MeasureRotatedText(head, font, 1d, 0);
         if (Math.Abs(headWidth - maxWidth) > 2)
         {
             double correction = (maxWidth - headWidth) / charWidth;
@@ -283,7 +283,7 @@ internal partial class ImageRenderer : CanvasTarget
         if (length < text.Length)
         {
             tail = text.Substring(length, text.Length - length);
-            tailWidth = ColorConverter2.zro(tail, font, 1d, 0);
+            tailWidth = ColorConverter2.MeasureRotatedText(tail, font, 1d, 0);
         }
     }
 

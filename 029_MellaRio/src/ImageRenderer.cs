@@ -117,7 +117,7 @@ internal partial class ImageRenderer : CanvasTarget
         items = pageItems;
         breaks = layout.Breaks;
         ConverterSettings = settings;
-        ColorConverter2.zro(Book.ActiveCell(), out LeftMargin, out TopMargin);
+        ColorConverter2.GetPaperSize(Book.ActiveCell(), out LeftMargin, out TopMargin);
 
         if (ConverterSettings != null && ConverterSettings.IsRegionClip)
         {
@@ -212,7 +212,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
 
         ShapeGroup result = new ShapeGroup();
-        SizeF cornerSize = ColorConverter2.zro(Layout.Options.EndRow, Workbook.Sheets().rid(), pageScale);
+        SizeF cornerSize = ColorConverter2.MeasureNumber(Layout.Options.EndRow, Workbook.Sheets().rid(), pageScale);
         float width = cornerSize.Width;
         float height = cornerSize.Height;
         headerSize[0] = width;
@@ -236,7 +236,7 @@ internal partial class ImageRenderer : CanvasTarget
             frame = ClipPath.CreateRectangle(new RectangleF(x, 0f, width, height), true);
             frame.SetPen(new DashedPen(Color.Black, 1f));
             ((PaintTarget)result).Add((ChartPageData)frame);
-            float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
+            float textWidth = ColorConverter2.MeasureRotatedText(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.Descent2 * pageScale[1])), label);
             ((PaintTarget)result).Add((ChartPageData)text);
             x += width;
@@ -259,7 +259,7 @@ internal partial class ImageRenderer : CanvasTarget
             frame = ClipPath.CreateRectangle(new RectangleF(0f, y, width, rowHeight), true);
             frame.SetPen(new DashedPen(Color.Black, 1f));
             ((PaintTarget)result).Add((ChartPageData)frame);
-            float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
+            float textWidth = ColorConverter2.MeasureRotatedText(label, Workbook.Sheets().rid(), pageScale[1], 0);
             TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.Descent2 * pageScale[1])), label);
             ((PaintTarget)result).Add((ChartPageData)text);
             y += rowHeight;

@@ -78,7 +78,7 @@ internal class PageSectionStack
 		double totalWidth = 0;
 		double totalHeight = 0;
 
-		ColorConverter2.zro(worksheet, out totalWidth, out totalHeight);//获取自定义页面尺寸大小
+		ColorConverter2.GetPaperSize(worksheet, out totalWidth, out totalHeight);//获取自定义页面尺寸大小
 		SizeF size = new SizeF((float)(totalWidth * 72 - pageLeft - pageRight), (float)(totalHeight * 72 - pageTop - pageBottom));
 
 		if (converter.ExportSettings() != null)

@@ -267,8 +267,8 @@ internal partial class SheetXmlWriter
         }
 
         if (writeEmpty
-            || chartModel.StyledCell.eme() <= 0d
-            || chartModel.StyledCell.emj() <= 0d)
+            || chartModel.StyledCell.GetWidthPoints() <= 0d
+            || chartModel.StyledCell.GetHeightPoints() <= 0d)
         {
             writer.WriteElementString(RecordTableEnumerator.b("", key), null);
             return;

@@ -217,7 +217,7 @@ internal class TableRenderer
   internal void DrawHatchFill(RectangleF area)
   {
     ClipPath fill = ClipPath.CreateRectangle(area, true);
-    HatchStyle hatch = ColorConverter2.zro(this.CurrentCell.Parent().PatternKind());
+    HatchStyle hatch = ColorConverter2.ToHatchStyle(this.CurrentCell.Parent().PatternKind());
     Color color1 = Color.FromArgb(255, this.CurrentCell.Parent().BackColor());
     Color color2 = Color.FromArgb(255, this.CurrentCell.Parent().FontColor());
     if (CurrentCell.Parent().amhr.fqf())
@@ -404,7 +404,7 @@ internal class TableRenderer
           Height = height;
           Width = width;
           CurrentCell = CellsByKey[key] as CellRange4;
-          BorderColor = ColorConverter2.zro((CellsByKey[key] as CellRange4).Parent());
+          BorderColor = ColorConverter2.GetBackColor((CellsByKey[key] as CellRange4).Parent());
           DrawRowContent();
         }
         left += columnWidth;

@@ -44,13 +44,13 @@ internal partial class ImageRenderer : CanvasTarget {
 		Margins.GapY = range.CountValues(this.Book, range.Row2(), this.Layout.RowEnd, range.Span());
 		Margins.CurrentSide = range.Format();
 		Margins.AnchorSide = range.Parent().Alignment();
-		if (this.Book.ActiveCell().tzt())
+		if (this.Book.ActiveCell().BlackAndWhite())
 		{
 			this.Margins.IsPreview = true;
 		}
 		else if (this.ConverterSettings != null)
 		{
-			this.Margins.IsPreview = this.ConverterSettings.la;
+			this.Margins.IsPreview = this.ConverterSettings.BlackAndWhite;
 		}
 		else
 		{
@@ -61,7 +61,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		{
 			return;
 		}
-		color = ColorConverter2.zro(format);
+		color = ColorConverter2.GetBackColor(format);
 		if (range.Provider() != null)
 		{
 			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(range.Provider()))
@@ -88,13 +88,13 @@ internal partial class ImageRenderer : CanvasTarget {
 			else
 			{
 				int nIndex;
-				nIndex = range.Provider().aufa(this.Workbook.Sheets());
+				nIndex = range.Provider().ValidateAddress(this.Workbook.Sheets());
 				switch (nIndex)
 				{
 				case 0:
 				case 1:
 					this.Margins.NeedsRedraw = true;
-					this.Margins.Label = range.Provider().aufc();
+					this.Margins.Label = range.Provider().Address();
 					break;
 				}
 			}
@@ -119,9 +119,9 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.OffsetX = 0f;
 		this.Margins.OffsetY = 0f;
 		this.Margins.Scale = this.pageScale;
-		float ptfEme = (float)(context.StyledCell.eme() * this.pageScale[0]);
-		float ptfEmj = (float)(context.StyledCell.emj() * this.pageScale[1]);
-		float vSizeRatio = (float)System.Math.Min((this.PageDimensions[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.PageDimensions[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
+		float ptfEme = (float)(context.StyledCell.GetWidthPoints() * this.pageScale[0]);
+		float ptfEmj = (float)(context.StyledCell.GetHeightPoints() * this.pageScale[1]);
+		float vSizeRatio = (float)System.Math.Min((this.PageDimensions[0] - (pageSetup.LeftMargin() + pageSetup.RightMargin()) * 72d) / ptfEme, (this.PageDimensions[1] - (pageSetup.TopMargin() + pageSetup.BottomMargin()) * 72d) / ptfEmj);
 		this.Margins.Width = ptfEme * vSizeRatio;
 		this.Margins.Height = ptfEmj * vSizeRatio;
 		this.Layout.Scale = this.PageDimensions[0];
@@ -161,7 +161,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.pages = layout.Pages;
 		float y = layout.Bounds.Y;
 		float x = layout.Bounds.X;
-		if (this.Book.PrintMode() == ErrorKind.agp)
+		if (this.Book.PrintMode() == BoundSheetType.Chart)
 		{
 			try
 			{
@@ -172,7 +172,7 @@ internal partial class ImageRenderer : CanvasTarget {
 			{
 			}
 		}
-		CellRange5 range = new CellRange5(this.RowOffset, this.StartColumn, this.ColumnOffset, layout.Options.EndCol);
+		CellRange5 range = CellRange5.FromCoordinates(this.StartColumn, this.RowOffset, layout.Options.EndCol, this.ColumnOffset);
 		this.DrawRangeAt(range, x, y);
 		return this.Margins.OutputGroup;
 	}
@@ -200,7 +200,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.ColumnOffset = layout.Options.EndRow;
 		float y = layout.Bounds.Y;
 		float x = layout.Bounds.X;
-		if (this.Book.PrintMode() == ErrorKind.agp)
+		if (this.Book.PrintMode() == BoundSheetType.Chart)
 		{
 			try
 			{
@@ -212,12 +212,12 @@ internal partial class ImageRenderer : CanvasTarget {
 			}
 		}
 		CellRange5 range;
-		range = new CellRange5(this.RowOffset, layout.Options.StartCol, this.ColumnOffset, layout.Options.EndCol);
+		range = CellRange5.FromCoordinates(layout.Options.StartCol, this.RowOffset, layout.Options.EndCol, this.ColumnOffset);
 		this.DrawRangeAt(range, x, y);
 		return this.Margins.OutputGroup;
 	}
 	public ShapeGroup Render() {
-		if (this.Book.ActiveCell().ubg() != null && this.Book.ActiveCell().ubg().Length > 0)
+		if (this.Book.ActiveCell().PrintArea != null && this.Book.ActiveCell().PrintArea.Length > 0)
 		{
 			return this.RenderSheetPreview();
 		}
@@ -305,7 +305,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		bounds.Y = 0f;
 		bounds.Width = totalWidth;
 		bounds.Height = totalHeight;
-		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
+		CellRange5 range = CellRange5.FromCoordinates(this.Margins.StartColumn, this.Margins.StartRow, this.Margins.EndColumn, this.Margins.EndRow);
 		this.LayoutCells(range, true);
 		this.Margins.LayoutCells(this.originX, this.originY, this);
 		this.Margins.LayoutRows(this.originX, this.originY, this);
@@ -372,7 +372,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		}
 		bounds.Width = totalWidth;
 		bounds.Height = totalHeight;
-		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
+		CellRange5 range = CellRange5.FromCoordinates(this.Margins.StartColumn, this.Margins.StartRow, this.Margins.EndColumn, this.Margins.EndRow);
 		this.LayoutCells(range, true);
 		this.Margins.LayoutCells(this.originX, this.originY, this);
 		this.Margins.LayoutRows(this.originX, this.originY, this);
