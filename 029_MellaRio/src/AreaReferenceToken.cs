@@ -18,7 +18,7 @@ internal class AreaReferenceToken : NodeBase
     internal bool HasRowMismatch(FormulaEvaluationCell cell)
     {
         CellAddress address = ResolveAddress(cell);
-        return address != null && address.ColumnIndex != cell.FormatVersion();
+        return address != null && address.ColumnIndex != cell.FormatVersion;
     }
 
     public override SlotKind DataType()
@@ -129,12 +129,12 @@ internal class AreaReferenceToken : NodeBase
             return FormulaHelpers.ResolveSource(target, cell);
         }
 
-        if (address.ColumnIndex != cell.FormatVersion())
-            return FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)address.ColumnIndex, (int)address.RowIndex, row, column), cell);
-        if (address.RowIndex >= cell.Table().Count)
+        if (address.ColumnIndex != cell.FormatVersion)
+            return FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)address.ColumnIndex, (int)address.RowIndex, row, column), cell);
+        if (address.RowIndex >= cell.Table.Count)
             return ErrorToken.rtn;
 
-        target = cell.Table().rgm((int)address.RowIndex).jvi().GetCellOrCreate(row, column);
+        target = cell.Table.rgm((int)address.RowIndex).jvi().GetCellOrCreate(row, column);
         if (resolveFormulas)
             return ResolveCell(target, cell);
         return FormulaHelpers.ResolveSource(target, cell);
@@ -153,7 +153,7 @@ internal class AreaReferenceToken : NodeBase
     {
         CellAddress address = khx.Key();
         if (address != null && address.RowIndex == 65534 && address.SheetIndex == 65534 &&
-            cell.Table().rgg().ahio((int)address.ColumnIndex).alpz() == RecordKind2.anlv)
+            cell.Table.rgg().ahio((int)address.ColumnIndex).alpz() == RecordKind2.anlv)
         {
             address = null;
         }
@@ -162,8 +162,8 @@ internal class AreaReferenceToken : NodeBase
 
     internal bool IsBeyondSheet(CellAddress address, FormulaEvaluationCell cell)
     {
-        if (address != null && address.ColumnIndex == cell.FormatVersion() &&
-            address.RowIndex >= cell.Table().Count)
+        if (address != null && address.ColumnIndex == cell.FormatVersion &&
+            address.RowIndex >= cell.Table.Count)
             return true;
         return false;
     }
@@ -201,14 +201,14 @@ internal class AreaReferenceToken : NodeBase
             {
                 rs = FormulaHelpers.ResolveSource(cell.Range.jvi().GetCellOrCreate(khx.FirstRow(), khx.FirstColumn()), cell);
             }
-            else if (address.ColumnIndex != cell.FormatVersion())
+            else if (address.ColumnIndex != cell.FormatVersion)
             {
-                rs = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)address.ColumnIndex, (int)address.RowIndex,
+                rs = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)address.ColumnIndex, (int)address.RowIndex,
                                                                              khx.FirstRow(), khx.FirstColumn()), cell);
             }
             else
             {
-                rs = FormulaHelpers.ResolveSource(cell.Table().rgm((int)address.RowIndex).jvi().GetCellOrCreate(khx.FirstRow(), khx.FirstColumn()), cell);
+                rs = FormulaHelpers.ResolveSource(cell.Table.rgm((int)address.RowIndex).jvi().GetCellOrCreate(khx.FirstRow(), khx.FirstColumn()), cell);
             }
             return new EmptyCursor(rs, SlotKind.apfl);
         }
@@ -231,14 +231,14 @@ internal class AreaReferenceToken : NodeBase
             return retValue;
         }
 
-        if (address.ColumnIndex != cell.FormatVersion())
+        if (address.ColumnIndex != cell.FormatVersion)
         {
             retValue = new LinearRegion(cell, khx);
             cell.Register(khx, address, null);
             return retValue;
         }
 
-        WorkbookContext linkList = cell.Table();
+        WorkbookContext linkList = cell.Table;
         if (address.RowIndex == address.SheetIndex)
         {
             retValue = CreateCursor(cell, linkList.rgm((int)address.RowIndex).jvi());
@@ -289,7 +289,7 @@ internal class AreaReferenceToken : NodeBase
         }
 
         if (cell != null && khx.FirstColumn() == 0 && khx.Enabled() == khx.Locked() &&
-            khx.LastColumn() == cell.MaxColumns())
+            khx.LastColumn() == cell.MaxColumns)
         {
             if (cell.IsActive)
             {
@@ -334,7 +334,7 @@ internal class AreaReferenceToken : NodeBase
         }
 
         if (cell != null && khx.FirstRow() == 0 && khx.IsVisible() == khx.Selected() &&
-            khx.LastRow() == cell.MaxRows())
+            khx.LastRow() == cell.MaxRows)
         {
             if (cell.IsActive)
             {

@@ -18,7 +18,7 @@ internal class AreaReferenceToken2 : FormulaToken2
     {
         byte[] data = Data();
         int offset = Offset();
-        WorkbookContext context = cell.Table();
+        WorkbookContext context = cell.Table;
         int externIndex = BitConverter.ToUInt16(data, offset + 2);
         int bookIndex = context.GetExternSheets().GetBookIndex(externIndex);
         int sheetIndex = context.GetExternSheets().GetSheetIndex(externIndex);
@@ -89,7 +89,7 @@ internal class AreaReferenceToken2 : FormulaToken2
         int stringKey = 15;
         byte[] data = Data();
         int offset = Offset();
-        WorkbookContext context = cell.Table();
+        WorkbookContext context = cell.Table;
         int externIndex = BitConverter.ToUInt16(data, offset + 2);
         int bookIndex = context.GetExternSheets().GetBookIndex(externIndex);
         int sheetIndex = context.GetExternSheets().GetSheetIndex(externIndex);
@@ -169,7 +169,7 @@ internal class AreaReferenceToken2 : FormulaToken2
             return;
         }
 
-        bool sameSheet = cell.Index() == sheetIndex;
+        bool sameSheet = cell.Index == sheetIndex;
         if (!sameSheet
             || cell.Row < table.FirstRow()
             || cell.Row > table.LastRow()

@@ -60,7 +60,7 @@ internal class ArrayConstant2 : NodeBase
         {
             char rowSeparator = ';';
             char columnSeparator = ',';
-            if (cell != null && cell.Format() == BuiltinFormat.Localized)
+            if (cell != null && cell.Format == BuiltinFormat.Localized)
             {
                 rowSeparator = '|';
                 columnSeparator = ';';

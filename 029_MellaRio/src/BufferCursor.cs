@@ -211,7 +211,7 @@ internal class BufferCursor : FormulaParserBase
       case 122:
       {
         CellRange3 range = new CellRange3();
-        range.Key(cell.Table().Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
+        range.Key(cell.Table.Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
         range.FirstRow(BitConverter.ToInt32(this.buffer, this.position + 3));
         range.FirstColumn(BitConverter.ToUInt16(this.buffer, this.position + 7) & 16383);
         byte flags = this.buffer[this.position + 8];
@@ -226,7 +226,7 @@ internal class BufferCursor : FormulaParserBase
       case 123:
       {
         CellRange3 range = new CellRange3();
-        range.Key(cell.Table().Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
+        range.Key(cell.Table.Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
         if (cell.Mode == 0)
         {
           range.FirstRow(BitConverter.ToInt32(this.buffer, this.position + 3));
@@ -353,7 +353,7 @@ internal class BufferCursor : FormulaParserBase
       case 92:
       case 124:
       {
-        ErrorToken token = new ErrorToken(ErrorValue2.Ref, cell.Table().Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
+        ErrorToken token = new ErrorToken(ErrorValue2.Ref, cell.Table.Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
         this.position += 9;
         return token;
       }
@@ -361,7 +361,7 @@ internal class BufferCursor : FormulaParserBase
       case 93:
       case 125:
       {
-        ErrorToken token = new ErrorToken(ErrorValue2.Ref, cell.Table().Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
+        ErrorToken token = new ErrorToken(ErrorValue2.Ref, cell.Table.Workbook().GetSheetKey(BitConverter.ToUInt16(this.buffer, this.position + 1)));
         this.position += 15;
         return token;
       }

@@ -79,7 +79,7 @@ internal class CellRefParser
 
     private static void UseLastRow(CellRange3 range, FormulaEvaluationCell cell)
     {
-        range.FirstRow(cell.MaxRows());
+        range.FirstRow(cell.MaxRows);
         range.IsVisible(true);
         range.LastRow(range.FirstRow());
         range.Selected(true);
@@ -87,7 +87,7 @@ internal class CellRefParser
 
     private static void UseLastColumn(CellRange3 range, FormulaEvaluationCell cell)
     {
-        range.FirstColumn(cell.MaxColumns());
+        range.FirstColumn(cell.MaxColumns);
         range.Enabled(true);
         range.LastColumn(range.FirstColumn());
         range.Locked(true);
@@ -113,7 +113,7 @@ internal class CellRefParser
         int column = 0;
         // The limit is one past the maximum because the count is still 1-based here; the check
         // inside the loop stops long letter runs before they can overflow.
-        int maxColumn = cell.MaxColumns() + 1;
+        int maxColumn = cell.MaxColumns + 1;
         char c = char.ToUpper(chars[start]);
         while (c >= 'A' && c <= 'Z')
         {
@@ -163,7 +163,7 @@ internal class CellRefParser
         }
 
         int row = 0;
-        int maxRow = cell.MaxRows() + 1;
+        int maxRow = cell.MaxRows + 1;
         c = char.ToUpper(chars[start]);
         while (true)
         {
@@ -223,7 +223,7 @@ internal class CellRefParser
                 case AccessKind.Entire:
                     range.FirstRow(0);
                     range.IsVisible(true);
-                    range.LastRow(cell.MaxRows());
+                    range.LastRow(cell.MaxRows);
                     range.Selected(true);
 
                     break;
@@ -244,7 +244,7 @@ internal class CellRefParser
                 case AccessKind.Entire:
                     range.FirstColumn(0);
                     range.Enabled(true);
-                    range.LastColumn(cell.MaxColumns());
+                    range.LastColumn(cell.MaxColumns);
                     range.Locked(true);
 
                     break;
@@ -282,7 +282,7 @@ internal class CellRefParser
 
         char rowLetter;
         char columnLetter;
-        if (!cell.IsCompressed())
+        if (!cell.IsCompressed)
         {
             rowLetter = 'R';
             columnLetter = 'C';
@@ -364,7 +364,7 @@ internal class CellRefParser
                             row = cell.Row + (negative ? -number : number);
                         }
 
-                        if (row > cell.MaxRows())
+                        if (row > cell.MaxRows)
                         {
                             return null;
                         }
@@ -409,7 +409,7 @@ internal class CellRefParser
                 column = currentColumn + (negative ? -number : number);
             }
 
-            if (column > cell.MaxColumns())
+            if (column > cell.MaxColumns)
             {
                 return null;
             }
@@ -431,7 +431,7 @@ internal class CellRefParser
                 row = cell.Row + (negative ? -number : number);
             }
 
-            if (row > cell.MaxRows())
+            if (row > cell.MaxRows)
             {
                 return null;
             }

@@ -226,13 +226,13 @@ internal partial class DefinedNameReference : NodeBase
 		{
 			return operand;
 		}
-		if (cell.Table().References().ItemAt(key.ColumnIndex).Kind() != RecordKind2.SelfReference)
+		if (cell.Table.References().ItemAt(key.ColumnIndex).Kind() != RecordKind2.SelfReference)
 		{
 			return operand;
 		}
 		range = new CellRange3(range);
 		int sheet = ((CellRecord)this.source).Index() - 1;
-		range.Key(cell.GetOrCreateAddress(cell.FormatVersion(), sheet, sheet));
+		range.Key(cell.GetOrCreateAddress(cell.FormatVersion, sheet, sheet));
 		operand = new AreaReferenceToken(range);
 		return operand;
 	}
@@ -293,7 +293,7 @@ internal partial class DefinedNameReference : NodeBase
 		{
 			return new FormulaParser6(this.CreateContext(cell)).ParseToken(data, 0, -1, flag);
 		}
-		int offset = cell.IsExtendedFormat() ? 2 : 4;
+		int offset = cell.IsExtendedFormat ? 2 : 4;
 		byte token = data[offset];
 		switch (token)
 		{
@@ -304,7 +304,7 @@ internal partial class DefinedNameReference : NodeBase
 			case 122:
 			{
 				CellRange3 range = new CellRange3();
-				range.Key(cell.GetOrCreateAddress(cell.Table().ExternalSheets().AddressAt(this.nameIndex - 1).ColumnIndex, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
+				range.Key(cell.GetOrCreateAddress(cell.Table.ExternalSheets().AddressAt(this.nameIndex - 1).ColumnIndex, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
 				range.FirstRow(BitConverter.ToUInt16(data, offset + 5));
 				range.FirstColumn(BitConverter.ToUInt16(data, offset + 7) & 16383);
 				byte flags = data[offset + 8];
@@ -318,7 +318,7 @@ internal partial class DefinedNameReference : NodeBase
 			case 123:
 			{
 				CellRange3 area = new CellRange3();
-				area.Key(cell.GetOrCreateAddress(cell.Table().ExternalSheets().AddressAt(this.nameIndex - 1).ColumnIndex, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
+				area.Key(cell.GetOrCreateAddress(cell.Table.ExternalSheets().AddressAt(this.nameIndex - 1).ColumnIndex, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
 				area.FirstRow(BitConverter.ToUInt16(data, offset + 5));
 				area.LastRow(BitConverter.ToUInt16(data, offset + 7));
 				area.FirstColumn(BitConverter.ToUInt16(data, offset + 9) & 16383);
@@ -337,7 +337,7 @@ internal partial class DefinedNameReference : NodeBase
 			case 93:
 			case 124:
 			case 125:
-				return new ErrorToken(ErrorValue2.Reference, cell.Table().ExternalSheets().AddressAt(BitConverter.ToUInt16(data, offset + 1)));
+				return new ErrorToken(ErrorValue2.Reference, cell.Table.ExternalSheets().AddressAt(BitConverter.ToUInt16(data, offset + 1)));
 			default:
 				return ErrorToken.RefError;
 		}
@@ -472,17 +472,17 @@ internal partial class DefinedNameReference : NodeBase
 			{
 				if (cell != null)
 				{
-					CellAddress address = cell.Table().ExternalSheets().AddressAt(this.nameIndex - 1);
+					CellAddress address = cell.Table.ExternalSheets().AddressAt(this.nameIndex - 1);
 					ReferenceFormatter.AppendExternalReference(cell, address.ColumnIndex, address.RowIndex, address.SheetIndex, builder);
 				}
 				builder.Append('!');
 			}
 			else if (kind == RecordKind2.External)
 			{
-				if (cell != null && cell.IsSpecialFormat())
+				if (cell != null && cell.IsSpecialFormat)
 				{
 					builder.Append('[');
-					builder.Append(cell.QuoteString(cell.Table().ExternalSheets().NameAt(this.nameIndex - 1)));
+					builder.Append(cell.QuoteString(cell.Table.ExternalSheets().NameAt(this.nameIndex - 1)));
 					builder.Append(']');
 				}
 				else
@@ -513,9 +513,9 @@ internal partial class DefinedNameReference : NodeBase
 				builder.Append(nameRecord.Book.SheetAt(sheet).Name());
 				builder.Append('!');
 			}
-			else if (this.nameIndex < 0 || cell.Index() != sheet)
+			else if (this.nameIndex < 0 || cell.Index != sheet)
 			{
-				builder.Append(cell.QuoteString(cell.Table().SheetAt(sheet).Name()));
+				builder.Append(cell.QuoteString(cell.Table.SheetAt(sheet).Name()));
 				builder.Append('!');
 			}
 		}

@@ -50,7 +50,7 @@ internal abstract class FormulaHelpers
 
 	public static NumberValue2 ParseNumberOrDate(string text, FormulaEvaluationCell context)
 	{
-		Annotation entry = RecordParser3.ResolveEntry(text, context.Source().GetFormatInfo());
+		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.GetFormatInfo());
 		if (entry == null)
 		{
 			return null;
@@ -69,7 +69,7 @@ internal abstract class FormulaHelpers
 
 	public static NumberValue2 ParseCellValue(string text, FormulaEvaluationCell context)
 	{
-		Annotation entry = RecordParser3.ResolveEntry(text, context.Source().GetFormatInfo());
+		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.GetFormatInfo());
 		if (entry == null)
 		{
 			return null;

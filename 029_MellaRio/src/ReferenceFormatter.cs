@@ -16,11 +16,11 @@ internal partial class ReferenceFormatter
     }
     public static void AppendFormulaPart(FormulaEvaluationCell A_0, int A_1, StringBuilder A_2)
     {
-        AppendReferenceToken(A_0, A_0.Table().rgr().klz(A_1), A_2);
+        AppendReferenceToken(A_0, A_0.Table.rgr().klz(A_1), A_2);
     }
     public static void AppendReferenceToken(FormulaEvaluationCell A_0, CellAddress A_1, StringBuilder A_2)
     {
-        WorkbookContext rgVar = A_0.Table();
+        WorkbookContext rgVar = A_0.Table;
         int num = A_1.ColumnIndex;
         if (num != rgVar.rgu())
         {
@@ -36,7 +36,7 @@ internal partial class ReferenceFormatter
         string text = null;
         if (num2 == ushort.MaxValue - 1)
         {
-            text = A_0.Source().adbo();
+            text = A_0.Source.adbo();
             if (text == null)
             {
                 text = CellRefParser.ikj;
@@ -55,7 +55,7 @@ internal partial class ReferenceFormatter
                 text = text + CellRefParser.ikj + rgVar.rgm((int)A_1.SheetIndex).jvp();
             }
         }
-        if (A_0.Format() == BuiltinFormat.ufc && A_0.Mode == ChartAxisKind.ffc)
+        if (A_0.Format == BuiltinFormat.ufc && A_0.Mode == ChartAxisKind.ffc)
         {
             A_2.Append('$');
         }
@@ -63,7 +63,7 @@ internal partial class ReferenceFormatter
     }
     public static void AppendExternalReference(FormulaEvaluationCell A_0, int A_1, int A_2, int A_3, StringBuilder A_4)
     {
-        WorkbookContext rgVar = A_0.Table();
+        WorkbookContext rgVar = A_0.Table;
         Hyperlink3 alqVar = rgVar.rgg().ahio(A_1);
         string text;
         string text2;
@@ -84,7 +84,7 @@ internal partial class ReferenceFormatter
             text = alqVar.SubAddresses()[A_2];
         }
         A_4.Append('\'');
-        if (A_0.IsSpecialFormat())
+        if (A_0.IsSpecialFormat)
         {
             A_4.Append('[');
             A_4.Append(A_0.GetStoredIndex(A_1));

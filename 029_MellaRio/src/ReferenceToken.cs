@@ -9,7 +9,7 @@ internal class ReferenceToken : Node
 
     public override void AppendOperator(StringBuilder builder, FormulaEvaluationCell cell)
     {
-        builder.Append(cell.ListSeparator());
+        builder.Append(cell.ListSeparator);
     }
 
     public override int Precedence()

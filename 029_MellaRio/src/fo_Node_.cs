@@ -140,7 +140,7 @@ internal abstract class Node : ScopedNodeBase
     public override IRowCollection Compile(FormulaEvaluationCell cell,
         OperandKind mode)
     {
-        if (cell.HasItems())
+        if (cell.HasItems)
         {
             return new BinaryFormula(this, cell, mode);
         }
@@ -581,12 +581,12 @@ internal abstract class ReducibleNode : Node
             address = second.Key();
             if (address != null)
             {
-                if (address.ColumnIndex != cell.FormatVersion())
+                if (address.ColumnIndex != cell.FormatVersion)
                 {
                     return ErrorToken.ReferenceError;
                 }
 
-                if (address.RowIndex != cell.Index())
+                if (address.RowIndex != cell.Index)
                 {
                     return ErrorToken.ReferenceError;
                 }
@@ -598,12 +598,12 @@ internal abstract class ReducibleNode : Node
         }
         else if (second.Key() == null)
         {
-            if (address.ColumnIndex != cell.FormatVersion())
+            if (address.ColumnIndex != cell.FormatVersion)
             {
                 return ErrorToken.ReferenceError;
             }
 
-            if (address.RowIndex != cell.Index())
+            if (address.RowIndex != cell.Index)
             {
                 return ErrorToken.ReferenceError;
             }
