@@ -126,7 +126,7 @@ internal partial class Cell
 			SetMode(2);
 			return;
 		}
-		object key = formula.PackKey(formula.Index, range.FirstRow, range.FirstColumn);
+		object key = formula.PackKey(formula.Index, range.FirstRow(), range.FirstColumn());
 		NodeBinding binding = (NodeBinding)formula.FindEntry(key);
 		if (binding != null)
 		{
@@ -181,7 +181,7 @@ internal partial class Cell
 			SetMode(2);
 			return null;
 		}
-		formula.Row = range.FirstRow;
+		formula.Row = range.FirstRow();
 		formula.Column = (short)range.FirstColumn;
 		ShapeRecord handle = source.Handle();
 		RangeBounds bounds = handle.Range;

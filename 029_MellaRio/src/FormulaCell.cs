@@ -95,9 +95,9 @@ internal class FormulaEvaluationCell
 
 	public void Initialize(Worksheet2 worksheet)
 	{
-		Initialize(worksheet.Document);
+		Initialize(worksheet.Document());
 		Range = worksheet;
-		Index = worksheet.RowCount;
+		Index = worksheet.RowCount();
 		Address = GetOrCreateAddress(state.PageCount, Index, Index);
 	}
 
@@ -231,7 +231,7 @@ internal class FormulaEvaluationCell
 		for (int index = names.Count; index > -1; index--)
 		{
 			Hyperlink3 link = names.GetEntry(index);
-			if (link.IsFileLink || link.BaseAddress == null || link.BaseAddress.Trim() == "")
+			if (link.IsFileLink() || link.BaseAddress() == null || link.BaseAddress().Trim() == "")
 			{
 				skipped++;
 			}
@@ -286,7 +286,7 @@ internal class FormulaEvaluationCell
 		IRangeFormatter result;
 		try
 		{
-			byte[] data = codec.EncodeFormulaForCell(Range.Context.GetCell(Row, Column), formula, 0);
+			byte[] data = codec.EncodeFormulaForCell(Range.Context().GetCell(Row, Column), formula, 0);
 			FormulaParser6 parser = new FormulaParser6(this);
 			result = parser.ParseToken(data, 0, -1, false);
 		}
@@ -570,7 +570,7 @@ internal class FormulaEvaluationCell
 				for (int i = 0; i < state.FrameStack.Count; i++)
 				{
 					Cell pending = (Cell)state.FrameStack[i];
-					if (pending.Mode == 2)
+					if (pending.Mode() == 2)
 					{
 						state.FrameStack.RemoveAt(i--);
 					}
@@ -628,7 +628,7 @@ internal class FormulaEvaluationCell
 	private void Promote(SegmentNode node)
 	{
 		CircularBuffer buffer = state.Pool;
-		int count = buffer.Count;
+		int count = buffer.Count();
 		if (count == 1 && buffer.GetAt(count - 1) == node)
 		{
 			return;

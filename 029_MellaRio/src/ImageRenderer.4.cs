@@ -66,11 +66,11 @@ internal partial class ImageRenderer : CanvasTarget
 				{
 					int top = Math.Max(FirstPage, region.StartRow);
 					int bottom = Math.Min(Bottom, region.EndRow);
-					layout.Zoom(ColorConverter2.CreateRangeFormat(allocator, top, region.StartCol, bottom, region.EndCol, region));
+					layout.Parent(ColorConverter2.CreateRangeFormat(allocator, top, region.StartCol, bottom, region.EndCol, region));
 				}
 				else
 				{
-					layout.Zoom(ColorConverter2.CreateRangeFormat(allocator, firstRow, firstColumn, lastRow, lastColumn, region));
+					layout.Parent(ColorConverter2.CreateRangeFormat(allocator, firstRow, firstColumn, lastRow, lastColumn, region));
 				}
 				layout.Step(0);
 				for (int col = column; col <= region.EndCol; col++)
@@ -176,7 +176,7 @@ internal partial class ImageRenderer : CanvasTarget
 					else
 					{
 						bool numberFits = false;
-						layout.Label(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+						layout.Sheet(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 						layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 					}
 					break;
@@ -217,13 +217,13 @@ internal partial class ImageRenderer : CanvasTarget
 				else if (kind == ValueKind8.Number)
 				{
 					bool numberFits = false;
-					layout.Label(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
+					layout.Sheet(ColorConverter2.GetNumberSectionPadding(cell.ToDouble(), allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out numberFits));
 					layout.Format(numberFits ? ItemKind.Left : ItemKind.Right);
 				}
 				else if (kind == ValueKind8.String)
 				{
 					bool textFits = false;
-					layout.Label(ColorConverter2.GetTextSectionPadding(allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
+					layout.Sheet(ColorConverter2.GetTextSectionPadding(allocator.GetColumnWidth2(cell.Column()), layout.Parent(), layout.Parent().Rules(), out textFits));
 					layout.Format(textFits ? ItemKind.Left : ItemKind.Right);
 				}
 				layout.Format(ItemKind.Right);
