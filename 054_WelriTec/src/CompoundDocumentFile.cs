@@ -113,7 +113,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			{
 				length = this.__nef2d127de37b942baad06145().TrimStart(' ').Length;
 			}
-			return this.Context.Styles.Footnotes.dzd(this.__nd029fa3a95e174a19934857f() - length);
+			return this.Context.Styles.Footnotes.ContainsPosition(this.__nd029fa3a95e174a19934857f() - length);
 		}
 	}
 
@@ -126,7 +126,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			{
 				length = this.__nef2d127de37b942baad06145().TrimStart(' ').Length;
 			}
-			return this.Context.Styles.Endnotes.dzd(this.__nd029fa3a95e174a19934857f() - length);
+			return this.Context.Styles.Endnotes.ContainsPosition(this.__nd029fa3a95e174a19934857f() - length);
 		}
 	}
 

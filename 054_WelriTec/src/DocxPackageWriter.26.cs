@@ -116,12 +116,12 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else if (type == BookmarkStart.b("", 13) || type == BookmarkStart.b("", 13))
             {
-                this.hasBodyPart = true;
+                this.hasCustomParts = true;
                 this.LoadSettings(shape.GetSecondaryStream());
             }
             else
             {
-                this.hasCustomUi = true;
+                this.hasFontTable = true;
             }
         }
         return stream;
@@ -166,7 +166,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (cpb.IsExternal())
         {
-            this.hasHeaderFooterPart = true;
+            this.hasExtraParts = true;
             return;
         }
         this.hasBodyParts = true;

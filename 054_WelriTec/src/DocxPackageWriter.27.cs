@@ -148,7 +148,7 @@ internal partial class DocxPackageWriter : IDisposable
         field = new Field(document);
         field.Type = FieldType.FieldEmbed;
         EnsureFieldStack().Push(field);
-        hasBodyPart = true;
+        hasCustomParts = true;
         WriteShape(oleObject);
     }
 
@@ -246,7 +246,7 @@ internal partial class DocxPackageWriter : IDisposable
         WritePictureProperties(picturePath, picture, true);
         if (picture.IsMetaFile)
         {
-            hasHeaderFooterPart = true;
+            hasExtraParts = true;
             return;
         }
         hasBodyParts = true;

@@ -168,7 +168,7 @@ internal partial class DocxPackageWriter : IDisposable {
       }
       writer.aezq("Relationship", "Relationship", tagNames["Target"], text2);
       writer.aezq();
-      hasCommentParts = true;
+      hasEmbeddedFiles = true;
     }
   }
 

@@ -80,7 +80,7 @@ internal partial class DocxPackageWriter : IDisposable
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
             writer.vcq();
         }
-        if (this.adit.GrammarSpellingData != null && this.adit.GrammarSpellingData.hdc() == ProofState.Clean)
+        if (this.adit.GrammarSpellingData != null && this.adit.GrammarSpellingData.GetSpellState() == ProofState.Clean)
         {
             flag = true;
             writer.vcr(spr3141.acnp(1, 0x134), this.namespaceMap[spr3141.acnp(1, 0x134)]);

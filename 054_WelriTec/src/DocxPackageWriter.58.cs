@@ -21,14 +21,14 @@ internal partial class DocxPackageWriter : IDisposable
 		this.writer.aezt(PackagingConstants.CoreProperties, tagNames[PackagingConstants.CoreProperties]);
 		WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
-		if (this.hasBodyParts || this.GetMediaItems().Count > 0 || this.hasBodyPart || this.hasHeaderFooterPart)
+		if (this.hasBodyParts || this.GetMediaItems().Count > 0 || this.hasCustomParts || this.hasExtraParts)
 		{
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
-		if (this.hasCommentParts)
+		if (this.hasEmbeddedFiles)
 		{
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
@@ -36,7 +36,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteDefault(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
-		if (this.hasBodyPart)
+		if (this.hasCustomParts)
 		{
 			WriteEntryTable(stream);
 		}
@@ -92,11 +92,11 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteOverride(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
-		if (this.emitCustomXmlParts)
+		if (this.commentsAdded)
 		{
 			WriteOverride(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
-		if (this.hasWebSettingsParts)
+		if (this.hasStyles)
 		{
 			WriteOverride(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
@@ -112,7 +112,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteOverride(stream, PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 		}
-		if (this.hasCustomUi)
+		if (this.hasFontTable)
 		{
 			WriteDocumentEntries(this.document.DocxPackage, stream);
 		}
@@ -132,11 +132,11 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteHeaderFooters(stream);
 		string str = "";
 		int num = 1;
-		if (this.hasCorePropertiesParts && this.extraPartCount > 0)
+		if (this.hasChanges && this.changeCount > 0)
 		{
 			str = PackagingConstants.CoreProperties;
 			num = 1;
-			while (num <= this.extraPartCount)
+			while (num <= this.changeCount)
 			{
 				WriteOverride(stream, str + num.ToString() + PackagingConstants.CoreProperties, PackagingConstants.CoreProperties);
 				num++;

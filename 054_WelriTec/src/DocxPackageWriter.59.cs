@@ -12,7 +12,7 @@ partial class DocxPackageWriter :IDisposable
 
 	 void WriteDocumentEntries(FolderTree A_0, MemoryStream A_1){
 
-		if ( this.hasCustomUi )
+		if ( this.hasFontTable )
 		{
 			FolderNode node = A_0.FindNode(BookmarkStart.b("", 5));
 			if (node != null)

@@ -34,12 +34,12 @@ internal partial class DocxPackageWriter : IDisposable
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        if (emitCustomXmlParts)
+        if (commentsAdded)
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        if (hasWebSettingsParts)
+        if (hasStyles)
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }

@@ -259,7 +259,7 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		if (picture.IsMetaFile)
 		{
-			this.hasHeaderFooterPart = true;
+			this.hasExtraParts = true;
 		}
 		else
 		{

@@ -269,7 +269,7 @@ internal partial class DocxReader : System.IDisposable {
                         string space = namespaceUris[WelriTec.BookmarkStart.b("", 19)];
                         string spelling = ReadAttributeValue(A_0, WelriTec.BookmarkStart.b("", 19), space);
                         if (!string.IsNullOrEmpty(spelling) && spelling == WelriTec.BookmarkStart.b("", 19))
-                            document.GrammarSpellingData.SetSpellingState(WelriTec.ProofState.Clean);
+                            document.GrammarSpellingData.SetSpellState(WelriTec.ProofState.Clean);
 
                         string grammar = ReadAttributeValue(A_0, WelriTec.BookmarkStart.b("", 19), namespaceUris[WelriTec.BookmarkStart.b("", 19)]);
                         if (!string.IsNullOrEmpty(grammar) && grammar == WelriTec.BookmarkStart.b("", 19))

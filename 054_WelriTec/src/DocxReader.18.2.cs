@@ -119,7 +119,7 @@ internal partial class DocxReader : System.IDisposable {
                     string spelling = GetAttributeOrDefault(reader, WelriTec.BookmarkStart.b("", 3), attributeNames[WelriTec.BookmarkStart.b("", 3)]);
                     if (!string.IsNullOrEmpty(spelling) && spelling == WelriTec.BookmarkStart.b("", 3))
                     {
-                        document.GrammarSpellingData.SetSpellingState(WelriTec.ProofState.Clean);
+                        document.GrammarSpellingData.SetSpellState(WelriTec.ProofState.Clean);
                     }
                     string grammar = GetAttributeOrDefault(reader, WelriTec.BookmarkStart.b("", 3), attributeNames[WelriTec.BookmarkStart.b("", 3)]);
                     if (!string.IsNullOrEmpty(grammar) && grammar == WelriTec.BookmarkStart.b("", 3))

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using WelriTec;
 
-internal class ImageData
+internal partial class ImageData
 {
 	internal static readonly byte[] HashKey;
 

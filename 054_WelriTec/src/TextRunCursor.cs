@@ -20,8 +20,8 @@ internal class TextRunCursor : RangeCursorBase
             Anchor = (int)Context.peh().ConvertCpToFileOffset((uint)baseCp);
             RangeEnd = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.pee().onz()));
         }
-        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Comments().__n2c624232cdd221771294dfbb(Index)));
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Comments().__n2c624232cdd221771294dfbb(Index + 1)));
+        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Comments.PositionList[Index]));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Comments.PositionList[Index + 1]));
         Refresh();
         return RangeStart;
     }
@@ -35,7 +35,7 @@ internal class TextRunCursor : RangeCursorBase
         {
             uint baseCp = (uint)(Context.pee().onr() + Context.pee().ont() + Context.pee().onv());
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Comments().__n2c624232cdd221771294dfbb(Index + 1)));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Comments.PositionList[Index + 1]));
             return true;
         }
         return false;

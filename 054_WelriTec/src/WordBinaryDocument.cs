@@ -1405,13 +1405,13 @@ internal partial class WordBinaryDocument
     private void ReadFootnotes(FileInformationBlock doc, Stream stream)
     {
         if (doc.FootnotesLength() > 0 || doc.FootnotesOffset() > 0)
-            footnotes = new FootnoteTable(stream, doc);
+            footnotes = new FootnoteTable(FootnoteType.Footnote, stream, doc);
     }
 
     private void ReadEndnotes(FileInformationBlock doc, Stream stream)
     {
         if (doc.EndnotesLength() > 0 || doc.EndnotesOffset() > 0)
-            endnotes = new FootnoteTable(stream, doc);
+            endnotes = new FootnoteTable(FootnoteType.Endnote, stream, doc);
     }
 
     /// <summary>
