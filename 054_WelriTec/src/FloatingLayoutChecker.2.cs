@@ -320,7 +320,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             ElementLayoutItem layoutItem = Owner as ElementLayoutItem;
             bool skip = false;
             if (Owner is WelriTec.Fields.TextRange || Owner is ContainerItem)
-                skip = ((DocumentItem)Owner).Identity().IsSkip();
+                skip = ((DocumentItem)Owner).Identity().IsSkipped();
 
             if (layoutItem != null
                 && (size.Height <= layoutArea.GetClientArea().Height

@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.iub().Count;
             for (int i = 0; i < count; i++) {
                 LayoutNode child = line.iub().iuu(i);
-                if (child.iua().Identity().__nef2d127de37b942baad06145()) {
+                if (child.iua().Identity().IsSkipped()) {
                     continue;
                 }
                 float ascentRatio = 1f;
@@ -239,7 +239,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.iub().Count;
             for (int i = 0; i < count; i++) {
                 LayoutNode child = line.iub().iuu(i);
-                if (child.iua().Identity().__nef2d127de37b942baad06145()) {
+                if (child.iua().Identity().IsSkipped()) {
                     continue;
                 }
                 if (paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.ExactLineHeightBaseline)) {

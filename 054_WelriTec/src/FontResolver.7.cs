@@ -55,7 +55,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             LayoutNode node = line.iub().iuu(i);
             // Nodes whose identity passes this check do not add to the line height. An empty line
             // measures 0.
-            if (node.iua().Identity().__nef2d127de37b942baad06145())
+            if (node.iua().Identity().IsSkipped())
             {
                 continue;
             }

@@ -16,7 +16,7 @@ internal partial class LayoutNode : IDisposable
         float num = float.MaxValue;
         foreach (LayoutNode current in Children())
         {
-            if (current.GetContent().Identity().IsHidden())
+            if (current.GetContent().Identity().IsSkipped())
             {
                 continue;
             }
@@ -87,7 +87,7 @@ internal partial class LayoutNode : IDisposable
         for (int i = 0; i < this.Children().Count; i++)
         {
             LayoutNode layoutNode = this.Children().GetAt(i);
-            if (layoutNode.GetContent().Identity().IsHidden())
+            if (layoutNode.GetContent().Identity().IsSkipped())
             {
                 continue;
             }

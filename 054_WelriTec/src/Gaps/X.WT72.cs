@@ -7,6 +7,14 @@ global using LayoutMode2 = Spire.Layouting.ChildrenLayoutDirection;
 
 internal partial class LayoutContainer2
 {
+	// The item is left out of the flow: not laid out, adding nothing to a line's height (BodyLayouter.4/.8, LayoutNode.3,
+	// FloatingLayoutChecker.2, FontResolver.6/.7; twin ParagraphLayouter.8 reads IsSkipped there). It is the layout data's first
+	// flag, which the shape paragraph twins clear when they hold a picture or shape (ImageParagraph names it IsSuppressLineNumbers).
+	internal bool IsSkipped()
+	{
+		return lineBreaksSuppressed;
+	}
+
 	// #8: the text of the area is turned, so a picture's height is compared with the area width (PictureLayouter.6; its twins
 	// FloatingLayoutChecker.9 and DocumentLayoutHelper.10 read verticalParagraphText there, which CellLayout.2 sets).
 	internal bool __n2c624232cdd221771294dfbb()
