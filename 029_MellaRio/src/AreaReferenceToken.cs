@@ -195,7 +195,7 @@ internal class AreaReferenceToken : NodeBase
         }
 
         IRangeFormatter rs;
-        if (khx.IsSingleCell())
+        if (khx.IsSingleCell)
         {
             if (address == null || (object)address == (object)cell.Address)
             {
@@ -250,7 +250,7 @@ internal class AreaReferenceToken : NodeBase
             {
                 cursors[i] = CreateCursor(cell, linkList.rgm((int)address.RowIndex + i).jvi());
             }
-            retValue = new CompositeNode(cursors, khx.RowCount(), khx.ColumnCount());
+            retValue = new CompositeNode(cursors, khx.RowCount, khx.ColumnCount);
         }
         cell.Register(khx, address, retValue);
         return retValue;
@@ -260,11 +260,11 @@ internal class AreaReferenceToken : NodeBase
     {
         Track track = null;
 
-        if (khx.RowCount() == 1)
+        if (khx.RowCount == 1)
         {
             track = allocator.GetRowHandle(khx.FirstRow());
             if (track == null)
-                return new ArrayView(null, false, 0, khx.ColumnCount(), 0, 1, SlotKind.apfl);
+                return new ArrayView(null, false, 0, khx.ColumnCount, 0, 1, SlotKind.apfl);
             return new ItemRangeCursor(cell, track, khx.FirstColumn(), khx.LastColumn());
         }
         else
@@ -390,7 +390,7 @@ internal class AreaReferenceToken : NodeBase
                 builder.Append('$');
             }
             builder.Append(khx.FirstRow() + 1);
-            if (khx.Reversed() || khx.FirstRow() != khx.LastRow() || khx.FirstColumn() != khx.LastColumn())
+            if (khx.Reversed || khx.FirstRow() != khx.LastRow() || khx.FirstColumn() != khx.LastColumn())
             {
                 builder.Append(':');
                 if (khx.Locked())
@@ -429,7 +429,7 @@ internal class AreaReferenceToken : NodeBase
                 builder.Append(khx.FirstColumn() - cell.Column);
                 builder.Append(']');
             }
-            if (khx.Reversed() || khx.FirstRow() != khx.LastRow() || khx.FirstColumn() != khx.LastColumn())
+            if (khx.Reversed || khx.FirstRow() != khx.LastRow() || khx.FirstColumn() != khx.LastColumn())
             {
                 builder.Append(RecordTableEnumerator.b("", key));
                 if (khx.Selected())

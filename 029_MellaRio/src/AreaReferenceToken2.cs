@@ -16,30 +16,30 @@ internal class AreaReferenceToken2 : FormulaToken2
 
     public override IRangeFormatter Bind(FormulaEvaluationCell cell)
     {
-        byte[] data = Data();
-        int offset = Offset();
+        byte[] data = Data;
+        int offset = Offset;
         WorkbookContext context = cell.Table;
         int externIndex = BitConverter.ToUInt16(data, offset + 2);
         int bookIndex = context.GetExternSheets().GetBookIndex(externIndex);
         int sheetIndex = context.GetExternSheets().GetSheetIndex(externIndex);
 
         if (bookIndex != context.GetSelfBookIndex())
-            return ErrorToken.Ref;
+            return ErrorToken.RefError;
         if (sheetIndex < 0 || sheetIndex > context.Count)
-            return ErrorToken.Ref;
+            return ErrorToken.RefError;
 
         ushort flags = BitConverter.ToUInt16(data, offset + 4);
         int tableId = BitConverter.ToInt32(data, offset + 6);
         SheetRegion table = context.GetSheet(sheetIndex).GetTables().FindById(tableId);
         if (table == null)
-            return ErrorToken.Ref;
+            return ErrorToken.RefError;
         if ((data[offset + 5] & 0x30) != 0)
-            return ErrorToken.Ref;
+            return ErrorToken.RefError;
 
         int firstColumn = BitConverter.ToUInt16(data, offset + 10);
         int lastColumn = BitConverter.ToUInt16(data, offset + 12);
         if (firstColumn >= table.Cells().Count)
-            return ErrorToken.Ref;
+            return ErrorToken.RefError;
 
         firstColumn = table.FirstColumn() + firstColumn;
         lastColumn = table.FirstColumn() + lastColumn;
@@ -51,7 +51,7 @@ internal class AreaReferenceToken2 : FormulaToken2
         if (rowType == 8)
         {
             if (!table.IsFolded())
-                return ErrorToken.Ref;
+                return ErrorToken.RefError;
             firstRow = lastRow = table.LastRow();
         }
         else if (rowType == 16)
@@ -87,8 +87,8 @@ internal class AreaReferenceToken2 : FormulaToken2
     public override void AppendFormula(StringBuilder builder, FormulaEvaluationCell cell)
     {
         int stringKey = 15;
-        byte[] data = Data();
-        int offset = Offset();
+        byte[] data = Data;
+        int offset = Offset;
         WorkbookContext context = cell.Table;
         int externIndex = BitConverter.ToUInt16(data, offset + 2);
         int bookIndex = context.GetExternSheets().GetBookIndex(externIndex);

@@ -48,7 +48,7 @@ internal class ArrayConstant2 : NodeBase
     {
         if (row >= values.Length || values[row] == null || column >= values[row].Length)
         {
-            return ErrorToken.NotAvailable;
+            return ErrorToken.NAError;
         }
         return values[row][column];
     }

@@ -120,7 +120,7 @@ internal class BufferCursor : FormulaParserBase
         range.Selected((flags & 128) == 0);
         range.Locked((flags & 64) == 0);
         range.Normalize();
-        range.Reversed(true);
+        range.Reversed = true;
         this.position += 13;
         return range;
       }
@@ -202,7 +202,7 @@ internal class BufferCursor : FormulaParserBase
           range.Locked(false);
         }
         range.Normalize();
-        range.Reversed(true);
+        range.Reversed = true;
         this.position += 13;
         return range;
       }
@@ -286,7 +286,7 @@ internal class BufferCursor : FormulaParserBase
           }
         }
         range.Normalize();
-        range.Reversed(true);
+        range.Reversed = true;
         this.position += 15;
         return range;
       }

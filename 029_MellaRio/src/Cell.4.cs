@@ -335,7 +335,7 @@ internal partial class Cell
 		return text.PadToWidth(0, true);
 	}
 
-	private string FormatValue()
+	internal string FormatValue()
 	{
 		CellFormat7 format = GetRecord2();
 		if (Value == null)

@@ -325,7 +325,7 @@ internal partial class Cell3
         return buffer.FormatText(0, true);
     }
 
-    private string ConvertCellText()
+    internal string ConvertCellText()
     {
         SheetShape shape = GetRoot();
 

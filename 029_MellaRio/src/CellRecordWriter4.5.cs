@@ -116,25 +116,25 @@ internal partial class CellRecordWriter4 : CanvasTarget
         if (cell.Content() == null)
           continue;
         int width = cell.MeasureWidth(metrics) - (int) ((double) LayoutHelper.zoz(cell.Parent().Transparency(), ayph.ChildShapes(), 1.0) * 1.3333);
-        ((SeriesCalculator) ayqq.alww()).SetScale((double) (width - 2));
-        ((SeriesCalculator) ayqq.alww()).SetCurrentIndex(cell.Content().scs());
+        ((SeriesCalculator) formatContext.alww()).SetScale((double) (width - 2));
+        ((SeriesCalculator) formatContext.alww()).SetCurrentIndex(cell.Content().ComputeIndex());
         CellType2 type = cell.Margin();
         switch (type)
         {
           case CellType2.Boolean:
           case CellType2.Formula:
           case CellType2.DateTime:
-            if (cell.Margin() == CellType2.DateTime && Math.Abs(cell.Content().sck()) == 0.0 && !cell.IsVisible())
+            if (cell.Margin() == CellType2.DateTime && Math.Abs(cell.Content().ConvertToDouble()) == 0.0 && !cell.IsVisible())
             {
               segment.Text = "";
               break;
             }
-            MarkedTextBuffer text = cell.Content().sbj(ayqq, cell.Parent());
-            if (text.IsStarted() || (cell.Margin() == CellType2.Formula && ayqq.alww().__n5feceb66ffc86f38d952786c(null, false) < 5 && cell.Content().sci() == RecordTableEnumerator.b("", 0)))
+            MarkedTextBuffer text = cell.Content().BuildReader(formatContext, cell.Parent());
+            if (text.IsStarted() || (cell.Margin() == CellType2.Formula && formatContext.alww().__n5feceb66ffc86f38d952786c(null, false) < 5 && cell.Content().sci() == RecordTableEnumerator.b("", 0)))
             {
               SheetShape shape = cell.Parent();
               if (shape != null && shape.Angle() == 90)
-                segment.Text = cell.Content().scd();
+                segment.Text = cell.Content().ConvertCellText();
               else
                 segment.Text = BuildRepeatedText(width, segment.Owner);
             }
@@ -144,12 +144,12 @@ internal partial class CellRecordWriter4 : CanvasTarget
             }
             break;
           case CellType2.Number:
-            if (Math.Abs(cell.Content().sck()) == 0.0 && !cell.IsVisible())
+            if (Math.Abs(cell.Content().ConvertToDouble()) == 0.0 && !cell.IsVisible())
             {
               segment.Text = "";
               break;
             }
-            MarkedTextBuffer buffer = cell.Content().sbj(ayqq);
+            MarkedTextBuffer buffer = cell.Content().BuildReader(formatContext);
             if (buffer.IsStarted())
               segment.Text = BuildRepeatedText(width, segment.Owner);
             else

@@ -29,22 +29,22 @@ internal struct CellTextRenderer
 		if (axis.Mode2() != 0)
 		{
 			useLists = chart.PageListHost().IsFrozen;
-			valueList = chart.PageListHost().SecondaryList();
+			valueList = chart.PageListHost().SecondaryList;
 			nameList = valueList;
 			if (!chart.VerticalBar().IsVisible() && useLists)
 			{
-				nameList = chart.PageListHost().Entries();
+				nameList = chart.PageListHost().Entries;
 			}
 		}
 		else
 		{
 			useLists = chart.PageListHost().IsReversed;
-			valueList = chart.PageListHost().PrimaryList();
+			valueList = chart.PageListHost().PrimaryList;
 			nameList = valueList;
 		}
 
-		string numberFormat = label.GetNumberFormat();
-		bool isLinked = label.ShowLegendKey();
+		string numberFormat = label.GetText();
+		bool isLinked = label.GetIsExpanded();
 		bool useOwnFormat = label.GetIsActive();
 		string seriesName = series.Name();
 		string categoryText = "";
@@ -127,13 +127,13 @@ internal struct CellTextRenderer
 			percentText = FormatValue(chart.RendererHost(), point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
 		}
 
-		string separator = AlignmentToText(label.GetSeparator());
-		Font font = label.Source().GetFont();
+		string separator = AlignmentToText(label.GetMode());
+		Font font = label.Source().Font();
 		int angle = label.GetIndex();
 		PatternKind horizontalAlign = label.GetHorizontalAlign();
 		PatternKind verticalAlign = label.GetVerticalAlign();
 		SizeF keySize = new SizeF(0f, 0f);
-		if (label.ShowLegendKey())
+		if (label.GetIsExpanded())
 		{
 			keySize = new SizeF((float)label.GetLayoutMode(), (float)label.GetLineHeight());
 		}
@@ -183,7 +183,7 @@ internal struct CellTextRenderer
 		{
 			return new SizeF(0f, 0f);
 		}
-		if (label.ShowLegendKey())
+		if (label.GetIsExpanded())
 		{
 			return new SizeF(textSize.Width + keySize.Width, (float)textSize.Height);
 		}
@@ -207,29 +207,29 @@ internal struct CellTextRenderer
 			return;
 		}
 
-		chart.AdjustBounds(ref rect);
+		chart.AdjustRectBorderLimit(ref rect);
 		bool useLists = false;
 		ArrayList valueList;
 		ArrayList nameList;
 		if (axis.Mode2() != 0)
 		{
 			useLists = chart.PageListHost().IsFrozen;
-			valueList = chart.PageListHost().SecondaryList();
+			valueList = chart.PageListHost().SecondaryList;
 			nameList = valueList;
 			if (!chart.VerticalBar().IsVisible() && useLists)
 			{
-				nameList = chart.PageListHost().Entries();
+				nameList = chart.PageListHost().Entries;
 			}
 		}
 		else
 		{
 			useLists = chart.PageListHost().IsReversed;
-			valueList = chart.PageListHost().PrimaryList();
+			valueList = chart.PageListHost().PrimaryList;
 			nameList = valueList;
 		}
 
-		string numberFormat = label.GetNumberFormat();
-		bool isLinked = label.ShowLegendKey();
+		string numberFormat = label.GetText();
+		bool isLinked = label.GetIsExpanded();
 		bool useOwnFormat = label.GetIsActive();
 		string seriesName = series.Name();
 		string categoryText = "";
@@ -324,9 +324,9 @@ internal struct CellTextRenderer
 			percentText = FormatValue(chart.RendererHost(), point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
 		}
 
-		string separator = AlignmentToText(label.GetSeparator());
-		Font font = label.Source().GetFont();
-		Color color = label.Source().GetColor();
+		string separator = AlignmentToText(label.GetMode());
+		Font font = label.Source().Font();
+		Color color = label.Source().Color();
 		int angle = label.GetIndex();
 		PatternKind horizontalAlign = label.GetHorizontalAlign();
 		PatternKind verticalAlign = label.GetVerticalAlign();
@@ -336,9 +336,9 @@ internal struct CellTextRenderer
 		int width = (int)rect.Width;
 		int height = (int)rect.Height;
 
-		int boundsX = label.ShowLegendKey() ? left - Padding : left;
+		int boundsX = label.GetIsExpanded() ? left - Padding : left;
 		int boundsY = top - Padding;
-		int boundsWidth = label.ShowLegendKey() ? width + 2 * Padding : width;
+		int boundsWidth = label.GetIsExpanded() ? width + 2 * Padding : width;
 		int boundsHeight = height + 2 * Padding;
 		label.Source().Bounds = new Rectangle(boundsX, boundsY, boundsWidth, boundsHeight);
 		if (label.Source().Bounds.Width > 0 && label.Source().Bounds.Height > 0)
@@ -348,7 +348,7 @@ internal struct CellTextRenderer
 		}
 		left += label.Source().Bounds.X - boundsX;
 		top += label.Source().Bounds.Y - boundsY;
-		if (label.ShowLegendKey())
+		if (label.GetIsExpanded())
 		{
 			RectangleF keyBounds = new RectangleF(rect.X, rect.Y, keySize.Width, keySize.Height);
 			SheetLayout.DrawMarker(canvas, keyBounds, series);
@@ -421,10 +421,10 @@ internal struct CellTextRenderer
 			color = Color.Red;
 		}
 
-		TextRenderingHint oldHint = chart.GetCanvas().TextRenderingHint();
+		TextRenderingHint oldHint = chart.Canvas.TextRenderingHint();
 		if (chart.CanvasHost().Settings().UseAntiAlias() && label.Source().Settings().UseAntiAlias())
 		{
-			chart.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
+			chart.Canvas.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 		}
 		DrawRotatedText(canvas, label, textBounds, text, angle, font, color, horizontalAlign, verticalAlign);
 		if (series.IsDirty())
@@ -437,7 +437,7 @@ internal struct CellTextRenderer
 		}
 		if (chart.CanvasHost().Settings().UseAntiAlias() && label.Source().Settings().UseAntiAlias())
 		{
-			chart.GetCanvas().SetTextRenderingHint(oldHint);
+			chart.Canvas.SetTextRenderingHint(oldHint);
 		}
 	}
 
@@ -469,7 +469,7 @@ internal struct CellTextRenderer
 	internal static string FormatCellText(DataLabelRenderer label)
 	{
 		string strValue = "";
-		switch (label.GetSeparator())
+		switch (label.GetMode())
 		{
 			case ModeKind.Distributed:
 				if (label.ShowCategoryName() && label.ShowBubbleSize() && !label.ShowSeriesName() && !label.GetIsLocked())

@@ -341,29 +341,29 @@ internal class ColorConverter2
         {
             return cell.GetRangeCells(range.StartRow, range.StartCol, range.EndRow, range.EndCol);
         }
-        int index = sheet.Cells().tvv(row);
+        int index = sheet.Cells().FindBlockIndex(row);
         if (index != -1)
         {
-            Track track = sheet.Cells().tvr(index);
+            Track track = sheet.Cells().GetBlock(index);
             if (track.HasSelection())
             {
                 return track.GetSelectionEvent();
             }
         }
-        index = sheet.FormatTable().aoiw(column);
+        index = sheet.FormatTable().FindEntryIndex(column);
         if (index != -1)
         {
-            AttributeValue attribute = sheet.FormatTable().aoir(index);
+            AttributeValue attribute = sheet.FormatTable().GetEntry(index);
             if (attribute.IsHandleValid())
             {
                 return attribute.ResolveToken();
             }
         }
-        if (sheet.FormatTable().aoio().CreateToken() == null)
+        if (sheet.FormatTable().Head.CreateToken() == null)
         {
             return defaultFormat;
         }
-        return sheet.FormatTable().aoio().CreateToken();
+        return sheet.FormatTable().Head.CreateToken();
     }
 
     internal static CellFormat7 CreateRangeFormat(Allocator sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, CellRange5 range)
@@ -1115,14 +1115,14 @@ internal class ColorConverter2
             Match columnMatch = new Regex(RecordTableEnumerator.b("", 7)).Match(item);
             if (!columnMatch.Success)
             {
-                return region.CreateRangeInfo().kce();
+                return region.CreateRangeInfo().Bounds;
             }
             string columnName = columnMatch.Groups[1].Value;
             foreach (ChartSeries5 column in region.Cells())
             {
                 if (column.Name() == columnName)
                 {
-                    bounds = region.CreateRangeInfo().kce();
+                    bounds = region.CreateRangeInfo().Bounds;
                     bounds.LastY = bounds.FirstY = column.Position();
                 }
             }

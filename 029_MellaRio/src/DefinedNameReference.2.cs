@@ -447,11 +447,11 @@ internal partial class DefinedNameReference : NodeBase
 				{
 					return 0;
 				}
-				if (range.RowCount() > 1)
+				if (range.RowCount > 1)
 				{
 					return 1;
 				}
-				if (range.ColumnCount() <= 1)
+				if (range.ColumnCount <= 1)
 				{
 					return 0;
 				}

@@ -23,7 +23,7 @@ internal class DivideToken : BinaryExpression
     protected override IRangeFormatter Calculate(double first, double second)
     {
         if (second == 0)
-            return ErrorToken.DivByZero;
+            return ErrorToken.DivByZeroError;
 
         return new NumberValue2(first / second);
     }

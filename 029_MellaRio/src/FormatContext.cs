@@ -332,22 +332,22 @@ internal class FormatContext
 
     internal StyledText ResolveByIndex(int index, object value)
     {
-        return this.GetFormatSpec(index).__n5feceb66ffc86f38d952786c(this.settings, value);
+        return this.GetFormatSpec(index).Create(this.settings, value);
     }
 
     internal StyledText ResolveByName(string format, object value, bool useCache)
     {
-        return this.FindSpec(format, useCache).__n5feceb66ffc86f38d952786c(this.settings, value);
+        return this.FindSpec(format, useCache).Create(this.settings, value);
     }
 
     internal StyledText ResolveTypedByIndex(int index, System.TypeCode typeCode, object value)
     {
-        return this.GetFormatSpec(index).__n5feceb66ffc86f38d952786c(this.settings, typeCode, value);
+        return this.GetFormatSpec(index).Create(this.settings, typeCode, value);
     }
 
     internal StyledText ResolveTypedByName(string format, System.TypeCode typeCode, object value, bool useCache)
     {
-        return this.FindSpec(format, useCache).__n5feceb66ffc86f38d952786c(this.settings, typeCode, value);
+        return this.FindSpec(format, useCache).Create(this.settings, typeCode, value);
     }
 
     internal IPtgFactory GetFormatSpec(int index)

@@ -253,9 +253,9 @@ internal class FormulaEvaluationCell
 		{
 			return factory;
 		}
-		if (state.Schema.Cache != null)
+		if (state.Schema.Cache() != null)
 		{
-			factory = (IPtgFactory)state.Schema.Cache[name];
+			factory = (IPtgFactory)state.Schema.Cache()[name];
 			if (factory != null)
 			{
 				return factory;
@@ -272,12 +272,12 @@ internal class FormulaEvaluationCell
 
 	internal StyledText ConvertValue(string name, TypeCode typeCode, object value)
 	{
-		return ResolveName(name).Convert(state.Schema.CacheStore, typeCode, value);
+		return ResolveName(name).Create(state.Schema.CacheStore(), typeCode, value);
 	}
 
 	internal StyledText ConvertValue(string name, object value)
 	{
-		return ResolveName(name).Convert(state.Schema.CacheStore, value);
+		return ResolveName(name).Create(state.Schema.CacheStore(), value);
 	}
 
 	internal IRangeFormatter LoadRecord(string formula)
@@ -414,7 +414,7 @@ internal class FormulaEvaluationCell
 
 	private bool HasNoReadableCells(CellRegion region, int sheet)
 	{
-		IEnumerator cells = state.Pages.GetSheet(sheet).Context.GetRange(region.Range.FirstRow, region.Range.FirstColumn, region.Range.LastRow - region.Range.FirstRow + 1, region.Range.LastColumn - region.Range.FirstColumn + 1).GetEnumerator();
+		IEnumerator cells = state.Pages.GetSheet(sheet).Context().GetRange(region.Range.FirstRow, region.Range.FirstColumn, region.Range.LastRow - region.Range.FirstRow + 1, region.Range.LastColumn - region.Range.FirstColumn + 1).GetEnumerator();
 		while (cells.MoveNext())
 		{
 			if (((Cell)cells.Current).IsReadable(this))
@@ -481,7 +481,7 @@ internal class FormulaEvaluationCell
 				return result;
 			}
 		}
-		result = TextHelpers.BuildRegexFromWildcard(pattern, true);
+		result = TextHelpers.BuildRegex(pattern, true);
 		if (result == null)
 		{
 			return null;
@@ -505,7 +505,7 @@ internal class FormulaEvaluationCell
 		int index = list.FindOrAddAt(sheet, row, column);
 		if (index > -1)
 		{
-			return list.GetAddress(index);
+			return list[index];
 		}
 		long key = (long)sheet << 32 | column << 16 | row;
 		if (state.PageMap == null)
@@ -527,8 +527,8 @@ internal class FormulaEvaluationCell
 
 	internal void PushFrame(Cell cell)
 	{
-		state.FrameStack.Add(cell);
-		if (state.FrameStack.Count > state.SavedTotal)
+		state.Entries.Add(cell);
+		if (state.Entries.Count > state.SavedTotal)
 		{
 			throw frameLimitError;
 		}
@@ -536,19 +536,19 @@ internal class FormulaEvaluationCell
 
 	internal Cell PopFrame()
 	{
-		int last = state.FrameStack.Count - 1;
-		Cell cell = (Cell)state.FrameStack[last];
-		state.FrameStack.RemoveAt(last);
+		int last = state.Entries.Count - 1;
+		Cell cell = (Cell)state.Entries[last];
+		state.Entries.RemoveAt(last);
 		return cell;
 	}
 
 	internal bool TryPopFrame(Cell cell)
 	{
-		int last = state.FrameStack.Count - 1;
-		Cell top = (Cell)state.FrameStack[last];
+		int last = state.Entries.Count - 1;
+		Cell top = (Cell)state.Entries[last];
 		if (cell == top)
 		{
-			state.FrameStack.RemoveAt(last);
+			state.Entries.RemoveAt(last);
 			return true;
 		}
 		return false;
@@ -556,32 +556,32 @@ internal class FormulaEvaluationCell
 
 	internal void ClearFrames()
 	{
-		state.FrameStack.Clear();
+		state.Entries.Clear();
 	}
 
 	internal void UnwindFrames()
 	{
 		bool overflowed = true;
 		state.SavedTotal += state.RowTotal;
-		while (state.FrameStack.Count > 0)
+		while (state.Entries.Count > 0)
 		{
 			if (overflowed)
 			{
-				for (int i = 0; i < state.FrameStack.Count; i++)
+				for (int i = 0; i < state.Entries.Count; i++)
 				{
-					Cell pending = (Cell)state.FrameStack[i];
+					Cell pending = (Cell)state.Entries[i];
 					if (pending.Mode() == 2)
 					{
-						state.FrameStack.RemoveAt(i--);
+						state.Entries.RemoveAt(i--);
 					}
 				}
 				overflowed = false;
 			}
 			try
 			{
-				Cell top = (Cell)state.FrameStack[state.FrameStack.Count - 1];
-				state.FrameStack.RemoveAt(state.FrameStack.Count - 1);
-				top.Mode = 0;
+				Cell top = (Cell)state.Entries[state.Entries.Count - 1];
+				state.Entries.RemoveAt(state.Entries.Count - 1);
+				top.SetMode(0);
 				FormulaHelpers.ApplyContext(top, this);
 			}
 			catch (RecordParseException)

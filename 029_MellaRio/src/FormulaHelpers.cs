@@ -18,13 +18,13 @@ internal abstract class FormulaHelpers
 		{
 			if (rowCount != 1)
 			{
-				return ErrorToken.ReferenceError;
+				return ErrorToken.RefError;
 			}
 			if (columnIndex >= columnCount)
 			{
 				if (columnCount != 1)
 				{
-					return ErrorToken.ReferenceError;
+					return ErrorToken.RefError;
 				}
 				result = rows.Locate(0, 0);
 			}
@@ -37,7 +37,7 @@ internal abstract class FormulaHelpers
 		{
 			if (columnCount != 1)
 			{
-				return ErrorToken.ReferenceError;
+				return ErrorToken.RefError;
 			}
 			result = rows.Locate(rowIndex, 0);
 		}
@@ -50,7 +50,7 @@ internal abstract class FormulaHelpers
 
 	public static NumberValue2 ParseNumberOrDate(string text, FormulaEvaluationCell context)
 	{
-		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.GetFormatInfo());
+		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.Document());
 		if (entry == null)
 		{
 			return null;
@@ -69,7 +69,7 @@ internal abstract class FormulaHelpers
 
 	public static NumberValue2 ParseCellValue(string text, FormulaEvaluationCell context)
 	{
-		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.GetFormatInfo());
+		Annotation entry = RecordParser3.ResolveEntry(text, context.Source.Document());
 		if (entry == null)
 		{
 			return null;
@@ -645,7 +645,7 @@ internal abstract class FormulaHelpers
 			{
 				if (!HasThirdFlag(flags))
 				{
-					return ErrorToken.ReferenceError;
+					return ErrorToken.RefError;
 				}
 				values[i] = context.FromSerialNumber(0d);
 				continue;
@@ -661,7 +661,7 @@ internal abstract class FormulaHelpers
 			}
 			if (!context.IsWithinRange(number.Value47))
 			{
-				return ErrorToken.NumberError;
+				return ErrorToken.NumError;
 			}
 			values[i] = context.FromSerialNumber(number.Value47);
 		}
@@ -680,7 +680,7 @@ internal abstract class FormulaHelpers
 			}
 			if (arg == null)
 			{
-				return ErrorToken.NumberError;
+				return ErrorToken.NumError;
 			}
 			switch (arg.DataType())
 			{
@@ -692,23 +692,23 @@ internal abstract class FormulaHelpers
 						values[i] = new ComplexNumber(((TextCriteria)arg).Text);
 						if (units == null)
 						{
-							units = values[i].Units();
+							units = values[i].Units;
 						}
-						if (!units.Equals(values[i].Units()))
+						if (!units.Equals(values[i].Units))
 						{
-							return ErrorToken.NumberError;
+							return ErrorToken.NumError;
 						}
 					}
 					catch
 					{
-						return ErrorToken.NumberError;
+						return ErrorToken.NumError;
 					}
 					break;
 				case SlotKind.Number:
 					values[i] = new ComplexNumber(((NumberValue2)arg).Value47, 0d);
 					break;
 				default:
-					return ErrorToken.NumberError;
+					return ErrorToken.NumError;
 			}
 		}
 		return null;
@@ -1179,7 +1179,7 @@ internal abstract class FormulaHelpers
 		{
 			return value;
 		}
-		return ErrorToken.NotAvailable;
+		return ErrorToken.NAError;
 	}
 
 	public static IRangeFormatter ResolveNested(IRangeFormatter value, FormulaEvaluationCell context)
@@ -1269,7 +1269,7 @@ internal abstract class FormulaHelpers
 	{
 		if (double.IsNaN(value) || double.IsInfinity(value))
 		{
-			return ErrorToken.NumberError;
+			return ErrorToken.NumError;
 		}
 		return new NumberValue2(value);
 	}
@@ -1353,15 +1353,15 @@ internal abstract class FormulaHelpers
 			case 0:
 				return ErrorToken.NullError;
 			case 1:
-				return ErrorToken.ReferenceError;
+				return ErrorToken.RefError;
 			case 2:
-				return ErrorToken.DivisionByZero;
+				return ErrorToken.DivByZeroError;
 			case 3:
 				return ErrorToken.NameError;
 			case 4:
-				return ErrorToken.NumberError;
+				return ErrorToken.NumError;
 			case 5:
-				return ErrorToken.NotAvailable;
+				return ErrorToken.NAError;
 			case 6:
 				return ErrorToken.ValueError;
 		}

@@ -132,7 +132,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (cell != null)
 		{
-			StyledText styled = cell.sdy(parseSettings);
+			StyledText styled = cell.Format(parseSettings);
 			if (!ColorHelper.IsEmptyColor(styled.BackColor()))
 			{
 				layout.Parent().Rules().viv(styled.BackColor());

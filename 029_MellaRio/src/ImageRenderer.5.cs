@@ -142,15 +142,15 @@ internal partial class ImageRenderer : CanvasTarget
             }
             int available = cell.CountVisibleColumns(allocator) - (int)(ColorConverter2.GetIndentSpacing(cell.Parent().Indent(), Format.Rules(), 1d) * 1.3333);
             ((AxisScale)parseSettings.Parent).Scale = available - 2;
-            ((AxisScale)parseSettings.Parent).CurrentIndex = cell.Shape().sfi();
+            ((AxisScale)parseSettings.Parent).CurrentIndex = cell.Shape().CurrentIndex();
             switch (cell.Colors())
             {
                 case ValueKind8.General:
                 case ValueKind8.DateTime:
                 case ValueKind8.Formula:
-                    if (cell.Colors() != ValueKind8.Formula || Math.Abs(cell.Shape().sfa()) != 0d || cell.IsVisible())
+                    if (cell.Colors() != ValueKind8.Formula || Math.Abs(cell.Shape().ToDouble()) != 0d || cell.IsVisible())
                     {
-                        StyledText styled = cell.Shape().sdy(parseSettings, cell.Parent());
+                        StyledText styled = cell.Shape().FormatWith(parseSettings, cell.Parent());
                         if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.Parent.GetCount(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
                         {
                             segment.Text = styled.Text();
@@ -160,7 +160,7 @@ internal partial class ImageRenderer : CanvasTarget
                             CellFormat7 format = cell.Parent();
                             if (format != null && format.Rotation2() == 90)
                             {
-                                segment.Text = cell.Shape().ses();
+                                segment.Text = cell.Shape().FormatValue();
                             }
                             else
                             {
@@ -174,9 +174,9 @@ internal partial class ImageRenderer : CanvasTarget
                     }
                     break;
                 case ValueKind8.Number:
-                    if (Math.Abs(cell.Shape().sfa()) != 0d || cell.IsVisible())
+                    if (Math.Abs(cell.Shape().ToDouble()) != 0d || cell.IsVisible())
                     {
-                        StyledText plain = cell.Shape().sdy(parseSettings);
+                        StyledText plain = cell.Shape().Format(parseSettings);
                         if (plain.IsDirty())
                         {
                             segment.Text = BuildWrappedText(available, segment.Token);

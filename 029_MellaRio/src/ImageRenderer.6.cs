@@ -410,7 +410,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
         pic = ((StyledCell)layout.Sheet()).Style25();
         float imageRatio = 0f;
-        float zoom = Book.ActiveCell().uay() / 100f;
+        float zoom = Book.ActiveCell().Zoom() / 100f;
         // The sheet zoom is used only when it lies strictly between the vertical and horizontal
         // page scales. Otherwise the average of the two scales is used, and the chart's pixel size
         // is then rescaled per axis by pageScale divided by that ratio.

@@ -126,15 +126,15 @@ internal partial class ImageRenderer : CanvasTarget
         }
         else if (ConverterSettings != null && ConverterSettings.SheetFitToPage)
         {
-            LeftMargin = layout.Bounds.Width / 72f + (Book.ActiveCell().uah() + Book.ActiveCell().uak());
-            TopMargin = layout.Bounds.Height / 72f + (Book.ActiveCell().tzw() + Book.ActiveCell().uan());
+            LeftMargin = layout.Bounds.Width / 72f + (Book.ActiveCell().LeftMargin() + Book.ActiveCell().RightMargin());
+            TopMargin = layout.Bounds.Height / 72f + (Book.ActiveCell().TopMargin() + Book.ActiveCell().BottomMargin());
         }
 
         PageDimensions[0] = LeftMargin * 72d;
         PageDimensions[1] = TopMargin * 72d;
         base.SetPageSize(new SizeF((float)PageDimensions[0], (float)PageDimensions[1]));
-        ContentWidth = (LeftMargin - (Book.ActiveCell().uah() + Book.ActiveCell().uak())) * 72d;
-        ContentHeight = (TopMargin - (Book.ActiveCell().tzw() + Book.ActiveCell().uan())) * 72d;
+        ContentWidth = (LeftMargin - (Book.ActiveCell().LeftMargin() + Book.ActiveCell().RightMargin())) * 72d;
+        ContentHeight = (TopMargin - (Book.ActiveCell().TopMargin() + Book.ActiveCell().BottomMargin())) * 72d;
         pages = Layout.Pages;
         DefaultFont = new FontInfo2((WorkbookContext)null, (object)null);
 
@@ -334,7 +334,7 @@ internal partial class ImageRenderer : CanvasTarget
         float[] headerSize = new float[2];
         ShapeGroup headings = null;
 
-        if (Book.ActiveCell().uaj())
+        if (Book.ActiveCell().PrintHeadings)
         {
             headings = BuildHeadings((float)Layout.LeftMarginCm * 72f / 2.54f, (float)Layout.TopMarginCm * 72f / 2.54f, headerSize);
         }

@@ -381,7 +381,7 @@ internal abstract class PatternMatcher : SparseRangeBase
         // no element is consulted.
         if (rowIndex >= validRows || colIndex >= validColumns)
         {
-            currentBlock = ErrorToken.NotAvailable;
+            currentBlock = ErrorToken.NAError;
             return true;
         }
 
@@ -990,7 +990,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 
         if (colIndex >= validColumns)
         {
-            currentBlock = ErrorToken.NotAvailable;
+            currentBlock = ErrorToken.NAError;
             return true;
         }
 
@@ -1043,7 +1043,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 
         if (rowIndex >= validRows)
         {
-            currentBlock = ErrorToken.NotAvailable;
+            currentBlock = ErrorToken.NAError;
             return true;
         }
 
@@ -1248,7 +1248,7 @@ internal abstract class PatternMatcher : SparseRangeBase
 
         if (row >= validRows || column >= validColumns)
         {
-            return ErrorToken.NotAvailable;
+            return ErrorToken.NAError;
         }
 
         if (row < firstRow || row > lastRow)

@@ -83,7 +83,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 		{
 			return ((CellFormatWriter)xfs).FormatValue(context, typeCode, oValue, true);
 		}
-		return xfs.Format(context, typeCode, oValue);
+		return xfs.Create(context, typeCode, oValue);
 	}
 
 	internal IPtgFactory SelectPiece(ParseSettings context, double number)
@@ -146,7 +146,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 		{
 			return ((CellFormatWriter)xfs).FormatValue(context, typeCode, oValue, true);
 		}
-		return xfs.Format(context, typeCode, oValue);
+		return xfs.Create(context, typeCode, oValue);
 	}
 
 	private StyledText FormatDate(ParseSettings context, DateTime oValue)

@@ -95,7 +95,7 @@ internal class SegmentNode {
 		return 3;
 	}
 
-	public IRowCollection BuildNode(CellRange3 range, FormulaCell cell) {
+	public IRowCollection BuildNode(CellRange3 range, FormulaEvaluationCell cell) {
 		Revision++;
 		// When ColumnIndex no longer matches the cell's format version, values are fetched one by
 		// one through Store instead of walking the sheet's stored cells with Fill.
@@ -165,7 +165,7 @@ internal class SegmentNode {
 		/// Start positions are cached offset plus node origin minus requested origin. For example,
 		/// a node at row 5 with rowOffset 2 viewed from row 4 starts at 5 - 4 + 2 = 3.
 		/// </summary>
-		internal IRowCollection Materialize(SegmentNode node, CellRange3 range, FormulaCell cell) {
+		internal IRowCollection Materialize(SegmentNode node, CellRange3 range, FormulaEvaluationCell cell) {
 			int currentKind = kind;
 			if (currentKind == 3) {
 				object[] parts = (object[])data;
@@ -196,7 +196,7 @@ internal class SegmentNode {
 		/// Trims the loaded block to the bounding box reported by the row collection, so empty
 		/// margins are never read from the sheet.
 		/// </summary>
-		internal void Fill(SegmentNode node, Allocator sheet, FormulaCell cell) {
+		internal void Fill(SegmentNode node, Allocator sheet, FormulaEvaluationCell cell) {
 			if (data == null) {
 				kind = 1;
 				return;
@@ -214,7 +214,7 @@ internal class SegmentNode {
 			int firstColumn = rows.NextIndex();
 			int lastColumn = rows.LastIndex();
 			// The cell is copied before values are resolved against it.
-			cell = new FormulaCell(cell);
+			cell = new FormulaEvaluationCell(cell);
 			if (lastRow == firstRow) {
 				kind = 1;
 				if (lastColumn == firstColumn) {
@@ -343,7 +343,7 @@ internal class SegmentNode {
 		/// range, sets columnOffset to the first one's absolute column, and returns null when none
 		/// resolve.
 		/// </summary>
-		private IRangeFormatter[] ReadRow(Track track, int firstColumn, int lastColumn, FormulaCell cell) {
+		private IRangeFormatter[] ReadRow(Track track, int firstColumn, int lastColumn, FormulaEvaluationCell cell) {
 			int count = track.Count();
 			if (count < 1) {
 				return null;
@@ -405,7 +405,7 @@ internal class SegmentNode {
 		/// Picks this column's cell from each row block in the row range. length must cover
 		/// firstRow..lastRow, since each value is indexed by its row minus firstRow.
 		/// </summary>
-		private IRangeFormatter[] ReadColumn(CellRunList runs, int column, int firstRow, int lastRow, FormulaCell cell, int length) {
+		private IRangeFormatter[] ReadColumn(CellRunList runs, int column, int firstRow, int lastRow, FormulaEvaluationCell cell, int length) {
 			int count = runs.Count;
 			if (count == 0) {
 				return null;
@@ -452,7 +452,7 @@ internal class SegmentNode {
 		/// Same layout as Fill, but every cell of the node is read through ExtractCellValue, so
 		/// nothing relies on the stored row blocks.
 		/// </summary>
-		internal void Store(SegmentNode node, int sheetIndex, FormulaCell cell) {
+		internal void Store(SegmentNode node, int sheetIndex, FormulaEvaluationCell cell) {
 			data = null;
 			if (node.MinX == node.MaxX) {
 				kind = 1;
@@ -531,7 +531,7 @@ internal class SegmentNode {
 		/// Trims each row to its first and last non-null values and sets columnOffset to the first
 		/// one relative to MinY. A row with no values gives null.
 		/// </summary>
-		private IRangeFormatter[] ExtractRow(SegmentNode node, int sheetIndex, int row, FormulaCell cell) {
+		private IRangeFormatter[] ExtractRow(SegmentNode node, int sheetIndex, int row, FormulaEvaluationCell cell) {
 			IRangeFormatter[] result = null;
 			for (int column = node.MinY; column <= node.MaxY; column++) {
 				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, row, column), cell);
@@ -562,7 +562,7 @@ internal class SegmentNode {
 			return result;
 		}
 
-		private IRangeFormatter[] ExtractColumn(SegmentNode node, int sheetIndex, FormulaCell cell) {
+		private IRangeFormatter[] ExtractColumn(SegmentNode node, int sheetIndex, FormulaEvaluationCell cell) {
 			IRangeFormatter[] result = null;
 			for (int row = node.MinX; row <= node.MaxX; row++) {
 				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, row, node.MinY), cell);

@@ -1931,10 +1931,10 @@ CollectEntries(System.Collections.ArrayList output)
             writer.WriteInt16(0);
             return;
         }
-        if (pageSetup.Fragments() != null && pageSetup.Fragments().Count != 0)
+        if (pageSetup.GetExistingHeaderFooterShapes() != null && pageSetup.GetExistingHeaderFooterShapes().Count != 0)
         {
             FragmentedFrame frame = new FragmentedFrame();
-            frame.ConfigureTiming(pageSetup.Fragments());
+            frame.ConfigureTiming(pageSetup.GetExistingHeaderFooterShapes());
             frame.WriteTiming(writer);
         }
         SharedStringTable header = new SharedStringTable(true);
@@ -1953,34 +1953,34 @@ CollectEntries(System.Collections.ArrayList output)
         {
             writer.WriteInt16(38);
             writer.WriteInt16(8);
-            writer.Write(pageSetup.LeftMarginValue());
+            writer.Write(pageSetup.LeftMargin());
         }
         if (pageSetup.RightMargin() >= 0d)
         {
             writer.WriteInt16(39);
             writer.WriteInt16(8);
-            writer.Write(pageSetup.RightMarginValue());
+            writer.Write(pageSetup.RightMargin());
         }
         if (pageSetup.TopMargin() >= 0d)
         {
             writer.WriteInt16(40);
             writer.WriteInt16(8);
-            writer.Write(pageSetup.TopMarginValue());
+            writer.Write(pageSetup.TopMargin());
         }
         if (pageSetup.BottomMargin() >= 0d)
         {
             writer.WriteInt16(41);
             writer.WriteInt16(8);
-            writer.Write(pageSetup.BottomMarginValue());
+            writer.Write(pageSetup.BottomMargin());
         }
-        if (pageSetup.ExtraData() != null)
+        if (pageSetup.PrinterData != null)
         {
             ContinuePacket record = new ContinuePacket();
-            record.SetData(pageSetup.ExtraData());
+            record.SetData(pageSetup.PrinterData);
             record.WriteTo(writer);
         }
         MarkerPacket packet = new MarkerPacket();
-        packet.SetPayload(pageSetup.SetupData());
+        packet.SetPayload(pageSetup.GetSetupRecord());
         packet.WriteTo(writer);
     }
     private bool HasBrightness()

@@ -273,7 +273,7 @@ internal class TableRenderer
 
   internal void Render(float x, float y)
   {
-    if (this.TextMeasurer.Comments().uax())
+    if (this.TextMeasurer.Comments().PrintGridlines)
       this.DrawCellGrid(x, y);
     ((PaintTarget)this.OutputGroup).Add(this.ContentGroup);
     this.DrawnKeys.Clear();
@@ -869,7 +869,7 @@ internal class TableRenderer
     float dot = lineWidth * 2f;
     float space = lineWidth * 2f;
     bool squareCaps = true;
-    if (PageInfo != null && PageInfo.Book != null && PageInfo.Book.jwz() != null && PageInfo.Book.jwz().uay() < 100)
+    if (PageInfo != null && PageInfo.Book != null && PageInfo.Book.jwz() != null && PageInfo.Book.jwz().Zoom() < 100)
       squareCaps = false;
     switch ((ImageLayer)line[2])
     {
@@ -1200,7 +1200,7 @@ internal class TableRenderer
     int row = CurrentCell.Shape().seh();
     int column = startColumn - 1;
     float columnWidth;
-    while (column >= 0 && TextMeasurer.GetCellFlagged(row, column, false).ses().Length == 0)
+    while (column >= 0 && TextMeasurer.GetCellFlagged(row, column, false).FormatValue().Length == 0)
     {
       columnWidth = (float)(TextMeasurer.GetColumnWidthInches(column) * 72d * Scale[0]);
       if (remaining < columnWidth)
@@ -1214,7 +1214,7 @@ internal class TableRenderer
     }
     column = startColumn + 1;
     remaining = (textWidth - cellWidth) / 2f + 1f;
-    while (column <= TextMeasurer.ResolveWidth((short)0) && TextMeasurer.GetCellFlagged(row, column, false).ses().Length == 0)
+    while (column <= TextMeasurer.ResolveWidth((short)0) && TextMeasurer.GetCellFlagged(row, column, false).FormatValue().Length == 0)
     {
       columnWidth = (float)(TextMeasurer.GetColumnWidthInches(column) * 72d * Scale[0]);
       if (remaining < columnWidth)

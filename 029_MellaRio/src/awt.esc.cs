@@ -112,7 +112,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			{
 				if (negative && (prefixHasElapsedTime || suffixHasElapsedTime))
 				{
-					result.SetSingleChar(settings.Separator());
+					result.SetSingleChar(settings.Separator);
 					return;
 				}
 				if (prefixFormat != null)
@@ -120,7 +120,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 					prefixText = prefixFormat.Format(settings, global::System.TypeCode.Double, value);
 					if (prefixText.IsDirty())
 					{
-						result.SetSingleChar(settings.Separator());
+						result.SetSingleChar(settings.Separator);
 						return;
 					}
 				}
@@ -129,13 +129,13 @@ internal class GeneralNumberFormat : ValueWriterBase
 					suffixText = suffixFormat.Format(settings, global::System.TypeCode.Double, value);
 					if (suffixText.IsDirty())
 					{
-						result.SetSingleChar(settings.Separator());
+						result.SetSingleChar(settings.Separator);
 						return;
 					}
 				}
 			}
 			int digits;
-			if (settings.Parent() == null)
+			if (settings.Parent == null)
 			{
 				digits = context.get_Source().Count();
 			}
@@ -154,11 +154,11 @@ internal class GeneralNumberFormat : ValueWriterBase
 						stringBuilder.Append(suffixText.PadToWidth(0, false));
 					}
 				}
-				digits = settings.Parent().GetDigitCount((stringBuilder == null) ? null : stringBuilder.ToString(), negative);
+				digits = settings.Parent.GetCount((stringBuilder == null) ? null : stringBuilder.ToString(), negative);
 			}
 			if (digits < 1)
 			{
-				result.SetSingleChar(settings.Separator());
+				result.SetSingleChar(settings.Separator);
 				return;
 			}
 			string text = null;
@@ -171,7 +171,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 				text = FormatDigits(settings, value, digits);
 				if (text == null)
 				{
-					result.SetSingleChar(settings.Separator());
+					result.SetSingleChar(settings.Separator);
 					return;
 				}
 			}

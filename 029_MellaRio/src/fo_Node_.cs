@@ -583,12 +583,12 @@ internal abstract class ReducibleNode : Node
             {
                 if (address.ColumnIndex != cell.FormatVersion)
                 {
-                    return ErrorToken.ReferenceError;
+                    return ErrorToken.RefError;
                 }
 
                 if (address.RowIndex != cell.Index)
                 {
-                    return ErrorToken.ReferenceError;
+                    return ErrorToken.RefError;
                 }
 
                 // The key on the second area only served the check above. Combine is passed a null
@@ -600,12 +600,12 @@ internal abstract class ReducibleNode : Node
         {
             if (address.ColumnIndex != cell.FormatVersion)
             {
-                return ErrorToken.ReferenceError;
+                return ErrorToken.RefError;
             }
 
             if (address.RowIndex != cell.Index)
             {
-                return ErrorToken.ReferenceError;
+                return ErrorToken.RefError;
             }
         }
         else
@@ -614,12 +614,12 @@ internal abstract class ReducibleNode : Node
             // (2,5) and (2,6) give a reference error.
             if (address.ColumnIndex != second.Key().ColumnIndex)
             {
-                return ErrorToken.ReferenceError;
+                return ErrorToken.RefError;
             }
 
             if (address.RowIndex != second.Key().RowIndex)
             {
-                return ErrorToken.ReferenceError;
+                return ErrorToken.RefError;
             }
         }
 
