@@ -608,7 +608,7 @@ internal class FormulaEvaluationCell
 			{
 				continue;
 			}
-			int overlap = node.ClassifyOverlap(range.FirstRow, range.FirstColumn, range.LastRow, range.LastColumn);
+			int overlap = node.ClassifyOverlap(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn());
 			if (overlap == 3)
 			{
 				if (node.Revision <= 1)

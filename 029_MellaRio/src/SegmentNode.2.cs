@@ -1,18 +1,18 @@
-class SegmentNode
+class CellWriteRecord
 {
 	internal int Row;
 	internal int Column;
 	internal EvaluationContext2 Source;
 	internal System.Collections.ArrayList Children;
 	internal RecordInfo Record;
-	internal SegmentNode[] Items;
+	internal CellWriteRecord[] Items;
 	internal CellReference2 Link;
 	internal Cell4 Scope;
 
 	internal int Length = 1;
 	internal int Level = -1;
 
-	public SegmentNode() {
+	public CellWriteRecord() {
 	}
 
 	internal bool MatchesStart() {
@@ -68,7 +68,7 @@ class SegmentNode
 		return Items == null;
 	}
 
-	internal bool CanMergeWith(Worksheet2 A_0, SegmentNode A_1) {
+	internal bool CanMergeWith(Worksheet2 A_0, CellWriteRecord A_1) {
 		if (this.Row != A_1.Row) {
 			return false;
 		}

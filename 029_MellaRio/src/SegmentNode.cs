@@ -99,7 +99,7 @@ internal class SegmentNode {
 		Revision++;
 		// When ColumnIndex no longer matches the cell's format version, values are fetched one by
 		// one through Store instead of walking the sheet's stored cells with Fill.
-		bool formatChanged = Source.ColumnIndex != cell.FormatVersion();
+		bool formatChanged = Source.ColumnIndex != cell.FormatVersion;
 		if (Source.RowIndex != Source.SheetIndex) {
 			SegmentNode.SegmentCell[] segments = (SegmentNode.SegmentCell[])content;
 			IRowCollection[] rows = new IRowCollection[segments.Length];
@@ -110,19 +110,19 @@ internal class SegmentNode {
 					if (formatChanged) {
 						segments[i].Store(this, Source.RowIndex + i, cell);
 					} else {
-						segments[i].Fill(this, cell.Table().GetSheet(Source.RowIndex + i).GetAllocator(), cell);
+						segments[i].Fill(this, cell.Table.GetSheet(Source.RowIndex + i).GetAllocator(), cell);
 					}
 				}
 				rows[i] = segments[i].Materialize(this, range, cell);
 			}
-			return new CompositeNode(rows, range.RowCount(), range.ColumnCount());
+			return new CompositeNode(rows, range.RowCount, range.ColumnCount);
 		}
 		SegmentNode.SegmentCell single = (SegmentNode.SegmentCell)content;
 		if (single.IsEmpty) {
 			if (formatChanged) {
 				single.Store(this, Source.RowIndex, cell);
 			} else {
-				single.Fill(this, cell.Table().GetSheet((int)Source.RowIndex).GetAllocator(), cell);
+				single.Fill(this, cell.Table.GetSheet((int)Source.RowIndex).GetAllocator(), cell);
 			}
 		}
 		return single.Materialize(this, range, cell);
@@ -178,15 +178,15 @@ internal class SegmentNode {
 				}
 				firstRow = node.MinX - range.FirstRow() + rowOffset;
 				firstColumn = node.MinY - range.FirstColumn() + columnOffset;
-				return new CellArrayRange(table, firstRow, firstColumn, offsets, range.RowCount(), range.ColumnCount(), SlotKind.Array);
+				return new CellArrayRange(table, firstRow, firstColumn, offsets, range.RowCount, range.ColumnCount, SlotKind.Array);
 			}
 			if (currentKind == 2) {
 				IRangeFormatter[] column = (IRangeFormatter[])data;
-				return new ArrayView(column, true, node.MinX - range.FirstRow() + rowOffset, range.RowCount(), node.MinY - range.FirstColumn() + columnOffset, range.ColumnCount(), SlotKind.Array);
+				return new ArrayView(column, true, node.MinX - range.FirstRow() + rowOffset, range.RowCount, node.MinY - range.FirstColumn() + columnOffset, range.ColumnCount, SlotKind.Array);
 			}
 			if (currentKind == 1) {
 				IRangeFormatter[] row = (IRangeFormatter[])data;
-				return new ArrayView(row, false, node.MinY - range.FirstColumn() + columnOffset, range.ColumnCount(), node.MinX - range.FirstRow() + rowOffset, range.RowCount(), SlotKind.Array);
+				return new ArrayView(row, false, node.MinY - range.FirstColumn() + columnOffset, range.ColumnCount, node.MinX - range.FirstRow() + rowOffset, range.RowCount, SlotKind.Array);
 			}
 			// kind 0 (never loaded) gives null.
 			return null;
@@ -461,7 +461,7 @@ internal class SegmentNode {
 					return;
 				}
 				// For a single cell the offsets keep their previous values.
-				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, node.MinX, node.MinY), cell);
+				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)node.Source.ColumnIndex, sheetIndex, node.MinX, node.MinY), cell);
 				if (value != null) {
 					data = new IRangeFormatter[] { value };
 				}
@@ -534,7 +534,7 @@ internal class SegmentNode {
 		private IRangeFormatter[] ExtractRow(SegmentNode node, int sheetIndex, int row, FormulaEvaluationCell cell) {
 			IRangeFormatter[] result = null;
 			for (int column = node.MinY; column <= node.MaxY; column++) {
-				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, row, column), cell);
+				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)node.Source.ColumnIndex, sheetIndex, row, column), cell);
 				if (value == null) {
 					continue;
 				}
@@ -544,7 +544,7 @@ internal class SegmentNode {
 				}
 				IRangeFormatter firstValue = value;
 				for (int last = node.MaxY; last > column; last--) {
-					value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, row, last), cell);
+					value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)node.Source.ColumnIndex, sheetIndex, row, last), cell);
 					if (value == null) {
 						continue;
 					}
@@ -565,7 +565,7 @@ internal class SegmentNode {
 		private IRangeFormatter[] ExtractColumn(SegmentNode node, int sheetIndex, FormulaEvaluationCell cell) {
 			IRangeFormatter[] result = null;
 			for (int row = node.MinX; row <= node.MaxX; row++) {
-				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, row, node.MinY), cell);
+				IRangeFormatter value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)node.Source.ColumnIndex, sheetIndex, row, node.MinY), cell);
 				if (value == null) {
 					continue;
 				}
@@ -575,7 +575,7 @@ internal class SegmentNode {
 				}
 				IRangeFormatter firstValue = value;
 				for (int last = node.MaxX; last > row; last--) {
-					value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table(), (int)node.Source.ColumnIndex, sheetIndex, last, node.MinY), cell);
+					value = FormulaHelpers.WrapValue(RangeEvaluator.ExtractCellValue(cell.Table, (int)node.Source.ColumnIndex, sheetIndex, last, node.MinY), cell);
 					if (value == null) {
 						continue;
 					}

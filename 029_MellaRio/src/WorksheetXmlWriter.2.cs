@@ -128,7 +128,7 @@ if(count!=1)
 writer.WriteAttributeString("","count",null,FormulaReferenceHelper.IntToString(count));
 writer.WriteEndElement();
 }
-private CellRange3 CreateSpanRange(ColumnSpan span,int row,int column)
+private CellWriteRecord CreateSpanRange(ColumnSpan span,int row,int column)
 {
 Cell3 cell=null;
 if(cellCursor<dataWriter.CellCount())
@@ -142,13 +142,13 @@ cell=null;
 ArrayList anchors=recordWriter.TakePendingSpans(row,column);
 if(anchors==null)
 return null;
-CellRange3 range=new CellRange3();
-range.afer=row;
-range.afes=column;
-range.afeu=anchors;
+CellWriteRecord range=new CellWriteRecord();
+range.Row=row;
+range.Column=column;
+range.Children=anchors;
 return range;
 }
-private bool TryExtendRange(CellRange3 range,Track track,int row,int column)
+private bool TryExtendRange(CellWriteRecord range,Track track,int row,int column)
 {
 Cell3 cell=null;
 if(cellCursor<dataWriter.CellCount())
@@ -173,7 +173,7 @@ if(columnIndex!=-1)
 style=dataWriter.Cells.aogh(columnIndex).vlw();
 }
 }
-if(range.affa!=style)
+if(range.Level!=style)
 return false;
 if(recordWriter.FindSpan(row,column)!=null)
 return false;
@@ -187,7 +187,7 @@ if(cell!=null)
 cellCursor++;
 return true;
 }
-private CellRange3 BuildRange(Track track,int row,int column)
+private CellWriteRecord BuildRange(Track track,int row,int column)
 {
 Cell3 cell=null;
 if(cellCursor<dataWriter.CellCount())
@@ -209,38 +209,38 @@ comment=recordWriter.aclz(row,column);
 }
 if(cell==null&&span==null&&anchors==null&&link==null&&comment==null)
 return null;
-CellRange3 range=new CellRange3();
-range.afer=row;
-range.afes=column;
-range.afeu=anchors;
-range.afet=cell;
-range.afev=span;
-range.afex=link;
-range.afey=comment;
+CellWriteRecord range=new CellWriteRecord();
+range.Row=row;
+range.Column=column;
+range.Children=anchors;
+range.Source=cell;
+range.Record=span;
+range.Link=link;
+range.Scope=comment;
 if(span!=null)
 {
 for(column++;column<=span.amzz;column++)
 {
-CellRange3 part=CreateSpanRange(span,row,column);
+CellWriteRecord part=CreateSpanRange(span,row,column);
 if(part==null)
 continue;
-if(range.afew==null)
-range.afew=new CellRange3[span.amzz-span.amzy];
-range.afew[column-span.amzy-1]=part;
+if(range.Items==null)
+range.Items=new CellWriteRecord[span.amzz-span.amzy];
+range.Items[column-span.amzy-1]=part;
 }
 }
-range.affa=cell!=null?cell.StyleIndex():-1;
-if(range.affa==-1)
+range.Level=cell!=null?cell.StyleIndex():-1;
+if(range.Level==-1)
 {
 if(track!=null&&track.HasTarget())
 {
-range.affa=track.ItemIndex();
+range.Level=track.ItemIndex();
 }
 else
 {
 int columnIndex=dataWriter.Cells.aogm(column);
 if(columnIndex!=-1)
-range.affa=dataWriter.Cells.aogh(columnIndex).vlw();
+range.Level=dataWriter.Cells.aogh(columnIndex).vlw();
 }
 }
 return range;
@@ -281,12 +281,12 @@ else
 {
 track=null;
 }
-CellRange3 previous=null;
+CellWriteRecord previous=null;
 if(row<=lastCellRow)
 {
 for(int column=0;column<=lastColumn;column++)
 {
-CellRange3 range=BuildRange(track,row,column);
+CellWriteRecord range=BuildRange(track,row,column);
 if(range==null)
 continue;
 if(!rowStarted)
@@ -295,31 +295,31 @@ WriteRowStart(previousRow,row,track,inRange);
 rowStarted=true;
 previousRow=row;
 }
-int previousEnd=previous!=null?previous.affd():-1;
+int previousEnd=previous!=null?previous.End():-1;
 if(column!=previousEnd+1)
 WriteBlankCells(track==null?15:track.ItemIndex(),column-previousEnd-1);
-if(range.affe())
+if(range.IsComplete())
 {
 for(int next=column+1;next<=lastColumn;next++)
 {
 if(!TryExtendRange(range,track,row,next))
 break;
-range.afez++;
+range.Length++;
 }
 }
 WriteCell(track,range,row,column);
-column=range.affd();
+column=range.End();
 previous=range;
 }
 }
 if(!rowStarted)
 continue;
-if(previous!=null&&255>previous.affd())
+if(previous!=null&&255>previous.End())
 {
 if(track!=null&&track.ItemIndex()!=15)
-WriteBlankCells(track.ItemIndex(),previous==null?256:255-previous.affd());
+WriteBlankCells(track.ItemIndex(),previous==null?256:255-previous.End());
 else if(recordWriter.aclr)
-WriteBlankCells(15,previous==null?256:255-previous.affd());
+WriteBlankCells(15,previous==null?256:255-previous.End());
 }
 if(inRange)
 writer.WriteEndElement();
@@ -360,23 +360,23 @@ writer.WriteAttributeString("","r",null,recordWriter.acld.apjt());
 return isEmptyCellRow;
 }
 #region Write cell
-private void WriteCell(Track track,CellRange3 range,int row,int column)
+private void WriteCell(Track track,CellWriteRecord range,int row,int column)
 {
-if(range.affc())
+if(range.IsOutside())
 {
 WriteMergedGroup(range);
 return;
 }
-Cell3 cell=range.afet;
+Cell3 cell=range.Source;
 writer.WriteStartElement("");
-if(range.afez>1)
-writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.afez));
+if(range.Length>1)
+writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.Length));
 if(cell==null)
 {
-if(range.afev!=null)
+if(range.Record!=null)
 {
-writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.afev.amzz-range.afev.amzy+1));
-writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.afev.amzx-range.afev.amzw+1));
+writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.Record.amzz-range.Record.amzy+1));
+writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.Record.amzx-range.Record.amzw+1));
 }
 int style=dataWriter.FindSlot(null,row,column);
 if(style!=-1&&style!=15)
@@ -387,7 +387,7 @@ else
 CellType2 type=cell.ValueType();
 if(type==CellType2.Number&&cell.ConvertToDouble()<0d)
 type=CellType2.Numeric;
-if(range.afez!=1)
+if(range.Length!=1)
 {
 writer.WriteAttributeString("","",null,""+cell.ComputeIndex());
 }
@@ -428,12 +428,12 @@ writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(width)
 writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(height));
 }
 }
-if(range.afev!=null)
+if(range.Record!=null)
 {
-writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.afev.amzz-range.afev.amzy+1));
-writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.afev.amzx-range.afev.amzw+1));
+writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.Record.amzz-range.Record.amzy+1));
+writer.WriteAttributeString("","",null,FormulaReferenceHelper.IntToString(range.Record.amzx-range.Record.amzw+1));
 }
-CellData2 link=range.afex;
+CellData2 link=range.Link;
 bool writeValue=false;
 if(cell.ValueType()!=CellType2.Blank)
 {
@@ -525,65 +525,65 @@ writer.WriteEndElement();
 writer.Formatting=formatting;
 }
 }
-if(range.afey!=null)
-WriteComment(range.afey);
+if(range.Scope!=null)
+WriteComment(range.Scope);
 WriteAnchors(range);
 writer.WriteEndElement();
 WriteSpanCells(range);
 }
-private void WriteSpanCells(CellRange3 range)
+private void WriteSpanCells(CellWriteRecord range)
 {
-if(range.afev==null)
+if(range.Record==null)
 return;
-if(range.afev.amzy==range.afev.amzz)
+if(range.Record.amzy==range.Record.amzz)
 return;
-if(range.afew==null)
+if(range.Items==null)
 {
-WriteEmptyCells(range.afev.amzz-range.afev.amzy);
+WriteEmptyCells(range.Record.amzz-range.Record.amzy);
 return;
 }
-int column=range.afes;
-for(int index=0;index<range.afew.Length;index++)
+int column=range.Column;
+for(int index=0;index<range.Items.Length;index++)
 {
-if(range.afew[index]==null)
+if(range.Items[index]==null)
 continue;
-if(range.afew[index].afes!=column+1)
+if(range.Items[index].Column!=column+1)
 {
-WriteEmptyCells(range.afew[index].afes-column-1);
-column=range.afew[index].afes;
+WriteEmptyCells(range.Items[index].Column-column-1);
+column=range.Items[index].Column;
 }
-WriteRangeCell(range.afew[index]);
+WriteRangeCell(range.Items[index]);
 }
-if(column!=range.afev.amzz)
-WriteEmptyCells(range.afev.amzz-column-1);
+if(column!=range.Record.amzz)
+WriteEmptyCells(range.Record.amzz-column-1);
 }
-private void WriteMergedGroup(CellRange3 range)
+private void WriteMergedGroup(CellWriteRecord range)
 {
-int column=range.afes-1;
-if(range.afeu!=null&&range.afeu.Count>0)
+int column=range.Column-1;
+if(range.Children!=null&&range.Children.Count>0)
 {
 WriteRangeCell(range);
 column++;
 }
-if(range.afew==null)
+if(range.Items==null)
 {
-int count=range.afev.amzz-range.afev.amzy;
-if(column==range.afes-1)
+int count=range.Record.amzz-range.Record.amzy;
+if(column==range.Column-1)
 count++;
 WriteEmptyCells(count);
 return;
 }
-for(int index=0;index<range.afew.Length;index++)
+for(int index=0;index<range.Items.Length;index++)
 {
-if(range.afew[index]==null)
+if(range.Items[index]==null)
 continue;
-if(range.afew[index].afes!=column+1)
-WriteEmptyCells(range.afew[index].afes-column-1);
-WriteRangeCell(range.afew[index]);
-column=range.afew[index].afes;
+if(range.Items[index].Column!=column+1)
+WriteEmptyCells(range.Items[index].Column-column-1);
+WriteRangeCell(range.Items[index]);
+column=range.Items[index].Column;
 }
-if(column!=range.afev.amzz)
-WriteEmptyCells(range.afev.amzz-column-1);
+if(column!=range.Record.amzz)
+WriteEmptyCells(range.Record.amzz-column-1);
 }
 internal void WriteRowCells(int index,Cell cell,int count)
 {
@@ -715,7 +715,7 @@ if(style!=15)
 writer.WriteAttributeString("","",null,""+FormulaReferenceHelper.IntToString(style));
 writer.WriteEndElement();
 }
-private void WriteRangeCell(CellRange3 range)
+private void WriteRangeCell(CellWriteRecord range)
 {
 writer.WriteStartElement("");
 WriteAnchors(range);
@@ -730,11 +730,11 @@ writer.WriteEndElement();
 }
 #endregion
 #region Drawings
-private void WriteAnchors(CellRange3 range)
+private void WriteAnchors(CellWriteRecord range)
 {
-if(range.afeu==null||range.afeu.Count<=0)
+if(range.Children==null||range.Children.Count<=0)
 return;
-foreach(CellEntry3 entry in range.afeu)
+foreach(CellEntry3 entry in range.Children)
 {
 CellStyle9 style=entry.ixw;
 RecordKind kind=style.Source();
