@@ -13,16 +13,6 @@ namespace MellaRio.Core.Spreadsheet.Charts
             // groups whose series take error bars (ECMA-376 errBars in barSer, lineSer, areaSer, scatterSer, bubbleSer)
             DEF_SUPPORT_ERROR_BARS = new string[] { "Bar", "Line", "Area", "Scatter" };
 
-            // series that take trend lines (public list, uncalled so far): unstacked 2-D area, bar/column, line, scatter, stock
-            // and bubble (ECMA-376 trendline in areaSer, barSer, lineSer, scatterSer, bubbleSer)
-            DEF_SUPPORT_TREND_LINES = new ExcelChartType[]
-            {
-                ExcelChartType.ColumnClustered, ExcelChartType.BarClustered, ExcelChartType.Line, ExcelChartType.LineMarkers,
-                ExcelChartType.ScatterMarkers, ExcelChartType.ScatterSmoothedLineMarkers, ExcelChartType.ScatterSmoothedLine,
-                ExcelChartType.ScatterLineMarkers, ExcelChartType.ScatterLine, ExcelChartType.Area, ExcelChartType.Bubble,
-                ExcelChartType.StockHighLowClose, ExcelChartType.StockOpenHighLowClose,
-                ExcelChartType.StockVolumeHighLowClose, ExcelChartType.StockVolumeOpenHighLowClose
-            };
             // 3-D charts with a series (depth) axis: IsSeriesAxisAvail, CreateChartElements
             DEF_SUPPORT_SERIES_AXIS = new ExcelChartType[]
             {
