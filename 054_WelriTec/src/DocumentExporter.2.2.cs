@@ -34,9 +34,9 @@ internal sealed partial class DocExporter
             Footnote Endnote;
 
             iCount = endnotes.Count;
-            portion = mainWriter.OpenSubdocument(WordSubdocument.Endnote);
-            ((IDocumentEditor)portion).Target().SetBeginEndnote(false);
-            ((IDocumentEditor)portion).GetState().SetCharDocument(false);
+            portion = writer.GetSubdocument(WordSubdocument.Endnote);
+            ((IDocumentEditor)portion).Target().ego(false);
+            ((IDocumentEditor)portion).GetFormat().IsEnabled = false;
 
             this.SetContext((IDocumentEditor)portion);
 
@@ -70,7 +70,7 @@ internal sealed partial class DocExporter
         WriteRegionItems(items, false);
         if (items.Count >= 1 && !(items[items.Count - 1] is Table))
         {
-            ((ChunkWriter)headerDocument).Write(WordChunkType.ParagraphEnd);
+            ((ChunkWriter)headerDocument).WriteChunk(WordChunkType.ParagraphEnd);
         }
     }
 
@@ -98,14 +98,14 @@ internal sealed partial class DocExporter
             {
                 if (inTable)
                 {
-                    Context().GetState().SetBookmarkId(bookmarkId);
+                    Context().GetFormat().TabCount = bookmarkId;
                 }
                 if (item is IParagraph)
                 {
                     Paragraph previous = item as Paragraph;
                     if (!previous.RemoveEmpty || previous.Text != string.Empty)
                     {
-                        context.Write(WordChunkType.ParagraphEnd);
+                        context.InsertChunk(WordChunkType.ParagraphEnd);
                     }
                 }
                 if (context is IDocumentHost && item is IParagraph)
@@ -122,8 +122,8 @@ internal sealed partial class DocExporter
             }
             if (inTable)
             {
-                context.GetState().SetInCell(true);
-                Context().GetState().SetBookmarkId(bookmarkId);
+                context.GetFormat().Bold = true;
+                Context().GetFormat().TabCount = bookmarkId;
             }
             item = items[i];
             if (item is IParagraph)
@@ -136,8 +136,8 @@ internal sealed partial class DocExporter
                 WriteParagraph(item as IParagraph);
                 if (paragraph.Format.PageBreakAfter && items.Count == i + 1)
                 {
-                    context.Write(WordChunkType.ParagraphEnd);
-                    mainWriter.Write(WordChunkType.PageBreak);
+                    context.InsertChunk(WordChunkType.ParagraphEnd);
+                    writer.WriteChunk(WordChunkType.PageBreak);
                 }
             }
             else if (item is ITable)
@@ -149,7 +149,7 @@ internal sealed partial class DocExporter
                 bool endsWithParagraph = WriteStructureTag(item as StructureDocumentTag, inTable);
                 if (item.NextSibling != null && endsWithParagraph)
                 {
-                    context.Write(WordChunkType.ParagraphEnd);
+                    context.InsertChunk(WordChunkType.ParagraphEnd);
                 }
             }
         }
@@ -305,7 +305,7 @@ internal sealed partial class DocExporter
         DocumentDrawing drawing = document.Escher;
         if (drawing != null)
         {
-            (chunkTarget as ChunkWriter).Write(drawing);
+            (chunkTarget as ChunkWriter).SetDrawing(drawing);
         }
     }
 }

@@ -24,10 +24,10 @@ internal sealed partial class DocExporter
 				Section section2 = (Section)enumerator.Current;
 				for (int i = 0; i < 6; i++)
 				{
-					if (section2.HeadersFooters[i].ChildObjects.Count == 0)
+					if (section2.HeadersFooters[(HeaderFooterType)i].ChildObjects.Count == 0)
 					{
 						Paragraph item = new Paragraph(this.document);
-						section2.HeadersFooters[i].ChildObjects.Add(item);
+						section2.HeadersFooters[(HeaderFooterType)i].ChildObjects.Add(item);
 					}
 				}
 			}
@@ -45,7 +45,7 @@ internal sealed partial class DocExporter
 	private void ProcessTextRange(TextRange textRange)
 	{
 		this.WriteBookmark(textRange.CharacterFormat.CharStyleName, false);
-		CharacterFormatApplier.ung(textRange.CharacterFormat, this.Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(textRange.CharacterFormat, this.Context().Target());
 		MergeField mergeField = textRange as MergeField;
 		bool convertedText = mergeField != null && mergeField.ConvertedToText && textRange.Text.Trim().Length > 0;
 		if (convertedText && mergeField.IsToTextOfMergeFieldEvent)
@@ -62,9 +62,9 @@ internal sealed partial class DocExporter
 		}
 		else
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(WordChunkType.Footnote);
+			this.Context().InsertChunk(WordChunkType.Footnote);
 		}
-		this.Context().Target().eel().vgs();
+		this.Context().Target().Entries.ClearEntries();
 	}
 
 	private void WriteText(string text, bool safeText)
@@ -74,7 +74,7 @@ internal sealed partial class DocExporter
 			this.Context().InsertText(text);
 			return;
 		}
-		this.Context().__n5feceb66ffc86f38d952786c(text);
+		this.Context().WriteMultilineText(text);
 	}
 
 	private void ProcessField(Field field)
@@ -85,7 +85,7 @@ internal sealed partial class DocExporter
 			(field as IfField).cuc();
 		}
 		this.WriteBookmark(field.CharacterFormat.CharStyleName, false);
-		CharacterFormatApplier.ung(field.CharacterFormat, this.Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(field.CharacterFormat, this.Context().Target());
 		string switches = field.ConvertSwitchesToString();
 		string fieldName = this.GetMergeFieldName(field);
 		string fieldValue = this.GetFieldValue(field, fieldName);
@@ -100,7 +100,7 @@ internal sealed partial class DocExporter
 		}
 		if (field.Type == FieldType.FieldIndexEntry)
 		{
-			this.Context().__n4e07408562bedb8b60ce05c1(text);
+			this.Context().WriteFieldWithResult(text);
 			return;
 		}
 		if (field.Type == FieldType.FieldTOCEntry)
@@ -109,7 +109,7 @@ internal sealed partial class DocExporter
 			return;
 		}
 		bool addSpace = field.Type == FieldType.FieldMergeField || field.Type == FieldType.FieldNext;
-		this.Context().__n5feceb66ffc86f38d952786c(text, field, addSpace);
+		this.Context().InsertField(text, field, addSpace);
 		if (!addSpace)
 		{
 			return;
@@ -123,14 +123,14 @@ internal sealed partial class DocExporter
 			while (num < count)
 			{
 				textRange = (mergeField.TextItems[num] as TextRange);
-				CharacterFormatApplier.ung(textRange.CharacterFormat, this.Context().Target());
-				this.Context().__n5feceb66ffc86f38d952786c(textRange.Text);
+				CharacterSprmHelper.ExportCharacterProperties(textRange.CharacterFormat, this.Context().Target());
+				this.Context().WriteMultilineText(textRange.Text);
 				num++;
 			}
 		}
 		else
 		{
-			CharacterFormatApplier.ung(field.CharacterFormat, this.Context().Target());
+			CharacterSprmHelper.ExportCharacterProperties(field.CharacterFormat, this.Context().Target());
 			this.Context().InsertText(fieldValue);
 		}
 		this.Context().IsEmpty();
@@ -166,12 +166,12 @@ internal sealed partial class DocExporter
 		MergeField mergeField = textRange as MergeField;
 		if (mergeField.TextBefore != null && mergeField.TextBefore != "")
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextBefore);
+			this.Context().WriteMultilineText(mergeField.TextBefore);
 		}
-		this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+		this.Context().WriteMultilineText(mergeField.Text);
 		if (mergeField.TextAfter != null && mergeField.TextAfter != "")
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextAfter);
+			this.Context().WriteMultilineText(mergeField.TextAfter);
 		}
 		this.Context().Target().ego(found);
 	}
@@ -183,20 +183,20 @@ internal sealed partial class DocExporter
 		MergeField mergeField = textRange as MergeField;
 		if (mergeField.TextBefore != null && mergeField.TextBefore != "")
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextBefore);
+			this.Context().WriteMultilineText(mergeField.TextBefore);
 		}
 		try
 		{
 			mergeField.Text = mergeField.dfe();
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+			this.Context().WriteMultilineText(mergeField.Text);
 		}
 		catch
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+			this.Context().WriteMultilineText(mergeField.Text);
 		}
 		if (mergeField.TextAfter != null && mergeField.TextAfter != "")
 		{
-			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextAfter);
+			this.Context().WriteMultilineText(mergeField.TextAfter);
 		}
 		this.Context().Target().ego(found);
 	}
@@ -211,7 +211,7 @@ internal sealed partial class DocExporter
 			FormFieldFiller.unv(formFieldData, formField);
 		}
 		string text = FieldTypeNames.edy(formField.Type);
-		CharacterFormatApplier.ung(formField.CharacterFormat, this.Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(formField.CharacterFormat, this.Context().Target());
 		string value = formField.ConvertSwitchesToString();
 		if (formField.Value != null && formField.Value.Length > 0)
 		{
@@ -226,7 +226,7 @@ internal sealed partial class DocExporter
 			});
 		}
 		text = ClipboardData.b("", 8) + text + ClipboardData.b("", 8);
-		this.Context().__n5feceb66ffc86f38d952786c(text, formFieldData);
+		this.Context().InsertFormField(text, formFieldData);
 		if (formFieldData != null && formField.FormFieldType == FormFieldType.TextInput)
 		{
 			TextRange textRange = (formField as TextFormField).TextRange;
@@ -239,7 +239,7 @@ internal sealed partial class DocExporter
 
 	private void ProcessTable(ITable table)
 	{
-		this.Context().__n4e07408562bedb8b60ce05c1().mfu().vgs();
+		this.Context().GetFormat().Sprms.ClearEntries();
 		if (table != null)
 		{
 			if (!string.IsNullOrEmpty((table as Table).TableStyleName))
@@ -255,44 +255,44 @@ internal sealed partial class DocExporter
 				for (int j = 0; j < count; j++)
 				{
 					TableCell tableCell = row.Cells[j];
-					this.Context().Target().eel().vgs();
-					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+					this.Context().Target().Entries.ClearEntries();
+					this.Context().GetFormat().TabCount = this.bookmarkId;
 					this.WriteRegionItems(tableCell.ChildObjects, true);
-					CharacterFormatApplier.ung(tableCell.CharacterFormat, this.Context().Target());
+					CharacterSprmHelper.ExportCharacterProperties(tableCell.CharacterFormat, this.Context().Target());
 					this.WriteBookmark(tableCell.CharacterFormat.CharStyleName, false);
-					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
-					this.Context().__n6b86b273ff34fce19d6b804e(this.bookmarkId);
+					this.Context().GetFormat().TabCount = this.bookmarkId;
+					this.Context().WriteCellEnd(this.bookmarkId);
 				}
 				if (this.bookmarkId == 1)
 				{
-					this.Context().__n4e07408562bedb8b60ce05c1().mid(true);
-					this.Context().__n4e07408562bedb8b60ce05c1().mfx(true);
-					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+					this.Context().GetFormat().Bold = true;
+					this.Context().GetFormat().BoldCs = true;
+					this.Context().GetFormat().TabCount = this.bookmarkId;
 				}
 				else
 				{
-					this.Context().__n4e07408562bedb8b60ce05c1().mid(true);
-					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
-					this.Context().__n4e07408562bedb8b60ce05c1().mga(true);
-					this.Context().__n4e07408562bedb8b60ce05c1().mfw(true);
+					this.Context().GetFormat().Bold = true;
+					this.Context().GetFormat().TabCount = this.bookmarkId;
+					this.Context().GetFormat().Hidden = true;
+					this.Context().GetFormat().Vanish = true;
 				}
 				this.ProcessRow(this.Context(), row, table);
-				this.Context().__n5feceb66ffc86f38d952786c(this.bookmarkId, count);
+				this.Context().WriteRowEnd(this.bookmarkId, count);
 				this.FlushTextBuffer();
 				this.bookmarkNames.Clear();
 				this.bookmarkId--;
 			}
 		}
-		this.Context().__n4e07408562bedb8b60ce05c1().mfu().vgs();
-		this.Context().__n4b227777d4dd1fc61c6f884f().eel().vgs();
-		this.Context().Target().eel().vgs();
+		this.Context().GetFormat().Sprms.ClearEntries();
+		this.Context().GetOtherProps().Entries.ClearEntries();
+		this.Context().Target().Entries.ClearEntries();
 	}
 
 	private void FlushTextBuffer()
 	{
 		for (int i = 0; i < this.associatedStrings.Count; i++)
 		{
-			this.Context().__n6b86b273ff34fce19d6b804e(this.associatedStrings[i]);
+			this.Context().RemoveBookmark(this.associatedStrings[i]);
 		}
 		this.associatedStrings.Clear();
 	}
@@ -301,12 +301,12 @@ internal sealed partial class DocExporter
 	{
 		if (row.RowFormat.Sprms != null && !row.RowFormat.HasInvalidSprms)
 		{
-			RowFormatApplier.unn(this.Context().__n4e07408562bedb8b60ce05c1(), row.RowFormat);
-			CharacterFormatApplier.ung(row.CharacterFormat, editor.Target());
+			RowFormatApplier.unn(this.Context().GetFormat(), row.RowFormat);
+			CharacterSprmHelper.ExportCharacterProperties(row.CharacterFormat, editor.Target());
 			return;
 		}
 		this.WriteTableRow(this.Context(), row, table, row.RowFormat.RowDescriptor != null);
-		editor.__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+		editor.GetFormat().TabCount = this.bookmarkId;
 	}
 
 	private void ProcessPicture(IPicture picture)
@@ -359,7 +359,7 @@ internal sealed partial class DocExporter
 		pictureFormat.hnw(picture.ShapeId);
 		pictureFormat.hoh(0);
 		pictureFormat.SetPictureName(picture.AlternativeText);
-		this.Context().__n5feceb66ffc86f38d952786c(picture, pictureFormat);
+		this.Context().InsertPicture(picture, pictureFormat);
 		if (picture.EmbedBody != null)
 		{
 			this.WriteBodyItems(picture.EmbedBody, pictureFormat.hnv());

@@ -58,14 +58,14 @@ internal sealed partial class DocExporter
 	private void WritePicture(DocPicture picture, int width, int height)
 	{
 		WriteParagraphBase(picture);
-		CharacterFormatApplier.Apply(picture.PictureCharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(picture.PictureCharacterFormat, Context().Target());
 		if (picture.PictureShape.ShapeBuilder() == null
 			|| picture.PictureShape.ShapeBuilder().GetShapeRecord() == null
 			|| picture.PictureShape.ShapeBuilder().GetPicture().GetBlip().IsLinked()
 			|| (picture.IsMetaFile && picture.PictureShape.ShapeBuilder().GetPicture().GetBlip() is BlipImageRecord)
 			|| picture.Document.PreservePictureRecords)
 		{
-			Context().Write(picture, width, height);
+			Context().InsertPicture(picture, width, height);
 			return;
 		}
 		picture.PictureShape.ShapeBuilder().EnsurePictureFrame();
@@ -82,20 +82,20 @@ internal sealed partial class DocExporter
 		e.SetScaleX(picture.WrapDistanceTop);
 		picture.PictureShape.ShapeBuilder().ApplyPictureOptions(e);
 		picture.PictureShape.GetShapeFormat().SetSize(width, height, picture.HeightScale, picture.WidthScale);
-		(chunkTarget as ChunkWriter).Write(picture.PictureShape);
+		(chunkTarget as ChunkWriter).SaveImage(picture.PictureShape);
 	}
 
 	private void WriteFormattedItem(ShapeGroup2 item)
 	{
 		WriteParagraphBase(item);
-		CharacterFormatApplier.Apply(item.GetCharacterFormat(), Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(item.GetCharacterFormat(), Context().Target());
 		if (item is ImageLocator)
 		{
 			(chunkTarget as ChunkWriter).Write(item as ImageLocator);
 		}
 		else
 		{
-			(chunkTarget as ChunkWriter).Write(item);
+			(chunkTarget as ChunkWriter).SaveShape(item);
 			CollectTextBoxes(item);
 		}
 	}
@@ -129,7 +129,7 @@ internal sealed partial class DocExporter
 		if (sectionCount != 0)
 		{
 			SectionCodec.SerializeSectionLayout(writer.CustomProps(), newSection as Section);
-			writer.Write(WordChunkType.SectionEnd);
+			writer.WriteChunk(WordChunkType.SectionEnd);
 		}
 		section = newSection;
 		sectionCount++;
@@ -165,27 +165,27 @@ internal sealed partial class DocExporter
 
 	private void WriteBreak(Break breakItem, Paragraph paragraph)
 	{
-		CharacterFormatApplier.Apply(breakItem.TextRange.CharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(breakItem.TextRange.CharacterFormat, Context().Target());
 		if (breakItem.BreakType == BreakType.ColumnBreak)
 		{
-			writer.Write(WordChunkType.ColumnBreak);
+			writer.WriteChunk(WordChunkType.ColumnBreak);
 			return;
 		}
 		if (breakItem.BreakType == BreakType.PageBreak)
 		{
 			if (Context() is WordDocumentWriter)
 			{
-				SprmWriter.WriteParagraphProperties(Context().ParagraphSprms(), paragraph.Format, paragraph);
+				SprmWriter.WriteParagraphProperties(Context().GetFormat(), paragraph.Format, paragraph);
 				(Context() as WordDocumentWriter).Close();
 			}
 			return;
 		}
 		if (breakItem.IsCrBreak)
 		{
-			Context().Write('\r');
+			Context().InsertChar('\r');
 			return;
 		}
-		Context().Write(WordChunkType.LineBreak);
+		Context().InsertChunk(WordChunkType.LineBreak);
 	}
 
 	private void WriteSymbol(Symbol symbol)
@@ -195,13 +195,13 @@ internal sealed partial class DocExporter
 			Context().Target().Fonts().Add(symbol.FontName);
 		}
 		WriteBookmark(symbol.CharacterFormat.CharStyleName, false);
-		CharacterFormatApplier.Apply(symbol.CharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(symbol.CharacterFormat, Context().Target());
 		FrameHeader header = new FrameHeader();
 		header.Flags = symbol.CharacterCode;
 		header.Mode = symbol.CharCodeExt;
-		header.Identifier = (short)Context().FontTable().IndexOf(symbol.FontName);
+		header.Identifier = (short)Context().GetPieces().IndexOf(symbol.FontName);
 		Context().Target().SetSymbol(header);
-		Context().Write(WordChunkType.Symbol);
+		Context().InsertChunk(WordChunkType.Symbol);
 	}
 
 	private void WriteTextBox(TextBox textBox)
@@ -210,7 +210,7 @@ internal sealed partial class DocExporter
 		format.IsHeaderTextBox = Context() is HeaderFooterDocument;
 		WriteParagraphBase(textBox);
 		new TextBoxContext();
-		textBox.Spid = Context().Write(textBox.Format);
+		textBox.Spid = Context().InsertTextBox(textBox.Format);
 		RouteTextBox(textBox);
 	}
 
@@ -266,7 +266,7 @@ internal sealed partial class DocExporter
 		{
 			characterFormat = mark.CharacterFormat;
 		}
-		CharacterFormatApplier.Apply(characterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(characterFormat, Context().Target());
 		if (mark.Type == FieldMarkType.FieldSeparator)
 		{
 			WriteField();
@@ -295,7 +295,7 @@ internal sealed partial class DocExporter
 	{
 		if (!Context().IsEmpty())
 		{
-			Context().Write(WordChunkType.FieldEndMark);
+			Context().InsertChunk(WordChunkType.FieldEndMark);
 		}
 		if (fieldStack.Count > 0)
 		{
@@ -306,7 +306,7 @@ internal sealed partial class DocExporter
 	private void WriteFormField()
 	{
 		TextFormField formField = CurrentField() as TextFormField;
-		CharacterFormatApplier.Apply(formField.TextRange.CharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(formField.TextRange.CharacterFormat, Context().Target());
 		WriteText(formField.TextRange.Text, formField.TextRange.SafeText);
 	}
 
@@ -337,7 +337,7 @@ internal sealed partial class DocExporter
 			Endnotes().Add(footnote);
 		}
 		WriteBookmark(footnote.MarkerCharacterFormat.CharStyleName, false);
-		CharacterFormatApplier.Apply(footnote.MarkerCharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(footnote.MarkerCharacterFormat, Context().Target());
 		(Context() as WordDocumentWriter).WriteFootnote(footnote);
 	}
 
@@ -346,7 +346,7 @@ internal sealed partial class DocExporter
 		SizeF pageSize = document.LastSection.PageSetup.PageSize;
 		MarginsF margins = document.LastSection.PageSetup.Margins;
 		float width = pageSize.Width - margins.Left - margins.Right;
-		Context().Write(watermark, DefaultOptions(), width);
+		Context().InsertWatermark(watermark, DefaultOptions(), width);
 	}
 
 	private void WriteTableOfContents(TableOfContent toc)
@@ -365,7 +365,7 @@ internal sealed partial class DocExporter
 		{
 			Context().Target().SetFieldVanish(true);
 		}
-		Context().Write(WordChunkType.FieldBeginMark);
+		Context().InsertChunk(WordChunkType.FieldBeginMark);
 		Context().InsertText(code);
 		Context().Target().SetIsSpecial(false);
 	}

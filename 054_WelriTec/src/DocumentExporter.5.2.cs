@@ -43,10 +43,10 @@ internal sealed partial class DocExporter
     private void WriteParagraphFormat(IParagraph paragraph)
     {
         sdr(paragraph.ListFormat, (IDocumentEditor)(Context() as ChunkWriter));
-        SprmWriter.WriteParagraphProperties(Context().__n4e07408562bedb8b60ce05c1(), paragraph.Format, paragraph as Paragraph);
-        Context().__n4b227777d4dd1fc61c6f884f().eel().vgs();
+        SprmWriter.WriteParagraphProperties(Context().GetFormat(), paragraph.Format, paragraph as Paragraph);
+        Context().GetOtherProps().Entries.ClearEntries();
         WriteBookmark(paragraph.BreakCharacterFormat.CharStyleName, true);
-        CharacterFormatApplier.ung(paragraph.BreakCharacterFormat, Context().__n4b227777d4dd1fc61c6f884f());
+        CharacterSprmHelper.ExportCharacterProperties(paragraph.BreakCharacterFormat, Context().GetOtherProps());
         WriteListLevelOfParagraph(Context(), paragraph);
     }
 
@@ -56,15 +56,15 @@ internal sealed partial class DocExporter
         if (string.IsNullOrEmpty(styleName))
         {
             // A paragraph with no style name is written against style index 0.
-            editor.__n5feceb66ffc86f38d952786c(0);
+            editor.SetWritePosition(0);
             return;
         }
 
-        int styleIndex = editor.__n5feceb66ffc86f38d952786c().nhc(styleName, false);
+        int styleIndex = editor.GetPieces().nhc(styleName, false);
         // A name that is not in the style sheet leaves the current style index unchanged.
         if (styleIndex > -1)
         {
-            editor.__n5feceb66ffc86f38d952786c(styleIndex);
+            editor.SetWritePosition(styleIndex);
         }
     }
 
@@ -114,7 +114,7 @@ internal sealed partial class DocExporter
 
         position.ebp((int)table.TableFormat.CellSpacing);
         StyleSet borderSet = (editor as ChunkWriter).NewRevisionMarker();
-        CollectRowSprms(editor.__n4e07408562bedb8b60ce05c1(), row.RowFormat);
+        CollectRowSprms(editor.GetFormat(), row.RowFormat);
 
         // Borders come from the row. If the row has none, they come from the table format, and if
         // that also has none, from the table's Docx format when it has one.
@@ -125,9 +125,9 @@ internal sealed partial class DocExporter
         }
 
         RowFormatApplier.unn(borderSet, rowFormat);
-        editor.__n4e07408562bedb8b60ce05c1().Borders(borderSet);
-        editor.__n4e07408562bedb8b60ce05c1().CellBorders(borderSet);
-        editor.__n4e07408562bedb8b60ce05c1().Outline(position);
+        editor.GetFormat().Borders = borderSet;
+        editor.GetFormat().CellBorders = borderSet;
+        editor.GetFormat().Outline = position;
 
         // The row's revision state is copied onto its character format so that the call at the end
         // of the method writes it.
@@ -141,8 +141,8 @@ internal sealed partial class DocExporter
             row.CharacterFormat.IsInsertRevision = true;
         }
 
-        SprmWriter.WriteRowProperties(editor.__n4e07408562bedb8b60ce05c1(), row);
-        CharacterFormatApplier.ung(row.CharacterFormat, editor.Target());
+        SprmWriter.WriteRowProperties(editor.GetFormat(), row);
+        CharacterSprmHelper.ExportCharacterProperties(row.CharacterFormat, editor.Target());
     }
 
     private void CollectRowSprms(ParagraphProperties2 properties, RowFormat rowFormat)
@@ -156,7 +156,7 @@ internal sealed partial class DocExporter
 
     private void WriteStyles(IDocumentHost host)
     {
-        IParentNode styleSheet = ((IDocumentEditor)host).__n5feceb66ffc86f38d952786c();
+        IParentNode styleSheet = ((IDocumentEditor)host).GetPieces();
         // The default paragraph style is applied before any slots are allocated.
         ApplyDefaultParagraphStyle();
         List<string> names = new List<string>();
@@ -171,7 +171,7 @@ internal sealed partial class DocExporter
             CharacterStyle2 characterStyle = style as CharacterStyle2;
             bool isCharacterStyle = style.StyleType == StyleType.CharacterStyle;
             int styleIndex;
-            SectionInfo entry;
+            ListOverrideHandle entry;
 
             // A blank name or a repeated name gets -1 and so always receives a new slot. The name
             // is still recorded, so a third copy is treated the same way.
@@ -194,7 +194,7 @@ internal sealed partial class DocExporter
 
             if (isFixedStyle && !styleDocIds.Contains(docId))
             {
-                entry = new SectionInfo(styleSheet, style.Name);
+                entry = new ListOverrideHandle(styleSheet, style.Name);
                 entry.ec(docId);
                 // Ids 1 to 9 map to the slot with the same number. Id 105 maps to slot 11 and id
                 // 107 to slot 12.
@@ -237,7 +237,7 @@ internal sealed partial class DocExporter
                     }
                     else
                     {
-                        entry = SectionInfo.dr;
+                        entry = ListOverrideHandle.dr;
                         styleSheet.nhb(13, entry);
                         styleIndex = styleSheet.nhb();
                         if (document.Styles.FixedIndex14HasStyle
@@ -247,7 +247,7 @@ internal sealed partial class DocExporter
                             continue;
                         }
 
-                        entry = SectionInfo.dr;
+                        entry = ListOverrideHandle.dr;
                         styleSheet.nhb(14, entry);
                         styleIndex = styleSheet.nhb();
                         entry = styleSheet.nhb(style.Name, isCharacterStyle);
@@ -273,7 +273,7 @@ internal sealed partial class DocExporter
                     }
                     else
                     {
-                        entry = SectionInfo.dr;
+                        entry = ListOverrideHandle.dr;
                         styleSheet.nhb(14, entry);
                         styleIndex = styleSheet.nhb();
                         entry = styleSheet.nhb(style.Name, isCharacterStyle);
@@ -305,7 +305,7 @@ internal sealed partial class DocExporter
                 entry.ej().eel().vgn(19023);
             }
 
-            CharacterFormatApplier.ung(style.CharacterFormat, entry.ej());
+            CharacterSprmHelper.ExportCharacterProperties(style.CharacterFormat, entry.ej());
             entry.ei(style.IsPrimaryStyle);
             entry.ec(style.IsSemiHidden);
             entry.ef(style.UnhideWhenUsed);

@@ -123,22 +123,22 @@ internal sealed partial class DocExporter
         int shapeId = oldShape.GetShapeRecord().uky();
         shape.ApplyBackground(document, background);
         DrawingContainerRecord container = drawing.FindTopRecord(ShapeDocType.Main);
-        container.hmy().Remove(oldShape);
+        container.GetChildRecords().Remove(oldShape);
         drawing.ShapeIndex().Remove(shapeId);
-        container.hmy().Add(shape);
+        container.GetChildRecords().Add(shape);
         drawing.ShapeIndex().Add(shapeId, shape);
     }
 
     void WriteBackgroundShape(ShapeRecordBuilder shape, ShapeRecordBuilder other, Background background, DocumentDrawing drawing)
     {
-        BlipStoreEntryRecord blip = new BlipStoreEntryRecord(document);
-        blip.__n5feceb66ffc86f38d952786c(background.ImageRecord);
+        PictureBlipEntry blip = new PictureBlipEntry(document);
+        blip.LoadFromReader(background.ImageRecord);
         shape.SetPicture(blip);
         uint blipIndex = shape.GetPropertyValue(390);
         if (blipIndex == uint.MaxValue)
         {
-            drawing.meb.hnd().hmy().Add(blip);
-            blipIndex = (uint)drawing.meb.hnd().hmy().Count;
+            drawing.DrawingGroup.GetBlipStore().GetChildRecords().Add(blip);
+            blipIndex = (uint)drawing.DrawingGroup.GetBlipStore().GetChildRecords().Count;
         }
         else
         {
@@ -157,8 +157,8 @@ internal sealed partial class DocExporter
             document.Escher = drawing;
             return;
         }
-        if (drawing.meb.hnd() == null)
-            drawing.meb.hmy().Add(new BlipStoreContainer(document));
+        if (drawing.DrawingGroup.GetBlipStore() == null)
+            drawing.DrawingGroup.GetChildRecords().Add(new BlipStoreContainer(document));
     }
 
     void WriteComment(Comment comment)
@@ -167,7 +167,7 @@ internal sealed partial class DocExporter
         if (comment.BodyPart != null)
         {
             WriteParagraphFormat(comment.OwnerParagraph);
-            Context().__n5feceb66ffc86f38d952786c(WordChunkType.ParagraphEnd);
+            Context().InsertChunk(WordChunkType.ParagraphEnd);
             start = (Context() as WordDocumentWriter).CurrentCharOffset();
             WriteRegionItems(comment.BodyPart.BodyItems, false);
         }
@@ -244,7 +244,7 @@ internal sealed partial class DocExporter
             return;
         BookmarkRef bookmark = null;
         if (isStart)
-            bookmark = Context().__n4b227777d4dd1fc61c6f884f();
+            bookmark = Context().GetOtherProps();
         else
             bookmark = Context().Target();
         bookmark.efh((ushort)bookmarkIds[name]);

@@ -21,6 +21,7 @@ internal sealed partial class DocExporter
     private string currentText = string.Empty;
     private Paragraph currentParagraph;
     private IDocumentEditor chunkTarget;
+    private WordDocumentWriter writer;
     private Document document;
     private ISection section;
     private TextBoxItemCollection textBoxes;
@@ -146,7 +147,7 @@ internal sealed partial class DocExporter
         documentWriter.GetPieces().nhb(this.document.FontSubstitutionTable);
         this.currentParagraph = this.document.LastParagraph;
         this.writer.Target().ego(false);
-        this.writer.GetFormat().mgx(false);
+        this.writer.GetFormat().IsEnabled = false;
         this.writer.CustomProps().fip(false);
 
         this.WriteStyles(documentWriter);
@@ -192,7 +193,7 @@ internal sealed partial class DocExporter
 
                 if (current.Body.Items.Count <= 0)
                 {
-                    this.writer.GetFormat().mfu().vgs();
+                    this.writer.GetFormat().Sprms.ClearEntries();
 
                     this.writer.SetWritePosition(0);
                 }
@@ -252,7 +253,7 @@ internal sealed partial class DocExporter
         HeaderFooterDocument headerFooter = (this.writer.GetSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter)) as HeaderFooterDocument;
         headerFooter.Target().ego(false);
         this.SetContext(headerFooter);
-        headerFooter.GetFormat().mgx(false);
+        headerFooter.GetFormat().IsEnabled = false;
         for (int sectionIndex = 0; sectionIndex < this.document.Sections.Count; sectionIndex++)
         {
             Section current = this.document.Sections[sectionIndex];
@@ -261,9 +262,9 @@ internal sealed partial class DocExporter
 
             for (int headerIndex = 0; headerIndex < 6; ++headerIndex)
             {
-                BodyRegionCollection items = (BodyRegionCollection)(current.HeadersFooters[headerIndex].ChildObjects);
+                BodyRegionCollection items = (BodyRegionCollection)(current.HeadersFooters[(HeaderFooterType)headerIndex].ChildObjects);
                 if (this.document.Watermark.Type != WelriTec.Documents.WatermarkType.NoWatermark
-                    && current.HeadersFooters[headerIndex].WriteWatermark)
+                    && current.HeadersFooters[(HeaderFooterType)headerIndex].WriteWatermark)
                 {
                     this.WriteHeaderFooter(items, (WelriTec.Core.HeaderType)(headerIndex));
                 }
@@ -300,7 +301,7 @@ internal sealed partial class DocExporter
             {
                 Section ownerSection = items.Owner.OwnerBase as Section;
                 paragraph = new Paragraph(ownerSection.Document);
-                ownerSection.HeadersFooters[(int)headerType].Items.Insert(0, paragraph);
+                ownerSection.HeadersFooters[(HeaderFooterType)headerType].Items.Insert(0, paragraph);
             }
         }
 
@@ -337,7 +338,7 @@ internal sealed partial class DocExporter
             ISubdocumentEditor editor = this.writer.GetSubdocument(subdocumentType);
 
             ((IDocumentEditor)editor).Target().ego(false);
-            ((IDocumentEditor)editor).__n4e07408562bedb8b60ce05c1().mgx(false);
+            ((IDocumentEditor)editor).GetFormat().IsEnabled = false;
 
             this.SetContext((IDocumentEditor)editor);
 
@@ -380,7 +381,7 @@ internal sealed partial class DocExporter
             ISubdocumentEditor editor = this.writer.GetSubdocument(WelriTec.Core.WordSubdocument.Footnote);
 
             ((IDocumentEditor)editor).Target().ego(false);
-            ((IDocumentEditor)editor).__n4e07408562bedb8b60ce05c1().mgx(false);
+            ((IDocumentEditor)editor).GetFormat().IsEnabled = false;
 
             this.SetContext((IDocumentEditor)editor);
 
@@ -404,7 +405,7 @@ internal sealed partial class DocExporter
             ISubdocumentEditor editor = this.writer.GetSubdocument(WelriTec.Core.WordSubdocument.Annotation);
 
             ((IDocumentEditor)editor).Target().ego(false);
-            ((IDocumentEditor)editor).__n4e07408562bedb8b60ce05c1().mgx(false);
+            ((IDocumentEditor)editor).GetFormat().IsEnabled = false;
 
             this.SetContext((IDocumentEditor)editor);
 

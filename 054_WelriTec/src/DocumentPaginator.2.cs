@@ -7,7 +7,7 @@ using System.Drawing.Text;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class DocumentPaginator : LayoutBase, IDisposable
+internal partial class DocumentPaginator : IDisposable
 {
 	internal void EmbedFonts()
 	{

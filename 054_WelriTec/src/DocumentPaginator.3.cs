@@ -8,7 +8,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class DocumentPaginator : LayoutBase, IDisposable
+internal partial class DocumentPaginator : IDisposable
 {
     private Image CreatePageBitmap(int width, int height)
     {

@@ -7,7 +7,7 @@ using WelriTec.Fields;
 using WelriTec.Documents;
 using WelriTec.Collections;
 
-internal partial class DocumentPaginator : LayoutBase, IDisposable
+internal partial class DocumentPaginator : IDisposable
 {
 internal void RemoveTemporaryIfFields()
 {

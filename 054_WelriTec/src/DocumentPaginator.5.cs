@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using System.Drawing;
 using WelriTec.Interface;
 
-internal partial class DocumentPaginator : LayoutBase, IDisposable
+internal partial class DocumentPaginator : IDisposable
 {
     /// <summary>
     /// Handles a page or column break that ends the last layout node of the page.

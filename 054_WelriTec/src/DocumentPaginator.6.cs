@@ -8,7 +8,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 
-internal partial class DocumentPaginator : LayoutBase, IDisposable
+internal partial class DocumentPaginator : IDisposable
 {
 	#region Methods
 

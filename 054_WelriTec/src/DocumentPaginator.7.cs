@@ -1,6 +1,6 @@
 using System;
 
-internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
+internal partial class DocumentPaginator : System.IDisposable {
 
     /// <summary>
     /// Re-applies page fields on every page from startIndex to the end, always tagged with the

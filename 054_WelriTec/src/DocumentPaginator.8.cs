@@ -4,7 +4,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class DocumentPaginator : LayoutBase, System.IDisposable
+internal partial class DocumentPaginator : System.IDisposable
 {
 	static DocumentPaginator()
 	{

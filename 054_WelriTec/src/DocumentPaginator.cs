@@ -8,7 +8,7 @@ using System.Drawing;
 /// <summary>
 /// Class that contains all necessary information for document layouting.
 /// </summary>
-internal partial class DocumentPaginator : LayoutBase, System.IDisposable
+internal partial class DocumentPaginator : System.IDisposable
 {
     internal const int MaxLayoutPasses = 300;
     internal const long MaxCacheBytes = 10485760L;
@@ -400,16 +400,9 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
         this.footerSource = new DualPassVisitor(this, true);
     }
 
-    protected override void ReleaseResources()
+    ~DocumentPaginator()
     {
-        try
-        {
-            this.ReleaseFields();
-        }
-        finally
-        {
-            base.ReleaseResources();
-        }
+        this.ReleaseFields();
     }
 
     public virtual void ReleaseFields()

@@ -4,7 +4,7 @@ using System;
 /// Editing surface for inserting content at the current target position.
 /// </summary>
 [CLSCompliant(false)]
-internal interface IDocumentEditor
+internal partial interface IDocumentEditor
 {
     int Length();
     BookmarkRef Target();

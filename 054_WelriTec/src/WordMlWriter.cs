@@ -72,7 +72,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         document = doc;
         writer = new MarkupWriter(stream, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
-        ((sprṨ)documentContext).ᜀ(true);
+        ((IPicturePartContext)documentContext).IsActive = true;
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
@@ -172,7 +172,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         ᜄ();
         WriteOleData();
         WriteCustomData();
-        WriteBackground(document.Background, writer, (sprṨ)documentContext);
+        WriteBackground(document.Background, writer, (IPicturePartContext)documentContext);
         fm.ᜀ(this);
         writer.ᜊ(BookmarkStart.b("", 13));
         DocumentObject child = document.FirstChild;
@@ -343,7 +343,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
     public override VisitorAction VisitField(Field field)
     {
-        if (documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
             documentContext.Options.ᜉ((ParagraphBase)field);
             if (field.Type == FieldType.FieldHyperlink)
@@ -374,7 +374,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
     public override VisitorAction VisitFieldMark(FieldMark fldChar)
     {
-        if (documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
             documentContext.Options.ᜉ((ParagraphBase)fldChar);
         }
@@ -571,7 +571,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         {
             OpenShapeRun((ShapeObject)shape);
         }
-        yx.ᜀ((ShapeBase)shape, writer, (sprṨ)documentContext);
+        yx.ᜀ((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
         return VisitorAction.Continue;
     }
 
@@ -614,9 +614,9 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         if (!IsInlineOleControl(shape))
         {
-            yx.ᜀ((ShapeBase)shape, writer, (sprṨ)documentContext);
+            yx.ᜀ((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
         }
-        if (shape.HasChildElements && documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        if (shape.HasChildElements && documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
             documentContext.Options.ᜀ(shape.ChildObjects as BodyRegionCollection, false);
             LeaveShapeObject(shape);
@@ -779,7 +779,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     #endregion
 
     #region Background
-    private void WriteBackground(Background background, MarkupWriter output, sprṨ context)
+    private void WriteBackground(Background background, MarkupWriter output, IPicturePartContext context)
     {
         if (background.Type == BackgroundType.NoBackground)
         {
@@ -1057,7 +1057,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 writer.ᜊ(BookmarkStart.b("", 9));
                 writer.ᜀ(BookmarkStart.b("", 9), (int)level.PicBulletId);
                 writer.ᜊ(BookmarkStart.b("", 9));
-                yx.ᜀ((ShapeBase)level.PicBullet, writer, (sprṨ)documentContext);
+                yx.ᜀ((ShapeBase)level.PicBullet, writer, (IPicturePartContext)documentContext);
                 writer.ᜐ();
                 writer.ᜐ();
                 writer.ᜐ();
@@ -1502,7 +1502,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private void OpenShapeRun(ShapeObject shape)
     {
         shapeRunOpened = false;
-        if (!((sprṨ)documentContext).ᜄ()
+        if (!((IPicturePartContext)documentContext).IsActive
             || (shape.ShapeType != ShapeType.Image && shape.ShapeType != ShapeType.TextBox))
         {
             shapeRunOpened = true;

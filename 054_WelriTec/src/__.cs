@@ -22,16 +22,9 @@ internal partial class spr᪺ : RendererBase, IDisposable
   #endregion 
 
 	#region 方法声明行
-	protected override void ReleaseResources()
+	~spr᪺()
 	{
-		try
-		{
-			ReleaseFields();
-		}
-		finally
-		{
-			base.ReleaseResources();
-		}
+		ReleaseFields();
 	}
 
     public override void ReleaseFields()

@@ -8,7 +8,7 @@ namespace WelriTec.Fields
 	/// Base of the items of a paragraph (text ranges, fields, pictures, breaks, ...): the paragraph that holds the
 	/// item and the item's character format.
 	/// </summary>
-	public abstract class ParagraphBase : DocumentObject, IParagraphBase
+	public abstract partial class ParagraphBase : DocumentObject, IParagraphBase
 	{
 		private CharacterFormat m_charFormat;
 

@@ -1,0 +1,55 @@
+// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), and the picture-part context EmbeddedObjectExporter implements.
+using System.Collections;
+
+namespace WelriTec.Documents
+{
+	/// <summary>
+	/// The object whose run properties are written: a paragraph (its mark), a paragraph item, a style or a shape.
+	/// The writers only pass it on and test it with <c>is Paragraph</c>.
+	/// </summary>
+	internal interface IRunAttrSource
+	{
+	}
+
+	public partial class Paragraph : IRunAttrSource
+	{
+	}
+
+	public abstract partial class Style : IRunAttrSource
+	{
+	}
+}
+
+namespace WelriTec.Fields
+{
+	public abstract partial class ParagraphBase : WelriTec.Documents.IRunAttrSource
+	{
+	}
+}
+
+internal partial class ShapeObject : WelriTec.Documents.IRunAttrSource
+{
+}
+
+/// <summary>
+/// The picture and embedded-part side of an export context (EmbeddedObjectExporter): part names, the parts added, the
+/// image parts by content, and the flag the WordML writer sets while it writes (IsActive).
+/// </summary>
+internal interface IPicturePartContext
+{
+	IExportContext Source { get; }
+
+	string PicturePrefix { get; }
+
+	string PictureExtension { get; }
+
+	ArrayList Parts { get; }
+
+	string GetShapeName(int shapeId);
+
+	string ResolveName(string name);
+
+	string AddImage(byte[] imageBytes);
+
+	bool IsActive { get; set; }
+}
