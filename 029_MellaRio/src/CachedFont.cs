@@ -10,7 +10,7 @@ internal class CachedFont
 
 	private Font nativeFont;
 
-	private ExternalSource metrics;
+	private DocumentSource metrics;
 
 	private readonly float height;
 
@@ -110,7 +110,7 @@ internal class CachedFont
 		}
 	}
 
-	public ExternalSource Metrics
+	public DocumentSource Metrics
 	{
 		get
 		{
@@ -177,8 +177,8 @@ internal class CachedFont
 
 	public static SizeF MeasureText(string text, CachedFont font)
 	{
-		float height = font.Metrics.__n59e19706d51d39f66711c265((float)font.Metrics.__n76a50887d8f1c2e930175542(), font.EmSize);
-		float width = font.Metrics.__n59e19706d51d39f66711c265(text, font.EmSize);
+		float height = font.Metrics.ToPixels((float)font.Metrics.GetHeight(), font.EmSize);
+		float width = font.Metrics.ToPixels(text, font.EmSize);
 		return new SizeF(width, height);
 	}
 
@@ -196,10 +196,10 @@ internal class CachedFont
 			}
 			else
 			{
-				MetricsProvider provider = (MetricsProvider)ServiceLocator.__n6b86b273ff34fce19d6b804e();
-				ExternalSource source = provider.__n5feceb66ffc86f38d952786c(fontName, fontStyle, fontName);
-				nameCache[fontName + fontStyle] = source.__nc837649cce43f2729138e72c();
-				fontName = source.__nc837649cce43f2729138e72c();
+				FontFactory provider = (FontFactory)ServiceLocator.GetFontFactory();
+				DocumentSource source = provider.GetFontFamily(fontName, fontStyle, fontName);
+				nameCache[fontName + fontStyle] = source.Name;
+				fontName = source.Name;
 			}
 		}
 		finally
@@ -276,20 +276,20 @@ internal class CachedFont
 		name = "";
 		style = fontStyle;
 		EmSize = emSize;
-		metrics = ((MetricsProvider)ServiceLocator.__n6b86b273ff34fce19d6b804e()).__n5feceb66ffc86f38d952786c(fontName, fontStyle, fontName);
+		metrics = ((FontFactory)ServiceLocator.GetFontFactory()).GetFontFamily(fontName, fontStyle, fontName);
 		name = fontName;
-		float num = metrics.__n59e19706d51d39f66711c265((float)metrics.__n76a50887d8f1c2e930175542(), emSize);
+		float num = metrics.ToPixels((float)metrics.GetHeight(), emSize);
 		if (num < float.Epsilon)
 		{
-			height = metrics.__n35135aaa6cc23891b40cb3f3(emSize);
+			height = metrics.GetLineSpacing(emSize);
 			majorHeight = height * 0.618f;
 			minorHeight = height * 0.382f;
 		}
 		else
 		{
-			height = metrics.__n35135aaa6cc23891b40cb3f3(emSize);
-			majorHeight = metrics.__n59e19706d51d39f66711c265((float)metrics.__n6208ef0f7750c111548cf90b(), emSize);
-			minorHeight = metrics.__n59e19706d51d39f66711c265((float)metrics.__n44cb730c420480a0477b505a(), emSize);
+			height = metrics.GetLineSpacing(emSize);
+			majorHeight = metrics.ToPixels((float)metrics.GetAscent(), emSize);
+			minorHeight = metrics.ToPixels((float)metrics.GetInternalLeading(), emSize);
 		}
 	}
 }

@@ -169,7 +169,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
 
         if (licenseType != Spire.License.LicenseType.Standard)
         {
-            TextElement2 watermark = new TextElement2(new FontDescriptor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11), 10, System.Drawing.FontStyle.Regular).CreateFont(), System.Drawing.Color.Red, new System.Drawing.PointF(10, 20), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11) + TextHelper.GetEvaluationText());
+            TextElement2 watermark = new TextElement2(new FontCache(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11), 10, System.Drawing.FontStyle.Regular).ToDescriptor(), System.Drawing.Color.Red, new System.Drawing.PointF(10, 20), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11) + TextHelper.GetEvaluationText());
             page.Add(watermark);
         }
     }
@@ -219,7 +219,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
         cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
         content.Add(cell);
         float x = width;
-        FontDescriptor font = new FontDescriptor(workbook.GetInnerBook().GetStandardFont().FontName(), (int)System.Math.Max(workbook.GetInnerBook().GetStandardFont().FontSizePoints() * scaleFactors[1], 2), workbook.GetInnerBook().GetStandardFont().Style());
+        FontCache font = new FontCache(workbook.GetInnerBook().GetStandardFont().FontName(), (int)System.Math.Max(workbook.GetInnerBook().GetStandardFont().FontSizePoints() * scaleFactors[1], 2), workbook.GetInnerBook().GetStandardFont().Style());
         for (int index = 0; index < Markers.ColumnIndexes.Count; index++)
         {
             int columnIndex = (int)Markers.ColumnIndexes[index];
@@ -234,7 +234,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
             cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
             content.Add(cell);
             float textWidth = LayoutHelper.MeasureText(columnName, workbook.GetInnerBook().GetStandardFont(), scaleFactors[1], 0);
-            TextElement2 label = new TextElement2(font.CreateFont(), System.Drawing.Color.Black, new System.Drawing.PointF(x + (width - textWidth) / 2, (float)(height - font.GetHeight() * scaleFactors[1])), columnName);
+            TextElement2 label = new TextElement2(font.ToDescriptor(), System.Drawing.Color.Black, new System.Drawing.PointF(x + (width - textWidth) / 2, (float)(height - font.Descent2 * scaleFactors[1])), columnName);
             content.Add(label);
             x += width;
         }
@@ -256,7 +256,7 @@ internal partial class CellRecordWriter4 : CanvasTarget
             cell.SetPen(new DashedPen(System.Drawing.Color.Black, 1f));
             content.Add(cell);
             float textWidth = LayoutHelper.MeasureText(rowName, workbook.GetInnerBook().GetStandardFont(), scaleFactors[1], 0);
-            TextElement2 label = new TextElement2(font.CreateFont(), System.Drawing.Color.Black, new System.Drawing.PointF((width - textWidth) / 2, (float)(y + rowHeight - font.GetHeight() * scaleFactors[1])), rowName);
+            TextElement2 label = new TextElement2(font.ToDescriptor(), System.Drawing.Color.Black, new System.Drawing.PointF((width - textWidth) / 2, (float)(y + rowHeight - font.Descent2 * scaleFactors[1])), rowName);
             content.Add(label);
             y += rowHeight;
         }

@@ -1266,10 +1266,10 @@ internal class ColorConverter2
         TextElement2 element = new TextElement2(cachedFont.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
         if (Math.Abs(rotation) == 90)
         {
-            SizeF rotated = element.__n1be00341082e25c4e251ca67();
+            SizeF rotated = element.MeasureSize();
             return (int)(rotated.Height / 72f * 96f * scale + 0.999f);
         }
-        SizeF measured = element.__n1be00341082e25c4e251ca67();
+        SizeF measured = element.MeasureSize();
         return (int)(measured.Width / 72f * 96f * scale + 0.999f);
     }
 
@@ -1294,7 +1294,7 @@ internal class ColorConverter2
         }
         FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), (float)size, style);
         TextElement2 element = new TextElement2(cachedFont.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
-        SizeF measured = element.__n1be00341082e25c4e251ca67();
+        SizeF measured = element.MeasureSize();
         return (int)(measured.Width / 72f * 96f * scale + 0.999f);
     }
 
@@ -1319,7 +1319,7 @@ internal class ColorConverter2
         }
         FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), size, style);
         TextElement2 element = new TextElement2(cachedFont.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
-        return element.__n1be00341082e25c4e251ca67();
+        return element.MeasureSize();
     }
 
     private static Color ParseColorName(string section, Color defaultColor)

@@ -13,7 +13,7 @@ internal class EmfExportFactory
         if (mode != ExportModeFlag)
         {
             var converter = new EmfPageConverter(width, height, format, setting, stream, reference);
-            converter.igb(new TextMeasurer2(converter));
+            converter.SetRenderer(new TextMeasurer2(converter));
             return converter;
         }
 

@@ -920,7 +920,7 @@ internal abstract class EmfGraphicsBase : Canvas
 
     public System.Drawing.RectangleF ClipBounds()
     {
-        return this.renderer.GetBounds(this.transformState.Clip());
+        return this.renderer.GetRegionBounds(this.transformState.Clip());
     }
 
     public float PageScale()

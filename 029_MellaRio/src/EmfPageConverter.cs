@@ -113,7 +113,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		TextElement2 element = new TextElement2();
 		element.Set(EmfGraphicsBase.ToTransformMatrix(transformState.Transform().Clone()));
 		element.Set(text);
-		element.Set(((FontFactory)ServiceLocator.GetService()).CreateFont(font.Name, this.GetFontSizeInPoints(font), font.Style));
+		element.Set(((FontFactory)ServiceLocator.GetFontFactory()).CreateFont(font.Name, this.GetFontSizeInPoints(font), font.Style));
 		if (brush is SolidBrush)
 		{
 			element.Set(ColorConverter.FromColor(((SolidBrush)brush).Color));

@@ -5,21 +5,13 @@ using System.Drawing.Drawing2D;
 internal interface IGraphicsContext
 {
     // Property getters and setters for various objects
-    [System.Runtime.CompilerServices.SpecialName]
-    GraphicsUnit PageUnit();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    void PageUnit(GraphicsUnit value);
+    GraphicsUnit PageUnit { get; set; }
 
     /// <summary>
     /// Matrix is a GDI+ object that holds unmanaged resources, so callers should dispose matrices
     /// they create.
     /// </summary>
-    [System.Runtime.CompilerServices.SpecialName]
-    Matrix Transform();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    void Transform(Matrix value);
+    Matrix Transform { get; set; }
 
     RectangleF GetRegionBounds(Region region);
 

@@ -25,14 +25,14 @@ internal partial class ImageRenderer : CanvasTarget
 
 	private ShapeGroup BuildRotatedPicture(CellLayout shape, System.IO.Stream imageStream, System.Drawing.RectangleF rect)
 	{
-		if (shape.Sheet().get_Height() != 0)
+		if (shape.Sheet().Height != 0)
 		{
 			if (shape.Kind() == ShapeKind.Picture)
 			{
 				Image newImage = Image.FromStream(imageStream);
 				int width = 0;
 				int height = 0;
-				ImageRecordFactory.GetRotatedSize(shape.Sheet().get_Height(), newImage.Width, newImage.Height, out width, out height);
+				ImageRecordFactory.GetRotatedSize(shape.Sheet().Height, newImage.Width, newImage.Height, out width, out height);
 				Bitmap bgImage = new Bitmap(width, height);
 				Graphics graphics = Graphics.FromImage(bgImage);
 				graphics.FillRectangle(new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Rectangle(0, 0, width, height));
@@ -42,7 +42,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 				System.Drawing.Point point = new System.Drawing.Point(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2);
 				graphics.TranslateTransform(point.X, point.Y);
-				graphics.RotateTransform(shape.Sheet().get_Height());
+				graphics.RotateTransform(shape.Sheet().Height);
 				graphics.TranslateTransform(-point.X, -point.Y);
 				graphics.DrawImage(newImage, rectangle);
 
@@ -57,17 +57,17 @@ internal partial class ImageRenderer : CanvasTarget
 				float centerX = rect.X + rect.Width / 2;
 				float centerY = rect.Y + rect.Height / 2;
 				PointF[] points = new PointF[4];
-				points[0] = PointGeometry.RotatePoint(shape.Sheet().get_Height(), new PointF(rect.X, rect.Y), new PointF(centerX, centerY));
-				points[1] = PointGeometry.RotatePoint(shape.Sheet().get_Height(), new PointF(rect.X + rect.Width, rect.Y), new PointF(centerX, centerY));
-				points[2] = PointGeometry.RotatePoint(shape.Sheet().get_Height(), new PointF(rect.X, rect.Y + rect.Height), new PointF(centerX, centerY));
-				points[3] = PointGeometry.RotatePoint(shape.Sheet().get_Height(), new PointF(rect.X + rect.Width, rect.Y + rect.Height), new PointF(centerX, centerY));
+				points[0] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X, rect.Y), new PointF(centerX, centerY));
+				points[1] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X + rect.Width, rect.Y), new PointF(centerX, centerY));
+				points[2] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X, rect.Y + rect.Height), new PointF(centerX, centerY));
+				points[3] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X + rect.Width, rect.Y + rect.Height), new PointF(centerX, centerY));
 
 				PointF LT = PointGeometry.GetMinPoint(points);
 				PointF RB = PointGeometry.GetMaxPoint(points);
 				System.Drawing.RectangleF pointF = new System.Drawing.RectangleF(LT.X, LT.Y, RB.X - LT.X, RB.Y - LT.Y);
-				PointF offsetP = PointGeometry.RotatePoint(shape.Sheet().get_Height(), new PointF(centerX, centerY), new PointF(rect.X, rect.Y));
-				double rad = shape.Sheet().get_Height() * Math.PI / 180;
-				if (shape.Sheet().get_Height() % 90 == 0 && shape.Sheet().get_Height() / 90 % 2 != 0)
+				PointF offsetP = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(centerX, centerY), new PointF(rect.X, rect.Y));
+				double rad = shape.Sheet().Height * Math.PI / 180;
+				if (shape.Sheet().Height % 90 == 0 && shape.Sheet().Height / 90 % 2 != 0)
 				{
 					rect = new System.Drawing.RectangleF(rect.X, rect.Y, RB.X - LT.X, RB.Y - LT.Y);
 				}
@@ -77,7 +77,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 					v4 = offsetP.X - centerX;
 					v5 = offsetP.Y - centerY;
-					if (shape.Sheet().get_Height() > 70 && shape.Sheet().get_Height() < 90)
+					if (shape.Sheet().Height > 70 && shape.Sheet().Height < 90)
 					{
 						v4 += rect.Width / rect.Height / (float)Math.Abs(Math.Sin(rad));
 						v5 -= rect.Height / rect.Width / (float)Math.Abs(Math.Cos(rad));
@@ -169,13 +169,13 @@ internal partial class ImageRenderer : CanvasTarget
 					image.Save(imageStream, ImageHelper.GetImageFormat(format));
 			}
 
-			if (shape.Sheet().get_Height() != 0)
+			if (shape.Sheet().Height != 0)
 			{
 				imageStream.Seek(0, SeekOrigin.Begin);
 				Image newImage = Image.FromStream(imageStream);
 				int width = 0;
 				int height = 0;
-				ImageRecordFactory.GetRotatedSize(shape.Sheet().get_Height(), newImage.Width, newImage.Height, out width, out height);
+				ImageRecordFactory.GetRotatedSize(shape.Sheet().Height, newImage.Width, newImage.Height, out width, out height);
 				Bitmap bgImage = new Bitmap(width, height);
 				Graphics graphics = Graphics.FromImage(bgImage);
 				graphics.FillRectangle(new SolidBrush(Color.FromArgb(0, 255, 255, 255)), new Rectangle(0, 0, width, height));
@@ -185,7 +185,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 				System.Drawing.Point point = new System.Drawing.Point(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2);
 				graphics.TranslateTransform(point.X, point.Y);
-				graphics.RotateTransform(shape.Sheet().get_Height());
+				graphics.RotateTransform(shape.Sheet().Height);
 				graphics.TranslateTransform(-point.X, -point.Y);
 				graphics.DrawImage(newImage, rectangle);
 
@@ -194,7 +194,7 @@ internal partial class ImageRenderer : CanvasTarget
 			}
 		}
 
-		if ((shape.Sheet().get_Height() != 0 || shape.Sheet().get_Context().GetFlip().IsFlippedHorizontally() || shape.Sheet().get_Context().GetFlip().IsFlippedVertically())
+		if ((shape.Sheet().Height != 0 || shape.Sheet().get_Context().GetFlip().IsFlippedHorizontally() || shape.Sheet().get_Context().GetFlip().IsFlippedVertically())
 			&& (shape.Sheet().Handle().Bottom() != 0 || shape.Sheet().Handle().Hanging() != 0 || shape.Sheet().Handle().Leading() != 0 || shape.Sheet().Handle().Trailing() != 0))
 		{
 			memoryStream.Seek(0, SeekOrigin.Begin);
@@ -217,13 +217,13 @@ internal partial class ImageRenderer : CanvasTarget
 			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
 			path.AddRectangle(new Rectangle(0, 0, bmp.Width, bmp.Height));
 			System.Drawing.Drawing2D.Matrix mtx = new System.Drawing.Drawing2D.Matrix();
-			mtx.Rotate(shape.Sheet().get_Height());
+			mtx.Rotate(shape.Sheet().Height);
 			RectangleF boundsAfterRotate = path.GetBounds(mtx);
 
 			Bitmap bmpNew = new Bitmap((int)boundsAfterRotate.Width, (int)boundsAfterRotate.Height);
 			Graphics g2 = Graphics.FromImage(bmpNew);
 			g2.TranslateTransform(-boundsAfterRotate.X, -boundsAfterRotate.Y);
-			g2.RotateTransform(shape.Sheet().get_Height());
+			g2.RotateTransform(shape.Sheet().Height);
 			g2.DrawImageUnscaled(bmp, 0, 0);
 
 			System.IO.MemoryStream croppedStream = new System.IO.MemoryStream();

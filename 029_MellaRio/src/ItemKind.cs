@@ -1,5 +1,6 @@
 /// <summary>
-/// Values run from 0 to 9 in declaration order, so keep new members at the end.
+/// Value0 to Value9 run from 0 to 9 in declaration order, so keep new members at the end; the names
+/// after them alias a ValueN or have their values written out.
 /// </summary>
 internal enum ItemKind
 {
@@ -28,5 +29,60 @@ internal enum ItemKind
 	Justify = Value6,
 	Left = Value7,
 	Right = Value8,
-	Top = Value9
+	Top = Value9,
+	// the callers' numbered names: ItemN/KindN = ValueN
+	Item0 = Value0,
+	Item1 = Value1,
+	Item2 = Value2,
+	Item3 = Value3,
+	Item4 = Value4,
+	Item5 = Value5,
+	Item6 = Value6,
+	Item7 = Value7,
+	Item8 = Value8,
+	Item9 = Value9,
+	Kind0 = Value0,
+	Kind1 = Value1,
+	Kind3 = Value3,
+	Kind5 = Value5,
+	Kind6 = Value6,
+	Kind7 = Value7,
+	Kind8 = Value8,
+	Kind9 = Value9,
+	// names the code gives no number and no file stores: fresh values after the placeholders
+	Above = 10,
+	Auto = 11,
+	Automatic = 12,
+	Bar = 13,
+	Below = 14,
+	Chevron = 15,
+	Continuous = 16,
+	Custom = 17,
+	Diamond = 18,
+	Dispersed = 19,
+	DoubleChevron = 20,
+	Ellipse = 21,
+	Footer = 22,
+	Header = 23,
+	Hexagon = 24,
+	InsideBase = 25,
+	InsideEnd = 26,
+	LineBreak = 27,
+	Middle = 28,
+	None = 29,
+	Octagon = 30,
+	Open = 31,
+	OutsideEnd = 32,
+	Oval = 33,
+	Parallelogram = 34,
+	Rectangle = 35,
+	RoundRect = 36,
+	Spread = 37,
+	Standard = 38,
+	Star = 39,
+	Stealth = 40,
+	Trapezoid = 41,
+	Triangle = 42,
+	Unknown = 43,
+	Unspecified = 44
 }

@@ -21,8 +21,8 @@ internal class PageImageExporter2
         // from the drawing's mode. Both are returned as IObjectReference.
         if (drawing.GetColumnInfo().rgl().adca())
         {
-            ShapeStyle5 style = new ShapeStyle5(ImageRecordFactory.aigq(drawing.Mode()));
-            ImageRecordFactory.aigr(drawing, style);
+            ShapeStyle5 style = new ShapeStyle5(ImageRecordFactory.Map(drawing.Mode()));
+            ImageRecordFactory.FillStyle(drawing, style);
             return style;
         }
         Shape shape = new Shape(ShapeConverter.MapShapeKind(drawing.Mode()));

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 /// <summary>
 /// Draws a framed badge whose bevel depth comes from the first adjustment value, shading three
-/// faces per layout chosen by Shape.Kind.
+/// faces per layout chosen by Shape.Level.
 /// </summary>
 internal class SegmentedBadgePainter : ShapeRenderer7
 {
@@ -58,8 +58,8 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 			}
 			else
 			{
-				// Kinds other than 1 to 4 match no case, so nothing is filled for them.
-				switch (Shape.Kind)
+				// Levels other than 1 to 4 match no case, so nothing is filled for them.
+				switch (Shape.Level)
 				{
 				// Seven corner points describe an outer outline with two cut corners and one inner
 				// corner, point 3, where the faces meet.
@@ -225,7 +225,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 			{
 				// Each case recomputes the same points as its fill case, because the outline is
 				// drawn even when the fill branch was skipped.
-				switch (Shape.Kind)
+				switch (Shape.Level)
 				{
 				case 1:
 				{

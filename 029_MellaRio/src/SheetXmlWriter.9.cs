@@ -114,9 +114,9 @@ internal partial class SheetXmlWriter
         writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
         if (format != null)
         {
-            if (format.Alignment != ItemKind.Unspecified)
+            if (format.Alignment() != ItemKind.Unspecified)
             {
-                string alignmentText = EnumTextConverter2.akpr(format.Alignment);
+                string alignmentText = EnumTextConverter2.akpr(format.Alignment());
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), alignmentText);
             }
             if (format.Style() == LockMode.Locked)

@@ -33,7 +33,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 CreateGrayFillBorderStyle(WorkbookContext A_0)
 	{
 		CellFormat7 obj = new CellFormat7(A_0);
-		obj.VerticalAlignment(ItemKind.top);
+		obj.VerticalAlignment(ItemKind.Top);
 		obj.PatternKind(FillPattern3.horizontal);
 		obj.BackColor(Color.FromArgb(192, 192, 192));
 		return obj;

@@ -938,7 +938,7 @@ internal class TableRenderer
     int key;
     if ((ImageLayer)line[2] != (ImageLayer)13)
     {
-      LineSegment2 segment = null;
+      ClipPath segment = null;
       switch (side)
       {
         case 0:
@@ -946,7 +946,7 @@ internal class TableRenderer
           if (!DrawnKeys.Contains(key) || TextMeasurer.Document().jwa())
           {
             DrawnKeys[key] = 1;
-            segment = new LineSegment2(new PointF((float)Math.Round((double)x, 3), y), new PointF((float)Math.Round((double)x, 3), y + height));
+            segment = ClipPath.CreateLine(new PointF((float)Math.Round((double)x, 3), y), new PointF((float)Math.Round((double)x, 3), y + height));
           }
           break;
         case 1:
@@ -954,7 +954,7 @@ internal class TableRenderer
           if (!DrawnKeys.Contains(key))
           {
             DrawnKeys[key] = 1;
-            segment = new LineSegment2(new PointF(x, (float)Math.Round((double)y, 3)), new PointF(x + width, (float)Math.Round((double)y, 3)));
+            segment = ClipPath.CreateLine(new PointF(x, (float)Math.Round((double)y, 3)), new PointF(x + width, (float)Math.Round((double)y, 3)));
           }
           break;
         case 2:
@@ -962,7 +962,7 @@ internal class TableRenderer
           if (!DrawnKeys.Contains(key) || TextMeasurer.Document().jwa())
           {
             DrawnKeys[key] = 1;
-            segment = new LineSegment2(new PointF((float)Math.Round((double)(x + width), 3), y), new PointF((float)Math.Round((double)(x + width), 3), y + height));
+            segment = ClipPath.CreateLine(new PointF((float)Math.Round((double)(x + width), 3), y), new PointF((float)Math.Round((double)(x + width), 3), y + height));
           }
           break;
         case 3:
@@ -970,19 +970,19 @@ internal class TableRenderer
           if (!DrawnKeys.Contains(key))
           {
             DrawnKeys[key] = 1;
-            segment = new LineSegment2(new PointF(x, (float)Math.Round((double)(y + height), 3)), new PointF(x + width, (float)Math.Round((double)(y + height), 3)));
+            segment = ClipPath.CreateLine(new PointF(x, (float)Math.Round((double)(y + height), 3)), new PointF(x + width, (float)Math.Round((double)(y + height), 3)));
           }
           break;
         case 4:
-          segment = new LineSegment2(new PointF(x, y + height), new PointF(x + width, y));
+          segment = ClipPath.CreateLine(new PointF(x, y + height), new PointF(x + width, y));
           break;
         case 5:
-          segment = new LineSegment2(new PointF(x, y), new PointF(x + width, y + height));
+          segment = ClipPath.CreateLine(new PointF(x, y), new PointF(x + width, y + height));
           break;
       }
       if (segment == null)
         return;
-      segment.__n7b1a278f5abe8e9da907fc9c = pen;
+      segment.SetPen(pen);
       ((PaintTarget)target).Add(segment);
       return;
     }

@@ -34,35 +34,35 @@ internal class TextBlockElement : PositionedElement
 
 	private SizeF MeasureText(SplitSegment source)
 	{
-		FontDescriptor font = CreateFont(source);
-		TextElement2 element = new TextElement2(font.ToFont(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
-		SizeF sizeF = element.Measure();
+		FontCache font = CreateFont(source);
+		TextElement2 element = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
+		SizeF sizeF = element.MeasureSize();
 		float width = sizeF.Width;
-		Size size = TextMetrics.MeasureTextSize(font.Name(), (int)font.Size(), RecordTableEnumerator.GetString("", 17), font.Style());
+		Size size = TextMetrics.MeasureTextSize(font.Name, (int)font.Size, RecordTableEnumerator.GetString("", 17), font.Style);
 		return new SizeF(width, size.Height);
 	}
 
 	private void DrawText(ref ShapeGroup context, SplitSegment source, PointF location)
 	{
-		FontDescriptor font = CreateFont(source);
+		FontCache font = CreateFont(source);
 		if (source.Text.Length <= 0)
 		{
 			return;
 		}
 		Color color = Color.FromArgb(255, source.Owner.Color().R, source.Owner.Color().G, source.Owner.Color().B);
 		source.Text = source.Text.Replace('\r', ' ');
-		TextElement2 element = new TextElement2(font.ToFont(), color, new PointF(location.X, location.Y - font.Ascent()), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
-		element.FamilyIndex = (int)source.Owner.FontFamily();
+		TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(location.X, location.Y - font.Descent2), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
+		element.Underline = (int)source.Owner.FontFamily();
 		((PaintTarget)context).Add(element);
 	}
 
-	private FontDescriptor CreateFont(SplitSegment source)
+	private FontCache CreateFont(SplitSegment source)
 	{
 		float size = Math.Max(1f, (float)source.Owner.FontSizePoints());
 		FontStyle style = (source.Owner.IsBold() ? FontStyle.Bold : FontStyle.Regular)
 			| (source.Owner.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
 			| (source.Owner.HasNoOutline() ? FontStyle.Strikeout : FontStyle.Regular)
 			| (((int)source.Owner.FontFamily() != 0) ? FontStyle.Underline : FontStyle.Regular);
-		return FontDescriptor.Create(source.Owner.FontName(), size, style);
+		return FontCache.GetCached(source.Owner.FontName(), size, style);
 	}
 }

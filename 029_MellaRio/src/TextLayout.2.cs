@@ -22,8 +22,8 @@ internal partial class TextLayout
         {
             size *= 0.8f;
         }
-        FontDescriptor descriptor = FontDescriptor.Create(segment.Owner.FontName, size, segment.Owner.Style);
-        return new TextElement2(descriptor.ToFont(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Owner.IsSuperscript, segment.Owner.IsSubscript);
+        FontCache descriptor = FontCache.GetCached(segment.Owner.FontName, size, segment.Owner.Style);
+        return new TextElement2(descriptor.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Owner.IsSuperscript, segment.Owner.IsSubscript);
     }
 
     internal static float ScaleValue(float value, double[] scale)

@@ -12,7 +12,7 @@ internal class TextMeasurer2 : IGraphicsContext
 	internal TextMeasurer2(EmfPageConverter converter)
 	{
 		aayp = converter;
-		bitmap = new Bitmap(converter.GraphicsPixelWidth, converter.GraphicsPixelHeight);
+		bitmap = new Bitmap(converter.PixelWidth(), converter.PixelHeight());
 		graphics = Graphics.FromImage(bitmap);
 	}
 
@@ -40,11 +40,11 @@ internal class TextMeasurer2 : IGraphicsContext
 		}
 	}
 
-	public RectangleF GetBounds(Region region)
+	public RectangleF GetRegionBounds(Region region)
 	{
-		graphics.Transform = aayp.LocationMatrix;
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.Transform = aayp.Transform();
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return region.GetBounds(graphics);
 	}
 
@@ -60,57 +60,57 @@ internal class TextMeasurer2 : IGraphicsContext
 
 	public Region[] MeasureCharacterRanges(string text, Font font, RectangleF layoutRect, StringFormat stringFormat)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureCharacterRanges(text, font, layoutRect, stringFormat);
 	}
 
 	public SizeF MeasureString(string text, Font font)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font);
 	}
 
 	public SizeF MeasureString(string text, Font font, SizeF layoutArea)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, layoutArea);
 	}
 
 	public SizeF MeasureString(string text, Font font, int width)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, width);
 	}
 
 	public SizeF MeasureString(string text, Font font, PointF point, StringFormat stringFormat)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, point, stringFormat);
 	}
 
 	public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat stringFormat)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, layoutArea, stringFormat);
 	}
 
 	public SizeF MeasureString(string text, Font font, int width, StringFormat format)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, width, format);
 	}
 
 	public SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat stringFormat, out int charactersFitted, out int linesFilled)
 	{
-		graphics.PageUnit = aayp.PixelUnit;
-		graphics.PageScale = aayp.FontBaseScale;
+		graphics.PageUnit = aayp.PageUnit();
+		graphics.PageScale = aayp.PageScaleFactor();
 		return graphics.MeasureString(text, font, layoutArea, stringFormat, out charactersFitted, out linesFilled);
 	}
 

@@ -52,7 +52,7 @@ internal class TextRunRenderer : DrawableElement
       System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.Token.TextColor().R, run.Token.TextColor().G, run.Token.TextColor().B);
       run.Text = run.Text.Replace('\r', ' ');
       TextElement2 element = new TextElement2(font.ToDescriptor(), color, new System.Drawing.PointF(location.X, location.Y - font.Descent2), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
-      element.UnderlineStyle = (int)run.Token.UnderlineType();
+      element.Underline = (int)run.Token.UnderlineType();
       ((PaintTarget)group).Add((ChartPageData)element);
     }
   }

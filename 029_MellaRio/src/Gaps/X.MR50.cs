@@ -555,7 +555,7 @@ internal class DashedPen : BrushBase
 
 // Paints the page drawing model onto a GDI+ surface (EmfPageConverter, ImageExportCanvas, the sheet image and metafile exporters):
 // groups under their transform and clip, path shapes filled with their brush and stroked with their pen, pictures into their
-// rectangle. Items of other kinds are not drawn. As a canvas it paints the pages rendered while it holds a surface.
+// rectangle, text items in their font at their baseline. Items of other kinds are not drawn. As a canvas it paints the pages rendered while it holds a surface.
 internal class ChartPainter2 : ChartCanvas
 {
 	private Graphics surface;
@@ -591,6 +591,12 @@ internal class ChartPainter2 : ChartCanvas
 	public override void Complete()
 	{
 		surface = null;
+	}
+
+	// text is stretched to its laid-out width by a horizontal scale
+	public override bool UsesRatioSpacing()
+	{
+		return true;
 	}
 
 	private void PaintItems(PaintTarget page, Graphics graphics)
@@ -635,6 +641,12 @@ internal class ChartPainter2 : ChartCanvas
 		if (picture != null)
 		{
 			PaintImage(picture, graphics);
+			return;
+		}
+		TextElement2 text = item as TextElement2;
+		if (text != null)
+		{
+			PaintText(text, graphics);
 			return;
 		}
 		PaintTarget container = item as PaintTarget;
@@ -682,6 +694,47 @@ internal class ChartPainter2 : ChartCanvas
 		}
 		graphics.DrawImage(picture.GetSource().GetImage(), new RectangleF(picture.GetLocation(), picture.GetSize()));
 		graphics.InterpolationMode = mode;
+	}
+
+	// The text from its baseline point, under its own transform; superscripts are raised by a third of their font size,
+	// subscripts lowered by a sixth; a spacing (set as a ratio for this canvas) scales the text horizontally.
+	private static void PaintText(TextElement2 text, Graphics graphics)
+	{
+		FontDescriptor font = text.GetFont();
+		if (font == null || string.IsNullOrEmpty(text.GetText()))
+		{
+			return;
+		}
+		GraphicsState state = graphics.Save();
+		if (text.GetTransform() != null)
+		{
+			using (Matrix matrix = ToMatrix(text.GetTransform()))
+			{
+				graphics.MultiplyTransform(matrix);
+			}
+		}
+		float baseline = text.GetLocation().Y;
+		if (text.IsSuperscript())
+		{
+			baseline -= font.GetSize() / 3f;
+		}
+		else if (text.IsSubscript())
+		{
+			baseline += font.GetSize() / 6f;
+		}
+		graphics.TranslateTransform(text.GetLocation().X, baseline);
+		if (text.GetSpacing() > 0f)
+		{
+			graphics.ScaleTransform(text.GetSpacing(), 1f);
+		}
+		using (Font native = font.CreateNativeFont())
+		{
+			using (SolidBrush brush = new SolidBrush(text.GetColor()))
+			{
+				graphics.DrawString(text.GetText(), native, brush, 0f, -font.GetAscent(), FontCache.StringFormat);
+			}
+		}
+		graphics.Restore(state);
 	}
 
 	private static Matrix ToMatrix(TransformMatrix transform)

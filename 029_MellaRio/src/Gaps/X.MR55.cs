@@ -54,6 +54,14 @@ internal abstract class ChartCanvas
 	// Outputs a built page.
 	protected internal abstract void PaintPage(CanvasTarget page);
 
+	// How the text layouts set a text item's spacing for this canvas (RichTextLayout): true, as the ratio of the laid-out
+	// width to the width of the text in its font (the canvas stretches the text to it); false, as the space added after
+	// each character.
+	public virtual bool UsesRatioSpacing()
+	{
+		return false;
+	}
+
 	// Called when the output of a page is done.
 	public virtual void Complete()
 	{

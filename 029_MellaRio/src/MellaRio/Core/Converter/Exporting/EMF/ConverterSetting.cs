@@ -41,5 +41,8 @@ namespace MellaRio.Core.Converter.Exporting.EMF
         public bool ClearCacheOnConverted { get; set; }
 
         public PrintPageEventHandler PrintPageEventHandler { get; set; }
+
+        // the output the conversion is for (PDF, XPS, a bitmap, TIFF, ...), set by the workbook before it converts
+        internal BuiltinFormat SaveFormat { get; set; }
     }
 }
