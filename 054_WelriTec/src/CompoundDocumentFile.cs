@@ -641,19 +641,19 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			}
 			if (!isBuiltIn)
 			{
-				byId.Add(value.__n4e07408562bedb8b60ce05c1(), property);
+				byId.Add(value.RawCount, property);
 			}
 			if (property.Value == null)
 			{
 				continue;
 			}
-			if (overwrite || !isBuiltIn || properties.Contains(value.__n4e07408562bedb8b60ce05c1()))
+			if (overwrite || !isBuiltIn || properties.Contains(value.RawCount))
 			{
 				properties[key] = property;
 			}
 			else
 			{
-				properties.Add(value.__n4e07408562bedb8b60ce05c1(), property);
+				properties.Add(value.RawCount, property);
 			}
 		}
 	}

@@ -2,7 +2,7 @@ internal class DocumentBuilder : IDocumentWriter
 {
     private readonly WelriTec.Document document;
 
-    private ConversionContext context;
+    private DocumentContext5 context;
 
     private WelriTec.DocumentObject current;
 
@@ -10,15 +10,15 @@ internal class DocumentBuilder : IDocumentWriter
 
     private global::ShapeObject oleShape;
 
-    private readonly MarkupSkipTracker markupTracker;
+    private readonly DocumentWalker markupTracker;
 
-    private readonly DocumentContext documentContext;
+    private readonly DocumentLoadOptions loadOptions;
 
     private static System.Collections.Generic.Dictionary<string, WelriTec.Fields.DocPicture> pictureBullets;
 
     private readonly System.Collections.Stack fieldStack = new System.Collections.Stack();
 
-    private System.Collections.Generic.Stack<FieldSeparatorData> separatorStack = new System.Collections.Generic.Stack<FieldSeparatorData>();
+    private System.Collections.Generic.Stack<CustomProperties2> separatorStack = new System.Collections.Generic.Stack<CustomProperties2>();
 
     private System.Collections.Generic.Stack<global::ShapeObject> pendingShapes = new System.Collections.Generic.Stack<global::ShapeObject>();
 
@@ -28,23 +28,23 @@ internal class DocumentBuilder : IDocumentWriter
 
     private readonly System.Collections.ArrayList pendingObjects = new System.Collections.ArrayList();
 
-    internal DocumentBuilder(WelriTec.Document document, DocumentContext documentContext, ConversionContext context)
+    internal DocumentBuilder(WelriTec.Document document, DocumentLoadOptions loadOptions, DocumentContext5 context)
     {
         this.context = context;
         this.document = document;
         current = document;
-        markupTracker = new MarkupSkipTracker();
-        this.documentContext = documentContext;
+        markupTracker = new DocumentWalker();
+        this.loadOptions = loadOptions;
     }
 
-    void IDocumentWriter.BeginDocument()
+    void IDocumentWriter.StartDocument()
     {
         ParagraphFormatHelper.UpdateStyles(document.Styles, false);
     }
 
     void IDocumentWriter.EndDocument(bool completed)
     {
-        markupTracker.Reset();
+        markupTracker.ProcessTableStructure();
         pictureBullets.Clear();
     }
 
@@ -138,7 +138,7 @@ internal class DocumentBuilder : IDocumentWriter
             Exit();
             WelriTec.TableRow row = (WelriTec.TableRow)current;
             Exit();
-            row.Detach();
+            row.RemoveSelf();
             WelriTec.Table table = (WelriTec.Table)current;
             SplitTableOnRowChanges(table);
             Exit();
@@ -149,7 +149,7 @@ internal class DocumentBuilder : IDocumentWriter
         {
             WelriTec.TableRow row = (WelriTec.TableRow)current;
             Exit();
-            row.Detach();
+            row.RemoveSelf();
             Exit();
             return;
         }
@@ -163,7 +163,7 @@ internal class DocumentBuilder : IDocumentWriter
         throw new System.InvalidOperationException(WelriTec.BookmarkStart.b("", 19));
     }
 
-    void IDocumentWriter.StartFootnoteSeparator(WelriTec.FootnoteSeparatorType type)
+    void IDocumentWriter.StartNoteSeparator(WelriTec.FootnoteSeparatorType type)
     {
         if (current != document)
         {
@@ -175,7 +175,7 @@ internal class DocumentBuilder : IDocumentWriter
         current = separator;
     }
 
-    void IDocumentWriter.EndFootnoteSeparator()
+    void IDocumentWriter.EndNoteSeparator()
     {
         RemoveEmptyLastParagraph(current);
         current = document;
@@ -186,7 +186,7 @@ internal class DocumentBuilder : IDocumentWriter
         WelriTec.DocumentObject last = container.LastChild;
         if (last is WelriTec.Documents.Paragraph && !((WelriTec.Documents.Paragraph)last).HasChildElements)
         {
-            last.Detach();
+            last.RemoveSelf();
         }
     }
 
@@ -288,7 +288,7 @@ internal class DocumentBuilder : IDocumentWriter
         {
             int styleId = (int)format.GetPropertyValue(1000);
             string styleName = string.Empty;
-            foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.GetStyleIds())
+            foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.StyleIndexByName())
             {
                 if (entry.Value == styleId)
                 {
@@ -314,7 +314,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         int oldStyleId = (int)format.FormatRevision.GetOldFormat().GetPropertyValue(1000);
         string oldStyleName = string.Empty;
-        foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.GetStyleIds())
+        foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.StyleIndexByName())
         {
             if (entry.Value == oldStyleId)
             {
@@ -418,9 +418,9 @@ internal class DocumentBuilder : IDocumentWriter
             listFormat.ApplyStyle(styleName);
         }
 
-        if (context.GetListOverrides().ContainsKey(listId))
+        if (context.NameByStyleIndex().ContainsKey(listId))
         {
-            listFormat.LFOStyleName = context.GetListOverrides()[listId];
+            listFormat.LFOStyleName = context.NameByStyleIndex()[listId];
         }
     }
 
@@ -433,7 +433,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         int styleId = (int)table.FirstRow.RowFormat.GetPropertyValue(4005);
         string styleName = string.Empty;
-        foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.GetStyleIds())
+        foreach (System.Collections.Generic.KeyValuePair<string, int> entry in context.StyleIndexByName())
         {
             if (entry.Value == styleId)
             {
@@ -463,7 +463,7 @@ internal class DocumentBuilder : IDocumentWriter
             {
                 case '\u000B':
                 case '\r':
-                    lineBreak = new WelriTec.Break((WelriTec.Interface.IDocument)document, WelriTec.Documents.BreakType.LineBreak);
+                    lineBreak = new WelriTec.Break(document, WelriTec.Documents.BreakType.LineBreak);
                     lineBreak.TextRange.Text = WelriTec.BookmarkStart.b("", 15);
                     lineBreak.ClearType = (WelriTec.Documents.LineBreakClear)format.GetIntValue(45);
                     if (text[0] == '\r')
@@ -473,10 +473,10 @@ internal class DocumentBuilder : IDocumentWriter
 
                     break;
                 case '\u000C':
-                    lineBreak = new WelriTec.Break((WelriTec.Interface.IDocument)document, WelriTec.Documents.BreakType.PageBreak);
+                    lineBreak = new WelriTec.Break(document, WelriTec.Documents.BreakType.PageBreak);
                     break;
                 case '\u000E':
-                    lineBreak = new WelriTec.Break((WelriTec.Interface.IDocument)document, WelriTec.Documents.BreakType.ColumnBreak);
+                    lineBreak = new WelriTec.Break(document, WelriTec.Documents.BreakType.ColumnBreak);
                     break;
             }
 
@@ -538,25 +538,25 @@ internal class DocumentBuilder : IDocumentWriter
         }
         else
         {
-            current.AddChild(new WelriTec.Fields.TextRange((WelriTec.Interface.IDocument)document, text, format));
+            current.AddChild(new WelriTec.Fields.TextRange(document, text, format));
         }
     }
 
-    void IDocumentWriter.WriteSpecialChar(char character, WelriTec.Formatting.CharacterFormat format)
+    void IDocumentWriter.WriteChar(char character, WelriTec.Formatting.CharacterFormat format)
     {
         if (!TryWriteSpecialChar(character, format))
         {
-            current.AddChild(new WelriTec.Fields.TextRange((WelriTec.Interface.IDocument)document, character.ToString(), format));
+            current.AddChild(new WelriTec.Fields.TextRange(document, character.ToString(), format));
         }
     }
 
-    void IDocumentWriter.WriteSymbol(CharacterFormatDefaults symbolData, WelriTec.Formatting.CharacterFormat format)
+    void IDocumentWriter.WriteSymbol(FormatState symbolData, WelriTec.Formatting.CharacterFormat format)
     {
         WelriTec.Fields.Symbol symbol = new WelriTec.Fields.Symbol(document);
-        byte[] codeBytes = System.BitConverter.GetBytes(symbolData.CharCode);
+        byte[] codeBytes = System.BitConverter.GetBytes(symbolData.Symbol);
         symbol.CharacterCode = codeBytes[0];
         symbol.CharCodeExt = codeBytes[1];
-        symbol.FontName = symbolData.FontName;
+        symbol.FontName = symbolData.Content;
         symbol.CharacterFormat.ImportFormat(format);
         current.AddChild(symbol);
     }
@@ -577,7 +577,7 @@ internal class DocumentBuilder : IDocumentWriter
         return true;
     }
 
-    void IDocumentWriter.SetFormFieldData(FormFieldAttributes attributes, WelriTec.Formatting.CharacterFormat format)
+    void IDocumentWriter.WriteFormField(FormFieldAttributes attributes, WelriTec.Formatting.CharacterFormat format)
     {
         switch (attributes.FieldKind2())
         {
@@ -632,7 +632,7 @@ internal class DocumentBuilder : IDocumentWriter
                 field = new WelriTec.Fields.DropDownFormField(document);
                 break;
             default:
-                field = new WelriTec.Fields.Field((WelriTec.Interface.IDocument)document);
+                field = new WelriTec.Fields.Field(document);
                 break;
         }
 
@@ -648,7 +648,7 @@ internal class DocumentBuilder : IDocumentWriter
         fieldStack.Push(field);
     }
 
-    void IDocumentWriter.WriteFieldSeparator(WelriTec.Formatting.CharacterFormat format, FieldSeparatorData separatorData)
+    void IDocumentWriter.WriteFieldSeparator(WelriTec.Formatting.CharacterFormat format, CustomProperties2 separatorData)
     {
         WelriTec.Fields.Field field = fieldStack.Peek() as WelriTec.Fields.Field;
         if (field.Type == WelriTec.FieldType.FieldEmbed || field.Type == WelriTec.FieldType.FieldLink)
@@ -700,7 +700,7 @@ internal class DocumentBuilder : IDocumentWriter
             ruby.ParseCode(field.GetRawCode());
             if (current.LastChild is WelriTec.Fields.Field && (current.LastChild as WelriTec.Fields.Field).IsRuby)
             {
-                current.RemoveChild(current.LastChild);
+                current.ChildObjects.Remove(current.LastChild);
             }
 
             current.AddChild(ruby);
@@ -721,8 +721,8 @@ internal class DocumentBuilder : IDocumentWriter
             && current.ChildObjects.Count > 0
             && current.LastChild == field)
         {
-            context.GetDocumentWriter().WriteFieldSeparator(format, (FieldSeparatorData)null);
-            WelriTec.Fields.TextRange emptyResult = new WelriTec.Fields.TextRange((WelriTec.Interface.IDocument)current.Document);
+            context.Context2().WriteFieldSeparator(format, (CustomProperties2)null);
+            WelriTec.Fields.TextRange emptyResult = new WelriTec.Fields.TextRange(current.Document);
             emptyResult.Text = string.Empty;
             emptyResult.ApplyCharacterFormat(field.CharacterFormat);
             current.AddChild(emptyResult);
@@ -745,7 +745,7 @@ internal class DocumentBuilder : IDocumentWriter
         fieldCharType = WelriTec.Documents.FieldCharType.End;
         if ((field.Type == WelriTec.FieldType.FieldEmbed || field.Type == WelriTec.FieldType.FieldLink) && pendingShapes.Count > 0)
         {
-            FieldSeparatorData separatorData = null;
+            CustomProperties2 separatorData = null;
             if (separatorStack.Count > 0)
             {
                 separatorData = separatorStack.Pop();
@@ -796,7 +796,7 @@ internal class DocumentBuilder : IDocumentWriter
         return shape;
     }
 
-    private void ConvertToOleObject(WelriTec.Fields.Field field, FieldSeparatorData separatorData)
+    private void ConvertToOleObject(WelriTec.Fields.Field field, CustomProperties2 separatorData)
     {
         global::ShapeObject shape = oleShape == null ? pendingShapes.Pop() : oleShape;
         shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.OleObject);
@@ -818,7 +818,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         WelriTec.Fields.DocOleObject oleObject = shape.OleFormat;
         current.AddChild(oleObject);
-        WelriTec.Fields.FieldMark separator = new WelriTec.Fields.FieldMark((WelriTec.Interface.IDocument)document);
+        WelriTec.Fields.FieldMark separator = new WelriTec.Fields.FieldMark(document);
         separator.Type = WelriTec.Documents.FieldMarkType.FieldSeparator;
         current.AddChild(separator);
         WelriTec.Fields.DocPicture picture = oleObject.OlePicture;
@@ -828,7 +828,7 @@ internal class DocumentBuilder : IDocumentWriter
             picture.ApplyCharacterFormat(shape.CharacterFormat);
         }
 
-        WelriTec.Fields.FieldMark end = new WelriTec.Fields.FieldMark((WelriTec.Interface.IDocument)document);
+        WelriTec.Fields.FieldMark end = new WelriTec.Fields.FieldMark(document);
         end.Type = WelriTec.Documents.FieldMarkType.FieldEnd;
         current.AddChild(end);
     }
@@ -904,11 +904,11 @@ internal class DocumentBuilder : IDocumentWriter
         pendingShapes.Push(shape as global::ShapeObject);
     }
 
-    void IDocumentWriter.StartShape(global::ShapeObject shape)
+    void IDocumentWriter.StartTextBox(global::ShapeObject shape)
     {
         if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject && current.ChildObjects.IndexOf(shape) > -1)
         {
-            current.RemoveChild(shape);
+            current.ChildObjects.Remove(shape);
         }
         else
         {
@@ -922,7 +922,7 @@ internal class DocumentBuilder : IDocumentWriter
         }
     }
 
-    void IDocumentWriter.EndShape(global::ShapeObject shape)
+    void IDocumentWriter.EndTextBox(global::ShapeObject shape)
     {
         if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject
             && shape.Owner == null
@@ -955,7 +955,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         for (int i = oleShape.ChildObjects.Count - 1; i >= 0; i--)
         {
-            oleShape.ChildObjects[i].Detach();
+            oleShape.ChildObjects[i].RemoveSelf();
         }
 
         if (oleShape.IsOle && !StringHelper.IsNotEmpty(oleShape.OleFormat.ObjectType))
@@ -968,7 +968,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.StartFootnote(WelriTec.FootnoteType type, bool isAutoNumbered, string customMarker, WelriTec.Formatting.CharacterFormat markerFormat)
     {
-        WelriTec.Fields.Footnote footnote = new WelriTec.Fields.Footnote((WelriTec.Interface.IDocument)document, customMarker);
+        WelriTec.Fields.Footnote footnote = new WelriTec.Fields.Footnote(document, customMarker);
         footnote.FootnoteType = type;
         footnote.IsAutoNumbered = isAutoNumbered;
         if (markerFormat != null)
@@ -1064,7 +1064,7 @@ internal class DocumentBuilder : IDocumentWriter
     {
         if (name != WelriTec.BookmarkStart.b("", 7))
         {
-            WelriTec.BookmarkStart bookmark = new WelriTec.BookmarkStart((WelriTec.Interface.IDocument)document, name);
+            WelriTec.BookmarkStart bookmark = new WelriTec.BookmarkStart(document, name);
             bookmark.Flags = flags;
             AddInlineMarker(bookmark);
         }
@@ -1074,13 +1074,13 @@ internal class DocumentBuilder : IDocumentWriter
     {
         if (name != WelriTec.BookmarkStart.b("", 9))
         {
-            AddInlineMarker(new WelriTec.BookmarkEnd((WelriTec.Interface.IDocument)document, name));
+            AddInlineMarker(new WelriTec.BookmarkEnd(document, name));
         }
     }
 
     void IDocumentWriter.StartTable()
     {
-        AddAndEnter(new WelriTec.Table((WelriTec.Interface.IDocument)document));
+        AddAndEnter(new WelriTec.Table(document));
     }
 
     void IDocumentWriter.EndTable()
@@ -1108,7 +1108,7 @@ internal class DocumentBuilder : IDocumentWriter
         Exit();
         if (table.Rows.Count == 0)
         {
-            current.RemoveChild(table);
+            current.ChildObjects.Remove(table);
         }
     }
 
@@ -1244,16 +1244,16 @@ internal class DocumentBuilder : IDocumentWriter
     private static WelriTec.Table SplitTableAt(WelriTec.TableRow row)
     {
         WelriTec.Table table = row.ParentTable;
-        WelriTec.Table newTable = new WelriTec.Table((WelriTec.Interface.IDocument)table.Document);
-        table.ParentObject.InsertAfter(newTable, table);
+        WelriTec.Table newTable = new WelriTec.Table(table.Document);
+        table.ParentObject.ChildObjects.Insert(table.Index + 1, newTable);
         WelriTec.Documents.Paragraph separator = new WelriTec.Documents.Paragraph(table.Document);
         separator.BreakCharacterFormat.Hidden = true;
-        table.ParentObject.InsertAfter(separator, table);
+        table.ParentObject.ChildObjects.Insert(table.Index + 1, separator);
         WelriTec.Interface.IDocumentObject item = row;
         while (item != null)
         {
             WelriTec.Interface.IDocumentObject next = item.NextSibling;
-            table.RemoveChild((WelriTec.DocumentObject)item);
+            table.ChildObjects.Remove((WelriTec.DocumentObject)item);
             newTable.AddChild(item);
             item = next;
         }
@@ -1263,7 +1263,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.StartRow()
     {
-        AddAndEnter(new WelriTec.TableRow((WelriTec.Interface.IDocument)document));
+        AddAndEnter(new WelriTec.TableRow(document));
     }
 
     void IDocumentWriter.EndRow(WelriTec.Formatting.RowFormat format)
@@ -1287,7 +1287,7 @@ internal class DocumentBuilder : IDocumentWriter
         if (cellFormats == null)
         {
             Exit();
-            row.Detach();
+            row.RemoveSelf();
             return;
         }
 
@@ -1347,13 +1347,13 @@ internal class DocumentBuilder : IDocumentWriter
             return;
         }
 
-        if (row.Cells.Count <= cellFormats.Count)
+        if (row.Cells.Count <= cellFormats.Count())
         {
             return;
         }
 
-        int lastIndex = cellFormats.Count - 1;
-        WelriTec.TableCell lastCell = row.Cells[cellFormats.Count - 1];
+        int lastIndex = cellFormats.Count() - 1;
+        WelriTec.TableCell lastCell = row.Cells[cellFormats.Count() - 1];
         int index = lastIndex + 1;
         while (index < row.Cells.Count)
         {
@@ -1429,11 +1429,11 @@ internal class DocumentBuilder : IDocumentWriter
         CellFormatCollection cellFormats = (CellFormatCollection)row.RowFormat.GetPropertyValue(5100);
         WelriTec.TableCell cell = row.Cells[0];
         int index = 0;
-        while (cell != null && index < cellFormats.Count)
+        while (cell != null && index < cellFormats.Count())
         {
-            cell.CellFormat = cellFormats.Get(index);
+            cell.CellFormat = cellFormats[index];
             index++;
-            cell = index < cellFormats.Count ? row.Cells[index] : null;
+            cell = index < cellFormats.Count() ? row.Cells[index] : null;
         }
 
         if (cell != null)
@@ -1453,7 +1453,7 @@ internal class DocumentBuilder : IDocumentWriter
         while (item != end)
         {
             WelriTec.DocumentObject next = (WelriTec.DocumentObject)item.NextSibling;
-            item.Detach();
+            item.RemoveSelf();
             item = next;
         }
     }
@@ -1478,7 +1478,7 @@ internal class DocumentBuilder : IDocumentWriter
         for (int cellIndex = 0; cellIndex < row.Cells.Count; cellIndex++)
         {
             WelriTec.TableCell cell = row.Cells[cellIndex];
-            WelriTec.Formatting.CellFormat oldCellFormat = oldCellFormats.Get(formatIndex);
+            WelriTec.Formatting.CellFormat oldCellFormat = oldCellFormats[formatIndex];
             FormatRevision2 cellRevision = new FormatRevision2(oldCellFormat, revision.GetAuthor(), revision.GetDateTime());
             cell.CellFormat.IsChangedFormat = true;
             cell.CellFormat.FormatRevision = cellRevision;
@@ -1486,7 +1486,7 @@ internal class DocumentBuilder : IDocumentWriter
             formatIndex++;
         }
 
-        if (formatIndex != oldCellFormats.Count)
+        if (formatIndex != oldCellFormats.Count())
         {
             throw new System.InvalidOperationException(WelriTec.BookmarkStart.b("", 16));
         }
@@ -1522,9 +1522,9 @@ internal class DocumentBuilder : IDocumentWriter
         EndSmartTag();
     }
 
-    void IDocumentWriter.StartCustomMarkup(AttributeName markup)
+    void IDocumentWriter.StartCustomXml(CustomXmlNode markup)
     {
-        if (!markupTracker.ShouldSkip(markup, current))
+        if (!markupTracker.VisitNode(markup, current))
         {
             AddAndEnter(markup);
         }
@@ -1532,7 +1532,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     public void EndCustomXml()
     {
-        if (markupTracker.ConsumeSkippedEnd((WelriTec.DocumentContainer)current))
+        if (markupTracker.TraverseContainer((WelriTec.DocumentContainer)current))
         {
             return;
         }

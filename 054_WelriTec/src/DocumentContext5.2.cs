@@ -10,7 +10,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
 {
     private readonly WelriTec.Document document;
 
-    private readonly IDocumentContext context;
+    private readonly IDocumentWriter context;
 
     private TableRowFormatter rowFormatter;
 
@@ -297,7 +297,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal IDocumentContext Context2()
+    internal IDocumentWriter Context2()
     {
         return context;
     }

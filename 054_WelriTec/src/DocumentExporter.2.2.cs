@@ -187,7 +187,7 @@ internal sealed partial class DocExporter
         int count = paragraph.Items.Count;
         for (int i = 0; i < count; i++)
         {
-            ParagraphBase item = paragraph[i];
+            ParagraphBase item = paragraph.Items[i];
             WriteRun(item, paragraph);
         }
         if (isLast && Pictures().Count > 0)

@@ -331,38 +331,38 @@ internal sealed partial class DocExporter
 		int num = (int)Math.Round((double)(picture.VerticalPosition * 20f));
 		int num2 = (int)Math.Round((double)(picture.HorizontalPosition * 20f));
 		PictureFormat pictureFormat = new PictureFormat();
-		pictureFormat.hoh(picture.HorizontalOrigin);
-		pictureFormat.hoh(picture.VerticalOrigin);
-		pictureFormat.hny(num2);
-		pictureFormat.hoa(num);
-		pictureFormat.hop((int)((float)width / 100f * picture.WidthScale));
-		pictureFormat.hon((int)((float)height / 100f * picture.HeightScale));
-		pictureFormat.hoh(picture.TextWrappingType);
+		pictureFormat.SetHorizontalOrigin(picture.HorizontalOrigin);
+		pictureFormat.SetVerticalOrigin(picture.VerticalOrigin);
+		pictureFormat.SetLeft(num2);
+		pictureFormat.SetTop(num);
+		pictureFormat.SetWidth((int)((float)width / 100f * picture.WidthScale));
+		pictureFormat.SetHeight((int)((float)height / 100f * picture.HeightScale));
+		pictureFormat.SetWrapType(picture.TextWrappingType);
 		if (picture.TextWrappingStyle == TextWrappingStyle.Behind)
 		{
-			pictureFormat.hon(true);
+			pictureFormat.SetBehindText(true);
 		}
 		else
 		{
-			pictureFormat.hon(picture.IsUnderText);
+			pictureFormat.SetBehindText(picture.IsUnderText);
 		}
 		if (picture.TextWrappingStyle == TextWrappingStyle.Inline && picture.ShapeBase != null && picture.ShapeBase.lnk().hoj() != TextWrappingStyle.Inline)
 		{
-			pictureFormat.hoh(picture.ShapeBase.lnk().hoj());
+			pictureFormat.SetWrapStyle(picture.ShapeBase.lnk().hoj());
 		}
 		else
 		{
-			pictureFormat.hoh(picture.TextWrappingStyle);
+			pictureFormat.SetWrapStyle(picture.TextWrappingStyle);
 		}
 		pictureFormat.SetHorizontalAlignment(picture.HorizontalAlignment);
 		pictureFormat.SetVerticalAlignment(picture.VerticalAlignment);
-		pictureFormat.hnw(picture.ShapeId);
+		pictureFormat.SetId(picture.ShapeId);
 		pictureFormat.hoh(0);
 		pictureFormat.SetPictureName(picture.AlternativeText);
 		this.Context().InsertPicture(picture, pictureFormat);
 		if (picture.EmbedBody != null)
 		{
-			this.WriteBodyItems(picture.EmbedBody, pictureFormat.hnv());
+			this.WriteBodyItems(picture.EmbedBody, pictureFormat.GetId());
 		}
 	}
 }

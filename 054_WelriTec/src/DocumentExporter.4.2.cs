@@ -141,7 +141,7 @@ internal sealed partial class DocExporter
 		{
 			bookmarkStart.SetName(string.Concat(ClipboardData.Decode("", 13), bookmarkCounter));
 		}
-		writer.InsertBookmark(bookmarkStart.Name, bookmarkStart);
+		writer.SaveBookmarkStart(bookmarkStart.Name, bookmarkStart);
 		if (bookmarkStart.ColumnFirst >= 0 && bookmarkStart.ColumnLast >= 0)
 		{
 			bookmarkNames.Add(bookmarkStart.Name);

@@ -39,7 +39,7 @@ internal sealed partial class DocExporter
 
     internal static UnitConverter DefaultOptions()
     {
-        return UnitConverter.iqj();
+        return UnitConverter.GetInstance();
     }
 
     private IDocumentEditor Context()
@@ -133,7 +133,7 @@ internal sealed partial class DocExporter
         this.WriteBody(documentWriter);
         this.writer.Save();
         this.WriteAll();
-        this.writer.SetFlag(this.document.asr, sourceDocument.IsEncrypted);
+        this.writer.SetFlag(this.document.ara, sourceDocument.IsEncrypted);
     }
 
     private void WriteBody(WordDocumentWriter documentWriter)

@@ -13,6 +13,6 @@ internal class ItemTraverser : PageIterator
 		{
 			context.SetLoading(false);
 		}
-		context.Context2().Process(labelText.Text);
+		context.Context2().WriteBookmarkEnd(labelText.Text);
 	}
 }

@@ -99,7 +99,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         this.InitializeBorder();
 
         if (paragraph.IsStartOfSection)
-            this.IsRestartPageLayout = paragraph.FindParentBody() != null;
+            this.IsRestartPageLayout = paragraph.GetPreviousSection() != null;
     }
 
     private void InitializeProperties()
@@ -215,7 +215,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
                 }
             }
 
-            this.ListCharacterFormat = new CharacterFormat(this.Document);
+            this.ListCharacterFormat = new CharacterFormat((Document)this.Document);
             CopyFontDirectly(listLevel.CharacterFormat, this.ListCharacterFormat);
             this.ListCharacterFormat.ApplyBase(this.Paragraph.BreakCharacterFormat);
             this.ListText = ((Document)this.Document).GetListText(this.Paragraph, listFormat, listLevel, (LocaleIDs)this.ListCharacterFormat.LocaleIdASCII);
@@ -249,7 +249,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
 
     private void MeasureListLabel(ListLevel listLevel)
     {
-        using (FaceCoordinateEngine engine = new FaceCoordinateEngine())
+        using (ParagraphLayouter engine = new ParagraphLayouter())
         {
             bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
             SizeF size = default(SizeF);
@@ -257,9 +257,9 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)
             {
                 SizeF textSize = useGdiMeasuring
-                    ? engine.MeasureText(this.ListText, engine.GetFont(this.ListCharacterFormat), null)
-                    : engine.MeasureString(this.ListText, this.ListCharacterFormat.Font, null);
-                SizeF picBulletSize = engine.MeasureString(listLevel.PicBullet);
+                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
+                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                SizeF picBulletSize = engine.GetPictureSize(listLevel.PicBullet);
                 float scale = Math.Min(textSize.Width / picBulletSize.Width, textSize.Height / picBulletSize.Height);
                 if (scale != 1f)
                     size = new SizeF(picBulletSize.Width * scale, picBulletSize.Height * scale);
@@ -267,8 +267,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             else
             {
                 size = useGdiMeasuring
-                    ? engine.MeasureText(this.ListText, engine.GetFont(this.ListCharacterFormat), null)
-                    : engine.MeasureString(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
+                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
             }
 
             this.ListLabelSpace = size.Width;
@@ -285,8 +285,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             }
 
             float spaceWidth = useGdiMeasuring
-                ? engine.MeasureText(" ", engine.GetFont(this.ListCharacterFormat), null).Width
-                : engine.MeasureString(" ", this.ListCharacterFormat.Font, null).Width;
+                ? engine.MeasureString7(" ", engine.GetAsciiFormat(this.ListCharacterFormat), null).Width
+                : engine.MeasureStringWithFont(" ", this.ListCharacterFormat.Font, null).Width;
             this.TabPosition = offset + spaceWidth;
         }
     }
@@ -294,7 +294,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
     private void MeasureTabListLabel(ListLevel listLevel)
     {
         ListTabContext tabContext = new ListTabContext(this.Paragraph, listLevel);
-        using (FaceCoordinateEngine engine = new FaceCoordinateEngine())
+        using (ParagraphLayouter engine = new ParagraphLayouter())
         {
             bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
             SizeF size = default(SizeF);
@@ -302,9 +302,9 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)
             {
                 SizeF textSize = useGdiMeasuring
-                    ? engine.MeasureText(this.ListText, engine.GetFont(this.ListCharacterFormat), null)
-                    : engine.MeasureString(this.ListText, this.ListCharacterFormat.Font, null);
-                SizeF picBulletSize = engine.MeasureString(listLevel.PicBullet);
+                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
+                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                SizeF picBulletSize = engine.GetPictureSize(listLevel.PicBullet);
                 float scale = Math.Min(textSize.Width / picBulletSize.Width, textSize.Height / picBulletSize.Height);
                 if (scale != 1f)
                     size = new SizeF(picBulletSize.Width * scale, picBulletSize.Height * scale);
@@ -312,8 +312,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             else
             {
                 size = useGdiMeasuring
-                    ? engine.MeasureText(this.ListText, engine.GetFont(this.ListCharacterFormat), null)
-                    : engine.MeasureString(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
+                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
             }
 
             this.ListLabelSpace = size.Width;
@@ -758,7 +758,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         this.LineSpacing = this.Paragraph.Format.LineSpacing;
         this.LineSpacingRule = this.Paragraph.Format.LineSpacingRule;
         this.ParagraphAlignment = paragraphFormat.HorizontalAlignment;
-        HorizontalAlignment = (Spire.Layouting.HorizontalAlignment)ActualJustification;
+        HorizontalAlignment = (Spire.Layouting.HorizontalAlignment)this.ParagraphAlignment;
         AutoSpaceDE = paragraphFormat.AutoSpaceDE;
         AutoSpaceDN = paragraphFormat.AutoSpaceDN;
 
@@ -793,12 +793,12 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         Body body = owner as Body;
         bool sectionBreak = false;
         bool nextPageBreak = false;
-        IParagraph nextPara = null;
+        Paragraph nextPara = null;
 
         if (body != null)
         {
             bool isEndOfSection = this.Paragraph.IsEndOfSection;
-            ISection section = body.GetOwnerSection();
+            ISection section = body.OwnerSection();
             int index = this.Document.Sections.IndexOf(section);
             ISection nextSection = index + 1 < this.Paragraph.Document.Sections.Count
                 ? this.Document.Sections[index + 1]
@@ -943,8 +943,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
                 if (prevObj is Paragraph)
                 {
                     Paragraph prevPara = prevObj as Paragraph;
-                    ParagraphFormat curFormat = this.Paragraph.GetBorderFormat();
-                    ParagraphFormat prevFormat = prevPara.GetBorderFormat();
+                    ParagraphFormat curFormat = this.Paragraph.GetEffectiveFormat();
+                    ParagraphFormat prevFormat = prevPara.GetEffectiveFormat();
 
                     Borders prevBorders;
                     if (!prevPara.Format.Borders.NoBorder)
@@ -996,8 +996,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
                 if (nextObj is Paragraph)
                 {
                     Paragraph nextPara = nextObj as Paragraph;
-                    ParagraphFormat curFormat = this.Paragraph.GetBorderFormat();
-                    ParagraphFormat nextFormat = nextPara.GetBorderFormat();
+                    ParagraphFormat curFormat = this.Paragraph.GetEffectiveFormat();
+                    ParagraphFormat nextFormat = nextPara.GetEffectiveFormat();
 
                     Borders nextBorders;
                     if (!nextPara.Format.Borders.NoBorder)
@@ -1046,7 +1046,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         }
         else
         {
-            FaceCoordinateEngine engine = new FaceCoordinateEngine();
+            ParagraphLayouter engine = new ParagraphLayouter();
             FontMetrics metrics = engine.GetFontMetrics(paragraph.BreakCharacterFormat.Font);
             lineSpacing = (float)metrics.GetLineHeight() * (paragraph.Format.LineSpacing / 12f);
             engine.Dispose();

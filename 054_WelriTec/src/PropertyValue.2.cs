@@ -9,7 +9,7 @@ using Spire.CompoundFile.Doc;
 /// <summary>
 /// Represents a summary or document property of a certain type for a CompoundFile. 
 /// </summary>
-internal class PropertyValue : IVariantValue, IComparable
+internal partial class PropertyValue : IVariantValue, IComparable
 {
     internal PropertyValue()
     { }

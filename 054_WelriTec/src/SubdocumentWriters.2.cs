@@ -23,9 +23,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         {
             // The iterator is attached to the main stream before any text box is read, so header
             // text boxes are built first and later header bodies can pick them up by shape id.
-            HeaderFooterSubdocument iterator = context.OpenSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter) as HeaderFooterSubdocument;
-            iterator.Attach(context.GetMainStream());
-            if (context.GetReader().HasSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox))
+            HeaderFooterPart iterator = context.OpenSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter) as HeaderFooterPart;
+            iterator.Children = context.Children;
+            if (context.BinaryDocument.HasSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox))
             {
                 SwitchSubdocument(context, WelriTec.Core.WordSubdocument.HeaderTextBox);
             }
@@ -41,7 +41,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 // headerFooterIndex, so the body chosen here changes between passes.
                 while (!isDocumentEnd)
                 {
-                    WelriTec.Body body = mzz.Sections[i].HeadersFooters[headerFooterIndex];
+                    WelriTec.Body body = mzz.Sections[i].HeadersFooters[(WelriTec.Documents.HeaderFooterType)headerFooterIndex];
                     nae(iterator, body);
                 }
                 // Both counters are reset so the next section starts again at slot 0 and does not
@@ -71,7 +71,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         protected override void WriteTextBox(DocumentChunkReader chunk, FloatingShapeLayout shape)
         {
             // Version values above 193 select the newer text-box format rules.
-            bool isNewerFormat = chunk.GetReader().GetFib().GetVersion() > 193;
+            bool isNewerFormat = (int)chunk.BinaryDocument.Fib.FibVersion > 193;
             if (textBoxWriter == null)
             {
                 return;
@@ -142,13 +142,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         private void ClearHeaderFooter(WelriTec.Interface.ISection section)
         {
-            WelriTec.Collections.BodyRegionCollection bodyRegionCollection = null;
+            WelriTec.Collections.DocumentObjectCollection bodyRegionCollection = null;
             WelriTec.Interface.IParagraph paragraph = null;
             // Six header and footer slots per section, indices 0 to 5, matching the cap in
             // IsSubdocumentEnd.
             for (int j = 0; j < 6; j++)
             {
-                bodyRegionCollection = section.HeadersFooters[j].Items;
+                bodyRegionCollection = section.HeadersFooters[(WelriTec.Documents.HeaderFooterType)j].Items;
                 paragraph = bodyRegionCollection.LastItem as WelriTec.Interface.IParagraph;
                 if (paragraph == null)
                 {
@@ -195,7 +195,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         internal override void WriteBody(CompoundDocumentFile context)
         {
             AnnotationReader iterator = context.OpenSubdocument(WelriTec.Core.WordSubdocument.Annotation) as AnnotationReader;
-            iterator.Attach(context.GetMainStream());
+            iterator.Children = context.Children;
             // Runs at least once, so a comment is created even when the first chunk is already the
             // end of the document.
             do
@@ -263,7 +263,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         internal override void WriteBody(CompoundDocumentFile context)
         {
             SubdocumentReader iterator = CreateFootnoteSubdocument(context);
-            iterator.Attach(context.GetMainStream());
+            iterator.Children = context.Children;
             // footnoteCount is the table count minus one, for example 4 entries give 3 notes; an
             // empty table gives -1 and the loop does not run.
             for (int i = 0; i < footnoteCount; i++)
@@ -290,7 +290,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         protected virtual SubdocumentReader CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
-            footnoteCount = context.GetReader().GetFootnoteTable().GetCount() - 1;
+            footnoteCount = context.BinaryDocument.GetFootnotes().GetCount() - 1;
             return context.OpenSubdocument(WelriTec.Core.WordSubdocument.Footnote) as FootnoteReader;
         }
 
@@ -317,7 +317,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
     {
         protected override SubdocumentReader CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
-            footnoteCount = context.GetReader().GetEndnoteTable().GetCount() - 1;
+            footnoteCount = context.BinaryDocument.GetEndnotes().GetCount() - 1;
             return context.OpenSubdocument(WelriTec.Core.WordSubdocument.Endnote) as EndnoteSource;
         }
 
@@ -339,7 +339,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         internal override void WriteBody(CompoundDocumentFile context)
         {
             SubdocumentReader iterator = CreateTextBoxSubdocument(context);
-            iterator.Attach(context.GetMainStream());
+            iterator.Children = context.Children;
             paragraphStarted = false;
             // The last table entry is not read as a box, for example 5 entries give 4 boxes.
             for (int i = 0; i < textBoxCount - 1; i++)

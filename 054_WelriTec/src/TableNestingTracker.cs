@@ -2,13 +2,13 @@ using System;
 
 internal class TableNestingTracker
 {
-	private readonly IDocumentContext context;
+	private readonly IDocumentWriter context;
 
 	private int depth;
 
 	private readonly System.Collections.ArrayList states = new System.Collections.ArrayList();
 
-	internal TableNestingTracker(IDocumentContext context)
+	internal TableNestingTracker(IDocumentWriter context)
 	{
 		this.context = context;
 	}
@@ -68,7 +68,7 @@ internal class TableNestingTracker
 		}
 		while (depth < holder.Level)
 		{
-			context.__n19581e27de7ced00ff1ce50b();
+			context.StartTable();
 			PushState(NestingState2.RowStarted);
 			EnsureCellOpen();
 			depth++;
@@ -92,7 +92,7 @@ internal class TableNestingTracker
 		{
 			throw new System.InvalidOperationException("Format started at incorrect level - was unable to unwind to l0!");
 		}
-		context.__n4a44dc15364204a80fe80e90();
+		context.EndTable();
 		PopState();
 		depth--;
 	}
@@ -105,7 +105,7 @@ internal class TableNestingTracker
 		}
 		if (CurrentState != NestingState2.RowStarted)
 		{
-			context.__n5feceb66ffc86f38d952786c(rowFormat);
+			context.EndRow(rowFormat);
 			CurrentState = NestingState2.RowStarted;
 		}
 	}
@@ -117,7 +117,7 @@ internal class TableNestingTracker
 		case NestingState2.None:
 			break;
 		case NestingState2.CellOpen:
-			context.__n3fdba35f04dc8c462986c992();
+			context.EndCell();
 			CurrentState = NestingState2.RowOpen;
 			break;
 		default:
@@ -129,12 +129,12 @@ internal class TableNestingTracker
 	{
 		if (CurrentState == NestingState2.RowStarted)
 		{
-			context.__n4fc82b26aecb47d2868c4efb();
+			context.StartRow();
 			CurrentState = NestingState2.RowOpen;
 		}
 		if (CurrentState == NestingState2.RowOpen)
 		{
-			context.__n6b51d431df5d7f141cbececc();
+			context.StartCell();
 			CurrentState = NestingState2.CellOpen;
 		}
 	}

@@ -104,13 +104,13 @@ internal class PropertySection
 			int end = offsets[i + 1];
 			stream.Position = offset + offsets[i];
 			int length = end - start;
-			if (entry.Id >= 2)
+			if (entry.RawCount >= 2)
 			{
-				entry.Deserialize(stream, length);
+				entry.ReadValue(stream, length);
 				string name;
-				if (names != null && names.TryGetValue(entry.Id, out name))
+				if (names != null && names.TryGetValue(entry.RawCount, out name))
 				{
-					entry.Name = name;
+					entry.Label = name;
 				}
 			}
 			else
@@ -126,13 +126,13 @@ internal class PropertySection
 
 	private void ReadSpecialEntry(PropertyValue entry, Stream stream, int length, ref Dictionary<int, string> names)
 	{
-		int id = entry.Id;
+		int id = entry.RawCount;
 		if (id == 0)
 		{
 			names = ReadDictionary(stream);
 			return;
 		}
-		entry.Deserialize(stream, length);
+		entry.ReadValue(stream, length);
 	}
 
 	private Dictionary<int, string> ReadDictionary(Stream stream)
@@ -159,7 +159,7 @@ internal class PropertySection
 		StreamHelper.WriteInt32(stream, 0);
 		Dictionary<int, string> names = BuildDictionary();
 		PropertyValue codePage = new PropertyValue(1);
-		codePage.type = PropertyType.Int16;
+		codePage.Kind = PropertyType.Int16;
 		short codePageValue;
 		if (names.Count == 0)
 		{
@@ -186,7 +186,7 @@ internal class PropertySection
 		for (int i = 0; i < offsetCount; i++)
 		{
 			int relativeOffset = offsets[i] - offset;
-			StreamHelper.WriteInt32(stream, entries[i].Id);
+			StreamHelper.WriteInt32(stream, entries[i].RawCount);
 			StreamHelper.WriteInt32(stream, relativeOffset);
 		}
 		size = (int)(endPosition - offset);
@@ -202,9 +202,9 @@ internal class PropertySection
 		for (int i = 0; i < count; i++)
 		{
 			PropertyValue entry = entries[i];
-			if (entry.Name != null)
+			if (entry.Text != null)
 			{
-				names.Add(entry.Id, entry.Name);
+				names.Add(entry.RawCount, entry.Text);
 			}
 		}
 		if (names.Count > 0)

@@ -399,7 +399,7 @@ internal class WordDocumentWriter : WordDocumentWriter2, IDocumentPropertiesHold
         }
         if (property.InternalName != null)
         {
-            value.Name = property.InternalName;
+            value.Label = property.InternalName;
         }
         return value;
     }

@@ -58,22 +58,22 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public ContextSource Holder()
 	{
-		return Model.Styles().GetTextBuffer();
+		return Model.Styles.GetTextBuffer();
 	}
 
 	public void SetTextBuffer(ContextSource source)
 	{
-		Model.Styles().SetTextBuffer(source);
+		Model.Styles.SetTextBuffer(source);
 	}
 
 	public IndexTable GetFontTable()
 	{
-		return Model.Styles().GetFontTable();
+		return Model.Styles.GetFontTable();
 	}
 
 	public void SetFontTable(IndexTable table)
 	{
-		Model.Styles().SetFontTable(table);
+		Model.Styles.SetFontTable(table);
 	}
 
 	public MemoryStream GetMainStream()
@@ -98,62 +98,62 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public byte[] GetRawBytes()
 	{
-		return Model.Styles().GetRawBytes();
+		return Model.Styles.GetRawBytes();
 	}
 
 	public void SetRawBytes(byte[] bytes)
 	{
-		Model.Styles().SetRawBytes(bytes);
+		Model.Styles.SetRawBytes(bytes);
 	}
 
 	public byte[] GetTrailerBytes()
 	{
-		return Model.Styles().GetTrailerBytes();
+		return Model.Styles.GetTrailerBytes();
 	}
 
 	public void SetTrailerBytes(byte[] bytes)
 	{
-		Model.Styles().SetTrailerBytes(bytes);
+		Model.Styles.SetTrailerBytes(bytes);
 	}
 
 	public string GetFileName()
 	{
-		return Model.Styles().GetFileName();
+		return Model.Styles.GetFileName();
 	}
 
 	public void SetFileName(string fileName)
 	{
-		Model.Styles().SetFileName(fileName);
+		Model.Styles.SetFileName(fileName);
 	}
 
 	public string GetLabel()
 	{
-		return Model.Styles().GetLabel();
+		return Model.Styles.GetLabel();
 	}
 
 	public void SetLabel(string label)
 	{
-		Model.Styles().SetLabel(label);
+		Model.Styles.SetLabel(label);
 	}
 
 	public string GetDescription()
 	{
-		return Model.Styles().GetDescription();
+		return Model.Styles.GetDescription();
 	}
 
 	public void SetDescription(string description)
 	{
-		Model.Styles().SetDescription(description);
+		Model.Styles.SetDescription(description);
 	}
 
 	public string GetKeywords()
 	{
-		return Model.Styles().GetKeywords();
+		return Model.Styles.GetKeywords();
 	}
 
 	public void SetKeywords(string keywords)
 	{
-		Model.Styles().SetKeywords(keywords);
+		Model.Styles.SetKeywords(keywords);
 	}
 
 	internal bool GetIsModified()
@@ -168,12 +168,12 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public byte[] GetSignature()
 	{
-		return Model.Styles().GetSignature();
+		return Model.Styles.GetSignature();
 	}
 
 	public void SetSignature(byte[] signature)
 	{
-		Model.Styles().SetSignature(signature);
+		Model.Styles.SetSignature(signature);
 	}
 
 	internal bool GetIsLoaded()
@@ -271,22 +271,22 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public void SetFlag(string password, bool encrypt)
 	{
-		Model.Model().SetModified(_isModified);
-		Model.Model().SetLoadedState(GetIsLoaded());
+		Model.Model.SetModified(_isModified);
+		Model.Model.SetLoadedState(GetIsLoaded());
 		FillDataToEnd();
 		if (!string.IsNullOrEmpty(password) && encrypt)
 		{
 			byte[] zerosToEnd = new byte[52];
-			Streams.TableStream().Position = 0;
-			Streams.TableStream().Write(zerosToEnd, 0, zerosToEnd.Length);
-			Model.Model().SetEncrypted(true);
+			Streams.duf().Position = 0;
+			Streams.duf().Write(zerosToEnd, 0, zerosToEnd.Length);
+			Model.Model.SetEncrypted(true);
 		}
 		SaveFontTable();
 		SaveFileInformation();
 		SaveSummaryProperties();
 		if (!string.IsNullOrEmpty(password) && encrypt)
 		{
-			DocumentStreamWriter encryptor = new DocumentStreamWriter(Streams.TableStream(), Streams.WordStream(), Streams.ObjectStream(), Model.Model());
+			DocumentStreamWriter encryptor = new DocumentStreamWriter(Streams.duf(), Streams.due(), Streams.dug(), Model.Model);
 			encryptor.Encrypt(password);
 			Streams.ReplaceStreams(encryptor.EncryptedTable(), encryptor.EncryptedWord(), encryptor.EncryptedData());
 		}
@@ -296,12 +296,12 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 	public void WriteComment(WelriTec.Formatting.CommentFormat format)
 	{
 		AnnotationItem annotation = new AnnotationItem();
-		int authorIndex = Model.Styles().Annotations().Add(format.Author);
+		int authorIndex = Model.Styles.Annotations().Add(format.Author);
 		int offset = CurrentCharOffset();
 		annotation.Assign(format.Initial);
 		annotation.SetAuthorIndex((short)authorIndex);
 		annotation.Assign(format.TagBkmk);
-		Model.Styles().Annotations().Add(annotation, offset, offset - format.BookmarkStartOffset, offset + format.BookmarkEndOffset);
+		Model.Styles.Annotations().Add(annotation, offset, offset - format.BookmarkStartOffset, offset + format.BookmarkEndOffset);
 		WriteChunk(WordChunkType.Annotation);
 	}
 
@@ -310,11 +310,11 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		int offset = CurrentCharOffset();
 		if (footnote.FootnoteType == FootnoteType.Footnote)
 		{
-			Model.Styles().Footnotes().AddReference(offset, footnote.IsAutoNumbered);
+			Model.Styles.Footnotes().AddReference(offset, footnote.IsAutoNumbered);
 		}
 		else
 		{
-			Model.Styles().Endnotes().AddReference(offset, footnote.IsAutoNumbered);
+			Model.Styles.Endnotes().AddReference(offset, footnote.IsAutoNumbered);
 		}
 		if (footnote.IsAutoNumbered)
 		{
@@ -336,8 +336,8 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public void Close()
 	{
-		Stream stream = Streams.WordStream();
-		byte[] formFeed = Model.Model().TextEncoding().GetBytes(ControlCodes.FormFeedValue);
+		Stream stream = Streams.due();
+		byte[] formFeed = Model.Model.TextEncoding().GetBytes(ControlCodes.FormFeedValue);
 		stream.Write(formFeed, 0, formFeed.Length);
 		TrailingData(false);
 		WriteChunk(1);
@@ -352,30 +352,30 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 			WriteChunk(WordChunkType.ParagraphEnd);
 			_isMainStarted = true;
 		}
-		Model.Model().CloseText();
-		while (Streams.WordStream().Position < Model.Model().MinStreamLength())
+		Model.Model.CloseText();
+		while (Streams.due().Position < Model.Model.MinStreamLength())
 		{
 			Streams.Writer().Write((byte)0);
 		}
-		uint lengthData = (uint)(StreamBase + Model.Model().TextLength() * Model.Model().CharSize());
-		Model.Navigator().SetTextEnd(lengthData);
-		Model.Navigator().AddPosition(lengthData);
-		Model.Navigator().WriteTo(Streams.WordStream());
+		uint lengthData = (uint)(StreamBase + Model.Model.TextLength() * Model.Model.CharSize());
+		Model.Navigator.SetTextEnd(lengthData);
+		Model.Navigator.AddPosition(lengthData);
+		Model.Navigator.WriteTo(Streams.due());
 		if (TrailingData() != null)
-			TrailingData().WriteTo(Streams.WordStream());
-		Model.Model().SetEndPosition((int)Streams.WordStream().Position);
+			TrailingData().WriteTo(Streams.due());
+		Model.Model.SetEndPosition((int)Streams.due().Position);
 	}
 
 	private void SaveFontTable()
 	{
-		Model.Styles().SetPieces(GetPieces());
-		Model.Styles().SaveTables(Streams.TableStream(), _subdocWriter != null);
+		Model.Styles.SetPieces(GetPieces());
+		Model.Styles.SaveTables(Streams.duf(), _subdocWriter != null);
 	}
 
 	private void SaveFileInformation()
 	{
-		Streams.WordStream().Position = 0;
-		Model.Model().Write(Streams.WordStream());
+		Streams.due().Position = 0;
+		Model.Model.Write(Streams.due());
 	}
 
 	private void SaveSummaryProperties()
@@ -428,7 +428,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 	{
 		int offset = CurrentCharOffset();
 		DocumentProperties properties = CustomProps().DetachProperties();
-		Model.Navigator().AddSection(offset, properties);
+		Model.Navigator.AddSection(offset, properties);
 		_sectionFormat = new SectionFormat();
 	}
 
@@ -452,13 +452,13 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		Subdocument2 = WordSubdocument.Main;
 		_sectionFormat = new SectionFormat();
 		Model = new DocumentReaderHost(Streams);
-		Streams.WordStream().Seek((long)Model.Model().TextStart(), SeekOrigin.Begin);
-		StreamBase = (int)Streams.WordStream().Position;
+		Streams.due().Seek((long)Model.Model.TextStart(), SeekOrigin.Begin);
+		StreamBase = (int)Streams.due().Position;
 	}
 
 	protected override void AdvancePosition(int bytesToAdd)
 	{
-		FileInformationBlock fib = Model.Model();
+		FileInformationBlock fib = Model.Model;
 		fib.SetTextLength(fib.TextLength() + bytesToAdd);
 	}
 }

@@ -1208,7 +1208,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.ᜂ(BookmarkStart.b("", 14), (int)listLevel.PicBulletId);
         }
         writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listLevel.NumberAlignment));
-        sprḛ.WriteParagraphFormat(listLevel.ParagraphFormat, this);
+        ParagraphFormatWriter.WriteParagraphFormat(listLevel.ParagraphFormat, this);
         Paragraph owner = listLevel.OwnerBase as Paragraph;
         hv.ᜀ(listLevel.CharacterFormat, (IRunAttrSource)owner, (IWriterContext)this);
         writer.ᜐ();
@@ -1350,14 +1350,14 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         switch (style.StyleType)
         {
             case StyleType.ParagraphStyle:
-                sprḛ.WriteParagraphFormat((style as ParagraphStyle).ParagraphFormat, this);
+                ParagraphFormatWriter.WriteParagraphFormat((style as ParagraphStyle).ParagraphFormat, this);
                 hv.ᜀ((style as ParagraphStyle).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.CharacterStyle:
                 hv.ᜀ((style as sprᴋ).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.TableStyle:
-                sprḛ.WriteParagraphFormat((style as TableStyle2).ᜀ(), this);
+                ParagraphFormatWriter.WriteParagraphFormat((style as TableStyle2).ᜀ(), this);
                 hv.ᜀ((style as TableStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
         }
@@ -1391,7 +1391,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.WriteAttributeString(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
         if (!formats.ᜁ().IsDefault)
         {
-            sprḛ.WriteParagraphFormat(formats.ᜁ(), this);
+            ParagraphFormatWriter.WriteParagraphFormat(formats.ᜁ(), this);
         }
         if (!formats.CharacterFormat.IsDefault)
         {
@@ -1836,7 +1836,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             listFontName = paragraph.ListFormat.CurrentListLevel.CharacterFormat.FontName;
         }
 
-        bool written = sprḛ.WriteParagraphProperties(format, (IWriterContext)this);
+        bool written = ParagraphFormatWriter.WriteParagraphProperties(format, (IWriterContext)this);
         listText = null;
         listFontName = null;
         bool breakWritten = hv.ᜀ(paragraph.BreakCharacterFormat, (IRunAttrSource)paragraph, !written, (IWriterContext)this);

@@ -45,7 +45,7 @@ namespace WelriTec.Documents
 			{
 				if (m_sdtContent == null)
 				{
-					m_sdtContent = new Body(this);
+					m_sdtContent = new SDTContent(this);
 				}
 				return m_sdtContent;
 			}
