@@ -72,7 +72,7 @@ internal class CellFormulaCodec
 			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.FormulaError);
 		}
 		DocumentNode node = ParseFormula(A_0);
-		if (node.Kind != OperandKind2.Name)
+		if (node.Kind() != OperandKind2.Name)
 		{
 			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.FormulaError);
 		}

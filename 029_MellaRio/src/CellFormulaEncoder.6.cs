@@ -131,14 +131,14 @@ internal partial class CellFormulaEncoder
                 }
             }
 
-            if (node.Kind == OperandKind2.Identifier)
+            if (node.Kind() == OperandKind2.Identifier)
             {
                 node.Kind(OperandKind2.NameReference);
             }
 
             NamedRangeCollection names = this.Context.GetNamedRanges();
             int sheetIndex = this.Token == null ? -1 : this.Token.Context().GetWorksheet().GetIndex();
-            int[] position = names.Resolve(sheetIndex, name, node.Kind == OperandKind2.NameReference, true);
+            int[] position = names.Resolve(sheetIndex, name, node.Kind() == OperandKind2.NameReference, true);
             int sheet = position[0];
             int index = position[1];
 
@@ -213,7 +213,7 @@ internal partial class CellFormulaEncoder
                         data[0] = 35;
                         break;
                     case OperandKind.Value:
-                        if (node.Kind == OperandKind2.NameReference)
+                        if (node.Kind() == OperandKind2.NameReference)
                         {
                             data[0] = 35;
                         }

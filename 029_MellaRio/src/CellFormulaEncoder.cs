@@ -176,7 +176,7 @@ internal partial class CellFormulaEncoder
                 array.Payload()[0] += 32;
             }
         }
-        if (array.Kind != OperandKind2.Reference && array.Children() != null && array.Children().Count > 0)
+        if (array.Kind() != OperandKind2.Reference && array.Children() != null && array.Children().Count > 0)
         {
             for (int i = 0; i < array.Children().Count; i++)
             {

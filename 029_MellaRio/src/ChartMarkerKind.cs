@@ -10,5 +10,33 @@ internal enum ChartMarkerKind : int
     Marker4 = 4,
     Marker5 = 5,
     Marker6 = 6,
-    Marker7 = 7
+    Marker7 = 7,
+    // the callers' numbered names: ValueN = MarkerN (Formatter.ToDashKind)
+    Value0 = Marker0,
+    Value1 = Marker1,
+    Value2 = Marker2,
+    Value3 = Marker3,
+    Value4 = Marker4,
+    Value5 = Marker5,
+    Value6 = Marker6,
+    Value7 = Marker7,
+    // the callers' names: marker symbols (EnumTextConverter2.2) and line dashes (ShapeFormat2, ShapeConverter, MellaRio.Wpf_115);
+    // no table of the code numbers them (ShapeFormat2 maps them to the drawing's own dash codes), so fresh values after the placeholders
+    Auto = 8,
+    None = 9,
+    Square = 10,
+    Diamond = 11,
+    Triangle = 12,
+    Star = 13,
+    Circle = 14,
+    Dot = 15,
+    Solid = 16,
+    Dash = 17,
+    DashDot = 18,
+    DashDotDot = 19,
+    LongDash = 20,
+    LongDashDot = 21,
+    LongDashDotDot = 22,
+    RoundDot = 23,
+    SquareDot = 24
 }

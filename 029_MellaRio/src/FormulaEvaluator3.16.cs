@@ -185,7 +185,7 @@ internal partial class FormulaEvaluator3
                 return anchor;
             }
         }
-        else if (node.Parent().Kind == OperandKind2.Function)
+        else if (node.Parent().Kind() == OperandKind2.Function)
         {
             string functionName = node.Parent().Name();
             if ((functionName != null)

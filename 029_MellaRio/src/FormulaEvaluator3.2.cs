@@ -10,15 +10,15 @@ internal partial class FormulaEvaluator3
         DocumentNode z = (DocumentNode) A_0.Children()[1];
         switch (y.Kind())
         {
-            case OperandKind2.eyp:
+            case OperandKind2.Value:
                 left = this.ReadCellValue(y, A_1);
                 break;
 
-            case OperandKind2.eyq:
+            case OperandKind2.Reference:
                 left = this.EvaluateReference(y, A_1);
                 break;
 
-            case OperandKind2.eyr:
+            case OperandKind2.Expression:
                 left = this.Evaluate(y, A_1);
                 break;
 
@@ -28,15 +28,15 @@ internal partial class FormulaEvaluator3
         }
         switch (z.Kind())
         {
-            case OperandKind2.eyp:
+            case OperandKind2.Value:
                 right = this.ReadCellValue(z, A_1);
                 break;
 
-            case OperandKind2.eyq:
+            case OperandKind2.Reference:
                 right = this.EvaluateReference(z, A_1);
                 break;
 
-            case OperandKind2.eyr:
+            case OperandKind2.Expression:
                 right = this.Evaluate(z, A_1);
                 break;
 
@@ -399,15 +399,15 @@ internal partial class FormulaEvaluator3
         DocumentNode z = (DocumentNode) A_0.Children()[1];
         switch (y.Kind())
         {
-            case OperandKind2.eyp:
+            case OperandKind2.Value:
                 left = this.ReadCellValue(y, A_1);
                 break;
 
-            case OperandKind2.eyq:
+            case OperandKind2.Reference:
                 left = this.EvaluateReference(y, A_1);
                 break;
 
-            case OperandKind2.eyr:
+            case OperandKind2.Expression:
                 left = this.Evaluate(y, A_1);
                 break;
 
@@ -417,15 +417,15 @@ internal partial class FormulaEvaluator3
         }
         switch (z.Kind())
         {
-            case OperandKind2.eyp:
+            case OperandKind2.Value:
                 right = this.ReadCellValue(z, A_1);
                 break;
 
-            case OperandKind2.eyq:
+            case OperandKind2.Reference:
                 right = this.EvaluateReference(z, A_1);
                 break;
 
-            case OperandKind2.eyr:
+            case OperandKind2.Expression:
                 right = this.Evaluate(z, A_1);
                 break;
 

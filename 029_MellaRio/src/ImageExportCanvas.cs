@@ -106,16 +106,16 @@ internal class ImageExportCanvas : ExportCanvasBase {
 	{
 		TextElement2 emf;
 		emf = new TextElement2();
-		emf.AddRecord(ExportCanvasBase.ToTransformMatrix(m_drawingState.GetMatrix().Clone()));
-		emf.AddRecord(text);
-		emf.AddRecord(((FontMetricsProvider)ServiceHost.GetDefault()).GetTypeface(font.Name, GetFontSize(font), font.Style));
+		emf.Set(ExportCanvasBase.ToTransformMatrix(m_drawingState.GetMatrix().Clone()));
+		emf.Set(text);
+		emf.Set(((FontFactory)ServiceLocator.GetFontFactory()).CreateFont(font.Name, GetFontSize(font), font.Style));
 
 		if( brush is SolidBrush ) {
-			emf.AddRecord(ColorConverter.FromColor(((SolidBrush)brush).Color));
+			emf.Set(ColorConverter.FromColor(((SolidBrush)brush).Color));
 		} else {
-			emf.AddRecord(ColorConverter.FromColor(Color.Black));
+			emf.Set(ColorConverter.FromColor(Color.Black));
 		}
-		emf.AddRecord(new PointF(ConvertUnits(x), ConvertUnits(y + emf.GetDescent().GetHeight())));
+		emf.Set(new PointF(ConvertUnits(x), ConvertUnits(y + emf.GetFont().GetAscent())));
 
 		m_emfBuilder.AddRecord(emf);
 	}

@@ -179,22 +179,22 @@ internal partial class ImageRenderer : CanvasTarget
 			for (int shapeIndex = 0; shapeIndex < shapes.Count; shapeIndex++)
 			{
 				DrawingShape shape = shapes.mge(shapeIndex);
-				if (shape.Top() < range.StartRow || shape.Top() > range.EndRow || shape.Left() < range.StartCol || shape.Left() > range.EndCol)
+				if (shape.Top < range.StartRow || shape.Top > range.EndRow || shape.Left < range.StartCol || shape.Left > range.EndCol)
 				{
 					continue;
 				}
 				double left = originX;
 				double top = originY;
-				for (int row = range.StartRow; row < shape.Top(); row++)
+				for (int row = range.StartRow; row < shape.Top; row++)
 				{
 					top += allocator.GetWidthInInches(row) * 72.0 * pageScale[1];
 				}
-				for (int column = range.StartCol; column < shape.Left(); column++)
+				for (int column = range.StartCol; column < shape.Left; column++)
 				{
 					left += allocator.GetColumnWidthInches(column) * 72.0 * pageScale[0];
 				}
-				float width = (float)(allocator.GetColumnWidthInches(shape.Left()) * 72.0 * pageScale[0]);
-				float height = (float)(allocator.GetWidthInInches(shape.Top()) * 72.0 * pageScale[1]);
+				float width = (float)(allocator.GetColumnWidthInches(shape.Left) * 72.0 * pageScale[0]);
+				float height = (float)(allocator.GetWidthInInches(shape.Top) * 72.0 * pageScale[1]);
 				new ShapeGroup();
 				ConverterSetting setting = new ConverterSetting();
 				setting.ImageFormat = ImageFormat.Emf;

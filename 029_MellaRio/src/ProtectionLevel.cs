@@ -10,5 +10,27 @@ internal enum ProtectionLevel : int
     Level4 = 4,
     Level5 = 5,
     Level6 = 6,
-    Level7 = 7
+    Level7 = 7,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Conditional = 8,
+    Content = 9,
+    DateTime = 10,
+    Deferred = 11,
+    Elapsed = 12,
+    Formatted = 13,
+    Fraction = 14,
+    General = 15,
+    Invalid = 16,
+    None = 17,
+    Number = 18,
+    Numeric = 19,
+    Pending = 20,
+    Percent = 21,
+    Raw = 22,
+    Resolved = 23,
+    Scaled = 24,
+    Scientific = 25,
+    Text = 26,
+    Time = 27,
+    Unresolved = 28
 }

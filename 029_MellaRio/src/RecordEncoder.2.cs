@@ -1548,7 +1548,7 @@ internal partial class RecordEncoder
 					throw new CriteriaException(StatusCode.FunctionNotSupported, ErrorMessage);
 				}
 
-				if (node.Kind == OperandKind2.Operator || node.Kind == OperandKind2.UserFunction)
+				if (node.Kind() == OperandKind2.Operator || node.Kind() == OperandKind2.UserFunction)
 					return BuildOperandTypes(node, operandKind, mode);
 				WriteCellValue(node, operandKind);
 				return RecordDefinition.ScalarKinds;

@@ -164,14 +164,14 @@ internal partial class RecordEncoder
                 }
             }
 
-            if (node.Kind == OperandKind2.Unresolved)
+            if (node.Kind() == OperandKind2.Unresolved)
             {
                 node.Kind(OperandKind2.Name);
             }
 
             NamedRangeCollection names = context.GetNames();
             int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
-            int[] location = names.Locate(sheetIndex, upperName, node.Kind == OperandKind2.Name, true);
+            int[] location = names.Locate(sheetIndex, upperName, node.Kind() == OperandKind2.Name, true);
             int sheetReference = location[0];
             int nameIndex = location[1];
 
@@ -253,7 +253,7 @@ internal partial class RecordEncoder
                         buffer[0] = 35;
                         break;
                     case OperandKind.Value:
-                        if (node.Kind != OperandKind2.Name)
+                        if (node.Kind() != OperandKind2.Name)
                         {
                             buffer[0] = 67;
                         }

@@ -170,7 +170,7 @@ internal partial class RecordEncoder
 		else
 		{
 			OperandKind[] kinds = EncodeRecord(node, operandKind, mode);
-			if (node.Kind != OperandKind2.Operand && node.Children() != null && node.Children().Count > 0)
+			if (node.Kind() != OperandKind2.Operand && node.Children() != null && node.Children().Count > 0)
 			{
 				for (int i = 0; i < node.Children().Count; i++)
 				{

@@ -27,7 +27,7 @@ internal class RecordList7 : CollectionBase
             throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", 19));
         }
         DocumentNode last = (DocumentNode)InnerList[Count - 1];
-        if (last.Kind == OperandKind2.BinaryOperator)
+        if (last.Kind() == OperandKind2.BinaryOperator)
         {
             throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", 19));
         }
@@ -108,7 +108,7 @@ internal class RecordList7 : CollectionBase
         for (int i = Count - 1; i >= 0; i--)
         {
             DocumentNode previous = (DocumentNode)InnerList[i];
-            if (previous.Kind != OperandKind2.UnaryOperator || previous.Index != 3)
+            if (previous.Kind() != OperandKind2.UnaryOperator || previous.Index != 3)
             {
                 break;
             }
@@ -137,7 +137,7 @@ internal class RecordList7 : CollectionBase
         for (int i = Count - 1; i >= 0; i--)
         {
             DocumentNode previous = (DocumentNode)InnerList[i];
-            if (previous.Kind != OperandKind2.UnaryOperator || previous.Index != 3)
+            if (previous.Kind() != OperandKind2.UnaryOperator || previous.Index != 3)
             {
                 break;
             }

@@ -180,7 +180,7 @@ internal class ReferenceMatcher
         while (node.Parent() != null)
         {
             node = node.Parent();
-            if (node.Kind == OperandKind2.Date && node.Name() == "General")
+            if (node.Kind() == OperandKind2.Date && node.Name() == "General")
             {
                 return true;
             }

@@ -212,11 +212,11 @@ internal class SheetRow
 		{
 			return font;
 		}
-		if (owner.Source == RecordKind.Comment || owner.Source == RecordKind.TextBox)
+		if (owner.Source() == RecordKind.Comment || owner.Source() == RecordKind.TextBox)
 		{
 			font.FontNameWithUnderline(RecordTableEnumerator.b("/<亯鰱缳硵躷ꮹ", 19), RecordFlags.None);
 			font.FontSizePoints(8);
-			if (owner.Source == RecordKind.Comment)
+			if (owner.Source() == RecordKind.Comment)
 			{
 				font.IsBold(true);
 			}

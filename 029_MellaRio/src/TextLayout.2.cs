@@ -22,7 +22,7 @@ internal partial class TextLayout
         {
             size *= 0.8f;
         }
-        FontCache descriptor = FontCache.GetCached(segment.Owner.FontName, size, segment.Owner.Style);
+        FontCache descriptor = FontCache.GetCached(segment.Owner.FontName(), size, segment.Owner.Style());
         return new TextElement2(descriptor.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Owner.IsSuperscript, segment.Owner.IsSubscript);
     }
 

@@ -21,7 +21,7 @@ internal class TextLayout2
 			size *= 0.8f;
 		}
 		FontCache font = FontCache.GetCached(segment.Token.FontName(), size, segment.Token.ToFontStyle());
-		return new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript, segment.Token.IsSubscript);
+		return new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
 	}
 
 	internal static float ScaleValue(float value, double[] scales)
@@ -64,7 +64,7 @@ internal class TextLayout2
 				if (segment.Text != null && segment.Text.Length > 0)
 				{
 					measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName(), segment.Token.ToFontStyle(), false);
-					float size = ScaleValue((float)segment.Token.IntegerSize, scales);
+					float size = ScaleValue((float)segment.Token.IntegerSize(), scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
 					{
@@ -93,7 +93,7 @@ internal class TextLayout2
 			else if (breakChar == int.MaxValue)
 			{
 				measurer = XlsWorkbookLoader.LoadSheetByName(last.Token.FontName(), last.Token.ToFontStyle(), false);
-				float size = ScaleValue((float)last.Token.IntegerSize, scales);
+				float size = ScaleValue((float)last.Token.IntegerSize(), scales);
 				float ascent = measurer.GetAscent(size);
 				if (Ascent < ascent)
 				{
@@ -128,7 +128,7 @@ internal class TextLayout2
 				if (head.Text.Length != 0)
 				{
 					measurer = XlsWorkbookLoader.LoadSheetByName(head.Token.FontName(), head.Token.ToFontStyle(), false);
-					float size = ScaleValue((float)last.Token.IntegerSize, scales);
+					float size = ScaleValue((float)last.Token.IntegerSize(), scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
 					{
@@ -163,7 +163,7 @@ internal class TextLayout2
 				{
 					segment.Token.SetFontName(measurer.FontFileName);
 				}
-				float size = ScaleValue((float)segment.Token.IntegerSize, scales);
+				float size = ScaleValue((float)segment.Token.IntegerSize(), scales);
 				float ascent = measurer.GetAscent(size);
 				if (Ascent < ascent)
 				{
@@ -232,8 +232,8 @@ internal class TextLayout2
 			{
 				first.Token = defaultFont;
 			}
-			leftMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize, first.Token.ToFontStyle());
-			rightMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize, first.Token.ToFontStyle()) + 1;
+			leftMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize(), first.Token.ToFontStyle());
+			rightMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize(), first.Token.ToFontStyle()) + 1;
 		}
 		for (int index = 0; index < segments.Count; index++)
 		{
@@ -244,12 +244,12 @@ internal class TextLayout2
 				current.Token = defaultFont;
 			}
 			TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(current.Token.FontName(), current.Token.ToFontStyle(), false);
-			float descent = measurer.GetDescent((float)current.Token.IntegerSize);
+			float descent = measurer.ScaledDescent((float)current.Token.IntegerSize());
 			if (maxDescent < descent)
 			{
 				maxDescent = descent;
 			}
-			Size textSize = TextMeasurer.MeasureString(current.Token.FontName(), current.Token.IntegerSize, "'Word_Table_Tag'", current.Token.ToFontStyle());
+			Size textSize = TextMeasurer.MeasureString(current.Token.FontName(), current.Token.IntegerSize(), "'Word_Table_Tag'", current.Token.ToFontStyle());
 			float textHeight = textSize.Height;
 			if (height < textHeight)
 			{

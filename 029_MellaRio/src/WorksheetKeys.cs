@@ -1034,6 +1034,7 @@ internal enum RecordKind
     SheetGroup = GroupBox,
     ExportableGroup = Label,
     ContentNode = Comment,
+    Element = ComboBox,
     // CellStyle9's names, by the shape type each sets (MS-ODRAW MSOSPT: 0, line 20, rectangle 1, ellipse 3, arc 19,
     // text box 202, picture frame 75) and the class HasContent casts to.
     Normal = Group,
@@ -1051,7 +1052,6 @@ internal enum RecordKind
     Unknown = 101,
     Both = 102,
     Shape = 103,
-    Element = 104,
     Image = 105,
     Drawing = 106,
     Metafile = 107,

@@ -587,7 +587,7 @@ internal class XlsWorkbookLoader
         }
     }
 
-    internal void WriteDocument(DocumentSource export, ByteTableReader exportFontInfo, Stream resultStream, bool type, bool v)
+    internal void WriteDocument(TextMeasurer export, ByteTableReader exportFontInfo, Stream resultStream, bool type, bool v)
     {
         if (ReferenceEquals(export, null))
             throw new ArgumentNullException("FontInfo");
@@ -598,7 +598,7 @@ internal class XlsWorkbookLoader
         if (resultStream == null)
             throw new ArgumentNullException("_resultStream");
 
-        using (Stream stream = File.OpenRead(export.FilePath))
+        using (Stream stream = File.OpenRead(export.Label))
         {
             char[] signature = new char[3];
             for (int idx = 0; idx < signature.Length; idx++)
@@ -610,7 +610,7 @@ internal class XlsWorkbookLoader
             mPackage = new EndianReader(stream);
             long offset = 0;
 
-            if (export.FilePath.ToLower().EndsWith(COLLECTION_EXTENSION) || COLLECTION_SIGNATURE.Equals(header))
+            if (export.Label.ToLower().EndsWith(COLLECTION_EXTENSION) || COLLECTION_SIGNATURE.Equals(header))
             {
                 stream.Seek(0, SeekOrigin.Begin);
                 UInt32 fontCount = ReadStreamOffsetValue(mPackage);

@@ -126,7 +126,7 @@ internal partial class CellStyle9 {
     }
 
     // Element records cache a computed value that would be stale once the formula changes.
-    if (this.Source == RecordKind.Element) {
+    if (this.Source() == RecordKind.Element) {
       Element3 element = (Element3) this;
       element.CachedValue = null;
     }

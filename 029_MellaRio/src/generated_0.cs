@@ -256,7 +256,33 @@ internal enum FillMode3
     Mode5,
     Mode6,
     Mode7,
-    Mode8
+    Mode8,
+    // cell value kinds: ProjectWriter picks the cell record by number and Worksheet2 parses kind 4 as a formula:
+    // 0 bool record (Boolean), 1 error-code record (Error), 2/3/8 one number writer (Integer, Number, DateTime; the code
+    // does not order these three), 4/5 the formula writer (Formula; ArrayFormula, Cell.2's other formula kind),
+    // 6 string-index record (String), 7 blank record (Blank)
+    Boolean = Mode0,
+    Error = Mode1,
+    Integer = Mode2,
+    Number = Mode3,
+    DateTime = Mode8,
+    Formula = Mode4,
+    ArrayFormula = Mode5,
+    String = Mode6,
+    Blank = Mode7,
+    // Allocator.16's double-valued kind: the one Cell.ValueKind2 names Number for a double
+    Double = Mode3,
+    // the same cell kinds under the names CellRangeCollection/Allocator.14/FormulaEvaluator7.7 give them (a missing value, a text value)
+    Empty = Mode7,
+    Text = Mode6,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Fill = 9,
+    Gradient = 10,
+    Hatch = 11,
+    Justify = 12,
+    Resource = 13,
+    RichText = 14,
+    Texture = 15
 }
 
 internal enum BorderStyle5

@@ -341,3 +341,18 @@ internal class TextElement2 : ChartPageData
 		return copy;
 	}
 }
+
+// The font face metrics of the cell text layouts (TextLayout2, TextLayout3, FontCache.MeasureString): ascent and line height
+// (ascent and descent) at a point size, in points.
+internal partial class TextMeasurer
+{
+	public float GetAscent(float pointSize)
+	{
+		return ToUnits((float)Ascent, pointSize);
+	}
+
+	public float GetLineHeight(float pointSize)
+	{
+		return ToUnits((float)LineHeight, pointSize);
+	}
+}
