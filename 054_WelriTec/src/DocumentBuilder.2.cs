@@ -1243,7 +1243,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     private static WelriTec.Table SplitTableAt(WelriTec.TableRow row)
     {
-        WelriTec.Table table = row.ParentTable;
+        WelriTec.Table table = row.OwnerTable;
         WelriTec.Table newTable = new WelriTec.Table(table.Document);
         table.ParentObject.ChildObjects.Insert(table.Index + 1, newTable);
         WelriTec.Documents.Paragraph separator = new WelriTec.Documents.Paragraph(table.Document);
@@ -1599,7 +1599,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         if (current is WelriTec.TableRow)
         {
-            WelriTec.TableCell lastCell = (current as WelriTec.TableRow).LastCell;
+            WelriTec.TableCell lastCell = (current as WelriTec.TableRow).LastChild as WelriTec.TableCell;
             WelriTec.Documents.Paragraph paragraph = lastCell.LastParagraph as WelriTec.Documents.Paragraph;
             if (paragraph != null)
             {

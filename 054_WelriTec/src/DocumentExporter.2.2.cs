@@ -108,7 +108,7 @@ internal sealed partial class DocExporter
                         context.InsertChunk(WordChunkType.ParagraphEnd);
                     }
                 }
-                if (context is IDocumentHost && item is IParagraph)
+                if (context is IDocumentEditorHost && item is IParagraph)
                 {
                     if ((item as Paragraph).Format.PageBreakAfter)
                     {

@@ -154,7 +154,7 @@ internal sealed partial class DocExporter
         }
     }
 
-    private void WriteStyles(IDocumentHost host)
+    private void WriteStyles(IDocumentEditorHost host)
     {
         IParentNode styleSheet = ((IDocumentEditor)host).GetPieces();
         // The default paragraph style is applied before any slots are allocated.

@@ -4,10 +4,10 @@ using System;
 /// Editor for a whole document, adding properties, saving and subdocuments.
 /// </summary>
 [CLSCompliant(false)]
-internal interface IDocumentHost : IDocumentEditor
+internal interface IDocumentEditorHost : IDocumentEditor
 {
     ContextSource Holder();
-    SectionFormat CustomProps();
+    BinarySectionFormat CustomProps();
     WelriTec.BuiltinDocumentProperties BuiltIn();
     WelriTec.CustomDocumentProperties CustomProperties();
     void Save();
@@ -15,6 +15,6 @@ internal interface IDocumentHost : IDocumentEditor
     /// <summary>
     /// Opens a separate editor scoped to one subdocument.
     /// </summary>
-    ISubdocumentEditor OpenSubdocument(WelriTec.Core.WordSubdocument subdocument);
+    ISubdocumentEditor GetSubdocument(WelriTec.Core.WordSubdocument subdocument);
     void Close();
 }

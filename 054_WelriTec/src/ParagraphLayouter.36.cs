@@ -267,7 +267,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         para = dObj.Owner as Paragraph;
       TableCell tableCell;
       if (para.Owner is SDTContent)
-        tableCell = (para.Owner as SDTContent).ToTableCell();
+        tableCell = (para.Owner as SDTContent).GetOwnerTableCell();
       else
         tableCell = para.OwnerTextBody as TableCell;
       CellLayout cellLayout = ((LayoutElement2) tableCell).GetLayoutInfo() as CellLayout;

@@ -83,7 +83,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             // The order index comes from the drawing containers by shape id, which keeps the text
             // box's stacking order.
-            textBox.Format.OrderIndex = GetOrderIndex(mzz.Escher.GetContainers(), shape.GetId());
+            textBox.Format.OrderIndex = GetOrderIndex(mzz.Escher.ShapeIndex(), shape.GetId());
             CharacterSprmHelper.ApplyFromPropertyContainer(chunk, textBox.CharacterFormat);
             naa().Items.Add(textBox);
         }
@@ -248,7 +248,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             commentFormat.Author = iterator.AnnotationAuthor;
             commentFormat.BookmarkStartOffset = iterator.AnnotationStart;
             commentFormat.BookmarkEndOffset = iterator.AnnotationEnd;
-            commentFormat.Position = iterator.GetPosition();
+            commentFormat.Position = iterator.AnnotationLength;
             commentFormat.TagBkmk = markInfo.GetTagBookmark();
         }
     }
@@ -377,10 +377,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         protected virtual SubdocumentReader CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
-            if (context.GetReader().GetTextBoxTable().GetTextBoxes() != null)
+            if (context.BinaryDocument.ShapeTable.MainParagraphRecords() != null)
             {
                 // If the table has no list, textBoxCount keeps its earlier value.
-                textBoxCount = context.GetReader().GetTextBoxTable().GetTextBoxes().Count;
+                textBoxCount = context.BinaryDocument.ShapeTable.MainParagraphRecords().Count;
             }
             subdocumentType = WelriTec.Core.WordSubdocument.TextBox;
             return context.OpenSubdocument(WelriTec.Core.WordSubdocument.TextBox) as TextBoxReader;
@@ -389,7 +389,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         private bool CreateTextBox(DocumentChunkReader chunk)
         {
             bool result = false;
-            int shapeId = chunk.GetReader().GetTextBoxTable().GetShapeId(subdocumentType, textBoxIndex);
+            int shapeId = chunk.BinaryDocument.ShapeTable.GetParagraphStyleIndex(subdocumentType, textBoxIndex);
             if (shapeId != 0)
             {
                 currentTextBox = new WelriTec.Fields.TextBox(mzz);
@@ -406,10 +406,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             {
                 return null;
             }
-            ShapeContainer container = null;
-            if (mzz.Escher.GetContainers().ContainsKey(shape.GetId()))
+            ShapeRecordBuilder container = null;
+            if (mzz.Escher.ShapeIndex().ContainsKey(shape.GetId()))
             {
-                container = mzz.Escher.GetContainers()[shape.GetId()] as ShapeContainer;
+                container = mzz.Escher.ShapeIndex()[shape.GetId()] as ShapeRecordBuilder;
             }
             ShapeFormatHelper.ApplyTextBoxFormat(container, shape, textBox.Format, isNewerFormat);
             return textBox;
@@ -427,10 +427,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             {
                 return textBox;
             }
-            ShapeContainer container = null;
-            if (mzz.Escher.GetContainers().ContainsKey(shapeId))
+            ShapeRecordBuilder container = null;
+            if (mzz.Escher.ShapeIndex().ContainsKey(shapeId))
             {
-                container = mzz.Escher.GetContainers()[shapeId] as ShapeContainer;
+                container = mzz.Escher.ShapeIndex()[shapeId] as ShapeRecordBuilder;
             }
             // Always uses the newer format rules, unlike the overload that checks the file
             // version.
@@ -443,9 +443,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
     {
         protected override SubdocumentReader CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
-            if (context.GetReader().GetTextBoxTable().GetHeaderTextBoxes() != null)
+            if (context.BinaryDocument.ShapeTable.HeaderParagraphRecords() != null)
             {
-                textBoxCount = context.GetReader().GetTextBoxTable().GetHeaderTextBoxes().Count;
+                textBoxCount = context.BinaryDocument.ShapeTable.HeaderParagraphRecords().Count;
             }
             subdocumentType = WelriTec.Core.WordSubdocument.HeaderTextBox;
             return context.OpenSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox) as HeaderTextBocydaRel;

@@ -11,7 +11,7 @@ internal class TextBoxReader : SubdocumentReader
 
     protected override void Reset()
     {
-        this.PieceDescriptors = new TextBoxTable(this.Context.GetPieceTable());
+        this.PieceDescriptors = new TextBoxCursor(this.Context.GetPieceTable());
         base.Reset();
     }
 }

@@ -7,11 +7,11 @@ using WelriTec.Core;
 using WelriTec.Formatting;
 
 [CLSCompliant(false)]
-internal class WordDocumentWriter : ChunkWriter, IDocumentHost
+internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 {
 	private bool _isDocWriting;
 	private bool _isMainStarted;
-	private SectionFormat _sectionFormat;
+	private BinarySectionFormat _sectionFormat;
 	private ISubdocumentEditor _subdocWriter;
 	private BuiltinDocumentProperties _builtinProperties = new BuiltinDocumentProperties();
 	private CustomDocumentProperties _customProperties = new CustomDocumentProperties();
@@ -22,16 +22,16 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 	public WordDocumentWriter(Stream stream)
 	{
 		Streams = new CompoundStorage(stream, true);
-		OnInitialize();
+		InitializeLayout();
 	}
 
 	public WordDocumentWriter(string fileName)
 	{
 		Streams = new CompoundStorage(fileName, true);
-		OnInitialize();
+		InitializeLayout();
 	}
 
-	public SectionFormat CustomProps()
+	public BinarySectionFormat CustomProps()
 	{
 		return _sectionFormat;
 	}
@@ -58,22 +58,22 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public ContextSource Holder()
 	{
-		return Model.Styles.GetTextBuffer();
+		return Model.Styles.PropertyTable;
 	}
 
 	public void SetTextBuffer(ContextSource source)
 	{
-		Model.Styles.SetTextBuffer(source);
+		Model.Styles.FilePropertyTable = source;
 	}
 
 	public IndexTable GetFontTable()
 	{
-		return Model.Styles.GetFontTable();
+		return Model.Styles.DrawingGroup;
 	}
 
 	public void SetFontTable(IndexTable table)
 	{
-		Model.Styles.SetFontTable(table);
+		Model.Styles.DrawingGroup = table;
 	}
 
 	public MemoryStream GetMainStream()
@@ -98,62 +98,62 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public byte[] GetRawBytes()
 	{
-		return Model.Styles.GetRawBytes();
+		return Model.Styles.SummaryData;
 	}
 
 	public void SetRawBytes(byte[] bytes)
 	{
-		Model.Styles.SetRawBytes(bytes);
+		Model.Styles.SummaryData = bytes;
 	}
 
 	public byte[] GetTrailerBytes()
 	{
-		return Model.Styles.GetTrailerBytes();
+		return Model.Styles.PropertyBlob;
 	}
 
 	public void SetTrailerBytes(byte[] bytes)
 	{
-		Model.Styles.SetTrailerBytes(bytes);
+		Model.Styles.PropertyBlob = bytes;
 	}
 
 	public string GetFileName()
 	{
-		return Model.Styles.GetFileName();
+		return Model.Styles.NormalStyleName;
 	}
 
 	public void SetFileName(string fileName)
 	{
-		Model.Styles.SetFileName(fileName);
+		Model.Styles.NormalStyleName = fileName;
 	}
 
 	public string GetLabel()
 	{
-		return Model.Styles.GetLabel();
+		return Model.Styles.HeadingStyleName;
 	}
 
 	public void SetLabel(string label)
 	{
-		Model.Styles.SetLabel(label);
+		Model.Styles.ListStyleName = label;
 	}
 
 	public string GetDescription()
 	{
-		return Model.Styles.GetDescription();
+		return Model.Styles.ListStyleName;
 	}
 
 	public void SetDescription(string description)
 	{
-		Model.Styles.SetDescription(description);
+		Model.Styles.ListStyleName2 = description;
 	}
 
 	public string GetKeywords()
 	{
-		return Model.Styles.GetKeywords();
+		return Model.Styles.TitleStyleName;
 	}
 
 	public void SetKeywords(string keywords)
 	{
-		Model.Styles.SetKeywords(keywords);
+		Model.Styles.TitleStyleName = keywords;
 	}
 
 	internal bool GetIsModified()
@@ -168,12 +168,12 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	public byte[] GetSignature()
 	{
-		return Model.Styles.GetSignature();
+		return Model.Styles.CharacterFormatData;
 	}
 
 	public void SetSignature(byte[] signature)
 	{
-		Model.Styles.SetSignature(signature);
+		Model.Styles.CharacterFormatData = signature;
 	}
 
 	internal bool GetIsLoaded()
@@ -238,14 +238,14 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		}
 	}
 
-	public override void WriteText2(string text)
+	public override void WriteMultilineText(string text)
 	{
 		if (!_isDocWriting)
 			throw new InvalidOperationException();
-		base.WriteString(text);
+		base.WriteMultilineText(text);
 	}
 
-	public override void AppendText(string text)
+	public override void InsertText(string text)
 	{
 		if (!_isDocWriting)
 			throw new InvalidOperationException();
@@ -279,7 +279,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 			byte[] zerosToEnd = new byte[52];
 			Streams.duf().Position = 0;
 			Streams.duf().Write(zerosToEnd, 0, zerosToEnd.Length);
-			Model.Model.SetEncrypted(true);
+			Model.Model.IsEncrypted = true;
 		}
 		SaveFontTable();
 		SaveFileInformation();
@@ -296,12 +296,12 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 	public void WriteComment(WelriTec.Formatting.CommentFormat format)
 	{
 		AnnotationItem annotation = new AnnotationItem();
-		int authorIndex = Model.Styles.Annotations().Add(format.Author);
+		int authorIndex = Model.Styles.Comments.AddString(format.Author);
 		int offset = CurrentCharOffset();
-		annotation.Assign(format.Initial);
+		annotation.SetInitial(format.Initial);
 		annotation.SetAuthorIndex((short)authorIndex);
-		annotation.Assign(format.TagBkmk);
-		Model.Styles.Annotations().Add(annotation, offset, offset - format.BookmarkStartOffset, offset + format.BookmarkEndOffset);
+		annotation.SetTagBookmark(format.TagBkmk);
+		Model.Styles.Comments.Add(annotation, offset, offset - format.BookmarkStartOffset, offset + format.BookmarkEndOffset);
 		WriteChunk(WordChunkType.Annotation);
 	}
 
@@ -310,11 +310,11 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		int offset = CurrentCharOffset();
 		if (footnote.FootnoteType == FootnoteType.Footnote)
 		{
-			Model.Styles.Footnotes().AddReference(offset, footnote.IsAutoNumbered);
+			Model.Styles.Footnotes.SetAutoNumbered(offset, footnote.IsAutoNumbered);
 		}
 		else
 		{
-			Model.Styles.Endnotes().AddReference(offset, footnote.IsAutoNumbered);
+			Model.Styles.Endnotes.SetAutoNumbered(offset, footnote.IsAutoNumbered);
 		}
 		if (footnote.IsAutoNumbered)
 		{
@@ -339,8 +339,8 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		Stream stream = Streams.due();
 		byte[] formFeed = Model.Model.TextEncoding().GetBytes(ControlCodes.FormFeedValue);
 		stream.Write(formFeed, 0, formFeed.Length);
-		TrailingData(false);
-		WriteChunk(1);
+		AppendCharProperties(false);
+		AdvanceCharacterCount(1);
 	}
 
 	private void FillDataToEnd()
@@ -357,7 +357,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		{
 			Streams.Writer().Write((byte)0);
 		}
-		uint lengthData = (uint)(StreamBase + Model.Model.TextLength() * Model.Model.CharSize());
+		uint lengthData = (uint)(StreamBase + Model.Model.MainTextLength() * Model.Model.omd());
 		Model.Navigator.SetTextEnd(lengthData);
 		Model.Navigator.AddPosition(lengthData);
 		Model.Navigator.WriteTo(Streams.due());
@@ -368,14 +368,14 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 
 	private void SaveFontTable()
 	{
-		Model.Styles.SetPieces(GetPieces());
-		Model.Styles.SaveTables(Streams.duf(), _subdocWriter != null);
+		Model.Styles.WriteStyles(GetPieces());
+		Model.Styles.WriteDocumentTables(Streams.duf(), _subdocWriter != null);
 	}
 
 	private void SaveFileInformation()
 	{
 		Streams.due().Position = 0;
-		Model.Model.Write(Streams.due());
+		Model.Model.WriteHeader(Streams.due());
 	}
 
 	private void SaveSummaryProperties()
@@ -413,13 +413,13 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 	{
 		PropertyValue value = new PropertyValue();
 		property.FillValue((IVariantValue)value, propertyID);
-		if (property.Value != null && property.PropertyType == default(PropertyType) && property.Value is string)
+		if (property.Value != null && property.PropertyType == 0 && property.Value is string)
 		{
-			value.VarType(VarEnum.VT_LPWSTR);
+			value.VarType = VarEnum.VT_LPWSTR;
 		}
 		if (property.InternalName != null)
 		{
-			value.Label(property.InternalName);
+			value.Label = property.InternalName;
 		}
 		return value;
 	}
@@ -429,7 +429,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		int offset = CurrentCharOffset();
 		DocumentProperties properties = CustomProps().DetachProperties();
 		Model.Navigator.AddSection(offset, properties);
-		_sectionFormat = new SectionFormat();
+		_sectionFormat = new BinarySectionFormat();
 	}
 
 	internal void ReleaseResources()
@@ -446,19 +446,19 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentHost
 		Styles = null;
 	}
 
-	protected override void OnInitialize()
+	protected override void InitializeLayout()
 	{
 		base.InitializeLayout();
 		Subdocument2 = WordSubdocument.Main;
-		_sectionFormat = new SectionFormat();
+		_sectionFormat = new BinarySectionFormat();
 		Model = new DocumentReaderHost(Streams);
-		Streams.due().Seek((long)Model.Model.TextStart(), SeekOrigin.Begin);
+		Streams.due().Seek((long)Model.Model.FcMin, SeekOrigin.Begin);
 		StreamBase = (int)Streams.due().Position;
 	}
 
-	protected override void AdvancePosition(int bytesToAdd)
+	protected override void AdvanceCharacterCount(int bytesToAdd)
 	{
 		FileInformationBlock fib = Model.Model;
-		fib.SetTextLength(fib.TextLength() + bytesToAdd);
+		fib.SetMainTextLength(fib.MainTextLength() + bytesToAdd);
 	}
 }

@@ -76,8 +76,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
-        columnBookmarks = CollectionFactory.ᜀ();
-        bookmarkIds = CollectionFactory.ᜀ();
+        columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
+        bookmarkIds = CollectionFactory.CreateCaseInsensitiveTable();
     }
 
     #region Save
@@ -90,8 +90,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
-        columnBookmarks = CollectionFactory.ᜀ();
-        bookmarkIds = CollectionFactory.ᜀ();
+        columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
+        bookmarkIds = CollectionFactory.CreateCaseInsensitiveTable();
         WriteDocument();
         return new ConvertedResult(BookmarkStart.b("", 7));
     }
@@ -112,8 +112,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
-        columnBookmarks = CollectionFactory.ᜀ();
-        bookmarkIds = CollectionFactory.ᜀ();
+        columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
+        bookmarkIds = CollectionFactory.CreateCaseInsensitiveTable();
         WriteDocument();
     }
 
@@ -659,9 +659,9 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
     public override VisitorAction VisitTextRange(TextRange textRange)
     {
-        WriteRevisionStart(textRange.aib());
+        WriteRevisionStart(textRange.CharacterFormat);
         runFormatWriter.ᜀ(textRange, ((IWriterContext)this).ᜂ());
-        WriteRevisionEnd(textRange.aib());
+        WriteRevisionEnd(textRange.CharacterFormat);
         return VisitorAction.Continue;
     }
 
@@ -684,7 +684,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜐ();
         writer.ᜐ();
         runFormatWriter.ᜃ();
-        WriteRevisionEnd(comment.aib());
+        WriteRevisionEnd(comment.CharacterFormat);
         return VisitorAction.Continue;
     }
 
@@ -720,8 +720,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
     public override VisitorAction VisitFootnote(Footnote footnote)
     {
-        WriteRevisionStart(footnote.aib());
-        runFormatWriter.ᜀ(footnote.aib(), (IRunAttrSource)footnote.OwnerParagraph, false);
+        WriteRevisionStart(footnote.CharacterFormat);
+        runFormatWriter.ᜀ(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
         switch (footnote.FootnoteType)
         {
             case FootnoteType.Footnote:
@@ -743,7 +743,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         writer.ᜐ();
         runFormatWriter.ᜃ();
-        WriteRevisionEnd(footnote.aib());
+        WriteRevisionEnd(footnote.CharacterFormat);
         return VisitorAction.Continue;
     }
 
@@ -1354,10 +1354,10 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 hv.ᜀ((style as ParagraphStyle).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.CharacterStyle:
-                hv.ᜀ((style as sprᴋ).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                hv.ᜀ((style as CharacterStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.TableStyle:
-                ParagraphFormatWriter.WriteParagraphFormat((style as TableStyle2).ᜀ(), this);
+                ParagraphFormatWriter.WriteParagraphFormat((style as TableStyle2).GetParagraphFormat(), this);
                 hv.ᜀ((style as TableStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
         }
@@ -1365,19 +1365,19 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         if (style.StyleType == StyleType.TableStyle)
         {
             TableStyle2 tableStyle = (TableStyle2)style;
-            if (!tableStyle.ᜉ().IsDefault)
+            if (!tableStyle.GetRowFormat().IsDefault)
             {
-                xh.ᜀ((RowFormat)tableStyle.ᜉ(), true, true, (IWriterContext)this);
+                xh.ᜀ((RowFormat)tableStyle.GetRowFormat(), true, true, (IWriterContext)this);
             }
-            if (!tableStyle.ᜋ().IsDefault)
+            if (!tableStyle.GetRowFormat().IsDefault)
             {
-                xh.ᜀ((RowFormat)tableStyle.ᜋ(), false, true, (IWriterContext)this);
+                xh.ᜀ((RowFormat)tableStyle.GetRowFormat(), false, true, (IWriterContext)this);
             }
-            if (!tableStyle.ᜃ().IsDefault)
+            if (!tableStyle.GetCellFormat().IsDefault)
             {
-                mf.ᜀ((CellFormat)tableStyle.ᜃ(), (IWriterContext)this);
+                mf.ᜀ((CellFormat)tableStyle.GetCellFormat(), (IWriterContext)this);
             }
-            foreach (KeyValuePair<ConditionalFormattingCode, ConditionalFormats> entry in tableStyle.ᜄ())
+            foreach (KeyValuePair<ConditionalFormattingCode, TableStyle2> entry in tableStyle.GetConditionalStyles())
             {
                 WriteConditionalStyle(entry.Key, entry.Value);
             }
@@ -1385,29 +1385,29 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜐ();
     }
 
-    private void WriteConditionalStyle(ConditionalFormattingCode conditionType, ConditionalFormats formats)
+    private void WriteConditionalStyle(ConditionalFormattingCode conditionType, TableStyle2 formats)
     {
         writer.ᜊ(BookmarkStart.b("", 2));
         writer.WriteAttributeString(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
-        if (!formats.ᜁ().IsDefault)
+        if (!formats.GetParagraphFormat().IsDefault)
         {
-            ParagraphFormatWriter.WriteParagraphFormat(formats.ᜁ(), this);
+            ParagraphFormatWriter.WriteParagraphFormat(formats.GetParagraphFormat(), this);
         }
         if (!formats.CharacterFormat.IsDefault)
         {
             hv.ᜀ(formats.CharacterFormat, (IRunAttrSource)formats, (IWriterContext)this);
         }
-        if (!formats.ᜈ().IsDefault)
+        if (!formats.GetRowFormat().IsDefault)
         {
-            xh.ᜀ((RowFormat)formats.ᜈ(), true, true, (IWriterContext)this);
+            xh.ᜀ((RowFormat)formats.GetRowFormat(), true, true, (IWriterContext)this);
         }
-        if (!formats.ᜉ().IsDefault)
+        if (!formats.GetRowFormat().IsDefault)
         {
-            xh.ᜀ((RowFormat)formats.ᜉ(), false, true, (IWriterContext)this);
+            xh.ᜀ((RowFormat)formats.GetRowFormat(), false, true, (IWriterContext)this);
         }
-        if (!formats.ᜄ().IsDefault)
+        if (!formats.GetCellFormat().IsDefault)
         {
-            mf.ᜀ((CellFormat)formats.ᜄ(), (IWriterContext)this);
+            mf.ᜀ((CellFormat)formats.GetCellFormat(), (IWriterContext)this);
         }
         writer.ᜐ();
     }
@@ -1612,7 +1612,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         else
         {
-            TextRange codeRange = new TextRange((IDocument)field.Document, field.Code, field.CharacterFormat);
+            TextRange codeRange = new TextRange(field.Document, field.Code, field.CharacterFormat);
             VisitTextRange(codeRange);
         }
     }
@@ -1651,7 +1651,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
                 break;
             case BreakType.LineBreak:
-                if (br.ClearType != BreakClearType.None)
+                if (br.ClearType != LineBreakClear.None)
                 {
                     writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
                     writer.WriteAttributeString(BookmarkStart.b("", 11), LocaleParser.ᜀ(br.ClearType));
@@ -1671,7 +1671,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
         writer.ᜐ();
         runFormatWriter.ᜃ();
-        WriteRevisionEnd(symbol.aib());
+        WriteRevisionEnd(symbol.CharacterFormat);
     }
 
     private void WriteCellGroupBookmarkEnds()
@@ -1695,7 +1695,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         bool opened = writer.ᜁ(BookmarkStart.b("", 15), new object[] { BookmarkStart.b("", 15), code });
         if (field.TextItems.Count <= 0)
         {
-            TextRange range = new TextRange((IDocument)field.Document);
+            TextRange range = new TextRange(field.Document);
             range.ApplyCharacterFormat(field.CharacterFormat);
             range.Text = field.Text;
             VisitTextRange(range);

@@ -6,7 +6,7 @@ namespace WelriTec
 	/// <summary>
 	/// A page, column or line break in a paragraph.
 	/// </summary>
-	public class Break : ParagraphBase
+	public partial class Break : ParagraphBase
 	{
 		private BreakType m_breakType;
 

@@ -21,6 +21,10 @@ internal partial class CompoundStorage
 		{
 			this.Load(stream);
 		}
+		else
+		{
+			this.stream = stream;
+		}
 	}
 
 	// Chooses the table stream named by the FIB.

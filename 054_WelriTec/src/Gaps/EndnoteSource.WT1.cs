@@ -22,6 +22,12 @@ internal class EndnoteSource : FootnoteReader
         this.Subdocument = WordSubdocument.Endnote;
     }
 
+    // The endnote story is split at the endnote positions (LineCursor), not the footnote ones (WT78).
+    protected override void CreateFootnoteTable()
+    {
+        this.PieceDescriptors = new LineCursor(this.Context.GetPieceTable());
+    }
+
     protected override bool PreviousChunk()
     {
         int position = this.GetCharacterPosition(this.Cursor.GetRangeStart(), this.currentText.Length);

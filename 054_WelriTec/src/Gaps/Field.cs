@@ -164,7 +164,7 @@ namespace WelriTec.Fields
 			}
 		}
 
-		private static string ToRoman(int value)
+		internal static string ToRoman(int value)
 		{
 			int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
 			string[] digits = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
@@ -181,7 +181,7 @@ namespace WelriTec.Fields
 		}
 
 		// A..Z, then AA..ZZ, AAA.. (the letter repeated once per round of the alphabet).
-		private static string ToLetters(int value)
+		internal static string ToLetters(int value)
 		{
 			return new string((char)('A' + (value - 1) % 26), (value - 1) / 26 + 1);
 		}

@@ -20,4 +20,13 @@ internal class HeaderTextBocydaRel : TextBoxReader
     {
         this.headerFooter = headerFooter;
     }
+
+    // The header text-box story has its own cursor (ImageCursor, over PlcfHdrtxbxTxt); the text-box reader's positions
+    // are replaced before the first box is read (WT78).
+    protected override void Reset()
+    {
+        base.Reset();
+        this.PieceDescriptors = new ImageCursor(this.Context.GetPieceTable());
+        this.SelectPiece(0);
+    }
 }

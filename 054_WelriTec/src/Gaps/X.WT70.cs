@@ -161,7 +161,7 @@ internal class PlcTable
 /// <summary>
 /// One comment's reference data ([MS-DOC] ATRDPre10, 30 bytes): initials, author index, bookmark tag.
 /// </summary>
-internal class AnnotationItem
+internal partial class AnnotationItem
 {
 	private string m_initial = "";
 	private short m_authorIndex;

@@ -1,4 +1,4 @@
-// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, and the .doc reader's document-builder interface (DocumentBuilder.2 implements it).
+// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, the .doc reader's document-builder interface (DocumentBuilder.2 implements it), and a break's clear type and carriage-return flag (set by the readers, written by the savers).
 using System.Collections;
 
 namespace WelriTec.Documents
@@ -17,6 +17,23 @@ namespace WelriTec.Documents
 
 	public abstract partial class Style : IRunAttrSource
 	{
+	}
+}
+
+namespace WelriTec
+{
+	public partial class Break
+	{
+		/// <summary>
+		/// Where the text after a text-wrapping line break restarts (w:br clear; the .doc readers take it from the break's
+		/// character property 45).
+		/// </summary>
+		internal WelriTec.Documents.LineBreakClear ClearType { get; set; }
+
+		/// <summary>
+		/// The break was read from a carriage return (U+000D) rather than a vertical tab; the writers give it back as such.
+		/// </summary>
+		internal bool IsCrBreak { get; set; }
 	}
 }
 

@@ -1,5 +1,6 @@
-// Written from its callers (WT76): the paragraph's layout data made on first use, and its split and pending page-break state.
+// Written from its callers (WT76): the paragraph layout data made on first use, the paragraph helpers it reads (section start, previous section, effective and list formats), its split and pending page-break state, the content control body and the list label text.
 
+using WelriTec.Documents;
 using WelriTec.Formatting;
 
 namespace WelriTec.Documents
@@ -117,18 +118,6 @@ internal partial class ParagraphLayoutInfo
 	{
 		pageBreakPending = value;
 	}
-
-	// A framed paragraph: the area a floating picture anchored in it may take is the frame's, less its indents
-	// (FloatingLayoutChecker.6 and its twin PictureLayouter.7; BodyLayouter.4 places framed paragraphs at their frame bounds).
-	internal bool IsFramed()
-	{
-		return IsFrame;
-	}
-
-	internal bool HasIndents()
-	{
-		return IsFrame;
-	}
 }
 
 namespace WelriTec.Documents
@@ -142,6 +131,158 @@ namespace WelriTec.Documents
 		internal SDTContent(DocumentObject owner)
 			: base(owner)
 		{
+		}
+
+		/// <summary>
+		/// The table cell the content control stands in, through its owners; null outside a table (the renderers take the cell's
+		/// layout there as for a paragraph straight in the cell).
+		/// </summary>
+		internal TableCell GetOwnerTableCell()
+		{
+			OwnerHolder owner = OwnerBase;
+			while (owner != null && !(owner is TableCell))
+			{
+				owner = owner.OwnerBase;
+			}
+			return owner as TableCell;
+		}
+	}
+}
+
+namespace WelriTec
+{
+	public partial class Document
+	{
+		/// <summary>
+		/// The label of a list paragraph (ParagraphLayoutInfo, ParagraphFormat2): a bullet level's character, else the level's number
+		/// text with each %n (ECMA-376 lvlText) replaced by the number of level n-1, counted over the paragraphs of the same list up to
+		/// this one in document order (a paragraph at a higher level restarts the lower ones unless they keep counting).
+		/// </summary>
+		internal string GetListText(Paragraph paragraph, ListFormat listFormat, ListLevel listLevel, LocaleIDs locale)
+		{
+			if (listLevel.PatternType == ListPatternType.Bullet)
+			{
+				return listLevel.BulletCharacter;
+			}
+			ListStyle listStyle = listFormat.CurrentListStyle;
+			int levelNumber = System.Math.Min(listFormat.ListLevelNumber, 8);
+			int[] counts = new int[9];
+			bool found = false;
+			foreach (Section section in Sections)
+			{
+				if (CountListParagraphs(section.Body, paragraph, listStyle, counts))
+				{
+					found = true;
+					break;
+				}
+			}
+			if (!found)
+			{
+				// A paragraph outside the main text (header, footer, text box) counts in its own text body.
+				counts = new int[9];
+				CountListParagraphs(paragraph.OwnerTextBody, paragraph, listStyle, counts);
+			}
+			string text = listLevel.LevelText;
+			if (listLevel.NoPlaceholder)
+			{
+				// Number text without the level's own number: the readers keep it whole as the prefix.
+				text = listLevel.NumberPrefix;
+			}
+			else if (text == null)
+			{
+				return listLevel.NumberPrefix + FormatListNumber(listLevel.StartAt + System.Math.Max(counts[levelNumber], 1) - 1, listLevel.PatternType) + listLevel.NumberSufix;
+			}
+			for (int i = 0; i <= levelNumber; i++)
+			{
+				ListLevel level = i == levelNumber ? listLevel : listStyle.GetNearLevel(i);
+				ListPatternType pattern = listLevel.IsLegalStyleNumbering && i < levelNumber ? ListPatternType.Arabic : level.PatternType;
+				text = text.Replace("%" + (i + 1), FormatListNumber(level.StartAt + System.Math.Max(counts[i], 1) - 1, pattern));
+			}
+			return text;
+		}
+
+		// Counts the list paragraphs of the body (cells and content controls included) up to the target; true once it is reached.
+		private static bool CountListParagraphs(Body body, Paragraph target, ListStyle listStyle, int[] counts)
+		{
+			if (body == null)
+			{
+				return false;
+			}
+			foreach (DocumentObject item in body.ChildObjects)
+			{
+				Paragraph paragraph = item as Paragraph;
+				if (paragraph != null)
+				{
+					if (!paragraph.ListFormat.IsEmptyList)
+					{
+						ListFormat listFormat = paragraph.GetListFormatForApplyStyle();
+						if (listFormat.CurrentListStyle == listStyle)
+						{
+							if (listFormat.IsRestartNumbering)
+							{
+								System.Array.Clear(counts, 0, counts.Length);
+							}
+							int level = System.Math.Min(listFormat.ListLevelNumber, 8);
+							counts[level]++;
+							for (int i = level + 1; i < counts.Length; i++)
+							{
+								ListLevel lower = listStyle.GetNearLevel(i);
+								if (lower == null || !lower.NoRestartByHigher)
+								{
+									counts[i] = 0;
+								}
+							}
+						}
+					}
+					if (paragraph == target)
+					{
+						return true;
+					}
+				}
+				else if (item is Table)
+				{
+					foreach (TableRow row in (item as Table).Rows)
+					{
+						foreach (TableCell cell in row.Cells)
+						{
+							if (CountListParagraphs(cell, target, listStyle, counts))
+							{
+								return true;
+							}
+						}
+					}
+				}
+				else if (item is StructureDocumentTag)
+				{
+					if (CountListParagraphs((item as StructureDocumentTag).SDTContent, target, listStyle, counts))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		// A level number in the level's number style; styles with words or other scripts fall back to digits.
+		private static string FormatListNumber(int value, ListPatternType pattern)
+		{
+			switch (pattern)
+			{
+				case ListPatternType.UpRoman:
+					return WelriTec.Fields.Field.ToRoman(value);
+				case ListPatternType.LowRoman:
+					return WelriTec.Fields.Field.ToRoman(value).ToLowerInvariant();
+				case ListPatternType.UpLetter:
+					return WelriTec.Fields.Field.ToLetters(value);
+				case ListPatternType.LowLetter:
+					return WelriTec.Fields.Field.ToLetters(value).ToLowerInvariant();
+				case ListPatternType.LeadingZero:
+					return value.ToString("00");
+				case ListPatternType.None:
+					return string.Empty;
+				default:
+					return value.ToString();
+			}
 		}
 	}
 }

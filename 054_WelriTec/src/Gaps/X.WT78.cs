@@ -98,3 +98,67 @@ internal partial class PropertyValue
         return this.RawCount;
     }
 }
+
+namespace WelriTec.Fields
+{
+    /// <summary>
+    /// Written from its callers (WT78): the text body a picture carries (a .doc picture whose shape has a text box shares
+    /// that box's body; the .doc export writes it after the picture).
+    /// </summary>
+    public partial class DocPicture
+    {
+        private WelriTec.Body m_embedBody;
+
+        internal WelriTec.Body EmbedBody
+        {
+            get { return m_embedBody; }
+            set { m_embedBody = value; }
+        }
+    }
+}
+
+/// <summary>
+/// Written from its caller (WT78, TextBoxReader) after its neighbours ImageCursor/LineCursor: cursor for the main text-box
+/// story (after the main, footnote, header, comment and endnote stories), split at the text-box positions of PlcftxbxTxt.
+/// </summary>
+[CLSCompliant(false)]
+internal class TextBoxCursor : RangeCursorBase
+{
+    internal TextBoxCursor(ChunkReader context) : base(context)
+    {
+    }
+
+    internal override int GetAdjustment(int index)
+    {
+        Index = index;
+        int baseCp = StoryStart();
+        if (Anchor == 0)
+        {
+            Anchor = (int)Context.peh().ConvertCpToFileOffset((uint)baseCp);
+            RangeEnd = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.pee().omy()));
+        }
+        RangeStart = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().ShapeTable.ResolveCharacterOffset(false, Index)));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().ShapeTable.ResolveCharacterOffset(false, Index + 1)));
+        Refresh();
+        return RangeStart;
+    }
+
+    /// <summary>
+    /// Moves one text box forward per crossing of EndOffset.
+    /// </summary>
+    internal override bool ContainsOffset(long offset)
+    {
+        if (offset < EndOffset)
+        {
+            return false;
+        }
+        Index++;
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(StoryStart() + Context.peh().ShapeTable.ResolveCharacterOffset(false, Index + 1)));
+        return true;
+    }
+
+    private int StoryStart()
+    {
+        return Context.pee().onr() + Context.pee().ont() + Context.pee().onv() + Context.pee().onz() + Context.pee().oob();
+    }
+}
