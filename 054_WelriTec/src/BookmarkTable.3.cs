@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class BookmarkTable
+internal class PropertySetStream
 	{
 		private const int ByteOrderMark = 65534;
 
@@ -11,7 +11,7 @@ internal class BookmarkTable
 
 		private int currentIndex = -1;
 
-		public List<sprᲙ> Entries
+		public List<PropertySection> Entries
 		{
 			get
 			{
@@ -19,22 +19,22 @@ internal class BookmarkTable
 			}
 		}
 
-		private List<sprᲙ> entries = new List<sprᲙ>();
+		private List<PropertySection> entries = new List<PropertySection>();
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="BookmarkTable"/> class.
+		/// Initializes a new instance of the <see cref="PropertySetStream"/> class.
 		/// </summary>
-		public BookmarkTable()
+		public PropertySetStream()
 		{
 		}
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="BookmarkTable"/> class.
+		/// Initializes a new instance of the <see cref="PropertySetStream"/> class.
 		/// </summary>
 		/// <param name="stream">The stream.</param>
 		/// <exception cref="T:System.ArgumentNullException">
 		///   <paramref name="stream" /> is null.</exception>
-		public BookmarkTable(Stream stream)
+		public PropertySetStream(Stream stream)
 		{
 			if (stream == null)
 			{
@@ -54,8 +54,8 @@ internal class BookmarkTable
 			int count = entries.Count;
 			for (int i = 0; i < count; i++)
 			{
-				sprᲙ entry = entries[i];
-				entry.ᜂ(stream);
+				PropertySection entry = entries[i];
+				entry.ReadEntries(stream);
 			}
 		}
 
@@ -85,8 +85,8 @@ internal class BookmarkTable
 			{
 				stream.Read(array, 0, 16);
 				Guid opid = new Guid(array);
-				int num3 = aci.ᜁ(stream, array);
-				entries.Add(new sprᲙ(opid, num3));
+				int num3 = StreamHelper.ReadInt32(stream, array);
+				entries.Add(new PropertySection(opid, num3));
 			}
 		}
 
@@ -99,7 +99,7 @@ internal class BookmarkTable
 			int count = entries.Count;
 			for (int i = 0; i < count; i++)
 			{
-				entries[i].ᜁ(stream);
+				entries[i].WriteEntries(stream);
 			}
 		}
 
@@ -109,32 +109,32 @@ internal class BookmarkTable
 		/// <param name="stream">The stream.</param>
 		private void Write(Stream stream)
 		{
-			aci.ᜂ(stream, ByteOrderMark);
-			aci.ᜀ(stream, (short)261);
-			aci.ᜀ(stream, (short)2);
+			StreamHelper.WriteInt32(stream, ByteOrderMark);
+			StreamHelper.WriteInt16(stream, (short)261);
+			StreamHelper.WriteInt16(stream, (short)2);
 			for (int i = 0; i < 16; i++)
 			{
 				stream.WriteByte(0);
 			}
 			int count = entries.Count;
-			aci.ᜂ(stream, count);
+			StreamHelper.WriteInt32(stream, count);
 			List<long> list = new List<long>();
 			for (int i = 0; i < count; i++)
 			{
-				Guid opid = entries[i].ᜃ();
+				Guid opid = entries[i].FormatId;
 				byte[] array = opid.ToByteArray();
 				stream.Write(array, 0, array.Length);
 				list.Add(stream.Position);
-				aci.ᜂ(stream, 0);
+				StreamHelper.WriteInt32(stream, 0);
 			}
 			for (int i = 0; i < count; i++)
 			{
-				sprᲙ entry = entries[i];
+				PropertySection entry = entries[i];
 				long position = stream.Position;
 				stream.Position = list[i];
-				aci.ᜂ(stream, (int)position);
+				StreamHelper.WriteInt32(stream, (int)position);
 				stream.Position = position;
-				entry.ᜁ(stream);
+				entry.WriteEntries(stream);
 			}
 		}
 
@@ -143,7 +143,7 @@ internal class BookmarkTable
 			Write(stream);
 		}
 
-		static BookmarkTable()
+		static PropertySetStream()
 		{
 			formatId = new Guid(BookmarkStart.b("", 7));
 		}

@@ -678,7 +678,7 @@ internal class DocumentBuilder : IDocumentWriter
                 current.AddChild(toc);
             }
 
-            WelriTec.Fields.FieldMark separator = new WelriTec.Fields.FieldMark((WelriTec.Interface.IDocument)document, format, WelriTec.Documents.FieldMarkType.FieldSeparator);
+            WelriTec.Fields.FieldMark separator = new WelriTec.Fields.FieldMark(document, format, WelriTec.Documents.FieldMarkType.FieldSeparator);
             current.AddChild(separator);
             field.Separator = separator;
         }
@@ -730,7 +730,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         if (field.Type != WelriTec.FieldType.FieldMergeField)
         {
-            WelriTec.Fields.FieldMark end = new WelriTec.Fields.FieldMark((WelriTec.Interface.IDocument)document, format, WelriTec.Documents.FieldMarkType.FieldEnd);
+            WelriTec.Fields.FieldMark end = new WelriTec.Fields.FieldMark(document, format, WelriTec.Documents.FieldMarkType.FieldEnd);
             current.AddChild(end);
             field.End = end;
         }

@@ -36,7 +36,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 LayoutNode line = node.iub().iuu(lineIndex);
                 if (line.isg())
                 {
-                    HorizontalAlignment alignment = (node.iua().Identity() as ParagraphFormat2).pay();
+                    HorizontalAlignment alignment = (node.iua().Identity() as ParagraphLayoutInfo).pay();
                     int itemCount = line.iub().Count;
                     for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
                     {

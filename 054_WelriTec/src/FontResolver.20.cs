@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 bounds = new RectangleF(bounds.Location, frameSize);
             }
 
-            ParagraphFormat2 layoutFormat = layoutNode.iua().Identity() as ParagraphFormat2;
+            ParagraphLayoutInfo layoutFormat = layoutNode.iua().Identity() as ParagraphLayoutInfo;
             // A non-zero value here sets the left edge, and the width grows by the distance moved,
             // so the right edge stays fixed.
             if (layoutFormat != null && layoutFormat.pcm() != 0f)

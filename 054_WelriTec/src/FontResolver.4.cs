@@ -345,7 +345,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         // numberOffset is filled in by reference but not used again in this method.
         MeasureNumberBounds(paragraph, node, ref numberOffset);
 
-        ParagraphFormat2 nodeFormat = node.iua().ilk() as ParagraphFormat2;
+        ParagraphLayoutInfo nodeFormat = node.iua().ilk() as ParagraphLayoutInfo;
         if (nodeFormat != null && nodeFormat.pcm() != 0.0f)
         {
             // Moves the left edge to the node format's indent and widens the box by the same

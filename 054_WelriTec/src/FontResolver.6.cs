@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         if (paragraph == null) {
             return;
         }
-        ParagraphFormat2 format = line.iua().Identity() as ParagraphFormat2;
+        ParagraphLayoutInfo format = line.iua().Identity() as ParagraphLayoutInfo;
         float lineSpacing = System.Math.Abs(format.pcg());
         WelriTec.LineSpacingRule rule = format.pci();
         if (rule == WelriTec.LineSpacingRule.AtLeast) {

@@ -741,7 +741,7 @@ internal class TextMeasurer
 
             if (range.StartPos == 0 && text == range.Text && range.OwnerParagraph != null)
             {
-                ParagraphFormat2 paragraphFormat = ((IHasIdentity)range.OwnerParagraph).Identity() as ParagraphFormat2;
+                ParagraphLayoutInfo paragraphFormat = ((IHasIdentity)range.OwnerParagraph).Identity() as ParagraphLayoutInfo;
                 width += paragraphFormat.GetFirstLineIndent();
             }
         }

@@ -346,7 +346,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 	private void FillDataToEnd()
 	{
 		if (_subdocWriter != null)
-			((IDocumentEditor)_subdocWriter).WriteChunk(WordChunkType.ParagraphEnd);
+			((IDocumentEditor)_subdocWriter).InsertChunk(WordChunkType.ParagraphEnd);
 		if (!_isMainStarted)
 		{
 			WriteChunk(WordChunkType.ParagraphEnd);
@@ -380,17 +380,17 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 
 	private void SaveSummaryProperties()
 	{
-		Guid summaryFormatId = FormatIDType.SummaryInformationPropertySectionFormatID;
-		Guid docSummaryFormatId = FormatIDType.DocumentSummaryInformationPropertySectionFormatID;
-		Guid userDefinedFormatId = FormatIDType.UserDefinedPropertySectionFormatID;
-		PropertySet summaryInformationStream = new PropertySet();
-		PropertyDefinition summarySection = new PropertyDefinition(summaryFormatId, -1);
-		summaryInformationStream.Sections().Add(summarySection);
-		PropertySet docSummaryInformationStream = new PropertySet();
-		PropertyDefinition userDefinedSection = new PropertyDefinition(userDefinedFormatId, -1);
-		PropertyDefinition docSummarySection = new PropertyDefinition(docSummaryFormatId, -1);
-		docSummaryInformationStream.Sections().Add(docSummarySection);
-		docSummaryInformationStream.Sections().Add(userDefinedSection);
+		Guid summaryFormatId = PropertySet.DocSummaryGuid;
+		Guid docSummaryFormatId = PropertySet.SummaryGuid;
+		Guid userDefinedFormatId = PropertySet.UserDefinedGuid;
+		PropertySetStream summaryInformationStream = new PropertySetStream();
+		PropertySection summarySection = new PropertySection(summaryFormatId, -1);
+		summaryInformationStream.Entries.Add(summarySection);
+		PropertySetStream docSummaryInformationStream = new PropertySetStream();
+		PropertySection userDefinedSection = new PropertySection(userDefinedFormatId, -1);
+		PropertySection docSummarySection = new PropertySection(docSummaryFormatId, -1);
+		docSummaryInformationStream.Entries.Add(docSummarySection);
+		docSummaryInformationStream.Entries.Add(userDefinedSection);
 		WriteNamedProperties(summarySection, _builtinProperties.SummaryHash.Values);
 		WriteNamedProperties(docSummarySection, _builtinProperties.DocumentHash.Values);
 		WriteNamedProperties(userDefinedSection, _customProperties.CustomHash.Values);
@@ -398,13 +398,13 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		docSummaryInformationStream.Save(GetStreams().DocumentSummaryInformationStream());
 	}
 
-	private void WriteNamedProperties(PropertyDefinition section, ICollection properties)
+	private void WriteNamedProperties(PropertySection section, ICollection properties)
 	{
 		int propertyID = 2;
 		foreach (DocumentProperty property in properties)
 		{
 			PropertyValue value = CreateProperty(property, propertyID);
-			section.Properties().Add(value);
+			section.Entries.Add(value);
 			propertyID++;
 		}
 	}
@@ -452,7 +452,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		Subdocument2 = WordSubdocument.Main;
 		_sectionFormat = new BinarySectionFormat();
 		Model = new DocumentReaderHost(Streams);
-		Streams.due().Seek((long)Model.Model.FcMin, SeekOrigin.Begin);
+		Streams.due().Seek((long)Model.Model.TextStart(), SeekOrigin.Begin);
 		StreamBase = (int)Streams.due().Position;
 	}
 

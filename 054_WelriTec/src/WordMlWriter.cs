@@ -19,7 +19,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     #region Fields
     private int pictureCounter;
     private bool shapeRunOpened;
-    private RunFormatWriter runFormatWriter;
+    private RunWriter runFormatWriter;
     internal EmbeddedObjectExporter documentContext;
     private MarkupWriter writer;
     private Dictionary<string, int> listOverrideIds;
@@ -73,7 +73,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer = new MarkupWriter(stream, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
         ((IPicturePartContext)documentContext).IsActive = true;
-        runFormatWriter = new RunFormatWriter(this);
+        runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -87,7 +87,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         document = context.jjp;
         writer = new MarkupWriter(context.jjq, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, writer);
-        runFormatWriter = new RunFormatWriter(this);
+        runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -109,7 +109,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         document = doc;
         writer = new MarkupWriter(stream, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer);
-        runFormatWriter = new RunFormatWriter(this);
+        runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -660,7 +660,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public override VisitorAction VisitTextRange(TextRange textRange)
     {
         WriteRevisionStart(textRange.CharacterFormat);
-        runFormatWriter.ᜀ(textRange, ((IWriterContext)this).ᜂ());
+        runFormatWriter.WriteTextRange(textRange, ((IWriterContext)this).ᜂ());
         WriteRevisionEnd(textRange.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -668,7 +668,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public override VisitorAction VisitComment(Comment comment)
     {
         WriteRevisionStart(comment.CharacterFormat);
-        runFormatWriter.ᜀ(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
+        runFormatWriter.WriteRunStart(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 10));
         writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Author);
@@ -683,7 +683,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         writer.ᜐ();
         writer.ᜐ();
-        runFormatWriter.ᜃ();
+        runFormatWriter.WriteRunEnd();
         WriteRevisionEnd(comment.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -721,15 +721,15 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public override VisitorAction VisitFootnote(Footnote footnote)
     {
         WriteRevisionStart(footnote.CharacterFormat);
-        runFormatWriter.ᜀ(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
+        runFormatWriter.WriteRunStart(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
         switch (footnote.FootnoteType)
         {
             case FootnoteType.Footnote:
-                runFormatWriter.ᜀ(FootnoteType.Footnote);
+                runFormatWriter.SetFootnoteType(FootnoteType.Footnote);
                 writer.ᜊ(BookmarkStart.b("", 8));
                 break;
             case FootnoteType.Endnote:
-                runFormatWriter.ᜀ(FootnoteType.Endnote);
+                runFormatWriter.SetFootnoteType(FootnoteType.Endnote);
                 writer.ᜊ(BookmarkStart.b("", 8));
                 break;
             default:
@@ -742,7 +742,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public override VisitorAction LeaveFootnote(Footnote footnote)
     {
         writer.ᜐ();
-        runFormatWriter.ᜃ();
+        runFormatWriter.WriteRunEnd();
         WriteRevisionEnd(footnote.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -1506,7 +1506,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             || (shape.ShapeType != ShapeType.Image && shape.ShapeType != ShapeType.TextBox))
         {
             shapeRunOpened = true;
-            runFormatWriter.ᜀ(shape.CharacterFormat, (IRunAttrSource)shape, false);
+            runFormatWriter.WriteRunStart(shape.CharacterFormat, (IRunAttrSource)shape, false);
         }
         shapeRunStack.Push(shapeRunOpened);
         writer.ᜊ(BookmarkStart.b("", 10));
@@ -1518,7 +1518,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         shapeRunOpened = shapeRunStack.Pop();
         if (shapeRunOpened)
         {
-            runFormatWriter.ᜃ();
+            runFormatWriter.WriteRunEnd();
         }
     }
 
@@ -1542,12 +1542,12 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         if (mark != null)
         {
             WriteRevisionStart(mark.CharacterFormat);
-            runFormatWriter.ᜀ(mark.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.WriteRunStart(mark.CharacterFormat, (IRunAttrSource)mark, false);
         }
         else
         {
             WriteRevisionStart(field.CharacterFormat);
-            runFormatWriter.ᜀ(field.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)mark, false);
         }
 
         string markType = BookmarkStart.b("", 2);
@@ -1580,7 +1580,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             fieldDepth++;
         }
 
-        runFormatWriter.ᜀ(fieldDepth != 0);
+        runFormatWriter.SetInsideField(fieldDepth != 0);
         writer.ᜁ(BookmarkStart.b("", 2), new object[] { BookmarkStart.b("", 2), markType });
         if (mark == null && documentContext.Options == null)
         {
@@ -1589,7 +1589,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         WriteFormFieldData(field);
         writer.ᜐ();
-        runFormatWriter.ᜃ();
+        runFormatWriter.WriteRunEnd();
 
         if (mark != null)
         {
@@ -1665,12 +1665,12 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private void WriteSymbol(Symbol symbol)
     {
         WriteRevisionStart(symbol.CharacterFormat);
-        runFormatWriter.ᜀ(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
+        runFormatWriter.WriteRunStart(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.WriteAttributeString(BookmarkStart.b("", 3), symbol.FontName);
         writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
         writer.ᜐ();
-        runFormatWriter.ᜃ();
+        runFormatWriter.WriteRunEnd();
         WriteRevisionEnd(symbol.CharacterFormat);
     }
 
@@ -1717,12 +1717,12 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         string value = BookmarkStart.b("", 11) + field.Value;
         WriteFieldMark((FieldMark)null, field);
-        runFormatWriter.ᜀ(field.CharacterFormat, (IRunAttrSource)null, false);
+        runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)null, false);
         if (string.IsNullOrEmpty(field.Code))
         {
             writer.ᜈ(BookmarkStart.b("", 11), value);
         }
-        runFormatWriter.ᜃ();
+        runFormatWriter.WriteRunEnd();
     }
 
     private string BuildMergeFieldCode(MergeField field)

@@ -294,7 +294,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
     TableCell cell;
     if (paragraph.Owner is SDTContent)
     {
-      cell = (paragraph.Owner as SDTContent).ᜀ();
+      cell = (paragraph.Owner as SDTContent).GetOwnerTableCell();
     }
     else
     {

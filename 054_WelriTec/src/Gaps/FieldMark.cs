@@ -20,6 +20,13 @@ namespace WelriTec.Fields
 			m_type = type;
 		}
 
+		// The .doc reader's builder (DocumentBuilder.2 WriteFieldSeparator/EndField): a mark in the run format it was read with.
+		internal FieldMark(Document doc, WelriTec.Formatting.CharacterFormat format, FieldMarkType type)
+			: this(doc, type)
+		{
+			ApplyCharacterFormat(format);
+		}
+
 		public override DocumentObjectType DocumentObjectType
 		{
 			get { return DocumentObjectType.FieldMark; }

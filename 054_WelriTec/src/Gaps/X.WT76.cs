@@ -118,6 +118,30 @@ internal partial class ParagraphLayoutInfo
 	{
 		pageBreakPending = value;
 	}
+
+	// The values under the names the page renderer reads them by (FontResolver.2/.4/.6/.20, which cast the same layout data as
+	// FontResolver.6:3 does): the alignment the line was laid out with (mirrored for right-to-left; the twins ParagraphLayouter.3
+	// and FontResolver.2.2 read GetHorizontalAlignment/GetAlignment there), the line spacing and its rule, and the left edge a
+	// framed paragraph's border box is moved to.
+	internal WelriTec.Documents.HorizontalAlignment pay()
+	{
+		return (WelriTec.Documents.HorizontalAlignment)this.HorizontalAlignment;
+	}
+
+	internal float pcg()
+	{
+		return LineSpacing;
+	}
+
+	internal WelriTec.LineSpacingRule pci()
+	{
+		return LineSpacingRule;
+	}
+
+	internal float pcm()
+	{
+		return GetIndentPosition();
+	}
 }
 
 namespace WelriTec.Documents
@@ -153,6 +177,15 @@ namespace WelriTec
 {
 	public partial class Document
 	{
+		/// <summary>
+		/// Whether a hanging indent serves as the tab stop after a list number (the list label layout, ParagraphLayoutInfo): so
+		/// unless the document sets the compatibility option doNotUseIndentAsNumberingTabStop (ECMA-376).
+		/// </summary>
+		internal bool UseHangingIndentAsListTab
+		{
+			get { return !Settings.GetCompatibilityOptions().GetOption(CompatibilityOptions.DontUseIndentAsNumberingTabStop); }
+		}
+
 		/// <summary>
 		/// The label of a list paragraph (ParagraphLayoutInfo, ParagraphFormat2): a bullet level's character, else the level's number
 		/// text with each %n (ECMA-376 lvlText) replaced by the number of level n-1, counted over the paragraphs of the same list up to

@@ -85,6 +85,31 @@ internal partial class CompoundStorage
 		return this.documentSummaryInformationStream;
 	}
 
+	// The Macros storage and the ObjectPool storage of the document, kept as they were read (Document.MacrosData/ObjectPool).
+	private MemoryStream macrosStream;
+
+	private MemoryStream objectPoolStream;
+
+	internal MemoryStream GetMainStream()
+	{
+		return this.macrosStream;
+	}
+
+	internal void SetMainStream(MemoryStream stream)
+	{
+		this.macrosStream = stream;
+	}
+
+	internal MemoryStream GetDataStream()
+	{
+		return this.objectPoolStream;
+	}
+
+	internal void SetDataStream(MemoryStream stream)
+	{
+		this.objectPoolStream = stream;
+	}
+
 	// Puts the encrypted table, WordDocument and Data streams in place of the plain ones.
 	internal void ReplaceStreams(MemoryStream table, MemoryStream wordDocument, MemoryStream data)
 	{
