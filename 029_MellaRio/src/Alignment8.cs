@@ -1,5 +1,6 @@
 /// <summary>
-/// Values run 0 to 14 without gaps. default(Alignment8) is Align0.
+/// Align0 to Align14 run 0 to 14 without gaps; the callers' names after them alias an AlignN or take
+/// fresh values from 15 up. default(Alignment8) is Align0.
 /// </summary>
 internal enum Alignment8
 {
@@ -18,4 +19,32 @@ internal enum Alignment8
     Align12 = 12,
     Align13 = 13,
     Align14 = 14,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Align0,
+    Value1 = Align1,
+    Value2 = Align2,
+    Value3 = Align3,
+    Value4 = Align4,
+    Value5 = Align5,
+    Value6 = Align6,
+    Value7 = Align7,
+    Value8 = Align8,
+    Value9 = Align9,
+    Value10 = Align10,
+    Value11 = Align11,
+    Value12 = Align12,
+    Value13 = Align13,
+    Value14 = Align14,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    BottomLeft = 15,
+    Center = 16,
+    CenterAcross = 17,
+    Distributed = 18,
+    Fill = 19,
+    General = 20,
+    Justify = 21,
+    Left = 22,
+    None = 23,
+    Right = 24,
+    Stretch = 25
 }

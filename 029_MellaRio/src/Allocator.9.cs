@@ -422,7 +422,7 @@ internal partial class Allocator : IEnumerable
 		{
 			Track track = Cells().BlockAt(i);
 			Cell cell = track.FindEventAtOrAfter(column);
-			if (cell == null || cell.ValueKind2 == FillMode3.Blank)
+			if (cell == null || cell.ValueKind2() == FillMode3.Blank)
 			{
 				continue;
 			}

@@ -1,5 +1,6 @@
 /// <summary>
-/// Style0 is 0, so default(ArrowStyle) and uninitialized fields give Style0.
+/// Style0 is 0, so default(ArrowStyle) and uninitialized fields give Style0. The callers' names after
+/// Style0 to Style3 alias them or take the values written out.
 /// </summary>
 internal enum ArrowStyle
 {

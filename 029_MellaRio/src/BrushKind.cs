@@ -1,5 +1,6 @@
 /// <summary>
-/// Values run 0 to 4 without gaps. default(BrushKind) is Kind0.
+/// Kind0 to Kind4 run 0 to 4 without gaps; the callers' names after them take fresh values from 5
+/// up. default(BrushKind) is Kind0.
 /// </summary>
 internal enum BrushKind
 {
@@ -8,4 +9,10 @@ internal enum BrushKind
     Kind2 = 2,
     Kind3 = 3,
     Kind4 = 4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Gradient = 5,
+    Hatch = 6,
+    Image = 7,
+    Texture = 8,
+    TiledImage = 9
 }

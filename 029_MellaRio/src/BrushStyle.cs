@@ -1,5 +1,6 @@
 /// <summary>
-/// Values run 0 to 23 with no gaps, 24 members. default(BrushStyle) is Style0.
+/// Style0 to Style23 run 0 to 23 with no gaps; the callers' names after them alias a StyleN or take
+/// fresh values from 24 up. default(BrushStyle) is Style0.
 /// </summary>
 internal enum BrushStyle
 {
@@ -27,4 +28,52 @@ internal enum BrushStyle
     Style21 = 21,
     Style22 = 22,
     Style23 = 23,
+    // the callers' numbered names alias the placeholders of the same number
+    Value8 = Style8,
+    Value16 = Style16,
+    Value17 = Style17,
+    Value20 = Style20,
+    Value21 = Style21,
+    Value22 = Style22,
+    Value23 = Style23,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Arc = 24,
+    Arrow = 25,
+    Automatic = 26,
+    AxisLine = 27,
+    AxisTitle = 28,
+    Button = 29,
+    Callout = 30,
+    Canvas = 31,
+    Chart = 32,
+    CheckBox = 33,
+    ComboBox = 34,
+    Comment = 35,
+    Connector = 36,
+    CurvedConnector = 37,
+    DoubleArrow = 38,
+    ElbowConnector = 39,
+    FormControl = 40,
+    Group = 41,
+    GroupBox = 42,
+    Label = 43,
+    Line = 44,
+    ListBox = 45,
+    MajorGridlines = 46,
+    Marker = 47,
+    MinorGridlines = 48,
+    NoFill = 49,
+    None = 50,
+    OleObject = 51,
+    OptionButton = 52,
+    Oval = 53,
+    Overlay = 54,
+    Picture = 55,
+    SeriesLine = 56,
+    Shape = 57,
+    Solid = 58,
+    Text = 59,
+    TextBox = 60,
+    TrendLine = 61,
+    ZoomControl = 62
 }

@@ -162,7 +162,7 @@ internal partial class Cell
 	/// </summary>
 	internal CellReference FindOrAddToken(int row, int column)
 	{
-		if (ValueKind2 != FillMode3.RichText)
+		if (ValueKind2() != FillMode3.RichText)
 			throw new CriteriaException(StatusCode.InvalidOperation, "The cell does not hold rich text.");
 
 		PayloadResource resource = null;

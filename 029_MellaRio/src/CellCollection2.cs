@@ -442,7 +442,7 @@ internal class CellCollection2
             {
                 return true;
             }
-            if (cell.Kind == ValueKind8.None || cell.Kind == ValueKind8.Custom)
+            if (cell.Kind() == ValueKind8.None || cell.Kind() == ValueKind8.Custom)
             {
                 tokens = cell.SharedTokenBytes();
                 if (tokens != null && ArrayUtil.ContainsSequence(Sheet.Context.SheetNameTokens, tokens, -1, tokens.Length - 1))

@@ -746,7 +746,7 @@ internal class CellRunList : CollectionBase
 					}
 				}
 
-				if (cell.ValueKind2 == FillMode3.Blank)
+				if (cell.ValueKind2() == FillMode3.Blank)
 					continue;
 				if (block.channel + count > 1048575)
 					throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.Decode("", 19));
@@ -795,7 +795,7 @@ internal class CellRunList : CollectionBase
 				Cell cell = block.GetEvent(j);
 				if (options.IsLocked && cell.IsLocked())
 					cell.RefreshSharedFormulas();
-				if (cell.ValueKind2 == FillMode3.Blank)
+				if (cell.ValueKind2() == FillMode3.Blank)
 					continue;
 				if (block.channel + count > 1048575)
 					throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.Decode("", 3));
@@ -891,7 +891,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.ValueKind2 == FillMode3.Formula)
+				if (cell.ValueKind2() == FillMode3.Formula)
 					cell.RefreshSharedFormulas();
 			}
 		}
@@ -1100,7 +1100,7 @@ internal class CellRunList : CollectionBase
 					cell.RefreshSharedFormulas();
 				if (cell.Column() + count <= 16383)
 					continue;
-				if (cell.ValueKind2 != FillMode3.Blank)
+				if (cell.ValueKind2() != FillMode3.Blank)
 					throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.Decode("", 15));
 				block.RemoveEventAt(j--);
 			}
@@ -1269,7 +1269,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.ValueKind2 == FillMode3.Formula)
+				if (cell.ValueKind2() == FillMode3.Formula)
 					cell.RefreshSharedFormulas();
 			}
 		}
@@ -1580,7 +1580,7 @@ internal class CellRunList : CollectionBase
 				for (int j = cells.Count - 1; j >= 0; j--)
 				{
 					Cell cell = (Cell)cells[j];
-					if (cell.ValueKind2 != FillMode3.Blank)
+					if (cell.ValueKind2() != FillMode3.Blank)
 						return block.channel;
 				}
 			}
@@ -1599,7 +1599,7 @@ internal class CellRunList : CollectionBase
 				for (int j = cells.Count - 1; j >= 0; j--)
 				{
 					Cell cell = (Cell)cells[j];
-					if (cell.ValueKind2 != FillMode3.Blank)
+					if (cell.ValueKind2() != FillMode3.Blank)
 						return block.channel;
 				}
 			}
@@ -1632,7 +1632,7 @@ internal class CellRunList : CollectionBase
 					Cell cell = (Cell)cells[j];
 					if (cell.Column() < last)
 						break;
-					if (cell.ValueKind2 == FillMode3.Blank)
+					if (cell.ValueKind2() == FillMode3.Blank)
 						continue;
 					last = cell.Column();
 					break;
@@ -1654,7 +1654,7 @@ internal class CellRunList : CollectionBase
 				for (int j = 0; j < cells.Count; j++)
 				{
 					Cell cell = (Cell)cells[j];
-					if (cell.ValueKind2 == FillMode3.Blank)
+					if (cell.ValueKind2() == FillMode3.Blank)
 					{
 						if (cell.Column() > first)
 							break;

@@ -14,7 +14,7 @@ internal partial class CellStyle9
 		if (!HasParentView())
 		{
 			Alignment5 mode = Mode();
-			Mode(Alignment5.Absolute);
+			SetMode(Alignment5.Absolute);
 			int[] right = ComputeRightAnchors(current);
 			Canvas.GetShapes().SetColumnOffset1(right[0]);
 			Canvas.GetShapes().SetRowOffset1(right[1]);
@@ -136,7 +136,7 @@ internal partial class CellStyle9
 	internal void SetOffsets(int row, int rowOffset, int column, int columnOffset)
 	{
 		Alignment5 a = Mode();
-		Mode(Alignment5.TwoCell);
+		SetMode(Alignment5.TwoCell);
 		int b = 0;
 		if (rowOffset == 0)
 		{
@@ -194,7 +194,7 @@ internal partial class CellStyle9
 		Alignment5 a = Mode();
 		if (a != Alignment5.Relative)
 		{
-			Mode(Alignment5.Relative);
+			SetMode(Alignment5.Relative);
 		}
 		X = GetView().GetShapes().GetColumnOffset1();
 		Y = GetView().GetShapes().GetRowOffset1();
@@ -339,7 +339,7 @@ internal partial class CellStyle9
 	internal String BuildSignature()
 	{
 		Alignment5 d = Mode();
-		Mode(Alignment5.Relative);
+		SetMode(Alignment5.Relative);
 		int column1 = GetView().GetShapes().GetColumn1();
 		int row1 = GetView().GetShapes().GetRow1();
 		int size = GetMetrics().GetLayout().GetRowHeight(row1);

@@ -220,7 +220,7 @@ internal partial class CellStyle9
 			{
 				return 0;
 			}
-			if (Mode == Alignment5.OneCell || Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.OneCell || Mode() == Alignment5.TwoCell)
 			{
 				return GetView().GetAnchor().GetColumn1();
 			}
@@ -278,7 +278,7 @@ internal partial class CellStyle9
 			{
 				return 0;
 			}
-			if (Mode == Alignment5.OneCell || Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.OneCell || Mode() == Alignment5.TwoCell)
 			{
 				// A stored offset larger than the allowed maximum is reported as the maximum, so
 				// callers never see a value out of range.
@@ -347,7 +347,7 @@ internal partial class CellStyle9
 			{
 				return 0;
 			}
-			if (Mode == Alignment5.OneCell || Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.OneCell || Mode() == Alignment5.TwoCell)
 			{
 				return GetView().GetAnchor().GetRow1();
 			}
@@ -400,7 +400,7 @@ internal partial class CellStyle9
 			{
 				return 0;
 			}
-			if (Mode == Alignment5.OneCell || Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.OneCell || Mode() == Alignment5.TwoCell)
 			{
 				// This clamps the value in the same way as StartY, using the row offset limit.
 				if (GetView().GetAnchor().GetRowOffset1() > Units.MaxRowOffset)
@@ -456,7 +456,7 @@ internal partial class CellStyle9
 		get
 		{
 			int column = ComputeTotalExtent;
-			if (Mode != Alignment5.TwoCell)
+			if (Mode() != Alignment5.TwoCell)
 			{
 				return column;
 			}
@@ -509,14 +509,14 @@ internal partial class CellStyle9
 			// In TwoCell mode the end column is stored directly. In the other modes it is found by
 			// walking the extent from the start, which is the origin plus offset1 in absolute
 			// mode.
-			if (Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.TwoCell)
 			{
 				return GetView().GetAnchor().GetColumn2();
 			}
 			int extent = GetView().GetAnchor().GetColumnOffset2();
 			int column = 0;
 			int offset = 0;
-			if (Mode == Alignment5.OneCell)
+			if (Mode() == Alignment5.OneCell)
 			{
 				column = GetView().GetAnchor().GetColumn1();
 				offset = GetView().GetAnchor().GetColumnOffset1();
@@ -580,14 +580,14 @@ internal partial class CellStyle9
 			{
 				return 0;
 			}
-			if (Mode == Alignment5.TwoCell)
+			if (Mode() == Alignment5.TwoCell)
 			{
 				return GetView().GetAnchor().GetColumnOffset2();
 			}
 			int extent = GetView().GetAnchor().GetColumnOffset2();
 			int column = 0;
 			int offset = 0;
-			if (Mode == Alignment5.OneCell)
+			if (Mode() == Alignment5.OneCell)
 			{
 				column = GetView().GetAnchor().GetColumn1();
 				offset = GetView().GetAnchor().GetColumnOffset1();

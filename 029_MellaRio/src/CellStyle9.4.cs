@@ -43,7 +43,7 @@ internal partial class CellStyle9 {
         }
         int end = ComputeEndPixels();
         Alignment5 mode = Mode();
-        Mode(Alignment5.OneCell);
+        SetMode(Alignment5.OneCell);
         int width = GetView().GetAnchor().GetRight();
         int[] bound = FindBound(A_0, end, width);
         GetView().GetAnchor().SetFirstColumn(bound[0]);
@@ -97,7 +97,7 @@ internal partial class CellStyle9 {
         }
         int start = ComputeStartPixels();
         Alignment5 mode = Mode();
-        Mode(Alignment5.OneCell);
+        SetMode(Alignment5.OneCell);
         int width = GetView().GetAnchor().GetRight();
         int[] bound = FindBound(start, A_0, width);
         GetView().GetAnchor().SetFirstColumn(bound[0]);
@@ -436,7 +436,7 @@ internal partial class CellStyle9 {
             return;
         }
         Alignment5 mode = Mode();
-        Mode(Alignment5.Absolute);
+        SetMode(Alignment5.Absolute);
         GetView().GetAnchor().SetTop(A_0);
         Mode(mode);
     }
@@ -461,7 +461,7 @@ internal partial class CellStyle9 {
             return;
         }
         Alignment5 mode = Mode();
-        Mode(Alignment5.Absolute);
+        SetMode(Alignment5.Absolute);
         GetView().GetAnchor().SetLeft(A_0);
         Mode(mode);
     }

@@ -398,7 +398,7 @@ internal partial class CellStyle9
             int i = GetView().atzc().efj();
             int l = GetView().atzc().efk();
             Alignment5 mode = Mode();
-            Mode(Alignment5.MoveAndSize);
+            SetMode(Alignment5.MoveAndSize);
             offset = WriteValue(buffer, offset);
             GetView().atzc().efb(a);
             GetView().atzc().efe(e);
@@ -502,7 +502,7 @@ internal partial class CellStyle9
     internal SheetGroup FindOwner()
     {
         Alignment5 mode = Mode();
-        Mode(Alignment5.MoveAndSize);
+        SetMode(Alignment5.MoveAndSize);
         int startX = StartX();
         int startY = StartY();
         int endX = EndX();
@@ -567,7 +567,7 @@ internal partial class CellStyle9
             // shape, so both sets of numbers can be compared. The group's own mode is then put
             // back.
             Alignment5 savedMode = shape.Mode();
-            shape.Mode(Alignment5.MoveAndSize);
+            shape.SetMode(Alignment5.MoveAndSize);
             int shapeTotalExtent = shape.ComputeTotalExtent();
             int shapeBaseline = shape.ComputeBaseline();
             int shapeStartPixels = shape.ComputeStartPixels();

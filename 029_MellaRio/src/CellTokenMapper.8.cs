@@ -96,7 +96,7 @@ internal partial class CellTokenMapper
     internal static string BuildRecordKey(CellStyle9 A_0)
     {
         Alignment5 value = A_0.Mode();
-        A_0.Mode(Alignment5.List);
+        A_0.SetMode(Alignment5.List);
         StringBuilder stringBuilder = new StringBuilder();
         stringBuilder.Append(CellTokenMapper.ToInvariantString(A_0.EndX()));
         stringBuilder.Append(";");

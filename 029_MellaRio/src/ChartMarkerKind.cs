@@ -1,7 +1,8 @@
 internal enum ChartMarkerKind : int
 {
     /// <summary>
-    /// This enum has eight codes, 0 to 7.
+    /// Marker0 to Marker7 are the codes 0 to 7; the callers' names after them alias a MarkerN or take
+    /// fresh values from 8 up.
     /// </summary>
     Marker0 = 0,
     Marker1 = 1,

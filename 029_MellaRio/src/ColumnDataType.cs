@@ -1,6 +1,6 @@
 /// <summary>
-/// This enum has twenty-five contiguous codes, 0 to 24. Enum.IsDefined is false for any int outside
-/// that range.
+/// Type0 to Type24 are twenty-five contiguous codes, 0 to 24; the callers' names after them take
+/// fresh values from 25 up.
 /// </summary>
 internal enum ColumnDataType : int
 {
@@ -28,5 +28,31 @@ internal enum ColumnDataType : int
     Type21 = 21,
     Type22 = 22,
     Type23 = 23,
-    Type24 = 24
+    Type24 = 24,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 25,
+    InnerBottom = 26,
+    InnerCenter = 27,
+    InnerDiagonalBottomLeft = 28,
+    InnerDiagonalBottomRight = 29,
+    InnerDiagonalTopLeft = 30,
+    InnerDiagonalTopRight = 31,
+    InnerLeft = 32,
+    InnerRight = 33,
+    InnerTop = 34,
+    None = 35,
+    OuterBottom = 36,
+    OuterCenter = 37,
+    OuterDiagonalBottomLeft = 38,
+    OuterDiagonalBottomRight = 39,
+    OuterDiagonalTopLeft = 40,
+    OuterDiagonalTopRight = 41,
+    OuterLeft = 42,
+    OuterRight = 43,
+    OuterTop = 44,
+    PerspectiveBelow = 45,
+    PerspectiveDiagonalLowerLeft = 46,
+    PerspectiveDiagonalLowerRight = 47,
+    PerspectiveDiagonalUpperLeft = 48,
+    PerspectiveDiagonalUpperRight = 49
 }

@@ -1,7 +1,8 @@
 internal enum ConnectorKind : int
 {
     /// <summary>
-    /// This enum has seven codes, 0 to 6.
+    /// Kind0 to Kind6 are the codes 0 to 6; the callers' names after them alias a KindN or take fresh
+    /// values from 7 up.
     /// </summary>
     Kind0 = 0,
     Kind1 = 1,

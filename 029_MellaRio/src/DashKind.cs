@@ -1,5 +1,6 @@
 /// <summary>
-/// Thirteen values from 0 to 0xC (12) with no gaps.
+/// Category0 to Category12 take thirteen values from 0 to 0xC (12) with no gaps; the callers' names
+/// after them take fresh values from 13 up.
 /// </summary>
 internal enum DashKind
 {
@@ -16,4 +17,38 @@ internal enum DashKind
 	Category10 = 0xa,
 	Category11 = 0xb,
 	Category12 = 0xc,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	Absolute = 13,
+	Algorithm = 14,
+	Bottom = 15,
+	BottomLeft = 16,
+	BottomRight = 17,
+	Center = 18,
+	Dash = 19,
+	DashDot = 20,
+	DashDotDot = 21,
+	Dot = 22,
+	FontId = 23,
+	Id = 24,
+	Left = 25,
+	Ln = 26,
+	LongDash = 27,
+	LongDashDot = 28,
+	Medium = 29,
+	Name = 30,
+	None = 31,
+	QueryTable = 32,
+	Ref = 33,
+	ReldataType = 34,
+	Right = 35,
+	Select = 36,
+	Solid = 37,
+	Sort = 38,
+	SystemDash = 39,
+	SystemDot = 40,
+	Top = 41,
+	TopLeft = 42,
+	TopRight = 43,
+	Type = 44,
+	UserName = 45
 }

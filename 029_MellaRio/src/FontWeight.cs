@@ -1,5 +1,6 @@
 /// <summary>
-/// This enum has twelve codes, 0 to 11.
+/// Weight0 to Weight11 are twelve codes, 0 to 11; the callers' names after them alias a WeightN or
+/// take fresh values from 12 up.
 /// </summary>
 internal enum FontWeight : int
 {

@@ -113,7 +113,7 @@ internal class LineFormat : ICloneable, BorderWriter
             return true;
         if (this.Kind() != otherlines.Kind())
             return false;
-        if (this.Kind == TextAlign.Gradient)
+        if (this.Kind() == TextAlign.Gradient)
             return this.Fill.IsSameAs(otherlines.Fill);
         Color lineColor = this.Color;
         if (!lineColor.Equals(otherlines.Color))

@@ -149,7 +149,33 @@ internal enum Flag {
     Bit8 = 256,
     Bit9 = 512,
     Bit10 = 1024,
-    Bit11 = 2048
+    Bit11 = 2048,
+    // the callers' ValueN carry their bit value N (ContentTypeCatalog.CellStyleFlagsFromByte/ToByte and EnumTextConverter2.ToText
+    // list them as the bits WorkbookWriter2 writes, (Flag)(1 << bit)); Value0 is the empty set (SheetRecordWriter.22 tests (Flag)0
+    // where WorkbookWriter2 tests Value0)
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value8 = 8,
+    Value16 = 16,
+    Value32 = 32,
+    Value64 = 64,
+    Value128 = 128,
+    Value256 = 256,
+    Value512 = 512,
+    Value1024 = 1024,
+    Value2048 = 2048,
+    // MellaRio.Wpf.9 SetFlag stores dfd/dfg as the whole word and HasFlag reads them back as word == 0 and word == 1
+    dfd = 0,
+    dfg = 1,
+    // the callers' other names: no number of theirs reaches a file; fresh bits after Bit11 (RecordParser2 sets Default under the
+    // condition where its twin SheetXmlReader.5 sets DataField)
+    Default = 0x1000,
+    DataField = 0x1000,
+    Hidden = 0x2000,
+    Collapsed = 0x4000
 }
 
 internal enum CellType3
@@ -213,7 +239,54 @@ internal enum ShapeKind
     const_0 = 0, const_1 = 1, const_2 = 2, const_3 = 3, const_4 = 4, const_5 = 5, const_6 = 6, const_7 = 7,
     const_8 = 8, const_9 = 9, const_10 = 10, const_11 = 11, const_12 = 12, const_13 = 13, const_14 = 14,
     const_15 = 15, const_16 = 16, const_17 = 17, const_18 = 18, const_19 = 19, const_20 = 20, const_21 = 21,
-    const_22 = 22, const_23 = 23, const_24 = 24, const_25 = 25, const_29 = 29, const_30 = 30
+    const_22 = 22, const_23 = 23, const_24 = 24, const_25 = 25, const_29 = 29, const_30 = 30,
+    // ResourceTreeWriter.WriteChildren's names for the classes it casts to, by the kind each class's constructor passes (WorksheetAccessor, SectionLink, SheetRecord3, Link2, VisibilityController, DataItem, PageView2, ChildCollector, ShapeWrapper, ParagraphFormat); EmbeddedSheet (StyledCell, 5) would repeat that switch's Chart case, so it takes a fresh value
+    Worksheet = Rectangle,
+    SectionLink = Oval,
+    SheetRecord = TextBox,
+    Link = Button,
+    Visibility = CheckBox,
+    DataItem = OptionButton,
+    PageView = Label,
+    ChildCollector = GroupBox,
+    Wrapper = Comment,
+    Paragraph = AutoShape,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Automatic = 31,
+    BentArrow = 32,
+    BentConnector2 = 33,
+    BlockArc = 34,
+    Callout1 = 35,
+    Callout3 = 36,
+    Callout90 = 37,
+    Camera = 38,
+    cell = 39,
+    Container = 40,
+    CurvedConnector3 = 41,
+    CurvedLeftArrow = 42,
+    CurvedUpArrow = 43,
+    Default = 44,
+    Diagram = 45,
+    DialogFrame = 46,
+    Drawing = 47,
+    EllipseRibbon = 48,
+    Embedded = 49,
+    EmbeddedSheet = 50,
+    Equation = 51,
+    etext = 52,
+    Frame = 53,
+    Image = 54,
+    LeftBracket = 55,
+    Middle = 56,
+    None = 57,
+    OfficeArt = 58,
+    Other = 59,
+    shape_text = 60,
+    spr2182 = 61,
+    Text = 62,
+    text_frame = 63,
+    Unknown = 64,
+    Variant = 65
 }
 
 internal interface IColorPalette
@@ -241,7 +314,43 @@ internal enum AreaKind
     Area13,
     Area14,
     Area15,
-    Area16
+    Area16,
+    // the callers' numbered names alias the placeholders of the same number
+    Value6 = Area6,
+    Value12 = Area12,
+    Value14 = Area14,
+    Value15 = Area15,
+    // ChartView makes the chart area with (AreaKind)0 and the plot area with (AreaKind)1
+    ChartArea = 0,
+    PlotArea = 1,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AxisTitle = 17,
+    Canvas = 18,
+    ChartTitle = 19,
+    DataLabel = 20,
+    DataPoint = 21,
+    DataTable = 22,
+    DisplayUnit = 23,
+    DisplayUnitLabel = 24,
+    DownBars = 25,
+    Fill = 26,
+    Floor = 27,
+    Footer = 28,
+    Legend = 29,
+    Line = 30,
+    Marker = 31,
+    None = 32,
+    Overlay = 33,
+    Plot = 34,
+    Shape = 35,
+    Text = 36,
+    TextBox = 37,
+    Toolbar = 38,
+    TrendLineLabel = 39,
+    TrendlineLabel = 40,
+    UpBars = 41,
+    Walls = 42,
+    ZoomControl = 43
 }
 
 internal enum ArrowShapeKind
@@ -263,8 +372,63 @@ internal enum ArrowShapeKind
         Right = 0x0004,
         Bottom = 0x0008,
         DiagonalDown = 0x0010,
-        DiagonalUp = 0x0020
-    }
+        DiagonalUp = 0x0020,
+        // the countries (MS-XLS Country iCountryDef): SheetRecordParser.4 ToOpcode passes these file codes, LocaleIdMapper.ToLocaleId names them in the same order
+        UnitedStates = 1,
+        Canada = 2,
+        LatinAmerica = 3,
+        Russia = 7,
+        Egypt = 20,
+        Greece = 30,
+        Netherlands = 31,
+        Belgium = 32,
+        France = 33,
+        Spain = 34,
+        Hungary = 36,
+        Italy = 39,
+        Switzerland = 41,
+        Austria = 43,
+        UnitedKingdom = 44,
+        Denmark = 45,
+        Sweden = 46,
+        Norway = 47,
+        Poland = 48,
+        Germany = 49,
+        Mexico = 52,
+        Brazil = 55,
+        Australia = 61,
+        NewZealand = 64,
+        Thailand = 66,
+        Japan = 81,
+        Korea = 82,
+        Vietnam = 84,
+        China = 86,
+        Turkey = 90,
+        India = 91,
+        Algeria = 213,
+        Tunisia = 216,
+        Libya = 218,
+        Portugal = 351,
+        Iceland = 354,
+        Finland = 358,
+        CzechRepublic = 420,
+        Taiwan = 886,
+        Lebanon = 961,
+        Jordan = 962,
+        Syria = 963,
+        Iraq = 964,
+        Kuwait = 965,
+        SaudiArabia = 966,
+        UnitedArabEmirates = 971,
+        Israel = 972,
+        Qatar = 974,
+        Iran = 981,
+        // the text run marks (Segment2.Limit): no number of theirs reaches a file; fresh single bits above the sides and the country codes
+        Hidden = 0x0400,
+        LineBreak = 0x0800,
+        SuperScript = 0x1000,
+        Extended = 0x2000
+}
 
 internal enum FillKind2
 {
@@ -471,8 +635,49 @@ internal interface IColorStyle
         Justify = 6,
         Left = 7,
         Right = 8,
-        Top = 9
-    }
+        Top = 9,
+        // the callers' numbered names alias the placeholders of the same number
+        Item000 = Kind0,
+        Item007 = 7,
+        Item008 = 8,
+        Item009 = 9,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        beziertab = 10,
+        beziertb = 11,
+        BottomLeft = 12,
+        BottomRight = 13,
+        CheckBox = 14,
+        Default = 15,
+        DistributedIndent = 16,
+        DownArrow = 17,
+        ExplosionBack1 = 18,
+        ExplosionBack2 = 19,
+        ExplosionBack3 = 20,
+        Horizontal = 21,
+        HorizontalStacked = 22,
+        JustifyLow = 23,
+        LeftArrow = 24,
+        LeftCenter = 25,
+        LeftIndent = 26,
+        ListBox = 27,
+        None = 28,
+        OptionButton = 29,
+        RightCenter = 30,
+        RightIndent = 31,
+        Stacked = 32,
+        Standard = 33,
+        Start = 34,
+        ThaiDistributed = 35,
+        TopLeft = 36,
+        TopRight = 37,
+        trej = 38,
+        UpArrow = 39,
+        Vertical = 40,
+        Vertical270 = 41,
+        Vertical90 = 42,
+        VerticalFarEast = 43,
+        VerticalStacked = 44
+}
 
     internal enum OperandKind2 : int
     {
@@ -546,7 +751,31 @@ internal enum ValueKind4 : int
     Union = 0x04,
     Array = 0x05,
     TextArray = 0x06,
-    Other = TextArray
+    Other = TextArray,
+    // CellFormat3 passes Text where its twin TextBlock2 passes (ValueKind4)2
+    Text = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AreaReference = 7,
+    Bubble = 8,
+    CellReference = 9,
+    Constant = 10,
+    Date = 11,
+    DateTime = 12,
+    Formula = 13,
+    Fraction = 14,
+    General = 15,
+    List = 16,
+    NamedFormula = 17,
+    NamedRange = 18,
+    Number = 19,
+    Pending = 20,
+    Reference = 21,
+    Reference3D = 22,
+    Scatter = 23,
+    Scientific = 24,
+    Unknown = 25,
+    Unresolved = 26,
+    Values = 27
 }
 
 internal enum EventKind : int
@@ -717,7 +946,27 @@ internal enum RecordKind2 : int
     IntersectionAreaBorder = AddIn,
     Border = HorizontalDpi,
     ExternalNameBorder = Dde,
-    ExternalNameIntersectionBorder = Ole
+    ExternalNameIntersectionBorder = Ole,
+    // SpreadsheetPackageWriter skips kinds other than Workbook, Url and File where its twin PackageWriter2 skips kinds other than Internal, Url and File
+    Workbook = Internal,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    alrf = 1005,
+    anlv = 1006,
+    AppendDataSourceRelationship = 1007,
+    Default = 1008,
+    ExternalPath = 1009,
+    ExternalWorkbook = 1010,
+    File = 1011,
+    FileWithLocation = 1012,
+    Linked = 1013,
+    Local = 1014,
+    MergeDataSourceRelationship = 1015,
+    Normal = 1016,
+    Same = 1017,
+    Self = 1018,
+    SelfReference = 1019,
+    Tabs = 1020,
+    Url = 1021
 }
 
 /// <summary>
@@ -1221,15 +1470,50 @@ internal enum AnchorKind2 : int
     TopLeft,
     TopRight,
     BottomLeft,
-    BottomRight
+    BottomRight,
+    // the axis sides: AxisScaleSolver.9 and ArrayConstantReader.9 are one routine (its mirror switch turns Left/Start, Top/InsideStart,
+    // Bottom/InsideEnd, Right/End into their opposites); CellRenderer3.13 takes 0 to 3 as the sides and 0 and 1 as the start side,
+    // so they take 0 to 3 in the order of that switch
+    Left = 0,
+    Start = 0,
+    Top = 1,
+    InsideStart = 1,
+    Bottom = 2,
+    InsideEnd = 2,
+    Right = 3,
+    End = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Far = 4,
+    Near = 5
 }
 
     internal enum Orientation2
     {
         Horizontal,
         Vertical,
-        Both
-    }
+        Both,
+        // the callers' numbered names alias the placeholders of the same number
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        // the date axis type: LabelRenderer.11 tests by number ((Orientation2)2) what its twin CellRenderer3.11 names Time; the sibling layouts test it as Date/TimeScale
+        Date = 2,
+        Time = 2,
+        TimeScale = 2,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        Auto = 3,
+        Automatic = 4,
+        Category = 5,
+        Column = 6,
+        Custom = 7,
+        Depth = 8,
+        Logarithmic = 9,
+        Radial = 10,
+        Row = 11,
+        Standard = 12,
+        // MellaRio.Wpf.17 tests Value where its twin DrawingUtils tests Logarithmic
+        Value = 9
+}
 
 internal enum SliceStyle
 {
@@ -1242,8 +1526,41 @@ internal enum SliceStyle
     {
         Kind0,
         Kind1,
-        Kind2
-    }
+        Kind2,
+        // the callers' numbered names alias the placeholders of the same number
+        Value0 = Kind0,
+        Value1 = Kind1,
+        Value2 = Kind2,
+        // the pivot cache item kinds: MessageFrame tests by number (1 attribute list, 3 piece collection, 5 error value) what its twin SheetRecordReader2.3 names as it builds the same objects
+        Attributes = 1,
+        Pieces = 3,
+        Error = 5,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        Auto = 6,
+        Automatic = 7,
+        BianryValue = 8,
+        Boolean = 9,
+        Cursor = 10,
+        Custom = 11,
+        DATA = 12,
+        Double = 13,
+        Empty = 14,
+        ENCODING = 15,
+        FitToPage = 16,
+        Fixed = 17,
+        FORMULA = 18,
+        General = 19,
+        Manual = 20,
+        Maximum = 21,
+        Number = 22,
+        Numeric = 23,
+        Percent = 24,
+        Period = 25,
+        Scaled = 26,
+        Text = 27,
+        WhiteFontColor = 28,
+        Zoom = 29
+}
 
     internal enum BlockTable2
     {
@@ -1298,7 +1615,28 @@ internal enum AlignmentKind : int
     Kind4 = 4,
     Kind7 = 7,
     Kind3 = 3,
-    Kind2 = 2
+    Kind2 = 2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    Value4 = Kind4,
+    Value7 = Kind7,
+    // Value5 and Value6: the value each name carries (Formatter.ToSideKind lists Value0 to Value7 as distinct cases)
+    Value5 = 5,
+    Value6 = 6,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Center = 8,
+    CenterAcrossSelection = 9,
+    Default = 10,
+    Distributed = 11,
+    Fill = 12,
+    General = 13,
+    Justify = 14,
+    Left = 15,
+    Right = 16,
+    Superscript = 17
 }
 
 internal enum BorderSide

@@ -1,7 +1,8 @@
 internal enum NumberFormatKind : int
 {
     /// <summary>
-    /// This enum has fifteen codes, 0 to 14.
+    /// Kind0 to Kind14 are fifteen codes, 0 to 14; the callers' names after them alias a KindN or take
+    /// fresh values from 15 up.
     /// </summary>
     Kind0 = 0,
     Kind1 = 1,
@@ -17,5 +18,41 @@ internal enum NumberFormatKind : int
     Kind11 = 11,
     Kind12 = 12,
     Kind13 = 13,
-    Kind14 = 14
+    Kind14 = 14,
+    // pivot item types, read from the file (BiffRecord2 casts them): ECMA-376 ST_ItemType order, the order of SheetRecordWriter.2's subtotal switch; CellRangeScanner.3 takes 13 as the grand total
+    Data = Kind0,
+    Default = Kind1,
+    Sum = Kind2,
+    CountA = Kind3,
+    Average = Kind4,
+    Max = Kind5,
+    Min = Kind6,
+    Product = Kind7,
+    Count = Kind8,
+    StdDev = Kind9,
+    StdDevP = Kind10,
+    Var = Kind11,
+    VarP = Kind12,
+    Grand = Kind13,
+    GrandTotal = Kind13,
+    Blank = Kind14,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Accounting = 15,
+    Boolean = 16,
+    Currency = 17,
+    Custom = 18,
+    Date = 19,
+    DateTime = 20,
+    Duration = 21,
+    Fraction = 22,
+    General = 23,
+    Hidden = 24,
+    None = 25,
+    Number = 26,
+    Percentage = 27,
+    Scientific = 28,
+    Special = 29,
+    Subtotal = 30,
+    Text = 31,
+    Time = 32
 }

@@ -1,5 +1,6 @@
 /// <summary>
-/// Implicit values 0 to 27 in declaration order.
+/// Value0 to Value27 take the implicit values 0 to 27 in declaration order; the callers' names after
+/// them alias a ValueN or have their values written out.
 /// </summary>
 internal enum OptionKind2
 {
@@ -30,5 +31,42 @@ internal enum OptionKind2
 	Value24,
 	Value25,
 	Value26,
-	Value27
+	Value27,
+	// colour transforms: EntryList4 applies them in this order, 0 to 27 (the writer's SetAlpha uses 2 for the alpha ColorParser
+	// reads, and writes 23 and 24 as elements without a value, as Gamma and InverseGamma take none); the short names alias them
+	Tint = Value0,
+	Shade = Value1,
+	Alpha = Value2,
+	AlphaModulation = Value3,
+	AlphaOffset = Value4,
+	Red = Value5,
+	RedModulation = Value6,
+	RedOffset = Value7,
+	Green = Value8,
+	GreenModulation = Value9,
+	GreenOffset = Value10,
+	Blue = Value11,
+	BlueModulation = Value12,
+	BlueOffset = Value13,
+	Hue = Value14,
+	HueModulation = Value15,
+	HueOffset = Value16,
+	Saturation = Value17,
+	SaturationModulation = Value18,
+	SaturationOffset = Value19,
+	Luminance = Value20,
+	LuminanceModulation = Value21,
+	LuminanceOffset = Value22,
+	Gamma = Value23,
+	InverseGamma = Value24,
+	Complement = Value25,
+	Grayscale = Value26,
+	Inverse = Value27,
+	Gray = Value26,
+	Sat = Value17,
+	Lum = Value20,
+	LumMod = Value21,
+	LumOff = Value22,
+	// Excel_Biff_StructureSave's option: no number of it reaches a file; a fresh value
+	ImageFontsStyle = 28
 }

@@ -1,5 +1,6 @@
 /// <summary>
-/// This enum has eight contiguous codes, 0 to 7.
+/// Level0 to Level7 are eight contiguous codes, 0 to 7; the callers' names after them take fresh
+/// values from 8 up.
 /// </summary>
 internal enum ProtectionLevel : int
 {

@@ -38,7 +38,7 @@ internal partial class RichTextLayout
             line = (TextLayout2)Lines[lineIndex];
             index = 0;
             left = line.Descent;
-            runs = line.Runs.GetEnumerator();
+            runs = line.Positions.GetEnumerator();
             try
             {
                 while (runs.MoveNext())
@@ -74,7 +74,7 @@ internal partial class RichTextLayout
                         }
                         font = FontCache.GetCached(run.Owner.Token.FontName(), size, style);
                         x = MaxLineExtent - (run.X + run.Y) * (float)scales[1] - index * line.Spacing - 2f;
-                        element = new TextElement2(font.ToDescriptor(), color, new PointF(x, line.Top - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
+                        element = new TextElement2(font.ToDescriptor(), color, new PointF(x, line.Offset - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
                     }
                     else
                     {
@@ -87,7 +87,7 @@ internal partial class RichTextLayout
                                 size *= 0.6f;
                             }
                             font = FontCache.GetCached(run.Owner.Token.FontName(), size, style);
-                            element = new TextElement2(font.ToDescriptor(), color, new PointF(x * (float)scales[0] + index * line.Spacing, line.Top - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
+                            element = new TextElement2(font.ToDescriptor(), color, new PointF(x * (float)scales[0] + index * line.Spacing, line.Offset - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
                             if (Measurer.UsesRatioSpacing())
                             {
                                 element.SetSpacing(run.Y / run.Z);
@@ -105,7 +105,7 @@ internal partial class RichTextLayout
                                 size *= 0.6f;
                             }
                             font = FontCache.GetCached(run.Owner.Token.FontName(), size, style);
-                            element = new TextElement2(font.ToDescriptor(), color, new PointF(left, line.Top - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
+                            element = new TextElement2(font.ToDescriptor(), color, new PointF(left, line.Offset - line.Ascent * (float)scales[1]), text, run.Owner.Token.IsSuperscript(), run.Owner.Token.IsSubscript());
                             if (Measurer is ChartImageExporter2)
                             {
                                 bounds = element.GetBounds();
@@ -296,7 +296,7 @@ internal partial class RichTextLayout
         while (segments.Count > 0)
         {
             TextLayout2 line = new TextLayout2(segments, Lines.Count == 0, PrimaryExtent - range.Zoom(), Alignment, range, this.scales, top);
-            top -= line.Height * 96f / 72f;
+            top -= line.ScaledHeight * 96f / 72f;
             Lines.Add(line);
         }
 
@@ -306,12 +306,12 @@ internal partial class RichTextLayout
             while (lines.MoveNext())
             {
                 TextLayout2 line = (TextLayout2)lines.Current;
-                if (MaxLineExtent < line.Width)
+                if (MaxLineExtent < line.ScaledWidth)
                 {
-                    MaxLineExtent = line.Width;
+                    MaxLineExtent = line.ScaledWidth;
                 }
 
-                TotalExtent += line.Height;
+                TotalExtent += line.ScaledHeight;
             }
         }
         finally
@@ -427,15 +427,15 @@ internal partial class RichTextLayout
         for (int index = Lines.Count - 1; index >= 0; index--)
         {
             TextLayout2 line = (TextLayout2)Lines[index];
-            line.Top -= offset;
-            offset += line.Height;
+            line.Offset -= offset;
+            offset += line.ScaledHeight;
             ItemKind alignment = Alignment;
             switch (alignment)
             {
                 case ItemKind.Center:
                 case ItemKind.Middle:
                 {
-                    line.Descent = (MaxLineExtent - line.Width) / 2f;
+                    line.Descent = (MaxLineExtent - line.ScaledWidth) / 2f;
                     break;
                 }
 
@@ -443,9 +443,9 @@ internal partial class RichTextLayout
                 {
                     line.Descent = 1f;
                     MaxLineExtent = PrimaryExtent / 96f * 72f * (float)scales[0];
-                    if (line.Runs.Count >= 2)
+                    if (line.Positions.Count >= 2)
                     {
-                        line.Spacing = (MaxLineExtent - 2f - line.Width) / (line.Runs.Count - 1);
+                        line.Spacing = (MaxLineExtent - 2f - line.ScaledWidth) / (line.Positions.Count - 1);
                     }
 
                     if (line.Spacing >= 0f && index == Lines.Count - 1)
@@ -464,7 +464,7 @@ internal partial class RichTextLayout
 
                 case ItemKind.Right:
                 {
-                    line.Descent = MaxLineExtent - line.Width - 1f - range.Zoom();
+                    line.Descent = MaxLineExtent - line.ScaledWidth - 1f - range.Zoom();
                     break;
                 }
             }

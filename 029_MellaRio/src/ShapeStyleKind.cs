@@ -1,5 +1,6 @@
 /// <summary>
-/// This enum covers values 0 to 9 only. Casting any other int gives an unnamed value.
+/// Style0 to Style9 cover 0 to 9; the callers' names after them alias a StyleN or take fresh values
+/// from 10 up.
 /// </summary>
 internal enum ShapeStyleKind : int
 {
@@ -23,4 +24,48 @@ internal enum ShapeStyleKind : int
     Left = Style7,
     Right = Style8,
     Top = Style9,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ANGLE = 10,
+    Bar = 11,
+    BottomLeft = 12,
+    BottomRight = 13,
+    Chevron = 14,
+    Custom = 15,
+    Default = 16,
+    DIAGRAM = 17,
+    Diamond = 18,
+    DoubleChevron = 19,
+    Ellipse = 20,
+    Far = 21,
+    Hexagon = 22,
+    Indent = 23,
+    JustifyDistributed = 24,
+    JustifyLeft = 25,
+    JustifyPadded = 26,
+    JustifyRight = 27,
+    LeftIndent = 28,
+    LeftJustified = 29,
+    LeftPadded = 30,
+    LINEAR = 31,
+    MEASURE = 32,
+    Middle = 33,
+    Near = 34,
+    None = 35,
+    Octagon = 36,
+    Open = 37,
+    Oval = 38,
+    Parallelogram = 39,
+    Rectangle = 40,
+    RightIndent = 41,
+    RightJustified = 42,
+    RightPadded = 43,
+    RoundRect = 44,
+    Star = 45,
+    Stealth = 46,
+    TopLeft = 47,
+    TopRight = 48,
+    Trapezoid = 49,
+    Triangle = 50,
+    VerticalFar = 51,
+    VerticalNear = 52
 }

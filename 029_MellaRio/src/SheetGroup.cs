@@ -26,7 +26,7 @@ internal class SheetGroup : CellStyle9
 	{
 		ArrayList arrayList = new ArrayList();
 		Alignment5 mode = Mode();
-		Mode(Alignment5.const_2);
+		SetMode(Alignment5.const_2);
 		int num = StartX();
 		int num2 = StartY();
 		int num3 = EndX();
@@ -75,7 +75,7 @@ internal class SheetGroup : CellStyle9
 				int num20 = item.EndY();
 				if ((num17 > num || (num17 == num && num18 >= num2)) && (num19 > num3 || (num19 == num3 && num20 >= num4)))
 				{
-					item.Mode(Alignment5.const_2);
+					item.SetMode(Alignment5.const_2);
 					int num21 = item.ComputeTotalExtent();
 					int num22 = item.ComputeBaseline();
 					int num23 = item.ComputeStartPixels();

@@ -49,10 +49,10 @@ internal class TextRunRenderer : DrawableElement
     {
       FontCache font = this.GetFont(run);
 
-      System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.Token.TextColor().R, run.Token.TextColor().G, run.Token.TextColor().B);
+      System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.Token.Color().R, run.Token.Color().G, run.Token.Color().B);
       run.Text = run.Text.Replace('\r', ' ');
       TextElement2 element = new TextElement2(font.ToDescriptor(), color, new System.Drawing.PointF(location.X, location.Y - font.Descent2), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
-      element.Underline = (int)run.Token.UnderlineType();
+      element.Underline = (int)run.Token.UnderlineKind();
       ((PaintTarget)group).Add((ChartPageData)element);
     }
   }
@@ -60,8 +60,8 @@ internal class TextRunRenderer : DrawableElement
   private FontCache GetFont
   (Segment2 run)
   {
-    float size = (float)System.Math.Max(1, run.Token.FontSize());
-    System.Drawing.FontStyle style = (((run.Token.IsBold() ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular) | (run.Token.IsItalic() ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular)) | (run.Token.IsStrikeout() ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular)) | ((int)run.Token.UnderlineType() != 0 ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
+    float size = (float)System.Math.Max(1, run.Token.IntegerSize());
+    System.Drawing.FontStyle style = (((run.Token.IsBold() ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular) | (run.Token.IsItalic() ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular)) | (run.Token.IsStrikeout() ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular)) | ((int)run.Token.UnderlineKind() != 0 ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
 
     return FontCache.GetCached(run.Token.FontName(), size, style);
   }

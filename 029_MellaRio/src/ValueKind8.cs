@@ -1,5 +1,5 @@
 /// <summary>
-/// Values run 0 to 6 without gaps. default(ValueKind8) is Kind0.
+/// Kind0 to Kind6 run 0 to 6 without gaps. default(ValueKind8) is Kind0.
 /// </summary>
 internal enum ValueKind8
 {
@@ -24,5 +24,43 @@ internal enum ValueKind8
     String,
     Other,
     Empty = Blank,
-    Text = String
+    Text = String,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    Value4 = Kind4,
+    Value5 = Kind5,
+    Value6 = Kind6,
+    // FormulaCell.2 also sets 7 and 8 (numbers past the placeholders)
+    Value7 = 7,
+    Value8 = 8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Array = 1009,
+    Between = 1010,
+    BoolErrRecord = 1011,
+    Cell = 1012,
+    Custom = 1013,
+    Date = 1014,
+    Descending = 1015,
+    Drawing = 1016,
+    EditTime = 1017,
+    Ememo = 1018,
+    General = 1019,
+    Image = 1020,
+    Integer = 1021,
+    NegativeNumber = 1022,
+    None = 1023,
+    NotBetween = 1024,
+    NumberRecord = 1025,
+    qyo = 1026,
+    qyp = 1027,
+    qyt = 1028,
+    Range = 1029,
+    Reference = 1030,
+    RevisionNumber = 1031,
+    SparkLine = 1032,
+    StringRecord = 1033,
+    Unspecified = 1034
 }

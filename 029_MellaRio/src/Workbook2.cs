@@ -708,7 +708,7 @@ internal partial class Workbook2
             while (writeQueue.Remaining > 0)
             {
                 Cell cell = writeQueue.Dequeue();
-                if (cell.ValueKind2 != FillMode3.Formula || cell.Mode() == 2)
+                if (cell.ValueKind2() != FillMode3.Formula || cell.Mode() == 2)
                     continue;
                 try
                 {
@@ -768,7 +768,7 @@ internal partial class Workbook2
                 for (int k = 0; k < track.Count(); k++)
                 {
                     Cell cell = track.GetEvent(k);
-                    if (cell.ValueKind2 != FillMode3.Formula || cell.Mode() == 2)
+                    if (cell.ValueKind2() != FillMode3.Formula || cell.Mode() == 2)
                         continue;
                     try
                     {

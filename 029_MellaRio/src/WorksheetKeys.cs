@@ -282,7 +282,41 @@ internal enum ElementKind
     Element1,
     Element2,
     Element3,
-    Element4
+    Element4,
+    // ChartView makes the x axis, title, y axis and legend layouts with (ElementKind)0 to 3; LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.11 names (0/2 category, 1/3 value)
+    XAxis = 0,
+    Title = 1,
+    YAxis = 2,
+    Legend = 3,
+    PrimaryCategory = 0,
+    PrimaryValue = 1,
+    SecondaryCategory = 2,
+    SecondaryValue = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 5,
+    Automatic = 6,
+    Bar = 7,
+    Category = 8,
+    CornerBar = 9,
+    Custom = 10,
+    Edge = 11,
+    Horizontal = 12,
+    HorizontalBar = 13,
+    Line = 14,
+    Origin = 15,
+    PercentStacked = 16,
+    Rotated270 = 17,
+    Rotated90 = 18,
+    RulerLeft = 19,
+    RulerTop = 20,
+    SecondaryHorizontal = 21,
+    Series = 22,
+    Stacked = 23,
+    StackedBar = 24,
+    Value = 25,
+    VerticalBar = 26,
+    ZAxis = 27,
+    Zero = 28
 }
 
 /// <summary>
@@ -356,7 +390,57 @@ internal enum Session
     State31 = 0x1a,
     State32 = 0x1b,
     State33 = 0x1c,
-    State34 = 30
+    State34 = 30,
+    // the workbook file formats: FormatDetector.LoadWorkbookFromStream names what its twin SpreadsheetUtilities.DetectDocumentType
+    // returns by number, in the same order (compound file 5; zip package 6, its extensions 7, 8, 9, 16 and the two for 14;
+    // byte-order mark 15; the two closing extension tests 1 and 11); Workbook2 loads a compound workbook as Excel97
+    Xls = 5,
+    Excel97 = 5,
+    Biff8 = 5,
+    Kind5 = 5,
+    Xlsx = 6,
+    Xlsm = 7,
+    Xltx = 8,
+    Xltm = 9,
+    Xlsb = 14,
+    Xlam = 16,
+    Csv = 15,
+    Html = 1,
+    Xml = 11,
+    // PackageWriter2 starts at Excel2007 and leaves the workbook in it after writing the package, where Workbook2 starts at Xlsx
+    Excel2007 = 6,
+    // the older binary formats: FormatDetector names them by their BOF versions; Excel2 to Excel4 are the same formats
+    Biff2 = 256,
+    Excel2 = 256,
+    Biff3 = 257,
+    Excel3 = 257,
+    Biff4 = 258,
+    Excel4 = 258,
+    Biff5 = 259,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Excel2010 = 260,
+    Version2010 = 260,
+    Excel2013 = 261,
+    Version2013 = 261,
+    Compact = 262,
+    Default = 263,
+    Document = 264,
+    Drawing = 265,
+    Ods = 266,
+    Ots = 267,
+    Outline = 268,
+    Pdf = 269,
+    Presentation = 270,
+    RotatedListWithHeaders = 271,
+    Spreadsheet = 272,
+    Tabular = 273,
+    Text = 274,
+    Unknown = 275,
+    xv = 276,
+    xw = 277,
+    xx = 278,
+    xy = 279,
+    Xps = 280
 }
 
 internal enum StrikeMode
@@ -430,7 +514,39 @@ internal enum Alignment5
 {
     Near,
     Center,
-    Far
+    Far,
+    // const_N: the value N its name carries
+    const_0 = 0,
+    const_1 = 1,
+    const_2 = 2,
+    // the shape placements: SheetXmlWriter7.2/7.4/7.5 are one routine (mode 0 / None / General writes both VML client-data marks,
+    // 0 or Move / None or Stretch / General or Left the second); BiffSheetReader.3 sets 1 where the mode is not 2; SheetGroup and its
+    // twin CellStyle9.6 take const_0 / FreeFloating for the twip-rectangle case; CellStyle9.3 sets Absolute, OneCell, TwoCell alike
+    None = 0,
+    General = 0,
+    FreeFloating = 0,
+    Absolute = 0,
+    Move = 1,
+    Stretch = 1,
+    Left = 1,
+    OneCell = 1,
+    MoveAndSize = 2,
+    TwoCell = 2,
+    // CellStyle9.2 switches to Relative for the cell-based values as its twin CellStyle9.6 switches to MoveAndSize
+    Relative = 2,
+    // the print-comments setting: WorksheetXmlWriter writes it unless it is 1, its twin SheetXmlWriter9.5 unless it is Vertical, the
+    // readers' defaults are Default and Top; InPlace and AtEnd after None in the order of ECMA-376 ST_CellComments (none, asDisplayed, atEnd)
+    Default = 1,
+    Top = 1,
+    Vertical = 1,
+    InPlace = 1,
+    AtEnd = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AddWidth = 3,
+    Fixed = 4,
+    List = 5,
+    NoAdjust = 6,
+    NoUse = 7
 }
 
 internal interface CountSourceBase
@@ -623,6 +739,49 @@ internal enum ColorIndexKind
     /// Index255 stands apart from the 136 to 175 block.
     /// </summary>
     Index255 = 0xff,
+    // the callers' numbered names alias the placeholders of the same number
+    Preset136 = Index136,
+    Preset137 = Index137,
+    Preset138 = Index138,
+    Preset139 = Index139,
+    Preset140 = Index140,
+    Preset141 = Index141,
+    Preset142 = Index142,
+    Preset143 = Index143,
+    Preset144 = Index144,
+    Preset145 = Index145,
+    Preset146 = Index146,
+    Preset147 = Index147,
+    Preset148 = Index148,
+    Preset149 = Index149,
+    Preset150 = Index150,
+    Preset151 = Index151,
+    Preset152 = Index152,
+    Preset153 = Index153,
+    Preset154 = Index154,
+    Preset155 = Index155,
+    Preset156 = Index156,
+    Preset157 = Index157,
+    Preset158 = Index158,
+    Preset159 = Index159,
+    Preset160 = Index160,
+    Preset161 = Index161,
+    Preset162 = Index162,
+    Preset163 = Index163,
+    Preset164 = Index164,
+    Preset165 = Index165,
+    Preset166 = Index166,
+    Preset167 = Index167,
+    Preset168 = Index168,
+    Preset169 = Index169,
+    Preset170 = Index170,
+    Preset171 = Index171,
+    Preset172 = Index172,
+    Preset173 = Index173,
+    Preset174 = Index174,
+    Preset175 = Index175,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Automatic = 256
 }
 
 internal enum LogicalOperator
@@ -808,7 +967,41 @@ internal enum ValueKind3
     AutoMinimum = AutoMin,
     AutomaticMaximum = AutoMax,
     AutomaticMax = AutoMax,
-    AutoMaximum = AutoMax
+    AutoMaximum = AutoMax,
+    // the conditional-format rule types: FormulaCell.2 numbers them as its twin FormulaCell3 numbers RecordKind (the file rule type 1/2 read as 0/1, the formula builder 5..16, as RecordKind takes them since MR75); ValueConverter2.3 and RecordWriter4.3 name them
+    CellIs = 0,
+    CellValue = 0,
+    Expression = 1,
+    ColorScale = 2,
+    DataBar = 3,
+    IconSet = 4,
+    Top10 = 5,
+    UniqueValues = 6,
+    DuplicateValues = 7,
+    ContainsText = 8,
+    NotContainsText = 9,
+    BeginsWith = 10,
+    EndsWith = 11,
+    ContainsBlanks = 12,
+    NotContainsBlanks = 13,
+    ContainsErrors = 14,
+    NotContainsErrors = 15,
+    TimePeriod = 16,
+    AboveAverage = 17,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Blank = 18,
+    Boolean = 19,
+    Date = 20,
+    Error = 21,
+    Float = 22,
+    FloatOneSkip = 23,
+    FloatPair = 24,
+    FloatPairWithSkip = 25,
+    General = 26,
+    IntegerWithSkip = 27,
+    Nothing = 28,
+    Text = 29,
+    Time = 30
 }
 
 internal enum ArrangementKind
@@ -818,7 +1011,14 @@ internal enum ArrangementKind
     Kind2,
     Kind3,
     Kind4,
-    Kind5
+    Kind5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    DayMonthYear = 6,
+    DayYearMonth = 7,
+    MonthDayYear = 8,
+    MonthYearDay = 9,
+    YearDayMonth = 10,
+    YearMonthDay = 11
 }
 
 internal enum StreamKind
@@ -1176,7 +1376,27 @@ internal enum ChartKind
     Kind0,
     Kind1,
     Kind2,
-    Kind3
+    Kind3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    // ValueConverter2.3 ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.4 sets (ChartKind)2 where its twin ArrayConstantReader.4 sets Standard; the error-bar tests that LabelLayout.5/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7,
+    Standard = 2,
+    None = 2,
+    Hidden = 2,
+    Horizontal = 2,
+    Value = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Both = 8,
+    Line = 9,
+    Minus = 10,
+    Plus = 11
 }
 
 /// <summary>
@@ -1264,7 +1484,21 @@ internal enum ChangeFlag : uint
     Bit9 = 0x200,
     Bit10 = 0x400,
     Bit11 = 0x800,
-    Bit12 = 0x1000
+    Bit12 = 0x1000,
+    // the callers' names: nothing numbers them and no number of theirs reaches a file; they take the free single bits Bit0 to Bit11
+    // (so All still covers them) in the order CellStyle8's merge tests them, Width last
+    Border = Bit0,
+    Indentation = Bit1,
+    Italic = Bit2,
+    Bold = Bit3,
+    Font = Bit4,
+    Wrapped = Bit5,
+    Shrink = Bit6,
+    Merged = Bit7,
+    Value = Bit8,
+    WidthUnits = Bit9,
+    Name = Bit10,
+    Width = Bit11
 }
 
 internal enum FillInfo
@@ -1297,7 +1531,37 @@ internal enum BorderKind
     Kind18,
     Kind19,
     Kind20,
-    Kind21
+    Kind21,
+    // the callers' numbered names alias the placeholders of the same number
+    Border0 = Kind0,
+    Border1 = Kind1,
+    Border2 = Kind2,
+    Border3 = Kind3,
+    Border4 = Kind4,
+    Border5 = Kind5,
+    Border6 = Kind6,
+    Border7 = Kind7,
+    Border8 = Kind8,
+    Border9 = Kind9,
+    Border10 = Kind10,
+    Border11 = Kind11,
+    Border12 = Kind12,
+    Border13 = Kind13,
+    Border14 = Kind14,
+    Border15 = Kind15,
+    Border16 = Kind16,
+    Border17 = Kind17,
+    Border18 = Kind18,
+    Border19 = Kind19,
+    Border20 = Kind20,
+    // the data-validation error styles: RecordParser.3 reads them from the DV record bits (MS-XLS DV errStyle 0 stop, 1 warning, 2 information)
+    Stop = 0,
+    Warning = 1,
+    Information = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 22,
+    Default = 23,
+    None = 24
 }
 
 internal enum LayoutMode2
@@ -1307,7 +1571,24 @@ internal enum LayoutMode2
     Mode2,
     Mode3,
     Mode4,
-    Mode5
+    Mode5,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Mode0,
+    Value1 = Mode1,
+    Value2 = Mode2,
+    Value3 = Mode3,
+    Value4 = Mode4,
+    Value5 = Mode5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 6,
+    Center = 7,
+    Corner = 8,
+    Default = 9,
+    Floating = 10,
+    Left = 11,
+    NotDocked = 12,
+    Right = 13,
+    Top = 14
 }
 
 internal enum DashStyleKind

@@ -977,7 +977,7 @@ string textValue="";
 writer.WriteStartElement("");
 ContentNode node=comment.rkf();
 Alignment5 mode=node.Mode();
-node.Mode(Alignment5.General);
+node.SetMode(Alignment5.General);
 writer.WriteAttributeString("","",null,comment.rkn()?"":"");
 writer.WriteAttributeString("","ref",null,textValue);
 writer.WriteAttributeString("","defaultWidth",null,FormulaReferenceHelper.FormatScaledValue(node.GetFormat().rfs(),node.GetView().atzc().efl()));

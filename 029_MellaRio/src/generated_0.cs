@@ -723,7 +723,34 @@ internal enum DataType2
     Type2,
     Type3,
     Type4,
-    Type5
+    Type5,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Type0,
+    Value1 = Type1,
+    Value2 = Type2,
+    Value3 = Type3,
+    Value4 = Type4,
+    Value5 = Type5,
+    // how many values a piece holds: spr36 tests by number (0 three, 1 four, 2 five, 3 two, 4 six, 5 one) what its twin SheetXmlWriter3.3 names
+    Triple = Type0,
+    Quad = Type1,
+    Quint = Type2,
+    Pair = Type3,
+    Full = Type4,
+    Single = Type5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Blank = 6,
+    Boolean = 7,
+    Date = 8,
+    Error = 9,
+    Exponential = 10,
+    Linear = 11,
+    Logarithmic = 12,
+    MovingAverage = 13,
+    Number = 14,
+    Polynomial = 15,
+    Power = 16,
+    Text = 17
 }
 
 internal enum PrintScale
@@ -755,7 +782,26 @@ internal enum TextAlign
     Align2,
     Align3,
     Align4,
-    Align5
+    Align5,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = None,
+    Value1 = Align1,
+    Value2 = Align2,
+    Value3 = Align3,
+    // LayoutNode and ChartSeriesGroup set Left where their twin ChartSeries2 sets Value0 (the marker line of kind 60)
+    Left = None,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Automatic = 6,
+    Center = 7,
+    Custom = 8,
+    Default = 9,
+    General = 10,
+    Gradient = 11,
+    Parent = 12,
+    Pattern = 13,
+    Picture = 14,
+    Solid = 15,
+    Texture = 16
 }
 
 internal enum ChartType3
@@ -775,7 +821,26 @@ internal enum ChartType3
     Type12,
     Type13,
     Type14,
-    Type15
+    Type15,
+    // cell format extension keys, read from the file (RecordParser4.13 casts them and reads 4-5, 7-11, 13 as colours and 6 as a gradient): MS-XLS ExtProp extType; the other spellings alias them
+    ForeColor = Type4,
+    ForegroundColor = Type4,
+    FillColor = Type4,
+    BackColor = Type5,
+    BackgroundColor = Type5,
+    FillBackColor = Type5,
+    Gradient = Type6,
+    TopBorderColor = Type7,
+    BottomBorderColor = Type8,
+    LeftBorderColor = Type9,
+    RightBorderColor = Type10,
+    DiagonalBorderColor = Type11,
+    TextColor = Type13,
+    FontColor = Type13,
+    FontScheme = Type14,
+    Indent = Type15,
+    // EntryCollection5's underline key: neither the reader's table nor the spec gives it a code; a fresh value
+    Underline = 16
 }
 
 /// <summary>
