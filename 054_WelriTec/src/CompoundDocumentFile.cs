@@ -729,8 +729,8 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 	private void UpdateSectionFormat()
 	{
 		this.sectionFormat = new BinarySectionFormat(this.Cursor.GetItem());
-		this.CurrentSectionFormat.SetHasChanges(this.Context.Styles.PropertyTable.rcb());
-		this.CurrentSectionFormat.SetDefaultTabStop(this.Context.Styles.PropertyTable.rby());
+		this.CurrentSectionFormat.SetHasChanges(this.Context.Styles.PropertyTable.HasChanges());
+		this.CurrentSectionFormat.SetDefaultTabStop(this.Context.Styles.PropertyTable.DefaultTabStop());
 	}
 
 	private void LoadStyles()

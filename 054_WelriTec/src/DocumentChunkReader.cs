@@ -480,7 +480,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                     else
                         type = WordChunkType.ParagraphEnd;
                 }
-                else if (Array.BinarySearch<int>(Context.Styles.CharacterPositions.fkr(), CurrentCp) > 0
+                else if (Array.BinarySearch<int>(Context.Styles.CharacterPositions.GetOffsets(), CurrentCp) > 0
                     && CurrentCp != Context.Model.onr())
                 {
                     type = WordChunkType.SectionEnd;
@@ -563,7 +563,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                     else
                         type = WordChunkType.ParagraphEnd;
                 }
-                else if (Array.BinarySearch<int>(Context.Styles.CharacterPositions.fkr(), CurrentCp) > 0
+                else if (Array.BinarySearch<int>(Context.Styles.CharacterPositions.GetOffsets(), CurrentCp) > 0
                     && CurrentCp != Context.Model.onr())
                 {
                     type = WordChunkType.SectionEnd;
@@ -598,7 +598,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (PieceDescriptors is ImageCursor)
             return WordChunkType.Text;
 
-        int[] positions = Context.Navigator.peh().CharacterPositions.fkr();
+        int[] positions = Context.Navigator.peh().CharacterPositions.GetOffsets();
         int cp = 0;
         TableRowCursor rowCursor = PieceDescriptors as TableRowCursor;
         HeaderCursor headerCursor = PieceDescriptors as HeaderCursor;

@@ -4,7 +4,7 @@ using System;
 class EntryTable:BinaryIoHelper {
 
   private uint[] offsets;
-  private TableEntry[] entries;
+  private PieceTableEntry[] entries;
 
   internal EntryTable() {
   }
@@ -13,21 +13,21 @@ class EntryTable:BinaryIoHelper {
     : base(data) {
   }
 
-  internal override void Load(byte[] data) {
+  internal override void LoadFromBytes(byte[] data) {
     int length = data.Length, count = (length - 4) / 12;
     this.offsets = new uint[count + 1];
-    this.entries = new TableEntry[count];
+    this.entries = new PieceTableEntry[count];
     int offsetBytes = (count + 1) * 4;
     Buffer.BlockCopy(data, 0, this.offsets, 0, offsetBytes);
     int position = offsetBytes;
     for (int index = 0; index < count; index++) {
-      this.entries[index] = new TableEntry();
+      this.entries[index] = new PieceTableEntry();
       this.entries[index].LoadFromBytesAt(data, position);
       position += 8;
     }
   }
 
-  internal override int WriteTo(
+  internal override int CopyToBuffer(
       byte[] buffer,
       int offset) {
     if (buffer == null) {
@@ -65,7 +65,7 @@ class EntryTable:BinaryIoHelper {
     return this.offsets;
   }
 
-  internal TableEntry[] Entries() {
+  internal PieceTableEntry[] Entries() {
     return this.entries;
   }
 
@@ -92,10 +92,10 @@ class EntryTable:BinaryIoHelper {
     if (count == EntryCount()) {
       return;
     }
-    this.entries = new TableEntry[count];
+    this.entries = new PieceTableEntry[count];
     this.offsets = new uint[count + 1];
     for (int index = 0, length = this.entries.Length; index < length; index++) {
-      this.entries[index] = new TableEntry();
+      this.entries[index] = new PieceTableEntry();
     }
   }
 }

@@ -5,7 +5,7 @@ using System.IO;
 internal class SectorIndex : BinaryIoHelper
 {
     private int[] rgOffsets;
-    private IndexEntry[] rgFontDir;
+    private SectionDescriptor[] rgFontDir;
 
     internal SectorIndex()
         : base()
@@ -30,7 +30,7 @@ internal class SectorIndex : BinaryIoHelper
     /// <summary>
     /// Gets the array of the entries
     /// </summary>
-    internal IndexEntry[] GetEntries()
+    internal SectionDescriptor[] GetEntries()
     {
         return this.rgFontDir;
     }
@@ -55,7 +55,7 @@ internal class SectorIndex : BinaryIoHelper
     /// <param name="data">The byte array to read data from</param>
     /// <param name="pos">Position to read from, must be zero</param>
     /// <param name="recordSize">Size of the record</param>
-    internal override void ReadBytes(byte[] data, int pos, int recordSize)
+    internal override void WriteRange(byte[] data, int pos, int recordSize)
     {
         if (data == null)
         {
@@ -85,7 +85,7 @@ internal class SectorIndex : BinaryIoHelper
         // Calculate array size to store array of the offsets
         int arrSize = (recordSize - 4) / 16;
         this.rgOffsets = new int[arrSize + 1];
-        this.rgFontDir = new IndexEntry[arrSize];
+        this.rgFontDir = new SectionDescriptor[arrSize];
 
         // Copy the offsets
         int count = (arrSize + 1) * 4;
@@ -95,7 +95,7 @@ internal class SectorIndex : BinaryIoHelper
         // Read the entries
         for (int i = 0; i < arrSize; i++)
         {
-            this.rgFontDir[i] = new IndexEntry(data, pos);
+            this.rgFontDir[i] = new SectionDescriptor(data, pos);
             pos = pos + 12;
         }
     }
@@ -121,7 +121,7 @@ internal class SectorIndex : BinaryIoHelper
     /// <param name="data">The byte array to write data into</param>
     /// <param name="pos">Position to write recordData to</param>
     /// <returns>Size of data written</returns>
-    internal override int WriteBytes(byte[] data, int pos)
+    internal override int CopyToBuffer(byte[] data, int pos)
     {
         if (data == null)
         {
@@ -167,11 +167,11 @@ internal class SectorIndex : BinaryIoHelper
         }
         if (number != this.Count)
         {
-            this.rgFontDir = new IndexEntry[number];
+            this.rgFontDir = new SectionDescriptor[number];
             this.rgOffsets = new int[number + 1];
             for (int i = 0; i < number; i++)
             {
-                this.rgFontDir[i] = new IndexEntry();
+                this.rgFontDir[i] = new SectionDescriptor();
             }
         }
     }

@@ -73,7 +73,8 @@ internal class CharacterPropertyPage : BinaryIoHelper
 		for (i = 0; i < block.GetCount(); i++)
 		{
 			j = positions[i] * 2;
-			this.sectors[i] = new PropertySet2(data, j);
+			// An offset of 0 means the run has no CHPX (default character properties).
+			this.sectors[i] = j == 0 ? new PropertySet2() : new PropertySet2(data, j);
 		}
 	}
 

@@ -411,7 +411,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             {
                 container = mzz.Escher.ShapeIndex()[shape.GetId()] as ShapeRecordBuilder;
             }
-            ShapeFormatHelper.ApplyTextBoxFormat(container, shape, textBox.Format, isNewerFormat);
+            TextBoxFormatConverter.ReadShapeProperties(container, shape, textBox.Format, isNewerFormat);
             return textBox;
         }
 
@@ -434,7 +434,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             // Always uses the newer format rules, unlike the overload that checks the file
             // version.
-            ShapeFormatHelper.ApplyTextBoxFormat(container, shapeItem.FormatData(), textBox.Format, true);
+            TextBoxFormatConverter.ReadShapeProperties(container, shapeItem.FormatData(), textBox.Format, true);
             return textBox;
         }
     }

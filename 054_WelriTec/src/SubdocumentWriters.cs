@@ -242,9 +242,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void WriteEscherData(CompoundDocumentFile context)
 	{
-		if (context.jtd() != null)
+		if (context.Drawings != null)
 		{
-			this.mzz.Escher = context.jtd();
+			this.mzz.Escher = context.Drawings;
 		}
 	}
 
@@ -345,25 +345,25 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			this.mzz.GrammarSpellingData = context.psy();
 		}
-		if (context.__n535fa30d7e25dd8a49f15367() != null)
+		if (context.PropertyTable != null)
 		{
-			if (context.__n535fa30d7e25dd8a49f15367().rcp() != WelriTec.ProtectionType.NoProtection)
+			if (context.PropertyTable.Protection() != WelriTec.ProtectionType.NoProtection)
 			{
-				this.mzz.ProtectionType = context.__n535fa30d7e25dd8a49f15367().rcp();
+				this.mzz.ProtectionType = context.PropertyTable.Protection();
 			}
-			this.mzz.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = context.__n535fa30d7e25dd8a49f15367().rcq();
+			this.mzz.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = context.PropertyTable.FacingPages();
 		}
-		if (context.__n535fa30d7e25dd8a49f15367().rcr() != 1)
+		if (context.PropertyTable.ViewKind() != 1)
 		{
-			this.mzz.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)context.__n535fa30d7e25dd8a49f15367().rcr();
+			this.mzz.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)context.PropertyTable.ViewKind();
 		}
-		if (context.__n535fa30d7e25dd8a49f15367().rcu() != 0)
+		if (context.PropertyTable.ZoomType() != 0)
 		{
-			this.mzz.ViewSetup.ZoomType = (WelriTec.ZoomType)context.__n535fa30d7e25dd8a49f15367().rcu();
+			this.mzz.ViewSetup.ZoomType = (WelriTec.ZoomType)context.PropertyTable.ZoomType();
 		}
-		if (context.__n535fa30d7e25dd8a49f15367().rct() != 0 && context.__n535fa30d7e25dd8a49f15367().rct() != 100)
+		if (context.PropertyTable.ZoomPercent() != 0 && context.PropertyTable.ZoomPercent() != 100)
 		{
-			this.mzz.ViewSetup.ln((int)context.__n535fa30d7e25dd8a49f15367().rct());
+			this.mzz.ViewSetup.ln((int)context.PropertyTable.ZoomPercent());
 		}
 		this.mzz.StandardAsciiFont = context.psz();
 		this.mzz.StandardFarEastFont = context.pta();
@@ -453,9 +453,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void WriteDocumentOptions(CompoundDocumentFile context)
 	{
-		if (context.__n535fa30d7e25dd8a49f15367() != null)
+		if (context.PropertyTable != null)
 		{
-			this.mzz.DOP = context.__n535fa30d7e25dd8a49f15367();
+			this.mzz.DOP = context.PropertyTable;
 		}
 	}
 
@@ -583,7 +583,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(properties, flag);
 		if (textBox != null)
 		{
-			textBox.Format.OrderIndex = this.nae(this.mzz.Escher.mew(), properties.GetId());
+			textBox.Format.OrderIndex = this.GetOrderIndex(this.mzz.Escher.ShapeIndex(), properties.GetId());
 			CharacterSprmHelper.ApplyFromPropertyContainer((PropertyContainer)chunk, textBox.CharacterFormat);
 			this.naa().Items.Add(textBox);
 		}
@@ -699,22 +699,22 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			return;
 		}
-		WelriTec.Documents.CommentMark value = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk);
+		WelriTec.Documents.CommentMark value = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk, WelriTec.Documents.CommentMarkType.CommentStart);
 		WelriTec.Documents.CommentMark commentMark = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk, WelriTec.Documents.CommentMarkType.CommentEnd);
-		WelriTec.Fields.ParagraphBase paragraphBase = comment.Items[0];
+		WelriTec.Fields.ParagraphBase paragraphBase = (WelriTec.Fields.ParagraphBase)comment.Items[0];
 		if (paragraphBase.PreviousSibling != null)
 		{
-			int index = paragraphBase.adh();
+			int index = paragraphBase.Index;
 			paragraphBase.OwnerParagraph.Items.Insert(index, value);
 		}
 		else
 		{
 			paragraphBase.OwnerParagraph.Items.Insert(0, value);
 		}
-		WelriTec.Fields.ParagraphBase paragraphBase2 = comment.Items[comment.Items.Count - 1];
+		WelriTec.Fields.ParagraphBase paragraphBase2 = (WelriTec.Fields.ParagraphBase)comment.Items[comment.Items.Count - 1];
 		if (paragraphBase2.NextSibling != null)
 		{
-			int index2 = paragraphBase2.adh();
+			int index2 = paragraphBase2.Index;
 			paragraphBase2.OwnerParagraph.Items.Insert(index2 + 1, commentMark);
 		}
 		else
@@ -732,7 +732,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			while (i < count)
 			{
 				WelriTec.Documents.ListLevel listLevel = listStyle.Levels[i];
-				int picIndex = listLevel.PicIndex;
+				int picIndex = listLevel.PicBulletId;
 				if (picIndex >= 0 && picIndex != int.MaxValue)
 				{
 					if (picIndex > this.nad().Count - 1)

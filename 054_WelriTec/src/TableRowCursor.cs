@@ -30,7 +30,7 @@ internal class TableRowCursor : RangeCursorBase
     internal bool TryAdvanceItem(out int position)
     {
         bool advanced = true;
-        if (itemIndex >= GetLayout().CharacterPositions.fkr().Length - 2)
+        if (itemIndex >= GetLayout().CharacterPositions.GetOffsets().Length - 2)
         {
             advanced = false;
         }
@@ -38,7 +38,7 @@ internal class TableRowCursor : RangeCursorBase
         {
             itemIndex++;
         }
-        position = GetLayout().CharacterPositions.fkr()[itemIndex + 1];
+        position = GetLayout().CharacterPositions.GetOffsets()[itemIndex + 1];
         return advanced;
     }
 
@@ -64,7 +64,7 @@ internal class TableRowCursor : RangeCursorBase
     internal override void Initialize()
     {
         base.Initialize();
-        nextRowBoundary = (int)GetLayout().ConvertCpToFileOffset((uint)GetLayout().CharacterPositions.fkr()[1]);
+        nextRowBoundary = (int)GetLayout().ConvertCpToFileOffset((uint)GetLayout().CharacterPositions.GetOffsets()[1]);
     }
 
     internal override long GetNextBoundary(long offset)

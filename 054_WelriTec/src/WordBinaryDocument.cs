@@ -616,23 +616,23 @@ internal partial class WordBinaryDocument
     {
         uint result = uint.MaxValue;
         EntryTable alter = pieceTable;
-        int count = alter.PieceCount();
+        int count = alter.EntryCount();
 
         for (int i = 0; i < count; i++)
         {
-            if (cp < alter.Offsets[i] || cp >= alter.Offsets[i + 1])
+            if (cp < alter.Offsets()[i] || cp >= alter.Offsets()[i + 1])
                 continue;
 
             bool isUnicode;
-            result = this.DecodeFileOffset(alter.Entries[i].FileOffset(), out isUnicode);
+            result = this.DecodeFileOffset(alter.Entries()[i].FileOffset(), out isUnicode);
             if (isUnicode)
             {
-                result += (cp - alter.Offsets[i]) * 2u;
+                result += (cp - alter.Offsets()[i]) * 2u;
                 fib.SetTextEncoding(Encoding.Unicode);
             }
             else
             {
-                result += cp - alter.Offsets[i];
+                result += cp - alter.Offsets()[i];
                 fib.SetTextEncoding(Encoding.ASCII);
             }
             break;
@@ -640,17 +640,17 @@ internal partial class WordBinaryDocument
 
         if (result == uint.MaxValue)
         {
-            int last = alter.PieceCount() - 1;
+            int last = alter.EntryCount() - 1;
             bool isUnicode;
-            result = this.DecodeFileOffset(alter.Entries[last].FileOffset(), out isUnicode);
+            result = this.DecodeFileOffset(alter.Entries()[last].FileOffset(), out isUnicode);
             if (isUnicode)
             {
-                result += (cp - alter.Offsets[last]) * 2u;
+                result += (cp - alter.Offsets()[last]) * 2u;
                 fib.SetTextEncoding(Encoding.Unicode);
             }
             else
             {
-                result += cp - alter.Offsets[last];
+                result += cp - alter.Offsets()[last];
                 fib.SetTextEncoding(Encoding.ASCII);
             }
         }
@@ -848,7 +848,7 @@ internal partial class WordBinaryDocument
     /// <returns>Encoding object.</returns>
     internal Encoding GetEncodingAt(long value)
     {
-        for (int index = 0; index < pieceTable.PieceCount(); index++)
+        for (int index = 0; index < pieceTable.EntryCount(); index++)
         {
             if (textPositions[index] <= value && value <= textPositions[index + 1])
                 return encodings[index];
@@ -874,7 +874,7 @@ internal partial class WordBinaryDocument
             if (value == textPositions[index + 1])
                 index++;
             uint enlarge = (value - textPositions[index]) / charSize;
-            res = pieceTable.Offsets[index] + enlarge;
+            res = pieceTable.Offsets()[index] + enlarge;
             break;
         }
         return res;
@@ -897,7 +897,7 @@ internal partial class WordBinaryDocument
             uint charSize = (encodings[index] == Encoding.Unicode) ? 2u : 1u;
             if (value == textPositions[index + 1])
                 index++;
-            uint enlarge = value - pieceTable.Offsets[index];
+            uint enlarge = value - pieceTable.Offsets()[index];
             res = enlarge * charSize + textPositions[index];
             break;
         }
@@ -1122,17 +1122,17 @@ internal partial class WordBinaryDocument
         endnotePlc.Positions()[endnotePlc.ItemCount()] = (uint)fib.TextEnd();
 
         pieceTable = new EntryTable();
-        pieceTable.SetPieceCount(1);
-        pieceTable.Offsets[0] = 0;
-        pieceTable.Offsets[1] = (uint)textLength;
+        pieceTable.SetEntryCount(1);
+        pieceTable.Offsets()[0] = 0;
+        pieceTable.Offsets()[1] = (uint)textLength;
 
-        TableEntry entry = pieceTable.Entries[0];
+        PieceTableEntry entry = pieceTable.Entries()[0];
         if (fib.TextEncoding() == Encoding.Unicode)
             entry.SetFileOffset(2048u);
         else
             entry.SetFileOffset(1073745920u);
 
-        pieceTable.Entries[0].SetFlag(true);
+        pieceTable.Entries()[0].SetFlag(true);
 
         if (initSortAndUPXArray)
         {
@@ -1298,7 +1298,7 @@ internal partial class WordBinaryDocument
     {
         stream.Position = doc.PropertyTableOffset();
         int size = doc.PropertyTableLength();
-        propertyTable = new ContextSource(stream, doc.PropertyTableOffset(), size, doc.StyleSheetSize());
+        propertyTable = new ContextSource(stream, doc.PropertyTableOffset(), size);
     }
 
     /// <summary>
@@ -1310,8 +1310,8 @@ internal partial class WordBinaryDocument
     {
         if (officeArt == null)
             return;
-        int pieceIndex = pieceTable.PieceCount();
-        int offset = (byte)(pieceTable.Offsets[pieceIndex] + 1u);
+        int pieceIndex = pieceTable.EntryCount();
+        int offset = (byte)(pieceTable.Offsets()[pieceIndex] + 1u);
         officeArt.WriteSubdocuments(stream, doc, offset);
     }
 
@@ -1333,8 +1333,8 @@ internal partial class WordBinaryDocument
             return;
 
         listTable.Save(stream, doc);
-        int textboxIndex = pieceTable.PieceCount();
-        int offset = (int)pieceTable.Offsets[textboxIndex] + 2;
+        int textboxIndex = pieceTable.EntryCount();
+        int offset = (int)pieceTable.Offsets()[textboxIndex] + 2;
         listLevels.Save(stream, doc, offset);
     }
 
@@ -1372,17 +1372,17 @@ internal partial class WordBinaryDocument
         textPositions.Clear();
         encodings.Clear();
 
-        int piCount = pieceTable.PieceCount();
+        int piCount = pieceTable.EntryCount();
         for (int idx = 0; idx < piCount; idx++)
         {
             bool isUnicode;
             uint cpValue;
 
-            cpValue = this.DecodeFileOffset(pieceTable.Entries[idx].FileOffset(), out isUnicode);
+            cpValue = this.DecodeFileOffset(pieceTable.Entries()[idx].FileOffset(), out isUnicode);
             textPositions.Add(cpValue);
             encodings.Add(isUnicode ? Encoding.Unicode : Encoding.GetEncoding(1252));
         }
-        textPositions.Add(ConvertCpToFileOffset(pieceTable.Offsets[pieceTable.PieceCount()]));
+        textPositions.Add(ConvertCpToFileOffset(pieceTable.Offsets()[pieceTable.EntryCount()]));
     }
 
     /// <summary>
@@ -1435,9 +1435,9 @@ internal partial class WordBinaryDocument
             if (shapeTable.HeaderTextRecords != null)
                 headerAppender.ShapeContainer().UpdateChildren();
 
-            int tableIndex = pieceTable.PieceCount();
+            int tableIndex = pieceTable.EntryCount();
             int offset = doc.HeaderTextLength() + 2;
-            int startPos = (int)pieceTable.Offsets[tableIndex];
+            int startPos = (int)pieceTable.Offsets()[tableIndex];
             shapeTable.WriteDocumentTablesAt(stream, doc, startPos, offset);
         }
 

@@ -31,6 +31,10 @@ namespace WelriTec
 		private int m_paragraphCount;
 		private int m_bytesCount;
 		private int m_docSecurity;
+		private string m_thumbnail;
+		private int m_hiddenCount;
+		private int m_noteCount;
+		private int m_slideCount;
 
 		public BuiltinDocumentProperties()
 		{
@@ -178,6 +182,32 @@ namespace WelriTec
 		{
 			get { return m_docSecurity; }
 			set { m_docSecurity = value; }
+		}
+
+		// The thumbnail (PIDSI_THUMBNAIL) as the property set stores it, or null.
+		internal string Thumbnail
+		{
+			get { return m_thumbnail; }
+			set { m_thumbnail = value; }
+		}
+
+		// The presentation counts of the document summary information (PIDDSI_HIDDENCOUNT, PIDDSI_NOTECOUNT, PIDDSI_SLIDECOUNT).
+		internal int HiddenCount
+		{
+			get { return m_hiddenCount; }
+			set { m_hiddenCount = value; }
+		}
+
+		internal int NoteCount
+		{
+			get { return m_noteCount; }
+			set { m_noteCount = value; }
+		}
+
+		internal int SlideCount
+		{
+			get { return m_slideCount; }
+			set { m_slideCount = value; }
 		}
 	}
 }

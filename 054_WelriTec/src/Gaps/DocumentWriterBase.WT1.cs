@@ -107,6 +107,24 @@ internal abstract class DocumentWriterBase
 	}
 
 	/// <summary>
+	/// The stacking order of a shape: its place (from 1) among the drawing's shapes, which the shape index holds in
+	/// the order the drawing containers list them (back to front); 0 when the shape is not in the drawing.
+	/// </summary>
+	protected int GetOrderIndex(Dictionary<int, EscherContainerBase> shapes, int shapeId)
+	{
+		int order = 0;
+		foreach (int id in shapes.Keys)
+		{
+			order++;
+			if (id == shapeId)
+			{
+				return order;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
 	/// Reads chunks into <paramref name="body" /> until the writer says the body ends (IsSectionEnd). The paragraph
 	/// left open by the ending chunk (a section mark ends the last paragraph of a section) stays the current one.
 	/// </summary>

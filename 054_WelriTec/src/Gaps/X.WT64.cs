@@ -57,6 +57,7 @@ internal partial class ChunkReader
 		this.characterPages = new CharacterPropertyPage[this.characterDiskPages.Length];
 		this.paragraphDiskPages = ReadPages(stream, this.document.EndnotePlc);
 		this.paragraphPages = new ParagraphPropertyPage[this.paragraphDiskPages.Length];
+		this.ReadSections(stream);
 	}
 
 	internal CharacterPropertyPage peg(int index)

@@ -1,6 +1,7 @@
 // Written from its callers (ImageStreamWriter, ChunkWriter.SaveImage, ShapeRecordBuilder.ApplyPicture; 055 PictureWriter) and MS-DOC PICF: a .doc picture's data record (PICF + shape container).
 using System.IO;
 using WelriTec.Fields;
+using WelriTec.Documents.Converters.BinaryDoc.Shapes;
 
 // The data record of an inline picture in the .doc data stream: its PICF, the shape container after it (or the raw bytes), and where it was already written.
 internal interface IPictureShape

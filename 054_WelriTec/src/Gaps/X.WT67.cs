@@ -29,9 +29,13 @@ internal partial class FootnoteTable
 		return this.references.dmu(cp) >= 0;
 	}
 
+	/// <summary>
+	/// The number of pieces of the note text-position table (PlcffndTxt/PlcfendTxt: n+2 CPs for n notes, so n+1
+	/// pieces, the last the story's closing paragraph): the note readers read one note per piece but the last.
+	/// </summary>
 	internal int GetCount()
 	{
-		return this.references.EntryCount();
+		return this.positions.EntryCount();
 	}
 }
 
