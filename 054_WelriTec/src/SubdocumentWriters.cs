@@ -607,7 +607,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		if (this.nbl != null)
 		{
 			WelriTec.Fields.TextBox textBox = null;
-			if (shape.FormatData().ShapeId > 0)
+			if (shape.FormatData().GetId() > 0)
 			{
 				textBox = this.nbl.GetTextBox(shape.FormatData(), false);
 			}

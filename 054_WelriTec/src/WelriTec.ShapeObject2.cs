@@ -16,12 +16,12 @@ internal partial class ShapeObject2 : ShapeBase
         get { return DocumentObjectType.Shape; }
     }
 
-    internal ShapeFormat FormatData()
+    internal FloatingShapeLayout FormatData()
     {
         return formatData;
     }
 
-    internal void FormatData(ShapeFormat value)
+    internal void FormatData(FloatingShapeLayout value)
     {
         formatData = value;
     }
@@ -68,7 +68,7 @@ internal partial class ShapeObject2 : ShapeBase
 
     internal ShapeObject2(IDocument document) : base((Document)document)
     {
-        formatData = new ShapeFormat();
+        formatData = new FloatingShapeLayout();
         textBoxes = new TextBoxItemCollection(document);
         m_charFormat = new CharacterFormat(document);
         SetShapeType(ShapeType.Group);
@@ -76,7 +76,7 @@ internal partial class ShapeObject2 : ShapeBase
 
     internal ShapeObject2(IDocument document, ShapeType shapeType) : base((Document)document)
     {
-        formatData = new ShapeFormat();
+        formatData = new FloatingShapeLayout();
         textBoxes = new TextBoxItemCollection(document);
         m_charFormat = new CharacterFormat(document);
         SetShapeType(shapeType);

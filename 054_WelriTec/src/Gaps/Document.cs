@@ -274,11 +274,11 @@ namespace WelriTec
 		}
 
 		/// <summary>
-		/// The watermark of the document, or null.
+		/// The watermark of the document; one of type NoWatermark when it has none.
 		/// </summary>
 		public WatermarkBase Watermark
 		{
-			get { return m_watermark; }
+			get { return m_watermark ?? (m_watermark = new WatermarkBase(this, WatermarkType.NoWatermark)); }
 			set
 			{
 				m_watermark = value;

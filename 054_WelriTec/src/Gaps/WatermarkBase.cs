@@ -4,13 +4,13 @@ using WelriTec.Documents.XML;
 namespace WelriTec
 {
 	/// <summary>
-	/// Base of the watermarks of a document (text or picture).
+	/// Base of the watermarks of a document (text or picture); a plain one is the document's "no watermark" (NoWatermark).
 	/// </summary>
-	public abstract class WatermarkBase : DocumentSerializable
+	public class WatermarkBase : DocumentSerializable
 	{
 		private readonly WatermarkType m_type;
 
-		protected WatermarkBase(Document doc, WatermarkType type)
+		protected internal WatermarkBase(Document doc, WatermarkType type)
 			: base(doc)
 		{
 			m_type = type;

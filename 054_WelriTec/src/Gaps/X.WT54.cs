@@ -7,7 +7,7 @@ global using TextWrapMode = WelriTec.WrapMode;
 // ShapeObject2's own state, as its accessors (FormatData, TextBoxes, IsAnchored, CharFormat, HostObject, Location), constructors and CloneImpl use it; the class file names these fields but declares none.
 internal partial class ShapeObject2
 {
-	private ShapeFormat formatData;
+	private FloatingShapeLayout formatData;
 
 	private WelriTec.Collections.TextBoxItemCollection textBoxes;
 
