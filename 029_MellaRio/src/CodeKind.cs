@@ -1,7 +1,8 @@
 /// <summary>
 /// Each value is explicit, so declaration order does not matter. Value154 and Value155 sit after
 /// Value173, and Value174 and Value175 sit before Value156, but each name still equals its number.
-/// Values 176 to 254 are undefined, and casting such a number gives an unnamed value.
+/// Values 176 to 254 are undefined, and casting such a number gives an unnamed value. The callers'
+/// PresetN names alias ValueN; Automatic takes 256.
 /// </summary>
 internal enum CodeKind
 {
@@ -45,5 +46,48 @@ internal enum CodeKind
 	Value173 = 173,
 	Value154 = 154,
 	Value155 = 155,
-	Value255 = 255
+	Value255 = 255,
+	// the callers' numbered names alias the placeholders of the same number
+	Preset136 = Value136,
+	Preset137 = Value137,
+	Preset138 = Value138,
+	Preset139 = Value139,
+	Preset140 = Value140,
+	Preset141 = Value141,
+	Preset142 = Value142,
+	Preset143 = Value143,
+	Preset144 = Value144,
+	Preset145 = Value145,
+	Preset146 = Value146,
+	Preset147 = Value147,
+	Preset148 = Value148,
+	Preset149 = Value149,
+	Preset150 = Value150,
+	Preset151 = Value151,
+	Preset152 = Value152,
+	Preset153 = Value153,
+	Preset154 = Value154,
+	Preset155 = Value155,
+	Preset156 = Value156,
+	Preset157 = Value157,
+	Preset158 = Value158,
+	Preset159 = Value159,
+	Preset160 = Value160,
+	Preset161 = Value161,
+	Preset162 = Value162,
+	Preset163 = Value163,
+	Preset164 = Value164,
+	Preset165 = Value165,
+	Preset166 = Value166,
+	Preset167 = Value167,
+	Preset168 = Value168,
+	Preset169 = Value169,
+	Preset170 = Value170,
+	Preset171 = Value171,
+	Preset172 = Value172,
+	Preset173 = Value173,
+	Preset174 = Value174,
+	Preset175 = Value175,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	Automatic = 256
 }

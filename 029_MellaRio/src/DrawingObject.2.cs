@@ -475,7 +475,7 @@ internal partial class DrawingObject
 	{
 		if (get_Link() == null)
 			return false;
-		return Mode == ShapeKind.cell;
+		return Mode() == ShapeKind.cell;
 	}
 
 	internal bool IsGrouped2()
@@ -525,7 +525,7 @@ internal partial class DrawingObject
 
 	internal bool HasTextFrame()
 	{
-		if (Mode != ShapeKind.shape_text)
+		if (Mode() != ShapeKind.shape_text)
 		{
 			return false;
 		}

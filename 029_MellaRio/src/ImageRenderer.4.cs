@@ -20,7 +20,7 @@ internal partial class ImageRenderer : CanvasTarget
 		layout.Shape(cell);
 		layout.Level(layout.Column());
 
-		if (SharedLookup != null && SharedLookup.ContainsValue(cell))
+		if (Hyperlinks != null && Hyperlinks.ContainsValue(cell))
 		{
 			layout.Label(string.Concat(new object[]
 			{
@@ -42,7 +42,7 @@ internal partial class ImageRenderer : CanvasTarget
 				position[2] = left + Margins.X - ((PageLayout)items[recordIndex]).Bounds.X;
 				position[3] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.j_.b(1556167793, -7);
 				position[4] = (float)(PageDimensions[1] - (Margins.Y + top - ((PageLayout)items[recordIndex]).Bounds.Y));
-				LookupB[layout.Shape()] = string.Concat(position);
+				LabelTexts[layout.Shape()] = string.Concat(position);
 			}
 		}
 

@@ -118,12 +118,12 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (shape.Sheet().GetImageData() != null)
 		{
-			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(shape.Sheet().GetImageData()))
+			if (this.Hyperlinks != null && this.Hyperlinks.ContainsKey(shape.Sheet().GetImageData()))
 			{
-				Cell nativeResourceImage = (Cell)SharedLookup[shape.Sheet().GetImageData()];
-				LookupC[shape] = nativeResourceImage;
+				Cell nativeResourceImage = (Cell)Hyperlinks[shape.Sheet().GetImageData()];
+				LabelCells[shape] = nativeResourceImage;
 				ChartLayoutItem resourceLabel = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
-				LookupA[shape] = resourceLabel;
+				Labels[shape] = resourceLabel;
 				Margins.OutputGroup.Add(resourceLabel);
 			}
 			else
@@ -301,12 +301,12 @@ internal partial class ImageRenderer : CanvasTarget
 
 		if (shape.Sheet().GetImageData() != null)
 		{
-			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(shape.Sheet().GetImageData()))
+			if (this.Hyperlinks != null && this.Hyperlinks.ContainsKey(shape.Sheet().GetImageData()))
 			{
-				Cell nativeResourceImage = (Cell)SharedLookup[shape.Sheet().GetImageData()];
-				LookupC[shape] = nativeResourceImage;
+				Cell nativeResourceImage = (Cell)Hyperlinks[shape.Sheet().GetImageData()];
+				LabelCells[shape] = nativeResourceImage;
 				ChartLayoutItem object2 = new ChartLayoutItem(new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.Height), "ResourceImage" + shape.GetHashCode());
-				LookupA[shape] = object2;
+				Labels[shape] = object2;
 				Margins.OutputGroup.Add(object2);
 			}
 			else

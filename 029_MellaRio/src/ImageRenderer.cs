@@ -38,11 +38,11 @@ internal partial class ImageRenderer : CanvasTarget
     private double standardHeight;
     private int headerOffset;
     private Allocator allocator;
-    internal Hashtable SharedLookup;
-    internal Hashtable LookupA;
-    internal Hashtable LookupB;
-    internal Hashtable LookupC;
-    internal Hashtable LookupD;
+    internal Hashtable Hyperlinks;
+    internal Hashtable Labels;
+    internal Hashtable LabelTexts;
+    internal Hashtable LabelCells;
+    internal Hashtable Anchors;
     private int layoutMode;
     private int layoutFlags;
     internal int RowOffset;

@@ -134,7 +134,8 @@ internal struct TextRunBounds
     }
 
 /// <summary>
-/// Bit values double from 1 up to 2048, so twelve independent bits fit in the low bits of an int.
+/// Bit values double from 1 up to 2048, so twelve independent bits fit in the low bits of an int; the callers'
+/// names after them alias these bits or take the next ones.
 /// </summary>
 internal enum Flag {
     None = 0,
@@ -361,8 +362,8 @@ internal enum ArrowShapeKind
 }
 
     /// <summary>
-    /// Flags enum: sides combine bitwise, e.g. Left | Bottom = 0x0009, so each value must stay a
-    /// distinct single bit.
+    /// Flags enum: sides combine bitwise, e.g. Left | Bottom = 0x0009, so each side must stay a
+    /// distinct single bit; the country codes after them are plain numbers and are never combined.
     /// </summary>
     [Flags]
     internal enum BorderStyle2
@@ -740,7 +741,8 @@ internal enum FlushMode : int
 }
 
 // Operand kind of a formula object (FormulaBuilder, FormulaExpression, ParsedFormula): None is 0, the unset
-// field's value; 2 is a reference kind (ShapeFormat2.2 and TextBlock2 set (ValueKind4)2 before reading the text).
+// field's value; 2 is a reference kind (ShapeFormat2.2 and TextBlock2 set (ValueKind4)2 before reading the text, where
+// CellFormat3 sets Text).
 internal enum ValueKind4 : int
 {
     None = 0x00,

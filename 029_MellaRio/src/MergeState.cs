@@ -1,5 +1,6 @@
 /// <summary>
-/// This enum has ten codes, 0 to 9.
+/// State0 to State9 are ten codes, 0 to 9; the callers' names after them take fresh values from 10
+/// up.
 /// </summary>
 internal enum MergeState : int
 {
@@ -12,5 +13,20 @@ internal enum MergeState : int
     State6 = 6,
     State7 = 7,
     State8 = 8,
-    State9 = 9
+    State9 = 9,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    All = 10,
+    AllExceptBorders = 11,
+    ColumnWidths = 12,
+    Comments = 13,
+    Content = 14,
+    ContentAndNumberFormat = 15,
+    ContentAndStyle = 16,
+    Formats = 17,
+    Formulas = 18,
+    FormulasAndNumberFormats = 19,
+    NumberFormats = 20,
+    Validation = 21,
+    Values = 22,
+    ValuesAndNumberFormats = 23
 }

@@ -171,7 +171,7 @@ internal partial class RecordEncoder
 
             NamedRangeCollection names = context.GetNames();
             int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
-            int[] location = names.Locate(sheetIndex, upperName, node.Kind() == OperandKind2.Name, true);
+            int[] location = names.ResolveExternal(sheetIndex, upperName, node.Kind() == OperandKind2.Name, true);
             int sheetReference = location[0];
             int nameIndex = location[1];
 

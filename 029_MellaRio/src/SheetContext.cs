@@ -1759,7 +1759,7 @@ CollectEntries(System.Collections.ArrayList output)
     internal void AddToRowOrder(ChartElementFormat first, ChartElementFormat second, System.Collections.ArrayList output)
     {
         FontInfo2 display = null;
-        bool linked = first.Kind() == RowHeightMode.Number && first.LinkedSeries() != 0 && first.IsEnabled;
+        bool linked = first.Kind() == RowHeightMode.Number && first.LinkedSeries() != 0 && first.IsEnabled();
         if (linked)
         {
             display = first.DataLabels().BuildDisplay();
@@ -1768,7 +1768,7 @@ CollectEntries(System.Collections.ArrayList output)
                 ((LayoutCursor)display.Tag).Position = display.Index;
             first.DataLabels().SetIndex(display.Index());
         }
-        linked = second.Kind() == RowHeightMode.Number && second.LinkedSeries() != 0 && second.IsEnabled;
+        linked = second.Kind() == RowHeightMode.Number && second.LinkedSeries() != 0 && second.IsEnabled();
         if (linked)
         {
             display = second.DataLabels().BuildDisplay();

@@ -64,15 +64,15 @@ internal partial class ImageRenderer : CanvasTarget {
 		color = ColorConverter2.GetBackColor(format);
 		if (range.Provider() != null)
 		{
-			if (this.SharedLookup != null && this.SharedLookup.ContainsKey(range.Provider()))
+			if (this.Hyperlinks != null && this.Hyperlinks.ContainsKey(range.Provider()))
 			{
 				Cell imgObj;
-				imgObj = (Cell)this.SharedLookup[range.Provider()];
+				imgObj = (Cell)this.Hyperlinks[range.Provider()];
 				if (range.Shape() == null)
 				{
 					range.Shape(this.allocator.GetCellFlagged(range.Row2(), range.Column(), false));
 				}
-				this.LookupC[range.Shape()] = imgObj;
+				this.LabelCells[range.Shape()] = imgObj;
 				System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.Margins.X, this.Margins.Y, this.Margins.Width, this.Margins.Height);
 				ChartLayoutItem label = new ChartLayoutItem(bounds, string.Concat(new object[]  {
 					"CDataType:",
@@ -82,7 +82,7 @@ internal partial class ImageRenderer : CanvasTarget {
 					";Row:",
 					range.Shape().Column()
 				}));
-				this.LookupA[range.Shape()] = label;
+				this.Labels[range.Shape()] = label;
 				((PaintTarget)this.Margins.OutputGroup).Add(label);
 			}
 			else

@@ -256,7 +256,30 @@ internal enum ValueKind7
     Kind0,
     Kind1,
     Kind2,
-    Kind3
+    Kind3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Category = 4,
+    Center = 5,
+    Downward = 6,
+    Exact = 7,
+    Far = 8,
+    Horizontal = 9,
+    Justify = 10,
+    Landscape = 11,
+    Multiply = 12,
+    Near = 13,
+    Normal = 14,
+    Overlay = 15,
+    Portrait = 16,
+    Primary = 17,
+    Screen = 18,
+    Secondary = 19,
+    Solid = 20,
+    Stacked = 21,
+    Upward = 22,
+    Value = 23,
+    Vertical = 24,
+    Vertical270 = 25
 }
 
 internal enum VerticalAlignment2

@@ -267,7 +267,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					imageOrPrintOptions = new ConverterSetting();
 				}
-				documentCache.Sheets().GetSheet(worksheet.Index).Children().GetItem(charIndex).SetLicense(bamx);
+				documentCache.Sheets().GetSheet(worksheet.Index).Children().GetItem(charIndex).SetLicense(InternalLicense);
 				pictureChart = documentCache.Sheets().GetSheet(worksheet.Index).Children().GetItem(charIndex).GetPictureChart();
 			}
 			bans = false;

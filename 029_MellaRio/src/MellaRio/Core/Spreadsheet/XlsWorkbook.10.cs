@@ -300,7 +300,7 @@ namespace MellaRio.Core.Spreadsheet
             convertSetting.SaveFormat = BuiltinFormat.PDFType;
             importDoc.ExportSettings(convertSetting);
             PageImageExporter conjalleTroDF = new PageImageExporter(importDoc, convertSetting);
-            conjalleTroDF.SetLicense(bamx);
+            conjalleTroDF.SetLicense(InternalLicense);
             conjalleTroDF.SaveToStream(stream);
             stream.Flush();
             fSaving = false;

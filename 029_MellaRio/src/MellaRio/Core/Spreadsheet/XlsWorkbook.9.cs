@@ -269,7 +269,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.imageExporter = new PageExporter(this.documentCache, settings);
 				}
-				this.imageExporter.ApplyLicense(this.bamx);
+				this.imageExporter.ApplyLicense(this.InternalLicense);
 				this.imageExporter.RenderToStream(pageIndex, stream, settings);
 			}
 		}

@@ -38,7 +38,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
 
         public override ValueKind Evaluate(ParseContext A_0)
         {
-            return ValueKind.kgm;
+            return ValueKind.Reference;
         }
 
         public override byte Root()
