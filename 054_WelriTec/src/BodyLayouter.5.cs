@@ -224,11 +224,11 @@ internal partial class BodyLayouter : LayoutBase
 
     private void ApplyLayoutState(LayoutBase layout, ParagraphLayoutInfo info)
     {
-        if (info == null || !info.eys())
+        if (info == null || !info.IsSplit())
         {
             return;
         }
-        info.eyt(false);
+        info.SetSplit(false);
         if (layout.jfd() != null)
         {
             layout.jfd().gax(true);
@@ -241,11 +241,11 @@ internal partial class BodyLayouter : LayoutBase
         ParagraphLayoutInfo info = jfa() as ParagraphLayoutInfo;
         if (info != null)
         {
-            if (info.exm() > 0f)
+            if (info.IndentOffset > 0f)
             {
-                info.eyx();
+                info.ResetSplitOffset();
             }
-            if (info.eys() && layout.jfd().gbu().Width > 0f)
+            if (info.IsSplit() && layout.jfd().gbu().Width > 0f)
             {
                 ApplyLayoutState(layout, info);
             }

@@ -38,7 +38,7 @@ internal partial class BodyLayouter
         layoutedNodeCount -= 1;
         // A negative split offset is reset before the item is committed, so the split resumes from
         // a valid position.
-        if (info.GetSplitOffset() < 0)
+        if (info.IndentOffset < 0)
         {
             info.ResetSplitOffset();
         }

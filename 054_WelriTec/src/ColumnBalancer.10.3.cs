@@ -107,7 +107,7 @@ internal partial class ColumnBalancer : LayoutBase
           && ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat != null
           && ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat.Font != null
           && block.Owner().GetLayoutInfo() is ParagraphLayoutInfo
-          && (block.Owner().GetLayoutInfo() as ParagraphLayoutInfo).HasListLabel())
+          && (block.Owner().GetLayoutInfo() as ParagraphLayoutInfo).IsSplit())
         {
           listFont = GetFontCache().GetFormatFont(ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat);
           if (font != null && GetFontCache().GetLineHeight(font) < GetFontCache().GetLineHeight(listFont))

@@ -206,9 +206,9 @@ internal partial class ColumnBalancer : LayoutBase
 
         // A negative top offset is cleared so the paragraph does not keep a pull-up meant for its
         // old position when placed again.
-        if (paragraphInfo.GetTopOffset() < 0)
+        if (paragraphInfo.IndentOffset < 0)
         {
-            paragraphInfo.ResetTopOffset();
+            paragraphInfo.ResetSplitOffset();
         }
 
         this.CreateLayoutArea(last);

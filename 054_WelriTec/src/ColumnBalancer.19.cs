@@ -176,7 +176,7 @@ internal partial class ColumnBalancer : LayoutBase
         WelriTec.Fields.ParagraphBase paragraphItem = layouter.GetOwner() as WelriTec.Fields.ParagraphBase;
         if (paragraphItem != null && paragraphItem.OwnerParagraph != null)
         {
-          lineOffset = (((LayoutElement2) paragraphItem.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo).ccz();
+          lineOffset = (((LayoutElement2) paragraphItem.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo).IndentOffset;
         }
 
         System.Drawing.RectangleF clientArea = ejd().hvp();

@@ -164,10 +164,10 @@ internal partial class ColumnBalancer : LayoutBase {
             && rectangleF4.X != GetContainer().GetClientBounds().X
             && GetFloatingContext().GetFloatingItems().Count == 0
             && GetLayoutInfo() is ParagraphLayoutInfo paragraphInfo
-            && paragraphInfo.IsIndented()
-            && paragraphInfo.GetIndent() > 0f)
+            && paragraphInfo.IsSplit()
+            && paragraphInfo.GetFirstLineIndent() > 0f)
         {
-            rectangleF4 = new System.Drawing.RectangleF(rectangleF4.X + paragraphInfo.GetIndent(), rectangleF4.Y, rectangleF4.Width - paragraphInfo.GetIndent(), rectangleF4.Height);
+            rectangleF4 = new System.Drawing.RectangleF(rectangleF4.X + paragraphInfo.GetFirstLineIndent(), rectangleF4.Y, rectangleF4.Width - paragraphInfo.GetFirstLineIndent(), rectangleF4.Height);
         }
         return rectangleF4;
     }

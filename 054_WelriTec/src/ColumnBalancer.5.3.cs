@@ -165,8 +165,8 @@ internal partial class ColumnBalancer : LayoutBase
     ParagraphLayoutInfo info = this.LayoutInfo() as ParagraphLayoutInfo;
     if (info != null)
     {
-      if (info.PendingHeight() > 0f)
-        info.Reset();
+      if (info.IndentOffset > 0f)
+        info.ResetSplitOffset();
       if (info.IsSplit() && element.CurrentBlock().Bounds().Width > 0f)
         this.UpdateBreakState(element, info);
     }

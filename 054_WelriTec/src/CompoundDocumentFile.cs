@@ -221,7 +221,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				throw new System.Exception(Spire.CompoundFile.Doc.ClipboardData.b("", 18));
 			}
 			decryptor.ved();
-			this.FileStream.dup(decryptor.vdz(), decryptor.vdy(), decryptor.vea());
+			this.FileStream.ReplaceStreams(decryptor.vdz(), decryptor.vdy(), decryptor.vea());
 		}
 		this.Context.Styles.ReadTables((System.IO.Stream)this.FileStream.duf());
 		FontTableSerializer.ReadFontEntries(document.FontInfoList, this.Context.Styles.Fib, this.FileStream.dux(), this.FileStream.duw());
@@ -251,7 +251,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		foreach (System.Collections.Generic.KeyValuePair<int, FloatingShapeLayout> entry in shapes)
 		{
 			int key = entry.Key;
-			long position = this.jsi(key, this.Cursor.GetRangeStart(), 1) - 2L;
+			long position = this.GetStreamPosition(key, this.Cursor.GetRangeStart(), 1) - 2L;
 			if (this.__nd4735e3a265e16eee03f5971(position) == WelriTec.Core.WordChunkType.Shape)
 			{
 				continue;
@@ -570,52 +570,52 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 
 	private void ReadPropertiesFromStreams()
 	{
-		this.FileStream.dvb();
-		if (this.FileStream.dum() != null && this.FileStream.dum().Length > 0L)
+		this.FileStream.SummaryInformationStream();
+		if (this.FileStream.SummaryInformationStream() != null && this.FileStream.SummaryInformationStream().Length > 0L)
 		{
-			PropertySet summarySet = new PropertySet((System.IO.Stream)this.FileStream.dum());
+			PropertySetStream summarySet = new PropertySetStream((System.IO.Stream)this.FileStream.SummaryInformationStream());
 			this.ReadPropertyStreams(summarySet);
 		}
-		this.FileStream.dvc();
-		if (this.FileStream.duo() != null && this.FileStream.duo().Length > 0L)
+		this.FileStream.DocumentSummaryInformationStream();
+		if (this.FileStream.DocumentSummaryInformationStream() != null && this.FileStream.DocumentSummaryInformationStream().Length > 0L)
 		{
-			PropertySet documentSet = new PropertySet((System.IO.Stream)this.FileStream.duo());
+			PropertySetStream documentSet = new PropertySetStream((System.IO.Stream)this.FileStream.DocumentSummaryInformationStream());
 			this.ReadPropertyStreams(documentSet);
 		}
 	}
 
-	private void ReadPropertyStreams(PropertySet propertySet)
+	private void ReadPropertyStreams(PropertySetStream propertySet)
 	{
 		System.Guid summaryId = new System.Guid(Spire.CompoundFile.Doc.ClipboardData.b("", 3));
 		System.Guid documentSummaryId = new System.Guid(Spire.CompoundFile.Doc.ClipboardData.b("", 3));
 		System.Guid customId = new System.Guid(Spire.CompoundFile.Doc.ClipboardData.b("", 3));
-		System.Collections.Generic.List<PropertyDefinition> sections = propertySet.hjz();
+		System.Collections.Generic.List<PropertySection> sections = propertySet.Entries;
 		for (int i = 0; i < sections.Count; i++)
 		{
-			PropertyDefinition section = sections[i];
-			if (section.pqh() == summaryId)
+			PropertySection section = sections[i];
+			if (section.FormatId == summaryId)
 			{
 				this.ReadPropertySection(section, this.builtinProperties.SummaryHash, true, true);
 			}
-			else if (section.pqh() == documentSummaryId)
+			else if (section.FormatId == documentSummaryId)
 			{
 				this.ReadPropertySection(section, this.builtinProperties.DocumentHash, false, true);
 			}
-			else if (section.pqh() == customId)
+			else if (section.FormatId == customId)
 			{
 				this.ReadPropertySection(section, this.customProperties.CustomHash, true, false);
 			}
 		}
 	}
 
-	private void ReadPropertySection(PropertyDefinition section, System.Collections.IDictionary properties, bool overwrite, bool isBuiltIn)
+	private void ReadPropertySection(PropertySection section, System.Collections.IDictionary properties, bool overwrite, bool isBuiltIn)
 	{
 		System.Collections.Generic.Dictionary<int, WelriTec.DocumentProperty> byId = null;
 		if (!isBuiltIn)
 		{
 			byId = new System.Collections.Generic.Dictionary<int, WelriTec.DocumentProperty>();
 		}
-		System.Collections.Generic.List<PropertyValue> values = section.pqg();
+		System.Collections.Generic.List<PropertyValue> values = section.Entries;
 		for (int i = 0; i < values.Count; i++)
 		{
 			PropertyValue value = values[i];
@@ -674,13 +674,13 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 
 	public override ChunkInfo GetCurrentChunk()
 	{
-		int position = this.__n4b227777d4dd1fc61c6f884f(this.Cursor.GetRangeStart(), 1);
+		int position = this.GetCharacterPosition(this.Cursor.GetRangeStart(), 1);
 		return this.Context.Styles.OfficeArt.GetOrCreateEntry(this.Subdocument, position);
 	}
 
 	public override FloatingShapeLayout GetShapeProperties()
 	{
-		int position = this.__n4b227777d4dd1fc61c6f884f(this.Cursor.GetRangeStart(), 1);
+		int position = this.GetCharacterPosition(this.Cursor.GetRangeStart(), 1);
 		if (this.Context.Styles.ShapeTableOrNull == null)
 		{
 			return null;
@@ -717,9 +717,9 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		this.ChunkEndCp = 0;
 	}
 
-	protected override void jsi(long position)
+	protected override void SeekTo(long position)
 	{
-		base.jsi(position);
+		base.SeekTo(position);
 		if (this.Cursor.SeekItem(position))
 		{
 			this.UpdateSectionFormat();
@@ -750,19 +750,19 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		for (int index = 0; index < 15 && index < styles.Length; index++)
 		{
 			WordStyleRecord style = styles[index];
-			if (style.GetCharacterFormat() != null && style.GetCharacterFormat().nmn() == 65535 && style.GetBaseStyleIndex() == 4095)
+			if (style.GetCharacterFormat() != null && style.GetCharacterFormat().UShortB == 65535 && style.GetBaseStyleIndex() == 4095)
 			{
-				if (style.GetCharacterFormat().nmn() == 65535)
+				if (style.GetCharacterFormat().UShortB == 65535)
 				{
-					style.GetCharacterFormat().nml(styleSheet.sio()[0]);
+					style.GetCharacterFormat().UShortB = styleSheet.sio()[0];
 				}
-				if (style.GetCharacterFormat().nmo() == 65535)
+				if (style.GetCharacterFormat().UShortC == 65535)
 				{
-					style.GetCharacterFormat().nma(styleSheet.sio()[1]);
+					style.GetCharacterFormat().UShortC = styleSheet.sio()[1];
 				}
-				if (style.GetCharacterFormat().nmp() == 65535)
+				if (style.GetCharacterFormat().UShortD == 65535)
 				{
-					style.GetCharacterFormat().nmd(styleSheet.sio()[2]);
+					style.GetCharacterFormat().UShortD = styleSheet.sio()[2];
 				}
 			}
 			if (style.GetStyleName() == null)

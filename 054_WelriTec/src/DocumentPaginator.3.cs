@@ -209,7 +209,7 @@ internal partial class DocumentPaginator : IDisposable
         bookmarkScopes.Clear();
         PageIndex = 0;
         (document as Document).LayoutVariables.Reset();
-        LayoutContext2.ClearCache();
+        SectionLayouter.ResetLayoutState();
         (document as Document).PrepareLayout();
         StartNewPage();
 
@@ -266,10 +266,10 @@ internal partial class DocumentPaginator : IDisposable
         ApplyNoteOptions(false, 0);
         BuildHeaderFooters();
         PageNumberRestarted = false;
-        LayoutContext2 context = new LayoutContext2();
-        context.Subscribe(new LayoutContext2.ArrangeCallback(UpdateField));
-        context.Arrange(document, this, PendingPage);
-        context.Unsubscribe(new LayoutContext2.ArrangeCallback(UpdateField));
+        SectionLayouter context = new SectionLayouter();
+        context.AddLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
+        context.LayoutContent(document, this, PendingPage);
+        context.RemoveLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
     }
 
     internal void DetachShapeTextboxes()

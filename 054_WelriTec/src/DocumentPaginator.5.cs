@@ -133,15 +133,15 @@ internal partial class DocumentPaginator : IDisposable
         PendingPage.Calculator.Reset();
         PendingPage.Calculator.SetHeaderFooter(body as HeaderFooter);
 
-        LayoutContext2 hb1 = new LayoutContext2();
-        hb1.AddArrangeCallback(new LayoutContext2.ArrangeCallback(CollectFloatingObjects));
-        hb1.Arrange(body, firstPass, PendingPage);
-        hb1.RemoveArrangeCallback(new LayoutContext2.ArrangeCallback(CollectFloatingObjects));
+        SectionLayouter hb1 = new SectionLayouter();
+        hb1.AddLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
+        hb1.LayoutContent(body, firstPass, PendingPage);
+        hb1.RemoveLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
 
-        LayoutContext2 hb2 = new LayoutContext2();
-        hb2.AddArrangeCallback(new LayoutContext2.ArrangeCallback(CollectFloatingObjects));
-        hb2.Arrange(footer, footerSource, PendingPage);
-        hb2.RemoveArrangeCallback(new LayoutContext2.ArrangeCallback(CollectFloatingObjects));
+        SectionLayouter hb2 = new SectionLayouter();
+        hb2.AddLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
+        hb2.LayoutContent(footer, footerSource, PendingPage);
+        hb2.RemoveLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
 
         PendingPage.IsRunning = false;
     }

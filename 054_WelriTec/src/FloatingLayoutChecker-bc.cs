@@ -189,8 +189,8 @@ internal partial class FloatingLayoutChecker : LayoutBase
             if (current is Table)
                 availableWidth = ((TableCell)A_0.OwnerParagraph.OwnerTextBody).LayoutWidth;
             ParagraphLayoutInfo info = ((DocumentItem)A_0.OwnerParagraph).Identity() as ParagraphLayoutInfo;
-            if (info.eys())
-                paragraphWidth = (float)info.__n6b86b273ff34fce19d6b804e().fyu() + info.exm();
+            if (info.IsSplit())
+                paragraphWidth = (float)info.__n6b86b273ff34fce19d6b804e().fyu() + info.IndentOffset;
             else
                 paragraphWidth = (float)info.__n6b86b273ff34fce19d6b804e().fyu();
         }

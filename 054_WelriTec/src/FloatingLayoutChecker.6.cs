@@ -73,9 +73,9 @@ internal partial class FloatingLayoutChecker : LayoutBase
             pageWidth = section.PageSetup.PageSize.Width;
             areaHeight = (LayoutContext as SectionLayouter).LastBounds.Height;
             areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width;
-            if (layoutInfo.IsFramed())
+            if (layoutInfo.IsSplit())
             {
-                areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width - (float)(layoutInfo.GetMargins().GetLeft() + layoutInfo.GetMargins().GetRight() + layoutInfo.GetLeftIndent() + layoutInfo.GetRightIndent());
+                areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width - (float)(layoutInfo.GetMargins().GetLeft() + layoutInfo.GetMargins().GetRight() + layoutInfo.IndentOffset + layoutInfo.GetFirstLineIndent());
             }
             else if (section.Columns.Count != 1)
             {

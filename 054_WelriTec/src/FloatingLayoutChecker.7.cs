@@ -219,20 +219,20 @@ internal partial class FloatingLayoutChecker : LayoutBase
             ParagraphLayoutInfo parentBodyItemInfo =
                 ((DocumentItem)ownerRange.OwnerParagraph).Identity() as ParagraphLayoutInfo;
 
-            if (parentBodyItemInfo.eys())
+            if (parentBodyItemInfo.IsSplit())
             {
                 widthToSplit = (LayoutContext as SectionLayouter).LastBounds.Width
                     - (float)(parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyu()
                     + parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyv()
-                    + parentBodyItemInfo.exm()
-                    + parentBodyItemInfo.exu());
+                    + parentBodyItemInfo.IndentOffset
+                    + parentBodyItemInfo.GetFirstLineIndent());
             }
             else
             {
                 widthToSplit = (LayoutContext as SectionLayouter).LastBounds.Width
                     - (float)(parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyu()
                     + parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyv()
-                    + parentBodyItemInfo.exu());
+                    + parentBodyItemInfo.GetFirstLineIndent());
             }
 
             if (ownerRange.OwnerParagraph.IsInCell)

@@ -121,7 +121,7 @@ partial class FloatingLayoutChecker : LayoutBase {
 							} else {
 								// The position is measured from the laid-out top of the anchoring
 								// paragraph.
-								y = (((DocumentItem)ownerParagraph).Identity() as ParagraphLayoutInfo).exy() + p.VerticalPosition;
+								y = (((DocumentItem)ownerParagraph).Identity() as ParagraphLayoutInfo).GetTop() + p.VerticalPosition;
 							}
 							break;
 						case VerticalOrigin.BottomMarginArea:

@@ -10,7 +10,7 @@ using WelriTec.Fields.Shape;
 /// between a shape object and a fixed binary record.
 /// </summary>
 [CLSCompliant(false)]
-internal class FloatingShapeLayout : BitHelper
+internal partial class FloatingShapeLayout : BitHelper
 {
     /// <summary>
     /// Record size in bytes: five 4-byte ints (20), one 2-byte flag word (22) and the trailing

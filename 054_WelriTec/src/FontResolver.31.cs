@@ -308,9 +308,9 @@ using WelriTec.Collections;
 				num = (float)(((IHasIdentity)tableCell).Identity() as CellLayout2).GetHeight() - top - bottom;
 			}
 			ParagraphLayoutInfo layoutInfo = ((IHasIdentity)paragraph).Identity() as ParagraphLayoutInfo;
-			if (layoutInfo.IsListParagraph())
+			if (layoutInfo.IsSplit())
 			{
-				num -= (float)(layoutInfo.EndRange().GetLeft() + layoutInfo.EndRange().GetRight() + layoutInfo.GetListIndent() + layoutInfo.GetFirstLineIndent());
+				num -= (float)(layoutInfo.EndRange().GetLeft() + layoutInfo.EndRange().GetRight() + layoutInfo.IndentOffset + layoutInfo.GetFirstLineIndent());
 			}
 			else
 			{

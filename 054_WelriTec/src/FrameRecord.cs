@@ -115,7 +115,7 @@ internal class FrameRecord
 
 	internal spr㐽 Slot54 = new spr㐽();
 
-	private spr㐽 Slot55 = new spr㐽();
+	internal spr㐽 Slot55 = new spr㐽();
 
 	internal spr㐽 Slot56 = new spr㐽();
 
@@ -183,7 +183,7 @@ internal class FrameRecord
 
 	private spr㐽 Slot88 = new spr㐽();
 
-	private spr㐽 Slot89 = new spr㐽();
+	internal spr㐽 Slot89 = new spr㐽();
 
 	internal spr㐽 Slot90 = new spr㐽();
 

@@ -295,9 +295,9 @@ internal partial class PictureLayouter : LayoutBase
 
             ParagraphLayoutInfo layoutInfo = ((LayoutElement2)item.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo;
             // When cef holds, ccz is added on top of the measured width ude before comparing.
-            if (layoutInfo.cef())
+            if (layoutInfo.IsSplit())
             {
-                contentWidth = (float)layoutInfo.__n4fc82b26aecb47d2868c4efb().ude() + layoutInfo.ccz();
+                contentWidth = (float)layoutInfo.__n4fc82b26aecb47d2868c4efb().ude() + layoutInfo.IndentOffset;
             }
             else
             {

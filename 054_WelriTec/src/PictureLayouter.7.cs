@@ -65,9 +65,9 @@ internal partial class PictureLayouter : LayoutBase
             float areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width;
             // Indented paragraphs lose margins and indents from the area width, e.g. 500 wide with
             // 20+20 margins and 10+10 indents leaves 440.
-            if( layoutInfo.HasIndents() ) {
+            if( layoutInfo.IsSplit() ) {
                 areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width -
-                    (float)(layoutInfo.Margins.Left + layoutInfo.Margins.Right + layoutInfo.LeftIndent() + layoutInfo.RightIndent());
+                    (float)(layoutInfo.Margins.Left + layoutInfo.Margins.Right + layoutInfo.IndentOffset + layoutInfo.GetFirstLineIndent());
             } else if( section.Columns.Count != 1 ) {
                 areaWidth = eje().GetColumnWidth(section);
             } else {

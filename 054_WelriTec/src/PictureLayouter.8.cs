@@ -136,13 +136,13 @@ internal partial class PictureLayouter : LayoutBase
 		if ((Host() as TextRange).OwnerParagraph != null)
 		{
 			ParagraphLayoutInfo paragraphInfo = ((LayoutElement2)(Host() as TextRange).OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo;
-			if (!paragraphInfo.cef())
+			if (!paragraphInfo.IsSplit())
 			{
-				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.cdh());
+				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.GetFirstLineIndent());
 			}
 			else
 			{
-				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.ccz() + paragraphInfo.cdh());
+				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.IndentOffset + paragraphInfo.GetFirstLineIndent());
 			}
 			if ((Host() as TextRange).OwnerParagraph.IsInCell)
 			{

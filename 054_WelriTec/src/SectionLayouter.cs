@@ -18,7 +18,7 @@ internal class SectionLayouter : ILayoutListener2
 
     private int lqx;
 
-    public delegate void LayoutEventHandler(object sender, LayoutBlock block);
+    public delegate void LayoutEventHandler(object sender, LayoutNode block);
 
     public void AddLayoutHandler(LayoutEventHandler handler)
     {
@@ -59,14 +59,14 @@ internal class SectionLayouter : ILayoutListener2
 
     internal List<int> PageIndices
     {
-        // These properties assume the first registered handler's target is a DocumentLayouter;
+        // These properties assume the first registered handler's target is a DocumentPaginator;
         // otherwise the cast yields null and the access throws.
-        get { return (layoutHandler.Target as DocumentLayouter).GetLineBreaks(); }
+        get { return (layoutHandler.Target as DocumentPaginator).GetPageIndices(); }
     }
 
     internal bool HasOverflow
     {
-        get { return (layoutHandler.Target as DocumentLayouter).IsRelayoutPending; }
+        get { return (layoutHandler.Target as DocumentPaginator).collectingPageNumbers; }
     }
 
     internal System.Drawing.RectangleF LastBounds
@@ -76,7 +76,7 @@ internal class SectionLayouter : ILayoutListener2
 
     internal bool IsFloating
     {
-        get { return (layoutHandler.Target as DocumentLayouter).IsFieldUpdatePending; }
+        get { return (layoutHandler.Target as DocumentPaginator).isNewPage; }
     }
 
     internal RectangleF ClipBounds
@@ -132,7 +132,7 @@ internal class SectionLayouter : ILayoutListener2
     /// <param name="target">Entity to layout</param>
     /// <param name="layoutArea">Layout area.</param>
     /// <param name="layouter">The layouter.</param>
-    public void LayoutContent(IIndexedCollection target, LayoutBase2 layoutArea, FontResolver layouter)
+    public void LayoutContent(IIndexedCollection target, IPageLayoutVisitor layoutArea, FontResolver layouter)
     {
         isHeaderFooter = target is WelriTec.HeaderFooter;
 
@@ -143,7 +143,7 @@ internal class SectionLayouter : ILayoutListener2
         //节点集合
         List<IIndexedCollection> lstEntity = new List<IIndexedCollection>();
         //区域集合
-        List<LayoutBlock> lstLayoutFrame = new List<LayoutBlock>();
+        List<LayoutNode> lstLayoutFrame = new List<LayoutNode>();
         this.lqq = layouter;
         this.lqq.IsRunning = this.isHeaderFooter;
         this.lqq.Context = layoutArea;
@@ -155,7 +155,7 @@ internal class SectionLayouter : ILayoutListener2
             System.Drawing.RectangleF layoutRect;
             // Each pass asks the layout area for the next region; a false result or an empty
             // rectangle ends the layout.
-            if (!layoutArea.__n5feceb66ffc86f38d952786c(out layoutedArea, out layoutRect, ref lqx, ref needMargin, needRepeatedMargin))
+            if (!layoutArea.Arrange(out layoutedArea, out layoutRect, ref lqx, ref needMargin, needRepeatedMargin))
             {
                 return;
             }
@@ -168,7 +168,7 @@ internal class SectionLayouter : ILayoutListener2
             this.Bounds = layoutedArea;
 
             LayoutBase parent = LayoutBase.ejl((LayoutItem)entity, (ILayoutListener2)this, layoutRect.Width);
-            LayoutBlock rect = parent.Relayout(layoutRect);
+            LayoutNode rect = parent.Relayout(layoutRect);
 
             // While needMargin is set, blocks are held back in order together with their entities
             // instead of being handed to the area at once.
@@ -183,7 +183,7 @@ internal class SectionLayouter : ILayoutListener2
                 // the area.
                 lstEntity.Clear();
                 lstLayoutFrame.Clear();
-                layoutArea.__n5feceb66ffc86f38d952786c(rect);
+                layoutArea.Process(rect);
             }
 
             // A block that did not finish stops layout unless it simply did not fit and its
@@ -194,7 +194,7 @@ internal class SectionLayouter : ILayoutListener2
                 {
                     return;
                 }
-                ChildWindow owner = parent.eja() as ChildWindow;
+                ParagraphHolder owner = parent.eja() as ParagraphHolder;
                 if (owner == null || !(owner[0] is WelriTec.Section))
                 {
                     return;
@@ -205,14 +205,14 @@ internal class SectionLayouter : ILayoutListener2
             // follow.
             if (parent.ejb() == global::LayoutState.NotFitted && parent.eja() != null)
             {
-                (layoutHandler.Target as DocumentLayouter).SetDirty(true);
+                (layoutHandler.Target as DocumentPaginator).SetIsDirty(true);
             }
 
-            ChildWindow next = parent.eja() as ChildWindow;
+            ParagraphHolder next = parent.eja() as ParagraphHolder;
             // Fitted enters as needMargin and the area may change it to report whether the
             // held-back blocks now fit.
             bool fitted = needMargin;
-            if (layoutArea.__n5feceb66ffc86f38d952786c(next, parent.ejb(), rect, ref fitted))
+            if (layoutArea.TryHandle(next, parent.ejb(), rect, ref fitted))
             {
                 if (fitted && needMargin)
                 {
@@ -221,14 +221,14 @@ internal class SectionLayouter : ILayoutListener2
                     int count = lstLayoutFrame.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        layoutArea.__n5feceb66ffc86f38d952786c(lstLayoutFrame[0]);
+                        layoutArea.Process(lstLayoutFrame[0]);
                         lstEntity.RemoveAt(0);
                         lstLayoutFrame.RemoveAt(0);
                     }
                 }
                 else if (needMargin)
                 {
-                    layoutArea.__n6b86b273ff34fce19d6b804e(rect);
+                    layoutArea.Visit(rect);
                 }
                 entity = next;
             }
@@ -236,7 +236,7 @@ internal class SectionLayouter : ILayoutListener2
             {
                 // When the area refuses to continue, layout resumes from the oldest held-back
                 // entity, so the held blocks are laid out again.
-                layoutArea.__n6b86b273ff34fce19d6b804e(rect);
+                layoutArea.Visit(rect);
                 if (lstEntity.Count > 0)
                 {
                     entity = lstEntity[0];

@@ -363,7 +363,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 		if (context.PropertyTable.ZoomPercent() != 0 && context.PropertyTable.ZoomPercent() != 100)
 		{
-			this.mzz.ViewSetup.ln((int)context.PropertyTable.ZoomPercent());
+			this.mzz.ViewSetup.SetZoomPercent((int)context.PropertyTable.ZoomPercent());
 		}
 		this.mzz.StandardAsciiFont = context.psz();
 		this.mzz.StandardFarEastFont = context.pta();
@@ -607,7 +607,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		if (this.nbl != null)
 		{
 			WelriTec.Fields.TextBox textBox = null;
-			if (shape.FormatData().GetId() > 0)
+			if (shape.FormatData().ShapeId > 0)
 			{
 				textBox = this.nbl.GetTextBox(shape.FormatData(), false);
 			}

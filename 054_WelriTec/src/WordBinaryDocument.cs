@@ -1193,7 +1193,7 @@ internal partial class WordBinaryDocument
                             throw new Exception(Spire.CompoundFile.Doc.ClipboardData.b("", key));
 
                         complexProperties = new PropertyCollection();
-                        complexProperties.Load(complex, 0, size);
+                        complexProperties.WriteRange(complex, 0, size);
                     }
                     break;
 

@@ -52,7 +52,7 @@ namespace WelriTec
 
 		private readonly System.Collections.Generic.Dictionary<string, string> m_colorScheme = new System.Collections.Generic.Dictionary<string, string>();
 
-		private readonly System.Collections.Generic.Dictionary<string, string> m_fontSubstitutionTable = new System.Collections.Generic.Dictionary<string, string>();
+		private System.Collections.Generic.Dictionary<string, string> m_fontSubstitutionTable = new System.Collections.Generic.Dictionary<string, string>();
 
 		private readonly System.Collections.Generic.Dictionary<string, string> m_styleNameIds = new System.Collections.Generic.Dictionary<string, string>();
 
@@ -704,6 +704,7 @@ namespace WelriTec
 		internal System.Collections.Generic.Dictionary<string, string> FontSubstitutionTable
 		{
 			get { return m_fontSubstitutionTable; }
+			set { m_fontSubstitutionTable = value; }
 		}
 
 		/// <summary>

@@ -85,27 +85,12 @@ internal partial class ParagraphLayoutInfo
 		get { return PageBreakAfter; }
 	}
 
-	// A negative (hanging) first-line indent is cleared when a split paragraph's last node goes back to be laid out again
-	// (BodyLayouter.TrySplitLastNode, ColumnBalancer.11.2; the out twin ColumnBalancer.10.2 reads it as ccq(), the value
-	// DocumentLayoutHelper.7 adds to the margins where FloatingPictureLayout.7 adds the formatter's first-line indent).
-	internal float GetSplitOffset()
-	{
-		return FirstLineIndent;
-	}
-
+	// The paragraph's indent offset (ParagraphLayoutInfo.2 IndentOffset) is cleared: when negative, before a split paragraph's
+	// last node goes back to be laid out again (BodyLayouter.TrySplitLastNode, ColumnBalancer.11.2); when positive, before the
+	// rest of a split paragraph is laid out (ColumnBalancer.5.3, BodyLayouter.5; twins FrameLayoutEngine.5/_ebf hgx).
 	internal void ResetSplitOffset()
 	{
-		FirstLineIndent = 0f;
-	}
-
-	internal float GetTopOffset()
-	{
-		return FirstLineIndent;
-	}
-
-	internal void ResetTopOffset()
-	{
-		FirstLineIndent = 0f;
+		IndentOffset = 0f;
 	}
 
 	// The stored spacing values under the method names the line renderings read them by (LayoutNode.2, ParagraphLayouter.8;

@@ -92,6 +92,8 @@ internal partial class ParagraphLayoutInfo
 	private bool pageBreakPending;
 
 	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.5).
+	// It is the one flag of the layout data the width readers test before they take the indent offset off the area as well
+	// (FontResolver.31, PictureLayouter.6/.7/.8, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
 	internal bool IsSplit()
 	{
 		return isSplit;

@@ -17,6 +17,119 @@ internal partial class FileInformationBlock
 	{
 		ReadTables(wordDocumentReader);
 	}
+
+	// fWriteReservation: the file asks for a password to save changes (Document.WriteProtected).
+	internal bool oup()
+	{
+		return HasWriteReservation;
+	}
+
+	// The proofing state tables IndexTable reads: PlcfSpl (pair 55, spelling) and PlcfGram (pair 90, grammar), each a PLC
+	// of 2-byte SPLS entries ([MS-DOC] FibRgFcLcb97).
+	internal int osk()
+	{
+		return Clx.Slot55.int_0;
+	}
+
+	internal int ooj()
+	{
+		return Clx.Slot55.int_1;
+	}
+
+	internal int osl()
+	{
+		return Clx.Slot89.int_0;
+	}
+
+	internal int osn()
+	{
+		return Clx.Slot89.int_1;
+	}
+}
+
+// The floating shape record (FSPA) under the property names ShapeObject2 uses for it (its persisted fields); the .doc
+// reader and writer use the same record through the Get/Set members.
+internal partial class FloatingShapeLayout
+{
+	internal int ShapeId
+	{
+		get { return GetId(); }
+		set { SetId(value); }
+	}
+
+	internal int Left
+	{
+		get { return GetLeft(); }
+		set { SetLeft(value); }
+	}
+
+	internal int Top
+	{
+		get { return GetTop(); }
+		set { SetTop(value); }
+	}
+
+	internal int Width
+	{
+		get { return GetWidth(); }
+		set { SetWidth(value); }
+	}
+
+	internal int Height
+	{
+		get { return GetHeight(); }
+		set { SetHeight(value); }
+	}
+
+	internal WelriTec.Documents.HorizontalOrigin HorizontalOrigin
+	{
+		get { return GetHorizontalOrigin(); }
+		set { SetHorizontalOrigin(value); }
+	}
+
+	internal WelriTec.Documents.VerticalOrigin VerticalOrigin
+	{
+		get { return GetVerticalOrigin(); }
+		set { SetVerticalOrigin(value); }
+	}
+
+	internal WelriTec.Documents.TextWrappingStyle WrappingStyle
+	{
+		get { return GetWrapStyle(); }
+		set { SetWrapStyle(value); }
+	}
+
+	internal WelriTec.Documents.TextWrappingType WrappingType
+	{
+		get { return GetWrapType(); }
+		set { SetWrapType(value); }
+	}
+
+	// fBelowText.
+	internal bool IsBelowText
+	{
+		get { return GetBehindText(); }
+		set { SetBehindText(value); }
+	}
+
+	// The record's last field (cTxbx), kept with the others.
+	internal int frg()
+	{
+		return GetReserved();
+	}
+
+	internal void frh(int value)
+	{
+		SetReserved(value);
+	}
+}
+
+// The kinds of the blocks of the Clx ([MS-DOC] 2.9.38): a Prc (clxt 0x01) holds a grpprl of the pieces' properties,
+// the Pcdt (clxt 0x02) the piece table.
+internal enum WordComplexBlockType
+{
+	Sprms = 1,
+	PieceTable = 2
 }
 
 internal partial class CompoundStorage
@@ -67,6 +180,14 @@ namespace WelriTec
 {
 	public partial class Document
 	{
+		// What the .doc import takes from the FIB: fHasPic, and the version of the file (nFib).
+		internal bool HasPicture { get; set; }
+
+		internal int WordVersion { get; set; }
+
+		// True while a reader (the .doc and RTF imports) fills the document.
+		internal bool arp;
+
 		// Gives the document a new watermark of the kind (text, picture or none); the reader then fills it in.
 		internal void awo(WelriTec.Documents.WatermarkType type)
 		{
@@ -88,5 +209,20 @@ namespace WelriTec
 		{
 			awo(type);
 		}
+	}
+}
+
+namespace WelriTec.Documents.Converters.BinaryDoc
+{
+	/// <summary>
+	/// The version of a .doc file (FibBase.nFib, superseded by FibRgCswNew.nFibNew when present), [MS-DOC] 2.5.2 and
+	/// 2.5.11: 0x00C1 Word 97 (the BiDi build of Word 97 saves 0x00C2; both read as 0x00C1), 0x010C Word 2003.
+	/// </summary>
+	internal enum NFibEnum
+	{
+		Word97 = 0x00C1,
+		NFib193 = 0x00C1,
+		Word97BiDi = 0x00C2,
+		Word2003 = 0x010C
 	}
 }
