@@ -556,7 +556,7 @@ internal class DashedPen : BrushBase
 // Paints the page drawing model onto a GDI+ surface (EmfPageConverter, ImageExportCanvas, the sheet image and metafile exporters):
 // groups under their transform and clip, path shapes filled with their brush and stroked with their pen, pictures into their
 // rectangle, text items in their font at their baseline. Items of other kinds are not drawn. As a canvas it paints the pages rendered while it holds a surface.
-internal class ChartPainter2 : ChartCanvas
+internal partial class ChartPainter2 : ChartCanvas
 {
 	private Graphics surface;
 	// the canvas whose bounds the pictures of a page are shown in: the painter itself

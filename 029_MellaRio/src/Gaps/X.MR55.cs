@@ -42,7 +42,7 @@ internal class CanvasTarget : PaintTarget
 
 // What pages are output on. While a page is rendered it collects the picture and chart groups placed on the sheet
 // (Records, shown where they meet the page Bounds) and the column and row indexes the page shows (for the headings).
-internal abstract class ChartCanvas
+internal abstract partial class ChartCanvas
 {
 	internal ArrayList Records = new ArrayList();
 	internal ClipRegion Bounds;
