@@ -52,20 +52,20 @@ class PageImageExporter
         context = book.Sheets();
         Double[] initialScales = { 1, 1 };
         scales = initialScales;
-        cellFormat = book.Sheets().GetDefaultFormat();
+        cellFormat = book.Sheets().GetPageLayout();
         pageTable = new Hashtable();
         pageSize = new SizeF(0, 0);
-        indexOffset = -(book.Sheets().GetColumnOffset() + book.Sheets().GetRowOffset() + 2);
+        indexOffset = -(book.Sheets().rig() + book.Sheets().rif() + 2);
         PdfSettings = new PdfWriterSettings();
-        PdfSettings.SetCompression(LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfCompressionCore.BelowNormal);
+        PdfSettings.SetCompression(LanvoDex.PdfCompressionLevel.BelowNormal);
         PdfSettings.SetCompression(LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfImageCompressionCore.Normal);
         buffer = new BufferStream();
         try
         {
-            PdfSettings.SetAuthor((string)book.Styles().Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetTitle((string)book.Styles().Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetSubject((string)book.Styles().Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetKeywords((string)book.Styles().Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
+            PdfSettings.SetAuthor((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
+            PdfSettings.SetTitle((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
+            PdfSettings.SetSubject((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
+            PdfSettings.SetKeywords((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
         }
         catch
         {
@@ -163,13 +163,13 @@ class PageImageExporter
                 converterSetting.IsPaginated = false;
             }
             ImageRenderer page = (ImageRenderer)PageSegments[index];
-            Bitmap bitmap = ImageHelper.CreateArgbBitmap((Int32)Math.Ceiling(page.LeftMargin * converterSetting.XDpi) + 1, (Int32)Math.Ceiling(page.Height * converterSetting.YDpi) + 1);
+            Bitmap bitmap = ImageHelper.CreateArgbBitmap((Int32)Math.Ceiling(page.LeftMargin * converterSetting.XDpi) + 1, (Int32)Math.Ceiling(page.TopMargin * converterSetting.YDpi) + 1);
             size[0] = bitmap.Size.Width;
             size[1] = bitmap.Size.Height;
             Graphics graphics = Graphics.FromImage(bitmap);
             graphics.Clear(Color.White);
             ChartPainter2 painter = (ChartPainter2)(((object)(ChartDrawing)));
-            painter.ChartImageType = converterSetting.ChartImageType;
+            painter.ImageFormat = converterSetting.ChartImageType;
             painter.Draw(page, graphics);
             ChartDrawing.Finish();
             bitmap.Dispose();
@@ -180,7 +180,7 @@ class PageImageExporter
         }
         catch (System.Exception error)
         {
-            throw new CriteriaException(StatusCode.ConversionFailed, error.Message);
+            throw new CriteriaException(StatusCode.ExportFailed, error.Message);
         }
         return size;
     }
@@ -201,12 +201,12 @@ class PageImageExporter
                 converterSetting.IsPaginated = false;
             }
             ImageRenderer page = (ImageRenderer)PageSegments[index];
-            page.SetLicense(license);
+            page.License = license;
             ChartImageExporter.WriteMetafile(page, stream, ChartDrawing, converterSetting);
         }
         catch (System.Exception error)
         {
-            throw new CriteriaException(StatusCode.ConversionFailed, error.Message);
+            throw new CriteriaException(StatusCode.ExportFailed, error.Message);
         }
     }
     internal void SavePageImage(Int32 index, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting, Stream stream)
@@ -339,7 +339,7 @@ class PageImageExporter
         }
         catch (System.Exception error)
         {
-            throw new CriteriaException(StatusCode.ConversionFailed, error.Message);
+            throw new CriteriaException(StatusCode.ExportFailed, error.Message);
         }
     }
     internal Bitmap RenderPageBitmapChecked(Int32 index, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting, Boolean bySheet)
@@ -376,7 +376,7 @@ class PageImageExporter
             converterSetting.IsPaginated = false;
         }
         page = (ImageRenderer)PageSegments[index];
-        bitmap = ImageHelper.CreateArgbBitmap((Int32)Math.Ceiling(page.LeftMargin * converterSetting.XDpi) + 1, (Int32)Math.Ceiling(page.Height * converterSetting.YDpi) + 1);
+        bitmap = ImageHelper.CreateArgbBitmap((Int32)Math.Ceiling(page.LeftMargin * converterSetting.XDpi) + 1, (Int32)Math.Ceiling(page.TopMargin * converterSetting.YDpi) + 1);
         size[0] = bitmap.Size.Width;
         size[1] = bitmap.Size.Height;
         Graphics graphics = Graphics.FromImage(bitmap);
@@ -385,14 +385,14 @@ class PageImageExporter
         graphics.ScaleTransform(converterSetting.XDpi / 96f, converterSetting.YDpi / 96f);
         ChartPainter2 painter = (ChartPainter2)(((object)(ChartDrawing)));
         painter.HighQuality = true;
-        painter.ChartImageType = converterSetting.ChartImageType;
+        painter.ImageFormat = converterSetting.ChartImageType;
         painter.Monochrome = converterSetting.BlackAndWhite;
         painter.Draw(page, graphics);
         bitmap.SetResolution((Single)converterSetting.XDpi, (Single)converterSetting.YDpi);
         painter.Finish();
         graphics.Save();
         graphics.Dispose();
-        if (page != null && page.Book.ActiveCell().IsBlackAndWhite())
+        if (page != null && page.Book.ActiveCell().BlackAndWhite())
         {
             return MonochromeConverter.ConvertToMonochrome(bitmap);
         }
@@ -640,7 +640,7 @@ class PageImageExporter
     internal void BuildLayout(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting, ref Int32 pageCount)
     {
         CollectHyperlinks();
-        cellFormat = workbook.PageLayout();
+        cellFormat = workbook.PageLayout;
         PageLayoutBuilder builder = new PageLayoutBuilder(workbook);
         IEnumerator sheets = workbook.Sheets().GetEnumerator();
         try
@@ -693,9 +693,9 @@ class PageImageExporter
             Worksheet2 layoutSheet = workbook.Sheets().GetSheet(layout.Flags);
             if (layoutSheet.Count() != previousSheet)
             {
-                if (!layoutSheet.ActiveCell().IsAutoFirstPageNumber())
+                if (!layoutSheet.ActiveCell().AutoFirstPageNumber)
                 {
-                    pageNumber = layoutSheet.ActiveCell().GetFirstPageNumber();
+                    pageNumber = layoutSheet.ActiveCell().FirstPageNumber();
                 }
             }
             ImageRenderer page = new ImageRenderer(layoutSheet, layout, pageNumber, builder.Pages.Count, builder.Pages, converterSetting, this);
@@ -709,7 +709,7 @@ class PageImageExporter
     internal void AddSheetLayout(Worksheet2 sheet, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting)
     {
         CollectHyperlinks();
-        cellFormat = workbook.PageLayout();
+        cellFormat = workbook.PageLayout;
         currentSheet = sheet;
         PageLayoutBuilder builder = new PageLayoutBuilder(workbook);
         builder.Configure(sheet, converterSetting);
@@ -723,9 +723,9 @@ class PageImageExporter
             Worksheet2 layoutSheet = workbook.Sheets().GetSheet(layout.Flags);
             if (layoutSheet.Count() != previousSheet)
             {
-                if (!layoutSheet.ActiveCell().IsAutoFirstPageNumber())
+                if (!layoutSheet.ActiveCell().AutoFirstPageNumber)
                 {
-                    pageNumber = layoutSheet.ActiveCell().GetFirstPageNumber();
+                    pageNumber = layoutSheet.ActiveCell().FirstPageNumber();
                 }
             }
             ImageRenderer page = new ImageRenderer(layoutSheet, layout, pageNumber, builder.Pages.Count, builder.Pages, converterSetting, this);
@@ -745,7 +745,7 @@ class PageImageExporter
         }
         catch (System.Exception error)
         {
-            throw new CriteriaException(StatusCode.ConversionFailed, error.Message);
+            throw new CriteriaException(StatusCode.ExportFailed, error.Message);
         }
         finally
         {
@@ -769,7 +769,7 @@ class PageImageExporter
         }
         catch (System.Exception error)
         {
-            throw new CriteriaException(StatusCode.ConversionFailed, error.Message);
+            throw new CriteriaException(StatusCode.ExportFailed, error.Message);
         }
     }
     void CollectHyperlinks()
@@ -797,14 +797,14 @@ class PageImageExporter
         while (sheetIndex < workbook.Sheets().Count)
         {
             Worksheet2 sheet = workbook.Sheets().GetSheet(sheetIndex);
-            if (sheet.PrintMode() != ErrorKind.Visible || !sheet.CellsEmpty())
+            if (sheet.PrintMode() != BoundSheetType.Worksheet || !sheet.CellsEmpty())
             {
                 sheetIndex++;
                 continue;
             }
             for (Int32 index = 0; index < sheet.Workbook().Count; index++)
             {
-                Hyperlink link = sheet.Workbook().GetItem(index);
+                Hyperlink link = sheet.Workbook()[index];
                 ResolveHyperlink(names, link);
             }
             IEnumerator drawings = sheet.Sorting().GetEnumerator();
@@ -841,7 +841,7 @@ class PageImageExporter
                 return;
             }
             CellRecord record = (CellRecord)names[link.Address()];
-            CellRange6[] ranges = record.GetRanges();
+            CellRange6[] ranges = record.GetRanges;
             if (ranges == null)
             {
                 return;
@@ -852,7 +852,7 @@ class PageImageExporter
             }
             CellRange6 range = ranges[0];
             Int32 sheetIndex = range.SheetData().RowCount();
-            Cell target = workbook.Sheets().GetSheet(sheetIndex).Context().GetCell(range.FirstColumn(), range.FirstRow(), false);
+            Cell target = workbook.Sheets().GetSheet(sheetIndex).Context().GetCell(range.FirstColumn, range.FirstRow, false);
             if (hyperlinkTargets[link] == null)
             {
                 hyperlinkTargets.Add(link, target);
@@ -924,7 +924,7 @@ class PageImageExporter
         PdfSettings.FontWriter = new PdfWriterSettings.FontWriterCallback(WriteEmbeddedFont);
         ChartDrawing = new PdfDocument(buffer, PdfSettings);
         CollectHyperlinks();
-        cellFormat = workbook.PageLayout();
+        cellFormat = workbook.PageLayout;
         PageLayoutBuilder builder = new PageLayoutBuilder(workbook);
         IEnumerator sheets = workbook.Sheets().GetEnumerator();
         try
@@ -995,20 +995,20 @@ class PageImageExporter
             Worksheet2 layoutSheet = workbook.Sheets().GetSheet(layout.Flags);
             if (layout.Flags != previousSheet)
             {
-                if (!layoutSheet.ActiveCell().IsAutoFirstPageNumber())
+                if (!layoutSheet.ActiveCell().AutoFirstPageNumber)
                 {
-                    pageNumber = layoutSheet.ActiveCell().GetFirstPageNumber();
+                    pageNumber = layoutSheet.ActiveCell().FirstPageNumber();
                 }
             }
             ImageRenderer page = new ImageRenderer(layoutSheet, layout, pageNumber, builder.Pages.Count, builder.Pages, converterSetting, this);
-            page.SetLicense(license);
+            page.License = license;
             pageNumber++;
             page.Hyperlinks = hyperlinkTargets;
             page.Anchors = anchors;
             page.LabelCells = labelCells;
             page.LabelTexts = labelTexts;
             page.Labels = labels;
-            ChartDrawing.SetMonochrome(layoutSheet.ActiveCell().IsBlackAndWhite() || converterSetting != null && converterSetting.BlackAndWhite);
+            ChartDrawing.SetMonochrome(layoutSheet.ActiveCell().BlackAndWhite() || converterSetting != null && converterSetting.BlackAndWhite);
             ChartDrawing.Draw(page);
             previousSheet = layout.Flags;
             buffer.WriteTo(output);
@@ -1045,7 +1045,7 @@ class PageImageExporter
         PdfSettings.FontWriter = new PdfWriterSettings.FontWriterCallback(WriteEmbeddedFont);
         ChartDrawing = new PdfDocument(buffer, PdfSettings);
         CollectHyperlinks();
-        cellFormat = workbook.PageLayout();
+        cellFormat = workbook.PageLayout;
         PageLayoutBuilder builder = new PageLayoutBuilder(workbook);
         Dictionary<Int32, MellaRio.Core.Converter.Exporting.EMF.PageColRow> sheetColRows = null;
         IEnumerator sheets = workbook.Sheets().GetEnumerator();
