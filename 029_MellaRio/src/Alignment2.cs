@@ -22,4 +22,17 @@ internal enum Alignment2
     Left = 7,
     Right = 8,
     Top = 9,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Below = 10,
+    BelowEditable = 11,
+    BelowLocked = 12,
+    BelowProtected = 13,
+    CenterAcrossSelection = 14,
+    End = 15,
+    Far = 16,
+    Near = 17,
+    Upper = 18,
+    UpperEditable = 19,
+    UpperLocked = 20,
+    UpperProtected = 21
 }

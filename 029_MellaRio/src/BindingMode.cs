@@ -7,4 +7,13 @@ internal enum BindingMode
     Mode1 = 1,
     Mode2 = 2,
     Mode3 = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Default = 4,
+    Linear = 5,
+    Named = 6,
+    OneColor = 7,
+    Pattern = 8,
+    Preset = 9,
+    Table = 10,
+    TwoColor = 11
 }

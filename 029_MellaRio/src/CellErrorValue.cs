@@ -382,5 +382,24 @@ internal enum CellErrorValue : int
     Seal4 = 187,
     DoubleWave = 188,
     HostControl = 201,
-    Nil = 4095
+    Nil = 4095,
+    // the connector kinds: the shape type is read from the file (MS-ODRAW MSOSPT: msosptBentConnector3 34, msosptCurvedConnector3 38)
+    BentConnector = BentConnector3,
+    CurvedConnector = CurvedConnector3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    All = 4096,
+    Default = 4097,
+    EditorProgram = 4098,
+    First = 4099,
+    Gradient = 4100,
+    None = 4101,
+    Picture = 4102,
+    Second = 4103,
+    Solid = 4104,
+    Texture = 4105,
+    Third = 4106,
+    Unknown = 4107,
+    Unset = 4108,
+    Vertical = 4109,
+    Vertical270 = 4110
 }

@@ -270,9 +270,9 @@ internal struct ElementRenderer2
 				context.RotateTransform(0.01f);
 				context.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
 			}
-			else if (context is MetafileExporter)
+			else if (context is EmfExporter)
 			{
-				MetafileExporter exporter = (MetafileExporter)context;
+				EmfExporter exporter = (EmfExporter)context;
 				int height = exporter.height;
 				int width = exporter.width;
 				float centerX = width / 2;
@@ -306,9 +306,9 @@ internal struct ElementRenderer2
 					}
 				}
 			}
-			else if (context is ImageExporter)
+			else if (context is EmfImageExporter)
 			{
-				ImageExporter exporter = (ImageExporter)context;
+				EmfImageExporter exporter = (EmfImageExporter)context;
 				float pageHeight = exporter.PageBounds().Height;
 				float pageWidth = exporter.PageBounds().Width;
 				float centerX = pageWidth / 2f;

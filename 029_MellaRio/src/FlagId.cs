@@ -23,4 +23,21 @@ internal enum FlagId
 	Flag383 = 0x17f,
 	Flag448 = 0x1c0,
 	Flag449 = 0x1c1,
+	// the line properties: TestFlag looks the number up in the shape's property table (MS-ODRAW lineColor 0x01C0, lineOpacity 0x01C1)
+	LineColor = Flag448,
+	LineOpacity = Flag449,
+	// the ten adjust values: EnumTextConverter2.23 names ten options by text index 0-9, ShapeConverter keeps the property codes 327-336
+	// (MS-ODRAW adjustValue 0x0147 to adjust10Value 0x0150)
+	Option1 = Flag327,
+	Option2 = Flag328,
+	Option3 = Flag329,
+	Option4 = Flag330,
+	Option5 = Flag331,
+	Option6 = Flag332,
+	Option7 = Flag333,
+	Option8 = Flag334,
+	Option9 = Flag335,
+	Option10 = Flag336,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	Unknown = 450
 }

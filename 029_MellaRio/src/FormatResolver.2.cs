@@ -301,10 +301,10 @@ internal partial class FormatResolver
 	{
 		// Font changes are wrapped in BeginUpdate/EndUpdate so that the style and colour are
 		// committed together.
-		format.__n5feceb66ffc86f38d952786c().BeginUpdate();
+		format.GetFont().BeginUpdate();
 		this.ApplyFontStyle(conditionalFormat, format);
 		this.ApplyFontColor(conditionalFormat, format);
-		format.__n5feceb66ffc86f38d952786c().EndUpdate();
+		format.GetFont().EndUpdate();
 	}
 
 	private void ApplyFillFormats(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
@@ -320,7 +320,7 @@ internal partial class FormatResolver
 	{
 		if (conditionalFormat.IsPatternColorPresent)
 		{
-			format.jdx(conditionalFormat.Color);
+			format.SetPatternKnownColor(conditionalFormat.Color);
 		}
 	}
 
@@ -328,7 +328,7 @@ internal partial class FormatResolver
 	{
 		if (conditionalFormat.IsBackgroundColorPresent)
 		{
-			format.SetKnownColorValue(conditionalFormat.BackColor);
+			format.SetColorValue(conditionalFormat.BackColor);
 		}
 	}
 
@@ -336,7 +336,7 @@ internal partial class FormatResolver
 	{
 		if (conditionalFormat.IsFontColorPresent)
 		{
-			format.__n5feceb66ffc86f38d952786c().Color = conditionalFormat.FontColor;
+			format.GetFont().Color = conditionalFormat.FontColor;
 		}
 	}
 
@@ -344,7 +344,7 @@ internal partial class FormatResolver
 	{
 		if (conditionalFormat.IsPatternFormatPresent)
 		{
-			format.__n5feceb66ffc86f38d952786c(conditionalFormat.FillPattern);
+			format.SetFillPattern(conditionalFormat.FillPattern);
 		}
 	}
 
@@ -352,7 +352,7 @@ internal partial class FormatResolver
 	{
 		if (conditionalFormat.IsFontFormatPresent)
 		{
-			MellaRio.Core.IFont font = format.__n5feceb66ffc86f38d952786c();
+			MellaRio.Core.IFont font = format.GetFont();
 			font.IsBold = conditionalFormat.IsBold;
 			font.IsItalic = conditionalFormat.IsItalic;
 			font.IsStrikethrough = conditionalFormat.IsStrikeThrough;
@@ -372,23 +372,23 @@ internal partial class FormatResolver
 		}
 		if (conditionalFormat.IsLeftBorderModified)
 		{
-			format.__nc75cb66ae28d8ebc6eded002().apn(conditionalFormat.LeftBorderColor);
-			format.__n5feceb66ffc86f38d952786c(conditionalFormat.LeftBorderStyle);
+			format.GetLeftBorderColor().ApplyDrawingColor(conditionalFormat.LeftBorderColor);
+			format.SetLeftBorderLineStyle(conditionalFormat.LeftBorderStyle);
 		}
 		if (conditionalFormat.IsRightBorderModified)
 		{
-			format.__n434c9b5ae514646bbd91b500().apn(conditionalFormat.RightBorderColor);
-			format.jdx(conditionalFormat.RightBorderStyle);
+			format.GetRightBorderColor().ApplyDrawingColor(conditionalFormat.RightBorderColor);
+			format.SetRightBorderLineStyle(conditionalFormat.RightBorderStyle);
 		}
 		if (conditionalFormat.IsTopBorderModified)
 		{
-			format.__nda4ea2a5506f2693eae190d9().apn(conditionalFormat.TopBorderColor);
-			format.jel(conditionalFormat.TopBorderStyle);
+			format.GetTopBorderColor().ApplyDrawingColor(conditionalFormat.TopBorderColor);
+			format.SetTopBorderLineStyle(conditionalFormat.TopBorderStyle);
 		}
 		if (conditionalFormat.IsBottomBorderModified)
 		{
-			format.__nc6f3ac57944a531490cd3990().apn(conditionalFormat.BottomBorderColor);
-			format.__nef2d127de37b942baad06145(conditionalFormat.BottomBorderStyle);
+			format.GetBottomBorderColor().ApplyDrawingColor(conditionalFormat.BottomBorderColor);
+			format.SetBottomBorderLineStyle(conditionalFormat.BottomBorderStyle);
 		}
 	}
 }

@@ -192,7 +192,7 @@ internal class LayoutElement : IPropertyHolder
 		{
 			// Every item in the second set must be a CellTextStyle, or the cast throws.
 			CellTextStyle item = (CellTextStyle)obj;
-			if (item.Layout == BorderKind2.Chart)
+			if (item.Layout() == BorderKind2.Chart)
 			{
 				ChartSeries2 series = item.Series;
 				if (series != null && !item.Active && series.IsArithmeticOperator && series.MarkerFormat.Properties.Style != ItemStyle.None)

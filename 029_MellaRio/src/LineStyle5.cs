@@ -23,4 +23,28 @@ internal enum LineStyle5
     Style17 = 17,
     Style18 = 18,
     Style19 = 19,
+    // the line styles: EnumTextConverter2.3 ErrorCategoryToString names the placeholders 0-18 case by case in this order, and
+    // EnumTextConverter2.4 casts its text table to the same numbers
+    None = Style0,
+    Dash = Style1,
+    Solid = Style2,
+    Dot = Style3,
+    DashDot = Style4,
+    DashDotDot = Style5,
+    LongDashDot = Style6,
+    LongDash = Style7,
+    LongDashDotDot = Style8,
+    RoundDot = Style9,
+    Thin = Style10,
+    SquareDot = Style11,
+    Medium = Style12,
+    Thick = Style13,
+    Double = Style14,
+    Hair = Style15,
+    MediumDashed = Style16,
+    MediumDashDot = Style17,
+    MediumDashDotDot = Style18,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Dashed = 20,
+    Dotted = 21
 }

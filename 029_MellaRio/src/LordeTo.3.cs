@@ -455,7 +455,7 @@ internal class CellBorderMatcher
 /// <summary>
 /// Exports a chart with the renderer matching its kind.
 /// </summary>
-internal class EmfExportJob : ElementBase
+internal partial class EmfExportJob : IObjectReference
 {
     #region Fields
 

@@ -11,5 +11,13 @@ internal enum MarkerKind
 	Value4 = 3,
 	Value5 = 7,
 	Value6 = 5,
-	Value7 = 6
+	Value7 = 6,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	First = 8,
+	Long = 9,
+	Medium = 10,
+	Number = 11,
+	Second = 12,
+	Short = 13,
+	Third = 14
 }

@@ -187,7 +187,17 @@ internal enum CellType3
     Type3,
     Type4,
     Type5,
-    Type6
+    Type6,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Blank = 7,
+    Boolean = 8,
+    Empty = 9,
+    Error = 10,
+    Formula = 11,
+    Number = 12,
+    Rk = 13,
+    RkNumber = 14,
+    String = 15
 }
 
 /// <summary>
@@ -436,7 +446,29 @@ internal enum FillKind2
     None,
     Solid,
     Pattern,
-    Gradient
+    Gradient,
+    // the pivot-field subtotal functions are flag bits: WorksheetXmlWriter.3 tests (FillKind2)0/2/4/128/.../2048 and counts bits 1-13 of
+    // the field's flags; ValueConverter2.3 maps the item-type codes 1-12 to them in MS-XLS order (Sxvd grbitSub: fDefault 0x1, fSum 0x2,
+    // fCounta 0x4, fAverage 0x8, fMax 0x10, fMin 0x20, fProduct 0x40, fCount 0x80, fStdev 0x100, fStdevp 0x200, fVar 0x400, fVarp 0x800)
+    Automatic = 0x1,
+    Sum = 0x2,
+    Count = 0x4,
+    Average = 0x8,
+    Max = 0x10,
+    Min = 0x20,
+    Product = 0x40,
+    CountNumbers = 0x80,
+    StdDev = 0x100,
+    StdDevP = 0x200,
+    Var = 0x400,
+    VarP = 0x800,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Circle = 4096,
+    Linear = 4097,
+    PathRectOut = 4098,
+    PathSpheric = 4099,
+    Rectangle = 4100,
+    Shape = 4101
 }
 
     /// <summary>
@@ -472,14 +504,47 @@ internal enum ArrowHead : int
     Diamond = 0x03,
     Oval = 0x04,
     Open = 0x05,
-    Triangle = Arrow
+    Triangle = Arrow,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Center = 6,
+    Distributed = 7,
+    Flat = 8,
+    General = 9,
+    Justify = 10,
+    Left = 11,
+    Right = 12,
+    Round = 13,
+    Square = 14
 }
 
     internal enum BorderKind2
     {
         Single = 1,
-        Double = 2
-    }
+        Double = 2,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        a = 3,
+        b = 4,
+        Chart = 5,
+        d = 6,
+        Drawing = 7,
+        Grow = 8,
+        Horizontal = 9,
+        Line = 10,
+        Marker = 11,
+        RNTEXT = 12,
+        Sequence = 13,
+        Series = 14,
+        SeriesEntry = 15,
+        SheetValue = 16,
+        Vertical = 17
+}
 
         internal enum TriStateKind
         {
@@ -1935,7 +2000,21 @@ internal enum GradientKind : int
     Kind2 = 2,
     Kind3 = 3,
     Kind4 = 4,
-    Kind5 = 5
+    Kind5 = 5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Circle = 6,
+    Corner = 7,
+    DiagonalDown = 8,
+    DiagonalUp = 9,
+    FromCenter = 10,
+    FromCorner = 11,
+    Horizontal = 12,
+    Linear = 13,
+    Path = 14,
+    Radial = 15,
+    Rectangle = 16,
+    Rectangular = 17,
+    Vertical = 18
 }
 
 internal enum BorderStyle3 : int

@@ -42,11 +42,11 @@ class PageImageExporter
         {
             if (setting.IsReCalculateOnConvert)
             {
-                Boolean calcEnabled = book.Document().GetCalcEnabled();
-                book.Document().SetCalcEnabled(false);
+                Boolean calcEnabled = book.Document().AutoRecalc();
+                book.Document().AutoRecalc(false);
                 book.Recalculate();
                 book.Sheets().RefreshFormulas();
-                book.Document().SetCalcEnabled(calcEnabled);
+                book.Document().AutoRecalc(calcEnabled);
             }
         }
         context = book.Sheets();
@@ -62,10 +62,10 @@ class PageImageExporter
         buffer = new BufferStream();
         try
         {
-            PdfSettings.SetAuthor((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetTitle((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetSubject((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
-            PdfSettings.SetKeywords((string)book.Styles.Find(RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)).GetValue());
+            PdfSettings.SetAuthor((string)book.Styles[RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)].Value);
+            PdfSettings.SetTitle((string)book.Styles[RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)].Value);
+            PdfSettings.SetSubject((string)book.Styles[RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)].Value);
+            PdfSettings.SetKeywords((string)book.Styles[RecordTableEnumerator.Decrypt("|I]t?a}hycp)I", 8)].Value);
         }
         catch
         {
@@ -170,7 +170,7 @@ class PageImageExporter
             graphics.Clear(Color.White);
             ChartPainter2 painter = (ChartPainter2)(((object)(ChartDrawing)));
             painter.ImageFormat = converterSetting.ChartImageType;
-            painter.Draw(page, graphics);
+            painter.Render(page, graphics);
             ChartDrawing.Finish();
             bitmap.Dispose();
             bitmap = null;
@@ -332,7 +332,7 @@ class PageImageExporter
             graphics.Clear(Color.White);
             graphics.ScaleTransform(converterSetting.XDpi / 96f, converterSetting.YDpi / 96f);
             ChartPainter2 painter = (ChartPainter2)(((object)(ChartDrawing)));
-            painter.Draw(page, graphics);
+            painter.Render(page, graphics);
             painter.Finish();
             graphics.Save();
             return true;
@@ -387,7 +387,7 @@ class PageImageExporter
         painter.HighQuality = true;
         painter.ImageFormat = converterSetting.ChartImageType;
         painter.Monochrome = converterSetting.BlackAndWhite;
-        painter.Draw(page, graphics);
+        painter.Render(page, graphics);
         bitmap.SetResolution((Single)converterSetting.XDpi, (Single)converterSetting.YDpi);
         painter.Finish();
         graphics.Save();
@@ -1141,7 +1141,7 @@ class PageImageExporter
                 Int32 pageIndex = Int32.Parse(parts[0]);
                 Single x = Single.Parse(parts[1]);
                 Single y = Single.Parse(parts[2]);
-                LabelElement label = (LabelElement)labels[key];
+                ChartLayoutItem label = (ChartLayoutItem)labels[key];
                 IEnumerator runs = ((PdfDocument)(((object)(ChartDrawing)))).GetDocument().GetCatalog().TextRuns.GetEnumerator();
                 try
                 {

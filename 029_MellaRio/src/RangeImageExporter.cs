@@ -14,7 +14,7 @@ internal class RangeImageExporter
     {
         Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
-        ElementBase c;
+        IObjectReference c;
         System.IO.FileStream d = null;
 
         if (A_0 != string.Empty)
@@ -22,7 +22,7 @@ internal class RangeImageExporter
             if (A_0 != null)
             {
                 b = System.Drawing.Imaging.ImageFormat.Bmp;
-                b = ImageFormatResolver.Resolve(System.IO.Path.GetExtension(A_0), b);
+                b = ImageFormatHelper.GetImageFormat(System.IO.Path.GetExtension(A_0), b);
 
                 c = new EmfExportJob(A_0, null, A_1, A_2, A_3, A_4);
                 d = new System.IO.FileStream(A_0, System.IO.FileMode.Create);
@@ -31,7 +31,7 @@ internal class RangeImageExporter
                     a = Render(A_3, A_4, d, b, null, c);
                     if (a != null)
                     {
-                        a.Dispose();
+                        a.Prepare();
                     }
                 }
                 finally
@@ -47,11 +47,11 @@ internal class RangeImageExporter
     public static System.Drawing.Bitmap RenderBitmap(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_0, ChartTheme A_1, RangeImage A_2, int A_3, int A_4)
     {
         System.Drawing.Imaging.ImageFormat a = A_0.ImageFormat;
-        ElementBase b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4);
+        IObjectReference b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4);
         Canvas c = Render(A_3, A_4, null, a, A_0, b);
         if (c != null)
         {
-            System.Drawing.Bitmap d = c.GetBitmap();
+            System.Drawing.Bitmap d = c.CreateBitmap();
 
             return d;
         }
@@ -62,7 +62,7 @@ internal class RangeImageExporter
     {
         Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
-        ElementBase c;
+        IObjectReference c;
         System.IO.FileStream d = null;
 
         if (A_0 != string.Empty)
@@ -70,7 +70,7 @@ internal class RangeImageExporter
             if (A_0 != null)
             {
                 b = A_1.ImageFormat;
-                b = ImageFormatResolver.Resolve(System.IO.Path.GetExtension(A_0), b);
+                b = ImageFormatHelper.GetImageFormat(System.IO.Path.GetExtension(A_0), b);
 
                 c = new EmfExportJob(A_0, A_1, A_2, A_3, A_4, A_5);
                 d = new System.IO.FileStream(A_0, System.IO.FileMode.Create);
@@ -79,7 +79,7 @@ internal class RangeImageExporter
                     a = Render(A_4, A_5, d, b, A_1, c);
                     if (a != null)
                     {
-                        a.Dispose();
+                        a.Prepare();
                     }
                 }
                 finally
@@ -100,21 +100,21 @@ internal class RangeImageExporter
         {
             System.Drawing.Imaging.ImageFormat a = A_1.ImageFormat;
 
-            ElementBase b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4, A_5);
+            IObjectReference b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4, A_5);
             c = Render(A_4, A_5, A_0, a, A_1, b);
             if (c != null)
             {
-                 c.Dispose();
+                 c.Prepare();
             }
         }
 
         return;
     }
 
-    private static Canvas Render(int A_0, int A_1, System.IO.Stream A_2, System.Drawing.Imaging.ImageFormat A_3, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_4, ElementBase A_5)
+    private static Canvas Render(int A_0, int A_1, System.IO.Stream A_2, System.Drawing.Imaging.ImageFormat A_3, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_4, IObjectReference A_5)
     {
-        int a = ImageExporter2.DefaultMode;
-        Canvas b = ImageExporter2.ExportImage(a, A_0, A_1, A_3, A_4, A_2, A_5);
+        int a = EmfExportFactory.ExportModeFlag;
+        Canvas b = EmfExportFactory.CreateExport(a, A_0, A_1, A_3, A_4, A_2, A_5);
         return b;
     }
 }

@@ -570,7 +570,7 @@ internal partial class Shape : IObjectReference
 			CellPainter.DrawConnector(A_0, this);
 			return;
 		case ErrorCode6.Rectangle:
-			CellPainter.DrawRectangle(A_0, this);
+			CellPainter.DrawRectangleShape2(A_0, this);
 			return;
 		case ErrorCode6.Oval:
 			CellPainter.DrawFilledCell(A_0, this);
@@ -585,7 +585,7 @@ internal partial class Shape : IObjectReference
 			CellPainter.DrawPictureCell(A_0, this);
 			return;
 		case ErrorCode6.Polygon:
-			CellPainter.DrawFreeform(A_0, this);
+			CellPainter.DrawMultiPathShape(A_0, this);
 			return;
 		case ErrorCode6.CheckBox:
 			CellPainter.DrawCheckBox(A_0, this);
@@ -615,130 +615,130 @@ internal partial class Shape : IObjectReference
 			switch (getToolMode())
 			{
 			case CellErrorValue.NotPrimitive:
-				CellPainter.DrawFreeform(A_0, this);
+				CellPainter.DrawMultiPathShape(A_0, this);
 				return;
 			case CellErrorValue.Rectangle:
 				CellPainter.DrawPaddedTextCell(A_0, this);
 				return;
 			case CellErrorValue.RoundRectangle:
-				CellPainter.DrawRoundRectangle(A_0, this);
+				CellPainter.DrawRoundedRectangleRenderer(A_0, this);
 				return;
 			case CellErrorValue.Ellipse:
-				CellPainter.DrawEllipse(A_0, this);
+				CellPainter.DrawEllipseShape2(A_0, this);
 				return;
 			case CellErrorValue.Diamond:
-				CellPainter.DrawDiamond(A_0, this);
+				CellPainter.DrawDiamondShape6(A_0, this);
 				return;
 			case CellErrorValue.IsoscelesTriangle:
-				CellPainter.DrawTriangle(A_0, this);
+				CellPainter.DrawTrianglePathBuilder2(A_0, this);
 				return;
 			case CellErrorValue.RightTriangle:
-				CellPainter.DrawRightTriangle(A_0, this);
+				CellPainter.DrawTriangleShapeGeometry(A_0, this);
 				return;
 			case CellErrorValue.Parallelogram:
-				CellPainter.DrawParallelogram(A_0, this);
+				CellPainter.DrawTrapezoidShape4(A_0, this);
 				return;
 			case CellErrorValue.Trapezoid:
-				CellPainter.DrawTrapezoid(A_0, this);
+				CellPainter.DrawTrapezoidPath(A_0, this);
 				return;
 			case CellErrorValue.Hexagon:
-				CellPainter.DrawHexagon(A_0, this);
+				CellPainter.DrawHexagonShape4(A_0, this);
 				return;
 			case CellErrorValue.Octagon:
-				CellPainter.DrawOctagon(A_0, this);
+				CellPainter.DrawBeveledRectangleShape(A_0, this);
 				return;
 			case CellErrorValue.Plus:
 				CellPainter.DrawPlus(A_0, this);
 				return;
 			case CellErrorValue.Star:
-				CellPainter.DrawStar(A_0, this);
+				CellPainter.DrawPentagonRenderer(A_0, this);
 				return;
 			case CellErrorValue.Arrow:
-				CellPainter.DrawArrow(A_0, this);
+				CellPainter.DrawArrowShape8(A_0, this);
 				return;
 			case CellErrorValue.HomePlate:
-				CellPainter.DrawHomePlate(A_0, this);
+				CellPainter.DrawChevronShape(A_0, this);
 				return;
 			case CellErrorValue.Cube:
-				CellPainter.DrawCube(A_0, this);
+				CellPainter.DrawPresetShapeRenderer(A_0, this);
 				return;
 			case CellErrorValue.Arc:
-				CellPainter.DrawArc(A_0, this);
+				CellPainter.DrawShapeTypeRenderer(A_0, this);
 				return;
 			case CellErrorValue.Line:
 				CellPainter.DrawConnector(A_0, this);
 				return;
 			case CellErrorValue.Plaque:
-				CellPainter.DrawPlaque(A_0, this);
+				CellPainter.DrawRoundedRectangleShape2(A_0, this);
 				return;
 			case CellErrorValue.Can:
-				CellPainter.DrawCan(A_0, this);
+				CellPainter.DrawCapsuleBorderPainter(A_0, this);
 				return;
 			case CellErrorValue.Donut:
-				CellPainter.DrawDonut(A_0, this);
+				CellPainter.DrawEllipseRingGeometry(A_0, this);
 				return;
 			case CellErrorValue.StraightConnector1:
-				CellPainter.DrawStraightConnector(A_0, this);
+				CellPainter.DrawArrowShape2(A_0, this);
 				return;
 			case CellErrorValue.BentConnector2:
-				CellPainter.DrawBentConnector2(A_0, this);
+				CellPainter.DrawRightTriangleShape(A_0, this);
 				return;
 			case CellErrorValue.BentConnector3:
-				CellPainter.DrawBentConnector3(A_0, this);
+				CellPainter.DrawArcShape2(A_0, this);
 				return;
 			case CellErrorValue.BentConnector4:
-				CellPainter.DrawBentConnector4(A_0, this);
+				CellPainter.DrawShapeDrawer3(A_0, this);
 				return;
 			case CellErrorValue.BentConnector5:
-				CellPainter.DrawBentConnector5(A_0, this);
+				CellPainter.DrawRightArrowShape(A_0, this);
 				return;
 			case CellErrorValue.CurvedConnector2:
-				CellPainter.DrawCurvedConnector2(A_0, this);
+				CellPainter.DrawGuidedShape(A_0, this);
 				return;
 			case CellErrorValue.CurvedConnector3:
-				CellPainter.DrawCurvedConnector3(A_0, this);
+				CellPainter.DrawPresetGeometryShape(A_0, this);
 				return;
 			case CellErrorValue.CurvedConnector4:
-				CellPainter.DrawCurvedConnector4(A_0, this);
+				CellPainter.DrawCalloutLayout(A_0, this);
 				return;
 			case CellErrorValue.CurvedConnector5:
-				CellPainter.DrawCurvedConnector5(A_0, this);
+				CellPainter.DrawSweepShape(A_0, this);
 				return;
 			case CellErrorValue.Callout1:
-				CellPainter.DrawCallout1(A_0, this);
+				CellPainter.DrawAdjustableShape(A_0, this);
 				return;
 			case CellErrorValue.Callout2:
-				CellPainter.DrawCallout2(A_0, this);
+				CellPainter.DrawRibbonShapeCompact(A_0, this);
 				return;
 			case CellErrorValue.Callout3:
-				CellPainter.DrawCallout3(A_0, this);
+				CellPainter.DrawRibbonShape(A_0, this);
 				return;
 			case CellErrorValue.AccentCallout1:
-				CellPainter.DrawAccentCallout1(A_0, this);
+				CellPainter.DrawSimplePathShape(A_0, this);
 				return;
 			case CellErrorValue.AccentCallout2:
-				CellPainter.DrawAccentCallout2(A_0, this);
+				CellPainter.DrawFrameShape2(A_0, this);
 				return;
 			case CellErrorValue.AccentCallout3:
-				CellPainter.DrawAccentCallout3(A_0, this);
+				CellPainter.DrawPresetShapeTwo(A_0, this);
 				return;
 			case CellErrorValue.BorderCallout1:
-				CellPainter.DrawBorderCallout1(A_0, this);
+				CellPainter.DrawBlockArrowShape2(A_0, this);
 				return;
 			case CellErrorValue.BorderCallout2:
-				CellPainter.DrawBorderCallout2(A_0, this);
+				CellPainter.DrawAdjustablePathShape(A_0, this);
 				return;
 			case CellErrorValue.BorderCallout3:
-				CellPainter.DrawBorderCallout3(A_0, this);
+				CellPainter.DrawPresetShapeOne(A_0, this);
 				return;
 			case CellErrorValue.AccentBorderCallout1:
-				CellPainter.DrawAccentBorderCallout1(A_0, this);
+				CellPainter.DrawCalloutShape(A_0, this);
 				return;
 			case CellErrorValue.AccentBorderCallout2:
-				CellPainter.DrawAccentBorderCallout2(A_0, this);
+				CellPainter.DrawFrameShape(A_0, this);
 				return;
 			case CellErrorValue.AccentBorderCallout3:
-				CellPainter.DrawAccentBorderCallout3(A_0, this);
+				CellPainter.DrawWaveRibbonShape(A_0, this);
 				return;
 			case CellErrorValue.Ribbon:
 				CellPainter.DrawRibbon(A_0, this);
@@ -747,127 +747,127 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawRibbon2(A_0, this);
 				return;
 			case CellErrorValue.Chevron:
-				CellPainter.DrawChevron(A_0, this);
+				CellPainter.DrawHexagonArrowShape(A_0, this);
 				return;
 			case CellErrorValue.Pentagon:
-				CellPainter.DrawPentagon(A_0, this);
+				CellPainter.DrawFivePointPathShape(A_0, this);
 				return;
 			case CellErrorValue.NoSmoking:
-				CellPainter.DrawNoSmoking(A_0, this);
+				CellPainter.DrawPresetShape3(A_0, this);
 				return;
 			case CellErrorValue.Seal8:
-				CellPainter.DrawSeal8(A_0, this);
+				CellPainter.DrawRayDialElement(A_0, this);
 				return;
 			case CellErrorValue.Seal16:
-				CellPainter.DrawSeal16(A_0, this);
+				CellPainter.DrawRadialGauge(A_0, this);
 				return;
 			case CellErrorValue.Seal32:
-				CellPainter.DrawSeal32(A_0, this);
+				CellPainter.DrawTickRingShape(A_0, this);
 				return;
 			case CellErrorValue.WedgeRectCallout:
-				CellPainter.DrawWedgeRectCallout(A_0, this);
+				CellPainter.DrawShapeGeometry(A_0, this);
 				return;
 			case CellErrorValue.WedgeRRectCallout:
-				CellPainter.DrawWedgeRRectCallout(A_0, this);
+				CellPainter.DrawRoundedCalloutShape(A_0, this);
 				return;
 			case CellErrorValue.WedgeEllipseCallout:
-				CellPainter.DrawWedgeEllipseCallout(A_0, this);
+				CellPainter.DrawArcShape3(A_0, this);
 				return;
 			case CellErrorValue.Wave:
-				CellPainter.DrawWave(A_0, this);
+				CellPainter.DrawWaveShape(A_0, this);
 				return;
 			case CellErrorValue.FoldedCorner:
-				CellPainter.DrawFoldedCorner(A_0, this);
+				CellPainter.DrawFoldedCornerShape(A_0, this);
 				return;
 			case CellErrorValue.LeftArrow:
-				CellPainter.DrawLeftArrow(A_0, this);
+				CellPainter.DrawShapeOutline(A_0, this);
 				return;
 			case CellErrorValue.DownArrow:
-				CellPainter.DrawDownArrow(A_0, this);
+				CellPainter.DrawHeptagonShape(A_0, this);
 				return;
 			case CellErrorValue.UpArrow:
-				CellPainter.DrawUpArrow(A_0, this);
+				CellPainter.DrawChevronPathBuilder(A_0, this);
 				return;
 			case CellErrorValue.LeftRightArrow:
-				CellPainter.DrawLeftRightArrow(A_0, this);
+				CellPainter.DrawArrowShapeGeometry(A_0, this);
 				return;
 			case CellErrorValue.UpDownArrow:
-				CellPainter.DrawUpDownArrow(A_0, this);
+				CellPainter.DrawDecagonShape(A_0, this);
 				return;
 			case CellErrorValue.IrregularSeal1:
-				CellPainter.DrawIrregularSeal1(A_0, this);
+				CellPainter.DrawStarShape5(A_0, this);
 				return;
 			case CellErrorValue.IrregularSeal2:
-				CellPainter.DrawIrregularSeal2(A_0, this);
+				CellPainter.DrawStarShapeElement(A_0, this);
 				return;
 			case CellErrorValue.LightningBolt:
-				CellPainter.DrawLightningBolt(A_0, this);
+				CellPainter.DrawStarShape3(A_0, this);
 				return;
 			case CellErrorValue.Heart:
 				CellPainter.DrawHeart(A_0, this);
 				return;
 			case CellErrorValue.QuadArrow:
-				CellPainter.DrawQuadArrow(A_0, this);
+				CellPainter.DrawCrossShape(A_0, this);
 				return;
 			case CellErrorValue.LeftArrowCallout:
-				CellPainter.DrawLeftArrowCallout(A_0, this);
+				CellPainter.DrawPolygonShapeGeometry(A_0, this);
 				return;
 			case CellErrorValue.RightArrowCallout:
-				CellPainter.DrawRightArrowCallout(A_0, this);
+				CellPainter.DrawParametricPolygonShape(A_0, this);
 				return;
 			case CellErrorValue.UpArrowCallout:
-				CellPainter.DrawUpArrowCallout(A_0, this);
+				CellPainter.DrawNotchedRectangleShape(A_0, this);
 				return;
 			case CellErrorValue.DownArrowCallout:
-				CellPainter.DrawDownArrowCallout(A_0, this);
+				CellPainter.DrawAdjustablePolygonShape(A_0, this);
 				return;
 			case CellErrorValue.LeftRightArrowCallout:
-				CellPainter.DrawLeftRightArrowCallout(A_0, this);
+				CellPainter.DrawCompositeArrowShape(A_0, this);
 				return;
 			case CellErrorValue.UpDownArrowCallout:
-				CellPainter.DrawUpDownArrowCallout(A_0, this);
+				CellPainter.DrawArrowCalloutShape(A_0, this);
 				return;
 			case CellErrorValue.QuadArrowCallout:
-				CellPainter.DrawQuadArrowCallout(A_0, this);
+				CellPainter.DrawOctagonPathShape(A_0, this);
 				return;
 			case CellErrorValue.Bevel:
-				CellPainter.DrawBevel(A_0, this);
+				CellPainter.DrawQuadrilateralRenderer(A_0, this);
 				return;
 			case CellErrorValue.LeftBracket:
-				CellPainter.DrawLeftBracket(A_0, this);
+				CellPainter.DrawShapeRenderer12(A_0, this);
 				return;
 			case CellErrorValue.RightBracket:
-				CellPainter.DrawRightBracket(A_0, this);
+				CellPainter.DrawShapeDrawer2(A_0, this);
 				return;
 			case CellErrorValue.LeftBrace:
-				CellPainter.DrawLeftBrace(A_0, this);
+				CellPainter.DrawCanShape(A_0, this);
 				return;
 			case CellErrorValue.RightBrace:
-				CellPainter.DrawRightBrace(A_0, this);
+				CellPainter.DrawScrollShape(A_0, this);
 				return;
 			case CellErrorValue.LeftUpArrow:
-				CellPainter.DrawLeftUpArrow(A_0, this);
+				CellPainter.DrawFlippedShape(A_0, this);
 				return;
 			case CellErrorValue.BentUpArrow:
-				CellPainter.DrawBentUpArrow(A_0, this);
+				CellPainter.DrawMultiAdjustPath(A_0, this);
 				return;
 			case CellErrorValue.BentArrow:
-				CellPainter.DrawBentArrow(A_0, this);
+				CellPainter.DrawDualAdjustShape(A_0, this);
 				return;
 			case CellErrorValue.Seal24:
-				CellPainter.DrawSeal24(A_0, this);
+				CellPainter.DrawFineDialElement(A_0, this);
 				return;
 			case CellErrorValue.StripedRightArrow:
-				CellPainter.DrawStripedRightArrow(A_0, this);
+				CellPainter.DrawDualBarIndicator(A_0, this);
 				return;
 			case CellErrorValue.NotchedRightArrow:
-				CellPainter.DrawNotchedRightArrow(A_0, this);
+				CellPainter.DrawArrowPathShape(A_0, this);
 				return;
 			case CellErrorValue.BlockArc:
-				CellPainter.DrawBlockArc(A_0, this);
+				CellPainter.DrawShapeRenderer3(A_0, this);
 				return;
 			case CellErrorValue.SmileyFace:
-				CellPainter.DrawSmileyFace(A_0, this);
+				CellPainter.DrawArcShapeRenderer(A_0, this);
 				return;
 			case CellErrorValue.VerticalScroll:
 				CellPainter.DrawVerticalScroll(A_0, this);
@@ -876,16 +876,16 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawHorizontalScroll(A_0, this);
 				return;
 			case CellErrorValue.CircularArrow:
-				CellPainter.DrawCircularArrow(A_0, this);
+				CellPainter.DrawShapeRenderer10(A_0, this);
 				return;
 			case CellErrorValue.UturnArrow:
-				CellPainter.DrawUturnArrow(A_0, this);
+				CellPainter.DrawMirroredShape(A_0, this);
 				return;
 			case CellErrorValue.CurvedRightArrow:
-				CellPainter.DrawCurvedRightArrow(A_0, this);
+				CellPainter.DrawTripleAdjustShape(A_0, this);
 				return;
 			case CellErrorValue.CurvedLeftArrow:
-				CellPainter.DrawCurvedLeftArrow(A_0, this);
+				CellPainter.DrawShapeRenderer6(A_0, this);
 				return;
 			case CellErrorValue.CurvedUpArrow:
 				CellPainter.DrawCurvedUpArrow(A_0, this);
@@ -894,135 +894,135 @@ internal partial class Shape : IObjectReference
 				CellPainter.DrawCurvedDownArrow(A_0, this);
 				return;
 			case CellErrorValue.CloudCallout:
-				CellPainter.DrawCloudCallout(A_0, this);
+				CellPainter.DrawPresetShape(A_0, this);
 				return;
 			case CellErrorValue.EllipseRibbon:
-				CellPainter.DrawEllipseRibbon(A_0, this);
+				CellPainter.DrawGeometryShape(A_0, this);
 				return;
 			case CellErrorValue.EllipseRibbon2:
-				CellPainter.DrawEllipseRibbon2(A_0, this);
+				CellPainter.DrawArcShape4(A_0, this);
 				return;
 			case CellErrorValue.FlowChartProcess:
-				CellPainter.DrawFlowChartProcess(A_0, this);
+				CellPainter.DrawRectangleShape2(A_0, this);
 				return;
 			case CellErrorValue.FlowChartDecision:
-				CellPainter.DrawFlowChartDecision(A_0, this);
+				CellPainter.DrawDiamondShape6(A_0, this);
 				return;
 			case CellErrorValue.FlowChartInputOutput:
-				CellPainter.DrawFlowChartInputOutput(A_0, this);
+				CellPainter.DrawParallelogramShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartPredefinedProcess:
-				CellPainter.DrawFlowChartPredefinedProcess(A_0, this);
+				CellPainter.DrawGridCellPainter(A_0, this);
 				return;
 			case CellErrorValue.FlowChartInternalStorage:
-				CellPainter.DrawFlowChartInternalStorage(A_0, this);
+				CellPainter.DrawGridFrameShape2(A_0, this);
 				return;
 			case CellErrorValue.FlowChartDocument:
-				CellPainter.DrawFlowChartDocument(A_0, this);
+				CellPainter.DrawCurvedTabShape2(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMultidocument:
-				CellPainter.DrawFlowChartMultidocument(A_0, this);
+				CellPainter.DrawCalloutShape3(A_0, this);
 				return;
 			case CellErrorValue.FlowChartTerminator:
-				CellPainter.DrawFlowChartTerminator(A_0, this);
+				CellPainter.DrawScrollShape2(A_0, this);
 				return;
 			case CellErrorValue.FlowChartPreparation:
-				CellPainter.DrawFlowChartPreparation(A_0, this);
+				CellPainter.DrawHexagonShape3(A_0, this);
 				return;
 			case CellErrorValue.FlowChartManualInput:
-				CellPainter.DrawFlowChartManualInput(A_0, this);
+				CellPainter.DrawChamferedPathBuilder(A_0, this);
 				return;
 			case CellErrorValue.FlowChartManualOperation:
-				CellPainter.DrawFlowChartManualOperation(A_0, this);
+				CellPainter.DrawTrapezoidShape3(A_0, this);
 				return;
 			case CellErrorValue.FlowChartConnector:
-				CellPainter.DrawFlowChartConnector(A_0, this);
+				CellPainter.DrawEllipsePathShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartPunchedCard:
-				CellPainter.DrawFlowChartPunchedCard(A_0, this);
+				CellPainter.DrawPolygonShape2(A_0, this);
 				return;
 			case CellErrorValue.FlowChartPunchedTape:
-				CellPainter.DrawFlowChartPunchedTape(A_0, this);
+				CellPainter.DrawOutlineShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartSummingJunction:
-				CellPainter.DrawFlowChartSummingJunction(A_0, this);
+				CellPainter.DrawClockFaceElement(A_0, this);
 				return;
 			case CellErrorValue.FlowChartOr:
-				CellPainter.DrawFlowChartOr(A_0, this);
+				CellPainter.DrawShapePainter(A_0, this);
 				return;
 			case CellErrorValue.FlowChartCollate:
-				CellPainter.DrawFlowChartCollate(A_0, this);
+				CellPainter.DrawRectanglePolygonShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartSort:
-				CellPainter.DrawFlowChartSort(A_0, this);
+				CellPainter.DrawDiamondShape5(A_0, this);
 				return;
 			case CellErrorValue.FlowChartExtract:
-				CellPainter.DrawFlowCharquasaVo(A_0, this);
+				CellPainter.DrawTriangleShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMerge:
-				CellPainter.DrawFlowChartMerge(A_0, this);
+				CellPainter.DrawTrianglePathBuilder(A_0, this);
 				return;
 			case CellErrorValue.FlowChartOnlineStorage:
-				CellPainter.DrawFlowChartOnlineStorage(A_0, this);
+				CellPainter.DrawScrollPathShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMagneticTape:
-				CellPainter.DrawFlowChartMagneticTape(A_0, this);
+				CellPainter.DrawArcCornerShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMagneticDisk:
-				CellPainter.DrawFlowChartMagneticDisk(A_0, this);
+				CellPainter.DrawCylinderShape3(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMagneticDrum:
-				CellPainter.DrawFlowChartMagneticDrum(A_0, this);
+				CellPainter.DrawArcFrameShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartDisplay:
-				CellPainter.DrawFlowChartDisplay(A_0, this);
+				CellPainter.DrawSplitArrowShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartDelay:
-				CellPainter.DrawFlowChartDelay(A_0, this);
+				CellPainter.DrawBracketShape2(A_0, this);
 				return;
 			// PlainText and TextSlantUp share the same painter.
 			case CellErrorValue.PlainText:
 			case CellErrorValue.TextSlantUp:
-				CellPainter.DrawPlainText(A_0, this);
+				CellPainter.DrawTextLabelShape(A_0, this);
 				return;
 			case CellErrorValue.FlowChartAlternateProcess:
-				CellPainter.DrawFlowChartAlternateProcess(A_0, this);
+				CellPainter.DrawRoundedRectangleShape3(A_0, this);
 				return;
 			case CellErrorValue.FlowChartOffpageConnector:
-				CellPainter.DrawFlowChartOffpageConnector(A_0, this);
+				CellPainter.DrawPentagonShape3(A_0, this);
 				return;
 			case CellErrorValue.Callout90:
-				CellPainter.DrawCallout90(A_0, this);
+				CellPainter.DrawComplexPathShape(A_0, this);
 				return;
 			case CellErrorValue.AccentCallout90:
-				CellPainter.DrawAccentCallout90(A_0, this);
+				CellPainter.DrawBlockArrowVariantShape(A_0, this);
 				return;
 			case CellErrorValue.BorderCallout90:
-				CellPainter.DrawBorderCallout90(A_0, this);
+				CellPainter.DrawShapePainter4(A_0, this);
 				return;
 			case CellErrorValue.AccentBorderCallout90:
-				CellPainter.DrawAccentBorderCallout90(A_0, this);
+				CellPainter.DrawArrowShape5(A_0, this);
 				return;
 			case CellErrorValue.LeftRightUpArrow:
-				CellPainter.DrawLeftRightUpArrow(A_0, this);
+				CellPainter.DrawComplexCrossShape(A_0, this);
 				return;
 			case CellErrorValue.Sun:
-				CellPainter.DrawSun(A_0, this);
+				CellPainter.DrawWaveShape2(A_0, this);
 				return;
 			case CellErrorValue.Moon:
-				CellPainter.DrawMoon(A_0, this);
+				CellPainter.DrawShapeRenderer11(A_0, this);
 				return;
 			case CellErrorValue.BracketPair:
-				CellPainter.DrawBracketPair(A_0, this);
+				CellPainter.DrawPresetShape2(A_0, this);
 				return;
 			case CellErrorValue.BracePair:
-				CellPainter.DrawBracePair(A_0, this);
+				CellPainter.DrawRadialGauge2(A_0, this);
 				return;
 			case CellErrorValue.Seal4:
-				CellPainter.DrawSeal4(A_0, this);
+				CellPainter.DrawZigzagRingShape(A_0, this);
 				return;
 			case CellErrorValue.DoubleWave:
-				CellPainter.DrawDoubleWave(A_0, this);
+				CellPainter.DrawWavyRibbonElement(A_0, this);
 				return;
 			// A host control is drawn in the same way as a text box.
 			case CellErrorValue.HostControl:
@@ -1034,7 +1034,7 @@ internal partial class Shape : IObjectReference
 				// is raised.
 				if (getGroups() != null && getGroups().Items().Count > 0)
 				{
-					CellPainter.DrawFreeform(A_0, this);
+					CellPainter.DrawMultiPathShape(A_0, this);
 				}
 				return;
 			}

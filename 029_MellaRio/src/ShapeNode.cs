@@ -424,7 +424,7 @@ internal partial class ShapeNode : ConverterContext
                 CellPainter.PaintArrowConnector(context, this);
                 return;
             case ShapeData.GroupBox:
-                CellPainter.PaintGroupBox(context, this);
+                CellPainter.PaintRectangle(context, this);
                 return;
             case ShapeData.LabelCell:
                 CellPainter.PaintLabelCell(context, this);
@@ -439,7 +439,7 @@ internal partial class ShapeNode : ConverterContext
                 CellPainter.PaintPicture(context, this);
                 return;
             case ShapeData.TextBox:
-                CellPainter.PaintTextBox(context, this);
+                CellPainter.PaintAutoShape2(context, this);
                 return;
             case ShapeData.CheckBox:
                 CellPainter.PaintCheckBox(context, this);
@@ -475,130 +475,130 @@ internal partial class ShapeNode : ConverterContext
         switch (Command)
         {
             case CellErrorValue.NotPrimitive:
-                CellPainter.PaintTextBox(context, this);
+                CellPainter.PaintAutoShape2(context, this);
                 return;
             case CellErrorValue.Rectangle:
                 CellPainter.PaintFooterCell(context, this);
                 return;
             case CellErrorValue.Value2:
-                CellPainter.PaintShape2(context, this);
+                CellPainter.PaintRoundRect(context, this);
                 return;
             case CellErrorValue.Value3:
-                CellPainter.PaintShape3(context, this);
+                CellPainter.PaintAutoShape45(context, this);
                 return;
             case CellErrorValue.Value4:
-                CellPainter.PaintShape4(context, this);
+                CellPainter.PaintDiamond(context, this);
                 return;
             case CellErrorValue.Value5:
-                CellPainter.PaintShape5(context, this);
+                CellPainter.PaintAutoShape44(context, this);
                 return;
             case CellErrorValue.Value6:
-                CellPainter.PaintShape6(context, this);
+                CellPainter.PaintTriangle2(context, this);
                 return;
             case CellErrorValue.Value7:
-                CellPainter.PaintShape7(context, this);
+                CellPainter.PaintAutoShape40(context, this);
                 return;
             case CellErrorValue.Value8:
-                CellPainter.PaintShape8(context, this);
+                CellPainter.PaintAutoShape41(context, this);
                 return;
             case CellErrorValue.Value9:
-                CellPainter.PaintShape9(context, this);
+                CellPainter.PaintAutoShape46(context, this);
                 return;
             case CellErrorValue.Value10:
-                CellPainter.PaintShape10(context, this);
+                CellPainter.PaintAutoShape43(context, this);
                 return;
             case CellErrorValue.Value11:
                 CellPainter.PaintShape11(context, this);
                 return;
             case CellErrorValue.Value12:
-                CellPainter.PaintShape12(context, this);
+                CellPainter.PaintAutoShape69(context, this);
                 return;
             case CellErrorValue.Value13:
-                CellPainter.PaintShape13(context, this);
+                CellPainter.PaintAutoShape8(context, this);
                 return;
             case CellErrorValue.Value15:
-                CellPainter.PaintShape15(context, this);
+                CellPainter.PaintAutoShape15(context, this);
                 return;
             case CellErrorValue.Value16:
-                CellPainter.PaintShape16(context, this);
+                CellPainter.PaintAutoShape49(context, this);
                 return;
             case CellErrorValue.Value19:
-                CellPainter.PaintShape19(context, this);
+                CellPainter.PaintConnector(context, this);
                 return;
             case CellErrorValue.Line:
                 CellPainter.PaintArrowConnector(context, this);
                 return;
             case CellErrorValue.Value21:
-                CellPainter.PaintShape21(context, this);
+                CellPainter.PaintAutoShape54(context, this);
                 return;
             case CellErrorValue.Value22:
-                CellPainter.PaintShape22(context, this);
+                CellPainter.PaintAutoShape48(context, this);
                 return;
             case CellErrorValue.Value23:
-                CellPainter.PaintShape23(context, this);
+                CellPainter.PaintRing(context, this);
                 return;
             case CellErrorValue.StraightConnector1:
                 CellPainter.PaintShapeA(context, this);
                 return;
             case CellErrorValue.Value33:
-                CellPainter.PaintShape33(context, this);
+                CellPainter.PaintTriangle(context, this);
                 return;
             case CellErrorValue.Value34:
-                CellPainter.PaintShape34(context, this);
+                CellPainter.PaintAutoShape1(context, this);
                 return;
             case CellErrorValue.Value35:
-                CellPainter.PaintShape35(context, this);
+                CellPainter.PaintAutoShape3(context, this);
                 return;
             case CellErrorValue.Value36:
-                CellPainter.PaintShape36(context, this);
+                CellPainter.PaintAutoShape4(context, this);
                 return;
             case CellErrorValue.Value37:
-                CellPainter.PaintShape37(context, this);
+                CellPainter.PaintAutoShape5(context, this);
                 return;
             case CellErrorValue.Value38:
-                CellPainter.PaintShape38(context, this);
+                CellPainter.PaintArc(context, this);
                 return;
             case CellErrorValue.Value39:
-                CellPainter.PaintShape39(context, this);
+                CellPainter.PaintAutoShape6(context, this);
                 return;
             case CellErrorValue.Value40:
-                CellPainter.PaintShape40(context, this);
+                CellPainter.PaintAutoShape7(context, this);
                 return;
             case CellErrorValue.Value41:
-                CellPainter.PaintShape41(context, this);
+                CellPainter.PaintBorder(context, this);
                 return;
             case CellErrorValue.Value42:
-                CellPainter.PaintShape42(context, this);
+                CellPainter.PaintGuidedPreset(context, this);
                 return;
             case CellErrorValue.Value43:
-                CellPainter.PaintShape43(context, this);
+                CellPainter.PaintCustomGeometry2(context, this);
                 return;
             case CellErrorValue.Value44:
-                CellPainter.PaintShape44(context, this);
+                CellPainter.PaintAutoShape90(context, this);
                 return;
             case CellErrorValue.Value45:
-                CellPainter.PaintShape45(context, this);
+                CellPainter.PaintAutoShape88(context, this);
                 return;
             case CellErrorValue.Value46:
-                CellPainter.PaintShape46(context, this);
+                CellPainter.PaintPreset4(context, this);
                 return;
             case CellErrorValue.Value47:
-                CellPainter.PaintShape47(context, this);
+                CellPainter.PaintPreset3(context, this);
                 return;
             case CellErrorValue.Value48:
-                CellPainter.PaintShape48(context, this);
+                CellPainter.PaintAutoShape84(context, this);
                 return;
             case CellErrorValue.Value49:
-                CellPainter.PaintShape49(context, this);
+                CellPainter.PaintAutoShape85(context, this);
                 return;
             case CellErrorValue.Value50:
-                CellPainter.PaintShape50(context, this);
+                CellPainter.PaintAutoShape87(context, this);
                 return;
             case CellErrorValue.Value51:
-                CellPainter.PaintShape51(context, this);
+                CellPainter.PaintAutoShape91(context, this);
                 return;
             case CellErrorValue.Value52:
-                CellPainter.PaintShape52(context, this);
+                CellPainter.PaintAutoShape89(context, this);
                 return;
             case CellErrorValue.Value53:
                 CellPainter.PaintShape53(context, this);
@@ -607,127 +607,127 @@ internal partial class ShapeNode : ConverterContext
                 CellPainter.PaintShape54(context, this);
                 return;
             case CellErrorValue.Value55:
-                CellPainter.PaintShape55(context, this);
+                CellPainter.PaintChevron(context, this);
                 return;
             case CellErrorValue.Value56:
-                CellPainter.PaintShape56(context, this);
+                CellPainter.PaintAutoShape47(context, this);
                 return;
             case CellErrorValue.Value57:
-                CellPainter.PaintShape57(context, this);
+                CellPainter.PaintAutoShape65(context, this);
                 return;
             case CellErrorValue.Value58:
-                CellPainter.PaintShape58(context, this);
+                CellPainter.PaintAutoShape70(context, this);
                 return;
             case CellErrorValue.Value59:
-                CellPainter.PaintShape59(context, this);
+                CellPainter.PaintDialShape(context, this);
                 return;
             case CellErrorValue.Value60:
-                CellPainter.PaintShape60(context, this);
+                CellPainter.PaintAutoShape72(context, this);
                 return;
             case CellErrorValue.Value61:
-                CellPainter.PaintShape61(context, this);
+                CellPainter.PaintAutoShape80(context, this);
                 return;
             case CellErrorValue.Value62:
-                CellPainter.PaintShape62(context, this);
+                CellPainter.PaintAutoShape81(context, this);
                 return;
             case CellErrorValue.Value63:
-                CellPainter.PaintShape63(context, this);
+                CellPainter.PaintAutoShape82(context, this);
                 return;
             case CellErrorValue.Value64:
-                CellPainter.PaintShape64(context, this);
+                CellPainter.PaintAutoShape75(context, this);
                 return;
             case CellErrorValue.Value65:
-                CellPainter.PaintShape65(context, this);
+                CellPainter.PaintCutCorner(context, this);
                 return;
             case CellErrorValue.Value66:
-                CellPainter.PaintShape66(context, this);
+                CellPainter.PaintAutoShape9(context, this);
                 return;
             case CellErrorValue.Value67:
-                CellPainter.PaintShape67(context, this);
+                CellPainter.PaintArrowTab(context, this);
                 return;
             case CellErrorValue.Value68:
-                CellPainter.PaintShape68(context, this);
+                CellPainter.PaintAutoShape10(context, this);
                 return;
             case CellErrorValue.Value69:
-                CellPainter.PaintShape69(context, this);
+                CellPainter.PaintMultiPath(context, this);
                 return;
             case CellErrorValue.Value70:
-                CellPainter.PaintShape70(context, this);
+                CellPainter.PaintAutoShape11(context, this);
                 return;
             case CellErrorValue.Value71:
-                CellPainter.PaintShape71(context, this);
+                CellPainter.PaintAutoShape67(context, this);
                 return;
             case CellErrorValue.Value72:
-                CellPainter.PaintShape72(context, this);
+                CellPainter.PaintAutoShape68(context, this);
                 return;
             case CellErrorValue.Value73:
-                CellPainter.PaintShape73(context, this);
+                CellPainter.PaintAutoShape52(context, this);
                 return;
             case CellErrorValue.Value74:
                 CellPainter.PaintShape74(context, this);
                 return;
             case CellErrorValue.Value76:
-                CellPainter.PaintShape76(context, this);
+                CellPainter.PaintAutoShape12(context, this);
                 return;
             case CellErrorValue.Value77:
-                CellPainter.PaintShape77(context, this);
+                CellPainter.PaintAutoShape18(context, this);
                 return;
             case CellErrorValue.Value78:
-                CellPainter.PaintShape78(context, this);
+                CellPainter.PaintAutoShape17(context, this);
                 return;
             case CellErrorValue.Value79:
-                CellPainter.PaintShape79(context, this);
+                CellPainter.PaintAutoShape19(context, this);
                 return;
             case CellErrorValue.Value80:
-                CellPainter.PaintShape80(context, this);
+                CellPainter.PaintAutoShape20(context, this);
                 return;
             case CellErrorValue.Value81:
-                CellPainter.PaintShape81(context, this);
+                CellPainter.PaintAutoShape21(context, this);
                 return;
             case CellErrorValue.Value82:
-                CellPainter.PaintShape82(context, this);
+                CellPainter.PaintPolygon(context, this);
                 return;
             case CellErrorValue.Value83:
-                CellPainter.PaintShape83(context, this);
+                CellPainter.PaintAutoShape22(context, this);
                 return;
             case CellErrorValue.Value84:
-                CellPainter.PaintShape84(context, this);
+                CellPainter.PaintAutoShape50(context, this);
                 return;
             case CellErrorValue.Value85:
-                CellPainter.PaintShape85(context, this);
+                CellPainter.PaintPresetGeometry2(context, this);
                 return;
             case CellErrorValue.Value86:
-                CellPainter.PaintShape86(context, this);
+                CellPainter.PaintAutoShape66(context, this);
                 return;
             case CellErrorValue.Value87:
-                CellPainter.PaintShape87(context, this);
+                CellPainter.PaintAutoShape55(context, this);
                 return;
             case CellErrorValue.Value88:
-                CellPainter.PaintShape88(context, this);
+                CellPainter.PaintAutoShape56(context, this);
                 return;
             case CellErrorValue.Value89:
-                CellPainter.PaintShape89(context, this);
+                CellPainter.PaintAutoShape13(context, this);
                 return;
             case CellErrorValue.Value90:
-                CellPainter.PaintShape90(context, this);
+                CellPainter.PaintAutoShape14(context, this);
                 return;
             case CellErrorValue.Value91:
-                CellPainter.PaintShape91(context, this);
+                CellPainter.PaintCallout(context, this);
                 return;
             case CellErrorValue.Value92:
-                CellPainter.PaintShape92(context, this);
+                CellPainter.PaintAutoShape71(context, this);
                 return;
             case CellErrorValue.Value93:
-                CellPainter.PaintShape93(context, this);
+                CellPainter.PaintAutoShape16(context, this);
                 return;
             case CellErrorValue.Value94:
-                CellPainter.PaintShape94(context, this);
+                CellPainter.PaintArrowGeometry(context, this);
                 return;
             case CellErrorValue.Value95:
-                CellPainter.PaintShape95(context, this);
+                CellPainter.PaintPresetGeometry(context, this);
                 return;
             case CellErrorValue.Value96:
-                CellPainter.PaintShape96(context, this);
+                CellPainter.PaintDial(context, this);
                 return;
             case CellErrorValue.Value97:
                 CellPainter.PaintShape97(context, this);
@@ -736,16 +736,16 @@ internal partial class ShapeNode : ConverterContext
                 CellPainter.PaintShape98(context, this);
                 return;
             case CellErrorValue.Value99:
-                CellPainter.PaintShape99(context, this);
+                CellPainter.PaintAutoShape64(context, this);
                 return;
             case CellErrorValue.Value101:
-                CellPainter.PaintShape101(context, this);
+                CellPainter.PaintAutoShape77(context, this);
                 return;
             case CellErrorValue.Value102:
-                CellPainter.PaintShape102(context, this);
+                CellPainter.PaintAutoShape62(context, this);
                 return;
             case CellErrorValue.Value103:
-                CellPainter.PaintShape103(context, this);
+                CellPainter.PaintPreset(context, this);
                 return;
             case CellErrorValue.Value104:
                 CellPainter.PaintShape104(context, this);
@@ -754,135 +754,135 @@ internal partial class ShapeNode : ConverterContext
                 CellPainter.PaintShape105(context, this);
                 return;
             case CellErrorValue.Value106:
-                CellPainter.PaintShape106(context, this);
+                CellPainter.PaintAutoShape83(context, this);
                 return;
             case CellErrorValue.Value107:
-                CellPainter.PaintShape107(context, this);
+                CellPainter.PaintAdjustable(context, this);
                 return;
             case CellErrorValue.Value108:
-                CellPainter.PaintShape108(context, this);
+                CellPainter.PaintAutoShape78(context, this);
                 return;
             case CellErrorValue.Value109:
-                CellPainter.PaintShape109(context, this);
+                CellPainter.PaintRectangle(context, this);
                 return;
             case CellErrorValue.Value110:
-                CellPainter.PaintShape110(context, this);
+                CellPainter.PaintDiamond(context, this);
                 return;
             case CellErrorValue.Value111:
-                CellPainter.PaintShape111(context, this);
+                CellPainter.PaintAutoShape25(context, this);
                 return;
             case CellErrorValue.Value112:
-                CellPainter.PaintShape112(context, this);
+                CellPainter.PaintSegmentedBar(context, this);
                 return;
             case CellErrorValue.Value113:
-                CellPainter.PaintShape113(context, this);
+                CellPainter.PaintAutoShape28(context, this);
                 return;
             case CellErrorValue.Value114:
-                CellPainter.PaintShape114(context, this);
+                CellPainter.PaintBanner(context, this);
                 return;
             case CellErrorValue.Value115:
-                CellPainter.PaintShape115(context, this);
+                CellPainter.PaintThumbIcon(context, this);
                 return;
             case CellErrorValue.Value116:
-                CellPainter.PaintShape116(context, this);
+                CellPainter.PaintAutoShape34(context, this);
                 return;
             case CellErrorValue.Value117:
-                CellPainter.PaintShape117(context, this);
+                CellPainter.PaintAutoShape39(context, this);
                 return;
             case CellErrorValue.Value118:
-                CellPainter.PaintShape118(context, this);
+                CellPainter.PaintCutCorner2(context, this);
                 return;
             case CellErrorValue.Value119:
-                CellPainter.PaintShape119(context, this);
+                CellPainter.PaintAutoShape29(context, this);
                 return;
             case CellErrorValue.Value120:
-                CellPainter.PaintShape120(context, this);
+                CellPainter.PaintEllipse(context, this);
                 return;
             case CellErrorValue.Value121:
-                CellPainter.PaintShape121(context, this);
+                CellPainter.PaintCutCornerPath(context, this);
                 return;
             case CellErrorValue.Value122:
-                CellPainter.PaintShape122(context, this);
+                CellPainter.PaintRoundedTab(context, this);
                 return;
             case CellErrorValue.Value123:
-                CellPainter.PaintShape123(context, this);
+                CellPainter.PaintAutoShape36(context, this);
                 return;
             case CellErrorValue.Value124:
-                CellPainter.PaintShape124(context, this);
+                CellPainter.PaintAutoShape35(context, this);
                 return;
             case CellErrorValue.Value125:
-                CellPainter.PaintShape125(context, this);
+                CellPainter.PaintAutoShape24(context, this);
                 return;
             case CellErrorValue.Value126:
-                CellPainter.PaintShape126(context, this);
+                CellPainter.PaintAutoShape33(context, this);
                 return;
             case CellErrorValue.Value127:
-                CellPainter.PaintShape127(context, this);
+                CellPainter.PaintAutoShape38(context, this);
                 return;
             case CellErrorValue.Value128:
-                CellPainter.PaintShape128(context, this);
+                CellPainter.PaintAutoShape30(context, this);
                 return;
             case CellErrorValue.Value130:
-                CellPainter.PaintShape130(context, this);
+                CellPainter.PaintScroll(context, this);
                 return;
             case CellErrorValue.Value131:
-                CellPainter.PaintShape131(context, this);
+                CellPainter.PaintAutoShape32(context, this);
                 return;
             case CellErrorValue.Value132:
-                CellPainter.PaintShape132(context, this);
+                CellPainter.PaintCylinder(context, this);
                 return;
             case CellErrorValue.Value133:
-                CellPainter.PaintShape133(context, this);
+                CellPainter.PaintScroll2(context, this);
                 return;
             case CellErrorValue.Value134:
-                CellPainter.PaintShape134(context, this);
+                CellPainter.PaintAutoShape27(context, this);
                 return;
             case CellErrorValue.Value135:
-                CellPainter.PaintShape135(context, this);
+                CellPainter.PaintAutoShape26(context, this);
                 return;
             case CellErrorValue.Value136:
             // Shape172 shares the Shape136 painter.
             case CellErrorValue.Value172:
-                CellPainter.PaintShape136(context, this);
+                CellPainter.PaintAutoShape92(context, this);
                 return;
             case CellErrorValue.Value176:
-                CellPainter.PaintShape176(context, this);
+                CellPainter.PaintAutoShape37(context, this);
                 return;
             case CellErrorValue.Value177:
-                CellPainter.PaintShape177(context, this);
+                CellPainter.PaintAutoShape31(context, this);
                 return;
             case CellErrorValue.Value178:
-                CellPainter.PaintShape178(context, this);
+                CellPainter.PaintPreset2(context, this);
                 return;
             case CellErrorValue.Value179:
-                CellPainter.PaintShape179(context, this);
+                CellPainter.PaintCustomGeometry(context, this);
                 return;
             case CellErrorValue.Value180:
-                CellPainter.PaintShape180(context, this);
+                CellPainter.PaintAutoShape79(context, this);
                 return;
             case CellErrorValue.Value181:
-                CellPainter.PaintShape181(context, this);
+                CellPainter.PaintAutoShape86(context, this);
                 return;
             case CellErrorValue.Value182:
-                CellPainter.PaintShape182(context, this);
+                CellPainter.PaintAutoShape23(context, this);
                 return;
             case CellErrorValue.Value183:
-                CellPainter.PaintShape183(context, this);
+                CellPainter.PaintAutoShape53(context, this);
                 return;
             case CellErrorValue.Value184:
-                CellPainter.PaintShape184(context, this);
+                CellPainter.PaintAutoShape61(context, this);
                 return;
             case CellErrorValue.Value185:
-                CellPainter.PaintShape185(context, this);
+                CellPainter.PaintAutoShape58(context, this);
                 return;
             case CellErrorValue.Value186:
-                CellPainter.PaintShape186(context, this);
+                CellPainter.PaintAutoShape57(context, this);
                 return;
             case CellErrorValue.Value187:
-                CellPainter.PaintShape187(context, this);
+                CellPainter.PaintRadialSegment(context, this);
                 return;
             case CellErrorValue.Value188:
-                CellPainter.PaintShape188(context, this);
+                CellPainter.PaintAutoShape76(context, this);
                 return;
             case CellErrorValue.Value202:
                 CellPainter.PaintHeaderCell(context, this);
@@ -898,7 +898,7 @@ internal partial class ShapeNode : ConverterContext
         {
             return;
         }
-        CellPainter.PaintTextBox(context, this);
+        CellPainter.PaintAutoShape2(context, this);
     }
 
     /// <summary>

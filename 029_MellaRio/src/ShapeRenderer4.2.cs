@@ -110,7 +110,7 @@ internal partial class ShapeRenderer4
         ImageFormat format = ImageFormat.Bmp;
         // The file extension picks the image format. Bmp is used when the resolver keeps the
         // fallback.
-        format = ImageFormatResolver.Resolve(Path.GetExtension(fileName), format);
+        format = ImageFormatHelper.GetImageFormat(Path.GetExtension(fileName), format);
         // FileMode.Create truncates an existing file. The file is opened before rendering, so if
         // no context comes back it is left empty.
         using (FileStream stream = new FileStream(fileName, FileMode.Create))
@@ -181,10 +181,10 @@ internal partial class ShapeRenderer4
 
     private static Canvas RenderShape(CellStyle9 element, DiagramShape shape, Stream stream, ImageFormat format, ConverterSetting setting)
     {
-        int resolution = ImageExporter2.Resolution;
+        int resolution = EmfExportFactory.ExportModeFlag;
         // The frame size is rounded up so that a partial pixel is not cut off. For example, a
         // width of 10.2 gives an 11-pixel image.
-        Canvas context = ImageExporter2.ExportImage(resolution, (int)Math.Ceiling((double)shape.CurrentFrame().Width), (int)Math.Ceiling((double)shape.CurrentFrame().Height), format, setting, stream, (ElementBase)shape);
+        Canvas context = EmfExportFactory.CreateExport(resolution, (int)Math.Ceiling((double)shape.CurrentFrame().Width), (int)Math.Ceiling((double)shape.CurrentFrame().Height), format, setting, stream, (IObjectReference)shape);
         return context;
     }
 

@@ -9,7 +9,7 @@ using MellaRio.Core;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Spreadsheet;
 
-internal partial class SheetImageRenderer
+internal partial class WorksheetImageRenderer
 {
 	private delegate void CellPainter(IXLSRange range, Rectangle bounds, Graphics graphics);
 
@@ -79,7 +79,7 @@ internal partial class SheetImageRenderer
 
 	private void ForEachCell(XlsWorksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, Graphics graphics, PrefixSumTable rowHeights, PrefixSumTable columnWidths, CellPainter painter)
 	{
-		MigratedRange cell = new MigratedRange(sheet.AppImplementation, sheet);
+		MigratedRange cell = new MigratedRange((AppHost)sheet.AppImplementation, sheet);
 		for (int row = firstRow; row <= lastRow; row++)
 		{
 			int top = rowHeights.RangeSum(firstRow, row - 1);
@@ -101,8 +101,8 @@ internal partial class SheetImageRenderer
 
 	private void DrawCellContents(XlsWorksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, Graphics graphics, PrefixSumTable rowHeights, PrefixSumTable columnWidths)
 	{
-		MigratedRange cell = new MigratedRange(sheet.AppImplementation, sheet);
-		MigratedRange neighbor = new MigratedRange(sheet.AppImplementation, sheet);
+		MigratedRange cell = new MigratedRange((AppHost)sheet.AppImplementation, sheet);
+		MigratedRange neighbor = new MigratedRange((AppHost)sheet.AppImplementation, sheet);
 		for (int row = firstRow; row <= lastRow; row++)
 		{
 			int top = rowHeights.RangeSum(firstRow, row - 1);

@@ -85,8 +85,8 @@ internal class SheetPainter
 		TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(fontName, style, false);
 		for (int code = 48; code < 58; code++)
 		{
-			RowColumnBounds glyph = measurer.RenderGlyph(Math.Abs(pixelSize), (char)code, fontSize);
-			digitWidths[code - 48] = glyph.aufr;
+			GlyphInfo glyph = measurer.RenderGlyph(Math.Abs(pixelSize), (char)code, fontSize);
+			digitWidths[code - 48] = glyph.audj;
 		}
 		int total = 0;
 		for (int i = 0; i < 10; i++)

@@ -7,5 +7,11 @@ internal enum SheetProtectionMode : int
     Mode1 = 1,
     Mode2 = 2,
     Mode3 = 3,
-    Mode4 = 4
+    Mode4 = 4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Gradient = 5,
+    Hatch = 6,
+    None = 7,
+    Picture = 8,
+    Texture = 9
 }

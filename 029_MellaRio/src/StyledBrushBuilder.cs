@@ -107,7 +107,7 @@ internal class StyledBrushBuilder
 		float[] array2 = new float[arrayList3.Count];
 		// Path gradients blend from the edge inward, so the stop order and positions are flipped
 		// for every placement except linear.
-		bool flag = gradientFill.Placement != SizeMode.Linear;
+		bool flag = gradientFill.Placement() != SizeMode.Linear;
 		for (int num10 = 0; num10 < arrayList2.Count; num10++)
 		{
 			int num11 = flag ? (arrayList2.Count - 1 - num10) : num10;
@@ -125,9 +125,9 @@ internal class StyledBrushBuilder
 	private GraphicsPath CreateGradientPath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
-		if (gradientFill.Pick == ReasonKind.Center)
+		if (gradientFill.Pick() == ReasonKind.Center)
 		{
-			if (gradientFill.Placement != SizeMode.Rectangle)
+			if (gradientFill.Placement() != SizeMode.Rectangle)
 			{
 				// Half the diagonal, so the circle covers the whole box. A 30 by 40 box gives a
 				// radius of 25.
@@ -142,15 +142,15 @@ internal class StyledBrushBuilder
 			return graphicsPath;
 		}
 		PointF location;
-		if (gradientFill.Pick == ReasonKind.BottomLeft)
+		if (gradientFill.Pick() == ReasonKind.BottomLeft)
 		{
 			location = new PointF(bounds.Left, bounds.Bottom);
 		}
-		else if (gradientFill.Pick == ReasonKind.BottomRight)
+		else if (gradientFill.Pick() == ReasonKind.BottomRight)
 		{
 			location = new PointF(bounds.Right, bounds.Bottom);
 		}
-		else if (gradientFill.Pick == ReasonKind.TopLeft)
+		else if (gradientFill.Pick() == ReasonKind.TopLeft)
 		{
 			location = new PointF(bounds.Left, bounds.Top);
 		}
@@ -158,7 +158,7 @@ internal class StyledBrushBuilder
 		{
 			location = new PointF(bounds.Right, bounds.Top);
 		}
-		if (gradientFill.Placement != SizeMode.Rectangle)
+		if (gradientFill.Placement() != SizeMode.Rectangle)
 		{
 			// The full diagonal lets the circle from one corner reach the opposite one.
 			float num2 = (float)Math.Sqrt((double)(bounds.Width * bounds.Width + bounds.Height * bounds.Height));

@@ -17,7 +17,7 @@ internal partial class TextLayout
 
     private TextElement2 CreateTextElement(SplitSegment segment, double[] scale)
     {
-        float size = Math.Max(1f, segment.Owner().FontSizePoints * (float)scale[1]);
+        float size = Math.Max(1f, segment.Owner.FontSizePoints() * (float)scale[1]);
         if (segment.Owner.IsSubscript || segment.Owner.IsSuperscript)
         {
             size *= 0.8f;
@@ -33,7 +33,7 @@ internal partial class TextLayout
 
     internal TextLayout(ArrayList segments, bool keepLeadingSpace, float maxWidth, Alignment7 alignment, CellRange6 cell, double[] scale, float availableHeight)
     {
-        FontFormat defaultFormat = cell.Parent().Font();
+        FontFormat defaultFormat = cell.Parent().ChildShapes();
         Lines = new ArrayList();
         int segmentCount = -1;
         int breakIndex = -1;
@@ -46,9 +46,9 @@ internal partial class TextLayout
         float extent = 0f;
 
         bool splitLine = fits && breakIndex >= 0 && segmentCount >= 0
-            && (cell.Parent().WrapText()
-                || cell.Parent().VerticalAlignment() == Alignment7.Justify
-                || cell.Parent().HorizontalAlignment() == Alignment7.Justify
+            && (cell.Parent().HasShadow()
+                || cell.Parent().Kind() == Alignment7.Justify
+                || cell.Parent().Category() == Alignment7.Justify
                 || cell.Parent().Rotation() == 255);
 
         if (!splitLine)
@@ -60,12 +60,12 @@ internal partial class TextLayout
                 {
                     segment.Owner = defaultFormat;
                 }
-                metrics = FontRegistry.GetMetrics(segment.Owner.FontName, segment.Owner.Style, false);
-                if (!metrics.FamilyName().Contains(segment.Owner().FontName))
+                metrics = FontRegistry.GetFont(segment.Owner.FontName(), segment.Owner.Style(), false);
+                if (!metrics.FamilyName().Contains(segment.Owner.FontName()))
                 {
                     segment.Owner.FontName(metrics.FamilyName());
                 }
-                float size = ScaleValue((float)segment.Owner.FontSizePoints, scale);
+                float size = ScaleValue((float)segment.Owner.FontSizePoints(), scale);
                 UpdateOffset(metrics, size);
                 MeasureSegment(metrics, segment.Text, segment.Owner, size, out width, out extent);
                 Lines.Add(new NodeOffset(segment, position, width, extent));
@@ -78,11 +78,11 @@ internal partial class TextLayout
             for (int index = 0; index < segmentCount; index++)
             {
                 SplitSegment segment = (SplitSegment)segments[0];
-                if (cell.Parent().WrapText())
+                if (cell.Parent().HasShadow())
                 {
                     if (index == 0 && !keepLeadingSpace)
                     {
-                        if (cell.Parent().HorizontalAlignment() != Alignment7.Distributed)
+                        if (cell.Parent().Category() != Alignment7.Distributed)
                         {
                             segment.Text = segment.Text.TrimStart();
                         }
@@ -94,8 +94,8 @@ internal partial class TextLayout
                 }
                 if (segment.Text != null && segment.Text.Length > 0)
                 {
-                    metrics = FontRegistry.GetMetrics(segment.Owner.FontName, segment.Owner.Style, false);
-                    float size = ScaleValue((float)segment.Owner.FontSizePoints, scale);
+                    metrics = FontRegistry.GetFont(segment.Owner.FontName(), segment.Owner.Style(), false);
+                    float size = ScaleValue((float)segment.Owner.FontSizePoints(), scale);
                     UpdateOffset(metrics, size);
                     MeasureSegment(metrics, segment.Text, segment.Owner, size, out width, out extent);
                     Lines.Add(new NodeOffset(segment, position, width, extent));
@@ -111,8 +111,8 @@ internal partial class TextLayout
             }
             else if (breakIndex == int.MaxValue)
             {
-                metrics = FontRegistry.GetMetrics(current.Owner.FontName, current.Owner.Style, false);
-                float size = ScaleValue((float)current.Owner.FontSizePoints, scale);
+                metrics = FontRegistry.GetFont(current.Owner.FontName(), current.Owner.Style(), false);
+                float size = ScaleValue((float)current.Owner.FontSizePoints(), scale);
                 UpdateOffset(metrics, size);
                 current.Text = current.Text.TrimEnd();
                 MeasureSegment(metrics, current.Text, current.Owner, size, out width, out extent);
@@ -133,8 +133,8 @@ internal partial class TextLayout
                 }
                 if (head.Text.Length != 0)
                 {
-                    metrics = FontRegistry.GetMetrics(head.Owner.FontName, head.Owner.Style, false);
-                    float size = ScaleValue((float)current.Owner.FontSizePoints, scale);
+                    metrics = FontRegistry.GetFont(head.Owner.FontName(), head.Owner.Style(), false);
+                    float size = ScaleValue((float)current.Owner.FontSizePoints(), scale);
                     UpdateOffset(metrics, size);
                     MeasureSegment(metrics, head.Text, head.Owner, size, out width, out extent);
                     Lines.Add(new NodeOffset(head, position, width, extent));
@@ -174,7 +174,7 @@ internal partial class TextLayout
         int height = (fontSize * 20 * dpi + 720) / 1440;
         height = -height;
         int[] digitWidths = new int[10];
-        TextMetrics metrics = FontRegistry.GetMetrics(fontName, style, false);
+        TextMetrics metrics = FontRegistry.GetFont(fontName, style, false);
         for (int digit = '0'; digit < '9' + 1; digit++)
         {
             GlyphInfo glyph = metrics.ComputeGlyphMetrics(Math.Abs(height), (char)digit, fontSize);
@@ -213,8 +213,8 @@ internal partial class TextLayout
             {
                 first.Owner = defaultFormat;
             }
-            leftMargin = MeasureWidth(first.Owner().FontName, first.Owner().FontSizePoints, first.Owner().Style);
-            rightMargin = MeasureWidth(first.Owner().FontName, first.Owner().FontSizePoints, first.Owner().Style) + 1;
+            leftMargin = MeasureWidth(first.Owner.FontName(), first.Owner.FontSizePoints(), first.Owner.Style());
+            rightMargin = MeasureWidth(first.Owner.FontName(), first.Owner.FontSizePoints(), first.Owner.Style()) + 1;
         }
 
         for (int index = 0; index < segments.Count; index++)
@@ -225,13 +225,13 @@ internal partial class TextLayout
             {
                 segment.Owner = defaultFormat;
             }
-            TextMetrics metrics = FontRegistry.GetMetrics(segment.Owner.FontName, segment.Owner.Style, false);
-            float cellSize = metrics.ScaleCellSize((float)segment.Owner.FontSizePoints);
+            TextMetrics metrics = FontRegistry.GetFont(segment.Owner.FontName(), segment.Owner.Style(), false);
+            float cellSize = metrics.ScaleCellSize((float)segment.Owner.FontSizePoints());
             if (ascent < cellSize)
             {
                 ascent = cellSize;
             }
-            System.Drawing.Size textSize = TextMetrics.MeasureTextSize(segment.Owner().FontName, segment.Owner().FontSizePoints, HiddenText, segment.Owner().Style);
+            System.Drawing.Size textSize = TextMetrics.MeasureTextSize(segment.Owner.FontName(), segment.Owner.FontSizePoints(), HiddenText, segment.Owner.Style());
             float textHeight = textSize.Height;
             if (height < textHeight)
             {
@@ -250,7 +250,7 @@ internal partial class TextLayout
             {
                 charCount++;
                 char character = segment.Text[position];
-                float charWidth = metrics.MeasureChar(character, (float)segment.Owner.FontSizePoints);
+                float charWidth = metrics.MeasureChar(character, (float)segment.Owner.FontSizePoints());
                 if (segment.Owner.IsSubscript || segment.Owner.IsSuperscript)
                 {
                     charWidth *= 0.6f;

@@ -31,27 +31,27 @@ internal class TextLayout2
 
 	internal TextLayout2(ArrayList segments, bool wrap, float availableWidth, ItemKind kind, CellRange4 range, double[] scales, float lineLimit)
 	{
-		FontInfo2 defaultFont = range.Parent().Font;
+		FontInfo2 defaultFont = range.Parent().Rules();
 		Positions = new ArrayList();
 		int breakSegment = -1;
 		int breakChar = -1;
 		ContentSize = default(SizeF);
 		TextMeasurer measurer = null;
 		float descent = 0f;
-		bool broken = FindBreak(defaultFont, availableWidth, segments, wrap, range.Parent().Rotation == 255, out breakSegment, out breakChar, out ContentSize, out descent, lineLimit);
+		bool broken = FindBreak(defaultFont, availableWidth, segments, wrap, range.Parent().Rotation() == 255, out breakSegment, out breakChar, out ContentSize, out descent, lineLimit);
 		float x = 0f;
 		float textWidth = 0f;
 		float textUnits = 0f;
-		if (broken && breakChar >= 0 && breakSegment >= 0 && (range.Parent().WrapText || range.Parent().HorizontalAlignment == ItemKind.Justify || range.Parent().VerticalAlignment == ItemKind.Justify || range.Parent().Rotation == 255))
+		if (broken && breakChar >= 0 && breakSegment >= 0 && (range.Parent().IsShrunk() || range.Parent().VerticalAlignment() == ItemKind.Justify || range.Parent().Alignment() == ItemKind.Justify || range.Parent().Rotation() == 255))
 		{
 			for (int index = 0; index < breakSegment; index++)
 			{
 				Segment2 segment = (Segment2)segments[0];
-				if (range.Parent().WrapText)
+				if (range.Parent().IsShrunk())
 				{
 					if (index == 0 && !wrap)
 					{
-						if (range.Parent().VerticalAlignment != ItemKind.Distributed)
+						if (range.Parent().Alignment() != ItemKind.Distributed)
 						{
 							segment.Text = segment.Text.TrimStart(new char[0]);
 						}
@@ -198,7 +198,7 @@ internal class TextLayout2
 		TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(fontName, style, false);
 		for (int code = 48; code < 58; code++)
 		{
-			RowColumnBounds glyph = measurer.RenderGlyph(Math.Abs(pixelSize), (char)code, size);
+			GlyphInfo glyph = measurer.RenderGlyph(Math.Abs(pixelSize), (char)code, size);
 			widths[code - 48] = glyph.Width;
 		}
 		int total = 0;

@@ -228,7 +228,7 @@ internal partial class TextMeasurer
 		int dpiy = 96;
 		int emHeight = (int)((pointSize*20f*dpiy+720f)/1440f);
 		emHeight = -emHeight;
-		return this.RenderGlyph(-emHeight,uniChar,(int)pointSize).aufr;
+		return this.RenderGlyph(-emHeight,uniChar,(int)pointSize).audj;
 	}
 	/// <summary>
 	/// Calculates the width of a string when drawn with a given size.
@@ -246,8 +246,8 @@ internal partial class TextMeasurer
 		for(int i=0; i<s.Length; i++)
 		{
 			char ch = s[i];
-			RowColumnBounds metric = this.RenderGlyph(-emHeight,ch,(int)pointSize);
-			w += metric.aufr;
+			GlyphInfo metric = this.RenderGlyph(-emHeight,ch,(int)pointSize);
+			w += metric.audj;
 		}
 		return (float)w/1.3333f;
 	}
@@ -261,8 +261,8 @@ internal partial class TextMeasurer
 		for(int i=0; i<s.Length; i++)
 		{
 			char ch = s[i];
-			RowColumnBounds metric = this.RenderGlyph(-emHeight,ch,(int)pointSize);
-			w += metric.aufr;
+			GlyphInfo metric = this.RenderGlyph(-emHeight,ch,(int)pointSize);
+			w += metric.audj;
 		}
 		return w;
 	}
@@ -325,9 +325,9 @@ internal partial class TextMeasurer
 	{
 	}
 
-	internal RowColumnBounds RenderGlyph(int iX, char uniChar, int pointSize)
+	internal GlyphInfo RenderGlyph(int iX, char uniChar, int pointSize)
 	{	
-		RowColumnBounds info=new RowColumnBounds();
+		GlyphInfo info=new GlyphInfo();
 
 		int uiChar = iX;
 		int iY = iX;
@@ -344,17 +344,17 @@ internal partial class TextMeasurer
 		int y = iY;
 
 		//pre-calculate the transformation matrix values horizontal and vertical
-		info.aufl = FixedPointMath.Divide(x, pixel);
-		info.aufm = FixedPointMath.Divide(y, pixel);
+		info.audd = FixedPointMath.Divide(x, pixel);
+		info.aude = FixedPointMath.Divide(y, pixel);
 
 		//convert font units to pixels
-		info.aufj = (ushort)((x+32)>>6);
-		info.aufk = (ushort)((y+32)>>6);
+		info.audb = (ushort)((x+32)>>6);
+		info.audc = (ushort)((y+32)>>6);
 
-		info.aufn = FixedPointMath.RoundUpTo64(FixedPointMath.Multiply(Ascent, info.aufm));
-		info.aufo = FixedPointMath.RoundDownTo64(FixedPointMath.Multiply(-Descent, info.aufm));
-		info.aufp = FixedPointMath.RoundToNearest64(FixedPointMath.Multiply(LineHeight, info.aufm));
-		info.aufq = FixedPointMath.RoundToNearest64(FixedPointMath.Multiply(Rank, info.aufl));
+		info.audf = FixedPointMath.RoundUpTo64(FixedPointMath.Multiply(Ascent, info.aude));
+		info.audg = FixedPointMath.RoundDownTo64(FixedPointMath.Multiply(-Descent, info.aude));
+		info.audh = FixedPointMath.RoundToNearest64(FixedPointMath.Multiply(LineHeight, info.aude));
+		info.audi = FixedPointMath.RoundToNearest64(FixedPointMath.Multiply(Rank, info.audd));
 
 		int glyph = this.GlyphIndex(uniChar);
 		int o = LookupAdvance(glyph, iX, KerningData);
@@ -362,15 +362,15 @@ internal partial class TextMeasurer
 		{
 			int n = o<<6;
 			n = FixedPointMath.RoundToNearest64(n);
-			info.aufr=(n+63)>>6;
+			info.audj=(n+63)>>6;
 		}
 		else
 		{
 			Region2 metric = GlyphMap.FindItem(uniChar);
 			int n = metric.LastRow();
-			n = FixedPointMath.Multiply(n, info.aufl);
+			n = FixedPointMath.Multiply(n, info.audd);
 			n = FixedPointMath.RoundToNearest64(n);
-			info.aufr=(n+63)>>6;
+			info.audj=(n+63)>>6;
 			byte[] s = this.LoadWidthData(FamilyName, pointSize, Style);
 			int widthIndex = (pointSize-2)*96+uniChar-32;
 			if(s!=null && s.Length>0 && uniChar<=127 && uniChar>=' ' && widthIndex>=0 && widthIndex<s.Length)
@@ -378,19 +378,19 @@ internal partial class TextMeasurer
 				int t = s[widthIndex];
 				if(t>128)
 					t -= 256;
-				info.aufr = info.aufr + t;
+				info.audj = info.audj + t;
 			}
 		}
 
-		info.aufn = (info.aufn+32)>>6;
-		info.aufo = (Math.Abs(info.aufo)+32)>>6;
-		info.aufp = info.aufn + info.aufo + 1;
+		info.audf = (info.audf+32)>>6;
+		info.audg = (Math.Abs(info.audg)+32)>>6;
+		info.audh = info.audf + info.audg + 1;
 		return info;
 	}
 	internal static STD::Size MeasureString(string fontname, int pointSize, 
 		string text, STD::FontStyle style)
 	{
-		RowColumnBounds xInfo;
+		GlyphInfo xInfo;
 		int tooHigh;
 		int dpiy = 96;
 		int emHeight  = (pointSize * 20 * dpiy + 720) / 1440;
@@ -403,14 +403,14 @@ internal partial class TextMeasurer
 		{
 			char uniChar = text[i];
 			xInfo = fontInstance.RenderGlyph(-emHeight, uniChar, pointSize);
-			xyt.Width += xInfo.aufr;
+			xyt.Width += xInfo.audj;
 			tooHigh=-1;
 			if(fontInstance.TryLoadEntry(fontname, pointSize, style, ref tooHigh))
-				xInfo.aufp = tooHigh;
+				xInfo.audh = tooHigh;
 			else
-				xInfo.aufp = (int)(fontInstance.ToUnits((float)fontInstance.Baseline,(float)pointSize)*1.3333f);
-			if(xyt.Height < xInfo.aufp)
-				xyt.Height = xInfo.aufp;
+				xInfo.audh = (int)(fontInstance.ToUnits((float)fontInstance.Baseline,(float)pointSize)*1.3333f);
+			if(xyt.Height < xInfo.audh)
+				xyt.Height = xInfo.audh;
 		}
 		return xyt;
 	}
@@ -540,7 +540,7 @@ internal partial class TextMeasurer
 		ShapeCorners bmInfo = new ShapeCorners();
 
 		// top-left
-		bmInfo.TopLeft.X=(glyphInfo.aufy-typo.Column);
+		bmInfo.TopLeft.X=(glyphInfo.Left-typo.Column);
 		bmInfo.TopLeft.Y=(0);
 
 		// top-right
@@ -627,9 +627,9 @@ internal partial class TextMeasurer
 			}
 
 			// compound glyph description
-			bBox.aufy = reader.ReadShort();
+			bBox.Left = reader.ReadShort();
 			bBox.Top = reader.ReadShort();
-			bBox.auga = reader.ReadShort();
+			bBox.Right = reader.ReadShort();
 			bBox.Bottom = reader.ReadShort();
 
 			AccessFlags componentFlags;
@@ -665,9 +665,9 @@ internal partial class TextMeasurer
 	{
 		TextRunBounds bBox = new TextRunBounds();
 		int numberOfContours = reader.ReadShort();
-		bBox.aufy = reader.ReadShort();
+		bBox.Left = reader.ReadShort();
 		bBox.Top = reader.ReadShort();
-		bBox.auga = reader.ReadShort();
+		bBox.Right = reader.ReadShort();
 		bBox.Bottom = reader.ReadShort();
 
 		ushort[] endPtsOfCountours = new ushort[numberOfContours];
@@ -743,16 +743,16 @@ internal partial class TextMeasurer
 
 		//calculate bounding box
 		STD::Point xIn = glyph[0];
-		bBox.aufy = bBox.auga=(xIn.X);
+		bBox.Left = bBox.Right=(xIn.X);
 		bBox.Bottom = bBox.Top=(xIn.Y);
 
 		for(int i=0; i<glyph.Length; i++)
 		{
 			STD::Point pt = glyph[i];
-			if(pt.X>bBox.auga)
-				bBox.auga=(pt.X);
-			if(pt.X<bBox.aufy)
-				bBox.aufy=(pt.X);
+			if(pt.X>bBox.Right)
+				bBox.Right=(pt.X);
+			if(pt.X<bBox.Left)
+				bBox.Left=(pt.X);
 			if(pt.Y>bBox.Bottom)
 				bBox.Bottom=(pt.Y);
 			if(pt.Y<bBox.Top)

@@ -120,7 +120,7 @@ internal class TextMetrics
 
 	public float ScaleCellSize(float size)
 	{
-		return ConvertUnits((float)CellSize, size);
+		return ConvertUnits((float)CellSize(), size);
 	}
 
 	public int OriginX()
@@ -131,7 +131,7 @@ internal class TextMetrics
 
 	public float ScaleDescent(float size)
 	{
-		return ConvertUnits((float)Descent, size);
+		return ConvertUnits((float)Descent(), size);
 	}
 
 	public int ClipLeft()
@@ -355,10 +355,10 @@ internal class TextMetrics
 		result.aude = FixedPointMath.FixedDivide(ySize, units);
 		result.audb = (ushort)(xSize + 32 >> 6);
 		result.audc = (ushort)(ySize + 32 >> 6);
-		result.audf = FixedPointMath.CeilTo64(FixedPointMath.FixedMultiply(Ascent, result.aude));
+		result.audf = FixedPointMath.CeilTo64(FixedPointMath.FixedMultiply(Ascent(), result.aude));
 		result.audg = FixedPointMath.AlignDown64(FixedPointMath.FixedMultiply(-Descent(), result.aude));
 		result.audh = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(LineHeight, result.aude));
-		result.audi = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(CacheVersion, result.audd));
+		result.audi = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(CacheVersion(), result.audd));
 		int glyphIndex = GetGlyphIndex(ch);
 		int advance = FindLookupValue(glyphIndex, pixelSize, LookupIndex());
 		if (advance > 0)
@@ -410,7 +410,7 @@ internal class TextMetrics
 			}
 			else
 			{
-				glyph.audh = (int)(metrics.ConvertUnits((float)metrics.CellSize, (float)size) * 1.3333f);
+				glyph.audh = (int)(metrics.ConvertUnits((float)metrics.CellSize(), (float)size) * 1.3333f);
 			}
 			if (result.Height < glyph.audh)
 			{

@@ -8,4 +8,13 @@ internal enum ValueKind10
     Kind2 = 2,
     Kind3 = 3,
     Kind4 = 4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ChineseSimplified = 5,
+    ChineseTraditional = 6,
+    English = 7,
+    French_Canadian = 8,
+    Japanese = 9,
+    Korean = 10,
+    LithuanianDotsPerInch = 11,
+    Spanish_International = 12
 }

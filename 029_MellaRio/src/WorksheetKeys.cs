@@ -145,7 +145,34 @@ internal enum DataSourceInfo
     Source2,
     Source3,
     Source4,
-    Source5
+    Source5,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Source0,
+    Value1 = Source1,
+    Value2 = Source2,
+    Value3 = Source3,
+    Value4 = Source4,
+    Value5 = Source5,
+    // the bar layouts: LabelLayout.19 and its twin BarChartLayout.20 switch alike (ColumnClustered/_0 ring or connector 1, ColumnStacked/_1
+    // the same 0, ColumnPercentStacked/_2 nothing, BarClustered/_3 segment or leader 1, BarStacked/_4 the same 0); BarPercentStacked the sixth
+    ColumnClustered = Source0,
+    ColumnStacked = Source1,
+    ColumnPercentStacked = Source2,
+    BarClustered = Source3,
+    BarStacked = Source4,
+    BarPercentStacked = Source5,
+    drawPlusShapeStyle_0_value = Source0,
+    drawPlusShapeStyle_1_value = Source1,
+    drawPlusShapeStyle_2_value = Source2,
+    drawPlusShapeStyle_3_value = Source3,
+    drawPlusShapeStyle_4_value = Source4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Box = 6,
+    ConeToMax = 7,
+    ConeToPoint = 8,
+    Cylinder = 9,
+    PyramidToMax = 10,
+    PyramidToPoint = 11
 }
 
 internal enum ValueKind
@@ -1071,7 +1098,22 @@ internal enum AlignMode
 {
     Mode0,
     Mode1,
-    Mode2
+    Mode2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Mode0,
+    Value1 = Mode1,
+    Value2 = Mode2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AtMaximum = 3,
+    Auto = 4,
+    Automatic = 5,
+    Custom = 6,
+    Fixed = 7,
+    Maximum = 8,
+    None = 9,
+    Reversed = 10,
+    TimeScale = 11,
+    Value = 12
 }
 
 /// <summary>

@@ -124,7 +124,22 @@ internal enum ResultKind2
     Kind0,
     Kind1,
     Kind2,
-    Kind3
+    Kind3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 4,
+    Backward = 5,
+    Downward = 6,
+    Forward = 7,
+    Horizontal = 8,
+    HorizontalReversed = 9,
+    Upward = 10,
+    Vertical = 11,
+    VerticalReversed = 12
 }
 
 // Error-bar value types in the order of ECMA-376 ST_ErrValType (cust, fixedVal, percentage, stdDev, stdErr);
@@ -193,7 +208,37 @@ internal enum ItemStyle
     Style9,
     Style10,
     Style11,
-    Style12
+    Style12,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Style0,
+    Value1 = Style1,
+    Value2 = Style2,
+    Value3 = Style3,
+    Value4 = Style4,
+    Value5 = Style5,
+    Value6 = Style6,
+    Value7 = Style7,
+    Value8 = Style8,
+    Value9 = Style9,
+    Value10 = Style10,
+    Value11 = Style11,
+    Value12 = Style12,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    DarkGray = 13,
+    Dash = 14,
+    DashDot = 15,
+    DashDotDot = 16,
+    Default = 17,
+    Dot = 18,
+    LightGray = 19,
+    LongDash = 20,
+    LongDashDot = 21,
+    LongDashDotDot = 22,
+    MediumGray = 23,
+    None = 24,
+    RoundDot = 25,
+    Solid = 26,
+    SquareDot = 27
 }
 
 internal enum ShapeKind6
@@ -213,7 +258,35 @@ internal enum ShapeKind6
     Kind12,
     Kind13,
     Kind14,
-    Kind15
+    Kind15,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AccentCallout3 = 16,
+    Arc = 17,
+    BentArrow = 18,
+    BlockArc = 19,
+    BorderCallout2 = 20,
+    BracePair = 21,
+    Callout = 22,
+    Callout2 = 23,
+    ClientData = 24,
+    CurvedConnector3 = 25,
+    CurvedLeftArrow = 26,
+    Empty = 27,
+    Extrusion = 28,
+    Fill = 29,
+    Formulas = 30,
+    Handles = 31,
+    ImageData = 32,
+    Lock = 33,
+    Path = 34,
+    RightTriangle = 35,
+    Shadow = 36,
+    Skew = 37,
+    Stroke = 38,
+    Text = 39,
+    TextBox = 40,
+    Textbox = 41,
+    TextPath = 42
 }
 
 internal enum AlignmentMode4
@@ -325,7 +398,25 @@ internal enum RowLayout2
     Layout0,
     Layout1,
     Layout2,
-    Layout3
+    Layout3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Layout0,
+    Value1 = Layout1,
+    Value2 = Layout2,
+    Value3 = Layout3,
+    // the tick marks: SpreadsheetRecordReader.4 switches the Tick record's bytes 0-3 to None, Inside, Outside, Cross and MellaRio.2
+    // writes them back (MS-XLS Tick tktMajor/tktMinor: 0 none, 1 inside, 2 outside, 3 cross)
+    None = 0,
+    Inside = 1,
+    Outside = 2,
+    Cross = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Compact = 4,
+    Custom = 5,
+    Medium = 6,
+    Outline = 7,
+    Tabular = 8,
+    Thin = 9
 }
 
 /// <summary>

@@ -220,7 +220,25 @@ internal enum ErrorKind
     Kind1,
     Kind2,
     Kind3,
-    Kind4
+    Kind4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Absolute = 5,
+    Cell = 6,
+    Chart = 7,
+    ChartSheet = 8,
+    Chartsheet = 9,
+    Error = 10,
+    Information = 11,
+    Invalid = 12,
+    Legacy = 13,
+    Macro = 14,
+    Publish = 15,
+    Range = 16,
+    Reference = 17,
+    Separate = 18,
+    spr5745 = 19,
+    spr5746 = 20,
+    Warning = 21
 }
 
 [System.Reflection.DefaultMember("Item")]
@@ -286,7 +304,14 @@ internal enum VerticalAlignment2
 {
     Align0,
     Align1,
-    Align2
+    Align2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Baseline = 3,
+    LineBreak = 4,
+    Space = 5,
+    symbol = 6,
+    text = 7,
+    Word = 8
 }
 
 internal enum Orientation3
@@ -492,7 +517,23 @@ internal enum ShadowType
     Type2,
     Type3,
     Type4,
-    Type5
+    Type5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    BubbleSize = 6,
+    CategoryName = 7,
+    Editable = 8,
+    Enabled = 9,
+    Frozen = 10,
+    Inner = 11,
+    Locked = 12,
+    Offset = 13,
+    Outer = 14,
+    Percentage = 15,
+    Perspective = 16,
+    ReadOnly = 17,
+    Reflection = 18,
+    Required = 19,
+    Value = 20
 }
 
 internal interface ISeriesFormat : IDisposable
@@ -616,7 +657,20 @@ internal enum SizeMode
     Mode0,
     Mode1,
     Mode2,
-    Mode3
+    Mode3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Mode0,
+    Value1 = Mode1,
+    Value2 = Mode2,
+    Value3 = Mode3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Circle = 4,
+    Linear = 5,
+    Path = 6,
+    Radial = 7,
+    Rectangle = 8,
+    Rectangular = 9,
+    Shape = 10
 }
 
 internal enum BlendMode

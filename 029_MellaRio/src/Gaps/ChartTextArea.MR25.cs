@@ -348,6 +348,11 @@ namespace MellaRio.Core.Spreadsheet.Charts
             set { FontInternal.FontName = value; }
         }
 
+        public System.Drawing.Font GenerateNativeFont()
+        {
+            return FontInternal.GenerateNativeFont();
+        }
+
         // MS-XLS Text fAutoColor
         public bool IsAutoColor
         {

@@ -126,6 +126,11 @@ internal class PdfDocument : ChartCanvas
 
 	public override void Finish()
 	{
+		// nothing drawn (the page-split pass only lays the pages out): nothing to write
+		if (document.Pages.Count == 0)
+		{
+			return;
+		}
 		if (settings != null)
 		{
 			document.CompressionLevel = settings.Compression;
@@ -215,7 +220,7 @@ internal class PdfDocument : ChartCanvas
 		{
 			Color color = Map(((ColorBrush)fill).Color);
 			PdfGraphicsState state = canvas.Save();
-			canvas.SetTransparency(1f, color.A / 255f);
+			SetAlpha(1f, color.A);
 			canvas.DrawPath(new PdfSolidBrush(new PdfRGBColor(color)), path);
 			canvas.Restore(state);
 		}
@@ -230,7 +235,7 @@ internal class PdfDocument : ChartCanvas
 		Color color;
 		PdfPen pen = ToPdfPen(source, out color);
 		PdfGraphicsState state = canvas.Save();
-		canvas.SetTransparency(color.A / 255f, 1f);
+		SetAlpha(color.A / 255f, 255);
 		canvas.DrawPath(pen, path);
 		canvas.Restore(state);
 	}
@@ -284,9 +289,18 @@ internal class PdfDocument : ChartCanvas
 			Color color = Map(text.GetColor());
 			PdfGraphicsState state = canvas.Save();
 			ApplyTransform(matrix);
-			canvas.SetTransparency(1f, color.A / 255f);
+			SetAlpha(1f, color.A);
 			canvas.DrawString(text.GetText(), GetFont(font), new PdfSolidBrush(new PdfRGBColor(color)), 0f, -font.GetAscent());
 			canvas.Restore(state);
+		}
+	}
+
+	// a colour with alpha is drawn with the canvas transparency (inside a saved state)
+	private void SetAlpha(float penAlpha, int brushAlpha)
+	{
+		if (penAlpha < 1f || brushAlpha < 255)
+		{
+			canvas.SetTransparency(penAlpha, brushAlpha / 255f);
 		}
 	}
 
@@ -397,5 +411,20 @@ internal partial class WorkbookContext
 		{
 			yield return GetSheet(index);
 		}
+	}
+}
+
+namespace MellaRio.Core.Converter.Exporting.EMF
+{
+	// The cells a printed page shows (1-based first and last column and row), per page index (XlsWorkbook.SplitPageInfo).
+	public class PageColRow
+	{
+		public int StartCol { get; set; }
+
+		public int EndCol { get; set; }
+
+		public int StartRow { get; set; }
+
+		public int EndRow { get; set; }
 	}
 }

@@ -50,7 +50,7 @@ namespace MellaRio
                 lastRow = used.LastRow;
                 lastColumn = used.LastColumn;
             }
-            return new WorksheetImageRenderer().Render(this, firstRow, firstColumn, lastRow, lastColumn);
+            return new WorksheetImageRenderer().ToImage(this, firstRow, firstColumn, lastRow, lastColumn);
         }
     }
 }

@@ -25,5 +25,7 @@ namespace MellaRio.Core
         string StrikethroughType { get; set; }
         FontUnderlineType Underline { get; set; }
         FontVertialAlignmentType VerticalAlignment { get; set; }
+        // The font as a GDI+ font (callers: the sheet image/HTML renderers).
+        System.Drawing.Font GenerateNativeFont();
     }
 }

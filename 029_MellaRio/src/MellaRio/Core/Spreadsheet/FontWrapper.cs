@@ -70,6 +70,11 @@ namespace MellaRio.Core.Spreadsheet
             return new FontWrapper(m_font.Clone(parent), m_readOnly, m_changeInPlace);
         }
 
+        public System.Drawing.Font GenerateNativeFont()
+        {
+            return m_font.GenerateNativeFont();
+        }
+
         // Tells the owner the font changed (the workbook after changing the standard font in place).
         internal void RaiseAfterChange()
         {

@@ -312,6 +312,11 @@ namespace MellaRio.Core.Spreadsheet
             return MeasureString(character.ToString());
         }
 
+        public Font GenerateNativeFont()
+        {
+            return CreateNativeFont();
+        }
+
         private Font CreateNativeFont()
         {
             FontStyle style = FontStyle.Regular;

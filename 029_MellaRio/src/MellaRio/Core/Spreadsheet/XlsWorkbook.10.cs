@@ -64,7 +64,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (imageOrPrintOptions == null)
                     imageOrPrintOptions = new Converter.Exporting.EMF.ConverterSetting();
                 PageImageExporter workbookConvertor = new PageImageExporter(documentCache, imageOrPrintOptions);
-                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).jwo().GetEnumerator();
+                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).Children().GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
@@ -142,7 +142,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (emfStream != null)
                     imageStream = emfStream;
                 imageOrPrintOptions.ImageFormat = System.Drawing.Imaging.ImageFormat.Emf;
-                documentCache.Sheets().rgm(worksheet.Index).jwo().ajws(chartIndex).ptd(imageStream, imageOrPrintOptions);
+                documentCache.Sheets().rgm(worksheet.Index).Children().ajws(chartIndex).ptd(imageStream, imageOrPrintOptions);
                 image = Image.FromStream(imageStream);
             }
             fSaving = false;
@@ -186,7 +186,7 @@ namespace MellaRio.Core.Spreadsheet
                     imageOrPrintOptions = new Converter.Exporting.EMF.ConverterSetting();
                 }
                 PageImageExporter workbookConvertor = new PageImageExporter(documentCache, imageOrPrintOptions);
-                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).jwo().GetEnumerator();
+                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).Children().GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())

@@ -307,7 +307,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (stream == null)
                 throw new ArgumentNullException("stream");
-            return new WorksheetImageRenderer().RenderMetafile(this, firstRow, firstColumn, lastRow, lastColumn, emfType, stream);
+            return new WorksheetImageRenderer().ToImage(this, firstRow, firstColumn, lastRow, lastColumn, emfType, stream);
         }
 
         #endregion

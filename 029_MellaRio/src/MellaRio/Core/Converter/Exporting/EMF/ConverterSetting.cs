@@ -44,5 +44,11 @@ namespace MellaRio.Core.Converter.Exporting.EMF
 
         // the output the conversion is for (PDF, XPS, a bitmap, TIFF, ...), set by the workbook before it converts
         internal BuiltinFormat SaveFormat { get; set; }
+
+        // the format charts on the pages are drawn in (EMF, as the page renderer's own default)
+        internal ImageFormat ChartImageType { get; set; } = ImageFormat.Emf;
+
+        // whether the sheets' rows are fitted to their cells again before the pages are laid out
+        internal bool IsCellAutoFit { get; set; }
     }
 }
