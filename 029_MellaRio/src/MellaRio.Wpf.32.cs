@@ -1277,7 +1277,19 @@ internal enum LevelKind
     Level0 = 0x0,
     Level1 = 0x1,
     Level2 = 0x2,
-    Level3 = 0x3
+    Level3 = 0x3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    a = 4,
+    b = 5,
+    c = 6,
+    d = 7,
+    e = 8,
+    f = 9,
+    g = 10,
+    h = 11,
+    i = 12,
+    j = 13,
+    k = 14
 }
 
 internal enum ItemCode
@@ -1977,7 +1989,15 @@ internal enum PathCommand
         arcTo = Type3,
         QuadBezierTo = Type4,
         QuadraticBezierTo = Type4,
-        CubicBezierTo = Type5
+        CubicBezierTo = Type5,
+        // the path commands: ChartDrawer's preset geometry writes m, l, arc, close (ECMA-376 path moveTo, lnTo); MergeRenderer's two paths
+        // take 12 coordinates for b, d, c, d (+ a): one point for b and d, three for c, none for a closing the first
+        m = MoveTo,
+        l = LineTo,
+        b = MoveTo,
+        d = LineTo,
+        c = CubicBezierTo,
+        a = Close
     }
 
 /// <summary>

@@ -205,7 +205,7 @@ internal partial class SpreadsheetRecordReader
 
     internal void ReadPaneState()
     {
-        if (context.PrintMode() == ErrorKind.Chart && object.ReferenceEquals(Workbook, context.Children().ajws(0)))
+        if (context.PrintMode() == BoundSheetType.Chart && object.ReferenceEquals(Workbook, context.Children().ajws(0)))
         {
             ReadPayload();
             Workbook.StyledCell.eko().aubk().ehn(ScaleMode.Manual);

@@ -117,7 +117,27 @@ internal enum CellKind
     Israel = Code972,
     Qatar = Code974,
     Iran = Code981,
-    General = Code0
+    General = Code0,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Blank = 982,
+    Boolean = 983,
+    Date = 984,
+    DateText = 985,
+    Days = 986,
+    Default = 987,
+    Error = 988,
+    Formula = 989,
+    Hours = 990,
+    Minutes = 991,
+    Months = 992,
+    Number = 993,
+    Numeric = 994,
+    Quarters = 995,
+    RkNumber = 996,
+    Seconds = 997,
+    String = 998,
+    Unknown = 999,
+    Years = 1000
 }
 
 /// <summary>

@@ -16,6 +16,15 @@ namespace MellaRio
         Row     =   1,
         Column  =   2,
         Page    =   4,
-        Data    =   8
+        Data    =   8,
+        // the callers' other names: no number of theirs reaches a file; fresh flag values after the pivot axes
+        dgj = 16,
+        dgk = 32,
+        dgl = 64,
+        man = 128,
+        Horizontal = 256,
+        Vertical = 512,
+        Solid = 1024,
+        Outline = 2048
     }
 }
