@@ -231,7 +231,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                text = LabelRenderer.sre(axis, value);
+                text = LabelRenderer.FormatAxisValue(axis, value);
             }
             if (text.Length > longestText.Length)
             {

@@ -156,7 +156,7 @@ internal partial struct ArrayConstantReader
 			}
 			else
 			{
-				text = LabelRenderer.sre(axis, (object)value);
+				text = LabelRenderer.FormatAxisValue(axis, (object)value);
 			}
 
 			Size available = new Size(axis.Owner2().Width(), axis.Owner2().Height());

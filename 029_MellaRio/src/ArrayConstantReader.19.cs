@@ -98,11 +98,11 @@ internal partial struct ArrayConstantReader
 		sorted.Sort();
 		if (axis.CenterVertically())
 		{
-			axis.Offset((double)LabelRenderer.sre(axis.Kind(), (int)sorted[sorted.Count - 1], xlctexdat.IsDirty()));
+			axis.Offset((double)LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[sorted.Count - 1], xlctexdat.IsDirty()));
 		}
 		if (axis.PrintComments())
 		{
-			axis.BottomMargin((double)LabelRenderer.sre(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
+			axis.BottomMargin((double)LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
 		}
 		if (axis.ShowGridLines())
 		{
@@ -115,11 +115,11 @@ internal partial struct ArrayConstantReader
 		int minNum = beginNum;
 		keys.Clear();
 		keys.Add(beginNum);
-		minNum = LabelRenderer.sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), minNum, xlctexdat.IsDirty());
+		minNum = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), minNum, xlctexdat.IsDirty());
 		while (endNum - minNum >= 0)
 		{
 			keys.Add(minNum);
-			minNum = LabelRenderer.sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), minNum, xlctexdat.IsDirty());
+			minNum = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), minNum, xlctexdat.IsDirty());
 		}
 	}
 
@@ -129,8 +129,8 @@ internal partial struct ArrayConstantReader
 		int num = 28;
 		for (int num2 = 0; num2 < values.Count - 1; num2++)
 		{
-			DateTime now = LabelRenderer.sre((double)(int)values[num2], isDirty);
-			DateTime maxDate = LabelRenderer.sre((double)(int)values[num2 + 1], isDirty);
+			DateTime now = LabelRenderer.FormatAxisValue((double)(int)values[num2], isDirty);
+			DateTime maxDate = LabelRenderer.FormatAxisValue((double)(int)values[num2 + 1], isDirty);
 			if (now.AddDays((double)num) > maxDate)
 			{
 				result = ValueRange.Days;
@@ -160,7 +160,7 @@ internal partial struct ArrayConstantReader
 		case TypeCode.DateTime:
 		{
 			DateTime datetime = Convert.ToDateTime(value);
-			return LabelRenderer.sre(datetime, isDirty);
+			return LabelRenderer.FormatAxisValue(datetime, isDirty);
 		}
 		default:
 			return RenderHelpers.ParseIntOrDefault(value, missing);
@@ -225,8 +225,8 @@ internal partial struct ArrayConstantReader
 		}
 		if (!axis.PrintGridlines() && !axis.DraftQuality())
 		{
-			int num = LabelRenderer.sre(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), 1, axis.Owner2().IsDirty());
-			if (num < LabelRenderer.sre(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), 1, axis.Owner2().IsDirty()))
+			int num = LabelRenderer.AddInterval(axis.Kind(), axis.PaperSize(), (int)axis.TopMargin(), 1, axis.Owner2().IsDirty());
+			if (num < LabelRenderer.AddInterval(axis.Kind(), axis.PaperSource(), (int)axis.RightMargin(), 1, axis.Owner2().IsDirty()))
 			{
 				throw new ArgumentException(RecordTableEnumerator.b("", stringKey));
 			}

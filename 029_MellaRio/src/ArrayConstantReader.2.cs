@@ -412,7 +412,7 @@ internal partial struct ArrayConstantReader
         if (!RenderHelpers.HasPositiveSize(bounds) && A_0.RulerTopHost().ShowGridlines() && A_0.RulerTopHost().Scaling() != Alignment6.Hidden
             && primarySeries.LastToken() != PatternKind2.Pie && primarySeries.LastToken() != PatternKind2.Doughnut)
         {
-            LabelRenderer.MeasureAxisLabels(canvas, A_0.RulerTopHost(), primarySeries, primaryFramed);
+            LabelRenderer.MeasureEdgeLabels(canvas, A_0.RulerTopHost(), primarySeries, primaryFramed);
             float spacing = A_0.RulerTopHost().labelSpacing;
             float tick = A_0.RulerTopHost().tickLength;
             if (primaryFramed)

@@ -14,7 +14,7 @@ internal partial struct ArrayConstantReader
     {
         PagePreview chartAxis = axis.Owner2();
         float height = 0.0f;
-        string formatText = LabelRenderer.FormatValue(axis, (object)axis.LeftMargin());
+        string formatText = LabelRenderer.FormatAxisValue(axis, (object)axis.LeftMargin());
         SizeF size = new SizeF(rect.Width, rect.Height);
         bool vert = axis.Painter().IsRotatable();
         Size sz =
@@ -48,7 +48,7 @@ internal partial struct ArrayConstantReader
         int labelCount;
         if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
         {
-            labelCount = LabelRenderer.CountLabels(type, start, end, axis.Owner2().IsDirty()) + 1;
+            labelCount = LabelRenderer.GetUnitDifference(type, start, end, axis.Owner2().IsDirty()) + 1;
         }
         else
         {
@@ -56,7 +56,7 @@ internal partial struct ArrayConstantReader
             {
                 type = ValueRange.Year;
                 axis.Kind(ValueRange.Year);
-                labelCount = LabelRenderer.CountLabels(type, start, end, axis.Owner2().IsDirty());
+                labelCount = LabelRenderer.GetUnitDifference(type, start, end, axis.Owner2().IsDirty());
                 Size textSize =
                  RotatedTextHelper.MeasureRotatedArea(chartAxis.
                            Canvas,
@@ -71,7 +71,7 @@ internal partial struct ArrayConstantReader
             else
             {
                 labelCount =
-                      LabelRenderer.CountLabels(type, start, end,
+                      LabelRenderer.GetUnitDifference(type, start, end,
                       axis.Owner2().IsDirty());
             }
             if (labelCount == 0)
@@ -202,7 +202,7 @@ internal partial struct ArrayConstantReader
         }
         else if (axis.PrintGridlines() && !axis.DraftQuality())
         {
-            int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitSpan(axis.PaperSource(), start, end, axis.Owner2().IsDirty()) / axis.RightMargin()));
+            int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitDifferenceCeiling(axis.PaperSource(), start, end, axis.Owner2().IsDirty()) / axis.RightMargin()));
             if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
             {
                 labelCount = unitCount + 1;
@@ -397,7 +397,7 @@ internal partial struct ArrayConstantReader
             {
                 return;
             }
-            int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitSpan(axis.PaperSize(), start, end, axis.Owner2().IsDirty()) / axis.TopMargin()));
+            int unitCount = RenderHelpers.CeilingToInt((float)(LabelRenderer.GetUnitDifferenceCeiling(axis.PaperSize(), start, end, axis.Owner2().IsDirty()) / axis.TopMargin()));
             if (axis.IsBetweenCategories() || chartAxis.IsPrinting())
             {
                 labelCount = unitCount + 1;

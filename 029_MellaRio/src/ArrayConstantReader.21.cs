@@ -260,7 +260,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                text = LabelRenderer.sre(axis, value);
+                text = LabelRenderer.FormatAxisValue(axis, value);
             }
 
             Size available = new Size(bounds.Width, bounds.Height);

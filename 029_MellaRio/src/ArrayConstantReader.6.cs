@@ -28,12 +28,12 @@ internal partial struct ArrayConstantReader
             // category gets a full slot.
             if (axis.IsBetweenCategories() || owner.IsPrinting())
             {
-                upper = LabelRenderer.AddSteps(range, range, 1, upper, owner.IsDirty());
-                steps = LabelRenderer.CountSteps(range, upper, lower, axis.Owner2().IsDirty());
+                upper = LabelRenderer.AddInterval(range, range, 1, upper, owner.IsDirty());
+                steps = LabelRenderer.GetUnitDifference(range, upper, lower, axis.Owner2().IsDirty());
             }
             else
             {
-                steps = LabelRenderer.CountSteps(range, upper, lower, axis.Owner2().IsDirty());
+                steps = LabelRenderer.GetUnitDifference(range, upper, lower, axis.Owner2().IsDirty());
                 // Guards the divisions below; a range of zero steps is treated as one step.
                 if (steps == 0)
                 {
@@ -43,7 +43,7 @@ internal partial struct ArrayConstantReader
 
             // Snaps the requested crossing onto the date step grid before it is clamped into
             // [lower, upper].
-            int crossing = LabelRenderer.RoundToStep(range, (int)axis.LegendInterface(), owner.IsDirty());
+            int crossing = LabelRenderer.TruncateToUnit(range, (int)axis.LegendInterface(), owner.IsDirty());
             // Maximum alignment pins the crossing to the top of the range, then the same clamp
             // applies.
             if (axis.State() == AlignMode.Maximum)
@@ -65,10 +65,10 @@ internal partial struct ArrayConstantReader
             {
                 // Counts steps from lower to crossing. For example, with 4 of 8 steps, start 10
                 // and length 200, the inverted result is 10 + 200 - 100 = 110.
-                return start + length - (float)LabelRenderer.CountSteps(range, crossing, lower, axis.Owner2().IsDirty()) / (float)steps * length;
+                return start + length - (float)LabelRenderer.GetUnitDifference(range, crossing, lower, axis.Owner2().IsDirty()) / (float)steps * length;
             }
 
-            return start + (float)LabelRenderer.CountSteps(range, crossing, lower, axis.Owner2().IsDirty()) / (float)steps * length;
+            return start + (float)LabelRenderer.GetUnitDifference(range, crossing, lower, axis.Owner2().IsDirty()) / (float)steps * length;
         }
 
         // Category axis: positions are category indexes running from 1 up to the widest segment's

@@ -271,7 +271,7 @@ internal partial class AxisScaleSolver
             }
             else
             {
-                text2 = CellRenderer3.FormatAxisValue(chart, num);
+                text2 = CellRenderer3.FormatAxisLabel(chart, num);
             }
             if (text2.Length > text.Length)
             {

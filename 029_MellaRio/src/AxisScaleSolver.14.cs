@@ -271,7 +271,7 @@ internal partial class AxisScaleSolver
             }
             else
             {
-                text = CellRenderer3.FormatAxisValue(layout, value);
+                text = CellRenderer3.FormatAxisLabel(layout, value);
             }
 
             Size area = new Size(layout.Model().Width, layout.Model().get_Height());

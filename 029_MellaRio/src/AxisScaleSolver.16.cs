@@ -248,11 +248,11 @@ internal partial class AxisScaleSolver {
 
         if (layout.CenterVertically())
         {
-            layout.LowerLimit(CellRenderer3.ToAxisValue(layout.PrimaryUnit(), (int)sortedColumnNumbers[sortedColumnNumbers.Count - 1], sheetInner.IsDirty()));
+            layout.LowerLimit(CellRenderer3.TruncateToUnit(layout.PrimaryUnit(), (int)sortedColumnNumbers[sortedColumnNumbers.Count - 1], sheetInner.IsDirty()));
         }
         if (layout.PrintComments())
         {
-            layout.UpperLimit(CellRenderer3.ToAxisValue(layout.PrimaryUnit(), (int)sortedColumnNumbers[0], sheetInner.IsDirty()));
+            layout.UpperLimit(CellRenderer3.TruncateToUnit(layout.PrimaryUnit(), (int)sortedColumnNumbers[0], sheetInner.IsDirty()));
         }
         if (layout.IsInitialized())
         {

@@ -20,7 +20,7 @@ internal partial class AxisScaleSolver
 
 		view = layout.Model();
 		spacing = 0f;
-		text = CellRenderer3.avnm(layout, (object)layout.LeftMargin());
+		text = CellRenderer3.FormatAxisLabel(layout, (object)layout.LeftMargin());
 		area = new System.Drawing.SizeF((float)bounds.Width, (float)bounds.Height);
 		rotatable = layout.Renderer().__n7902699be42c8a8e46fbbb45();
 		textSize = TextMeasure.MeasureRotatedText(view.__nd59eced1ded07f84c145592f(), text, 0, layout.Renderer().__n19581e27de7ced00ff1ce50b(), area, (PatternKind)1, (PatternKind)1);
@@ -62,11 +62,11 @@ internal partial class AxisScaleSolver
 		{
 			// Here one slot more than the span returns is counted. Otherwise the count is at least
 			// 1, so later per-label arithmetic never works on an empty axis.
-			count = CellRenderer3.avno(unit, first, last, layout.Model().IsDirty()) + 1;
+			count = CellRenderer3.GetUnitDifference(unit, first, last, layout.Model().IsDirty()) + 1;
 		}
 		else
 		{
-			count = CellRenderer3.avno(unit, first, last, layout.Model().IsDirty());
+			count = CellRenderer3.GetUnitDifference(unit, first, last, layout.Model().IsDirty());
 			if (count == 0)
 			{
 				count = 1;
@@ -202,7 +202,7 @@ internal partial class AxisScaleSolver
 		{
 			// Number of ticks at the current major spacing, rounded up. It is used instead of the
 			// raw item count when major gridlines drive the layout.
-			gridCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSource(), first, last, layout.Model().IsDirty()) / layout.RightMargin()));
+			gridCount = DrawingUtils.RoundUp((float)(CellRenderer3.GetUnitDifferenceCeiling(layout.PaperSource(), first, last, layout.Model().IsDirty()) / layout.RightMargin()));
 			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = gridCount + 1;
@@ -414,7 +414,7 @@ internal partial class AxisScaleSolver
 			{
 				return;
 			}
-			rotatedCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
+			rotatedCount = DrawingUtils.RoundUp((float)(CellRenderer3.GetUnitDifferenceCeiling(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
 			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = rotatedCount + 1;
@@ -455,7 +455,7 @@ internal partial class AxisScaleSolver
 			{
 				return;
 			}
-			plainCount = DrawingUtils.RoundUp((float)(CellRenderer3.avnm(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
+			plainCount = DrawingUtils.RoundUp((float)(CellRenderer3.GetUnitDifferenceCeiling(layout.PaperSize(), first, last, layout.Model().IsDirty()) / layout.TopMargin()));
 			if (layout.IsBetweenCategories() || view.IsPrinting())
 			{
 				count = plainCount + 1;

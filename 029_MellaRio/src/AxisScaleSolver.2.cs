@@ -580,7 +580,7 @@ internal partial class AxisScaleSolver
             bool tooSmall = rect.Height <= 15 || rect.Height <= view.GetTitleBox().Printer().GetSize().Height;
             if (!tooSmall)
             {
-                CellRenderer3.PrepareSeriesLabels(canvas, view.GetTitleBox(), primaryGroup, primaryRotated);
+                CellRenderer3.ComputeLabelPadding(canvas, view.GetTitleBox(), primaryGroup, primaryRotated);
                 float padX = view.GetTitleBox().padX;
                 float padY = view.GetTitleBox().padY;
                 if (primaryRotated)

@@ -337,7 +337,7 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				CellRenderer3.DrawAxisBand(canvas, view.GetXAxis(), view.GetTitleBox().FitToPage(), primaryY, plotBounds, primaryCount, primaryFlag);
+				CellRenderer3.DrawCategoryAxis(canvas, view.GetXAxis(), view.GetTitleBox().FitToPage(), primaryY, plotBounds, primaryCount, primaryFlag);
 			}
 		}
 
@@ -357,7 +357,7 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				CellRenderer3.DrawAxisBand(canvas, view.GetYAxis(), view.GetLegend().FitToPage(), secondaryY, plotBounds, secondaryCount, secondaryFlag);
+				CellRenderer3.DrawCategoryAxis(canvas, view.GetYAxis(), view.GetLegend().FitToPage(), secondaryY, plotBounds, secondaryCount, secondaryFlag);
 			}
 		}
 

@@ -240,17 +240,17 @@ internal partial class AxisScaleSolver
       // before counting, and the span is not forced above zero.
       if (view.GetWidth() != 0 || view.IsPrinting())
       {
-        maximum = CellRenderer3.NextVisibleIndex(range, range, 1, maximum, view.IsDirty());
-        span = CellRenderer3.CountUnits(range, maximum, minimum, layout.Model().IsDirty());
+        maximum = CellRenderer3.AddUnits(range, range, 1, maximum, view.IsDirty());
+        span = CellRenderer3.GetUnitDifference(range, maximum, minimum, layout.Model().IsDirty());
       }
       else
       {
-        span = CellRenderer3.CountUnits(range, maximum, minimum, layout.Model().IsDirty());
+        span = CellRenderer3.GetUnitDifference(range, maximum, minimum, layout.Model().IsDirty());
         // A zero span is raised to one only on this path, so the division below stays defined.
         if (span == 0)
           span = 1;
       }
-      int index = CellRenderer3.IndexOfValue(range, (int) layout.ScrollerSource(), view.IsDirty());
+      int index = CellRenderer3.TruncateToUnit(range, (int) layout.ScrollerSource(), view.IsDirty());
       if (layout.UpdateStatus() == AlignMode.Maximum)
         index = maximum;
       if (index > maximum)
@@ -261,9 +261,9 @@ internal partial class AxisScaleSolver
       // The date position is the count of units from the minimum to the index as a fraction of the
       // span, measured from the far end when reversed.
       if (reversed)
-        position = start + length - (float) CellRenderer3.CountUnits(range, index, minimum, layout.Model().IsDirty()) / (float) span * length;
+        position = start + length - (float) CellRenderer3.GetUnitDifference(range, index, minimum, layout.Model().IsDirty()) / (float) span * length;
       else
-        position = start + (float) CellRenderer3.CountUnits(range, index, minimum, layout.Model().IsDirty()) / (float) span * length;
+        position = start + (float) CellRenderer3.GetUnitDifference(range, index, minimum, layout.Model().IsDirty()) / (float) span * length;
       return position;
     }
 

@@ -59,11 +59,11 @@ internal partial struct BarChartLayout
         // inside slots instead of centred on tick marks.
         if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
-            slotCount = LabelRenderer.CountSpan(range, maximum, minimum, preview.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.CountSpan(range, maximum, minimum, preview.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty());
             // Guards the slot width division when the axis covers a single category.
             if (slotCount == 0)
             {
@@ -82,8 +82,8 @@ internal partial struct BarChartLayout
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
             int category = int.Parse(categories[pointIndex].ToString());
-            category = LabelRenderer.NormalizeIndex(range, category, preview.IsDirty());
-            int slotIndex = LabelRenderer.CountSpan(range, category, minimum, preview.IsDirty());
+            category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+            int slotIndex = LabelRenderer.GetUnitDifference(range, category, minimum, preview.IsDirty());
             float slotOffset = (float)(slotWidth * slotIndex);
             // Bars centred on tick marks are shifted back half a slot.
             if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())

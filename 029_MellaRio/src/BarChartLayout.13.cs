@@ -58,11 +58,11 @@ internal partial struct BarChartLayout
         int slotCount;
         if (categoryAxis.IsBetweenCategories() || chartGroupChart.IsPrinting())
         {
-            slotCount = LabelRenderer.CountUnits(baseUnit, axisMax, axisMin, chartGroupChart.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(baseUnit, axisMax, axisMin, chartGroupChart.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.CountUnits(baseUnit, axisMax, axisMin, chartGroupChart.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(baseUnit, axisMax, axisMin, chartGroupChart.IsDirty());
             if (slotCount == 0)
                 slotCount = 1;
         }
@@ -105,12 +105,12 @@ internal partial struct BarChartLayout
                 }
 
                 int category = int.Parse(categories[index].ToString());
-                category = LabelRenderer.AlignToUnit(baseUnit, category, chartGroupChart.IsDirty());
-                int offset = LabelRenderer.CountUnits(baseUnit, category, axisMin, chartGroupChart.IsDirty());
+                category = LabelRenderer.TruncateToUnit(baseUnit, category, chartGroupChart.IsDirty());
+                int offset = LabelRenderer.GetUnitDifference(baseUnit, category, axisMin, chartGroupChart.IsDirty());
                 float position = (float)(slotWidth * offset);
                 // barSpan is the width of one major unit step from this category; the value from
                 // the last drawn point is reused for the up/down bars.
-                barSpan = (float)(slotWidth * LabelRenderer.CountUnits(baseUnit, LabelRenderer.AddUnits(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, chartGroupChart.IsDirty()), category, chartGroupChart.IsDirty()));
+                barSpan = (float)(slotWidth * LabelRenderer.GetUnitDifference(baseUnit, LabelRenderer.AddInterval(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, chartGroupChart.IsDirty()), category, chartGroupChart.IsDirty()));
                 if (categoryAxis.IsBetweenCategories() || chartGroupChart.IsPrinting())
                     position += (float)(slotWidth / 2d);
 

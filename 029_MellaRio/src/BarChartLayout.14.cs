@@ -107,7 +107,7 @@ internal partial struct BarChartLayout
 		int first = (int)categoryAxis.LeftMargin();
 		int last = (int)categoryAxis.BottomMargin();
 		ValueRange range = categoryAxis.Kind();
-		int categoryCount = LabelRenderer.srg(range, first, last, A_1.IsDirty()) + 1;
+		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
 		float categoryWidth = A_1.HeaderBandHost().aehi() / categoryCount;
 		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, segmentCount);
 		float depth = A_1.HeaderBandHost().aehn();
@@ -125,8 +125,8 @@ internal partial struct BarChartLayout
 			// by sre and then mapped to its slot counted from the axis BottomMargin, so gaps in
 			// the categories leave empty slots.
 			int categoryValue = int.Parse(categories[row].ToString());
-			categoryValue = LabelRenderer.sre(range, categoryValue, A_1.IsDirty());
-			int slot = LabelRenderer.srg(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
+			categoryValue = LabelRenderer.TruncateToUnit(range, categoryValue, A_1.IsDirty());
+			int slot = LabelRenderer.GetUnitDifference(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
 			float start = (float)(categoryWidth * slot);
 			start += A_1.HeaderBandHost().aehg() + gap / 2f;
 			IList series = segments.GetSortedCopy();
@@ -308,7 +308,7 @@ internal partial struct BarChartLayout
 		int first = (int)categoryAxis.LeftMargin();
 		int last = (int)categoryAxis.BottomMargin();
 		ValueRange range = categoryAxis.Kind();
-		int categoryCount = LabelRenderer.srg(range, first, last, A_1.IsDirty()) + 1;
+		int categoryCount = LabelRenderer.GetUnitDifference(range, first, last, A_1.IsDirty()) + 1;
 		float categoryWidth = A_1.HeaderBandHost().aehi() / categoryCount;
 		float barWidth = A_1.HeaderBandHost().aehi(false, categoryCount, 1);
 		float depth = A_1.HeaderBandHost().aehn();
@@ -323,8 +323,8 @@ internal partial struct BarChartLayout
 				row = count - 1 - category;
 			}
 			int categoryValue = int.Parse(categories[row].ToString());
-			categoryValue = LabelRenderer.sre(range, categoryValue, A_1.IsDirty());
-			int slot = LabelRenderer.srg(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
+			categoryValue = LabelRenderer.TruncateToUnit(range, categoryValue, A_1.IsDirty());
+			int slot = LabelRenderer.GetUnitDifference(range, categoryValue, (int)categoryAxis.BottomMargin(), A_1.IsDirty());
 			float offset = (float)(categoryWidth * slot);
 			float x = A_1.HeaderBandHost().aehg() + gap / 2f + offset;
 			ArrayList pending = new ArrayList();

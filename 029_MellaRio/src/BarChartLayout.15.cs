@@ -136,7 +136,7 @@ internal partial struct BarChartLayout
     int minimum = (int) categoryAxis.BottomMargin();
     ValueRange range = categoryAxis.Kind();
     // The slot count spans minimum to maximum inclusive, hence the + 1.
-    int slotCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty()) + 1;
+    int slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
     float slotWidth = preview.HeaderBandHost().aehi() / slotCount;
     float barWidth = preview.HeaderBandHost().aehi(false, slotCount, 1);
     float top = preview.HeaderBandHost().aehn();
@@ -151,10 +151,10 @@ internal partial struct BarChartLayout
       // Each category entry must parse as an integer. Any other text throws a FormatException
       // here.
       int key = int.Parse(categories[slot].ToString());
-      key = LabelRenderer.sre(range, key, preview.IsDirty());
+      key = LabelRenderer.TruncateToUnit(range, key, preview.IsDirty());
       // The horizontal position comes from the key's distance from the axis minimum, not from the
       // entry's position in the list.
-      int slotPosition = LabelRenderer.srg(range, key, (int) categoryAxis.BottomMargin(), preview.IsDirty());
+      int slotPosition = LabelRenderer.GetUnitDifference(range, key, (int) categoryAxis.BottomMargin(), preview.IsDirty());
       float offset = (float) (slotWidth * slotPosition);
       float x = preview.HeaderBandHost().aehg() + gap / 2f + offset;
       ArrayList plots = new ArrayList();

@@ -22,7 +22,7 @@ internal partial struct BarChartLayout {
         ValueRange range = categoryAxis.Kind();
         // One more than the slot index of the right margin, so both ends of the range get a slot.
         // With slot indices 0 to 4 this gives 5 slots.
-        int slotCount = LabelRenderer.srg(range, left, bottom, preview.IsDirty()) + 1;
+        int slotCount = LabelRenderer.GetUnitDifference(range, left, bottom, preview.IsDirty()) + 1;
         float slotWidth = preview.HeaderBandHost().aehi() / slotCount;
         // Each slot holds one bar plus a gap of gapRatio times the bar. With slotWidth 30 and a
         // 50% gap, the bar is 20 and the gap is 10.
@@ -64,8 +64,8 @@ internal partial struct BarChartLayout {
                     // Category entries are parsed back to integers through their string form, so
                     // each one must format as an int or Parse throws.
                     int category = int.Parse(categories[categoryIndex].ToString());
-                    category = LabelRenderer.sre(range, category, preview.IsDirty());
-                    int slot = LabelRenderer.srg(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+                    category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+                    int slot = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
                     float offset = (float)(slotWidth * slot);
                     // Half the gap sits on each side of the bar, so the bar is centred in its
                     // slot.
@@ -118,8 +118,8 @@ internal partial struct BarChartLayout {
                 }
 
                 int category = int.Parse(categories[categoryIndex].ToString());
-                category = LabelRenderer.sre(range, category, preview.IsDirty());
-                int slot = LabelRenderer.srg(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+                category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+                int slot = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
                 float offset = (float)(slotWidth * slot);
                 float position = preview.HeaderBandHost().aehg() + offset + gapWidth / 2f;
                 for (int seriesPos = 0; seriesPos < sortedSeries.Count; seriesPos++) {

@@ -19,11 +19,11 @@ internal partial struct BarChartLayout
 		int categorySteps;
 		if (flag)
 		{
-			categorySteps = LabelRenderer.CountCategories(gridLine, int2, @int, A_1.IsDirty()) + 1;
+			categorySteps = LabelRenderer.GetUnitDifference(gridLine, int2, @int, A_1.IsDirty()) + 1;
 		}
 		else
 		{
-			categorySteps = LabelRenderer.CountCategories(gridLine, int2, @int, A_1.IsDirty());
+			categorySteps = LabelRenderer.GetUnitDifference(gridLine, int2, @int, A_1.IsDirty());
 			if (categorySteps == 0)
 			{
 				categorySteps = 1;
@@ -80,8 +80,8 @@ internal partial struct BarChartLayout
 				// Category keys come from node text, so a key that doesn't parse as an integer
 				// throws here.
 				int value = int.Parse(categories[categoryPos].ToString());
-				value = LabelRenderer.NormalizeCategory(gridLine, value, A_1.IsDirty());
-				int steps = LabelRenderer.CountCategories(gridLine, value, (int)axis2.BottomMargin(), A_1.IsDirty());
+				value = LabelRenderer.TruncateToUnit(gridLine, value, A_1.IsDirty());
+				int steps = LabelRenderer.GetUnitDifference(gridLine, value, (int)axis2.BottomMargin(), A_1.IsDirty());
 				float offset = stepWidth * steps;
 				float left = A_1.HeaderBandHost().GetLeft() + offset;
 				if (flag)

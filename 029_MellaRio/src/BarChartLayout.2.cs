@@ -51,11 +51,11 @@ internal partial struct BarChartLayout
         {
             // Between-categories layout reserves one extra slot so the last category has room.
             // Otherwise a zero count is forced to 1 so the width division never divides by zero.
-            categoryCount = LabelRenderer.CountBetween(range, maxCategory, minCategory, preview.IsDirty()) + 1;
+            categoryCount = LabelRenderer.GetUnitDifference(range, maxCategory, minCategory, preview.IsDirty()) + 1;
         }
         else
         {
-            categoryCount = LabelRenderer.CountBetween(range, maxCategory, minCategory, preview.IsDirty());
+            categoryCount = LabelRenderer.GetUnitDifference(range, maxCategory, minCategory, preview.IsDirty());
             if (categoryCount == 0)
                 categoryCount = 1;
         }
@@ -70,8 +70,8 @@ internal partial struct BarChartLayout
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
             int categoryIndex = int.Parse(categories[index].ToString());
-            categoryIndex = LabelRenderer.ToCategoryIndex(range, categoryIndex, preview.IsDirty());
-            int offsetIndex = LabelRenderer.CountBetween(range, categoryIndex, minCategory, preview.IsDirty());
+            categoryIndex = LabelRenderer.TruncateToUnit(range, categoryIndex, preview.IsDirty());
+            int offsetIndex = LabelRenderer.GetUnitDifference(range, categoryIndex, minCategory, preview.IsDirty());
             float categoryOffset = (float) (categoryWidth * offsetIndex);
             if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())
                 categoryOffset -= (float) (categoryWidth / 2.0);

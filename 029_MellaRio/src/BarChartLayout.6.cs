@@ -60,11 +60,11 @@ internal partial struct BarChartLayout
         // zero.
         if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
         {
-            unitCount = LabelRenderer.CountUnits(unitKind, highUnit, lowUnit, chart.IsDirty()) + 1;
+            unitCount = LabelRenderer.GetUnitDifference(unitKind, highUnit, lowUnit, chart.IsDirty()) + 1;
         }
         else
         {
-            unitCount = LabelRenderer.CountUnits(unitKind, highUnit, lowUnit, chart.IsDirty());
+            unitCount = LabelRenderer.GetUnitDifference(unitKind, highUnit, lowUnit, chart.IsDirty());
             if (unitCount == 0)
             {
                 unitCount = 1;
@@ -123,10 +123,10 @@ internal partial struct BarChartLayout
                 // Category values must parse as integers; a non-numeric category makes int.Parse
                 // throw.
                 int category = int.Parse(categories[index].ToString());
-                category = LabelRenderer.AlignToUnit(unitKind, category, chart.IsDirty());
-                int offset = LabelRenderer.CountUnits(unitKind, category, lowUnit, chart.IsDirty());
+                category = LabelRenderer.TruncateToUnit(unitKind, category, chart.IsDirty());
+                int offset = LabelRenderer.GetUnitDifference(unitKind, category, lowUnit, chart.IsDirty());
                 float position = (float)(unitWidth * offset);
-                barWidth = (float)(unitWidth * LabelRenderer.CountUnits(unitKind, LabelRenderer.AddUnits(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, chart.IsDirty()), category, chart.IsDirty()));
+                barWidth = (float)(unitWidth * LabelRenderer.GetUnitDifference(unitKind, LabelRenderer.AddInterval(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, chart.IsDirty()), category, chart.IsDirty()));
                 if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
                 {
                     // Half a unit moves the point to the centre of its slot, e.g. 25 pixels when

@@ -58,11 +58,11 @@ internal partial struct BarChartLayout
 		// count is forced to at least 1 so slotWidth never divides by zero.
 		if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
 		{
-			slotCount = LabelRenderer.GetCategoryOffset(range, maximum, minimum, chart.IsDirty()) + 1;
+			slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, chart.IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = LabelRenderer.GetCategoryOffset(range, maximum, minimum, chart.IsDirty());
+			slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, chart.IsDirty());
 			if (slotCount == 0)
 			{
 				slotCount = 1;
@@ -79,8 +79,8 @@ internal partial struct BarChartLayout
 			float overlapWidth = barWidth * overlap;
 			float gapSize = barWidth * gapWidth;
 			int category = int.Parse(categories[index].ToString());
-			category = LabelRenderer.NormalizeCategory(range, category, chart.IsDirty());
-			int offset = LabelRenderer.GetCategoryOffset(range, category, minimum, chart.IsDirty());
+			category = LabelRenderer.TruncateToUnit(range, category, chart.IsDirty());
+			int offset = LabelRenderer.GetUnitDifference(range, category, minimum, chart.IsDirty());
 			float slotOffset = (float)(slotWidth * offset);
 			if (!categoryAxis.IsBetweenCategories() && !chart.IsPrinting())
 			{

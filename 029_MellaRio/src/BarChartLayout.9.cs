@@ -61,11 +61,11 @@ internal partial struct BarChartLayout
         // column, so one extra column is reserved for the half column at each end.
         if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
-            columnCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty()) + 1;
+            columnCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
         }
         else
         {
-            columnCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty());
+            columnCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty());
             // A zero span would make columnWidth infinite; one column is the floor.
             if (columnCount == 0)
             {
@@ -120,12 +120,12 @@ internal partial struct BarChartLayout
                 // Categories are read back as integers, so every category entry must parse as an
                 // int or this throws.
                 int category = int.Parse(categories[index].ToString());
-                category = LabelRenderer.sre(range, category, preview.IsDirty());
-                int column = LabelRenderer.srg(range, category, minimum, preview.IsDirty());
+                category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+                int column = LabelRenderer.GetUnitDifference(range, category, minimum, preview.IsDirty());
                 float offset = (float)(columnWidth * column);
                 // barWidth keeps the last category's value and is only used later for up/down bar
                 // width.
-                barWidth = (float)(columnWidth * LabelRenderer.srg(range, LabelRenderer.sre(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, preview.IsDirty()), category, preview.IsDirty()));
+                barWidth = (float)(columnWidth * LabelRenderer.GetUnitDifference(range, LabelRenderer.AddInterval(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, preview.IsDirty()), category, preview.IsDirty()));
                 if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     offset += (float)(columnWidth / 2d);

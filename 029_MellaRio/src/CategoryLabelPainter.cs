@@ -82,7 +82,7 @@ internal struct CategoryLabelPainter
                 if (useFormattedValues)
                     text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
                 else
-                    text = LabelRenderer.sre(axis, item.__n5feceb66ffc86f38d952786c());
+                    text = LabelRenderer.FormatAxisValue(axis, item.__n5feceb66ffc86f38d952786c());
             }
 
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + column * columnWidth, top + headerOffset, columnWidth, style.Indent() - headerOffset);
@@ -189,7 +189,7 @@ internal struct CategoryLabelPainter
             {
                 ModelNode item = (ModelNode)bucket[i];
                 string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
-                int span = LabelRenderer.sre((IValueHolder)item);
+                int span = LabelRenderer.CountLeaves((IValueHolder)item);
                 float spanWidth = (float)(span * unitWidth);
 
                 float textLeft;
@@ -267,7 +267,7 @@ internal struct CategoryLabelPainter
         for (int i = 0; i < children.Count; i++)
         {
             ModelNode child = (ModelNode)(object)children.__n5feceb66ffc86f38d952786c(i);
-            int span = LabelRenderer.sre((IValueHolder)child);
+            int span = LabelRenderer.CountLeaves((IValueHolder)child);
             float spanWidth = (float)(span * unitWidth);
 
             if (axis.FitToPage())

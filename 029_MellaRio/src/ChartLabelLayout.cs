@@ -267,7 +267,7 @@ internal struct ChartLabelLayout
 		int maxChildren = view.GetDataSeries().MaxChildCount();
 		// The depth label size is measured here, before bounds shrink further, and reused when the
 		// depth title is placed near the end.
-		Size depthLabelSize = CellRenderer3.MeasureLabelArea(canvas, view.GetDataLabels(), bounds, series.Count, false, series.ElementAt(0));
+		Size depthLabelSize = CellRenderer3.MeasureLayout(canvas, view.GetDataLabels(), bounds, series.Count, false, series.ElementAt(0));
 		int depthSpacing = view.GetDataLabels().Renderer().GetSpacing();
 		if (!DrawingUtils.IsDegenerate(bounds) && view.GetDataLabels().Scaling() != (Alignment6)3 && view.GetDataLabels().ShowGridlines() && hasDepth)
 		{
@@ -366,7 +366,7 @@ internal struct ChartLabelLayout
 			AxisScaleSolver.SolveTicks(view.GetTitleBox(), minValue, maxValue, view.GetChartType(), view.GetGridStyle().OffsetY(), isBar, series.ElementAt(0), zoom, center, fitToPage);
 			CellRenderer3.MeasureSeriesLabels(canvas, view.GetTitleBox(), series.ElementAt(0), isBar);
 		}
-		Size axisSize = CellRenderer3.MeasureLabelArea(canvas, view.GetXAxis(), bounds, maxChildren, isBar, series.ElementAt(0));
+		Size axisSize = CellRenderer3.MeasureLayout(canvas, view.GetXAxis(), bounds, maxChildren, isBar, series.ElementAt(0));
 		int axisSpacing = view.GetXAxis().Renderer().GetSpacing();
 		// Each bucket level of nested category labels adds one more spacing step. Example: spacing
 		// 4 with 2 buckets gives 12.

@@ -49,11 +49,11 @@ internal partial struct ChartLayout3
 		{
 			// Between-category placement needs one extra slot, because each point is shifted half
 			// a slot to the right.
-			slotCount = CellRenderer3.CountUnits(unit, maximum, minimum, view.IsDirty()) + 1;
+			slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = CellRenderer3.CountUnits(unit, maximum, minimum, view.IsDirty());
+			slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty());
 			// A slot count of zero is raised to one so the division that follows always has a
 			// nonzero divisor.
 			if (slotCount == 0)
@@ -82,10 +82,10 @@ internal partial struct ChartLayout3
 			{
 				ShapeElement dataPoint = elements.ElementAt(elementIndex).GetDataPoints().GetPoint(category);
 				int categoryValue = int.Parse(categories[category].ToString());
-				categoryValue = CellRenderer3.AlignToUnit(unit, categoryValue, view.IsDirty());
-				int offset = CellRenderer3.CountUnits(unit, categoryValue, minimum, view.IsDirty());
+				categoryValue = CellRenderer3.TruncateToUnit(unit, categoryValue, view.IsDirty());
+				int offset = CellRenderer3.GetUnitDifference(unit, categoryValue, minimum, view.IsDirty());
 				float distance = (float)(slotWidth * offset);
-				CellRenderer3.CountUnits(unit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), categoryValue, view.IsDirty()), categoryValue, view.IsDirty());
+				CellRenderer3.GetUnitDifference(unit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), categoryValue, view.IsDirty()), categoryValue, view.IsDirty());
 				if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 					distance += (float)(slotWidth / 2d);
 

@@ -25,11 +25,11 @@ internal partial struct ChartLayout3
 		// 1 to 5 span an offset of 4, which gives 5 slots instead of 4.
 		if (betweenCategories)
 		{
-			categoryCount = CellRenderer3.GetCategoryOffset(categoryRange, maxCategory, minCategory, view.IsDirty()) + 1;
+			categoryCount = CellRenderer3.GetUnitDifference(categoryRange, maxCategory, minCategory, view.IsDirty()) + 1;
 		}
 		else
 		{
-			categoryCount = CellRenderer3.GetCategoryOffset(categoryRange, maxCategory, minCategory, view.IsDirty());
+			categoryCount = CellRenderer3.GetUnitDifference(categoryRange, maxCategory, minCategory, view.IsDirty());
 			// A single category gives an offset of zero, so the count is clamped to 1 to keep the
 			// width division finite.
 			if (categoryCount == 0)
@@ -80,8 +80,8 @@ internal partial struct ChartLayout3
 				}
 
 				int category = int.Parse(categories[position].ToString());
-				category = CellRenderer3.AdjustCategoryIndex(categoryRange, category, view.IsDirty());
-				int offset = CellRenderer3.GetCategoryOffset(categoryRange, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
+				category = CellRenderer3.TruncateToUnit(categoryRange, category, view.IsDirty());
+				int offset = CellRenderer3.GetUnitDifference(categoryRange, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
 				float shift = (float)(categoryWidth * offset);
 				float left = view.GetGridStyle().Zoom() + shift;
 				if (betweenCategories)

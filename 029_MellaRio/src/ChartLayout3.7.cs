@@ -44,11 +44,11 @@ internal partial struct ChartLayout3
         {
             // When points sit between tick marks one extra slot is needed, and each point moves
             // half a slot to the centre of its slot.
-            slots = CellRenderer3.avno(range, minimum, maximum, view.IsDirty()) + 1;
+            slots = CellRenderer3.GetUnitDifference(range, minimum, maximum, view.IsDirty()) + 1;
         }
         else
         {
-            slots = CellRenderer3.avno(range, minimum, maximum, view.IsDirty());
+            slots = CellRenderer3.GetUnitDifference(range, minimum, maximum, view.IsDirty());
             // A slot count of zero is raised to one so the division for slotSize below never
             // divides by zero.
             if (slots == 0)
@@ -70,8 +70,8 @@ internal partial struct ChartLayout3
         for (int category = 0; category < categoryCount; category++)
         {
             int position = int.Parse(categories[category].ToString());
-            position = CellRenderer3.avnm(range, position, view.IsDirty());
-            int offset = CellRenderer3.avno(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
+            position = CellRenderer3.TruncateToUnit(range, position, view.IsDirty());
+            int offset = CellRenderer3.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
             float left = view.GetGridStyle().Zoom() + (float)(slotSize * offset);
             if (between)
             {
@@ -103,8 +103,8 @@ internal partial struct ChartLayout3
             for (int category = 0; category < categoryCount; category++)
             {
                 int position = int.Parse(categories[category].ToString());
-                position = CellRenderer3.avnm(range, position, view.IsDirty());
-                int offset = CellRenderer3.avno(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
+                position = CellRenderer3.TruncateToUnit(range, position, view.IsDirty());
+                int offset = CellRenderer3.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), view.IsDirty());
                 float left = view.GetGridStyle().Zoom() + (float)(slotSize * offset);
                 if (between)
                 {

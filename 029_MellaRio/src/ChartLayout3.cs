@@ -296,11 +296,11 @@ internal partial struct ChartLayout3
         // between-category placement adds one slot so the last date still has a centred slot.
         if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
-            slotCount = CellRenderer3.CountUnits(unit, maximum, minimum, view.IsDirty()) + 1;
+            slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty()) + 1;
         }
         else
         {
-            slotCount = CellRenderer3.CountUnits(unit, maximum, minimum, view.IsDirty());
+            slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty());
             if (slotCount == 0)
             {
                 slotCount = 1;
@@ -340,10 +340,10 @@ internal partial struct ChartLayout3
                 int categoryValue = int.Parse(categoryValues[pointIndex].ToString());
                 // Dates are aligned to the axis unit before counting, so points in the same unit
                 // share a slot.
-                categoryValue = CellRenderer3.AlignToUnit(unit, categoryValue, view.IsDirty());
-                int unitOffset = CellRenderer3.CountUnits(unit, categoryValue, minimum, view.IsDirty());
+                categoryValue = CellRenderer3.TruncateToUnit(unit, categoryValue, view.IsDirty());
+                int unitOffset = CellRenderer3.GetUnitDifference(unit, categoryValue, minimum, view.IsDirty());
                 float offsetX = (float)(slotWidth * unitOffset);
-                CellRenderer3.CountUnits(unit, CellRenderer3.OffsetByUnit(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), categoryValue, view.IsDirty()), categoryValue, view.IsDirty());
+                CellRenderer3.GetUnitDifference(unit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), categoryValue, view.IsDirty()), categoryValue, view.IsDirty());
 
                 if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
                 {

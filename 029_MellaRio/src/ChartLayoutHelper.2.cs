@@ -47,11 +47,11 @@ internal partial struct ChartLayoutHelper
         int slotCount;
         if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
-            slotCount = LabelRenderer.StepsBetween(range, minIndex, maxIndex, preview.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(range, minIndex, maxIndex, preview.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.StepsBetween(range, minIndex, maxIndex, preview.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(range, minIndex, maxIndex, preview.IsDirty());
             if (slotCount == 0)
                 slotCount = 1;
         }
@@ -69,8 +69,8 @@ internal partial struct ChartLayoutHelper
             float overlapHeight = barHeight * overlap;
             float gapHeight = barHeight * gapWidth;
             int category = int.Parse(categories[index].ToString());
-            category = LabelRenderer.NormalizeValue(range, category, preview.IsDirty());
-            int step = LabelRenderer.StepsBetween(range, category, maxIndex, preview.IsDirty());
+            category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+            int step = LabelRenderer.GetUnitDifference(range, category, maxIndex, preview.IsDirty());
             float offset = (float)(slotHeight * step);
             // When bars sit on the tick marks, the slot is shifted back half a step so the bar
             // group centres on the category.

@@ -45,11 +45,11 @@ internal partial struct ChartLayoutHelper
         {
             // With ticks on marks or while printing, one extra slot is counted so bars can sit on
             // the tick positions at both ends.
-            slotCount = LabelRenderer.CountCategories(range, rangeEnd, rangeStart, preview.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(range, rangeEnd, rangeStart, preview.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.CountCategories(range, rangeEnd, rangeStart, preview.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(range, rangeEnd, rangeStart, preview.IsDirty());
             if (slotCount == 0)
             {
                 // Guards the slot height division below against a zero category count.
@@ -68,8 +68,8 @@ internal partial struct ChartLayoutHelper
             float overlapHeight = barHeight * overlap;
             float gapHeight = barHeight * gapWidth;
             int category = int.Parse(categories[pointIndex].ToString());
-            category = LabelRenderer.NormalizeCategory(range, category, preview.IsDirty());
-            int slot = LabelRenderer.CountCategories(range, category, rangeStart, preview.IsDirty());
+            category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+            int slot = LabelRenderer.GetUnitDifference(range, category, rangeStart, preview.IsDirty());
             float slotOffset = (float)(slotHeight * slot);
             if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())
             {

@@ -46,11 +46,11 @@ internal partial struct ChartLayoutHelper
         // category sits inside a slot rather than on a tick.
         if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
-            slotCount = LabelRenderer.GetStepIndex(valueRange, maximum, minimum, preview.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(valueRange, maximum, minimum, preview.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.GetStepIndex(valueRange, maximum, minimum, preview.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(valueRange, maximum, minimum, preview.IsDirty());
             // A zero step count would make slotHeight infinite; at least one slot is kept.
             if (slotCount == 0)
             {
@@ -72,8 +72,8 @@ internal partial struct ChartLayoutHelper
             // Categories come back as boxed values whose text must parse as an integer; anything
             // else throws FormatException.
             int categoryIndex = int.Parse(categories[index].ToString());
-            categoryIndex = LabelRenderer.AdjustIndex(valueRange, categoryIndex, preview.IsDirty());
-            int step = LabelRenderer.GetStepIndex(valueRange, categoryIndex, minimum, preview.IsDirty());
+            categoryIndex = LabelRenderer.TruncateToUnit(valueRange, categoryIndex, preview.IsDirty());
+            int step = LabelRenderer.GetUnitDifference(valueRange, categoryIndex, minimum, preview.IsDirty());
             float offset = (float)(slotHeight * step);
             if (!categoryAxis.IsBetweenCategories() && !preview.IsPrinting())
             {

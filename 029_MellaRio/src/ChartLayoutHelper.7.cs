@@ -22,7 +22,7 @@ internal partial struct ChartLayoutHelper
         ValueRange range = categoryAxis.Kind();
         // The plus one turns the level count between minimum and maximum into a number of slots.
         // For example, levels 0 to 4 give 5 groups.
-        int groups = LabelRenderer.CountCategoryLevels(range, max, min, preview.IsDirty()) + 1;
+        int groups = LabelRenderer.GetUnitDifference(range, max, min, preview.IsDirty()) + 1;
         float groupHeight = band.Inset() / groups;
         // Clustered bars share one group, so the series count is passed here. The stacked variants
         // pass 1 because their segments share a single bar.
@@ -37,8 +37,8 @@ internal partial struct ChartLayoutHelper
         {
             // The category entry must print as an integer, otherwise int.Parse throws.
             int index = int.Parse(categories[category].ToString());
-            index = LabelRenderer.ResolveCategoryIndex(range, index, preview.IsDirty());
-            int level = LabelRenderer.CountCategoryLevels(range, index, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+            index = LabelRenderer.TruncateToUnit(range, index, preview.IsDirty());
+            int level = LabelRenderer.GetUnitDifference(range, index, (int)categoryAxis.BottomMargin(), preview.IsDirty());
             float offset = (float)(groupHeight * level);
             top = offset + gap / 2f;
             // This adds one bar height in advance because the series loop subtracts barHeight
@@ -220,7 +220,7 @@ internal partial struct ChartLayoutHelper
         int max = (int)categoryAxis.LeftMargin();
         int min = (int)categoryAxis.BottomMargin();
         ValueRange range = categoryAxis.Kind();
-        int groups = LabelRenderer.CountCategoryLevels(range, max, min, preview.IsDirty()) + 1;
+        int groups = LabelRenderer.GetUnitDifference(range, max, min, preview.IsDirty()) + 1;
         float groupHeight = preview.HeaderBandHost().Inset() / groups;
         float barHeight = preview.HeaderBandHost().ComputeOffset(true, groups, 1);
         float depth = preview.HeaderBandHost().ScaledHeight();
@@ -232,8 +232,8 @@ internal partial struct ChartLayoutHelper
         {
             ArrayList entries = new ArrayList();
             int index = int.Parse(categories[category].ToString());
-            index = LabelRenderer.ResolveCategoryIndex(range, index, preview.IsDirty());
-            int level = LabelRenderer.CountCategoryLevels(range, index, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+            index = LabelRenderer.TruncateToUnit(range, index, preview.IsDirty());
+            int level = LabelRenderer.GetUnitDifference(range, index, (int)categoryAxis.BottomMargin(), preview.IsDirty());
             float offset = (float)(groupHeight * level);
             float top = offset + gap / 2f;
             top = preview.HeaderBandHost().Top() - top;

@@ -13,7 +13,7 @@ internal partial struct ChartLayoutHelper
         var maximum = (int)categoryAxis.LeftMargin();
         var minimum = (int)categoryAxis.BottomMargin();
         var range = categoryAxis.Kind();
-        var categoryCount = LabelRenderer.CountCategories(range, maximum, minimum, preview.IsDirty()) + 1;
+        var categoryCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
         float bandSize = preview.HeaderBandHost().GetCategoryExtent() / categoryCount;
         float barSize = preview.HeaderBandHost().GetValueExtent(true, categoryCount, 1);
         float depth = preview.HeaderBandHost().GetDepth();
@@ -24,8 +24,8 @@ internal partial struct ChartLayoutHelper
         {
             var entries = new ArrayList();
             var category = int.Parse(categories[categoryIndex].ToString());
-            category = LabelRenderer.MapCategory(range, category, preview.IsDirty());
-            var position = LabelRenderer.CountCategories(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+            category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+            var position = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
             float offset = (float)(bandSize * position);
             float location = offset + gap / 2f;
             location = preview.HeaderBandHost().GetOrigin() - location;

@@ -290,11 +290,11 @@ internal partial struct ChartPointBuilder
         // adds one slot so the last date also gets a full slot.
         if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
         {
-            slotCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty()) + 1;
+            slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty()) + 1;
         }
         else
         {
-            slotCount = LabelRenderer.srg(range, maximum, minimum, preview.IsDirty());
+            slotCount = LabelRenderer.GetUnitDifference(range, maximum, minimum, preview.IsDirty());
             if (slotCount == 0)
             {
                 slotCount = 1;
@@ -331,11 +331,11 @@ internal partial struct ChartPointBuilder
                 int date = int.Parse(categories[pointIndex].ToString());
                 // The date is normalized to the axis unit before its offset from the minimum is
                 // taken. For example, an offset of 3 with a slot width of 20 gives x = 60.
-                date = LabelRenderer.sre(range, date, preview.IsDirty());
-                int offset = LabelRenderer.srg(range, date, minimum, preview.IsDirty());
+                date = LabelRenderer.TruncateToUnit(range, date, preview.IsDirty());
+                int offset = LabelRenderer.GetUnitDifference(range, date, minimum, preview.IsDirty());
                 float x = (float)(slotWidth * offset);
                 // The return value of this call is discarded, so it has no effect on x.
-                LabelRenderer.srg(range, LabelRenderer.sre(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), date, preview.IsDirty()), date, preview.IsDirty());
+                LabelRenderer.GetUnitDifference(range, LabelRenderer.AddInterval(categoryAxis.Kind(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), date, preview.IsDirty()), date, preview.IsDirty());
                 if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
                 {
                     x += (float)(slotWidth / 2d);

@@ -58,11 +58,11 @@ internal partial struct ChartPointBuilder
 		{
 			// Between-category placement (or printing) needs one extra slot, so points can sit in
 			// slot centres rather than on slot edges.
-			slotCount = LabelRenderer.CountBetween(range, maxIndex, minIndex, preview.IsDirty()) + 1;
+			slotCount = LabelRenderer.GetUnitDifference(range, maxIndex, minIndex, preview.IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = LabelRenderer.CountBetween(range, maxIndex, minIndex, preview.IsDirty());
+			slotCount = LabelRenderer.GetUnitDifference(range, maxIndex, minIndex, preview.IsDirty());
 			// This keeps slotWidth finite when the axis spans no steps.
 			if (slotCount == 0)
 			{
@@ -96,8 +96,8 @@ internal partial struct ChartPointBuilder
 				// band keeps one point per category.
 				LayoutNode node = segments.SegmentAt(currentIndex).Points().ItemAt(j);
 				int category = int.Parse(categories[j].ToString());
-				category = LabelRenderer.ToCategoryIndex(range, category, preview.IsDirty());
-				int steps = LabelRenderer.CountBetween(range, category, minIndex, preview.IsDirty());
+				category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+				int steps = LabelRenderer.GetUnitDifference(range, category, minIndex, preview.IsDirty());
 				float offset = (float)(slotWidth * steps);
 				if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
 				{

@@ -20,11 +20,11 @@ internal partial struct ChartPointBuilder
 		{
 			// Bars between tick marks need one slot more than the tick count; otherwise at least
 			// one slot is kept so step never divides by zero.
-			categoryCount = LabelRenderer.srg(range, left, bottom, preview.IsDirty()) + 1;
+			categoryCount = LabelRenderer.GetUnitDifference(range, left, bottom, preview.IsDirty()) + 1;
 		}
 		else
 		{
-			categoryCount = LabelRenderer.srg(range, left, bottom, preview.IsDirty());
+			categoryCount = LabelRenderer.GetUnitDifference(range, left, bottom, preview.IsDirty());
 			if (categoryCount == 0)
 			{
 				categoryCount = 1;
@@ -63,8 +63,8 @@ internal partial struct ChartPointBuilder
 				for (int p = 0; p < pointCount; p++)
 				{
 					int category = angle < 180 ? p : pointCount - 1 - p;
-					int position = LabelRenderer.sre(range, int.Parse(categories[category].ToString()), preview.IsDirty());
-					int slot = LabelRenderer.srg(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+					int position = LabelRenderer.TruncateToUnit(range, int.Parse(categories[category].ToString()), preview.IsDirty());
+					int slot = LabelRenderer.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
 					float x = preview.HeaderBandHost().aehg() + step * slot;
 					if (betweenCategories)
 					{
@@ -168,8 +168,8 @@ internal partial struct ChartPointBuilder
 				for (int p = 0; p < pointCount; p++)
 				{
 					int category = angle < 270 ? p : pointCount - 1 - p;
-					int position = LabelRenderer.sre(range, int.Parse(categories[category].ToString()), preview.IsDirty());
-					int slot = LabelRenderer.srg(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+					int position = LabelRenderer.TruncateToUnit(range, int.Parse(categories[category].ToString()), preview.IsDirty());
+					int slot = LabelRenderer.GetUnitDifference(range, position, (int)categoryAxis.BottomMargin(), preview.IsDirty());
 					float x = preview.HeaderBandHost().aehg() + step * slot;
 					if (betweenCategories)
 					{

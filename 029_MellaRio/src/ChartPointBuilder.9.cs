@@ -31,11 +31,11 @@ internal partial struct ChartPointBuilder
 		int slotCount;
 		if (centered)
 		{
-			slotCount = LabelRenderer.GetSlotIndex(range, startValue, valueCount, preview.IsDirty()) + 1;
+			slotCount = LabelRenderer.GetUnitDifference(range, startValue, valueCount, preview.IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = LabelRenderer.GetSlotIndex(range, startValue, valueCount, preview.IsDirty());
+			slotCount = LabelRenderer.GetUnitDifference(range, startValue, valueCount, preview.IsDirty());
 			// With no category slots the width division below would divide by zero, so at least
 			// one slot is kept.
 			if (slotCount == 0)
@@ -54,8 +54,8 @@ internal partial struct ChartPointBuilder
 		for (int i = 0; i < categoryCount; i++)
 		{
 			int category = int.Parse(categories[i].ToString());
-			category = LabelRenderer.ToCategoryIndex(range, category, preview.IsDirty());
-			int slot = LabelRenderer.GetSlotIndex(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+			category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+			int slot = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
 			float offset = (float)(slotWidth * slot);
 			float x = preview.HeaderBandHost().Left() + offset;
 			if (centered)
@@ -84,8 +84,8 @@ internal partial struct ChartPointBuilder
 			for (int i = 0; i < categoryCount; i++)
 			{
 				int category = int.Parse(categories[i].ToString());
-				category = LabelRenderer.ToCategoryIndex(range, category, preview.IsDirty());
-				int slot = LabelRenderer.GetSlotIndex(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
+				category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
+				int slot = LabelRenderer.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), preview.IsDirty());
 				float offset = (float)(slotWidth * slot);
 				float x = preview.HeaderBandHost().Left() + offset;
 				if (centered)

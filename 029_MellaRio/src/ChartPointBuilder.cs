@@ -178,11 +178,11 @@ internal partial struct ChartPointBuilder
 		int intervals;
 		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
 		{
-			intervals = LabelRenderer.CountUnits(range, lastUnit, firstUnit, preview.IsDirty()) + 1;
+			intervals = LabelRenderer.GetUnitDifference(range, lastUnit, firstUnit, preview.IsDirty()) + 1;
 		}
 		else
 		{
-			intervals = LabelRenderer.CountUnits(range, lastUnit, firstUnit, preview.IsDirty());
+			intervals = LabelRenderer.GetUnitDifference(range, lastUnit, firstUnit, preview.IsDirty());
 			if (intervals == 0)
 			{
 				intervals = 1;
@@ -197,8 +197,8 @@ internal partial struct ChartPointBuilder
 			LayoutNode sample = series.Points().GetSample(index);
 			// Each category must parse as an integer date serial, or int.Parse throws.
 			int unit = int.Parse(categories[index].ToString());
-			unit = LabelRenderer.ToUnitIndex(range, unit, preview.IsDirty());
-			int unitOffset = LabelRenderer.CountUnits(range, unit, firstUnit, preview.IsDirty());
+			unit = LabelRenderer.TruncateToUnit(range, unit, preview.IsDirty());
+			int unitOffset = LabelRenderer.GetUnitDifference(range, unit, firstUnit, preview.IsDirty());
 			float offset = (float)(step * unitOffset);
 			if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
 			{

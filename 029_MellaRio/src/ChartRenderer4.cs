@@ -119,7 +119,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		double startOffset;
@@ -210,7 +210,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
@@ -295,7 +295,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
@@ -412,7 +412,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		double startOffset;
@@ -503,7 +503,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())
@@ -587,7 +587,7 @@ internal partial struct ChartRenderer4
 		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.PrimaryScale() == Orientation2.Time)
 		{
-			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
+			unit = CellRenderer3.AddUnits(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
 		}
 		double span;
 		if (categoryAxis.IsBetweenCategories() || chart.IsPrinting())

@@ -67,11 +67,11 @@ internal partial struct LabelLayout
 		// be by zero.
 		if (axis.IsBetweenCategories() || chartView.IsPrinting())
 		{
-			divisions = CellRenderer3.avno(valueRange, endColumn, startColumn, group.lcm().IsDirty()) + 1;
+			divisions = CellRenderer3.GetUnitDifference(valueRange, endColumn, startColumn, group.lcm().IsDirty()) + 1;
 		}
 		else
 		{
-			divisions = CellRenderer3.avno(valueRange, endColumn, startColumn, group.lcm().IsDirty());
+			divisions = CellRenderer3.GetUnitDifference(valueRange, endColumn, startColumn, group.lcm().IsDirty());
 			if (divisions == 0)
 			{
 				divisions = 1;
@@ -128,10 +128,10 @@ internal partial struct LabelLayout
 				pen = LineStyleRenderer.CreateDashedPen(item.CommandQueue());
 
 				int column = int.Parse(columns[pointIndex].ToString());
-				column = CellRenderer3.avnm(valueRange, column, group.lcm().IsDirty());
-				int columnPosition = CellRenderer3.avno(valueRange, column, startColumn, group.lcm().IsDirty());
+				column = CellRenderer3.TruncateToUnit(valueRange, column, group.lcm().IsDirty());
+				int columnPosition = CellRenderer3.GetUnitDifference(valueRange, column, startColumn, group.lcm().IsDirty());
 				float offset = (float)(columnWidth * columnPosition);
-				barWidth = (float)(columnWidth * CellRenderer3.avno(valueRange, CellRenderer3.avnm(axis.PrimaryUnit(), axis.PaperSize(), (int)axis.TopMargin(), column, group.lcm().IsDirty()), column, group.lcm().IsDirty()));
+				barWidth = (float)(columnWidth * CellRenderer3.GetUnitDifference(valueRange, CellRenderer3.AddUnits(axis.PrimaryUnit(), axis.PaperSize(), (int)axis.TopMargin(), column, group.lcm().IsDirty()), column, group.lcm().IsDirty()));
 				if (axis.IsBetweenCategories() || chartView.IsPrinting())
 				{
 					offset += (float)(columnWidth / 2d);

@@ -61,11 +61,11 @@ internal partial struct LabelLayout
 		{
 			// Between-category layout, and printing, need one slot more than the span so the outer
 			// bars get a full slot.
-			slotCount = CellRenderer3.CategorySpan(range, rangeMax, rangeMin, group.GetChart().IsDirty()) + 1;
+			slotCount = CellRenderer3.GetUnitDifference(range, rangeMax, rangeMin, group.GetChart().IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = CellRenderer3.CategorySpan(range, rangeMax, rangeMin, group.GetChart().IsDirty());
+			slotCount = CellRenderer3.GetUnitDifference(range, rangeMax, rangeMin, group.GetChart().IsDirty());
 			if (slotCount == 0)
 			{
 				// Keeps a single-category axis from dividing the plot width by zero.
@@ -84,8 +84,8 @@ internal partial struct LabelLayout
 			float overlapWidth = barWidth * overlap;
 			float gapSpace = barWidth * gapWidth;
 			int category = int.Parse(categories[index].ToString());
-			category = CellRenderer3.NormalizeCategory(range, category, group.GetChart().IsDirty());
-			int slot = CellRenderer3.CategorySpan(range, category, rangeMin, group.GetChart().IsDirty());
+			category = CellRenderer3.TruncateToUnit(range, category, group.GetChart().IsDirty());
+			int slot = CellRenderer3.GetUnitDifference(range, category, rangeMin, group.GetChart().IsDirty());
 			float slotOffset = (float)(slotWidth * slot);
 			if (!categoryAxis.IsBetweenCategories() && !chart.IsPrinting())
 			{

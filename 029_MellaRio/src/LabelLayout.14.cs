@@ -63,11 +63,11 @@ internal partial struct LabelLayout
         // divides by zero.
         if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
-            slotCount = CellRenderer3.CountUnits(baseUnit, maxCategory, minCategory, group.GetChartView().IsDirty()) + 1;
+            slotCount = CellRenderer3.GetUnitDifference(baseUnit, maxCategory, minCategory, group.GetChartView().IsDirty()) + 1;
         }
         else
         {
-            slotCount = CellRenderer3.CountUnits(baseUnit, maxCategory, minCategory, group.GetChartView().IsDirty());
+            slotCount = CellRenderer3.GetUnitDifference(baseUnit, maxCategory, minCategory, group.GetChartView().IsDirty());
             if (slotCount == 0)
             {
                 slotCount = 1;
@@ -131,12 +131,12 @@ internal partial struct LabelLayout
                 // Category values are read through their text form, so each must parse as an int
                 // or this throws.
                 int category = int.Parse(categories[pointIndex].ToString());
-                category = CellRenderer3.NormalizeValue(baseUnit, category, group.GetChartView().IsDirty());
-                int offsetUnits = CellRenderer3.CountUnits(baseUnit, category, minCategory, group.GetChartView().IsDirty());
+                category = CellRenderer3.TruncateToUnit(baseUnit, category, group.GetChartView().IsDirty());
+                int offsetUnits = CellRenderer3.GetUnitDifference(baseUnit, category, minCategory, group.GetChartView().IsDirty());
                 float offset = (float)(slotWidth * offsetUnits);
                 // The bar width is the number of slots from this category to the next step of the
                 // category axis; the last value computed is reused by the up/down bars.
-                barWidth = (float)(slotWidth * CellRenderer3.CountUnits(baseUnit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.GetChartView().IsDirty()), category, group.GetChartView().IsDirty()));
+                barWidth = (float)(slotWidth * CellRenderer3.GetUnitDifference(baseUnit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.GetChartView().IsDirty()), category, group.GetChartView().IsDirty()));
                 if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
                 {
                     offset += (float)(slotWidth / 2d);

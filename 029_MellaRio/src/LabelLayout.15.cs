@@ -91,7 +91,7 @@ internal partial struct LabelLayout {
 		ValueRange unit = categoryAxis.PrimaryUnit();
 		// The +1 counts both ends of the axis range, so a range covering three units produces four
 		// slots.
-		int slotCount = CellRenderer3.GetUnitOffset(unit, maxValue, minValue, view.IsDirty()) + 1;
+		int slotCount = CellRenderer3.GetUnitDifference(unit, maxValue, minValue, view.IsDirty()) + 1;
 		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, seriesCount);
 		float depth = view.GetGridStyle().PageWidth();
@@ -107,8 +107,8 @@ internal partial struct LabelLayout {
 			int slot = int.Parse(categories[position].ToString());
 			// The value is snapped to the axis unit before its slot offset from the axis minimum
 			// is taken.
-			slot = CellRenderer3.AlignToUnit(unit, slot, view.IsDirty());
-			int slotIndex = CellRenderer3.GetUnitOffset(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
+			slot = CellRenderer3.TruncateToUnit(unit, slot, view.IsDirty());
+			int slotIndex = CellRenderer3.GetUnitDifference(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
 			float categoryLeft = (float) (slotWidth * slotIndex);
 			categoryLeft += view.GetGridStyle().Zoom() + gap / 2f;
 			IList sorted = seriesList.SortedCopy();
@@ -245,7 +245,7 @@ internal partial struct LabelLayout {
 		int maxValue = (int) categoryAxis.LeftMargin();
 		int minValue = (int) categoryAxis.BottomMargin();
 		ValueRange unit = categoryAxis.PrimaryUnit();
-		int slotCount = CellRenderer3.GetUnitOffset(unit, maxValue, minValue, view.IsDirty()) + 1;
+		int slotCount = CellRenderer3.GetUnitDifference(unit, maxValue, minValue, view.IsDirty()) + 1;
 		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, 1);
 		float depth = view.GetGridStyle().PageWidth();
@@ -260,8 +260,8 @@ internal partial struct LabelLayout {
 			// As in BuildStackedLabels, categories must parse as integers, and their slot is
 			// measured from the axis minimum in units.
 			int slot = int.Parse(categories[position].ToString());
-			slot = CellRenderer3.AlignToUnit(unit, slot, view.IsDirty());
-			int slotIndex = CellRenderer3.GetUnitOffset(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
+			slot = CellRenderer3.TruncateToUnit(unit, slot, view.IsDirty());
+			int slotIndex = CellRenderer3.GetUnitDifference(unit, slot, (int) categoryAxis.BottomMargin(), view.IsDirty());
 			float slotOffset = (float) (slotWidth * slotIndex);
 			float left = view.GetGridStyle().Zoom() + gap / 2f + slotOffset;
 			ArrayList rows = new ArrayList();

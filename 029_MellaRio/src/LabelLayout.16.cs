@@ -161,7 +161,7 @@ internal partial struct LabelLayout {
 		maximum = (int)categoryAxis.BottomMargin();
 		unit = categoryAxis.PrimaryUnit();
 		// The span plus one counts both ends of the axis range inclusively.
-		categoryCount = CellRenderer3.GetCategorySpan(unit, minimum, maximum, view.IsDirty()) + 1;
+		categoryCount = CellRenderer3.GetUnitDifference(unit, minimum, maximum, view.IsDirty()) + 1;
 		float bandStep, bandWidth, depth, gap;
 		bandStep = view.GetGridStyle()
 		.OffsetY() / categoryCount;
@@ -185,10 +185,10 @@ internal partial struct LabelLayout {
 			// Each category entry is parsed from its string form, so it must hold an integer.
 			// Anything else makes Int32.Parse throw.
 			category = System.Int32.Parse(categories[position].ToString());
-			category = CellRenderer3.MapCategoryIndex(unit, category, view.IsDirty());
+			category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
 			// The span from this category to the axis maximum sets the band's offset in band
 			// steps.
-			span = CellRenderer3.GetCategorySpan(unit, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
+			span = CellRenderer3.GetUnitDifference(unit, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
 			offset = bandStep * span;
 			left = view.GetGridStyle()
 			.Zoom() + gap / 2f + offset;

@@ -18,7 +18,7 @@ internal partial struct LabelLayout
         int lastCategory = (int)categoryAxis.BottomMargin();
         ValueRange range = categoryAxis.PrimaryUnit();
         // Add one so that both the first and the last category get a slot.
-        int categorySlots = CellRenderer3.CategoryOffset(range, firstCategory, lastCategory, view.IsDirty()) + 1;
+        int categorySlots = CellRenderer3.GetUnitDifference(range, firstCategory, lastCategory, view.IsDirty()) + 1;
         // For example, a plot 600 wide with 4 slots gives each category 150.
         float categoryWidth = view.GetGridStyle().OffsetY() / categorySlots;
         // With a category width of 150 and a gap ratio of 1.5, the bar width is 150 / 2.5 = 60 and
@@ -58,8 +58,8 @@ internal partial struct LabelLayout
                     // Each category entry is parsed from its text form, so an entry that is not an
                     // integer throws FormatException.
                     int category = int.Parse(categories[categoryPos].ToString());
-                    category = CellRenderer3.MapCategory(range, category, view.IsDirty());
-                    int offset = CellRenderer3.CategoryOffset(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
+                    category = CellRenderer3.TruncateToUnit(range, category, view.IsDirty());
+                    int offset = CellRenderer3.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
                     float left = view.GetGridStyle().Zoom() + categoryWidth * offset + gap / 2f;
                     // On a reversed category axis the sample index runs against the screen
                     // position. The element is looked up by that index, and the label is keyed by
@@ -104,8 +104,8 @@ internal partial struct LabelLayout
             {
                 int categoryPos = rotation < 270 ? j : count - 1 - j;
                 int category = int.Parse(categories[categoryPos].ToString());
-                category = CellRenderer3.MapCategory(range, category, view.IsDirty());
-                int offset = CellRenderer3.CategoryOffset(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
+                category = CellRenderer3.TruncateToUnit(range, category, view.IsDirty());
+                int offset = CellRenderer3.GetUnitDifference(range, category, (int)categoryAxis.BottomMargin(), view.IsDirty());
                 float left = view.GetGridStyle().Zoom() + categoryWidth * offset + gap / 2f;
                 for (int i = 0; i < series.Count; i++)
                 {

@@ -30,11 +30,11 @@ internal partial struct LabelLayout
         {
             // With the between setting, an extra step is reserved so columns sit centred between
             // tick marks. Without it, a zero count is forced to 1 to avoid dividing by zero below.
-            steps = CellRenderer3.avno(unit, left, bottom, view.IsDirty()) + 1;
+            steps = CellRenderer3.GetUnitDifference(unit, left, bottom, view.IsDirty()) + 1;
         }
         else
         {
-            steps = CellRenderer3.avno(unit, left, bottom, view.IsDirty());
+            steps = CellRenderer3.GetUnitDifference(unit, left, bottom, view.IsDirty());
             if (steps == 0)
             {
                 steps = 1;
@@ -84,8 +84,8 @@ internal partial struct LabelLayout
                     }
 
                     int category = int.Parse(categories[catPos].ToString());
-                    category = CellRenderer3.avnm(unit, category, view.IsDirty());
-                    int slot = CellRenderer3.avno(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
+                    category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+                    int slot = CellRenderer3.GetUnitDifference(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
                     float offset = (float)(step * slot);
                     float position = view.GetGridStyle().Zoom() + offset;
                     if (between)
@@ -173,8 +173,8 @@ internal partial struct LabelLayout
                     }
 
                     int category = int.Parse(categories[catPos].ToString());
-                    category = CellRenderer3.avnm(unit, category, view.IsDirty());
-                    int slot = CellRenderer3.avno(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
+                    category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+                    int slot = CellRenderer3.GetUnitDifference(unit, category, (int)xAxis.BottomMargin(), view.IsDirty());
                     float offset = (float)(step * slot);
                     float position = view.GetGridStyle().Zoom() + offset;
                     if (between)

@@ -87,11 +87,11 @@ internal partial struct LabelLayout
 
         if (axis.IsBetweenCategories() || view.IsPrinting())
         {
-            slots = CellRenderer3.avno(range, end, start, group.lcm().IsDirty()) + 1;
+            slots = CellRenderer3.GetUnitDifference(range, end, start, group.lcm().IsDirty()) + 1;
         }
         else
         {
-            slots = CellRenderer3.avno(range, end, start, group.lcm().IsDirty());
+            slots = CellRenderer3.GetUnitDifference(range, end, start, group.lcm().IsDirty());
             if (slots == 0)
             {
                 slots = 1;
@@ -110,8 +110,8 @@ internal partial struct LabelLayout
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
             int category = int.Parse(categories[i].ToString());
-            category = CellRenderer3.avnm(range, category, group.lcm().IsDirty());
-            int position = CellRenderer3.avno(range, category, start, group.lcm().IsDirty());
+            category = CellRenderer3.TruncateToUnit(range, category, group.lcm().IsDirty());
+            int position = CellRenderer3.GetUnitDifference(range, category, start, group.lcm().IsDirty());
             float offset = (float)(slotWidth * position);
 
             // On a category axis that is not crossed between categories, slot positions mark bar

@@ -127,11 +127,11 @@ internal partial struct LabelLayout
 		{
 			// When points sit between tick marks, one extra slot is added so the last category has
 			// room for the half-slot shift below.
-			slotCount = CellRenderer3.avno(unit, axisMax, axisMin, group.lcm().IsDirty()) + 1;
+			slotCount = CellRenderer3.GetUnitDifference(unit, axisMax, axisMin, group.lcm().IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = CellRenderer3.avno(unit, axisMax, axisMin, group.lcm().IsDirty());
+			slotCount = CellRenderer3.GetUnitDifference(unit, axisMax, axisMin, group.lcm().IsDirty());
 			// Keeps slotWidth finite when the axis range yields no slots.
 			if (slotCount == 0)
 			{
@@ -182,10 +182,10 @@ internal partial struct LabelLayout
 				}
 				pen = LineStyleRenderer.CreateDashedPen(point.CommandQueue());
 				int category = int.Parse(categories[categoryIndex].ToString());
-				category = CellRenderer3.avnm(unit, category, group.lcm().IsDirty());
-				int slot = CellRenderer3.avno(unit, category, axisMin, group.lcm().IsDirty());
+				category = CellRenderer3.TruncateToUnit(unit, category, group.lcm().IsDirty());
+				int slot = CellRenderer3.GetUnitDifference(unit, category, axisMin, group.lcm().IsDirty());
 				float offsetX = (float)(slotWidth * slot);
-				barWidth = (float)(slotWidth * CellRenderer3.avno(unit, CellRenderer3.avnm(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.lcm().IsDirty()), category, group.lcm().IsDirty()));
+				barWidth = (float)(slotWidth * CellRenderer3.GetUnitDifference(unit, CellRenderer3.AddUnits(categoryAxis.PrimaryUnit(), categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), category, group.lcm().IsDirty()), category, group.lcm().IsDirty()));
 				if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 				{
 					offsetX += (float)(slotWidth / 2d);

@@ -61,11 +61,11 @@ internal partial struct LabelLayout
         {
             // One extra slot is added in this mode, because bars are not shifted back by half a
             // category below.
-            categoryCount = CellRenderer3.avno(unit, upper, lower, group.lcm().IsDirty()) + 1;
+            categoryCount = CellRenderer3.GetUnitDifference(unit, upper, lower, group.lcm().IsDirty()) + 1;
         }
         else
         {
-            categoryCount = CellRenderer3.avno(unit, upper, lower, group.lcm().IsDirty());
+            categoryCount = CellRenderer3.GetUnitDifference(unit, upper, lower, group.lcm().IsDirty());
             if (categoryCount == 0)
             {
                 // Guards the division that gives categoryWidth against a zero count.
@@ -85,8 +85,8 @@ internal partial struct LabelLayout
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
             int category = int.Parse(categoryLayouts[index].ToString());
-            category = CellRenderer3.avnm(unit, category, group.lcm().IsDirty());
-            int position = CellRenderer3.avno(unit, category, lower, group.lcm().IsDirty());
+            category = CellRenderer3.TruncateToUnit(unit, category, group.lcm().IsDirty());
+            int position = CellRenderer3.GetUnitDifference(unit, category, lower, group.lcm().IsDirty());
             float offset = (float)(categoryWidth * position);
             if (!valueAxis.IsBetweenCategories() && !view.IsPrinting())
             {

@@ -138,7 +138,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		double startOffset;
@@ -231,7 +231,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
@@ -316,7 +316,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
@@ -433,7 +433,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		double startOffset;
@@ -526,7 +526,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
@@ -609,7 +609,7 @@ internal partial struct SeriesRenderer
 		double categoryMin = categoryAxis.IsAutoScaled() ? categoryAxis.ToLog(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.Orientation() == Orientation2.Date)
 		{
-			interval = LabelRenderer.ComputeAxisInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
+			interval = LabelRenderer.AddInterval(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, series.Workbook().IsDirty());
 		}
 		double range;
 		if (categoryAxis.IsBetweenCategories() || preview.IsPrinting())
