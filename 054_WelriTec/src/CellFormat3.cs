@@ -6,24 +6,24 @@ using System.Drawing;
 [CLSCompliant(false)]
 internal partial class CellFormat3
 {
-    private SprmCollection2 recordGroup;
+    private PropertySet2 recordGroup;
     private CellFormat3 parent;
     private StyleSheet2 styleSheet;
     private bool isEnabled = true;
 
     internal CellFormat3(StyleSheet2 styleSheet)
     {
-        recordGroup = new SprmCollection2();
+        recordGroup = new PropertySet2();
         this.styleSheet = styleSheet;
     }
 
-    internal CellFormat3(SprmCollection2 recordGroup, StyleSheet2 styleSheet)
+    internal CellFormat3(PropertySet2 recordGroup, StyleSheet2 styleSheet)
     {
         this.recordGroup = recordGroup;
         this.styleSheet = styleSheet;
     }
 
-    internal CellFormat3(SprmCollection2 recordGroup, StyleSheet2 styleSheet, CellFormat3 parent)
+    internal CellFormat3(PropertySet2 recordGroup, StyleSheet2 styleSheet, CellFormat3 parent)
     {
         this.recordGroup = recordGroup;
         this.parent = parent;
@@ -38,11 +38,11 @@ internal partial class CellFormat3
             {
                 return null;
             }
-            return recordGroup.Sprms;
+            return recordGroup.Buffer;
         }
     }
 
-    internal SprmCollection2 RecordGroup
+    internal PropertySet2 RecordGroup
     {
         get { return recordGroup; }
     }
@@ -1231,10 +1231,10 @@ internal partial class CellFormat3
         parent = value;
     }
 
-    internal SprmCollection2 RecordGroup2()
+    internal PropertySet2 RecordGroup2()
     {
-        SprmCollection2 previous = recordGroup;
-        recordGroup = new SprmCollection2();
+        PropertySet2 previous = recordGroup;
+        recordGroup = new PropertySet2();
         if (!IsEnabled)
         {
             return previous;
@@ -1243,17 +1243,17 @@ internal partial class CellFormat3
         {
             return previous;
         }
-        int count = previous.Count;
+        int count = previous.Length;
         for (int i = 0; i < count; i++)
         {
-            if (previous.Sprms.GetAt(i).GetOperandBytes() == null)
+            if (previous.Buffer.GetAt(i).GetOperandBytes() == null)
             {
                 continue;
             }
-            WordSprm copy = previous.Sprms.GetAt(i).Clone();
+            WordSprm copy = previous.Buffer.GetAt(i).Clone();
             if (copy != null)
             {
-                recordGroup.Sprms.Add(copy);
+                recordGroup.Buffer.Add(copy);
             }
         }
         return previous;
@@ -1279,7 +1279,7 @@ internal partial class CellFormat3
         {
             return false;
         }
-        return recordGroup.HasSprms();
+        return recordGroup.HasContent();
     }
 
     internal WordSprm FindRecord(int optionType)
@@ -1290,10 +1290,10 @@ internal partial class CellFormat3
         {
             return sprm;
         }
-        int count = recordGroup.Count;
+        int count = recordGroup.Length;
         for (int i = start; i < count; i++)
         {
-            sprm = recordGroup.Sprms.GetAt(i);
+            sprm = recordGroup.Buffer.GetAt(i);
             if ((int)sprm.GetOptionType() == optionType)
             {
                 return sprm;
@@ -1304,12 +1304,12 @@ internal partial class CellFormat3
 
     private int GetStartIndex()
     {
-        WordSprm marker = recordGroup.Sprms[10883];
+        WordSprm marker = recordGroup.Buffer[10883];
         if (marker == null)
         {
             return -1;
         }
-        return recordGroup.Sprms.Items.IndexOf(marker) + 1;
+        return recordGroup.Buffer.Items.IndexOf(marker) + 1;
     }
 
     private int SwapBytes(int value)

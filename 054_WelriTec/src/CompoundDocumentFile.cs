@@ -225,11 +225,11 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		}
 		this.Context.Styles.ReadTables((System.IO.Stream)this.FileStream.duf());
 		FontTableSerializer.ReadFontEntries(document.FontInfoList, this.Context.Styles.Fib, this.FileStream.dux(), this.FileStream.duw());
-		this.jtf();
+		this.EnsureChildren();
 		this.LoadStyles();
 		this.Context.Navigator.pee(this.FileStream.due());
-		this.jtg();
-		this.jth();
+		this.LoadRange();
+		this.LoadParagraph();
 		this.UpdateSectionFormat();
 		this.ReadDocumentProperties();
 		if (this.Context.Model.otd() != 0)
@@ -737,7 +737,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 	{
 		WordBinaryDocument document = this.Context.Styles;
 		StyleSheetInfo styleSheet = document.StyleSheet;
-		StringRecord[] records = document.StringTable.pau();
+		StringRecord[] records = document.StringTable.Records();
 		string[] names = new string[records.Length];
 		for (int i = 0; i < names.Length; i++)
 		{

@@ -111,7 +111,7 @@ internal class CustomXmlNode : DocumentObject, ChildItem, WelriTec.Interface.IDo
 		return this.m_parent;
 	}
 
-	CustomXmlContainer ChildItem.__n5feceb66ffc86f38d952786c()
+	CustomXmlContainer ChildItem.GetContainerType()
 	{
 		return this.GetParentPart();
 	}

@@ -447,7 +447,7 @@ internal class DocumentBuilder : IDocumentWriter
             return;
         }
 
-        StyleProperties style = document.Styles.FindByName(styleName, WelriTec.Documents.StyleType.TableStyle) as StyleProperties;
+        TableStyle2 style = document.Styles.FindByName(styleName, WelriTec.Documents.StyleType.TableStyle) as TableStyle2;
         if (style != null)
         {
             table.SetTableStyle(style);
@@ -579,34 +579,34 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.WriteFormField(FormFieldAttributes attributes, WelriTec.Formatting.CharacterFormat format)
     {
-        switch (attributes.FieldKind2())
+        switch (attributes.Kind)
         {
             case WelriTec.Documents.FormFieldType.TextInput:
                 WelriTec.Fields.TextFormField textField = fieldStack.Peek() as WelriTec.Fields.TextFormField;
-                textField.Name = attributes.Name;
+                textField.Name = attributes.HelpText;
                 textField.ApplyCharacterFormat(format);
-                textField.DefaultText = attributes.DefaultValue();
-                textField.MaximumLength = attributes.Position();
+                textField.DefaultText = attributes.DefaultText;
+                textField.MaximumLength = attributes.MaxLength;
                 textField.StringFormat = attributes.Format;
                 textField.TextFieldType = attributes.TextType;
                 break;
             case WelriTec.Documents.FormFieldType.CheckBox:
                 WelriTec.Fields.CheckBoxFormField checkBox = fieldStack.Peek() as WelriTec.Fields.CheckBoxFormField;
-                checkBox.Name = attributes.Name;
+                checkBox.Name = attributes.HelpText;
                 checkBox.ApplyCharacterFormat(format);
                 checkBox.CalculateOnExit = attributes.Locked;
-                checkBox.CheckBoxSize = (int)(attributes.MaxLength / 2f);
-                checkBox.SizeType = !attributes.Visible ? WelriTec.Documents.CheckBoxSizeType.Exactly : WelriTec.Documents.CheckBoxSizeType.Auto;
-                checkBox.Checked = attributes.Enabled;
-                checkBox.DefaultCheckBoxValue = attributes.Checked;
+                checkBox.CheckBoxSize = (int)(attributes.Width / 2f);
+                checkBox.SizeType = !attributes.AutoSize ? WelriTec.Documents.CheckBoxSizeType.Exactly : WelriTec.Documents.CheckBoxSizeType.Auto;
+                checkBox.Checked = attributes.Visible;
+                checkBox.DefaultCheckBoxValue = attributes.Required;
                 break;
             case WelriTec.Documents.FormFieldType.DropDown:
                 WelriTec.Fields.DropDownFormField dropDown = fieldStack.Peek() as WelriTec.Fields.DropDownFormField;
-                dropDown.Name = attributes.Name;
+                dropDown.Name = attributes.HelpText;
                 dropDown.ApplyCharacterFormat(format);
-                dropDown.DefaultDropDownValue = attributes.Size();
+                dropDown.DefaultDropDownValue = attributes.ResultIndex;
                 attributes.DropDownItems.CopyTo(dropDown.DropDownItems);
-                dropDown.DropDownSelectedIndex = attributes.Index();
+                dropDown.DropDownSelectedIndex = attributes.Spacing;
                 break;
         }
     }
@@ -638,7 +638,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         fieldCharType = WelriTec.Documents.FieldCharType.Begin;
         field.Type = type;
-        field.CharacterFormat = (WelriTec.Formatting.CharacterFormat)format.Clone();
+        field.ApplyCharacterFormat(format);
         current.AddChild(field);
         if (type == WelriTec.FieldType.FieldTOC)
         {
@@ -958,7 +958,7 @@ internal class DocumentBuilder : IDocumentWriter
             oleShape.ChildObjects[i].RemoveSelf();
         }
 
-        if (oleShape.IsOle && !StringHelper.IsNotEmpty(oleShape.OleFormat.ObjectType))
+        if (oleShape.IsOle && !StringHelper.IsNotEmpty(oleShape.OleFormat.ProgId))
         {
             oleShape.SetShapeType(WelriTec.Fields.Shape.ShapeType.Image);
         }
@@ -1004,7 +1004,7 @@ internal class DocumentBuilder : IDocumentWriter
     void IDocumentWriter.StartComment(int commentId, string initial, string author, System.DateTime dateTime, WelriTec.Formatting.CharacterFormat format)
     {
         WelriTec.Fields.Comment comment = new WelriTec.Fields.Comment(document);
-        comment.CharacterFormat = format;
+        comment.ApplyCharacterFormat(format);
         comment.Format.CommentId = commentId;
         comment.Format.Initial = initial;
         comment.Format.Author = author;
@@ -1154,7 +1154,7 @@ internal class DocumentBuilder : IDocumentWriter
             int gridBeforeDelta = (int)format.GetPropertyValue(5102) - minGridBefore;
             if (gridBeforeDelta != 0)
             {
-                format.GridBeforeWidth.SetValue((float)gridBeforeDelta);
+                format.GridBeforeWidth.SetWidth((float)gridBeforeDelta);
             }
 
             int currentIndent = (int)System.Math.Round((double)(format.LeftIndent * 20f));
@@ -1633,7 +1633,7 @@ internal class DocumentBuilder : IDocumentWriter
             case WelriTec.Documents.DocumentObjectType.SubDocument:
                 return true;
             case WelriTec.Documents.DocumentObjectType.CustomXml:
-                return ((AttributeName)item).GetMarkupLevel() == WelriTec.Documents.Markup.MarkupLevel.Inline;
+                return ((ChildItem)item).GetContainerType() == WelriTec.Documents.Markup.MarkupLevel.Inline;
             default:
                 return false;
         }

@@ -558,7 +558,7 @@ internal partial class DocumentConverter
 
     private void WriteString(string a_text, WelriTec.Formatting.CharacterFormat a_format)
     {
-        int index = a_text.IndexOfAny(CharSets.ControlChars);
+        int index = a_text.IndexOfAny(CharSets.BreakChars);
         if (index <= -1)
         {
             m_document.Context2().WriteText(a_text, a_format);
@@ -574,7 +574,7 @@ internal partial class DocumentConverter
             }
             m_document.Context2().WriteText(a_text[index].ToString(), a_format);
             start = index + 1;
-            index = a_text.IndexOfAny(CharSets.ControlChars, start);
+            index = a_text.IndexOfAny(CharSets.BreakChars, start);
         }
 
         if (a_text.Length > start)
@@ -729,60 +729,60 @@ internal partial class DocumentConverter
 
         int flags = a_reader.ReadUInt16();
         WelriTec.Documents.FormFieldType category = (WelriTec.Documents.FormFieldType)(flags & 3);
-        a_attributes.SetCategory(category);
+        a_attributes.Kind = category;
         int defaultValue = (flags & 124) >> 2;
         if (category == WelriTec.Documents.FormFieldType.DropDown && defaultValue != 25)
         {
-            a_attributes.SetDefaultIndex(defaultValue);
+            a_attributes.Spacing = defaultValue;
         }
 
-        a_attributes.SetLocked((flags & 128) != 0);
-        a_attributes.SetHidden((flags & 256) != 0);
-        a_attributes.SetPrintable((flags & 512) == 0);
-        a_attributes.SetAutoSize((flags & 1024) == 0);
-        a_attributes.SetFormFieldKind((WelriTec.TextFormFieldType)((flags & 14336) >> 11));
-        a_attributes.SetEnabled((flags & 16384) != 0);
+        a_attributes.Recalculate = (flags & 128) != 0;
+        a_attributes.Checked = (flags & 256) != 0;
+        a_attributes.Enabled = (flags & 512) == 0;
+        a_attributes.AutoSize = (flags & 1024) == 0;
+        a_attributes.TextType = (WelriTec.TextFormFieldType)((flags & 14336) >> 11);
+        a_attributes.Locked = (flags & 16384) != 0;
         bool hasItems = (flags & 32768) != 0;
-        a_attributes.SetMaxLength(a_reader.ReadUInt16());
-        a_attributes.SetSize(a_reader.ReadUInt16());
+        a_attributes.MaxLength = a_reader.ReadUInt16();
+        a_attributes.Width = a_reader.ReadUInt16();
         if (!isUnicode)
         {
             a_reader.ReadUInt16();
         }
 
-        a_attributes.SetFormat(StringCodec.ReadString(a_reader, isUnicode, true));
+        a_attributes.HelpText = StringCodec.ReadString(a_reader, isUnicode, true);
         switch (category)
         {
             case WelriTec.Documents.FormFieldType.TextInput:
                 string text = StringCodec.ReadString(a_reader, isUnicode, true);
                 if (defaultValue != 25)
                 {
-                    a_attributes.SetStatusText(text);
+                    a_attributes.DefaultText = text;
                 }
                 break;
             case WelriTec.Documents.FormFieldType.CheckBox:
-                a_attributes.SetDefaultChecked(a_reader.ReadUInt16() != 0);
+                a_attributes.Required = a_reader.ReadUInt16() != 0;
                 if (defaultValue == 25)
                 {
-                    a_attributes.SetChecked(a_attributes.GetDefaultChecked());
+                    a_attributes.Visible = a_attributes.Required;
                 }
                 else
                 {
-                    a_attributes.SetChecked(defaultValue != 0);
+                    a_attributes.Visible = defaultValue != 0;
                 }
                 break;
             case WelriTec.Documents.FormFieldType.DropDown:
-                a_attributes.SetIndex(a_reader.ReadUInt16());
+                a_attributes.ResultIndex = a_reader.ReadUInt16();
                 break;
             default:
                 throw new InvalidOperationException(WelriTec.BookmarkStart.b("", 4));
         }
 
-        a_attributes.SetEntryMacro(StringCodec.ReadString(a_reader, isUnicode, true));
-        a_attributes.SetValue(StringCodec.ReadString(a_reader, isUnicode, true));
-        a_attributes.SetHelp(StringCodec.ReadString(a_reader, isUnicode, true));
-        a_attributes.SetLabel(StringCodec.ReadString(a_reader, isUnicode, true));
-        a_attributes.SetTooltip(StringCodec.ReadString(a_reader, isUnicode, true));
+        a_attributes.Format = StringCodec.ReadString(a_reader, isUnicode, true);
+        a_attributes.Name = StringCodec.ReadString(a_reader, isUnicode, true);
+        a_attributes.StatusText = StringCodec.ReadString(a_reader, isUnicode, true);
+        a_attributes.EntryMacro = StringCodec.ReadString(a_reader, isUnicode, true);
+        a_attributes.ExitMacro = StringCodec.ReadString(a_reader, isUnicode, true);
 
         if (category != WelriTec.Documents.FormFieldType.DropDown || !hasItems)
         {
@@ -810,7 +810,7 @@ internal partial class DocumentConverter
         }
         for (int i = 0; i < itemCount; i++)
         {
-            a_attributes.GetDropDownItems().Add(StringCodec.ReadString(a_reader, isUnicode, false));
+            a_attributes.DropDownItems.Add(StringCodec.ReadString(a_reader, isUnicode, false));
         }
     }
 

@@ -18,7 +18,7 @@ internal class DocumentProperties : BinaryIoHelper
     [System.Runtime.CompilerServices.SpecialName]
     internal int Columns()
     {
-        return properties.Count();
+        return properties.Count;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -151,7 +151,7 @@ internal class DocumentProperties : BinaryIoHelper
         }
     }
 
-    internal override int WriteTo( byte[] A_0, int A_1 )
+    internal override int CopyToBuffer( byte[] A_0, int A_1 )
     {
         ushort num = (ushort)properties.ComputeSize();
         if( A_0 == null )

@@ -61,11 +61,11 @@ WrapRange(element,range);}}}
 /// either runs out of parents.
 /// </summary>
 private static ArrayList CollectRange(WelriTec.DocumentObject start,WelriTec.DocumentObject end){
-int startDepth=RangeHelper.GetDepth(start);
-int endDepth=RangeHelper.GetDepth(end);
+int startDepth=DocumentNodeHelper.GetNestingDepth(start);
+int endDepth=DocumentNodeHelper.GetNestingDepth(end);
 int depth=Math.Min(startDepth,endDepth);
-start=RangeHelper.GetAncestor(start,startDepth-depth);
-end=RangeHelper.GetAncestor(end,endDepth-depth);
+start=DocumentNodeHelper.GetAncestor(start,startDepth-depth);
+end=DocumentNodeHelper.GetAncestor(end,endDepth-depth);
 while(start!=null&&end!=null&&(object)start.ParentObject!=(object)end.ParentObject){
 start=start.ParentObject;
 end=end.ParentObject;}
@@ -83,7 +83,7 @@ private static void WrapRange(WelriTec.DocumentObject element,ArrayList range){
 WelriTec.DocumentObject first=(WelriTec.DocumentObject)range[0];
 // The element is inserted before the first item, so it takes that item's place once the range
 // moves into it.
-first.ParentObject.InsertBefore(element,first);
+first.ParentObject.ChildObjects.Insert(first.ParentObject.ChildObjects.IndexOf(first),element);
 foreach(WelriTec.DocumentObject item in range){
 element.AddChild((WelriTec.Interface.IDocumentObject)item);}}
 internal bool HasPendingNodes(){

@@ -17,7 +17,7 @@ internal class FontTableSerializer
 	{
 	}
 
-	internal static void ReadFontEntries(FontCollection fonts, FileInformationBlock fib, BinaryReader tableReader, BinaryReader dataReader)
+	internal static void ReadFontEntries(ConversionContext fonts, FileInformationBlock fib, BinaryReader tableReader, BinaryReader dataReader)
 	{
 		tableReader.BaseStream.Position = fib.oql();
 		ReadFontTable(fonts, tableReader, fib.oqg());
@@ -25,19 +25,19 @@ internal class FontTableSerializer
 		ReadEmbeddedFonts(fonts, tableReader, fib.onj(), dataReader);
 	}
 
-	private static void ReadFontTable(FontCollection fonts, BinaryReader reader, int length)
+	private static void ReadFontTable(ConversionContext fonts, BinaryReader reader, int length)
 	{
 		if (length != 0)
 		{
 			int count = reader.ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
-				fonts.ikm(ReadFont(reader));
+				fonts.Add(ReadFont(reader));
 			}
 		}
 	}
 
-	private static void ReadEmbeddedFonts(FontCollection fonts, BinaryReader reader, int length, BinaryReader dataReader)
+	private static void ReadEmbeddedFonts(ConversionContext fonts, BinaryReader reader, int length, BinaryReader dataReader)
 	{
 		if (length == 0)
 		{
@@ -54,7 +54,7 @@ internal class FontTableSerializer
 			int fontIndex = reader.ReadInt16();
 			EmbeddedFontStyle embeddedFontStyle = (EmbeddedFontStyle)(reader.ReadInt16() & 3);
 			bool isCFF = reader.ReadUInt32() != uint.MaxValue;
-			if (offset < 0 || offset > dataLength - 4 || fontIndex < 0 || fontIndex >= fonts.ikk())
+			if (offset < 0 || offset > dataLength - 4 || fontIndex < 0 || fontIndex >= fonts.GetCount())
 			{
 				continue;
 			}
@@ -65,11 +65,11 @@ internal class FontTableSerializer
 				continue;
 			}
 			dataReader.BaseStream.Position = offset;
-			fonts.ikm(fontIndex).vqt(dataReader.ReadBytes(count2), EmbeddedFontFormat.EmbeddedOpenType, embeddedFontStyle, isCFF);
+			fonts[fontIndex].AddEmbeddedFont(dataReader.ReadBytes(count2), EmbeddedFontFormat.EmbeddedOpenType, embeddedFontStyle, isCFF);
 		}
 	}
 
-	internal static void WriteFontEntries(FontCollection fonts, FileInformationBlock fib, BinaryWriter tableWriter, BinaryWriter dataWriter)
+	internal static void WriteFontEntries(ConversionContext fonts, FileInformationBlock fib, BinaryWriter tableWriter, BinaryWriter dataWriter)
 	{
 		fib.oql((int)tableWriter.BaseStream.Position);
 		fib.oqm(WriteFontTable(fonts, tableWriter));
@@ -77,18 +77,18 @@ internal class FontTableSerializer
 		fib.otl(WriteEmbeddedFonts(fonts, tableWriter, dataWriter));
 	}
 
-	private static int WriteFontTable(FontCollection fonts, BinaryWriter writer)
+	private static int WriteFontTable(ConversionContext fonts, BinaryWriter writer)
 	{
 		int start = (int)writer.BaseStream.Position;
-		writer.Write(fonts.ikk());
-		foreach (EmbeddedFont item in fonts)
+		writer.Write(fonts.GetCount());
+		foreach (FontInfo item in fonts)
 		{
 			WriteFont(item, writer);
 		}
 		return (int)writer.BaseStream.Position - start;
 	}
 
-	private static int WriteEmbeddedFonts(FontCollection fonts, BinaryWriter writer, BinaryWriter dataWriter)
+	private static int WriteEmbeddedFonts(ConversionContext fonts, BinaryWriter writer, BinaryWriter dataWriter)
 	{
 		int start = (int)writer.BaseStream.Position;
 		writer.Write((short)0);
@@ -96,15 +96,15 @@ internal class FontTableSerializer
 		writer.Write(64);
 		writer.Write((short)26);
 		int entryIndex = 0;
-		for (int i = 0; i < fonts.ikk(); i++)
+		for (int i = 0; i < fonts.GetCount(); i++)
 		{
-			ByteSource[] array = fonts.ikm(i).vqt(EmbeddedFontFormat.EmbeddedOpenType);
+			EmbeddedFontData[] array = fonts[i].GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
 			if (array == null)
 			{
 				continue;
 			}
-			ByteSource[] array2 = array;
-			foreach (ByteSource source in array2)
+			EmbeddedFontData[] array2 = array;
+			foreach (EmbeddedFontData source in array2)
 			{
 				if (source != null)
 				{
@@ -116,27 +116,27 @@ internal class FontTableSerializer
 		return (int)writer.BaseStream.Position - start;
 	}
 
-	private static void WriteEmbeddedFontEntry(ByteSource source, int fontIndex, int entryIndex, BinaryWriter writer, BinaryWriter dataWriter)
+	private static void WriteEmbeddedFontEntry(EmbeddedFontData source, int fontIndex, int entryIndex, BinaryWriter writer, BinaryWriter dataWriter)
 	{
 		writer.Write((int)dataWriter.BaseStream.Position);
 		writer.Write((short)fontIndex);
-		writer.Write((short)source.rxt());
-		writer.Write((uint)(source.rxu() ? entryIndex : (-1)));
-		dataWriter.Write(source.rxr());
+		writer.Write((short)source.Style);
+		writer.Write((uint)(source.Subsetted ? entryIndex : (-1)));
+		dataWriter.Write(source.Content);
 	}
 
-	private static int CountEmbeddedFonts(FontCollection fonts)
+	private static int CountEmbeddedFonts(ConversionContext fonts)
 	{
 		int count = 0;
-		foreach (EmbeddedFont item in fonts)
+		foreach (FontInfo item in fonts)
 		{
-			ByteSource[] array = item.vqt(EmbeddedFontFormat.EmbeddedOpenType);
+			EmbeddedFontData[] array = item.GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
 			if (array == null)
 			{
 				continue;
 			}
-			ByteSource[] array2 = array;
-			foreach (ByteSource source in array2)
+			EmbeddedFontData[] array2 = array;
+			foreach (EmbeddedFontData source in array2)
 			{
 				if (source != null)
 				{
@@ -147,22 +147,22 @@ internal class FontTableSerializer
 		return count;
 	}
 
-	private static EmbeddedFont ReadFont(BinaryReader reader)
+	private static FontInfo ReadFont(BinaryReader reader)
 	{
-		EmbeddedFont font = new EmbeddedFont();
+		FontInfo font = new FontInfo();
 		int start = (int)reader.BaseStream.Position;
 		int length = reader.ReadByte();
 		int flags = reader.ReadByte();
-		font.vqt((FontPitch)(flags & 3));
-		font.vqt((flags & 4) != 0);
-		font.vqt((FontFamily)((flags & 0x70) >> 4));
-		font.vqu(reader.ReadInt16());
-		font.vqt(reader.ReadByte());
+		font.Pitch = (FontPitch)(flags & 3);
+		font.IsTrueType = (flags & 4) != 0;
+		font.Family = (FontFamily)((flags & 0x70) >> 4);
+		font.Flags = reader.ReadInt16();
+		font.Charset = reader.ReadByte();
 		reader.ReadByte();
-		font.vqt(new byte[10]);
-		reader.Read(font.vqv(), 0, font.vqv().Length);
-		font.vqu(new byte[24]);
-		reader.Read(font.vqt(), 0, font.vqt().Length);
+		font.Panose = new byte[10];
+		reader.Read(font.Panose, 0, font.Panose.Length);
+		font.Signature = new byte[24];
+		reader.Read(font.Signature, 0, font.Signature.Length);
 		int headerSize = (int)reader.BaseStream.Position - start;
 		string text = string.Empty;
 		if (length > 41)
@@ -176,7 +176,7 @@ internal class FontTableSerializer
 			{
 				text = Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 			}
-			font.__nd4735e3a265e16eee03f5971(text);
+			font.FontName = text;
 			return font;
 		}
 		string name = text.Substring(0, separator);
@@ -185,8 +185,8 @@ internal class FontTableSerializer
 		{
 			name = !string.IsNullOrEmpty(altName) ? altName : Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 		}
-		font.__nd4735e3a265e16eee03f5971(name);
-		font.vqu(altName);
+		font.FontName = name;
+		font.AltName = altName;
 		return font;
 	}
 
@@ -224,25 +224,25 @@ internal class FontTableSerializer
 		return text.Length + 1;
 	}
 
-	private static void WriteFont(EmbeddedFont font, BinaryWriter writer)
+	private static void WriteFont(FontInfo font, BinaryWriter writer)
 	{
 		int start = (int)writer.BaseStream.Position;
 		writer.Write((byte)0);
 		int flags = 0;
-		flags |= (int)font.vqy();
-		flags |= (font.vqz() ? 4 : 0);
-		flags |= (int)((int)font.vqx() << 4);
+		flags |= (int)font.Pitch;
+		flags |= (font.IsTrueType ? 4 : 0);
+		flags |= (int)((int)font.Family << 4);
 		writer.Write((byte)flags);
-		writer.Write((short)font.vra());
-		writer.Write((byte)font.vqw());
-		int altNameOffset = string.IsNullOrEmpty(font.vqu()) ? 0 : (font.vqs().Length + 1);
+		writer.Write((short)font.Flags);
+		writer.Write((byte)font.Charset);
+		int altNameOffset = string.IsNullOrEmpty(font.AltName) ? 0 : (font.FontName.Length + 1);
 		writer.Write((byte)altNameOffset);
-		writer.Write((font.vqv() != null) ? font.vqv() : DefaultPanose);
-		writer.Write((font.vqt() != null) ? font.vqt() : DefaultSignature);
-		WriteUnicodeString(font.vqs(), writer);
-		if (!string.IsNullOrEmpty(font.vqu()))
+		writer.Write((font.Panose != null) ? font.Panose : DefaultPanose);
+		writer.Write((font.Signature != null) ? font.Signature : DefaultSignature);
+		WriteUnicodeString(font.FontName, writer);
+		if (!string.IsNullOrEmpty(font.AltName))
 		{
-			WriteUnicodeString(font.vqu(), writer);
+			WriteUnicodeString(font.AltName, writer);
 		}
 		int end = (int)writer.BaseStream.Position;
 		int value = end - start - 1;

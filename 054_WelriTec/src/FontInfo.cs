@@ -206,24 +206,24 @@ internal class FontInfo : FormatBase, IDisposable
             if (this.embeddedFonts == null)
                 this.embeddedFonts = new EmbeddedFontCollection();
 
-            embeddedFonts.ᜀ(PropModifier.embeddedFonts);
+            embeddedFonts.ApplyBase(PropModifier.embeddedFonts);
         }
     }
 
-    internal EmbeddedFont[] GetEmbeddedFonts(EmbeddedFontFormat A_0)
+    internal EmbeddedFontData[] GetEmbeddedFonts(EmbeddedFontFormat A_0)
     {
         if (this.embeddedFonts != null)
         {
-            return embeddedFonts.ᜀ(A_0);
+            return embeddedFonts.GetEmbedFontStream(A_0);
         }
 
         return null;
     }
 
-    internal EmbeddedFont[] GetAllEmbeddedFonts()
+    internal EmbeddedFontData[] GetAllEmbeddedFonts()
     {
         if (embeddedFonts != null)
-            return this.embeddedFonts.ᜁ();
+            return this.embeddedFonts.EmbedFontList;
 
         return null;
     }
@@ -232,27 +232,27 @@ internal class FontInfo : FormatBase, IDisposable
     {
         if (this.embeddedFonts != null)
         {
-            EmbeddedFont font = this.embeddedFonts.ᜀ(A_0, A_1);
+            EmbeddedFontData font = this.embeddedFonts.GetEmbedFontStream(A_0, A_1);
             if (font != null)
-                return font.ᜂ();
+                return font.Content;
             else
                 return null;
         }
         return null;
     }
-    internal EmbeddedFont FindEmbeddedFont(EmbeddedFontStyle A_0)
+    internal EmbeddedFontData FindEmbeddedFont(EmbeddedFontStyle A_0)
     {
-        EmbeddedFont font = null;
+        EmbeddedFontData font = null;
         if (embeddedFonts != null)
         {
-            font = embeddedFonts.ᜀ(EmbeddedFontFormat.OpenType, A_0);
+            font = embeddedFonts.GetEmbedFontStream(EmbeddedFontFormat.OpenType, A_0);
 
-            if (font != null && font.ᜂ() != null)
+            if (font != null && font.Content != null)
                 return font;
 
-            font = embeddedFonts.ᜀ(EmbeddedFontFormat.EmbeddedOpenType, A_0);
+            font = embeddedFonts.GetEmbedFontStream(EmbeddedFontFormat.EmbeddedOpenType, A_0);
 
-            if (font != null && font.ᜂ() != null)
+            if (font != null && font.Content != null)
                 return font;
 
         }
@@ -266,7 +266,7 @@ internal class FontInfo : FormatBase, IDisposable
             this.embeddedFonts = new EmbeddedFontCollection();
         }
 
-        this.embeddedFonts.ᜀ(new EmbeddedFont(A_0, A_1, A_2, A_3));
+        this.embeddedFonts.AddFont(new EmbeddedFontData(A_0, A_1, A_2, A_3));
 
 
     }
@@ -311,7 +311,7 @@ internal class FontInfo : FormatBase, IDisposable
         FontInfo obj = (FontInfo)base.CloneImpl();
         obj.ᜂ((FormatBase)this);
         if (this.embeddedFonts != null)
-            obj.embeddedFonts = this.embeddedFonts.ᜀ();
+            obj.embeddedFonts = this.embeddedFonts.Clone();
         return obj;
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-internal partial class FormatRevision2 : PropertyBase, ICopyable
+internal partial class FormatRevision2 : RevisionBase, ICopyable
 {
     private WelriTec.Formatting.WordAttrCollection attributes;
 

@@ -10,7 +10,7 @@ using WelriTec.Documents;
 /// stored becomes 72 points.
 /// </summary>
 internal class SectionCodec {
-    public static void SerializeSection(SectionFormat format, WelriTec.Section section, bool keepRawData)
+    public static void SerializeSection(BinarySectionFormat format, WelriTec.Section section, bool keepRawData)
 	{
 		WordSprm sprm = null;
 		
@@ -248,7 +248,7 @@ internal class SectionCodec {
 	/// Writes the section's model values back into the format. Lengths are rounded to whole
 	/// twentieths of a point, so 12.34 points becomes 247.
 	/// </summary>
-	public static void SerializeSectionLayout(SectionFormat format, WelriTec.Section section)
+	public static void SerializeSectionLayout(BinarySectionFormat format, WelriTec.Section section)
 	{
 		WelriTec.PageSetup pageSetup = section.PageSetup;
 		format.SetDefaultTabStop((ushort)Math.Round((double)(pageSetup.DefaultTabWidth * 20f)));

@@ -167,7 +167,7 @@ internal class SectionLayouter : ILayoutListener2
             lqr = layoutRect;
             this.Bounds = layoutedArea;
 
-            LayoutBase parent = LayoutBase.ejl((LayoutItem)entity, (ILayoutListener2)this, layoutRect.Width);
+            LayoutBase parent = LayoutBase.ejl((LayoutElement2)entity, (ILayoutListener2)this, layoutRect.Width);
             LayoutNode rect = parent.Relayout(layoutRect);
 
             // While needMargin is set, blocks are held back in order together with their entities

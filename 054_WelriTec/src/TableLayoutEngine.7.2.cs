@@ -276,7 +276,7 @@ internal partial class TableLayoutEngine : LayoutBase
             bounds.Width += cell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
             bounds.X -= cell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
         }
-        LayoutBase layouter = LayoutBase.Create(cellElement.GetEntity(), LayoutContext, (float)LayoutMetrics.GetClientWidth());
+        LayoutBase layouter = LayoutBase.ejl(cellElement.GetEntity(), LayoutContext, (float)LayoutMetrics.GetClientWidth());
         LayoutElement laidOut = layouter.Layout(bounds);
         cellElement.GetChildren()[0] = laidOut;
         GetPendingCells().Remove(cellElement.GetEntity());

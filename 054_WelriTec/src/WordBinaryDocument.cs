@@ -46,7 +46,7 @@ internal partial class WordBinaryDocument
     /// <summary>
     /// Table of fonts. (not null after Read operation)
     /// </summary>
-    private StringTable stringTable;
+    private FontRecordTable stringTable;
 
     private StringTable2 listTable;
 
@@ -202,7 +202,7 @@ internal partial class WordBinaryDocument
     /// <summary>
     /// Returns document font table.
     /// </summary>
-    internal StringTable StringTable
+    internal FontRecordTable StringTable
     {
         get
         {
@@ -835,7 +835,7 @@ internal partial class WordBinaryDocument
     /// <param name="doc">Document object.</param>
     private void ReadStringTable(Stream stream, FileInformationBlock doc)
     {
-        stringTable = new StringTable();
+        stringTable = new FontRecordTable();
 
         stream.Position = doc.FontTableOffset();
         stringTable.Load(stream, doc.FontTableLength());
@@ -942,7 +942,7 @@ internal partial class WordBinaryDocument
     /// </summary>
     private void BuildStringTable(IParentNode text)
     {
-        StringTable table = new StringTable();
+        FontRecordTable table = new FontRecordTable();
         table.SetRecordCount(text.FontNames().Count);
         int count = table.Records().Length;
 

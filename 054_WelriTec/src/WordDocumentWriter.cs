@@ -361,8 +361,8 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		Model.Navigator.SetTextEnd(lengthData);
 		Model.Navigator.AddPosition(lengthData);
 		Model.Navigator.WriteTo(Streams.due());
-		if (TrailingData() != null)
-			TrailingData().WriteTo(Streams.due());
+		if (GetDrawing() != null)
+			GetDrawing().WriteShapeOptions(Streams.due());
 		Model.Model.SetEndPosition((int)Streams.due().Position);
 	}
 

@@ -181,13 +181,9 @@ internal class ParagraphRecord : BinaryIoHelper
     /// <summary>
     /// Gets the size of the sprm.
     /// </summary>
-    internal override int ComputeSize
+    internal override int ComputeSize()
     {
-        get
-        {
-
-            return 2 + SprmList.ComputeSize;
-        }
+        return 2 + SprmList.ComputeSize();
     }
 
 	internal ushort ListOverrideId
@@ -272,19 +268,16 @@ internal class ParagraphSprmRecord : ParagraphRecord
     /// <summary>
     /// Gets the size of the record including the count byte and the padding byte.
     /// </summary>
-    internal override int ComputeSize
+    internal override int ComputeSize()
     {
-        get
-        {
-            return (IsSizeEven ? 2 : 1) + 2 + SprmList.ComputeSize;
-        }
+        return (IsSizeEven ? 2 : 1) + 2 + SprmList.ComputeSize();
     }
 
     protected bool IsSizeEven
     {
         get
         {
-            return SprmList.ComputeSize % 2 == 0;
+            return SprmList.ComputeSize() % 2 == 0;
         }
     }
 
@@ -335,17 +328,17 @@ internal class ParagraphSprmRecord : ParagraphRecord
         return offset;
     }
 
-    internal override int WriteToBytes(byte[] data, int offset)
+    internal override int CopyToBuffer(byte[] data, int offset)
     {
         int start = offset;
-        int size = ComputeSize - (IsSizeEven ? 2 : 1);
+        int size = ComputeSize() - (IsSizeEven ? 2 : 1);
 
         if (IsSizeEven)
         {
             data[offset++] = 0;
         }
 
-        byte count = (byte)(size / 2);
+        byte count = (byte)((size + 1) / 2);
         data[offset++] = count;
         BitConverter.GetBytes(StyleIdValue).CopyTo(data, offset);
         offset += 2;
@@ -355,20 +348,20 @@ internal class ParagraphSprmRecord : ParagraphRecord
 
     internal void WriteRecord(BinaryWriter writer, Stream stream)
     {
-        int size = ComputeSize - (IsSizeEven ? 2 : 1);
+        int size = ComputeSize() - (IsSizeEven ? 2 : 1);
 
         if (IsSizeEven)
         {
             writer.Write((byte)0);
         }
 
-        byte count = (byte)(size / 2);
+        byte count = (byte)((size + 1) / 2);
         writer.Write(count);
         writer.Write(StyleIdValue);
 
         if (SprmList != null)
         {
-            SprmList.__n5feceb66ffc86f38d952786c(writer, stream);
+            SprmList.Save(writer, stream);
         }
     }
 }
@@ -430,7 +423,7 @@ internal class ListLevel2 : BinaryIoHelper
 		BinaryIoHelper.WriteInt32(stream, FirstLineIndent);
 
 		stream.WriteByte((byte)(CharacterProps.eel().ComputeSize));
-		stream.WriteByte((byte)(ParagraphProps.Sprms.ComputeSize));
+		stream.WriteByte((byte)(ParagraphProps.Sprms.ComputeSize()));
 
 		BinaryIoHelper.WriteUInt16(stream, (ushort)TabPosition);
 

@@ -30,14 +30,24 @@ internal partial class ColumnBalancer
 	private LayoutBlock CurrentBlock { get; set; }
 
 	/// <summary>
-	/// The window over Document the next pass starts from (CreateLayoutArea and SplitElement make it).
+	/// The window over Document the next pass starts from (CreateLayoutArea and SplitElement make it): the rest of the
+	/// pass, LayoutBase.eic (Gaps/X.WT85.cs).
 	/// </summary>
-	private ChildWindow childArea;
+	private ChildWindow childArea
+	{
+		get { return eic as ChildWindow; }
+		set { eic = value; }
+	}
 
 	/// <summary>
-	/// The layout state of the pass (Layout, BalanceColumns, SplitElement, DispatchLayoutState ... set it; .5.3 called it state, .7.3/.11.2 layoutState).
+	/// The layout state of the pass (Layout, BalanceColumns, SplitElement, DispatchLayoutState ... set it; .5.3 called it state, .7.3/.11.2 layoutState):
+	/// LayoutBase.eib (Gaps/X.WT85.cs).
 	/// </summary>
-	private LayoutState eip;
+	private LayoutState eip
+	{
+		get { return eib; }
+		set { eib = value; }
+	}
 
 	/// <summary>
 	/// The collection this balancer lays out (Document reads it; BalanceColumns points it at the item to resume from).

@@ -52,6 +52,13 @@ namespace WelriTec.Fields
 			get { return Body.ChildObjects; }
 		}
 
+		/// <summary>
+		/// The marks where the commented text starts and ends.
+		/// </summary>
+		public CommentMark CommentMarkStart { get; set; }
+
+		public CommentMark CommentMarkEnd { get; set; }
+
 		protected override object CloneImpl()
 		{
 			Comment clone = (Comment)base.CloneImpl();

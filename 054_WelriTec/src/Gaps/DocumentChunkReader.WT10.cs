@@ -10,11 +10,11 @@ internal abstract partial class DocumentChunkReader
 	internal CellFormat3 __ne7f6c011776e8db7cd330b54()
 	{
 		PropertyCollection sprms = this.CharacterSprms();
-		SprmCollection2 group = null;
+		PropertySet2 group = null;
 		if (sprms != null)
 		{
-			group = new SprmCollection2();
-			group.Sprms = sprms;
+			group = new PropertySet2();
+			group.Buffer = sprms;
 		}
 		return new CellFormat3(group, this.__n6b86b273ff34fce19d6b804e());
 	}

@@ -47,6 +47,17 @@ namespace WelriTec.Collections
 			m_items.Clear();
 		}
 
+		/// <summary>
+		/// Adds an entry with the text of each entry here to <paramref name="target" />.
+		/// </summary>
+		internal void CopyTo(DropDownCollection target)
+		{
+			foreach (DropDownItem item in m_items)
+			{
+				target.Add(item.Text);
+			}
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return m_items.GetEnumerator();

@@ -168,6 +168,14 @@ namespace WelriTec.Formatting
 			return this[key];
 		}
 
+		/// <summary>
+		/// The value of <paramref name="key" /> as <see cref="GetAttr" /> gives it, as a number (an enum value's number).
+		/// </summary>
+		internal int GetIntValue(int key)
+		{
+			return System.Convert.ToInt32(this[key]);
+		}
+
 		// The other names the readers and writers call these accessors by (the same statements stand under both names in
 		// parallel renderings: DocumentWriter.3 ᜐ(4005)/dwz(5102) where DocumentConverter and DocumentBuilder.2 have
 		// GetPropertyValue(4005)/HasPropertyValue(5102); SectionFormat's GetAttrValue is this[key]).

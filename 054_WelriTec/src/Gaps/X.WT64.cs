@@ -187,7 +187,7 @@ internal class DiskPage
 /// bOffset points at (in words): cb, or 0 and cb', then the istd and the grpprl.
 /// </summary>
 [CLSCompliant(false)]
-internal class ParagraphPropertyPage
+internal partial class ParagraphPropertyPage
 {
 	private const int BxSize = 13;
 

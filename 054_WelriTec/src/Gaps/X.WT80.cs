@@ -170,7 +170,7 @@ internal class ContextSource
 /// fcMpr (4). fcSepx is the offset in the WordDocument stream of the section's properties (Sepx); 0xFFFFFFFF means none.
 /// </summary>
 [System.CLSCompliant(false)]
-internal class SectionDescriptor : BinaryIoHelper
+internal partial class SectionDescriptor : BinaryIoHelper
 {
 	internal const int Size = 12;
 

@@ -1,0 +1,77 @@
+// Written from its callers (WT81): the markup level a .doc custom XML node reports, and the author/date base of the tracked-change records.
+// The .doc custom XML node's level (DocumentWalker: Inline/Block/Row/Cell; the out twin DocumentBuilder.3 tests (CustomXmlContainer)1 for inline, MarkupLevel.Inline = 1).
+global using CustomXmlContainer = WelriTec.Documents.Markup.MarkupLevel;
+
+using System;
+
+/// <summary>
+/// A custom XML node as the builder's DocumentWalker sees it: the level it wraps (inline content, blocks, rows or cells).
+/// </summary>
+internal interface ChildItem
+{
+	CustomXmlContainer GetContainerType();
+}
+
+/// <summary>
+/// The base of a tracked change (EditRevision, FormatRevision2): who made it and when.
+/// </summary>
+internal class RevisionBase
+{
+	private string author;
+	private DateTime dateTime;
+
+	internal RevisionBase(string author, DateTime dateTime)
+	{
+		this.author = author;
+		this.dateTime = dateTime;
+	}
+
+	internal string Author
+	{
+		get { return author; }
+		set { author = value; }
+	}
+
+	internal DateTime DateTime
+	{
+		get { return dateTime; }
+		set { dateTime = value; }
+	}
+
+	internal string GetAuthor() { return author; }
+
+	internal DateTime GetDateTime() { return dateTime; }
+
+	// The names the docx writers and FormatRevision2.ApplyTo call them by.
+	internal string ntn() { return author; }
+
+	internal DateTime ntp() { return dateTime; }
+}
+
+namespace WelriTec.Documents
+{
+	public partial class Paragraph
+	{
+		/// <summary>
+		/// Gives the paragraph the paragraph style <paramref name="style" /> (by its name, as ApplyStyle).
+		/// </summary>
+		internal void SetStyle(WelriTec.Interface.IParagraphStyle style)
+		{
+			ApplyStyle(style.Name);
+		}
+	}
+}
+
+namespace WelriTec
+{
+	public partial class Table
+	{
+		/// <summary>
+		/// Gives the table the table style <paramref name="style" /> (by its name: TableStyle finds it again).
+		/// </summary>
+		internal void SetTableStyle(TableStyle2 style)
+		{
+			TableStyleName = style.Name;
+		}
+	}
+}
