@@ -129,8 +129,8 @@ internal partial struct ArrayConstantReader
 		int num = 28;
 		for (int num2 = 0; num2 < values.Count - 1; num2++)
 		{
-			DateTime now = LabelRenderer.FormatAxisValue((double)(int)values[num2], isDirty);
-			DateTime maxDate = LabelRenderer.FormatAxisValue((double)(int)values[num2 + 1], isDirty);
+			DateTime now = LabelRenderer.SerialToDate((double)(int)values[num2], isDirty);
+			DateTime maxDate = LabelRenderer.SerialToDate((double)(int)values[num2 + 1], isDirty);
 			if (now.AddDays((double)num) > maxDate)
 			{
 				result = ValueRange.Days;
@@ -160,7 +160,7 @@ internal partial struct ArrayConstantReader
 		case TypeCode.DateTime:
 		{
 			DateTime datetime = Convert.ToDateTime(value);
-			return LabelRenderer.FormatAxisValue(datetime, isDirty);
+			return LabelRenderer.DateToSerial(datetime, isDirty);
 		}
 		default:
 			return RenderHelpers.ParseIntOrDefault(value, missing);

@@ -1,4 +1,4 @@
-internal class BorderStyle6
+internal class BorderTableEntry
 {
     internal int Index;
     internal AddressInfo TopFormat;
@@ -61,9 +61,9 @@ internal class BorderStyle6
         }
     }
 
-    internal static BorderStyle6 ReadFrom(CellFormat7 format)
+    internal static BorderTableEntry ReadFrom(CellFormat7 format)
     {
-        BorderStyle6 style = new BorderStyle6();
+        BorderTableEntry style = new BorderTableEntry();
         style.TopFormat = AddressInfo.aawk(format, BorderEdge.Top);
         style.LeftFormat = AddressInfo.aawk(format, BorderEdge.Left);
         style.BottomFormat = AddressInfo.aawk(format, BorderEdge.Bottom);
@@ -106,7 +106,7 @@ internal class BorderStyle6
         return style;
     }
 
-    internal static bool IsEquivalent(BorderStyle6 first, BorderStyle6 second)
+    internal static bool IsEquivalent(BorderTableEntry first, BorderTableEntry second)
     {
         if (first == null)
         {

@@ -1694,33 +1694,33 @@ internal partial class CellFormat7
     switch (kind)
     {
       case 0:
-        this.Annotation2().ysb(BorderEdge.Bottom).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.Bottom).Style(CellTokenMapper.ParseKind(value));
         break;
       case 1:
-        this.Annotation2().ysb(BorderEdge.DiagonalDown).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.DiagonalDown).Style(CellTokenMapper.ParseKind(value));
         break;
       case 2:
-        this.Annotation2().ysb(BorderEdge.DiagonalUp).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.DiagonalUp).Style(CellTokenMapper.ParseKind(value));
         break;
       case 3:
-        this.Annotation2().ysb(BorderEdge.Left).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.Left).Style(CellTokenMapper.ParseKind(value));
         break;
       case 4:
-        this.Annotation2().ysb(BorderEdge.Right).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.Right).Style(CellTokenMapper.ParseKind(value));
         break;
       case 5:
-        this.Annotation2().ysb(BorderEdge.Top).Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().ysb(BorderEdge.Top).Style(CellTokenMapper.ParseKind(value));
         break;
       case 6:
-        this.Annotation2().Style = EnumTextConverter2.ParseValueType(value);
+        this.Annotation2().Style = CellTokenMapper.ParseKind(value);
         break;
       case 7:
         this.Annotation2().Outline = new BorderFormat(this.Annotation2(), BorderEdge.Outline);
-        this.Annotation2().Outline.Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Outline.Style(CellTokenMapper.ParseKind(value));
         break;
       case 8:
         this.Annotation2().Diagonal = new BorderFormat(this.Annotation2(), BorderEdge.Diagonal);
-        this.Annotation2().Diagonal.Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Diagonal.Style(CellTokenMapper.ParseKind(value));
         break;
     }
   }
@@ -1731,42 +1731,42 @@ internal partial class CellFormat7
     {
       case 0:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.Bottom).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.Bottom).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.Bottom).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.Bottom).line.Tint(tint);
         this.MarkChanged(RecordKind4.BottomBorder);
         break;
       case 1:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.DiagonalDown).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.DiagonalDown).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.DiagonalDown).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.DiagonalDown).line.Tint(tint);
         this.MarkChanged(RecordKind4.DiagonalDown);
         break;
       case 2:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.DiagonalUp).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.DiagonalUp).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.DiagonalUp).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.DiagonalUp).line.Tint(tint);
         this.MarkChanged(RecordKind4.DiagonalUp);
         break;
       case 3:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.Left).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.Left).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.Left).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.Left).line.Tint(tint);
         this.MarkChanged(RecordKind4.LeftBorder);
         break;
       case 4:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.Right).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.Right).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.Right).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.Right).line.Tint(tint);
         this.MarkChanged(RecordKind4.RightBorder);
         break;
       case 5:
         if (value != null)
-          this.Annotation2().ysb(BorderEdge.Top).Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().ysb(BorderEdge.Top).Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().ysb(BorderEdge.Top).line.SetColor(colorKind, colorValue);
         this.Annotation2().ysb(BorderEdge.Top).line.Tint(tint);
         this.MarkChanged(RecordKind4.TopBorder);
@@ -1774,7 +1774,7 @@ internal partial class CellFormat7
       case 6:
       {
         if (value != null)
-          this.Annotation2().Style = EnumTextConverter2.ParseValueType(value);
+          this.Annotation2().Style = CellTokenMapper.ParseKind(value);
         ColorValue2 color = new ColorValue2(false);
         color.SetColor(colorKind, colorValue);
         color.Tint(tint);
@@ -1786,7 +1786,7 @@ internal partial class CellFormat7
       case 7:
         this.Annotation2().Outline = new BorderFormat(this.Annotation2(), BorderEdge.Outline);
         if (value != null)
-          this.Annotation2().Outline.Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().Outline.Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().Outline.line.SetColor(colorKind, colorValue);
         this.Annotation2().Outline.line.Tint(tint);
         this.MarkChanged(RecordKind4.OutlineBorder);
@@ -1794,7 +1794,7 @@ internal partial class CellFormat7
       case 8:
         this.Annotation2().Diagonal = new BorderFormat(this.Annotation2(), BorderEdge.Diagonal);
         if (value != null)
-          this.Annotation2().Diagonal.Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().Diagonal.Style(CellTokenMapper.ParseKind(value));
         this.Annotation2().Diagonal.line.SetColor(colorKind, colorValue);
         this.Annotation2().Diagonal.line.Tint(tint);
         this.MarkChanged(RecordKind4.DiagonalBorder);

@@ -26,7 +26,7 @@ internal class CellStyleSet
 	{
 		if (style.FontName != null && style.FontName.Length > 0)
 		{
-			border.Style(EnumTextConverter2.ParseValueType(style.FontName));
+			border.Style(CellTokenMapper.ParseKind(style.FontName));
 		}
 		border.line.SetFormatting(style.Formatting);
 	}

@@ -5,7 +5,7 @@ internal class ExtendedInfoPacket : RecordBase2
         this.Code = 0x2E;
     }
 
-    internal void WriteFlags(BorderStyle6 style)
+    internal void WriteFlags(BorderTableEntry style)
     {
         int num = 0;
         if (style.HasInner)

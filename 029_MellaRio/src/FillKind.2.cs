@@ -15,5 +15,15 @@ internal enum FillKind : int
     Pattern = 5,
 
     // The texture (picture) fill under the name the drawing files use.
-    Picture = Texture
+    Picture = Texture,
+    // Auto: Automatic; the callers' numbered names const_N alias the codes of the same number
+    Auto = Automatic,
+    const_1 = 1,
+    const_2 = 2,
+    const_4 = 4,
+    // the callers' other names (gradient shapes, the inherited fill): no number of theirs reaches a file; fresh values after the others
+    Circle = 6,
+    Inherited = 7,
+    Linear = 8,
+    Rectangle = 9
 }

@@ -27,5 +27,12 @@ internal enum FormulaErrorKind : int
     ThemeColor = Theme,
     ArgbColor = Automatic,
     NamedColor = Theme,
-    Empty = None
+    Empty = None,
+    // SystemColor: ColorValue2's fifth colour kind (read like Indexed as an RGB value); System: the same kind as CellFormat7 and
+    // RecordParser4.12 give the BIFF colour indexes of 64 and up (below 64: Indexed); Scheme: a scheme (theme) colour index
+    // (ColorParser); Name: the callers' other name, no number of theirs reaches a file: a fresh value
+    SystemColor = 5,
+    System = SystemColor,
+    Scheme = Theme,
+    Name = 6
 }

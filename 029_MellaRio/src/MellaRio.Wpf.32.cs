@@ -368,7 +368,15 @@ internal enum ArrowShapeKind
 {
     Outer,
     Middle,
-    Inner
+    Inner,
+    // arrow head length ([MS-ODRAW] lineStartArrowLength/lineEndArrowLength: 0 short, 1 medium, 2 long)
+    Short = 0,
+    Medium = 1,
+    Long = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Horizontal = 3,
+    Vertical = 4,
+    Stacked = 5
 }
 
     /// <summary>
@@ -573,7 +581,15 @@ internal enum LabelMode : int
     internal enum ParseResult : int
     {
         Success = 1,
-        Failure = -1
+        Failure = -1,
+        // Failed: Failure
+        Failed = Failure,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        Completed = 2,
+        Continue = 3,
+        Empty = 4,
+        Handled = 5,
+        Process = 6
     }
 
 internal enum LookupOutcome
@@ -671,7 +687,21 @@ internal interface IPropertyHolder : IDisposable
     {
         Near = 0x00,
         Center = 0x01,
-        Far = 0x02
+        Far = 0x02,
+        // the callers' numbered names alias the placeholders of the same number
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        // Start/End: the near/far ends (EnumTextConverter2.6.DescribeMode takes Start, Center, End)
+        Start = Near,
+        End = Far,
+        // date axis base unit as CellFormatRecord2 writes it (Month 1, Year 2; Day the rest) and [MS-XLS] AxcExt duBase (0 days, 1 months, 2 years)
+        Day = 0,
+        Month = 1,
+        Year = 2,
+        Days = Day,
+        Months = Month,
+        Years = Year
     }
 
 internal interface IColorStyle
@@ -870,7 +900,26 @@ internal enum EventKind : int
     Event20,
     Event21,
     Event22,
-    Event23
+    Event23,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Detail = 24,
+    Exception = 25,
+    Info = 26,
+    Message = 27,
+    Note = 28,
+    Range = 29,
+    RowBasic = 30,
+    RowEmpty = 31,
+    RowFromSource = 32,
+    StyleFromName = 33,
+    StyleRanged = 34,
+    StyleSimple = 35,
+    ValueFromSource = 36,
+    ValueIndexed = 37,
+    ValueMessage = 38,
+    ValueRange = 39,
+    ValueSimple = 40,
+    Warning = 41
 }
 
 /// <summary>
@@ -1112,13 +1161,26 @@ internal enum SegmentKind : byte
     Sqrt = Segment14,
     sqrt = Segment14,
     Tangent = Segment15,
-    Value = Segment16
+    Value = Segment16,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Arc = 17,
+    Bezier = 18,
+    Close = 19,
+    Line = 20,
+    Start = 21
 }
 
 internal enum ChangeState : int
 {
     Unchanged = 0x00,
-    Changed = 0x01
+    Changed = 0x01,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Biff12 = 2,
+    Biff8 = 3,
+    Legacy = 4,
+    Pending = 5,
+    xgx = 6,
+    xp = 7
 }
 
 internal interface IStreamSource
@@ -1153,7 +1215,22 @@ internal enum Alignment6 : int
     Low = 1,
     NextToAxis = 2,
     None = 3,
-    Hidden = 3
+    Hidden = 3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 4,
+    AxisCategory = 5,
+    Both = 6,
+    Bottom = 7,
+    Logarithmic = 8,
+    Opposite = 9,
+    Top = 10,
+    // NextTo: the tick-label position NextToAxis
+    NextTo = NextToAxis
 }
 
 internal enum ErrorCode3

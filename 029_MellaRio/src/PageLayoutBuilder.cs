@@ -65,15 +65,15 @@ internal class PageLayoutBuilder
         this.workbook = workbook;
         sheets = workbook.Sheets();
         scale = new double[] { 1d, 1d };
-        standardWidth = workbook.Sheets().StandardWidth();
+        standardWidth = workbook.Sheets().rii();
         cache = new Hashtable();
-        defaultFormat = workbook.Sheets().DefaultFormat();
+        defaultFormat = workbook.Sheets().rhx();
         for (int i = 0; i < sheets.Count; i++)
         {
-            sheets.GetSheet(i).Subtotals2().Reset();
+            sheets.GetSheet(i).Subtotals2().ResetAll();
         }
         headerSize = new SizeF(0f, 0f);
-        headerOffset = -(workbook.Sheets().GetRowHeaderSize() + workbook.Sheets().GetColumnHeaderSize() + 2);
+        headerOffset = -(workbook.Sheets().rig() + workbook.Sheets().rif() + 2);
         Pages = new ArrayList();
         RenderedPages = new ArrayList();
     }
@@ -91,7 +91,7 @@ internal class PageLayoutBuilder
         {
             for (int i = 0; i < shapes.Count; i++)
             {
-                DrawingObject shape = shapes.ItemAt(i);
+                DrawingObject shape = shapes[i];
                 if (shape.IsNestedShape() || shape.Mode() == ShapeKind.Comment)
                     continue;
 
@@ -121,10 +121,10 @@ internal class PageLayoutBuilder
             DrawingObject child = (DrawingObject)group.GetChildren()[i];
             CellLayout layout = new CellLayout(child, i, null);
 
-            layout.Height(baseHeight + child.get_Context().GetAnchor().GetOffsetY() * scaleX / 4000d);
-            layout.Width(baseWidth + child.get_Context().GetAnchor().GetOffsetX() * scaleY / 4000d);
-            layout.Left(child.get_Context().GetAnchor().GetExtentX() * scaleX / 4000d);
-            layout.Top(child.get_Context().GetAnchor().GetExtentY() * scaleY / 4000d);
+            layout.Height(baseHeight + child.get_Context().Anchor().Index() * scaleX / 4000d);
+            layout.Width(baseWidth + child.get_Context().Anchor().Level() * scaleY / 4000d);
+            layout.Left(child.get_Context().Anchor().Span() * scaleX / 4000d);
+            layout.Top(child.get_Context().Anchor().Count() * scaleY / 4000d);
             parent.Items.Add(layout);
 
             if (child.Mode() == ShapeKind.Group)
@@ -140,10 +140,10 @@ internal class PageLayoutBuilder
     /// </summary>
     private void DetermineUsedRange(Worksheet2 worksheet)
     {
-        firstColumnBreak = ColorConverter2.FindFirstColumn(worksheet, mergedRanges);
-        switch (worksheet.Document().PendingState())
+        firstColumnBreak = ColorConverter2.GetExtraColumnCount(worksheet, mergedRanges);
+        switch (worksheet.Document().PendingState)
         {
-            case ChangeState.Extended:
+            case ChangeState.Pending:
                 lastRowBreak = FindLastRow(true, 0, 0, 1048575, MaxColumnIndex);
                 break;
             default:
@@ -159,7 +159,7 @@ internal class PageLayoutBuilder
         if (!sheet.ActiveCell().TrimLeadingRows())
             firstRowBreak = 0;
         else
-            firstRowBreak = ColorConverter2.FindFirstRow(sheet, mergedRanges);
+            firstRowBreak = ColorConverter2.GetExtraRowCount(sheet, mergedRanges);
 
         // 跳过开头隐藏的行
         for (int row = firstRowBreak; row <= lastRowBreak; row++)
@@ -209,7 +209,7 @@ internal class PageLayoutBuilder
         titleRowStart = -1;
         titleRowEnd = -1;
         PageSetup2 pageSetup = sheet.ActiveCell();
-        if (sheet.PrintMode() == ErrorKind.Chart)
+        if (sheet.PrintMode() == BoundSheetType.Chart)
         {
             pageSetup = sheet.Children().GetItem(0).GetPageSetup();
         }
@@ -238,7 +238,7 @@ internal class PageLayoutBuilder
                 {
                     Cell cell = track.GetEvent(j);
                     if (cell.IsRecord())
-                        cell.Mode((byte)2);
+                        cell.SetMode((byte)2);
                 }
             }
         }
@@ -253,7 +253,7 @@ internal class PageLayoutBuilder
         }
         mergedRanges.Sort();
 
-        ColorConverter2.GetPrintableSize(worksheet, out printableWidth, out printableHeight,
+        ColorConverter2.GetPrintableArea(worksheet, out printableWidth, out printableHeight,
             pageWidth, pageHeight);
         headerMargin = pageSetup.HeaderMargin();
         footerMargin = pageSetup.FooterMargin();
@@ -265,7 +265,7 @@ internal class PageLayoutBuilder
         lastRowBreak = -1;
         firstColumnBreak = -1;
         lastColumnBreak = -1;
-        string printArea = pageSetup.PrintArea();
+        string printArea = pageSetup.PrintArea;
 
         DetermineUsedRange(worksheet);
 
@@ -273,8 +273,8 @@ internal class PageLayoutBuilder
         {
             // 不分页时整个已使用区域作为一页
             RangeBounds area = default(RangeBounds);
-            area.FirstX = cells.NonEmptyCount();
-            area.FirstY = cells.LastUsedIndex();
+            area.FirstX = cells.NonEmptyCount;
+            area.FirstY = cells.LastUsedIndex;
             area.LastX = cells.GetOffset(0);
             area.LastY = cells.ResolveWidth((short)0);
             printAreas = new ArrayList();
@@ -297,7 +297,7 @@ internal class PageLayoutBuilder
         }
 
         if (printArea != null && printArea != "")
-            printAreas = ColorConverter2.ParsePrintAreas(printArea, worksheet);
+            printAreas = ColorConverter2.ParseRanges(printArea, worksheet);
     }
 
     /// <summary>
@@ -310,7 +310,7 @@ internal class PageLayoutBuilder
 
         CellFormat7 format = cell.GetRecord2();
         if (cell.ValueKind() == ValueKind8.Blank)
-            return format != null && ColorConverter2.HasDifferentStyle(format, defaultFormat);
+            return format != null && ColorConverter2.HasVisibleStyle(format, defaultFormat);
 
         if (format == null)
             return true;
@@ -377,7 +377,7 @@ internal class PageLayoutBuilder
                 }
 
                 CellFormat7 format = cell.GetRecord2();
-                if (format != null && ColorConverter2.HasDifferentStyle(format, defaultFormat))
+                if (format != null && ColorConverter2.HasVisibleStyle(format, defaultFormat))
                 {
                     lastUsed = cell.Row();
                     break;
@@ -487,7 +487,7 @@ internal class PageLayoutBuilder
 
         for (int row = firstRow; row <= lastRow; row++)
         {
-            Track track = sheetCells.Cells().GetTrack(row);
+            Track track = sheetCells.Cells()[row];
             for (int j = 0; j < track.Count(); j++)
             {
                 Cell cell = track.GetEvent(j);
@@ -511,7 +511,7 @@ internal class PageLayoutBuilder
                 else
                 {
                     CellFormat7 cellFormat = cell.GetRecord2();
-                    if (cellFormat != null && ColorConverter2.HasDifferentStyle(cellFormat, defaultFormat))
+                    if (cellFormat != null && ColorConverter2.HasVisibleStyle(cellFormat, defaultFormat))
                         return true;
                 }
 
@@ -522,7 +522,7 @@ internal class PageLayoutBuilder
                     CellFormat7 format = leftCell.GetRecord2();
                     if (!format.IsShrunk())
                     {
-                        double textWidth = ColorConverter2.MeasureText(leftCell.FormatDecimals(0, false),
+                        double textWidth = ColorConverter2.MeasureRotatedText(leftCell.FormatDecimals(0, false),
                             format.Rules(), 1d, format.Rotation());
                         int width = 0;
                         for (int column = leftCell.Column(); column < firstColumn; column++)
@@ -539,7 +539,7 @@ internal class PageLayoutBuilder
                     CellFormat7 format = rightCell.GetRecord2();
                     if (!format.IsShrunk())
                     {
-                        double textWidth = ColorConverter2.MeasureText(rightCell.FormatDecimals(0, false),
+                        double textWidth = ColorConverter2.MeasureRotatedText(rightCell.FormatDecimals(0, false),
                             format.Rules(), 1d, format.Rotation());
                         int width = 0;
                         for (int column = rightCell.Column(); column > lastColumn; column--)
@@ -562,15 +562,15 @@ internal class PageLayoutBuilder
         int currentRow = -1;
         int mergeLimit = -1;
 
-        for (int i = cells.CellCount() - 1; i >= 0; i--)
+        for (int i = cells.CellCount - 1; i >= 0; i--)
         {
             Cell cell = cells.ColumnAt(i);
 
-            if (cell.IsProtected() && sheet.Context().Notifier() != null && mergeLimit == -1)
+            if (cell.IsProtected && sheet.Context().Notifier() != null && mergeLimit == -1)
             {
                 CellRange6 merged = sheet.Context().Notifier().GetIntersection(cells, cell.Row(), cell.Column());
                 if (merged != null)
-                    mergeLimit = merged.FirstRow();
+                    mergeLimit = merged.FirstRow;
             }
 
             bool sameRow = currentRow == cell.Row();
@@ -592,7 +592,7 @@ internal class PageLayoutBuilder
             CellFormat7 format = cell.GetRecord2();
             if (cell.ValueKind() == ValueKind8.Blank)
             {
-                if (format == null || !ColorConverter2.HasDifferentStyle(format, defaultFormat))
+                if (format == null || !ColorConverter2.HasVisibleStyle(format, defaultFormat))
                     continue;
                 currentRow = cell.Row();
                 if (lastColumnBreak < cell.Column())
@@ -619,7 +619,7 @@ internal class PageLayoutBuilder
                         FontInfo2 font = segment.Token;
                         if (string.IsNullOrEmpty(text) || font == null)
                             continue;
-                        textWidth += ColorConverter2.MeasureText(text, font, 1d, format.Rotation());
+                        textWidth += ColorConverter2.MeasureRotatedText(text, font, 1d, format.Rotation());
                     }
                 }
                 else
@@ -628,9 +628,9 @@ internal class PageLayoutBuilder
                     FontInfo2 font = defaultFormat.Rules();
                     if (format != null && format.ExistingRules() != null)
                         font = format.ExistingRules();
-                    textWidth = ColorConverter2.MeasureText(text, font, 1d, format.Rotation());
+                    textWidth = ColorConverter2.MeasureRotatedText(text, font, 1d, format.Rotation());
                 }
-                lastColumn = ColorConverter2.GetLastCoveredColumn(cells, cell.Column(), textWidth, false);
+                lastColumn = ColorConverter2.FindLastFittingColumn(cells, cell.Column(), textWidth, false);
             }
 
             if (lastColumnBreak < lastColumn)
@@ -674,7 +674,7 @@ internal class PageLayoutBuilder
         for (int i = 0; i < workbook.Sheets().Count; i++)
         {
             Worksheet2 worksheet = workbook.Sheets().GetSheet(i);
-            if (worksheet.PrintMode() != ErrorKind.Worksheet)
+            if (worksheet.PrintMode() != BoundSheetType.Worksheet)
                 continue;
             if (worksheet.Workbook().Count == 0)
                 continue;
@@ -698,7 +698,7 @@ internal class PageLayoutBuilder
                 if (sheetName[0] == '\'')
                     sheetName = sheetName.Substring(1, sheetName.Length - 2);
 
-                Worksheet2 target = workbook.Sheets().GetSheetByName(sheetName);
+                Worksheet2 target = workbook.Sheets().FindSheet(sheetName);
                 if (target == null)
                     continue;
 
@@ -719,7 +719,7 @@ internal class PageLayoutBuilder
     public void Configure(Worksheet2 worksheet, ConverterSetting setting)
     {
         settings = setting;
-        defaultFormat = workbook.PageLayout();
+        defaultFormat = workbook.PageLayout;
         BuildSheetPages(worksheet.Count());
     }
     #endregion
@@ -751,9 +751,9 @@ internal class PageLayoutBuilder
         Rectangle bounds = new Rectangle(firstColumn, firstRow, lastColumn - firstColumn + 1,
             lastRow - firstRow + 1);
 
-        if (sheet.ActiveCell().PrintHeadings())
+        if (sheet.ActiveCell().PrintHeadings)
         {
-            SizeF headings = ColorConverter2.MeasureHeadings(lastRow, workbook.PageLayout().Rules(),
+            SizeF headings = ColorConverter2.MeasureNumber(lastRow, workbook.PageLayout.Rules(),
                 new double[] { 1d, 1d });
             printableWidth -= headings.Width;
             printableHeight -= headings.Height;
@@ -761,7 +761,7 @@ internal class PageLayoutBuilder
 
         if (!settings.IsRegionClip)
         {
-            scale = ColorConverter2.ComputeScale(sheet, printableWidth, printableHeight,
+            scale = ColorConverter2.GetPrintScale(sheet, printableWidth, printableHeight,
                 firstColumn, lastColumn, firstRow, lastRow,
                 titleRowStart, titleRowEnd, titleColumnStart, titleColumnEnd);
         }
@@ -872,7 +872,7 @@ internal class PageLayoutBuilder
             return;
         }
 
-        if (pageSetup.Order() == VisibilityState2.OverThenDown)
+        if (pageSetup.Order == VisibilityState2.OverThenDown)
         {
             for (int rowIndex = 1; rowIndex < rowBreaks.Count; rowIndex++)
             {
@@ -958,7 +958,7 @@ internal class PageLayoutBuilder
             return;
 
         sheetIndex = index;
-        if (worksheet.PrintMode() == ErrorKind.Chart)
+        if (worksheet.PrintMode() == BoundSheetType.Chart)
         {
             AddChartSheetPage(worksheet);
             return;
@@ -1313,13 +1313,13 @@ internal class PageLayoutBuilder
             titleHeight *= scale[1];
         }
 
-        if (pageSetup.IsPercentScale() || pageSetup.FitToPagesTall() == 0)
+        if (pageSetup.IsPercentScale || pageSetup.FitToPagesTall == 0)
         {
             // 手动分页符
             ArrayList manualBreaks = new ArrayList();
             for (int i = 0; i < sheet.Calculator().Count; i++)
             {
-                ColorAdjustment pageBreak = sheet.Calculator().GetBreak(i);
+                ColorAdjustment pageBreak = sheet.Calculator()[i];
                 int span = pageBreak.Maximum - pageBreak.Offset;
                 if (pageBreak.Offset == 0 && span == 0)
                     span = 1;
@@ -1441,15 +1441,15 @@ internal class PageLayoutBuilder
             titleWidth *= scale[0];
         }
 
-        if (pageSetup.IsPercentScale() || pageSetup.FitToPagesWide() == 0)
+        if (pageSetup.IsPercentScale || pageSetup.FitToPagesWide == 0)
         {
             double columnWidth = 0d;
             int manualBreak = 0;
             for (int column = bounds.X; column < bounds.X + bounds.Width && column <= lastColumnBreak; column++)
             {
                 if (manualBreak < sheet.Styles2().Count &&
-                    sheet.Styles2().GetBreak(manualBreak).GetColumn() == column &&
-                    pageSetup.IsPercentScale())
+                    sheet.Styles2()[manualBreak].GetColumn() == column &&
+                    pageSetup.IsPercentScale)
                 {
                     breaks.Add(column);
                     used = titleWidth;
@@ -1469,8 +1469,8 @@ internal class PageLayoutBuilder
             }
         }
 
-        int pagesWide = pageSetup.FitToPagesWide();
-        if (pageSetup.IsPercentScale() || pagesWide == 0)
+        int pagesWide = pageSetup.FitToPagesWide;
+        if (pageSetup.IsPercentScale || pagesWide == 0)
         {
             breaks.Sort();
             return;

@@ -11,4 +11,15 @@ internal enum PenStyleKind
     Kind5 = 5,
     Kind6 = 6,
     Kind7 = 7,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Dash = 8,
+    DashDot = 9,
+    DashDotDot = 10,
+    Dot = 11,
+    LongDash = 12,
+    LongDashDot = 13,
+    None = 14,
+    RoundDot = 15,
+    Solid = 16,
+    SquareDot = 17
 }

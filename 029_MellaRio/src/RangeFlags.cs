@@ -11,5 +11,19 @@ internal enum RangeFlags
 	Top = 5,
 	Right = 6,
 	TopLeft = 7,
-	TopRight = 8
+	TopRight = 8,
+	// the callers' numbered names alias the placeholders of the same number
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2,
+	Value3 = 3,
+	Value4 = 4,
+	Value5 = 5,
+	Value6 = 6,
+	Value7 = 7,
+	Value8 = 8,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	All = 9,
+	Center = 10,
+	Outer = 11
 }

@@ -11,5 +11,14 @@ internal enum ShapeKind4 : int
     Kind5 = 5,
     Kind6 = 6,
     Kind7 = 7,
-    Kind8 = 8
+    Kind8 = 8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 9,
+    BottomLeft = 10,
+    BottomRight = 11,
+    Center = 12,
+    Left = 13,
+    ObjectBoundingBox = 14,
+    Right = 15,
+    TopLeft = 16
 }

@@ -13,6 +13,23 @@ internal enum ContentKind
 	Step8=0x8,
 	Step9=0x9,
 	Step10=0xa,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	Attributes = 11,
+	Document = 12,
+	Drawing = 13,
+	ExtensionList = 14,
+	LegacyDrawing = 15,
+	Markup = 16,
+	None = 17,
+	Package = 18,
+	Picture = 19,
+	Portable = 20,
+	Prefix = 21,
+	RefreshError = 22,
+	RootAttributes = 23,
+	Text = 24,
+	TrailingXml = 25,
+	Xml = 26
 }
 
 /// <summary>

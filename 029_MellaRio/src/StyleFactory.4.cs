@@ -291,7 +291,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 CreateTextCellStyle(WorkbookContext A_0, ImageLayer A_1)
 	{
 		CellFormat7 obj = new CellFormat7(A_0);
-		obj.SetCustomValue(SecondColumn, EnumTextConverter2.FormatValueType(A_1), FormulaErrorKind.double_1, Color.Black.ToArgb(), 0.0);
+		obj.SetCustomValue(SecondColumn, CellTokenMapper.KindToString(A_1), FormulaErrorKind.double_1, Color.Black.ToArgb(), 0.0);
 		return obj;
 	}
 

@@ -60,7 +60,7 @@ internal class StyleTableBuilder
 
     internal void AddDefaultBorders()
     {
-        BorderStyle6 border = new BorderStyle6();
+        BorderTableEntry border = new BorderTableEntry();
         border.RightFormat = new AddressInfo();
         border.TopFormat = new AddressInfo();
         border.LeftFormat = new AddressInfo();
@@ -183,11 +183,11 @@ internal class StyleTableBuilder
             return 0;
         }
 
-        BorderStyle6 border = BorderStyle6.ReadFrom(format);
+        BorderTableEntry border = BorderTableEntry.ReadFrom(format);
         for (int i = 0; i < this.Borders.Count; i++)
         {
-            BorderStyle6 existing = (BorderStyle6)this.Borders[i];
-            if (BorderStyle6.IsEquivalent(border, existing))
+            BorderTableEntry existing = (BorderTableEntry)this.Borders[i];
+            if (BorderTableEntry.IsEquivalent(border, existing))
             {
                 return (short)existing.Index;
             }

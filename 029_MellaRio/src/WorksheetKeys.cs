@@ -511,7 +511,17 @@ internal enum AlignmentMode
 {
     Left,
     Center,
-    Right
+    Right,
+    // arrow head length and width ([MS-ODRAW] line end arrow length: 0 short, 1 medium, 2 long; width: 0 narrow, 1 medium, 2 wide)
+    Short = 0,
+    Medium = 1,
+    Long = 2,
+    Narrow = 0,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 3,
+    Middle = 4,
+    RightTop = 5,
+    Top = 6
 }
 
 internal enum CellArea
@@ -1406,7 +1416,20 @@ internal enum DataValidationType
     Date,
     Time,
     TextLength,
-    Custom
+    Custom,
+    // pivot field grouping (the callers' group-by names), on the codes SheetRecordWriter.24 tests (1 seconds, 2 minutes, 3 hours,
+    // 4 days, 5 months, 6 quarters, 7 years) and [MS-XLS] SXRng iByType (0 numeric range)
+    Range = 0,
+    RangeOfValues = Range,
+    Number = Range,
+    Numbers = Range,
+    Seconds = 1,
+    Minutes = 2,
+    Hours = 3,
+    Days = 4,
+    Months = 5,
+    Quarters = 6,
+    Years = 7
 }
 
 internal interface INamedRecord

@@ -384,7 +384,15 @@ internal enum BorderStyle5
     Style21,
     Style22,
     Style23,
-    Style24
+    Style24,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 25,
+    Fifth = 26,
+    First = 27,
+    Fourth = 28,
+    None = 29,
+    Second = 30,
+    Third = 31
 }
 
 internal enum LinkMode
@@ -855,7 +863,18 @@ internal enum PrintScale
     Scale6,
     Scale7,
     Scale8,
-    Scale9
+    Scale9,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AutoLight = 10,
+    AutoMedium = 11,
+    Contrast = 12,
+    DarkerLight = 13,
+    DarkerMedium = 14,
+    LighterLight = 15,
+    LighterMedium = 16,
+    None = 17,
+    Original = 18,
+    WindowText = 19
 }
 
 internal enum ZoomLevel2

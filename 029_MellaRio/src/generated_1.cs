@@ -702,7 +702,22 @@ internal enum Precision2
 {
     Level0,
     Level1,
-    Level2
+    Level2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value1 = Level1,
+    Value2 = Level2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 3,
+    Automatic = 4,
+    Category = 5,
+    Custom = 6,
+    Default = 7,
+    Double = 8,
+    High = 9,
+    Low = 10,
+    None = 11,
+    Single = 12,
+    Time = 13
 }
 
 internal enum ColorTheme

@@ -351,7 +351,7 @@ internal class TextStyle2
 		{
 			result.Formatting.SetColor(FormulaErrorKind.Indexed, 64);
 		}
-		result.FontName = EnumTextConverter2.FormatValueType(format.Annotation2().GetBorder(edge).Style());
+		result.FontName = CellTokenMapper.KindToString(format.Annotation2().GetBorder(edge).Style());
 		result.FontInfo = format.Annotation2().GetBorder(edge).Style();
 		return result;
 	}
@@ -364,7 +364,7 @@ internal class TextStyle2
 		{
 			result.Formatting.SetColor(FormulaErrorKind.Indexed, 64);
 		}
-		result.FontName = EnumTextConverter2.FormatValueType(border.Style());
+		result.FontName = CellTokenMapper.KindToString(border.Style());
 		result.FontInfo = border.Style();
 		return result;
 	}

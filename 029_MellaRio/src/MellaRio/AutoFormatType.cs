@@ -21,6 +21,27 @@ namespace MellaRio
         List3,
         Effect3D1,
         Effect3D2,
-        None
+        None,
+        // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+        FontBackground = 17,
+        FontBold = 18,
+        FontColor = 19,
+        FontDiacritic = 20,
+        FontFullSize = 21,
+        FontItalic = 22,
+        FontName = 23,
+        FontShading = 24,
+        FontSize = 25,
+        GridAround = 26,
+        GridBottom = 27,
+        GridDiagNegative = 28,
+        GridDiagPositive = 29,
+        GridHorizontal = 30,
+        GridInside = 31,
+        GridLeft = 32,
+        GridRight = 33,
+        GridTop = 34,
+        GridVertical = 35,
+        Interior = 36
     }
 }

@@ -50,5 +50,9 @@ namespace MellaRio.Core.Converter.Exporting.EMF
 
         // whether the sheets' rows are fitted to their cells again before the pages are laid out
         internal bool IsCellAutoFit { get; set; }
+
+        // which pages are kept: every page (Default, 0), pages with text or a drawn style (IgnoreBlank), pages with
+        // text only (IgnoreStyle); otherwise a page is kept when a shape overlaps it (the page layout builder's filter)
+        internal PrintingPageType PrintingPage { get; set; }
     }
 }
