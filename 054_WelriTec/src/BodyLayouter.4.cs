@@ -57,7 +57,7 @@ internal partial class BodyLayouter : LayoutBase
 				foreach (object textBoxItem in (item as ShapeObject2).TextBoxes())
 				{
 					(textBoxItem as ParagraphBase).SetOwner((item as ShapeObject2).OwnerBase);
-					return LayoutBase.CreateLayouter(textBoxItem as DocumentItem, ActualDocumentType, (float)PageMetrics.GetColumnWidth());
+					return LayoutBase.ejl(textBoxItem as LayoutElement2, eix, (float)PageMetrics.hvg());
 				}
 			}
 			AnchoredShape anchoredShape = item as AnchoredShape;
@@ -140,7 +140,7 @@ internal partial class BodyLayouter : LayoutBase
 					{
 						return null;
 					}
-					return LayoutBase.CreateLayouter(item, ActualDocumentType, (float)PageMetrics.GetColumnHeight());
+					return LayoutBase.ejl((LayoutElement2)item, eix, (float)PageMetrics.hvi());
 				}
 				if (textRange.OwnerParagraph == null)
 				{
@@ -153,16 +153,16 @@ internal partial class BodyLayouter : LayoutBase
 			}
 			if (item is ShapeObject2 || item is FloatingShape || item is GroupedShapeObject || item is AnchoredShape)
 			{
-				return LayoutBase.CreateLayouter(item, ActualDocumentType, (float)PageMetrics.GetColumnWidth(), GetRootWidth());
+				return LayoutBase.ejl((LayoutElement2)item, eix, (float)PageMetrics.hvg(), ejk());
 			}
 			TextBox textBox = item as TextBox;
 			if (textBox != null && textBox.Format.ShapeTypeId != 202 && textBox.ShapeInfo != null)
 			{
 				textBox.ShapeInfo.SetOwner(textBox.Owner);
 				textBox.ShapeInfo.HostObject(textBox);
-				return LayoutBase.CreateLayouter((DocumentItem)textBox.ShapeInfo, ActualDocumentType, (float)PageMetrics.GetColumnWidth(), GetRootWidth());
+				return LayoutBase.ejl((LayoutElement2)textBox.ShapeInfo, eix, (float)PageMetrics.hvg(), ejk());
 			}
-			return LayoutBase.CreateLayouter(item, ActualDocumentType, (float)PageMetrics.GetColumnHeight());
+			return LayoutBase.ejl((LayoutElement2)item, eix, (float)PageMetrics.hvi());
 		}
 	}
 

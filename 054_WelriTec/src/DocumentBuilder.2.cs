@@ -39,7 +39,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.StartDocument()
     {
-        ParagraphFormatHelper.UpdateStyles(document.Styles, false);
+        ParagraphFormatUpdater.ApplyToParagraphStyles(document.Styles, false);
     }
 
     void IDocumentWriter.EndDocument(bool completed)
@@ -264,7 +264,7 @@ internal class DocumentBuilder : IDocumentWriter
         ApplyParagraphStyle(paragraph, format);
         ApplyListFormat(paragraph, format);
         paragraph.BreakCharacterFormat.ImportFormat(breakFormat);
-        ParagraphFormatHelper.Normalize(paragraph.Format);
+        ParagraphFormatUpdater.ApplyLayoutDefaults(paragraph.Format);
         Exit();
         if (current.Owner is WelriTec.Fields.Comment)
         {
@@ -1305,7 +1305,7 @@ internal class DocumentBuilder : IDocumentWriter
             revision.GetOldFormat().Remove(5100);
         }
 
-        ParagraphFormatHelper.Normalize(row.RowFormat);
+        ParagraphFormatUpdater.ApplyRowAlignment(row.RowFormat);
         ClearMergedCells(row);
         row.UpdateCellWidths();
         Exit();

@@ -78,7 +78,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
 
         Section section = FindOwnerSection(s);
         if (section != null && section.Columns.Count > 1) {
-            SectionLayouter columnState = (object)eja() as SectionLayouter;
+            SectionLayouter columnState = (object)LayoutContext as SectionLayouter;
             if (columnState != null && columnState.ItemIndex > 0) {
                 int columnCount = columnState.ItemIndex;
                 float columnOffset = 0f;

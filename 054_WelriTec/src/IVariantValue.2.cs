@@ -7,7 +7,7 @@ using Spire.CompoundFile.Doc.Native;
 /// <summary>
 /// VarType gives the variant kind of Value; Name and Id identify it.
 /// </summary>
-internal interface IVariantValue
+internal partial interface IVariantValue
 {
     object Value();
 

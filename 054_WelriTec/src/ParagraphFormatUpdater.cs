@@ -59,7 +59,7 @@ internal class ParagraphFormatUpdater
     {
         // A missing source attribute leaves the format unchanged, so running this twice is
         // harmless.
-        object value = paragraphFormat.ebg(sourceKey);
+        object value = paragraphFormat.GetPropertyValue(sourceKey);
         int key;
         if (value != null)
         {
@@ -76,7 +76,7 @@ internal class ParagraphFormatUpdater
         HorizontalAlignment alignment;
         if (paragraphFormat.HasKey(1610))
         {
-            value = paragraphFormat.ebg(1610);
+            value = paragraphFormat.GetPropertyValue(1610);
         }
         else
         {
@@ -131,7 +131,7 @@ internal class ParagraphFormatUpdater
 
     internal static void ApplyRowAlignment(RowFormat format)
     {
-        object value = format.ebg(5101);
+        object value = format.GetPropertyValue(5101);
         if (value == null)
         {
             return;
@@ -139,7 +139,7 @@ internal class ParagraphFormatUpdater
 
         // An explicit row alignment takes precedence; the logical key 5101 is removed in both
         // cases.
-        if (format.ebg(4010) == null)
+        if (format.GetDirectValue(4010) == null)
         {
             if (format.Bidi)
             {
@@ -171,7 +171,7 @@ internal class ParagraphFormatUpdater
         {
             if (isBidiResolved) return isBidi;
             // The cast assumes 1560 always yields a boolean.
-            isBidi = (bool)paragraphFormat.ebh(1560);
+            isBidi = (bool)paragraphFormat.GetPropertyValue(1560);
             isBidiResolved = true;
             return isBidi;
         }

@@ -323,11 +323,11 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		}
 		if (footnote.CustomMarkerIsSymbol)
 		{
-			Target().Apply(footnote.SymbolFontName);
+			Target().AddFont(footnote.SymbolFontName);
 			FrameHeader symbol = new FrameHeader();
-			symbol.Flags = footnote.SymbolCode;
-			symbol.Identifier = (short)GetPieces().IndexOf(footnote.SymbolFontName);
-			Target().Apply(symbol);
+			symbol.Flags = (byte)footnote.SymbolCode;
+			symbol.Identifier = (short)GetPieces().GetNameIndex(footnote.SymbolFontName);
+			Target().SetSymbol(symbol);
 			WriteChunk(WordChunkType.Symbol);
 			return;
 		}

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Spire.CompoundFile.Doc;
 
 namespace WelriTec
 {
@@ -7,207 +10,252 @@ namespace WelriTec
 	/// </summary>
 	public class BuiltinDocumentProperties
 	{
-		private string m_title = string.Empty;
-		private string m_subject = string.Empty;
-		private string m_author = string.Empty;
-		private string m_keywords = string.Empty;
-		private string m_comments = string.Empty;
-		private string m_template = string.Empty;
-		private string m_lastAuthor = string.Empty;
-		private string m_revisionNumber = string.Empty;
-		private string m_applicationName = string.Empty;
-		private string m_company = string.Empty;
-		private string m_manager = string.Empty;
-		private string m_category = string.Empty;
-		private DateTime m_createDate;
-		private DateTime m_lastPrinted;
-		private DateTime m_lastSaveDate;
-		private TimeSpan m_totalEditingTime;
-		private int m_pageCount;
-		private int m_wordCount;
-		private int m_charCount;
-		private int m_charCountWithSpace;
-		private int m_linesCount;
-		private int m_paragraphCount;
-		private int m_bytesCount;
-		private int m_docSecurity;
-		private string m_thumbnail;
-		private int m_hiddenCount;
-		private int m_noteCount;
-		private int m_slideCount;
+		// The summary information (by PIDSI id) and document summary information properties (by PIDDSI id; Category,
+		// Manager and Company by their BuiltInProperty number, as the .doc property reader files them), in id order:
+		// the property-set readers fill them and the .doc writer saves them.
+		private readonly SortedDictionary<int, DocumentProperty> m_summaryHash = new SortedDictionary<int, DocumentProperty>();
+		private readonly SortedDictionary<int, DocumentProperty> m_documentHash = new SortedDictionary<int, DocumentProperty>();
 
 		public BuiltinDocumentProperties()
 		{
 		}
 
+		internal SortedDictionary<int, DocumentProperty> SummaryHash
+		{
+			get { return m_summaryHash; }
+		}
+
+		internal SortedDictionary<int, DocumentProperty> DocumentHash
+		{
+			get { return m_documentHash; }
+		}
+
+		private static int GetKey(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			if (id < BuiltInProperty.Category || id == BuiltInProperty.Category || id == BuiltInProperty.Manager || id == BuiltInProperty.Company)
+			{
+				return (int)id;
+			}
+			return (int)id - 998;
+		}
+
+		private static object GetValue(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			DocumentProperty property;
+			return hash.TryGetValue(GetKey(hash, id), out property) ? property.Value : null;
+		}
+
+		private static string GetText(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			object value = GetValue(hash, id);
+			return value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : string.Empty;
+		}
+
+		private static int GetInt(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			object value = GetValue(hash, id);
+			return value != null ? Convert.ToInt32(value, CultureInfo.InvariantCulture) : 0;
+		}
+
+		private static DateTime GetDate(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			object value = GetValue(hash, id);
+			return value is DateTime ? (DateTime)value : default(DateTime);
+		}
+
+		private static TimeSpan GetTimeSpan(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		{
+			object value = GetValue(hash, id);
+			return value is TimeSpan ? (TimeSpan)value : default(TimeSpan);
+		}
+
+		// Gives the property its value (a new property when there is none); a null value removes it.
+		private static void SetValue(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id, object value)
+		{
+			int key = GetKey(hash, id);
+			DocumentProperty property;
+			if (value == null)
+			{
+				hash.Remove(key);
+			}
+			else if (hash.TryGetValue(key, out property))
+			{
+				property.Value = value;
+			}
+			else
+			{
+				hash.Add(key, new DocumentProperty(id, value));
+			}
+		}
+
 		public string Title
 		{
-			get { return m_title; }
-			set { m_title = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Title); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Title, value ?? string.Empty); }
 		}
 
 		public string Subject
 		{
-			get { return m_subject; }
-			set { m_subject = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Subject); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Subject, value ?? string.Empty); }
 		}
 
 		public string Author
 		{
-			get { return m_author; }
-			set { m_author = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Author); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Author, value ?? string.Empty); }
 		}
 
 		public string Keywords
 		{
-			get { return m_keywords; }
-			set { m_keywords = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Keywords); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Keywords, value ?? string.Empty); }
 		}
 
 		public string Comments
 		{
-			get { return m_comments; }
-			set { m_comments = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Comments); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Comments, value ?? string.Empty); }
 		}
 
 		public string Template
 		{
-			get { return m_template; }
-			set { m_template = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.Template); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Template, value ?? string.Empty); }
 		}
 
 		public string LastAuthor
 		{
-			get { return m_lastAuthor; }
-			set { m_lastAuthor = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.LastAuthor); }
+			set { SetValue(m_summaryHash, BuiltInProperty.LastAuthor, value ?? string.Empty); }
 		}
 
 		public string RevisionNumber
 		{
-			get { return m_revisionNumber; }
-			set { m_revisionNumber = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.RevisionNumber); }
+			set { SetValue(m_summaryHash, BuiltInProperty.RevisionNumber, value ?? string.Empty); }
 		}
 
 		public string ApplicationName
 		{
-			get { return m_applicationName; }
-			set { m_applicationName = value ?? string.Empty; }
+			get { return GetText(m_summaryHash, BuiltInProperty.ApplicationName); }
+			set { SetValue(m_summaryHash, BuiltInProperty.ApplicationName, value ?? string.Empty); }
 		}
 
 		public string Company
 		{
-			get { return m_company; }
-			set { m_company = value ?? string.Empty; }
+			get { return GetText(m_documentHash, BuiltInProperty.Company); }
+			set { SetValue(m_documentHash, BuiltInProperty.Company, value ?? string.Empty); }
 		}
 
 		public string Manager
 		{
-			get { return m_manager; }
-			set { m_manager = value ?? string.Empty; }
+			get { return GetText(m_documentHash, BuiltInProperty.Manager); }
+			set { SetValue(m_documentHash, BuiltInProperty.Manager, value ?? string.Empty); }
 		}
 
 		public string Category
 		{
-			get { return m_category; }
-			set { m_category = value ?? string.Empty; }
+			get { return GetText(m_documentHash, BuiltInProperty.Category); }
+			set { SetValue(m_documentHash, BuiltInProperty.Category, value ?? string.Empty); }
 		}
 
 		public DateTime CreateDate
 		{
-			get { return m_createDate; }
-			set { m_createDate = value; }
+			get { return GetDate(m_summaryHash, BuiltInProperty.CreationDate); }
+			set { SetValue(m_summaryHash, BuiltInProperty.CreationDate, value); }
 		}
 
 		public DateTime LastPrinted
 		{
-			get { return m_lastPrinted; }
-			set { m_lastPrinted = value; }
+			get { return GetDate(m_summaryHash, BuiltInProperty.LastPrinted); }
+			set { SetValue(m_summaryHash, BuiltInProperty.LastPrinted, value); }
 		}
 
 		public DateTime LastSaveDate
 		{
-			get { return m_lastSaveDate; }
-			set { m_lastSaveDate = value; }
+			get { return GetDate(m_summaryHash, BuiltInProperty.LastSaveDate); }
+			set { SetValue(m_summaryHash, BuiltInProperty.LastSaveDate, value); }
 		}
 
 		public TimeSpan TotalEditingTime
 		{
-			get { return m_totalEditingTime; }
-			set { m_totalEditingTime = value; }
+			get { return GetTimeSpan(m_summaryHash, BuiltInProperty.EditTime); }
+			set { SetValue(m_summaryHash, BuiltInProperty.EditTime, value); }
 		}
 
 		public int PageCount
 		{
-			get { return m_pageCount; }
-			set { m_pageCount = value; }
+			get { return GetInt(m_summaryHash, BuiltInProperty.PageCount); }
+			set { SetValue(m_summaryHash, BuiltInProperty.PageCount, value); }
 		}
 
 		public int WordCount
 		{
-			get { return m_wordCount; }
-			set { m_wordCount = value; }
+			get { return GetInt(m_summaryHash, BuiltInProperty.WordCount); }
+			set { SetValue(m_summaryHash, BuiltInProperty.WordCount, value); }
 		}
 
 		public int CharCount
 		{
-			get { return m_charCount; }
-			set { m_charCount = value; }
+			get { return GetInt(m_summaryHash, BuiltInProperty.CharCount); }
+			set { SetValue(m_summaryHash, BuiltInProperty.CharCount, value); }
 		}
 
 		public int CharCountWithSpace
 		{
-			get { return m_charCountWithSpace; }
-			set { m_charCountWithSpace = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.CharactersWithSpaces); }
+			set { SetValue(m_documentHash, BuiltInProperty.CharactersWithSpaces, value); }
 		}
 
 		public int LinesCount
 		{
-			get { return m_linesCount; }
-			set { m_linesCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.LineCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.LineCount, value); }
 		}
 
 		public int ParagraphCount
 		{
-			get { return m_paragraphCount; }
-			set { m_paragraphCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.ParagraphCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.ParagraphCount, value); }
 		}
 
 		public int BytesCount
 		{
-			get { return m_bytesCount; }
-			set { m_bytesCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.ByteCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.ByteCount, value); }
 		}
 
 		public int DocSecurity
 		{
-			get { return m_docSecurity; }
-			set { m_docSecurity = value; }
+			get { return GetInt(m_summaryHash, BuiltInProperty.Security); }
+			set { SetValue(m_summaryHash, BuiltInProperty.Security, value); }
 		}
 
 		// The thumbnail (PIDSI_THUMBNAIL) as the property set stores it, or null.
 		internal string Thumbnail
 		{
-			get { return m_thumbnail; }
-			set { m_thumbnail = value; }
+			get { return GetValue(m_summaryHash, BuiltInProperty.Thumbnail) as string; }
+			set { SetValue(m_summaryHash, BuiltInProperty.Thumbnail, value); }
 		}
 
 		// The presentation counts of the document summary information (PIDDSI_HIDDENCOUNT, PIDDSI_NOTECOUNT, PIDDSI_SLIDECOUNT).
 		internal int HiddenCount
 		{
-			get { return m_hiddenCount; }
-			set { m_hiddenCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.HiddenCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.HiddenCount, value); }
 		}
 
 		internal int NoteCount
 		{
-			get { return m_noteCount; }
-			set { m_noteCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.NoteCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.NoteCount, value); }
 		}
 
 		internal int SlideCount
 		{
-			get { return m_slideCount; }
-			set { m_slideCount = value; }
+			get { return GetInt(m_documentHash, BuiltInProperty.SlideCount); }
+			set { SetValue(m_documentHash, BuiltInProperty.SlideCount, value); }
 		}
 	}
 }

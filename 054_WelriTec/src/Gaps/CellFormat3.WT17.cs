@@ -1,4 +1,4 @@
-// Written from its caller (ListStyleWriter, a list level's LVL character properties): the owner style sheet and the font indexes
+// Written from its callers (ListStyleWriter, a list level's LVL character properties; WordDocumentWriter, a footnote's symbol mark): the owner style sheet and the font indexes
 // sprmCRgFtc0 (19023, FontIndex) and sprmCRgFtc1 (19024, the far-east font, FillIndex here).
 using Spire.CompoundFile.Doc;
 
@@ -22,5 +22,20 @@ internal partial class CellFormat3
 	internal void SetFarEastFontIndex(ushort index)
 	{
 		FillIndex = index;
+	}
+
+	// Puts the font in the owner's font table when it is not there yet (a symbol's font, as DocumentExporter.4.2 WriteSymbol does).
+	internal void AddFont(string fontName)
+	{
+		if (FontTable().GetNameIndex(fontName) == -1)
+		{
+			FontTable().AddName(fontName);
+		}
+	}
+
+	// sprmCSymbol (0x6A09): the symbol's font index and character.
+	internal void SetSymbol(FrameHeader symbol)
+	{
+		Entries.SetValue(27145, symbol.ToBytes());
 	}
 }

@@ -36,6 +36,53 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// A built-in property of the summary or document summary information, by its id.
+		/// </summary>
+		internal DocumentProperty(Spire.CompoundFile.Doc.BuiltInProperty id, object value)
+			: this((string)null, value)
+		{
+			PropertyId = id;
+		}
+
+		/// <summary>
+		/// The id of a built-in property; 0 for a custom one.
+		/// </summary>
+		internal Spire.CompoundFile.Doc.BuiltInProperty PropertyId { get; private set; }
+
+		/// <summary>
+		/// The name the property is stored under in its property set (a custom property's name; null for a built-in one).
+		/// </summary>
+		internal string InternalName
+		{
+			get { return m_name; }
+		}
+
+		/// <summary>
+		/// Gives a property-set entry this property's id, value and variant type: a built-in property keeps its own
+		/// PIDSI/PIDDSI id, a custom one takes <paramref name="id" />.
+		/// </summary>
+		internal void FillValue(IVariantValue value, int id)
+		{
+			int propertyId = (int)PropertyId;
+			if (propertyId == 0)
+			{
+				propertyId = id;
+			}
+			else if (propertyId >= (int)Spire.CompoundFile.Doc.BuiltInProperty.Category)
+			{
+				propertyId -= 998;
+			}
+			Spire.CompoundFile.Doc.PropertyType type = PropertyType;
+			if (type == Spire.CompoundFile.Doc.PropertyType.Empty)
+			{
+				type = m_value is System.TimeSpan ? Spire.CompoundFile.Doc.PropertyType.DateTime : GetCorrespondTypeByValue(m_value);
+			}
+			value.SetId(propertyId);
+			value.SetValue(m_value);
+			value.SetVarType((System.Runtime.InteropServices.VarEnum)type);
+		}
+
+		/// <summary>
 		/// The variant type the value is written as; Empty when it was not given.
 		/// </summary>
 		internal Spire.CompoundFile.Doc.PropertyType PropertyType { get; set; }

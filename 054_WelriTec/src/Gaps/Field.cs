@@ -74,6 +74,11 @@ namespace WelriTec.Fields
 			set { m_isLocked = value; }
 		}
 
+		/// <summary>
+		/// The field's result is out of date and is to be updated (the file's dirty flag).
+		/// </summary>
+		public bool IsDirty { get; set; }
+
 		public FieldMark Separator
 		{
 			get { return m_separator; }
