@@ -43,7 +43,7 @@ internal class BondYieldFunction : NewtonRootSolver
 
 	public override double Value(double yield)
 	{
-		return price - (double)FinancialFunctions.ikt(settlement, maturity, issue, firstCoupon, rate, yield, redemption, frequency, basis);
+		return price - (double)FinancialFunctions.OddFirstCouponPrice(settlement, maturity, issue, firstCoupon, rate, yield, redemption, frequency, basis);
 	}
 
 	internal object SolveYield(double guess)

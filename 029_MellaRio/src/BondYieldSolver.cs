@@ -34,7 +34,7 @@ internal class BondYieldSolver : NewtonRootSolver
 
     public override double Value(double x)
     {
-        return (double)FinancialFunctions.ikt(this.settlement, this.maturity, this.rate, x, this.period, this.frequency, this.basis) - this.targetPrice;
+        return (double)FinancialFunctions.BondPrice(this.settlement, this.maturity, this.rate, x, this.period, this.frequency, this.basis) - this.targetPrice;
     }
 
     internal object Solve(double guess)

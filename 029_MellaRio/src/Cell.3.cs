@@ -366,7 +366,7 @@ internal partial class Cell
 			string text = (string)this.Value;
 			if (text != null)
 			{
-				if (LookupTables.ErrorCodes == null)
+				if (LookupTables.LookupTable101 == null)
 				{
 					Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
 					dictionary.Add("", 0);
@@ -376,10 +376,10 @@ internal partial class Cell
 					dictionary.Add("", 4);
 					dictionary.Add("", 5);
 					dictionary.Add("", 6);
-					LookupTables.ErrorCodes = dictionary;
+					LookupTables.LookupTable101 = dictionary;
 				}
 				int index;
-				if (LookupTables.ErrorCodes.TryGetValue(text, out index))
+				if (LookupTables.LookupTable101.TryGetValue(text, out index))
 				{
 					switch (index)
 					{

@@ -11,5 +11,11 @@ internal enum CellFlags2 : byte
     Flag2 = 2,
     Flag4 = 4,
     Flag8 = 8,
-    Flag16 = 0x10
+    Flag16 = 0x10,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 17,
+    Evaluated = 18,
+    Left = 19,
+    Right = 20,
+    Top = 21
 }

@@ -20,5 +20,16 @@ internal enum CellType2
     Numeric,
     Bool = Boolean,
     Text = String,
-    Empty = Blank
+    Empty = Blank,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Absolute = 1010,
+    Array = 1011,
+    Cell = 1012,
+    Const = 1013,
+    Date = 1014,
+    Missing = 1015,
+    Named = 1016,
+    None = 1017,
+    Reference = 1018,
+    Relative = 1019
 }

@@ -80,8 +80,8 @@ internal partial class CellWriter : PacketBase
         str1 = (string) format.Text;
         if (str1.Length > 0 && str1[0] == '#')
         {
-          if (LookupTables.ayza == null)
-            LookupTables.ayza = new Dictionary<string, int>(7)
+          if (LookupTables.LookupTable009 == null)
+            LookupTables.LookupTable009 = new Dictionary<string, int>(7)
             {
               {
                 RecordTableEnumerator.b("", stringKey),
@@ -112,7 +112,7 @@ internal partial class CellWriter : PacketBase
                 6
               }
             };
-          if (LookupTables.ayza.TryGetValue(str1, out index))
+          if (LookupTables.LookupTable009.TryGetValue(str1, out index))
           {
             switch (index)
             {

@@ -129,7 +129,7 @@ internal partial class ChartTextAreaWriter
 
         if (text[0] == '=')
         {
-            text = UtilityMethods.baju(text);
+            text = UtilityMethods.RemoveEqualSign(text);
         }
 
         writer.WriteStartElement("", "");

@@ -227,7 +227,7 @@ internal partial class ChartXmlWriter
         }
         if (formula[0] == '=')
         {
-            formula = UtilityMethods.baju(formula);
+            formula = UtilityMethods.RemoveEqualSign(formula);
         }
         if (serie.StrRefFormula != null)
         {

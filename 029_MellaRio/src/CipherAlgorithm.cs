@@ -8,4 +8,6 @@ internal enum CipherAlgorithm
     Algorithm2 = 2,
     Algorithm3 = 3,
     ForceInt32 = 2147483647,
+    // RC4 under its algorithm identifier ([MS-OFFCRYPTO] AlgID 0x00006801)
+    Rc4 = 0x6801
 }

@@ -70,7 +70,7 @@ internal class ColumnWidthCalculator
 		{
 			text = RecordTableEnumerator.b("", key);
 		}
-		if (LookupTables.bady == null)
+		if (LookupTables.LookupTable243 == null)
 		{
 			Dictionary<string, int> localeTable = new Dictionary<string, int>(8);
 			localeTable.Add(RecordTableEnumerator.b("", key), 0);
@@ -81,10 +81,10 @@ internal class ColumnWidthCalculator
 			localeTable.Add(RecordTableEnumerator.b("", key), 5);
 			localeTable.Add(RecordTableEnumerator.b("", key), 6);
 			localeTable.Add(RecordTableEnumerator.b("", key), 7);
-			LookupTables.bady = localeTable;
+			LookupTables.LookupTable243 = localeTable;
 		}
 		int index;
-		if (!LookupTables.bady.TryGetValue(text, out index))
+		if (!LookupTables.LookupTable243.TryGetValue(text, out index))
 		{
 			return def;
 		}
@@ -120,7 +120,7 @@ internal class ColumnWidthCalculator
 		{
 			text = RecordTableEnumerator.b("", key);
 		}
-		if (LookupTables.badz == null)
+		if (LookupTables.LookupTable244 == null)
 		{
 			Dictionary<string, int> localeTable = new Dictionary<string, int>(8);
 			localeTable.Add(RecordTableEnumerator.b("", key), 0);
@@ -131,10 +131,10 @@ internal class ColumnWidthCalculator
 			localeTable.Add(RecordTableEnumerator.b("", key), 5);
 			localeTable.Add(RecordTableEnumerator.b("", key), 6);
 			localeTable.Add(RecordTableEnumerator.b("", key), 7);
-			LookupTables.badz = localeTable;
+			LookupTables.LookupTable244 = localeTable;
 		}
 		int index;
-		if (!LookupTables.badz.TryGetValue(text, out index))
+		if (!LookupTables.LookupTable244.TryGetValue(text, out index))
 		{
 			return def;
 		}

@@ -128,7 +128,7 @@ internal class ContentTypeCatalog
         {
             return -1;
         }
-        if (LookupTables.RecordIndexMap == null)
+        if (LookupTables.LookupTable110 == null)
         {
             Dictionary<string, int> map = new Dictionary<string, int>(17);
             map.Add("", 0);
@@ -148,10 +148,10 @@ internal class ContentTypeCatalog
             map.Add("", 14);
             map.Add("", 15);
             map.Add("", 16);
-            LookupTables.RecordIndexMap = map;
+            LookupTables.LookupTable110 = map;
         }
         int index;
-        if (!LookupTables.RecordIndexMap.TryGetValue(name, out index))
+        if (!LookupTables.LookupTable110.TryGetValue(name, out index))
         {
             return -1;
         }

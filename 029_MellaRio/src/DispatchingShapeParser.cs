@@ -46,7 +46,7 @@ internal class DispatchingShapeParser : ShapeParser
 
         var readerCopy = ReadNodeAsStream(reader);
         readerCopy.Position = 0;
-        reader = UtilityMethods.baju(readerCopy);
+        reader = UtilityMethods.CreateReader(readerCopy);
 
         reader.MoveToAttribute("Name");
         var name = reader.Value;
@@ -79,7 +79,7 @@ internal class DispatchingShapeParser : ShapeParser
         UtilityMethods.baju(isPresent);
         shape = shapeParser.ParseShapeType(reader, shape.ParentShapes);
         readerCopy.Position = 0;
-        reader = UtilityMethods.baju(readerCopy);
+        reader = UtilityMethods.CreateReader(readerCopy);
         return shapeParser.ParseShape(reader, shape, relationsContainer, dvplacePath);
     }
 

@@ -69,7 +69,7 @@ internal class EncryptionInfo2
         this.flags = BinaryIo.atql(stream, buffer);
         if (this.version == 262148)
         {
-            XmlReader xmlReader = UtilityMethods.baju(stream);
+            XmlReader xmlReader = UtilityMethods.CreateReader(stream);
             xmlReader.Read();
             this.encryptionHeader = new EncryptionHeader();
             this.encryptionHeader.wxc(xmlReader);
@@ -96,7 +96,7 @@ internal class EncryptionInfo2
         if (this.version == 262148)
         {
             MemoryStream memoryStream = new MemoryStream();
-            XmlWriter xw = UtilityMethods.baju(memoryStream, Encoding.UTF8);
+            XmlWriter xw = UtilityMethods.CreateWriter(memoryStream, Encoding.UTF8);
             xw.WriteStartDocument();
             xw.WriteStartElement("Signature", "Signature");
             xw.WriteAttributeString("5", "5", null, "5");

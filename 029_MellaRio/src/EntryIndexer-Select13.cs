@@ -393,15 +393,15 @@ internal partial class EntryIndexer : IDisposable
 
         BinaryPart table = Sheet.DataTable();
         IPropertyHolder holder = Output.DataTableView();
-        holder.SetLocked(table.IsLocked());
+        holder.SetLocked(table.IsLocked);
         WriteStyleProperties((ViewNode)table, holder.Layout());
-        holder.SetSideKind(Formatter.ToSideKind(table.Mode()));
+        holder.SetSideKind(Formatter.ToSideKind(table.Mode));
         holder.Layout().SetFixed(table.GetIsFixedCore());
         holder.Layout().SetHorizontalAuto(table.GetIsHorizontalAuto());
         holder.Layout().SetVerticalAuto(table.GetIsVerticalAuto());
         // Without rendering, a distributed table whose position is not locked, under a fixed
         // auto-sized overlay, is forced to horizontal auto after the copied value.
-        if (!CanRender && table.Mode() == AlignmentKind.Distributed && !holder.Layout().IsPositionLocked()
+        if (!CanRender && table.Mode == AlignmentKind.Distributed && !holder.Layout().IsPositionLocked()
             && Sheet.OverlayNode().GetIsFixedCore() && Sheet.OverlayNode().GetIsAutoSized())
         {
             holder.Layout().SetHorizontalAuto(true);

@@ -18,7 +18,7 @@ internal partial class EntryIndexer : System.IDisposable
         Reset();
         rank = 0;
         orders = new System.Collections.ArrayList();
-        chartEnumerator = Sheet.GetCharts().GetEnumerator();
+        chartEnumerator = Sheet.ChartGroups().GetEnumerator();
         try
         {
             while (chartEnumerator.MoveNext())

@@ -62,7 +62,7 @@ internal partial class EntryIndexer : IDisposable
             }
             else if (CanRender)
             {
-                if ((Sheet.GetSheets().Count == 1 || ShapeCollection2.IsTextBased(Sheet.GetKind()))
+                if ((Sheet.GetSheets().Count == 1 || ShapeCollection2.IsTextBased(Sheet.Kind()))
                     && Sheet.GetSheets().GetSheet(0).GetTitle() != null)
                 {
                     string title = ResolveCellText(Sheet.GetSheets().GetSheet(0));
@@ -153,7 +153,7 @@ internal partial class EntryIndexer : IDisposable
         catch
         {
             TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(name, style, false);
-            font = new Font(fontInfo.FontName(), (float)size, measurer.Style());
+            font = new Font(fontInfo.FontName(), (float)size, measurer.Style);
         }
         return font;
     }

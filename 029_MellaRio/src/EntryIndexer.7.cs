@@ -315,7 +315,7 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteGroupStyle(ThemedPanel panel, ISessionHost session)
     {
-        WriteTextRun((ShapeColorFormat)panel, session.Context());
+        WriteTextRun((ShapeColorFormat)panel, session.Context);
         WriteBorder(panel.GetSurface(), session.Border());
     }
 

@@ -41,11 +41,11 @@ internal partial class EntryIndexer : IDisposable
 
     private bool CanExport(SheetContext sheet)
     {
-        if (sheet.Drawing().GetHeightPixels() == 0)
+        if (sheet.StyledCell.GetHeightPixels() == 0)
         {
             return false;
         }
-        if (sheet.Drawing().GetWidthPixels() == 0)
+        if (sheet.StyledCell.GetWidthPixels() == 0)
         {
             return false;
         }
@@ -65,7 +65,7 @@ internal partial class EntryIndexer : IDisposable
     {
         this.InitializeRenderer(sheet);
         int mode = EmfExportFactory.ExportModeFlag;
-        Canvas canvas = EmfExportFactory.CreateExport(mode, this.Output.PageSize().Width, this.Output.PageSize().Height, format, this.ConverterSettings, stream, (IObjectReference)this.Output);
+        Canvas canvas = EmfExportFactory.CreateExport(mode, this.Output.GetImageSize().Width, this.Output.GetImageSize().Height, format, this.ConverterSettings, stream, (IObjectReference)this.Output);
         return canvas;
     }
 
@@ -208,7 +208,7 @@ internal partial class EntryIndexer : IDisposable
         }
         IRecordReader output = this.InitializeRenderer(sheet);
         int mode = EmfExportFactory.AltExportModeFlag;
-        EmfPageConverter converter = (EmfPageConverter)EmfExportFactory.CreateExport(mode, Output.PageSize().Width, Output.PageSize().Height, ImageFormat.Bmp, null, null, (IObjectReference)output);
+        EmfPageConverter converter = (EmfPageConverter)EmfExportFactory.CreateExport(mode, Output.GetImageSize().Width, Output.GetImageSize().Height, ImageFormat.Bmp, null, null, (IObjectReference)output);
         return converter.GetTransform();
     }
 
@@ -270,7 +270,7 @@ internal partial class EntryIndexer : IDisposable
         {
             this.CanRender = this.RenderSettings.IsPending;
         }
-        else if (sheet.Mode() != ContentMode.Visible)
+        else if (sheet.ContentMode != ContentMode.Visible)
         {
             this.CanRender = false;
         }
@@ -284,17 +284,17 @@ internal partial class EntryIndexer : IDisposable
         {
             sheet.Prepare();
         }
-        Font font = this.CreateFont(sheet.DefaultStyle().Font());
+        Font font = this.CreateFont(sheet.RootNode().GetDisplay());
         Color color = Color.Empty;
-        if (!sheet.DefaultStyle().Font().ColorState.IsAuto() && !sheet.DefaultStyle().Font().GetColor().IsEmpty)
+        if (!sheet.RootNode().GetDisplay().formatData.IsSystem() && !sheet.RootNode().GetDisplay().GetColor().IsEmpty)
         {
-            if (sheet.DefaultStyle().Font().GetColor().A != 0)
+            if (sheet.RootNode().GetDisplay().GetColor().A != 0)
             {
-                color = sheet.DefaultStyle().Font().GetColor();
+                color = sheet.RootNode().GetDisplay().GetColor();
             }
             else
             {
-                Color fontColor = sheet.DefaultStyle().Font().GetColor();
+                Color fontColor = sheet.RootNode().GetDisplay().GetColor();
                 color = Color.FromArgb(fontColor.ToArgb() | -16777216);
             }
         }
@@ -344,9 +344,9 @@ internal partial class EntryIndexer : IDisposable
         {
             if (this.Sheet.TitleSource() != null)
             {
-                if (this.Sheet.Title().Text() != null)
+                if (this.Sheet.Title().Text != null)
                 {
-                    if (this.Sheet.Title().Text() != "")
+                    if (this.Sheet.Title().Text != "")
                     {
                         this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
                     }
@@ -372,7 +372,7 @@ internal partial class EntryIndexer : IDisposable
         }
         else if (this.Sheet.TitleSource() != null)
         {
-            if (!this.Sheet.Title().IsCustom() || (this.Sheet.Title().Text() != null && this.Sheet.Title().Text() != ""))
+            if (!this.Sheet.Title().IsCustom() || (this.Sheet.Title().Text != null && this.Sheet.Title().Text != ""))
             {
                 this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
             }
@@ -417,7 +417,7 @@ internal partial class EntryIndexer : IDisposable
 
     private void RenderChildren()
     {
-        foreach (DrawingObject item in this.Sheet.Objects())
+        foreach (DrawingObject item in this.Sheet.Shapes)
         {
             if (item.Mode() != ShapeKind.Chart)
             {

@@ -58,4 +58,14 @@ internal enum ErrorValue2
     Spill = 1000,
     Circular = 1001,
     Unknown = 1002,
+    // ErrorToken's and the evaluators' other names of the same errors (#DIV/0!, #NAME?, #REF!)
+    DivByZero = Value0,
+    InvalidName = Value3,
+    InvalidReference = Value6,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ErrorNull = 1003,
+    ErrorNullIntersection = 1004,
+    ErrorSingleValue = 1005,
+    InvalidArgument = 1006,
+    NullRef = 1007
 }

@@ -231,7 +231,7 @@ internal partial class FormatDetector
 				return FileFormat2.Unknown;
 			}
 			string key = extension.ToLower();
-			if (LookupTables.baay == null)
+			if (LookupTables.LookupTable229 == null)
 			{
 				Dictionary<string, int> table = new Dictionary<string, int>(12);
 				table.Add(RecordTableEnumerator.b("", 6), 0);
@@ -246,10 +246,10 @@ internal partial class FormatDetector
 				table.Add(RecordTableEnumerator.b("", 6), 9);
 				table.Add(RecordTableEnumerator.b("", 6), 10);
 				table.Add(RecordTableEnumerator.b("", 6), 11);
-				LookupTables.baay = table;
+				LookupTables.LookupTable229 = table;
 			}
 			int index;
-			if (!LookupTables.baay.TryGetValue(key, out index))
+			if (!LookupTables.LookupTable229.TryGetValue(key, out index))
 			{
 				return FileFormat2.Unknown;
 			}
@@ -522,7 +522,7 @@ internal partial class FormatDetector
 				if (extension != null)
 				{
 					string key = extension.ToLower();
-					if (LookupTables.baba == null)
+					if (LookupTables.LookupTable230 == null)
 					{
 						Dictionary<string, int> table = new Dictionary<string, int>(8);
 						table.Add(RecordTableEnumerator.b("", 19), 0);
@@ -533,10 +533,10 @@ internal partial class FormatDetector
 						table.Add(RecordTableEnumerator.b("", 19), 5);
 						table.Add(RecordTableEnumerator.b("", 19), 6);
 						table.Add(RecordTableEnumerator.b("", 19), 7);
-						LookupTables.baba = table;
+						LookupTables.LookupTable230 = table;
 					}
 					int index;
-					if (LookupTables.baba.TryGetValue(key, out index))
+					if (LookupTables.LookupTable230.TryGetValue(key, out index))
 					{
 						switch (index)
 						{

@@ -10,5 +10,10 @@ internal enum FormatKind
 	Value4,
 	Value5,
 	Value6,
-	Value7
+	Value7,
+	// the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+	Column = 8,
+	Data = 9,
+	Page = 10,
+	Row = 11
 }

@@ -263,6 +263,6 @@ partial class FormulaEvaluator3
 			return ErrorValue2.Number;
 		if (guess <= -1)
 			return ErrorValue2.Value;
-		return FinancialFunctions.ikp(rate, second, third, fourth, type, guess);
+		return FinancialFunctions.Rate(rate, second, third, fourth, type, guess);
 	}
 }

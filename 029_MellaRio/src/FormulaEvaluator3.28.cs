@@ -163,7 +163,7 @@ internal partial class FormulaEvaluator3
 			{
 				if ((values[0] != 0.0) || (values[1] != 0.0))
 				{
-					return FinancialFunctions.ikw(values[0], values[1], values[2], values[3], values[4]);
+					return FinancialFunctions.PeriodCount(values[0], values[1], values[2], values[3], values[4]);
 				}
 				else
 				{

@@ -114,7 +114,7 @@ internal partial class FormulaEvaluator3
             case 0:
                 return FinancialFunctions.OddLastPeriodPrice(args[0], AsDate(args[1]), AsDate(args[2]), args[3], args[4], args[5], args.Length > 6 ? (int)args[6] : 0);
             case 1:
-                return FinancialFunctions.ikt(args[0], AsDate(args[1]), AsDate(args[2]), args[3], args[4], args[5], args.Length > 6 ? (int)args[6] : 0);
+                return FinancialFunctions.LinearAmortization(args[0], AsDate(args[1]), AsDate(args[2]), args[3], args[4], args[5], args.Length > 6 ? (int)args[6] : 0);
             case 2:
                 return EngineeringFunctions.BesselI(args[0], (int)args[1]);
             case 3:
@@ -160,17 +160,17 @@ internal partial class FormulaEvaluator3
             case 13:
                 return DistributionMath.amgv(args[0], args[1], (int)args[2]);
             case 14:
-                return FinancialFunctions.iks(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.CouponDaysBeforeSettlement(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 15:
-                return FinancialFunctions.iku(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.CouponDays(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 16:
-                return FinancialFunctions.ikw(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.CouponDaysToNextCoupon(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 17:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.GetNextCouponDate(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 18:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.CouponCount(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 19:
-                return FinancialFunctions.ikp(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
+                return FinancialFunctions.GetPreviousCouponDate(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 20:
                 if (args[0] <= 0d || args[1] <= 0d || args[2] <= 0d)
                 {
@@ -180,9 +180,9 @@ internal partial class FormulaEvaluator3
                 {
                     return ErrorValue2.Num;
                 }
-                return FinancialFunctions.ikv(args[0], args[1], args[2], args[3], args[4], args[5]);
+                return FinancialFunctions.CumulativeInterest(args[0], args[1], args[2], args[3], args[4], args[5]);
             case 21:
-                return FinancialFunctions.ikt(args[0], args[1], args[2], args[3], args[4], args[5]);
+                return FinancialFunctions.CumulativePrincipal(args[0], args[1], args[2], args[3], args[4], args[5]);
             case 22:
                 return DistributionMath.amgv((int)args[0], args[1], args[2]);
             case 23:
@@ -194,17 +194,17 @@ internal partial class FormulaEvaluator3
                 }
                 return EngineeringFunctions.IsNonZero(args[0]);
             case 25:
-                return FinancialFunctions.ikp(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
+                return FinancialFunctions.DiscountRate(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
             case 26:
-                return FinancialFunctions.ikv(args[0], args[1]);
+                return FinancialFunctions.DollarDecimal(args[0], args[1]);
             case 27:
-                return FinancialFunctions.ikt(args[0], args[1]);
+                return FinancialFunctions.DollarFraction(args[0], args[1]);
             case 28:
                 return FinancialFunctions.OddFirstYield(AsDate(args[0]), AsDate(args[1]), args[2], args[3], (int)args[4], args.Length > 5 ? (int)args[5] : 0);
             case 29:
                 return MathFunctions2.GammaFunction(args[0]);
             case 30:
-                return FinancialFunctions.ikv(args[0], (int)args[1]);
+                return FinancialFunctions.EffectiveRate(args[0], (int)args[1]);
             case 31:
                 if (args.Length > 1)
                 {
@@ -240,9 +240,9 @@ internal partial class FormulaEvaluator3
             case 39:
                 return DistributionMath.HypergeometricProbability(args[0], args[1], args[2], args[3]);
             case 40:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
+                return FinancialFunctions.InterestRate(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
             case 41:
-                return FinancialFunctions.ikt(args[0], args[1], args[2], args[3]);
+                return FinancialFunctions.StraightLineInterest(args[0], args[1], args[2], args[3]);
             case 42:
                 if (args[0] < 0d || (args.Length >= 2 && args[1] < 0d))
                 {
@@ -262,7 +262,7 @@ internal partial class FormulaEvaluator3
             case 46:
                 return DistributionMath.BetaBinomialTerms(args[0], args[1], args[2]);
             case 47:
-                return FinancialFunctions.ikt(args[0], (int)args[1]);
+                return FinancialFunctions.NominalRate(args[0], (int)args[1]);
             case 48:
                 if (args.Length > 1)
                 {
@@ -280,21 +280,21 @@ internal partial class FormulaEvaluator3
             case 51:
                 return MathFunctions2.ReflectedGamma(args[0]);
             case 52:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), AsDate(args[3]), args[4], args[5], (int)args[6], (int)args[7], args.Length > 8 ? (int)args[8] : 0);
+                return FinancialFunctions.OddFirstCouponPrice(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), AsDate(args[3]), args[4], args[5], (int)args[6], (int)args[7], args.Length > 8 ? (int)args[8] : 0);
             case 53:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), AsDate(args[3]), args[4], args[5], (int)args[6], (int)args[7], args.Length > 8 ? (int)args[8] : 0);
+                return FinancialFunctions.OddFirstCouponYield(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), AsDate(args[3]), args[4], args[5], (int)args[6], (int)args[7], args.Length > 8 ? (int)args[8] : 0);
             case 54:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], (int)args[5], (int)args[6], args.Length > 7 ? (int)args[7] : 0);
+                return FinancialFunctions.OddLastCouponPrice(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], (int)args[5], (int)args[6], args.Length > 7 ? (int)args[7] : 0);
             case 55:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], (int)args[5], (int)args[6], args.Length > 7 ? (int)args[7] : 0);
+                return FinancialFunctions.OddLastCouponYield(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], (int)args[5], (int)args[6], args.Length > 7 ? (int)args[7] : 0);
             case 56:
                 return DistributionMath.CompareAndCompute(args[0], args[1]);
             case 57:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), args[2], args[3], (int)args[4], (int)args[5], args.Length > 6 ? (int)args[6] : 0);
+                return FinancialFunctions.BondPrice(AsDate(args[0]), AsDate(args[1]), args[2], args[3], (int)args[4], (int)args[5], args.Length > 6 ? (int)args[6] : 0);
             case 58:
-                return FinancialFunctions.iku(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
+                return FinancialFunctions.DiscountSecurityPrice(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
             case 59:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], args.Length > 5 ? (int)args[5] : 0);
+                return FinancialFunctions.PriceAtMaturity(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], args.Length > 5 ? (int)args[5] : 0);
             case 60:
                 return (int)(args[0] / args[1]);
             case 61:
@@ -307,7 +307,7 @@ internal partial class FormulaEvaluator3
                 }
                 return (double)random.Next((int)args[0], (int)args[1]);
             case 63:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
+                return FinancialFunctions.AmountReceived(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
             case 64:
                 int number = (int)args[0];
                 int form = 0;
@@ -329,19 +329,19 @@ internal partial class FormulaEvaluator3
             case 66:
                 return DistributionMath.StandardizeValue(args[0], args[1], args[2]);
             case 67:
-                return FinancialFunctions.ikp(AsDate(args[0]), AsDate(args[1]), args[2]);
+                return FinancialFunctions.TreasuryBillEquivalentYield(AsDate(args[0]), AsDate(args[1]), args[2]);
             case 68:
-                return FinancialFunctions.ikv(AsDate(args[0]), AsDate(args[1]), args[2]);
+                return FinancialFunctions.TreasuryBillPrice(AsDate(args[0]), AsDate(args[1]), args[2]);
             case 69:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), args[2]);
+                return FinancialFunctions.TreasuryBillYield(AsDate(args[0]), AsDate(args[1]), args[2]);
             case 70:
                 return DistributionMath.WeibullFunction(args[0], args[1], args[2], args[3] != 0d);
             case 71:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args[4], (int)args[5], args.Length > 6 ? (int)args[6] : 0);
+                return FinancialFunctions.BondYield(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args[4], (int)args[5], args.Length > 6 ? (int)args[6] : 0);
             case 72:
-                return FinancialFunctions.ikw(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
+                return FinancialFunctions.DiscountYield(AsDate(args[0]), AsDate(args[1]), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
             case 73:
-                return FinancialFunctions.ikt(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], args.Length > 5 ? (int)args[5] : 0);
+                return FinancialFunctions.YieldAtMaturity(AsDate(args[0]), AsDate(args[1]), AsDate(args[2]), args[3], args[4], args.Length > 5 ? (int)args[5] : 0);
         }
         return null;
     }

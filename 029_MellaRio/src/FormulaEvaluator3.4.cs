@@ -366,6 +366,6 @@ internal partial class FormulaEvaluator3
             return values;
         }
         double[] amounts = (double[])values;
-        return FinancialFunctions.ikv((double)start, amounts);
+        return FinancialFunctions.NetPresentValue((double)start, amounts);
     }
 }

@@ -11,7 +11,7 @@ internal partial class FormulaEvaluator7
         string name = node.Name();
         if (name != null)
         {
-            if (LookupTables.FunctionIndices == null)
+            if (LookupTables.LookupTable055 == null)
             {
                 string[] functionNames = new string[]
                 {
@@ -141,11 +141,11 @@ internal partial class FormulaEvaluator7
                 {
                     indices.Add(functionNames[i], i);
                 }
-                LookupTables.FunctionIndices = indices;
+                LookupTables.LookupTable055 = indices;
             }
 
             int index;
-            if (LookupTables.FunctionIndices.TryGetValue(name, out index))
+            if (LookupTables.LookupTable055.TryGetValue(name, out index))
             {
                 switch (index)
                 {

@@ -334,7 +334,7 @@ internal partial class FormulaEvaluator7
 		{
 			return null;
 		}
-		if (LookupTables.ConversionFunctions == null)
+		if (LookupTables.LookupTable056 == null)
 		{
 			Dictionary<string, int> functions = new Dictionary<string, int>(8);
 			functions.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 6), 0);
@@ -345,10 +345,10 @@ internal partial class FormulaEvaluator7
 			functions.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 6), 5);
 			functions.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 6), 6);
 			functions.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 6), 7);
-			LookupTables.ConversionFunctions = functions;
+			LookupTables.LookupTable056 = functions;
 		}
 		int index;
-		if (!LookupTables.ConversionFunctions.TryGetValue(name, out index))
+		if (!LookupTables.LookupTable056.TryGetValue(name, out index))
 		{
 			return null;
 		}

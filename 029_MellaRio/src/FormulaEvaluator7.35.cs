@@ -342,7 +342,7 @@ internal partial class FormulaEvaluator7
             case 0:
                 return FinancialFunctions.OddLastPeriodPrice(array[0], FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
             case 1:
-                return FinancialFunctions.ikt(array[0], FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
+                return FinancialFunctions.LinearAmortization(array[0], FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
             case 2:
                 return EngineeringFunctions.BesselI(array[0], (int)array[1]);
             case 3:
@@ -388,25 +388,25 @@ internal partial class FormulaEvaluator7
             case 13:
                 return DistributionMath.amgv(array[0], array[1], (int)array[2]);
             case 14:
-                return FinancialFunctions.iks(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.CouponDaysBeforeSettlement(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 15:
-                return FinancialFunctions.iku(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.CouponDays(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 16:
-                return FinancialFunctions.ikw(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.CouponDaysToNextCoupon(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 17:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.GetNextCouponDate(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 18:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.CouponCount(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 19:
-                return FinancialFunctions.ikp(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
+                return FinancialFunctions.GetPreviousCouponDate(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 20:
                 if (array[0] <= 0.0 || array[1] <= 0.0 || array[2] <= 0.0 || array[3] < 1.0 || array[4] < 1.0 || array[3] > array[4])
                 {
                     return ErrorValue2.Num;
                 }
-                return FinancialFunctions.ikv(array[0], array[1], array[2], array[3], array[4], array[5]);
+                return FinancialFunctions.CumulativeInterest(array[0], array[1], array[2], array[3], array[4], array[5]);
             case 21:
-                return FinancialFunctions.ikt(array[0], array[1], array[2], array[3], array[4], array[5]);
+                return FinancialFunctions.CumulativePrincipal(array[0], array[1], array[2], array[3], array[4], array[5]);
             case 22:
                 return DistributionMath.amgv((int)array[0], array[1], array[2]);
             case 23:
@@ -418,17 +418,17 @@ internal partial class FormulaEvaluator7
                 }
                 return EngineeringFunctions.TestEqual(array[0], array[1]);
             case 25:
-                return FinancialFunctions.ikp(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
+                return FinancialFunctions.DiscountRate(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
             case 26:
-                return FinancialFunctions.ikv(array[0], array[1]);
+                return FinancialFunctions.DollarDecimal(array[0], array[1]);
             case 27:
-                return FinancialFunctions.ikt(array[0], array[1]);
+                return FinancialFunctions.DollarFraction(array[0], array[1]);
             case 28:
                 return FinancialFunctions.OddFirstYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
             case 29:
                 return MathFunctions2.GammaFunction(array[0]);
             case 30:
-                return FinancialFunctions.ikv(array[0], (int)array[1]);
+                return FinancialFunctions.EffectiveRate(array[0], (int)array[1]);
             case 31:
                 if (array.Length <= 1)
                 {
@@ -470,9 +470,9 @@ internal partial class FormulaEvaluator7
             case 40:
                 return DistributionMath.HypergeometricProbability(array[0], array[1], array[2], array[3]);
             case 41:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
+                return FinancialFunctions.InterestRate(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
             case 42:
-                return FinancialFunctions.ikt(array[0], array[1], array[2], array[3]);
+                return FinancialFunctions.StraightLineInterest(array[0], array[1], array[2], array[3]);
             case 43:
                 if (array[0] < 0.0 || array[1] < 0.0)
                 {
@@ -502,7 +502,7 @@ internal partial class FormulaEvaluator7
             case 48:
                 return DistributionMath.BetaBinomialTerms(array[0], array[1], array[2]);
             case 49:
-                return FinancialFunctions.ikt(array[0], (int)array[1]);
+                return FinancialFunctions.NominalRate(array[0], (int)array[1]);
             case 50:
                 if (array.Length <= 1)
                 {
@@ -520,21 +520,21 @@ internal partial class FormulaEvaluator7
             case 53:
                 return MathFunctions2.ReflectedGamma(array[0]);
             case 54:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[3], Context.adat().xip()), array[4], array[5], (int)array[6], (int)array[7], (int)((array.Length <= 8) ? 0.0 : array[8]));
+                return FinancialFunctions.OddFirstCouponPrice(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[3], Context.adat().xip()), array[4], array[5], (int)array[6], (int)array[7], (int)((array.Length <= 8) ? 0.0 : array[8]));
             case 55:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[3], Context.adat().xip()), array[4], array[5], (int)array[6], (int)array[7], (int)((array.Length <= 8) ? 0.0 : array[8]));
+                return FinancialFunctions.OddFirstCouponYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[3], Context.adat().xip()), array[4], array[5], (int)array[6], (int)array[7], (int)((array.Length <= 8) ? 0.0 : array[8]));
             case 56:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)array[5], (int)array[6], (int)((array.Length <= 7) ? 0.0 : array[7]));
+                return FinancialFunctions.OddLastCouponPrice(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)array[5], (int)array[6], (int)((array.Length <= 7) ? 0.0 : array[7]));
             case 57:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)array[5], (int)array[6], (int)((array.Length <= 7) ? 0.0 : array[7]));
+                return FinancialFunctions.OddLastCouponYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)array[5], (int)array[6], (int)((array.Length <= 7) ? 0.0 : array[7]));
             case 58:
                 return DistributionMath.CompareAndCompute(array[0], array[1]);
             case 59:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)array[4], (int)array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
+                return FinancialFunctions.BondPrice(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)array[4], (int)array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
             case 60:
-                return FinancialFunctions.iku(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
+                return FinancialFunctions.DiscountSecurityPrice(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
             case 61:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
+                return FinancialFunctions.PriceAtMaturity(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
             case 62:
                 return (int)(array[0] / array[1]);
             case 63:
@@ -546,7 +546,7 @@ internal partial class FormulaEvaluator7
                 }
                 return (double)RandomSource.Next((int)array[0], (int)array[1]);
             case 65:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
+                return FinancialFunctions.AmountReceived(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
             case 66:
                 {
                     int number = (int)array[0];
@@ -570,19 +570,19 @@ internal partial class FormulaEvaluator7
             case 68:
                 return DistributionMath.StandardizeValue(array[0], array[1], array[2]);
             case 69:
-                return FinancialFunctions.ikp(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
+                return FinancialFunctions.TreasuryBillEquivalentYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
             case 70:
-                return FinancialFunctions.ikv(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
+                return FinancialFunctions.TreasuryBillPrice(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
             case 71:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
+                return FinancialFunctions.TreasuryBillYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2]);
             case 72:
                 return DistributionMath.WeibullFunction(array[0], array[1], array[2], array[3] != 0.0);
             case 73:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], array[4], (int)array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
+                return FinancialFunctions.BondYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], array[4], (int)array[5], (int)((array.Length <= 6) ? 0.0 : array[6]));
             case 74:
-                return FinancialFunctions.ikw(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
+                return FinancialFunctions.DiscountYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)((array.Length <= 4) ? 0.0 : array[4]));
             case 75:
-                return FinancialFunctions.ikt(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
+                return FinancialFunctions.YieldAtMaturity(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[2], Context.adat().xip()), array[3], array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
         }
         return null;
     }

@@ -219,7 +219,7 @@ internal partial class FormulaEvaluator7 {
         int functionKind;
         if (functionName != null)
         {
-            if (LookupTables.azhy == null)
+            if (LookupTables.LookupTable050 == null)
             {
                 Dictionary<string, int> countKinds = new Dictionary<string, int>(8);
                 countKinds.Add(RecordTableEnumerator.b("", stringKey), 0);
@@ -230,10 +230,10 @@ internal partial class FormulaEvaluator7 {
                 countKinds.Add(RecordTableEnumerator.b("", stringKey), 5);
                 countKinds.Add(RecordTableEnumerator.b("", stringKey), 6);
                 countKinds.Add(RecordTableEnumerator.b("", stringKey), 7);
-                LookupTables.azhy = countKinds;
+                LookupTables.LookupTable050 = countKinds;
             }
         }
-        if (functionName != null && LookupTables.azhy.TryGetValue(functionName, out functionKind))
+        if (functionName != null && LookupTables.LookupTable050.TryGetValue(functionName, out functionKind))
         {
             switch (functionKind)
             {
@@ -324,6 +324,6 @@ internal partial class FormulaEvaluator7 {
         values = FormulaHelper.ApplyElementwise(values, A_1, Context.Document().xip(), true);
         if (values is ErrorValue2)
             return values;
-        return FinancialFunctions.ikv((double)rate, (double[])values);
+        return FinancialFunctions.NetPresentValue((double)rate, (double[])values);
     }
 }

@@ -47,7 +47,7 @@ internal partial class FormulaEvaluator7 {
         if (name == null) {
             return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
         }
-        if (LookupTables.FunctionIndex == null) {
+        if (LookupTables.LookupTable054 == null) {
             Dictionary<string, int> table = new Dictionary<string, int>(47);
             table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", arg), 0);
             table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", arg), 1);
@@ -96,10 +96,10 @@ internal partial class FormulaEvaluator7 {
             table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", arg), 44);
             table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", arg), 45);
             table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", arg), 46);
-            LookupTables.FunctionIndex = table;
+            LookupTables.LookupTable054 = table;
         }
         int index;
-        if (!LookupTables.FunctionIndex.TryGetValue(name, out index)) {
+        if (!LookupTables.LookupTable054.TryGetValue(name, out index)) {
             return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
         }
 

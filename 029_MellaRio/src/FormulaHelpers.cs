@@ -1331,7 +1331,7 @@ internal abstract class FormulaHelpers
 		{
 			return ErrorToken.NoError;
 		}
-		if (LookupTables.ErrorNames == null)
+		if (LookupTables.LookupTable102 == null)
 		{
 			Dictionary<string, int> names = new Dictionary<string, int>(7);
 			names.Add(RecordTableEnumerator.Decode("", 18), 0);
@@ -1341,10 +1341,10 @@ internal abstract class FormulaHelpers
 			names.Add(RecordTableEnumerator.Decode("", 18), 4);
 			names.Add(RecordTableEnumerator.Decode("", 18), 5);
 			names.Add(RecordTableEnumerator.Decode("", 18), 6);
-			LookupTables.ErrorNames = names;
+			LookupTables.LookupTable102 = names;
 		}
 		int index;
-		if (!LookupTables.ErrorNames.TryGetValue(keyword, out index))
+		if (!LookupTables.LookupTable102.TryGetValue(keyword, out index))
 		{
 			return ErrorToken.NoError;
 		}

@@ -453,7 +453,7 @@ internal class FormulaNode
 		{
 			return;
 		}
-		if (LookupTables.badh == null) 
+		if (LookupTables.LookupTable239 == null) 
 		{
 			Dictionary<string, int> dictionary = new Dictionary<string, int>(81);
 			dictionary.Add(RecordTableEnumerator.b("", 15), 0);
@@ -537,10 +537,10 @@ internal class FormulaNode
 			dictionary.Add(RecordTableEnumerator.b("", 15), 78);
 			dictionary.Add(RecordTableEnumerator.b("", 15), 79);
 			dictionary.Add(RecordTableEnumerator.b("", 15), 80);
-			LookupTables.badh = dictionary;
+			LookupTables.LookupTable239 = dictionary;
 		}
 		int index;
-		if (LookupTables.badh.TryGetValue(this.token, out index) == false) 
+		if (LookupTables.LookupTable239.TryGetValue(this.token, out index) == false) 
 		{
 			this.ValidateOperand();
 			return;

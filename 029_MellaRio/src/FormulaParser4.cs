@@ -38,7 +38,7 @@ internal class FormulaParser4
 				}
 				else if (current == '^')
 				{
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 5, ByteConstants.arih);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 5, ByteConstants.Tag7);
 				}
 				else if (current == '{')
 				{
@@ -97,7 +97,7 @@ internal class FormulaParser4
 					}
 					break;
 				case '&':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 2, ByteConstants.arii);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 2, ByteConstants.Tag8);
 					break;
 				case '\'':
 					position = this.ReadQuotedString(chars, text, position);
@@ -110,7 +110,7 @@ internal class FormulaParser4
 					break;
 				}
 				case '*':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.arif);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.Tag5);
 					break;
 				case '+':
 					if (!IsExponentSign(chars, position))
@@ -132,7 +132,7 @@ internal class FormulaParser4
 					}
 					break;
 				case '/':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.arig);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.Tag6);
 					break;
 				case ':':
 					if (text.Length != 0 && !this.IsUnknownName(chars, position, text))
@@ -150,32 +150,32 @@ internal class FormulaParser4
 						char next = chars[position + 1];
 						if (next == '=')
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arik);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag10);
 							position++;
 						}
 						else if (next == '>')
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.ario);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag14);
 							position++;
 						}
 						else
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arij);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag9);
 						}
 					}
 					break;
 				case '=':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.aril);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag11);
 					break;
 				case '>':
 					if (position + 1 != chars.Length && chars[position + 1] == '=')
 					{
-						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arim);
+						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag12);
 						position++;
 					}
 					else
 					{
-						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arin);
+						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag13);
 					}
 					break;
 				default:
@@ -462,7 +462,7 @@ internal class FormulaParser4
 				}
 				else if (current == '^')
 				{
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 5, ByteConstants.arih);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 5, ByteConstants.Tag7);
 				}
 				else if (current == '{')
 				{
@@ -529,7 +529,7 @@ internal class FormulaParser4
 					}
 					break;
 				case '&':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 2, ByteConstants.arii);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 2, ByteConstants.Tag8);
 					break;
 				case '\'':
 					position = this.ReadQuotedString(chars, text, position);
@@ -570,7 +570,7 @@ internal class FormulaParser4
 					}
 					return position;
 				case '*':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.arif);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.Tag5);
 					break;
 				case '+':
 					if (!IsExponentSign(chars, position))
@@ -613,7 +613,7 @@ internal class FormulaParser4
 					}
 					break;
 				case '/':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.arig);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 4, ByteConstants.Tag6);
 					break;
 				case ':':
 					if (text.Length != 0 && !this.IsUnknownName(chars, position, text))
@@ -631,32 +631,32 @@ internal class FormulaParser4
 						char next = chars[position + 1];
 						if (next == '=')
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arik);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag10);
 							position++;
 						}
 						else if (next == '>')
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.ario);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag14);
 							position++;
 						}
 						else
 						{
-							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arij);
+							records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag9);
 						}
 					}
 					break;
 				case '=':
-					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.aril);
+					records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag11);
 					break;
 				case '>':
 					if (position + 1 != chars.Length && chars[position + 1] == '=')
 					{
-						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arim);
+						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag12);
 						position++;
 					}
 					else
 					{
-						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.arin);
+						records.AddRecord(text, RecordTableEnumerator.b("", stringKey), 1, ByteConstants.Tag13);
 					}
 					break;
 				default:

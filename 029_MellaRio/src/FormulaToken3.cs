@@ -140,7 +140,7 @@ internal abstract partial class FormulaToken3 : ICloneable
         for (; index < count; index++)
         {
             long offset = offsets[index];
-            int currentRow = CellReferenceHelper.iw(offset);
+            int currentRow = MellaRio.Core.Spreadsheet.CellKeyHelper.iw(offset);
 
             if (currentRow < row)
             {
@@ -148,8 +148,8 @@ internal abstract partial class FormulaToken3 : ICloneable
             }
 
             currentRow++;
-            int column = CellReferenceHelper.ix(offset);
-            offsets[index] = CellReferenceHelper.ix(column, currentRow);
+            int column = MellaRio.Core.Spreadsheet.CellKeyHelper.ix(offset);
+            offsets[index] = MellaRio.Core.Spreadsheet.CellKeyHelper.ix(column, currentRow);
         }
     }
 
@@ -176,7 +176,7 @@ internal abstract partial class FormulaToken3 : ICloneable
         for (; index < count; index++)
         {
             long offset = offsets[index];
-            int currentColumn = CellReferenceHelper.ix(offset);
+            int currentColumn = MellaRio.Core.Spreadsheet.CellKeyHelper.ix(offset);
 
             if (currentColumn < column)
             {
@@ -184,8 +184,8 @@ internal abstract partial class FormulaToken3 : ICloneable
             }
 
             currentColumn++;
-            int row = CellReferenceHelper.iw(offset);
-            offsets[index] = CellReferenceHelper.ix(currentColumn, row);
+            int row = MellaRio.Core.Spreadsheet.CellKeyHelper.iw(offset);
+            offsets[index] = MellaRio.Core.Spreadsheet.CellKeyHelper.ix(currentColumn, row);
         }
     }
 

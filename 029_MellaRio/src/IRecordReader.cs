@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 /// <summary>
 /// Implementers must supply the IObjectReference members (Register, Render) and must also supply Dispose.
 /// </summary>
-internal interface IRecordReader : IObjectReference, IDisposable
+internal partial interface IRecordReader : IObjectReference, IDisposable
 {
     // Property getters and setters for various objects
     [System.Runtime.CompilerServices.SpecialName]

@@ -7,4 +7,10 @@ internal enum MatchMode
     Mode1 = 1,
     Mode2 = 2,
     Mode3 = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Contains = 4,
+    EndsWith = 5,
+    StartsWith = 6,
+    Whole = 7,
+    WholeCell = 8
 }

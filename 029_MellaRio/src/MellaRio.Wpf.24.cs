@@ -43,7 +43,7 @@ internal partial class WorksheetXmlReader
 			int elementIndex = -1;
 			if (elementName != null)
 			{
-				if (LookupTables.azza == null)
+				if (LookupTables.LookupTable199 == null)
 				{
 					System.Collections.Generic.Dictionary<string, int> elementIndexes = new System.Collections.Generic.Dictionary<string, int>(11);
 					elementIndexes.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey), 0);
@@ -57,9 +57,9 @@ internal partial class WorksheetXmlReader
 					elementIndexes.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey), 8);
 					elementIndexes.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey), 9);
 					elementIndexes.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey), 10);
-					LookupTables.azza = elementIndexes;
+					LookupTables.LookupTable199 = elementIndexes;
 				}
-				if (!LookupTables.azza.TryGetValue(elementName, out elementIndex))
+				if (!LookupTables.LookupTable199.TryGetValue(elementName, out elementIndex))
 				{
 					elementIndex = -1;
 				}
@@ -253,7 +253,7 @@ internal partial class WorksheetXmlReader
 		xmlData = CaptureNodeToStream(reader);
 		(reader as System.Xml.XmlTextReader).WhitespaceHandling = System.Xml.WhitespaceHandling.Significant;
 		xmlData.Position = 0L;
-		reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(xmlData);
+		reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(xmlData);
 
 		MellaRio.ExcelShapeType shapeType = MellaRio.ExcelShapeType.Unknown;
 		MellaRio.Core.Spreadsheet.Shapes.XlsShape shape = null;
@@ -300,7 +300,7 @@ internal partial class WorksheetXmlReader
 		}
 
 		xmlData.Position = 0L;
-		reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(xmlData);
+		reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(xmlData);
 
 		if (shapeType == MellaRio.ExcelShapeType.Unknown)
 		{
@@ -349,7 +349,7 @@ internal partial class WorksheetXmlReader
 		}
 
 		stream.Position = 0L;
-		System.Xml.XmlReader reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(stream);
+		System.Xml.XmlReader reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(stream);
 		reader.Read();
 		string shapeName = null;
 		string shapeId = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey);

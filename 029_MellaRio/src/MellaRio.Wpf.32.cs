@@ -1263,7 +1263,13 @@ internal enum FillKind4 : int
     Kind0 = 0,
     Kind1 = 1,
     Kind2 = 2,
-    Kind3 = 3
+    Kind3 = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Gradient = 4,
+    None = 5,
+    Pattern = 6,
+    Solid = 7,
+    Texture = 8
 }
 
 internal interface IAxisSettings
@@ -1331,7 +1337,23 @@ internal enum EdgeCode : int
     Left = 1,
     Top = 2,
     Right = 3,
-    Bottom = 4
+    Bottom = 4,
+    // the callers' numbered names alias the codes of the same number
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    // error bar value type, on the codes SpreadsheetRecordReader.7 reads ([MS-XLS] SerAuxErrBar sertm: 1 percentage, 2 fixed, 3 std deviation, 4 custom, 5 std error)
+    Percentage = 1,
+    FixedValue = 2,
+    StandardDeviation = 3,
+    Custom = 4,
+    StandardError = 5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    All = 6,
+    Cell = 7,
+    Fixed = 8
 }
 
     /// <summary>
@@ -1732,7 +1754,14 @@ internal enum PathAction
     Action2,
     Action3,
     Action4,
-    Action5
+    Action5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ArcTo = 6,
+    Close = 7,
+    CurveTo = 8,
+    LineTo = 9,
+    MoveTo = 10,
+    None = 11
 }
 
 internal enum AnchorCode
@@ -2026,7 +2055,19 @@ internal enum CalcMode : int
 {
     Manual = 0,
     Automatic = 1,
-    AutomaticExceptTables = 2
+    AutomaticExceptTables = 2,
+    // the external path's segment kinds ExternalLink writes (PathSegmentToChar), on the key characters of [MS-XLS] VirtualPath
+    // (1 volume, 2 same volume, 3 down directory, 4 up directory, 6 startup, 7 alt startup, 8 library)
+    Volume = 1,
+    SameVolume = 2,
+    DownDirectory = 3,
+    UpDirectory = 4,
+    Startup = 6,
+    AltStartup = 7,
+    Library = 8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the others
+    Disabled = 9,
+    None = 10
 }
 
 internal enum PathCommand
@@ -2119,7 +2160,13 @@ internal enum BorderStyle3 : int
     None = 0,
     Thin = 1,
     Medium = 2,
-    Thick = 3
+    Thick = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    AddSubtract = 4,
+    Cosine = 5,
+    MultiplyDivide = 6,
+    Pin = 7,
+    Sine = 8
 }
 
     internal delegate void ValueChangedHandler(object sender, PageLayout2 args);

@@ -602,10 +602,10 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
             long startAdd = (long)entry.Key;
             long endAdd = (long)entry.Value;
 
-            int firstRow = CellReferenceHelper.iw(startAdd);
-            int firstCol = CellReferenceHelper.ix(startAdd);
-            int lastRow = CellReferenceHelper.iw(endAdd);
-            int lastCol = CellReferenceHelper.ix(endAdd);
+            int firstRow = CellKeyHelper.iw(startAdd);
+            int firstCol = CellKeyHelper.ix(startAdd);
+            int lastRow = CellKeyHelper.iw(endAdd);
+            int lastCol = CellKeyHelper.ix(endAdd);
 
             ApplyAreaOperation(firstRow + row1 - 1, lastRow + row1 - 1,
                 firstCol + column1 - 1, lastCol + column1 - 1,

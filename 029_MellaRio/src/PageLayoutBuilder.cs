@@ -1448,7 +1448,7 @@ internal class PageLayoutBuilder
             for (int column = bounds.X; column < bounds.X + bounds.Width && column <= lastColumnBreak; column++)
             {
                 if (manualBreak < sheet.Styles2().Count &&
-                    sheet.Styles2()[manualBreak].GetColumn() == column &&
+                    sheet.Styles2()[manualBreak].GetStart() == column &&
                     pageSetup.IsPercentScale)
                 {
                     breaks.Add(column);

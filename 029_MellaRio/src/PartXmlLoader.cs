@@ -1437,7 +1437,7 @@ internal class PartXmlLoader
 			if (lowerName == null)
 				return Color.Empty;
 
-			if (LookupTables.NamedColors == null)
+			if (LookupTables.LookupTable104 == null)
 			{
 				Dictionary<string, int> names = new Dictionary<string, int>(16);
 				names.Add(RecordTableEnumerator.b("", 16), 0);
@@ -1456,11 +1456,11 @@ internal class PartXmlLoader
 				names.Add(RecordTableEnumerator.b("", 16), 13);
 				names.Add(RecordTableEnumerator.b("", 16), 14);
 				names.Add(RecordTableEnumerator.b("", 16), 15);
-				LookupTables.NamedColors = names;
+				LookupTables.LookupTable104 = names;
 			}
 
 			int colorIndex;
-			if (!LookupTables.NamedColors.TryGetValue(lowerName, out colorIndex))
+			if (!LookupTables.LookupTable104.TryGetValue(lowerName, out colorIndex))
 				return Color.Empty;
 
 			switch (colorIndex)

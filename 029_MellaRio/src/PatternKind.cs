@@ -36,5 +36,8 @@ internal enum PatternKind : int
     Value6 = Pattern6,
     Value7 = Pattern7,
     Value8 = Pattern8,
-    Value9 = Pattern9
+    Value9 = Pattern9,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Solid = 10,
+    TopLeft = 11
 }

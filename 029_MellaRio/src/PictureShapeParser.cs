@@ -149,7 +149,7 @@ internal class PictureShapeParser : ShapeParser
 				reader.Skip();
 				continue;
 			}
-			if (LookupTables.PictureClientDataKeys == null)
+			if (LookupTables.LookupTable105 == null)
 			{
 				Dictionary<string, int> dictionary = new Dictionary<string, int>(6);
 				dictionary.Add("0xede38321", 0);
@@ -158,10 +158,10 @@ internal class PictureShapeParser : ShapeParser
 				dictionary.Add("0xede38321", 3);
 				dictionary.Add("0xede38321", 4);
 				dictionary.Add("0xede38321", 5);
-				LookupTables.PictureClientDataKeys = dictionary;
+				LookupTables.LookupTable105 = dictionary;
 			}
 			int num;
-			if (!LookupTables.PictureClientDataKeys.TryGetValue(localName, out num))
+			if (!LookupTables.LookupTable105.TryGetValue(localName, out num))
 			{
 				reader.Skip();
 				continue;

@@ -12,7 +12,7 @@ internal partial class RecordEncoder
 		string name = node.Name();
 		if (name == null)
 		{
-			node.Payload(ByteConstants.aric);
+			node.Payload(ByteConstants.Tag22);
 			return RecordDefinition.UnsetKinds;
 		}
 
@@ -69,7 +69,7 @@ internal partial class RecordEncoder
 			case OperandKind2.Identifier:
 			{
 				string upperName = name.ToUpper();
-				if (LookupTables.azek == null)
+				if (LookupTables.LookupTable030 == null)
 				{
 					Dictionary<string, int> constantIndices = new Dictionary<string, int>(12);
 					constantIndices.Add("", 0);
@@ -84,10 +84,10 @@ internal partial class RecordEncoder
 					constantIndices.Add(RecordTableEnumerator.b("", textKey), 9);
 					constantIndices.Add(RecordTableEnumerator.b("", textKey), 10);
 					constantIndices.Add(RecordTableEnumerator.b("", textKey), 11);
-					LookupTables.azek = constantIndices;
+					LookupTables.LookupTable030 = constantIndices;
 				}
 				int constantIndex;
-				if (LookupTables.azek.TryGetValue(upperName, out constantIndex))
+				if (LookupTables.LookupTable030.TryGetValue(upperName, out constantIndex))
 				{
 					switch (constantIndex)
 					{
@@ -177,7 +177,7 @@ internal partial class RecordEncoder
 
 			default:
 			{
-				if (LookupTables.azel == null)
+				if (LookupTables.LookupTable031 == null)
 				{
 					Dictionary<string, int> functionIndices = new Dictionary<string, int>(263);
 					functionIndices.Add(RecordTableEnumerator.b("", textKey), 0);
@@ -443,11 +443,11 @@ internal partial class RecordEncoder
 					functionIndices.Add(RecordTableEnumerator.b("", textKey), 260);
 					functionIndices.Add(RecordTableEnumerator.b("", textKey), 261);
 					functionIndices.Add(RecordTableEnumerator.b("", textKey), 262);
-					LookupTables.azel = functionIndices;
+					LookupTables.LookupTable031 = functionIndices;
 				}
 
 				int functionIndex;
-				if (LookupTables.azel.TryGetValue(name, out functionIndex) && functionIndex >= 0 && functionIndex <= 262)
+				if (LookupTables.LookupTable031.TryGetValue(name, out functionIndex) && functionIndex >= 0 && functionIndex <= 262)
 				{
 					int argumentCount = node.Children() == null ? -1 : node.Children().Count;
 					switch (functionIndex)
@@ -455,7 +455,7 @@ internal partial class RecordEncoder
 						case 0:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arip);
+								node.Payload(ByteConstants.Tag15);
 								return RecordDefinition.UnsetKinds;
 							}
 							break;
@@ -463,9 +463,9 @@ internal partial class RecordEncoder
 							if (argumentCount == 1 || argumentCount == 2)
 							{
 								if (argumentCount == 1)
-									node.Payload(ByteConstants.arhy);
+									node.Payload(ByteConstants.Tag18);
 								else
-									node.Payload(ByteConstants.arid);
+									node.Payload(ByteConstants.Tag3);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
@@ -475,75 +475,75 @@ internal partial class RecordEncoder
 								if (argumentCount == 1)
 									node.Payload(ByteConstants.Tag19);
 								else
-									node.Payload(ByteConstants.arie);
+									node.Payload(ByteConstants.Tag4);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 3:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arif);
+								node.Payload(ByteConstants.Tag5);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 4:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arig);
+								node.Payload(ByteConstants.Tag6);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 5:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arih);
+								node.Payload(ByteConstants.Tag7);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 6:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arii);
+								node.Payload(ByteConstants.Tag8);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 7:
-							node.Payload(ByteConstants.ariq);
+							node.Payload(ByteConstants.Tag16);
 							return RecordDefinition.UnsetKinds;
 						case 8:
 							if (argumentCount == 2)
 							{
-								node.Payload(ByteConstants.arir);
+								node.Payload(ByteConstants.Tag17);
 								return RecordDefinition.UnsetKinds;
 							}
 							break;
 						case 9:
-							node.Payload(ByteConstants.aria);
+							node.Payload(ByteConstants.Tag20);
 							return RecordDefinition.ScalarKinds;
 						case 10:
 						{
-							node.Payload(ByteConstants.arib);
+							node.Payload(ByteConstants.Tag21);
 							OperandKind[] kinds = new OperandKind[1];
 							kinds[0] = operandKind;
 							return kinds;
 						}
 						case 11:
-							node.Payload(ByteConstants.arij);
+							node.Payload(ByteConstants.Tag9);
 							return RecordDefinition.ScalarKinds;
 						case 12:
-							node.Payload(ByteConstants.aril);
+							node.Payload(ByteConstants.Tag11);
 							return RecordDefinition.ScalarKinds;
 						case 13:
-							node.Payload(ByteConstants.arik);
+							node.Payload(ByteConstants.Tag10);
 							return RecordDefinition.ScalarKinds;
 						case 14:
-							node.Payload(ByteConstants.arim);
+							node.Payload(ByteConstants.Tag12);
 							return RecordDefinition.ScalarKinds;
 						case 15:
-							node.Payload(ByteConstants.arin);
+							node.Payload(ByteConstants.Tag13);
 							return RecordDefinition.ScalarKinds;
 						case 16:
-							node.Payload(ByteConstants.ario);
+							node.Payload(ByteConstants.Tag14);
 							return RecordDefinition.ScalarKinds;
 						case 17:
 							if (argumentCount == 1)

@@ -35,7 +35,7 @@ internal class RecordList7 : CollectionBase
         DocumentNode node = new DocumentNode();
         node.Kind(OperandKind2.UnaryOperator);
         node.Name(RecordTableEnumerator.b("", 19));
-        node.Payload(ByteConstants.aria);
+        node.Payload(ByteConstants.Tag20);
         node.AddChild(last);
         InnerList.Add(node);
         return true;
@@ -64,11 +64,11 @@ internal class RecordList7 : CollectionBase
             if (unary)
             {
                 node.Kind(OperandKind2.UnaryOperator);
-                node.Payload(flag ? ByteConstants.arhy : ByteConstants.Tag19);
+                node.Payload(flag ? ByteConstants.Tag18 : ByteConstants.Tag19);
             }
             else
             {
-                node.Payload(flag ? ByteConstants.arid : ByteConstants.arie);
+                node.Payload(flag ? ByteConstants.Tag3 : ByteConstants.Tag4);
             }
         }
         InnerList.Add(node);

@@ -91,7 +91,7 @@ internal partial class SheetImageRenderer
                 continue;
             }
 
-            if (LookupTables.FontStyleKeywords == null)
+            if (LookupTables.LookupTable103 == null)
             {
                 Dictionary<string, int> keywords = new Dictionary<string, int>(7);
                 keywords.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 8), 0);
@@ -101,11 +101,11 @@ internal partial class SheetImageRenderer
                 keywords.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 8), 4);
                 keywords.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 8), 5);
                 keywords.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 8), 6);
-                LookupTables.FontStyleKeywords = keywords;
+                LookupTables.LookupTable103 = keywords;
             }
 
             int style;
-            if (!LookupTables.FontStyleKeywords.TryGetValue(word, out style))
+            if (!LookupTables.LookupTable103.TryGetValue(word, out style))
             {
                 continue;
             }

@@ -19,7 +19,7 @@ internal partial class SheetXmlReader
                 string name = reader.LocalName;
                 if (name == null)
                     continue;
-                if (LookupTables.azea == null)
+                if (LookupTables.LookupTable025 == null)
                 {
                     Dictionary<string, int> table = new Dictionary<string, int>(11);
                     table.Add(RecordTableEnumerator.b("", stringKey), 0);
@@ -33,10 +33,10 @@ internal partial class SheetXmlReader
                     table.Add(RecordTableEnumerator.b("", stringKey), 8);
                     table.Add(RecordTableEnumerator.b("", stringKey), 9);
                     table.Add(RecordTableEnumerator.b("", stringKey), 10);
-                    LookupTables.azea = table;
+                    LookupTables.LookupTable025 = table;
                 }
                 int attribute;
-                if (!LookupTables.azea.TryGetValue(name, out attribute))
+                if (!LookupTables.LookupTable025.TryGetValue(name, out attribute))
                     continue;
 
                 switch (attribute)
@@ -169,7 +169,7 @@ internal partial class SheetXmlReader
                 string name = reader.LocalName;
                 if (name == null)
                     continue;
-                if (LookupTables.azeb == null)
+                if (LookupTables.LookupTable026 == null)
                 {
                     Dictionary<string, int> table = new Dictionary<string, int>(11);
                     table.Add(RecordTableEnumerator.b("", stringKey), 0);
@@ -183,10 +183,10 @@ internal partial class SheetXmlReader
                     table.Add(RecordTableEnumerator.b("", stringKey), 8);
                     table.Add(RecordTableEnumerator.b("", stringKey), 9);
                     table.Add(RecordTableEnumerator.b("", stringKey), 10);
-                    LookupTables.azeb = table;
+                    LookupTables.LookupTable026 = table;
                 }
                 int attribute;
-                if (!LookupTables.azeb.TryGetValue(name, out attribute))
+                if (!LookupTables.LookupTable026.TryGetValue(name, out attribute))
                     continue;
 
                 switch (attribute)

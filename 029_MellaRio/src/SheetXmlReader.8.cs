@@ -24,7 +24,7 @@ internal partial class SheetXmlReader
 					{
 						continue;
 					}
-					if (LookupTables.FormatAttributeIndex == null)
+					if (LookupTables.LookupTable027 == null)
 					{
 						Dictionary<string, int> table = new Dictionary<string, int>(14);
 						table.Add(OnOurCloud.smethReplacementForLDToken<string>(268435466), 0);
@@ -41,10 +41,10 @@ internal partial class SheetXmlReader
 						table.Add(OnOurCloud.smethReplacementForLDToken<string>(268435482), 11);
 						table.Add(OnOurCloud.smethReplacementForLDToken<string>(268435489), 12);
 						table.Add(OnOurCloud.smethReplacementForLDToken<string>(268435480), 13);
-						LookupTables.FormatAttributeIndex = table;
+						LookupTables.LookupTable027 = table;
 					}
 					int index;
-					if (!LookupTables.FormatAttributeIndex.TryGetValue(name, out index))
+					if (!LookupTables.LookupTable027.TryGetValue(name, out index))
 					{
 						continue;
 					}

@@ -196,7 +196,7 @@ internal class SheetXmlReader2
       optionValue = this.reader.ReadElementString();
       if (optionName == null)
         continue;
-      if (LookupTables.WorksheetOptionKeys == null)
+      if (LookupTables.LookupTable112 == null)
       {
         Dictionary<string, int> keys = new Dictionary<string, int>(15);
         keys.Add(RecordTableEnumerator.b("", 19), 0);
@@ -214,10 +214,10 @@ internal class SheetXmlReader2
         keys.Add(RecordTableEnumerator.b("", 19), 12);
         keys.Add(RecordTableEnumerator.b("", 19), 13);
         keys.Add(RecordTableEnumerator.b("", 19), 14);
-        LookupTables.WorksheetOptionKeys = keys;
+        LookupTables.LookupTable112 = keys;
       }
       int index;
-      if (!LookupTables.WorksheetOptionKeys.TryGetValue(optionName, out index))
+      if (!LookupTables.LookupTable112.TryGetValue(optionName, out index))
         continue;
       switch (index)
       {
@@ -369,7 +369,7 @@ internal class SheetXmlReader2
     string value = this.reader.ReadElementString();
     if (optionName == null)
       return;
-    if (LookupTables.WorkbookOptionKeys == null)
+    if (LookupTables.LookupTable111 == null)
     {
       Dictionary<string, int> keys = new Dictionary<string, int>(14);
       keys.Add(RecordTableEnumerator.b("", 19), 0);
@@ -386,10 +386,10 @@ internal class SheetXmlReader2
       keys.Add(RecordTableEnumerator.b("", 19), 11);
       keys.Add(RecordTableEnumerator.b("", 19), 12);
       keys.Add(RecordTableEnumerator.b("", 19), 13);
-      LookupTables.WorkbookOptionKeys = keys;
+      LookupTables.LookupTable111 = keys;
     }
     int index;
-    if (!LookupTables.WorkbookOptionKeys.TryGetValue(optionName, out index))
+    if (!LookupTables.LookupTable111.TryGetValue(optionName, out index))
       return;
     switch (index)
     {

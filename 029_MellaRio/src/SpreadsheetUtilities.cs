@@ -427,7 +427,7 @@ internal class SpreadsheetUtilities
 				if (extension != null)
 				{
 					string key = extension.ToLower();
-					if (LookupTables.badr == null)
+					if (LookupTables.LookupTable240 == null)
 					{
 						Dictionary<string, int> table = new Dictionary<string, int>(7);
 						table.Add(RecordTableEnumerator.b("", 3), 0);
@@ -437,10 +437,10 @@ internal class SpreadsheetUtilities
 						table.Add(RecordTableEnumerator.b("", 3), 4);
 						table.Add(RecordTableEnumerator.b("", 3), 5);
 						table.Add(RecordTableEnumerator.b("", 3), 6);
-						LookupTables.badr = table;
+						LookupTables.LookupTable240 = table;
 					}
 					int kind;
-					if (LookupTables.badr.TryGetValue(key, out kind))
+					if (LookupTables.LookupTable240.TryGetValue(key, out kind))
 					{
 						switch (kind)
 						{
@@ -509,7 +509,7 @@ internal class SpreadsheetUtilities
 				return result;
 			}
 			string shortKey = shortExtension.ToLower();
-			if (LookupTables.bads == null)
+			if (LookupTables.LookupTable241 == null)
 			{
 				Dictionary<string, int> table = new Dictionary<string, int>(14);
 				table.Add(RecordTableEnumerator.b("", 13), 0);
@@ -526,10 +526,10 @@ internal class SpreadsheetUtilities
 				table.Add(RecordTableEnumerator.b("", 13), 11);
 				table.Add(RecordTableEnumerator.b("", 13), 12);
 				table.Add(RecordTableEnumerator.b("", 13), 13);
-				LookupTables.bads = table;
+				LookupTables.LookupTable241 = table;
 			}
 			int shortKind;
-			if (!LookupTables.bads.TryGetValue(shortKey, out shortKind))
+			if (!LookupTables.LookupTable241.TryGetValue(shortKey, out shortKind))
 			{
 				return result;
 			}
@@ -590,7 +590,7 @@ internal class SpreadsheetUtilities
 				if (extension != null)
 				{
 					string key = extension.ToLower();
-					if (LookupTables.badt == null)
+					if (LookupTables.LookupTable242 == null)
 					{
 						Dictionary<string, int> table = new Dictionary<string, int>(7);
 						table.Add(RecordTableEnumerator.b("", 13), 0);
@@ -600,10 +600,10 @@ internal class SpreadsheetUtilities
 						table.Add(RecordTableEnumerator.b("", 13), 4);
 						table.Add(RecordTableEnumerator.b("", 13), 5);
 						table.Add(RecordTableEnumerator.b("", 13), 6);
-						LookupTables.badt = table;
+						LookupTables.LookupTable242 = table;
 					}
 					int kind;
-					if (LookupTables.badt.TryGetValue(key, out kind))
+					if (LookupTables.LookupTable242.TryGetValue(key, out kind))
 					{
 						switch (kind)
 						{

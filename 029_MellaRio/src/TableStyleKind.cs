@@ -13,5 +13,12 @@ internal enum TableStyleKind : int
     Minute = Style2,
     Month = Style3,
     Second = Style4,
-    Year = Style5
+    Year = Style5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 6,
+    Dark = 7,
+    Light = 8,
+    Medium = 9,
+    None = 10,
+    Other = 11
 }

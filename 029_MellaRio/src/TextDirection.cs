@@ -5,5 +5,10 @@ internal enum TextDirection : int
 {
     Direction0 = 0,
     Direction1 = 1,
-    Direction2 = 2
+    Direction2 = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    BuiltIn = 3,
+    Custom = 4,
+    LeftToRight = 5,
+    Procedure = 6
 }

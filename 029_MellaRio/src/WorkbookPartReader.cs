@@ -45,7 +45,7 @@ internal class WorkbookPartReader
             int index;
             if (name != null)
             {
-                if (LookupTables.babd == null)
+                if (LookupTables.LookupTable232 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(6);
                     dictionary.Add("key0", 0);
@@ -54,9 +54,9 @@ internal class WorkbookPartReader
                     dictionary.Add("key3", 3);
                     dictionary.Add("key4", 4);
                     dictionary.Add("key5", 5);
-                    LookupTables.babd = dictionary;
+                    LookupTables.LookupTable232 = dictionary;
                 }
-                if (LookupTables.babd.TryGetValue(name, out index))
+                if (LookupTables.LookupTable232.TryGetValue(name, out index))
                 {
                     this.ReadNumberStyle();
                     continue;
@@ -116,7 +116,7 @@ internal class WorkbookPartReader
             int index;
             if (name != null)
             {
-                if (LookupTables.babe == null)
+                if (LookupTables.LookupTable233 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(9);
                     dictionary.Add("key0", 0);
@@ -128,9 +128,9 @@ internal class WorkbookPartReader
                     dictionary.Add("key6", 6);
                     dictionary.Add("key7", 7);
                     dictionary.Add("key8", 8);
-                    LookupTables.babe = dictionary;
+                    LookupTables.LookupTable233 = dictionary;
                 }
-                if (LookupTables.babe.TryGetValue(name, out index))
+                if (LookupTables.LookupTable233.TryGetValue(name, out index))
                 {
                     switch (index)
                     {
@@ -198,7 +198,7 @@ internal class WorkbookPartReader
             int index;
             if (name != null)
             {
-                if (LookupTables.babf == null)
+                if (LookupTables.LookupTable234 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(16);
                     dictionary.Add("key0", 0);
@@ -217,9 +217,9 @@ internal class WorkbookPartReader
                     dictionary.Add("key13", 13);
                     dictionary.Add("key14", 14);
                     dictionary.Add("key15", 15);
-                    LookupTables.babf = dictionary;
+                    LookupTables.LookupTable234 = dictionary;
                 }
-                if (LookupTables.babf.TryGetValue(name, out index))
+                if (LookupTables.LookupTable234.TryGetValue(name, out index))
                 {
                     switch (index)
                     {
@@ -551,7 +551,7 @@ internal class WorkbookPartReader
         int index;
         if (family != null)
         {
-            if (LookupTables.babg == null)
+            if (LookupTables.LookupTable235 == null)
             {
                 Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
                 dictionary.Add("id", 0);
@@ -561,9 +561,9 @@ internal class WorkbookPartReader
                 dictionary.Add("xspace", 4);
                 dictionary.Add("yspace", 5);
                 dictionary.Add("visible", 6);
-                LookupTables.babg = dictionary;
+                LookupTables.LookupTable235 = dictionary;
             }
-            if (LookupTables.babg.TryGetValue(family, out index))
+            if (LookupTables.LookupTable235.TryGetValue(family, out index))
             {
                 switch (index)
                 {
@@ -982,7 +982,7 @@ internal class WorkbookPartReader
                 {
                     continue;
                 }
-                if (LookupTables.babh == null)
+                if (LookupTables.LookupTable236 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(16);
                     dictionary.Add("key0", 0);
@@ -1001,9 +1001,9 @@ internal class WorkbookPartReader
                     dictionary.Add("key13", 13);
                     dictionary.Add("key14", 14);
                     dictionary.Add("key15", 15);
-                    LookupTables.babh = dictionary;
+                    LookupTables.LookupTable236 = dictionary;
                 }
-                if (!LookupTables.babh.TryGetValue(name, out index))
+                if (!LookupTables.LookupTable236.TryGetValue(name, out index))
                 {
                     continue;
                 }
@@ -1124,7 +1124,7 @@ internal class WorkbookPartReader
             int index;
             if (name != null)
             {
-                if (LookupTables.babi == null)
+                if (LookupTables.LookupTable237 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(10);
                     dictionary.Add("key0", 0);
@@ -1137,9 +1137,9 @@ internal class WorkbookPartReader
                     dictionary.Add("key7", 7);
                     dictionary.Add("key8", 8);
                     dictionary.Add("key9", 9);
-                    LookupTables.babi = dictionary;
+                    LookupTables.LookupTable237 = dictionary;
                 }
-                if (LookupTables.babi.TryGetValue(name, out index))
+                if (LookupTables.LookupTable237.TryGetValue(name, out index))
                 {
                     switch (index)
                     {
@@ -1228,7 +1228,7 @@ internal class WorkbookPartReader
             {
                 continue;
             }
-            if (LookupTables.babj == null)
+            if (LookupTables.LookupTable238 == null)
             {
                 Dictionary<string, int> dictionary = new Dictionary<string, int>(15);
                 dictionary.Add("rowidentifier", 0);
@@ -1246,9 +1246,9 @@ internal class WorkbookPartReader
                 dictionary.Add("hidden", 12);
                 dictionary.Add("formula", 13);
                 dictionary.Add("hierarchyname", 14);
-                LookupTables.babj = dictionary;
+                LookupTables.LookupTable238 = dictionary;
             }
-            if (!LookupTables.babj.TryGetValue(name, out index))
+            if (!LookupTables.LookupTable238.TryGetValue(name, out index))
             {
                 continue;
             }

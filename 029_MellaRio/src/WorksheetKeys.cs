@@ -155,7 +155,20 @@ internal enum BlendDirection
     Horizontal,
     Vertical,
     ForwardDiagonal,
-    BackwardDiagonal
+    BackwardDiagonal,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    BottomLeft = 5,
+    BottomRight = 6,
+    CenterIn = 7,
+    CenterOut = 8,
+    FromBottomLeft = 9,
+    FromBottomRight = 10,
+    FromTopLeft = 11,
+    FromTopRight = 12,
+    Normal = 13,
+    Reversed = 14,
+    TopLeft = 15,
+    TopRight = 16
 }
 
 internal enum DataSourceInfo
@@ -234,14 +247,26 @@ internal enum OperandKind
 {
     Reference,
     Value,
-    Array
+    Array,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Default = 3,
+    forOneCell = 4,
+    Range = 5
 }
 
 internal enum FitMode
 {
     None,
     FitWidth,
-    FitPage
+    FitPage,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    FlipX = 3,
+    FlipXY = 4,
+    FlipY = 5,
+    Horizontal = 6,
+    Scale = 7,
+    Stretch = 8,
+    Vertical = 9
 }
 
 /// <summary>
@@ -380,7 +405,13 @@ internal enum SourceKind : byte
     Worksheet = 1,
     External = 2,
     Consolidation = 4,
-    Scenario = 16
+    Scenario = 16,
+    // the callers' numbered names SourceN on the number N (ContentTypeCatalog pairs Source1/2/4/8 with the flags First..Fourth; Source3 the number between)
+    Source1 = 1,
+    Source2 = 2,
+    Source3 = 3,
+    Source4 = 4,
+    Source8 = 8
 }
 
 internal enum PatternType
@@ -557,7 +588,20 @@ internal enum AlignmentMode2
 {
     Near,
     Center,
-    Far
+    Far,
+    // the callers' numbered names alias the placeholders of the same number
+    Mode0 = 0,
+    Mode1 = 1,
+    Mode2 = 2,
+    Value1 = 1,
+    Value2 = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 3,
+    Horizontal = 4,
+    Indexed = 5,
+    Rgb = 6,
+    Theme = 7,
+    Vertical = 8
 }
 
 internal interface BitSource : IAttachmentList
@@ -632,7 +676,11 @@ internal enum CellStyle3
 {
     Style0,
     Style1,
-    Style2
+    Style2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Automatic = 3,
+    Opaque = 4,
+    Transparent = 5
 }
 
 internal interface IChartAreaFlags
@@ -743,7 +791,14 @@ internal enum AnchorType
     Greater = Anchor3,
     NotEqual = Anchor4,
     GreaterOrEqual = Anchor5,
-    None = Anchor6
+    None = Anchor6,
+    // GreatThan/LessThan: the comparisons Greater/Less under the names CriteriaCollection uses (beside Equal/NotEqual)
+    GreatThan = Greater,
+    LessThan = Less,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Contain = 7,
+    Default = 8,
+    NotContain = 9
 }
 
 internal enum ColorIndexKind
@@ -1392,7 +1447,14 @@ internal enum Anchor
 {
     Start,
     Middle,
-    End
+    End,
+    // arrow head width ([MS-ODRAW] line end arrow width: 0 narrow, 1 medium, 2 wide)
+    Narrow = 0,
+    Medium = 1,
+    Wide = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 3,
+    Top = 4
 }
 
 // Copy target of a PropertyBag (CopyOptions), held in memory only: None unless a caller names one.
@@ -1716,7 +1778,13 @@ internal enum FileFormat2
     Version2010 = Format6,
     Xlsb = Format14,
     Csv = Format15,
-    Html = Format12
+    Html = Format12,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 256,
+    Ods = 257,
+    Unknown = 258,
+    Xlsm = 259,
+    Xml = 260
 }
 
 [Flags]
@@ -1741,5 +1809,16 @@ internal class XmlFormatException : ApplicationException
 internal enum AxisKind
 {
     Primary = 1,
-    Secondary = 2
+    Secondary = 2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value1 = 1,
+    Value2 = 2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    _3dFormulaOnly = 3,
+    Category = 4,
+    Col = 5,
+    Horizontal = 6,
+    Row = 7,
+    Series = 8,
+    Vertical = 9
 }

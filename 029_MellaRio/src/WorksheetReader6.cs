@@ -63,7 +63,7 @@ internal partial class WorksheetReader6
 				A_0.Skip();
 				continue;
 			}
-			if (LookupTables.ayze == null)
+			if (LookupTables.LookupTable011 == null)
 			{
 				Dictionary<string, int> obj2 = new Dictionary<string, int>(30);
 				obj2.Add(RecordTableEnumerator.b("", 17), 0);
@@ -96,10 +96,10 @@ internal partial class WorksheetReader6
 				obj2.Add(RecordTableEnumerator.b("", 17), 27);
 				obj2.Add(RecordTableEnumerator.b("", 17), 28);
 				obj2.Add(RecordTableEnumerator.b("", 17), 29);
-				LookupTables.ayze = obj2;
+				LookupTables.LookupTable011 = obj2;
 			}
 			int num2;
-			if (!LookupTables.ayze.TryGetValue(text, out num2))
+			if (!LookupTables.LookupTable011.TryGetValue(text, out num2))
 			{
 				A_0.Skip();
 				continue;

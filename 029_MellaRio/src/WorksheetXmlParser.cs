@@ -1073,7 +1073,7 @@ internal class WorksheetXmlParser
         {
             return (FunctionId)14;
         }
-        if (LookupTables.azys == null)
+        if (LookupTables.LookupTable196 == null)
         {
             Dictionary<string, int> table = new Dictionary<string, int>(8);
             table.Add("", 0);
@@ -1084,10 +1084,10 @@ internal class WorksheetXmlParser
             table.Add("", 5);
             table.Add("", 6);
             table.Add("", 7);
-            LookupTables.azys = table;
+            LookupTables.LookupTable196 = table;
         }
         int index;
-        if (!LookupTables.azys.TryGetValue(text, out index))
+        if (!LookupTables.LookupTable196.TryGetValue(text, out index))
         {
             return (FunctionId)14;
         }

@@ -41,7 +41,7 @@ internal partial class WorksheetXmlReader
             throw new ArgumentNullException(RecordTableEnumerator.b(1690, 52));
         }
         shapeStream.Position = (long)0;
-        xmlReader = UtilityMethods.baju(shapeStream);
+        xmlReader = UtilityMethods.CreateReader(shapeStream);
         xmlReader.Read();
         shapeInitializationType = null;
         shapeLocalName = RecordTableEnumerator.b(1090, 52);
@@ -118,7 +118,7 @@ internal partial class WorksheetXmlReader
                                 if (stream2 != null && stream2.Length > (long)0)
                                 {
                                     stream2.Position = (long)0;
-                                    XmlReader xmlReader1 = UtilityMethods.baju(stream2);
+                                    XmlReader xmlReader1 = UtilityMethods.CreateReader(stream2);
                                     XlsShape xlsShape1 = ReadShape(xmlReader1, sheet, path, names, values);
                                     if (xlsShape.relationIndexMap == null)
                                     {
@@ -260,7 +260,7 @@ internal partial class WorksheetXmlReader
     private MemoryStream CaptureNodeToStream(XmlReader reader)
     {
         MemoryStream memoryStream = new MemoryStream();
-        XmlWriter xmlWriter = UtilityMethods.baju(memoryStream, Encoding.UTF8);
+        XmlWriter xmlWriter = UtilityMethods.CreateWriter(memoryStream, Encoding.UTF8);
         xmlWriter.WriteNode(reader, false);
         xmlWriter.Flush();
         return memoryStream;

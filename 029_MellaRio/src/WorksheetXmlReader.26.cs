@@ -197,7 +197,7 @@ internal partial class WorksheetXmlReader
                 continue;
             }
 
-            if (LookupTables.azzh == null)
+            if (LookupTables.LookupTable211 == null)
             {
                 System.Collections.Generic.Dictionary<System.String, System.Int32> table = new System.Collections.Generic.Dictionary<System.String, System.Int32>(15);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("K\u001ei", 12), 0);
@@ -215,10 +215,10 @@ internal partial class WorksheetXmlReader
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("T4o\u0014>1", 12), 12);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("[>8", 12), 13);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("w@", 12), 14);
-                LookupTables.azzh = table;
+                LookupTables.LookupTable211 = table;
             }
 
-            if (!LookupTables.azzh.TryGetValue(name, out index))
+            if (!LookupTables.LookupTable211.TryGetValue(name, out index))
             {
                 reader.Skip();
                 continue;
@@ -326,7 +326,7 @@ internal partial class WorksheetXmlReader
                 continue;
             }
 
-            if (LookupTables.azzg == null)
+            if (LookupTables.LookupTable210 == null)
             {
                 System.Collections.Generic.Dictionary<System.String, System.Int32> table = new System.Collections.Generic.Dictionary<System.String, System.Int32>(10);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("MkKDMqP^", 7), 0);
@@ -339,10 +339,10 @@ internal partial class WorksheetXmlReader
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("!i(\u00101", 7), 7);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("OjS.\u0014*", 7), 8);
                 table.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("DOj>[Psz2", 7), 9);
-                LookupTables.azzg = table;
+                LookupTables.LookupTable210 = table;
             }
 
-            if (LookupTables.azzg.TryGetValue(name, out index))
+            if (LookupTables.LookupTable210.TryGetValue(name, out index))
             {
                 switch (index)
                 {

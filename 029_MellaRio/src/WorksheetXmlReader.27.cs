@@ -78,7 +78,7 @@ internal partial class WorksheetXmlReader
                     reader.Skip();
                     continue;
                 }
-                if (LookupTables.azzi == null)
+                if (LookupTables.LookupTable212 == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
                     dictionary.Add(RecordTableEnumerator.b(@"|b}zatq1", 6), 0);
@@ -88,9 +88,9 @@ internal partial class WorksheetXmlReader
                     dictionary.Add(RecordTableEnumerator.b(@"bw~zg0lmiczghk", 6), 4);
                     dictionary.Add(RecordTableEnumerator.b(@"bw~zg0cg}|pk}bq", 6), 5);
                     dictionary.Add(RecordTableEnumerator.b(@"lmceKwbtmgK}zg{bm{", 6), 6);
-                    LookupTables.azzi = dictionary;
+                    LookupTables.LookupTable212 = dictionary;
                 }
-                if (!LookupTables.azzi.TryGetValue(localName, out num))
+                if (!LookupTables.LookupTable212.TryGetValue(localName, out num))
                 {
                     reader.Skip();
                     continue;

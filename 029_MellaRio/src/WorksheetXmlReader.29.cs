@@ -58,7 +58,7 @@ internal partial class WorksheetXmlReader
             throw new ArgumentNullException(RecordTableEnumerator.b("", 0));
         }
         ArrayFormulaRecord array = (ArrayFormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Array);
-        formula = UtilityMethods.baju(formula);
+        formula = UtilityMethods.RemoveEqualSign(formula);
         array.__n5feceb66ffc86f38d952786c(this.apru.ParseFormula(formula, sheet, null));
         string firstRowText;
         string firstColumnText;
@@ -67,9 +67,9 @@ internal partial class WorksheetXmlReader
         if (this.apru.ParseCellRange(reference, false, out firstRowText, out firstColumnText, out lastRowText, out lastColumnText))
         {
             array.SetFirstColumn(Convert.ToInt32(firstRowText) - 1);
-            array.SetFirstColumn(CellReferenceHelper.ix(firstColumnText) - 1);
+            array.SetFirstColumn(CellKeyHelper.GetColumn(firstColumnText) - 1);
             array.__n5feceb66ffc86f38d952786c(Convert.ToInt32(lastRowText) - 1);
-            array.__n4e07408562bedb8b60ce05c1(CellReferenceHelper.ix(lastColumnText) - 1);
+            array.__n4e07408562bedb8b60ce05c1(CellKeyHelper.GetColumn(lastColumnText) - 1);
         }
         else
         {
@@ -105,12 +105,12 @@ internal partial class WorksheetXmlReader
             if (flag)
             {
                 int firstRow = Convert.ToInt32(firstRowText);
-                int firstColumn = CellReferenceHelper.ix(firstColumnText);
+                int firstColumn = CellKeyHelper.GetColumn(firstColumnText);
                 sharedFormula.SetFirstCol(firstRow);
                 sharedFormula.SetFirstCol(firstColumn);
                 sharedFormula.SetLastRow(Convert.ToInt32(lastRowText));
-                sharedFormula.__n4e07408562bedb8b60ce05c1(CellReferenceHelper.ix(lastColumnText));
-                formula = UtilityMethods.baju(formula);
+                sharedFormula.__n4e07408562bedb8b60ce05c1(CellKeyHelper.GetColumn(lastColumnText));
+                formula = UtilityMethods.RemoveEqualSign(formula);
                 sharedFormula.__n5feceb66ffc86f38d952786c(this.apru.ParseFormula(formula, row, column, sheet));
                 CellBlock2 table = cellRecords.Table;
                 table.GetSharedFormulas();
@@ -329,7 +329,7 @@ internal partial class WorksheetXmlReader
         if (FormulaUtil.IsCell(range, false, out firstRowText, out firstColumnText))
         {
             int row = Convert.ToInt32(firstRowText) - 1;
-            int column = CellReferenceHelper.ix(firstColumnText) - 1;
+            int column = CellKeyHelper.GetColumn(firstColumnText) - 1;
             value = new TAddr(row, column, row, column);
         }
         else if (this.apru.ParseCellRange(range, false, out firstRowText, out firstColumnText, out lastRowText, out lastColumnText))
@@ -357,9 +357,9 @@ internal partial class WorksheetXmlReader
                 }
             }
             int firstRow = Convert.ToInt32(firstRowText) - 1;
-            int firstCol = CellReferenceHelper.ix(firstColumnText) - 1;
+            int firstCol = CellKeyHelper.GetColumn(firstColumnText) - 1;
             int lastRow = Convert.ToInt32(lastRowText) - 1;
-            int lastCol = CellReferenceHelper.ix(lastColumnText) - 1;
+            int lastCol = CellKeyHelper.GetColumn(lastColumnText) - 1;
             value = new TAddr(firstRow, firstCol, lastRow, lastCol);
         }
         return value;

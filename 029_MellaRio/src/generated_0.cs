@@ -151,7 +151,19 @@ internal enum StepKind2
     Percentage,
     StandardDeviation,
     StandardError,
-    Fixed = FixedValue
+    Fixed = FixedValue,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    InHorizontalCenter = 5,
+    InVerticalCenter = 6,
+    Normal = 7,
+    Percent = 8,
+    Step = 9
 }
 
 [CLSCompliant(false)]
@@ -881,7 +893,18 @@ internal enum ZoomLevel2
 {
     Level0,
     Level1,
-    Level2
+    Level2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Level0,
+    Value1 = Level1,
+    Value2 = Level2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 3,
+    High = 4,
+    Low = 5,
+    Medium = 6,
+    Middle = 7,
+    Top = 8
 }
 
 internal enum TextAlign
@@ -1063,7 +1086,17 @@ internal enum HorizontalAlign
     Date = Align4,
     Time = Align5,
     TextLength = Align6,
-    Custom = Align7
+    Custom = Align7,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Drf_Default = 8,
+    Drf_FoldedText = 9,
+    Drf_InlineGraphic = 10,
+    Drf_PageType = 11,
+    Drf_PCountExistingPage = 12,
+    Drf_PCountNewDoc = 13,
+    Drf_RefID = 14,
+    Drf_WildcardFilename = 15,
+    Text = 16
 }
 
 internal enum ViewMode4
@@ -1071,7 +1104,17 @@ internal enum ViewMode4
     Mode0,
     Mode1,
     Mode2,
-    Mode3
+    Mode3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Mode0,
+    Value1 = Mode1,
+    Value2 = Mode2,
+    Value3 = Mode3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 4,
+    Percent = 5,
+    Position = 6,
+    Value = 7
 }
 
 /// <summary>

@@ -266,7 +266,13 @@ internal enum Underline2
     Style1,
     Style2,
     Style3,
-    Style4
+    Style4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Double = 5,
+    DoubleAccounting = 6,
+    None = 7,
+    Single = 8,
+    SingleAccounting = 9
 }
 
 internal enum ValueKind7
@@ -333,7 +339,17 @@ internal enum Orientation3
     DiagonalUp = 3,
     DiagonalDown = 4,
     FromCorner = 5,
-    FromCenter = 7
+    FromCenter = 7,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bevel = 8,
+    Default = 9,
+    Drawing = 10,
+    HorizontalBand = 11,
+    Miter = 12,
+    MiterClipped = 13,
+    None = 14,
+    Round = 15,
+    Unknown = 16
 }
 
 /// <summary>
@@ -678,7 +694,21 @@ internal enum BlendMode
     Mode0,
     Mode1,
     Mode2,
-    Mode3
+    Mode3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Center = 4,
+    Clockwise = 5,
+    CounterClockwise = 6,
+    Far = 7,
+    GeneralBorder = 8,
+    Horizontal = 9,
+    Justify = 10,
+    Multiply = 11,
+    Near = 12,
+    Normal = 13,
+    Overlay = 14,
+    Screen = 15,
+    TopToBottom = 16
 }
 
 /// <summary>
@@ -730,7 +760,19 @@ internal enum ColorTheme
     Color5,
     Color6,
     Color7,
-    Color8
+    Color8,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Color0,
+    Value2 = Color2,
+    Value4 = Color4,
+    Value5 = Color5,
+    Value6 = Color6,
+    Value7 = Color7,
+    Value8 = Color8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Custom = 9,
+    Default = 10,
+    Tile = 11
 }
 
 internal interface IPtgWriter

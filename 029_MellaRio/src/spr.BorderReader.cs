@@ -217,7 +217,7 @@ internal partial class BorderReader : XlsObject
             WriteFormulaCell(sheet, column, row, formula, cachedValue, cellType, styleIndex);
             return;
         }
-        long key = BorderLineNames.awqj(sheet.Index, CellReferenceHelper.ix(row, column));
+        long key = BorderLineNames.awqj(sheet.Index, CellKeyHelper.ix(row, column));
         pendingFormulas.Add(key, new CellRecord(formula, cachedValue, cellType, styleIndex));
     }
 
@@ -225,7 +225,7 @@ internal partial class BorderReader : XlsObject
     {
         XlsCellRecordCollection cellRecords      = sheet.CellRecords;
         FormulaRecord           formulaRecord    = (FormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Formula);
-        formula        = UtilityMethods.baju(formula);
+        formula        = UtilityMethods.RemoveEqualSign(formula);
         formulaRecord.Tokens(aama.ParseFormula(formula, sheet, null, column - 1, row - 1, true));
         formulaRecord.__n4e07408562bedb8b60ce05c1(column - 1);
         formulaRecord.__n4b227777d4dd1fc61c6f884f(row - 1);
@@ -248,13 +248,13 @@ internal partial class BorderReader : XlsObject
             long       key          = item.Key;
             int        nAt          = BorderLineNames.awqk(key);
             long       nTmp         = BorderLineNames.awqj(key);
-            int        nCol         = CellReferenceHelper.iw(nTmp);
-            int        nRow         = CellReferenceHelper.ix(nTmp);
+            int        nCol         = CellKeyHelper.iw(nTmp);
+            int        nRow         = CellKeyHelper.ix(nTmp);
             CellRecord record       = item.Value;
             string     formula      = record.Formula;
             if (formula[0] == '=')
             {
-                formula = UtilityMethods.baju(formula);
+                formula = UtilityMethods.RemoveEqualSign(formula);
             }
             XlsWorksheet xlsWorksheet      = (XlsWorksheet)innerWorksheets[nAt];
             WriteFormulaCell(xlsWorksheet, nCol, nRow, formula, record.CachedValue, record.CellType, record.StyleIndex);

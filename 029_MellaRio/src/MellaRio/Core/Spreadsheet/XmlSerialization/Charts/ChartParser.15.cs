@@ -22,7 +22,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 
             System.IO.Stream stream = ShapeParser.ReadNodeAsStream(reader);
             stream.Position = 0;
-            reader = UtilityMethods.baju(stream);
+            reader = UtilityMethods.CreateReader(stream);
             format.MarkerLineStream = stream;
 
             if (!reader.IsEmptyElement)
