@@ -1,6 +1,6 @@
 using System;
 
-internal class CloneableWrapper : PropertyBase, ICopyable
+internal class CloneableWrapper : RevisionBase, ICopyable
 {
 	private readonly RevisionKind source;
 	internal CloneableWrapper(RevisionKind kind) : this(kind,"",DateTime.MinValue)
@@ -25,7 +25,7 @@ internal class CloneableWrapper : PropertyBase, ICopyable
 	}
 
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-	ICopyable ICopyable.__n6b86b273ff34fce19d6b804e()
+	ICopyable ICopyable.Clone()
 	{
 		return (CloneableWrapper)this.MemberwiseClone();
 	}

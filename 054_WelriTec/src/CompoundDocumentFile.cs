@@ -622,7 +622,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			if (value.IsVector)
 			{
 				WelriTec.DocumentProperty owner = byId[value.ElementCount];
-				owner.bll((IVariantValue)value);
+				owner.LinkSource = value.Value as string;
 				continue;
 			}
 			if (value.Data is Spire.CompoundFile.Doc.ClipboardData)

@@ -656,7 +656,7 @@ internal class DocumentBuilder : IDocumentWriter
             separatorStack.Push(separatorData);
         }
 
-        field.UpdateFieldCode(field.GetRawCode());
+        field.UpdateFieldCode(field.Code);
         if (field.Type != WelriTec.FieldType.FieldMergeField)
         {
             if (field.Type == WelriTec.FieldType.FieldTOC)
@@ -697,7 +697,7 @@ internal class DocumentBuilder : IDocumentWriter
         if (field.IsRuby)
         {
             RubyObject ruby = new RubyObject((WelriTec.Interface.IDocument)current.Document);
-            ruby.ParseCode(field.GetRawCode());
+            ruby.ParseCode(field.Code);
             if (current.LastChild is WelriTec.Fields.Field && (current.LastChild as WelriTec.Fields.Field).IsRuby)
             {
                 current.ChildObjects.Remove(current.LastChild);
@@ -711,7 +711,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         field.IsLocked = isLocked;
         field.IsDirty = isDirty;
-        WelriTec.FieldType parsedType = FieldTypeParser.Parse(field.GetRawCode());
+        WelriTec.FieldType parsedType = FieldTypeNames.Parse(field.Code);
         if (parsedType != WelriTec.FieldType.FieldUnknown)
         {
             field.Type = parsedType;
@@ -735,7 +735,7 @@ internal class DocumentBuilder : IDocumentWriter
             field.End = end;
         }
 
-        field.UpdateFieldCode(field.GetRawCode());
+        field.UpdateFieldCode(field.Code);
         if (field.Type == WelriTec.FieldType.FieldDate || field.Type == WelriTec.FieldType.FieldTime)
         {
             field.ParseDateFormat();

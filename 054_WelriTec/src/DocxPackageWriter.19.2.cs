@@ -239,7 +239,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             tempurl = field.Code;
         }
         else {
-            tempurl = FieldTypeParser.vjb(field.Type);
+            tempurl = FieldTypeNames.ToStr(field.Type);
         }
         string url = tempurl;
         writer.aexr(WelriTec.BookmarkStart.b("", 18), namespaceMap[WelriTec.BookmarkStart.b("", 18)], url);

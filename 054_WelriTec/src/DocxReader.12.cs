@@ -335,7 +335,7 @@ internal partial class DocxReader : IDisposable
         DateTime dateTime = ValueConverter.ParseCurrentCultureDateTime(reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 15), namespaceUris[BookmarkStart.ResolveString("緪세특꿬羮꿰", 15)]));
         SectionFormat content = new SectionFormat(section);
         ((WordAttrCollection)section.SectPr).IsChangedFormat = true;
-        section.SectPr.FormatRevision = new RevisionInfo(content, author, dateTime);
+        section.SectPr.FormatRevision = new FormatRevision2(content, author, dateTime);
         reader.Read();
         SkipToElement(reader);
 

@@ -16,7 +16,7 @@ internal partial class DocxReader : IDisposable
 {
 	private void ReadFontEntry(XmlReader reader, string fontName)
 	{
-		FontInformation fontInfo = null;
+		FontInfo fontInfo = null;
 		string text = null;
 		string text2 = null;
 		if (reader == null)
@@ -37,7 +37,7 @@ internal partial class DocxReader : IDisposable
 		}
 		reader.Read();
 		this.SkipWhitespace(reader);
-		fontInfo = new FontInformation(this.document, fontName);
+		fontInfo = new FontInfo(this.document, fontName);
 		while (reader.LocalName != "font")
 		{
 			if (reader.NodeType == XmlNodeType.Element)
@@ -79,11 +79,11 @@ internal partial class DocxReader : IDisposable
 					break;
 				case "notTrueType":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.Embedded = !this.IsKnownTableAttribute(text);
+					fontInfo.IsTrueType = !this.IsKnownTableAttribute(text);
 					break;
 				case "family":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.FontFamily = this.ParseFontFamily(text);
+					fontInfo.Family = this.ParseFontFamily(text);
 					break;
 				case "pitch":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
@@ -165,7 +165,7 @@ internal partial class DocxReader : IDisposable
 		return 1;
 	}
 
-	private void ReadFontFile(XmlReader reader, FontInformation fontInfo, EmbeddedFontStyle style)
+	private void ReadFontFile(XmlReader reader, FontInfo fontInfo, EmbeddedFontStyle style)
 	{
 		string attribute = reader.GetAttribute("fontKey", this.attributeNames["val"]);
 		if (!string.IsNullOrEmpty(attribute))
@@ -189,7 +189,7 @@ internal partial class DocxReader : IDisposable
 		{
 			FontKeyDecoder.ᜀ(array, attribute2);
 		}
-		fontInfo.AddFont(array, EmbeddedFontFormat.OpenType, style, flag2);
+		fontInfo.AddEmbeddedFont(array, EmbeddedFontFormat.OpenType, style, flag2);
 		if (!string.IsNullOrEmpty(attribute))
 		{
 			this.ValuePrefix = string.Empty;

@@ -177,7 +177,7 @@ internal partial class DocxReader
         DateTime date = sprẩ.koo(reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]));
         RowFormat oldFormat = new RowFormat((IDocument)document);
         ((OwnerHolder)oldFormat).ᜀ(format.OwnerBase);
-        ((WordAttrCollection)format).FormatRevision = new RevisionInfo(oldFormat, author, date);
+        ((WordAttrCollection)format).FormatRevision = new FormatRevision2(oldFormat, author, date);
         format.IsChangedFormat = true;
         reader.Read();
         SkipWhitespaceNodes(reader);

@@ -28,7 +28,7 @@ internal class FontInfo : FormatBase, IDisposable
 
     public FontInfo(IDocument document)
 
-        : base(document)
+        : base((Document)document)
     {
  
     }
@@ -308,8 +308,8 @@ internal class FontInfo : FormatBase, IDisposable
 
     public FontInfo CloneFont()
     {
-        FontInfo obj = (FontInfo)base.CloneImpl();
-        obj.ᜂ((FormatBase)this);
+        FontInfo obj = (FontInfo)base.Clone();
+        obj.ApplyBase((FormatBase)this);
         if (this.embeddedFonts != null)
             obj.embeddedFonts = this.embeddedFonts.Clone();
         return obj;

@@ -4,12 +4,9 @@ using System.Text;
 [System.CLSCompliant(false)]
 internal class StringRecord : BinaryIoHelper
 {
-	protected override ByteBlock CreateBlock
+	protected override ByteBlock CreateBlock()
 	{
-		get
-		{
-			return header;
-		}
+		return header;
 	}
 
 	const int MaxTextLength = 65;
@@ -21,12 +18,10 @@ internal class StringRecord : BinaryIoHelper
 	string text;
 	string suffix;
 	byte[] rawData;
-	internal override int ComputeSize
+	FontRecordHeader header;
+	internal override int ComputeSize()
 	{
-		get
-		{
-			return this.RecordLength + 1;
-		}
+		return this.RecordLength + 1;
 	}
 	byte RecordLength
 	{
@@ -53,7 +48,7 @@ internal class StringRecord : BinaryIoHelper
 	{
 		get
 		{
-			return BinaryIoHelper.TestByteBit(header.Flags, ExtendedMask);
+			return BinaryIoHelper.TestByteBit(header.Flags, ExtendedBit);
 		}
 		set
 		{
@@ -73,7 +68,7 @@ internal class StringRecord : BinaryIoHelper
 		{
 			if (this.KindBits != value)
 			{
-				header.Flags = (byte)BinaryIoHelper.ReplaceIntBits(this.header.Flags, KindMask, value);
+				header.Flags = (byte)BinaryIoHelper.InsertIntBits(this.header.Flags, KindMask, KindShift, value);
 			}
 		}
 	}
@@ -146,7 +141,7 @@ internal class StringRecord : BinaryIoHelper
 	internal StringRecord()
 		: base()
 	{
-		header = new RecordHeader();
+		header = new FontRecordHeader();
 		text = string.Empty;
 		suffix = string.Empty;
 	}
@@ -155,7 +150,7 @@ internal class StringRecord : BinaryIoHelper
 		base.WriteRange(pps, curPos, cbLength);
 		int headerSize = header.HeaderSize;
 		curPos += headerSize;
-		cbLength = ComputeSize - headerSize;
+		cbLength = ComputeSize() - headerSize;
 		if (cbLength > MaxTextLength)
 			cbLength = MaxTextLength;
 
@@ -189,7 +184,7 @@ internal class StringRecord : BinaryIoHelper
 		BinaryIoHelper.WriteUnicodeStringAt(data, text, ref offset);
 		data[offset++] = 0;
 		data[offset++] = 0;
-		if (offset - oldOffset == ComputeSize)
+		if (offset - oldOffset == ComputeSize())
 		{
 			return offset;
 		}

@@ -167,7 +167,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 		// The temporary cell list stored under 5100 is removed from both the row and its revision,
 		// so it does not stay on the document model after saving.
 		row.RowFormat.Remove(5100);
-		RevisionInfo revision = row.RowFormat.FormatRevision;
+		FormatRevision2 revision = row.RowFormat.FormatRevision;
 		if (revision != null)
 			revision.GetFormat().Remove(5100);
 		// Clearing the field here keeps one row's revision from leaking into the next row that is
@@ -1033,13 +1033,13 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 	{
 		if (!rowFormat.HasFormatRevision)
 			return;
-		RevisionInfo revision = rowFormat.FormatRevision;
+		FormatRevision2 revision = rowFormat.FormatRevision;
 		RowFormat revisionFormat = (RowFormat)revision.GetFormat();
 		CellList sprCollection = new CellList();
 		revisionFormat.SetAttr(5100, sprCollection);
 		foreach (TableCell tableCell in list)
 		{
-			RevisionInfo cellRevision = tableCell.CellFormat.FormatRevision;
+			FormatRevision2 cellRevision = tableCell.CellFormat.FormatRevision;
 			sprCollection.Add(cellRevision != null ? (object)cellRevision.GetFormat() : _cellFormat);
 		}
 	}

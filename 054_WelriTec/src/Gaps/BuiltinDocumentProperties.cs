@@ -10,9 +10,8 @@ namespace WelriTec
 	/// </summary>
 	public class BuiltinDocumentProperties
 	{
-		// The summary information (by PIDSI id) and document summary information properties (by PIDDSI id; Category,
-		// Manager and Company by their BuiltInProperty number, as the .doc property reader files them), in id order:
-		// the property-set readers fill them and the .doc writer saves them.
+		// The summary information (by PIDSI id) and document summary information properties (by PIDDSI id, as the
+		// property-set stream reader files them), in id order: the property-set readers fill them and the .doc writer saves them.
 		private readonly SortedDictionary<int, DocumentProperty> m_summaryHash = new SortedDictionary<int, DocumentProperty>();
 		private readonly SortedDictionary<int, DocumentProperty> m_documentHash = new SortedDictionary<int, DocumentProperty>();
 
@@ -30,19 +29,15 @@ namespace WelriTec
 			get { return m_documentHash; }
 		}
 
-		private static int GetKey(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
+		private static int GetKey(BuiltInProperty id)
 		{
-			if (id < BuiltInProperty.Category || id == BuiltInProperty.Category || id == BuiltInProperty.Manager || id == BuiltInProperty.Company)
-			{
-				return (int)id;
-			}
-			return (int)id - 998;
+			return id < BuiltInProperty.Category ? (int)id : (int)id - 998;
 		}
 
 		private static object GetValue(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
 		{
 			DocumentProperty property;
-			return hash.TryGetValue(GetKey(hash, id), out property) ? property.Value : null;
+			return hash.TryGetValue(GetKey(id), out property) ? property.Value : null;
 		}
 
 		private static string GetText(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id)
@@ -72,7 +67,7 @@ namespace WelriTec
 		// Gives the property its value (a new property when there is none); a null value removes it.
 		private static void SetValue(SortedDictionary<int, DocumentProperty> hash, BuiltInProperty id, object value)
 		{
-			int key = GetKey(hash, id);
+			int key = GetKey(id);
 			DocumentProperty property;
 			if (value == null)
 			{

@@ -45,6 +45,24 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// A property read from a property-set entry: a named (custom) one by its name, an unnamed (built-in) one by its
+		/// id, of the summary information when <paramref name="isSummary" /> is set, else of the document summary information.
+		/// </summary>
+		internal DocumentProperty(IVariantValue value, bool isSummary)
+			: this(value.Name(), value.Value())
+		{
+			PropertyType = (Spire.CompoundFile.Doc.PropertyType)value.VarType();
+			if (m_name == null)
+			{
+				PropertyId = (Spire.CompoundFile.Doc.BuiltInProperty)(isSummary ? value.Id() : value.Id() + 998);
+				if (PropertyId == Spire.CompoundFile.Doc.BuiltInProperty.EditTime && m_value is System.DateTime)
+				{
+					m_value = System.TimeSpan.FromTicks(((System.DateTime)m_value).Ticks);
+				}
+			}
+		}
+
+		/// <summary>
 		/// The id of a built-in property; 0 for a custom one.
 		/// </summary>
 		internal Spire.CompoundFile.Doc.BuiltInProperty PropertyId { get; private set; }
@@ -64,7 +82,7 @@ namespace WelriTec
 		internal void FillValue(IVariantValue value, int id)
 		{
 			int propertyId = (int)PropertyId;
-			if (propertyId == 0)
+			if (propertyId == 0 || m_name != null)
 			{
 				propertyId = id;
 			}

@@ -107,6 +107,18 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
+		/// Takes <paramref name="code" /> as the field code, and the code after its field keyword (trimmed) as the
+		/// formatting string, as the readers set the two (caller: the .doc builder at the separator and the end mark).
+		/// </summary>
+		internal void UpdateFieldCode(string code)
+		{
+			Code = code;
+			string text = m_code.Trim();
+			int end = text.IndexOfAny(new char[] { ' ', (char)0x0A0, '\"' });
+			FormattingString = end < 0 ? string.Empty : text.Substring(end).Trim();
+		}
+
+		/// <summary>
 		/// The text of a page number result (PAGE, NUMPAGES, SECTIONPAGES, PAGEREF; written from PageLayoutCalculator.4.2's
 		/// callers): a general-format switch of the field (ECMA-376 17.16.4.3: \* Arabic, ALPHABETIC, alphabetic, ROMAN,
 		/// roman) wins, else the section's page number style; text that is no positive number is returned as it is.

@@ -14,4 +14,6 @@ internal partial class FormatRevision2
 	internal WelriTec.Formatting.WordAttrCollection abui() { return Attributes; }
 	internal WelriTec.Formatting.WordAttrCollection GetMasterFormat() { return Attributes; }
 	internal WelriTec.Formatting.WordAttrCollection GetRevisionFormat() { return Attributes; }
+	internal WelriTec.Formatting.WordAttrCollection GetOriginalFormat() { return Attributes; }
+	internal WelriTec.Formatting.WordAttrCollection abwg() { return Attributes; }
 }

@@ -1,5 +1,5 @@
-// The tracked-change record of a run, row or format (kind, author, date; for a format change the format before it), under
-// the name and the member names its callers use: RevisionInfo is RevisionInfo2 (src/RevisionInfo2.cs), completed here.
+// The tracked-change record of a run or row (kind, author, date), under the name and the member names its callers use:
+// RevisionInfo is RevisionInfo2 (src/RevisionInfo2.cs), completed here. A format change is FormatRevision2.
 global using RevisionInfo = RevisionInfo2;
 
 using System;
@@ -7,24 +7,6 @@ using WelriTec.Formatting.Revisions;
 
 internal partial class RevisionInfo2
 {
-	// The format as it was before a format change; null for an insertion or a deletion.
-	private WelriTec.Formatting.WordAttrCollection originalFormat;
-
-	/// <summary>
-	/// A format change: <paramref name="originalFormat" /> is the format before it.
-	/// </summary>
-	public RevisionInfo2(WelriTec.Formatting.WordAttrCollection originalFormat, string author, DateTime date)
-	{
-		this.originalFormat = originalFormat;
-		this.SetAuthor(author);
-		this.SetDate(date);
-	}
-
-	internal WelriTec.Formatting.WordAttrCollection GetOriginalFormat()
-	{
-		return this.originalFormat;
-	}
-
 	internal EditRevisionType RevisionType
 	{
 		get { return this.GetRevisionType(); }

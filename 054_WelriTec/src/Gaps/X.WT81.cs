@@ -46,6 +46,10 @@ internal class RevisionBase
 	internal string ntn() { return author; }
 
 	internal DateTime ntp() { return dateTime; }
+
+	internal string ᜊ() { return author; }
+
+	internal DateTime ᜋ() { return dateTime; }
 }
 
 namespace WelriTec.Documents
