@@ -6,11 +6,11 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Represents a collection of cell ranges that belong to a sheet.
 /// </summary>
-internal class CellRangeCollection : System.Collections.CollectionBase
+internal class HyperlinkCollection : System.Collections.CollectionBase
 {
 	private object mParent;
 
-	internal CellRangeCollection(object parent)
+	internal HyperlinkCollection(object parent)
 	{
 		mParent = parent;
 	}
@@ -202,7 +202,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 		InnerList.Clear();
 	}
 
-	internal void CopyFrom(CellRangeCollection source)
+	internal void CopyFrom(HyperlinkCollection source)
 	{
 		for (int i = 0; i < source.InnerList.Count; i++)
 		{
@@ -303,7 +303,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 		}
 	}
 
-	internal void CopyRange(CellRangeCollection source, CellRange7 sourceRange, CellRange7 targetRange)
+	internal void CopyRange(HyperlinkCollection source, CellRange7 sourceRange, CellRange7 targetRange)
 	{
 		int total = source.Count;
 		for (int i = 0; i < total; i++)
@@ -326,7 +326,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 		}
 	}
 
-	internal void CloneRanges(CellRangeCollection source, int firstColumn, int targetColumn, int count)
+	internal void CloneRanges(HyperlinkCollection source, int firstColumn, int targetColumn, int count)
 	{
 		int lastColumn = firstColumn + count - 1;
 		int total = source.Count;

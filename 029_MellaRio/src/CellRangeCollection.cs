@@ -221,7 +221,7 @@ internal class CellRangeCollection : CollectionBase
 		Cell topLeft = book.GetCellFlagged(row, column, false);
 		for (int rowIndex = row; rowIndex < row + rowCount; rowIndex++)
 		{
-			Track track = book.Cells().GetTrack(rowIndex, true, false);
+			Track track = book.Cells().FindOrInsertBlock(rowIndex, true, false);
 			if (track == null)
 			{
 				continue;
@@ -342,7 +342,7 @@ internal class CellRangeCollection : CollectionBase
 		bool valueMoved = false;
 		for (int rowIndex = row; rowIndex < row + rowCount; rowIndex++)
 		{
-			Track track = book.Cells().GetTrack(rowIndex, true, false);
+			Track track = book.Cells().FindOrInsertBlock(rowIndex, true, false);
 			if (track == null)
 			{
 				continue;

@@ -37,7 +37,7 @@ internal partial class CellStyle9
 
 	internal CellData2 AddNote(String name)
 	{
-		CellRangeCollection a = new CellRangeCollection(null);
+		HyperlinkCollection a = new HyperlinkCollection(null);
 		a.AddOrReuseRange(0, 0, 1, 1, name);
 		GetView().GetLayer().SetValue(50050, DefaultKey.Reference, a[0]);
 		GetView().GetLayer().SetFlag(959, 3, true);

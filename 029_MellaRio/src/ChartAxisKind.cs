@@ -11,5 +11,11 @@ internal enum ChartAxisKind : int
     Axis5 = 5,
     Axis6 = 6,
     Axis7 = 7,
-    Axis8 = 8
+    Axis8 = 8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ffc = 9,
+    None = 10,
+    Pivot = 11,
+    Secondary = 12,
+    Series = 13
 }

@@ -298,7 +298,7 @@ internal partial class EnumTextConverter2
         throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 10));
     }
 
-    internal static string FormatSheetScope(VisibilityState2 state)
+    internal static string FormatSheetScope(PrintOrder state)
     {
         switch (state)
         {
@@ -311,7 +311,7 @@ internal partial class EnumTextConverter2
         }
     }
 
-    internal static VisibilityState2 ParseSheetScope(string value)
+    internal static PrintOrder ParseSheetScope(string value)
     {
         switch (value.ToLower())
         {

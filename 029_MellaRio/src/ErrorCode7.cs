@@ -8,4 +8,12 @@ internal enum ErrorCode7
     Code2 = 2,
     Code3 = 3,
     Code4 = 4,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Code0,
+    Value1 = Code1,
+    Value2 = Code2,
+    Value3 = Code3,
+    Value4 = Code4,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    None = 5
 }

@@ -164,7 +164,7 @@ internal partial class FormulaEvaluator3
             ad[i] = (double)vn;
         }
 
-        return FinancialFunctions.DecliningBalance(ad[0], ad[1], ad[2], ad[3], ad.Length > 4 ? ad[4] : 12);
+        return FinancialFunctions.FixedDecliningBalance(ad[0], ad[1], ad[2], ad[3], ad.Length > 4 ? ad[4] : 12);
     }
 
     private object EvaluateLabelledValue(DocumentNode node, Cell cell)

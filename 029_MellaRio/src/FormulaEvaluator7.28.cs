@@ -417,6 +417,6 @@ internal partial class FormulaEvaluator7
 		{
 			return ErrorValue2.Div0;
 		}
-		return FinancialFunctions.ComputeFivePointSeriesAlternate(values[0], values[1], values[2], values[3], values[4]);
+		return FinancialFunctions.PeriodCount(values[0], values[1], values[2], values[3], values[4]);
 	}
 }

@@ -7,4 +7,10 @@ internal enum GradientMode
     Mode1 = 1,
     Mode2 = 2,
     Mode3 = 3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    FromCorner = 4,
+    Linear = 5,
+    Path = 6,
+    Rectangular = 7,
+    Shape = 8
 }

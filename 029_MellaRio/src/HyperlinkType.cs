@@ -8,5 +8,12 @@ internal enum HyperlinkType : int
     Type2 = 2,
     Type3 = 3,
     Type4 = 4,
-    Type5 = 5
+    Type5 = 5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    BottomLeft = 6,
+    BottomRight = 7,
+    Center = 8,
+    None = 9,
+    TopLeft = 10,
+    TopRight = 11
 }

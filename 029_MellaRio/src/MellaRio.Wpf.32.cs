@@ -596,7 +596,11 @@ internal enum LookupOutcome
 {
     NotFound = 0x00,
     Found = 0x01,
-    Partial = 0x02
+    Partial = 0x02,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Matched = 3,
+    MatchedAll = 4,
+    None = 5
 }
 
 /// <summary>
@@ -668,7 +672,16 @@ internal enum FillKind3 : int
     Kind5 = 5,
     Kind6 = 6,
     Kind7 = 7,
-    Kind8 = 8
+    Kind8 = 8,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bottom = 9,
+    BottomLeft = 10,
+    BottomRight = 11,
+    Center = 12,
+    Picture = 13,
+    Right = 14,
+    TopLeft = 15,
+    TopRight = 16
 }
 
 /// <summary>
@@ -968,7 +981,14 @@ internal interface IWorkbookObject : IDisposable
         Logarithmic = 2,
         MovingAverage = 3,
         Polynomial = 4,
-        Power = 5
+        Power = 5,
+        // the callers' numbered names alias the placeholders of the same number
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4,
+        Value5 = 5
     }
 
 internal enum PlanarConfiguration
@@ -1100,7 +1120,14 @@ internal enum BrushPalette : int
 {
     Default = 0x00,
     Custom = 0x01,
-    System = 0x02
+    System = 0x02,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    FitWidth = 3,
+    Horizontal = 4,
+    None = 5,
+    Scale = 6,
+    Stretch = 7,
+    Vertical = 8
 }
 
 /// <summary>
@@ -1242,7 +1269,15 @@ internal enum ErrorCode3
     Ref = 0x04,
     Name = 0x05,
     Num = 0x06,
-    NotAvailable = 0x07
+    NotAvailable = 0x07,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Absolute = 8,
+    Default = 9,
+    DivideByZero = 10,
+    Shape = 11,
+    Text = 12,
+    XLBorder = 13,
+    XLBottom = 14
 }
 
     /// <summary>
@@ -1368,7 +1403,11 @@ internal enum EdgeCode : int
         Group3Fax = 3,
         Group4Fax = 4,
         Jpeg = 6,
-        PackBits = 32773
+        PackBits = 32773,
+        // TIFF compression codes under the names ImageSaver gives them (TIFF 6.0 Compression: 2 CCITT modified Huffman RLE, 3 Group 3 fax, 4 Group 4 fax)
+        Rle = Ccitt,
+        CCITT3 = Group3Fax,
+        CCITT4 = Group4Fax
     }
 
 internal enum LevelKind
@@ -1769,7 +1808,17 @@ internal enum AnchorCode
     Code0,
     Code1,
     Code2,
-    Code3
+    Code3,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Code0,
+    Value1 = Code1,
+    Value2 = Code2,
+    Value3 = Code3,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Bevel = 4,
+    Default = 5,
+    Miter = 6,
+    Round = 7
 }
 
 internal interface IPlotSource
@@ -2078,7 +2127,15 @@ internal enum PathCommand
     Command3 = 3,
     Command4 = 4,
     Command5 = 5,
-    Command6 = 6
+    Command6 = 6,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    ArcTo = 7,
+    Close = 8,
+    CurveTo = 9,
+    LineTo = 10,
+    MoveTo = 11,
+    None = 12,
+    QuadTo = 13
 }
 
     /// <summary>

@@ -465,7 +465,7 @@ internal class BlockWriter : PacketBase
 			{
 				break;
 			}
-			RangeBounds bounds = ranges.GetAt(num);
+			RangeBounds bounds = ranges[num];
 			Array.Copy(BitConverter.GetBytes((ushort)bounds.FirstX), 0, data, 8 * num + 2, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)bounds.LastX), 0, data, 8 * num + 4, 2);
 			data[8 * num + 6] = (byte)bounds.FirstY;
@@ -491,7 +491,7 @@ internal class BlockWriter : PacketBase
 			{
 				break;
 			}
-			RangeBounds bounds = ranges.GetAt(num);
+			RangeBounds bounds = ranges[num];
 			Array.Copy(BitConverter.GetBytes((ushort)bounds.FirstX), 0, data, 8 * (num - start) + 2, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)bounds.LastX), 0, data, 8 * (num - start) + 4, 2);
 			data[8 * (num - start) + 6] = (byte)bounds.FirstY;

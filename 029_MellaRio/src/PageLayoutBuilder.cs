@@ -211,7 +211,7 @@ internal class PageLayoutBuilder
         PageSetup2 pageSetup = sheet.ActiveCell();
         if (sheet.PrintMode() == BoundSheetType.Chart)
         {
-            pageSetup = sheet.Children().GetItem(0).GetPageSetup();
+            pageSetup = sheet.Children()[0].PageSetup;
         }
         ColorConverter2.GetPaperSize(pageSetup, out pageWidth, out pageHeight);
     }
@@ -249,7 +249,7 @@ internal class PageLayoutBuilder
         mergedRanges = new ArrayList(ranges.Count);
         for (int i = 0; i < ranges.Count; i++)
         {
-            mergedRanges.Add(new CellRange5(ranges.GetAt(i)));
+            mergedRanges.Add(new CellRange5(ranges[i]));
         }
         mergedRanges.Sort();
 
@@ -872,7 +872,7 @@ internal class PageLayoutBuilder
             return;
         }
 
-        if (pageSetup.Order == VisibilityState2.OverThenDown)
+        if (pageSetup.Order == PrintOrder.OverThenDown)
         {
             for (int rowIndex = 1; rowIndex < rowBreaks.Count; rowIndex++)
             {

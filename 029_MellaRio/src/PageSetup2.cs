@@ -18,7 +18,7 @@ internal class PageSetup2
     private bool centerVertically;
     private bool isDraft;
     private byte[] printerData;
-    private VisibilityState2 printOrder;
+    private PrintOrder printOrder;
     private bool isNoOrientation;
     private bool printGridlines;
     private bool printHeadings;
@@ -481,7 +481,7 @@ internal class PageSetup2
         set { isPercentScale = value; }
     }
 
-    public VisibilityState2 Order
+    public PrintOrder Order
     {
         get { return printOrder; }
         set { printOrder = value; }
@@ -618,7 +618,7 @@ internal class PageSetup2
         fitToPagesWide = BitConverter.ToUInt16(data, 6);
         fitToPagesTall = BitConverter.ToUInt16(data, 8);
 
-        printOrder = (data[10] & 1) != 0 ? VisibilityState2.OverThenDown : VisibilityState2.DownThenOver;
+        printOrder = (data[10] & 1) != 0 ? PrintOrder.OverThenDown : PrintOrder.DownThenOver;
         orientation = (data[10] & 2) != 0 ? FlagKind.Portrait : FlagKind.Landscape;
 
         if ((data[10] & 4) == 0)
@@ -715,7 +715,7 @@ internal class PageSetup2
         Array.Copy(BitConverter.GetBytes((ushort)fitToPagesWide), 0, data, 6, 2);
         Array.Copy(BitConverter.GetBytes((ushort)fitToPagesTall), 0, data, 8, 2);
 
-        if (printOrder == VisibilityState2.OverThenDown)
+        if (printOrder == PrintOrder.OverThenDown)
         {
             data[10] |= 1;
         }

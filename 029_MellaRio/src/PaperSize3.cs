@@ -125,4 +125,7 @@ internal enum PaperSize3
     Paper116 = 116,
     Paper117 = 117,
     Paper118 = 118,
+    // paper sizes on their codes ([MS-XLS] Setup iPaperSize / ECMA-376 ST_PaperSize: 1 letter, 9 A4)
+    Letter = Paper1,
+    A4 = Paper9
 }

@@ -44,7 +44,7 @@ internal class PrintSettings
 
 	internal bool Centered;
 
-	internal VisibilityState2 Template;
+	internal PrintOrder Template;
 
 	internal bool PrintInReverse;
 

@@ -1089,7 +1089,7 @@ internal class RecordParser
             setup.FirstPageNumber(BitConverter.ToInt32(data, 20));
             setup.AutoFirstPageNumber = false;
         }
-        setup.Order = (data[32] & 1) == 0 ? VisibilityState2.DownThenOver : VisibilityState2.OverThenDown;
+        setup.Order = (data[32] & 1) == 0 ? PrintOrder.DownThenOver : PrintOrder.OverThenDown;
         setup.BlackAndWhite((data[32] & 8) != 0);
         setup.Draft((data[32] & 16) != 0);
         if ((data[32] & 32) != 0)

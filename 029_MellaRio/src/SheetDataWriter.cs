@@ -15,7 +15,7 @@ internal partial class SheetDataWriter : IEnumerable
     private RowCollection2 cellBlocks;
     private SheetContext document;
     private PageMargins2 autoFilter;
-    private CellRangeCollection drawingItems;
+    private HyperlinkCollection drawingItems;
     private bool hasFrozenPanes;
     private short baseIndex = -1;
     private byte flags;
@@ -101,7 +101,7 @@ internal partial class SheetDataWriter : IEnumerable
             standardHeight = 264d;
         }
         cellBlocks = new RowCollection2(this, standardHeight, 16);
-        drawingItems = new CellRangeCollection(document);
+        drawingItems = new HyperlinkCollection(document);
         autoFilter = new PageMargins2(document);
         cells = new RecordTable3(document, defaultWidth);
     }
@@ -111,7 +111,7 @@ internal partial class SheetDataWriter : IEnumerable
         return autoFilter;
     }
 
-    internal CellRangeCollection GetFormulaCache()
+    internal HyperlinkCollection GetFormulaCache()
     {
         return drawingItems;
     }

@@ -1,8 +1,8 @@
 /// <summary>
-/// This enum has two codes, 0 and 1.
+/// The page print order ([MS-XLS] Setup fLeftToRight: 0 = down then over, 1 = over then down).
 /// </summary>
-internal enum VisibilityState2 : int
+internal enum PrintOrder : int
 {
-    State0 = 0,
-    State1 = 1
+    DownThenOver = 0,
+    OverThenDown = 1
 }

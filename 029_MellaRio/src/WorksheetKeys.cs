@@ -421,7 +421,14 @@ internal enum PatternType
     Pattern2,
     Pattern3,
     Pattern4,
-    Pattern5
+    Pattern5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Dash = 6,
+    DashDot = 7,
+    DashDotDot = 8,
+    Dot = 9,
+    None = 10,
+    Solid = 11
 }
 
 /// <summary>
@@ -581,7 +588,12 @@ internal enum RelationKind
 internal enum CfvoKind
 {
     Min,
-    Max
+    Max,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Color = 2,
+    None = 3,
+    Number = 4,
+    SameAsPositive = 5
 }
 
 internal enum AlignmentMode2
@@ -746,7 +758,13 @@ internal enum Placement
     Top,
     Bottom,
     Left,
-    Right
+    Right,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Both = 4,
+    Horizontal = 5,
+    None = 6,
+    TopLeft = 7,
+    Vertical = 8
 }
 
 // Kind of value a shape property entry holds (PropertySet2/PropertyRecord3). 0, 2, 4 and 5 are given by the code
@@ -1585,7 +1603,11 @@ internal enum FillMode2 : byte
     // a shape path's fill mode (PathGeometry), in the DrawingML order: none, norm, lighten, lightenLess, darken, darkenLess
     None = Mode0,
     Normal = Mode1,
-    DarkenLess = Mode5
+    DarkenLess = Mode5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    donut = 6,
+    flowChart = 7,
+    segments = 8
 }
 
 internal enum PresetKind

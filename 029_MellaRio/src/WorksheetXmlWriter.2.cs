@@ -990,7 +990,7 @@ writer.WriteEndElement();
 }
 private CellData2 FindCellData(int row,int column)
 {
-CellRangeCollection ranges=recordWriter.acll.jub();
+HyperlinkCollection ranges=recordWriter.acll.jub();
 for(int index=0;index<ranges.Count;index++)
 {
 CellData2 data=ranges[index];

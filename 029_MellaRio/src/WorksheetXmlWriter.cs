@@ -13,7 +13,7 @@ internal partial class WorksheetXmlWriter
         this.packageWriter = packageWriter;
         this.workbook = packageWriter.ContentRegistry;
         this.worksheet = packageWriter.Workbook;
-        this.pageSetup = this.worksheet.Children().GetItem(0).GetPageSetup();
+        this.pageSetup = this.worksheet.Children()[0].PageSetup;
     }
 
     internal void WriteDocument(XmlTextWriter writer)

@@ -305,7 +305,15 @@ internal enum AlignmentMode4
 {
     Mode0,
     Mode1,
-    Mode2
+    Mode2,
+    // the callers' numbered names alias the placeholders of the same number
+    Value0 = Mode0,
+    Value1 = Mode1,
+    Value2 = Mode2,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Auto = 3,
+    Medium = 4,
+    Narrow = 5
 }
 
 /// <summary>

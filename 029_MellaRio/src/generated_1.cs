@@ -9,7 +9,14 @@ internal enum LineStyle4
     Style2,
     Style3,
     Style4,
-    Style5
+    Style5,
+    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    Dash = 6,
+    DashDot = 7,
+    DashDotDot = 8,
+    Dot = 9,
+    None = 10,
+    Solid = 11
 }
 
 /// <summary>

@@ -1,9 +1,9 @@
-// Written from its callers: one hyperlink of a sheet's hyperlink list (CellRangeCollection): its cell range, address, the
-// address as given, display label, tooltip and text, the file/absolute-path flags CellRangeCollection sets, and its kind as the
+// Written from its callers: one hyperlink of a sheet's hyperlink list (HyperlinkCollection): its cell range, address, the
+// address as given, display label, tooltip and text, the file/absolute-path flags HyperlinkCollection sets, and its kind as the
 // xlsx/html writers read it (0 web or mail address, 1 file, 2 place in the workbook: SheetPartWriter.2, WorksheetXmlWriter.2).
 internal class CellData2
 {
-    private CellRangeCollection owner;
+    private HyperlinkCollection owner;
     private CellRange7 range;
     private string address;
     private string source;
@@ -17,7 +17,7 @@ internal class CellData2
     {
     }
 
-    internal CellData2(CellRangeCollection owner, CellRange7 range)
+    internal CellData2(HyperlinkCollection owner, CellRange7 range)
     {
         this.owner = owner;
         this.range = range;
