@@ -696,8 +696,8 @@ internal class DocumentBuilder : IDocumentWriter
         WelriTec.Fields.Field field = fieldStack.Peek() as WelriTec.Fields.Field;
         if (field.IsRuby)
         {
-            RubyObject ruby = new RubyObject((WelriTec.Interface.IDocument)current.Document);
-            ruby.ParseCode(field.Code);
+            RubyText ruby = new RubyText((WelriTec.Interface.IDocument)current.Document);
+            ruby.ParseRubyText(field.Code);
             if (current.LastChild is WelriTec.Fields.Field && (current.LastChild as WelriTec.Fields.Field).IsRuby)
             {
                 current.ChildObjects.Remove(current.LastChild);

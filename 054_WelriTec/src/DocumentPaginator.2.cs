@@ -56,7 +56,7 @@ internal partial class DocumentPaginator : IDisposable
 				spec.RegisterFont(privateFontCollection2);
 				if (privateFontCollection2.Families.Length > 0)
 				{
-					string baseName = fontInfo.GetName().ToLower();
+					string baseName = fontInfo.FontName.ToLower();
 					string suffix = ((int)spec.GetOptions() == 0) ? string.Empty : (BookmarkStart.b("", 13) + FontNameHelper.GetStyleName(spec.GetOptions()).ToLower());
 					string fontKey = baseName + suffix;
 					FontResource value = default(FontResource);

@@ -56,10 +56,10 @@ internal partial class FormatRevision2 : RevisionBase, ICopyable
         if (target.FormatRevision == null)
         {
             WelriTec.Formatting.WordAttrCollection revisionAttributes = target.Clone() as WelriTec.Formatting.WordAttrCollection;
-            revisionAttributes.ClearAttrs();
+            revisionAttributes.ClearFormatting();
             target.IsChangedFormat = true;
             target.FormatRevision = new FormatRevision2(revisionAttributes, ntn(), ntp());
-            revisionAttributes.aok(target.OwnerBase);
+            revisionAttributes.SetOwner(target.OwnerBase);
         }
         Attributes.CopyPropertiesTo(target.FormatRevision.Attributes);
     }

@@ -739,7 +739,7 @@ internal partial class WordBinaryDocument
                 if (info.IsCharacterStyle())
                 {
                     style.SetStyleType(WordStyleType.CharacterStyle);
-                    style.SetCharacterFormat(info.CharacterFormat().ToRecord());
+                    style.SetCharacterFormat(info.CharacterFormat().RecordGroup);
                     style.SetParagraphFormat((ParagraphRecord)null);
                 }
                 else if (style.GetStyleType() == WordStyleType.TableStyle && info.TableStyleData() != null)
@@ -752,7 +752,7 @@ internal partial class WordBinaryDocument
                 {
                     style.SetStyleType(WordStyleType.ParagraphStyle);
                     style.SetParagraphFormat(info.ParagraphFormat().ToRecord());
-                    style.SetCharacterFormat(info.CharacterFormat().ToRecord());
+                    style.SetCharacterFormat(info.CharacterFormat().RecordGroup);
                 }
             }
 
