@@ -4,8 +4,5 @@ internal enum LayoutKind : int
 
     Layout1 = 1,
 
-    Layout2 = 2,
-    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    man = 3,
-    Sequential = 4
+    Layout2 = 2
 }
