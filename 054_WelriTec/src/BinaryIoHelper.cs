@@ -372,7 +372,7 @@ internal abstract partial class BinaryIoHelper
             throw new ArgumentOutOfRangeException("count", "count");
         if (offset + count > buffer.Length)
             throw new ArgumentOutOfRangeException("count", "count");
-        BinarySerializer.GetInstance().Deserialize(buffer, offset, count, block);
+        block.Parse(buffer, offset);
     }
 
     internal virtual void LoadFromStream(Stream stream, int count)
@@ -398,7 +398,7 @@ internal abstract partial class BinaryIoHelper
         ByteBlock block = CreateBlock();
         if (block == null)
             throw new ArgumentNullException("buffer");
-        BinarySerializer.GetInstance().Serialize(block, buffer, index, count);
+        block.WriteTo(buffer, index);
         return count;
     }
 

@@ -20,7 +20,7 @@ internal partial class ByteBlock {
     }
 
     internal bool Equals(ByteBlock other) {
-        return ByteArrayUtil.ddw(data, other.data);
+        return ByteArrayUtil.BytesEqual(data, other.data);
     }
 
     internal byte[] Data {

@@ -3,6 +3,8 @@ using System.Runtime.Serialization;
 
 internal class EndOfDataException : Exception {
     private const string DefaultMessage = "Was unable to read sufficient bytes from the stream";
+    internal EndOfDataException() : base(DefaultMessage) {
+    }
     internal EndOfDataException(string message) : base(message) {
     }
     internal EndOfDataException(string message, Exception innerException) : base(message, innerException) {
