@@ -23,7 +23,7 @@ internal partial class AxisScaleSolver
 		text = CellRenderer3.FormatAxisLabel(layout, (object)layout.LeftMargin());
 		area = new System.Drawing.SizeF((float)bounds.Width, (float)bounds.Height);
 		rotatable = layout.Renderer().__n7902699be42c8a8e46fbbb45();
-		textSize = TextMeasure.MeasureRotatedText(view.__nd59eced1ded07f84c145592f(), text, 0, layout.Renderer().__n19581e27de7ced00ff1ce50b(), area, (PatternKind)1, (PatternKind)1);
+		textSize = TextMeasure.MeasureRotatedText(view.GetRenderContext(), text, 0, layout.Renderer().__n19581e27de7ced00ff1ce50b(), area, (PatternKind)1, (PatternKind)1);
 		if (vertical)
 		{
 			available = bounds.Height;

@@ -253,7 +253,7 @@ internal partial class AxisScaleSolver
 				text = CellRenderer3.FormatAxisLabel(layout, value);
 			}
 			Size area = new Size(bounds.Width, bounds.Height);
-			Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().__nd59eced1ded07f84c145592f(), text, style.__nef2d127de37b942baad06145(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
+			Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetRenderContext(), text, style.__nef2d127de37b942baad06145(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
 			bool isEdge = i == 0 || i == layout.tickValues.Count - 1;
 			if (horizontal)
 			{

@@ -96,7 +96,7 @@ internal partial class Cell
 		if ( rowIndex != firstRow && rowIndex != 0
 			&& ( format.Annotation() == null || format.Annotation2().GetBorder( BorderEdge.Top ).LineStyle() == 0 ) )
 		{
-			Track above = context.Cells().GetTrack( rowIndex - 1, true, false );
+			Track above = context.Cells().FindOrInsertBlock( rowIndex - 1, true, false );
 			if ( above != null && !above.IsSelected() )
 			{
 				Cell cell = above.FindEventAtOrAfter( columnIndex );
@@ -121,7 +121,7 @@ internal partial class Cell
 		if ( rowIndex != lastRow && rowIndex != 1048575
 			&& ( format.Annotation() == null || format.Annotation2().GetBorder( BorderEdge.Bottom ).LineStyle() == 0 ) )
 		{
-			Track below = context.Cells().GetTrack( rowIndex + 1, true, false );
+			Track below = context.Cells().FindOrInsertBlock( rowIndex + 1, true, false );
 			if ( below != null && !below.IsSelected() )
 			{
 				Cell cell = below.FindEventAtOrAfter( columnIndex );
@@ -148,7 +148,7 @@ internal partial class Cell
 		if ( columnIndex != firstColumn && columnIndex != 0
 			&& ( format.Annotation() == null || format.Annotation2().GetBorder( BorderEdge.Left ).LineStyle() == 0 ) )
 		{
-			track = context.Cells().GetTrack( rowIndex, true, false );
+			track = context.Cells().FindOrInsertBlock( rowIndex, true, false );
 			if ( track == null )
 			{
 				index = 0;
@@ -215,7 +215,7 @@ internal partial class Cell
 			}
 			else if ( index < 0 )
 			{
-				track = context.Cells().GetTrack( rowIndex, true, false );
+				track = context.Cells().FindOrInsertBlock( rowIndex, true, false );
 				if ( track != null )
 				{
 					index = track.BinarySearchEvent( columnIndex + 1, 0, track.Count() - 1 );

@@ -27,7 +27,7 @@ partial class Cell {
     // Walks every cell inside the array's range, bounds inclusive on both axes; with FirstX = 2
     // and LastX = 4, three tracks are visited.
     for (int x = range.FirstX; x <= range.LastX; x++) {
-      Track track = context.Cells().GetTrack(x, true, true);
+      Track track = context.Cells().FindOrInsertBlock(x, true, true);
       if (track == null) {
         continue;
       }

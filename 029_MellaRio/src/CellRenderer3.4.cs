@@ -212,7 +212,7 @@ internal partial struct CellRenderer3 {
         System.Collections.IList firstGroup = groups[0];
         TreeNode3 firstNode = (TreeNode3)firstGroup[0];
         string sampleText = CellRenderer2.FormatValue(layout.Model().RendererHost(), firstNode.__n5feceb66ffc86f38d952786c(), firstNode.GetName(), firstNode.HasValue());
-        Canvas measureCanvas = layout.Model().__nd59eced1ded07f84c145592f();
+        Canvas measureCanvas = layout.Model().GetRenderContext();
         // Only the first node of the first group is measured; its height stands in for every group
         // label.
         System.Drawing.Size groupSize = TextMeasure.MeasureRotatedSize(measureCanvas, sampleText, 0, textStyle.TextFont(), new System.Drawing.SizeF(bounds.Size.Width, bounds.Size.Height), PatternKind.Center, PatternKind.Center);

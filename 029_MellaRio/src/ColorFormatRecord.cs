@@ -160,14 +160,14 @@ internal class ColorFormatRecord : PacketBase
 		}
 		switch (source.ColorType())
 		{
-		case Alignment4.Empty:
+		case ColorKind.Empty:
 			data[10] = 1;
 			break;
-		case Alignment4.None:
+		case ColorKind.None:
 			data[8] = 0;
 			data[10] = 0;
 			break;
-		case Alignment4.Solid:
+		case ColorKind.Solid:
 			data[8] |= 1;
 			data[10] = 0;
 			break;

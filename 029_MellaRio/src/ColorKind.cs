@@ -25,5 +25,8 @@ internal enum ColorKind
     Texture = 1014,
     Third = 1015,
     ThisWorkbookTheme = 1016,
-    zyxn = 1017
+    zyxn = 1017,
+    Empty = 1018,
+    Hidden = 1019,
+    Kind1 = Automatic
 }

@@ -255,7 +255,7 @@ internal partial class EntryIndexer : IDisposable
         }
 
         brush.SetFillType(Formatter.ToOrderKind(format.ColorType()));
-        if (format.ColorType() == Alignment4.Solid)
+        if (format.ColorType() == ColorKind.Solid)
         {
             Color foreColor = format.Color();
             if (!foreColor.IsEmpty)

@@ -232,9 +232,9 @@ internal partial class EntryIndexer : IDisposable
             }
             finally
             {
-                if (output != null && output.Surface() != null)
+                if (output != null && output.GetRenderContext() != null)
                 {
-                    output.Surface().ReleaseResources();
+                    output.GetRenderContext().Paint();
                 }
             }
         }
@@ -308,8 +308,8 @@ internal partial class EntryIndexer : IDisposable
             this.TableOutput = new PagePreview(font, color);
             this.Output = this.TableOutput;
         }
-        this.Output.Apply(SpreadsheetUtilities.GetDefaultSheetName());
-        this.Output.SetMode(this.Sheet.Shapes.Owner().Parent().Workbook().Document().ViewMode());
+        this.Output.SetTitle(SpreadsheetUtilities.GetDefaultSheetName());
+        this.Output.SetChartType(this.Sheet.Shapes.Owner().Parent().Workbook().Document().ViewMode());
         this.FillDocumentInfo();
         this.Rebuild();
         this.WriteCollection();
@@ -327,14 +327,14 @@ internal partial class EntryIndexer : IDisposable
 
     private void FillDocumentInfo()
     {
-        this.Output.Apply(this.Sheet.Parent().Workbook().Document().Title());
-        this.Output.SetPageIndex(this.Sheet.PageIndex());
+        this.Output.SetTitle(this.Sheet.Parent().Workbook().Document().Title());
+        this.Output.ActivePage(this.Sheet.PageIndex());
         if (this.Output.ActivePage() == -1)
         {
-            this.Output.SetPageIndex(2);
+            this.Output.ActivePage(2);
         }
         this.FillColorPalette(this.Sheet.Parent().Workbook());
-        this.Output.Apply(Formatter.ToColorCode(this.Sheet.Kind()));
+        this.Output.SetChartType(Formatter.ToColorCode(this.Sheet.Kind()));
         this.Output.SetFlags(this.Sheet.Flags);
         this.WriteRootInfo();
         this.WriteItemProperties();
@@ -381,14 +381,14 @@ internal partial class EntryIndexer : IDisposable
         {
             return;
         }
-        this.Output.SetMode(this.Sheet.ViewMode());
+        this.Output.SetChartType(this.Sheet.ViewMode());
         this.Output.SetHeight(this.Sheet.RowHeight());
-        this.Output.SetGridVisible(this.Sheet.ShowGrid());
+        this.Output.IsGridVisible(this.Sheet.ShowGrid());
         this.Output.SetFlags(this.Sheet.Options());
-        this.Output.SetOption(this.Sheet.IsDirty());
-        this.Output.SetOffsetX(this.Sheet.ColumnOffset());
+        this.Output.IsDirty(this.Sheet.IsDirty());
+        this.Output.OffsetX(this.Sheet.ColumnOffset());
         this.Output.SetVisible(this.Sheet.IsVisible());
-        this.Output.BorderWidth = (int)this.Sheet.Border();
+        this.Output.set_BorderWidth((int)this.Sheet.Border());
         if (this.Sheet.Legend() != null)
         {
             this.WriteBand(this.Sheet.LegendStyle(), this.Output.GetLegendStyleBase());
@@ -428,8 +428,8 @@ internal partial class EntryIndexer : IDisposable
             EntryIndexer renderer = new EntryIndexer(this.ConverterSettings);
             IRecordReader output = renderer.InitializeRenderer(childSheet);
             output.SetVisible(false);
-            output.SetOffsetX(item.GetColumnOffset());
-            output.SetOffsetY(item.GetRowOffset());
+            output.OffsetX(item.GetColumnOffset());
+            output.OffsetY(item.GetRowOffset());
             this.Output.PageCollection().Add(output);
         }
     }

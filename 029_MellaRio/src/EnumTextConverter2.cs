@@ -302,9 +302,9 @@ internal partial class EnumTextConverter2
     {
         switch (state)
         {
-            case VisibilityState2.Hidden:
+            case PrintOrder.OverThenDown:
                 return RecordTableEnumerator.b("", 14);
-            case VisibilityState2.Visible:
+            case PrintOrder.DownThenOver:
                 return RecordTableEnumerator.b("", 14);
             default:
                 throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 14));
@@ -316,9 +316,9 @@ internal partial class EnumTextConverter2
         switch (value.ToLower())
         {
             case "off":
-                return VisibilityState2.Hidden;
+                return PrintOrder.OverThenDown;
             case "on":
-                return VisibilityState2.Visible;
+                return PrintOrder.DownThenOver;
             default:
                 throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 16));
         }

@@ -84,8 +84,8 @@ internal class FormulaHelpers2
 		{
 			return null;
 		}
-		Track track = sheet.Cells().GetTrack(num);
-		if (!track.HasSelection)
+		Track track = sheet.Cells().GetBlock(num);
+		if (!track.HasSelection())
 		{
 			return null;
 		}

@@ -570,7 +570,7 @@ internal class LineLayout
 			for (int i = firstRow; i < row; i++)
 			{
 				int index = allocator.Cells().FindIndex(i);
-				if (index != -1 && allocator.Cells().GetTrack(index).IsSelected)
+				if (index != -1 && allocator.Cells().GetBlock(index).IsSelected())
 				{
 					firstRow--;
 				}

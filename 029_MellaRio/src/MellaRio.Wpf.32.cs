@@ -1889,7 +1889,7 @@ internal enum BorderSide
         /// first 4 bytes, then seven ints follow, 32 bytes in all. Field order and types must not
         /// change if this is passed to native code.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        [StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 4)]
         internal struct RowColumnBounds
         {
             internal ushort Kind;

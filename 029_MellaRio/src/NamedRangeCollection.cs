@@ -169,7 +169,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Allocator allocator = workbook.GetSheet(i).Context();
 			for (int j = 0; j < allocator.Cells().Count; j++)
 			{
-				Track track = allocator.Cells().GetTrack(j);
+				Track track = allocator.Cells().GetBlock(j);
 				for (int k = 0; k < track.Count(); k++)
 				{
 					Cell cell = track.GetEvent(k);
@@ -329,7 +329,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Allocator allocator = workbook.GetSheet(i).Context();
 			for (int j = 0; j < allocator.Cells().Count; j++)
 			{
-				Track track = allocator.Cells().GetTrack(j);
+				Track track = allocator.Cells().GetBlock(j);
 				for (int k = 0; k < track.Count(); k++)
 				{
 					cell = track.GetEvent(k);
@@ -486,7 +486,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Allocator allocator = workbook.GetSheet(i).Context();
 			for (int j = 0; j < allocator.Cells().Count; j++)
 			{
-				Track track = allocator.Cells().GetTrack(j);
+				Track track = allocator.Cells().GetBlock(j);
 				for (int k = 0; k < track.Count(); k++)
 				{
 					Cell cell = track.GetEvent(k);

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Sequential layout keeps fields in declared order when marshalled.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 internal struct OleStreamHeader
 {
     ushort vt;

@@ -517,7 +517,7 @@ builder[builder.Length - 1] == separator)
         if (ShapeCollection2.IsTextBased(kind))
         {
             margins.GetSurface().SetVisible(false);
-            margins.GetLayer().ColorType(Alignment4.Hidden);
+            margins.GetLayer().ColorType(ColorKind.Hidden);
         }
         else if (ShapeCollection2.IsFormType(kind) && !ShapeCollection2.IsGroupType(kind))
         {
@@ -759,7 +759,7 @@ builder[builder.Length - 1] == separator)
             {
                 textBlock = new TextBlock2(this);
                 textBlock.GetSurface().SetVisible(false);
-                textBlock.GetLayer().ColorType(Alignment4.Hidden);
+                textBlock.GetLayer().ColorType(ColorKind.Hidden);
             }
             return textBlock;
         }

@@ -71,11 +71,11 @@ internal partial class SheetXmlWriter7
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, SpreadsheetHelpers.FormatInt(pageSetup.Zoom()) + RecordTableEnumerator.b("", 14));
 		}
-		if (pageSetup.Order == VisibilityState2.Hidden)
+		if (pageSetup.Order == PrintOrder.OverThenDown)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
-		else if (pageSetup.Order == VisibilityState2.Visible)
+		else if (pageSetup.Order == PrintOrder.DownThenOver)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}

@@ -82,7 +82,7 @@ internal class SpreadsheetRecordWriter
     this.WriteCellContent(this.sheet.PrimaryValueAxis());
     if (ShapeCollection2.IsChartType(kind) && this.sheet.SeriesAxis() != null && this.sheet.SeriesAxis().TextFormatOrNull() != null)
       this.WriteCellContent(this.sheet.SeriesAxisLabel());
-    if (this.sheet.PlotFrame().GetLayer().ColorType() != Alignment4.Kind1 || this.sheet.PlotFrame().GetSurface().IsDefined())
+    if (this.sheet.PlotFrame().GetLayer().ColorType() != ColorKind.Kind1 || this.sheet.PlotFrame().GetSurface().IsDefined())
     {
       this.writer.Write(4149);
       this.WriteRowData(this.sheet.PlotFrame(), false);

@@ -111,5 +111,7 @@ internal enum StatusCode
 	aiat = 1079,
 	ajdk = 1080,
 	dee = 1081,
-	xw_invalid_parameter_count = 1082
+	xw_invalid_parameter_count = 1082,
+	RangeIntersection = 1083,
+	ArgumentNull = 1084
 }

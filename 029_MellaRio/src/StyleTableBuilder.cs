@@ -47,14 +47,14 @@ internal class StyleTableBuilder
 
     internal void AddDefaultCellStyles()
     {
-        CellStyle3 first = new CellStyle3();
-        first.Format(new StyleFormat());
-        first.Format.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
+        FormatRecord4 first = new FormatRecord4();
+        first.Style = new CellEntry3();
+        first.Style.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
         first.Index = this.CellStyles.Add(first);
 
-        CellStyle3 second = new CellStyle3();
-        second.Format(new StyleFormat());
-        second.Format.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
+        FormatRecord4 second = new FormatRecord4();
+        second.Style = new CellEntry3();
+        second.Style.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
         second.Index = this.CellStyles.Add(second);
     }
 
@@ -161,11 +161,11 @@ internal class StyleTableBuilder
             return 0;
         }
 
-        CellStyle3 style = CellStyle3.ReadFrom(format);
+        FormatRecord4 style = FormatRecord4.ReadFormat(format);
         for (int i = 0; i < this.CellStyles.Count; i++)
         {
-            CellStyle3 existing = (CellStyle3)this.CellStyles[i];
-            if (CellStyle3.IsEquivalent(style, existing))
+            FormatRecord4 existing = (FormatRecord4)this.CellStyles[i];
+            if (FormatRecord4.SameAs(style, existing))
             {
                 return (short)existing.Index;
             }

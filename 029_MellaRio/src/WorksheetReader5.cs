@@ -376,7 +376,7 @@ internal class WorksheetReader5
         setup.FitToPagesTall = 1;
         setup.FitToPagesWide = 1;
         setup.PrintQuality = 600;
-        setup.Order = VisibilityState2.Visible;
+        setup.Order = PrintOrder.DownThenOver;
         setup.PaperSize(PaperSize3.Letter);
         setup.Zoom(100);
     }

@@ -293,7 +293,7 @@ internal partial class WorksheetReader6
         pageSetup.FirstPageNumber(1);
         pageSetup.AutoFirstPageNumber = true;
         pageSetup.PrintQuality = 600;
-        pageSetup.Order = VisibilityState2.Visible;
+        pageSetup.Order = PrintOrder.DownThenOver;
         pageSetup.PaperSize(PaperSize3.Letter);
         pageSetup.ScaleWithDocument(true);
         pageSetup.AlignWithMargins(true);

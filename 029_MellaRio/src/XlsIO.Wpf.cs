@@ -134,7 +134,7 @@ internal class AxisFormatRecord : BiffRecord
 		}
 		Array.Copy(BitConverter.GetBytes(setup.FitToPagesWide), 0, data, 24, 4);
 		Array.Copy(BitConverter.GetBytes(setup.FitToPagesTall), 0, data, 28, 4);
-		if (setup.Order == VisibilityState2.const_1)
+		if (setup.Order == PrintOrder.OverThenDown)
 		{
 			num |= 1;
 		}

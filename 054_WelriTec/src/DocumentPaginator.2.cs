@@ -23,7 +23,7 @@ internal partial class DocumentPaginator : IDisposable
 					if (!string.IsNullOrEmpty(privateFontPath.FontName))
 					{
 						FontResource resource = default(FontResource);
-						resource.SetPath(privateFontPath.FontPath);
+						resource.ResourcePath = privateFontPath.FontPath;
 						resource.FontCollection = privateFontCollection;
 						AddFontResource(privateFontPath.FontName.ToLower() + FontStyleSuffix(privateFontPath.FontStyle), resource);
 						WriteText(privateFontPath.FontPath);
@@ -43,7 +43,7 @@ internal partial class DocumentPaginator : IDisposable
 
 	private void FontLoaderLoop(FontInfo fontInfo)
 	{
-		EmbeddedFontLoader[] array = fontInfo.GetEmbeddedFonts();
+		EmbeddedFontLoader[] array = fontInfo.GetAllEmbeddedFonts();
 		if (array == null)
 		{
 			return;
@@ -61,7 +61,7 @@ internal partial class DocumentPaginator : IDisposable
 					string fontKey = baseName + suffix;
 					FontResource value = default(FontResource);
 					value.FontCollection = privateFontCollection2;
-					value.SetStream((Stream)new MemoryStream(spec.GetFontBytes()));
+					value.ResourceStream = (Stream)new MemoryStream(spec.GetFontBytes());
 					AddFontResource(fontKey, value);
 					WriteBytes(spec.GetFontBytes());
 				}

@@ -11,15 +11,15 @@ internal class EmbeddedFontLoader
 
 	private readonly byte[] fontBytes;
 
-	private readonly Switch source;
+	private readonly WelriTec.Documents.EmbeddedFontFormat source;
 
-	private readonly Access options;
+	private readonly WelriTec.Documents.EmbeddedFontStyle options;
 
 	private readonly bool isEmbedded;
 
 	private bool resourceLoaded;
 
-	internal EmbeddedFontLoader(byte[] fontBytes, Switch source, Access options, bool isEmbedded)
+	internal EmbeddedFontLoader(byte[] fontBytes, WelriTec.Documents.EmbeddedFontFormat source, WelriTec.Documents.EmbeddedFontStyle options, bool isEmbedded)
 	{
 		if (fontBytes == null)
 		{
@@ -36,12 +36,12 @@ internal class EmbeddedFontLoader
 		return fontBytes;
 	}
 
-	internal Switch GetSource()
+	internal WelriTec.Documents.EmbeddedFontFormat GetSource()
 	{
 		return source;
 	}
 
-	internal Access GetOptions()
+	internal WelriTec.Documents.EmbeddedFontStyle GetOptions()
 	{
 		return options;
 	}
@@ -83,11 +83,11 @@ internal class EmbeddedFontLoader
 				return null;
 			}
 			byte[] array = null;
-			if (source == Switch.On)
+			if (source == WelriTec.Documents.EmbeddedFontFormat.OpenType)
 			{
 				array = fontBytes;
 			}
-			else if (source == Switch.Off)
+			else if (source == WelriTec.Documents.EmbeddedFontFormat.EmbeddedOpenType)
 			{
 				array = DataUtility.__nd4735e3a265e16eee03f5971(fontBytes);
 			}
@@ -106,11 +106,11 @@ internal class EmbeddedFontLoader
 			return;
 		}
 		byte[] array = null;
-		if (source == Switch.On)
+		if (source == WelriTec.Documents.EmbeddedFontFormat.OpenType)
 		{
 			array = fontBytes;
 		}
-		else if (source == Switch.Off)
+		else if (source == WelriTec.Documents.EmbeddedFontFormat.EmbeddedOpenType)
 		{
 			array = DataUtility.__nd4735e3a265e16eee03f5971(fontBytes);
 		}

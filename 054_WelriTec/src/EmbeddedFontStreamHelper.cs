@@ -98,13 +98,13 @@ internal class FontTableSerializer
 		int entryIndex = 0;
 		for (int i = 0; i < fonts.GetCount(); i++)
 		{
-			EmbeddedFontData[] array = fonts[i].GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
+			EmbeddedFontLoader[] array = fonts[i].GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
 			if (array == null)
 			{
 				continue;
 			}
-			EmbeddedFontData[] array2 = array;
-			foreach (EmbeddedFontData source in array2)
+			EmbeddedFontLoader[] array2 = array;
+			foreach (EmbeddedFontLoader source in array2)
 			{
 				if (source != null)
 				{
@@ -116,13 +116,13 @@ internal class FontTableSerializer
 		return (int)writer.BaseStream.Position - start;
 	}
 
-	private static void WriteEmbeddedFontEntry(EmbeddedFontData source, int fontIndex, int entryIndex, BinaryWriter writer, BinaryWriter dataWriter)
+	private static void WriteEmbeddedFontEntry(EmbeddedFontLoader source, int fontIndex, int entryIndex, BinaryWriter writer, BinaryWriter dataWriter)
 	{
 		writer.Write((int)dataWriter.BaseStream.Position);
 		writer.Write((short)fontIndex);
-		writer.Write((short)source.Style);
-		writer.Write((uint)(source.Subsetted ? entryIndex : (-1)));
-		dataWriter.Write(source.Content);
+		writer.Write((short)source.GetOptions());
+		writer.Write((uint)(source.GetIsEmbedded() ? entryIndex : (-1)));
+		dataWriter.Write(source.GetFontBytes());
 	}
 
 	private static int CountEmbeddedFonts(ConversionContext fonts)
@@ -130,13 +130,13 @@ internal class FontTableSerializer
 		int count = 0;
 		foreach (FontInfo item in fonts)
 		{
-			EmbeddedFontData[] array = item.GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
+			EmbeddedFontLoader[] array = item.GetEmbeddedFonts(EmbeddedFontFormat.EmbeddedOpenType);
 			if (array == null)
 			{
 				continue;
 			}
-			EmbeddedFontData[] array2 = array;
-			foreach (EmbeddedFontData source in array2)
+			EmbeddedFontLoader[] array2 = array;
+			foreach (EmbeddedFontLoader source in array2)
 			{
 				if (source != null)
 				{

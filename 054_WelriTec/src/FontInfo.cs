@@ -210,7 +210,7 @@ internal class FontInfo : FormatBase, IDisposable
         }
     }
 
-    internal EmbeddedFontData[] GetEmbeddedFonts(EmbeddedFontFormat A_0)
+    internal EmbeddedFontLoader[] GetEmbeddedFonts(EmbeddedFontFormat A_0)
     {
         if (this.embeddedFonts != null)
         {
@@ -220,7 +220,7 @@ internal class FontInfo : FormatBase, IDisposable
         return null;
     }
 
-    internal EmbeddedFontData[] GetAllEmbeddedFonts()
+    internal EmbeddedFontLoader[] GetAllEmbeddedFonts()
     {
         if (embeddedFonts != null)
             return this.embeddedFonts.EmbedFontList;
@@ -232,27 +232,27 @@ internal class FontInfo : FormatBase, IDisposable
     {
         if (this.embeddedFonts != null)
         {
-            EmbeddedFontData font = this.embeddedFonts.GetEmbedFontStream(A_0, A_1);
+            EmbeddedFontLoader font = this.embeddedFonts.GetEmbedFontStream(A_0, A_1);
             if (font != null)
-                return font.Content;
+                return font.GetFontBytes();
             else
                 return null;
         }
         return null;
     }
-    internal EmbeddedFontData FindEmbeddedFont(EmbeddedFontStyle A_0)
+    internal EmbeddedFontLoader FindEmbeddedFont(EmbeddedFontStyle A_0)
     {
-        EmbeddedFontData font = null;
+        EmbeddedFontLoader font = null;
         if (embeddedFonts != null)
         {
             font = embeddedFonts.GetEmbedFontStream(EmbeddedFontFormat.OpenType, A_0);
 
-            if (font != null && font.Content != null)
+            if (font != null && font.GetFontBytes() != null)
                 return font;
 
             font = embeddedFonts.GetEmbedFontStream(EmbeddedFontFormat.EmbeddedOpenType, A_0);
 
-            if (font != null && font.Content != null)
+            if (font != null && font.GetFontBytes() != null)
                 return font;
 
         }
@@ -266,7 +266,7 @@ internal class FontInfo : FormatBase, IDisposable
             this.embeddedFonts = new EmbeddedFontCollection();
         }
 
-        this.embeddedFonts.AddFont(new EmbeddedFontData(A_0, A_1, A_2, A_3));
+        this.embeddedFonts.AddFont(new EmbeddedFontLoader(A_0, A_1, A_2, A_3));
 
 
     }

@@ -4,7 +4,7 @@ using System;
 /// Base class for writers of a single subdocument.
 /// </summary>
 [CLSCompliant(false)]
-internal abstract class SubdocumentWriter2 : ChunkWriter, ISubdocumentEditor
+internal abstract partial class SubdocumentWriter2 : ChunkWriter, ISubdocumentEditor
 {
     public abstract void Flush();
 
@@ -41,7 +41,7 @@ internal abstract class SubdocumentWriter2 : ChunkWriter, ISubdocumentEditor
     /// </summary>
     public virtual void Reattach()
     {
-        ((ChunkWriter)this).AppendChar(WelriTec.Core.WordChunkType.ParagraphEnd);
+        ((ChunkWriter)this).WriteChunk(WelriTec.Core.WordChunkType.ParagraphEnd);
     }
 
     protected override void InitializeLayout()

@@ -216,22 +216,22 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		switch (wordSubdocument)
 		{
 			case WordSubdocument.Footnote:
-				_subdocWriter = new FootnoteSubdocument(this);
+				_subdocWriter = new FootnoteWriter(this);
 				return _subdocWriter;
 			case WordSubdocument.HeaderFooter:
-				_subdocWriter = new HeaderFooterDocument(this);
-				return _subdocWriter;
-			case WordSubdocument.Endnote:
-				_subdocWriter = new EndnoteSubdocument(this);
-				return _subdocWriter;
-			case WordSubdocument.Annotation:
-				_subdocWriter = new AnnotationSubdocument(this);
-				return _subdocWriter;
-			case WordSubdocument.TextBox:
 				_subdocWriter = new ChunkWriterBase(this);
 				return _subdocWriter;
+			case WordSubdocument.Endnote:
+				_subdocWriter = new EndnoteWriter(this);
+				return _subdocWriter;
+			case WordSubdocument.Annotation:
+				_subdocWriter = new CommentContext(this);
+				return _subdocWriter;
+			case WordSubdocument.TextBox:
+				_subdocWriter = new TextBoxWriter(this);
+				return _subdocWriter;
 			case WordSubdocument.HeaderTextBox:
-				_subdocWriter = new HeaderTextBoxWriter(this);
+				_subdocWriter = new PictureAwareWriter(this);
 				return _subdocWriter;
 			default:
 				return null;

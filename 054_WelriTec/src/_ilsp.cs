@@ -109,6 +109,7 @@ internal class FootnoteChunkWriter : SubdocumentWriter
  }
 }
 #endif
+#if WELRITEC_ILSP_DOCSAVEWRITERS_UNUSED // HeaderFooterWriter/EndnoteWriter/TextBoxWriter/HeaderTextBoxWriter: .doc save subdocument writers over a global SubdocumentWriter no folder holds; WordDocumentWriter.GetSubdocument builds the 055 SubdocumentWriters.cs family over SubdocumentWriter2, so nothing built names these (WT91 S23)
 [System.CLSCompliantAttribute(false)]
 internal partial class HeaderFooterWriter : SubdocumentWriter
 {
@@ -325,6 +326,7 @@ internal class HeaderTextBoxWriter : TextBoxWriter
   this.m_textBoxIndex++;
  }
 }
+#endif
 internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, WelriTec.Interface.IDocumentObject
 {
  public CustomXmlPart(WelriTec.Document document, WelriTec.Documents.Markup.MarkupLevel level) : base(document, document)

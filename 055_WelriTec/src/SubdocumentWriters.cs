@@ -3,42 +3,42 @@ using WelriTec.Collections;
 using WelriTec.Core;
 
 [CLSCompliant(false)]
-internal class FootnoteWriter : SubdocumentBase
+internal class FootnoteWriter : SubdocumentWriter2
 {
-	internal FootnoteWriter(ChunkWriter writer) : base(writer)
+	internal FootnoteWriter(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.Footnote;
+		Subdocument2 = WordSubdocument.Footnote;
 	}
 
-	public override void AppendSeparator()
+	public override void Flush()
 	{
-		Document.Tables.FootnoteTextPositions.Add(Document.FileInfo.FootnoteLength);
-		Document.Tables.FootnoteTextPositions.Add(Document.FileInfo.FootnoteLength + 3);
-		WriteCharacter('\r');
+		Model.Styles.Footnotes.PositionMap.dmz(Model.Model.FootnoteTextLength(), null);
+		Model.Styles.Footnotes.PositionMap.dmz(Model.Model.FootnoteTextLength() + 3, null);
+		WriteChar('\r');
 	}
 
 	public override void ResetPosition()
 	{
-		Document.Tables.FootnoteTextPositions.Add(Document.FileInfo.FootnoteLength);
+		Model.Styles.Footnotes.PositionMap.dmz(Model.Model.FootnoteTextLength(), null);
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.FootnoteLength = fileInfo.FootnoteLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetFootnoteTextLength(fileInfo.FootnoteTextLength() + length);
 	}
 }
 
 [CLSCompliant(false)]
-internal class ChunkWriterBase : SubdocumentBase
+internal class ChunkWriterBase : SubdocumentWriter2
 {
 	private HeaderType currentHeaderKind;
 	private int headerIndex;
 	private int sectionIndex;
 
-	internal ChunkWriterBase(ChunkWriter writer) : base(writer)
+	internal ChunkWriterBase(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.HeaderFooter;
+		Subdocument2 = WordSubdocument.HeaderFooter;
 	}
 
 	internal HeaderType HeaderKind
@@ -55,12 +55,12 @@ internal class ChunkWriterBase : SubdocumentBase
 		}
 	}
 
-	public override void AppendSeparator()
+	public override void Flush()
 	{
 		WriteHeaderSection(HeaderType.InvalidValue);
-		WriteCharacter('\r');
-		int offset = CurrentOffset();
-		Document.Tables.HeaderPositions[headerIndex] = offset + 3;
+		WriteChar('\r');
+		int offset = CurrentCharOffset();
+		Model.Styles.SectionBreakOffsets[headerIndex] = offset + 3;
 	}
 
 	internal void AdvanceSection()
@@ -75,121 +75,121 @@ internal class ChunkWriterBase : SubdocumentBase
 	{
 		while (currentHeaderKind != headerType)
 		{
-			int offset = CurrentOffset();
-			if (offset != Document.Tables.HeaderPositions[headerIndex - 1])
-				WriteCharacter('\r');
+			int offset = CurrentCharOffset();
+			if (offset != Model.Styles.SectionBreakOffsets[headerIndex - 1])
+				WriteChar('\r');
 			currentHeaderKind++;
-			Document.Tables.HeaderPositions[headerIndex] = CurrentOffset();
+			Model.Styles.SectionBreakOffsets[headerIndex] = CurrentCharOffset();
 			headerIndex++;
 		}
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.HeaderLength = fileInfo.HeaderLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetHeaderTextLength(fileInfo.HeaderTextLength() + length);
 	}
 
-	protected override void Initialize()
+	protected override void InitializeLayout()
 	{
-		base.Initialize();
-		int sectionCount = Document.Sections.Count;
-		Document.Tables.HeaderPositions = new int[7 + sectionCount * 6 + 1];
+		base.InitializeLayout();
+		int sectionCount = Model.Sections.Count;
+		Model.Styles.SectionBreakOffsets = new int[7 + sectionCount * 6 + 1];
 		ResetHeaderPositions();
 		currentHeaderKind = HeaderType.EvenHeader;
-		shapeIdCounter = 4050;
-		pictureIdCounter = 4500;
-		textBoxCounter = 5000;
+		NextShapeId = 4050;
+		NextPictureId = 4500;
+		TextBoxIdCounter = 5000;
 	}
 
 	private void ResetHeaderPositions()
 	{
 		for (int i = 0; i < 6; i++)
 		{
-			Document.Tables.HeaderPositions[i] = 0;
+			Model.Styles.SectionBreakOffsets[i] = 0;
 		}
 		headerIndex = 7;
 	}
 }
 
 [CLSCompliant(false)]
-internal class CommentContext : SubdocumentBase
+internal class CommentContext : SubdocumentWriter2
 {
-	internal CommentContext(ChunkWriter writer) : base(writer)
+	internal CommentContext(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.Annotation;
+		Subdocument2 = WordSubdocument.Annotation;
 	}
 
-	public override void AppendSeparator()
+	public override void Flush()
 	{
-		Document.Tables.AnnotationTextPositions.Add(Document.FileInfo.AnnotationLength);
-		Document.Tables.AnnotationTextPositions.Add(Document.FileInfo.AnnotationLength + 3);
-		WriteCharacter('\r');
+		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength());
+		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength() + 3);
+		WriteChar('\r');
 	}
 
 	public override void ResetPosition()
 	{
-		Document.Tables.AnnotationTextPositions.Add(Document.FileInfo.AnnotationLength);
+		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength());
 		WriteChunk(WordChunkType.Annotation);
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.AnnotationLength = fileInfo.AnnotationLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetAnnotationTextLength(fileInfo.AnnotationTextLength() + length);
 	}
 }
 
 [CLSCompliant(false)]
-internal class EndnoteWriter : SubdocumentBase
+internal class EndnoteWriter : SubdocumentWriter2
 {
-	internal EndnoteWriter(ChunkWriter writer) : base(writer)
+	internal EndnoteWriter(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.Endnote;
+		Subdocument2 = WordSubdocument.Endnote;
 	}
 
 	public override void ResetPosition()
 	{
-		Document.Tables.EndnoteTextPositions.Add(Document.FileInfo.EndnoteLength);
+		Model.Styles.Endnotes.PositionMap.dmz(Model.Model.EndnoteTextLength(), null);
 	}
 
-	public override void AppendSeparator()
+	public override void Flush()
 	{
-		Document.Tables.EndnoteTextPositions.Add(Document.FileInfo.EndnoteLength);
-		Document.Tables.EndnoteTextPositions.Add(Document.FileInfo.EndnoteLength + 3);
-		WriteCharacter('\r');
+		Model.Styles.Endnotes.PositionMap.dmz(Model.Model.EndnoteTextLength(), null);
+		Model.Styles.Endnotes.PositionMap.dmz(Model.Model.EndnoteTextLength() + 3, null);
+		WriteChar('\r');
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.EndnoteLength = fileInfo.EndnoteLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetEndnoteTextLength(fileInfo.EndnoteTextLength() + length);
 	}
 }
 
 [CLSCompliant(false)]
-internal class ShapeWriter : SubdocumentBase
+internal class TextBoxWriter : SubdocumentWriter2
 {
 	protected int lastPosition;
 	protected int textBoxIndex;
 
-	internal ShapeWriter(ChunkWriter writer) : base(writer)
+	internal TextBoxWriter(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.TextBox;
+		Subdocument2 = WordSubdocument.TextBox;
 	}
 
-	public override void AppendSeparator()
+	public override void Flush()
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			base.WriteCharacter('\r');
+			base.WriteChar('\r');
 		}
 		WriteTextBoxRecord(true, 0);
 	}
 
-	public override void FinishSection()
+	public override void Detach()
 	{
-		base.AppendParagraphEnd();
+		base.Reattach();
 		WriteTextBoxRecord(false, 0);
 	}
 
@@ -199,10 +199,10 @@ internal class ShapeWriter : SubdocumentBase
 		WriteTextBoxRecord(false, index);
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.TextBoxLength = fileInfo.TextBoxLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetTextBoxTextLength(fileInfo.TextBoxTextLength() + length);
 	}
 
 	protected virtual void WriteTextBoxRecord(bool isLast, int index)
@@ -223,18 +223,18 @@ internal class ShapeWriter : SubdocumentBase
 			info.SetTextBoxIndex(index);
 			info.SetFlags(uint.MaxValue);
 		}
-		Document.Tables.TextBoxes.Add(WordSubdocument.Main, info, level, lastPosition);
-		lastPosition = Document.FileInfo.TextBoxLength;
+		Model.Styles.TextBoxes.Add(WordSubdocument.Main, info, level, lastPosition);
+		lastPosition = Model.Model.TextBoxTextLength();
 		textBoxIndex++;
 	}
 }
 
 [CLSCompliant(false)]
-internal class PictureAwareWriter : ShapeWriter
+internal class PictureAwareWriter : TextBoxWriter
 {
-	internal PictureAwareWriter(ChunkWriter writer) : base(writer)
+	internal PictureAwareWriter(WordDocumentWriter writer) : base(writer)
 	{
-		subdocument = WordSubdocument.HeaderTextBox;
+		Subdocument2 = WordSubdocument.HeaderTextBox;
 	}
 
 	internal void WriteHeaderParagraphEnd(int index)
@@ -244,10 +244,10 @@ internal class PictureAwareWriter : ShapeWriter
 		WriteTextBoxRecord(false, index);
 	}
 
-	protected override void Advance(int length)
+	protected override void AdvanceCharacterCount(int length)
 	{
-		FileInformation fileInfo = Document.FileInfo;
-		fileInfo.HeaderTextBoxLength = fileInfo.HeaderTextBoxLength + length;
+		FileInformationBlock fileInfo = Model.Model;
+		fileInfo.SetHeaderTextBoxTextLength(fileInfo.HeaderTextBoxTextLength() + length);
 	}
 
 	protected override void WriteTextBoxRecord(bool isLast, int index)
@@ -267,8 +267,8 @@ internal class PictureAwareWriter : ShapeWriter
 			info.SetTextBoxIndex(index);
 			info.SetFlags(uint.MaxValue);
 		}
-		Document.Tables.TextBoxes.Add(WordSubdocument.HeaderFooter, info, level, lastPosition);
-		lastPosition = Document.FileInfo.HeaderTextBoxLength;
+		Model.Styles.TextBoxes.Add(WordSubdocument.HeaderFooter, info, level, lastPosition);
+		lastPosition = Model.Model.HeaderTextBoxTextLength();
 		textBoxIndex++;
 	}
 }

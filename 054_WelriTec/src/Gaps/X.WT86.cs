@@ -69,62 +69,20 @@ internal class FontRecordTable : BinaryIoHelper
 }
 
 /// <summary>
-/// One embedded font program: its bytes, format and style, and whether it holds only the characters used (a subset).
-/// </summary>
-internal class EmbeddedFontData
-{
-	private readonly byte[] content;
-
-	private readonly EmbeddedFontFormat format;
-
-	private readonly EmbeddedFontStyle style;
-
-	private readonly bool subsetted;
-
-	internal EmbeddedFontData(byte[] content, EmbeddedFontFormat format, EmbeddedFontStyle style, bool subsetted)
-	{
-		this.content = content;
-		this.format = format;
-		this.style = style;
-		this.subsetted = subsetted;
-	}
-
-	internal byte[] Content
-	{
-		get { return content; }
-	}
-
-	internal EmbeddedFontFormat Format
-	{
-		get { return format; }
-	}
-
-	internal EmbeddedFontStyle Style
-	{
-		get { return style; }
-	}
-
-	internal bool Subsetted
-	{
-		get { return subsetted; }
-	}
-}
-
-/// <summary>
 /// The embedded font programs of one font: per format, one slot for each of the four styles (regular, bold, italic, bold italic).
 /// </summary>
 internal class EmbeddedFontCollection
 {
-	private readonly Dictionary<EmbeddedFontFormat, EmbeddedFontData[]> fonts = new Dictionary<EmbeddedFontFormat, EmbeddedFontData[]>();
+	private readonly Dictionary<EmbeddedFontFormat, EmbeddedFontLoader[]> fonts = new Dictionary<EmbeddedFontFormat, EmbeddedFontLoader[]>();
 
-	internal EmbeddedFontData[] EmbedFontList
+	internal EmbeddedFontLoader[] EmbedFontList
 	{
 		get
 		{
-			List<EmbeddedFontData> list = new List<EmbeddedFontData>();
-			foreach (EmbeddedFontData[] styles in fonts.Values)
+			List<EmbeddedFontLoader> list = new List<EmbeddedFontLoader>();
+			foreach (EmbeddedFontLoader[] styles in fonts.Values)
 			{
-				foreach (EmbeddedFontData font in styles)
+				foreach (EmbeddedFontLoader font in styles)
 				{
 					if (font != null)
 					{
@@ -137,22 +95,22 @@ internal class EmbeddedFontCollection
 	}
 
 	// Puts the font in the slot of its format and style (a font already there is replaced).
-	internal void AddFont(EmbeddedFontData font)
+	internal void AddFont(EmbeddedFontLoader font)
 	{
-		if (!fonts.ContainsKey(font.Format))
+		if (!fonts.ContainsKey(font.GetSource()))
 		{
-			fonts[font.Format] = new EmbeddedFontData[4];
+			fonts[font.GetSource()] = new EmbeddedFontLoader[4];
 		}
-		fonts[font.Format][(int)font.Style] = font;
+		fonts[font.GetSource()][(int)font.GetOptions()] = font;
 	}
 
 	// The fonts of a format by style (empty slots are null); null when the format has none.
-	internal EmbeddedFontData[] GetEmbedFontStream(EmbeddedFontFormat format)
+	internal EmbeddedFontLoader[] GetEmbedFontStream(EmbeddedFontFormat format)
 	{
 		return fonts.ContainsKey(format) ? fonts[format] : null;
 	}
 
-	internal EmbeddedFontData GetEmbedFontStream(EmbeddedFontFormat format, EmbeddedFontStyle style)
+	internal EmbeddedFontLoader GetEmbedFontStream(EmbeddedFontFormat format, EmbeddedFontStyle style)
 	{
 		return fonts.ContainsKey(format) ? fonts[format][(int)style] : null;
 	}
@@ -160,9 +118,9 @@ internal class EmbeddedFontCollection
 	// Takes the other collection's fonts into the slots this one has not filled.
 	internal void ApplyBase(EmbeddedFontCollection other)
 	{
-		foreach (EmbeddedFontData font in other.EmbedFontList)
+		foreach (EmbeddedFontLoader font in other.EmbedFontList)
 		{
-			if (GetEmbedFontStream(font.Format, font.Style) == null)
+			if (GetEmbedFontStream(font.GetSource(), font.GetOptions()) == null)
 			{
 				AddFont(font);
 			}
