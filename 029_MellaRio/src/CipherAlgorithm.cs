@@ -9,5 +9,7 @@ internal enum CipherAlgorithm
     Algorithm3 = 3,
     ForceInt32 = 2147483647,
     // RC4 under its algorithm identifier ([MS-OFFCRYPTO] AlgID 0x00006801)
-    Rc4 = 0x6801
+    Rc4 = 0x6801,
+    // Rc4Cipher.cs: no direction given (no value shown in the code)
+    None = 1000
 }

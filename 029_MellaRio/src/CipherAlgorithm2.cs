@@ -7,4 +7,7 @@ internal enum CipherAlgorithm2
     Algorithm1 = 1,
     Algorithm2 = 2,
     ForceInt32 = 2147483647,
+    // Callers' names (Rc4Cipher.cs, PasswordCipher.cs, SheetCipher.cs; no value shown in the code): from 1000
+    Rc4 = 1000,
+    TripleDES = 1001,
 }

@@ -12,4 +12,10 @@ internal enum CipherStatus
     Status6 = 6,
     Status7 = 7,
     ForceInt32 = 2147483647,
+    // Callers' names (Rc4Cipher.cs; no value shown in the code, only returned and compared by name): from 1000
+    Success = 1000,
+    NullArgument = 1001,
+    UnsupportedVersion = 1002,
+    InvalidAlgorithm = 1003,
+    InvalidLength = 1004,
 }

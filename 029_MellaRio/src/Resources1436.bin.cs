@@ -179,7 +179,7 @@ internal partial class SpreadsheetRecordReader
             if (isPoint && !hasArea && !hasLine)
             {
                state.GetPresenter().aolg(true);
-               state.GetCanvas().mxf(Alignment4.None);
+               state.GetCanvas().ColorType(ColorKind.None);
             }
 
             this.WriteTerminator();
