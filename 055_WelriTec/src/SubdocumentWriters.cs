@@ -247,7 +247,7 @@ internal class PictureAwareWriter : TextBoxWriter
 	protected override void AdvanceCharacterCount(int length)
 	{
 		FileInformationBlock fileInfo = Model.Model;
-		fileInfo.SetHeaderTextBoxTextLength(fileInfo.HeaderTextBoxTextLength() + length);
+		fileInfo.HeaderTextBoxLength = fileInfo.HeaderTextBoxLength + length;
 	}
 
 	protected override void WriteTextBoxRecord(bool isLast, int index)
@@ -268,7 +268,7 @@ internal class PictureAwareWriter : TextBoxWriter
 			info.SetFlags(uint.MaxValue);
 		}
 		Model.Styles.TextBoxes.Add(WordSubdocument.HeaderFooter, info, level, lastPosition);
-		lastPosition = Model.Model.HeaderTextBoxTextLength();
+		lastPosition = Model.Model.HeaderTextBoxLength;
 		textBoxIndex++;
 	}
 }

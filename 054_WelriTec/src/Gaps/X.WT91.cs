@@ -45,4 +45,11 @@ internal partial class FileInformationBlock
 	{
 		FcSttbfglsy = value;
 	}
+
+	// ccpHdrTxbx, the field HeaderTextBoxTextLength() reads (SetHeaderTextBoxTextLength writes the OleTextLength slot).
+	internal int HeaderTextBoxLength
+	{
+		get { return FcPlcfglsy; }
+		set { FcPlcfglsy = value; }
+	}
 }
