@@ -1102,17 +1102,17 @@ internal class DocumentFormatHelper {
     }
     internal static string TrimAndReplaceName(string name, string basePath, bool unused) {
         string text = name;
-        if (FontNameHelper.IsExternalReference(text)) {
+        if (UrlHelper.StartsWithSeparator(text)) {
             return text;
         }
         if (!IsPlainName(text)) {
             return "";
         }
-        if (FontNameHelper.IsAbsolutePath(text)) {
-            text = FontNameHelper.ToAbsolutePath(text);
+        if (UrlHelper.HasScheme(text)) {
+            text = UrlHelper.EscapeIfNeeded(text);
         } else {
             text = text.TrimStart(PathSeparators);
-            text = FontNameHelper.CombinePath(basePath, text);
+            text = UrlHelper.ResolveRelative(basePath, text);
             text = string.Format(WelriTec.BookmarkStart.b("",15), text);
         }
         text = text.Replace(WelriTec.BookmarkStart.b("",15), WelriTec.BookmarkStart.b("",15));

@@ -1262,7 +1262,7 @@ internal partial class WordBinaryDocument
         fib.SetOleObjectsIndexLength(oleObjects.WriteIndex(stream));
         fib.SetOleObjectsDataOffset((int)stream.Position);
         FileInformationBlock objectPositions = fib;
-        objectPositions.SetHeaderTextBoxTextLength(objectPositions.OleTextLength() + (2 + oleObjects.WriteData(stream)));
+        objectPositions.SetOleTextLength(objectPositions.OleTextLength() + (2 + oleObjects.WriteData(stream)));
     }
 
     /// <summary>

@@ -510,7 +510,7 @@ internal partial class FileInformationBlock
         return Clx.Slot90.int_1;
     }
 
-    internal void SetHeaderTextBoxTextLength(int value)
+    internal void SetOleTextLength(int value)
     {
         Clx.Slot90.int_1 = value;
     }

@@ -46,7 +46,7 @@ internal partial class FileInformationBlock
 		FcSttbfglsy = value;
 	}
 
-	// ccpHdrTxbx, the field HeaderTextBoxTextLength() reads (SetHeaderTextBoxTextLength writes the OleTextLength slot).
+	// ccpHdrTxbx, the field HeaderTextBoxTextLength() reads.
 	internal int HeaderTextBoxLength
 	{
 		get { return FcPlcfglsy; }
