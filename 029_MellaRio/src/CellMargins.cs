@@ -25,7 +25,7 @@ internal class CellMargins : ViewNode
 		if (ShapeCollection2.IsTextBased(base.GetEnvironment().puf()))
 		{
 			this.GetSurface().aolv(false);
-			this.GetLayer().ColorType(Alignment4.Center);
+			this.GetLayer().ColorType(ColorKind.Custom);
 			return;
 		}
 		this.GetSurface().aoko(Color.FromArgb(128, 128, 128));

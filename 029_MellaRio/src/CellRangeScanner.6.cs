@@ -84,24 +84,24 @@ internal partial class CellRangeScanner
 		}
 	}
 
-	public VisibilityState2 Flag
+	public XLSXVisibility Flag
 	{
 		get
 		{
 			if ((Charts.Options & 1) == 1)
 			{
-				return VisibilityState2.Hidden;
+				return XLSXVisibility.Hidden;
 			}
-			return VisibilityState2.Visible;
+			return XLSXVisibility.Visible;
 		}
 		set
 		{
 			switch (value)
 			{
-			case VisibilityState2.Visible:
+			case XLSXVisibility.Visible:
 				Charts.Options &= 65534;
 				break;
-			case VisibilityState2.Hidden:
+			case XLSXVisibility.Hidden:
 				Charts.Options |= 1;
 				break;
 			}

@@ -356,7 +356,7 @@ internal partial class EntryIndexer : IDisposable
                     string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
                     if (text != null)
                     {
-                        this.Output.Title().Apply(text);
+                        this.Output.Title().SetText(text);
                         this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
                     }
                 }
@@ -366,7 +366,7 @@ internal partial class EntryIndexer : IDisposable
                 string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
                 if (text != null)
                 {
-                    this.Output.Title().Apply(text);
+                    this.Output.Title().SetText(text);
                 }
             }
         }

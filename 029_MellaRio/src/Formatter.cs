@@ -675,17 +675,17 @@ internal class Formatter {
     }
 
     /// <summary>
-    /// Only Value1 and Value2 are mapped explicitly. Alignment4.Value0, and anything above Value2,
+    /// Only None and Custom are mapped explicitly. ColorKind.Automatic, and any other kind,
     /// yields TextAlign.Value1.
     /// </summary>
-    internal static TextAlign ToOrderKind(Alignment4 alignment)
+    internal static TextAlign ToOrderKind(ColorKind alignment)
     {
         switch (alignment)
         {
-            case Alignment4.Value1:
+            case ColorKind.None:
                 return TextAlign.Value0;
 
-            case Alignment4.Value2:
+            case ColorKind.Custom:
                 return TextAlign.Value2;
         }
 

@@ -113,7 +113,7 @@ internal partial class RecordParser2
         scanner.SetOption8(((optionFlags & 3840) >> 8 & 1) != 0);
         scanner.SetFlag32(((optionFlags & 3840) >> 8 & 2) != 0);
         scanner.SetFlag64(((optionFlags & 3840) >> 8 & 4) != 0);
-        scanner.Flag((VisibilityState2)(((optionFlags & 3840) >> 8 & 8) == 0 ? 0 : 1));
+        scanner.Flag = (XLSXVisibility)(((optionFlags & 3840) >> 8 & 8) == 0 ? 0 : 1);
         scanner.SetFlag128(((optionFlags & 61440) >> 12 & 1) != 0);
         scanner.SetOptionOne(((optionFlags & 61440) >> 12 & 2) != 0);
         scanner.SetOptionTwo(((optionFlags & 61440) >> 12 & 4) != 0);

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RotatedTextBox : IDocumentSession
+internal partial class RotatedTextBox : IDocumentSession
 {
     private CellViewport viewport;
     private int rotation;

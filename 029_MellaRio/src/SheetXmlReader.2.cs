@@ -132,7 +132,7 @@ internal partial class SheetXmlReader
                     case 8:
                         if (reader.Value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", seed))
                         {
-                            Context.Flag(VisibilityState2.Hidden);
+                            Context.Flag = XLSXVisibility.Hidden;
                         }
                         break;
                     case 9:

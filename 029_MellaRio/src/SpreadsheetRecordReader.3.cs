@@ -9,7 +9,7 @@ internal partial class SpreadsheetRecordReader
 	{
 		if (!hasPending)
 		{
-			Workbook.GetView().GetLayer().SetAlignment(Alignment4.Left);
+			Workbook.GetView().GetLayer().ColorType(ColorKind.None);
 			Workbook.GetView().GetSurface().SetVisible(false);
 		}
 

@@ -223,7 +223,7 @@ internal class StyledCell2 : TextBlock2
         // hidden.
         block.GetSurface().aolv(true);
         block.GetSurface().aolg(true);
-        block.GetLayer().mxf(Alignment4.General);
+        block.GetLayer().ColorType(ColorKind.Automatic);
         // The clip bounds are set again after the common copy, and the fixed flag is forced on
         // whatever the source had.
         CopyCommonProperties(block, false, false);
@@ -259,7 +259,7 @@ internal class StyledCell2 : TextBlock2
         if (!hidden)
         {
             block.GetSurface().aolv(false);
-            block.GetLayer().mxf(Alignment4.Left);
+            block.GetLayer().ColorType(ColorKind.None);
         }
     }
 

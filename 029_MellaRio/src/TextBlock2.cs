@@ -359,7 +359,7 @@ internal class TextBlock2 : ViewNode
 
 	internal bool CanEdit()
 	{
-		if (!GetSurface().aolu() && GetLayer().mxg() == (Alignment4)1)
+		if (!GetSurface().aolu() && GetLayer().ColorType() == ColorKind.None)
 		{
 			return false;
 		}

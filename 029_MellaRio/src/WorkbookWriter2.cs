@@ -1326,7 +1326,7 @@ internal class WorkbookWriter2
         {
             writer.WriteAttributeString("blanksSubtotalCount", EnumTextConverter2.ToInvariantString(this.scanner.Level3));
         }
-        if (this.scanner.Flag == VisibilityState2.Value1)
+        if (this.scanner.Flag == XLSXVisibility.Hidden)
         {
             writer.WriteAttributeString("tupleCache", "tupleCache");
         }

@@ -209,7 +209,7 @@ internal partial class WorksheetXmlReader2
 		case 47:
 		case 48:
 			relationships.pum().BuildDisplay().viv(Color.White);
-			relationships.pum().GetLayer().mxf(Alignment4.Center);
+			relationships.pum().GetLayer().ColorType(ColorKind.Custom);
 			relationships.pum().GetLayer().mxf(Color.Black);
 			break;
 		}

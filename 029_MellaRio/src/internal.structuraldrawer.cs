@@ -237,7 +237,7 @@ internal partial struct ChartLayout3
     }
 }
 
-internal class StrokeContext : IDocumentSession
+internal partial class StrokeContext : IDocumentSession
 {
     private TextBoxLayout layout;
     private int index;

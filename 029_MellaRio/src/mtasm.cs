@@ -149,7 +149,7 @@ internal class ChartLabel : ViewNode
 	{
 		this.element = element;
 		GetSurface().aolv(false);
-		GetLayer().mxf(Alignment4.Center);
+		GetLayer().ColorType(ColorKind.Custom);
 		if (!ShapeCollection2.IsArrowType(element.Workbook().puf()))
 		{
 			Rotation2 = 90;
@@ -338,7 +338,7 @@ internal class ChartLabel : ViewNode
 			{
 				return true;
 			}
-			return GetLayer().mxg() != Alignment4.Center;
+			return GetLayer().ColorType() != ColorKind.Custom;
 		}
 }
 
