@@ -10,6 +10,8 @@ internal interface IDocumentSession
 
     void SetText(string value);
 
+    int GetRotation();
+
     void SetRotation(int value);
 
     ITextRunCollection GetRunWriter();
@@ -28,6 +30,11 @@ internal partial class StrokeContext
     }
 
     // index stays "fresh" until set, as RotatedTextBox's rotation stays default until set.
+    int IDocumentSession.GetRotation()
+    {
+        return GetIndex();
+    }
+
     void IDocumentSession.SetRotation(int value)
     {
         SetIndex(value);
@@ -55,6 +62,11 @@ internal partial class RotatedTextBox
     void IDocumentSession.SetText(string value)
     {
         Text(value);
+    }
+
+    int IDocumentSession.GetRotation()
+    {
+        return Rotation();
     }
 
     void IDocumentSession.SetRotation(int value)
