@@ -669,13 +669,13 @@ internal class DocumentFormatHelper {
         }
         return num;
     }
-    internal static AttributeValue EnsureShadingInfo(string colorText, AttributeValue shading) {
+    internal static ShadingInfo EnsureShadingInfo(string colorText, ShadingInfo shading) {
         if (colorText == WelriTec.BookmarkStart.b("",4)) {
-            shading = ((shading != null) ? shading : (new AttributeValue()));
-            shading.SetBackgroundColor(System.Drawing.Color.Empty);
+            shading = ((shading != null) ? shading : (new ShadingInfo()));
+            shading.SetPatternColor(System.Drawing.Color.Empty);
         } else {
-            shading = ((shading != null) ? shading : (new AttributeValue()));
-            shading.SetBackgroundColor(ParseHexColor(colorText));
+            shading = ((shading != null) ? shading : (new ShadingInfo()));
+            shading.SetPatternColor(ParseHexColor(colorText));
         }
         return shading;
     }
@@ -975,7 +975,7 @@ internal class DocumentFormatHelper {
         if (color == System.Drawing.Color.FromArgb(239, 240, 2, 0)) {
             return WelriTec.BookmarkStart.b("",1);
         }
-        return string.Format(WelriTec.BookmarkStart.b("",1), color.A == byte.MaxValue || color.A == 0 ? "" : InvariantConverter.FormatIntegerSixPlain(color.A), InvariantConverter.FormatIntegerSixPlain(color.R), InvariantConverter.FormatIntegerSixPlain(color.G), InvariantConverter.FormatIntegerSixPlain(color.B));
+        return string.Format(WelriTec.BookmarkStart.b("",1), color.A == byte.MaxValue || color.A == 0 ? "" : InvariantConverter.ToHexString(color.A), InvariantConverter.ToHexString(color.R), InvariantConverter.ToHexString(color.G), InvariantConverter.ToHexString(color.B));
     }
     internal static string FormatColorHex(System.Drawing.Color color) {
         return FormatColor(color, true);
@@ -1021,11 +1021,11 @@ internal class DocumentFormatHelper {
     internal static string FormatPercentInverse(int value) {
         return FormatPercentFraction(value, true);
     }
-    internal static string FormatShadingColor(AttributeValue shading) {
-        System.Drawing.Color foreColor = shading.GetForegroundColor();
-        System.Drawing.Color backColor = shading.GetBackgroundColor();
-        if (shading.GetTexture() != WelriTec.TextureStyle.TextureNone && shading.GetTexture() != WelriTec.TextureStyle.TextureNil) {
-            double fraction = ValueConverter2.ToShadingFraction(shading.GetTexture());
+    internal static string FormatShadingColor(ShadingInfo shading) {
+        System.Drawing.Color foreColor = shading.ForeColor();
+        System.Drawing.Color backColor = shading.PatternColor();
+        if (shading.Texture() != WelriTec.TextureStyle.TextureNone && shading.Texture() != WelriTec.TextureStyle.TextureNil) {
+            double fraction = DocEnumConverter.TextureStyleToDensity(shading.Texture());
             string alpha;
             if (foreColor.A == 255 || foreColor.A == 0) {
                 alpha = "";
@@ -1044,18 +1044,18 @@ internal class DocumentFormatHelper {
     }
     private static string BlendComponent(int foreValue, int backValue, double fraction) {
         if (fraction == 1.0) {
-            return InvariantConverter.FormatIntegerSixPlain(foreValue);
+            return InvariantConverter.ToHexString(foreValue);
         }
         if (foreValue == 0 && backValue == 0) {
-            return InvariantConverter.FormatIntegerSixPlain((byte)(255.0 - 255.0 * fraction));
+            return InvariantConverter.ToHexString((byte)(255.0 - 255.0 * fraction));
         }
         if (foreValue == 255) {
-            return InvariantConverter.FormatIntegerSixPlain(backValue);
+            return InvariantConverter.ToHexString(backValue);
         }
         int max = System.Math.Max(foreValue, backValue);
         int difference = System.Math.Abs(foreValue - backValue);
         int value = (byte)(max - difference * fraction);
-        return InvariantConverter.FormatIntegerSixPlain(value);
+        return InvariantConverter.ToHexString(value);
     }
     internal static string ResolveRunAttribute(bool defaultValue, WelriTec.Documents.IRunAttrSource source, int attributeKey, string trueText) {
         return ResolveRunAttributeOrDefault(defaultValue, source, attributeKey, trueText, null);

@@ -286,7 +286,7 @@ internal partial class DocumentPaginator : IDisposable
 				{
 					if (option)
 					{
-						resolver.SetOption(true);
+						resolver.SetImageMode(true);
 					}
 					resolver.SetBookmarkScopes(GetBookmarkScopes());
 					resolver.SetBookmarkLevels(GetBookmarkLevels());

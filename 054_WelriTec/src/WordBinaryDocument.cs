@@ -1087,7 +1087,7 @@ internal partial class WordBinaryDocument
     private void BuildTables(bool initSortAndUPXArray)
     {
         characterPositions = new SectorIndex();
-        characterPositions.SetItemCount(fileOffsets.Count);
+        characterPositions.SetCount(fileOffsets.Count);
         for (int i = 0; i < fileOffsets.Count; i++)
         {
             characterPositions.GetOffsets()[i] = fileOffsets[i];
@@ -1430,10 +1430,10 @@ internal partial class WordBinaryDocument
         if (shapeTable != null)
         {
             if (shapeTable.MainTextRecords != null)
-                normalAppender.ShapeContainer().UpdateChildren();
+                normalAppender.GroupContainer.UpdateChildren();
 
             if (shapeTable.HeaderTextRecords != null)
-                headerAppender.ShapeContainer().UpdateChildren();
+                headerAppender.GroupContainer.UpdateChildren();
 
             int tableIndex = pieceTable.EntryCount();
             int offset = doc.HeaderTextLength() + 2;
