@@ -43,7 +43,7 @@ internal partial struct ArrayConstantReader
 
             // Snaps the requested crossing onto the date step grid before it is clamped into
             // [lower, upper].
-            int crossing = LabelRenderer.TruncateToUnit(range, (int)axis.LegendInterface(), owner.IsDirty());
+            int crossing = LabelRenderer.TruncateToUnit(range, (int)axis.Minimum(), owner.IsDirty());
             // Maximum alignment pins the crossing to the top of the range, then the same clamp
             // applies.
             if (axis.State() == AlignMode.Maximum)
@@ -88,7 +88,7 @@ internal partial struct ArrayConstantReader
             maximum = 2;
         }
 
-        double value = axis.LegendInterface();
+        double value = axis.Minimum();
         if (axis.State() == AlignMode.Maximum)
         {
             value = maximum;
@@ -118,7 +118,7 @@ internal partial struct ArrayConstantReader
 
         // On auto-scaled axes the interpolation runs in logarithm space, so equal ratios map to
         // equal distances.
-        value = axis.IsAutoScaled() ? axis.ToLog(axis.LegendInterface()) : axis.LegendInterface();
+        value = axis.IsAutoScaled() ? axis.ToLog(axis.Minimum()) : axis.Minimum();
         double high = axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin();
         double low = axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin();
         if (axis.State() == AlignMode.Maximum)
@@ -242,7 +242,7 @@ internal partial struct ArrayConstantReader
                 maximum = 2;
             }
 
-            double position = valueAxis.LegendInterface();
+            double position = valueAxis.Minimum();
             if (valueAxis.State() == AlignMode.Maximum)
             {
                 position = maximum;
@@ -267,7 +267,7 @@ internal partial struct ArrayConstantReader
 
         double bottom = valueAxis.BottomMargin();
         // A value crossing at or below the axis bottom also docks the axis to the edge.
-        if (valueAxis.LegendInterface() <= bottom)
+        if (valueAxis.Minimum() <= bottom)
         {
             axis.index = valueAxis.FitToPage() ? 2 : 1;
         }

@@ -152,7 +152,7 @@ internal partial struct ArrayConstantReader
         }
         // On auto-scaled axes, all three values are converted with ToScale first. This keeps the
         // ratio below in one scale space.
-        double value = (axis.IsAutoScaled() ? axis.ToLog(axis.LegendInterface()) : axis.LegendInterface());
+        double value = (axis.IsAutoScaled() ? axis.ToLog(axis.Minimum()) : axis.Minimum());
         double maximum = (axis.IsAutoScaled() ? axis.ToLog(axis.LeftMargin()) : axis.LeftMargin());
         double minimum = (axis.IsAutoScaled() ? axis.ToLog(axis.BottomMargin()) : axis.BottomMargin());
         // With maximum alignment, the axis crosses at the far end, whatever the stored crossing

@@ -197,7 +197,7 @@ internal partial class AxisScaleSolver
     // The orientation flag inverts which end of the span the range minimum maps to, so vertical
     // and horizontal axes with the same FitToPage setting run in opposite directions.
     bool reversed = isVertical ? !layout.FitToPage() : layout.FitToPage();
-    double value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
+    double value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ZoomLevel()) : layout.ZoomLevel();
     double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
     double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
     // AlignMode.Maximum pins the value to the top of the range before clamping, so the scroller
@@ -250,7 +250,7 @@ internal partial class AxisScaleSolver
         if (span == 0)
           span = 1;
       }
-      int index = CellRenderer3.TruncateToUnit(range, (int) layout.ScrollerSource(), view.IsDirty());
+      int index = CellRenderer3.TruncateToUnit(range, (int) layout.ZoomLevel(), view.IsDirty());
       if (layout.UpdateStatus() == AlignMode.Maximum)
         index = maximum;
       if (index > maximum)
@@ -277,7 +277,7 @@ internal partial class AxisScaleSolver
     // below.
     if (count <= first)
       count = 2;
-    double value = layout.ScrollerSource();
+    double value = layout.ZoomLevel();
     if (layout.UpdateStatus() == AlignMode.Maximum)
       value = count;
     if (value > count)
@@ -289,7 +289,7 @@ internal partial class AxisScaleSolver
     // the axis is then scaled like a value axis.
     if (elements.ElementAt(0).HasNumericValues())
     {
-      value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
+      value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ZoomLevel()) : layout.ZoomLevel();
       double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
       double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
       if (layout.UpdateStatus() == AlignMode.Maximum)

@@ -78,7 +78,7 @@ internal partial struct CellRenderer3 {
         double upperLimit = crossLayout.EffectiveUpperLimit();
         double crossValue = crossLayout.EffectiveZoomLevel();
         bool crossesAtEnd = false;
-        if (crossLayout.BottomMargin() == crossLayout.ScrollerSource()) {
+        if (crossLayout.BottomMargin() == crossLayout.ZoomLevel()) {
             crossesAtEnd = true;
         }
         if (crossLayout.FitToPage()) {

@@ -30,7 +30,7 @@ internal partial struct CellRenderer3
         double upper = titleBox.EffectiveUpperLimit();
         double position = titleBox.EffectiveZoomLevel();
         bool sameBounds = false;
-        if (titleBox.BottomMargin() == titleBox.ScrollerSource())
+        if (titleBox.BottomMargin() == titleBox.ZoomLevel())
         {
             sameBounds = true;
         }

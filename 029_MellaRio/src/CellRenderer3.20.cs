@@ -209,9 +209,9 @@ internal partial struct CellRenderer3
 
         double crossOffset;
         if (chart.GetTitleBox().FitToPage())
-            crossOffset = chart.GetTitleBox().LeftMargin() - chart.GetTitleBox().ScrollerSource();
+            crossOffset = chart.GetTitleBox().LeftMargin() - chart.GetTitleBox().ZoomLevel();
         else
-            crossOffset = chart.GetTitleBox().ScrollerSource() - chart.GetTitleBox().BottomMargin();
+            crossOffset = chart.GetTitleBox().ZoomLevel() - chart.GetTitleBox().BottomMargin();
 
         int offset = (int)(crossOffset / (chart.GetTitleBox().LeftMargin() - chart.GetTitleBox().BottomMargin()) * chart.GetGridStyle().OffsetY());
         LineStyleRenderer.DrawLineCoords(A_0, corners[0].X, corners[0].Y, corners[0].X, corners[0].Y - chart.GetGridStyle().Margin(), A_1.PrimaryAxis());

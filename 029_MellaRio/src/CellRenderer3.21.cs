@@ -17,11 +17,11 @@ internal partial struct CellRenderer3
         double crossDistance;
         if (view.GetTitleBox().FitToPage())
         {
-            crossDistance = view.GetTitleBox().LeftMargin() - view.GetTitleBox().ScrollerSource();
+            crossDistance = view.GetTitleBox().LeftMargin() - view.GetTitleBox().ZoomLevel();
         }
         else
         {
-            crossDistance = view.GetTitleBox().ScrollerSource() - view.GetTitleBox().BottomMargin();
+            crossDistance = view.GetTitleBox().ZoomLevel() - view.GetTitleBox().BottomMargin();
         }
 
         // The crossing line is placed at its share of the value range times OffsetY; for example,

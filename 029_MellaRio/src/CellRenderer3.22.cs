@@ -24,7 +24,7 @@ internal partial struct CellRenderer3
 		bool crossesAtEdge = false;
 		// When these two values match, the axis crosses at the edge, so the below-axis label
 		// branch is skipped for points that fail the first placement test.
-		if (titleBox.BottomMargin() == titleBox.ScrollerSource())
+		if (titleBox.BottomMargin() == titleBox.ZoomLevel())
 		{
 			crossesAtEdge = true;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class CellViewport : ITextLayout
+internal partial class CellViewport : ITextLayout
 {
     private PagePreview preview;
     private BrushFactory brushFactory;

@@ -565,7 +565,7 @@ internal struct ChartLabelLayout
 		bool isBar = AxisScaleSolver.IsNavigationKey(view.GetChartType());
 		int maxChildren = view.GetDataSeries().MaxChildCount();
 		float horizontalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)view.GetGridStyle().Zoom(), (int)view.GetGridStyle().OffsetY(), isBar);
-		double scale = view.GetTitleBox().ScrollerSource();
+		double scale = view.GetTitleBox().ZoomLevel();
 		float verticalPosition = AxisScaleSolver.InterpolateValue(view.GetTitleBox(), (int)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()), (int)view.GetGridStyle().Margin(), isBar);
 		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)(view.GetGridStyle().OffsetX() - view.GetGridStyle().Margin()), (int)view.GetGridStyle().Margin(), isBar, view.GetDataSeries());
 		AxisScaleSolver.InterpolateAxisPosition(view.GetXAxis(), (int)view.GetGridStyle().Zoom(), (int)view.GetGridStyle().OffsetY(), isBar, view.GetDataSeries());

@@ -273,8 +273,8 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteStyleProperties(ViewNode node, ITextLayout layout)
     {
-        this.WriteBorder(node.GetSurface(), layout.Border());
-        this.WriteFill(node.GetLayer(), layout.Fill());
+        this.WriteBorder(node.GetSurface(), layout.GetBorderWriter());
+        this.WriteFill(node.GetLayer(), layout.GetBrushHost());
         if (node.ResolveDisplay() != null || node.GetIndex() != -1)
         {
             layout.SetFont(this.CreateFont(node.BuildDisplay()));
@@ -286,12 +286,12 @@ internal partial class EntryIndexer : IDisposable
                     Color baseColor = node.BuildDisplay().GetColor();
                     if (baseColor.A != 0)
                     {
-                        layout.SetFontColor(node.BuildDisplay().GetColor());
+                        layout.SetColor(node.BuildDisplay().GetColor());
                     }
                     else
                     {
                         Color color = node.BuildDisplay().GetColor();
-                        layout.SetFontColor(Color.FromArgb(color.ToArgb() | -16777216));
+                        layout.SetColor(Color.FromArgb(color.ToArgb() | -16777216));
                     }
                 }
             }

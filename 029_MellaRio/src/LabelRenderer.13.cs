@@ -16,7 +16,7 @@ internal partial struct LabelRenderer
         double threshold = ruler.EffectiveThreshold();
         double minimum = ruler.EffectiveMinimum();
         bool matched = false;
-        if (ruler.BottomMargin() == ruler.LegendInterface()) matched = true;
+        if (ruler.BottomMargin() == ruler.Minimum()) matched = true;
         // On a reversed ruler the minimum is measured from the offset end instead of from the
         // threshold, so the shift is taken from the opposite edge.
         if (ruler.FitToPage()) minimum = offset - minimum;

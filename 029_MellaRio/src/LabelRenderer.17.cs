@@ -160,9 +160,9 @@ internal partial struct LabelRenderer {
         LayoutPlanner.ComputeAnchorPoint(preview);
         double crossing;
         if (!preview.RulerTopHost().FitToPage()) {
-            crossing = preview.RulerTopHost().LegendInterface() - preview.RulerTopHost().BottomMargin();
+            crossing = preview.RulerTopHost().Minimum() - preview.RulerTopHost().BottomMargin();
         } else {
-            crossing = preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().LegendInterface();
+            crossing = preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().Minimum();
         }
         int offset = (int)(crossing / (preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().BottomMargin()) * preview.HeaderBandHost().GetWidth());
         if (offset != 0) {

@@ -15,9 +15,9 @@ internal partial struct LabelRenderer
         // The crossing distance is measured from the top of the span when FitToPage is set, and
         // from the bottom otherwise.
         if (preview.RulerTopHost().FitToPage())
-            crossing = preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().LegendInterface();
+            crossing = preview.RulerTopHost().LeftMargin() - preview.RulerTopHost().Minimum();
         else
-            crossing = preview.RulerTopHost().LegendInterface() - preview.RulerTopHost().BottomMargin();
+            crossing = preview.RulerTopHost().Minimum() - preview.RulerTopHost().BottomMargin();
 
         // Crossing point as a fraction of the value span, scaled to the band width. Example: span
         // 100, crossing 25, width 400 gives offset 100. A span of zero makes the division

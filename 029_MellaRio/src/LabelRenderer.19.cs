@@ -21,7 +21,7 @@ internal partial struct LabelRenderer
         double threshold = rulerAxis.EffectiveThreshold();
         double minimum = rulerAxis.EffectiveMinimum();
         bool crossesAtEdge = false;
-        if (rulerAxis.BottomMargin() == rulerAxis.LegendInterface())
+        if (rulerAxis.BottomMargin() == rulerAxis.Minimum())
         {
             crossesAtEdge = true;
         }

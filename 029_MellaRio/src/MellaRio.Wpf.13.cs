@@ -282,7 +282,7 @@ internal partial struct LabelRenderer
             return;
         }
         bool hideBars = false;
-        if (preview.RulerTopHost().BottomMargin() == preview.RulerTopHost().LegendInterface())
+        if (preview.RulerTopHost().BottomMargin() == preview.RulerTopHost().Minimum())
         {
             hideBars = true;
         }

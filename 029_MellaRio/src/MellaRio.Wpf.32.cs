@@ -10,7 +10,7 @@ using Spire.CompoundFile.XLS.Native;
 /// Disposable text layout; callers own the instance and must dispose it once done with the bounds
 /// and brush it exposes.
 /// </summary>
-internal interface ITextLayout : IDisposable {
+internal partial interface ITextLayout : IDisposable {
     BrushHost GetBrushHost();
 
     void SetFont(System.Drawing.Font font);

@@ -185,7 +185,7 @@ internal partial class RotatedTextBox : IDocumentSession
             }
 
             Size lineSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, RecordTableEnumerator.GetString("", 9), 0, viewport.Font(), bounds, HorizontalAlignment(), Secondary());
-            Size textExtent = RotatedTextHelper.MeasureTextSize(canvas, text, TextFormat().Font());
+            Size textExtent = RotatedTextHelper.MeasureTextSize(canvas, text, TextFormat().GetFont());
             if (lineSize.Height < size.Height
                 && !Title().Contains(RecordTableEnumerator.GetString("", 9))
                 && viewport.Preview().AvailableWidth() > textExtent.Width)

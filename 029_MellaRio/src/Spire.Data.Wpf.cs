@@ -781,7 +781,7 @@ internal struct LayoutPlanner
 		bool collapsed = preview.OverlayHost().IsBoundsEmpty();
 		int segmentCount = preview.PageListHost().MaxSegmentCount();
 		float horizontalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame);
-		double rulerValue = preview.RulerTopHost().LegendInterface();
+		double rulerValue = preview.RulerTopHost().Minimum();
 		float verticalOffset = ArrayConstantReader.InterpolateOffset(preview.RulerTopHost(), (int)(preview.HeaderBandHost().Bottom() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame);
 		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)(preview.HeaderBandHost().Bottom() - preview.HeaderBandHost().Height()), (int)preview.HeaderBandHost().Height(), isFrame, preview.PageListHost());
 		ArrayConstantReader.InterpolatePosition(preview.HorizontalBar(), (int)preview.HeaderBandHost().Left(), (int)preview.HeaderBandHost().Width(), isFrame, preview.PageListHost());

@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 
 
-internal class TextBoxLayout : ITextLayout
+internal partial class TextBoxLayout : ITextLayout
 {
 
     private ChartView chartView;

@@ -323,11 +323,11 @@ internal partial struct ArrayConstantReader
         bool rev = A_3 ? !A_0.FitToPage() : A_0.FitToPage();
         if (A_0.IsAutoScaled())
         {
-            num = A_0.ToLog(A_0.LegendInterface());
+            num = A_0.ToLog(A_0.Minimum());
         }
         else
         {
-            num = A_0.LegendInterface();
+            num = A_0.Minimum();
         }
         if (A_0.IsAutoScaled())
         {
