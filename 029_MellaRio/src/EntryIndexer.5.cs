@@ -274,7 +274,7 @@ internal partial class EntryIndexer : IDisposable
     private void WriteStyleProperties(ViewNode node, ITextLayout layout)
     {
         this.WriteBorder(node.GetSurface(), layout.GetBorderWriter());
-        this.WriteFill(node.GetLayer(), layout.GetBrushHost());
+        this.WriteTextRun(node.GetLayer(), layout.GetBrushHost());
         if (node.ResolveDisplay() != null || node.GetIndex() != -1)
         {
             layout.SetFont(this.CreateFont(node.BuildDisplay()));

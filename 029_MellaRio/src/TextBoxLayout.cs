@@ -110,7 +110,7 @@ internal partial class TextBoxLayout : ITextLayout
             }
             else
             {
-                font = DrawingUtils.CreateFontSafe(Encoding.GetEncoding("gb2312").GetString(new byte[] { 161, 170, 205, 168 }), 10f, FontStyle.Regular);
+                font = DrawingUtils.CreateFontSafe(Encoding.GetEncoding("gb2312").GetString(new byte[] { 161, 170, 205, 168 }), 10f, System.Drawing.FontStyle.Regular);
                 FontColor(Color.Black);
             }
         }
@@ -248,11 +248,11 @@ internal partial class TextBoxLayout : ITextLayout
         autoSize = value;
     }
 
-    internal Size ComputeSize()
+    internal System.Drawing.Size ComputeSize()
     {
         int w = DrawingUtils.RoundHalfUp((float)BoundsWidth() * (float)AvailableWidth() / GetUnitRange());
         int h = DrawingUtils.RoundHalfUp((float)BoundsHeight() * (float)AvailableHeight() / GetUnitRange());
-        return new Size(w, h);
+        return new System.Drawing.Size(w, h);
     }
     internal int ComputeWidth()
     {
@@ -433,7 +433,7 @@ internal partial class TextBoxLayout : ITextLayout
 
         if (!autoSize && areaKind == AreaKind.Shape)
         {
-            Size size = ComputeSize();
+            System.Drawing.Size size = ComputeSize();
             currentBounds.Width = size.Width;
             currentBounds.Height = size.Height;
         }
