@@ -90,7 +90,7 @@ internal partial class Cell3 {
     public void SetText(string text) {
         ResolveValue();
         if (text != null && text != "") {
-            Workbook.Workbook.GetFormulaEngine().AssignFormula(this, text.Trim(), (byte)0, true);
+            Workbook.Workbook.GetFormulaCodec().WriteFormulaValue(this, text.Trim(), (byte)0, true);
         }
         if (Workbook.Workbook.GetCalculationState().IsTracking) {
             Workbook.Workbook.GetCalculationState().Tracker.MarkDirty(this);
@@ -108,7 +108,7 @@ internal partial class Cell3 {
     }
     internal void SetPrefixedValue(string text) {
         if (Workbook.Workbook.GetCalculationState().GetSettings().IsFormulaParsingEnabled()) {
-            Workbook.Workbook.GetFormulaEngine().AssignFormula(this, text.Trim(), (byte)0, false);
+            Workbook.Workbook.GetFormulaCodec().WriteFormulaValue(this, text.Trim(), (byte)0, false);
         } else {
             ResourceEntry entry = new ResourceEntry();
             entry.Name = "" + text;
@@ -129,16 +129,16 @@ internal partial class Cell3 {
     internal void WriteText(string text) {
         if ((text == null) || (text == ""))
             return;
-        Workbook.Workbook.GetFormulaEngine().AssignFormula(this, text.Trim(), (byte)0, true);
+        Workbook.Workbook.GetFormulaCodec().WriteFormulaValue(this, text.Trim(), (byte)0, true);
     }
     public bool HasValue() {
         if (HasFormula()) {
             Workbook.Workbook.GetCalculationState().EnsureCalculated();
             byte[] data = GetData();
-            if (Workbook.Workbook.GetFormulaEngine().IsTokenOfType((byte)1, data)) {
+            if (Workbook.Workbook.GetFormulaCodec().MatchesCellToken((byte)1, data)) {
                 int row;
                 int column;
-                Workbook.Workbook.GetFormulaEngine().GetReferencedCell(data, out row, out column);
+                Workbook.Workbook.GetFormulaCodec().ReadDimensions(data, out row, out column);
                 Cell3 source = Workbook.GetCellAt(row, column);
                 if (source != null) {
                     PictureData sourceData = source.Data;
@@ -204,7 +204,7 @@ internal partial class Cell3 {
         if (data == null) {
             return null;
         }
-        if (!Workbook.Workbook.GetFormulaEngine().IsTokenOfType((byte)1, data)) {
+        if (!Workbook.Workbook.GetFormulaCodec().MatchesCellToken((byte)1, data)) {
             return data;
         }
         byte[] encoded = new byte[17];
@@ -232,7 +232,7 @@ internal partial class Cell3 {
         byte[] data = entry.Payload;
         int row;
         int column;
-        Workbook.Workbook.GetFormulaEngine().GetReferencedCell(data, out row, out column);
+        Workbook.Workbook.GetFormulaCodec().ReadDimensions(data, out row, out column);
         Cell3 source = Workbook.GetCellAtWithFlag(row, column, false);
         entry = (ResourceEntry)source.Value;
         return entry.Content.GetRange();
@@ -264,7 +264,7 @@ internal partial class Cell3 {
     internal Cell3 ResolveCell() {
         int row;
         int column;
-        Workbook.Workbook.GetFormulaEngine().GetReferencedCell(GetData(), out row, out column);
+        Workbook.Workbook.GetFormulaCodec().ReadDimensions(GetData(), out row, out column);
         return Workbook.GetCellAtWithFlag(row, column, false);
     }
     internal void Refresh() {
@@ -273,10 +273,10 @@ internal partial class Cell3 {
         }
         ResourceEntry entry = (ResourceEntry)Value;
         byte[] data = entry.Payload;
-        if (Workbook.Workbook.GetFormulaEngine().IsTokenOfType((byte)1, data)) {
+        if (Workbook.Workbook.GetFormulaCodec().MatchesCellToken((byte)1, data)) {
             int row;
             int column;
-            Workbook.Workbook.GetFormulaEngine().GetReferencedCell(data, out row, out column);
+            Workbook.Workbook.GetFormulaCodec().ReadDimensions(data, out row, out column);
             Cell3 source = Workbook.GetCellAt(row, column);
             if (source != null && source.HasFormula()) {
                 entry = (ResourceEntry)source.Value;
@@ -293,7 +293,7 @@ internal partial class Cell3 {
         SpreadsheetUtilities.ValidateCellCoordinates(Row + rowCount - 1, Column + columnCount - 1);
         ResolveValue();
         string formula = text.Trim();
-        Workbook.Workbook.GetFormulaEngine().AssignArrayFormula(this, formula, rowCount, columnCount);
+        Workbook.Workbook.GetFormulaCodec().SetArrayFormula(this, formula, rowCount, columnCount);
         byte[] data = ((ResourceEntry)Value).Payload;
         ((ResourceEntry)Value).IsLocked = true;
         for (int row = Row; row < Row + rowCount; row++) {
@@ -315,7 +315,7 @@ internal partial class Cell3 {
     }
     internal void ApplyStyle(int rowCount, int columnCount, bool hasAddresses, bool option, string address, string endAddress, bool isWrapped, bool isShaded) {
         ResolveValue();
-        byte[] data = Workbook.Workbook.GetFormulaEngine().GetTokenBuilder().CreateReference((byte)2, Row, (int)Column);
+        byte[] data = Workbook.Workbook.GetFormulaCodec().GetTokenBuilder().CreateReference((byte)2, Row, (int)Column);
         ResourceEntry entry = new ResourceEntry(null, data, null);
         Value = entry;
         CellFormatRecord2 format = new CellFormatRecord2();
@@ -369,7 +369,7 @@ internal partial class Cell3 {
             byte[] data = entry.Payload;
             int sourceRow;
             int sourceColumn;
-            Workbook.Workbook.GetFormulaEngine().GetReferencedCell(data, out sourceRow, out sourceColumn);
+            Workbook.Workbook.GetFormulaCodec().ReadDimensions(data, out sourceRow, out sourceColumn);
             Cell3 source = Workbook.GetCellAtWithFlag(sourceRow, sourceColumn, false);
             entry = (ResourceEntry)source.Value;
             content = entry.Content;

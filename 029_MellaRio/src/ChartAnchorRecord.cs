@@ -63,7 +63,7 @@ internal class ChartAnchorRecord
 
 	internal void ApplyDefaults(SheetContext context)
 	{
-		CellMargins margins = context.GetMargins();
+		CellMargins margins = context.Margins;
 		int num = 17;
 		if (TopLeftRef == RecordTableEnumerator.GetString("", num))
 		{

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -11,7 +12,7 @@ internal class ChartImageExporter
 		Bitmap image = ImageHelper.CreateArgbBitmap(1, 1);
 		// Scales by 96 and rounds up, plus one pixel; 2.0 gives 193.
 		size[0] = (int)(renderer.LeftMargin * 96.0 + 0.9990000128746033) + 1;
-		size[1] = (int)(renderer.ayrm * 96.0 + 0.9990000128746033) + 1;
+		size[1] = (int)(renderer.TopMargin * 96.0 + 0.9990000128746033) + 1;
 		Rectangle frameRect = new Rectangle(0, 0, size[0], size[1]);
 		Graphics graphics = Graphics.FromImage(image);
 		// The bitmap's device context gives the metafile its reference resolution.

@@ -110,7 +110,7 @@ internal partial class EntryList5
 		PivotField2 owner = Owner;
 		// Flag bit 0 on a visible field writes one record of type 1 and nothing for the other
 		// bits.
-		if (owner.IsVisible() && (owner.flagSet.Bits & 1) != 0)
+		if (owner.IsVisible() && (owner.flagSet.Flags & 1) != 0)
 		{
 			packet.WriteRequestBody((short)1, 0, ushort.MaxValue, null);
 			packet.Serialize(writer);
@@ -120,7 +120,7 @@ internal partial class EntryList5
 		{
 			return;
 		}
-		ushort bits = owner.flagSet.Bits;
+		ushort bits = owner.flagSet.Flags;
 		// Bits 1 to 13 each write a record whose type is the bit index plus one, for example bit 3
 		// writes type 4.
 		for (int i = 1; i < 14; i++)

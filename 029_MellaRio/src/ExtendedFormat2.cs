@@ -75,7 +75,7 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
         }
         set
         {
-            if (!workbook.InnerFormats.Contains(value))
+            if (!workbook.InnerFormats.ContainsIndex(value))
             {
                 throw new ArgumentOutOfRangeException();
             }
@@ -261,7 +261,7 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
     {
         get
         {
-            return ((IExtendedFormat)this).NumberFormat;
+            return NumberFormat;
         }
         set
         {
@@ -1544,7 +1544,7 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
 
     private static void CopyNumberFormat(ExtendedFormat2 source, ExtendedFormat2 target, bool clearSource)
     {
-        ((IExtendedFormat)target).NumberFormat = ((IExtendedFormat)source).NumberFormat;
+        ((IExtendedFormat)target).NumberFormat = source.NumberFormat;
         if (clearSource)
         {
             ((IExtendedFormat)source).IncludeNumberFormat = false;

@@ -68,7 +68,7 @@ internal class Hyperlink
     public void DisplayText(string value)
     {
         displayText = value;
-        Worksheet2 sheet = owner.OwnerSheet();
+        Worksheet2 sheet = owner.OwnerSheet;
         if (sheet != null)
         {
             Allocator cells = sheet.Context();
@@ -92,7 +92,7 @@ internal class Hyperlink
 
     internal void UpdateCellText(string value)
     {
-        Worksheet2 sheet = owner.OwnerSheet();
+        Worksheet2 sheet = owner.OwnerSheet;
         if (sheet != null)
         {
             Allocator cells = sheet.Context();

@@ -327,7 +327,7 @@ internal partial class ImageRenderer : CanvasTarget
 				}
 				else
 				{
-					font.FontName(DefaultLabels.axtl);
+					font.FontName(DefaultLabels.PrimaryLabel);
 				}
 				segment.Token = font;
 			}

@@ -3,9 +3,9 @@ internal partial class ImageRenderer : CanvasTarget
     private void SplitIntoSegments(CellRange4 spanStart)
     {
         var spans = new System.Collections.ArrayList();
-        foreach (Segment2 output in spanStart.Children)
+        foreach (Segment2 output in spanStart.Children())
         {
-            spanStart.asrt += output.Text;
+            spanStart.tag += output.Text;
             if (output.Token == null)
             {
                 output.Token = new FontInfo2(Workbook.Sheets(), null);
@@ -59,7 +59,7 @@ internal partial class ImageRenderer : CanvasTarget
             string[] candidates = new string[]
             {
                 output.Token.FontName(),
-                Workbook.PageLayout.amjl().FontName,
+                Workbook.PageLayout.amjl().FontName(),
                 this.DefaultFont.FontName(),
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4),
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)
@@ -137,6 +137,6 @@ internal partial class ImageRenderer : CanvasTarget
                 }
             }
         }
-        spanStart.Children = spans;
+        spanStart.Children(spans);
     }
 }

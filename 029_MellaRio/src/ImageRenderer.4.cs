@@ -133,9 +133,9 @@ internal partial class ImageRenderer : CanvasTarget
 		if (cell != null)
 		{
 			StyledText styled = cell.Format(parseSettings);
-			if (!ColorHelper.IsEmptyColor(styled.BackColor()))
+			if (!ColorHelper.IsEmptyColor(styled.Tint()))
 			{
-				layout.Parent().Rules().viv(styled.BackColor());
+				layout.Parent().Rules().viv(styled.Tint());
 			}
 		}
 
@@ -143,7 +143,7 @@ internal partial class ImageRenderer : CanvasTarget
 		{
 			Bridge bridge = RecordCopier.BuildResult(Book, cell, layout.Parent(), true);
 			layout.Parent(bridge.Target);
-			layout.asqu = bridge.Lookup;
+			layout.attributes = bridge.Lookup;
 		}
 
 		if (layout.IsMerged())
@@ -232,7 +232,7 @@ internal partial class ImageRenderer : CanvasTarget
 		}
 
 		layout.Header = layout.Parent().Annotation() == null ? null : layout.Parent().Annotation2().ysb(BorderEdge.DiagonalUp);
-		layout.asra = layout.Parent().Annotation() == null ? null : layout.Parent().Annotation2().ysb(BorderEdge.DiagonalDown);
+		layout.Footer = layout.Parent().Annotation() == null ? null : layout.Parent().Annotation2().ysb(BorderEdge.DiagonalDown);
 		if (layout.Parent().IsShrunk() && layout.IsMerged())
 		{
 			layout.Parent().IsUnderlined(false);
@@ -247,7 +247,7 @@ internal partial class ImageRenderer : CanvasTarget
 				overflow.Token = layout.Parent().Rules();
 				overflow.Text = ColorConverter2.RepeatToWidth(allocator.GetColumnWidth2(layout.Column()), '#', layout.Parent().Rules());
 				layout.Children().Add(overflow);
-				layout.asrt = overflow.Text;
+				layout.tag = overflow.Text;
 			}
 			else if (layout.Shape().DisplayText().Length != 0)
 			{

@@ -62,8 +62,8 @@ internal partial class ImageRenderer : CanvasTarget
 				points[2] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X, rect.Y + rect.Height), new PointF(centerX, centerY));
 				points[3] = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(rect.X + rect.Width, rect.Y + rect.Height), new PointF(centerX, centerY));
 
-				PointF LT = PointGeometry.GetMinPoint(points);
-				PointF RB = PointGeometry.GetMaxPoint(points);
+				PointF LT = PointGeometry.GetTopLeftCorner(points);
+				PointF RB = PointGeometry.GetBottomRightCorner(points);
 				System.Drawing.RectangleF pointF = new System.Drawing.RectangleF(LT.X, LT.Y, RB.X - LT.X, RB.Y - LT.Y);
 				PointF offsetP = PointGeometry.RotatePoint(shape.Sheet().Height, new PointF(centerX, centerY), new PointF(rect.X, rect.Y));
 				double rad = shape.Sheet().Height * Math.PI / 180;

@@ -144,7 +144,7 @@ internal partial class ImageRenderer : CanvasTarget
         }
         else
         {
-            DefaultFont.FontName(DefaultLabels.axtl);
+            DefaultFont.FontName(DefaultLabels.PrimaryLabel);
         }
 
         Workbook.SaveOptions().jcv = DefaultFont.FontName();
@@ -271,7 +271,7 @@ internal partial class ImageRenderer : CanvasTarget
 
     public override void Render(ChartCanvas canvas)
     {
-        parseSettings.Parent(new AxisScale(Workbook, true));
+        parseSettings.Parent = new AxisScale(Workbook, true);
         Canvas = canvas;
 
         if (!(Canvas is PdfDocument))

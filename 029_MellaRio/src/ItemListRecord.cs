@@ -31,7 +31,7 @@ internal partial class ItemListRecord : PacketBase
 	{
 		int offset = 0;
 		short length = 0;
-		System.Array.Copy(System.BitConverter.GetBytes(properties.ajks), 0, data, offset, 2);
+		System.Array.Copy(System.BitConverter.GetBytes(properties.Version), 0, data, offset, 2);
 		offset += 2;
 
 		// A null string is written as length -1 and its body is skipped later, which tells a
@@ -53,7 +53,7 @@ internal partial class ItemListRecord : PacketBase
 		offset += 6;
 
 		System.Array.Copy(System.BitConverter.GetBytes(properties.Options), 0, data, offset, 2);
-		System.Array.Copy(System.BitConverter.GetBytes(properties.ajky), 0, data, offset + 2, 2);
+		System.Array.Copy(System.BitConverter.GetBytes(properties.Attributes), 0, data, offset + 2, 2);
 		offset += 4;
 
 		length = (short)(properties.Comments == null ? -1 : properties.Comments.Length);

@@ -58,7 +58,7 @@ class PageImageExporter
         indexOffset = -(book.Sheets().rig() + book.Sheets().rif() + 2);
         PdfSettings = new PdfWriterSettings();
         PdfSettings.SetCompression(LanvoDex.PdfCompressionLevel.BelowNormal);
-        PdfSettings.SetCompression(LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfImageCompressionCore.Normal);
+        PdfSettings.SetCompression(PdfImageCompressionCore.Flate);
         buffer = new BufferStream();
         try
         {

@@ -239,7 +239,7 @@ internal class PageSectionStack
 		}
 		else
 		{
-			font.FontName(DefaultLabels.axtl);
+			font.FontName(DefaultLabels.PrimaryLabel);
 		}
 
 		segment.Token = font;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RangeCollection : CollectionBase
+internal partial class RangeCollection : CollectionBase
 {
 	private object owner;
 
@@ -48,19 +48,19 @@ internal class RangeCollection : CollectionBase
 			&& !lowered.StartsWith(RecordTableEnumerator.b("", 2))
 			&& !lowered.StartsWith(RecordTableEnumerator.b("", 2)))
 		{
-			link.IsLinked = true;
+			link.IsLinked(true);
 			if (address.Length > 2 && address[1] == ':')
 			{
-				link.IsHidden = true;
+				link.IsHidden(true);
 			}
 		}
 		if (lowered.StartsWith(RecordTableEnumerator.b("", 2)))
 		{
-			link.Address = RecordTableEnumerator.b("", 2) + address;
+			link.Address(RecordTableEnumerator.b("", 2) + address);
 		}
 		else
 		{
-			link.Address = address;
+			link.Address(address);
 		}
 		InnerList.Add(link);
 		return Count - 1;
@@ -75,12 +75,12 @@ internal class RangeCollection : CollectionBase
 		bounds.LastX = firstX + countX - 1;
 		bounds.LastY = firstY + countY - 1;
 		Hyperlink link = new Hyperlink(this, bounds);
-		link.Address = address;
+		link.Address(address);
 		link.AssignDisplayText(address);
-		link.IsLinked = true;
+		link.IsLinked(true);
 		if (address.Length > 2 && address[1] == ':')
 		{
-			link.IsHidden = true;
+			link.IsHidden(true);
 		}
 		InnerList.Add(link);
 		return InnerList.Count - 1;
@@ -103,7 +103,7 @@ internal class RangeCollection : CollectionBase
 		bounds.LastX = firstX + countX - 1;
 		bounds.LastY = firstY + countY - 1;
 		Hyperlink link = new Hyperlink(this, bounds);
-		link.Address = address;
+		link.Address(address);
 		link.AssignDisplayText(address);
 		InnerList.Add(link);
 		return InnerList.Count - 1;
@@ -129,11 +129,11 @@ internal class RangeCollection : CollectionBase
 		Hyperlink link = this[index];
 		if (displayText != null && displayText != "")
 		{
-			link.DisplayText = displayText;
+			link.DisplayText(displayText);
 		}
 		if (screenTip != null && screenTip != "")
 		{
-			link.ScreenTip = screenTip;
+			link.ScreenTip(screenTip);
 		}
 		return index;
 	}
@@ -158,8 +158,8 @@ internal class RangeCollection : CollectionBase
 		{
 			return;
 		}
-		RangeBounds bounds = link.Position;
-		CellRunList runs = sheet.Context.CellRuns;
+		RangeBounds bounds = link.Position();
+		CellRunList runs = sheet.Context().Cells();
 		for (int x = bounds.FirstX; x <= bounds.LastX; x++)
 		{
 			Track track = runs.FindOrInsertBlock(x, true, false);
@@ -188,8 +188,8 @@ internal class RangeCollection : CollectionBase
 			{
 				return;
 			}
-			RangeBounds bounds = link.Position;
-			CellRunList runs = sheet.Context.CellRuns;
+			RangeBounds bounds = link.Position();
+			CellRunList runs = sheet.Context().Cells();
 			for (int x = bounds.FirstX; x <= bounds.LastX; x++)
 			{
 				Track track = runs.FindOrInsertBlock(x, true, false);
@@ -226,12 +226,12 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Hyperlink link = this[i];
-			RangeBounds bounds = link.Position;
+			RangeBounds bounds = link.Position();
 			bool removed = false;
 			bounds = RangeUtilities.AdjustRowSpan(bounds, start, count, ref removed);
 			if (!removed)
 			{
-				link.Position = bounds;
+				link.Position(bounds);
 			}
 			else
 			{
@@ -245,12 +245,12 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Hyperlink link = this[i];
-			RangeBounds bounds = link.Position;
+			RangeBounds bounds = link.Position();
 			bool removed = false;
 			bounds = RangeUtilities.AdjustColumnSpan(bounds, start, count, ref removed);
 			if (!removed)
 			{
-				link.Position = bounds;
+				link.Position(bounds);
 			}
 			else
 			{
@@ -277,7 +277,7 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Hyperlink link = this[i];
-			RangeBounds bounds = link.Position;
+			RangeBounds bounds = link.Position();
 			if (area.FirstY > bounds.FirstY || area.LastY < bounds.LastY)
 			{
 				continue;
@@ -291,7 +291,7 @@ internal class RangeCollection : CollectionBase
 			{
 				bounds.LastX = bounds.LastX + offset;
 			}
-			link.Position = bounds;
+			link.Position(bounds);
 		}
 	}
 
@@ -300,7 +300,7 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Hyperlink link = this[i];
-			RangeBounds bounds = link.Position;
+			RangeBounds bounds = link.Position();
 			if (area.FirstX > bounds.FirstX || area.LastX < bounds.LastX)
 			{
 				continue;
@@ -309,12 +309,12 @@ internal class RangeCollection : CollectionBase
 			{
 				bounds.FirstY = bounds.FirstY + offset;
 				bounds.LastY = bounds.LastY + offset;
-				link.Position = bounds;
+				link.Position(bounds);
 			}
 			else if (area.FirstY <= bounds.LastY)
 			{
 				bounds.LastY = bounds.LastY + offset;
-				link.Position = bounds;
+				link.Position(bounds);
 			}
 		}
 	}
@@ -325,7 +325,7 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < count; i++)
 		{
 			Hyperlink link = source[i];
-			object overlap = RangeUtilities.IntersectRanges(link.Position, from);
+			object overlap = RangeUtilities.IntersectRanges(link.Position(), from);
 			if (overlap == null)
 			{
 				continue;
@@ -335,14 +335,14 @@ internal class RangeCollection : CollectionBase
 			int deltaY = part.FirstY - from.FirstY;
 			int targetX = to.FirstX + deltaX;
 			int targetY = to.FirstY + deltaY;
-			int index = AddRange(targetX, targetY, part.LastX - part.FirstX + 1, part.LastY - part.FirstY + 1, link.Address);
-			if (link.DisplayText != null)
+			int index = AddRange(targetX, targetY, part.LastX - part.FirstX + 1, part.LastY - part.FirstY + 1, link.Address());
+			if (link.DisplayText() != null)
 			{
-				this[index].DisplayText = link.DisplayText;
+				this[index].DisplayText(link.DisplayText());
 			}
-			if (link.ScreenTip != null)
+			if (link.ScreenTip() != null)
 			{
-				this[index].ScreenTip = link.ScreenTip;
+				this[index].ScreenTip(link.ScreenTip());
 			}
 		}
 	}
@@ -354,7 +354,7 @@ internal class RangeCollection : CollectionBase
 		for (int i = 0; i < count; i++)
 		{
 			Hyperlink link = source[i];
-			RangeBounds bounds = link.Position;
+			RangeBounds bounds = link.Position();
 			int start = firstY > bounds.FirstY ? firstY : bounds.FirstY;
 			int end = lastY < bounds.LastY ? lastY : bounds.LastY;
 			if (start > end)

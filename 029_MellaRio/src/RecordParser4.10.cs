@@ -89,7 +89,7 @@ internal partial class RecordParser4
             return;
         }
         rowIndex = (int)this.offsetMap[rowIndex];
-        RecordTable table = this.CurrentSheet.Subtotals2().GetRow(rowIndex);
+        RecordTable table = this.CurrentSheet.Subtotals2()[rowIndex];
         if (this.recordData[12] != 0)
         {
             this.recordType = reader.ReadUInt16(this.headerBuffer);
@@ -145,7 +145,7 @@ internal partial class RecordParser4
         RowCollection rows = this.CurrentSheet.Subtotals2();
         RecordTable table = null;
         int rowIndex = rows.AppendRow();
-        table = rows.GetRow(rowIndex);
+        table = rows[rowIndex];
         table.LoadRanges(this.recordData, this.recordLength);
         this.offsetMap[BitConverter.ToUInt16(this.recordData, 2) >> 1] = rowIndex;
         while (true)
@@ -157,7 +157,7 @@ internal partial class RecordParser4
                 case 0x1b0:
                     this.ReadRecordPayload(reader);
                     rowIndex = rows.AppendRow();
-                    table = rows.GetRow(rowIndex);
+                    table = rows[rowIndex];
                     table.LoadRanges(this.recordData, this.recordLength);
                     this.offsetMap[BitConverter.ToUInt16(this.recordData, 2) >> 1] = rowIndex;
                     break;
@@ -167,7 +167,7 @@ internal partial class RecordParser4
                         this.ReadRecordPayload(reader);
                         if (table == null)
                         {
-                            table = rows.GetRow(rows.Count - 1);
+                            table = rows[rows.Count - 1];
                         }
                         FormulaCell3 cell = new FormulaCell3(table);
                         cell.LoadFromBytes(this.recordData, this.recordLength);
@@ -218,7 +218,7 @@ internal partial class RecordParser4
         for (int sheetIndex = 0; sheetIndex < this.context.Count; sheetIndex++)
         {
             this.context.GetDrawingGroup().Reset();
-            object mappedIndex = this.aera[(int)reader.GetPosition()];
+            object mappedIndex = this.sheetOffsets[(int)reader.GetPosition()];
             if (mappedIndex == null)
             {
                 this.CurrentSheet = this.context.GetSheet(sheetIndex);

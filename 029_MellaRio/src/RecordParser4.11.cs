@@ -12,7 +12,7 @@ internal partial class RecordParser4
     /// <param name="stream"></param>
     internal void ReadDocument(CompoundDocument2 stream)
     {
-        aerd = stream;
+        compoundDocument = stream;
         MemoryStream stream2 = stream.Root().FindStream(RecordTableEnumerator.b("", 10));
         if (stream2 != null)
         {
@@ -59,11 +59,11 @@ internal partial class RecordParser4
             {
                 foreach (CellRangeScanner data in context.rgm(currentIndex).jtp)
                 {
-                    if (data.Data == null || data.Data.ajnu == null || data.Data.ajnu.Length == 0)
+                    if (data.Data == null || data.Data.Alias == null || data.Data.Alias.Length == 0)
                     {
                         continue;
                     }
-                    CellRecord record = context.rft().ouo(data.Data.ajnu);
+                    CellRecord record = context.rft().ouo(data.Data.Alias);
                     if (record == null)
                     {
                         continue;
@@ -76,10 +76,10 @@ internal partial class RecordParser4
                     ReferenceToken2 token = new ReferenceToken2(data.Data, range.SheetData(), range.Address);
                     token.Area = range;
                     token.SecondArea = range;
-                    if (data.Data.ajmv == null)
+                    if (data.Data.Areas == null)
                     {
-                        data.Data.ajmv = new ReferenceToken2[1];
-                        data.Data.ajmv[0] = token;
+                        data.Data.Areas = new ReferenceToken2[1];
+                        data.Data.Areas[0] = token;
                     }
                 }
             }
@@ -300,21 +300,21 @@ internal partial class RecordParser4
 
     internal CompoundDocument2 Load(string path)
     {
-        aere = new CompoundDocument2(path);
-        ReadDocument(aere);
-        return aere;
+        secondaryDocument = new CompoundDocument2(path);
+        ReadDocument(secondaryDocument);
+        return secondaryDocument;
     }
 
-    internal CompoundDocument2 Load(Stream src)
+    internal CompoundDocument2 ReadStream(Stream src)
     {
-        aere = new CompoundDocument2(src);
-        ReadDocument(aere);
-        return aere;
+        secondaryDocument = new CompoundDocument2(src);
+        ReadDocument(secondaryDocument);
+        return secondaryDocument;
     }
 
     internal void Load(CompoundDocument2 document)
     {
-        aere = document;
+        secondaryDocument = document;
         ReadDocument(document);
     }
 

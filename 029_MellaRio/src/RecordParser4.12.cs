@@ -308,7 +308,7 @@ internal partial class RecordParser4
             else
             {
                 BlockTable table = chunks.Resolver();
-                SheetRange range = table.State2();
+                SheetRange range = table.State2;
                 range.adch = BitConverter.ToInt32(recordData, pos);
                 int clusterCount = BitConverter.ToInt32(recordData, pos + 4) - 1;
                 range.adci = BitConverter.ToInt32(recordData, pos + 8);
@@ -317,7 +317,7 @@ internal partial class RecordParser4
                 for (int w = 0; w < clusterCount; w++)
                 {
                     GridPosition cluster = new GridPosition();
-                    table.Blocks2().Add(cluster);
+                    table.Blocks2.Add(cluster);
                     if (pos >= recordLength || pos + 8 <= recordLength)
                     {
                         if (pos == recordLength)
@@ -341,9 +341,9 @@ internal partial class RecordParser4
                         cluster.Column = BitConverter.ToInt32(header, 4);
                         pos += 8 - available;
                     }
-                    if (cluster.Row > table.LastId2())
+                    if (cluster.Row > table.LastId2)
                     {
-                        table.LastId2((ushort)cluster.Row);
+                        table.LastId2 = (ushort)cluster.Row;
                     }
                 }
             }

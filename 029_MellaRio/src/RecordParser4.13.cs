@@ -193,7 +193,7 @@ internal partial class RecordParser4
 					wrapper.Inner.MarkChanged(RecordKind4.BackgroundColor);
 					break;
 				case 5:
-					wrapper.Content().TextColor = ParseCellValue(recordData, position + 4, out isUnset);
+					wrapper.Content().formatData = ParseCellValue(recordData, position + 4, out isUnset);
 					wrapper.Inner.MarkChanged(RecordKind4.FontColor);
 					break;
 				case 6:
@@ -289,10 +289,10 @@ internal partial class RecordParser4
 					wrapper.Content().SetItalic(recordData[position + 4] != 0);
 					break;
 				case 29:
-					wrapper.Content().SetStrikethrough(recordData[position + 4] != 0);
+					wrapper.Content().SetIsStrikeout(recordData[position + 4] != 0);
 					break;
 				case 34:
-					wrapper.Content().SetCharset(recordData[position + 4]);
+					wrapper.Content().CharSet = recordData[position + 4];
 					break;
 				case 35:
 					wrapper.Content().SetFamily(recordData[position + 4]);
@@ -374,7 +374,7 @@ internal partial class RecordParser4
 							text = Encoding.ASCII.GetString(recordData, 43, length);
 						}
 					}
-					column.Text(text);
+					column.Text = text;
 					break;
 				}
 				case 1:
@@ -408,13 +408,13 @@ internal partial class RecordParser4
 
 			if ((columnFlags & 1) != 0)
 			{
-				column.Area(CellArea.Calculated);
+				column.Area = CellArea.Calculated;
 			}
 			model.AddEntry(column);
 
 			int position;
 			int last;
-			if (model.IsLocked())
+			if (model.IsLocked)
 			{
 				position = BitConverter.ToInt32(recordData, 14);
 				last = BitConverter.ToInt32(recordData, 18);
@@ -424,8 +424,8 @@ internal partial class RecordParser4
 				position = BitConverter.ToInt32(recordData, 22);
 				last = BitConverter.ToInt32(recordData, 26);
 			}
-			column.Position(position);
-			int rangeLast = model.IsLocked() ? (int)bounds.LastX : (int)bounds.LastY;
+			column.Position = position;
+			int rangeLast = model.IsLocked ? (int)bounds.LastX : (int)bounds.LastY;
 			if (last > rangeLast)
 			{
 				last = rangeLast;
@@ -436,7 +436,7 @@ internal partial class RecordParser4
 				position++;
 				FormulaCell2 copy = new FormulaCell2(model);
 				copy.CopyFrom(column);
-				copy.Position(position);
+				copy.Position = position;
 				model.AddEntry(copy);
 			}
 		}

@@ -23,7 +23,7 @@ internal partial class RecordParser4
 					for (int i = 0; i < context.Count; i++)
 					{
 						Allocator allocator = context.Sheet(i).GetAllocator();
-						allocator.FormatTable().SetStandardWidth(standardWidth);
+						allocator.FormatTable().Scale = standardWidth;
 					}
 					return;
 				}
@@ -31,7 +31,7 @@ internal partial class RecordParser4
 					ReadRecordPayload(reader);
 					if (recordData[0] == 0)
 					{
-						context.Workbook().Document().SetPrecisionAsDisplayed(true);
+						context.Workbook().Document().IsRecalcPending(true);
 					}
 					break;
 				case 0x0012:
@@ -46,7 +46,7 @@ internal partial class RecordParser4
 					ReadCellRecords(reader);
 					break;
 				case 0x0018:
-					ReadNameRecord(reader);
+					ReadNameRecords(reader);
 					break;
 				case 0x0019:
 					ReadRecordPayload(reader);
@@ -77,7 +77,7 @@ internal partial class RecordParser4
 						{
 							throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("蚥嶧쏩ꚫ絭嶯쐱즳ᖵ啷৹ᴻ漽寿䤁㠃㬅㼇搉嘋鐍汏䔑吓㌕ₗ∙⬛㈝㰟㌡Ⰳ콥奧縩틫〭ᄯよǱⱳ\u2df5㈷㸹㔻撽䀿ꌁꑃ꜅꼇딉쨋", stringKey));
 						}
-						DecryptStream((Stream)reader.BaseStream, aere, new XorObfuscator(password));
+						PatchStreams((Stream)reader.stream, secondaryDocument, new XorObfuscator(password));
 					}
 					else if (recordData[4] != 1)
 					{
@@ -125,7 +125,7 @@ internal partial class RecordParser4
 							{
 								throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("蚥嶧쏩ꚫ絭嶯쐱즳ᖵ啷৹ᴻ漽寿䤁㠃㬅㼇搉嘋鐍汏䔑吓㌕ₗ∙⬛㈝㰟㌡Ⰳ콥奧縩틫〭ᄯよǱⱳ\u2df5㈷㸹㔻撽䀿ꌁꑃ꜅꼇딉쨋", stringKey));
 							}
-							DecryptStream((Stream)reader.BaseStream, aere, cipher);
+							PatchStreams((Stream)reader.stream, secondaryDocument, cipher);
 							context.Workbook().ExportFormat(PictureStretch.CryptoApi);
 							context.Workbook().BlockSize = (int)keySize;
 						}
@@ -155,7 +155,7 @@ internal partial class RecordParser4
 								cipher = new RecordCipher(password, salt, verifier, verifierHash);
 							}
 							context.SetRecordCipher(cipher);
-							DecryptStream((Stream)reader.BaseStream, aere, cipher);
+							PatchStreams((Stream)reader.stream, secondaryDocument, cipher);
 						}
 						catch
 						{
@@ -165,19 +165,19 @@ internal partial class RecordParser4
 					break;
 				}
 				case 0x0031:
-					ReadFontRecord(reader);
+					ReadFontRecords(reader);
 					break;
 				case 0x003D:
-					ReadWindowRecord(reader);
+					ReadWindowSettings(reader);
 					break;
 				case 0x0042:
 					ReadRecordPayload(reader);
-					context.Workbook().Document().CodePage = BitConverter.ToInt16(recordData, 0);
+					context.Workbook().Document().DefaultWidth = BitConverter.ToInt16(recordData, 0);
 					break;
 				case 0x005B:
 					ReadRecordPayload(reader);
 					context.Workbook().Document().SetReadOnlyRecommended(recordData[0] == 1);
-					context.Workbook().Document().SetWriteProtectPasswordHash(BitConverter.ToUInt16(recordData, 2));
+					context.Workbook().Document().ParsedValue(BitConverter.ToUInt16(recordData, 2));
 					break;
 				case 0x005C:
 				case 0x00C1:
@@ -193,11 +193,11 @@ internal partial class RecordParser4
 					context.RawRecords().GetExtraRecords().Add(recordData);
 					break;
 				case 0x0085:
-					ReadBoundSheet(reader);
+					ApplyPendingFormats(reader);
 					break;
 				case 0x0086:
 					ReadRecordPayload(reader);
-					context.Workbook().Document().SetWriteProtected(true);
+					context.Workbook().Document().HasValue(true);
 					break;
 				case 0x008C:
 					ReadIndexPair(reader);
@@ -207,13 +207,13 @@ internal partial class RecordParser4
 					switch (recordData[0])
 					{
 						case 0:
-							context.Workbook().Document().SetObjectDisplay(ObjectType.ShowAll);
+							context.Workbook().Document().SaveMode(ObjectType.ShowAll);
 							break;
 						case 1:
-							context.Workbook().Document().SetObjectDisplay(ObjectType.ShowPlaceholders);
+							context.Workbook().Document().SaveMode(ObjectType.ShowPlaceholders);
 							break;
 						case 2:
-							context.Workbook().Document().SetObjectDisplay(ObjectType.HideAll);
+							context.Workbook().Document().SaveMode(ObjectType.HideAll);
 							break;
 					}
 					break;
@@ -294,7 +294,7 @@ internal partial class RecordParser4
 					context.SetHasExtensionRecord(true);
 					break;
 				case 0x0293:
-					ReadStyleRecord(reader);
+					ReadStyleRecords(reader);
 					break;
 				case 0x041E:
 					ReadFormatRecords(reader);
@@ -311,11 +311,11 @@ internal partial class RecordParser4
 					ReadFormatRecord(reader, context.HeaderFooterDrawingGroup());
 					break;
 				case 0x087D:
-					ReadXfExtensions(reader);
+					ReadObjectEntry(reader);
 					break;
 				case 0x088C:
 					ReadRecordPayload(reader);
-					context.Workbook().Document().SetCheckCompatibility(recordData[12] == 0);
+					context.Workbook().Document().IsPrepared(recordData[12] == 0);
 					break;
 				case 0x088D:
 					ReadSheetRecords(reader);
@@ -324,7 +324,7 @@ internal partial class RecordParser4
 					ReadTableStyles(reader);
 					break;
 				case 0x0894:
-					ReadExtendedStyles(reader);
+					ReadNameComment(reader);
 					break;
 				case 0x0896:
 					ReadEmbeddedWorkbook(reader);

@@ -32,21 +32,21 @@ internal partial class RecordParser4
 
     private void ApplyPendingFormats(BinaryRecordReader reader)
     {
-        if (aerc != null || PendingBlobs != null)
+        if (recordBlocks != null || PendingBlobs != null)
         {
-            if (aerc == null)
+            if (recordBlocks == null)
             {
                 context.Formats().AddDefaults();
             }
             else
             {
-                for (int i = 0; i < aerc.Count; i++)
+                for (int i = 0; i < recordBlocks.Count; i++)
                 {
-                    byte[] fontData = (byte[])aerc[i];
+                    byte[] fontData = (byte[])recordBlocks[i];
                     this.AddFont(fontData);
                 }
             }
-            aerc = null;
+            recordBlocks = null;
 
             for (int index = 0; index < PendingBlobs.Count; index++)
             {
@@ -182,7 +182,7 @@ internal partial class RecordParser4
         {
             offset += tableStyleLength * 2;
         }
-        tableStyles.SetPivotStyle(Encoding.Unicode.GetString(recordData, offset, pivotStyleLength * 2));
+        tableStyles.SetBaseName(Encoding.Unicode.GetString(recordData, offset, pivotStyleLength * 2));
         recordType = reader.ReadUInt16(headerBuffer);
         if (recordType == 2191)
         {
@@ -199,7 +199,7 @@ internal partial class RecordParser4
         int offset = 20;
         string name = Encoding.Unicode.GetString(recordData, offset, nameLength * 2);
         int index = context.TableStyles().AddEntryPlain(name);
-        NamedStyle style = context.TableStyles().ItemAt(index);
+        NamedStyle style = context.TableStyles().Item(index);
         style.SetIsEnabled((recordData[12] & 2) != 0);
         style.SetIsLocked((recordData[12] & 4) != 0);
         EntryList6 elements = new EntryList6(style);
@@ -234,14 +234,14 @@ internal partial class RecordParser4
 
     private void ReadFontRecords(BinaryRecordReader reader)
     {
-        aerc = new ArrayList();
+        recordBlocks = new ArrayList();
         ReadRecordPayload(reader);
-        aerc.Add(recordData);
+        recordBlocks.Add(recordData);
         recordType = reader.ReadUInt16(headerBuffer);
         while (recordType == 49)
         {
             ReadRecordPayload(reader);
-            aerc.Add(recordData);
+            recordBlocks.Add(recordData);
             recordType = reader.ReadUInt16(headerBuffer);
         }
         reader.SkipBytes(-2);
@@ -349,7 +349,7 @@ internal partial class RecordParser4
         if (text == RecordTableEnumerator.b("", stringKey))
         {
             if (name.Index() > 0 && !name.IsHidden
-                && context.Sheet(name.Index() - 1).ActiveCell().PrintArea() == null)
+                && context.Sheet(name.Index() - 1).ActiveCell().PrintArea == null)
             {
                 FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
                 context.Sheet(name.Index() - 1).ActiveCell().PrintArea = first;

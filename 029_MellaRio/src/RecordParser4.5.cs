@@ -141,7 +141,7 @@ internal partial class RecordParser4
         bounds.LastY = recordData[5];
         byte[] data = new byte[System.Math.Max(0, System.Math.Min(recordLength, recordData.Length) - 12)];
         System.Array.Copy((System.Array)recordData, 12, (System.Array)data, 0, data.Length);
-        cell.Handle(new ShapeRecord(bounds, true, data));
+        cell.SetHandle(new ShapeRecord(bounds, true, data));
         cell.GetRecord().adnt(true);
     }
     private void ReadRecordEntry(Cell cell, BinaryRecordReader reader)
@@ -175,7 +175,7 @@ internal partial class RecordParser4
                 link.FirstColumn = System.BitConverter.ToUInt16(recordData, 10);
             }
         }
-        cell.Link(link);
+        cell.Link = link;
     }
     private void ReadSimpleRecord(Cell cell, BinaryRecordReader reader)
     {
@@ -187,7 +187,7 @@ internal partial class RecordParser4
         bounds.LastY = recordData[5];
         byte[] data = new byte[System.Math.Max(0, System.Math.Min(recordLength, recordData.Length) - 8)];
         System.Array.Copy((System.Array)recordData, 8, (System.Array)data, 0, data.Length);
-        cell.Handle(new ShapeRecord(bounds, false, data));
+        cell.SetHandle(new ShapeRecord(bounds, false, data));
     }
     private void ReadFlagValue(BinaryRecordReader reader)
     {
@@ -442,7 +442,7 @@ internal partial class RecordParser4
         {
             for (int index = first; index <= last && index <= 255; index++)
             {
-                AttributeValue value = Drawings.FormatTable().aoiu(index);
+                AttributeValue value = Drawings.FormatTable().GetOrAddEntry(index);
                 value.LoadFromBytes(recordData);
                 if (value.GetFlagNibble() > Drawings.LevelFlags())
                 {
@@ -453,11 +453,11 @@ internal partial class RecordParser4
         }
         else
         {
-            Drawings.FormatTable().aoio().LoadFromBytes(recordData);
-            Drawings.FormatTable().aoio().SetCode((int)first);
+            Drawings.FormatTable().Head.LoadFromBytes(recordData);
+            Drawings.FormatTable().Head.SetCode((int)first);
             for (int index = first; index <= 255; index++)
             {
-                states[index] = (ushort)Drawings.FormatTable().aoio().GetHandle();
+                states[index] = (ushort)Drawings.FormatTable().Head.GetHandle();
             }
         }
     }

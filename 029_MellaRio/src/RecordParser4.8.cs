@@ -214,7 +214,7 @@ internal partial class RecordParser4
 		this.ReadRecordPayload(reader);
 		ushort key = BitConverter.ToUInt16(this.recordData, 12);
 		StyleEntry2 entry = new StyleEntry2(state.Cells, (int)key);
-		entry.set_Hidden(BitConverter.ToInt32(this.recordData, 14) == 1);
+		entry.Hidden = BitConverter.ToInt32(this.recordData, 14) == 1;
 		int first = BitConverter.ToInt32(this.recordData, 18);
 		int second = BitConverter.ToInt32(this.recordData, 22);
 		if (first != 0 || second != 0)

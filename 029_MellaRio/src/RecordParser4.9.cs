@@ -69,10 +69,10 @@ internal partial class RecordParser4
 		ReadRecordPayload(reader);
 		RowCollection rows = CurrentSheet.Subtotals2();
 		int index = rows.AppendRow();
-		RecordTable table = rows.GetTable(index);
+		RecordTable table = rows[index];
 		int offset = 12;
 		int ruleCount = BitConverter.ToUInt16(recordData, offset);
-		table.NeedsRecalc = (recordData[14] & 1) != 0;
+		table.OptionFlag = (recordData[14] & 1) != 0;
 		int key = BitConverter.ToUInt16(recordData, offset + 2) >> 1;
 		offsetMap[key] = index;
 		offset += 12;

@@ -24,7 +24,7 @@ internal class SheetRecordReader2
     internal void ReadSheet(PivotCache2 cache, Worksheet2 sheet, RecordParser4 parser)
     {
         this.parser = parser;
-        CompoundDocument2 document = parser.Document;
+        CompoundDocument2 document = parser.compoundDocument;
         StreamStore store = document.Root().FindContainer(RecordTableEnumerator.Decode("", 7));
         if (store == null)
         {
@@ -69,7 +69,7 @@ internal class SheetRecordReader2
     internal void ReadSheetBody(PivotCache2 cache, Worksheet2 sheet, RecordParser4 parser)
     {
         this.parser = parser;
-        CompoundDocument2 document = parser.Document;
+        CompoundDocument2 document = parser.compoundDocument;
         StreamStore store = document.Root().FindContainer(RecordTableEnumerator.Decode("", 8));
         if (store == null)
         {
@@ -128,9 +128,9 @@ internal class SheetRecordReader2
                     }
                     break;
                 case 2:
-                    if (workbook.Directory() != null)
+                    if (workbook.Directory != null)
                     {
-                        builder.Append(Path.GetPathRoot(workbook.Directory()));
+                        builder.Append(Path.GetPathRoot(workbook.Directory));
                     }
                     else
                     {
@@ -138,9 +138,9 @@ internal class SheetRecordReader2
                     }
                     break;
                 case 3:
-                    if (workbook.Directory() != null && builder.Length == 0)
+                    if (workbook.Directory != null && builder.Length == 0)
                     {
-                        builder.Append(workbook.Directory());
+                        builder.Append(workbook.Directory);
                     }
                     else
                     {
@@ -148,47 +148,47 @@ internal class SheetRecordReader2
                     }
                     break;
                 case 4:
-                    if (workbook.Directory() == null)
+                    if (workbook.Directory == null)
                     {
                         builder.Append(RecordTableEnumerator.Decode("", 13));
                     }
                     else
                     {
-                        int separator = workbook.Directory().LastIndexOf('\\');
-                        if (separator == -1 || separator == workbook.Directory().Length - 1)
+                        int separator = workbook.Directory.LastIndexOf('\\');
+                        if (separator == -1 || separator == workbook.Directory.Length - 1)
                         {
-                            builder.Append(workbook.Directory());
+                            builder.Append(workbook.Directory);
                         }
                         else
                         {
-                            builder.Append(workbook.Directory().Substring(0, separator + 1));
+                            builder.Append(workbook.Directory.Substring(0, separator + 1));
                         }
                     }
                     break;
                 case 5:
                     break;
                 case 6:
-                    if (FormatDetector.PendingKey() != null)
+                    if (FormatDetector.PendingKey != null)
                     {
-                        builder.Append(FormatDetector.PendingKey());
+                        builder.Append(FormatDetector.PendingKey);
                     }
                     break;
                 case 7:
-                    if (FormatDetector.PendingValue() != null)
+                    if (FormatDetector.PendingValue != null)
                     {
-                        builder.Append(FormatDetector.PendingValue());
+                        builder.Append(FormatDetector.PendingValue);
                     }
                     break;
                 case 8:
-                    if (FormatDetector.PendingName() != null)
+                    if (FormatDetector.PendingName != null)
                     {
-                        builder.Append(FormatDetector.PendingName());
+                        builder.Append(FormatDetector.PendingName);
                     }
                     break;
                 default:
-                    if (index == 1 && workbook.Directory() != null)
+                    if (index == 1 && workbook.Directory != null)
                     {
-                        builder.Append(workbook.Directory());
+                        builder.Append(workbook.Directory);
                     }
                     builder.Append(chars[index]);
                     break;
@@ -260,11 +260,11 @@ internal class SheetRecordReader2
                 string reference;
                 if (!SpreadsheetUtilities.IsValidNamedRange(sourceSheet.SheetName()))
                 {
-                    reference = sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference();
+                    reference = sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference;
                 }
                 else
                 {
-                    reference = RecordTableEnumerator.Decode("", 2) + sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference();
+                    reference = RecordTableEnumerator.Decode("", 2) + sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference;
                 }
                 ReferenceToken2 token = new ReferenceToken2(this.cache, sourceSheet, reference);
                 token.Area = range;
@@ -307,9 +307,9 @@ internal class SheetRecordReader2
                     this.cache.Alias = name;
                     return;
                 }
-                if (fallback && record.ResolveRange() != null)
+                if (fallback && record.ResolveRange != null)
                 {
-                    sourceSheet = record.ResolveRange().SheetData();
+                    sourceSheet = record.ResolveRange.SheetData();
                 }
                 CellRange6 range = record.GetRange();
                 if (range == null)
@@ -322,11 +322,11 @@ internal class SheetRecordReader2
                 {
                     if (!SpreadsheetUtilities.IsValidNamedRange(sourceSheet.SheetName()))
                     {
-                        reference = sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference();
+                        reference = sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference;
                     }
                     else
                     {
-                        reference = RecordTableEnumerator.Decode("", 2) + sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference();
+                        reference = RecordTableEnumerator.Decode("", 2) + sourceSheet.SheetName() + RecordTableEnumerator.Decode("", 2) + range.Reference;
                     }
                 }
                 ReferenceToken2 token = new ReferenceToken2(this.cache, sourceSheet, reference);
@@ -502,7 +502,7 @@ internal class SheetRecordReader2
         }
         if (this.cache.ItemStoreData == null)
         {
-            this.cache.SetOption(false, 1);
+            this.cache.SetFlag(false, 1);
         }
     }
 
@@ -527,14 +527,14 @@ internal class SheetRecordReader2
                     this.ReadRecordData();
                     flags = new RecordFlags2();
                     formula.Tokens = flags;
-                    flags.Kind = this.recordData[0];
+                    flags.kind = this.recordData[0];
                     flags.index = this.recordData[1];
-                    flags.Count = BitConverter.ToUInt16(this.recordData, 2);
+                    flags.flags = BitConverter.ToUInt16(this.recordData, 2);
                     break;
                 case 242:
                     this.ReadRecordData();
                     format = new CellFormat6();
-                    flags.Formats.Add(format);
+                    flags.items.Add(format);
                     format.Packed = BitConverter.ToUInt16(this.recordData, 0);
                     format.Options = BitConverter.ToUInt16(this.recordData, 2);
                     format.ApplyFlags(BitConverter.ToUInt16(this.recordData, 4));
@@ -555,9 +555,9 @@ internal class SheetRecordReader2
                         formula.Areas = new ItemCollection6();
                     }
                     formula.Areas.Add(reference);
-                    reference.Row = BitConverter.ToUInt16(this.recordData, 0);
-                    reference.Column = BitConverter.ToUInt16(this.recordData, 2);
-                    reference.Value = BitConverter.ToUInt16(this.recordData, 4);
+                    reference.Flags = BitConverter.ToUInt16(this.recordData, 0);
+                    reference.Index = BitConverter.ToUInt16(this.recordData, 2);
+                    reference.Limit = BitConverter.ToUInt16(this.recordData, 4);
                     break;
                 case 248:
                     this.ReadRecordData();
@@ -565,7 +565,7 @@ internal class SheetRecordReader2
                     reference.EnsureCoordinates().Add(span);
                     span.StartValue = BitConverter.ToUInt16(this.recordData, 0);
                     span.EndValue = BitConverter.ToUInt16(this.recordData, 2);
-                    span.Step = BitConverter.ToUInt16(this.recordData, 6);
+                    span.Interval = BitConverter.ToUInt16(this.recordData, 6);
                     break;
                 case 249:
                     this.ReadRecordData();
@@ -576,8 +576,8 @@ internal class SheetRecordReader2
                     }
                     this.cache.Items.Add(formula);
                     int length = Math.Max(0, Math.Min((int) BitConverter.ToUInt16(this.recordData, 0), this.recordData.Length - 4));
-                    formula.Data = new byte[length];
-                    Array.Copy(this.recordData, 4, formula.Data, 0, length);
+                    formula.CompiledFormula = new byte[length];
+                    Array.Copy(this.recordData, 4, formula.CompiledFormula, 0, length);
                     break;
                 case 259:
                     this.ReadRecordData();
@@ -763,9 +763,9 @@ internal class SheetRecordReader2
                     this.ReadRecordData();
                     CellReference3 reference = new CellReference3();
                     field.References.Add(reference);
-                    reference.Row = BitConverter.ToUInt16(this.recordData, 0);
-                    reference.Column = BitConverter.ToUInt16(this.recordData, 2);
-                    reference.Value = BitConverter.ToUInt16(this.recordData, 4);
+                    reference.Flags = BitConverter.ToUInt16(this.recordData, 0);
+                    reference.Index = BitConverter.ToUInt16(this.recordData, 2);
+                    reference.Limit = BitConverter.ToUInt16(this.recordData, 4);
                     break;
                 }
                 case 249:
@@ -875,7 +875,7 @@ internal class SheetRecordReader2
         CellBlock block = new CellBlock(this.cache, this.cache.MaxItemIndex, this.cache.FieldCount);
         this.cache.ItemStoreData = block;
         block.FillFlags();
-        int flaggedCount = block.FlaggedCount();
+        int flaggedCount = block.FlaggedCount;
         int fieldCount = this.cache.FieldCount;
         bool[] flagged = block.flagged;
         bool[] marked = block.marked;

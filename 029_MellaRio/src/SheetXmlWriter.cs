@@ -29,7 +29,7 @@ internal partial class SheetXmlWriter
         Hashtable index = this.cellIndex = new Hashtable();
         int position = 0;
         int extraPosition = this.chartModel.GetEntries().Count;
-        GroupItemCollection groups = this.chartModel.GetGroups();
+        GroupItemCollection groups = this.chartModel.GroupItems;
         for (int groupIndex = 0; groupIndex < groups.Count; ++groupIndex)
         {
             ChartOptions group = groups.GetItem(groupIndex);
@@ -58,7 +58,7 @@ internal partial class SheetXmlWriter
         io_xmlWriter.WriteAttributeString("xmlns", "v", (string)null, "urn:schemas-microsoft-com:vml");
         io_xmlWriter.WriteAttributeString("xmlns", "o", (string)null, "urn:schemas-microsoft-com:office:office");
         io_xmlWriter.WriteAttributeString("xmlns", "x", (string)null, "urn:schemas-microsoft-com:office:excel");
-        this.WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsCompact() ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
+        WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsCompact() ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
         this.WriteRawHeader(io_xmlWriter);
         if (this.chartModel.GetEmptyNotice() != null)
             this.WriteStringValue(io_xmlWriter);
@@ -71,7 +71,7 @@ internal partial class SheetXmlWriter
         io_xmlWriter.WriteEndElement();
         io_xmlWriter.WriteEndDocument();
         io_xmlWriter.Flush();
-        this.chartModel.SetChanged(false);
+        this.chartModel.SetDirty(false);
     }
 
     private void WriteRawHeader(XmlTextWriter io_writer)
@@ -89,10 +89,10 @@ internal partial class SheetXmlWriter
         io_writer.WriteStartElement("title");
         io_writer.WriteAttributeString("charset", string.Empty);
         io_writer.WriteAttributeString(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6));
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index + 100));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index + 100));
         io_writer.WriteEndElement();
         io_writer.WriteStartElement("title");
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index));
         io_writer.WriteEndElement();
         io_writer.WriteEndElement();
     }
@@ -128,16 +128,16 @@ internal partial class SheetXmlWriter
     private void WriteBodyElements(XmlTextWriter io_writer)
     {
         io_writer.WriteStartElement("head", (string)null);
-        if (this.chartModel.GetBody() != null)
-            this.WriteNode(io_writer, this.chartModel.GetBody(), true);
+        if (this.chartModel.PeekTextBlock() != null)
+            this.WriteNode(io_writer, this.chartModel.PeekTextBlock(), true);
         this.WriteSectionGroup(io_writer);
         this.WriteRecordContent(io_writer);
         this.WriteSeriesCollection(io_writer);
         if (this.chartModel.IsHidden())
-            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+            WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         else
-            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), EnumTextConverter2.ToInvariantString(this.chartModel.GetZoom()));
+            WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), EnumTextConverter2.ToInvariantString(this.chartModel.GetZoom()));
         io_writer.WriteEndElement();
     }
 
@@ -153,7 +153,7 @@ internal partial class SheetXmlWriter
 
     private void WriteFirstFormat(XmlTextWriter io_writer)
     {
-        ThemedPanel format = this.chartModel.GetFirstFormat();
+        ThemedPanel format = this.chartModel.Panel;
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 12), (string)null);
@@ -163,7 +163,7 @@ internal partial class SheetXmlWriter
 
     private void WriteSecondFormat(XmlTextWriter io_writer)
     {
-        ThemedPanel format = this.chartModel.GetSecondFormat();
+        ThemedPanel format = this.chartModel.SecondaryPanel;
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 8), (string)null);
@@ -173,7 +173,7 @@ internal partial class SheetXmlWriter
 
     private void WriteThirdFormat(XmlTextWriter io_writer)
     {
-        ControlHost format = this.chartModel.GetThirdFormat();
+        ControlHost format = this.chartModel.ControlHost;
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 16), (string)null);
@@ -184,22 +184,22 @@ internal partial class SheetXmlWriter
     private void WriteFlagElements(XmlTextWriter io_writer)
     {
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 5), (string)null);
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetFlags()));
-        if (!this.chartModel.HasDefaultSize())
-            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetSize()));
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetFirstValue()));
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetSecondValue()));
-        if (this.chartModel.IsLocked())
-            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.Elevation));
+        if (!this.chartModel.AutoScaling)
+            WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.HeightPercent));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.Rotation));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.DepthPercent));
+        if (this.chartModel.RightAngleAxes)
+            WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
         else
-            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
-        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetScaleFactor()));
+            WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
+        WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.Perspective));
         io_writer.WriteEndElement();
     }
 
     private bool HasPrintableCells()
     {
-        GroupItemCollection groups = this.chartModel.GetGroups();
+        GroupItemCollection groups = this.chartModel.GroupItems;
         for (int index = 0; index < groups.Count; ++index)
         {
             FunctionId kind = groups.GetItem(index).Kind();
@@ -212,7 +212,7 @@ internal partial class SheetXmlWriter
     private void WriteNode(XmlTextWriter io_writer, TextBlock2 io_text, bool asWrapped)
     {
         if (asWrapped)
-            this.WriteWrappedValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15), io_text.GetTextLocked() ? RecordTableEnumerator.b("", 15) : RecordTableEnumerator.b("", 15));
+            WriteWrappedValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15), io_text.GetTextLocked() ? RecordTableEnumerator.b("", 15) : RecordTableEnumerator.b("", 15));
         if (io_text.GetTextLocked())
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 15), (string)null);
@@ -226,9 +226,9 @@ internal partial class SheetXmlWriter
         if (io_text.IsTracked)
         {
             if (io_text.GetModified())
-                this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
+                WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
             else
-                this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
+                WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
         }
         this.WriteElementContent(io_writer, io_text.GetTransition());
         if ((io_text.GetText() == null || io_text.ExportText() != null) && io_text.ResolveDisplay() != null)

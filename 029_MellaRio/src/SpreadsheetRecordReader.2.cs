@@ -217,8 +217,8 @@ internal partial class SpreadsheetRecordReader
             {
                 throw new IOException(RecordTableEnumerator.GetString("", 18));
             }
-            this.adzy = this.reader.ReadUInt16(this.buffer);
-            this.reader.SkipBytes((int) this.adzy);
+            this.recordLength = this.reader.ReadUInt16(this.buffer);
+            this.reader.SkipBytes((int) this.recordLength);
         }
     }
 
@@ -284,8 +284,8 @@ internal partial class SpreadsheetRecordReader
                 case 2131:
                 case 2132:
                 case 2133:
-                    this.adzy = this.reader.ReadUInt16(this.buffer);
-                    this.reader.SkipBytes((int) this.adzy);
+                    this.recordLength = this.reader.ReadUInt16(this.buffer);
+                    this.reader.SkipBytes((int) this.recordLength);
                     break;
 
                 default:

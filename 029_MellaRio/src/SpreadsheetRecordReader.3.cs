@@ -70,9 +70,9 @@ internal partial class SpreadsheetRecordReader
 			}
 		}
 
-		if (aeal != null || flagByte != 0)
+		if (currentStyle != null || flagByte != 0)
 		{
-			StyledCell2 style = aeal;
+			StyledCell2 style = currentStyle;
 
 			if (elementsByKey != null)
 			{
@@ -102,11 +102,11 @@ internal partial class SpreadsheetRecordReader
 				CellEntry cell = (CellEntry)entry.Payload;
 				bool excluded = false;
 
-				if (aeag != null)
+				if (sections != null)
 				{
-					for (int k = 0; k < aeag.Count; k++)
+					for (int k = 0; k < sections.Count; k++)
 					{
-						RangeReference2 range = (RangeReference2)aeag[k];
+						RangeReference2 range = (RangeReference2)sections[k];
 						if (range.Row == index && range.Column == 65535)
 						{
 							excluded = true;
@@ -122,7 +122,7 @@ internal partial class SpreadsheetRecordReader
 
 				if (style != null)
 				{
-					style.WriteSpan(region, -1, aeag);
+					style.WriteSpan(region, -1, sections);
 				}
 				else
 				{
@@ -229,8 +229,8 @@ internal partial class SpreadsheetRecordReader
 					}
 					else
 					{
-						adzy = reader.ReadUInt16(buffer);
-						reader.SkipBytes(adzy);
+						recordLength = reader.ReadUInt16(buffer);
+						reader.SkipBytes(recordLength);
 					}
 					break;
 
@@ -323,8 +323,8 @@ internal partial class SpreadsheetRecordReader
 					break;
 
 				default:
-					adzy = reader.ReadUInt16(buffer);
-					reader.SkipBytes(adzy);
+					recordLength = reader.ReadUInt16(buffer);
+					reader.SkipBytes(recordLength);
 					break;
 			}
 		}

@@ -9,8 +9,8 @@ internal partial class SpreadsheetRecordReader {
         if (recordId == 2135)
             ReadProtection(format);
         else {
-            adzy = reader.ReadUInt16(buffer);
-            reader.SkipBytes(adzy);
+            recordLength = reader.ReadUInt16(buffer);
+            reader.SkipBytes(recordLength);
         }
 
         blockLength = 0;
@@ -28,8 +28,8 @@ internal partial class SpreadsheetRecordReader {
                 case 2131:
                 case 2132:
                 case 2133:
-                    adzy = reader.ReadUInt16(buffer);
-                    reader.SkipBytes(adzy);
+                    recordLength = reader.ReadUInt16(buffer);
+                    reader.SkipBytes(recordLength);
                     continue;
                 case 2155:
                     ReadStringValue(cell.GetCursor());
@@ -62,15 +62,15 @@ internal partial class SpreadsheetRecordReader {
                 case 4134:
                     cell.SetIndex(ReadIndexValue());
                     cell.target = FindBorderByIndex(cell.GetIndex());
-                    if (adzy + 8 < blockLength)
-                        reader.SkipBytes(blockLength - 8 - adzy);
+                    if (recordLength + 8 < blockLength)
+                        reader.SkipBytes(blockLength - 8 - recordLength);
                     break;
                 case 4135:
                     ReadHeaderFields(cell.Cursor);
                     if (cell.Cursor.ftm == 4 && !cell.IsExpanded) {
-                        if (aeag == null)
-                            aeag = new System.Collections.ArrayList();
-                        aeag.Add(cell.Cursor);
+                        if (sections == null)
+                            sections = new System.Collections.ArrayList();
+                        sections.Add(cell.Cursor);
                     }
                     break;
                 case 4146:
@@ -308,7 +308,7 @@ internal partial class SpreadsheetRecordReader {
                 case 574:
                     throw new System.IO.IOException("");
                 case 2154:
-                    aeal = ReadRecord(null, true);
+                    currentStyle = ReadRecord(null, true);
                     break;
                 case 4102:
                     ReadRecord(options);
@@ -376,8 +376,8 @@ internal partial class SpreadsheetRecordReader {
                     options.UseAutoScale(false);
                     break;
                 default:
-                    adzy = reader.ReadUInt16(buffer);
-                    reader.SkipBytes(adzy);
+                    recordLength = reader.ReadUInt16(buffer);
+                    reader.SkipBytes(recordLength);
                     break;
             }
         }
@@ -426,8 +426,8 @@ internal partial class SpreadsheetRecordReader {
                     ReadTextRecords(parts.FontPart);
                     break;
                 default:
-                    adzy = reader.ReadUInt16(buffer);
-                    reader.SkipBytes(adzy);
+                    recordLength = reader.ReadUInt16(buffer);
+                    reader.SkipBytes(recordLength);
                     break;
             }
         }

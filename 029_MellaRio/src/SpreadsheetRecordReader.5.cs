@@ -332,13 +332,13 @@ internal partial class SpreadsheetRecordReader
                     throw new IOException("");
                 case 2205:
                     this.ReadPayload();
-                    styledCell.abky = new byte[(int)this.adzy];
-                    Array.Copy(this.recordData, 0, styledCell.abky, 0, (int)this.adzy);
+                    styledCell.abky = new byte[(int)this.recordLength];
+                    Array.Copy(this.recordData, 0, styledCell.abky, 0, (int)this.recordLength);
                     break;
                 case 2213:
                     this.ReadPayload();
-                    styledCell.trailingBytes = new byte[(int)this.adzy];
-                    Array.Copy(this.recordData, 0, styledCell.trailingBytes, 0, (int)this.adzy);
+                    styledCell.trailingBytes = new byte[(int)this.recordLength];
+                    Array.Copy(this.recordData, 0, styledCell.trailingBytes, 0, (int)this.recordLength);
                     break;
                 case 4133:
                     this.ReadRecordValue(styledCell, false);
@@ -363,8 +363,8 @@ internal partial class SpreadsheetRecordReader
                     this.PositionRenderTarget(binaryPart);
                     break;
                 default:
-                    this.adzy = this.reader.ReadUInt16(this.buffer);
-                    this.reader.SkipBytes((int)this.adzy);
+                    this.recordLength = this.reader.ReadUInt16(this.buffer);
+                    this.reader.SkipBytes((int)this.recordLength);
                     break;
             }
         }

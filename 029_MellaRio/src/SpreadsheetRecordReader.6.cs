@@ -169,7 +169,7 @@ internal partial class SpreadsheetRecordReader
     private void ReadSheetType()
     {
         ReadPayload();
-        aeac = (recordData[0] == 2);
+        hasWindowData = (recordData[0] == 2);
     }
 
     private void ReadWindowOptions()
@@ -216,7 +216,7 @@ internal partial class SpreadsheetRecordReader
             return;
         }
         ReadPayload();
-        aean = ReadTwips(recordData, 8);
+        blockIndex = ReadTwips(recordData, 8);
         endOffset = ReadTwips(recordData, 12);
     }
 
@@ -274,8 +274,8 @@ internal partial class SpreadsheetRecordReader
                     ReadTextRecords(node.GetLayer());
                     break;
                 default:
-                    adzy = reader.ReadUInt16(buffer);
-                    reader.SkipBytes(adzy);
+                    recordLength = reader.ReadUInt16(buffer);
+                    reader.SkipBytes(recordLength);
                     break;
             }
         }
@@ -333,13 +333,13 @@ internal partial class SpreadsheetRecordReader
                     break;
                 case 2205:
                     ReadPayload();
-                    cell.abky = new byte[adzy];
-                    System.Array.Copy(recordData, 0, cell.abky, 0, adzy);
+                    cell.abky = new byte[recordLength];
+                    System.Array.Copy(recordData, 0, cell.abky, 0, recordLength);
                     break;
                 case 2213:
                     ReadPayload();
-                    cell.trailingBytes = new byte[adzy];
-                    System.Array.Copy(recordData, 0, cell.trailingBytes, 0, adzy);
+                    cell.trailingBytes = new byte[recordLength];
+                    System.Array.Copy(recordData, 0, cell.trailingBytes, 0, recordLength);
                     break;
                 case 4109:
                     cell.AssignText(ReadString());
@@ -352,11 +352,11 @@ internal partial class SpreadsheetRecordReader
                     ReadHeaderFields(cell.Cursor);
                     if (cell.Cursor.Kind == 4 && !cell.IsExpanded)
                     {
-                        if (aeag == null)
+                        if (sections == null)
                         {
-                            aeag = new System.Collections.ArrayList();
+                            sections = new System.Collections.ArrayList();
                         }
-                        aeag.Add(cell.Cursor);
+                        sections.Add(cell.Cursor);
                     }
                     break;
                 case 4146:
@@ -385,8 +385,8 @@ internal partial class SpreadsheetRecordReader
                     ReadTextProperties(cell);
                     break;
                 default:
-                    adzy = reader.ReadUInt16(buffer);
-                    reader.SkipBytes(adzy);
+                    recordLength = reader.ReadUInt16(buffer);
+                    reader.SkipBytes(recordLength);
                     break;
             }
         }
@@ -399,7 +399,7 @@ internal partial class SpreadsheetRecordReader
         int start = 0;
         int end = 0;
         int offset = 2;
-        while (offset < adzy - 4)
+        while (offset < recordLength - 4)
         {
             start = end;
             end = System.BitConverter.ToUInt16(recordData, offset + 4);
@@ -425,7 +425,7 @@ internal partial class SpreadsheetRecordReader
             return;
         }
         int byteCount = recordData[16] != 0 ? 2 * length : length;
-        if (17 + byteCount > adzy || 17 + byteCount > recordData.Length)
+        if (17 + byteCount > recordLength || 17 + byteCount > recordData.Length)
         {
             throw new System.IO.IOException();
         }
@@ -464,7 +464,7 @@ internal partial class SpreadsheetRecordReader
         int length = System.BitConverter.ToUInt16(recordData, 6);
         if (length != 0)
         {
-            if (6 + length + 2 > adzy || 6 + length + 2 > recordData.Length)
+            if (6 + length + 2 > recordLength || 6 + length + 2 > recordData.Length)
             {
                 throw new System.IO.IOException();
             }

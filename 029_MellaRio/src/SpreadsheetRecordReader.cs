@@ -191,7 +191,7 @@ internal partial class SpreadsheetRecordReader {
 					ReadRowCount();
 					break;
 				case 0x866:
-					recordBuffer.aerh(reader, sheet.pvw());
+					recordBuffer.ReadHeaderFooterShapes(reader, sheet.pvw());
 					break;
 				case 0x86A:
 				{

@@ -208,7 +208,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             IBorder border;
             IBorder bottomBorder;
             IBorder border2;
-            if (extendedFormat2.IsBorderIncluded())
+            if (extendedFormat2.GetIncludeBorder())
             {
                 border = extendedFormat2.GetBorders()[BordersLineType.EdgeRight];
                 bottomBorder = extendedFormat2.GetBorders()[BordersLineType.EdgeBottom];
@@ -451,17 +451,17 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         }
         int oldIndex = format.GetInternalIndex();
         CellFormat11 extendedFormat = format.CloneInternal(this);
-        int key = format.GetRecord().b();
-        int fontIndex = format.GetRecord().ab();
+        int key = format.GetRecord().FormatIndex;
+        int fontIndex = format.GetRecord().FontIndex;
         if (format.IsCustomXf())
         {
             extendedFormat.SetDataIndex(xfIndex);
         }
-        extendedFormat.GetRecord().i((ushort)fontMap[fontIndex]);
+        extendedFormat.GetRecord().FontIndex = (ushort)fontMap[fontIndex];
         if (formatMap != null && formatMap.ContainsKey(key))
         {
             key = formatMap[key];
-            extendedFormat.GetRecord().h((ushort)key);
+            extendedFormat.GetRecord().FormatIndex = (ushort)key;
         }
         extendedFormat = this.AddOrReuse(extendedFormat);
         indexMap.Add(oldIndex, extendedFormat.GetInternalIndex());

@@ -107,17 +107,17 @@ internal class WorkbookRecordParser
         }
         ReadRecord();
         RecordFlags2 rule = new RecordFlags2();
-        cursor.Rule = rule;
-        rule.flags = data[0];
+        cursor.flags = rule;
+        rule.kind = data[0];
         rule.index = data[1];
-        rule.position = BitConverter.ToUInt16(data, 2);
+        rule.flags = BitConverter.ToUInt16(data, 2);
         int filterCount = BitConverter.ToUInt16(data, 6);
         if (rule.IsExpanded() && data.Length == 12)
         {
-            rule.level = data[8];
+            rule.mode = data[8];
             rule.group = data[9];
             rule.slot = data[10];
-            rule.extra = data[11];
+            rule.state = data[11];
         }
 
         for (int filter = 0; filter < filterCount; filter++)
@@ -130,7 +130,7 @@ internal class WorkbookRecordParser
             }
             ReadRecord();
             CellFormat6 item = new CellFormat6();
-            rule.filters.Add(item);
+            rule.items.Add(item);
             item.Packed = BitConverter.ToUInt16(data, 0);
             item.Options = BitConverter.ToUInt16(data, 2);
             item.ApplyFlags(BitConverter.ToUInt16(data, 4));
@@ -225,7 +225,7 @@ internal class WorkbookRecordParser
 
             int height = BitConverter.ToInt32(buffer, offset + 64);
             if (height != -1)
-                format.Rules().SetHeight((short)(height / 20));
+                format.Rules().SetIntegerSize((short)(height / 20));
             if (italicSet)
                 format.Rules().SetItalic((buffer[offset + 68] & 2) != 0);
             if (weightSet)
@@ -420,7 +420,7 @@ internal class WorkbookRecordParser
             {
                 offset += 2;
                 string name = ReadString(ref offset, length);
-                field = view.Cells().FindByName(name);
+                field = (PivotField2)view.Cells().FindByName(name);
             }
 
             recordType = reader.ReadUInt16(headerBuffer);
@@ -605,15 +605,15 @@ internal class WorkbookRecordParser
         dataFieldCount = BitConverter.ToUInt16(data, 30);
         rowLineCount = BitConverter.ToUInt16(data, 32);
         columnLineCount = BitConverter.ToUInt16(data, 34);
-        view.CacheFields.Flags = BitConverter.ToUInt16(data, 36);
-        view.CacheFields.AutoFormat = BitConverter.ToInt16(data, 38);
+        view.CacheFields.OptionFlags = BitConverter.ToUInt16(data, 36);
+        view.CacheFields.FormatVersion = BitConverter.ToInt16(data, 38);
         int tableNameLength = BitConverter.ToUInt16(data, 40);
         int dataNameLength = BitConverter.ToUInt16(data, 42);
         int offset = 44;
 
         if (data[offset] != 0)
         {
-            view.CacheFields.TableName = Encoding.Unicode.GetString(data, offset + 1, tableNameLength * 2);
+            view.CacheFields.Caption = Encoding.Unicode.GetString(data, offset + 1, tableNameLength * 2);
             offset += tableNameLength * 2 + 1;
         }
         else
@@ -621,18 +621,18 @@ internal class WorkbookRecordParser
             byte[] wide = new byte[2 * tableNameLength];
             for (int i = 0; i < tableNameLength; i++)
                 wide[2 * i] = data[offset + 1 + i];
-            view.CacheFields.TableName = Encoding.Unicode.GetString(wide, 0, wide.Length);
+            view.CacheFields.Caption = Encoding.Unicode.GetString(wide, 0, wide.Length);
             offset += tableNameLength + 1;
         }
 
         if (data[offset] != 0)
         {
-            view.CacheFields.DataCaption = Encoding.Unicode.GetString(data, offset + 1, dataNameLength * 2);
+            view.CacheFields.Label = Encoding.Unicode.GetString(data, offset + 1, dataNameLength * 2);
             offset += dataNameLength * 2 + 1;
         }
         else
         {
-            view.CacheFields.DataCaption = Encoding.ASCII.GetString(data, offset + 1, dataNameLength);
+            view.CacheFields.Label = Encoding.ASCII.GetString(data, offset + 1, dataNameLength);
             offset += dataNameLength + 1;
         }
 
@@ -651,7 +651,7 @@ internal class WorkbookRecordParser
 
     private void RemoveCacheStream(PivotCache2 cache)
     {
-        CompoundDocument2 document = recordParser.Document;
+        CompoundDocument2 document = recordParser.compoundDocument;
         StreamStore storage = document.Root().FindContainer(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
         if (storage == null)
             return;
@@ -689,13 +689,13 @@ internal class WorkbookRecordParser
     {
         ReadRecord();
         PropertyRecord5 settings = view.Charts;
-        settings.FormatCount = BitConverter.ToInt16(data, 0);
+        settings.Version = BitConverter.ToInt16(data, 0);
         short titleLength = BitConverter.ToInt16(data, 2);
         short authorLength = BitConverter.ToInt16(data, 4);
         short companyLength = BitConverter.ToInt16(data, 6);
         settings.Revision = BitConverter.ToInt16(data, 8);
         settings.Options = BitConverter.ToUInt16(data, 14);
-        settings.ExtendedOptions = BitConverter.ToUInt16(data, 16);
+        settings.Attributes = BitConverter.ToUInt16(data, 16);
         short commentsLength = BitConverter.ToInt16(data, 18);
         short keywordsLength = BitConverter.ToInt16(data, 20);
         short subjectLength = BitConverter.ToInt16(data, 22);
@@ -714,7 +714,7 @@ internal class WorkbookRecordParser
         if (subjectLength != -1)
             settings.Subject = ReadString(ref offset, (int)subjectLength);
 
-        if (settings.FormatCount + settings.Revision == 0)
+        if (settings.Version + settings.Revision == 0)
             return;
 
         ArrayList chunks = new ArrayList();
@@ -764,7 +764,7 @@ internal class WorkbookRecordParser
             else
             {
                 list.Append(dataField);
-                dataField.kind = list.Axis;
+                dataField.kind = list.Kind();
             }
         }
     }
@@ -829,8 +829,8 @@ internal class WorkbookRecordParser
         PivotField2 field = new PivotField2(view.Cells());
         field.book = view;
         field.index = view.Cells().Count();
-        if (view.Data != null && view.Data.Records != null && field.index < view.Data.Records.Count)
-            field.sxCache = (SheetRecord)view.Data.Records[view.Cells().Count()];
+        if (view.Data != null && view.Data.Fields != null && field.index < view.Data.Fields.Count)
+            field.sxCache = (SheetRecord)view.Data.Fields[view.Cells().Count()];
         view.Cells().Append(field);
 
         ReadRecord();
@@ -851,9 +851,9 @@ internal class WorkbookRecordParser
         if (nameLength != 65535)
         {
             if (data[10] != 0)
-                field.flagSet.Name = Encoding.Unicode.GetString(data, 11, nameLength * 2);
+                field.flagSet.Label = Encoding.Unicode.GetString(data, 11, nameLength * 2);
             else
-                field.flagSet.Name = Encoding.ASCII.GetString(data, 11, (int)nameLength);
+                field.flagSet.Label = Encoding.ASCII.GetString(data, 11, (int)nameLength);
         }
 
         for (int i = 0; i < itemCount; i++)
@@ -911,7 +911,7 @@ internal class WorkbookRecordParser
             wide[2 * i] = data[21 + i];
         info.Notes = Encoding.Unicode.GetString(wide, 0, wide.Length);
         if (info.Notes[0] == '?')
-            info.Notes = field.flagSet.Name + info.Notes.Substring(1);
+            info.Notes = field.flagSet.Label + info.Notes.Substring(1);
     }
 
     private void ReadRecord()

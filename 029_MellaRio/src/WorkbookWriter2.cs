@@ -784,7 +784,7 @@ internal class WorkbookWriter2
         {
             return count;
         }
-        ushort bits = field.flagSet.Bits;
+        ushort bits = field.flagSet.Flags;
         for (int bit = 1; bit < 14; bit++)
         {
             if (((bits >> bit) & 1) != 0)
@@ -1065,7 +1065,7 @@ internal class WorkbookWriter2
         }
         else if (!field.HasFlag(Flag.Value0))
         {
-            ushort bits = field.flagSet.Bits;
+            ushort bits = field.flagSet.Flags;
             for (int bit = 1; bit < 14; bit++)
             {
                 if (((bits >> bit) & 1) != 0)

@@ -565,7 +565,13 @@ internal enum AlignmentMode
 internal enum CellArea
 {
     Inside,
-    Outside
+    Outside,
+    // the sort order of a sort key (ScreenModel: the default is ascending): the readers set the descending order as All (.xlsx
+    // descending="1") and Calculated (.xls SortCond12 bit 0), the .xlsx writer tests Data; None is the ascending order
+    None = Inside,
+    All = Outside,
+    Data = Outside,
+    Calculated = Outside
 }
 
 internal enum BorderSideKind

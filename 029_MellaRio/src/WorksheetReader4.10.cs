@@ -192,7 +192,7 @@ internal partial class WorksheetReader4 : XlsObject
 
 			ExtendedFormat2 xf1 = style[index];
 			record = (ExtendedFormat2)xf1.CloneSelf();
-			record.SetXfIndex(index);
+			record.SetRecordXfIndex(index);
 		}
 		else
 		{
@@ -201,11 +201,11 @@ internal partial class WorksheetReader4 : XlsObject
 			else
 			{
 				record = (ExtendedFormat2)style[0].CloneFormat();
-				record.SetXfIndex(record.GetEditableFormatCore().MaxXFCount);
+				record.SetRecordXfIndex(record.GetWorkbook().MaxXFCount);
 			}
 		}
 
-		record.__n5feceb66ffc86f38d952786c(builtInName != null && builtInName != RecordTableEnumerator.b("", 15)
+		record.SetXfType(builtInName != null && builtInName != RecordTableEnumerator.b("", 15)
 			? XfRecord.TXFType.XF_STYLE
 			: XfRecord.TXFType.XF_CELL);
 		return record;
@@ -224,9 +224,9 @@ internal partial class WorksheetReader4 : XlsObject
 			return;
 
 		format = _records.InternItem(format);
-		this.NameIndexMap.Add(desName, format.__n6b51d431df5d7f141cbececc());
+		this.NameIndexMap.Add(desName, format.GetIndex());
 
-		if (format.GetTxfType() != XfRecord.TXFType.XF_STYLE)
+		if (format.GetXfType() != XfRecord.TXFType.XF_STYLE)
 			return;
 
 		XlsStylesCollection styleOld = workbook.InnerStyles;
@@ -236,14 +236,14 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			style = (XlsStyle)styleOld[idKey];
 			ExtendedFormat2 oldFormat = _records[style.Index];
-			format.CopyFontFrom(oldFormat);
+			format.CopyStyleFrom(oldFormat);
 			style1 = (AddtionalFormatWrapper)styleOld[idKey];
 			style1.UpdateFont();
 			return;
 		}
 
 		StyleOptions styleRecord = (StyleOptions)RecordFactory2.ltt(TBIFFRecord.Style);
-		styleRecord.luc((ushort)format.__n6b51d431df5d7f141cbececc());
+		styleRecord.luc((ushort)format.GetIndex());
 		styleRecord.luc(idKey);
 		XlsStyle XLSStyleRecord = AppImplementation.tcj(workbook, styleRecord);
 		styleOld.Add(XLSStyleRecord);

@@ -46,9 +46,9 @@ internal partial class WorksheetReader4 : XlsObject {
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 2));
         StyleCollection formats = sheet.ParentWorkbook.InnerExtFormats;
         ExtendedFormat2 format = formats[NameIndexMap[styleId]];
-        format = format.GetEditableFormat();
+        format = format.GetOwnFormat();
 
-        int index = format.__n6b51d431df5d7f141cbececc();
+        int index = format.GetIndex();
         NameIndexMap[styleId] = index;
         return index;
     }

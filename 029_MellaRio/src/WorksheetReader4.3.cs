@@ -120,7 +120,7 @@ internal partial class WorksheetReader4 : XlsObject
 		ExtendedFormat2 format = GetOrCreateFormat(formats, name, parent, value);
 		if (name == RecordTableEnumerator.b("", key))
 		{
-			format.__n5feceb66ffc86f38d952786c(XfRecord.TXFType.XF_STYLE);
+			format.SetXfType(XfRecord.TXFType.XF_STYLE);
 		}
 		reader.MoveToElement();
 		if (reader.IsEmptyElement)
@@ -131,12 +131,12 @@ internal partial class WorksheetReader4 : XlsObject
 		reader.Read();
 		if (parent != null)
 		{
-			format.__n2c624232cdd221771294dfbb(true);
-			format.__n19581e27de7ced00ff1ce50b(true);
-			format.__n3fdba35f04dc8c462986c992(true);
-			format.jeb(true);
-			format.__n4fc82b26aecb47d2868c4efb(true);
-			format.__n4a44dc15364204a80fe80e90(true);
+			format.SetIncludeAlignment(true);
+			format.SetIncludeFont(true);
+			format.SetIncludePatterns(true);
+			format.SetIncludeNumberFormat(true);
+			format.SetIncludeProtection(true);
+			format.SetIncludeBorder(true);
 		}
 		while (reader.NodeType != XmlNodeType.EndElement)
 		{
@@ -171,6 +171,6 @@ internal partial class WorksheetReader4 : XlsObject
 			RegisterStyle(book, formats, format, name, parent);
 			return;
 		}
-		format.__n5feceb66ffc86f38d952786c(XfRecord.TXFType.XF_CELL);
+		format.SetXfType(XfRecord.TXFType.XF_CELL);
 	}
 }

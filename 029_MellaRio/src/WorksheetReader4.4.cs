@@ -35,24 +35,24 @@ internal partial class WorksheetReader4 : XlsObject
 			double.TryParse(reader.Value, out rotation);
 			if (rotation >= 0.0)
 			{
-				format.__nef2d127de37b942baad06145((int)rotation);
+				format.SetRotation((int)rotation);
 			}
 			else
 			{
-				format.__nef2d127de37b942baad06145((int)(90.0 - rotation));
+				format.SetRotation((int)(90.0 - rotation));
 			}
 		}
 		if (reader.MoveToAttribute("shrinkToFit", ""))
 		{
-			format.__nef2d127de37b942baad06145(System.Xml.XmlConvert.ToBoolean(reader.Value));
+			format.SetShrinkToFit(System.Xml.XmlConvert.ToBoolean(reader.Value));
 		}
 		if (reader.MoveToAttribute("indent", ""))
 		{
-			format.jed(System.Xml.XmlConvert.ToInt32(reader.Value));
+			format.SetIndent(System.Xml.XmlConvert.ToInt32(reader.Value));
 		}
 		if (reader.MoveToAttribute("readingOrder", ""))
 		{
-			format.__n5feceb66ffc86f38d952786c((ReadingOrderType)Enum.Parse(typeof(ReadingOrderType), reader.Value, true));
+			format.SetReadingOrder((ReadingOrderType)Enum.Parse(typeof(ReadingOrderType), reader.Value, true));
 		}
 		if (reader.MoveToAttribute("relativeIndent", ""))
 		{
@@ -60,20 +60,20 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 		if (reader.MoveToAttribute("wrapText", "") && System.Xml.XmlConvert.ToBoolean(reader.Value))
 		{
-			format.__nef2d127de37b942baad06145(255);
+			format.SetRotation(255);
 		}
 		if (reader.MoveToAttribute("horizontal", ""))
 		{
-			format.__n5feceb66ffc86f38d952786c(HorizontalAlignMap[reader.Value]);
+			format.SetHorizontalAlignment(HorizontalAlignMap[reader.Value]);
 		}
 		if (reader.MoveToAttribute("vertical", ""))
 		{
-			format.__n5feceb66ffc86f38d952786c(VerticalAlignMap[reader.Value]);
+			format.SetVerticalAlignment(VerticalAlignMap[reader.Value]);
 		}
 		reader.MoveToElement();
-		if (format.GetTxfType() == 0)
+		if (format.GetXfType() == 0)
 		{
-			format.__n2c624232cdd221771294dfbb(false);
+			format.SetIncludeAlignment(false);
 		}
 	}
 
@@ -93,7 +93,7 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			return;
 		}
-		font = new XlsFont(ReservedHandle, format.__n8527a891e224136950ff32ca().InnerFonts);
+		font = new XlsFont(ReservedHandle, format.GetWorkbook().InnerFonts);
 		if (reader.MoveToAttribute("b", ""))
 		{
 			font.IsBold = System.Xml.XmlConvert.ToBoolean(reader.Value);
@@ -140,19 +140,19 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 		if (format.GetFormatIndex() != 0)
 		{
-			font = format.__n8527a891e224136950ff32ca().InnerFonts.Add(font);
+			font = format.GetWorkbook().InnerFonts.Add(font);
 			format.SetFormatIndex(((IInternalFont)font).Index);
 		}
 		else
 		{
 			xlsFont = (XlsFont)font;
-			xlsFont.CopyTo((XlsFont)format.__n8527a891e224136950ff32ca().InnerFonts[0]);
-			format.SetFormatIndex(((IInternalFont)format.__n8527a891e224136950ff32ca().InnerFonts[0]).Index);
+			xlsFont.CopyTo((XlsFont)format.GetWorkbook().InnerFonts[0]);
+			format.SetFormatIndex(((IInternalFont)format.GetWorkbook().InnerFonts[0]).Index);
 		}
 		reader.MoveToElement();
-		if (format.GetTxfType() == 0)
+		if (format.GetXfType() == 0)
 		{
-			format.__n19581e27de7ced00ff1ce50b(false);
+			format.SetIncludeFont(false);
 		}
 	}
 
@@ -172,20 +172,20 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 		if (reader.MoveToAttribute("fgColor", ""))
 		{
-			format.jeb(ParseColor(reader.Value));
+			format.SetFillColor(ParseColor(reader.Value));
 		}
 		if (reader.MoveToAttribute("bgColor", ""))
 		{
-			format.jdx(ParseColor(reader.Value));
+			format.SetPatternColor(ParseColor(reader.Value));
 		}
 		if (reader.MoveToAttribute("patternType", ""))
 		{
-			format.__n5feceb66ffc86f38d952786c((ExcelPatternType)Array.IndexOf(BorderStyleNames.awnw, reader.Value));
+			format.SetFillPattern((ExcelPatternType)Array.IndexOf(BorderStyleNames.awnw, reader.Value));
 		}
 		reader.MoveToElement();
-		if (format.GetTxfType() == 0)
+		if (format.GetXfType() == 0)
 		{
-			format.__n3fdba35f04dc8c462986c992(false);
+			format.SetIncludePatterns(false);
 		}
 	}
 
@@ -200,7 +200,7 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 13));
 		}
-		format.jed(RecordTableEnumerator.b("", 13));
+		format.SetFormatString(RecordTableEnumerator.b("", 13));
 		if (reader.AttributeCount == 0)
 		{
 			return;
@@ -212,11 +212,11 @@ internal partial class WorksheetReader4 : XlsObject
 			{
 				styleName = TagNameMap[styleName];
 			}
-			format.jed(styleName);
+			format.SetFormatString(styleName);
 		}
-		if (format.GetTxfType() == 0)
+		if (format.GetXfType() == 0)
 		{
-			format.jeb(false);
+			format.SetIncludeNumberFormat(false);
 		}
 		reader.MoveToElement();
 	}

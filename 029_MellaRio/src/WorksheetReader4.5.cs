@@ -15,7 +15,7 @@ internal partial class WorksheetReader4 : XlsObject
         if (reader.AttributeCount == 0)
             return;
 
-        format.SetHasBorderAttributes(true);
+        format.SetIncludeBorder(true);
         if (reader.MoveToAttribute("diagonalUp", "http://schemas.openxmlformats.org/spreadsheetml/2006/main"))
         {
             format.SetDiagonalUp(XmlConvert.ToBoolean(reader.Value));
@@ -25,9 +25,9 @@ internal partial class WorksheetReader4 : XlsObject
             format.SetDiagonalDown(XmlConvert.ToBoolean(reader.Value));
         }
         reader.MoveToElement();
-        if (format.GetTxfType() == 0)
+        if (format.GetXfType() == 0)
         {
-            format.SetHasBorderAttributes(false);
+            format.SetIncludeBorder(false);
         }
     }
 
@@ -50,7 +50,7 @@ internal partial class WorksheetReader4 : XlsObject
             }
             reader.Skip();
         }
-        if (format.GetTxfType() == 0)
+        if (format.GetXfType() == 0)
         {
             format.SetIncludeBorder(false);
         }

@@ -65,17 +65,17 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2)))
         {
             if (xf.IsExtendedFormatShared())
-                xf.jgs(true);
+                xf.SetIncludeNumberFormat(true);
 
             short nFormatId = 0;
             short.TryParse(reader.Value, out nFormatId);
             rvXF.FormatIndex = Convert.ToUInt16(nFormatId);
 
-            for (int i = 0; i < aprt.InnerFormats.aswq.Count; i++)
+            for (int i = 0; i < aprt.InnerFormats.addedValues.Count; i++)
             {
-                if ((ushort)aprt.InnerFormats.aswq[i] == rvXF.FormatIndex)
+                if ((ushort)aprt.InnerFormats.addedValues[i] == rvXF.FormatIndex)
                 {
-                    rvXF.FormatIndex = (ushort)aprt.InnerFormats.aswp[i];
+                    rvXF.FormatIndex = (ushort)aprt.InnerFormats.addedIndices[i];
                     break;
                 }
             }
@@ -84,7 +84,7 @@ internal partial class WorksheetXmlReader
         this.ReadStyleElement(reader, rvXF);
 
         if (xf.IsExtendedFormatShared() && !xf.__naea92132c4cbeb263e6ac2bf())
-            xf.__n2c624232cdd221771294dfbb(true);
+            xf.SetIncludeAlignment(true);
 
         return xf;
     }
@@ -134,10 +134,10 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strHorizontalAlignment = reader.Value;
-            rvXF.HorizontalAlignment = (MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.HAlign2007), strHorizontalAlignment, true);
+            rvXF.HorizontalAlignment = (global::MellaRio.HorizontalAlignType)Enum.Parse(typeof(global::MellaRio.HAlign2007), strHorizontalAlignment, true);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
-            rvXF.acyh(XmlConvert.ToByte(reader.Value));
+            rvXF.Indent = XmlConvert.ToByte(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
             rvXF.acyg(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
@@ -151,7 +151,7 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strVerticalAlignment = reader.Value;
-            rvXF.VerticalAlignment = (MellaRio.VerticalAlignType)Enum.Parse(typeof(MellaRio.XLSXVAlign), strVerticalAlignment, true);
+            rvXF.VerticalAlignment = (global::MellaRio.VerticalAlignType)Enum.Parse(typeof(global::MellaRio.VAlign2007), strVerticalAlignment, true);
         }
     }
 
@@ -184,33 +184,33 @@ internal partial class WorksheetXmlReader
             Hidden = new Nullable<bool>(true);
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.__n2c624232cdd221771294dfbb(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludeAlignment(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acyr(Hidden.Value);
+            rvXF.AlignmentUsed = Hidden.Value;
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.__n4a44dc15364204a80fe80e90(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludeBorder(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acyx(Hidden.Value);
+            rvXF.BorderUsed = Hidden.Value;
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.__n19581e27de7ced00ff1ce50b(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludeFont(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acyw(Hidden.Value);
+            rvXF.FontUsed = Hidden.Value;
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.jgs(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludeNumberFormat(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acyk(Hidden.Value);
+            rvXF.NumberFormatUsed = Hidden.Value;
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.__n3fdba35f04dc8c462986c992(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludePatterns(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acyt(Hidden.Value);
+            rvXF.PatternsUsed = Hidden.Value;
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-            xf.__n4fc82b26aecb47d2868c4efb(XmlConvert.ToBoolean(reader.Value));
+            xf.SetIncludeProtection(XmlConvert.ToBoolean(reader.Value));
         else if (Hidden.HasValue)
-            rvXF.acza(Hidden.Value);
+            rvXF.ProtectionUsed = Hidden.Value;
     }
 }

@@ -37,7 +37,7 @@ internal partial class WorksheetXmlReader
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("槾偀偺僩偩僽偺", 15)))
 		{
 			index = XmlConvert.ToInt32(reader.Value);
-			record.acyb((ushort)formatIndexes[index]);
+			record.FontIndex = (ushort)formatIndexes[index];
 		}
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("槾傂偀僷僾偡僙", 15)))
 		{
@@ -69,54 +69,54 @@ internal partial class WorksheetXmlReader
 		}
 		IBorder border;
 		border = borders[BordersLineType.EdgeLeft];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__nc75cb66ae28d8ebc6eded002(), format.__n96061e92f58e4bdcdee73df3())))
+		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetLeftBorderColor(), format.LeftBorderLineStyle)))
 		{
-			format.__n4a44dc15364204a80fe80e90(true);
-			format.__nc75cb66ae28d8ebc6eded002().CopyFrom(border.OColor, true);
-			format.__n5feceb66ffc86f38d952786c(border.LineStyle);
+			format.SetIncludeBorder(true);
+			format.GetLeftBorderColor().CopyFrom(border.OColor, true);
+			format.SetLeftBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeRight];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__n434c9b5ae514646bbd91b500(), format.__n44cb730c420480a0477b505a())))
+		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetRightBorderColor(), format.RightBorderLineStyle)))
 		{
-			format.__n4a44dc15364204a80fe80e90(true);
-			format.__n434c9b5ae514646bbd91b500().CopyFrom(border.OColor, true);
-			format.jgo(border.LineStyle);
+			format.SetIncludeBorder(true);
+			format.GetRightBorderColor().CopyFrom(border.OColor, true);
+			format.SetRightBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeTop];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__nda4ea2a5506f2693eae190d9(), format.__n7688b6ef52555962d008fff8())))
+		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetTopBorderColor(), format.TopBorderLineStyle)))
 		{
-			format.__n4a44dc15364204a80fe80e90(true);
-			format.__nda4ea2a5506f2693eae190d9().CopyFrom(border.OColor, true);
-			format.jhc(border.LineStyle);
+			format.SetIncludeBorder(true);
+			format.GetTopBorderColor().CopyFrom(border.OColor, true);
+			format.SetTopBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.EdgeBottom];
-		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__nc6f3ac57944a531490cd3990(), format.__n3fdba35f04dc8c462986c992())))
+		if (border != null && (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetBottomBorderColor(), format.BottomBorderLineStyle)))
 		{
-			format.__n4a44dc15364204a80fe80e90(true);
-			format.__nc6f3ac57944a531490cd3990().CopyFrom(border.OColor, true);
-			format.__nef2d127de37b942baad06145(border.LineStyle);
+			format.SetIncludeBorder(true);
+			format.GetBottomBorderColor().CopyFrom(border.OColor, true);
+			format.SetBottomBorderLineStyle(border.LineStyle);
 		}
 		border = borders[BordersLineType.DiagonalDown];
 		if (border != null)
 		{
-			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__neb1e33e8a81b697b75855af6(), format.__n39fa9ec190eee7b6f4dff110()))
+			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalDownBorderLineStyle))
 			{
-				format.__n4a44dc15364204a80fe80e90(true);
-				format.__neb1e33e8a81b697b75855af6().CopyFrom(border.OColor, true);
-				format.jgu(border.LineStyle);
+				format.SetIncludeBorder(true);
+				format.GetDiagonalBorderColor().CopyFrom(border.OColor, true);
+				format.DiagonalDownBorderLineStyle = border.LineStyle;
 			}
-			format.jhc(border.ShowDiagonalLine);
+			format.SetDiagonalDown(border.ShowDiagonalLine);
 		}
 		border = borders[BordersLineType.DiagonalUp];
 		if (border != null)
 		{
-			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.__neb1e33e8a81b697b75855af6(), format.__n2fca346db656187102ce806a()))
+			if (format.__nb7a56873cd771f2c446d369b() || IsBorderChanged(border, format.GetDiagonalBorderColor(), format.DiagonalUpBorderLineStyle))
 			{
-				format.__n4a44dc15364204a80fe80e90(true);
-				format.__neb1e33e8a81b697b75855af6().CopyFrom(border.OColor, true);
-				format.jgs(border.LineStyle);
+				format.SetIncludeBorder(true);
+				format.GetDiagonalBorderColor().CopyFrom(border.OColor, true);
+				format.DiagonalUpBorderLineStyle = border.LineStyle;
 			}
-			format.__n5feceb66ffc86f38d952786c(border.ShowDiagonalLine);
+			format.SetDiagonalUp(border.ShowDiagonalLine);
 		}
 	}
 

@@ -235,20 +235,20 @@ internal partial class WorksheetXmlReader
 		{
 			IApplicationContext appImplementation = (IApplicationContext)format.AppImplementation;
 			object parent = format;
-			format.__n5feceb66ffc86f38d952786c(new XlsShapeFill(appImplementation, parent, ShapeFillType.Gradient));
+			format.SetFillGradient(new XlsShapeFill(appImplementation, parent, ShapeFillType.Gradient));
 			IGradient gradient = format.GetFillGradient();
 			gradient.GradientStyle = fill.GradientStyle;
 			gradient.GradientVariant = fill.GradientVariant;
-			gradient.BackColorObject.aqj(fill.PatternColorObject, true);
-			gradient.ForeColorObject.aqj(fill.OColor, true);
+			gradient.BackColorObject.CopyFrom(fill.PatternColorObject, true);
+			gradient.ForeColorObject.CopyFrom(fill.OColor, true);
 			format.GetFormatRecord().acyq(4000);
 		}
 		else
 		{
-			format.__n3fdba35f04dc8c462986c992(true);
-			format.GetForegroundOColor().aqj(fill.OColor, true);
-			format.GetBackgroundOColor().aqj(fill.PatternColorObject, true);
-			format.__n5feceb66ffc86f38d952786c(fill.Pattern);
+			format.SetIncludePatterns(true);
+			format.GetForegroundOColor().CopyFrom(fill.OColor, true);
+			format.GetBackgroundOColor().CopyFrom(fill.PatternColorObject, true);
+			format.SetFillPattern(fill.Pattern);
 		}
 	}
 

@@ -54,7 +54,7 @@ internal partial class WorksheetXmlReader2
 			{
 				string rightAngleAxes = ReadStringValue(reader);
 				SheetContext context = apjf;
-				context.SetRightAngleAxes(rightAngleAxes != RecordTableEnumerator.GetString("", key));
+				context.RightAngleAxes = rightAngleAxes != RecordTableEnumerator.GetString("", key);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{

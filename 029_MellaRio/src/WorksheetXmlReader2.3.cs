@@ -8,8 +8,8 @@ internal partial class WorksheetXmlReader2
 {
 	private void ReadCell(XmlTextReader reader)
 	{
-		ChartOptions options = new ChartOptions(relationships.GetChartOptionsList());
-		relationships.GetChartOptionsList().AddOptions(options);
+		ChartOptions options = new ChartOptions(relationships.GroupItems);
+		relationships.GroupItems.Add(options);
 		options.Kind(FunctionId.PieOfPie);
 
 		reader.Read();
@@ -104,7 +104,7 @@ internal partial class WorksheetXmlReader2
 			{
 				CellFormat3 format = new CellFormat3(relationships, relationships);
 				ReadSheetPropertiesDetail(reader, format, null);
-				relationships.GetSeriesList().VisitMatching(options, format);
+				relationships.Records.VisitMatching(options, format);
 			}
 			else
 			{
@@ -118,8 +118,8 @@ internal partial class WorksheetXmlReader2
 
 	private void ReadStringCell(XmlTextReader reader, bool threeDimensional)
 	{
-		ChartOptions options = new ChartOptions(relationships.GetChartOptionsList());
-		relationships.GetChartOptionsList().AddOptions(options);
+		ChartOptions options = new ChartOptions(relationships.GroupItems);
+		relationships.GroupItems.Add(options);
 		options.Kind(FunctionId.ColumnClustered);
 
 		string kindText = RecordTableEnumerator.Decode("", 5);
@@ -175,7 +175,7 @@ internal partial class WorksheetXmlReader2
 			{
 				CellFormat3 format = new CellFormat3(relationships, relationships);
 				ReadSheetPropertiesDetail(reader, format, null);
-				relationships.GetSeriesList().VisitMatching(options, format);
+				relationships.Records.VisitMatching(options, format);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 5))
 			{
@@ -200,8 +200,8 @@ internal partial class WorksheetXmlReader2
 
 	private void ReadRowCells(XmlTextReader reader, bool threeDimensional)
 	{
-		ChartOptions options = new ChartOptions(relationships.GetChartOptionsList());
-		relationships.GetChartOptionsList().AddOptions(options);
+		ChartOptions options = new ChartOptions(relationships.GroupItems);
+		relationships.GroupItems.Add(options);
 		options.Kind(FunctionId.Pie);
 
 		reader.Read();
@@ -251,7 +251,7 @@ internal partial class WorksheetXmlReader2
 			{
 				CellFormat3 format = new CellFormat3(relationships, relationships);
 				ReadSheetPropertiesDetail(reader, format, null);
-				relationships.GetSeriesList().VisitMatching(options, format);
+				relationships.Records.VisitMatching(options, format);
 			}
 			else
 			{
@@ -262,7 +262,7 @@ internal partial class WorksheetXmlReader2
 		reader.ReadEndElement();
 
 		bool exploded = false;
-		RecordList5 seriesList = relationships.GetSeriesList();
+		RecordList5 seriesList = relationships.Records;
 
 		for (int index = 0; index < seriesList.Count; index++)
 		{
@@ -322,8 +322,8 @@ internal partial class WorksheetXmlReader2
 
 	private void ReadFormulaCell(XmlTextReader reader)
 	{
-		ChartOptions options = new ChartOptions(relationships.GetChartOptionsList());
-		relationships.GetChartOptionsList().AddOptions(options);
+		ChartOptions options = new ChartOptions(relationships.GroupItems);
+		relationships.GroupItems.Add(options);
 		options.Kind(FunctionId.Area);
 
 		string kindText = RecordTableEnumerator.Decode("", 7);
@@ -365,7 +365,7 @@ internal partial class WorksheetXmlReader2
 			{
 				CellFormat3 format = new CellFormat3(relationships, relationships);
 				ReadSheetPropertiesDetail(reader, format, null);
-				relationships.GetSeriesList().VisitMatching(options, format);
+				relationships.Records.VisitMatching(options, format);
 			}
 			else
 			{

@@ -11,7 +11,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 {
 	private Dictionary<XlsExtendedFormat, XlsExtendedFormat> m_uniqueFormats;
 
-	internal XfCollection(CollectionOwner owner, object parent)
+	internal XfCollection(IApplicationContext owner, object parent)
 		: base(owner, parent)
 	{
 		m_uniqueFormats = new Dictionary<XlsExtendedFormat, XlsExtendedFormat>();
@@ -32,7 +32,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 	[SpecialName]
 	internal XlsWorkbook GetWorkbook()
 	{
-		return this[0].o();
+		return this[0].GetParentWorkbook();
 	}
 
 	public XlsExtendedFormat Intern(XlsExtendedFormat format)
@@ -57,7 +57,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		}
 		else
 		{
-			XlsWorkbook xlsWorkbook = (Count > 0) ? GetWorkbook() : format.o();
+			XlsWorkbook xlsWorkbook = (Count > 0) ? GetWorkbook() : format.GetParentWorkbook();
 			if (Count >= xlsWorkbook.MaxXFCount)
 			{
 				throw new ApplicationException("Added too many styles");
@@ -130,14 +130,14 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		{
 			return null;
 		}
-		XlsWorkbook xlsWorkbook = formats[0].o();
+		XlsWorkbook xlsWorkbook = formats[0].GetParentWorkbook();
 		XlsWorkbook xlsWorkbook2 = FindParent(typeof(XlsWorkbook)) as XlsWorkbook;
 		if (xlsWorkbook2 == null)
 		{
 			throw new ArgumentNullException("targetWorkbook");
 		}
 		fontIndexes = xlsWorkbook2.InnerFonts.AddRange(xlsWorkbook.InnerFonts);
-		Dictionary<int, int> inXF = xlsWorkbook2.InnerFormats.a(xlsWorkbook.InnerFormats);
+		Dictionary<int, int> inXF = xlsWorkbook2.InnerFormats.BuildIndexMap(xlsWorkbook.InnerFormats);
 		return MergeRecords(formats, fontIndexes, inXF);
 	}
 
@@ -193,22 +193,22 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		XlsExtendedFormat result = (XlsExtendedFormat)xf.CloneObject();
 		IBorder iBorder;
 		IBorder iBorder2;
-		if (!prevXf.z())
+		if (!prevXf.GetIncludeBorder())
 		{
 			XlsExtendedFormat parentXf = this[prevXf.GetMaxXfIndex()];
-			iBorder = parentXf.aq()[BordersLineType.EdgeRight];
-			iBorder2 = parentXf.aq()[BordersLineType.EdgeBottom];
+			iBorder = parentXf.GetBorders()[BordersLineType.EdgeRight];
+			iBorder2 = parentXf.GetBorders()[BordersLineType.EdgeBottom];
 		}
 		else
 		{
-			iBorder = prevXf.aq()[BordersLineType.EdgeRight];
-			iBorder2 = prevXf.aq()[BordersLineType.EdgeBottom];
+			iBorder = prevXf.GetBorders()[BordersLineType.EdgeRight];
+			iBorder2 = prevXf.GetBorders()[BordersLineType.EdgeBottom];
 		}
-		IBorder iBorder3 = result.aq()[BordersLineType.EdgeRight];
-		iBorder3.OColor.a(iBorder.OColor, true);
+		IBorder iBorder3 = result.GetBorders()[BordersLineType.EdgeRight];
+		iBorder3.OColor.CopyFrom(iBorder.OColor, true);
 		iBorder3.LineStyle = iBorder.LineStyle;
-		iBorder3 = result.aq()[BordersLineType.EdgeBottom];
-		iBorder3.OColor.a(iBorder2.OColor, true);
+		iBorder3 = result.GetBorders()[BordersLineType.EdgeBottom];
+		iBorder3.OColor.CopyFrom(iBorder2.OColor, true);
 		iBorder3.LineStyle = iBorder2.LineStyle;
 		return result;
 	}
@@ -333,7 +333,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		{
 			return;
 		}
-		XlsWorkbook xlsWorkbook = this[0].o();
+		XlsWorkbook xlsWorkbook = this[0].GetParentWorkbook();
 		int maxXFCount = xlsWorkbook.MaxXFCount;
 		List<XlsExtendedFormat> innerList = InnerList;
 		int num = innerList.Count;
@@ -420,17 +420,17 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		}
 		int oldIndex = record.GetInternalIndex();
 		XlsExtendedFormat copy = record.CloneInternal(this);
-		int formatIndex = record.GetRecord().b();
-		int fontIndex = record.GetRecord().ab();
+		int formatIndex = record.GetRecord().FormatIndex;
+		int fontIndex = record.GetRecord().FontIndex;
 		if (record.IsCustomXf())
 		{
 			copy.SetDataIndex(parentIndex);
 		}
-		copy.GetRecord().i((ushort)fontIndexes[fontIndex]);
+		copy.GetRecord().FontIndex = (ushort)fontIndexes[fontIndex];
 		if (formatIndexes != null && formatIndexes.ContainsKey(formatIndex))
 		{
 			formatIndex = formatIndexes[formatIndex];
-			copy.GetRecord().h((ushort)formatIndex);
+			copy.GetRecord().FormatIndex = (ushort)formatIndex;
 		}
 		copy = Intern(copy);
 		indexes.Add(oldIndex, copy.GetInternalIndex());
@@ -450,7 +450,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 			XlsExtendedFormat xf = formats[i];
 			dictionary[xf.GetXfIndex()] = -1;
 		}
-		XlsWorkbook xlsWorkbook = formats[0].o();
+		XlsWorkbook xlsWorkbook = formats[0].GetParentWorkbook();
 		XlsWorkbook xlsWorkbook2 = (XlsWorkbook)FindParent(typeof(XlsWorkbook));
 		XlsFontsCollection xlsFontsCollection = xlsWorkbook2.InnerFonts;
 		return xlsFontsCollection.AddRange((ICollection<int>)dictionary.Keys, xlsWorkbook.InnerFonts);
@@ -477,11 +477,11 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		for (int i = 0; i < num; i++)
 		{
 			XlsExtendedFormat xf = formats[i];
-			int key = xf.bm();
+			int key = xf.GetNumberFormatIndex();
 			dictionary[key] = -1;
 		}
-		XlsWorkbook xlsWorkbook = formats[0].o();
+		XlsWorkbook xlsWorkbook = formats[0].GetParentWorkbook();
 		XlsWorkbook xlsWorkbook2 = FindParent(typeof(XlsWorkbook)) as XlsWorkbook;
-		return xlsWorkbook2.InnerFormats.a((IDictionary)dictionary, xlsWorkbook.InnerFormats);
+		return xlsWorkbook2.InnerFormats.BuildIndexMapFrom((IDictionary)dictionary, xlsWorkbook.InnerFormats);
 	}
 }

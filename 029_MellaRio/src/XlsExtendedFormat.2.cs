@@ -19,9 +19,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		if (!GetIncludeFont())
 		{
-			return GetParentRecord().ab();
+			return GetParentRecord().FontIndex;
 		}
-		return xfRecord.ab();
+		return xfRecord.FontIndex;
 	}
 
 	public void SetXfIndex(int index)
@@ -31,7 +31,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			return;
 		}
 		SetIncludeFont(true);
-		xfRecord.i((ushort)index);
+		xfRecord.FontIndex = (ushort)index;
 		MarkUnsaved();
 	}
 
@@ -41,20 +41,20 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!GetIncludeNumberFormat())
 			{
-				return GetParentRecord().b();
+				return GetParentRecord().FormatIndex;
 			}
-			return xfRecord.b();
+			return xfRecord.FormatIndex;
 		}
 		set
 		{
-			if (!workbook.InnerFormats.a(value))
+			if (!workbook.InnerFormats.ContainsIndex(value))
 			{
 				throw new ArgumentOutOfRangeException(RecordTableEnumerator.b(string.Empty, 7));
 			}
 			if (GetNumberFormatIndex() != value)
 			{
 				SetIncludeNumberFormat(true);
-				xfRecord.h((ushort)value);
+				xfRecord.FormatIndex = (ushort)value;
 			}
 			MarkUnsaved();
 		}
@@ -66,9 +66,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!GetIncludePatterns())
 			{
-				return (ExcelPatternType)GetParentRecord().al();
+				return (ExcelPatternType)GetParentRecord().FillPattern;
 			}
-			return (ExcelPatternType)xfRecord.al();
+			return (ExcelPatternType)xfRecord.FillPattern;
 		}
 		set
 		{
@@ -82,7 +82,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				SetKnownColor(AutomaticColor);
 				SetPatternKnownColor(ExcelColors.BlackCustom);
 			}
-			xfRecord.l((ushort)value);
+			xfRecord.FillPattern = (ushort)value;
 			MarkUnsaved();
 		}
 	}
@@ -132,7 +132,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		get
 		{
 			XfRecord record = (GetIncludeAlignment() ? xfRecord : GetParentRecord());
-			return record.j();
+			return record.HorizontalAlignment;
 		}
 		set
 		{
@@ -141,7 +141,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeAlignment(true);
-			xfRecord.a(value);
+			xfRecord.HorizontalAlignment = value;
 			MarkUnsaved();
 		}
 	}
@@ -150,7 +150,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.p();
+			return xfRecord.Indent;
 		}
 		set
 		{
@@ -163,10 +163,10 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				throw new ArgumentOutOfRangeException(RecordTableEnumerator.b(string.Empty, 0));
 			}
 			SetIncludeAlignment(true);
-			xfRecord.a((byte)value);
+			xfRecord.Indent = (byte)value;
 			if (value != 0)
 			{
-				xfRecord.a((ushort)0);
+				xfRecord.Rotation = (ushort)0;
 			}
 			MarkUnsaved();
 		}
@@ -176,11 +176,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.d();
+			return xfRecord.FormulaHidden;
 		}
 		set
 		{
-			xfRecord.c(value);
+			xfRecord.FormulaHidden = value;
 			MarkUnsaved();
 		}
 	}
@@ -189,7 +189,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.ad();
+			return xfRecord.Locked;
 		}
 		set
 		{
@@ -198,7 +198,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeProtection(true);
-			xfRecord.o(value);
+			xfRecord.Locked = value;
 			MarkUnsaved();
 		}
 	}
@@ -207,11 +207,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.af();
+			return xfRecord.JustifyLast;
 		}
 		set
 		{
-			xfRecord.e(value);
+			xfRecord.JustifyLast = value;
 			MarkUnsaved();
 		}
 	}
@@ -220,7 +220,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		set
 		{
-			SetNumberFormatIndex((ushort)workbook.InnerFormats.j(value));
+			SetNumberFormatIndex((ushort)workbook.InnerFormats.GetOrAddIndex(value));
 			MarkUnsaved();
 		}
 	}
@@ -241,7 +241,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.i();
+			return xfRecord.ShrinkToFit;
 		}
 		set
 		{
@@ -250,7 +250,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeAlignment(true);
-			xfRecord.m(value);
+			xfRecord.ShrinkToFit = value;
 			MarkUnsaved();
 		}
 	}
@@ -259,7 +259,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.ak();
+			return xfRecord.WrapText;
 		}
 		set
 		{
@@ -268,7 +268,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeAlignment(true);
-			xfRecord.i(value);
+			xfRecord.WrapText = value;
 			MarkUnsaved();
 		}
 	}
@@ -278,7 +278,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		get
 		{
 			XfRecord record = (GetIncludeAlignment() ? xfRecord : GetParentRecord());
-			return record.ag();
+			return record.VerticalAlignment;
 		}
 		set
 		{
@@ -287,7 +287,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeAlignment(true);
-			xfRecord.a(value);
+			xfRecord.VerticalAlignment = value;
 			MarkUnsaved();
 		}
 	}
@@ -296,7 +296,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.f();
+			bool val = xfRecord.AlignmentUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -307,7 +307,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.n(!value);
+				xfRecord.AlignmentUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -318,9 +318,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			if (value && !workbook.Loading)
 			{
 				XfRecord parentRecord = GetParentRecord();
-				xfRecord.e(parentRecord);
+				xfRecord.CopyAlignmentFrom(parentRecord);
 			}
-			xfRecord.n(value);
+			xfRecord.AlignmentUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -329,7 +329,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.aj();
+			bool val = xfRecord.BorderUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -340,7 +340,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.g(!value);
+				xfRecord.BorderUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -353,7 +353,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				XlsExtendedFormat parentFormat = GetParentFormat();
 				CopyBorderFrom(parentFormat);
 			}
-			xfRecord.g(value);
+			xfRecord.BorderUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -362,7 +362,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.c();
+			bool val = xfRecord.FontUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -373,7 +373,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.d(!value);
+				xfRecord.FontUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -383,9 +383,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			}
 			if (value && !workbook.Loading)
 			{
-				xfRecord.i(GetParentRecord().ab());
+				xfRecord.FontIndex = GetParentRecord().FontIndex;
 			}
-			xfRecord.d(value);
+			xfRecord.FontUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -394,7 +394,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.v();
+			bool val = xfRecord.NumberFormatUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -405,7 +405,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.b(!value);
+				xfRecord.NumberFormatUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -415,9 +415,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			}
 			if (value && !workbook.Loading)
 			{
-				xfRecord.h(GetParentRecord().b());
+				xfRecord.FormatIndex = GetParentRecord().FormatIndex;
 			}
-			xfRecord.b(value);
+			xfRecord.NumberFormatUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -426,7 +426,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.g();
+			bool val = xfRecord.PatternsUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -437,7 +437,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.l(!value);
+				xfRecord.PatternsUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -450,7 +450,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				XlsExtendedFormat parentFormat = GetParentFormat();
 				CopyPatternFrom(parentFormat);
 			}
-			xfRecord.l(value);
+			xfRecord.PatternsUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -459,7 +459,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			bool val = xfRecord.w();
+			bool val = xfRecord.ProtectionUsed;
 			if (!IsCustomXf())
 			{
 				return !val;
@@ -470,7 +470,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			if (!IsCustomXf())
 			{
-				xfRecord.f(!value);
+				xfRecord.ProtectionUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -481,9 +481,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			if (value && !workbook.Loading)
 			{
 				XfRecord parentRecord = GetParentRecord();
-				xfRecord.f(parentRecord);
+				xfRecord.CopyProtectionFrom(parentRecord);
 			}
-			xfRecord.f(value);
+			xfRecord.ProtectionUsed = value;
 			MarkUnsaved();
 		}
 	}
@@ -496,11 +496,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.ap();
+			return xfRecord.QuotePrefix;
 		}
 		set
 		{
-			xfRecord.h(value);
+			xfRecord.QuotePrefix = value;
 			MarkUnsaved();
 		}
 	}
@@ -509,7 +509,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectivePatternOColor().c(workbook);
+			return EffectivePatternOColor().ResolveKnownColor(workbook);
 		}
 		set
 		{
@@ -519,7 +519,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			}
 			SetIncludePatterns(true);
 			EffectivePatternOColor().SetKnownColor(value);
-			xfRecord.l((ushort)(xfRecord.al() | 1));
+			xfRecord.FillPattern = (ushort)(xfRecord.FillPattern | 1);
 			MarkUnsaved();
 		}
 	}
@@ -528,15 +528,15 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectivePatternOColor().b((IWorkbook)workbook);
+			return EffectivePatternOColor().ToDrawingColor((IWorkbook)workbook);
 		}
 		set
 		{
 			SetIncludePatterns(true);
-			EffectivePatternOColor().a(value, (IWorkbook)workbook);
-			if (xfRecord.al() == 0)
+			EffectivePatternOColor().ApplyDrawingColorToBook(value, (IWorkbook)workbook);
+			if (xfRecord.FillPattern == 0)
 			{
-				xfRecord.l((ushort)(xfRecord.al() | 1));
+				xfRecord.FillPattern = (ushort)(xfRecord.FillPattern | 1);
 			}
 			MarkUnsaved();
 		}
@@ -552,7 +552,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectiveForeOColor().c(workbook);
+			return EffectiveForeOColor().ResolveKnownColor(workbook);
 		}
 		set
 		{
@@ -561,10 +561,10 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludePatterns(true);
-			EffectiveForeOColor().a(value, true, workbook);
-			if (xfRecord.al() == 0)
+			EffectiveForeOColor().ApplyKnownColorToBook(value, true, workbook);
+			if (xfRecord.FillPattern == 0)
 			{
-				xfRecord.l((ushort)1);
+				xfRecord.FillPattern = (ushort)1;
 			}
 			MarkUnsaved();
 		}
@@ -574,15 +574,15 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectiveForeOColor().b((IWorkbook)workbook);
+			return EffectiveForeOColor().ToDrawingColor((IWorkbook)workbook);
 		}
 		set
 		{
 			SetIncludePatterns(true);
-			EffectiveForeOColor().a(value, (IWorkbook)workbook);
-			if (xfRecord.al() == 0)
+			EffectiveForeOColor().ApplyDrawingColorToBook(value, (IWorkbook)workbook);
+			if (xfRecord.FillPattern == 0)
 			{
-				xfRecord.l((ushort)1);
+				xfRecord.FillPattern = (ushort)1;
 			}
 			MarkUnsaved();
 		}
@@ -611,11 +611,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (ReadingOrderType)xfRecord.ac();
+			return (ReadingOrderType)xfRecord.ReadingOrder;
 		}
 		set
 		{
-			xfRecord.k((ushort)value);
+			xfRecord.ReadingOrder = (ushort)value;
 			MarkUnsaved();
 		}
 	}
@@ -624,7 +624,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return xfRecord.ah();
+			return xfRecord.Rotation;
 		}
 		set
 		{
@@ -633,10 +633,10 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeAlignment(true);
-			xfRecord.a((ushort)value);
+			xfRecord.Rotation = (ushort)value;
 			if (value != 0)
 			{
-				xfRecord.a((byte)0);
+				xfRecord.Indent = (byte)0;
 			}
 			MarkUnsaved();
 		}
@@ -644,12 +644,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	internal XfRecord.TXFType GetXfType()
 	{
-		return xfRecord.o();
+		return xfRecord.XfType;
 	}
 
 	internal void SetXfType(XfRecord.TXFType type)
 	{
-		xfRecord.a(type);
+		xfRecord.XfType = type;
 		MarkUnsaved();
 	}
 
@@ -689,12 +689,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	internal int GetMaxXfIndex()
 	{
-		return xfRecord.t();
+		return xfRecord.ParentIndex;
 	}
 
 	internal void SetDataIndex(int index)
 	{
-		xfRecord.g((ushort)index);
+		xfRecord.ParentIndex = (ushort)index;
 	}
 
 	XlsWorkbook IInternalAddtionalFormat.Workbook
@@ -724,7 +724,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).h();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).LeftBorderStyle;
 		}
 		set
 		{
@@ -733,9 +733,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.a(workbook);
-			xfRecord.d(value);
-			GetLeftBorderColor().b();
+			xfRecord.PrepareBorders(workbook);
+			xfRecord.LeftBorderStyle = value;
+			GetLeftBorderColor().NotifyChanged();
 			MarkUnsaved();
 		}
 	}
@@ -744,7 +744,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).ar();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).RightBorderStyle;
 		}
 		set
 		{
@@ -753,9 +753,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.a(workbook);
-			xfRecord.c(value);
-			GetRightBorderColor().b();
+			xfRecord.PrepareBorders(workbook);
+			xfRecord.RightBorderStyle = value;
+			GetRightBorderColor().NotifyChanged();
 			MarkUnsaved();
 		}
 	}
@@ -764,7 +764,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).q();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).TopBorderStyle;
 		}
 		set
 		{
@@ -773,9 +773,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.a(workbook);
-			xfRecord.b(value);
-			GetTopBorderColor().b();
+			xfRecord.PrepareBorders(workbook);
+			xfRecord.TopBorderStyle = value;
+			GetTopBorderColor().NotifyChanged();
 			MarkUnsaved();
 		}
 	}
@@ -784,7 +784,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).k();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).BottomBorderStyle;
 		}
 		set
 		{
@@ -793,9 +793,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.a(workbook);
-			xfRecord.a(value);
-			GetBottomBorderColor().b();
+			xfRecord.PrepareBorders(workbook);
+			xfRecord.BottomBorderStyle = value;
+			GetBottomBorderColor().NotifyChanged();
 			MarkUnsaved();
 		}
 	}
@@ -804,21 +804,21 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (LineStyleType)(GetIncludeBorder() ? xfRecord : GetParentRecord()).ai();
+			return (LineStyleType)(GetIncludeBorder() ? xfRecord : GetParentRecord()).DiagonalLineStyle;
 		}
 		set
 		{
 			if (GetDiagonalUpBorderLineStyle() != value)
 			{
 				SetIncludeBorder(true);
-				xfRecord.f((ushort)value);
-				GetDiagonalBorderColor().b();
+				xfRecord.DiagonalLineStyle = (ushort)value;
+				GetDiagonalBorderColor().NotifyChanged();
 				MarkUnsaved();
 			}
-			if (!xfRecord.u())
+			if (!xfRecord.DiagonalUpVisible)
 			{
 				SetIncludeBorder(true);
-				xfRecord.j(true);
+				xfRecord.DiagonalUpVisible = true;
 				MarkUnsaved();
 			}
 		}
@@ -828,21 +828,21 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (LineStyleType)(GetIncludeBorder() ? xfRecord : GetParentRecord()).ai();
+			return (LineStyleType)(GetIncludeBorder() ? xfRecord : GetParentRecord()).DiagonalLineStyle;
 		}
 		set
 		{
 			if (GetDiagonalDownBorderLineStyle() != value)
 			{
 				SetIncludeBorder(true);
-				xfRecord.f((ushort)value);
-				GetDiagonalBorderColor().b();
+				xfRecord.DiagonalLineStyle = (ushort)value;
+				GetDiagonalBorderColor().NotifyChanged();
 				MarkUnsaved();
 			}
-			if (!xfRecord.y())
+			if (!xfRecord.DiagonalDownVisible)
 			{
 				SetIncludeBorder(true);
-				xfRecord.k(true);
+				xfRecord.DiagonalDownVisible = true;
 				MarkUnsaved();
 			}
 		}
@@ -852,7 +852,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).u();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).DiagonalUpVisible;
 		}
 		set
 		{
@@ -861,7 +861,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.j(value);
+			xfRecord.DiagonalUpVisible = value;
 			MarkUnsaved();
 		}
 	}
@@ -870,7 +870,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).y();
+			return (GetIncludeBorder() ? xfRecord : GetParentRecord()).DiagonalDownVisible;
 		}
 		set
 		{
@@ -879,7 +879,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 				return;
 			}
 			SetIncludeBorder(true);
-			xfRecord.k(value);
+			xfRecord.DiagonalDownVisible = value;
 			MarkUnsaved();
 		}
 	}
@@ -964,7 +964,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 0));
 		}
 		format.workbook = workbook;
-		xfRecord.d(format.xfRecord);
+		xfRecord.CopyFrom(format.xfRecord);
 	}
 
 	public XlsExtendedFormat CopyXf()
@@ -975,12 +975,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	internal XlsExtendedFormat CloneOrSelf(bool register)
 	{
 		XlsExtendedFormat format = this;
-		if (format.GetRecord().o() != XfRecord.TXFType.XF_CELL)
+		if (format.GetRecord().XfType != XfRecord.TXFType.XF_CELL)
 		{
 			return format;
 		}
 		format = workbook.a((IExtendedFormat)format);
-		format.GetRecord().a(XfRecord.TXFType.XF_STYLE);
+		format.GetRecord().XfType = XfRecord.TXFType.XF_STYLE;
 		format.SetDataIndex(GetInternalIndex());
 		if (register)
 		{
@@ -991,7 +991,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	internal XlsExtendedFormat ApplyStyle(XlsExtendedFormat style)
 	{
-		XfRecord.TXFType xfType = GetRecord().o();
+		XfRecord.TXFType xfType = GetRecord().XfType;
 		XlsExtendedFormat result = CopyXf();
 		if (xfType != XfRecord.TXFType.XF_CELL)
 		{
@@ -1047,7 +1047,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		XfRecord parentRecord = GetParentRecord();
 		if (!GetIncludeAlignment())
 		{
-			xfRecord.e(parentRecord);
+			xfRecord.CopyAlignmentFrom(parentRecord);
 		}
 		if (!GetIncludeBorder())
 		{
@@ -1055,11 +1055,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 		if (!GetIncludeFont())
 		{
-			xfRecord.i(parentRecord.ab());
+			xfRecord.FontIndex = parentRecord.FontIndex;
 		}
 		if (!GetIncludeNumberFormat())
 		{
-			xfRecord.h(parentRecord.b());
+			xfRecord.FormatIndex = parentRecord.FormatIndex;
 		}
 		if (!GetIncludePatterns())
 		{
@@ -1067,7 +1067,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 		if (!GetIncludeProtection())
 		{
-			xfRecord.f(parentRecord);
+			xfRecord.CopyProtectionFrom(parentRecord);
 		}
 	}
 
@@ -1077,12 +1077,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 12));
 		}
-		xfRecord.b(format.xfRecord);
-		topBorderOColor.a(format.topBorderOColor, false);
-		bottomBorderOColor.a(format.bottomBorderOColor, false);
-		leftBorderOColor.a(format.leftBorderOColor, false);
-		rightBorderOColor.a(format.rightBorderOColor, false);
-		diagonalBorderOColor.a(format.diagonalBorderOColor, false);
+		xfRecord.CopyBordersFrom(format.xfRecord);
+		topBorderOColor.CopyFrom(format.topBorderOColor, false);
+		bottomBorderOColor.CopyFrom(format.bottomBorderOColor, false);
+		leftBorderOColor.CopyFrom(format.leftBorderOColor, false);
+		rightBorderOColor.CopyFrom(format.rightBorderOColor, false);
+		diagonalBorderOColor.CopyFrom(format.diagonalBorderOColor, false);
 	}
 
 	private void CopyPatternFrom(XlsExtendedFormat format)
@@ -1091,13 +1091,13 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 18));
 		}
-		xfRecord.c(format.xfRecord);
+		xfRecord.CopyPatternsFrom(format.xfRecord);
 		if (foreOColor == null && workbook.Loading)
 		{
 			return;
 		}
-		foreOColor.a(format.foreOColor, false);
-		patternOColor.a(format.patternOColor, false);
+		foreOColor.CopyFrom(format.foreOColor, false);
+		patternOColor.CopyFrom(format.patternOColor, false);
 	}
 
 	public void BeginUpdate()
@@ -1108,7 +1108,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 	}
 
-	internal XlsExtendedFormat(CollectionOwner application, object parent)
+	internal XlsExtendedFormat(IApplicationContext application, object parent)
 		: base(application, parent)
 	{
 		BoldWeight = 700;
@@ -1118,30 +1118,30 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		AssignRecord(xfRecord);
 	}
 
-	private XlsExtendedFormat(CollectionOwner application, object parent, IRecordReader reader)
+	private XlsExtendedFormat(IApplicationContext application, object parent, IRecordReader reader)
 		: this(application, parent)
 	{
 		ReadFrom(reader);
 	}
 
-	internal XlsExtendedFormat(CollectionOwner application, object parent, BiffRecordRaw[] records, int index)
+	internal XlsExtendedFormat(IApplicationContext application, object parent, BiffRecordRaw[] records, int index)
 		: this(application, parent)
 	{
 		ReadRecordAt(records, index);
 	}
 
-	internal XlsExtendedFormat(CollectionOwner application, object parent, List<BiffRecordRaw> records, int index)
+	internal XlsExtendedFormat(IApplicationContext application, object parent, List<BiffRecordRaw> records, int index)
 		: this(application, parent)
 	{
 		ReadRecordAt(records, index);
 	}
 
-	internal XlsExtendedFormat(CollectionOwner application, object parent, XfRecord record)
+	internal XlsExtendedFormat(IApplicationContext application, object parent, XfRecord record)
 		: this(application, parent, record, true)
 	{
 	}
 
-	internal XlsExtendedFormat(CollectionOwner application, object parent, XfRecord record, bool initColors)
+	internal XlsExtendedFormat(IApplicationContext application, object parent, XfRecord record, bool initColors)
 		: base(application, parent)
 	{
 		BoldWeight = 700;
@@ -1186,7 +1186,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	protected void AssignRecordCore(XfRecord record, bool initColors)
 	{
 		xfRecord = record;
-		if (xfRecord.ab() > workbook.InnerFonts.Count)
+		if (xfRecord.FontIndex > workbook.InnerFonts.Count)
 		{
 			throw new ApplicationException(RecordTableEnumerator.b(string.Empty, 3));
 		}
@@ -1204,77 +1204,77 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		{
 			return;
 		}
-		if ((ushort)parentFormat.GetBackColorIndex() != xfRecord.s() || (ushort)parentFormat.GetForeColorIndex() != xfRecord.aq())
+		if ((ushort)parentFormat.GetBackColorIndex() != xfRecord.ForegroundColorIndex || (ushort)parentFormat.GetForeColorIndex() != xfRecord.BackgroundColorIndex)
 		{
-			ushort patternColor = xfRecord.aq();
-			ushort backColor = xfRecord.s();
+			ushort patternColor = xfRecord.BackgroundColorIndex;
+			ushort backColor = xfRecord.ForegroundColorIndex;
 			SetIncludePatterns(true);
-			xfRecord.j(patternColor);
-			xfRecord.n(backColor);
+			xfRecord.BackgroundColorIndex = patternColor;
+			xfRecord.ForegroundColorIndex = backColor;
 		}
 		CreateColorObjects();
 	}
 
 	protected void CreateColorObjects()
 	{
-		foreOColor = new OColor((ExcelColors)xfRecord.s());
-		foreOColor.AfterChange += new OColor.iw(OnForeColorChanged);
-		patternOColor = new OColor((ExcelColors)xfRecord.aq());
-		patternOColor.AfterChange += new OColor.iw(OnPatternColorChanged);
-		topBorderOColor = new OColor((ExcelColors)xfRecord.e());
-		topBorderOColor.AfterChange += new OColor.iw(OnTopBorderColorChanged);
-		bottomBorderOColor = new OColor((ExcelColors)xfRecord.am());
-		bottomBorderOColor.AfterChange += new OColor.iw(OnBottomBorderColorChanged);
-		leftBorderOColor = new OColor((ExcelColors)xfRecord.aa());
-		leftBorderOColor.AfterChange += new OColor.iw(OnLeftBorderColorChanged);
-		rightBorderOColor = new OColor((ExcelColors)xfRecord.an());
-		rightBorderOColor.AfterChange += new OColor.iw(OnRightBorderColorChanged);
-		diagonalBorderOColor = new OColor((ExcelColors)xfRecord.l());
-		diagonalBorderOColor.AfterChange += new OColor.iw(OnDiagonalBorderColorChanged);
+		foreOColor = new OColor((ExcelColors)xfRecord.ForegroundColorIndex);
+		foreOColor.AfterChange += new OColor.ColorChangeHandler(OnForeColorChanged);
+		patternOColor = new OColor((ExcelColors)xfRecord.BackgroundColorIndex);
+		patternOColor.AfterChange += new OColor.ColorChangeHandler(OnPatternColorChanged);
+		topBorderOColor = new OColor((ExcelColors)xfRecord.TopBorderColorIndex);
+		topBorderOColor.AfterChange += new OColor.ColorChangeHandler(OnTopBorderColorChanged);
+		bottomBorderOColor = new OColor((ExcelColors)xfRecord.BottomBorderColorIndex);
+		bottomBorderOColor.AfterChange += new OColor.ColorChangeHandler(OnBottomBorderColorChanged);
+		leftBorderOColor = new OColor((ExcelColors)xfRecord.LeftBorderColorIndex);
+		leftBorderOColor.AfterChange += new OColor.ColorChangeHandler(OnLeftBorderColorChanged);
+		rightBorderOColor = new OColor((ExcelColors)xfRecord.RightBorderColorIndex);
+		rightBorderOColor.AfterChange += new OColor.ColorChangeHandler(OnRightBorderColorChanged);
+		diagonalBorderOColor = new OColor((ExcelColors)xfRecord.DiagonalBorderColorIndex);
+		diagonalBorderOColor.AfterChange += new OColor.ColorChangeHandler(OnDiagonalBorderColorChanged);
 	}
 
 	private void OnForeColorChanged()
 	{
-		xfRecord.n((ushort)foreOColor.c(workbook));
+		xfRecord.ForegroundColorIndex = (ushort)foreOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnPatternColorChanged()
 	{
-		xfRecord.j((ushort)patternOColor.c(workbook));
+		xfRecord.BackgroundColorIndex = (ushort)patternOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnTopBorderColorChanged()
 	{
-		xfRecord.e((ushort)topBorderOColor.c(workbook));
+		xfRecord.TopBorderColorIndex = (ushort)topBorderOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnBottomBorderColorChanged()
 	{
-		xfRecord.c((ushort)bottomBorderOColor.c(workbook));
+		xfRecord.BottomBorderColorIndex = (ushort)bottomBorderOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnLeftBorderColorChanged()
 	{
-		xfRecord.d((ushort)leftBorderOColor.c(workbook));
+		xfRecord.LeftBorderColorIndex = (ushort)leftBorderOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnRightBorderColorChanged()
 	{
-		xfRecord.m((ushort)rightBorderOColor.c(workbook));
+		xfRecord.RightBorderColorIndex = (ushort)rightBorderOColor.ResolveKnownColor(workbook);
 	}
 
 	private void OnDiagonalBorderColorChanged()
 	{
-		xfRecord.b((ushort)diagonalBorderOColor.c(workbook));
+		xfRecord.DiagonalBorderColorIndex = (ushort)diagonalBorderOColor.ResolveKnownColor(workbook);
 	}
 
 	public void AppendRecordTo(RecordArrayList records)
 	{
 		XfRecord record = (XfRecord)xfRecord.Clone();
-		record.n((ushort)GetKnownColor());
-		record.j((ushort)GetPatternKnownColor());
+		record.ForegroundColorIndex = (ushort)GetKnownColor();
+		record.BackgroundColorIndex = (ushort)GetPatternKnownColor();
 		ApplyRecordFields(record);
-		records.a((IRecordStorage)record);
+		records.Add((IRecordStorage)record);
 	}
 
 	protected void ApplyRecordFields(XfRecord record)
@@ -1285,29 +1285,29 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 		XlsExtendedFormat defaultFormat = (XlsExtendedFormat)workbook.GetExtFormat(0);
 		XfRecord defaultRecord = defaultFormat.xfRecord;
-		if (!record.f())
+		if (!record.AlignmentUsed)
 		{
-			record.e(defaultRecord);
+			record.CopyAlignmentFrom(defaultRecord);
 		}
-		if (!record.aj())
+		if (!record.BorderUsed)
 		{
-			record.b(defaultRecord);
+			record.CopyBordersFrom(defaultRecord);
 		}
-		if (!record.w())
+		if (!record.ProtectionUsed)
 		{
-			record.f(defaultRecord);
+			record.CopyProtectionFrom(defaultRecord);
 		}
-		if (!record.c())
+		if (!record.FontUsed)
 		{
-			record.i(defaultRecord.ab());
+			record.FontIndex = defaultRecord.FontIndex;
 		}
-		if (!record.v())
+		if (!record.NumberFormatUsed)
 		{
-			record.h(defaultRecord.b());
+			record.FormatIndex = defaultRecord.FormatIndex;
 		}
-		if (!record.g())
+		if (!record.PatternsUsed)
 		{
-			record.c(defaultRecord);
+			record.CopyPatternsFrom(defaultRecord);
 		}
 	}
 
@@ -1357,7 +1357,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		}
 		if (foreOColor == format.foreOColor && patternOColor == format.patternOColor)
 		{
-			return (xfRecord.a(format.xfRecord) == 0) ? 0 : 1;
+			return (xfRecord.CompareTo(format.xfRecord) == 0) ? 0 : 1;
 		}
 		return 1;
 	}
@@ -1407,18 +1407,18 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	private static void CopyBorder(XlsExtendedFormat source, XlsExtendedFormat target, bool clearSource)
 	{
-		target.GetRecord().a(source.GetRecord().k());
-		target.GetRecord().d(source.GetRecord().h());
-		target.GetRecord().c(source.GetRecord().ar());
-		target.GetRecord().b(source.GetRecord().q());
-		target.GetRecord().j(source.GetRecord().u());
-		target.GetRecord().k(source.GetRecord().y());
-		target.GetRecord().f(source.GetRecord().ai());
-		target.GetTopBorderColor().a(source.GetTopBorderColor(), true);
-		target.GetBottomBorderColor().a(source.GetBottomBorderColor(), true);
-		target.GetLeftBorderColor().a(source.GetLeftBorderColor(), true);
-		target.GetRightBorderColor().a(source.GetRightBorderColor(), true);
-		target.GetDiagonalBorderColor().a(source.GetDiagonalBorderColor(), true);
+		target.GetRecord().BottomBorderStyle = source.GetRecord().BottomBorderStyle;
+		target.GetRecord().LeftBorderStyle = source.GetRecord().LeftBorderStyle;
+		target.GetRecord().RightBorderStyle = source.GetRecord().RightBorderStyle;
+		target.GetRecord().TopBorderStyle = source.GetRecord().TopBorderStyle;
+		target.GetRecord().DiagonalUpVisible = source.GetRecord().DiagonalUpVisible;
+		target.GetRecord().DiagonalDownVisible = source.GetRecord().DiagonalDownVisible;
+		target.GetRecord().DiagonalLineStyle = source.GetRecord().DiagonalLineStyle;
+		target.GetTopBorderColor().CopyFrom(source.GetTopBorderColor(), true);
+		target.GetBottomBorderColor().CopyFrom(source.GetBottomBorderColor(), true);
+		target.GetLeftBorderColor().CopyFrom(source.GetLeftBorderColor(), true);
+		target.GetRightBorderColor().CopyFrom(source.GetRightBorderColor(), true);
+		target.GetDiagonalBorderColor().CopyFrom(source.GetDiagonalBorderColor(), true);
 		if (clearSource)
 		{
 			source.SetIncludeBorder(false);
@@ -1445,8 +1445,8 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	private static void CopyPattern(XlsExtendedFormat source, XlsExtendedFormat target, bool clearSource)
 	{
-		target.EffectiveForeOColor().a(source.EffectiveForeOColor(), true);
-		target.EffectivePatternOColor().a(source.EffectivePatternOColor(), true);
+		target.EffectiveForeOColor().CopyFrom(source.EffectiveForeOColor(), true);
+		target.EffectivePatternOColor().CopyFrom(source.EffectivePatternOColor(), true);
 		target.SetFillPattern(source.GetFillPattern());
 		if (clearSource)
 		{
@@ -1466,13 +1466,13 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
 	protected void CopyAllOColors(XlsExtendedFormat format)
 	{
-		foreOColor.a(format.foreOColor, false);
-		patternOColor.a(format.patternOColor, false);
-		topBorderOColor.a(format.topBorderOColor, false);
-		bottomBorderOColor.a(format.bottomBorderOColor, false);
-		leftBorderOColor.a(format.leftBorderOColor, false);
-		rightBorderOColor.a(format.rightBorderOColor, false);
-		diagonalBorderOColor.a(format.diagonalBorderOColor, false);
+		foreOColor.CopyFrom(format.foreOColor, false);
+		patternOColor.CopyFrom(format.patternOColor, false);
+		topBorderOColor.CopyFrom(format.topBorderOColor, false);
+		bottomBorderOColor.CopyFrom(format.bottomBorderOColor, false);
+		leftBorderOColor.CopyFrom(format.leftBorderOColor, false);
+		rightBorderOColor.CopyFrom(format.rightBorderOColor, false);
+		diagonalBorderOColor.CopyFrom(format.diagonalBorderOColor, false);
 	}
 
 	public object CloneObject()
@@ -1499,13 +1499,13 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			clone.SetDataIndex(clone.workbook.MaxXFCount);
 		}
 		clone.CreateColorObjects();
-		clone.foreOColor.a(foreOColor, false);
-		clone.patternOColor.a(patternOColor, false);
-		clone.topBorderOColor.a(topBorderOColor, false);
-		clone.bottomBorderOColor.a(bottomBorderOColor, false);
-		clone.leftBorderOColor.a(leftBorderOColor, false);
-		clone.rightBorderOColor.a(rightBorderOColor, false);
-		clone.diagonalBorderOColor.a(diagonalBorderOColor, false);
+		clone.foreOColor.CopyFrom(foreOColor, false);
+		clone.patternOColor.CopyFrom(patternOColor, false);
+		clone.topBorderOColor.CopyFrom(topBorderOColor, false);
+		clone.bottomBorderOColor.CopyFrom(bottomBorderOColor, false);
+		clone.leftBorderOColor.CopyFrom(leftBorderOColor, false);
+		clone.rightBorderOColor.CopyFrom(rightBorderOColor, false);
+		clone.diagonalBorderOColor.CopyFrom(diagonalBorderOColor, false);
 		return clone;
 	}
 

@@ -21,7 +21,7 @@ internal partial class BorderReader : XlsObject
         XfRecordCollection xfRecords       = sheet.ParentWorkbook.InnerExtFormats;
         ExtendedFormat2    format          = xfRecords.GetAt(columnIndexByName[styleName]);
         format                             = format.GetOwnFormat();
-        int                num             = format.__n6b51d431df5d7f141cbececc();
+        int                num             = format.GetIndex();
         columnIndexByName[styleName] = num;
         return num;
     }

@@ -572,6 +572,7 @@ internal partial class ChartPainter2 : ChartCanvas
 	public void Render(ChartPageData page, Graphics graphics)
 	{
 		surface = graphics;
+		ApplyQuality(graphics);
 		CanvasTarget target = page as CanvasTarget;
 		if (target != null)
 		{

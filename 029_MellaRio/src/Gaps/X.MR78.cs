@@ -50,7 +50,7 @@ internal partial class ChartPainter2
 }
 
 // The writer settings the exporter fills before the document is made: document information and compression.
-internal class PdfWriterSettings
+internal partial class PdfWriterSettings
 {
 	internal LanvoDex.PdfCompressionLevel Compression = LanvoDex.PdfCompressionLevel.Normal;
 	internal string Author;
