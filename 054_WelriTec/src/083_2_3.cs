@@ -143,7 +143,7 @@ internal class ParagraphCopier
     }
 }
 
-internal class CompoundFileHeader
+internal partial class CompoundFileHeader
 {
     internal const int HeaderDifatEntries = 109;
     internal const int HeaderSize = 76;

@@ -569,7 +569,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
                     break;
 
                 if (shape.GetPicture() == null
-                    || !object.ReferenceEquals(shape.GetPicture().__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971(), picture.ImageRecord))
+                    || !object.ReferenceEquals(shape.GetPicture().Blip().GetImageData(), picture.ImageRecord))
                     continue;
 
                 if (picture.Document != null && picture.Document.Escher == null && Subdocument2 == WordSubdocument.HeaderFooter)
@@ -602,7 +602,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         if (shape == null && format.TextWrappingStyle == TextWrappingStyle.Inline)
             return SaveInlineTextBox(format);
 
-        if (shape != null && shape.GetShapeProperties().ttt() != null)
+        if (shape != null && shape.GetShapeProperties().GetPropertyOrNull() != null)
             UpdateTextBoxShape(shape, format);
         else
             WriteTextBoxFormat(format);
@@ -654,9 +654,9 @@ internal abstract partial class ChunkWriter : IDocumentEditor
             TextBoxItemCollection textBoxes = group.ewg();
             TextBoxIndex = 0;
             if (textBoxes.Count > 0)
-                container.hmz(textBoxes, ref NextShapeId, ref NextPictureId, ref m_textBoxIdCounter, ref TextBoxIndex);
+                container.AssignShapeIds(textBoxes, ref NextShapeId, ref NextPictureId, ref m_textBoxIdCounter, ref TextBoxIndex);
 
-            int shapeId = container.hna();
+            int shapeId = container.GetFirstShapeId();
             group.ewe().hnw(shapeId);
             GetDrawing().IndexContainer(container);
         }
@@ -935,9 +935,9 @@ internal abstract partial class ChunkWriter : IDocumentEditor
             return;
 
         RegisterShape(shape.GetShapeRecord().uky(), NextShapeId, shape);
-        shape.GetShapeProperties().ttt().geu();
+        shape.GetShapeProperties().GetPropertyOrNull().FlagValue();
         format.TextBoxShapeID = NextShapeId;
-        shape.hmz((TextBoxItemCollection)null, ref NextShapeId, ref NextPictureId, ref m_textBoxIdCounter, ref TextBoxIndex);
+        shape.AssignShapeIds((TextBoxItemCollection)null, ref NextShapeId, ref NextPictureId, ref m_textBoxIdCounter, ref TextBoxIndex);
         format.TextBoxIdentificator = m_textBoxIdCounter;
         shape.ApplyTextBoxFormat(format);
     }
@@ -946,7 +946,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     {
         if (shape == null
             || shape.GetPicture() == null
-            || (picture.IsMetaFile && shape.GetPicture().__n5feceb66ffc86f38d952786c() is BlipImageRecord)
+            || (picture.IsMetaFile && shape.GetPicture().Blip() is BlipImageRecord)
             || shape.GetPicture().__n5feceb66ffc86f38d952786c().geb()
             || picture.Document.aua)
         {
@@ -957,7 +957,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
             return;
         }
 
-        GetDrawing().ReplaceGroupChild((int)shape.GetShapeProperties().tts().geu(), shape.GetPicture());
+        GetDrawing().ReplaceGroupChild((int)shape.GetShapeProperties().GetBlipPropertyOrNull().FlagValue(), shape.GetPicture());
         UpdatePictureShape(shape, format);
     }
 
@@ -1026,10 +1026,10 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         SizeF size = GetPictureSize(pictWmark, angle, converter);
 
         InitializeEscherWatermarkShape(pictWmark, curShape);
-        WelriTec.Fields.DocPicture pict = pictWmark.Picture;
+        WelriTec.Fields.DocPicture pict = pictWmark.WordPicture;
         float hmtopoints = 15;
-        float height = converter.iqk(size.Height, Spire.Layouting.PrintUnits.Point) * hmtopoints;
-        float widt = converter.iqk(size.Width, Spire.Layouting.PrintUnits.Point) * hmtopoints;
+        float height = converter.ToPixels(size.Height, Spire.Layouting.PrintUnits.Point) * hmtopoints;
+        float widt = converter.ToPixels(size.Width, Spire.Layouting.PrintUnits.Point) * hmtopoints;
         group.SetWidth((int)((widt / 100) * pictWmark.Scaling));
         group.SetHeight((int)((height / 100) * pictWmark.Scaling));
         group.SetId(NextPictureId);
@@ -1061,7 +1061,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
 
     private int GetHeaderFooterType()
     {
-        WelriTec.Core.HeaderType type = (this as HeaderFooterDocument).jqw();
+        WelriTec.Core.HeaderType type = (this as ChunkWriterBase).HeaderKind;
         if (type == WelriTec.Core.HeaderType.OddHeader)
             return 2;
         if (type == WelriTec.Core.HeaderType.FirstPageHeader)

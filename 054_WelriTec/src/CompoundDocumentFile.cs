@@ -306,7 +306,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		{
 			try
 			{
-				int result = storage.__n5feceb66ffc86f38d952786c(ref formatId, Spire.CompoundFile.Doc.Native.STGM.STGM_SHARE_EXCLUSIVE, out propertyStorage);
+				int result = storage.Open(ref formatId, Spire.CompoundFile.Doc.Native.STGM.STGM_SHARE_EXCLUSIVE, out propertyStorage);
 				if (result == StorageFileNotFound)
 				{
 					return;
@@ -322,7 +322,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				ValueUnion[] codePageValues = new ValueUnion[1];
 				propertyStorage.__n5feceb66ffc86f38d952786c(1u, codePageSpec, codePageValues);
 				ValueUnion variant = codePageValues[0];
-				this.codePageEncoding = System.Text.Encoding.GetEncoding(variant.nex);
+				this.codePageEncoding = System.Text.Encoding.GetEncoding(variant.IntValue);
 				propertyStorage.__n5feceb66ffc86f38d952786c(out enumerator);
 				while (true)
 				{
@@ -333,22 +333,22 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 					{
 						return;
 					}
-					int id = (int)info[0].nep;
+					int id = (int)info[0].Id;
 					PropSpec[] spec = new PropSpec[1];
 					spec[0].ner = new System.IntPtr(1L);
 					spec[0].nes = new System.IntPtr(id);
 					ValueUnion[] values = new ValueUnion[1];
 					propertyStorage.__n5feceb66ffc86f38d952786c(1u, spec, values);
-					string name = info[0].neo;
+					string name = info[0].Name;
 					object value = null;
 					variant = values[0];
-					if ((System.Runtime.InteropServices.VarEnum)variant.net == System.Runtime.InteropServices.VarEnum.VT_BLOB)
+					if ((System.Runtime.InteropServices.VarEnum)variant.ShortValue == System.Runtime.InteropServices.VarEnum.VT_BLOB)
 					{
 						continue;
 					}
 					if (id == 10 && type != WelriTec.PropertyType.Custom)
 					{
-						value = System.TimeSpan.FromTicks(variant.nez);
+						value = System.TimeSpan.FromTicks(variant.LongValue);
 					}
 					else
 					{
@@ -498,21 +498,21 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 
 	private object ConvertVariant(ValueUnion variant)
 	{
-		System.Runtime.InteropServices.VarEnum type = (System.Runtime.InteropServices.VarEnum)variant.net;
+		System.Runtime.InteropServices.VarEnum type = (System.Runtime.InteropServices.VarEnum)variant.ShortValue;
 		if (type <= System.Runtime.InteropServices.VarEnum.VT_BOOL)
 		{
 			switch (type)
 			{
 				case System.Runtime.InteropServices.VarEnum.VT_I2:
-					return variant.nfb;
+					return variant.ShortAlt;
 				case System.Runtime.InteropServices.VarEnum.VT_I4:
-					return variant.nex;
+					return variant.IntValue;
 				case System.Runtime.InteropServices.VarEnum.VT_R4:
 					return null;
 				case System.Runtime.InteropServices.VarEnum.VT_R8:
-					return variant.nfa;
+					return variant.DoubleValue;
 				case System.Runtime.InteropServices.VarEnum.VT_BOOL:
-					return variant.ney;
+					return variant.BoolValue;
 				default:
 					return null;
 			}
@@ -522,22 +522,22 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			switch (type)
 			{
 				case System.Runtime.InteropServices.VarEnum.VT_INT:
-					return variant.nex;
+					return variant.IntValue;
 				case System.Runtime.InteropServices.VarEnum.VT_LPSTR:
-					if (variant.neu == System.IntPtr.Zero)
+					if (variant.NativeValue == System.IntPtr.Zero)
 					{
 						return string.Empty;
 					}
 					int length = 0;
-					while (System.Runtime.InteropServices.Marshal.ReadByte(variant.neu, length) != 0)
+					while (System.Runtime.InteropServices.Marshal.ReadByte(variant.NativeValue, length) != 0)
 					{
 						length++;
 					}
 					byte[] bytes = new byte[length];
-					System.Runtime.InteropServices.Marshal.Copy(variant.neu, bytes, 0, length);
+					System.Runtime.InteropServices.Marshal.Copy(variant.NativeValue, bytes, 0, length);
 					return this.codePageEncoding.GetString(bytes);
 				case System.Runtime.InteropServices.VarEnum.VT_LPWSTR:
-					return System.Runtime.InteropServices.Marshal.PtrToStringUni(variant.neu);
+					return System.Runtime.InteropServices.Marshal.PtrToStringUni(variant.NativeValue);
 				default:
 					return null;
 			}
@@ -546,19 +546,19 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		{
 			case System.Runtime.InteropServices.VarEnum.VT_FILETIME:
 				long maxFileTime = System.DateTime.MaxValue.ToFileTime();
-				long fileTime = (variant.nez < 0L || variant.nez > maxFileTime) ? 0L : variant.nez;
+				long fileTime = (variant.LongValue < 0L || variant.LongValue > maxFileTime) ? 0L : variant.LongValue;
 				return System.DateTime.FromFileTime(fileTime);
 			case System.Runtime.InteropServices.VarEnum.VT_BLOB:
-				int size = variant.nex;
+				int size = variant.IntValue;
 				byte[] data = new byte[size];
 				System.IntPtr pointer;
 				if (System.IntPtr.Size == 4)
 				{
-					pointer = variant.nfc;
+					pointer = variant.NativeAlt;
 				}
 				else
 				{
-					long raw = (long)variant.nfc;
+					long raw = (long)variant.NativeAlt;
 					pointer = new System.IntPtr(raw >> 32);
 				}
 				System.Runtime.InteropServices.Marshal.Copy(pointer, data, 0, data.Length);

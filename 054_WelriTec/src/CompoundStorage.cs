@@ -139,7 +139,7 @@ internal partial class CompoundStorage
         else
         {
             this.entries.GetEntry(0).StartSector = this.WriteChain(this.miniStream, true);
-            this.entries.GetEntry(0).Size = this.miniStream.Length;
+            this.entries.GetEntry(0).StreamSize = this.miniStream.Length;
             int num2;
             this.header.FirstMiniFatSector = this.WriteChain(this.miniFat.ToStream(), true, out num2);
             this.header.MiniFatSectorCount = num2;
@@ -170,7 +170,7 @@ internal partial class CompoundStorage
         }
         if (storage.Count > 0)
         {
-            parentEntry.Child = (uint) this.entries.GetCount();
+            parentEntry.ChildId = (uint) this.entries.GetCount();
         }
         for (int i = 0; i < storage.Count; i++)
         {
@@ -189,13 +189,13 @@ internal partial class CompoundStorage
                 {
                     throw new InvalidOperationException("");
                 }
-                entry = new DirectoryEntry2(str, EntryKind.enmObjectTypeStream, ((Stream) obj2).Length);
+                entry = new DirectoryEntry2(str, DirEntryType.Stream, ((Stream) obj2).Length);
                 this.entries.Add(entry);
                 entry.StartSector = this.WriteChain((Stream) obj2, false);
             }
             if (i < (storage.Count - 1))
             {
-                entry.RightSibling = (uint) this.entries.GetCount();
+                entry.RightSiblingId = (uint) this.entries.GetCount();
             }
         }
     }
@@ -207,7 +207,7 @@ internal partial class CompoundStorage
         {
             return 0xFFFFFFFE;
         }
-        bool useFat = this.header.IsSmallStream(data.Length) || bigSectors;
+        bool useFat = this.header.IsStandardStream(data.Length) || bigSectors;
         SectorStream table = useFat ? this.fat : this.miniFat;
         Stream target = useFat ? this.stream : this.miniStream;
         int sectorSize = useFat ? 0x200 : 0x40;
@@ -259,13 +259,13 @@ internal partial class CompoundStorage
             throw new InvalidOperationException("");
         }
         capacity = Math.Min(size, capacity);
-        bool useFat = bigSectors || this.header.IsSmallStream((long) size);
+        bool useFat = bigSectors || this.header.IsStandardStream((long) size);
         if (!useFat)
         {
             DirectoryEntry2 rootEntry = this.entries.GetEntry(0);
             if ((rootEntry.StartSector != uint.MaxValue) && (this.miniStream == null))
             {
-                this.miniStream = this.ReadChain(rootEntry.StartSector, (int) rootEntry.Size, (int) rootEntry.Size, true);
+                this.miniStream = this.ReadChain(rootEntry.StartSector, (int) rootEntry.StreamSize, (int) rootEntry.StreamSize, true);
             }
             if ((this.header.MiniFatByteSize() == 0) || (this.miniStream == null))
             {
@@ -309,7 +309,7 @@ internal partial class CompoundStorage
         {
             throw new InvalidOperationException(string.Format("", name));
         }
-        return this.ReadChain(entry.StartSector, (int) entry.Size, 0x200, false);
+        return this.ReadChain(entry.StartSector, (int) entry.StreamSize, (int) entry.StreamSize, false);
     }
 
     private void BuildTree()
@@ -324,17 +324,17 @@ internal partial class CompoundStorage
             return;
         }
         entry.Visited = true;
-        EntryKind kind = entry.Kind;
+        DirEntryType kind = entry.EntryType;
         switch (kind)
         {
-            case EntryKind.enmObjectTypeInvalid:
+            case DirEntryType.Invalid:
                 return;
 
-            case EntryKind.enmObjectTypeStorage:
-            case EntryKind.enmObjectTypeRootEntry:
+            case DirEntryType.Storage:
+            case DirEntryType.Root:
             {
                 CompoundStorage2 storage = new CompoundStorage2(entry.ClassId);
-                if ((entry.Kind == EntryKind.enmObjectTypeRootEntry) && (this.root == null))
+                if ((entry.EntryType == DirEntryType.Root) && (this.root == null))
                 {
                     this.root = storage;
                 }
@@ -342,7 +342,7 @@ internal partial class CompoundStorage
                 {
                     parent.AddItem(entry.Name, storage);
                 }
-                DirectoryEntry2 child = this.entries.GetEntry(entry, entry.Child);
+                DirectoryEntry2 child = this.entries.GetEntry(entry, entry.ChildId);
                 if (child != null)
                 {
                     this.BuildStorage(child, storage);
@@ -350,19 +350,19 @@ internal partial class CompoundStorage
                 break;
             }
 
-            case EntryKind.enmObjectTypeStream:
-                parent.AddItem(entry.Name, this.ReadChain(entry.StartSector, (int) entry.Size, (int) entry.Size, false));
+            case DirEntryType.Stream:
+                parent.AddItem(entry.Name, this.ReadChain(entry.StartSector, (int) entry.StreamSize, (int) entry.StreamSize, false));
                 break;
 
             default:
                 throw new InvalidOperationException("");
         }
-        DirectoryEntry2 leftSibling = this.entries.GetEntry(entry, entry.LeftSibling);
+        DirectoryEntry2 leftSibling = this.entries.GetEntry(entry, entry.LeftSiblingId);
         if (leftSibling != null)
         {
             this.BuildStorage(leftSibling, parent);
         }
-        DirectoryEntry2 rightSibling = this.entries.GetEntry(entry, entry.RightSibling);
+        DirectoryEntry2 rightSibling = this.entries.GetEntry(entry, entry.RightSiblingId);
         if (rightSibling != null)
         {
             this.BuildStorage(rightSibling, parent);

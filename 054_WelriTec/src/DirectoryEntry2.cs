@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Text;
 
-internal class DirectoryEntry2
+internal partial class DirectoryEntry2
 {
 	internal const int EntrySize = 128;
 

@@ -211,7 +211,7 @@ internal class DocumentBuilder : IDocumentWriter
             WelriTec.Documents.Paragraph separatorParagraph = new WelriTec.Documents.Paragraph(document);
             if (separator.OwnerBody() == null)
             {
-                separator.SetOwnerBody(new WelriTec.Body(document, current));
+                separator.OwnerBody(new WelriTec.Body(document, current));
             }
 
             ((WelriTec.OwnerHolder)separatorParagraph).SetOwner(separator.OwnerBody());
@@ -568,7 +568,7 @@ internal class DocumentBuilder : IDocumentWriter
             return false;
         }
 
-        WelriTec.DocumentObject[] pageField = FieldBuilder.BuildPageField(document, format);
+        WelriTec.DocumentObject[] pageField = FieldBuilder.CreatePageField(document, format);
         for (int i = 0; i < pageField.Length; i++)
         {
             current.AddChild(pageField[i]);

@@ -1099,10 +1099,10 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (string.IsNullOrEmpty(text))
             return -1;
 
-        CharacterCategory category = XmlReaderFactory.pdd(text[0]);
+        CharacterCategory category = TextFormatHelpers.GetCharacterCategory(text[0]);
         for (int i = 1; i < text.Length; i++)
         {
-            if (XmlReaderFactory.pdd(text[i]) != category)
+            if (TextFormatHelpers.GetCharacterCategory(text[i]) != category)
             {
                 CommitBlock();
                 return i - 1;
@@ -1412,7 +1412,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
     private DocumentVersion DetectVersion()
     {
-        int version = Context.Model.oqi();
+        int version = Context.Model.PropertyTableLength();
         if (version < AW2000)
             return DocumentVersion.Word97;
         if (version == AW2000)

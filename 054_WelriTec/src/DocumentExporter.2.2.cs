@@ -64,9 +64,9 @@ internal sealed partial class DocExporter
     /// <summary>
     /// Writes the items of a header or footer region.
     /// </summary>
-    void WriteHeaderRegion(HeaderFooterDocument headerDocument, BodyRegionCollection items, HeaderType headerType)
+    void WriteHeaderRegion(ChunkWriterBase headerDocument, BodyRegionCollection items, HeaderType headerType)
     {
-        headerDocument.BeginHeader(headerType);
+        headerDocument.HeaderKind = headerType;
         WriteRegionItems(items, false);
         if (items.Count >= 1 && !(items[items.Count - 1] is Table))
         {

@@ -150,12 +150,12 @@ internal sealed partial class DocExporter
 		int embedStoreID = 0;
 		if (int.TryParse(docOleObject.OleStorageName, out embedStoreID))
 		{
-			this.Context().Target().ees(embedStoreID);
-			this.Context().Target().efb(true);
+			this.Context().Target().Ordinal = embedStoreID;
+			this.Context().Target().HasFormula = true;
 		}
 		else
 		{
-			this.Context().Target().efb(true);
+			this.Context().Target().HasFormula = true;
 		}
 	}
 
@@ -312,7 +312,7 @@ internal sealed partial class DocExporter
 	private void ProcessPicture(IPicture picture)
 	{
 		DocPicture docPicture = picture as DocPicture;
-		docPicture.IsHeaderPicture = this.Context() is HeaderFooterDocument || this.Context() is HeaderTextBoxWriter;
+		docPicture.IsHeaderPicture = this.Context() is ChunkWriterBase || this.Context() is PictureAwareWriter;
 		int num = (int)Math.Round((double)(picture.Height * 20f));
 		int num2 = (int)Math.Round((double)(picture.Width * 20f));
 		if (docPicture.TextWrappingStyle == TextWrappingStyle.Inline && (docPicture.ShapeBase == null || docPicture.ShapeBase.lnk().hoj() == TextWrappingStyle.Inline))

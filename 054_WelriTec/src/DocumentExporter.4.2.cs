@@ -39,7 +39,7 @@ internal sealed partial class DocExporter
 				}
 			}
 		}
-		textBox.Spid = spid;
+		textBox.Format.TextBoxShapeID = spid;
 		textBox.Format.TextBoxIdentificator = (Context() as ChunkWriter).NextTextBoxId();
 		RouteTextBox(textBox);
 		ShapeRecordBuilder shape = Context().Shapes().GetShape(spid) as ShapeRecordBuilder;
@@ -102,7 +102,7 @@ internal sealed partial class DocExporter
 
 	private void CollectTextBoxes(ShapeGroup2 item)
 	{
-		if (chunkTarget is HeaderFooterDocument)
+		if (chunkTarget is ChunkWriterBase)
 		{
 			int a = 0;
 			int b = item.GetTextBoxes().Count;
@@ -207,16 +207,16 @@ internal sealed partial class DocExporter
 	private void WriteTextBox(TextBox textBox)
 	{
 		TextBoxFormat format = textBox.Format;
-		format.IsHeaderTextBox = Context() is HeaderFooterDocument;
+		format.IsHeaderTextBox = Context() is ChunkWriterBase;
 		WriteParagraphBase(textBox);
 		new TextBoxContext();
-		textBox.Spid = Context().InsertTextBox(textBox.Format);
+		textBox.Format.TextBoxShapeID = Context().InsertTextBox(textBox.Format);
 		RouteTextBox(textBox);
 	}
 
 	private void RouteTextBox(TextBox textBox)
 	{
-		if (chunkTarget is HeaderFooterDocument)
+		if (chunkTarget is ChunkWriterBase)
 		{
 			HeaderTextBoxes().Add(textBox);
 			return;
@@ -251,10 +251,10 @@ internal sealed partial class DocExporter
 			else if (CurrentField() != null && CurrentField().Type == FieldType.FieldDocVariable
 				&& mark.PreviousSibling is Field && document.IsUpdateFields)
 			{
-				bool isSpecial = Context().Target().IsSpecial();
-				Context().Target().SetIsSpecial(true);
+				bool isSpecial = Context().Target().Visible;
+				Context().Target().Visible = true;
 				WriteField();
-				Context().Target().SetIsSpecial(isSpecial);
+				Context().Target().Visible = isSpecial;
 			}
 		}
 		CharacterFormat characterFormat;
@@ -285,7 +285,7 @@ internal sealed partial class DocExporter
 			}
 			else if (CurrentField().Type == FieldType.FieldOCX)
 			{
-				Context().Target().SetPictureLocation((CurrentField() as ControlField).StoragePicLocation);
+				Context().Target().Ordinal = (CurrentField() as ControlField).StoragePicLocation;
 			}
 		}
 		Context().Clear();
@@ -360,14 +360,14 @@ internal sealed partial class DocExporter
 
 	private void WriteFieldBegin(string code)
 	{
-		Context().Target().SetIsSpecial(true);
-		if (!Context().Target().Contains(2050))
+		Context().Target().Visible = true;
+		if (Context().Target().Entries[2050] == null)
 		{
-			Context().Target().SetFieldVanish(true);
+			Context().Target().Distributed = true;
 		}
 		Context().InsertChunk(WordChunkType.FieldBeginMark);
 		Context().InsertText(code);
-		Context().Target().SetIsSpecial(false);
+		Context().Target().Visible = false;
 	}
 
 	private void WriteCommentMark(CommentMark mark)

@@ -80,7 +80,7 @@ internal sealed partial class DocExporter
         if (document.ObjectPool != null)
             writer.SetDataStream(new MemoryStream(document.ObjectPool));
         if (document.GrammarSpellingData != null)
-            writer.pqx(document.GrammarSpellingData);
+            writer.SetFontTable(document.GrammarSpellingData);
 
         if (document.DOP != null)
         {
@@ -92,17 +92,17 @@ internal sealed partial class DocExporter
         if (document.AssociatedStrings != null)
             writer.prb(document.AssociatedStrings);
 
-        writer.Holder().rbv(document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter);
+        writer.Holder().SetFacingPages(document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter);
         writer.SetFileName(document.StandardAsciiFont);
         writer.SetLabel(document.StandardFarEastFont);
         writer.SetKeywords(document.StandardNonFarEastFont);
         writer.SetDescription(document.StandardBidiFont);
-        writer.Holder().rcd((byte)document.ViewSetup.DocumentViewType);
+        writer.Holder().SetViewKind((byte)document.ViewSetup.DocumentViewType);
 
         if (document.ViewSetup.ZoomType != ZoomType.None)
-            writer.Holder().rbn((byte)document.ViewSetup.ZoomType);
+            writer.Holder().SetZoomType((byte)document.ViewSetup.ZoomType);
         if (document.ViewSetup.ZoomPercent != 100)
-            writer.Holder().rbv((ushort)document.ViewSetup.ZoomPercent);
+            writer.Holder().SetZoomPercent((ushort)document.ViewSetup.ZoomPercent);
 
         if (document.Variables.Count > 0)
             writer.pqx(document.Variables.bjv());

@@ -250,7 +250,7 @@ internal sealed partial class DocExporter
         if (allEmpty)
             return;
 
-        HeaderFooterDocument headerFooter = (this.writer.GetSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter)) as HeaderFooterDocument;
+        ChunkWriterBase headerFooter = (this.writer.GetSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter)) as ChunkWriterBase;
         headerFooter.Target().ego(false);
         this.SetContext(headerFooter);
         headerFooter.GetFormat().IsEnabled = false;
@@ -258,7 +258,7 @@ internal sealed partial class DocExporter
         {
             Section current = this.document.Sections[sectionIndex];
             if (sectionWritten)
-                headerFooter.jqy();
+                headerFooter.AdvanceSection();
 
             for (int headerIndex = 0; headerIndex < 6; ++headerIndex)
             {
@@ -362,13 +362,13 @@ internal sealed partial class DocExporter
 
         this.WriteRegionItems((BodyRegionCollection)textBox.Body.ChildObjects, false);
 
-        if (editor is HeaderTextBoxWriter)
+        if (editor is PictureAwareWriter)
         {
-            (editor as HeaderTextBoxWriter).AddParagraphBreaks(textBox.Spid);
+            (editor as PictureAwareWriter).WriteHeaderParagraphEnd(textBox.Format.TextBoxShapeID);
             return;
         }
 
-        (editor as ChunkWriterBase).jre(textBox.Spid);
+        (editor as TextBoxWriter).WriteParagraphEnd(textBox.Format.TextBoxShapeID);
     }
 
     private void WriteFootnotes()

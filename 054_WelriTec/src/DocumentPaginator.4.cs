@@ -139,8 +139,8 @@ PageIndex = CurrentPage.lii();
 }
 }
 ApplyNoteOptions(true, c);
-BodyLayouter.WrapBounds = new System.Collections.Generic.List<System.Drawing.RectangleF>();
-BodyLayouter.WrapStyles = new System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle>();
+ColumnBalancer.floatingBounds = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+ColumnBalancer.floatingWrapStyles = new System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle>();
 Pages.Add(CurrentPage);
 PageIndex = PageIndex + 1;
 ColumnOffset = 0;

@@ -55,24 +55,24 @@ internal partial class DocxReader
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
-                    CellWidthSetter widthSetter = rowFormat.bos(4230) as CellWidthSetter;
+                    PreferredWidth widthSetter = rowFormat.GetPropertyValue(4230) as PreferredWidth;
                     string widthType = reader.GetAttribute(WelriTec.BookmarkStart.b("", 4), attributeNames[WelriTec.BookmarkStart.b("", 4)]);
                     if (widthType == WelriTec.BookmarkStart.b("", 4))
                     {
-                        widthSetter.ᜀ(FtsWidth.Auto);
-                        widthSetter.ᜀ(0f);
+                        widthSetter.SetWidthType(FtsWidth.Auto);
+                        widthSetter.SetWidth(0f);
                     }
                     else if (widthType == WelriTec.BookmarkStart.b("", 4))
                     {
                         float percent = float.Parse(reader.GetAttribute(WelriTec.BookmarkStart.b("", 4), attributeNames[WelriTec.BookmarkStart.b("", 4)]), CultureInfo.InvariantCulture);
-                        widthSetter.ᜀ(FtsWidth.Percentage);
-                        widthSetter.ᜀ(percent / 50f);
+                        widthSetter.SetWidthType(FtsWidth.Percentage);
+                        widthSetter.SetWidth(percent / 50f);
                     }
                     else if (widthType == WelriTec.BookmarkStart.b("", 4))
                     {
                         int width = Convert.ToInt32(Convert.ToDecimal(ParseLengthToTwips(reader.GetAttribute(WelriTec.BookmarkStart.b("", 4), attributeNames[WelriTec.BookmarkStart.b("", 4)]))));
-                        widthSetter.ᜀ((float)width);
-                        widthSetter.ᜀ(FtsWidth.Point);
+                        widthSetter.SetWidth((float)width);
+                        widthSetter.SetWidthType(FtsWidth.Point);
                     }
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
@@ -130,7 +130,7 @@ internal partial class DocxReader
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
-                    ReadCellShading(reader, rowFormat);
+                    ReadRowShading(reader, rowFormat);
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
@@ -174,8 +174,8 @@ internal partial class DocxReader
     {
         hasContent = true;
         string author = reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]);
-        DateTime date = sprẩ.koo(reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]));
-        RowFormat oldFormat = new RowFormat((IDocument)document);
+        DateTime date = XmlDateConverter.ToDateTime(reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]));
+        RowFormat oldFormat = new RowFormat(document);
         ((OwnerHolder)oldFormat).ᜀ(format.OwnerBase);
         ((WordAttrCollection)format).FormatRevision = new FormatRevision2(oldFormat, author, date);
         format.IsChangedFormat = true;
@@ -224,7 +224,7 @@ internal partial class DocxReader
         }
 
         int num = int.Parse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-        TableStyleOptions tableOptions = (TableStyleOptions)(num ^ 1536);
+        WelriTec.Documents.Convertors.TableStyleOptions tableOptions = (WelriTec.Documents.Convertors.TableStyleOptions)(num ^ 1536);
         if (hasContent)
         {
             (table.TableFormat.FormatRevision.ᜀ() as RowFormat).TableOption = tableOptions;

@@ -398,7 +398,7 @@ internal partial class PictureLayouter : LayoutBase
 			this.PageBounds.Bounds(new RectangleF(left, (float)(this.LayoutGeometry.hvo().Y - this.ejc().Primary().udg() + y), (float)width, (float)height));
 		}
 
-		this.PageBounds.IsSplit((this.eix as SectionLayouter).Options.ekj());
+		this.PageBounds.TabAlignment = (this.eix as SectionLayouter).Options.GetJustification();
 
 		// Only DocPicture items go on to get borders, a wrap region and queuing.
 		if (picture == null)

@@ -19,7 +19,7 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		else
 		{
-			double rightLimit = (eix as SectionLayouter).Options.ekk();
+			double rightLimit = (eix as SectionLayouter).Options.GetPosition();
 			RectangleF bounds = LayoutGeometry.hvp();
 			if (SizeComparer.peb(rightLimit, Math.Abs(bounds.Right)) > 0)
 			{

@@ -8,7 +8,7 @@ internal class SectionLayouter : ILayoutListener2
 
     private bool isHeaderFooter;
 
-    private TabStopLayout.TabStopEntry options;
+    private TabLayoutInfo.TabStop options;
 
     private float spacing;
 
@@ -96,13 +96,13 @@ internal class SectionLayouter : ILayoutListener2
         get { return isHeaderFooter; }
     }
 
-    internal TabStopLayout.TabStopEntry Options
+    internal TabLayoutInfo.TabStop Options
     {
         get
         {
             if (options == null)
             {
-                options = new TabStopLayout.TabStopEntry();
+                options = new TabLayoutInfo.TabStop();
             }
             return options;
         }

@@ -41,7 +41,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			this.WriteListPictureBullets();
 		}
-		context.__nc2356069e9d1e79ca9243781();
+		context.Close();
 		document.arp = false;
 	}
 
@@ -308,7 +308,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			this.nae((DocumentChunkReader)context, (WelriTec.Interface.IParagraph)this.naa());
 			this.nae((WelriTec.Interface.IParagraph)this.naa(), (DocumentChunkReader)context);
 		}
-		HeaderFooterPropagator.unz(context.__nf5ca38f748a1d6eaf726b8a4(), section as WelriTec.Section, true);
+		SectionCodec.SerializeSection(context.CurrentSectionFormat, section as WelriTec.Section, true);
 		this.mzj = null;
 	}
 
@@ -317,29 +317,29 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.WriteBuiltInProperties(context);
 		this.mzz.arx = context.__n4523540f1504cd17100c4835();
 		this.mzz.IsEncrypted = context.ptd();
-		if (context.pss() != null)
+		if (context.PrimaryStream != null)
 		{
-			this.mzz.MacrosData = context.pss().GetBuffer();
+			this.mzz.MacrosData = context.PrimaryStream.GetBuffer();
 		}
-		if (context.pst() != null)
+		if (context.Signatures != null)
 		{
-			this.mzz.DigitalSignatures = context.pst();
+			this.mzz.DigitalSignatures = context.Signatures;
 		}
-		if (context.psw() != null)
+		if (context.PropertyBlob != null)
 		{
-			this.mzz.Variables.bkm(context.psw());
+			this.mzz.Variables.bkm(context.PropertyBlob);
 		}
-		if (context.psu() != null)
+		if (context.SummaryData != null)
 		{
-			this.mzz.MacroCommands = context.psu();
+			this.mzz.MacroCommands = context.SummaryData;
 		}
-		if (context.pte() != null)
+		if (context.CharacterFormatData != null)
 		{
-			this.mzz.AssociatedStrings = context.pte();
+			this.mzz.AssociatedStrings = context.CharacterFormatData;
 		}
-		if (context.psx() != null)
+		if (context.SecondaryStream != null)
 		{
-			this.mzz.ObjectPool = context.psx().GetBuffer();
+			this.mzz.ObjectPool = context.SecondaryStream.GetBuffer();
 		}
 		if (context.psy() != null)
 		{

@@ -120,16 +120,16 @@ internal abstract class DocumentVisitor
 	protected virtual void VisitDocument(DocumentChunk chunk)
 	{
 		BeginDocument(chunk);
-		VisitSubdocument(chunk, WordSubdocument.Footnote);
-		VisitSubdocument(chunk, WordSubdocument.Annotation);
-		VisitSubdocument(chunk, WordSubdocument.Endnote);
+		VisitSubdocument((ChunkReaderBase)chunk, WordSubdocument.Footnote);
+		VisitSubdocument((ChunkReaderBase)chunk, WordSubdocument.Annotation);
+		VisitSubdocument((ChunkReaderBase)chunk, WordSubdocument.Endnote);
 		VisitChunkContent(chunk);
 		(chunk as DocumentWriter).RestorePosition();
 		chunkOffset = chunk.GetCurrentOffset();
 		while (chunk.ReadChunkType() != WordChunkType.DocumentEnd)
 		{
-			BeginChunk(chunk);
-			ProcessChunkType(chunk);
+			BeginChunk((ChunkReaderBase)chunk);
+			ProcessChunkType((ChunkReaderBase)chunk);
 		}
 		VisitDocumentEnd(chunk);
 	}
@@ -155,7 +155,7 @@ internal abstract class DocumentVisitor
 			VisitFootnote(obj);
 			break;
 		default:
-			ProcessChunk(obj);
+			ProcessChunk((ChunkReaderBase)obj);
 			return;
 		}
 		chunkOffset = obj.GetCurrentOffset();

@@ -1430,10 +1430,10 @@ internal partial class WordBinaryDocument
         if (shapeTable != null)
         {
             if (shapeTable.MainTextRecords != null)
-                normalAppender.GroupContainer.UpdateChildren();
+                normalAppender.GroupContainer.GetChildren();
 
             if (shapeTable.HeaderTextRecords != null)
-                headerAppender.GroupContainer.UpdateChildren();
+                headerAppender.GroupContainer.GetChildren();
 
             int tableIndex = pieceTable.EntryCount();
             int offset = doc.HeaderTextLength() + 2;

@@ -9,7 +9,7 @@ using WelriTec.Core.Biff_Records;
 /// 2.4.158 Std
 /// </summary>
 [CLSCompliant(false)]
-internal class WordStyleRecord : BinaryIoHelper
+internal partial class WordStyleRecord : BinaryIoHelper
 {
 
     #region members
@@ -371,7 +371,7 @@ internal class WordStyleRecord : BinaryIoHelper
         m_Name = null;
     }
 
-    internal override int WriteTo3(Stream stream)
+    internal override int WriteTo(Stream stream)
     {
         long streamPos = stream.Position;
 

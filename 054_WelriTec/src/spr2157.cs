@@ -422,7 +422,7 @@ internal class ListLevel2 : BinaryIoHelper
 		BinaryIoHelper.WriteInt32(stream, LeftIndent);
 		BinaryIoHelper.WriteInt32(stream, FirstLineIndent);
 
-		stream.WriteByte((byte)(CharacterProps.eel().ComputeSize));
+		stream.WriteByte((byte)(CharacterProps.eel().ComputeSize()));
 		stream.WriteByte((byte)(ParagraphProps.Sprms.ComputeSize()));
 
 		BinaryIoHelper.WriteUInt16(stream, (ushort)TabPosition);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 
-    internal class sprᷢ
+    internal class spr5270
     {
         private Dictionary<int, string> lfoStyleNames;
 
@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
         private readonly WelriTec.Collections.ListStyleCollection listStyles;
 
-        private readonly sprᲩ listOverrideCollection;
+        private readonly WelriTec.Collections.ListOverrideCollection listOverrideCollection;
 
         private readonly sprᢨ paragraphConverter;
 
@@ -28,7 +28,7 @@ using System.Collections.Generic;
 
         private int firstReadListIndex = 2;
 
-        internal sprᷢ(abu A_0, sprᰨ A_1, WelriTec.Collections.ListStyleCollection A_2, sprᲩ A_3){
+        internal spr5270(ConversionContext A_0, StringTable A_1, WelriTec.Collections.ListStyleCollection A_2, WelriTec.Collections.ListOverrideCollection A_3){
             listStyles = A_2;
             firstReadListIndex = listStyles.Count;
 
@@ -39,7 +39,7 @@ using System.Collections.Generic;
             characterConverter = new hz(A_0, A_1);
         }
 
-        internal void ᜀ(sprᷧ A_0, System.IO.BinaryReader A_1, Dictionary<string, int> A_2, Dictionary<int, string> A_3)
+        internal void adqk(sprᷧ A_0, System.IO.BinaryReader A_1, Dictionary<string, int> A_2, Dictionary<int, string> A_3)
         {
             styleIndexes = A_2;
             lfoStyleNames = A_3;
@@ -580,7 +580,7 @@ using System.Collections.Generic;
                 string str = num1.ToString();
                 if (listOverride.ᜃ() > 0)
                 {
-                    listOverrideCollection.ᜀ(listOverride);
+                    listOverrideCollection.Add(listOverride);
                     lfoStyleNames.Add(i + 1, listOverride.Name);
                     listStyles.ListStyleNames.Add(str, listStyles[listDefIndexes[listOverride.ᜇ().ToString()] + 1].Name);
                     listOverride.ᜁ(listStyles.ListStyleNames.Count);

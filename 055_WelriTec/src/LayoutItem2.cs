@@ -142,6 +142,7 @@ internal abstract class LayoutItem2
 		Placer.SetBounds(bounds);
 	}
 
+#if WELRITEC_LAYOUTITEM_FACTORY // called by nothing; they make the LayoutItem rendering's layouters (ParagraphLayoutElement, ItemLayoutElement, ContentLayout), out or declared nowhere (WT95 S24)
 	public static LayoutItem2 Create(LayoutContext element, ElementHost host, float width)
 	{
 		ParagraphElement paragraphElement = element as ParagraphElement;
@@ -212,6 +213,7 @@ internal abstract class LayoutItem2
 		}
 		throw new ArgumentException("Invalid FloatingItem Type!" + element.GetType());
 	}
+#endif
 
 	internal RectangleF CalculateBounds(DocumentObject documentObject, RectangleF floatingItemBounds)
 	{

@@ -56,7 +56,7 @@ internal class RowProperties
 
 	internal readonly Border VerticalBorder;
 
-	internal readonly sprᷢ Shading;
+	internal readonly ColorBorder Shading;
 
 	internal readonly string PaddingTop;
 
@@ -240,7 +240,7 @@ internal class RowProperties
 				TablePropertyCount++;
 				break;
 			case 4330:
-				Shading = (sprᷢ)value;
+				Shading = (ColorBorder)value;
 				TablePropertyCount++;
 				break;
 			case 4340:

@@ -93,7 +93,7 @@ internal class ChunkWriterBase : SubdocumentWriter2
 	protected override void InitializeLayout()
 	{
 		base.InitializeLayout();
-		int sectionCount = Model.Sections.Count;
+		int sectionCount = Model.Navigator.Sections.Count;
 		Model.Styles.SectionBreakOffsets = new int[7 + sectionCount * 6 + 1];
 		ResetHeaderPositions();
 		currentHeaderKind = HeaderType.EvenHeader;
@@ -122,14 +122,14 @@ internal class CommentContext : SubdocumentWriter2
 
 	public override void Flush()
 	{
-		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength());
-		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength() + 3);
+		Model.Styles.Comments.PositionList.Add(Model.Model.AnnotationTextLength());
+		Model.Styles.Comments.PositionList.Add(Model.Model.AnnotationTextLength() + 3);
 		WriteChar('\r');
 	}
 
 	public override void ResetPosition()
 	{
-		Model.Styles.AnnotationTextPositions.Add(Model.Model.AnnotationTextLength());
+		Model.Styles.Comments.PositionList.Add(Model.Model.AnnotationTextLength());
 		WriteChunk(WordChunkType.Annotation);
 	}
 
@@ -207,23 +207,23 @@ internal class TextBoxWriter : SubdocumentWriter2
 
 	protected virtual void WriteTextBoxRecord(bool isLast, int index)
 	{
-		NumberingInfo info = new NumberingInfo();
-		ListLevelInfo level = new ListLevelInfo();
+		CharacterPropertyList info = new CharacterPropertyList();
+		TileRecord level = new TileRecord();
 		info.SetFlags(1);
 		if (isLast)
 		{
-			level.SetIndex((short)(-1));
-			level.SetFlags((byte)0);
+			level.PosX = (short)(-1);
+			level.Flags = (byte)0;
 			info.SetTextBoxIndex(0);
 		}
 		else
 		{
-			level.SetIndex((short)textBoxIndex);
-			level.SetFlags((byte)16);
+			level.PosX = (short)textBoxIndex;
+			level.Flags = (byte)16;
 			info.SetTextBoxIndex(index);
 			info.SetFlags(uint.MaxValue);
 		}
-		Model.Styles.TextBoxes.Add(WordSubdocument.Main, info, level, lastPosition);
+		Model.Styles.ShapeTable.AddParagraphAndCharacterRecords(WordSubdocument.Main, info, level, lastPosition);
 		lastPosition = Model.Model.TextBoxTextLength();
 		textBoxIndex++;
 	}
@@ -252,22 +252,22 @@ internal class PictureAwareWriter : TextBoxWriter
 
 	protected override void WriteTextBoxRecord(bool isLast, int index)
 	{
-		NumberingInfo info = new NumberingInfo();
-		ListLevelInfo level = new ListLevelInfo();
+		CharacterPropertyList info = new CharacterPropertyList();
+		TileRecord level = new TileRecord();
 		info.SetFlags(1);
 		if (isLast)
 		{
-			level.SetIndex((short)(-1));
-			level.SetFlags((byte)0);
+			level.PosX = (short)(-1);
+			level.Flags = (byte)0;
 		}
 		else
 		{
-			level.SetIndex((short)textBoxIndex);
-			level.SetFlags((byte)16);
+			level.PosX = (short)textBoxIndex;
+			level.Flags = (byte)16;
 			info.SetTextBoxIndex(index);
 			info.SetFlags(uint.MaxValue);
 		}
-		Model.Styles.TextBoxes.Add(WordSubdocument.HeaderFooter, info, level, lastPosition);
+		Model.Styles.ShapeTable.AddParagraphAndCharacterRecords(WordSubdocument.HeaderFooter, info, level, lastPosition);
 		lastPosition = Model.Model.HeaderTextBoxLength;
 		textBoxIndex++;
 	}

@@ -5,7 +5,7 @@ using System.IO;
 using WelriTec;
 using WelriTec.Core.Escher;
 
-internal class EscherContainerBase : OfficeArtRecord
+internal partial class EscherContainerBase : OfficeArtRecord
 {
 	private ArrayList children = new ArrayList();
 

@@ -189,6 +189,7 @@ internal abstract partial class LayoutBase
 	}
 }
 
+#if WELRITEC_LAYOUTNODE_ENGINE // BodyLayouter and FloatingLayoutChecker are out: the LayoutNode rendering of ColumnBalancer and PictureLayouter (WT95 S24)
 internal partial class BodyLayouter
 {
 	/// <summary>
@@ -267,6 +268,7 @@ internal partial class FloatingLayoutChecker
 		set { jer = value; }
 	}
 }
+#endif
 
 internal partial class LayoutNode
 {

@@ -21,6 +21,8 @@ namespace WelriTec.Formatting
 		internal const int HorizontalAlignmentKey = 4010;
 		internal const int IsBreakAcrossPagesKey = 4360;
 		internal const int BackColorKey = 108;
+		// The row shading's texture beside its back color (the RTF and docx row readers copy it under HasValue(110)) (WT98 S24).
+		internal const int TextureStyleKey = 110;
 
 		internal const int PositioningKey = 120;
 		// Keys as the row-property readers and writers use them (RowSprmWriter, RowFormatInfo).
@@ -143,6 +145,12 @@ namespace WelriTec.Formatting
 		{
 			get { return (Color)this[BackColorKey]; }
 			set { this[BackColorKey] = value; }
+		}
+
+		public TextureStyle TextureStyle
+		{
+			get { return (TextureStyle)this[TextureStyleKey]; }
+			set { this[TextureStyleKey] = value; }
 		}
 
 		// The method forms the table style readers and the built-in table styles use on a style's table format.
@@ -368,6 +376,8 @@ namespace WelriTec.Formatting
 					return RowAlignment.Left;
 				case BackColorKey:
 					return Color.Empty;
+				case TextureStyleKey:
+					return TextureStyle.TextureNone;
 				case TableOptionKey:
 					return WelriTec.Documents.Convertors.TableStyleOptions.Default;
 			}

@@ -10,6 +10,8 @@ namespace WelriTec
 	{
 		private CellFormat m_cellFormat;
 
+		private CharacterFormat m_charFormat;
+
 		public TableCell(Document doc)
 			: base(doc)
 		{
@@ -102,6 +104,22 @@ namespace WelriTec
 			return OwnerRow != null ? OwnerRow.Cells.IndexOf(this) : -1;
 		}
 
+		/// <summary>
+		/// The character format of the cell mark (the end-of-cell character).
+		/// </summary>
+		public CharacterFormat CharacterFormat
+		{
+			get
+			{
+				if (m_charFormat == null)
+				{
+					m_charFormat = new CharacterFormat(Document);
+					m_charFormat.SetOwner(this);
+				}
+				return m_charFormat;
+			}
+		}
+
 		protected override object CloneImpl()
 		{
 			TableCell clone = (TableCell)base.CloneImpl();
@@ -109,6 +127,11 @@ namespace WelriTec
 			if (m_cellFormat != null)
 			{
 				m_cellFormat.CopyPropertiesTo(clone.CellFormat);
+			}
+			clone.m_charFormat = null;
+			if (m_charFormat != null)
+			{
+				m_charFormat.CopyPropertiesTo(clone.CharacterFormat);
 			}
 			return clone;
 		}

@@ -11,6 +11,8 @@ namespace WelriTec
 	{
 		private RowFormat m_rowFormat;
 
+		private CharacterFormat m_charFormat;
+
 		private float m_height;
 
 		private TableRowHeightType m_heightType = TableRowHeightType.AtLeast;
@@ -113,6 +115,22 @@ namespace WelriTec
 			LayoutInfo = info;
 		}
 
+		/// <summary>
+		/// The character format of the row mark (the end-of-row character).
+		/// </summary>
+		public CharacterFormat CharacterFormat
+		{
+			get
+			{
+				if (m_charFormat == null)
+				{
+					m_charFormat = new CharacterFormat(Document);
+					m_charFormat.SetOwner(this);
+				}
+				return m_charFormat;
+			}
+		}
+
 		protected override object CloneImpl()
 		{
 			TableRow clone = (TableRow)base.CloneImpl();
@@ -121,7 +139,25 @@ namespace WelriTec
 			{
 				m_rowFormat.CopyPropertiesTo(clone.RowFormat);
 			}
+			clone.m_charFormat = null;
+			if (m_charFormat != null)
+			{
+				m_charFormat.CopyPropertiesTo(clone.CharacterFormat);
+			}
 			return clone;
+		}
+
+		/// <summary>
+		/// The row is marked inserted / deleted (tracked changes); the readers keep the mark on the row format.
+		/// </summary>
+		internal bool IsInsertRevision
+		{
+			get { return RowFormat.IsInsertRevision; }
+		}
+
+		internal bool IsDeleteRevision
+		{
+			get { return RowFormat.IsDeleteRevision; }
 		}
 
 		/// <summary>

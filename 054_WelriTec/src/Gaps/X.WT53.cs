@@ -3,7 +3,7 @@ using System;
 using System.IO;
 
 [CLSCompliant(false)]
-internal class CharacterPropertyList : BinaryIoHelper
+internal partial class CharacterPropertyList : BinaryIoHelper
 {
 	// Record size in bytes: reusable01 (4), reusable02 (4), fReusable (2), reserved (4), lid (4), txidUndo (4).
 	internal const int pvj = 22;

@@ -6,7 +6,7 @@ using System.IO;
 /// bytes and written back as read: facing pages, revision marking, the default tab stop, the saved view and zoom
 /// (DopBase) and the document protection (DopBase lock flags; from Dop2003 on, fEnforceDocProt and iDocProtCur).
 /// </summary>
-internal class ContextSource
+internal partial class ContextSource
 {
 	// [MS-DOC]: DopBase is 84 bytes; Dop2003 starts at byte 594 and a record that has it is at least 616 bytes long.
 	private const int DopBaseSize = 84;
