@@ -672,10 +672,10 @@ internal partial class ModelSerializer {
             target[offset + 4] = 0x10;
             offset = offset + 8;
 
-            Array.Copy(BitConverter.GetBytes(anchor.aasp), 0, target, offset, 4);
+            Array.Copy(BitConverter.GetBytes(anchor.Left), 0, target, offset, 4);
             Array.Copy(BitConverter.GetBytes(anchor.Right), 0, target, offset + 4, 4);
-            Array.Copy(BitConverter.GetBytes(anchor.Top + anchor.aasp), 0, target, offset + 8, 4);
-            Array.Copy(BitConverter.GetBytes(anchor.aass + anchor.Right), 0, target, offset + 12, 4);
+            Array.Copy(BitConverter.GetBytes(anchor.Top + anchor.Left), 0, target, offset + 8, 4);
+            Array.Copy(BitConverter.GetBytes(anchor.Bottom + anchor.Right), 0, target, offset + 12, 4);
 
             offset = offset + 16;
         }

@@ -450,8 +450,8 @@ internal class RecordReader
             double scaleY = 1d;
             if (!group.IsNestedShape() && group.GetWidthPixels() != 0 && group.GetHeightPixels() != 0)
             {
-                int right = group.GroupStyle().aasq + group.GroupStyle().aasp;
-                int bottom = group.GroupStyle().aass + group.GroupStyle().aasr;
+                int right = group.GroupStyle().Top + group.GroupStyle().Left;
+                int bottom = group.GroupStyle().Bottom + group.GroupStyle().Right;
                 for (int childIndex = 0; childIndex < children.Count; childIndex++)
                 {
                     DrawingObject child = (DrawingObject)children[childIndex];
@@ -466,29 +466,29 @@ internal class RecordReader
                         bottom = childBottom;
                     }
                 }
-                resized = right > group.GroupStyle().aasq + group.GroupStyle().aasp + 10
-                    || bottom > group.GroupStyle().aass + group.GroupStyle().aasr + 10;
+                resized = right > group.GroupStyle().Top + group.GroupStyle().Left + 10
+                    || bottom > group.GroupStyle().Bottom + group.GroupStyle().Right + 10;
                 if (resized)
                 {
-                    double width = right - group.GroupStyle().aasp;
-                    scaleX = width / group.GroupStyle().aasq;
-                    double height = bottom - group.GroupStyle().aasr;
-                    scaleY = height / group.GroupStyle().aass;
-                    group.GroupStyle().aasq = right - group.GroupStyle().aasp;
-                    group.GroupStyle().aass = bottom - group.GroupStyle().aasr;
+                    double width = right - group.GroupStyle().Left;
+                    scaleX = width / group.GroupStyle().Top;
+                    double height = bottom - group.GroupStyle().Right;
+                    scaleY = height / group.GroupStyle().Bottom;
+                    group.GroupStyle().Top = right - group.GroupStyle().Left;
+                    group.GroupStyle().Bottom = bottom - group.GroupStyle().Right;
                 }
             }
             for (int childIndex = 0; childIndex < children.Count; childIndex++)
             {
                 DrawingObject child = (DrawingObject)children[childIndex];
-                child.get_Context().aubk().Index((int)((double)(child.get_Context().aubk().Index() - group.GroupStyle().aasp) / (double)group.GroupStyle().aasq * 4000d + 0.5));
+                child.get_Context().aubk().Index((int)((double)(child.get_Context().aubk().Index() - group.GroupStyle().Left) / (double)group.GroupStyle().Top * 4000d + 0.5));
                 if (child.get_Context().aubk().Index() < 0)
                 {
                     child.get_Context().aubk().Index(0);
                 }
-                child.get_Context().aubk().Level((int)((double)(child.get_Context().aubk().Level() - group.GroupStyle().aasr) / (double)group.GroupStyle().aass * 4000d + 0.5));
-                child.get_Context().aubk().Span((int)((double)child.get_Context().aubk().Span() / (double)group.GroupStyle().aasq * 4000d + 0.5));
-                child.get_Context().aubk().Count((int)((double)child.get_Context().aubk().Count() / (double)group.GroupStyle().aass * 4000d + 0.5));
+                child.get_Context().aubk().Level((int)((double)(child.get_Context().aubk().Level() - group.GroupStyle().Right) / (double)group.GroupStyle().Bottom * 4000d + 0.5));
+                child.get_Context().aubk().Span((int)((double)child.get_Context().aubk().Span() / (double)group.GroupStyle().Top * 4000d + 0.5));
+                child.get_Context().aubk().Count((int)((double)child.get_Context().aubk().Count() / (double)group.GroupStyle().Bottom * 4000d + 0.5));
             }
             if (resized && !group.IsNestedShape())
             {
@@ -1158,10 +1158,10 @@ internal class RecordReader
                     position += 8;
                     size = 16;
                     group = (ShapeGroup2)groupStack[groupStack.Count - 1];
-                    group.GroupStyle().aasp = BitConverter.ToInt32(data, position);
-                    group.GroupStyle().aasr = BitConverter.ToInt32(data, position + 4);
-                    group.GroupStyle().aasq = BitConverter.ToInt32(data, position + 8) - group.GroupStyle().aasp;
-                    group.GroupStyle().aass = BitConverter.ToInt32(data, position + 12) - group.GroupStyle().aasr;
+                    group.GroupStyle().Left = BitConverter.ToInt32(data, position);
+                    group.GroupStyle().Right = BitConverter.ToInt32(data, position + 4);
+                    group.GroupStyle().Top = BitConverter.ToInt32(data, position + 8) - group.GroupStyle().Left;
+                    group.GroupStyle().Bottom = BitConverter.ToInt32(data, position + 12) - group.GroupStyle().Right;
                     position += 16;
                     break;
                 case 61450:
