@@ -165,7 +165,7 @@ return;
 }
 
 WelriTec.FootEndnoteOptions a = null;
-WelriTec.Section b = (CurrentPage.lho().iuu(0).iua() as WelriTec.Body).Owner.aow();
+WelriTec.Section b = (CurrentPage.lho().ItemAt(0).Owner() as WelriTec.Body).Owner.aow();
 a = b.FootnoteOptions;
 a.ApplyBase(b.Document.FootnoteOptions);
 if(a.Position == WelriTec.FootnotePosition.PrintAtBottomOfPage)
@@ -173,14 +173,14 @@ if(a.Position == WelriTec.FootnotePosition.PrintAtBottomOfPage)
 return;
 }
 
-float c = CurrentPage.lhn().iuu(2).itw().Bottom;
-float d = CurrentPage.lho().iuu(0).itw().Top - 12;
+float c = CurrentPage.lhn().ItemAt(2).Bounds().Bottom;
+float d = CurrentPage.lho().ItemAt(0).Bounds().Top - 12;
 float e = d - c;
 if(e != 0)
 {
-foreach(LayoutNode kv in CurrentPage.lho())
+foreach(LayoutBlock kv in CurrentPage.lho())
 {
-kv.ShiftLayout(0, -e, true);
+kv.Move(0, -e, true);
 }
 }
 
@@ -189,11 +189,11 @@ if(CurrentPage.lhp().Count <= 0)
 return;
 }
 
-float nl = CurrentPage.lho().iuq().itw().Bottom;
-float s = nl - CurrentPage.lho().iuu(0).itw().Top + 12;
-foreach(LayoutNode kv in CurrentPage.lhp())
+float nl = CurrentPage.lho().GetLast().Bounds().Bottom;
+float s = nl - CurrentPage.lho().ItemAt(0).Bounds().Top + 12;
+foreach(LayoutBlock kv in CurrentPage.lhp())
 {
-kv.ShiftLayout(0, s, true);
+kv.Move(0, s, true);
 }
 }
 
@@ -235,7 +235,7 @@ AddColumnLines(b, true);
 else
 {
 int c = GetActiveItem().lhn().Count;
-RectangleF nl = GetActiveItem().lhn().iuu(c - 1).itw();
+RectangleF nl = GetActiveItem().lhn().ItemAt(c - 1).Bounds();
 contentWidth = nl.Bottom - BottomMargin;
 PendingSpacing = contentWidth;
 }
@@ -346,7 +346,7 @@ return;
 float c = 0;
 for(int d = a;d > 1;d--)
 {
-object e = GetActiveItem().lhn().iuu(d - 1).iua();
+object e = GetActiveItem().lhn().ItemAt(d - 1).Owner();
 if(e is ParagraphHolder)
 {
 if((e as ParagraphHolder).cqp() is ParagraphHolder)
@@ -363,16 +363,16 @@ e = (e as ParagraphHolder).cqp();
 }
 else if(e is Document)
 {
-if(GetActiveItem().lhn().iuu(d - 1).iub().Count > 0 && GetActiveItem().lhn().iuu(d - 1).iub().iuu(0).iua() is WelriTec.Section)
+if(GetActiveItem().lhn().ItemAt(d - 1).Children().Count > 0 && GetActiveItem().lhn().ItemAt(d - 1).Children().ItemAt(0).Owner() is WelriTec.Section)
 {
-e = GetActiveItem().lhn().iuu(d - 1).iub().iuu(0).iua();
+e = GetActiveItem().lhn().ItemAt(d - 1).Children().ItemAt(0).Owner();
 }
 }
 if(!(e is WelriTec.Section) || e as WelriTec.Section != A_0)
 {
 break;
 }
-c = Math.Max(c, GetActiveItem().lhn().iuu(d - 1).itw().Bottom);
+c = Math.Max(c, GetActiveItem().lhn().ItemAt(d - 1).Bounds().Bottom);
 b = b + 1;
 }
 
@@ -392,7 +392,7 @@ if(b <= 0)
 return;
 }
 
-RectangleF p = GetActiveItem().lhn().iuu(GetActiveItem().lhn().Count - b).itw();
+RectangleF p = GetActiveItem().lhn().ItemAt(GetActiveItem().lhn().Count - b).Bounds();
 float s;
 if(p.Bottom == c)
 {
@@ -402,7 +402,7 @@ else
 {
 s = c - p.Top;
 }
-LayoutNodeCollection ly = GetActiveItem().lhn().iuu(GetActiveItem().lhn().Count - 1).iub();
+ChildItemList ly = GetActiveItem().lhn().ItemAt(GetActiveItem().lhn().Count - 1).Children();
 for(int by = 0;by < A_0.Columns.Count;by++)
 {
 if(by >= b || by + 1 >= A_0.Columns.Count)
@@ -411,10 +411,10 @@ continue;
 }
 float space = A_0.Columns[by].Space;
 float width = A_0.Columns[by].Width;
-LayoutNode line = new LayoutNode((IHasIdentity)A_0);
-line.isl(new RectangleF(p.X + width + space / 2, p.Y, 1, s));
+LayoutBlock line = new LayoutBlock((IHasIdentity)A_0);
+line.Bounds(new RectangleF(p.X + width + space / 2, p.Y, 1, s));
 line.isj(BookmarkStart.b("", 14));
-ly.ius(line);
+ly.AddNode(line);
 p = new RectangleF(p.X + width + space, p.Y, 1, s);
 }
 }

@@ -20,10 +20,10 @@ internal partial class DocumentPaginator : IDisposable
         }
 
         int count = GetActiveItem().GetNodes().Count;
-        LayoutNode last = GetActiveItem().GetNodes().GetNode(count - 1);
+        LayoutBlock last = GetActiveItem().GetNodes().ItemAt(count - 1);
         while (last.GetChildren().Count != 0)
         {
-            last = last.GetChildren().GetNode(last.GetChildren().Count - 1);
+            last = last.GetChildren().ItemAt(last.GetChildren().Count - 1);
         }
 
         if (last.GetElement() is Break)
@@ -41,12 +41,12 @@ internal partial class DocumentPaginator : IDisposable
             }
 
             float breakHeight = last.GetBounds().Height;
-            LayoutNode node = GetActiveItem().GetNodes().GetNode(count - 1);
+            LayoutBlock node = GetActiveItem().GetNodes().ItemAt(count - 1);
             while (node.GetChildren().Count != 0)
             {
                 RectangleF bounds = node.GetBounds();
                 node.SetBounds(new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height - breakHeight)));
-                node = node.GetChildren().GetNode(node.GetChildren().Count - 1);
+                node = node.GetChildren().ItemAt(node.GetChildren().Count - 1);
             }
             return;
         }
@@ -149,11 +149,11 @@ internal partial class DocumentPaginator : IDisposable
     /// <summary>
     /// Collect the floating pictures and text boxes of a layout node and move them by the given offset.
     /// </summary>
-    internal void CollectFloatingObjects(LayoutNode node, float boxTop, ref List<DocumentObject> dwds)
+    internal void CollectFloatingObjects(LayoutBlock node, float boxTop, ref List<DocumentObject> dwds)
     {
         for (int i = 0; i < node.GetChildren().Count; i++)
         {
-            LayoutNode child = node.GetChildren().GetNode(i);
+            LayoutBlock child = node.GetChildren().ItemAt(i);
             IHasIdentity docObj = child.GetElement();
 
             if (docObj is Table)
@@ -198,7 +198,7 @@ internal partial class DocumentPaginator : IDisposable
     #endregion
 
     #region Relocation headers and footers
-    internal void ShiftFloatingObjects(LayoutNode node, float boxTop)
+    internal void ShiftFloatingObjects(LayoutBlock node, float boxTop)
     {
         RectangleF bounds = node.GetBounds();
         node.SetBounds(new RectangleF(bounds.X, bounds.Y + boxTop, bounds.Size.Width, bounds.Size.Height));
@@ -206,7 +206,7 @@ internal partial class DocumentPaginator : IDisposable
         {
             return;
         }
-        foreach (LayoutNode child in node.GetChildren())
+        foreach (LayoutBlock child in node.GetChildren())
         {
             ShiftFloatingObjects(child, boxTop);
         }
@@ -241,12 +241,12 @@ internal partial class DocumentPaginator : IDisposable
             return;
         }
 
-        RectangleF rectHead = GetActiveItem().GetNodes().GetNode(0).GetBounds();
+        RectangleF rectHead = GetActiveItem().GetNodes().ItemAt(0).GetBounds();
         headerHeight = rectHead.Bottom;
 
-        RectangleF rectFoot = GetActiveItem().GetNodes().GetNode(1).GetBounds();
+        RectangleF rectFoot = GetActiveItem().GetNodes().ItemAt(1).GetBounds();
         float temp = rectFoot.Top;
-        RectangleF rectHF = GetActiveItem().GetNodes().GetNode(2).GetBounds();
+        RectangleF rectHF = GetActiveItem().GetNodes().ItemAt(2).GetBounds();
         footerHeight = rectHF.Height;
 
         float disY = temp - headerHeight;
@@ -262,7 +262,7 @@ internal partial class DocumentPaginator : IDisposable
                 dy = (disY - footerHeight) / 2.0f;
                 for (int i = 2; i < pagesCount; i++)
                 {
-                    GetActiveItem().GetNodes().GetNode(i).ShiftLayout(0d, dy, true);
+                    GetActiveItem().GetNodes().ItemAt(i).Move(0d, dy, true);
                 }
                 break;
             case PageAlignment.Justified:
@@ -271,7 +271,7 @@ internal partial class DocumentPaginator : IDisposable
                 dy = disY - footerHeight;
                 for (int i = 2; i < pagesCount; i++)
                 {
-                    GetActiveItem().GetNodes().GetNode(i).ShiftLayout(0d, dy, true);
+                    GetActiveItem().GetNodes().ItemAt(i).Move(0d, dy, true);
                 }
                 break;
             default:

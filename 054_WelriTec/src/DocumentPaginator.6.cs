@@ -173,7 +173,7 @@ internal partial class DocumentPaginator : IDisposable
 	/// <summary>
 	/// Updates page related fields while laying out an element.
 	/// </summary>
-	private void UpdateField(object sender, LayoutNode node)
+	private void UpdateField(object sender, LayoutBlock node)
 	{
 		IField field;
 		if (node.GetElement() is IField)

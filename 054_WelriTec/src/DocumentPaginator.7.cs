@@ -46,7 +46,7 @@ internal partial class DocumentPaginator : System.IDisposable {
     /// Only a new, non-null section can close the column record; returns true when any earlier
     /// column ended on a break.
     /// </summary>
-    private bool AddColumnRecord(WelriTec.Interface.ISection section, LayoutNode node, bool isNewSection)
+    private bool AddColumnRecord(WelriTec.Interface.ISection section, LayoutBlock node, bool isNewSection)
     {
         if (section == null || !isNewSection) {
             return false;
@@ -82,7 +82,7 @@ internal partial class DocumentPaginator : System.IDisposable {
     /// is pending and the column set is not yet complete; otherwise the result is hasBreak if
     /// keepResult, else false.
     /// </summary>
-    private bool HandleBreakElement(LayoutNode node, bool hasBreak, bool keepResult)
+    private bool HandleBreakElement(LayoutBlock node, bool hasBreak, bool keepResult)
     {
         if (GetActiveItem().HeaderFooterNodes().Count < 2 || !hasBreak || isCompleted) {
             if (!keepResult) {
@@ -90,7 +90,7 @@ internal partial class DocumentPaginator : System.IDisposable {
             }
             return hasBreak;
         }
-        LayoutNode last = node;
+        LayoutBlock last = node;
         // Descends along the last child at each level to reach the deepest trailing element, which
         // decides whether the node ends in a break.
         while (last.Children().Count != 0) {
@@ -135,7 +135,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         }
     }
 
-    void IPageLayoutVisitor.Visit(LayoutNode node)
+    void IPageLayoutVisitor.Visit(LayoutBlock node)
     {
         // Adds the node's own height, then gathers its children's heights separately, so the visit
         // records both.
@@ -145,10 +145,10 @@ internal partial class DocumentPaginator : System.IDisposable {
         }
     }
 
-    private void CollectHeights(LayoutNode node)
+    private void CollectHeights(LayoutBlock node)
     {
         for (int i = 0; i < node.Children().Count; i++) {
-            LayoutNode child = node.Children().GetAt(i);
+            LayoutBlock child = node.Children().GetAt(i);
             object element = child.GetElement();
             // Only paragraphs and tables contribute; other elements are skipped.
             if (!(element is WelriTec.Documents.Paragraph) && !(element is WelriTec.Table)) {
@@ -212,7 +212,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         return !bodyRect.Equals(System.Drawing.RectangleF.Empty);
     }
 
-    internal void LayoutFooter(LayoutNode node)
+    internal void LayoutFooter(LayoutBlock node)
     {
         GetActiveItem().HeaderFooterNodes().AddNode(node);
         System.Drawing.RectangleF bounds = node.GetBounds();
@@ -224,7 +224,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         }
     }
 
-    private float SumBlockHeights(LayoutNode node)
+    private float SumBlockHeights(LayoutBlock node)
     {
         float total = 0f;
         if (node == null) {
@@ -237,7 +237,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         }
         // Stops at the first child touching or crossing the margin, so later children are excluded
         // even if they would fit.
-        foreach (LayoutNode child in node.Children()) {
+        foreach (LayoutBlock child in node.Children()) {
             bounds = child.GetBounds();
             pageBottom = GetActiveItem().GetPageSetup().PageSize.Height - GetActiveItem().GetPageSetup().Margins.Bottom;
             if (FloatComparer.Compare(bounds.Bottom, pageBottom, 0.005f) >= 0) {
@@ -257,14 +257,14 @@ internal partial class DocumentPaginator : System.IDisposable {
         return !bodyRect.Equals(System.Drawing.RectangleF.Empty);
     }
 
-    internal void LayoutHeader(LayoutNode node)
+    internal void LayoutHeader(LayoutBlock node)
     {
         ApplyWrappingRules(node);
         // Shifts the header up by its own height before page setup is applied; floating objects
         // then get the same shift so they stay aligned with it.
         float shift = -node.GetBounds().Height;
-        node.ShiftLayout(0d, shift, true);
-        node.UpdateFooterBounds(GetActiveItem().GetPageSetup());
+        node.Move(0d, shift, true);
+        node.ComputeFooterRegion(GetActiveItem().GetPageSetup());
         GetActiveItem().HeaderFooterNodes().AddNode(node);
         KeepObjectOnPage(node);
         OffsetFloatingObjects(shift);
@@ -280,7 +280,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         ApplyFloatingBounds(pictureBounds);
     }
 
-    private void PositionFloatingObjects(LayoutNode node, float top, float footerDistance, System.Collections.Generic.Dictionary<WelriTec.Fields.DocPicture, System.Drawing.RectangleF> pictureBounds)
+    private void PositionFloatingObjects(LayoutBlock node, float top, float footerDistance, System.Collections.Generic.Dictionary<WelriTec.Fields.DocPicture, System.Drawing.RectangleF> pictureBounds)
     {
         if (node == null) {
             return;
@@ -289,7 +289,7 @@ internal partial class DocumentPaginator : System.IDisposable {
             pictureBounds = new System.Collections.Generic.Dictionary<WelriTec.Fields.DocPicture, System.Drawing.RectangleF>();
         }
         for (int i = 0; i < node.Children().Count; i++) {
-            LayoutNode child = node.Children().GetAt(i);
+            LayoutBlock child = node.Children().GetAt(i);
             if (child == null) {
                 continue;
             }
@@ -322,7 +322,7 @@ internal partial class DocumentPaginator : System.IDisposable {
                     // Frames are moved with their contents via ShiftLayout rather than resized,
                     // and only when the clamp changes Y.
                     if (offset != 0f) {
-                        child.ShiftLayout(0d, offset, false);
+                        child.Move(0d, offset, false);
                     }
                 }
             }

@@ -70,12 +70,12 @@ internal partial class DocumentPaginator : System.IDisposable
 		A_0.ClipRegion = null;
 	}
 
-	private void KeepObjectOnPage(LayoutNode A_0)
+	private void KeepObjectOnPage(LayoutBlock A_0)
 	{
-		for (int _idx = 0; _idx < A_0.iub().Count; _idx++)
+		for (int _idx = 0; _idx < A_0.Children().Count; _idx++)
 		{
-			LayoutNode _child = A_0.iub().iuu(_idx);
-			DocPicture _pic = _child.iua() as DocPicture;
+			LayoutBlock _child = A_0.Children().ItemAt(_idx);
+			DocPicture _pic = _child.Owner() as DocPicture;
 			// Inline, behind-text and in-front pictures are not clamped, but their children are
 			// still checked.
 			if (_pic == null
@@ -87,33 +87,33 @@ internal partial class DocumentPaginator : System.IDisposable
 				continue;
 			}
 			float _imageheight = _pic.Height * _pic.HeightScale / 100f;
-			RectangleF _r = _child.itw();
+			RectangleF _r = _child.Bounds();
 			// A picture is 200 high at a HeightScale of 50, so it draws 100 high. If that runs
 			// past the page bottom, its top moves up so the bottom edge lines up with the page
 			// height.
 			if (_r.Y + _imageheight > GetActiveItem().lif().PageSize.Height)
 			{
-				_child.isl(new RectangleF(_child.itw().X, GetActiveItem().lif().PageSize.Height - _imageheight, _child.itw().Width, _child.itw().Height));
+				_child.Bounds(new RectangleF(_child.Bounds().X, GetActiveItem().lif().PageSize.Height - _imageheight, _child.Bounds().Width, _child.Bounds().Height));
 			}
-			else if (_child.itw().Y < 0f || _imageheight > GetActiveItem().lif().PageSize.Height)
+			else if (_child.Bounds().Y < 0f || _imageheight > GetActiveItem().lif().PageSize.Height)
 			{
-				_child.isl(new RectangleF(_child.itw().X, 0f, _child.itw().Width, _child.itw().Height));
+				_child.Bounds(new RectangleF(_child.Bounds().X, 0f, _child.Bounds().Width, _child.Bounds().Height));
 			}
 		}
 	}
 
-	internal void ApplyWrappingRules(LayoutNode A_0)
+	internal void ApplyWrappingRules(LayoutBlock A_0)
 	{
-		for (int idx = 0; idx < A_0.iub().Count; idx++)
+		for (int idx = 0; idx < A_0.Children().Count; idx++)
 		{
-			LayoutNode _child = A_0.iub().iuu(idx);
+			LayoutBlock _child = A_0.Children().ItemAt(idx);
 			if (_child == null)
 			{
 				continue;
 			}
-			if (_child.iua() is Table)
+			if (_child.Owner() is Table)
 			{
-				Table _tb = _child.iua() as Table;
+				Table _tb = _child.Owner() as Table;
 				if (_tb.TableFormat.WrapTextAround)
 				{
 					_tb.TableFormat.eot(false);
@@ -124,9 +124,9 @@ internal partial class DocumentPaginator : System.IDisposable
 					_tb.TableFormat.eot(false);
 				}
 			}
-			if (A_0.iua() is DocPicture)
+			if (A_0.Owner() is DocPicture)
 			{
-				DocPicture _pic = _child.iua() as DocPicture;
+				DocPicture _pic = _child.Owner() as DocPicture;
 				if (_pic.TextWrappingStyle != TextWrappingStyle.Inline)
 				{
 					_pic.TextWrappingStyle = TextWrappingStyle.Square;
@@ -187,7 +187,7 @@ internal partial class DocumentPaginator : System.IDisposable
 			return owner.GetFooterRects(out A_0, out A_1);
 		}
 
-		public void Process(LayoutNode A_0)
+		public void Process(LayoutBlock A_0)
 		{
 			if (false == useAlternate)
 			{
@@ -197,12 +197,12 @@ internal partial class DocumentPaginator : System.IDisposable
 			owner.LayoutHeader(A_0);
 		}
 
-		public bool TryHandle(ParagraphHolder A_0, LayoutState A_1, LayoutNode A_2, ref bool A_3)
+		public bool TryHandle(ParagraphHolder A_0, LayoutState A_1, LayoutBlock A_2, ref bool A_3)
 		{
 			return false;
 		}
 
-		public void Visit(LayoutNode A_0)
+		public void Visit(LayoutBlock A_0)
 		{
 		}
 	}

@@ -16,7 +16,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="footnote">Footnote.</param>
 	/// <param name="footnotePainter">Layout node of the footnote.</param>
 	/// <param name="formatString">Marker text.</param>
-	internal void DrawFootnote(Footnote footnote, LayoutNode footnotePainter, string formatString)
+	internal void DrawFootnote(Footnote footnote, LayoutBlock footnotePainter, string formatString)
 	{
 		TextRange footnoteMarkerTextRange = new TextRange(footnote.Document);
 		footnoteMarkerTextRange.CharacterFormat.ImportContainer(footnote.MarkerCharacterFormat);
@@ -76,7 +76,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="clientPos">Client position of text.</param>
 	/// <returns>Returns remaining text of text range.</returns>
-	private string WrapText(TextRange textRange, LayoutNode textPainter, ref RectangleF clientPos)
+	private string WrapText(TextRange textRange, LayoutBlock textPainter, ref RectangleF clientPos)
 	{
 		char[] array = textRange.Text.ToCharArray();
 		float width = 0;
@@ -122,7 +122,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textRange">Text range.</param>
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="newStr">A new string.</param>
-	private void DrawRun(TextRange textRange, LayoutNode textPainter, ref string newStr)
+	private void DrawRun(TextRange textRange, LayoutBlock textPainter, ref string newStr)
 	{
 		TabStopLayout tabStop = textRange.LayoutInfo as TabStopLayout;
 		newStr = string.Empty;
@@ -159,7 +159,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="format">String format.</param>
 	/// <param name="newStr">A new string.</param>
-	private void WrapRunText(TextRange textRange, LayoutNode textPainter, StringFormat format, ref string newStr)
+	private void WrapRunText(TextRange textRange, LayoutBlock textPainter, StringFormat format, ref string newStr)
 	{
 		newStr = string.Empty;
 		float symbolWidth;
@@ -185,7 +185,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="format">String format.</param>
 	/// <param name="newStr">A new string.</param>
-	private void WrapRunSpaces(TextRange textRange, LayoutNode textPainter, StringFormat format, ref string newStr)
+	private void WrapRunSpaces(TextRange textRange, LayoutBlock textPainter, StringFormat format, ref string newStr)
 	{
 		newStr = string.Empty;
 		float symbolWidth;
@@ -211,7 +211,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="format">String format.</param>
 	/// <param name="newStr">A new string.</param>
-	private void WrapRunBreaks(TextRange textRange, LayoutNode textPainter, StringFormat format, ref string newStr)
+	private void WrapRunBreaks(TextRange textRange, LayoutBlock textPainter, StringFormat format, ref string newStr)
 	{
 		newStr = string.Empty;
 		float symbolWidth;
@@ -237,7 +237,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// <param name="textPainter">Layout node.</param>
 	/// <param name="format">String format.</param>
 	/// <param name="newStr">A new string.</param>
-	private void WrapRunWords(TextRange textRange, LayoutNode textPainter, StringFormat format, ref string newStr)
+	private void WrapRunWords(TextRange textRange, LayoutBlock textPainter, StringFormat format, ref string newStr)
 	{
 		newStr = string.Empty;
 		RectangleF clientBounds = textPainter.GetClientBounds();
@@ -265,7 +265,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// </summary>
 	/// <param name="symbol">Symbol.</param>
 	/// <param name="layoutNode">Layout node.</param>
-	internal void DrawSymbol(Symbol symbol, LayoutNode layoutNode)
+	internal void DrawSymbol(Symbol symbol, LayoutBlock layoutNode)
 	{
 		string text = char.ConvertFromUtf32(symbol.CharacterCode);
 		CharacterFormat format = symbol.CharacterFormat;
@@ -313,7 +313,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// </summary>
 	/// <param name="hyperlink">Hyperlink.</param>
 	/// <param name="layoutNode">Layout node.</param>
-	internal void DrawHyperlink(Hyperlink hyperlink, LayoutNode layoutNode)
+	internal void DrawHyperlink(Hyperlink hyperlink, LayoutBlock layoutNode)
 	{
 		SelectedRange = null;
 
@@ -349,7 +349,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// </summary>
 	/// <param name="field">Field.</param>
 	/// <param name="textPainter">Layout node.</param>
-	internal void DrawField(Field field, LayoutNode textPainter)
+	internal void DrawField(Field field, LayoutBlock textPainter)
 	{
 		Paragraph owner;
 

@@ -15,7 +15,7 @@ using System.Drawing.Imaging;
 
 internal partial class FontResolver : DocumentPaginator, IDisposable
 {
-	internal void RenderMergeField(MergeField mergeField, LayoutNode node)
+	internal void RenderMergeField(MergeField mergeField, LayoutBlock node)
 	{
 		string text;
 
@@ -25,7 +25,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		else
 		{
-			if (mergeField.Value == string.Empty || node.iua() is FieldWrapper)
+			if (mergeField.Value == string.Empty || node.Owner() is FieldWrapper)
 			{
 				text = mergeField.Text;
 			}
@@ -41,7 +41,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		CharacterFormat characterFormat = mergeField.CharacterFormat;
 		ParagraphFormat paragraphFormat = mergeField.OwnerParagraph.Format;
 		SelectedRange = mergeField;
-		RectangleF bounds = node.itw();
+		RectangleF bounds = node.Bounds();
 		string itemsText = null;
 		int itemCount = mergeField.TextItems.Count;
 
@@ -77,7 +77,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			SelectedRange = mergeField.TextItems[i] as TextRange;
 			string itemText;
-			if (mergeField.Value == string.Empty || node.iua() is FieldWrapper)
+			if (mergeField.Value == string.Empty || node.Owner() is FieldWrapper)
 			{
 				itemText = SelectedRange.Text;
 			}
@@ -107,7 +107,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 				size = MeasureFormattedText(itemText, SelectedRange.CharacterFormat.Font, CreateStringFormat(SelectedRange.CharacterFormat));
 			}
 
-			DrawText(itemText, characterFormat, paragraphFormat, bounds, node.itw().Width, new RenderState
+			DrawText(itemText, characterFormat, paragraphFormat, bounds, node.Bounds().Width, new RenderState
 			{
 				erw = WelriTec.Rendering.DrawingTextDirection.Horizontal
 			});
@@ -116,7 +116,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 	}
 
-	internal void RenderShape(ShapeObject shape, LayoutNode node)
+	internal void RenderShape(ShapeObject shape, LayoutBlock node)
 	{
 		if (shape == null)
 		{
@@ -132,7 +132,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 	}
 
-	internal void RenderPicture2(DocPicture picture, LayoutNode node, bool flag)
+	internal void RenderPicture2(DocPicture picture, LayoutBlock node, bool flag)
 	{
 		if (picture != null)
 		{

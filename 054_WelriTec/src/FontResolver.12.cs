@@ -14,7 +14,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     /// </summary>
     /// <param name="shape">Shape object</param>
     /// <param name="node">Layout node of the shape</param>
-    internal void RenderShape2(ShapeObject shape, LayoutNode node)
+    internal void RenderShape2(ShapeObject shape, LayoutBlock node)
     {
         // A picture or group with no width or height has nothing to draw and is skipped, while an
         // empty plain shape still goes on.
@@ -96,7 +96,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     /// <param name="picture">Doc picture object</param>
     /// <param name="node">Layout node of the picture</param>
     /// <param name="applyEffects">Draw the picture with its effects applied</param>
-    internal void RenderPicture(DocPicture picture, LayoutNode node, bool applyEffects)
+    internal void RenderPicture(DocPicture picture, LayoutBlock node, bool applyEffects)
     {
         if (picture == null)
         {

@@ -12,7 +12,7 @@ using WelriTec.Interface;
 
 internal partial class FontResolver : DocumentPaginator, System.IDisposable
 {
-	internal void DrawDistributedText(string text, WelriTec.Formatting.CharacterFormat charFormat, WelriTec.Formatting.ParagraphFormat paraFormat, RectangleF textBounds, LayoutNode node, RenderState state)
+	internal void DrawDistributedText(string text, WelriTec.Formatting.CharacterFormat charFormat, WelriTec.Formatting.ParagraphFormat paraFormat, RectangleF textBounds, LayoutBlock node, RenderState state)
 	{
 		if (text == null)
 		{

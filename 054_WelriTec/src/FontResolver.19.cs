@@ -260,7 +260,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return GetOrCacheFont(font_name, font_name, size, style);
     }
 
-    internal void ApplyParagraphFormat(WelriTec.Documents.Paragraph A_0, LayoutNode A_1)
+    internal void ApplyParagraphFormat(WelriTec.Documents.Paragraph A_0, LayoutBlock A_1)
     {
         if (A_0 != null)
         {

@@ -7,9 +7,9 @@ using WelriTec.Fields;
 
 internal partial class FontResolver : DocumentPaginator, IDisposable
 {
-    internal void LayoutParagraph(Paragraph paragraph, LayoutNode node)
+    internal void LayoutParagraph(Paragraph paragraph, LayoutBlock node)
     {
-        RectangleF bounds = node.itw();
+        RectangleF bounds = node.Bounds();
         if (bounds.Height <= 0)
         {
             return;
@@ -30,36 +30,36 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (node.isg())
         {
-            int lineCount = node.iub().Count;
+            int lineCount = node.Children().Count;
             for (int lineIndex = 0; lineIndex < lineCount; lineIndex++)
             {
-                LayoutNode line = node.iub().iuu(lineIndex);
+                LayoutBlock line = node.Children().ItemAt(lineIndex);
                 if (line.isg())
                 {
-                    HorizontalAlignment alignment = (node.iua().Identity() as ParagraphLayoutInfo).pay();
-                    int itemCount = line.iub().Count;
+                    HorizontalAlignment alignment = (node.Owner().Identity() as ParagraphLayoutInfo).pay();
+                    int itemCount = line.Children().Count;
                     for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
                     {
-                        LayoutNode item = line.iub().iuu(itemIndex);
+                        LayoutBlock item = line.Children().ItemAt(itemIndex);
                         if (item.isg())
                         {
-                            if (item.iua() is Field)
+                            if (item.Owner() is Field)
                             {
-                                Field field = item.iua() as Field;
+                                Field field = item.Owner() as Field;
                                 SizeF size;
                                 SizeF size2;
-                                size = item.itw().Size;
+                                size = item.Bounds().Size;
                                 size2 = MeasureText(field, item.itu());
                                 float width = size.Width - size2.Width;
-                                item.isl(new System.Drawing.RectangleF(item.itw().Location, new System.Drawing.SizeF(item.itw().Width - width, item.itw().Height)));
+                                item.Bounds(new System.Drawing.RectangleF(item.Bounds().Location, new System.Drawing.SizeF(item.Bounds().Width - width, item.Bounds().Height)));
                                 switch (alignment)
                                 {
                                     case HorizontalAlignment.Left:
                                         {
                                             for (int i = itemIndex + 1; i < itemCount; i++)
                                             {
-                                                LayoutNode other = line.iub().iuu(i);
-                                                other.isl(new System.Drawing.RectangleF(new System.Drawing.PointF(other.itw().X - width, other.itw().Y), other.itw().Size));
+                                                LayoutBlock other = line.Children().ItemAt(i);
+                                                other.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(other.Bounds().X - width, other.Bounds().Y), other.Bounds().Size));
                                             }
                                         }
                                         break;
@@ -67,13 +67,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                         {
                                             for (int i = itemIndex + 1; i < itemCount; i++)
                                             {
-                                                LayoutNode other = line.iub().iuu(i);
-                                                other.isl(new System.Drawing.RectangleF(new System.Drawing.PointF(other.itw().X - width, other.itw().Y), other.itw().Size));
+                                                LayoutBlock other = line.Children().ItemAt(i);
+                                                other.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(other.Bounds().X - width, other.Bounds().Y), other.Bounds().Size));
                                             }
                                             for (int i = 0; i < itemCount; i++)
                                             {
-                                                LayoutNode other = line.iub().iuu(i);
-                                                other.isl(new System.Drawing.RectangleF(new System.Drawing.PointF(other.itw().X + (width / 2), other.itw().Y), other.itw().Size));
+                                                LayoutBlock other = line.Children().ItemAt(i);
+                                                other.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(other.Bounds().X + (width / 2), other.Bounds().Y), other.Bounds().Size));
                                             }
                                         }
                                         break;
@@ -81,8 +81,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                         {
                                             for (int i = itemIndex; i >= 0; i--)
                                             {
-                                                LayoutNode other = line.iub().iuu(i);
-                                                other.isl(new System.Drawing.RectangleF(new System.Drawing.PointF(other.itw().X + width, other.itw().Y), other.itw().Size));
+                                                LayoutBlock other = line.Children().ItemAt(i);
+                                                other.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(other.Bounds().X + width, other.Bounds().Y), other.Bounds().Size));
                                             }
                                         }
                                         break;
@@ -113,32 +113,32 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             PaintTextureStyle(paragraph.Format.TextureStyle, paragraph.Format.ForeColor, paragraph.Format.BackColor, textureBounds);
         }
 
-        if (node.iua() is Paragraph && node.iub().Count > 0 && node.iub().iuu(0).iua() is Paragraph)
+        if (node.Owner() is Paragraph && node.Children().Count > 0 && node.Children().ItemAt(0).Owner() is Paragraph)
         {
-            LayoutNode firstLine = node.iub().iuu(0);
+            LayoutBlock firstLine = node.Children().ItemAt(0);
             firstLine.isx(true);
-            for (int i = 0; i < firstLine.iub().Count; i++)
+            for (int i = 0; i < firstLine.Children().Count; i++)
             {
-                firstLine.iub().iuu(i).isx(true);
+                firstLine.Children().ItemAt(i).isx(true);
             }
 
             if (node.itu() != "")
             {
-                LayoutNode lastLine = node.iub().iuu(node.iub().Count - 1);
+                LayoutBlock lastLine = node.Children().ItemAt(node.Children().Count - 1);
                 lastLine.isp(true);
-                for (int i = 0; i < lastLine.iub().Count; i++)
+                for (int i = 0; i < lastLine.Children().Count; i++)
                 {
-                    lastLine.iub().iuu(i).isp(true);
+                    lastLine.Children().ItemAt(i).isp(true);
                 }
             }
         }
 
-        if (node.itu() != "" && node.iub().Count > 0)
+        if (node.itu() != "" && node.Children().Count > 0)
         {
-            int lastIndex = node.iub().Count - 1;
-            for (int lineIndex = 0; lineIndex < node.iub().Count; lineIndex++)
+            int lastIndex = node.Children().Count - 1;
+            for (int lineIndex = 0; lineIndex < node.Children().Count; lineIndex++)
             {
-                LayoutNode line = node.iub().iuu(lineIndex);
+                LayoutBlock line = node.Children().ItemAt(lineIndex);
                 bool endsLine = false;
                 if (lineIndex >= lastIndex)
                 {
@@ -146,14 +146,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 else
                 {
-                    LayoutNode next = node.iub().iuu(lineIndex + 1);
-                    if (next.iua() is Break)
+                    LayoutBlock next = node.Children().ItemAt(lineIndex + 1);
+                    if (next.Owner() is Break)
                     {
                         endsLine = true;
                     }
-                    else if (next.iua() is ParagraphHolder)
+                    else if (next.Owner() is ParagraphHolder)
                     {
-                        ParagraphHolder holder = next.iua() as ParagraphHolder;
+                        ParagraphHolder holder = next.Owner() as ParagraphHolder;
                         if (holder.__n5feceb66ffc86f38d952786c(0) is Break)
                         {
                             endsLine = true;
@@ -166,52 +166,52 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     continue;
                 }
 
-                for (int i = 0; i < line.iub().Count; i++)
+                for (int i = 0; i < line.Children().Count; i++)
                 {
-                    line.iub().iuu(i).isp(true);
+                    line.Children().ItemAt(i).isp(true);
                 }
 
-                if (line.iub().Count > 0 && line.iub().iuu(0).its() == TableAlignment.Justify)
+                if (line.Children().Count > 0 && line.Children().ItemAt(0).its() == TableAlignment.Justify)
                 {
-                    LayoutNode first = line.iub().iuu(0);
-                    RectangleF firstBounds = first.itw();
-                    first.isl(new RectangleF(firstBounds.X, firstBounds.Y, firstBounds.Width - Convert.ToSingle(first.ito() * first.itt()), firstBounds.Height));
+                    LayoutBlock first = line.Children().ItemAt(0);
+                    RectangleF firstBounds = first.Bounds();
+                    first.Bounds(new RectangleF(firstBounds.X, firstBounds.Y, firstBounds.Width - Convert.ToSingle(first.ito() * first.itt()), firstBounds.Height));
 
-                    for (int i = 1; i < line.iub().Count; i++)
+                    for (int i = 1; i < line.Children().Count; i++)
                     {
-                        var previousItem = line.iub().iuu(i - 1).iua().Identity();
+                        var previousItem = line.Children().ItemAt(i - 1).Owner().Identity();
                         if (previousItem.__ne7f6c011776e8db7cd330b54() || previousItem.__n7902699be42c8a8e46fbbb45())
                         {
-                            LayoutNode previous = line.iub().iuu(i - 1);
-                            LayoutNode current = line.iub().iuu(i);
-                            if (current.iua() is DocPicture)
+                            LayoutBlock previous = line.Children().ItemAt(i - 1);
+                            LayoutBlock current = line.Children().ItemAt(i);
+                            if (current.Owner() is DocPicture)
                             {
                                 continue;
                             }
-                            if (current.iua() is DocOleObject && (current.iua() as DocOleObject).OlePicture != null)
+                            if (current.Owner() is DocOleObject && (current.Owner() as DocOleObject).OlePicture != null)
                             {
                                 continue;
                             }
 
-                            RectangleF currentBounds = current.itw();
+                            RectangleF currentBounds = current.Bounds();
                             float newWidth = currentBounds.Width - (current.itr() != 0f ? Convert.ToSingle(current.ito() * current.itt()) : 0f);
                             if (current.itn() == CpuTier.Medium || current.itn() == CpuTier.Low)
                             {
                                 continue;
                             }
-                            RectangleF previousBounds = previous.itw();
-                            current.isl(new RectangleF(previousBounds.X + previousBounds.Width, currentBounds.Y, newWidth, currentBounds.Height));
+                            RectangleF previousBounds = previous.Bounds();
+                            current.Bounds(new RectangleF(previousBounds.X + previousBounds.Width, currentBounds.Y, newWidth, currentBounds.Height));
                         }
                         else
                         {
-                            LayoutNode current = line.iub().iuu(i);
+                            LayoutBlock current = line.Children().ItemAt(i);
                             if (current.itt() > 0f)
                             {
-                                RectangleF currentBounds = current.itw();
+                                RectangleF currentBounds = current.Bounds();
                                 float newWidth = currentBounds.Width - (current.itr() != 0f ? Convert.ToSingle(current.ito() * current.itt()) : 0f);
                                 if (current.itn() != CpuTier.Medium && current.itn() != CpuTier.Low)
                                 {
-                                    current.isl(new RectangleF(currentBounds.X, currentBounds.Y, newWidth, currentBounds.Height));
+                                    current.Bounds(new RectangleF(currentBounds.X, currentBounds.Y, newWidth, currentBounds.Height));
                                 }
                             }
                         }
@@ -222,9 +222,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             DrawBarTabs(paragraph, node);
         }
 
-        for (int i = 0; i < node.iub().Count; i++)
+        for (int i = 0; i < node.Children().Count; i++)
         {
-            ArrangeWrappedObjects(node.iub().iuu(i));
+            ArrangeWrappedObjects(node.Children().ItemAt(i));
         }
 
         if (!IsLeadingLineBreak(node))
@@ -235,9 +235,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         DrawParagraphBorder(paragraph, paragraph.Format, node);
     }
 
-    private RectangleF ComputeParagraphBounds(Paragraph paragraph, LayoutNode node)
+    private RectangleF ComputeParagraphBounds(Paragraph paragraph, LayoutBlock node)
     {
-        RectangleF bounds = node.itw();
+        RectangleF bounds = node.Bounds();
         Section section = paragraph.adoe();
         if (section == null)
         {
@@ -266,7 +266,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return bounds;
     }
 
-    private void DrawBarTabs(Paragraph paragraph, LayoutNode node)
+    private void DrawBarTabs(Paragraph paragraph, LayoutBlock node)
     {
         for (int i = 0; i < paragraph.Format.Tabs.Count; i++)
         {
@@ -275,7 +275,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 continue;
             }
 
-            RectangleF bounds = node.itw();
+            RectangleF bounds = node.Bounds();
             float x = paragraph.Format.Tabs[i].Position + bounds.X;
             PointF start = new PointF(x, bounds.Y);
             PointF end = new PointF(x, bounds.Bottom + paragraph.Format.AfterSpacing);
@@ -283,10 +283,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
     }
 
-    internal void LayoutBordersAndShading(Paragraph paragraph, LayoutNode node)
+    internal void LayoutBordersAndShading(Paragraph paragraph, LayoutBlock node)
     {
         DocumentObject a = FindAncestorBlock(paragraph.Owner);
-        RectangleF bkv = node.itw();
+        RectangleF bkv = node.Bounds();
         float c = emg(node);
         if (c != bkv.Top)
         {

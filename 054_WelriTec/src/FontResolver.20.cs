@@ -10,13 +10,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     /// Draws the borders of one laid-out paragraph. Sides whose neighbours share a matching border
     /// are left open so that runs of bordered paragraphs form one box.
     /// </summary>
-    private void DrawParagraphBorder(WelriTec.Documents.Paragraph paragraph, WelriTec.Formatting.ParagraphFormat format, LayoutNode layoutNode)
+    private void DrawParagraphBorder(WelriTec.Documents.Paragraph paragraph, WelriTec.Formatting.ParagraphFormat format, LayoutBlock layoutNode)
     {
         // Skip paragraphs that follow a non line break.
-        if (layoutNode.iub().iuq() != null
-            && layoutNode.iub().iuq().iub().iuq() != null
-            && layoutNode.iub().iuq().iub().iuq().iua() is WelriTec.Break
-            && (layoutNode.iub().iuq().iub().iuq().iua() as WelriTec.Break).BreakType != BreakType.LineBreak)
+        if (layoutNode.Children().GetLast() != null
+            && layoutNode.Children().GetLast().Children().GetLast() != null
+            && layoutNode.Children().GetLast().Children().GetLast().Owner() is WelriTec.Break
+            && (layoutNode.Children().GetLast().Children().GetLast().Owner() as WelriTec.Break).BreakType != BreakType.LineBreak)
         {
             return;
         }
@@ -71,21 +71,21 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (hasBorder)
         {
-            RectangleF bounds = layoutNode.itw();
+            RectangleF bounds = layoutNode.Bounds();
             bool drawBottom = true;
             bool drawTop = true;
-            SpacingMetrics spacing = layoutNode.iua().Identity().__ne29c9c180c6279b0b02abd6a();
+            SpacingMetrics spacing = layoutNode.Owner().Identity().__ne29c9c180c6279b0b02abd6a();
 
             // When the first child starts further left than the node, for example because of a
             // hanging indent, the box is widened leftwards to cover it while its right edge stays
             // put.
-            if (layoutNode.iub().Count >= 1 && layoutNode.iub().iuu(0).iua() is WelriTec.Documents.Paragraph)
+            if (layoutNode.Children().Count >= 1 && layoutNode.Children().ItemAt(0).Owner() is WelriTec.Documents.Paragraph)
             {
-                RectangleF firstBounds = layoutNode.iub().iuu(0).itw();
+                RectangleF firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                 if (firstBounds.X < bounds.X)
                 {
                     float boundsX = bounds.X;
-                    firstBounds = layoutNode.iub().iuu(0).itw();
+                    firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                     float offset = boundsX - firstBounds.X;
                     bounds = new RectangleF(new PointF(bounds.X - offset, bounds.Y), new SizeF(bounds.Width + offset, bounds.Height));
                 }
@@ -174,24 +174,24 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
 
             // Frames take the size of their content.
-            if (format.IsFrame && layoutNode.iub().Count > 0 && layoutNode.iub().iuu(0).iua() is WelriTec.Documents.Paragraph)
+            if (format.IsFrame && layoutNode.Children().Count > 0 && layoutNode.Children().ItemAt(0).Owner() is WelriTec.Documents.Paragraph)
             {
-                RectangleF firstBounds = layoutNode.iub().iuu(0).itw();
+                RectangleF firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                 // A frame is as wide as its first line and as tall as all of its lines. Its width
                 // is fixed by an exact rule, or under an auto rule grows to the widest line.
                 // Indents are then taken off the width.
                 float frameWidth = firstBounds.Right - bounds.X;
-                firstBounds = layoutNode.iub().iuu(0).itw();
+                firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                 SizeF frameSize = new SizeF(frameWidth, firstBounds.Height);
                 if (format.FrameWidthRule == ScanMode.Exact)
                 {
                     frameSize.Width = format.FrameWidthEx;
                 }
 
-                int count = layoutNode.iub().Count;
+                int count = layoutNode.Children().Count;
                 for (int i = 1; i < count; i++)
                 {
-                    RectangleF childBounds = layoutNode.iub().iuu(i).itw();
+                    RectangleF childBounds = layoutNode.Children().ItemAt(i).Bounds();
                     if (format.FrameWidthRule == ScanMode.Auto)
                     {
                         frameSize.Width = Math.Max(frameSize.Width, childBounds.Right - bounds.X);
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 bounds = new RectangleF(bounds.Location, frameSize);
             }
 
-            ParagraphLayoutInfo layoutFormat = layoutNode.iua().Identity() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo layoutFormat = layoutNode.Owner().Identity() as ParagraphLayoutInfo;
             // A non-zero value here sets the left edge, and the width grows by the distance moved,
             // so the right edge stays fixed.
             if (layoutFormat != null && layoutFormat.pcm() != 0f)

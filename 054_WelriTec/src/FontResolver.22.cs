@@ -8,9 +8,9 @@ using WelriTec.Formatting;
 internal partial class FontResolver : DocumentPaginator, IDisposable
 {
   #region Methods
-  internal virtual void DrawCellBorders(TableCell cell, LayoutNode node)
+  internal virtual void DrawCellBorders(TableCell cell, LayoutBlock node)
   {
-    RectangleF rect = node.itw();
+    RectangleF rect = node.Bounds();
     if (rect.IsEmpty)
       return;
     Borders borders = cell.CellFormat.Borders;
@@ -22,8 +22,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
       rowBorders = cell.OwnerRow.RowFormat.Borders;
     else
       rowBorders = tableFormat.Borders;
-    LayoutNode rowNode = FindRowContainer(node);
-    LayoutNode tableNode = rowNode.ity();
+    LayoutBlock rowNode = FindRowContainer(node);
+    LayoutBlock tableNode = rowNode.Parent();
     Section section = cell.aow();
     bool alignBordersAndEdges = section.PageSetup.AlignBordersAndEdges;
     GraphicsState state = null;
@@ -99,12 +99,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
 
     Border nextLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-    CellLayout2 layout = (object)node.iua().Identity() as CellLayout2;
-    CellPropertyHolder props = (object)node.iua().Identity() as CellPropertyHolder;
+    CellLayout2 layout = (object)node.Owner().Identity() as CellLayout2;
+    CellPropertyHolder props = (object)node.Owner().Identity() as CellPropertyHolder;
     CellPropertyHolder layoutProps = (object)layout as CellPropertyHolder;
-    bool isSplitted = ((object)tableNode.iua() as TableModel).__n4e07408562bedb8b60ce05c1().IsSplitted;
-    bool isRowHead = ((object)rowNode.iua().Identity() as CellLayout2).pfc();
-    bool isRowTail = ((object)rowNode.iua().Identity() as CellLayout2).pfe();
+    bool isSplitted = ((object)tableNode.Owner() as TableModel).__n4e07408562bedb8b60ce05c1().IsSplitted;
+    bool isRowHead = ((object)rowNode.Owner().Identity() as CellLayout2).pfc();
+    bool isRowTail = ((object)rowNode.Owner().Identity() as CellLayout2).pfe();
 
     bool skipTop = props.agyg() && (!isRowHead || !isSplitted);
     bool skipBottom = props.agyh() && (!isRowTail || isRowHead || !isSplitted);
@@ -152,12 +152,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (cell.CellFormat.VerticalMerge == CellMerge.Start
           && leftNeighbourCleared
           && cellIndex > 0
-          && node.isv().Count > 0)
+          && node.Segments().Count > 0)
         {
-          int count = node.isv().Count;
+          int count = node.Segments().Count;
           for (int k = 0; k < count; k++)
           {
-            RectangleF part = node.isv()[k];
+            RectangleF part = node.Segments()[k];
             this.DrawBorderLine(left, new PointF(part.Left, part.Top), new PointF(part.Left, part.Bottom));
           }
         }
@@ -205,10 +205,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (cell.CellFormat.VerticalMerge == CellMerge.Start
           && rightSideOpen
           && cellIndex != lastCellIndex
-          && node.isv().Count > 0)
+          && node.Segments().Count > 0)
         {
           int r = rowIndex;
-          int count = node.isv().Count;
+          int count = node.Segments().Count;
           for (int k = 0; k < count; k++, r++)
           {
             int index = GetCellIndexByWidth(cell, cellIndex, r);
@@ -217,7 +217,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             bool nextVisible = nextType != BorderStyle.Cleared && nextType != BorderStyle.None;
             if (nextVisible || right.BorderPosition == Border.ef.Right)
             {
-              RectangleF part = node.isv()[k];
+              RectangleF part = node.Segments()[k];
               this.DrawBorderLine(right, new PointF(part.Right, part.Top), new PointF(part.Right, part.Bottom));
             }
           }

@@ -48,7 +48,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return false;
 	}
 
-	private void MeasureColumnEdges(Section section, LayoutNode node)
+	private void MeasureColumnEdges(Section section, LayoutBlock node)
 	{
 		// Runs once: either edge already set (not float.MinValue) means the positions are
 		// recorded, so later nodes never overwrite them.
@@ -57,7 +57,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			return;
 		}
 		PageSetup pageSetup = section.PageSetup;
-		RectangleF bounds = node.itz().lhn().iuu(0).itw();
+		RectangleF bounds = node.Section.lhn().ItemAt(0).Bounds();
 		float leftSpace = pageSetup.Borders.Left.Space;
 		float rightSpace = pageSetup.Borders.Right.Space;
 		if (pageSetup.Borders.Left.BorderType != BorderStyle.None)
@@ -72,14 +72,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 	}
 
-	private LayoutNode FindRowContainer(LayoutNode node)
+	private LayoutBlock FindRowContainer(LayoutBlock node)
 	{
-		LayoutNode parent = node.ity();
+		LayoutBlock parent = node.Parent();
 		// Climbs until an ancestor's item is a TableRow; a node with no such ancestor is never
 		// guarded against here.
-		while (!(parent.iua() is TableRow))
+		while (!(parent.Owner() is TableRow))
 		{
-			parent = parent.ity();
+			parent = parent.Parent();
 		}
 		return parent;
 	}
@@ -176,7 +176,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return result;
 	}
 
-	private bool IsTopBorderDominant(TableCell cell, FontResolver.CellBorderProvider provider, int cellIndex, int rowIndex, LayoutNode node)
+	private bool IsTopBorderDominant(TableCell cell, FontResolver.CellBorderProvider provider, int cellIndex, int rowIndex, LayoutBlock node)
 	{
 		bool result = false;
 		Borders borders = cell.CellFormat.Borders;
@@ -261,7 +261,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		// The watermark area spans from the content origin down to the Y of layout area 1, using
 		// the section's client width.
-		RectangleF bounds = new RectangleF(layout.lhn().iuu(2).itw().X, layout.lhn().iuu(2).itw().Y, layout.lif().ClientWidth, layout.lhn().iuu(1).itw().Y - layout.lhn().iuu(2).itw().Y);
+		RectangleF bounds = new RectangleF(layout.lhn().ItemAt(2).Bounds().X, layout.lhn().ItemAt(2).Bounds().Y, layout.lif().ClientWidth, layout.lhn().ItemAt(1).Bounds().Y - layout.lhn().ItemAt(2).Bounds().Y);
 		switch (watermark.Type)
 		{
 		case WatermarkType.NoWatermark:

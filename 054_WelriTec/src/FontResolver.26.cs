@@ -31,17 +31,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return result;
 	}
 
-	internal void DrawCheckBox(CheckBoxFormField checkBox, LayoutNode node)
+	internal void DrawCheckBox(CheckBoxFormField checkBox, LayoutBlock node)
 	{
 		Pen pen = new Pen(this.ResolveTextColor(checkBox.CharacterFormat));
 		pen.Width = 0.6f;
-		RectangleF nodeBounds = node.itw();
+		RectangleF nodeBounds = node.Bounds();
 		float x = nodeBounds.X + pen.Width;
-		nodeBounds = node.itw();
+		nodeBounds = node.Bounds();
 		float y = nodeBounds.Y + pen.Width;
-		nodeBounds = node.itw();
+		nodeBounds = node.Bounds();
 		float width = nodeBounds.Width - 2f * pen.Width;
-		nodeBounds = node.itw();
+		nodeBounds = node.Bounds();
 		RectangleF box = new RectangleF(x, y, width, nodeBounds.Height - 2f * pen.Width);
 		PointF start;
 		PointF end;

@@ -21,7 +21,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
 		}
 	}
 
-	internal System.Drawing.RectangleF MeasureParagraph(WelriTec.Documents.Paragraph paragraph, LayoutNode node) {
+	internal System.Drawing.RectangleF MeasureParagraph(WelriTec.Documents.Paragraph paragraph, LayoutBlock node) {
 		// The out values are discarded; only the bounds matter here.
 		bool first = true;
 		bool second = true;

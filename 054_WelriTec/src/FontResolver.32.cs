@@ -92,7 +92,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	/// </summary>
 	/// <param name="field">Instance of field class</param>
 	/// <param name="rend">The layout node of the field.</param>
-	internal void BuildTocFromField(Field field, LayoutNode rend)
+	internal void BuildTocFromField(Field field, LayoutBlock rend)
 	{
 		Dictionary<string, BookmarkEntry2> hyperObj = new Dictionary<string, BookmarkEntry2>();
 		BookmarkEntry2 refSavedObj = new BookmarkEntry2();

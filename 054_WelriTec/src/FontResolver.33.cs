@@ -1,6 +1,6 @@
 internal partial class FontResolver : DocumentPaginator, System.IDisposable
 {
-    internal void DrawLineNumbers(WelriTec.Documents.Paragraph paragraph, LayoutNode node)
+    internal void DrawLineNumbers(WelriTec.Documents.Paragraph paragraph, LayoutBlock node)
     {
         System.Drawing.RectangleF nodeBounds = node.GetBounds();
         if (nodeBounds.Height <= 0f)
@@ -79,7 +79,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
         {
             if (calculator.GetLineNumber() % step == 0)
             {
-                LayoutNode line = node.GetChildren().GetItem(i);
+                LayoutBlock line = node.GetChildren().GetItem(i);
                 System.Drawing.RectangleF lineBounds = line.GetBounds();
                 System.Drawing.SizeF size = default(System.Drawing.SizeF);
                 FontMetrics lineMetrics = line.GetLineMetrics();

@@ -5,7 +5,7 @@ using WelriTec.Formatting;
 
 partial class FontResolver : DocumentPaginator, IDisposable
 {
-    private RectangleF CalculateParagraphBounds(WelriTec.Documents.Paragraph paragraph, LayoutNode node, out bool drawBottomBorder, out bool drawTopBorder)
+    private RectangleF CalculateParagraphBounds(WelriTec.Documents.Paragraph paragraph, LayoutBlock node, out bool drawBottomBorder, out bool drawTopBorder)
     {
         drawBottomBorder = true;
         drawTopBorder = true;
@@ -41,12 +41,12 @@ partial class FontResolver : DocumentPaginator, IDisposable
         else
             bottomBorder = styleBorders.Bottom;
 
-        RectangleF b = node.itw();
-        SpacingMetrics metrics = node.iua().ilk().ipu();
+        RectangleF b = node.Bounds();
+        SpacingMetrics metrics = node.Owner().ilk().ipu();
 
-        if (node.iub().Count == 1 && node.iub().iuu(0).iua() is Paragraph)
+        if (node.Children().Count == 1 && node.Children().ItemAt(0).Owner() is Paragraph)
         {
-            RectangleF firstLine = node.iub().iuu(0).itw();
+            RectangleF firstLine = node.Children().ItemAt(0).Bounds();
             if (firstLine.X < b.X)
             {
                 float shift = b.X - firstLine.X;
@@ -109,9 +109,9 @@ partial class FontResolver : DocumentPaginator, IDisposable
         else
         {
             WelriTec.Section section;
-            if (node.itz() != null && node.itz().lih() != null)
+            if (node.Section != null && node.Section.lih() != null)
             {
-                section = node.itz().lih() as WelriTec.Section;
+                section = node.Section.lih() as WelriTec.Section;
             }
             else
             {
@@ -145,9 +145,9 @@ partial class FontResolver : DocumentPaginator, IDisposable
             b.Height = b.Height + offset;
         }
 
-        if (format.IsFrame && node.iub().Count > 0 && node.iub().iuu(0).iua() is Paragraph)
+        if (format.IsFrame && node.Children().Count > 0 && node.Children().ItemAt(0).Owner() is Paragraph)
         {
-            RectangleF firstLine = node.iub().iuu(0).itw();
+            RectangleF firstLine = node.Children().ItemAt(0).Bounds();
             SizeF frameSize = new SizeF(firstLine.Right - b.X, firstLine.Height);
             // An exact frame width overrides the measured first line; with an auto rule each later
             // line can widen the frame to its right edge. Height is always the sum of the line
@@ -156,10 +156,10 @@ partial class FontResolver : DocumentPaginator, IDisposable
             {
                 frameSize.Width = format.FrameWidthEx;
             }
-            int count = node.iub().Count;
+            int count = node.Children().Count;
             for (int i = 1; i < count; i++)
             {
-                RectangleF lineBounds = node.iub().iuu(i).itw();
+                RectangleF lineBounds = node.Children().ItemAt(i).Bounds();
                 if (format.FrameWidthRule == ScanMode.Auto)
                 {
                     frameSize.Width = Math.Max(frameSize.Width, lineBounds.Right - b.X);
@@ -177,10 +177,10 @@ partial class FontResolver : DocumentPaginator, IDisposable
             b = new RectangleF(b.Location, frameSize);
         }
 
-        if (node.itz() != null && node.itz().lhk() == WelriTec.Documents.Rendering.DrawPageState.DrawBody
-            && node.itz().lhn().Count > 2 && !paragraph.adod())
+        if (node.Section != null && node.Section.lhk() == WelriTec.Documents.Rendering.DrawPageState.DrawBody
+            && node.Section.lhn().Count > 2 && !paragraph.adod())
         {
-            RectangleF nextBounds = node.itz().lhn().iuu(1).itw();
+            RectangleF nextBounds = node.Section.lhn().ItemAt(1).Bounds();
             if (b.Bottom > nextBounds.Top)
             {
                 float overlap = b.Bottom - nextBounds.Top;
@@ -345,7 +345,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         // numberOffset is filled in by reference but not used again in this method.
         MeasureNumberBounds(paragraph, node, ref numberOffset);
 
-        ParagraphLayoutInfo nodeFormat = node.iua().ilk() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo nodeFormat = node.Owner().ilk() as ParagraphLayoutInfo;
         if (nodeFormat != null && nodeFormat.pcm() != 0.0f)
         {
             // Moves the left edge to the node format's indent and widens the box by the same

@@ -19,7 +19,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return obj;
     }
 
-    internal bool IsLeadingLineBreak(LayoutNode node)
+    internal bool IsLeadingLineBreak(LayoutBlock node)
     {
         if (node == null)
         {
@@ -27,24 +27,24 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
         // Only the first child's items are examined; a node without children cannot start with a
         // break.
-        if (node.iub().Count <= 0)
+        if (node.Children().Count <= 0)
         {
             return false;
         }
-        for (int i = 0; i < node.iub().iuu(0).iub().Count; i++)
+        for (int i = 0; i < node.Children().ItemAt(0).Children().Count; i++)
         {
-            LayoutNode item = node.iub().iuu(0).iub().iuu(i);
-            WelriTec.Break lineBreak = item.iua() as WelriTec.Break;
+            LayoutBlock item = node.Children().ItemAt(0).Children().ItemAt(i);
+            WelriTec.Break lineBreak = item.Owner() as WelriTec.Break;
             // A non-line break (page or column) outside a table cell that comes before any visible
             // content marks the line as starting with a break.
             if ((lineBreak != null) && (lineBreak.BreakType != WelriTec.Documents.BreakType.LineBreak) && !lineBreak.he().IsInCell)
             {
                 return true;
             }
-            System.Drawing.RectangleF f = item.itw();
+            System.Drawing.RectangleF f = item.Bounds();
             // Widths are rounded to two decimals, so near-zero items and other breaks do not end
             // the search.
-            if ((Math.Round((double) f.Width, 2) > 0.0) && (item.iua() != null) && !(item.iua() is WelriTec.Break))
+            if ((Math.Round((double) f.Width, 2) > 0.0) && (item.Owner() != null) && !(item.Owner() is WelriTec.Break))
             {
                 return false;
             }
@@ -52,7 +52,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return false;
     }
 
-    internal void ArrangeWrappedObjects(LayoutNode node)
+    internal void ArrangeWrappedObjects(LayoutBlock node)
     {
         if (node == null)
         {
@@ -63,17 +63,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         float shift = 0f;
         int groupStart = 0;
         bool groupClosed = true;
-        for (int index = 0; index < node.iub().Count; index++)
+        for (int index = 0; index < node.Children().Count; index++)
         {
-            TabStopLayout tab = node.iub().iuu(index).iua().Identity() as TabStopLayout;
-            bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_2) && (tab == null);
+            TabStopLayout tab = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
+            bool inGroup = (node.Children().ItemAt(index).itn() == CpuTier.const_2) && (tab == null);
             // The first pass handles items whose itn() is const_2. A group needs a preceding item
             // (index >= 1) because the width of the item at groupStart - 1 is rewritten.
             if (inGroup && groupClosed && (index >= 1))
             {
                 groupStart = index;
                 groupClosed = false;
-                TabStopLayout previousTab = node.iub().iuu(index - 1).iua().Identity() as TabStopLayout;
+                TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().Identity() as TabStopLayout;
                 if (previousTab == null)
                 {
                     shift = 0f;
@@ -81,7 +81,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 else
                 {
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
-                    float groupWidth = node.iub().iuu(lastIndex).itw().Right - node.iub().iuu(groupStart).itw().X;
+                    float groupWidth = node.Children().ItemAt(lastIndex).Bounds().Right - node.Children().ItemAt(groupStart).Bounds().X;
                     section = this.CurrentParagraph.adoe();
                     int compatibility = section.Document.Settings.zje();
                     float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
@@ -89,25 +89,25 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     // area is clamped so the gap it reserves ends at that edge.
                     if ((compatibility >= 15) && (previousTab.currentStop.evt() > rightEdge))
                     {
-                        previousTab.Margin = rightEdge - node.iub().iuu(groupStart).itw().X;
+                        previousTab.Margin = rightEdge - node.Children().ItemAt(groupStart).Bounds().X;
                     }
                     // A non-zero Margin on the tab overrides the distance from the group start to
                     // the tab stop position.
-                    float space = (previousTab.Margin != 0f) ? previousTab.Margin : (previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X);
+                    float space = (previousTab.Margin != 0f) ? previousTab.Margin : (previousTab.currentStop.evt() - node.Children().ItemAt(groupStart).Bounds().X);
                     // The tab item is widened to fill the gap when the group fits inside the
                     // space, or when the group already reaches the right edge. For example, space
                     // 40 and group width 25 give a tab width of 15 and a shift of 15.
-                    if ((Math.Round((double) groupWidth, 2) <= Math.Round((double) space, 2)) || (Math.Round((double) rightEdge) <= Math.Round((double) node.iub().iuu(lastIndex).itw().Right)))
+                    if ((Math.Round((double) groupWidth, 2) <= Math.Round((double) space, 2)) || (Math.Round((double) rightEdge) <= Math.Round((double) node.Children().ItemAt(lastIndex).Bounds().Right)))
                     {
                         shift = ((space - groupWidth) >= 0f) ? (space - groupWidth) : 0f;
-                        bounds = node.iub().iuu(groupStart - 1).itw();
-                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                        bounds = node.Children().ItemAt(groupStart - 1).Bounds();
+                        node.Children().ItemAt(groupStart - 1).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
                     }
                     else if (space > 0f)
                     {
                         shift = space;
-                        bounds = node.iub().iuu(groupStart - 1).itw();
-                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                        bounds = node.Children().ItemAt(groupStart - 1).Bounds();
+                        node.Children().ItemAt(groupStart - 1).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
                     }
                     else
                     {
@@ -115,23 +115,23 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     }
                 }
             }
-            bool isLast = index == (node.iub().Count - 1);
+            bool isLast = index == (node.Children().Count - 1);
             if (!inGroup || isLast)
             {
                 // Every item from groupStart through index is moved by the current shift, so the
                 // order matters: shift must be final before the group closes.
                 while (groupStart <= index)
                 {
-                    LayoutNode item = node.iub().iuu(groupStart);
-                    if ((item.itn() == CpuTier.const_2) && !(item.iua().Identity() is TabStopLayout))
+                    LayoutBlock item = node.Children().ItemAt(groupStart);
+                    if ((item.itn() == CpuTier.const_2) && !(item.Owner().Identity() is TabStopLayout))
                     {
-                        WelriTec.Fields.DocPicture picture = item.iua() as WelriTec.Fields.DocPicture;
+                        WelriTec.Fields.DocPicture picture = item.Owner() as WelriTec.Fields.DocPicture;
                         // Pictures placed in front of or behind text keep their position and are
                         // not moved with the group.
                         if ((picture == null) || ((picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText) && (picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)))
                         {
-                            bounds = item.itw();
-                            item.isl(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
+                            bounds = item.Bounds();
+                            item.Bounds(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
                         }
                     }
                     groupClosed = true;
@@ -142,18 +142,18 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // stop position.
             if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_2))
             {
-                bounds = node.iub().iuu(index).itw();
-                node.iub().iuu(index).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+                bounds = node.Children().ItemAt(index).Bounds();
+                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
             }
         }
         groupClosed = true;
         groupStart = 0;
         // The second pass repeats this for const_1 items, centring the group on the tab stop: it
         // shifts by the space minus half the group width.
-        for (int index = 0; index < node.iub().Count; index++)
+        for (int index = 0; index < node.Children().Count; index++)
         {
-            TabStopLayout tab = node.iub().iuu(index).iua().Identity() as TabStopLayout;
-            bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_1) && (tab == null);
+            TabStopLayout tab = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
+            bool inGroup = (node.Children().ItemAt(index).itn() == CpuTier.const_1) && (tab == null);
             if (inGroup && groupClosed)
             {
                 groupStart = index;
@@ -162,10 +162,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // item before a group is expected to carry a TabStopLayout.
                 if (index > 0)
                 {
-                    TabStopLayout previousTab = node.iub().iuu(index - 1).iua().Identity() as TabStopLayout;
+                    TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().Identity() as TabStopLayout;
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
-                    float halfWidth = (node.iub().iuu(lastIndex).itw().Right - node.iub().iuu(groupStart).itw().X) / 2f;
-                    float space = previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X;
+                    float halfWidth = (node.Children().ItemAt(lastIndex).Bounds().Right - node.Children().ItemAt(groupStart).Bounds().X) / 2f;
+                    float space = previousTab.currentStop.evt() - node.Children().ItemAt(groupStart).Bounds().X;
                     if (halfWidth < space)
                     {
                         shift = space - halfWidth;
@@ -175,9 +175,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                         // read from ipv().
                         if (previousTab.currentStop.evt() < rightEdge)
                         {
-                            rightEdge -= (float) node.iua().Identity().__nc6f3ac57944a531490cd3990().ipv();
+                            rightEdge -= (float) node.Owner().Identity().__nc6f3ac57944a531490cd3990().ipv();
                         }
-                        float groupRight = node.iub().iuu(lastIndex).itw().Right + shift;
+                        float groupRight = node.Children().ItemAt(lastIndex).Bounds().Right + shift;
                         // If the shifted group would pass the limit, the shift is cut back, never
                         // below zero. For example, shift 30 with an overflow of 50 becomes 0.
                         if (groupRight > rightEdge)
@@ -188,21 +188,21 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                 shift = 0f;
                             }
                         }
-                        bounds = node.iub().iuu(groupStart - 1).itw();
-                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                        bounds = node.Children().ItemAt(groupStart - 1).Bounds();
+                        node.Children().ItemAt(groupStart - 1).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
                     }
                 }
             }
-            bool isLast = index == (node.iub().Count - 1);
+            bool isLast = index == (node.Children().Count - 1);
             if (!inGroup || isLast)
             {
                 while (groupStart <= index)
                 {
-                    LayoutNode item = node.iub().iuu(groupStart);
-                    if ((item.itn() == CpuTier.const_1) && !(item.iua().Identity() is TabStopLayout))
+                    LayoutBlock item = node.Children().ItemAt(groupStart);
+                    if ((item.itn() == CpuTier.const_1) && !(item.Owner().Identity() is TabStopLayout))
                     {
-                        bounds = item.itw();
-                        item.isl(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
+                        bounds = item.Bounds();
+                        item.Bounds(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
                     }
                     groupStart++;
                 }
@@ -210,8 +210,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_1))
             {
-                bounds = node.iub().iuu(index).itw();
-                node.iub().iuu(index).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+                bounds = node.Children().ItemAt(index).Bounds();
+                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
             }
         }
         // Line tabs, paragraph tabs and centring run only after both group passes have placed the
@@ -221,17 +221,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         this.AdjustCenteredParagraph(node);
     }
 
-    private void AdjustCenteredParagraph(LayoutNode node)
+    private void AdjustCenteredParagraph(LayoutBlock node)
     {
         WelriTec.Documents.Paragraph paragraph = null;
-        if (node.iua() is WelriTec.Documents.Paragraph)
+        if (node.Owner() is WelriTec.Documents.Paragraph)
         {
-            WelriTec.Documents.Paragraph p = node.iua() as WelriTec.Documents.Paragraph;
+            WelriTec.Documents.Paragraph p = node.Owner() as WelriTec.Documents.Paragraph;
             paragraph = p;
         }
-        else if (node.iua() is ParagraphHolder)
+        else if (node.Owner() is ParagraphHolder)
         {
-            WelriTec.Documents.Paragraph paragraph2 = (node.iua() as ParagraphHolder).cqq() as WelriTec.Documents.Paragraph;
+            WelriTec.Documents.Paragraph paragraph2 = (node.Owner() as ParagraphHolder).cqq() as WelriTec.Documents.Paragraph;
             if (paragraph2 != null)
             {
                 paragraph = paragraph2;
@@ -251,11 +251,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     // Centring moves the line by half the remaining space, while right alignment
                     // passes the whole space to isl.
                     num /= 2.0;
-                    node.ShiftLayout(num, 0.0, true);
+                    node.Move(num, 0.0, true);
                     break;
 
                 case WelriTec.Documents.HorizontalAlignment.Right:
-                    node.isl(this, num);
+                    node.Bounds(this, num);
                     break;
 
                 default:

@@ -1,42 +1,42 @@
 internal partial class FontResolver : DocumentPaginator, System.IDisposable {
-    internal double MeasureRemainingSpace(LayoutNode line) {
-        ParagraphLayoutInfo info = line.iua().Identity() as ParagraphLayoutInfo;
+    internal double MeasureRemainingSpace(LayoutBlock line) {
+        ParagraphLayoutInfo info = line.Owner().Identity() as ParagraphLayoutInfo;
         double remaining = 0d;
         float right = 0f;
-        int count = line.iub().Count;
+        int count = line.Children().Count;
         if (count > 0) {
-            line.iub().iuu(0).itk(true);
-            line.iub().iuu(count - 1).iti(true);
+            line.Children().ItemAt(0).itk(true);
+            line.Children().ItemAt(count - 1).iti(true);
         }
         if (count <= 1) {
             float width = line.ita();
-            System.Drawing.RectangleF lineBounds = line.itw();
+            System.Drawing.RectangleF lineBounds = line.Bounds();
             remaining = width - lineBounds.Right - info.__nc6f3ac57944a531490cd3990().ipv();
             return remaining;
         }
         for (int i = 0; i < count; i++) {
-            LayoutNode child = line.iub().iuu(i);
-            if (child.iua() is WelriTec.Table) {
-                WelriTec.Table table = child.iua() as WelriTec.Table;
+            LayoutBlock child = line.Children().ItemAt(i);
+            if (child.Owner() is WelriTec.Table) {
+                WelriTec.Table table = child.Owner() as WelriTec.Table;
                 if (table.IsTextBox
                     && (table.TextBox as WelriTec.Fields.TextBox).ShapeInfo != null
                     && table.TextBoxFormat.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline) {
-                    right = child.itw().Right;
+                    right = child.Bounds().Right;
                 }
             }
-            if (child.iua() is WelriTec.Fields.DocPicture
-                && (child.iua() as WelriTec.Fields.DocPicture).TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline) {
-                right = child.itw().Right;
+            if (child.Owner() is WelriTec.Fields.DocPicture
+                && (child.Owner() as WelriTec.Fields.DocPicture).TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Inline) {
+                right = child.Bounds().Right;
             }
-            if (!(child.iua() is WelriTec.Fields.TextRange)
-                && !(child.iua() is FieldWrapper)
-                && !(child.iua() is WelriTec.Fields.DocOleObject)
-                && !(child.iua() is WelriTec.BookmarkStart)
-                && !(child.iua() is WelriTec.BookmarkEnd)) {
+            if (!(child.Owner() is WelriTec.Fields.TextRange)
+                && !(child.Owner() is FieldWrapper)
+                && !(child.Owner() is WelriTec.Fields.DocOleObject)
+                && !(child.Owner() is WelriTec.BookmarkStart)
+                && !(child.Owner() is WelriTec.BookmarkEnd)) {
                 continue;
             }
             if (info.paw() == TableAlignment.Center || info.paw() == TableAlignment.Right) {
-                TabStopLayout tabStop = child.iua().Identity() as TabStopLayout;
+                TabStopLayout tabStop = child.Owner().Identity() as TabStopLayout;
                 if (tabStop != null && (child.itn() == CpuTier.TabLeader || child.itn() == CpuTier.Tab)) {
                     int lastIndex = i;
                     if (i < count - 1) {
@@ -46,32 +46,32 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                     if (tabStop.Margin != 0f) {
                         tabOffset = tabStop.Margin;
                     } else {
-                        tabOffset = tabStop.currentStop.evt() - child.itw().X;
+                        tabOffset = tabStop.currentStop.evt() - child.Bounds().X;
                     }
                     if (lastIndex == count - 1) {
-                        right = child.itw().Left + tabOffset;
-                        if (right > line.iub().iuu(line.iub().Count - 1).itw().Right) {
+                        right = child.Bounds().Left + tabOffset;
+                        if (right > line.Children().ItemAt(line.Children().Count - 1).Bounds().Right) {
                             break;
                         }
                     }
                 }
             } else if (info.paw() == TableAlignment.Justify) {
-                int lastNodeIndex = FindNodeIndex(line.iub(), line.iub().iuu(count - 1), false);
-                right = line.iub().iuu(lastNodeIndex).itw().Right;
+                int lastNodeIndex = FindNodeIndex(line.Children(), line.Children().ItemAt(count - 1), false);
+                right = line.Children().ItemAt(lastNodeIndex).Bounds().Right;
                 break;
             }
-            System.Drawing.RectangleF bounds = child.itw();
+            System.Drawing.RectangleF bounds = child.Bounds();
             if (bounds.Width < 0f) {
-                right = child.itw().Left;
+                right = child.Bounds().Left;
             } else {
-                right = child.itw().Right;
+                right = child.Bounds().Right;
             }
         }
         remaining = line.ita() - right - info.__nc6f3ac57944a531490cd3990().ipv();
         return remaining;
     }
-    internal int FindNodeIndex(ElementCollection collection, LayoutNode start, bool forward) {
-        LayoutNode node = start;
+    internal int FindNodeIndex(ElementCollection collection, LayoutBlock start, bool forward) {
+        LayoutBlock node = start;
         while (node != null && ShouldBreakBefore(node, forward)) {
             if (forward) {
                 node = node.iud();
@@ -84,9 +84,9 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         }
         return collection.IndexOf(node);
     }
-    private bool ShouldBreakBefore(LayoutNode node, bool fromStart) {
-        WelriTec.Fields.TextRange range = node.iua() as WelriTec.Fields.TextRange;
-        FieldWrapper field = node.iua() as FieldWrapper;
+    private bool ShouldBreakBefore(LayoutBlock node, bool fromStart) {
+        WelriTec.Fields.TextRange range = node.Owner() as WelriTec.Fields.TextRange;
+        FieldWrapper field = node.Owner() as FieldWrapper;
         char[] spaces = new char[] { ' ' };
         if (field != null) {
             string fieldText = field.GetText();
@@ -99,12 +99,12 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             }
             return trimmedField.Length <= 0;
         }
-        if (node.iua() is WelriTec.Fields.TextFormField) {
-            if (node.iud() == null || !(node.iud().iua() is WelriTec.Fields.TextRange)) {
+        if (node.Owner() is WelriTec.Fields.TextFormField) {
+            if (node.iud() == null || !(node.iud().Owner() is WelriTec.Fields.TextRange)) {
                 return true;
             }
         }
-        if (node.iua() is WelriTec.Fields.Field) {
+        if (node.Owner() is WelriTec.Fields.Field) {
             return false;
         }
         if (range != null) {
@@ -118,42 +118,42 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             }
             return trimmed.Length <= 0;
         }
-        if (node.iua() is global::ShapeObject) {
-            global::ShapeObject shape = node.iua() as global::ShapeObject;
+        if (node.Owner() is global::ShapeObject) {
+            global::ShapeObject shape = node.Owner() as global::ShapeObject;
             return shape.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.InFrontOfText
                 || shape.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Behind;
         }
-        return node.iua() is WelriTec.BookmarkStart
-            || node.iua() is WelriTec.BookmarkEnd
-            || node.iua() is WelriTec.Break;
+        return node.Owner() is WelriTec.BookmarkStart
+            || node.Owner() is WelriTec.BookmarkEnd
+            || node.Owner() is WelriTec.Break;
     }
-    private void AdjustTextRuns(LayoutNode line) {
+    private void AdjustTextRuns(LayoutBlock line) {
         if (line == null) {
             return;
         }
-        if (line.iub().Count <= 0) {
+        if (line.Children().Count <= 0) {
             return;
         }
         bool removed = false;
-        for (int i = line.iub().Count - 1; i >= 0; i--) {
-            LayoutNode child = line.iub().iuu(i);
-            if (!(child.iua() is WelriTec.Fields.TextRange) && !(child.iua() is FieldWrapper)) {
+        for (int i = line.Children().Count - 1; i >= 0; i--) {
+            LayoutBlock child = line.Children().ItemAt(i);
+            if (!(child.Owner() is WelriTec.Fields.TextRange) && !(child.Owner() is FieldWrapper)) {
                 break;
             }
             string text;
-            if (child.iua() is WelriTec.Fields.TextRange) {
-                text = (child.iua() as WelriTec.Fields.TextRange).Text;
-            } else if (child.iua() is FieldWrapper) {
-                text = (child.iua() as FieldWrapper).GetText();
+            if (child.Owner() is WelriTec.Fields.TextRange) {
+                text = (child.Owner() as WelriTec.Fields.TextRange).Text;
+            } else if (child.Owner() is FieldWrapper) {
+                text = (child.Owner() as FieldWrapper).GetText();
             } else {
                 text = string.Empty;
             }
             if (!string.IsNullOrEmpty(text) && text.EndsWith(WelriTec.BookmarkStart.b("", 19))) {
                 WelriTec.Fields.TextRange range;
-                if (child.iua() is WelriTec.Fields.TextRange) {
-                    range = child.iua() as WelriTec.Fields.TextRange;
-                } else if (child.iua() is FieldWrapper) {
-                    range = (child.iua() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
+                if (child.Owner() is WelriTec.Fields.TextRange) {
+                    range = child.Owner() as WelriTec.Fields.TextRange;
+                } else if (child.Owner() is FieldWrapper) {
+                    range = (child.Owner() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
                 } else {
                     range = null;
                 }
@@ -162,70 +162,70 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 }
                 text = text.TrimEnd(new char[] { ' ' });
                 System.Drawing.SizeF size = elx(range, text);
-                System.Drawing.RectangleF bounds = child.itw();
-                child.isl(new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(size.Width, bounds.Height)));
+                System.Drawing.RectangleF bounds = child.Bounds();
+                child.Bounds(new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(size.Width, bounds.Height)));
                 if (text.Length > 0) {
                     break;
                 }
-                if (line.iub().Count <= 1) {
+                if (line.Children().Count <= 1) {
                     continue;
                 }
-                line.iub().iut(child);
+                line.Children().Remove(child);
                 removed = true;
                 continue;
             }
             if (!string.IsNullOrEmpty(text)) {
                 break;
             }
-            if (line.iub().Count <= 1) {
+            if (line.Children().Count <= 1) {
                 break;
             }
-            line.iub().iut(child);
+            line.Children().Remove(child);
             removed = true;
         }
         if (removed) {
-            line.ResizeWidthToChildren();
+            line.RecalculateWidth();
         }
     }
-    private void LayoutParagraph(LayoutNode line, bool isLastLine) {
+    private void LayoutParagraph(LayoutBlock line, bool isLastLine) {
         WelriTec.Documents.Paragraph paragraph;
-        if (line.iua() is WelriTec.Documents.Paragraph) {
-            paragraph = line.iua() as WelriTec.Documents.Paragraph;
-        } else if (line.iua() is ParagraphHolder && (line.iua() as ParagraphHolder).cqq() is WelriTec.Documents.Paragraph) {
-            paragraph = (line.iua() as ParagraphHolder).cqq() as WelriTec.Documents.Paragraph;
+        if (line.Owner() is WelriTec.Documents.Paragraph) {
+            paragraph = line.Owner() as WelriTec.Documents.Paragraph;
+        } else if (line.Owner() is ParagraphHolder && (line.Owner() as ParagraphHolder).cqq() is WelriTec.Documents.Paragraph) {
+            paragraph = (line.Owner() as ParagraphHolder).cqq() as WelriTec.Documents.Paragraph;
         } else {
             paragraph = null;
         }
         if (paragraph == null) {
             return;
         }
-        ParagraphLayoutInfo format = line.iua().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo format = line.Owner().Identity() as ParagraphLayoutInfo;
         float lineSpacing = System.Math.Abs(format.pcg());
         WelriTec.LineSpacingRule rule = format.pci();
         if (rule == WelriTec.LineSpacingRule.AtLeast) {
-            System.Drawing.RectangleF lineBounds = line.itw();
+            System.Drawing.RectangleF lineBounds = line.Bounds();
             if (FloatComparer.cnf(lineBounds.Height, lineSpacing, 0.005f) > 0) {
                 return;
             }
-            int count = line.iub().Count;
+            int count = line.Children().Count;
             for (int i = 0; i < count; i++) {
-                LayoutNode child = line.iub().iuu(i);
-                if (child.iua().Identity().IsSkipped()) {
+                LayoutBlock child = line.Children().ItemAt(i);
+                if (child.Owner().Identity().IsSkipped()) {
                     continue;
                 }
                 float ascentRatio = 1f;
-                if (child.iua() is WelriTec.Fields.TextRange || child.iua() is FieldWrapper) {
+                if (child.Owner() is WelriTec.Fields.TextRange || child.Owner() is FieldWrapper) {
                     WelriTec.Fields.TextRange range;
-                    if (child.iua() is WelriTec.Fields.TextRange) {
-                        range = child.iua() as WelriTec.Fields.TextRange;
+                    if (child.Owner() is WelriTec.Fields.TextRange) {
+                        range = child.Owner() as WelriTec.Fields.TextRange;
                     } else {
-                        range = (child.iua() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
+                        range = (child.Owner() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
                     }
                     FontMetrics rangeMetrics = GetRangeMetricsDefault(range);
                     ascentRatio = (float)(rangeMetrics.eqz() / (rangeMetrics.eqz() + rangeMetrics.erd()));
                 }
-                System.Drawing.RectangleF bounds = child.itw();
-                child.isl(new System.Drawing.RectangleF(bounds.X, bounds.Y + (lineSpacing - bounds.Height) * ascentRatio, bounds.Width, bounds.Height));
+                System.Drawing.RectangleF bounds = child.Bounds();
+                child.Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y + (lineSpacing - bounds.Height) * ascentRatio, bounds.Width, bounds.Height));
             }
         } else if (rule == WelriTec.LineSpacingRule.Exactly) {
             float lineHeight = MeasureLineHeight(line);
@@ -236,17 +236,17 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             if (!(lineHeight > 0f)) {
                 return;
             }
-            int count = line.iub().Count;
+            int count = line.Children().Count;
             for (int i = 0; i < count; i++) {
-                LayoutNode child = line.iub().iuu(i);
-                if (child.iua().Identity().IsSkipped()) {
+                LayoutBlock child = line.Children().ItemAt(i);
+                if (child.Owner().Identity().IsSkipped()) {
                     continue;
                 }
                 if (paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.ExactLineHeightBaseline)) {
                     float ascentRatio = (float)(metrics.eqz() / (metrics.eqz() + metrics.erd()));
                     float descentOffset = lineHeight - (float)metrics.erd();
-                    System.Drawing.RectangleF bounds = child.itw();
-                    child.isl(new System.Drawing.RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - descentOffset), bounds.Width, bounds.Height));
+                    System.Drawing.RectangleF bounds = child.Bounds();
+                    child.Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - descentOffset), bounds.Width, bounds.Height));
                 } else {
                     AlignTabContent(lineSpacing, lineHeight, child, paragraph, metrics);
                 }

@@ -11,15 +11,15 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     /// Only Center, Baseline/Auto and Bottom move the node; any other alignment leaves it where it
     /// is.
     /// </summary>
-    private void AlignTabContent(float lineHeight, float contentHeight, LayoutNode node, Paragraph paragraph, FontMetrics metrics)
+    private void AlignTabContent(float lineHeight, float contentHeight, LayoutBlock node, Paragraph paragraph, FontMetrics metrics)
     {
         RectangleF bounds;
         switch (paragraph.Format.TextAlignment)
         {
             case TextAlignment.Center:
             {
-                bounds = node.itw();
-                node.isl(new RectangleF(bounds.X, bounds.Y + (lineHeight - contentHeight) / 2f, bounds.Width, bounds.Height));
+                bounds = node.Bounds();
+                node.Bounds(new RectangleF(bounds.X, bounds.Y + (lineHeight - contentHeight) / 2f, bounds.Width, bounds.Height));
                 break;
             }
             case TextAlignment.Baseline:
@@ -33,47 +33,47 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // it is scaled by the share below the baseline.
                 float extra = metrics.erp() ? (float)((metrics.ere() - metrics.erg()) * (1f - ratio)) : 0f;
                 float descent = contentHeight - (float)metrics.erd() - extra;
-                bounds = node.itw();
-                node.isl(new RectangleF(bounds.X, bounds.Y + (lineHeight * ratio - descent), bounds.Width, bounds.Height));
+                bounds = node.Bounds();
+                node.Bounds(new RectangleF(bounds.X, bounds.Y + (lineHeight * ratio - descent), bounds.Width, bounds.Height));
                 break;
             }
             case TextAlignment.Bottom:
             {
-                bounds = node.itw();
-                node.isl(new RectangleF(bounds.X, bounds.Y + (lineHeight - contentHeight), bounds.Width, bounds.Height));
+                bounds = node.Bounds();
+                node.Bounds(new RectangleF(bounds.X, bounds.Y + (lineHeight - contentHeight), bounds.Width, bounds.Height));
                 break;
             }
         }
     }
 
-    private float MeasureLineHeight(LayoutNode line)
+    private float MeasureLineHeight(LayoutBlock line)
     {
         float height = 0f;
-        int count = line.iub().Count;
+        int count = line.Children().Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutNode node = line.iub().iuu(i);
+            LayoutBlock node = line.Children().ItemAt(i);
             // Nodes whose identity passes this check do not add to the line height. An empty line
             // measures 0.
-            if (node.iua().Identity().IsSkipped())
+            if (node.Owner().Identity().IsSkipped())
             {
                 continue;
             }
-            height = Math.Max(height, node.itw().Height);
+            height = Math.Max(height, node.Bounds().Height);
         }
         return height;
     }
 
-    private void LayoutLineTabs(LayoutNode line)
+    private void LayoutLineTabs(LayoutBlock line)
     {
         bool arranged = false;
         bool afterTab = false;
         int start = 0;
         float offset = 0f;
-        for (int i = 0; i < line.iub().Count; i++)
+        for (int i = 0; i < line.Children().Count; i++)
         {
-            LayoutNode node = line.iub().iuu(i);
-            TabStopLayout tabStop = node.iua().Identity() as TabStopLayout;
+            LayoutBlock node = line.Children().ItemAt(i);
+            TabStopLayout tabStop = node.Owner().Identity() as TabStopLayout;
             // A node that is not on a decimal tab, or that is a tab stop itself, ends the current
             // group. The runs from start up to here are then shifted by the offset measured when
             // the group began.
@@ -92,20 +92,20 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
             // The last node always flushes the open group. A trailing decimal tab stop is then
             // stretched so that its right edge reaches the stop position.
-            if (i == line.iub().Count - 1)
+            if (i == line.Children().Count - 1)
             {
                 arranged = ArrangeTabRuns(line, start, afterTab, i, offset, false);
-                TabStopLayout lastStop = node.iua().Identity() as TabStopLayout;
+                TabStopLayout lastStop = node.Owner().Identity() as TabStopLayout;
                 if (lastStop != null && lastStop.currentStop.evs() == CpuTier.Decimal)
                 {
-                    RectangleF bounds = node.itw();
-                    node.isl(new RectangleF(bounds.X, bounds.Y, lastStop.currentStop.evt() - bounds.X, bounds.Height));
+                    RectangleF bounds = node.Bounds();
+                    node.Bounds(new RectangleF(bounds.X, bounds.Y, lastStop.currentStop.evt() - bounds.X, bounds.Height));
                 }
             }
         }
     }
 
-    private void LayoutParagraphTabs(LayoutNode line)
+    private void LayoutParagraphTabs(LayoutBlock line)
     {
         int start = 0;
         float offset = 0f;
@@ -115,7 +115,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             return;
         }
-        for (int i = 0; i < line.iub().Count; i++)
+        for (int i = 0; i < line.Children().Count; i++)
         {
             // The test does not depend on i, so either every node is processed or none is. Only
             // the first tab stop of a paragraph in a table cell counts.
@@ -130,7 +130,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // A line with a single node measures its offset and never shifts by it. On longer
             // lines the first node is shifted with offset 0, which sets arranged, so the next node
             // measures the offset.
-            if (arranged || line.iub().Count == 1)
+            if (arranged || line.Children().Count == 1)
             {
                 arranged = false;
                 offset = MeasureTabOffset(line, start, true);
@@ -147,25 +147,25 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
     }
 
-    private bool ArrangeTabRuns(LayoutNode line, int start, bool afterTab, int end, float offset, bool shiftAll)
+    private bool ArrangeTabRuns(LayoutBlock line, int start, bool afterTab, int end, float offset, bool shiftAll)
     {
         for (int i = start; i <= end; i++)
         {
-            LayoutNode node = line.iub().iuu(i);
+            LayoutBlock node = line.Children().ItemAt(i);
             // With shiftAll every node in the range moves. Otherwise only decimal runs that follow
             // a tab move, and the tab stop itself stays put.
             bool shift = shiftAll
-                || (node.itn() == CpuTier.Decimal && !(node.iua().Identity() is TabStopLayout) && afterTab);
+                || (node.itn() == CpuTier.Decimal && !(node.Owner().Identity() is TabStopLayout) && afterTab);
             if (shift)
             {
-                RectangleF bounds = node.itw();
-                node.isl(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
+                RectangleF bounds = node.Bounds();
+                node.Bounds(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
             }
         }
         return true;
     }
 
-    private float MeasureTabOffset(LayoutNode line, int start, bool inCell)
+    private float MeasureTabOffset(LayoutBlock line, int start, bool inCell)
     {
         float offset = 0f;
         float runsWidth = 0f;
@@ -177,7 +177,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         for (int i = start; i <= last; i++)
         {
-            runsWidth += line.iub().iuu(i).itw().Width;
+            runsWidth += line.Children().ItemAt(i).Bounds().Width;
         }
 
         if (inCell)
@@ -193,8 +193,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // Outside a cell the decimal stop is the one on the node just before start, so start
             // must be at least 1 and that node must be a TabStopLayout; the stop position is made
             // relative to the first run's X.
-            TabStopLayout previousStop = line.iub().iuu(start - 1).iua().Identity() as TabStopLayout;
-            tabPosition = previousStop.currentStop.evt() - line.iub().iuu(start).itw().X;
+            TabStopLayout previousStop = line.Children().ItemAt(start - 1).Owner().Identity() as TabStopLayout;
+            tabPosition = previousStop.currentStop.evt() - line.Children().ItemAt(start).Bounds().X;
         }
 
         // The runs move only when the text before the number is narrower than the stop. Then the
@@ -260,17 +260,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return width;
     }
 
-    internal float MeasureRunText(LayoutNode line, int start, int end)
+    internal float MeasureRunText(LayoutBlock line, int start, int end)
     {
         float width = 0f;
-        if (line.iub().Count == 0)
+        if (line.Children().Count == 0)
         {
             return width;
         }
         int separatorChar = 0;
         bool found = false;
         int index = ScanRunText(line, start, end, ref width, ref separatorChar, ref found);
-        TextRange range = line.iub().iuu(index).iua() as TextRange;
+        TextRange range = line.Children().ItemAt(index).Owner() as TextRange;
         if (range == null || !found)
         {
             return width;
@@ -340,7 +340,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return index;
     }
 
-    private int ScanRunText(LayoutNode line, int start, int end, ref float width, ref int separatorChar, ref bool found)
+    private int ScanRunText(LayoutBlock line, int start, int end, ref float width, ref int separatorChar, ref bool found)
     {
         char separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0];
         bool isNumber = false;
@@ -348,34 +348,34 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         int index = 0;
         for (int i = start; i <= end; i++)
         {
-            LayoutNode node = line.iub().iuu(i);
+            LayoutBlock node = line.Children().ItemAt(i);
             // Only text runs and fields are read. Fields supply their shown text through mls(),
             // and their TextRange for measuring comes from mlt().
-            if (!(node.iua() is TextRange) && !(node.iua() is FieldWrapper))
+            if (!(node.Owner() is TextRange) && !(node.Owner() is FieldWrapper))
             {
                 continue;
             }
             separatorChar = 0;
 
             IHasIdentity item;
-            if (node.iua() is TextRange)
+            if (node.Owner() is TextRange)
             {
-                item = node.iua();
+                item = node.Owner();
             }
             else
             {
-                item = (node.iua() as FieldWrapper).GetTextRange();
+                item = (node.Owner() as FieldWrapper).GetTextRange();
             }
             TextRange range = item as TextRange;
 
             string text;
-            if (node.iua() is TextRange)
+            if (node.Owner() is TextRange)
             {
                 text = range.Text;
             }
             else
             {
-                text = (node.iua() as FieldWrapper).GetText();
+                text = (node.Owner() as FieldWrapper).GetText();
             }
 
             char[] chars = text.ToCharArray();

@@ -37,20 +37,20 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return false;
     }
 
-    private Paragraph GetParagraphOfNode(LayoutNode node)
+    private Paragraph GetParagraphOfNode(LayoutBlock node)
     {
         Paragraph paragraph = null;
-        if (node.iua() == null)
+        if (node.Owner() == null)
         {
             return paragraph;
         }
-        if (node.iua() is Paragraph)
+        if (node.Owner() is Paragraph)
         {
-            paragraph = node.iua() as Paragraph;
+            paragraph = node.Owner() as Paragraph;
         }
-        else if (node.iua() is ParagraphHolder && (node.iua() as ParagraphHolder).cqq() is Paragraph)
+        else if (node.Owner() is ParagraphHolder && (node.Owner() as ParagraphHolder).cqq() is Paragraph)
         {
-            paragraph = (node.iua() as ParagraphHolder).cqq() as Paragraph;
+            paragraph = (node.Owner() as ParagraphHolder).cqq() as Paragraph;
         }
         return paragraph;
     }
@@ -65,23 +65,23 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return owner as Paragraph;
     }
 
-    private int FindLastItemIndex(LayoutNode node, int startIndex)
+    private int FindLastItemIndex(LayoutBlock node, int startIndex)
     {
-        for (int index = startIndex; index < node.iub().Count; index++)
+        for (int index = startIndex; index < node.Children().Count; index++)
         {
-            TabStopLayout tabStop = node.iub().iuu(index).iua().Identity() as TabStopLayout;
+            TabStopLayout tabStop = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
             if (tabStop != null)
             {
                 return index - 1;
             }
         }
-        return node.iub().Count - 1;
+        return node.Children().Count - 1;
     }
 
-    private RectangleF MeasureNumberBounds(Paragraph paragraph, LayoutNode node, ref float offset)
+    private RectangleF MeasureNumberBounds(Paragraph paragraph, LayoutBlock node, ref float offset)
     {
-        ParagraphLayoutInfo info = node.iua().Identity() as ParagraphLayoutInfo;
-        if (node.iub().Count == 0 || string.IsNullOrEmpty(info.pcp()))
+        ParagraphLayoutInfo info = node.Owner().Identity() as ParagraphLayoutInfo;
+        if (node.Children().Count == 0 || string.IsNullOrEmpty(info.pcp()))
         {
             return RectangleF.Empty;
         }
@@ -171,7 +171,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return new RectangleF(left, top, size.Width, size.Height);
     }
 
-    internal void DrawListNumber(Paragraph paragraph, LayoutNode node, bool isFirst)
+    internal void DrawListNumber(Paragraph paragraph, LayoutBlock node, bool isFirst)
     {
         float offset = 0f;
         RectangleF bounds = MeasureNumberBounds(paragraph, node, ref offset);
@@ -180,7 +180,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return;
         }
 
-        ParagraphLayoutInfo info = node.iua().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = node.Owner().Identity() as ParagraphLayoutInfo;
         float x = bounds.X;
         float y = bounds.Y;
         SizeF size = bounds.Size;
@@ -202,7 +202,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             return;
         }
-        WrapParagraphText(paragraph, info, info.pce() + size.Width + offset, node.iub().iuu(0).itw().X, y);
+        WrapParagraphText(paragraph, info, info.pce() + size.Width + offset, node.Children().ItemAt(0).Bounds().X, y);
     }
 
     private void DrawPicture(DocPicture picture, RectangleF bounds)
@@ -216,79 +216,79 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         eml().DrawImage(image, bounds);
     }
 
-    private float GetLeftEdge(LayoutNode node)
+    private float GetLeftEdge(LayoutBlock node)
     {
-        float left = node.iub().iuu(0).itw().X;
-        if (node.iub().iuu(0).iua() is Paragraph && node.iub().iuu(0).iub().Count > 0)
+        float left = node.Children().ItemAt(0).Bounds().X;
+        if (node.Children().ItemAt(0).Owner() is Paragraph && node.Children().ItemAt(0).Children().Count > 0)
         {
-            LayoutNode first = node.iub().iuu(0).iub().iuu(0);
-            if (first.itw().X != left && (first.iua() is TextRange || first.iua() is BookmarkStart))
+            LayoutBlock first = node.Children().ItemAt(0).Children().ItemAt(0);
+            if (first.Bounds().X != left && (first.Owner() is TextRange || first.Owner() is BookmarkStart))
             {
-                left = first.itw().X;
+                left = first.Bounds().X;
             }
         }
         return left;
     }
 
-    private float GetFirstLineTop(LayoutNode node)
+    private float GetFirstLineTop(LayoutBlock node)
     {
         float top = MeasureContainerWidth(node);
-        if (node.iub().Count <= 1 || node.iub().iuu(0).iub().Count != 1)
+        if (node.Children().Count <= 1 || node.Children().ItemAt(0).Children().Count != 1)
         {
             return top;
         }
-        RectangleF firstBounds = node.iub().iuu(0).iub().iuu(0).itw();
-        if (firstBounds.Width != 0f || node.iub().iuu(0).itu() != BookmarkStart.b("", 19))
+        RectangleF firstBounds = node.Children().ItemAt(0).Children().ItemAt(0).Bounds();
+        if (firstBounds.Width != 0f || node.Children().ItemAt(0).itu() != BookmarkStart.b("", 19))
         {
             return top;
         }
 
         int lineIndex = 0;
-        int count = node.iub().Count;
+        int count = node.Children().Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutNode line = node.iub().iuu(i);
-            if (line.iub().Count != 1 || line.iub().iuu(0).itw().Width != 0f)
+            LayoutBlock line = node.Children().ItemAt(i);
+            if (line.Children().Count != 1 || line.Children().ItemAt(0).Bounds().Width != 0f)
             {
                 lineIndex = i;
                 break;
             }
         }
 
-        if (node.iub().iuu(lineIndex).iub().Count <= 0)
+        if (node.Children().ItemAt(lineIndex).Children().Count <= 0)
         {
             return top;
         }
-        return node.iub().iuu(lineIndex).iub().iuu(0).itw().Y;
+        return node.Children().ItemAt(lineIndex).Children().ItemAt(0).Bounds().Y;
     }
 
-    private float MeasureLineHeight(LayoutNode node, ref Font font)
+    private float MeasureLineHeight(LayoutBlock node, ref Font font)
     {
         if (node == null)
         {
             return 0f;
         }
-        if (!(node.iua() is Paragraph)
-            && !(node.iua() is ParagraphHolder && (node.iua() as ParagraphHolder).cqq() is Paragraph))
+        if (!(node.Owner() is Paragraph)
+            && !(node.Owner() is ParagraphHolder && (node.Owner() as ParagraphHolder).cqq() is Paragraph))
         {
             return 0f;
         }
 
-        float height = node.itw().Height;
-        Paragraph paragraph = node.iua() is Paragraph
-            ? node.iua() as Paragraph
-            : (node.iua() as ParagraphHolder).cqq() as Paragraph;
+        float height = node.Bounds().Height;
+        Paragraph paragraph = node.Owner() is Paragraph
+            ? node.Owner() as Paragraph
+            : (node.Owner() as ParagraphHolder).cqq() as Paragraph;
         font = GetFont(paragraph.BreakCharacterFormat);
-        LayoutNode firstLine = node.iub().iuu(0);
+        LayoutBlock firstLine = node.Children().ItemAt(0);
         float maxHeight = 0f;
-        foreach (LayoutNode child in firstLine.iub())
+        foreach (LayoutBlock child in firstLine.Children())
         {
-            IHasIdentity item = child.iua() is FieldWrapper
-                ? (child.iua() as FieldWrapper).GetTextRange()
-                : child.iua();
-            if (item is TextRange && maxHeight < child.itw().Height)
+            IHasIdentity item = child.Owner() is FieldWrapper
+                ? (child.Owner() as FieldWrapper).GetTextRange()
+                : child.Owner();
+            if (item is TextRange && maxHeight < child.Bounds().Height)
             {
-                maxHeight = child.itw().Height;
+                maxHeight = child.Bounds().Height;
                 font = GetFont(item as TextRange);
             }
         }
@@ -300,33 +300,33 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return height;
     }
 
-    private float MeasureLineHeightByFormat(LayoutNode node, ref ResolvedFont font)
+    private float MeasureLineHeightByFormat(LayoutBlock node, ref ResolvedFont font)
     {
         if (node == null)
         {
             return 0f;
         }
-        if (!(node.iua() is Paragraph)
-            && !(node.iua() is ParagraphHolder && (node.iua() as ParagraphHolder).cqq() is Paragraph))
+        if (!(node.Owner() is Paragraph)
+            && !(node.Owner() is ParagraphHolder && (node.Owner() as ParagraphHolder).cqq() is Paragraph))
         {
             return 0f;
         }
 
-        float height = node.itw().Height;
-        Paragraph paragraph = node.iua() is Paragraph
-            ? node.iua() as Paragraph
-            : (node.iua() as ParagraphHolder).cqq() as Paragraph;
+        float height = node.Bounds().Height;
+        Paragraph paragraph = node.Owner() is Paragraph
+            ? node.Owner() as Paragraph
+            : (node.Owner() as ParagraphHolder).cqq() as Paragraph;
         font = ResolveDefaultFont(paragraph.BreakCharacterFormat);
-        LayoutNode firstLine = node.iub().iuu(0);
+        LayoutBlock firstLine = node.Children().ItemAt(0);
         float maxHeight = 0f;
-        foreach (LayoutNode child in firstLine.iub())
+        foreach (LayoutBlock child in firstLine.Children())
         {
-            IHasIdentity item = child.iua() is FieldWrapper
-                ? (child.iua() as FieldWrapper).GetTextRange()
-                : child.iua();
-            if (item is TextRange && maxHeight < child.itw().Height)
+            IHasIdentity item = child.Owner() is FieldWrapper
+                ? (child.Owner() as FieldWrapper).GetTextRange()
+                : child.Owner();
+            if (item is TextRange && maxHeight < child.Bounds().Height)
             {
-                maxHeight = child.itw().Height;
+                maxHeight = child.Bounds().Height;
                 font = GetTextRangeFont(item as TextRange);
             }
         }

@@ -68,31 +68,31 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return ret;
     }
 
-    private float MeasureContainerWidth(LayoutNode A_0)
+    private float MeasureContainerWidth(LayoutBlock A_0)
     {
-        LayoutNode item;
+        LayoutBlock item;
         int item_count = 0;
-        for (item_count = 0; item_count < A_0.iub().Count; item_count++)
+        for (item_count = 0; item_count < A_0.Children().Count; item_count++)
         {
-            item = A_0.iub().iuu(item_count);
+            item = A_0.Children().ItemAt(item_count);
 
-            if (item.iua() is TextRange)
-                return item.itw().Y;
+            if (item.Owner() is TextRange)
+                return item.Bounds().Y;
 
-            if (item.iua() is FieldWrapper)
-                return item.itw().Y;
+            if (item.Owner() is FieldWrapper)
+                return item.Bounds().Y;
 
-            if ((item.iua() is DocPicture) && (item.iua() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
-                return item.itw().Y;
+            if ((item.Owner() is DocPicture) && (item.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
+                return item.Bounds().Y;
 
-            if ((item.iua() is Table) && (item.iua() as Table).IsTextBox && (item.iua() as Table).TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Inline)
-                return item.itw().Y;
+            if ((item.Owner() is Table) && (item.Owner() as Table).IsTextBox && (item.Owner() as Table).TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Inline)
+                return item.Bounds().Y;
 
-            if (item.iua() is Paragraph)
+            if (item.Owner() is Paragraph)
                 return MeasureContainerWidth(item);
         }
 
-        return A_0.itw().Y;
+        return A_0.Bounds().Y;
     }
 
     internal bool IsEmptyParagraph(Paragraph A_0)
@@ -111,7 +111,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         return ret;
     }
 
-    internal void RenderTextRange(TextRange A_0, LayoutNode A_1, string A_2)
+    internal void RenderTextRange(TextRange A_0, LayoutBlock A_1, string A_2)
     {
         SelectedRange = A_0;
         TextDirection cell_direction = TextDirection.TopToBottom;
@@ -124,10 +124,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         bool para_bidi = false;
         RenderState format = new RenderState();
 
-        if (A_1.iua() is FieldWrapper)
-            format.esf = (A_1.iua() as FieldWrapper).GetPunctuationMarks();
-        else if (((A_1.iua() as TextRange).hk as BlockSpacing).evo())
-            format.esf = ((A_1.iua() as TextRange).hk as BlockSpacing).evn();
+        if (A_1.Owner() is FieldWrapper)
+            format.esf = (A_1.Owner() as FieldWrapper).GetPunctuationMarks();
+        else if (((A_1.Owner() as TextRange).hk as BlockSpacing).evo())
+            format.esf = ((A_1.Owner() as TextRange).hk as BlockSpacing).evn();
 
         if (A_0.Owner is Paragraph && (A_0.Owner as Paragraph).Owner is TableCell)
         {
@@ -213,13 +213,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (para_bidi)
             {
                 format.erw = WelriTec.Rendering.DrawingTextDirection.RightToLeft;
-                format.erx = A_1.itw();
+                format.erx = A_1.Bounds();
                 if (c.Owner is Body && c.Owner.Owner is Section)
                     format.esa = (c.Owner.Owner as Section).PageSetup;
             }
         }
 
-        RectangleF t = A_1.itw();
+        RectangleF t = A_1.Bounds();
         float left = t.Left;
         float top = t.Top;
         float height = t.Height;
@@ -235,7 +235,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         CharacterFormat fc = A_0.CharacterFormat;
         ((IContentProvider)fc).__n5feceb66ffc86f38d952786c();
-        RectangleF bounds = A_1.itw();
+        RectangleF bounds = A_1.Bounds();
         StringFormat x = null;
         Font w = null;
         ResolvedFont wordsize = null;
@@ -259,7 +259,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (A_1.itb() > 0f)
         {
-            if (A_1.itw().Width < A_1.itb())
+            if (A_1.Bounds().Width < A_1.itb())
                 return;
 
             A_2 = WrapText(A_0, A_1, ref word_bounds);
@@ -289,7 +289,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 if (A_1.itp() && tab == null)
                     word_bounds = new RectangleF(left, top, size.Width, height);
 
-                DrawText(A_2, fc, pf, word_bounds, A_1.itw().Width, format);
+                DrawText(A_2, fc, pf, word_bounds, A_1.Bounds().Width, format);
             }
         }
 
@@ -299,10 +299,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         DrawRangeBorders(A_0, A_1);
 
         if (A_1.isi() != null)
-            CollectHyperlink(new Hyperlink(A_1.isi()), A_1.itw());
+            CollectHyperlink(new Hyperlink(A_1.isi()), A_1.Bounds());
     }
 
-    private void DrawRangeBorders(TextRange A_0, LayoutNode A_1)
+    private void DrawRangeBorders(TextRange A_0, LayoutBlock A_1)
     {
         Border border = A_0.CharacterFormat.Border;
         if (border.BorderType == BorderStyle.None)
@@ -310,7 +310,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (border.BorderType == BorderStyle.Cleared)
             return;
 
-        RectangleF cloB = A_1.itw();
+        RectangleF cloB = A_1.Bounds();
         if (cloB.Width == 0)
             return;
 

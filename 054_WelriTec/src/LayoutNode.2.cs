@@ -4,13 +4,13 @@ using System.Drawing.Drawing2D;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class LayoutNode : IDisposable {
+internal partial class LayoutBlock : IDisposable {
     /// <summary>
     /// 渲染
     /// </summary>
     public void Render(FontResolver paintContext) {
-        if (IsSkipped()) {
-            Table textBoxTable = contentNode as Table;
+        if (IsLastOnLine) {
+            Table textBoxTable = container as Table;
             if (textBoxTable == null || !textBoxTable.IsTextBox) {
                 return;
             }
@@ -19,29 +19,29 @@ internal partial class LayoutNode : IDisposable {
                 return;
             }
             if (!paintContext.GetUsePsConversion()) {
-                savedClipBounds = paintContext.GetGraphics().ClipBounds;
+                clipRegion = paintContext.GetGraphics().ClipBounds;
             }
             return;
         }
 
-        contentNode.RenderBefore(paintContext, this);
-        if (contentNode is Section && GetKind() == BookmarkStart.b("", 15)) {
+        container.RenderBefore(paintContext, this);
+        if (container is Section && Label == BookmarkStart.b("", 15)) {
             paintContext.RegisterNode(this);
         }
 
         for (int i = 0, arrLen = GetChildren().Count; i < arrLen; i++) {
-            LayoutNode item = GetChildren().GetAt(i);
+            LayoutBlock item = GetChildren().GetAt(i);
             if (item == null) {
                 continue;
             }
-            object owner = item.GetContent();
+            object owner = item.Owner();
 
-            if (contentNode is ParagraphHolder && i == 0 && owner is Table && item.GetChildren().Count > 0) {
-                LayoutNode rowNode = item.GetChildren().GetAt(0);
-                if (rowNode.GetContent() is TableRow && rowNode.GetChildren().Count > 0 && rowNode.GetChildren().GetAt(0).GetContent() is TableCell) {
-                    foreach (LayoutNode cellItem in rowNode.GetChildren()) {
-                        if (cellItem.GetContent() is TableCell) {
-                            cellItem.SetIsHeaderCell(true);
+            if (container is ParagraphHolder && i == 0 && owner is Table && item.GetChildren().Count > 0) {
+                LayoutBlock rowNode = item.GetChildren().GetAt(0);
+                if (rowNode.Owner() is TableRow && rowNode.GetChildren().Count > 0 && rowNode.GetChildren().GetAt(0).Owner() is TableCell) {
+                    foreach (LayoutBlock cellItem in rowNode.GetChildren()) {
+                        if (cellItem.Owner() is TableCell) {
+                            cellItem.IsMeasured = true;
                         }
                     }
                 }
@@ -105,7 +105,7 @@ internal partial class LayoutNode : IDisposable {
                     continue;
                 }
 
-                var rowPaddings = contentNode.Identity().GetPaddings();
+                var rowPaddings = container.Identity().GetPaddings();
                 rowBounds = new RectangleF((float)(rowBounds.X + rowPaddings.GetLeft()), (float)(rowBounds.Y + rowPaddings.GetTop()), (float)(rowBounds.Width - rowPaddings.GetRight()), (float)(rowBounds.Height - rowPaddings.GetBottom()));
                 if (paintContext.GetUsePsConversion()) {
                     paintContext.GetPsRenderer().SaveState();
@@ -123,7 +123,7 @@ internal partial class LayoutNode : IDisposable {
                 continue;
             }
 
-            TableCell tc = contentNode as TableCell;
+            TableCell tc = container as TableCell;
             if (tc != null && owner is TableCell && tc.OwnerRow != null && !GetBounds().IsEmpty && !tc.OwnerRow.OwnerTable.IsSDTTable) {
                 RectangleF cellBounds = GetBounds();
                 if (tc.OwnerRow.HeightType == TableRowHeightType.Exactly) {
@@ -134,7 +134,7 @@ internal partial class LayoutNode : IDisposable {
                 }
 
                 if (item.GetBounds().IsEmpty && tc.OwnerRow.OwnerTable.IsTextBox) {
-                    float minLeft = item.GetMinLeft();
+                    float minLeft = item.ComputeMinLeft();
                     if (FloatComparer.Compare(minLeft, cellBounds.X, 0.005f) < 0) {
                         float delta = cellBounds.X - minLeft;
                         cellBounds.X = minLeft;
@@ -143,7 +143,7 @@ internal partial class LayoutNode : IDisposable {
                 }
 
                 if (tc.OwnerRow.OwnerTable.TextBoxFormat != null) {
-                    var cellPaddings = contentNode.Identity().GetPaddings();
+                    var cellPaddings = container.Identity().GetPaddings();
                     if (cellPaddings != null && cellBounds.Width - (cellPaddings.GetRight() + cellPaddings.GetLeft()) > 0d && cellBounds.Height - (cellPaddings.GetTop() + cellPaddings.GetBottom()) > 0d) {
                         cellBounds = new RectangleF(cellBounds.X, cellBounds.Y, (float)(cellBounds.Width - cellPaddings.GetRight()), (float)(cellBounds.Height - cellPaddings.GetBottom()));
                     }
@@ -153,7 +153,7 @@ internal partial class LayoutNode : IDisposable {
                     paintContext.GetPsRenderer().SaveState();
                     paintContext.GetPsRenderer().SetClip(cellBounds);
                     item.Render(paintContext);
-                    contentNode.RenderAfter(paintContext, this);
+                    container.RenderAfter(paintContext, this);
                     paintContext.GetPsRenderer().ResetClip();
                     paintContext.GetPsRenderer().RestoreState();
                 } else {
@@ -170,21 +170,21 @@ internal partial class LayoutNode : IDisposable {
             if (framePara == null && owner is ParagraphHolder) {
                 framePara = (owner as ParagraphHolder).GetParagraph() as Paragraph;
             }
-            if (item.GetChildren().Count > 0 && !(item.GetChildren().GetAt(0).GetContent() is Paragraph) && framePara != null && framePara.Format.IsFrame && !framePara.IsInCell) {
-                item.ClampWidth();
+            if (item.GetChildren().Count > 0 && !(item.GetChildren().GetAt(0).Owner() is Paragraph) && framePara != null && framePara.Format.IsFrame && !framePara.IsInCell) {
+                item.FitWidth();
                 RectangleF floatingBounds;
-                if (item.GetParent() != null) {
-                    floatingBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.GetParent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
+                if (item.Parent() != null) {
+                    floatingBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.Parent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
                 } else {
                     floatingBounds = item.GetBounds();
                 }
 
-                var framePaddings = contentNode.Identity().GetPaddings();
+                var framePaddings = container.Identity().GetPaddings();
                 floatingBounds = new RectangleF((float)(floatingBounds.X + framePaddings.GetLeft()), floatingBounds.Y, (float)(floatingBounds.Width - framePaddings.GetRight()), floatingBounds.Height);
-                if (item.IsFirst()) {
+                if (item.IsVisible) {
                     floatingBounds = new RectangleF(floatingBounds.X, (float)(floatingBounds.Y + framePaddings.GetTop()), floatingBounds.Width, floatingBounds.Height);
                 }
-                if (item.IsLast()) {
+                if (item.IsPageBreak) {
                     floatingBounds = new RectangleF(floatingBounds.X, floatingBounds.Y, floatingBounds.Width, (float)(floatingBounds.Height - framePaddings.GetBottom()));
                 }
 
@@ -206,27 +206,27 @@ internal partial class LayoutNode : IDisposable {
 
             bool holdsLines = false;
             if (item.GetChildren().Count > 0) {
-                object firstOwner = item.GetChildren().GetAt(0).GetContent();
+                object firstOwner = item.GetChildren().GetAt(0).Owner();
                 if (owner is Paragraph) {
                     holdsLines = !(firstOwner is Paragraph);
                 } else if (owner is ParagraphHolder && (owner as ParagraphHolder).GetParagraph() is Paragraph) {
                     holdsLines = !(firstOwner is ParagraphHolder);
                 }
             }
-            if (!holdsLines || (item.GetContent().Identity() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
+            if (!holdsLines || (item.Owner().Identity() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
                 item.Render(paintContext);
                 continue;
             }
 
-            ParagraphLayoutInfo para = item.GetContent().Identity() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo para = item.Owner().Identity() as ParagraphLayoutInfo;
             float lineHeight = Math.Abs(para.GetLineSpacing());
             float spaceAfter = para.GetSpaceAfter();
             float spaceBefore = para.GetSpaceBefore();
-            item.ClampWidth();
-            float minTop = item.GetMinParagraphTop();
+            item.FitWidth();
+            float minTop = item.GetMinTop();
             RectangleF lineBounds;
-            if (item.GetParent() != null) {
-                lineBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.GetParent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
+            if (item.Parent() != null) {
+                lineBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.Parent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
             } else {
                 lineBounds = item.GetBounds();
             }
@@ -235,14 +235,14 @@ internal partial class LayoutNode : IDisposable {
             }
 
             float clipHeight;
-            if (item.IsFirst() && !item.IsLast()) {
+            if (item.IsVisible && !item.IsPageBreak) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)contentNode.Identity().GetPaddings().GetTop();
-            } else if (!item.IsFirst() && item.IsLast()) {
+                clipHeight = lineHeight + spaceBefore + (float)container.Identity().GetPaddings().GetTop();
+            } else if (!item.IsVisible && item.IsPageBreak) {
                 clipHeight = lineHeight + spaceAfter;
-            } else if (item.IsFirst() && item.IsLast()) {
+            } else if (item.IsVisible && item.IsPageBreak) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)contentNode.Identity().GetPaddings().GetTop() + spaceAfter;
+                clipHeight = lineHeight + spaceBefore + (float)container.Identity().GetPaddings().GetTop() + spaceAfter;
             } else {
                 clipHeight = lineHeight;
             }
@@ -251,9 +251,9 @@ internal partial class LayoutNode : IDisposable {
             Paragraph p = owner as Paragraph;
             if (p != null && p.IsInCell) {
                 TableCell ownerCell = p.Owner as TableCell;
-                LayoutNode cellNode = item.GetParent().GetParent().GetParent();
-                RectangleF ownerCellBounds = cellNode.GetContent() is TableCell ? cellNode.GetBounds() : default(RectangleF);
-                RectangleF parentBounds = item.GetParent().GetBounds();
+                LayoutBlock cellNode = item.Parent().Parent().Parent();
+                RectangleF ownerCellBounds = cellNode.Owner() is TableCell ? cellNode.GetBounds() : default(RectangleF);
+                RectangleF parentBounds = item.Parent().GetBounds();
                 float left = !parentBounds.IsEmpty ? parentBounds.X : lineBounds.X;
                 switch (ownerCell.CellFormat.TextDirection) {
                     case TextDirection.RightToLeft:
@@ -278,6 +278,6 @@ internal partial class LayoutNode : IDisposable {
             }
         }
 
-        contentNode.RenderAfter(paintContext, this);
+        container.RenderAfter(paintContext, this);
     }
 }

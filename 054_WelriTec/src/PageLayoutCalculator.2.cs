@@ -62,7 +62,7 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return null;
         }
-        LayoutNode block = HeaderFooters.GetItem(2);
+        LayoutBlock block = HeaderFooters.GetItem(2);
         DocumentObject container = GetContainer(block.Children().FirstItem());
         if (container is Section)
         {
@@ -79,7 +79,7 @@ internal partial class PageLayoutCalculator : IDisposable
     /// Walks down first children until an owner maps to a document object. Returns null when a
     /// block has no owner match and no children.
     /// </summary>
-    private DocumentObject GetContainer(LayoutNode block)
+    private DocumentObject GetContainer(LayoutBlock block)
     {
         if (block == null)
         {
@@ -100,7 +100,7 @@ internal partial class PageLayoutCalculator : IDisposable
         return GetContainer(block.Children().FirstItem());
     }
 
-    internal void RemoveFootnote(LayoutNode block)
+    internal void RemoveFootnote(LayoutBlock block)
     {
         for (int i = 0; i < FirstPageHeaders.Count; i++)
         {
@@ -162,7 +162,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Detach(LayoutNode block)
+    internal void Detach(LayoutBlock block)
     {
         int count = BorderSetFirst.Count;
         for (int i = 0; i < count; i++)
@@ -176,7 +176,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Untrack(LayoutNode block)
+    internal void Untrack(LayoutBlock block)
     {
         for (int i = 0; i < FloatingShapes.Count; i++)
         {
@@ -203,7 +203,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void RemovePending(LayoutNode block)
+    internal void RemovePending(LayoutBlock block)
     {
         int count = BorderSetPrimary.Count;
         for (int i = 0; i < count; i++)
@@ -249,7 +249,7 @@ internal partial class PageLayoutCalculator : IDisposable
             return GetFirstRowBottom();
         }
         float height = 0f;
-        foreach (LayoutNode block in layoutItems.GetItem(0).Children())
+        foreach (LayoutBlock block in layoutItems.GetItem(0).Children())
         {
             // Tables with text wrapping float and do not push the header down.
             if (block.GetElement() is Table && (block.GetElement() as Table).TableFormat.WrapTextAround)

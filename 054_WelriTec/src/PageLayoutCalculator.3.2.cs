@@ -146,7 +146,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		RenderShapes(BorderSetPrimary, renderer, true);
 		for (int index = 0; index < HeaderFooters.Count; index++)
 		{
-			LayoutNode node = HeaderFooters.ItemAt(index);
+			LayoutBlock node = HeaderFooters.ItemAt(index);
 			if (index < 1)
 			{
 				drawState = DrawPageState.DrawHeader;
@@ -206,7 +206,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
-		foreach (LayoutNode node in FirstPageFooters)
+		foreach (LayoutBlock node in FirstPageFooters)
 		{
 			node.Render(renderer);
 		}
@@ -237,7 +237,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				renderer.eml().DrawLine(pen, start, end);
 			}
 		}
-		foreach (LayoutNode node in FirstPageHeaders)
+		foreach (LayoutBlock node in FirstPageHeaders)
 		{
 			node.Render(renderer);
 		}

@@ -86,16 +86,16 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 continue;
             }
-            foreach (LayoutNode item_info in this.Shapes)
+            foreach (LayoutBlock item_info in this.Shapes)
             {
                 IField para = null;
-                if (item_info.iua() is IField)
+                if (item_info.Owner() is IField)
                 {
-                    para = item_info.iua() as IField;
+                    para = item_info.Owner() as IField;
                 }
-                else if (item_info.iua() is FieldWrapper)
+                else if (item_info.Owner() is FieldWrapper)
                 {
-                    para = (item_info.iua() as FieldWrapper).GetTextRange() as IField;
+                    para = (item_info.Owner() as FieldWrapper).GetTextRange() as IField;
                 }
                 if (realStyleRefField != para)
                 {
@@ -148,16 +148,16 @@ internal partial class PageLayoutCalculator : IDisposable {
             {
                 pageNo = paginator.bookmarkIndices[bookMk];
             }
-            foreach (LayoutNode itemInfo in this.Shapes)
+            foreach (LayoutBlock itemInfo in this.Shapes)
             {
                 IField para = null;
-                if (itemInfo.iua() is WelriTec.Interface.IField)
+                if (itemInfo.Owner() is WelriTec.Interface.IField)
                 {
-                    para = itemInfo.iua() as WelriTec.Interface.IField;
+                    para = itemInfo.Owner() as WelriTec.Interface.IField;
                 }
-                else if (itemInfo.iua() is FieldWrapper)
+                else if (itemInfo.Owner() is FieldWrapper)
                 {
-                    para = (itemInfo.iua() as FieldWrapper).GetTextRange() as IField;
+                    para = (itemInfo.Owner() as FieldWrapper).GetTextRange() as IField;
                 }
                 // A node matches a field either directly or through a FieldWrapper, and matching
                 // is by reference.
@@ -174,7 +174,7 @@ internal partial class PageLayoutCalculator : IDisposable {
     internal float MeasureContentHeight()
     {
         float height = 0f;
-        foreach (LayoutNode current in this.FirstPageHeaders)
+        foreach (LayoutBlock current in this.FirstPageHeaders)
         {
             height += current.GetBounds().Height;
         }
@@ -205,10 +205,10 @@ internal partial class PageLayoutCalculator : IDisposable {
             psaceAsBlank = this.FirstPageHeaders.GetLast().GetBounds().Height;
             // The last item moves so that its bottom lands on the target. The items before it then
             // move up by its height, which keeps the stack packed above it.
-            this.FirstPageHeaders.GetLast().ShiftLayout(0.0, (min - this.FirstPageHeaders.GetLast().GetBounds().Y - psaceAsBlank), true);
+            this.FirstPageHeaders.GetLast().Move(0.0, (min - this.FirstPageHeaders.GetLast().GetBounds().Y - psaceAsBlank), true);
             for (int i = 0; i <= this.FirstPageHeaders.Count - 2; i++)
             {
-                this.FirstPageHeaders.GetItem(i).ShiftLayout(0.0, -psaceAsBlank, true);
+                this.FirstPageHeaders.GetItem(i).Move(0.0, -psaceAsBlank, true);
             }
         }
         // Returns the height of the last item, or 0 when there are no items.
@@ -217,7 +217,7 @@ internal partial class PageLayoutCalculator : IDisposable {
 
 
 
-    internal void AddLayoutItem(LayoutNode node)
+    internal void AddLayoutItem(LayoutBlock node)
     {
         this.Shapes.Add(node);
     }

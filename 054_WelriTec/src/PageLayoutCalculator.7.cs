@@ -189,7 +189,7 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return paragraph;
         }
-        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         // Only blocks with children are examined, so a leaf whose owner is a Paragraph is never
         // returned.
         while ((block != null) && (block.Children().Count > 0))
@@ -207,14 +207,14 @@ internal partial class PageLayoutCalculator : IDisposable
     /// <summary>
     /// Same walk as FindLastParagraph, but it returns the layout block rather than its owner.
     /// </summary>
-    internal LayoutNode FindLastNode()
+    internal LayoutBlock FindLastNode()
     {
-        LayoutNode result = null;
+        LayoutBlock result = null;
         if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
             if (block.GetElement() is Paragraph)
@@ -231,14 +231,14 @@ internal partial class PageLayoutCalculator : IDisposable
     /// Returns the first block on the last-child path that is owned by a Section or by a ParagraphHolder
     /// whose cqq() is a Section.
     /// </summary>
-    internal LayoutNode FindEnclosingSection()
+    internal LayoutBlock FindEnclosingSection()
     {
-        LayoutNode result = null;
+        LayoutBlock result = null;
         if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutNode block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
             if (block.GetElement() is Section)

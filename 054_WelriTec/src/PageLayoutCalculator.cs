@@ -10,7 +10,7 @@ internal partial class PageLayoutCalculator : IDisposable
 {
 	#region Data members
 
-	private LayoutNodeCollection layoutItems;
+	private ChildItemList layoutItems;
 	private PageSetup pageSetup;
 	private HeadersFooters headersFooters;
 	private HeaderFooter currentHeaderFooter;
@@ -20,9 +20,9 @@ internal partial class PageLayoutCalculator : IDisposable
 	private List<IField> headerFields;
 	private List<IField> footerFields;
 	private List<IField> evenFields;
-	private List<LayoutNode> shapes;
-	private LayoutNodeCollection firstPageHeaders;
-	private LayoutNodeCollection firstPageFooters;
+	private List<LayoutBlock> shapes;
+	private ChildItemList firstPageHeaders;
+	private ChildItemList firstPageFooters;
 	private BorderItemList borderSetPrimary;
 	private BorderItemList borderSetFirst;
 	private BorderItemList borderSetEven;
@@ -79,7 +79,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		set { isVisible = value; }
 	}
 
-	public LayoutNodeCollection HeaderFooters
+	public ChildItemList HeaderFooters
 	{
 		get
 		{
@@ -87,31 +87,31 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				// The list is created on first read with no parent node, so this getter never
 				// returns null.
-				layoutItems = new LayoutNodeCollection(this);
+				layoutItems = new ChildItemList(this);
 			}
 			return layoutItems;
 		}
 	}
 
-	internal LayoutNodeCollection FirstPageHeaders
+	internal ChildItemList FirstPageHeaders
 	{
 		get
 		{
 			if (firstPageHeaders == null)
 			{
-				firstPageHeaders = new LayoutNodeCollection(this);
+				firstPageHeaders = new ChildItemList(this);
 			}
 			return firstPageHeaders;
 		}
 	}
 
-	internal LayoutNodeCollection FirstPageFooters
+	internal ChildItemList FirstPageFooters
 	{
 		get
 		{
 			if (firstPageFooters == null)
 			{
-				firstPageFooters = new LayoutNodeCollection(this);
+				firstPageFooters = new ChildItemList(this);
 			}
 			return firstPageFooters;
 		}
@@ -196,13 +196,13 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 	}
 
-	internal List<LayoutNode> Shapes
+	internal List<LayoutBlock> Shapes
 	{
 		get
 		{
 			if (shapes == null)
 			{
-				shapes = new List<LayoutNode>();
+				shapes = new List<LayoutBlock>();
 			}
 			return shapes;
 		}

@@ -1207,7 +1207,7 @@ internal interface ITextRenderer: DocElement, ISizeProvider {
         get;
         set;
     }
-    void Layout(FontResolver resolver,LayoutNode node,string text);
+    void Layout(FontResolver resolver,LayoutBlock node,string text);
     int FitText(FontResolver resolver,double width,string text,string suffix,float x,float y,bool wrap);
     double GetHeight(FontResolver resolver);
     FontMetrics CreateMetrics(FontResolver resolver);

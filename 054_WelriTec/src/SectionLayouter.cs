@@ -18,7 +18,7 @@ internal class SectionLayouter : ILayoutListener2
 
     private int lqx;
 
-    public delegate void LayoutEventHandler(object sender, LayoutNode block);
+    public delegate void LayoutEventHandler(object sender, LayoutBlock block);
 
     public void AddLayoutHandler(LayoutEventHandler handler)
     {
@@ -143,7 +143,7 @@ internal class SectionLayouter : ILayoutListener2
         //节点集合
         List<IIndexedCollection> lstEntity = new List<IIndexedCollection>();
         //区域集合
-        List<LayoutNode> lstLayoutFrame = new List<LayoutNode>();
+        List<LayoutBlock> lstLayoutFrame = new List<LayoutBlock>();
         this.lqq = layouter;
         this.lqq.IsRunning = this.isHeaderFooter;
         this.lqq.Context = layoutArea;
@@ -168,7 +168,7 @@ internal class SectionLayouter : ILayoutListener2
             this.Bounds = layoutedArea;
 
             LayoutBase parent = LayoutBase.ejl((LayoutElement2)entity, (ILayoutListener2)this, layoutRect.Width);
-            LayoutNode rect = parent.Relayout(layoutRect);
+            LayoutBlock rect = parent.Relayout(layoutRect);
 
             // While needMargin is set, blocks are held back in order together with their entities
             // instead of being handed to the area at once.

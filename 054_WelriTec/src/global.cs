@@ -1186,7 +1186,7 @@ internal interface IRegion {
 	[System.Runtime.CompilerServices.SpecialName]
 	int Level();
 
-	void Add(LayoutNode node);
+	void Add(LayoutBlock node);
 }
 /// <summary>
 /// These values overlap in bits: 3 lies within 7, 7 within 31, and 22 and 30 within 31. HasFlag on

@@ -26,6 +26,27 @@ internal class ChildItemList : List<LayoutBlock>
         this.calculator = calculator;
     }
 
+    // A page's list (header/footer/body and the note stacks of PageLayoutCalculator): no owner block (WT99 S24).
+    internal ChildItemList(PageLayoutCalculator calculator)
+    {
+        this.calculator = calculator;
+    }
+
+    // Adds a block with the owner as its parent and the page as its page (the paginator's and page renderer's add;
+    // twin LayoutNodeCollection.ius of the LayoutNode rendering, WT99 S24).
+    internal void AddNode(LayoutBlock block)
+    {
+        if (this.owner != null)
+        {
+            block.SetParent(this.owner);
+        }
+        if (this.calculator != null)
+        {
+            block.SetContainer(this.calculator);
+        }
+        base.Add(block);
+    }
+
     internal LayoutBlock ItemAt(int index)
     {
         return this[index];

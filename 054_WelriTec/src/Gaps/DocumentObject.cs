@@ -187,11 +187,11 @@ namespace WelriTec
 		/// <summary>
 		/// Drawing steps of a laid-out item around its child nodes; items that draw themselves there (shapes) re-implement them.
 		/// </summary>
-		void IHasIdentity.RenderBefore(FontResolver painter, LayoutNode node)
+		void IHasIdentity.RenderBefore(FontResolver painter, LayoutBlock node)
 		{
 		}
 
-		void IHasIdentity.RenderAfter(FontResolver painter, LayoutNode node)
+		void IHasIdentity.RenderAfter(FontResolver painter, LayoutBlock node)
 		{
 		}
 

@@ -11,7 +11,7 @@ internal partial class PageLayoutCalculator
 		return Layout;
 	}
 
-	internal LayoutNodeCollection GetLayoutItems()
+	internal ChildItemList GetLayoutItems()
 	{
 		return layoutItems;
 	}

@@ -6,7 +6,7 @@ using WelriTec.Interface;
 
 internal partial class PageLayoutCalculator
 {
-	internal LayoutNodeCollection ᜡ()
+	internal ChildItemList ᜡ()
 	{
 		return HeaderFooters;
 	}

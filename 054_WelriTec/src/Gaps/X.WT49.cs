@@ -7,7 +7,7 @@ internal class BorderItem : IComparable, IDisposable
 {
 	private DocPicture shape;
 
-	private LayoutNode node;
+	private LayoutBlock node;
 
 	private bool imageMode;
 
@@ -25,12 +25,12 @@ internal class BorderItem : IComparable, IDisposable
 		shape = value;
 	}
 
-	internal LayoutNode GetNode()
+	internal LayoutBlock GetNode()
 	{
 		return node;
 	}
 
-	internal void SetNode(LayoutNode value)
+	internal void SetNode(LayoutBlock value)
 	{
 		node = value;
 	}

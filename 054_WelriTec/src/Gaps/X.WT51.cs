@@ -6,35 +6,35 @@ using WelriTec.Documents;
 
 internal partial class PageLayoutCalculator
 {
-	internal LayoutNodeCollection lhn()
+	internal ChildItemList lhn()
 	{
 		return HeaderFooters;
 	}
 
-	internal LayoutNodeCollection GetNodes()
+	internal ChildItemList GetNodes()
 	{
 		return HeaderFooters;
 	}
 
-	internal LayoutNodeCollection HeaderFooterNodes()
+	internal ChildItemList HeaderFooterNodes()
 	{
 		return HeaderFooters;
 	}
 
 	// The same list as the table/paragraph layout helper reads it (DocumentLayoutHelper.7/.10: vjn().Count, vjn()[1].sli()).
-	internal LayoutNodeCollection vjn()
+	internal ChildItemList vjn()
 	{
 		return HeaderFooters;
 	}
 
 	// The footnote stack (twin PageLayoutCalculator.9 RemoveFootnoteLayout = .2 RemoveFootnote over FirstPageHeaders).
-	internal LayoutNodeCollection lho()
+	internal ChildItemList lho()
 	{
 		return FirstPageHeaders;
 	}
 
 	// The stack the paginator places below the footnotes (DocumentPaginator.4 PositionFootnotes).
-	internal LayoutNodeCollection lhp()
+	internal ChildItemList lhp()
 	{
 		return FirstPageFooters;
 	}

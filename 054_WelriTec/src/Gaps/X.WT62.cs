@@ -88,24 +88,24 @@ internal interface IPageLayoutVisitor
 {
 	bool Arrange(out RectangleF pageBounds, out RectangleF columnBounds, ref int columnIndex, ref bool isSplit, bool toDraw);
 
-	void Process(LayoutNode node);
+	void Process(LayoutBlock node);
 
-	bool TryHandle(ParagraphHolder remainder, LayoutState state, LayoutNode node, ref bool handled);
+	bool TryHandle(ParagraphHolder remainder, LayoutState state, LayoutBlock node, ref bool handled);
 
-	void Visit(LayoutNode node);
+	void Visit(LayoutBlock node);
 }
 
 internal partial class DocumentPaginator : IPageLayoutVisitor
 {
 	// A finished body column goes to the page's node list after the header and footer (twin DocumentLayouter.5.2).
-	void IPageLayoutVisitor.Process(LayoutNode node)
+	void IPageLayoutVisitor.Process(LayoutBlock node)
 	{
 		GetActiveItem().HeaderFooterNodes().AddNode(node);
 	}
 
 	// After a column: a break that goes on into a new section first closes the balanced-column record, a column or page
 	// break is recorded, and the section state starts over when the rest belongs to another section (twin DocumentLayouter.5.2).
-	bool IPageLayoutVisitor.TryHandle(ParagraphHolder remainder, LayoutState state, LayoutNode node, ref bool handled)
+	bool IPageLayoutVisitor.TryHandle(ParagraphHolder remainder, LayoutState state, LayoutBlock node, ref bool handled)
 	{
 		if (remainder == null)
 		{

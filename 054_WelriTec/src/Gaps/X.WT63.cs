@@ -42,52 +42,52 @@ internal partial class FontResolver
 	// LayoutNode port of the out FontResolver.18.3 ComputeBorderOffset(LayoutItem) (itg/itk/itl/iue/ite = itw/iua/iub/iuu/itu;
 	// the split text piece TextFragment.mku() = TextSegment.Source; the text widget DocumentElement2 = ITextWidget;
 	// the layout data's pbc() = ParagraphLayoutInfo.DrawTopBorder, as ParagraphLayoutFormatter and ParagraphLayoutInfo.2 use them).
-	private float emg(LayoutNode item)
+	private float emg(LayoutBlock item)
 	{
 		int stringKey = 16;
-		float offset = item.itw().Top;
-		if (!(item.iua() is Paragraph))
+		float offset = item.Bounds().Top;
+		if (!(item.Owner() is Paragraph))
 		{
 			return offset;
 		}
-		if (!(item.iua() as Paragraph).Format.Borders.NoBorder && !(item.iua().Identity() as ParagraphLayoutInfo).DrawTopBorder)
+		if (!(item.Owner() as Paragraph).Format.Borders.NoBorder && !(item.Owner().Identity() as ParagraphLayoutInfo).DrawTopBorder)
 		{
 			return offset;
 		}
-		LayoutNode parent = item;
-		item = item.iub().iuu(0);
-		if (item.itu() == BookmarkStart.b("", stringKey) && FloatComparer.taldaren((double)item.itw().Width, 0d, 0.005) <= 0)
+		LayoutBlock parent = item;
+		item = item.Children().ItemAt(0);
+		if (item.itu() == BookmarkStart.b("", stringKey) && FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) <= 0)
 		{
-			offset = item.itw().Bottom;
+			offset = item.Bounds().Bottom;
 			int index = 1;
-			int count = parent.iub().Count;
+			int count = parent.Children().Count;
 			while (index < count)
 			{
-				LayoutNode sibling = parent.iub().iuu(index);
-				if (sibling.itu() != BookmarkStart.b("", stringKey) || FloatComparer.taldaren((double)item.itw().Width, 0d, 0.005) > 0)
+				LayoutBlock sibling = parent.Children().ItemAt(index);
+				if (sibling.itu() != BookmarkStart.b("", stringKey) || FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) > 0)
 				{
 					item = sibling;
 					break;
 				}
-				offset = sibling.itw().Bottom;
+				offset = sibling.Bounds().Bottom;
 				index++;
 			}
 		}
-		if (item.iub().Count > 0 && item.iub().iuu(0).iua() is ITextWidget)
+		if (item.Children().Count > 0 && item.Children().ItemAt(0).Owner() is ITextWidget)
 		{
-			offset = item.iub().iuu(0).itw().Y;
+			offset = item.Children().ItemAt(0).Bounds().Y;
 		}
-		int childCount = item.iub().Count;
+		int childCount = item.Children().Count;
 		for (int i = 0; i < childCount; i++)
 		{
-			IHasIdentity element = item.iub().iuu(i).iua();
+			IHasIdentity element = item.Children().ItemAt(i).Owner();
 			if (element is TextRange || element is Symbol || (element is TextSegment && (element as TextSegment).Source is TextRange) || (element is DocPicture && (element as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
 			{
-				offset = System.Math.Min(offset, item.iub().iuu(i).itw().Top);
+				offset = System.Math.Min(offset, item.Children().ItemAt(i).Bounds().Top);
 			}
-			else if (item.itu() == BookmarkStart.b("", stringKey) && item.itw().Width <= 0f)
+			else if (item.itu() == BookmarkStart.b("", stringKey) && item.Bounds().Width <= 0f)
 			{
-				offset = item.itw().Bottom;
+				offset = item.Bounds().Bottom;
 			}
 		}
 		return offset;
