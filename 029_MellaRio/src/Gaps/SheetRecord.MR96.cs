@@ -100,12 +100,6 @@ internal partial class SheetRecord
 		set { this.linkPath = value; }
 	}
 
-	// The pivot cache that holds the field.
-	internal PivotCache2 Cache
-	{
-		get { return this.owner; }
-	}
-
 	// wTypeSql of SXFDBTYPE (record 443), which WriteTo writes back through ResultMessage.
 	internal ushort Format
 	{

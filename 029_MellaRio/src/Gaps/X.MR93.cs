@@ -130,4 +130,10 @@ internal partial class ChartPainter2
 internal partial class FontInfo2
 {
 	internal void FontName(string value) => SetFontName(value);
+
+	// The page renderer's one-run cell (ImageRenderer.4): the name read with vja() is kept, the cell format's font copied
+	// over the run's (viv), its colour set, and the name put back (vja(name)).
+	internal void vja(string value) => SetFontName(value);
+
+	internal void viv(FontInfo2 source) => CopyFrom(source);
 }
