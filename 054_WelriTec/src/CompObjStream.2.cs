@@ -171,7 +171,7 @@ internal class CompObjStream : gi
         throw new NotImplementedException(BookmarkStart.b("", 14));
     }
 
-    internal void Save(ByteSink A_0)
+    internal void Save(CompoundFileStream A_0)
     {
         int num = 4;
         header.Save(A_0);
@@ -184,13 +184,13 @@ internal class CompObjStream : gi
         WriteZeros(A_0, num);
     }
 
-    private void WriteZeros(ByteSink A_0, int A_1)
+    private void WriteZeros(CompoundFileStream A_0, int A_1)
     {
         byte[] buffer = new byte[A_1];
         A_0.Write(buffer, 0, A_1);
     }
 
-    private void WriteString(ByteSink A_0, string A_1)
+    private void WriteString(CompoundFileStream A_0, string A_1)
     {
         byte[] array = new byte[4];
         ASCIIEncoding asciiencoding = new ASCIIEncoding();
@@ -247,7 +247,7 @@ internal class CompObjStream : gi
             return A_1;
         }
 
-        internal void Save(ByteSink A_0)
+        internal void Save(CompoundFileStream A_0)
         {
             int num = 4;
             byte[] bytes = BitConverter.GetBytes(StateFlags);

@@ -26,9 +26,9 @@ internal partial class DocumentPaginator : IDisposable
             last = last.GetChildren().ItemAt(last.GetChildren().Count - 1);
         }
 
-        if (last.GetElement() is Break)
+        if (last.Owner() is Break)
         {
-            Break lastBreak = last.GetElement() as Break;
+            Break lastBreak = last.Owner() as Break;
             if (lastBreak.BreakType == BreakType.PageBreak)
             {
                 ContinuesFromPrevious = true;
@@ -45,13 +45,13 @@ internal partial class DocumentPaginator : IDisposable
             while (node.GetChildren().Count != 0)
             {
                 RectangleF bounds = node.GetBounds();
-                node.SetBounds(new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height - breakHeight)));
+                node.Bounds(new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height - breakHeight)));
                 node = node.GetChildren().ItemAt(node.GetChildren().Count - 1);
             }
             return;
         }
 
-        IHasIdentity element = last.GetElement();
+        IHasIdentity element = (IHasIdentity)last.Owner();
         DocumentObject owner = null;
         if (element is Paragraph)
         {
@@ -154,7 +154,7 @@ internal partial class DocumentPaginator : IDisposable
         for (int i = 0; i < node.GetChildren().Count; i++)
         {
             LayoutBlock child = node.GetChildren().ItemAt(i);
-            IHasIdentity docObj = child.GetElement();
+            IHasIdentity docObj = (IHasIdentity)child.Owner();
 
             if (docObj is Table)
             {
@@ -163,7 +163,7 @@ internal partial class DocumentPaginator : IDisposable
                     && table.TableFormat.Positioning.VertRelationTo == VerticalRelation.Margin
                     && table.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
                 {
-                    if (node.GetLayoutPage().GetSection().Document.Settings.GetCompatibilityVersion() != 15
+                    if (node.Section.GetSection().Document.Settings.GetCompatibilityVersion() != 15
                         || table.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText
                         || table.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind)
                     {
@@ -181,7 +181,7 @@ internal partial class DocumentPaginator : IDisposable
                     && picture.TextWrappingStyle != TextWrappingStyle.Inline
                     && picture.VerticalAlignment == ShapeVerticalAlignment.None)
                 {
-                    if (node.GetLayoutPage().GetSection().Document.Settings.GetCompatibilityVersion() != 15
+                    if (node.Section.GetSection().Document.Settings.GetCompatibilityVersion() != 15
                         || picture.TextWrappingStyle == TextWrappingStyle.InFrontOfText
                         || picture.TextWrappingStyle == TextWrappingStyle.Behind)
                     {
@@ -201,7 +201,7 @@ internal partial class DocumentPaginator : IDisposable
     internal void ShiftFloatingObjects(LayoutBlock node, float boxTop)
     {
         RectangleF bounds = node.GetBounds();
-        node.SetBounds(new RectangleF(bounds.X, bounds.Y + boxTop, bounds.Size.Width, bounds.Size.Height));
+        node.Bounds(new RectangleF(bounds.X, bounds.Y + boxTop, bounds.Size.Width, bounds.Size.Height));
         if (node.GetChildren().Count <= 0)
         {
             return;

@@ -176,16 +176,16 @@ internal partial class DocumentPaginator : IDisposable
 	private void UpdateField(object sender, LayoutBlock node)
 	{
 		IField field;
-		if (node.GetElement() is IField)
-			field = node.GetElement() as IField;
-		else if (node.GetElement() is FieldWrapper && (node.GetElement() as FieldWrapper).GetTextRange() is IField)
-			field = (node.GetElement() as FieldWrapper).GetTextRange() as IField;
+		if (node.Owner() is IField)
+			field = node.Owner() as IField;
+		else if (node.Owner() is FieldWrapper && (node.Owner() as FieldWrapper).GetTextRange() is IField)
+			field = (node.Owner() as FieldWrapper).GetTextRange() as IField;
 		else
 			field = null;
 
 		if (field == null)
 		{
-			if (collectingPageNumbers && TrackParagraph(node.GetElement()))
+			if (collectingPageNumbers && TrackParagraph((IHasIdentity)node.Owner()))
 				GetLineIndices().Add(GetActiveItem().GetPageNumber() + 1);
 			return;
 		}
@@ -195,7 +195,7 @@ internal partial class DocumentPaginator : IDisposable
 
 		if (field.Type == FieldType.FieldPage)
 		{
-			node.SetText((field as TextRange).Text);
+			node.Label = (field as TextRange).Text;
 			if (isNewPage)
 			{
 				int pageNumber = GetActiveItem().GetPageNumber() + 1;
@@ -206,13 +206,13 @@ internal partial class DocumentPaginator : IDisposable
 		{
 			GetActiveItem().AddMainField(field);
 			GetActiveItem().AddLayoutItem(node);
-			node.SetDeferred(true);
+			node.IsPlaced = true;
 		}
 		else if (field.Type == FieldType.FieldSectionPages)
 		{
 			GetActiveItem().AddSecondaryField(field);
 			GetActiveItem().AddLayoutItem(node);
-			node.SetDeferred(true);
+			node.IsPlaced = true;
 		}
 		else if (field.Type == FieldType.FieldPageRef)
 		{
@@ -223,13 +223,13 @@ internal partial class DocumentPaginator : IDisposable
 				if (GetDocument().DocLayoter.bookmarkIndices.ContainsKey(bookmarkName))
 				{
 					int pageNumber = GetDocument().DocLayoter.bookmarkIndices[bookmarkName];
-					node.SetText(pageNumber.ToString());
+					node.Label = pageNumber.ToString();
 				}
 				else
 				{
 					GetActiveItem().GetPageRefFields().Add(field);
 					GetActiveItem().AddLayoutItem(node);
-					node.SetDeferred(true);
+					node.IsPlaced = true;
 				}
 			}
 		}

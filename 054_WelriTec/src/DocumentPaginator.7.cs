@@ -96,14 +96,14 @@ internal partial class DocumentPaginator : System.IDisposable {
         while (last.Children().Count != 0) {
             last = last.Children().GetAt(last.Children().Count - 1);
         }
-        if (!(last.GetElement() is WelriTec.Break)) {
+        if (!(last.Owner() is WelriTec.Break)) {
             // Inserts at columnIndex - 1, so columnIndex must be at least 1 here or Insert throws.
             FloatPositions.Insert(columnIndex - 1, node.GetBounds().Height);
             FloatFlags.Insert(columnIndex - 1, false);
             FloatSpacings.Insert(columnIndex - 1, ColumnOffset);
             return false;
         }
-        WelriTec.Break breakElement = last.GetElement() as WelriTec.Break;
+        WelriTec.Break breakElement = last.Owner() as WelriTec.Break;
         if (breakElement.BreakType != WelriTec.Documents.BreakType.PageBreak
             && breakElement.BreakType != WelriTec.Documents.BreakType.ColumnBreak) {
             return false;
@@ -149,7 +149,7 @@ internal partial class DocumentPaginator : System.IDisposable {
     {
         for (int i = 0; i < node.Children().Count; i++) {
             LayoutBlock child = node.Children().GetAt(i);
-            object element = child.GetElement();
+            object element = child.Owner();
             // Only paragraphs and tables contribute; other elements are skipped.
             if (!(element is WelriTec.Documents.Paragraph) && !(element is WelriTec.Table)) {
                 continue;
@@ -220,7 +220,7 @@ internal partial class DocumentPaginator : System.IDisposable {
         // Bottoms within 0.005 of the bottom margin count as fitting; only a footer reaching past
         // it is shrunk to the height of its children that end above the margin.
         if (FloatComparer.Compare(bounds.Bottom, pageBottom, 0.005f) > 0) {
-            node.SetBounds(new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(bounds.Width, SumBlockHeights(node))));
+            node.Bounds(new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(bounds.Width, SumBlockHeights(node))));
         }
     }
 
@@ -293,7 +293,7 @@ internal partial class DocumentPaginator : System.IDisposable {
             if (child == null) {
                 continue;
             }
-            object element = child.GetElement();
+            object element = child.Owner();
             if (element is WelriTec.Fields.DocPicture) {
                 WelriTec.Fields.DocPicture picture = element as WelriTec.Fields.DocPicture;
                 if (picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind
@@ -305,7 +305,7 @@ internal partial class DocumentPaginator : System.IDisposable {
                     // Raises an object only when its bottom would pass top + footerDistance; never
                     // moves it down. With top 700, distance 36 and height 50, y is at most 686.
                     float y = System.Math.Min(rect.Y, top + footerDistance - rect.Height);
-                    child.SetBounds(new System.Drawing.RectangleF(new System.Drawing.PointF(rect.X, y), rect.Size));
+                    child.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(rect.X, y), rect.Size));
                     rect = child.GetBounds();
                     if (!pictureBounds.ContainsKey(picture)) {
                         // Stored bounds grow by the wrap distances on every side; the first entry

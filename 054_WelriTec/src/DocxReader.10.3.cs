@@ -412,12 +412,12 @@ internal partial class DocxReader : IDisposable
 		else
 		{
 			OffsetCalculator calculator = new OffsetCalculator(part.GetStream());
-			OleObjectWriter writer = new OleObjectWriter();
-			writer.Load(calculator.GetStorage());
-			nativeData = writer.GetNativeData();
+			OleObjectData writer = new OleObjectData();
+			writer.LoadFromStorage(calculator.GetStorage());
+			nativeData = writer.Data();
 			if (docOleObject.OleObjectType == OleObjectType.Package)
 			{
-				docOleObject.SetPackageInfo(writer.GetPackageName(), writer.GetPackagePath());
+				docOleObject.SetPackageInfo(writer.DisplayName(), writer.FilePath());
 			}
 		}
 		part.GetStream().Position = 0L;

@@ -68,7 +68,7 @@ internal class DualEncodedText : BinaryHelper
     throw new NotImplementedException(BookmarkStart.b("", 8));
   }
 
-  internal void __n5feceb66ffc86f38d952786c(CompoundFileWriter _param1)
+  internal void WriteTo(CompoundFileStream _param1)
   {
     byte[] numArray = new byte[__n5feceb66ffc86f38d952786c()];
     int _param2 = 0;

@@ -893,6 +893,9 @@ internal enum SaveOptions : int {
     Simple = 134217728,
     DirectSwmr = 4194304,
     DeleteOnRelease = 67108864,
+    // the access pair the OLE object writer (OleObjectData) opens its storages with: read-write, exclusive
+    SectorRecycle = ReadWrite,
+    LeaveOpen = ShareExclusive,
 }
 
 internal enum ShapeAnchorMode : int {

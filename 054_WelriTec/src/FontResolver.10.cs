@@ -23,13 +23,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		footnoteMarkerTextRange.CharacterFormat.ApplyBase(footnote.MarkerCharacterFormat.BaseFormat);
 		footnoteMarkerTextRange.SetOwner(footnote.OwnerParagraph);
 
-		float left = footnotePainter.GetClientBounds().Left;
-		float height = footnotePainter.GetClientBounds().Height;
+		float left = footnotePainter.Bounds().Left;
+		float height = footnotePainter.Bounds().Height;
 
 		CharacterFormat fontInfo = footnoteMarkerTextRange.CharacterFormat;
 		((IContentProvider)fontInfo).InitValuesFromNative();
 
-		RectangleF clientBounds = footnotePainter.GetClientBounds();
+		RectangleF clientBounds = footnotePainter.Bounds();
 
 		if (GetUsePsConversion())
 			GetTextRangeFont(footnoteMarkerTextRange, ref clientBounds);
@@ -47,7 +47,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		RenderState renderState = new RenderState();
 		renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
 		DrawText(formatString, fontInfo, footnote.OwnerParagraph.Format,
-			markerBounds, footnotePainter.GetClientBounds().Width, renderState);
+			markerBounds, footnotePainter.Bounds().Width, renderState);
 	}
 
 	/// <summary>
@@ -107,10 +107,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		clientPos = new RectangleF()
 		{
-			X = textPainter.GetClientBounds().X + textPainter.GetStartOffset(),
-			Y = textPainter.GetClientBounds().Y,
-			Width = textPainter.GetClientBounds().Width - textPainter.GetStartOffset(),
-			Height = textPainter.GetClientBounds().Height
+			X = textPainter.Bounds().X + textPainter.GetStartOffset(),
+			Y = textPainter.Bounds().Y,
+			Width = textPainter.Bounds().Width - textPainter.GetStartOffset(),
+			Height = textPainter.Bounds().Height
 		};
 
 		return newStr;
@@ -171,7 +171,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		float widthText = symbolWidth;
 
-		while (widthText <= textPainter.GetClientBounds().Width)
+		while (widthText <= textPainter.Bounds().Width)
 		{
 			newStr = newStr + BookmarkStart.GetBookmarkId("", 11);
 			widthText += symbolWidth;
@@ -197,7 +197,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		float widthText = symbolWidth;
 
-		while (widthText <= textPainter.GetClientBounds().Width)
+		while (widthText <= textPainter.Bounds().Width)
 		{
 			newStr = newStr + BookmarkStart.GetBookmarkId("", 17);
 			widthText += symbolWidth;
@@ -223,7 +223,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		float widthText = symbolWidth;
 
-		while (widthText <= textPainter.GetClientBounds().Width)
+		while (widthText <= textPainter.Bounds().Width)
 		{
 			newStr = newStr + BookmarkStart.GetBookmarkId("", 18);
 			widthText += symbolWidth;
@@ -240,18 +240,18 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	private void WrapRunWords(TextRange textRange, LayoutBlock textPainter, StringFormat format, ref string newStr)
 	{
 		newStr = string.Empty;
-		RectangleF clientBounds = textPainter.GetClientBounds();
+		RectangleF clientBounds = textPainter.Bounds();
 
 		if (GetUsePsConversion())
 		{
 			while (MeasureText(newStr, GetTextRangeFont(textRange, textRange.CharacterFormat, ref clientBounds),
-				format).Width <= textPainter.GetClientBounds().Width)
+				format).Width <= textPainter.Bounds().Width)
 				newStr = newStr + BookmarkStart.GetBookmarkId("", 5);
 		}
 		else
 		{
 			while (MeasureFormattedText(newStr, GetTextRangeFont(textRange, textRange.CharacterFormat, ref clientBounds).GetFont(),
-				format).Width <= textPainter.GetClientBounds().Width)
+				format).Width <= textPainter.Bounds().Width)
 				newStr = newStr + BookmarkStart.GetBookmarkId("", 5);
 		}
 	}
@@ -289,7 +289,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			SizeF symbolSize = MeasureText(text, font, null);
 			float offset = Math.Abs(symbolSize.Height - baseSize.Height);
 			RectangleF bounds = new RectangleF(
-				new PointF(layoutNode.GetClientBounds().X, layoutNode.GetClientBounds().Y + offset),
+				new PointF(layoutNode.Bounds().X, layoutNode.Bounds().Y + offset),
 				new SizeF(symbolSize.Width, symbolSize.Height));
 			PointF location = new PointF(bounds.X, bounds.Y);
 			GetPsRenderer().DrawString(text, font, textColor, location, bounds.Size,
@@ -302,7 +302,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		SizeF symbolGdiSize = GetGraphics().MeasureString(text, gdiFont);
 		float gdiOffset = Math.Abs(symbolGdiSize.Height - baseGdiSize.Height);
 		RectangleF gdiBounds = new RectangleF(
-			new PointF(layoutNode.GetClientBounds().X, layoutNode.GetClientBounds().Y + gdiOffset),
+			new PointF(layoutNode.Bounds().X, layoutNode.Bounds().Y + gdiOffset),
 			new SizeF(symbolGdiSize.Width, symbolGdiSize.Height));
 		Color gdiColor = ResolveTextColor(format);
 		GetGraphics().DrawString(text, gdiFont, CreateBrush(gdiColor), gdiBounds, null);
@@ -319,7 +319,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		if (hyperlink.PictureToDisplay is DocPicture)
 		{
-			if (layoutNode.GetClientBounds().Width > 0f && layoutNode.GetClientBounds().Height > 0f)
+			if (layoutNode.Bounds().Width > 0f && layoutNode.Bounds().Height > 0f)
 				RenderPicture2(hyperlink.PictureToDisplay as DocPicture, layoutNode, true);
 		}
 		else
@@ -337,11 +337,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			RenderState renderState = new RenderState();
 			renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
-			DrawText(text, format, paragraphFormat, layoutNode.GetClientBounds(),
-				layoutNode.GetClientBounds().Width, renderState);
+			DrawText(text, format, paragraphFormat, layoutNode.Bounds(),
+				layoutNode.Bounds().Width, renderState);
 		}
 
-		CollectHyperlink(hyperlink, layoutNode.GetClientBounds());
+		CollectHyperlink(hyperlink, layoutNode.Bounds());
 	}
 
 	/// <summary>
@@ -366,8 +366,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			RenderState renderState = new RenderState();
 			renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
-			DrawText(textPainter.GetText(), field.CharacterFormat, owner.Format,
-				textPainter.GetClientBounds(), textPainter.GetClientBounds().Width, renderState);
+			DrawText(textPainter.Label, field.CharacterFormat, owner.Format,
+				textPainter.Bounds(), textPainter.Bounds().Width, renderState);
 		}
 
 		if (hasSwitch)

@@ -28,10 +28,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // bounds belong to the unrotated slot.
         if (shape.TextWrappingStyle == TextWrappingStyle.Inline && shape.Rotation != 0)
         {
-            RectangleF contentBounds = node.GetContentBounds();
+            RectangleF contentBounds = node.LayoutBounds();
             if (!contentBounds.IsEmpty)
             {
-                bounds = node.GetContentBounds();
+                bounds = node.LayoutBounds();
             }
         }
 
@@ -115,16 +115,16 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         // For rotated pictures the drawing box and the layout box differ: inline ones draw at the
         // content location, while floating ones keep the layout size from the content bounds.
-        if (picture.Rotation != 0f && !node.GetContentBounds().IsEmpty)
+        if (picture.Rotation != 0f && !node.LayoutBounds().IsEmpty)
         {
             if (picture.TextWrappingStyle == TextWrappingStyle.Inline)
             {
-                bounds = new RectangleF(node.GetContentBounds().Location, bounds.Size);
-                layoutBounds = new RectangleF(node.GetBounds().Location, node.GetContentBounds().Size);
+                bounds = new RectangleF(node.LayoutBounds().Location, bounds.Size);
+                layoutBounds = new RectangleF(node.GetBounds().Location, node.LayoutBounds().Size);
             }
             else
             {
-                layoutBounds = node.GetContentBounds();
+                layoutBounds = node.LayoutBounds();
             }
         }
 
@@ -158,7 +158,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (float.IsNaN(layoutBounds.Width)
             || (picture.TextWrappingStyle == TextWrappingStyle.Inline
                 && layoutBounds.Width < pictureSize.Width
-                && !node.GetObject().Identity().IsVerticalText()))
+                && !(node.Owner().GetLayoutInfo() as LayoutInfo).IsVerticalText()))
         {
             bounds.Width = pictureSize.Width;
             layoutBounds.Width = pictureSize.Width;
@@ -189,9 +189,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         // In a table cell the canvas is moved to match the cell's text direction; the writer takes
         // no translation here.
-        if (node.GetObject().Identity().IsInTableCell())
+        if ((node.Owner().GetLayoutInfo() as LayoutInfo).IsInTableCell())
         {
-            TableCell cell = (node.GetObject() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
+            TableCell cell = (node.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
             float cellLeft = (cell.CellLayout as CellLayout2).GetLeft();
             float cellTop = (cell.CellLayout as CellLayout2).GetTop();
             (cell.CellLayout as CellLayout2).GetRight();
@@ -246,10 +246,10 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // move back. The writer builds this as a matrix and the canvas applies it directly.
         if (picture.Rotation != 0f)
         {
-            RectangleF rotateBounds = new RectangleF(node.GetBounds().Location, node.GetContentBounds().Size);
+            RectangleF rotateBounds = new RectangleF(node.GetBounds().Location, node.LayoutBounds().Size);
             if (picture.TextWrappingStyle == TextWrappingStyle.Inline)
             {
-                rotateBounds = node.GetContentBounds();
+                rotateBounds = node.LayoutBounds();
             }
             clipRect = new RectangleF(clipRect.X, clipRect.Y, layoutBounds.Width + picture.EffectExtentLeft, layoutBounds.Height + picture.EffectExtentTop);
 
@@ -272,7 +272,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             GetPsRenderer().SetClip(clipRect);
         }
-        else if (!node.GetObject().Identity().IsVerticalText())
+        else if (!(node.Owner().GetLayoutInfo() as LayoutInfo).IsVerticalText())
         {
             // A floating picture drops any earlier clip before clipping to its own box, while an
             // inline one only narrows the current clip.
@@ -311,7 +311,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             Image effectImage = ApplyPictureEffects(picture, bounds.Width, bounds.Height);
             if (GetUsePsConversion())
             {
-                if (node.GetObject().Identity().IsVerticalText())
+                if ((node.Owner().GetLayoutInfo() as LayoutInfo).IsVerticalText())
                 {
                     GetPsRenderer().SaveState();
                     PointF offset = RotatePointQuarter(new PointF(bounds.X, bounds.Y), 0f, 0);
@@ -370,7 +370,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 else
                 {
-                    if (node.GetObject().Identity().IsVerticalText())
+                    if ((node.Owner().GetLayoutInfo() as LayoutInfo).IsVerticalText())
                     {
                         GetCanvas().SetClip(clipRect, CombineMode.Intersect);
                     }

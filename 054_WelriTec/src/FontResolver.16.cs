@@ -112,13 +112,13 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 			}
 			if (this.GetUsePsConversion())
 			{
-				(this.GetPsRenderer()).FillRectangle(charFormat.HighlightColor, textBounds.X, textBounds.Y, highlightSize.Width + node.GetExtraWidth(), highlightSize.Height);
+				(this.GetPsRenderer()).FillRectangle(charFormat.HighlightColor, textBounds.X, textBounds.Y, highlightSize.Width + node.LineSpacing, highlightSize.Height);
 			}
 			else
 			{
 				using (SolidBrush highlightBrush = new SolidBrush(charFormat.HighlightColor))
 				{
-					this.GetGraphics().FillRectangle(highlightBrush, textBounds.X, textBounds.Y, highlightSize.Width + node.GetExtraWidth(), highlightSize.Height);
+					this.GetGraphics().FillRectangle(highlightBrush, textBounds.X, textBounds.Y, highlightSize.Width + node.LineSpacing, highlightSize.Height);
 				}
 			}
 		}
@@ -154,17 +154,17 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 
 		#region Get the next line start X
 		RectangleF bounds = node.GetBounds();
-		if (bounds.Width >= Convert.ToSingle(size.Width + node.GetExtraWidth()) && text != string.Empty)
+		if (bounds.Width >= Convert.ToSingle(size.Width + node.LineSpacing) && text != string.Empty)
 		{
-			float spaceLeft = node.GetBounds().Width - Convert.ToSingle(size.Width + node.GetExtraWidth());
-			node.SetExtraWidth(node.GetExtraWidth() + spaceLeft);
-			if (node.GetSpaceCount() != 0)
+			float spaceLeft = node.GetBounds().Width - Convert.ToSingle(size.Width + node.LineSpacing);
+			node.LineSpacing = node.LineSpacing + spaceLeft;
+			if (node.NestingLevel != 0)
 			{
-				node.SetSpaceWidth(Convert.ToSingle(node.GetExtraWidth() / node.GetSpaceCount()));
+				node.AbsoluteOffset = Convert.ToSingle(node.LineSpacing / node.NestingLevel);
 			}
 			else
 			{
-				node.SetSpaceWidth(0f);
+				node.AbsoluteOffset = 0f;
 			}
 		}
 		#endregion
@@ -175,7 +175,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		s = text.Replace(this.carriedText, string.Empty).Replace('\u0016', ' ');
 
 		SizeF wordArrSize;
-		if (textArray.Length != node.GetSpaceCount() + 1)
+		if (textArray.Length != node.NestingLevel + 1)
 		{
 			pre = string.Empty;
 			next = string.Empty;
@@ -223,15 +223,15 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 				next_bFind = true;
 			}
 			#endregion
-			if (textArray.Length - pre_field == node.GetSpaceCount() + 1)
+			if (textArray.Length - pre_field == node.NestingLevel + 1)
 			{
 				s = pre + text.Replace(ControlChar.AnsiCharMovie, string.Empty);
 			}
-			else if (textArray.Length - pre_field - nex_field == node.GetSpaceCount() + 1)
+			else if (textArray.Length - pre_field - nex_field == node.NestingLevel + 1)
 			{
 				s = pre + text.Replace(ControlChar.AnsiCharMovie, string.Empty) + next;
 			}
-			else if (textArray.Length - nex_field == node.GetSpaceCount() + 1)
+			else if (textArray.Length - nex_field == node.NestingLevel + 1)
 			{
 				s = text.Replace(ControlChar.AnsiCharMovie, string.Empty) + next;
 			}
@@ -276,12 +276,12 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		float width = Math.Abs(wordArrSize.Width);
 
 		float a_w;
-		if (textArray.Length > 1 && node.GetSpaceCount() == 0)
+		if (textArray.Length > 1 && node.NestingLevel == 0)
 		{
-			node.SetSpaceCount(textArray.Length);
+			node.NestingLevel = textArray.Length;
 		}
-		if (node.GetSpaceCount() != 0)
-			a_w = (wordArtWidth - width) / node.GetSpaceCount();
+		if (node.NestingLevel != 0)
+			a_w = (wordArtWidth - width) / node.NestingLevel;
 		else
 			a_w = 0f;
 
@@ -396,7 +396,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 					this.DrawText(a_str, state, font, color, eRect, stringFormat);
 				}
 			}
-			if (node.IsWordAdvance())
+			if (node.IsPageBreak)
 			{
 				if (distribute)
 				{
@@ -431,7 +431,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 					if (i < textArray.Length - 1)
 					{
 						float segmentWidth = a_w;
-						float totalSpace = a_w + node.GetSpaceWidth();
+						float totalSpace = a_w + node.AbsoluteOffset;
 						float remainder = totalSpace % a_w;
 						int segmentCount = (int)(totalSpace / a_w);
 						if (remainder > 0f)
@@ -466,7 +466,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 				}
 				else
 				{
-					float gapWidth = a_w + node.GetSpaceWidth();
+					float gapWidth = a_w + node.AbsoluteOffset;
 					RectangleF gapRect = new RectangleF(textBounds.X, textBounds.Y, gapWidth, textBounds.Height);
 					if (!this.GetUsePsConversion())
 					{

@@ -28,20 +28,20 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return;
         }
 
-        if (node.isg())
+        if (node.IsPlaced)
         {
             int lineCount = node.Children().Count;
             for (int lineIndex = 0; lineIndex < lineCount; lineIndex++)
             {
                 LayoutBlock line = node.Children().ItemAt(lineIndex);
-                if (line.isg())
+                if (line.IsPlaced)
                 {
-                    HorizontalAlignment alignment = (node.Owner().Identity() as ParagraphLayoutInfo).pay();
+                    HorizontalAlignment alignment = (node.Owner().GetLayoutInfo() as ParagraphLayoutInfo).pay();
                     int itemCount = line.Children().Count;
                     for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
                     {
                         LayoutBlock item = line.Children().ItemAt(itemIndex);
-                        if (item.isg())
+                        if (item.IsPlaced)
                         {
                             if (item.Owner() is Field)
                             {
@@ -49,7 +49,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                                 SizeF size;
                                 SizeF size2;
                                 size = item.Bounds().Size;
-                                size2 = MeasureText(field, item.itu());
+                                size2 = MeasureText(field, item.Label);
                                 float width = size.Width - size2.Width;
                                 item.Bounds(new System.Drawing.RectangleF(item.Bounds().Location, new System.Drawing.SizeF(item.Bounds().Width - width, item.Bounds().Height)));
                                 switch (alignment)
@@ -116,24 +116,24 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (node.Owner() is Paragraph && node.Children().Count > 0 && node.Children().ItemAt(0).Owner() is Paragraph)
         {
             LayoutBlock firstLine = node.Children().ItemAt(0);
-            firstLine.isx(true);
+            firstLine.IsVisible = true;
             for (int i = 0; i < firstLine.Children().Count; i++)
             {
-                firstLine.Children().ItemAt(i).isx(true);
+                firstLine.Children().ItemAt(i).IsVisible = true;
             }
 
-            if (node.itu() != "")
+            if (node.Label != "")
             {
                 LayoutBlock lastLine = node.Children().ItemAt(node.Children().Count - 1);
-                lastLine.isp(true);
+                lastLine.IsPageBreak = true;
                 for (int i = 0; i < lastLine.Children().Count; i++)
                 {
-                    lastLine.Children().ItemAt(i).isp(true);
+                    lastLine.Children().ItemAt(i).IsPageBreak = true;
                 }
             }
         }
 
-        if (node.itu() != "" && node.Children().Count > 0)
+        if (node.Label != "" && node.Children().Count > 0)
         {
             int lastIndex = node.Children().Count - 1;
             for (int lineIndex = 0; lineIndex < node.Children().Count; lineIndex++)
@@ -168,18 +168,18 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
                 for (int i = 0; i < line.Children().Count; i++)
                 {
-                    line.Children().ItemAt(i).isp(true);
+                    line.Children().ItemAt(i).IsPageBreak = true;
                 }
 
-                if (line.Children().Count > 0 && line.Children().ItemAt(0).its() == TableAlignment.Justify)
+                if (line.Children().Count > 0 && line.Children().ItemAt(0).Alignment == TableAlignment.Justify)
                 {
                     LayoutBlock first = line.Children().ItemAt(0);
                     RectangleF firstBounds = first.Bounds();
-                    first.Bounds(new RectangleF(firstBounds.X, firstBounds.Y, firstBounds.Width - Convert.ToSingle(first.ito() * first.itt()), firstBounds.Height));
+                    first.Bounds(new RectangleF(firstBounds.X, firstBounds.Y, firstBounds.Width - Convert.ToSingle(first.NestingLevel * first.AbsoluteOffset), firstBounds.Height));
 
                     for (int i = 1; i < line.Children().Count; i++)
                     {
-                        var previousItem = line.Children().ItemAt(i - 1).Owner().Identity();
+                        var previousItem = (line.Children().ItemAt(i - 1).Owner().GetLayoutInfo() as LayoutInfo);
                         if (previousItem.__ne7f6c011776e8db7cd330b54() || previousItem.__n7902699be42c8a8e46fbbb45())
                         {
                             LayoutBlock previous = line.Children().ItemAt(i - 1);
@@ -194,8 +194,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                             }
 
                             RectangleF currentBounds = current.Bounds();
-                            float newWidth = currentBounds.Width - (current.itr() != 0f ? Convert.ToSingle(current.ito() * current.itt()) : 0f);
-                            if (current.itn() == CpuTier.Medium || current.itn() == CpuTier.Low)
+                            float newWidth = currentBounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
+                            if (current.TabAlignment == CpuTier.Medium || current.TabAlignment == CpuTier.Low)
                             {
                                 continue;
                             }
@@ -205,11 +205,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                         else
                         {
                             LayoutBlock current = line.Children().ItemAt(i);
-                            if (current.itt() > 0f)
+                            if (current.AbsoluteOffset > 0f)
                             {
                                 RectangleF currentBounds = current.Bounds();
-                                float newWidth = currentBounds.Width - (current.itr() != 0f ? Convert.ToSingle(current.ito() * current.itt()) : 0f);
-                                if (current.itn() != CpuTier.Medium && current.itn() != CpuTier.Low)
+                                float newWidth = currentBounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
+                                if (current.TabAlignment != CpuTier.Medium && current.TabAlignment != CpuTier.Low)
                                 {
                                     current.Bounds(new RectangleF(currentBounds.X, currentBounds.Y, newWidth, currentBounds.Height));
                                 }
@@ -246,7 +246,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (section.Columns.Count > 1)
         {
-            int columnIndex = node.isk();
+            int columnIndex = node.Ordinal;
             if (columnIndex > -1 && columnIndex < section.Columns.Count)
             {
                 float columnWidth = section.Columns[columnIndex].Width;

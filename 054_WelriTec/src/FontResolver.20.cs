@@ -74,7 +74,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             RectangleF bounds = layoutNode.Bounds();
             bool drawBottom = true;
             bool drawTop = true;
-            SpacingMetrics spacing = layoutNode.Owner().Identity().__ne29c9c180c6279b0b02abd6a();
+            SpacingMetrics spacing = (layoutNode.Owner().GetLayoutInfo() as LayoutInfo).__ne29c9c180c6279b0b02abd6a();
 
             // When the first child starts further left than the node, for example because of a
             // hanging indent, the box is widened leftwards to cover it while its right edge stays
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 bounds = new RectangleF(bounds.Location, frameSize);
             }
 
-            ParagraphLayoutInfo layoutFormat = layoutNode.Owner().Identity() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo layoutFormat = layoutNode.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
             // A non-zero value here sets the left edge, and the width grows by the distance moved,
             // so the right edge stays fixed.
             if (layoutFormat != null && layoutFormat.pcm() != 0f)

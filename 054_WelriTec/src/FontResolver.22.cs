@@ -99,12 +99,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
 
     Border nextLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-    CellLayout2 layout = (object)node.Owner().Identity() as CellLayout2;
-    CellPropertyHolder props = (object)node.Owner().Identity() as CellPropertyHolder;
+    CellLayout2 layout = (object)node.Owner().GetLayoutInfo() as CellLayout2;
+    CellPropertyHolder props = (object)node.Owner().GetLayoutInfo() as CellPropertyHolder;
     CellPropertyHolder layoutProps = (object)layout as CellPropertyHolder;
     bool isSplitted = ((object)tableNode.Owner() as TableModel).__n4e07408562bedb8b60ce05c1().IsSplitted;
-    bool isRowHead = ((object)rowNode.Owner().Identity() as CellLayout2).pfc();
-    bool isRowTail = ((object)rowNode.Owner().Identity() as CellLayout2).pfe();
+    bool isRowHead = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfc();
+    bool isRowTail = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfe();
 
     bool skipTop = props.agyg() && (!isRowHead || !isSplitted);
     bool skipBottom = props.agyh() && (!isRowTail || isRowHead || !isSplitted);
@@ -132,9 +132,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
       skipBottom = mergedBottom.BorderType == BorderStyle.None
         || mergedBottom.BorderType == BorderStyle.Cleared;
 
-    if (node.itu() == BookmarkStart.b("", 0) && rect.Width > 0f)
+    if (node.Label == BookmarkStart.b("", 0) && rect.Width > 0f)
     {
-      rect.Width = rect.Width - (rect.Right - node.isz());
+      rect.Width = rect.Width - (rect.Right - node.Ascent());
       skipRight = true;
     }
 

@@ -182,7 +182,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		Borders borders = cell.CellFormat.Borders;
 		// Presumably itq() is true when the previous row is not drawn next to this one (e.g. on an
 		// earlier page), so no neighbour is compared; rows with fewer cells are skipped too.
-		if (!node.itq() && rowIndex > 0 && cellIndex < cell.OwnerRow.OwnerTable.Rows[rowIndex - 1].Cells.Count)
+		if (!node.IsMeasured && rowIndex > 0 && cellIndex < cell.OwnerRow.OwnerTable.Rows[rowIndex - 1].Cells.Count)
 		{
 			Border previousBottom = cell.OwnerRow.OwnerTable.Rows[rowIndex - 1].Cells[cellIndex].CellFormat.Borders.Bottom;
 			if (borders.Top.BorderType != BorderStyle.None)

@@ -12,7 +12,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
             return;
         }
 
-        PageLayoutCalculator calculator = node.GetLayoutCalculator();
+        PageLayoutCalculator calculator = node.Section;
         if (calculator == null || calculator.GetTextAnchor() != WelriTec.Documents.Rendering.DrawPageState.DrawBody)
         {
             return;
@@ -82,7 +82,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
                 LayoutBlock line = node.GetChildren().GetItem(i);
                 System.Drawing.RectangleF lineBounds = line.GetBounds();
                 System.Drawing.SizeF size = default(System.Drawing.SizeF);
-                FontMetrics lineMetrics = line.GetLineMetrics();
+                FontMetrics lineMetrics = line.Spacing;
                 if (!GetUsePsConversion())
                 {
                     size = MeasureFormattedText(text, font, format);

@@ -65,15 +65,15 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         bool groupClosed = true;
         for (int index = 0; index < node.Children().Count; index++)
         {
-            TabStopLayout tab = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
-            bool inGroup = (node.Children().ItemAt(index).itn() == CpuTier.const_2) && (tab == null);
+            TabStopLayout tab = node.Children().ItemAt(index).Owner().GetLayoutInfo() as TabStopLayout;
+            bool inGroup = (node.Children().ItemAt(index).TabAlignment == CpuTier.const_2) && (tab == null);
             // The first pass handles items whose itn() is const_2. A group needs a preceding item
             // (index >= 1) because the width of the item at groupStart - 1 is rewritten.
             if (inGroup && groupClosed && (index >= 1))
             {
                 groupStart = index;
                 groupClosed = false;
-                TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().Identity() as TabStopLayout;
+                TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().GetLayoutInfo() as TabStopLayout;
                 if (previousTab == null)
                 {
                     shift = 0f;
@@ -123,7 +123,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutBlock item = node.Children().ItemAt(groupStart);
-                    if ((item.itn() == CpuTier.const_2) && !(item.Owner().Identity() is TabStopLayout))
+                    if ((item.TabAlignment == CpuTier.const_2) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
                     {
                         WelriTec.Fields.DocPicture picture = item.Owner() as WelriTec.Fields.DocPicture;
                         // Pictures placed in front of or behind text keep their position and are
@@ -152,8 +152,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // shifts by the space minus half the group width.
         for (int index = 0; index < node.Children().Count; index++)
         {
-            TabStopLayout tab = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
-            bool inGroup = (node.Children().ItemAt(index).itn() == CpuTier.const_1) && (tab == null);
+            TabStopLayout tab = node.Children().ItemAt(index).Owner().GetLayoutInfo() as TabStopLayout;
+            bool inGroup = (node.Children().ItemAt(index).TabAlignment == CpuTier.const_1) && (tab == null);
             if (inGroup && groupClosed)
             {
                 groupStart = index;
@@ -162,7 +162,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // item before a group is expected to carry a TabStopLayout.
                 if (index > 0)
                 {
-                    TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().Identity() as TabStopLayout;
+                    TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().GetLayoutInfo() as TabStopLayout;
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
                     float halfWidth = (node.Children().ItemAt(lastIndex).Bounds().Right - node.Children().ItemAt(groupStart).Bounds().X) / 2f;
                     float space = previousTab.currentStop.evt() - node.Children().ItemAt(groupStart).Bounds().X;
@@ -175,7 +175,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                         // read from ipv().
                         if (previousTab.currentStop.evt() < rightEdge)
                         {
-                            rightEdge -= (float) node.Owner().Identity().__nc6f3ac57944a531490cd3990().ipv();
+                            rightEdge -= (float) (node.Owner().GetLayoutInfo() as LayoutInfo).__nc6f3ac57944a531490cd3990().ipv();
                         }
                         float groupRight = node.Children().ItemAt(lastIndex).Bounds().Right + shift;
                         // If the shifted group would pass the limit, the shift is cut back, never
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutBlock item = node.Children().ItemAt(groupStart);
-                    if ((item.itn() == CpuTier.const_1) && !(item.Owner().Identity() is TabStopLayout))
+                    if ((item.TabAlignment == CpuTier.const_1) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
                     {
                         bounds = item.Bounds();
                         item.Bounds(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
@@ -255,7 +255,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     break;
 
                 case WelriTec.Documents.HorizontalAlignment.Right:
-                    node.Bounds(this, num);
+                    node.isl(this, num);
                     break;
 
                 default:

@@ -1,15 +1,15 @@
 internal partial class FontResolver : DocumentPaginator, System.IDisposable {
     internal double MeasureRemainingSpace(LayoutBlock line) {
-        ParagraphLayoutInfo info = line.Owner().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = line.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         double remaining = 0d;
         float right = 0f;
         int count = line.Children().Count;
         if (count > 0) {
-            line.Children().ItemAt(0).itk(true);
-            line.Children().ItemAt(count - 1).iti(true);
+            line.Children().ItemAt(0).IsContinued(true);
+            line.Children().ItemAt(count - 1).IsSplit = true;
         }
         if (count <= 1) {
-            float width = line.ita();
+            float width = line.Descent;
             System.Drawing.RectangleF lineBounds = line.Bounds();
             remaining = width - lineBounds.Right - info.__nc6f3ac57944a531490cd3990().ipv();
             return remaining;
@@ -36,8 +36,8 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 continue;
             }
             if (info.paw() == TableAlignment.Center || info.paw() == TableAlignment.Right) {
-                TabStopLayout tabStop = child.Owner().Identity() as TabStopLayout;
-                if (tabStop != null && (child.itn() == CpuTier.TabLeader || child.itn() == CpuTier.Tab)) {
+                TabStopLayout tabStop = child.Owner().GetLayoutInfo() as TabStopLayout;
+                if (tabStop != null && (child.TabAlignment == CpuTier.TabLeader || child.TabAlignment == CpuTier.Tab)) {
                     int lastIndex = i;
                     if (i < count - 1) {
                         lastIndex = FindLastItemIndex(line, i + 1);
@@ -67,16 +67,16 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 right = child.Bounds().Right;
             }
         }
-        remaining = line.ita() - right - info.__nc6f3ac57944a531490cd3990().ipv();
+        remaining = line.Descent - right - info.__nc6f3ac57944a531490cd3990().ipv();
         return remaining;
     }
     internal int FindNodeIndex(ElementCollection collection, LayoutBlock start, bool forward) {
         LayoutBlock node = start;
         while (node != null && ShouldBreakBefore(node, forward)) {
             if (forward) {
-                node = node.iud();
+                node = node.NextSibling();
             } else {
-                node = node.iuc();
+                node = node.PreviousSibling();
             }
         }
         if (node == null) {
@@ -100,7 +100,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             return trimmedField.Length <= 0;
         }
         if (node.Owner() is WelriTec.Fields.TextFormField) {
-            if (node.iud() == null || !(node.iud().Owner() is WelriTec.Fields.TextRange)) {
+            if (node.NextSibling() == null || !(node.NextSibling().Owner() is WelriTec.Fields.TextRange)) {
                 return true;
             }
         }
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         if (paragraph == null) {
             return;
         }
-        ParagraphLayoutInfo format = line.Owner().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo format = line.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         float lineSpacing = System.Math.Abs(format.pcg());
         WelriTec.LineSpacingRule rule = format.pci();
         if (rule == WelriTec.LineSpacingRule.AtLeast) {
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.Children().Count;
             for (int i = 0; i < count; i++) {
                 LayoutBlock child = line.Children().ItemAt(i);
-                if (child.Owner().Identity().IsSkipped()) {
+                if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped()) {
                     continue;
                 }
                 float ascentRatio = 1f;
@@ -229,7 +229,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             }
         } else if (rule == WelriTec.LineSpacingRule.Exactly) {
             float lineHeight = MeasureLineHeight(line);
-            FontMetrics metrics = line.ish();
+            FontMetrics metrics = line.Spacing;
             if (!(metrics.erg() > 0d)) {
                 return;
             }
@@ -239,7 +239,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.Children().Count;
             for (int i = 0; i < count; i++) {
                 LayoutBlock child = line.Children().ItemAt(i);
-                if (child.Owner().Identity().IsSkipped()) {
+                if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped()) {
                     continue;
                 }
                 if (paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.ExactLineHeightBaseline)) {

@@ -55,7 +55,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             LayoutBlock node = line.Children().ItemAt(i);
             // Nodes whose identity passes this check do not add to the line height. An empty line
             // measures 0.
-            if (node.Owner().Identity().IsSkipped())
+            if ((node.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
             {
                 continue;
             }
@@ -73,11 +73,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         for (int i = 0; i < line.Children().Count; i++)
         {
             LayoutBlock node = line.Children().ItemAt(i);
-            TabStopLayout tabStop = node.Owner().Identity() as TabStopLayout;
+            TabStopLayout tabStop = node.Owner().GetLayoutInfo() as TabStopLayout;
             // A node that is not on a decimal tab, or that is a tab stop itself, ends the current
             // group. The runs from start up to here are then shifted by the offset measured when
             // the group began.
-            if (node.itn() != CpuTier.Decimal || tabStop != null)
+            if (node.TabAlignment != CpuTier.Decimal || tabStop != null)
             {
                 arranged = ArrangeTabRuns(line, start, afterTab, i, offset, false);
                 afterTab = false;
@@ -95,7 +95,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (i == line.Children().Count - 1)
             {
                 arranged = ArrangeTabRuns(line, start, afterTab, i, offset, false);
-                TabStopLayout lastStop = node.Owner().Identity() as TabStopLayout;
+                TabStopLayout lastStop = node.Owner().GetLayoutInfo() as TabStopLayout;
                 if (lastStop != null && lastStop.currentStop.evs() == CpuTier.Decimal)
                 {
                     RectangleF bounds = node.Bounds();
@@ -155,7 +155,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // With shiftAll every node in the range moves. Otherwise only decimal runs that follow
             // a tab move, and the tab stop itself stays put.
             bool shift = shiftAll
-                || (node.itn() == CpuTier.Decimal && !(node.Owner().Identity() is TabStopLayout) && afterTab);
+                || (node.TabAlignment == CpuTier.Decimal && !(node.Owner().GetLayoutInfo() is TabStopLayout) && afterTab);
             if (shift)
             {
                 RectangleF bounds = node.Bounds();
@@ -193,7 +193,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // Outside a cell the decimal stop is the one on the node just before start, so start
             // must be at least 1 and that node must be a TabStopLayout; the stop position is made
             // relative to the first run's X.
-            TabStopLayout previousStop = line.Children().ItemAt(start - 1).Owner().Identity() as TabStopLayout;
+            TabStopLayout previousStop = line.Children().ItemAt(start - 1).Owner().GetLayoutInfo() as TabStopLayout;
             tabPosition = previousStop.currentStop.evt() - line.Children().ItemAt(start).Bounds().X;
         }
 
@@ -360,7 +360,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             IHasIdentity item;
             if (node.Owner() is TextRange)
             {
-                item = node.Owner();
+                item = (IHasIdentity)node.Owner();
             }
             else
             {

@@ -69,7 +69,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     {
         for (int index = startIndex; index < node.Children().Count; index++)
         {
-            TabStopLayout tabStop = node.Children().ItemAt(index).Owner().Identity() as TabStopLayout;
+            TabStopLayout tabStop = node.Children().ItemAt(index).Owner().GetLayoutInfo() as TabStopLayout;
             if (tabStop != null)
             {
                 return index - 1;
@@ -80,7 +80,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
     private RectangleF MeasureNumberBounds(Paragraph paragraph, LayoutBlock node, ref float offset)
     {
-        ParagraphLayoutInfo info = node.Owner().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = node.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         if (node.Children().Count == 0 || string.IsNullOrEmpty(info.pcp()))
         {
             return RectangleF.Empty;
@@ -180,7 +180,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return;
         }
 
-        ParagraphLayoutInfo info = node.Owner().Identity() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = node.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         float x = bounds.X;
         float y = bounds.Y;
         SizeF size = bounds.Size;
@@ -238,7 +238,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return top;
         }
         RectangleF firstBounds = node.Children().ItemAt(0).Children().ItemAt(0).Bounds();
-        if (firstBounds.Width != 0f || node.Children().ItemAt(0).itu() != BookmarkStart.b("", 19))
+        if (firstBounds.Width != 0f || node.Children().ItemAt(0).Label != BookmarkStart.b("", 19))
         {
             return top;
         }
@@ -285,7 +285,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             IHasIdentity item = child.Owner() is FieldWrapper
                 ? (child.Owner() as FieldWrapper).GetTextRange()
-                : child.Owner();
+                : (IHasIdentity)child.Owner();
             if (item is TextRange && maxHeight < child.Bounds().Height)
             {
                 maxHeight = child.Bounds().Height;
@@ -323,7 +323,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             IHasIdentity item = child.Owner() is FieldWrapper
                 ? (child.Owner() as FieldWrapper).GetTextRange()
-                : child.Owner();
+                : (IHasIdentity)child.Owner();
             if (item is TextRange && maxHeight < child.Bounds().Height)
             {
                 maxHeight = child.Bounds().Height;

@@ -252,14 +252,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         SizeF size = MeasureText(A_0, A_2);
         top = bounds.Y;
-        RectangleF word_bounds = new RectangleF(left, top, size.Width + A_1.itr() + tab_margin, height);
+        RectangleF word_bounds = new RectangleF(left, top, size.Width + A_1.LineSpacing + tab_margin, height);
         ParagraphFormat pf = null;
         if (A_0.OwnerParagraph != null)
             pf = A_0.OwnerParagraph.Format;
 
-        if (A_1.itb() > 0f)
+        if (A_1.Leading() > 0f)
         {
-            if (A_1.Bounds().Width < A_1.itb())
+            if (A_1.Bounds().Width < A_1.Leading())
                 return;
 
             A_2 = WrapText(A_0, A_1, ref word_bounds);
@@ -277,16 +277,16 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             size.Width += space_width * a;
         }
 
-        bool justify = A_1.its() == TableAlignment.Distribute || A_1.its() == TableAlignment.Justify;
+        bool justify = A_1.Alignment == TableAlignment.Distribute || A_1.Alignment == TableAlignment.Justify;
 
         if (A_0.IsAddForEmptyPara)
             A_2 = string.Empty;
 
-        if (!justify || A_1.itp())
+        if (!justify || A_1.IsPageBreak)
         {
-            if (A_1.its() != TableAlignment.Distribute && !IsEmptyBookmarkParagraph(A_2))
+            if (A_1.Alignment != TableAlignment.Distribute && !IsEmptyBookmarkParagraph(A_2))
             {
-                if (A_1.itp() && tab == null)
+                if (A_1.IsPageBreak && tab == null)
                     word_bounds = new RectangleF(left, top, size.Width, height);
 
                 DrawText(A_2, fc, pf, word_bounds, A_1.Bounds().Width, format);
@@ -298,8 +298,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         DrawRangeBorders(A_0, A_1);
 
-        if (A_1.isi() != null)
-            CollectHyperlink(new Hyperlink(A_1.isi()), A_1.Bounds());
+        if (A_1.SourceField() != null)
+            CollectHyperlink(new Hyperlink(A_1.SourceField()), A_1.Bounds());
     }
 
     private void DrawRangeBorders(TextRange A_0, LayoutBlock A_1)
@@ -322,13 +322,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (prev_TextRange != null
             && prev_TextRange.CharacterFormat.Border.BorderType != BorderStyle.None
             && prev_TextRange.CharacterFormat.Border.BorderType != BorderStyle.Cleared
-            && !A_1.itj())
+            && !A_1.IsContinued())
             link_prev = true;
 
         if (next_TextRange != null
             && next_TextRange.CharacterFormat.Border.BorderType != BorderStyle.None
             && next_TextRange.CharacterFormat.Border.BorderType != BorderStyle.Cleared
-            && !A_1.isx())
+            && !A_1.IsSplit)
             link_next = true;
 
         if (!link_prev)

@@ -179,12 +179,12 @@ internal partial class LayoutBlock : IDisposable
                 && ((child.Owner() is Paragraph && !(child.Children()[0].Owner() is Paragraph))
                     || (child.Owner() is LayoutContainer && (child.Owner() as LayoutContainer).Root is Paragraph
                         && !(child.Children()[0].Owner() is LayoutContainer)))
-                && (child.Owner().GetLayoutInfo() as LayoutBase).LineSpacingRule == LineSpacingRule.Exactly)
+                && (child.Owner().GetLayoutInfo() as ParagraphLayoutInfo).LineSpacingRule == LineSpacingRule.Exactly)
             {
-                LayoutBase format = child.Owner().GetLayoutInfo() as LayoutBase;
+                ParagraphLayoutInfo format = child.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
                 float lineHeight = Math.Abs(format.LineSpacing);
-                float spaceAfter = format.SpaceAfter;
-                float spaceBefore = format.SpaceBefore;
+                float spaceAfter = format.SpacingAfter;
+                float spaceBefore = format.SpacingBefore;
                 child.FitWidth();
                 float minTop = child.GetMinTop();
                 RectangleF lineBounds = GetParentWideBounds(child);

@@ -24,7 +24,7 @@ internal partial class LayoutBlock : IDisposable {
             return;
         }
 
-        container.RenderBefore(paintContext, this);
+        ((IHasIdentity)container).RenderBefore(paintContext, this);
         if (container is Section && Label == BookmarkStart.b("", 15)) {
             paintContext.RegisterNode(this);
         }
@@ -105,7 +105,7 @@ internal partial class LayoutBlock : IDisposable {
                     continue;
                 }
 
-                var rowPaddings = container.Identity().GetPaddings();
+                var rowPaddings = (container.GetLayoutInfo() as LayoutInfo).GetPaddings();
                 rowBounds = new RectangleF((float)(rowBounds.X + rowPaddings.GetLeft()), (float)(rowBounds.Y + rowPaddings.GetTop()), (float)(rowBounds.Width - rowPaddings.GetRight()), (float)(rowBounds.Height - rowPaddings.GetBottom()));
                 if (paintContext.GetUsePsConversion()) {
                     paintContext.GetPsRenderer().SaveState();
@@ -143,7 +143,7 @@ internal partial class LayoutBlock : IDisposable {
                 }
 
                 if (tc.OwnerRow.OwnerTable.TextBoxFormat != null) {
-                    var cellPaddings = container.Identity().GetPaddings();
+                    var cellPaddings = (container.GetLayoutInfo() as LayoutInfo).GetPaddings();
                     if (cellPaddings != null && cellBounds.Width - (cellPaddings.GetRight() + cellPaddings.GetLeft()) > 0d && cellBounds.Height - (cellPaddings.GetTop() + cellPaddings.GetBottom()) > 0d) {
                         cellBounds = new RectangleF(cellBounds.X, cellBounds.Y, (float)(cellBounds.Width - cellPaddings.GetRight()), (float)(cellBounds.Height - cellPaddings.GetBottom()));
                     }
@@ -153,7 +153,7 @@ internal partial class LayoutBlock : IDisposable {
                     paintContext.GetPsRenderer().SaveState();
                     paintContext.GetPsRenderer().SetClip(cellBounds);
                     item.Render(paintContext);
-                    container.RenderAfter(paintContext, this);
+                    ((IHasIdentity)container).RenderAfter(paintContext, this);
                     paintContext.GetPsRenderer().ResetClip();
                     paintContext.GetPsRenderer().RestoreState();
                 } else {
@@ -179,7 +179,7 @@ internal partial class LayoutBlock : IDisposable {
                     floatingBounds = item.GetBounds();
                 }
 
-                var framePaddings = container.Identity().GetPaddings();
+                var framePaddings = (container.GetLayoutInfo() as LayoutInfo).GetPaddings();
                 floatingBounds = new RectangleF((float)(floatingBounds.X + framePaddings.GetLeft()), floatingBounds.Y, (float)(floatingBounds.Width - framePaddings.GetRight()), floatingBounds.Height);
                 if (item.IsVisible) {
                     floatingBounds = new RectangleF(floatingBounds.X, (float)(floatingBounds.Y + framePaddings.GetTop()), floatingBounds.Width, floatingBounds.Height);
@@ -213,12 +213,12 @@ internal partial class LayoutBlock : IDisposable {
                     holdsLines = !(firstOwner is ParagraphHolder);
                 }
             }
-            if (!holdsLines || (item.Owner().Identity() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
+            if (!holdsLines || (item.Owner().GetLayoutInfo() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
                 item.Render(paintContext);
                 continue;
             }
 
-            ParagraphLayoutInfo para = item.Owner().Identity() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo para = item.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
             float lineHeight = Math.Abs(para.GetLineSpacing());
             float spaceAfter = para.GetSpaceAfter();
             float spaceBefore = para.GetSpaceBefore();
@@ -237,12 +237,12 @@ internal partial class LayoutBlock : IDisposable {
             float clipHeight;
             if (item.IsVisible && !item.IsPageBreak) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)container.Identity().GetPaddings().GetTop();
+                clipHeight = lineHeight + spaceBefore + (float)(container.GetLayoutInfo() as LayoutInfo).GetPaddings().GetTop();
             } else if (!item.IsVisible && item.IsPageBreak) {
                 clipHeight = lineHeight + spaceAfter;
             } else if (item.IsVisible && item.IsPageBreak) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)container.Identity().GetPaddings().GetTop() + spaceAfter;
+                clipHeight = lineHeight + spaceBefore + (float)(container.GetLayoutInfo() as LayoutInfo).GetPaddings().GetTop() + spaceAfter;
             } else {
                 clipHeight = lineHeight;
             }
@@ -278,6 +278,6 @@ internal partial class LayoutBlock : IDisposable {
             }
         }
 
-        container.RenderAfter(paintContext, this);
+        ((IHasIdentity)container).RenderAfter(paintContext, this);
     }
 }

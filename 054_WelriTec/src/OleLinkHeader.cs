@@ -29,7 +29,7 @@ internal class OleLinkHeader : BinaryCodec
 	/// <summary>
 	/// Set the data for an object based on its subtype and link mode, and write it to the given stream.
 	/// </summary>
-	internal void CreateGrpprfTabs(ByteSink docStream, OleLinkType oleLinkType, OleObjectType objectType)
+	internal void CreateGrpprfTabs(CompoundFileStream docStream, OleLinkType oleLinkType, OleObjectType objectType)
 	{
 		switch (objectType)
 		{

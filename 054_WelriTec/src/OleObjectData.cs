@@ -181,7 +181,7 @@ internal partial class OleObjectData {
 
 	private byte[] GetStorageData(IReader storage) {
 		MemoryStream memoryStream = new MemoryStream();
-		CompoundFileWriter writer = CompoundFileWriter.Create();
+		CompoundFileStream writer = CompoundFileStream.CreateInMemory();
 		int contentCount = CountContentStreams(storage);
 		int count = storage.Names().Length;
 		for (int i = 0; i < count; i++) {
@@ -200,7 +200,7 @@ internal partial class OleObjectData {
 				writer.Dispose();
 				return result;
 			}
-			writer.BeginStream(stream.GetName());
+			writer.Create(stream.OpenName);
 			byte[] buffer = new byte[stream.Length];
 			stream.Read(buffer, 0, buffer.Length);
 			writer.Write(buffer, 0, buffer.Length);
@@ -218,7 +218,7 @@ internal partial class OleObjectData {
 			memoryStream.Dispose();
 			return null;
 		}
-		writer.SaveTo(memoryStream);
+		writer.WriteFromStream(memoryStream);
 		writer.Close();
 		writer.Dispose();
 		return memoryStream.ToArray();
@@ -307,9 +307,9 @@ internal partial class OleObjectData {
 			displayName = sourcePath;
 		}
 		MemoryStream memoryStream = new MemoryStream(documentData);
-		CompoundFileWriter writer = new CompoundFileWriter(memoryStream, SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
-		CompoundFileWriter poolWriter = writer.CreateStorage(WelriTec.BookmarkStart.b("", 3), SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
-		CompoundFileWriter objectWriter = poolWriter.CreateStorage(storageName, SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
+		CompoundFileStream writer = new CompoundFileStream(memoryStream, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
+		CompoundFileStream poolWriter = writer.CreateStorage(WelriTec.BookmarkStart.b("", 3), (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
+		CompoundFileStream objectWriter = poolWriter.CreateStorage(storageName, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
 		WriteLinkInfo(objectWriter, linkType, oleObjectType, sourcePath);
 		WriteLinkHeader(objectWriter, linkType, oleObjectType);
 		if (linkType != WelriTec.Documents.OleLinkType.Embed) {
@@ -322,7 +322,7 @@ internal partial class OleObjectData {
 		poolWriter.Flush();
 		writer.Flush();
 		MemoryStream memoryStream2 = new MemoryStream();
-		writer.SaveTo(memoryStream2);
+		writer.WriteFromStream(memoryStream2);
 		memoryStream2.Flush();
 		byte[] array = memoryStream2.ToArray();
 		memoryStream2.Close();
@@ -339,9 +339,9 @@ internal partial class OleObjectData {
 		if (oleObject.OleStorageStream != null && oleObject.OleObjectType == WelriTec.Documents.OleObjectType.Undefined) {
 			return CopyNativeStorage(memoryStream, oleObject, str);
 		}
-		CompoundFileWriter writer = new CompoundFileWriter(memoryStream, SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
-		CompoundFileWriter poolWriter = writer.CreateStorage(WelriTec.BookmarkStart.b("", 7), SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
-		CompoundFileWriter objectWriter = poolWriter.CreateStorage(str, SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
+		CompoundFileStream writer = new CompoundFileStream(memoryStream, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
+		CompoundFileStream poolWriter = writer.CreateStorage(WelriTec.BookmarkStart.b("", 7), (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
+		CompoundFileStream objectWriter = poolWriter.CreateStorage(str, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
 		WriteLinkInfo(objectWriter, oleObject.LinkType, oleObject.OleObjectType, sourcePath);
 		WriteLinkHeader(objectWriter, oleObject.LinkType, oleObject.OleObjectType);
 		if (oleObject.LinkType != WelriTec.Documents.OleLinkType.Embed) {
@@ -354,7 +354,7 @@ internal partial class OleObjectData {
 		poolWriter.Flush();
 		writer.Flush();
 		MemoryStream memoryStream2 = new MemoryStream();
-		writer.SaveTo(memoryStream2);
+		writer.WriteFromStream(memoryStream2);
 		memoryStream2.Flush();
 		byte[] array = memoryStream2.ToArray();
 		memoryStream2.Close();
@@ -367,7 +367,7 @@ internal partial class OleObjectData {
 
 	internal byte[] BuildObjectStorage(byte[] documentData, byte[] contents, WelriTec.Fields.DocOleObject oleObject) {
 		MemoryStream memoryStream = new MemoryStream(documentData);
-		CompoundFileWriter writer = new CompoundFileWriter(memoryStream, SaveOptions.SectorRecycle | SaveOptions.LeaveOpen);
+		CompoundFileStream writer = new CompoundFileStream(memoryStream, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
 		if (oleObject.LinkType != WelriTec.Documents.OleLinkType.Embed) {
 			WriteObjectInfo(writer, oleObject.OleObjectType, string.Empty);
 		} else {
@@ -376,7 +376,7 @@ internal partial class OleObjectData {
 		}
 		WriteLinkHeader(writer, oleObject.LinkType, oleObject.OleObjectType);
 		MemoryStream memoryStream2 = new MemoryStream();
-		writer.SaveTo(memoryStream2);
+		writer.WriteFromStream(memoryStream2);
 		memoryStream2.Flush();
 		byte[] array = memoryStream2.ToArray();
 		memoryStream2.Close();
@@ -420,11 +420,11 @@ internal partial class OleObjectData {
 		return result;
 	}
 
-	private void WriteContents(CompoundFileWriter writer, string sourcePath, WelriTec.Documents.OleObjectType oleObjectType) {
+	private void WriteContents(CompoundFileStream writer, string sourcePath, WelriTec.Documents.OleObjectType oleObjectType) {
 		WriteContents(writer, sourcePath, oleObjectType, objectData);
 	}
 
-	private void WriteContents(CompoundFileWriter writer, string sourcePath, WelriTec.Documents.OleObjectType oleObjectType, byte[] contents) {
+	private void WriteContents(CompoundFileStream writer, string sourcePath, WelriTec.Documents.OleObjectType oleObjectType, byte[] contents) {
 		switch (oleObjectType) {
 		case WelriTec.Documents.OleObjectType.AdobeAcrobatDocument:
 			WriteStream(writer, WelriTec.BookmarkStart.b("", 17), contents);
@@ -475,21 +475,21 @@ internal partial class OleObjectData {
 		}
 	}
 
-	private void WriteStream(CompoundFileWriter writer, string streamName) {
+	private void WriteStream(CompoundFileStream writer, string streamName) {
 		WriteStream(writer, streamName, objectData);
 	}
 
-	private void WriteStream(CompoundFileWriter writer, string streamName, byte[] contents) {
-		writer.BeginStream(streamName);
+	private void WriteStream(CompoundFileStream writer, string streamName, byte[] contents) {
+		writer.Create(streamName);
 		writer.Write(contents, 0, contents.Length);
 		writer.Close();
 	}
 
-	private void WriteNativeData(CompoundFileWriter writer) {
+	private void WriteNativeData(CompoundFileStream writer) {
 		WriteNativeData(writer, objectData);
 	}
 
-	private void WriteNativeData(CompoundFileWriter writer, byte[] contents) {
+	private void WriteNativeData(CompoundFileStream writer, byte[] contents) {
 		int offset = 0;
 		int length = (contents == null) ? 0 : contents.Length;
 		byte[] array = new byte[length + 4];
@@ -497,17 +497,17 @@ internal partial class OleObjectData {
 		if (contents != null) {
 			BinaryHelper.Write(array, ref offset, contents);
 		}
-		writer.BeginStream(WelriTec.BookmarkStart.b("", 4));
+		writer.Create(WelriTec.BookmarkStart.b("", 4));
 		writer.Write(array, 0, array.Length);
 		writer.Close();
 	}
 
-	private void CopyStreams(CompoundFileWriter writer, Stream source) {
+	private void CopyStreams(CompoundFileStream writer, Stream source) {
 		BlockLocator locator = new BlockLocator(source);
 		string[] names = locator.GetRootStorage().Names();
 		for (int i = 0; i < names.Length; i++) {
 			StorageStream stream = locator.GetRootStorage().GetStream(names[i]);
-			writer.BeginStream(names[i]);
+			writer.Create(names[i]);
 			byte[] array = new byte[stream.Length];
 			stream.Read(array, 0, array.Length);
 			writer.Write(array, 0, array.Length);
@@ -521,7 +521,7 @@ internal partial class OleObjectData {
 		locator.Dispose();
 	}
 
-	private void WriteTypeRecord(CompoundFileWriter writer, WelriTec.Documents.OleObjectType oleObjectType) {
+	private void WriteTypeRecord(CompoundFileStream writer, WelriTec.Documents.OleObjectType oleObjectType) {
 		switch (oleObjectType) {
 		case WelriTec.Documents.OleObjectType.AdobeAcrobatDocument:
 		case WelriTec.Documents.OleObjectType.BitmapImage:
@@ -554,7 +554,7 @@ internal partial class OleObjectData {
 			if (ContainsName(writer.GetStreamNames(), WelriTec.BookmarkStart.b("", 10))) {
 				break;
 			}
-			writer.BeginStream(WelriTec.BookmarkStart.b("", 10));
+			writer.Create(WelriTec.BookmarkStart.b("", 10));
 			oleTypeRecord = new OleTypeRecord(oleObjectType);
 			oleTypeRecord.WriteTo(writer);
 			writer.Close();
@@ -571,14 +571,14 @@ internal partial class OleObjectData {
 		return false;
 	}
 
-	private void WriteObjectInfo(CompoundFileWriter writer, WelriTec.Documents.OleObjectType oleObjectType, string sourcePath) {
-		writer.BeginStream(WelriTec.BookmarkStart.b("", 0));
+	private void WriteObjectInfo(CompoundFileStream writer, WelriTec.Documents.OleObjectType oleObjectType, string sourcePath) {
+		writer.Create(WelriTec.BookmarkStart.b("", 0));
 		objectInfo = new DualEncodedText(sourcePath);
 		objectInfo.WriteTo(writer);
 		writer.Close();
 	}
 
-	private void WriteLinkInfo(CompoundFileWriter writer, WelriTec.Documents.OleLinkType linkType, WelriTec.Documents.OleObjectType oleObjectType, string sourcePath) {
+	private void WriteLinkInfo(CompoundFileStream writer, WelriTec.Documents.OleLinkType linkType, WelriTec.Documents.OleObjectType oleObjectType, string sourcePath) {
 		switch (oleObjectType) {
 		case WelriTec.Documents.OleObjectType.AdobeAcrobatDocument:
 		case WelriTec.Documents.OleObjectType.BitmapImage:
@@ -602,7 +602,7 @@ internal partial class OleObjectData {
 		case WelriTec.Documents.OleObjectType.Package:
 		case WelriTec.Documents.OleObjectType.WordPadDocument:
 		case WelriTec.Documents.OleObjectType.OpenOfficeText:
-			writer.BeginStream(WelriTec.BookmarkStart.b("", 15));
+			writer.Create(WelriTec.BookmarkStart.b("", 15));
 			linkInfo = new OleLinkInfo(linkType, sourcePath);
 			linkInfo.WriteTo(writer);
 			writer.Close();
@@ -610,18 +610,18 @@ internal partial class OleObjectData {
 		}
 	}
 
-	private void WriteLinkHeader(CompoundFileWriter writer, WelriTec.Documents.OleLinkType linkType, WelriTec.Documents.OleObjectType oleObjectType) {
-		writer.BeginStream(WelriTec.BookmarkStart.b("", 4));
+	private void WriteLinkHeader(CompoundFileStream writer, WelriTec.Documents.OleLinkType linkType, WelriTec.Documents.OleObjectType oleObjectType) {
+		writer.Create(WelriTec.BookmarkStart.b("", 4));
 		linkHeader = new OleLinkHeader();
-		linkHeader.WriteTo(writer, linkType, oleObjectType);
+		linkHeader.CreateGrpprfTabs(writer, linkType, oleObjectType);
 		writer.Close();
 	}
 
-	private void WritePackage(CompoundFileWriter writer, string sourcePath) {
+	private void WritePackage(CompoundFileStream writer, string sourcePath) {
 		WritePackage(writer, sourcePath, objectData);
 	}
 
-	private void WritePackage(CompoundFileWriter writer, string sourcePath, byte[] contents) {
+	private void WritePackage(CompoundFileStream writer, string sourcePath, byte[] contents) {
 		if (string.IsNullOrEmpty(sourcePath)) {
 			sourcePath = filePath;
 		}
@@ -663,7 +663,7 @@ internal partial class OleObjectData {
 		offset++;
 		BinaryHelper.Write(buffer, ref offset, contents.Length);
 		BinaryHelper.Write(buffer, ref offset, contents);
-		writer.BeginStream(WelriTec.BookmarkStart.b("", 16));
+		writer.Create(WelriTec.BookmarkStart.b("", 16));
 		writer.Write(buffer, 0, buffer.Length);
 		writer.Close();
 	}

@@ -85,13 +85,13 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             return null;
         }
-        if (block.GetElement() is Section || block.GetElement() is Paragraph || block.GetElement() is Table)
+        if (block.Owner() is Section || block.Owner() is Paragraph || block.Owner() is Table)
         {
-            return block.GetElement() as DocumentObject;
+            return block.Owner() as DocumentObject;
         }
-        if (block.GetElement() is ParagraphHolder)
+        if (block.Owner() is ParagraphHolder)
         {
-            return (block.GetElement() as ParagraphHolder).cqq() as DocumentObject;
+            return (block.Owner() as ParagraphHolder).cqq() as DocumentObject;
         }
         if (block.Children().Count <= 0)
         {
@@ -104,14 +104,14 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         for (int i = 0; i < FirstPageHeaders.Count; i++)
         {
-            if ((object)FirstPageHeaders.GetItem(i).GetParent() != (object)block)
+            if ((object)FirstPageHeaders.GetItem(i).Parent() != (object)block)
             {
                 continue;
             }
             // The footnote's height was added to its paragraph, and to the row and table when the
             // paragraph is in a cell. Those heights are reduced by the same amount so the
             // containers shrink back.
-            Paragraph paragraph = (block.GetElement() as Footnote).OwnerParagraph;
+            Paragraph paragraph = (block.Owner() as Footnote).OwnerParagraph;
             LayoutElement paraElement = paragraph.LayoutInfo as LayoutElement;
             float paraHeight = paraElement.GetHeight();
             RectangleF bounds = FirstPageHeaders.GetItem(i).GetBounds();
@@ -131,7 +131,7 @@ internal partial class PageLayoutCalculator : IDisposable
             FirstPageHeaders.RemoveAt(i);
             // Keeps Distance in step with the number of entries just removed.
             Distance = Distance - 1;
-            ((block.GetElement() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
+            ((block.Owner() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
             // Only the first entry whose parent is the block is removed.
             return;
         }
@@ -180,7 +180,7 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         for (int i = 0; i < FloatingShapes.Count; i++)
         {
-            if ((object)FloatingShapes[i].Parent != (object)block.GetElement())
+            if ((object)FloatingShapes[i].Parent != (object)block.Owner())
             {
                 continue;
             }
@@ -244,7 +244,7 @@ internal partial class PageLayoutCalculator : IDisposable
     {
         // Compatibility version 15 uses the first item's bottom directly. Assumes layoutItems is
         // non-empty and item 0 is owned by a HeaderFooter.
-        if ((layoutItems.GetItem(0).GetElement() as HeaderFooter).Document.Settings.GetCompatibilityMode() == 15)
+        if ((layoutItems.GetItem(0).Owner() as HeaderFooter).Document.Settings.GetCompatibilityMode() == 15)
         {
             return GetFirstRowBottom();
         }
@@ -252,7 +252,7 @@ internal partial class PageLayoutCalculator : IDisposable
         foreach (LayoutBlock block in layoutItems.GetItem(0).Children())
         {
             // Tables with text wrapping float and do not push the header down.
-            if (block.GetElement() is Table && (block.GetElement() as Table).TableFormat.WrapTextAround)
+            if (block.Owner() is Table && (block.Owner() as Table).TableFormat.WrapTextAround)
             {
                 continue;
             }

@@ -188,7 +188,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		RectangleF firstTop = FirstPageFooters.ItemAt(0).GetBounds();
 		PointF start = new PointF(startX, firstTop.Y - 6f);
 		PointF end = new PointF(start.X + 144f, start.Y);
-		if (FirstPageFooters.ItemAt(0).GetElement() is ParagraphHolder)
+		if (FirstPageFooters.ItemAt(0).Owner() is ParagraphHolder)
 		{
 			end = new PointF(start.X + GetPageSetup().ClientWidth, start.Y);
 		}
@@ -277,13 +277,13 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				continue;
 			}
-			if (!(entry.GetNode().GetElement() is Table))
+			if (!(entry.GetNode().Owner() is Table))
 			{
 				entry.GetNode().Render(renderer);
 				continue;
 			}
-			Table table = entry.GetNode().GetElement() as Table;
-			entry.GetNode().SetClipped(false);
+			Table table = entry.GetNode().Owner() as Table;
+			entry.GetNode().IsLastOnLine = false;
 			GraphicsState state = null;
 			if (renderer.IsCanvasOutput())
 			{
@@ -293,19 +293,19 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				state = renderer.eml().Save();
 			}
-			RectangleF? clip = entry.GetNode().GetClipBounds();
+			RectangleF? clip = entry.GetNode().ClipRegion;
 			if (clip.HasValue)
 			{
 				if (renderer.IsCanvasOutput())
 				{
 					GraphicsCanvas canvas = renderer.GetCanvas();
-					RectangleF? canvasClip = entry.GetNode().GetClipBounds();
+					RectangleF? canvasClip = entry.GetNode().ClipRegion;
 					canvas.SetClip(canvasClip.Value);
 				}
 				else
 				{
 					Graphics graphics = renderer.eml();
-					RectangleF? graphicsClip = entry.GetNode().GetClipBounds();
+					RectangleF? graphicsClip = entry.GetNode().ClipRegion;
 					graphics.SetClip(graphicsClip.Value, CombineMode.Intersect);
 				}
 			}
@@ -317,8 +317,8 @@ internal partial class PageLayoutCalculator : IDisposable
 				renderer.eml().TranslateTransform(-(nodeBounds.X + nodeBounds.Width / 2f), -(nodeBounds.Y + nodeBounds.Height / 2f));
 			}
 			entry.GetNode().Render(renderer);
-			entry.GetNode().SetClipped(true);
-			RectangleF? renderedClip = entry.GetNode().GetClipBounds();
+			entry.GetNode().IsLastOnLine = true;
+			RectangleF? renderedClip = entry.GetNode().ClipRegion;
 			if (renderedClip.HasValue)
 			{
 				if (renderer.IsCanvasOutput())

@@ -106,12 +106,12 @@ internal partial class PageLayoutCalculator : IDisposable {
                 if (realStyleRefField.Type == FieldType.FieldSectionPages
                     && this.SectionSource != null
                     && realStyleRefField.OwnerParagraph != null
-                    && !string.IsNullOrEmpty(item_info.itu())
+                    && !string.IsNullOrEmpty(item_info.Label)
                     && this.SectionSource != realStyleRefField.OwnerParagraph.GetOwnerSection())
                 {
                     continue;
                 }
-                item_info.SetText((realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle));
+                item_info.Label = (realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle);
             }
         }
     }
@@ -163,7 +163,7 @@ internal partial class PageLayoutCalculator : IDisposable {
                 // is by reference.
                 if (realStyleRefField == para)
                 {
-                    itemInfo.SetText((realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle));
+                    itemInfo.Label = (realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.SectionSource.PageSetup.PageNumberStyle);
                 }
             }
         }

@@ -25,13 +25,13 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			headerHeight = 0f;
 		}
-		else if (this.lhn().Count > 0 && this.lhn().iuu(0).itw().Height > 0f)
+		else if (this.lhn().Count > 0 && this.lhn().ItemAt(0).Bounds().Height > 0f)
 		{
 			float headerDistance = this.pageSetup.HeaderDistance;
-			RectangleF headerBounds = this.lhn().iuu(0).itw();
+			RectangleF headerBounds = this.lhn().ItemAt(0).Bounds();
 			headerHeight = headerDistance + headerBounds.Height;
 		}
-		else if (this.lhn().Count > 0 && this.lhn().iuu(0).itw().Height <= 0f && this.lhn().iuu(0).iub().Count == 0)
+		else if (this.lhn().Count > 0 && this.lhn().ItemAt(0).Bounds().Height <= 0f && this.lhn().ItemAt(0).Children().Count == 0)
 		{
 			headerHeight = 0f;
 		}
@@ -49,13 +49,13 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			footerHeight = 0f;
 		}
-		else if (this.lhn().Count > 1 && this.lhn().iuu(1).itw().Height > 0f)
+		else if (this.lhn().Count > 1 && this.lhn().ItemAt(1).Bounds().Height > 0f)
 		{
 			float footerDistance = this.pageSetup.FooterDistance;
-			RectangleF footerBounds = this.lhn().iuu(1).itw();
+			RectangleF footerBounds = this.lhn().ItemAt(1).Bounds();
 			footerHeight = footerDistance + footerBounds.Height;
 		}
-		else if (this.lhn().Count > 1 && this.lhn().iuu(1).itw().Height <= 0f && this.lhn().iuu(1).iub().Count == 0)
+		else if (this.lhn().Count > 1 && this.lhn().ItemAt(1).Bounds().Height <= 0f && this.lhn().ItemAt(1).Children().Count == 0)
 		{
 			footerHeight = 0f;
 		}
@@ -107,7 +107,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	{
 		if (this.layoutItems != null && this.layoutItems.Count > 0)
 		{
-			this.layoutItems.iuv();
+			this.layoutItems.ClearItems();
 		}
 	}
 }

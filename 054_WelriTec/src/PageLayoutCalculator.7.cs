@@ -194,9 +194,9 @@ internal partial class PageLayoutCalculator : IDisposable
         // returned.
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.GetElement() is Paragraph)
+            if (block.Owner() is Paragraph)
             {
-                paragraph = block.GetElement() as Paragraph;
+                paragraph = block.Owner() as Paragraph;
                 break;
             }
             block = block.Children().GetItem(block.Children().Count - 1);
@@ -217,7 +217,7 @@ internal partial class PageLayoutCalculator : IDisposable
         LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.GetElement() is Paragraph)
+            if (block.Owner() is Paragraph)
             {
                 result = block;
                 break;
@@ -241,12 +241,12 @@ internal partial class PageLayoutCalculator : IDisposable
         LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
-            if (block.GetElement() is Section)
+            if (block.Owner() is Section)
             {
                 result = block;
                 break;
             }
-            if ((block.GetElement() is ParagraphHolder) && ((block.GetElement() as ParagraphHolder).cqq() is Section))
+            if ((block.Owner() is ParagraphHolder) && ((block.Owner() as ParagraphHolder).cqq() is Section))
             {
                 result = block;
                 break;

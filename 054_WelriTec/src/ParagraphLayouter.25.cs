@@ -57,7 +57,7 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 			return ;
 		}
 		PageSetup pageSetup = section.PageSetup ;
-		RectangleF bounds = block.Section . HeaderFooters . Ordinal ( 0 ) . Bounds ( ) ;
+		RectangleF bounds = block.Section . HeaderFooters . ItemAt ( 0 ) . Bounds ( ) ;
 		float leftSpace = pageSetup.Borders.Left.Space ;
 		float rightSpace = pageSetup.Borders.Right.Space ;
 		if ( pageSetup.Borders.Left.BorderType != BorderStyle.None )
@@ -259,13 +259,13 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 		{
 			return ;
 		}
-		float x = layout.HeaderFooters . Ordinal ( 2 ) . Bounds ( ) . X ;
-		float y = layout.HeaderFooters . Ordinal ( 2 ) . Bounds ( ) . Y ;
+		float x = layout.HeaderFooters . ItemAt ( 2 ) . Bounds ( ) . X ;
+		float y = layout.HeaderFooters . ItemAt ( 2 ) . Bounds ( ) . Y ;
 		float width = layout.Layout . ClientWidth ;
-		float bottom = layout.HeaderFooters . Ordinal ( 1 ) . Bounds ( ) . Y ;
+		float bottom = layout.HeaderFooters . ItemAt ( 1 ) . Bounds ( ) . Y ;
 		// The watermark area spans from the top of header/footer entry 2 down to the top of entry
 		// 1, at client width.
-		RectangleF bounds = new RectangleF ( x , y , width , bottom - layout.HeaderFooters . Ordinal ( 2 ) . Bounds ( ) . Y ) ;
+		RectangleF bounds = new RectangleF ( x , y , width , bottom - layout.HeaderFooters . ItemAt ( 2 ) . Bounds ( ) . Y ) ;
 		switch ( watermark.Type )
 		{
 		case WatermarkType.NoWatermark:

@@ -283,7 +283,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       num1 = num1 - left - right;
       if (tableCell.CellFormat.TextDirection != TextDirection.TopToBottom && dObj is TextRange)
         num1 = (float) (((LayoutElement2) tableCell).GetLayoutInfo() as CellBorderState).Offset() - top - bottom;
-      LayoutBase paraLayout = ((LayoutElement2) para).GetLayoutInfo() as LayoutBase;
+      ParagraphLayoutInfo paraLayout = ((LayoutElement2) para).GetLayoutInfo() as ParagraphLayoutInfo;
       if (!paraLayout.HasListOffset)
         num1 -= (float) (paraLayout.Indents.Left + paraLayout.Indents.Right + paraLayout.ExtraIndent);
       else

@@ -10,7 +10,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 {
 	internal double MeasureLineOffset(LayoutBlock A_0)
 	{
-		LayoutBase obj = A_0.Owner().GetLayoutInfo() as LayoutBase;
+		ParagraphLayoutInfo obj = A_0.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
 		double result = 0.0;
 		float num = 0f;
 		int count = A_0.Children().Count;
@@ -47,7 +47,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				{
 					continue;
 				}
-				HorizontalAlignment alignment = obj.GetAlignment();
+				HorizontalAlignment alignment = obj.HorizontalAlignment;
 				if (alignment == HorizontalAlignment.Center || alignment == HorizontalAlignment.Right)
 				{
 					TabStopLayout tabStopLayout = layoutBlock.Owner().GetLayoutInfo() as TabStopLayout;

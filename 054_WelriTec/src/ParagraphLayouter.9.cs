@@ -192,31 +192,31 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
     private RectangleF LayoutParagraphBounds(Paragraph paragraph, LayoutBlock block, ref float offset)
     {
-        LayoutBase label = block.Owner().GetLayoutInfo() as LayoutBase;
-        if (block.Children().Count == 0 || string.IsNullOrEmpty(label.GetLabelText()))
+        ParagraphLayoutInfo label = block.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
+        if (block.Children().Count == 0 || string.IsNullOrEmpty(label.ListText))
         {
             return RectangleF.Empty;
         }
 
-        offset = -Math.Abs(label.GetIndent());
+        offset = -Math.Abs(label.TabPosition);
         SizeF size = default(SizeF);
         Font font = null;
         PdfFontInfo pdfFont = null;
         if (IsPdfOutput())
         {
-            pdfFont = ResolveFormat(label.GetCharacterFormat(), label.GetCategory());
+            pdfFont = ResolveFormat(label.ListCharacterFormat, label.ListTextDirection);
         }
         else
         {
-            font = GetFontForCategory(label.GetCharacterFormat(), label.GetCategory());
+            font = GetFontForCategory(label.ListCharacterFormat, label.ListTextDirection);
         }
 
-        if (label.IsPicture())
+        if (label.HasPictureBullet)
         {
             SizeF textSize = IsPdfOutput()
-                ? MeasureString7(label.GetLabelText(), pdfFont, null)
-                : MeasureStringWithFont(label.GetLabelText(), font, null);
-            SizeF pictureSize = GetPictureSize(label.GetPicture());
+                ? MeasureString7(label.ListText, pdfFont, null)
+                : MeasureStringWithFont(label.ListText, font, null);
+            SizeF pictureSize = GetPictureSize(label.PictureBullet);
             float scale = Math.Min(textSize.Width / pictureSize.Width, textSize.Height / pictureSize.Height);
             if (scale != 1f)
             {
@@ -226,15 +226,15 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         else
         {
             size = IsPdfOutput()
-                ? MeasureString7(label.GetLabelText(), pdfFont, null)
-                : MeasureStringWithFont(label.GetLabelText(), font, null);
+                ? MeasureString7(label.ListText, pdfFont, null)
+                : MeasureStringWithFont(label.ListText, font, null);
         }
 
-        if (label.GetAlignment() == ListNumberAlignment.Center)
+        if (label.NumberAlignment == ListNumberAlignment.Center)
         {
             offset -= size.Width / 2f;
         }
-        else if (label.GetAlignment() == ListNumberAlignment.Right)
+        else if (label.NumberAlignment == ListNumberAlignment.Right)
         {
             offset -= size.Width;
         }
@@ -255,7 +255,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         if (size.Height != lineHeight)
         {
-            bool alignByAscent = !label.IsPicture()
+            bool alignByAscent = !label.HasPictureBullet
                 && (lineFont != null || linePdfFont != null)
                 && (font != null || pdfFont != null);
             if (alignByAscent)
@@ -293,29 +293,29 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             return;
         }
 
-        LayoutBase label = block.Owner().GetLayoutInfo() as LayoutBase;
+        ParagraphLayoutInfo label = block.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         float x = bounds.X;
         float y = bounds.Y;
         SizeF size = bounds.Size;
-        if (label.IsPicture())
+        if (label.HasPictureBullet)
         {
-            DrawPicture(label.GetPicture(), new RectangleF(x, y, size.Width, size.Height));
+            DrawPicture(label.PictureBullet, new RectangleF(x, y, size.Width, size.Height));
             return;
         }
 
         PendingFlush = true;
         TextDrawingOptions options = new TextDrawingOptions();
         options.Direction = DrawingTextDirection.Horizontal;
-        DrawTextWithCategory(label.GetLabelText(), label.GetCharacterFormat(), paragraph.Format,
-            new RectangleF(x, y, Math.Abs(offset), size.Height), Math.Abs(offset), options, label.GetCategory());
+        DrawTextWithCategory(label.ListText, label.ListCharacterFormat, paragraph.Format,
+            new RectangleF(x, y, Math.Abs(offset), size.Height), Math.Abs(offset), options, label.ListTextDirection);
 
-        if (label.GetTabStop() == null || label.GetTabStop().GetLeader() == TabLeader.NoLeader)
+        if (label.ListTabStop == null || label.ListTabStop.GetLeader() == TabLeader.NoLeader)
         {
             return;
         }
 
         RectangleF firstBounds = block.Children().GetItem(0).Bounds();
-        DrawParagraphText(paragraph, label, label.GetIndent() + size.Width + offset, firstBounds.X, y);
+        DrawParagraphText(paragraph, label, label.TabPosition + size.Width + offset, firstBounds.X, y);
     }
 
     private void DrawPicture(DocPicture picture, RectangleF bounds)

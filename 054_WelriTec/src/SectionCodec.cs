@@ -17,7 +17,7 @@ internal class SectionCodec {
 		WelriTec.Documents.Borders borders = null;
 		WelriTec.PageSetup pageSetup = section.PageSetup;
 		pageSetup.DefaultTabWidth = format.DefaultTabStop() / 20f;
-		List<WordSprm> sprms = format.CurrentProperties().GetSprms();
+		List<WordSprm> sprms = format.CurrentProperties().ToList();
 		int sprmsLength = sprms.Count;
 		// Runs before the loop so that a record without property 12317 always ends up portrait,
 		// while one that has it gets its orientation set in the loop.
@@ -25,7 +25,7 @@ internal class SectionCodec {
 		for (int i = 0; i < sprmsLength; i++)
 		{
 			sprm = sprms[i];
-			int sprmop = sprm.RawValue();
+			int sprmop = sprm.GetRawValue();
 			switch (sprmop)
 			{
 			case 12294:
@@ -103,13 +103,13 @@ internal class SectionCodec {
 				section.FootnoteOptions.StartNumber = format.PageWidth();
 				break;
 			case 20544:
-				section.FootnoteOptions.NumberFormat = (FootEndnoteNumberFormat)format.PageHeight();
+				section.FootnoteOptions.NumberFormat = (FootnoteNumberFormat)format.PageHeight();
 				break;
 			case 20545:
 				section.EndnoteOptions.StartNumber = format.FirstLineIndent();
 				break;
 			case 20546:
-				section.EndnoteOptions.NumberFormat = (FootEndnoteNumberFormat)format.LeftIndent();
+				section.EndnoteOptions.NumberFormat = (FootnoteNumberFormat)format.LeftIndent();
 				break;
 			case 21039:
 				pageSetup.PageBordersApplyType = format.BordersApplyTo();
@@ -121,28 +121,28 @@ internal class SectionCodec {
 				// object.
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Top);
 				}
 				break;
 			case 28716:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Left);
 				}
 				break;
 			case 28717:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Bottom);
 				}
 				break;
 			case 28718:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Right);
 				}
 				break;
@@ -181,28 +181,28 @@ internal class SectionCodec {
 			case 53812:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Top);
 				}
 				break;
 			case 53813:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Left);
 				}
 				break;
 			case 53814:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Bottom);
 				}
 				break;
 			case 53815:
 				borders = EnsureBorders(borders, pageSetup);
 				{
-					BorderFormat border = format.ToBlob(sprm);
+					BorderRecord border = format.ToBlob(sprm);
 					ReadBorder(border, borders.Right);
 				}
 				break;
@@ -258,15 +258,15 @@ internal class SectionCodec {
 		{
 			PropertyCollection stored = new PropertyCollection(section.DataArray, 0);
 			WordSprm sprm = null;
-			int storedCount = stored.GetCount();
+			int storedCount = stored.Count;
 			for (int i = 0; i < storedCount; i++)
 			{
 				sprm = stored.GetAt(i);
 				// A stored property is appended when the format does not already have it, or for
 				// every stored property once either of the two listed modifiers is present.
-				if (!format.HasModifierAt(sprm.RawValue()) || format.HasModifierAt(21039) || format.HasModifierAt(53799))
+				if (!format.HasModifierAt(sprm.GetRawValue()) || format.HasModifierAt(21039) || format.HasModifierAt(53799))
 				{
-					format.CurrentProperties().GetSprms().Add(sprm);
+					format.CurrentProperties().ToList().Add(sprm);
 				}
 			}
 		}
@@ -385,12 +385,12 @@ internal class SectionCodec {
 		{
 			format.SetRightToLeft(pageSetup.Bidi);
 		}
-		// One BorderFormat is reused for all sides. Each WriteBorder overwrites every field, so
+		// One BorderRecord is reused for all sides. Each WriteBorder overwrites every field, so
 		// both setters for a side must run before the next side is written.
 		if (!pageSetup.Borders.IsDefault)
 		{
 			WelriTec.Documents.Borders pageBorders = pageSetup.Borders;
-			BorderFormat border = new BorderFormat();
+			BorderRecord border = new BorderRecord();
 			WriteBorder(border, pageBorders.Top);
 			format.SetBottomBorder(border);
 			format.SetBackgroundShading(border);
@@ -445,7 +445,7 @@ internal class SectionCodec {
 		{
 			// When the section has no columns, the fixed value 720 is written under property id
 			// 36876.
-			format.CurrentProperties().SetInt16(36876, (short)720);
+			format.CurrentProperties().SetShort(36876, (short)720);
 		}
 		format.SetSuppressFootnotes(pageSetup.ColumnsLineBetween);
 		format.SetColumnBreakType((byte)(int)section.BreakCode);
@@ -475,7 +475,7 @@ internal class SectionCodec {
 	/// An empty source leaves the target border unchanged. Line width is stored in eighths of a
 	/// point, so 12 becomes 1.5.
 	/// </summary>
-	private static void ReadBorder(BorderFormat source, WelriTec.Formatting.Border target)
+	private static void ReadBorder(BorderRecord source, WelriTec.Formatting.Border target)
 	{
 		if (!source.IsEmpty())
 		{
@@ -492,11 +492,11 @@ internal class SectionCodec {
 	/// default border writes zero in every field, so a reused target never keeps values from an
 	/// earlier side.
 	/// </summary>
-	private static void WriteBorder(BorderFormat target, WelriTec.Formatting.Border source)
+	private static void WriteBorder(BorderRecord target, WelriTec.Formatting.Border source)
 	{
 		if (!source.IsDefault)
 		{
-			target.SetColorIndex((byte)ColorConverter.ToColorIndex(source.Color));
+			target.SetColorIndex((byte)ColorConverter.NearestIndex(source.Color));
 			target.SetColor(source.Color);
 			target.SetBorderType((byte)source.BorderType);
 			// The width is converted to eighths and rounded, so 0.75 points becomes 6.

@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using WelriTec;
 
-internal class BorderRecord
+internal partial class BorderRecord
 {
 	private Color color = Color.Empty;
 	private byte colorIndex;

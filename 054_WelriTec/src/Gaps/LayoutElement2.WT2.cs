@@ -4,7 +4,7 @@
 /// An item that is laid out into <see cref="LayoutBlock"/>s: it keeps its layout data and draws the
 /// background and decorations of the blocks it owns.
 /// </summary>
-internal interface LayoutElement2 : IHasIdentity
+internal interface LayoutElement2
 {
 	/// <summary>
 	/// The layout data of the item; callers test it against the kind they expect (paragraph,

@@ -150,6 +150,7 @@ internal partial class CollectionSlice
 
 internal abstract partial class LayoutBase
 {
+#if WELRITEC_LAYOUTNODE_ENGINE // jer: the node of the out LayoutNode layouters (BodyLayouter, FloatingLayoutChecker), WT99 S24
 	/// <summary>
 	/// The laid-out node the layouter builds for its item in the LayoutNode rendering of the layouters (BodyLayouter,
 	/// ParagraphLayout, FloatingLayoutChecker: jer).
@@ -161,6 +162,7 @@ internal abstract partial class LayoutBase
 		get { return m_layoutNode; }
 		set { m_layoutNode = value; }
 	}
+#endif
 
 	/// <summary>
 	/// The layout area in the naming of FloatingLayoutChecker and BodyLayouter (jeu; they read mad/lzt/lzu of it, as of
@@ -270,6 +272,7 @@ internal partial class FloatingLayoutChecker
 }
 #endif
 
+#if WELRITEC_LAYOUTNODE_RENDERING // the page and FontResolver work on LayoutBlock: the LayoutNode rendering of the laid-out node is out (WT99 S24)
 internal partial class LayoutNode
 {
 	/// <summary>
@@ -288,6 +291,7 @@ internal partial class LayoutNode
 		return iub();
 	}
 }
+#endif
 
 internal partial class PictureLayouter
 {

@@ -7,7 +7,7 @@ namespace WelriTec
 	/// The page of a section: size, orientation, margins, header and footer distances and page borders, in
 	/// points. A new section has a Letter page with one-inch margins.
 	/// </summary>
-	public class PageSetup : OwnerHolder
+	public partial class PageSetup : OwnerHolder
 	{
 		private MarginsF m_margins = new MarginsF(72f, 72f, 72f, 72f);
 		private bool m_differentFirstPageHeaderFooter;

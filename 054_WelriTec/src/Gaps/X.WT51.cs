@@ -175,6 +175,7 @@ internal partial class PageLayoutCalculator
 	}
 }
 
+#if WELRITEC_LAYOUTNODE_RENDERING // the page and FontResolver work on LayoutBlock: the LayoutNode rendering of the laid-out node is out (WT99 S24)
 internal partial class LayoutNode
 {
 	// The bounds of a page item under the names the cj/ck renderings read them by (spr᪼ dpv, spr᪺ dpe; as on LayoutBlock, WT34).
@@ -365,3 +366,4 @@ internal partial class LayoutNode
 		isHeaderCell = value;
 	}
 }
+#endif

@@ -4,6 +4,7 @@ using System;
 using WelriTec;
 using WelriTec.Documents;
 
+#if WELRITEC_LAYOUTNODE_RENDERING // the page and FontResolver work on LayoutBlock: the LayoutNode rendering of the laid-out node is out (WT99 S24)
 internal partial class LayoutNode
 {
 	// The page the node was laid out on (SetHost in LayoutNode.3 = LayoutBlock.SetContainer).
@@ -128,6 +129,7 @@ internal partial class LayoutNode
 		return minLeft;
 	}
 }
+#endif
 
 internal partial class PageLayoutCalculator
 {

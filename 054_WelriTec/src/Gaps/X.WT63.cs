@@ -50,13 +50,13 @@ internal partial class FontResolver
 		{
 			return offset;
 		}
-		if (!(item.Owner() as Paragraph).Format.Borders.NoBorder && !(item.Owner().Identity() as ParagraphLayoutInfo).DrawTopBorder)
+		if (!(item.Owner() as Paragraph).Format.Borders.NoBorder && !(item.Owner().GetLayoutInfo() as ParagraphLayoutInfo).DrawTopBorder)
 		{
 			return offset;
 		}
 		LayoutBlock parent = item;
 		item = item.Children().ItemAt(0);
-		if (item.itu() == BookmarkStart.b("", stringKey) && FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) <= 0)
+		if (item.Label == BookmarkStart.b("", stringKey) && FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) <= 0)
 		{
 			offset = item.Bounds().Bottom;
 			int index = 1;
@@ -64,7 +64,7 @@ internal partial class FontResolver
 			while (index < count)
 			{
 				LayoutBlock sibling = parent.Children().ItemAt(index);
-				if (sibling.itu() != BookmarkStart.b("", stringKey) || FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) > 0)
+				if (sibling.Label != BookmarkStart.b("", stringKey) || FloatComparer.taldaren((double)item.Bounds().Width, 0d, 0.005) > 0)
 				{
 					item = sibling;
 					break;
@@ -80,12 +80,12 @@ internal partial class FontResolver
 		int childCount = item.Children().Count;
 		for (int i = 0; i < childCount; i++)
 		{
-			IHasIdentity element = item.Children().ItemAt(i).Owner();
+			IHasIdentity element = (IHasIdentity)item.Children().ItemAt(i).Owner();
 			if (element is TextRange || element is Symbol || (element is TextSegment && (element as TextSegment).Source is TextRange) || (element is DocPicture && (element as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
 			{
 				offset = System.Math.Min(offset, item.Children().ItemAt(i).Bounds().Top);
 			}
-			else if (item.itu() == BookmarkStart.b("", stringKey) && item.Bounds().Width <= 0f)
+			else if (item.Label == BookmarkStart.b("", stringKey) && item.Bounds().Width <= 0f)
 			{
 				offset = item.Bounds().Bottom;
 			}
