@@ -212,7 +212,7 @@ internal partial class Allocator : IEnumerable
         {
             for (int i = MergeRanges.Count - 1; i >= 0; i--)
             {
-                RangeBounds bounds = MergeRanges.aqyr(i).aufe();
+                RangeBounds bounds = MergeRanges.aqyr(i).Position();
                 if (bounds.FirstX > 65535 || bounds.FirstY > 255)
                 {
                     MergeRanges.DeleteRange(i);
@@ -231,7 +231,7 @@ internal partial class Allocator : IEnumerable
                     changed = true;
                 }
                 if (changed)
-                    MergeRanges.aqyr(i).aufa(bounds);
+                    MergeRanges.aqyr(i).Position(bounds);
             }
         }
 

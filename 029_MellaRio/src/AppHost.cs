@@ -16,7 +16,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Parser.Biff_Records;
 using Spire.CompoundFile.XLS.Native;
 
-internal class AppHost : IApplicationContext, IWorkbooks
+internal partial class AppHost : IApplicationContext, IWorkbooks
 {
     // Sheets in a new workbook.
     private const int DefaultSheetCount = 3;

@@ -103,7 +103,7 @@ internal partial class CellRecordWriter : IDisposable
     private void DrawWatermark(Graphics graphics)
     {
         Spire.License.LicenseType licenseType = default(Spire.License.LicenseType);
-        if (license != null && LicenseChecker.IsValid(license))
+        if (license != null && LicenseHelper.ValidateAssemblyList(license))
         {
             licenseType = Spire.License.LicenseType.Licensed;
         }
@@ -111,7 +111,7 @@ internal partial class CellRecordWriter : IDisposable
         {
             System.ComponentModel.License componentLicense = null;
             System.ComponentModel.LicenseManager.IsValid(typeof(MellaRio.Workbook), this, out componentLicense);
-            licenseType = LicenseChecker.GetLicenseType(componentLicense);
+            licenseType = LicenseHelper.GetLicenseType(componentLicense);
         }
         if (license != null && license.ProductName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
         {

@@ -151,11 +151,11 @@ internal partial class CellRecordWriter4 : CanvasTarget
     private void DrawPage(CanvasTarget page)
     {
         Spire.License.LicenseType licenseType = Spire.License.LicenseType.Free;
-        if (license == null || !LicenseChecker.IsValid(license))
+        if (license == null || !LicenseHelper.ValidateAssemblyList(license))
         {
             System.ComponentModel.License componentLicense = null;
             System.ComponentModel.LicenseManager.IsValid(typeof(MellaRio.Workbook), this, out componentLicense);
-            licenseType = LicenseChecker.GetLicenseType(componentLicense);
+            licenseType = LicenseHelper.GetLicenseType(componentLicense);
         }
         else
         {

@@ -155,7 +155,7 @@ internal partial class CellStyleReader
                 va=new StringPair();
                 va.First=s.GetAttribute(spr5433.b(0, 28));
                 va.Second=s.GetAttribute(spr5433.b(0, 29));
-                wb.Target.Style().rmb().Add(va);
+                wb.Target.Style().Entries().Add(va);
             }
         }
     }

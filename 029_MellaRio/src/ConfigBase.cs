@@ -1,4 +1,4 @@
-internal class ConfigBase
+internal partial class ConfigBase
 {
 	#region Fields
 	protected BuiltinFormat Context;

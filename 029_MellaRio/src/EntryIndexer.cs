@@ -105,7 +105,7 @@ internal partial class EntryIndexer : IDisposable
     private void DrawWatermark(Graphics graphics)
     {
         LicenseType type;
-        if (this.License != null && LicenseChecker.Evaluate(this.License))
+        if (this.License != null && LicenseHelper.ValidateAssemblyList(this.License))
         {
             type = LicenseType.Full;
         }
@@ -113,7 +113,7 @@ internal partial class EntryIndexer : IDisposable
         {
             System.ComponentModel.License license = null;
             LicenseManager.IsValid(typeof(MellaRio.Workbook), this, out license);
-            type = LicenseChecker.Evaluate(license);
+            type = LicenseHelper.GetLicenseType(license);
         }
         if (this.License != null && this.License.ProductName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 16))
         {

@@ -77,7 +77,7 @@ internal partial class ImageRenderer : CanvasTarget
 					continue;
 				}
 				Margins.Segments = null;
-				if (!layout.Sheet().eld())
+				if (!layout.Sheet().Active())
 				{
 					continue;
 				}
@@ -91,45 +91,45 @@ internal partial class ImageRenderer : CanvasTarget
 				{
 					y -= allocator.GetWidthInInches(row) * 72.0 * pageScale[1];
 				}
-				if (layout.Sheet().elh() == CellErrorValue.Vertical270 || layout.Sheet().elh() == CellErrorValue.Vertical)
+				if (layout.Sheet().Options() == CellErrorValue.Vertical270 || layout.Sheet().Options() == CellErrorValue.Vertical)
 				{
-					int[] bounds = layout.Sheet().eix((double)layout.Sheet().eka());
-					if (layout.Sheet().eju().rmb().Count > 1)
+					int[] bounds = layout.Sheet().GetAngleBounds((double)layout.Sheet().HeightValue);
+					if (layout.Sheet().Style().Entries().Count > 1)
 					{
-						StringPair pair = (StringPair)layout.Sheet().eju().rmb()[1];
+						StringPair pair = (StringPair)layout.Sheet().Style().Entries()[1];
 						string text = pair.Second.ToLower();
 						if (text.StartsWith(RecordTableEnumerator.b("", 0)))
 						{
 							string value = text.Substring(4).Trim();
-							if (SpreadsheetUtilities.IsNumericLiteral(value) && int.Parse(value) < 0 && !layout.Sheet().enm())
+							if (SpreadsheetUtilities.IsNumericLiteral(value) && int.Parse(value) < 0 && !layout.Sheet().get_Context().GetFlip().IsFlippedVertically())
 							{
 								if (pageScale[1] != 1.0)
 								{
-									y -= (layout.Sheet().eno().Height - bounds[3]) * pageScale[0] * 72.0 / 96.0;
+									y -= (layout.Sheet().GetBounds().Height - bounds[3]) * pageScale[0] * 72.0 / 96.0;
 								}
 								else
 								{
-									y -= layout.Sheet().eno().Height - bounds[3];
+									y -= layout.Sheet().GetBounds().Height - bounds[3];
 								}
 							}
 						}
-						pair = (StringPair)layout.Sheet().eju().rmb()[0];
+						pair = (StringPair)layout.Sheet().Style().Entries()[0];
 						text = pair.Second.ToLower();
 						if (text.StartsWith(RecordTableEnumerator.b("", 0)))
 						{
 							string value = text.Substring(4).Trim();
 							if (SpreadsheetUtilities.IsNumericLiteral(value) && int.Parse(value) < 0)
 							{
-								RectangleF shapeBounds = layout.Sheet().eno();
-								if (shapeBounds.Width > bounds[2] && !layout.Sheet().enl())
+								RectangleF shapeBounds = layout.Sheet().GetBounds();
+								if (shapeBounds.Width > bounds[2] && !layout.Sheet().get_Context().GetFlip().IsFlippedHorizontally())
 								{
 									if (pageScale[0] != 1.0)
 									{
-										x -= (layout.Sheet().eno().Width - bounds[2]) * pageScale[0] * 72.0 / 96.0;
+										x -= (layout.Sheet().GetBounds().Width - bounds[2]) * pageScale[0] * 72.0 / 96.0;
 									}
 									else
 									{
-										x -= layout.Sheet().eno().Width - bounds[2];
+										x -= layout.Sheet().GetBounds().Width - bounds[2];
 									}
 								}
 							}

@@ -98,7 +98,7 @@ internal partial class ImageRenderer : CanvasTarget
 
 		for (int i = 0; i < Book.Workbook().Count; i++)
 		{
-			RangeBounds bounds = Book.Workbook().aqyr(i).aufe();
+			RangeBounds bounds = Book.Workbook().aqyr(i).Position();
 			if (row < bounds.FirstX || row > bounds.LastX || column < bounds.FirstY || column > bounds.LastY)
 			{
 				continue;

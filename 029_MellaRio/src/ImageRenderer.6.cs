@@ -191,10 +191,10 @@ internal partial class ImageRenderer : CanvasTarget
         }
         Image image = Image.FromStream(s);
         if ((layout != null) && (layout.Sheet() != null) && (layout.Sheet().Handle() != null) &&
-            (layout.Sheet().Handle().egn != null))
+            (layout.Sheet().Handle().ColorSlots != null))
         {
-            CellsColor cellsColor = layout.Sheet().Handle().egn.ajkg;
-            CellsColor borderColor = layout.Sheet().Handle().egn.ajki;
+            CellsColor cellsColor = layout.Sheet().Handle().ColorSlots.FirstColor;
+            CellsColor borderColor = layout.Sheet().Handle().ColorSlots.SecondColor;
             if ((cellsColor != null) && (borderColor != null) &&
                 ((cellsColor.Color != Color.Empty) || (borderColor.Color != Color.Empty)))
             {
@@ -228,24 +228,24 @@ internal partial class ImageRenderer : CanvasTarget
             }
         }
         if ((layout != null) && (layout.Sheet() != null) && (layout.Sheet().Handle() != null) &&
-            (layout.Sheet().Handle().egy() != 0d))
+            (layout.Sheet().Handle().Offset() != 0d))
         {
-            image = ApplyBrightness(image, layout.Sheet().Handle().egy());
+            image = ApplyBrightness(image, layout.Sheet().Handle().Offset());
             data = null;
         }
         if ((layout != null) && (layout.Sheet() != null) && (layout.Sheet().Handle() != null) &&
-            (layout.Sheet().Handle().egw() != 0d))
+            (layout.Sheet().Handle().Indent() != 0d))
         {
-            image = ApplyContrast(image, layout.Sheet().Handle().egw());
+            image = ApplyContrast(image, layout.Sheet().Handle().Indent());
             data = null;
         }
         if ((layout != null) && (layout.Sheet() != null) && (layout.Sheet().Handle() != null) &&
-            (layout.Sheet().Handle().egv()))
+            (layout.Sheet().Handle().Hidden()))
         {
-            layout.Sheet().Handle().egx();
+            layout.Sheet().Handle().Scale();
         }
         if ((layout != null) && (layout.Sheet() != null) && (layout.Sheet().Handle() != null) &&
-            (layout.Sheet().Handle().egt()))
+            (layout.Sheet().Handle().Locked()))
         {
             image = ToGrayscale(image);
             data = null;

@@ -128,7 +128,7 @@ internal partial class ImageRenderer : CanvasTarget
 			}
 			else
 			{
-				mainImg.SetLabel(new ChartLayoutItem(clipRect, shape.Sheet().GetImageData().GetName()));
+				mainImg.SetLabel(new ChartLayoutItem(clipRect, shape.Sheet().GetImageData().Address()));
 			}
 		}
 
@@ -311,7 +311,7 @@ internal partial class ImageRenderer : CanvasTarget
 			}
 			else
 			{
-				mainImg.SetLabel(new ChartLayoutItem(cropRect, shape.Sheet().GetImageData().GetName()));
+				mainImg.SetLabel(new ChartLayoutItem(cropRect, shape.Sheet().GetImageData().Address()));
 			}
 		}
 

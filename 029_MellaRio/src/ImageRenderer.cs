@@ -155,7 +155,7 @@ internal partial class ImageRenderer : CanvasTarget
         int num2 = 16;
         LicenseType licenseType;
 
-        if (license != null && LicenseChecker.gun(license))
+        if (license != null && LicenseHelper.ValidateAssemblyList(license))
         {
             licenseType = FullLicenseType;
         }
@@ -163,7 +163,7 @@ internal partial class ImageRenderer : CanvasTarget
         {
             System.ComponentModel.License validated = null;
             LicenseManager.IsValid(typeof(MellaRio.Workbook), this, out validated);
-            licenseType = LicenseChecker.gun(validated);
+            licenseType = LicenseHelper.GetLicenseType(validated);
         }
 
         if (license != null && license.ProductName == RecordTableEnumerator.b("", num2))

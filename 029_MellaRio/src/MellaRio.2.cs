@@ -70,9 +70,9 @@ internal class StoragePathBuilder
 		if (workbook.SaveOptions() != null)
 		{
 			ConfigBase options = workbook.SaveOptions();
-			if (options.Label() != null)
+			if (options.Label != null)
 			{
-				this.BasePath = options.Label();
+				this.BasePath = options.Label;
 				char c = this.BasePath[this.BasePath.Length - 1];
 				if (c != '/' && c != '\\')
 				{

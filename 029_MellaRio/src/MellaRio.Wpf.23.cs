@@ -49,19 +49,19 @@ internal partial class SheetXmlWriter6 {
             XmlElement imageData = this.AppendQualifiedElement(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), apks);
             this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, image.ImageAlt);
             this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, "");
-            double crop = owner.Handle().egp();
+            double crop = owner.Handle().Leading();
             if (crop != 0d) {
                 this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, (int)(crop * 65536d) + RecordTableEnumerator.b("", key));
             }
-            crop = owner.Handle().egq();
+            crop = owner.Handle().Trailing();
             if (crop != 0d) {
                 this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, (int)(crop * 65536d) + RecordTableEnumerator.b("", key));
             }
-            crop = owner.Handle().egr();
+            crop = owner.Handle().Bottom();
             if (crop != 0d) {
                 this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, (int)(crop * 65536d) + RecordTableEnumerator.b("", key));
             }
-            crop = owner.Handle().egs();
+            crop = owner.Handle().Hanging();
             if (crop != 0d) {
                 this.AddQualifiedAttribute(imageData, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, (int)(crop * 65536d) + RecordTableEnumerator.b("", key));
             }

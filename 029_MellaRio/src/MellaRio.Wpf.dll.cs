@@ -75,32 +75,32 @@ internal class StringTableRecord : BiffRecord
 		{
 			size += link.Reference.Length * 2;
 		}
-		if (link.Target.GetScreenTip() != null)
+		if (link.Target.DisplayText() != null)
 		{
-			size += link.Target.GetScreenTip().Length * 2;
+			size += link.Target.DisplayText().Length * 2;
 		}
-		if (link.Target.GetSubAddress() != null)
+		if (link.Target.ScreenTip() != null)
 		{
-			size += link.Target.GetSubAddress().Length * 2;
+			size += link.Target.ScreenTip().Length * 2;
 		}
 		if (link.Index == 2)
 		{
-			size += link.Target.GetAddress().Length * 2;
+			size += link.Target.Address().Length * 2;
 		}
 		this.data = new byte[size];
-		BinaryCodec.WriteRegion(link.Target.GetRange(), this.data, 0);
+		BinaryCodec.WriteRegion(link.Target.Position(), this.data, 0);
 		int offset = 16;
 		BinaryCodec.WriteString(this.data, ref offset, link.Reference);
 		if (link.Index == 2)
 		{
-			BinaryCodec.WriteString(this.data, ref offset, link.Target.GetAddress());
+			BinaryCodec.WriteString(this.data, ref offset, link.Target.Address());
 		}
 		else
 		{
 			offset += 4;
 		}
-		BinaryCodec.WriteString(this.data, ref offset, link.Target.GetSubAddress());
-		BinaryCodec.WriteString(this.data, ref offset, link.Target.GetScreenTip());
+		BinaryCodec.WriteString(this.data, ref offset, link.Target.ScreenTip());
+		BinaryCodec.WriteString(this.data, ref offset, link.Target.DisplayText());
 	}
 }
 

@@ -337,7 +337,7 @@ internal class PackageWriter2
         {
             PackageWriter4 part = (PackageWriter4)m_package.Parts[i];
             WriteSheet(part);
-            if (m_workbook.SaveOptions().IsLocked())
+            if (m_workbook.SaveOptions().IsLocked)
             {
                 part.Workbook.Context().Release();
             }

@@ -679,13 +679,13 @@ internal class PartXmlLoader
 			string name = attr.Name;
 			string value = EnumTextConverter2.DecodeText(attr.Value);
 			if (name.Equals(RecordTableEnumerator.b("", 3)))
-				shape.Handle().SetCropTop(EntryListReader.ParseNumber(value));
+				shape.Handle().Leading(EntryListReader.ParseNumber(value));
 			else if (name.Equals(RecordTableEnumerator.b("", 3)))
-				shape.Handle().SetCropBottom(EntryListReader.ParseNumber(value));
+				shape.Handle().Trailing(EntryListReader.ParseNumber(value));
 			else if (name.Equals(RecordTableEnumerator.b("", 3)))
-				shape.Handle().SetCropLeft(EntryListReader.ParseNumber(value));
+				shape.Handle().Bottom(EntryListReader.ParseNumber(value));
 			else if (name.Equals(RecordTableEnumerator.b("", 3)))
-				shape.Handle().SetCropRight(EntryListReader.ParseNumber(value));
+				shape.Handle().Hanging(EntryListReader.ParseNumber(value));
 		}
 	}
 

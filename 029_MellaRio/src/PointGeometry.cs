@@ -816,10 +816,10 @@ internal struct PointGeometry
         {
             return;
         }
-        double cropLeft = style.formatter.Handle().egr();
-        double cropRight = style.formatter.Handle().egs();
-        double cropTop = style.formatter.Handle().egp();
-        double cropBottom = style.formatter.Handle().egq();
+        double cropLeft = style.formatter.Handle().Bottom();
+        double cropRight = style.formatter.Handle().Hanging();
+        double cropTop = style.formatter.Handle().Leading();
+        double cropBottom = style.formatter.Handle().Trailing();
         float sourceX = (float)(image.Size.Width * cropLeft);
         float sourceY = (float)(image.Size.Height * cropTop);
         float sourceWidth = (float)(image.Size.Width * (1.0 - cropLeft - cropRight));

@@ -196,7 +196,7 @@ internal class ExportSettingsWrapper : ConfigBase
 
    internal ExportSettingsWrapper(ConfigBase source)
    {
-      Context = source.Host();
+      Context = source.Host;
       CopyFrom(source);
    }
 

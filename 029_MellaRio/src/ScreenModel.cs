@@ -300,7 +300,7 @@ internal class ScreenModel
         RangeCollection links = sheet.Document().jwt();
         RangeBounds[] linkBounds = new RangeBounds[links.Count];
         for (int k = 0; k < linkBounds.Length; k++)
-            linkBounds[k] = links.aqyr(k).Position;
+            linkBounds[k] = links.aqyr(k).Position();
 
         // Every cell inside the column range is moved out of the sheet into this separate list
         // before anything is written back. Later copies therefore read the original contents, not
@@ -355,7 +355,7 @@ internal class ScreenModel
         }
 
         for (int k = 0; k < linkBounds.Length; k++)
-            links.aqyr(k).Position = linkBounds[k];
+            links.aqyr(k).Position(linkBounds[k]);
     }
 
     private void CopyBlock(Track block, int targetRow, int firstColumn, int lastColumn, bool keepPitch, RangeBounds[] linkBounds)
@@ -365,7 +365,7 @@ internal class ScreenModel
         RangeCollection links = sheet.Document().jwt();
         for (int k = 0; k < links.Count; k++)
         {
-            RangeBounds bounds = links.aqyr(k).Position;
+            RangeBounds bounds = links.aqyr(k).Position();
             // Only single-row links that lie wholly inside the sorted columns of this block follow
             // it to the new row. Links that span several rows, or reach outside the columns, keep
             // their place.

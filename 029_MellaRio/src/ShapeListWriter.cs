@@ -115,21 +115,21 @@ internal class ShapeListWriter
 		writer.WriteStartElement("", null);
 		string relationId = (string)packageWriter.DefinedNames.iye[(object)shape.PartCount()];
 		writer.WriteAttributeString("", null, relationId);
-		if (shape.Handle().egp() > 0.0)
+		if (shape.Handle().Leading() > 0.0)
 		{
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().egp() * 65536.0) + "");
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().Leading() * 65536.0) + "");
 		}
-		if (shape.Handle().egq() > 0.0)
+		if (shape.Handle().Trailing() > 0.0)
 		{
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().egq() * 65536.0) + "");
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().Trailing() * 65536.0) + "");
 		}
-		if (shape.Handle().egr() > 0.0)
+		if (shape.Handle().Bottom() > 0.0)
 		{
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().egr() * 65536.0) + "");
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().Bottom() * 65536.0) + "");
 		}
-		if (shape.Handle().egs() > 0.0)
+		if (shape.Handle().Hanging() > 0.0)
 		{
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().egs() * 65536.0) + "");
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.Handle().Hanging() * 65536.0) + "");
 		}
 		writer.WriteEndElement();
 		WriteFlag(writer, false);

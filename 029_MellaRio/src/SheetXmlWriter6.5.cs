@@ -57,16 +57,16 @@ internal partial class SheetXmlWriter6
             this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, record.Caption);
             this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, "");
 
-            double crop = shape.Handle().egp();
+            double crop = shape.Handle().Leading();
             if (crop != 0d)
                 this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, string.Concat((int)(crop * 65536d), StringTable.b("", stringKey)));
-            crop = shape.Handle().egq();
+            crop = shape.Handle().Trailing();
             if (crop != 0d)
                 this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, string.Concat((int)(crop * 65536d), StringTable.b("", stringKey)));
-            crop = shape.Handle().egr();
+            crop = shape.Handle().Bottom();
             if (crop != 0d)
                 this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, string.Concat((int)(crop * 65536d), StringTable.b("", stringKey)));
-            crop = shape.Handle().egs();
+            crop = shape.Handle().Hanging();
             if (crop != 0d)
                 this.AddQualifiedAttribute(textElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, string.Concat((int)(crop * 65536d), StringTable.b("", stringKey)));
         }

@@ -114,14 +114,14 @@ internal partial class SheetXmlWriter9
         {
             CellLink link = (CellLink)this.definedNames.FormatEntries[index];
             writer.WriteStartElement("Rule");
-            writer.WriteAttributeString("src", EnumTextConverter2.FormatRangeAddress(link.Target.aufe()));
+            writer.WriteAttributeString("src", EnumTextConverter2.FormatRangeAddress(link.Target.Position()));
             if (link.Reference != null && link.Reference.Length > 0)
                 writer.WriteAttributeString("f", null, link.Reference);
             if (link.Index == 2)
-                writer.WriteAttributeString("comp", link.Target.aufc());
-            if (link.Target.aufb() != null && link.Target.aufb().Length > 0)
-                writer.WriteAttributeString("idx", link.Target.aufb());
-            string str = link.Target.aufd();
+                writer.WriteAttributeString("comp", link.Target.Address());
+            if (link.Target.ScreenTip() != null && link.Target.ScreenTip().Length > 0)
+                writer.WriteAttributeString("idx", link.Target.ScreenTip());
+            string str = link.Target.DisplayText();
             if (str != null && str.Length > 0)
                 writer.WriteAttributeString("disp", str);
             writer.WriteEndElement();

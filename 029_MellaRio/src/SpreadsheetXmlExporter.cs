@@ -81,7 +81,7 @@ internal partial class SpreadsheetXmlExporter : IDisposable
     private void WriteEvaluationWarning(XmlTextWriter writer)
     {
         LicenseType licenseType;
-        if (license != null && LicenseChecker.gun(license))
+        if (license != null && LicenseHelper.ValidateAssemblyList(license))
         {
             licenseType = FullLicenseType;
         }
@@ -89,7 +89,7 @@ internal partial class SpreadsheetXmlExporter : IDisposable
         {
             System.ComponentModel.License componentLicense = null;
             LicenseManager.IsValid(typeof(Workbook), this, out componentLicense);
-            licenseType = LicenseChecker.gun(componentLicense);
+            licenseType = LicenseHelper.GetLicenseType(componentLicense);
         }
 
         if (licenseType == FullLicenseType)

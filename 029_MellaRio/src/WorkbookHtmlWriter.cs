@@ -100,7 +100,7 @@ internal partial class WorkbookHtmlWriter : IDisposable
     private void WriteEvaluationWarning(XmlTextWriter writer)
     {
         Spire.License.LicenseType licenseType;
-        if (m_license != null && LicenseChecker.grw(m_license))
+        if (m_license != null && LicenseHelper.ValidateAssemblyList(m_license))
         {
             licenseType = Spire.License.LicenseType.Commercial;
         }
@@ -108,7 +108,7 @@ internal partial class WorkbookHtmlWriter : IDisposable
         {
             System.ComponentModel.License license = null;
             System.ComponentModel.LicenseManager.IsValid(typeof(Workbook), this, out license);
-            licenseType = LicenseChecker.grw(license);
+            licenseType = LicenseHelper.GetLicenseType(license);
         }
         if (licenseType == Spire.License.LicenseType.Commercial)
         {

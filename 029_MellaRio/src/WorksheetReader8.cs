@@ -1265,7 +1265,7 @@ internal class WorksheetReader8
                 }
             }
             int rangeIndex = ranges.AddOrFindRange(this.rowIndex, this.columnIndex, rows, columns, link);
-            ranges.aqyr(rangeIndex).aufa(text);
+            ranges.aqyr(rangeIndex).AssignDisplayText(text);
         }
         cell.ParseAndSetText(text);
         if (font != null)

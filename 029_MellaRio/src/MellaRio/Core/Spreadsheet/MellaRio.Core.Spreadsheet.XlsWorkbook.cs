@@ -28,7 +28,7 @@ namespace MellaRio.Core.Spreadsheet
                     }
                     documentCache = new Workbook2(stream, loadOptions);
                 }
-                ConverterSetting innerSetting = InnerWorkBook.converterSetting;
+                ConverterSetting innerSetting = InnerWorkBook.ConverterSetting;
                 if (innerSetting != null)
                 {
                     imageOrPrintOptions = innerSetting;
@@ -122,7 +122,7 @@ namespace MellaRio.Core.Spreadsheet
                     documentCache = new Workbook2(stream, loadOptions);
                 }
 
-                ConverterSetting innerSetting = InnerWorkBook.converterSetting;
+                ConverterSetting innerSetting = InnerWorkBook.ConverterSetting;
                 if (innerSetting != null)
                 {
                     converterSetting = innerSetting;

@@ -4,20 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 
-using MellaRio.Core.Carriers;
 using MellaRio.Core.Parser.Biff_Records.Formula;
-using MellaRio.Core.Parser.Biff_Records.Formula.Operands;
-using MellaRio.Core.Parser.Biff_Records.Formula.Range;
-using MellaRio.Core.Convertors;
-using MellaRio.Core.Spreadsheet.Autofilters;
-using MellaRio.Core.Spreadsheet.Formatting;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.SpreadsheetImpl;
 using MellaRio.Core.Spreadsheet.ConditionalFormatting;
-using MellaRio.Core.Parser.Biff_Records.Formula.Functions;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Filter;
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -5,13 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using MellaRio.Core;
-using MellaRio.Core.XmlSerialization;
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Spreadsheet.Charts.Serialization;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.DataFilter;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Spreadsheet.Styles;
 using SR = MellaRio.Core.Spreadsheet.Extensions.StringRes;
 
 namespace MellaRio.Core.Spreadsheet

@@ -1,12 +1,8 @@
 using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Parser.Biff_Records.NotSupported;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.QueryTables;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Spreadsheet.Styles;
-using MellaRio.Core.Spreadsheet.Tables;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using MellaRio.Core.XLSFormula;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Collections;

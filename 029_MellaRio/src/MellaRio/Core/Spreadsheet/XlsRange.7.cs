@@ -6,23 +6,15 @@ using System.Threading;
 
 
 using Spire.License;
-using Spire.Common;
-using Spire.Collections;
 
-using MellaRio.Core.Collections;
-using MellaRio.Core.CodeConvertor;
-using MellaRio.Core.CodeConvertor.Parser;
 
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Spreadsheet.PivotCommon;
-using MellaRio.Core.Spreadsheet.Formats;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.PivotCommon.Collections;
 
 namespace MellaRio.Core.Spreadsheet
 {

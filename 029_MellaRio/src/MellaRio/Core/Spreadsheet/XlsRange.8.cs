@@ -7,7 +7,6 @@ using LinkInfo = System.Collections.Generic.KeyValuePair<MellaRio.Core.Spreadshe
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser;
-using MellaRio.Core.Spreadsheet.Rich;
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using MellaRio.Base;
-using MellaRio.Base.Model;
 using MellaRio.Core;
-using MellaRio.Core.Collections;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
@@ -15,9 +12,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Spreadsheet.HtmlExport;
 using MellaRio.Core.Spreadsheet.PivotTables;
-using MellaRio.Core.Spreadsheet.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -8,19 +8,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.ContentTypes;
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Spreadsheet.PageSetup;
-using MellaRio.Core.Spreadsheet.External;
-using MellaRio.Core.Spreadsheet.Tables;
 using WorkbookView = MellaRio.Core.Spreadsheet.Collections.WorkbookView;
 using MellaRio.Core.Spreadsheet.Exceptions;
 using MellaRio.Core.Spreadsheet.PivotTables;
-using MellaRio.Core.RTF;
 using CellRange = MellaRio.Core.Spreadsheet.CellRange;
-using MellaRio.Core.Spreadsheet.Collections.Charts;
-using MellaRio.Core.Spreadsheet.Slicer;
-using MellaRio.Core.Spreadsheet.Themes;
 using MellaRio.Core.Converter.Exporting.EMF;
 
 namespace MellaRio.Core.Spreadsheet

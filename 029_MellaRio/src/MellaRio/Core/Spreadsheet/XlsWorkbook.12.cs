@@ -6,9 +6,6 @@ using System.Drawing;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.Formulas;
-using MellaRio.Core.Spreadsheet.HashValues;
-using MellaRio.Core.Spreadsheet.Rows;
 
 
 namespace MellaRio.Core.Spreadsheet

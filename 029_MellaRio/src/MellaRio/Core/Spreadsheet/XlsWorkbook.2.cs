@@ -11,11 +11,9 @@ using System.Drawing;
 using System.Linq;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Spreadsheet.PivotTables;
-using MellaRio.Core.Spreadsheet.Autofilters;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.Shapes;
 namespace MellaRio.Core.Spreadsheet
 {
     public partial class XlsWorkbook : XlsObject, IWorkbook
@@ -398,7 +396,7 @@ namespace MellaRio.Core.Spreadsheet
                     var names = InnerNamesColection;
                     if (names != null)
                     {
-                        names.SetVersion(value);
+                        names.ConvertFullRowColumnNames(value);
                     }
                 }
             }
@@ -467,7 +465,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (pivotCaches == null)
                 {
-                    pivotCaches = new PivotCachesCollection((ExcelObjectFactory)AppImplementation, this);
+                    pivotCaches = new Collections.XlsPivotCachesCollection((ExcelObjectFactory)AppImplementation, this);
                 }
                 return pivotCaches;
             }
@@ -478,7 +476,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (pivotCaches == null)
                 {
-                    pivotCaches = new PivotCachesCollection((ExcelObjectFactory)AppImplementation, this);
+                    pivotCaches = new Collections.XlsPivotCachesCollection((ExcelObjectFactory)AppImplementation, this);
                 }
                 return pivotCaches;
             }
@@ -534,14 +532,14 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 else
                 {
-                    return compatibility.Checksum() != 0 ? true : false;
+                    return compatibility.ExtraFlags() != 0 ? true : false;
                 }
             }
             set
             {
                 if (compatibility == null)
                     compatibility = new CompatibilityRecord();
-                compatibility.Checksum(value ? 0u : 1u);
+                compatibility.SetExtraFlags(value ? 0u : 1u);
             }
         }
 

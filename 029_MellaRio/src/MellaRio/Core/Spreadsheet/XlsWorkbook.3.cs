@@ -174,7 +174,7 @@ namespace MellaRio.Core.Spreadsheet {
             int firstSheetIndex = ((INamedRange2)sheet).RealIndex;
             int lastSheetIndex = ((INamedRange2)lastSheet).RealIndex;
 
-            return ExternSheetTable.FindOrAddEntry(
+            return ExternSheet.FindOrAddEntry(
                 supIndex,
                 firstSheetIndex,
                 lastSheetIndex);
@@ -196,14 +196,14 @@ namespace MellaRio.Core.Spreadsheet {
             int supIndex = InsertSelfSupbook();
             int firstSheetIndex = ((INamedRange2)sheet).RealIndex;
 
-            return ExternSheetTable.FindOrAddEntry(
+            return ExternSheet.FindOrAddEntry(
                 supIndex, firstSheetIndex, firstSheetIndex);
         }
 
         protected internal int AddSheetReference(
             int supIndex, int firstSheetIndex, int lastSheetIndex)
         {
-            return ExternSheetTable.FindOrAddEntry(
+            return ExternSheet.FindOrAddEntry(
                 supIndex,
                 firstSheetIndex,
                 lastSheetIndex);
@@ -212,16 +212,16 @@ namespace MellaRio.Core.Spreadsheet {
         protected internal int AddBrokenSheetReference()
         {
             int supIndex = InsertSelfSupbook();
-            return ExternSheetTable.FindOrAddEntry(supIndex, 0xFFFF, 0xFFFF);
+            return ExternSheet.FindOrAddEntry(supIndex, 0xFFFF, 0xFFFF);
         }
 
         protected internal void DecreaseSheetIndex(int index)
         {
-            if (ExternSheetTable == null || ExternSheetTable.EntryArray == null)
+            if (ExternSheet == null || ExternSheet.EntryArray() == null)
                 return;
 
             int firstInternalIndex = mExtBooks.GetFirstInternalIndex();
-            ExternSheetRecord.ExternSheetEntry[] references = ExternSheetTable.EntryArray;
+            ExternSheetRecord.ExternSheetEntry[] references = ExternSheet.EntryArray();
             int referencesCount = references.Length;
             for (int i = 0; i < referencesCount; i++)
             {
@@ -249,10 +249,10 @@ namespace MellaRio.Core.Spreadsheet {
 
         protected internal void IncreaseSheetIndex(int index)
         {
-            if (ExternSheetTable == null || ExternSheetTable.EntryArray == null)
+            if (ExternSheet == null || ExternSheet.EntryArray() == null)
                 return;
 
-            ExternSheetRecord.ExternSheetEntry[] references = ExternSheetTable.EntryArray;
+            ExternSheetRecord.ExternSheetEntry[] references = ExternSheet.EntryArray();
             int i = 0;
             int count = references.Length;
 
@@ -273,13 +273,13 @@ namespace MellaRio.Core.Spreadsheet {
         protected internal void MoveSheetIndex(
             int iOldIndex, int iNewIndex)
         {
-            if (ExternSheetTable == null || ExternSheetTable.EntryArray == null)
+            if (ExternSheet == null || ExternSheet.EntryArray() == null)
                 return;
 
             if (iOldIndex == iNewIndex)
                 return;
 
-            ExternSheetRecord.ExternSheetEntry[] references = ExternSheetTable.EntryArray;
+            ExternSheetRecord.ExternSheetEntry[] references = ExternSheet.EntryArray();
             int index = 0;
             int count = references.Length;
             while (index < count)
@@ -359,7 +359,7 @@ namespace MellaRio.Core.Spreadsheet {
         {
             string rv = null;
 
-            if (reference < 0 || reference >= ExternSheetTable.EntryCount)
+            if (reference < 0 || reference >= ExternSheet.EntryCount())
             {
                 if (throwArgumentOutOfRange)
                     throw new ArgumentOutOfRangeException(
@@ -368,7 +368,7 @@ namespace MellaRio.Core.Spreadsheet {
                 return null;
             }
 
-            ExternSheetRecord.ExternSheetEntry refrence = ExternSheetTable.EntryArray[reference];
+            ExternSheetRecord.ExternSheetEntry refrence = ExternSheet.EntryArray()[reference];
             int book = refrence.SupBookIndex();
             if (book > mExtBooks.Count)
                 throw new FormulaArgumentException();

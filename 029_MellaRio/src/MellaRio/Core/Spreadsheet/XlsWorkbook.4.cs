@@ -1,30 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using MellaRio.Base;
-using MellaRio.Base.Collections;
-using MellaRio.Utilities;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Spreadsheet.Charts.Collections;
-using MellaRio.Core.Spreadsheet.Charts.Formatting;
-using MellaRio.Core.Collections;
-using MellaRio.Core.Protection;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.IO;
-using MellaRio.Core.Spreadsheet.PageSetup;
-using MellaRio.Core.Spreadsheet.VML;
 using System.IO;
-using MellaRio.Core.Spreadsheet.Controls;
-using MellaRio.Core.Spreadsheet.Controls.Collections;
-using MellaRio.Core.Common;
-using MellaRio.Utilities.Crypto;
 using System.Globalization;
-using MellaRio.Core.Spreadsheet.Theme;
-using MellaRio.Core.Spreadsheet.Autofilters;
-using MellaRio.Core.Spreadsheet.OleObjects;
-using MellaRio.Core.Spreadsheet.Defines;
 
 namespace MellaRio.Core.Spreadsheet
 {
@@ -69,12 +51,12 @@ namespace MellaRio.Core.Spreadsheet
 
 		protected internal void CheckForInternalReference(int iRef)
 		{
-			if (ExternSheetTable.EntryCount <= iRef) 
+			if (ExternSheet.EntryCount() <= iRef) 
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 13));
 			else if (iRef < 0) 
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 13));
 
-			var nBook = ExternSheetTable.EntryArray[iRef].SupBookIndex;
+			var nBook = ExternSheet.EntryArray()[iRef].SupBookIndex();
 
 			if (nBook > mExtBooks.Count)
 				throw new FormulaArgumentException();
@@ -88,15 +70,15 @@ namespace MellaRio.Core.Spreadsheet
 		{
 			int iBook;
 
-			if (ExternSheetTable.EntryCount <= reference)
+			if (ExternSheet.EntryCount() <= reference)
 				return false;
 			else if (reference < 0) 
 				return false;
 
-			var externTable = ExternSheetTable.EntryArray;
+			var externTable = ExternSheet.EntryArray();
 			var externTableRec = externTable[reference];
 
-			iBook = externTableRec.SupBookIndex;
+			iBook = externTableRec.SupBookIndex();
 
 			if (iBook > mExtBooks.Count) 
 				return false;
@@ -111,14 +93,14 @@ namespace MellaRio.Core.Spreadsheet
 
 			if (reference < 0)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 10));
-			else if (ExternSheetTable.EntryCount <= reference)
+			else if (ExternSheet.EntryCount() <= reference)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 10));
 
-			var externTable = ExternSheetTable.EntryArray;
+			var externTable = ExternSheet.EntryArray();
 			var externTableRec = externTable[reference];
-			if (externTableRec.FirstTab == 0xFFFF) return false;
+			if (externTableRec.FirstTab() == 0xFFFF) return false;
 
-			int iBook = externTableRec.SupBookIndex;
+			int iBook = externTableRec.SupBookIndex();
 			if (iBook < 0)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 10));
 
@@ -187,7 +169,7 @@ namespace MellaRio.Core.Spreadsheet
 		/// </summary>
 		public void ClearInternalReferences()
 		{
-			ExternSheetTable.EntryArray = new ExternSheetRecord.ExternSheetEntry[0];
+			ExternSheet.EntryArray(new ExternSheetRecord.ExternSheetEntry[0]);
 		}
 
 		/// <summary>
@@ -269,7 +251,7 @@ namespace MellaRio.Core.Spreadsheet
 		/// <returns></returns>
 		public int GetReferenceIndex(int iNameBookIndex)
 		{
-			return ExternSheetTable.IndexOfEntry(iNameBookIndex);
+			return ExternSheet.IndexOfEntry(iNameBookIndex);
 		}
 
 		/// <summary>
@@ -279,10 +261,10 @@ namespace MellaRio.Core.Spreadsheet
 		/// <returns></returns>
 		public int GetBookIndex(int referenceIndex)
 		{
-			if (referenceIndex < 0 || referenceIndex > ExternSheetTable.EntryArray.Length - 1)
+			if (referenceIndex < 0 || referenceIndex > ExternSheet.EntryArray().Length - 1)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 0), Collections.RecordTableEnumerator.b("", 0));
 
-			return ExternSheetTable.EntryArray[referenceIndex].SupBookIndex;
+			return ExternSheet.EntryArray()[referenceIndex].SupBookIndex();
 		}
 
 		#endregion
@@ -293,16 +275,16 @@ namespace MellaRio.Core.Spreadsheet
 		{
 			XlsExternWorksheet worksheet = null;
 
-			if (reference < 0 || reference > ExternSheetTable.EntryArray.Length - 1)
+			if (reference < 0 || reference > ExternSheet.EntryArray().Length - 1)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 14), Collections.RecordTableEnumerator.b("", 14));
 
-			var ptgvisitor = ExternSheetTable.EntryArray[reference];
+			var ptgvisitor = ExternSheet.EntryArray()[reference];
 
-			ushort wSheetNumber = ptgvisitor.FirstTab;
+			ushort wSheetNumber = ptgvisitor.FirstTab();
 
-			if (wSheetNumber == ptgvisitor.LastTab && wSheetNumber != 0xFFFF)
+			if (wSheetNumber == ptgvisitor.LastTab() && wSheetNumber != 0xFFFF)
 			{
-				var externalLinks = ptgvisitor.SupBookIndex;
+				var externalLinks = ptgvisitor.SupBookIndex();
 				worksheet = mExtBooks[externalLinks].Worksheets.Values[wSheetNumber];
 			}
 

@@ -10,30 +10,19 @@ namespace MellaRio.Core.Spreadsheet
 	using MellaRio.Core.Parser;
 	using MellaRio.Core.Parser.Biff_Records;
 	using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
-	using MellaRio.Core.Parser.Script;
 
 
 	using MellaRio;
 	using MellaRio.Core;
-	using MellaRio.Core.IO;
-	using MellaRio.Core.Security;
 	using MellaRio.Core.Spreadsheet;
 	using MellaRio.Core.Spreadsheet.Charts;
 	using MellaRio.Core.Spreadsheet.Shapes;
 	using MellaRio.Core.Spreadsheet.PivotTables;
-	using MellaRio.Core.Spreadsheet.Styles;
-	using MellaRio.Core.Spreadsheet.UdfFunctions;
 	using MellaRio.Core.Spreadsheet.Collections;
-	using MellaRio.Core.Spreadsheet.Collections.DataValidators;
 	using MellaRio.Collections;
-	using MellaRio.Base;
-	using MellaRio.Base.MS_OLEDS;
 
 	using System.Xml;
 	using System.Drawing;
-	using MellaRio.Core.Spreadsheet.Charts.Labels;
-	using MellaRio.Core.Spreadsheet.ExternalLinks;
-	using MellaRio.Core.Spreadsheet.Collections.DataHelpers;
 
 	/// <summary>
 	/// Presents the Microsoft Excel workbook.

@@ -95,7 +95,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (storage == null)
                 throw new ArgumentNullException("iStorage");
-            this.pivotCaches = new MellaRio.Collections.PivotCachesCollection((IApplicationContext)this.AppImplementation, this,
+            this.pivotCaches = new Collections.XlsPivotCachesCollection((IApplicationContext)this.AppImplementation, this,
                 storage, decryptor);
         }
 
@@ -131,7 +131,7 @@ namespace MellaRio.Core.Spreadsheet
                 return;
             StorageStream stream = storage.OpenStream("\x0005arjzsynitczlvv");
             this.bapy = new MemoryStream((int)stream.Length);
-            UtilityMethods.baju(stream, this.bapy);
+            UtilityMethods.CopyStream(stream, this.bapy);
             stream.Position = 0L;
             stream.Close();
         }

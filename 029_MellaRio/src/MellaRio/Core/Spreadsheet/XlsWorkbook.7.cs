@@ -283,7 +283,7 @@ namespace MellaRio.Core.Spreadsheet
                 while (!result.SetDecryptionInfo(keyData, verifier, verifierHash, openPassword))
                 {
                     PasswordRequiredEventArgs args = new PasswordRequiredEventArgs();
-                    if (!AppImplementation.tex(this, args) || args.StopParsing)
+                    if (!((AppHost)AppImplementation).RaiseWrongPassword(this, args) || args.StopParsing)
                     {
                         throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9));
                     }

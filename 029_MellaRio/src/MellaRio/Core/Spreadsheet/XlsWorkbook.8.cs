@@ -21,7 +21,7 @@ namespace MellaRio.Core.Spreadsheet
             if (!InitializeDecryptor(ref decryptor, encryptionInfo))
             {
                 PasswordRequiredEventArgs args = new PasswordRequiredEventArgs();
-                if (AppImplementation.tey(this, args))
+                if (((AppHost)AppImplementation).RaisePasswordRequired(this, args))
                 {
                     userPassword = args.NewPassword;
                 }
@@ -203,7 +203,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 else
                 {
-                    XlsWorksheet otherSheet = AppImplementation.tex(this, reader, options, skipParsing, formatIndexes, decryptor);
+                    XlsWorksheet otherSheet = ((AppHost)AppImplementation).CreateWorksheet(this, reader, options, skipParsing, formatIndexes, decryptor);
                     otherSheet.Type = (ExcelSheetType)boundSheet.SheetType;
                     sheet = otherSheet;
                     if (otherSheet.Type == 0)
@@ -217,7 +217,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 sheet.Name = boundSheet.Name;
                 sheet.Visibility = boundSheet.Visibility;
-                AppImplementation.tex(reader.BaseStream.Position, streamLength);
+                ((AppHost)AppImplementation).RaiseProgress(reader.BaseStream.Position, streamLength);
             }
             while (!reader.IsAtEnd && sheetIndex < mRecords.Count - 1);
         }
@@ -261,14 +261,14 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 if (styleRecord.GetIsBuiltIn())
                 {
-                    XlsStyle builtInStyle = AppImplementation.tex(this, styleRecord);
+                    XlsStyle builtInStyle = ((AppHost)AppImplementation).CreateStyle(this, styleRecord);
                     if (!mStyles.Contains(builtInStyle.Name))
                     {
                         mStyles.Add((IStyle)builtInStyle, true);
                     }
                     continue;
                 }
-                if (styleRecord.__nd4735e3a265e16eee03f5971() == null || styleRecord.__nd4735e3a265e16eee03f5971().Length == 0)
+                if (styleRecord.GetStyleName() == null || styleRecord.GetStyleName().Length == 0)
                 {
                     styleRecord.SetStyleName(MellaRio.Core.Spreadsheet.Collections.CollectionExtended<XlsWorksheet>.GenerateDefaultName((System.Collections.ICollection)styleRecords, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameId)));
                 }
@@ -350,7 +350,7 @@ namespace MellaRio.Core.Spreadsheet
                     if (!mStyles.Contains(styleName))
                     {
                         XlsStyle style = (XlsStyle)mStyles.Add(styleName, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId));
-                        style.NumberFormat = entry.Value.__nd4735e3a265e16eee03f5971();
+                        style.NumberFormat = entry.Value.FormatString();
                         ExtendedFormat2 format = style.Wrapped;
                         format = format.GetOwnFormat();
                         int extendedIndex = format.GetExtendedIndex();
@@ -364,6 +364,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             try
             {
+#if MELLARIO_NATIVE_STORAGE
                 OleCompoundFile compoundFile = storage as OleCompoundFile;
                 if (compoundFile == null)
                 {
@@ -371,12 +372,16 @@ namespace MellaRio.Core.Spreadsheet
                     return;
                 }
                 ReleaseOleStorage(compoundFile);
+#else
+                LoadDocumentProperties(storage);
+#endif
             }
             catch (Exception)
             {
             }
         }
 
+#if MELLARIO_NATIVE_STORAGE
         private void ReleaseOleStorage(OleCompoundFile compoundFile)
         {
             IStorageRoot storageRoot;
@@ -388,6 +393,7 @@ namespace MellaRio.Core.Spreadsheet
             fDocumentSummary.WriteCustomPropertyList(storageRoot);
             Marshal.FinalReleaseComObject(storageRoot);
         }
+#endif
 
         private void LoadDocumentProperties(IStringList storage)
         {

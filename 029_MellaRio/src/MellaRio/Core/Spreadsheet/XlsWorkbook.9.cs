@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using Spire.CompoundFile.XLS;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.Sorting;
 namespace MellaRio.Core.Spreadsheet
 {
 	public partial class XlsWorkbook : XlsObject, IWorkbook
