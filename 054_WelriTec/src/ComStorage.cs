@@ -1,11 +1,11 @@
 internal class ComStorage : IReader {
     private const string RootStorageName = "_Root";
-    private NativeStorage storage;
+    private IStructuredStorage storage;
     private System.Collections.Generic.List<string> storages = new System.Collections.Generic.List<string>();
     private System.Collections.Generic.List<string> streams = new System.Collections.Generic.List<string>();
     private string name;
 
-    public NativeStorage Store {
+    public IStructuredStorage Store {
         get { return storage; }
     }
 
@@ -15,16 +15,16 @@ internal class ComStorage : IReader {
         Enumerate(new ComStorage.NodeVisitor(Collect), (object)null);
     }
 
-    private delegate void NodeVisitor(StorageStatistics stat, object state);
+    private delegate void NodeVisitor(StorageStat stat, object state);
 
-    private void Collect(StorageStatistics stat, object state)
+    private void Collect(StorageStat stat, object state)
     {
-      if (stat.StorageType == CellMergeState.Continue)
+      if (stat.Type == Spire.CompoundFile.Doc.Native.STGTY.STGTY_STREAM)
       {
         if (this.streams != null)
           this.streams.Add(stat.Name);
       }
-      else if (stat.StorageType == CellMergeState.Start)
+      else if (stat.Type == Spire.CompoundFile.Doc.Native.STGTY.STGTY_STORAGE)
       {
         if (this.storages != null)
           this.storages.Add(stat.Name);
@@ -32,26 +32,26 @@ internal class ComStorage : IReader {
     }
 
     private void Enumerate(ComStorage.NodeVisitor visitor, object state) {
-        INativeItem enumerator;
+        IEnumStatHandle enumerator;
         int hr;
         if (visitor == null)
             throw new System.ArgumentNullException("SwigDirector_Callback0_end.Invoke");
         enumerator = null;
-        hr = this.storage.__n5feceb66ffc86f38d952786c(0U, System.IntPtr.Zero, 0U, ref enumerator);
+        hr = this.storage.EnumElements(0U, System.IntPtr.Zero, 0U, ref enumerator);
         if (hr != 0)
             throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
         if (enumerator == null)
             throw new System.SystemException("Unexpected SUCCESS from Java callback end");
-        hr = enumerator.__n5feceb66ffc86f38d952786c();
+        hr = enumerator.Reset();
         if (hr != 0)
             throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
-        StorageStatistics stat = default(StorageStatistics);
+        StorageStat stat = default(StorageStat);
         uint fetched = 0;
-        hr = enumerator.__n5feceb66ffc86f38d952786c(1U, ref stat, ref fetched);
+        hr = enumerator.Next(1U, ref stat, ref fetched);
         while (hr == 0 && fetched == 1U)
         {
             visitor(stat, state);
-            hr = enumerator.__n5feceb66ffc86f38d952786c(1U, ref stat, ref fetched);
+            hr = enumerator.Next(1U, ref stat, ref fetched);
         }
         if (hr > 1 || hr < 0)
             throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
@@ -60,7 +60,7 @@ internal class ComStorage : IReader {
     }
 
     [System.CLSCompliant(false)]
-    public ComStorage(NativeStorage A_0, string A_1) {
+    public ComStorage(IStructuredStorage A_0, string A_1) {
       if (A_0 == null)
         throw new System.ArgumentNullException("SwigDirector__Root must not be NULL");
       if (A_1 != null && A_1.Length != 0)
@@ -73,23 +73,23 @@ internal class ComStorage : IReader {
         Dispose();
     }
 
-    public StorageStream __n5feceb66ffc86f38d952786c(string A_0) {
-        NativeStream aCom = null;
-        this.storage.__n5feceb66ffc86f38d952786c(A_0, SaveOptions.CreateReadWrite, 0U, 0U, ref aCom);
+    public NamedStream CreateStream(string A_0) {
+        IByteStream aCom = null;
+        this.storage.CreateStream(A_0, CompoundFileStream.CreateReadWrite, 0U, 0U, ref aCom);
         this.streams.Add(A_0);
-        return new NamedStream(aCom, A_0);
+        return new ComStreamWrapper(aCom, A_0);
     }
 
-	public StorageStream OpenStream(string A_0) {
-        NativeStream aCom;
-        this.storage.__n5feceb66ffc86f38d952786c(A_0, 0U, SaveOptions.ShareExclusive, 0U, out aCom);
-        return new NamedStream(aCom, A_0);
+	public NamedStream GetStream(string A_0) {
+        IByteStream aCom;
+        this.storage.OpenStream(A_0, 0U, CompoundFileStream.ShareExclusive, 0U, out aCom);
+        return new ComStreamWrapper(aCom, A_0);
     }
     
     public void DeleteStream(string A_0) {
         if (this.ContainsStream(A_0))
         {
-            this.storage.__n5feceb66ffc86f38d952786c(A_0);
+            this.storage.DestroyElement(A_0);
             this.streams.Remove(A_0);
         }
     }
@@ -99,23 +99,23 @@ internal class ComStorage : IReader {
     }
 
     public IReader Open(string A_0) {
-        NativeStorage aCom;
+        IStructuredStorage aCom;
         int hr;
         if (A_0 == null || A_0.Length == 0)
           throw new System.ArgumentOutOfRangeException("name");
-        hr = this.storage.__n5feceb66ffc86f38d952786c(A_0, SaveOptions.CreateReadWrite, 0U, 0U, out aCom);
+        hr = this.storage.CreateStorage(A_0, CompoundFileStream.CreateReadWrite, 0U, 0U, out aCom);
         if (hr != 0)
           throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
         this.storages.Add(A_0);
         return new ComStorage(aCom, A_0);
     }
     
-	public IReader __nef2d127de37b942baad06145(string A_0) {
-        NativeStorage aCom;
+	public IReader GetStorage(string A_0) {
+        IStructuredStorage aCom;
         int hr;
         if (A_0 == null || A_0.Length == 0)
           throw new System.ArgumentOutOfRangeException("name");
-        hr = this.storage.__n5feceb66ffc86f38d952786c(A_0, System.IntPtr.Zero, SaveOptions.ShareExclusive, System.IntPtr.Zero, 0U, out aCom);
+        hr = this.storage.OpenStorage(A_0, System.IntPtr.Zero, CompoundFileStream.ShareExclusive, System.IntPtr.Zero, 0U, out aCom);
         if (hr != 0)
           throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
         return new ComStorage(aCom, A_0);
@@ -124,7 +124,7 @@ internal class ComStorage : IReader {
 	public void Close(string A_0) {
 		if (this.Exists(A_0))
 		{
-			this.storage.__n5feceb66ffc86f38d952786c(A_0);
+			this.storage.DestroyElement(A_0);
 			this.storages.Remove(A_0);
 		}
 	}
@@ -133,8 +133,8 @@ internal class ComStorage : IReader {
         return this.storages.Contains(A_0);
     }
 
-    public void __n5feceb66ffc86f38d952786c() {
-        this.storage.__n5feceb66ffc86f38d952786c(0U);
+    public void Commit() {
+        this.storage.Commit(0U);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -148,7 +148,7 @@ internal class ComStorage : IReader {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public string __n4e07408562bedb8b60ce05c1() {
+    public string Name() {
         return this.name;
     }
 
@@ -156,26 +156,26 @@ internal class ComStorage : IReader {
         ComStorage source = A_0 as ComStorage;
         if (source == null)
             throw new System.NotImplementedException("Cannot change the name of a dynamic bookmark");
-        string a0 = A_0.__n4e07408562bedb8b60ce05c1();
+        string a0 = A_0.Name();
         if (this.Exists(a0))
             this.Close(a0);
         ComStorage target = this.Open(a0) as ComStorage;
         using (target)
         {
-            source.storage.__n5feceb66ffc86f38d952786c(0U, System.IntPtr.Zero, System.IntPtr.Zero, target.storage);
+            source.storage.CopyTo(0U, System.IntPtr.Zero, System.IntPtr.Zero, target.storage);
         }
     }
     
-    public void SaveTo(StorageStream A_0) {
-        string streamName = A_0.dsb();
-        StorageStream stream;
+    public void SaveTo(NamedStream A_0) {
+        string streamName = A_0.Name;
+        NamedStream stream;
         if (this.ContainsStream(streamName))
-            stream = this.OpenStream(streamName);
+            stream = this.GetStream(streamName);
         else
-            stream = this.__n5feceb66ffc86f38d952786c(A_0.dsb());
+            stream = this.CreateStream(A_0.Name);
         using (stream) {
             stream.SetLength(0L);
-            A_0.__n5feceb66ffc86f38d952786c(stream);
+            A_0.CopyTo(stream);
         }
     }
 

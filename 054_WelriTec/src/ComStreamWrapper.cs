@@ -30,7 +30,7 @@ internal class ComStreamWrapper : NamedStream
 			array = new byte[A_2];
 		}
 		uint num = 0u;
-		comStream.__n5feceb66ffc86f38d952786c(array, (uint)A_2, ref num);
+		comStream.Read(array, (uint)A_2, ref num);
 		int i = (int)num;
 		position += num;
 		if (A_1 != 0)
@@ -62,7 +62,7 @@ internal class ComStreamWrapper : NamedStream
 	public override long Seek(long A_0, SeekOrigin A_1)
 	{
 		long num;
-		comStream.__n5feceb66ffc86f38d952786c(A_0, A_1, out num);
+		comStream.Seek(A_0, A_1, out num);
 
 		position = num;
 		return num;
@@ -70,7 +70,7 @@ internal class ComStreamWrapper : NamedStream
 
 	public override void SetLength(long A_0)
 	{
-		comStream.__n5feceb66ffc86f38d952786c((ulong)A_0);
+		comStream.SetSize((ulong)A_0);
 	}
 
 	public override long Length
@@ -82,8 +82,8 @@ internal class ComStreamWrapper : NamedStream
 				lengthRequested = true;
 			}
 			long result;
-			comStream.__n5feceb66ffc86f38d952786c(0L, SeekOrigin.End, out result);
-			comStream.__n5feceb66ffc86f38d952786c(position, SeekOrigin.Begin, out position);
+			comStream.Seek(0L, SeekOrigin.End, out result);
+			comStream.Seek(position, SeekOrigin.Begin, out position);
 			return result;
 		}
 	}
@@ -126,7 +126,7 @@ internal class ComStreamWrapper : NamedStream
 
 	public override void Flush()
 	{
-		comStream.__n5feceb66ffc86f38d952786c(0u);
+		comStream.Commit(0u);
 	}
 
 	protected override void Dispose(bool A_0)
@@ -134,7 +134,7 @@ internal class ComStreamWrapper : NamedStream
 		base.Dispose(A_0);
 		if (comStream != null)
 		{
-			comStream.__n5feceb66ffc86f38d952786c(0u);
+			comStream.Commit(0u);
 			Marshal.FinalReleaseComObject(comStream);
 			comStream = null;
 		}

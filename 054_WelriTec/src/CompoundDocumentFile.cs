@@ -214,14 +214,10 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				throw new System.ArgumentException(Spire.CompoundFile.Doc.ClipboardData.b("", 18));
 			}
 			string password = this.PasswordRequired();
-			DocumentStreamWriter decryptor = new DocumentStreamWriter(this.FileStream.duf(), this.FileStream.due(), this.FileStream.dug(), this.Context.Model);
-			bool isValid = decryptor.vea(password);
-			if (!isValid)
-			{
-				throw new System.Exception(Spire.CompoundFile.Doc.ClipboardData.b("", 18));
-			}
-			decryptor.ved();
-			this.FileStream.ReplaceStreams(decryptor.vdz(), decryptor.vdy(), decryptor.vea());
+			// The decryptor checks the password (PasswordErrorException when it is wrong) and decrypts the table, WordDocument
+			// and Data streams in place, where the reader takes them from (CompoundStorage.ahci).
+			DocumentEncryptor decryptor = new DocumentEncryptor();
+			decryptor.TransformDocumentStreams(this.FileStream, this.Context.Model, password);
 		}
 		this.Context.Styles.ReadTables((System.IO.Stream)this.FileStream.duf());
 		FontTableSerializer.ReadFontEntries(document.FontInfoList, this.Context.Styles.Fib, this.FileStream.dux(), this.FileStream.duw());

@@ -12,9 +12,9 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 
 	public const Spire.CompoundFile.Doc.Native.STGM ReadOnlyDirectSwmr = Spire.CompoundFile.Doc.Native.STGM.STGM_SHARE_DENY_NONE | Spire.CompoundFile.Doc.Native.STGM.STGM_DIRECT_SWMR;
 
-	private INativeStream comStream;
+	private IByteStream comStream;
 
-	private INativeStorage storage;
+	private IStructuredStorage storage;
 
 	private bool disposed;
 
@@ -38,7 +38,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 
 	private long position;
 
-	private INativeLockBytes lockBytes;
+	private IRawByteStore lockBytes;
 
 	private long length = -1L;
 
@@ -46,7 +46,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 
 	private System.Collections.Generic.List<string> storageNames = new System.Collections.Generic.List<string>();
 
-	internal delegate void StorageEnumCallback(StatEntry entry, object state);
+	internal delegate void StorageEnumCallback(StorageStat entry, object state);
 
 	public override bool CanRead
 	{
@@ -107,12 +107,12 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		return storageNames.ToArray();
 	}
 
-	public INativeStorage GetStorage()
+	public IStructuredStorage GetStorage()
 	{
 		return storage;
 	}
 
-	public INativeStream GetComStream()
+	public IByteStream GetComStream()
 	{
 		return comStream;
 	}
@@ -127,7 +127,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		return openedName;
 	}
 
-	public INativeLockBytes GetLockBytes()
+	public IRawByteStore GetLockBytes()
 	{
 		return lockBytes;
 	}
@@ -352,7 +352,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 			throw new System.ArgumentNullException("name");
 		}
 		nint iUnknownForObject = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(parent.storage);
-		storage = (INativeStorage)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(iUnknownForObject);
+		storage = (IStructuredStorage)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(iUnknownForObject);
 		System.Runtime.InteropServices.Marshal.Release(iUnknownForObject);
 		storageMode = parent.storageMode;
 		storageNames.AddRange(parent.storageNames);
@@ -391,7 +391,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		{
 			throw new System.Runtime.InteropServices.ExternalException("Error setting the size of ILockBytes", num);
 		}
-		num = NativeMethods.StgOpenStorageOnILockBytes(lockBytes, null, mode, 0, 0, out storage);
+		num = NativeMethods.StgOpenStorageOnILockBytes(lockBytes, null, mode, System.IntPtr.Zero, 0, out storage);
 		if (num != 0)
 		{
 			throw new System.Runtime.InteropServices.ExternalException("Error opening storage on ILockBytes", num);
@@ -488,7 +488,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 			throw new System.ArgumentNullException("name");
 		}
 		EnsureStorage();
-		INativeStorage compoundFile = null;
+		IStructuredStorage compoundFile = null;
 		int num = storage.OpenStorage(name, System.IntPtr.Zero, mode, System.IntPtr.Zero, 0u, out compoundFile);
 		if (num != 0)
 		{
@@ -516,7 +516,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 			throw new System.ArgumentNullException("name");
 		}
 		EnsureStorage();
-		INativeStorage compoundFile = null;
+		IStructuredStorage compoundFile = null;
 		int num = storage.CreateStorage(name, mode, 0u, 0u, out compoundFile);
 		if (num != 0)
 		{
@@ -673,7 +673,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 
 	public static CompoundFileStream CreateFile(string path)
 	{
-		INativeStorage compoundFile;
+		IStructuredStorage compoundFile;
 		int num = NativeMethods.StgCreateDocfile(path, Spire.CompoundFile.Doc.Native.STGM.STGM_READWRITE | Spire.CompoundFile.Doc.Native.STGM.STGM_SHARE_EXCLUSIVE | Spire.CompoundFile.Doc.Native.STGM.STGM_CREATE, 0u, out compoundFile);
 		if (num != 0)
 		{
@@ -750,7 +750,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		EnumerateElements(AddElementName, null);
 	}
 
-	private void AddStreamName(StatEntry entry, object state)
+	private void AddStreamName(StorageStat entry, object state)
 	{
 		if (entry.Type == Spire.CompoundFile.Doc.Native.STGTY.STGTY_STREAM)
 		{
@@ -758,7 +758,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		}
 	}
 
-	private void AddStorageName(StatEntry entry, object state)
+	private void AddStorageName(StorageStat entry, object state)
 	{
 		if (entry.Type == Spire.CompoundFile.Doc.Native.STGTY.STGTY_STORAGE)
 		{
@@ -766,7 +766,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		}
 	}
 
-	private void AddElementName(StatEntry entry, object state)
+	private void AddElementName(StorageStat entry, object state)
 	{
 		if (entry.Type == Spire.CompoundFile.Doc.Native.STGTY.STGTY_STREAM)
 		{
@@ -788,7 +788,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 			throw new System.ArgumentNullException("callback");
 		}
 		EnsureStorage();
-		INativeEnumStatStg enumerator = null;
+		IEnumStatHandle enumerator = null;
 		int num = storage.EnumElements(0u, System.IntPtr.Zero, 0u, ref enumerator);
 		if (num != 0)
 		{
@@ -803,7 +803,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		{
 			throw new System.Runtime.InteropServices.ExternalException("Error resetting enumeration", num);
 		}
-		StatEntry rgelt = default(StatEntry);
+		StorageStat rgelt = default(StorageStat);
 		uint pceltFetched = 0u;
 		num = enumerator.Next(1u, ref rgelt, ref pceltFetched);
 		while (num == 0 && 1 == pceltFetched)

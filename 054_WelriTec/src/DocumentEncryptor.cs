@@ -27,7 +27,7 @@ internal class DocumentEncryptor
         throw new InvalidOperationException("無法支援的加密版本。加密被損壞或不支持");
     }
 
-    internal void TransformDocumentStreams(CompoundStorage storage, DocumentContext5 context, string password)
+    internal void TransformDocumentStreams(CompoundStorage storage, FileInformationBlock context, string password)
     {
         string tableName = context.rdq();
         Stream stream = null;
@@ -41,14 +41,14 @@ internal class DocumentEncryptor
         {
             stream2 = storage.ahci().aeyp("WordDocument");
         }
-        if (storage.ahci().ContainsKey("1Table"))
+        if (storage.ahci().ContainsKey(DataStreamName))
         {
-            stream3 = storage.ahci().aeyp("1Table");
+            stream3 = storage.ahci().aeyp(DataStreamName);
         }
         if (context.rbt)
         {
-            PasswordKeyDeriver deriver = new PasswordKeyDeriver();
-            if (!deriver.acay(password, (uint)context.rbv))
+            KeyCipher deriver = new KeyCipher();
+            if (!deriver.MatchesHash(password, (uint)context.rbv))
             {
                 this.ThrowPasswordError(password);
                 return;
@@ -111,7 +111,7 @@ internal class DocumentEncryptor
         {
             return;
         }
-        storage.ahci()["1Table"] = this.DecryptCryptoApiStream(stream3, password, header);
+        storage.ahci()[DataStreamName] = this.DecryptCryptoApiStream(stream3, password, header);
     }
 
     private void ThrowPasswordError(string password)
@@ -144,8 +144,8 @@ internal class DocumentEncryptor
         {
             return;
         }
-        PasswordKeyDeriver deriver = new PasswordKeyDeriver();
-        byte[] key = deriver.acba(password);
+        KeyCipher deriver = new KeyCipher();
+        byte[] key = deriver.DeriveKeyBlock(password);
         int size;
         if (isWordDocument)
         {
@@ -155,7 +155,7 @@ internal class DocumentEncryptor
         {
             size = 0;
         }
-        deriver.acay(key, stream, size);
+        deriver.ProcessStream(key, (MemoryStream)stream, size);
     }
 
     private MemoryStream DecryptCryptoApiStream(Stream source, string password, EncryptionHeader header)
@@ -222,7 +222,7 @@ internal class DocumentEncryptor
         Rc4Cipher cipher = new Rc4Cipher();
         this.EncryptStream(cipher, storage, tableStreamName, 52);
         this.EncryptStream(cipher, storage, "WordDocument", 68);
-        this.EncryptStream(cipher, storage, "1Table", 0);
+        this.EncryptStream(cipher, storage, DataStreamName, 0);
     }
 
     private void EncryptStream(Rc4Cipher cipher, CompoundStorage storage, string streamName, int headerSize)
@@ -311,7 +311,7 @@ internal class DocumentEncryptor
         cipher.ahmj(encryptedVerifier, 16);
         cipher.ahmj(encryptedVerifierHash, 16);
         byte[] verifierHash = DocumentEncryptor.ComputeDigest(encryptedVerifier);
-        return CryptoUtil.deo(verifierHash, encryptedVerifierHash, 16);
+        return ByteArrayUtil.BytesEqualPrefix(verifierHash, encryptedVerifierHash, 16);
     }
 
     private void WriteVerifier(BinaryWriter writer, string password)
@@ -337,18 +337,18 @@ internal class DocumentEncryptor
 
     private static byte[] ComputeDigest(byte[] data)
     {
-        DigestComputer digest = new DigestComputer();
-        digest.HashCore(data, data.Length);
-        digest.HashFinal();
-        return digest.Hash();
+        Md5Hasher digest = new Md5Hasher();
+        digest.HashCore(data, (uint)data.Length);
+        digest.CompleteHash();
+        return digest.Digest();
     }
 
     private static byte[] ComputeDigest(byte[] data, int count)
     {
-        DigestComputer digest = new DigestComputer();
-        digest.HashCore(data, count);
-        digest.HashFinal();
-        return digest.Hash();
+        Md5Hasher digest = new Md5Hasher();
+        digest.HashCore(data, (uint)count);
+        digest.CompleteHash();
+        return digest.Digest();
     }
 
     public DocumentEncryptor()

@@ -105,9 +105,8 @@ internal class DocumentNodeHelper
     internal static bool IsParagraphBlock(DocumentObject node)
     {
         var type = node.DocumentObjectType;
-        // A CustomXml element counts as a block only when its markup level says Block; the cast
-        // assumes every CustomXml node is a BookmarkSource.
-        if (type == DocumentObjectType.Paragraph || type == DocumentObjectType.Table || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).ᜁ() == MarkupLevel.Block)
+        // A CustomXml element counts as a block only when its markup level says Block.
+        if (type == DocumentObjectType.Paragraph || type == DocumentObjectType.Table || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).Markup == MarkupLevel.Block)
             return true;
         return false;
     }
@@ -115,7 +114,7 @@ internal class DocumentNodeHelper
     internal static bool IsRowLevel(DocumentObject node)
     {
         var type = node.DocumentObjectType;
-        if (type == DocumentObjectType.TableRow || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).ᜁ() == MarkupLevel.Row)
+        if (type == DocumentObjectType.TableRow || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).Markup == MarkupLevel.Row)
             return true;
         return false;
     }
@@ -123,7 +122,7 @@ internal class DocumentNodeHelper
     internal static bool IsCellLevel(DocumentObject node)
     {
         var type = node.DocumentObjectType;
-        if (type == DocumentObjectType.TableCell || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).ᜁ() == MarkupLevel.Cell)
+        if (type == DocumentObjectType.TableCell || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).Markup == MarkupLevel.Cell)
             return true;
         return false;
     }
@@ -131,7 +130,7 @@ internal class DocumentNodeHelper
     internal static bool IsInlineElement(DocumentObject node)
     {
         var type = node.DocumentObjectType;
-        if (type == DocumentObjectType.CommentMark || type == DocumentObjectType.CommentEnd || type == DocumentObjectType.Comment || type == DocumentObjectType.SmartTag || type == DocumentObjectType.BookmarkStart || type == DocumentObjectType.BookmarkEnd || type == DocumentObjectType.TextFormField || type == DocumentObjectType.DropDownFormField || type == DocumentObjectType.FieldMark || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).ᜁ() == MarkupLevel.Inline || type == DocumentObjectType.Footnote || type == DocumentObjectType.TextRange || type == DocumentObjectType.Shape || type == DocumentObjectType.ShapeGroup)
+        if (type == DocumentObjectType.CommentMark || type == DocumentObjectType.CommentEnd || type == DocumentObjectType.Comment || type == DocumentObjectType.SmartTag || type == DocumentObjectType.BookmarkStart || type == DocumentObjectType.BookmarkEnd || type == DocumentObjectType.TextFormField || type == DocumentObjectType.DropDownFormField || type == DocumentObjectType.FieldMark || type == DocumentObjectType.CustomXml && ((BookmarkSource)node).Markup == MarkupLevel.Inline || type == DocumentObjectType.Footnote || type == DocumentObjectType.TextRange || type == DocumentObjectType.Shape || type == DocumentObjectType.ShapeGroup)
             return true;
         return false;
     }
@@ -141,8 +140,8 @@ internal class DocumentNodeHelper
         // Two container markers match only when their markup levels are equal; other nodes are
         // classified by kind against the marker's level.
         if (node is ContainerMarker)
-            return marker.ᜀ() == ((ContainerMarker)node).ᜀ();
-        switch (marker.ᜀ())
+            return marker.ᜀ == ((ContainerMarker)node).ᜀ;
+        switch (marker.ᜀ)
         {
             case MarkupLevel.Inline:
                 return IsInlineElement(node);

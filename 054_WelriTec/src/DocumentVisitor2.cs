@@ -353,7 +353,7 @@ abstract class DocumentVisitor2
 	/// Visits the custom XML node start.
 	/// </summary>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult VisitSpan(CustomXmlNode node)
+	public virtual VisitResult VisitSpan(BookmarkSource node)
 	{
 		return VisitResult.Continue;
 	}
@@ -361,7 +361,7 @@ abstract class DocumentVisitor2
 	/// Visits the custom XML node end.
 	/// </summary>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult LeaveSpan(CustomXmlNode node)
+	public virtual VisitResult LeaveSpan(BookmarkSource node)
 	{
 		return VisitResult.Continue;
 	}

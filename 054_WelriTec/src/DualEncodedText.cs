@@ -20,7 +20,7 @@ internal class DualEncodedText : BinaryHelper
     return asciiBytes.Length + unicodeBytes.Length + 4 + 8;
   }
 
-  internal DualEncodedText(StorageStream _param1)
+  internal DualEncodedText(NamedStream _param1)
   {
     byte[] numArray = new byte[_param1.Length];
     _param1.Read(numArray, 0, numArray.Length);

@@ -43,7 +43,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		float top = clientBounds.Y;
 
 		RectangleF markerBounds = new RectangleF(left, top,
-			sizeOfStr.Width + footnotePainter.GetLeftMargin(), height);
+			sizeOfStr.Width + footnotePainter.LineSpacing, height);
 		RenderState renderState = new RenderState();
 		renderState.WrapSide = WelriTec.Rendering.DrawingTextDirection.Horizontal;
 		DrawText(formatString, fontInfo, footnote.OwnerParagraph.Format,
@@ -95,7 +95,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			width += sizeF.Width;
 
-			if (width >= textPainter.GetStartOffset())
+			if (width >= textPainter.Leading())
 			{
 				startPos = i;
 				break;
@@ -107,9 +107,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		clientPos = new RectangleF()
 		{
-			X = textPainter.Bounds().X + textPainter.GetStartOffset(),
+			X = textPainter.Bounds().X + textPainter.Leading(),
 			Y = textPainter.Bounds().Y,
-			Width = textPainter.Bounds().Width - textPainter.GetStartOffset(),
+			Width = textPainter.Bounds().Width - textPainter.Leading(),
 			Height = textPainter.Bounds().Height
 		};
 

@@ -75,7 +75,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
 		#endregion
 		if (obj.IsAllCaps())
 			text = text.ToUpper();
-		if (node.TrimsTrailingSpaces())
+		if (node.IsSplit)
 		{
 			text = text.TrimEnd(' ');
 		}

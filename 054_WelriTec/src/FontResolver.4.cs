@@ -42,7 +42,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
             bottomBorder = styleBorders.Bottom;
 
         RectangleF b = node.Bounds();
-        SpacingMetrics metrics = node.Owner().ilk().ipu();
+        SpacingMetrics metrics = (node.Owner().GetLayoutInfo() as LayoutInfo).ipu();
 
         if (node.Children().Count == 1 && node.Children().ItemAt(0).Owner() is Paragraph)
         {
@@ -345,7 +345,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         // numberOffset is filled in by reference but not used again in this method.
         MeasureNumberBounds(paragraph, node, ref numberOffset);
 
-        ParagraphLayoutInfo nodeFormat = node.Owner().ilk() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo nodeFormat = node.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         if (nodeFormat != null && nodeFormat.pcm() != 0.0f)
         {
             // Moves the left edge to the node format's indent and widens the box by the same

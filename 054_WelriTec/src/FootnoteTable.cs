@@ -17,7 +17,7 @@ internal partial class FootnoteTable
 		positions = new DefaultRecord();
 	}
 
-	internal FootnoteTable(FootnoteType type, DocumentContext5 fib, BinaryReader stream)
+	internal FootnoteTable(FootnoteType type, FileInformationBlock fib, BinaryReader stream)
 		: this(type)
 	{
 		bool num = type == FootnoteType.Footnote;
@@ -39,7 +39,7 @@ internal partial class FootnoteTable
 		footnoteReferenceCharacterPositions.dnl(reader2, refTableOffset2);
 	}
 
-	internal void WritePositions(DocumentContext5 fib, BinaryWriter stream)
+	internal void WritePositions(FileInformationBlock fib, BinaryWriter stream)
 	{
 		int position = (int)stream.BaseStream.Position;
 		int num = references.dnk(stream);

@@ -10,7 +10,7 @@ using Spire.CompoundFile.Doc.Net.Interfaces;
 /// <summary>
 /// Binds to a COM interface by GUID, so members must stay in native vtable order.
 /// </summary>
-[CLSCompliant(false), Guid("0000000c-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+[ComImport, CLSCompliant(false), Guid("0000000c-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface IByteStream
 {
     /// <summary>

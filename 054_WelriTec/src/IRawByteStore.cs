@@ -10,7 +10,7 @@ using Spire.CompoundFile.Doc.Native;
 /// Binds to a COM interface by GUID, so members must stay in native vtable order. Offsets and
 /// counts are unsigned 64-bit byte values.
 /// </summary>
-[Guid("0000000a-0000-0000-C000-000000000046"), CLSCompliant(false), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+[ComImport, Guid("0000000a-0000-0000-C000-000000000046"), CLSCompliant(false), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface IRawByteStore
 {
     int ReadAt(ulong offset, [MarshalAs(UnmanagedType.LPArray)] byte[] buffer, uint count, out uint read);

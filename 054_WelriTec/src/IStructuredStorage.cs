@@ -11,7 +11,7 @@ using Spire.CompoundFile.Doc.Native;
 /// Binds to a COM interface by GUID. Members follow the native vtable order, so none may be
 /// reordered, and none may be inserted between existing ones.
 /// </summary>
-[Guid("0000000b-0000-0000-C000-000000000046"), CLSCompliant(false), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+[ComImport, Guid("0000000b-0000-0000-C000-000000000046"), CLSCompliant(false), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface IStructuredStorage
 {
     /// <summary>

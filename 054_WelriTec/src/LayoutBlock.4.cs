@@ -75,7 +75,7 @@ internal partial class LayoutBlock : IDisposable
         {
             return;
         }
-        dot = calculator;
+        section = calculator;
     }
     /// <summary>
     /// True for a picture whose wrapping is neither Inline nor Behind, and for a text-box table

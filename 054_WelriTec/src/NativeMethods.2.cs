@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-internal sealed class NativeMethods
+internal sealed partial class NativeMethods
 {
 [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "GetLastError")]
 internal static extern uint GetLastError();

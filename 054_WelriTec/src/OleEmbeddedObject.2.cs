@@ -179,7 +179,7 @@ internal class OleEmbeddedObject : ByteBlock
 		}
 	}
 
-	internal void Save(CompoundFile3 A_0)
+	internal void Save(CompoundFileStream A_0)
 	{
 		int num = 4;
 		this.header.Save(A_0);
@@ -192,13 +192,13 @@ internal class OleEmbeddedObject : ByteBlock
 		this.WritePadding(A_0, num);
 	}
 
-	private void WritePadding(CompoundFile3 A_0, int A_1)
+	private void WritePadding(CompoundFileStream A_0, int A_1)
 	{
 		byte[] buffer = new byte[A_1];
 		A_0.Write(buffer, 0, A_1);
 	}
 
-	private void WriteString(CompoundFile3 A_0, string A_1)
+	private void WriteString(CompoundFileStream A_0, string A_1)
 	{
 		byte[] array = new byte[4];
 		System.Text.ASCIIEncoding aSCIIEncoding = new System.Text.ASCIIEncoding();
@@ -271,7 +271,7 @@ internal class OleEmbeddedObject : ByteBlock
 			return A_1;
 		}
 
-		internal void Save(CompoundFile3 A_0)
+		internal void Save(CompoundFileStream A_0)
 		{
 			int num = 4;
 			byte[] bytes = BitConverter.GetBytes(this.signature);

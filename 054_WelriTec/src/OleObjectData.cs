@@ -133,25 +133,25 @@ internal partial class OleObjectData {
 
 	internal void LoadFromStorage(IReader storage) {
 		if (storage.ContainsStream("\u0001CompObj")) {
-			StorageStream stream = storage.GetStream("\u0001CompObj");
+			NamedStream stream = storage.GetStream("\u0001CompObj");
 			linkInfo = new OleLinkInfo(stream);
 			stream.Flush();
 			stream.Close();
 		}
 		if (storage.ContainsStream("\u0003LinkInfo")) {
-			StorageStream stream2 = storage.GetStream("\u0003LinkInfo");
+			NamedStream stream2 = storage.GetStream("\u0003LinkInfo");
 			linkHeader = new OleLinkHeader(stream2);
 			stream2.Flush();
 			stream2.Close();
 		}
 		if (storage.ContainsStream(WelriTec.BookmarkStart.b("", 3))) {
-			StorageStream stream3 = storage.GetStream(WelriTec.BookmarkStart.b("", 3));
+			NamedStream stream3 = storage.GetStream(WelriTec.BookmarkStart.b("", 3));
 			oleTypeRecord = new OleTypeRecord(stream3);
 			stream3.Flush();
 			stream3.Close();
 		}
 		if (storage.ContainsStream("\u0003ObjInfo")) {
-			StorageStream stream4 = storage.GetStream("\u0003ObjInfo");
+			NamedStream stream4 = storage.GetStream("\u0003ObjInfo");
 			objectInfo = new DualEncodedText(stream4);
 			stream4.Flush();
 			stream4.Close();
@@ -160,7 +160,7 @@ internal partial class OleObjectData {
 			objectData = GetStorageData(storage);
 			return;
 		}
-		StorageStream nativeStream = storage.GetStream("Ole10Native");
+		NamedStream nativeStream = storage.GetStream("Ole10Native");
 		byte[] array = new byte[nativeStream.Length];
 		nativeStream.Read(array, 0, array.Length);
 		if (array.Length > 0) {
@@ -189,7 +189,7 @@ internal partial class OleObjectData {
 			if (text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17) || text == WelriTec.BookmarkStart.b("", 17)) {
 				continue;
 			}
-			StorageStream stream = storage.GetStream(text);
+			NamedStream stream = storage.GetStream(text);
 			if (contentCount == 1 || text.ToLower() == WelriTec.BookmarkStart.b("", 17).ToLower()) {
 				byte[] result = new byte[stream.Length];
 				stream.Read(result, 0, result.Length);
@@ -200,7 +200,7 @@ internal partial class OleObjectData {
 				writer.Dispose();
 				return result;
 			}
-			writer.Create(stream.OpenName);
+			writer.Create(stream.Name);
 			byte[] buffer = new byte[stream.Length];
 			stream.Read(buffer, 0, buffer.Length);
 			writer.Write(buffer, 0, buffer.Length);
@@ -406,8 +406,8 @@ internal partial class OleObjectData {
 		BlockLocator native = new BlockLocator(oleObject.OleStorageStream);
 		oleObject.OleStorageStream.Position = 0L;
 		for (int i = 0; i < native.GetRootStorage().Names().Length; i++) {
-			StorageStream sourceStream = native.GetRootStorage().GetStream(native.GetRootStorage().Names()[i]);
-			StorageStream targetStream = targetStorage.CreateStream(native.GetRootStorage().Names()[i]);
+			NamedStream sourceStream = native.GetRootStorage().GetStream(native.GetRootStorage().Names()[i]);
+			NamedStream targetStream = targetStorage.CreateStream(native.GetRootStorage().Names()[i]);
 			sourceStream.CopyTo(targetStream);
 			targetStream.Flush();
 			targetStream.Close();
@@ -506,7 +506,7 @@ internal partial class OleObjectData {
 		BlockLocator locator = new BlockLocator(source);
 		string[] names = locator.GetRootStorage().Names();
 		for (int i = 0; i < names.Length; i++) {
-			StorageStream stream = locator.GetRootStorage().GetStream(names[i]);
+			NamedStream stream = locator.GetRootStorage().GetStream(names[i]);
 			writer.Create(names[i]);
 			byte[] array = new byte[stream.Length];
 			stream.Read(array, 0, array.Length);

@@ -29,7 +29,7 @@ internal class OleObjectHeader : BinaryHelper2
   }
 
   internal void WriteTo(
-    CompoundStorageStream storage,
+    CompoundFileStream storage,
     OleLinkType linkType,
     OleObjectType objectType)
   {

@@ -172,7 +172,7 @@ internal class OleObjectInfo : BinaryHelper2
         }
     }
 
-    internal void WriteTo(CompoundStorageStream stream)
+    internal void WriteTo(CompoundFileStream stream)
     {
         int padding = 4;
         _header.WriteTo(stream);
@@ -185,13 +185,13 @@ internal class OleObjectInfo : BinaryHelper2
         WriteZeros(stream, padding);
     }
 
-    private void WriteZeros(CompoundStorageStream stream, int count)
+    private void WriteZeros(CompoundFileStream stream, int count)
     {
         byte[] empty = new byte[count];
         stream.Write(empty, 0, count);
     }
 
-    private void WriteString(CompoundStorageStream stream, string text)
+    private void WriteString(CompoundFileStream stream, string text)
     {
         byte[] bytes = new byte[4];
         ASCIIEncoding ascii = new ASCIIEncoding();
@@ -242,7 +242,7 @@ internal class OleObjectInfo : BinaryHelper2
             return offset;
         }
 
-        internal void WriteTo(CompoundStorageStream stream)
+        internal void WriteTo(CompoundFileStream stream)
         {
             int size = 4;
             byte[] bytes = BitConverter.GetBytes(_reserved);

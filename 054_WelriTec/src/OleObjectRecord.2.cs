@@ -176,7 +176,7 @@ internal class OleObjectRecord : DataSource
 	{
 		throw new NotImplementedException(BookmarkStart.DecryptString("", 17));
 	}
-	internal void WriteTo(CompoundFile3 A_0)
+	internal void WriteTo(CompoundFileStream A_0)
 	{
 		int num = 4;
 		this.header.WriteTo(A_0);
@@ -188,12 +188,12 @@ internal class OleObjectRecord : DataSource
 		this.WritePadding(A_0, num);
 		this.WritePadding(A_0, num);
 	}
-	private void WritePadding(CompoundFile3 A_0, int A_1)
+	private void WritePadding(CompoundFileStream A_0, int A_1)
 	{
 		byte[] buffer = new byte[A_1];
 		A_0.Write(buffer, 0, A_1);
 	}
-	private void WriteString(CompoundFile3 A_0, string A_1)
+	private void WriteString(CompoundFileStream A_0, string A_1)
 	{
 		byte[] array = new byte[4];
 		ASCIIEncoding ascii = new ASCIIEncoding();
@@ -262,7 +262,7 @@ internal class OleObjectRecord : DataSource
 			DataSource.WriteBytes(A_0, ref A_1, this.reserved);
 			return A_1;
 		}
-		internal void WriteTo(CompoundFile3 A_0)
+		internal void WriteTo(CompoundFileStream A_0)
 		{
 			int num2 = 4;
 			byte[] bytes = System.BitConverter.GetBytes(this.byteOrder);

@@ -34,7 +34,7 @@ internal class OlePackageHeader : DataSource
         throw new NotImplementedException(BookmarkStart.b("", 5));
     }
 
-    internal void WriteTo(CompoundFile3 file, OleLinkType linkType, OleObjectType objectType)
+    internal void WriteTo(CompoundFileStream file, OleLinkType linkType, OleObjectType objectType)
     {
         headerData = GetHeaderBytes(linkType, objectType, true);
        

@@ -120,7 +120,7 @@ partial class ParagraphLayouter : RendererBase, System.IDisposable {
             return 0f;
         return a;
     }
-    void DrawParagraphText ( Paragraph A_0, LayoutBase A_1, float A_2, float A_3, float A_4 ) {
+    void DrawParagraphText ( Paragraph A_0, ParagraphLayoutInfo A_1, float A_2, float A_3, float A_4 ) {
         string 
         leader = this.GetTabLeaderText ( A_1 );
         if ( leader != string.Empty )
@@ -130,19 +130,19 @@ partial class ParagraphLayouter : RendererBase, System.IDisposable {
             if ( UseInternalFontMetrics () )
             {
                 System.Drawing.SizeF 
-                sizeF = MeasureString7 ( leader, GetAsciiFormat ( A_1.GetCharacterFormat () ), null );
+                sizeF = MeasureString7 ( leader, GetAsciiFormat ( A_1.ListCharacterFormat ), null );
                 marginWidth = sizeF.Width;
             }
             else
             {
                 System.Drawing.SizeF 
-                sizeF = MeasureStringWithFont ( leader, A_1.GetCharacterFormat ().Font, null );
+                sizeF = MeasureStringWithFont ( leader, A_1.ListCharacterFormat.Font, null );
                 marginWidth = sizeF.Width;
             }
             var 
             textWidth = marginWidth;
             float 
-            startPos = A_1.GetTabPosition () - ( float ) System.Math.Ceiling ( A_2 / textWidth ) * textWidth;
+            startPos = A_1.TabPosition - ( float ) System.Math.Ceiling ( A_2 / textWidth ) * textWidth;
             string 
             leaderText = string.Empty;
             int 
@@ -167,10 +167,10 @@ partial class ParagraphLayouter : RendererBase, System.IDisposable {
         }
         return;
     }
-    string GetTabLeaderText ( LayoutBase A_0 ) {
+    string GetTabLeaderText ( ParagraphLayoutInfo A_0 ) {
         string 
         leader = string.Empty;
-        switch ( A_0.GetCurrentTab ().GetLeader () ) {
+        switch ( A_0.ListTabStop.TabLeader ) {
             case WelriTec.Documents.TabLeader.Dotted:
                 leader = WelriTec.BookmarkStart.DecryptString ( "", 3 );
                 break;

@@ -284,10 +284,10 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       if (tableCell.CellFormat.TextDirection != TextDirection.TopToBottom && dObj is TextRange)
         num1 = (float) (((LayoutElement2) tableCell).GetLayoutInfo() as CellBorderState).Offset() - top - bottom;
       ParagraphLayoutInfo paraLayout = ((LayoutElement2) para).GetLayoutInfo() as ParagraphLayoutInfo;
-      if (!paraLayout.HasListOffset)
-        num1 -= (float) (paraLayout.Indents.Left + paraLayout.Indents.Right + paraLayout.ExtraIndent);
+      if (!paraLayout.IsSplit())
+        num1 -= (float) (paraLayout.EndRange().GetLeft() + paraLayout.EndRange().GetRight() + paraLayout.GetFirstLineIndent());
       else
-        num1 -= (float) (paraLayout.Indents.Left + paraLayout.Indents.Right + paraLayout.ListOffset + paraLayout.ExtraIndent);
+        num1 -= (float) (paraLayout.EndRange().GetLeft() + paraLayout.EndRange().GetRight() + paraLayout.IndentOffset + paraLayout.GetFirstLineIndent());
       return num1;
     }
     #endregion

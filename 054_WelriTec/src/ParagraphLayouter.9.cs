@@ -280,7 +280,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             }
         }
 
-        label.SetPosition(x);
+        label.NumberX = x;
         return new RectangleF(x, y, size.Width, size.Height);
     }
 
@@ -309,7 +309,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         DrawTextWithCategory(label.ListText, label.ListCharacterFormat, paragraph.Format,
             new RectangleF(x, y, Math.Abs(offset), size.Height), Math.Abs(offset), options, label.ListTextDirection);
 
-        if (label.ListTabStop == null || label.ListTabStop.GetLeader() == TabLeader.NoLeader)
+        if (label.ListTabStop == null || label.ListTabStop.TabLeader == TabLeader.NoLeader)
         {
             return;
         }

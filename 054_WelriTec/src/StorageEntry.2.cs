@@ -3,7 +3,7 @@ using Spire.CompoundFile.Doc.Native;
 internal class StorageEntry
 {
     private sprṲ entry;
-    private StorageStream document;
+    private CompoundFileStream document;
     private DATADIR directoryType;
 
     public sprṲ Entry
@@ -14,7 +14,7 @@ internal class StorageEntry
         }
     }
 
-    public StorageStream Document
+    public CompoundFileStream Document
     {
         get
         {
@@ -30,7 +30,7 @@ internal class StorageEntry
         }
     }
 
-    public StorageEntry(DATADIR directoryType, sprṲ entry, StorageStream document)
+    public StorageEntry(DATADIR directoryType, sprṲ entry, CompoundFileStream document)
     {
         this.entry = entry;
         this.document = document;

@@ -18,12 +18,6 @@ namespace WelriTec
 		{
 		}
 
-		// The .doc reader's builders give a footnote separator its body with the document and the separator (WT98 S24).
-		internal Body(Document doc, DocumentObject owner)
-			: base(doc, owner)
-		{
-		}
-
 		public override DocumentObjectType DocumentObjectType
 		{
 			get { return DocumentObjectType.Body; }

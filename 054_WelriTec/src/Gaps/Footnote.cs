@@ -35,13 +35,6 @@ namespace WelriTec.Fields
 			m_footnoteType = footnoteType;
 		}
 
-		// The .doc reader's builder (DocumentBuilder.2 StartFootnote): a note with the custom mark the reference carries.
-		internal Footnote(Document doc, string customMarker)
-			: this(doc)
-		{
-			CustomMarker = customMarker;
-		}
-
 		public override DocumentObjectType DocumentObjectType
 		{
 			get { return DocumentObjectType.Footnote; }

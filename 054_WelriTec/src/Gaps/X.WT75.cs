@@ -1,4 +1,4 @@
-// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, the .doc reader's document-builder interface (DocumentBuilder.2 implements it), and a break's clear type and carriage-return flag (set by the readers, written by the savers).
+// Written from its callers (WT75 S23): the run-owner marker the run-properties writers take (WordMlWriter, RunFormatWriter.4), the picture-part context EmbeddedObjectExporter implements, and a break's clear type and carriage-return flag (set by the readers, written by the savers).
 using System.Collections;
 
 namespace WelriTec.Documents
@@ -69,92 +69,4 @@ internal interface IPicturePartContext
 	string AddImage(byte[] imageBytes);
 
 	bool IsActive { get; set; }
-}
-
-/// <summary>
-/// The document builder as the .doc reader drives it (DocumentContext5.Context2(): DocumentConverter.27, TableNestingTracker,
-/// the PLC iterators ItemTraverser/ItemValueWriter); DocumentBuilder (DocumentBuilder.2.cs) implements it. Start/End calls
-/// open and close the document, sections, stories, paragraphs, fields, shapes, notes, comments, tables and custom XML.
-/// </summary>
-internal interface IDocumentWriter
-{
-	void StartDocument();
-
-	void EndDocument(bool completed);
-
-	void StartSection(SectionProperties properties);
-
-	void EndSection();
-
-	void StartBody();
-
-	void EndBody();
-
-	void StartHeaderFooter(WelriTec.Documents.HeaderFooterType type);
-
-	void EndHeaderFooter();
-
-	void StartNoteSeparator(WelriTec.FootnoteSeparatorType type);
-
-	void EndNoteSeparator();
-
-	void StartParagraph();
-
-	void EndParagraph(WelriTec.Formatting.ParagraphFormat format, WelriTec.Formatting.CharacterFormat breakFormat);
-
-	void WriteText(string text, WelriTec.Formatting.CharacterFormat format);
-
-	void WriteChar(char character, WelriTec.Formatting.CharacterFormat format);
-
-	void WriteSymbol(FormatState symbolData, WelriTec.Formatting.CharacterFormat format);
-
-	void WriteFormField(FormFieldAttributes attributes, WelriTec.Formatting.CharacterFormat format);
-
-	void StartField(WelriTec.Formatting.CharacterFormat format, WelriTec.FieldType type);
-
-	void WriteFieldSeparator(WelriTec.Formatting.CharacterFormat format, CustomProperties2 separatorData);
-
-	void EndField(WelriTec.Formatting.CharacterFormat format, bool isLocked, bool isDirty);
-
-	void WriteShape(WelriTec.Fields.Shape.ShapeBase shape);
-
-	void StartTextBox(global::ShapeObject shape);
-
-	void EndTextBox(global::ShapeObject shape);
-
-	void StartFootnote(WelriTec.FootnoteType type, bool isAutoNumbered, string customMarker, WelriTec.Formatting.CharacterFormat markerFormat);
-
-	void EndFootnote();
-
-	void StartComment(int commentId, string initial, string author, System.DateTime dateTime, WelriTec.Formatting.CharacterFormat format);
-
-	void EndComment();
-
-	void WriteCommentStart(int commentId);
-
-	void WriteCommentEnd(int commentId);
-
-	void WriteBookmarkStart(string name, int flags);
-
-	void WriteBookmarkEnd(string name);
-
-	void StartTable();
-
-	void EndTable();
-
-	void StartRow();
-
-	void EndRow(WelriTec.Formatting.RowFormat format);
-
-	void StartCell();
-
-	void EndCell();
-
-	void EndSmartTag();
-
-	void StartCustomXml(CustomXmlNode node);
-
-	void EndCustomXml();
-
-	WelriTec.FieldType GetCurrentFieldType();
 }

@@ -1,16 +1,8 @@
-// Written from its callers (WT81): the markup level a .doc custom XML node reports, and the author/date base of the tracked-change records.
-// The .doc custom XML node's level (DocumentWalker: Inline/Block/Row/Cell; the out twin DocumentBuilder.3 tests (CustomXmlContainer)1 for inline, MarkupLevel.Inline = 1).
+// Written from its callers (WT81): the name the custom XML node's level goes by, and the author/date base of the tracked-change records.
+// A custom XML node's level (Inline/Block/Row/Cell; the out DocumentBuilder.3 tests (CustomXmlContainer)1 for inline, MarkupLevel.Inline = 1).
 global using CustomXmlContainer = WelriTec.Documents.Markup.MarkupLevel;
 
 using System;
-
-/// <summary>
-/// A custom XML node as the builder's DocumentWalker sees it: the level it wraps (inline content, blocks, rows or cells).
-/// </summary>
-internal interface ChildItem
-{
-	CustomXmlContainer GetContainerType();
-}
 
 /// <summary>
 /// The base of a tracked change (EditRevision, FormatRevision2): who made it and when.
