@@ -15,7 +15,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 
 	private string m_remarks;
 
-	private PartCollection m_properties;
+	private NamedItemCollection m_properties;
 
 	private DocumentObjectCollection m_childObjects;
 
@@ -25,7 +25,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 		m_name = "";
 		m_description = "";
 		m_remarks = "";
-		m_properties = new PartCollection();
+		m_properties = new NamedItemCollection();
 		m_markupLevel = markupLevel;
 	}
 
@@ -48,7 +48,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 	internal BookmarkSource DeepClone(bool deep)
 	{
 		BookmarkSource obj = (BookmarkSource)Clone();
-		obj.m_properties = m_properties.Clone();
+		obj.m_properties = m_properties.Duplicate();
 		return obj;
 	}
 
@@ -118,7 +118,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 		}
 	}
 
-	public PartCollection Properties
+	public NamedItemCollection Properties
 	{
 		get
 		{

@@ -20,7 +20,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		{
 			return num;
 		}
-		if (!(A_0.Owner() as Paragraph).Format.Borders.NoBorder && !(A_0.Owner().GetLayoutInfo() as LayoutBase).IsBorderIgnored())
+		if (!(A_0.Owner() as Paragraph).Format.Borders.NoBorder && !(A_0.Owner().GetLayoutInfo() as ParagraphLayoutInfo).DrawTopBorder)
 		{
 			return num;
 		}

@@ -48,7 +48,7 @@ internal class OleEmbeddedObject : ByteBlock
 		return this.typeName;
 	}
 
-	internal OleEmbeddedObject(CompoundStream A_0)
+	internal OleEmbeddedObject(NamedStream A_0)
 	{
 		this.displayName = string.Empty;
 		this.clipboardFormat = string.Empty;
@@ -106,7 +106,7 @@ internal class OleEmbeddedObject : ByteBlock
 			case OleObjectType.Package:
 			case OleObjectType.VideoClip:
 			case OleObjectType.VisioDrawing_2013:
-				this.displayName = OleTypeConverter.OleObjectTypeToString(A_0, true) + ClipboardData.Decrypt("", num);
+				this.displayName = OleObjectTypeMapper.GetOleProgId(A_0, true) + ClipboardData.Decrypt("", num);
 				break;
 			default:
 				break;

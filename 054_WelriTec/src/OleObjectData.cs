@@ -69,7 +69,7 @@ internal partial class OleObjectData {
 			objectType = WelriTec.Documents.OleObjectType.Undefined;
 			return objectType;
 		}
-		objectType = OleObjectTypeMapper.GetOleObjectType(oleTypeRecord.GetProgId());
+		objectType = OleObjectTypeMapper.GetOleObjectType(oleTypeRecord.TypeName());
 		if (objectData == null || objectData.Length <= 2 || objectData[0] != 208 || objectData[1] != 207) {
 			return objectType;
 		}
@@ -146,7 +146,7 @@ internal partial class OleObjectData {
 		}
 		if (storage.ContainsStream(WelriTec.BookmarkStart.b("", 3))) {
 			NamedStream stream3 = storage.GetStream(WelriTec.BookmarkStart.b("", 3));
-			oleTypeRecord = new OleTypeRecord(stream3);
+			oleTypeRecord = new OleEmbeddedObject(stream3);
 			stream3.Flush();
 			stream3.Close();
 		}
@@ -555,8 +555,8 @@ internal partial class OleObjectData {
 				break;
 			}
 			writer.Create(WelriTec.BookmarkStart.b("", 10));
-			oleTypeRecord = new OleTypeRecord(oleObjectType);
-			oleTypeRecord.WriteTo(writer);
+			oleTypeRecord = new OleEmbeddedObject(oleObjectType);
+			oleTypeRecord.Save(writer);
 			writer.Close();
 			break;
 		}

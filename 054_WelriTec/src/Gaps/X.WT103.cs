@@ -15,3 +15,10 @@ internal interface IEnumStatHandle
 
 	int Clone(ref IEnumStatHandle clone);
 }
+
+// Written from its callers (WT103: OleObjectData.DetectObjectType, LoadFromStorage, WriteTypeRecord): the object's CompObj record
+// ([MS-OLEDS] CompObjStream: user type, clipboard format, ProgID), read from and written to the object storage.
+internal partial class OleObjectData
+{
+	private OleEmbeddedObject oleTypeRecord;
+}
