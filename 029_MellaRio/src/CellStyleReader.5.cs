@@ -67,7 +67,7 @@ internal partial class CellStyleReader
 		{
 			a = A_1.Target.eia.akui.ixt.wcz.zkx;
 		}
-		ShapeFormat2 format = A_1.Target.ejm();
+		ShapeFormat2 format = A_1.Target.Borders();
 		System.Collections.IEnumerator enumerator = default(System.Collections.IEnumerator);
 		try
 		{

@@ -21,7 +21,7 @@ internal class FormulaCell3
     private DataBarFormat criteria;
     private CellStyle4 ranges;
     private ToolOptions layout;
-    private ViewSettings options;
+    private AboveAverageOptions options;
     private ValueKind2 comparison;
 
     internal byte[] FormulaBytes
@@ -114,7 +114,7 @@ internal class FormulaCell3
         this.isShared = source.isShared;
         if (source.options != null)
         {
-            this.options = new ViewSettings();
+            this.options = new AboveAverageOptions();
             this.options.CopyFrom(source.options);
         }
         if (source.ranges != null)
@@ -179,7 +179,7 @@ internal class FormulaCell3
         this.isShared = source.isShared;
         if (source.options != null)
         {
-            this.options = new ViewSettings();
+            this.options = new AboveAverageOptions();
             this.options.CopyFrom(source.options);
         }
         if (source.ranges != null)
@@ -900,13 +900,13 @@ internal class FormulaCell3
         return this.layout;
     }
 
-    public ViewSettings Options
+    public AboveAverageOptions Options
     {
         get
         {
             if (this.options == null)
             {
-                this.options = new ViewSettings();
+                this.options = new AboveAverageOptions();
             }
             return this.options;
         }

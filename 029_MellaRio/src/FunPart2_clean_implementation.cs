@@ -9,7 +9,7 @@ internal class MessageBuilder : BiffRecord
 
 	internal void BuildMessage(FormulaCell3 cell)
 	{
-		ViewSettings settings = default(ViewSettings);
+		AboveAverageOptions settings = default(AboveAverageOptions);
 		byte flags = 0;
 		// The record is a 42-byte fixed header followed by a variable tail. The tail holds a
 		// 4-byte text length or marker, then 2 bytes per text char, then the formula bytes, then

@@ -78,14 +78,14 @@ internal class Hyperlink
             {
                 cell.ParseAndSetText(value);
             }
-            FontInfo2 defaultFont = sheet.Records().DefaultFont();
+            FontInfo2 defaultFont = sheet.Records().rid();
             CellFormat7 format = cell.CreateCellRange();
             format.Rules().SetName(defaultFont.FontName());
-            format.Rules().IntegerSize(defaultFont.IntegerSize());
-            format.Rules().IsBold(false);
-            format.Rules().IsItalic(false);
-            format.Rules().Color(Color.Blue);
-            format.Rules().UnderlineKind(MellaRio.FontUnderlineType.Single);
+            format.Rules().SetIntegerSize(defaultFont.IntegerSize());
+            format.Rules().SetIsBold(false);
+            format.Rules().SetIsItalic(false);
+            format.Rules().SetColor(Color.Blue);
+            format.Rules().SetUnderlineKind(MellaRio.FontUnderlineType.Single);
             cell.CompareKey(format);
         }
     }
@@ -107,14 +107,14 @@ internal class Hyperlink
             {
                 displayText = cell.DisplayText();
             }
-            FontInfo2 defaultFont = sheet.Records().DefaultFont();
+            FontInfo2 defaultFont = sheet.Records().rid();
             CellFormat7 format = cell.CreateCellRange();
             format.Rules().SetName(defaultFont.FontName());
-            format.Rules().IntegerSize(defaultFont.IntegerSize());
-            format.Rules().IsBold(false);
-            format.Rules().IsItalic(false);
-            format.Rules().Color(Color.Blue);
-            format.Rules().UnderlineKind(MellaRio.FontUnderlineType.Single);
+            format.Rules().SetIntegerSize(defaultFont.IntegerSize());
+            format.Rules().SetIsBold(false);
+            format.Rules().SetIsItalic(false);
+            format.Rules().SetColor(Color.Blue);
+            format.Rules().SetUnderlineKind(MellaRio.FontUnderlineType.Single);
             cell.CompareKey(format);
         }
     }

@@ -162,7 +162,7 @@ internal class PictureCache
                             }
                         }
                     }
-                    this.RegisterImage(picture.GetImageData());
+                    this.RegisterImage(picture.ImageData());
                 }
                 else if (shape.Mode() == ShapeKind.Chart)
                 {

@@ -211,7 +211,7 @@ internal class RecordWriter4 : PacketBase
 				return 1;
 			case RecordKind.AboveAverage:
 			{
-				ViewSettings options = cell.Options;
+				AboveAverageOptions options = cell.Options;
 				if (options.Visible)
 				{
 					return options.Locked ? 29 : 25;
@@ -297,7 +297,7 @@ internal class RecordWriter4 : PacketBase
 			}
 			case RecordKind.AboveAverage:
 			{
-				ViewSettings options = cell.Options;
+				AboveAverageOptions options = cell.Options;
 				System.Array.Copy(BitConverter.GetBytes((short)options.Level), 0, buffer, offset, 2);
 				break;
 			}

@@ -198,10 +198,10 @@ internal class ShapeConverter {
             // Padding is converted from points to pixels by multiplying by dpi/72. For example,
             // 7.2 pt at 96 dpi gives 9.6 px. Left uses the horizontal dpi and the other three
             // sides use the vertical dpi.
-            shape_padding.SetLeft(view_dimensions.Width() * (shape.GetSheet().DpiX() / 72)); //Left
-            shape_padding.SetTop(view_dimensions.Spacing() * (shape.GetSheet().DpiY() / 72)); //Top
-            shape_padding.SetRight(view_dimensions.Height() * (shape.GetSheet().DpiY() / 72)); //Right
-            shape_padding.SetBottom(view_dimensions.Padding() * (shape.GetSheet().DpiY() / 72)); //Bottom
+            shape_padding.SetLeft(view_dimensions.Width() * (shape.GetColumnInfo().GetDpiX() / 72)); //Left
+            shape_padding.SetTop(view_dimensions.Spacing() * (shape.GetColumnInfo().GetDpiY() / 72)); //Top
+            shape_padding.SetRight(view_dimensions.Height() * (shape.GetColumnInfo().GetDpiY() / 72)); //Right
+            shape_padding.SetBottom(view_dimensions.Padding() * (shape.GetColumnInfo().GetDpiY() / 72)); //Bottom
         }
         target.setShadow(shape_padding);
 
@@ -629,7 +629,7 @@ internal class ShapeConverter {
         // Line width is converted from points to pixels and rounded. For example, 0.75 pt at 96
         // dpi gives 1.0 px, and (int)(1.0+0.5) = 1. The minimum of 1 px keeps thin lines from
         // disappearing.
-        target.getHandleStyle().BorderWidth((float)(int) (_slOutline.LineWidth() * shape.GetSheet().DpiY() / 72d + 0.5));
+        target.getHandleStyle().BorderWidth((float)(int) (_slOutline.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
         if (target.getHandleStyle().BorderWidth() < 1f)
             target.getHandleStyle().BorderWidth(1f);
         target.getHandleStyle().BorderColor(AdjustColor(_slOutline.Transparency(), _slOutline.FillColor()));

@@ -125,13 +125,13 @@ internal partial class SheetXmlWriter9 {
       }
       case RecordKind.Options:
       {
-        ViewSettings options = cell.Options;
-        if (!options.get_Visible())
+        AboveAverageOptions options = cell.Options;
+        if (!options.Visible)
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
-        if (options.get_Locked())
+        if (options.Locked)
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
-        if (options.get_Level() != 0)
-          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(cell.Options.get_Level()));
+        if (options.Level != 0)
+          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(cell.Options.Level));
         break;
       }
     }

@@ -1,4 +1,4 @@
-internal class ViewSettings
+internal partial class AboveAverageOptions
 {
 	private bool visible = true;
 
@@ -6,7 +6,7 @@ internal class ViewSettings
 
 	private int level;
 
-	internal void CopyFrom(ViewSettings other)
+	internal void CopyFrom(AboveAverageOptions other)
 	{
 		visible = other.visible;
 		locked = other.locked;

@@ -243,15 +243,15 @@ internal partial class WorksheetReader6
             {
                 if (aboveAverageText == "")
                 {
-                    rule.Options.kqw(false);
+                    rule.Options.Visible = false;
                 }
                 if (equalAverageText == "")
                 {
-                    rule.Options.kqu(true);
+                    rule.Options.Locked = true;
                 }
                 if (stdDevText != null)
                 {
-                    rule.Options.kqu(EnumTextConverter2.ParseInt(stdDevText));
+                    rule.Options.Level = EnumTextConverter2.ParseInt(stdDevText);
                 }
             }
             if (text != null)

@@ -1,6 +1,7 @@
 // Written from its callers for MR99 (session 24): the application object's events of the .xls load that XlsWorkbook raises
 // (XlsWorkbook.8 PromptForPassword and ParseSheetRecords, XlsWorkbook.7 the retry loop of a wrong password). With no
-// handler the password requests answer false (the load stops with the workbook's own exception).
+// handler the password requests answer false (the load stops with the workbook's own exception). XlsWorkbook.Activate
+// makes a workbook the application's active one.
 using System;
 using MellaRio.Core.Spreadsheet;
 
@@ -35,6 +36,11 @@ internal partial class AppHost
         }
         handler(sender, e);
         return true;
+    }
+
+    internal void SetActiveWorkbook(XlsWorkbook workbook)
+    {
+        activeWorkbook = workbook;
     }
 
     internal void RaiseProgress(long position, long length)

@@ -185,7 +185,7 @@ namespace MellaRio.Core.Spreadsheet
         /// Rows are clamped first using the caller's column bounds, then columns using the already
         /// clamped rows, so the order of these four calls decides the result. A request that
         /// collapses to one cell returns that cell's own object rather than a new range, and
-        /// AppImplementation.Create takes column before row.
+        /// AppImplementation.CreateRange takes row before column.
         /// </summary>
         public IXLSRange this[int row, int column, int lastRow, int lastColumn]
         {
@@ -204,7 +204,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (row == lastRow && column == lastColumn)
                     return this[row, column];
 
-                return AppImplementation.Create(Parent, column, row, lastColumn, lastRow);
+                return AppImplementation.CreateRange(Parent, row, column, lastRow, lastColumn);
             }
         }
         public IXLSRange this[string name]
@@ -294,13 +294,13 @@ namespace MellaRio.Core.Spreadsheet
                     if (m_dataValidation == null)
                     {
                         XlsValidation val = FindValidation();
-                        m_dataValidation = AppImplementation.Create(this, val);
+                        m_dataValidation = AppImplementation.CreateValidation(this, val);
                     }
                     return (Validation)m_dataValidation;
                 }
 
                 if (pendingValidation == null)
-                    pendingValidation = new Validation(this, AppImplementation.Create((IXLSRange)this));
+                    pendingValidation = new Validation(this, AppImplementation.CreateDataValidationRange((IXLSRange)this));
 
                 return pendingValidation;
             }

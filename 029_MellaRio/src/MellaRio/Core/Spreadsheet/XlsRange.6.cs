@@ -285,11 +285,11 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
-        private UnitConverter AppImplementation
+        private AppHost AppImplementation
         {
             get
             {
-                return worksheet.AppImplementation;
+                return (AppHost)worksheet.AppImplementation;
             }
         }
 

@@ -280,7 +280,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 throw new ArgumentNullException("dv");
             }
-            m_dataValidation = AppImplementation.CreateValidationWrapper(this, dv);
+            m_dataValidation = AppImplementation.CreateValidation(this, dv);
         }
 
         private void SetBlankRecord()

@@ -9,10 +9,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
-using WorkbookView = MellaRio.Core.Spreadsheet.Collections.WorkbookView;
 using MellaRio.Core.Spreadsheet.Exceptions;
 using MellaRio.Core.Spreadsheet.PivotTables;
-using CellRange = MellaRio.Core.Spreadsheet.CellRange;
 using MellaRio.Core.Converter.Exporting.EMF;
 
 namespace MellaRio.Core.Spreadsheet

@@ -287,7 +287,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Created font.</returns>
         public IFont CreateFont()
         {
-            XlsFont baseFont = AppImplementation.BaseFont(this);
+            XlsFont baseFont = ((AppHost)AppImplementation).CreateFont(this);
             return new ExcelFontWrapper(baseFont, false, false);
         }
 
@@ -359,9 +359,9 @@ namespace MellaRio.Core.Spreadsheet
             IFont font;
 
             if (baseFont != null)
-                font = AppImplementation.BaseFont(baseFont);
+                font = ((AppHost)AppImplementation).CreateFont(baseFont);
             else
-                font = AppImplementation.BaseFont(this);
+                font = ((AppHost)AppImplementation).CreateFont(this);
 
             if (bAddToCollection)
             {
@@ -571,7 +571,7 @@ namespace MellaRio.Core.Spreadsheet
             if (password != null)
             {
                 PasswordRecord record = Password;
-                record.SetPasswordHash(password.Length > 0 ? (ushort)PasswordHasher.ComputePasswordHash(password) : (ushort)0);
+                record.PasswordHash = password.Length > 0 ? (ushort)PasswordHasher.ComputePasswordHash(password) : (ushort)0;
             }
         }
 

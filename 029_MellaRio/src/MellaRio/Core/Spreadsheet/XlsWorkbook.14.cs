@@ -45,7 +45,7 @@ namespace MellaRio.Core.Spreadsheet
 
             for (; i < len; i++)
             {
-                column = record.EntryArray[i];
+                column = record.EntryArray()[i];
                 index = column.SupBookIndex();
 
                 if (principalIndexes.ContainsKey(index))
@@ -346,7 +346,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             mFirstCharSize = -1;
             mSecondCharSize = -1;
-            bapu = GetMaxDigitWidth();
+            mMaxDigitWidth = GetMaxDigitWidth();
             StandardRowHeightInPixels = (int)GetMaxDigitHeight();
         }
 
@@ -368,7 +368,7 @@ namespace MellaRio.Core.Spreadsheet
                 else
                 {
                     height = GetMaxDigitHeight();
-                    height = UnitConverter.tey(height, MeasureUnits.Point);
+                    height = UnitConverter.ConvertLength(height, MeasureUnits.Point, MeasureUnits.Pixel);
                 }
 
                 return height;
@@ -388,11 +388,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return (int)UnitConverter.tey(StandardRowHeight, MeasureUnits.Point);
+                return (int)UnitConverter.ConvertLength(StandardRowHeight, MeasureUnits.Point, MeasureUnits.Pixel);
             }
             set
             {
-                double height = UnitConverter.tex(value, MeasureUnits.Point);
+                double height = UnitConverter.ConvertLength(value, MeasureUnits.Point);
                 StandardRowHeight = height;
             }
         }

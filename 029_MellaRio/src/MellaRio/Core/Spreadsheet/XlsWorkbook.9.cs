@@ -33,7 +33,7 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
 		public void Activate()
 		{
-			((UnitConverter)(object)this.ReservedHandle).ResetRecentView(this);
+			((AppHost)this.ReservedHandle).SetActiveWorkbook(this);
 		}
 
 		public void Close(string Filename)
@@ -292,9 +292,9 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 Workbook2 stmFolder = new Workbook2(stm, saveToImageProvider);
                 ConverterSetting settings = new ConverterSetting();
-                if (this.bang.ConverterSetting != null)
+                if (this.InnerWorkBook.ConverterSetting != null)
                 {
-                    settings = this.bang.ConverterSetting;
+                    settings = this.InnerWorkBook.ConverterSetting;
                 }
                 settings.SaveFormat = BuiltinFormat.Bitmap;
                 settings.ImageFormat = ImageFormat.Tiff;
