@@ -263,7 +263,7 @@ internal partial class CharacterFormatSerializer
       return paragraph.ListFormat;
     if (paragraph.ListFormat.IsEmptyList)
       return paragraph.ListFormat;
-    ListFormat listFormat = new ListFormat((IParagraph) paragraph);
+    ListFormat listFormat = new ListFormat(paragraph);
     WelriTec.Documents.ParagraphStyle baseStyle = (WelriTec.Documents.ParagraphStyle) null;
     while (listFormat.CurrentListLevel == null && listFormat.CurrentListStyle == null)
     {

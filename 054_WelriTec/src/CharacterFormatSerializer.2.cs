@@ -18,7 +18,7 @@ internal partial class CharacterFormatSerializer
         bool flag = A_0.Document.HtmlExportOptions.HasHeadersFooters;
         xmlWriter.WriteStartElement("div");
         XmlTextWriter textWriter = xmlWriter;
-        textWriter.WriteAttributeString("id", "Section" + A_0.GetSectionIndex().ToString());
+        textWriter.WriteAttributeString("id", "Section" + A_0.Index.ToString());
         if (A_0.PreviousSibling != null && A_0.BreakCode == SectionBreakType.NewPage)
         {
             xmlWriter.WriteAttributeString("style", "page-break-before: always");

@@ -348,7 +348,7 @@ internal partial class CharacterFormatSerializer
     private int GetHorizontalSpan(TableCell cell)
     {
         int horSpan = 1;
-        int cIndex = cell.adw();
+        int cIndex = cell.Index;
         TableRow row = cell.OwnerRow;
 
         for (int next = cIndex + 1; next < row.Cells.Count; next++)

@@ -306,7 +306,7 @@ internal partial class CharacterFormatSerializer
 		if (type == Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key))
 		{
 			tableRow = cell.OwnerRow;
-			if (tableRow == null || tableRow.adw() <= 0)
+			if (tableRow == null || tableRow.Index <= 0)
 			{
 				return borders.Top;
 			}
@@ -315,7 +315,7 @@ internal partial class CharacterFormatSerializer
 
 		if (type == Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key))
 		{
-			if (cell.adw() <= 0)
+			if (cell.Index <= 0)
 			{
 				return borders.Left;
 			}
@@ -325,7 +325,7 @@ internal partial class CharacterFormatSerializer
 		if (type == Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key))
 		{
 			tableRow = cell.OwnerRow;
-			if (tableRow == null || cell.adw() != tableRow.Cells.Count - 1)
+			if (tableRow == null || cell.Index != tableRow.Cells.Count - 1)
 			{
 				return borders.Vertical;
 			}
@@ -336,7 +336,7 @@ internal partial class CharacterFormatSerializer
 		{
 			tableRow = cell.OwnerRow;
 			Table table = tableRow.OwnerTable;
-			if (cell == null || table == null || tableRow.adw() != table.Rows.Count - 1)
+			if (cell == null || table == null || tableRow.Index != table.Rows.Count - 1)
 			{
 				return borders.Horizontal;
 			}

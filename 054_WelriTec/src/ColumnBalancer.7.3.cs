@@ -14,7 +14,7 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			return;
 		}
-		if (A_0 == FrameLayoutState.Undefined)
+		if (A_0 == FrameLayoutState.None)
 		{
 			return;
 		}
@@ -35,7 +35,7 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			LParagraph = (A_1.Owner() as Table).Rows[0].Cells[0].Paragraphs[0];
 		}
-		eje().ActiveWidget().AddChild(A_1);
+		eje().ActiveWidget().AddNode(A_1);
 		if (A_1.Children().Count > 0
 			&& A_1.Children()[0].Owner() is Paragraph
 			&& LParagraph != null

@@ -30,7 +30,7 @@ internal partial class ColumnBalancer : LayoutBase
 			bounds.Bounds(new RectangleF(rect.Location, default(SizeF)));
 		}
 
-		PageBounds.Children().Add(CurrentBlock);
+		PageBounds.Children().AddNode(CurrentBlock);
 
 		Break pageBreak = CurrentBlock.Owner() as Break;
 		if (pageBreak != null

@@ -83,7 +83,7 @@ internal partial class DocxPackageWriter : IDisposable
             field.m_fieldValue = QuoteString + field.Value + QuoteString;
         }
         WriteUntilSeparator(field.Value);
-        WriteUntilSeparator(field.m_formattingString);
+        WriteUntilSeparator(field.FormattingString);
     }
     writer.WriteEndElement();
     writer.WriteEndElement();
@@ -316,7 +316,7 @@ internal partial class DocxPackageWriter : IDisposable
     if (item.NextSibling == null)
     {
         Paragraph para = item.OwnerParagraph;
-        int index = para.GetIndexInOwnerCollection();
+        int index = para.Index;
         for (int i = index; i < para.OwnerTextBody.Items.Count; i++)
         {
             if (!(para.OwnerTextBody.Items[i] is Paragraph))

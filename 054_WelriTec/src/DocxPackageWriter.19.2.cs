@@ -193,7 +193,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             return (item.NextSibling as WelriTec.Fields.ParagraphBase);
         }
         owner = (item.OwnerParagraph as WelriTec.Documents.Paragraph);
-        index = owner.apa();
+        index = owner.Index;
         while ((index < owner.OwnerTextBody.Items.Count)) {
             region = owner.OwnerTextBody.Items[index++];
             if (!(region is WelriTec.Documents.Paragraph)) {

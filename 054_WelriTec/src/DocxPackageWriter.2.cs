@@ -228,7 +228,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             string fontName = current;
             FontStyle fontStyle = FontStyle.Regular;
-            FontContext fontContext = FontContext.Regular;
+            WelriTec.Documents.EmbeddedFontStyle fontContext = WelriTec.Documents.EmbeddedFontStyle.Regular;
             string[] array = current.Split(new char[]
             {
                 '_'
@@ -240,21 +240,21 @@ internal partial class DocxPackageWriter : IDisposable
             if (current.Contains(BookmarkStart.b("", 8)))
             {
                 fontStyle |= (FontStyle.Bold | FontStyle.Italic);
-                fontContext = FontContext.BoldItalic;
+                fontContext = WelriTec.Documents.EmbeddedFontStyle.BoldItalic;
             }
             else
             {
                 if (current.Contains(BookmarkStart.b("", 8)))
                 {
                     fontStyle |= FontStyle.Bold;
-                    fontContext = FontContext.Bold;
+                    fontContext = WelriTec.Documents.EmbeddedFontStyle.Bold;
                 }
                 else
                 {
                     if (current.Contains(BookmarkStart.b("", 8)))
                     {
                         fontStyle |= FontStyle.Italic;
-                        fontContext = FontContext.Italic;
+                        fontContext = WelriTec.Documents.EmbeddedFontStyle.Italic;
                     }
                 }
             }

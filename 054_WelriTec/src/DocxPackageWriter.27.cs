@@ -168,7 +168,7 @@ internal partial class DocxPackageWriter : IDisposable
         else
             objectKind = BookmarkStart.b("", 18);
         writer.WriteAttributeString(BookmarkStart.b("", 18), objectKind);
-        writer.WriteAttributeString(BookmarkStart.b("", 18), oleObject.ObjectType);
+        writer.WriteAttributeString(BookmarkStart.b("", 18), oleObject.ProgId);
         writer.WriteAttributeString(BookmarkStart.b("", 18), propertyValue);
         if (oleObject.DisplayAsIcon)
             writer.WriteAttributeString(BookmarkStart.b("", 18), BookmarkStart.b("", 18));

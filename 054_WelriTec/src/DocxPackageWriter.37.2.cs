@@ -258,7 +258,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     }
     else
     {
-      int index = paragraph.apa();
+      int index = paragraph.Index;
       WelriTec.Documents.Paragraph breakParagraph = new WelriTec.Documents.Paragraph(paragraph.Document);
       breakParagraph.AppendBreak(WelriTec.Documents.BreakType.PageBreak);
       breakParagraph.AppendText(WelriTec.BookmarkStart.b("geo$灢", 15));

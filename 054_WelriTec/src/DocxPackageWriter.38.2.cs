@@ -96,7 +96,7 @@ partial class DocxPackageWriter : IDisposable
 
 				newPara.BreakCharacterFormat.ImportContainer(prevPara.BreakCharacterFormat);
 				newPara.BreakCharacterFormat.jcs(prevPara.BreakCharacterFormat);
-				int insertIndex = prevPara.apa() + 1;
+				int insertIndex = prevPara.Index + 1;
 				body.ChildObjects.Insert(insertIndex, newPara);
 				newText.Text = secondStr;
 				newText.CharacterFormat.ImportContainer(textRange.CharacterFormat);

@@ -146,7 +146,7 @@ internal partial class DocxReader : IDisposable
                 reader.Read();
                 SkipWhitespace(reader);
             }
-            topField.m_formattingString = fieldSeparatorPara.Text;
+            topField.FormattingString = fieldSeparatorPara.Text;
             topField.Text = fieldSeparatorPara.Text;
             GetFieldStack().Pop();
             fieldCharType = FieldCharType.Unknown;

@@ -378,7 +378,7 @@ internal partial class DocxReader : IDisposable
 		string objectType = reader.GetAttribute(WelriTec.BookmarkStart.b("", 4));
 		if (objectType != null)
 		{
-			docOleObject.ObjectType = objectType;
+			docOleObject.ProgId = objectType;
 		}
 		string storageName = reader.GetAttribute(WelriTec.BookmarkStart.b("", 4));
 		if (storageName != null)

@@ -263,7 +263,7 @@ internal partial class DocxReader : IDisposable
             if (CurrentField.Type == FieldType.FieldUnknown)
             {
                 Field replaced = FieldStack.Pop();
-                int position = replaced.GetIndexInOwner();
+                int position = replaced.Index;
                 ParagraphItemCollection ownerItems = replaced.OwnerParagraph.Items;
                 ownerItems.Remove(replaced);
                 replaced = CreateField(code);
@@ -282,7 +282,7 @@ internal partial class DocxReader : IDisposable
         if (CurrentField.Type == FieldType.FieldMergeField)
         {
             CurrentField.Code += text;
-            int position = CurrentField.GetIndexInOwner();
+            int position = CurrentField.Index;
             if (items.Count > position + 1)
             {
                 items.RemoveAt(position + 1);

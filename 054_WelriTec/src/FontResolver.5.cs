@@ -249,13 +249,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 case WelriTec.Documents.HorizontalAlignment.Center:
                     // Centring moves the line by half the remaining space, while right alignment
-                    // passes the whole space to isl.
+                    // passes the whole space to ApplyOffset.
                     num /= 2.0;
                     node.Move(num, 0.0, true);
                     break;
 
                 case WelriTec.Documents.HorizontalAlignment.Right:
-                    node.isl(this, num);
+                    node.ApplyOffset(this, num);
                     break;
 
                 default:

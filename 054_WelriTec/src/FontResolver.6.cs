@@ -70,7 +70,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         remaining = line.Descent - right - info.__nc6f3ac57944a531490cd3990().ipv();
         return remaining;
     }
-    internal int FindNodeIndex(ElementCollection collection, LayoutBlock start, bool forward) {
+    internal int FindNodeIndex(ChildItemList collection, LayoutBlock start, bool forward) {
         LayoutBlock node = start;
         while (node != null && ShouldBreakBefore(node, forward)) {
             if (forward) {
@@ -161,7 +161,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                     continue;
                 }
                 text = text.TrimEnd(new char[] { ' ' });
-                System.Drawing.SizeF size = elx(range, text);
+                System.Drawing.SizeF size = MeasureText(range, text);
                 System.Drawing.RectangleF bounds = child.Bounds();
                 child.Bounds(new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(size.Width, bounds.Height)));
                 if (text.Length > 0) {

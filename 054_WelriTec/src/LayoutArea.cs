@@ -10,7 +10,7 @@ using Spire.Layouting;
 internal class LayoutArea : ILayoutArea
 {
 	private RectangleF bounds;
-	private ParagraphLayouter layouter;
+	private FontResolver layouter;
 	private RectangleF lastBounds;
 	private bool isHeaderFooter;
 	private TabLayoutInfo.TabStop layoutContext;
@@ -82,7 +82,7 @@ internal class LayoutArea : ILayoutArea
 		}
 	}
 
-	public ParagraphLayouter Layouter
+	public FontResolver Layouter
 	{
 		get
 		{
@@ -90,7 +90,7 @@ internal class LayoutArea : ILayoutArea
 		}
 	}
 
-	ParagraphLayouter ILayoutArea.Layouter
+	FontResolver ILayoutArea.Layouter
 	{
 		get
 		{
@@ -215,7 +215,7 @@ internal class LayoutArea : ILayoutArea
 		LayoutRegistry.Instance.Reset();
 	}
 
-	public void LayoutBody(IRange range, ElementRenderer renderer, ParagraphLayouter layouter)
+	public void LayoutBody(IRange range, ElementRenderer renderer, FontResolver layouter)
 	{
 		this.isHeaderFooter = (range is HeaderFooter);
 		bool pending = false;
@@ -224,7 +224,7 @@ internal class LayoutArea : ILayoutArea
 		List<IRange> pendingRanges = new List<IRange>();
 		List<LayoutBlock> pendingBlocks = new List<LayoutBlock>();
 		this.layouter = layouter;
-		this.layouter.IsHeaderFooter = this.isHeaderFooter;
+		this.layouter.IsRunning = this.isHeaderFooter;
 		this.layouter.SetRenderer(renderer);
 		this.pageIndex = 0;
 		RectangleF pageBounds;
@@ -342,7 +342,7 @@ internal class LayoutArea : ILayoutArea
 		}
 	}
 
-	private void LayoutFootnotes(ParagraphLayouter layouter, RectangleF bounds, ElementRenderer renderer)
+	private void LayoutFootnotes(FontResolver layouter, RectangleF bounds, ElementRenderer renderer)
 	{
 		bool pending = false;
 		int index = 0;

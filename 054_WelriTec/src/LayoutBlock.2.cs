@@ -9,7 +9,7 @@ internal partial class LayoutBlock : IDisposable
     /// Returns half the summed width of the marks that survive pruning across this block's
     /// children, counting the shape's marks only when a shape is present.
     /// </summary>
-    internal float MeasureWidth(TextRange textRange, ParagraphLayouter paragraphLayouter)
+    internal float MeasureWidth(TextRange textRange, FontResolver paragraphLayouter)
     {
         List<TextRange> list = new List<TextRange>();
         DrawingShape shape = null;
@@ -82,7 +82,7 @@ internal partial class LayoutBlock : IDisposable
         return num / 2f;
     }
 
-    private void CompressRuns(List<TextRange> list, DrawingShape fieldResult, ParagraphLayouter paragraphLayouter)
+    private void CompressRuns(List<TextRange> list, DrawingShape fieldResult, FontResolver paragraphLayouter)
     {
         // When the shape has marks, the first text range is measured and trimmed here against the
         // shape, so the loop below starts at index 1 to avoid measuring it twice.

@@ -7,7 +7,7 @@ using WelriTec.Fields;
 
 internal partial class LayoutBlock : IDisposable
 {
-    public bool LayoutPage(ParagraphLayouter layouter)
+    public bool LayoutPage(FontResolver layouter)
     {
         LineSpacingRule spacingRule = LineSpacingRule.Multiple;
         bool snapToGrid = false;
@@ -48,7 +48,7 @@ internal partial class LayoutBlock : IDisposable
         // keeps the stored spacing.
         if (Spacing.Height() <= 0d && paragraph != null)
         {
-            metrics = layouter.MeasureParagraph(paragraph);
+            metrics = layouter.GetParagraphMetrics(paragraph);
         }
         else
         {
@@ -314,7 +314,7 @@ internal partial class LayoutBlock : IDisposable
         return false;
     }
 
-    public void AlignVertically(ParagraphLayouter layouter, double offset)
+    public void AlignVertically(FontResolver layouter, double offset)
     {
         offset += MeasureContentWidth(layouter);
         // Half the free width plus the trimmed spaces centres the line.
@@ -322,7 +322,7 @@ internal partial class LayoutBlock : IDisposable
         Move(offset, 0d, true);
     }
 
-    public void ApplyOffset(ParagraphLayouter layouter, double offset)
+    public void ApplyOffset(FontResolver layouter, double offset)
     {
         // The trimmed trailing spaces are added back as free width, so the line lines up on its
         // visible text.
@@ -336,7 +336,7 @@ internal partial class LayoutBlock : IDisposable
     /// OLE object. An item made only of spaces is emptied, and the walk goes on to the item before
     /// it.
     /// </summary>
-    private double MeasureContentWidth(ParagraphLayouter layouter)
+    private double MeasureContentWidth(FontResolver layouter)
     {
         double trimmedWidth = 0d;
         if (Children().Count <= 0)
@@ -380,7 +380,7 @@ internal partial class LayoutBlock : IDisposable
                 int trimmed = text.Length - text.TrimEnd(' ').Length;
                 if (trimmed > 0)
                 {
-                    SizeF size = layouter.MeasureRunSize(range, range.Text.TrimEnd(' '));
+                    SizeF size = layouter.MeasureText(range, range.Text.TrimEnd(' '));
                     trimmedWidth += child.Bounds().Width - size.Width;
                     child.Bounds(new RectangleF(child.Bounds().X, child.Bounds().Y, size.Width, child.Bounds().Height));
                 }

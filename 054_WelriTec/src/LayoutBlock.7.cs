@@ -6,7 +6,7 @@ using WelriTec.Fields;
 
 partial class LayoutBlock : IDisposable
 {
-    public void JustifyParagraph(ParagraphLayouter layouter, double extraWidth, ref int breakIndex)
+    public void JustifyParagraph(FontResolver layouter, double extraWidth, ref int breakIndex)
     {
         bool isParagraph = this.container is Paragraph;
         List<LayoutBlock> list = new List<LayoutBlock>(this.Children());
@@ -17,8 +17,8 @@ partial class LayoutBlock : IDisposable
         int lastIndex = 0;
         if (list.Count > 0)
         {
-            firstIndex = layouter.FindContainingIndex(this.Children(), list[0], true);
-            lastIndex = layouter.FindContainingIndex(this.Children(), list[list.Count - 1], false);
+            firstIndex = layouter.FindNodeIndex(this.Children(), list[0], true);
+            lastIndex = layouter.FindNodeIndex(this.Children(), list[list.Count - 1], false);
         }
         for (int i = 0; i < spaceCounts.Length; i++)
         {
@@ -50,7 +50,7 @@ partial class LayoutBlock : IDisposable
                             if (FloatComparer.Compare(block.Parent().Bounds().Right, block.Bounds().Right, 0.0001f) >= 0)
                             {
                                 block.Label = range.Text.TrimEnd(new char[] { ' ' });
-                                SizeF size = layouter.MeasureRunSize(range, block.Label);
+                                SizeF size = layouter.MeasureText(range, block.Label);
                                 float remainder = block.Bounds().Width - size.Width;
                                 extraWidth = block.Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
                                 block.Bounds(new RectangleF(block.Bounds().Location, size));
@@ -163,7 +163,7 @@ partial class LayoutBlock : IDisposable
         }
     }
 
-    private void JustifyRuns(int count, string[] texts, ref int[] spaceCounts, ref int totalSpaces, ref double extraWidth, List<LayoutBlock> runs, ParagraphLayouter layouter)
+    private void JustifyRuns(int count, string[] texts, ref int[] spaceCounts, ref int totalSpaces, ref double extraWidth, List<LayoutBlock> runs, FontResolver layouter)
     {
         int stringKey = 6;
         for (int i = count - 1; i >= 0; i--)
@@ -194,7 +194,7 @@ partial class LayoutBlock : IDisposable
                 {
                     TextRange range = runs[i].Owner() as TextRange;
                     runs[i].Label = texts[i].TrimEnd(new char[] { ' ' });
-                    SizeF size = layouter.MeasureRunSize(range, range.Text.TrimEnd(new char[] { ' ' }));
+                    SizeF size = layouter.MeasureText(range, range.Text.TrimEnd(new char[] { ' ' }));
                     float remainder = runs[i].Bounds().Width - size.Width;
                     extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
                     runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));

@@ -8,7 +8,7 @@ using WelriTec.Fields;
 
 internal partial class LayoutBlock : IDisposable
 {
-	private double ComputeLineOffset(Paragraph paragraph, FontMetrics lineMetrics, ParagraphLayouter layouter, LayoutBlock block)
+	private double ComputeLineOffset(Paragraph paragraph, FontMetrics lineMetrics, FontResolver layouter, LayoutBlock block)
 	{
 		if (lineMetrics.GetAscent() <= 0.0)
 		{
@@ -51,7 +51,7 @@ internal partial class LayoutBlock : IDisposable
 			{
 				textRange = (owner as DrawingShape).GetTextRun() as TextRange;
 			}
-			metrics = layouter.MeasureRange2(textRange);
+			metrics = layouter.GetRangeMetricsDefault(textRange);
 		}
 		else if (owner is Footnote)
 		{
@@ -239,7 +239,7 @@ internal partial class LayoutBlock : IDisposable
 		return result;
 	}
 
-	private void MeasureContent(ParagraphLayouter layouter, out double lineHeight, out double textHeight, out double objectHeight)
+	private void MeasureContent(FontResolver layouter, out double lineHeight, out double textHeight, out double objectHeight)
 	{
 		lineHeight = 0.0;
 		textHeight = 0.0;
@@ -286,14 +286,14 @@ internal partial class LayoutBlock : IDisposable
 				if (owner is CheckBoxFormField && (owner as CheckBoxFormField).SizeType == CheckBoxSizeType.Auto)
 				{
 					CheckBoxFormField checkBox = owner as CheckBoxFormField;
-					if (layouter.UseEmbeddedFonts())
+					if (layouter.GetUsePsConversion())
 					{
-						SizeF size = layouter.MeasureString7(BookmarkStart.b("", 11), layouter.GetAsciiFormat(checkBox.CharacterFormat), null);
+						SizeF size = layouter.MeasureText(BookmarkStart.b("", 11), layouter.ResolveDefaultFont(checkBox.CharacterFormat), null);
 						runHeight = size.Height;
 					}
 					else
 					{
-						SizeF size = layouter.MeasureStringWithFont(BookmarkStart.b("", 11), checkBox.CharacterFormat.Font, null);
+						SizeF size = layouter.MeasureFormattedText(BookmarkStart.b("", 11), checkBox.CharacterFormat.Font, null);
 						runHeight = size.Height;
 					}
 				}
@@ -306,7 +306,7 @@ internal partial class LayoutBlock : IDisposable
 			}
 			else if (owner is Symbol)
 			{
-				FontMetrics symbolMetrics = layouter.MeasureSymbol(owner as Symbol);
+				FontMetrics symbolMetrics = layouter.GetSymbolMetrics(owner as Symbol);
 				double symbolHeight = symbolMetrics.GetFontHeight();
 				if (context.GetFontHeight() < symbolHeight)
 				{
@@ -321,7 +321,7 @@ internal partial class LayoutBlock : IDisposable
 				{
 					if (owner is ShapeObject && (owner as ShapeObject).IsHorizontalRule)
 					{
-						FontMetrics ruleMetrics = layouter.MeasureShape(owner as ShapeObject);
+						FontMetrics ruleMetrics = layouter.GetShapeMetrics(owner as ShapeObject);
 						double ruleHeight = ruleMetrics.GetFontHeight();
 						if (context.GetFontHeight() < ruleHeight)
 						{

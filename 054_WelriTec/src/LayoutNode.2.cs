@@ -24,7 +24,7 @@ internal partial class LayoutBlock : IDisposable {
             return;
         }
 
-        ((IHasIdentity)container).RenderBefore(paintContext, this);
+        container.RenderBackground(paintContext, this);
         if (container is Section && Label == BookmarkStart.b("", 15)) {
             paintContext.RegisterNode(this);
         }
@@ -153,7 +153,7 @@ internal partial class LayoutBlock : IDisposable {
                     paintContext.GetPsRenderer().SaveState();
                     paintContext.GetPsRenderer().SetClip(cellBounds);
                     item.Render(paintContext);
-                    ((IHasIdentity)container).RenderAfter(paintContext, this);
+                    container.RenderDecorations(paintContext, this);
                     paintContext.GetPsRenderer().ResetClip();
                     paintContext.GetPsRenderer().RestoreState();
                 } else {
@@ -278,6 +278,6 @@ internal partial class LayoutBlock : IDisposable {
             }
         }
 
-        ((IHasIdentity)container).RenderAfter(paintContext, this);
+        container.RenderDecorations(paintContext, this);
     }
 }

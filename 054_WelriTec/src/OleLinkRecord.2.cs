@@ -116,7 +116,7 @@ internal class OleLinkRecord : BinaryRecord3
             return 0;
         }
 
-        internal void WriteTo(StructuredStorageStream stream, bool useShortPath)
+        internal void WriteTo(CompoundFileStream stream, bool useShortPath)
         {
             this.pathHeader = new OleLinkRecord.ClassIdRecord();
             byte[] headerBytes = new byte[this.pathHeader.GetSize()];
@@ -194,7 +194,7 @@ internal class OleLinkRecord : BinaryRecord3
         }
     }
 
-    internal OleLinkRecord(ByteStream stream)
+    internal OleLinkRecord(NamedStream stream)
     {
         byte[] data = new byte[stream.Length];
         stream.Read(data, 0, data.Length);
@@ -327,7 +327,7 @@ internal class OleLinkRecord : BinaryRecord3
         stream.Write(header, 0, header.Length);
     }
 
-    internal void WriteTo(StructuredStorageStream stream)
+    internal void WriteTo(CompoundFileStream stream)
     {
         byte[] header = new byte[20];
         int position = 0;
@@ -359,13 +359,13 @@ internal class OleLinkRecord : BinaryRecord3
         this.WritePadding(stream, 4);
     }
 
-    private void WritePadding(StructuredStorageStream stream, int count)
+    private void WritePadding(CompoundFileStream stream, int count)
     {
         byte[] buffer = new byte[count];
         stream.Write(buffer, 0, count);
     }
 
-    private void WriteString(StructuredStorageStream stream, string value)
+    private void WriteString(CompoundFileStream stream, string value)
     {
         byte[] lengthBytes = new byte[4];
         ASCIIEncoding asciiEncoding = new ASCIIEncoding();

@@ -46,7 +46,7 @@ internal partial class OleObjectData {
 
 	private const string ObjectPoolStorageName = "ObjectPool";
 
-	private OleLinkInfo linkInfo;
+	private OleLinkRecord linkInfo;
 
 	private byte[] objectData;
 
@@ -134,7 +134,7 @@ internal partial class OleObjectData {
 	internal void LoadFromStorage(IReader storage) {
 		if (storage.ContainsStream("\u0001CompObj")) {
 			NamedStream stream = storage.GetStream("\u0001CompObj");
-			linkInfo = new OleLinkInfo(stream);
+			linkInfo = new OleLinkRecord(stream);
 			stream.Flush();
 			stream.Close();
 		}
@@ -603,7 +603,7 @@ internal partial class OleObjectData {
 		case WelriTec.Documents.OleObjectType.WordPadDocument:
 		case WelriTec.Documents.OleObjectType.OpenOfficeText:
 			writer.Create(WelriTec.BookmarkStart.b("", 15));
-			linkInfo = new OleLinkInfo(linkType, sourcePath);
+			linkInfo = new OleLinkRecord(linkType, sourcePath);
 			linkInfo.WriteTo(writer);
 			writer.Close();
 			break;

@@ -249,7 +249,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
 
     private void MeasureListLabel(ListLevel listLevel)
     {
-        using (ParagraphLayouter engine = new ParagraphLayouter())
+        using (FontResolver engine = new FontResolver())
         {
             bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
             SizeF size = default(SizeF);
@@ -257,8 +257,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)
             {
                 SizeF textSize = useGdiMeasuring
-                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
-                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureText(this.ListText, engine.ResolveDefaultFont(this.ListCharacterFormat), null)
+                    : engine.MeasureFormattedText(this.ListText, this.ListCharacterFormat.Font, null);
                 SizeF picBulletSize = engine.GetPictureSize(listLevel.PicBullet);
                 float scale = Math.Min(textSize.Width / picBulletSize.Width, textSize.Height / picBulletSize.Height);
                 if (scale != 1f)
@@ -267,8 +267,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             else
             {
                 size = useGdiMeasuring
-                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
-                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureText(this.ListText, engine.ResolveDefaultFont(this.ListCharacterFormat), null)
+                    : engine.MeasureFormattedText(this.ListText, this.ListCharacterFormat.Font, null);
             }
 
             this.ListLabelSpace = size.Width;
@@ -285,8 +285,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             }
 
             float spaceWidth = useGdiMeasuring
-                ? engine.MeasureString7(" ", engine.GetAsciiFormat(this.ListCharacterFormat), null).Width
-                : engine.MeasureStringWithFont(" ", this.ListCharacterFormat.Font, null).Width;
+                ? engine.MeasureText(" ", engine.ResolveDefaultFont(this.ListCharacterFormat), null).Width
+                : engine.MeasureFormattedText(" ", this.ListCharacterFormat.Font, null).Width;
             this.TabPosition = offset + spaceWidth;
         }
     }
@@ -294,7 +294,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
     private void MeasureTabListLabel(ListLevel listLevel)
     {
         ListTabContext tabContext = new ListTabContext(this.Paragraph, listLevel);
-        using (ParagraphLayouter engine = new ParagraphLayouter())
+        using (FontResolver engine = new FontResolver())
         {
             bool useGdiMeasuring = ((Document)this.Document).UseGdiTextMeasuring;
             SizeF size = default(SizeF);
@@ -302,8 +302,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             if (!listLevel.IsEmptyPicture || listLevel.PicBullet != null)
             {
                 SizeF textSize = useGdiMeasuring
-                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
-                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureText(this.ListText, engine.ResolveDefaultFont(this.ListCharacterFormat), null)
+                    : engine.MeasureFormattedText(this.ListText, this.ListCharacterFormat.Font, null);
                 SizeF picBulletSize = engine.GetPictureSize(listLevel.PicBullet);
                 float scale = Math.Min(textSize.Width / picBulletSize.Width, textSize.Height / picBulletSize.Height);
                 if (scale != 1f)
@@ -312,8 +312,8 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
             else
             {
                 size = useGdiMeasuring
-                    ? engine.MeasureString7(this.ListText, engine.GetAsciiFormat(this.ListCharacterFormat), null)
-                    : engine.MeasureStringWithFont(this.ListText, this.ListCharacterFormat.Font, null);
+                    ? engine.MeasureText(this.ListText, engine.ResolveDefaultFont(this.ListCharacterFormat), null)
+                    : engine.MeasureFormattedText(this.ListText, this.ListCharacterFormat.Font, null);
             }
 
             this.ListLabelSpace = size.Width;
@@ -1046,7 +1046,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         }
         else
         {
-            ParagraphLayouter engine = new ParagraphLayouter();
+            FontResolver engine = new FontResolver();
             FontMetrics metrics = engine.GetFontMetrics(paragraph.BreakCharacterFormat.Font);
             lineSpacing = (float)metrics.GetLineHeight() * (paragraph.Format.LineSpacing / 12f);
             engine.Dispose();

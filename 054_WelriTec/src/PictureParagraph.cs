@@ -412,19 +412,19 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     /// </summary>
     /// <param name="layouter"></param>
     /// <returns></returns>
-    public SizeF GetSize(ParagraphLayouter layouter)
+    public SizeF GetSize(FontResolver layouter)
     {
         return Shape == null ? SizeF.Empty : Shape.Size;
     }
 
-    void LayoutElement2.RenderBackground(ParagraphLayouter layouter, LayoutBlock block)
+    void LayoutElement2.RenderBackground(FontResolver layouter, LayoutBlock block)
     {
         if (Shape != null)
         {
             Shape.DrawImpl(layouter, block);
         }
     }
-    void LayoutElement2.RenderDecorations(ParagraphLayouter layouter, LayoutBlock block)
+    void LayoutElement2.RenderDecorations(FontResolver layouter, LayoutBlock block)
     {
 
     }

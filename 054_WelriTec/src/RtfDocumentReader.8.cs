@@ -155,7 +155,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
             ((WelriTec.Fields.Field)field).m_fieldValue = WelriTec.BookmarkStart.DecodeString("'\x144a", decodeKey) + fieldCode + WelriTec.BookmarkStart.DecodeString("'\x144c", decodeKey);
 
         if (fieldType == WelriTec.FieldType.FieldDocVariable)
-            ((WelriTec.Fields.Field)field).m_formattingString = WelriTec.BookmarkStart.DecodeString("'\x144e", decodeKey);
+            ((WelriTec.Fields.Field)field).FormattingString = WelriTec.BookmarkStart.DecodeString("'\x144e", decodeKey);
 
         InsertDocumentObject(index++, (WelriTec.Interface.IDocumentObject)field);
         if (field.Type != WelriTec.FieldType.FieldMergeField && field.Type != WelriTec.FieldType.FieldNext) {

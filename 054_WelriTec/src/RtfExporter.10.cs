@@ -106,12 +106,12 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                         break;
                     case WidthType2.Percentage:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + (tableRow.OwnerTable.PreferredTableWidth.GetValue() * 50f).ToString());
+                            + (tableRow.OwnerTable.PreferredTableWidth.WidthValue * 50f).ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
                     case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + tableRow.OwnerTable.PreferredTableWidth.GetValue().ToString());
+                            + tableRow.OwnerTable.PreferredTableWidth.WidthValue.ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
                 }
@@ -131,12 +131,12 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                     case WidthType2.Percentage:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + (rowFormat.GridBeforeWidth.GetValue() * 50f).ToString());
+                            + (rowFormat.GridBeforeWidth.WidthValue * 50f).ToString());
                         break;
                     case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + rowFormat.GridBeforeWidth.GetValue().ToString());
+                            + rowFormat.GridBeforeWidth.WidthValue.ToString());
                         break;
                 }
 
@@ -151,12 +151,12 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                         break;
                     case WidthType2.Percentage:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + (rowFormat.GridAfterWidth.GetValue() * 50f).ToString());
+                            + (rowFormat.GridAfterWidth.WidthValue * 50f).ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
                     case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
-                            + rowFormat.GridAfterWidth.GetValue().ToString());
+                            + rowFormat.GridAfterWidth.WidthValue.ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
                 }

@@ -71,7 +71,7 @@ internal partial class RtfExporter : LayoutConstants, System.IDisposable {
         WelriTec.TableCell tableCell = cellFormat.OwnerBase as WelriTec.TableCell;
         WelriTec.TableRow ownerRow = tableCell.OwnerRow;
         WelriTec.Formatting.RowFormat rowFormat = ownerRow.RowFormat;
-        float clientWidth = ownerRow.apd().PageSetup.ClientWidth;
+        float clientWidth = ownerRow.OwnerSection().PageSetup.ClientWidth;
         RtfExporter.BufferedTextWriter cgVar = new RtfExporter.BufferedTextWriter();
         if (tableCell.CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Start) {
             cgVar.Append(controlPrefix + WelriTec.BookmarkStart.b("¹w\u0001“\u0007w\u0007˜\u0005„", 8));
@@ -185,7 +185,7 @@ internal partial class RtfExporter : LayoutConstants, System.IDisposable {
 
     private void WriteCellContent(WelriTec.TableCell cell) {
         WriteBodyItems(cell.Items);
-        WelriTec.Documents.Paragraph value = cell.ayy();
+        WelriTec.Documents.Paragraph value = cell.LastParagraph;
         WelriTec.Formatting.CharacterFormat characterFormat = value != null ? value.BreakCharacterFormat : cell.CharacterFormat;
         if (nestingDepth > 1) {
             GetPageBuffer().AppendText(WelriTec.BookmarkStart.b("Õw\u0001“\u0007“\u0007’\u0005†", 9) + CharacterFormatToRtf(characterFormat) + controlPrefix + WelriTec.BookmarkStart.b("Õw\u0001“\u0007“\u0007’\u0005†", 9));

@@ -25,7 +25,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 				Field symbolField = new Field(document);
 				symbolField.Type = FieldType.FieldSymbol;
 				symbolField.m_fieldValue = footnote.SymbolCode.ToString();
-				symbolField.m_formattingString = controlPrefix + controlPrefix + BookmarkStart.b("", 8);
+				symbolField.FormattingString = controlPrefix + controlPrefix + BookmarkStart.b("", 8);
 				buffer.AppendAll(WriteField(symbolField));
 				buffer.AppendText(BookmarkStart.b("", 8));
 			}
@@ -239,7 +239,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 			buffer.AppendText(field.Value.Replace(BackslashChar, BackslashChar + BackslashChar));
 			if (field.Type == FieldType.FieldTime)
 			{
-				field.m_formattingString = controlPrefix + field.m_formattingString.Trim();
+				field.FormattingString = controlPrefix + field.FormattingString.Trim();
 			}
 			buffer.AppendText(field.FormattingString);
 		}

@@ -106,7 +106,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             return sb;
         }
 
-        Field field = new Field((IDocument)document);
+        Field field = new Field(document);
         field.Type = FieldType.FieldEmbed;
         GetFieldStack().Push(field);
         sb.AppendText(string.Concat(BookmarkStart.b("отеӔ", i), controlPrefix, BookmarkStart.b("отеӔ", i)));
@@ -116,7 +116,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         }
         sb.AppendText(string.Concat(controlPrefix, BookmarkStart.b("отеӔ", i), Math.Round((double)(ole.OlePicture.Width * 20f))));
         sb.AppendText(string.Concat(controlPrefix, BookmarkStart.b("отеӔ", i), Math.Round((double)(ole.OlePicture.Height * 20f))));
-        string type = ole.ObjectType;
+        string type = ole.ProgId;
         if (!string.IsNullOrEmpty(type))
         {
             sb.AppendText(string.Concat(new string[7] {

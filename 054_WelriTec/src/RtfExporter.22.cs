@@ -103,7 +103,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
   {
     if (paragraph.IsInCell && paragraph.NextSibling == null)
       return false;
-    if (paragraph.OwnerTextBody.OwnerBase is Footnote && paragraph.aps() == paragraph.OwnerTextBody.ChildObjects.Count - 1)
+    if (paragraph.OwnerTextBody.OwnerBase is Footnote && paragraph.Index == paragraph.OwnerTextBody.ChildObjects.Count - 1)
       return false;
     if (paragraph.OwnerTextBody.OwnerBase is Comment && paragraph.NextSibling == null)
       return false;

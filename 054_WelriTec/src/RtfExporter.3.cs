@@ -218,7 +218,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         }
         if (cf.HasValue(key))
         {
-            if (cf.ajpx(key))
+            if (cf.GetBoolValue(key))
             {
                 rtfStr.Append(keyword);
             }

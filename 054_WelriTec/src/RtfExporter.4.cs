@@ -130,19 +130,19 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         cf.Append(this.WriteParagraphBorders(format));
         cf.AppendAll(this.BuildSpacingCss(format, inCell));
 
-        if (format.ajib(1040))
+        if (format.HasKey(1040))
         {
             cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15));
         }
-        if (format.ajib(1050))
+        if (format.HasKey(1050))
         {
             cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15));
         }
-        if (format.ajib(1060) && format.PageBreakBefore)
+        if (format.HasKey(1060) && format.PageBreakBefore)
         {
             cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15));
         }
-        if (format.ajib(1280) && (((byte) format.OutlineLevel) < 9))
+        if (format.HasKey(1280) && (((byte) format.OutlineLevel) < 9))
         {
             cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15));
             cf.AppendInt((int) ((byte) format.OutlineLevel));
@@ -218,7 +218,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             return cf;
         }
 
-        if (format.ajib(1200))
+        if (format.HasKey(1200))
         {
             cf.AppendText(this.FormatTwips(this.controlPrefix + BookmarkStart.b("", 1), format.BeforeSpacing));
         }
@@ -227,7 +227,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             cf.AppendText(this.FormatTwips(this.controlPrefix + BookmarkStart.b("", 1), this.document.DefParaFormat.BeforeSpacing));
         }
 
-        if (format.ajib(1220))
+        if (format.HasKey(1220))
         {
             cf.AppendText(this.FormatTwips(this.controlPrefix + BookmarkStart.b("", 1), format.AfterSpacing));
         }
@@ -236,16 +236,16 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             cf.AppendText(this.FormatTwips(this.controlPrefix + BookmarkStart.b("", 1), this.document.DefParaFormat.AfterSpacing));
         }
 
-        if (format.ajib(1210))
+        if (format.HasKey(1210))
         {
             cf.AppendText(this.AppendSpacingFlag(this.controlPrefix + BookmarkStart.b("", 1), format.BeforeAutoSpacing));
         }
-        if (format.ajib(1230))
+        if (format.HasKey(1230))
         {
             cf.AppendText(this.AppendSpacingFlag(this.controlPrefix + BookmarkStart.b("", 1), format.AfterAutoSpacing));
         }
 
-        if (format.ajib(1650))
+        if (format.HasKey(1650))
         {
             cf.Append(this.BuildLineHeightCss(format));
         }

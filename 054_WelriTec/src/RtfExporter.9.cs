@@ -16,8 +16,8 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     #region private
     private RtfExporter.RtfBuffer BuildFrameStyle(WelriTec.Formatting.ParagraphFormat A_0)
     {
-        byte b;
-        byte c;
+        short b;
+        short c;
         short d;
         short p;
         FrameHeightRule2 heightRule;
@@ -145,7 +145,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                             a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1) + A_0.FrameHeight.ToString());
                             break;
                         }
-                    case FrameHeightRule2.Exactly:
+                    case FrameHeightRule2.Exact:
                         {
                             a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1) + A_0.FrameHeight.ToString());
                             break;
@@ -168,7 +168,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             {
                 a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1) + A_0.FrameVerticalDistanceFromText.ToString());
             }
-            if (A_0.FrameWrapType == FrameWrapType2.Around)
+            if (A_0.FrameWrapType == FrameTextWrap.Around)
             {
                 a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
             }

@@ -198,7 +198,7 @@ internal partial class DocxReader : IDisposable
 			if (CurrentField.Type == FieldType.FieldUnknown)
 			{
 				Field replacedField = FieldStack.Pop();
-				int insertIndex = replacedField.GetIndexInOwner();
+				int insertIndex = replacedField.Index;
 				ParagraphItemCollection ownerItems = replacedField.OwnerParagraph.Items;
 				ownerItems.Remove(replacedField);
 				replacedField = CreateField(fieldCode);
@@ -217,7 +217,7 @@ internal partial class DocxReader : IDisposable
 		if (CurrentField.Type == FieldType.FieldMergeField)
 		{
 			CurrentField.Code += fieldText;
-			int startIndex = CurrentField.GetIndexInOwner();
+			int startIndex = CurrentField.Index;
 			if (OwnerBase.Count > startIndex + 1)
 			{
 				OwnerBase.RemoveAt(startIndex + 1);
@@ -328,7 +328,7 @@ internal partial class DocxReader : IDisposable
 				Field field = tempF as Field;
 				if (field != null && field.FormattingString.Contains(fieldCode))
 				{
-					field.m_formattingString = field.m_formattingString + fieldCodeBuffer;
+					field.FormattingString = field.FormattingString + fieldCodeBuffer;
 				}
 			}
 

@@ -93,7 +93,7 @@ internal partial class CollectionSlice : IIndexedCollection
 		return Children;
 	}
 
-	public void Arrange(ParagraphLayouter context, LayoutElement element)
+	public void Arrange(FontResolver context, LayoutElement element)
 	{
 		if (element.Owner() is CollectionSlice && element.Children().Count > 0)
 		{
@@ -142,17 +142,17 @@ internal partial class CollectionSlice : IIndexedCollection
 		((IRenderSurface)Parent).RenderBackground(context, element);
 	}
 
-	void IRenderSurface.RenderBackground(ParagraphLayouter context, LayoutElement element)
+	void IRenderSurface.RenderBackground(FontResolver context, LayoutElement element)
 	{
 		Arrange(context, element);
 	}
 
-	public void ArrangeInContainer(ParagraphLayouter context, LayoutElement element)
+	public void ArrangeInContainer(FontResolver context, LayoutElement element)
 	{
 		((IRenderSurface)Parent).RenderDecorations(context, element);
 	}
 
-	void IRenderSurface.RenderDecorations(ParagraphLayouter context, LayoutElement element)
+	void IRenderSurface.RenderDecorations(FontResolver context, LayoutElement element)
 	{
 		ArrangeInContainer(context, element);
 	}

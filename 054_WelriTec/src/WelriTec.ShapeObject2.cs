@@ -124,12 +124,12 @@ internal partial class ShapeObject2 : ShapeBase
         kg.__n5feceb66ffc86f38d952786c(false);
     }
 
-    void DocumentItem.RenderBefore(FontResolver engine, LayoutBlock node)
+    void LayoutElement2.RenderBackground(FontResolver engine, LayoutBlock node)
     {
         engine.RenderShape((ShapeObject)this, node);
     }
 
-    void DocumentItem.RenderAfter(FontResolver engine, LayoutBlock node)
+    void LayoutElement2.RenderDecorations(FontResolver engine, LayoutBlock node)
     {
     }
 

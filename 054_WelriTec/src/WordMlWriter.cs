@@ -1440,7 +1440,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         DocOleObject oleObject = shape.OleFormat;
         writer.ᜊ(BookmarkStart.b("", 16));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.IsLink ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
-        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.ObjectType);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.ProgId);
         writer.WriteAttributeString(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
         if (oleObject.IsLink)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The blocks laid out inside a <see cref="LayoutBlock"/>; header and footer lists of a
 /// <see cref="PageLayoutCalculator"/> have no owner block and the calculator as owner.
 /// </summary>
-internal class ChildItemList : List<LayoutBlock>
+internal partial class ChildItemList : List<LayoutBlock>
 {
     private readonly LayoutBlock owner;
 

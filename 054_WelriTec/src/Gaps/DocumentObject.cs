@@ -204,11 +204,11 @@ namespace WelriTec
 			return LayoutInfo;
 		}
 
-		void LayoutElement2.RenderBackground(ParagraphLayouter layouter, LayoutBlock block)
+		void LayoutElement2.RenderBackground(FontResolver layouter, LayoutBlock block)
 		{
 		}
 
-		void LayoutElement2.RenderDecorations(ParagraphLayouter layouter, LayoutBlock block)
+		void LayoutElement2.RenderDecorations(FontResolver layouter, LayoutBlock block)
 		{
 		}
 

@@ -173,6 +173,9 @@ namespace WelriTec
 		internal void aze(FootnotePosition value) { Position = value; }
 		internal void aze(FootnoteRestartRule value) { RestartRule = value; }
 		internal void azs(int value) { StartNumber = value; }
+		internal void ᜀ(FootnotePosition value) { Position = value; }
+		internal void ᜀ(FootnoteNumberFormat value) { NumberFormat = value; }
+		internal void ᜁ(int value) { StartNumber = value; }
 		internal void azl(int value) { StartNumber = value; }
 		internal void method_67(FootnoteNumberFormat value) { NumberFormat = value; }
 

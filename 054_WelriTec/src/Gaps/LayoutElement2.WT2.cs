@@ -12,7 +12,7 @@ internal interface LayoutElement2
 	/// </summary>
 	object GetLayoutInfo();
 
-	void RenderBackground(ParagraphLayouter layouter, LayoutBlock block);
+	void RenderBackground(FontResolver layouter, LayoutBlock block);
 
-	void RenderDecorations(ParagraphLayouter layouter, LayoutBlock block);
+	void RenderDecorations(FontResolver layouter, LayoutBlock block);
 }

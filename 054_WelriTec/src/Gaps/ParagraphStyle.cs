@@ -30,6 +30,14 @@ namespace WelriTec.Documents
 			ApplyBuiltinName(identifier);
 		}
 
+		/// <summary>
+		/// The style this one is based on, as the paragraph style it is (the HTML writer and the layouters walk it).
+		/// </summary>
+		public new ParagraphStyle BaseStyle
+		{
+			get { return base.BaseStyle as ParagraphStyle; }
+		}
+
 		private bool m_isBuiltIn;
 
 		internal bool IsBuiltIn

@@ -10,7 +10,7 @@ using WelriTec.Formatting;
 /// section break and the line numbering, under the keys the section property writer and readers use. The page
 /// setup of the section reads and writes its values here; margins and columns stay with the section.
 /// </summary>
-internal class SectionFormat : WordAttrCollection
+internal partial class SectionFormat : WordAttrCollection
 {
 	internal const int PageNumberingRestartKey = 2050;
 	internal const int OrientationKey = 2210;

@@ -7,9 +7,10 @@ global using BlockSpacing = LayoutContainer2;
 // GetLeft/GetTop/GetRight/GetBottom, FontResolver.31).
 global using SpacingMetrics = BorderSpacing;
 
-// ShapeObject2 draws itself in its laid-out node (its own RenderBefore/RenderAfter); it re-lists the item interface
-// DocumentObject implements so those take the place of DocumentObject's empty ones.
-internal partial class ShapeObject2 : IHasIdentity
+// ShapeObject2 draws itself in its laid-out node (its own RenderBackground/RenderDecorations, the owner's drawing steps
+// LayoutNode.2 Render calls, WT105 S24); it re-lists the item interfaces DocumentObject implements so those take the place
+// of DocumentObject's empty ones.
+internal partial class ShapeObject2 : IHasIdentity, LayoutElement2
 {
 }
 

@@ -5,7 +5,7 @@ namespace WelriTec
 	/// <summary>
 	/// 表示在文档中指定了书签的位置。
 	/// </summary>
-	public partial class BookmarkStart : DocumentObject, IBookmarkItem
+	public partial class BookmarkStart : WelriTec.Fields.ParagraphBase, IBookmarkItem
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="T:WelriTec.BookmarkStart" /> class.</summary>

@@ -10,6 +10,10 @@ using WelriTec;
 			Buffering,
 			Flushing,
 			Closed,
+			Right,
+			Left,
+			Top,
+			Bottom,
 		}
 		
 		private partial class BufferedTextWriter : IDisposable
