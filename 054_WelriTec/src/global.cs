@@ -923,7 +923,7 @@ internal interface IReader : IDisposable {
 
 	IReader Open(string name);
 
-	IReader Create(string name);
+	IReader GetStorage(string name);
 
 	void Close(string name);
 
@@ -937,6 +937,14 @@ internal interface IReader : IDisposable {
 
 	[System.Runtime.CompilerServices.SpecialName]
 	string Name();
+
+	bool ContainsStream(string name);
+
+	NamedStream GetStream(string name);
+
+	NamedStream CreateStream(string name);
+
+	void CopyFrom(IReader source);
 }
 [Flags]
 internal enum Features : int {
