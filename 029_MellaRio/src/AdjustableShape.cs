@@ -60,27 +60,27 @@ internal class AdjustableShape : ShapeRenderer4
                 while (enumerator.MoveNext())
                 {
                     PathToken token = (PathToken)enumerator.Current;
-                    if (token.get_Code() == 327)
+                    if (token.Code == 327)
                     {
-                        adjust1 = Convert.ToInt32(token.get_Value());
+                        adjust1 = Convert.ToInt32(token.Value);
                     }
                     else
                     {
-                        if (token.get_Code() == 328)
+                        if (token.Code == 328)
                         {
-                            adjust2 = Convert.ToInt32(token.get_Value());
+                            adjust2 = Convert.ToInt32(token.Value);
                         }
                         else
                         {
-                            if (token.get_Code() == 329)
+                            if (token.Code == 329)
                             {
-                                adjust3 = Convert.ToInt32(token.get_Value());
+                                adjust3 = Convert.ToInt32(token.Value);
                             }
                             else
                             {
-                                if (token.get_Code() == 330)
+                                if (token.Code == 330)
                                 {
-                                    adjust4 = Convert.ToInt32(token.get_Value());
+                                    adjust4 = Convert.ToInt32(token.Value);
                                 }
                             }
                         }

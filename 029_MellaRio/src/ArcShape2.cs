@@ -54,9 +54,9 @@ internal class ArcShape2 : ShapeRenderer4
 		{
 			num6 = 10800;
 		}
-		else if (((PathToken)this.Shape.canvas.Adjustments[0]).get_Code() == 327)
+		else if (((PathToken)this.Shape.canvas.Adjustments[0]).Code == 327)
 		{
-			num6 = Convert.ToInt32(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value());
+			num6 = Convert.ToInt32(((PathToken)this.Shape.canvas.Adjustments[0]).Value);
 		}
 		else
 		{

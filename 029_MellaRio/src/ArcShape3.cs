@@ -80,7 +80,7 @@ internal class ArcShape3 : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		int num = (int)Shape.arxk();
 		int num2 = (int)Shape.getY();

@@ -14,7 +14,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		// The previous smoothing mode is saved here and restored at the end, so the anti-aliasing
 		// set next applies only to this shape.

@@ -10,7 +10,7 @@ internal class ArrowCalloutShape : ShapeRenderer4
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF A_0)
+	internal override GraphicsPath CreatePath(RectangleF A_0)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float num = 0f;

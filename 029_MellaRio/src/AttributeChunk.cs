@@ -9,10 +9,10 @@ internal class AttributeChunk : BiffRecord
         // 13 stays zero.
         int size = 14;
         byte[] imageData = null;
-        // The image data is fetched once and used both for sizing and for copying.
-        if (image.Owner.IsEmbedded())
+        // The link formula of a linked object is fetched once and used both for sizing and for copying.
+        if (image.Owner.IsLocked3())
         {
-            imageData = image.Owner.GetImageData();
+            imageData = image.Owner.BuildRecordBytes();
         }
         if (image.Owner.GetAlternativeText() != null && image.Owner.GetAlternativeText().Length > 0)
         {
@@ -24,10 +24,10 @@ internal class AttributeChunk : BiffRecord
             // same offset.
             size += 4;
         }
-        if (image.Owner.IsEmbedded())
+        if (image.Owner.IsLocked3())
         {
-            // Embedded data is copied raw with no length prefix. A linked image instead stores its
-            // path as a length-prefixed string of 2 bytes per character.
+            // The link formula is copied raw with no length prefix. An embedded object instead stores its
+            // relation id as a length-prefixed string of 2 bytes per character.
             size += imageData.Length;
         }
         else
@@ -41,7 +41,7 @@ internal class AttributeChunk : BiffRecord
         Array.Copy(BitConverter.GetBytes(locked), 0, this.data, 4, 4);
         Array.Copy(BitConverter.GetBytes(EnumTextConverter2.ParseInt(image.ImageName)), 0, this.data, 8, 4);
         byte flags = 0;
-        if (image.Owner.IsEmbedded())
+        if (image.Owner.IsLocked3())
         {
             flags |= 1;
         }
@@ -55,7 +55,7 @@ internal class AttributeChunk : BiffRecord
         {
             offset += 4;
         }
-        if (!image.Owner.IsEmbedded())
+        if (!image.Owner.IsLocked3())
         {
             BinaryCodec.WriteString(this.data, ref offset, image.ImagePath);
             return;

@@ -584,545 +584,545 @@ internal partial struct CellPainter {
    internal static void DrawArrowShape2(Canvas canvas, Shape shape) {
       ArrowShape2 renderer = new ArrowShape2(canvas, shape.arxk(), shape.getY(), shape);
       if (shape.arxi().avij() <= 1f) {
-         renderer.__n5feceb66ffc86f38d952786c();
+         renderer.Render();
       } else {
          DrawConnector(canvas, shape);
       }
    }
    internal static void DrawArcShape2(Canvas canvas, Shape shape) {
       ArcShape2 renderer = new ArcShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawMultiPathShape(Canvas canvas, Shape shape) {
       MultiPathShape renderer = new MultiPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeDrawer3(Canvas canvas, Shape shape) {
       ShapeDrawer3 renderer = new ShapeDrawer3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRightArrowShape(Canvas canvas, Shape shape) {
       RightArrowShape renderer = new RightArrowShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRightTriangleShape(Canvas canvas, Shape shape) {
       RightTriangleShape renderer = new RightTriangleShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetGeometryShape(Canvas canvas, Shape shape) {
       PresetGeometryShape renderer = new PresetGeometryShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawGuidedShape(Canvas canvas, Shape shape) {
       GuidedShape renderer = new GuidedShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCalloutLayout(Canvas canvas, Shape shape) {
       CalloutLayout renderer = new CalloutLayout(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawSweepShape(Canvas canvas, Shape shape) {
       SweepShape renderer = new SweepShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowShape8(Canvas canvas, Shape shape) {
       ArrowShape8 renderer = new ArrowShape8(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeOutline(Canvas canvas, Shape shape) {
       ShapeOutline renderer = new ShapeOutline(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowShapeGeometry(Canvas canvas, Shape shape) {
       ArrowShapeGeometry renderer = new ArrowShapeGeometry(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawHeptagonShape(Canvas canvas, Shape shape) {
       HeptagonShape renderer = new HeptagonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawChevronPathBuilder(Canvas canvas, Shape shape) {
       ChevronPathBuilder renderer = new ChevronPathBuilder(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDecagonShape(Canvas canvas, Shape shape) {
       DecagonShape renderer = new DecagonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCrossShape(Canvas canvas, Shape shape) {
       CrossShape renderer = new CrossShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDualAdjustShape(Canvas canvas, Shape shape) {
       DualAdjustShape renderer = new DualAdjustShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFlippedShape(Canvas canvas, Shape shape) {
       FlippedShape renderer = new FlippedShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawMultiAdjustPath(Canvas canvas, Shape shape) {
       MultiAdjustPath renderer = new MultiAdjustPath(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowPathShape(Canvas canvas, Shape shape) {
       ArrowPathShape renderer = new ArrowPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawChevronShape(Canvas canvas, Shape shape) {
       ChevronShape renderer = new ChevronShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawHexagonArrowShape(Canvas canvas, Shape shape) {
       HexagonArrowShape renderer = new HexagonArrowShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDualBarIndicator(Canvas canvas, Shape shape) {
       DualBarIndicator renderer = new DualBarIndicator(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawParametricPolygonShape(Canvas canvas, Shape shape) {
       ParametricPolygonShape renderer = new ParametricPolygonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPolygonShapeGeometry(Canvas canvas, Shape shape) {
       PolygonShapeGeometry renderer = new PolygonShapeGeometry(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawNotchedRectangleShape(Canvas canvas, Shape shape) {
       NotchedRectangleShape renderer = new NotchedRectangleShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawAdjustablePolygonShape(Canvas canvas, Shape shape) {
       AdjustablePolygonShape renderer = new AdjustablePolygonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCompositeArrowShape(Canvas canvas, Shape shape) {
       CompositeArrowShape renderer = new CompositeArrowShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowCalloutShape(Canvas canvas, Shape shape) {
       ArrowCalloutShape renderer = new ArrowCalloutShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawOctagonPathShape(Canvas canvas, Shape shape) {
       OctagonPathShape renderer = new OctagonPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawComplexCrossShape(Canvas canvas, Shape shape) {
       ComplexCrossShape renderer = new ComplexCrossShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRectangleShape2(Canvas canvas, Shape shape) {
       RectangleShape2 renderer = new RectangleShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPolygonShape2(Canvas canvas, Shape shape) {
       PolygonShape2 renderer = new PolygonShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRectanglePolygonShape(Canvas canvas, Shape shape) {
       RectanglePolygonShape renderer = new RectanglePolygonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawParallelogramShape(Canvas canvas, Shape shape) {
       ParallelogramShape renderer = new ParallelogramShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawBracketShape2(Canvas canvas, Shape shape) {
       BracketShape2 renderer = new BracketShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArcFrameShape(Canvas canvas, Shape shape) {
       ArcFrameShape renderer = new ArcFrameShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawSplitArrowShape(Canvas canvas, Shape shape) {
       SplitArrowShape renderer = new SplitArrowShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCurvedTabShape2(Canvas canvas, Shape shape) {
       CurvedTabShape2 renderer = new CurvedTabShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawGridFrameShape2(Canvas canvas, Shape shape) {
       GridFrameShape2 renderer = new GridFrameShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCylinderShape3(Canvas canvas, Shape shape) {
       CylinderShape3 renderer = new CylinderShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawChamferedPathBuilder(Canvas canvas, Shape shape) {
       ChamferedPathBuilder renderer = new ChamferedPathBuilder(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTrapezoidShape3(Canvas canvas, Shape shape) {
       TrapezoidShape3 renderer = new TrapezoidShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTrianglePathBuilder(Canvas canvas, Shape shape) {
       TrianglePathBuilder renderer = new TrianglePathBuilder(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCalloutShape3(Canvas canvas, Shape shape) {
       CalloutShape3 renderer = new CalloutShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPentagonShape3(Canvas canvas, Shape shape) {
       PentagonShape3 renderer = new PentagonShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawGridCellPainter(Canvas canvas, Shape shape) {
       GridCellPainter renderer = new GridCellPainter(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawOutlineShape(Canvas canvas, Shape shape) {
       OutlineShape renderer = new OutlineShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArcCornerShape(Canvas canvas, Shape shape) {
       ArcCornerShape renderer = new ArcCornerShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDiamondShape5(Canvas canvas, Shape shape) {
       DiamondShape5 renderer = new DiamondShape5(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawScrollPathShape(Canvas canvas, Shape shape) {
       ScrollPathShape renderer = new ScrollPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawScrollShape2(Canvas canvas, Shape shape) {
       ScrollShape2 renderer = new ScrollShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapePainter(Canvas canvas, Shape shape) {
       ShapePainter renderer = new ShapePainter(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawClockFaceElement(Canvas canvas, Shape shape) {
       ClockFaceElement renderer = new ClockFaceElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDiamondShape6(Canvas canvas, Shape shape) {
       DiamondShape6 renderer = new DiamondShape6(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRoundedRectangleShape3(Canvas canvas, Shape shape) {
       RoundedRectangleShape3 renderer = new RoundedRectangleShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTriangleShape(Canvas canvas, Shape shape) {
       TriangleShape renderer = new TriangleShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawHexagonShape3(Canvas canvas, Shape shape) {
       HexagonShape3 renderer = new HexagonShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawEllipsePathShape(Canvas canvas, Shape shape) {
       EllipsePathShape renderer = new EllipsePathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeItemPainter(Canvas canvas, Shape shape) {
       ShapeItemPainter renderer = new ShapeItemPainter(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTrapezoidShape4(Canvas canvas, Shape shape) {
       TrapezoidShape4 renderer = new TrapezoidShape4(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTrapezoidPath(Canvas canvas, Shape shape) {
       TrapezoidPath renderer = new TrapezoidPath(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawDiamondShape4(Canvas canvas, Shape shape) {
       DiamondShape4 renderer = new DiamondShape4(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRoundedRectangleRenderer(Canvas canvas, Shape shape) {
       RoundedRectangleRenderer renderer = new RoundedRectangleRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawBeveledRectangleShape(Canvas canvas, Shape shape) {
       BeveledRectangleShape renderer = new BeveledRectangleShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTrianglePathBuilder2(Canvas canvas, Shape shape) {
       TrianglePathBuilder2 renderer = new TrianglePathBuilder2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTriangleShapeGeometry(Canvas canvas, Shape shape) {
       TriangleShapeGeometry renderer = new TriangleShapeGeometry(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawEllipseShape2(Canvas canvas, Shape shape) {
       EllipseShape2 renderer = new EllipseShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawHexagonShape4(Canvas canvas, Shape shape) {
       HexagonShape4 renderer = new HexagonShape4(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFoldedCornerShape(Canvas canvas, Shape shape) {
       FoldedCornerShape renderer = new FoldedCornerShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFivePointPathShape(Canvas canvas, Shape shape) {
       FivePointPathShape renderer = new FivePointPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCapsuleBorderPainter(Canvas canvas, Shape shape) {
       CapsuleBorderPainter renderer = new CapsuleBorderPainter(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShapeRenderer(Canvas canvas, Shape shape) {
       PresetShapeRenderer renderer = new PresetShapeRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawQuadrilateralRenderer(Canvas canvas, Shape shape) {
       QuadrilateralRenderer renderer = new QuadrilateralRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowShape9(Canvas canvas, Shape shape) {
       ArrowShape9 renderer = new ArrowShape9(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArcShapeRenderer(Canvas canvas, Shape shape) {
       ArcShapeRenderer renderer = new ArcShapeRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawEllipseRingGeometry(Canvas canvas, Shape shape) {
       EllipseRingGeometry renderer = new EllipseRingGeometry(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawStarShape3(Canvas canvas, Shape shape) {
       StarShape3 renderer = new StarShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawWaveShape2(Canvas canvas, Shape shape) {
       WaveShape2 renderer = new WaveShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRoundedRectangleShape2(Canvas canvas, Shape shape) {
       RoundedRectangleShape2 renderer = new RoundedRectangleShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCanShape(Canvas canvas, Shape shape) {
       CanShape renderer = new CanShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawScrollShape(Canvas canvas, Shape shape) {
       ScrollShape renderer = new ScrollShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRadialGauge2(Canvas canvas, Shape shape) {
       RadialGauge2 renderer = new RadialGauge2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeTypeRenderer(Canvas canvas, Shape shape) {
       ShapeTypeRenderer renderer = new ShapeTypeRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShape2(Canvas canvas, Shape shape) {
       PresetShape2 renderer = new PresetShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRoundedTabShape(Canvas canvas, Shape shape) {
       RoundedTabShape renderer = new RoundedTabShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeCompositeElement(Canvas canvas, Shape shape) {
       ShapeCompositeElement renderer = new ShapeCompositeElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer3(Canvas canvas, Shape shape) {
       ShapeRenderer3 renderer = new ShapeRenderer3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer11(Canvas canvas, Shape shape) {
       ShapeRenderer11 renderer = new ShapeRenderer11(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCurvedShape(Canvas canvas, Shape shape) {
       CurvedShape renderer = new CurvedShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTripleAdjustShape(Canvas canvas, Shape shape) {
       TripleAdjustShape renderer = new TripleAdjustShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer6(Canvas canvas, Shape shape) {
       ShapeRenderer6 renderer = new ShapeRenderer6(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeEight(Canvas canvas, Shape shape) {
       ShapeEight renderer = new ShapeEight(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeSeven(Canvas canvas, Shape shape) {
       ShapeSeven renderer = new ShapeSeven(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer10(Canvas canvas, Shape shape) {
       ShapeRenderer10 renderer = new ShapeRenderer10(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShape3(Canvas canvas, Shape shape) {
       PresetShape3 renderer = new PresetShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer12(Canvas canvas, Shape shape) {
       ShapeRenderer12 renderer = new ShapeRenderer12(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeDrawer2(Canvas canvas, Shape shape) {
       ShapeDrawer2 renderer = new ShapeDrawer2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawStarShape5(Canvas canvas, Shape shape) {
       StarShape5 renderer = new StarShape5(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawStarShapeElement(Canvas canvas, Shape shape) {
       StarShapeElement renderer = new StarShapeElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawZigzagRingShape(Canvas canvas, Shape shape) {
       ZigzagRingShape renderer = new ZigzagRingShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPentagonRenderer(Canvas canvas, Shape shape) {
       PentagonRenderer renderer = new PentagonRenderer(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRayDialElement(Canvas canvas, Shape shape) {
       RayDialElement renderer = new RayDialElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRadialGauge(Canvas canvas, Shape shape) {
       RadialGauge renderer = new RadialGauge(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFineDialElement(Canvas canvas, Shape shape) {
       FineDialElement renderer = new FineDialElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTickRingShape(Canvas canvas, Shape shape) {
       TickRingShape renderer = new TickRingShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeRenderer8(Canvas canvas, Shape shape) {
       ShapeRenderer8 renderer = new ShapeRenderer8(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCornerFrameElement(Canvas canvas, Shape shape) {
       CornerFrameElement renderer = new CornerFrameElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawWaveShape(Canvas canvas, Shape shape) {
       WaveShape renderer = new WaveShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawWavyRibbonElement(Canvas canvas, Shape shape) {
       WavyRibbonElement renderer = new WavyRibbonElement(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawMirroredShape(Canvas canvas, Shape shape) {
       MirroredShape renderer = new MirroredShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawGeometryShape(Canvas canvas, Shape shape) {
       GeometryShape renderer = new GeometryShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArcShape4(Canvas canvas, Shape shape) {
       ArcShape4 renderer = new ArcShape4(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapePainter4(Canvas canvas, Shape shape) {
       ShapePainter4 renderer = new ShapePainter4(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawShapeGeometry(Canvas canvas, Shape shape) {
       ShapeGeometry renderer = new ShapeGeometry(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRoundedCalloutShape(Canvas canvas, Shape shape) {
       RoundedCalloutShape renderer = new RoundedCalloutShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArcShape3(Canvas canvas, Shape shape) {
       ArcShape3 renderer = new ArcShape3(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShape(Canvas canvas, Shape shape) {
       PresetShape renderer = new PresetShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawBlockArrowShape2(Canvas canvas, Shape shape) {
       BlockArrowShape2 renderer = new BlockArrowShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawAdjustablePathShape(Canvas canvas, Shape shape) {
       AdjustablePathShape renderer = new AdjustablePathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShapeOne(Canvas canvas, Shape shape) {
       PresetShapeOne renderer = new PresetShapeOne(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawArrowShape5(Canvas canvas, Shape shape) {
       ArrowShape5 renderer = new ArrowShape5(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawCalloutShape(Canvas canvas, Shape shape) {
       CalloutShape renderer = new CalloutShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFrameShape2(Canvas canvas, Shape shape) {
       FrameShape2 renderer = new FrameShape2(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawWaveRibbonShape(Canvas canvas, Shape shape) {
       WaveRibbonShape renderer = new WaveRibbonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawBlockArrowVariantShape(Canvas canvas, Shape shape) {
       BlockArrowVariantShape renderer = new BlockArrowVariantShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawSimplePathShape(Canvas canvas, Shape shape) {
       SimplePathShape renderer = new SimplePathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawFrameShape(Canvas canvas, Shape shape) {
       FrameShape renderer = new FrameShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawPresetShapeTwo(Canvas canvas, Shape shape) {
       PresetShapeTwo renderer = new PresetShapeTwo(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawComplexPathShape(Canvas canvas, Shape shape) {
       ComplexPathShape renderer = new ComplexPathShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawAdjustableShape(Canvas canvas, Shape shape) {
       AdjustableShape renderer = new AdjustableShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRibbonShapeCompact(Canvas canvas, Shape shape) {
       RibbonShapeCompact renderer = new RibbonShapeCompact(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawRibbonShape(Canvas canvas, Shape shape) {
       RibbonShape renderer = new RibbonShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
    internal static void DrawTextLabelShape(Canvas canvas, Shape shape) {
       TextLabelShape renderer = new TextLabelShape(canvas, shape.arxk(), shape.getY(), shape);
-      renderer.__n5feceb66ffc86f38d952786c();
+      renderer.Render();
    }
 }

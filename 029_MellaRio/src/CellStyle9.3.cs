@@ -465,14 +465,14 @@ internal partial class CellStyle9
 			{
 				return column;
 			}
-			RowCollection2 rows = writer.GetCellStore();
+			CellRunList2 rows = writer.GetCellStore();
 			if (rows.Count == 0)
 			{
 				return 0;
 			}
 			for (int index = rows.Count - 1; index >= 0; index--)
 			{
-				Track track = rows.GetTrack(index);
+				Track3 track = rows.GetTrack(index);
 				if (track.IsSelected())
 				{
 					continue;

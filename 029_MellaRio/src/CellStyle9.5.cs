@@ -339,11 +339,11 @@ internal partial class CellStyle9
 
 			if ( index < rows.GetCellStore().Count )
 			{
-				Track track = rows.GetCellStore().tte( index );
+				Track3 track = rows.GetCellStore().tte( index );
 
 				while ( row <= 1048575 )
 				{
-					if ( track.channel != row )
+					if ( track.ChannelNumber != row )
 					{
 						//
 						// Row is not in collection, apply standard height
@@ -455,14 +455,14 @@ internal partial class CellStyle9
 
 		for ( ; index < rows.GetCellStore().Count; index++ )
 		{
-			Track track = rows.GetCellStore().tte( index );
+			Track3 track = rows.GetCellStore().tte( index );
 
-			if ( track.channel < startRow )
+			if ( track.ChannelNumber < startRow )
 			{
 				continue;
 			}
 
-			if ( track.channel >= endRow )
+			if ( track.ChannelNumber >= endRow )
 			{
 				break;
 			}
@@ -513,14 +513,14 @@ internal partial class CellStyle9
 
 		for ( ; index < rows.GetCellStore().Count; index++ )
 		{
-			Track track = rows.GetCellStore().tte( index );
+			Track3 track = rows.GetCellStore().tte( index );
 
-			if ( track.channel < startRow )
+			if ( track.ChannelNumber < startRow )
 			{
 				continue;
 			}
 
-			if ( track.channel >= endRow )
+			if ( track.ChannelNumber >= endRow )
 			{
 				break;
 			}

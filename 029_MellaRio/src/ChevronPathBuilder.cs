@@ -9,7 +9,7 @@ internal class ChevronPathBuilder : ShapeRenderer4 {
     /// extends along the height, and the other value sets how far each side is inset across the
     /// width, both in 21600ths of the bounds.
     /// </summary>
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
+    internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds) {
         int orientation;
         float shaftWidth;
         float height;

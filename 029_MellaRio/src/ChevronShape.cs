@@ -15,7 +15,7 @@ internal override GraphicsPath CreatePath(RectangleF bounds) {
     // Only the first adjustment is read, as a fraction of 21600 measured from the right; without
     // one the point depth is about 26% of the width.
     if (Shape.canvas.Adjustments.Count > 0) {
-        inset = width - width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600F);
+        inset = width - width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600F);
     } else {
         inset = width - width * 0.73583335F;
     }

@@ -983,15 +983,15 @@ internal class ContentTypeCatalog
                         return;
                     case 25:
                         cell.ValueType = RecordKind.Record17;
-                        cell.Options.IsRowRelative = true;
-                        cell.Options.IsColumnRelative = false;
-                        cell.Options.Offset = BitConverter.ToInt32(data, 16);
+                        cell.Options.Visible = true;
+                        cell.Options.Locked = false;
+                        cell.Options.Level = BitConverter.ToInt32(data, 16);
                         return;
                     case 26:
                         cell.ValueType = RecordKind.Record17;
-                        cell.Options.IsRowRelative = false;
-                        cell.Options.IsColumnRelative = false;
-                        cell.Options.Offset = BitConverter.ToInt32(data, 16);
+                        cell.Options.Visible = false;
+                        cell.Options.Locked = false;
+                        cell.Options.Level = BitConverter.ToInt32(data, 16);
                         return;
                     case 27:
                         cell.ValueType = RecordKind.Record7;
@@ -1001,15 +1001,15 @@ internal class ContentTypeCatalog
                         return;
                     case 29:
                         cell.ValueType = RecordKind.Record17;
-                        cell.Options.IsRowRelative = true;
-                        cell.Options.IsColumnRelative = true;
-                        cell.Options.Offset = BitConverter.ToInt32(data, 16);
+                        cell.Options.Visible = true;
+                        cell.Options.Locked = true;
+                        cell.Options.Level = BitConverter.ToInt32(data, 16);
                         return;
                     case 30:
                         cell.ValueType = RecordKind.Record17;
-                        cell.Options.IsRowRelative = false;
-                        cell.Options.IsColumnRelative = true;
-                        cell.Options.Offset = BitConverter.ToInt32(data, 16);
+                        cell.Options.Visible = false;
+                        cell.Options.Locked = true;
+                        cell.Options.Level = BitConverter.ToInt32(data, 16);
                         return;
                     default:
                         cell.ValueType = RecordKind.Record1;

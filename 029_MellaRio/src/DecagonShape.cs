@@ -12,7 +12,7 @@ internal class DecagonShape : ShapeRenderer4
     /// Builds the outline of the two-headed vertical arrow. Adjust values are read from a 0–21600
     /// shape space and scaled to the bounds; the defaults apply when there are none.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         // Both start at 1 so that an unhandled token count still yields non-zero geometry before
         // the default branch overwrites them.

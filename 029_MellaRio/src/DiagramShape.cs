@@ -471,6 +471,7 @@ internal class DiagramShape : ElementBase
 		return frame;
 	}
 
+#if MELLARIO_DIAGRAMSHAPE_DRAW // session 24 MR102: no built file constructs a DiagramShape (its maker ShapeRenderer4.2.cs is out, and Canvas4 is constructed by nothing); Draw is called only by itself, Render and Canvas4.AttachAll. Its painter "Painter" (hashed members) stands in no file; the drawn model is Shape/CellPainter.cs.
 	/// <summary>
 	/// Rebuilds the frame if it is stale, optionally moves the shape by its frame offset, then
 	/// paints it with the routine chosen by Kind and, for kind 30, by Tool. Kinds with no case
@@ -991,6 +992,7 @@ internal class DiagramShape : ElementBase
 			break;
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Works out the frame the shape covers from its bounds, widened by the Spacing width in a way
@@ -1184,6 +1186,7 @@ internal class DiagramShape : ElementBase
 		renderContext = value;
 	}
 
+#if MELLARIO_DIAGRAMSHAPE_DRAW // session 24 MR102: Render paints through Draw (above).
 	/// <summary>
 	/// Draws with the stored context, offset step included, only when IsRenderable allows. The
 	/// context must be set first.
@@ -1196,6 +1199,7 @@ internal class DiagramShape : ElementBase
 		}
 		Draw(Context(), true);
 	}
+#endif
 
 	/// <summary>
 	/// Tools 20 and 32 always render. Every other shape needs a frame with positive width and

@@ -16,11 +16,11 @@ internal partial class DrawingObject
 			{
 				defaultLocked = true;
 			}
-			return get_Context().Primary.axqi((ushort)127, 7, defaultLocked);
+			return get_Context().Primary().axqi((ushort)127, 7, defaultLocked);
 		}
 		set
 		{
-			get_Context().Primary.axqh((ushort)127, 7, value);
+			get_Context().Primary().axqh((ushort)127, 7, value);
 		}
 	}
 
@@ -40,7 +40,7 @@ internal partial class DrawingObject
 	{
 		get
 		{
-			double angle = get_Context().Primary.axqi((ushort)4, 0f);
+			double angle = get_Context().Primary().axqi((ushort)4, 0f);
 			return angle;
 		}
 	}
@@ -52,27 +52,27 @@ internal partial class DrawingObject
 			return;
 		if (!IsNestedShape())
 		{
-			ScaleMode pre = State;
-			State = ScaleMode.pixels;
+			ScaleMode pre = State();
+			State(ScaleMode.pixels);
 			int[] redu = GetAngleBounds(current);
-			this.Context.Table.Index = redu[0];
-			this.Context.Table.Level = redu[1];
-			this.Context.Table.Span = redu[2];
-			this.Context.Table.Count = redu[3];
+			this.Context.Table().Index(redu[0]);
+			this.Context.Table().Level(redu[1]);
+			this.Context.Table().Span(redu[2]);
+			this.Context.Table().Count(redu[3]);
 
 			int[] add = GetInvertedAngleBounds(value);
-			this.Context.Table.Index = add[0];
-			this.Context.Table.Level = add[1];
-			this.Context.Table.Span = add[2];
-			this.Context.Table.Count = add[3];
-			State = pre;
+			this.Context.Table().Index(add[0]);
+			this.Context.Table().Level(add[1]);
+			this.Context.Table().Span(add[2]);
+			this.Context.Table().Count(add[3]);
+			State(pre);
 		}
 		SetRawHeight(value);
 	}
 
 	internal void SetRawHeight(double angle)
 	{
-		get_Context().Primary.axqh((ushort)4, (float)angle);
+		get_Context().Primary().axqh((ushort)4, (float)angle);
 	}
 
 	internal Hyperlink AddImage(string value)
@@ -80,20 +80,20 @@ internal partial class DrawingObject
 		RangeCollection sh = new RangeCollection(null);
 		sh.AddOrFindRange(0, 0, 1, 1, value);
 
-		get_Context().Primary.axqi((ushort)50050, PropertyKind.ole_obj, (object)sh.aqyr(0));
-		get_Context().Primary.axqh((ushort)959, 3, true);
+		get_Context().Primary().axqi((ushort)50050, PropertyKind.ole_obj, (object)sh.aqyr(0));
+		get_Context().Primary().axqh((ushort)959, 3, true);
 		return sh.aqyr(0);
 	}
 
 	public void ClearImage()
 	{
-		get_Context().Primary.axqg((ushort)50050);
-		get_Context().Primary.axqh((ushort)959, 3, false);
+		get_Context().Primary().axqg((ushort)50050);
+		get_Context().Primary().axqh((ushort)959, 3, false);
 	}
 
 	internal Hyperlink GetImageData()
 	{
-		return get_Context().Primary.axqh();
+		return get_Context().Primary().axqh();
 	}
 
 	internal object Tag
@@ -115,13 +115,13 @@ internal partial class DrawingObject
 		get_Context().CopyChunksFrom(cbx.get_Context());
 		if(cbx.bindings != null)
 		{
-			this.Drawing.CopyFrom(cbx.bindings);
+			this.Drawing().CopyFrom(cbx.bindings);
 		}
 		if (cbx.get_Link() == null)
 			set_Link(null);
 		else
 			get_Link().CopyFrom(cbx.get_Link());
-		Caption = cbx.Caption;
+		Caption(cbx.Caption());
 		IsGrouped = cbx.IsGrouped;
 		label = cbx.label;
 		if (cbx.Body != null)
@@ -131,7 +131,7 @@ internal partial class DrawingObject
 		}
 		if(cbx.cells != null)
 		{
-			this.cells = new BorderSet(Options);
+			this.cells = new BorderSet(Options());
 			cells.CopyFrom(cbx.cells);
 		}
 		if(cbx.records != null)
@@ -142,7 +142,7 @@ internal partial class DrawingObject
 				{
 					StringPair pair = new StringPair();
 					pair.CopyFrom(op);
-					Style.Entries.Add(pair);
+					Style().Entries().Add(pair);
 				}
 			}
 		}
@@ -150,152 +150,152 @@ internal partial class DrawingObject
 
 	public void SetBounds(int row, int column, int lastRow, int lastColumn)
 	{
-		ScaleMode t = State;
-		get_Context().Table.Margin = column;
-		get_Context().Table.Index = 0;
-		get_Context().Table.Height = row;
-		get_Context().Table.Level = 0;
-		get_Context().Table.Padding = lastColumn;
-		get_Context().Table.Span = 0;
-		get_Context().Table.Width = lastRow;
-		get_Context().Table.Count = 0;
+		ScaleMode t = State();
+		get_Context().Table().Margin(column);
+		get_Context().Table().Index(0);
+		get_Context().Table().Height(row);
+		get_Context().Table().Level(0);
+		get_Context().Table().Padding(lastColumn);
+		get_Context().Table().Span(0);
+		get_Context().Table().Width(lastRow);
+		get_Context().Table().Count(0);
 		if (t != ScaleMode.cell)
 		{
-			get_Context().Table.Kind = ScaleMode.cell;
-			State = t;
+			get_Context().Table().Kind(ScaleMode.cell);
+			State(t);
 		}
 	}
 
 	internal void ApplyAnchor(int row, int rowOffset, int column, int columnOffset)
 	{
-		ScaleMode t = State;
-		State = ScaleMode.fraction;
+		ScaleMode t = State();
+		State(ScaleMode.fraction);
 
 		if (rowOffset == 0)
 		{
-			get_Context().Table.Height = row;
-			get_Context().Table.Level = 0;
+			get_Context().Table().Height(row);
+			get_Context().Table().Level(0);
 		}
 		else
 		{
-			int rowHeight = this.GetSheetLayout().Context().aedt(row);
+			int rowHeight = this.GetSheetLayout().Context().GetHeightPixels(row);
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / rowHeight + 0.5);
-			get_Context().Table.Height = row;
-			get_Context().Table.Level = rowOffset;
+			get_Context().Table().Height(row);
+			get_Context().Table().Level(rowOffset);
 		}
 
 		if (columnOffset != 0)
 		{
-			int columnwidth = this.GetSheetLayout().Context().aedp(column);
+			int columnwidth = this.GetSheetLayout().Context().GetColumnWidthPixels(column);
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / columnwidth + 0.5);
-			get_Context().Table.Margin = column;
-			get_Context().Table.Index = columnOffset;
+			get_Context().Table().Margin(column);
+			get_Context().Table().Index(columnOffset);
 		}
 		else
 		{
-			get_Context().Table.Margin = column;
-			get_Context().Table.Index = 0;
+			get_Context().Table().Margin(column);
+			get_Context().Table().Index(0);
 		}
 
-		State = t;
+		State(t);
 	}
 
 	internal void SetSize(int left, int top, int width, int height)
 	{
-		ScaleMode t = State;
-		get_Context().Table.Index = left;
-		get_Context().Table.Level = top;
-		get_Context().Table.Span = width + left >= 4000 ? 4000 : width + left;
-		get_Context().Table.Count = height + top >= 4000 ? 4000 : height + top;
+		ScaleMode t = State();
+		get_Context().Table().Index(left);
+		get_Context().Table().Level(top);
+		get_Context().Table().Span(width + left >= 4000 ? 4000 : width + left);
+		get_Context().Table().Count(height + top >= 4000 ? 4000 : height + top);
 		if (t != ScaleMode.cell)
 		{
-			get_Context().Table.Kind = ScaleMode.cell;
-			State = t;
+			get_Context().Table().Kind(ScaleMode.cell);
+			State(t);
 		}
 	}
 
 	internal void SetPlacement(int left, int top, int width, int height)
 	{
-		get_Context().Table.Kind = ScaleMode.pixels;
-		get_Context().Table.Level = top;
-		get_Context().Table.Index = left;
-		get_Context().Table.Span = width;
-		get_Context().Table.Count = height;
+		get_Context().Table().Kind(ScaleMode.pixels);
+		get_Context().Table().Level(top);
+		get_Context().Table().Index(left);
+		get_Context().Table().Span(width);
+		get_Context().Table().Count(height);
 	}
 
 	internal void GetPlacement(out int left, out int top, out int width, out int height)
 	{
-		ScaleMode t = State;
+		ScaleMode t = State();
 		if (t != ScaleMode.cell)
 		{
-			State = ScaleMode.cell;
+			State(ScaleMode.cell);
 		}
-		left = get_Context().Table.Index;
-		top = get_Context().Table.Level;
-		width = get_Context().Table.Span;
-		height = get_Context().Table.Count;
+		left = get_Context().Table().Index();
+		top = get_Context().Table().Level();
+		width = get_Context().Table().Span();
+		height = get_Context().Table().Count();
 		if (t != ScaleMode.cell)
 		{
-			State = t;
+			State(t);
 		}
 	}
 
 	internal void SetCropBounds(int row, int rowOffset, int column, int columnOffset, int height, int width)
 	{
-		ScaleMode t = State;
-		get_Context().Table.Span = width;
-		get_Context().Table.Count = height;
-		get_Context().Table.Margin = column;
-		get_Context().Table.Index = columnOffset;
-		get_Context().Table.Height = row;
-		get_Context().Table.Level = rowOffset;
+		ScaleMode t = State();
+		get_Context().Table().Span(width);
+		get_Context().Table().Count(height);
+		get_Context().Table().Margin(column);
+		get_Context().Table().Index(columnOffset);
+		get_Context().Table().Height(row);
+		get_Context().Table().Level(rowOffset);
 		if (t != ScaleMode.fraction)
 		{
-			get_Context().Table.Kind = ScaleMode.fraction;
-			State = t;
+			get_Context().Table().Kind(ScaleMode.fraction);
+			State(t);
 		}
 	}
 
 	internal void SetCropped(int row, int rowOffset, int column, int columnOffset, int height, int width)
 	{
-		ScaleMode t = State;
+		ScaleMode t = State();
 		if (IsAnchoredToCell())
 		{
-			this.get_Context().Table.Index = 0;
-			this.get_Context().Table.Level = 0;
+			this.get_Context().Table().Index(0);
+			this.get_Context().Table().Level(0);
 			if (t != ScaleMode.fraction)
 			{
-				StyledCell sheetView = ((SheetContext)Sheet.tro()).ptf();
-				this.get_Context().Table.Span = (int)(width * 4000f / sheetView.GetWidthPixels() + 0.5);
-				this.get_Context().Table.Count = (int)(height * 4000f / sheetView.GetHeightPixels() + 0.5);
+				StyledCell sheetView = ((SheetContext)Sheet.tro()).StyledCell;
+				this.get_Context().Table().Span((int)(width * 4000f / sheetView.GetWidthPixels() + 0.5));
+				this.get_Context().Table().Count((int)(height * 4000f / sheetView.GetHeightPixels() + 0.5));
 				return;
 			}
-			this.get_Context().Table.Span = width;
-			this.get_Context().Table.Count = height;
+			this.get_Context().Table().Span(width);
+			this.get_Context().Table().Count(height);
 			return;
 		}
 
 		if (!IsGrouped2())
 		{
-			int size = this.GetSheetLayout().Context().aedt(row);
+			int size = this.GetSheetLayout().Context().GetHeightPixels(row);
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / size + 0.5);
-			size = this.GetSheetLayout().Context().aedp(column);
+			size = this.GetSheetLayout().Context().GetColumnWidthPixels(column);
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / size + 0.5);
-			this.get_Context().Table.Span = width;
-			this.get_Context().Table.Count = height;
-			this.get_Context().Table.Margin = column;
-			this.get_Context().Table.Index = columnOffset;
-			this.get_Context().Table.Height = row;
-			this.get_Context().Table.Level = rowOffset;
+			this.get_Context().Table().Span(width);
+			this.get_Context().Table().Count(height);
+			this.get_Context().Table().Margin(column);
+			this.get_Context().Table().Index(columnOffset);
+			this.get_Context().Table().Height(row);
+			this.get_Context().Table().Level(rowOffset);
 			if (t != ScaleMode.fraction)
 			{
-				this.get_Context().Table.Kind = ScaleMode.fraction;
-				State = t;
+				this.get_Context().Table().Kind(ScaleMode.fraction);
+				State(t);
 			}
 			return;
 		}
 
-		StyledCell st = ((SheetContext)Sheet.tro()).ptf();
+		StyledCell st = ((SheetContext)Sheet.tro()).StyledCell;
 		int firstLeft = st.ResolveWidth();
 		int firstTop = st.GetFrozenExtent();
 		int viewWidth = st.GetWidthPixels();
@@ -308,25 +308,25 @@ internal partial class DrawingObject
 			if (left < firstLeft + width)
 			{
 				int visibleLeft = left - firstLeft;
-				this.get_Context().Table.Index = (int)(visibleLeft * 4000f / viewWidth + 0.5);
+				this.get_Context().Table().Index((int)(visibleLeft * 4000f / viewWidth + 0.5));
 				if (visibleLeft + width < viewWidth)
-					this.get_Context().Table.Span = (int)(width * 4000f / viewWidth + 0.5);
+					this.get_Context().Table().Span((int)(width * 4000f / viewWidth + 0.5));
 				else
-					this.get_Context().Table.Span = 4000;
+					this.get_Context().Table().Span(4000);
 			}
 			else
 			{
-				this.get_Context().Table.Index = 4000;
-				this.get_Context().Table.Span = 4000;
+				this.get_Context().Table().Index(4000);
+				this.get_Context().Table().Span(4000);
 			}
 		}
 		else
 		{
-			this.get_Context().Table.Index = 0;
+			this.get_Context().Table().Index(0);
 			if (width < viewWidth)
-				this.get_Context().Table.Span = (int)(width * 4000f / viewWidth + 0.5);
+				this.get_Context().Table().Span((int)(width * 4000f / viewWidth + 0.5));
 			else
-				this.get_Context().Table.Span = 4000;
+				this.get_Context().Table().Span(4000);
 		}
 
 		if (top > firstTop)
@@ -334,72 +334,72 @@ internal partial class DrawingObject
 			if (top < firstTop + height)
 			{
 				int visibleTop = top - firstTop;
-				this.get_Context().Table.Level = (int)(visibleTop * 4000f / viewHeight + 0.5);
+				this.get_Context().Table().Level((int)(visibleTop * 4000f / viewHeight + 0.5));
 				if (visibleTop + height < viewHeight)
-					this.get_Context().Table.Count = (int)(height * 4000f / viewHeight + 0.5);
+					this.get_Context().Table().Count((int)(height * 4000f / viewHeight + 0.5));
 				else
-					this.get_Context().Table.Count = 4000;
+					this.get_Context().Table().Count(4000);
 			}
 			else
 			{
-				this.get_Context().Table.Level = 4000;
-				this.get_Context().Table.Count = 4000;
+				this.get_Context().Table().Level(4000);
+				this.get_Context().Table().Count(4000);
 			}
 		}
 		else
 		{
-			this.get_Context().Table.Level = 0;
+			this.get_Context().Table().Level(0);
 			if (height < viewHeight)
-				this.get_Context().Table.Count = (int)(height * 4000f / viewHeight + 0.5);
+				this.get_Context().Table().Count((int)(height * 4000f / viewHeight + 0.5));
 			else
-				this.get_Context().Table.Count = 4000;
+				this.get_Context().Table().Count(4000);
 		}
 
-		this.get_Context().Table.Kind = ScaleMode.cell;
+		this.get_Context().Table().Kind(ScaleMode.cell);
 	}
 
 	internal string BuildSummary()
 	{
-		ScaleMode pre = State;
-		State = ScaleMode.cell;
+		ScaleMode pre = State();
+		State(ScaleMode.cell);
 
-		int column = get_Context().Table.Margin;
-		int row = get_Context().Table.Height;
-		int rowOffset = (int)(get_Context().Table.Level * GetSheetLayout().Context().aedi(row) / RowFormat.DefaultHeight + 0.5);
-		int columnOffset = (int)(get_Context().Table.Index * GetSheetLayout().Context().aedh(column) / RowFormat.DefaultWidth + 0.5);
+		int column = get_Context().Table().Margin();
+		int row = get_Context().Table().Height();
+		int rowOffset = (int)(get_Context().Table().Level() * GetSheetLayout().Context().GetHeightPixels(row) / RowFormat.DefaultHeight + 0.5);
+		int columnOffset = (int)(get_Context().Table().Index() * GetSheetLayout().Context().GetColumnWidthPixels(column) / RowFormat.DefaultWidth + 0.5);
 
-		int lastColumn = get_Context().Table.Padding;
-		int lastRow = get_Context().Table.Width;
+		int lastColumn = get_Context().Table().Padding();
+		int lastRow = get_Context().Table().Width();
 
-		int lastRowOffset = (int)(get_Context().Table.Count * GetSheetLayout().Context().aedi(lastRow) / RowFormat.DefaultHeight + 0.5);
-		int lastColumnOffset = (int)(get_Context().Table.Span * GetSheetLayout().Context().aedh(lastColumn) / RowFormat.DefaultWidth + 0.5);
-		State = pre;
+		int lastRowOffset = (int)(get_Context().Table().Count() * GetSheetLayout().Context().GetHeightPixels(lastRow) / RowFormat.DefaultHeight + 0.5);
+		int lastColumnOffset = (int)(get_Context().Table().Span() * GetSheetLayout().Context().GetColumnWidthPixels(lastColumn) / RowFormat.DefaultWidth + 0.5);
+		State(pre);
 
 		return column + RecordTableEnumerator.b("\x00", 17) + columnOffset + RecordTableEnumerator.b("\x00", 17) + row + RecordTableEnumerator.b("\x00", 17) + rowOffset + RecordTableEnumerator.b("\x00", 17) + lastColumn + RecordTableEnumerator.b("\x00", 17) + lastColumnOffset + RecordTableEnumerator.b("\x00", 17) + lastRow + RecordTableEnumerator.b("\x00", 17) + lastRowOffset;
 	}
 
 	internal void ApplyScaledBounds(int row, int rowOffset, int column, int columnOffset, int lastRow, int lastRowOffset, int lastColumn, int lastColumnOffset)
 	{
-		ScaleMode t = State;
+		ScaleMode t = State();
 
-		int size = this.GetSheetLayout().Context().aedi(row);
+		int size = this.GetSheetLayout().Context().GetHeightPixels(row);
 		if (size > rowOffset)
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / size + 0.5);
 		else
 			rowOffset = (int)RowFormat.DefaultHeight;
 
-		size = this.GetSheetLayout().Context().aedh(column);
+		size = this.GetSheetLayout().Context().GetColumnWidthPixels(column);
 		if (size > columnOffset)
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / size + 0.5);
 		else
 			columnOffset = (int)RowFormat.DefaultWidth;
 
-		this.get_Context().Table.Margin = column;
-		this.get_Context().Table.Index = columnOffset;
-		this.get_Context().Table.Height = row;
-		this.get_Context().Table.Level = rowOffset;
+		this.get_Context().Table().Margin(column);
+		this.get_Context().Table().Index(columnOffset);
+		this.get_Context().Table().Height(row);
+		this.get_Context().Table().Level(rowOffset);
 
-		size = this.GetSheetLayout().Context().aedi(lastRow);
+		size = this.GetSheetLayout().Context().GetHeightPixels(lastRow);
 		if (size > lastRowOffset)
 			lastRowOffset = (int)(lastRowOffset * RowFormat.DefaultHeight / size + 0.5);
 		else
@@ -412,22 +412,22 @@ internal partial class DrawingObject
 		}
 		else
 		{
-			size = this.GetSheetLayout().Context().aedh(lastColumn);
+			size = this.GetSheetLayout().Context().GetColumnWidthPixels(lastColumn);
 			if (size > lastColumnOffset)
 				lastColumnOffset = (int)(lastColumnOffset * RowFormat.DefaultWidth / size + 0.5);
 			else
 				lastColumnOffset = (int)RowFormat.DefaultWidth;
 		}
 
-		this.get_Context().Table.Padding = lastColumn;
-		this.get_Context().Table.Span = lastColumnOffset;
-		this.get_Context().Table.Width = lastRow;
-		this.get_Context().Table.Count = lastRowOffset;
+		this.get_Context().Table().Padding(lastColumn);
+		this.get_Context().Table().Span(lastColumnOffset);
+		this.get_Context().Table().Width(lastRow);
+		this.get_Context().Table().Count(lastRowOffset);
 
 		if (t != ScaleMode.cell)
 		{
-			this.get_Context().Table.Kind = ScaleMode.cell;
-			State = t;
+			this.get_Context().Table().Kind(ScaleMode.cell);
+			State(t);
 		}
 	}
 
@@ -487,9 +487,9 @@ internal partial class DrawingObject
 	{
 		if (Shapes.trq())
 		{
-			ErrorKind status = GetSheetLayout().PrintMode;
+			BoundSheetType status = GetSheetLayout().PrintMode();
 
-			return (status == ErrorKind.Separate);
+			return (status == BoundSheetType.Chart);
 		}
 		return false;
 	}
@@ -529,7 +529,7 @@ internal partial class DrawingObject
 		{
 			return false;
 		}
-		if (!get_Context().Table.Flagged)
+		if (!get_Context().Table().Flagged())
 		{
 			return false;
 		}
@@ -544,7 +544,7 @@ internal partial class DrawingObject
 
 	public bool HasName()
 	{
-		string hyLink = get_Context().Primary.axqi((ushort)49344);
+		string hyLink = get_Context().Primary().axqi((ushort)49344);
 
 		return hyLink != null && hyLink != "";
 	}

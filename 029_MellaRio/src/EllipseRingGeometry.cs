@@ -12,7 +12,7 @@ internal class EllipseRingGeometry : ShapeRenderer4
     {
     }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         float x = StartX;
         float y = StartY;

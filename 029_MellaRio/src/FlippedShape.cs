@@ -57,12 +57,12 @@ internal class FlippedShape : ShapeRenderer4
         {
             // Values are in 1/21600 of the bounds, so 10800 on a 200-wide shape gives offsetX =
             // 100.
-            offsetX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+            offsetX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
             rightX = width * 18486f / 21600f;
             leftX = width * 6314f / 21600f;
             // The same value scales both axes, keeping the arrow's proportions when width and
             // height differ.
-            offsetY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+            offsetY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
             bottomY = height * 18486f / 21600f;
             topY = height * 6314f / 21600f;
         }
@@ -81,22 +81,22 @@ internal class FlippedShape : ShapeRenderer4
                 }
                 else
                 {
-                    offsetX = width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-                    rightX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-                    leftX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
-                    offsetY = height * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-                    bottomY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-                    topY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
+                    offsetX = width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+                    rightX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+                    leftX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
+                    offsetY = height * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+                    bottomY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+                    topY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
                 }
             }
             else
             {
                 offsetX = width * 9146f / 21600f;
-                rightX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
-                leftX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                rightX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
+                leftX = width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 offsetY = height * 9146f / 21600f;
-                bottomY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
-                topY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                bottomY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
+                topY = height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
             }
         }
         GraphicsPath graphicsPath = new GraphicsPath();

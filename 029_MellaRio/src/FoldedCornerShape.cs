@@ -20,7 +20,7 @@ internal class FoldedCornerShape : ShapeRenderer4
 		}
 		else
 		{
-			num = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f;
+			num = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f;
 		}
 		if (num <= 0f)
 		{

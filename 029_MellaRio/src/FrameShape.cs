@@ -15,7 +15,7 @@ internal class FrameShape : ShapeRenderer4 {
     private int[] Adjustments = new int[]{-10080, 24300, -3600, 4050, -1800, 4050};
     internal FrameShape(Canvas canvas, float startX, float startY, Shape shape) : base(canvas, startX, startY, shape) {
     }
-    internal override void __n5feceb66ffc86f38d952786c() {
+    internal override void Render() {
         int left;
         int top;
         int width;

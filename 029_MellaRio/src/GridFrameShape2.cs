@@ -12,7 +12,7 @@ class GridFrameShape2 : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		float x = base.StartX;
 		float y = base.StartY;

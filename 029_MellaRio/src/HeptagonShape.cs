@@ -12,7 +12,7 @@ internal class HeptagonShape : ShapeRenderer4
     /// Builds the single vertical arrow. arwl picks the direction: 1 and 4 point down, 2 and 3
     /// point up.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         float stemWidth = 1.0F;
         float headOffset = 1.0F;

@@ -9,7 +9,7 @@ internal class IntersectEnumerator : System.Collections.IEnumerator {
 
     private CellRange7 range;
 
-    private RowCollection2 rows;
+    private CellRunList2 rows;
 
     internal IntersectEnumerator(SheetDataWriter writer, CellRange7 range)
     {
@@ -56,7 +56,7 @@ internal class IntersectEnumerator : System.Collections.IEnumerator {
         rowIndex++;
         while (rowIndex < rows.Count)
         {
-            Track row = rows.tte(rowIndex);
+            Track3 row = rows.tte(rowIndex);
             if (row.Channel() >= range.StartRow)
             {
                 if (row.Channel() > range.StartColumn)

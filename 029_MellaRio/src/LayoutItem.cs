@@ -416,6 +416,7 @@ internal class LayoutItem : ElementBase {
         return layoutBounds;
     }
 
+#if MELLARIO_LAYOUTITEM_PAINT // session 24 MR102: LayoutItem is constructed by no built file and Paint is called only by itself; its painter ElementRenderer2.cs is out (project file).
     /// <summary>
     /// Paints this element onto renderContext. Draw bounds are computed first if they are not
     /// ready. With adjustOffsets set, the offsets are then shifted so the draw bounds start at the
@@ -683,6 +684,7 @@ internal class LayoutItem : ElementBase {
             case 2076: ElementRenderer2.PaintDataSeriesLabelElement(renderContext, this); break;
         }
     }
+#endif
 
     /// <summary>
     /// Works out drawBounds from the kind and, for kind 30, from Command() and Rotation(). It sets
@@ -909,6 +911,7 @@ internal class LayoutItem : ElementBase {
         context = value;
     }
 
+#if MELLARIO_LAYOUTITEM_PAINT // session 24 MR102: Refresh repaints through Paint (above).
     /// <summary>
     /// Repaints through the stored context with offset adjustment on. Each refresh therefore shifts
     /// the offsets again.
@@ -916,6 +919,7 @@ internal class LayoutItem : ElementBase {
     public void Refresh() {
         Paint(Context(), true);
     }
+#endif
 
     /// <summary>
     /// Commands 20, 32 and 34 always report success without checking size. Command 0 first grows

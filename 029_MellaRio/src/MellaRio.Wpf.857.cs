@@ -28,7 +28,7 @@ internal class RoundedRectangleShape2 : ShapeRenderer4
         {
             // Adjust value as a fraction of 21600 of the shorter side; e.g. 3600 on a 100 by 60
             // box gives 60 * 3600 / 21600 = 10.
-            radius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.AdjustValues[0]).get_Value()) / 21600f;
+            radius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.AdjustValues[0]).Value) / 21600f;
         }
         // A zero or negative radius falls back to a plain rectangle, which also avoids an empty
         // arc rectangle.

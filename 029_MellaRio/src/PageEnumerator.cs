@@ -3,7 +3,7 @@ using System.Collections;
 
 internal class PageEnumerator : IEnumerator
 {
-		private RowCollection2 rows;
+		private CellRunList2 rows;
 
 		private ArrayList currentItems;
 
@@ -11,7 +11,7 @@ internal class PageEnumerator : IEnumerator
 
 		private int trackIndex = -1;
 
-		internal PageEnumerator(RowCollection2 rows)
+		internal PageEnumerator(CellRunList2 rows)
 	    {
 			this.rows = rows;
 		}
@@ -37,7 +37,7 @@ internal class PageEnumerator : IEnumerator
 			trackIndex++;
 			while (trackIndex < rows.Count)
 			{
-				Track track = rows.tte(trackIndex);
+				Track3 track = rows.tte(trackIndex);
 				currentItems = track.Items();
 				if (currentItems != null && currentItems.Count > 0)
 				{

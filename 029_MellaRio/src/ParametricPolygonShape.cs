@@ -17,7 +17,7 @@ internal class ParametricPolygonShape : ShapeRenderer4
     /// Adjustment values are in 1/21600 of the shape's width (adjust1, adjust3) or height (adjust2,
     /// adjust4). Codes 327 to 330 pick adjust1 to adjust4, and a missing one takes its default.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         GraphicsPath path = null;
         PointF[] points = null;

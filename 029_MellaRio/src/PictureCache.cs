@@ -171,7 +171,7 @@ internal class PictureCache
                 }
                 if (shape.GetImageData() != null)
                 {
-                    this.RegisterImage(shape.GetImageData());
+                    this.RegisterHyperlink(shape.GetImageData());
                 }
                 if (shape.IsNestedShape())
                 {

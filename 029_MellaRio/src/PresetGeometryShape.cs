@@ -52,9 +52,9 @@ internal class PresetGeometryShape : ShapeRenderer4
 		{
 			// Only an adjustment with code 327 is used; any other first adjustment leaves the
 			// value at 0.
-			if (((PathToken)adjustments[0]).get_Code() == 327)
+			if (((PathToken)adjustments[0]).Code == 327)
 			{
-				adjustValue = System.Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
+				adjustValue = System.Convert.ToInt32(((PathToken)adjustments[0]).Value);
 			}
 		}
 		else

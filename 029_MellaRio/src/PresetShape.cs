@@ -49,15 +49,15 @@ internal class PresetShape : ShapeRenderer4
                 {
                     // A lone 328 token supplies only the second value, so the first keeps its
                     // default of 1350.
-                    if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 328)
+                    if (((PathToken)Shape.canvas.Adjustments[0]).Code == 328)
                     {
                         firstAdjust = 1350;
-                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
                         break;
                     }
-                    if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327)
+                    if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327)
                     {
-                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
                         secondAdjust = 25920;
                         break;
                     }
@@ -65,20 +65,20 @@ internal class PresetShape : ShapeRenderer4
                 }
                 case 2:
                 {
-                    if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Adjustments[1]).get_Code() == 328)
+                    if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327 && ((PathToken)Shape.canvas.Adjustments[1]).Code == 328)
                     {
-                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
-                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[1]).get_Value());
+                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
+                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[1]).Value);
                     }
-                    else if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327 && ((PathToken)Shape.canvas.Adjustments[1]).Code == 329)
                     {
-                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+                        firstAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
                         secondAdjust = 25920;
                     }
-                    else if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 328 && ((PathToken)Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken)Shape.canvas.Adjustments[0]).Code == 328 && ((PathToken)Shape.canvas.Adjustments[1]).Code == 329)
                     {
                         firstAdjust = 1350;
-                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+                        secondAdjust = System.Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
                     }
                     break;
                 }

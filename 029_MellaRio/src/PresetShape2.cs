@@ -36,7 +36,7 @@ internal class PresetShape2 : ShapeRenderer4
         // the 3600 set at construction.
         if (Shape.canvas.Adjustments.Count > 0)
         {
-            temp = Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+            temp = Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
             this.adjustValues = new[] { temp };
         }
         else

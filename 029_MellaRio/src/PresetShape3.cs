@@ -81,7 +81,7 @@ internal class PresetShape3 : ShapeRenderer4
 		{
 			this.adjustments = new int[]
 			{
-				Convert.ToInt32(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value())
+				Convert.ToInt32(((PathToken)this.Shape.canvas.Adjustments[0]).Value)
 			};
 		}
 		else

@@ -107,7 +107,7 @@ internal class RadialGauge2 : ShapeRenderer4
     {
     }
 
-    internal override void __n5feceb66ffc86f38d952786c()
+    internal override void Render()
     {
         int left = (int)Shape.arxk();
         int top = (int)Shape.getY();

@@ -13,7 +13,7 @@ internal class RoundedRectangleRenderer : ShapeRenderer4
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		GraphicsPath path = new GraphicsPath();
 		float radius;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ShapeCollection : CollectionBase
+internal partial class ShapeCollection : CollectionBase
 {
 	private WorkbookContext m_workbook;
 	private Worksheet2 m_sheet;

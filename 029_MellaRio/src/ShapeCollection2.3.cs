@@ -38,6 +38,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		return node;
 	}
 
+#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: draws through ShapeNode.Draw (see ShapeNode.cs); no file calls ApplyToAll.
 	/// <summary>
 	/// Renders every node in list order with the flag false.
 	/// </summary>
@@ -60,4 +61,5 @@ internal partial class ShapeCollection2 : CollectionBase
 			}
 		}
 	}
+#endif
 }

@@ -23,7 +23,7 @@ internal class ShapeDrawer2 : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		int num2 = (int)Shape.arxk();
 		int num3 = (int)Shape.getY();

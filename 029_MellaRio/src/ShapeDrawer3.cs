@@ -47,7 +47,7 @@ internal class ShapeDrawer3 : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		// Bounds are truncated to whole units before use.
 		int num = (int)Shape.arxk();

@@ -21,7 +21,7 @@ internal class ShapeEight : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		int x = (int)Shape.arxk();
 		int y = (int)Shape.getY();

@@ -13,7 +13,7 @@ internal class ShapeGeometry : ShapeRenderer4
 	/// Função para definição do GraphicsPath do shape
 	/// </summary>
 	/// <param name="bounds"></param>
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		GraphicsPath path = new GraphicsPath();
 		float offsetX = 0;

@@ -369,6 +369,7 @@ internal partial class ShapeNode : ConverterContext
         set { context = value; }
     }
 
+#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: Draw is called only by itself, Repaint and ShapeCollection2.ApplyToAll, which no file calls; its painter half CellPainter.2.cs is out (project file). Drawing objects are drawn as Shape (ShapeConverter, CellPainter.cs).
     /// <summary>
     /// Paints the shape by its kind. Auto shapes are then handled by their Command, and anything
     /// left over is painted as a text box if it has label runs. Bounds are made current first,
@@ -900,6 +901,7 @@ internal partial class ShapeNode : ConverterContext
         }
         CellPainter.PaintAutoShape2(context, this);
     }
+#endif
 
     /// <summary>
     /// Works out the rectangle the shape really covers once its border, extra text room or rotation
@@ -1115,6 +1117,7 @@ internal partial class ShapeNode : ConverterContext
         }
     }
 
+#if MELLARIO_SHAPENODE_DRAW // session 24 MR102: Repaint paints through Draw (above).
     /// <summary>
     /// Draws on the stored Context and applies the offset, so every Repaint moves X and Y again by
     /// the current gap. Context must be set before this is called.
@@ -1127,6 +1130,7 @@ internal partial class ShapeNode : ConverterContext
         }
         Draw(Context, true);
     }
+#endif
 
     /// <summary>
     /// Connector lines and ShapeA are always drawn, because a straight line can have a zero width

@@ -23,7 +23,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
     {
     }
 
-    internal override void __n5feceb66ffc86f38d952786c()
+    internal override void Render()
     {
         // Bounds are truncated to whole units before being passed to the renderer.
         int x = (int)Shape.arxk();

@@ -27,7 +27,7 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		PathGeometry2 geometry;
 		int a = (int)this.Shape.arxk();

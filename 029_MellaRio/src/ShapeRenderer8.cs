@@ -7,7 +7,7 @@ internal class ShapeRenderer8 : ShapeRenderer4
     internal ShapeRenderer8(Canvas canvas, float left, float top, Shape shape) : base(canvas, left, top, shape)
 	{
 	}
-    internal override void __n5feceb66ffc86f38d952786c()
+    internal override void Render()
 	{
 		float num = Shape.arxk();
 		float num2 = Shape.getY();

@@ -103,7 +103,7 @@ internal class SheetValueHelpers
 		{
 			return null;
 		}
-		Track track = writer.GetCellStore().GetTrack(index);
+		Track3 track = writer.GetCellStore().GetTrack(index);
 		if (!track.HasTarget())
 		{
 			return null;

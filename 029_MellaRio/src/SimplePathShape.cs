@@ -64,7 +64,7 @@ class SimplePathShape : ShapeRenderer4
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		int left = (int)base.Shape.arxk();
 		int top = (int)base.Shape.getY();

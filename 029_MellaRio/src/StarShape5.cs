@@ -12,7 +12,7 @@ internal StarShape5(Canvas canvas, float x, float y, Shape shape) : base(canvas,
 }
 #endregion
 #region Methods
-internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds) { 
+internal override GraphicsPath CreatePath(RectangleF bounds) { 
 float x=bounds.X;
 float y=bounds.Y;
 float width=bounds.Width;

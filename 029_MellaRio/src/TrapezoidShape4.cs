@@ -13,7 +13,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 	/// Builds a trapezoid whose slanted sides are offset by an inset taken from the first
 	/// adjustment, out of 21600.
 	/// </summary>
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+	internal override GraphicsPath CreatePath(RectangleF rect)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float inset = default(float);

@@ -8,7 +8,7 @@ internal class TrianglePathBuilder2 : ShapeRenderer4 {
     /// Builds a triangle whose apex lies at an adjustable horizontal offset, given in 21600ths of
     /// the width; without a value, the apex is centred.
     /// </summary>
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
+    internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds) {
         float width;
         int orientation;
         System.Drawing.Drawing2D.GraphicsPath path;

@@ -714,17 +714,17 @@ internal class WorksheetPartWriter : IDisposable
 				}
 			}
 
-			if (item.Cache.CacheFields.Field(pageFilter.FieldName) != null)
-				pageFilter.FieldIndex = item.Cache.CacheFields.Field(pageFilter.FieldName).Index;
+			if (item.Cache.CacheFields[pageFilter.FieldName] != null)
+				pageFilter.FieldIndex = item.Cache.CacheFields[pageFilter.FieldName].Index;
 			p.FieldIndex = pageFilter.FieldIndex;
 
 			int itemIndex;
 			if (pageFilter.IsMultipleSelect)
 			{
 				item.PivotFields[pageFilter.FieldIndex].IsMultiSelected = true;
-				string fieldType = item.Cache.CacheFields.Field(pageFilter.FieldIndex).DataType.ToString();
+				string fieldType = item.Cache.CacheFields[pageFilter.FieldIndex].DataType.ToString();
 
-				foreach (object value in item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items)
+				foreach (object value in item.Cache.CacheFields[pageFilter.FieldIndex].Items)
 				{
 					if (value == null)
 						pageFilter.RemovedStrings.Add("");
@@ -740,7 +740,7 @@ internal class WorksheetPartWriter : IDisposable
 						{
 							if (string.IsNullOrEmpty(pageFilter.FilterItemStrings[j]))
 							{
-								itemIndex = item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf("");
+								itemIndex = item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf("");
 								if (itemIndex != -1)
 								{
 									WriteTablePartProperties(item, pageFilter, itemIndex, false);
@@ -750,7 +750,7 @@ internal class WorksheetPartWriter : IDisposable
 							else
 							{
 								int intIndex = int.Parse(pageFilter.FilterItemStrings[j]);
-								itemIndex = item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(intIndex);
+								itemIndex = item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(intIndex);
 								if (itemIndex != -1)
 								{
 									WriteTablePartProperties(item, pageFilter, itemIndex, false);
@@ -765,7 +765,7 @@ internal class WorksheetPartWriter : IDisposable
 						for (int j = 0; j < pageFilter.FilterItemStrings.Count; j++)
 						{
 							double.TryParse(pageFilter.FilterItemStrings[j], out doubleVal);
-							itemIndex = item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(doubleVal);
+							itemIndex = item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(doubleVal);
 							if (itemIndex != -1)
 							{
 								WriteTablePartProperties(item, pageFilter, itemIndex, false);
@@ -778,7 +778,7 @@ internal class WorksheetPartWriter : IDisposable
 				{
 					for (int j = 0; j < pageFilter.FilterItemStrings.Count; j++)
 					{
-						itemIndex = item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(pageFilter.FilterItemStrings[j]);
+						itemIndex = item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(pageFilter.FilterItemStrings[j]);
 						if (itemIndex != -1)
 						{
 							WriteTablePartProperties(item, pageFilter, itemIndex, false);
@@ -802,7 +802,7 @@ internal class WorksheetPartWriter : IDisposable
 					else
 						field = pageFilter.RemovedStrings[j];
 
-					itemIndex = item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(field);
+					itemIndex = item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(field);
 					WriteTablePartProperties(item, pageFilter, itemIndex, true);
 				}
 
@@ -811,7 +811,7 @@ internal class WorksheetPartWriter : IDisposable
 			else
 			{
 				item.PivotFields[pageFilter.FieldIndex].IsMultiSelected = false;
-				string strColName = item.Cache.CacheFields.Field(pageFilter.FieldIndex).DataType.ToString();
+				string strColName = item.Cache.CacheFields[pageFilter.FieldIndex].DataType.ToString();
 
 				if (pageFilter.ItemIndex != -1 || pageFilter.FieldString != RecordTableEnumerator.b("", 4))
 				{
@@ -821,18 +821,18 @@ internal class WorksheetPartWriter : IDisposable
 						{
 							float floatVal;
 							float.TryParse(pageFilter.FieldString, out floatVal);
-							pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(floatVal)];
+							pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(floatVal)];
 						}
 					}
 					else if (strColName.Contains(RecordTableEnumerator.b("", 4)))
 					{
 						DateTime dateTimeVal;
 						DateTime.TryParse(pageFilter.FieldString, out dateTimeVal);
-						pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(dateTimeVal)];
+						pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(dateTimeVal)];
 					}
 					else
 					{
-						pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields.Field(pageFilter.FieldIndex).Items.IndexOf(pageFilter.FieldString)];
+						pageFilter.ItemIndex = item.PivotFields[pageFilter.FieldIndex].ItemIndexs[item.Cache.CacheFields[pageFilter.FieldIndex].Items.IndexOf(pageFilter.FieldString)];
 					}
 
 					PivotField pageField = item.PageFields[pageFilter.FieldName] as PivotField;

@@ -2,6 +2,8 @@
 // SheetDataWriter, the second rendering of Allocator, now out): the names that rendering gives to Allocator's members.
 // Each forwards to the member whose body is the twin's (SheetDataWriter.N.cs <-> Allocator.N+1.cs); where a name says
 // another thing than the body, the body decides (NotifyInsertion and PropagateShift remove rows, as their twins do).
+using System.Collections;
+
 internal partial class Allocator
 {
     // The workbook the sheet belongs to (SheetDataWriter: document.jsn()).

@@ -44,6 +44,11 @@ namespace MellaRio.Collections
             get { return (IWorksheet)sheets[index]; }
         }
 
+        IWorksheet IWorksheets.this[string name]
+        {
+            get { return this[name]; }
+        }
+
         internal void EnsureCapacity(int count)
         {
             if (sheets.Capacity < count)

@@ -310,7 +310,7 @@ namespace MellaRio.Core.Spreadsheet
                 ushort num = (ushort)value;
                 if (num != this.m_setup.FitToHeight)
                 {
-                    this.m_setup.oby(num);
+                    this.m_setup.FitToHeight = num;
                     this.SetChanged();
                 }
                 if (!this.m_sheet.ParentWorkbook.Loading)
@@ -332,7 +332,7 @@ namespace MellaRio.Core.Spreadsheet
                 ushort num2 = (ushort)value;
                 if (num2 != this.m_setup.FitToWidth)
                 {
-                    this.m_setup.obw(num2);
+                    this.m_setup.FitToWidth = num2;
                     this.SetChanged();
                 }
                 if (!this.m_sheet.ParentWorkbook.Loading)
@@ -352,7 +352,7 @@ namespace MellaRio.Core.Spreadsheet
             }
             internal set
             {
-                this.m_setup.obt(value);
+                this.m_setup.IsUnchanged = value;
             }
         }
 
@@ -367,7 +367,7 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                this.m_setup.ock(!value);
+                this.m_setup.UsePage = !value;
             }
         }
 
@@ -384,7 +384,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (this.m_setup.IsNoPls == value)
                     return;
-                this.m_setup.oca(value);
+                this.m_setup.IsNoPls = value;
                 this.SetChanged();
             }
         }
@@ -542,8 +542,8 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (m_setup.Copies != (ushort)value)
                 {
-                    m_setup.ocd((ushort)value);
-                    m_setup.obt(false);
+                    m_setup.Copies = (ushort)value;
+                    m_setup.IsUnchanged = false;
                     SetChanged();
                 }
             }
@@ -562,7 +562,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.IsNoColor != value)
                 {
-                    m_setup.ocb(value);
+                    m_setup.IsNoColor = value;
                     SetChanged();
                 }
             }
@@ -582,7 +582,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.PageStart != (short)value)
                 {
-                    m_setup.obs((short)value);
+                    m_setup.PageStart = (short)value;
                     AutoFirstPageNumber = false;
                     SetChanged();
                 }
@@ -602,7 +602,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.FooterMargin != value)
                 {
-                    m_setup.oca(value);
+                    m_setup.FooterMargin = value;
                     SetChanged();
                 }
             }
@@ -621,7 +621,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.HeaderMargin != value)
                 {
-                    m_setup.obs(value);
+                    m_setup.HeaderMargin = value;
                     SetChanged();
                 }
             }
@@ -737,7 +737,7 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (m_setup.IsLeftToRight != bValue)
                 {
-                    m_setup.obw(bValue);
+                    m_setup.IsLeftToRight = bValue;
                     SetChanged();
                 }
             }
@@ -754,9 +754,9 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                m_setup.oby(value == PageOrientationType.Portrait);
-                m_setup.obt(false);
-                m_setup.obs(false);
+                m_setup.IsPortrait = value == PageOrientationType.Portrait;
+                m_setup.IsUnchanged = false;
+                m_setup.IsNoOrientation = false;
                 SetChanged();
             }
         }
@@ -772,8 +772,8 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                m_setup.obs((ushort)value);
-                m_setup.obt(false);
+                m_setup.PaperSize = (ushort)value;
+                m_setup.IsUnchanged = false;
                 SetChanged();
             }
         }
@@ -796,17 +796,17 @@ namespace MellaRio.Core.Spreadsheet
                 switch (value)
                 {
                     case PrintCommentType.InPlace:
-                        m_setup.ocd(true);
-                        m_setup.ocl(true);
+                        m_setup.IsDraft = true;
+                        m_setup.IsNoCollate = true;
                         break;
 
                     case PrintCommentType.NoComments:
-                        m_setup.ocd(false);
+                        m_setup.IsDraft = false;
                         break;
 
                     case PrintCommentType.SheetEnd:
-                        m_setup.ocd(true);
-                        m_setup.ocl(false);
+                        m_setup.IsDraft = true;
+                        m_setup.IsNoCollate = false;
                         break;
                 }
                 SetChanged();
@@ -826,7 +826,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.PrintErrors != value)
                 {
-                    m_setup.obs(value);
+                    m_setup.PrintErrors = value;
                     SetChanged();
                 }
             }
@@ -845,7 +845,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_setup.IsDraft != value)
                 {
-                    m_setup.ocd(value);
+                    m_setup.IsDraft = value;
                     SetChanged();
                 }
             }
@@ -862,9 +862,9 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                m_setup.oca((ushort)value);
-                m_setup.ocb((ushort)value);
-                m_setup.obt(false);
+                m_setup.HorizontalResolution = (ushort)value;
+                m_setup.VerticalResolution = (ushort)value;
+                m_setup.IsUnchanged = false;
                 SetChanged();
             }
         }
@@ -999,8 +999,8 @@ namespace MellaRio.Core.Spreadsheet
                     throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("lp7y1i06lkvKhC2rxrSM7vTWm5b9vuQZg", 8));
                 }
 
-                m_setup.obt((ushort)value);
-                m_setup.obt(false);
+                m_setup.Scale = (ushort)value;
+                m_setup.IsUnchanged = false;
                 SetChanged();
             }
         }
@@ -1014,7 +1014,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (m_backgroundImage == null)
                     return null;
-                return this.m_backgroundImage.Image();
+                return this.m_backgroundImage.GetImage();
             }
             set
             {
@@ -1026,7 +1026,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     if (this.m_backgroundImage == null)
                         this.m_backgroundImage = (BitmapRecord)RecordFactory.CreateRecord(TBIFFRecord.Bitmap);
-                    m_backgroundImage.Image(value);
+                    m_backgroundImage.SetImage(value);
                 }
             }
         }
@@ -1082,7 +1082,7 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                m_setup.oca((ushort)value);
+                m_setup.HorizontalResolution = (ushort)value;
             }
         }
 
@@ -1097,7 +1097,7 @@ namespace MellaRio.Core.Spreadsheet
             }
             set
             {
-                m_setup.ocb((ushort)value);
+                m_setup.VerticalResolution = (ushort)value;
             }
         }
 
@@ -1494,18 +1494,18 @@ namespace MellaRio.Core.Spreadsheet
             HeaderFooterRecord footer = (HeaderFooterRecord)RecordFactory.CreateRecord(TBIFFRecord.HeaderFooter);
 
             if (DifferentOddEven == 1)
-                footer.qze((Byte)(footer.Options | 0x01));
+                footer.Options = (Byte)(footer.Options | 0x01);
             if (DifferentFirst == 1)
-                footer.qze((Byte)(footer.Options | 0x02));
+                footer.Options = (Byte)(footer.Options | 0x02);
             if (ScaleWithDoc == 1)
-                footer.qze((Byte)(footer.Options | 0x04));
+                footer.Options = (Byte)(footer.Options | 0x04);
             if (AlignWithMargins == 1)
-                footer.qze((Byte)(footer.Options | 0x08));
+                footer.Options = (Byte)(footer.Options | 0x08);
 
-            footer.qzg(CreateHeaderFooterString(m_arrEvenHeaders));
-            footer.qzd(CreateHeaderFooterString(m_arrEvenFooters));
-            footer.qzf(CreateHeaderFooterString(m_arrFirstHeaders));
-            footer.qze(CreateHeaderFooterString(m_arrFirstFooters));
+            footer.LeftHeader = CreateHeaderFooterString(m_arrEvenHeaders);
+            footer.LeftFooter = CreateHeaderFooterString(m_arrEvenFooters);
+            footer.CenterHeader = CreateHeaderFooterString(m_arrFirstHeaders);
+            footer.CenterFooter = CreateHeaderFooterString(m_arrFirstFooters);
 
             return footer;
         }
@@ -1529,7 +1529,7 @@ namespace MellaRio.Core.Spreadsheet
 
             if (m_backgroundImage != null)
             {
-                if (m_backgroundImage.Image() != null)
+                if (m_backgroundImage.GetImage() != null)
                     records.AddRecord(m_backgroundImage);
             }
         }
@@ -1643,10 +1643,10 @@ namespace MellaRio.Core.Spreadsheet
                         ScaleWithDoc = 0;
                     if ((hf.Options & 0x08) == 0)
                         AlignWithMargins = 0;
-                    m_arrEvenHeaders = ParseHeaderFooterString(hf.LeftHeader());
-                    m_arrEvenFooters = ParseHeaderFooterString(hf.LeftFooter());
-                    m_arrFirstHeaders = ParseHeaderFooterString(hf.CenterHeader());
-                    m_arrFirstFooters = ParseHeaderFooterString(hf.CenterFooter());
+                    m_arrEvenHeaders = ParseHeaderFooterString(hf.LeftHeader);
+                    m_arrEvenFooters = ParseHeaderFooterString(hf.LeftFooter);
+                    m_arrFirstHeaders = ParseHeaderFooterString(hf.CenterHeader);
+                    m_arrFirstFooters = ParseHeaderFooterString(hf.CenterFooter);
                     break;
 
                 case TBIFFRecord.Bitmap:
@@ -1945,7 +1945,7 @@ namespace MellaRio.Core.Spreadsheet
             int pos = 0;
             if (m_backgroundImage != null)
             {
-                if (m_backgroundImage.Image() != null)
+                if (m_backgroundImage.GetImage() != null)
                     pos = m_backgroundImage.FillStream(writer, provider, encryptor, streamPosition);
             }
             return pos;

@@ -274,6 +274,13 @@ namespace MellaRio.Core.Spreadsheet
 
                 return activeWorksheet.RealIndex;
             }
+            set
+            {
+                if (value < 0)
+                    activeWorksheet = null;
+                else
+                    SetActiveWorksheet((XlsWorksheetBase)objects[value]);
+            }
         }
 
         public string Author

@@ -1,0 +1,160 @@
+// Written from its callers (session 24 MR101, for the range, cell, formula and sheet writers that knew the cell as Cell3, the
+// second rendering of Cell, now out): the names that rendering gives to Cell's members. Each forwards to the member whose
+// body is the twin's (Cell3.N.cs <-> Cell.N.cs, the B value holder ResourceEntry being Entry2).
+using System;
+
+internal partial class Cell
+{
+    // The cell store that holds the cell (Cell3: its Workbook field).
+    internal Allocator Workbook2()
+    {
+        return Context();
+    }
+
+    public Worksheet2 Sheet()
+    {
+        return Worksheet();
+    }
+
+    // The cell's own format index (Cell3: Position, -1 for none).
+    internal int Position
+    {
+        get { return CompareResult; }
+        set { CompareResult = value; }
+    }
+
+    internal int StyleIndex()
+    {
+        return GetState();
+    }
+
+    internal void SetXfIndex(int index)
+    {
+        SetState(index);
+    }
+
+    public void SetInt(int value)
+    {
+        SetInteger(value);
+    }
+
+    internal bool IsEmpty()
+    {
+        return IsEmptyString();
+    }
+
+    internal void ResolveValue()
+    {
+        DetachFromSheet();
+    }
+
+    public int GetRow()
+    {
+        return Row();
+    }
+
+    public int GetColumn()
+    {
+        return Column();
+    }
+
+    public DateTime AsDateTime()
+    {
+        return DateValue();
+    }
+
+    public void SetText(string text, bool parse, bool applyFormat)
+    {
+        SetTextValue(text, parse, applyFormat);
+    }
+
+    public bool HasFormula()
+    {
+        return IsRecord();
+    }
+
+    public string GetDisplayText()
+    {
+        return DisplayText();
+    }
+
+    public int ConvertToInt()
+    {
+        return ToInt32Checked();
+    }
+
+    public double ConvertToDouble()
+    {
+        return ToDouble();
+    }
+
+    internal bool ResolveBool()
+    {
+        return ToBoolean();
+    }
+
+    public string GetText()
+    {
+        return Text();
+    }
+
+    internal byte[] GetData()
+    {
+        return RawData();
+    }
+
+    internal bool HasSharedFormula()
+    {
+        return HasData();
+    }
+
+    internal bool IsLinked()
+    {
+        return IsDirty();
+    }
+
+    internal bool IsFormula2()
+    {
+        return IsFormula();
+    }
+
+    public object Value2()
+    {
+        return ComputedValue();
+    }
+
+    public void Value2(object value)
+    {
+        SetComputedValue(value);
+    }
+
+    internal object GetValue2()
+    {
+        return Content();
+    }
+
+    internal void Allocate(Cell source)
+    {
+        Assign(source);
+    }
+
+    internal void LinkFrom(Cell source)
+    {
+        Attach(source);
+    }
+
+    internal void MergeFrom(Cell source)
+    {
+        Merge(source);
+    }
+
+    internal void AssignValue(object value)
+    {
+        Bind(value);
+    }
+
+    internal CellFormat7 NewNode()
+    {
+        return CreateCellRange();
+    }
+}
