@@ -66,31 +66,31 @@ internal partial class Cell3
 		if (A_0.IsLocked())
 		{
 			if (A_0.HasChange(NodeFlag.FontHeight))
-				merged.ChildShapes().vgm(A_0.ChildShapes().vgm());
+				merged.ChildShapes().FontSizePoints(A_0.ChildShapes().FontSizePoints());
 			if (A_0.HasChange(NodeFlag.FontColor))
 			{
 				merged.SetChangeFlag(NodeFlag.FontColor);
-				merged.ChildShapes().vfs.fnq(A_0.ChildShapes().vfs);
+				merged.ChildShapes().ColorData.CopyFrom(A_0.ChildShapes().ColorData);
 			}
 			if (A_0.HasChange(NodeFlag.FontName))
-				merged.ChildShapes().vgh(A_0.ChildShapes().vgg());
+				merged.ChildShapes().FontName(A_0.ChildShapes().FontName());
 			if (A_0.HasChange(NodeFlag.FontBold))
-				merged.ChildShapes().vgn(A_0.ChildShapes().vgy());
+				merged.ChildShapes().FontWeight(A_0.ChildShapes().FontWeight());
 			if (A_0.HasChange(NodeFlag.FontItalic))
-				merged.ChildShapes().vgm(A_0.ChildShapes().vgl());
+				merged.ChildShapes().IsItalic(A_0.ChildShapes().IsItalic());
 			if (A_0.HasChange(NodeFlag.FontFamily))
 			{
 				merged.ChildShapes().vgh(A_0.ChildShapes().vgv());
 				merged.ChildShapes().vgs(A_0.ChildShapes().vgo());
 			}
 			if (A_0.HasChange(NodeFlag.FontUnderline))
-				merged.ChildShapes().vgn(A_0.ChildShapes().vha());
+				merged.ChildShapes().FontFamily(A_0.ChildShapes().FontFamily());
 			if (A_0.HasChange(NodeFlag.FontScript))
-				merged.ChildShapes().vgn(A_0.ChildShapes().vgr());
+				merged.ChildShapes().ScriptOffset = A_0.ChildShapes().ScriptOffset;
 			if (A_0.HasChange(NodeFlag.FontCharset))
-				merged.ChildShapes().vgh(A_0.ChildShapes().vgx());
+				merged.ChildShapes().Charset = A_0.ChildShapes().Charset;
 			if (A_0.HasChange(NodeFlag.FontStrikeout))
-				merged.ChildShapes().vgm(A_0.ChildShapes().vgw());
+				merged.ChildShapes().Outlined(A_0.ChildShapes().HasNoOutline());
 		}
 		if (A_0.IsDisplayed())
 		{
@@ -100,7 +100,7 @@ internal partial class Cell3
 			if (A_0.HasChange(NodeFlag.TopBorder) && !A_0.TextBody()[BorderEdge.Top].DiffersFrom(merged.TextBody()[BorderEdge.Top]))
 			{
 				merged.TextBody()[BorderEdge.Top].Pattern(A_0.TextBody()[BorderEdge.Top].Pattern());
-				merged.TextBody()[BorderEdge.Top].aybo.fnq(A_0.TextBody()[BorderEdge.Top].aybo);
+				merged.TextBody()[BorderEdge.Top].aybo.CopyFrom(A_0.TextBody()[BorderEdge.Top].aybo);
 				// Row 0 has no row above, so the top edge is mirrored upward only when the setting
 				// read into propagate is on.
 				if (Row > 0 && propagate)
@@ -114,7 +114,7 @@ internal partial class Cell3
 						// A border with pattern 0 has no color to copy, so only the pattern is set
 						// on the neighbour.
 						if (topFormat.Pattern() != 0)
-							aboveShape.TextBody()[BorderEdge.Bottom].aybo.fnq(topFormat.aybo);
+							aboveShape.TextBody()[BorderEdge.Bottom].aybo.CopyFrom(topFormat.aybo);
 						// The neighbour registers its own edited copy through ResolveIndex; this
 						// cell's format is not affected.
 						above.ResolveIndex(aboveShape);
@@ -124,7 +124,7 @@ internal partial class Cell3
 			if (A_0.HasChange(NodeFlag.BottomBorder) && !A_0.TextBody()[BorderEdge.Bottom].DiffersFrom(merged.TextBody()[BorderEdge.Bottom]))
 			{
 				merged.TextBody()[BorderEdge.Bottom].Pattern(A_0.TextBody()[BorderEdge.Bottom].Pattern());
-				merged.TextBody()[BorderEdge.Bottom].aybo.fnq(A_0.TextBody()[BorderEdge.Bottom].aybo);
+				merged.TextBody()[BorderEdge.Bottom].aybo.CopyFrom(A_0.TextBody()[BorderEdge.Bottom].aybo);
 				// 1048575 is the last zero-based row index, so the bottom cell has no row below to
 				// receive the edge.
 				if (Row < 1048575 && propagate)
@@ -136,7 +136,7 @@ internal partial class Cell3
 						bottomFormat = A_0.TextBody()[BorderEdge.Bottom];
 						belowShape.TextBody()[BorderEdge.Top].Pattern(bottomFormat.Pattern());
 						if (bottomFormat.Pattern() != 0)
-							belowShape.TextBody()[BorderEdge.Top].aybo.fnq(bottomFormat.aybo);
+							belowShape.TextBody()[BorderEdge.Top].aybo.CopyFrom(bottomFormat.aybo);
 						below.ResolveIndex(belowShape);
 					}
 				}
@@ -144,7 +144,7 @@ internal partial class Cell3
 			if (A_0.HasChange(NodeFlag.LeftBorder) && !A_0.TextBody()[BorderEdge.Left].DiffersFrom(merged.TextBody()[BorderEdge.Left]))
 			{
 				merged.TextBody()[BorderEdge.Left].Pattern(A_0.TextBody()[BorderEdge.Left].Pattern());
-				merged.TextBody()[BorderEdge.Left].aybo.fnq(A_0.TextBody()[BorderEdge.Left].aybo);
+				merged.TextBody()[BorderEdge.Left].aybo.CopyFrom(A_0.TextBody()[BorderEdge.Left].aybo);
 				if (Column > 0 && propagate)
 				{
 					left = Workbook.GetCellAt(Row, Column - 1);
@@ -154,7 +154,7 @@ internal partial class Cell3
 						leftFormat = A_0.TextBody()[BorderEdge.Left];
 						leftShape.TextBody()[BorderEdge.Right].Pattern(leftFormat.Pattern());
 						if (leftFormat.Pattern() != 0)
-							leftShape.TextBody()[BorderEdge.Right].aybo.fnq(leftFormat.aybo);
+							leftShape.TextBody()[BorderEdge.Right].aybo.CopyFrom(leftFormat.aybo);
 						left.ResolveIndex(leftShape);
 					}
 				}
@@ -162,7 +162,7 @@ internal partial class Cell3
 			if (A_0.HasChange(NodeFlag.RightBorder) && !A_0.TextBody()[BorderEdge.Right].DiffersFrom(merged.TextBody()[BorderEdge.Right]))
 			{
 				merged.TextBody()[BorderEdge.Right].Pattern(A_0.TextBody()[BorderEdge.Right].Pattern());
-				merged.TextBody()[BorderEdge.Right].aybo.fnq(A_0.TextBody()[BorderEdge.Right].aybo);
+				merged.TextBody()[BorderEdge.Right].aybo.CopyFrom(A_0.TextBody()[BorderEdge.Right].aybo);
 				// 16383 is the last zero-based column index, so the last column has no right
 				// neighbour.
 				if (Column < 16383 && propagate)
@@ -174,7 +174,7 @@ internal partial class Cell3
 						rightFormat = A_0.TextBody()[BorderEdge.Right];
 						rightShape.TextBody()[BorderEdge.Left].Pattern(rightFormat.Pattern());
 						if (rightFormat.Pattern() != 0)
-							rightShape.TextBody()[BorderEdge.Left].aybo.fnq(rightFormat.aybo);
+							rightShape.TextBody()[BorderEdge.Left].aybo.CopyFrom(rightFormat.aybo);
 						right.ResolveIndex(rightShape);
 					}
 				}
@@ -184,12 +184,12 @@ internal partial class Cell3
 			if (A_0.HasChange(NodeFlag.DiagonalUpBorder))
 			{
 				merged.TextBody()[BorderEdge.DiagonalUp].Pattern(A_0.TextBody()[BorderEdge.DiagonalUp].Pattern());
-				merged.TextBody()[BorderEdge.DiagonalUp].aybo.fnq(A_0.TextBody()[BorderEdge.DiagonalUp].aybo);
+				merged.TextBody()[BorderEdge.DiagonalUp].aybo.CopyFrom(A_0.TextBody()[BorderEdge.DiagonalUp].aybo);
 			}
 			if (A_0.HasChange(NodeFlag.DiagonalDownBorder))
 			{
 				merged.TextBody()[BorderEdge.DiagonalDown].Pattern(A_0.TextBody()[BorderEdge.DiagonalDown].Pattern());
-				merged.TextBody()[BorderEdge.DiagonalDown].aybo.fnq(A_0.TextBody()[BorderEdge.DiagonalDown].aybo);
+				merged.TextBody()[BorderEdge.DiagonalDown].aybo.CopyFrom(A_0.TextBody()[BorderEdge.DiagonalDown].aybo);
 			}
 		}
 		if (A_0.IsPrintable() && A_0.HasChange(NodeFlag.NumberFormat))
@@ -213,7 +213,7 @@ internal partial class Cell3
 			}
 			if (A_0.HasChange(NodeFlag.ForegroundFill))
 			{
-				merged.ForegroundFill.fnq(A_0.ForegroundFill);
+				merged.ForegroundFill.CopyFrom(A_0.ForegroundFill);
 				merged.SetChangeFlag(NodeFlag.ForegroundFill);
 			}
 		}

@@ -400,7 +400,7 @@ internal partial struct CellPainter {
          canvas.FillRectangle(brush, bounds);
       }
 
-      PictureShape picture = (PictureShape)(object)shape.arws;
+      PictureShape picture = (PictureShape)(object)shape.drawingObject;
       System.Drawing.Image image = LoadPictureImage(picture);
       if (image == null) {
          return;
@@ -466,7 +466,7 @@ internal partial struct CellPainter {
    }
    internal static void DrawBinaryImage(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
-      byte[] data = ((EmbeddedObject)(object)shape.arws).GetEntryBytes();
+      byte[] data = ((EmbeddedObject)(object)shape.drawingObject).GetEntryBytes();
       if (data != null) {
          System.IO.Stream stream = new System.IO.MemoryStream(data);
          if (stream.Length != 0L) {
@@ -495,7 +495,7 @@ internal partial struct CellPainter {
          return null;
       }
 
-      byte[] data = picture.ImageData;
+      byte[] data = picture.ImageData();
       if (data != null && data.Length > 0) {
          System.IO.MemoryStream stream = new System.IO.MemoryStream(data);
          return System.Drawing.Image.FromStream(stream);

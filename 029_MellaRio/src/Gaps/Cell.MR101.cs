@@ -68,6 +68,17 @@ internal partial class Cell
         SetTextValue(text, parse, applyFormat);
     }
 
+    public void SetText(string text)
+    {
+        Text(text);
+    }
+
+    // The value kind: ValueKind8 and CellType2 give Blank..String the same numbers (1000 up), Other being Unknown (1008).
+    public CellType2 ValueType()
+    {
+        return (CellType2)ValueKind();
+    }
+
     public bool HasFormula()
     {
         return IsRecord();

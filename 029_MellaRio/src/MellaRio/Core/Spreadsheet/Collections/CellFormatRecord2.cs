@@ -289,9 +289,9 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			{
 				AddKeyed(FieldId.Transparency, shape.Transparency());
 			}
-			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().vfs))
+			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().ColorData))
 			{
-				AddKeyed(FieldId.FontColor, shape.ChildShapes().vfs);
+				AddKeyed(FieldId.FontColor, shape.ChildShapes().ColorData);
 			}
 			if (shape.IsMirrored())
 			{
