@@ -34,7 +34,7 @@ internal class AdjustableShape : ShapeRenderer4
     internal AdjustableShape(Canvas canvas, float offsetX, float offsetY, Shape shape) : base(canvas, offsetX, offsetY, shape)
     {
     }
-    internal override void Draw()
+    internal override void Render()
     {
         int left = (int)this.Shape.getX();
         int top = (int)this.Shape.getY();

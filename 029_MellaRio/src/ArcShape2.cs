@@ -40,7 +40,7 @@ internal class ArcShape2 : ShapeRenderer4
 	};
 
     internal ArcShape2(Canvas canvas, float left, float top, Shape shape) : base(canvas, left, top, shape) { }
-    internal override void Draw()
+    internal override void Render()
     {
 		int num = (int)this.Shape.getX();
 		int num2 = (int)this.Shape.getY();
@@ -100,7 +100,7 @@ internal class RightTriangleShape : ShapeRenderer4
 
     internal RightTriangleShape(Canvas canvas, float left, float top, Shape shape) : base(canvas, left, top, shape) {  }
 
-    internal override void Draw()
+    internal override void Render()
     {
         int num = (int)this.Shape.getX();
         int num2 = (int)this.Shape.getY();

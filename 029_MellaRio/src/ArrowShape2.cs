@@ -14,29 +14,29 @@ internal class ArrowShape2 : ShapeRenderer4
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		// With no arrow at either end the style stays Arrow, and both flags stay false.
-		PaperSize2 arrowStyle = PaperSize2.Arrow;
+		ArrowHead arrowStyle = ArrowHead.Arrow;
 		bool hasBeginArrow = false;
 		bool hasEndArrow = false;
-		if (Shape.getLine().getBeginArrowStyle() != PaperSize2.NoArrow)
+		if (Shape.getHandleStyle().Offset() != ArrowHead.None)
 		{
-			arrowStyle = Shape.getLine().getBeginArrowStyle();
+			arrowStyle = Shape.getHandleStyle().Offset();
 			hasBeginArrow = true;
 		}
 		// The end arrow's style overrides the begin arrow's style when both are set, so every
 		// later inset is computed for the end style only.
-		if (Shape.getLine().getEndArrowStyle() != PaperSize2.NoArrow)
+		if (Shape.getHandleStyle().Origin() != ArrowHead.None)
 		{
-			arrowStyle = Shape.getLine().getEndArrowStyle();
+			arrowStyle = Shape.getHandleStyle().Origin();
 			hasEndArrow = true;
 		}
 		GraphicsPath path = new GraphicsPath();
 		// A hidden line yields an empty path rather than null, so callers can use the result
 		// without a check.
-		if (Shape.getLine().isNone())
+		if (Shape.getHandleStyle().IsActive())
 		{
 			return path;
 		}
-		float weight = Shape.getLine().getWeight();
+		float weight = Shape.getHandleStyle().BorderWidth();
 		float left = Shape.getX();
 		float top = Shape.getY();
 		// Width is tested before height, so a shape no wider and no taller than the weight is
@@ -57,7 +57,7 @@ internal class ArrowShape2 : ShapeRenderer4
 		return path;
 	}
 
-	private void AddVerticalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, PaperSize2 arrowStyle, bool hasBeginArrow)
+	private void AddVerticalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, ArrowHead arrowStyle, bool hasBeginArrow)
 	{
 		float centerX = left + bounds.Width / 2f;
 		float shapeHeight = Shape.getHeight();
@@ -65,8 +65,8 @@ internal class ArrowShape2 : ShapeRenderer4
 		PointF end;
 		switch (arrowStyle)
 		{
-		case PaperSize2.Diamond:
-		case PaperSize2.Oval:
+		case ArrowHead.Diamond:
+		case ArrowHead.Oval:
 		{
 			float shift = 0f;
 			if (hasBeginArrow)
@@ -81,7 +81,7 @@ internal class ArrowShape2 : ShapeRenderer4
 			end = new PointF(centerX, top + shapeHeight + shift);
 			break;
 		}
-		case PaperSize2.Open:
+		case ArrowHead.Open:
 			// A thin Open line is placed at the left edge rather than the centre.
 			if (weight <= 1f)
 			{
@@ -99,7 +99,7 @@ internal class ArrowShape2 : ShapeRenderer4
 			end = new PointF(centerX, top + shapeHeight);
 			break;
 		}
-		int orientation = Shape.Orientation;
+		int orientation = Shape.level;
 		// Orientations 1 and 4 run top to bottom; the others reverse the order, which decides
 		// which end the begin arrow is drawn at.
 		if (orientation == 1 || orientation == 4)
@@ -112,15 +112,15 @@ internal class ArrowShape2 : ShapeRenderer4
 		}
 	}
 
-	private void AddHorizontalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, PaperSize2 arrowStyle, bool hasBeginArrow, bool hasEndArrow)
+	private void AddHorizontalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, ArrowHead arrowStyle, bool hasBeginArrow, bool hasEndArrow)
 	{
 		float centerY = top + bounds.Height / 2f;
 		float startX = left;
 		float endX = left + bounds.Width;
 		switch (arrowStyle)
 		{
-		case PaperSize2.Diamond:
-		case PaperSize2.Oval:
+		case ArrowHead.Diamond:
+		case ArrowHead.Oval:
 		{
 			// Same inset formula as the vertical case; weight 0.5 gives 2.5, weight 3 gives 5.5.
 			float inset = (weight <= 1f) ? (weight * 5f) : (weight * 1.5f + 1f);
@@ -136,13 +136,13 @@ internal class ArrowShape2 : ShapeRenderer4
 				// unchanged.
 				endX = left + bounds.Width + inset;
 			}
-			else if (weight <= 1f || arrowStyle == PaperSize2.Oval)
+			else if (weight <= 1f || arrowStyle == ArrowHead.Oval)
 			{
 				endX = left + bounds.Width - inset;
 			}
 			break;
 		}
-		case PaperSize2.Open:
+		case ArrowHead.Open:
 			if (weight > 1f)
 			{
 				endX = left + bounds.Width - weight / 2f;
@@ -151,7 +151,7 @@ internal class ArrowShape2 : ShapeRenderer4
 		}
 		PointF start = new PointF(startX, centerY);
 		PointF end = new PointF(endX, centerY);
-		int orientation = Shape.Orientation;
+		int orientation = Shape.level;
 		// Horizontal lines run left to right for orientations 1 and 2 and are reversed for 3 and
 		// 4.
 		if (orientation == 1 || orientation == 2)
@@ -164,9 +164,9 @@ internal class ArrowShape2 : ShapeRenderer4
 		}
 	}
 
-	private void AddDiagonalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, PaperSize2 arrowStyle, bool hasBeginArrow, bool hasEndArrow)
+	private void AddDiagonalLine(GraphicsPath path, RectangleF bounds, float left, float top, float weight, ArrowHead arrowStyle, bool hasBeginArrow, bool hasEndArrow)
 	{
-		int orientation = Shape.Orientation;
+		int orientation = Shape.level;
 		// Orientations outside 1 to 4 add nothing, leaving the path empty.
 		if (orientation < 1 || orientation > 4)
 		{
@@ -185,10 +185,10 @@ internal class ArrowShape2 : ShapeRenderer4
 		PointF second;
 		switch (arrowStyle)
 		{
-		case PaperSize2.Arrow:
+		case ArrowHead.Arrow:
 			GetArrowPoints(orientation, left, top, right, bottom, weight, wide, hasBeginArrow, hasEndArrow, out first, out second);
 			break;
-		case PaperSize2.Stealth:
+		case ArrowHead.Stealth:
 			if (mainDiagonal)
 			{
 				if (weight > 1f)
@@ -223,7 +223,7 @@ internal class ArrowShape2 : ShapeRenderer4
 				second = new PointF(right - inset, top);
 			}
 			break;
-		case PaperSize2.Diamond:
+		case ArrowHead.Diamond:
 			if (mainDiagonal)
 			{
 				// The far end uses the shape's own height rather than the bounds height, and for
@@ -251,7 +251,7 @@ internal class ArrowShape2 : ShapeRenderer4
 				second = new PointF(right - inset, top + inset);
 			}
 			break;
-		case PaperSize2.Oval:
+		case ArrowHead.Oval:
 			if (mainDiagonal)
 			{
 				if (weight > 1f)
@@ -278,7 +278,7 @@ internal class ArrowShape2 : ShapeRenderer4
 				second = new PointF(right - 5f * weight, top + 5f * weight);
 			}
 			break;
-		case PaperSize2.Open:
+		case ArrowHead.Open:
 			if (mainDiagonal)
 			{
 				if (weight > 1f)
@@ -520,16 +520,16 @@ internal class ArrowShape2 : ShapeRenderer4
 		}
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		// The canvas smoothing mode is saved and put back afterwards, so drawing this shape does
 		// not change it for later shapes.
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		// A hidden line skips drawing, but the smoothing mode is still restored.
-		if (!Shape.getLine().isNone())
+		if (!Shape.getHandleStyle().IsActive())
 		{
-			DrawPath(Canvas, OriginX, OriginY, Shape.GetBounds().Width, Shape.GetBounds().Height);
+			DrawOutline(Canvas, OriginX, OriginY, Shape.GetBounds().Width, Shape.GetBounds().Height);
 		}
 		Canvas.SetSmoothingMode(smoothingMode);
 	}

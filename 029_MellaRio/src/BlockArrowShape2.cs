@@ -17,7 +17,7 @@ internal class BlockArrowShape2 : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

@@ -16,7 +16,7 @@ internal class BlockArrowVariantShape : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

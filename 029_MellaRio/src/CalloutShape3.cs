@@ -15,7 +15,7 @@ internal class CalloutShape3 : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         // Sheet offsets are fractions of the bounds; for a 100 by 50 shape, offsetX is 7.4 and
         // offsetY is 4.6.

@@ -12,7 +12,7 @@ internal class CanShape : ShapeRenderer4
         : base(canvas, originX, originY, shape)
     {
     }
-    internal override void Draw()
+    internal override void Render()
     {
         float left;
         float top;

@@ -6,7 +6,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         float x = StartX;
         float y = StartY;

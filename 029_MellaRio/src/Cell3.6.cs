@@ -208,7 +208,7 @@ internal partial class Cell3
 			{
 				// Fill colors also set their change flags so the registered format records that
 				// they were set.
-				merged.amfi.fnq(A_0.amfi);
+				merged.BackgroundFill.CopyFrom(A_0.BackgroundFill);
 				merged.SetChangeFlag(NodeFlag.BackgroundFill);
 			}
 			if (A_0.HasChange(NodeFlag.ForegroundFill))

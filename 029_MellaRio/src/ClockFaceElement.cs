@@ -10,7 +10,7 @@ internal class ClockFaceElement : ShapeRenderer4 {
 	internal ClockFaceElement(Canvas canvas,float startX,float startY,Shape shape) : base(canvas,startX,startY,shape) {
 	}
 
-	internal override void Draw() {
+	internal override void Render() {
 		// The previous smoothing mode is saved and restored at the end so anti-aliasing does not
 		// carry over to later drawing.
 		SmoothingMode previousMode=Canvas.SmoothingMode();

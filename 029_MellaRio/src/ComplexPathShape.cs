@@ -60,7 +60,7 @@ internal class ComplexPathShape : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		int x = (int)Shape.getX();
 		int y = (int)Shape.getY();

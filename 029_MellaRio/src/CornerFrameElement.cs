@@ -10,7 +10,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 	internal CornerFrameElement(Canvas canvas,float startX,float startY,Shape shape) : base(canvas,startX,startY,shape) {
 	}
 
-	internal override void Draw() {
+	internal override void Render() {
 		float x=Shape.getX();
 		float y=Shape.getY();
 		float width=Shape.getWidth();

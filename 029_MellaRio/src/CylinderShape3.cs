@@ -12,7 +12,7 @@ internal class CylinderShape3 : ShapeRenderer4
 	/// Draws the cylinder straight onto the canvas from StartX and StartY rather than through a
 	/// path, and puts the previous smoothing mode back afterwards.
 	/// </summary>
-	internal override void Draw()
+	internal override void Render()
 	{
 		float x = StartX;
 		float y = StartY;

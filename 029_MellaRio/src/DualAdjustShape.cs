@@ -25,7 +25,7 @@ internal class DualAdjustShape : ShapeRenderer4
     internal DualAdjustShape(Canvas canvas, float offsetX, float offsetY, Shape shape) : base(canvas, offsetX, offsetY, shape)
     {
     }
-    internal override void Draw()
+    internal override void Render()
     {
         PathGeometry2 l;
         int a = (int) Shape.getX();

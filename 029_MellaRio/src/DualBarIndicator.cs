@@ -13,7 +13,7 @@ internal class DualBarIndicator : ShapeRenderer4
     /// adj2 is the height left after that fraction is taken twice. Example: 16200 on width 200
     /// gives limit 50.
     /// </summary>
-    internal override void DrawShape()
+    internal override void Render()
     {
         float x = StartX, y = StartY, width = Shape.getWidth(), height = Shape.getHeight();
         float limit = 0f;

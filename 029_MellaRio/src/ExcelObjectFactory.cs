@@ -128,7 +128,7 @@ internal class ExcelObjectFactory : AppHost
     }
     public override MellaRio.Core.Spreadsheet.Charts.XlsChart CreateChart(object owner)
     {
-        return new ChartSheet2(this, owner);
+        return new ChartSheet(this, owner);
     }
     public override MellaRio.Core.Spreadsheet.Shapes.CommentsRange CreateCommentsRange(MellaRio.Core.IXLSRange owner)
     {

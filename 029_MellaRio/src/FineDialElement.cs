@@ -8,7 +8,7 @@ internal FineDialElement(Canvas canvas, float offsetX, float offsetY, Shape shap
 
 // Returns the outline of twenty-four pointed rays around the centre.
 internal override System.Drawing.Drawing2D.GraphicsPath
-    GetPath(System.Drawing.RectangleF bounds)
+    CreatePath(System.Drawing.RectangleF bounds)
 {
     // Bounding rectangle
     var cx = bounds.X;

@@ -11,7 +11,7 @@ internal class GridCellPainter : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		float num = StartX;
 		float num2 = StartY;

@@ -13,7 +13,7 @@ internal class HexagonShape4 : ShapeRenderer4
         : base(canvas, originX, originY, shape)
     {
     }
-    internal override GraphicsPath GetShapePath(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         GraphicsPath shapePath;
         shapePath = new GraphicsPath();

@@ -37,7 +37,7 @@ internal class RightArrowShape : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         int x = (int)Shape.getX();
         int y = (int)Shape.getY();

@@ -42,7 +42,7 @@ internal class FrameShape2 : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         int x = (int)Shape.getX();
         int y = (int)Shape.getY();

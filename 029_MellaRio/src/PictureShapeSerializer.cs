@@ -30,7 +30,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		}
 		partWriter.GetContext();
 		relationId = GetRelationId(partWriter, imageShape, relations);
-		shapeInChart = shape.Worksheet is ChartSheet2;
+		shapeInChart = shape.Worksheet is ChartSheet;
 		shapeInNewSheet = shape.Worksheet as XlsWorksheet == null;
 		if (!shapeInNewSheet)
 		{

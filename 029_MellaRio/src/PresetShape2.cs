@@ -20,7 +20,7 @@ internal class PresetShape2 : ShapeRenderer4
         : base(canvas, originX, originY, shape)
     {
     }
-    internal override void Draw()
+    internal override void Render()
     {
         // The coordinates are truncated to int, so fractional positions and sizes are lost.
         int left = (int)Shape.getX();

@@ -68,7 +68,7 @@ internal class PresetShape3 : ShapeRenderer4
 	internal PresetShape3(Canvas canvas, float left, float top, Shape shape) : base(canvas, left, top, shape)
 	{
 	}
-	internal override void Draw()
+	internal override void Render()
 	{
 		int x = (int)this.Shape.getX();
 		int y = (int)this.Shape.getY();

@@ -7,7 +7,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
     internal PresetShapeRenderer(Canvas canvas, float startX, float startY, Shape shape)
         : base(canvas, startX, startY, shape) {}
 
-    internal override void DrawShape() {
+    internal override void Render() {
         float left = StartX;
         float top = StartY;
         float width = Shape.getBoundsRect().Width;

@@ -8,7 +8,7 @@ internal RayDialElement(Canvas canvas, float offsetX, float offsetY, Shape shape
 
 // Returns the outline of eight pointed rays around the centre.
 internal override System.Drawing.Drawing2D.GraphicsPath
-    GetPath(System.Drawing.RectangleF bounds)
+    CreatePath(System.Drawing.RectangleF bounds)
 {
     // Bounding rectangle
     var cx = bounds.X;

@@ -18,7 +18,7 @@ internal class RoundedTabShape : ShapeRenderer4
 	/// All five paths are built before anything is painted, so every fill lands before any outline
 	/// and no later fill covers an earlier stroke.
 	/// </summary>
-	internal override void Draw()
+	internal override void Render()
 	{
 		float x = Shape.getX();
 		float y = Shape.getY();

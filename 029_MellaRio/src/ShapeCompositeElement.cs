@@ -31,7 +31,7 @@ internal ShapeCompositeElement(Canvas canvas, float offsetX, float offsetY, Shap
     }
 }
 
-internal override void DrawShape()
+internal override void Render()
 {
     // Get bounding rectangle
     var cx = Shape.getX(); var cy = Shape.getY(); var cw = Shape.getWidth(); var ch = Shape.getHeight();

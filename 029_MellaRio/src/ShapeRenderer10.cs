@@ -126,7 +126,7 @@ class ShapeRenderer10 : ShapeRenderer4
     /// <summary>
     /// 绘制形状
     /// </summary>
-    internal override void Draw()
+    internal override void Render()
     {
         // The bounds are truncated to whole units before drawing, so fractional positions and
         // sizes are dropped.

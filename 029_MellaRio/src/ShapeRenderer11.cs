@@ -20,7 +20,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 	internal ShapeRenderer11(Canvas canvas, float offsetX, float offsetY, Shape shape) : base(canvas, offsetX, offsetY, shape)
 	{
 	}
-	internal override void DrawShape()
+	internal override void Render()
 	{
 		int x = (int)Shape.getX();
 		int y = (int)Shape.getY();

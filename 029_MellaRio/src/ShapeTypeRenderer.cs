@@ -18,7 +18,7 @@ internal class ShapeTypeRenderer : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         // Position and size are truncated to whole numbers; the same values feed the bounds and
         // the renderer.

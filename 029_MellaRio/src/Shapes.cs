@@ -48,7 +48,7 @@ internal class ShapePainter : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		// Antialiasing is switched on only while this shape draws, and the earlier mode is put
 		// back at the end.

@@ -15,7 +15,7 @@ internal class StarShape3 : ShapeRenderer4
     /// Only bounds.Width and bounds.Height are read; the origin comes from StartX and StartY, so a
     /// bounds offset has no effect on placement.
     /// </summary>
-    internal override GraphicsPath GetShapePath(RectangleF bounds)
+    internal override GraphicsPath CreatePath(RectangleF bounds)
     {
         GraphicsPath path;
         float left, top, width, height;

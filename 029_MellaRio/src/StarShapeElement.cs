@@ -10,7 +10,7 @@ internal StarShapeElement(Canvas canvas, float offsetX, float offsetY, Shape sha
 }
 
 internal override System.Drawing.Drawing2D.GraphicsPath
-    GetPath(System.Drawing.RectangleF bounds)
+    CreatePath(System.Drawing.RectangleF bounds)
 {
     // Bounding rectangle
     var cx = bounds.X;

@@ -11,7 +11,7 @@ class TextLabelShape : ShapeRenderer4
     {
     }
 
-    internal override void Draw()
+    internal override void Render()
     {
         Canvas canvas = base.Canvas;
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

@@ -23,7 +23,7 @@ internal class TripleAdjustShape : ShapeRenderer4
     internal TripleAdjustShape(Canvas canvas, float offsetX, float offsetY, Shape shape) : base(canvas, offsetX, offsetY, shape)
     {
     }
-    internal override void Draw()
+    internal override void Render()
     {
         PathGeometry2 n;
         int a = (int) Shape.getX();

@@ -142,7 +142,7 @@ internal class WaveShape2 : ShapeRenderer4
 	{
 	}
 
-	internal override void Draw()
+	internal override void Render()
 	{
 		int x = (int)Shape.getX();
 		int y = (int)Shape.getY();

@@ -21,7 +21,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
+internal partial class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 {
 	private const string ContentTypesPath = "[Content_Types].xml";
 	private const string PackageRelationsPath = "_rels/.rels";

@@ -185,7 +185,7 @@ internal partial class WorksheetXmlReader
 
         ChartParser parser = new ChartParser(aprt);
         parser.ParseChart(xmlReader, chart, chartRelations);
-        dataHolder.aiws().qiv(itemPath);
+        dataHolder.GetProcessedItems()[itemPath] = null;
         relations.Remove(referenceId);
     }
 

@@ -72,7 +72,7 @@ internal class CalloutShape : ShapeRenderer4 {
            shape) {
     }
 
-    internal override void Draw() {
+    internal override void Render() {
         int x = (int)Shape.getX(),
             y = (int)Shape.getY(),
             width = (int)Shape.getWidth(),

@@ -373,4 +373,96 @@ internal class CellRunList2 : CollectionBase
 		}
 		ttj();
 	}
+
+	// The sheet's used-range extents (SheetDataWriter.8), as CellRunList's CursorRowStart, NextRowStart,
+	// FindLastCellAtOrBefore, LastIndex and FirstIndex.
+	internal int ttn()
+	{
+		for (int i = Count - 1; i >= 0; i--)
+		{
+			Track3 block = tte(i);
+			ArrayList cells = block.Items();
+			for (int j = cells.Count - 1; j >= 0; j--)
+			{
+				Cell3 cell = (Cell3)cells[j];
+				if (cell.ValueKind() != CellKind6.Blank)
+					return block.ChannelNumber;
+			}
+		}
+		return -1;
+	}
+
+	internal int ttm()
+	{
+		for (int i = 0; i < Count; i++)
+		{
+			Track3 block = tte(i);
+			ArrayList cells = block.Items();
+			for (int j = cells.Count - 1; j >= 0; j--)
+			{
+				Cell3 cell = (Cell3)cells[j];
+				if (cell.ValueKind() != CellKind6.Blank)
+					return block.ChannelNumber;
+			}
+		}
+		return -1;
+	}
+
+	internal int ttd(int fallback)
+	{
+		for (int i = Count - 1; i >= 0; i--)
+		{
+			Track3 block = tte(i);
+			if (block.HasItems())
+				return block.ChannelNumber;
+		}
+		return fallback;
+	}
+
+	internal int tti()
+	{
+		int last = -1;
+		for (int i = 0; i < Count; i++)
+		{
+			Track3 block = tte(i);
+			ArrayList cells = block.Items();
+			for (int j = cells.Count - 1; j >= 0; j--)
+			{
+				Cell3 cell = (Cell3)cells[j];
+				if (cell.GetColumn() < last)
+					break;
+				if (cell.ValueKind() == CellKind6.Blank)
+					continue;
+				last = cell.GetColumn();
+				break;
+			}
+		}
+		return last;
+	}
+
+	internal int ttd()
+	{
+		int first = int.MaxValue;
+		for (int i = 0; i < Count; i++)
+		{
+			Track3 block = tte(i);
+			ArrayList cells = block.Items();
+			for (int j = 0; j < cells.Count; j++)
+			{
+				Cell3 cell = (Cell3)cells[j];
+				if (cell.ValueKind() == CellKind6.Blank)
+				{
+					if (cell.GetColumn() > first)
+						break;
+					continue;
+				}
+				if (cell.GetColumn() < first)
+					first = cell.GetColumn();
+				break;
+			}
+		}
+		if (first != int.MaxValue)
+			return first;
+		return -1;
+	}
 }

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio.Collections
 {
-    public class WorksheetsCollection : IEnumerable<Worksheet>, IWorksheets
+    public partial class WorksheetsCollection : IEnumerable<Worksheet>, IWorksheets
     {
         private readonly ExcelObjectFactory factory;
         private readonly XlsWorkbook workbook;

@@ -296,14 +296,14 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			if (shape.IsMirrored())
 			{
 				FillStyle fill = new FillStyle(null, null);
-				fill.Build(FrameKind.TwoColor, shape.amfi, 0.0, shape.ForegroundFill, shape.Effect(), shape.Spacing());
+				fill.Build(FrameKind.TwoColor, shape.BackgroundFill, 0.0, shape.ForegroundFill, shape.Effect(), shape.Spacing());
 				AddKeyed(FieldId.Gradient, fill);
 			}
 			else if (shape.HasChange(NodeFlag.Pattern))
 			{
-				if (shape.HasChange(NodeFlag.BackgroundColor) && MatchesValue(drawing, shape.amfi))
+				if (shape.HasChange(NodeFlag.BackgroundColor) && MatchesValue(drawing, shape.BackgroundFill))
 				{
-					AddKeyed(FieldId.BackgroundColor, shape.amfi);
+					AddKeyed(FieldId.BackgroundColor, shape.BackgroundFill);
 				}
 				if (shape.HasChange(NodeFlag.ForegroundColor) && MatchesValue(drawing, shape.ForegroundFill))
 				{

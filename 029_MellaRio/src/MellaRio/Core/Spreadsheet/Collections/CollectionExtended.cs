@@ -19,7 +19,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         public T Value { get; }
     }
 
-    public abstract class CollectionExtended<T> : XlsObject, IEnumerable<T>
+    public abstract partial class CollectionExtended<T> : XlsObject, IEnumerable<T>
     {
         private List<T> m_list = new List<T>();
 

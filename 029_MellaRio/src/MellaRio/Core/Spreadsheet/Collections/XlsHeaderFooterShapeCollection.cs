@@ -1,12 +1,12 @@
 // Class held by no folder: the header/footer pictures of one sheet (XlsWorksheetBase.HeaderFooterShapes), a shape
 // collection of its own so that the save numbers them in their own drawing group; written from its callers: the
-// page setup reads a picture by its header/footer name. SetPicture (page setup, VML reader) stays to be written
-// with the picture shape class (XlsBitmapShape, held by no folder).
+// page setup reads a picture by its header/footer name. SetPicture (page setup, VML reader) is in
+// Gaps/XlsHeaderFooterShapeCollection.MR104.cs.
 using MellaRio.Core.Spreadsheet.Shapes;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-    public class XlsHeaderFooterShapeCollection : ShapeCollectionBase
+    public partial class XlsHeaderFooterShapeCollection : ShapeCollectionBase
     {
         internal XlsHeaderFooterShapeCollection(IApplicationContext application, object parent)
             : base(application, parent)

@@ -1,0 +1,14 @@
+// Written from its callers for MR105 (session 24): the theme colours of a workbook read from an xlsx package
+// (XlsWorkbook.6 LoadOpenXml fills them through WorkbookDataHolder.aiwn; XlsWorkbook.2 GetPaletteColor2 gives a theme
+// colour by its index for OColor). XlsWorkbook's own files are MR104's; this half only adds the field.
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook
+    {
+        // The colour scheme of the theme part (ECMA-376 Part 1, 20.1.6.2: dk1, lt1, dk2, lt2, accent1-6, hlink, folHlink).
+        internal List<Color> bapx;
+    }
+}
