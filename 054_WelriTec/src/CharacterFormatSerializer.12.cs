@@ -243,10 +243,10 @@ internal partial class CharacterFormatSerializer
 
     private void AppendToggleMarkup(short format, string strStart, string strEnd, CharacterFormat characterFormat, StringBuilder strbulider)
     {
-        bool value = characterFormat.la(format);
+        bool value = characterFormat.GetBoolValue(format);
         if (value)
             strbulider.Append(strStart);
-        else if (characterFormat.ke(format))
+        else if (characterFormat.HasKey(format))
             strbulider.Append(strEnd);
     }
 

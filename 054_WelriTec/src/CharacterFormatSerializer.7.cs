@@ -50,17 +50,17 @@ internal partial class CharacterFormatSerializer
 			widthValues = widthValues + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key) + Convert.ToString(table.TableFormat.LeftIndent) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
 		}
 
-		if (table.PreferredWidth != null)
+		if (table.PreferredTableWidth != null)
 		{
 			float width;
-			switch (table.PreferredWidth.Type)
+			switch ((WidthType)table.PreferredTableWidth.WidthType)
 			{
 			case WidthType.Percentage:
-				width = table.PreferredWidth.Value;
+				width = table.PreferredTableWidth.WidthValue;
 				widthValues = widthValues + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key) + Convert.ToString(width) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
 				break;
 			case WidthType.Twip:
-				width = table.PreferredWidth.Value / 20f;
+				width = table.PreferredTableWidth.WidthValue / 20f;
 				widthValues = widthValues + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key) + Convert.ToString(width) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
 				break;
 			}

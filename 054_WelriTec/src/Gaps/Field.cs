@@ -15,6 +15,8 @@ namespace WelriTec.Fields
 
 		private string m_formattingString = string.Empty;
 
+		internal string m_fieldValue = string.Empty;
+
 		private bool m_isLocked;
 
 		private FieldMark m_separator;
@@ -58,11 +60,12 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
-		/// The result of the field.
+		/// The field's argument (a hyperlink's quoted target, a bookmark or symbol code) that the writers put after the
+		/// field keyword; the readers and the hyperlink builders set it through m_fieldValue. The result is Text.
 		/// </summary>
 		public string Value
 		{
-			get { return Text; }
+			get { return m_fieldValue; }
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace WelriTec.Documents
 	/// One level of a list: its number pattern and text, where the number and the text stand, and the formats of
 	/// the number and of the paragraph. Positions are in points.
 	/// </summary>
-	public class ListLevel : DocumentSerializable
+	public partial class ListLevel : DocumentSerializable
 	{
 		private ListPatternType m_patternType = ListPatternType.Arabic;
 		private int m_startAt = 1;

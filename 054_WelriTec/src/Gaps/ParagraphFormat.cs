@@ -6,7 +6,7 @@ namespace WelriTec.Formatting
 	/// The paragraph format of a paragraph or of a style; values not set are inherited from the base format.
 	/// Indents and spacings are in points.
 	/// </summary>
-	public class ParagraphFormat : WordAttrCollection
+	public partial class ParagraphFormat : WordAttrCollection
 	{
 		internal const int HorizontalAlignmentKey = 1020;
 		internal const int KeepLinesKey = 1040;

@@ -299,7 +299,7 @@ namespace WelriTec
 		}
 
 		// A level number in the level's number style; styles with words or other scripts fall back to digits.
-		private static string FormatListNumber(int value, ListPatternType pattern)
+		internal static string FormatListNumber(int value, ListPatternType pattern)
 		{
 			switch (pattern)
 			{
