@@ -107,10 +107,10 @@ internal partial class ColumnBalancer : LayoutBase
                     // blocks; the rewound item index is then used to pick the column width, e.g. 2
                     // removed from index 3 selects Columns[1].
                     sectionLayouter.ItemIndex = sectionLayouter.ItemIndex - pushedCount;
-                    DocumentLayouter documentLayouter = eje().rra().__n5feceb66ffc86f38d952786c();
+                    DocumentPaginator documentLayouter = eje().rra().GetInstance();
                     documentLayouter.SetColumnIndex(documentLayouter.GetColumnIndex() - pushedCount);
                     int columnIndex = eix.Self().ItemIndex();
-                    eje().rra().__n5feceb66ffc86f38d952786c().SetColumnWidth(section.Columns[columnIndex].Width + section.Columns[columnIndex].Space);
+                    eje().rra().GetInstance().SetCurrentY(section.Columns[columnIndex].Width + section.Columns[columnIndex].Space);
                     eir = resumeItem;
                     eiq = resumeItem;
                     SetCurrentIndex(0);
@@ -180,7 +180,7 @@ internal partial class ColumnBalancer : LayoutBase
             return;
         }
 
-        float columnWidth = eje().rra().__n5feceb66ffc86f38d952786c().GetColumnWidth();
+        float columnWidth = eje().rra().GetInstance().GetColumnWidth();
         RectangleF pageBounds = PageBounds.Bounds();
         // Widths under one point fall back to the column width, so empty or collapsed blocks still
         // contribute area.
@@ -243,8 +243,8 @@ internal partial class ColumnBalancer : LayoutBase
         eix.Self().ItemIndex(0);
         // Layout restarts at the first item and column index 1 with the first column's width plus
         // spacing.
-        eje().rra().__n5feceb66ffc86f38d952786c().SetColumnIndex(1);
-        eje().rra().__n5feceb66ffc86f38d952786c().SetColumnWidth(targetSection.Columns[0].Width + targetSection.Columns[0].Space);
+        eje().rra().GetInstance().SetColumnIndex(1);
+        eje().rra().GetInstance().SetCurrentY(targetSection.Columns[0].Width + targetSection.Columns[0].Space);
         eir = lastItem;
         eiq = lastItem;
         SetCurrentIndex(0);

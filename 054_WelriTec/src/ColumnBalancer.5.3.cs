@@ -131,7 +131,7 @@ internal partial class ColumnBalancer : LayoutBase
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
       System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
-      if (this.ExceedsPageBounds(frameBounds) && !this.eje().IsAtEnd())
+      if (this.ExceedsPageBounds(frameBounds) && !this.eje().IsRunning)
       {
         (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
         this.Reschedule(this.BuildFieldTextRange);

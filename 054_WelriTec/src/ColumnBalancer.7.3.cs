@@ -207,11 +207,11 @@ internal partial class ColumnBalancer : LayoutBase
 	protected void DispatchLayoutState(LayoutBase A_0)
 	{
 		int LLabelKey = 10;
-		LayoutState LLS = A_0.GetState();
+		LayoutState LLS = A_0.ejb();
 		switch (LLS)
 		{
 			case LayoutState.NotFitted:
-				CreateLayoutArea(A_0);
+				LayoutRemainingItems(A_0);
 				PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey);
 				break;
 			case LayoutState.Fitted:
@@ -232,18 +232,18 @@ internal partial class ColumnBalancer : LayoutBase
 
 	protected virtual void ProcessLayouter(LayoutBase A_0)
 	{
-		RectangleF LBounds = clientArea.GetBounds();
-		bool LStandalone = (A_0.GetOwner() is Paragraph && IsStandaloneParagraph(A_0.GetOwner() as Paragraph))
+		RectangleF LBounds = LayoutGeometry.GetBounds();
+		bool LStandalone = (A_0.GetOwner() is Paragraph && IsFloatingFrameParagraph(A_0.GetOwner() as Paragraph))
 			|| (A_0.GetOwner() is Table && IsStandaloneTable(A_0.GetOwner() as Table));
 		if (LStandalone)
 		{
-			LBounds = (ownerLayouter as SectionLayouter).ClipBounds();
+			LBounds = (LayoutContext as SectionLayouter).ClipBounds;
 		}
 		if (A_0 is PictureLayouter)
 		{
 			(A_0 as PictureLayouter).Target(this);
 		}
-		CurrentBlock = A_0.PerformLayout(LBounds);
+		CurrentBlock = A_0.Relayout(LBounds);
 	}
 
 	protected void RelayoutSections(LayoutBase A_0)
@@ -332,7 +332,7 @@ internal partial class ColumnBalancer : LayoutBase
 			LUsedHeight = 0f;
 		}
 
-		SizeF LSize = new SizeF((float)GetClientArea().GetWidth(), (float)(GetClientArea().GetHeight() - LUsedHeight));
+		SizeF LSize = new SizeF((float)LayoutGeometry.GetWidth(), (float)(LayoutGeometry.GetHeight() - LUsedHeight));
 		RectangleF LArea = new RectangleF(new PointF(LLeftLimit, LTop), LSize);
 		eip = LayoutState.Unknown;
 		LListWEInHeaders.Clear();
@@ -353,6 +353,6 @@ internal partial class ColumnBalancer : LayoutBase
 		LWrappedFrames.Clear();
 		LWrappedFrames = null;
 		PageBounds.IsHidden = true;
-		PerformLayout(LArea);
+		Relayout(LArea);
 	}
 }

@@ -117,27 +117,27 @@ internal partial class ShapeImporter2
 				case 7:
 					break;
 				case 8:
-					shape.ShapePr.adys().Top.Color = ColorConverter2.ryo(value);
+					shape.ShapePr.GetBorders().Top.Color = ColorParser2.ParseColor(value);
 					break;
 				case 9:
-					shape.ShapePr.adys().Left.Color = ColorConverter2.ryo(value);
+					shape.ShapePr.GetBorders().Left.Color = ColorParser2.ParseColor(value);
 					break;
 				case 10:
-					shape.ShapePr.adys().Bottom.Color = ColorConverter2.ryo(value);
+					shape.ShapePr.GetBorders().Bottom.Color = ColorParser2.ParseColor(value);
 					break;
 				case 11:
-					shape.ShapePr.adys().Right.Color = ColorConverter2.ryo(value);
+					shape.ShapePr.GetBorders().Right.Color = ColorParser2.ParseColor(value);
 					break;
 				case 12:
-					abjk(shape, 944, value);
+					SetBooleanAttribute(shape, 944, value);
 					break;
 				case 13:
-					abjk(shape, 950, value);
+					SetBooleanAttribute(shape, 950, value);
 					break;
 				case 14:
 					if (SupportUtils.HasText(value))
 					{
-						int[] origin = abjl(value);
+						int[] origin = ParseIntList(value);
 						int originX = origin.Length > 0 ? origin[0] : 0;
 						int originY = origin.Length > 1 ? origin[1] : 0;
 						shape.CoordOrigin = new Point(originX, originY);
@@ -148,7 +148,7 @@ internal partial class ShapeImporter2
 						Size size;
 						if (SupportUtils.HasText(value))
 						{
-							int[] sizeValues = abjl(value);
+							int[] sizeValues = ParseIntList(value);
 							int width = sizeValues.Length > 0 ? sizeValues[0] : 0;
 							int height = sizeValues.Length > 1 ? sizeValues[1] : 0;
 							size = new Size(width, height);
@@ -161,25 +161,25 @@ internal partial class ShapeImporter2
 					}
 					break;
 				case 16:
-					abjw(shape, value);
+					ApplyIndexedAttributes(shape, value);
 					break;
 				case 17:
-					abjr(shape, value);
+					ApplyPositionAttributes(shape, value);
 					break;
 				case 18:
-					abjk(shape, value);
+					ApplyPointList(shape, value);
 					break;
 				case 19:
-					abjk(shape, 827, value);
+					SetBooleanAttribute(shape, 827, value);
 					break;
 				case 20:
 				case 21:
-					abjk(shape, 443, value);
+					SetBooleanAttribute(shape, 443, value);
 					break;
 				case 22:
 					if (shape.Document.ColorScheme.ContainsKey(value))
 						value = shape.Document.ColorScheme[value];
-					shape.__n5feceb66ffc86f38d952786c(385, ColorConverter2.ryo(value));
+					shape.__n5feceb66ffc86f38d952786c(385, ColorParser2.ParseColor(value));
 					break;
 				case 23:
 					shape.__n5feceb66ffc86f38d952786c(777, (ProtectionType2)reader.jgt());
@@ -191,18 +191,18 @@ internal partial class ShapeImporter2
 					shape.__n5feceb66ffc86f38d952786c(771, EnumConverter2.aeww(value));
 					break;
 				case 26:
-					abjk(shape, 508, value);
+					SetBooleanAttribute(shape, 508, value);
 					break;
 				case 27:
 					if (shape.Document.ColorScheme.ContainsKey(value))
 						value = shape.Document.ColorScheme[value];
-					shape.__n5feceb66ffc86f38d952786c(448, ColorConverter2.ryo(value));
+					shape.__n5feceb66ffc86f38d952786c(448, ColorParser2.ParseColor(value));
 					break;
 				case 28:
-					abjl(shape, 459, value);
+					SetTokenAttribute(shape, 459, value);
 					break;
 				case 29:
-					abjk(shape, 505, value);
+					SetBooleanAttribute(shape, 505, value);
 					break;
 				case 30:
 					shape.__n5feceb66ffc86f38d952786c(898, value);
@@ -214,13 +214,13 @@ internal partial class ShapeImporter2
 					shape.__n5feceb66ffc86f38d952786c(909, value);
 					break;
 				case 33:
-					abjk(shape, 945, value);
+					SetBooleanAttribute(shape, 945, value);
 					break;
 				case 34:
-					abjk(shape, 956, value);
+					SetBooleanAttribute(shape, 956, value);
 					break;
 				case 35:
-					abjk(shape, 826, value);
+					SetBooleanAttribute(shape, 826, value);
 					break;
 				case 36:
 					shape.__n5feceb66ffc86f38d952786c(772, EnumConverter2.aevw(value));
@@ -232,30 +232,30 @@ internal partial class ShapeImporter2
 					shape.__n5feceb66ffc86f38d952786c(774, EnumConverter2.aevw(value));
 					break;
 				case 39:
-					abjk(shape, 948, value);
+					SetBooleanAttribute(shape, 948, value);
 					break;
 				case 40:
-					abjk(shape, 946, value);
+					SetBooleanAttribute(shape, 946, value);
 					break;
 				case 41:
-					abjk(shape, 947, value);
+					SetBooleanAttribute(shape, 947, value);
 					break;
 				case 42:
-					abjo(shape, 915, value);
+					ApplyShapeAttribute(shape, 915, value);
 					break;
 				case 43:
 					shape.__n5feceb66ffc86f38d952786c(916, EnumConverter2.aevy(value));
 					break;
 				case 44:
 					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
-						fromPoints = abjn(value);
+						fromPoints = SplitShapeValues(value);
 					break;
 				case 45:
 					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
-						toPoints = abjn(value);
+						toPoints = SplitShapeValues(value);
 					break;
 				case 46:
-					abjo(shape, value);
+					ApplyWidthPercent(shape, value);
 					break;
 				case 47:
 					{
@@ -379,17 +379,17 @@ internal partial class ShapeImporter2
 					host.__n6f4b6612125fb3a0daecd279();
 					break;
 				case 2:
-					abjn(shape, host);
+					ApplyShapeAttributes(shape, host);
 					break;
 				case 3:
-					abjo(shape, host);
+					ApplyShapeStyle(shape, host);
 					break;
 				case 4:
 				case 5:
 					if (!shape.IsGroup)
 					{
 						global::ShapeObject shapeObject = (global::ShapeObject)shape;
-						abjo(shapeObject, host);
+						ApplyPictureStyle(shapeObject, host);
 						if (shapeObject.HasImage && shape.ShapeType == WelriTec.Fields.Shape.ShapeType.NonPrimitive)
 							SetIntAttribute(shape, 4155, WelriTec.BookmarkStart.b("", stringKey));
 					}
@@ -398,52 +398,52 @@ internal partial class ShapeImporter2
 					WriteShapeProperties(shape, reader);
 					break;
 				case 7:
-					abjs(shape, reader);
+					WriteShapeProperties2(shape, reader);
 					break;
 				case 8:
-					abjt(shape, reader);
+					WriteShapeLayoutProperties(shape, reader);
 					break;
 				case 9:
-					abju(shape, reader);
+					WriteShapeStyles(shape, reader);
 					break;
 				case 10:
-					abjv(shape, reader);
+					WritePositionAttributes(shape, reader);
 					break;
 				case 11:
-					abjw(shape, reader);
+					WriteShapeOptions(shape, reader);
 					break;
 				case 12:
-					abjr(shape, reader);
+					WriteShapeItems(shape, reader);
 					break;
 				case 13:
-					abjk(shape, reader);
+					WriteShapeAttributes(shape, reader);
 					break;
 				case 14:
-					abjo(host, shape);
+					WriteShapeElement(host, shape);
 					break;
 				case 15:
-					abjl(shape, reader);
+					WriteShapeStyle(shape, reader);
 					break;
 				case 16:
-					abjn(shape, reader);
+					WriteShapeExtras(shape, reader);
 					break;
 				case 17:
-					abjo(shape, reader);
+					ApplyBorderStyle(shape, reader);
 					break;
 				case 18:
 					shape.__n5feceb66ffc86f38d952786c(4099, true);
 					break;
 				case 19:
-					abjo(shape, 4106, reader);
+					ApplyBorderWidth(shape, 4106, reader);
 					break;
 				case 20:
-					abjo(shape, 4107, reader);
+					ApplyBorderWidth(shape, 4107, reader);
 					break;
 				case 21:
-					abjo(shape, 4108, reader);
+					ApplyBorderWidth(shape, 4108, reader);
 					break;
 				case 22:
-					abjo(shape, 4109, reader);
+					ApplyBorderWidth(shape, 4109, reader);
 					break;
 				default:
 					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Group)

@@ -461,6 +461,7 @@ internal interface IOrderedShape
 {
     long Order { get; set; }
 }
+#if WELRITEC_IPAGESOURCE_UNUSED // the page source of the GridItem line renderer DocumentRenderer.cs (out); nothing built implements or names it, and its PathBuilder is the out PathBuilder.cs (EnterNode) (WT107 S24)
 internal interface IPageSource
 {
     void BeginPage(System.Drawing.SizeF size, PathBuilder path);
@@ -503,6 +504,7 @@ internal interface IPageSource
 
     bool IsClipped { get; }
 }
+#endif
 internal interface IStyleScope
 {
     spr䟑 GetStyle();

@@ -296,7 +296,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
       }
     }
 
-    internal ElementRenderer YoungestWidget
+    internal IPageLayoutVisitor YoungestWidget
     {
       get { return youngestWidget; }
       set { youngestWidget = value; }
@@ -470,7 +470,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
     private float lastPageWidth = float.MinValue;
     private float lastPageHeight = float.MinValue;
     private Graphics graphics;
-    private ElementRenderer youngestWidget;
+    private IPageLayoutVisitor youngestWidget;
     private et _page;
     private Bitmap buffer;
     private bool _isEmptyPage;

@@ -85,6 +85,7 @@ class QuotedValueParser
         plainText = string.Empty;
     }
 }
+#if WELRITEC_SPR3_SHAPELAYOUTBASE_UNUSED // abstract shape-layout base over ImageWriter entries (thw/thu/thv, members no built ImageWriter has); its subclasses ShapeLayoutBase.cs/.2/.3, CanvasShapeBuilder, ShapeRenderer.6, ShapeFactory2, DocumentBase are all out (WT107 S24)
 internal abstract class ShapeLayoutBase
 {
     #region 属性
@@ -135,6 +136,7 @@ internal abstract class ShapeLayoutBase
     }
     #endregion
 }
+#endif
 internal class InfiniteLine
 {
     private float slope = 0;

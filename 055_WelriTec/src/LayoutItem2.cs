@@ -21,7 +21,7 @@ internal abstract class LayoutItem2
 
 	private bool isLocked;
 
-	protected LayoutArea PageLayout;
+	protected ClientLayoutArea PageLayout;
 
 	protected ElementHost Host;
 
@@ -37,7 +37,7 @@ internal abstract class LayoutItem2
 
 	public LayoutProperties ElementLayout => CurrentElement.LayoutProperties;
 
-	public LayoutArea Layout => PageLayout;
+	public ClientLayoutArea Layout => PageLayout;
 
 	public HostSettings ContextSettings => Host.Settings;
 
@@ -84,20 +84,20 @@ internal abstract class LayoutItem2
 	{
 		if (UseSimpleLayout)
 		{
-			PageLayout = new LayoutArea(bounds);
+			PageLayout = new ClientLayoutArea(bounds);
 			return;
 		}
-		PageLayout = new LayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement);
+		PageLayout = new ClientLayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement);
 	}
 
 	protected void InitializeLayoutWithFlag(RectangleF bounds, bool flag)
 	{
 		if (UseSimpleLayout)
 		{
-			PageLayout = new LayoutArea(bounds, flag);
+			PageLayout = new ClientLayoutArea(bounds, flag);
 			return;
 		}
-		PageLayout = new LayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement, flag);
+		PageLayout = new ClientLayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement, flag);
 	}
 
 	protected void InitializeLayoutWithPadding(RectangleF bounds, Paddings paddings)
@@ -106,17 +106,17 @@ internal abstract class LayoutItem2
 		((BoxLayout)ElementLayout).Padding.SetRight(paddings.Right);
 		((BoxLayout)ElementLayout).Padding.SetTop(paddings.Top);
 		((BoxLayout)ElementLayout).Padding.SetBottom(paddings.Bottom);
-		PageLayout = new LayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement);
+		PageLayout = new ClientLayoutArea(bounds, (BoxLayout)ElementLayout, CurrentElement);
 	}
 
 	protected void InitializeFixedLayout(RectangleF bounds)
 	{
-		PageLayout = new LayoutArea(bounds, (BoxLayout)ElementLayout);
+		PageLayout = new ClientLayoutArea(bounds, (BoxLayout)ElementLayout);
 	}
 
 	protected void InitializeLayoutWithBounds(RectangleF bounds, RectangleF clientBounds)
 	{
-		PageLayout = new LayoutArea(bounds, clientBounds, (BoxLayout)ElementLayout);
+		PageLayout = new ClientLayoutArea(bounds, clientBounds, (BoxLayout)ElementLayout);
 	}
 
 	protected void MoveLayout(PointF location, bool offsetTop)

@@ -1,7 +1,7 @@
 // Layout area of a LayoutBase layouter (client area, the active part still free, fit test), members as in 055 LayoutArea.2.cs under the names the layouters call.
 using System.Drawing;
 
-internal class ClientLayoutArea
+internal partial class ClientLayoutArea
 {
 	// The area the layouter was given.
 	private RectangleF m_originalBounds;
