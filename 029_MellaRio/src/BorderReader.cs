@@ -145,7 +145,7 @@ internal partial class BorderReader : XlsObject
         if (reader.MoveToAttribute(DefaultRowHeightAttribute, DefaultRowHeightAttribute))
         {
             sheet.DefaultRowHeight = XmlConvert.ToDouble(reader.Value);
-            sheet.StandardHeightFlag = true;
+            sheet.CustomHeight = true;
         }
 
         if (reader.MoveToAttribute(DefaultColumnWidthAttribute, XmlDeclarationVersion))

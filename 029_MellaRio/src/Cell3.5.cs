@@ -52,13 +52,13 @@ internal partial class Cell3
         int lastColumn,
         bool shared)
       {
-        Track3 track = null;
+        Track track = null;
         int index = -1;
 
         if (Row != firstRow && Row != 0 &&
             (shape.ExistingTextFrame() == null || shape.TextBody()[BorderEdge.Top].Pattern() == 0))
         {
-          Track3 above = Workbook.GetCellStore().ttd(Row - 1, true, false);
+          Track above = Workbook.GetCellStore().ttd(Row - 1, true, false);
           if (above != null && !above.IsSelected())
           {
             Cell3 upper = above.FindAt(Column);
@@ -82,7 +82,7 @@ internal partial class Cell3
         if (Row != lastRow && Row != 1048575 &&
             (shape.ExistingTextFrame() == null || shape.TextBody()[BorderEdge.Bottom].Pattern() == 0))
         {
-          Track3 below = Workbook.GetCellStore().ttd(Row + 1, true, false);
+          Track below = Workbook.GetCellStore().ttd(Row + 1, true, false);
           if (below != null && !below.IsSelected())
           {
             Cell3 lower = below.FindAt(Column);

@@ -6,7 +6,7 @@ internal partial class Cell3
     {
         if (Row != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Top].LineStyle() == 0))
         {
-            Track3 above = Workbook.GetCellStore().GetRow(Row - 1, true, false);
+            Track above = Workbook.GetCellStore().GetRow(Row - 1, true, false);
             if (above != null && !above.IsSelected())
             {
                 Cell3 aboveCell = above.FindAt(Column);
@@ -29,7 +29,7 @@ internal partial class Cell3
 
         if (Row != 1048575 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Bottom].LineStyle() == 0))
         {
-            Track3 below = Workbook.GetCellStore().GetRow(Row + 1, true, false);
+            Track below = Workbook.GetCellStore().GetRow(Row + 1, true, false);
             if (below != null && !below.IsSelected())
             {
                 Cell3 belowCell = below.FindAt(Column);
@@ -50,7 +50,7 @@ internal partial class Cell3
             }
         }
 
-        Track3 row = null;
+        Track row = null;
         int index = -1;
         if (Column != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Left].LineStyle() == 0))
         {
@@ -212,7 +212,7 @@ internal partial class Cell3
         }
     }
 
-    internal bool MatchesFormat(Track3 track)
+    internal bool MatchesFormat(Track track)
     {
         if (Value != null)
         {

@@ -170,7 +170,7 @@ internal partial class Cell3 {
             }
             if (expression == null || weight == 2) {
                 for (int row = 0; row < context.flu; row++) {
-                    Track3 track = sheet.GetCellStore()[rowStart + row];
+                    Track track = sheet.GetCellStore()[rowStart + row];
                     for (int column = 0; column < context.flv; column++) {
                         track[columnStart + column].Weight = 2;
                     }
@@ -208,7 +208,7 @@ internal partial class Cell3 {
             return (StyledRangeCursor)cursor;
         }
         for (int row = 0; row < context.flu; row++) {
-            Track3 track = sheet.GetCellStore()[rowStart + row];
+            Track track = sheet.GetCellStore()[rowStart + row];
             for (int column = 0; column < context.flv; column++) {
                 Cell3 target = track[columnStart + column];
                 if (target.Weight() == 0) {

@@ -323,8 +323,8 @@ internal class CellRange2
          style.Drawing = this.worksheet.Workbook;
 
       CellRange7 bounds = this.range;
-      CellRunList2 rowStore = this.worksheet.GetCellStore();
-      rowStore.ttj();
+      CellRunList rowStore = this.worksheet.GetCellStore();
+      rowStore.ResetCursor();
 
       if (flags.IsEnabled)
       {
@@ -334,7 +334,7 @@ internal class CellRange2
 
          for (int row = bounds.StartRow; row <= bounds.StartColumn; row++)
          {
-            Track3 track = rowStore.ttd(row, false, true);
+            Track track = rowStore.ttd(row, false, true);
             for (int column = bounds.EndRow; column <= bounds.EndColumn; column++)
                track.GetOrAdd(column).SetXfIndex(index);
          }
@@ -346,7 +346,7 @@ internal class CellRange2
 
       for (int row = bounds.StartRow; row <= bounds.StartColumn; row++)
       {
-         Track3 track = rowStore.ttd(row, false, true);
+         Track track = rowStore.ttd(row, false, true);
 
          for (int column = bounds.EndRow; column <= bounds.EndColumn; column++)
          {
@@ -928,11 +928,11 @@ internal class CellRange2
          return;
       }
 
-      Track3 item = this.worksheet.GetCellStore().tte(key);
+      Track item = this.worksheet.GetCellStore().tte(key);
 
       this.worksheet.GetCellStore().ttj(key);
 
-      Track3 track = this.worksheet.GetCellStore().ttd(target, false, true);
+      Track track = this.worksheet.GetCellStore().ttd(target, false, true);
 
       track.CopyFrom(item);
    }
@@ -1170,8 +1170,8 @@ internal class CellRange2
             int index = source.worksheet.GetCellStore().tti(row);
             if (index != -1)
             {
-               Track3 record = source.worksheet.GetCellStore().tte(index);
-               Track3 target = this.worksheet.GetCellStore().ttd(record.ChannelNumber + to.StartRow - from.StartRow, false, true);
+               Track record = source.worksheet.GetCellStore().tte(index);
+               Track target = this.worksheet.GetCellStore().ttd(record.channel + to.StartRow - from.StartRow, false, true);
                target.CopyFrom(record);
             }
          }
@@ -1353,7 +1353,7 @@ internal class CellRange2
 
                for (int i = 0; i < sourceRows; i++)
                {
-                  Track3 sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
+                  Track sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
 
                   if (sourceRow != null)
                   {
@@ -1411,7 +1411,7 @@ internal class CellRange2
 
                   for (int i = 0; i < rowCount; i++)
                   {
-                     Track3 sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
+                     Track sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
                      if (sourceRow == null)
                         continue;
 
@@ -1456,7 +1456,7 @@ internal class CellRange2
                      }
                      else if (!options.IsLocked)
                      {
-                        Track3 targetRow = this.worksheet.GetRowByIndex(i + this.Bounds.StartRow);
+                        Track targetRow = this.worksheet.GetRowByIndex(i + this.Bounds.StartRow);
                         if (targetRow != null)
                         {
                            for (int j = 0; j < columnCount; j++)
@@ -1473,7 +1473,7 @@ internal class CellRange2
                {
                   for (int i = 0; i < rowCount; i++)
                   {
-                     Track3 sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
+                     Track sourceRow = sourceSheet.GetRowByIndex(i + source.Bounds.StartRow);
 
                      if (sourceRow != null)
                      {
@@ -1495,7 +1495,7 @@ internal class CellRange2
                      }
                      else if (!options.IsLocked)
                      {
-                        Track3 targetRow = this.worksheet.GetRowByIndex(i + this.Bounds.StartRow);
+                        Track targetRow = this.worksheet.GetRowByIndex(i + this.Bounds.StartRow);
                         if (targetRow != null)
                         {
                            for (int j = 0; j < columnCount; j++)
@@ -1558,7 +1558,7 @@ internal class CellRange2
 
       for (int row = from.StartRow; row <= from.StartColumn; row++)
       {
-         Track3 track = source.worksheet.GetRowByIndex(row);
+         Track track = source.worksheet.GetRowByIndex(row);
          if (track == null)
             continue;
 
@@ -1605,8 +1605,8 @@ internal class CellRange2
             int index = source.worksheet.GetCellStore().tti(row);
             if (index != -1)
             {
-               Track3 record = source.worksheet.GetCellStore().tte(index);
-               Track3 target = this.worksheet.GetCellStore().ttd(record.ChannelNumber + to.StartRow - from.StartRow, false, true);
+               Track record = source.worksheet.GetCellStore().tte(index);
+               Track target = this.worksheet.GetCellStore().ttd(record.channel + to.StartRow - from.StartRow, false, true);
                target.CopyFrom(record);
             }
          }
@@ -1637,11 +1637,11 @@ internal class CellRange2
       {
          for (int i = 0; i < rows; i++)
          {
-            Track3 sourceRow = source.worksheet.GetRowByIndex(from.StartRow + i);
+            Track sourceRow = source.worksheet.GetRowByIndex(from.StartRow + i);
 
             if (sourceRow != null)
             {
-               Track3 targetRow = this.worksheet.GetCellStore().ttd(to.StartRow + i, false, true);
+               Track targetRow = this.worksheet.GetCellStore().ttd(to.StartRow + i, false, true);
 
                for (int j = 0; j < columns; j++)
                {
@@ -1661,7 +1661,7 @@ internal class CellRange2
             }
             else
             {
-               Track3 targetRow = this.worksheet.GetRowByIndex(to.StartRow + i);
+               Track targetRow = this.worksheet.GetRowByIndex(to.StartRow + i);
 
                if (targetRow != null)
                {

@@ -933,7 +933,7 @@ internal partial class CellRange6
             {
                 var
                     width =
-                        writer.GetColumnWidthPixels(i);
+                        writer.GetColumnWidth2(i);
                 if
                 (width ==
                  0)
@@ -958,7 +958,7 @@ internal partial class CellRange6
                 i++)
             {
                 total +=
-                    writer.GetColumnWidthPixels(i);
+                    writer.GetColumnWidth2(i);
             }
         }
 

@@ -157,10 +157,10 @@ internal class HyperlinkCollection : System.Collections.CollectionBase
 			return;
 
 		CellRange7 range = item.GetRange();
-		CellRunList2 rows = owner.GetSheet().GetRows();
+		CellRunList rows = owner.GetSheet().GetRows();
 		for (int r = range.StartRow; r <= range.StartColumn; r++)
 		{
-			Track3 track = rows.GetRow(r, true, false);
+			Track track = rows.FindOrInsertBlock(r, true, false);
 			if (track == null)
 				continue;
 
@@ -183,10 +183,10 @@ internal class HyperlinkCollection : System.Collections.CollectionBase
 				return;
 
 			CellRange7 range = item.GetRange();
-			CellRunList2 rows = owner.GetSheet().GetRows();
+			CellRunList rows = owner.GetSheet().GetRows();
 			for (int r = range.StartRow; r <= range.StartColumn; r++)
 			{
-				Track3 track = rows.GetRow(r, true, false);
+				Track track = rows.FindOrInsertBlock(r, true, false);
 				if (track == null)
 					continue;
 

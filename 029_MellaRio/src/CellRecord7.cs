@@ -112,7 +112,7 @@ internal class CellRecord7
 		if (context.ShowHeaderRow())
 		{
 			SheetDataWriter writer = context.Tables().Owner().jsq();
-			writer.GetCellAtWithFlag(context.FirstRow(), GetAbsoluteIndex(), false).SetStringValue(value);
+			writer.GetCellAtWithFlag(context.FirstRow(), GetAbsoluteIndex(), false).ParseAndSetText(value);
 		}
 	}
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRunList : CollectionBase
+internal partial class CellRunList : CollectionBase
 {
 	internal Allocator Owner;
 	internal int CellTotal = 0;

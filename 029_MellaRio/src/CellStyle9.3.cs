@@ -465,14 +465,14 @@ internal partial class CellStyle9
 			{
 				return column;
 			}
-			CellRunList2 rows = writer.GetCellStore();
+			CellRunList rows = writer.GetCellStore();
 			if (rows.Count == 0)
 			{
 				return 0;
 			}
 			for (int index = rows.Count - 1; index >= 0; index--)
 			{
-				Track3 track = rows.GetTrack(index);
+				Track track = rows.GetTrack(index);
 				if (track.IsSelected())
 				{
 					continue;

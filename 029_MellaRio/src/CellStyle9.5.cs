@@ -339,11 +339,11 @@ internal partial class CellStyle9
 
 			if ( index < rows.GetCellStore().Count )
 			{
-				Track3 track = rows.GetCellStore().tte( index );
+				Track track = rows.GetCellStore().tte( index );
 
 				while ( row <= 1048575 )
 				{
-					if ( track.ChannelNumber != row )
+					if ( track.channel != row )
 					{
 						//
 						// Row is not in collection, apply standard height
@@ -455,14 +455,14 @@ internal partial class CellStyle9
 
 		for ( ; index < rows.GetCellStore().Count; index++ )
 		{
-			Track3 track = rows.GetCellStore().tte( index );
+			Track track = rows.GetCellStore().tte( index );
 
-			if ( track.ChannelNumber < startRow )
+			if ( track.channel < startRow )
 			{
 				continue;
 			}
 
-			if ( track.ChannelNumber >= endRow )
+			if ( track.channel >= endRow )
 			{
 				break;
 			}
@@ -513,14 +513,14 @@ internal partial class CellStyle9
 
 		for ( ; index < rows.GetCellStore().Count; index++ )
 		{
-			Track3 track = rows.GetCellStore().tte( index );
+			Track track = rows.GetCellStore().tte( index );
 
-			if ( track.ChannelNumber < startRow )
+			if ( track.channel < startRow )
 			{
 				continue;
 			}
 
-			if ( track.ChannelNumber >= endRow )
+			if ( track.channel >= endRow )
 			{
 				break;
 			}

@@ -63,7 +63,7 @@ internal class ColumnDescriptor
     }
 
 
-    internal ColumnDescriptor(Track3 track, double width)
+    internal ColumnDescriptor(Track track, double width)
     {
         widthInches = width;
         isHidden = track.IsEnabled();
@@ -81,7 +81,7 @@ internal class ColumnDescriptor
 
     }
 
-    internal bool Matches(Track3 track, double width)
+    internal bool Matches(Track track, double width)
     {
         if (track.IsEnabled() != isHidden)
             return false;

@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// Condition value whith a value and a condition type
 /// </summary>
-internal class ConditionValueBase : IConditionValue
+internal partial class ConditionValueBase : IConditionValue
 {
     ConditionValueType type;
 

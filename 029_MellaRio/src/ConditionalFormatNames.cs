@@ -1,7 +1,7 @@
 using MellaRio.Core.Spreadsheet.Charts;
 
 #region Constants
-internal sealed class ConditionalFormatNames
+internal sealed partial class ConditionalFormatNames
 {
     #region Schema
 

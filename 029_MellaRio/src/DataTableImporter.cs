@@ -144,7 +144,7 @@ internal class DataTableImporter
                             cell.SetNumber((double)(ulong)value);
                         break;
                     case TypeCode.String:
-                        cell.SetStringValue((string)value);
+                        cell.ParseAndSetText((string)value);
                         break;
                     case TypeCode.Boolean:
                         cell.SetBoolean((bool)value);
@@ -152,7 +152,7 @@ internal class DataTableImporter
                     case TypeCode.Object:
                     // Any other type, including TypeCode.Object, is written as its ToString text.
                     default:
-                        cell.SetStringValue(value.ToString());
+                        cell.ParseAndSetText(value.ToString());
                         break;
                 }
             }

@@ -1,6 +1,6 @@
 internal partial class FormatResolver
 {
-	private FormulaEvaluator7 evaluator = new FormulaEvaluator7();
+	private FormulaValueEvaluator evaluator = new FormulaValueEvaluator();
 
 	private MellaRio.Core.Spreadsheet.StringComparer stringComparer = new MellaRio.Core.Spreadsheet.StringComparer();
 
@@ -50,10 +50,10 @@ internal partial class FormatResolver
 	{
 		// Both criteria are evaluated against the range's worksheet before the operator is known.
 		// Unary operators use only the first value.
-		ExtendedConditionalFormat extendedFormat = (object)conditionalFormat as ExtendedConditionalFormat;
+		MellaRio.Core.Spreadsheet.ConditionalFormatRule extendedFormat = (object)conditionalFormat as MellaRio.Core.Spreadsheet.ConditionalFormatRule;
 		MellaRio.Core.IWorksheet worksheet = range.Worksheet;
-		object firstValue = evaluator.anew(extendedFormat.__n8527a891e224136950ff32ca(), worksheet);
-		object secondValue = evaluator.anew(extendedFormat.__ne629fa6598d732768f7c726b(), worksheet);
+		object firstValue = evaluator.EvaluateTokens(extendedFormat.GetFirstFormulaTokens(), worksheet);
+		object secondValue = evaluator.EvaluateTokens(extendedFormat.GetSecondFormulaTokens(), worksheet);
 		bool matches = false;
 		switch (conditionalFormat.Operator)
 		{

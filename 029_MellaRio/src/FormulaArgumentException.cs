@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal class FormulaArgumentException : ArgumentException {
+internal partial class FormulaArgumentException : ArgumentException {
   const string MessageFormat = "{0}. Formula: {1}, Position: {2}";
   
   public FormulaArgumentException(string message)

@@ -9,7 +9,7 @@ internal class IntersectEnumerator : System.Collections.IEnumerator {
 
     private CellRange7 range;
 
-    private CellRunList2 rows;
+    private CellRunList rows;
 
     internal IntersectEnumerator(SheetDataWriter writer, CellRange7 range)
     {
@@ -24,7 +24,7 @@ internal class IntersectEnumerator : System.Collections.IEnumerator {
             return false;
         }
 
-        if (rows.tsz == 0)
+        if (rows.CellTotal == 0)
         {
             finished = true;
             return false;
@@ -56,7 +56,7 @@ internal class IntersectEnumerator : System.Collections.IEnumerator {
         rowIndex++;
         while (rowIndex < rows.Count)
         {
-            Track3 row = rows.tte(rowIndex);
+            Track row = rows.tte(rowIndex);
             if (row.Channel() >= range.StartRow)
             {
                 if (row.Channel() > range.StartColumn)

@@ -80,7 +80,7 @@ class MatchFinder
 				this.sheetData.GetCellStore().FindTrackPosition(this.startCell.GetRow(), this.startCell.GetColumn(), out startIndex, out cellIndex);
 				for (int i = startIndex; i < this.sheetData.GetCellStore().Count; i++)
 				{
-					Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+					Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 					// Only the start track is entered part-way; every later track is read from its
 					// first cell.
 					int first = i == startIndex ? cellIndex + 1 : 0;
@@ -98,7 +98,7 @@ class MatchFinder
 			// With no start cell, the first match in store order, track by track, wins.
 			for (int i = 0; i < this.sheetData.GetCellStore().Count; i++)
 			{
-				Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+				Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 				for (int j = 0; j < row.Count(); j++)
 				{
 					Cell3 cell = row.GetItem(j);
@@ -119,7 +119,7 @@ class MatchFinder
 			// and ends at track 0.
 			for (int i = startIndex; i >= 0; i--)
 			{
-				Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+				Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 				int last = i == startIndex ? cellIndex - 1 : row.Count() - 1;
 				for (int j = last; j >= 0; j--)
 				{
@@ -135,7 +135,7 @@ class MatchFinder
 		// With no start cell, the scan runs from the last cell of the last track.
 		for (int i = this.sheetData.GetCellStore().Count - 1; i >= 0; i--)
 		{
-			Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+			Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 			for (int j = row.Count() - 1; j >= 0; j--)
 			{
 				Cell3 cell = row.GetItem(j);
@@ -165,14 +165,14 @@ class MatchFinder
 			}
 			for (int i = startIndex; i < this.sheetData.GetCellStore().Count; i++)
 			{
-				Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+				Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 				// Tracks are read in store order, so those before range.StartRow are skipped, and
 				// the first track past range.StartColumn ends the search with no match.
-				if (row.ChannelNumber < range.StartRow)
+				if (row.channel < range.StartRow)
 				{
 					continue;
 				}
-				if (row.ChannelNumber > range.StartColumn)
+				if (row.channel > range.StartColumn)
 				{
 					return null;
 				}
@@ -210,14 +210,14 @@ class MatchFinder
 		}
 		for (int i = lastIndex; i >= 0; i--)
 		{
-			Track3 row = this.sheetData.GetCellStore().GetTrackAt(i);
+			Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 			// Backward mode swaps the roles: tracks past range.StartColumn are skipped, and
 			// reaching one below range.StartRow stops the search.
-			if (row.ChannelNumber > range.StartColumn)
+			if (row.channel > range.StartColumn)
 			{
 				continue;
 			}
-			if (row.ChannelNumber < range.StartRow)
+			if (row.channel < range.StartRow)
 			{
 				return null;
 			}

@@ -6,7 +6,7 @@ internal class RangeCellStyle : CellBaseStyle
 {
     private XlsRange range;
 
-    public RangeCellStyle(CellRange cellRange) : base(cellRange)
+    public RangeCellStyle(MellaRio.CellRange cellRange) : base(cellRange)
     {
         range = cellRange;
     }
@@ -24,11 +24,11 @@ internal class RangeCellStyle : CellBaseStyle
         }
     }
 
-    public ExcelFont CellFont
+    public XlsFontStyle CellFont
     {
         get
         {
-            return new ExcelFont(Font);
+            return new XlsFontStyle(Font);
         }
     }
 

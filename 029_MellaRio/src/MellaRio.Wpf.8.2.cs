@@ -6,7 +6,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable {
         if (table.Columns.Count == 0) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1));
         }
-        Track3 track = null;
+        Track track = null;
         if (hasHeader) {
             track = GetCellStore().GetTrack(firstRow, true, false);
             if (track != null) {

@@ -71,7 +71,7 @@ internal class ObjectProtection : CellStyle9
 		}
 		if (A_0 == AxisKind3.VeryHidden)
 		{
-			cell.SetStringValue(RecordTableEnumerator.b("㍞", 6));
+			cell.ParseAndSetText(RecordTableEnumerator.b("㍞", 6));
 			return;
 		}
 		cell.SetBoolean(false);

@@ -3,7 +3,7 @@ using System.Collections;
 
 internal class PageEnumerator : IEnumerator
 {
-		private CellRunList2 rows;
+		private CellRunList rows;
 
 		private ArrayList currentItems;
 
@@ -11,14 +11,14 @@ internal class PageEnumerator : IEnumerator
 
 		private int trackIndex = -1;
 
-		internal PageEnumerator(CellRunList2 rows)
+		internal PageEnumerator(CellRunList rows)
 	    {
 			this.rows = rows;
 		}
 
 		public bool MoveNext()
 		{
-			if (rows.tsz == 0)
+			if (rows.CellTotal == 0)
 			{
 				return false;
 			}
@@ -37,7 +37,7 @@ internal class PageEnumerator : IEnumerator
 			trackIndex++;
 			while (trackIndex < rows.Count)
 			{
-				Track3 track = rows.tte(trackIndex);
+				Track track = rows.tte(trackIndex);
 				currentItems = track.Items();
 				if (currentItems != null && currentItems.Count > 0)
 				{

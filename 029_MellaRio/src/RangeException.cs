@@ -4,7 +4,7 @@ using System;
 /// The type is marked serializable, and its message text is kept in a constant.
 /// </summary>
 [Serializable]
-internal class RangeException : ApplicationException
+internal partial class RangeException : ApplicationException
 {
 	private const string InvalidRangeMessage = "Invalid range. ";
 }

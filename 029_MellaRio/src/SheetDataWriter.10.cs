@@ -22,22 +22,22 @@ internal partial class SheetDataWriter : IEnumerable
             if (!cellBlocks.TryGetIndex(index, out position))
                 return;
 
-            Track3 origin = cellBlocks.GetAt(position);
+            Track origin = cellBlocks.GetAt(position);
             // A row at level 0 belongs to no group, so there is nothing to act on.
-            if (origin.Level() == 0)
+            if (origin.Pitch() == 0)
                 return;
 
             int first = position;
             int last = position;
             for (int next = position + 1; next < cellBlocks.Count; next++)
             {
-                Track3 neighbor = cellBlocks.GetAt(next);
+                Track neighbor = cellBlocks.GetAt(next);
                 // Only contiguous indices at the same or a deeper level belong to the group. A gap
                 // in the stored rows or a shallower row ends the walk. For example, with the
                 // origin at row 10 on level 2 and rows 11, 12 and 13 on levels 3, 2 and 1, the
                 // block is rows 10 to 12.
-                if (neighbor.ChannelNumber != origin.ChannelNumber + next - position
-                    || origin.Level() > neighbor.Level())
+                if (neighbor.channel != origin.channel + next - position
+                    || origin.Pitch() > neighbor.Pitch())
                     break;
                 last = next;
             }
@@ -46,9 +46,9 @@ internal partial class SheetDataWriter : IEnumerable
             // its group.
             for (int previous = position - 1; previous >= 0; previous--)
             {
-                Track3 neighbor = cellBlocks.GetAt(previous);
-                if (neighbor.ChannelNumber != origin.ChannelNumber + previous - position
-                    || origin.Level() > neighbor.Level())
+                Track neighbor = cellBlocks.GetAt(previous);
+                if (neighbor.channel != origin.channel + previous - position
+                    || origin.Pitch() > neighbor.Pitch())
                     break;
                 first = previous;
             }
@@ -262,9 +262,9 @@ internal partial class SheetDataWriter : IEnumerable
                 if (position == -1)
                     continue;
 
-                Track3 track = cellBlocks.GetAt(position);
+                Track track = cellBlocks.GetAt(position);
                 // When every level is removed, the row also drops its collapsed flag.
-                track.Level((byte)0);
+                track.SetPitch((byte)0);
                 track.IsHidden(false);
             }
         }
@@ -276,13 +276,13 @@ internal partial class SheetDataWriter : IEnumerable
                 if (position == -1)
                     continue;
 
-                Track3 track = cellBlocks.GetAt(position);
+                Track track = cellBlocks.GetAt(position);
                 // This check prevents a level-0 row from underflowing the byte.
-                if (track.Level() > 0)
-                    track.Level((byte)(track.Level() - 1));
+                if (track.Pitch() > 0)
+                    track.SetPitch((byte)(track.Pitch() - 1));
                 // A row that leaves its last group can no longer stay collapsed, so its flag is
                 // cleared.
-                if (track.Level() == 0)
+                if (track.Pitch() == 0)
                     track.IsHidden(false);
             }
         }
@@ -293,8 +293,8 @@ internal partial class SheetDataWriter : IEnumerable
         int reduction = cachedHeight;
         for (int i = 0; i < cellBlocks.Count; i++)
         {
-            Track3 track = cellBlocks.GetAt(i);
-            int difference = cachedHeight - track.Level();
+            Track track = cellBlocks.GetAt(i);
+            int difference = cachedHeight - track.Pitch();
             // A row still at the cached height keeps that height, so it is left unchanged.
             if (difference == 0)
                 return;
@@ -327,15 +327,15 @@ internal partial class SheetDataWriter : IEnumerable
         for (int row = firstRow; row <= lastRow; row++)
         {
             // The row entry is created if absent, so a grouping can reach rows that hold no data.
-            Track3 track = cellBlocks.GetOrCreate(row, false, true);
+            Track track = cellBlocks.GetOrCreate(row, false, true);
             // The level is capped at 7, matching the column limit.
-            if (track.Level() < 7)
-                track.Level((byte)(track.Level() + 1));
+            if (track.Pitch() < 7)
+                track.SetPitch((byte)(track.Pitch() + 1));
             track.IsSelected(hidden);
 
             // cachedHeight only grows here. Lowering it is left to RemoveEntries.
-            if (track.Level() > cachedHeight)
-                cachedHeight = track.Level();
+            if (track.Pitch() > cachedHeight)
+                cachedHeight = track.Pitch();
 
             if (!hidden)
                 continue;
@@ -376,13 +376,13 @@ internal partial class SheetDataWriter : IEnumerable
 
         for (int row = firstRow; row <= lastRow; row++)
         {
-            Track3 track = cellBlocks.GetOrCreate(row, false, true);
-            if (track.Level() < 7)
-                track.Level((byte)(track.Level() + 1));
+            Track track = cellBlocks.GetOrCreate(row, false, true);
+            if (track.Pitch() < 7)
+                track.SetPitch((byte)(track.Pitch() + 1));
             // Keep the deepest row level current so that the outline header width matches the
             // content.
-            if (track.Level() > cachedHeight)
-                cachedHeight = track.Level();
+            if (track.Pitch() > cachedHeight)
+                cachedHeight = track.Pitch();
         }
     }
 
@@ -420,7 +420,7 @@ internal partial class SheetDataWriter : IEnumerable
 
         for (int i = 0; i < cellBlocks.Count; i++)
         {
-            Track3 track = cellBlocks.GetAt(i);
+            Track track = cellBlocks.GetAt(i);
             for (int j = 0; j < track.Count(); j++)
             {
                 Cell3 cell = track.GetItem(j);

@@ -136,7 +136,7 @@ internal partial class SheetDataWriter : IEnumerable
 		int num = 0;
 		while (num < this.cellBlocks.Count)
 		{
-			Track3 track = this.cellBlocks.tte(num);
+			Track track = this.cellBlocks.tte(num);
 			cell = track.FindAt(index);
 
 			if(cell != null && !cell.IsEmpty()) {
@@ -161,26 +161,26 @@ internal partial class SheetDataWriter : IEnumerable
 		int row = -1;
 		for (int num2 = this.cellBlocks.Count - 1; num2 >= 0; num2--)
 		{
-			Track3 track = this.cellBlocks.tte(num2);
+			Track track = this.cellBlocks.tte(num2);
 			if (track.HasSelectedItem())
 			{
 				if (row == -1)
 				{
-					row = track.ChannelNumber + 1;
+					row = track.channel + 1;
 				}
 			}
 			else if (row == -1)
 			{
-				row = track.ChannelNumber;
+				row = track.channel;
 			}
-			else if (row != track.ChannelNumber)
+			else if (row != track.channel)
 			{
 				// Neighbours 3 and 7 leave a gap of three, so ShiftMarkers(4, 3) is called.
-				if (row - track.ChannelNumber > 1)
+				if (row - track.channel > 1)
 				{
-					this.ShiftMarkers(track.ChannelNumber + 1, row - track.ChannelNumber - 1);
+					this.ShiftMarkers(track.channel + 1, row - track.channel - 1);
 				}
-				row = track.ChannelNumber;
+				row = track.channel;
 			}
 		}
 
@@ -411,7 +411,7 @@ internal partial class SheetDataWriter : IEnumerable
             Hashtable hashtable = new Hashtable();
             for (int idx = 0; idx < this.GetCellStore().Count; idx++)
             {
-                Track3 track = this.GetCellStore().tte(idx);
+                Track track = this.GetCellStore().tte(idx);
                 Cell3 cell = track.FindAt(column - 1);
                 if(cell != null) 
                     hashtable.Add( cell.GetRow() ,  cell );

@@ -29,12 +29,12 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     // order.
     for (int index = 0; index < this.GetCellStore().Count; index++)
     {
-      Track3 track = this.GetCellStore().tte(index);
-      if (track.ChannelNumber < firstRow)
+      Track track = this.GetCellStore().tte(index);
+      if (track.channel < firstRow)
       {
         continue;
       }
-      if (track.ChannelNumber > lastRow)
+      if (track.channel > lastRow)
       {
         break;
       }
@@ -80,7 +80,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
           {
             continue;
           }
-          Track3 rowTrack = this.GetCellStore().ttd(row, true, false);
+          Track rowTrack = this.GetCellStore().ttd(row, true, false);
           if (rowTrack != null && !rowTrack.HasTarget())
           {
             styles.Add(row, 15);
@@ -117,7 +117,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     // Slot i holds the cell above in column firstColumn + i. For example, firstColumn 3 and
     // lastColumn 5 give three slots, and column 4 uses slot 1.
     Cell3[] source = new Cell3[lastColumn - firstColumn + 1];
-    Track3 above = this.GetCellStore().ttd(row - 1, true, false);
+    Track above = this.GetCellStore().ttd(row - 1, true, false);
     bool aboveFormatted = false;
     if (above != null)
     {
@@ -134,7 +134,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     }
     for (int offset = 0; offset < count; offset++)
     {
-      Track3 current = this.GetCellStore().ttd(row + offset, true, false);
+      Track current = this.GetCellStore().ttd(row + offset, true, false);
       bool currentFormatted = current != null && current.HasTarget();
       for (int index = 0; index < source.Length; index++)
       {
@@ -185,12 +185,12 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     // ChannelNumber.
     for (int index = start; index < this.GetCellStore().Count; index++)
     {
-      Track3 track = this.GetCellStore().tte(index);
-      if (track.ChannelNumber > lastRow)
+      Track track = this.GetCellStore().tte(index);
+      if (track.channel > lastRow)
       {
         break;
       }
-      if (track.ChannelNumber < firstRow)
+      if (track.channel < firstRow)
       {
         continue;
       }
@@ -252,8 +252,8 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     this.cellBlocks.ttj();
     for (; index < this.cellBlocks.Count; index++)
     {
-      Track3 track = this.cellBlocks.tte(index);
-      if (track.ChannelNumber > lastRow)
+      Track track = this.cellBlocks.tte(index);
+      if (track.channel > lastRow)
       {
         return;
       }
@@ -299,7 +299,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     // is the last one. Returns null when every cell is blank or none exist.
     for (int index = this.cellBlocks.Count - 1; index >= 0; index--)
     {
-      Track3 track = this.cellBlocks.tte(index);
+      Track track = this.cellBlocks.tte(index);
       for (int item = track.Count() - 1; item >= 0; item--)
       {
         Cell3 cell = track.GetItem(item);
@@ -321,7 +321,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
   {
     for (int index = 0; index < this.cellBlocks.Count; index++)
     {
-      Track3 track = this.cellBlocks.tte(index);
+      Track track = this.cellBlocks.tte(index);
       for (int item = 0; item < track.Count(); item++)
       {
         Cell3 cell = track.GetItem(item);

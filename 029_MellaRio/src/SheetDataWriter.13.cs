@@ -7,7 +7,7 @@ internal partial class SheetDataWriter : IEnumerable
 {
     public int WriteDataView(DataView dataView, bool includeHeaders, int firstRow, int firstColumn, int maxRows, int maxColumns, bool insertRows, string numberFormat)
     {
-        Track3 track;
+        Track track;
         int styleRow;
         DataRowView rowView;
         Cell3 source;
@@ -108,7 +108,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public int WriteDataGridItems(DataGrid dataGrid, int firstRow, int firstColumn, bool insertRows)
     {
-        Track3 track;
+        Track track;
         int rowCount, targetRow;
         DataGridItem item;
         Cell3 source;
@@ -278,7 +278,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public int WriteDataGrid(DataGrid dataGrid, int firstRow, int firstColumn, int rowCount, int columnCount, bool insertRows, bool option)
     {
-        Track3 track;
+        Track track;
         int targetRow;
         DataGridItem item;
         Cell3 source;

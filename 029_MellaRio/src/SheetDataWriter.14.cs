@@ -146,7 +146,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
+            Track block = cellBlocks.GetBlock(blockIndex);
             // Only the starting block resumes after startIndex; every later block is scanned from
             // its first item.
             for (int index = blockIndex == startBlock ? startIndex + 1 : 0; index < block.Count(); index++)
@@ -174,7 +174,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
+            Track block = cellBlocks.GetBlock(blockIndex);
             for (int index = blockIndex == startBlock ? startIndex + 1 : 0; index < block.Count(); index++)
             {
                 Cell3 cell = block.GetItem(index);
@@ -211,7 +211,7 @@ internal partial class SheetDataWriter : IEnumerable
                 == -1);
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
+            Track block = cellBlocks.GetBlock(blockIndex);
             for (int index = blockIndex == startBlock ? startIndex + 1 : 0; index < block.Count(); index++)
             {
                 Cell3 cell = block.GetItem(index);
@@ -247,14 +247,14 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
+            Track block = cellBlocks.GetBlock(blockIndex);
             // Returning here instead of continuing means blocks after this one are never examined.
             // This assumes blocks are ordered by ascending ChannelNumber.
-            if (block.ChannelNumber > range.StartColumn)
+            if (block.channel > range.StartColumn)
             {
                 return null;
             }
-            if (block.ChannelNumber < range.StartRow)
+            if (block.channel < range.StartRow)
             {
                 continue;
             }
@@ -294,14 +294,14 @@ internal partial class SheetDataWriter : IEnumerable
         {
             for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
             {
-                Track3 block = cellBlocks.GetBlock(blockIndex);
+                Track block = cellBlocks.GetBlock(blockIndex);
                 // Walking backwards, the first block below the bound ends the search, which again
                 // depends on the block ordering.
-                if (block.ChannelNumber < range.StartRow)
+                if (block.channel < range.StartRow)
                 {
                     return null;
                 }
-                if (block.ChannelNumber > range.StartColumn)
+                if (block.channel > range.StartColumn)
                 {
                     continue;
                 }
@@ -330,12 +330,12 @@ internal partial class SheetDataWriter : IEnumerable
         cellBlocks.Locate(startCell.GetRow(), startCell.GetColumn(), out startBlock, out startIndex);
         for (int blockIndex = startBlock; blockIndex >= 0; blockIndex--)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
-            if (block.ChannelNumber < range.StartRow)
+            Track block = cellBlocks.GetBlock(blockIndex);
+            if (block.channel < range.StartRow)
             {
                 return null;
             }
-            if (block.ChannelNumber > range.StartColumn)
+            if (block.channel > range.StartColumn)
             {
                 continue;
             }
@@ -375,7 +375,7 @@ internal partial class SheetDataWriter : IEnumerable
         {
             for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
             {
-                Track3 block = cellBlocks.GetBlock(blockIndex);
+                Track block = cellBlocks.GetBlock(blockIndex);
                 for (int index = block.Count() - 1; index >= 0; index--)
                 {
                     Cell3 cell = block.GetItem(index);
@@ -396,7 +396,7 @@ internal partial class SheetDataWriter : IEnumerable
         cellBlocks.Locate(startCell.GetRow(), startCell.GetColumn(), out startBlock, out startIndex);
         for (int blockIndex = startBlock; blockIndex >= 0; blockIndex--)
         {
-            Track3 block = cellBlocks.GetBlock(blockIndex);
+            Track block = cellBlocks.GetBlock(blockIndex);
             // Same exclusion as the range search: the start cell itself is never returned.
             for (int index = blockIndex == startBlock ? startIndex - 1 : block.Count() - 1; index >= 0; index--)
             {

@@ -18,7 +18,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -60,7 +60,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -84,7 +84,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -117,12 +117,12 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > range.StartColumn)
+            Track track = cellBlocks.GetTrackAt(blockIndex);
+            if (track.channel > range.StartColumn)
             {
                 return null;
             }
-            if (track.ChannelNumber < range.StartRow)
+            if (track.channel < range.StartRow)
             {
                 continue;
             }
@@ -164,7 +164,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -195,7 +195,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -229,7 +229,7 @@ internal partial class SheetDataWriter : IEnumerable
         }
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             int first = blockIndex == startBlock ? startIndex + 1 : 0;
             for (int cellIndex = first; cellIndex < track.Count(); cellIndex++)
             {
@@ -271,7 +271,7 @@ internal partial class SheetDataWriter : IEnumerable
     public Cell3 FindLastCellInRow(int row)
     {
         SpreadsheetUtilities.ValidateRowIndex(row);
-        Track3 track = cellBlocks.GetTrack(row, true, false);
+        Track track = cellBlocks.GetTrack(row, true, false);
         if (track == null)
         {
             return null;
@@ -291,7 +291,7 @@ internal partial class SheetDataWriter : IEnumerable
     {
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
+            Track track = cellBlocks.GetTrackAt(blockIndex);
             Cell3 cell = track.FindAt((int)column);
             if (cell == null || cell.ValueKind() == CellKind6.Blank)
             {
@@ -308,12 +308,12 @@ internal partial class SheetDataWriter : IEnumerable
         Cell3 lastFound = null;
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > lastRow)
+            Track track = cellBlocks.GetTrackAt(blockIndex);
+            if (track.channel > lastRow)
             {
                 continue;
             }
-            if (track.ChannelNumber < firstRow)
+            if (track.channel < firstRow)
             {
                 return lastFound;
             }
@@ -347,12 +347,12 @@ internal partial class SheetDataWriter : IEnumerable
         SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, lastRow, lastColumn);
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
-            Track3 track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > lastRow)
+            Track track = cellBlocks.GetTrackAt(blockIndex);
+            if (track.channel > lastRow)
             {
                 continue;
             }
-            if (track.ChannelNumber < firstRow)
+            if (track.channel < firstRow)
             {
                 return null;
             }

@@ -59,7 +59,7 @@ internal partial class SheetDataWriter : IEnumerable
 		object[,] values = new object[rowCount, columnCount];
 		for (int i = 0; i < rowCount; i++)
 		{
-			Track3 cells = cellBlocks.GetRow(row + i, true, false);
+			Track cells = cellBlocks.GetRow(row + i, true, false);
 			if (cells == null || cells.Count() == 0)
 			{
 				continue;
@@ -94,7 +94,7 @@ internal partial class SheetDataWriter : IEnumerable
 		CellType2[,] types = new CellType2[rowCount, columnCount];
 		for (int i = 0; i < rowCount; i++)
 		{
-			Track3 cells = cellBlocks.GetRow(row + i, true, false);
+			Track cells = cellBlocks.GetRow(row + i, true, false);
 			if (cells == null || cells.Count() == 0)
 			{
 				for (int j = 0; j < columnCount; j++)
@@ -144,7 +144,7 @@ internal partial class SheetDataWriter : IEnumerable
 	{
 		for (int i = 0; i < GetCellStore().Count; i++)
 		{
-			Track3 cells = GetCellStore().GetRowAt(i);
+			Track cells = GetCellStore().GetRowAt(i);
 			int count = cells.Count();
 			for (int j = 0; j < count; j++)
 			{
@@ -174,7 +174,7 @@ internal partial class SheetDataWriter : IEnumerable
 			{
 				continue;
 			}
-			Track3 current = GetRowByIndex(row);
+			Track current = GetRowByIndex(row);
 			for (int other = row + 1; other <= lastRow; other++)
 			{
 				if (duplicates[other - firstRow])
@@ -182,7 +182,7 @@ internal partial class SheetDataWriter : IEnumerable
 					continue;
 				}
 				bool equal = true;
-				Track3 candidate = GetRowByIndex(other);
+				Track candidate = GetRowByIndex(other);
 				if (current == null && candidate == null)
 				{
 					duplicates[other - firstRow] = true;
@@ -279,7 +279,7 @@ internal partial class SheetDataWriter : IEnumerable
 	{
 		for (int i = 0; i < GetCellStore().Count; i++)
 		{
-			Track3 cells = GetCellStore().GetRowAt(i);
+			Track cells = GetCellStore().GetRowAt(i);
 			for (int j = 0; j < cells.Count(); j++)
 			{
 				Cell3 cell = cells.GetItem(j);

@@ -12,7 +12,7 @@ internal partial class SheetDataWriter : IEnumerable
 		{
 			return cell.Position;
 		}
-		Track3 track = this.cellBlocks.ttd(row, true, false);
+		Track track = this.cellBlocks.ttd(row, true, false);
 		if (track != null && track.HasTarget())
 		{
 			return track.ItemIndex();

@@ -14,7 +14,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 		}
 		SpreadsheetUtilities.ValidateRangeBounds(nFirstRow, nFirstCol, ((nFirstRow + nRowCount) - 1), ((nFirstCol + nColCount) - 1));
 		System.Data.DataTable table = new System.Data.DataTable();
-		Track3 firstTrack = this.GetCellStore().GetTrack(nFirstRow, true, false);
+		Track firstTrack = this.GetCellStore().GetTrack(nFirstRow, true, false);
 		if ((firstTrack != null))
 		{
 			for (int nCol = nFirstCol; (nCol < (nFirstCol + nColCount)); nCol++)
@@ -39,7 +39,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 		{
 			DataRow row = table.NewRow();
 			table.Rows.Add(row);
-			Track3 track = this.GetCellStore().GetTrack(nRow, true, false);
+			Track track = this.GetCellStore().GetTrack(nRow, true, false);
 			if ((track == null))
 			{
 				continue;
@@ -236,7 +236,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 	{
 		if (bREFStyle)
 		{
-			Track3 track = this.GetCellStore().GetTrack(nFirstRow, true, false);
+			Track track = this.GetCellStore().GetTrack(nFirstRow, true, false);
 			for (int nCol = nFirstCol; (nCol < (nFirstCol + nColCount)); nCol++)
 			{
 				table.Columns.Add();
@@ -255,7 +255,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 		for (int nRow = nFirstRow; (nRow < (nFirstRow + nRowCount)); nRow++)
 		{
 			table.Columns.Add();
-			Track3 rowTrack = this.GetCellStore().GetTrack(nRow, true, false);
+			Track rowTrack = this.GetCellStore().GetTrack(nRow, true, false);
 			if ((rowTrack == null))
 			{
 				continue;

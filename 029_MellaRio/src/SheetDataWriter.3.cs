@@ -25,7 +25,7 @@ internal partial class SheetDataWriter : IEnumerable
             index++;
         }
 
-        Track3 current = null;
+        Track current = null;
         for (int row = index; row < index + rowCount; row++)
         {
             var newrow = dt.NewRow();
@@ -142,7 +142,7 @@ internal partial class SheetDataWriter : IEnumerable
             throw new ArgumentException("lastColumn should be greater than 0.");
 
         SpreadsheetUtilities.ValidateRangeBounds(index, firstColumn, index + rowCount - 1, firstColumn + columnCount - 1);
-        Track3 cellRecordCurrent = null;
+        Track cellRecordCurrent = null;
 
         if (!exportHeader)
             return ReadRange(index, firstColumn, rowCount, columnCount);

@@ -9,7 +9,7 @@ throw new System.ArgumentException(@"Datatable can not has 0 column.");
 }
 SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, firstRow+rowCount-1, firstColumn+columnCount-1);
 bool throwOnInvalid = !ignoreInvalidValues;
-Track3 track = null;
+Track track = null;
 if(hasHeaderRow)
 {
 track = this.GetCellStore().ttd(firstRow, true, false);

@@ -8,7 +8,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable {
         if (table.Columns.Count == 0) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", stringKey));
         }
-        Track3 track = null;
+        Track track = null;
         if (hasHeaders) {
             track = GetCellStore().FindTrack(firstRow, true, false);
             if (track != null) {
@@ -154,7 +154,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable {
             table.Columns.Add();
             table.Columns[b - firstColumn].DataType = typeof(string);
         }
-        Track3 track = null;
+        Track track = null;
         for (int d = firstRow; d < firstRow + rowCount; d++) {
             System.Data.DataRow row = table.NewRow();
             table.Rows.Add(row);

@@ -98,12 +98,12 @@ internal partial class SheetDataWriter : IEnumerable
             A_4 = false;
         }
         int r = A_2; 
-        CellRunList2 that = null;
+        RowCollection2 that = null;
         if (A_4)
         {
-            that = new CellRunList2(this, adze, 16);
+            that = new RowCollection2(this, adze, 16);
         }
-        Track3 s = null;
+        Track s = null;
         if (A_1)
         {
             if (A_4)
@@ -266,9 +266,9 @@ internal partial class SheetDataWriter : IEnumerable
             A_4--; 
         }
 
-        CellRunList2 c = new CellRunList2(this, adze, A_4);
+        RowCollection2 c = new RowCollection2(this, adze, A_4);
         int e = A_2;
-        Track3 g = null;
+        Track g = null;
         int l = 0;
         int i = cellBlocks.FindRowIndex(e, e + A_4 - 1); 
         int d = i;
@@ -280,7 +280,7 @@ internal partial class SheetDataWriter : IEnumerable
             if (i != -1 && i < cellBlocks.Count)
             {
                 g = cellBlocks.GetRowAt(i);
-                existing = g.ChannelNumber == e;
+                existing = g.channel == e;
             }
             if (existing)
             {

@@ -26,7 +26,7 @@ internal partial class SheetDataWriter : IEnumerable
 		}
 		for (int i = 0; i <= upperBound; i++)
 		{
-			Track3 track = GetCellStore().GetTrack(i + iRow, false, false);
+			Track track = GetCellStore().GetTrack(i + iRow, false, false);
 			for (int j = 0; j <= upperBound2; j++)
 			{
 				Cell3 cell = track.FindOrInsert(iCol + j, false, true);

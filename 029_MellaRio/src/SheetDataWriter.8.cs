@@ -135,7 +135,7 @@ internal partial class SheetDataWriter : IEnumerable
 
         int twips = (int)(height * 20d + 0.5);
         ushort duration = (ushort)twips;
-        Track3 track = cellBlocks.ttd(row, false, true);
+        Track track = cellBlocks.ttd(row, false, true);
         track.Duration(duration);
 
         if (height == 0d)
@@ -156,7 +156,7 @@ internal partial class SheetDataWriter : IEnumerable
             return 0d;
         }
 
-        Track3 track = cellBlocks.tte(index);
+        Track track = cellBlocks.tte(index);
         if (!track.IsSelected())
             return track.Duration() / 20d;
         return 0d;
@@ -171,7 +171,7 @@ internal partial class SheetDataWriter : IEnumerable
         if (index == -1)
             return (int)(GetHeightInPoints() * Workbook.rdr() / 72d + 0.5);
 
-        Track3 track = cellBlocks.tte(index);
+        Track track = cellBlocks.tte(index);
         return (int)(track.Duration() / 20d * Workbook.rdr() / 72d + 0.5);
     }
 
@@ -368,9 +368,9 @@ internal partial class SheetDataWriter : IEnumerable
         {
             for (int i = 0; i < cellBlocks.Count; i++)
             {
-                Track3 track = cellBlocks.tte(i);
+                Track track = cellBlocks.tte(i);
                 if (track.HasItems())
-                    return track.ChannelNumber;
+                    return track.channel;
             }
             return 0;
         }
@@ -394,7 +394,7 @@ internal partial class SheetDataWriter : IEnumerable
 
             for (int i = 0; i < cellBlocks.Count; i++)
             {
-                Track3 track = cellBlocks.tte(i);
+                Track track = cellBlocks.tte(i);
                 if (!track.HasItems())
                     continue;
 
@@ -418,11 +418,11 @@ internal partial class SheetDataWriter : IEnumerable
     {
         for (int i = GetCellStore().Count - 1; i >= 0; i--)
         {
-            Track3 track = GetCellStore().tte(i);
+            Track track = GetCellStore().tte(i);
             Cell3 cell = track.FindAt(column);
 
             if (cell != null && cell.ValueKind() != CellKind6.Blank)
-                return track.ChannelNumber;
+                return track.channel;
         }
         return 0;
     }

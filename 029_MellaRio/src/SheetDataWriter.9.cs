@@ -106,7 +106,7 @@ internal partial class SheetDataWriter : IEnumerable
 			}
 			for (int blockIndex = 0; blockIndex < cellBlocks.Count; blockIndex++)
 			{
-				Track3 track = cellBlocks.tte(blockIndex);
+				Track track = cellBlocks.tte(blockIndex);
 				track.ItemIndex = styleIndex;
 				ArrayList items = track.Items;
 				for (int itemIndex = 0; itemIndex < items.Count; itemIndex++)
@@ -148,7 +148,7 @@ internal partial class SheetDataWriter : IEnumerable
 
 		for (int blockIndex = 0; blockIndex < cellBlocks.Count; blockIndex++)
 		{
-			Track3 track = cellBlocks.tte(blockIndex);
+			Track track = cellBlocks.tte(blockIndex);
 			if (track.HasTarget)
 			{
 				if (remap[track.ItemIndex] == null)
@@ -306,7 +306,7 @@ internal partial class SheetDataWriter : IEnumerable
 		flags = source.flags;
 
 		int capacity = source.GetCellStore().Count > 32 ? source.GetCellStore().Count : 32;
-		cellBlocks = new CellRunList2(this, adze, capacity);
+		cellBlocks = new RowCollection2(this, adze, capacity);
 
 		if (options != null)
 		{
@@ -357,12 +357,12 @@ internal partial class SheetDataWriter : IEnumerable
 
 	public int GetRowHeight(int row)
 	{
-		Track3 track = cellBlocks.ttd(row, true, false);
+		Track track = cellBlocks.ttd(row, true, false);
 		if (track == null)
 		{
 			return 0;
 		}
-		return track.Level();
+		return track.Pitch();
 	}
 
 	public int GetCellWidth(int column)
@@ -395,15 +395,15 @@ internal partial class SheetDataWriter : IEnumerable
 			{
 				return;
 			}
-			Track3 anchor = cellBlocks.tte(position);
-			if (anchor.Level() == 0)
+			Track anchor = cellBlocks.tte(position);
+			if (anchor.Pitch() == 0)
 			{
 				return;
 			}
 			for (int next = position; next < cellBlocks.Count; next++)
 			{
-				Track3 track = cellBlocks.tte(next);
-				if (track.ChannelNumber != index + next - position || anchor.Level() > track.Level())
+				Track track = cellBlocks.tte(next);
+				if (track.channel != index + next - position || anchor.Pitch() > track.Pitch())
 				{
 					break;
 				}
@@ -411,8 +411,8 @@ internal partial class SheetDataWriter : IEnumerable
 			}
 			for (int previous = position - 1; previous >= 0; previous--)
 			{
-				Track3 track = cellBlocks.tte(previous);
-				if (track.ChannelNumber != index - (position - previous) || anchor.Level() > track.Level())
+				Track track = cellBlocks.tte(previous);
+				if (track.channel != index - (position - previous) || anchor.Pitch() > track.Pitch())
 				{
 					return;
 				}

@@ -12,7 +12,7 @@ internal partial class SheetDataWriter : IEnumerable
     private FilterCollection filters;
     private CellBoundsList formatWriter;
     private ChunkSource owner;
-    private CellRunList2 cellBlocks;
+    private RowCollection2 cellBlocks;
     private SheetContext document;
     private PageMargins2 autoFilter;
     private HyperlinkCollection drawingItems;
@@ -74,7 +74,7 @@ internal partial class SheetDataWriter : IEnumerable
         return owner;
     }
 
-    public CellRunList2 GetCellStore()
+    public RowCollection2 GetCellStore()
     {
         return cellBlocks;
     }
@@ -100,7 +100,7 @@ internal partial class SheetDataWriter : IEnumerable
         {
             standardHeight = 264d;
         }
-        cellBlocks = new CellRunList2(this, standardHeight, 16);
+        cellBlocks = new RowCollection2(this, standardHeight, 16);
         drawingItems = new HyperlinkCollection(document);
         autoFilter = new PageMargins2(document);
         cells = new RecordTable3(document, defaultWidth);
@@ -160,7 +160,7 @@ internal partial class SheetDataWriter : IEnumerable
         return cellBlocks.GetCell(row, column, true, false, false);
     }
 
-    public Track3 GetRow(int row)
+    public Track GetRow(int row)
     {
         return GetCellStore().GetRow(row, true, false);
     }
@@ -170,7 +170,7 @@ internal partial class SheetDataWriter : IEnumerable
         return cellBlocks.GetCell(row, column, true, false, false);
     }
 
-    public Track3 GetRowByIndex(int row)
+    public Track GetRowByIndex(int row)
     {
         return GetCellStore().GetRow(row, true, false);
     }
@@ -182,7 +182,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public bool HasRow(int row)
     {
-        Track3 track = GetCellStore().GetRow(row, true, false);
+        Track track = GetCellStore().GetRow(row, true, false);
         if (track == null)
         {
             return false;
@@ -447,7 +447,7 @@ internal partial class SheetDataWriter : IEnumerable
         {
             DataRow dataRow = table.NewRow();
             table.Rows.Add(dataRow);
-            Track3 track = GetCellStore().GetRow(row, true, false);
+            Track track = GetCellStore().GetRow(row, true, false);
             if (track == null)
             {
                 continue;

@@ -37,7 +37,7 @@ internal partial class SheetImageRenderer
         PictureHandlerField = new ColorTokenParser(this);
         Context = context;
         Writer = new FontInfo2(context.Records(), null);
-        Writer.CopyFrom(Context.Document().DefaultStyle().Font());
+        Writer.CopyFrom(Context.Document().PageLayout.amjl());
         ActiveHandler = ContentHandlerField;
         imageCache = images;
         Options = options;
@@ -48,7 +48,7 @@ internal partial class SheetImageRenderer
         CurrentText = "";
 
         double width, height;
-        ColorConverter2.GetPageSize(context.ActiveCell(), out width, out height);
+        ColorConverter2.GetPaperSize(context.ActiveCell(), out width, out height);
         PageWidth = (float)width * 72f;
         PageHeight = (float)height * 72f;
 
@@ -60,7 +60,7 @@ internal partial class SheetImageRenderer
 
         if (Context.PrintMode() == BoundSheetType.Chart)
         {
-            pageSetup = Context.Children().GetItem(0).PageSetup();
+            pageSetup = Context.Children()[0].PageSetup;
         }
 
         ResetState();
@@ -71,14 +71,14 @@ internal partial class SheetImageRenderer
         int commaIndex = entry.IndexOf(',');
         if (commaIndex == -1)
         {
-            Writer.FontName(entry);
+            Writer.SetFontName(entry);
             return;
         }
 
-        Writer.FontName(entry.Substring(0, commaIndex));
+        Writer.SetFontName(entry.Substring(0, commaIndex));
         if (Writer.FontName().StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 8)))
         {
-            Writer.FontName(Context.Document().DefaultStyle().Font().FontName());
+            Writer.SetFontName(Context.Document().PageLayout.amjl().FontName());
         }
 
         entry = entry.Substring(commaIndex + 1);
@@ -114,20 +114,20 @@ internal partial class SheetImageRenderer
             {
                 case 0:
                 case 1:
-                    Writer.IsBold(true);
+                    Writer.SetIsBold(true);
                     break;
                 case 2:
                 case 3:
-                    Writer.IsItalic(true);
+                    Writer.SetIsItalic(true);
                     break;
                 case 4:
-                    Writer.IsBold(true);
-                    Writer.IsItalic(true);
+                    Writer.SetIsBold(true);
+                    Writer.SetIsItalic(true);
                     break;
                 case 5:
                 case 6:
-                    Writer.IsItalic(false);
-                    Writer.IsBold(false);
+                    Writer.SetIsItalic(false);
+                    Writer.SetIsBold(false);
                     break;
             }
         }
@@ -176,23 +176,23 @@ internal partial class SheetImageRenderer
         Segment2 segment = new Segment2();
         segment.Token = new FontInfo2(Context.Records(), null);
         segment.Token.CopyFrom(Writer);
-        segment.Token.IntegerSize(Math.Max(1, (int)(segment.Token.IntegerSize() * Scale[1] + 0.5)));
+        segment.Token.SetIntegerSize(Math.Max(1, (int)(segment.Token.IntegerSize() * Scale[1] + 0.5)));
         segment.Text = CurrentText;
 
         if (!XlsWorkbookLoader.IsMatchingFont(segment.Token.FontName(), segment.Token.ToFontStyle(), segment.Text))
         {
-            FontInfo2 defaultFont = Context.Document().DefaultStyle().Font();
+            FontInfo2 defaultFont = Context.Document().PageLayout.amjl();
             if (XlsWorkbookLoader.IsMatchingFont(defaultFont.FontName(), segment.Token.ToFontStyle(), segment.Text))
             {
-                segment.Token.FontName(defaultFont.FontName());
+                segment.Token.SetFontName(defaultFont.FontName());
             }
-            else if (Context.Document().Settings().FallbackFontName != null && Context.Document().Settings().FallbackFontName.Length > 0)
+            else if (Context.Document().SaveOptions().jcv != null && Context.Document().SaveOptions().jcv.Length > 0)
             {
-                segment.Token.FontName(Context.Document().Settings().FallbackFontName);
+                segment.Token.SetFontName(Context.Document().SaveOptions().jcv);
             }
             else
             {
-                segment.Token.FontName(DefaultLabels.DefaultFontName);
+                segment.Token.SetFontName(DefaultLabels.PrimaryLabel);
             }
         }
 
@@ -209,12 +209,12 @@ internal partial class SheetImageRenderer
             return cached;
         }
 
-        if (index >= Context.Document().Drawing().ImageStore().Images().Count)
+        if (index >= pageSetup.HeaderFooterShapes.Chunks.EnsureStore().Count)
         {
             return new MemoryStream();
         }
 
-        ImageData imageData = RecordList.CreateItemRecord(Context.Document().Drawing().ImageStore().Images().GetItem(index));
+        ImageData imageData = RecordList.CreateItemRecord(pageSetup.HeaderFooterShapes.Chunks.EnsureStore()[index]);
         MemoryStream stream = new MemoryStream();
         if (imageData.GetImageBytes() == null)
         {
@@ -225,9 +225,9 @@ internal partial class SheetImageRenderer
         stream.Seek(0L, SeekOrigin.Begin);
         Image image = Image.FromStream(stream);
 
-        if (pageSetup.HeaderPictures().Count > index)
+        if (pageSetup.HeaderFooterShapes.Count > index)
         {
-            CellStyle7 crop = pageSetup.HeaderPictures().GetItem(index).Handle();
+            CellStyle7 crop = pageSetup.HeaderFooterShapes[index].Handle();
             double cropLeft = crop.Bottom();
             double cropRight = crop.Hanging();
             double cropTop = crop.Leading();
@@ -309,7 +309,7 @@ internal partial class SheetImageRenderer
             return null;
         }
 
-        DrawingObject shape = shapes.GetItem(shapeIndex);
+        DrawingObject shape = shapes[shapeIndex];
         if (shape == null)
         {
             return picture;

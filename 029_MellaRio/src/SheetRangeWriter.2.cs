@@ -21,7 +21,7 @@ internal partial class SheetRangeWriter
     private int currentRow;
     private int groupColumn;
     private SheetDataWriter sheet;
-    private CellRunList2 rows;
+    private CellRunList rows;
     private int labelColumn;
     private string[] columnNames;
     private string totalCaption;
@@ -117,15 +117,15 @@ internal partial class SheetRangeWriter
             bool levelReset = false;
             for (currentRow = range.StartRow; currentRow <= range.StartColumn; currentRow++)
             {
-                Track3 track = rows.ttd(currentRow, true, false);
+                Track track = rows.ttd(currentRow, true, false);
                 if (track == null)
                 {
                     continue;
                 }
 
-                if (track.Level() != 0)
+                if (track.Pitch() != 0)
                 {
-                    track.Level((byte)0);
+                    track.SetPitch((byte)0);
                     levelReset = true;
                 }
 
@@ -146,20 +146,20 @@ internal partial class SheetRangeWriter
                 int maxLevel = 0;
                 for (int i = 0; i < rows.Count; i++)
                 {
-                    Track3 track = rows.tte(i);
-                    if (track.ChannelNumber < range.StartRow)
+                    Track track = rows.tte(i);
+                    if (track.channel < range.StartRow)
                     {
                         continue;
                     }
 
-                    if (track.ChannelNumber > range.StartColumn)
+                    if (track.channel > range.StartColumn)
                     {
                         break;
                     }
 
-                    if (track.Level() > maxLevel)
+                    if (track.Pitch() > maxLevel)
                     {
-                        maxLevel = track.Level();
+                        maxLevel = track.Pitch();
                     }
                 }
 
@@ -171,13 +171,13 @@ internal partial class SheetRangeWriter
             summaryBelowData = !HasSubtotalFormula(range.StartRow);
             for (int i = 0; i < rows.Count; i++)
             {
-                Track3 track = rows.tte(i);
-                if (track.ChannelNumber < range.StartRow)
+                Track track = rows.tte(i);
+                if (track.channel < range.StartRow)
                 {
                     continue;
                 }
 
-                if (track.ChannelNumber > range.StartColumn)
+                if (track.channel > range.StartColumn)
                 {
                     break;
                 }
@@ -199,7 +199,7 @@ internal partial class SheetRangeWriter
         WriteSummariesAbove();
     }
 
-    private int FindFirstLabelColumn(Track3 track)
+    private int FindFirstLabelColumn(Track track)
 
     {
         int result = -1;
@@ -225,7 +225,7 @@ internal partial class SheetRangeWriter
         return -1;
     }
 
-    private int FindLabelColumn(Track3 track)
+    private int FindLabelColumn(Track track)
 
     {
         int result = -1;
@@ -251,7 +251,7 @@ internal partial class SheetRangeWriter
         return -1;
     }
 
-    private bool HasSubtotalFormula(Track3 track)
+    private bool HasSubtotalFormula(Track track)
 
     {
         for (int column = area.EndRow; column <= area.EndColumn; column++)
@@ -269,7 +269,7 @@ internal partial class SheetRangeWriter
     private bool HasSubtotalFormula(int row)
 
     {
-        Track3 track = sheet.GetCellStore().ttd(row, true, false);
+        Track track = sheet.GetCellStore().ttd(row, true, false);
         if (track == null)
         {
             return false;
@@ -327,7 +327,7 @@ internal partial class SheetRangeWriter
         while (currentRow <= area.StartColumn)
         {
             subtotalCount = 0;
-            Track3 track = rows.ttd(currentRow, true, false);
+            Track track = rows.ttd(currentRow, true, false);
             if (track != null)
             {
                 bool boundary = false;
@@ -557,7 +557,7 @@ internal partial class SheetRangeWriter
 
             if (!replace)
             {
-                Track3 track = sheet.GetCellStore().ttd(currentRow, true, false);
+                Track track = sheet.GetCellStore().ttd(currentRow, true, false);
                 bool hasSubtotal = false;
                 for (int i = 0; i < columns.Length; i++)
                 {

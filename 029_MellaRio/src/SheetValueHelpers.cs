@@ -103,7 +103,7 @@ internal class SheetValueHelpers
 		{
 			return null;
 		}
-		Track3 track = writer.GetCellStore().GetTrack(index);
+		Track track = writer.GetCellStore().GetTrack(index);
 		if (!track.HasTarget())
 		{
 			return null;

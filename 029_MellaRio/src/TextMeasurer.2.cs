@@ -42,12 +42,12 @@ internal partial class TextMeasurer : CalculationBase
                     // For a merged cell the width is the sum of every column the merge covers.
                     for (width = 0.0; column < end; column++)
                     {
-                        width += writer.GetColumnWidth(column);
+                        width += writer.GetColumnWidthChars(column);
                     }
                 }
                 else
                 {
-                    width = cell.Workbook2().GetColumnWidth(cell.GetColumn());
+                    width = cell.Workbook2().GetColumnWidthChars(cell.GetColumn());
                 }
             }
             return width;

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class Track3
+internal class Track
 {
 	/// <summary>
 	/// Default flag word: the index field in the upper 16 bits holds 15 and every low flag bit is
@@ -16,7 +16,7 @@ internal class Track3
 
 	private bool locked;
 
-	internal CellRunList2 Owner;
+	internal RowCollection2 Owner;
 
 	private int flags = DefaultFlags;
 
@@ -304,7 +304,7 @@ internal class Track3
 		return this.FindOrInsert(column, false, true);
 	}
 
-	internal Cell3 InsertNote(CellRunList2 rows, int column, bool findOnly, bool notify, bool track, int position)
+	internal Cell3 InsertNote(RowCollection2 rows, int column, bool findOnly, bool notify, bool track, int position)
 	{
 		if (this.items.Count == 0)
 		{
@@ -568,7 +568,7 @@ internal class Track3
 		}
 	}
 
-	internal Track3(int channel, CellRunList2 owner, double height, int capacity)
+	internal Track(int channel, RowCollection2 owner, double height, int capacity)
 	{
 		this.ChannelNumber = channel;
 		this.duration = (short)height;
@@ -577,7 +577,7 @@ internal class Track3
 		this.items = new ArrayList((capacity >= 16) ? capacity : 16);
 	}
 
-	internal Track3(int channel, CellRunList2 owner, double height, bool enabled)
+	internal Track(int channel, RowCollection2 owner, double height, bool enabled)
 	{
 		this.ChannelNumber = channel;
 		this.duration = (short)height;
@@ -586,7 +586,7 @@ internal class Track3
 		this.IsEnabled(enabled);
 	}
 
-	internal Track3(CellRunList2 owner)
+	internal Track(RowCollection2 owner)
 	{
 		this.Owner = owner;
 		this.items = new ArrayList(1);
@@ -688,7 +688,7 @@ internal class Track3
 		return false;
 	}
 
-	internal void CopyFrom(Track3 other)
+	internal void CopyFrom(Track other)
 	{
 		this.flags = other.flags;
 		// An index only means something within its own style list, so when the contexts differ,
@@ -705,7 +705,7 @@ internal class Track3
 		return this.Owner.tsy.GetOptions();
 	}
 
-	internal void CopyWithMapping(Track3 other, CopyOptions options)
+	internal void CopyWithMapping(Track other, CopyOptions options)
 	{
 		this.flags = other.flags;
 		if (other.HasTarget())
@@ -862,7 +862,7 @@ internal class Track3
 		this.SetTarget(target);
 	}
 
-	internal bool IsSameAs(Track3 other)
+	internal bool IsSameAs(Track other)
 	{
 		if (other == null)
 		{

@@ -130,7 +130,7 @@ internal partial class WorksheetReader4 : XlsObject
 		if (reader.MoveToAttribute("", ""))
 		{
 			sheet.DefaultRowHeight = XmlConvert.ToDouble(reader.Value);
-			sheet.StandardHeightFlag = true;
+			sheet.CustomHeight = true;
 		}
 		if (reader.MoveToAttribute("", ""))
 		{

@@ -12,9 +12,6 @@ using MellaRio.Core.Spreadsheet.Charts;
 using System.IO;
 using MellaRio.Core.Spreadsheet.XmlReaders;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
-using MellaRio.Core.Collections;
-using MellaRio.Core.Spreadsheet.Collections.XmlReader;
-using MellaRio.Core.Spreadsheet.XmlReaders.Charts;
 
 internal partial class WorksheetXmlReader
 {

@@ -250,7 +250,7 @@ internal partial class WorksheetXmlReader
         {
             throw new System.Xml.XmlException(ConstStrings.IllegalCharsSheet + reader.LocalName);
         }
-        XlsBordersCollection ret = new XlsBordersCollection(m_book.AppImplementation, m_book, true);
+        XlsBordersCollection ret = new XlsBordersCollection(aprt.AppImplementation, aprt, true);
         bool hasDiagonalUp = false;
         bool hasDiagonalDown = false;
         if (reader.MoveToAttribute(ConstStrings.DiagonalUp))

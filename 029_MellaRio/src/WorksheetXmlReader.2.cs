@@ -110,7 +110,7 @@ internal partial class WorksheetXmlReader
         {
             this.aprt.Protect(lockWindows, lockStructure);
         }
-        this.aprt.Password.SetPasswordHash(passwordHash);
+        this.aprt.Password.PasswordHash = passwordHash;
     }
 
     private System.Collections.Generic.List<Dictionary<string, string>> ReadRecordGroups(XmlReader reader, out int firstValue, out int secondValue)

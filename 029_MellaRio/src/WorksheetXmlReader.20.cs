@@ -382,14 +382,14 @@ internal partial class WorksheetXmlReader
         switch (formulaType)
         {
             case MellaRio.XLSXFormulaType.array:
-                this.AddFormulaToRange(sheet as MellaRio.Core.Spreadsheet.XlsWorksheet, formula, reference, xfIndex);
+                this.SetArrayFormula(sheet as MellaRio.Core.Spreadsheet.XlsWorksheet, formula, reference, xfIndex);
                 break;
 
             case MellaRio.XLSXFormulaType.dataTable:
                 break;
 
             case MellaRio.XLSXFormulaType.normal:
-                formula = MellaRio.Core.Spreadsheet.UtilityMethods.NormalizeFormula(formula);
+                formula = MellaRio.Core.Spreadsheet.UtilityMethods.RemoveEqualSign(formula);
 
                 if (formula.Length > 0)
                 {
@@ -405,7 +405,7 @@ internal partial class WorksheetXmlReader
                 break;
 
             case MellaRio.XLSXFormulaType.shared:
-                this.AddFormulaRecord(sheet as MellaRio.Core.Spreadsheet.XlsWorksheet, formula, reference, sharedIndex, rowIndex, columnIndex, xfIndex, bit1Flag);
+                this.SetSharedFormula(sheet as MellaRio.Core.Spreadsheet.XlsWorksheet, formula, reference, sharedIndex, rowIndex, columnIndex, xfIndex, bit1Flag);
                 break;
         }
 

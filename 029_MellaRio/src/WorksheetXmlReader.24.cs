@@ -5,6 +5,7 @@ using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Parsing;
 
 internal partial class WorksheetXmlReader
 {
@@ -13,13 +14,13 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.cfvo);
+            throw new ArgumentNullException(FastStrings.cfvo);
         }
         if (value == null)
         {
-            throw new ArgumentNullException(Record.cfvo);
+            throw new ArgumentNullException(FastStrings.cfvo);
         }
-        if (reader.LocalName != Record.colorScale)
+        if (reader.LocalName != FastStrings.colorScale)
         {
             throw new XmlException();
         }
@@ -40,15 +41,15 @@ internal partial class WorksheetXmlReader
                 }
 
                 string nodeLocalName = reader.LocalName;
-                if (nodeLocalName == Record.cfvo)
+                if (nodeLocalName == FastStrings.cfvo)
                 {
                     var colorValue = new ColorConditionValue();
                     this.ReadConditionValue(reader, book, colorValue);
                     conditionValues.Add(colorValue);
                 }
-                else if (nodeLocalName == Record.color)
+                else if (nodeLocalName == FastStrings.color)
                 {
-                    conditionValues[index].FormatColor = this.ReadColor(reader).ToColor(book);
+                    conditionValues[index].FormatColor = this.ReadColor(reader).ToDrawingColor(book);
                     index++;
                 }
                 else
@@ -64,26 +65,26 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.cfIcon);
+            throw new ArgumentNullException(FastStrings.cfIcon);
         }
         if (criteria == null)
         {
-            throw new ArgumentNullException(Record.cfIcon);
+            throw new ArgumentNullException(FastStrings.cfIcon);
         }
-        if (reader.LocalName != Record.cfIcon)
+        if (reader.LocalName != FastStrings.cfIcon)
         {
             throw new XmlException();
         }
 
-        if (reader.MoveToAttribute(Record.iconSet))
+        if (reader.MoveToAttribute(FastStrings.iconSet))
         {
             criteria.SetIconSet(XmlConvert.ToInt32(reader.Value));
         }
-        if (reader.MoveToAttribute(Record.iconId))
+        if (reader.MoveToAttribute(FastStrings.iconId))
         {
             criteria.SetIconId(XmlConvert.ToInt32(reader.Value));
         }
-        if (reader.MoveToAttribute(Record.custom))
+        if (reader.MoveToAttribute(FastStrings.custom))
         {
             criteria.SetCustom(XmlConvert.ToBoolean(reader.Value));
         }
@@ -102,7 +103,7 @@ internal partial class WorksheetXmlReader
                 }
 
                 string nodeLocalName = reader.LocalName;
-                if (nodeLocalName == Record.cfvo)
+                if (nodeLocalName == FastStrings.cfvo)
                 {
                     var conditionValue = new ConditionValueBase();
                     this.ReadConditionValue(reader, book, conditionValue);
@@ -120,9 +121,9 @@ internal partial class WorksheetXmlReader
                     }
                     index++;
                 }
-                else if (nodeLocalName == Record.color)
+                else if (nodeLocalName == FastStrings.color)
                 {
-                    criteria.SetColor(this.ReadColor(reader).ToColor(book));
+                    criteria.SetColor(this.ReadColor(reader).ToDrawingColor(book));
                 }
                 else
                 {
@@ -137,18 +138,18 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.iconSet);
+            throw new ArgumentNullException(FastStrings.iconSet);
         }
         if (iconSet == null)
         {
-            throw new ArgumentNullException(Record.iconSet);
+            throw new ArgumentNullException(FastStrings.iconSet);
         }
-        if (reader.LocalName != Record.iconSet)
+        if (reader.LocalName != FastStrings.iconSet)
         {
             throw new XmlException();
         }
 
-        if (reader.MoveToAttribute(Record.iconSet))
+        if (reader.MoveToAttribute(FastStrings.iconSet))
         {
             iconSet.IconSet = (IconSetType)Array.IndexOf(ConditionalFormatNames.IconSetTypes, reader.Value);
         }
@@ -156,15 +157,15 @@ internal partial class WorksheetXmlReader
         {
             iconSet.IconSet = IconSetType.None;
         }
-        if (reader.MoveToAttribute(Record.percent))
+        if (reader.MoveToAttribute(FastStrings.percent))
         {
             iconSet.PercentileValues = XmlConvert.ToBoolean(reader.Value);
         }
-        if (reader.MoveToAttribute(Record.reverse))
+        if (reader.MoveToAttribute(FastStrings.reverse))
         {
             iconSet.IsReverseOrder = XmlConvert.ToBoolean(reader.Value);
         }
-        if (reader.MoveToAttribute(Record.showValue))
+        if (reader.MoveToAttribute(FastStrings.showValue))
         {
             iconSet.ShowIconOnly = !XmlConvert.ToBoolean(reader.Value);
         }
@@ -184,7 +185,7 @@ internal partial class WorksheetXmlReader
                 }
 
                 string nodeLocalName = reader.LocalName;
-                if (nodeLocalName == Record.cfvo)
+                if (nodeLocalName == FastStrings.cfvo)
                 {
                     var conditionValue = new ConditionValueBase();
                     this.ReadConditionValue(reader, book, conditionValue);
@@ -204,13 +205,13 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.cfvo);
+            throw new ArgumentNullException(FastStrings.cfvo);
         }
         if (book == null)
         {
-            throw new ArgumentNullException(Record.cfvo);
+            throw new ArgumentNullException(FastStrings.cfvo);
         }
-        if (reader.LocalName != Record.cfvo)
+        if (reader.LocalName != FastStrings.cfvo)
         {
             throw new XmlException();
         }
@@ -219,17 +220,17 @@ internal partial class WorksheetXmlReader
         string value2 = null;
         string value3 = null;
 
-        if (reader.MoveToAttribute(Record.type))
+        if (reader.MoveToAttribute(FastStrings.type))
         {
             value1 = reader.Value;
         }
 
-        if (reader.MoveToAttribute(Record.val))
+        if (reader.MoveToAttribute(FastStrings.val))
         {
             value2 = reader.Value;
         }
 
-        if (reader.MoveToAttribute(Record.gte))
+        if (reader.MoveToAttribute(FastStrings.gte))
         {
             value3 = reader.Value;
         }
@@ -237,7 +238,7 @@ internal partial class WorksheetXmlReader
         ConditionValueType valueType = this.ParseConditionValueType(value1);
         value.SetType(valueType);
         value.SetValue(value2);
-        if (value3 == Record.zero)
+        if (value3 == FastStrings.zero)
         {
             value.SetIsGTE(false);
         }
@@ -252,15 +253,15 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.rule);
+            throw new ArgumentNullException(FastStrings.rule);
         }
 
         if (conditionalFormat == null)
         {
-            throw new ArgumentNullException(Record.rule);
+            throw new ArgumentNullException(FastStrings.rule);
         }
 
-        if (reader.LocalName == Record.rule)
+        if (reader.LocalName == FastStrings.rule)
         {
             reader.Read();
             conditionalFormat.AddCondition(this.apru, reader.Value, true);       // formula
@@ -268,7 +269,7 @@ internal partial class WorksheetXmlReader
             reader.Skip();
         }
 
-        if (reader.LocalName == Record.rule)
+        if (reader.LocalName == FastStrings.rule)
         {
             reader.Read();
             conditionalFormat.AddCondition(this.apru, reader.Value, false);   // formula
@@ -283,39 +284,39 @@ internal partial class WorksheetXmlReader
     {
         if (reader == null)
         {
-            throw new ArgumentNullException(Record.pageSetup);
+            throw new ArgumentNullException(FastStrings.printOptions);
         }
 
         if (pageSetup == null)
         {
-            throw new ArgumentNullException(Record.pageSetup);
+            throw new ArgumentNullException(FastStrings.printOptions);
         }
 
-        if (reader.LocalName != Record.pageSetup)
+        if (reader.LocalName != FastStrings.printOptions)
         {
-            throw new XmlException(Record.pageSetup);
+            throw new XmlException(FastStrings.printOptions);
         }
 
         XlsPageSetup base1 = pageSetup as XlsPageSetup;
 
         if (base1 != null)
         {
-            base1.IsPrintGridlines = (reader.MoveToAttribute(Record.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
-            base1.IsPrintGridlines = (reader.MoveToAttribute(Record.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
-            base1.IsPrintHeadings = (reader.MoveToAttribute(Record.headings) ? XmlConvert.ToBoolean(reader.Value) : false);
+            base1.IsPrintGridlines = (reader.MoveToAttribute(FastStrings.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
+            base1.IsPrintGridlines = (reader.MoveToAttribute(FastStrings.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
+            base1.IsPrintHeadings = (reader.MoveToAttribute(FastStrings.headings) ? XmlConvert.ToBoolean(reader.Value) : false);
         }
 
-        pageSetup.CenterHorizontally = (reader.MoveToAttribute(Record.horizontalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
-        pageSetup.CenterVertically = (reader.MoveToAttribute(Record.verticalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
+        pageSetup.CenterHorizontally = (reader.MoveToAttribute(FastStrings.horizontalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
+        pageSetup.CenterVertically = (reader.MoveToAttribute(FastStrings.verticalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
 
         reader.Read();
     }
 
     internal static void ReadPageMargins(XmlReader reader, IPageSetupBase pageSetup, IPageSetupTarget record)
     {
-        if (reader == null) throw new ArgumentNullException(Record.pageMargins);
-        if (pageSetup == null) throw new ArgumentNullException(Record.pageMargins);
-        if (reader.LocalName != record.Name()) throw new XmlException(Record.pageMargins);
+        if (reader == null) throw new ArgumentNullException(FastStrings.pageMargins);
+        if (pageSetup == null) throw new ArgumentNullException(FastStrings.pageMargins);
+        if (reader.LocalName != record.Name()) throw new XmlException(FastStrings.pageMargins);
 
         IPageSetupBase pageSetup2 = pageSetup;
         if (reader.MoveToAttribute(record.Label()))

@@ -45,7 +45,7 @@ internal partial class WorksheetXmlReader
 			reader.Read ();
 		}
 
-		foreach ( XlsName name in aprt.Names )
+		foreach ( XlsName name in aprt.InnerNamesColection )
 		{
 			int index = names.IndexOf ( name.Name );
 
@@ -99,7 +99,7 @@ internal partial class WorksheetXmlReader
 						break;
 
 					case FastStrings.borders:
-						bordersCache = ReadBorders ( reader );
+						bordersCache = ParseBorders ( reader );
 						break;
 
 					case FastStrings.cellStyleXfs:
@@ -119,7 +119,7 @@ internal partial class WorksheetXmlReader
 						{
 							styles = new MemoryStream ();
 							StreamWriter sw = new StreamWriter ( styles );
-							XmlWriter bw = UtilityMethods.GetXmlWriter ( sw );
+							XmlWriter bw = UtilityMethods.CreateWriter ( sw );
 
 							bw.WriteNode ( reader, false );
 							bw.Flush ();
@@ -169,7 +169,7 @@ internal partial class WorksheetXmlReader
 
 		AddtionalFormatWrapper normalStyle = (AddtionalFormatWrapper)aprt.InnerStyles["Normal"];
 		ExtendedFormat2 format = normalStyle.Wrapped.GetOwnFormat ();
-		format = aprt.InnerExtFormats.AddFormat ( format );
+		format = aprt.InnerExtFormats.AttachItem ( format );
 		aprt.DefaultXFIndex = format.GetExtendedIndex ();
 
 		return xfIndexes;
@@ -257,7 +257,7 @@ internal partial class WorksheetXmlReader
 		if ( reader.LocalName != "extLst" )
 			throw new XmlException ();
 
-		Stream data = ShapeParser.ReadNodeAsStream ( reader, true );
+		Stream data = ShapeParser.ReadNodeAsStream ( reader );
 		aprt.DataHolder.AddExtensionData ( data );
 	}
 

@@ -283,35 +283,35 @@ partial class WorksheetXmlReader
             {
                 case "sparklineColor":
 
-                    _n_SparklineGroup.SparklineColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.SparklineColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorNegative":
 
-                    _n_SparklineGroup.NegativePointColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.NegativePointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorAxis":
 
-                    _n_SparklineGroup.HorizontalAxisColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.HorizontalAxisColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorMarkers":
 
-                    _n_SparklineGroup.MarkersColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.MarkersColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorHigh":
 
-                    _n_SparklineGroup.FirstPointColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.FirstPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorMid":
 
-                    _n_SparklineGroup.LastPointColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.LastPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "":
 
-                    _n_SparklineGroup.HighPointColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.HighPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "colorLow":
 
-                    _n_SparklineGroup.LowPointColor = ReadColor(reader).ToColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.LowPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
                     break;
                 case "f":
 

@@ -5,7 +5,7 @@ internal partial class WorksheetXmlWriter{
 private RangeRecordWriter recordWriter;
 private SheetContext sheet;
 private SheetDataWriter dataWriter;
-private CellRunList2 rows;
+private CellRunList rows;
 private XmlTextWriter writer;
 private int openGroupCount;
 private int rowRangeStart;
@@ -148,7 +148,7 @@ range.Column=column;
 range.Children=anchors;
 return range;
 }
-private bool TryExtendRange(CellWriteRecord range,Track3 track,int row,int column)
+private bool TryExtendRange(CellWriteRecord range,Track track,int row,int column)
 {
 Cell3 cell=null;
 if(cellCursor<dataWriter.CellCount())
@@ -187,7 +187,7 @@ if(cell!=null)
 cellCursor++;
 return true;
 }
-private CellWriteRecord BuildRange(Track3 track,int row,int column)
+private CellWriteRecord BuildRange(Track track,int row,int column)
 {
 Cell3 cell=null;
 if(cellCursor<dataWriter.CellCount())
@@ -254,11 +254,11 @@ for(int row=0;row<=lastRow;row++)
 workbook.CheckProtection();
 bool rowStarted=false;
 bool inRange=rowRangeStart!=-1&&row>=rowRangeStart&&row<=rowRangeEnd;
-Track3 track=null;
+Track track=null;
 if(rowCursor<rows.Count)
 {
 track=rows.tte(rowCursor);
-if(track.ChannelNumber==row)
+if(track.channel==row)
 rowCursor++;
 else
 track=null;
@@ -269,7 +269,7 @@ WriteRowStart(previousRow,row,track,inRange);
 rowStarted=true;
 previousRow=row;
 }
-else if(track!=null&&track.ChannelNumber==row)
+else if(track!=null&&track.channel==row)
 {
 if(row>lastCellRow&&track.Priority()==0)
 continue;
@@ -331,7 +331,7 @@ if(recordWriter.aclr&&lastRow!=65535)
 WriteEmptyRows(65535-lastRow);
 }
 }
-private bool WriteRowStart(int lr,int crd,Track3 pprv,bool isEmptyCellRow)
+private bool WriteRowStart(int lr,int crd,Track pprv,bool isEmptyCellRow)
 {
 if(crd!=lr+1)
 {
@@ -360,7 +360,7 @@ writer.WriteAttributeString("","r",null,recordWriter.acld.apjt());
 return isEmptyCellRow;
 }
 #region Write cell
-private void WriteCell(Track3 track,CellWriteRecord range,int row,int column)
+private void WriteCell(Track track,CellWriteRecord range,int row,int column)
 {
 if(range.IsOutside())
 {
@@ -928,42 +928,42 @@ if(recordWriter.aclr)
 WriteBlankCells(15,256);
 writer.WriteEndElement();
 }
-private void WriteOutlineGroups(int rowIndex,Track3 track)
+private void WriteOutlineGroups(int rowIndex,Track track)
 {
-if(track.Level()==0)
+if(track.Pitch()==0)
 {
 CloseOpenGroups();
 return;
 }
 if(rowIndex<=1)
 {
-for(int level=0;level<track.Level();level++)
+for(int level=0;level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;
 }
 return;
 }
-Track3 previous=recordWriter.acll.jsq().GetCellStore().tte(rowIndex-2);
-if(previous.ChannelNumber+1!=track.ChannelNumber)
+Track previous=recordWriter.acll.jsq().GetCellStore().tte(rowIndex-2);
+if(previous.channel+1!=track.channel)
 {
 CloseOpenGroups();
-for(int level=0;level<track.Level();level++)
+for(int level=0;level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;
 }
 return;
 }
-if(previous.Level()>track.Level())
+if(previous.Pitch()>track.Pitch())
 {
 writer.WriteEndElement();
 openGroupCount--;
 return;
 }
-if(previous.Level()>=track.Level())
+if(previous.Pitch()>=track.Pitch())
 return;
-for(int level=previous.Level();level<track.Level();level++)
+for(int level=previous.Pitch();level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;

@@ -1,7 +1,8 @@
 // Written from its callers (session 24 MR101, for the range, cell, formula and sheet writers that knew this cell store as
 // SheetDataWriter, the second rendering of Allocator, now out): the names that rendering gives to Allocator's members.
 // Each forwards to the member whose body is the twin's (SheetDataWriter.N.cs <-> Allocator.N+1.cs); where a name says
-// another thing than the body, the body decides (NotifyInsertion and PropagateShift remove rows, as their twins do).
+// another thing than the body, the body decides: NotifyInsertion removes a row (twin DeleteAt), PropagateShift and
+// PropagateInsertAt insert rows (twins RemoveRows/RemoveRow, which publish a positive row shift).
 using System.Collections;
 
 internal partial class Allocator
@@ -22,6 +23,21 @@ internal partial class Allocator
     public CellRunList GetCellStore()
     {
         return Cells();
+    }
+
+    internal double GetStandardHeight()
+    {
+        return Zoom;
+    }
+
+    internal int GetStandardHeightCode()
+    {
+        return ZoomRounded;
+    }
+
+    internal Cell GetCellByIndex(int index)
+    {
+        return aeca.SeekCell(index);
     }
 
     public Cell GetCellAt(int row, int column)
@@ -95,6 +111,11 @@ internal partial class Allocator
         return GetColumnWidthRounded(column);
     }
 
+    internal int ResolveBaseIndex(short defaultIndex)
+    {
+        return ResolveWidth(defaultIndex);
+    }
+
     internal bool IsProtected
     {
         get { return IsLocked; }
@@ -107,12 +128,13 @@ internal partial class Allocator
         Pack(firstRow, lastRow, hidden);
     }
 
-    // Removes the row at index.
+    // Removes the row at index (ShiftMarkers(index, 1) in the twin).
     public void NotifyInsertion(int index)
     {
         DeleteAt(index);
     }
 
+    // Inserts count rows at index.
     public void PropagateShift(int index, int count)
     {
         RemoveRows(index, count);

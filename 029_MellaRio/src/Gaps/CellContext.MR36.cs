@@ -294,7 +294,7 @@ internal partial class CellContext
 		SheetDataWriter writer = tables.Owner().jsq();
 		for (int i = 0; i < columns.Count; i++)
 		{
-			writer.GetCellAtWithFlag(firstRow, firstColumn + i, false).SetStringValue(columns[i].GetName());
+			writer.GetCellAtWithFlag(firstRow, firstColumn + i, false).ParseAndSetText(columns[i].GetName());
 		}
 	}
 }

@@ -3,6 +3,8 @@ namespace MellaRio
 {
     public enum ExcelShapeType
     {
+        // A shape whose kind is not set yet (XlsShape's start value); no object type code, so outside their range.
+        Unknown = -1,
         Line = 0x0001,
         Oval = 0x0003,
         TextBox = 0x0006,

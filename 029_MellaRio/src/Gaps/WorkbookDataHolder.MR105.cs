@@ -55,23 +55,23 @@ internal partial class WorkbookDataHolder
 		return m_styleList;
 	}
 
-	// The differential formats (dxfs) of the styles part, read once on first use.
+	// The differential formats (dxfs) of the styles part: those ReadCellStyles put in the workbook's DxfCollection, else
+	// read once from the kept dxfs element.
 	public List<CellStyle6> aixr()
 	{
-		if (m_dxfStyles == null)
+		if (m_dxfStyles != null)
+			return m_dxfStyles;
+		if (m_book.DxfCollection != null)
+			m_dxfStyles = m_book.DxfCollection;
+		else if (m_dxfStream != null && m_dxfStream.Length > 0)
 		{
-			if (m_dxfStream != null && m_dxfStream.Length > 0)
-			{
-				m_dxfStream.Position = 0;
-				m_dxfStyles = GetWorksheetReader().ReadEntries(UtilityMethods.CreateReader(m_dxfStream));
-			}
-			else
-			{
-				m_dxfStyles = new List<CellStyle6>();
-			}
-			m_dxfCount = m_dxfStyles.Count;
-			m_book.DxfCollection = m_dxfStyles;
+			m_dxfStream.Position = 0;
+			m_dxfStyles = GetWorksheetReader().ReadEntries(UtilityMethods.CreateReader(m_dxfStream));
 		}
+		else
+			m_dxfStyles = new List<CellStyle6>();
+		m_dxfCount = m_dxfStyles.Count;
+		m_book.DxfCollection = m_dxfStyles;
 		return m_dxfStyles;
 	}
 
@@ -106,6 +106,8 @@ internal partial class WorkbookDataHolder
 			Stream dxfStream = null;
 			m_styleList = partReader.ReadCellStyles(CreatePartReader(part), ref dxfStream);
 			m_dxfStream = dxfStream;
+			if (m_book.DxfCollection != null)
+				m_dxfCount = m_book.DxfCollection.Count;
 		}
 		part = FindPart(relations, CellTokenMapper.SharedStringsRelationship, workbookDirectory);
 		if (part != null)

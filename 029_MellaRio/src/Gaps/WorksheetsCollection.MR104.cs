@@ -1,5 +1,8 @@
-// Written from its caller (XlsWorkbook.IsRightToLeft) for MR104: the workbook's sheets shown right to left; setting
-// it sets every sheet, and it reads true when there are sheets and all of them are.
+// Written from its callers (XlsWorkbook.IsRightToLeft, XlsWorkbook.UpdateStringIndexes) for MR104: the workbook's
+// sheets shown right to left (setting it sets every sheet; it reads true when there are sheets and all of them
+// are), and the shared-string renumbering handed to every sheet.
+using System.Collections.Generic;
+
 namespace MellaRio.Collections
 {
     public partial class WorksheetsCollection
@@ -22,6 +25,12 @@ namespace MellaRio.Collections
                 foreach (Worksheet sheet in sheets)
                     sheet.IsRightToLeft = value;
             }
+        }
+
+        internal void UpdateStringIndexes(List<int> newIndexes)
+        {
+            foreach (Worksheet sheet in sheets)
+                sheet.UpdateStringIndexes(newIndexes);
         }
     }
 }

@@ -9,12 +9,12 @@
 internal class spr23 : TileBase
 {
     private readonly ParseContext context;
-    private readonly Track3 row;
+    private readonly Track row;
     private readonly int first;
     private readonly int low = -1;
     private readonly int high = -1;
 
-    public spr23(ParseContext context, Track3 row, int first, int last)
+    public spr23(ParseContext context, Track row, int first, int last)
     {
         this.context = context;
         this.row = row;
@@ -26,15 +26,15 @@ internal class spr23 : TileBase
         {
             return;
         }
-        int start = row.BinarySearchIndex(first, 0, count - 1);
+        int start = row.BinarySearchEvent(first, 0, count - 1);
         if (start < 0)
         {
             start = -start - 1;
         }
         for (int i = start; i < count; i++)
         {
-            Cell3 cell = row.GetItem(i);
-            if (cell.GetColumn() > last)
+            Cell cell = row.GetEvent(i);
+            if (cell.Column() > last)
             {
                 break;
             }
@@ -42,9 +42,9 @@ internal class spr23 : TileBase
             {
                 if (low < 0)
                 {
-                    low = cell.GetColumn() - first;
+                    low = cell.Column() - first;
                 }
-                high = cell.GetColumn() - first;
+                high = cell.Column() - first;
             }
         }
     }
@@ -61,12 +61,12 @@ internal class spr23 : TileBase
         {
             column = 0;
         }
-        int index = this.row.BinarySearchIndex(first + column, 0, this.row.Count() - 1);
+        int index = this.row.BinarySearchEvent(first + column, 0, this.row.Count() - 1);
         if (index < 0)
         {
             return null;
         }
-        return FormulaEvaluator5.ConvertObject(this.row.GetItem(index).Value2(), context);
+        return FormulaEvaluator5.ConvertObject(this.row.GetEvent(index).ComputedValue(), context);
     }
 
     public override ArrayRange GetRow(int index)

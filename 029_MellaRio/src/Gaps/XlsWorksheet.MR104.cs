@@ -1,13 +1,15 @@
-// Written from its callers (XlsRange.9/.13/.14, XlsWorkbook.11) for MR104: the range operations the sheet does for
-// its ranges (copy and move of cells, freeze panes at a cell, clear a merged area but its first cell, intersect and
-// join two ranges), the sheet saved as separated text, and the used size the small-sheet check of
-// XlsWorkbook.SaveAs reads.
+// Written from its callers (XlsRange.9/.13/.14, XlsWorkbook.5/.11/.13, the sparkline reader and writers) for
+// MR104: the range operations the sheet does for its ranges (copy and move of cells, freeze panes at a cell, clear
+// a merged area but its first cell, intersect and join two ranges), the sheet saved as and read from separated
+// text, the renumbering of its name references and shared strings, its sparkline groups, and the used size the
+// small-sheet check of XlsWorkbook.SaveAs reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
 using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Parser.Biff_Records.Formula;
 
 namespace MellaRio.Core.Spreadsheet
 {
@@ -17,6 +19,10 @@ namespace MellaRio.Core.Spreadsheet
         // the sheet's Rows and Columns.
         internal int rowCount = -1;
         internal int colCount = -1;
+
+        // The sheet's sparkline groups (the x14 extension the xlsx reader WorksheetXmlReader.7 fills and the sheet
+        // writers WorksheetXmlWriter5.5 / SparklineGroupsWriter write back).
+        internal List<ISparklineGroup> SparklineGroups { get; } = new List<ISparklineGroup>();
 
         // Freezes the panes at the cell: the rows above it and the columns left of it stay (as the xlsx pane
         // reader WorksheetXmlReader.32 fills the PANE record and the sheet's view from xSplit/ySplit/topLeftCell).
@@ -261,6 +267,153 @@ namespace MellaRio.Core.Spreadsheet
             if (move && (options & CopyRangeOptions.UpdateReferences) != 0)
                 ParentWorkbook.UpdateFormula(source, written);
             return written;
+        }
+
+        // The formulas of the sheet's cells after the workbook renumbered its names (XlsWorkbook.13): each name
+        // reference takes the new index the array gives for its old one (FormulaUtil.RemapNameIndexes).
+        internal void UpdateNamedRangeIndexes(int[] newIndexes)
+        {
+            if (newIndexes == null)
+                throw new ArgumentNullException("newIndexes");
+            if (FirstRow <= 0 || FirstColumn == int.MaxValue)
+                return;
+            for (int row = FirstRow; row <= LastRow; row++)
+            {
+                for (int column = FirstColumn; column <= LastColumn; column++)
+                {
+                    FormulaRecord formula = CellRecords.GetCellRecord(row, column) as FormulaRecord;
+                    if (formula == null)
+                        continue;
+                    Ptg[] tokens = formula.Tokens();
+                    if (FormulaUtil.RemapNameIndexes(tokens, newIndexes))
+                    {
+                        formula.Tokens(tokens);
+                        CellRecords.SetCellRecord(row, column, formula);
+                    }
+                }
+            }
+        }
+
+        // As above, the new indexes given for the names that moved (the others keep theirs).
+        internal void UpdateNamedRangeIndexes(IDictionary<int, int> newIndexes)
+        {
+            if (newIndexes == null)
+                throw new ArgumentNullException("newIndexes");
+            int count = 0;
+            foreach (int oldIndex in newIndexes.Keys)
+                count = Math.Max(count, oldIndex + 1);
+            count = Math.Max(count, ParentWorkbook.Names.Count);
+            int[] indexes = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                int newIndex;
+                indexes[i] = newIndexes.TryGetValue(i, out newIndex) ? newIndex : i;
+            }
+            UpdateNamedRangeIndexes(indexes);
+        }
+
+        // Reads separated text into the sheet from the cell (row, column), 1-based, one line a row (XlsWorkbook.5,
+        // the text-file constructor): a field in quotes may hold the separator, line breaks and doubled quotes;
+        // each field is set as the cell's Value, which reads numbers, dates and booleans as such. The last
+        // argument (true when the separator never stands inside quotes, XlsWorkbook.ContainsUnquotedText) would
+        // only allow a plain split; the quote-aware reading below gives the same fields, so it is not read.
+        internal void ParseCsv(TextReader reader, string separator, int row, int column, bool unused)
+        {
+            if (reader == null)
+                throw new ArgumentNullException("reader");
+            if (string.IsNullOrEmpty(separator))
+                throw new ArgumentNullException("separator");
+            string text = reader.ReadToEnd();
+            int position = 0;
+            int currentRow = row;
+            int currentColumn = column;
+            StringBuilder field = new StringBuilder();
+            bool inQuotes = false;
+            bool hasField = false;
+            while (position < text.Length)
+            {
+                char c = text[position];
+                if (inQuotes)
+                {
+                    if (c == '"')
+                    {
+                        if (position + 1 < text.Length && text[position + 1] == '"')
+                        {
+                            field.Append('"');
+                            position += 2;
+                            continue;
+                        }
+                        inQuotes = false;
+                    }
+                    else
+                    {
+                        field.Append(c);
+                    }
+                    position++;
+                    continue;
+                }
+                if (c == '"' && field.Length == 0)
+                {
+                    inQuotes = true;
+                    hasField = true;
+                    position++;
+                    continue;
+                }
+                if (string.CompareOrdinal(text, position, separator, 0, separator.Length) == 0)
+                {
+                    SetCsvField(currentRow, currentColumn, field.ToString());
+                    field.Length = 0;
+                    hasField = false;
+                    currentColumn++;
+                    position += separator.Length;
+                    continue;
+                }
+                if (c == '\r' || c == '\n')
+                {
+                    SetCsvField(currentRow, currentColumn, field.ToString());
+                    field.Length = 0;
+                    hasField = false;
+                    currentRow++;
+                    currentColumn = column;
+                    if (c == '\r' && position + 1 < text.Length && text[position + 1] == '\n')
+                        position++;
+                    position++;
+                    continue;
+                }
+                field.Append(c);
+                hasField = true;
+                position++;
+            }
+            if (hasField || field.Length > 0 || currentColumn > column)
+                SetCsvField(currentRow, currentColumn, field.ToString());
+        }
+
+        private void SetCsvField(int row, int column, string value)
+        {
+            if (value.Length == 0)
+                return;
+            this[row, column].Value = value;
+        }
+
+        // The text cells after the workbook renumbered its shared strings: each takes the new index the list
+        // gives for its old one.
+        internal void UpdateStringIndexes(List<int> newIndexes)
+        {
+            if (newIndexes == null)
+                throw new ArgumentNullException("newIndexes");
+            if (FirstRow <= 0 || FirstColumn == int.MaxValue)
+                return;
+            for (int row = FirstRow; row <= LastRow; row++)
+            {
+                for (int column = FirstColumn; column <= LastColumn; column++)
+                {
+                    LabelSstRecord label = CellRecords.GetCellRecord(row, column) as LabelSstRecord;
+                    if (label == null)
+                        continue;
+                    label.SetSstIndex(newIndexes[label.GetSstIndex()]);
+                    CellRecords.SetCellRecord(row, column, label);
+                }
+            }
         }
     }
 }

@@ -14,6 +14,7 @@ namespace MellaRio.Core
     public interface INameRanges
     {
         INamedRange this[string name] { get; }
+        INamedRange this[int index] { get; }
         INamedRange Add(INamedRange namedRange);
         int Count { get; }
         IWorksheet ParentWorksheet { get; }

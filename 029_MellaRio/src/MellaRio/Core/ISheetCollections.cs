@@ -26,7 +26,7 @@ namespace MellaRio.Core
         int Count { get; }
     }
 
-    public interface IPictures
+    public interface IPictures : System.Collections.Generic.IEnumerable<IPictureShape>
     {
         int Count { get; }
         IPictureShape this[int index] { get; }

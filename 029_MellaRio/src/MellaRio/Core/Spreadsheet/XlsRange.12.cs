@@ -239,11 +239,11 @@ namespace MellaRio.Core.Spreadsheet
     public void SerializeDataToList(IList data, ref int position, bool ignoreStyles)
     {
       BiffRecordRaw record = (BiffRecordRaw) data[position];
-      IRangeAccessor areaMarker = (IRangeAccessor) record;
-      int num1 = areaMarker.GetFirstColumn() + 1;
+      ChartCoordinateRecordBase areaMarker = (ChartCoordinateRecordBase) record;
+      int num1 = areaMarker.Priority + 1;
       this.LastColumn = num1;
       this.FirstColumn = num1;
-      int num2 = areaMarker.GetFirstRow() + 1;
+      int num2 = areaMarker.FirstValue + 1;
       this.LastRow = num2;
       this.FirstRow = num2;
       TBIFFRecord typeCode = record.TypeCode;
@@ -275,7 +275,7 @@ namespace MellaRio.Core.Spreadsheet
 
     internal string FormatNumberCell(IRecordValue valueRecord)
     {
-      double doubleValue = valueRecord.GetDoubleValue();
+      double doubleValue = valueRecord.Value;
       CellNumberFormat numberFormat = this.InnerNumberFormat;
       if (numberFormat.GetFormatType(doubleValue) == CellFormatType.DateTime)
         return this.DateTimeValue.ToString();
@@ -323,8 +323,8 @@ namespace MellaRio.Core.Spreadsheet
           if (FormulaUtil.IndexOfToken(FormulaUtil.NameReferenceCodes, ptgs[index].TokenCode) != -1)
           {
             NameReferencePtg nameReference = (NameReferencePtg) ptgs[index];
-            nameReference.NameIndex();
-            nameReference.Identifier();
+            _ = nameReference.NameIndex;
+            _ = nameReference.Identifier;
             XlsRange.BindNameEvents(book, nameReference, firstRow, firstColumn, handler, referenceCells, isSharedFormula);
           }
           else if (FormulaUtil.IndexOfToken(FormulaUtil.NameTokenCodes, ptgs[index].TokenCode) != -1)

@@ -73,7 +73,7 @@ namespace MellaRio.Core.Spreadsheet
             if (handler == null)
                 throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
 
-            long key = MakeNameKey(-1, (int)token.NameIndex);
+            long key = MakeNameKey(-1, (int)token.NameIndex());
             bool isAllIndexes = oldIndex == -1 && newIndex == -1;
 
             if (dictToAttad.ContainsKey(key))

@@ -50,7 +50,7 @@ namespace MellaRio.Core.Spreadsheet
         }
         #endregion
 
-        public Ptg[] GetNativePtg()
+        Ptg[] IRangeCopy.GetNativePtg()
         {
             Ptg ptg = null;
             int sheetIndex = m_book.AddSheetReference(worksheet.Name);

@@ -41,7 +41,7 @@ namespace MellaRio.Core.Spreadsheet
                 return record;
             }
 
-            if (eType == GroupByType.GroupByRow)
+            if (eType == GroupByType.ByRows)
             {
                 if (iInd > m_book.MaxRowCount)
                 {
@@ -328,7 +328,7 @@ namespace MellaRio.Core.Spreadsheet
             if (existedRecord == null)
             {
                 // Create record and get it update
-                NumberRecord number = (NumberRecord)this.AddRecord(TBIFFRecord.Number);
+                NumberRecord number = (NumberRecord)this.CreateRecord(TBIFFRecord.Number);
                 number.Value = value;
 
                 existedRecord = number;
@@ -346,7 +346,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="value">boolean value.</param>
         protected void SetBoolean(bool value)
         {
-            BoolErrRecord record = (BoolErrRecord)this.AddRecord(TBIFFRecord.BoolErr);
+            BoolErrRecord record = (BoolErrRecord)this.CreateRecord(TBIFFRecord.BoolErr);
             record.IsError = false;
             record.SetValue(value ? (byte)1 : (byte)0);
 
@@ -379,7 +379,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentOutOfRangeException("Wrong value of error code");
             }
 
-            BoolErrRecord record = (BoolErrRecord)this.AddRecord(TBIFFRecord.BoolErr);
+            BoolErrRecord record = (BoolErrRecord)this.CreateRecord(TBIFFRecord.BoolErr);
             record.IsError = true;
             record.SetValue((byte)error_code);
 
@@ -435,7 +435,7 @@ namespace MellaRio.Core.Spreadsheet
             FormulaUtil formulaUtil = m_book.FormulaUtil;
             Ptg[] ptgs = formulaUtil.ParseFormula(value, (IWorksheet)worksheet, hashWorksheetNames, iRow, iColumn, bR1C1);
 
-            FormulaRecord formula = (FormulaRecord)this.AddRecord(TBIFFRecord.Formula);
+            FormulaRecord formula = (FormulaRecord)this.CreateRecord(TBIFFRecord.Formula);
             formula.Tokens(ptgs);
             formula.Bit0Flag = true;
             formula.Bit1Flag = true;

@@ -27,8 +27,8 @@ namespace MellaRio.Core.Spreadsheet
             }
             if ((ushort)PasswordHasher.ComputePasswordHash(password) == fPassword.PasswordHash)
             {
-                _windowProtection = false;
-                _structureProtection = false;
+                fIsWindowProtection = false;
+                fIsCellProtection = false;
             }
             else
             {
@@ -484,9 +484,9 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("dicNewIndex");
             }
 
-            for (int index = 0; index < worksheets.Count; index++)
+            for (int index = 0; index < mWorksheets.Count; index++)
             {
-                ((XlsWorksheet)worksheets[index]).UpdateNamedRangeIndexes(dicNewIndex);
+                ((XlsWorksheet)mWorksheets[index]).UpdateNamedRangeIndexes(dicNewIndex);
             }
         }
 
@@ -508,7 +508,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("arrNewIndexes");
             }
 
-            worksheets.UpdateStringIndexes(arrNewIndexes);
+            mWorksheets.UpdateStringIndexes(arrNewIndexes);
         }
 
         #endregion

@@ -345,7 +345,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 				switch (node.mqz)
 				{
 				case FieldId.BackgroundColor:
-					shape.amfi = (ColorSpec)node.mra;
+					shape.BackgroundFill = (ColorSpec)node.mra;
 					break;
 				case FieldId.ForegroundColor:
 					shape.ForegroundFill = (ColorSpec)node.mra;
@@ -374,17 +374,17 @@ namespace MellaRio.Core.Spreadsheet.Collections
 					break;
 				case FieldId.FontColor:
 					result = true;
-					shape.ChildShapes().vfs = (ColorSpec)node.mra;
+					shape.ChildShapes().ColorData = (ColorSpec)node.mra;
 					break;
 				case FieldId.Script:
 					result = true;
 					switch ((int)node.mra)
 					{
 					case 1:
-						shape.ChildShapes().vgh(RecordFlags.Superscript);
+						shape.ChildShapes().Superscript = true;
 						break;
 					case 2:
-						shape.ChildShapes().vgh(RecordFlags.Subscript);
+						shape.ChildShapes().Subscript = true;
 						break;
 					}
 					break;

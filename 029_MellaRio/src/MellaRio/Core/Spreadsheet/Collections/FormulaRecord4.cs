@@ -165,7 +165,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 					}
 					else if (index < 0)
 					{
-						cell.SetStringValue(null);
+						cell.ParseAndSetText(null);
 					}
 					else
 					{

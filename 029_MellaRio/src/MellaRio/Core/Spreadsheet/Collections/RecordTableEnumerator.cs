@@ -6,6 +6,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
     {
         internal static string b(string text, int key) { return text; }
         internal static string b(int index, int key) { return string.Empty; }
+        internal static string b(int index, uint key) { return string.Empty; }
         internal static string GetString(string text, int key) { return text; }
         internal static string getString(string text, int key) { return text; }
         internal static string DecodeString(string text, int key) { return text; }

@@ -185,7 +185,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
         {
             if (this.kff.abdm() == 1)
             {
-                Track3 track = A_1.GetRowByIndex(this.kff.abdc());
+                Track track = A_1.GetRowByIndex(this.kff.abdc());
                 if (track != null)
                 {
                     return new spr23(A_0, track, this.kff.abdf(), this.kff.abdk());

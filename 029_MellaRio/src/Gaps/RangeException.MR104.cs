@@ -1,0 +1,11 @@
+// Written from its caller (XlsRange.9, shared array formulas) for MR104: the exception with its message after the
+// class's own "Invalid range. " text.
+using System;
+
+internal partial class RangeException
+{
+    internal RangeException(string message)
+        : base(InvalidRangeMessage + message)
+    {
+    }
+}
