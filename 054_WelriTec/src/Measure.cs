@@ -1,14 +1,14 @@
 using WelriTec;
 using System.Collections.Generic;
 
-internal class Measure
+internal class PositionValue
 {
     private readonly string text;
     private readonly double value;
     private readonly bool hasValue;
     private readonly string unit = "";
 
-    internal Measure(string text)
+    internal PositionValue(string text)
     {
         this.text = text;
         if (text == string.Empty)
@@ -41,7 +41,7 @@ internal class Measure
 
     private bool HasNoUnit() => this.unit == string.Empty;
 
-    internal int ToEmu() => MathUtil.ahcf(this.GetPoints() * 12700.0);
+    internal int ToEmu() => MathUtil.RoundToInt(this.GetPoints() * 12700.0);
 
     internal double GetPoints()
     {
@@ -108,20 +108,20 @@ internal class Measure
         if (unitKey == null)
             return 0;
         if (unitKey == BookmarkStart.b("", 12))
-            return MathUtil.ahcf(this.value);
+            return MathUtil.RoundToInt(this.value);
         if (unitKey == "")
-            return MathUtil.ahcf(this.value * 65536.0);
+            return MathUtil.RoundToInt(this.value * 65536.0);
         return 0;
     }
 
-    internal int ToTwipsValue() => this.IsPica() ? MathUtil.ahcf(this.value) : 0;
+    internal int ToTwipsValue() => this.IsPica() ? MathUtil.RoundToInt(this.value) : 0;
 
     internal int ToFixedValue()
     {
         if (!this.IsPoint())
             return 0;
         if (!this.IsUnitless())
-            return MathUtil.ahcf(this.value);
-        return MathUtil.ahcf(this.value * 65536.0);
+            return MathUtil.RoundToInt(this.value);
+        return MathUtil.RoundToInt(this.value * 65536.0);
     }
 }

@@ -161,7 +161,7 @@ internal partial class RtfDocumentReader
 			this.tokenizer.AtStart = false;
 			if (this.currentOleObject != null)
 			{
-				this.currentOleObject.zq(text);
+				this.currentOleObject.ProgId = text;
 			}
 			return;
 		}

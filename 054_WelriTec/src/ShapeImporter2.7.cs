@@ -16,7 +16,7 @@ internal partial class ShapeImporter2
 			{
 				' '
 			});
-			Measure position = new Measure(pair[0]);
+			PositionValue position = new PositionValue(pair[0]);
 			if (!position.IsPoint())
 			{
 				return null;
@@ -118,10 +118,10 @@ internal partial class ShapeImporter2
 
 	private static void SetTokenAttribute(WelriTec.Fields.Shape.ShapeBase shape, int key, string value)
 	{
-		SetWrappedValue(shape, key, new Measure(value));
+		SetWrappedValue(shape, key, new PositionValue(value));
 	}
 
-	private static void SetWrappedValue(WelriTec.Fields.Shape.ShapeBase shape, int key, Measure measure)
+	private static void SetWrappedValue(WelriTec.Fields.Shape.ShapeBase shape, int key, PositionValue measure)
 	{
 		if (measure.IsCentimeter())
 		{
@@ -131,10 +131,10 @@ internal partial class ShapeImporter2
 
 	private static void SetTextValue(WelriTec.Fields.Shape.ShapeBase shape, int key, string value)
 	{
-		SetTokenValue(shape, key, new Measure(value));
+		SetTokenValue(shape, key, new PositionValue(value));
 	}
 
-	private static void SetTokenValue(WelriTec.Fields.Shape.ShapeBase shape, int key, Measure measure)
+	private static void SetTokenValue(WelriTec.Fields.Shape.ShapeBase shape, int key, PositionValue measure)
 	{
 		if (measure.IsPoint())
 		{
@@ -144,7 +144,7 @@ internal partial class ShapeImporter2
 
 	private static void SetStringValue(WelriTec.Fields.Shape.ShapeBase shape, int key, string value)
 	{
-		Measure measure = new Measure(value);
+		PositionValue measure = new PositionValue(value);
 		if (measure.IsPica())
 		{
 			shape.__n5feceb66ffc86f38d952786c(key, measure.ToTwipsValue());
@@ -219,7 +219,7 @@ internal partial class ShapeImporter2
 		{
 			return;
 		}
-		Measure[] measures = SplitShapeValues(text);
+		PositionValue[] measures = SplitShapeValues(text);
 		AttributePair[] points = new AttributePair[measures.Length / 2];
 		for (int i = 0; i < points.Length; i++)
 		{
@@ -296,7 +296,7 @@ internal partial class ShapeImporter2
 
 	private static void ApplyTripleAttributes(WelriTec.Fields.Shape.ShapeBase shape, string text)
 	{
-		Measure[] measures = SplitShapeValues(text);
+		PositionValue[] measures = SplitShapeValues(text);
 		SetTokenValue(shape, 710, measures[0]);
 		if (measures.Length > 1)
 		{
@@ -327,7 +327,7 @@ internal partial class ShapeImporter2
 
 	private static void ApplyTripleByIndices(WelriTec.Fields.Shape.ShapeBase shape, int firstKey, int secondKey, int thirdKey, string text)
 	{
-		Measure[] measures = SplitShapeValues(text);
+		PositionValue[] measures = SplitShapeValues(text);
 		SetWrappedValue(shape, firstKey, measures[0]);
 		if (measures.Length > 1)
 		{
@@ -341,7 +341,7 @@ internal partial class ShapeImporter2
 
 	private static void ApplyPairedAttributes(WelriTec.Fields.Shape.ShapeBase shape, int firstKey, int secondKey, string text)
 	{
-		Measure[] measures = SplitShapeValues(text);
+		PositionValue[] measures = SplitShapeValues(text);
 		SetWrappedValue(shape, firstKey, measures[0]);
 		if (measures.Length > 1)
 		{
@@ -351,7 +351,7 @@ internal partial class ShapeImporter2
 
 	private static void ApplyPairedValues(WelriTec.Fields.Shape.ShapeBase shape, int firstKey, int secondKey, string text)
 	{
-		Measure[] measures = SplitShapeValues(text);
+		PositionValue[] measures = SplitShapeValues(text);
 		SetTokenValue(shape, firstKey, measures[0]);
 		if (measures.Length > 1)
 		{
@@ -361,7 +361,7 @@ internal partial class ShapeImporter2
 
 	private static double ParseDoubleOrDefault(string text, double defaultValue)
 	{
-		Measure measure = new Measure(text);
+		PositionValue measure = new PositionValue(text);
 		if (measure.IsCentimeter())
 		{
 			return measure.GetPoints();
@@ -371,7 +371,7 @@ internal partial class ShapeImporter2
 
 	private static int ParseIntOrDefault(string text)
 	{
-		Measure measure = new Measure(text);
+		PositionValue measure = new PositionValue(text);
 		if (measure.IsInch())
 		{
 			return measure.ToFixedPoint16();
@@ -379,16 +379,16 @@ internal partial class ShapeImporter2
 		return 0;
 	}
 
-	private static Measure[] SplitShapeValues(string text)
+	private static PositionValue[] SplitShapeValues(string text)
 	{
 		string[] parts = text.Split(new char[]
 		{
 			','
 		});
-		Measure[] measures = new Measure[parts.Length];
+		PositionValue[] measures = new PositionValue[parts.Length];
 		for (int i = 0; i < parts.Length; i++)
 		{
-			measures[i] = new Measure(parts[i]);
+			measures[i] = new PositionValue(parts[i]);
 		}
 		return measures;
 	}

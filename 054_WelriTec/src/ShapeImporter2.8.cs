@@ -25,7 +25,7 @@ internal partial class ShapeImporter2
 	private static void ApplyWidthPercent(WelriTec.Fields.Shape.ShapeBase A_0, string A_1)
 	{
 		double num = 0.0;
-		Measure measure = new Measure(A_1);
+		PositionValue measure = new PositionValue(A_1);
 		if (measure.IsPica())
 		{
 			num = measure.ToTwipsValue() / 100.0;

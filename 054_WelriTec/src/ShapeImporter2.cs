@@ -19,8 +19,8 @@ internal partial class ShapeImporter2
 		string shapeName = null;
 		string shapeTypeName = null;
 		string typeReference = null;
-		Measure[] fromPoints = null;
-		Measure[] toPoints = null;
+		PositionValue[] fromPoints = null;
+		PositionValue[] toPoints = null;
 		string value;
 
 		// attributes of the shape element
@@ -297,7 +297,7 @@ internal partial class ShapeImporter2
 		}
 		else if (SupportUtils.HasText(typeReference))
 		{
-			ShapeProperties typeProperties = host.__n6b86b273ff34fce19d6b804e(typeReference);
+			ShapeProperties typeProperties = host.GetShapeProperties(typeReference);
 			if (typeProperties != null && typeProperties.HasKey(4155))
 				shape.__n5feceb66ffc86f38d952786c(4155, typeProperties.dbs(4155));
 			else
@@ -329,7 +329,7 @@ internal partial class ShapeImporter2
 		}
 
 		if (SupportUtils.HasText(shapeId))
-			host.__n5feceb66ffc86f38d952786c(shapeId, shape);
+			host.RegisterShape(shapeId, shape);
 
 		// child elements of the shape
 		while (reader.jgy(elementName))

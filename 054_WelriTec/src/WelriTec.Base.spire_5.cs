@@ -273,7 +273,7 @@ internal partial class ShapeImporter2
 		}
 		return shapeObject;
 	}
-	private static void ClampShapeTop(Measure measure, WelriTec.Fields.Shape.ShapeBase shape)
+	private static void ClampShapeTop(PositionValue measure, WelriTec.Fields.Shape.ShapeBase shape)
 	{
 		if (!measure.IsCentimeter())
 		{
@@ -287,7 +287,7 @@ internal partial class ShapeImporter2
 		}
 		shape.ChangeHeight(a);
 	}
-	private static void ClampShapeLeft(Measure measure, WelriTec.Fields.Shape.ShapeBase shape)
+	private static void ClampShapeLeft(PositionValue measure, WelriTec.Fields.Shape.ShapeBase shape)
 	{
 		if (!measure.IsCentimeter())
 		{

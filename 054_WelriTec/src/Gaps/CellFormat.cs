@@ -7,7 +7,7 @@ namespace WelriTec.Formatting
 	/// The format of a table cell: borders, paddings, shading, alignment, merging, text direction and width
 	/// in points.
 	/// </summary>
-	public class CellFormat : WordAttrCollection
+	public partial class CellFormat : WordAttrCollection
 	{
 		internal const int BordersKey = 1;
 		// The shading keys are the docx cell writer's (DocxPackageWriter.12.2: 3 back colour, 4 fore colour,

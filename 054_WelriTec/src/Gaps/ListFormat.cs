@@ -5,7 +5,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// The list a paragraph (or paragraph style) belongs to: the list style by name and the level in it.
 	/// </summary>
-	public class ListFormat : WordAttrCollection
+	public partial class ListFormat : WordAttrCollection
 	{
 		internal const int ListLevelNumberKey = 0;
 		internal const int ListTypeKey = 1;

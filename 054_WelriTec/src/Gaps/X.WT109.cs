@@ -1,0 +1,11 @@
+// Written from its callers (RtfDocumentReader.3 ParseTokens, lines 11 and 167) for WT109 (session 24).
+namespace WelriTec
+{
+	public partial class Document
+	{
+		/// <summary>
+		/// True while a reader fills the document (the RTF reader sets it at the start of ParseTokens and clears it at the end).
+		/// </summary>
+		internal bool IsOpening { get; set; }
+	}
+}
