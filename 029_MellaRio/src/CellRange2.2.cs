@@ -844,7 +844,7 @@ internal class CellRange2
    {
       get
       {
-         return this.worksheet.GetColumnWidth(this.FirstColumn);
+         return this.worksheet.GetColumnWidthChars(this.FirstColumn);
       }
       set
       {
@@ -947,7 +947,7 @@ internal class CellRange2
          return;
       }
 
-      cell.Refresh();
+      cell.Unmerge();
 
       this.worksheet.GetCellStore().ttl(cell.GetRow(), cell.GetColumn());
 
@@ -962,7 +962,7 @@ internal class CellRange2
 
       BinaryFieldCodec.WriteSegmentIndexed(this.range, targetRow, targetColumn, this.worksheet.GetOptions(), true, data, -1, -1);
 
-      target.SetData(data);
+      target.RawData(data);
    }
 
    public void CopyFrom(CellRange2 source)
@@ -1061,7 +1061,7 @@ internal class CellRange2
                   if (cell.ValueType() != CellType2.Formula)
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetObject(cell.GetValue2());
                   else
-                     this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetStringValue(cell.GetDisplayText());
+                     this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).ParseAndSetText(cell.GetDisplayText());
                }
                else
                {
@@ -1085,7 +1085,7 @@ internal class CellRange2
                   if (cell.ValueType() != CellType2.Formula)
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetObject(cell.GetValue2());
                   else
-                     this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetStringValue(cell.GetDisplayText());
+                     this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).ParseAndSetText(cell.GetDisplayText());
                }
                else
                {
@@ -1326,8 +1326,8 @@ internal class CellRange2
          for (int column = source.Bounds.EndRow; column <= source.Bounds.EndColumn; column++)
          {
             int offset = column - source.Bounds.EndRow;
-            double width = sourceSheet.GetColumnWidth(column);
-            double current = this.worksheet.GetColumnWidth(this.Bounds.EndRow + offset);
+            double width = sourceSheet.GetColumnWidthChars(column);
+            double current = this.worksheet.GetColumnWidthChars(this.Bounds.EndRow + offset);
 
             if (Math.Abs(width - current) > double.Epsilon)
                this.worksheet.SetColumnWidth(this.Bounds.EndRow + offset, width);
@@ -1566,7 +1566,7 @@ internal class CellRange2
          {
             Cell3 cell = track.FindAt(column);
             if (cell != null && cell.HasFormula() && cell.IsLinked)
-               cell.Refresh();
+               cell.Unmerge();
          }
       }
 

@@ -388,7 +388,7 @@ internal partial class SheetRangeWriter
                         }
 
                         labelCell = sheet.GetCellAtWithFlag(currentRow, labelColumn, false);
-                        labelCell.SetStringValue(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16) + totalCaption);
+                        labelCell.ParseAndSetText(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16) + totalCaption);
                         labelCell.SetXfIndex(styleIndex);
 
                         if (group)
@@ -463,7 +463,7 @@ internal partial class SheetRangeWriter
         {
             sheet.PropagateShift(currentRow, 1);
             labelCell = sheet.GetCellAtWithFlag(currentRow, labelColumn, false);
-            labelCell.SetStringValue(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16) + totalCaption);
+            labelCell.ParseAndSetText(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16) + totalCaption);
             labelCell.SetXfIndex(styleIndex);
 
             if (group)
@@ -490,7 +490,7 @@ internal partial class SheetRangeWriter
 
         sheet.PropagateShift(currentRow, 1);
         labelCell = sheet.GetCellAtWithFlag(currentRow, labelColumn, false);
-        labelCell.SetStringValue(grandTotalCaption);
+        labelCell.ParseAndSetText(grandTotalCaption);
         labelCell.SetXfIndex(styleIndex);
 
         for (int i = 0; i < columns.Length; i++)
@@ -603,7 +603,7 @@ internal partial class SheetRangeWriter
             }
 
             labelCell = sheet.GetCellAtWithFlag(insertRow, labelColumn, false);
-            labelCell.SetStringValue(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + totalCaption);
+            labelCell.ParseAndSetText(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + totalCaption);
             labelCell.SetXfIndex(styleIndex);
 
             if (group)
@@ -640,7 +640,7 @@ internal partial class SheetRangeWriter
             sheet.PropagateShift(currentRow, 1);
             area.StartColumn = area.StartColumn + 1;
             labelCell = sheet.GetCellAtWithFlag(currentRow, labelColumn, false);
-            labelCell.SetStringValue(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + totalCaption);
+            labelCell.ParseAndSetText(currentLabel + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + totalCaption);
             labelCell.SetXfIndex(styleIndex);
 
             if (group)
@@ -665,7 +665,7 @@ internal partial class SheetRangeWriter
                 sheet.PropagateShift(currentRow, 1);
                 area.StartColumn = area.StartColumn + 1;
                 labelCell = sheet.GetCellAtWithFlag(currentRow, labelColumn, false);
-                labelCell.SetStringValue(grandTotalCaption);
+                labelCell.ParseAndSetText(grandTotalCaption);
                 labelCell.SetXfIndex(styleIndex);
 
                 for (int i = 0; i < columns.Length; i++)

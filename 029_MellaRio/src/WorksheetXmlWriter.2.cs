@@ -414,7 +414,7 @@ writer.WriteAttributeString("","",null,"");
 }
 if(cell.HasFormula())
 {
-if(!cell.IsFormula())
+if(!cell.IsArray())
 {
 writer.WriteAttributeString("","",null,""+recordWriter.acln.zou(cell));
 }
