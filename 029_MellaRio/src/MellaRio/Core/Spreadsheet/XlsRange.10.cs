@@ -119,7 +119,7 @@ namespace MellaRio.Core.Spreadsheet
             ArrayFormulaRecord array = (ArrayFormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Array);
             array.SetInitialData(ptgs);
             array.SetIsVolatile(true);
-            array.SetFirstColumn(FirstRow - 1);
+            array.SetFirstRow(FirstRow - 1);
             array.SetFirstColumn(FirstColumn - 1);
             array.SetLastRow(LastRow - 1);
             array.SetLastColumn(LastColumn - 1);
