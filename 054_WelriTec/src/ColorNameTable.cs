@@ -8,17 +8,17 @@ internal class ColorNameTable
 	static readonly Hashtable namesByColor;
 	internal static Color ColorForName(string name)
 	{
-		return (Color)Utilities.GetValueOrDefault(colorsByName, name, Color.Empty);
+		return (Color)DictionaryHelper.GetValueOrDefault(colorsByName, name, Color.Empty);
 	}
 	internal static string NameForColor(Color color)
 	{
-		return (string)Utilities.GetValueOrDefault(namesByColor, color, "");
+		return (string)DictionaryHelper.GetValueOrDefault(namesByColor, color, "");
 	}
 	static ColorNameTable()
 	{
 		colorsByName = new Hashtable();
 		namesByColor = new Hashtable();
-		Utilities.FillMaps(
+		DictionaryHelper.FillMap(
 		new object[] {
 	null,
 		Color.Transparent,

@@ -1,4 +1,4 @@
-internal class ColorParser2
+internal partial class ColorParser2
 {
     // Fields
     private const int QualifiedGroup = 2;

@@ -182,7 +182,7 @@ internal partial class ColumnBalancer : LayoutBase
         System.Drawing.RectangleF clientArea = ejd().hvp();
         System.Drawing.SizeF itemSize = MeasureElementSize(layouter);
         System.Drawing.RectangleF itemRect = new System.Drawing.RectangleF(clientArea.Location, new System.Drawing.SizeF(bounds.Width, itemSize.Height));
-        Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(itemRect, layouter.GetOwner());
+        WrapShape region = eje().GetActiveItem().FindTopLayoutItem(itemRect, (LayoutElement2)layouter.GetOwner());
 
         // Each pass shifts the item rectangle past the floating shape it overlaps and tests again,
         // until no overlap remains or no room is left.
@@ -193,7 +193,7 @@ internal partial class ColumnBalancer : LayoutBase
           {
             // No room beside the shape: clearing the region ends the loop and leaves the item
             // where it is.
-            region = new Spire.CompoundFile.Doc.ShapeRegion();
+            region = new WrapShape();
             continue;
           }
 
@@ -209,7 +209,7 @@ internal partial class ColumnBalancer : LayoutBase
             itemRect = new System.Drawing.RectangleF(wrapped.Location, itemRect.Size);
           }
 
-          region = eje().GetActiveItem().vkg(itemRect, layouter.GetOwner());
+          region = eje().GetActiveItem().FindTopLayoutItem(itemRect, (LayoutElement2)layouter.GetOwner());
         }
       }
 

@@ -56,7 +56,7 @@ internal partial class ColumnBalancer : LayoutBase
                 section = null;
             }
 
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(PageBounds.Bounds(), (LayoutElement2)section);
+            WrapShape region = eje().GetActiveItem().FindTopLayoutItem(PageBounds.Bounds(), (LayoutElement2)section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.
@@ -74,7 +74,7 @@ internal partial class ColumnBalancer : LayoutBase
                     {
                         break;
                     }
-                    region = eje().GetActiveItem().vkg(floatingBlock.Bounds(), (LayoutElement2)section);
+                    region = eje().GetActiveItem().FindTopLayoutItem(floatingBlock.Bounds(), (LayoutElement2)section);
                     RectangleF blockRegionBounds = region.GetBounds();
                     // A block that does not fit narrower than its region clears resumeItem, which
                     // cancels the relayout below even if earlier blocks were collected.

@@ -3,7 +3,7 @@ internal partial class ColumnBalancer : LayoutBase {
     /// Returns the part of frameRect where text may flow beside the floating region, or an empty
     /// rectangle when no text may flow there. A negative spacing is treated as zero.
     /// </summary>
-    private System.Drawing.RectangleF ComputeWrappedRectangle(Spire.CompoundFile.Doc.ShapeRegion region, System.Drawing.RectangleF frameRect, System.Drawing.RectangleF area, float spacing) {
+    private System.Drawing.RectangleF ComputeWrappedRectangle(WrapShape region, System.Drawing.RectangleF frameRect, System.Drawing.RectangleF area, float spacing) {
         System.Drawing.PointF location;
         System.Drawing.RectangleF rectangleF4;
         float leftMargin = default, rightEdge = default;

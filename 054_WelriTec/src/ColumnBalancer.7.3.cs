@@ -105,7 +105,7 @@ internal partial class ColumnBalancer : LayoutBase
 				A_1 = new RectangleF(A_1.Location, new SizeF(LFrame.Width, A_1.Height));
 			}
 		}
-		Spire.CompoundFile.Doc.ShapeRegion LRegion = new Spire.CompoundFile.Doc.ShapeRegion();
+		WrapShape LRegion = new WrapShape();
 		RectangleF LWrapped = A_1;
 		float LLeftDistance;
 		if (LFormat.FrameHorizontalDistanceFromText != 0)
@@ -139,7 +139,7 @@ internal partial class ColumnBalancer : LayoutBase
 			LRegion.GetStyle().SetWrapping(TextWrappingStyle.TopAndBottom);
 			LRegion.GetStyle().SetWrapping(TextWrappingType.Both);
 		}
-		eje().WrapRegions().Update(LRegion);
+		eje().GetActiveItem().Track(LRegion);
 	}
 
 	protected virtual void ResetFrameOffset(short A_0)
@@ -264,7 +264,7 @@ internal partial class ColumnBalancer : LayoutBase
 		List<LayoutBlock> LListWEInHeaders = new List<LayoutBlock>();
 		for (int Num = PageBounds.Children().Count - 1; Num >= 0; Num--)
 		{
-			if (eje().WrapRegions().Update(PageBounds.Children()[Num].Bounds()))
+			if (eje().GetActiveItem().HasVisibleItems(PageBounds.Children()[Num].Bounds()))
 			{
 				LListWEInHeaders.Add(PageBounds.Children()[Num]);
 			}
@@ -341,7 +341,7 @@ internal partial class ColumnBalancer : LayoutBase
 		List<RectangleF> LWrappedFrames = new List<RectangleF>();
 		for (int Num = floatingBounds.Count - 1; Num >= 0; Num--)
 		{
-			if (eje().WrapRegions().Update(floatingBounds[Num]))
+			if (eje().GetActiveItem().HasVisibleItems(floatingBounds[Num]))
 			{
 				LWrappedFrames.Add(floatingBounds[Num]);
 			}

@@ -255,7 +255,7 @@ internal partial class ColumnBalancer : LayoutBase
         else
         {
             RectangleF requested = new RectangleF(frame.Location, size);
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().AddRegion(requested, PageBounds.Owner());
+            WrapShape region = eje().GetActiveItem().FindTopLayoutItem(requested, PageBounds.Owner());
             TextWrappingStyle regionWrapping = region.GetStyle().GetTextWrapping();
             if (region.GetBounds().IsEmpty
                 || regionWrapping == TextWrappingStyle.Inline

@@ -53,7 +53,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			RectangleF layoutBounds = layout.Bounds;
 			if (!layoutBounds.IsEmpty)
 			{
-				TextWrappingStyle wrapping = layout.Format.WrappingStyle;
+				TextWrappingStyle wrapping = layout.Format.WrapStyle;
 				if (wrapping == TextWrappingStyle.Square || wrapping == TextWrappingStyle.Through || wrapping == TextWrappingStyle.Tight)
 				{
 					arrange = true;

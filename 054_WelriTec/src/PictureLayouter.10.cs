@@ -461,7 +461,7 @@ internal partial class PictureLayouter : LayoutBase
 		float wrapBottom = picture.WrapDistanceBottom;
 		float wrapLeft = picture.WrapDistanceLeft;
 		float wrapRight = picture.WrapDistanceRight;
-		Spire.CompoundFile.Doc.ShapeRegion region = new Spire.CompoundFile.Doc.ShapeRegion();
+		WrapShape region = new WrapShape();
 		// The wrap region is the picture bounds enlarged by its wrap distances on each side.
 		float regionX = this.PageBounds.Bounds().X - wrapLeft;
 		float regionY = this.PageBounds.Bounds().Y - wrapTop;
@@ -478,7 +478,7 @@ internal partial class PictureLayouter : LayoutBase
 			&& region.GetStyle().icn() != TextWrappingStyle.Behind
 			&& region.GetStyle().icn() != TextWrappingStyle.InFrontOfText)
 		{
-			this.eje().GetActiveItem().vkg(region);
+			this.eje().GetActiveItem().Track(region);
 		}
 
 		// The order index comes from the image, or from the shape info, or is 0. Its sign picks

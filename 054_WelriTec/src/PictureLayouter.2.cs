@@ -185,7 +185,7 @@ internal partial class PictureLayouter : LayoutBase
             string elementText = element is TextRange
                 ? (element as TextRange).Text
                 : (element is TextSegment ? (element as TextSegment).hrw() : null);
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(PageBounds.Bounds(), PageBounds.Owner());
+            WrapShape region = eje().GetActiveItem().FindTopLayoutItem(PageBounds.Bounds(), PageBounds.Owner());
             bool updateStatus = !(PageBounds.Owner() is TextRange || PageBounds.Owner() is TextSegment)
                 || region.GetBounds().IsEmpty
                 || region.GetStyle().icn() == TextWrappingStyle.Inline
@@ -242,7 +242,7 @@ internal partial class PictureLayouter : LayoutBase
                 && !string.IsNullOrEmpty(previousText) && !previousText.EndsWith(ClipboardData.b("", 3))
                 && !char.IsPunctuation(previousText, previousText.Length - 1))
             {
-                Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(new RectangleF(area.Location, size), (LayoutElement2)Host());
+                WrapShape region = eje().GetActiveItem().FindTopLayoutItem(new RectangleF(area.Location, size), (LayoutElement2)Host());
                 if (Host() is TextRange && !region.GetBounds().IsEmpty
                     && region.GetStyle().icn() != TextWrappingStyle.Inline
                     && region.GetStyle().icn() != TextWrappingStyle.Behind

@@ -115,7 +115,7 @@ internal partial class PictureLayouter : LayoutBase {
 		}
 
 		RectangleF textArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-		Spire.CompoundFile.Doc.ShapeRegion region = Measurer().GetActiveItem().FindOverlap(textArea, range);
+		WrapShape region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
 		RectangleF regionBounds;
 		float tolerance;
 		if (nextSize.Width > 0.5) {
@@ -311,7 +311,7 @@ internal partial class PictureLayouter : LayoutBase {
 					string head = fullText.Substring(0, lastSpace);
 					SizeF headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
 					textArea = new RectangleF(area.Location, headSize);
-					region = Measurer().GetActiveItem().FindOverlap(textArea, range);
+					region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
 					regionBounds = region.GetBounds();
 					while (!regionBounds.IsEmpty) {
 						lastSpace = head.LastIndexOf(' ');
@@ -321,7 +321,7 @@ internal partial class PictureLayouter : LayoutBase {
 						head = head.Substring(0, lastSpace);
 						headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
 						textArea = new RectangleF(area.Location, headSize);
-						region = Measurer().GetActiveItem().FindOverlap(textArea, range);
+						region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
 						regionBounds = region.GetBounds();
 					}
 					parts[0] = new TextSegment(range, fullText.Substring(0, lastSpace + 1));

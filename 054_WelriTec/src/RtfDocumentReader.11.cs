@@ -159,7 +159,7 @@ internal partial class RtfDocumentReader : IDisposable
                 case ShapeKind.Border:
                     ApplySectionSetting(currentText, keyword, parameter);
                     return;
-                case ShapeKind.Text:
+                case ShapeKind.Caption:
                     ApplyControlWord(token, keyword, parameter);
                     return;
                 case ShapeKind.BorderSetting:
@@ -190,7 +190,7 @@ internal partial class RtfDocumentReader : IDisposable
 
         if (keyword == "")
         {
-            EnterState(ShapeKind.Text);
+            EnterState(ShapeKind.Caption);
             bookmarkStack.Push("");
             return;
         }

@@ -192,7 +192,7 @@ internal partial class RtfDocumentReader : IDisposable
         {
             itemIndex2 = 1;
         }
-        NestingState state = new NestingState(isInField, itemIndex2, nestingLevel);
+        TableStateTransition state = new TableStateTransition(isInField, itemIndex2, nestingLevel);
         Body body;
         if (currentBody != null)
         {
@@ -203,7 +203,7 @@ internal partial class RtfDocumentReader : IDisposable
             body = GetCurrentSection().Body;
         }
 
-        if (state.IsInTable && state.Kind != ContentKind.Inline)
+        if (state.InTable && state.State != DocumentWriterBase.PrepareTableState.LeaveTable)
         {
             if (currentRow != null)
             {
@@ -234,17 +234,17 @@ internal partial class RtfDocumentReader : IDisposable
             isCellPending = false;
         }
 
-        switch (state.Kind)
+        switch (state.State)
         {
-            case ContentKind.Block:
-                if (state.Level == 0 && !(body is TableCell))
+            case DocumentWriterBase.PrepareTableState.EnterTable:
+                if (state.TargetPosition == 0 && !(body is TableCell))
                 {
                     bodyStack.Push(body);
                 }
-                ResetParagraphFormat(state.ParagraphFormat);
+                EnsureTableNesting(state.CurrentPosition);
                 break;
-            case ContentKind.Inline:
-                FormatParagraph(state.ParagraphFormat);
+            case DocumentWriterBase.PrepareTableState.LeaveTable:
+                PopTableStack(state.CurrentPosition);
                 break;
         }
     }
@@ -255,7 +255,7 @@ internal partial class RtfDocumentReader : IDisposable
         {
             itemIndex2 = 1;
         }
-        NestingState state = new NestingState(isInField, itemIndex2, nestingLevel, flag);
+        TableStateTransition state = new TableStateTransition(isInField, itemIndex2, nestingLevel, flag);
         Body body;
         if (currentBody != null)
         {
@@ -266,7 +266,7 @@ internal partial class RtfDocumentReader : IDisposable
             body = GetCurrentSection().Body;
         }
 
-        if (state.IsInTable && state.Kind != ContentKind.Inline)
+        if (state.InTable && state.State != DocumentWriterBase.PrepareTableState.LeaveTable)
         {
             if (currentRow != null)
             {
@@ -297,17 +297,17 @@ internal partial class RtfDocumentReader : IDisposable
             isCellPending = false;
         }
 
-        switch (state.Kind)
+        switch (state.State)
         {
-            case ContentKind.Block:
-                if (state.Level == 0)
+            case DocumentWriterBase.PrepareTableState.EnterTable:
+                if (state.TargetPosition == 0)
                 {
                     bodyStack.Push(body);
                 }
-                ResetParagraphFormat(state.ParagraphFormat);
+                EnsureTableNesting(state.CurrentPosition);
                 break;
-            case ContentKind.Inline:
-                FormatParagraph(state.ParagraphFormat);
+            case DocumentWriterBase.PrepareTableState.LeaveTable:
+                PopTableStack(state.CurrentPosition);
                 break;
         }
     }

@@ -827,24 +827,26 @@ internal enum ShapeKind {
     Kind6 = 6,
     // The names the callers give: the drawing a shape table belongs to (ShapeTable reads it as a byte: 0 the
     // main document, 1 the headers), and the destination the RTF reader is in (RtfDocumentReader, its own
-    // states, kept apart from those numbers).
+    // states, kept apart from those numbers). Its pieces name one state several ways; joined by the twin RtfReader's
+    // RtfTableType (.4/.11/.3/.5/.13 <-> RtfReader.4/.13/.3/.6/.15): None (no table, body text), Default (FontTable),
+    // Caption (StyleSheet), List (ListTable), ListOverride (ListOverrideTable), Border (ColorTable), BorderSetting (PgpTable).
     Main = Kind0,
     Header = Kind1,
     None = 100,
-    Default = None,
-    Root,
-    Text,
-    Caption,
-    StyleEntry,
-    StyleDefinition,
+    Default,
+    Root = None,
+    Text = None,
+    Caption = Default + 1,
+    StyleEntry = Default,
+    StyleDefinition = Caption,
     List,
-    ListLevel,
-    ListTable,
+    ListLevel = ListOverride,
+    ListTable = List,
     ListOverride,
-    ListOverrideTable,
+    ListOverrideTable = ListOverride,
     Border,
     BorderSetting,
-    NeedGetNextToken,
+    NeedGetNextToken = None,
 }
 internal enum ColumnKind {
     Kind0,

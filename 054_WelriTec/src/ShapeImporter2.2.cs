@@ -217,7 +217,7 @@ internal partial class ShapeImporter2
 			shape.SetShapeAttr(4, ParseRotation(value));
 			break;
 		case 8:
-			shape.SetShapeAttr(4096, EnumConverter2.ParseWrapType(value));
+			shape.SetShapeAttr(4096, ShapeEnumConverter.ParseFlipOrientation(value));
 			break;
 		case 9:
 			SetFlagAttribute(shape, 958, WelriTec.BookmarkStart.b("", stringKey), WelriTec.BookmarkStart.b("", stringKey), value);
@@ -262,12 +262,12 @@ internal partial class ShapeImporter2
 			shape.SetShapeAttr(914, DirectionConverter.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
 			break;
 		case 20:
-			shape.SetShapeAttr(133, EnumConverter2.ParseWrapMode(value));
+			shape.SetShapeAttr(133, ShapeEnumConverter.ParseTextBoxWrapMode(value));
 			break;
 		case 21:
 			break;
 		case 22:
-			shape.SetShapeAttr(135, EnumConverter2.ParseTextAnchor(value));
+			shape.SetShapeAttr(135, ShapeEnumConverter.ParseTextBoxAnchor(value));
 			break;
 		case 23:
 			shape.SetShapeAttr(1986, ValueConverter.ParsePercent(value));

@@ -77,7 +77,7 @@ internal partial class ShapeImporter2
                     SetTextValue(shape, 388, value);
                     break;
                 case 6:
-                    shape.SetPropertyValue(405, EnumConverter2.ParseAnchorType(value));
+                    shape.SetPropertyValue(405, ShapeEnumConverter.ParseFillDimensionType(value));
                     break;
                 case 7:
                     ApplyPairedValues(shape, 408, 409, value);
@@ -114,7 +114,7 @@ internal partial class ShapeImporter2
                     SetStringValue(shape, 396, value);
                     break;
                 case 18:
-                    shape.SetPropertyValue(384, EnumConverter2.ParseLanguageId(value));
+                    shape.SetPropertyValue(384, ShapeEnumConverter.ParseFillType(value));
                     if (value == BookmarkStart.DecryptString("", stringKey) || value == BookmarkStart.DecryptString("", stringKey))
                     {
                         readLanguages = true;
@@ -196,34 +196,34 @@ internal partial class ShapeImporter2
                     shape.SetPropertyValue(454, value);
                     break;
                 case 3:
-                    shape.SetPropertyValue(470, EnumConverter2.ParseOrigin(value));
+                    shape.SetPropertyValue(470, ShapeEnumConverter.ParseStrokeJoinStyle(value));
                     break;
                 case 4:
-                    shape.SetPropertyValue(462, EnumConverter2.ParseAlignment(value));
+                    shape.SetPropertyValue(462, ShapeEnumConverter.ParseLineDashing(value));
                     break;
                 case 5:
-                    shape.SetPropertyValue(461, EnumConverter2.ParseRelativeTo(value));
+                    shape.SetPropertyValue(461, ShapeEnumConverter.ParseShapeLineStyle(value));
                     break;
                 case 6:
-                    shape.SetPropertyValue(471, EnumConverter2.ParseDirection(value));
+                    shape.SetPropertyValue(471, ShapeEnumConverter.ParseStrokeEndCap(value));
                     break;
                 case 7:
-                    shape.SetPropertyValue(464, EnumConverter2.ParseInteger(value));
+                    shape.SetPropertyValue(464, ShapeEnumConverter.ParseArrowType(value));
                     break;
                 case 8:
-                    shape.SetPropertyValue(466, EnumConverter2.ParseSwitchValue(value));
+                    shape.SetPropertyValue(466, ShapeEnumConverter.ParseStrokeArrowWidth(value));
                     break;
                 case 9:
-                    shape.SetPropertyValue(467, EnumConverter2.ParseMeasure(value));
+                    shape.SetPropertyValue(467, ShapeEnumConverter.ParseStrokeArrowLength(value));
                     break;
                 case 10:
-                    shape.SetPropertyValue(465, EnumConverter2.ParseInteger(value));
+                    shape.SetPropertyValue(465, ShapeEnumConverter.ParseArrowType(value));
                     break;
                 case 11:
-                    shape.SetPropertyValue(468, EnumConverter2.ParseSwitchValue(value));
+                    shape.SetPropertyValue(468, ShapeEnumConverter.ParseStrokeArrowWidth(value));
                     break;
                 case 12:
-                    shape.SetPropertyValue(469, EnumConverter2.ParseMeasure(value));
+                    shape.SetPropertyValue(469, ShapeEnumConverter.ParseStrokeArrowLength(value));
                     break;
                 case 13:
                     SetTextValue(shape, 449, value);
@@ -232,7 +232,7 @@ internal partial class ShapeImporter2
                     shape.SetPropertyValue(450, ColorConverter2.ParseColor(value));
                     break;
                 case 15:
-                    shape.SetPropertyValue(452, EnumConverter2.ParseWrapStyle(value));
+                    shape.SetPropertyValue(452, ShapeEnumConverter.ParseLineFillType(value));
                     break;
                 case 16:
                     SetTokenAttribute(shape, 459, value);

@@ -34,7 +34,7 @@ internal partial class ShapeImporter2 {
                     SetBooleanAttribute(shape, 574, value);
                     break;
                 case 1:
-                    shape.SetShapeAttribute(512, (object)EnumConverter2.ToShadowType(value));
+                    shape.SetShapeAttribute(512, (object)ShapeEnumConverter.ParseShadowType(value));
                     break;
                 case 2:
                     shape.SetShapeAttribute(513, (object)ColorConverter2.ParseColor(value));
@@ -134,7 +134,7 @@ internal partial class ShapeImporter2 {
                     SetTokenAttribute(shape, 645, value);
                     break;
                 case 7:
-                    shape.SetShapeAttribute(646, (object)EnumConverter2.ToExtrusionPlane(value));
+                    shape.SetShapeAttribute(646, (object)ShapeEnumConverter.ParsePlaneType(value));
                     break;
                 case 8:
                     shape.SetShapeAttribute(647, (object)ColorConverter2.ParseColor(value));
@@ -161,7 +161,7 @@ internal partial class ShapeImporter2 {
                     ApplyTripleAttributes(shape, value);
                     break;
                 case 16:
-                    shape.SetShapeAttribute(713, (object)EnumConverter2.ToRenderMode(value));
+                    shape.SetShapeAttribute(713, (object)ShapeEnumConverter.ParseThreeDRenderMode(value));
                     break;
                 case 17:
                     SetTextValue(shape, 714, value);
@@ -236,7 +236,7 @@ internal partial class ShapeImporter2 {
     private static FormulaEntry ParseStyleEntry(string text) {
         string[] parts = text.Split(new char[] { ' ' });
         FormulaEntry entry = new FormulaEntry();
-        entry.Operation = EnumConverter2.ToFormulaOperation(parts[0]);
+        entry.Operation = ShapeEnumConverter.ParseOperation(parts[0]);
         if (parts.Length > 1) {
             string first = parts[1];
             if (ValueConverter.IsNumber(first)) {

@@ -71,7 +71,7 @@ internal partial class ShapeImporter2
                         break;
                     }
                 case 8:
-                    shape.SetShapeAttr(344, EnumConverter2.ToPositionMode(value));
+                    shape.SetShapeAttr(344, ShapeEnumConverter.ParseConnectionSiteType(value));
                     break;
                 case 9:
                     WritePointPairs(shape, value);
@@ -235,7 +235,7 @@ internal partial class ShapeImporter2
                     SetFlagFromChoices(shape, 253, WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7), value);
                     break;
                 case 7:
-                    shape.SetShapeAttr(194, EnumConverter2.ToShapeKind(value));
+                    shape.SetShapeAttr(194, ShapeEnumConverter.ParseTextPathAlignment(value));
                     break;
                 case 8:
                     SetFlagFromChoices(shape, 244, WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7), value);

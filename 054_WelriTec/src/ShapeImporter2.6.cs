@@ -171,7 +171,7 @@ internal partial class ShapeImporter2
 		}
 		else
 		{
-			shape.__n5feceb66ffc86f38d952786c(136, EnumConverter2.aewq(text));
+			shape.__n5feceb66ffc86f38d952786c(136, ShapeEnumConverter.ParseLayoutFlow(text));
 		}
 	}
 
@@ -277,7 +277,7 @@ internal partial class ShapeImporter2
 			}
 			if (name == BookmarkStart.b("䧾᯼䵾", 11))
 			{
-				shape.__n5feceb66ffc86f38d952786c(832, EnumConverter2.aewp(text));
+				shape.__n5feceb66ffc86f38d952786c(832, ShapeEnumConverter.ParseCalloutType(text));
 			}
 			else if (name == BookmarkStart.b("䧾᯼䵾", 11))
 			{
@@ -285,11 +285,11 @@ internal partial class ShapeImporter2
 			}
 			else if (name == BookmarkStart.b("䧾᯼䵾", 11))
 			{
-				shape.__n5feceb66ffc86f38d952786c(834, EnumConverter2.aewd(text));
+				shape.__n5feceb66ffc86f38d952786c(834, ShapeEnumConverter.ParseCalloutAngle(text));
 			}
 			else if (name == BookmarkStart.b("䧾᯼䵾", 11))
 			{
-				shape.__n5feceb66ffc86f38d952786c(835, EnumConverter2.aewc(text));
+				shape.__n5feceb66ffc86f38d952786c(835, ShapeEnumConverter.ParseCalloutDropType(text));
 			}
 			else if (name == BookmarkStart.b("䧾᯼䵾", 11))
 			{

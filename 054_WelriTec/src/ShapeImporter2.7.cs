@@ -41,7 +41,7 @@ internal partial class ShapeImporter2
 			}
 			if (name == WelriTec.BookmarkStart.b("", 3))
 			{
-				WelriTec.Documents.TextWrappingStyle textWrappingStyle = EnumConverter2.aewr(value);
+				WelriTec.Documents.TextWrappingStyle textWrappingStyle = ShapeEnumConverter.ParseTextWrappingStyle(value);
 				if (!shape.ShapePr.jcv(4097) || textWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline)
 				{
 					shape.ShapePr.Remove(954);
@@ -50,7 +50,7 @@ internal partial class ShapeImporter2
 			}
 			else if (name == WelriTec.BookmarkStart.b("", 3))
 			{
-				shape.__n5feceb66ffc86f38d952786c(4098, EnumConverter2.aewv(value));
+				shape.__n5feceb66ffc86f38d952786c(4098, ShapeEnumConverter.ParseTextWrappingType(value));
 			}
 		}
 	}
@@ -68,7 +68,7 @@ internal partial class ShapeImporter2
 			}
 			if (name == WelriTec.BookmarkStart.b("", 18))
 			{
-				border.SetAttr(2, EnumConverter2.aewb(value));
+				border.SetAttr(2, ShapeEnumConverter.ParseBorderStyle(value));
 			}
 			else if (name == WelriTec.BookmarkStart.b("", 18))
 			{

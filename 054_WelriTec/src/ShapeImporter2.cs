@@ -106,7 +106,7 @@ internal partial class ShapeImporter2
 					typeReference = value;
 					break;
 				case 4:
-					shape.__n5feceb66ffc86f38d952786c(1280, EnumConverter2.aewy(value));
+					shape.__n5feceb66ffc86f38d952786c(1280, ShapeEnumConverter.ParseEditAs(value));
 					break;
 				case 5:
 					shape.__n5feceb66ffc86f38d952786c(897, value);
@@ -188,7 +188,7 @@ internal partial class ShapeImporter2
 					shape.__n5feceb66ffc86f38d952786c(778, (ResultCode)reader.jgt());
 					break;
 				case 25:
-					shape.__n5feceb66ffc86f38d952786c(771, EnumConverter2.aeww(value));
+					shape.__n5feceb66ffc86f38d952786c(771, ShapeEnumConverter.ParseConnectorType(value));
 					break;
 				case 26:
 					SetBooleanAttribute(shape, 508, value);
@@ -223,13 +223,13 @@ internal partial class ShapeImporter2
 					SetBooleanAttribute(shape, 826, value);
 					break;
 				case 36:
-					shape.__n5feceb66ffc86f38d952786c(772, EnumConverter2.aevw(value));
+					shape.__n5feceb66ffc86f38d952786c(772, ShapeEnumConverter.ParseBWMode(value));
 					break;
 				case 37:
-					shape.__n5feceb66ffc86f38d952786c(773, EnumConverter2.aevw(value));
+					shape.__n5feceb66ffc86f38d952786c(773, ShapeEnumConverter.ParseBWMode(value));
 					break;
 				case 38:
-					shape.__n5feceb66ffc86f38d952786c(774, EnumConverter2.aevw(value));
+					shape.__n5feceb66ffc86f38d952786c(774, ShapeEnumConverter.ParseBWMode(value));
 					break;
 				case 39:
 					SetBooleanAttribute(shape, 948, value);
@@ -244,7 +244,7 @@ internal partial class ShapeImporter2
 					ApplyShapeAttribute(shape, 915, value);
 					break;
 				case 43:
-					shape.__n5feceb66ffc86f38d952786c(916, EnumConverter2.aevy(value));
+					shape.__n5feceb66ffc86f38d952786c(916, ShapeEnumConverter.ParseShapeHorizontalAlignment(value));
 					break;
 				case 44:
 					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)

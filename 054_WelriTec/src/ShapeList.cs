@@ -1,4 +1,4 @@
-internal class ShapeList : global::System.Collections.Generic.List<Spire.CompoundFile.Doc.ShapeRegion>
+internal class ShapeList : global::System.Collections.Generic.List<WrapShape>
 {
     public void SortShapes()
     {
@@ -10,8 +10,8 @@ internal class ShapeList : global::System.Collections.Generic.List<Spire.Compoun
         {
             for (int j = i - 1; j >= 0; j--)
             {
-                Spire.CompoundFile.Doc.ShapeRegion x = base[i];
-                Spire.CompoundFile.Doc.ShapeRegion y = base[j];
+                WrapShape x = base[i];
+                WrapShape y = base[j];
                 if (x.CompareTo(y) < 0)
                 {
                     Swap(ref x, ref y);
@@ -22,9 +22,9 @@ internal class ShapeList : global::System.Collections.Generic.List<Spire.Compoun
         }
     }
 
-    public void Swap(ref Spire.CompoundFile.Doc.ShapeRegion first, ref Spire.CompoundFile.Doc.ShapeRegion second)
+    public void Swap(ref WrapShape first, ref WrapShape second)
     {
-        Spire.CompoundFile.Doc.ShapeRegion temp = first;
+        WrapShape temp = first;
         first = second;
         second = temp;
     }

@@ -79,7 +79,7 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 14), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Centimeter, MeasureUnit.Point);
+			return (float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Centimeter, Spire.Layouting.PrintUnits.Point);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 14)))
 		{
@@ -91,13 +91,13 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 14), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Inch, MeasureUnit.Point);
+			return (float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Inch, Spire.Layouting.PrintUnits.Point);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 14)))
 		{
 			value = value.Replace(BookmarkStart.b("", 14), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Millimeter, MeasureUnit.Point);
+			return (float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Millimeter, Spire.Layouting.PrintUnits.Point);
 		}
 		number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
 		return number / 12700f;
@@ -115,7 +115,7 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 4), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (int)((float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Centimeter, MeasureUnit.Point) * 20f);
+			return (int)((float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Centimeter, Spire.Layouting.PrintUnits.Point) * 20f);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 4)))
 		{
@@ -127,13 +127,13 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 4), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (int)((float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Inch, MeasureUnit.Point) * 20f);
+			return (int)((float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Inch, Spire.Layouting.PrintUnits.Point) * 20f);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 4)))
 		{
 			value = value.Replace(BookmarkStart.b("", 4), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (int)((float)UnitConverter.GetInstance().Convert(number, MeasureUnit.Millimeter, MeasureUnit.Point) * 20f);
+			return (int)((float)UnitConverter.GetInstance().ConvertUnits(number, Spire.Layouting.PrintUnits.Millimeter, Spire.Layouting.PrintUnits.Point) * 20f);
 		}
 		return (int)float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
 	}
@@ -212,7 +212,7 @@ internal partial class DocxReader : IDisposable
 			textBox.Format.HorizontalAlignment = ParseHorizontalAlignment(value);
 			break;
 		case 6:
-			textBox.Format.VerticalAlignment = ParseShapeVerticalAlignment(value);
+			textBox.Format.VerticalAlignment = DocEnumConverter.ParseShapeVerticalAlignment(value);
 			break;
 		case 7:
 			textBox.Format.VerticalOrigin = ParseVerticalOrigin(value);
@@ -275,13 +275,13 @@ internal partial class DocxReader : IDisposable
 		}
 	}
 
-	private ContentPosition ParseTextBoxWrapMode(string value)
+	private WelriTec.WrapMode ParseTextBoxWrapMode(string value)
 	{
 		if (value != null && value == BookmarkStart.b("", 10))
 		{
-			return ContentPosition.None;
+			return WelriTec.WrapMode.None;
 		}
-		return ContentPosition.Square;
+		return WelriTec.WrapMode.Square;
 	}
 
 	private string[] SplitKeyValuePair(string value)

@@ -634,7 +634,7 @@ internal class TextMeasurer
 
     private static bool IsOutOfFlow(WrapShape cell)
     {
-        TextWrappingStyle wrappingStyle = cell.Format.WrappingStyle;
+        TextWrappingStyle wrappingStyle = cell.Format.WrapStyle;
         return wrappingStyle == TextWrappingStyle.Inline
             || wrappingStyle == TextWrappingStyle.InFrontOfText
             || wrappingStyle == TextWrappingStyle.Behind

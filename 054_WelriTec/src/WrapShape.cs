@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using WelriTec;
 
-internal class WrapShape : IComparable, IDisposable
+internal partial class WrapShape : IComparable, IDisposable
 {
     private bool isEnabled;
 
@@ -12,7 +12,7 @@ internal class WrapShape : IComparable, IDisposable
 
     private RectangleF bounds = default(RectangleF);
 
-    private ShapeFormat format = new ShapeFormat();
+    private WrapSettings format = new WrapSettings();
 
     private LayoutElement2 parent;
 
@@ -42,7 +42,7 @@ internal class WrapShape : IComparable, IDisposable
         }
     }
 
-    public ShapeFormat Format
+    public WrapSettings Format
     {
         get
         {

@@ -9,7 +9,7 @@ using WelriTec.Core;
 /// chunks a writer handles itself (the end of a body, comments, notes, text boxes, shapes, finished paragraphs) go to
 /// its overrides. Formats come from the chunk's sprms ([MS-DOC] sprm codes, SprmCode/SprmOpcode).
 /// </summary>
-internal abstract class DocumentWriterBase
+internal abstract partial class DocumentWriterBase
 {
 	// The document being built; set first by ConvertDocument and WriteWithDocument.
 	protected WelriTec.Document mzz;

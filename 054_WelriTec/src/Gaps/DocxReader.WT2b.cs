@@ -1041,7 +1041,7 @@ internal partial class DocxReader
     }
 
 	// from WordXmlReader.6.2.cs
-    private ColumnBounds[] ReadWrapPolygon(MemoryStream stream, ref bool isEdited)
+    private AttributePair[] ReadWrapPolygon(MemoryStream stream, ref bool isEdited)
     {
         XmlReader reader = XmlReaderFactory.Create(stream);
         if (reader.IsEmptyElement)
@@ -1060,7 +1060,7 @@ internal partial class DocxReader
             string attribute = reader.GetAttribute("Edited");
             isEdited = attribute != "0" && attribute != "false";
         }
-        ColumnBounds[] points = new ColumnBounds[50];
+        AttributePair[] points = new AttributePair[50];
         int count = 0;
         while (reader.NodeType != XmlNodeType.EndElement && reader.LocalName != localName)
         {
@@ -1081,9 +1081,9 @@ internal partial class DocxReader
                     {
                         Array.Resize(ref points, points.Length * 2);
                     }
-                    points[count] = new ColumnBounds(
-                        new BoundValue(int.Parse(x, NumberStyles.Float, CultureInfo.InvariantCulture), false),
-                        new BoundValue(int.Parse(y, NumberStyles.Float, CultureInfo.InvariantCulture), false));
+                    points[count] = new AttributePair(
+                        new Coordinate(int.Parse(x, NumberStyles.Float, CultureInfo.InvariantCulture), false),
+                        new Coordinate(int.Parse(y, NumberStyles.Float, CultureInfo.InvariantCulture), false));
                     count++;
                 }
             }
@@ -1094,7 +1094,7 @@ internal partial class DocxReader
         {
             return null;
         }
-        ColumnBounds[] result = new ColumnBounds[count];
+        AttributePair[] result = new AttributePair[count];
         for (int i = 0; i < count; i++)
         {
             result[i] = points[i];
@@ -1236,9 +1236,9 @@ internal partial class DocxReader
 	// from (out-of-build copy) DocxReader.25.cs
     private Dictionary<string, DictionaryEntry> LoadRelationships(string uri)
     {
-        if (GetRelationshipCache().ContainsKey(uri))
+        if (NestedFieldData().ContainsKey(uri))
         {
-            return GetRelationshipCache()[uri];
+            return NestedFieldData()[uri];
         }
         DocxPart packagePart = document.DocxPackage.GetPart("/docProps");
         if (!packagePart.GetItems().ContainsKey("/docProps" + uri))
@@ -1250,8 +1250,8 @@ internal partial class DocxReader
         XmlReader xmlReader = XmlReaderFactory.Create(part.GetStream());
         Dictionary<string, DictionaryEntry> dictionary = new Dictionary<string, DictionaryEntry>();
         ReadCustomProperties(xmlReader, dictionary);
-        GetRelationshipCache().Add(uri, dictionary);
-        return GetRelationshipCache()[uri];
+        NestedFieldData().Add(uri, dictionary);
+        return NestedFieldData()[uri];
     }
 
 	// from WordXmlReader.6.3.cs

@@ -27,4 +27,12 @@ internal static class ElementIndexTable
 	internal static Dictionary<string, int> mbz;
 	internal static Dictionary<string, int> mdq;
 	internal static Dictionary<string, int> mdr;
+	internal static Dictionary<string, int> BorderStyleNames;
+	internal static Dictionary<string, int> EditingGroupIndex;
+	internal static Dictionary<string, int> RowPropertyMap;
+	internal static Dictionary<string, int> ភ;
+	internal static Dictionary<string, int> ម;
+	internal static Dictionary<string, int> យ;
+	internal static Dictionary<string, int> ហ;
+	internal static Dictionary<string, int> ឧ;
 }

@@ -7,7 +7,7 @@ namespace WelriTec
 	/// <summary>
 	/// A row of a table: its cells, its format and its height in points.
 	/// </summary>
-	public class TableRow : DocumentContainer
+	public partial class TableRow : DocumentContainer
 	{
 		private RowFormat m_rowFormat;
 
