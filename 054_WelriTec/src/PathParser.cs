@@ -179,7 +179,7 @@ internal class PathParser
                 return CharacterCode2.Third;
             }
         }
-        return EnumConverter2.aevu(name);
+        return (CharacterCode2)ShapeEnumConverter.ParsePathType(name);
     }
 
     private static bool IsRelativeName(string name)

@@ -98,7 +98,7 @@ internal class ShapeFill {
                 break;
 
             case 646:
-                option646 = EnumConverter2.aevu((HitTestResult)value);
+                option646 = ShapeEnumConverter.PlaneTypeToName((WelriTec.Fields.Shape.PlaneType)value);
                 break;
 
             case 647:
@@ -158,7 +158,7 @@ internal class ShapeFill {
                 break;
 
             case 713:
-                option713 = EnumConverter2.aevu((FillType2)value);
+                option713 = ShapeEnumConverter.ThreeDRenderModeToName((WelriTec.Fields.Shape.ThreeDRenderMode)value);
                 break;
 
             case 714:

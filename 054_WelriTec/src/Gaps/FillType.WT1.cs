@@ -14,6 +14,7 @@ namespace WelriTec.Fields.Shape
 		ShadeShape = 6,
 		ShadeScale = 7,
 		ShadeTitle = 8,
-		Background = 9
+		Background = 9,
+		ShadeUnscale = 10 // the VML unscaled gradient (fill type gradientUnscaled); not an MSOFILLTYPE value: fresh (WT112 S24)
 	}
 }

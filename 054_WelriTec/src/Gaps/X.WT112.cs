@@ -36,6 +36,12 @@ internal partial class DictionaryHelper
     {
         FillMap(pairs, map, reverseMap);
     }
+
+    // the other fill routine of DictionaryHelper: keys lower-cased (GetValue(map, string, ..) looks up lower-cased)
+    internal static void AddMappingsAlternate(object[] pairs, IDictionary map, IDictionary reverseMap)
+    {
+        FillMapLowerCase(pairs, map, reverseMap);
+    }
 }
 
 internal partial class LookupTables
@@ -94,5 +100,5 @@ namespace WelriTec.Fields.Shape
     // MSOSPCOT (spcot)
     public enum CalloutType { RightAngle = 1, OneSegment = 2, TwoSegment = 3, ThreeSegment = 4 }
     // fillDztype (VML fill aspect; no value beyond Default = 0 fixed)
-    public enum FillDimensionType { Default = 0, FixedAspect = 1, FixedRatioEnlarge = 2 }
+    public enum FillDimensionType { Default = 0, FixedAspect = 1, FixedRatioEnlarge = 2, Auto = 3, Custom = 4, Max = 5 }
 }
