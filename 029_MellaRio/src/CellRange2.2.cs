@@ -387,7 +387,7 @@ internal class CellRange2
 
    public void ApplyBorders(ImageLayer lineStyle, Color color)
    {
-      SheetShape style;
+      CellFormat7 style;
       Cell3 cell;
       Hashtable cache;
       int key;
@@ -400,19 +400,19 @@ internal class CellRange2
          {
             cell = this.worksheet.GetCellAtWithFlag(row, this.range.EndRow, false);
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Left, lineStyle, color);
-            style.SetPartColor(BorderEdge.Right, lineStyle, color);
-            style.SetPartColor(BorderEdge.Top, lineStyle, color);
-            style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
             cell.ResolveIndex(style);
             return;
          }
 
          cell = this.worksheet.GetCellAtWithFlag(row, this.range.EndRow, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyle, color);
-         style.SetPartColor(BorderEdge.Top, lineStyle, color);
-         style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
          cell.ResolveIndex(style);
 
          cache = new Hashtable();
@@ -423,8 +423,8 @@ internal class CellRange2
             if (cache[key] == null)
             {
                style = cell.NewNode();
-               style.SetPartColor(BorderEdge.Top, lineStyle, color);
-               style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+               style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
+               style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
                cell.ResolveIndex(style);
                cache.Add(key, cell.StyleIndex);
             }
@@ -434,9 +434,9 @@ internal class CellRange2
 
          cell = this.worksheet.GetCellAtWithFlag(this.range.StartRow, this.range.EndColumn, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Right, lineStyle, color);
-         style.SetPartColor(BorderEdge.Top, lineStyle, color);
-         style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
          cell.ResolveIndex(style);
          return;
       }
@@ -445,9 +445,9 @@ internal class CellRange2
       {
          cell = this.worksheet.GetCellAtWithFlag(row, column, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyle, color);
-         style.SetPartColor(BorderEdge.Right, lineStyle, color);
-         style.SetPartColor(BorderEdge.Top, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
          cell.ResolveIndex(style);
 
          cache = new Hashtable();
@@ -458,8 +458,8 @@ internal class CellRange2
             if (cache[key] == null)
             {
                style = cell.NewNode();
-               style.SetPartColor(BorderEdge.Left, lineStyle, color);
-               style.SetPartColor(BorderEdge.Right, lineStyle, color);
+               style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+               style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
                cell.ResolveIndex(style);
                cache.Add(key, cell.StyleIndex);
             }
@@ -469,17 +469,17 @@ internal class CellRange2
 
          cell = this.worksheet.GetCellAtWithFlag(row, column, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyle, color);
-         style.SetPartColor(BorderEdge.Right, lineStyle, color);
-         style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
          cell.ResolveIndex(style);
          return;
       }
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Left, lineStyle, color);
-      style.SetPartColor(BorderEdge.Top, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
       cell.ResolveIndex(style);
 
       cache = new Hashtable();
@@ -490,7 +490,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Top, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -500,16 +500,16 @@ internal class CellRange2
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Right, lineStyle, color);
-      style.SetPartColor(BorderEdge.Top, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Top, lineStyle, color);
       cell.ResolveIndex(style);
 
       row = this.range.StartColumn;
       column = this.range.EndRow;
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Left, lineStyle, color);
-      style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
       cell.ResolveIndex(style);
 
       cache = new Hashtable();
@@ -520,7 +520,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -530,8 +530,8 @@ internal class CellRange2
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Right, lineStyle, color);
-      style.SetPartColor(BorderEdge.Bottom, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
+      style.SetFormatAttribute(BorderEdge.Bottom, lineStyle, color);
       cell.ResolveIndex(style);
 
       column = this.range.EndRow;
@@ -543,7 +543,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Left, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Left, lineStyle, color);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -560,7 +560,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Right, lineStyle, color);
+            style.SetFormatAttribute(BorderEdge.Right, lineStyle, color);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -571,7 +571,7 @@ internal class CellRange2
 
    public void ApplyBorders(ImageLayer[] lineStyles, Color[] colors)
    {
-      SheetShape style;
+      CellFormat7 style;
       Cell3 cell;
       Hashtable cache;
       int key;
@@ -584,19 +584,19 @@ internal class CellRange2
          {
             cell = this.worksheet.GetCellAtWithFlag(row, this.range.EndRow, false);
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-            style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-            style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
-            style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+            style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+            style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+            style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
+            style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
             cell.ResolveIndex(style);
             return;
          }
 
          cell = this.worksheet.GetCellAtWithFlag(row, this.range.EndRow, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-         style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
-         style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
          cell.ResolveIndex(style);
 
          cache = new Hashtable();
@@ -607,8 +607,8 @@ internal class CellRange2
             if (cache[key] == null)
             {
                style = cell.NewNode();
-               style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
-               style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+               style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
+               style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
                cell.ResolveIndex(style);
                cache.Add(key, cell.StyleIndex);
             }
@@ -618,9 +618,9 @@ internal class CellRange2
 
          cell = this.worksheet.GetCellAtWithFlag(this.range.StartRow, this.range.EndColumn, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-         style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
-         style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
          cell.ResolveIndex(style);
          return;
       }
@@ -629,9 +629,9 @@ internal class CellRange2
       {
          cell = this.worksheet.GetCellAtWithFlag(row, column, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-         style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-         style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+         style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
          cell.ResolveIndex(style);
 
          cache = new Hashtable();
@@ -642,8 +642,8 @@ internal class CellRange2
             if (cache[key] == null)
             {
                style = cell.NewNode();
-               style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-               style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
+               style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+               style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
                cell.ResolveIndex(style);
                cache.Add(key, cell.StyleIndex);
             }
@@ -653,17 +653,17 @@ internal class CellRange2
 
          cell = this.worksheet.GetCellAtWithFlag(row, column, false);
          style = cell.NewNode();
-         style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-         style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-         style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+         style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+         style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+         style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
          cell.ResolveIndex(style);
          return;
       }
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-      style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
+      style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+      style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
       cell.ResolveIndex(style);
 
       cache = new Hashtable();
@@ -674,7 +674,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
+            style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -684,16 +684,16 @@ internal class CellRange2
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-      style.SetPartColor(BorderEdge.Top, lineStyles[0], colors[0]);
+      style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+      style.SetFormatAttribute(BorderEdge.Top, lineStyles[0], colors[0]);
       cell.ResolveIndex(style);
 
       row = this.range.StartColumn;
       column = this.range.EndRow;
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
-      style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+      style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
+      style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
       cell.ResolveIndex(style);
 
       cache = new Hashtable();
@@ -704,7 +704,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+            style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -714,8 +714,8 @@ internal class CellRange2
 
       cell = this.worksheet.GetCellAtWithFlag(row, column, false);
       style = cell.NewNode();
-      style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
-      style.SetPartColor(BorderEdge.Bottom, lineStyles[1], colors[1]);
+      style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
+      style.SetFormatAttribute(BorderEdge.Bottom, lineStyles[1], colors[1]);
       cell.ResolveIndex(style);
 
       column = this.range.EndRow;
@@ -727,7 +727,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Left, lineStyles[2], colors[2]);
+            style.SetFormatAttribute(BorderEdge.Left, lineStyles[2], colors[2]);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -744,7 +744,7 @@ internal class CellRange2
          if (cache[key] == null)
          {
             style = cell.NewNode();
-            style.SetPartColor(BorderEdge.Right, lineStyles[3], colors[3]);
+            style.SetFormatAttribute(BorderEdge.Right, lineStyles[3], colors[3]);
             cell.ResolveIndex(style);
             cache.Add(key, cell.StyleIndex);
          }
@@ -755,8 +755,8 @@ internal class CellRange2
 
    public void ApplyBorder(BorderEdge edge, ImageLayer lineStyle, Color color)
    {
-      ShapeBorderEdge border;
-      SheetShape style;
+      BorderFormat border;
+      CellFormat7 style;
       CellRange7 bounds = this.range;
       Hashtable cache = new Hashtable();
 
@@ -770,9 +770,9 @@ internal class CellRange2
                if (cache[key] == null)
                {
                   style = cell.NewNode();
-                  border = style.TextBody[BorderEdge.Left];
-                  border.Pattern(lineStyle);
-                  border.Color(color);
+                  border = style.Annotation2().ysb(BorderEdge.Left);
+                  border.Style(lineStyle);
+                  border.Color = color;
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -789,9 +789,9 @@ internal class CellRange2
                if (cache[key] == null)
                {
                   style = cell.NewNode();
-                  border = style.TextBody[BorderEdge.Right];
-                  border.Pattern(lineStyle);
-                  border.Color(color);
+                  border = style.Annotation2().ysb(BorderEdge.Right);
+                  border.Style(lineStyle);
+                  border.Color = color;
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -808,9 +808,9 @@ internal class CellRange2
                if (cache[key] == null)
                {
                   style = cell.NewNode();
-                  border = style.TextBody[BorderEdge.Top];
-                  border.Pattern(lineStyle);
-                  border.Color(color);
+                  border = style.Annotation2().ysb(BorderEdge.Top);
+                  border.Style(lineStyle);
+                  border.Color = color;
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -827,9 +827,9 @@ internal class CellRange2
                if (cache[key] == null)
                {
                   style = cell.NewNode();
-                  border = style.TextBody[BorderEdge.Bottom];
-                  border.Pattern(lineStyle);
-                  border.Color(color);
+                  border = style.Annotation2().ysb(BorderEdge.Bottom);
+                  border.Style(lineStyle);
+                  border.Color = color;
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }

@@ -94,8 +94,8 @@ internal class DataTableImporter
                         cell.SetDateTime((DateTime)value);
                         // After the date value is set, a new style node with level 14 is applied,
                         // so the cell gets a date format.
-                        SheetShape style = cell.NewNode();
-                        style.Level(14);
+                        CellFormat7 style = cell.NewNode();
+                        style.OutlineLevel(14);
                         cell.ResolveIndex(style);
                         break;
                     case TypeCode.Decimal:

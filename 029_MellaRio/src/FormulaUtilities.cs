@@ -69,10 +69,10 @@ internal class FormulaUtilities
         string text = null;
         if (cell != null)
         {
-            SheetShape shape = cell.NewNode();
-            if (shape.RawText() != null && shape.RawText() != "")
+            CellFormat7 shape = cell.NewNode();
+            if (shape.NameRaw() != null && shape.NameRaw() != "")
             {
-                text = shape.RawText();
+                text = shape.NameRaw();
                 string[] sections = text.Split(new char[1] { ';' });
                 text = sections[0];
                 int end = text.LastIndexOf(']');
@@ -86,7 +86,7 @@ internal class FormulaUtilities
                 }
                 return 0;
             }
-            switch (shape.LevelByte())
+            switch (shape.OutlineLevel())
             {
                 case 37:
                 case 38:
@@ -140,10 +140,10 @@ internal class FormulaUtilities
     {
         if (cell != null)
         {
-            SheetShape shape = cell.NewNode();
-            if (shape.RawText() != null && shape.RawText() != "")
+            CellFormat7 shape = cell.NewNode();
+            if (shape.NameRaw() != null && shape.NameRaw() != "")
             {
-                string text = shape.RawText();
+                string text = shape.NameRaw();
                 string[] sections = text.Split(new char[1] { ';' });
                 if (sections.Length >= 2)
                 {
@@ -162,7 +162,7 @@ internal class FormulaUtilities
                 }
                 return 0;
             }
-            switch (shape.LevelByte())
+            switch (shape.OutlineLevel())
             {
                 case 6:
                 case 8:
@@ -210,7 +210,7 @@ internal class FormulaUtilities
         }
         if (cell.ValueType() == CellType2.Text)
         {
-            switch (cell.NewNode().Category())
+            switch ((Alignment7) cell.NewNode().VerticalAlignment())
             {
                 case Alignment7.Left:
                 case Alignment7.Center:
@@ -242,7 +242,7 @@ internal class FormulaUtilities
     {
         if (cell != null)
         {
-            if (cell.NewNode().IsEditable())
+            if (cell.NewNode().IsItalic())
             {
                 return 1;
             }
@@ -678,17 +678,17 @@ internal class FormulaUtilities
         {
             return "General";
         }
-        SheetShape shape = cell.NewNode();
+        CellFormat7 shape = cell.NewNode();
         if (shape == null)
         {
             return "";
         }
-        string text = shape.RawText();
+        string text = shape.NameRaw();
         if (text != null && text != "")
         {
             return TranslateFormula(text);
         }
-        int level = shape.Level();
+        int level = shape.TagId();
         switch (level)
         {
             case 0:

@@ -68,7 +68,7 @@ internal interface IChartTextAreaExtended : MellaRio.Core.IChartTextArea, MellaR
 
 internal enum NumberKind {
     Negative,
-    Positive
+    Positive, None, HeaderFooter
 }
 
 internal enum NodeColor2

@@ -87,9 +87,9 @@ internal class RecordReader
             {
                 int drawingId = BitConverter.ToInt16(recordData, offset + 8) >> 4;
                 shapes = new ShapeCollection(workbook, worksheet, workbook.riq(), owner, drawingId);
-                if (drawingId > workbook.riq().anrq().aqgh())
+                if (drawingId > workbook.riq().Resolver().LastId2)
                 {
-                    workbook.riq().anrq().aqge((ushort)drawingId);
+                    workbook.riq().Resolver().LastId2 = (ushort)drawingId;
                 }
                 SetShapes(shapes);
                 offset += 16;

@@ -695,9 +695,9 @@ internal partial class SheetRangeWriter
     {
         if (apply)
         {
-            SheetShape style = cell.NewNode();
-            style.Level(0);
-            style.Text((string)null);
+            CellFormat7 style = cell.NewNode();
+            style.OutlineLevel(0);
+            style.Name2((string)null);
             cell.ResolveIndex(style);
         }
     }

@@ -1,7 +1,7 @@
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.ConditionalFormats;
+using MellaRio.Core.Spreadsheet.ConditionalFormatting;
 using MellaRio.Core.Spreadsheet.DataModel;
 using System.Collections;
 internal partial class SheetWriter

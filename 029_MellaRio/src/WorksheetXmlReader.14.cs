@@ -146,7 +146,7 @@ internal partial class WorksheetXmlReader
 		if (shape.ParseShape(reader, shapeModel, sheetRelation, id))
 			return;
 
-		shape = new VmlShapeParser();
+		shape = new XmlShapeParser();
 		shapeStream.Position = 0L;
 		reader = UtilityMethods.CreateReader(shapeStream);
 		int instance = shapeModel.Instance;
@@ -195,7 +195,7 @@ internal partial class WorksheetXmlReader
 			ShapeParser typeParser;
 			if (!aprv.TryGetValue(shapeTypeId, out typeParser))
 			{
-				typeParser = new VmlShapeParser();
+				typeParser = new XmlShapeParser();
 				aprv[shapeTypeId] = typeParser;
 			}
 
@@ -238,7 +238,7 @@ internal partial class WorksheetXmlReader
 		if (shape.ParseShape(reader, shapeModel, sheetRelation, id))
 			return;
 
-		shape = new VmlShapeParser();
+		shape = new XmlShapeParser();
 		shapeStream.Position = 0L;
 		reader = UtilityMethods.CreateReader(shapeStream);
 		int instance = shapeModel.Instance;
@@ -277,7 +277,7 @@ internal partial class WorksheetXmlReader
 		ShapeParser shape;
 		if (!aprv.TryGetValue(typeId, out shape))
 		{
-			shape = new VmlShapeParser();
+			shape = new XmlShapeParser();
 			aprv[typeId] = shape;
 		}
 

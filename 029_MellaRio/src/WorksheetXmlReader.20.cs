@@ -395,10 +395,10 @@ internal partial class WorksheetXmlReader
                 {
                     FormulaRecord record = (FormulaRecord)(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Formula));
                     record.Tokens(apru.ParseFormula(formula, (MellaRio.Core.IWorksheet)sheet, (System.Collections.Generic.Dictionary<string, string>)null));
-                    record.SetRow(rowIndex - 1);
-                    record.SetColumn(columnIndex - 1);
-                    record.SetFormatIndex((ushort)xfIndex);
-                    record.Bit1Flag(bit1Flag);
+                    record.FirstValue = rowIndex - 1;
+                    record.Priority = columnIndex - 1;
+                    record.ShortValue = (ushort)xfIndex;
+                    record.Bit1Flag = bit1Flag;
                     cells.SetCellRecord(rowIndex, columnIndex, (BiffRecord3)record);
                 }
 

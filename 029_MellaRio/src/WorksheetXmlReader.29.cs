@@ -59,27 +59,27 @@ internal partial class WorksheetXmlReader
         }
         ArrayFormulaRecord array = (ArrayFormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Array);
         formula = UtilityMethods.RemoveEqualSign(formula);
-        array.__n5feceb66ffc86f38d952786c(this.apru.ParseFormula(formula, sheet, null));
+        array.SetFormulaTokens(this.apru.ParseFormula(formula, sheet, null));
         string firstRowText;
         string firstColumnText;
         string lastRowText;
         string lastColumnText;
         if (this.apru.ParseCellRange(reference, false, out firstRowText, out firstColumnText, out lastRowText, out lastColumnText))
         {
-            array.SetFirstColumn(Convert.ToInt32(firstRowText) - 1);
+            array.SetFirstRow(Convert.ToInt32(firstRowText) - 1);
             array.SetFirstColumn(CellKeyHelper.GetColumn(firstColumnText) - 1);
-            array.__n5feceb66ffc86f38d952786c(Convert.ToInt32(lastRowText) - 1);
-            array.__n4e07408562bedb8b60ce05c1(CellKeyHelper.GetColumn(lastColumnText) - 1);
+            array.SetLastRow(Convert.ToInt32(lastRowText) - 1);
+            array.SetLastColumn(CellKeyHelper.GetColumn(lastColumnText) - 1);
         }
         else
         {
             int row = 0;
             int column = 0;
             CellReferenceHelper.ix(reference, out row, out column);
-            array.SetFirstColumn(row - 1);
+            array.SetFirstRow(row - 1);
             array.SetFirstColumn(column - 1);
-            array.__n5feceb66ffc86f38d952786c(row - 1);
-            array.__n4e07408562bedb8b60ce05c1(column - 1);
+            array.SetLastRow(row - 1);
+            array.SetLastColumn(column - 1);
         }
         XlsRange xlsRange = (XlsRange)sheet.AllocatedRange[reference];
         xlsRange.awi(array, index);
@@ -106,29 +106,29 @@ internal partial class WorksheetXmlReader
             {
                 int firstRow = Convert.ToInt32(firstRowText);
                 int firstColumn = CellKeyHelper.GetColumn(firstColumnText);
-                sharedFormula.SetFirstCol(firstRow);
+                sharedFormula.SetFirstRow(firstRow);
                 sharedFormula.SetFirstCol(firstColumn);
                 sharedFormula.SetLastRow(Convert.ToInt32(lastRowText));
-                sharedFormula.__n4e07408562bedb8b60ce05c1(CellKeyHelper.GetColumn(lastColumnText));
+                sharedFormula.SetLastCol(CellKeyHelper.GetColumn(lastColumnText));
                 formula = UtilityMethods.RemoveEqualSign(formula);
-                sharedFormula.__n5feceb66ffc86f38d952786c(this.apru.ParseFormula(formula, row, column, sheet));
+                sharedFormula.SetParsedTokens(this.apru.ParseFormula(formula, row, column, sheet));
                 CellBlock2 table = cellRecords.Table;
                 table.GetSharedFormulas();
-                table.__n5feceb66ffc86f38d952786c(0, (int)sharedIndex, sharedFormula);
+                table.AddSharedFormula(0, (int)sharedIndex, sharedFormula);
             }
         }
         FormulaRecord formulaRecord = (FormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Formula);
         SharedFormulaRecord2 xlsFormulaBase = cellRecords.Table.GetSharedFormulas()[(int)sharedIndex];
         formulaRecord.Tokens(FormulaUtil.ConvertSharedTokens(xlsFormulaBase, sheet.ParentWorkbook, row - 1, column - 1));
-        formulaRecord.__n4e07408562bedb8b60ce05c1(row - 1);
-        formulaRecord.__n4b227777d4dd1fc61c6f884f(column - 1);
+        formulaRecord.FirstValue = row - 1;
+        formulaRecord.Priority = column - 1;
         ushort format = (ushort)formatIndex;
-        formulaRecord.__n6b86b273ff34fce19d6b804e(format);
-        formulaRecord.Bit1Flag(bitFlag);
-        formulaRecord.tnl = (int)sharedIndex;
+        formulaRecord.ShortValue = format;
+        formulaRecord.Bit1Flag = bitFlag;
+        formulaRecord.SharedFormulaIndex = (int)sharedIndex;
         if (flag)
         {
-            formulaRecord.tnm = 1;
+            formulaRecord.SharedFormulaState = 1;
         }
         cellRecords.SetCellRecord(row, column, formulaRecord);
     }

@@ -22,7 +22,7 @@ internal class XmlShapeParser : ShapeParser {
 			int objType = int.Parse(reader.Value);
 			reader.MoveToElement();
 			CreateUnknownObject(objType, reader, impl);
-			XlsShape result = new XlsShape((ApplicationImplementation)impl.AppImplementation, impl);
+			XlsShape result = new XlsShape((IApplicationContext)impl.AppImplementation, impl);
 			return result;
 		}
 		throw new XmlException();
@@ -33,19 +33,19 @@ internal class XmlShapeParser : ShapeParser {
 		RelationsCollection relations, string itemPath) {
 		XlsShape clone = (XlsShape)shape.Clone(shape.Parent);
 		var stream = new System.IO.MemoryStream();
-		var content = UtilityMethods.cmh(stream, Encoding.UTF8);
+		var content = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
 		content.WriteNode(reader, false);
 		content.Flush();
 		clone.XmlDataStream = stream;
 		stream.Position = 0;
-		reader = UtilityMethods.cmh(stream);
+		reader = UtilityMethods.CreateReader(stream);
 		reader.Read();
 		const string name = "";
 		while (reader.NodeType != XmlNodeType.None) {
 			if (reader.NodeType == XmlNodeType.Element && reader.LocalName == CellsColor.b("", 3)) {
 				if (reader.MoveToAttribute(CellsColor.b("", 3), name)) {
 					string rId = reader.Value;
-					clone.ImageRelation = (NameValuePair)relations[rId].Clone();
+					clone.ImageRelation = (NamedFlag)relations[rId].Clone();
 					clone.ImageRelationId = rId;
 				}
 				break;
@@ -63,7 +63,7 @@ internal class XmlShapeParser : ShapeParser {
 		if (wsImpl == null)
 			throw new ArgumentNullException(nameof(wsImpl));
 		var stream = new System.IO.MemoryStream();
-		var content = UtilityMethods.cmh(stream, Encoding.UTF8);
+		var content = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
 		content.WriteNode(reader, false);
 		content.Flush();
 		var impl = wsImpl.WorksheetBase;

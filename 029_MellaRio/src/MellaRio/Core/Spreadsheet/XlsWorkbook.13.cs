@@ -54,7 +54,7 @@ namespace MellaRio.Core.Spreadsheet
 
             result.heapHandle = IntPtr.Zero;
             result.mFonts = mFonts.Clone(result);
-            result.mFormats = mFormats.Clone((object)result);
+            result.mFormats = mFormats.CloneTable(result);
             result.mExtFormats = (RecordWrapper)mExtFormats.Clone(result);
             result.mStyles = (StylesCollection)mStyles.Clone(result);
             result.palette = CopyCustomPalette();
@@ -68,13 +68,13 @@ namespace MellaRio.Core.Spreadsheet
                 result.customTableStylesStream = new MemoryStream(data);
             }
 
-            if (rawDataStream != null)
+            if (bapy != null)
             {
-                rawDataStream.Position = 0;
-                byte[] data = new byte[rawDataStream.Length];
-                rawDataStream.Read(data, 0, data.Length);
-                rawDataStream.Position = 0;
-                result.rawDataStream = new MemoryStream(data);
+                bapy.Position = 0;
+                byte[] data = new byte[bapy.Length];
+                bapy.Read(data, 0, data.Length);
+                bapy.Position = 0;
+                result.bapy = new MemoryStream(data);
             }
 
             result.mWorksheets = new MellaRio.Collections.WorksheetsCollection((ExcelObjectFactory)ReservedHandle, result);

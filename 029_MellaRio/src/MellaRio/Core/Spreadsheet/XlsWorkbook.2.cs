@@ -354,9 +354,9 @@ namespace MellaRio.Core.Spreadsheet
                         case ExcelVersion.Version97to2003:
                             fMaxRowCount = 65536;
                             fMaxColCount = 256;
-                            mExtFormats.SetMaxCount(4075);
+                            mExtFormats.ShiftXfIndexes(4075);
                             fMaxXFCount = 4075;
-                            mExtFormats.SetMaxCount(4095);
+                            mExtFormats.ShiftXfIndexes(4095);
                             fMaxXFCount = 4095;
                             fMaxIndent = 15;
                             ReindexStyles();
@@ -368,7 +368,7 @@ namespace MellaRio.Core.Spreadsheet
                         case ExcelVersion.Version2016:
                             fMaxRowCount = 1048576;
                             fMaxColCount = 16384;
-                            mExtFormats.SetMaxCount(64000);
+                            mExtFormats.ShiftXfIndexes(64000);
                             fMaxXFCount = 64000;
                             fMaxIndent = 250;
                             if (oldVersion == ExcelVersion.Version97to2003)

@@ -14,9 +14,9 @@ namespace MellaRio.Core.Spreadsheet {
                 throw new ArgumentNullException(RecordTableEnumerator.b("", 5));
 
             if (encode)
-                record = RecordCodec.Encode(record);
+                record = mExtFormats.AddEntry(record);
             else
-                record = RecordCodec.Decode(record);
+                record = mExtFormats.AttachItem(record);
 
             return record;
         }

@@ -157,9 +157,9 @@ namespace MellaRio.Core.Spreadsheet
         private void ParseWorkbook(BiffRecordReader2 reader, ExcelParseOptions options, int firstSheet, int lastSheet, Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
         {
             ParseSheetRecords(reader, options, firstSheet, lastSheet, formatIndexes, decryptor);
-            bath();
+            ParseAllAutoFilters();
             ApplyCalcSettings();
-            batj();
+            ClearExternalLinks();
         }
 
         private void ParseSheetRecords(BiffRecordReader2 reader, ExcelParseOptions options, int firstSheet, int lastSheet, Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)

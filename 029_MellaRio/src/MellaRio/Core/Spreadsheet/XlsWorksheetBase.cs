@@ -12,7 +12,7 @@ using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public abstract class XlsWorksheetBase : XlsObject
+    public abstract class XlsWorksheetBase : XlsObject, INamedRange2
     {
         internal BofRecord m_bof;
         protected int m_iMsoStartIndex = -1;
@@ -50,6 +50,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get { return m_index; }
             set { m_index = value; }
+        }
+
+        int INamedRange2.RealIndex
+        {
+            get { return m_index; }
         }
 
         internal XlsWorkbook ParentWorkbook

@@ -1,0 +1,17 @@
+// Written from its callers for MR107 (session 24): the public conditional formats of a range, made by the application
+// object (XlsRange.5 ConditionalFormats calls Create((ICombinedRange)range); ExcelObjectFactory overrides
+// CreateConditionalFormatsImpl).
+using MellaRio.Core;
+
+internal partial class AppHost
+{
+    public MellaRio.ConditionalFormats Create(ICombinedRange range)
+    {
+        return CreateConditionalFormatsImpl(range);
+    }
+
+    public virtual MellaRio.ConditionalFormats CreateConditionalFormatsImpl(ICombinedRange owner)
+    {
+        return new MellaRio.ConditionalFormats(this, owner);
+    }
+}

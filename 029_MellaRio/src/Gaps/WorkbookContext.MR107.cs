@@ -1,0 +1,33 @@
+// Written from its callers for MR107 (session 24): the workbook's two drawing groups (MS-XLS MsoDrawingGroup), each a
+// ChunkSet. riq() is the group of the sheets' shapes (Worksheet2.Sorting, RecordReader, SpreadsheetWriter2, ImageRenderer.6,
+// CellStyleReader.7), made on first use; rir() reads it without making it (SpreadsheetWriter2.prepareShapes). ris() is
+// the group of the header/footer pictures (PageSetup2, RecordParser4.12), kind HeaderFooter as
+// RecordParser4.12.ReadDrawingGroup tells them apart.
+internal partial class WorkbookContext
+{
+    private ChunkSet sheetDrawingGroup;
+    private ChunkSet headerFooterDrawingGroup;
+
+    internal ChunkSet riq()
+    {
+        if (sheetDrawingGroup == null)
+        {
+            sheetDrawingGroup = new ChunkSet(this, NumberKind.None);
+        }
+        return sheetDrawingGroup;
+    }
+
+    internal ChunkSet rir()
+    {
+        return sheetDrawingGroup;
+    }
+
+    internal ChunkSet ris()
+    {
+        if (headerFooterDrawingGroup == null)
+        {
+            headerFooterDrawingGroup = new ChunkSet(this, NumberKind.HeaderFooter);
+        }
+        return headerFooterDrawingGroup;
+    }
+}
