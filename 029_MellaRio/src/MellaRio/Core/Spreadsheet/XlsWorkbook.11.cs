@@ -219,7 +219,7 @@ namespace MellaRio.Core.Spreadsheet {
             }
             fSaving = true;
             IXlsWriter writer = XmlWriterRegistry.Lookup(saveType);
-            writer.Serialize(xmlWriter, this);
+            writer.Write(xmlWriter, this);
             fSaving = false;
         }
 
