@@ -256,8 +256,8 @@ internal partial class ShapeImporter2
 			if (text2 == WelriTec.BookmarkStart.b("", 2))
 			{
 				shapeObject.SetShapeAttr(922, text);
-				Limit limit = EnumConverter2.ParseLimit(text);
-				if (limit != Limit.Undefined)
+				WelriTec.Fields.Shape.ScriptLanguage limit = ShapeEnumConverter.ParseScriptLanguage(text);
+				if (limit != WelriTec.Fields.Shape.ScriptLanguage.None)
 				{
 					shapeObject.SetShapeAttr(920, limit);
 				}
