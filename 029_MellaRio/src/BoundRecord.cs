@@ -1,6 +1,6 @@
 internal class BoundRecord : StyleCollection
 {
-    internal BoundRecord(SpreadsheetFactory factory, object parent)
+    internal BoundRecord(ExcelObjectFactory factory, object parent)
         : base(factory, parent)
     {
     }

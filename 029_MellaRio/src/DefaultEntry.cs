@@ -1,6 +1,6 @@
 internal class DefaultEntry : ExternNameCollection
 {
-    internal DefaultEntry(SpreadsheetFactory factory, object parent)
+    internal DefaultEntry(ExcelObjectFactory factory, object parent)
         : base(factory, parent)
     {
     }

@@ -21,7 +21,7 @@ internal class PictureShapeParser : ShapeParser
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
 		}
 		reader.Skip();
-		return new ExcelPicture((SpreadsheetFactory)parentCollection.AppImplementation, parentCollection);
+		return new ExcelPicture((ExcelObjectFactory)parentCollection.AppImplementation, parentCollection);
 	}
 
 	public override bool ParseShape(XmlReader reader, XlsShape shape, RelationsCollection relations, string sPath)

@@ -1,3 +1,3 @@
 internal class SectorReader : RangeShifter {
-    public SectorReader(SpreadsheetFactory factory, object parent) : base(factory, parent) { }
+    public SectorReader(ExcelObjectFactory factory, object parent) : base(factory, parent) { }
 }

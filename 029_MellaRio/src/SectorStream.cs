@@ -1,3 +1,3 @@
 internal class SectorStream : NumberFormatCollection {
-    public SectorStream(SpreadsheetFactory factory, object parent) : base(factory, parent) { }
+    public SectorStream(ExcelObjectFactory factory, object parent) : base(factory, parent) { }
 }

@@ -1,3 +1,3 @@
 internal class SectorWriter : SectorWriterBase {
-    internal SectorWriter(SpreadsheetFactory factory, object parent) : base(factory, parent) { }
+    internal SectorWriter(ExcelObjectFactory factory, object parent) : base(factory, parent) { }
 }

@@ -190,7 +190,7 @@ internal partial class WorksheetReader4 : XlsObject
 								int max_vtm = (max != null) ? max.Value + 1 : 256;
 
 								XlsHPageBreaksCollection pageBreaks = sheet.HPageBreaks as XlsHPageBreaksCollection;
-								HPageBreak pageBreak = new HPageBreak((SpreadsheetFactory)pageBreaks.ReservedHandle, pageBreaks);
+								HPageBreak pageBreak = new HPageBreak((ExcelObjectFactory)pageBreaks.ReservedHandle, pageBreaks);
 								pageBreak.aff(id_htm, min_vtm, max_vtm);
 								pageBreaks.su(pageBreak);
 							}

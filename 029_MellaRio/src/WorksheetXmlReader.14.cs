@@ -129,7 +129,7 @@ internal partial class WorksheetXmlReader
 		if (reader.MoveToAttribute(XmlReaderStrings.ShapeTypeId))
 			typeId = int.Parse(reader.Value);
 		else
-			typeId = shapeModel.InnerSpRecord.ShpTxid();
+			typeId = shapeModel.InnerSpRecord.Instance;
 
 		ShapeParser shape;
 		if (!aprv.TryGetValue(typeId, out shape))
@@ -221,7 +221,7 @@ internal partial class WorksheetXmlReader
 		if (reader.MoveToAttribute(XmlReaderStrings.ShapeTypeId))
 			typeId = int.Parse(reader.Value);
 		else
-			typeId = shapeModel.InnerSpRecord.ShpTxid();
+			typeId = shapeModel.InnerSpRecord.Instance;
 
 		ShapeParser shape;
 		if (!aprv.TryGetValue(typeId, out shape))

@@ -82,7 +82,7 @@ internal partial class WorksheetXmlReader
             array.SetLastColumn(column - 1);
         }
         XlsRange xlsRange = (XlsRange)sheet.AllocatedRange[reference];
-        xlsRange.awi(array, index);
+        xlsRange.WriteFormulaRecord(array, index);
     }
 
     private void SetSharedFormula(XlsWorksheet sheet, string formula, string reference, uint sharedIndex, int row, int column, int formatIndex, bool bitFlag)
