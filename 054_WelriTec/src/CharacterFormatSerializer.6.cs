@@ -47,7 +47,7 @@ internal partial class CharacterFormatSerializer
                     continue;
                 }
 
-                if ((row.RowFormat.RowDescriptor != null && row.RowFormat.RowDescriptor.ebm()) || row.IsHeader)
+                if ((row.RowFormat.RowDescriptor != null && row.RowFormat.RowDescriptor.IsHeaderRowRepeated()) || row.IsHeader)
                 {
                     xmlWriter.WriteStartElement(ClipboardData.b("", 18));
                 }

@@ -49,7 +49,7 @@ internal partial class DocxPackageWriter : IDisposable
 			writer.WriteEndElement();
 		}
 
-		if (row.IsHeader || (format.RowDescriptor != null && format.RowDescriptor.IsHeader()))
+		if (row.IsHeader || (format.RowDescriptor != null && format.RowDescriptor.IsHeaderRowRepeated()))
 		{
 			writer.WriteStartElement(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)]);
 			writer.WriteEndElement();

@@ -145,7 +145,7 @@ internal class PathParser
 
     private static int GetCount(ScoreCalculator segment, int pairCount)
     {
-        if (segment.GetState() == CharacterCode2.Count)
+        if (segment.GetState() == CharacterCode2.Close)
         {
             return 1;
         }
@@ -159,7 +159,7 @@ internal class PathParser
 
     private static bool IsKnownName(string name)
     {
-        return LookupCode(name) != CharacterCode2.Unknown;
+        return LookupCode(name) != CharacterCode2.None;
     }
 
     private static CharacterCode2 LookupCode(string name)
@@ -168,15 +168,15 @@ internal class PathParser
         {
             if (name == WelriTec.BookmarkStart.b("\uecf7㨺⎞ᰙ\ue105", 14))
             {
-                return CharacterCode2.First;
+                return CharacterCode2.LineTo;
             }
             if (name == WelriTec.BookmarkStart.b("\uf303㸅\u208f\u1c38\ue14a", 14))
             {
-                return CharacterCode2.Second;
+                return CharacterCode2.CurveTo;
             }
             if (name == WelriTec.BookmarkStart.b("\uecfc㨝⎟ᰜ\ue106ᙞ", 14))
             {
-                return CharacterCode2.Third;
+                return CharacterCode2.MoveTo;
             }
         }
         return (CharacterCode2)ShapeEnumConverter.ParsePathType(name);

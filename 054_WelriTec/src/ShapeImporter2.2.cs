@@ -250,16 +250,16 @@ internal partial class ShapeImporter2
 			SetLengthAttribute(shape, 903, value);
 			break;
 		case 16:
-			shape.SetShapeAttr(911, DirectionConverter.ParseHorizontalPosition(value));
+			shape.SetShapeAttr(911, EnumStringMaps.ShapeHorizontalAlignmentFromName(value));
 			break;
 		case 17:
-			shape.SetShapeAttr(912, DirectionConverter.ParseHorizontalRelation(value));
+			shape.SetShapeAttr(912, EmptyMarker.ParseRelativeHorizontalPosition(value));
 			break;
 		case 18:
-			shape.SetShapeAttr(913, DirectionConverter.ParseVerticalPosition(value));
+			shape.SetShapeAttr(913, EnumStringMaps.ShapeVerticalAlignmentFromName(value));
 			break;
 		case 19:
-			shape.SetShapeAttr(914, DirectionConverter.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
+			shape.SetShapeAttr(914, EmptyMarker.ParseRelativeVerticalPositionWithDefault(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
 			break;
 		case 20:
 			shape.SetShapeAttr(133, ShapeEnumConverter.ParseTextBoxWrapMode(value));
@@ -282,10 +282,10 @@ internal partial class ShapeImporter2
 			shape.SetShapeAttr(1985, ValueConverter.ParsePercent(value));
 			break;
 		case 27:
-			shape.SetShapeAttr(1988, DirectionConverter.ParseRelativeHeightFrom(value));
+			shape.SetShapeAttr(1988, EmptyMarker.ParseRelativeWidth(value));
 			break;
 		case 28:
-			shape.SetShapeAttr(1989, DirectionConverter.ParseRelativeWidthFrom(value));
+			shape.SetShapeAttr(1989, EmptyMarker.ParseRelativeHeight(value));
 			break;
 		}
 	}

@@ -227,19 +227,19 @@ internal partial class ShapeImporter2
 		}
 		shape.__n5feceb66ffc86f38d952786c(325, points);
 		ScoreCalculator[] segments = new ScoreCalculator[points.Length * 2 + 1];
-		segments[0] = new ScoreCalculator(CharacterCode2.abgr, 0);
+		segments[0] = new ScoreCalculator(CharacterCode2.MoveTo, 0);
 		for (int i = 1; i < segments.Length - 1; i++)
 		{
 			if (!SupportUtils.IsOdd((long)i))
 			{
-				segments[i] = new ScoreCalculator(CharacterCode2.abgv, 1);
+				segments[i] = new ScoreCalculator(CharacterCode2.LineTo, 1);
 			}
 			else
 			{
-				segments[i] = new ScoreCalculator(CharacterCode2.abgw, 0);
+				segments[i] = new ScoreCalculator((CharacterCode2)WelriTec.Fields.Shape.PathType.EscapeAutoLine, 0);
 			}
 		}
-		segments[segments.Length - 1] = new ScoreCalculator(CharacterCode2.abgt, 0);
+		segments[segments.Length - 1] = new ScoreCalculator(CharacterCode2.End, 0);
 		shape.__n5feceb66ffc86f38d952786c(326, segments);
 	}
 

@@ -7,7 +7,7 @@ namespace WelriTec.Formatting
 	/// The format of a table row, and of a whole table (Table.TableFormat): borders, paddings, alignment,
 	/// indent and cell spacing in points.
 	/// </summary>
-	public class RowFormat : WordAttrCollection
+	public partial class RowFormat : WordAttrCollection
 	{
 		internal const int BordersKey = 1;
 		internal const int PaddingsKey = 3;
