@@ -76,22 +76,22 @@ internal partial class WorksheetXmlReader
                         case 0:
                             {
                                 stream = CaptureNodeToStream(xmlReader);
-                                if (((XlsWorksheet)sheet).xs == null)
+                                if (((XlsWorksheet)sheet).AlternateContents == null)
                                 {
-                                    ((XlsWorksheet)sheet).xs = new List<Stream>();
+                                    ((XlsWorksheet)sheet).AlternateContents = new List<Stream>();
                                 }
-                                ((XlsWorksheet)sheet).xs.Add(stream);
+                                ((XlsWorksheet)sheet).AlternateContents.Add(stream);
                                 flag = true;
                                 break;
                             }
                         case 1:
                             {
                                 stream1 = CaptureNodeToStream(xmlReader);
-                                if (((XlsWorksheet)sheet).xs == null)
+                                if (((XlsWorksheet)sheet).AlternateContents == null)
                                 {
-                                    ((XlsWorksheet)sheet).xs = new List<Stream>();
+                                    ((XlsWorksheet)sheet).AlternateContents = new List<Stream>();
                                 }
-                                ((XlsWorksheet)sheet).xs.Add(stream1);
+                                ((XlsWorksheet)sheet).AlternateContents.Add(stream1);
                                 flag = true;
                                 break;
                             }

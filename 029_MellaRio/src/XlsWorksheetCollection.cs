@@ -972,7 +972,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             XlsWorksheet worksheet = list[i] as XlsWorksheet;
-            worksheet.zf(index, value);
+            worksheet.ShowRow(index, value);
         }
     }
 

@@ -67,8 +67,8 @@ internal class XmlShapeParser : ShapeParser {
 		content.WriteNode(reader, false);
 		content.Flush();
 		var impl = wsImpl.WorksheetBase;
-		var unknown = new VmlShapeStream(stream);
-		impl.DataHolder.edf().egt().yrc()[obj] = unknown;
+		var unknown = new StreamXmlSerializer(stream);
+		impl.DataHolder.GetContext().GetWorksheetWriter().GetWriters()[obj] = unknown;
 		impl.UnknownVmlShapes = true;
 	}
 }

@@ -52,7 +52,7 @@ namespace MellaRio.Core.Spreadsheet.ConditionalFormatting
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public class ConditionalFormatRule : XlsObject
+    public partial class ConditionalFormatRule : XlsObject
     {
         private ConditionalFormatType m_type = ConditionalFormatType.CellValue;
         private ComparisonOperatorType m_operator = ComparisonOperatorType.Between;

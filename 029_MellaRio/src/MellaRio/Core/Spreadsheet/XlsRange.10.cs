@@ -117,7 +117,7 @@ namespace MellaRio.Core.Spreadsheet
             Ptg[] ptgs = m_book.FormulaUtil.ParseFormulaWithOptions(strFormula, worksheet as IWorksheet, null, 0, null, options, Row - 1, Column - 1);
 
             ArrayFormulaRecord array = (ArrayFormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Array);
-            array.SetInitialData(ptgs);
+            array.SetFormulaTokens(ptgs);
             array.SetIsVolatile(true);
             array.SetFirstRow(FirstRow - 1);
             array.SetFirstColumn(FirstColumn - 1);
