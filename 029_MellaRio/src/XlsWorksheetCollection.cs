@@ -1447,7 +1447,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             XlsWorksheet worksheet = list[i] as XlsWorksheet;
-            worksheet.InnerSetRowHeight(rowIndex, height);
+            worksheet.SetRowHeight(rowIndex, height);
         }
     }
 

@@ -19,7 +19,7 @@ internal partial class UnitConverter
 		typeof(CellRangeListToken),
 		typeof(RelativeRefPtg),
 		typeof(ErrorValuePtg),
-		typeof(ExpTableToken),
+		typeof(SharedAreaPtg),
 		typeof(NameReferencePtg),
 		typeof(FunctionVarToken),
 		typeof(FunctionToken),

@@ -2,7 +2,9 @@
 // pixel height of the rows above a row while the book loads), XlsRange.HasExternalFormula (IsExternalFormula: the
 // cell's formula refers to a sheet of another book) and the xlsx sheet-view readers BorderReader/WorksheetReader4
 // (Selections: the sheet's SELECTION records as read), XlsWorksheetCollection.ShowRow/ShowColumn (a row or
-// column hidden or shown, as IsRowVisible and GetColumnWidthPixels read it).
+// column hidden or shown, as IsRowVisible and GetColumnWidthPixels read it), XlsWorksheetCollection.SetRowHeightAll
+// (InnerSetRowHeight joined to SetRowHeight) and PivotCacheWriter2 (MigrantRange: one cell object of the sheet moved
+// from cell to cell, MigratedRange as SheetImageRenderer.2 makes it).
 using System.Collections.Generic;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
@@ -13,6 +15,17 @@ namespace MellaRio.Core.Spreadsheet
     {
         private RowHeightTotals m_rowHeightHelper;
         private List<SelectionRecord> m_selections;
+        private MigratedRange m_migrantRange;
+
+        internal IMigrantRange MigrantRange
+        {
+            get
+            {
+                if (m_migrantRange == null)
+                    m_migrantRange = new MigratedRange((AppHost)AppImplementation, this);
+                return m_migrantRange;
+            }
+        }
 
         internal RowHeightTotals RowHeightHelper
         {
