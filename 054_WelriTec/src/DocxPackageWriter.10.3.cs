@@ -16,7 +16,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             binding = properties.DataBinding;
             if (properties.SDTType == SdtType.None && version < 15 &&
-                ContainsBoundSdt(properties.Owner))
+                ContainsBoundSdt(properties.OwnerBase as DocumentObject))
             {
                 return;
             }
@@ -188,7 +188,7 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.WriteEndElement();
                 break;
             case SdtType.DatePicker:
-                this.WriteSdtDate(properties.ControlProperties as SdtDate);
+                this.WriteDate(properties.ControlProperties as SdtDate);
                 break;
             case SdtType.BuildingBlockGallery:
                 this.writer.WriteStartElement(ColumnCollection.b("", 10),

@@ -10,7 +10,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         writer.aezt("w", tagNames["w-content"]);
         if (sdtdate.FullDate != DateTime.MinValue)
-            writer.aezq("w", "fullDate", tagNames["w-namespace"], SdtDate.aizf(sdtdate.FullDate));
+            writer.aezq("w", "fullDate", tagNames["w-namespace"], SdtDate.FormatFullDate(sdtdate.FullDate));
         if (sdtdate.CalendarType != CalendarType.None)
         {
             writer.aezt("w", tagNames["w-calendar"]);
@@ -190,8 +190,8 @@ internal partial class DocxPackageWriter : IDisposable
     {
         if (structureCell == null)
             return;
-        if (structureCell.SDTProperties.SDTTypeEx != SdtType.None
-            && structureCell.SDTProperties.SDTTypeEx != SdtType.RichText)
+        if (structureCell.SDTProperties.SDTType != SdtType.None
+            && structureCell.SDTProperties.SDTType != SdtType.RichText)
         {
             BookmarkStart bookmarkStart = structureCell.ayx() as BookmarkStart;
             if (bookmarkStart != null)
@@ -212,8 +212,8 @@ internal partial class DocxPackageWriter : IDisposable
         WriteCell(structureCell);
         writer.aezq();
         writer.aezq();
-        if (structureCell.SDTProperties.SDTTypeEx != SdtType.None
-            && structureCell.SDTProperties.SDTTypeEx != SdtType.RichText)
+        if (structureCell.SDTProperties.SDTType != SdtType.None
+            && structureCell.SDTProperties.SDTType != SdtType.RichText)
         {
             BookmarkEnd bookmarkEnd = structureCell.ayz() as BookmarkEnd;
             if (bookmarkEnd != null)

@@ -76,7 +76,7 @@ internal partial class DocxReader : IDisposable
                             string id = reader.GetAttribute(BookmarkStart.ResolveString("", key), namespaceUris[BookmarkStart.ResolveString("", key)]);
                             if (!string.IsNullOrEmpty(id))
                             {
-                                properties.Id = decimal.Parse(id, NumberStyles.Integer, CultureInfo.InvariantCulture);
+                                properties.Id = (int)decimal.Parse(id, NumberStyles.Integer, CultureInfo.InvariantCulture);
                             }
                             break;
                         }
@@ -105,10 +105,10 @@ internal partial class DocxReader : IDisposable
                             properties.RepeatingSectionItem = true;
                             break;
                         case 10:
-                            properties.ControlProperties = new SdtPlainProperties();
+                            properties.ControlProperties = new PlainSdtControlProperties();
                             break;
                         case 11:
-                            properties.ControlProperties = new SdtPicture();
+                            properties.ControlProperties = new PictureSdtControlProperties();
                             break;
                         case 12:
                         {
@@ -217,7 +217,7 @@ internal partial class DocxReader : IDisposable
                             break;
                         }
                         case 22:
-                            properties.ControlProperties = new SdtRichTextProperties();
+                            properties.ControlProperties = new GroupSdtControlProperties();
                             break;
                         case 23:
                             ParseDataBinding(reader, properties);

@@ -92,19 +92,19 @@ internal partial class spr
         }
         nzz.ᜁ();
         nzz.ᜃ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)]);
-        checkBox.CheckedState.ᜀ();
-        nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], string.Format(ColumnCollection.b("", 1), checkBox.CheckedState.ᜀ()));
-        if (!string.IsNullOrEmpty(checkBox.CheckedState.ᜂ()))
+        checkBox.CheckedState.GetCharacterCode();
+        nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], string.Format(ColumnCollection.b("", 1), checkBox.CheckedState.GetCharacterCode()));
+        if (!string.IsNullOrEmpty(checkBox.CheckedState.GetFontName()))
         {
-            nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], checkBox.CheckedState.ᜂ());
+            nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], checkBox.CheckedState.GetFontName());
         }
         nzz.ᜁ();
         nzz.ᜃ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)]);
-        checkBox.UncheckedState.ᜀ();
-        nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], string.Format(ColumnCollection.b("", 1), checkBox.UncheckedState.ᜀ()));
-        if (checkBox.UncheckedState.ᜂ() != null)
+        checkBox.UncheckedState.GetCharacterCode();
+        nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], string.Format(ColumnCollection.b("", 1), checkBox.UncheckedState.GetCharacterCode()));
+        if (checkBox.UncheckedState.GetFontName() != null)
         {
-            nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], checkBox.UncheckedState.ᜂ());
+            nzz.ᜁ(ColumnCollection.b("", 1), odc[ColumnCollection.b("", 1)], checkBox.UncheckedState.GetFontName());
         }
         nzz.ᜁ();
     }
@@ -150,7 +150,7 @@ internal partial class spr
         nzz.ᜃ(ColumnCollection.b("", 11), odc[ColumnCollection.b("", 11)]);
         if (date.FullDate != DateTime.MinValue)
         {
-            nzz.ᜀ(ColumnCollection.b("", 11), ColumnCollection.b("", 11), odc[ColumnCollection.b("", 11)], SdtDate.ᜀ(date.FullDate));
+            nzz.ᜀ(ColumnCollection.b("", 11), ColumnCollection.b("", 11), odc[ColumnCollection.b("", 11)], SdtDate.FormatFullDate(date.FullDate));
         }
         if (date.CalendarType != CalendarType.None)
         {

@@ -17,6 +17,11 @@ namespace WelriTec.Documents
 		private bool m_isShowingPlaceHolder;
 		private bool m_isTemporary;
 		private CharacterFormat m_characterFormat;
+		private bool m_repeatingSection;
+		private bool m_repeatingSectionItem;
+		private bool m_bibliograph;
+		private DataBindingInfo m_dataBinding;
+		private string m_docPart;
 
 		internal SDTProperties(DocumentObject owner)
 			: base(owner.Document, owner)
@@ -93,6 +98,51 @@ namespace WelriTec.Documents
 		{
 			get { return m_isTemporary; }
 			set { m_isTemporary = value; }
+		}
+
+		/// <summary>
+		/// True for a repeating section control (w15:repeatingSection).
+		/// </summary>
+		public bool RepeatingSection
+		{
+			get { return m_repeatingSection; }
+			set { m_repeatingSection = value; }
+		}
+
+		/// <summary>
+		/// True for one item of a repeating section (w15:repeatingSectionItem).
+		/// </summary>
+		public bool RepeatingSectionItem
+		{
+			get { return m_repeatingSectionItem; }
+			set { m_repeatingSectionItem = value; }
+		}
+
+		/// <summary>
+		/// True when the control holds a bibliography (w:bibliography).
+		/// </summary>
+		public bool Bibliograph
+		{
+			get { return m_bibliograph; }
+			set { m_bibliograph = value; }
+		}
+
+		/// <summary>
+		/// The custom XML element the control's content is bound to, or null.
+		/// </summary>
+		public DataBindingInfo DataBinding
+		{
+			get { return m_dataBinding; }
+			set { m_dataBinding = value; }
+		}
+
+		/// <summary>
+		/// The building block the control's placeholder text comes from.
+		/// </summary>
+		public string DocPart
+		{
+			get { return m_docPart; }
+			set { m_docPart = value; }
 		}
 
 		/// <summary>
