@@ -150,19 +150,6 @@ internal partial class CollectionSlice
 
 internal abstract partial class LayoutBase
 {
-#if WELRITEC_LAYOUTNODE_ENGINE // jer: the node of the out LayoutNode layouters (BodyLayouter, FloatingLayoutChecker), WT99 S24
-	/// <summary>
-	/// The laid-out node the layouter builds for its item in the LayoutNode rendering of the layouters (BodyLayouter,
-	/// ParagraphLayout, FloatingLayoutChecker: jer).
-	/// </summary>
-	private LayoutNode m_layoutNode;
-
-	protected LayoutNode jer
-	{
-		get { return m_layoutNode; }
-		set { m_layoutNode = value; }
-	}
-#endif
 
 	/// <summary>
 	/// The layout area in the naming of FloatingLayoutChecker and BodyLayouter (jeu; they read mad/lzt/lzu of it, as of
@@ -191,107 +178,7 @@ internal abstract partial class LayoutBase
 	}
 }
 
-#if WELRITEC_LAYOUTNODE_ENGINE // BodyLayouter and FloatingLayoutChecker are out: the LayoutNode rendering of ColumnBalancer and PictureLayouter (WT95 S24)
-internal partial class BodyLayouter
-{
-	/// <summary>
-	/// The node being built, as BodyLayouter.6 (CurrentWidget) and BodyLayouter.8 (LayoutGeometry) read it.
-	/// </summary>
-	protected LayoutNode CurrentWidget
-	{
-		get { return jer; }
-		set { jer = value; }
-	}
 
-	protected LayoutNode LayoutGeometry
-	{
-		get { return jer; }
-		set { jer = value; }
-	}
-
-	// As TrySplitLastNode and AlignTabStop read it (the laid-out children of the body so far).
-	protected LayoutNode containerNode
-	{
-		get { return jer; }
-	}
-
-	/// <summary>
-	/// The node the current child layouter returned, before it is added to the children (BodyLayouter.7: jfr).
-	/// </summary>
-	private LayoutNode jfr;
-
-	/// <summary>
-	/// The node being built, as the floating-item checker reads it from the layouter it works for (Target.GetCurrentLine():
-	/// the items laid out so far, counted back from the end when a word is moved to the next line).
-	/// </summary>
-	internal LayoutNode GetCurrentLine()
-	{
-		return jer;
-	}
-
-	/// <summary>
-	/// The layout area, as BodyLayouter.4/.6/.8 read it (PageMetrics).
-	/// </summary>
-	protected ClientLayoutArea PageMetrics
-	{
-		get { return layoutArea; }
-	}
-}
-
-internal partial class FloatingLayoutChecker
-{
-	/// <summary>
-	/// The node being built, as FloatingLayoutChecker.8-.10 (LayoutGeometry) and .4 (LayoutResult) read it.
-	/// </summary>
-	protected LayoutNode LayoutGeometry
-	{
-		get { return jer; }
-		set { jer = value; }
-	}
-
-	protected LayoutNode LayoutResult
-	{
-		get { return jer; }
-		set { jer = value; }
-	}
-
-	/// <summary>
-	/// The layout area, as FloatingLayoutChecker.5-.10 read it (PageMetrics).
-	/// </summary>
-	protected ClientLayoutArea PageMetrics
-	{
-		get { return layoutArea; }
-	}
-
-	// As Layout (FloatingLayoutChecker.2) reads it after SplitRemainder or LayoutFloatingPicture made it.
-	protected LayoutNode layoutNode
-	{
-		get { return jer; }
-		set { jer = value; }
-	}
-}
-#endif
-
-#if WELRITEC_LAYOUTNODE_RENDERING // the page and FontResolver work on LayoutBlock: the LayoutNode rendering of the laid-out node is out (WT99 S24)
-internal partial class LayoutNode
-{
-	/// <summary>
-	/// Sets the bounds of the node, under the body layouter's and floating checker's name (gbj; gbu reads them).
-	/// </summary>
-	internal void gbj(System.Drawing.RectangleF value)
-	{
-		SetBounds(value);
-	}
-
-	/// <summary>
-	/// The child nodes, as FloatingLayoutChecker.4 reads them (GetItems).
-	/// </summary>
-	internal LayoutNodeCollection GetItems()
-	{
-		return iub();
-	}
-}
-#endif
 
 internal partial class PictureLayouter
 {
