@@ -42,7 +42,7 @@ internal partial class CharacterFormatSerializer
     TextRange textRange = fieldSeparator as TextRange;
     if (textRange == null)
       return true;
-    return !(format.LineSpacing <= textRange.CharacterFormat.CharacterProps.efr());
+    return !(format.LineSpacing <= textRange.CharacterFormat.GetLineHeight());
   }
 
   private void EndOpenListLevel(int level)

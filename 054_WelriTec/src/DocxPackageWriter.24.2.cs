@@ -66,7 +66,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             if (textBox.Format.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
             {
                 writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                string horizontalAlignment = GetHorizontalAlignmentName(textBox.Format.HorizontalAlignment);
+                string horizontalAlignment = GetHorizontalAlignmentValue(textBox.Format.HorizontalAlignment);
                 writer.WriteString(horizontalAlignment);
                 writer.WriteEndElement();
             }
@@ -84,7 +84,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             if (textBox.Format.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
             {
                 writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                string verticalAlignment = GetVerticalAlignmentName(textBox.Format.VerticalAlignment);
+                string verticalAlignment = GetVerticalAlignmentValue(textBox.Format.VerticalAlignment);
                 writer.WriteString(verticalAlignment);
                 writer.WriteEndElement();
             }
@@ -324,7 +324,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (textBox.Format.WidthPercent != 0f)
         {
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
-            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetRelativeFromName(textBox.Format.RelationWidth));
+            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), HorizontalOriginName(textBox.Format.RelationWidth));
             float widthPercent = textBox.Format.WidthPercent * 1000f;
             writer.WriteElementString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), widthPercent.ToString());
             writer.WriteEndElement();
@@ -333,7 +333,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (textBox.Format.HeightPercent != 0f)
         {
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
-            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetRelativeFromName(textBox.Format.RelationHeight));
+            writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), VerticalOriginName(textBox.Format.RelationHeight));
             float heightPercent = textBox.Format.HeightPercent * 1000f;
             writer.WriteElementString(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), heightPercent.ToString());
             writer.WriteEndElement();

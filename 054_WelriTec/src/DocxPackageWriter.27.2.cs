@@ -159,7 +159,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         switch (lineStyle)
         {
-            case TextBoxLineStyle.Single:
+            case TextBoxLineStyle.Simple:
                 return null;
             case TextBoxLineStyle.Double:
                 return "#000001";
@@ -259,6 +259,7 @@ internal partial class DocxPackageWriter : IDisposable
         return fieldStack.Count != 0;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER_27_2_SHAPECONTAINER
     private void WriteShapeContainer(ShapeContainer3 container)
     {
         if (document.DocxPackage == null)
@@ -316,4 +317,5 @@ internal partial class DocxPackageWriter : IDisposable
     {
         CopyXmlStream(stream, false);
     }
+#endif
 }

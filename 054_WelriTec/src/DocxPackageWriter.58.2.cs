@@ -48,7 +48,7 @@ internal partial class DocxPackageWriter : IDisposable
                 index += 1;
                 writer.WriteAttributeString(Constants.PidAttribute, index.ToString());
 
-                DocumentProperty documentProperty = customProperties.GetProperty(key);
+                DocumentProperty documentProperty = customProperties[key];
                 PropertyType propertyType = documentProperty.PropertyType;
                 string outputValue = string.Empty;
                 switch (propertyType)

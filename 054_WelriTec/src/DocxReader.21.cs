@@ -54,7 +54,7 @@ internal partial class DocxReader : IDisposable
                         ReadSectionElement(reader, owner as Section);
                         break;
                     case "vAlign":
-                        format.ᜅ(true);
+                        format.SetNoEndnote(true);
                         break;
                     case "noEndnote":
                         ReadPageBorders(reader, owner as Section);
@@ -84,10 +84,10 @@ internal partial class DocxReader : IDisposable
                         ReadPageNumbering(reader, owner as Section);
                         break;
                     case "type":
-                        format.ᜉ(ReadBoolValue(reader));
+                        format.SetBidi(ReadBoolValue(reader));
                         break;
                     case "titlePg":
-                        format.ᜈ(!ReadBoolValue(reader));
+                        format.SetProtectForm(!ReadBoolValue(reader));
                         break;
                     case "endnotePr":
                         ReadFormatRevision(reader, owner as Section);

@@ -209,7 +209,7 @@ internal partial class DocxReader : IDisposable
                 if (localName == BookmarkStart.b("", key))
                 {
                     string altName = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.ᜀ(altName);
+                    font.SetAlternativeName(altName);
                     if (!document.FontSubstitutionTable.ContainsKey(fontName))
                     {
                         document.FontSubstitutionTable.Add(fontName, altName);
@@ -222,55 +222,55 @@ internal partial class DocxReader : IDisposable
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string panose = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.ᜀ(new byte[10]);
-                    HexToBytesForward(panose, font.ᜋ(), 0);
+                    font.SetPanose(new byte[10]);
+                    HexToBytesForward(panose, font.GetPanose(), 0);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string charset = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                     if (!string.IsNullOrEmpty(charset))
                     {
-                        font.ᜂ(ParseHexByte(charset));
+                        font.SetCharSet(ParseHexByte(charset));
                     }
                     else
                     {
                         charset = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                         if (!string.IsNullOrEmpty(charset))
                         {
-                            font.ᜂ(GetCharset(charset));
+                            font.SetCharSet(GetCharset(charset));
                         }
                     }
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string value = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.ᜀ(!IsTableAttribute(value));
+                    font.SetIsTrueType(!IsTableAttribute(value));
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string family = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.ᜀ(ParseFontFamily(family));
+                    font.SetFamily(ParseFontFamily(family));
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string pitch = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.ᜀ(ParseFontPitch(pitch));
+                    font.SetPitch(ParseFontPitch(pitch));
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
-                    font.ᜁ(new byte[24]);
+                    font.SetSignature(new byte[24]);
                     string usb0 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb0, font.ᜆ(), 0);
+                    HexToBytesReversed(usb0, font.GetSignature(), 0);
                     string usb1 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb1, font.ᜆ(), 4);
+                    HexToBytesReversed(usb1, font.GetSignature(), 4);
                     string usb2 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb2, font.ᜆ(), 8);
+                    HexToBytesReversed(usb2, font.GetSignature(), 8);
                     string usb3 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb3, font.ᜆ(), 12);
+                    HexToBytesReversed(usb3, font.GetSignature(), 12);
                     string csb0 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(csb0, font.ᜆ(), 16);
+                    HexToBytesReversed(csb0, font.GetSignature(), 16);
                     string csb1 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(csb1, font.ᜆ(), 20);
+                    HexToBytesReversed(csb1, font.GetSignature(), 20);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {

@@ -198,10 +198,10 @@ internal partial class DocxReader : IDisposable
 
 	private byte[] ToFontBytes(string key)
 	{
-		string text = this.LookupCustomValue(key, false, false);
+		string text = this.ResolveValue(key, false, false);
 		if (!string.IsNullOrEmpty(text))
 		{
-			return this.LoadBytes(text);
+			return this.LoadResource(text);
 		}
 		return null;
 	}

@@ -68,8 +68,8 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
             if (tableRow != null && tableRow.OwnerTable != null && tableRow.OwnerTable.TableStyleName != null)
             {
-                BorderSpec3 styleBorderSpec = tableRow.OwnerTable.TableStyle.GetBorderSpec();
-                Borders styleBorders = styleBorderSpec.GetBorders();
+                RowFormat styleBorderSpec = tableRow.OwnerTable.TableStyle.GetTableFormat();
+                Borders styleBorders = styleBorderSpec.Borders;
                 writer.Append(WriteBorders(styleBorders));
             }
 

@@ -30,7 +30,7 @@ if (ShouldSkipParagraph(item))
 return;switch (item.DocumentObjectType)
 {	//Text
 	case DocumentObjectType.TextRange:
-GetPageBuffer().Append(WriteTextRange(((TextRange)item)));break;case DocumentObjectType.Ruby:Field rubyField = ((BlockProperties)item).exd();GetPageBuffer().Append(WriteField(rubyField));WriteFieldMark(rubyField.End);break;	//Tag
+GetPageBuffer().Append(WriteTextRange(((TextRange)item)));break;case DocumentObjectType.Ruby:Field rubyField = ((RubyAnnotation)item).CreateField();GetPageBuffer().Append(WriteField(rubyField));WriteFieldMark(rubyField.End);break;	//Tag
 case DocumentObjectType.StructureDocumentTagInline:
 foreach (ParagraphBase baseItem in ((StructureDocumentTagInline)item).SDTContent.Items)
 this.ExportParagraph(baseItem);break;	//Picture and object
@@ -49,11 +49,11 @@ WriteTextBox((TextBox)item);break;	//Comment
 case DocumentObjectType.Comment:WriteComment(((Comment)item));break;case DocumentObjectType.CommentMark:GetPageBuffer().Append(WriteCommentMark(((CommentMark)item)));break;	//Footnote
 case DocumentObjectType.Footnote:WriteFootnote(((Footnote)item));break;	//Break
 case DocumentObjectType.Break:WriteBreak(((Break)item));break;	//TOC
-case DocumentObjectType.TOC:WriteTableOfContents(((TableOfContent)item));break;case DocumentObjectType.Symbol:WriteSymbol(((Symbol)item));break;case DocumentObjectType.XmlParaItem:ExportShapeWrapper((item as ShapeWrapper));break;case DocumentObjectType.SmartTag:break;case DocumentObjectType.CustomXml:break;default:break;
+case DocumentObjectType.TOC:WriteTableOfContents(((TableOfContent)item));break;case DocumentObjectType.Symbol:WriteSymbol(((Symbol)item));break;case DocumentObjectType.XmlParaItem:ExportShapeWrapper((item as PictureParagraph));break;case DocumentObjectType.SmartTag:break;case DocumentObjectType.CustomXml:break;default:break;
 }
-}private void ExportShapeWrapper(ShapeWrapper obj)
+}private void ExportShapeWrapper(PictureParagraph obj)
 {
-ShapeBase shape = obj.yno();if (shape != null)
+ShapeBase shape = obj.Shape;if (shape != null)
 {
 if (shape.ShapeType == ShapeType.Group)
 ExportShapeGroup(shape);else ExportShape(shape);

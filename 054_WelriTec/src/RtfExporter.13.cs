@@ -183,7 +183,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                     break;
                 default:
                     {
-                        object value = shape.ShapePr.GetAt(nAttr);
+                        object value = shape.ShapePr.GetAttr(nAttr);
                         if (value is bool)
                         {
                             result.Append(this.WrapElement(attrName, this.FormatToggle((bool)value)));

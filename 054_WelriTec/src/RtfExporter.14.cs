@@ -166,7 +166,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
 	private void WriteFieldMark(FieldMark fieldMark)
 	{
-		if (aerk == null || GetStateStack().Count == 0)
+		if (stateStack == null || GetStateStack().Count == 0)
 		{
 			return;
 		}

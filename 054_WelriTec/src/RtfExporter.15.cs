@@ -235,7 +235,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
         sb.Append(this.WrapElement(BookmarkStart.b("отеӔ", i), BookmarkStart.b("отеӔ", i)));
         sb.Append(this.WrapElement(BookmarkStart.b("отеӔ", i), this.FormatToggle(docPicture.IsUnderText)));
-        sb.Append(this.WrapElement(BookmarkStart.b("отеӔ", i), this.FormatToggle(docPicture.AllowInCell)));
+        sb.Append(this.WrapElement(BookmarkStart.b("отеӔ", i), this.FormatToggle(docPicture.LayoutInCell)));
         sb.Append(this.WrapElement(BookmarkStart.b("отеӔ", i), this.FormatToggle(!docPicture.Borders.NoBorder)));
         sb.Append(WriteElement(BookmarkStart.b("отеӔ", i), this.BuildPictureContent(docPicture)));
         sb.Append(BookmarkStart.b("отеӔ", i));

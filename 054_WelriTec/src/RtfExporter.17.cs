@@ -251,7 +251,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
           {
             DocPicture picture = new DocPicture(document);
             picture.LoadImage(background.Picture);
-            writer.Append(WriteBookmarkPair(BookmarkStart.b("", 8), BuildPicture(picture)));
+            writer.Append(WriteElement(BookmarkStart.b("", 8), BuildPicture(picture)));
           }
           break;
         case BackgroundType.Color:

@@ -238,7 +238,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
 	private string ColorToString(Color color)
 	{
-		return ColorConverter.acis(color).ToString();
+		return ColorConverter.ToPacked(color).ToString();
 	}
 
 	private void WriteLineBreaks()
@@ -281,9 +281,9 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 		string result = string.Empty;
 		string suffix = hasHeader ? "" : "";
 		string key = name + suffix;
-		if (aero.ContainsKey(key))
+		if (nameEntries.ContainsKey(key))
 		{
-			NameEntry existing = aero[key];
+			NameEntry existing = nameEntries[key];
 			result = useSecondary ? existing.aett : existing.aets;
 			return result;
 		}
@@ -295,7 +295,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 		entry.aett = controlPrefix + "" + number;
 		entry.aetu = hasHeader ? 204 : 0;
 		result = useSecondary ? entry.aett : entry.aets;
-		aero.Add(key, entry);
+		nameEntries.Add(key, entry);
 		WriteBookmarkPair(entry.aets, escaped);
 		WriteBookmarkPair(entry.aett, escaped);
 		return result;

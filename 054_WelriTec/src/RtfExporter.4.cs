@@ -148,7 +148,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             cf.AppendInt((int) ((byte) format.OutlineLevel));
         }
 
-        if (format.ajgp())
+        if (format.HasValue(ParagraphFormat.ShadingKey))
         {
             Color backColor = format.BackColor;
             if (!backColor.IsEmpty)

@@ -303,7 +303,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     private RtfBuffer WriteParagraphBorders(ParagraphFormat format)
     {
         RtfBuffer buffer = new RtfBuffer();
-        Borders borders = format.Borders.aitx();
+        Borders borders = (Borders)format.Borders.Clone();
         if (format.OwnerBase != null && format.OwnerBase is Paragraph)
         {
             borders.ApplyBase((format.OwnerBase as Paragraph).ParaStyle.ParagraphFormat.Borders);

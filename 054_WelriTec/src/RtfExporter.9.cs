@@ -263,7 +263,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         }
         this.nestingDepth--;
     }
-    private string BuildBorderStyle(BorderSpec3 A_0, WelriTec.Table A_1)
+    private string BuildBorderStyle(RowFormat A_0, WelriTec.Table A_1)
     {
         if (A_0 != null)
         {
@@ -271,18 +271,18 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             {
                 string value = string.Empty;
                 cg3.Append(controlPrefix + WelriTec.BookmarkStart.b("", 3));
-                WelriTec.Documents.Borders b = A_0.vps();
+                WelriTec.Documents.Borders b = A_0.Borders;
                 cg3.Append(this.WriteBorders(b));
-                cg3.Append(this.BuildTablePositioning(A_0.vpu()));
-                if (A_0.vpp() > 0f)
+                cg3.Append(this.BuildTablePositioning(A_0.Positioning));
+                if (A_0.CellSpacing > 0f)
                 {
                     cg3.Append(controlPrefix + WelriTec.BookmarkStart.b("", 3));
                 }
-                if (!A_0.vpt().IsDefault)
+                if (!A_0.Paddings.IsDefault)
                 {
-                    cg3.Append(this.WritePaddings(A_0.vpt(), true));
+                    cg3.Append(this.WritePaddings(A_0.Paddings, true));
                 }
-                value = ColorHelper.joi(A_0.vpv());
+                value = TableFormatMappings.FormatRowAlignment(A_0.HorizontalAlignment);
                 if (value == WelriTec.BookmarkStart.b("", 3))
                 {
                     cg3.Append(controlPrefix + WelriTec.BookmarkStart.b("", 3));

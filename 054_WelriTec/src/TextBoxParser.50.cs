@@ -66,20 +66,20 @@ internal partial class DocxReader : IDisposable
 
     private void ApplyRevisionMarks(ParagraphBase item)
     {
-        if (this.contextStack == null || this.contextStack.Count <= 0)
+        if (this.revisionStack == null || this.revisionStack.Count <= 0)
         {
             return;
         }
-        if (this.contextStack.Peek().xaz() == Lighting.Deletion)
+        if (this.revisionStack.Peek().RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Deletion)
         {
-            item.gr(true);
-            item.CharacterFormat.DeleteRevision = this.contextStack.Peek();
+            item.CharacterFormat.IsDeleteRevision = true;
+            item.CharacterFormat.DeleteRevision = this.revisionStack.Peek();
             return;
         }
-        if (this.contextStack.Peek().xaz() == Lighting.Insertion)
+        if (this.revisionStack.Peek().RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion)
         {
-            item.gq(true);
-            item.CharacterFormat.InsertRevision = this.contextStack.Peek();
+            item.CharacterFormat.IsInsertRevision = true;
+            item.CharacterFormat.InsertRevision = this.revisionStack.Peek();
         }
     }
 
@@ -131,7 +131,7 @@ internal partial class DocxReader : IDisposable
             }
             else
             {
-                borders = (section.SectPr.FormatRevision.GetAttributes() as SectionProperties).agux();
+                borders = (section.SectPr.FormatRevision.GetAttributes() as SectionProperties).GetPageBorders();
             }
         }
         else if (owner is Paragraph)

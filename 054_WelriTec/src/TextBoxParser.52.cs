@@ -101,7 +101,7 @@ internal partial class DocxReader : IDisposable
 						ReadSection(reader, owner as Section);
 						break;
 					case 6:
-						sectionProperties.agve(true);
+						sectionProperties.SetNoEndnote(true);
 						break;
 					case 7:
 						ReadPageBorders(reader, owner as Section);
@@ -125,16 +125,16 @@ internal partial class DocxReader : IDisposable
 						ReadTextDirection(reader, (IDocumentObject)(owner as Section));
 						break;
 					case 14:
-						sectionProperties.agvt(ReadToggleValue(reader));
+						sectionProperties.SetDifferentFirstPage(ReadToggleValue(reader));
 						break;
 					case 15:
 						ReadPageNumberStyle(reader, owner as Section);
 						break;
 					case 16:
-						sectionProperties.agwj(ReadToggleValue(reader));
+						sectionProperties.SetBidi(ReadToggleValue(reader));
 						break;
 					case 17:
-						sectionProperties.agwg(!ReadToggleValue(reader));
+						sectionProperties.SetProtectForm(!ReadToggleValue(reader));
 						break;
 					case 18:
 						ReadSectionRevision(reader, owner as Section);
@@ -259,7 +259,7 @@ internal partial class DocxReader : IDisposable
 							{
 								if (inSection)
 								{
-									sectionProperties.agwx().azm(FootnotePosition.PrintImmediatelyBeneathText);
+									sectionProperties.GetFootnoteOptions().azm(FootnotePosition.PrintImmediatelyBeneathText);
 								}
 								else
 								{
@@ -273,7 +273,7 @@ internal partial class DocxReader : IDisposable
 							{
 								if (inSection)
 								{
-									sectionProperties.agwx().azm(FootnotePosition.PrintAtBottomOfPage);
+									sectionProperties.GetFootnoteOptions().azm(FootnotePosition.PrintAtBottomOfPage);
 								}
 								else
 								{
@@ -287,7 +287,7 @@ internal partial class DocxReader : IDisposable
 							{
 								if (inSection)
 								{
-									sectionProperties.agwx().azm(FootnotePosition.PrintAsEndOfDocument);
+									sectionProperties.GetFootnoteOptions().azm(FootnotePosition.PrintAsEndOfDocument);
 								}
 								else
 								{
@@ -296,7 +296,7 @@ internal partial class DocxReader : IDisposable
 							}
 							else if (inSection)
 							{
-								sectionProperties.agww().azm(FootnotePosition.PrintAsEndOfDocument);
+								sectionProperties.GetEndnoteOptions().azm(FootnotePosition.PrintAsEndOfDocument);
 							}
 							else
 							{
@@ -309,7 +309,7 @@ internal partial class DocxReader : IDisposable
 							{
 								if (inSection)
 								{
-									sectionProperties.agwx().azm(FootnotePosition.PrintAsEndOfSection);
+									sectionProperties.GetFootnoteOptions().azm(FootnotePosition.PrintAsEndOfSection);
 								}
 								else
 								{
@@ -318,7 +318,7 @@ internal partial class DocxReader : IDisposable
 							}
 							else if (inSection)
 							{
-								sectionProperties.agww().azm(FootnotePosition.PrintAsEndOfSection);
+								sectionProperties.GetEndnoteOptions().azm(FootnotePosition.PrintAsEndOfSection);
 							}
 							else
 							{

@@ -32,7 +32,7 @@ internal partial class DocxReader : IDisposable
         {
             if (inSection)
             {
-                sectionProperties.agwx().azm(FootnoteRestartRule.RestartPage);
+                sectionProperties.GetFootnoteOptions().azm(FootnoteRestartRule.RestartPage);
             }
             else
             {
@@ -45,7 +45,7 @@ internal partial class DocxReader : IDisposable
             {
                 if (inSection)
                 {
-                    sectionProperties.agwx().azm(FootnoteRestartRule.RestartSection);
+                    sectionProperties.GetFootnoteOptions().azm(FootnoteRestartRule.RestartSection);
                 }
                 else
                 {
@@ -54,7 +54,7 @@ internal partial class DocxReader : IDisposable
             }
             else if (inSection)
             {
-                sectionProperties.agww().azm(FootnoteRestartRule.RestartSection);
+                sectionProperties.GetEndnoteOptions().azm(FootnoteRestartRule.RestartSection);
             }
             else
             {
@@ -67,7 +67,7 @@ internal partial class DocxReader : IDisposable
             {
                 if (inSection)
                 {
-                    sectionProperties.agwx().azm(FootnoteRestartRule.DoNotRestart);
+                    sectionProperties.GetFootnoteOptions().azm(FootnoteRestartRule.DoNotRestart);
                 }
                 else
                 {
@@ -76,7 +76,7 @@ internal partial class DocxReader : IDisposable
             }
             else if (inSection)
             {
-                sectionProperties.agww().azm(FootnoteRestartRule.DoNotRestart);
+                sectionProperties.GetEndnoteOptions().azm(FootnoteRestartRule.DoNotRestart);
             }
             else
             {
@@ -125,8 +125,8 @@ internal partial class DocxReader : IDisposable
         string next = reader.GetAttribute(BookmarkStart.b("\xb5fd\u120342", 7), namespaceUris[BookmarkStart.b("\xb5fd\u120342", 7)]);
         if (next != null && next != string.Empty)
         {
-            sectionProperties.agvg(true);
-            sectionProperties.agvt(int.Parse(next));
+            sectionProperties.SetRestartPageNumbering(true);
+            sectionProperties.SetPageStartingNumber(int.Parse(next));
         }
     }
 
@@ -191,19 +191,19 @@ internal partial class DocxReader : IDisposable
         string num = reader.GetAttribute(BookmarkStart.b("\xb68708d8", 8), namespaceUris[BookmarkStart.b("\xb68708d8", 8)]);
         if (num != null)
         {
-            sectionProperties.agvq(int.Parse(num, NumberStyles.Integer, CultureInfo.InvariantCulture));
+            sectionProperties.SetLineNumberingStep(int.Parse(num, NumberStyles.Integer, CultureInfo.InvariantCulture));
         }
 
         num = reader.GetAttribute(BookmarkStart.b("\xb580da42", 8), namespaceUris[BookmarkStart.b("\xb580da42", 8)]);
         if (num != null)
         {
-            sectionProperties.agvn(int.Parse(num, NumberStyles.Integer, CultureInfo.InvariantCulture) + 1);
+            sectionProperties.SetLineNumberingStartValue(int.Parse(num, NumberStyles.Integer, CultureInfo.InvariantCulture) + 1);
         }
 
         float distance = ReadTwipsAttribute(reader, BookmarkStart.b("\xb6c00874", 8), namespaceUris[BookmarkStart.b("\xb6c00874", 8)]);
         if (distance != float.MaxValue)
         {
-            sectionProperties.agvg(distance);
+            sectionProperties.SetLineNumberingDistance(distance);
         }
 
         string restart = reader.GetAttribute(BookmarkStart.b("nhcTOCofFiguresExpected", 8), namespaceUris[BookmarkStart.b("nhcTOCofFiguresExpected", 8)]);
@@ -277,7 +277,7 @@ internal partial class DocxReader : IDisposable
         {
             sectionProperties = section.SectPr;
         }
-        sectionProperties.agve(linePitch);
+        sectionProperties.SetLinePitch(linePitch);
 
         string type = reader.GetAttribute(BookmarkStart.b("\xb6a22d3c", 11), namespaceUris[BookmarkStart.b("\xb6a22d3c", 11)]);
         if (type != null)
@@ -348,7 +348,7 @@ internal partial class DocxReader : IDisposable
         string zOrder = reader.GetAttribute(BookmarkStart.b("nhcStatusLine", 10), namespaceUris[BookmarkStart.b("nhcStatusLine", 10)]);
         if (zOrder != null && zOrder == BookmarkStart.b("nhcAudio", 10))
         {
-            node10.agwa(false);
+            node10.SetPageBordersInFront(false);
         }
 
         ReadBorders(reader, (IDocumentObject)section);

@@ -22,16 +22,16 @@ internal partial class DocxReader : IDisposable
         string hasSectionColumns = reader.GetAttribute(BookmarkStart.b("", 11), namespaceUris[BookmarkStart.b("", 11)]);
 
         if (hasSectionColumns != null && hasSectionColumns == BookmarkStart.b("", 11))
-            sectFormat.agvi(true);
+            sectFormat.SetLineBetween(true);
 
         if (!ShouldReadColumns(reader))
         {
-            sectFormat.agwd(false);
+            sectFormat.SetEqualWidth(false);
             ReadColumnList(reader, section);
             return;
         }
 
-        sectFormat.agwd(true);
+        sectFormat.SetEqualWidth(true);
         ReadColumnLayout(reader, section);
     }
 
@@ -58,9 +58,9 @@ internal partial class DocxReader : IDisposable
         else
             sectFormat = section.SectPr;
 
-        float pageWidth = sectFormat.agwc() * 20;
-        float leftMargin = sectFormat.aguy().Left * 20;
-        float rightMargin = sectFormat.aguy().Right * 20;
+        float pageWidth = sectFormat.GetPageWidth() * 20;
+        float leftMargin = sectFormat.GetMargins().Left * 20;
+        float rightMargin = sectFormat.GetMargins().Right * 20;
         float defaultSpace = 0;
         float defaultWidth = 0;
 
@@ -78,17 +78,17 @@ internal partial class DocxReader : IDisposable
         if (reader.GetAttribute(BookmarkStart.b("", 10), namespaceUris[BookmarkStart.b("", 10)]) != null)
         {
             defaultSpace = ParseLengthToTwips(reader.GetAttribute(BookmarkStart.b("", 10), namespaceUris[BookmarkStart.b("", 10)]));
-            sectFormat.agwj(FloatComparer.cnf(defaultSpace, 0));
+            sectFormat.SetColumnSpacing(FloatComparer.cnf(defaultSpace, 0));
         }
 
-        defaultWidth = (pageWidth - leftMargin - rightMargin - defaultSpace * (num - 1) - sectFormat.aguy().Gutter * 20) / num;
+        defaultWidth = (pageWidth - leftMargin - rightMargin - defaultSpace * (num - 1) - sectFormat.GetMargins().Gutter * 20) / num;
 
-        if (sectFormat.agwq().Count > 0)
+        if (sectFormat.GetColumns().Count > 0)
         {
             if (string.IsNullOrEmpty(columnCount))
                 return;
 
-            sectFormat.agwq().cgw();
+            sectFormat.GetColumns().Clear();
         }
 
         for (int i = 0; i < num; i++)
@@ -98,7 +98,7 @@ internal partial class DocxReader : IDisposable
             column.Space = defaultSpace / 20;
             column.Width = defaultWidth / 20;
 
-            sectFormat.agwq().Add(column);
+            sectFormat.GetColumns().Add(column);
         }
     }
 
@@ -156,11 +156,11 @@ internal partial class DocxReader : IDisposable
                 if (width != float.MaxValue)
                     column.Width = width / 20;
 
-                if (sectFormat.agwq().Count > 0 && !isCleared)
-                    sectFormat.agwq().cgw();
+                if (sectFormat.GetColumns().Count > 0 && !isCleared)
+                    sectFormat.GetColumns().Clear();
 
                 isCleared = true;
-                sectFormat.agwq().Add(column);
+                sectFormat.GetColumns().Add(column);
             }
 
             reader.Read();
@@ -204,8 +204,8 @@ internal partial class DocxReader : IDisposable
         string orientation;
         height = ReadTwipsAttribute(reader, BookmarkStart.b("", 5), namespaceUris[BookmarkStart.b("", 5)]);
         width = ReadTwipsAttribute(reader, BookmarkStart.b("", 5), namespaceUris[BookmarkStart.b("", 5)]);
-        sectFormat.agwd(width);
-        sectFormat.agvq(height);
+        sectFormat.SetPageWidth(width);
+        sectFormat.SetPageHeight(height);
         orientation = reader.GetAttribute(BookmarkStart.b("", 5), namespaceUris[BookmarkStart.b("", 5)]);
 
         if (orientation == BookmarkStart.b("", 5))

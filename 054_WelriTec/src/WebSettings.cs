@@ -1,7 +1,7 @@
 using System.Collections;
 using WelriTec;
 
-internal class WebSettings:OwnerHolder
+internal partial class WebSettings:OwnerHolder
 {
 	private Document document;
 	

@@ -7,7 +7,7 @@ namespace WelriTec
 	/// <summary>
 	/// The background of the pages: none, a colour, a gradient, a picture or a texture.
 	/// </summary>
-	public class Background
+	public partial class Background
 	{
 		private BackgroundType m_type;
 

@@ -7,7 +7,7 @@ namespace WelriTec.Documents
 	/// The borders of a paragraph, table, row or cell. Setting BorderType, LineWidth or Color sets it on the four
 	/// outer borders.
 	/// </summary>
-	public class Borders : WordAttrCollection
+	public partial class Borders : WordAttrCollection
 	{
 		private Border m_left;
 		private Border m_top;

@@ -410,7 +410,7 @@ internal partial class DocxReader
 			}
 			else
 			{
-				borders = ((owner as Section).SectPr.FormatRevision.ᜀ() as SectionFormat).lrn();
+				borders = ((owner as Section).SectPr.FormatRevision.ᜀ() as SectionFormat).GetPageBorders();
 			}
 		}
 		else if (owner is Paragraph)
@@ -1230,7 +1230,7 @@ internal partial class DocxReader
 	// from (out-of-build copy) DocxReader.25.cs
     internal byte[] LoadBytes(string content)
     {
-        return LoadEmbeddedBytes(content, "DOCVARIABLE");
+        return LoadResourceBytes(content, "DOCVARIABLE");
     }
 
 	// from (out-of-build copy) DocxReader.25.cs

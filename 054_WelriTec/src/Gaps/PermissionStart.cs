@@ -5,7 +5,7 @@ namespace WelriTec
 	/// <summary>
 	/// Start of a range that some users may edit in a protected document.
 	/// </summary>
-	public class PermissionStart : WelriTec.Fields.ParagraphBase
+	public partial class PermissionStart : WelriTec.Fields.ParagraphBase
 	{
 		private string m_id;
 

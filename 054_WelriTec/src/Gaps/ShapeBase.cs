@@ -7,7 +7,7 @@ namespace WelriTec.Fields.Shape
 	/// Base of the drawing objects in a paragraph (shapes, groups, pictures in shapes): kind, bounds in points,
 	/// rotation, wrapping and anchoring, and the coordinate space the children of a group use.
 	/// </summary>
-	public abstract class ShapeBase : ParagraphBase
+	public abstract partial class ShapeBase : ParagraphBase
 	{
 		private ShapeType m_shapeType;
 		private double m_left;

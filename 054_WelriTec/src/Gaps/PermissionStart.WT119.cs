@@ -1,0 +1,17 @@
+// Written from its callers (session 25 WT119, for the readers DocumentTraverser and DocxReader.10.2 and the writers
+// WordMlWriter and DocxPackageWriter.9.2): where custom XML displaces the permission start, as BookmarkStart and
+// PermissionEnd keep it.
+namespace WelriTec
+{
+	public partial class PermissionStart
+	{
+		/// <summary>
+		/// How the mark is displaced by custom XML.
+		/// </summary>
+		internal DisplacedByCustomXml DisplacedByCustomXml
+		{
+			get;
+			set;
+		}
+	}
+}
