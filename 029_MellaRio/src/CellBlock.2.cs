@@ -893,7 +893,7 @@ internal partial class CellBlock : ICloneable, IDisposable {
       }
 
       pos = pos + recordLength + 4;
-      sheet.wv( row, setModifyFlag );
+      sheet.ApplyRowRecord( row, setModifyFlag );
 
       stream.Position = blockPos;
       blockLength = crsz[i];
@@ -915,7 +915,7 @@ internal partial class CellBlock : ICloneable, IDisposable {
       return retValue;
     }
 
-    sheet.wv( row, setModifyFlag );
+    sheet.ApplyRowRecord( row, setModifyFlag );
     stream.Position = blockPos;
     retValue &= ReadCells( row, stream, blockLength, streamData, strings );
     return retValue;

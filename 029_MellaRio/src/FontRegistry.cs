@@ -1025,10 +1025,10 @@ internal partial class FontRegistry
         metrics.PaddingTop((int)summary.aqxf);
         metrics.PaddingRight((int)summary.aqxg);
         metrics.PaddingBottom((int)summary.aqxh);
-        metrics.FontName(this.GetRequiredName(FontPropertyKey.FamilyName));
-        metrics.StyleName(this.GetRequiredName(FontPropertyKey.SubfamilyName));
-        metrics.FamilyName(this.GetRequiredName(FontPropertyKey.FullName));
-        metrics.FullName(this.GetName(FontPropertyKey.PostScriptName));
+        metrics.FontName(this.GetRequiredName(ExportFormat2.FamilyName));
+        metrics.StyleName(this.GetRequiredName(ExportFormat2.SubfamilyName));
+        metrics.FamilyName(this.GetRequiredName(ExportFormat2.FullName));
+        metrics.FullName(this.GetName(ExportFormat2.PostScriptName));
         metrics.Ascent((int)header.left);
         metrics.Descent((int)Math.Abs(header.top));
         metrics.CellSize(metrics.Ascent() + metrics.Descent() + header.right);
@@ -1087,12 +1087,12 @@ internal partial class FontRegistry
         return reader.ReadBytes(table.Checksum);
     }
 
-    internal string GetName(FontPropertyKey key)
+    internal string GetName(ExportFormat2 key)
     {
         return (string)names[(int)key];
     }
 
-    internal string GetRequiredName(FontPropertyKey key)
+    internal string GetRequiredName(ExportFormat2 key)
     {
         string value = this.GetName(key);
         if (value == null)

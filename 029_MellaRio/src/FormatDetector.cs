@@ -600,7 +600,7 @@ internal partial class FormatDetector
 	{
 		get
 		{
-			return XlsWorkbookLoader.HasPendingPath();
+			return XlsWorkbookLoader.HasPendingPath;
 		}
 	}
 
@@ -621,11 +621,11 @@ internal partial class FormatDetector
 	{
 		get
 		{
-			return XlsWorkbookLoader.aodo;
+			return XlsWorkbookLoader.SearchDirectories;
 		}
 		set
 		{
-			XlsWorkbookLoader.aodo = value;
+			XlsWorkbookLoader.SearchDirectories = value;
 			new XlsWorkbookLoader(true);
 		}
 	}

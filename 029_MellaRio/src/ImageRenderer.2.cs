@@ -170,7 +170,7 @@ internal partial class ImageRenderer : CanvasTarget
 		}
 		for (int index = 0; index < Book.Conditions().Count; index++)
 		{
-			SheetContext2 context = Book.Conditions().rjc(index);
+			SheetContext2 context = Book.Conditions()[index];
 			RangeCollection3 shapes = context.GetRecords();
 			if (shapes.Context().RowCount() != Book.RowCount())
 			{

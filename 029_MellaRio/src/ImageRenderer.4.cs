@@ -79,7 +79,7 @@ internal partial class ImageRenderer : CanvasTarget
 					{
 						layout.Step(layout.Step() + 1);
 					}
-					else if (allocator.FormatTable().aoiu(col).vol() && layout.Level() == col)
+					else if (allocator.FormatTable().GetOrAddEntry(col).IsHidden() && layout.Level() == col)
 					{
 						layout.Level(layout.Level() + 1);
 					}

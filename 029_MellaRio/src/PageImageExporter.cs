@@ -668,8 +668,8 @@ class PageImageExporter
                         {
                             continue;
                         }
-                        sheet.Colors2().GetItem(index).Recalculate();
-                        sheet.Colors.GetItem(index).Refresh();
+                        sheet.Colors2().GetItem(index).RunUpdate();
+                        sheet.Colors.GetItem(index).RefreshCells();
                     }
                 }
                 builder.Configure(sheet, converterSetting);
@@ -952,8 +952,8 @@ class PageImageExporter
                         {
                             continue;
                         }
-                        sheet.Colors2().GetItem(index).Recalculate();
-                        sheet.Colors.GetItem(index).Refresh();
+                        sheet.Colors2().GetItem(index).RunUpdate();
+                        sheet.Colors.GetItem(index).RefreshCells();
                     }
                 }
                 if (workbook.ExportSettings().IsCellAutoFit)
@@ -1070,7 +1070,7 @@ class PageImageExporter
                         {
                             continue;
                         }
-                        sheet.Colors2().GetItem(index).CalculateSize();
+                        sheet.Colors2().GetItem(index).Commit();
                     }
                 }
                 builder.Configure(sheet, converterSetting);
@@ -1142,12 +1142,12 @@ class PageImageExporter
                 Single x = Single.Parse(parts[1]);
                 Single y = Single.Parse(parts[2]);
                 ChartLayoutItem label = (ChartLayoutItem)labels[key];
-                IEnumerator runs = ((PdfDocument)(((object)(ChartDrawing)))).GetDocument().GetCatalog().TextRuns.GetEnumerator();
+                IEnumerator runs = ((PdfDocument)(((object)(ChartDrawing)))).GetCatalog().TextRuns.GetEnumerator();
                 try
                 {
                     while (runs.MoveNext())
                     {
-                        TextRun run = (TextRun)(runs.Current);
+                        LinkRun run = (LinkRun)(runs.Current);
                         if (run.GetName() == label.GetName())
                         {
                             run.SetText((String)(labelTexts[cell]));
@@ -1164,7 +1164,7 @@ class PageImageExporter
                 }
                 label.GetName();
                 label.SetText((String)(labelTexts[cell]));
-                ((PdfDocument)(((object)(ChartDrawing)))).GetDocument().GetCatalog().Anchors[label.GetName()] = new ImageAnchor(pageIndex, new PointF(x, y));
+                ((PdfDocument)(((object)(ChartDrawing)))).GetCatalog().Anchors[label.GetName()] = new ImageAnchor(pageIndex, new PointF(x, y));
             }
         }
         finally

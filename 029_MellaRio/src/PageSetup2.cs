@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PageSetup2
+internal partial class PageSetup2
 {
     private string printTitleColumns;
     private string printTitleRows;

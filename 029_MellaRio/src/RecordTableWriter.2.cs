@@ -152,8 +152,8 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 			{
 				ArrayFormulaRecord arrayRecord = (ArrayFormulaRecord)RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
 				arrayRecord.SetFirstColumn(arrayRecord.GetFirstColumn() + columnOffset);
-				arrayRecord.SetLastColumn(arrayRecord.GetFirstRow() + columnOffset);
-				arrayRecord.SetFirstColumn(arrayRecord.GetFirstRow() + rowOffset);
+				arrayRecord.SetLastColumn(arrayRecord.GetLastColumn() + columnOffset);
+				arrayRecord.SetFirstRow(arrayRecord.GetFirstRow() + rowOffset);
 				arrayRecord.SetLastRow(arrayRecord.GetLastRow() + rowOffset);
 				int index2 = num2 + 4;
 				ReplaceRecordData(index, index2, index2, arrayRecord, sheetIndex);

@@ -1321,7 +1321,7 @@ internal class SheetRecordReader3
             {
                 return;
             }
-            AttributeValue info = _cells.FormatTable().aoiu(column);
+            AttributeValue info = _cells.FormatTable().GetOrAddEntry(column);
             info.LoadFromBytes(_data);
             if (info.GetFlagNibble() > _cells.LevelFlags())
             {

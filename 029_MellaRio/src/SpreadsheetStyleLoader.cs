@@ -778,10 +778,10 @@ internal partial class SpreadsheetStyleLoader
         format.SetMaxX((int)this.header.MaxX);
         format.SetMaxY((int)this.header.MaxY);
         format.SetMacStyle((int)this.header.MacStyle);
-        format.SetFamilyName(this.GetRequiredString(StringKey.FamilyName));
-        format.SetSubfamilyName(this.GetRequiredString(StringKey.SubfamilyName));
-        format.SetFullName(this.GetRequiredString(StringKey.FullName));
-        format.SetPostScriptName(this.GetStringByKey(StringKey.PostScriptName));
+        format.SetFamilyName(this.GetRequiredString(ExportFormat2.FamilyName));
+        format.SetSubfamilyName(this.GetRequiredString(ExportFormat2.SubfamilyName));
+        format.SetFullName(this.GetRequiredString(ExportFormat2.FullName));
+        format.SetPostScriptName(this.GetStringByKey(ExportFormat2.PostScriptName));
         format.SetAscent((int)this.layout.Part1);
         format.SetDescent((int)Math.Abs(this.layout.Part2));
         format.SetLineHeight(format.GetMaxY() + format.GetMinX() + this.layout.Part3);
@@ -834,12 +834,12 @@ internal partial class SpreadsheetStyleLoader
         return this.Reader.ReadBytes(section.Count);
     }
 
-    internal string GetStringByKey(StringKey key)
+    internal string GetStringByKey(ExportFormat2 key)
     {
         return (string)this.names[(int)key];
     }
 
-    internal string GetRequiredString(StringKey key)
+    internal string GetRequiredString(ExportFormat2 key)
     {
         string value = this.GetStringByKey(key);
         if (value == null)

@@ -233,7 +233,7 @@ internal class WorksheetReader8
             {
                 continue;
             }
-            AttributeValue column = this.allocator.FormatTable().aoiu(this.columnIndex + i + 1);
+            AttributeValue column = this.allocator.FormatTable().GetOrAddEntry(this.columnIndex + i + 1);
             column.SetAmount(this.ToColumnWidth(width));
             column.SetHandle(xfIndex);
             column.SetFlagNibble((byte) this.outlineLevel);

@@ -361,17 +361,17 @@ internal class XlsWorkbookLoader
     internal ByteTableReader ReadIndexTable(TextMeasurer fontInfo)
     {
         ByteTableReader table = new ByteTableReader();
-        int segmentCount = fontInfo.Cursor.axug / 2;
+        int segmentCount = fontInfo.Cursor.SegmentCountX2 / 2;
 
         for (int segment = 0; segment < segmentCount; segment++)
         {
-            int start = fontInfo.Cursor.axul[segment];
-            int end = fontInfo.Cursor.axuk[segment];
+            int start = fontInfo.Cursor.StartCodes[segment];
+            int end = fontInfo.Cursor.EndCodes[segment];
 
             for (int code = start; code <= end; code++)
             {
-                Region2 region = fontInfo.GlyphMap.aufi(code);
-                table.abeh(code, region.FirstColumn);
+                Region2 region = fontInfo.GlyphMap.FindItem(code);
+                table.abeh(code, region.FirstColumn());
             }
         }
 
@@ -438,7 +438,7 @@ internal class XlsWorkbookLoader
                 CreateStringTable();
             }
 
-            bool shortFormat = mCalc.aqzw == 0;
+            bool shortFormat = mCalc.Descent == 0;
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             ushort faceIndex = (ushort)writer.WriteRecord(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo);
 
@@ -446,7 +446,7 @@ internal class XlsWorkbookLoader
                 throw new InvalidOperationException(COUNT_MISMATCH_MESSAGE);
 
             mSST = writer.BodyStream();
-            mSupBook = writer.ShapeStream;
+            mSupBook = writer.ShapeStream();
             mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
@@ -499,7 +499,7 @@ internal class XlsWorkbookLoader
                             ReadStreamDirectory();
                             CreateHeader();
 
-                            bool isShort = mCalc.aqzw == 0;
+                            bool isShort = mCalc.Descent == 0;
                             RecordStreamWriter2 reader = new RecordStreamWriter2(mPackage, isShort, mXf);
                             return reader.ReadEntries(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo, count);
                         }
@@ -514,7 +514,7 @@ internal class XlsWorkbookLoader
             ReadStreamDirectory();
             CreateHeader();
 
-            bool shortFormat = mCalc.aqzw == 0;
+            bool shortFormat = mCalc.Descent == 0;
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             return writer.ReadEntries(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo, count);
         }
@@ -567,12 +567,12 @@ internal class XlsWorkbookLoader
             CreateStyles();
             CreateCellFormats();
 
-            bool shortFormat = mCalc.aqzw == 0;
+            bool shortFormat = mCalc.Descent == 0;
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             ushort faceIndex = (ushort)writer.WriteRecord(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo);
 
             mSST = writer.BodyStream();
-            mSupBook = writer.ShapeStream;
+            mSupBook = writer.ShapeStream();
             mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
@@ -642,12 +642,12 @@ internal class XlsWorkbookLoader
             CreateStyles();
             CreateCellFormats();
 
-            bool shortFormat = mCalc.aqzw == 0;
+            bool shortFormat = mCalc.Descent == 0;
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             ushort faceIndex = (ushort)writer.WriteRecord(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo);
 
             mSST = writer.BodyStream();
-            mSupBook = writer.ShapeStream;
+            mSupBook = writer.ShapeStream();
             mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
@@ -977,11 +977,11 @@ internal class XlsWorkbookLoader
     {
         TextMeasurer fontInfo = new TextMeasurer();
 
-        fontInfo.EmSize = (int)mCalc.aqzo;
-        fontInfo.Margin = (int)mCalc.aqzp;
-        fontInfo.Padding = (int)mCalc.aqzq;
-        fontInfo.Stride = (int)mCalc.aqzr;
-        fontInfo.Scale = (int)mCalc.aqzs;
+        fontInfo.EmSize = (int)mCalc.Revision;
+        fontInfo.Margin = (int)mCalc.MinX;
+        fontInfo.Padding = (int)mCalc.MinY;
+        fontInfo.Stride = (int)mCalc.MaxX;
+        fontInfo.Scale = (int)mCalc.MaxY;
         fontInfo.FamilyName = GetRequiredStringProperty(ExportFormat2.FamilyName);
         fontInfo.FontPath = GetRequiredStringProperty(ExportFormat2.SubfamilyName);
         fontInfo.FontFileName = GetRequiredStringProperty(ExportFormat2.FullName);
@@ -991,7 +991,7 @@ internal class XlsWorkbookLoader
         fontInfo.Baseline = fontInfo.Ascent + fontInfo.Descent + mFont.Value3;
         fontInfo.Zoom = (float)(-Math.Atan2((double)mFont.Value9, (double)mFont.Value8) * 180d / Math.PI);
         fontInfo.Rank = (int)mFont.Value4;
-        fontInfo.UnitsPerEm = mCalc.aqzn;
+        fontInfo.UnitsPerEm = mCalc.Version;
         fontInfo.Leading = (int)mWin1.TopMargin;
         fontInfo.Weight = (int)mWin1.BottomMargin;
         fontInfo.Tracking = (int)mWin1.Top;
@@ -1003,7 +1003,7 @@ internal class XlsWorkbookLoader
         fontInfo.Layout = FindStreamEntry(LAYOUT_ENTRY);
         fontInfo.Preview = FindStreamEntry(PREVIEW_ENTRY);
         FindStreamEntry(CHECK_ENTRY);
-        fontInfo.IsLoaded = mCalc.aqzw == 0;
+        fontInfo.IsLoaded = mCalc.Descent == 0;
         fontInfo.GlyphMap = mTable.FindCells(mXf, fontInfo.FamilyName);
         fontInfo.Cursor = mTable;
         fontInfo.KerningData = new EntryTable(mPackage, FindStreamEntry(KERNING_ENTRY), fontInfo.GlyphMap.Count + 1);
@@ -1201,14 +1201,14 @@ internal class XlsWorkbookLoader
 
                         try
                         {
-                            if (DefaultLabels.DefaultLimit < stream.Length)
+                            if (DefaultLabels.DefaultTimeoutTicks < stream.Length)
                             {
                                 Hashtable english = (Hashtable)names[(ushort)en_us_code];
                                 if (((string)english[2]).ToLower() == PREFERRED_STYLE)
                                 {
-                                    DefaultLabels.axtl = (string)english[1];
-                                    DefaultLabels.DefaultLimit = stream.Length;
-                                    DefaultLabels.axtm = (string)english[2];
+                                    DefaultLabels.PrimaryLabel = (string)english[1];
+                                    DefaultLabels.DefaultTimeoutTicks = stream.Length;
+                                    DefaultLabels.SecondaryLabel = (string)english[2];
                                 }
                             }
                         }

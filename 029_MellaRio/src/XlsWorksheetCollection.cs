@@ -1046,7 +1046,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.DeleteRow(rowIndex);
+            (item as XlsWorksheet).DeleteRow(rowIndex);
         }
     }
 
@@ -1067,7 +1067,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.DeleteColumn(columnIndex);
+            (item as XlsWorksheet).DeleteColumn(columnIndex);
         }
     }
 

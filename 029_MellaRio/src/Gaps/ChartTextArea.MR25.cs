@@ -348,6 +348,16 @@ namespace MellaRio.Core.Spreadsheet.Charts
             set { FontInternal.FontName = value; }
         }
 
+        public void BeginUpdate()
+        {
+            FontInternal.BeginUpdate();
+        }
+
+        public void EndUpdate()
+        {
+            FontInternal.EndUpdate();
+        }
+
         public System.Drawing.Font GenerateNativeFont()
         {
             return FontInternal.GenerateNativeFont();

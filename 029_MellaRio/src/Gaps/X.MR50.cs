@@ -823,7 +823,7 @@ internal partial class ChartPainter2 : ChartCanvas
 }
 
 // A named area of a page (a cell, picture or link target): its bounds and its name.
-internal class ChartLayoutItem : ChartPageData
+internal partial class ChartLayoutItem : ChartPageData
 {
 	private RectangleF bounds;
 	private string name;

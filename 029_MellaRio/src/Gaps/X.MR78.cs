@@ -87,7 +87,7 @@ internal partial class PdfWriterSettings
 // Draws each page of the drawing model as a page of a LanvoDex document (vector: groups under their transform and clip,
 // paths filled and stroked, pictures, text in its TrueType font) and writes the document to the stream when finished.
 // Pictures and text are placed under the translation, rotation and scale of their groups (a shear is not kept).
-internal class PdfDocument : ChartCanvas
+internal partial class PdfDocument : ChartCanvas
 {
 	private readonly Stream output;
 	private readonly PdfWriterSettings settings;
@@ -139,6 +139,7 @@ internal class PdfDocument : ChartCanvas
 			document.DocumentInformation.Subject = settings.Subject;
 			document.DocumentInformation.Keywords = settings.Keywords;
 		}
+		AddLinkAnnotations();
 		document.SaveToStream(output);
 	}
 
@@ -195,6 +196,12 @@ internal class PdfDocument : ChartCanvas
 		if (text != null)
 		{
 			PaintText(text);
+			return;
+		}
+		ChartLayoutItem link = item as ChartLayoutItem;
+		if (link != null)
+		{
+			AddLinkRun(link);
 			return;
 		}
 		PaintTarget container = item as PaintTarget;
@@ -405,7 +412,7 @@ internal class PdfDocument : ChartCanvas
 internal partial class WorkbookContext
 {
 	// The sheets in order (the exporters walk them with foreach).
-	internal IEnumerator GetEnumerator()
+	public IEnumerator GetEnumerator()
 	{
 		for (int index = 0; index < Count; index++)
 		{

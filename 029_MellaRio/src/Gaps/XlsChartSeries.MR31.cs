@@ -405,6 +405,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public Color Color { get => InnerTextArea.Color; set => InnerTextArea.Color = value; }
         public string FontName { get => InnerTextArea.FontName; set => InnerTextArea.FontName = value; }
         public System.Drawing.Font GenerateNativeFont() => InnerTextArea.GenerateNativeFont();
+        public void BeginUpdate() => InnerTextArea.BeginUpdate();
+        public void EndUpdate() => InnerTextArea.EndUpdate();
         public bool IsAutoColor => InnerTextArea.IsAutoColor;
         public bool IsBold { get => InnerTextArea.IsBold; set => InnerTextArea.IsBold = value; }
         public bool IsItalic { get => InnerTextArea.IsItalic; set => InnerTextArea.IsItalic = value; }

@@ -23,6 +23,11 @@ namespace MellaRio
 		BlueCustom = 0xC,
 		BlueGray = 0x36,
 		BrightGreen = 0xB,
+		/// <summary>
+		/// The XxxCustom names are the palette slots 8-15 of their colours (WhiteCustom 9, BlueCustom 0xC, YellowCustom 0xD),
+		/// so BrightGreenCustom is slot 0xB (MS-XLS default palette: bright green 00FF00), the value of BrightGreen.
+		/// </summary>
+		BrightGreenCustom = 0xB,
 		Brown = 0x3C,
 		DarkBlue = 0x12,
 		DarkGreen = 0x3A,

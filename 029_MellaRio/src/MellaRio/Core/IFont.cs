@@ -27,5 +27,8 @@ namespace MellaRio.Core
         FontVertialAlignmentType VerticalAlignment { get; set; }
         // The font as a GDI+ font (callers: the sheet image/HTML renderers).
         System.Drawing.Font GenerateNativeFont();
+        // Changes between these two are made as one (callers: XlsRange.ApplyFontToRange, the conditional format appliers).
+        void BeginUpdate();
+        void EndUpdate();
     }
 }

@@ -16,5 +16,7 @@ namespace MellaRio.Core
         // The number of properties (the xlsx sheet writer walks them by index).
         int Count { get; }
         ICustomProperty this[int index] { get; }
+        // A new property of the name (the xlsx sheet reader adds each customPr it reads).
+        ICustomProperty Add(string name);
     }
 }

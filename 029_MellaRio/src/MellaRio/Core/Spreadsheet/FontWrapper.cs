@@ -17,6 +17,9 @@ namespace MellaRio.Core.Spreadsheet
         private bool m_readOnly;
         // Changes go to the wrapped font itself, not to a copy in the font list.
         private bool m_changeInPlace;
+        // Between BeginUpdate and EndUpdate the changes go to one copy, added to the font list at EndUpdate.
+        private int m_updateCount;
+        private XlsFont m_pending;
 
         public event EventHandler AfterChangeEvent;
 
@@ -91,17 +94,50 @@ namespace MellaRio.Core.Spreadsheet
             {
                 throw new NotSupportedException("The font is read-only.");
             }
-            return m_changeInPlace ? m_font : m_font.Clone(m_font.Parent);
+            if (m_pending != null)
+            {
+                return m_pending;
+            }
+            XlsFont font = m_changeInPlace ? m_font : m_font.Clone(m_font.Parent);
+            if (m_updateCount > 0)
+            {
+                m_pending = font;
+            }
+            return font;
         }
 
         private void EndChange(XlsFont changed)
         {
+            if (m_updateCount > 0)
+            {
+                return;
+            }
             if (!m_changeInPlace)
             {
                 XlsFontsCollection fonts = changed.Parent as XlsFontsCollection;
                 m_font = fonts != null ? (XlsFont)fonts.Add(changed) : changed;
             }
             RaiseAfterChange();
+        }
+
+        public void BeginUpdate()
+        {
+            m_updateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (m_updateCount == 0)
+            {
+                return;
+            }
+            m_updateCount--;
+            if (m_updateCount == 0 && m_pending != null)
+            {
+                XlsFont changed = m_pending;
+                m_pending = null;
+                EndChange(changed);
+            }
         }
 
         #region IFont

@@ -94,8 +94,8 @@ namespace MellaRio.Core.Spreadsheet
                 targetSheet.ActiveCell().PrintArea = printArea;
                 imageOrPrintOptions.SheetFitToPage = sheetFitToPage;
             }
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             if (InnerWorkBook.ConverterSetting.ClearCacheOnConverted)
             {
                 documentCache = null;
@@ -181,8 +181,8 @@ namespace MellaRio.Core.Spreadsheet
                 targetSheet.ActiveCell().PrintArea = pageArea;
                 converterSetting.SheetFitToPage = sheetFitToPage;
             }
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             if (InnerWorkBook.ConverterSetting.ClearCacheOnConverted)
             {
                 documentCache = null;
@@ -234,11 +234,11 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				return null;
 			}
-			bans = true;
+			fSaving = true;
 			pictureChart = null;
-			if (bapr != ExcelVersion.Version2013 && bapr != ExcelVersion.Version2016)
+			if (sourceExcelVersion != ExcelVersion.Version2013 && sourceExcelVersion != ExcelVersion.Version2016)
 			{
-				bapr = ExcelVersion.Version2010;
+				sourceExcelVersion = ExcelVersion.Version2010;
 			}
 			using (MemoryStream stream = new MemoryStream())
 			{
@@ -267,11 +267,11 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					imageOrPrintOptions = new ConverterSetting();
 				}
-				documentCache.Sheets().GetSheet(worksheet.Index).Children().GetItem(charIndex).SetLicense(InternalLicense);
-				pictureChart = documentCache.Sheets().GetSheet(worksheet.Index).Children().GetItem(charIndex).GetPictureChart();
+				documentCache.Sheets().GetSheet(worksheet.Index).Children()[charIndex].SetLicense(InternalLicense);
+				pictureChart = documentCache.Sheets().GetSheet(worksheet.Index).Children()[charIndex].ToBitmap();
 			}
-			bans = false;
-			banp = true;
+			fSaving = false;
+			savedFlag = true;
 			RaiseChanged();
 			return pictureChart;
 		}

@@ -124,5 +124,14 @@ namespace MellaRio.Core.Spreadsheet
                 return path.Substring(1);
             return path;
         }
+
+        // A UNC path without its first backslash (XlsWorkbook.EncodeName: the 0x06 mark stands for it, and DecodeName
+        // gives it back).
+        internal static string TrimLeadingBackslash(string path)
+        {
+            if (path != null && path.Length > 0 && path[0] == '\\')
+                return path.Substring(1);
+            return path;
+        }
     }
 }

@@ -317,6 +317,15 @@ namespace MellaRio.Core.Spreadsheet
             return CreateNativeFont();
         }
 
+        // Each change is made on the font itself, so there is nothing to hold back between these two.
+        public void BeginUpdate()
+        {
+        }
+
+        public void EndUpdate()
+        {
+        }
+
         private Font CreateNativeFont()
         {
             FontStyle style = FontStyle.Regular;

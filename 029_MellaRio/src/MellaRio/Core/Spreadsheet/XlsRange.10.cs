@@ -132,13 +132,13 @@ namespace MellaRio.Core.Spreadsheet
             WriteFormulaRecord(array, -1);
         }
 
-        private void WriteRangeRecord(IRangeAccessor record, XlsRange cell, int setStyle)
+        private void WriteRangeRecord(ChartCoordinateRecordBase record, XlsRange cell, int setStyle)
         {
-            record.SetRow(cell.FirstRow - 1);
-            record.SetColumn(cell.FirstColumn - 1);
+            record.FirstValue = cell.FirstRow - 1;
+            record.Priority = cell.FirstColumn - 1;
 
             if (setStyle == -1)
-                record.SetExtendedFormatIndex(cell.ExtendedFormatIndex);
+                record.ShortValue = cell.ExtendedFormatIndex;
         }
 
         #endregion

@@ -448,7 +448,7 @@ namespace MellaRio.Core.Spreadsheet
 			TCellType cellType = CellType;
 			if (cellType == TCellType.Formula)
 			{
-				ReadFormulaRecord((CellRecord)Record);
+				ReadFormulaRecord((FormulaRecord)Record);
 			}
 		}
 		TBIFFRecord IRangeAccessor.TypeCode

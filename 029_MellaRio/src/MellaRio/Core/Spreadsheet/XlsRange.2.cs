@@ -8,13 +8,13 @@ namespace MellaRio.Core.Spreadsheet
 {
 	public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
 	{
-		private bool IsAllowedName(NamedItem item)
+		private bool IsAllowedName(CellNumberFormat item)
 		{
 			if (item == null)
 			{
 				throw new ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1));
 			}
-			if (Array.IndexOf<string>(addressParts, item.GetName()) < 0)
+			if (Array.IndexOf<string>(addressParts, item.FormatString()) < 0)
 			{
 				return false;
 			}

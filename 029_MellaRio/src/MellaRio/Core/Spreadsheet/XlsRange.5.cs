@@ -27,7 +27,7 @@ namespace MellaRio.Core.Spreadsheet
                     if (((IWorksheet)Parent).FormulaEngine == null)
                         return null;
 
-                    string cell = CellAddressHelper.ToColumnName(Column) + Row.ToString();
+                    string cell = Bounds.ToColumnName(Column) + Row.ToString();
                     FormulaEngine engine = ((IWorksheet)Parent).FormulaEngine;
                     return engine.Calculator.CalculateCell(cell);
                 }

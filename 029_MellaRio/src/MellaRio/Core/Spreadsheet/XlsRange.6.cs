@@ -427,7 +427,7 @@ namespace MellaRio.Core.Spreadsheet
                     return (ushort)m_style.Wrapped.GetIndex();
 
                 if (Record != null)
-                    return ((IRangeAccessor)Record).ExtendedFormatIndex;
+                    return ((ChartCoordinateRecordBase)Record).ShortValue;
 
                 return (ushort)m_book.DefaultXFIndex;
             }

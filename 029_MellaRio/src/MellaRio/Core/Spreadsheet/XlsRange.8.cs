@@ -284,7 +284,7 @@ namespace MellaRio.Core.Spreadsheet
             int iXFIndex = xf.ShortValue;
 
             // ExtendedFormat object
-            ExtendedFormat2 extFormat = m_book.InnerExtFormats.GetFormat(iXFIndex);
+            ExtendedFormat2 extFormat = m_book.InnerExtFormats.GetAt(iXFIndex);
             // Nuber format index in ExtendedFormat
             int iExtNumFormatIndex = extFormat.GetNumberFormatIndex();
 
@@ -304,7 +304,7 @@ namespace MellaRio.Core.Spreadsheet
                     extFormat.SetNumberFormatIndex(iExtNumFormatIndex);
 
                     // Search extended format in collection
-                    extFormat = m_book.InnerExtFormats.Add(extFormat);
+                    extFormat = m_book.InnerExtFormats.AttachItem(extFormat);
 
                     // Get index
                     xf.ShortValue = (ushort)extFormat.GetExtendedIndex();

@@ -226,7 +226,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (firstColumn == lastColumn)
                 {
                     ColumnInfoRecord columnInfo = worksheet.ColumnInformation[firstColumn];
-                    level = columnInfo != null ? columnInfo.__n5feceb66ffc86f38d952786c() : 0;
+                    level = columnInfo != null ? columnInfo.GetOutlineLevel() : 0;
                 }
                 else
                 {
@@ -304,7 +304,7 @@ namespace MellaRio.Core.Spreadsheet
                 else
                 {
                     result = true;
-                    IMigrantRange cell = new CellAccessor(Application, worksheet);
+                    IMigrantRange cell = new MigratedRange(AppImplementation, worksheet);
                     for (int row = m_iTopRow; row <= m_iBottomRow; row++)
                     {
                         for (int column = m_iLeftColumn; column <= m_iRightColumn; column++)
@@ -397,7 +397,7 @@ namespace MellaRio.Core.Spreadsheet
                         }
                     }
                 }
-                return UtilityMethods.baju(number);
+                return UtilityMethods.DoubleToDate(number);
             }
             set
             {
@@ -487,7 +487,7 @@ namespace MellaRio.Core.Spreadsheet
                     text = numberFormat.FormatValue(number);
                 }
 
-                if (InnerNumberFormat.__n7902699be42c8a8e46fbbb45() != CellFormatType.DateTime || !IsAllowedName(InnerNumberFormat))
+                if (InnerNumberFormat.GetFormatType(number) != CellFormatType.DateTime || !IsAllowedName(InnerNumberFormat))
                 {
                     return text;
                 }
@@ -500,9 +500,9 @@ namespace MellaRio.Core.Spreadsheet
                     return date.ToString(culture);
                 }
                 FormatContext context = new FormatContext(default(CellKind));
-                StyledText formatted = context.FindSpec(numberFormat.__nd4735e3a265e16eee03f5971(), false)
-                    .__n5feceb66ffc86f38d952786c(new ParseSettings(), number);
-                return formatted.PadToWidth(0, true);
+                StyledText formatted = context.FindSpec(numberFormat.FormatString(), false)
+                    .Create(new ParseSettings(), number);
+                return formatted.Render(0, true);
             }
         }
     }    

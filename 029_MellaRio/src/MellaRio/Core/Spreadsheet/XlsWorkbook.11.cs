@@ -148,7 +148,7 @@ namespace MellaRio.Core.Spreadsheet {
         private ShapeCollectionBase GetHeaderFooterShapes(ITabSheet sheet) {
             if (sheet is XlsChartShape) {
                 XlsChartShape chartShape = sheet as XlsChartShape;
-                sheet = chartShape;
+                sheet = chartShape.ChartObject;
             }
             return ((XlsWorksheetBase)sheet).HeaderFooterShapes;
         }

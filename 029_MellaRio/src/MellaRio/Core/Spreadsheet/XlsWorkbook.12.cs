@@ -298,7 +298,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Created font.</returns>
         public IFont CreateFont(Font nativeFont)
         {
-            XlsFont baseFont = AppImplementation.BaseFont(this, nativeFont);
+            XlsFont baseFont = ((AppHost)AppImplementation).CreateFont(this, nativeFont);
             return new ExcelFontWrapper(baseFont, false, false);
         }
 
@@ -530,6 +530,7 @@ namespace MellaRio.Core.Spreadsheet
             SpreadsheetFunctions.ArgumentSeparator(argumentsSeparator);
             this.FormulaUtil.SetSeparators(argumentsSeparator, arrayRowsSeparator);
         }
+#if MELLARIO_HFENGINE // session 25 MR116: no header/footer engine (IHFEngine/HFEngine) stands in any folder under any name; nothing calls this.
         /// <summary>
         /// Creates new <see cref="IHFEngine"/> object for current workbook.
         /// </summary>
@@ -538,6 +539,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             return new HFEngine(ReservedHandle, this);
         }
+#endif
 
         /// <summary>
         /// Protects document.

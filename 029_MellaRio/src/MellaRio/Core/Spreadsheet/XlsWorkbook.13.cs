@@ -297,6 +297,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             List<int> fontIndexes = BuildFontIndexes();
+            int maxFontIndex = mFonts.Count - 1;
             XfRecordCollection oldFormats = mExtFormats;
             mExtFormats = new XfRecordCollection(AppImplementation, this);
             InsertDefaultExtFormats();

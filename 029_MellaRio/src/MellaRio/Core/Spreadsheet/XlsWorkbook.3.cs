@@ -51,7 +51,7 @@ namespace MellaRio.Core.Spreadsheet {
 
             BiffRecordReader2 dr = new BiffRecordReader2((Stream)obj);
             dr.ReadNextRecord();
-            this.ParseClipboardRecords(dr);
+            this.ReadRecords(dr);
         }
 
         #endregion

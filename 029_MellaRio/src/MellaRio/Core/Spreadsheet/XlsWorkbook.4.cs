@@ -422,7 +422,7 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				// UNC path
 				address.Append((char)6);
-				strName = UtilityMethods.baju(strName);
+				strName = UtilityMethods.TrimLeadingBackslash(strName);
 			}
 
 			strName = strName.Substring(charStart);

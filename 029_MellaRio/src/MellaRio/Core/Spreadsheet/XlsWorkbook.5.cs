@@ -205,7 +205,7 @@ namespace MellaRio.Core.Spreadsheet
 				throw new ArgumentNullException(RecordTableEnumerator.GetString("", 12));
 			}
 			this.InitializeCollections();
-			this.Version = (A_0 as UnitConverter).GetDefaultVersion();
+			this.Version = (A_0 as AppHost).GetDefaultVersion();
 			this.InitializeFonts();
 			this.SetupDefaultFormats();
 			this.isDirty = false;

@@ -56,8 +56,8 @@ namespace MellaRio.Core.Spreadsheet
                 this.mFonts.Clear();
             if (this.mExtBooks != null)
                 this.mExtBooks.Clear();
-            if (this.baou != null)
-                this.baou.Clear();
+            if (this.mAddInUdfs != null)
+                this.mAddInUdfs.Clear();
             if (this.fUserInfo != null)
                 this.fUserInfo.Clear();
             if (this.fDocumentSummary != null)

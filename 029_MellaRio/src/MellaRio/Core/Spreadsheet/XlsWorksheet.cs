@@ -903,7 +903,9 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     continue;
                 }
-                records.Add(row.CreateRowRecord(ParentWorkbook));
+                RowRecord rowRecord = row.CreateRowRecord(ParentWorkbook);
+                rowRecord.SetRowIndex((ushort)i);
+                records.Add(rowRecord);
                 IEnumerator cells = row.GetEnumerator(extractor);
                 while (cells.MoveNext())
                 {

@@ -1,0 +1,12 @@
+// Written from its callers for MR117: the messages XlsRange.14 throws (the range's Find with a find type it does not
+// search). No resource file of the library is held, so each message stands in as its own resource name (as Resources).
+namespace MellaRio.Core.Spreadsheet.Extensions
+{
+    internal static class StringRes
+    {
+        internal static string FindNotImplemented
+        {
+            get { return "FindNotImplemented"; }
+        }
+    }
+}

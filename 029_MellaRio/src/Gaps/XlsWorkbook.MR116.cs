@@ -1,0 +1,34 @@
+// Written from its callers for MR116 (session 25): XlsWorkbook.3 GetSheetNameByReference (the name of a sheet of this
+// workbook an EXTERNSHEET entry points at) and the file-load constructor of XlsWorkbook.5 (the chart sheets list).
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook
+    {
+        // MS-XLS 2.5.173 XTI: itabFirst/itabLast are tab indexes of this workbook's sheets; 0xFFFE is a reference to
+        // the workbook itself and 0xFFFF a deleted sheet: no sheet name, as the callers read null (#REF!).
+        private string GetLocalSheetName(ExternSheetRecord.ExternSheetEntry entry)
+        {
+            int firstTab = entry.FirstTab();
+            int lastTab = entry.LastTab();
+            if (firstTab >= objects.Count || lastTab >= objects.Count)
+                return null;
+
+            string name = objects[firstTab].Name;
+            if (lastTab != firstTab)
+                name += ":" + objects[lastTab].Name;
+            return name;
+        }
+
+        // The chart sheets of the loaded file (the factory makes every chart sheet a ChartSheet), for Chartsheets.
+        private void UpdateChartSheet()
+        {
+            chartSheets.Clear();
+            foreach (IChart chart in charts)
+            {
+                ChartSheet chartSheet = chart as ChartSheet;
+                if (chartSheet != null)
+                    chartSheets.Add(chartSheet);
+            }
+        }
+    }
+}
