@@ -20,7 +20,7 @@ internal partial class CharacterFormatSerializer
 
         if (table != null && !table.IsHasCaculatedCellWidth)
         {
-            table.bhn();
+            table.ApplyStyle();
         }
 
         xmlWriter.WriteStartElement(ClipboardData.b("", 18));

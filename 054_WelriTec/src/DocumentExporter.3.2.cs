@@ -244,7 +244,7 @@ internal sealed partial class DocExporter
 		{
 			if (!string.IsNullOrEmpty((table as Table).TableStyleName))
 			{
-				(table as Table).bhn();
+				(table as Table).ApplyStyle();
 			}
 			int rowCount = table.Rows.Count;
 			for (int i = 0; i < rowCount; i++)

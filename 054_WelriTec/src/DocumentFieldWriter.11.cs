@@ -121,7 +121,7 @@ internal partial class DocumentFieldWriter : IDisposable
 		writer.StartElementInNamespace(BookmarkStart.b("^p<oT\"q/|;\v#@|", 11), namespaceMap[BookmarkStart.b("^p<oT\"q/|;\v#@|", 11)]);
 		if (!A_0.IsHasCaculatedCellWidth)
 		{
-			A_0.bzs();
+			A_0.ApplyStyle();
 		}
 		WriteRowFormat(A_0.TableFormat, A_0);
 		WriteTable2(A_0);

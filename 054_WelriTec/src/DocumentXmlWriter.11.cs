@@ -132,7 +132,7 @@ internal partial class DocumentXmlWriter
         List<float> list = this.GetColumnBoundaries(A_0);
         if (A_0 != null && !A_0.IsHasCaculatedCellWidth)
         {
-            A_0.bzs();
+            A_0.ApplyStyle();
         }
         bool hasWrapper = false;
         if (!A_0.TableFormat.WrapTextAround && A_0.TableFormat.HorizontalAlignment != WelriTec.Documents.RowAlignment.Left)

@@ -53,7 +53,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             writer.vco(ColumnCollection.b("", stringKey), HorizontalOriginName(textBox.Format.HorizontalOrigin));
             if (textBox.Format.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None) {
                 writer.vcr(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
-                string horizontalAlign = HorizontalAlignmentValue(textBox.Format.HorizontalAlignment);
+                string horizontalAlign = FormatHorizontalAlignment(textBox.Format.HorizontalAlignment);
                 writer.vcp(horizontalAlign);
                 writer.vcq();
             } else {
@@ -65,10 +65,10 @@ internal partial class DocxPackageWriter : System.IDisposable {
             writer.vcq();
 
             writer.vcr(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
-            writer.vco(ColumnCollection.b("", stringKey), VerticalOriginValue(textBox.Format.VerticalOrigin));
+            writer.vco(ColumnCollection.b("", stringKey), FormatVerticalOriginOffset(textBox.Format.VerticalOrigin));
             if (textBox.Format.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None) {
                 writer.vcr(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
-                string verticalAlign = VerticalAlignmentValue(textBox.Format.VerticalAlignment);
+                string verticalAlign = FormatVerticalAlignment(textBox.Format.VerticalAlignment);
                 writer.vcp(verticalAlign);
                 writer.vcq();
             } else {
@@ -292,7 +292,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
 
         if (textBox.Format.HeightPercent != 0f) {
             writer.vco(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey));
-            writer.vco(ColumnCollection.b("", stringKey), VerticalOriginToken(textBox.Format.RelationHeight));
+            writer.vco(ColumnCollection.b("", stringKey), FormatVerticalOrigin(textBox.Format.RelationHeight));
             float heightPercent = textBox.Format.HeightPercent * 1000f;
             writer.vcp(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), heightPercent.ToString());
             writer.vcq();

@@ -25,7 +25,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (A_0.HeightPercent > 0f)
         {
             writer.vcr(ColumnCollection.b("", key), namespaceMap[ColumnCollection.b("", key)]);
-            writer.vco(ColumnCollection.b("", key), VerticalOriginToken(A_0.RelationHeight));
+            writer.vco(ColumnCollection.b("", key), FormatVerticalOrigin(A_0.RelationHeight));
             writer.vcr(ColumnCollection.b("", key), namespaceMap[ColumnCollection.b("", key)]);
             writer.vcp((A_0.HeightPercent * 1000f).ToString());
             writer.vcq();

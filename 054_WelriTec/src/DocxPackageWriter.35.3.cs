@@ -89,7 +89,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         this.writer.vcr(WelriTec.Collections.ColumnCollection.b("", 16), this.namespaceMap[WelriTec.Collections.ColumnCollection.b("", 16)]);
         if (shape.ShapePr.HasKey(470)) {
             value = shape.__nd4735e3a265e16eee03f5971(470);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineJoin((WelriTec.Core.DataStreamParser.Escher.LineJoin) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.StrokeJoinStyleToName((WelriTec.StrokeJoinStyle) value));
         }
         if (shape.ShapePr.HasKey(462)) {
             value = shape.__nd4735e3a265e16eee03f5971(462);
@@ -105,27 +105,27 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         if (shape.ShapePr.HasKey(464)) {
             value = shape.__nd4735e3a265e16eee03f5971(464);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEnd((WelriTec.Core.DataStreamParser.Escher.LineEnd) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.ArrowTypeToName((WelriTec.Fields.Shape.ArrowType) value));
         }
         if (shape.ShapePr.HasKey(466)) {
             value = shape.__nd4735e3a265e16eee03f5971(466);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEndWidth((WelriTec.Core.DataStreamParser.Escher.LineEndWidth) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.StrokeArrowWidthToName((WelriTec.StrokeArrowWidth) value));
         }
         if (shape.ShapePr.HasKey(467)) {
             value = shape.__nd4735e3a265e16eee03f5971(467);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEndLength((WelriTec.Core.DataStreamParser.Escher.LineEndLength) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.StrokeArrowLengthToName((WelriTec.StrokeArrowLength) value));
         }
         if (shape.ShapePr.HasKey(465)) {
             value = shape.__nd4735e3a265e16eee03f5971(465);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEnd((WelriTec.Core.DataStreamParser.Escher.LineEnd) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.ArrowTypeToName((WelriTec.Fields.Shape.ArrowType) value));
         }
         if (shape.ShapePr.HasKey(468)) {
             value = shape.__nd4735e3a265e16eee03f5971(468);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEndWidth((WelriTec.Core.DataStreamParser.Escher.LineEndWidth) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.StrokeArrowWidthToName((WelriTec.StrokeArrowWidth) value));
         }
         if (shape.ShapePr.HasKey(469)) {
             value = shape.__nd4735e3a265e16eee03f5971(469);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineEndLength((WelriTec.Core.DataStreamParser.Escher.LineEndLength) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.StrokeArrowLengthToName((WelriTec.StrokeArrowLength) value));
         }
         if (shape.ShapePr.HasKey(449)) {
             value = shape.__nd4735e3a265e16eee03f5971(449);
@@ -137,7 +137,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         if (shape.ShapePr.HasKey(452)) {
             value = shape.__nd4735e3a265e16eee03f5971(452);
-            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), this.ConvertLineType((WelriTec.Core.DataStreamParser.Escher.LineType) value));
+            this.writer.vco(WelriTec.Collections.ColumnCollection.b("", 16), ShapeEnumConverter.LineFillTypeToName((WelriTec.Fields.Shape.LineFillType) value));
         }
         this.writer.vcq();
     }

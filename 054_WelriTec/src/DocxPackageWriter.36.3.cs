@@ -10,6 +10,7 @@ using System.Drawing;
 
 internal partial class DocxPackageWriter : IDisposable
 {
+#if WELRITEC_DOCXPACKAGEWRITER_36_3_WRITESHAPEPROPERTIES
 	private void WriteShapeProperties(ShapeOptions options)
 	{
 		uint value;
@@ -108,6 +109,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		writer.vcq();
 	}
+#endif
 
 	private string FormatTextBoxLineStyle(TextBoxLineStyle style)
 	{

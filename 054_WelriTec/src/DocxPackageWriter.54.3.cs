@@ -118,7 +118,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             Position = (int)Math.Round(tab.Position * 20f);
             writer.WriteAttributeString("", namespaceMap[""], Position.ToString());
-            writer.WriteAttributeString("style", "font-family:'Courier New'; letter-spacing:", namespaceMap["letter-spacing"], TabJustificationName(tab.Justification));
+            writer.WriteAttributeString("style", "font-family:'Courier New'; letter-spacing:", namespaceMap["letter-spacing"], GetTabJustificationName(tab.Justification));
         }
         else
         {
@@ -128,7 +128,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (tab.TabLeader != TabLeader.NoLeader)
         {
-            writer.WriteAttributeString("", namespaceMap[""], TabLeaderName(tab.TabLeader));
+            writer.WriteAttributeString("", namespaceMap[""], GetTabLeaderName(tab.TabLeader));
         }
         writer.WriteEndElement();
     }
@@ -226,7 +226,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else if (paragraph.ListFormat.IsEmptyList)
             {
-                WriteListOverrideValues(0, 0);
+                WriteOptionalValues(0, 0);
             }
         }
     }
@@ -243,11 +243,11 @@ internal partial class DocxPackageWriter : IDisposable
             name = listFormat.OwnerParagraph.StyleName;
         }
 
-        index = FindListOverrideId(listFormat);
+        index = GetListIdentifier(listFormat);
 
         if (name == null || listFormat.OwnerParagraph.Format.HasListReference)
         {
-            WriteListOverrideValues(index, listFormat.ListLevelNumber);
+            WriteOptionalValues(index, listFormat.ListLevelNumber);
             return;
         }
 

@@ -248,7 +248,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			this.writer.aexs(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey), this.namespaceMap[BookmarkStart.b("", stringKey)], this.EditingGroupName(A_0.EditorGroup));
 		}
-		if (A_0.DisplacedByCustomXml != CustomXmlDisplacement.None)
+		if (A_0.DisplacedByCustomXml != DisplacedByCustomXml.None)
 		{
 			this.writer.aexs(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey), this.namespaceMap[BookmarkStart.b("", stringKey)], this.DisplacedStateName(A_0.DisplacedByCustomXml));
 		}
@@ -267,7 +267,7 @@ internal partial class DocxPackageWriter : IDisposable
 			int num = this.aliasIndexes[A_0.Id];
 			this.writer.aext(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey), this.namespaceMap[BookmarkStart.b("", stringKey)]);
 			this.writer.aexs(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey), this.namespaceMap[BookmarkStart.b("", stringKey)], num.ToString());
-			if (A_0.DisplacedByCustomXml != CustomXmlDisplacement.None)
+			if (A_0.DisplacedByCustomXml != DisplacedByCustomXml.None)
 			{
 				this.writer.aexs(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey), this.namespaceMap[BookmarkStart.b("", stringKey)], this.DisplacedStateName(A_0.DisplacedByCustomXml));
 			}
@@ -295,13 +295,13 @@ internal partial class DocxPackageWriter : IDisposable
 		return "";
 	}
 
-	private string DisplacedStateName(CustomXmlDisplacement A_0)
+	private string DisplacedStateName(DisplacedByCustomXml A_0)
 	{
-		if (A_0 == CustomXmlDisplacement.End)
+		if (A_0 == DisplacedByCustomXml.Prev)
 		{
 			return "end";
 		}
-		if (A_0 != CustomXmlDisplacement.Next)
+		if (A_0 != DisplacedByCustomXml.Next)
 		{
 			return "";
 		}

@@ -123,7 +123,7 @@ internal partial class DocxReader : IDisposable
     private void ApplyHeaderFooter(HeadersFooters headersFooters, AltChunkPart part, string type, bool isHeader)
     {
         IDocumentObject target = null;
-        XmlReader reader = XmlReaderFactory.ᜀ(part.ᜆ());
+        XmlReader reader = XmlReaderFactory.ᜀ(part.GetStream());
         PushNamespace(reader, BookmarkStart.b("", 15));
         switch (type)
         {

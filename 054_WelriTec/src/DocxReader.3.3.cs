@@ -13,7 +13,7 @@ internal partial class DocxReader : IDisposable
         FolderNode folder = package.ᜁ(BookmarkStart.b("", key));
         foreach (string name in folder.Files().Keys)
         {
-            Stream stream = folder.Files()[name].ᜆ();
+            Stream stream = folder.Files()[name].GetStream();
             CustomXmlPart part = new CustomXmlPart();
             part.Data = XmlReaderFactory.ᜂ(stream);
             document.CustomXmlParts.Add(part);

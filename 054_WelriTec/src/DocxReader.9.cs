@@ -117,12 +117,12 @@ internal partial class DocxReader : IDisposable
             string name = path.Substring(path.LastIndexOf('/') + 1);
             AltChunkPart part = this.FindPart(folder, name);
             if (part != null)
-                return part.ᜆ();
+                return part.GetStream();
             return (Stream)null;
         }
         AltChunkPart rootPart = this.FindPart(BookmarkStart.b("", 5), path);
         if (rootPart != null)
-            return rootPart.ᜆ();
+            return rootPart.GetStream();
         return (Stream)null;
     }
 

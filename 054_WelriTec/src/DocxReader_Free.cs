@@ -105,7 +105,7 @@ internal partial class DocxReader : IDisposable
                         ReadParagraphContent(reader, paragraph.Items);
                         if (cell.ParagraphFormat != null && !cell.ParagraphFormat.IsDefault)
                         {
-                            paragraph.Format.ᜇ(cell.ParagraphFormat);
+                            paragraph.Format.ImportContainer(cell.ParagraphFormat);
                         }
                         if (!string.IsNullOrEmpty(paragraph.StyleName))
                         {

@@ -253,7 +253,7 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
 
     private void PopTableContext()
     {
-        this.currentTable.bzl();
+        this.currentTable.ApplyStyle();
         this.currentTable = this.TableStack.Pop();
         this.bodyRegions = this.BodyRegionsStack.Pop();
         this.HasPendingMerge = this.PreserveSpaceStack.Pop();

@@ -256,8 +256,8 @@ internal partial class RtfDocumentReader : IDisposable
 
         if (keyword == "" || keyword == "")
         {
-            nestedFlags.Push(web);
-            web = true;
+            nestedFlags.Push(skipFlush);
+            skipFlush = true;
             return;
         }
 

@@ -255,7 +255,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     private void WriteTableStyles(WelriTec.Table A_0)
     {
         this.nestingDepth++;
-        A_0.bzl();
+        A_0.ApplyStyle();
         for (int i = 0; i < A_0.Rows.Count; i++)
         {
             WelriTec.TableRow a_ = A_0.Rows[i];

@@ -256,7 +256,7 @@ internal partial class RtfExporter2 : RtfWriterBase, IDisposable
     {
         this.nestingDepth++;
 
-        table.bzd();
+        table.ApplyStyle();
 
         for (int row = 0, count = table.Rows.Count; row < count; row++)
         {

@@ -260,7 +260,7 @@ internal partial class TableLayoutEngine : LayoutBase
                         {
                             WelriTec.Table nestedTable = bodyItem as WelriTec.Table;
 
-                            nestedTable.bhn();
+                            nestedTable.ApplyStyle();
 
                             float nestedWidth = cell.LayoutWidth;
 

@@ -13,7 +13,7 @@ internal partial class TableLayoutEngine : LayoutBase
         bool useOwnPosition = true;
         if (this.eid is Table && !(this.eid as Table).IsHasCaculatedCellWidth)
         {
-            ((Table)this.eid).bhn();
+            ((Table)this.eid).ApplyStyle();
         }
         this.qbe = this.eid as Table;
         Section section = null;

@@ -20,7 +20,7 @@ internal partial class TableLayouter : LayoutBase
         //for table append to cell
         if (ownerObject is Table && !(ownerObject as Table).IsHasCaculatedCellWidth)
         {
-            (ownerObject as Table).AutofitTableCells();
+            (ownerObject as Table).ApplyStyle();
         }
 
         curTable = ownerObject as Table;

@@ -2,7 +2,7 @@ internal partial class TableRowLayout : LayoutBase2 {
     public override LayoutNode rid(System.Drawing.RectangleF area) {
         bool alignToCell = true;
         if (host is WelriTec.Table && !(host as WelriTec.Table).IsHasCaculatedCellWidth) {
-            (host as WelriTec.Table).bzs();
+            (host as WelriTec.Table).ApplyStyle();
         }
         grid = host as WelriTec.Table;
         WelriTec.Section section = null;

@@ -28,7 +28,7 @@ internal class TableWriter
 
 	internal WriteResult WriteTable(Table table)
 	{
-		table.bzs();
+		table.ApplyStyle();
 		bool flag = context.zsj() == (Channel)7;
 		if (flag)
 		{

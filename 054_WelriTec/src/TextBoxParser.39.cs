@@ -178,15 +178,15 @@ internal partial class DocxReader : IDisposable
                     break;
                 case 2:
                     variant = ReadElementText3(reader);
-                    builtinProperties.SetExtendedProperty(ExtendedPropertyId.ParagraphCount, int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture));
+                    builtinProperties.ParagraphCount = int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture);
                     break;
                 case 3:
                     variant = ReadElementText3(reader);
-                    builtinProperties.SetExtendedProperty(ExtendedPropertyId.CharCount, int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture));
+                    builtinProperties.CharCount = int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture);
                     break;
                 case 4:
                     variant = ReadElementText3(reader);
-                    builtinProperties.SetExtendedProperty(ExtendedPropertyId.LineCount, int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture));
+                    builtinProperties.LinesCount = int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture);
                     break;
                 case 5:
                     variant = ReadElementText3(reader);
@@ -201,11 +201,11 @@ internal partial class DocxReader : IDisposable
                     break;
                 case 8:
                     variant = ReadElementText3(reader);
-                    builtinProperties.SetBuiltinProperty(BuiltinPropertyId.PageCount, int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture));
+                    builtinProperties.PageCount = int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture);
                     break;
                 case 9:
                     variant = ReadElementText3(reader);
-                    builtinProperties.SetBuiltinProperty(BuiltinPropertyId.WordCount, int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture));
+                    builtinProperties.WordCount = int.Parse(variant, NumberStyles.Integer, CultureInfo.InvariantCulture);
                     break;
                 case 10:
                     builtinProperties.Company = ReadElementText3(reader);

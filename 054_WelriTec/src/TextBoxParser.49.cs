@@ -16,7 +16,7 @@ internal partial class DocxReader : IDisposable
         string value = reader.GetAttribute(BookmarkStart.b("", 3), this.namespaceUris[BookmarkStart.b("", 3)]);
         if (!string.IsNullOrEmpty(value))
         {
-            LocaleIDs asciiId = AlignmentConverter.ToLocaleId(value);
+            LocaleIDs asciiId = EnumStringMaps.LocaleIdFromName(value);
             if (asciiId != LocaleIDs.x_none)
             {
                 charFormat.LocaleIdASCII = (short)asciiId;
@@ -25,7 +25,7 @@ internal partial class DocxReader : IDisposable
         value = reader.GetAttribute(BookmarkStart.b("", 3), this.namespaceUris[BookmarkStart.b("", 3)]);
         if (!string.IsNullOrEmpty(value))
         {
-            LocaleIDs farEastId = AlignmentConverter.ToLocaleId(value);
+            LocaleIDs farEastId = EnumStringMaps.LocaleIdFromName(value);
             if (farEastId != LocaleIDs.x_none)
             {
                 charFormat.LocaleIdFarEast = (short)farEastId;
@@ -34,7 +34,7 @@ internal partial class DocxReader : IDisposable
         string bidiValue = reader.GetAttribute(BookmarkStart.b("", 3), this.namespaceUris[BookmarkStart.b("", 3)]);
         if (!string.IsNullOrEmpty(bidiValue))
         {
-            LocaleIDs bidiId = AlignmentConverter.ToLocaleId(bidiValue);
+            LocaleIDs bidiId = EnumStringMaps.LocaleIdFromName(bidiValue);
             if (bidiId != LocaleIDs.x_none)
             {
                 charFormat.LocaleIdBi = (short)bidiId;
@@ -47,7 +47,7 @@ internal partial class DocxReader : IDisposable
         string value = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
         if (!string.IsNullOrEmpty(value))
         {
-            LocaleIDs asciiId = AlignmentConverter.ToLocaleId(value);
+            LocaleIDs asciiId = EnumStringMaps.LocaleIdFromName(value);
             if (asciiId != LocaleIDs.x_none)
             {
                 settings.SetLocaleIdAscii((short)asciiId);
@@ -56,7 +56,7 @@ internal partial class DocxReader : IDisposable
         value = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
         if (!string.IsNullOrEmpty(value))
         {
-            LocaleIDs farEastId = AlignmentConverter.ToLocaleId(value);
+            LocaleIDs farEastId = EnumStringMaps.LocaleIdFromName(value);
             if (farEastId != LocaleIDs.x_none)
             {
                 settings.SetLocaleIdFarEast((short)farEastId);
@@ -65,7 +65,7 @@ internal partial class DocxReader : IDisposable
         string bidiValue = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
         if (!string.IsNullOrEmpty(bidiValue))
         {
-            LocaleIDs bidiId = AlignmentConverter.ToLocaleId(bidiValue);
+            LocaleIDs bidiId = EnumStringMaps.LocaleIdFromName(bidiValue);
             if (bidiId != LocaleIDs.x_none)
             {
                 settings.SetLocaleIdBi((short)bidiId);

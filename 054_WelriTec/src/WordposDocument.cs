@@ -350,7 +350,7 @@ internal partial class DocxReader : IDisposable
         }
         PushNamespace(reader, "w");
         reader.Read();
-        ReadSettingsElement(reader, rootName);
+        ReadSettings(reader, rootName);
         PopNamespace();
     }
 }

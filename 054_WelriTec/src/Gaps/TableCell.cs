@@ -6,7 +6,7 @@ namespace WelriTec
 	/// <summary>
 	/// A cell of a table row: a body (paragraphs, nested tables) with a cell format.
 	/// </summary>
-	public class TableCell : Body
+	public partial class TableCell : Body
 	{
 		private CellFormat m_cellFormat;
 

@@ -1,0 +1,46 @@
+// Written from its callers (RtfDocumentReader.17 PopTableStack, lines 340/361: a table read from RTF, placed in its body) for WT118 (session 25).
+using System.Collections.Generic;
+
+namespace WelriTec
+{
+	public partial class Table
+	{
+		/// <summary>
+		/// Ends a table the RTF reader has read: fills the table's grid (TableGrid, twips from the table's left edge, the
+		/// first 0) from the right edges (\cellx) of the cells of every row, which is all RTF gives of the grid.
+		/// </summary>
+		internal void CompleteTable()
+		{
+			float left = float.MaxValue;
+			foreach (TableRow row in Rows)
+			{
+				if (row.Cells.Count > 0)
+				{
+					TableCell first = row.Cells[0];
+					left = System.Math.Min(left, first.CellFormat.Cellx - first.CellFormat.CellWidth * 20f);
+				}
+			}
+			if (left == float.MaxValue)
+			{
+				return;
+			}
+			SortedSet<float> edges = new SortedSet<float>();
+			foreach (TableRow row in Rows)
+			{
+				foreach (TableCell cell in row.Cells)
+				{
+					edges.Add(cell.CellFormat.Cellx - left);
+				}
+			}
+			TableGrid.Clear();
+			TableGrid.Add(0f);
+			foreach (float edge in edges)
+			{
+				if (edge > 0f)
+				{
+					TableGrid.Add(edge);
+				}
+			}
+		}
+	}
+}
