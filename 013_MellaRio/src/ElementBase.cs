@@ -1,6 +1,6 @@
-internal class ElementBase
+internal class HeaderFooterElement
 {
-	public ElementBase()
+	public HeaderFooterElement()
 	{
 	}
 }

@@ -1,6 +1,6 @@
 using MellaRio.Conversion.Element.HeaderFooter;
 
-internal class HeaderFooterField : ElementBase
+internal class HeaderFooterField : HeaderFooterElement
 {
 	internal HFFieldType FieldType { get; set; }
 

@@ -97,12 +97,12 @@ internal class PropertyMapAttribute : Attribute
 
 internal class HeaderFooterSection : ConversionHelperBase
 {
-    private List<ElementBase> parts;
+    private List<HeaderFooterElement> parts;
     private Image image;
 
     private HeaderFooterSection() { } // can be constructed only from program code
 
-    internal List<ElementBase> Elements
+    internal List<HeaderFooterElement> Elements
     {
         get { return parts; }
         private set { parts = value; }
@@ -139,7 +139,7 @@ internal class HeaderFooterSection : ConversionHelperBase
         private StringBuilder currentText;
         private CloneableStyle currentFontInfo;
 
-        private List<ElementBase> parts;
+        private List<HeaderFooterElement> parts;
 
         private HeaderFooterParser(String sourceString, Dictionary<HFFieldType, string> hfFieldValueMap)
         {
@@ -158,9 +158,9 @@ internal class HeaderFooterSection : ConversionHelperBase
                                            };
         }
 
-        private List<ElementBase> Parse()
+        private List<HeaderFooterElement> Parse()
         {
-            parts = new List<ElementBase>();
+            parts = new List<HeaderFooterElement>();
 
             currentFontInfo = new CloneableStyle();
             currentText = new StringBuilder();
@@ -399,7 +399,7 @@ internal class HeaderFooterSection : ConversionHelperBase
     }
 }
 
-internal class HeaderFooterBreak : ElementBase
+internal class HeaderFooterBreak : HeaderFooterElement
 {
     public HeaderFooterBreak()
     {

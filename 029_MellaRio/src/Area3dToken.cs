@@ -236,7 +236,7 @@ internal class Area3dToken : AreaToken, ExternSheetPtg, IRangeResolver
 
         if (impl.IsExternalReference(mvd))
         {
-            MellaRio.Core.Spreadsheet.XlsExternWorksheet externSheet = impl.bnk(mvd);
+            MellaRio.Core.Spreadsheet.XlsExternWorksheet externSheet = impl.GetExternWorksheet(mvd);
             res = new ExternalRange(externSheet, mup() + 1, mus() + 1, muu() + 1, muv() + 1);
         }
         else

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet;
 /// <summary>
 /// Rich text that spans the ranges of several worksheets.
 /// </summary>
-internal class CellRichText : RichTextString
+internal class CellRichText : RichTextString, IRichTextString
 {
 	#region Fields
 	/// <summary>

@@ -1,9 +1,14 @@
 // Written from its callers for MR116 (session 25): XlsWorkbook.3 GetSheetNameByReference (the name of a sheet of this
-// workbook an EXTERNSHEET entry points at) and the file-load constructor of XlsWorkbook.5 (the chart sheets list).
+// workbook an EXTERNSHEET entry points at), the file-load constructor of XlsWorkbook.5 (the chart sheets list) and
+// StyleCollection.2 (how many times each format index was registered: index -> count).
+using System.Collections.Generic;
+
 namespace MellaRio.Core.Spreadsheet
 {
     public partial class XlsWorkbook
     {
+        internal Dictionary<int, int> FormatUsageCounts = new Dictionary<int, int>();
+
         // MS-XLS 2.5.173 XTI: itabFirst/itabLast are tab indexes of this workbook's sheets; 0xFFFE is a reference to
         // the workbook itself and 0xFFFF a deleted sheet: no sheet name, as the callers read null (#REF!).
         private string GetLocalSheetName(ExternSheetRecord.ExternSheetEntry entry)

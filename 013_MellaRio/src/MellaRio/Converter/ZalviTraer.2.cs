@@ -366,7 +366,7 @@ namespace MellaRio.Converter
         {
             StringBuilder text = new StringBuilder();
 
-            foreach (ElementBase piece in part.Elements())
+            foreach (HeaderFooterElement piece in part.Elements())
             {
                 HeaderFooterField field = piece as HeaderFooterField;
 

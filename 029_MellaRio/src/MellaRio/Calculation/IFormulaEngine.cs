@@ -27,5 +27,8 @@ namespace MellaRio.Calculation
     public interface IFormulaEngine
     {
         event ValueChangedEventHandler CaculateValueChanged;
+        // The engine reads a cell's content (a formula with its '=') and writes back what it computed (SpreadsheetFunctions).
+        object GetCaculateValue(int row, int column);
+        void SetCaculateValue(object value, int row, int column);
     }
 }

@@ -10,6 +10,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core;
 using MellaRio;
+using MellaRio.Calculation;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing.Imaging;
@@ -23,7 +24,7 @@ using System;
 
 namespace MellaRio.Core
 {
-    public interface IWorksheet : ITabSheet
+    public interface IWorksheet : ITabSheet, IFormulaEngine
     {
         event XlsRange.CellValueChangedEventHandler CellValueChanged;
         IXLSRange this[int A_0, int A_1, int A_2, int A_3] { get; }

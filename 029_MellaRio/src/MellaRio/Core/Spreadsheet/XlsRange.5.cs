@@ -4,6 +4,7 @@ using System.Collections;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Calculation;
 using System.Drawing;
 
 
@@ -29,7 +30,7 @@ namespace MellaRio.Core.Spreadsheet
 
                     string cell = Bounds.ToColumnName(Column) + Row.ToString();
                     FormulaEngine engine = ((IWorksheet)Parent).FormulaEngine;
-                    return engine.Calculator.CalculateCell(cell);
+                    return engine.Calculator.ResolveFormula(cell);
                 }
                  
                 return null;

@@ -14,6 +14,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Calculation;
 
 namespace MellaRio.Core.Spreadsheet
 {
