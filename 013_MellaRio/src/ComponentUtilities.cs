@@ -8,7 +8,7 @@ using MellaRio;
 
 internal static class ComponentUtilities
 {
-	internal static void ApplyLicense(Workbook workbook, PdfDocument pdf)
+	internal static void ApplyLicense(Workbook workbook, LanvoDex.PdfDocument pdf)
 	{
 		if (workbook != null)
 		{

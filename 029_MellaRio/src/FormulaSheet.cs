@@ -221,7 +221,7 @@ using MellaRio.Core;
 
 				if (this.isSerializing && Engine != null)
 				{
-					string buf = Engine.cew.afti(this, r, c);
+					string buf = Engine.Calculator.GetCachedFormulaResult(this, r, c);
 					if (buf.Length > 0)
 						return buf;
 				}
@@ -308,7 +308,7 @@ using MellaRio.Core;
 			if (this.GetIsEnabled())
 				return;
 
-			GetEngine().cew.afud (ref valueWithoutEqualsToken);
+			GetEngine().Calculator.FireStringEvent (ref valueWithoutEqualsToken);
 			ValueChangedEventArgs ee = new ValueChangedEventArgs (r, c, valueWithoutEqualsToken);
 			RaiseExplicitValueChanged(ee);
 		}
@@ -375,7 +375,7 @@ using MellaRio.Core;
 						sw.Write ( Cells[r, c] );
 					else
 					{
-						string code = Engine.cew.afti ( this, r+1, c+1);
+						string code = Engine.Calculator.GetCachedFormulaResult ( this, r+1, c+1);
 						if (code.Length > 0)
 							sw.Write ( code );
 						else

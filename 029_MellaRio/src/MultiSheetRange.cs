@@ -1439,7 +1439,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 				string columnName = Bounds.ToColumnName(this.__na21855da08cb102d1d217c53());
 				index = this.__neb624dbe56eb6620ae62080c();
 				_result = columnName + index.ToString();
-				return ((MellaRio.Core.IWorksheet)Parent).FormulaEngine.cew.agbp(_result);
+				return ((MellaRio.Core.IWorksheet)Parent).FormulaEngine.Calculator.ResolveFormula(_result);
 			}
 			return null;
 		}

@@ -12,7 +12,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         double num2;
         if (A_0.Length > 0 && A_0.IndexOfAny(new char[]
         {
-            this.ArgumentSeparator(),
+            ArgumentSeparator(),
             ':'
         }) == -1)
         {
@@ -346,7 +346,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         int num;
         try
         {
-            if (this.IsBlank(A_0))
+            if (IsBlank(A_0))
             {
                 return A_0;
             }

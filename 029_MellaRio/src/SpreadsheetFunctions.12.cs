@@ -179,7 +179,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 				isNumber = true;
 			}
 		}
-		if (isNumber && args.IndexOfAny(new char[] { this.ArgumentSeparator(), ':' }) == -1)
+		if (isNumber && args.IndexOfAny(new char[] { ArgumentSeparator(), ':' }) == -1)
 		{
 			args = args.Replace('u', '-').Replace("E", "");
 			if (!double.TryParse(args, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowExponent, null, out value))

@@ -154,7 +154,7 @@ internal partial class SpreadsheetFunctions : IDisposable
     }
     public string ComputeReferencePower(string A_0) {
         double num = 0.0;
-        if (A_0.Length > 0 && !char.IsLetter (A_0 [0]) && A_0.IndexOfAny (new char[] { this.ArgumentSeparator (), ':' }) == -1) {
+        if (A_0.Length > 0 && !char.IsLetter (A_0 [0]) && A_0.IndexOfAny (new char[] { ArgumentSeparator (), ':' }) == -1) {
             return this.afpl [this.afrd];
         }
         string[] array = this.ParseCellRange (A_0);

@@ -41,7 +41,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		string text;
 		// A plain number, with no leading letter, argument separator or range colon, is signed
 		// directly.
-		if (sparam.Length > 0 && !char.IsLetter(sparam[0]) && sparam.IndexOfAny(new char[] { this.ArgumentSeparator(), ':' }) == -1)
+		if (sparam.Length > 0 && !char.IsLetter(sparam[0]) && sparam.IndexOfAny(new char[] { ArgumentSeparator(), ':' }) == -1)
 		{
 			if (!double.TryParse(sparam, NumberStyles.Number | NumberStyles.AllowExponent, null, out value))
 			{

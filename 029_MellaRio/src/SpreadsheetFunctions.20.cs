@@ -451,7 +451,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 num--;
             }
-            else if (num == 0 && A_0[A_1] == this.ArgumentSeparator())
+            else if (num == 0 && A_0[A_1] == ArgumentSeparator())
             {
                 result = true;
                 A_1--;

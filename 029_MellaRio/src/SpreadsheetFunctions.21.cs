@@ -272,7 +272,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         if (num == -1)
         {
             A_0 = A_0.Replace(this.ReplacementSeparator, ':');
-            num = A_0.IndexOf(this.ArgumentSeparator());
+            num = A_0.IndexOf(ArgumentSeparator());
             if (num != -1)
             {
                 return this.SplitDelimitedText(A_0);

@@ -22,7 +22,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         num = A_0.LastIndexOf('!');
         engine = this.afps;
-        context = this.GetCacheForEngine(this.afps);
+        context = GetCacheForEngine(this.afps);
         if (num > -1 && context.enginesByName != null)
         {
             this.afps = (IFormulaEngine)context.enginesByName[A_0.Substring(0, num + 1)];
@@ -71,7 +71,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         string previous;
         string result;
 
-        context = this.GetCacheForEngine(A_0);
+        context = GetCacheForEngine(A_0);
         str = "";
         if (context.sheetNames != null)
         {
@@ -109,7 +109,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         engine = A_0 as IFormulaEngine;
         this.afps = A_0 as IFormulaEngine;
         recalculate = true;
-        context = this.GetCacheForEngine(engine);
+        context = GetCacheForEngine(engine);
         addr = Bounds.ToColumnName(A_1.Column) + A_1.Row.ToString();
         if (context.sheetCache != null && context.sheetCache.Count > 0)
         {
@@ -211,7 +211,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (this.IsQuoteBalanced(A_0, index))
             {
                 start = index;
-                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == this.DecimalSeparator()))
+                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == DecimalSeparator()))
                 {
                     start--;
                 }
@@ -237,7 +237,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (this.IsQuoteBalanced(A_0, index))
             {
                 start = index;
-                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == this.DecimalSeparator()))
+                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == DecimalSeparator()))
                 {
                     start--;
                 }
@@ -267,7 +267,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (this.IsQuoteBalanced(A_0, index))
             {
                 start = index;
-                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == this.DecimalSeparator()))
+                while (start > 0 && (char.IsDigit(A_0[start - 1]) || A_0[start - 1] == DecimalSeparator()))
                 {
                     start--;
                 }
@@ -348,7 +348,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             num2 = A_0.IndexOf(this.CloseBracketReplacement, num);
             if (num2 > -1)
             {
-                A_0 = A_0.Substring(0, num2) + this.ArgumentSeparator() + this.FalseText + A_0.Substring(num2);
+                A_0 = A_0.Substring(0, num2) + ArgumentSeparator() + this.FalseText + A_0.Substring(num2);
             }
         }
         string condition = this.ExpandFormulas(A_0.Substring(this.afrs.Length, num - this.afrs.Length));

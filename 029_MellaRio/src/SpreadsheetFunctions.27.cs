@@ -211,7 +211,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		//保存原来的值
 		MellaRio.Calculation.IFormulaEngine a = afps;
 		string b = afok;
-		CalculationContext c = this.GetCacheForEngine(afps);
+		CalculationContext c = GetCacheForEngine(afps);
 		string d = A_0.ToUpper();
 		if ((e = d.IndexOf('!')) != -1)
 		{
@@ -280,7 +280,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	public void SetCalculatedValue(int A_0, int A_1, int A_2)
 	{
 		MellaRio.Calculation.IFormulaEngine a = this.afps;
-		CalculationContext b = this.GetCacheForEngine(afps);
+		CalculationContext b = GetCacheForEngine(afps);
 		string c = '!' + A_0.ToString() + '!';
 		this.afps = b.enginesByName[c] as MellaRio.Calculation.IFormulaEngine;
 		this.isEvaluating = true;
@@ -307,7 +307,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	{
 		string c;
 		string d;
-		CalculationContext a = this.GetCacheForEngine(afps);
+		CalculationContext a = GetCacheForEngine(afps);
 		if (this.IsSuspended2())
 		{
 			this.ExpandReferences(ref A_0, a);
@@ -380,7 +380,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.PendingCount++;
 		try
 		{
-			a = this.GetCacheForEngine(this.afps);
+			a = GetCacheForEngine(this.afps);
 			ArrayList b = (ArrayList)GetCellNames()[A_0];
 			bool c = isDirty;
 			this.isDirty = true;

@@ -11,7 +11,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             return;
         }
-        CalculationContext context = this.GetCacheForEngine(this.afps);
+        CalculationContext context = GetCacheForEngine(this.afps);
         string current = this.afok;
         if (context.sheetCache != null && current.IndexOf('!') == -1)
         {
@@ -98,7 +98,7 @@ internal partial class SpreadsheetFunctions : IDisposable
     public void RecalculateDependents(string name)
     {
         IFormulaEngine savedEngine = this.afps;
-        CalculationContext context = this.GetCacheForEngine(this.afps);
+        CalculationContext context = GetCacheForEngine(this.afps);
         string prefix = this.ExtractPrefix(name);
         if (prefix.Length > 0)
         {

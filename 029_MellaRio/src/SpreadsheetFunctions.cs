@@ -316,7 +316,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	{
 		if (this.IsStateValid())
 		{
-			CalculationContext context = this.GetCacheForEngine(this.afps);
+			CalculationContext context = GetCacheForEngine(this.afps);
 			if (context.namedCells == null)
 			{
 				context.namedCells = new Hashtable();
@@ -334,7 +334,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	{
 		if (this.IsStateValid())
 		{
-			CalculationContext context = this.GetCacheForEngine(this.afps);
+			CalculationContext context = GetCacheForEngine(this.afps);
 			if (context.precedents == null)
 			{
 				context.precedents = new Hashtable();

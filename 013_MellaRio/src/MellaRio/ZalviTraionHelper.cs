@@ -26,7 +26,7 @@ namespace MellaRio
         /// </summary>
         /// <param name="workbook"></param>
         [Obsolete("This Function is Obsolete;use SaveToFile(fileName, FileFormat.PDF) instead")]
-        public static PdfDocument SaveToPdf(this Workbook workbook)
+        public static LanvoDex.PdfDocument SaveToPdf(this Workbook workbook)
         {
             return SaveToPdf(workbook, null);
         }
@@ -46,7 +46,7 @@ namespace MellaRio
         [Obsolete("This Function is Obsolete;use SaveToFile(fileName, FileFormat.PDF) instead")]
         public static void SaveToPdf(this Workbook workbook, string fileName, ZalviTraerSettings settings)
         {
-            using (PdfDocument document = SaveToPdf(workbook, settings))
+            using (LanvoDex.PdfDocument document = SaveToPdf(workbook, settings))
             {
                 document.SaveToFile(fileName);
             }
@@ -55,24 +55,24 @@ namespace MellaRio
         [Obsolete("This Function is Obsolete;use SaveToStream(stream, FileFormat.PDF) instead")]
         public static void SaveToPdf(this Workbook workbook, Stream stream, ZalviTraerSettings settings)
         {
-            using (PdfDocument document = SaveToPdf(workbook, settings))
+            using (LanvoDex.PdfDocument document = SaveToPdf(workbook, settings))
             {
                 document.SaveToStream(stream);
             }
         }
 
         [Obsolete("This Function is Obsolete;use SaveToFile(fileName, FileFormat.PDF) instead")]
-        public static PdfDocument SaveToPdf(this Workbook workbook, ZalviTraerSettings settings)
+        public static LanvoDex.PdfDocument SaveToPdf(this Workbook workbook, ZalviTraerSettings settings)
         {
             return SaveExcelToPdf(workbook, settings);
         }
 
-        public static PdfDocument SaveExcelToPdf(Workbook workbook)
+        public static LanvoDex.PdfDocument SaveExcelToPdf(Workbook workbook)
         {
             return SaveExcelToPdf(workbook, null);
         }
 
-        public static PdfDocument SaveExcelToPdf(Workbook workbook, ZalviTraerSettings settings)
+        public static LanvoDex.PdfDocument SaveExcelToPdf(Workbook workbook, ZalviTraerSettings settings)
         {
             if (workbook.Worksheets.Count == 0)
             {
@@ -80,7 +80,7 @@ namespace MellaRio
                 {
                     return settings.TemplateDocument;
                 }
-                return new PdfDocument();
+                return new LanvoDex.PdfDocument();
             }
             if (settings == null)
             {

@@ -26,7 +26,7 @@ namespace MellaRio.Converter
         /// </summary>
         /// <param name="converterSettings">Excel converter settings</param>
         [Obsolete("This methos is obsolete,please use Workbook.SaveToFile(string filename, Fileformat fileformat)")]
-        public PdfDocument Convert(ZalviTraerSettings converterSettings)
+        public LanvoDex.PdfDocument Convert(ZalviTraerSettings converterSettings)
         {
             isConverting = false;
 
@@ -35,7 +35,7 @@ namespace MellaRio.Converter
                 converterSettings = ZalviTraerSettings.Default;
             }
 
-            PdfDocument pdfDocument = converterSettings.TemplateDocument;
+            LanvoDex.PdfDocument pdfDocument = converterSettings.TemplateDocument;
             PdfMargins pageMargins = pdfDocument.PageSettings.Margins;
             float leftMargin = pageMargins.Left;
             float topMargin = pageMargins.Top;
@@ -55,7 +55,7 @@ namespace MellaRio.Converter
             // Sheets are first rendered onto a scratch document whose page size is the template's
             // printable area in pixels with zero margins, so Convert() lays them out in pixel
             // space; the pages are then copied onto the template document.
-            PdfDocument rangeDocument = new PdfDocument();
+            LanvoDex.PdfDocument rangeDocument = new LanvoDex.PdfDocument();
             rangeDocument.PageSettings.Margins.All = 0f;
             rangeDocument.PageSettings.Height = totalHeight;
             rangeDocument.PageSettings.Width = totalWidth;
@@ -71,7 +71,7 @@ namespace MellaRio.Converter
             using (MemoryStream stream = new MemoryStream())
             {
                 rangeDocument.SaveToStream(stream);
-                PdfDocument renderedDocument = new PdfDocument(stream.ToArray());
+                LanvoDex.PdfDocument renderedDocument = new LanvoDex.PdfDocument(stream.ToArray());
                 float scaleFactor = 1f;
 
                 // With ScaleWithSameFactor, one factor is found across all pages: the smallest

@@ -8,7 +8,7 @@ namespace MellaRio.Converter
 {
 	public partial class ZalviTraer : IDisposable
     {
-        private void ForEachCellRect(Worksheet wSheet, int startRow, int startCol, int lastRow, int lastCol, PdfCanvas currentSheet, GridMetrics rows, GridMetrics columns, CellDrawHandler drawCellDelegate)
+        private void ForEachCellRect(Worksheet wSheet, int startRow, int startCol, int lastRow, int lastCol, PdfCanvas currentSheet, PrefixSumTable rows, PrefixSumTable columns, CellDrawHandler drawCellDelegate)
         {
             int posY = 0;
 
@@ -18,16 +18,16 @@ namespace MellaRio.Converter
             CellInfo cell = new CellInfo((WorksheetContext)wSheet.GetAppContext(), wSheet);
             for (int row = startRow; row <= lastRow; row++)
             {
-                posY = rows.GetPosition(startRow, row - 1);
-                curHeight = rows.GetSize(row);
+                posY = rows.RangeSum(startRow, row - 1);
+                curHeight = rows.RangeSum(row);
                 if (curHeight <= 0)
                     continue;
 
                 for (int col = startCol; col <= lastCol; col++)
                 {
-                    int posX = columns.GetPosition(startCol, col - 1);
+                    int posX = columns.RangeSum(startCol, col - 1);
                     cell.SetPosition(row, col);
-                    curWidth = columns.GetSize(col);
+                    curWidth = columns.RangeSum(col);
                     cellBounds = new Rectangle(posX, posY, curWidth, curHeight);
                     drawCellDelegate(cell, cellBounds, currentSheet);
                 }

@@ -187,15 +187,15 @@ namespace MellaRio.Converter
         }
 
         //逐个绘制区域内未合并的单元格
-        private void DrawCellRange(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, PdfCanvas canvas, GridMetrics rowMetrics, GridMetrics columnMetrics)
+        private void DrawCellRange(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, PdfCanvas canvas, PrefixSumTable rowMetrics, PrefixSumTable columnMetrics)
         {
             CellInfo cell = new CellInfo((WorksheetContext)sheet.GetContext(), sheet);
             CellInfo boundsCell = new CellInfo((WorksheetContext)sheet.GetContext(), sheet);
 
             for (int row = firstRow; row <= lastRow; row++)
             {
-                int y = rowMetrics.GetOffset(firstRow, row - 1);
-                int height = rowMetrics.GetSize(row);
+                int y = rowMetrics.RangeSum(firstRow, row - 1);
+                int height = rowMetrics.RangeSum(row);
                 if (height <= 0)
                 {
                     continue;
@@ -203,14 +203,14 @@ namespace MellaRio.Converter
 
                 for (int column = firstColumn; column <= lastColumn; column++)
                 {
-                    int x = columnMetrics.GetOffset(firstColumn, column - 1);
+                    int x = columnMetrics.RangeSum(firstColumn, column - 1);
                     cell.SetPosition(row, column);
                     if (cell.HasMerged)
                     {
                         continue;
                     }
 
-                    int width = columnMetrics.GetSize(column);
+                    int width = columnMetrics.RangeSum(column);
                     if (width <= 0)
                     {
                         continue;
@@ -260,7 +260,7 @@ namespace MellaRio.Converter
         }
 
         //解析页眉页角
-        private void DrawHeaderFooter(PdfDocument doc, Worksheet sheet, float yTopMargin, float yBottomMargin)
+        private void DrawHeaderFooter(LanvoDex.PdfDocument doc, Worksheet sheet, float yTopMargin, float yBottomMargin)
         {
             RectangleF headerFooterSize = new RectangleF();
 

@@ -17,10 +17,10 @@ namespace MellaRio.Converter
     {
         #region Method
 
-        private PdfDocument ConvertSheet(Worksheet worksheet)
+        private LanvoDex.PdfDocument ConvertSheet(Worksheet worksheet)
         {
-            GridMetrics verticalCounter = new GridMetrics(new GridMetrics.SizeGetter(worksheet.GetRowHeightPixels));
-            GridMetrics horizontalCounter = new GridMetrics(new GridMetrics.SizeGetter(worksheet.GetColumnWidthPixels));
+            PrefixSumTable verticalCounter = new PrefixSumTable(new PrefixSumTable.ValueSelector(worksheet.GetRowHeightPixels));
+            PrefixSumTable horizontalCounter = new PrefixSumTable(new PrefixSumTable.ValueSelector(worksheet.GetColumnWidthPixels));
             PdfPageSettings printsetup = document.PageSettings;
             CellRange range = worksheet.AllocatedRange;
             if (FitToPage == true)
@@ -173,16 +173,16 @@ namespace MellaRio.Converter
             return x;
         }
 
-        private void DrawPictures(Worksheet worksheet, PdfCanvas graphics, int firstRow, int firstCol, int lastRow, int lastCol, GridMetrics verticalCounter, GridMetrics horizontalCounter)
+        private void DrawPictures(Worksheet worksheet, PdfCanvas graphics, int firstRow, int firstCol, int lastRow, int lastCol, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
             if (worksheet.HasPictures)
             {
                 IPictures pictures = worksheet.Pictures;
 
-                int newLeft = horizontalCounter.GetRelativePoint(firstCol - 1);
-                int newTop = verticalCounter.GetRelativePoint(firstRow - 1);
-                int pictureRight = horizontalCounter.GetRelativePoint(lastCol);
-                int pictureBottom = verticalCounter.GetRelativePoint(lastRow);
+                int newLeft = horizontalCounter.CumulativeSum(firstCol - 1);
+                int newTop = verticalCounter.CumulativeSum(firstRow - 1);
+                int pictureRight = horizontalCounter.CumulativeSum(lastCol);
+                int pictureBottom = verticalCounter.CumulativeSum(lastRow);
 
                 int pictureIndex = 0, count = pictures.Count;
 
@@ -257,7 +257,7 @@ namespace MellaRio.Converter
             graphics.DrawLine(pen, x1 - startX, y1 - startY, x2 - endX, y2 - endY);
         }
 
-        private void DrawGridLines(Worksheet worksheet, int firstRow, int firstCol, int lastRow, int lastCol, PdfCanvas graphics, GridMetrics verticalCounter, GridMetrics horizontalCounter, float width, float height)
+        private void DrawGridLines(Worksheet worksheet, int firstRow, int firstCol, int lastRow, int lastCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter, float width, float height)
         {
             if (!worksheet.GridLinesVisible)
                 return;
@@ -276,7 +276,7 @@ namespace MellaRio.Converter
             int y = 0;
             for (int row = firstRow; row <= lastRow; row++)
             {
-                y += verticalCounter.GetSize(row);
+                y += verticalCounter.RangeSum(row);
                 graphics.DrawLine(pen, 0, y, width, y);
             }
 
@@ -284,12 +284,12 @@ namespace MellaRio.Converter
             int x = 0;
             for (int col = firstCol; col <= lastCol; col++)
             {
-                x += horizontalCounter.GetSize(col);
+                x += horizontalCounter.RangeSum(col);
                 graphics.DrawLine(pen, x, 0, x, height);
             }
         }
 
-        private void DrawCell(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, GridMetrics verticalCounter, GridMetrics horizontalCounter)
+        private void DrawCell(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
             CellFormat format = worksheet.GetCellFormats().GetFormat(region);
             Rectangle bounds = GetCellBounds(worksheet, region, firstRow, firstCol, verticalCounter, horizontalCounter);
@@ -301,15 +301,15 @@ namespace MellaRio.Converter
             }
         }
 
-        private void DrawCellRange(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, GridMetrics verticalCounter, GridMetrics horizontalCounter)
+        private void DrawCellRange(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
             CellFormat format = worksheet.GetCellFormats().GetFormat(region);
-            int top = verticalCounter.GetRelativePoint(region.GetFirstRow());
-            int left = horizontalCounter.GetRelativePoint(region.GetFirstColumn());
-            top -= verticalCounter.GetRelativePoint(firstRow - 1);
-            left -= horizontalCounter.GetRelativePoint(firstCol - 1);
-            int height = verticalCounter.GetSize(region.GetFirstRow() + 1, region.GetLastRow() + 1);
-            int width = horizontalCounter.GetSize(region.GetFirstColumn() + 1, region.GetLastColumn() + 1);
+            int top = verticalCounter.CumulativeSum(region.GetFirstRow());
+            int left = horizontalCounter.CumulativeSum(region.GetFirstColumn());
+            top -= verticalCounter.CumulativeSum(firstRow - 1);
+            left -= horizontalCounter.CumulativeSum(firstCol - 1);
+            int height = verticalCounter.RangeSum(region.GetFirstRow() + 1, region.GetLastRow() + 1);
+            int width = horizontalCounter.RangeSum(region.GetFirstColumn() + 1, region.GetLastColumn() + 1);
             Rectangle bounds = new Rectangle(left, top, width, height);
 
             if (height > 0 && width > 0)

@@ -67,10 +67,10 @@ namespace MellaRio.Converter
             return null;
         }
 
-        private PdfDocument RenderSheet(Worksheet sheet, CellRange usedRange)
+        private LanvoDex.PdfDocument RenderSheet(Worksheet sheet, CellRange usedRange)
         {
-            GridMetrics rowHeightFunc = new GridMetrics(new GridMetrics.SizeFunction(sheet.GetRowHeightPixels));
-            GridMetrics colWidthFunc = new GridMetrics(new GridMetrics.SizeFunction(sheet.GetColumnWidthPixels));
+            PrefixSumTable rowHeightFunc = new PrefixSumTable(new PrefixSumTable.ValueSelector(sheet.GetRowHeightPixels));
+            PrefixSumTable colWidthFunc = new PrefixSumTable(new PrefixSumTable.ValueSelector(sheet.GetColumnWidthPixels));
             PdfPageSettings pageSettings = this.document.PageSettings;
             // When fitting to page, the print range and the current section's page size replace
             // the document defaults.
@@ -85,8 +85,8 @@ namespace MellaRio.Converter
             float printableWidth = pageSettings.Width - (pageSettings.Margins.Left + pageSettings.Margins.Right);
             int lastColIndex = usedRange.LastColumn;
             int lastRowIndex = usedRange.LastRow;
-            rowHeightFunc.GetTotal(1, lastRowIndex);
-            colWidthFunc.GetTotal(1, lastColIndex);
+            rowHeightFunc.RangeSum(1, lastRowIndex);
+            colWidthFunc.RangeSum(1, lastColIndex);
             List<int> horiPageBreakRow = new List<int>();
             List<int> verticPageBreakCol = new List<int>();
             // Manual page breaks are collected only when enabled. Otherwise pages are split by
@@ -111,11 +111,11 @@ namespace MellaRio.Converter
             int[] titleRows = GetPrintTitleRows(sheet);
             int titleRowsHeight = 0;
             if (titleRows != null)
-                titleRowsHeight = rowHeightFunc.GetTotal(titleRows[0], titleRows[1]);
+                titleRowsHeight = rowHeightFunc.RangeSum(titleRows[0], titleRows[1]);
 
             for (int row = 1; row <= lastRowIndex; row++)
             {
-                int rowHeight = rowHeightFunc.GetSize(row);
+                int rowHeight = rowHeightFunc.RangeSum(row);
                 currentRowHeights += rowHeight;
                 bool pageEnds;
                 if (currentRowHeights > printableHeight)
@@ -148,7 +148,7 @@ namespace MellaRio.Converter
             pageEndCols.Add(1);
             for (int col = 1; col <= lastColIndex; col++)
             {
-                int colWidth = colWidthFunc.GetSize(col);
+                int colWidth = colWidthFunc.RangeSum(col);
                 currentColWidths += colWidth;
                 if (currentColWidths > printableWidth)
                 {
@@ -240,7 +240,7 @@ namespace MellaRio.Converter
             return this.document;
         }
 
-        private RectangleF GetCellBounds(XlsRange range, RectangleF rect, GridMetrics columnWidthFunc, int startColumn, CellInfo adjacentCell)
+        private RectangleF GetCellBounds(XlsRange range, RectangleF rect, PrefixSumTable columnWidthFunc, int startColumn, CellInfo adjacentCell)
         {
             //When cell range text is empty,Return the original range.
             if (range.IsBlank)
@@ -279,7 +279,7 @@ namespace MellaRio.Converter
                 size = sheet.MeasureCellString(range, false, false);
             }
 
-            int totalWidth = columnWidthFunc.GetSize(column);
+            int totalWidth = columnWidthFunc.RangeSum(column);
             int textWidth = (int)size.Width;
             // Text that fits its own column needs no spill-over, so the cell keeps its original
             // bounds.
@@ -299,7 +299,7 @@ namespace MellaRio.Converter
                 int nextColumn = adjacentCell.Column;
                 if (nextColumn == 0)
                     nextColumn = 1;
-                totalWidth += columnWidthFunc.GetSize(nextColumn);
+                totalWidth += columnWidthFunc.RangeSum(nextColumn);
                 dataEndCol += direction;
                 adjacentCell.SetPosition(row, dataEndCol + direction);
             }
@@ -310,8 +310,8 @@ namespace MellaRio.Converter
             int endCol = Math.Max(dataEndCol, range.Column);
             // Left is measured from the page's first column, so the rectangle is relative to the
             // current page.
-            int left = columnWidthFunc.GetTotal(startColumn, startCol - 1);
-            int width = columnWidthFunc.GetTotal(startCol, endCol);
+            int left = columnWidthFunc.RangeSum(startColumn, startCol - 1);
+            int width = columnWidthFunc.RangeSum(startCol, endCol);
             return new RectangleF(left, rect.Y, width, rect.Height);
         }
 

@@ -108,7 +108,7 @@ namespace MellaRio.Converter
 			return col;
 		}
 
-		private float DrawRichText(PdfDocument pdf, Worksheet sheet, string text, PdfPageTemplateElement header, float left,
+		private float DrawRichText(LanvoDex.PdfDocument pdf, Worksheet sheet, string text, PdfPageTemplateElement header, float left,
 			Dictionary<int, Dictionary<Color, Font>> format, float y)
 		{
 			Font normalFont = new Font("arial", 12);
@@ -125,7 +125,7 @@ namespace MellaRio.Converter
 			return y + normalFont.Size;
 		}
 
-		private void RenderHeaderFooter(Dictionary<string, string> pair, PdfDocument pdf, Worksheet sheet, float width,
+		private void RenderHeaderFooter(Dictionary<string, string> pair, LanvoDex.PdfDocument pdf, Worksheet sheet, float width,
 			PdfPageTemplateElement header, string filename, float y)
 		{
 			string[] field = null;
@@ -368,13 +368,13 @@ namespace MellaRio.Converter
 			return align;
 		}
 
-		private Rectangle GetCellBounds(Worksheet sheet, CellRange2.Area range, int topRow, int leftCol, GridMetrics rowSizes, GridMetrics colSizes)
+		private Rectangle GetCellBounds(Worksheet sheet, CellRange2.Area range, int topRow, int leftCol, PrefixSumTable rowSizes, PrefixSumTable colSizes)
 		{
-			int start = rowSizes.GetIndexRangeSpan(range.FirstRow());
-			int left = colSizes.GetIndexRangeSpan(range.FirstColumn());
+			int start = rowSizes.CumulativeSum(range.FirstRow());
+			int left = colSizes.CumulativeSum(range.FirstColumn());
 
-			start -= rowSizes.GetIndexRangeSpan(topRow - 1);
-			left -= colSizes.GetIndexRangeSpan(leftCol - 1);
+			start -= rowSizes.CumulativeSum(topRow - 1);
+			left -= colSizes.CumulativeSum(leftCol - 1);
 
 			int height = rowSizes.GetValueRangeSpan(range.FirstRow() + 1, range.LastRow() + 1);
 			int width = colSizes.GetValueRangeSpan(range.FirstColumn() + 1, range.LastColumn() + 1);

@@ -201,7 +201,7 @@ namespace MellaRio.Converter
             pageIndex++;
         }
 
-        private void DrawMergedCells(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, PdfCanvas targetCanvas, GridMetrics rowMetrics, GridMetrics columnMetrics, MergedCellHandler handler)
+        private void DrawMergedCells(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, PdfCanvas targetCanvas, PrefixSumTable rowMetrics, PrefixSumTable columnMetrics, MergedCellHandler handler)
         {
             XlsWorksheet xlsSheet = sheet;
             // Returns early when the sheet has no merged cells. Otherwise the handler runs once
@@ -287,7 +287,7 @@ namespace MellaRio.Converter
             return corners;
         }
 
-        private void SetDocumentInformation(PdfDocument pdfDocument)
+        private void SetDocumentInformation(LanvoDex.PdfDocument pdfDocument)
         {
             // Falls back to the current worksheet's workbook when no workbook was set directly.
             Workbook book = workbook;

@@ -177,7 +177,7 @@ namespace MellaRio.Converter
             }
         }
 
-        private void ValidateLicense(Workbook book, PdfDocument pdfDoc)
+        private void ValidateLicense(Workbook book, LanvoDex.PdfDocument pdfDoc)
         {
             if (book == null) return;
 

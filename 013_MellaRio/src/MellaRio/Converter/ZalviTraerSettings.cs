@@ -15,7 +15,7 @@ namespace MellaRio.Converter
 
         private bool _writeDocumentProperties = true;
 
-        private PdfDocument _templateDocument = new PdfDocument();
+        private LanvoDex.PdfDocument _templateDocument = new LanvoDex.PdfDocument();
 
         private FitToPageType _fitSheetToOnePage = FitToPageType.None;
         private bool _enableExcelPageBreak;
@@ -87,7 +87,7 @@ namespace MellaRio.Converter
             }
         }
 
-        public PdfDocument TemplateDocument
+        public LanvoDex.PdfDocument TemplateDocument
         {
             get { return _templateDocument; }
             set { _templateDocument = value; }

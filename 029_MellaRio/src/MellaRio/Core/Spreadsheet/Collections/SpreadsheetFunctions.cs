@@ -321,7 +321,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			A_0 = A_0.ToUpper(CultureInfo.InvariantCulture);
 			if (A_0.IndexOf('!') > -1)
 			{
-				var context = this.GetCacheForEngine(this.afps);
+				var context = GetCacheForEngine(this.afps);
 				if (context.sheetCache != null && context.sheetCache.Count > 0)
 				{
 					try
