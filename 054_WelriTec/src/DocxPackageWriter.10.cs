@@ -105,7 +105,7 @@ internal partial class DocxPackageWriter : IDisposable
         table.bzp();
         writer.aezt("w", tagNames["w-tbl"]);
         if (!table.IsHasCaculatedCellWidth)
-            table.bzh();
+            table.ApplyStyle();
         WriteRowFormat(table.TableFormat, table);
         WriteTable2(table);
         WriteRows(table.Rows);

@@ -37,7 +37,7 @@ internal partial class DocxPackageWriter : IDisposable
             isWritingTrackedFormat = false;
         }
 
-        WriteXmlProperties(format);
+        WriteXmlProps(format);
 
         if (format.XmlProps2010.Count > 0)
         {

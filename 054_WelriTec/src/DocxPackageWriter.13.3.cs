@@ -56,7 +56,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 
 		//Write Table XML properties.
-		WriteXmlProperties(format);
+		WriteXmlProps(format);
 		for (int i = 0; i < format.XmlProps2010.Count; i++)
 		{
 			WriteXmlProperty(format.XmlProps2010[i]);

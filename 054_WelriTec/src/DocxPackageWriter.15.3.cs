@@ -86,7 +86,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
 
         writer.vcr(WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)]);
-        WriteBreak(WelriTec.Documents.BreakType.ColumnBreak);
+        WriteBreakType(WelriTec.Documents.BreakType.ColumnBreak);
         writer.vcq();
     }
 
@@ -105,7 +105,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (IsInsideTextBoxField(item))
             return;
 
-        revisionWritten = TryWriteRevision(item);
+        revisionWritten = WriteRevisionIfAny(item);
         documentObjectType = item.DocumentObjectType;
 
         switch (documentObjectType)

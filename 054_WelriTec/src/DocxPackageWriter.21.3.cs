@@ -193,7 +193,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.vcr(ColumnCollection.b("蜂䇮", 9), this.namespaceMap[ColumnCollection.b("蜂䇮", 9)]);
         this.writer.vcr(ColumnCollection.b("蜂䇮", 9), this.namespaceMap[ColumnCollection.b("蜂䇮", 9)]);
         this.writer.vco(ColumnCollection.b("蜂䇮", 9), string.Format(ColumnCollection.b("蜂䇮", 9), textBox.Format.ShapeTypeId));
-        this.WriteTextBoxFormat2(textBox.Format);
+        this.WriteTextBoxStyle(textBox.Format);
         this.WriteBackground(textBox);
         this.writer.vcr(ColumnCollection.b("蜂䇮", 9), this.namespaceMap[ColumnCollection.b("蜂䇮", 9)]);
         StringBuilder builder = new StringBuilder();

@@ -116,12 +116,12 @@ internal partial class DocxPackageWriter : System.IDisposable
                     break;
                 case WelriTec.Documents.TextWrappingStyle.Square:
                     writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetWrapTypeName(textBox.Format.TextWrappingType));
+                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatTextWrappingSideWithBoth(textBox.Format.TextWrappingType));
                     writer.WriteEndElement();
                     break;
                 case WelriTec.Documents.TextWrappingStyle.Tight:
                     writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetWrapTypeName(textBox.Format.TextWrappingType));
+                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatTextWrappingSideWithBoth(textBox.Format.TextWrappingType));
                     if (textBox.Format.WrapPolygon != null && textBox.Format.WrapPolygon.Length > 0)
                     {
                         WriteStyleEntries(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);
@@ -130,7 +130,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                     break;
                 case WelriTec.Documents.TextWrappingStyle.Through:
                     writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetWrapTypeName(textBox.Format.TextWrappingType));
+                    writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatTextWrappingSideWithBoth(textBox.Format.TextWrappingType));
                     if (textBox.Format.WrapPolygon != null && textBox.Format.WrapPolygon.Length > 0)
                     {
                         WriteStyleEntries(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);

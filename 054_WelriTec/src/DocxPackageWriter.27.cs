@@ -234,7 +234,7 @@ internal partial class DocxPackageWriter : IDisposable
         string classKey = GetOleClassKey(oleObject.OleObjectType);
         DictionaryEntry entry = new DictionaryEntry(classKey, linkPath);
         AddToCollection(oleObject, relationId, entry);
-        WriteSetting(oleObject.ObjectType);
+        RegisterKeyword(oleObject.ObjectType);
         writer.WriteEndElement();
     }
 

@@ -322,7 +322,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (node == null) return;
         XmlAttribute attr = child.Attributes[BookmarkStart.b("", 9)];
         if (attr == null) return;
-        WriteSetting(attr.Value);
+        RegisterKeyword(attr.Value);
     }
     #endregion methods
 }

@@ -125,12 +125,12 @@ internal partial class DocxPackageWriter : System.IDisposable
 			break;
 		case WelriTec.Documents.TextWrappingStyle.Square:
 			this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
-			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatWrappingType(picture.TextWrappingType));
+			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatTextWrappingSideWithBoth(picture.TextWrappingType));
 			this.writer.aezq();
 			break;
 		case WelriTec.Documents.TextWrappingStyle.Tight:
 			this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
-			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatWrappingType(picture.TextWrappingType));
+			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatTextWrappingSideWithBoth(picture.TextWrappingType));
 			if (picture.WrapPolygon != null && picture.WrapPolygon.Length > 0)
 			{
 				this.WriteItems(picture.WrapPolygon, picture.IsEditWrapPolygonPoint);
@@ -139,7 +139,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 			break;
 		case WelriTec.Documents.TextWrappingStyle.Through:
 			this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
-			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatWrappingType(picture.TextWrappingType));
+			this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatTextWrappingSideWithBoth(picture.TextWrappingType));
 			if (picture.WrapPolygon != null && picture.WrapPolygon.Length > 0)
 			{
 				this.WriteItems(picture.WrapPolygon, picture.IsEditWrapPolygonPoint);

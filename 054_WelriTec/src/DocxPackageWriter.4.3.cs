@@ -255,7 +255,7 @@ internal partial class DocxPackageWriter : IDisposable
         string ignorable = document.GetCompatibilityVersion() == 15 ? "" : "";
         writer.WriteAttributeString("", "", null, ignorable);
         WriteBackground(document.Background);
-        WriteDocumentSections();
+        WriteSections();
         writer.WriteEndElement();
         writer.Flush();
         archive.AddEntry("", stream, false, FileAttributes.Archive);

@@ -248,7 +248,7 @@ internal partial class DocxReader : IDisposable
                         case 2:
                         {
                             string breakType = reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), namespaceUris[BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)]);
-                            ReadSectionBreak(section, breakType);
+                            ApplySectionBreak(section, breakType);
                             break;
                         }
 

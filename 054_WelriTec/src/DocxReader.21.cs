@@ -63,7 +63,7 @@ internal partial class DocxReader : IDisposable
                         ReadDocGrid(reader, owner as Section);
                         break;
                     case "docGrid":
-                        ReadVerticalAlignment(reader, owner as Section);
+                        ReadPageAlignment(reader, owner as Section);
                         break;
                     case "linesPitch":
                         ReadLineNumbering(reader, owner as Section);
@@ -252,11 +252,11 @@ internal partial class DocxReader : IDisposable
                 }
                 else if (name == BookmarkStart.b("", 0))
                 {
-                    ReadNoteRestartRules(reader, isFootnote, isRevision);
+                    ReadFootnoteRestart(reader, isFootnote, isRevision);
                 }
                 else if (name == BookmarkStart.b("", 0))
                 {
-                    ReadNoteAttributes(reader, isFootnote, isRevision);
+                    ApplyNoteOptions(reader, isFootnote, isRevision);
                 }
             }
             reader.Read();

@@ -119,13 +119,13 @@ internal partial class DocxReader : IDisposable
 							this.trackChangeType = TrackChangeType.IsDelete;
 							if (this.revisionStack == null)
 							{
-								this.revisionStack = new Stack<ParagraphFrame>();
+								this.revisionStack = new Stack<EditRevision>();
 							}
 							author = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
 							date = XmlDateConverter.ToDateTime(reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]));
 							if (localName.ToLower() == BookmarkStart.b("", key))
 							{
-								this.revisionStack.Push(new ParagraphFrame(EditRevisionType.Deletion, author, date));
+								this.revisionStack.Push(new EditRevision(EditRevisionType.Deletion, author, date));
 							}
 							this.ReadParagraphContent(reader, items);
 							if ((this.revisionStack != null) && (this.revisionStack.Count > 0))
@@ -138,13 +138,13 @@ internal partial class DocxReader : IDisposable
 							this.trackChangeType = TrackChangeType.IsInsert;
 							if (this.revisionStack == null)
 							{
-								this.revisionStack = new Stack<ParagraphFrame>();
+								this.revisionStack = new Stack<EditRevision>();
 							}
 							author = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
 							date = XmlDateConverter.ToDateTime(reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]));
 							if (localName.ToLower() == BookmarkStart.b("", key))
 							{
-								this.revisionStack.Push(new ParagraphFrame(EditRevisionType.Insertion, author, date));
+								this.revisionStack.Push(new EditRevision(EditRevisionType.Insertion, author, date));
 							}
 							this.ReadParagraphContent(reader, items);
 							if ((this.revisionStack != null) && (this.revisionStack.Count > 0))

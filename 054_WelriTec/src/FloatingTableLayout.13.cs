@@ -175,7 +175,7 @@ internal partial class FloatingTableLayout :LayoutBase
 		TableGrid2 grid = new TableGrid2();
 		try
 		{
-			table.PrepareLayout();
+			table.ApplyStyle();
 			grid.SetLayoutType(table.TableFormat.LayoutType);
 			float tableWidth = this.ComputeTableWidth(table, clientWidth);
 			this.LayoutTableCells(table, grid, tableWidth);

@@ -15,7 +15,7 @@ internal partial class FloatingTableLayout : LayoutBase
 
         if (layoutItem is Table && !(layoutItem as Table).IsHasCaculatedCellWidth)
         {
-            (layoutItem as Table).CalculateCellWidths();
+            (layoutItem as Table).ApplyStyle();
         }
 
         table = layoutItem as Table;

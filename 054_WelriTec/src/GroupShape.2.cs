@@ -3,7 +3,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using Spire.Layouting;
 
-internal class GroupShape : ShapeObject
+internal partial class GroupShape : ShapeObject
 {
 	public GroupShape(Document document)
 		: base(document)

@@ -14,7 +14,7 @@ internal class OpenDocumentTableWriter {
 	}
 
 	internal VisitorAction VisitTable(Table table) {
-		table.UpdateGrid();
+		table.ApplyStyle();
 		if (context.GetWritingStage() == OpenDocumentWritingStage.MathML) return VisitorAction.Continue;//不处理mathml
 		ElementWriter writer = context.GetElementWriter();
 		if (!table.HasChildElements) {

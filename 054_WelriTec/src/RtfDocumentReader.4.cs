@@ -272,7 +272,7 @@ internal partial class RtfDocumentReader : IDisposable
         }
         ParagraphFormat paraFormat = new ParagraphFormat(this.document);
         paraFormat.ImportContainer(this.currentParagraph.Format);
-        paraFormat.CopyBaseFormat(this.currentParagraph.Format);
+        paraFormat.CopyFrom(this.currentParagraph.Format);
         this.paragraphFormatStack.Push(paraFormat);
     }
 }

@@ -145,7 +145,7 @@ internal partial class RtfDocumentReader : IDisposable
                             }
                         }
                     }
-                    string target = GetFieldResultText(element.GetResult(), FieldType.FieldHyperlink);
+                    string target = GetFieldResultText(element.GetRawText(), FieldType.FieldHyperlink);
                     AppendHyperlink(code, resultText, target);
                     break;
                 }

@@ -14,7 +14,7 @@ internal partial class TableCellLayout : LayoutBase
         bool keepPosition = true;
         if (LayoutEntity is Table && !(LayoutEntity as Table).IsHasCaculatedCellWidth)
         {
-            (LayoutEntity as Table).CalculateCellWidths();
+            (LayoutEntity as Table).ApplyStyle();
         }
         currentTable = LayoutEntity as Table;
         Section section = null;

@@ -18,7 +18,7 @@ exporter = new DocumentExporter(context);
 internal WriteResult ConvertTable(WelriTec.Table table)
 {
 int key = 4;
-table.bzh();
+table.ApplyStyle();
 if (context.zte() == ExportMode.Comment)
 {
 return WriteResult.Continue;

@@ -168,7 +168,7 @@ internal partial class TableLayoutEngine : LayoutBase
         float result;
         using (LayoutStateScope scope = new LayoutStateScope())
         {
-            table.PrepareForLayout();
+            table.ApplyStyle();
             scope.SetLayoutType(table.TableFormat.LayoutType);
             float tableWidth = MeasureTableWidth(table, clientWidth);
             ComputeCellWidths(table, scope, tableWidth);
@@ -291,7 +291,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 break;
             case WelriTec.FtsWidth.Percentage:
-                float percentWidth = clientWidth * table.PreferredTableWidth.GetValue() / 100f;
+                float percentWidth = clientWidth * table.PreferredTableWidth.GetWidthValue() / 100f;
                 if (table.IsInCell)
                 {
                     width = percentWidth - cellPadding;
@@ -302,7 +302,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 break;
             case WelriTec.FtsWidth.Point:
-                float pointWidth = table.PreferredTableWidth.GetValue() / 20f;
+                float pointWidth = table.PreferredTableWidth.GetWidthValue() / 20f;
                 if (table.IsInCell && table.LayoutWidth > pointWidth)
                 {
                     width = table.LayoutWidth;

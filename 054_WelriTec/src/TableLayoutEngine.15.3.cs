@@ -108,7 +108,7 @@ internal class TableLayoutEngine : TableLayoutBase
 
         try
         {
-            table.PrepareLayout();
+            table.ApplyStyle();
             context.SetLayoutType(table.TableFormat.LayoutType);
             var tableWidth = CalculateTableWidth(table, availableWidth);
             CalculateRowLayout(table, context, tableWidth);
@@ -173,7 +173,7 @@ internal class TableLayoutEngine : TableLayoutBase
 
         try
         {
-            table.PrepareLayout();
+            table.ApplyStyle();
             context.SetLayoutType(table.TableFormat.LayoutType);
             layoutWidth = CalculateTableWidth(table, availableWidth);
             CalculateRowLayout(table, context, layoutWidth);

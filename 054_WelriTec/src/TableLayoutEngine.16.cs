@@ -112,7 +112,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 			LayoutContext2 context = new LayoutContext2();
 			try
 			{
-				table.bzh();
+				table.ApplyStyle();
 				context.rjo(table.TableFormat.LayoutType);
 				float tableWidth = this.FitTableWidth(table, availableWidth);
 				this.CalculateCellWidths(table, context, tableWidth);
@@ -174,7 +174,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 			LayoutContext2 context = new LayoutContext2();
 			try
 			{
-				table.bzh();
+				table.ApplyStyle();
 				context.rjo(table.TableFormat.LayoutType);
 				float tableWidth = this.FitTableWidth(table, availableWidth);
 				this.CalculateCellWidths(table, context, tableWidth);

@@ -268,7 +268,7 @@ internal partial class TableLayoutEngine : LayoutBase2
 						else if (item is WelriTec.Table)
 						{
 							WelriTec.Table nestedTable = item as WelriTec.Table;
-							nestedTable.PrepareLayout();
+							nestedTable.ApplyStyle();
 							if (nestedTable.TableFormat.LayoutType != table.TableFormat.LayoutType)
 							{
 								nestedTable.TableFormat.LayoutType = table.TableFormat.LayoutType;

@@ -902,7 +902,7 @@ internal partial class TableLayouter : LayoutBase
         }
         using (ColumnWidthGrid grid = new ColumnWidthGrid())
         {
-            table.UpdateGrid();
+            table.ApplyStyle();
             grid.SetLayoutType(table.TableFormat.LayoutType);
             float width = GetPreferredTableWidth(table, clientWidth);
             FillColumnGrid(table, grid, width);
@@ -958,7 +958,7 @@ internal partial class TableLayouter : LayoutBase
         }
         using (ColumnWidthGrid grid = new ColumnWidthGrid())
         {
-            table.UpdateGrid();
+            table.ApplyStyle();
             grid.SetLayoutType(table.TableFormat.LayoutType);
             float width = GetPreferredTableWidth(table, clientWidth);
             FillColumnGrid(table, grid, width);

@@ -108,7 +108,7 @@ internal partial class TableRowLayout : LayoutBase2
         ColumnTracker tracker = new ColumnTracker();
         try
         {
-            table.PrepareLayout();
+            table.ApplyStyle();
             tracker.SetLayoutType(table.TableFormat.LayoutType);
             float width = this.GetPreferredWidth(table, availableWidth);
             this.BuildColumns(table, tracker, width);
@@ -169,7 +169,7 @@ internal partial class TableRowLayout : LayoutBase2
         ColumnTracker tracker = new ColumnTracker();
         try
         {
-            table.PrepareLayout();
+            table.ApplyStyle();
             tracker.SetLayoutType(table.TableFormat.LayoutType);
             float width = this.GetPreferredWidth(table, availableWidth);
             this.BuildColumns(table, tracker, width);

@@ -13,7 +13,7 @@ internal partial class TableRowLayout : LayoutBase2
   {
     bool alignToPrevious = true;
     if (this.Element is Table && !((Table) this.Element).IsHasCaculatedCellWidth)
-      ((Table) this.Element).CalculateCellWidths();
+      ((Table) this.Element).ApplyStyle();
     this.table = this.Element as Table;
     Section section = (Section) null;
     MarginsF margins = this.GetSectionMargins(ref section);

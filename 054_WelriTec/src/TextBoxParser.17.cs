@@ -98,7 +98,7 @@ internal partial class DocxReader : IDisposable
 				}
 				newField.IsLocked = isFieldEnd;
 				isFieldEnd = false;
-				AppendParagraphItem(newField, OwnerBase);
+				AppendItem(newField, OwnerBase);
 				FieldStack.Push(newField);
 				return;
 			}
@@ -118,7 +118,7 @@ internal partial class DocxReader : IDisposable
 			}
 			newField.IsLocked = isFieldEnd;
 			isFieldEnd = false;
-			AppendParagraphItem(newField, OwnerBase);
+			AppendItem(newField, OwnerBase);
 			ApplyRevisionMarks(newField);
 			if (!(newField is FormField))
 			{
@@ -231,7 +231,7 @@ internal partial class DocxReader : IDisposable
 			textRange.ApplyCharacterFormat(characterFormat);
 		}
 		textRange.Text = fieldText;
-		AppendParagraphItem(textRange, OwnerBase);
+		AppendItem(textRange, OwnerBase);
 	}
 
 	private void ProcessFieldElement(XmlReader node, ParagraphItemCollection OwnerBase)
@@ -312,7 +312,7 @@ internal partial class DocxReader : IDisposable
 				document.TOC = toc;
 				toc.FormattingString = CurrentField.FormattingString;
 				OwnerBase.Remove(tempF);
-				AppendParagraphItem(toc, OwnerBase);
+				AppendItem(toc, OwnerBase);
 				if (OwnerBase.OwnerBase is Paragraph)
 				{
 					(OwnerBase.OwnerBase as Paragraph).IsTOCPara = true;

@@ -46,7 +46,7 @@ internal partial class DocxReader : IDisposable
 			}
 			else
 			{
-				text = EntryTable[key].Value.ToString();
+				text = Entries[key].Value.ToString();
 			}
 			if (text == null)
 			{
@@ -58,7 +58,7 @@ internal partial class DocxReader : IDisposable
 
 		internal string StripMarkers(string key)
 		{
-			DictionaryEntry dictionaryEntry = EntryTable[key];
+			DictionaryEntry dictionaryEntry = Entries[key];
 			string text = dictionaryEntry.Value.ToString();
 			Regex regex = new Regex(BookmarkStart.b("郪挗牝冉䅡", 18), RegexOptions.IgnoreCase);
 			if (text != null)

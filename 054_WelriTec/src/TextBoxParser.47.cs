@@ -22,7 +22,7 @@ internal partial class DocxReader : IDisposable
         {
             reader.Read();
             this.SkipWhitespace(reader);
-            this.ReadCharacterProperties(reader, newCharFormat);
+            this.ReadCharacterFormat(reader, newCharFormat);
         }
     }
 

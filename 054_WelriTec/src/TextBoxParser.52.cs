@@ -76,7 +76,7 @@ internal partial class DocxReader : IDisposable
 					case 0:
 					case 1:
 					{
-						DictionaryEntry entry = EntryTable[reader.GetAttribute(BookmarkStart.b("", num))];
+						DictionaryEntry entry = Entries[reader.GetAttribute(BookmarkStart.b("", num))];
 						string relationId = reader.GetAttribute(BookmarkStart.b("", num), namespaceUris[BookmarkStart.b("", num)]);
 						bool isHeader = (string)entry.Key == BookmarkStart.b("", num);
 						DocumentPart part = FindPackagePart(BookmarkStart.b("", num), entry.Value.ToString());
@@ -329,7 +329,7 @@ internal partial class DocxReader : IDisposable
 				}
 				else if (localName == BookmarkStart.b("", num))
 				{
-					ReadNoteFormat(reader, isFootnote, inSection);
+					ReadNoteProperties(reader, isFootnote, inSection);
 				}
 				else if (localName == BookmarkStart.b("", num))
 				{

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal partial class TextBoxParser : System.IDisposable {
+internal partial class DocxReader : System.IDisposable {
 	void ApplyNoteOptions(System.Xml.XmlReader reader, bool isFootnote, bool inSection) {
 		string value = reader.GetAttribute("footnotePr", namespaceUris["footnotePr"]);
 		if (string.IsNullOrEmpty(value)) {
@@ -11,7 +11,7 @@ internal partial class TextBoxParser : System.IDisposable {
 		SectionProperties sectPr;
 		if (!inSection) {
 			sectPr = null;
-		} else if (ignoreRevisions) {
+		} else if (inHeaderFooter) {
 			sectPr = document.LastSection.SectPr.FormatRevision.abvj() as SectionProperties;
 		} else {
 			sectPr = document.LastSection.SectPr;
@@ -19,7 +19,7 @@ internal partial class TextBoxParser : System.IDisposable {
 
 		if (isFootnote) {
 			if (inSection) {
-				sectPr.agwx().azl(int.Parse(value));
+				sectPr.GetFootnoteOptions().azl(int.Parse(value));
 				return;
 			}
 			document.FootnoteOptions.azl(int.Parse(value));
@@ -27,7 +27,7 @@ internal partial class TextBoxParser : System.IDisposable {
 		}
 
 		if (inSection) {
-			sectPr.agww().azl(int.Parse(value));
+			sectPr.GetEndnoteOptions().azl(int.Parse(value));
 			return;
 		}
 		document.EndnoteOptions.azl(int.Parse(value));

@@ -232,7 +232,7 @@ internal partial class spr
         }
         if (!table.IsHasCaculatedCellWidth)
         {
-            table.brj();
+            table.ApplyStyle();
         }
         if (table.Rows.Count <= 0)
         {

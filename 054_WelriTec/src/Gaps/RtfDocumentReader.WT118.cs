@@ -9,7 +9,8 @@ using WelriTec.Fields;
 internal partial class RtfDocumentReader
 {
 	// State the group end restores and the twin declares; no built piece sets it yet (the control-word handler is missing).
-	private ShapeGroup group;
+	// The shape group being read ({\shpgrp}): a group shape of the reader's shape model (twin: shapeGroup).
+	private GroupShape group;
 	private bool hasFieldResult;
 	private bool inFieldCode;
 	private bool isFieldPending;
@@ -486,7 +487,7 @@ internal partial class RtfDocumentReader
 					{
 						currentShape.SetAttribute(4131, scaleX / group.NumLevel - currentShape.Left);
 						currentShape.SetAttribute(4132, scaleY / group.NumLevel - currentShape.Top);
-						group = shapeStack.Pop() as ShapeGroup;
+						group = shapeStack.Pop() as GroupShape;
 						group.ChildObjects.Add(currentShape);
 					}
 					if (bodyScope.Count > 0)
@@ -509,7 +510,7 @@ internal partial class RtfDocumentReader
 				}
 				else if (shapeName == BookmarkStart.b("", Id) && shapeStack.Count > 0)
 				{
-					ShapeGroup outerGroup = shapeStack.Pop() as ShapeGroup;
+					GroupShape outerGroup = shapeStack.Pop() as GroupShape;
 					outerGroup.ChildObjects.Add(currentShape);
 					group = outerGroup;
 				}
@@ -593,6 +594,40 @@ internal partial class RtfDocumentReader
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// The target of a hyperlink field from its \datafield text (hex digits of the hyperlink object the group end
+	/// keeps, DocElement2.GetRawText): the ASCII text after the object's 44-byte header, less the 68 bytes of header
+	/// and trailer; other field types give nothing. (Twins RtfReader.11 / ListFormatter.10 ExtractFieldResult.)
+	/// </summary>
+	private string GetFieldResultText(string data, FieldType fieldType)
+	{
+		string result = string.Empty;
+		if (!string.IsNullOrEmpty(data))
+		{
+			if (data.Contains(BookmarkStart.b("'\\", 11)))
+			{
+				data = data.Substring(0, data.LastIndexOf(BookmarkStart.b("'\\", 11)) + 48);
+			}
+			byte[] buffer = new byte[data.Length / 2];
+			for (int i = 0; i < buffer.Length; i++)
+			{
+				buffer[i] = System.Convert.ToByte(data.Substring(i * 2, 2), 16);
+			}
+			if (fieldType == FieldType.FieldHyperlink)
+			{
+				int headerLength = 68;
+				if (buffer.Length > headerLength)
+				{
+					int count = buffer.Length - headerLength;
+					byte[] text = new byte[count];
+					System.Array.Copy(buffer, 44, text, 0, count);
+					result = System.Text.Encoding.ASCII.GetString(text, 0, count).Replace(BookmarkStart.b("'\\", 11), string.Empty);
+				}
+			}
+		}
+		return result;
 	}
 }
 

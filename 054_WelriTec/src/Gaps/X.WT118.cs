@@ -44,3 +44,13 @@ namespace WelriTec
 		}
 	}
 }
+
+/// <summary>
+/// The RTF readers' scale of a shape group: group coordinate units per twip of the group's width (\shpgrp with a
+/// 1000 x 1000 coordinate space: coordsize / (width * 20), at least 1); child positions (\shpleft, \shptop) are divided
+/// by it. 1 until the group start sets it.
+/// </summary>
+internal partial class GroupShape
+{
+	internal int NumLevel { get; set; } = 1;
+}
