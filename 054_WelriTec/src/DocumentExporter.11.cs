@@ -186,7 +186,7 @@ internal partial class DocumentExporter : IDisposable
 
                 writer.ᜃ("生8", namespaceMap["生8"]);
                 if (!table.IsHasCaculatedCellWidth)
-                    table.bfh();
+                    table.ApplyStyle();
                 WriteRowFormat(table.TableFormat, table);
                 WriteTableLayout(table);
                 WriteRows(table.Rows);

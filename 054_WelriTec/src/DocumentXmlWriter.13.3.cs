@@ -111,7 +111,7 @@ internal partial class DocumentXmlWriter : IDisposable
 			return;
 		if (table.IsHasCaculatedCellWidth != true)
 		{
-			table.CalculateCellWidth();
+			table.ApplyStyle();
 		}
 		RowFormat rowFormat;
 		// If the format is specified manually for table.

@@ -18,7 +18,7 @@ internal partial class DocumentXmlWriter2
 		List<float> columnEdges = GetColumnEdges(table);
 		if (table != null && !table.IsHasCaculatedCellWidth)
 		{
-			table.bic();
+			table.ApplyStyle();
 		}
 		xmlWriter.WriteStartElement(ClipboardData.b("", 15));
 		WriteTableProperties(table);

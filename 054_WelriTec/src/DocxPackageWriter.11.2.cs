@@ -208,7 +208,7 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aexu(BookmarkStart.b("Ǆȭ", 2), namespaceMap[BookmarkStart.b("Ǆȭ", 2)]);
                 if (!sdtObject.IsHasCaculatedCellWidth)
                 {
-                    sdtObject.byz();
+                    sdtObject.ApplyStyle();
                 }
                 this.WriteTableContentControl(sdtObject.TableFormat, sdtObject);
                 this.WriteTable2(sdtObject);

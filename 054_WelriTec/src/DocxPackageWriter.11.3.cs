@@ -77,7 +77,7 @@ internal partial class DocxPackageWriter
             return;
         if (!table.IsHasCaculatedCellWidth)
         {
-            table.biw();
+            table.ApplyStyle();
         }
         RowFormat format = null;
         if (table.DocxTableFormat.HasFormat)

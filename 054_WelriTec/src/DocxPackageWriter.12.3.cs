@@ -277,7 +277,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             return 1;
         }
-        int cellIndex = cell.anm();
+        int cellIndex = cell.GetCellIndex();
         Table ownerTable = cell.OwnerRow.OwnerTable;
         float tableWidth = ownerTable.bhp(ownerTable);
         float fullWidth = tableWidth * 20f;
@@ -295,7 +295,7 @@ internal partial class DocxPackageWriter : IDisposable
         TableCell previous = cell.PreviousSibling as TableCell;
         while (previous != null)
         {
-            gridIndex += previous.bly;
+            gridIndex += previous.CalculatedGridSpan;
             previous = previous.PreviousSibling as TableCell;
         }
 
@@ -318,7 +318,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (FloatComparer.aayf((double)width, (double)(end - start)) <= 10f)
         {
-            cell.bly = 1;
+            cell.CalculatedGridSpan = 1;
             return 1;
         }
 
@@ -332,7 +332,7 @@ internal partial class DocxPackageWriter : IDisposable
             next++;
         }
 
-        cell.bly = gridSpan;
+        cell.CalculatedGridSpan = gridSpan;
         return gridSpan;
     }
 

@@ -90,9 +90,9 @@ internal partial class DocxReader : IDisposable
                 else if (text == BookmarkStart.b("", 16))
                 {
                     string lid = reader.GetAttribute(BookmarkStart.b("", 16), this.attributeNames[BookmarkStart.b("", 16)]);
-                    if (!string.IsNullOrEmpty(lid) && IsNumeric(lid))
+                    if (!string.IsNullOrEmpty(lid) && IsLocaleId(lid))
                     {
-                        date.Lid = ParseInteger(lid);
+                        date.Lid = GetLocaleId(lid);
                     }
                 }
                 else if (text == BookmarkStart.b("", 16))

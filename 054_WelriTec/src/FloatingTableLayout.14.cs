@@ -229,7 +229,7 @@ internal partial class FloatingTableLayout : LayoutBase
                         }
                         else if (region is Table)
                         {
-                            (region as Table).aru();
+                            (region as Table).ApplyStyle();
                             float nestedWidth = cell.LayoutWidth;
                             if (cell.CellFormat.HorizontalMerge == CellMerge.Start)
                             {

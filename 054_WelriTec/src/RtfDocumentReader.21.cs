@@ -341,7 +341,7 @@ internal partial class RtfDocumentReader : IDisposable
             rowFormat_0.TextureStyle = rowFormat_1.TextureStyle;
         }
 
-        rowFormat_0.SetWrapTextAround(rowFormat_1.WrapTextAround);
+        rowFormat_0.WrapTextAround = rowFormat_1.WrapTextAround;
         if (rowFormat_1.HasValue(107))
         {
             rowFormat_0.RowIndent = rowFormat_1.RowIndent;

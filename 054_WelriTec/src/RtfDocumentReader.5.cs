@@ -198,7 +198,7 @@ internal partial class RtfDocumentReader
 			this.currentEntry.wnr(string.Concat(this.currentEntry.wnq(), text));
 			if (this.lastFont == this.currentEntry)
 			{
-				WelriTec.Documents.Style style = this.document.AddStyle(WelriTec.Documents.BuiltinStyle.Normal);
+				WelriTec.Documents.Style style = this.document.AddStyle(BuiltinStyle.Normal);
 				style.CharacterFormat.FontName = this.currentEntry.wnq();
 				style.CharacterFormat.FontSize = 12f;
 			}

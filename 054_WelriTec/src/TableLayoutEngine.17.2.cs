@@ -283,7 +283,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                     else if (item is Table)
                     {
                         Table nestedTable = item as Table;
-                        nestedTable.biw();
+                        nestedTable.ApplyStyle();
                         if (nestedTable.TableFormat.LayoutType != table.TableFormat.LayoutType)
                         {
                             nestedTable.TableFormat.LayoutType = table.TableFormat.LayoutType;

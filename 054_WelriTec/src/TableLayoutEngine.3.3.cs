@@ -13,7 +13,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
     {
         bool fitWidth = true;
         if (this.cry is Table && !((Table)this.cry).IsHasCaculatedCellWidth)
-            ((Table)this.cry).biw();
+            ((Table)this.cry).ApplyStyle();
         this.xdh = this.cry as Table;
         Section ownerSection = null;
         MarginsF margins = this.GetSectionMargins(ref ownerSection);

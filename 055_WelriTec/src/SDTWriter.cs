@@ -93,7 +93,7 @@ internal partial class SDTWriter : IDisposable
         if (table.Rows.Count <= 0)
             return;
         if (!table.IsHasCaculatedCellWidth)
-            table.RestoreCalculatedCellWidth();
+            table.ApplyStyle();
 
         RowFormat rowFormat = table.DocxTableFormat.HasFormat ? table.DocxTableFormat.Format : table.Rows[0].RowFormat;
         rowFormat = table.TableFormat.Borders.NoBorder ? rowFormat : table.TableFormat;

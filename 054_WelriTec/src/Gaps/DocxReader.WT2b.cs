@@ -932,7 +932,7 @@ internal partial class DocxReader
             WelriTec.LocaleIDs localeId = EnumStringMaps.LocaleIdFromName(value);
             if (localeId != WelriTec.LocaleIDs.x_none)
             {
-                locales.TertiaryLocale = (short)localeId;
+                locales.SetFallbackLocale((short)localeId);
             }
         }
         value = reader.GetAttribute(WelriTec.BookmarkStart.b("", 0), namespaceUris[WelriTec.BookmarkStart.b("", 0)]);
@@ -941,7 +941,7 @@ internal partial class DocxReader
             WelriTec.LocaleIDs localeId = EnumStringMaps.LocaleIdFromName(value);
             if (localeId != WelriTec.LocaleIDs.x_none)
             {
-                locales.SecondaryLocale = (short)localeId;
+                locales.SetAlternateLocale((short)localeId);
             }
         }
         string bidiValue = reader.GetAttribute(WelriTec.BookmarkStart.b("", 0), namespaceUris[WelriTec.BookmarkStart.b("", 0)]);
@@ -950,7 +950,7 @@ internal partial class DocxReader
             WelriTec.LocaleIDs localeId = EnumStringMaps.LocaleIdFromName(bidiValue);
             if (localeId != WelriTec.LocaleIDs.x_none)
             {
-                locales.PrimaryLocale = (short)localeId;
+                locales.SetDefaultLocale((short)localeId);
             }
         }
     }

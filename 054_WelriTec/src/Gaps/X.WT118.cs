@@ -1,8 +1,27 @@
-// Written from its callers (RtfDocumentReader.17 PopTableStack, lines 340/361: a table read from RTF, placed in its body) for WT118 (session 25).
+// Written from its callers (RtfDocumentReader.17 PopTableStack lines 340/361: Table.CompleteTable; RtfDocumentReader.5:201 font-table end: Document.AddStyle(BuiltinStyle); RtfDocumentReader.19/WT118 group shapes: GroupShape.NumLevel) for WT118 (session 25).
 using System.Collections.Generic;
 
 namespace WelriTec
 {
+	public partial class Document
+	{
+		/// <summary>
+		/// The document's built-in style of that identifier (written from the RTF readers' font-table end: the Normal style
+		/// takes the default font): the one the document has under its name, else a new one added to the styles.
+		/// </summary>
+		public WelriTec.Documents.Style AddStyle(BuiltinStyle identifier)
+		{
+			WelriTec.Documents.Style style = WelriTec.Documents.Style.CreateBuiltinStyle(identifier, this);
+			WelriTec.Documents.Style existing = FindStyle(style.Name);
+			if (existing != null)
+			{
+				return existing;
+			}
+			AddStyle(style);
+			return style;
+		}
+	}
+
 	public partial class Table
 	{
 		/// <summary>
@@ -53,4 +72,21 @@ namespace WelriTec
 internal partial class GroupShape
 {
 	internal int NumLevel { get; set; } = 1;
+}
+
+namespace WelriTec.Fields
+{
+	/// <summary>
+	/// An IF field ({ IF expression1 operator expression2 "true text" "false text" }): the readers make it for FieldIf codes
+	/// (RtfDocumentReader.8 BuildIfField, DocxReader.12.2, spr_.2, EndHandler), the layout tests for it (ColumnBalancer.11.2,
+	/// BodyLayouter); a field like the others otherwise.
+	/// </summary>
+	public class IfField : Field
+	{
+		public IfField(Document doc)
+			: base(doc)
+		{
+			Type = FieldType.FieldIf;
+		}
+	}
 }
