@@ -542,7 +542,7 @@ internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
                 if (deleteMark != 0 && !CharFormat.IsInsertRevision)
                 {
                     CharFormat.IsDeleteRevision = true;
-                    CharFormat.DeleteRevision = new RevisionInfo(RevisionMarkType.Delete);
+                    CharFormat.DeleteRevision = new RevisionInfo(WelriTec.Formatting.Revisions.EditRevisionType.Deletion);
                 }
                 return true;
             case SprmOpcode.CFRMarkIns:
@@ -550,7 +550,7 @@ internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
                 if (insertMark != 0 && !CharFormat.IsDeleteRevision)
                 {
                     CharFormat.IsInsertRevision = true;
-                    CharFormat.InsertRevision = new RevisionInfo(RevisionMarkType.Insert);
+                    CharFormat.InsertRevision = new RevisionInfo(WelriTec.Formatting.Revisions.EditRevisionType.Insertion);
                 }
                 return true;
             case SprmOpcode.CFData:

@@ -279,12 +279,12 @@ internal partial class DocxPackageWriter : IDisposable
         }
         int cellIndex = cell.GetCellIndex();
         Table ownerTable = cell.OwnerRow.OwnerTable;
-        float tableWidth = ownerTable.bhp(ownerTable);
+        float tableWidth = ownerTable.GetTableWidth(ownerTable);
         float fullWidth = tableWidth * 20f;
-        float cellWidth = ownerTable.bha(cell, tableWidth);
+        float cellWidth = ownerTable.GetCellWidth(cell, tableWidth, false);
         if (cell.CellFormat.VerticalMerge == CellMerge.Continue)
         {
-            cellWidth = ownerTable.bha(cell.OwnerRow, cell, tableWidth);
+            cellWidth = ownerTable.GetCellWidth(cell.OwnerRow, cell, tableWidth);
         }
         if (cellWidth == fullWidth)
         {

@@ -11,11 +11,11 @@ internal partial class DocxPackageWriter : IDisposable
       return 1;
     int cellIndex = cell.apa();
     Table ownerTable = cell.OwnerRow.OwnerTable;
-    float tableWidth = ownerTable.bye(ownerTable);
+    float tableWidth = ownerTable.GetTableWidth(ownerTable);
     float fullWidth = tableWidth * 20f;
-    float cellWidth = ownerTable.bxe(cell, tableWidth, false);
+    float cellWidth = ownerTable.GetCellWidth(cell, tableWidth, false);
     if (cell.CellFormat.VerticalMerge == CellMerge.Continue)
-      cellWidth = ownerTable.bxe(cell.OwnerRow, cell, tableWidth);
+      cellWidth = ownerTable.GetCellWidth(cell.OwnerRow, cell, tableWidth);
     if (cellWidth == fullWidth)
       return ownerTable.TableGrid.Count - 1 - gridIndex;
     int gridPosition = gridIndex + 1;

@@ -281,7 +281,7 @@ internal partial class RtfDocumentReader : IDisposable
 		if (source.wjv)
 		{
 			format.IsInsertRevision = source.wjv;
-			format.InsertRevision = new Revision(Lighting.Insertion);
+			format.InsertRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Insertion);
 			format.InsertRevision.nuo(source.wjx);
 			if (source.wjy != DateTime.MinValue)
 			{
@@ -291,7 +291,7 @@ internal partial class RtfDocumentReader : IDisposable
 		else if (source.wjw)
 		{
 			format.IsDeleteRevision = source.wjw;
-			format.DeleteRevision = new Revision(Lighting.Deletion);
+			format.DeleteRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Deletion);
 			format.DeleteRevision.nuo(source.wjx);
 			if (source.wjy != DateTime.MinValue)
 			{

@@ -66,10 +66,10 @@ internal partial class RtfDocumentReader : IDisposable
 				field = wgl().AppendField(resultText, WelriTec.FieldType.FieldNumPages);
 				break;
 			case 3:
-				wid(fieldCode, resultText, string.Empty);
+				AppendHyperlink(fieldCode, resultText, string.Empty);
 				break;
 			case 4:
-				wic(fieldCode, resultText);
+				AppendComplexField(fieldCode, resultText);
 				break;
 			case 5:
 				field = wgl().AppendField(resultText, WelriTec.FieldType.FieldNext);

@@ -105,7 +105,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     float tableWidth = availableWidth;
 
                     if (table.PreferredTableWidth.bij() == WelriTec.FtsWidth.Percentage)
-                        tableWidth = table.bhp();
+                        tableWidth = table.GetTableWidth();
 
                     layoutCell.qgx(tableWidth * cell.Scaling / 100f);
                     cell.LayoutWidth = layoutCell.qgw();

@@ -247,13 +247,13 @@ internal partial class DocxReader : System.IDisposable
                     A_1.IsDeleteRevision = true;
                     deleteAuthor = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 196), namespaceUris[WelriTec.BookmarkStart.b("", 196)]);
                     deleteDate = ValueConverter.aden(A_0.GetAttribute(WelriTec.BookmarkStart.b("", 236), namespaceUris[WelriTec.BookmarkStart.b("", 236)]));
-                    A_1.DeleteRevision = new Revision(Lighting.Deletion, deleteAuthor, deleteDate);
+                    A_1.DeleteRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Deletion, deleteAuthor, deleteDate);
                     break;
                 case 33:
                     A_1.IsInsertRevision = true;
                     insertAuthor = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 196), namespaceUris[WelriTec.BookmarkStart.b("", 196)]);
                     insertDate = ValueConverter.aden(A_0.GetAttribute(WelriTec.BookmarkStart.b("", 236), namespaceUris[WelriTec.BookmarkStart.b("", 236)]));
-                    A_1.InsertRevision = new Revision(Lighting.Insertion, insertAuthor, insertDate);
+                    A_1.InsertRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Insertion, insertAuthor, insertDate);
                     break;
                 case 34:
                     A_1.AllowContextualAlternates = HasAttribute(A_0, namespaceUris[WelriTec.BookmarkStart.b("", 22)]);

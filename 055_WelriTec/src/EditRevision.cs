@@ -1,6 +1,6 @@
 using System;
 
-internal class EditRevision : RevisionBase, ICharacterFormat
+internal partial class EditRevision : RevisionBase, ICopyable
 {
     private readonly WelriTec.Formatting.Revisions.EditRevisionType revisionType;
 
@@ -29,10 +29,10 @@ internal class EditRevision : RevisionBase, ICharacterFormat
         get { return false; }
     }
 
-    #region ICharacterFormat Members
+    #region ICopyable Members
 
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    ICharacterFormat ICharacterFormat.Clone()
+    ICopyable ICopyable.Clone()
     {
         // MemberwiseClone makes a shallow copy: the edit kind and the base fields are copied as
         // they are, and referenced objects are shared rather than duplicated.

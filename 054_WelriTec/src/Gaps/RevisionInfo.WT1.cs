@@ -1,60 +1,13 @@
 // The tracked-change record of a run or row (kind, author, date), under the name and the member names its callers use:
-// RevisionInfo is RevisionInfo2 (src/RevisionInfo2.cs), completed here. A format change is FormatRevision2.
-global using RevisionInfo = RevisionInfo2;
+// RevisionInfo is EditRevision (055 src/EditRevision.cs, over RevisionBase in Gaps/X.WT81.cs), completed here; the second
+// rendering src/RevisionInfo2.cs is out (session 25 WT125). A format change is FormatRevision2.
+global using RevisionInfo = EditRevision;
 
 using System;
 using WelriTec.Formatting.Revisions;
 
-internal partial class RevisionInfo2
+internal partial class EditRevision
 {
-	internal EditRevisionType RevisionType
-	{
-		get { return this.GetRevisionType(); }
-	}
-
-	internal string Author
-	{
-		get { return this.GetAuthor(); }
-		set { this.SetAuthor(value); }
-	}
-
-	// The date of the change; DateTime.MinValue when the file gave none.
-	internal DateTime Date
-	{
-		get { return this.GetDate().GetValueOrDefault(); }
-		set { this.SetDate(value); }
-	}
-
-	internal DateTime DateTime
-	{
-		get { return this.Date; }
-	}
-
-	internal DateTime GetDateTime()
-	{
-		return this.Date;
-	}
-
-	// The other names the readers and writers call the members by.
-	internal EditRevisionType ᜂ() { return this.GetRevisionType(); }
-
-	internal string nun() { return this.GetAuthor(); }
-
-	internal string nvi() { return this.GetAuthor(); }
-
-	internal string ntn() { return this.GetAuthor(); }
-
-	internal string ᜊ() { return this.GetAuthor(); }
-
-	internal DateTime nup() { return this.Date; }
-
-	internal DateTime nvk() { return this.Date; }
-
-	internal DateTime ntp() { return this.Date; }
-
-	internal DateTime ᜋ() { return this.Date; }
-
-	internal void nuo(string author) { this.SetAuthor(author); }
-
-	internal void nuq(DateTime date) { this.SetDate(date); }
+	// The other name the writers call the kind by.
+	internal EditRevisionType ᜂ() { return this.RevisionType; }
 }

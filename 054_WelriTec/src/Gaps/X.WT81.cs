@@ -42,6 +42,26 @@ internal class RevisionBase
 	internal string ᜊ() { return author; }
 
 	internal DateTime ᜋ() { return dateTime; }
+
+	// The date of the change; DateTime.MinValue when the file gave none.
+	internal DateTime Date
+	{
+		get { return dateTime; }
+		set { dateTime = value; }
+	}
+
+	// The other names the readers and writers call them by (were RevisionInfo2's, session 25 WT125).
+	internal string nun() { return author; }
+
+	internal string nvi() { return author; }
+
+	internal DateTime nup() { return dateTime; }
+
+	internal DateTime nvk() { return dateTime; }
+
+	internal void nuo(string author) { this.author = author; }
+
+	internal void nuq(DateTime date) { this.dateTime = date; }
 }
 
 namespace WelriTec.Documents
