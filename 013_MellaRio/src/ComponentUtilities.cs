@@ -16,7 +16,7 @@ internal static class ComponentUtilities
 			{
 				System.ComponentModel.License license = null;
 				System.ComponentModel.LicenseManager.IsValid(typeof(Workbook), workbook, out license);
-				LicenseType type = LicenseValidator.__n5feceb66ffc86f38d952786c(license);
+				LicenseType type = LicenseHelper.GetLicenseType(license);
 				if (((int)type & 2) == 2)
 				{
 					pdf.__n5feceb66ffc86f38d952786c(new InternalLicense

@@ -82,8 +82,8 @@ internal class GradientRenderer
 				DrawLinearGradient(canvas, bounds, backColor, foreColor, gradient.GradientVariant, PdfLinearGradientMode.Horizontal);
 				return;
 
-			case GradientStyleType.DiagonalUp:
-			case GradientStyleType.DiagonalDown:
+			case GradientStyleType.Diagonl_Up:
+			case GradientStyleType.Diagonl_Down:
 				// Math.Tanh of the height/width ratio is taken as the rotation angle in radians.
 				// Example: a 100x50 cell gives ratio 0.5 and tanh(0.5) ≈ 0.462 rad, about 26.5
 				// degrees after conversion. A zero width makes the ratio infinite and tanh returns
@@ -110,7 +110,7 @@ internal class GradientRenderer
 				// the cell bounds.
 				canvas.SetClip(bounds);
 				canvas.TranslateTransform(bounds.X, bounds.Y);
-				if (gradient.GradientStyle == GradientStyleType.DiagonalUp)
+				if (gradient.GradientStyle == GradientStyleType.Diagonl_Up)
 				{
 					canvas.RotateTransform(-(float)angle);
 					canvas.TranslateTransform(-offsetX, 0f);
@@ -125,8 +125,8 @@ internal class GradientRenderer
 				canvas.Restore();
 				return;
 
-			case GradientStyleType.FromCorner:
-			case GradientStyleType.FromCenter:
+			case GradientStyleType.From_Corner:
+			case GradientStyleType.From_Center:
 				DrawGradientStyle(canvas, bounds, gradient.GradientStyle, gradient.GradientVariant, backColor, foreColor);
 				return;
 		}
@@ -148,7 +148,7 @@ internal class GradientRenderer
 		// no unpainted border.
 		RectangleF area = new RectangleF(bounds.Left - 1f, bounds.Top - 1f, bounds.Width + 2f, bounds.Height + 2f);
 
-		if (style == GradientStyleType.FromCenter)
+		if (style == GradientStyleType.From_Center)
 		{
 			RectangleF leftHalf = new RectangleF(area.Left, area.Top, area.Width / 2f, area.Height);
 			RectangleF topHalf = new RectangleF(area.Left, area.Top, area.Width, area.Height / 2f);
@@ -243,7 +243,7 @@ internal class GradientRenderer
 	class RtfMetafileBox : RichTextBox
 	{
 		#region structures
-		[StructLayoutAttribute(LayoutKind.Sequential)]
+		[StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Sequential)]
 		internal struct RectangleBounds
 		{
 			public int Top;
@@ -252,13 +252,13 @@ internal class GradientRenderer
 			public int Bottom;
 		}
 
-		[StructLayoutAttribute(LayoutKind.Sequential)]
+		[StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Sequential)]
 		internal struct CharacterRange
 		{
 			public int CpMin;
 			public int CpMax;
 		}
-		[StructLayoutAttribute(LayoutKind.Sequential)]
+		[StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Sequential)]
 		internal struct FormatRange
 		{
 			public IntPtr Hdc;

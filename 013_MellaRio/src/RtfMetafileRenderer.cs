@@ -77,8 +77,8 @@ internal class RtfMetafileRenderer
             case GradientStyleType.Vertical:
                 DrawLinearGradient(canvas, bounds, backColor, foreColor, gradient.GradientVariant, PdfLinearGradientMode.Horizontal);
                 return;
-            case GradientStyleType.DiagonalUp:
-            case GradientStyleType.DiagonalDown:
+            case GradientStyleType.Diagonl_Up:
+            case GradientStyleType.Diagonl_Down:
                 // The angle comes from the height-to-width ratio and is in radians until it is
                 // converted to degrees below for RotateTransform. A zero width makes the ratio
                 // infinite or NaN.
@@ -98,7 +98,7 @@ internal class RtfMetafileRenderer
                 canvas.Save();
                 canvas.SetClip(bounds);
                 canvas.TranslateTransform(bounds.X, bounds.Y);
-                if (gradient.GradientStyle != GradientStyleType.DiagonalUp)
+                if (gradient.GradientStyle != GradientStyleType.Diagonl_Up)
                 {
                     canvas.RotateTransform((float)angle);
                     canvas.TranslateTransform(0f, -offsetY);
@@ -112,8 +112,8 @@ internal class RtfMetafileRenderer
                 }
                 canvas.Restore();
                 return;
-            case GradientStyleType.FromCorner:
-            case GradientStyleType.FromCenter:
+            case GradientStyleType.From_Corner:
+            case GradientStyleType.From_Center:
                 DrawGradientByStyle(canvas, bounds, gradient.GradientStyle, gradient.GradientVariant, backColor, foreColor);
                 return;
         }
@@ -135,7 +135,7 @@ internal class RtfMetafileRenderer
         // example, bounds of (10,10,100,50) give an area of (9,9,102,52).
         RectangleF area = new RectangleF(bounds.Left - 1f, bounds.Top - 1f, bounds.Width + 2f, bounds.Height + 2f);
 
-        if (style == GradientStyleType.FromCenter)
+        if (style == GradientStyleType.From_Center)
         {
             RectangleF leftHalf = new RectangleF(area.Left, area.Top, area.Width / 2f, area.Height);
             RectangleF topHalf = new RectangleF(area.Left, area.Top, area.Width, area.Height / 2f);

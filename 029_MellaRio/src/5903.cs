@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CalculationContext
+internal partial class CalculationContext
 {
     internal bool isLoaded;
     public Hashtable sheetNames;

@@ -54,7 +54,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 int delimiter = FindLastDelimiter(text.Substring(0, last - 1));
                 if (delimiter < 0)
                 {
-                    throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                    throw new ArgumentException(afpl[SheetIndex]);
                 }
             }
             else if (text[last] == CloseBracketReplacement)
@@ -75,7 +75,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (position < 0)
                 {
-                    throw new ArgumentException(FormulaErrorStrings[MismatchedParentheses]);
+                    throw new ArgumentException(afpl[MismatchedParentheses]);
                 }
             }
             else if (char.IsDigit(text[last]))
@@ -96,7 +96,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (last > -1 && hasDecimal && text[last] == DecimalSeparator())
                 {
-                    throw new ArgumentException(FormulaErrorStrings[Precision]);
+                    throw new ArgumentException(afpl[Precision]);
                 }
             }
 
@@ -112,7 +112,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     {
                         if (position > 0 && !sheetSeen)
                         {
-                            throw new ArgumentException(FormulaErrorStrings[MaxIterations]);
+                            throw new ArgumentException(afpl[MaxIterations]);
                         }
                         sheetSeen = true;
                         position++;
@@ -167,7 +167,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 if (operatorIndex < 1 && text[operatorIndex] != '-')
                 {
-                    throw new ArgumentException(FormulaErrorStrings[Scale]);
+                    throw new ArgumentException(afpl[Scale]);
                 }
                 position = operatorIndex - 1;
                 if (operatorIndex == 0 && text[operatorIndex] == '-')
@@ -176,12 +176,12 @@ internal partial class SpreadsheetFunctions : IDisposable
                     continue;
                 }
 
-                if (text[position] == StringMarker[0])
+                if (text[position] == afsh[0])
                 {
-                    int quoteStart = text.Substring(0, position - 1).LastIndexOf(StringMarker);
+                    int quoteStart = text.Substring(0, position - 1).LastIndexOf(afsh);
                     if (quoteStart < 0)
                     {
-                        throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                        throw new ArgumentException(afpl[SheetIndex]);
                     }
                     left = text.Substring(quoteStart, position - quoteStart + 1);
                     leftStart = quoteStart;
@@ -191,7 +191,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     int delimiter = FindLastDelimiter(text.Substring(0, position - 1));
                     if (delimiter < 0)
                     {
-                        throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                        throw new ArgumentException(afpl[SheetIndex]);
                     }
                     left = text.Substring(delimiter + 1, position - delimiter - 1);
                     leftStart = delimiter + 1;
@@ -214,7 +214,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     if (start < 0)
                     {
-                        throw new ArgumentException(FormulaErrorStrings[MismatchedParentheses]);
+                        throw new ArgumentException(afpl[MismatchedParentheses]);
                     }
                     left = text.Substring(start, position - start + 1);
                     leftStart = start;
@@ -237,7 +237,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     if (position > -1 && hasDecimal && text[position] == DecimalSeparator())
                     {
-                        throw new ArgumentException(FormulaErrorStrings[Precision]);
+                        throw new ArgumentException(afpl[Precision]);
                     }
                     position++;
 
@@ -332,14 +332,14 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     else
                     {
-                        throw new ArgumentException(FormulaErrorStrings[ArityMin] + RecordTableEnumerator.b("", key) + text[operatorIndex]);
+                        throw new ArgumentException(afpl[ArityMin] + RecordTableEnumerator.b("", key) + text[operatorIndex]);
                     }
                 }
             }
 
             if (operatorIndex == text.Length - 1)
             {
-                throw new ArgumentException(FormulaErrorStrings[MaxArgumentCount]);
+                throw new ArgumentException(afpl[MaxArgumentCount]);
             }
             position = operatorIndex + 1;
             bool isNegated = text[position] == 'u';
@@ -348,12 +348,12 @@ internal partial class SpreadsheetFunctions : IDisposable
                 position++;
             }
 
-            if (text[position] == StringMarker[0])
+            if (text[position] == afsh[0])
             {
-                int quoteEnd = text.Substring(position + 1).IndexOf(StringMarker);
+                int quoteEnd = text.Substring(position + 1).IndexOf(afsh);
                 if (quoteEnd < 0)
                 {
-                    throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                    throw new ArgumentException(afpl[SheetIndex]);
                 }
                 right = text.Substring(position, quoteEnd + 2);
                 rightEnd = quoteEnd + position + 2;
@@ -363,7 +363,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 int separator = FindSeparatorIndex(text.Substring(position + 1));
                 if (separator < 0)
                 {
-                    throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                    throw new ArgumentException(afpl[SheetIndex]);
                 }
                 right = text.Substring(position + 1, separator);
                 if (isNegated)
@@ -390,7 +390,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (end == text.Length)
                 {
-                    throw new ArgumentException(FormulaErrorStrings[SheetIndex]);
+                    throw new ArgumentException(afpl[SheetIndex]);
                 }
                 right = text.Substring(position, end - position + 1);
                 if (isNegated)
@@ -417,7 +417,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (hasDecimal && position < text.Length && text[position] == DecimalSeparator())
                 {
-                    throw new ArgumentException(FormulaErrorStrings[Precision]);
+                    throw new ArgumentException(afpl[Precision]);
                 }
                 right = 'n' + text.Substring(operatorIndex + 1, position - operatorIndex - 1);
                 rightEnd = position;
@@ -510,7 +510,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     else
                     {
-                        throw new ArgumentException(FormulaErrorStrings[PrecedenceLevel]);
+                        throw new ArgumentException(afpl[PrecedenceLevel]);
                     }
                 }
                 else
@@ -521,7 +521,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             else
             {
-                throw new ArgumentException(FormulaErrorStrings[PrecedenceLevel]);
+                throw new ArgumentException(afpl[PrecedenceLevel]);
             }
 
             int markerIndex = operatorChars.IndexOf(text[operatorIndex]);

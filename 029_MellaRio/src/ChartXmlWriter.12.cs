@@ -47,7 +47,7 @@ internal partial class ChartXmlWriter
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 		XlsWorkbook book = chart.ParentWorkbook;
-		WorksheetXmlWriter5 sheetWriter = book.DataHolder.Parse();
+		WorksheetXmlWriter5 sheetWriter = book.DataHolder.GetWorksheetWriter();
 		sheetWriter.WriteSheetProtection(writer, chart);
 		IPageSetupBase pageSetup = chart.PageSetup;
 		IPageSetupTarget pageSetupTarget = new EmptyRelationSource();
@@ -58,8 +58,8 @@ internal partial class ChartXmlWriter
 		writer.WriteStartElement(OfficePackageConstants.Drawing_Tag);
 		writer.WriteAttributeString(OfficePackageConstants.Id_Tag, OfficeXmlConstants.RelationshipsNamespace, name);
 		writer.WriteEndElement();
-		sheetWriter.SerializeRecord(writer, chart);
-		WorksheetXmlWriter5.WriteSheetDrawings(writer, chart, new NullWriteContext(), null);
+		sheetWriter.WriteLegacyDrawing(writer, chart);
+		WorksheetXmlWriter5.WriteHeaderFooterDrawing(writer, chart, new NullWriteContext(), null);
 		writer.WriteEndElement();
 	}
 
@@ -79,7 +79,7 @@ internal partial class ChartXmlWriter
 		writer.WriteEndElement();
 		Size size = new Size(chart.Width > 0 ? (int)chart.Width : 8666049,
 			chart.Height > 0 ? (int)chart.Height : 6293304);
-		WorksheetXmlWriter5.WriteChartSize(writer, size);
+		WorksheetXmlWriter5.WriteSheetSize(writer, size);
 		writer.WriteStartElement(OfficePackageConstants.ChartsNamespacePrefix, OfficePackageConstants.RelationId_Tag);
 		writer.WriteAttributeString(OfficePackageConstants.Macro_Attribute, string.Empty);
 		writer.WriteStartElement(OfficePackageConstants.Chart_Tag, OfficeXmlConstants.ChartMLNamespace);

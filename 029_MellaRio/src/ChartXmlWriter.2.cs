@@ -93,7 +93,7 @@ internal partial class ChartXmlWriter
         writer.WriteStartElement(RecordTableEnumerator.b("pageSetup", 4), RecordTableEnumerator.b("id", 4));
         IPageSetupTarget target = new NullWriteContext();
         WorksheetXmlWriter5.WritePrintSetup(writer, (IPageSetupBase)pageSetup, target);
-        WorksheetXmlWriter5.WritePageSetupRelations(writer, chart, target, relations);
+        WorksheetXmlWriter5.WriteHeaderFooterDrawing(writer, chart, target, relations);
         chart.DataHolder.WriteShapeRelations(chart, relations);
         writer.WriteEndElement();
     }

@@ -14,7 +14,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 /// <summary>
 /// Implements Excel chart error bars.
 /// </summary>
-internal class ErrorBars : XlsObject, IChartErrorBars
+internal partial class ErrorBars : XlsObject, IChartErrorBars
 {
 	#region Constants
 	public const int DefaultValue = 1;

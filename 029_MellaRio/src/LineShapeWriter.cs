@@ -34,7 +34,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		if (worksheet != null)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("", 10), prefix);
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 10), ShapeXmlWriter.__n5feceb66ffc86f38d952786c(shape));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 10), ShapeXmlWriter.GetAnchorType(shape));
 		}
 		else
 		{
@@ -127,10 +127,10 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteStartElement(RecordTableEnumerator.b("", 17), prefix);
 		if (lineShape.isInitialized)
 		{
-			int x = lineShape.ChildAnchor.apxx();
-			int y = lineShape.ChildAnchor.apxy();
-			int width = lineShape.ChildAnchor.apxz() - lineShape.ChildAnchor.apxx();
-			int height = lineShape.ChildAnchor.apya() - lineShape.ChildAnchor.apxy();
+			int x = lineShape.ChildAnchor.Left;
+			int y = lineShape.ChildAnchor.Top;
+			int width = lineShape.ChildAnchor.Right - lineShape.ChildAnchor.Left;
+			int height = lineShape.ChildAnchor.Bottom - lineShape.ChildAnchor.Top;
 			WriteTransform(writer, RecordTableEnumerator.b("", 17), RecordTableEnumerator.b("", 17), x, y, width, height, lineShape);
 		}
 		else
@@ -224,7 +224,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	public static void WriteTextBody(XmlWriter writer, string prefix, LineShapeBase lineShape)
+	public static void WriteTextBody(XmlWriter writer, string prefix, TextBoxShapeBase lineShape)
 	{
 		if (writer == null)
 		{
@@ -242,7 +242,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	private static void WriteBodyProperties(XmlWriter writer, RichTextString richText, LineShapeBase lineShape)
+	private static void WriteBodyProperties(XmlWriter writer, RichTextString richText, TextBoxShapeBase lineShape)
 	{
 		if (writer == null)
 		{
@@ -275,7 +275,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	private static void WriteVerticalAlignment(XmlWriter writer, LineShapeBase lineShape)
+	private static void WriteVerticalAlignment(XmlWriter writer, TextBoxShapeBase lineShape)
 	{
 		if (lineShape.VAlignment != CommentVAlignType.Top)
 		{
@@ -283,7 +283,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		}
 	}
 
-	private static void WriteTextRotation(XmlWriter writer, LineShapeBase lineShape)
+	private static void WriteTextRotation(XmlWriter writer, TextBoxShapeBase lineShape)
 	{
 		_ = lineShape.TextRotation;
 	}
@@ -302,7 +302,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	private static void WriteParagraphs(XmlWriter writer, RichTextString richText, LineShapeBase lineShape)
+	private static void WriteParagraphs(XmlWriter writer, RichTextString richText, TextBoxShapeBase lineShape)
 	{
 		if (writer == null)
 		{
@@ -319,11 +319,11 @@ internal class LineShapeWriter : ShapeXmlWriter
 		XlsFontsCollection innerFonts = xlsWorkbook.InnerFonts;
 		string text = textObject.GetText();
 		WriteParagraphProperties(writer, xlsWorkbook, lineShape);
-		if (textObject.GetRunCount() > 0 && textObject.GetRunStart(0) != 0)
+		if (textObject.GetRunCount() > 0 && textObject.GetRunPosition(0) != 0)
 		{
-			textObject = textObject.CloneDeep();
+			textObject = textObject.ShallowCopy();
 			int firstFontIndex = richText.DefaultFontIndex;
-			SortedList<int, int> runs = textObject.EnsureRuns();
+			SortedList<int, int> runs = textObject.GetRuns();
 			runs[0] = (firstFontIndex >= 0) ? firstFontIndex : 0;
 		}
 		IFont font = null;
@@ -332,7 +332,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		while (runIndex < runCount)
 		{
 			int fontIndex = textObject.GetRunFont(runIndex);
-			int runEnd = ((runIndex != runCount - 1) ? textObject.GetRunStart(runIndex + 1) : text.Length) - 1;
+			int runEnd = ((runIndex != runCount - 1) ? textObject.GetRunPosition(runIndex + 1) : text.Length) - 1;
 			font = innerFonts[fontIndex];
 			string runText = text.Substring(start, runEnd - start + 1);
 			string[] lines = null;
@@ -388,7 +388,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	private static void WriteParagraphProperties(XmlWriter writer, IWorkbook workbook, LineShapeBase lineShape)
+	private static void WriteParagraphProperties(XmlWriter writer, IWorkbook workbook, TextBoxShapeBase lineShape)
 	{
 		if (writer == null)
 		{
@@ -409,7 +409,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 		writer.WriteEndElement();
 	}
 
-	private static void WriteRun(XmlWriter writer, IFont font, string prefix, IWorkbook workbook, string text, LineShapeBase lineShape)
+	private static void WriteRun(XmlWriter writer, IFont font, string prefix, IWorkbook workbook, string text, TextBoxShapeBase lineShape)
 	{
 		if (text.Length > 0)
 		{

@@ -11,7 +11,7 @@ internal class NamedRange
     /// <summary>
     /// Referenced cell range.
     /// </summary>
-    private CellRange range;
+    private MellaRio.CellRange range;
 
     /// <summary>
     /// Comment of the range.
@@ -22,14 +22,14 @@ internal class NamedRange
     {
     }
 
-    public NamedRange(string name, CellRange range, string comment)
+    public NamedRange(string name, MellaRio.CellRange range, string comment)
     {
         Name = name;
         Range = range;
         Comment = comment;
     }
 
-    public NamedRange(string name, CellRange range)
+    public NamedRange(string name, MellaRio.CellRange range)
         : this(name, range, null)
     {
     }
@@ -52,7 +52,7 @@ internal class NamedRange
     /// <summary>
     /// Gets or sets the cell range.
     /// </summary>
-    public CellRange Range
+    public MellaRio.CellRange Range
     {
         get
         {

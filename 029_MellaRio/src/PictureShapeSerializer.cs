@@ -148,7 +148,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		}
 		if (pictureShape.ShapePropertiesStream != null)
 		{
-			WorksheetXmlWriter5.WriteRaw(writer, pictureShape.ShapePropertiesStream, (string)null);
+			WorksheetXmlWriter5.CopyNodes(writer, pictureShape.ShapePropertiesStream, (string)null);
 			return;
 		}
 		writer.WriteStartElement("spPr", pictureNamespace);
@@ -254,7 +254,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		writer.WriteAttributeString("embed", string.Empty, relationId);
 		if (pictureShape.BlipSubNodesStream != null)
 		{
-			WorksheetXmlWriter5.WriteRaw(writer, pictureShape.BlipSubNodesStream, "");
+			WorksheetXmlWriter5.CopyNodes(writer, pictureShape.BlipSubNodesStream, "");
 		}
 		else if (pictureShape.ColorFrom != Color.Empty && pictureShape.ColorTo != Color.Empty)
 		{
@@ -289,7 +289,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		}
 		else
 		{
-			WorksheetXmlWriter5.WriteRaw(writer, pictureShape.SourceRectStream, "");
+			WorksheetXmlWriter5.CopyNodes(writer, pictureShape.SourceRectStream, "");
 		}
 		writer.WriteStartElement("", "");
 		writer.WriteElementString("noFill", "", string.Empty);

@@ -233,20 +233,20 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}tO", 15), height.ToString());
     writer.WriteEndElement();
     MellaRio.Core.Spreadsheet.Shapes.XlsShape xlsShape = shape as MellaRio.Core.Spreadsheet.Shapes.XlsShape;
-    if (xlsShape != null && xlsShape.cvh != null) {
+    if (xlsShape != null && xlsShape.ChildAnchor != null) {
       int childLeft;
       int childTop;
       writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}tO", 15), innerNamespace);
-      childLeft = xlsShape.cvh.axby();
+      childLeft = xlsShape.ChildAnchor.Left;
       writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}kMg", 15), childLeft.ToString());
-      childTop = xlsShape.cvh.axbz();
+      childTop = xlsShape.ChildAnchor.Top;
       writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}kMg", 15), childTop.ToString());
       writer.WriteEndElement();
       int childWidth;
       int childHeight;
       writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b{~n", 15), innerNamespace);
-      childWidth = xlsShape.cvh.axca() - xlsShape.cvh.axby();
-      childHeight = xlsShape.cvh.axcb() - xlsShape.cvh.axbz();
+      childWidth = xlsShape.ChildAnchor.Right - xlsShape.ChildAnchor.Left;
+      childHeight = xlsShape.ChildAnchor.Bottom - xlsShape.ChildAnchor.Top;
       writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}kMg", 15), childWidth.ToString());
       writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("b}{}kMg", 15), childHeight.ToString());
       writer.WriteEndElement();

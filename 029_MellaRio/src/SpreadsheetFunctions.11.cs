@@ -343,17 +343,17 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         if (num != 2)
         {
-            return ApplyFunction(parms, new DoubleFunction(Math.Log10)).ToString();
+            return ApplyDoubleFunction(parms, new DoubleFunction(Math.Log10)).ToString();
         }
         double num2;
         double num3;
         if (double.TryParse(ParseCellToken(list[0]), NumberStyles.Any, null, out num2) == false)
         {
-            return ApplyFunction(parms, new DoubleFunction(Math.Log10)).ToString();
+            return ApplyDoubleFunction(parms, new DoubleFunction(Math.Log10)).ToString();
         }
         if (double.TryParse(ParseCellToken(list[1]), NumberStyles.Any, null, out num3) == false)
         {
-            return ApplyFunction(parms, new DoubleFunction(Math.Log10)).ToString();
+            return ApplyDoubleFunction(parms, new DoubleFunction(Math.Log10)).ToString();
         }
         var result = (Math.Log10(num2) / Math.Log10(num3)).ToString();
         return result;
@@ -362,13 +362,13 @@ internal partial class SpreadsheetFunctions : IDisposable
     public string ComputeNaturalLog(string str)
     {
         var param = new DoubleFunction(Math.Log);
-        var result = ApplyFunction(str, param);
+        var result = ApplyDoubleFunction(str, param);
         var result2 = result.ToString();
         return result2;
     }
 
     public string ComputeLog10(string str)
     {
-        return ApplyFunction(str, new DoubleFunction(Math.Log10)).ToString();
+        return ApplyDoubleFunction(str, new DoubleFunction(Math.Log10)).ToString();
     }
 }

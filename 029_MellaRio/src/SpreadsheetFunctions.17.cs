@@ -104,12 +104,12 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	public string ApplySin(string sparam)
 	{
-		return this.EvaluateDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sin)).ToString();
+		return this.ApplyDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sin)).ToString();
 	}
 
 	public string ApplySinh(string sparam)
 	{
-		return this.EvaluateDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sinh)).ToString();
+		return this.ApplyDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sinh)).ToString();
 	}
 
 	public string EvaluateSkewness(string sparam)
@@ -231,7 +231,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	public string ApplySqrt(string sparam)
 	{
-		return this.EvaluateDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sqrt)).ToString();
+		return this.ApplyDoubleFunction(sparam, new SpreadsheetFunctions.DoubleFunction(Math.Sqrt)).ToString();
 	}
 
 	public string EvaluateForecast(string sparam)

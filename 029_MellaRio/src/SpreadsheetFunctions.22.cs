@@ -100,10 +100,10 @@ internal partial class SpreadsheetFunctions : IDisposable
     internal void FireStringEvent(ref string text)
     {
         NameEventArgs args;
-        if (formattingHandler != null)
+        if (formattingHandlers != null)
         {
             args = new NameEventArgs(text);
-            formattingHandler(this, args);
+            formattingHandlers(this, args);
             text = args.Name;
         }
     }
@@ -128,7 +128,7 @@ internal partial class SpreadsheetFunctions : IDisposable
     private double DateTimeToSerial(DateTime date)
     {
         double serial;
-        serial = 1 + date.ToOADate() - baseOADate;
+        serial = 1 + date.ToOADate() - baseDateSerial;
         if (IsDate1904 && serial > 59)
         {
             serial++;
@@ -215,7 +215,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         for (int index = 0; index < text.Length; index++)
         {
             current = text[index];
-            if (current == stringMarker[0])
+            if (current == afsh[0])
             {
                 inQuotes = !inQuotes;
             }
@@ -238,16 +238,16 @@ internal partial class SpreadsheetFunctions : IDisposable
         double number;
         TextLabels label;
         object value;
-        label = SymbolTable()[currentCellKey] as TextLabels;
+        label = SymbolTable()[afok] as TextLabels;
         value = engine.GetCaculateValue(row, column);
         text = value != null ? value.ToString() : "";
         if (text.Length > 0 && text[0] == FormulaEngine.FormulaCharacter && label == null)
         {
             label = new TextLabels();
             label.Title = value.ToString();
-            if (!GetRowNames().ContainsKey(currentCellKey))
+            if (!GetRowNames().ContainsKey(afok))
             {
-                GetRowNames().Add(currentCellKey, new Hashtable());
+                GetRowNames().Add(afok, new Hashtable());
             }
             parsed = true;
             try
@@ -274,7 +274,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (label != null)
             {
                 label.lowestSentinel = calculationLevel;
-                SymbolTable().Add(currentCellKey, label);
+                SymbolTable().Add(afok, label);
             }
         }
         if (label != null)
@@ -313,7 +313,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             return "";
         }
-        if (token[0] == stringMarker[0])
+        if (token[0] == afsh[0])
         {
             return token;
         }
@@ -381,22 +381,22 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return ExpandFormulas(token);
         }
-        if (token == currentCellKey)
+        if (token == afok)
         {
             names = (ArrayList)GetCellNames()[token];
             if (names != null && names.IndexOf(token) > -1)
             {
                 names.Remove(token);
             }
-            RemoveKeyReferences(currentCellKey);
-            throw new ArgumentException(errorStrings[circularReferenceErrorIndex] + token);
+            RemoveKeyReferences(afok);
+            throw new ArgumentException(afpl[circularReferenceErrorIndex] + token);
         }
         result = ResolveFormula(token);
         if (token == TrueText || token == FalseText)
         {
             return result;
         }
-        if (!IsRecalculating && result.Length > 0 && double.TryParse(result.Replace(stringMarker, ""), NumberStyles.Any, null, out number))
+        if (!IsRecalculating && result.Length > 0 && double.TryParse(result.Replace(afsh, ""), NumberStyles.Any, null, out number))
         {
             result = number.ToString();
         }

@@ -366,8 +366,8 @@ internal partial class SpreadsheetFunctions
                         }
                     }
                     ReferenceEventArgs args = new ReferenceEventArgs();
-                    args.Sheet(formula.Substring(nameStart + 1, nameLength));
-                    args.Address(address);
+                    args.Sheet = formula.Substring(nameStart + 1, nameLength);
+                    args.Address = address;
                     changeHandlers(this, args);
                 }
                 throw new ArgumentException(afpl[ErrorLevel] + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", 5) + formula.Substring(nameStart + 1, nameLength));

@@ -397,12 +397,12 @@ internal partial class SpreadsheetFunctions
 
     public string ComputeCosine(string arguments)
     {
-        return ApplyFunction(arguments, new DoubleFunction(Math.Cos)).ToString();
+        return ApplyDoubleFunction(arguments, new DoubleFunction(Math.Cos)).ToString();
     }
 
     public string ComputeHyperbolicCosine(string arguments)
     {
-        return ApplyFunction(arguments, new DoubleFunction(Math.Cosh)).ToString();
+        return ApplyDoubleFunction(arguments, new DoubleFunction(Math.Cosh)).ToString();
     }
 
     public string CountParsableValues(string arguments)

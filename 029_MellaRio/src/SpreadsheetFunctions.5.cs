@@ -122,7 +122,7 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 2)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         string range = arrArgs[0];
         string criteria = arrArgs[1];
@@ -163,14 +163,14 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 2)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         double[] first = ParseNumericValues(arrArgs[0]);
         double[] second = ParseNumericValues(arrArgs[1]);
         int count = second.GetLength(0);
 
         if (count <= 0 || count != first.GetLength(0))
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         double secondMean = 0;
         double firstMean = 0;
@@ -203,7 +203,7 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 3)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         double first, second, third = 0;
         int result = 0;
@@ -219,11 +219,11 @@ internal partial class SpreadsheetFunctions
             return result.ToString();
 
         if (!(second > 0) || !(second < 1) || !(third > 0) || !(third < 1))
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
 
         result = SearchPeriodCount((int)first, second, third);
         if (result == int.MaxValue)
-            return errorValues[NumErrorIndex];
+            return afpl[NumErrorIndex];
 
         return result.ToString();
     }
@@ -244,7 +244,7 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 3)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         for (int counter = 0; counter < length; counter++)
         {
@@ -298,10 +298,10 @@ internal partial class SpreadsheetFunctions
         }
         catch
         {
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         }
         counter = 1;
-        TimeSpan ts = date - baseDateTime;
+        TimeSpan ts = date - afox;
         counter += ts.Days;
 
         if (IsDate1904 && counter > 59)
@@ -329,7 +329,7 @@ internal partial class SpreadsheetFunctions
 
         double serial;
         if (!double.TryParse(ParseCellToken(formulaStr), System.Globalization.NumberStyles.Any, null, out serial))
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
 
         if (serial < 1)
         {
@@ -355,7 +355,7 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 2 && length != 3)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         DateTime DateTimeDate1, DateTimeDate2;
         double startDate, endDate;
@@ -365,13 +365,13 @@ internal partial class SpreadsheetFunctions
 
         if (!double.TryParse(ParseCellToken(arrArgs[0]), System.Globalization.NumberStyles.Any, null, out startDate) ||
             !double.TryParse(ParseCellToken(arrArgs[1]), System.Globalization.NumberStyles.Any, null, out endDate))
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
 
         if (length != 2)
         {
             booleanType = arrArgs[2] == TrueText;
             if (!booleanType)
-                return errorValues[ErrorIndex];
+                return afpl[ErrorIndex];
         }
 
         DateTimeDate1 = ConvertSerialToDate((int)startDate);
@@ -431,7 +431,7 @@ internal partial class SpreadsheetFunctions
         int length = arrArgs.GetLength(0);
 
         if (length != 5 && length != 4)
-            return errorValues[ResultIndex];
+            return afpl[ResultIndex];
 
         for (int i = 0; i < length; i++)
         {
@@ -442,10 +442,10 @@ internal partial class SpreadsheetFunctions
             !double.TryParse(arrArgs[1], System.Globalization.NumberStyles.Any, null, out salvage) ||
             !double.TryParse(arrArgs[2], System.Globalization.NumberStyles.Any, null, out life) ||
             !double.TryParse(arrArgs[3], System.Globalization.NumberStyles.Any, null, out periodArg))
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
 
         if (length != 4 && !double.TryParse(arrArgs[4], System.Globalization.NumberStyles.Any, null, out month))
-            return errorValues[ErrorIndex];
+            return afpl[ErrorIndex];
 
         double rate = Math.Round(1d - Math.Pow(salvage / cost, 1d / life), 3);
         double total = 0;

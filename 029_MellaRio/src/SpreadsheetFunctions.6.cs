@@ -13,7 +13,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         var parts = SplitDelimitedText(text);
         var count = parts.GetLength(0);
         if (count != 5 && count != 4)
-            return ErrorValues[ResultIndex];
+            return afpl[ResultIndex];
         factor = 2.0;
         var amount = 0.0;
         for (var index = 0; index < count; index++)
@@ -21,15 +21,15 @@ internal partial class SpreadsheetFunctions : IDisposable
             parts[index] = ParseCellToken(parts[index]);
         }
         if (!double.TryParse(parts[0], NumberStyles.Any, null, out cost))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         if (!double.TryParse(parts[1], NumberStyles.Any, null, out salvage))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         if (!double.TryParse(parts[2], NumberStyles.Any, null, out life))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         if (!double.TryParse(parts[3], NumberStyles.Any, null, out period))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         if (count != 4 && !double.TryParse(parts[4], NumberStyles.Any, null, out factor))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         var rate = factor / life;
         var accumulated = 0.0;
         var current = 1;
@@ -50,7 +50,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         var degrees = 0.0;
         var radians = 0.0;
         if (!double.TryParse(ParseCellToken(text), NumberStyles.Any, null, out radians))
-            return ErrorValues[ErrorIndex];
+            return afpl[ErrorIndex];
         degrees = 180.0 * radians / Math.PI;
         return degrees.ToString();
     }
@@ -61,7 +61,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         var values = ParseNumericValues(text);
         var count = values.GetLength(0);
         if (count <= 0)
-            return ErrorValues[ResultIndex];
+            return afpl[ResultIndex];
         for (var index = 0; index < count; index++)
         {
             mean += values[index];

@@ -13,11 +13,11 @@ internal partial class SpreadsheetFunctions : IDisposable
 
         try
         {
-            callDepth++;
-            if (callDepth > cacheSize)
+            afov++;
+            if (afov > cacheSize)
             {
-                callDepth = 0;
-                throw new ArgumentException(errorMessages[RowCountLimit]);
+                afov = 0;
+                throw new ArgumentException(afpl[RowCountLimit]);
             }
 
             Stack stack = new Stack(DefaultPrecision());
@@ -132,16 +132,16 @@ internal partial class SpreadsheetFunctions : IDisposable
                     continue;
                 }
 
-                if (formula[index] == quoteText[0])
+                if (formula[index] == afsh[0])
                 {
                     string text = formula[index].ToString();
                     index++;
-                    while (index < formula.Length && formula[index] != quoteText[0])
+                    while (index < formula.Length && formula[index] != afsh[0])
                     {
                         text += formula[index];
                         index++;
                     }
-                    stack.Push(text + quoteText);
+                    stack.Push(text + afsh);
                     index++;
                     continue;
                 }
@@ -224,11 +224,11 @@ internal partial class SpreadsheetFunctions : IDisposable
                         string name = formula.Substring(index + 1, nameLength);
                         if (name == "" && SkipEmptyCells)
                         {
-                            return errorMessages[emptyNameMessageIndex];
+                            return afpl[emptyNameMessageIndex];
                         }
                         if (NameTable()[name] == null)
                         {
-                            return errorMessages[LineCount];
+                            return afpl[LineCount];
                         }
 
                         int argumentsEnd = formula.Substring(index + nameLength + 1).IndexOf(CloseBracketReplacement);
@@ -259,7 +259,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     if (formula[0] != '\u0092')
                     {
-                        return errorMessages[MaxTokenLength];
+                        return afpl[MaxTokenLength];
                     }
                     index = 0;
                     continue;
@@ -385,7 +385,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = left.ToUpper().Replace(quoteText, "").CompareTo(right.ToUpper().Replace(quoteText, "")) < 0 ? TrueText : FalseText;
+                            result = left.ToUpper().Replace(afsh, "").CompareTo(right.ToUpper().Replace(afsh, "")) < 0 ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -413,7 +413,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = left.ToUpper().Replace(quoteText, "").CompareTo(right.ToUpper().Replace(quoteText, "")) > 0 ? TrueText : FalseText;
+                            result = left.ToUpper().Replace(afsh, "").CompareTo(right.ToUpper().Replace(afsh, "")) > 0 ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -448,7 +448,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = right.ToUpper().Replace(quoteText, "") == left.ToUpper().Replace(quoteText, "") ? TrueText : FalseText;
+                            result = right.ToUpper().Replace(afsh, "") == left.ToUpper().Replace(afsh, "") ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -476,7 +476,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = left.ToUpper().Replace(quoteText, "").CompareTo(right.ToUpper().Replace(quoteText, "")) <= 0 ? TrueText : FalseText;
+                            result = left.ToUpper().Replace(afsh, "").CompareTo(right.ToUpper().Replace(afsh, "")) <= 0 ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -504,7 +504,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = left.ToUpper().Replace(quoteText, "").CompareTo(right.ToUpper().Replace(quoteText, "")) >= 0 ? TrueText : FalseText;
+                            result = left.ToUpper().Replace(afsh, "").CompareTo(right.ToUpper().Replace(afsh, "")) >= 0 ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -532,7 +532,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            result = right.ToUpper().Replace(quoteText, "") != left.ToUpper().Replace(quoteText, "") ? TrueText : FalseText;
+                            result = right.ToUpper().Replace(afsh, "") != left.ToUpper().Replace(afsh, "") ? TrueText : FalseText;
                         }
                         stack.Push(result);
                         index++;
@@ -549,7 +549,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                         else
                         {
-                            stack.Push(quoteText + left + right + quoteText);
+                            stack.Push(afsh + left + right + afsh);
                         }
                         index++;
                         break;
@@ -639,7 +639,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     {
                         string right = ToLogicalText(FormatStackValue(stack));
                         string left = ToLogicalText(FormatStackValue(stack));
-                        string result = right.ToUpper().Replace(quoteText, "") == TrueText || left.ToUpper().Replace(quoteText, "") == TrueText ? TrueText : FalseText;
+                        string result = right.ToUpper().Replace(afsh, "") == TrueText || left.ToUpper().Replace(afsh, "") == TrueText ? TrueText : FalseText;
                         stack.Push(result);
                         index++;
                         break;
@@ -649,7 +649,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     {
                         string right = ToLogicalText(FormatStackValue(stack));
                         string left = ToLogicalText(FormatStackValue(stack));
-                        string result = right.ToUpper().Replace(quoteText, "") == TrueText && left.ToUpper().Replace(quoteText, "") == TrueText ? TrueText : FalseText;
+                        string result = right.ToUpper().Replace(afsh, "") == TrueText && left.ToUpper().Replace(afsh, "") == TrueText ? TrueText : FalseText;
                         stack.Push(result);
                         index++;
                         break;
@@ -659,8 +659,8 @@ internal partial class SpreadsheetFunctions : IDisposable
                     {
                         string right = ToLogicalText(FormatStackValue(stack));
                         string left = ToLogicalText(FormatStackValue(stack));
-                        bool rightIsTrue = right.ToUpper().Replace(quoteText, "") == TrueText;
-                        bool leftIsTrue = left.ToUpper().Replace(quoteText, "") == TrueText;
+                        bool rightIsTrue = right.ToUpper().Replace(afsh, "") == TrueText;
+                        bool leftIsTrue = left.ToUpper().Replace(afsh, "") == TrueText;
                         stack.Push(rightIsTrue != leftIsTrue ? TrueText : FalseText);
                         index++;
                         break;
@@ -669,23 +669,23 @@ internal partial class SpreadsheetFunctions : IDisposable
                     case '\u008A':
                     {
                         string operand = ToLogicalText(FormatStackValue(stack));
-                        string result = operand.ToUpper().Replace(quoteText, "") == FalseText ? TrueText : FalseText;
+                        string result = operand.ToUpper().Replace(afsh, "") == FalseText ? TrueText : FalseText;
                         stack.Push(result);
                         index++;
                         break;
                     }
 
                     default:
-                        callDepth = 0;
-                        throw new ArgumentException(errorMessages[ResultColumn]);
+                        afov = 0;
+                        throw new ArgumentException(afpl[ResultColumn]);
                 }
             }
 
             if (requireSingleResult && stack.Count > 1 && formula.Length > 1
                 && (!formula.StartsWith('\u0092'.ToString()) || !formula.EndsWith('\u0092'.ToString()) || formula.IndexOf(multipleResultMarker) > -1))
             {
-                callDepth = 0;
-                return errorMessages[MaxTokenLength];
+                afov = 0;
+                return afpl[MaxTokenLength];
             }
 
             if (stack.Count == 0)
@@ -705,8 +705,8 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         catch (Exception ex)
         {
-            callDepth = 0;
-            if (ex.Message.IndexOf(errorMessages[rethrowMessageIndex]) > -1 || (rethrowErrors && LastError() != null))
+            afov = 0;
+            if (ex.Message.IndexOf(afpl[rethrowMessageIndex]) > -1 || (rethrowErrors && LastError() != null))
             {
                 if (rethrowErrors && LastError() != null)
                 {
@@ -714,7 +714,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 throw ex;
             }
-            if (ex.Message.IndexOf(errorMessages[emptyResultMessageIndex]) > -1)
+            if (ex.Message.IndexOf(afpl[emptyResultMessageIndex]) > -1)
             {
                 return "";
             }
@@ -727,10 +727,10 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         finally
         {
-            callDepth--;
-            if (callDepth < 0)
+            afov--;
+            if (afov < 0)
             {
-                callDepth = 0;
+                afov = 0;
             }
         }
     }

@@ -233,11 +233,11 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 		if (text == null || text.Length <= 0 || text == "")
 			WriteLinkedField(writer, shape);
 
-		if (textObject.GetRunCount() > 0 && textObject.GetRunStart(0) != 0)
+		if (textObject.GetRunCount() > 0 && textObject.GetRunPosition(0) != 0)
 		{
-			textObject = textObject.CloneDeep();
+			textObject = textObject.ShallowCopy();
 			int firstFontIndex = richText.DefaultFontIndex;
-			SortedList<int, int> runs = textObject.EnsureRuns();
+			SortedList<int, int> runs = textObject.GetRuns();
 			runs[0] = firstFontIndex >= 0 ? firstFontIndex : 0;
 		}
 
@@ -248,7 +248,7 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 			int fontIndex = textObject.GetRunFont(runIndex);
 			int next;
 			if (runIndex != runCount - 1)
-				next = textObject.GetRunStart(runIndex + 1);
+				next = textObject.GetRunPosition(runIndex + 1);
 			else
 				next = text.Length;
 			int end = next - 1;

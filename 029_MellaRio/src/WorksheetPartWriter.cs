@@ -646,7 +646,7 @@ internal class WorksheetPartWriter : IDisposable
 		StreamWriter sw = new StreamWriter(ms);
 		XmlWriter writer = UtilityMethods.CreateWriter(sw);
 		ChartXmlWriter serializator = new ChartXmlWriter();
-		serializator.WriteDrawing(writer, chart, relationId);
+		serializator.WriteChartEx(writer, chart, relationId);
 		writer.Flush();
 		sw.Flush();
 		m_book.GetArchive().SetEntryStream(item, ms, true, FileAttributes.Archive);
@@ -874,11 +874,11 @@ internal class WorksheetPartWriter : IDisposable
 		if (item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex] == null)
 		{
 			item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex] = new PivotItemState();
-			item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex].IsHidden(flag);
+			item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex].IsHidden = flag;
 			return;
 		}
 
-		item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex].IsHidden(flag);
+		item.PivotFields[pageFilter.FieldIndex].ItemOptions[itemIndex].IsHidden = flag;
 	}
 
 	#endregion

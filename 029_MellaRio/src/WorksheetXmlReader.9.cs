@@ -202,9 +202,9 @@ internal partial class WorksheetXmlReader
       int count = addresses.Length;
       if (count > 0)
       {
-        CellRange range = (CellRange) worksheet.Range[addresses[0]];
+        MellaRio.CellRange range = (MellaRio.CellRange) worksheet.Range[addresses[0]];
         for (int index = 1; index < count; index++)
-          range.AddCombinedRange((CellRange) worksheet.Range[addresses[index]]);
+          range.AddCombinedRange((MellaRio.CellRange) worksheet.Range[addresses[index]]);
         NamedRange editRange = new NamedRange(name, range, password);
         worksheet.AllowEditRanges.Add(editRange.Name, editRange);
       }

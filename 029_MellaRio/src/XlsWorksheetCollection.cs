@@ -1175,7 +1175,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            retValue = item.InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn);
+            retValue = (item as XlsWorksheet).InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn);
             ;
         }
         return retValue;
@@ -1189,7 +1189,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            retValue = item.InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn, isAllowNull);
+            retValue = (item as XlsWorksheet).InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn, isAllowNull);
         }
         return retValue;
     }
@@ -1202,7 +1202,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            retValue = item.InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn, maxRows, maxColumns);
+            retValue = (item as XlsWorksheet).InsertDataTable(dataTable, columnHeaders, firstRow, firstColumn, maxRows, maxColumns);
         }
         return retValue;
     }

@@ -28,7 +28,7 @@ namespace MellaRio
         [Obsolete("This Function is Obsolete;use SaveToFile(fileName, FileFormat.PDF) instead")]
         public static LanvoDex.PdfDocument SaveToPdf(this Workbook workbook)
         {
-            return SaveToPdf(workbook, null);
+            return SaveToPdf(workbook, (ZalviTraerSettings)null);
         }
 
         [Obsolete("This Function is Obsolete;use SaveToFile(fileName, FileFormat.PDF) instead")]
@@ -86,7 +86,7 @@ namespace MellaRio
             {
                 settings = MellaRio.Converter.ZalviTraerSettings.Default;
                 PdfPageSettings pageSetting = settings.TemplateDocument.PageSettings;
-                PageSetup pageSetups = workbook.Worksheets[0].PageSetup;
+                XlsPageSetupBase pageSetups = (XlsPageSetupBase)workbook.Worksheets[0].PageSetup;
 
                 if (pageSetups != null)
                 {

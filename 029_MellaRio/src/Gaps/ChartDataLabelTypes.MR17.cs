@@ -1,7 +1,7 @@
 // Written from its callers: the data labels of a chart data point, with the members the callers use through it.
 namespace MellaRio.Core
 {
-    public interface IChartDataLabels
+    public interface IChartDataLabels : IChartTextArea
     {
         object Parent { get; }
         DataLabelPositionType Position { get; set; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet.PivotTables
 {
-    public class PivotReportFilter
+    public partial class PivotReportFilter
     {
         private List<string> m_filterItemStrings = new List<string>();
         private List<string> m_removedStrings = new List<string>();

@@ -39,6 +39,14 @@ namespace MellaRio.Core.Spreadsheet.Charts
             return line;
         }
 
+        // a trend line of the given type (011: Series[0].TrendLines.Add(TrendLineType.Linear))
+        public IChartTrendLine Add(TrendLineType type)
+        {
+            IChartTrendLine line = Add();
+            line.Type = type;
+            return line;
+        }
+
         // a trend line read from the chart substream
         internal void SetLegendEntryWriter(TrendLineWriter line)
         {
@@ -461,6 +469,7 @@ namespace MellaRio.Core
         int Count { get; }
         IChartTrendLine this[int index] { get; }
         IChartTrendLine Add();
+        IChartTrendLine Add(TrendLineType type);
     }
 
     public interface IChartTrendLine

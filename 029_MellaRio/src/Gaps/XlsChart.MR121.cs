@@ -2,7 +2,11 @@
 // sheet on as an ITabSheet): the tab members a chart sheet lacks, kept as the worksheet keeps them (XlsWorksheet.2);
 // name, position, workbook, visibility, protection and tab colour index come from XlsWorksheetBase. No check box,
 // option button or text box collection class exists yet, so those stay null as on the worksheet.
+// Also the two fields the chart's own code fills and reads and no part declares: the workbook (ResolveWorkbook) and
+// the records of the chart substream as read (the reading constructor collects them, Parse walks them).
+using System.Collections.Generic;
 using System.Drawing;
+using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet.Charts
@@ -16,6 +20,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private ICheckBoxes m_checkBoxes;
         private IRadioButtons m_radioButtons;
         private ITextBoxes m_textBoxes;
+        private XlsWorkbook m_book;
+        private List<BiffRecordRaw> cfn = new List<BiffRecordRaw>();
 
         public bool IsRightToLeft
         {

@@ -7,7 +7,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 {
     using MellaRio.Core.Spreadsheet.Charts;
 
-    public class XlsChartShape : XlsShape
+    public partial class XlsChartShape : XlsShape
     {
         private XlsChart m_chart;
 

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio
 {
-    public class Workbook : IDisposable
+    public partial class Workbook : IDisposable
     {
         // Sheets of a new workbook.
         private const int DefaultSheetCount = 3;

@@ -269,18 +269,18 @@ namespace MellaRio.Converter
                 PdfGraphicsUnit.Point);
 
             //left header
-            if (headerFooter[0].Left() != null)
+            if (headerFooter[0].Left != null)
             {
                 PointF point = new PointF(pageMargins.Left, topHeaderY);
                 PdfStringFormat pFormat = new PdfStringFormat();
                 pFormat.Alignment = PdfTextAlignment.Left;
                 pFormat.LineAlignment = PdfVerticalAlignment.Top;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Left(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Left, scaleFactor, page_number, page_count, pFormat);
             }
 
             //center header
-            if (headerFooter[0].Center() != null)
+            if (headerFooter[0].Center != null)
             {
                 // The centre anchor lies halfway across the area between the page margins, and the
                 // text is centre-aligned on that point.
@@ -292,11 +292,11 @@ namespace MellaRio.Converter
                 pFormat.Alignment = PdfTextAlignment.Center;
                 pFormat.LineAlignment = PdfVerticalAlignment.Top;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Center(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Center, scaleFactor, page_number, page_count, pFormat);
             }
 
             //right header
-            if (headerFooter[0].Right() != null)
+            if (headerFooter[0].Right != null)
             {
                 // Right-hand sections are anchored at the inner edge of the right margin and
                 // right-aligned, so the text ends at that edge.
@@ -308,11 +308,11 @@ namespace MellaRio.Converter
                 pFormat.Alignment = PdfTextAlignment.Right;
                 pFormat.LineAlignment = PdfVerticalAlignment.Top;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Right(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[0].Right, scaleFactor, page_number, page_count, pFormat);
             }
 
             //left footer
-            if (headerFooter[1].Left() != null)
+            if (headerFooter[1].Left != null)
             {
                 float x = pageMargins.Left;
                 // Footers are anchored at the bottom with bottom line alignment, so the text sits
@@ -324,11 +324,11 @@ namespace MellaRio.Converter
                 pFormat.Alignment = PdfTextAlignment.Left;
                 pFormat.LineAlignment = PdfVerticalAlignment.Bottom;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Left(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Left, scaleFactor, page_number, page_count, pFormat);
             }
 
             //center footer
-            if (headerFooter[1].Center() != null)
+            if (headerFooter[1].Center != null)
             {
                 float x = (page.Size.Width - pageMargins.Left - pageMargins.Right) / 2 + pageMargins.Left;
                 float y = page.Size.Height - topFooterY;
@@ -338,11 +338,11 @@ namespace MellaRio.Converter
                 pFormat.Alignment = PdfTextAlignment.Center;
                 pFormat.LineAlignment = PdfVerticalAlignment.Bottom;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Center(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Center, scaleFactor, page_number, page_count, pFormat);
             }
 
             //right footer
-            if (headerFooter[1].Right() != null)
+            if (headerFooter[1].Right != null)
             {
                 float x = page.Size.Width - pageMargins.Right;
                 float y = page.Size.Height - topFooterY;
@@ -352,7 +352,7 @@ namespace MellaRio.Converter
                 pFormat.Alignment = PdfTextAlignment.Right;
                 pFormat.LineAlignment = PdfVerticalAlignment.Bottom;
 
-                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Right(), scaleFactor, page_number, page_count, pFormat);
+                DrawHeaderFooterText(page.Canvas, point, headerFooter[1].Right, scaleFactor, page_number, page_count, pFormat);
             }
         }
 
@@ -366,7 +366,7 @@ namespace MellaRio.Converter
         {
             StringBuilder text = new StringBuilder();
 
-            foreach (HeaderFooterElement piece in part.Elements())
+            foreach (HeaderFooterElement piece in part.Elements)
             {
                 HeaderFooterField field = piece as HeaderFooterField;
 

@@ -15,7 +15,7 @@ namespace MellaRio.Converter
             RectangleF cellBounds;
             int curHeight;
             int curWidth;
-            CellInfo cell = new CellInfo((WorksheetContext)wSheet.GetAppContext(), wSheet);
+            MigratedRange cell = new MigratedRange((AppHost)wSheet.AppImplementation, wSheet);
             for (int row = startRow; row <= lastRow; row++)
             {
                 posY = rows.RangeSum(startRow, row - 1);
@@ -26,7 +26,7 @@ namespace MellaRio.Converter
                 for (int col = startCol; col <= lastCol; col++)
                 {
                     int posX = columns.RangeSum(startCol, col - 1);
-                    cell.SetPosition(row, col);
+                    cell.ResetRowColumn(row, col);
                     curWidth = columns.RangeSum(col);
                     cellBounds = new Rectangle(posX, posY, curWidth, curHeight);
                     drawCellDelegate(cell, cellBounds, currentSheet);
@@ -69,7 +69,7 @@ namespace MellaRio.Converter
             mainBorder = borders[BordersLineType.EdgeRight];
             if (mainBorder.LineStyle == LineStyleType.None && cell.Column == currentRange.LastColumn)
             {
-                XlsRange rightCell = worksheet.Range[cell.Row, cell.Column + 1];
+                XlsRange rightCell = (XlsRange)worksheet.Range[cell.Row, cell.Column + 1];
                 int rightStyleIndex = rightCell.ExtendedFormatIndex;
                 CellFormat format = rightCell.Workbook.GetExtendedFormats().GetFormat(rightStyleIndex);
                 format = cellValueResolver.ApplyCellStyle(rightCell, format);
@@ -91,7 +91,7 @@ namespace MellaRio.Converter
 
             if (lastRow < currentRange.LastRow)
             {
-                XlsRange belowCell = worksheet.Range[lastRow + 1, cell.Column];
+                XlsRange belowCell = (XlsRange)worksheet.Range[lastRow + 1, cell.Column];
                 int belowStyleIndex = belowCell.ExtendedFormatIndex;
                 CellFormat belowFormat = belowCell.Workbook.GetExtendedFormats().GetFormat(belowStyleIndex);
                 IBorder belowBorder = belowFormat.GetBorders()[BordersLineType.EdgeTop];
@@ -107,7 +107,7 @@ namespace MellaRio.Converter
                 mainBorder = borders[BordersLineType.EdgeBottom];
                 if (mainBorder.LineStyle == LineStyleType.None && cell.Row == currentRange.LastRow)
                 {
-                    XlsRange belowCell = worksheet.Range[lastRow + 1, cell.Column];
+                    XlsRange belowCell = (XlsRange)worksheet.Range[lastRow + 1, cell.Column];
                     int belowStyleIndex = belowCell.ExtendedFormatIndex;
                     CellFormat belowFormat = belowCell.Workbook.GetExtendedFormats().GetFormat(belowStyleIndex);
                     belowFormat = cellValueResolver.ApplyCellStyle(belowCell, belowFormat);
@@ -137,7 +137,7 @@ namespace MellaRio.Converter
 
 
 
-        private void DrawCellContent(CellInfo cell, RectangleF bounds, RectangleF rectMod, PdfCanvas currentSheet)
+        private void DrawCellContent(MigratedRange cell, RectangleF bounds, RectangleF rectMod, PdfCanvas currentSheet)
         {
             if (cell == null || currentSheet == null)
             {

@@ -189,8 +189,8 @@ namespace MellaRio.Converter
         //逐个绘制区域内未合并的单元格
         private void DrawCellRange(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn, PdfCanvas canvas, PrefixSumTable rowMetrics, PrefixSumTable columnMetrics)
         {
-            CellInfo cell = new CellInfo((WorksheetContext)sheet.GetContext(), sheet);
-            CellInfo boundsCell = new CellInfo((WorksheetContext)sheet.GetContext(), sheet);
+            MigratedRange cell = new MigratedRange((AppHost)sheet.AppImplementation, sheet);
+            MigratedRange boundsCell = new MigratedRange((AppHost)sheet.AppImplementation, sheet);
 
             for (int row = firstRow; row <= lastRow; row++)
             {
@@ -204,7 +204,7 @@ namespace MellaRio.Converter
                 for (int column = firstColumn; column <= lastColumn; column++)
                 {
                     int x = columnMetrics.RangeSum(firstColumn, column - 1);
-                    cell.SetPosition(row, column);
+                    cell.ResetRowColumn(row, column);
                     if (cell.HasMerged)
                     {
                         continue;

@@ -22,7 +22,7 @@ namespace MellaRio.Converter
             PrefixSumTable verticalCounter = new PrefixSumTable(new PrefixSumTable.ValueSelector(worksheet.GetRowHeightPixels));
             PrefixSumTable horizontalCounter = new PrefixSumTable(new PrefixSumTable.ValueSelector(worksheet.GetColumnWidthPixels));
             PdfPageSettings printsetup = document.PageSettings;
-            CellRange range = worksheet.AllocatedRange;
+            CellRange range = (CellRange)worksheet.AllocatedRange;
             if (FitToPage == true)
             {
                 range = GetPrintRange(worksheet, range, verticalCounter, horizontalCounter);
@@ -221,7 +221,7 @@ namespace MellaRio.Converter
                             bitmapGraphics.DrawImage(picture.Picture, new Rectangle(0, 0, bitmap.Width, bitmap.Height), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, attributes);
 
                             MemoryStream stream = new MemoryStream();
-                            bitmap.Save(stream, ImageType.Png);
+                            bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                             image = new PdfBitmap(Image.FromStream(stream));
                         }
                         else

@@ -194,7 +194,7 @@ namespace MellaRio.Converter
                     if (startRow == 0)
                         startRow = 1;
                     int endRow = pageEndRows[rowPage];
-                    this.currentRange = sheet.Range[startRow, startCol, endRow, endCol];
+                    this.currentRange = (CellRange)sheet.Range[startRow, startCol, endRow, endCol];
                     // Pages that are blank and have no pictures are skipped, but the offsets below
                     // still advance. This keeps later pages aligned with their position in the
                     // sheet.
@@ -240,7 +240,7 @@ namespace MellaRio.Converter
             return this.document;
         }
 
-        private RectangleF GetCellBounds(XlsRange range, RectangleF rect, PrefixSumTable columnWidthFunc, int startColumn, CellInfo adjacentCell)
+        private RectangleF GetCellBounds(XlsRange range, RectangleF rect, PrefixSumTable columnWidthFunc, int startColumn, MigratedRange adjacentCell)
         {
             //When cell range text is empty,Return the original range.
             if (range.IsBlank)
@@ -291,7 +291,7 @@ namespace MellaRio.Converter
             if (range.Style.HorizontalAlignment == HorizontalAlignType.Right)
                 direction = -1;
 
-            adjacentCell.SetPosition(row, dataEndCol + direction);
+            adjacentCell.ResetRowColumn(row, dataEndCol + direction);
             // Widen across adjacent blank cells until the text fits, the sheet edge is reached, or
             // a non-blank cell stops it.
             while (adjacentCell.IsBlank && dataEndCol < lastColIndex && dataEndCol > 0 && textWidth > totalWidth)
@@ -301,7 +301,7 @@ namespace MellaRio.Converter
                     nextColumn = 1;
                 totalWidth += columnWidthFunc.RangeSum(nextColumn);
                 dataEndCol += direction;
-                adjacentCell.SetPosition(row, dataEndCol + direction);
+                adjacentCell.ResetRowColumn(row, dataEndCol + direction);
             }
 
             int startCol = Math.Min(dataEndCol, range.Column);

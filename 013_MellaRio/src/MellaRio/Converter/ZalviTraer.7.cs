@@ -376,8 +376,8 @@ namespace MellaRio.Converter
 			start -= rowSizes.CumulativeSum(topRow - 1);
 			left -= colSizes.CumulativeSum(leftCol - 1);
 
-			int height = rowSizes.GetValueRangeSpan(range.FirstRow() + 1, range.LastRow() + 1);
-			int width = colSizes.GetValueRangeSpan(range.FirstColumn() + 1, range.LastColumn() + 1);
+			int height = rowSizes.RangeSum(range.FirstRow() + 1, range.LastRow() + 1);
+			int width = colSizes.RangeSum(range.FirstColumn() + 1, range.LastColumn() + 1);
 
 			return new Rectangle(left, start, width, height);
 		}

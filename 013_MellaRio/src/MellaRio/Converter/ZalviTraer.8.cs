@@ -146,7 +146,7 @@ namespace MellaRio.Converter
                 else
                 {
                     pageSettings = new PdfPageSettings();
-                    PageSetup pageSetup = worksheet.PageSetup;
+                    XlsPageSetupBase pageSetup = (XlsPageSetupBase)worksheet.PageSetup;
                     if (pageSetup != null)
                     {
                         pageSettings.Width = (float)pageSetup.PageWidth;

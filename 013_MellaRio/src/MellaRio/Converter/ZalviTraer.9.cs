@@ -185,7 +185,7 @@ namespace MellaRio.Converter
             {
                 System.ComponentModel.License lcs = null;
                 System.ComponentModel.LicenseManager.IsValid(typeof(Workbook), book, out lcs);
-                LicenseType type = LicenseValidator.GetLicenseType(lcs);
+                LicenseType type = LicenseHelper.GetLicenseType(lcs);
                 if ((type & LicenseType.Platform) == LicenseType.Platform)
                 {
                     //license information

@@ -62,7 +62,7 @@ namespace MellaRio.Converter
                     }
                     else
                     {
-                        this.document = this.RenderSheet(this.worksheet, this.worksheet.AllocatedRange);
+                        this.document = this.RenderSheet(this.worksheet, (CellRange)this.worksheet.AllocatedRange);
                     }
                     this.OnSheetFinished(this.worksheet.Index);
                 }
@@ -77,7 +77,7 @@ namespace MellaRio.Converter
             if (this.worksheet != null && !this.ShouldSkipSheet(this.worksheet.Index))
             {
                 this.cellValueResolver = TableStyler.Create(this.worksheet);
-                this.document = this.RenderSheet(this.worksheet, this.worksheet.AllocatedRange);
+                this.document = this.RenderSheet(this.worksheet, (CellRange)this.worksheet.AllocatedRange);
                 this.OnSheetFinished(this.worksheet.Index);
             }
             if (this.worksheet != null)
@@ -176,7 +176,7 @@ namespace MellaRio.Converter
            */
         private void AddWorksheetBookmark()
         {
-            PdfBookmark bookmark = this.document.Bookmarks.Add(this.worksheet.Name);
+            LanvoDex.Bookmarks.PdfBookmark bookmark = this.document.Bookmarks.Add(this.worksheet.Name);
             bookmark.Destination = new PdfDestination(this.currentPage, new PointF(0.0F, 0.0F));
         }
 
@@ -322,27 +322,27 @@ namespace MellaRio.Converter
         /// <summary>
         /// 工作表绘制完后触发
         /// </summary>
-        public event SheetFinishedEventHandler SheetAfterDrawn
+        public event SheetAfterDrawnEventHandler SheetAfterDrawn
         {
             add
             {
-                SheetFinishedEventHandler handler = this.sheetFinishedHandler;
-                SheetFinishedEventHandler comparand;
+                SheetAfterDrawnEventHandler handler = this.sheetFinishedHandler;
+                SheetAfterDrawnEventHandler comparand;
                 do
                 {
                     comparand = handler;
-                    handler = Interlocked.CompareExchange<SheetFinishedEventHandler>(ref this.sheetFinishedHandler, (SheetFinishedEventHandler)Delegate.Combine(comparand, value), comparand);
+                    handler = Interlocked.CompareExchange<SheetAfterDrawnEventHandler>(ref this.sheetFinishedHandler, (SheetAfterDrawnEventHandler)Delegate.Combine(comparand, value), comparand);
                 }
                 while (handler != comparand);
             }
             remove
             {
-                SheetFinishedEventHandler handler = this.sheetFinishedHandler;
-                SheetFinishedEventHandler comparand;
+                SheetAfterDrawnEventHandler handler = this.sheetFinishedHandler;
+                SheetAfterDrawnEventHandler comparand;
                 do
                 {
                     comparand = handler;
-                    handler = Interlocked.CompareExchange<SheetFinishedEventHandler>(ref this.sheetFinishedHandler, (SheetFinishedEventHandler)Delegate.Remove(comparand, value), comparand);
+                    handler = Interlocked.CompareExchange<SheetAfterDrawnEventHandler>(ref this.sheetFinishedHandler, (SheetAfterDrawnEventHandler)Delegate.Remove(comparand, value), comparand);
                 }
                 while (handler != comparand);
             }
@@ -412,7 +412,7 @@ namespace MellaRio.Converter
         private Dictionary<long, Metafile> metafileCache;
 
         private ProgressEventHandler progressHandler;
-        private SheetFinishedEventHandler sheetFinishedHandler;
+        private SheetAfterDrawnEventHandler sheetFinishedHandler;
         private SheetStartEventHandler sheetStartHandler;
 
         #endregion

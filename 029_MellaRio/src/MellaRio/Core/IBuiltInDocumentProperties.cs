@@ -1,6 +1,6 @@
 // Interface held by no folder: the workbook's built-in document properties (IWorkbook.BuiltInDocumentProperties;
 // XlsBuiltInDocumentProperties implements it). Members: those its callers reach through the interface (the
-// docProps/core.xml writer); the rest through XlsBuiltInDocumentProperties.
+// docProps/core.xml writer, the converter's PDF document information); the rest through XlsBuiltInDocumentProperties.
 using System;
 
 namespace MellaRio.Core
@@ -22,5 +22,11 @@ namespace MellaRio.Core
         string Category { get; set; }
 
         DateTime LastPrinted { get; set; }
+
+        string ApplicationName { get; set; }
+
+        string Company { get; set; }
+
+        DateTime CreatedTime { get; set; }
     }
 }

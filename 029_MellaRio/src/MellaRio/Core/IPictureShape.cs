@@ -1,11 +1,12 @@
 // Interface held by no folder: a picture placed on a sheet (the sheet's Pictures hand them out; XlsPicturesCollection
 // holds them), with the members its callers use: the picture, its name and alternative text, its place and size in
-// pixels (the HTML exporters and the sheet renderers), and scaling in percent (XlsPicturesCollection.Add).
+// pixels (the HTML exporters and the sheet renderers), and scaling in percent (XlsPicturesCollection.Add);
+// a shape (XlsBitmapShape is an XlsShape) with its transparent colour range (the converter ZalviTraer).
 using System.Drawing;
 
 namespace MellaRio.Core
 {
-    public interface IPictureShape
+    public interface IPictureShape : IShape
     {
         Image Picture { get; }
         string Name { get; set; }
@@ -15,5 +16,7 @@ namespace MellaRio.Core
         int Width { get; }
         int Height { get; }
         void Scale(int scaleWidth, int scaleHeight);
+        Color ColorFrom { get; }
+        Color ColorTo { get; }
     }
 }

@@ -9,5 +9,8 @@ namespace MellaRio.Core
         int Count { get; }
 
         MellaRio.Core.Spreadsheet.Shapes.XlsShape this[int index] { get; }
+
+        // a new chart placed on the sheet (the sheet's chart collections add their charts through it)
+        MellaRio.Core.Spreadsheet.Shapes.XlsShape Add();
     }
 }

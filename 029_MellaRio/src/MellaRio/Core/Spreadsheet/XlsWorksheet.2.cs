@@ -553,7 +553,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public IRadioButtons RadioButtons
         {
-            get { return m_radioButtons; }
+            get { return TypedOptionButtons; }
         }
 
         public ITextBoxes TextBoxes

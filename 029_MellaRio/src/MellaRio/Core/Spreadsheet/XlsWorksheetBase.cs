@@ -12,7 +12,7 @@ using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public abstract class XlsWorksheetBase : XlsObject, INamedRange2
+    public abstract partial class XlsWorksheetBase : XlsObject, INamedRange2
     {
         internal BofRecord m_bof;
         protected int m_iMsoStartIndex = -1;

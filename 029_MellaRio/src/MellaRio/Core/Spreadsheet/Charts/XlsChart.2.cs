@@ -148,10 +148,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
         private void SetChartLayout(ChartRecord2 chart)
         {
-            XPos = UnpackIntToDouble(chart.Left());
-            YPos = UnpackIntToDouble(chart.Top());
-            Width = UnpackIntToDouble(chart.Width());
-            Height = UnpackIntToDouble(chart.Height());
+            XPos = UnpackIntToDouble(chart.Left);
+            YPos = UnpackIntToDouble(chart.Top);
+            Width = UnpackIntToDouble(chart.Width);
+            Height = UnpackIntToDouble(chart.Height);
         }
 
         private void SetChartFormat(PlotGrowthRecord plotGrowth)
@@ -331,7 +331,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             record.CheckTypeCode(TBIFFRecord.ChartAxisParent);
 
             axisParent = (AxisParentRecord)record.Clone();
-            ushort axseType = axisParent.Index();
+            ushort axseType = axisParent.Index;
 
             switch (axseType)
             {

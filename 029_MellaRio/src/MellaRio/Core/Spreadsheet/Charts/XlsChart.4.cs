@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Charts;
-using MellaRio.Core.Collections;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Spreadsheet.Charts.Trendlines;
 using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.Collections;
 
@@ -681,7 +679,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             set
             {
                 if (value != HasPlotArea)
-                    plotArea = value ? new MellaRio.Charts.ChartPlotArea(ReservedHandle, this, ChartType) : null;
+                    plotArea = value ? new MellaRio.Charts.ChartPlotArea((ExcelObjectFactory)ReservedHandle, this, ChartType) : null;
             }
         }
 
@@ -770,7 +768,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public bool HasDataTable
         {
             get { return this.hasDataTable; }
-            set { this.hasDataTable = value; }
+            set
+            {
+                this.hasDataTable = value;
+                if (value && dataTable == null)
+                    dataTable = new ChartDataTable((ExcelObjectFactory)ReservedHandle, this);
+            }
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core;
-using MellaRio.Core.Spreadsheet.Pivot;
 using MellaRio.Charts;
 using System.IO;
 using ICloneable = System.ICloneable;
@@ -379,8 +378,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 if (chartAreaProps == null)
                 {
                     chartAreaProps = (ChartPosRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartPos);
-                    chartAreaProps.Options((ushort)2);
-                    chartAreaProps.PosType((ushort)2);
+                    chartAreaProps.Options = (ushort)2;
+                    chartAreaProps.PosType = (ushort)2;
                 }
 
                 return chartAreaProps;
@@ -517,7 +516,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     {
                         if (record.TypeCode == TBIFFRecord.ChartFontx)
                         {
-                            ret = ((ChartFontxRecord)record).FontIndex();
+                            ret = ((ChartFontxRecord)record).FontIndex;
                             break;
                         }
                     }

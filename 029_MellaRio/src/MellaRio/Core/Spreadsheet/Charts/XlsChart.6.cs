@@ -160,7 +160,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         {
             base.InitializeCollections();
             formatRecords = new List<ChartFbiRecord>();
-            chartSeries = new MellaRio.Charts.ChartSeries(ReservedHandle, this);
+            chartSeries = new MellaRio.Charts.ChartSeries((ExcelObjectFactory)ReservedHandle, this);
             pageSetup = new MellaRio.Charts.ChartPageSetup(ReservedHandle, this);
             primaryAxes = new ChartAxisCollection(ReservedHandle, this);
             secondaryAxes = new ChartAxisCollection(ReservedHandle, this, false);

@@ -4,20 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using MellaRio.Base;
-using MellaRio.Base.Drawing;
 using MellaRio.Core;
-using MellaRio.Core.Collections;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Collections.Generic;
-using MellaRio.Core.Collections.Serialization;
-using MellaRio.Core.Constants;
-using MellaRio.Core.Parser_Classes.Utilities;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.Logging.Pivot;
-using MellaRio.Core.ConditionalFormattings;
 
 #endregion
 

@@ -14,10 +14,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Exceptions;
-using MellaRio.Core.Convertions;
 using MellaRio.Charts;
-using MellaRio.Format.Option;
 using MellaRio.Core.Spreadsheet.Charts;
 namespace MellaRio.Core.Spreadsheet.Charts
 {
@@ -85,7 +82,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 		{
 			XlsChart cloned = (XlsChart)(base.Clone(parent));
 			cloned.SetParent(parent);
-			cloned.FindParents();
+			cloned.ResolveWorkbook();
 			cloned.formatRecords = ArrayCloner.CloneBiffRecordList<ChartFbiRecord>(formatRecords);
 			if (formatRecords != null)
 				cloned.RemapFormatFonts(dicFontIndexes);
@@ -187,11 +184,11 @@ namespace MellaRio.Core.Spreadsheet.Charts
 					ChartFontxRecord font = records[j] as ChartFontxRecord;
 					if (font == null)
 						continue;
-					int num = font.FontIndex();
+					int num = font.FontIndex;
 					if (!dicFontIndexes.Contains(num))
 						continue;
 					int iNewFontIndex = (int)dicFontIndexes[num];
-					font.FontIndex((ushort)iNewFontIndex);
+					font.FontIndex = (ushort)iNewFontIndex;
 				}
 			}
 		}

@@ -2,21 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Spire.CompoundFile.Doc;
 using MellaRio.Core;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Spreadsheet.Charts.Formatting;
 using MellaRio.Core.Spreadsheet.Security;
-using MellaRio.Core.Spreadsheet.Styles;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
-using MellaRio.Core.Parser.DMO;
-using MellaRio.Core.Parser.DMO.Msofbts;
-using MellaRio.Core.Parser.Aggregated_Classes;
 using MellaRio.Charts;
-using MellaRio.Core.Exceptions;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
@@ -390,7 +383,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             switch (rec.TypeCode)
             {
                 case TBIFFRecord.CodeName:
-                    m_strCodeName = ((CodeNameRecord)cfn[iRecord]).annu();
+                    m_strCodeName = ((CodeNameRecord)cfn[iRecord]).Text;
                     iRecord++;
                     break;
                 case TBIFFRecord.WindowZoom:
@@ -428,7 +421,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     pageSetup = new ChartPageSetup((ExcelObjectFactory)ReservedHandle, this, cfn, ref iRecord);
                     break;
                 case TBIFFRecord.ChartFbi:
-                    CollectSeriesRecords(cfn, ref iRecord);
+                    CollectSeriesRecords((IList)cfn, ref iRecord);
                     break;
                 case TBIFFRecord.ChartFrtInfo:
                 case TBIFFRecord.ChartSxViewLink:

@@ -7,21 +7,12 @@ using System.Windows.Forms;
 using MellaRio.Core;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Parser.Shapes.Display;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
-using MellaRio.Core.Parser.Shapes.Atoms;
-using MellaRio.Core.Parser.Assist;
 
 
-using MellaRio.Core.Parser.Shapes.Spline;
-using MellaRio.Core.Parser.Shapes.RegularTypes;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.Common;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Parser.Shapes.Composite;
 using MellaRio.Core.Converter;
-using MellaRio.Base;
-using MellaRio.Base.Drawing;
 using MellaRio.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
 
@@ -105,7 +96,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 						ParseLinkRecords(arrRecords, ref iRecordIndex);
 						continue;
 					case TBIFFRecord.ChartDataFormat:
-                        XlsChartSerieDataFormat dataPoint = new ChartSerieDataFormat(this.ReservedHandle, this);
+                        XlsChartSerieDataFormat dataPoint = new ChartSerieDataFormat((ExcelObjectFactory)this.ReservedHandle, this);
                         iRecordIndex = dataPoint.Parse(arrRecords, iRecordIndex);
                         dataPoint.DataFormat.GetPoint();
 	                    ApplyDataFormat(dataPoint);
@@ -200,7 +191,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
 			chart.HasLegend = true;
 			ChartLegendEntriesColl entries = (ChartLegendEntriesColl)chart.Legend.LegendEntries;
-			XlsChartLegendEntry entry = new ChartLegendEntry(this.ReservedHandle, entries, 0);
+			XlsChartLegendEntry entry = new ChartLegendEntry((ExcelObjectFactory)this.ReservedHandle, entries, 0);
 			entry.ReadRecords(arrRecords, ref iRecordIndex);
 
 			int index = entry.LegendEntityIndex == 65535 ? chartSeries.Count : entry.LegendEntityIndex;
@@ -284,7 +275,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			serieFormat = (ChartSeriesRecord) RecordFactory.CreateRecord(TBIFFRecord.ChartSeries);
 
 			// default Chart.DataFormat
-			XlsChartSerieDataFormat dataPoint = new MellaRio.Charts.ChartSerieDataFormat(this.ReservedHandle, this);
+			XlsChartSerieDataFormat dataPoint = new MellaRio.Charts.ChartSerieDataFormat((ExcelObjectFactory)this.ReservedHandle, this);
 
 			// no pointnumber
 			dataPoint.DataFormat.SetPoint((ushort)0xFFFF);

@@ -1,18 +1,13 @@
 using System;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Exceptions;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Parser.Biff_Records.ChartRecords;
 using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
-using MellaRio.Core.Parser.Biff_Records.ChartRecords.ValueRecords;
 using System.Collections.Generic;
-using MellaRio.Core.Parser.Biff_Records.IndexRecords;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
 using System.Linq;
-using MellaRio.Core.Spreadsheet.Charts.Trendlines;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Charts;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Spreadsheet.Charts.Trendlines;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MellaRio.Core.Spreadsheet.Charts;
-using MellaRio.Core.Parser.Biff_Records.Chart;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Parser;

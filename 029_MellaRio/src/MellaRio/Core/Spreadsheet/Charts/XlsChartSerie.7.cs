@@ -8,12 +8,6 @@ namespace MellaRio.Core.Spreadsheet.Charts
     using MellaRio.Core.Parser.Biff_Records;
     using MellaRio.Core.Parser.Biff_Records.Formula;
     using MellaRio.Core.Spreadsheet.Collections;
-    using MellaRio.Core.Parser.Biff_Records.Continue;
-    using MellaRio.Core.IO;
-    using MellaRio.Core.Parser.Shapes.MsoDrawing;
-    using MellaRio.Core.Parser.Shapes;
-    using MellaRio.Core.Parser.Shapes.MsoDrawing.EscherRecords;
-    using MellaRio.Core.Parser.Shapes.MsoDrawing.Types;
 
     /// <summary>
     /// Chart serie

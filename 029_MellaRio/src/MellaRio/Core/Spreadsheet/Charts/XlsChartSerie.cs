@@ -425,10 +425,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 errorBars = xErrorBars;
             }
 
-            errorBars.TypeBarTye = type;
-            errorBars.Include = include;
-            errorBars.Value = numberValue;
-            errorBars.Format.UseDefaultFormat = true;
+            ((IChartErrorBars)errorBars).Type = type;
+            ((IChartErrorBars)errorBars).Include = include;
+            ((IChartErrorBars)errorBars).NumberValue = numberValue;
+            ((IChartErrorBars)errorBars).Border.UseDefaultFormat = true;
             errorBars.IsDefaultSet = true;
             return errorBars;
         }

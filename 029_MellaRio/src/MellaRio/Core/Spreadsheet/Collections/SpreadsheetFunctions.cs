@@ -2,15 +2,14 @@ using System;
 using System.Collections;
 using System.Globalization;
 using MellaRio.Utilities;
-namespace MellaRio.Core.Spreadsheet.Collections
-{
+// A half of the calc engine SpreadsheetFunctions (global namespace, as its other halves).
 	internal partial class SpreadsheetFunctions : IDisposable
 	{
 		#region Methods
 		private void ResolveNamedTokens(ref string A_0)
 		{
 			char[] cW = new char[]{')', '\0', '}', '+', '-', '*', '/', '<', '>', '=', '&'};
-			cW[1] = this.ArgumentSeparator();
+			cW[1] = ArgumentSeparator();
 			int index = (A_0.Length > 0 && A_0[0] == '(') ? 1 : 0;
 			int length = A_0.Substring(index).IndexOfAny(cW);
 			string text;
@@ -289,7 +288,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		internal string ParseFormula(string A_0)
 		{
 			string message = null;
-			if (this.IsBlank(A_0))
+			if (IsBlank(A_0))
 			{
 				return A_0;
 			}
@@ -298,7 +297,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			{
 				this.NormalizeSeparators(ref A_0);
 			}
-			if (this.GetEqualsSign() != 0 && this.GetEqualsSign() == A_0[0])
+			if (GetEqualsSign() != 0 && GetEqualsSign() == A_0[0])
 			{
 				A_0 = A_0.Substring(1);
 			}
@@ -388,4 +387,3 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		}
 		#endregion
 	}
-}

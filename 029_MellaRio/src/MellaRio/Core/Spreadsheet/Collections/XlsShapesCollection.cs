@@ -17,6 +17,14 @@ namespace MellaRio.Core.Spreadsheet.Collections
             AddShape(shape);
         }
 
+        // a new chart shape (the public MellaRio.Chart) on the sheet: XlsWorksheetChartsCollection.Add/AddChart
+        public XlsShape Add()
+        {
+            XlsShape chart = new MellaRio.Chart((ExcelObjectFactory)AppImplementation, this);
+            AddShape(chart);
+            return chart;
+        }
+
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < Count; i++)

@@ -179,7 +179,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                             dataTable.ShowSeriesKeys = ShapeXmlReader.ReadBooleanValue(reader);
                             break;
                         case "txPr":
-                            IChartTextAreaExtended textArea = dataTable.TextArea;
+                            IChartTextAreaExtended textArea = (IChartTextAreaExtended)dataTable.TextArea;
                             this.ParseTextProperties(reader, textArea, parser);
                             break;
                         default:

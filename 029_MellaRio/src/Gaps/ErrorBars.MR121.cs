@@ -1,0 +1,6 @@
+// Written from its callers for MR121 (XlsChartSerie.ErrorBar, which marks the error bars it sets up with their
+// default format): whether the bars were given their defaults by the series' ErrorBar call.
+internal partial class ErrorBars
+{
+    internal bool IsDefaultSet { get; set; }
+}

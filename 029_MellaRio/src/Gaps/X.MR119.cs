@@ -1,0 +1,15 @@
+// Written from its callers (session 25 MR119) for the converter ZalviTraer (013): the event type of ZalviTraer.SheetAfterDrawn.
+// The name its callers gave it, SheetFinishedEventHandler, is held by 050's licence helper / hidden-string host class.
+using System;
+using System.Collections.Generic;
+
+namespace MellaRio.Converter
+{
+    public delegate void SheetAfterDrawnEventHandler(object sender, SheetFinishedEventArgs args);
+
+    // The lookup of the header/footer font-style codes (A, P, P+ ...) ZalviTraer.7 makes once on first use.
+    internal static class ConverterLookup
+    {
+        internal static Dictionary<string, int> NameIndex;
+    }
+}
