@@ -61,9 +61,9 @@ internal class RtfMetafileRenderer
         }
     }
 
-    public void DrawGradientFill(CellFormat format, RectangleF bounds, PdfCanvas canvas)
+    public void DrawGradientFill(ExtendedFormat2 format, RectangleF bounds, PdfCanvas canvas)
     {
-        IGradient gradient = format.GetGradient();
+        IGradient gradient = format.GetFillGradient();
         Color backColor = gradient.BackColor;
         Color foreColor = gradient.ForeColor;
         switch (gradient.GradientStyle)

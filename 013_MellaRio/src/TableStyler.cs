@@ -126,7 +126,7 @@ internal class TableStyler
         }
     }
 
-    public CellFormat ApplyCellStyle(MellaRio.Core.Spreadsheet.XlsRange range, CellFormat format)
+    public ExtendedFormat2 ApplyCellStyle(MellaRio.Core.Spreadsheet.XlsRange range, ExtendedFormat2 format)
     {
         if (this.tables == null)
         {
@@ -161,7 +161,7 @@ internal class TableStyler
         }
 
         TableStyleDefinition definition = styles[table.BuiltInTableStyle];
-        CellFormat result = new CellStyleWriter(format);
+        ExtendedFormat2 result = new ShapeCopy(format);
         System.Collections.Generic.Dictionary<string, string> values = new System.Collections.Generic.Dictionary<string, string>();
         int offset = range.Row - table.Location.Row;
         System.Collections.Generic.List<string> elementNames = new System.Collections.Generic.List<string>();
@@ -198,17 +198,17 @@ internal class TableStyler
             }
         }
 
-        MellaRio.Core.IFont defaultFont = range.Workbook.ExtendedFormats.GetFormat(range.Workbook.DefaultXFIndex).Font;
-        if ((result.Font == defaultFont || result.Font.Color == defaultFont.Color) && values.ContainsKey(@"Font.Color"))
+        MellaRio.Core.IFont defaultFont = range.Workbook.InnerExtFormats[range.Workbook.DefaultXFIndex].GetFont();
+        if ((result.GetFont() == defaultFont || result.GetFont().Color == defaultFont.Color) && values.ContainsKey(@"Font.Color"))
         {
-            result.Font.Color = System.Drawing.ColorTranslator.FromHtml(values[@"Font.Color"]);
+            result.GetFont().Color = System.Drawing.ColorTranslator.FromHtml(values[@"Font.Color"]);
         }
 
         if (values.ContainsKey(@"Font.Bold"))
         {
             if (values[@"Font.Bold"] == @"True")
             {
-                result.Font.IsBold = true;
+                result.GetFont().IsBold = true;
             }
         }
 

@@ -518,7 +518,7 @@ internal class WorksheetPartWriter : IDisposable
 		foreach (IOleObject item in oleObjects)
 		{
 			OleObject oleObject = (OleObject)item;
-			if (oleObject.GetOleType() == OleLinkType.Embed)
+			if (oleObject.GetOleLinkType() == OleLinkType.Embed)
 				WriteOleObject(sheet, oleObject);
 		}
 	}

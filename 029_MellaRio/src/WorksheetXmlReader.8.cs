@@ -141,7 +141,7 @@ internal partial class WorksheetXmlReader
 			return;
 		}
         reader.ReadSubtree();
-        OleObjectCollection oleObjects = (OleObjectCollection)worksheet.OleObjects;
+        OleObjectCollection oleObjects = worksheet.TypedOleObjects;
 		if (reader.IsEmptyElement)
 		{
 			return;
@@ -197,27 +197,27 @@ internal partial class WorksheetXmlReader
 
         if (reader.MoveToAttribute(RecordTableEnumerator.b("+\u0018\u001d\u001c:\u0016\u0019", 5)))
         {
-            oleObject.ObjectType = OleObjectTypeMapper.DetectOleObjectType(reader.Value);
+            oleObject.SetObjectType(OleObjectTypeMapper.DetectOleObjectType(reader.Value));
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b(")\u001f\b7\u0017\u001c8\u000f\u001f:\u0016", 5)))
         {
             if (reader.Value == DVAspect.DVASPECT_ICON.ToString())
             {
-                oleObject.ShowAsIcon = true;
+                oleObject.SetDisplayAspect(DVAspect.DVASPECT_ICON);
             }
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("\u0010\u0013", 5), RecordTableEnumerator.b("\u0010\u0013", 5)))
         {
             string path = reader.Value;
             sheet.DataHolder.WriteShapeImage(sheet, path, oleObject);
-            oleObject.OleLink = path;
-            oleObject.OleLinkType = OleLinkType.Embed;
+            oleObject.SetOleLink(path);
+            oleObject.SetOleLinkType(OleLinkType.Embed);
         }
         else if (reader.MoveToAttribute(RecordTableEnumerator.b("'=;\u0013\u000e\u000f\u000f=", 5)))
         {
-            oleObject.OleLinkType = OleLinkType.Link;
+            oleObject.SetOleLinkType(OleLinkType.Link);
             string linkPath = ResolveExternalUrl(reader.Value, oleObject);
-            oleObject.LinkPath = linkPath;
+            oleObject.SetLinkPath(linkPath);
         }
         else
         {
@@ -225,14 +225,14 @@ internal partial class WorksheetXmlReader
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("\u0019\u001f\u001b", 5)))
         {
-            oleObject.FormulaIndex = XmlConvert.ToInt32(reader.Value);
+            oleObject.SetFormulaIndex(XmlConvert.ToInt32(reader.Value));
         }
         reader.MoveToElement();
         reader.Read();
 		if (reader.LocalName == RecordTableEnumerator.b("\u001e\u000f\t,\u0017\u0013", 5))
 		{
 			ValueHolder2 properties = ReadCells(reader, sheet, oleObject);
-			oleObject.ObjectProperties = properties;
+			oleObject.SetObjectProperties(properties);
 			reader.Read();
 		}
 		return oleObject;

@@ -92,42 +92,42 @@ internal partial class WorksheetXmlWriter5
 		}
 		string relationId = null;
 		WorksheetPartWriter partWriter = worksheet.DataHolder;
-		if (oleObject.agrt() == 0)
+		if (oleObject.GetOleLinkType() == 0)
 		{
-			relationId = oleObject.agse();
+			relationId = oleObject.GetRelationId();
 			if (relationId == null)
 			{
 				relationId = partWriter.GetRelations().GenerateRelationId();
-				oleObject.agry(relationId);
+				oleObject.SetRelationId(relationId);
 			}
 		}
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
-		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), OleObjectTypeMapper.GetProgId(oleObject.__n4523540f1504cd17100c4835()));
-		if (oleObject.agsc() == MellaRio.DVAspect.DVASPECT_ICON)
+		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), OleObjectTypeMapper.GetProgId(oleObject.GetObjectType()));
+		if (oleObject.GetDisplayAspect() == MellaRio.DVAspect.DVASPECT_ICON)
 		{
-			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsc().ToString());
+			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetDisplayAspect().ToString());
 		}
-		oleObject.agsd();
-		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsf().ShapeId.ToString());
-		if (oleObject.agrt() == 0)
+		oleObject.GetShape();
+		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetShape().ShapeId.ToString());
+		if (oleObject.GetOleLinkType() == 0)
 		{
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), relationId);
 		}
-		if (oleObject.agsi() != null)
+		if (oleObject.GetObjectProperties() != null)
 		{
 			writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
-			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsi().wxh().ToString());
-			if (oleObject.agsi().wxi() != null)
+			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetObjectProperties().Index.ToString());
+			if (oleObject.GetObjectProperties().Label != null)
 			{
-				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsi().wxi());
+				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetObjectProperties().Label);
 			}
-			if (oleObject.agsi().wxj() != null)
+			if (oleObject.GetObjectProperties().Owner != null)
 			{
 				writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
-				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsi().wxj().dqe().ToString());
-				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.agsi().wxj().dqd().ToString());
+				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetObjectProperties().Owner.RowIndex().ToString());
+				writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), oleObject.GetObjectProperties().Owner.ColumnIndex().ToString());
 
-				System.Drawing.Rectangle fromRect = oleObject.agsi().wxj().dqf();
+				System.Drawing.Rectangle fromRect = oleObject.GetObjectProperties().Owner.OuterBounds();
 				writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), fromRect.X.ToString());
 				writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), fromRect.Width.ToString());
@@ -135,7 +135,7 @@ internal partial class WorksheetXmlWriter5
 				writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), fromRect.Height.ToString());
 				writer.WriteEndElement();
 
-				System.Drawing.Rectangle toRect = oleObject.agsi().wxj().dqg();
+				System.Drawing.Rectangle toRect = oleObject.GetObjectProperties().Owner.InnerBounds();
 				writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), toRect.X.ToString());
 				writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), toRect.Width.ToString());
@@ -167,25 +167,25 @@ internal partial class WorksheetXmlWriter5
 		string relationId = null;
 		WorksheetPartWriter partWriter = worksheet.DataHolder;
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎ㅐ㉒㵔㵖慘㕚⑜㥞", 2), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎ㅐ㉒㵔㵖慘㕚⑜㥞", 2));
-		if (oleObject.agrt() == 0)
+		if (oleObject.GetOleLinkType() == 0)
 		{
-			relationId = oleObject.agse();
+			relationId = oleObject.GetRelationId();
 			if (relationId == null)
 			{
 				relationId = partWriter.GetRelations().GenerateRelationId();
-				oleObject.agry(relationId);
+				oleObject.SetRelationId(relationId);
 			}
 			partWriter.GetRelations()[relationId] = null;
 		}
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀Ӏᔂᘄᜆᄈ㉊㩌彎慐搒摔摖瀘晚噜㍞㱠形ᩤ", 2));
-		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀Ӏᔂᘄᜆᄈ㉊㩌彎慐搒摔摖瀘晚噜㍞㱠形ᩤ", 2), OleObjectTypeMapper.GetProgId(oleObject.__n4523540f1504cd17100c4835()));
-		if (oleObject.agsc() == MellaRio.DVAspect.DVASPECT_ICON)
+		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀Ӏᔂᘄᜆᄈ㉊㩌彎慐搒摔摖瀘晚噜㍞㱠形ᩤ", 2), OleObjectTypeMapper.GetProgId(oleObject.GetObjectType()));
+		if (oleObject.GetDisplayAspect() == MellaRio.DVAspect.DVASPECT_ICON)
 		{
-			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎ㅐ㉒㵔㵖慘㕚", 2), oleObject.agsc().ToString());
+			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎ㅐ㉒㵔㵖慘㕚", 2), oleObject.GetDisplayAspect().ToString());
 		}
-		oleObject.agsd();
-		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎", 2), oleObject.agsf().ShapeId.ToString());
-		if (oleObject.agrt() == 0)
+		oleObject.GetShape();
+		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀҂Ԅ߆ଈ乊㹌慎", 2), oleObject.GetShape().ShapeId.ToString());
+		if (oleObject.GetOleLinkType() == 0)
 		{
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀Ӏ\u0800ࠂ\u0800୆⥈⵪㍬\u33ee漰氲", 2), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ᜀ਀Ӏ\u0800ࠂ\u0800୆⥈⵪㍬\u33ee漰氲", 2), relationId);
 		}

@@ -490,7 +490,7 @@ namespace MellaRio.Converter
         /// Fills a cell rectangle only when both its width and height are positive, so empty or
         /// inverted rectangles draw nothing.
         /// </summary>
-        private void DrawCellBackground(CellFormat background, RectangleF rect, PdfCanvas canvas)
+        private void DrawCellBackground(ExtendedFormat2 background, RectangleF rect, PdfCanvas canvas)
         {
             PdfBrush brush = null;
 
@@ -503,7 +503,7 @@ namespace MellaRio.Converter
                 // foreground colour as it stands.
                 if (fillType == 1)
                 {
-                    brush = new PdfSolidBrush((PdfRGBColor)ToOpaqueColor(background.ForegroundColor));
+                    brush = new PdfSolidBrush((PdfRGBColor)ToOpaqueColor(background.Color));
                     canvas.DrawRectangle(brush, rect);
                 }
                 else if (fillType == 4000)
@@ -512,7 +512,7 @@ namespace MellaRio.Converter
                 }
                 else
                 {
-                    brush = new PdfSolidBrush((PdfRGBColor)background.ForegroundColor);
+                    brush = new PdfSolidBrush((PdfRGBColor)background.Color);
                     canvas.DrawRectangle(brush, rect);
                 }
 

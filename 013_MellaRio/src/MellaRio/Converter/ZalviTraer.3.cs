@@ -71,7 +71,7 @@ namespace MellaRio.Converter
             {
                 XlsRange rightCell = (XlsRange)worksheet.Range[cell.Row, cell.Column + 1];
                 int rightStyleIndex = rightCell.ExtendedFormatIndex;
-                CellFormat format = rightCell.Workbook.GetExtendedFormats().GetFormat(rightStyleIndex);
+                ExtendedFormat2 format = rightCell.Workbook.InnerExtFormats[rightStyleIndex];
                 format = cellValueResolver.ApplyCellStyle(rightCell, format);
                 IBorder rightBorder = format.GetBorders()[BordersLineType.EdgeLeft];
                 if (rightBorder.LineStyle != LineStyleType.None)
@@ -93,7 +93,7 @@ namespace MellaRio.Converter
             {
                 XlsRange belowCell = (XlsRange)worksheet.Range[lastRow + 1, cell.Column];
                 int belowStyleIndex = belowCell.ExtendedFormatIndex;
-                CellFormat belowFormat = belowCell.Workbook.GetExtendedFormats().GetFormat(belowStyleIndex);
+                ExtendedFormat2 belowFormat = belowCell.Workbook.InnerExtFormats[belowStyleIndex];
                 IBorder belowBorder = belowFormat.GetBorders()[BordersLineType.EdgeTop];
                 if (belowBorder.LineStyle == LineStyleType.Double)
                 {
@@ -109,7 +109,7 @@ namespace MellaRio.Converter
                 {
                     XlsRange belowCell = (XlsRange)worksheet.Range[lastRow + 1, cell.Column];
                     int belowStyleIndex = belowCell.ExtendedFormatIndex;
-                    CellFormat belowFormat = belowCell.Workbook.GetExtendedFormats().GetFormat(belowStyleIndex);
+                    ExtendedFormat2 belowFormat = belowCell.Workbook.InnerExtFormats[belowStyleIndex];
                     belowFormat = cellValueResolver.ApplyCellStyle(belowCell, belowFormat);
                     IBorder belowBorder = belowFormat.GetBorders()[BordersLineType.EdgeTop];
                     if (belowBorder.LineStyle != LineStyleType.None)
@@ -144,13 +144,13 @@ namespace MellaRio.Converter
                 throw new ArgumentNullException();
             }
             int styleIndex = cell.ExtendedFormatIndex;
-            CellFormat format = cell.Workbook.GetExtendedFormats().GetFormat(styleIndex);
+            ExtendedFormat2 format = cell.Workbook.InnerExtFormats[styleIndex];
             LayoutCellContent(format, cell, bounds, rectMod, currentSheet);
         }
 
 
 
-        private void DrawCellText2(CellFormat format, XlsRange cell, string str, PdfTrueTypeFont font, PdfBrush brush,
+        private void DrawCellText2(ExtendedFormat2 format, XlsRange cell, string str, PdfTrueTypeFont font, PdfBrush brush,
            RectangleF bounds, RectangleF rectMod, PdfStringFormat stringFormat, PdfCanvas currentSheet)
         {
             if (string.IsNullOrEmpty(str))
@@ -192,7 +192,7 @@ namespace MellaRio.Converter
                 float posX = 0;
                 float posY = 0;
 
-                format.GetShrinkToFit();
+                format.IsShrinkToFit();
 
                 #region alignmengt
 
@@ -235,7 +235,7 @@ namespace MellaRio.Converter
 
 
 
-        private void DrawAlignedText(CellFormat format, XlsRange cell, string str, PdfTrueTypeFont font, PdfBrush brush,
+        private void DrawAlignedText(ExtendedFormat2 format, XlsRange cell, string str, PdfTrueTypeFont font, PdfBrush brush,
            RectangleF bounds, RectangleF rectMod, PdfStringFormat stringFormat, PdfCanvas currentSheet)
         {
             PdfFontBase pdfScaledFont = font;
@@ -292,7 +292,7 @@ namespace MellaRio.Converter
                 SizeF stringSize = SizeF.Empty;
                 float availableWidth = bounds.Width - MeasureFontAscent(format);
 
-                if (format.GetShrinkToFit())
+                if (format.IsShrinkToFit())
                 {
                     stringSize = pdfScaledFont.MeasureString(str, stringFormat);
                     if (bounds.Left < rectMod.Left)

@@ -13,7 +13,7 @@ namespace MellaRio.Converter
     public partial class ZalviTraer : IDisposable
     {
         //计算绘制区域，绘制旋转文本
-        private void DrawCellText(CellFormat format, XlsRange range, string formula, PdfTrueTypeFont font, PdfBrush brush, RectangleF clipBounds, RectangleF bounds, PdfStringFormat sf, PdfCanvas canvas)
+        private void DrawCellText(ExtendedFormat2 format, XlsRange range, string formula, PdfTrueTypeFont font, PdfBrush brush, RectangleF clipBounds, RectangleF bounds, PdfStringFormat sf, PdfCanvas canvas)
         {
             if (string.IsNullOrEmpty(formula))
             {
@@ -100,14 +100,14 @@ namespace MellaRio.Converter
         }
 
         //计算单元格格式、缩进、字体，绘制文本和边框
-        private void LayoutCellContent(CellFormat format, XlsRange range, RectangleF clipBounds, RectangleF bounds, PdfCanvas canvas)
+        private void LayoutCellContent(ExtendedFormat2 format, XlsRange range, RectangleF clipBounds, RectangleF bounds, PdfCanvas canvas)
         {
             format = cellFormatter.ApplyFormat(range, format);
             format = cellValueResolver.ApplyCellStyle(range, format);
 
-            if (format.GetIndentLevel() > 0)
+            if (format.GetIndent() > 0)
             {
-                float indent = MeasureAverageCharWidth(range, format.GetIndentLevel());
+                float indent = MeasureAverageCharWidth(range, format.GetIndent());
                 switch (format.GetHorizontalAlignment())
                 {
                     case HorizontalAlignType.Left:

@@ -291,7 +291,7 @@ namespace MellaRio.Converter
 
         private void DrawCell(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
-            CellFormat format = worksheet.GetCellFormats().GetFormat(region);
+            ExtendedFormat2 format = worksheet.GetCellFormats().GetFormat(region);
             Rectangle bounds = GetCellBounds(worksheet, region, firstRow, firstCol, verticalCounter, horizontalCounter);
             CellRange cell = worksheet[region.GetFirstRow() + 1, region.GetFirstColumn() + 1];
 
@@ -303,7 +303,7 @@ namespace MellaRio.Converter
 
         private void DrawCellRange(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
-            CellFormat format = worksheet.GetCellFormats().GetFormat(region);
+            ExtendedFormat2 format = worksheet.GetCellFormats().GetFormat(region);
             int top = verticalCounter.CumulativeSum(region.GetFirstRow());
             int left = horizontalCounter.CumulativeSum(region.GetFirstColumn());
             top -= verticalCounter.CumulativeSum(firstRow - 1);

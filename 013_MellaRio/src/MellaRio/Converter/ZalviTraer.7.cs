@@ -390,7 +390,7 @@ namespace MellaRio.Converter
 			return new Point(left, top);
 		}
 
-		private float MeasureFontAscent(CellFormat format)
+		private float MeasureFontAscent(ExtendedFormat2 format)
 		{
 			using (Bitmap box = new Bitmap(1, 1))
 			{

@@ -27,7 +27,7 @@ namespace MellaRio.Converter
         {
             if (averageCharWidth <= 0f)
             {
-                IFont font = range.Workbook.GetExtendedFormats().GetFormat(range.Workbook.DefaultXFIndex).GetFont();
+                IFont font = range.Workbook.InnerExtFormats[range.Workbook.DefaultXFIndex].GetFont();
                 using (Bitmap bitmap = new Bitmap(1, 1))
                 {
                     Graphics graphics = Graphics.FromImage(bitmap);

@@ -42,24 +42,24 @@ namespace MellaRio.Core.Spreadsheet.Charts
             {
                 HasErrorBarsY = true;
                 chartErrorBar = yErrorBars;
-                chartErrorBar.SetMetricRecord(10d);
+                ((IChartErrorBars)chartErrorBar).NumberValue = 10d;
             }
             else
             {
                 HasErrorBarsX = true;
                 chartErrorBar = xErrorBars;
-                chartErrorBar.SetMetricRecord(1d);
+                ((IChartErrorBars)chartErrorBar).NumberValue = 1d;
             }
             if (hasPlusRange)
             {
-                chartErrorBar.SetPlusRange(plusRange);
+                ((IChartErrorBars)chartErrorBar).PlusRange = plusRange;
             }
             if (hasMinusRange)
             {
-                chartErrorBar.SetMinusRange(minusRange);
+                ((IChartErrorBars)chartErrorBar).MinusRange = minusRange;
             }
-            chartErrorBar.GetBorder().UseDefaultFormat = true;
-            chartErrorBar.SetValueFormat(true);
+            ((IChartErrorBars)chartErrorBar).Border.UseDefaultFormat = true;
+            chartErrorBar.IsDefaultSet = true;
             return chartErrorBar;
         }
         #endregion
@@ -309,34 +309,34 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 case ExcelChartType.CylinderBarStacked:
                 case ExcelChartType.CylinderBar100PercentStacked:
                 case ExcelChartType.Cylinder3DClustered:
-                    chartLabel.BaseFormat(BaseFormatType.Circle);
-                    chartLabel.TopFormat(TopFormatType.Straight);
+                    chartLabel.BaseFormat = BaseFormatType.Circle;
+                    chartLabel.TopFormat = TopFormatType.Straight;
                     break;
                 case ExcelChartType.ConeClustered:
                 case ExcelChartType.ConeStacked:
                 case ExcelChartType.ConeBarClustered:
                 case ExcelChartType.ConeBarStacked:
                 case ExcelChartType.Cone3DClustered:
-                    chartLabel.BaseFormat(BaseFormatType.Circle);
-                    chartLabel.TopFormat(TopFormatType.Sharp);
+                    chartLabel.BaseFormat = BaseFormatType.Circle;
+                    chartLabel.TopFormat = TopFormatType.Sharp;
                     break;
                 case ExcelChartType.Cone100PercentStacked:
                 case ExcelChartType.ConeBar100PercentStacked:
-                    chartLabel.BaseFormat(BaseFormatType.Circle);
-                    chartLabel.TopFormat(TopFormatType.Trunc);
+                    chartLabel.BaseFormat = BaseFormatType.Circle;
+                    chartLabel.TopFormat = TopFormatType.Trunc;
                     break;
                 case ExcelChartType.PyramidClustered:
                 case ExcelChartType.PyramidStacked:
                 case ExcelChartType.PyramidBarClustered:
                 case ExcelChartType.PyramidBarStacked:
                 case ExcelChartType.Pyramid3DClustered:
-                    chartLabel.BaseFormat(BaseFormatType.Rectangle);
-                    chartLabel.TopFormat(TopFormatType.Sharp);
+                    chartLabel.BaseFormat = BaseFormatType.Rectangle;
+                    chartLabel.TopFormat = TopFormatType.Sharp;
                     break;
                 case ExcelChartType.Pyramid100PercentStacked:
                 case ExcelChartType.PyramidBar100PercentStacked:
-                    chartLabel.BaseFormat(BaseFormatType.Rectangle);
-                    chartLabel.TopFormat(TopFormatType.Trunc);
+                    chartLabel.BaseFormat = BaseFormatType.Rectangle;
+                    chartLabel.TopFormat = TopFormatType.Trunc;
                     break;
             }
             return chartLabel;

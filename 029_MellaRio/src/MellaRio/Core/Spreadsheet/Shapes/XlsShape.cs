@@ -14,7 +14,6 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Parser.Biff_Records.Formula;
-using MellaRio.Core.Spreadsheet.OleObject;
 
 namespace MellaRio.Core.Spreadsheet.Shapes
 {
