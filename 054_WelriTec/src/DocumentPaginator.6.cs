@@ -216,7 +216,7 @@ internal partial class DocumentPaginator : IDisposable
 		}
 		else if (field.Type == FieldType.FieldPageRef)
 		{
-			string fieldCode = (field as Field).GetFieldCode().Trim();
+			string fieldCode = (field as Field).Code.Trim();
 			string bookmarkName = fieldCode.Split(new char[] { ' ' })[1];
 			if (!bookmarkName.ToLower().StartsWith("placeholder_prefix"))
 			{

@@ -100,7 +100,7 @@ internal class DocumentTraverser
 			return;
 		}
 		Field field = CreateField(text, context.__n72e339a6c48df2d7f70e5ceb());
-		field.ParseFieldCode(field.Code);
+		field.UpdateFieldCode(field.Code);
 		context.AppendChild(field);
 		reader.dzb().Push(field);
 	}

@@ -179,7 +179,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 WriteTableOfContents(item as WelriTec.Fields.TableOfContent);
                 break;
             case WelriTec.Documents.DocumentObjectType.XmlParaItem:
-                WriteShapeImage(item as DocumentObjectWrapper);
+                WriteShape(item as PictureParagraph);
                 break;
             case WelriTec.Documents.DocumentObjectType.CommentMark:
                 WriteCommentMark(item as WelriTec.Documents.CommentMark);

@@ -308,18 +308,18 @@ internal partial class DocxPackageWriter : IDisposable
     /// <summary>
     /// Writes a shape run with its primary and fallback content.
     /// </summary>
-    private void WriteShape(ShapeWrapper shape)
+    private void WriteShape(PictureParagraph shape)
     {
         if (document.DocxPackage == null)
             return;
 
         writer.WriteStartElement(BookmarkStart.GetString("", 16), tagNames[BookmarkStart.GetString("", 16)]);
-        WriteRunProperties(shape.GetCharacterFormat());
+        WriteRunProperties(shape.CharFormat);
 
         Stream stream;
-        if (shape.GetChoiceStream() != null
-            && shape.GetFallbackStream() != null
-            && shape.GetChoiceStream() != shape.GetFallbackStream())
+        if (shape.Data != null
+            && shape.Buffer != null
+            && shape.Data != shape.Buffer)
         {
             writer.WriteStartElement(BookmarkStart.GetString("", 16), tagNames[BookmarkStart.GetString("", 16)]);
             writer.WriteStartElement(BookmarkStart.GetString("", 16), tagNames[BookmarkStart.GetString("", 16)]);
@@ -345,12 +345,12 @@ internal partial class DocxPackageWriter : IDisposable
     /// <summary>
     /// Gets the content stream of a shape, either the primary or the fallback one.
     /// </summary>
-    private Stream GetShapeImageStream(ShapeWrapper shape, bool fallback)
+    private Stream GetShapeImageStream(PictureParagraph shape, bool fallback)
     {
         Stream stream = null;
         List<string> values = null;
 
-        if (shape.GetEmbeddedParts().Count != 0 || shape.GetImageParts().Count != 0)
+        if (shape.XmlAttributes.Count != 0 || shape.Entries.Count != 0)
         {
             stream = ExtractStream(shape, fallback);
         }
@@ -358,9 +358,9 @@ internal partial class DocxPackageWriter : IDisposable
         {
             values = new List<string>();
             if (fallback)
-                stream = RewriteXmlStream(shape.GetFallbackStream(), ref values);
+                stream = RewriteXmlStream(shape.Buffer, ref values);
             else
-                stream = RewriteXmlStream(shape.GetChoiceStream(), ref values);
+                stream = RewriteXmlStream(shape.Data, ref values);
         }
 
         return stream;

@@ -93,21 +93,21 @@ internal partial class DocxPackageWriter : IDisposable
         return string.Empty;
     }
 
-    private Stream ExtractStream(ShapeWrapper shape, bool usePrimary)
+    private Stream ExtractStream(PictureParagraph shape, bool usePrimary)
     {
         List<string> list2 = new List<string>();
-        List<string> list = usePrimary ? this.ReadValues(shape.GetPrimaryStream()) : this.ReadValues(shape.GetSecondaryStream());
-        Stream stream = usePrimary ? this.RewriteXmlStream(shape.GetPrimaryStream(), ref list2) : this.RewriteXmlStream(shape.GetSecondaryStream(), ref list2);
+        List<string> list = usePrimary ? this.ReadValues(shape.Buffer) : this.ReadValues(shape.Data);
+        Stream stream = usePrimary ? this.RewriteXmlStream(shape.Buffer, ref list2) : this.RewriteXmlStream(shape.Data, ref list2);
         for (int i = 0; i < list.Count; i++)
         {
             string oldId = list[i];
             string newId = list2[i];
-            if (shape.PictureMap().ContainsKey(oldId))
+            if (shape.Entries.ContainsKey(oldId))
             {
                 this.RegisterPart(shape, oldId, newId);
                 continue;
             }
-            DictionaryEntry entry = shape.RelationMap()[oldId];
+            DictionaryEntry entry = shape.XmlAttributes[oldId];
             string type = entry.Key.ToString();
             this.AddToCollection(shape, newId, entry);
             if (type == BookmarkStart.b("", 13) || type == BookmarkStart.b("", 13))
@@ -117,7 +117,7 @@ internal partial class DocxPackageWriter : IDisposable
             else if (type == BookmarkStart.b("", 13) || type == BookmarkStart.b("", 13))
             {
                 this.hasCustomParts = true;
-                this.LoadSettings(shape.GetSecondaryStream());
+                this.LoadSettings(shape.Data);
             }
             else
             {
@@ -127,14 +127,14 @@ internal partial class DocxPackageWriter : IDisposable
         return stream;
     }
 
-    private void RegisterPart(ShapeWrapper shape, string oldId, string newId)
+    private void RegisterPart(PictureParagraph shape, string oldId, string newId)
     {
         ImageData2 cpb = null;
-        if (!shape.PictureMap().ContainsKey(oldId))
+        if (!shape.Entries.ContainsKey(oldId))
         {
             return;
         }
-        cpb = shape.PictureMap()[oldId];
+        cpb = shape.Entries[oldId];
         DocumentObject documentObject = this.GetContainer(shape);
         if (documentObject is HeaderFooter)
         {
@@ -172,7 +172,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.hasBodyParts = true;
     }
 
-    private DocumentObject GetContainer(ShapeWrapper shape)
+    private DocumentObject GetContainer(PictureParagraph shape)
     {
         DocumentObject owner = shape.Owner;
         Paragraph paragraph = null;

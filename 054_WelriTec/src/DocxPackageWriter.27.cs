@@ -299,16 +299,16 @@ internal partial class DocxPackageWriter : IDisposable
     private void RegisterNamedEntry(string entryName, string entryValue)
     {
         if (entryName == BookmarkStart.b("", 15))
-            GetMacroButtons().Add(BookmarkStart.b("", 15) + entryValue);
+            GetOpenTags().Add(BookmarkStart.b("", 15) + entryValue);
         else if (entryName == BookmarkStart.b("", 15))
-            GetVbaButtons().Add(BookmarkStart.b("", 15) + entryValue);
+            GetCloseTags().Add(BookmarkStart.b("", 15) + entryValue);
     }
 
     #endregion
 
     #region Load Pictures
 
-    private DocPicture LoadPictureByKey(string id, ShapeWrapper shape)
+    private DocPicture LoadPictureByKey(string id, PictureParagraph shape)
     {
         DictionaryEntry relation;
         FolderNode folder;
@@ -318,7 +318,7 @@ internal partial class DocxPackageWriter : IDisposable
             return null;
         }
 
-        relation = shape.GetRelations()[id];
+        relation = shape.XmlAttributes[id];
         string pictureId = relation.Value.ToString();
         pictureId = pictureId.Replace(BookmarkStart.b("", 4), null);
         folder = shape.Document.DocxPackage.GetFolder(BookmarkStart.b("", 4));

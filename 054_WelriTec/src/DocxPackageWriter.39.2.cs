@@ -188,14 +188,14 @@ internal partial class DocxPackageWriter : IDisposable
 			WriteHeadersFooters(section.HeadersFooters);
 		}
 		WriteNoteOptions(section, true);
-		WriteSectionBreak(sectionProperties.agtz());
+		WriteSectionBreak(sectionProperties.GetBreakType());
 		WriteSectionProperties(sectionProperties);
 		WriteColumns(section);
 		WriteFormProtection(section);
-		if (sectionProperties.agvi() != WelriTec.Documents.PageAlignment.Top)
+		if (sectionProperties.GetVerticalAlignment() != WelriTec.Documents.PageAlignment.Top)
 		{
 			writer.aexu(BookmarkStart.b("", _inUseBits), namespaceMap[BookmarkStart.b("", _inUseBits)]);
-			WelriTec.Documents.PageAlignment pageAlignment = sectionProperties.agvi();
+			WelriTec.Documents.PageAlignment pageAlignment = sectionProperties.GetVerticalAlignment();
 			switch (pageAlignment)
 			{
 			case WelriTec.Documents.PageAlignment.Top:
@@ -213,13 +213,13 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			writer.aexs();
 		}
-		if (sectionProperties.agua())
+		if (sectionProperties.GetDifferentFirstPage())
 		{
 			writer.aexu(BookmarkStart.b("", _inUseBits), namespaceMap[BookmarkStart.b("", _inUseBits)]);
 			writer.aexs();
 		}
 		WriteTextDirection(section);
-		if (sectionProperties.agvg())
+		if (sectionProperties.GetBidi())
 		{
 			writer.aexu(BookmarkStart.b("", _inUseBits), namespaceMap[BookmarkStart.b("", _inUseBits)]);
 			writer.aexs();

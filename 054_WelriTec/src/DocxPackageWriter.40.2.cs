@@ -3,11 +3,11 @@ using WelriTec;
 internal partial class DocxPackageWriter : System.IDisposable {
 	private void WriteGridSettings(WelriTec.Section section) {
 		SectionProperties sectPr = inRevision2 ? section.SectPr.FormatRevision.abui() as SectionProperties : section.SectPr;
-		if (!(sectPr.agur() > 0f)) {
+		if (!(sectPr.GetLinePitch() > 0f)) {
 			return;
 		}
 		writer.aexu(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)]);
-		switch (sectPr.agvq()) {
+		switch (sectPr.GetGridType()) {
 		case WelriTec.Documents.GridPitchType.CharsAndLine:
 			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], BookmarkStart.b("", 9));
 			break;
@@ -18,16 +18,16 @@ internal partial class DocxPackageWriter : System.IDisposable {
 			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], BookmarkStart.b("", 9));
 			break;
 		}
-		ushort num = (ushort)System.Math.Round(sectPr.agur() * 20f);
+		ushort num = (ushort)System.Math.Round(sectPr.GetLinePitch() * 20f);
 		writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], num.ToString());
-		if (sectPr.agvp() != 0) {
-			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], sectPr.agvp().ToString());
+		if (sectPr.GetCharSpace() != 0) {
+			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], sectPr.GetCharSpace().ToString());
 		}
 		writer.aexs();
 	}
 
 	private void WriteFormProtection(WelriTec.Section section) {
-		bool flag = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).agus() : !section.ProtectForm;
+		bool flag = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).GetProtectForm() : !section.ProtectForm;
 		if (!flag) {
 			return;
 		}
@@ -37,7 +37,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
 	}
 
 	private void WriteTextDirection(WelriTec.Section section) {
-		WelriTec.Documents.TextDirection textDirection = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).agvr() : section.TextDirection;
+		WelriTec.Documents.TextDirection textDirection = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).GetTextDirection() : section.TextDirection;
 		if (textDirection == WelriTec.Documents.TextDirection.TopToBottom) {
 			return;
 		}
@@ -54,15 +54,15 @@ internal partial class DocxPackageWriter : System.IDisposable {
 
 	private void WriteColumns(WelriTec.Section section) {
 		SectionProperties sectPr = inRevision2 ? section.SectPr.FormatRevision.abui() as SectionProperties : section.SectPr;
-		WelriTec.Collections.ColumnCollection columns = sectPr.agvm();
+		WelriTec.Collections.ColumnCollection columns = sectPr.GetColumns();
 		writer.aexu(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)]);
 		if (columns.Count > 0) {
 			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], columns.Count.ToString());
 		}
-		if (sectPr.ague()) {
+		if (sectPr.GetLineBetween()) {
 			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], BookmarkStart.b("", 3));
 		}
-		if (sectPr.agvk()) {
+		if (sectPr.GetEqualWidth()) {
 			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], BookmarkStart.b("", 3));
 			if (columns.Count > 0) {
 				writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], RoundToIntegerText(columns[0].Space * 20f));
@@ -80,21 +80,21 @@ internal partial class DocxPackageWriter : System.IDisposable {
 	}
 
 	private void WritePageBorders(SectionProperties sectPr) {
-		if (sectPr.agva() != WelriTec.PageBorderOffsetFrom.PageEdge && sectPr.agux() != WelriTec.PageBordersApplyType.FirstPage && sectPr.aguy() && sectPr.agtu().IsDefault) {
+		if (sectPr.GetPageBorderOffsetFrom() != WelriTec.PageBorderOffsetFrom.PageEdge && sectPr.GetPageBordersApplyType() != WelriTec.PageBordersApplyType.FirstPage && sectPr.GetPageBordersInFront() && sectPr.GetPageBorders().IsDefault) {
 			return;
 		}
 		writer.aexu(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)]);
-		if (sectPr.agva() == WelriTec.PageBorderOffsetFrom.PageEdge) {
+		if (sectPr.GetPageBorderOffsetFrom() == WelriTec.PageBorderOffsetFrom.PageEdge) {
 			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
 		}
-		if (sectPr.agux() == WelriTec.PageBordersApplyType.FirstPage) {
+		if (sectPr.GetPageBordersApplyType() == WelriTec.PageBordersApplyType.FirstPage) {
 			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
 		}
-		if (!sectPr.aguy()) {
+		if (!sectPr.GetPageBordersInFront()) {
 			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
 		}
-		if (!sectPr.agtu().IsDefault) {
-			WriteBorders(sectPr.agtu(), 8);
+		if (!sectPr.GetPageBorders().IsDefault) {
+			WriteBorders(sectPr.GetPageBorders(), 8);
 		}
 		writer.aexs();
 	}
@@ -120,29 +120,29 @@ internal partial class DocxPackageWriter : System.IDisposable {
 
 	private void WritePageMargins(SectionProperties sectPr) {
 		writer.aexu(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)]);
-		int value = (int)System.Math.Round(sectPr.agtv().Top * 20f);
+		int value = (int)System.Math.Round(sectPr.GetMargins().Top * 20f);
 		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
-		value = (int)System.Math.Round(sectPr.agtv().Right * 20f);
+		value = (int)System.Math.Round(sectPr.GetMargins().Right * 20f);
 		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
-		value = (int)System.Math.Round(sectPr.agtv().Bottom * 20f);
+		value = (int)System.Math.Round(sectPr.GetMargins().Bottom * 20f);
 		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
-		value = (int)System.Math.Round(sectPr.agtv().Left * 20f);
+		value = (int)System.Math.Round(sectPr.GetMargins().Left * 20f);
 		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
 		if (sectPr.HasKey(2330)) {
-			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.aguz() * 20f));
+			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.GetFooterDistance() * 20f));
 		}
 		if (sectPr.HasKey(2320)) {
-			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.agvh() * 20f));
+			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.GetHeaderDistance() * 20f));
 		}
-		value = (int)System.Math.Round(sectPr.agtv().Gutter * 20f);
+		value = (int)System.Math.Round(sectPr.GetMargins().Gutter * 20f);
 		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
 		writer.aexs();
 	}
 
 	private void WritePageSize(SectionProperties sectPr) {
-		bool landscape = sectPr.aguw() == WelriTec.Documents.PageOrientation.Landscape;
-		float pageWidth = sectPr.agvb() * 20f;
-		float pageHeight = sectPr.agvc() * 20f;
+		bool landscape = sectPr.GetOrientation() == WelriTec.Documents.PageOrientation.Landscape;
+		float pageWidth = sectPr.GetPageWidth() * 20f;
+		float pageHeight = sectPr.GetPageHeight() * 20f;
 		float width = pageWidth;
 		float height = pageHeight;
 		if (landscape && pageWidth < pageHeight) {
@@ -160,36 +160,36 @@ internal partial class DocxPackageWriter : System.IDisposable {
 
 	private void WriteSectionLayout(SectionProperties sectPr) {
 		writer.aexu(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)]);
-		string format = PageNumberStyleToText(sectPr.agtx());
+		string format = PageNumberStyleToText(sectPr.GetPageNumberStyle());
 		writer.aexr(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)], format);
-		if (sectPr.aguc()) {
-			int num = sectPr.aguv();
+		if (sectPr.GetRestartPageNumbering()) {
+			int num = sectPr.GetPageStartingNumber();
 			writer.aexr(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)], num.ToString());
 		}
 		writer.aexs();
 	}
 
 	private void WriteLineNumbering(SectionProperties sectPr) {
-		bool hasLineNumbering = sectPr.agvm().OwnerSection.PageSetup.HasLineNumbering
-			|| sectPr.agum() != WelriTec.LineNumberingRestartMode.None
-			|| (sectPr.agtw() != 0 && sectPr.agun() != 0)
-			|| sectPr.agvn() != 0f;
+		bool hasLineNumbering = sectPr.GetColumns().OwnerSection.PageSetup.HasLineNumbering
+			|| sectPr.GetLineNumberingRestartMode() != WelriTec.LineNumberingRestartMode.None
+			|| (sectPr.GetLineNumberingStartValue() != 0 && sectPr.GetLineNumberingStep() != 0)
+			|| sectPr.GetLineNumberingDistance() != 0f;
 		if (!hasLineNumbering) {
 			return;
 		}
 		writer.aexu(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)]);
-		if (sectPr.agtw() != 0) {
-			int countBy = sectPr.agtw() - 1;
+		if (sectPr.GetLineNumberingStartValue() != 0) {
+			int countBy = sectPr.GetLineNumberingStartValue() - 1;
 			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], countBy.ToString());
 		}
-		if (sectPr.agvn() != 0f) {
-			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], RoundToIntegerText(sectPr.agvn() * 20f));
+		if (sectPr.GetLineNumberingDistance() != 0f) {
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], RoundToIntegerText(sectPr.GetLineNumberingDistance() * 20f));
 		}
-		if (sectPr.agun() != 0) {
-			int num = sectPr.agun();
+		if (sectPr.GetLineNumberingStep() != 0) {
+			int num = sectPr.GetLineNumberingStep();
 			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], num.ToString());
 		}
-		switch (sectPr.agum()) {
+		switch (sectPr.GetLineNumberingRestartMode()) {
 		case WelriTec.LineNumberingRestartMode.RestartPage:
 			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], BookmarkStart.b("", 11));
 			break;

@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : IDisposable
 			FootEndnoteOptions footnoteSource;
 			if (inRevision2)
 			{
-				footnoteSource = (section.SectPr.FormatRevision.abui() as SectionProperties).agvt();
+				footnoteSource = (section.SectPr.FormatRevision.abui() as SectionProperties).GetFootnoteOptions();
 			}
 			else
 			{
@@ -45,7 +45,7 @@ internal partial class DocxPackageWriter : IDisposable
 			FootEndnoteOptions endnoteSource;
 			if (inRevision2)
 			{
-				endnoteSource = (section.SectPr.FormatRevision.abui() as SectionProperties).agvs();
+				endnoteSource = (section.SectPr.FormatRevision.abui() as SectionProperties).GetEndnoteOptions();
 			}
 			else
 			{
@@ -315,11 +315,11 @@ internal partial class DocxPackageWriter : IDisposable
 	}
 	private void RegisterHeaderFooter(HeaderFooter headerFooter, HeaderFooterType type, string key)
 	{
-		if (!kkx().ContainsKey(type))
+		if (!GetHeaderFootersByType().ContainsKey(type))
 		{
 			Dictionary<string, HeaderFooter> entries = new Dictionary<string, HeaderFooter>();
-			kkx().Add(type, entries);
+			GetHeaderFootersByType().Add(type, entries);
 		}
-		kkx()[type].Add(key, headerFooter);
+		GetHeaderFootersByType()[type].Add(key, headerFooter);
 	}
 }

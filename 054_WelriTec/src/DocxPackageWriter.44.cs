@@ -67,7 +67,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private void WriteEmptySection()
 	{
-		this.WriteSection((Section)null, false);
+		this.WriteNoteOptions((Section)null, false);
 	}
 
 	private void WriteEndnoteOptions()
@@ -124,7 +124,7 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.OptimizeForBrowser())
+		if (this.document.WebSettings.Enabled)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			if (this.document.WebSettings.GetBrowserTarget() != default(ThemeAttributeKind))
@@ -133,35 +133,35 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.RelyOnVml())
+		if (this.document.WebSettings.Visible)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.AllowPng())
+		if (this.document.WebSettings.Ready)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.DoNotRelyOnCss())
+		if (this.document.WebSettings.Locked)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.DoNotSaveAsSingleFile())
+		if (this.document.WebSettings.Hidden)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.DoNotOrganizeInFolder())
+		if (this.document.WebSettings.Modified)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.PixelsPerInch() != 96)
+		if (this.document.WebSettings.Dpi != 96)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
-			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.PixelsPerInch().ToString());
+			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.Dpi.ToString());
 			this.writer.WriteEndElement();
 		}
 		if (this.document.WebSettings.TargetScreenSize() != LineStyle2.Default)

@@ -218,7 +218,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             this.WriteList(listFormat, isRevision);
         }
-        this.WriteBorders(format, 8);
+        this.WriteParagraphBorders(format, 8);
         this.WriteShading(format);
         this.WriteTabs(format);
         if (format.HasKey(1560))

@@ -10,36 +10,36 @@ internal partial class DocxPackageWriter : IDisposable
     private void WriteAllProperties(MemoryStream stream)
     {
         int key = 10;
-        if (GetMediaNames().Count > 0)
+        if (GetOpenTags().Count > 0)
         {
             if (!hasCustomParts || !GetCustomPartNames().Contains(BookmarkStart.b("", key)))
             {
                 WriteProperty(stream, BookmarkStart.b("", key), BookmarkStart.b("", key));
             }
-            int mediaCount = GetMediaNames().Count;
+            int mediaCount = GetOpenTags().Count;
             for (int i = 0; i < mediaCount; i++)
             {
-                WriteTextProperty(stream, GetMediaNames()[i], BookmarkStart.b("", key));
+                WriteTextProperty(stream, GetOpenTags()[i], BookmarkStart.b("", key));
             }
         }
 
-        if (GetPartNames().Count <= 0)
+        if (GetCloseTags().Count <= 0)
             return;
 
         if (!document.IsContainMacro)
         {
             WriteProperty(stream, BookmarkStart.b("", key), BookmarkStart.b("", key));
         }
-        int partCount = GetPartNames().Count;
+        int partCount = GetCloseTags().Count;
         for (int i = 0; i < partCount; i++)
         {
-            if (GetPartNames()[i].EndsWith(BookmarkStart.b("", key)))
+            if (GetCloseTags()[i].EndsWith(BookmarkStart.b("", key)))
             {
-                WriteTextProperty(stream, GetPartNames()[i], BookmarkStart.b("", key));
+                WriteTextProperty(stream, GetCloseTags()[i], BookmarkStart.b("", key));
             }
             else
             {
-                WriteTextProperty(stream, GetPartNames()[i], BookmarkStart.b("", key));
+                WriteTextProperty(stream, GetCloseTags()[i], BookmarkStart.b("", key));
             }
         }
     }

@@ -93,7 +93,7 @@ internal partial class DocxReader : IDisposable
             attribute = UnescapeMarkup(reader.ReadInnerXml());
         }
         Field topField = CreateField(attribute);
-        topField.ParseFieldCode(topField.Code);
+        topField.UpdateFieldCode(topField.Code);
         if (characterFormat != null)
         {
             topField.ApplyCharacterFormat(characterFormat);

@@ -60,7 +60,7 @@ internal partial class DocxReader : IDisposable
                         int fieldIndex = paragraph.Items.IndexOf(lastItem);
                         if (newField is MergeField)
                         {
-                            newField.ParseFieldCode(code);
+                            newField.UpdateFieldCode(code);
                             int endIndex = paragraph.Items.IndexOf(fieldEnd);
                             string resultText = string.Empty;
                             bool inResult = false;
@@ -132,7 +132,7 @@ internal partial class DocxReader : IDisposable
                             MergeField mergeField = new MergeField(document);
                             mergeField.Type = FieldType.FieldMergeField;
                             mergeField.Code = match.Value.TrimStart('{').TrimEnd('}').Split('\\')[0].Trim();
-                            mergeField.ParseFieldCode(mergeField.Code);
+                            mergeField.UpdateFieldCode(mergeField.Code);
                             itemCollection.Insert(insertIndex, mergeField);
                             insertIndex++;
                         }
@@ -169,7 +169,7 @@ internal partial class DocxReader : IDisposable
         if (fieldStack != null && fieldStack.Count > 0)
         {
             Field stackedField = fieldStack.Pop();
-            stackedField.ParseFieldCode(stackedField.GetFieldCode());
+            stackedField.UpdateFieldCode(stackedField.Code);
             if (stackedField.Type == FieldType.FieldDate || stackedField.Type == FieldType.FieldTime)
             {
                 stackedField.RefreshResult();
@@ -188,7 +188,7 @@ internal partial class DocxReader : IDisposable
     {
         Field field = null;
         string trimmedCode = fieldCode.Trim();
-        FieldType fieldType = FieldTypeResolver.GetFieldType(trimmedCode);
+        FieldType fieldType = FieldTypeNames.Parse(trimmedCode);
         switch (fieldType)
         {
             case FieldType.FieldFormTextInput:
@@ -259,7 +259,7 @@ internal partial class DocxReader : IDisposable
                 && !reader.IsEmptyElement)
             {
                 Stream nodeStream = CaptureNode(reader);
-                FormField formField = LoadFormField(nodeStream);
+                FormField formField = CreateFormField(nodeStream);
                 GetFieldStack().Push(formField);
                 nodeStream.Position = 0L;
                 XmlReader fieldReader = XmlReaderFactory.Create(nodeStream);

@@ -11,7 +11,7 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
-    private void ReadRubyProperties(XmlReader reader, ContentBuilder ruby)
+    private void ReadRubyProperties(XmlReader reader, RubyText ruby)
     {
         int key = 13;
         if (reader.IsEmptyElement)
@@ -47,7 +47,7 @@ internal partial class DocxReader : IDisposable
                     string raiseValue = reader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                     if (!string.IsNullOrEmpty(raiseValue))
                     {
-                        ruby.SetRaise(float.Parse(raiseValue, NumberStyles.Number, CultureInfo.InvariantCulture) / 2f);
+                        ruby.SetPhoneticSize(float.Parse(raiseValue, NumberStyles.Number, CultureInfo.InvariantCulture) / 2f);
                     }
                 }
                 else if (localName == BookmarkStart.b("", key))
@@ -63,7 +63,7 @@ internal partial class DocxReader : IDisposable
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
-                    ruby.SetDirty(ParseBoolValue(reader));
+                    ruby.SetIsRevisionTracked(ParseBoolValue(reader));
                 }
             }
             reader.Read();
@@ -106,7 +106,7 @@ internal partial class DocxReader : IDisposable
         return RubyAlign.Center;
     }
 
-    private void ReadRubyContainer(XmlReader reader, ContentBuilder ruby, ParagraphItemCollection items)
+    private void ReadRubyContainer(XmlReader reader, RubyText ruby, ParagraphItemCollection items)
     {
         int key = 16;
         if (reader.IsEmptyElement)
@@ -120,13 +120,13 @@ internal partial class DocxReader : IDisposable
         {
             if (reader.LocalName == BookmarkStart.b("", key))
             {
-                ReadTextRun(reader, items, true, false, ruby);
+                ReadTextRun(reader, items, ruby, true, false);
             }
             reader.Read();
         }
     }
 
-    private void ReadRubyText(XmlReader reader, ContentBuilder ruby, ParagraphItemCollection items)
+    private void ReadRubyText(XmlReader reader, RubyText ruby, ParagraphItemCollection items)
     {
         int key = 11;
         if (reader.IsEmptyElement)
@@ -140,7 +140,7 @@ internal partial class DocxReader : IDisposable
         {
             if (reader.LocalName == BookmarkStart.b("", key))
             {
-                ReadTextRun(reader, items, false, true, ruby);
+                ReadTextRun(reader, items, ruby, false, true);
             }
             reader.Read();
         }
@@ -259,7 +259,7 @@ internal partial class DocxReader : IDisposable
         if (CurrentField != null && fieldCharType != FieldCharType.Seperate)
         {
             Field previous = CurrentField;
-            string code = previous.GetCodeText() + text;
+            string code = previous.Code + text;
             if (CurrentField.Type == FieldType.FieldUnknown)
             {
                 Field replaced = FieldStack.Pop();
@@ -330,15 +330,15 @@ internal partial class DocxReader : IDisposable
         }
         if (charType == BookmarkStart.b("", key))
         {
-            EndField();
+            ProcessFields(items);
         }
         else if (charType == BookmarkStart.b("", key))
         {
-            BeginField(items);
+            BeginField();
         }
         else if (charType == BookmarkStart.b("", key))
         {
-            SeparateField(items);
+            ProcessTocField(items);
         }
     }
 

@@ -15,7 +15,7 @@ internal class EndHandler
         string bookmarkName = flags.GetAttribute(WelriTec.BookmarkStart.DecodeString("", 11),"");
         // Add field object
         WelriTec.Fields.Field field = CreateField(bookmarkName, fieldValueGetter.GetDocument());
-        field.ParseFieldCode(field.Code);
+        field.UpdateFieldCode(field.Code);
         WelriTec.FieldType type = field.Type;
         // Insert merge field code
         fieldValueGetter.AppendChild(field);
@@ -62,7 +62,7 @@ internal class EndHandler
 
         // Create field
         string upperCode = fieldCode.Trim();
-        WelriTec.FieldType fldType = FieldTypeHelper.GetFieldType(upperCode);
+        WelriTec.FieldType fldType = FieldTypeNames.Parse(upperCode);
 
         switch (fldType)
         {

@@ -353,7 +353,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	{
 		Paragraph owner;
 
-		string fieldCode = field.GetFieldCode();
+		string fieldCode = field.Code;
 		string fieldSwitch = fieldCode.Trim().Split(' ')[1];
 		bool hasSwitch = fieldCode.Trim().Contains(BookmarkStart.GetBookmarkId("", 5));
 

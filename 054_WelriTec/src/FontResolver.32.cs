@@ -96,7 +96,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 	{
 		Dictionary<string, BookmarkEntry2> hyperObj = new Dictionary<string, BookmarkEntry2>();
 		BookmarkEntry2 refSavedObj = new BookmarkEntry2();
-		string[] celArray = field.GetFieldCode().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] celArray = field.Code.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		refSavedObj.SetTarget(celArray[1]);
 		refSavedObj.SetSourceBounds(rend.GetBounds());
 		refSavedObj.SetSourcePage(GetDepth());

@@ -2,7 +2,7 @@
 /// Three locale ids that can each be set independently; the constructor fills in default numeric
 /// values.
 /// </summary>
-internal class LocaleIds
+internal partial class LocaleIds
 {
     private short defaultLocale = 1025;
     private short alternateLocale = 2052;

@@ -9,7 +9,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class RtfImporter : IDisposable
+internal partial class RtfDocumentReader : IDisposable
 {
     private void ApplyControlWord(string token, string keyword, string value)
     {

@@ -76,7 +76,7 @@ internal class RubyText : TextRange, IDocumentObject
 {
     private TextRange baseRange;
     private bool isRevisionTracked;
-    private RevisionType alignment;
+    private RubyAlign alignment;
 
     public override DocumentObjectType DocumentObjectType
     {
@@ -116,12 +116,12 @@ internal class RubyText : TextRange, IDocumentObject
         phoneticSize = value;
     }
 
-    public RevisionType Alignment()
+    public RubyAlign Alignment()
     {
         return alignment;
     }
 
-    public void SetAlignment(RevisionType value)
+    public void SetAlignment(RubyAlign value)
     {
         alignment = value;
     }
@@ -265,24 +265,24 @@ internal class RubyText : TextRange, IDocumentObject
     /// </summary>
     /// <param name="value"></param>
     /// <returns></returns>
-    private RevisionType ParseAlignment(string value)
+    private RubyAlign ParseAlignment(string value)
     {
         switch (value)
         {
             case "Default":
-                return RevisionType.Default;
+                return RubyAlign.DistributeLetter;
             case "FPer":
-                return RevisionType.FPer;
+                return RubyAlign.DistributeSpace;
             case "Korea1":
-                return RevisionType.Korea1;
+                return RubyAlign.Left;
             case "Pair":
-                return RevisionType.Pair;
+                return RubyAlign.Right;
             case "RubyGroup":
-                return RevisionType.RubyGroup;
+                return RubyAlign.RightVertical;
             case "Mono":
-                return RevisionType.Mono;
+                return RubyAlign.Center;
         }
-        return RevisionType.Mono;
+        return RubyAlign.Center;
     }
 
     /// <summary>
@@ -290,21 +290,21 @@ internal class RubyText : TextRange, IDocumentObject
     /// </summary>
     /// <param name="value"></param>
     /// <returns></returns>
-    private string AlignmentName(RevisionType value)
+    private string AlignmentName(RubyAlign value)
     {
         switch (value)
         {
-            case RevisionType.Default:
+            case RubyAlign.DistributeLetter:
                 return "Default";
-            case RevisionType.FPer:
+            case RubyAlign.DistributeSpace:
                 return "FPer";
-            case RevisionType.Korea1:
+            case RubyAlign.Left:
                 return "Korea1";
-            case RevisionType.Pair:
+            case RubyAlign.Right:
                 return "Pair";
-            case RevisionType.RubyGroup:
+            case RubyAlign.RightVertical:
                 return "RubyGroup";
-            case RevisionType.Mono:
+            case RubyAlign.Center:
                 return "Mono";
         }
         return "Mono";
@@ -312,9 +312,9 @@ internal class RubyText : TextRange, IDocumentObject
 
     private float phoneticSize = 9f;
 
-    public RubyText(IDocument doc) : base(doc)
+    public RubyText(IDocument doc) : base((WelriTec.Document)doc)
     {
-        baseRange = new TextRange(doc);
+        baseRange = new TextRange((WelriTec.Document)doc);
     }
 
     public RubyText(IDocument doc, string baseText, string text) : this(doc)

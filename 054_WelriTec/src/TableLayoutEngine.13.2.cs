@@ -18,7 +18,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             if (CurrentTable.IndentFromLeft != float.MinValue && format.HorizontalAlignment == WelriTec.Documents.RowAlignment.Left)
             {
-                if (GetLayoutSettings().UseAbsolutePosition)
+                if (qbr().UseAbsolutePosition)
                 {
                     if (format.Positioning.HorizPositionAbs != WelriTec.HorizontalPosition.Left || format.Positioning.HorizPosition != 0f)
                     {
@@ -47,7 +47,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
             }
 
-            if (GetLayoutSettings().UseAbsolutePosition
+            if (qbr().UseAbsolutePosition
                 && format.Positioning.HorizPosition == 0f
                 && format.Positioning.HorizPositionAbs == WelriTec.HorizontalPosition.Right
                 && format.Positioning.HorizRelationTo == WelriTec.HorizontalRelation.Page
@@ -64,7 +64,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     bounds.X = pageBounds.Width + margins.Left + margins.Right - width - format.Paddings.Right;
                 }
             }
-            else if (GetLayoutSettings().UseAbsolutePosition
+            else if (qbr().UseAbsolutePosition
                 && format.Positioning.HorizPositionAbs == WelriTec.HorizontalPosition.Left
                 && format.Positioning.HorizPosition == 0f
                 && format.Positioning.HorizRelationTo == WelriTec.HorizontalRelation.Page

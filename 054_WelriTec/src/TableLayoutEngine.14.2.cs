@@ -62,19 +62,19 @@ internal partial class TableLayoutEngine : LayoutBase
 
                 paddingWidth += spacing * 2f;
 
-                if (cellIndex == 0 && (row.RowFormat.GridBeforeWidth.bii() || row.RowFormat.GridBefore > 0))
+                if (cellIndex == 0 && (row.RowFormat.GridBeforeWidth.HasPreferredWidth || row.RowFormat.GridBefore > 0))
                 {
                     Cell gridBeforeCell = new Cell(cells);
 
                     gridBeforeCell.qhb((int)gridColumn);
                     gridBeforeCell.qhd(row.RowFormat.GridBefore);
 
-                    if (row.RowFormat.GridBeforeWidth.bii())
+                    if (row.RowFormat.GridBeforeWidth.HasPreferredWidth)
                     {
-                        gridBeforeCell.qhd(row.RowFormat.GridBeforeWidth.bij());
+                        gridBeforeCell.qhd(row.RowFormat.GridBeforeWidth.GetWidthType());
 
-                        if (row.RowFormat.GridBeforeWidth.bij() == WelriTec.FtsWidth.Point)
-                            gridBeforeCell.qgx(row.RowFormat.GridBeforeWidth.bik());
+                        if (row.RowFormat.GridBeforeWidth.GetWidthType() == WelriTec.FtsWidth.Point)
+                            gridBeforeCell.qgx(row.RowFormat.GridBeforeWidth.GetWidthValue());
                     }
                     else if (row.RowFormat.GridBefore > 0)
                     {
@@ -104,7 +104,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     float tableWidth = availableWidth;
 
-                    if (table.PreferredTableWidth.bij() == WelriTec.FtsWidth.Percentage)
+                    if (table.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
                         tableWidth = table.GetTableWidth();
 
                     layoutCell.qgx(tableWidth * cell.Scaling / 100f);
@@ -311,19 +311,19 @@ internal partial class TableLayoutEngine : LayoutBase
                     gridColumn++;
                 }
 
-                if (cellIndex + 1 == cellCount && (row.RowFormat.GridAfterWidth.bii() || row.RowFormat.GridAfter > 0))
+                if (cellIndex + 1 == cellCount && (row.RowFormat.GridAfterWidth.HasPreferredWidth || row.RowFormat.GridAfter > 0))
                 {
                     Cell gridAfterCell = new Cell(cells);
 
                     gridAfterCell.qhd(row.RowFormat.GridAfter);
                     gridAfterCell.qhb((int)gridColumn);
 
-                    if (row.RowFormat.GridAfterWidth.bii())
+                    if (row.RowFormat.GridAfterWidth.HasPreferredWidth)
                     {
-                        gridAfterCell.qhd(row.RowFormat.GridAfterWidth.bij());
+                        gridAfterCell.qhd(row.RowFormat.GridAfterWidth.GetWidthType());
 
-                        if (row.RowFormat.GridAfterWidth.bij() == WelriTec.FtsWidth.Point)
-                            gridAfterCell.qgx(row.RowFormat.GridAfterWidth.bik());
+                        if (row.RowFormat.GridAfterWidth.GetWidthType() == WelriTec.FtsWidth.Point)
+                            gridAfterCell.qgx(row.RowFormat.GridAfterWidth.GetWidthValue());
                     }
                     else if (row.RowFormat.GridAfter > 0)
                     {

@@ -129,10 +129,10 @@ internal partial class TableLayoutEngine : LayoutBase
                     Table previousTable = previous as Table;
                     if (previousTable.LastLayoutPage == this.eiq().GetActiveItem()
                         && previousTable.TableFormat.HorizontalAlignment == RowAlignment.Left
-                        && area.Y < previousTable.bfm.Bottom)
+                        && area.Y < previousTable.LayoutBounds.Bottom)
                     {
-                        area.Y = previousTable.bfm.Bottom + 1f;
-                        area.X = previousTable.bfm.X;
+                        area.Y = previousTable.LayoutBounds.Bottom + 1f;
+                        area.X = previousTable.LayoutBounds.X;
                         useOwnPosition = false;
                     }
                     break;
@@ -156,7 +156,7 @@ internal partial class TableLayoutEngine : LayoutBase
             : this.qbe.Rows[0].Cells[0].CharacterFormat.Font;
         SizeF textSize = this.eiq().MeasureText("", font, (StringFormat)null);
         textSize.Width = this.qbe.LayoutWidth;
-        Section ownerSection = this.qbe.bhq();
+        Section ownerSection = this.qbe.OwnerSection();
         RectangleF tableBounds = this.qbe.TableBounds;
 
         if (!tableBounds.IsEmpty

@@ -120,8 +120,8 @@ internal partial class TableLayoutEngine : LayoutBase
                             CenterHorizontally(table, margins, ref bounds);
                             break;
                         case WelriTec.HorizontalPosition.Right:
-                            if (table.PreferredTableWidth.bij() == WelriTec.FtsWidth.Percentage)
-                                bounds.X = bounds.Right - bounds.Width * table.PreferredTableWidth.bih() / 100f;
+                            if (table.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
+                                bounds.X = bounds.Right - bounds.Width * table.PreferredTableWidth.GetWidthValue() / 100f;
                             else if (table.LayoutWidth != 0f)
                                 bounds.X = bounds.Right - table.LayoutWidth;
                             break;
@@ -245,10 +245,10 @@ internal partial class TableLayoutEngine : LayoutBase
             else
             {
                 float position = bounds.X + horizontalPosition;
-                // A table in a cell may move left by at most qbu(); a larger negative offset is
+                // A table in a cell may move left by at most GetLeftOffset(); a larger negative offset is
                 // limited to that amount.
-                if (position < bounds.X - qbu())
-                    bounds.X -= qbu();
+                if (position < bounds.X - GetLeftOffset())
+                    bounds.X -= GetLeftOffset();
                 else
                     bounds.X = position;
             }
@@ -264,15 +264,15 @@ internal partial class TableLayoutEngine : LayoutBase
         // Inside a cell, centring starts from the cell's left edge; otherwise from the page's left
         // margin.
         float origin = table.Owner is WelriTec.TableCell ? bounds.X : margins.Left;
-        if (table.PreferredTableWidth.bij() == WelriTec.FtsWidth.Percentage)
+        if (table.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
         {
             // Percentage widths centre on the unused share; e.g. width 500 at 60 percent gives an
             // offset of 500 * 40 / 100 / 2 = 100.
-            bounds.X = origin + bounds.Width * (100f - table.PreferredTableWidth.bih()) / 100f / 2f;
+            bounds.X = origin + bounds.Width * (100f - table.PreferredTableWidth.GetWidthValue()) / 100f / 2f;
         }
         else if (table.LayoutWidth != 0f)
         {
-            WelriTec.Section section = qbe.bhq();
+            WelriTec.Section section = qbe.OwnerSection();
             if (section == null)
                 bounds.X = origin + (bounds.Width - table.LayoutWidth) / 2f;
             else

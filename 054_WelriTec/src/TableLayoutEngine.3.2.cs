@@ -32,7 +32,7 @@ internal partial class TableLayoutEngine : LayoutBase
 			bounds.Y -= topMargin;
 			bounds.Width += cellSpacing + leftMargin + rightMargin;
 			bounds.Height += cellSpacing + topMargin + bottomMargin;
-			qbe.bfm = bounds;
+			qbe.LayoutBounds = bounds;
 			DocumentLayout.skf(bounds);
 			if (qbr().IsSplitted)
 				return;
@@ -73,16 +73,16 @@ internal partial class TableLayoutEngine : LayoutBase
 			float height = 0;
 			if (vertInfo1 != null)
 			{
-				RectangleF sectionPartRect = (LayoutContext as ColumnStateHandle).lqo();
+				RectangleF sectionPartRect = (LayoutContext as SectionLayouter).LastBounds;
 				height = sectionPartRect.Height + vertInfo1.Top + vertInfo1.Bottom;
 			}
 			RectangleF bounds = DocumentLayout.sli();
 			// A frame shorter than the column area, not measured from the page, aligns within the
 			// column area; otherwise the page height with top and bottom margins is used.
-			if (bounds.Height < (LayoutContext as ColumnStateHandle).lqo().Height
+			if (bounds.Height < (LayoutContext as SectionLayouter).LastBounds.Height
 				&& qbe.TableFormat.Positioning.VertRelationTo != WelriTec.VerticalRelation.Page)
 			{
-				RectangleF rect = (LayoutContext as ColumnStateHandle).lqo();
+				RectangleF rect = (LayoutContext as SectionLayouter).LastBounds;
 				verticalPosition = rect.Height - DocumentLayout.sli().Height;
 			}
 			else if (DocumentLayout.sli().Height < height)
@@ -101,9 +101,9 @@ internal partial class TableLayoutEngine : LayoutBase
 			// Bottom and outside alignment move by the full free space, center by half; other
 			// positions stay where laid out.
 			if (position == WelriTec.VerticalPosition.Bottom || position == WelriTec.VerticalPosition.Outside)
-				DocumentLayout.skf(leftMargin, verticalPosition, false);
+				DocumentLayout.Move(leftMargin, verticalPosition, false);
 			else if (position == WelriTec.VerticalPosition.Center)
-				DocumentLayout.skf(leftMargin, verticalPosition / 2, false);
+				DocumentLayout.Move(leftMargin, verticalPosition / 2, false);
 		}
 
 		private MarginsF GetSectionMargins()
@@ -157,13 +157,13 @@ internal partial class TableLayoutEngine : LayoutBase
 					|| (qbe.TextBox as WelriTec.Fields.TextBox).ShapeInfo != null)
 					return;
 			}
-			if (ColumnBalancer.hto.Count <= 0 || (LayoutContext as ColumnStateHandle).lqs() || qbe.IsFrame)
+			if (ColumnBalancer.floatingBounds.Count <= 0 || (LayoutContext as ColumnStateHandle).lqs() || qbe.IsFrame)
 				return;
-			RectangleF area = (LayoutContext as ColumnStateHandle).lqo();
-			for (int i = 0; i < ColumnBalancer.hto.Count; i++)
+			RectangleF area = (LayoutContext as SectionLayouter).LastBounds;
+			for (int i = 0; i < ColumnBalancer.floatingBounds.Count; i++)
 			{
-				RectangleF obstacle = ColumnBalancer.hto[i];
-				TextWrappingStyle wrapping = ColumnBalancer.htp[i];
+				RectangleF obstacle = ColumnBalancer.floatingBounds[i];
+				TextWrappingStyle wrapping = ColumnBalancer.floatingWrapStyles[i];
 				// Skip floating objects far away from the current area.
 				if (area.X > obstacle.Right + 16 || area.Right < obstacle.X - 16)
 					continue;
@@ -303,8 +303,8 @@ internal partial class TableLayoutEngine : LayoutBase
 			{
 				qat = -1;
 				LayoutTableRows2();
-				PageLayout = new LayoutElement(qbs().__n6b86b273ff34fce19d6b804e(qbt()));
-				PageLayout.skf(new RectangleF(LayoutMetrics.hvb().Location, new SizeF()));
+				qaw = new LayoutElement(qbs().__n6b86b273ff34fce19d6b804e(qbt()));
+				qaw.skf(new RectangleF(LayoutMetrics.hvb().Location, new SizeF()));
 				return true;
 			}
 			return false;

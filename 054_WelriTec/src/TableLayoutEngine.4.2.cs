@@ -13,23 +13,23 @@ internal partial class TableLayoutEngine : LayoutBase
     /// </summary>
     private void LayoutRowCells()
     {
-        rowSlices = new LayoutSlice[CurrentTable.Rows[GetRowIndex()].Cells.Count];
+        qbb = new LayoutSlice[CurrentTable.Rows[GetRowIndex()].Cells.Count];
 
         if (CurrentTable.PreferredTableWidth.GetWidthType() == FtsWidth.Point
             && CurrentTable.TableFormat.HorizontalAlignment == RowAlignment.Left)
         {
             // Grid widths are stored in twentieths of a point, so they are divided by 20 below; a
             // raw 360 shifts the area by 18 points.
-            float gridBefore = CurrentTable.Rows[GetRowIndex()].RowFormat.GridBeforeWidth.GetRawValue();
-            float gridAfter = CurrentTable.Rows[GetRowIndex()].RowFormat.GridAfterWidth.GetRawValue();
+            float gridBefore = CurrentTable.Rows[GetRowIndex()].RowFormat.GridBeforeWidth.GetWidthValue();
+            float gridAfter = CurrentTable.Rows[GetRowIndex()].RowFormat.GridAfterWidth.GetWidthValue();
             // Grid offsets are applied only for fixed point-width, left-aligned tables; otherwise
             // the client area is left as it is.
             if (gridBefore > 0f || gridAfter > 0f)
             {
                 RectangleF area = new RectangleF(
-                    tableArea.X,
+                    qbk.X,
                     LayoutMetrics.GetAvailableBounds().Y,
-                    tableArea.Width,
+                    qbk.Width,
                     LayoutMetrics.GetAvailableBounds().Height);
                 if (gridBefore > 0f)
                 {
@@ -64,7 +64,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 && !CurrentTable.IsFrame)
             {
                 (((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as TableCell.CellLayoutFlags).SetFitted(false);
-                State = LayoutState.NotFitted;
+                eib = LayoutState.NotFitted;
             }
             else
             {
@@ -93,7 +93,7 @@ internal partial class TableLayoutEngine : LayoutBase
         TableRow row = GetRows().Indexer(GetRowIndex()) as TableRow;
         Table table = row.OwnerTable;
 
-        if (State == LayoutState.Unknown && canLayoutCells)
+        if (eib == LayoutState.Unknown && canLayoutCells)
         {
             ComputeRowHeight();
             for (int cell = 0; cell < CurrentTable.Rows[GetRowIndex()].Cells.Count; cell++)
@@ -107,14 +107,14 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 // A keep-with-next first paragraph prevents splitting this row even when it allows
                 // breaking across pages.
-                bool keepWithNext = HasKeepWithNext(rowSlices);
+                bool keepWithNext = HasKeepWithNext(qbb);
                 if (row.RowFormat.IsBreakAcrossPages && !row.IsHeader && !keepWithNext)
                 {
                     GetTable().IsSplitted = true;
                     // This split carries the row slices so the remainder of the row continues on
                     // the next page.
-                    SplitInfo = new ColumnSplitState(GetRows(), GetRowIndex() + 1, rowSlices);
-                    State = LayoutState.Splitted;
+                    eic = new ColumnSplitState(GetRows(), GetRowIndex() + 1, qbb);
+                    eib = LayoutState.Splitted;
                 }
                 else
                 {
@@ -135,13 +135,13 @@ internal partial class TableLayoutEngine : LayoutBase
                     if (row.RowFormat.IsBreakAcrossPages || row.IsRowCanSplit)
                     {
                         GetTable().IsSplitted = true;
-                        SplitInfo = new ColumnSplitState(GetRows(), GetRowIndex() + 1);
+                        eic = new ColumnSplitState(GetRows(), GetRowIndex() + 1);
                         row.IsRowCanSplit = false;
-                        State = LayoutState.Splitted;
+                        eib = LayoutState.Splitted;
                         canRelayout = false;
                         // Floating items are registered again because the row's children stay on
                         // the current page.
-                        ApplyTextWrapping(PageLayout);
+                        ApplyTextWrapping(qaw);
                     }
                 }
             }
@@ -151,14 +151,14 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 // The row is detached before resizing so its bounds can be recomputed and
                 // realigned.
-                DocumentLayout.GetChildren().DetachElement(PageLayout);
+                DocumentLayout.GetChildren().DetachElement(qaw);
                 ResizeLayoutArea();
                 UpdateBottomHeight();
 
                 if (table.PreferredTableWidth.GetWidthType() == FtsWidth.Point
                     && table.TableFormat.HorizontalAlignment == RowAlignment.Left
-                    && (row.RowFormat.GridAfterWidth.GetRawValue() > 0f
-                        || row.RowFormat.GridBeforeWidth.GetRawValue() > 0f))
+                    && (row.RowFormat.GridAfterWidth.GetWidthValue() > 0f
+                        || row.RowFormat.GridBeforeWidth.GetWidthValue() > 0f))
                 {
                     // The outer condition already requires Left, so only the Left branch is
                     // reached here.
@@ -169,18 +169,18 @@ internal partial class TableLayoutEngine : LayoutBase
                             switch (row.RowFormat.HorizontalAlignment)
                             {
                                 case RowAlignment.Center:
-                                    RectangleF centerBounds = PageLayout.GetBounds();
+                                    RectangleF centerBounds = qaw.GetBounds();
                                     // Half of the spare width centres the row; with a client width
                                     // of 200 and a row width of 160 the offset is 20.
                                     float centerOffset = (clientArea.Width - centerBounds.Width) / 2f;
-                                    float centerShift = clientArea.Left - tableArea.Left + centerOffset;
-                                    PageLayout.Offset((double)centerShift, 0d, true);
+                                    float centerShift = clientArea.Left - qbk.Left + centerOffset;
+                                    qaw.Move((double)centerShift, 0d, true);
                                     break;
                                 case RowAlignment.Right:
-                                    RectangleF rightBounds = PageLayout.GetBounds();
+                                    RectangleF rightBounds = qaw.GetBounds();
                                     float rightOffset = clientArea.Right - rightBounds.Right;
-                                    float rightShift = clientArea.Right - tableArea.Right + rightOffset;
-                                    PageLayout.Offset((double)rightShift, 0d, true);
+                                    float rightShift = clientArea.Right - qbk.Right + rightOffset;
+                                    qaw.Move((double)rightShift, 0d, true);
                                     break;
                             }
                             break;
@@ -188,16 +188,16 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
             }
 
-            if (PageLayout.IsFitted())
+            if (qaw.IsFitted())
             {
                 // Only a row with rows after it needs a resume point; the last row ends with a
                 // plain break.
                 if (currentRowIndex < GetRows().ItemCount() - 1)
                 {
-                    SplitInfo = new ColumnSplitState(GetRows(), currentRowIndex + 1);
+                    eic = new ColumnSplitState(GetRows(), currentRowIndex + 1);
                 }
-                State = LayoutState.Breaked;
-                ApplyTextWrapping(PageLayout);
+                eib = LayoutState.Breaked;
+                ApplyTextWrapping(qaw);
             }
             return;
         }
@@ -230,12 +230,12 @@ internal partial class TableLayoutEngine : LayoutBase
             // would otherwise repeat forever.
             if (table.IsSplitted)
             {
-                State = LayoutState.Unknown;
+                eib = LayoutState.Unknown;
                 return;
             }
             // Moves the whole table, from row 0, to the next page.
-            SplitInfo = new ColumnSplitState(GetRows(), 0);
-            State = LayoutState.NotFitted;
+            eic = new ColumnSplitState(GetRows(), 0);
+            eib = LayoutState.NotFitted;
             table.IsSplitted = true;
             return;
         }
@@ -249,9 +249,9 @@ internal partial class TableLayoutEngine : LayoutBase
             DocumentLayout.GetChildren().RemoveAt(DocumentLayout.GetChildren().Count - 1);
         }
         GetTable().IsSplitted = true;
-        SplitInfo = new ColumnSplitState(GetRows(), currentRowIndex + 1);
-        State = LayoutState.Splitted;
-        ApplyTextWrapping(PageLayout);
+        eic = new ColumnSplitState(GetRows(), currentRowIndex + 1);
+        eib = LayoutState.Splitted;
+        ApplyTextWrapping(qaw);
     }
 
     /// <summary>

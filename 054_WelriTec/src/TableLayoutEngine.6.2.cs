@@ -8,7 +8,7 @@ internal partial class TableLayoutEngine : LayoutBase
     private void FitCellWidth(int index)
     {
         int stringKey = 3;
-        LayoutElement element = PageLayout.slk()[index];
+        LayoutElement element = qaw.slk()[index];
 
         TableCell cell;
         if (element.skh() is TableCell)
@@ -141,9 +141,9 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void FitCellHeight(int index)
     {
-        LayoutElement element = PageLayout.slk()[index];
+        LayoutElement element = qaw.slk()[index];
         RectangleF bounds = element.sli();
-        RectangleF pageBounds = PageLayout.sli();
+        RectangleF pageBounds = qaw.sli();
         bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
 
         if (qbt() != qbs().__nef2d127de37b942baad06145() - 1)
@@ -196,7 +196,7 @@ internal partial class TableLayoutEngine : LayoutBase
             qay[qat] = remaining > 0d ? remaining : 0d;
         }
 
-        if (element.slk()[0].slk().Count > 0 && (PageLayout.skh().Indexer() as CellLayout).IsSplit())
+        if (element.slk()[0].slk().Count > 0 && (qaw.skh().Indexer() as CellLayout).IsSplit())
         {
             SplitRowAtPageBottom(element);
         }
@@ -205,7 +205,7 @@ internal partial class TableLayoutEngine : LayoutBase
     private void ShrinkMergedCellsAbove(int index)
     {
         int rowIndex = qbt() - 1;
-        LayoutElement element = PageLayout.slk()[index];
+        LayoutElement element = qaw.slk()[index];
         RectangleF bounds = element.sli();
         bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
         bool continued = false;

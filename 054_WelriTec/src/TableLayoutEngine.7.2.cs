@@ -107,8 +107,8 @@ internal partial class TableLayoutEngine : LayoutBase
         int startColumn = column;
         int rowIndex = GetCurrentRowIndex() - 1;
         int rowOffset = 0;
-        RectangleF rowBounds = PageLayout.GetBounds();
-        bool isHeader = (PageLayout.GetEntity() as TableRow).IsHeader;
+        RectangleF rowBounds = qaw.GetBounds();
+        bool isHeader = (qaw.GetEntity() as TableRow).IsHeader;
         while (rowIndex > -1)
         {
             column = FindSpanEnd(rowIndex, startColumn);
@@ -189,7 +189,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 // The merged cell is laid out again only once the merge ends: either the current
                 // cell does not continue it, or this is the last row, or the next row's cell is
                 // not a Continue.
-                if (!(PageLayout.GetChildren()[startColumn].GetEntity().Indexer() as CellLayout).IsVerticalMergeContinue)
+                if (!(qaw.GetChildren()[startColumn].GetEntity().Indexer() as CellLayout).IsVerticalMergeContinue)
                 {
                     return;
                 }

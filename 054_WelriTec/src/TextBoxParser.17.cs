@@ -10,34 +10,34 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
-	private RevisionType GetContentKind(string tagName)
+	private RubyAlign GetContentKind(string tagName)
 	{
 		switch (tagName)
 		{
 			case "footnote":
 				{
-					return RevisionType.Insertion;
+					return RubyAlign.DistributeLetter;
 				}
 
 			case "endnote":
-				return RevisionType.Deletion;
+				return RubyAlign.DistributeSpace;
 
 			case "tc":
-				return RevisionType.FormatChange;
+				return RubyAlign.Left;
 
 			case "hlinkClick":
-				return RevisionType.StyleDefinitionChange;
+				return RubyAlign.Right;
 
 			case "m:oMath":
-				return RevisionType.MoveFrom;
+				return RubyAlign.RightVertical;
 
 			case "m:oMathPara":
-				return RevisionType.None;
+				return RubyAlign.Center;
 
 			default:
 				break;
 		}
-		return RevisionType.None;
+		return RubyAlign.Center;
 	}
 
 	private void ReadParagraphBody(XmlReader node, RubyText ruby, ParagraphItemCollection ownerBase)
@@ -53,7 +53,7 @@ internal partial class DocxReader : IDisposable
 		{
 			if (node.LocalName == "")
 			{
-				ReadParagraphContent(node, ownerBase, true, false, ruby);
+				ReadRunElement(node, ownerBase, true, false, ruby);
 			}
 			node.Read();
 		}
@@ -72,7 +72,7 @@ internal partial class DocxReader : IDisposable
 		{
 			if (node.LocalName == "")
 			{
-				ReadParagraphContent(node, ownerBase, false, true, ruby);
+				ReadRunElement(node, ownerBase, false, true, ruby);
 			}
 			node.Read();
 		}
@@ -194,7 +194,7 @@ internal partial class DocxReader : IDisposable
 		if (CurrentField != null && fieldCharType != FieldCharType.Seperate)
 		{
 			Field previousField = CurrentField;
-			string fieldCode = previousField.GetFieldCode() + fieldText;
+			string fieldCode = previousField.Code + fieldText;
 			if (CurrentField.Type == FieldType.FieldUnknown)
 			{
 				Field replacedField = FieldStack.Pop();
@@ -253,7 +253,7 @@ internal partial class DocxReader : IDisposable
 		if (HasTocElement(content))
 		{
 			XmlReader contentReader = DocumentIoHelpers.CreateXmlReader(content);
-			ReadFieldElements(contentReader, OwnerBase);
+			ReadFieldXml(contentReader, OwnerBase);
 			return;
 		}
 
@@ -267,7 +267,7 @@ internal partial class DocxReader : IDisposable
 		}
 		else if (attrValue == "")
 		{
-			ProcessFieldItems(OwnerBase);
+			ProcessFields(OwnerBase);
 		}
 	}
 
@@ -307,7 +307,7 @@ internal partial class DocxReader : IDisposable
 					return;
 				}
 				Field paragraphB = tempF as Field;
-				paragraphB.ParseFieldCode(paragraphB.GetFieldCode());
+				paragraphB.UpdateFieldCode(paragraphB.Code);
 				TableOfContent toc = new TableOfContent(document, CurrentField.FormattingString);
 				document.TOC = toc;
 				toc.FormattingString = CurrentField.FormattingString;
@@ -345,7 +345,7 @@ internal partial class DocxReader : IDisposable
 		{
 			MergeField tempMergeField = tempF as MergeField;
 			string mergeFieldName = tempMergeField.FieldName;
-			tempMergeField.ParseFieldCode(tempMergeField.Value + fieldCodeBuffer.ToString());
+			tempMergeField.UpdateFieldCode(tempMergeField.Value + fieldCodeBuffer.ToString());
 			if (!string.IsNullOrEmpty(mergeFieldName))
 			{
 				tempMergeField.FieldName = mergeFieldName;

@@ -218,7 +218,7 @@ internal partial class DocxReader : IDisposable
                     format.AsciiTheme = asciiTheme;
                     if (document.Themes != null)
                     {
-                        string asciiFont = document.Themes.hon(asciiTheme, FontTypeHint.Default);
+                        string asciiFont = document.Themes.GetFontName(asciiTheme, FontTypeHint.Default);
                         if (!string.IsNullOrEmpty(asciiFont))
                         {
                             format.FontNameAscii = asciiFont;
@@ -230,7 +230,7 @@ internal partial class DocxReader : IDisposable
                     format.HAnsiTheme = hAnsiTheme;
                     if (document.Themes != null)
                     {
-                        string hAnsiFont = document.Themes.hon(hAnsiTheme, FontTypeHint.Default);
+                        string hAnsiFont = document.Themes.GetFontName(hAnsiTheme, FontTypeHint.Default);
                         if (!string.IsNullOrEmpty(hAnsiFont))
                         {
                             format.FontNameNonFarEast = hAnsiFont;
@@ -242,7 +242,7 @@ internal partial class DocxReader : IDisposable
                     format.EastAsiaTheme = eastAsiaTheme;
                     if (document.Themes != null)
                     {
-                        string eastAsiaFont = document.Themes.hon(eastAsiaTheme, FontTypeHint.EastAsia);
+                        string eastAsiaFont = document.Themes.GetFontName(eastAsiaTheme, FontTypeHint.EastAsia);
                         if (!string.IsNullOrEmpty(eastAsiaFont))
                         {
                             format.FontNameFarEast = eastAsiaFont;
@@ -254,7 +254,7 @@ internal partial class DocxReader : IDisposable
                     format.CsTheme = csTheme;
                     if (document.Themes != null)
                     {
-                        string bidiFont = document.Themes.hon(csTheme, FontTypeHint.ComplexScript);
+                        string bidiFont = document.Themes.GetFontName(csTheme, FontTypeHint.ComplexScript);
                         if (!string.IsNullOrEmpty(bidiFont))
                         {
                             format.FontNameBidi = bidiFont;

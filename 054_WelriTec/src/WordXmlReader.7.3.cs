@@ -34,7 +34,7 @@ internal partial class DocxReader : IDisposable
         ReadRunElement(reader, items, false, false, null);
 	}
 
-	private void ReadRunElement(XmlReader reader, ParagraphItemCollection items, bool isFoldTarget, bool isOMath, ContentBuilder formfieldData)
+	private void ReadRunElement(XmlReader reader, ParagraphItemCollection items, bool isFoldTarget, bool isOMath, RubyText formfieldData)
 	{
 		bool handled = false;
 		bool fieldBegin = false;
@@ -267,14 +267,14 @@ internal partial class DocxReader : IDisposable
 	    characterFormat = charFormatStack.Pop();
 	}
 
-	private ContentBuilder ReadRuby(XmlReader reader, ParagraphItemCollection items)
+	private RubyText ReadRuby(XmlReader reader, ParagraphItemCollection items)
 	{
 		if (reader.IsEmptyElement)
 		{
 			return null;
 		}
 
-		ContentBuilder ruby = new ContentBuilder(document);
+		RubyText ruby = new RubyText(document);
 		string elementName = reader.LocalName;
 		reader.Read();
 		SkipWhitespaceNodes(reader);

@@ -30,7 +30,7 @@ internal partial class sprᵮ : IDisposable
                 {
                     return;
                 }
-                (paragraphBase as Field).ParseFieldCode((paragraphBase as Field).Code);
+                (paragraphBase as Field).UpdateFieldCode((paragraphBase as Field).Code);
                 TableOfContent tableOfContent = new TableOfContent(this.document, this.CurrentField().FormattingString);
                 this.document.TOC = tableOfContent;
                 tableOfContent.FormattingString = this.CurrentField().FormattingString;
@@ -65,7 +65,7 @@ internal partial class sprᵮ : IDisposable
         {
             MergeField mergeField = paragraphBase as MergeField;
             string fieldName = mergeField.FieldName;
-            mergeField.ParseFieldCode(mergeField.Value + this.codeBuilder.ToString());
+            mergeField.UpdateFieldCode(mergeField.Value + this.codeBuilder.ToString());
             if (!string.IsNullOrEmpty(fieldName))
             {
                 mergeField.FieldName = fieldName;
@@ -117,7 +117,7 @@ internal partial class sprᵮ : IDisposable
                         int num = paragraph.Items.IndexOf(field);
                         if (field2 is MergeField)
                         {
-                            field2.ParseFieldCode(line);
+                            field2.UpdateFieldCode(line);
                             int num2 = paragraph.Items.IndexOf(fieldMark);
                             string text = string.Empty;
                             bool inResult = false;
@@ -191,7 +191,7 @@ internal partial class sprᵮ : IDisposable
                         MergeField mergeField = new MergeField(this.document);
                         mergeField.Type = FieldType.FieldMergeField;
                         mergeField.Code = str.TrimStart(new char[] { '{' }).TrimEnd(new char[] { '}' });
-                        mergeField.ParseFieldCode(mergeField.Code);
+                        mergeField.UpdateFieldCode(mergeField.Code);
                         int num = items.IndexOf(field) + 1;
                         items.Insert(num, mergeField);
                         int index = items.IndexOf(field.Separator) - 1;
@@ -208,7 +208,7 @@ internal partial class sprᵮ : IDisposable
         if (this.fieldStack != null && this.fieldStack.Count > 0)
         {
             Field field = this.fieldStack.Pop();
-            field.ParseFieldCode(field.Code);
+            field.UpdateFieldCode(field.Code);
             if (field.Type == FieldType.FieldDate || field.Type == FieldType.FieldTime)
             {
                 field.ᜬ();

@@ -1,4 +1,4 @@
-// DocxPackageWriter half written from its callers (.9.2 permissions, .34.2/.5.2/.6.2 and .33/.4 part images, .30 field marks, .39.2 section header/footer references): the permission id table, lazy accessors over fields the built pieces declare, the header/footer registration.
+// DocxPackageWriter half written from its callers (.9.2 permissions, .34.2/.5.2/.6.2 and .33/.4 part images, .30 field marks): the permission id table, lazy accessors over fields the built pieces declare (the header/footer registration .39.2 calls is .41.2's, built since session 25 WT124).
 using System.Collections.Generic;
 using WelriTec;
 using WelriTec.Fields;
@@ -24,16 +24,6 @@ internal partial class DocxPackageWriter
 			imageRecords = new Dictionary<string, Dictionary<string, ImageData2>>();
 		}
 		return imageRecords;
-	}
-
-	// Records a header/footer under its type and relationship id, as .4's SaveHeaderFootersOfType and .7's WriteHeaderFooter read them.
-	private void RegisterHeaderFooter(HeaderFooter headerFooter, WelriTec.Documents.HeaderFooterType type, string key)
-	{
-		if (!GetHeaderFootersByType().ContainsKey(type))
-		{
-			GetHeaderFootersByType().Add(type, new Dictionary<string, HeaderFooter>());
-		}
-		GetHeaderFootersByType()[type].Add(key, headerFooter);
 	}
 
 	// The innermost field still open, or null when none is.

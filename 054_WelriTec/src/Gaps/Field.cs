@@ -7,7 +7,7 @@ namespace WelriTec.Fields
 	/// A field: its kind, its code (the instruction between the field start and the separator), its result
 	/// text and the marks that close it.
 	/// </summary>
-	public class Field : TextRange, IField
+	public partial class Field : TextRange, IField
 	{
 		private FieldType m_type = FieldType.FieldUnknown;
 
@@ -113,7 +113,7 @@ namespace WelriTec.Fields
 		/// Takes <paramref name="code" /> as the field code, and the code after its field keyword (trimmed) as the
 		/// formatting string, as the readers set the two (caller: the .doc builder at the separator and the end mark).
 		/// </summary>
-		internal void UpdateFieldCode(string code)
+		internal virtual void UpdateFieldCode(string code)
 		{
 			Code = code;
 			string text = m_code.Trim();

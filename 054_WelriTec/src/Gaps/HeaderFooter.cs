@@ -5,7 +5,7 @@ namespace WelriTec
 	/// <summary>
 	/// A header or footer of a section: a body of its own kind.
 	/// </summary>
-	public class HeaderFooter : Body
+	public partial class HeaderFooter : Body
 	{
 		private HeaderFooterType m_type;
 

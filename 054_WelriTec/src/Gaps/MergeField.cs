@@ -7,7 +7,7 @@ namespace WelriTec.Fields
 	/// A MERGEFIELD: the data field it takes its value from, and the text put before and after the value when
 	/// the value is not empty.
 	/// </summary>
-	public class MergeField : Field, IMergeField
+	public partial class MergeField : Field, IMergeField
 	{
 		private string m_fieldName = string.Empty;
 

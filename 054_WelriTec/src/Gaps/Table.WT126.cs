@@ -3,13 +3,39 @@
 // DocumentExporter.13 and 055 DocxWriter.2, RowFormatSprmCodec, RowFormatConverter and the table grid helper 055
 // TableGridLayout; and, without argument, for the table layout's percentage cells, TableLayoutEngine.14.2 and its
 // twins TableLayoutEngine.12.3/.18, FloatingTableLayout.10): the table's width in points and a cell's width in twips,
-// which the writers compare with the table width (x 20) and with the grid edges (TableGrid, twips).
+// which the writers compare with the table width (x 20) and with the grid edges (TableGrid, twips); and
+// for the built TableLayoutEngine pieces: UseAbsolutePosition (the table's layout state), LayoutBounds (the laid-out
+// bounds; the twins' LayoutBounds/LayoutRect) and DontBreakWrappedTables.
 using WelriTec.Documents;
 
 namespace WelriTec
 {
 	public partial class Table
 	{
+		/// <summary>
+		/// Whether the table floats and is placed by its positioning (w:tblpPr) rather than in the flow of the text: the
+		/// table format's WrapTextAround (the table layouter reads it from the table's layout state).
+		/// </summary>
+		internal bool UseAbsolutePosition
+		{
+			get { return TableFormat.WrapTextAround; }
+		}
+
+		/// <summary>
+		/// The bounds the table layouter gave the laid-out table, its cell spacing and the outer halves of its borders
+		/// included; a table that follows on the same page starts under it.
+		/// </summary>
+		internal System.Drawing.RectangleF LayoutBounds { get; set; }
+
+		/// <summary>
+		/// Whether a floating table may not be split over pages: the document's compatibility option
+		/// DontBreakWrappedTables (w:doNotBreakWrappedTables, ECMA-376), as the docx readers set it.
+		/// </summary>
+		internal bool DontBreakWrappedTables
+		{
+			get { return Document.Settings.GetCompatibilityOptions().GetOption(CompatibilityOptions.DontBreakWrappedTables); }
+		}
+
 		/// <summary>
 		/// The width of this table in points (see <see cref="GetTableWidth(Table)" />); the base of the widths of its
 		/// percentage cells.
