@@ -441,7 +441,7 @@ internal class HeaderFooter2
 
     internal static HeaderFooter2[] Create(Worksheet worksheet)
     {
-        var excelPageSettings = worksheet.Workbook;
+        var excelPageSettings = worksheet.ParentWorkbook;
         var pageSetup = worksheet.PageSetup;
 
         var hfFieldValues = new Dictionary<HFFieldType, string>();
@@ -452,9 +452,9 @@ internal class HeaderFooter2
         hfFieldValues[HFFieldType.SheetName] = worksheet.Name;
 
         // the file path field holds the folder without the file name
-        if (excelPageSettings != null && !String.IsNullOrEmpty(excelPageSettings.FileName))
+        if (excelPageSettings != null && !String.IsNullOrEmpty(excelPageSettings.FullFileName))
         {
-            FileInfo fileInfo = new FileInfo(excelPageSettings.FileName);
+            FileInfo fileInfo = new FileInfo(excelPageSettings.FullFileName);
             string pathValue = fileInfo.FullName;
             string nameValue = fileInfo.Name;
 

@@ -17,7 +17,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         text = builder.Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(argumentSeparator + RecordTableEnumerator.b("", key), ArgumentSeparator() + RecordTableEnumerator.b("", key))
-            .Replace(ReferencePrefix + RecordTableEnumerator.b("", key), ReferencePrefix + RecordTableEnumerator.b("", key))
+            .Replace(afrr + RecordTableEnumerator.b("", key), afrr + RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
@@ -28,7 +28,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .ToString();
         text = builder.Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
-            .Replace(ReferencePrefix + RecordTableEnumerator.b("", key), ReferencePrefix.ToString())
+            .Replace(afrr + RecordTableEnumerator.b("", key), afrr.ToString())
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
             .Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key))
@@ -75,7 +75,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (position < 0)
                 {
-                    throw new ArgumentException(afpl[MismatchedParentheses]);
+                    throw new ArgumentException(afpl[MissingOperandIndex]);
                 }
             }
             else if (char.IsDigit(text[last]))
@@ -214,7 +214,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     }
                     if (start < 0)
                     {
-                        throw new ArgumentException(afpl[MismatchedParentheses]);
+                        throw new ArgumentException(afpl[MissingOperandIndex]);
                     }
                     left = text.Substring(start, position - start + 1);
                     leftStart = start;
@@ -534,7 +534,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 result += text.Substring(rightEnd);
             }
-            result = result.Replace(MarkerPlaceholder, '\u0092'.ToString());
+            result = result.Replace(doubleMarker, '\u0092'.ToString());
             text = result;
         }
         return text;

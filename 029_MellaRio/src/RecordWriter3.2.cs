@@ -10,7 +10,6 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser;
 using MellaRio.Core.Spreadsheet.Security;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Spreadsheet.OleObject;
 
 
 [CLSCompliant(false)]

@@ -206,7 +206,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             text = text2 + array[0].Replace(this.afsh, "");
         }
-        else if (this.IsCellReference(array[0]))
+        else if (this.IsCellRange(array[0]))
         {
             text3 = "";
             text = this.ParseCellToken(text2 + array[0]);
@@ -232,7 +232,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     text = text2 + text;
                 }
             }
-            else if (this.IsCellReference(text))
+            else if (this.IsCellRange(text))
             {
                 return this.ParseCellToken(text);
             }
@@ -245,7 +245,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             text = array[0];
         }
-        if (!this.IsCellReference(text))
+        if (!this.IsCellRange(text))
         {
             text3 = "";
             if (this.DependencyMap().Contains(text.ToUpper()))
@@ -406,7 +406,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             A_0 = 'n' + A_0;
             return;
         }
-        if (!this.IsRangeReference(A_0))
+        if (!this.IsQualifiedRange(A_0))
         {
             A_0 = this.afsh + A_0 + this.afsh;
         }

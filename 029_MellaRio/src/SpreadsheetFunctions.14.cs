@@ -231,7 +231,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         for (System.Int32 _i = 0; _i < _strPara.Length; _i++)
         {
             _str = _strPara[_i];
-            if (_str.IndexOf(':') > -1 && IsRangeReference(_str))
+            if (_str.IndexOf(':') > -1 && IsCellRange(_str))
             {
                 _cells = ParseCellRange(_str);
                 for (System.Int32 _j = 0; _j < _cells.Length; _j++)

@@ -349,7 +349,7 @@ internal partial class SpreadsheetFunctions
         int count = values.GetLength(0);
         if (count == 1)
         {
-            return this.ApplyNumericFunction(args, new DoubleFunction(Math.Round)).ToString();
+            return this.ApplyDoubleFunction(args, new DoubleFunction(Math.Round)).ToString();
         }
         else if (count != 2)
         {

@@ -44,12 +44,12 @@ internal partial class SpreadsheetFunctions : IDisposable
 
     public string TangentOfValues(string args)
     {
-        return ApplyToValues(args, new DoubleFunction(Math.Tan)).ToString();
+        return ApplyDoubleFunction(args, new DoubleFunction(Math.Tan)).ToString();
     }
 
     public string HyperbolicTangentOfValues(string args)
     {
-        return ApplyToValues(args, new DoubleFunction(Math.Tanh)).ToString();
+        return ApplyDoubleFunction(args, new DoubleFunction(Math.Tanh)).ToString();
     }
 
     public string FormatOleDate(string args)

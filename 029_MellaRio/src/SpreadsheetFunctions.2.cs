@@ -48,7 +48,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             pendingCount = value;
             if (pendingCount > 0)
             {
-                this.IsBusy(true);
+                this.CachingEnabled = true;
             }
         }
     }
@@ -245,7 +245,7 @@ internal partial class SpreadsheetFunctions : IDisposable
     {
         get { return cachingEnabled; }
     }
-    public bool IsBusy
+    public bool CachingEnabled
     {
         set { cachingEnabled = value; }
     }

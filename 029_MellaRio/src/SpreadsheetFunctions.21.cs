@@ -267,7 +267,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
     public string[] ParseCellRange(string A_0)
     {
-        this.NormalizeRangeReference(ref A_0);
+        this.EscapeQuotedColons(ref A_0);
         int num = A_0.IndexOf(':');
         if (num == -1)
         {
@@ -300,7 +300,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             int num4 = (this.afrt > 0) ? this.afrt : 50;
             if (this.afps is IIndexProvider)
             {
-                num4 = ((IIndexProvider)this.afps).GetMaxIndex();
+                num4 = ((IIndexProvider)this.afps).GetIndex();
             }
             A_0 = A_0.Substring(0, num) + RecordTableEnumerator.DecodeString("GȖ榙檛櫝ঞ", 17) + A_0.Substring(num + 1) + num4.ToString();
             num = A_0.IndexOf(':');

@@ -273,7 +273,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             if (label != null)
             {
-                label.lowestSentinel = calculationLevel;
+                label.lowestSentinel = afog;
                 SymbolTable().Add(afok, label);
             }
         }
@@ -283,7 +283,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 text = ResolveReference(label.Caption);
                 label.Subtitle = text;
-                label.lowestSentinel = calculationLevel;
+                label.lowestSentinel = afog;
             }
             else
             {
@@ -389,7 +389,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 names.Remove(token);
             }
             RemoveKeyReferences(afok);
-            throw new ArgumentException(afpl[circularReferenceErrorIndex] + token);
+            throw new ArgumentException(afpl[afot] + token);
         }
         result = ResolveFormula(token);
         if (token == TrueText || token == FalseText)

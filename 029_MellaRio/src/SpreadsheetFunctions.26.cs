@@ -56,7 +56,7 @@ internal partial class SpreadsheetFunctions : IDisposable
       formulaText = formulaText.Substring(1);
     if (formulaText.Length > 0 && formulaText[0] == '+')
       formulaText = formulaText.Substring(1);
-    bool c1b1c1 = this.UseExtendedParsing ? HasEscapedText(formulaText) : false;
+    bool c1b1c1 = this.UseExtendedParsing ? IsQualifiedRange(formulaText) : false;
     IsEscaped = c1b1c1;
     return ParseFormula(formulaText.Trim());
   }

@@ -91,7 +91,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             if (afsp)
             {
-                if (this.TryGetDate(a, out d))
+                if (this.TryParseDate(a, out d))
                 {
                     return this.DateTimeToSerial(d);
                 }
@@ -134,7 +134,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		}
 		if (afsp)
 		{
-			if (this.TryGetDate(a, out b))
+			if (this.TryParseDate(a, out b))
 			{
 				double c = this.DateTimeToSerial(b);
 				return c.ToString();

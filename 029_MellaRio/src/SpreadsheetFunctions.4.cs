@@ -264,7 +264,7 @@ internal partial class SpreadsheetFunctions
         string text = "";
         StringBuilder builder = new StringBuilder(afsh);
         string[] parts;
-        if (IsCompoundArgument(arguments))
+        if (ContainsUnquotedSeparator(arguments))
         {
             parts = SplitArguments(arguments);
         }

@@ -64,7 +64,7 @@ internal partial class SpreadsheetFunctions
     public string CountMatches(string formulaStr)
     {
         int counter = 0;
-        string comma = m_cellSeparator + m_cellSeparator;
+        string comma = afsh + afsh;
 
         UnquoteText(ref formulaStr);
         string[] values = SplitDelimitedText(formulaStr);
@@ -127,14 +127,14 @@ internal partial class SpreadsheetFunctions
         string range = arrArgs[0];
         string criteria = arrArgs[1];
 
-        if (criteria.Length > 1 && criteria[0] == m_cellSeparator[0] &&
+        if (criteria.Length > 1 && criteria[0] == afsh[0] &&
             RecordTableEnumerator.b("", 17).IndexOf(criteria[1]) == -1)
         {
             criteria = RecordTableEnumerator.b("", 17) + criteria;
         }
         else
         {
-            criteria = criteria.Replace(m_cellSeparator, "");
+            criteria = criteria.Replace(afsh, "");
         }
 
         string[] cells = ParseCellRange(range);
@@ -288,7 +288,7 @@ internal partial class SpreadsheetFunctions
     /// <returns></returns>
     public string DateSerialNumber(string formulaStr)
     {
-        formulaStr = formulaStr.Replace(m_cellSeparator, "");
+        formulaStr = formulaStr.Replace(afsh, "");
 
         DateTime date;
         int counter;
@@ -321,7 +321,7 @@ internal partial class SpreadsheetFunctions
 
         DateTime date;
         string value = ParseCellToken(formulaStr);
-        if (DateTime.TryParse(value.Replace(m_cellSeparator, ""), out date))
+        if (DateTime.TryParse(value.Replace(afsh, ""), out date))
         {
             day = date.Day;
             return day.ToString();

@@ -30,7 +30,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 int end = -1;
                 do
                 {
-                    if (index < formula.Length && (index = formula.IndexOf(functionMarker, index)) > -1)
+                    if (index < formula.Length && (index = formula.IndexOf(afrs, index)) > -1)
                     {
                         end = FindTokenEnd(formula.Substring(index));
                         if (end > -1)
@@ -39,7 +39,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                             string replacement = "";
                             try
                             {
-                                replacement = transform(formula.Substring(index + functionMarker.Length, end - functionMarker.Length));
+                                replacement = transform(formula.Substring(index + afrs.Length, end - afrs.Length));
                             }
                             catch (Exception ex)
                             {
@@ -59,7 +59,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         }
                     }
                 }
-                while (formula.Contains(functionMarker) && end > -1);
+                while (formula.Contains(afrs) && end > -1);
             }
 
             index = 0;
@@ -173,7 +173,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 if (formula[index] == 'q')
                 {
                     formula = ExpandBracketedReferences(formula);
-                    int nameLength = formula.Substring(index + 1).IndexOf(openBracketReplacement);
+                    int nameLength = formula.Substring(index + 1).IndexOf(afrr);
                     if (nameLength > 0)
                     {
                         int depth = 0;
@@ -186,7 +186,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                             {
                                 break;
                             }
-                            if (formula[position] == openBracketReplacement)
+                            if (formula[position] == afrr)
                             {
                                 depth++;
                                 nested = true;
@@ -224,7 +224,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                         string name = formula.Substring(index + 1, nameLength);
                         if (name == "" && SkipEmptyCells)
                         {
-                            return afpl[emptyNameMessageIndex];
+                            return afpl[afoa];
                         }
                         if (NameTable()[name] == null)
                         {
@@ -681,8 +681,8 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
             }
 
-            if (requireSingleResult && stack.Count > 1 && formula.Length > 1
-                && (!formula.StartsWith('\u0092'.ToString()) || !formula.EndsWith('\u0092'.ToString()) || formula.IndexOf(multipleResultMarker) > -1))
+            if (evaluationFlag && stack.Count > 1 && formula.Length > 1
+                && (!formula.StartsWith('\u0092'.ToString()) || !formula.EndsWith('\u0092'.ToString()) || formula.IndexOf(doubleMarker) > -1))
             {
                 afov = 0;
                 return afpl[MaxTokenLength];
@@ -706,7 +706,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         catch (Exception ex)
         {
             afov = 0;
-            if (ex.Message.IndexOf(afpl[rethrowMessageIndex]) > -1 || (rethrowErrors && LastError() != null))
+            if (ex.Message.IndexOf(afpl[afot]) > -1 || (rethrowErrors && LastError() != null))
             {
                 if (rethrowErrors && LastError() != null)
                 {
@@ -714,7 +714,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 throw ex;
             }
-            if (ex.Message.IndexOf(afpl[emptyResultMessageIndex]) > -1)
+            if (ex.Message.IndexOf(afpl[UnknownFunctionIndex]) > -1)
             {
                 return "";
             }

@@ -970,7 +970,7 @@ internal class WorksheetPartWriter : IDisposable
 
 			CommentShape comment = shape as CommentShape;
 			objectType = RecordTableEnumerator.b("", 17);
-			alignment = (int)comment.GetTextAlignment();
+			alignment = (int)comment.HAlignment;
 			isTextLocked = comment.IsTextLocked;
 			shapeId = comment.ShapeId;
 

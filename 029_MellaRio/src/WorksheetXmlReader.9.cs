@@ -171,7 +171,7 @@ internal partial class WorksheetXmlReader
     int count = protectionValues.Length;
     for (int index = 0; index < count; index++)
       sheetProtectionType = flagReader(reader, protectionValues[index], ProtectionConstants.ProtectionFlags[index], ProtectionConstants.SheetDefaultValues[index], sheetProtectionType);
-    sheet.cgq(passwordHash, sheetProtectionType);
+    sheet.Protect(passwordHash, sheetProtectionType);
     sheet.ProtectContents = isProtected;
     reader.Read();
     if (reader.NodeType == XmlNodeType.EndElement)

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using ImageType = System.Drawing.Imaging.ImageFormat;
-using LanvoDex.Table;
+using LanvoDex.Tables;
 using LanvoDex;
 using LanvoDex.Graphics;
 using LanvoDex.General;
@@ -23,7 +23,7 @@ namespace MellaRio.Converter
             PrefixSumTable horizontalCounter = new PrefixSumTable(new PrefixSumTable.ValueSelector(worksheet.GetColumnWidthPixels));
             PdfPageSettings printsetup = document.PageSettings;
             CellRange range = (CellRange)worksheet.AllocatedRange;
-            if (FitToPage == true)
+            if (FitToPage != 0)
             {
                 range = GetPrintRange(worksheet, range, verticalCounter, horizontalCounter);
                 printsetup = currentSection.PageSettings;

@@ -79,15 +79,15 @@ namespace MellaRio.Converter
 		private Font CreateCellFont(ExcelFont myFont, string text, int renderSize)
 		{
 			int fontStyle = (int)FontStyle.Regular;
-			if (myFont.IsBold)
+			if (myFont.IsBold())
 			{
 				fontStyle += (int)FontStyle.Bold;
 			}
-			if (myFont.IsItalic)
+			if (myFont.IsItalic())
 			{
 				fontStyle += (int)FontStyle.Italic;
 			}
-			if (myFont.Underline.ToString() == "FontUnderlineType.Single")
+			if (myFont.UnderlineKind().ToString() == "FontUnderlineType.Single")
 			{
 				fontStyle += (int)FontStyle.Underline;
 			}
@@ -382,7 +382,7 @@ namespace MellaRio.Converter
 			return new Rectangle(left, start, width, height);
 		}
 
-		private Point GetShapeLocation(IShape pic)
+		private Point GetShapeLocation(IPictureShape pic)
 		{
 			int left = pic.Left;
 			int top = pic.Top;

@@ -293,7 +293,7 @@ namespace MellaRio.Converter
             Workbook book = workbook;
             if (book == null && worksheet != null)
             {
-                book = worksheet.Workbook;
+                book = worksheet.ParentWorkbook.InnerWorkBook;
             }
 
             if (book != null && book.DocumentProperties != null)

@@ -82,7 +82,7 @@ namespace MellaRio.Converter
             }
             if (this.worksheet != null)
             {
-                this.ValidateLicense(this.worksheet.Workbook, this.document);
+                this.ValidateLicense(this.worksheet.ParentWorkbook.InnerWorkBook, this.document);
             }
             this.ReleaseResources(false);
             return this.document;
@@ -124,11 +124,11 @@ namespace MellaRio.Converter
             {
                 if (worksheet != null)
                 {
-                    defaultXlsFont = worksheet.Workbook.GetDefaultXlsFont();
+                    defaultXlsFont = worksheet.ParentWorkbook.DefaultFont;
                 }
                 else if (workbook != null)
                 {
-                    defaultXlsFont = workbook.GetDefaultXlsFont();
+                    defaultXlsFont = workbook.excelWorkbook.DefaultFont;
                 }
                 return defaultXlsFont;
             }

@@ -6,7 +6,7 @@ namespace MellaRio.Converter
     /// <summary>
     /// Encapsulate the common methods.
     /// </summary>
-    internal static class Utils
+    internal static partial class Utils
     {
         /// <summary>
         ///	Returns a System.Drawing.Font based on the font name and size parameters, regular style and a world unit of display.

@@ -162,8 +162,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             formatRecords = new List<ChartFbiRecord>();
             chartSeries = new MellaRio.Charts.ChartSeries((ExcelObjectFactory)ReservedHandle, this);
             pageSetup = new MellaRio.Charts.ChartPageSetup(ReservedHandle, this);
-            primaryAxes = new ChartAxisCollection(ReservedHandle, this);
-            secondaryAxes = new ChartAxisCollection(ReservedHandle, this, false);
+            primaryAxes = new ChartAxesGroup(ReservedHandle, this);
+            secondaryAxes = new ChartAxesGroup(ReservedHandle, this, false);
             primaryAxes.EnsureDefaultFormats();
             secondaryAxes.InitializeAxes(false);
             CreateChartTextRecords();

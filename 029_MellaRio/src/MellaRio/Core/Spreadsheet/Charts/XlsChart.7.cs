@@ -46,7 +46,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             border.Pattern = ChartLinePatternType.None;
             border.Weight = ChartLineWeightType.Hairline;
 
-            dataFormat.PieFormat.dzl((ushort)0);
+            dataFormat.PieFormat.SetFormatIndex((ushort)0);
 
             ChartMarkerFormat2 formatProperties = dataFormat.MarkerFormat;
             formatProperties.SetMarkerType(ChartMarkerType.DowJones);
@@ -373,7 +373,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
 
             XlsChartTextArea titleArea = ChartTitleArea as XlsChartTextArea;
-            if (ChartTitle != null || !titleArea.TextRecord.ajen())
+            if (ChartTitle != null || !titleArea.TextRecord.Flag4)
             {
                 return;
             }

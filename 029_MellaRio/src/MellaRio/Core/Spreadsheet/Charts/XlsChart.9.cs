@@ -83,7 +83,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			XlsChart cloned = (XlsChart)(base.Clone(parent));
 			cloned.SetParent(parent);
 			cloned.ResolveWorkbook();
-			cloned.formatRecords = ArrayCloner.CloneBiffRecordList<ChartFbiRecord>(formatRecords);
+			cloned.formatRecords = ArrayCloner.CloneList<ChartFbiRecord>(formatRecords);
 			if (formatRecords != null)
 				cloned.RemapFormatFonts(dicFontIndexes);
 			if (cfn != null)

@@ -250,7 +250,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 if (enteredValues == null)
-                    enteredValues = Char_Series_AnalyzerSheetValues(valueRecords);
+                    enteredValues = GetRecordObjectArray(valueRecords);
 
                 return enteredValues;
             }
@@ -272,7 +272,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 if (enteredCategoryLabels == null)
-                    enteredCategoryLabels = Char_Series_AnalyzerSheetValues(categoryRecords);
+                    enteredCategoryLabels = GetRecordObjectArray(categoryRecords);
                 return enteredCategoryLabels;
             }
             set
@@ -293,7 +293,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 if (enteredBubbles == null)
-                    enteredBubbles = Char_Series_AnalyzerSheetValues(bubbleRecords);
+                    enteredBubbles = GetRecordObjectArray(bubbleRecords);
                 return enteredBubbles;
             }
             set

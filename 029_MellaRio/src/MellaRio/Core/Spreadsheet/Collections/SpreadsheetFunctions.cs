@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using MellaRio.Utilities;
+using MellaRio.Converter;
 // A half of the calc engine SpreadsheetFunctions (global namespace, as its other halves).
 	internal partial class SpreadsheetFunctions : IDisposable
 	{
@@ -25,7 +25,7 @@ using MellaRio.Utilities;
 				{
 					text = text.ToUpper();
 					this.RestoreSheetNames(ref text);
-					this.ProcessFormula(ref text);
+					this.EncodeParenthesizedGroups(ref text);
 				}
 				if (text != null)
 				{
@@ -52,7 +52,7 @@ using MellaRio.Utilities;
 					{
 						text = text.ToUpper();
 						this.RestoreSheetNames(ref text);
-						this.ProcessFormula(ref text);
+						this.EncodeParenthesizedGroups(ref text);
 						if (text != null)
 						{
 							A_0 = A_0.Substring(0, index) + text;
@@ -68,12 +68,12 @@ using MellaRio.Utilities;
 			string text = A_0.ToLower();
 			if (text.TrimStart().StartsWith(this.FormatTokens()[afri]))
 			{
-				this.ProcessLeadingToken(ref text, ref A_0);
+				this.ReplaceExternalReferences(ref text, ref A_0);
 			}
-			this.ReplaceWithMarker(ref text, ref A_0, this.FormatTokens()[StringLiteralIndex], '\u0091', true);
-			this.ReplaceWithMarker(ref text, ref A_0, this.FormatTokens()[afrk], '\u008B', false);
-			this.ReplaceWithMarker(ref text, ref A_0, this.FormatTokens()[afrg], '\u008C', false);
-			this.ReplaceWithMarker(ref text, ref A_0, this.FormatTokens()[afrm], '\u008D', false);
+			this.ReplaceOccurrences(ref text, ref A_0, this.FormatTokens()[StringLiteralIndex], '\u0091', true);
+			this.ReplaceOccurrences(ref text, ref A_0, this.FormatTokens()[afrk], '\u008B', false);
+			this.ReplaceOccurrences(ref text, ref A_0, this.FormatTokens()[afrg], '\u008C', false);
+			this.ReplaceOccurrences(ref text, ref A_0, this.FormatTokens()[afrm], '\u008D', false);
 		}
 		private int CompareValues(object A_0, object A_1)
 		{
@@ -348,7 +348,7 @@ using MellaRio.Utilities;
 			A_0 = A_0.Replace(Utils.Hex2Chr(40177), Utils.Hex2Chr(40833));
 			try
 			{
-				this.ProcessFormula(ref A_0);
+				this.EncodeParenthesizedGroups(ref A_0);
 			}
 			catch (Exception ex2)
 			{
