@@ -62,7 +62,7 @@ internal partial class WorksheetXmlReader
                 int index = Array.IndexOf<string>(WorksheetXmlWriter5.AuxiliaryNames, reader.LocalName);
                 if (index >= 0)
                 {
-                    flags |= WorksheetXmlWriter5.IgnoreErrorFlags[index];
+                    flags |= WorksheetXmlWriter5.ErrorAttributes[index];
                 }
             }
         }

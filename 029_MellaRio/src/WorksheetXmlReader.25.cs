@@ -284,7 +284,7 @@ internal partial class WorksheetXmlReader
 				throw new System.ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
 			}
 			MellaRio.Core.Spreadsheet.Collections.XlsHyperLinksCollection xlsHyperLinksCollection = worksheet.InnerHyperLinks;
-			MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection recordTable = worksheet.DataHolder.tbn();
+			MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection recordTable = worksheet.DataHolder.GetRelations();
 			reader.Read();
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{

@@ -102,7 +102,7 @@ namespace MellaRio.Converter
         //计算单元格格式、缩进、字体，绘制文本和边框
         private void LayoutCellContent(ExtendedFormat2 format, XlsRange range, RectangleF clipBounds, RectangleF bounds, PdfCanvas canvas)
         {
-            format = cellFormatter.ApplyFormat(range, format);
+            format = cellFormatter.ApplyFormats(range, format);
             format = cellValueResolver.ApplyCellStyle(range, format);
 
             if (format.GetIndent() > 0)

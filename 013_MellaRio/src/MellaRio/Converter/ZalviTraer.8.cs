@@ -83,7 +83,7 @@ namespace MellaRio.Converter
             }
         }
 
-        private PdfTextAlignment ConvertTextAlignment(ITextBoxShape textBox)
+        private PdfTextAlignment ConvertTextAlignment(MellaRio.Core.Spreadsheet.Shapes.TextBoxShapeBase textBox)
         {
             switch (textBox.HAlignment)
             {
@@ -115,7 +115,7 @@ namespace MellaRio.Converter
             }
         }
 
-        private PdfVerticalAlignment ConvertTextBoxVerticalAlignment(ITextBoxShape textBox)
+        private PdfVerticalAlignment ConvertTextBoxVerticalAlignment(MellaRio.Core.Spreadsheet.Shapes.TextBoxShapeBase textBox)
         {
             switch (textBox.VAlignment)
             {

@@ -389,7 +389,7 @@ namespace MellaRio.Converter
         private float averageCharWidth = -1f;
         private float pageScale = 1f;
         private float borderWidth;
-        private CellFormatter cellFormatter;
+        private ConditionalFormatApplier cellFormatter;
         private LanvoDex.PdfSection currentSection;
         private LanvoDex.PdfPageBase currentPage;
         private Workbook workbook;
@@ -421,7 +421,7 @@ namespace MellaRio.Converter
 
         public ZalviTraer()
         {
-            this.cellFormatter = new CellFormatter();
+            this.cellFormatter = new ConditionalFormatApplier();
             this.document = new LanvoDex.PdfDocument();
             //初始化转换选项
             this.settings = new ZalviTraerSettings();
