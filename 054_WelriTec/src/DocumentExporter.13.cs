@@ -14,9 +14,9 @@ internal partial class DocumentExporter : IDisposable
         var OwnerTable = cell.OwnerRow.OwnerTable;
         float tableWidth = OwnerTable.GetTableWidth(OwnerTable);
         float tableWidthTwips = tableWidth * 20f;
-        float gridSpanWidth = OwnerTable.GetColumnWidth(cell, tableWidth, false);
+        float gridSpanWidth = OwnerTable.GetCellWidth(cell, tableWidth, false);
         if (cell.CellFormat.VerticalMerge == CellMerge.Continue)
-            gridSpanWidth = OwnerTable.GetColumnWidth(cell.OwnerRow, cell, tableWidth);
+            gridSpanWidth = OwnerTable.GetCellWidth(cell.OwnerRow, cell, tableWidth);
 
         if (gridSpanWidth == tableWidthTwips)
             return OwnerTable.TableGrid.Count - 1 - column_index;

@@ -175,7 +175,7 @@ internal partial class DocxPackageWriter : IDisposable
 		writer.aexs();
 	}
 
-	private string ColorToString(ColorSpace A_0)
+	private string ColorToString(RubyAlign A_0)
 	{
 		int num = 2;
 		switch (A_0)

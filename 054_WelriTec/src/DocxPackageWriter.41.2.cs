@@ -260,7 +260,7 @@ internal partial class DocxPackageWriter : IDisposable
 		int startNumber;
 		writer.aexu(BookmarkStart.b("圕厡厤優厱厡", 11), namespaceMap[BookmarkStart.b("報智昗昝昜昝昚昜昣昜", 3)]);
 		WriteNumberFormatOf(section, true);
-		WriteFootnoteProperties();
+		WriteFootnoteOptions();
 		if (section.Document.FootnoteOptions.RestartRule == FootnoteRestartRule.RestartPage)
 		{
 			WriteFieldValue(BookmarkStart.b("圕厡厤優厱厡", 11), BookmarkStart.b("圕厡厤優厱厡", 11));

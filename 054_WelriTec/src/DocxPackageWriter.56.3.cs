@@ -96,7 +96,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
-		if (adjo)
+		if (hasStyles)
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}

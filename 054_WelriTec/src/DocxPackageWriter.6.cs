@@ -29,7 +29,7 @@ internal partial class DocxPackageWriter : IDisposable
         WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
 
-        if (HasCommentParts())
+        if (GetIsFooterScope())
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
@@ -44,19 +44,19 @@ internal partial class DocxPackageWriter : IDisposable
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        if (HasFootnoteParts())
+        if (GetIsFieldUpdating())
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        if (HasEndnoteParts())
+        if (GetIsTrackingChanges())
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         WriteHeaderFooterParts(docMemoryStream);
 
-        if (HasNumberingParts())
+        if (GetSkipEmptyFlag())
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }

@@ -55,7 +55,7 @@ internal partial class DocxReader : IDisposable
                     {
                         string code = field.FindFieldCode(paragraph);
                         Field newField = CreateField(code);
-                        newField.CharacterFormat.CopyFormatFrom(field.CharacterFormat);
+                        newField.CharacterFormat.CopyFrom(field.CharacterFormat);
                         newField.IsLocked = field.IsLocked;
                         int fieldIndex = paragraph.Items.IndexOf(lastItem);
                         if (newField is MergeField)

@@ -121,7 +121,7 @@ internal partial class DocxReader : IDisposable
         return ReadTextRun(reader, paragraphItems, null, false, false);
     }
 
-    private TextRange ReadTextRun(XmlReader reader, ParagraphItemCollection paragraphItems, RubyText contentBuilder, bool applyToBaseText, bool applyToContent)
+    private TextRange ReadTextRun(XmlReader reader, ParagraphItemCollection paragraphItems, RubyAnnotation contentBuilder, bool applyToBaseText, bool applyToContent)
     {
         TextRange textRange = null;
         if (CurrentField is MergeField)
@@ -199,8 +199,8 @@ internal partial class DocxReader : IDisposable
         }
         if (applyToBaseText)
         {
-            contentBuilder.BaseRange().ApplyCharacterFormat(characterFormat);
-            contentBuilder.BaseRange().Text = text;
+            contentBuilder.GetSourceRange().ApplyCharacterFormat(characterFormat);
+            contentBuilder.GetSourceRange().Text = text;
         }
         if (applyToContent)
         {

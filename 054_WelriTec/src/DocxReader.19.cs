@@ -336,7 +336,7 @@ internal partial class DocxReader : IDisposable
                     }
                     else if (stringValue == BookmarkStart.b("", num2))
                     {
-                        properties.SetIsHeader(ReadBoolValue(reader));
+                        properties.IsHeader = ReadBoolValue(reader);
                     }
                     else if (stringValue == BookmarkStart.b("", num2))
                     {

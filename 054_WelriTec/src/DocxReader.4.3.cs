@@ -89,7 +89,7 @@ internal partial class DocxReader : IDisposable
 							break;
 						case 1:
 							{
-								RubyText ruby = this.ReadRuby(reader, items);
+								RubyAnnotation ruby = this.ReadRuby(reader, items);
 								this.AddParagraphItem((ParagraphBase)ruby, items);
 								break;
 							}

@@ -173,7 +173,7 @@ internal partial class DocxReader : IDisposable
 								break;
 							case 10:
 							{
-								IStructureDocument structure = GetStructureDocument(owner);
+								IStructureDocument structure = GetStructureBody(owner);
 								ReadSdtProperties(reader, structure as StructureDocumentTag);
 								break;
 							}

@@ -11,7 +11,7 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
-    private void ReadRubyProperties(XmlReader reader, RubyText ruby)
+    private void ReadRubyProperties(XmlReader reader, RubyAnnotation ruby)
     {
         int key = 13;
         if (reader.IsEmptyElement)
@@ -47,7 +47,7 @@ internal partial class DocxReader : IDisposable
                     string raiseValue = reader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                     if (!string.IsNullOrEmpty(raiseValue))
                     {
-                        ruby.SetPhoneticSize(float.Parse(raiseValue, NumberStyles.Number, CultureInfo.InvariantCulture) / 2f);
+                        ruby.SetRubyOffset(float.Parse(raiseValue, NumberStyles.Number, CultureInfo.InvariantCulture) / 2f);
                     }
                 }
                 else if (localName == BookmarkStart.b("", key))
@@ -63,7 +63,7 @@ internal partial class DocxReader : IDisposable
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
-                    ruby.SetIsRevisionTracked(ParseBoolValue(reader));
+                    ruby.SetIsMarked(ParseBoolValue(reader));
                 }
             }
             reader.Read();
@@ -106,7 +106,7 @@ internal partial class DocxReader : IDisposable
         return RubyAlign.Center;
     }
 
-    private void ReadRubyContainer(XmlReader reader, RubyText ruby, ParagraphItemCollection items)
+    private void ReadRubyContainer(XmlReader reader, RubyAnnotation ruby, ParagraphItemCollection items)
     {
         int key = 16;
         if (reader.IsEmptyElement)
@@ -126,7 +126,7 @@ internal partial class DocxReader : IDisposable
         }
     }
 
-    private void ReadRubyText(XmlReader reader, RubyText ruby, ParagraphItemCollection items)
+    private void ReadRubyText(XmlReader reader, RubyAnnotation ruby, ParagraphItemCollection items)
     {
         int key = 11;
         if (reader.IsEmptyElement)
@@ -224,7 +224,7 @@ internal partial class DocxReader : IDisposable
 
         if (CurrentField != null && ((index >= 0 && index == items.Count - 1) || IsFormField())
             && fieldCharType != FieldCharType.Seperate
-            && ((characterFormat != null && CurrentField.CharacterFormat.Compare(characterFormat))
+            && ((characterFormat != null && CurrentField.CharacterFormat.IsSameAs(characterFormat))
                 || string.IsNullOrEmpty(CurrentField.Code)
                 || CurrentField.Type == FieldType.FieldMergeField
                 || CurrentField.Type == FieldType.FieldTOC))
@@ -268,7 +268,7 @@ internal partial class DocxReader : IDisposable
                 ownerItems.Remove(replaced);
                 replaced = CreateField(code);
                 replaced.Code = previous.Code;
-                replaced.CharacterFormat = previous.CharacterFormat;
+                replaced.ApplyCharacterFormat(previous.CharacterFormat);
                 replaced.IsLocked = isDeleted;
                 isDeleted = false;
                 ownerItems.Insert(position, replaced);

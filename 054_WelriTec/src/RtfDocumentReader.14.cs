@@ -173,13 +173,13 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		else if (keyword == BookmarkStart.b("", 17))
 		{
-			if (currentFormat == default(ScanState))
+			if (currentFormat == default(LineBreakClear))
 			{
 				wgl().AppendBreak(BreakType.LineBreak);
 			}
 			else
 			{
-				wgl().admy(BreakType.LineBreak, currentFormat);
+				wgl().AppendBreak(BreakType.LineBreak, currentFormat);
 			}
 			ApplyCharacterFormat((wgl().LastItem as Break).TextRange.CharacterFormat, currentContext);
 		}

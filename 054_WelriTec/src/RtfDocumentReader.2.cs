@@ -206,7 +206,7 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private string currentLanguage = string.Empty;
 
-	private Stack<ScanState> controlStack = new Stack<ScanState>();
+	private Stack<LineBreakClear> controlStack = new Stack<LineBreakClear>();
 
 	private Stack<ParagraphFormat> paragraphFormatStack = new Stack<ParagraphFormat>();
 

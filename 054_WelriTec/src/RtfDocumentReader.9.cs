@@ -95,9 +95,9 @@ internal partial class RtfDocumentReader : IDisposable
                 }
                 else
                 {
-                    RubyText rubyText = new RubyText(document);
+                    RubyAnnotation rubyText = new RubyAnnotation(document);
                     ApplyCharacterFormat(rubyText.CharacterFormat, currentContext);
-                    rubyText.ParseRubyText(element.GetCode());
+                    rubyText.ParseFieldCode(element.GetCode());
                     AddDocumentObject(rubyText);
                 }
                 break;

@@ -14,43 +14,43 @@ internal partial class RtfDocumentReader : IDisposable
     private void ApplyControlWord(string token, string keyword, string value)
     {
         int stringKey = 14;
-        if (ByteCount < 4)
+        if (byteCount < 4)
         {
-            HandleKeywordValue(keyword, value);
+            ApplyCharsetFromFont(keyword, value);
         }
-        if (IsTextGroup && !IsIgnoringGroup)
+        if (hasPendingBreak && !flagSet)
+        {
+            ApplyPageProperty(token, keyword, value);
+            return;
+        }
+        if (token != ClipboardData.Decrypt("", stringKey) && token != ClipboardData.Decrypt("", stringKey) && hasOverride && !flagSet && !hasEndMark && !inRow && !inTextBox)
         {
             ApplyShapeProperty(token, keyword, value);
             return;
         }
-        if (token != ClipboardData.Decrypt("", stringKey) && token != ClipboardData.Decrypt("", stringKey) && IsInTableCell && !IsIgnoringGroup && !IsBackgroundSet && !IsInCaption && !IsInNumbering)
+        if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
-            ApplyTextBoxProperty(token, keyword, value);
+            ApplyLineNumbering(token, keyword, value);
             return;
         }
         if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
-            ApplyListLevelKeyword(token, keyword, value);
-            return;
-        }
-        if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
-        {
-            ApplyPictureKeyword(token, keyword, value);
+            ApplyPageNumbering(token, keyword, value);
             return;
         }
         if (token.StartsWith(ClipboardData.Decrypt("", stringKey)) || token.StartsWith(ClipboardData.Decrypt("", stringKey)) || token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
-            ApplyBorderStyles(token, keyword, value);
+            ApplyBorderState(token, keyword, value);
             return;
         }
         if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
-            ApplyFieldKeyword(token, keyword, value);
+            ApplyVerticalAlignment(token, keyword, value);
             return;
         }
         if (IsInStyle)
         {
-            if (CurrentKeyword.StartsWith(ClipboardData.Decrypt("", stringKey)))
+            if (currentText.StartsWith(ClipboardData.Decrypt("", stringKey)))
             {
                 customPropertyType = (PropertyType)(int)Convert.ToInt64(value);
             }
@@ -59,15 +59,15 @@ internal partial class RtfDocumentReader : IDisposable
         if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
             isInHiddenGroup = true;
-            HeaderTextStack.Push(ClipboardData.Decrypt("", stringKey));
-            CurrentFormat.Hidden = true;
-            if (CurrentKeyword2 != null && CurrentKeyword2.StartsWith(ClipboardData.Decrypt("", stringKey)) && IsInList)
+            fieldNames.Push(ClipboardData.Decrypt("", stringKey));
+            currentContext.wjm = true;
+            if (currentName != null && currentName.StartsWith(ClipboardData.Decrypt("", stringKey)) && IsInList)
             {
                 IsInList = false;
             }
-            TextRange = GetParagraph().AppendText(CurrentKeyword.Substring(1));
-            ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
-            IsFieldOpen = false;
+            currentTextRange = GetParagraph().AppendText(currentText.Substring(1));
+            ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
+            inBookmark = false;
             return;
         }
         string name = keyword;
@@ -427,9 +427,9 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 1:
-                        if (GetDestination() == RtfTableType.StyleSheet)
+                        if (wgv() == ShapeKind.Caption)
                         {
-                            currentStyleName = CurrentKeyword;
+                            currentStyleName = currentText;
                             currentStyle = new ParagraphStyle(document);
                             if (currentParagraph != null)
                             {
@@ -440,34 +440,34 @@ internal partial class RtfDocumentReader : IDisposable
                                 currentParagraph = new Paragraph(document);
                                 DisableWidowControl(GetParagraph().Format);
                             }
-                            CurrentFormat = CreateProperties();
+                            currentContext = CreateBreakFormatSource();
                             FooterText = string.Empty;
                         }
-                        else if (DocumentStyles.ContainsKey(CurrentKeyword))
+                        else if (documentStyles.ContainsKey(currentText))
                         {
-                            GetParagraph().ApplyStyle(DocumentStyles[CurrentKeyword].Name);
+                            GetParagraph().ApplyStyle(documentStyles[currentText].Name);
                         }
                         return;
                     case 2:
-                        if (GetDestination() != RtfTableType.StyleSheet)
+                        if (wgv() != ShapeKind.Caption)
                         {
                             return;
                         }
-                        currentStyleName = CurrentKeyword;
+                        currentStyleName = currentText;
                         currentStyle = new DocCharacterStyle(document);
-                        CurrentFormat = CreateProperties();
+                        currentContext = CreateBreakFormatSource();
                         FooterText = string.Empty;
                         return;
                     case 3:
-                        if (GetDestination() != RtfTableType.StyleSheet)
+                        if (wgv() != ShapeKind.Caption)
                         {
                             return;
                         }
-                        currentStyleName = CurrentKeyword;
+                        currentStyleName = currentText;
                         currentStyle = new CharacterStyle2(document);
                         currentCellFormat = new CellFormat();
                         currentRowFormat = new RowFormat();
-                        CurrentFormat = CreateProperties();
+                        currentContext = CreateBreakFormatSource();
                         FooterText = string.Empty;
                         return;
                     case 4:
@@ -477,7 +477,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             GetSection().AddColumn(columnWidth, 36f);
                         }
-                        SetCurrentColumn(GetSection().Columns[0]);
+                        SetColumn(GetSection().Columns[0]);
                         return;
                     }
                     case 5:
@@ -485,14 +485,14 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        SetCurrentColumn(GetSection().Columns[Convert.ToInt32(value) - 1]);
+                        SetColumn(GetSection().Columns[Convert.ToInt32(value) - 1]);
                         return;
                     case 6:
                     case 7:
-                        GetColumn().Space = ToPoints(value);
+                        GetColumn().Space = ParseTwipsToPoints(value);
                         return;
                     case 8:
-                        GetColumn().Width = ToPoints(value);
+                        GetColumn().Width = ParseTwipsToPoints(value);
                         if (GetSection().Columns.Count > 1)
                         {
                             GetSection().PageSetup.EqualColumnWidth = false;
@@ -501,7 +501,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 9:
                     {
                         Break columnBreak = new Break(document, BreakType.ColumnBreak);
-                        AddItem(columnBreak);
+                        AddDocumentObject(columnBreak);
                         return;
                     }
                     case 10:
@@ -552,7 +552,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetSection().PageSetup.DifferentOddAndEvenPagesHeaderFooter = true;
                         return;
                     case 14:
-                        ListContext.Orientation = PageOrientation.Landscape;
+                        pageLayout.wkm = PageOrientation.Landscape;
                         return;
                     case 15:
                         GetSection().PageSetup.DifferentFirstPageHeaderFooter = true;
@@ -561,7 +561,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 16:
                     case 17:
                         hasColumns = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderOdd;
                         currentBody = GetSection().HeadersFooters.OddHeader;
                         if (currentBody.ChildObjects.Count != 0)
@@ -571,7 +571,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 18:
                         hasColumns = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderEven;
                         currentBody = GetSection().HeadersFooters.EvenHeader;
                         if (currentBody.ChildObjects.Count != 0)
@@ -581,7 +581,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 19:
                         hasColumns = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderFirstPage;
                         currentBody = GetSection().HeadersFooters.FirstPageHeader;
                         if (currentBody.ChildObjects.Count != 0)
@@ -591,7 +591,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 20:
                         inFootnoteGroup = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterEven;
                         currentBody = GetSection().HeadersFooters.EvenFooter;
                         if (currentBody.ChildObjects.Count != 0)
@@ -601,7 +601,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 21:
                         inFootnoteGroup = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterFirstPage;
                         currentBody = GetSection().HeadersFooters.FirstPageFooter;
                         if (currentBody.ChildObjects.Count != 0)
@@ -612,7 +612,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 22:
                     case 23:
                         inFootnoteGroup = true;
-                        ParagraphStyleStack.Push(ClipboardData.Decrypt("", stringKey));
+                        commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterOdd;
                         currentBody = GetSection().HeadersFooters.OddFooter;
                         if (currentBody.ChildObjects.Count != 0)
@@ -622,11 +622,11 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 24:
                         IsInListLevel = true;
-                        ColorNameStack.Push(ClipboardData.Decrypt("", stringKey));
-                        ParagraphStackAlt.Push(GetParagraph().Clone() as Paragraph);
+                        contentStack.Push(ClipboardData.Decrypt("", stringKey));
+                        paragraphScope.Push(GetParagraph().Clone() as Paragraph);
                         currentParagraph = null;
                         currentFootnote = new Footnote(document);
-                        ApplyCharacterFormat(currentFootnote.MarkerCharacterFormat, CurrentFormat);
+                        ApplyCharacterFormat(currentFootnote.MarkerCharacterFormat, currentContext);
                         if (IsTextEnabled)
                         {
                             currentFootnote.IsAutoNumbered = false;
@@ -642,13 +642,13 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         {
                             char marker = '\u0002';
-                            TextRange = GetParagraph().AppendText(marker.ToString());
-                            ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                            currentTextRange = GetParagraph().AppendText(marker.ToString());
+                            ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         }
                         return;
                     case 26:
                         ResetRowState();
-                        if (!IsInSection && !isInTable)
+                        if (!inField && !isInTable)
                         {
                             BeginTable();
                             return;
@@ -659,52 +659,52 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 27:
-                        if (IsInSection)
+                        if (inField)
                         {
                             return;
                         }
-                        CurrentFormat = CreateProperties();
+                        currentContext = CreateBreakFormatSource();
                         savedParagraphState = null;
                         isBidiRun = false;
                         return;
                     case 28:
                         RestoreListFormat();
-                        if (IsInFootnote)
+                        if (inHyperlink)
                         {
-                            CopyParagraphFormat(GetParagraph().Format, CurrentFieldState.Formatting());
+                            CopyParagraphFormat(GetParagraph().Format, fontTable.Formatting());
                         }
                         return;
                     case 29:
-                        if (!(TargetName == ClipboardData.Decrypt("", stringKey)))
+                        if (!(controlWord == ClipboardData.Decrypt("", stringKey)))
                         {
                             isBidiRun = true;
-                            CurrentFormat.BidiState = ThreeState.True;
+                            currentContext.wjj = FlagValue.True;
                             return;
                         }
                         if (isBidiRun && savedParagraphState == null)
                         {
-                            savedParagraphState = CreateProperties();
-                            CopyTextFormat(CurrentFormat, savedParagraphState);
+                            savedParagraphState = CreateBreakFormatSource();
+                            CopyTextFormat(currentContext, savedParagraphState);
                             return;
                         }
-                        CurrentFormat = CreateProperties();
+                        currentContext = CreateBreakFormatSource();
                         if (isBidiRun)
                         {
-                            CopyTextFormat(savedParagraphState, CurrentFormat);
+                            CopyTextFormat(savedParagraphState, currentContext);
                         }
-                        CurrentFormat.BidiState = ThreeState.True;
+                        currentContext.wjj = FlagValue.True;
                         return;
                     case 30:
-                        CurrentFormat.BidiState = ThreeState.False;
+                        currentContext.wjj = FlagValue.False;
                         return;
                     case 31:
-                        CurrentFormat.Shadow = true;
+                        currentContext.wjl = true;
                         return;
                     case 32:
                         size = 0f;
                         if (value != null)
                         {
-                            size = ToPoints(value);
+                            size = ParseTwipsToPoints(value);
                         }
                         GetParagraph().Format.AfterSpacing = size;
                         return;
@@ -715,7 +715,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 34:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.BeforeSpacing = size;
                         return;
                     case 35:
@@ -730,13 +730,13 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             size = float.Parse(value) / 2f;
                         }
-                        CurrentFormat.FontSize = size;
+                        currentContext.wja = size;
                         return;
                     case 37:
-                        CurrentFormat.SubSuperScript = SubSuperScript.SuperScript;
+                        currentContext.wjn = SubSuperScript.SuperScript;
                         return;
                     case 38:
-                        CurrentFormat.SubSuperScript = SubSuperScript.SubScript;
+                        currentContext.wjn = SubSuperScript.SubScript;
                         return;
                     case 39:
                         size = 0f;
@@ -746,12 +746,12 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         if (size != 0f)
                         {
-                            CurrentFormat.Position = size;
+                            currentContext.wjq = size;
                             return;
                         }
-                        if (CurrentFormat.Position != float.MaxValue)
+                        if (currentContext.wjq != float.MaxValue)
                         {
-                            CurrentFormat.Position = float.MaxValue;
+                            currentContext.wjq = float.MaxValue;
                         }
                         return;
                     case 40:
@@ -762,12 +762,12 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         if (size != 0f)
                         {
-                            CurrentFormat.Position = -size;
+                            currentContext.wjq = -size;
                             return;
                         }
-                        if (CurrentFormat.Position != float.MaxValue)
+                        if (currentContext.wjq != float.MaxValue)
                         {
-                            CurrentFormat.Position = float.MaxValue;
+                            currentContext.wjq = float.MaxValue;
                         }
                         return;
                     case 41:
@@ -778,7 +778,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         if (size != 0f)
                         {
-                            CurrentFormat.CharacterSpacing = size;
+                            currentContext.wjp = size;
                         }
                         return;
                     case 42:
@@ -789,14 +789,14 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         if (size != 0f)
                         {
-                            CurrentFormat.CharacterSpacing = size;
+                            currentContext.wjp = size;
                         }
                         return;
                     case 43:
-                        CurrentFormat.SubSuperScript = SubSuperScript.None;
+                        currentContext.wjn = SubSuperScript.None;
                         return;
                     case 44:
-                        GetParagraph().Format.LineSpacing = ToPoints(value);
+                        GetParagraph().Format.LineSpacing = ParseTwipsToPoints(value);
                         return;
                     case 45:
                     {
@@ -820,40 +820,40 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     }
                     case 46:
-                        if (!FontsByName.ContainsKey(token))
+                        if (!currentStyles.ContainsKey(token))
                         {
                             return;
                         }
-                        SetFont(FontsByName[token]);
-                        CurrentFormat.FontName = GetFont().GetName();
-                        CurrentFormat.LocaleId = GetFont().GetLocaleId();
+                        wgs(currentStyles[token]);
+                        currentContext.wiz = wgr().GetName();
+                        currentContext.wjt = wgr().GetLocaleId();
                         return;
                     case 47:
                     {
                         int colorIndex = Convert.ToInt32(value);
-                        foreach (KeyValuePair<int, BorderEntry> entry in ColorsByIndex)
+                        foreach (KeyValuePair<int, RtfColor> entry in borderSpecs)
                         {
                             if (entry.Key == colorIndex)
                             {
-                                SetColor(entry.Value);
+                                wgs(entry.Value);
                                 break;
                             }
                         }
-                        CopyTextColor(GetColor());
+                        CopyTextColor(wgt());
                         return;
                     }
                     case 48:
                     {
-                        if (CurrentFormat == null)
+                        if (currentContext == null)
                         {
                             return;
                         }
                         int colorIndex = Convert.ToInt32(value);
-                        foreach (KeyValuePair<int, BorderEntry> entry in ColorsByIndex)
+                        foreach (KeyValuePair<int, RtfColor> entry in borderSpecs)
                         {
                             if (entry.Key == colorIndex)
                             {
-                                CurrentFormat.Highlight = BorderEntry.ToColor(entry.Value);
+                                currentContext.Highlight = RtfColor.ConvertToColor(entry.Value);
                             }
                         }
                         return;
@@ -861,9 +861,9 @@ internal partial class RtfDocumentReader : IDisposable
                     case 49:
                     case 50:
                     {
-                        if (IndexStack.Count > 0)
+                        if (depthStack.Count > 0)
                         {
-                            prefixLength = IndexStack.Peek();
+                            prefixLength = depthStack.Peek();
                         }
                         if (inBinaryGroup)
                         {
@@ -872,14 +872,14 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         char character = (char)Convert.ToInt32(value);
                         string text = character.ToString();
-                        HandleTextInput(text);
+                        ProcessText(text);
                         return;
                     }
                     case 51:
                     {
-                        if (IndexStack.Count > 0)
+                        if (depthStack.Count > 0)
                         {
-                            prefixLength = IndexStack.Peek();
+                            prefixLength = depthStack.Peek();
                         }
                         if (inBinaryGroup)
                         {
@@ -888,13 +888,13 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         char character = (char)(65536 - Convert.ToInt32(value));
                         string text = character.ToString();
-                        HandleTextInput(text);
+                        ProcessText(text);
                         return;
                     }
                     case 52:
-                        NestingLevel = Convert.ToInt32(value);
-                        IndexStack.Pop();
-                        IndexStack.Push(NestingLevel);
+                        groupCounter = Convert.ToInt32(value);
+                        depthStack.Pop();
+                        depthStack.Push(groupCounter);
                         return;
                     case 53:
                         GetParagraph().Format.HorizontalAlignment = HorizontalAlignment.Center;
@@ -910,48 +910,48 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 57:
                     {
-                        if (GetDestination() == RtfTableType.StyleSheet)
+                        if (wgv() == ShapeKind.Caption)
                         {
                             return;
                         }
-                        GetTab().SetPosition(ToPoints(value));
-                        int tabIndex = ++rowSpanCount;
-                        BorderStyles.Add(tabIndex, currentTab);
-                        SetCurrentTab(new ParagraphProps());
+                        GetTab().SetPosition(ParseTwipsToPoints(value));
+                        int tabIndex = ++pendingListLevel;
+                        activeEntries.Add(tabIndex, tabStop);
+                        SetDefaultParagraphFormat(new DefaultParagraphFormat());
                         return;
                     }
                     case 58:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetJustification(TabJustification.Centered);
                         return;
                     case 59:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetJustification(TabJustification.Right);
                         return;
                     case 60:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetJustification(TabJustification.Decimal);
                         return;
                     case 61:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetJustification(TabJustification.Bar);
-                        GetTab().SetPosition(ToPoints(value));
+                        GetTab().SetPosition(ParseTwipsToPoints(value));
                         return;
                     case 62:
                     case 63:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
@@ -959,73 +959,73 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 64:
                     case 65:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetLeader(TabLeader.Hyphenated);
                         return;
                     case 66:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetLeader(TabLeader.Single);
                         return;
                     case 67:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
                         GetTab().SetLeader(TabLeader.Heavy);
                         return;
                     case 68:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
-                        cellSpanCount++;
-                        if (BorderStyles.Count == 0 || cellSpanCount > BorderStyles.Count)
+                        pendingListId++;
+                        if (activeEntries.Count == 0 || pendingListId > activeEntries.Count)
                         {
                             GetParagraph().AppendText(ClipboardData.Decrypt("", stringKey));
                             return;
                         }
-                        foreach (KeyValuePair<int, ParagraphProps> entry in BorderStyles)
+                        foreach (KeyValuePair<int, DefaultParagraphFormat> entry in activeEntries)
                         {
-                            if (entry.Key == cellSpanCount)
+                            if (entry.Key == pendingListId)
                             {
-                                GetParagraph().Format.Tabs.AddTab(entry.Value.GetPosition(), entry.Value.GetJustification(), entry.Value.GetLeader());
-                                TextRange = GetParagraph().AppendText(ClipboardData.Decrypt("", stringKey));
-                                ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                                GetParagraph().Format.Tabs.AddTab(entry.Value.GetTabPosition(), entry.Value.GetTabJustification(), entry.Value.GetTabLeader());
+                                currentTextRange = GetParagraph().AppendText(ClipboardData.Decrypt("", stringKey));
+                                ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                             }
                         }
                         return;
                     case 69:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.FirstLineIndent = -size;
                         return;
                     case 70:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.FirstLineIndent = size;
                         return;
                     case 71:
                         return;
                     case 72:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.LeftIndent = size;
                         return;
                     case 73:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.LeftIndent = -size;
                         return;
                     case 74:
                         return;
                     case 75:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.RightIndent = size;
                         return;
                     case 76:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetParagraph().Format.RightIndent = -size;
                         return;
                     case 77:
@@ -1059,7 +1059,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetParagraph().Format.WrapFrameAround = true;
                         return;
                     case 88:
-                        GetParagraph().Format.TextureStyle = ToTextureStyle(Convert.ToInt32(value));
+                        GetParagraph().Format.TextureStyle = MapToTextureStyle(Convert.ToInt32(value));
                         return;
                     case 89:
                         GetParagraph().Format.TextureStyle = TextureStyle.TextureCross;
@@ -1100,47 +1100,47 @@ internal partial class RtfDocumentReader : IDisposable
                     case 101:
                         if (value != null && Convert.ToInt32(value) == 0)
                         {
-                            CurrentFormat.BoldState = ThreeState.False;
+                            currentContext.win = FlagValue.False;
                         }
                         else
                         {
-                            CurrentFormat.BoldState = ThreeState.True;
+                            currentContext.win = FlagValue.True;
                         }
                         return;
                     case 102:
                         if (value != null && Convert.ToInt32(value) == 0)
                         {
-                            CurrentFormat.ItalicState = ThreeState.False;
+                            currentContext.wio = FlagValue.False;
                         }
                         else
                         {
-                            CurrentFormat.ItalicState = ThreeState.True;
+                            currentContext.wio = FlagValue.True;
                         }
                         return;
                     case 103:
                         if (value != null && Convert.ToInt32(value) == 0)
                         {
-                            CurrentFormat.NoUnderlineState = ThreeState.False;
+                            currentContext.wip = FlagValue.False;
                         }
                         else
                         {
-                            CurrentFormat.NoUnderlineState = ThreeState.True;
+                            currentContext.wip = FlagValue.True;
                         }
                         return;
                     case 104:
-                        CurrentFormat.NoUnderlineState = ThreeState.False;
+                        currentContext.wip = FlagValue.False;
                         return;
                     case 105:
-                        CurrentFormat.Underline = UnderlineStyle.Double;
+                        currentContext.wjk = UnderlineStyle.Double;
                         return;
                     case 106:
                         if (value != null && Convert.ToInt32(value) == 0)
                         {
-                            CurrentFormat.StrikeoutState = ThreeState.False;
+                            currentContext.wiq = FlagValue.False;
                         }
                         else
                         {
-                            CurrentFormat.StrikeoutState = ThreeState.True;
+                            currentContext.wiq = FlagValue.True;
                         }
                         return;
                     case 107:
@@ -1165,126 +1165,126 @@ internal partial class RtfDocumentReader : IDisposable
                         BuildTable();
                         FlushParagraph(GetParagraph());
                         FinishSection(GetSection());
-                        ApplyPageSetup();
+                        ApplyPageLayout();
                         currentSection = null;
                         return;
                     case 114:
                     case 115:
-                        ListContext.SetLeftMargin(new float?(ToPoints(value)));
+                        pageLayout.SetLeftMargin(new float?(ParseTwipsToPoints(value)));
                         return;
                     case 116:
                     case 117:
-                        ListContext.SetBottomMargin(new float?(ToPoints(value)));
+                        pageLayout.SetBottomMargin(new float?(ParseTwipsToPoints(value)));
                         return;
                     case 118:
                     case 119:
-                        ListContext.SetRightMargin(new float?(ToPoints(value)));
+                        pageLayout.SetRightMargin(new float?(ParseTwipsToPoints(value)));
                         return;
                     case 120:
                     case 121:
-                        ListContext.SetTopMargin(new float?(ToPoints(value)));
+                        pageLayout.SetTopMargin(new float?(ParseTwipsToPoints(value)));
                         return;
                     case 122:
                     case 123:
-                        ListContext.PageSize.Width = ToPoints(value);
-                        GetSection().PageSetup.PageSize = ListContext.PageSize;
+                        pageLayout.wkl.Width = ParseTwipsToPoints(value);
+                        GetSection().PageSetup.PageSize = pageLayout.wkl;
                         if (keyword == ClipboardData.Decrypt("", stringKey))
                         {
-                            ListContext.IsLandscape = true;
+                            pageLayout.IsLandscape = true;
                         }
                         return;
                     case 124:
                     case 125:
-                        ListContext.PageSize.Height = ToPoints(value);
-                        GetSection().PageSetup.PageSize = ListContext.PageSize;
+                        pageLayout.wkl.Height = ParseTwipsToPoints(value);
+                        GetSection().PageSetup.PageSize = pageLayout.wkl;
                         if (keyword == ClipboardData.Decrypt("", stringKey))
                         {
-                            ListContext.IsLandscape = true;
+                            pageLayout.IsLandscape = true;
                         }
                         return;
                     case 126:
-                        ListContext.HeaderDistance = ToPoints(value);
+                        pageLayout.wke = ParseTwipsToPoints(value);
                         return;
                     case 127:
-                        ListContext.FooterDistance = ToPoints(value);
+                        pageLayout.wkf = ParseTwipsToPoints(value);
                         return;
                     case 128:
-                        ListContext.GutterWidth = ToPoints(value);
+                        pageLayout.wkj = ParseTwipsToPoints(value);
                         return;
                     case 129:
-                        ByteBuffer.Add((byte)146);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)146);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 130:
-                        ByteBuffer.Add((byte)145);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)145);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 131:
-                        ByteBuffer.Add((byte)148);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)148);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 132:
-                        ByteBuffer.Add((byte)147);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)147);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 133:
                         GetParagraph().Document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontVertAlignInTxbx, false);
                         return;
                     case 134:
-                        ByteBuffer.Add((byte)150);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)150);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 135:
-                        ByteBuffer.Add((byte)151);
-                        TextRange = GetParagraph().AppendText(DecodeBytes(ByteBuffer));
-                        ByteBuffer.Clear();
-                        ApplyCharacterFormat(TextRange.CharacterFormat, CurrentFormat);
+                        byteBuffer.Add((byte)151);
+                        currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
+                        byteBuffer.Clear();
+                        ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 136:
                     {
                         int colorIndex = Convert.ToInt32(value);
-                        foreach (KeyValuePair<int, BorderEntry> entry in ColorsByIndex)
+                        foreach (KeyValuePair<int, RtfColor> entry in borderSpecs)
                         {
                             if (entry.Key == colorIndex)
                             {
-                                SetColor(entry.Value);
-                                CurrentFormat.Highlight = GetColor().GetColor();
+                                wgs(entry.Value);
+                                currentContext.Highlight = wgt().ToColor();
                             }
                         }
                         return;
                     }
                     case 137:
-                        IsBackgroundSet = false;
-                        if (IsTextGroup)
+                        hasEndMark = false;
+                        if (hasPendingBreak)
                         {
                             return;
                         }
-                        ColorStack.Push(ClipboardData.Decrypt("", stringKey));
-                        IsTextGroup = true;
+                        borderStack.Push(ClipboardData.Decrypt("", stringKey));
+                        hasPendingBreak = true;
                         currentAnchor = new ContextFrame();
                         return;
                     case 138:
-                        IsBackgroundSet = true;
-                        if (IsTextGroup)
+                        hasEndMark = true;
+                        if (hasPendingBreak)
                         {
                             return;
                         }
-                        ColorStack.Push(ClipboardData.Decrypt("", stringKey));
-                        IsTextGroup = true;
+                        borderStack.Push(ClipboardData.Decrypt("", stringKey));
+                        hasPendingBreak = true;
                         currentAnchor = new ContextFrame();
                         return;
                     case 139:
-                        FooterTextStack.Push(ClipboardData.Decrypt("", stringKey));
+                        hyperlinkTargets.Push(ClipboardData.Decrypt("", stringKey));
                         if (isGroupShapeOpen)
                         {
                             currentShape = new GroupShape(document);
@@ -1293,21 +1293,21 @@ internal partial class RtfDocumentReader : IDisposable
                             currentGroupShape = currentShape as GroupShape;
                             return;
                         }
-                        IsInTableCell = true;
+                        hasOverride = true;
                         isGroupShapeOpen = true;
                         currentShape = new GroupShape(document);
                         currentGroupShape = currentShape as GroupShape;
                         {
                             MemoryStream groupStream = new MemoryStream();
                             XmlParagraphItem2 groupItem = new XmlParagraphItem2(groupStream, document);
-                            ApplyCharacterFormat(groupItem.CharFormat(), CurrentFormat);
+                            ApplyCharacterFormat(groupItem.CharFormat(), currentContext);
                             groupItem.Drawing((ShapeObject2)currentGroupShape);
-                            AddItem(groupItem);
+                            AddDocumentObject(groupItem);
                         }
                         return;
                     case 140:
-                        FooterTextStack.Push(ClipboardData.Decrypt("", stringKey));
-                        if (IsInTableCell)
+                        hyperlinkTargets.Push(ClipboardData.Decrypt("", stringKey));
+                        if (hasOverride)
                         {
                             if (currentGroupShape == null || currentGroupShape.GetShapeType() != WelriTec.Fields.Shape.ShapeType.Group)
                             {
@@ -1317,30 +1317,30 @@ internal partial class RtfDocumentReader : IDisposable
                             currentShape = new ShapeItem(document);
                             return;
                         }
-                        IsInTableCell = true;
+                        hasOverride = true;
                         currentShape = new ShapeItem(document);
-                        if (inInfoGroup)
+                        if (isFloating)
                         {
                             return;
                         }
                         {
                             MemoryStream shapeStream = new MemoryStream();
                             XmlParagraphItem2 shapeItem = new XmlParagraphItem2(shapeStream, document);
-                            ApplyCharacterFormat(shapeItem.CharFormat(), CurrentFormat);
+                            ApplyCharacterFormat(shapeItem.CharFormat(), currentContext);
                             shapeItem.Drawing((ShapeObject2)currentShape);
-                            AddItem(shapeItem);
+                            AddDocumentObject(shapeItem);
                         }
                         return;
                     case 141:
-                        IsIgnoringGroup = true;
+                        flagSet = true;
                         return;
                     case 142:
                         ExtraStack.Push(ClipboardData.Decrypt("", stringKey));
                         IsInPicture = true;
-                        CurrentOleObject = new DocOleObject(document);
+                        currentOleObject = new DocOleObject(document);
                         return;
                     case 143:
-                        CurrentOleObject.SetLinkType(OleLinkType.Embed);
+                        currentOleObject.SetLinkType(OleLinkType.Embed);
                         return;
                     case 144:
                         IsOleObjectPending = true;
@@ -1351,26 +1351,26 @@ internal partial class RtfDocumentReader : IDisposable
                         IsResetPending = true;
                         return;
                     case 146:
-                        IsIgnoringGroup = true;
-                        NameStack.Push(ClipboardData.Decrypt("", stringKey));
+                        flagSet = true;
+                        labelStack.Push(ClipboardData.Decrypt("", stringKey));
                         return;
                     case 147:
-                        CurrentFormat.Encoding = WelriTec.Converters.CharacterEncodingType.LowANSI;
+                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.LowANSI;
                         return;
                     case 148:
-                        CurrentFormat.Encoding = WelriTec.Converters.CharacterEncodingType.HighANSI;
+                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.HighANSI;
                         return;
                     case 149:
-                        CurrentFormat.Encoding = WelriTec.Converters.CharacterEncodingType.DoubleByte;
+                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.DoubleByte;
                         return;
                     case 150:
-                        if (IsTextGroup)
+                        if (hasPendingBreak)
                         {
                             return;
                         }
-                        IsBackgroundSet = true;
-                        ColorStack.Push(ClipboardData.Decrypt("", stringKey));
-                        IsTextGroup = true;
+                        hasEndMark = true;
+                        borderStack.Push(ClipboardData.Decrypt("", stringKey));
+                        hasPendingBreak = true;
                         currentAnchor = new ContextFrame();
                         if (currentShape != null)
                         {
@@ -1381,11 +1381,11 @@ internal partial class RtfDocumentReader : IDisposable
                         IsBookmarkOpen = true;
                         return;
                     case 152:
-                        IsFieldOpen = true;
+                        inBookmark = true;
                         return;
                     case 153:
                     case 154:
-                        StartListLevel();
+                        StartNewList();
                         return;
                     case 155:
                         ApplyListStyle(token, keyword, value, GetParagraph().ListFormat);
@@ -1400,21 +1400,21 @@ internal partial class RtfDocumentReader : IDisposable
                     case 158:
                         if (!GetParagraph().Format.IsBidi)
                         {
-                            GetParagraph().Format.LeftIndent = ToPoints(value);
+                            GetParagraph().Format.LeftIndent = ParseTwipsToPoints(value);
                         }
                         else
                         {
-                            GetParagraph().Format.RightIndent = ToPoints(value);
+                            GetParagraph().Format.RightIndent = ParseTwipsToPoints(value);
                         }
                         return;
                     case 159:
                         if (!GetParagraph().Format.IsBidi)
                         {
-                            GetParagraph().Format.RightIndent = ToPoints(value);
+                            GetParagraph().Format.RightIndent = ParseTwipsToPoints(value);
                         }
                         else
                         {
-                            GetParagraph().Format.LeftIndent = ToPoints(value);
+                            GetParagraph().Format.LeftIndent = ParseTwipsToPoints(value);
                         }
                         return;
                     case 160:
@@ -1424,14 +1424,14 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 161:
-                        CurrentParagraphIndex++;
-                        if (CurrentParagraphIndex >= 9)
+                        depth++;
+                        if (depth >= 9)
                         {
-                            CurrentParagraphIndex = 0;
+                            depth = 0;
                         }
                         return;
                     case 162:
-                        if (GetDestination() == RtfTableType.StyleSheet || inListGroup || IsInSection)
+                        if (wgv() == ShapeKind.Caption || hasPushedLevel || inField)
                         {
                             return;
                         }
@@ -1451,12 +1451,12 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 164:
-                        foreach (KeyValuePair<string, RtfFont> entry in FontsByName)
+                        foreach (KeyValuePair<string, FontDefinition> entry in currentStyles)
                         {
                             if (entry.Key == token)
                             {
-                                SetFont(entry.Value);
-                                GetParagraph().ListFormat.CurrentListLevel.CharacterFormat.FontName = GetFont().GetName();
+                                wgs(entry.Value);
+                                GetParagraph().ListFormat.CurrentListLevel.CharacterFormat.FontName = wgr().GetName();
                             }
                         }
                         return;
@@ -1540,15 +1540,15 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().ListFormat.CurrentListLevel.ParagraphFormat.LeftIndent = ToPoints(value);
-                        GetParagraph().ListFormat.CurrentListLevel.TextPosition = ToPoints(value);
+                        GetParagraph().ListFormat.CurrentListLevel.ParagraphFormat.LeftIndent = ParseTwipsToPoints(value);
+                        GetParagraph().ListFormat.CurrentListLevel.TextPosition = ParseTwipsToPoints(value);
                         return;
                     case 177:
                         if (GetParagraph().ListFormat == null || GetParagraph().ListFormat.CurrentListLevel == null)
                         {
                             return;
                         }
-                        GetParagraph().ListFormat.CurrentListLevel.TabSpaceAfter = ToPoints(value);
+                        GetParagraph().ListFormat.CurrentListLevel.TabSpaceAfter = ParseTwipsToPoints(value);
                         return;
                     case 178:
                     case 179:
@@ -1674,8 +1674,8 @@ internal partial class RtfDocumentReader : IDisposable
                         GetParagraph().ListFormat.CurrentListLevel.NoLevelText = true;
                         return;
                     case 203:
-                        inInfoGroup = true;
-                        FieldCodeStack.Push(ClipboardData.Decrypt("", stringKey));
+                        isFloating = true;
+                        colorNameStack.Push(ClipboardData.Decrypt("", stringKey));
                         return;
                     case 204:
                         InitializeCellFormats();
@@ -1700,7 +1700,7 @@ internal partial class RtfDocumentReader : IDisposable
                         FlushParagraph(GetParagraph());
                         if (GetLastRun() != null)
                         {
-                            ApplyCharacterFormat(GetLastRun().CharacterFormat, CurrentFormat);
+                            ApplyCharacterFormat(GetLastRun().CharacterFormat, currentContext);
                         }
                         needsNewTable = true;
                         currentParagraph = new Paragraph(document);
@@ -1750,28 +1750,28 @@ internal partial class RtfDocumentReader : IDisposable
                         GetRowFormat().IsBreakAcrossPages = true;
                         return;
                     case 218:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Height = size;
                         return;
                     case 219:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Paddings.Right = size;
                         GetRowFormat().Paddings.Left = size;
                         return;
                     case 220:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Paddings.Bottom = size;
                         return;
                     case 221:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Paddings.Left = size;
                         return;
                     case 222:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Paddings.Right = size;
                         return;
                     case 223:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().Paddings.Top = size;
                         return;
                     case 224:
@@ -1802,7 +1802,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 229:
                     case 230:
                     case 231:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         GetRowFormat().CellSpacing = size;
                         return;
                     case 232:
@@ -1821,13 +1821,13 @@ internal partial class RtfDocumentReader : IDisposable
                             return;
                         }
                         int offset = 108 + int.Parse(value);
-                        size = ToPoints(offset.ToString());
+                        size = ParseTwipsToPoints(offset.ToString());
                         gridOffset = Convert.ToInt32(value);
                         GetRowFormat().LeftIndent = size;
                         return;
                     }
                     case 237:
-                        size = ToPoints(value);
+                        size = ParseTwipsToPoints(value);
                         gridOffset = -Convert.ToInt32(value);
                         GetRowFormat().LeftIndent = -size;
                         return;
@@ -1894,16 +1894,16 @@ internal partial class RtfDocumentReader : IDisposable
                         GetCellFormat().TextWrap = false;
                         return;
                     case 245:
-                        GetCellFormat().Paddings.Left = ToPoints(value);
+                        GetCellFormat().Paddings.Left = ParseTwipsToPoints(value);
                         return;
                     case 246:
-                        GetCellFormat().Paddings.Top = ToPoints(value);
+                        GetCellFormat().Paddings.Top = ParseTwipsToPoints(value);
                         return;
                     case 247:
-                        GetCellFormat().Paddings.Bottom = ToPoints(value);
+                        GetCellFormat().Paddings.Bottom = ParseTwipsToPoints(value);
                         return;
                     case 248:
-                        GetCellFormat().Paddings.Right = ToPoints(value);
+                        GetCellFormat().Paddings.Right = ParseTwipsToPoints(value);
                         return;
                     case 249:
                     case 250:
@@ -1925,7 +1925,7 @@ internal partial class RtfDocumentReader : IDisposable
                                 break;
                             case WidthType.Twip:
                                 isCellClosed = true;
-                                GetCellFormat().CellWidth = ToPoints(value);
+                                GetCellFormat().CellWidth = ParseTwipsToPoints(value);
                                 GetCellFormat().IsRtfCellwidthCalc = true;
                                 break;
                         }
@@ -1956,38 +1956,38 @@ internal partial class RtfDocumentReader : IDisposable
                         GetCellFormat().TextDirection = TextDirection.TopToBottomRotated;
                         return;
                     case 263:
-                        isCellPending = true;
-                        isRowPending = false;
-                        isTableStarted = false;
-                        isParagraphOpen = false;
+                        hasTopBorder = true;
+                        hasBottomBorder = false;
+                        hasLeftBorder = false;
+                        hasRightBorder = false;
                         return;
                     case 264:
-                        isParagraphOpen = true;
-                        isCellPending = false;
-                        isRowPending = false;
-                        isTableStarted = false;
+                        hasRightBorder = true;
+                        hasTopBorder = false;
+                        hasBottomBorder = false;
+                        hasLeftBorder = false;
                         return;
                     case 265:
-                        isTableStarted = true;
-                        isParagraphOpen = false;
-                        isCellPending = false;
-                        isRowPending = false;
+                        hasLeftBorder = true;
+                        hasRightBorder = false;
+                        hasTopBorder = false;
+                        hasBottomBorder = false;
                         return;
                     case 266:
-                        isRowPending = true;
-                        isTableStarted = false;
-                        isParagraphOpen = false;
-                        isCellPending = false;
+                        hasBottomBorder = true;
+                        hasLeftBorder = false;
+                        hasRightBorder = false;
+                        hasTopBorder = false;
                         return;
                     case 267:
                     {
                         int colorIndex = Convert.ToInt32(value);
-                        foreach (KeyValuePair<int, BorderEntry> entry in ColorsByIndex)
+                        foreach (KeyValuePair<int, RtfColor> entry in borderSpecs)
                         {
                             if (entry.Key == colorIndex)
                             {
-                                SetColor(entry.Value);
-                                GetCellFormat().BackColor = GetColor().GetColor();
+                                wgs(entry.Value);
+                                GetCellFormat().BackColor = wgt().ToColor();
                                 break;
                             }
                         }
@@ -1995,7 +1995,7 @@ internal partial class RtfDocumentReader : IDisposable
                     }
                     case 268:
                     case 269:
-                        GetCellFormat().TextureStyle = ToTextureStyle(Convert.ToInt32(value));
+                        GetCellFormat().TextureStyle = MapToTextureStyle(Convert.ToInt32(value));
                         return;
                     case 270:
                     case 271:
@@ -2058,173 +2058,173 @@ internal partial class RtfDocumentReader : IDisposable
                         GetCellFormat().HorizontalMerge = CellMerge.Continue;
                         return;
                     case 298:
-                        if (IsInFootnote)
+                        if (inHyperlink)
                         {
-                            TextStack.Pop();
-                            TextStack.Push(ClipboardData.Decrypt("", stringKey));
+                            valueStack.Pop();
+                            valueStack.Push(ClipboardData.Decrypt("", stringKey));
                             isFieldResultOpen = true;
                             if (FieldParser.GetTokens().Count > 0)
                             {
-                                CurrentFieldState.PendingValues().Add(FieldParser);
+                                fontTable.PendingValues().Add(FieldParser);
                             }
                             if (!isFieldSeparated)
                             {
-                                FieldStateStack.Push(CurrentFieldState);
+                                fontStack.Push(fontTable);
                             }
-                            CurrentFieldState = new FieldResult();
-                            CurrentFieldState.Formatting(GetParagraph().Format);
+                            fontTable = new FieldResult();
+                            fontTable.Formatting(GetParagraph().Format);
                             return;
                         }
-                        TextStack.Push(ClipboardData.Decrypt("", stringKey));
-                        CurrentFieldState = new FieldResult();
-                        IsInFootnote = true;
-                        pictureData = null;
+                        valueStack.Push(ClipboardData.Decrypt("", stringKey));
+                        fontTable = new FieldResult();
+                        inHyperlink = true;
+                        imageBytes = null;
                         return;
                     case 299:
-                        CurrentFieldState.Dirty(true);
+                        fontTable.Dirty(true);
                         return;
                     case 300:
-                        IsInHeader = true;
-                        PendingRunText = string.Empty;
-                        TextStack.Pop();
-                        TextStack.Push(ClipboardData.Decrypt("", stringKey));
+                        inList = true;
+                        pendingFieldCode = string.Empty;
+                        valueStack.Pop();
+                        valueStack.Push(ClipboardData.Decrypt("", stringKey));
                         return;
                     case 301:
-                        TextStack.Pop();
-                        TextStack.Push(ClipboardData.Decrypt("", stringKey));
+                        valueStack.Pop();
+                        valueStack.Push(ClipboardData.Decrypt("", stringKey));
                         if (!isFieldResultOpen)
                         {
-                            ExtractUpperPrefix(PendingRunText.Trim());
+                            NormalizeKey(pendingFieldCode.Trim());
                             IsInShape = true;
                         }
                         IsInComment = true;
-                        IsInHeader = false;
-                        BodyText = string.Empty;
+                        inList = false;
+                        pendingHeaderText = string.Empty;
                         isFieldSeparated = false;
                         FieldParser = new FieldContext();
                         return;
                     case 302:
                         if (value != null && Convert.ToInt32(value) == 0)
                         {
-                            CurrentFormat.Hidden = false;
+                            currentContext.wjm = false;
                         }
                         else
                         {
-                            CurrentFormat.Hidden = true;
+                            currentContext.wjm = true;
                         }
                         return;
                     case 303:
-                        if (TextSink == null)
+                        if (listFormat == null)
                         {
                             return;
                         }
                         switch (Convert.ToInt32(value))
                         {
                             case 0:
-                                TextSink.SetFieldType(FormFieldType.TextInput);
+                                listFormat.SetFieldType(FormFieldType.TextInput);
                                 break;
                             case 1:
-                                TextSink.SetFieldType(FormFieldType.CheckBox);
+                                listFormat.SetFieldType(FormFieldType.CheckBox);
                                 break;
                             case 2:
-                                TextSink.SetFieldType(FormFieldType.DropDown);
+                                listFormat.SetFieldType(FormFieldType.DropDown);
                                 break;
                         }
                         return;
                     case 304:
-                        if (TextSink == null)
+                        if (listFormat == null)
                         {
                             return;
                         }
                         if (value == ClipboardData.Decrypt("", stringKey))
                         {
-                            TextSink.SetEnabled(false);
+                            listFormat.SetEnabled(false);
                         }
                         return;
                     case 305:
-                        if (TextSink == null)
+                        if (listFormat == null)
                         {
                             return;
                         }
                         if (value == null || value == ClipboardData.Decrypt("", stringKey))
                         {
-                            TextSink.SetSizeType(CheckBoxSizeType.Exactly);
+                            listFormat.SetSizeType(CheckBoxSizeType.Exactly);
                         }
                         else
                         {
-                            TextSink.SetSizeType(CheckBoxSizeType.Auto);
+                            listFormat.SetSizeType(CheckBoxSizeType.Auto);
                         }
                         return;
                     case 306:
-                        if (TextSink == null)
+                        if (listFormat == null)
                         {
                             return;
                         }
                         if (value == null || value == ClipboardData.Decrypt("", stringKey))
                         {
-                            TextSink.SetOwnHelp(true);
+                            listFormat.SetOwnHelp(true);
                         }
                         else
                         {
-                            TextSink.SetOwnHelp(false);
+                            listFormat.SetOwnHelp(false);
                         }
                         return;
                     case 307:
-                        if (TextSink == null)
+                        if (listFormat == null)
                         {
                             return;
                         }
                         if (value == null || value == ClipboardData.Decrypt("", stringKey))
                         {
-                            TextSink.SetHasItems(true);
-                            TextSink.DropDownItems = new WelriTec.Collections.DropDownCollection(document);
+                            listFormat.SetHasItems(true);
+                            listFormat.DropDownItems = new WelriTec.Collections.DropDownCollection(document);
                         }
                         else
                         {
-                            TextSink.SetHasItems(false);
+                            listFormat.SetHasItems(false);
                         }
                         return;
                     case 308:
-                        if (TextSink == null || value == null || !(value != string.Empty))
+                        if (listFormat == null || value == null || !(value != string.Empty))
                         {
                             return;
                         }
-                        TextSink.SetDefaultIndex(Convert.ToInt32(value));
+                        listFormat.SetDefaultIndex(Convert.ToInt32(value));
                         return;
                     case 309:
-                        if (TextSink == null || value == null || !(value != string.Empty))
+                        if (listFormat == null || value == null || !(value != string.Empty))
                         {
                             return;
                         }
-                        if (TextSink.GetSizeType() == CheckBoxSizeType.Exactly)
+                        if (listFormat.GetSizeType() == CheckBoxSizeType.Exactly)
                         {
-                            TextSink.SetSize(Convert.ToInt32(value) / 2);
+                            listFormat.SetSize(Convert.ToInt32(value) / 2);
                         }
                         return;
                     case 310:
-                        if (TextSink == null || value == null || !(value != string.Empty))
+                        if (listFormat == null || value == null || !(value != string.Empty))
                         {
                             return;
                         }
-                        TextSink.MaxLength = Convert.ToInt32(value);
+                        listFormat.MaxLength = Convert.ToInt32(value);
                         return;
                     case 311:
-                        if (TextSink == null || value == null || !(value != string.Empty))
+                        if (listFormat == null || value == null || !(value != string.Empty))
                         {
                             return;
                         }
-                        if (TextSink.GetFieldType() != FormFieldType.CheckBox)
+                        if (listFormat.GetFieldType() != FormFieldType.CheckBox)
                         {
-                            TextSink.TextFormatIndex = Convert.ToInt32(value);
+                            listFormat.TextFormatIndex = Convert.ToInt32(value);
                             return;
                         }
                         switch (Convert.ToInt32(value))
                         {
                             case 0:
-                                TextSink.SetDefaultChecked(false);
+                                listFormat.SetDefaultChecked(false);
                                 break;
                             case 1:
-                                TextSink.SetDefaultChecked(true);
+                                listFormat.SetDefaultChecked(true);
                                 break;
                         }
                         return;
@@ -2394,11 +2394,11 @@ internal partial class RtfDocumentReader : IDisposable
                     case 334:
                     {
                         int colorIndex = Convert.ToInt32(value);
-                        foreach (KeyValuePair<int, BorderEntry> entry in ColorsByIndex)
+                        foreach (KeyValuePair<int, RtfColor> entry in borderSpecs)
                         {
                             if (entry.Key == colorIndex)
                             {
-                                GetParagraph().Format.BackColor = BorderEntry.ToColor(entry.Value);
+                                GetParagraph().Format.BackColor = RtfColor.ConvertToColor(entry.Value);
                             }
                         }
                         return;

@@ -8,7 +8,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 
 	private bool isMarked;
 
-	private ColorSpace alignment;
+	private WelriTec.Documents.RubyAlign alignment;
 
 	public override WelriTec.Documents.DocumentObjectType DocumentObjectType
 	{
@@ -48,12 +48,12 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		rubyOffset = value;
 	}
 
-	public ColorSpace GetAlignment()
+	public WelriTec.Documents.RubyAlign GetAlignment()
 	{
 		return alignment;
 	}
 
-	public void SetAlignment(ColorSpace value)
+	public void SetAlignment(WelriTec.Documents.RubyAlign value)
 	{
 		alignment = value;
 	}
@@ -70,12 +70,12 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 
 	internal short GetLanguageId()
 	{
-		return CharacterFormat.Lid;
+		return CharacterFormat.LocaleIdASCII;
 	}
 
 	internal void SetLanguageId(short value)
 	{
-		CharacterFormat.Lid = value;
+		CharacterFormat.LocaleIdASCII = value;
 	}
 
 	internal bool GetIsMarked()
@@ -99,7 +99,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 
 	internal bool IsVisibleTo(DocumentVisitor2 visitor)
 	{
-		if (IsDeleteRevision)
+		if (CharacterFormat.IsDeleteRevision)
 		{
 			return visitor.IsEnabled;
 		}
@@ -152,12 +152,12 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetRubyOffset().ToString());
 		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetSourceRange().Text + WelriTec.BookmarkStart.b((string)null, 17));
 		stringBuilder.Append(Text + WelriTec.BookmarkStart.b((string)null, 17));
-		WelriTec.Fields.Field result = new WelriTec.Fields.Field(m_doc, WelriTec.FieldType.FieldFormula, stringBuilder.ToString());
-		WelriTec.Fields.FieldMark fieldMark = new WelriTec.Fields.FieldMark(m_doc, CharacterFormat, WelriTec.Documents.FieldMarkType.FieldEnd);
-		fieldMark.aok(Owner);
+		WelriTec.Fields.Field result = new WelriTec.Fields.Field(Document, WelriTec.FieldType.FieldFormula, stringBuilder.ToString());
+		WelriTec.Fields.FieldMark fieldMark = new WelriTec.Fields.FieldMark(Document, CharacterFormat, WelriTec.Documents.FieldMarkType.FieldEnd);
+		fieldMark.SetOwner(Owner);
 		result.End = fieldMark;
-		result.CharacterFormat = CharacterFormat;
-		result.aok(Owner);
+		result.ApplyCharacterFormat(CharacterFormat);
+		result.SetOwner(Owner);
 		return result;
 	}
 
@@ -191,50 +191,50 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		return array;
 	}
 
-	private ColorSpace ParseAlignment(string value)
+	private WelriTec.Documents.RubyAlign ParseAlignment(string value)
 	{
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.DistributeLetter;
+			return WelriTec.Documents.RubyAlign.DistributeLetter;
 		}
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.DistributeSpace;
+			return WelriTec.Documents.RubyAlign.DistributeSpace;
 		}
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.Left;
+			return WelriTec.Documents.RubyAlign.Left;
 		}
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.Right;
+			return WelriTec.Documents.RubyAlign.Right;
 		}
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.RightVertical;
+			return WelriTec.Documents.RubyAlign.RightVertical;
 		}
 		if (value == WelriTec.BookmarkStart.b((string)null, 11))
 		{
-			return ColorSpace.Center;
+			return WelriTec.Documents.RubyAlign.Center;
 		}
-		return ColorSpace.Center;
+		return WelriTec.Documents.RubyAlign.Center;
 	}
 
-	private string GetAlignmentCode(ColorSpace value)
+	private string GetAlignmentCode(WelriTec.Documents.RubyAlign value)
 	{
 		switch (value)
 		{
-		case ColorSpace.DistributeLetter:
+		case WelriTec.Documents.RubyAlign.DistributeLetter:
 			return WelriTec.BookmarkStart.b((string)null, 13);
-		case ColorSpace.DistributeSpace:
+		case WelriTec.Documents.RubyAlign.DistributeSpace:
 			return WelriTec.BookmarkStart.b((string)null, 13);
-		case ColorSpace.Left:
+		case WelriTec.Documents.RubyAlign.Left:
 			return WelriTec.BookmarkStart.b((string)null, 13);
-		case ColorSpace.Right:
+		case WelriTec.Documents.RubyAlign.Right:
 			return WelriTec.BookmarkStart.b((string)null, 13);
-		case ColorSpace.RightVertical:
+		case WelriTec.Documents.RubyAlign.RightVertical:
 			return WelriTec.BookmarkStart.b((string)null, 13);
-		case ColorSpace.Center:
+		case WelriTec.Documents.RubyAlign.Center:
 		default:
 			return WelriTec.BookmarkStart.b((string)null, 13);
 		}
@@ -243,7 +243,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 	public RubyAnnotation(WelriTec.Interface.IDocument document)
 		: base((WelriTec.Document)document)
 	{
-		sourceRange = new WelriTec.Fields.TextRange(document);
+		sourceRange = new WelriTec.Fields.TextRange((WelriTec.Document)document);
 	}
 
 	public RubyAnnotation(WelriTec.Interface.IDocument document, string rubyText, string baseText)

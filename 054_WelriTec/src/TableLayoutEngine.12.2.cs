@@ -101,7 +101,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
         }
 
-        CellLayout cellLayout = PageLayout.skh().Indexer() as CellLayout;
+        CellLayout cellLayout = qaw.skh().GetLayoutInfo() as CellLayout;
         if (cellLayout.aoh())
         {
             height = cellLayout.aov();
@@ -363,12 +363,12 @@ internal partial class TableLayoutEngine : LayoutBase
     private void ResizeLayoutArea()
     {
         RectangleF area = DocumentLayout.sli();
-        RectangleF bounds = PageLayout.sli();
+        RectangleF bounds = qaw.sli();
         // The area is widened by the first border pair and extended down to the page bottom plus a
         // further border value.
         area.Width = bounds.Width + (float)(((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucp()
             + ((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucq());
-        area.Height = PageLayout.sli().Bottom - area.Top + (float)((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucs();
+        area.Height = qaw.sli().Bottom - area.Top + (float)((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucs();
         DocumentLayout.skf(area);
     }
 
@@ -390,7 +390,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 return true;
             }
 
-            if ((previous.slk()[column].skh().Indexer() as CellLayout).aol() && isHeader == previousIsHeader)
+            if ((previous.slk()[column].skh().GetLayoutInfo() as CellLayout).aol() && isHeader == previousIsHeader)
             {
                 return true;
             }

@@ -42,7 +42,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
 						float baseWidth = table.LayoutWidth;
 						if (table.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
 						{
-							baseWidth = table.GetAvailableWidth();
+							baseWidth = table.GetTableWidth();
 						}
 						info.SetWidth(baseWidth * cell.Scaling / 100f);
 					}

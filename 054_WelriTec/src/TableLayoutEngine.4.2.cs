@@ -54,7 +54,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
             CellLayout cellLayout = ((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as CellLayout;
             bool merged = cellLayout != null && cellLayout.IsMerged();
-            CellBounds cellBounds = GetCellRectangle(merged, GetRowIndex(), cellIndex);
+            CellBounds cellBounds = GetCellRectangle(merged, GetRowIndex(), qat);
 
             RectangleF available = LayoutMetrics.GetAvailableBounds();
             // A cell taller than the remaining space is marked not fitted, unless the space is
@@ -74,7 +74,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
             // Any state other than Unknown (not fitted, split, broken) ends the row so the caller
             // can react before the next cell is placed.
-            if (GetLayoutState() != LayoutState.Unknown)
+            if (eib != LayoutState.Unknown)
             {
                 return;
             }

@@ -189,7 +189,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 // The merged cell is laid out again only once the merge ends: either the current
                 // cell does not continue it, or this is the last row, or the next row's cell is
                 // not a Continue.
-                if (!(qaw.GetChildren()[startColumn].GetEntity().Indexer() as CellLayout).IsVerticalMergeContinue)
+                if (!(qaw.GetChildren()[startColumn].GetEntity().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue)
                 {
                     return;
                 }

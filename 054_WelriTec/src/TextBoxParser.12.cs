@@ -84,24 +84,24 @@ internal partial class DocxReader : IDisposable
 				break;
 			case 2:
 			{
-				PreferredWidth2 width = rowFormat.GetPropertyValue(4230) as PreferredWidth2;
+				PreferredWidth width = rowFormat.GetPropertyValue(4230) as PreferredWidth;
 				string widthType = reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]);
 				if (widthType == BookmarkStart.b("", stringKey))
 				{
-					width.SetWidthType(ImageKind.Auto);
+					width.SetWidthType(FtsWidth.Auto);
 					width.SetWidth(0f);
 				}
 				else if (widthType == BookmarkStart.b("", stringKey))
 				{
 					float percent = float.Parse(reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]), CultureInfo.InvariantCulture);
-					width.SetWidthType(ImageKind.Percent);
+					width.SetWidthType(FtsWidth.Percent);
 					width.SetWidth(percent / 50f);
 				}
 				else if (widthType == BookmarkStart.b("", stringKey))
 				{
 					int twips = Convert.ToInt32(Convert.ToDecimal(this.ParseLengthToTwips(reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]))));
 					width.SetWidth((float)twips);
-					width.SetWidthType(ImageKind.Twips);
+					width.SetWidthType(FtsWidth.Twips);
 				}
 				break;
 			}
@@ -212,7 +212,7 @@ internal partial class DocxReader : IDisposable
 			return;
 		}
 		int value = int.Parse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-		TextEffects tableOption = (TextEffects)(value ^ 0x600);
+		WelriTec.Documents.Convertors.TableStyleOptions tableOption = (WelriTec.Documents.Convertors.TableStyleOptions)(value ^ 0x600);
 		if (this.formatRevisionEnabled)
 		{
 			(table.TableFormat.FormatRevision.GetAttributes() as RowFormat).TableOption = tableOption;

@@ -40,7 +40,7 @@ internal partial class DocxReader : IDisposable
 		return RubyAlign.Center;
 	}
 
-	private void ReadParagraphBody(XmlReader node, RubyText ruby, ParagraphItemCollection ownerBase)
+	private void ReadParagraphBody(XmlReader node, RubyAnnotation ruby, ParagraphItemCollection ownerBase)
 	{
 		if (node.IsEmptyElement)
 		{
@@ -59,7 +59,7 @@ internal partial class DocxReader : IDisposable
 		}
 	}
 
-	private void ReadParagraphItems(XmlReader node, RubyText ruby, ParagraphItemCollection ownerBase)
+	private void ReadParagraphItems(XmlReader node, RubyAnnotation ruby, ParagraphItemCollection ownerBase)
 	{
 		if (node.IsEmptyElement)
 		{
@@ -158,7 +158,7 @@ internal partial class DocxReader : IDisposable
 		if (CurrentField != null
 			&& ((fieldIndex >= 0 && fieldIndex == OwnerBase.Count - 1) || IsFormField())
 			&& fieldCharType != FieldCharType.Seperate
-			&& ((characterFormat != null && CurrentField.CharacterFormat.IsEqualTo(characterFormat))
+			&& ((characterFormat != null && CurrentField.CharacterFormat.IsSameAs(characterFormat))
 				|| string.IsNullOrEmpty(CurrentField.Code)
 				|| CurrentField.Type == FieldType.FieldMergeField
 				|| CurrentField.Type == FieldType.FieldTOC))
@@ -203,7 +203,7 @@ internal partial class DocxReader : IDisposable
 				ownerItems.Remove(replacedField);
 				replacedField = CreateField(fieldCode);
 				replacedField.Code = previousField.Code;
-				replacedField.CharacterFormat = previousField.CharacterFormat;
+				replacedField.ApplyCharacterFormat(previousField.CharacterFormat);
 				replacedField.IsLocked = isFieldEnd;
 				isFieldEnd = false;
 				ownerItems.Insert(insertIndex, replacedField);

@@ -150,7 +150,7 @@ internal partial class DocxReader : IDisposable
         /// <param name="applyToBase">Whether the text goes to the base range of the ruby text.</param>
         /// <param name="applyToRuby">Whether the text goes to the ruby text itself.</param>
         /// <returns></returns>
-	TextRange ReadStyledTextRun(XmlReader reader, ParagraphItemCollection childObjects, RubyText range, bool applyToBase, bool applyToRuby)
+	TextRange ReadStyledTextRun(XmlReader reader, ParagraphItemCollection childObjects, RubyAnnotation range, bool applyToBase, bool applyToRuby)
 	{
 		TextRange tr = null;
             if (CurrentField is MergeField)
@@ -227,8 +227,8 @@ internal partial class DocxReader : IDisposable
             }
             if (applyToBase)
             {
-                range.BaseRange().ApplyCharacterFormat(characterFormat);
-                range.BaseRange().Text = text;
+                range.GetSourceRange().ApplyCharacterFormat(characterFormat);
+                range.GetSourceRange().Text = text;
             }
             if (applyToRuby)
             {

@@ -34,7 +34,7 @@ internal partial class DocxReader : IDisposable
         ReadRunElement(reader, items, false, false, null);
 	}
 
-	private void ReadRunElement(XmlReader reader, ParagraphItemCollection items, bool isFoldTarget, bool isOMath, RubyText formfieldData)
+	private void ReadRunElement(XmlReader reader, ParagraphItemCollection items, bool isFoldTarget, bool isOMath, RubyAnnotation formfieldData)
 	{
 		bool handled = false;
 		bool fieldBegin = false;
@@ -51,7 +51,7 @@ internal partial class DocxReader : IDisposable
 	    {
 		    return;
 	    }
-	    charFormatStack.Push(characterFormat != null ? (CharacterFormat)characterFormat.CloneFormat() : characterFormat);
+	    charFormatStack.Push(characterFormat != null ? (CharacterFormat)characterFormat.Clone() : characterFormat);
 	    if (!hasPendingRun)
 	    {
 		    characterFormat = null;
@@ -267,14 +267,14 @@ internal partial class DocxReader : IDisposable
 	    characterFormat = charFormatStack.Pop();
 	}
 
-	private RubyText ReadRuby(XmlReader reader, ParagraphItemCollection items)
+	private RubyAnnotation ReadRuby(XmlReader reader, ParagraphItemCollection items)
 	{
 		if (reader.IsEmptyElement)
 		{
 			return null;
 		}
 
-		RubyText ruby = new RubyText(document);
+		RubyAnnotation ruby = new RubyAnnotation(document);
 		string elementName = reader.LocalName;
 		reader.Read();
 		SkipWhitespaceNodes(reader);

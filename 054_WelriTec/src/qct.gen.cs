@@ -47,7 +47,7 @@ internal partial class TableCellLayout : LayoutBase
                         float tableWidth = A_0.LayoutWidth;
                         if (A_0.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
                         {
-                            tableWidth = A_0.GetAvailableWidth();
+                            tableWidth = A_0.GetTableWidth();
                         }
                         cell.SetWidth(tableWidth * tableCell.Scaling / 100f);
                     }

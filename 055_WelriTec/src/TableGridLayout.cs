@@ -62,7 +62,7 @@ internal class TableGridLayout
 	private void BuildGrid(Table table)
 	{
 		mt positions = new mt();
-		float tableWidth = table.ᜁ(table);
+		float tableWidth = table.GetTableWidth(table);
 		int leftIndent = (int)(GetRowFormat(table.FirstRow).LeftIndent * 20f);
 		TableRow row = table.FirstRow;
 		while (row != null)

@@ -6,7 +6,7 @@ namespace WelriTec.Collections
 	/// <summary>
 	/// The items of a paragraph.
 	/// </summary>
-	public class ParagraphItemCollection : DocumentObjectCollection
+	public partial class ParagraphItemCollection : DocumentObjectCollection
 	{
 		internal ParagraphItemCollection(Paragraph owner)
 			: base(owner.Document, owner)

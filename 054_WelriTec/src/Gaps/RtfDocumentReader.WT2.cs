@@ -16,7 +16,7 @@ internal partial class RtfDocumentReader
 	private Stack<string> themeStack;
 	private WelriTec.Fields.TextRange currentTextRange;
 	private byte[] imageBytes;
-	private ScanState currentFormat;
+	private LineBreakClear currentFormat;
 	private BreakFormatSource previousFormat;
 	private BreakFormatSource previousContext;
 	private BreakFormatSource savedContext;
@@ -331,7 +331,7 @@ internal partial class RtfDocumentReader
 /// A tab stop of the paragraph being read (\tx with its \tq* kind and \tl* leader), kept per position and added to
 /// each paragraph's tabs.
 /// </summary>
-internal class DefaultParagraphFormat
+internal partial class DefaultParagraphFormat
 {
 	private float position;
 	private TabJustification justification;
