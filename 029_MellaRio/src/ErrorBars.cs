@@ -56,11 +56,11 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 		if ( seriesRecords == null )
 			throw new ArgumentNullException( "seriesRecords" );
 
-		ChartSeriesRecord series = (ChartSeriesRecord)RecordFactory.CreateRecord(
+		SeriesRecord series = (SeriesRecord)RecordFactory.CreateRecord(
 			TBIFFRecord.ChartSeries );
-		series.SetValuesType( ChartSeriesRecord.DataType.Numeric );
-		series.SetCategoriesType( ChartSeriesRecord.DataType.Numeric );
-		series.SetBubblesType( ChartSeriesRecord.DataType.Numeric );
+		series.SetValuesType( SeriesRecord.DataType.Numeric );
+		series.SetCategoriesType( SeriesRecord.DataType.Numeric );
+		series.SetBubblesType( SeriesRecord.DataType.Numeric );
 		series.SetValuesCount( (ushort)value );
 
 		seriesRecords.Add( series );

@@ -88,7 +88,7 @@ internal partial class ImageRenderer : CanvasTarget
             CellRange4 cell = BuildCellLayout(row, column, firstRow, firstColumn, lastRow, lastColumn);
             if (cell.IsSelected())
             {
-                column = cell.Context().akxl;
+                column = cell.Context().EndCol;
                 continue;
             }
             cells.Add(cell);
@@ -294,7 +294,7 @@ internal partial class ImageRenderer : CanvasTarget
         {
             return;
         }
-        if (cell.Shape() != null && (cell.Shape().seo() == FillMode3.Fill || cell.Shape().seo() == FillMode3.Justify))
+        if (cell.Shape() != null && (cell.Shape().GetRecord2().VerticalAlignment() == ItemKind.Fill || cell.Shape().GetRecord2().VerticalAlignment() == ItemKind.Justify))
         {
             return;
         }

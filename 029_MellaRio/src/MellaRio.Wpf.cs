@@ -5,12 +5,12 @@ class VerticalAxisSettings : IAxisSettings
 
     private MellaRio.SpartlineVerticalAxisType axisType;
 
-    public double CustomValue()
+    public double GetValue()
     {
       return customValue;
     }
 
-    public void CustomValue(double value)
+    public void SetValue(double value)
     {
       if (AxisType () != MellaRio.SpartlineVerticalAxisType.Custom)
         throw new System.NotSupportedException (MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b ("ꛯ㯱", 9));
@@ -22,7 +22,7 @@ class VerticalAxisSettings : IAxisSettings
       return axisType;
     }
 
-    public void AxisType(MellaRio.SpartlineVerticalAxisType value)
+    public void SetAxisType(MellaRio.SpartlineVerticalAxisType value)
     {
       axisType = value;
     }

@@ -39,7 +39,7 @@ internal class RecordFactory
         s_hashTable[10] = new EofRecord();
         s_hashTable[34] = new DateWindow1904Record();
         s_hashTable[4197] = new SiIndexRecord();
-        s_hashTable[4099] = new ChartSeriesRecord();
+        s_hashTable[4099] = new SeriesRecord();
         s_hashTable[4121] = new ChartPieRecord2();
         s_hashTable[4130] = new ChartFormatLinkRecord();
         s_hashTable[4125] = new ChartAxisRecord();

@@ -78,13 +78,13 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
 		MellaRio.OColor value;
 		if (root.VerticalAxisMaximum != null &&
-			root.VerticalAxisMaximum.__n6b86b273ff34fce19d6b804e() == MellaRio.SpartlineVerticalAxisType.Custom) {
-			var number2 = root.VerticalAxisMaximum.__n5feceb66ffc86f38d952786c();
+			root.VerticalAxisMaximum.AxisType() == MellaRio.SpartlineVerticalAxisType.Custom) {
+			var number2 = root.VerticalAxisMaximum.GetValue();
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), number2.ToString());
 		}
 		if (root.VerticalAxisMinimum != null &&
-			root.VerticalAxisMinimum.__n6b86b273ff34fce19d6b804e() == MellaRio.SpartlineVerticalAxisType.Custom) {
-			var number1 = root.VerticalAxisMinimum.__n5feceb66ffc86f38d952786c();
+			root.VerticalAxisMinimum.AxisType() == MellaRio.SpartlineVerticalAxisType.Custom) {
+			var number1 = root.VerticalAxisMinimum.GetValue();
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), number1.ToString());
 		}
 		if (root.SparklineType == MellaRio.SparklineType.Line)
@@ -129,7 +129,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 
 		MellaRio.SpartlineVerticalAxisType maximumType;
 		if (root.VerticalAxisMaximum != null) {
-			maximumType = root.VerticalAxisMaximum.__n6b86b273ff34fce19d6b804e();
+			maximumType = root.VerticalAxisMaximum.AxisType();
 			switch (maximumType) {
 				case MellaRio.SpartlineVerticalAxisType.Automatic:
 					break;
@@ -144,7 +144,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 
 		MellaRio.SpartlineVerticalAxisType minimumType;
 		if (root.VerticalAxisMinimum != null) {
-			minimumType = root.VerticalAxisMinimum.__n6b86b273ff34fce19d6b804e();
+			minimumType = root.VerticalAxisMinimum.AxisType();
 			switch (minimumType) {
 				case MellaRio.SpartlineVerticalAxisType.Automatic:
 					break;

@@ -431,7 +431,7 @@ internal class TableRenderer
 
   internal void BuildCells()
   {
-    if ((CurrentCell.Header != null && (int)CurrentCell.Header.Style() != 0) || (CurrentCell.asra != null && (int)CurrentCell.asra.Style() != 0))
+    if ((CurrentCell.Header != null && (int)CurrentCell.Header.Style() != 0) || (CurrentCell.Footer != null && (int)CurrentCell.Footer.Style() != 0))
     {
       CollectDiagonalSegments(CurrentCell.Parent().Annotation2());
       DrawSegments(Segments, CurrentCell.Row2(), CurrentCell.Column(), X, Y, Width, Height);
@@ -459,7 +459,7 @@ internal class TableRenderer
         float columnWidth = (float)(TextMeasurer.GetColumnWidthInches(column) * Scale[0] * 72d);
         if (row == CurrentCell.Row2() && columnWidth == 0f)
           hiddenColumns++;
-        CellFormat7 format = TextMeasurer.CellAt(row, column).sdz(false);
+        CellFormat7 format = TextMeasurer.CellAt(row, column).CreateRange(false);
         CellBorders borders = new CellBorders(new CellFormat7(TextMeasurer.Context()));
         if (format != null)
           borders.CopyFrom(format.Annotation2());
@@ -1196,8 +1196,8 @@ internal class TableRenderer
     rightOverflow = 0f;
     if (remaining <= 0f)
       return;
-    int startColumn = CurrentCell.Shape().sei();
-    int row = CurrentCell.Shape().seh();
+    int startColumn = CurrentCell.Shape().Column();
+    int row = CurrentCell.Shape().Row();
     int column = startColumn - 1;
     float columnWidth;
     while (column >= 0 && TextMeasurer.GetCellFlagged(row, column, false).FormatValue().Length == 0)
@@ -1395,11 +1395,11 @@ internal class TableRenderer
 
   internal void ClearRecords()
   {
-    if (CurrentCell.asqu == null || CurrentCell.asqu.Count <= 0)
+    if (CurrentCell.attributes == null || CurrentCell.attributes.Count <= 0)
       return;
     foreach (string key in contentKeys)
     {
-      CellContent content = (CellContent)CurrentCell.asqu[key];
+      CellContent content = (CellContent)CurrentCell.attributes[key];
       if (content == null || content.__n5feceb66ffc86f38d952786c())
         continue;
       if (CurrentCell.Children() != null)
@@ -1409,12 +1409,12 @@ internal class TableRenderer
 
   internal void RenderRecords()
   {
-    if (CurrentCell.asqu == null || CurrentCell.asqu.Count <= 0)
+    if (CurrentCell.attributes == null || CurrentCell.attributes.Count <= 0)
       return;
     RectangleF area = new RectangleF(X, Y, Width, Height);
     foreach (string key in contentKeys)
     {
-      CellContent content = (CellContent)CurrentCell.asqu[key];
+      CellContent content = (CellContent)CurrentCell.attributes[key];
       if (content == null)
         continue;
       if (content is SheetObjectRenderer && (int)TextMeasurer.Document().jvg().adbz() == 0)

@@ -216,15 +216,15 @@ partial class WorksheetXmlReader
 
             if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMaximum.SetValue(SpartlineVerticalAxisType.Automatic);
+                _n_SparklineGroup.VerticalAxisMaximum.SetAxisType(SpartlineVerticalAxisType.Automatic);
 
             else if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMaximum.SetValue(SpartlineVerticalAxisType.Same);
+                _n_SparklineGroup.VerticalAxisMaximum.SetAxisType(SpartlineVerticalAxisType.Same);
 
             else if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMaximum.SetValue(SpartlineVerticalAxisType.Custom);
+                _n_SparklineGroup.VerticalAxisMaximum.SetAxisType(SpartlineVerticalAxisType.Custom);
         }
 
         if (reader.MoveToAttribute(""))
@@ -234,15 +234,15 @@ partial class WorksheetXmlReader
 
             if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMinimum.SetValue(SpartlineVerticalAxisType.Automatic);
+                _n_SparklineGroup.VerticalAxisMinimum.SetAxisType(SpartlineVerticalAxisType.Automatic);
 
             else if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMinimum.SetValue(SpartlineVerticalAxisType.Same);
+                _n_SparklineGroup.VerticalAxisMinimum.SetAxisType(SpartlineVerticalAxisType.Same);
 
             else if (_n_AxisType_Value == "")
 
-                _n_SparklineGroup.VerticalAxisMinimum.SetValue(SpartlineVerticalAxisType.Custom);
+                _n_SparklineGroup.VerticalAxisMinimum.SetAxisType(SpartlineVerticalAxisType.Custom);
         }
 
         if (reader.MoveToAttribute(""))

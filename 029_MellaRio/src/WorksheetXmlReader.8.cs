@@ -89,7 +89,7 @@ internal partial class WorksheetXmlReader
 					{
 						reader.Read();
 					}
-					sparkline.DataRange = (CellRange)sheet.Range[reader.Value];
+					sparkline.DataRange = (MellaRio.CellRange)sheet.Range[reader.Value];
 					if (!isEmpty)
 					{
 						reader.Skip();
@@ -103,7 +103,7 @@ internal partial class WorksheetXmlReader
 					{
 						reader.Read();
 					}
-					sparkline.RefRange = (CellRange)sheet.Range[reader.Value];
+					sparkline.RefRange = (MellaRio.CellRange)sheet.Range[reader.Value];
 					if (!isEmpty)
 					{
 						reader.Skip();

@@ -280,6 +280,8 @@ namespace MellaRio.Core
 
         MellaRio.Core.Spreadsheet.Charts.XlsChartInterior Interior { get; }
 
+        IShapeFill Fill { get; }
+
         bool HasLineProperties { get; }
 
         MellaRio.Core.Spreadsheet.Charts.XlsChartBorder LineProperties { get; }

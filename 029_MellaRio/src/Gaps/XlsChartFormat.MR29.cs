@@ -1139,7 +1139,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
     }
 
     // the up and down bars of a line group (MS-XLS DROPBAR: DropBar Begin LineFormat AreaFormat [GELFRAME] [SHAPEPROPS] End)
-    public class XlsChartDropBar : XlsObject, IChartDropBar
+    public partial class XlsChartDropBar : XlsObject, IChartDropBar
     {
         private ChartDropBarRecord m_record;
         private XlsChartBorder m_border;
@@ -1253,6 +1253,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             result.m_record = (ChartDropBarRecord)m_record.Clone();
             result.m_border = m_border.Clone(result);
             result.m_interior = m_interior.Clone(result);
+            result.m_fill = m_fill?.Clone(result);
             if (m_shadow != null)
                 result.m_shadow = m_shadow.Clone(result);
             if (m_format3D != null)

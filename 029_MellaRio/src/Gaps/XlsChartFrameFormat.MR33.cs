@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartFrameFormat : XlsObject, IChartFrameFormat
+    public partial class XlsChartFrameFormat : XlsObject, IChartFrameFormat
     {
         private ChartFrameRecord m_frame;
         protected XlsChartBorder m_border;
@@ -213,6 +213,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 result.m_shadow = m_shadow.Clone(result);
             if (m_format3D != null)
                 result.m_format3D = m_format3D.Clone(result);
+            result.m_fill = m_fill?.Clone(result);
             result.m_otherRecords = m_otherRecords.ConvertAll(record => (BiffRecordRaw)record.Clone());
             return result;
         }

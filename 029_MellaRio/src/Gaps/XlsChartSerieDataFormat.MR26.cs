@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartSerieDataFormat : XlsObject, IChartSerieDataFormat, IChartFillBorder
+    public partial class XlsChartSerieDataFormat : XlsObject, IChartSerieDataFormat, IChartFillBorder
     {
         private ChartDataFormatRecord2 m_dataFormat;
         private ChartDataFormatRecord m_3DDataFormat;
@@ -516,6 +516,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             result.m_otherRecords = m_otherRecords.ConvertAll(record => (BiffRecordRaw)record.Clone());
             result.m_border = m_border?.Clone(result);
             result.m_interior = m_interior?.Clone(result);
+            result.m_fill = m_fill?.Clone(result);
             // the shadow and 3-D format objects are made anew for the copy on first use
             result.m_shadow = null;
             result.m_3DFormat = null;

@@ -217,11 +217,11 @@ namespace MellaRio
         {
             get
             {
-                return VerticalAxisMaximum.Value();
+                return VerticalAxisMaximum.GetValue();
             }
             set
             {
-                VerticalAxisMaximum.Value(value);
+                VerticalAxisMaximum.SetValue(value);
             }
         }
 
@@ -239,7 +239,7 @@ namespace MellaRio
             }
             set
             {
-                VerticalAxisMaximum.AxisType(value);
+                VerticalAxisMaximum.SetAxisType(value);
             }
         }
 
@@ -280,11 +280,11 @@ namespace MellaRio
         {
             get
             {
-                return VerticalAxisMinimum.Value();
+                return VerticalAxisMinimum.GetValue();
             }
             set
             {
-                VerticalAxisMinimum.Value(value);
+                VerticalAxisMinimum.SetValue(value);
             }
         }
 
@@ -302,7 +302,7 @@ namespace MellaRio
             }
             set
             {
-                VerticalAxisMinimum.AxisType(value);
+                VerticalAxisMinimum.SetAxisType(value);
             }
         }
 

@@ -74,7 +74,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			
 			record = arrRecords[iRecordIndex];
 			record.CheckTypeCode(TBIFFRecord.ChartSeries);
-			SetSerieRecord((ChartSeriesRecord)arrRecords[iRecordIndex]);
+			SetSerieRecord((SeriesRecord)arrRecords[iRecordIndex]);
 			++iRecordIndex;
 
 			record = arrRecords[iRecordIndex];
@@ -121,7 +121,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             Refresh();
 		}
 
-		private void SetSerieRecord(ChartSeriesRecord series)
+		private void SetSerieRecord(SeriesRecord series)
 		{
 			serieFormat = series;
 		}
@@ -272,7 +272,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 		{
             InitLinkRecords();
 			// base record for a Chart.Series object
-			serieFormat = (ChartSeriesRecord) RecordFactory.CreateRecord(TBIFFRecord.ChartSeries);
+			serieFormat = (SeriesRecord) RecordFactory.CreateRecord(TBIFFRecord.ChartSeries);
 
 			// default Chart.DataFormat
 			XlsChartSerieDataFormat dataPoint = new MellaRio.Charts.ChartSerieDataFormat((ExcelObjectFactory)this.ReservedHandle, this);

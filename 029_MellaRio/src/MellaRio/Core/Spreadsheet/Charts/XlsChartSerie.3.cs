@@ -48,7 +48,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             series.chartGroupValue = this.chartGroupValue;
             series.chartGroupNumber = this.chartGroupNumber;
-            series.serieFormat = (ChartSeriesRecord)this.serieFormat.Clone();
+            series.serieFormat = (SeriesRecord)this.serieFormat.Clone();
 
             series.formulaText = this.formulaText;
             series.serieLabels = this.serieLabels.Clone(series, fontIndexes, newNames);

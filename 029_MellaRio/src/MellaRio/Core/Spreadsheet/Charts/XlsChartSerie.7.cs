@@ -252,16 +252,16 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (storage == null)
                 throw new ArgumentNullException("");
 
-            serieFormat.SetCategoriesType(ChartSeriesRecord.DataType.Numeric);
-            serieFormat.SetValuesType(ChartSeriesRecord.DataType.Numeric);
-            serieFormat.SetBubblesType(ChartSeriesRecord.DataType.Numeric);
+            serieFormat.SetCategoriesType(SeriesRecord.DataType.Numeric);
+            serieFormat.SetValuesType(SeriesRecord.DataType.Numeric);
+            serieFormat.SetBubblesType(SeriesRecord.DataType.Numeric);
 
             if (valueRecords.Count > 0)
             {
                 serieFormat.SetValuesCount((ushort)valueRecords.Count);
                 if (valueRecords[0] is LabelRecord2)
                 {
-                    serieFormat.SetValuesType(ChartSeriesRecord.DataType.Text);
+                    serieFormat.SetValuesType(SeriesRecord.DataType.Text);
                 }
             }
             else
@@ -272,7 +272,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 serieFormat.SetCategoriesCount((ushort)categoryRecords.Count);
                 if (categoryRecords[0] is LabelRecord2)
                 {
-                    serieFormat.SetCategoriesType(ChartSeriesRecord.DataType.Text);
+                    serieFormat.SetCategoriesType(SeriesRecord.DataType.Text);
                 }
             }
             else
@@ -283,7 +283,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 serieFormat.SetBubblesCount((ushort)bubbleRecords.Count);
                 if (bubbleRecords[0] is LabelRecord2)
                 {
-                    serieFormat.SetBubblesType(ChartSeriesRecord.DataType.Text);
+                    serieFormat.SetBubblesType(SeriesRecord.DataType.Text);
                 }
             }
             else

@@ -49,7 +49,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private int chartGroupValue;
 
         private XlsWorkbook workbook;
-        private ChartSeriesRecord serieFormat;
+        private SeriesRecord serieFormat;
         private XlsChart chart;
         private XlsChartSeries chartSeries;
         private int chartGroupNumber;
