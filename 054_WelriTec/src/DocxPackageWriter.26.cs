@@ -96,7 +96,7 @@ internal partial class DocxPackageWriter : IDisposable
     private Stream ExtractStream(PictureParagraph shape, bool usePrimary)
     {
         List<string> list2 = new List<string>();
-        List<string> list = usePrimary ? this.ReadValues(shape.Buffer) : this.ReadValues(shape.Data);
+        List<string> list = usePrimary ? this.ReadXmlTextValues(shape.Buffer) : this.ReadXmlTextValues(shape.Data);
         Stream stream = usePrimary ? this.RewriteXmlStream(shape.Buffer, ref list2) : this.RewriteXmlStream(shape.Data, ref list2);
         for (int i = 0; i < list.Count; i++)
         {
@@ -129,7 +129,7 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void RegisterPart(PictureParagraph shape, string oldId, string newId)
     {
-        ImageData2 cpb = null;
+        ImageData cpb = null;
         if (!shape.Entries.ContainsKey(oldId))
         {
             return;

@@ -224,7 +224,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 		return id;
 	}
 
-	private string FindOrAddPictureKey(Dictionary<string, ImageData2> pictures, ImageData2 image)
+	private string FindOrAddPictureKey(Dictionary<string, ImageData> pictures, ImageData image)
 	{
 		//是否存在相对应的value值
 		if (pictures.ContainsValue(image))
@@ -248,7 +248,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 		return string.Empty;
 	}
 
-	private void RegisterHeaderFooterPicture(string pictureKey, WelriTec.HeaderFooter headerFooter, ImageData2 image)
+	private void RegisterHeaderFooterPicture(string pictureKey, WelriTec.HeaderFooter headerFooter, ImageData image)
 	{
 		string iIndex = string.Empty;
 
@@ -263,12 +263,12 @@ internal partial class DocxPackageWriter: System.IDisposable
 
 					if (GetNestedParts().ContainsKey(iIndex))
 					{
-						Dictionary<string, ImageData2> temp = GetNestedParts()[iIndex];
+						Dictionary<string, ImageData> temp = GetNestedParts()[iIndex];
 						temp.Add(pictureKey, image);
 					}
 					else
 					{
-						Dictionary<string, ImageData2> temp = new Dictionary<string, ImageData2>();
+						Dictionary<string, ImageData> temp = new Dictionary<string, ImageData>();
 						temp.Add(pictureKey, image);
 						GetNestedParts().Add(iIndex, temp);
 					}
@@ -296,12 +296,12 @@ internal partial class DocxPackageWriter: System.IDisposable
 					//当HeaderFooter相同那么就不用生成该HeaderFooter的索引
 					if (GetNestedParts().ContainsKey(key))
 					{
-						Dictionary<string, ImageData2> temp = GetNestedParts()[key];
+						Dictionary<string, ImageData> temp = GetNestedParts()[key];
 						id = FindOrAddPictureKey(temp, picture.ImageRecord);
 					}
 					else
 					{
-						Dictionary<string, ImageData2> temp = new Dictionary<string, ImageData2>();
+						Dictionary<string, ImageData> temp = new Dictionary<string, ImageData>();
 						id = FindOrAddPictureKey(temp, picture.ImageRecord);
 						GetNestedParts().Add(key, temp);
 					}

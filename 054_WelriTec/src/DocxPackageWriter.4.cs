@@ -7,7 +7,7 @@ using WelriTec.Documents;
 internal partial class DocxPackageWriter : IDisposable
 {
     private bool hasBodyParts;
-    private Dictionary<string, Dictionary<string, ImageData2>> imageRecords;
+    private Dictionary<string, Dictionary<string, ImageData>> imageRecords { get { return imageRecordsByPart; } set { imageRecordsByPart = value; } } // .64's imageRecordsByPart (PartEntryMap), under a second name
     // The same table as DocxPackageWriter.64's headerFootersByType, under a second name.
     private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters { get { return headerFootersByType; } set { headerFootersByType = value; } }
     private bool isPictureWatermark;
@@ -165,13 +165,13 @@ internal partial class DocxPackageWriter : IDisposable
             this.MarkPictureKind((headerFooter.Watermark as PictureWatermark).WordPicture);
             if (!this.GetNestedParts().ContainsKey(key))
             {
-                Dictionary<string, ImageData2> images = new Dictionary<string, ImageData2>();
+                Dictionary<string, ImageData> images = new Dictionary<string, ImageData>();
                 images.Add(this.imageKey, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
                 this.GetNestedParts().Add(key, images);
             }
             else
             {
-                Dictionary<string, ImageData2> images = this.imageRecords[key];
+                Dictionary<string, ImageData> images = this.imageRecords[key];
                 images.Add(this.imageKey, (headerFooter.Watermark as PictureWatermark).WordPicture.ImageRecord);
             }
         }

@@ -164,10 +164,10 @@ internal partial class DocxPackageWriter : IDisposable
 			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.Dpi.ToString());
 			this.writer.WriteEndElement();
 		}
-		if (this.document.WebSettings.TargetScreenSize() != LineStyle2.Default)
+		if (this.document.WebSettings.Resolution != ScreenSize.Size800x600)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
-			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.GetScreenSizeText(this.document.WebSettings.TargetScreenSize()));
+			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.FormatResolution(this.document.WebSettings.Resolution));
 			this.writer.WriteEndElement();
 		}
 		this.writer.WriteEndElement();

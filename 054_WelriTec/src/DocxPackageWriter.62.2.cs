@@ -40,7 +40,7 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		int n = 2;
 		stream.Position = 0L;
-		XmlReader xmlReader = XmlReaderFactory2.Create(stream);
+		XmlReader xmlReader = XmlReaderFactory.Create(stream);
 		List<string> list = new List<string>();
 		bool flag;
 		do
@@ -222,7 +222,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	static DocxPackageWriter()
 	{
-		adir = new char[16]
+		HexDigits = new char[16]
 		{
 			'0',
 			'1',

@@ -231,7 +231,7 @@ internal partial class DocxReader : System.IDisposable {
                 case 5:
                     {
                         string space = namespaceUris[WelriTec.BookmarkStart.b("", 19)];
-                        document.Settings.DefaultTabStop = ReadTwipsAttribute(A_0, WelriTec.BookmarkStart.b("", 19), space) * 20f;
+                        document.Settings.DefaultTabStop = (int)(ReadTwipsAttribute(A_0, WelriTec.BookmarkStart.b("", 19), space) * 20f);
                         break;
                     }
 
@@ -406,7 +406,7 @@ internal partial class DocxReader : System.IDisposable {
                     }
 
                 case 33:
-                    document.Settings.HyphenateCaps = !ReadToggleValue(A_0);
+                    document.Settings.DoNotHyphenateCaps = ReadToggleValue(A_0);
                     break;
 
                 case 34:

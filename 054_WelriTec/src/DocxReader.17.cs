@@ -229,7 +229,7 @@ internal partial class DocxReader : System.IDisposable {
             else if (name == WelriTec.BookmarkStart.b("", 9)) {
                 //creates ListLevel and add it to ListStyle.Levels's collection
                 WelriTec.Documents.ListLevel listLevel = new WelriTec.Documents.ListLevel(listStyle);
-                listStyle.Levels.AddLevel(listLevel);
+                listStyle.Levels.Add(listLevel);
                 ParseListLevel(reader, listLevel);
             }
             reader.Read();

@@ -9,7 +9,7 @@ internal partial class DocxReader : System.IDisposable {
     {
         string strBookmarkId = reader.GetAttribute(WelriTec.BookmarkStart.b("", 1), attributeNames[WelriTec.BookmarkStart.b("", 1)]);
 
-        if (!Bookmarks().ContainsKey(strBookmarkId))
+        if (!GetBookmarkStarts().ContainsKey(strBookmarkId))
             return;
 
         WelriTec.Documents.Paragraph paragraph = null;

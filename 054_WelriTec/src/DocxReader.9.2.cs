@@ -87,7 +87,7 @@ private void ReadTableStyle(System.Xml.XmlReader reader, WelriTec.Table table)
         if (this.StyleNameIds.ContainsKey(attribute)
             && this.document.Styles.FindByName(this.StyleNameIds[attribute], StyleType.TableStyle) != null)
         {
-            table.SetStyleName(this.StyleNameIds[attribute]);
+            table.TableStyleName = this.StyleNameIds[attribute];
         }
         table.TableFormat.SetAttr(4006, attribute);
     }

@@ -664,7 +664,7 @@ internal partial class RtfDocumentReader : IDisposable
                             return;
                         }
                         currentContext = CreateBreakFormatSource();
-                        savedParagraphState = null;
+                        savedContext = null;
                         isBidiRun = false;
                         return;
                     case 28:
@@ -681,16 +681,16 @@ internal partial class RtfDocumentReader : IDisposable
                             currentContext.wjj = FlagValue.True;
                             return;
                         }
-                        if (isBidiRun && savedParagraphState == null)
+                        if (isBidiRun && savedContext == null)
                         {
-                            savedParagraphState = CreateBreakFormatSource();
-                            CopyTextFormat(currentContext, savedParagraphState);
+                            savedContext = CreateBreakFormatSource();
+                            CopyFormat(currentContext, savedContext);
                             return;
                         }
                         currentContext = CreateBreakFormatSource();
                         if (isBidiRun)
                         {
-                            CopyTextFormat(savedParagraphState, currentContext);
+                            CopyFormat(savedContext, currentContext);
                         }
                         currentContext.wjj = FlagValue.True;
                         return;
@@ -1271,7 +1271,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         borderStack.Push(ClipboardData.Decrypt("", stringKey));
                         hasPendingBreak = true;
-                        currentAnchor = new ContextFrame();
+                        layout = new ListState();
                         return;
                     case 138:
                         hasEndMark = true;
@@ -1281,7 +1281,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         borderStack.Push(ClipboardData.Decrypt("", stringKey));
                         hasPendingBreak = true;
-                        currentAnchor = new ContextFrame();
+                        layout = new ListState();
                         return;
                     case 139:
                         hyperlinkTargets.Push(ClipboardData.Decrypt("", stringKey));
@@ -1371,10 +1371,10 @@ internal partial class RtfDocumentReader : IDisposable
                         hasEndMark = true;
                         borderStack.Push(ClipboardData.Decrypt("", stringKey));
                         hasPendingBreak = true;
-                        currentAnchor = new ContextFrame();
+                        layout = new ListState();
                         if (currentShape != null)
                         {
-                            ApplyShapeInfo((ShapeObject2)currentShape, currentAnchor);
+                            CopyShapeProperties((ShapeObject2)currentShape, layout);
                         }
                         return;
                     case 151:

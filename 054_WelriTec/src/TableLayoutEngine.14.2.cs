@@ -120,7 +120,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 else
                 {
-                    int tableRowIndex = row.adw();
+                    int tableRowIndex = row.GetRowIndex();
                     int tableCellIndex = cell.GetCellIndex();
 
                     layoutCell.qgx(GetSpannedCellWidth(table, tableRowIndex, tableCellIndex));

@@ -55,7 +55,7 @@ internal partial class DocxReader : IDisposable
             style.ListFormat.IsChangedFormat = true;
             style.ListFormat.FormatRevision = new FormatRevision2(listFormat, author, date);
         }
-        revisionFormat.aou(format.OwnerBase);
+        revisionFormat.SetOwner(format.OwnerBase);
         if (reader.IsEmptyElement)
         {
             return;

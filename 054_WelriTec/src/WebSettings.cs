@@ -199,7 +199,7 @@ internal partial class WebSettings:OwnerHolder
 		array[19] = ScreenSize.Size720x512;
 		array[20] = "";
 		array[21] = ScreenSize.Size800x600;
-		__ndef277b354084970e9ecad47.ᜁ(array, this.resolutionsByName, this.namesByResolution);
+		DictionaryHelper.ᜁ(array, this.resolutionsByName, this.namesByResolution);
 	}
 	
 	public WebSection FindSection(int A_0)
@@ -216,11 +216,11 @@ internal partial class WebSettings:OwnerHolder
 	
 	internal ScreenSize ParseResolution(string A_0)
 	{
-		return (ScreenSize)__ndef277b354084970e9ecad47.ᜀ(this.resolutionsByName, A_0, ScreenSize.Size800x600);
+		return (ScreenSize)DictionaryHelper.ᜀ(this.resolutionsByName, A_0, ScreenSize.Size800x600);
 	}
 	
 	internal string FormatResolution(ScreenSize A_0)
 	{
-		return (string)__ndef277b354084970e9ecad47.ᜀ(this.namesByResolution, A_0, "");
+		return (string)DictionaryHelper.ᜀ(this.namesByResolution, A_0, "");
 	}
 }

@@ -161,7 +161,19 @@ internal enum ScreenSize
 	Zero,
 	One,
 	Two,
-	Three
+	Three,
+	// The web target screen sizes (ECMA-376 ST_TargetScreenSz, w:targetScreenSz; WebSettings' name table), fresh values.
+	Size544x376,
+	Size640x480,
+	Size720x512,
+	Size800x600,
+	Size1024x768,
+	Size1152x882,
+	Size1152x900,
+	Size1280x1024,
+	Size1600x1200,
+	Size1800x1440,
+	Size1920x1200
 }
 internal enum FilterMode
 {

@@ -858,7 +858,7 @@ namespace WelriTec
 		/// <summary>
 		/// Set by the package reader while it clones paragraphs whose formats are to be compared.
 		/// </summary>
-		internal bool IsCloneParagraphCheckFormat { get; set; }
+		internal static bool IsCloneParagraphCheckFormat { get; set; }
 
 		/// <summary>
 		/// True while fields are being updated; the package reader turns it off while it reads field results.

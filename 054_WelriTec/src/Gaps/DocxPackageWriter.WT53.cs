@@ -17,11 +17,11 @@ internal partial class DocxPackageWriter
 		return imageRecordsByPart;
 	}
 
-	internal Dictionary<string, Dictionary<string, ImageData2>> GetNestedParts()
+	internal Dictionary<string, Dictionary<string, ImageData>> GetNestedParts()
 	{
 		if (imageRecords == null)
 		{
-			imageRecords = new Dictionary<string, Dictionary<string, ImageData2>>();
+			imageRecords = new Dictionary<string, Dictionary<string, ImageData>>();
 		}
 		return imageRecords;
 	}

@@ -1,4 +1,5 @@
-// Written from its callers (session 25 WT126, for the built TableLayoutEngine pieces .2.3, .3.2, .11.2, .13.2 and .20;
+// Written from its callers (session 25 WT126, for the built TableLayoutEngine pieces .2.3, .3.2, .4.2, .6.2, .11.2,
+// .13.2 and .20;
 // the twins TableLayoutEngine.22/.12.4 read the same as sek()/sen(), TableCellLayout.11 as GetPositionOptions() /
 // GetIndentCorrection(), TableLayouter as GetFirstRowCellWidth()): the layout state of the table being laid out and the
 // room a table has to the left of its first cell's text; and the row-loop state the built pieces share (the twins'
@@ -21,7 +22,8 @@ internal partial class TableLayoutEngine
 
 	private bool qbj;
 
-	// The area the table was first given (before a right-to-left section turned it).
+	// The area the table is given at the start of Layout (turned for a right-to-left section); a relayout of a floating
+	// table in a many-column section compares its width with the new area.
 	private System.Drawing.RectangleF qbl;
 
 	// Per cell of the current row: the part of the cell left over when it was split over a page (null for a cell that
