@@ -7,7 +7,7 @@ using WelriTec.Documents;
 [DefaultMember("Item")]
 internal class LayoutCellCollection : IDisposable
 {
-    private Dictionary<int, Cell> cells = new Dictionary<int, Cell>();
+    private Dictionary<int, LayoutGridCell> cells = new Dictionary<int, LayoutGridCell>();
     private float width = 0f;
     private bool isFixed = false;
     private bool spanning = true;
@@ -111,7 +111,7 @@ internal class LayoutCellCollection : IDisposable
         return leftEdge;
     }
 
-    public Cell GetCell(int index)
+    public LayoutGridCell GetCell(int index)
     {
         return FindCell(index);
     }
@@ -123,7 +123,7 @@ internal class LayoutCellCollection : IDisposable
 
     public LayoutCellCollection()
     {
-        cells = new Dictionary<int, Cell>();
+        cells = new Dictionary<int, LayoutGridCell>();
     }
 
     public LayoutCellCollection(LayoutStateScope format)
@@ -141,7 +141,7 @@ internal class LayoutCellCollection : IDisposable
     {
         if (cells != null)
         {
-            foreach (KeyValuePair<int, Cell> kvp in cells)
+            foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
             {
                 if (kvp.Value != null)
                 {
@@ -188,15 +188,15 @@ internal class LayoutCellCollection : IDisposable
             return;
         }
 
-        List<Cell> fixedCells = new List<Cell>();
-        List<Cell> otherCells = new List<Cell>();
+        List<LayoutGridCell> fixedCells = new List<LayoutGridCell>();
+        List<LayoutGridCell> otherCells = new List<LayoutGridCell>();
         int count = cells.Count;
         float excess = 0f;
         for (int i = 0; i < count; i++)
         {
             // Reads keys 0 to Count-1, so cells must be keyed contiguously from 0. A gap throws
             // KeyNotFoundException.
-            Cell cell = cells[i];
+            LayoutGridCell cell = cells[i];
             if (cell.IsFixed())
                 fixedCells.Add(cell);
             else
@@ -206,7 +206,7 @@ internal class LayoutCellCollection : IDisposable
         if (fixedCells.Count > 0)
         {
             float sum = 0f;
-            foreach (Cell fixedCell in fixedCells)
+            foreach (LayoutGridCell fixedCell in fixedCells)
             {
                 // Rounded difference per fixed cell. For example, preferred 120 and current 100
                 // add 20. With four other cells that gives an excess of 5 each.
@@ -249,7 +249,7 @@ internal class LayoutCellCollection : IDisposable
     public void ScaleWidths(float targetWidth)
     {
         float factor = targetWidth / GetWidth();
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             kvp.Value.SetWidth(kvp.Value.GetWidth() * factor);
         }
@@ -270,13 +270,13 @@ internal class LayoutCellCollection : IDisposable
             return;
         }
 
-        List<Cell> continued = new List<Cell>();
+        List<LayoutGridCell> continued = new List<LayoutGridCell>();
         int count = cells.Count;
         // Each other cell uses its width, or failing that its preferred width, or failing that its
         // minimum width. For example, 500 available minus 200 and 100 leaves 200, so two continued
         // cells get 100 each.
         float remaining = availableWidth;
-        Cell cell;
+        LayoutGridCell cell;
         for (int i = 0; i < count; i++)
         {
             // Same contiguous 0-based key rule as RedistributeWidths.
@@ -305,7 +305,7 @@ internal class LayoutCellCollection : IDisposable
         if (continued.Count > 0)
         {
             float share = remaining / continued.Count;
-            foreach (Cell item in continued)
+            foreach (LayoutGridCell item in continued)
             {
                 item.SetWidth(share);
             }
@@ -316,7 +316,7 @@ internal class LayoutCellCollection : IDisposable
 
     internal void ScaleCells(float targetWidth, float factor)
     {
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             kvp.Value.SetWidth(kvp.Value.GetWidth() * factor);
         }
@@ -331,17 +331,17 @@ internal class LayoutCellCollection : IDisposable
     /// Cells whose maximum width fits the even share take their content width and leave the pool.
     /// The rest are solved again with the width that remains.
     /// </summary>
-    internal CellSet BuildScaledSet(Dictionary<int, Cell> source, float availableWidth)
+    internal CellSet BuildScaledSet(Dictionary<int, LayoutGridCell> source, float availableWidth)
     {
         CellSet result = new CellSet();
-        Dictionary<int, Cell> rest = new Dictionary<int, Cell>();
+        Dictionary<int, LayoutGridCell> rest = new Dictionary<int, LayoutGridCell>();
         float preferredTotal = 0f;
         // For example, 300 across 3 cells gives 100. A cell with maximum 80 and content 60
         // settles, and the other two recurse with 240, an average of 120.
         float average = availableWidth / source.Count;
-        foreach (KeyValuePair<int, Cell> entry in source)
+        foreach (KeyValuePair<int, LayoutGridCell> entry in source)
         {
-            Cell cell = entry.Value;
+            LayoutGridCell cell = entry.Value;
             if (cell.GetMaximumWidth() <= average)
             {
                 cell.SetWidth(cell.GetContentWidth());
@@ -381,9 +381,9 @@ internal class LayoutCellCollection : IDisposable
             return result;
         }
 
-        foreach (KeyValuePair<int, Cell> entry in rest)
+        foreach (KeyValuePair<int, LayoutGridCell> entry in rest)
         {
-            Cell cell = entry.Value;
+            LayoutGridCell cell = entry.Value;
             // With no preferred widths to weigh by, the remaining cells get the even share.
             if (preferredTotal == 0f)
             {
@@ -403,7 +403,7 @@ internal class LayoutCellCollection : IDisposable
         return cells[key].GetWidth();
     }
 
-    public Cell FindCell(int key)
+    public LayoutGridCell FindCell(int key)
     {
         return this.cells[key];
     }
@@ -412,7 +412,7 @@ internal class LayoutCellCollection : IDisposable
     /// Returns the cell whose running span total equals the column, which is the cell ending there.
     /// Unmatched columns fall back to the first cell.
     /// </summary>
-    public Cell FindCellByColumn(int column)
+    public LayoutGridCell FindCellByColumn(int column)
     {
         if (column == 0)
             return this.cells[0];
@@ -432,7 +432,7 @@ internal class LayoutCellCollection : IDisposable
     /// Row flags only ever move one way and are updated only here. AddMergedCell leaves them
     /// untouched. A duplicate key throws ArgumentException.
     /// </summary>
-    public void AddCell(int key, Cell cell)
+    public void AddCell(int key, LayoutGridCell cell)
     {
         if (!isFixed && cell.IsFixed())
         {
@@ -481,7 +481,7 @@ internal class LayoutCellCollection : IDisposable
         this.cells.Add(key, cell);
     }
 
-    public void AddMergedCell(int key, Cell cell, int span)
+    public void AddMergedCell(int key, LayoutGridCell cell, int span)
     {
         cell.SetMerged(true);
         cell.SetSpan(span);
@@ -494,7 +494,7 @@ internal class LayoutCellCollection : IDisposable
         // When noWrap is set, the total is 0 regardless of cell widths.
         if (!GetNoWrap())
         {
-            foreach (KeyValuePair<int, Cell> kvp in cells)
+            foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
             {
                 total += kvp.Value.GetWidth();
             }
@@ -508,7 +508,7 @@ internal class LayoutCellCollection : IDisposable
     private int CountZeroWidthCells()
     {
         int count = 0;
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             if ((kvp.Value.GetWidth()) == 0)
             {
@@ -522,7 +522,7 @@ internal class LayoutCellCollection : IDisposable
     private int ComputeTotalSpan()
     {
         int total = 0;
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             total += kvp.Value.GetSpan();
         }
@@ -532,7 +532,7 @@ internal class LayoutCellCollection : IDisposable
 
     private bool AnyContinued()
     {
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             if (kvp.Value.IsContinued())
             {
@@ -546,7 +546,7 @@ internal class LayoutCellCollection : IDisposable
     internal float GetRoundedWidth()
     {
         float total = 0f;
-        foreach (KeyValuePair<int, Cell> kvp in cells)
+        foreach (KeyValuePair<int, LayoutGridCell> kvp in cells)
         {
             total += kvp.Value.GetLayoutWidth();
         }

@@ -391,7 +391,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (commentsChanged)
         {
             WriteDocumentComments();
-            if (GetFooterRefs().Count > 0 || GetParameterMap().Count > 0 || GetEntryTableB().Count > 0)
+            if (GetCommentImages().Count > 0 || GetParameterMap().Count > 0 || GetEntryTableB().Count > 0)
             {
                 WriteTertiaryPart();
             }
@@ -403,7 +403,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (GetIsFieldUpdating())
         {
             SavePackage(true);
-            if (GetHeaderRefs().Count > 0 || GetAttributesC().Count > 0 || GetEntryTableD().Count > 0)
+            if (GetEndnoteImages().Count > 0 || GetAttributesC().Count > 0 || GetEntryTableD().Count > 0)
             {
                 WritePrimaryPart();
             }
@@ -412,7 +412,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (GetIsTrackingChanges())
         {
             SavePackage(false);
-            if (GetListRefs().Count > 0 || GetAttributesB().Count > 0 || GetEntryTableC().Count > 0)
+            if (GetFootnoteImages().Count > 0 || GetAttributesB().Count > 0 || GetEntryTableC().Count > 0)
             {
                 WriteSecondaryPart();
             }
@@ -490,11 +490,11 @@ internal partial class DocxPackageWriter : IDisposable
         return this.endnotes;
     }
 
-    internal Dictionary<string, Dictionary<string, BlipImage>> EnsurePartsByFolder()
+    internal Dictionary<string, Dictionary<string, ImageData>> EnsurePartsByFolder()
     {
         if (imageRelationships == null)
         {
-            imageRelationships = new Dictionary<string, Dictionary<string, BlipImage>>();
+            imageRelationships = new Dictionary<string, Dictionary<string, ImageData>>();
         }
         return imageRelationships;
     }

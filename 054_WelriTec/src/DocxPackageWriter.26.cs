@@ -149,22 +149,22 @@ internal partial class DocxPackageWriter : IDisposable
             Footnote footnote = (Footnote)documentObject;
             if (footnote.FootnoteType != FootnoteType.Footnote)
             {
-                this.EndnoteImages().Add(newId, cpb);
+                this.GetEndnoteImages().Add(newId, cpb);
             }
             else
             {
-                this.FootnoteImages().Add(newId, cpb);
+                this.GetFootnoteImages().Add(newId, cpb);
             }
         }
         else if (documentObject is Comment)
         {
-            this.CommentImages().Add(newId, cpb);
+            this.GetCommentImages().Add(newId, cpb);
         }
         else
         {
-            this.BodyImages().Add(newId, cpb);
+            this.GetBodyImages().Add(newId, cpb);
         }
-        if (cpb.IsExternal())
+        if (cpb.IsStored())
         {
             this.hasExtraParts = true;
             return;
@@ -315,7 +315,7 @@ internal partial class DocxPackageWriter : IDisposable
             if ((localName == BookmarkStart.b("", 2) || localName == BookmarkStart.b("", 2))
                 && reader.Value != null && reader.Value.Length > 0)
             {
-                string text = this.NextUniqueId();
+                string text = this.NextIdentifier();
                 xmlWriter.WriteAttributeString(reader.Prefix, reader.LocalName, reader.NamespaceURI, text);
                 values.Add(text);
             }

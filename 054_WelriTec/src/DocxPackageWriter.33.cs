@@ -206,19 +206,19 @@ internal partial class DocxPackageWriter: System.IDisposable
 			|| i is WelriTec.Documents.SDTContent
 			|| i is WelriTec.Documents.StructureDocumentTag)
 		{
-			id = FindOrAddPictureKey(GetBodyPictures(), picture.ImageRecord);
+			id = FindOrAddPictureKey(GetBodyImages(), picture.ImageRecord);
 		}
 		else if (i is WelriTec.Fields.Footnote && (i as WelriTec.Fields.Footnote).FootnoteType== WelriTec.FootnoteType.Footnote)
 		{
-			id = FindOrAddPictureKey(GetFootnotePictures(), picture.ImageRecord);
+			id = FindOrAddPictureKey(GetFootnoteImages(), picture.ImageRecord);
 		}
 		else if( i is WelriTec.Fields.Footnote)
 		{
-			id = FindOrAddPictureKey(GetEndnotePictures(),picture.ImageRecord);
+			id = FindOrAddPictureKey(GetEndnoteImages(),picture.ImageRecord);
 		}
 		else if (i is WelriTec.Fields.Comment)
 		{
-			id = FindOrAddPictureKey(GetCommentPictures(),picture.ImageRecord);
+			id = FindOrAddPictureKey(GetCommentImages(),picture.ImageRecord);
 		}
 
 		return id;

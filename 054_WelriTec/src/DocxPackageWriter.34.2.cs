@@ -142,19 +142,19 @@ partial class DocxPackageWriter : IDisposable {
 			return GetHeaderFooterImageKey(headerFooter, picture);
 		}
 		if (container is Section || container is TextBox || container is TableRow || container is Paragraph || container is SDTContent || container is StructureDocumentTag) {
-			result = GetOrAddImageKey(kmk(), picture.ImageRecord);
+			result = GetOrAddImageKey(GetBodyImages(), picture.ImageRecord);
 		}
 		else if (container is Footnote) {
 			if ((container as Footnote).FootnoteType != FootnoteType.Footnote) {
-				result = GetOrAddImageKey(kmn(), picture.ImageRecord);
+				result = GetOrAddImageKey(GetEndnoteImages(), picture.ImageRecord);
 			}
 			else
 			{
-				result = GetOrAddImageKey(kmm(), picture.ImageRecord);
+				result = GetOrAddImageKey(GetFootnoteImages(), picture.ImageRecord);
 			}
 		}
 		else if (container is Comment) {
-			result = GetOrAddImageKey(kmo(), picture.ImageRecord);
+			result = GetOrAddImageKey(GetCommentImages(), picture.ImageRecord);
 		}
 		return result;
 	}

@@ -116,7 +116,7 @@ internal partial class DocxPackageWriter : IDisposable
             {
                 string partPath = "/word/header" + key.Replace("rId", "") + ".xml";
                 string partName = "header" + key.Replace("rId", "") + ".xml";
-                this.kod(headerFooter, key, partPath, partName);
+                this.WriteHeaderFooterPart(headerFooter, key, partPath, partName);
             }
         }
     }
@@ -142,9 +142,9 @@ internal partial class DocxPackageWriter : IDisposable
         this.currentParagraph = null;
         if (headerFooter.Watermark.Type != WatermarkType.NoWatermark)
         {
-            this.currentParagraph = this.GetHeaderFooterParagraph(headerFooter, headerFooter.Type);
+            this.currentParagraph = this.GetOrCreateHeaderParagraph(headerFooter, headerFooter.Type);
         }
-        this.WriteRegions(headerFooter.Items, true);
+        this.WriteBodyRegions(headerFooter.Items, true);
         this.writer.aezq();
         this.writer.aezv();
         if (headerFooter.Watermark.Type == WatermarkType.PictureWatermark)
@@ -181,6 +181,6 @@ internal partial class DocxPackageWriter : IDisposable
             this.currentParagraph = null;
         }
         this.archive.AddEntry(partPath, stream, false, FileAttributes.Archive);
-        this.WriteContentPart(relationId, partName);
+        this.WriteEntryByKey(relationId, partName);
     }
 }

@@ -39,7 +39,7 @@ internal partial class DocxPackageWriter : IDisposable
 				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], 4.ToString());
 				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], 100000.ToString());
 				byte[] salt = hasher.GenerateSalt(16);
-				byte[] hash = hasher.ComputeHash(salt, this.document.LegacyHash);
+				byte[] hash = hasher.HashPassword(salt, this.document.LegacyHash);
 				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], Convert.ToBase64String(hash));
 				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], Convert.ToBase64String(salt));
 			}
@@ -127,9 +127,9 @@ internal partial class DocxPackageWriter : IDisposable
 		if (this.document.WebSettings.Enabled)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
-			if (this.document.WebSettings.GetBrowserTarget() != default(ThemeAttributeKind))
+			if (this.document.WebSettings.Target != default(WebTarget))
 			{
-				this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)], this.ToXmlValue(this.document.WebSettings.GetBrowserTarget()));
+				this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)], this.ToXmlValue(this.document.WebSettings.Target));
 			}
 			this.writer.WriteEndElement();
 		}
@@ -217,23 +217,23 @@ internal partial class DocxPackageWriter : IDisposable
 			folder = this.document.DocxPackage.GetFolder(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16));
 			if (folder.Links().ContainsKey(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)))
 			{
-				EntryLink link = folder.Links()[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)];
+				ContentPart link = folder.Links()[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)];
 				this.archive.AddEntry(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16), link.GetStream(), false, FileAttributes.Archive);
 			}
 		}
 	}
 
-	private string ToXmlValue(ThemeAttributeKind kind)
+	private string ToXmlValue(WebTarget kind)
 	{
 		switch (kind)
 		{
-		case ThemeAttributeKind.First:
+		case WebTarget.XhtmlPlusCss1:
 			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
-		case ThemeAttributeKind.Second:
+		case WebTarget.Html4PlusCss1:
 			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
-		case ThemeAttributeKind.Third:
+		case WebTarget.XhtmlPlusCss2:
 			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
-		case ThemeAttributeKind.Fourth:
+		case WebTarget.Html4PlusCss2:
 			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
 		}
 		return "";

@@ -107,7 +107,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer = CreateWriter(stream);
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x7), this.tagNames[WelriTec.BookmarkStart.b("", 0x7)]);
 
-        WriteDictionaryEntries(stream, GetPrimaryEntries());
+        WriteDictionaryEntries(stream, GetEndnoteImages());
         WriteDictionaryParts(stream, GetPrimaryParts());
         WriteDictionaryEntries(stream, GetPrimaryExtras());
         writer.WriteEndElement();
@@ -123,7 +123,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer = CreateWriter(stream);
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x13), this.tagNames[WelriTec.BookmarkStart.b("", 0x13)]);
 
-        WriteDictionaryEntries(stream, GetSecondaryEntries());
+        WriteDictionaryEntries(stream, GetFootnoteImages());
         WriteDictionaryParts(stream, GetSecondaryParts());
         WriteDictionaryEntries(stream, GetSecondaryExtras());
         writer.WriteEndElement();
@@ -139,7 +139,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer = CreateWriter(stream);
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x3), this.tagNames[WelriTec.BookmarkStart.b("", 0x3)]);
 
-        WriteDictionaryEntries(stream, GetTertiaryEntries());
+        WriteDictionaryEntries(stream, GetCommentImages());
         WriteDictionaryParts(stream, GetTertiaryParts());
         WriteDictionaryEntries(stream, GetTertiaryExtras());
 

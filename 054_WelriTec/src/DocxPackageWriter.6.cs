@@ -66,7 +66,7 @@ internal partial class DocxPackageWriter : IDisposable
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        WriteDictionaryEntries(docMemoryStream, GetDocumentImages());
+        WriteDictionaryEntries(docMemoryStream, GetBodyImages());
         WriteDictionaryEntries(docMemoryStream, GetSectionImages());
 
         if (hasHyperlink && GetHyperlinks().Count > 0)

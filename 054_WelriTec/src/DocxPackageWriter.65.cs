@@ -42,7 +42,7 @@ internal partial class DocxPackageWriter : IDisposable
 	/// String-keyed tables use the default ordinal, case-sensitive comparer. Names that differ only
 	/// in case are kept as separate entries.
 	/// </summary>
-	private Dictionary<string, BlipImage> partCache;
+	private Dictionary<string, ImageData> partCache { get { return entriesByName; } set { entriesByName = value; } }
 
 	private bool isTrackingChanges { get { return hasPendingBreak; } set { hasPendingBreak = value; } }
 
@@ -60,15 +60,15 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private Dictionary<string, byte[]> imageBytes { get { return binaryParts; } set { binaryParts = value; } }
 
-	private Dictionary<string, BlipImage> headerParts;
+	private Dictionary<string, ImageData> headerParts { get { return chartEntries; } set { chartEntries = value; } }
 
-	private Dictionary<string, BlipImage> footerParts;
+	private Dictionary<string, ImageData> footerParts { get { return styleEntries; } set { styleEntries = value; } }
 
-	private Dictionary<string, BlipImage> imageParts;
+	private Dictionary<string, ImageData> imageParts { get { return imageEntries; } set { imageEntries = value; } }
 
-	private Dictionary<string, BlipImage> themeParts;
+	private Dictionary<string, ImageData> themeParts { get { return shapeEntries; } set { shapeEntries = value; } }
 
-	private Dictionary<string, Dictionary<string, BlipImage>> imageRelationships;
+	private Dictionary<string, Dictionary<string, ImageData>> imageRelationships { get { return imageRecordsByPart; } set { imageRecordsByPart = value; } }
 
 	private Dictionary<string, string> extraProperties { get { return stringOverrides; } set { stringOverrides = value; } }
 
@@ -415,11 +415,11 @@ internal partial class DocxPackageWriter : IDisposable
 		return levelNames;
 	}
 
-	private Dictionary<string, BlipImage> GetObjectRefs()
+	private Dictionary<string, ImageData> GetObjectRefs()
 	{
 		if (partCache == null)
 		{
-			partCache = new Dictionary<string, BlipImage>();
+			partCache = new Dictionary<string, ImageData>();
 		}
 		return partCache;
 	}
@@ -500,11 +500,11 @@ internal partial class DocxPackageWriter : IDisposable
 		return endnoteIds;
 	}
 
-	internal Dictionary<string, BlipImage> GetStyleRefs()
+	internal Dictionary<string, ImageData> GetBodyImages()
 	{
 		if (headerParts == null)
 		{
-			headerParts = new Dictionary<string, BlipImage>();
+			headerParts = new Dictionary<string, ImageData>();
 		}
 		return headerParts;
 	}
@@ -518,29 +518,29 @@ internal partial class DocxPackageWriter : IDisposable
 		return imageBytes;
 	}
 
-	private Dictionary<string, BlipImage> GetListRefs()
+	private Dictionary<string, ImageData> GetFootnoteImages()
 	{
 		if (footerParts == null)
 		{
-			footerParts = new Dictionary<string, BlipImage>();
+			footerParts = new Dictionary<string, ImageData>();
 		}
 		return footerParts;
 	}
 
-	private Dictionary<string, BlipImage> GetHeaderRefs()
+	private Dictionary<string, ImageData> GetEndnoteImages()
 	{
 		if (imageParts == null)
 		{
-			imageParts = new Dictionary<string, BlipImage>();
+			imageParts = new Dictionary<string, ImageData>();
 		}
 		return imageParts;
 	}
 
-	private Dictionary<string, BlipImage> GetFooterRefs()
+	private Dictionary<string, ImageData> GetCommentImages()
 	{
 		if (themeParts == null)
 		{
-			themeParts = new Dictionary<string, BlipImage>();
+			themeParts = new Dictionary<string, ImageData>();
 		}
 		return themeParts;
 	}

@@ -287,7 +287,7 @@ internal partial class DocxReader : IDisposable
 						document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseFELayout, ReadBoolValue(reader));
 						return false;
 					case 65:
-						ReadCompatibilitySetting(reader);
+						ReadCompatibilitySettings(reader);
 						return false;
 				}
 			}

@@ -90,7 +90,7 @@ get { if (this.counters == null) counters = new Dictionary<string, int>(); retur
 
 internal Dictionary<string, Comment> CommentsById
 {
-get { if (this.commentsById == null) LoadComments(); return this.commentsById; }
+get { if (this.commentsById == null) ReadBodyPart(); return this.commentsById; }
 }
 
 internal Dictionary<string, Comment> CommentsByName

@@ -170,7 +170,7 @@ internal partial class DocxReader : IDisposable
 						case 14:
 							{
 								StructureDocumentTagInline sdt = new StructureDocumentTagInline(this.document);
-								this.AddInlineItem(sdt, items);
+								this.AppendParagraph(sdt, items);
 								if (items.OwnerBase is Paragraph)
 								{
 									(items.OwnerBase as Paragraph).HasInlineSdt = true;

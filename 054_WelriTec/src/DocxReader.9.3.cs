@@ -35,7 +35,7 @@ internal partial class DocxReader : IDisposable
                     formField.ApplyCharacterFormat(characterFormat);
                 characterFormat = null;
                 if (items.OwnerBase is Paragraph)
-                    AddParagraph2(formField, items);
+                    AppendItem(formField, items);
             }
             if (reader.NodeType == XmlNodeType.Whitespace)
                 SkipWhitespaceNodes(reader);

@@ -6,7 +6,7 @@ internal interface ITableModel : IIndexable
     ITableLayout Layout();
     int RowCount();
     int ColumnCount();
-    int CellCount();
-    CellLayout2 GetCell(int row, int column);
+    int StartRowIndex();
+    IIndexedCollection GetCell(int row, int column);
     IIndexable GetRow(int index);
 }

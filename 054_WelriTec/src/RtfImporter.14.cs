@@ -52,7 +52,7 @@ internal partial class RtfDocumentReader : IDisposable
         {
             if (currentText.StartsWith(ClipboardData.Decrypt("", stringKey)))
             {
-                customPropertyType = (PropertyType)(int)Convert.ToInt64(value);
+                customPropertyType = (Spire.CompoundFile.Doc.PropertyType)(int)Convert.ToInt64(value);
             }
             return;
         }
@@ -61,9 +61,9 @@ internal partial class RtfDocumentReader : IDisposable
             isInHiddenGroup = true;
             fieldNames.Push(ClipboardData.Decrypt("", stringKey));
             currentContext.wjm = true;
-            if (currentName != null && currentName.StartsWith(ClipboardData.Decrypt("", stringKey)) && IsInList)
+            if (currentName != null && currentName.StartsWith(ClipboardData.Decrypt("", stringKey)) && hasContent)
             {
-                IsInList = false;
+                hasContent = false;
             }
             currentTextRange = GetParagraph().AppendText(currentText.Substring(1));
             ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
@@ -433,12 +433,12 @@ internal partial class RtfDocumentReader : IDisposable
                             currentStyle = new ParagraphStyle(document);
                             if (currentParagraph != null)
                             {
-                                ApplyParagraphFormat(currentParagraph.Format);
+                                FormatParagraph(currentParagraph.Format);
                             }
                             else
                             {
                                 currentParagraph = new Paragraph(document);
-                                DisableWidowControl(GetParagraph().Format);
+                                ResetParagraphFormat(GetParagraph().Format);
                             }
                             currentContext = CreateBreakFormatSource();
                             FooterText = string.Empty;
@@ -560,7 +560,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 16:
                     case 17:
-                        hasColumns = true;
+                        inTable2 = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderOdd;
                         currentBody = GetSection().HeadersFooters.OddHeader;
@@ -570,7 +570,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 18:
-                        hasColumns = true;
+                        inTable2 = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderEven;
                         currentBody = GetSection().HeadersFooters.EvenHeader;
@@ -580,7 +580,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 19:
-                        hasColumns = true;
+                        inTable2 = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.HeaderFirstPage;
                         currentBody = GetSection().HeadersFooters.FirstPageHeader;
@@ -590,7 +590,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 20:
-                        inFootnoteGroup = true;
+                        inDrawing = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterEven;
                         currentBody = GetSection().HeadersFooters.EvenFooter;
@@ -600,7 +600,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 21:
-                        inFootnoteGroup = true;
+                        inDrawing = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterFirstPage;
                         currentBody = GetSection().HeadersFooters.FirstPageFooter;
@@ -611,7 +611,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 22:
                     case 23:
-                        inFootnoteGroup = true;
+                        inDrawing = true;
                         commentStack.Push(ClipboardData.Decrypt("", stringKey));
                         headerFooterType = HeaderFooterType.FooterOdd;
                         currentBody = GetSection().HeadersFooters.OddFooter;
@@ -621,23 +621,23 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 24:
-                        IsInListLevel = true;
+                        inNumbering = true;
                         contentStack.Push(ClipboardData.Decrypt("", stringKey));
                         paragraphScope.Push(GetParagraph().Clone() as Paragraph);
                         currentParagraph = null;
                         currentFootnote = new Footnote(document);
                         ApplyCharacterFormat(currentFootnote.MarkerCharacterFormat, currentContext);
-                        if (IsTextEnabled)
+                        if (isFirstRun)
                         {
                             currentFootnote.IsAutoNumbered = false;
                         }
                         currentBody = currentFootnote.TextBody;
-                        IsTextEnabled = true;
+                        isFirstRun = true;
                         return;
                     case 25:
-                        if (!IsInListLevel)
+                        if (!inNumbering)
                         {
-                            IsTextEnabled = false;
+                            isFirstRun = false;
                             return;
                         }
                         {
@@ -648,14 +648,14 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 26:
                         ResetRowState();
-                        if (!inField && !isInTable)
+                        if (!inField && !hasBorderSettings)
                         {
                             BeginTable();
                             return;
                         }
-                        if ((isInTable || isFirstSection) && currentParagraph != null)
+                        if ((hasBorderSettings || isInField) && currentParagraph != null)
                         {
-                            ApplyParagraphFormat(currentParagraph.Format);
+                            FormatParagraph(currentParagraph.Format);
                         }
                         return;
                     case 27:
@@ -711,7 +711,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 33:
                         if (Convert.ToInt32(value) == 1)
                         {
-                            GetParagraph().Format.IsSpacingAfterAuto = true;
+                            GetParagraph().Format.AfterAutoSpacing = true;
                         }
                         return;
                     case 34:
@@ -721,7 +721,7 @@ internal partial class RtfDocumentReader : IDisposable
                     case 35:
                         if (Convert.ToInt32(value) == 1)
                         {
-                            GetParagraph().Format.IsSpacingBeforeAuto = true;
+                            GetParagraph().Format.BeforeAutoSpacing = true;
                         }
                         return;
                     case 36:
@@ -863,12 +863,12 @@ internal partial class RtfDocumentReader : IDisposable
                     {
                         if (depthStack.Count > 0)
                         {
-                            prefixLength = depthStack.Peek();
+                            currentDepth = depthStack.Peek();
                         }
-                        if (inBinaryGroup)
+                        if (skipNext)
                         {
-                            prefixLength--;
-                            inBinaryGroup = false;
+                            currentDepth--;
+                            skipNext = false;
                         }
                         char character = (char)Convert.ToInt32(value);
                         string text = character.ToString();
@@ -879,12 +879,12 @@ internal partial class RtfDocumentReader : IDisposable
                     {
                         if (depthStack.Count > 0)
                         {
-                            prefixLength = depthStack.Peek();
+                            currentDepth = depthStack.Peek();
                         }
-                        if (inBinaryGroup)
+                        if (skipNext)
                         {
-                            prefixLength--;
-                            inBinaryGroup = false;
+                            currentDepth--;
+                            skipNext = false;
                         }
                         char character = (char)(65536 - Convert.ToInt32(value));
                         string text = character.ToString();
@@ -1162,7 +1162,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetSection().BreakCode = SectionBreakType.Oddpage;
                         return;
                     case 113:
-                        BuildTable();
+                        StartCellContent();
                         FlushParagraph(GetParagraph());
                         FinishSection(GetSection());
                         ApplyPageLayout();
@@ -1389,7 +1389,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 155:
                         ApplyListStyle(token, keyword, value, GetParagraph().ListFormat);
-                        isBreakPending = true;
+                        hasPendingList = true;
                         return;
                     case 156:
                         GetParagraph().Format.IsBidi = true;
@@ -1438,7 +1438,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetParagraph().AppendSymbol(183);
                         return;
                     case 163:
-                        isBreakPending = true;
+                        hasPendingList = true;
                         GetParagraph().ListFormat.ApplyBulletStyle();
                         if (GetListStyle() == null || GetParagraph().ListFormat == null || GetParagraph().ListFormat.CurrentListLevel == null)
                         {
@@ -1461,7 +1461,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 165:
-                        isBreakPending = true;
+                        hasPendingList = true;
                         GetParagraph().ListFormat.ApplyNumberedStyle();
                         GetParagraph().ListFormat.CurrentListLevel.NumberSufix = null;
                         return;
@@ -1685,7 +1685,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 205:
-                        isInTable = true;
+                        hasBorderSettings = true;
                         return;
                     case 206:
                     case 207:
@@ -1696,7 +1696,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 209:
                     case 210:
-                        BuildTable();
+                        StartCellContent();
                         FlushParagraph(GetParagraph());
                         if (GetLastRun() != null)
                         {
@@ -1704,25 +1704,25 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         needsNewTable = true;
                         currentParagraph = new Paragraph(document);
-                        DisableWidowControl(currentParagraph.Format);
-                        CopyParagraphFormat(baseParagraphFormat, currentParagraph.Format);
+                        ResetParagraphFormat(currentParagraph.Format);
+                        CopyParagraphFormat(baseFormat, currentParagraph.Format);
                         return;
                     case 211:
                         if (!string.IsNullOrEmpty(value) && value == ClipboardData.Decrypt("", stringKey))
                         {
-                            isFirstSection = false;
-                            isInTable = false;
-                            pendingItemCount = 0;
+                            isInField = false;
+                            hasBorderSettings = false;
+                            itemIndex2 = 0;
                         }
                         else
                         {
-                            isFirstSection = true;
-                            isInTable = true;
-                            pendingItemCount = 1;
+                            isInField = true;
+                            hasBorderSettings = true;
+                            itemIndex2 = 1;
                         }
                         return;
                     case 212:
-                        pendingItemCount = Convert.ToInt32(value);
+                        itemIndex2 = Convert.ToInt32(value);
                         return;
                     case 213:
                         isLastRow = true;
@@ -2409,6 +2409,6 @@ internal partial class RtfDocumentReader : IDisposable
                 }
             }
         }
-        ParseSettingValue(token);
+        ProcessFieldText(token);
     }
 }

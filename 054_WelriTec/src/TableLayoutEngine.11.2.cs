@@ -110,7 +110,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
         // The index is advanced first, so everything below fetches the next cell.
         this.qat++;
-        CellLayout2 cellLayout = null;
+        IIndexedCollection cellLayout = null;
         // On row qbd.mll() - 1, cells stored in qbd.mln() are used. An empty entry is wrapped in a
         // new slice around the freshly fetched cell.
         if (this.qbd != null && this.qbd.mln() != null && this.qbt() == this.qbd.mll() - 1)
@@ -118,12 +118,12 @@ internal partial class TableLayoutEngine : LayoutBase
             cellLayout = this.qbd.mln()[this.qat];
             if (cellLayout == null)
             {
-                cellLayout = new LayoutSlice(this.qbs().__n5feceb66ffc86f38d952786c(this.qbt(), this.qat));
+                cellLayout = new LayoutSlice(this.qbs().GetCell(this.qbt(), this.qat));
             }
         }
         if (cellLayout == null)
         {
-            cellLayout = this.qbs().__n5feceb66ffc86f38d952786c(this.qbt(), this.qat);
+            cellLayout = this.qbs().GetCell(this.qbt(), this.qat);
         }
         return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
     }
@@ -133,7 +133,7 @@ internal partial class TableLayoutEngine : LayoutBase
         // An index of -1 or one past the row's last cell yields null.
         if (this.qat > -1 && this.qat < this.qbe.Rows[this.qbt()].Cells.Count)
         {
-            CellLayout2 cellLayout = this.qbs().__n5feceb66ffc86f38d952786c(this.qbt(), this.qat);
+            IIndexedCollection cellLayout = this.qbs().GetCell(this.qbt(), this.qat);
             return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
         }
         return null;
@@ -247,7 +247,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             // On any row except the last, the content is still laid out as a split, yet the result
             // stays NotFitted.
-            if (this.qbt() < this.qbs().__nef2d127de37b942baad06145() - 1)
+            if (this.qbt() < this.qbs().RowCount() - 1)
             {
                 this.HandleSplit(A_0);
             }

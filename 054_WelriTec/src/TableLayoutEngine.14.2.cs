@@ -64,21 +64,21 @@ internal partial class TableLayoutEngine : LayoutBase
 
                 if (cellIndex == 0 && (row.RowFormat.GridBeforeWidth.HasPreferredWidth || row.RowFormat.GridBefore > 0))
                 {
-                    Cell gridBeforeCell = new Cell(cells);
+                    LayoutGridCell gridBeforeCell = new LayoutGridCell(cells);
 
-                    gridBeforeCell.qhb((int)gridColumn);
-                    gridBeforeCell.qhd(row.RowFormat.GridBefore);
+                    gridBeforeCell.SetColumnIndex((int)gridColumn);
+                    gridBeforeCell.SetSpan(row.RowFormat.GridBefore);
 
                     if (row.RowFormat.GridBeforeWidth.HasPreferredWidth)
                     {
-                        gridBeforeCell.qhd(row.RowFormat.GridBeforeWidth.GetWidthType());
+                        gridBeforeCell.SetWidthType(row.RowFormat.GridBeforeWidth.GetWidthType());
 
                         if (row.RowFormat.GridBeforeWidth.GetWidthType() == WelriTec.FtsWidth.Point)
-                            gridBeforeCell.qgx(row.RowFormat.GridBeforeWidth.GetWidthValue());
+                            gridBeforeCell.SetWidth(row.RowFormat.GridBeforeWidth.GetWidthValue());
                     }
                     else if (row.RowFormat.GridBefore > 0)
                     {
-                        gridBeforeCell.qhd(WelriTec.FtsWidth.Point);
+                        gridBeforeCell.SetWidthType(WelriTec.FtsWidth.Point);
                     }
 
                     cells.AddMergedCell(gridColumn, gridBeforeCell, -1);
@@ -88,17 +88,17 @@ internal partial class TableLayoutEngine : LayoutBase
 
                     for (int fillIndex = 1; fillIndex < row.RowFormat.GridBefore; fillIndex++)
                     {
-                        Cell fillCell = new Cell(cells);
+                        LayoutGridCell fillCell = new LayoutGridCell(cells);
 
-                        fillCell.qhb(WelriTec.Documents.CellMerge.Continue);
-                        fillCell.qhb((int)gridColumn);
+                        fillCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
+                        fillCell.SetColumnIndex((int)gridColumn);
 
                         cells.AddMergedCell(gridColumn, fillCell, gridBeforeIndex);
                         gridColumn++;
                     }
                 }
 
-                Cell layoutCell = new Cell(cells);
+                LayoutGridCell layoutCell = new LayoutGridCell(cells);
 
                 if (cell.WidthType == WelriTec.FtsWidth.Percentage)
                 {
@@ -107,37 +107,37 @@ internal partial class TableLayoutEngine : LayoutBase
                     if (table.PreferredTableWidth.GetWidthType() == WelriTec.FtsWidth.Percentage)
                         tableWidth = table.GetTableWidth();
 
-                    layoutCell.qgx(tableWidth * cell.Scaling / 100f);
-                    cell.LayoutWidth = layoutCell.qgw();
+                    layoutCell.SetWidth(tableWidth * cell.Scaling / 100f);
+                    cell.LayoutWidth = layoutCell.GetWidth();
                 }
                 else if (cell.WidthType != WelriTec.FtsWidth.None && cell.WidthType != WelriTec.FtsWidth.Auto)
                 {
-                    layoutCell.qgx(cell.LayoutWidth);
+                    layoutCell.SetWidth(cell.LayoutWidth);
                 }
                 else if (table.TableFormat.LayoutType != WelriTec.LayoutType.Fixed)
                 {
-                    layoutCell.qgx(0f);
+                    layoutCell.SetWidth(0f);
                 }
                 else
                 {
                     int tableRowIndex = row.GetRowIndex();
                     int tableCellIndex = cell.GetCellIndex();
 
-                    layoutCell.qgx(GetSpannedCellWidth(table, tableRowIndex, tableCellIndex));
+                    layoutCell.SetWidth(GetSpannedCellWidth(table, tableRowIndex, tableCellIndex));
                 }
 
-                layoutCell.qgz(layoutCell.qgw());
-                layoutCell.qhb(cell.CellFormat.HorizontalMerge);
-                layoutCell.qhd(cell.CellFormat.VerticalMerge);
-                layoutCell.qhd((int)cell.GridSpan);
-                layoutCell.qhd(cell.WidthType);
-                layoutCell.qha(paddingWidth);
-                layoutCell.qhd(spacing);
-                layoutCell.qhb(cell.Tables.Count > 0);
-                layoutCell.qhb((int)gridColumn);
+                layoutCell.SetPreferredWidth(layoutCell.GetWidth());
+                layoutCell.SetHorizontalMerge(cell.CellFormat.HorizontalMerge);
+                layoutCell.SetVerticalMerge(cell.CellFormat.VerticalMerge);
+                layoutCell.SetSpan((int)cell.GridSpan);
+                layoutCell.SetWidthType(cell.WidthType);
+                layoutCell.SetMargins(paddingWidth);
+                layoutCell.SetSpacing(spacing);
+                layoutCell.SetTopEdge(cell.Tables.Count > 0);
+                layoutCell.SetColumnIndex((int)gridColumn);
 
                 if (cell.Scaling != 100f || cell.WidthType == WelriTec.FtsWidth.Percentage)
-                    layoutCell.qhe(cell.Scaling / 100f);
+                    layoutCell.SetScale(cell.Scaling / 100f);
 
                 WelriTec.Documents.TextDirection textDirection = cell.CellFormat.TextDirection;
                 bool isHorizontalText = textDirection == WelriTec.Documents.TextDirection.TopToBottom
@@ -285,15 +285,15 @@ internal partial class TableLayoutEngine : LayoutBase
                             totalWidth = System.Math.Max(totalWidth, nestedTableWidth);
                         }
 
-                        layoutCell.qhb(System.Math.Max(layoutCell.qha(), (float)System.Math.Round(minWidth, 2) + paddingWidth));
-                        layoutCell.qhj(System.Math.Max(layoutCell.qhi(), (float)System.Math.Round(maxLineWidth) + paddingWidth));
-                        layoutCell.qhm(System.Math.Max(layoutCell.qhp(), (float)System.Math.Round(totalWidth, 2)));
-                        layoutCell.qhc(System.Math.Max(layoutCell.qhr(), (float)System.Math.Round(maxWordWidth, 2)));
+                        layoutCell.SetMinimumWidth(System.Math.Max(layoutCell.GetMinimumWidth(), (float)System.Math.Round(minWidth, 2) + paddingWidth));
+                        layoutCell.SetMaximumWidth(System.Math.Max(layoutCell.GetMaximumWidth(), (float)System.Math.Round(maxLineWidth) + paddingWidth));
+                        layoutCell.SetContentWidth(System.Math.Max(layoutCell.GetContentWidth(), (float)System.Math.Round(totalWidth, 2)));
+                        layoutCell.SetMaxWordWidth(System.Math.Max(layoutCell.GetMaxWordWidth(), (float)System.Math.Round(maxWordWidth, 2)));
                     }
                 }
 
                 if (cell.GridSpan > 1)
-                    layoutCell.qhb(WelriTec.Documents.CellMerge.Start);
+                    layoutCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Start);
 
                 cells.AddCell(gridColumn, layoutCell);
 
@@ -302,10 +302,10 @@ internal partial class TableLayoutEngine : LayoutBase
 
                 for (int spanIndex = 1; spanIndex < cell.GridSpan; spanIndex++)
                 {
-                    Cell spanCell = new Cell(cells);
+                    LayoutGridCell spanCell = new LayoutGridCell(cells);
 
-                    spanCell.qhb(WelriTec.Documents.CellMerge.Continue);
-                    spanCell.qhb((int)gridColumn);
+                    spanCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
+                    spanCell.SetColumnIndex((int)gridColumn);
 
                     cells.AddMergedCell(gridColumn, spanCell, spanStart);
                     gridColumn++;
@@ -313,21 +313,21 @@ internal partial class TableLayoutEngine : LayoutBase
 
                 if (cellIndex + 1 == cellCount && (row.RowFormat.GridAfterWidth.HasPreferredWidth || row.RowFormat.GridAfter > 0))
                 {
-                    Cell gridAfterCell = new Cell(cells);
+                    LayoutGridCell gridAfterCell = new LayoutGridCell(cells);
 
-                    gridAfterCell.qhd(row.RowFormat.GridAfter);
-                    gridAfterCell.qhb((int)gridColumn);
+                    gridAfterCell.SetSpan(row.RowFormat.GridAfter);
+                    gridAfterCell.SetColumnIndex((int)gridColumn);
 
                     if (row.RowFormat.GridAfterWidth.HasPreferredWidth)
                     {
-                        gridAfterCell.qhd(row.RowFormat.GridAfterWidth.GetWidthType());
+                        gridAfterCell.SetWidthType(row.RowFormat.GridAfterWidth.GetWidthType());
 
                         if (row.RowFormat.GridAfterWidth.GetWidthType() == WelriTec.FtsWidth.Point)
-                            gridAfterCell.qgx(row.RowFormat.GridAfterWidth.GetWidthValue());
+                            gridAfterCell.SetWidth(row.RowFormat.GridAfterWidth.GetWidthValue());
                     }
                     else if (row.RowFormat.GridAfter > 0)
                     {
-                        gridAfterCell.qhd(WelriTec.FtsWidth.Point);
+                        gridAfterCell.SetWidthType(WelriTec.FtsWidth.Point);
                     }
 
                     cells.AddMergedCell(gridColumn, gridAfterCell, -1);
@@ -337,10 +337,10 @@ internal partial class TableLayoutEngine : LayoutBase
 
                     for (int fillIndex = 1; fillIndex < row.RowFormat.GridAfter; fillIndex++)
                     {
-                        Cell fillCell = new Cell(cells);
+                        LayoutGridCell fillCell = new LayoutGridCell(cells);
 
-                        fillCell.qhb(WelriTec.Documents.CellMerge.Continue);
-                        fillCell.qhb((int)gridColumn);
+                        fillCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
+                        fillCell.SetColumnIndex((int)gridColumn);
 
                         cells.AddMergedCell(gridColumn, fillCell, gridAfterIndex);
                         gridColumn++;

@@ -193,8 +193,8 @@ internal partial class TableLayoutEngine : LayoutBase
 
         this.ComputeDifferences();
         this.SetLocation(area.Location);
-        this.qay = new double[this.qbe.Rows[this.qbs().__n4b227777d4dd1fc61c6f884f()].Cells.Count];
-        this.qaz = new int[this.qbe.Rows[this.qbs().__n4b227777d4dd1fc61c6f884f()].Cells.Count];
+        this.qay = new double[this.qbe.Rows[this.qbs().StartRowIndex()].Cells.Count];
+        this.qaz = new int[this.qbe.Rows[this.qbs().StartRowIndex()].Cells.Count];
         this.qbk = area;
         this.qbe.TableBounds = area;
 

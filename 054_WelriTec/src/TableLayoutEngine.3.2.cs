@@ -277,7 +277,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
 		private void ComputeDifferences()
 		{
-			int n = qbs().__ne7f6c011776e8db7cd330b54();
+			int n = qbs().ColumnCount();
 			qau = new double[n];
 			qav = new double[n];
 			ArrayList tabs = GetColumnOffsets(qbe);
@@ -299,11 +299,11 @@ internal partial class TableLayoutEngine : LayoutBase
 		{
 			// Only when a further row exists is the row state reset and a fresh layout element
 			// placed at the area origin with zero size.
-			if (qbt() + 1 < qbs().__nef2d127de37b942baad06145())
+			if (qbt() + 1 < qbs().RowCount())
 			{
 				qat = -1;
 				LayoutTableRows2();
-				qaw = new LayoutElement(qbs().__n6b86b273ff34fce19d6b804e(qbt()));
+				qaw = new LayoutElement(qbs().GetRow(qbt()));
 				qaw.skf(new RectangleF(LayoutMetrics.hvb().Location, new SizeF()));
 				return true;
 			}

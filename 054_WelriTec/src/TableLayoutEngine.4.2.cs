@@ -90,7 +90,7 @@ internal partial class TableLayoutEngine : LayoutBase
         rowCounter = 0;
         cellCounter = 0;
         bool canRelayout = true;
-        TableRow row = GetRows().Indexer(GetRowIndex()) as TableRow;
+        TableRow row = GetRows().GetRow(GetRowIndex()) as TableRow;
         Table table = row.OwnerTable;
 
         if (eib == LayoutState.Unknown && canLayoutCells)
@@ -192,7 +192,7 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 // Only a row with rows after it needs a resume point; the last row ends with a
                 // plain break.
-                if (currentRowIndex < GetRows().ItemCount() - 1)
+                if (currentRowIndex < GetRows().RowCount() - 1)
                 {
                     eic = new ColumnSplitState(GetRows(), currentRowIndex + 1);
                 }

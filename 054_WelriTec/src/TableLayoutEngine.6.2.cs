@@ -91,7 +91,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 ? element.skh() as TableCell
                 : (element.skh() as LayoutSlice).Parent as TableCell;
 
-            if (!((ITableModel)ownerCell.OwnerRow.OwnerTable).__n4e07408562bedb8b60ce05c1().UseAbsolutePosition
+            if (!((ITableModel)ownerCell.OwnerRow.OwnerTable).Layout().UseAbsolutePosition
                 && ownerCell.OwnerRow.OwnerTable.OwnerTextBody != null
                 && ownerCell.OwnerRow.OwnerTable.OwnerTextBody.OwnerBase is Section)
             {
@@ -146,9 +146,9 @@ internal partial class TableLayoutEngine : LayoutBase
         RectangleF pageBounds = qaw.sli();
         bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
 
-        if (qbt() != qbs().__nef2d127de37b942baad06145() - 1)
+        if (qbt() != qbs().RowCount() - 1)
         {
-            CellLayout2 nextCell = qbs().__n5feceb66ffc86f38d952786c(qbt() + 1, index);
+            IIndexedCollection nextCell = qbs().GetCell(qbt() + 1, index);
             if (nextCell != null)
             {
                 _ = (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
@@ -211,7 +211,7 @@ internal partial class TableLayoutEngine : LayoutBase
         bool continued = false;
         bool mergeStart = false;
 
-        if (!verticalMerge || rowIndex == qbs().__nef2d127de37b942baad06145() - 1)
+        if (!verticalMerge || rowIndex == qbs().RowCount() - 1)
         {
             return;
         }
@@ -219,7 +219,7 @@ internal partial class TableLayoutEngine : LayoutBase
         float height = bounds.Height;
         do
         {
-            CellLayout2 cell = qbs().__n5feceb66ffc86f38d952786c(rowIndex, index);
+            IIndexedCollection cell = qbs().GetCell(rowIndex, index);
             mergeStart = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeStart;
             continued = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
             if (continued)

@@ -121,7 +121,7 @@ internal partial class TableLayoutEngine : LayoutBase
             // the upward walk ends on it.
             if (rowIndex > 0 && cellLayout.IsVerticalMergeContinue)
             {
-                CellLayout2 previousCell = GetCellGrid().GetCell(rowIndex - 1, column);
+                IIndexedCollection previousCell = GetCellGrid().GetCell(rowIndex - 1, column);
                 if (previousCell != null)
                 {
                     CellLayout previousLayout = ((IIndexable)previousCell).GetLayoutInfo() as CellLayout;

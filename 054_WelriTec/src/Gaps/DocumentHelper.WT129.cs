@@ -1,4 +1,4 @@
-// Written from its callers (session 25 WT129, for WebSettings.Helper / FindSection and WebSection.Helper): the list of
+// Written from its callers (session 25 WT129, for WebSettings.Helper / FindSection, WebSection.Helper and DocxReader.2 Apply): the list of
 // HTML divisions (WebSection) of the web settings, or the divisions nested in one division; the document's own list kind.
 using WelriTec;
 using WelriTec.Collections;
@@ -7,5 +7,11 @@ internal class DocumentHelper : CollectionEx
 {
 	internal DocumentHelper(Document doc) : base(doc, doc)
 	{
+	}
+
+	// DocxReader.2: a division read from w:divs (w:div) joins the list.
+	internal void Apply(WebSection division)
+	{
+		this.InnerList.Add(division);
 	}
 }

@@ -1,12 +1,16 @@
 // Written from its callers (the control-word step RtfImporter.14 ApplyControlWord, built as a half of RtfDocumentReader) for WT127.
 using WelriTec;
 using WelriTec.Documents;
+using WelriTec.Fields;
 
 internal partial class RtfDocumentReader
 {
 	// The kind of the header or footer being read (\header, \footerl, ...), as the reader's other renderings keep it
 	// (054 RtfDocumentReader.23, ListFormatter).
 	private HeaderFooterType headerFooterType;
+
+	// The footnote or endnote whose text is being read (\footnote); the group end adds it to the paragraph it interrupts.
+	private Footnote currentFootnote;
 
 	/// <summary>The tab stop being read (\tx with its \tq* kind and \tl* leader); a paragraph start sets a new one.</summary>
 	private DefaultParagraphFormat GetTab()
@@ -48,4 +52,14 @@ internal partial class DefaultParagraphFormat
 	{
 		leader = value;
 	}
+}
+
+/// <summary>
+/// The control-word index the control-word step (RtfImporter.14 ApplyControlWord) fills on first use. Its own table:
+/// the character-format step RtfDocumentReader.13 keeps another (ahyh), which the out rendering RtfImporter.12 also
+/// called KeywordIndex.
+/// </summary>
+internal partial class LookupTables
+{
+	internal static System.Collections.Generic.Dictionary<string, int> KeywordIndex;
 }
