@@ -156,7 +156,7 @@ internal partial class DocumentPaginator : System.IDisposable {
             }
             // Absolutely positioned tables go to the lazily created floatOffsets list rather than
             // into elementHeights, so they do not count as flowing content.
-            if (element is WelriTec.Table && (element as TableModel).GetFormat().UseAbsolutePosition) {
+            if (element is WelriTec.Table && (element as ITableModel).Layout().UseAbsolutePosition) {
                 if (floatOffsets == null) {
                     floatOffsets = new System.Collections.Generic.List<float>();
                 }

@@ -33,8 +33,8 @@ internal partial class DocumentPaginator : System.IDisposable
 			{
 				Table _table = _entity as Table;
 				// Only absolutely positioned tables anchored to a paragraph follow the offset.
-				if (((TableModel)_table).GetFormat().UseAbsolutePosition
-					&& ((TableModel)_table).GetFormat().TablePosition.VertRelationTo == VerticalRelation.Paragraph)
+				if (((ITableModel)_table).Layout().UseAbsolutePosition
+					&& ((ITableModel)_table).Layout().TablePosition.VertRelationTo == VerticalRelation.Paragraph)
 				{
 					OffsetItemVertically(_pair, A_0);
 				}

@@ -180,17 +180,17 @@ internal partial class DocxPackageWriter : IDisposable
 		int num = 2;
 		switch (A_0)
 		{
-			case ColorSpace.DistributeLetter:
+			case RubyAlign.DistributeLetter:
 				return BookmarkStart.b("", num);
-			case ColorSpace.DistributeSpace:
+			case RubyAlign.DistributeSpace:
 				return BookmarkStart.b("", num);
-			case ColorSpace.Left:
+			case RubyAlign.Left:
 				return BookmarkStart.b("", num);
-			case ColorSpace.Right:
+			case RubyAlign.Right:
 				return BookmarkStart.b("", num);
-			case ColorSpace.RightVertical:
+			case RubyAlign.RightVertical:
 				return BookmarkStart.b("", num);
-			case ColorSpace.Center:
+			case RubyAlign.Center:
 			default:
 				return BookmarkStart.b("", num);
 		}

@@ -197,78 +197,78 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    private string ToAttributeValue(BorderStyle3 style)
+    private string ToAttributeValue(StrokeJoinStyle style)
     {
         int key = 7;
         switch (style)
         {
-            case BorderStyle3.Round:
+            case StrokeJoinStyle.Round:
                 return BookmarkStart.DecryptString("", key);
-            case BorderStyle3.Miter:
+            case StrokeJoinStyle.Miter:
                 return BookmarkStart.DecryptString("", key);
             default:
                 return BookmarkStart.DecryptString("", key);
         }
     }
 
-    private string ToAttributeValue(DashStyleKind dashStyle)
+    private string ToAttributeValue(WelriTec.Fields.Shape.ArrowType dashStyle)
     {
         int key = 5;
         switch (dashStyle)
         {
-            case DashStyleKind.Dash:
+            case WelriTec.Fields.Shape.ArrowType.Arrow:
                 return BookmarkStart.DecryptString("", key);
-            case DashStyleKind.Dot:
+            case WelriTec.Fields.Shape.ArrowType.Stealth:
                 return BookmarkStart.DecryptString("", key);
-            case DashStyleKind.DashDot:
+            case WelriTec.Fields.Shape.ArrowType.Diamond:
                 return BookmarkStart.DecryptString("", key);
-            case DashStyleKind.LongDash:
+            case WelriTec.Fields.Shape.ArrowType.Oval:
                 return BookmarkStart.DecryptString("", key);
-            case DashStyleKind.LongDashDot:
+            case WelriTec.Fields.Shape.ArrowType.Open:
                 return BookmarkStart.DecryptString("", key);
             default:
                 return BookmarkStart.DecryptString("", key);
         }
     }
 
-    private string ToAttributeValue(CropUnit unit)
+    private string ToAttributeValue(StrokeArrowWidth unit)
     {
         int key = 12;
         switch (unit)
         {
-            case CropUnit.None:
+            case StrokeArrowWidth.Narrow:
                 return BookmarkStart.DecryptString("", key);
-            case CropUnit.Points:
+            case StrokeArrowWidth.Wide:
                 return BookmarkStart.DecryptString("", key);
             default:
                 return BookmarkStart.DecryptString("", key);
         }
     }
 
-    private string ToAttributeValue(ArrowType arrow)
+    private string ToAttributeValue(StrokeArrowLength arrow)
     {
         int key = 0;
         switch (arrow)
         {
-            case ArrowType.None:
+            case StrokeArrowLength.Short:
                 return BookmarkStart.DecryptString("", key);
-            case ArrowType.Stealth:
+            case StrokeArrowLength.Long:
                 return BookmarkStart.DecryptString("", key);
             default:
                 return BookmarkStart.DecryptString("", key);
         }
     }
 
-    private string ToAttributeValue(ScaleMode scale)
+    private string ToAttributeValue(WelriTec.Fields.Shape.LineFillType scale)
     {
         int key = 0;
         switch (scale)
         {
-            case ScaleMode.Stretch:
+            case WelriTec.Fields.Shape.LineFillType.Pattern:
                 return BookmarkStart.DecryptString("", key);
-            case ScaleMode.Tile:
+            case WelriTec.Fields.Shape.LineFillType.Texture:
                 return BookmarkStart.DecryptString("", key);
-            case ScaleMode.Fit:
+            case WelriTec.Fields.Shape.LineFillType.Picture:
                 return BookmarkStart.DecryptString("", key);
             default:
                 return BookmarkStart.DecryptString("", key);

@@ -102,7 +102,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     CellLayout2 layout = (object)node.Owner().GetLayoutInfo() as CellLayout2;
     CellPropertyHolder props = (object)node.Owner().GetLayoutInfo() as CellPropertyHolder;
     CellPropertyHolder layoutProps = (object)layout as CellPropertyHolder;
-    bool isSplitted = ((object)tableNode.Owner() as TableModel).__n4e07408562bedb8b60ce05c1().IsSplitted;
+    bool isSplitted = ((object)tableNode.Owner() as ITableModel).Layout().IsSplitted;
     bool isRowHead = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfc();
     bool isRowTail = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfe();
 

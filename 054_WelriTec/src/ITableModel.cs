@@ -4,9 +4,9 @@
 internal interface ITableModel : IIndexable
 {
     ITableLayout Layout();
+    int StartRowIndex();
     int RowCount();
     int ColumnCount();
-    int StartRowIndex();
     IIndexedCollection GetCell(int row, int column);
     IIndexable GetRow(int index);
 }
