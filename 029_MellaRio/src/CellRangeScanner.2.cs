@@ -186,19 +186,19 @@ internal partial class CellRangeScanner {
         }
         if (source.HasOption(RecordKind4.Border)) {
             if (source.HasOption(RecordKind4.BorderLeft)) {
-                target.Annotation2().GetEdge(BorderEdge.Left).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Left));
+                target.Annotation2().GetBorder(BorderEdge.Left).CopyFrom(source.Annotation2().GetBorder(BorderEdge.Left));
                 target.SetOption(RecordKind4.BorderLeft);
             }
             if (source.HasOption(RecordKind4.BorderRight)) {
-                target.Annotation2().GetEdge(BorderEdge.Right).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Right));
+                target.Annotation2().GetBorder(BorderEdge.Right).CopyFrom(source.Annotation2().GetBorder(BorderEdge.Right));
                 target.SetOption(RecordKind4.BorderRight);
             }
             if (source.HasOption(RecordKind4.BorderTop)) {
-                target.Annotation2().GetEdge(BorderEdge.Top).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Top));
+                target.Annotation2().GetBorder(BorderEdge.Top).CopyFrom(source.Annotation2().GetBorder(BorderEdge.Top));
                 target.SetOption(RecordKind4.BorderTop);
             }
             if (source.HasOption(RecordKind4.BorderBottom)) {
-                target.Annotation2().GetEdge(BorderEdge.Bottom).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Bottom));
+                target.Annotation2().GetBorder(BorderEdge.Bottom).CopyFrom(source.Annotation2().GetBorder(BorderEdge.Bottom));
                 target.SetOption(RecordKind4.BorderBottom);
             }
         }

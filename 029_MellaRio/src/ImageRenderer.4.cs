@@ -291,7 +291,7 @@ internal partial class ImageRenderer : CanvasTarget
 		{
 			if (layout.Shape() != null && layout.Shape().ValueKind() == ValueKind8.Number)
 			{
-				segment.Token.viv(layout.Parent().Rules().vjs());
+				segment.Token.viv(layout.Parent().Rules().Color());
 			}
 			if (layout.Parent() != null)
 			{

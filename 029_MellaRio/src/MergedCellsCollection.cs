@@ -227,7 +227,7 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
         for (int i = 0; i < count; i++)
         {
             Rectangle cell = mergedCells[i];
-            if (UtilityMethods.baju(cell, range))
+            if (UtilityMethods.Intersects(cell, range))
             {
                 rangesToDelete.Add(cell);
             }
@@ -703,7 +703,7 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
         {
             var currentRecord = mergedCells[i];
 
-            if (UtilityMethods.baju(currentRecord, rect))
+            if (UtilityMethods.Intersects(currentRecord, rect))
             {
                 retRange = ToCellRange( currentRecord );
                 break;

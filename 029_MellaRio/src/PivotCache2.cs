@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PivotCache2
+internal partial class PivotCache2
 {
     internal ReferenceCollection Workbook;
     internal SourceKind SourceKind;

@@ -275,7 +275,7 @@ internal class RectangleSet
         for (int i = 0, count = rectangles.Count; i < count; i++)
         {
             Rectangle current = rectangles[i];
-            if (UtilityMethods.baju(current, rect))
+            if (UtilityMethods.Intersects(current, rect))
             {
                 int left = Math.Max(current.X, rect.X);
                 int top = Math.Max(current.Y, rect.Y);
@@ -390,7 +390,7 @@ internal class RectangleSet
         for (int i = 0; i < remainCount; i++)
         {
             Rectangle current = rectangles[i];
-            if (!UtilityMethods.baju(current, rect))
+            if (!UtilityMethods.Intersects(current, rect))
             {
                 continue;
             }
@@ -436,7 +436,7 @@ internal class RectangleSet
     /// </summary>
     private IList<Rectangle> GetRemainRectangle(Rectangle rect, Rectangle excluded)
     {
-        if (!UtilityMethods.baju(excluded, rect))
+        if (!UtilityMethods.Intersects(excluded, rect))
         {
             return null;
         }

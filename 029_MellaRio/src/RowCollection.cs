@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
 
-internal class RowCollection : System.Collections.CollectionBase
+internal partial class RowCollection : System.Collections.CollectionBase
 {
   internal Worksheet2 Owner;
 

@@ -280,8 +280,8 @@ internal class SheetCacheBuilder
 				{
 					CellFormat7 merged = new CellFormat7(context);
 					merged.CopyFrom(first);
-					merged.Annotation2().GetEdge(BorderEdge.Right).CopyFrom(last.Annotation2().GetEdge(BorderEdge.Right));
-					merged.Annotation2().GetEdge(BorderEdge.Bottom).CopyFrom(last.Annotation2().GetEdge(BorderEdge.Bottom));
+					merged.Annotation2().GetBorder(BorderEdge.Right).CopyFrom(last.Annotation2().GetBorder(BorderEdge.Right));
+					merged.Annotation2().GetBorder(BorderEdge.Bottom).CopyFrom(last.Annotation2().GetBorder(BorderEdge.Bottom));
 					item.FormatIndex = context.AddFormat(merged);
 				}
 				else

@@ -2,9 +2,9 @@ using System.Xml;
 
 internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 	internal MellaRio.ExcelVersion DefaultVersion = MellaRio.ExcelVersion.Version2010;
-	public override MellaRio.ExcelVersion __n5feceb66ffc86f38d952786c() {
+	public override MellaRio.ExcelVersion Version { get {
 		return DefaultVersion;
-	}
+	} }
 	#region Constructors
 
 	public SparklineGroupsWriter(MellaRio.Core.Spreadsheet.XlsWorkbook workbook) :
@@ -15,7 +15,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 
 	#region Methods
 
-	protected override void WriteWorksheetContent(XmlWriter writer, MellaRio.Core.Spreadsheet.XlsWorksheet sheet) {
+	protected override void WriteWorksheetBase(XmlWriter writer, MellaRio.Core.Spreadsheet.XlsWorksheet sheet) {
 		WriteSparklineGroups(writer, sheet);
 	}
 
@@ -264,7 +264,7 @@ internal class SparklineGroupsWriter : WorksheetXmlWriter5 {
 	}
 
 	protected override void __n5feceb66ffc86f38d952786c(XmlWriter writer) {
-		switch (__n5feceb66ffc86f38d952786c()) {
+		switch (Version) {
 			case MellaRio.ExcelVersion.Version2013:
 			case MellaRio.ExcelVersion.Version2016:
 				WorksheetXmlWriter5.__n5feceb66ffc86f38d952786c(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7), null);

@@ -1269,7 +1269,7 @@ internal class TableRenderer
     if (IsPreview)
     {
       foreach (Segment2 run in Cells)
-        run.Token.Color(Color.Black);
+        run.Token.SetColor(Color.Black);
     }
     if (GapY == 0)
       return;
@@ -1317,7 +1317,7 @@ internal class TableRenderer
       style |= FontStyle.Underline;
     FontCache cached = FontCache.GetCached(run.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(cached.ToDescriptor(), Color.Black, new PointF(0f, 0f), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
-    return element.__n1be00341082e25c4e251ca67();
+    return element.MeasureSize();
   }
 
   public SizeF MeasureTextRun(Segment2 run)
@@ -1334,7 +1334,7 @@ internal class TableRenderer
       style |= FontStyle.Underline;
     FontCache cached = FontCache.GetCached(run.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(cached.ToDescriptor(), Color.Black, new PointF(0f, 0f), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
-    return element.__n1be00341082e25c4e251ca67();
+    return element.MeasureSize();
   }
 
   public void ClearDirty()
@@ -1400,7 +1400,7 @@ internal class TableRenderer
     foreach (string key in contentKeys)
     {
       CellContent content = (CellContent)CurrentCell.attributes[key];
-      if (content == null || content.__n5feceb66ffc86f38d952786c())
+      if (content == null || content.HasContent())
         continue;
       if (CurrentCell.Children() != null)
         CurrentCell.Children().Clear();
@@ -1419,13 +1419,13 @@ internal class TableRenderer
         continue;
       if (content is SheetObjectRenderer && (int)TextMeasurer.Document().jvg().adbz() == 0)
         continue;
-      ShapeGroup group = content.__n5feceb66ffc86f38d952786c(area, Scale, CurrentCell.Style());
+      ShapeGroup group = content.CreateShapes(area, Scale, CurrentCell.Style());
       if (group == null)
         continue;
       if (HighlightGroup == null)
         HighlightGroup = new ShapeGroup();
       ((PaintTarget)HighlightGroup).Add(group);
-      if (content.__n5feceb66ffc86f38d952786c())
+      if (content.HasContent())
         continue;
       if (CurrentCell.Children() != null)
         CurrentCell.Children().Clear();

@@ -21,32 +21,32 @@ internal class ValueChecks
             return false;
         }
 
-        if (scanner.Rows.Count > 1)
+        if (scanner.Rows().Count() > 1)
         {
             return false;
         }
 
-        if (scanner.Rows.Count != 1)
+        if (scanner.Rows().Count() != 1)
         {
-            return scanner.Values.Count <= 1;
+            return scanner.Values().Count() <= 1;
         }
 
-        if (scanner.Values.Count <= 1)
+        if (scanner.Values().Count() <= 1)
         {
             return false;
         }
 
-        return (object)scanner.Rows.GetItem(0) == (object)scanner.CurrentAnchor;
+        return (object)scanner.Rows().GetItem(0) == (object)scanner.CurrentAnchor();
     }
 
     internal static bool IsFormulaCell(CellRangeScanner scanner)
     {
-        if (scanner.Values.Count != 1)
+        if (scanner.Values().Count() != 1)
         {
             return false;
         }
 
-        if (scanner.Rows.Count == 0)
+        if (scanner.Rows().Count() == 0)
         {
             return scanner.GetKind() == NumberFormatId.Formula;
         }

@@ -672,19 +672,19 @@ internal partial class Workbook2
 
     public Color[] Palette
     {
-        get { return options.Styles.GetPalette(); }
+        get { return options.Styles().ExtendedColors; }
     }
 
     internal void SetPaletteColor(Color color, int index)
     {
         if (index < 0 || index > 55)
             throw new ArgumentException(RecordTableEnumerator.b("", 8));
-        options.Styles.SetColor(color, index + 8);
+        options.Styles().SetExtendedColor(color, index + 8);
     }
 
     internal bool ContainsColor(Color color)
     {
-        return options.Styles.Contains(color);
+        return options.Styles().ContainsColor(color);
     }
 
     public void Recalculate()
@@ -1294,7 +1294,7 @@ internal partial class Workbook2
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {
-                foreach (Cell cell in track.Events)
+                foreach (Cell cell in track.Events())
                 {
                     if (!cell.IsRecord())
                         continue;
@@ -1373,7 +1373,7 @@ internal partial class Workbook2
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {
-                foreach (Cell cell in track.Events)
+                foreach (Cell cell in track.Events())
                 {
                     if (!cell.IsRecord())
                         continue;

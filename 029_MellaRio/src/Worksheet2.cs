@@ -1364,12 +1364,12 @@ internal partial class Worksheet2
     {
         if (tabColorIndex >= 64)
             return Color.Empty;
-        return workbook.rgk().phc(tabColorIndex);
+        return workbook.rgk().GetColor(tabColorIndex);
     }
 
     internal void SetGridlineColor(Color value)
     {
-        int index = workbook.rgk().pha(value);
+        int index = workbook.rgk().GetColorIndex(value);
         if (index == -1)
             throw new CriteriaException((StatusCode)6, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
         tabColorIndex = index;
@@ -1511,7 +1511,7 @@ internal partial class Worksheet2
                 {
                     Cell cell = track.GetEvent(g);
                     if (cell.IsRecord())
-                        cell.Mode(mode);
+                        cell.SetMode(mode);
                 }
             }
         }
@@ -1532,12 +1532,12 @@ internal partial class Worksheet2
                     DocumentNode node = workbook.rhn().ParseCellFormula(cell);
                     if (node == null)
                         continue;
-                    cell.Mode((byte)1);
+                    cell.SetMode((byte)1);
                     object value = proxy.ReadEntry(node, cell);
                     if (cell.Locked)
                     {
                         cell.Locked = false;
-                        cell.Mode((byte)2);
+                        cell.SetMode((byte)2);
                     }
                     else if (cell.HasData())
                     {

@@ -243,7 +243,7 @@ internal partial class WorksheetXmlReader
 
                     if (WorksheetHelper.HasCellAt(sheet, row, column))
                     {
-                        this.SetCellValue(sheet, cellType, reader.Value, row, column);
+                        this.SetFormulaValue(sheet, cellType, reader.Value, row, column);
                     }
                     else
                     {

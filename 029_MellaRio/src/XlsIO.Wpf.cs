@@ -101,7 +101,7 @@ internal class AxisFormatRecord : BiffRecord
 		ushort num = 0;
 		if (setup.HasPrinterSettings)
 		{
-			if (setup.Orientation() == HAlign.const_0)
+			if (setup.Orientation() == FlagKind.Portrait)
 			{
 				num |= 2;
 			}

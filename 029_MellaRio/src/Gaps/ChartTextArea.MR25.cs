@@ -20,7 +20,7 @@ namespace MellaRio.Core
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartTextArea : XlsObject, IChartTextAreaExtended
+    public partial class XlsChartTextArea : XlsObject, IChartTextAreaExtended
     {
         private ChartTextRecord m_text = new ChartTextRecord();
         private ChartPosRecord m_pos;

@@ -40,6 +40,13 @@ namespace MellaRio.Core.Spreadsheet
             set { vPageBreak = value; }
         }
 
+        // The record's column as it stands (0-based first column after the break, i.e. the 1-based last column before
+        // it), as XlsHPageBreak.Row gives the row.
+        public int Column
+        {
+            get { return VPageBreak.Column; }
+        }
+
         // Column, first and last row 1-based (the record keeps them 0-based).
         internal void SetRange(int column, int row, int lastRow)
         {
@@ -91,6 +98,12 @@ namespace MellaRio.Core.Spreadsheet.Collections
         {
             breaks.Add(pageBreak);
         }
+
+        // The breaks in the order added (the PDF converter walks them).
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return breaks.GetEnumerator();
+        }
     }
 
     public class XlsVPageBreaksCollection : XlsObject, IVPageBreaks
@@ -121,6 +134,11 @@ namespace MellaRio.Core.Spreadsheet.Collections
         internal void Add(XlsVPageBreak pageBreak)
         {
             breaks.Add(pageBreak);
+        }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return breaks.GetEnumerator();
         }
     }
 }

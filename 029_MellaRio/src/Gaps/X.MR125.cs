@@ -3,6 +3,8 @@
 // and program 011's DataLabels.FrameFormat.Fill.Texture): the rich fill (solid, pattern, gradient, texture or picture) of a
 // chart element that has a line and an area format, an a:*Fill of its c:spPr. It is the built shape fill XlsShapeFill,
 // made on first use; in .xls the element's GELFRAME record stays as read (it is not parsed into this fill).
+using System.Collections.Generic;
+using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Shapes;
 
 namespace MellaRio.Core.Spreadsheet.Charts
@@ -50,5 +52,20 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return m_fill;
             }
         }
+    }
+}
+
+// Written from its caller for MR125 (XlsChart.9 Clone: the copy gets its own record groups): each group's records are
+// cloned (ArrayCloner.CloneBiffRecordList), under the same keys.
+internal static class TypedSortedListExCloner
+{
+    internal static TypedSortedListEx<int, List<BiffRecordRaw>> CloneAll(
+        this TypedSortedListEx<int, List<BiffRecordRaw>> source)
+    {
+        TypedSortedListEx<int, List<BiffRecordRaw>> result =
+            new TypedSortedListEx<int, List<BiffRecordRaw>>();
+        foreach (KeyValuePair<int, List<BiffRecordRaw>> pair in source)
+            result.Add(pair.Key, ArrayCloner.CloneBiffRecordList(pair.Value));
+        return result;
     }
 }

@@ -215,11 +215,11 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             while (pos < records.Count)
             {
-                IRangeAccessor cell = records[pos] as IRangeAccessor;
+                ChartCoordinateRecordBase cell = records[pos] as ChartCoordinateRecordBase;
                 if (cell == null)
                     break;
-                if (cell.Column < Count)
-                    this[cell.Column].AddBiffRecord(dataIndex, cell);
+                if (cell.Priority < Count)
+                    this[cell.Priority].AddBiffRecord(dataIndex, cell);
                 pos++;
             }
         }

@@ -46,10 +46,10 @@ namespace MellaRio.Converter
             // totalHeight is the printable height in pixels and yScaleFactor maps pixels back to
             // template units; for example, with a printable area of 720 units and 960 pixels, the
             // factor is 0.75.
-            float totalHeight = unitConvertor.ConvertToPixels(pageHeight, document.PageSettings.GetUnit());
+            float totalHeight = unitConvertor.ConvertToPixels(pageHeight, PdfGraphicsUnit.Point);
             float yScaleFactor = pageHeight / totalHeight;
             float pageWidth = pdfDocument.PageSettings.Width - leftMargin - rightMargin;
-            float totalWidth = unitConvertor.ConvertToPixels(pageWidth, document.PageSettings.GetUnit());
+            float totalWidth = unitConvertor.ConvertToPixels(pageWidth, PdfGraphicsUnit.Point);
             float xScaleFactor = pageWidth / totalWidth;
 
             // Sheets are first rendered onto a scratch document whose page size is the template's

@@ -227,7 +227,7 @@ namespace MellaRio.Converter
         private void DrawCellBorder(IBorders borders, IBorder border, float x1, float y1, float x2, float y2, PdfCanvas canvas, XlsRange range)
         {
             PdfPen pen = CreateBorderPen(border);
-            BordersLineType lineType = (border as XlsBorder).GetBorderIndex();
+            BordersLineType lineType = (border as XlsBorder).BorderIndex;
             int offsetX;
             int offsetY;
 

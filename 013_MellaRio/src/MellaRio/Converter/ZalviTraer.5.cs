@@ -289,11 +289,11 @@ namespace MellaRio.Converter
             }
         }
 
-        private void DrawCell(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
+        private void DrawCell(Worksheet worksheet, MergeCellsRecord.CellRange2 region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
-            ExtendedFormat2 format = worksheet.GetCellFormats().GetFormat(region);
+            ExtendedFormat2 format = worksheet.MergeCells.GetRangeFormat(region);
             Rectangle bounds = GetCellBounds(worksheet, region, firstRow, firstCol, verticalCounter, horizontalCounter);
-            CellRange cell = worksheet[region.GetFirstRow() + 1, region.GetFirstColumn() + 1];
+            CellRange cell = (CellRange)worksheet[region.GetTop() + 1, region.GetLeft() + 1];
 
             if (bounds.Height > 0 && bounds.Width > 0)
             {
@@ -301,15 +301,15 @@ namespace MellaRio.Converter
             }
         }
 
-        private void DrawCellRange(Worksheet worksheet, CellRange2.Region region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
+        private void DrawCellRange(Worksheet worksheet, MergeCellsRecord.CellRange2 region, int firstRow, int firstCol, PdfCanvas graphics, PrefixSumTable verticalCounter, PrefixSumTable horizontalCounter)
         {
-            ExtendedFormat2 format = worksheet.GetCellFormats().GetFormat(region);
-            int top = verticalCounter.CumulativeSum(region.GetFirstRow());
-            int left = horizontalCounter.CumulativeSum(region.GetFirstColumn());
+            ExtendedFormat2 format = worksheet.MergeCells.GetRangeFormat(region);
+            int top = verticalCounter.CumulativeSum(region.GetTop());
+            int left = horizontalCounter.CumulativeSum(region.GetLeft());
             top -= verticalCounter.CumulativeSum(firstRow - 1);
             left -= horizontalCounter.CumulativeSum(firstCol - 1);
-            int height = verticalCounter.RangeSum(region.GetFirstRow() + 1, region.GetLastRow() + 1);
-            int width = horizontalCounter.RangeSum(region.GetFirstColumn() + 1, region.GetLastColumn() + 1);
+            int height = verticalCounter.RangeSum(region.GetTop() + 1, region.GetBottom() + 1);
+            int width = horizontalCounter.RangeSum(region.GetLeft() + 1, region.GetRight() + 1);
             Rectangle bounds = new Rectangle(left, top, width, height);
 
             if (height > 0 && width > 0)

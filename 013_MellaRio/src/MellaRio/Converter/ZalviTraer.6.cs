@@ -21,7 +21,7 @@ namespace MellaRio.Converter
         {
             foreach (CellRange cell in range)
             {
-                BordersCollection borders = cell.Style.Borders;
+                IBorders borders = cell.Style.Borders;
                 if (borders[BordersLineType.EdgeTop].LineStyle != LineStyleType.None
                     || borders[BordersLineType.EdgeRight].LineStyle != LineStyleType.None
                     || borders[BordersLineType.EdgeBottom].LineStyle != LineStyleType.None)
@@ -34,7 +34,7 @@ namespace MellaRio.Converter
         {
             foreach (CellRange cell in range)
             {
-                BordersCollection borders = cell.Style.Borders;
+                IBorders borders = cell.Style.Borders;
                 if (borders[BordersLineType.EdgeLeft].LineStyle != LineStyleType.None
                     || borders[BordersLineType.EdgeRight].LineStyle != LineStyleType.None
                     || borders[BordersLineType.EdgeBottom].LineStyle != LineStyleType.None)
@@ -276,7 +276,7 @@ namespace MellaRio.Converter
             }
             else
             {
-                size = sheet.MeasureCellString(range, false, false);
+                size = sheet.MeasureText(range, false, false);
             }
 
             int totalWidth = columnWidthFunc.RangeSum(column);

@@ -347,7 +347,7 @@ namespace MellaRio.Converter
 						}
 					}
 					XlsWorkbook workbook = range.Worksheet.Workbook as XlsWorkbook;
-					if (workbook.GetFormats().GetFormat(theFormat.NumberFormatIndex).GetFormatType(range.NumberValue) == CellFormatType.Text)
+					if (workbook.InnerFormats[theFormat.NumberFormatIndex].GetFormatType(range.NumberValue) == CellFormatType.Text)
 					{
 						return PdfTextAlignment.Left;
 					}
@@ -368,16 +368,16 @@ namespace MellaRio.Converter
 			return align;
 		}
 
-		private Rectangle GetCellBounds(Worksheet sheet, CellRange2.Area range, int topRow, int leftCol, PrefixSumTable rowSizes, PrefixSumTable colSizes)
+		private Rectangle GetCellBounds(Worksheet sheet, MergeCellsRecord.CellRange2 range, int topRow, int leftCol, PrefixSumTable rowSizes, PrefixSumTable colSizes)
 		{
-			int start = rowSizes.CumulativeSum(range.FirstRow());
-			int left = colSizes.CumulativeSum(range.FirstColumn());
+			int start = rowSizes.CumulativeSum(range.GetTop());
+			int left = colSizes.CumulativeSum(range.GetLeft());
 
 			start -= rowSizes.CumulativeSum(topRow - 1);
 			left -= colSizes.CumulativeSum(leftCol - 1);
 
-			int height = rowSizes.RangeSum(range.FirstRow() + 1, range.LastRow() + 1);
-			int width = colSizes.RangeSum(range.FirstColumn() + 1, range.LastColumn() + 1);
+			int height = rowSizes.RangeSum(range.GetTop() + 1, range.GetBottom() + 1);
+			int width = colSizes.RangeSum(range.GetLeft() + 1, range.GetRight() + 1);
 
 			return new Rectangle(left, start, width, height);
 		}

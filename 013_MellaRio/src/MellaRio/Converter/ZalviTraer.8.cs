@@ -211,8 +211,8 @@ namespace MellaRio.Converter
                 return;
             }
 
-            List<CellRange2.MergedArea> mergedAreas = new List<CellRange2.MergedArea>();
-            xlsSheet.GetMergeCells().FindMergedAreas(sheet[firstRow, firstColumn, lastRow, lastColumn], mergedAreas);
+            List<MergeCellsRecord.CellRange2> mergedAreas = new List<MergeCellsRecord.CellRange2>();
+            xlsSheet.MergeCells.CollectMergedCells(sheet[firstRow, firstColumn, lastRow, lastColumn], mergedAreas);
             for (int i = 0, count = mergedAreas.Count; i < count; i++)
             {
                 handler(sheet, mergedAreas[i], firstRow, firstColumn, targetCanvas, rowMetrics, columnMetrics);
@@ -320,13 +320,13 @@ namespace MellaRio.Converter
         /// </summary>
         private void AddHyperLinkAnnotations(XlsRange range, RectangleF bounds)
         {
-            XlsHyperLinksCollection links = worksheet.HyperLinks;
-            if (links.InnerList.Count <= 0)
+            XlsHyperLinksCollection links = worksheet.InnerHyperLinks;
+            if (links.Count <= 0)
             {
                 return;
             }
 
-            HyperLink firstLink = links.InnerList[0];
+            IHyperLink firstLink = links[0];
             if (firstLink.Type == HyperLinkType.Url)
             {
                 PdfUriAnnotation uriAnnotation = new PdfUriAnnotation(bounds, firstLink.Address);
@@ -336,7 +336,7 @@ namespace MellaRio.Converter
             }
             else if (firstLink.Type == HyperLinkType.File)
             {
-                PdfFileLinkAnnotation fileAnnotation = new PdfFileLinkAnnotation(bounds, firstLink.Address);
+                PdfActionAnnotation fileAnnotation = new PdfActionAnnotation(bounds, new LanvoDex.Actions.PdfLaunchAction(firstLink.Address));
                 fileAnnotation.Border.Width = 0f;
                 currentPage.AnnotationsWidget.Add(fileAnnotation);
             }
@@ -428,7 +428,7 @@ namespace MellaRio.Converter
             // Scales the point size by 96/72 to get a pixel-based size, so 12 pt becomes 16. The
             // style is taken from the native font.
             float size = font.Size * 96f / 72f;
-            Font nativeFont = new Font(font.Name, size, font.GetNativeFont().Style);
+            Font nativeFont = new Font(font.Name, size, (FontStyle)font.Style);
             return new PdfTrueTypeFont(nativeFont, font.Unicode);
         }
     }

@@ -18,10 +18,7 @@ using MellaRio.Converter;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Collections;
 using LanvoDex.Annotations;
-using MellaRio.Core.Spreadsheet.ShapeBase;
 using MellaRio.Conversion.Element.HeaderFooter;
-using SerializationBase.Common;
-using MellaRio.Core.Spreadsheet.Formatting;
 
 namespace MellaRio.Converter
 {

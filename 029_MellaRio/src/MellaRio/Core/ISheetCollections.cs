@@ -42,7 +42,7 @@ namespace MellaRio.Core
         int Count { get; }
     }
 
-    public interface IListObjects
+    public interface IListObjects : System.Collections.Generic.IEnumerable<IListObject>
     {
         int Count { get; }
         IListObject this[int index] { get; }
@@ -56,12 +56,12 @@ namespace MellaRio.Core
         object this[int index] { get; }
     }
 
-    public interface IHPageBreaks
+    public interface IHPageBreaks : System.Collections.IEnumerable
     {
         int Count { get; }
     }
 
-    public interface IVPageBreaks
+    public interface IVPageBreaks : System.Collections.IEnumerable
     {
         int Count { get; }
     }

@@ -10,7 +10,7 @@ using System.Xml;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    internal static class UtilityMethods
+    internal static partial class UtilityMethods
     {
         // Writes straight into the text writer (the callers flush the writer, then the text writer).
         internal static XmlWriter CreateWriter(TextWriter writer)

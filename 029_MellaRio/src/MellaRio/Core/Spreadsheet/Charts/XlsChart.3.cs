@@ -403,10 +403,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     IXLSRange currrange = cells[j];
 
                     rec = (NumberRecord)rec.Clone();
-                    rec.Row = (ushort)index;
-                    rec.Column = (ushort)i;
+                    rec.FirstValue = (ushort)index;
+                    rec.Priority = (ushort)i;
                     rec.Value = currrange.NumberValue;
-                    rec.XFIndex = 0;
+                    rec.ShortValue = 0;
 
                     records.Add(rec);
                     index++;

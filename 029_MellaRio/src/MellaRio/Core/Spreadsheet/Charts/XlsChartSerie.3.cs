@@ -128,7 +128,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         }
 
         #region Record Methods
-        internal void AddBiffRecord(int AXIndex, IRangeAccessor record)
+        internal void AddBiffRecord(int AXIndex, ChartCoordinateRecordBase record)
         {
             if (AXIndex > 3 || AXIndex < 1)
             {
@@ -209,7 +209,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 switch (record.TypeCode)
                 {
                     case TBIFFRecord.Label:
-                        obj = ((LabelRecord2)record).GetText();
+                        obj = ((LabelRecord2)record).Value;
                         break;
                     case TBIFFRecord.Number:
                         obj = ((NumberRecord)record).Value;
@@ -255,7 +255,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             int i = 0;
 
             object obj;
-            IRangeAccessor sr;
+            ChartCoordinateRecordBase sr;
             NumberRecord number;
             LabelRecord2 label;
 
@@ -293,7 +293,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
                     if (obj is IConvertible)
                     {
-                        label.SetText(Convert.ToString(obj));
+                        label.Value = Convert.ToString(obj);
                         sr = label;
                     }
                     else
@@ -302,8 +302,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     }
                 }
 
-                sr.SetChartSeriesIndex((UInt16)Index);
-                sr.SetCellIndex((UInt16)i);
+                sr.Priority = (UInt16)Index;
+                sr.FirstValue = (UInt16)i;
 
                 list.Add(sr as BiffRecordRaw);
                 i++;
@@ -323,11 +323,11 @@ namespace MellaRio.Core.Spreadsheet.Charts
             int count = value.Count;
             int i = 0;
 
-            IRangeAccessor sr;
+            ChartCoordinateRecordBase sr;
             while (i < count)
             {
-                sr = (IRangeAccessor)value[i];
-                sr.SetChartSeriesIndex((UInt16)index);
+                sr = (ChartCoordinateRecordBase)value[i];
+                sr.Priority = (UInt16)index;
                 i++;
             }
         }

@@ -141,7 +141,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 					return new Ptg[] { ptg.Offset(currentIndex, -1, -1, srcIndex, srcRect, destIndex, destRect, out bool presolved, workbook) };
 				}
 
-				if (srcIndex == destIndex && UtilityMethods.baju(srcRect, bounds))
+				if (srcIndex == destIndex && UtilityMethods.Intersects(srcRect, bounds))
 				{
 					Ptg ppg = ShiftOffsetToken(ptg, srcIndex, bounds, srcRect, destRect);
 					return new Ptg[1] { ppg };
@@ -154,7 +154,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (destRect.Contains(bounds))
 				return new Ptg[0];
 
-			if (!UtilityMethods.baju(destRect, bounds))
+			if (!UtilityMethods.Intersects(destRect, bounds))
 				return new Ptg[] { ptg };
 
 			return new Ptg[1] { ShiftSingleToken(ptg, sheetIndex, bounds, srcRect, destRect) };
@@ -162,8 +162,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
 		private MellaRio.Core.Parser.Biff_Records.Formula.Ptg ShiftOffsetToken(MellaRio.Core.Parser.Biff_Records.Formula.Ptg ptg, int sheetIndex, Rectangle originRect, Rectangle srcRect, Rectangle destRect)
 		{
-			bool topContains = UtilityMethods.baju(srcRect, originRect.Left, originRect.Top);
-			bool bottomContains = UtilityMethods.baju(srcRect, originRect.Right, originRect.Bottom);
+			bool topContains = UtilityMethods.Contains(srcRect, originRect.Left, originRect.Top);
+			bool bottomContains = UtilityMethods.Contains(srcRect, originRect.Right, originRect.Bottom);
 			if (!topContains
 				&& !bottomContains)
 				return ptg;
@@ -221,8 +221,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (ptg == null)
 				throw new ArgumentNullException("formula");
 
-			bool leftContains = UtilityMethods.baju(destRect, rect.Left, rect.Top);
-			bool rightContains = UtilityMethods.baju(destRect, rect.Right, rect.Bottom);
+			bool leftContains = UtilityMethods.Contains(destRect, rect.Left, rect.Top);
+			bool rightContains = UtilityMethods.Contains(destRect, rect.Right, rect.Bottom);
 			if (!leftContains
 				&& !rightContains)
 				return ptg;
