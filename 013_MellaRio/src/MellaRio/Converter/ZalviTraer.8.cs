@@ -168,6 +168,7 @@ namespace MellaRio.Converter
                     }
                     pageSettingsByWorksheet[worksheet] = pageSettings;
                 }
+                page = document.Sections.Add(pageSettings).Pages.Add();
             }
             else if (FitToPage != 0 && currentSection != null)
             {
