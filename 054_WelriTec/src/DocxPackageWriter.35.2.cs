@@ -230,61 +230,61 @@ internal partial class DocxPackageWriter : IDisposable
         if (shape.ShapePr.HasKey(470))
         {
             value = shape.__nd4735e3a265e16eee03f5971(470);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ColorMode)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((StrokeJoinStyle)value));
         }
 
         if (shape.ShapePr.HasKey(462))
         {
             value = shape.__nd4735e3a265e16eee03f5971(462);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((LineDashing)value));
+            writer.aext(BookmarkStart.b("", stringKey), FormatLineDashing((LineDashing)value));
         }
 
         if (shape.ShapePr.HasKey(461))
         {
             value = shape.__nd4735e3a265e16eee03f5971(461);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ShapeLineStyle)value));
+            writer.aext(BookmarkStart.b("", stringKey), FormatShapeLineStyle((ShapeLineStyle)value));
         }
 
         if (shape.ShapePr.HasKey(471))
         {
             value = shape.__nd4735e3a265e16eee03f5971(471);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ArrowKind)value));
+            writer.aext(BookmarkStart.b("", stringKey), FormatStrokeEndCap((StrokeEndCap)value));
         }
 
         if (shape.ShapePr.HasKey(464))
         {
             value = shape.__nd4735e3a265e16eee03f5971(464);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ImageEffect)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((WelriTec.Fields.Shape.ArrowType)value));
         }
 
         if (shape.ShapePr.HasKey(466))
         {
             value = shape.__nd4735e3a265e16eee03f5971(466);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((FlipMode)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((StrokeArrowWidth)value));
         }
 
         if (shape.ShapePr.HasKey(467))
         {
             value = shape.__nd4735e3a265e16eee03f5971(467);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ShapeLineFillStyle)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((StrokeArrowLength)value));
         }
 
         if (shape.ShapePr.HasKey(465))
         {
             value = shape.__nd4735e3a265e16eee03f5971(465);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ImageEffect)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((WelriTec.Fields.Shape.ArrowType)value));
         }
 
         if (shape.ShapePr.HasKey(468))
         {
             value = shape.__nd4735e3a265e16eee03f5971(468);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((FlipMode)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((StrokeArrowWidth)value));
         }
 
         if (shape.ShapePr.HasKey(469))
         {
             value = shape.__nd4735e3a265e16eee03f5971(469);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((ShapeLineFillStyle)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((StrokeArrowLength)value));
         }
 
         if (shape.ShapePr.HasKey(449))
@@ -302,7 +302,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (shape.ShapePr.HasKey(452))
         {
             value = shape.__nd4735e3a265e16eee03f5971(452);
-            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((Alignment2)value));
+            writer.aext(BookmarkStart.b("", stringKey), ToAttributeValue((WelriTec.Fields.Shape.LineFillType)value));
         }
 
         writer.aexs();

@@ -1285,23 +1285,23 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 139:
                         hyperlinkTargets.Push(ClipboardData.Decrypt("", stringKey));
-                        if (isGroupShapeOpen)
+                        if (isCollectingText)
                         {
                             currentShape = new GroupShape(document);
-                            currentGroupShape.GetChildShapes().Add(currentShape);
-                            groupShapeStack.Push(currentGroupShape);
-                            currentGroupShape = currentShape as GroupShape;
+                            group.ChildObjects.Add(currentShape);
+                            shapeStack.Push(group);
+                            group = currentShape as GroupShape;
                             return;
                         }
                         hasOverride = true;
-                        isGroupShapeOpen = true;
+                        isCollectingText = true;
                         currentShape = new GroupShape(document);
-                        currentGroupShape = currentShape as GroupShape;
+                        group = currentShape as GroupShape;
                         {
                             MemoryStream groupStream = new MemoryStream();
                             XmlParagraphItem2 groupItem = new XmlParagraphItem2(groupStream, document);
-                            ApplyCharacterFormat(groupItem.CharFormat(), currentContext);
-                            groupItem.Drawing((ShapeObject2)currentGroupShape);
+                            ApplyCharacterFormat(groupItem.CharFormat, currentContext);
+                            groupItem.Drawing = (ShapeObject2)group;
                             AddDocumentObject(groupItem);
                         }
                         return;
@@ -1309,16 +1309,16 @@ internal partial class RtfDocumentReader : IDisposable
                         hyperlinkTargets.Push(ClipboardData.Decrypt("", stringKey));
                         if (hasOverride)
                         {
-                            if (currentGroupShape == null || currentGroupShape.GetShapeType() != WelriTec.Fields.Shape.ShapeType.Group)
+                            if (group == null || group.ShapeType != WelriTec.Fields.Shape.ShapeType.Group)
                             {
                                 return;
                             }
-                            groupShapeStack.Push(currentGroupShape);
-                            currentShape = new ShapeItem(document);
+                            shapeStack.Push(group);
+                            currentShape = new ShapeObject(document);
                             return;
                         }
                         hasOverride = true;
-                        currentShape = new ShapeItem(document);
+                        currentShape = new ShapeObject(document);
                         if (isFloating)
                         {
                             return;
@@ -1326,8 +1326,8 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             MemoryStream shapeStream = new MemoryStream();
                             XmlParagraphItem2 shapeItem = new XmlParagraphItem2(shapeStream, document);
-                            ApplyCharacterFormat(shapeItem.CharFormat(), currentContext);
-                            shapeItem.Drawing((ShapeObject2)currentShape);
+                            ApplyCharacterFormat(shapeItem.CharFormat, currentContext);
+                            shapeItem.Drawing = (ShapeObject2)currentShape;
                             AddDocumentObject(shapeItem);
                         }
                         return;
@@ -2177,7 +2177,7 @@ internal partial class RtfDocumentReader : IDisposable
                         if (value == null || value == ClipboardData.Decrypt("", stringKey))
                         {
                             listFormat.SetHasItems(true);
-                            listFormat.DropDownItems = new WelriTec.Collections.DropDownCollection(document);
+                            listFormat.DropDownItems = new WelriTec.Collections.DropDownCollection();
                         }
                         else
                         {

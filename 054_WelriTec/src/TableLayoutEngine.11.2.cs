@@ -30,26 +30,26 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             num2 = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
         }
-        float num5 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucr() - num2;
+        float num5 = (float)(A_0.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucr() - num2;
         if (num5 > 0f)
         {
             // Moving Y up by the same amount the height grows keeps the bottom edge where it was.
             rectangleF.Y = rectangleF.Y - num5;
             rectangleF.Height = rectangleF.Height + num5;
         }
-        float num3 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp() - num2;
+        float num3 = (float)(A_0.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucp() - num2;
         if (num3 > 0f)
         {
             rectangleF.X = rectangleF.X - num3;
             rectangleF.Width = rectangleF.Width + num3;
         }
-        float num4 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq() - num2;
+        float num4 = (float)(A_0.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucq() - num2;
         if (num4 > 0f)
         {
             // This only widens to the right; X is left unchanged.
             rectangleF.Width = rectangleF.Width + num4;
         }
-        float num6 = (float)A_0.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucs() - num2;
+        float num6 = (float)(A_0.skh().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucs() - num2;
         if (num6 > 0f)
         {
             rectangleF.Height = rectangleF.Height + num6;

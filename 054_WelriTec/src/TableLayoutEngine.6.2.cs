@@ -72,10 +72,10 @@ internal partial class TableLayoutEngine : LayoutBase
 
         if (bounds.Width == 0f)
         {
-            bounds.Width = (float)(element.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucp()
-                + element.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucq()
-                + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp()
-                + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq());
+            bounds.Width = (float)((element.skh().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
+                + (element.skh().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq()
+                + (element.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucp()
+                + (element.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucq());
         }
 
         if (qbe.TableFormat.CellSpacing > 0f)
@@ -114,8 +114,8 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             RectangleF elementBounds = element.sli();
             LayoutTextBoxes(element, (float)(elementBounds.Right
-                - (element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp()
-                    + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq())));
+                - ((element.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucp()
+                    + (element.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucq())));
         }
     }
 
@@ -175,7 +175,7 @@ internal partial class TableLayoutEngine : LayoutBase
         bounds.Height = pageBounds.Height - spacing;
         if (qbt() != qbe.Rows.Count - 1)
         {
-            bounds.Height -= (float)(element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucs() - spacing);
+            bounds.Height -= (float)((element.skh().GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucs() - spacing);
         }
 
         if (bounds.Height < pageBounds.Height && qbe.TableFormat.CellSpacing <= 0f)

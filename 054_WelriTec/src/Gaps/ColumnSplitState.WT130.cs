@@ -23,12 +23,6 @@ internal class ColumnSplitState
 		m_cells = cells;
 	}
 
-	// The table model that was split.
-	internal ITableModel GetTable()
-	{
-		return m_table;
-	}
-
 	// The row the rest of the table starts at (one past the last row laid out; a split row's cells continue in the
 	// row before it).
 	internal int mll()

@@ -763,21 +763,11 @@ internal partial struct CellContext
 /// <summary>The form-field settings the control words of {\*\formfield} set (.16: \fftype, \fftypetxt, \ffprot, \ffsize, \ffres, \ffdefres, \ffmaxlen, \ffhps, \ffhaslistbox).</summary>
 internal partial class ElementSink
 {
-	private WelriTec.Documents.FormFieldType fieldType;
-	private bool hasItems;
-	private bool defaultChecked;
-
 	internal void SetTextType(TextFormFieldType value) { textFieldType = value; }
-	internal void SetFieldType(WelriTec.Documents.FormFieldType value) { fieldType = value; }
-	internal WelriTec.Documents.FormFieldType GetFieldType() { return fieldType; }
 	internal void SetProtected(bool value) { enabled = !value; }
-	internal void SetSizeType(WelriTec.Documents.CheckBoxSizeType value) { sizeType = value; }
 	internal void SetChecked(bool value) { isChecked = value; }
-	internal void SetDefaultChecked(bool value) { defaultChecked = value; }
-	internal void SetHasItems(bool value) { hasItems = value; }
 	internal void SetMaxLength(int value) { maxLength = value; }
 	internal void SetCheckBoxSize(int value) { checkBoxSize = value; }
-	internal DropDownCollection DropDownItems { get { return Items; } set { Items = value; } }
 	internal int DefaultIndex { get { return defaultResult; } set { defaultResult = value; } }
 	internal int DefaultValue;
 }

@@ -382,6 +382,8 @@ namespace WelriTec.Formatting
 		internal bool IsFrame
 		{
 			get { return m_frame != null && !m_frame.IsDefault; }
+			// The RTF reader marks a paragraph framed by its frame position words: a frame with no property set yet takes its anchor explicitly.
+			set { if (value && !IsFrame) { FrameHorizontalAnchor = FrameHorizontalAnchor; } }
 		}
 
 		internal short FrameX
