@@ -154,12 +154,12 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
         this.PrepareWriter(true);
-        this.ResetCounter();
+        this.ResetPartCounter();
         this.tagNames = this.document.DocxNameSpace.GetNamespaceMaps()[BookmarkStart.b("", 1)];
 
         MemoryStream stream = new MemoryStream();
         this.writer = this.CreateWriter(stream);
-        this.writer.WriteStartRoot(BookmarkStart.b("", 1), BookmarkStart.b("", 1), this.tagNames[BookmarkStart.b("", 1)]);
+        this.writer.WriteStartElement(BookmarkStart.b("", 1), BookmarkStart.b("", 1), this.tagNames[BookmarkStart.b("", 1)]);
         this.writer.WritePrefixedAttribute(BookmarkStart.b("", 1), BookmarkStart.b("", 1), (string)null, this.tagNames[BookmarkStart.b("", 1)]);
         this.writer.WritePrefixedAttribute(BookmarkStart.b("", 1), BookmarkStart.b("", 1), (string)null, this.tagNames[BookmarkStart.b("", 1)]);
         this.writer.WritePrefixedAttribute(BookmarkStart.b("", 1), BookmarkStart.b("", 1), (string)null, this.tagNames[BookmarkStart.b("", 1)]);
@@ -173,8 +173,8 @@ internal partial class DocxPackageWriter : IDisposable
                 if (this.document.FontInfoList.Contains(current))
                 {
                     writtenNames.Add(current);
-                    Font2 fontInfo = this.document.FontInfoList.GetFont(current);
-                    this.WriteProperties(fontInfo);
+                    FontInfo fontInfo = this.document.FontInfoList.GetFont(current);
+                    this.WriteFontRecord(fontInfo);
                 }
                 else
                 {
@@ -192,10 +192,10 @@ internal partial class DocxPackageWriter : IDisposable
         {
             while (enumerator.MoveNext())
             {
-                Font2 fontInfo2 = (Font2)enumerator.Current;
-                if (!writtenNames.Contains(fontInfo2.GetName()) && fontInfo2.GetName() != string.Empty)
+                FontInfo fontInfo2 = (FontInfo)enumerator.Current;
+                if (!writtenNames.Contains(fontInfo2.FontName) && fontInfo2.FontName != string.Empty)
                 {
-                    this.WriteProperties(fontInfo2);
+                    this.WriteFontRecord(fontInfo2);
                 }
             }
         }
@@ -210,7 +210,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.WriteEndElement();
         this.writer.Flush();
         this.archive.AddEntry(BookmarkStart.b("", 1), stream, false, FileAttributes.Archive);
-        WritePackageFiles(this.GetFontsFolder());
+        WriteEmbeddedFiles(this.BinaryParts);
     }
 
     private void EmbedFontFaces()
@@ -223,7 +223,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             return;
         }
-        Font2 fontInfo = null;
+        FontInfo fontInfo = null;
         foreach (string current in this.TextRuns)
         {
             string fontName = current;
@@ -265,7 +265,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                fontInfo = new Font2(this.document, fontName);
+                fontInfo = new FontInfo(this.document, fontName);
                 this.document.FontInfoList.Add(fontInfo);
                 fontInfo = this.document.FontInfoList.GetFont(fontName);
             }
@@ -284,7 +284,7 @@ internal partial class DocxPackageWriter : IDisposable
                     if (File.Exists(fontPath) && fontName2.ToLowerInvariant().Equals(fontName) && fontStyle2 == fontStyle)
                     {
                         byte[] buff = File.ReadAllBytes(fontPath);
-                        fontInfo.EmbedData(buff, FontEmbedMode.Embedded, fontContext, false);
+                        fontInfo.AddEmbeddedFont(buff, WelriTec.Documents.EmbeddedFontFormat.OpenType, fontContext, false);
                         flag = true;
                     }
                 }
@@ -299,7 +299,7 @@ internal partial class DocxPackageWriter : IDisposable
                 if (font.Name.ToLowerInvariant().Equals(fontName))
                 {
                     byte[] data = FontBytes.GetFontData(font);
-                    fontInfo.EmbedData(data, FontEmbedMode.Embedded, fontContext, false);
+                    fontInfo.AddEmbeddedFont(data, WelriTec.Documents.EmbeddedFontFormat.OpenType, fontContext, false);
                 }
             }
             finally

@@ -35,15 +35,15 @@ internal partial class DocxPackageWriter : IDisposable
         archive.AddEntry("", fontStream, false, FileAttributes.Archive);
     }
 
-    private void WriteFontRecord(EmbeddedFont font)
+    private void WriteFontRecord(FontInfo font)
     {
         writer.WriteStartElement("", namespaceMap[""]);
-        writer.WriteAttributeString("", namespaceMap[""], font.GetName());
+        writer.WriteAttributeString("", namespaceMap[""], font.FontName);
 
         if (font.HasKey(1))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            string altName = font.GetAltName();
+            string altName = font.AltName;
             if (altName.IndexOf("") >= 0)
                 altName = altName.Substring(0, altName.IndexOf(""));
             altName = altName.Replace('\0', ';');
@@ -54,11 +54,11 @@ internal partial class DocxPackageWriter : IDisposable
         if (font.HasKey(2))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHex(font.GetPanose()));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHex(font.Panose));
             writer.WriteEndElement();
         }
 
-        if (!font.IsTrueType())
+        if (!font.IsTrueType)
         {
             writer.WriteStartElement("", namespaceMap[""]);
             writer.WriteEndElement();
@@ -67,37 +67,37 @@ internal partial class DocxPackageWriter : IDisposable
         if (font.HasKey(3))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            writer.WriteAttributeString("", namespaceMap[""], FormatNumber(font.GetCharset()));
+            writer.WriteAttributeString("", namespaceMap[""], FormatNumber(font.Charset));
             writer.WriteEndElement();
         }
 
         if (font.HasKey(4))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            writer.WriteAttributeString("", namespaceMap[""], FontFamilyName(font.GetFamily()));
+            writer.WriteAttributeString("", namespaceMap[""], FontFamilyName(font.Family));
             writer.WriteEndElement();
         }
 
         if (font.HasKey(5))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            writer.WriteAttributeString("", namespaceMap[""], FontPitchName(font.GetPitch()));
+            writer.WriteAttributeString("", namespaceMap[""], FontPitchName(font.Pitch));
             writer.WriteEndElement();
         }
 
         if (font.HasKey(6))
         {
             writer.WriteStartElement("", namespaceMap[""]);
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 0, 4, true));
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 4, 4, true));
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 8, 4, true));
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 12, 4, true));
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 16, 4, true));
-            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 20, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 0, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 4, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 8, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 12, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 16, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.Signature, 20, 4, true));
             writer.WriteEndElement();
         }
 
-        DocumentPart[] parts = font.GetParts(EmbeddedFontFormat.OpenType);
+        EmbeddedFontLoader[] parts = font.GetEmbeddedFonts(EmbeddedFontFormat.OpenType);
         if (parts != null)
             WriteParts(parts);
 
@@ -173,9 +173,9 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    private void WriteParts(DocumentPart[] parts)
+    private void WriteParts(EmbeddedFontLoader[] parts)
     {
-        foreach (DocumentPart part in parts)
+        foreach (EmbeddedFontLoader part in parts)
         {
             if (part == null)
                 continue;
@@ -184,16 +184,16 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    private void WritePart(DocumentPart part, string id)
+    private void WritePart(EmbeddedFontLoader part, string id)
     {
         using (MemoryStream stream = new MemoryStream())
         {
             string partName = NextPartName();
-            string fontKey = PartSerializer.Serialize(part, stream);
-            GetEmbeddedFiles().Add(partName, stream.ToArray());
-            writer.WriteStartElement("", FontStyleName(part.GetStyle()), namespaceMap[""]);
+            string fontKey = FontObfuscator.ObfuscateFont(part, stream);
+            BinaryParts.Add(partName, stream.ToArray());
+            writer.WriteStartElement("", FontStyleName(part.GetOptions()), namespaceMap[""]);
             writer.WriteAttributeString("", "", namespaceMap[""], partName);
-            if (part.IsSubsetted())
+            if (part.GetIsEmbedded())
                 writer.WriteAttributeString("", "", namespaceMap[""], "");
             writer.WriteAttributeString("", "", namespaceMap[""], fontKey);
             writer.WriteEndElement();
@@ -250,9 +250,9 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
-        if (document.GetCompatibilityVersion() == 15)
+        if (document.GetWordVersion() == 15)
             writer.WriteAttributeString("", "", null, namespaceMap[""]);
-        string ignorable = document.GetCompatibilityVersion() == 15 ? "" : "";
+        string ignorable = document.GetWordVersion() == 15 ? "" : "";
         writer.WriteAttributeString("", "", null, ignorable);
         WriteBackground(document.Background);
         WriteSections();

@@ -68,10 +68,10 @@ internal partial class DocxPackageWriter : IDisposable
             foreach (VbaDataEntry entry in this.document.VbaData)
             {
                 this.writer.aezr(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)]);
-                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.loj().ToUpper());
-                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.loj());
-                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.lok());
-                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.lol());
+                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.GetName().ToUpper());
+                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.GetName());
+                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.GetEncryption());
+                this.writer.aezq(BookmarkStart.b("", 18), BookmarkStart.b("", 18), this.tagNames[BookmarkStart.b("", 18)], entry.GetCommandGroup());
                 this.writer.aezq();
             }
             this.writer.aezq();

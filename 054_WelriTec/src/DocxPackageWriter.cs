@@ -176,7 +176,7 @@ internal partial class DocxPackageWriter : IDisposable
          // The document is stored on the instance because every Write and Save step below reads it
          // from this field rather than taking it as an argument.
          this.document = document;
-         WriteDocument();
+         WriteMainDocument();
          SaveNumbering();
          WriteNumbering();
          WriteSettings();

@@ -53,7 +53,7 @@ internal partial class DocxReader : IDisposable
                             SkipWhitespace(reader);
                             if (reader.LocalName == BookmarkStart.b("", num) && reader.IsStartElement())
                             {
-                                ReadDocumentObject(reader, document.DefParaFormat);
+                                ReadParagraphFormat(reader, document.DefParaFormat);
                                 reader.Read();
                             }
                         }
@@ -137,7 +137,7 @@ internal partial class DocxReader : IDisposable
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {
-                        ReadDocumentObject(reader, formats.GetParagraphFormat());
+                        ReadParagraphFormat(reader, formats.GetParagraphFormat());
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {

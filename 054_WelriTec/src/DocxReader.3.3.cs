@@ -109,10 +109,10 @@ internal partial class DocxReader : IDisposable
         {
             if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.LocalName == BookmarkStart.b("", key))
             {
-                sprẌ item = new sprẌ();
-                item.ᜂ(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
-                item.ᜁ(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
-                item.ᜀ(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
+                VbaDataEntry item = new VbaDataEntry();
+                item.SetName(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
+                item.SetEncryption(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
+                item.SetCommandGroup(xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]));
                 document.VbaData.Add(item);
             }
             xmlReader.Read();
@@ -200,7 +200,7 @@ internal partial class DocxReader : IDisposable
         }
         xmlReader.Read();
         SkipWhitespaceNodes(xmlReader);
-        EmbeddedFont font = new EmbeddedFont(document, fontName);
+        FontInfo font = new FontInfo(document, fontName);
         while (xmlReader.LocalName != BookmarkStart.b("", key))
         {
             if (xmlReader.NodeType == XmlNodeType.Element)
@@ -209,7 +209,7 @@ internal partial class DocxReader : IDisposable
                 if (localName == BookmarkStart.b("", key))
                 {
                     string altName = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.SetAlternativeName(altName);
+                    font.AltName = altName;
                     if (!document.FontSubstitutionTable.ContainsKey(fontName))
                     {
                         document.FontSubstitutionTable.Add(fontName, altName);
@@ -222,55 +222,55 @@ internal partial class DocxReader : IDisposable
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string panose = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.SetPanose(new byte[10]);
-                    HexToBytesForward(panose, font.GetPanose(), 0);
+                    font.Panose = new byte[10];
+                    HexToBytesForward(panose, font.Panose, 0);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string charset = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                     if (!string.IsNullOrEmpty(charset))
                     {
-                        font.SetCharSet(ParseHexByte(charset));
+                        font.Charset = ParseHexByte(charset);
                     }
                     else
                     {
                         charset = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
                         if (!string.IsNullOrEmpty(charset))
                         {
-                            font.SetCharSet(GetCharset(charset));
+                            font.Charset = GetCharset(charset);
                         }
                     }
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string value = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.SetIsTrueType(!IsTableAttribute(value));
+                    font.IsTrueType = !IsTableAttribute(value);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string family = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.SetFamily(ParseFontFamily(family));
+                    font.Family = ParseFontFamily(family);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
                     string pitch = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    font.SetPitch(ParseFontPitch(pitch));
+                    font.Pitch = ParseFontPitch(pitch);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
-                    font.SetSignature(new byte[24]);
+                    font.Signature = new byte[24];
                     string usb0 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb0, font.GetSignature(), 0);
+                    HexToBytesReversed(usb0, font.Signature, 0);
                     string usb1 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb1, font.GetSignature(), 4);
+                    HexToBytesReversed(usb1, font.Signature, 4);
                     string usb2 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb2, font.GetSignature(), 8);
+                    HexToBytesReversed(usb2, font.Signature, 8);
                     string usb3 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(usb3, font.GetSignature(), 12);
+                    HexToBytesReversed(usb3, font.Signature, 12);
                     string csb0 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(csb0, font.GetSignature(), 16);
+                    HexToBytesReversed(csb0, font.Signature, 16);
                     string csb1 = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
-                    HexToBytesReversed(csb1, font.GetSignature(), 20);
+                    HexToBytesReversed(csb1, font.Signature, 20);
                 }
                 else if (localName == BookmarkStart.b("", key))
                 {
@@ -292,6 +292,6 @@ internal partial class DocxReader : IDisposable
             xmlReader.Read();
             SkipWhitespaceNodes(xmlReader);
         }
-        document.FontInfoList.ᜀ(font);
+        document.FontInfoList.AddFont(font);
     }
 }

@@ -9,9 +9,9 @@ internal class FontObfuscator
 	{
 	}
 
-	internal static string ObfuscateFont(FontDataSource source, Stream output)
+	internal static string ObfuscateFont(EmbeddedFontLoader source, Stream output)
 	{
-		byte[] array = source.method_0();
+		byte[] array = source.GetFontBytes();
 		if (array == null)
 		{
 			throw new ArgumentNullException("fontData");
@@ -26,7 +26,7 @@ internal class FontObfuscator
 		});
 		FontObfuscator.XorWithKey(array2, key);
 		output.Write(array2, 0, array2.Length);
-		output.Write(array, array2.Length, source.method_0().Length - array2.Length);
+		output.Write(array, array2.Length, source.GetFontBytes().Length - array2.Length);
 		return key.ToString("B").ToUpper();
 	}
 

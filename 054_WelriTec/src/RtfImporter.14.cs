@@ -48,7 +48,7 @@ internal partial class RtfDocumentReader : IDisposable
             ApplyVerticalAlignment(token, keyword, value);
             return;
         }
-        if (IsInStyle)
+        if (hasPendingState)
         {
             if (currentText.StartsWith(ClipboardData.Decrypt("", stringKey)))
             {
@@ -58,7 +58,7 @@ internal partial class RtfDocumentReader : IDisposable
         }
         if (token.StartsWith(ClipboardData.Decrypt("", stringKey)))
         {
-            isInHiddenGroup = true;
+            isFieldPending = true;
             fieldNames.Push(ClipboardData.Decrypt("", stringKey));
             currentContext.wjm = true;
             if (currentName != null && currentName.StartsWith(ClipboardData.Decrypt("", stringKey)) && hasContent)
@@ -423,13 +423,13 @@ internal partial class RtfDocumentReader : IDisposable
                     case 0:
                         if (value == ClipboardData.Decrypt("", stringKey))
                         {
-                            insertAsShape = true;
+                            isAnchored = true;
                         }
                         return;
                     case 1:
                         if (wgv() == ShapeKind.Caption)
                         {
-                            currentStyleName = currentText;
+                            styleKey = currentText;
                             currentStyle = new ParagraphStyle(document);
                             if (currentParagraph != null)
                             {
@@ -441,7 +441,7 @@ internal partial class RtfDocumentReader : IDisposable
                                 ResetParagraphFormat(GetParagraph().Format);
                             }
                             currentContext = CreateBreakFormatSource();
-                            FooterText = string.Empty;
+                            pendingCaption = string.Empty;
                         }
                         else if (documentStyles.ContainsKey(currentText))
                         {
@@ -453,22 +453,22 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        currentStyleName = currentText;
-                        currentStyle = new DocCharacterStyle(document);
+                        styleKey = currentText;
+                        currentStyle = new CharacterStyle2(document);
                         currentContext = CreateBreakFormatSource();
-                        FooterText = string.Empty;
+                        pendingCaption = string.Empty;
                         return;
                     case 3:
                         if (wgv() != ShapeKind.Caption)
                         {
                             return;
                         }
-                        currentStyleName = currentText;
-                        currentStyle = new CharacterStyle2(document);
-                        currentCellFormat = new CellFormat();
-                        currentRowFormat = new RowFormat();
+                        styleKey = currentText;
+                        currentStyle = new TableStyleDefinition(document);
+                        cellFormat = new CellFormat();
+                        rowFormat = new RowFormat();
                         currentContext = CreateBreakFormatSource();
-                        FooterText = string.Empty;
+                        pendingCaption = string.Empty;
                         return;
                     case 4:
                     {
@@ -647,10 +647,10 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 26:
-                        ResetRowState();
+                        ResetParagraphState();
                         if (!inField && !hasBorderSettings)
                         {
-                            BeginTable();
+                            ProcessParagraphItems();
                             return;
                         }
                         if ((hasBorderSettings || isInField) && currentParagraph != null)
@@ -665,30 +665,30 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         currentContext = CreateBreakFormatSource();
                         savedContext = null;
-                        isBidiRun = false;
+                        isEscaped = false;
                         return;
                     case 28:
-                        RestoreListFormat();
+                        RebuildParagraphs();
                         if (inHyperlink)
                         {
-                            CopyParagraphFormat(GetParagraph().Format, fontTable.Formatting());
+                            CopyParagraphFormat(GetParagraph().Format, fontTable.GetParagraphFormat());
                         }
                         return;
                     case 29:
                         if (!(controlWord == ClipboardData.Decrypt("", stringKey)))
                         {
-                            isBidiRun = true;
+                            isEscaped = true;
                             currentContext.wjj = FlagValue.True;
                             return;
                         }
-                        if (isBidiRun && savedContext == null)
+                        if (isEscaped && savedContext == null)
                         {
                             savedContext = CreateBreakFormatSource();
                             CopyFormat(currentContext, savedContext);
                             return;
                         }
                         currentContext = CreateBreakFormatSource();
-                        if (isBidiRun)
+                        if (isEscaped)
                         {
                             CopyFormat(savedContext, currentContext);
                         }
@@ -800,7 +800,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 45:
                     {
-                        IsInLevelGroup = true;
+                        isNumbered = true;
                         int rule = Convert.ToInt32(value);
                         if (rule == 1)
                         {
@@ -826,7 +826,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         wgs(currentStyles[token]);
                         currentContext.wiz = wgr().GetName();
-                        currentContext.wjt = wgr().GetLocaleId();
+                        currentContext.wjt = wgr().GetCodePage();
                         return;
                     case 47:
                     {
@@ -853,7 +853,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             if (entry.Key == colorIndex)
                             {
-                                currentContext.Highlight = RtfColor.ConvertToColor(entry.Value);
+                                SetShading(entry.Value);
                             }
                         }
                         return;
@@ -1038,7 +1038,7 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 80:
                     case 81:
-                        ApplyDefaultKeyword(token, keyword, value);
+                        ApplyOutlineLevel(token, keyword, value);
                         return;
                     case 82:
                         GetParagraph().Format.PageBreakBefore = true;
@@ -1144,7 +1144,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 107:
-                        StartSection();
+                        ProcessSections();
                         return;
                     case 108:
                         GetSection().BreakCode = SectionBreakType.NoBreak;
@@ -1163,8 +1163,8 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 113:
                         StartCellContent();
-                        FlushParagraph(GetParagraph());
-                        FinishSection(GetSection());
+                        AppendParagraphs(GetParagraph());
+                        AddSection(GetSection());
                         ApplyPageLayout();
                         currentSection = null;
                         return;
@@ -1190,7 +1190,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetSection().PageSetup.PageSize = pageLayout.wkl;
                         if (keyword == ClipboardData.Decrypt("", stringKey))
                         {
-                            pageLayout.IsLandscape = true;
+                            pageLayout.wkp = true;
                         }
                         return;
                     case 124:
@@ -1199,7 +1199,7 @@ internal partial class RtfDocumentReader : IDisposable
                         GetSection().PageSetup.PageSize = pageLayout.wkl;
                         if (keyword == ClipboardData.Decrypt("", stringKey))
                         {
-                            pageLayout.IsLandscape = true;
+                            pageLayout.wkp = true;
                         }
                         return;
                     case 126:
@@ -1258,7 +1258,7 @@ internal partial class RtfDocumentReader : IDisposable
                             if (entry.Key == colorIndex)
                             {
                                 wgs(entry.Value);
-                                currentContext.Highlight = wgt().ToColor();
+                                SetShading(wgt());
                             }
                         }
                         return;
@@ -1335,20 +1335,20 @@ internal partial class RtfDocumentReader : IDisposable
                         flagSet = true;
                         return;
                     case 142:
-                        ExtraStack.Push(ClipboardData.Decrypt("", stringKey));
-                        IsInPicture = true;
+                        colorNameStack2.Push(ClipboardData.Decrypt("", stringKey));
+                        inBorder = true;
                         currentOleObject = new DocOleObject(document);
                         return;
                     case 143:
                         currentOleObject.SetLinkType(OleLinkType.Embed);
                         return;
                     case 144:
-                        IsOleObjectPending = true;
+                        inSpacing = true;
                         return;
                     case 145:
-                        Reader.SetResetState(true);
-                        Reader.SetSkipState(false);
-                        IsResetPending = true;
+                        tokenizer.Finished = true;
+                        tokenizer.AtStart = false;
+                        pendingBreak = true;
                         return;
                     case 146:
                         flagSet = true;
@@ -1378,7 +1378,7 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         return;
                     case 151:
-                        IsBookmarkOpen = true;
+                        inListLevel = true;
                         return;
                     case 152:
                         inBookmark = true;
@@ -1678,7 +1678,7 @@ internal partial class RtfDocumentReader : IDisposable
                         colorNameStack.Push(ClipboardData.Decrypt("", stringKey));
                         return;
                     case 204:
-                        InitializeCellFormats();
+                        BeginTableRow();
                         if (currentParagraph != null)
                         {
                             currentParagraph.ListFormat.RemoveList();
@@ -1689,20 +1689,20 @@ internal partial class RtfDocumentReader : IDisposable
                         return;
                     case 206:
                     case 207:
-                        CommitRows();
+                        FinishTableRow();
                         return;
                     case 208:
-                        ApplyCellWidth(token, keyword, value);
+                        SetCellBoundary(token, keyword, value);
                         return;
                     case 209:
                     case 210:
                         StartCellContent();
-                        FlushParagraph(GetParagraph());
-                        if (GetLastRun() != null)
+                        AppendParagraphs(GetParagraph());
+                        if (GetLastParagraph() != null)
                         {
-                            ApplyCharacterFormat(GetLastRun().CharacterFormat, currentContext);
+                            ApplyCharacterFormat(GetLastParagraph().BreakCharacterFormat, currentContext);
                         }
-                        needsNewTable = true;
+                        isCellPending = true;
                         currentParagraph = new Paragraph(document);
                         ResetParagraphFormat(currentParagraph.Format);
                         CopyParagraphFormat(baseFormat, currentParagraph.Format);
@@ -1822,13 +1822,13 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         int offset = 108 + int.Parse(value);
                         size = ParseTwipsToPoints(offset.ToString());
-                        gridOffset = Convert.ToInt32(value);
+                        baseCellEdge = Convert.ToInt32(value);
                         GetRowFormat().LeftIndent = size;
                         return;
                     }
                     case 237:
                         size = ParseTwipsToPoints(value);
-                        gridOffset = -Convert.ToInt32(value);
+                        baseCellEdge = -Convert.ToInt32(value);
                         GetRowFormat().LeftIndent = -size;
                         return;
                     case 238:
@@ -1924,7 +1924,7 @@ internal partial class RtfDocumentReader : IDisposable
                                 GetCellFormat().IsRtfCellwidthCalc = true;
                                 break;
                             case WidthType.Twip:
-                                isCellClosed = true;
+                                needsReset = true;
                                 GetCellFormat().CellWidth = ParseTwipsToPoints(value);
                                 GetCellFormat().IsRtfCellwidthCalc = true;
                                 break;
@@ -2062,26 +2062,26 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             valueStack.Pop();
                             valueStack.Push(ClipboardData.Decrypt("", stringKey));
-                            isFieldResultOpen = true;
-                            if (FieldParser.GetTokens().Count > 0)
+                            inFieldCode = true;
+                            if (colorTable.GetEntries().Count > 0)
                             {
-                                fontTable.PendingValues().Add(FieldParser);
+                                fontTable.GetChildren().Add(colorTable);
                             }
-                            if (!isFieldSeparated)
+                            if (!hasFieldResult)
                             {
                                 fontStack.Push(fontTable);
                             }
-                            fontTable = new FieldResult();
-                            fontTable.Formatting(GetParagraph().Format);
+                            fontTable = new DocElement2();
+                            fontTable.SetParagraphFormat(GetParagraph().Format);
                             return;
                         }
                         valueStack.Push(ClipboardData.Decrypt("", stringKey));
-                        fontTable = new FieldResult();
+                        fontTable = new DocElement2();
                         inHyperlink = true;
                         imageBytes = null;
                         return;
                     case 299:
-                        fontTable.Dirty(true);
+                        fontTable.SetDirty(true);
                         return;
                     case 300:
                         inList = true;
@@ -2092,16 +2092,16 @@ internal partial class RtfDocumentReader : IDisposable
                     case 301:
                         valueStack.Pop();
                         valueStack.Push(ClipboardData.Decrypt("", stringKey));
-                        if (!isFieldResultOpen)
+                        if (!inFieldCode)
                         {
                             NormalizeKey(pendingFieldCode.Trim());
-                            IsInShape = true;
+                            inSection = true;
                         }
-                        IsInComment = true;
+                        inPicture = true;
                         inList = false;
                         pendingHeaderText = string.Empty;
-                        isFieldSeparated = false;
-                        FieldParser = new FieldContext();
+                        hasFieldResult = false;
+                        colorTable = new FieldResult();
                         return;
                     case 302:
                         if (value != null && Convert.ToInt32(value) == 0)

@@ -58,7 +58,7 @@ internal class LicenseChecker {
     }
 }
 
-internal class VbaDataEntry {
+internal partial class VbaDataEntry {
     // Fields
     private string primaryText;
     private string secondaryText;

@@ -5,7 +5,7 @@ using System.Drawing;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
-    private CellBounds GetCellRectangle(bool handleHorizontalMerge, int rowIndex, int cellIndex)
+    private ClientLayoutArea GetCellRectangle(bool handleHorizontalMerge, int rowIndex, int cellIndex)
     {
         RectangleF area = LayoutMetrics.hvb();
         float offset = 0f;
@@ -163,7 +163,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
         }
 
-        return new CellBounds(new RectangleF((float)x, (float)y, (float)width, (float)height));
+        return new ClientLayoutArea(new RectangleF((float)x, (float)y, (float)width, (float)height));
     }
 
     private float GetRowHeight(TableRow row)
@@ -233,10 +233,10 @@ internal partial class TableLayoutEngine : LayoutBase
         if (width == 0f && !mergedWithPrevious)
         {
             IIndexable indexed = (IIndexable)qbe.Rows[rowIndex].Cells[cellIndex];
-            width = (float)(indexed.Indexer().__n4a44dc15364204a80fe80e90().ucp()
-                + indexed.Indexer().__n4a44dc15364204a80fe80e90().ucq()
-                + indexed.Indexer().__n4fc82b26aecb47d2868c4efb().ucp()
-                + indexed.Indexer().__n4fc82b26aecb47d2868c4efb().ucq());
+            width = (float)((indexed.GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
+                + (indexed.GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq()
+                + (indexed.GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucp()
+                + (indexed.GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucq());
         }
 
         if (cell.CellFormat.VerticalMerge != CellMerge.Continue)
@@ -366,9 +366,9 @@ internal partial class TableLayoutEngine : LayoutBase
         RectangleF bounds = qaw.sli();
         // The area is widened by the first border pair and extended down to the page bottom plus a
         // further border value.
-        area.Width = bounds.Width + (float)(((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucp()
-            + ((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucq());
-        area.Height = qaw.sli().Bottom - area.Top + (float)((IIndexable)qbs()).Indexer().__n4a44dc15364204a80fe80e90().ucs();
+        area.Width = bounds.Width + (float)((((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
+            + (((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq());
+        area.Height = qaw.sli().Bottom - area.Top + (float)(((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucs();
         DocumentLayout.skf(area);
     }
 

@@ -54,7 +54,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
             CellLayout cellLayout = ((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as CellLayout;
             bool merged = cellLayout != null && cellLayout.IsMerged();
-            CellBounds cellBounds = GetCellRectangle(merged, GetRowIndex(), qat);
+            ClientLayoutArea cellBounds = GetCellRectangle(merged, GetRowIndex(), qat);
 
             RectangleF available = LayoutMetrics.GetAvailableBounds();
             // A cell taller than the remaining space is marked not fitted, unless the space is

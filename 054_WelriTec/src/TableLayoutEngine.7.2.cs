@@ -48,7 +48,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     (column.GetChildren()[j].GetEntity().GetLayoutInfo() as TableCell.LayoutInfo).SetClipped(true);
                     // The cut point is the row bottom less the cell's top and bottom padding.
-                    float newBottom = (float)(rowLayout.GetBounds().Bottom - (rowLayout.GetEntity().GetLayoutInfo().GetPaddings().GetTop() + rowLayout.GetEntity().GetLayoutInfo().GetPaddings().GetBottom()));
+                    float newBottom = (float)(rowLayout.GetBounds().Bottom - ((rowLayout.GetEntity().GetLayoutInfo() as LayoutInfo).GetPaddings().GetTop() + (rowLayout.GetEntity().GetLayoutInfo() as LayoutInfo).GetPaddings().GetBottom()));
                     float height = newBottom - column.GetChildren()[j].GetBounds().Y;
                     column.SetBounds(0f, height, 0f, height);
                 }
@@ -228,7 +228,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 RectangleF cellBounds = cellElement.GetBounds();
                 cellBounds.Height = rowBounds.Bottom - cellElement.GetBounds().Top;
-                cellBounds.Height -= (float)cellElement.GetEntity().GetLayoutInfo().GetPaddings().GetTop();
+                cellBounds.Height -= (float)(cellElement.GetEntity().GetLayoutInfo() as LayoutInfo).GetPaddings().GetTop();
                 cellElement.Bounds(cellBounds);
                 return;
             }

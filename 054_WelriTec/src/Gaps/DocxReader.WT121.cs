@@ -8,7 +8,7 @@ using WelriTec.Documents;
 
 internal partial class DocxReader
 {
-	private void ReadEmbeddedFont(XmlReader xmlReader, EmbeddedFont font, EmbeddedFontStyle style)
+	private void ReadEmbeddedFont(XmlReader xmlReader, FontInfo font, EmbeddedFontStyle style)
 	{
 		int key = 3;
 		string id = xmlReader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
@@ -24,7 +24,7 @@ internal partial class DocxReader
 		{
 			FontKeyDecoder.ᜀ(data, fontKey);
 		}
-		font.AddFont(data, EmbeddedFontFormat.OpenType, style, isSubsetted);
+		font.AddEmbeddedFont(data, EmbeddedFontFormat.OpenType, style, isSubsetted);
 		if (!string.IsNullOrEmpty(id))
 		{
 			ValuePrefix = string.Empty;

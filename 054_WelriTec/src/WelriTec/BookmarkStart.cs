@@ -64,6 +64,10 @@ namespace WelriTec
 				string inAttrs = base.AttrCollection.GetString(243);
 				return FindColumn(0, inAttrs);
 			}
+			set
+			{
+				SetColumn(0, value);
+			}
 		}
 
 		/// <summary>
@@ -76,6 +80,10 @@ namespace WelriTec
 			{
 				string inAttrs = base.AttrCollection.GetString(243);
 				return FindColumn(1, inAttrs);
+			}
+			set
+			{
+				SetColumn(1, value);
 			}
 		}
 

@@ -1,0 +1,6 @@
+// Written from its callers (the RTF control-word step RtfImporter.14 ApplyControlWord, \flddirty) for WT132:
+// the setter of the field group's dirty flag DocElement2.IsDirty reads (Gaps/RtfFieldGroup.WT9.cs).
+internal partial class DocElement2
+{
+	public void SetDirty(bool value) { isDirty = value; }
+}
