@@ -9,8 +9,9 @@ using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class DocxXmlReader : IDisposable
+internal partial class DocxReader : IDisposable
 {
+#if WELRITEC_DOCXXMLREADER2_SEEKELEMENT_COPY // the same reader stands built in Gaps/DocxReader.cs (TextBoxParser.28's twin)
     private bool SeekElement(XmlReader reader, string localName, string prefix)
     {
         reader.MoveToContent();
@@ -30,6 +31,7 @@ internal partial class DocxXmlReader : IDisposable
         }
         return false;
     }
+#endif
 
     private ParagraphBase ReadPicture(XmlReader reader, ParagraphItemCollection items, ref MemoryStream stream)
     {

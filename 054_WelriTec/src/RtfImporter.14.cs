@@ -1355,13 +1355,13 @@ internal partial class RtfDocumentReader : IDisposable
                         labelStack.Push(ClipboardData.Decrypt("", stringKey));
                         return;
                     case 147:
-                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.LowANSI;
+                        currentContext.wjo = WelriTec.Converters.CharacterEncodingType.LowANSI;
                         return;
                     case 148:
-                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.HighANSI;
+                        currentContext.wjo = WelriTec.Converters.CharacterEncodingType.HighANSI;
                         return;
                     case 149:
-                        currentContext.Encoding = WelriTec.Converters.CharacterEncodingType.DoubleByte;
+                        currentContext.wjo = WelriTec.Converters.CharacterEncodingType.DoubleByte;
                         return;
                     case 150:
                         if (hasPendingBreak)
@@ -1440,11 +1440,11 @@ internal partial class RtfDocumentReader : IDisposable
                     case 163:
                         hasPendingList = true;
                         GetParagraph().ListFormat.ApplyBulletStyle();
-                        if (GetListStyle() == null || GetParagraph().ListFormat == null || GetParagraph().ListFormat.CurrentListLevel == null)
+                        if (GetCurrentListLevel() == null || GetParagraph().ListFormat == null || GetParagraph().ListFormat.CurrentListLevel == null)
                         {
                             return;
                         }
-                        GetParagraph().ListFormat.CurrentListLevel.BulletCharacter = GetListStyle().BulletCharacter;
+                        GetParagraph().ListFormat.CurrentListLevel.BulletCharacter = GetCurrentListLevel().BulletCharacter;
                         if (document.ViewSetup.DocumentViewType == DocumentViewType.WebLayout)
                         {
                             GetParagraph().ListFormat.CurrentListLevel.Word6Legacy = true;

@@ -162,6 +162,8 @@ internal partial class RtfDocumentReader
 		public bool wjl;
 		public bool wjm;
 		public SubSuperScript wjn;
+		// The character set of the following characters (\loch, \hich, \dbch): the slot between wjn and wjp.
+		public WelriTec.Converters.CharacterEncodingType wjo;
 
 		// Character spacing and position (float.MaxValue while not given), horizontal scale in percent (100 as in
 		// the reader's other renderings).
