@@ -46,26 +46,26 @@ internal partial class ChartSeriesXmlWriter
     /// <param name="relations"></param>
     private void WriteChartAxes(XmlWriter writer, XlsChart chart, RelationsCollection relations)
     {
-        AxisWriter axisWriter = new AxisWriter();
+        ChartAxisWriter axisWriter = new ChartAxisWriter();
 
         if (chart.IsCategoryAxisAvail
             && System.Array.IndexOf<int>(chart.SerializedAxisIds.ToArray(), (chart.PrimaryCategoryAxis as XlsChartAxis).AxisId) >= 0)
-            axisWriter.aaic(writer, chart.PrimaryCategoryAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimaryCategoryAxis, relations);
 
         if (chart.IsValueAxisAvail
             && System.Array.IndexOf<int>(chart.SerializedAxisIds.ToArray(), (chart.PrimaryValueAxis as XlsChartAxis).AxisId) >= 0)
-            axisWriter.aaic(writer, chart.PrimaryValueAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimaryValueAxis, relations);
 
         if (chart.IsSecondaryCategoryAxisAvail
             && System.Array.IndexOf<int>(chart.SerializedAxisIds.ToArray(), (chart.SecondaryCategoryAxis as XlsChartAxis).AxisId) >= 0)
-            axisWriter.aaic(writer, chart.SecondaryCategoryAxis, relations);
+            axisWriter.WriteAxis(writer, chart.SecondaryCategoryAxis, relations);
 
         if (chart.IsSecondaryValueAxisAvail
             && System.Array.IndexOf<int>(chart.SerializedAxisIds.ToArray(), (chart.SecondaryValueAxis as XlsChartAxis).AxisId) >= 0)
-            axisWriter.aaic(writer, chart.SecondaryValueAxis, relations);
+            axisWriter.WriteAxis(writer, chart.SecondaryValueAxis, relations);
 
         if (chart.IsSeriesAxisAvail)
-            axisWriter.aaic(writer, chart.PrimarySerieAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimarySerieAxis, relations);
     }
 
     /// <summary>
@@ -76,16 +76,16 @@ internal partial class ChartSeriesXmlWriter
     /// <param name="relations"></param>
     private void WritePrimaryAxes(XmlWriter writer, XlsChart chart, RelationsCollection relations)
     {
-        AxisWriter axisWriter = new AxisWriter();
+        ChartAxisWriter axisWriter = new ChartAxisWriter();
 
         if (chart.IsCategoryAxisAvail)
-            axisWriter.aaic(writer, chart.PrimaryCategoryAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimaryCategoryAxis, relations);
 
         if (chart.IsValueAxisAvail)
-            axisWriter.aaic(writer, chart.PrimaryValueAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimaryValueAxis, relations);
 
         if (chart.IsPivot3DChart)
-            axisWriter.aaic(writer, chart.PrimarySerieAxis, relations);
+            axisWriter.WriteAxis(writer, chart.PrimarySerieAxis, relations);
     }                
 
     /// <summary>
@@ -135,7 +135,7 @@ internal partial class ChartSeriesXmlWriter
             }
             else if (dataFormat.IsSupportFill && dataFormat.Fill != null && dataFormat.Fill.FillType == ShapeFillType.Picture)
             {
-                ChartXmlHelper.awqz(writer, dataFormat.Fill.Picture, dataFormat.ParentXlsChart.DataHolder.syr(), dataFormat.ParentXlsChart.Relations, dataFormat.Fill);
+                ChartXmlHelper.WriteBlipFill(writer, dataFormat.Fill.Picture, dataFormat.ParentXlsChart.DataHolder.GetContext(), dataFormat.ParentXlsChart.Relations, dataFormat.Fill);
             }
             else if (dataFormat.MarkerBackgroundColor != dataFormat.MarkerForegroundColor
                 || markerType == XLSXChartMarkerType.square

@@ -53,7 +53,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
         XlsWorksheetCollection m_parentSheets = (XlsWorksheetCollection)parent;
 
-        if (m_parentSheets.__na68b412c4282555f15546cf6())
+        if (m_parentSheets.IsEmpty)
         {
             throw new System.NotSupportedException(
                 RecordTableEnumerator.b("杣乷㑥豯蹘", 8));
@@ -188,7 +188,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).BooleanValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -253,7 +253,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				int num = this.WorksheetRangeAt(0).ColumnGroupLevel;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -275,7 +275,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				double result = this.WorksheetRangeAt(0).ColumnWidth;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -315,7 +315,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				System.DateTime result = this.WorksheetRangeAt(0).DateTimeValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -346,7 +346,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).NumberText;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -406,7 +406,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).ErrorValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -436,7 +436,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).Formula;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -466,7 +466,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).FormulaR1C1;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -496,7 +496,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).FormulaArray;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -526,7 +526,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).FormulaArrayR1C1;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -558,7 +558,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool val = this.WorksheetRangeAt(0).IsFormulaHidden;
 
@@ -593,7 +593,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				System.DateTime result = this.WorksheetRangeAt(0).FormulaDateTime;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -624,7 +624,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasDataValidation;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -649,7 +649,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasBoolean;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -672,7 +672,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasDateTime;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -694,7 +694,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaBoolValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -717,7 +717,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaErrorValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -740,7 +740,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaDateTime;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -763,7 +763,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaNumberValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -786,7 +786,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaStringValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -809,7 +809,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormula;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -832,7 +832,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasFormulaArray;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -855,7 +855,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasNumber;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -878,7 +878,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasRichText;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -901,7 +901,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasString;
 
@@ -927,7 +927,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasStyle;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -962,7 +962,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				MellaRio.HorizontalAlignType result = this.WorksheetRangeAt(0).HorizontalAlignment;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -992,7 +992,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				int result = this.WorksheetRangeAt(0).IndentLevel;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1023,7 +1023,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).IsBlank;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1045,7 +1045,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).HasError;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1066,7 +1066,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool flag = this.WorksheetRangeAt(0).IsGroupedByColumn;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1086,7 +1086,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool flag = this.WorksheetRangeAt(0).IsGroupedByRow;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1108,7 +1108,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).IsInitialized;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1143,7 +1143,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				double result = this.WorksheetRangeAt(0).NumberValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1176,7 +1176,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 			int a;
 			int b;
 
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).NumberFormat;
 				a = 1;
@@ -1217,7 +1217,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				int result = this.WorksheetRangeAt(0).RowGroupLevel;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1239,7 +1239,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				double result = this.WorksheetRangeAt(0).RowHeight;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1308,7 +1308,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-            if (!m_parentSheets.__na68b412c4282555f15546cf6())
+            if (!m_parentSheets.IsEmpty)
             {
                 string result = this.WorksheetRangeAt(0).CellStyleName;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1340,7 +1340,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).Text;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1371,7 +1371,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				System.TimeSpan result = this.WorksheetRangeAt(0).TimeSpanValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1402,7 +1402,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).Value;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1449,7 +1449,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				object result = this.WorksheetRangeAt(0).Value2;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1481,7 +1481,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				MellaRio.VerticalAlignType result = this.WorksheetRangeAt(0).VerticalAlignment;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1586,7 +1586,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).FormulaStringValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1617,7 +1617,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				double result = this.WorksheetRangeAt(0).FormulaNumberValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1648,7 +1648,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).FormulaBoolValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1679,7 +1679,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				string result = this.WorksheetRangeAt(0).FormulaErrorValue;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1734,7 +1734,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool flag = this.WorksheetRangeAt(0).HasMerged;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1766,7 +1766,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				bool result = this.WorksheetRangeAt(0).IsWrapText;
 				for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)
@@ -1796,7 +1796,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
 				{
@@ -1817,7 +1817,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			if( !m_parentSheets.__na68b412c4282555f15546cf6())
+			if( !m_parentSheets.IsEmpty)
 			{
 				MellaRio.IgnoreErrorType num = MellaRio.IgnoreErrorType.All;
 				for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
@@ -1850,13 +1850,13 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
         get
         {
-            return m_parentSheets.__n5feceb66ffc86f38d952786c(this);
+            return m_parentSheets.GetRangeState(this);
         }
 
 
         set
 		{
-            m_parentSheets.__n5feceb66ffc86f38d952786c(this,value);
+            m_parentSheets.SetRangeState(this,value);
         }
 
     }
@@ -1866,7 +1866,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
         get 
         {
-            if( !m_parentSheets.__na68b412c4282555f15546cf6())
+            if( !m_parentSheets.IsEmpty)
             {
                 MellaRio.BuiltInStyles? c = this.WorksheetRangeAt(0).BuiltInStyle;
                 for(int a = 1, b = m_parentSheets.Count ; a < b ; a++)

@@ -16,7 +16,7 @@ internal class RadioButtonShapeParser : LineStyleLookup
         if (null == shapes)
             throw new ArgumentNullException("shapes");
         reader.Skip();
-        RadioButton rButton = (shapes.AppImplementation.tfe(shapes as SheetShapeCollection) as RadioButton);
+        RadioButton rButton = (shapes.AppImplementation.tfe(shapes as XlsShapesCollection) as RadioButton);
         return rButton;
     }
 

@@ -9,7 +9,7 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 
 	public int WriteToStream(int topRow, int leftColumn, int bottomRow, int rightColumn, global::System.IO.Stream stream)
 	{
-		shapes.trk(topRow, leftColumn, bottomRow, rightColumn, stream);
+		shapes.AddPicture(topRow, leftColumn, bottomRow, rightColumn, stream);
 		return Count - 1;
 	}
 
@@ -44,7 +44,7 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 
 	public int WriteToStream(int topRow, int leftColumn, global::System.IO.Stream stream, int widthScale, int heightScale)
 	{
-		shapes.trk(topRow, leftColumn, stream, widthScale, heightScale);
+		shapes.AddPicture(topRow, leftColumn, stream, widthScale, heightScale);
 		return Count - 1;
 	}
 
@@ -74,14 +74,14 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 		while (index < base.InnerList.Count)
 		{
 			PictureShape picture = (PictureShape)base.InnerList[index];
-			shapes.trk((DrawingObject)picture);
+			shapes.Remove((DrawingObject)picture);
 		}
 	}
 
 	public void ReleaseAt(int index)
 	{
 		PictureShape picture = (PictureShape)base.InnerList[index];
-		shapes.trk((DrawingObject)picture);
+		shapes.Remove((DrawingObject)picture);
 	}
 
 	internal int AddItem(PictureShape picture)

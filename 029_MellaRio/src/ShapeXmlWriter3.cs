@@ -206,7 +206,7 @@ internal abstract partial class ShapeXmlWriter3
 
         string filePath = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
-        itemRelations[attackmentId] = new NamedFlag("/" + filePath, MsOfficeRelationType.Image);
+        itemRelations[attackmentId] = new NamedFlag("/" + filePath, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
         writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, fileName);
     }
@@ -247,7 +247,7 @@ internal abstract partial class ShapeXmlWriter3
 
         string path = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
-        itemRelations[attackmentId] = new NamedFlag("/" + path, MsOfficeRelationType.Image);
+        itemRelations[attackmentId] = new NamedFlag("/" + path, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
         writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, s);
     }
@@ -372,12 +372,12 @@ internal abstract partial class ShapeXmlWriter3
         MemoryStream ms = new MemoryStream();
         XlsShapeFill.ddm(ms, data);
         ms.Write(fileData, 0, fileData.Length);
-        Image i = UnitConverter.tex(ms);
+        Image i = UnitConverter.LoadImage(ms);
         string s = GetPatternType(pattern);
 
         string path = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
-        itemRelations[attackmentId] = new NamedFlag("/" + path, MsOfficeRelationType.Image);
+        itemRelations[attackmentId] = new NamedFlag("/" + path, CellTokenMapper.ImageRelationship);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
         writer.WriteAttributeString(XmlAttrTitle, NamespaceURI, s);
     }
@@ -442,9 +442,9 @@ internal abstract partial class ShapeXmlWriter3
 
     protected string GetLineWidthType(ShapeDashLineStyleType type)
     {
-        if (LineStyleLookup.gwl == null)
-            LineStyleLookup.gwo();
-        foreach (KeyValuePair<string, ShapeDashLineStyleType> pair in LineStyleLookup.gwl)
+        if (MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.DashStyles == null)
+            MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.InitDashStyles();
+        foreach (KeyValuePair<string, ShapeDashLineStyleType> pair in MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.DashStyles)
         {
             if (pair.Value == type)
                 return pair.Key;
@@ -454,9 +454,9 @@ internal abstract partial class ShapeXmlWriter3
 
     protected string GetLineType(ShapeLineStyleType type)
     {
-        if (LineStyleLookup.gwk == null)
-            LineStyleLookup.gwn();
-        foreach (KeyValuePair<string, ShapeLineStyleType> pair in LineStyleLookup.gwk)
+        if (MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.LineStyles == null)
+            MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.InitLineStyles();
+        foreach (KeyValuePair<string, ShapeLineStyleType> pair in MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.LineStyles)
         {
             if (pair.Value == type)
                 return pair.Key;

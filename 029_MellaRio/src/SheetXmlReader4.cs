@@ -226,7 +226,7 @@ internal class SheetXmlReader4
 				try
 				{
 					Stream stream = OpenEntryStream(properties.Caption);
-					picture = sheet.Sorting().trk(row, column, stream, 100, 100);
+					picture = sheet.Sorting().AddPicture(row, column, stream, 100, 100);
 					if (picture != null)
 					{
 						picture.State(ScaleMode.MoveAndSize);

@@ -178,7 +178,7 @@ internal partial class Worksheet2
             {
                 entry = cellRanges.mkf(i);
                 if (entry.Span > 65535 || entry.Width > 255)
-                    Sorting().trk((DrawingObject)entry.Body);
+                    Sorting().Remove((DrawingObject)entry.Body);
             }
         }
 

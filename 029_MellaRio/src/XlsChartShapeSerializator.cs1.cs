@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class ChartShapeWriter : ShapeXmlWriter
+internal partial class ChartShapeWriter : ShapeXmlWriter
 {
     public const string ChartPartPathFormat = "/xl/charts/chart{0}.xml";
 
@@ -35,9 +35,9 @@ internal class ChartShapeWriter : ShapeXmlWriter
 
         if (groupshape)
         {
-            WriteCellAnchor(writer, ElementPic, shape.ClientAnchor.LeftColumn, shape.LeftColumnOffset, shape.TopRow,
+            WriteCellAnchor(writer, ElementPic, shape.ClientAnchor.GetLeftColumn(), shape.LeftColumnOffset, shape.TopRow,
                 shape.TopRowOffset, shape.Worksheet, Prefix);
-            WriteCellAnchor(writer, ElementPic, shape.ClientAnchor.RightColumn, shape.RightColumnOffset,
+            WriteCellAnchor(writer, ElementPic, shape.ClientAnchor.GetRightColumn(), shape.RightColumnOffset,
                 shape.BottomRow, shape.BottomRowOffset, shape.Worksheet, Prefix);
         }
         else
@@ -74,12 +74,12 @@ internal class ChartShapeWriter : ShapeXmlWriter
         chartWriter.Flush();
         chartStreamWriter.Flush();
 
-        string partName = UtilityMethods.GetOpenXmlFileName(filePath);
-        data.OutStreams.AddXmlFile(partName, chartStream, true, FileAttributes.Archive);
+        string partName = UtilityMethods.TrimLeadingSlash(filePath);
+        data.GetArchive().SetEntryStream(partName, chartStream, true, FileAttributes.Archive);
 
         string relationID = serData.GetShapeRelations().GenerateRelationId();
         serData.GetShapeRelations()[relationID] = new NamedFlag(filePath, RelationType.Style.ToString());
-        data.RelationshipsPerSheet[filePath] = RelationType.Style.ToString();
+        data.GetContentTypeOverrides()[filePath] = RelationType.Style.ToString();
         return relationID;
     }
 
@@ -120,12 +120,12 @@ internal class ChartShapeWriter : ShapeXmlWriter
         WriteNonVisualFrameProperties(writer, shape, serData);
 
         if (groupshape)
-            SerializeGraphicFrameProperties(writer, Prefix, XmlRoot, shape.OffsetX, shape.OffsetY, shape.ExtentsX,
+            WriteOff(writer, Prefix, XmlRoot, shape.OffsetX, shape.OffsetY, shape.ExtentsX,
                 shape.ExtentsY);
         else if (isGroupChild)
-            SerializeGraphicFrameProperties(writer, Prefix, XmlRoot, 0, 0, 0, 0);
+            WriteOff(writer, Prefix, XmlRoot, 0, 0, 0, 0);
         else
-            SerializeGraphicFrameProperties(writer, Prefix, XmlRoot, 0, 0, 0, 0);
+            WriteOff(writer, Prefix, XmlRoot, 0, 0, 0, 0);
 
         WriteGraphicFrameHead(writer, shape, relationId);
         writer.WriteEndElement();
@@ -166,13 +166,13 @@ internal class ChartShapeWriter : ShapeXmlWriter
         if (isGroupChild)
         {
             writer.WriteStartElement(ElementNonVisualFrame, Namespace);
-            SerializeNonVisualDrawingProperties(writer, shape, serData, Prefix);
+            WriteNVShapePr(writer, shape, serData, Prefix);
             writer.WriteElementString(ElementNonVisualFrameProperties, Namespace, string.Empty);
         }
         else
         {
             writer.WriteStartElement(ElementNonVisualFrame, Namespace);
-            SerializeNonVisualDrawingProperties(writer, shape, serData, Prefix);
+            WriteNVShapePr(writer, shape, serData, Prefix);
             writer.WriteElementString(ElementNonVisualFrameProperties, Namespace, string.Empty);
         }
 

@@ -7,24 +7,17 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows;
 using MellaRio;
-using MellaRio.Bar;
-using MellaRio.Base;
-using MellaRio.Base.Drawing;
-using MellaRio.Base.Model;
 using MellaRio.Calculation;
 using MellaRio.Charts;
 using MellaRio.Collections;
 using MellaRio.Core;
-using MellaRio.Core.Application;
 using MellaRio.Core.Interface;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.QueryTables;
 using MellaRio.Core.Spreadsheet.Shapes;
-using MellaRio.Core.Spreadsheet.Forms;
 using MellaRio.Core.Spreadsheet.Charts;
 
-internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorksheetGroup, ICloneParent
+internal partial class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorksheetGroup, ICloneParent
 {
     private XlsWorkbook workbook;
     private PageSetupImpl pageSetup;
@@ -133,7 +126,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         migrantRange = new MigrantRangeAdapter((ExcelObjectFactory)ReservedHandle, this);
     }
 
-    bool IWorksheetGroup.IsEmpty
+    public bool IsEmpty
     {
         get
         {
@@ -864,7 +857,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.ClearData();
+            (item as XlsWorksheet).ClearData();
         }
     }
 
@@ -872,14 +865,14 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     {
         IList<IWorksheet> list = InnerList;
 
-        bool initValue = list[0].CheckExistence(row, column);
+        bool initValue = (list[0] as XlsWorksheet).CheckExistence(row, column);
         int len = list.Count;
         if (initValue)
         {
             for (int i = 1; i < len; i++)
             {
                 IWorksheet item = list[i];
-                if (initValue != item.CheckExistence(row, column))
+                if (initValue != (item as XlsWorksheet).CheckExistence(row, column))
                     return false;
             }
             return initValue;
@@ -909,11 +902,11 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     {
         IList<IWorksheet> list = InnerList;
 
-        bool initValue = list[0].IsColumnVisible(columnIndex);
+        bool initValue = (list[0] as XlsWorksheet).IsColumnVisible(columnIndex);
         for (int i = 1, len = list.Count; i < len; i++)
         {
             IWorksheet worksheet = list[i];
-            if (initValue != worksheet.IsColumnVisible(columnIndex))
+            if (initValue != (worksheet as XlsWorksheet).IsColumnVisible(columnIndex))
                 return false;
         }
         return initValue;
@@ -956,11 +949,11 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     {
         IList<IWorksheet> list = InnerList;
 
-        bool initValue = list[0].IsRowVisible(rowIndex);
+        bool initValue = (list[0] as XlsWorksheet).IsRowVisible(rowIndex);
         for (int i = 1, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            if (initValue != item.IsRowVisible(rowIndex))
+            if (initValue != (item as XlsWorksheet).IsRowVisible(rowIndex))
                 return false;
         }
         return initValue;
@@ -1089,7 +1082,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0; i < list.Count; i++)
         {
             IWorksheet worksheet = list[i];
-            retValue = worksheet.InsertArray(values, firstRow, firstColumn, isVertical);
+            retValue = (worksheet as XlsWorksheet).InsertArray(values, firstRow, firstColumn, isVertical);
         }
         return retValue;
     }
@@ -1150,7 +1143,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0; i < list.Count; i++)
         {
             IWorksheet worksheet = list[i];
-            retValue = worksheet.InsertArray(values, firstRow, firstColumn);
+            retValue = (worksheet as XlsWorksheet).InsertArray(values, firstRow, firstColumn);
         }
         return retValue;
     }
@@ -1162,7 +1155,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0; i < list.Count; i++)
         {
             IWorksheet worksheet = list[i];
-            retValue = worksheet.InsertDataColumn(dataColumn, columnHeaders, firstRow, firstColumn);
+            retValue = (worksheet as XlsWorksheet).InsertDataColumn(dataColumn, columnHeaders, firstRow, firstColumn);
         }
         return retValue;
     }
@@ -1226,7 +1219,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0; i < list.Count; i++)
         {
             IWorksheet item = list[i];
-            retValue = item.InsertDataView(dataView, columnHeaders, firstRow, firstColumn);
+            retValue = (item as XlsWorksheet).InsertDataView(dataView, columnHeaders, firstRow, firstColumn);
         }
         return retValue;
     }
@@ -1238,7 +1231,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet worksheet = list[i];
-            retValue = worksheet.InsertDataView(dataView, columnHeaders, firstRow, firstColumn, isAllowNull);
+            retValue = (worksheet as XlsWorksheet).InsertDataView(dataView, columnHeaders, firstRow, firstColumn, isAllowNull);
         }
 
         return retValue;
@@ -1251,7 +1244,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet worksheet = list[i];
-            retValue = worksheet.InsertDataView(dataView, columnHeaders, firstRow, firstColumn, maxRows, maxColumns);
+            retValue = (worksheet as XlsWorksheet).InsertDataView(dataView, columnHeaders, firstRow, firstColumn, maxRows, maxColumns);
         }
         return retValue;
     }
@@ -1263,7 +1256,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0; i < list.Count; i++)
         {
             IWorksheet item = list[i];
-            ret = item.InsertDataView(dataView, columnHeaders, firstRow, firstColumn, maxRows, maxColumns, isAllowNull);
+            ret = (item as XlsWorksheet).InsertDataView(dataView, columnHeaders, firstRow, firstColumn, maxRows, maxColumns, isAllowNull);
         }
         return ret;
     }
@@ -1304,7 +1297,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.AutoFitRow(rowIndex);
+            (item as XlsWorksheet).AutoFitRow(rowIndex);
         }
     }
 
@@ -1314,7 +1307,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.AutoFitColumn(columnIndex);
+            (item as XlsWorksheet).AutoFitColumn(columnIndex);
         }
     }
 
@@ -1324,7 +1317,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.Replace(oldValue, newValue);
+            (item as XlsWorksheet).Replace(oldValue, newValue);
         }
     }
 
@@ -1354,7 +1347,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.Replace(oldValue, newValue, isVertical);
+            (item as XlsWorksheet).Replace(oldValue, newValue, isVertical);
         }
     }
 
@@ -1421,13 +1414,13 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     public int ColumnWidthToPixels(double character)
     {
         IWorksheet item = List[0];
-        return item.ColumnWidthToPixels(character);
+        return (item as XlsWorksheet).ColumnWidthToPixels(character);
     }
 
     public double PixelsToColumnWidth(double pixels)
     {
         IWorksheet item = List[0];
-        return item.PixelsToColumnWidth(pixels);
+        return (item as XlsWorksheet).PixelsToColumnWidth((int)pixels);
     }
 
     public void SetColumnWidthAll(int columnIndex, double width)
@@ -1618,7 +1611,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetDefaultColumnStyle(column, xfs);
+            (item as XlsWorksheet).SetDefaultColumnStyle(column, xfs);
         }
     }
 
@@ -1628,7 +1621,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetDefaultColumnStyle(firstColumn, lastColumn, xfs);
+            (item as XlsWorksheet).SetDefaultColumnStyle(firstColumn, lastColumn, xfs);
         }
 
     }
@@ -1640,7 +1633,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetDefaultRowStyle(row, xfs);
+            (item as XlsWorksheet).SetDefaultRowStyle(row, xfs);
         }
     }
 
@@ -1650,7 +1643,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int index = 0, len = list.Count; index < len; index++)
         {
             IWorksheet worksheet = list[index];
-            worksheet.SetDefaultRowStyle(i, last, xfs);
+            (worksheet as XlsWorksheet).SetDefaultRowStyle(i, last, xfs);
         }
     }
 
@@ -1680,7 +1673,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetValue(row, column, value);
+            (item as XlsWorksheet).SetValue(row, column, value);
         }
     }
 
@@ -1689,7 +1682,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         IList<IWorksheet> list = InnerList;
         foreach (IWorksheet item in list)
         {
-            item.SetNumber(row, column, value);
+            (item as XlsWorksheet).SetNumber(row, column, value);
         }
     }
 
@@ -1699,7 +1692,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetBoolean(row, column, value);
+            (item as XlsWorksheet).SetBoolean(row, column, value);
         }
     }
 
@@ -1709,7 +1702,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetText(row, column, value);
+            (item as XlsWorksheet).SetText(row, column, value);
         }
     }
 
@@ -1719,7 +1712,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetFormula(row, column, formulaText);
+            (item as XlsWorksheet).SetFormula(row, column, formulaText, false);
         }
     }
 
@@ -1729,7 +1722,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet worksheet = list[i];
-            worksheet.SetError(row, column, value);
+            (worksheet as XlsWorksheet).SetError(row, column, value);
         }
     }
 
@@ -1739,7 +1732,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetBlank(row, column);
+            (item as XlsWorksheet).SetBlank(row, column);
         }
     }
 
@@ -1749,7 +1742,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetFormulaNumberValue(row, column, value);
+            (item as XlsWorksheet).SetFormulaNumberValue(row, column, value);
         }
     }
 
@@ -1759,7 +1752,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetFormulaErrorValue(row, column, value);
+            (item as XlsWorksheet).SetFormulaErrorValue(row, column, value);
         }
     }
 
@@ -1769,7 +1762,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetFormulaBoolValue(row, column, boolValue);
+            (item as XlsWorksheet).SetFormulaBoolValue(row, column, boolValue);
         }
     }
 
@@ -1779,7 +1772,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.SetFormulaStringValue(row, column, value);
+            (item as XlsWorksheet).SetFormulaStringValue(row, column, value);
         }
     }
 
@@ -2014,7 +2007,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         if (Count == 1)
             throw new ApplicationException(RecordTableEnumerator.b("", 11));
         ITabSheet item = args.Value as ITabSheet;
-        item.Unselect();
+        (item as XlsWorksheetBase).Unselect();
     }
 
     private void UnselectAll()

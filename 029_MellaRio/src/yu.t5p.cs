@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellRangeCollection2 : System.Collections.CollectionBase
+internal partial class CellRangeCollection2 : System.Collections.CollectionBase
 {
     private Worksheet2 worksheet;
 

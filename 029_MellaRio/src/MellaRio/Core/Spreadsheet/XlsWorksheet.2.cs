@@ -548,7 +548,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public ICheckBoxes CheckBoxes
         {
-            get { return m_checkBoxes; }
+            get { return TypedCheckBoxes; }
         }
 
         public IRadioButtons RadioButtons

@@ -136,6 +136,14 @@ namespace MellaRio.Core.Spreadsheet
         public bool ProtectContents
         {
             get { return (Protection & SheetProtectionType.Content) != 0; }
+            // sheetProtection/@sheet as read (WorksheetXmlReader.9): sets or clears the contents flag alone.
+            set
+            {
+                if (value)
+                    m_protection |= SheetProtectionType.Content;
+                else
+                    m_protection &= ~SheetProtectionType.Content;
+            }
         }
 
         // No sheet password is kept yet: a protected sheet counts as password protected.

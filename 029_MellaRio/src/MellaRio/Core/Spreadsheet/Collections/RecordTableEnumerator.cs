@@ -5,6 +5,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
     internal static class RecordTableEnumerator
     {
         internal static string b(string text, int key) { return text; }
+        internal static string b(int index) { return string.Empty; }
         internal static string b(int index, int key) { return string.Empty; }
         internal static string b(int index, uint key) { return string.Empty; }
         internal static string GetString(string text, int key) { return text; }

@@ -168,7 +168,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             streamTemp.Write(imageByte, 0, imageByte.Length);
             streamTemp.Flush();
 
-            Image image = UnitConverter.tex(streamTemp);
+            Image image = UnitConverter.LoadImage(streamTemp);
 
             return Add(topRow, leftColumn, image, imageFormat);
         }
@@ -200,7 +200,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
                 throw new ArgumentException("fileName");
 
             FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-            Image image = UnitConverter.tex(stream);
+            Image image = UnitConverter.LoadImage(stream);
 
             IPictureShape pic = Add(topRow, leftColumn, image, imageFormat);
             pic.Name = Path.GetFileNameWithoutExtension(fileName);
@@ -279,7 +279,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             {
                 throw new ArgumentNullException("stream");
             }
-            Image image = UnitConverter.tex(stream);
+            Image image = UnitConverter.LoadImage(stream);
 
             return Add(topRow, leftColumn, bottomRow, rightColumn, image, imageFormat);
         }

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 
 namespace MellaRio.Core.Spreadsheet.XmlReaders.Shapes
 {
-    internal abstract class ShapeParser
+    internal abstract partial class ShapeParser
     {
         // Makes the shape the reader is on and adds it to the collection.
         public abstract XlsShape ParseShapeType(XmlReader reader, ShapeCollectionBase parentCollection);

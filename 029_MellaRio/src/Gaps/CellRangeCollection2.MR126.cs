@@ -1,0 +1,9 @@
+// Written from its callers for MR126 (Worksheet2, CellFinder, WorkbookWriter, WorksheetReader7/8, SheetXmlWriter6): the
+// entry (CellEntry2) at an index of the collection (yu.t5p.cs), its indexer.
+internal partial class CellRangeCollection2
+{
+    internal CellEntry2 mkf(int index)
+    {
+        return this[index];
+    }
+}
