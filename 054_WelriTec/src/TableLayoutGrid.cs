@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// Collects the rows of one table, keyed by row position, and derives a per-column width model from
 /// them. Many loops index the row map as 0..Count-1, so keys are expected to run densely from zero.
 /// </summary>
-internal class LayoutStateScope : IDisposable
+internal class TableLayoutGrid : IDisposable
 {
     private bool isFixedLayout;
     private bool isMergeActive;
@@ -29,14 +29,14 @@ internal class LayoutStateScope : IDisposable
     private bool isPadded = true;
     private bool isWidthFixed = true;
     private bool hasBorders = true;
-    private Dictionary<int, LayoutCellCollection> cells = new Dictionary<int, LayoutCellCollection>();
+    private Dictionary<int, TableCell2> cells = new Dictionary<int, TableCell2>();
     internal float minimumWidth = float.MaxValue;
     internal ArrayList gridWidths = new ArrayList();
     private LayoutType layoutType = LayoutType.AutoFit;
 
-    public LayoutStateScope()
+    public TableLayoutGrid()
     {
-        this.cells = new Dictionary<int, LayoutCellCollection>();
+        this.cells = new Dictionary<int, TableCell2>();
     }
 
     internal List<LayoutColumn> Columns
@@ -201,7 +201,7 @@ internal class LayoutStateScope : IDisposable
         get { return this.columnCount; }
     }
 
-    public LayoutCellCollection GetCell(int index)
+    public TableCell2 GetCell(int index)
     {
         return this.FindCell(index);
     }
@@ -223,7 +223,7 @@ internal class LayoutStateScope : IDisposable
     {
         if (this.cells != null)
         {
-            foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+            foreach (KeyValuePair<int, TableCell2> current in this.cells)
             {
                 if (current.Value != null)
                 {
@@ -269,22 +269,22 @@ internal class LayoutStateScope : IDisposable
     /// onlyShrink is set, the width is spread in proportion to current widths. Returns the new
     /// preferred width, or width itself when spreading, or 0 when nothing was done.
     /// </summary>
-    private float DistributeWidth(float width, LayoutStateScope grid, bool onlyShrink)
+    private float DistributeWidth(float width, TableLayoutGrid grid, bool onlyShrink)
     {
         float result = 0f;
-        Dictionary<int, CellSet> spans = new Dictionary<int, CellSet>();
+        Dictionary<int, ColumnSpanInfo> spans = new Dictionary<int, ColumnSpanInfo>();
         // Per-row span hints are merged by column code, keeping the one with the largest OffsetY.
         // This loop also raises the grid's maxCellWidth to the widest row total.
         for (int i = 0, count = this.CellEntryCount; i < count; i++)
         {
-            LayoutCellCollection row = grid.cells[i];
-            CellSet span = row.GetSpanInfo(width);
+            TableCell2 row = grid.cells[i];
+            ColumnSpanInfo span = row.GetSpanInfo(width);
             if (span.HasCode)
             {
                 int key = span.Code.Value;
                 if (spans.ContainsKey(key))
                 {
-                    CellSet existing = spans[key];
+                    ColumnSpanInfo existing = spans[key];
                     if (existing.OffsetY < span.OffsetY)
                     {
                         existing.OffsetY = span.OffsetY;
@@ -311,7 +311,7 @@ internal class LayoutStateScope : IDisposable
             float average = width / list.Count;
             float half = average / 2f;
             float excess = preferred - width;
-            Dictionary<int, CellSet> candidates;
+            Dictionary<int, ColumnSpanInfo> candidates;
             if (excess <= half)
             {
                 candidates = this.CollectWidestSpan(list);
@@ -326,12 +326,12 @@ internal class LayoutStateScope : IDisposable
             }
             if (candidates.Count > 0 || spans.Count > 0)
             {
-                List<CellSet> shrinkList = new List<CellSet>();
+                List<ColumnSpanInfo> shrinkList = new List<ColumnSpanInfo>();
                 if (candidates.Count > 0)
                 {
                     if (spans.Count > 0)
                     {
-                        foreach (KeyValuePair<int, CellSet> item in spans)
+                        foreach (KeyValuePair<int, ColumnSpanInfo> item in spans)
                         {
                             // Span hints that are already candidates are only flagged ready; the
                             // candidate's own values win.
@@ -397,20 +397,20 @@ internal class LayoutStateScope : IDisposable
     public void AdjustColumnWidths(float width)
     {
         int index = 0;
-        LayoutStateScope activeGrid = new LayoutStateScope();
-        LayoutStateScope inactiveGrid = new LayoutStateScope();
+        TableLayoutGrid activeGrid = new TableLayoutGrid();
+        TableLayoutGrid inactiveGrid = new TableLayoutGrid();
         // The inactive grid is frozen so BuildColumn maps cell positions directly, since its rows
         // were re-packed with consecutive indices.
         inactiveGrid.SetFrozen(true);
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
-            LayoutCellCollection activeRow = current.Value.CloneEmpty();
-            LayoutCellCollection inactiveRow = current.Value.CloneEmpty();
+            TableCell2 activeRow = current.Value.CloneEmpty();
+            TableCell2 inactiveRow = current.Value.CloneEmpty();
             int activeIndex = 0;
             int inactiveIndex = 0;
             for (int i = 0; i < current.Value.CellCount; i++)
             {
-                LayoutGridCell cell = current.Value.GetCell(i);
+                CellRange cell = current.Value.GetCell(i);
                 if (this.Columns[i].IsActive)
                 {
                     activeRow.AddCell(activeIndex, cell);
@@ -793,7 +793,7 @@ internal class LayoutStateScope : IDisposable
     /// adjustType, and returns the total written. AdjustBasedOnMaxCellWidth returns 0 because it
     /// adds to one column instead.
     /// </summary>
-    public float ApplyAdjustment(float width, AdjustType adjustType, LayoutStateScope grid)
+    public float ApplyAdjustment(float width, AdjustType adjustType, TableLayoutGrid grid)
     {
         float total = 0f;
         grid.GetPreferredWidth();
@@ -892,13 +892,13 @@ internal class LayoutStateScope : IDisposable
     /// Sums current widths of the columns present in the first row that has any cells, and returns
     /// at that row.
     /// </summary>
-    private float SumColumnWidths(LayoutStateScope grid)
+    private float SumColumnWidths(TableLayoutGrid grid)
     {
         float total = 0f;
         grid.GetPreferredWidth();
         for (int i = 0; i < grid.CellEntryCount; i++)
         {
-            LayoutCellCollection row = grid.cells[i];
+            TableCell2 row = grid.cells[i];
             for (int j = 0, count = row.CellCount; j < count; j++)
             {
                 if (row.HasColumn(j))
@@ -921,7 +921,7 @@ internal class LayoutStateScope : IDisposable
     /// until one would fall to its Threshold. Then columns with Ratio above average are scaled
     /// together to absorb what remains.
     /// </summary>
-    private void ShrinkSpans(List<CellSet> spans, float excess, float average)
+    private void ShrinkSpans(List<ColumnSpanInfo> spans, float excess, float average)
     {
         if (spans.Count <= 0)
         {
@@ -936,7 +936,7 @@ internal class LayoutStateScope : IDisposable
             }
             for (int i = 0, count = spans.Count; i < count; i++)
             {
-                CellSet span = spans[i];
+                ColumnSpanInfo span = spans[i];
                 // Proportional cut. For example, an excess of 40 over widths of 100 and 300 takes
                 // 10 and 30.
                 float reduced = span.OffsetY - excess * (span.OffsetY / sum);
@@ -950,7 +950,7 @@ internal class LayoutStateScope : IDisposable
         float threshold = 0f;
         for (int i = 0, count = spans.Count; i < count; i++)
         {
-            CellSet span = spans[i];
+            ColumnSpanInfo span = spans[i];
             current = 0f;
             // The last span absorbs all remaining excess. Earlier spans each drop to their Ratio
             // width, reducing the excess by the amount cut.
@@ -975,12 +975,12 @@ internal class LayoutStateScope : IDisposable
         {
             return;
         }
-        List<CellSet> flexible = new List<CellSet>();
+        List<ColumnSpanInfo> flexible = new List<ColumnSpanInfo>();
         float ratioSum = 0f;
         float offsetSum = 0f;
         for (int i = 0, count = spans.Count; i < count; i++)
         {
-            CellSet span = spans[i];
+            ColumnSpanInfo span = spans[i];
             if (span.Ratio <= average)
             {
                 remaining -= span.OffsetY - span.Ratio;
@@ -1002,14 +1002,14 @@ internal class LayoutStateScope : IDisposable
         float factor = (ratioSum - (remaining - (offsetSum - ratioSum))) / ratioSum;
         for (int i = 0, count = flexible.Count; i < count; i++)
         {
-            CellSet span = flexible[i];
+            ColumnSpanInfo span = flexible[i];
             this.SetColumnWidth(span.Code.Value, span.Ratio * factor);
         }
     }
 
-    private Dictionary<int, CellSet> CollectWidestSpan(List<LayoutColumn> list)
+    private Dictionary<int, ColumnSpanInfo> CollectWidestSpan(List<LayoutColumn> list)
     {
-        CellSet span = new CellSet();
+        ColumnSpanInfo span = new ColumnSpanInfo();
         for (int i = 0, count = list.Count; i < count; i++)
         {
             if (!span.HasCode || span.OffsetY < list[i].PosX)
@@ -1021,7 +1021,7 @@ internal class LayoutStateScope : IDisposable
                 span.Bias = list[i].Height;
             }
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, ColumnSpanInfo> result = new Dictionary<int, ColumnSpanInfo>();
         if (span.HasCode)
         {
             result.Add(span.Code.Value, span);
@@ -1029,9 +1029,9 @@ internal class LayoutStateScope : IDisposable
         return result;
     }
 
-    private Dictionary<int, CellSet> CollectWideSpans(List<LayoutColumn> list, float limit)
+    private Dictionary<int, ColumnSpanInfo> CollectWideSpans(List<LayoutColumn> list, float limit)
     {
-        CellSet span = new CellSet();
+        ColumnSpanInfo span = new ColumnSpanInfo();
         for (int i = 0, count = list.Count; i < count; i++)
         {
             if (!span.HasCode || span.OffsetY < list[i].PosX)
@@ -1043,7 +1043,7 @@ internal class LayoutStateScope : IDisposable
                 span.Bias = list[i].Height;
             }
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, ColumnSpanInfo> result = new Dictionary<int, ColumnSpanInfo>();
         if (span.HasCode)
         {
             result.Add(span.Code.Value, span);
@@ -1051,7 +1051,7 @@ internal class LayoutStateScope : IDisposable
             {
                 if (list[i].PosX > limit)
                 {
-                    span = new CellSet();
+                    span = new ColumnSpanInfo();
                     span.Code = (ushort)i;
                     span.OffsetY = list[i].PosX;
                     span.Ratio = list[i].PosY;
@@ -1064,18 +1064,18 @@ internal class LayoutStateScope : IDisposable
         return result;
     }
 
-    private Dictionary<int, CellSet> CollectSpans(List<LayoutColumn> list, float limit, bool allAboveLimit)
+    private Dictionary<int, ColumnSpanInfo> CollectSpans(List<LayoutColumn> list, float limit, bool allAboveLimit)
     {
         if (!allAboveLimit)
         {
             return this.CollectWideSpans(list, limit);
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, ColumnSpanInfo> result = new Dictionary<int, ColumnSpanInfo>();
         for (int i = 0, count = list.Count; i < count; i++)
         {
             if (list[i].PosX > limit)
             {
-                CellSet span = new CellSet();
+                ColumnSpanInfo span = new ColumnSpanInfo();
                 span.Code = (ushort)list[i].Index;
                 span.OffsetY = list[i].PosX;
                 span.Ratio = list[i].PosY;
@@ -1147,7 +1147,7 @@ internal class LayoutStateScope : IDisposable
 
     public void ReleaseCells(bool value)
     {
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
             current.Value.Release();
         }
@@ -1160,7 +1160,7 @@ internal class LayoutStateScope : IDisposable
     {
         for (int i = 0, count = this.CellEntryCount; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             row.ApplyCellSpacing(horizontal, vertical);
         }
     }
@@ -1173,10 +1173,10 @@ internal class LayoutStateScope : IDisposable
     {
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             for (int j = 0, cellCount = row.CellCount; j < cellCount; j++)
             {
-                LayoutGridCell cell = row.GetCell(j);
+                CellRange cell = row.GetCell(j);
                 cell.GridWidth = this.GetSpanBoundaryWidth(j, cell);
             }
         }
@@ -1221,8 +1221,8 @@ internal class LayoutStateScope : IDisposable
         ArrayList boundaries = new ArrayList();
         float position = 0f;
         boundaries.Add(position);
-        List<List<LayoutCellCollection>> groups = new List<List<LayoutCellCollection>>();
-        List<LayoutCellCollection> group = new List<LayoutCellCollection>();
+        List<List<TableCell2>> groups = new List<List<TableCell2>>();
+        List<TableCell2> group = new List<TableCell2>();
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
             // Rows are grouped into runs of equal cell count. When the group is empty, the cells[i
@@ -1235,7 +1235,7 @@ internal class LayoutStateScope : IDisposable
             else
             {
                 groups.Add(group);
-                group = new List<LayoutCellCollection>();
+                group = new List<TableCell2>();
                 group.Add(this.cells[i]);
             }
         }
@@ -1245,7 +1245,7 @@ internal class LayoutStateScope : IDisposable
         }
         if (groups.Count > 0)
         {
-            foreach (List<LayoutCellCollection> rows in groups)
+            foreach (List<TableCell2> rows in groups)
             {
                 ArrayList rowBoundaries = this.GetBoundaries(rows);
                 foreach (object value in rowBoundaries)
@@ -1272,11 +1272,11 @@ internal class LayoutStateScope : IDisposable
         float position = 0f;
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             position = 0f;
             for (int j = 0, cellCount = row.CellCount; j < cellCount; j++)
             {
-                LayoutGridCell cell = row.GetCellAt(j);
+                CellRange cell = row.GetCellAt(j);
                 // Rounded to 4 decimals so edges that differ only by float noise collapse in the
                 // Contains check.
                 position = (float)Math.Round(position + cell.GridWidth, 4);
@@ -1300,7 +1300,7 @@ internal class LayoutStateScope : IDisposable
         this.gridWidths = this.BuildColumnBoundaries();
     }
 
-    public LayoutCellCollection FindCell(int index)
+    public TableCell2 FindCell(int index)
     {
         return this.cells[index];
     }
@@ -1316,13 +1316,13 @@ internal class LayoutStateScope : IDisposable
         {
             return this.Columns[index].PosX;
         }
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
             if (!current.Value.HasColumn(index))
             {
                 continue;
             }
-            LayoutGridCell cell = current.Value.GetCellAt(index);
+            CellRange cell = current.Value.GetCellAt(index);
             if (cell.HorizontalMerge != CellMerge.None || cell.ColumnSpan != 1 || cell.VerticalMerge == CellMerge.Continue)
             {
                 continue;
@@ -1354,9 +1354,9 @@ internal class LayoutStateScope : IDisposable
         bool hasNoSpacing = true;
         bool isPaused = false;
         bool? widthFound = null;
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
-            LayoutCellCollection row = current.Value;
+            TableCell2 row = current.Value;
             if (!row.HasColumn(index))
             {
                 continue;
@@ -1389,7 +1389,7 @@ internal class LayoutStateScope : IDisposable
             {
                 continue;
             }
-            LayoutGridCell cell = row.GetCellAt(cellIndex);
+            CellRange cell = row.GetCellAt(cellIndex);
             if (cell.IsSpanned)
             {
                 isSelected = true;
@@ -1499,11 +1499,11 @@ internal class LayoutStateScope : IDisposable
         return single;
     }
 
-    private LayoutGridCell FindSpanningCell(int column, int span)
+    private CellRange FindSpanningCell(int column, int span)
     {
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
-            LayoutCellCollection row = current.Value;
+            TableCell2 row = current.Value;
             if (!row.HasColumn(column))
             {
                 continue;
@@ -1530,7 +1530,7 @@ internal class LayoutStateScope : IDisposable
             {
                 continue;
             }
-            LayoutGridCell cell = row.GetCellAt(cellIndex);
+            CellRange cell = row.GetCellAt(cellIndex);
             if (cell.ColumnSpan == span)
             {
                 return cell;
@@ -1539,7 +1539,7 @@ internal class LayoutStateScope : IDisposable
         return null;
     }
 
-    private void MergeCellMetrics(LayoutGridCell cell, ref LayoutColumn column, ref bool? widthFound)
+    private void MergeCellMetrics(CellRange cell, ref LayoutColumn column, ref bool? widthFound)
     {
         if (cell == null)
         {
@@ -1623,7 +1623,7 @@ internal class LayoutStateScope : IDisposable
             for (int previous = columnIndex - 1; previous >= 0; previous--)
             {
                 covered += this.Columns[previous].PosX;
-                LayoutGridCell cell = this.FindSpanningCell(previous, span);
+                CellRange cell = this.FindSpanningCell(previous, span);
                 if (cell != null)
                 {
                     float remaining = cell.FixedWidth == 0f ? cell.Width - covered : cell.FixedWidth - covered;
@@ -1668,7 +1668,7 @@ internal class LayoutStateScope : IDisposable
         int result = 0;
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             result = Math.Max(result, row.GridColumnCount);
         }
         return result;
@@ -1678,7 +1678,7 @@ internal class LayoutStateScope : IDisposable
     {
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             if (row.IsPercentWidth)
             {
                 return true;
@@ -1706,11 +1706,11 @@ internal class LayoutStateScope : IDisposable
         }
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             int offset = 0;
             for (int j = 0, cellCount = row.CellCount; j < cellCount; j++)
             {
-                LayoutGridCell cell = row.GetCellAt(j);
+                CellRange cell = row.GetCellAt(j);
                 int first = j + offset;
                 int last = first;
                 float start = (float)boundaries[first];
@@ -1734,7 +1734,7 @@ internal class LayoutStateScope : IDisposable
         }
     }
 
-    public float GetSpanWidth(int index, LayoutGridCell cell)
+    public float GetSpanWidth(int index, CellRange cell)
     {
         ArrayList boundaries = this.BuildColumnBoundaries();
         int count = boundaries.Count;
@@ -1747,7 +1747,7 @@ internal class LayoutStateScope : IDisposable
         return cell.Width;
     }
 
-    public float GetSpanBoundaryWidth(int index, LayoutGridCell cell)
+    public float GetSpanBoundaryWidth(int index, CellRange cell)
     {
         ArrayList boundaries = this.GetColumnBoundaries();
         int count = boundaries.Count;
@@ -1895,7 +1895,7 @@ internal class LayoutStateScope : IDisposable
     public float CalculateMaxRowWidth()
     {
         float result = 0f;
-        foreach (KeyValuePair<int, LayoutCellCollection> current in this.cells)
+        foreach (KeyValuePair<int, TableCell2> current in this.cells)
         {
             float rowWidth = 0f;
             for (int i = 0; i < current.Value.CellCount; i++)
@@ -1911,12 +1911,12 @@ internal class LayoutStateScope : IDisposable
     /// Column edges taken from the widest cell at each position across rows. All rows must have at
     /// least as many cells as the first row, and rows must be non-empty.
     /// </summary>
-    private ArrayList GetBoundaries(List<LayoutCellCollection> rows)
+    private ArrayList GetBoundaries(List<TableCell2> rows)
     {
         ArrayList boundaries = new ArrayList();
         float position = 0f;
         boundaries.Add(position);
-        LayoutCellCollection first = rows[0];
+        TableCell2 first = rows[0];
         for (int i = 0, count = first.CellCount; i < count; i++)
         {
             float widest = first.GetCell(i).Width;
@@ -1934,10 +1934,10 @@ internal class LayoutStateScope : IDisposable
         return boundaries;
     }
 
-    private ArrayList GetBoundaries(Dictionary<int, LayoutCellCollection> rowMap)
+    private ArrayList GetBoundaries(Dictionary<int, TableCell2> rowMap)
     {
-        List<LayoutCellCollection> rows = new List<LayoutCellCollection>();
-        foreach (KeyValuePair<int, LayoutCellCollection> current in rowMap)
+        List<TableCell2> rows = new List<TableCell2>();
+        foreach (KeyValuePair<int, TableCell2> current in rowMap)
         {
             rows.Add(current.Value);
         }
@@ -1951,12 +1951,12 @@ internal class LayoutStateScope : IDisposable
     /// the same grid column is not itself a continuation. A percentage source only lends its grid
     /// and content widths when the target is not percentage-sized.
     /// </summary>
-    public void MergeCellInto(LayoutCellCollection row, Dictionary<int, LayoutCellCollection> previousRows)
+    public void MergeCellInto(TableCell2 row, Dictionary<int, TableCell2> previousRows)
     {
         int column = 0;
         for (int i = 0, count = row.CellCount; i < count; i++)
         {
-            LayoutGridCell cell = row.GetCell(i);
+            CellRange cell = row.GetCell(i);
             if (cell.ColumnSpan <= 0)
             {
                 continue;
@@ -1968,7 +1968,7 @@ internal class LayoutStateScope : IDisposable
             }
             for (int j = previousRows.Count - 1; j >= 0; j--)
             {
-                LayoutGridCell source = previousRows[j].GetCellAtColumn(column);
+                CellRange source = previousRows[j].GetCellAtColumn(column);
                 if (source.VerticalMerge == CellMerge.Continue)
                 {
                     continue;
@@ -2000,7 +2000,7 @@ internal class LayoutStateScope : IDisposable
     /// and each "any row" flag can only turn true. A duplicate key throws from Dictionary.Add after
     /// the flags have already been changed.
     /// </summary>
-    public void RegisterCell(int key, LayoutCellCollection row)
+    public void RegisterCell(int key, TableCell2 row)
     {
         if (row.IsMerged)
         {
@@ -2071,14 +2071,14 @@ internal class LayoutStateScope : IDisposable
     {
         for (int i = 0, count = this.cells.Count; i < count; i++)
         {
-            LayoutCellCollection row = this.cells[i];
+            TableCell2 row = this.cells[i];
             if (column >= row.CellCount)
             {
                 continue;
             }
             if (add)
             {
-                LayoutGridCell cell = row.GetCell(column);
+                CellRange cell = row.GetCell(column);
                 cell.Width = cell.Width + width;
             }
             else

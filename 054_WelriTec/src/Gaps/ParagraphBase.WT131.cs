@@ -15,7 +15,12 @@ namespace WelriTec.Fields
 			{
 				if (m_attrCollection == null)
 				{
-					m_attrCollection = new ItemAttrCollection();
+					m_attrCollection = new ItemAttrCollection(this);
+				}
+				else if (m_attrCollection.Owner != this)
+				{
+					// a member-wise clone (DocumentObject.CloneImpl) still points at the original's values: copy them
+					m_attrCollection = m_attrCollection.CopyFor(this);
 				}
 				return m_attrCollection;
 			}
@@ -38,6 +43,28 @@ namespace WelriTec.Fields
 	internal class ItemAttrCollection
 	{
 		private readonly Dictionary<int, string> m_values = new Dictionary<int, string>();
+
+		private readonly ParagraphBase m_owner;
+
+		internal ItemAttrCollection(ParagraphBase owner)
+		{
+			m_owner = owner;
+		}
+
+		internal ParagraphBase Owner
+		{
+			get { return m_owner; }
+		}
+
+		internal ItemAttrCollection CopyFor(ParagraphBase owner)
+		{
+			ItemAttrCollection copy = new ItemAttrCollection(owner);
+			foreach (KeyValuePair<int, string> pair in m_values)
+			{
+				copy.m_values[pair.Key] = pair.Value;
+			}
+			return copy;
+		}
 
 		internal string GetString(int key)
 		{
