@@ -147,7 +147,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-            return CellReferenceHelper.ix(TopRow, LeftColumn, BottomRow, RightColumn);
+            return MellaRio.Core.Spreadsheet.CellKeyHelper.GetAddressLocal(TopRow, LeftColumn, BottomRow, RightColumn);
 		}
 
 	
@@ -220,7 +220,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			return __nbdd2d3af3a5a1213497d4f1f().Borders;
+			return ((MellaRio.Core.IXLSRange)this).Style.Borders;
 		}
 
 	
@@ -1436,8 +1436,8 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 
 			if (Parent is MellaRio.Core.IWorksheet && ((MellaRio.Core.IWorksheet)Parent).FormulaEngine != null)
 			{
-				string columnName = Bounds.ToColumnName(this.__na21855da08cb102d1d217c53());
-				index = this.__neb624dbe56eb6620ae62080c();
+				string columnName = Bounds.ToColumnName(((MellaRio.Core.IXLSRange)this).Column);
+				index = ((MellaRio.Core.IXLSRange)this).Row;
 				_result = columnName + index.ToString();
 				return ((MellaRio.Core.IWorksheet)Parent).FormulaEngine.Calculator.ResolveFormula(_result);
 			}
@@ -1929,7 +1929,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
         for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
         {
-            this.WorksheetRangeAt(a).Merge();
+            ((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).Merge();
         }
 
 	}
@@ -1938,7 +1938,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
         for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
         {
-            this.WorksheetRangeAt(a).Merge(clearCells);
+            ((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).Merge(clearCells);
         }
 	}
 
@@ -1951,7 +1951,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
 		for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
 		{
-			this.WorksheetRangeAt(a).UnMerge();
+			((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).UnMerge();
 		}
     }
 
@@ -1964,7 +1964,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
 		{
-			this.WorksheetRangeAt(a).ClearContents();
+			((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).ClearContents();
 		}
 	}
 
@@ -1988,7 +1988,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		for (int i = 0, j = m_parentSheets.Count; i < j; i++)
         {
-            this.WorksheetRangeAt(i).Clear(option);
+            ((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(i))).Clear(option);
         }
 	}
 
@@ -2039,7 +2039,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
 		for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
 		{
-			this.WorksheetRangeAt(a).AutoFitRows();
+			((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).AutoFitRows();
 		}
     }
 
@@ -2047,7 +2047,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     {
 		for(int a = 0, b = m_parentSheets.Count ; a < b ; a++)
 		{
-			this.WorksheetRangeAt(a).AutoFitColumns();
+			((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(a))).AutoFitColumns();
 		}
     }
 
@@ -2137,14 +2137,14 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 
 	public void BorderAround(MellaRio.LineStyleType lineStyle)
 	{
-		__n6b86b273ff34fce19d6b804e(lineStyle, MellaRio.ExcelColors.Black);
+		((MellaRio.Core.IXLSRange)this).BorderAround(lineStyle, MellaRio.ExcelColors.Black);
 	}
 
 
 	public void BorderAround(MellaRio.LineStyleType lineStyle, System.Drawing.Color borderColor)
 	{
 		MellaRio.ExcelColors color = this.ParentWorkbook().GetNearestColor(borderColor);
-		__n6b86b273ff34fce19d6b804e(lineStyle, color);
+		((MellaRio.Core.IXLSRange)this).BorderAround(lineStyle, color);
 	}
 
 
@@ -2165,14 +2165,14 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 
 	public void BorderInside(MellaRio.LineStyleType lineStyle)
 	{
-		gza(lineStyle, MellaRio.ExcelColors.Black);
+		((MellaRio.Core.IXLSRange)this).BorderInside(lineStyle, MellaRio.ExcelColors.Black);
 	}
 
 
 	public void BorderInside(MellaRio.LineStyleType lineStyle, System.Drawing.Color borderColor)
 	{
 		MellaRio.ExcelColors color = this.ParentWorkbook().GetNearestColor(borderColor);
-		gza(lineStyle, color);
+		((MellaRio.Core.IXLSRange)this).BorderInside(lineStyle, color);
 	}
 
 
@@ -2189,7 +2189,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		for (int i = 0, j = m_parentSheets.Count; i < j; i++)
         {
-			this.WorksheetRangeAt(i).BorderNone();
+			((MellaRio.Core.Spreadsheet.XlsRange)(object)(this.WorksheetRangeAt(i))).BorderNone();
         }
 	}
 
