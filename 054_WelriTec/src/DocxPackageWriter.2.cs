@@ -42,7 +42,7 @@ internal partial class DocxPackageWriter : IDisposable
             else
             {
                 writer.WriteStartElement(BookmarkStart.b("", 18), BookmarkStart.b("", 18), BookmarkStart.b("", 18));
-                XmlReader reader = Unpackage(item.GetStream());
+                XmlReader reader = OpenReader(item.GetStream());
                 while (!reader.EOF)
                 {
                     writer.WriteNode(reader, false);
@@ -153,7 +153,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             return;
         }
-        this.PrepareWriter(true);
+        this.SetSkipEmptyFlag(true);
         this.ResetPartCounter();
         this.tagNames = this.document.DocxNameSpace.GetNamespaceMaps()[BookmarkStart.b("", 1)];
 

@@ -194,7 +194,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.vcr(ColumnCollection.b("蜂䇮", 9), this.namespaceMap[ColumnCollection.b("蜂䇮", 9)]);
         this.writer.vco(ColumnCollection.b("蜂䇮", 9), string.Format(ColumnCollection.b("蜂䇮", 9), textBox.Format.ShapeTypeId));
         this.WriteTextBoxStyle(textBox.Format);
-        this.WriteBackground(textBox);
+        this.WriteFillFormat(textBox);
         this.writer.vcr(ColumnCollection.b("蜂䇮", 9), this.namespaceMap[ColumnCollection.b("蜂䇮", 9)]);
         StringBuilder builder = new StringBuilder();
         if (textBox.Format.IsFitShapeToText)

@@ -9,7 +9,7 @@ using WelriTec.Documents;
 
 internal partial class DocxPackageWriter : IDisposable
 	{
-		private void WriteStyleEntries(CoordinatePair[] A_0, bool A_1)
+		private void WriteItems(AttributePair[] A_0, bool A_1)
 		{
 			writer.WriteStartElement("NumberOfStops", namespaceMap["NumberOfStops"]);
 			writer.WriteAttribute("NumberOfStops", A_1 ? "NumberOfStops" : "NumberOfStops");
@@ -19,15 +19,15 @@ internal partial class DocxPackageWriter : IDisposable
 				if (i != 0)
 				{
 					writer.WriteStartElement("NumberOfStops", namespaceMap["NumberOfStops"]);
-					writer.WriteAttribute("NumberOfStops", A_0[i].GetX().ToString());
-					writer.WriteAttribute("NumberOfStops", A_0[i].GetY().ToString());
+					writer.WriteAttribute("NumberOfStops", A_0[i].GetFirst().ToString());
+					writer.WriteAttribute("NumberOfStops", A_0[i].GetSecond().ToString());
 					writer.WriteEndElement();
 				}
 				else
 				{
 					writer.WriteStartElement("NumberOfStops", namespaceMap["NumberOfStops"]);
-					writer.WriteAttribute("NumberOfStops", A_0[i].GetX().ToString());
-					writer.WriteAttribute("NumberOfStops", A_0[i].GetY().ToString());
+					writer.WriteAttribute("NumberOfStops", A_0[i].GetFirst().ToString());
+					writer.WriteAttribute("NumberOfStops", A_0[i].GetSecond().ToString());
 					writer.WriteEndElement();
 				}
 			}

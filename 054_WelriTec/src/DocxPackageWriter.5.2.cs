@@ -47,13 +47,13 @@ internal partial class DocxPackageWriter : IDisposable
 		if (this.document.VbaData.Count > 0)
 		{
 			this.writer.WriteStartElement(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
-			foreach (RelationshipEntry module in this.document.VbaData)
+			foreach (VbaDataEntry module in this.document.VbaData)
 			{
 				this.writer.WriteStartElement(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
 				this.writer.WriteAttributeString("w", "name", this.namespaceMap[BookmarkStart.b("", key)], module.GetName().ToUpper());
 				this.writer.WriteAttributeString("w", "Name", this.namespaceMap[BookmarkStart.b("", key)], module.GetName());
-				this.writer.WriteAttributeString("w", "StorageId", this.namespaceMap[BookmarkStart.b("", key)], module.GetStorageId());
-				this.writer.WriteAttributeString("w", "Reference", this.namespaceMap[BookmarkStart.b("", key)], module.GetReference());
+				this.writer.WriteAttributeString("w", "StorageId", this.namespaceMap[BookmarkStart.b("", key)], module.GetEncryption());
+				this.writer.WriteAttributeString("w", "Reference", this.namespaceMap[BookmarkStart.b("", key)], module.GetCommandGroup());
 				this.writer.WriteEndElement();
 			}
 			this.writer.WriteEndElement();

@@ -109,13 +109,13 @@ private void WriteColors(CharacterFormat A_0)
 {
   int key1 = 9;
   this.writer.aezt(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)]);
-  this.writer.aezq(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), WelriTec.BookmarkStart.b("\uE3EBㄅ⭕؝ၓވࢢࣱ\uf253\u138b⁈♛ᾏ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏⲗᑖⲗ⽓⑖⍚⦞", key1)], this.ToXmlValue(A_0.TextureStyle));
+  this.writer.aezq(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), WelriTec.BookmarkStart.b("\uE3EBㄅ⭕؝ၓވࢢࣱ\uf253\u138b⁈♛ᾏ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏⲗᑖⲗ⽓⑖⍚⦞", key1)], this.GetTextureValue(A_0.TextureStyle));
   if (A_0.ForeColor != Color.Empty)
-    this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], this.ToXmlValue(A_0.ForeColor));
+    this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], this.ColorToHex(A_0.ForeColor));
   else if (A_0.HasKey(6))
     this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], WelriTec.BookmarkStart.b("\uE3C9㄄⭇ر", key1));
   if (A_0.TextBackgroundColor != Color.Empty)
-    this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], this.ToXmlValue(A_0.TextBackgroundColor));
+    this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], this.ColorToHex(A_0.TextBackgroundColor));
   else if (A_0.HasKey(9))
     this.writer.aezp(WelriTec.BookmarkStart.b("\uE3E7㄄⭇آ", key1), this.tagNames[WelriTec.BookmarkStart.b("\uE3CF㄄⭜ؚၕވࢢࣱ\uf253\u138b⁈♛ᾏ", key1)], WelriTec.BookmarkStart.b("\uE3C9㄄⭇ر", key1));
   this.writer.aezq();

@@ -14,7 +14,7 @@ internal partial class DocxPackageWriter : IDisposable
         int count = document.DocxPropsCompat2010.Count;
         for (int index = 0; index < count; index++)
         {
-            XmlReader reader = koe(document.DocxPropsCompat2010[index]);
+            XmlReader reader = OpenReader(document.DocxPropsCompat2010[index]);
             reader.MoveToContent();
             if (reader.LocalName == BookmarkStart.b("", 10))
             {

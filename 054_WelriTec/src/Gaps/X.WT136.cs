@@ -1,0 +1,38 @@
+// Written from its callers (WT136): the getters of the section's column-balance state (the paginator's column area,
+// Gaps/DocumentPaginator.WT136 after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
+// names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
+// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62.
+internal partial class LayoutContainer2
+{
+	// The columns were laid out again (twin Section.ReLayout).
+	internal bool __n5f9c4ab08cac7457e9111a30()
+	{
+		return columnsMerged;
+	}
+
+	// The height of the balanced columns (twin Section.Height).
+	internal float __n35135aaa6cc23891b40cb3f3()
+	{
+		return balancedHeight;
+	}
+}
+
+namespace WelriTec
+{
+	public partial class Section
+	{
+		// The section's columns were laid out again (merged or balanced): they are neither widened nor balanced once more.
+		internal bool ReLayout
+		{
+			get { return (this as IHasIdentity).Identity().__n5f9c4ab08cac7457e9111a30(); }
+			set { (this as IHasIdentity).Identity().__n785f3ec7eb32f30b90cd0fcf(value); }
+		}
+
+		// The height of the section's balanced columns.
+		internal float Height
+		{
+			get { return (this as IHasIdentity).Identity().__n35135aaa6cc23891b40cb3f3(); }
+			set { (this as IHasIdentity).Identity().__n6b86b273ff34fce19d6b804e(value); }
+		}
+	}
+}
