@@ -131,7 +131,7 @@ internal partial class Allocator : IEnumerable
 		owner.Pictures?.avsu(A_0, A_1);
 		if (owner.CurrentSorting() != null && owner.CurrentSorting().Count != 0)
 		{
-			owner.Sorting().trp(A_0, A_1, owner, true);
+			owner.Sorting().InsertRows(A_0, A_1, owner, true);
 		}
 		MergeRanges.OffsetRangeBounds(A_0, A_1);
 		FormulaTable.SubtractSpan(A_0, A_1);
@@ -184,7 +184,7 @@ internal partial class Allocator : IEnumerable
 		// sorting exists.
 		if (A_2.IsHidden && owner.CurrentSorting() != null && owner.CurrentSorting().Count != 0)
 		{
-			owner.Sorting().trp(A_0, A_1, owner, true);
+			owner.Sorting().InsertRows(A_0, A_1, owner, true);
 		}
 		MergeRanges.OffsetRangeBounds(A_0, A_1);
 		FormulaTable.SubtractSpan(A_0, A_1);

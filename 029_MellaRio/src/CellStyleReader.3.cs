@@ -269,7 +269,7 @@ internal partial class CellStyleReader
 		partReader.WriteSheetRows();
 		if (partReader.items.Count > 0)
 		{
-			context.pud().trk(partReader.items);
+			context.pud().Relations = partReader.items;
 		}
 		asmo.adae.gmb(sourcePath);
 	}

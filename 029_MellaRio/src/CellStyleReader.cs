@@ -303,7 +303,7 @@ internal partial class CellStyleReader
 
 	internal DrawingObject ConvertLayout(DrawingObject source)
 	{
-		ShapeGroup2 group = (ShapeGroup2)shapes.trp(ShapeKind.Group);
+		ShapeGroup2 group = (ShapeGroup2)shapes.CreateShape(ShapeKind.Group);
 		group.Context.aube(source.Context.aubk());
 		group.GroupStyle().aasp = (int)((double)source.ResolveWidth() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);
 		group.GroupStyle().aasr = (int)((double)source.GetFrozenExtent() / (double)shapes.trr().rii() * 72.0 * ExcelConstants.EmusPerPoint);

@@ -88,7 +88,7 @@ internal class DataItem : DrawingObject
         byte[] propertyBytes = CodecSelector.ReadSecurePayload(this.GetColumnInfo(), this.GetSheetLayout().jxq(), A_0, false, true, false, out flag);
         // When trv() is false, grouping is ignored and every INLINESHAPES shape on the sheet
         // receives the formula.
-        if (!this.Sheet.trv())
+        if (!this.Sheet.HasGroupBox)
         {
             foreach (DrawingObject item in this.Shapes)
             {
@@ -149,7 +149,7 @@ internal class DataItem : DrawingObject
         if (A_0)
         {
             int count = 0;
-            if (!this.Sheet.trv())
+            if (!this.Sheet.HasGroupBox)
             {
                 foreach (DrawingObject item in this.Shapes)
                 {

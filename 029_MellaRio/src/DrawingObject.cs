@@ -43,7 +43,7 @@ internal partial class DrawingObject {
     {
         Shapes = shapes;
         Link = new Hyperlink2(kind);
-        Context = new ModelSerializer(this, Shapes.trm());
+        Context = new ModelSerializer(this, Shapes.Writer);
         Owner = owner;
         StateFlags = 0;
         ApplyDefaults();
@@ -61,10 +61,10 @@ internal partial class DrawingObject {
         Shapes = shapes;
         if ((kind == ShapeKind.const_29 || kind == ShapeKind.const_30) && code != CellErrorValue.Nil)
         {
-            kind = ShapeCollection.trk(code);
+            kind = ShapeCollection.GetShapeKind(code);
         }
         Link = new Hyperlink2(kind);
-        Context = new ModelSerializer(this, Shapes.trm());
+        Context = new ModelSerializer(this, Shapes.Writer);
         Owner = owner;
         StateFlags = 0;
         if (kind == ShapeKind.const_30)
@@ -102,7 +102,7 @@ internal partial class DrawingObject {
         }
         item = Shapes.trj(oldIndex);
         Shapes.trq(oldIndex);
-        Shapes.trk(value, item);
+        Shapes.InsertShape(value, item);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -445,7 +445,7 @@ internal partial class DrawingObject {
         {
             return key;
         }
-        number = get_Context().Buffer().alte() - Sheet.trm().mil();
+        number = get_Context().Buffer().alte() - Sheet.Writer.mil();
         if (number <= 0)
         {
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) + get_Context().Buffer().alte();

@@ -50,7 +50,7 @@ internal partial class ItemCollection5 : CollectionBase
     /// </summary>
     public int WriteRange(int A_0, int A_1, int A_2, int A_3, byte[] A_4)
     {
-        this.shapes.trk(A_0, 0, A_1, 0, A_2, A_3, A_4);
+        this.shapes.AddOleObject(A_0, 0, A_1, 0, A_2, A_3, A_4);
         return (base.Count - 1);
     }
 

@@ -1547,7 +1547,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get
 		{
-			return gza(address, false);
+			return ((MellaRio.Core.IXLSRange)this)[address, false];
 		}
 
 	}

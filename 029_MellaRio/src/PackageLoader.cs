@@ -147,7 +147,7 @@ internal class PackageLoader
                         }
 
                         if (removed)
-                            sheet.Sorting().trp(shapeIndex);
+                            sheet.Sorting().RemoveShapeAt(shapeIndex);
                     }
                     else
                     {
@@ -164,7 +164,7 @@ internal class PackageLoader
                         if (name == null || !sheet.Pictures.avsn.Contains(name))
                             continue;
 
-                        sheet.Sorting().trp(shapeIndex);
+                        sheet.Sorting().RemoveShapeAt(shapeIndex);
                     }
                 }
             }
@@ -1120,7 +1120,7 @@ internal class PackageLoader
         styleReader.WriteSheetRows();
 
         if (styleReader.GetItems().Count > 0)
-            item.Schema.CurrentSorting().trk(styleReader.GetItems());
+            item.Schema.CurrentSorting().Relations = styleReader.GetItems();
 
         _workbook.adae.gmb(path);
     }

@@ -984,7 +984,7 @@ internal class PackageWriter2
 
     private void WriteElements()
     {
-        ElementNode elements = m_package.Workbook.Sheets().Elements();
+        XmlMapCollection elements = m_package.Workbook.Sheets().Elements();
         if (elements == null || elements.Count == 0)
         {
             return;

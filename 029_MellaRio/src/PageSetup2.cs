@@ -1588,7 +1588,7 @@ internal partial class PageSetup2
         int index = FindImageIndex(name);
         if (index != -1)
         {
-            HeaderFooterShapes.trv(index);
+            HeaderFooterShapes.RemoveShapeAt(index);
         }
         return AddImage(name, data);
     }
@@ -1599,7 +1599,7 @@ internal partial class PageSetup2
         int index = FindImageIndex(name);
         if (index != -1)
         {
-            HeaderFooterShapes.trv(index);
+            HeaderFooterShapes.RemoveShapeAt(index);
         }
         return AddImage(name, data);
     }
@@ -1627,7 +1627,7 @@ internal partial class PageSetup2
     {
         PictureShape picture = new PictureShape(HeaderFooterShapes);
         MemoryStream stream = new MemoryStream(data);
-        picture.PartCount(HeaderFooterShapes.trp(picture, stream));
+        picture.PartCount(HeaderFooterShapes.RegisterWithData(picture, stream));
         picture.set_Link(null);
         stream.Close();
         picture.get_Context().aubf().axqi(50048, PropertyKind.String, (object)name);

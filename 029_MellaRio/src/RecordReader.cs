@@ -93,8 +93,8 @@ internal class RecordReader
                 }
                 SetShapes(shapes);
                 offset += 16;
-                shapes.trm().mif().tuy(BitConverter.ToInt32(recordData, offset));
-                shapes.trm().mif().tva(BitConverter.ToInt32(recordData, offset + 4));
+                shapes.Writer.mif().tuy(BitConverter.ToInt32(recordData, offset));
+                shapes.Writer.mif().tva(BitConverter.ToInt32(recordData, offset + 4));
                 offset += 8;
                 ushort containerKind;
                 do
@@ -115,7 +115,7 @@ internal class RecordReader
                         CheckLength(recordData, offset, blobLength);
                         byte[] blob = new byte[blobLength];
                         Array.Copy(recordData, offset, blob, 0, blob.Length);
-                        shapes.trm().mig().mip = blob;
+                        shapes.Writer.mig().mip = blob;
                         offset += blob.Length;
                     }
                 }
@@ -136,7 +136,7 @@ internal class RecordReader
                 {
                     byte[] block = new byte[blockSize];
                     CopyAcross(0, offset, block, 0, blockSize);
-                    shapes.trm().mij().aaud = block;
+                    shapes.Writer.mij().aaud = block;
                 }
                 return;
             }
@@ -161,7 +161,7 @@ internal class RecordReader
             DrawingObject shape = CreateShape(buffer, 0, MapRecordKind(recordData[4]));
             if (shape != null)
             {
-                shapes.trk(shape, (Stream)null);
+                shapes.AddRaw(shape, (Stream)null);
                 CloseGroups(shape);
             }
         }
@@ -1092,9 +1092,9 @@ internal class RecordReader
     private void ApplyShapeHeader(DrawingObject shape, byte[] header)
     {
         shape.ZOrder = BitConverter.ToUInt16(header, 6);
-        if (shape.ZOrder > shape.Sheet.trp())
+        if (shape.ZOrder > shape.Sheet.NextId)
         {
-            shape.Sheet.trw((int)shape.ZOrder);
+            shape.Sheet.NextId = (int)shape.ZOrder;
         }
         shape.get_Link().tur((header[8] & 1) != 0);
         shape.get_Link().tuq((header[8] & 16) != 0);
@@ -1445,7 +1445,7 @@ internal class RecordReader
                         return shape;
                     }
                     ReadRecordHeader();
-                    shapes.trk(shape, (Stream)null);
+                    shapes.AddRaw(shape, (Stream)null);
                     CloseGroups(shape);
                     return CreateShape(data, position, MapRecordKind(recordData[4]));
                 case 61445:
@@ -1455,7 +1455,7 @@ internal class RecordReader
                     {
                         byte[] block = new byte[blockSize];
                         CopyAcross(0, position, block, 0, blockSize);
-                        shapes.trm().mij().aaud = block;
+                        shapes.Writer.mij().aaud = block;
                     }
                     return shape;
                 }

@@ -382,7 +382,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		SheetContext context = this[index];
 		if (worksheet.PrintMode() == ErrorKind.spr5745)
 		{
-			worksheet.Sorting().trk(context.StyledCell);
+			worksheet.Sorting().Remove(context.StyledCell);
 		}
 		else
 		{

@@ -125,7 +125,7 @@ internal class SheetXmlReader4
 		}
 		if (elementName != null)
 		{
-			DrawingObject shape = sheet.Sorting().trk(LookupHelpers.ParseColorIndex(elementName), row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
+			DrawingObject shape = sheet.Sorting().AddAutoShape(LookupHelpers.ParseColorIndex(elementName), row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
 			ReadShapeProperties(shape, elementAttributes, reader);
 			return;
 		}
@@ -288,7 +288,7 @@ internal class SheetXmlReader4
 				{
 					data = ResourceLoader.LoadDefaultBytes();
 				}
-				EmbeddedObject embedded = sheet.Sorting().trk(row, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], column, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], data);
+				EmbeddedObject embedded = sheet.Sorting().AddOleObject(row, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], column, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], data);
 				if (embedded != null)
 				{
 					if (objectInfo[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)] != null)

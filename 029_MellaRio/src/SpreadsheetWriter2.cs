@@ -265,7 +265,7 @@ internal class SpreadsheetWriter2
       if (sheet.CurrentSorting() != null)
       {
         this.shapeElementsStore[index].Settings = new ColumnCursor(0);
-        this.shapeElementsStore[index].Settings.CopyFrom(sheet.Sorting().trm().mif());
+        this.shapeElementsStore[index].Settings.CopyFrom(sheet.Sorting().Writer.mif());
       }
       int filterCount = sheet.FilterCount();
       int rowCount = sheet.Rows2().ayft() ? 1 : 0;
@@ -284,9 +284,9 @@ internal class SpreadsheetWriter2
       this.shapeElementsStore[index].Offset = total;
       if (sheet.CurrentSorting() != null)
       {
-        int end = this.Table.riq().Resolver().ExtendBlock((int) sheet.Sorting().trm().mif().Column(), total);
+        int end = this.Table.riq().Resolver().ExtendBlock((int) sheet.Sorting().Writer.mif().Column(), total);
         if (end != -1)
-          sheet.Sorting().trm().mif().End(end);
+          sheet.Sorting().Writer.mif().End(end);
       }
       if (sheet.FilterCount() != 0)
       {
@@ -294,12 +294,12 @@ internal class SpreadsheetWriter2
         sheet.Sorting().trq(filterShape);
         int filters = sheet.FilterCount();
         ShapeCollection shapes = sheet.Sorting();
-        shapes.trw(shapes.trp() + (filters - 1));
-        ColumnCursor endCursor = sheet.Sorting().trm().mif();
+        shapes.NextId = shapes.NextId + (filters - 1);
+        ColumnCursor endCursor = sheet.Sorting().Writer.mif();
         endCursor.End(endCursor.End() + (filters - 1));
-        ColumnCursor startCursor = sheet.Sorting().trm().mif();
+        ColumnCursor startCursor = sheet.Sorting().Writer.mif();
         startCursor.Start(startCursor.Start() + (filters - 1));
-        this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().trm().mif().Column(), filters - 1);
+        this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.mif().Column(), filters - 1);
       }
       if (sheet.Rows2().ayft())
       {
@@ -318,12 +318,12 @@ internal class SpreadsheetWriter2
           sheet.Sorting().trq(scannerShape);
           names.anyo = scannerShape.ZOrder;
           ShapeCollection shapes = sheet.Sorting();
-          shapes.trw(shapes.trp() + (names.Count() - 1));
-          ColumnCursor endCursor = sheet.Sorting().trm().mif();
+          shapes.NextId = shapes.NextId + (names.Count() - 1);
+          ColumnCursor endCursor = sheet.Sorting().Writer.mif();
           endCursor.End(endCursor.End() + (names.Count() - 1));
-          ColumnCursor startCursor = sheet.Sorting().trm().mif();
+          ColumnCursor startCursor = sheet.Sorting().Writer.mif();
           startCursor.Start(startCursor.Start() + (names.Count() - 1));
-          this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().trm().mif().Column(), names.Count() - 1);
+          this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.mif().Column(), names.Count() - 1);
         }
       }
     }
@@ -359,9 +359,9 @@ internal class SpreadsheetWriter2
       RecordContext context = this.shapeElementsStore[index];
       if (context != null)
       {
-        shapes.trw(shapes.trp() - context.Offset);
+        shapes.NextId = shapes.NextId - context.Offset;
         if (context.Settings != null)
-          shapes.trm().mif().CopyFrom(context.Settings);
+          shapes.Writer.mif().CopyFrom(context.Settings);
         else
           sheet.SetSorting((ShapeCollection) null);
       }

@@ -49,8 +49,8 @@ if (!string.IsNullOrEmpty(tableName) && range != null)
 {
 namedRange = workbook.Names.Add(tableName);
 namedRange.RefersToRange = range;
-(namedRange as MellaRio.Core.Spreadsheet.XlsName).Record.aizn(true);
-(namedRange as MellaRio.Core.Spreadsheet.XlsName).Record.aizq(true);
+(namedRange as MellaRio.Core.Spreadsheet.XlsName).Record.Printed = true;
+(namedRange as MellaRio.Core.Spreadsheet.XlsName).Record.Hidden = true;
 }
 if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6)))
 {
@@ -78,17 +78,17 @@ rowCount = 0;
 table.SetTotalsRowCount(rowCount);
 if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6)))
 {
-table.SetHasAutoFilter(System.Xml.XmlConvert.ToInt32(reader.Value) != 0);
+table.SetAutoFilterEnabled(System.Xml.XmlConvert.ToInt32(reader.Value) != 0);
 table.SetTotalsRowCount(0);
 }
 else if (table.GetTotalsRowCount() != 0)
 {
-table.SetHasAutoFilter(true);
+table.SetAutoFilterEnabled(true);
 }
 if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6)))
 {
 rowOffset = reader.Value;
-table.SetRowOffset(System.Xml.XmlConvert.ToInt32(rowOffset));
+table.SetStyleIndex(System.Xml.XmlConvert.ToInt32(rowOffset));
 }
 reader.MoveToElement();
 if (!reader.IsEmptyElement)
@@ -137,7 +137,7 @@ if (reader.LocalName != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumera
 throw new System.Xml.XmlException();
 }
 WorksheetTable table = (WorksheetTable)listObject;
-table.contentStream = MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.ReadNodeAsStream(reader);
+table.cachedStream = MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.ReadNodeAsStream(reader);
 }
 private void ReadStyleInfo(System.Xml.XmlReader reader, MellaRio.Core.IListObject listObject)
 {
@@ -247,7 +247,7 @@ if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnum
 {
 id = System.Xml.XmlConvert.ToInt32(reader.Value);
 column = columns[index];
-(column as TableColumn).SetId(id);
+(column as MellaRio.Core.Spreadsheet.Tables.ListObjectColumn).SetId(id);
 }
 if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)))
 {

@@ -26,11 +26,11 @@ internal class TableXmlWriter {
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num));
 		}
 
-		PageSetupWriter.WriteAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), worksheetTable.GetStyleIndex(), 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), worksheetTable.GetStyleIndex(), 0);
 		if (worksheetTable.IsAutoFilterEnabled()) {
-			PageSetupWriter.WriteAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), table.TotalsRowCount, 0);
+			WorksheetXmlWriter5.WriteIntAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), table.TotalsRowCount, 0);
 		} else {
-			PageSetupWriter.WriteBoolAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), false, true);
+			WorksheetXmlWriter5.WriteAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), false, true);
 		}
 
 		WriteAutoFilter(writer, table);
@@ -131,10 +131,10 @@ internal class TableXmlWriter {
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num));
 		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), column.Id.ToString());
 		writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), column.Name);
-		PageSetupWriter.WriteAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), column.TotalsRowLabel, null);
-		if (column.TotalsCalculation != TotalsCalculation.None) {
+		WorksheetXmlWriter5.WriteStringAttribute(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), column.TotalsRowLabel, null);
+		if (column.TotalsCalculation != ExcelTotalsCalculation.None) {
 			string text2 = column.TotalsCalculation.ToString();
-			text2 = PageSetupWriter.ConvertEnumName(text2);
+			text2 = WorksheetXmlWriter5.ToCamelCase(text2);
 			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", num), text2);
 		}
 

@@ -534,7 +534,7 @@ internal partial class Workbook2
             {
                 Worksheet2 sheet = Sheets().GetSheet(i);
                 for (int j = 0; j < sheet.Children().Count; j++)
-                    sheet.Children().GetShape(j).UpdateLayout();
+                    sheet.Children()[j].UpdateLayout();
             }
         }
         for (int i = 0; i < sheets.Count; i++)
@@ -567,8 +567,8 @@ internal partial class Workbook2
                     MemoryStream header = container.BuildHeader();
                     content = container.Decrypt(content);
                     CompoundDocument2 document = new CompoundDocument2(WorkbookContext.StorageVersion);
-                    document.Root().SetStream(RecordTableEnumerator.b("", 12), header);
-                    document.Root().SetStream(RecordTableEnumerator.b("", 12), content);
+                    document.Root().Put(RecordTableEnumerator.b("", 12), header);
+                    document.Root().Put(RecordTableEnumerator.b("", 12), content);
                     document.Save(stream);
                 }
                 else
@@ -611,8 +611,8 @@ internal partial class Workbook2
                     MemoryStream header = container.BuildHeader();
                     content = container.Decrypt(content);
                     CompoundDocument2 document = new CompoundDocument2(WorkbookContext.StorageVersion);
-                    document.Root().SetStream(RecordTableEnumerator.b("", 12), header);
-                    document.Root().SetStream(RecordTableEnumerator.b("", 12), content);
+                    document.Root().Put(RecordTableEnumerator.b("", 12), header);
+                    document.Root().Put(RecordTableEnumerator.b("", 12), content);
                     document.Save(stream);
                 }
                 else
@@ -630,12 +630,12 @@ internal partial class Workbook2
             default:
                 if (stream.CanSeek)
                 {
-                    new SpreadsheetWriter2(this).Save(stream);
+                    new SpreadsheetWriter2(this).SaveDataToStream(stream);
                 }
                 else
                 {
                     MemoryStream buffer = new MemoryStream();
-                    new SpreadsheetWriter2(this).Save((Stream)buffer);
+                    new SpreadsheetWriter2(this).SaveDataToStream((Stream)buffer);
                     buffer.WriteTo(stream);
                 }
                 if (!SaveOptions().IsLocked)
@@ -849,13 +849,13 @@ internal partial class Workbook2
             return false;
         text = text.Substring(1);
         FormulaNode node = new FormulaNode(sheets);
-        node.IsValid = true;
+        node.isValid = true;
         bool result;
         try
         {
             node.Parse(text.ToUpper());
             node.ValidateTree();
-            result = node.IsValid;
+            result = node.isValid;
         }
         catch
         {
@@ -984,7 +984,7 @@ internal partial class Workbook2
 
     public void SetColor(ResultKind kind, Color color)
     {
-        colorScheme.Colors[(int)kind].Assign(color);
+        colorScheme.Colors[(int)kind].SetColor(color);
         ColorsModified = true;
     }
 
@@ -1117,13 +1117,13 @@ internal partial class Workbook2
                         Entry2 record = cell.GetRecord();
                         SerializerDispatch.WriteValue(record.Content, -1, -1, sheets, source.Sheets(), i, link, false, this);
                         if (record.Handle != null)
-                            SerializerDispatch.WriteValue(record.Handle.GetData(), -1, -1, sheets, source.Sheets(), i, link, false, this);
+                            SerializerDispatch.WriteValue(record.Handle.Data, -1, -1, sheets, source.Sheets(), i, link, false, this);
                     }
                 }
                 ShapeCollection2 shapes = sheets.GetSheet(j).Children();
                 for (int k = 0; k < shapes.Count; k++)
                 {
-                    SheetContext shape = shapes.GetShape(k);
+                    SheetContext shape = shapes[k];
                     for (int m = 0; m < shape.GetControls().Count; m++)
                     {
                         FormulaBase formula = shape.GetControls().GetItem(m).GetFormula();
@@ -1285,12 +1285,12 @@ internal partial class Workbook2
             Worksheet2 sheet = sheets.GetSheet(i);
             if (sheet.PrintMode() == BoundSheetType.Chart)
             {
-                SheetContext chart = sheet.Children().GetShape(0);
-                chart.Upgrade();
+                SheetContext chart = sheet.Children()[0];
+                chart.EncodeParsedData();
                 continue;
             }
             if (sheet.CurrentSorting() != null && sheet.CurrentSorting().Count > 0)
-                sheet.Sorting().Upgrade();
+                sheet.Sorting().PrepareShapeData();
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {
@@ -1304,15 +1304,15 @@ internal partial class Workbook2
                     cell.RawData(RecordSerializer2.EncodeBlock(data, -1, cell.Row(), cell.Column(), false));
                     if (cell.GetRecord().Handle != null)
                     {
-                        data = cell.GetRecord().Handle.GetData();
-                        cell.GetRecord().Handle.SetData(RecordSerializer2.EncodeBlock(data, -1, cell.Row(), cell.Column(), false));
+                        data = cell.GetRecord().Handle.Data;
+                        cell.GetRecord().Handle.Data = RecordSerializer2.EncodeBlock(data, -1, cell.Row(), cell.Column(), false);
                     }
                 }
             }
             CellRangeCollection3 ranges = sheet.Rows2();
             for (int j = 0; j < ranges.Count; j++)
             {
-                SharedFormula formula = ranges.GetItem(j);
+                SharedFormula formula = ranges[j];
                 int firstRow;
                 int firstColumn;
                 formula.GetRangeBounds(out firstRow, out firstColumn);
@@ -1326,7 +1326,7 @@ internal partial class Workbook2
             {
                 for (int j = 0; j < subtotals.Count; j++)
                 {
-                    RecordTable table = subtotals.GetItem(j);
+                    RecordTable table = subtotals[j];
                     table.UpdateRecords(true);
                 }
             }
@@ -1364,12 +1364,12 @@ internal partial class Workbook2
             Worksheet2 sheet = sheets.GetSheet(i);
             if (sheet.PrintMode() == BoundSheetType.Chart)
             {
-                SheetContext chart = sheet.Children().GetShape(0);
-                chart.Downgrade();
+                SheetContext chart = sheet.Children()[0];
+                chart.EncodeBuiltData();
                 continue;
             }
             if (sheet.CurrentSorting() != null && sheet.CurrentSorting().Count > 0)
-                sheet.CurrentSorting().Downgrade();
+                sheet.CurrentSorting().EncodeShapeData();
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {
@@ -1383,15 +1383,15 @@ internal partial class Workbook2
                     cell.RawData(StreamEncoder.EncodeRecords(data, -1));
                     if (cell.GetRecord().Handle != null)
                     {
-                        data = cell.GetRecord().Handle.GetData();
-                        cell.GetRecord().Handle.SetData(StreamEncoder.EncodeRecords(data, -1));
+                        data = cell.GetRecord().Handle.Data;
+                        cell.GetRecord().Handle.Data = StreamEncoder.EncodeRecords(data, -1);
                     }
                 }
             }
             CellRangeCollection3 ranges = sheet.Rows2();
             for (int j = 0; j < ranges.Count; j++)
             {
-                SharedFormula formula = ranges.GetItem(j);
+                SharedFormula formula = ranges[j];
                 int firstRow;
                 int firstColumn;
                 formula.GetRangeBounds(out firstRow, out firstColumn);
@@ -1405,7 +1405,7 @@ internal partial class Workbook2
             {
                 for (int j = 0; j < subtotals.Count; j++)
                 {
-                    RecordTable table = subtotals.GetItem(j);
+                    RecordTable table = subtotals[j];
                     table.UpdateRecords(false);
                 }
             }
@@ -1480,7 +1480,7 @@ internal partial class Workbook2
 
     internal void CheckEncryption()
     {
-        if (encryption != null && encryption.IsDirty)
+        if (encryption != null && encryption.isDirty)
             throw new CriteriaException(StatusCode.DocumentLocked, RecordTableEnumerator.b("", 14));
     }
 

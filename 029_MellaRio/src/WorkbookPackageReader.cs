@@ -565,7 +565,7 @@ internal class WorkbookPackageReader
         styleReader.WriteSheetRows();
         if (styleReader.GetItems().Count > 0)
         {
-            item.Schema.CurrentSorting().trk(styleReader.GetItems());
+            item.Schema.CurrentSorting().Relations = styleReader.GetItems();
         }
 
         Workbook.adae.gmb(path);
@@ -584,7 +584,7 @@ internal class WorkbookPackageReader
 
         byte[] data = new byte[(int)entry.fjb()];
         stream.Read(data, 0, (int)entry.fjb());
-        item.Schema.Sorting().trk(ShapeKind.Picture, mode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, data);
+        item.Schema.Sorting().AddShape(ShapeKind.Picture, mode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, data);
         layout.ApplyLayout();
     }
 

@@ -166,12 +166,12 @@ internal partial class WorksheetTable : IListObject
 		styleIndex = value;
 	}
 
-	internal string GetSubType()
+	internal string GetTableStyleName()
 	{
 		return subType;
 	}
 
-	internal void SetSubType(string value)
+	internal void SetTableStyleName(string value)
 	{
 		subType = value;
 	}
@@ -267,7 +267,7 @@ internal partial class WorksheetTable : IListObject
 				IXLSRange rowsBelow = sheet[totalRow, tableLocation.Column, maxRowCount - 1, tableLocation.LastColumn];
 				(rowsBelow as XlsRange).MoveTo(sheet[totalRow + 1, tableLocation.Column]);
 				IXLSRange lastDataRow = sheet[totalRow - 1, tableLocation.Column, totalRow - 1, tableLocation.LastColumn];
-				(lastDataRow as XlsRange).avs(sheet[totalRow, tableLocation.Column], CopyRangeOptions.CopyStyles);
+				(lastDataRow as XlsRange).CopyToWithOptions(sheet[totalRow, tableLocation.Column], CopyRangeOptions.CopyStyles);
 				tableLocation = sheet[tableLocation.Row, tableLocation.Column, tableLocation.LastRow + 1, tableLocation.LastColumn];
 				totalsRowCount = 1;
 			}
@@ -318,10 +318,10 @@ internal partial class WorksheetTable : IListObject
 			for (int i = 0; i < count; i++)
 			{
 				ListObjectColumn column = (ListObjectColumn)columns[i];
-				clone.columns.Add(column.__n5feceb66ffc86f38d952786c(clone));
+				clone.columns.Add(column.Clone(clone));
 			}
 		}
-		cachedStream = ArrayCloner.qxt(cachedStream);
+		cachedStream = ArrayCloner.CloneStream(cachedStream);
 		clone.tableName = null;
 		string uniqueName = GetUniqueName(workbook, tableName);
 		clone.tableName = uniqueName;

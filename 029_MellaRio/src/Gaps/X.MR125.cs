@@ -69,3 +69,18 @@ internal static class TypedSortedListExCloner
         return result;
     }
 }
+
+// Written from its caller for MR125 (ChartXmlWriter.10, the chart's range reference writer): a number-keyed table of
+// hidden strings, as spr3814's lookups; not written, each entry is "" (the caller reads entries 2 to 30).
+internal static class Common_Lib_Encoder
+{
+    internal static readonly string[] RecordEncoder = CreateTable(31);
+
+    private static string[] CreateTable(int count)
+    {
+        string[] table = new string[count];
+        for (int i = 0; i < count; i++)
+            table[i] = "";
+        return table;
+    }
+}

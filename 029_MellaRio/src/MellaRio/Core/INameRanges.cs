@@ -16,6 +16,7 @@ namespace MellaRio.Core
         INamedRange this[string name] { get; }
         INamedRange this[int index] { get; }
         INamedRange Add(INamedRange namedRange);
+        INamedRange Add(string name);
         int Count { get; }
         IWorksheet ParentWorksheet { get; }
     }

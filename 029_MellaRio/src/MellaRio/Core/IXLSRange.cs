@@ -11,6 +11,7 @@ namespace MellaRio.Core
         MellaRio.Core.IXLSRange this[int row, int column, int lastRow, int lastColumn] { get; }
         MellaRio.Core.IXLSRange this[int row, int column] { get; set; }
         MellaRio.Core.IXLSRange this[string address] { get; }
+        MellaRio.Core.IXLSRange this[string address, bool isR1C1] { get; }
         void BorderAround(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors borderColor);
         void BorderInside(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors borderColor);
         MellaRio.Core.IXLSRange Merge(MellaRio.Core.IXLSRange range);

@@ -518,12 +518,17 @@ namespace MellaRio.Core.Spreadsheet
 
         public IListObjects ListObjects
         {
-            get { return m_listObjects; }
+            get { return InnerListObjects; }
         }
 
-        internal IListObjects InnerListObjects
+        internal MellaRio.Core.Spreadsheet.Tables.ListObjectCollection InnerListObjects
         {
-            get { return m_listObjects; }
+            get
+            {
+                if (m_listObjects == null)
+                    m_listObjects = new MellaRio.Core.Spreadsheet.Tables.ListObjectCollection(AppImplementation, this);
+                return (MellaRio.Core.Spreadsheet.Tables.ListObjectCollection)m_listObjects;
+            }
         }
 
         public IHPageBreaks HPageBreaks
