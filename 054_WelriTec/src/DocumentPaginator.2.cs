@@ -301,7 +301,7 @@ internal partial class DocumentPaginator : IDisposable
 					{
 						resolver.Pause();
 					}
-					Context.Pages().Add(new PageLayout(image, resolver.GetFloatingBounds(), resolver.GetBookmarkEntries()));
+					Context.Pages.Add(new PageLayout(image, resolver.GetFloatingBounds(), resolver.GetBookmarkEntries()));
 					SetBookmarkScopes(resolver.GetBookmarkEntries());
 					SetBookmarkLevels(resolver.GetBookmarkLevels());
 					SetCurrentBookmarkLevel(resolver.GetCurrentBookmarkLevel());

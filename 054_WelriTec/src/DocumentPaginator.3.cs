@@ -80,7 +80,7 @@ internal partial class DocumentPaginator : IDisposable
                     Pages[i].DrawPage(resolver);
                     if (IsPaused)
                         resolver.Pause();
-                    Context.Pages().Add(new PageLayout(image, resolver.GetPageItems(), resolver.GetBookmarkScopes()));
+                    Context.Pages.Add(new PageLayout(image, resolver.GetPageItems(), resolver.GetBookmarkScopes()));
                     SetBookmarkScopes(resolver.GetBookmarkScopes());
                     SetBookmarkLevels(resolver.GetBookmarkLevels());
                     SetCurrentBookmarkLevel(resolver.GetCurrentBookmarkLevel());
@@ -120,7 +120,7 @@ internal partial class DocumentPaginator : IDisposable
                     Pages[i].DrawPage(resolver);
                     if (IsPaused)
                         resolver.Pause();
-                    Context.Pages().Add(new PageLayout(image, resolver.GetPageItems(), resolver.GetBookmarkEntries()));
+                    Context.Pages.Add(new PageLayout(image, resolver.GetPageItems(), resolver.GetBookmarkEntries()));
                 }
             }
 
@@ -189,7 +189,7 @@ internal partial class DocumentPaginator : IDisposable
                     Pages[i].DrawPage(resolver);
                     if (IsPaused)
                         resolver.Pause();
-                    Context.Pages().Add(new PageLayout(resolver.GetPageItems(), resolver.GetBookmarkScopes()));
+                    Context.Pages.Add(new PageLayout(resolver.GetPageItems(), resolver.GetBookmarkScopes()));
                     SetBookmarkScopes(resolver.GetBookmarkScopes());
                     SetBookmarkLevels(resolver.GetBookmarkLevels());
                     SetCurrentBookmarkLevel(resolver.GetCurrentBookmarkLevel());

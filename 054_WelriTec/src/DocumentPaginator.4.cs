@@ -279,7 +279,7 @@ if(IsEvenPage())
 A_0 = true;
 StartNewPage();
 BuildHeaderFooters();
-ehv();
+ResetPageState();
 }
 a = true;
 PendingSpacing = 0;
@@ -292,7 +292,7 @@ if(!IsEvenPage())
 A_0 = true;
 StartNewPage();
 BuildHeaderFooters();
-ehv();
+ResetPageState();
 }
 a = true;
 PendingSpacing = 0;

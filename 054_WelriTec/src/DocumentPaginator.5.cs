@@ -125,13 +125,13 @@ internal partial class DocumentPaginator : IDisposable
             ParagraphStyle style = GetDocument().Styles.FindByName(BookmarkStart.DecodeString("", 8), StyleType.ParagraphStyle) as ParagraphStyle;
             if (style != null)
             {
-                paragraph.ApplyStyle(style);
+                paragraph.SetStyle(style);
             }
             headerFooters.Add(footer as HeaderFooter);
         }
 
-        PendingPage.Calculator.Reset();
-        PendingPage.Calculator.SetHeaderFooter(body as HeaderFooter);
+        PendingPage.CurrentPage.InitializeFloatingShapes();
+        PendingPage.CurrentPage.CurrentHeaderFooter = body as HeaderFooter;
 
         SectionLayouter hb1 = new SectionLayouter();
         hb1.AddLayoutHandler(new SectionLayouter.LayoutEventHandler(UpdateField));
@@ -163,7 +163,7 @@ internal partial class DocumentPaginator : IDisposable
                     && table.TableFormat.Positioning.VertRelationTo == VerticalRelation.Margin
                     && table.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
                 {
-                    if (node.Section.GetSection().Document.Settings.GetCompatibilityVersion() != 15
+                    if (node.Section.GetSection().Document.Settings.GetCompatibilityMode() != 15
                         || table.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText
                         || table.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind)
                     {
@@ -181,7 +181,7 @@ internal partial class DocumentPaginator : IDisposable
                     && picture.TextWrappingStyle != TextWrappingStyle.Inline
                     && picture.VerticalAlignment == ShapeVerticalAlignment.None)
                 {
-                    if (node.Section.GetSection().Document.Settings.GetCompatibilityVersion() != 15
+                    if (node.Section.GetSection().Document.Settings.GetCompatibilityMode() != 15
                         || picture.TextWrappingStyle == TextWrappingStyle.InFrontOfText
                         || picture.TextWrappingStyle == TextWrappingStyle.Behind)
                     {

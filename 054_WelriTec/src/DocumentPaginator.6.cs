@@ -93,8 +93,8 @@ internal partial class DocumentPaginator : IDisposable
 		int HeightPX = (int)sec.PageSize.Height;
 		if (_graphicsUnit == GraphicsUnit.Point)
 		{
-			WidthPX = (int)UnitConverter.GetInstance().ConvertToPixels(sec.PageSize.Width, MeasureUnit.Point);
-			HeightPX = (int)UnitConverter.GetInstance().ConvertToPixels(sec.PageSize.Height, MeasureUnit.Point);
+			WidthPX = (int)UnitConverter.GetInstance().ToPixels(sec.PageSize.Width, Spire.Layouting.PrintUnits.Point);
+			HeightPX = (int)UnitConverter.GetInstance().ToPixels(sec.PageSize.Height, Spire.Layouting.PrintUnits.Point);
 		}
 
 		Image img;

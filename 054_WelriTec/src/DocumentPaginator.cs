@@ -425,7 +425,7 @@ internal partial class DocumentPaginator : System.IDisposable
         }
         if (this.document != null)
         {
-            (this.document as WelriTec.DocumentObject).Layouter = null;
+            (this.document as WelriTec.Document).DocLayoter = null;
             this.document = null;
         }
         if (this.currentSection != null)
@@ -581,7 +581,7 @@ internal partial class DocumentPaginator : System.IDisposable
         }
         Document doc = source as Document;
         doc.DocLayoter = this;
-        doc.IsPsConversion = this.GetPdfParameters().UsePSCoversion;
+        doc.UsePsConversion = this.GetPdfParameters().UsePSCoversion;
         this.currentSection = source.Sections[0];
         (this.currentSection as IHasIdentity).Identity().SetValue(0);
         this.EmbedFonts();

@@ -124,7 +124,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                     writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatTextWrappingSideWithBoth(textBox.Format.TextWrappingType));
                     if (textBox.Format.WrapPolygon != null && textBox.Format.WrapPolygon.Length > 0)
                     {
-                        WriteStyleEntries(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);
+                        WriteItems(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);
                     }
                     writer.WriteEndElement();
                     break;
@@ -133,7 +133,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                     writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatTextWrappingSideWithBoth(textBox.Format.TextWrappingType));
                     if (textBox.Format.WrapPolygon != null && textBox.Format.WrapPolygon.Length > 0)
                     {
-                        WriteStyleEntries(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);
+                        WriteItems(textBox.Format.WrapPolygon, textBox.Format.IsEditWrapPolygonPoint);
                     }
                     writer.WriteEndElement();
                     break;

@@ -210,7 +210,7 @@ internal partial class DocxPackageWriter : IDisposable
 				{
 					Section section = bodyRegion.Owner.OwnerBase as Section;
 					paragraph = new Paragraph(section.Document);
-					section.HeadersFooters[(int)type].Items.Insert(0, paragraph);
+					section.HeadersFooters[type].Items.Insert(0, paragraph);
 				}
 			}
 			else if (childObject is StructureDocumentTag)
@@ -220,7 +220,7 @@ internal partial class DocxPackageWriter : IDisposable
 				{
 					Section section = bodyRegion.Owner.OwnerBase as Section;
 					paragraph = new Paragraph(section.Document);
-					section.HeadersFooters[(int)type].Items.Insert(0, paragraph);
+					section.HeadersFooters[type].Items.Insert(0, paragraph);
 				}
 			}
 			else

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 using Spire.Layouting;
 
 [global::System.Reflection.DefaultMember("Item")]
-internal class LayoutStateScope : IDisposable
+internal class TableLayout2 : IDisposable
 {
     private List<Column2> columns = new List<Column2>();
 
@@ -28,7 +28,7 @@ internal class LayoutStateScope : IDisposable
 
     private bool splitAllowed = true;
 
-    private Dictionary<int, LayoutCellCollection> rows;
+    private Dictionary<int, CellGrid> rows;
 
     private bool allowAutoFit;
 
@@ -48,9 +48,9 @@ internal class LayoutStateScope : IDisposable
 
     private LayoutType layout = LayoutType.AutoFit;
 
-    public LayoutStateScope()
+    public TableLayout2()
     {
-        this.rows = new Dictionary<int, LayoutCellCollection>();
+        this.rows = new Dictionary<int, CellGrid>();
     }
 
     internal List<Column2> Columns()
@@ -201,7 +201,7 @@ internal class LayoutStateScope : IDisposable
         return this.maxRowCells;
     }
 
-    public LayoutCellCollection GetRow(int A_0)
+    public CellGrid GetRow(int A_0)
     {
         return this.RowAt(A_0);
     }
@@ -220,7 +220,7 @@ internal class LayoutStateScope : IDisposable
         }
         if (this.rows != null)
         {
-            foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+            foreach (KeyValuePair<int, CellGrid> item in this.rows)
             {
                 if (item.Value != null)
                 {
@@ -240,15 +240,15 @@ internal class LayoutStateScope : IDisposable
         }
     }
 
-    private float FitToWidth(float width, LayoutStateScope source, bool keepWidths)
+    private float FitToWidth(float width, TableLayout2 source, bool keepWidths)
     {
         float result = 0f;
-        Dictionary<int, CellSet> slots = new Dictionary<int, CellSet>();
+        Dictionary<int, Slot> slots = new Dictionary<int, Slot>();
         int rowCount = this.RowCount();
         for (int i = 0; i < rowCount; i++)
         {
-            LayoutCellCollection row = source.rows[i];
-            CellSet slot = row.qgl(width);
+            CellGrid row = source.rows[i];
+            Slot slot = row.qgl(width);
             if (slot.qkd())
             {
                 // Only one slot is kept per key. When two rows give the same key, the slot with
@@ -259,7 +259,7 @@ internal class LayoutStateScope : IDisposable
                 }
                 else
                 {
-                    CellSet existing = slots[slot.qkb().Value];
+                    Slot existing = slots[slot.qkb().Value];
                     if (existing.qjx() < slot.qjx())
                     {
                         existing.qjy(slot.qjx());
@@ -284,7 +284,7 @@ internal class LayoutStateScope : IDisposable
             float share = width / list.Count;
             float half = share / 2f;
             float excess = total - width;
-            Dictionary<int, CellSet> resolved;
+            Dictionary<int, Slot> resolved;
             if (excess <= half)
             {
                 resolved = this.CreateSlots(list);
@@ -299,12 +299,12 @@ internal class LayoutStateScope : IDisposable
             }
             if (resolved.Count > 0 || slots.Count > 0)
             {
-                List<CellSet> candidates = new List<CellSet>();
+                List<Slot> candidates = new List<Slot>();
                 if (resolved.Count > 0)
                 {
                     if (slots.Count > 0)
                     {
-                        foreach (KeyValuePair<int, CellSet> item in slots)
+                        foreach (KeyValuePair<int, Slot> item in slots)
                         {
                             // A slot found both by the row pass and by the column pass is marked
                             // rather than added twice.
@@ -358,19 +358,19 @@ internal class LayoutStateScope : IDisposable
     public void LayoutTable(float A_0)
     {
         int index = 0;
-        LayoutStateScope autoLayout = new LayoutStateScope();
-        LayoutStateScope fixedLayout = new LayoutStateScope();
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        TableLayout2 autoLayout = new TableLayout2();
+        TableLayout2 fixedLayout = new TableLayout2();
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
-            LayoutCellCollection autoRow = item.Value.qgn();
-            LayoutCellCollection fixedRow = item.Value.qgn();
+            CellGrid autoRow = item.Value.qgn();
+            CellGrid fixedRow = item.Value.qgn();
             int autoCount = 0;
             int fixedCount = 0;
             // Each cell goes to the auto or the non-auto sub-layout by its column's qjj flag. Both
             // sub-layouts keep the row index.
             for (int i = 0; i < item.Value.qfy(); i++)
             {
-                LayoutGridCell cell = item.Value.qgl(i);
+                Cell cell = item.Value.qgl(i);
                 if (this.Columns()[i].qjj())
                 {
                     autoRow.qgd(autoCount, cell);
@@ -671,7 +671,7 @@ internal class LayoutStateScope : IDisposable
         }
     }
 
-    public float AdjustWidth(float A_0, AdjustType A_1, LayoutStateScope A_2)
+    public float AdjustWidth(float A_0, AdjustType A_1, TableLayout2 A_2)
     {
         float total = 0f;
         float width = 0f;
@@ -767,13 +767,13 @@ internal class LayoutStateScope : IDisposable
         return total;
     }
 
-    private float SumMinimumWidths(LayoutStateScope source)
+    private float SumMinimumWidths(TableLayout2 source)
     {
         float total = 0f;
         source.TotalWidth();
         for (int i = 0; i < source.RowCount(); i++)
         {
-            LayoutCellCollection row = source.rows[i];
+            CellGrid row = source.rows[i];
             int cellCount = row.qfy();
             for (int j = 0; j < cellCount; j++)
             {
@@ -791,7 +791,7 @@ internal class LayoutStateScope : IDisposable
         return total;
     }
 
-    private void ShrinkSlots(List<CellSet> slots, float excess, float share)
+    private void ShrinkSlots(List<Slot> slots, float excess, float share)
     {
         if (slots.Count <= 0)
         {
@@ -808,7 +808,7 @@ internal class LayoutStateScope : IDisposable
             }
             for (int i = 0; i < slots.Count; i++)
             {
-                CellSet slot = slots[i];
+                Slot slot = slots[i];
                 float newWidth = slot.qjx() - excess * (slot.qjx() / sum);
                 this.SetColumnWidth(slot.qkb().Value, newWidth);
             }
@@ -824,7 +824,7 @@ internal class LayoutStateScope : IDisposable
         // below.
         for (int i = 0; i < count; i++)
         {
-            CellSet slot = slots[i];
+            Slot slot = slots[i];
             width = 0f;
             if (i == count - 1)
             {
@@ -848,12 +848,12 @@ internal class LayoutStateScope : IDisposable
         // to go.
         if (width <= limit)
         {
-            List<CellSet> flexible = new List<CellSet>();
+            List<Slot> flexible = new List<Slot>();
             float minimumSum = 0f;
             float widthSum = 0f;
             for (int i = 0; i < slots.Count; i++)
             {
-                CellSet slot = slots[i];
+                Slot slot = slots[i];
                 if (slot.qjz() <= share)
                 {
                     remaining -= slot.qjx() - slot.qjz();
@@ -871,16 +871,16 @@ internal class LayoutStateScope : IDisposable
                 float ratio = (minimumSum - (remaining - (widthSum - minimumSum))) / minimumSum;
                 for (int i = 0; i < flexible.Count; i++)
                 {
-                    CellSet slot = flexible[i];
+                    Slot slot = flexible[i];
                     this.SetColumnWidth(slot.qkb().Value, slot.qjz() * ratio);
                 }
             }
         }
     }
 
-    private Dictionary<int, CellSet> CreateSlots(List<Column2> A_0)
+    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0)
     {
-        CellSet widest = new CellSet();
+        Slot widest = new Slot();
         for (int i = 0; i < A_0.Count; i++)
         {
             if (!widest.qkd() || widest.qjx() < A_0[i].qjd())
@@ -892,7 +892,7 @@ internal class LayoutStateScope : IDisposable
                 widest.qjt = A_0[i].qix();
             }
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
         if (widest.qkd())
         {
             result.Add(widest.qkb().Value, widest);
@@ -900,9 +900,9 @@ internal class LayoutStateScope : IDisposable
         return result;
     }
 
-    private Dictionary<int, CellSet> CreateSlots(List<Column2> A_0, float A_1)
+    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0, float A_1)
     {
-        CellSet widest = new CellSet();
+        Slot widest = new Slot();
         for (int i = 0; i < A_0.Count; i++)
         {
             if (!widest.qkd() || widest.qjx() < A_0[i].qjd())
@@ -914,7 +914,7 @@ internal class LayoutStateScope : IDisposable
                 widest.qjt = A_0[i].qix();
             }
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
         if (!widest.qkd())
         {
             return result;
@@ -924,7 +924,7 @@ internal class LayoutStateScope : IDisposable
         {
             if (A_0[i].qjd() > A_1)
             {
-                CellSet slot = new CellSet();
+                Slot slot = new Slot();
                 slot.qjx(new ushort?((ushort)i));
                 slot.qjy(A_0[i].qjd());
                 slot.qjx(A_0[i].qjf());
@@ -936,18 +936,18 @@ internal class LayoutStateScope : IDisposable
         return result;
     }
 
-    private Dictionary<int, CellSet> CreateSlots(List<Column2> A_0, float A_1, bool A_2)
+    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0, float A_1, bool A_2)
     {
         if (!A_2)
         {
             return this.CreateSlots(A_0, A_1);
         }
-        Dictionary<int, CellSet> result = new Dictionary<int, CellSet>();
+        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
         for (int i = 0; i < A_0.Count; i++)
         {
             if (A_0[i].qjd() > A_1)
             {
-                CellSet slot = new CellSet();
+                Slot slot = new Slot();
                 slot.qjx(new ushort?((ushort)i));
                 slot.qjy(A_0[i].qjd());
                 slot.qjx(A_0[i].qjf());
@@ -1021,7 +1021,7 @@ internal class LayoutStateScope : IDisposable
 
     public void ReleaseRows(bool A_0)
     {
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
             item.Value.qgo();
         }
@@ -1032,7 +1032,7 @@ internal class LayoutStateScope : IDisposable
         int count = this.RowCount();
         for (int i = 0; i < count; i++)
         {
-            LayoutCellCollection row = this.rows[i];
+            CellGrid row = this.rows[i];
             row.qgd(A_0, A_1);
         }
     }
@@ -1041,11 +1041,11 @@ internal class LayoutStateScope : IDisposable
     {
         for (int i = 0; i < this.rows.Count; i++)
         {
-            LayoutCellCollection row = this.rows[i];
+            CellGrid row = this.rows[i];
             int cellCount = row.qfy();
             for (int j = 0; j < cellCount; j++)
             {
-                LayoutGridCell cell = row.qgl(j);
+                Cell cell = row.qgl(j);
                 cell.qht(this.SpanWidth(j, cell));
             }
         }
@@ -1078,7 +1078,7 @@ internal class LayoutStateScope : IDisposable
         int index = 0;
         for (int count = this.rows.Count; index < count; ++index)
         {
-            LayoutCellCollection row = this.rows[index];
+            CellGrid row = this.rows[index];
             for (int index2 = 0; index2 < row.qfy(); ++index2)
             {
                 // Runs the cell widths up per row, rounded to 4 decimals, and adds each distinct
@@ -1100,7 +1100,7 @@ internal class LayoutStateScope : IDisposable
         this.columnBoundaries = this.ComputeColumnBoundaries();
     }
 
-    public LayoutCellCollection RowAt(int A_0)
+    public CellGrid RowAt(int A_0)
     {
         return this.rows[A_0];
     }
@@ -1113,13 +1113,13 @@ internal class LayoutStateScope : IDisposable
         {
             return this.Columns()[A_0].qjd();
         }
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
             if (!item.Value.qgb(A_0))
             {
                 continue;
             }
-            LayoutGridCell cell = item.Value.qgd(A_0);
+            Cell cell = item.Value.qgd(A_0);
             if (cell.qhu() != CellMerge.None || cell.qhr() != 1 || cell.qhw() == CellMerge.Continue)
             {
                 continue;
@@ -1151,7 +1151,7 @@ internal class LayoutStateScope : IDisposable
         bool noSpacing = true;
         bool marked = false;
         bool? autoWidth = null;
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
             if (!item.Value.qgb(A_0))
             {
@@ -1184,7 +1184,7 @@ internal class LayoutStateScope : IDisposable
             {
                 continue;
             }
-            LayoutGridCell cell = item.Value.qgd(cellIndex);
+            Cell cell = item.Value.qgd(cellIndex);
             if (cell.qho())
             {
                 flagged = true;
@@ -1272,9 +1272,9 @@ internal class LayoutStateScope : IDisposable
         return column;
     }
 
-    private LayoutGridCell FindSpanningCell(int A_0, int A_1)
+    private Cell FindSpanningCell(int A_0, int A_1)
     {
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
             if (!item.Value.qgb(A_0))
             {
@@ -1302,7 +1302,7 @@ internal class LayoutStateScope : IDisposable
             {
                 continue;
             }
-            LayoutGridCell cell = item.Value.qgd(cellIndex);
+            Cell cell = item.Value.qgd(cellIndex);
             if (cell.qhr() == A_1)
             {
                 return cell;
@@ -1311,7 +1311,7 @@ internal class LayoutStateScope : IDisposable
         return null;
     }
 
-    private void MergeCellWidth(LayoutGridCell A_0, ref Column2 A_1, ref bool? A_2)
+    private void MergeCellWidth(Cell A_0, ref Column2 A_1, ref bool? A_2)
     {
         if (A_0 == null)
         {
@@ -1399,7 +1399,7 @@ internal class LayoutStateScope : IDisposable
             for (int j = index - 1; j >= 0; j--, span++)
             {
                 preceding += this.Columns()[j].qjd();
-                LayoutGridCell cell = this.FindSpanningCell(j, span);
+                Cell cell = this.FindSpanningCell(j, span);
                 if (cell == null)
                 {
                     continue;
@@ -1447,13 +1447,13 @@ internal class LayoutStateScope : IDisposable
         }
         for (int j = 0; j < this.rows.Count; j++)
         {
-            LayoutCellCollection row = this.rows[j];
+            CellGrid row = this.rows[j];
             int num2 = 0;
             int num3 = 0;
             int num4 = row.qfy();
             while (num3 < num4)
             {
-                LayoutGridCell cell = row.qgd(num3);
+                Cell cell = row.qgd(num3);
                 int num6 = num3 + num2;
                 int num7 = num6;
                 float num5 = (float)arrayList[num6];
@@ -1479,7 +1479,7 @@ internal class LayoutStateScope : IDisposable
         }
     }
 
-    public float GetSpanWidth(int A_0, LayoutGridCell A_1)
+    public float GetSpanWidth(int A_0, Cell A_1)
     {
         ArrayList arrayList = this.ComputeColumnBoundaries();
         int num = arrayList.Count;
@@ -1491,7 +1491,7 @@ internal class LayoutStateScope : IDisposable
         return A_1.qhl();
     }
 
-    public float SpanWidth(int A_0, LayoutGridCell A_1)
+    public float SpanWidth(int A_0, Cell A_1)
     {
         ArrayList arrayList = this.GetColumnBoundaries();
         int num = arrayList.Count;
@@ -1530,7 +1530,7 @@ internal class LayoutStateScope : IDisposable
     public float MaxRowWidth()
     {
         float result = 0f;
-        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
+        foreach (KeyValuePair<int, CellGrid> item in this.rows)
         {
             float num = 0f;
             for (int i = 0; i < item.Value.qfy(); i++)
@@ -1542,13 +1542,13 @@ internal class LayoutStateScope : IDisposable
         return result;
     }
 
-    public void ApplyRow(LayoutCellCollection A_0, Dictionary<int, LayoutCellCollection> A_1)
+    public void ApplyRow(CellGrid A_0, Dictionary<int, CellGrid> A_1)
     {
         int position = 0;
         int cellCount = A_0.qfy();
         for (int i = 0; i < cellCount; i++)
         {
-            LayoutGridCell cell = A_0.qgl(i);
+            Cell cell = A_0.qgl(i);
             // Cells with a negative span are skipped and not counted in the position.
             if (cell.qhr() < 0)
             {
@@ -1565,7 +1565,7 @@ internal class LayoutStateScope : IDisposable
                 // not itself a continuation, and copies its widths into this cell. When that cell
                 // has a percentage width and this cell does not, only the percentage-related
                 // values are copied.
-                LayoutGridCell above = A_1[j].qgo(position);
+                Cell above = A_1[j].qgo(position);
                 if (above.qhw() == CellMerge.Continue)
                 {
                     continue;
@@ -1592,7 +1592,7 @@ internal class LayoutStateScope : IDisposable
         }
     }
 
-    public void UpdateRow(int A_0, LayoutCellCollection A_1)
+    public void UpdateRow(int A_0, CellGrid A_1)
     {
         if (A_1.qgk())
         {
@@ -1667,7 +1667,7 @@ internal class LayoutStateScope : IDisposable
         int count = this.rows.Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutCellCollection row = this.rows[i];
+            CellGrid row = this.rows[i];
             // Rows too short to reach this column are skipped.
             if (A_0 >= row.qfy())
             {
@@ -1675,7 +1675,7 @@ internal class LayoutStateScope : IDisposable
             }
             if (A_2)
             {
-                LayoutGridCell cell = row.qgl((int)A_0);
+                Cell cell = row.qgl((int)A_0);
                 cell.qhm(cell.qhl() + A_1);
             }
             else

@@ -7,8 +7,8 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class TextBoxParser : System.IDisposable {
-	private void ReadAnchorPicture(System.Xml.XmlReader reader, WelriTec.Fields.DocPicture picture) {
+internal partial class DocxReader : System.IDisposable {
+	private void ReadPictureAnchor(System.Xml.XmlReader reader, WelriTec.Fields.DocPicture picture) {
 		int key = 10;
 		while (reader.NodeType != System.Xml.XmlNodeType.Element) {
 			reader.Read();
@@ -101,10 +101,10 @@ internal partial class TextBoxParser : System.IDisposable {
 							break;
 						}
 					case 2:
-						ReadContent(reader, picture);
+						ReadHorizontalPosition(reader, picture);
 						break;
 					case 3:
-						ReadTextDirection(reader, picture);
+						ReadVerticalPosition(reader, picture);
 						break;
 					case 4:
 						picture.Title = reader.GetAttribute(WelriTec.BookmarkStart.b("", key));
@@ -119,9 +119,9 @@ internal partial class TextBoxParser : System.IDisposable {
 						AdjustZOrder(picture);
 						picture.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Tight;
 						ReadTextWrapping(reader, picture);
-						using (System.IO.MemoryStream tightStream = CopyNodeToStream(reader)) {
+						using (System.IO.MemoryStream tightStream = CaptureNode(reader)) {
 							bool isEdited = true;
-							picture.WrapPolygon = ReadPointList(tightStream, ref isEdited);
+							picture.WrapPolygon = ReadCoordinatePairs(tightStream, ref isEdited);
 							picture.IsEditWrapPolygonPoint = isEdited;
 						}
 
@@ -130,9 +130,9 @@ internal partial class TextBoxParser : System.IDisposable {
 						AdjustZOrder(picture);
 						picture.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Through;
 						ReadTextWrapping(reader, picture);
-						using (System.IO.MemoryStream throughStream = CopyNodeToStream(reader)) {
+						using (System.IO.MemoryStream throughStream = CaptureNode(reader)) {
 							bool isEdited = true;
-							picture.WrapPolygon = ReadPointList(throughStream, ref isEdited);
+							picture.WrapPolygon = ReadCoordinatePairs(throughStream, ref isEdited);
 							picture.IsEditWrapPolygonPoint = isEdited;
 						}
 
@@ -201,10 +201,10 @@ internal partial class TextBoxParser : System.IDisposable {
 						ReadLockAspectRatio(reader, picture);
 						break;
 					case 12:
-						ReadWidth(reader, picture);
+						ReadWidthPercent(reader, picture);
 						break;
 					case 13:
-						ReadHeight(reader, picture);
+						ReadHeightPercent(reader, picture);
 						break;
 					case 14:
 						ReadWrapTextElement(reader, picture);
@@ -284,7 +284,7 @@ internal partial class TextBoxParser : System.IDisposable {
 		while (reader.LocalName != elementName && !reader.EOF) {
 			if (reader.NodeType == System.Xml.XmlNodeType.Element) {
 				if (reader.LocalName == WelriTec.BookmarkStart.b("", key)) {
-					ReadPictureOptions(reader, picture);
+					ReadPreferRelative(reader, picture);
 				}
 			}
 

@@ -1,7 +1,7 @@
 // Written from its callers (WT136): the getters of the section's column-balance state (the paginator's column area,
 // Gaps/DocumentPaginator.WT136 after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
 // names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
-// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62.
+// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62. Also Document.UsePsConversion, which the paginator sets.
 internal partial class LayoutContainer2
 {
 	// The columns were laid out again (twin Section.ReLayout).
@@ -19,6 +19,13 @@ internal partial class LayoutContainer2
 
 namespace WelriTec
 {
+	public partial class Document
+	{
+		// The document is rendered with PostScript conversion: the paginator copies its PDF parameter here when it lays the
+		// document out (DocumentPaginator.cs PrepareInitialization, .6 LayoutDocumentPages/PrepareLayout).
+		internal bool UsePsConversion { get; set; }
+	}
+
 	public partial class Section
 	{
 		// The section's columns were laid out again (merged or balanced): they are neither widened nor balanced once more.

@@ -1,0 +1,8 @@
+// Written from its callers for WT137 (session 25): the anchor child-element table the docx picture anchor reader
+// ReadPictureAnchor (TextBoxParser.32, a DocxReader half) fills on first use and looks element names up in.
+using System.Collections.Generic;
+
+internal partial class LookupTables
+{
+	internal static Dictionary<string, int> AnchorElementIndex;
+}
