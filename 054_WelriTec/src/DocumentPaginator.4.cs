@@ -259,7 +259,7 @@ break;
 }
 case SectionBreakType.NewColumn:
 {
-if((GetSection() as WelriTec.Section).SectPr.agwn() == 1)
+if((GetSection() as WelriTec.Section).SectPr.GetColumnCount() == 1)
 {
 a = true;
 PendingSpacing = 0;

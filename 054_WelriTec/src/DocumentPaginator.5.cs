@@ -307,7 +307,7 @@ internal partial class DocumentPaginator : IDisposable
                     sectionIndex--;
                 }
 
-                hf.SetLinkToPrevious(GetSection().Document.Sections[sectionIndex].HeadersFooters.LinkToPrevious);
+                hf.LinkToPrevious = GetSection().Document.Sections[sectionIndex].HeadersFooters.LinkToPrevious;
             }
 
             if (GetSection().PageSetup.DifferentOddAndEvenPagesHeaderFooter && IsEvenPage())

@@ -106,7 +106,7 @@ internal partial class DocxReader : IDisposable
 			{
 				return null;
 			}
-			bool isVisible = paragraphItem == null ? true : !paragraphItem.ymz();
+			bool isVisible = paragraphItem == null ? true : !paragraphItem.IsHidden;
 			shapeBase.SetShapeAttr(189, isVisible);
 			if (paragraphItem != null)
 			{
@@ -114,13 +114,13 @@ internal partial class DocxReader : IDisposable
 				shapeObject.Fill.Stretch = paragraphItem.ymx();
 				shapeObject.Fill.Tiled = paragraphItem.ymu();
 				shapeObject.Fill.Tile = paragraphItem.ymw();
-				if (!string.IsNullOrEmpty(paragraphItem.ymv()))
+				if (!string.IsNullOrEmpty(paragraphItem.ImageName))
 				{
-					shapeObject.AlternativeText = paragraphItem.ymv();
+					shapeObject.AlternativeText = paragraphItem.ImageName;
 				}
-				if (!string.IsNullOrEmpty(paragraphItem.ymy()))
+				if (!string.IsNullOrEmpty(paragraphItem.Description))
 				{
-					shapeObject.SetShapeAttr(4103, paragraphItem.ymy());
+					shapeObject.SetShapeAttr(4103, paragraphItem.Description);
 				}
 			}
 			if (shapeBase.ShapeType == ShapeType.OleObject)

@@ -1408,10 +1408,10 @@ internal partial class DocxReader
 			shapeObject.Fill.Stretch = parser.Anchor();
 			shapeObject.Fill.Tiled = parser.IsAnchored();
 			shapeObject.Fill.Tile = parser.Layout();
-			if (!string.IsNullOrEmpty(parser.Name()))
-				shapeObject.AlternativeText = parser.Name();
-			if (!string.IsNullOrEmpty(parser.Caption()))
-				shapeObject.SetShapeAttr(4103, parser.Caption());
+			if (!string.IsNullOrEmpty(parser.Title))
+				shapeObject.AlternativeText = parser.Title;
+			if (!string.IsNullOrEmpty(parser.Description))
+				shapeObject.SetShapeAttr(4103, parser.Description);
 		}
 
 		ShapeObject shape = shapeBase as ShapeObject;
