@@ -68,6 +68,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         {
             return m_sheetIndex;
         }
+        set { m_sheetIndex = value; }
     }
 
     public UInt16 SheetIndex

@@ -155,10 +155,10 @@ internal partial class ChartXmlWriter
         {
             formula = range.RangeAddressLocal;
         }
-        CellRange cellRange = range as CellRange;
+        MellaRio.CellRange cellRange = range as MellaRio.CellRange;
         if (cellRange != null && cellRange.CombinedRanges != null && cellRange.CombinedRanges.Count > 0)
         {
-            foreach (CellRange current in cellRange.CombinedRanges)
+            foreach (MellaRio.CellRange current in cellRange.CombinedRanges)
             {
                 formula = formula + Common_Lib_Encoder.RecordEncoder[24] + current.RangeGlobalAddress2007;
             }
@@ -204,10 +204,10 @@ internal partial class ChartXmlWriter
     private void WriteSeriesRange(XmlWriter writer, IXLSRange range, XlsChartSerie serie)
     {
         string rangeGlobalAddress = range.RangeGlobalAddress;
-        CellRange cellRange = range as CellRange;
+        MellaRio.CellRange cellRange = range as MellaRio.CellRange;
         if (cellRange != null && cellRange.CombinedRanges != null && cellRange.CombinedRanges.Count > 0)
         {
-            foreach (CellRange current in cellRange.CombinedRanges)
+            foreach (MellaRio.CellRange current in cellRange.CombinedRanges)
             {
                 rangeGlobalAddress = rangeGlobalAddress + Common_Lib_Encoder.RecordEncoder[25] + current.RangeGlobalAddress2007;
             }

@@ -8,9 +8,6 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
 
-using MellaRio.Core.Reader;
-using MellaRio.Core.Spreadsheet.PivotTable;
-using MellaRio.Core.Spreadsheet.PivotCaches;
 using MellaRio;
 
 partial class ChartXmlWriter

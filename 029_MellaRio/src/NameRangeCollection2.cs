@@ -516,7 +516,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 			ExternalReferencePtg externalPtg;
 			if ((externalPtg = ptg as ExternalReferencePtg) != null)
 			{
-				externalPtg.SetReferenceIndex((ushort)referenceIndex);
+				externalPtg.Identifier = (ushort)referenceIndex;
 			}
 			num++;
 		}
@@ -618,7 +618,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 					if (expression != null)
 					{
 						ExternalReferencePtg externalPtg = expression as ExternalReferencePtg;
-						if (externalPtg == null || !m_book.IsExternalReference(externalPtg.Identifier()))
+						if (externalPtg == null || !m_book.IsExternalReference(externalPtg.Identifier))
 						{
 							Ptg shifted = ShiftReference(expression, sheetName, index, insert, isRow, count, xlsName.Worksheet);
 							if (shifted == null)

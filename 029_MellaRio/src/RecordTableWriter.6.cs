@@ -174,7 +174,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                 sheetName = (string)sheetNames[sheetName];
             }
             int newIndex = destinationWorkbook.AddSheetReference(sheetName);
-            reference.SetIdentifier((ushort)newIndex);
+            reference.Identifier = (ushort)newIndex;
             changed = true;
         }
         return changed;
@@ -251,7 +251,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                         sheetName = sheetNames[sheetName];
                     }
                     int newIndex = destinationWorkbook.AddSheetReference(sheetName);
-                    reference.SetIdentifier((ushort)newIndex);
+                    reference.Identifier = (ushort)newIndex;
                     changed = true;
                 }
             }

@@ -146,7 +146,7 @@ internal enum CellKind
 [CLSCompliant(false)]
 internal interface ExternalReferencePtg
 {
-    ushort Identifier { get; }
+    ushort Identifier { get; set; }
 }
 
 internal enum BlendDirection

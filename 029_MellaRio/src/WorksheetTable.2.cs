@@ -405,9 +405,9 @@ internal partial class WorksheetTable : IListObject
 		}
 		if (insert)
 		{
-			jik(sheet, index, count, option);
+			InsertRowsOrColumns(sheet, index, count, option);
 			return;
 		}
-		__n5feceb66ffc86f38d952786c(sheet, index, count, option);
+		RemoveRowsOrColumns(sheet, index, count, option);
 	}
 }

@@ -38,7 +38,7 @@ internal class AreaErr3dPtg : Area3DPtg, IRangeResolver
     public override string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1, NumberFormatInfo nfi, bool bRaiseExceptions)
     {
       IWorkbook workbook = formulaUtil == null ? null : formulaUtil.ParentWorkbook;
-      string arFullAddress = Reference3dToken.GetSheetNameReference(workbook, (int) this.Identifier());
+      string arFullAddress = Reference3dToken.GetSheetNameReference(workbook, (int) this.Identifier);
       return workbook == null ? "#REF!" : string.Format("{0}!#REF!", (object) arFullAddress, (object) "#REF!");
     }
 

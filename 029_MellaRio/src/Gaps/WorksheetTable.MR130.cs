@@ -1,7 +1,61 @@
 // Written from its callers for MR130 (TableXmlReader reads the table's style info and totals attributes, TableXmlWriter.2
-// writes them): the table's show-* style flags and header/totals getters over the fields WorksheetTable.2 holds.
+// writes them): the table's show-* style flags and header/totals getters over the fields WorksheetTable.2 holds; and
+// from UpdateRange (rows or columns inserted into or removed from the sheet; option = rows, as in the twin
+// XlsListObject.UpdateLocation): the table's place moves or grows/shrinks with them. Only the range changes: the
+// column list is not grown or cut for columns inserted or removed inside the table.
+using System;
+
 internal partial class WorksheetTable
 {
+	private void InsertRowsOrColumns(XlsWorksheet sheet, int index, int count, bool isRow)
+	{
+		int first = isRow ? tableLocation.Row : tableLocation.Column;
+		int last = isRow ? tableLocation.LastRow : tableLocation.LastColumn;
+		if (index > last)
+		{
+			return;
+		}
+		if (index <= first)
+		{
+			first += count;
+		}
+		last += count;
+		MoveTo(sheet, isRow, first, last);
+	}
+
+	private void RemoveRowsOrColumns(XlsWorksheet sheet, int index, int count, bool isRow)
+	{
+		int first = isRow ? tableLocation.Row : tableLocation.Column;
+		int last = isRow ? tableLocation.LastRow : tableLocation.LastColumn;
+		int end = index + count - 1;
+		if (index > last)
+		{
+			return;
+		}
+		int before = Math.Max(0, Math.Min(end, first - 1) - index + 1);
+		int inside = Math.Max(0, Math.Min(end, last) - Math.Max(index, first) + 1);
+		first -= before;
+		last -= before + inside;
+		if (last < first)
+		{
+			return;
+		}
+		MoveTo(sheet, isRow, first, last);
+	}
+
+	private void MoveTo(XlsWorksheet sheet, bool isRow, int first, int last)
+	{
+		if (isRow)
+		{
+			tableLocation = sheet[first, tableLocation.Column, last, tableLocation.LastColumn];
+		}
+		else
+		{
+			tableLocation = sheet[tableLocation.Row, first, tableLocation.LastRow, last];
+		}
+		cachedStream = null;
+	}
+
 	internal bool HasHeaderRow()
 	{
 		return displayHeaderRow;

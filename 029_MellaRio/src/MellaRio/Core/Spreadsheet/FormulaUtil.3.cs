@@ -353,7 +353,7 @@ namespace MellaRio.Core.Spreadsheet
             else if (IndexOfToken(bayp, p.TokenCode) != -1)
             {
                 NameReferencePtg rToken = (NameReferencePtg)(object)p;
-                if (bayu.IsLocalReference(rToken.Identifier()))
+                if (bayu.IsLocalReference(rToken.Identifier))
                 {
                     int idx = rToken.NameIndex() - 1;
                     int newIdx = indexes[idx];
@@ -390,7 +390,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 NameReferencePtg rToken = (NameReferencePtg)(object)p;
 
-                if (bayu.IsLocalReference(rToken.Identifier()))
+                if (bayu.IsLocalReference(rToken.Identifier))
                 {
                     int idx = rToken.NameIndex() - 1;
                     int newIdx = indexes.ContainsKey(idx) ? indexes[idx] : idx;

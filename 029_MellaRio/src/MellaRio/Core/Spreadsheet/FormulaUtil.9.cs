@@ -76,7 +76,7 @@ namespace MellaRio.Core.Spreadsheet
 			for (int i = 0; i < tokens.Length; i++)
 			{
 				ExternalReferencePtg reference = tokens[i] as ExternalReferencePtg;
-				if (reference != null && bayu.IsExternalReference(reference.Identifier()))
+				if (reference != null && bayu.IsExternalReference(reference.Identifier))
 				{
 					return true;
 				}

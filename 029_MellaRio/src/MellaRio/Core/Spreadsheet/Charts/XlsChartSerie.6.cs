@@ -125,7 +125,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (externPtg == null)
 				return new Ptg[] { ptg };
 
-			int sheetIndex = externPtg.Identifier();
+			int sheetIndex = externPtg.Identifier;
 			if (sheetIndex != srcIndex && sheetIndex == destIndex)
 				return new Ptg[] { ptg };
 
