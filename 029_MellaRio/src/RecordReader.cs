@@ -93,8 +93,8 @@ internal class RecordReader
                 }
                 SetShapes(shapes);
                 offset += 16;
-                shapes.Writer.mif().tuy(BitConverter.ToInt32(recordData, offset));
-                shapes.Writer.mif().tva(BitConverter.ToInt32(recordData, offset + 4));
+                shapes.Writer.FormatInfo().tuy(BitConverter.ToInt32(recordData, offset));
+                shapes.Writer.FormatInfo().tva(BitConverter.ToInt32(recordData, offset + 4));
                 offset += 8;
                 ushort containerKind;
                 do
@@ -115,7 +115,7 @@ internal class RecordReader
                         CheckLength(recordData, offset, blobLength);
                         byte[] blob = new byte[blobLength];
                         Array.Copy(recordData, offset, blob, 0, blob.Length);
-                        shapes.Writer.mig().mip = blob;
+                        shapes.Writer.Payload().data = blob;
                         offset += blob.Length;
                     }
                 }
@@ -136,7 +136,7 @@ internal class RecordReader
                 {
                     byte[] block = new byte[blockSize];
                     CopyAcross(0, offset, block, 0, blockSize);
-                    shapes.Writer.mij().aaud = block;
+                    shapes.Writer.Cache().Data = block;
                 }
                 return;
             }
@@ -1455,7 +1455,7 @@ internal class RecordReader
                     {
                         byte[] block = new byte[blockSize];
                         CopyAcross(0, position, block, 0, blockSize);
-                        shapes.Writer.mij().aaud = block;
+                        shapes.Writer.Cache().Data = block;
                     }
                     return shape;
                 }

@@ -25,13 +25,13 @@ internal class RecordSequence : System.ICloneable
             // -1 means no group has been collected yet or it has no marker at the front.
             return -1;
         }
-        return record.Identifier();
+        return record.Identifier;
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void SetRecordIndex(int value)
     {
         // Throws when no group is held, because the marker lookup returns null.
-        GetStreamIdRecord().Identifier((ushort)value);
+        GetStreamIdRecord().Identifier = (ushort)value;
     }
     public RecordSequence()
     {

@@ -265,7 +265,7 @@ internal class SpreadsheetWriter2
       if (sheet.CurrentSorting() != null)
       {
         this.shapeElementsStore[index].Settings = new ColumnCursor(0);
-        this.shapeElementsStore[index].Settings.CopyFrom(sheet.Sorting().Writer.mif());
+        this.shapeElementsStore[index].Settings.CopyFrom(sheet.Sorting().Writer.FormatInfo());
       }
       int filterCount = sheet.FilterCount();
       int rowCount = sheet.Rows2().ayft() ? 1 : 0;
@@ -284,9 +284,9 @@ internal class SpreadsheetWriter2
       this.shapeElementsStore[index].Offset = total;
       if (sheet.CurrentSorting() != null)
       {
-        int end = this.Table.riq().Resolver().ExtendBlock((int) sheet.Sorting().Writer.mif().Column(), total);
+        int end = this.Table.riq().Resolver().ExtendBlock((int) sheet.Sorting().Writer.FormatInfo().Column, total);
         if (end != -1)
-          sheet.Sorting().Writer.mif().End(end);
+          sheet.Sorting().Writer.FormatInfo().End = end;
       }
       if (sheet.FilterCount() != 0)
       {
@@ -295,11 +295,11 @@ internal class SpreadsheetWriter2
         int filters = sheet.FilterCount();
         ShapeCollection shapes = sheet.Sorting();
         shapes.NextId = shapes.NextId + (filters - 1);
-        ColumnCursor endCursor = sheet.Sorting().Writer.mif();
+        ColumnCursor endCursor = sheet.Sorting().Writer.FormatInfo();
         endCursor.End(endCursor.End() + (filters - 1));
-        ColumnCursor startCursor = sheet.Sorting().Writer.mif();
+        ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
         startCursor.Start(startCursor.Start() + (filters - 1));
-        this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.mif().Column(), filters - 1);
+        this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
       }
       if (sheet.Rows2().ayft())
       {
@@ -319,11 +319,11 @@ internal class SpreadsheetWriter2
           names.anyo = scannerShape.ZOrder;
           ShapeCollection shapes = sheet.Sorting();
           shapes.NextId = shapes.NextId + (names.Count() - 1);
-          ColumnCursor endCursor = sheet.Sorting().Writer.mif();
+          ColumnCursor endCursor = sheet.Sorting().Writer.FormatInfo();
           endCursor.End(endCursor.End() + (names.Count() - 1));
-          ColumnCursor startCursor = sheet.Sorting().Writer.mif();
+          ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
           startCursor.Start(startCursor.Start() + (names.Count() - 1));
-          this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.mif().Column(), names.Count() - 1);
+          this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
         }
       }
     }
@@ -361,7 +361,7 @@ internal class SpreadsheetWriter2
       {
         shapes.NextId = shapes.NextId - context.Offset;
         if (context.Settings != null)
-          shapes.Writer.mif().CopyFrom(context.Settings);
+          shapes.Writer.FormatInfo().CopyFrom(context.Settings);
         else
           sheet.SetSorting((ShapeCollection) null);
       }

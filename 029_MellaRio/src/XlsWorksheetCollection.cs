@@ -109,7 +109,7 @@ internal partial class XlsWorksheetCollection : CollectionExtended<IWorksheet>, 
         base.Remove(sheet as IWorksheet);
         XlsWorksheetBase tempSheet = List[0] as XlsWorksheetBase;
         workbook.SetActiveWorksheet(tempSheet);
-        AppImplementation.tex(tempSheet);
+        ((AppHost)AppImplementation).SelectSheet(tempSheet);
     }
 
     public void ReplaceWithSheet(ITabSheet sheet)
@@ -1400,7 +1400,7 @@ internal partial class XlsWorksheetCollection : CollectionExtended<IWorksheet>, 
         for (int i = 0, len = list.Count; i < len; i++)
         {
             IWorksheet item = list[i];
-            item.Remove();
+            (item as XlsWorksheet).Remove();
         }
 
         Clear();

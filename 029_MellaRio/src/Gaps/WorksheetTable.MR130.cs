@@ -4,6 +4,7 @@
 // XlsListObject.UpdateLocation): the table's place moves or grows/shrinks with them. Only the range changes: the
 // column list is not grown or cut for columns inserted or removed inside the table.
 using System;
+using MellaRio.Core.Spreadsheet;
 
 internal partial class WorksheetTable
 {
