@@ -267,7 +267,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		IStorageFactory storage = null;
 		try
 		{
-			int result = NativeMethods.nfg(this.FileStream.dud().gcz(), 0u, out storage);
+			int result = NativeMethods.nfg(this.FileStream.dud().GetStorage(), 0u, out storage);
 			if (result != 0)
 			{
 				throw new System.Runtime.InteropServices.ExternalException(Spire.CompoundFile.Doc.ClipboardData.b("", 12), result);
@@ -296,8 +296,8 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 
 	private void ReadPropertySet(IStorageFactory storage, System.Guid formatId, System.Collections.IDictionary properties, WelriTec.PropertyType type)
 	{
-		IStorageHandle propertyStorage = null;
-		IPropertySetStorage enumerator = null;
+		IComStorageAccess propertyStorage = null;
+		ILegacyEnumerator enumerator = null;
 		try
 		{
 			try
@@ -312,29 +312,29 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 					System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(result);
 					return;
 				}
-				PropSpec[] codePageSpec = new PropSpec[1];
-				codePageSpec[0].ner = new System.IntPtr(1L);
-				codePageSpec[0].nes = new System.IntPtr(1);
+				PointerPair[] codePageSpec = new PointerPair[1];
+				codePageSpec[0].First = new System.IntPtr(1L);
+				codePageSpec[0].Second = new System.IntPtr(1);
 				ValueUnion[] codePageValues = new ValueUnion[1];
-				propertyStorage.__n5feceb66ffc86f38d952786c(1u, codePageSpec, codePageValues);
+				propertyStorage.ReadMultiple(1u, codePageSpec, codePageValues);
 				ValueUnion variant = codePageValues[0];
 				this.codePageEncoding = System.Text.Encoding.GetEncoding(variant.IntValue);
-				propertyStorage.__n5feceb66ffc86f38d952786c(out enumerator);
+				propertyStorage.Enumerate(out enumerator);
 				while (true)
 				{
 					ParamInfo[] info = new ParamInfo[1];
 					int fetched;
-					enumerator.__n5feceb66ffc86f38d952786c(1, info, out fetched);
+					enumerator.Next(1, info, out fetched);
 					if (fetched == 0)
 					{
 						return;
 					}
 					int id = (int)info[0].Id;
-					PropSpec[] spec = new PropSpec[1];
-					spec[0].ner = new System.IntPtr(1L);
-					spec[0].nes = new System.IntPtr(id);
+					PointerPair[] spec = new PointerPair[1];
+					spec[0].First = new System.IntPtr(1L);
+					spec[0].Second = new System.IntPtr(id);
 					ValueUnion[] values = new ValueUnion[1];
-					propertyStorage.__n5feceb66ffc86f38d952786c(1u, spec, values);
+					propertyStorage.ReadMultiple(1u, spec, values);
 					string name = info[0].Name;
 					object value = null;
 					variant = values[0];

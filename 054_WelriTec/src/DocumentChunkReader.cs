@@ -331,7 +331,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                     (document.Watermark as TextWatermark).ShapeWidthInPixels = properties.GetWidth();
                 }
                 else if (shape.GetShapeRecord().ull() == EscherShapeType.msosptPictureFrame
-                    || shape.GetShapeRecord().ull() == EscherShapeType.msosptCustomShape)
+                    || shape.GetShapeRecord().ull() == EscherShapeType.msosptNotPrimitive)
                 {
                     ApplyPictureWatermark(shape, document, properties);
                 }

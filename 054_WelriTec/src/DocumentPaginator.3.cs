@@ -278,10 +278,10 @@ internal partial class DocumentPaginator : IDisposable
             return;
         if (!(document is Document))
             return;
-        if ((document as Document).LayoutVariables.GetRelayoutParagraphs().Count <= 0)
+        if ((document as Document).DocObject.Count <= 0)
             return;
 
-        foreach (DocumentObject obj in (document as Document).LayoutVariables.GetRelayoutParagraphs())
+        foreach (DocumentObject obj in (document as Document).DocObject)
         {
             if (!(obj is Paragraph))
                 continue;

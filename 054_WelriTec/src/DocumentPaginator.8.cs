@@ -116,12 +116,12 @@ internal partial class DocumentPaginator : System.IDisposable
 				Table _tb = _child.Owner() as Table;
 				if (_tb.TableFormat.WrapTextAround)
 				{
-					_tb.TableFormat.eot(false);
+					_tb.TableFormat.WrapTextAround = false;
 				}
 				// Text boxes set to in-front-of-text also lose text wrapping.
 				if (_tb.IsTextBox && _tb.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText)
 				{
-					_tb.TableFormat.eot(false);
+					_tb.TableFormat.WrapTextAround = false;
 				}
 			}
 			if (A_0.Owner() is DocPicture)

@@ -123,12 +123,12 @@ internal partial class DocxReader : IDisposable
         return false;
     }
 
-    private ParagraphBase ReadParagraph(XmlReader reader, ParagraphItemCollection paragraphItems, MemoryStream stream, ShapeParagraph shapeInfo)
+    private ParagraphBase ReadParagraph(XmlReader reader, ParagraphItemCollection paragraphItems, MemoryStream stream, PictureParagraph shapeInfo)
     {
         return this.ReadParagraph(reader, paragraphItems, stream, shapeInfo, null);
     }
 
-    private ParagraphBase ReadParagraph(XmlReader reader, ParagraphItemCollection paragraphItems, MemoryStream stream, ShapeParagraph shapeInfo, CharacterFormat charFormat)
+    private ParagraphBase ReadParagraph(XmlReader reader, ParagraphItemCollection paragraphItems, MemoryStream stream, PictureParagraph shapeInfo, CharacterFormat charFormat)
     {
         const int index = 2;
         ShapeBase shape = null;
@@ -151,21 +151,21 @@ internal partial class DocxReader : IDisposable
             return null;
         }
 
-        shape.SetShapeAttr(189, shapeInfo == null || !shapeInfo.IsHidden());
+        shape.SetShapeAttr(189, shapeInfo == null || !shapeInfo.IsHidden);
 
         if (shapeInfo != null)
         {
             shapeObject = shape as ShapeObject;
-            shapeObject.Fill.Stretch = shapeInfo.Formatting();
-            shapeObject.Fill.Tiled = shapeInfo.IsFloating();
+            shapeObject.Fill.Stretch = shapeInfo.ShapeOptions;
+            shapeObject.Fill.Tiled = shapeInfo.IsBehindText;
             shapeObject.Fill.Tile = shapeInfo.LayoutInfo();
-            if (!string.IsNullOrEmpty(shapeInfo.Title()))
+            if (!string.IsNullOrEmpty(shapeInfo.Title))
             {
-                shapeObject.AlternativeText = shapeInfo.Title();
+                shapeObject.AlternativeText = shapeInfo.Title;
             }
-            if (!string.IsNullOrEmpty(shapeInfo.Alias()))
+            if (!string.IsNullOrEmpty(shapeInfo.Description))
             {
-                shapeObject.SetShapeAttr(4103, shapeInfo.Alias());
+                shapeObject.SetShapeAttr(4103, shapeInfo.Description);
             }
         }
 

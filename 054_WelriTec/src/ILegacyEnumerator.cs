@@ -2,7 +2,7 @@
 [System.CLSCompliant(false)]
 [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
 internal interface ILegacyEnumerator {
-    void Next(int count, [System.Runtime.InteropServices.In] [System.Runtime.InteropServices.Out] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeParamIndex = 0)] spr843[] items, out int fetched);
+    void Next(int count, [System.Runtime.InteropServices.In] [System.Runtime.InteropServices.Out] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeParamIndex = 0)] ParamInfo[] items, out int fetched);
     void Skip(uint count);
     void Reset();
     void Clone(out ILegacyEnumerator clone);

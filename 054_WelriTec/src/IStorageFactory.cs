@@ -10,12 +10,12 @@ using System.Runtime.InteropServices;
 [CLSCompliant(false), ComConversionLoss, ComImport, Guid("0000013a-0000-0000-c000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface IStorageFactory
 {
-    void Create(ref Guid formatId, ref Guid classId, uint flags, STGM mode, out IStorageHandle storage);
+    void Create(ref Guid formatId, ref Guid classId, uint flags, STGM mode, out IComStorageAccess storage);
     /// <summary>
     /// Returns the HRESULT instead of throwing, so the caller can test for a missing property set.
     /// </summary>
     [MethodImpl(MethodImplOptions.PreserveSig)]
-    int Open(ref Guid formatId, STGM mode, out IStorageHandle storage);
+    int Open(ref Guid formatId, STGM mode, out IComStorageAccess storage);
     void Delete(ref Guid formatId);
     void Enumerate(out IObjectEnumerator enumerator);
 }

@@ -43,7 +43,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     ShapeLayout _layoutFormat = null;
 
     //shape options
-    ShapeInsets _shapeOptions = null;
+    Spacing _shapeOptions;
 
     //title
     string _title = null;
@@ -84,7 +84,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     }
 
     //shape options
-    internal ShapeInsets ShapeOptions
+    internal Spacing ShapeOptions
     {
         get { return _shapeOptions; }
         set { _shapeOptions = value; }

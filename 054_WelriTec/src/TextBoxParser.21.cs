@@ -111,8 +111,8 @@ internal partial class DocxReader : IDisposable
 			if (paragraphItem != null)
 			{
 				ShapeObject shapeObject = shapeBase as ShapeObject;
-				shapeObject.Fill.Stretch = paragraphItem.ymx();
-				shapeObject.Fill.Tiled = paragraphItem.ymu();
+				shapeObject.Fill.Stretch = paragraphItem.TextWrap;
+				shapeObject.Fill.Tiled = paragraphItem.IsShapeAnchored;
 				shapeObject.Fill.Tile = paragraphItem.ymw();
 				if (!string.IsNullOrEmpty(paragraphItem.ImageName))
 				{

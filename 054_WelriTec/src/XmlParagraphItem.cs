@@ -20,7 +20,7 @@ internal class XmlParagraphItem : ParagraphBase, IPictureContainer, IDocumentObj
     private ShapeBase shape;
     private bool isShapeAnchored;
     private PlacementInfo placement;
-    private EmptyValue textWrap;
+    private Spacing textWrap;
     private string imageName;
     private string description;
     private bool isHidden;
@@ -65,7 +65,7 @@ internal class XmlParagraphItem : ParagraphBase, IPictureContainer, IDocumentObj
 	/// Gets or sets the text wrapping.
 	/// </summary>
 	///<value>The text wrapping.</value>
-	internal EmptyValue TextWrap
+	internal Spacing TextWrap
 	{
 		get { return textWrap; }
 		set { textWrap = value; }

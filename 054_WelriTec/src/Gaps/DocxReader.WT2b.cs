@@ -1405,8 +1405,8 @@ internal partial class DocxReader
 		if (parser != null)
 		{
 			ShapeObject shapeObject = shapeBase as ShapeObject;
-			shapeObject.Fill.Stretch = parser.Anchor();
-			shapeObject.Fill.Tiled = parser.IsAnchored();
+			shapeObject.Fill.Stretch = parser.ShapeOptions;
+			shapeObject.Fill.Tiled = parser.IsBehindText;
 			shapeObject.Fill.Tile = parser.Layout();
 			if (!string.IsNullOrEmpty(parser.Title))
 				shapeObject.AlternativeText = parser.Title;

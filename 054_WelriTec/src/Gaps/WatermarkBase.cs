@@ -6,7 +6,7 @@ namespace WelriTec
 	/// <summary>
 	/// Base of the watermarks of a document (text or picture); a plain one is the document's "no watermark" (NoWatermark).
 	/// </summary>
-	public class WatermarkBase : DocumentSerializable
+	public class WatermarkBase : WelriTec.Fields.ParagraphBase
 	{
 		private readonly WatermarkType m_type;
 
@@ -19,6 +19,15 @@ namespace WelriTec
 		public WatermarkType Type
 		{
 			get { return m_type; }
+		}
+
+		/// <summary>
+		/// A watermark is none of the paragraph item kinds: the writers put it at the head of a header paragraph only
+		/// while they write that header and take it out after.
+		/// </summary>
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Undefined; }
 		}
 	}
 }

@@ -17,6 +17,17 @@ internal partial class LayoutContainer2
 	}
 }
 
+// The page's node list (item 0 header, 1 footer, 2.. body columns) under the name the column balancer and the picture
+// layouter read it by (ColumnBalancer.19/.2.3/.4.3, PictureLayouter.10; twin DocumentLayouter.5.2 adds the body columns to it),
+// as Gaps/X.WT51 lhn()/GetNodes()/HeaderFooterNodes().
+internal partial class PageLayoutCalculator
+{
+	internal ChildItemList vkc()
+	{
+		return HeaderFooters;
+	}
+}
+
 namespace WelriTec
 {
 	public partial class Document
