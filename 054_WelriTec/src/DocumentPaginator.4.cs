@@ -111,7 +111,7 @@ ApplyVerticalAlignment();
 LayoutLastSectionColumns();
 if(document is Document)
 {
-WelriTec.PageSetup a = new WelriTec.PageSetup((GetSection() as Section).cbw());
+WelriTec.PageSetup a = (GetSection() as Section).PageSetup.Clone(GetSection() as Section);
 WelriTec.Documents.Rendering.PageLayoutEventArgs b = new WelriTec.Documents.Rendering.PageLayoutEventArgs();
 b.PageIndex = PageIndex;
 b.PageSetup = a;

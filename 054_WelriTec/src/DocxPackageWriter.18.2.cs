@@ -61,7 +61,7 @@ internal partial class DocxPackageWriter : IDisposable
 			else
 			{
 				stringBuilder.Append(BookmarkStart.b("", num4));
-				stringBuilder.Append(BookmarkStart.b("", num4) + HorizontalAlignmentAlias(A_0.WordPicture.HorizontalAlignment));
+				stringBuilder.Append(BookmarkStart.b("", num4) + FormatHorizontalAlignment(A_0.WordPicture.HorizontalAlignment));
 			}
 			if (A_0.WordPicture.VerticalAlignment == ShapeVerticalAlignment.None)
 			{
@@ -70,7 +70,7 @@ internal partial class DocxPackageWriter : IDisposable
 			else
 			{
 				stringBuilder.Append(BookmarkStart.b("", num4));
-				stringBuilder.Append(BookmarkStart.b("", num4) + VerticalAlignmentAlias(A_0.WordPicture.VerticalAlignment));
+				stringBuilder.Append(BookmarkStart.b("", num4) + FormatVerticalAlignment(A_0.WordPicture.VerticalAlignment));
 			}
 			stringBuilder.Append(BookmarkStart.b("", num4));
 		}
@@ -121,6 +121,7 @@ internal partial class DocxPackageWriter : IDisposable
 		return stringBuilder.ToString();
 	}
 
+#if WELRITEC_DOCXPACKAGEWRITER_18_2_FIELD_COPY // WriteField2/WriteUntilSeparator stand built in .17.3
 	private void WriteField2(Field A_0)
 	{
 		int num = 0;
@@ -216,4 +217,5 @@ internal partial class DocxPackageWriter : IDisposable
 			writer.aext(A_0);
 		}
 	}
+#endif
 }

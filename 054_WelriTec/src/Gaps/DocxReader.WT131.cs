@@ -58,7 +58,7 @@ internal partial class DocxReader
 	}
 
 	// The picture takes the run's character format, then its drawing anchor (size, position, wrapping). The anchor reader
-	// of this rendering, ReadPictureAnchor, stands only in DocxXmlReader.3 (out).
+	// of this rendering, ReadPictureAnchor, is TextBoxParser.32 (a DocxReader half since WT137).
 	private ParagraphBase ImportPicture(XmlReader reader, DocPicture picture)
 	{
 		if (characterFormat != null)

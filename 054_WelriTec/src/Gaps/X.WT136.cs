@@ -1,7 +1,7 @@
 // Written from its callers (WT136): the getters of the section's column-balance state (the paginator's column area,
 // Gaps/DocumentPaginator.WT136 after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
 // names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
-// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62. Also Document.UsePsConversion, which the paginator sets.
+// PictureLayouter.9, TableLayoutEngine.2.3). The setters are in Gaps/X.WT62. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.
 internal partial class LayoutContainer2
 {
 	// The columns were laid out again (twin Section.ReLayout).
@@ -45,6 +45,10 @@ namespace WelriTec
 			get { return (this as IHasIdentity).Identity().__n5f9c4ab08cac7457e9111a30(); }
 			set { (this as IHasIdentity).Identity().__n785f3ec7eb32f30b90cd0fcf(value); }
 		}
+
+		// The copy of the page setup the paginator hands to the document's PageLayout event for the page it starts, as the
+		// handler left it (DocumentPaginator.4 StartNewPage; twins DocumentLayouter.3/.4.3).
+		internal PageSetup LayoutPageSetup { get; set; }
 
 		// The height of the section's balanced columns.
 		internal float Height
