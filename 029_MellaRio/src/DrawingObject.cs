@@ -445,7 +445,7 @@ internal partial class DrawingObject {
         {
             return key;
         }
-        number = get_Context().Buffer().alte() - Sheet.Writer.mil();
+        number = get_Context().Buffer().alte() - Sheet.Writer.CountBlocks();
         if (number <= 0)
         {
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) + get_Context().Buffer().alte();

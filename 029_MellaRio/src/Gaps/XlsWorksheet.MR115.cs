@@ -50,6 +50,7 @@ namespace MellaRio.Core.Spreadsheet
                 UpdateShiftedReferences(index, 1, book.MaxRowCount - count, book.MaxColumnCount, count, 0);
             }
             MergeCells.InsertRows(index, count);
+            UpdateTables(index, count, true, true);
             if (m_firstRow >= index)
                 m_firstRow += count;
             if (m_lastRow >= index)
@@ -114,6 +115,7 @@ namespace MellaRio.Core.Spreadsheet
                     UpdateShiftedReferences(index + count, 1, book.MaxRowCount, book.MaxColumnCount, -count, 0);
             }
             MergeCells.DeleteRows(index, count);
+            UpdateTables(index, count, true, false);
             if (m_firstRow > index)
                 m_firstRow = Math.Max(index, m_firstRow - count);
             if (m_lastRow >= index)
@@ -187,6 +189,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             MergeCells.InsertColumns(index, count);
+            UpdateTables(index, count, false, true);
             if (m_firstColumn != int.MaxValue)
             {
                 if (m_firstColumn >= index)
@@ -232,6 +235,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             MergeCells.DeleteColumns(index, count);
+            UpdateTables(index, count, false, false);
             if (m_firstColumn != int.MaxValue)
             {
                 if (m_firstColumn > index)
@@ -269,6 +273,14 @@ namespace MellaRio.Core.Spreadsheet
                 slice.OffsetRecords(0, offset, decimals);
                 row.AppendRecords(slice, decimals, heap);
             }
+        }
+
+        // The sheet's tables (only when its table list is made) move or grow with the rows or columns (1-based).
+        private void UpdateTables(int index, int count, bool isRow, bool insert)
+        {
+            if (m_listObjects != null)
+                foreach (WorksheetTable table in m_listObjects)
+                    table.UpdateRange(this, index, count, isRow, insert);
         }
 
         // The workbook's formulas that referred to the moved cells (rows and columns 1-based, as they stood) refer
