@@ -20,7 +20,7 @@ internal partial class DocxPackageWriter : IDisposable
 			WriteWatermark(A_0 as WatermarkBase);
 			isDirty = true;
 		}
-		if (IsSkippedItem(A_0))
+		if (IsInsideTextBoxField(A_0))
 		{
 			return;
 		}
@@ -96,7 +96,7 @@ internal partial class DocxPackageWriter : IDisposable
 				WriteComment(A_0 as Comment);
 				break;
 			case DocumentObjectType.Footnote:
-				WriteFootnote(A_0 as Footnote);
+				ExportFootnote(A_0 as Footnote);
 				break;
 			case DocumentObjectType.TextBox:
 				ExportTextBox(A_0 as TextBox);
@@ -115,7 +115,7 @@ internal partial class DocxPackageWriter : IDisposable
 				WriteTableOfContents(A_0 as TableOfContent);
 				break;
 			case DocumentObjectType.XmlParaItem:
-				WriteXmlParagraphItem(A_0 as ShapeContainer3);
+				WriteShape(A_0 as PictureParagraph);
 				break;
 			case DocumentObjectType.CommentMark:
 				WriteCommentReference(A_0 as CommentMark);
@@ -228,7 +228,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			return false;
 		}
-		headerFooter = A_0.aol();
+		headerFooter = A_0.GetOwnerHeaderFooter();
 		if (headerFooter == null)
 		{
 			return false;

@@ -153,7 +153,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
     private string RegisterBookmark(string url, WelriTec.Fields.Field field) {
         url = WelriTec.BookmarkStart.b("ABC", 0) + url;
         string id = this.NextIdentifier();
-        WelriTec.HeaderFooter anchor = field.OwnerParagraph.aol();
+        WelriTec.HeaderFooter anchor = field.OwnerParagraph.GetOwnerHeaderFooter();
         if ((anchor == null)) {
             klf().Add(id, url);
             return id;

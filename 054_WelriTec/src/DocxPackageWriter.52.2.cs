@@ -260,7 +260,7 @@ internal partial class DocxPackageWriter : IDisposable
             && paragraph.NextSibling == null
             && paragraph.OwnerTextBody != null
             && paragraph.IsEndOfSection
-            && paragraph.aol() == null)
+            && paragraph.GetOwnerHeaderFooter() == null)
         {
             Section section = paragraph.adne();
             if (section != null && section.NextSibling != null)

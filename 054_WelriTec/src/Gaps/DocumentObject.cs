@@ -9,7 +9,7 @@ namespace WelriTec
 	/// Base of every node of the document tree: its owner, its siblings in the owner's child list, cloning and
 	/// visiting.
 	/// </summary>
-	public abstract class DocumentObject : DocumentSerializable, IDocumentObject, IHasIdentity, LayoutElement2
+	public abstract partial class DocumentObject : DocumentSerializable, IDocumentObject, IHasIdentity, LayoutElement2
 	{
 		protected DocumentObject(Document doc)
 			: base(doc)
