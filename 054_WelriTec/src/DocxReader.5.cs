@@ -194,7 +194,7 @@ internal partial class DocxReader : IDisposable
             && (headerfooter.Type == HeaderFooterType.HeaderOdd
                 || headerfooter.Type == HeaderFooterType.HeaderFirstPage
                 || headerfooter.Type == HeaderFooterType.HeaderEven)
-            && shape.ShapePr.HasAttr(192)
+            && shape.ShapePr.HasValue(192)
             && shape.Name.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
             if (document.Watermark.Type == WatermarkType.NoWatermark)
@@ -276,7 +276,7 @@ internal partial class DocxReader : IDisposable
         string picId = FindAttributeValue(stream, WelriTec.BookmarkStart.b("", index), WelriTec.BookmarkStart.b("", index), null);
         if (picId.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
-            watermark = this.CreateWatermark(stream);
+            watermark = this.ReadTextWatermark(stream);
         }
         else if (picId.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
