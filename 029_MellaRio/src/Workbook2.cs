@@ -712,7 +712,7 @@ internal partial class Workbook2
                     continue;
                 try
                 {
-                    DocumentNode node = sheets.GetFormulaCodec().ParseCellFormula(cell);
+                    DocumentNode node = sheets.rhn().ParseCellFormula(cell);
                     if (node != null)
                     {
                         object value = proxy.ReadEntry(node, cell);
@@ -1064,11 +1064,11 @@ internal partial class Workbook2
                     CellRecord3 entry = (CellRecord3)link.Entries()[j];
                     string name = entry.Text();
                     if (entry.ShortIndex() != 0)
-                        name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                        name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName() + RecordTableEnumerator.b("", 15) + name;
                     CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                     if (match != null && match.Formula() != null)
-                        entry.SetFormula(Sheets(), match.Formula);
-                    if (entry.Data != null)
+                        entry.SetFormula(Sheets(), match.Formula());
+                    if (entry.Data() != null)
                         SerializerDispatch.WriteValue(entry.Data(), -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
                 }
                 continue;
@@ -1090,17 +1090,17 @@ internal partial class Workbook2
                     }
                 }
             }
-            Sheets().GetExternalReferences().RemapSheets(i, sheetMap);
+            Sheets().ExternSheets().RemapSheets(i, sheetMap);
             for (int j = 0; j < link.Entries().Count; j++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries()[j];
                 string name = entry.Text();
                 if (entry.ShortIndex() != 0)
-                    name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                    name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName() + RecordTableEnumerator.b("", 15) + name;
                 CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                 if (match != null && match.Formula() != null)
-                    entry.SetFormula(Sheets(), match.Formula);
-                if (entry.Data != null)
+                    entry.SetFormula(Sheets(), match.Formula());
+                if (entry.Data() != null)
                     SerializerDispatch.WriteValue(entry.Data(), -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
             }
             for (int j = 0; j < sheets.Count; j++)
@@ -1124,12 +1124,12 @@ internal partial class Workbook2
                 for (int k = 0; k < shapes.Count; k++)
                 {
                     SheetContext shape = shapes[k];
-                    for (int m = 0; m < shape.GetControls().Count; m++)
+                    for (int m = 0; m < shape.Records.Count; m++)
                     {
-                        FormulaBase formula = shape.GetControls().GetItem(m).GetFormula();
+                        FormulaBase formula = shape.Records.GetItem(m).Formula();
                         if (formula == null)
                             continue;
-                        byte[] data = formula.GetFormulaData();
+                        byte[] data = formula.Data;
                         if (data == null)
                             continue;
                         if (!SerializerDispatch.IsValid(data, -1, -1, sheets))
@@ -1149,12 +1149,12 @@ internal partial class Workbook2
 
     internal PropertyRegistry Styles
     {
-        get { return Sheets().GetStyles(); }
+        get { return Sheets().ria(); }
     }
 
     internal DefinedNameCollection2 Themes
     {
-        get { return Sheets().GetThemes(); }
+        get { return Sheets().GetCustomProperties(); }
     }
 
     internal Session LoadStage

@@ -1,7 +1,7 @@
 // One external name of a linked book, DDE/OLE link or add-in (the EXTERNNAME record, 35), written from its callers.
 using System;
 
-internal class CellRecord3
+internal partial class CellRecord3
 {
 	// The link (Hyperlink3) whose Entries() hold this name.
 	private Hyperlink3 link;

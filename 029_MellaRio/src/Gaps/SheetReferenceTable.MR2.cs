@@ -5,7 +5,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class SheetReferenceTable
+internal partial class SheetReferenceTable
 {
     private List<CellAddress> entries = new List<CellAddress>();
 
