@@ -183,7 +183,7 @@ internal class CellFormulaCodec
 		try
 		{
 			DocumentNode formula = parser.Parse(A_1, num);
-			byte[] prgs = encoder.EncodeMessage(formula, workbook, A_0, A_0.Row, A_0.Column, A_2, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
+			byte[] prgs = encoder.EncodeMessage(formula, workbook, A_0, A_0.Row(), A_0.Column(), A_2, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
 			Entry2 entry = new Entry2(A_1, prgs, null);
 			if (!A_3)
 			{
@@ -206,7 +206,7 @@ internal class CellFormulaCodec
 			try
 			{
 				DocumentNode formula = ParseFormula(A_1);
-				return encoder.EncodeMessage(formula, workbook, A_0, A_0.Row, A_0.Column, A_2, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
+				return encoder.EncodeMessage(formula, workbook, A_0, A_0.Row(), A_0.Column(), A_2, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
 			}
 			catch (Exception ex)
 			{
@@ -224,12 +224,12 @@ internal class CellFormulaCodec
 			byte[] prgs = encoder.EncodeMessage(formula, workbook, A_0, 0, 0, 0, OperandKind.forOneCell, GridlineMode.forSharedFormula, true);
 			ShapeRecord item = new ShapeRecord(new RangeBounds
 			{
-				FirstX = A_0.Row,
-				FirstY = A_0.Column,
-				LastX = A_0.Row + A_2 - 1,
-				LastY = A_0.Column + A_3 - 1
+				FirstX = A_0.Row(),
+				FirstY = A_0.Column(),
+				LastX = A_0.Row() + A_2 - 1,
+				LastY = A_0.Column() + A_3 - 1
 			}, true, prgs);
-			prgs = encoder.BuildHeader(1, A_0.Row, A_0.Column);
+			prgs = encoder.BuildHeader(1, A_0.Row(), A_0.Column());
 			Entry2 myFormula = new Entry2(A_1, prgs, null);
 			myFormula.Handle = item;
 			A_0.Store(myFormula);
@@ -255,15 +255,15 @@ internal class CellFormulaCodec
 			try
 			{
 				DocumentNode formula = ParseFormula(A_1);
-				byte[] prgs = encoder.EncodeMessage(formula, workbook, A_0, A_0.Row, A_0.Column, 1, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
+				byte[] prgs = encoder.EncodeMessage(formula, workbook, A_0, A_0.Row(), A_0.Column(), 1, OperandKind.forOneCell, GridlineMode.forCellValueIs, true);
 				ShapeRecord item = new ShapeRecord(new RangeBounds
 				{
-					FirstX = A_0.Row,
-					FirstY = A_0.Column,
-					LastX = A_0.Row + A_2 - 1,
-					LastY = A_0.Column + A_3 - 1
+					FirstX = A_0.Row(),
+					FirstY = A_0.Column(),
+					LastX = A_0.Row() + A_2 - 1,
+					LastY = A_0.Column() + A_3 - 1
 				}, false, prgs);
-				prgs = encoder.BuildHeader(1, A_0.Row, A_0.Column);
+				prgs = encoder.BuildHeader(1, A_0.Row(), A_0.Column());
 				Entry2 myFormula = new Entry2(A_1, prgs, null);
 				myFormula.Handle = item;
 				A_0.Store(myFormula);

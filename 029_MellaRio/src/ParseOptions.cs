@@ -10,5 +10,17 @@ internal enum ParseOptions
     ArrayFormula = 2,
     DefinedName = 3,
     Name = DefinedName,
-    DataValidation = 4
+    DataValidation = 4,
+    // The names the .xls formula encoders (GridlineMode, an alias) give the same values: their twin routines pass
+    // ParseOptions at the same places (CellFormulaCodec / mellario.wpf.2.2, FormulaWriter2 / CellWriter.2,
+    // FormulaHelper.GetErrorArray / CellValueHelpers.GetErrorValues). Formula is fixed by nothing: a fresh value.
+    Default = None,
+    forCellValueIs = Cell,
+    Array = ArrayFormula,
+    Shared = ArrayFormula,
+    Extended = ArrayFormula,
+    forSharedFormula = ArrayFormula,
+    Named = DefinedName,
+    forBlanksBool = DefinedName,
+    Formula = 5
 }
