@@ -12,7 +12,7 @@ internal partial class CharacterCodes
 		{
 			return record;
 		}
-		LineDashing dashing = (LineDashing)shape.ShapePr.dbs(462);
+		LineDashing dashing = (LineDashing)shape.ShapePr.GetAttr(462);
 		switch (dashing)
 		{
 		case LineDashing.Dash:
@@ -159,7 +159,7 @@ internal partial class CharacterCodes
 		return LineDashing.Solid;
 	}
 
-	internal static void ApplyDashAttributes(DocumentContext4 context, string name, ShapeProperties properties, bool isStart)
+	internal static void ApplyDashAttributes(DocumentContext4 context, string name, ShapeAttributes properties, bool isStart)
 	{
 		TextPair pair = (TextPair)context.wwg().dgi(DocumentFormatHelper.SanitizeIdentifier(name), null, false, false);
 		if (pair == null)

@@ -9,7 +9,7 @@ internal partial class DocEnumConverter
             return item;
         }
 
-        switch ((WelriTec.LineDashing)shape.ShapePr.ebg(462))
+        switch ((WelriTec.LineDashing)shape.ShapePr.GetValue(462))
         {
             case WelriTec.LineDashing.Dash:
                 item = CreateStyleNode(WelriTec.Collections.ColumnCollection.b("", 18), index,

@@ -12,7 +12,7 @@ partial class DocEnumConverter2
             return new FramePropertyBuilder();
         }
         {
-            WelriTec.LineDashing dashing = (WelriTec.LineDashing)shape.ShapePr.dcj(0x1ce);
+            WelriTec.LineDashing dashing = (WelriTec.LineDashing)shape.ShapePr.GetValue(0x1ce);
             switch (dashing)
             {
                 case WelriTec.LineDashing.Dash:

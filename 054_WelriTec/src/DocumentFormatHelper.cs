@@ -679,7 +679,7 @@ internal class DocumentFormatHelper {
         }
         return shading;
     }
-    internal static ArrowInfo BuildArrowStyle(ShapeProperties properties, WelriTec.Fields.Shape.ArrowType arrowType, bool isStart) {
+    internal static ArrowInfo BuildArrowStyle(ShapeAttributes properties, WelriTec.Fields.Shape.ArrowType arrowType, bool isStart) {
         WelriTec.StrokeArrowLength length = WelriTec.StrokeArrowLength.Medium;
         if (properties.HasValue(isStart ? 467 : 469)) {
             length = (WelriTec.StrokeArrowLength)properties.GetValue(isStart ? 467 : 469);

@@ -403,7 +403,7 @@ internal partial class FloatingShapeLayout : BitHelper
     internal void ApplyTo(ShapeBase shape, bool skipOrigins)
     {
         ShapePositionWriter.hdf(shape, this.GetLeft(), this.GetRight(), this.GetTop(), this.GetBottom());
-        PropertyBag properties = shape.ShapePr;
+        ShapeAttributes properties = shape.ShapePr;
 
         // The shape's own behind-text flag decides between Behind and InFrontOfText, overriding
         // the stored style. This also updates this object.
@@ -430,7 +430,7 @@ internal partial class FloatingShapeLayout : BitHelper
         }
     }
 
-    private static void SetAttrIfMissing(PropertyBag properties, int key, object value)
+    private static void SetAttrIfMissing(ShapeAttributes properties, int key, object value)
     {
         if (!properties.HasKey(key))
         {

@@ -12,6 +12,6 @@ internal interface IDocumentHost {
     WelriTec.Fields.Shape.ShapeBase GetShape(string name);
     void Clear();
     void RemoveShape(WelriTec.Fields.Shape.ShapeBase shape);
-    void SetShapeProperties(string name, ShapeProperties properties);
-    ShapeProperties GetShapeProperties(string name);
+    void SetShapeProperties(string name, ShapeAttributes properties);
+    ShapeAttributes GetShapeProperties(string name);
 }

@@ -205,10 +205,10 @@ internal partial class PictureDescriptor
 			goalWidth = (int)Math.Round(shape.Width * (double)widthScale);
 			goalHeight = (int)Math.Round(shape.Height * (double)heightScale);
 		}
-		topBorder = shape.ShapePr.ᜄ().Top;
-		leftBorder = shape.ShapePr.ᜄ().Left;
-		bottomBorder = shape.ShapePr.ᜄ().Bottom;
-		rightBorder = shape.ShapePr.ᜄ().Right;
+		topBorder = shape.ShapePr.GetBorders().Top;
+		leftBorder = shape.ShapePr.GetBorders().Left;
+		bottomBorder = shape.ShapePr.GetBorders().Bottom;
+		rightBorder = shape.ShapePr.GetBorders().Right;
 		SizeF sizeF = GetRotatedSize(shape.Size, shape.Rotation);
 		scaleX = (int)Math.Round(sizeF.Width / shape.Width * 1000.0);
 		scaleY = (int)Math.Round(sizeF.Height / shape.Height * 1000.0);
@@ -289,19 +289,19 @@ internal partial class PictureDescriptor
 		shape.agb();
 		if (leftBorder != null)
 		{
-			leftBorder.ᜀ(shape.ShapePr.ᜄ().Left);
+			leftBorder.ᜀ(shape.ShapePr.GetBorders().Left);
 		}
 		if (topBorder != null)
 		{
-			topBorder.ᜀ(shape.ShapePr.ᜄ().Top);
+			topBorder.ᜀ(shape.ShapePr.GetBorders().Top);
 		}
 		if (rightBorder != null)
 		{
-			rightBorder.ᜀ(shape.ShapePr.ᜄ().Right);
+			rightBorder.ᜀ(shape.ShapePr.GetBorders().Right);
 		}
 		if (bottomBorder != null)
 		{
-			bottomBorder.ᜀ(shape.ShapePr.ᜄ().Bottom);
+			bottomBorder.ᜀ(shape.ShapePr.GetBorders().Bottom);
 		}
 	}
 

@@ -137,17 +137,17 @@ internal class ShapeAnchor : IBinarySerializable
     internal void ApplyToShape( ShapeBase shape, bool keepOrigin )
     {
         ShapeGeometry.ApplyBounds(shape, Left, Right, Top, Bottom);
-        ShapeProperties properties = shape.ShapePr;
+        ShapeAttributes properties = shape.ShapePr;
         SetAttrIfMissing(properties, 4098, WrappingType);
         SetAttrIfMissing(properties, 4099, AnchorLocked);
         SetAttrIfMissing(properties, 954, BehindText);
 
-        if (!properties.IsBehindText() && TextWrapping == TextWrappingStyle.Behind)
+        if (!properties.GetFlag954() && TextWrapping == TextWrappingStyle.Behind)
         {
             TextWrapping = TextWrappingStyle.InFrontOfText;
         }
 
-        if (properties.IsBehindText() && TextWrapping == TextWrappingStyle.InFrontOfText)
+        if (properties.GetFlag954() && TextWrapping == TextWrappingStyle.InFrontOfText)
         {
             TextWrapping = TextWrappingStyle.Behind;
         }
@@ -161,9 +161,9 @@ internal class ShapeAnchor : IBinarySerializable
         }
     }
 
-    private static void SetAttrIfMissing( ShapeProperties properties, int key, object value )
+    private static void SetAttrIfMissing( ShapeAttributes properties, int key, object value )
     {
-        if (!properties.HasAttr(key))
+        if (!properties.HasKey(key))
         {
             properties.SetAttr(key, value);
         }

@@ -210,12 +210,12 @@ internal partial class ShapeContext : IShapeSource
 	{
 		if (HasFloatingShape())
 		{
-			if (floatingShape.ShapePr.method_59() == TextWrappingStyle.Tight || floatingShape.ShapePr.method_59() == TextWrappingStyle.Through)
+			if (floatingShape.ShapePr.GetTextWrappingStyle() == TextWrappingStyle.Tight || floatingShape.ShapePr.GetTextWrappingStyle() == TextWrappingStyle.Through)
 			{
 				return true;
 			}
 		}
-		if (!HasFloatingShape() && (baseShape.ShapePr.method_59() == TextWrappingStyle.Tight || baseShape.ShapePr.method_59() == TextWrappingStyle.Through))
+		if (!HasFloatingShape() && (baseShape.ShapePr.GetTextWrappingStyle() == TextWrappingStyle.Tight || baseShape.ShapePr.GetTextWrappingStyle() == TextWrappingStyle.Through))
 		{
 			return true;
 		}

@@ -120,7 +120,7 @@ internal partial class ShapeImporter
 		}
 	}
 
-	internal static ShapeProperties CreateShapeProperties(DocumentContext context)
+	internal static ShapeAttributes CreateShapeProperties(DocumentContext context)
 	{
 		ShapeObject shapeObject = new ShapeObject(context.GetDocument());
 		ImportShapeContent(context, shapeObject);
@@ -186,7 +186,7 @@ internal partial class ShapeImporter
 		case 0:
 		{
 			string text2 = reader.GetAttribute("type", null);
-			ShapeProperties shapeProperties = CreateShapeProperties(context);
+			ShapeAttributes shapeProperties = CreateShapeProperties(context);
 			context.AddShapeType(text2, shapeProperties);
 			break;
 		}

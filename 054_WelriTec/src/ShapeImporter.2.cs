@@ -103,16 +103,16 @@ internal partial class ShapeImporter
 				ApplyShapeEntries(shape, value, context, reader, flag);
 				break;
 			case 8:
-				shape.ShapePr.adzp().Top.Color = CssColorCodec.ParseColor(value);
+				shape.ShapePr.GetBorders().Top.Color = CssColorCodec.ParseColor(value);
 				break;
 			case 9:
-				shape.ShapePr.adzp().Left.Color = CssColorCodec.ParseColor(value);
+				shape.ShapePr.GetBorders().Left.Color = CssColorCodec.ParseColor(value);
 				break;
 			case 10:
-				shape.ShapePr.adzp().Bottom.Color = CssColorCodec.ParseColor(value);
+				shape.ShapePr.GetBorders().Bottom.Color = CssColorCodec.ParseColor(value);
 				break;
 			case 11:
-				shape.ShapePr.adzp().Right.Color = CssColorCodec.ParseColor(value);
+				shape.ShapePr.GetBorders().Right.Color = CssColorCodec.ParseColor(value);
 				break;
 			case 12:
 				SetBooleanAttribute(shape, 944, value);
@@ -289,10 +289,10 @@ internal partial class ShapeImporter
 		}
 		else if (Utilities.IsNonEmptyString(typeReference))
 		{
-			ShapeProperties typeProperties = context.__n6b86b273ff34fce19d6b804e(typeReference);
+			ShapeAttributes typeProperties = context.__n6b86b273ff34fce19d6b804e(typeReference);
 			if (typeProperties != null && typeProperties.HasKey(4155))
 			{
-				shape.__n5feceb66ffc86f38d952786c(4155, typeProperties.dcj(4155));
+				shape.__n5feceb66ffc86f38d952786c(4155, typeProperties.GetAttr(4155));
 			}
 			else
 			{
@@ -302,19 +302,19 @@ internal partial class ShapeImporter
 			{
 				if (typeProperties.HasKey(120))
 				{
-					shape.__n5feceb66ffc86f38d952786c(120, typeProperties.dcj(120));
+					shape.__n5feceb66ffc86f38d952786c(120, typeProperties.GetAttr(120));
 				}
 				if (typeProperties.HasKey(124))
 				{
-					shape.__n5feceb66ffc86f38d952786c(124, typeProperties.dcj(124));
+					shape.__n5feceb66ffc86f38d952786c(124, typeProperties.GetAttr(124));
 				}
 				if (typeProperties.HasKey(125))
 				{
-					shape.__n5feceb66ffc86f38d952786c(125, typeProperties.dcj(125));
+					shape.__n5feceb66ffc86f38d952786c(125, typeProperties.GetAttr(125));
 				}
 				if (typeProperties.HasKey(828))
 				{
-					shape.__n5feceb66ffc86f38d952786c(828, typeProperties.dcj(828));
+					shape.__n5feceb66ffc86f38d952786c(828, typeProperties.GetAttr(828));
 				}
 			}
 		}

@@ -58,7 +58,7 @@ internal partial class ShapeImporter
             if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
             {
                 wrappingStyle = EnumFormatter.aexo(value);
-                if (!shape.ShapePr.jdq(4097) || wrappingStyle != TextWrappingStyle.Inline)
+                if (!shape.ShapePr.HasKey(4097) || wrappingStyle != TextWrappingStyle.Inline)
                 {
                     shape.ShapePr.Remove(954);
                     shape.__n5feceb66ffc86f38d952786c(4097, (object)wrappingStyle);
@@ -77,7 +77,7 @@ internal partial class ShapeImporter
         string name;
         Border border;
 
-        border = (Border)(shape.ShapePr.dck(key));
+        border = (Border)(shape.ShapePr.GetAttr(key));
 
         while (reader.jhw())
         {

@@ -42,7 +42,7 @@ internal partial class ShapeImporter2
 			if (name == WelriTec.BookmarkStart.b("", 3))
 			{
 				WelriTec.Documents.TextWrappingStyle textWrappingStyle = ShapeEnumConverter.ParseTextWrappingStyle(value);
-				if (!shape.ShapePr.jcv(4097) || textWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline)
+				if (!shape.ShapePr.HasKey(4097) || textWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline)
 				{
 					shape.ShapePr.Remove(954);
 					shape.__n5feceb66ffc86f38d952786c(4097, textWrappingStyle);
@@ -57,7 +57,7 @@ internal partial class ShapeImporter2
 
 	private static void ApplyBorderWidth(WelriTec.Fields.Shape.ShapeBase shape, int key, AttributeReader reader)
 	{
-		WelriTec.Formatting.Border border = (WelriTec.Formatting.Border)shape.ShapePr.dbt(key);
+		WelriTec.Formatting.Border border = (WelriTec.Formatting.Border)shape.ShapePr.GetAttr(key);
 		while (reader.jhb())
 		{
 			string value = reader.jgs();

@@ -297,22 +297,22 @@ internal partial class ShapeImporter2
 		}
 		else if (SupportUtils.HasText(typeReference))
 		{
-			ShapeProperties typeProperties = host.GetShapeProperties(typeReference);
+			ShapeAttributes typeProperties = host.GetShapeProperties(typeReference);
 			if (typeProperties != null && typeProperties.HasKey(4155))
-				shape.__n5feceb66ffc86f38d952786c(4155, typeProperties.dbs(4155));
+				shape.__n5feceb66ffc86f38d952786c(4155, typeProperties.GetAttr(4155));
 			else
 				SetIntAttribute(shape, 4155, typeReference);
 
 			if (typeProperties != null)
 			{
 				if (typeProperties.HasKey(120))
-					shape.__n5feceb66ffc86f38d952786c(120, typeProperties.dbs(120));
+					shape.__n5feceb66ffc86f38d952786c(120, typeProperties.GetAttr(120));
 				if (typeProperties.HasKey(124))
-					shape.__n5feceb66ffc86f38d952786c(124, typeProperties.dbs(124));
+					shape.__n5feceb66ffc86f38d952786c(124, typeProperties.GetAttr(124));
 				if (typeProperties.HasKey(125))
-					shape.__n5feceb66ffc86f38d952786c(125, typeProperties.dbs(125));
+					shape.__n5feceb66ffc86f38d952786c(125, typeProperties.GetAttr(125));
 				if (typeProperties.HasKey(828))
-					shape.__n5feceb66ffc86f38d952786c(828, typeProperties.dbs(828));
+					shape.__n5feceb66ffc86f38d952786c(828, typeProperties.GetAttr(828));
 			}
 		}
 

@@ -11,7 +11,7 @@ internal class ShapeLookup
     private static volatile IDictionary m_vmlShapeTypesMap;
     private static readonly object m_syncLockVml = new object();
 
-    private static readonly Dictionary<ShapeType, ShapeProperties> m_shapeCache = new Dictionary<ShapeType, ShapeProperties>();
+    private static readonly Dictionary<ShapeType, ShapeAttributes> m_shapeCache = new Dictionary<ShapeType, ShapeAttributes>();
     private static readonly object m_syncLockShapeCache = new object();
 
     private ShapeLookup() { }
@@ -26,9 +26,9 @@ internal class ShapeLookup
 		    return (string)AutoShapesMap[shapeType];
 		}
 
-        internal static ShapeProperties GetShapeDescriptor(ShapeType shapeType)
+        internal static ShapeAttributes GetShapeDescriptor(ShapeType shapeType)
         {
-            ShapeProperties vmlDocument = null;
+            ShapeAttributes vmlDocument = null;
             lock (m_syncLockShapeCache)
             {
                 if (m_shapeCache.ContainsKey(shapeType))

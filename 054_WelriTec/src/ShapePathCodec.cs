@@ -36,10 +36,10 @@ internal class ShapePathCodec
 	/// Applies the shape path.
 	/// </summary>
 	/// <param name="properties">The shape.</param>
-	internal static void BuildPathAttributes(ShapeProperties properties)
+	internal static void BuildPathAttributes(ShapeAttributes properties)
 	{
 		var pathType = Tier.LinesClosed;
-		var obj = properties.dbs(0x144);
+		var obj = properties.GetAttr(0x144);
 		if (obj != null)
 		{
 			// The path kind is consumed, so it is always removed once it has been read, even when
@@ -48,21 +48,21 @@ internal class ShapePathCodec
 			properties.Remove(0x144);
 		}
 		// Get the vertices
-		var array = (AttributePair[])properties.dbs(0x145);
+		var array = (AttributePair[])properties.GetAttr(0x145);
 		// A path needs vertices, so with none stored the attributes are left as they are, apart
 		// from removing the path kind.
 		if ((array == null) || (array.Length == 0))
 		{
 			return;
 		}
-		var elements = (ScoreCalculator[])properties.dbs(0x146);
+		var elements = (ScoreCalculator[])properties.GetAttr(0x146);
 		// Do not update if any segment was found
 		if ((elements != null) && (elements.Length > 0))
 		{
 			return;
 		}
 		// Get the ShapeType
-		var shapeType = (ShapeType)properties.dbs(0x103B);
+		var shapeType = (ShapeType)properties.GetAttr(0x103B);
 		// An arc ignores the path kind and copies the segments of a default arc shape.
 		if (shapeType == ShapeType.Arc)
 		{
@@ -127,8 +127,8 @@ internal class ShapePathCodec
 	/// <returns>The ShapePath of arc.</returns>
 	private static ScoreCalculator[] GetArcPath()
 	{
-		var arcShape = ShapeFactory.nnz(ShapeType.Arc);
-		return (ScoreCalculator[]) arcShape.dbs(0x146);
+		var arcShape = ShapeLookup.GetShapeDescriptor(ShapeType.Arc);
+		return (ScoreCalculator[]) arcShape.GetAttr(0x146);
 	}
 
 	/// <summary>

@@ -127,15 +127,15 @@ internal class ShapeWriter
             this.definition.properties.adgd.leftBorderText = "";
             this.definition.properties.adge.leftBorderText = "";
         }
-        if (shape.IsNeedDummyWhenInline && (bool)attributes.dbg(0x1fc))
+        if (shape.IsNeedDummyWhenInline && (bool)attributes.GetAttr(0x1fc))
         {
             this.definition.fillHex = "";
         }
         this.definition.wrapStyle = TextWrappingStyle.InFrontOfText;
         for (int index = 0; index < attributes.Count; index++)
         {
-            int key = attributes.jcq(index);
-            object value = attributes.jcr(index);
+            int key = attributes.GetKeyAt(index);
+            object value = attributes.GetValueAt(index);
             if (value == null)
             {
                 continue;
@@ -278,7 +278,7 @@ internal class ShapeWriter
                     verticalSize = (AttrSize)value;
                     break;
                 case 471:
-                    dashKey = (int)(BorderType2)shape.ShapePr.dbf(471) == 0 ? "" : "";
+                    dashKey = (int)(BorderType2)shape.ShapePr.GetAttr(471) == 0 ? "" : "";
                     break;
                 case 508:
                     if (this.definition.fillHex != "")
@@ -543,7 +543,7 @@ internal class ShapeWriter
         {
             return null;
         }
-        AnchorKind2 anchor = (AnchorKind2)attributes.dbf(key);
+        AnchorKind2 anchor = (AnchorKind2)attributes.GetAttr(key);
         if (size == (AttrSize)2)
         {
             return FormatAnchor(anchor, "0", "");

@@ -109,7 +109,7 @@ internal partial class ShapeImporter2
 			}
 		}
 	}
-	internal static ShapeProperties ImportShapeProperties(IDocumentHost host)
+	internal static ShapeAttributes ImportShapeProperties(IDocumentHost host)
 	{
 		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument());
 		ApplyShapeDefaults(host, shapeObject);
@@ -175,8 +175,8 @@ internal partial class ShapeImporter2
 		case 0:
 		{
 			string id = reader.GetAttribute(WelriTec.BookmarkStart.b("", 1), null);
-			ShapeProperties shapeProperties = ImportShapeProperties(host);
-			host.RegisterShapeType(id, shapeProperties);
+			ShapeAttributes shapeProperties = ImportShapeProperties(host);
+			host.SetShapeProperties(id, shapeProperties);
 			break;
 		}
 		case 1:
