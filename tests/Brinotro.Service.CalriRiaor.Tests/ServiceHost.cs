@@ -120,10 +120,10 @@ public sealed class ServiceHost : WebApplicationFactory<Startup>
         return await query(scope.ServiceProvider.GetRequiredService<CalriRiaorDbContext>());
     }
 
-    /// <summary>Waits until the file's row satisfies the condition (or fails after 30 s).</summary>
+    /// <summary>Waits until the file's row satisfies the condition (or fails after 3 min: OCR of a scanned sample is slow on a busy machine).</summary>
     public async Task<DataFile> WaitForFileAsync(string fileName, Func<DataFile, bool> condition)
     {
-        for (var i = 0; i < 300; i++)
+        for (var i = 0; i < 1800; i++)
         {
             var file = await QueryAsync(db => db.DataFiles.AsNoTracking().FirstOrDefaultAsync(f => f.FileName == fileName));
             if (file is not null && condition(file))
