@@ -26,7 +26,7 @@ internal partial class DocxPackageWriter : IDisposable
             int tempId = NextSequence();
             id = tempId.ToString();
         }
-        klm().Add(id, comment);
+        GetCommentsByName().Add(id, comment);
         commentsAdded = true;
         if (comment.AppendItems)
         {
@@ -112,15 +112,15 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aexs(BookmarkStart.b("", namespaceIndex), BookmarkStart.b("", namespaceIndex), null, namespaceMap[BookmarkStart.b("", namespaceIndex)]);
         this.writer.aexs(BookmarkStart.b("", namespaceIndex), BookmarkStart.b("", namespaceIndex), null, namespaceMap[BookmarkStart.b("", namespaceIndex)]);
         this.writer.aexs(BookmarkStart.b("", namespaceIndex), BookmarkStart.b("", namespaceIndex), null, namespaceMap[BookmarkStart.b("", namespaceIndex)]);
-        if (document.bnp() >= 15)
+        if (document.GetWordVersion() >= 15)
         {
             this.writer.aexs(BookmarkStart.b("", namespaceIndex), BookmarkStart.b("", namespaceIndex), null, namespaceMap[BookmarkStart.b("", namespaceIndex)]);
             EmitProperties = true;
         }
 
-        foreach (string key in klm().Keys)
+        foreach (string key in GetCommentsByName().Keys)
         {
-            WelriTec.Fields.Comment comment = klm()[key];
+            WelriTec.Fields.Comment comment = GetCommentsByName()[key];
             currentComment = comment;
             WriteCommentElement(comment, key);
         }
@@ -163,7 +163,7 @@ internal partial class DocxPackageWriter : IDisposable
             CommentIdRegistry.hnn().Add(mark.CommentId);
             int tempId = NextSequence();
             id = tempId.ToString();
-            kln().Add(mark.CommentId, id);
+            GetTextByIndex().Add(mark.CommentId, id);
             WriteTextElement(id);
             return;
         }
@@ -180,11 +180,11 @@ internal partial class DocxPackageWriter : IDisposable
     private void WriteCommentsExtendedPart()
     {
         int NamespaceIndex = 13;
-        if (document.bnp() < 15)
+        if (document.GetWordVersion() < 15)
         {
             return;
         }
-        if (kle().Count <= 0)
+        if (GetCommentTexts().Count <= 0)
         {
             return;
         }
@@ -207,9 +207,9 @@ internal partial class DocxPackageWriter : IDisposable
         writer.aexs(BookmarkStart.b("", NamespaceIndex), BookmarkStart.b("", NamespaceIndex), null, namespaceMap[BookmarkStart.b("", NamespaceIndex)]);
         writer.aexs(BookmarkStart.b("", NamespaceIndex), BookmarkStart.b("", NamespaceIndex), null, namespaceMap[BookmarkStart.b("", NamespaceIndex)]);
         Dictionary<WelriTec.Fields.Comment, string> parentIds = new Dictionary<WelriTec.Fields.Comment, string>();
-        foreach (WelriTec.Fields.Comment comment in kle().Keys)
+        foreach (WelriTec.Fields.Comment comment in GetCommentTexts().Keys)
         {
-            string paraId = kle()[comment];
+            string paraId = GetCommentTexts()[comment];
             WriteReplies(comment, paraId, parentIds);
             string parentId = parentIds.ContainsKey(comment) ? parentIds[comment] : string.Empty;
             writer.aext(BookmarkStart.b("", NamespaceIndex), BookmarkStart.b("", NamespaceIndex), namespaceMap[BookmarkStart.b("", NamespaceIndex)]);

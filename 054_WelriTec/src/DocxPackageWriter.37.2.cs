@@ -101,7 +101,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     return stringBuilder.ToString();
   }
 
-  private void WriteShapeBorders(FloatingShape shape)
+  private void WriteShapeBorders(WelriTec.Fields.DocPicture shape)
   {
     string imageSource = this.ResolveImageSource((WelriTec.Fields.DocPicture) shape, false, (WelriTec.Fields.DocOleObject) null);
     this.writer.aexu(WelriTec.BookmarkStart.b("geo$灂", 2), this.namespaceMap[WelriTec.BookmarkStart.b("geo$灂", 2)]);
@@ -144,7 +144,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     this.writer.aexs();
   }
 
-  private string GetShapeMargins(FloatingShape shape)
+  private string GetShapeMargins(WelriTec.Fields.DocPicture shape)
   {
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灄", 13));
@@ -254,7 +254,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     if (paragraph.NextSibling is WelriTec.Documents.Paragraph)
     {
       WelriTec.Documents.Paragraph nextParagraph = paragraph.NextSibling as WelriTec.Documents.Paragraph;
-      nextParagraph.Items.Insert(0, (WelriTec.Interface.IDocumentObject) new WelriTec.Break((WelriTec.Interface.IDocument) paragraph.Document, WelriTec.Documents.BreakType.PageBreak));
+      nextParagraph.Items.Insert(0, (WelriTec.Interface.IDocumentObject) new WelriTec.Break((WelriTec.Document) paragraph.Document, WelriTec.Documents.BreakType.PageBreak));
     }
     else
     {

@@ -13,11 +13,11 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         if (key != WelriTec.BookmarkStart.b("", 0x0))
             return;
-        if (UniqueNames().ContainsKey(WelriTec.BookmarkStart.b("", 0x0)))
+        if (NumberIds.ContainsKey(WelriTec.BookmarkStart.b("", 0x0)))
             return;
         if (!value.Contains(WelriTec.BookmarkStart.b("", 0x0)))
             return;
-        UniqueNames().Add(name, WelriTec.BookmarkStart.b("", 0x0));
+        NumberIds.Add(name, WelriTec.BookmarkStart.b("", 0x0));
     }
 
     private void ReadAttributeMap(XmlReader reader, Dictionary<string, DictionaryEntry> map)
@@ -54,25 +54,25 @@ internal partial class DocxPackageWriter : IDisposable
     {
         path += node.GetName();
 
-        foreach (ContentPart file in node.Files().Values)
+        foreach (DocumentPart file in node.Files().Values)
         {
             string entryName = path + file.GetName();
-            if (file.GetName().StartsWith(WelriTec.BookmarkStart.b("", 0xF)) && !WrittenEntries().Contains(entryName))
-                WrittenEntries().Add(entryName);
+            if (file.GetName().StartsWith(WelriTec.BookmarkStart.b("", 0xF)) && !GetCloseTags().Contains(entryName))
+                GetCloseTags().Add(entryName);
             RecordNameMapping(entryName, file.GetName());
-            if (archive.IndexOfEntry(entryName) == -1 && file.GetData() != null)
-                archive.AddEntry(entryName, file.GetData() as MemoryStream, false, FileAttributes.Archive);
+            if (archive.IndexOfEntry(entryName) == -1 && file.GetStream() != null)
+                archive.AddEntry(entryName, file.GetStream() as MemoryStream, false, FileAttributes.Archive);
         }
 
-        foreach (EntryLink link in node.Links().Values)
+        foreach (ContentPart link in node.Links().Values)
         {
-            if (archive.IndexOfEntry(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
-                archive.AddEntry(link.GetName(), link.GetData() as MemoryStream, false, FileAttributes.Archive);
+            if (archive.IndexOfEntry(link.GetName()) == -1 && link.GetStream() != null && IsNamed(link.GetName()))
+                archive.AddEntry(link.GetName(), link.GetStream() as MemoryStream, false, FileAttributes.Archive);
         }
 
         foreach (FolderNode folder in node.Folders().Values)
         {
-            if (IncludedFolders().Count > 0
+            if (GetOpenTags().Count > 0
                 && (folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)
                     || folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)
                     || folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)))
@@ -84,12 +84,12 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void RecordNameMapping(string name, string value)
     {
-        if (NameMappings().ContainsKey(name))
+        if (StyleIds.ContainsKey(name))
             return;
         if (name.ToLower().Contains(WelriTec.BookmarkStart.b("", 0x1)))
-            NameMappings().Add(name, WelriTec.BookmarkStart.b("", 0x1));
+            StyleIds.Add(name, WelriTec.BookmarkStart.b("", 0x1));
         else if (name.ToLower().Contains(WelriTec.BookmarkStart.b("", 0x1)))
-            NameMappings().Add(name, WelriTec.BookmarkStart.b("", 0x1));
+            StyleIds.Add(name, WelriTec.BookmarkStart.b("", 0x1));
     }
 
     private bool IsNamed(string name)
@@ -108,8 +108,8 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x7), this.tagNames[WelriTec.BookmarkStart.b("", 0x7)]);
 
         WriteDictionaryEntries(stream, GetEndnoteImages());
-        WriteDictionaryParts(stream, GetPrimaryParts());
-        WriteDictionaryEntries(stream, GetPrimaryExtras());
+        WriteDictionaryParts(stream, GetAttributesC());
+        WriteDictionaryEntries(stream, GetEntryTableD());
         writer.WriteEndElement();
         writer.Flush();
         archive.AddEntry(WelriTec.BookmarkStart.b("", 0x7), stream, false, FileAttributes.Archive);
@@ -124,8 +124,8 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x13), this.tagNames[WelriTec.BookmarkStart.b("", 0x13)]);
 
         WriteDictionaryEntries(stream, GetFootnoteImages());
-        WriteDictionaryParts(stream, GetSecondaryParts());
-        WriteDictionaryEntries(stream, GetSecondaryExtras());
+        WriteDictionaryParts(stream, GetAttributesB());
+        WriteDictionaryEntries(stream, GetEntryTableC());
         writer.WriteEndElement();
         writer.Flush();
         archive.AddEntry(WelriTec.BookmarkStart.b("", 0x13), stream, false, FileAttributes.Archive);
@@ -140,8 +140,8 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x3), this.tagNames[WelriTec.BookmarkStart.b("", 0x3)]);
 
         WriteDictionaryEntries(stream, GetCommentImages());
-        WriteDictionaryParts(stream, GetTertiaryParts());
-        WriteDictionaryEntries(stream, GetTertiaryExtras());
+        WriteDictionaryParts(stream, GetParameterMap());
+        WriteDictionaryEntries(stream, GetEntryTableB());
 
         writer.WriteEndElement();
         writer.Flush();

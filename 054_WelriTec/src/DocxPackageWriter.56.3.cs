@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 		if (hasBodyRefs)
 		{
-			WriteDocumentHeaders(ms);
+			WriteEntryTable(ms);
 		}
 
 		if (adit.IsMacroEnabled)

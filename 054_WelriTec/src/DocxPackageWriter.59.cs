@@ -20,8 +20,8 @@ partial class DocxPackageWriter :IDisposable
 				foreach ( ContentPart a1 in node.Files().Values)
 				{
 					 string a , b;
-					 a = ( BookmarkStart.b("", 5) + a1.fcj());
-					 b = ( NormalizeName(a1.fcj()));
+					 a = ( BookmarkStart.b("", 5) + a1.Label());
+					 b = ( NormalizeName(a1.Label()));
 					 WriteEscapedEntry(A_1, a, b);
 				}
 			}

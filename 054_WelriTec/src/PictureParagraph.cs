@@ -174,7 +174,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
         : base(doc as Document)
     {
         this._data = stream;
-        this._charFormat = new CharacterFormat(doc);
+        this._charFormat = new CharacterFormat(doc as Document);
     }
     #endregion
     #region Overrides
@@ -195,7 +195,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
             obj.CharFormat.ImportContainer(this.m_charFormat);
         //clone data stream
         if (obj._data != null)
-            obj._data = XmlReaderFactory.CloneStream(this._data as MemoryStream);
+            obj._data = TextFormatHelpers.CopyToMemoryStream(this._data as MemoryStream);
 
         obj._xmlAttributes = new Dictionary<string, DictionaryEntry>();
         if (this._xmlAttributes != null)
@@ -214,10 +214,10 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
 
     protected override void CreateLayoutInfo()
     {
-        this.Layout = new LayoutElement();
+        this.LayoutInfo = new ChildLayoutBase();
         if (this.Picture != null || this.Shape != null)
         {
-            this.Layout.IsEmpty = false;
+            ((ChildLayoutBase)this.LayoutInfo).noLineBreaks = false;
         }
     }
 
@@ -295,7 +295,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
             }
 
             DocxPart desPart = source.Parts[ID].Clone();
-            desPart.Files.Clear();
+            desPart.Files().Clear();
             des.Parts.Add(ID, desPart);
 
             foreach (string key in desPart.Relations.Keys)
@@ -356,7 +356,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     private string ClonePart(DocxPart source, DocxPart des, string fileName)
     {
         string name = fileName;
-        if (des.Files.ContainsKey(fileName))
+        if (des.Files().ContainsKey(fileName))
         {
             int i = 0;
             string path = Path.GetExtension(fileName);
@@ -365,22 +365,22 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
             int.TryParse(baseName.Replace(newName, ""), out i);
 
             name = newName + i.ToString() + path;
-            while (des.Files.ContainsKey(name))
+            while (des.Files().ContainsKey(name))
             {
                 i++;
                 name = newName + i.ToString() + path;
             }
 
-            PackagePart part = source.Files[fileName].Clone();
+            PackagePart part = source.Files()[fileName].Clone();
             part.Name = name;
-            des.Files.Add(name, part);
+            des.Files().Add(name, part);
             string sourceKey = fileName + BookmarkStart.b("", 2);
             string desKey = name + BookmarkStart.b("", 2);
             CloneRelations(source, des, sourceKey, desKey);
         }
         else
         {
-            des.Files.Add(fileName, source.Files[fileName].Clone());
+            des.Files().Add(fileName, source.Files()[fileName].Clone());
             string key = fileName + BookmarkStart.b("", 2);
             CloneRelations(source, des, key, key);
         }
@@ -393,7 +393,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
         {
             if (entry.Key.EndsWith(sourcekey))
             {
-                BookmarkItem relation = (BookmarkItem)entry.Value.Clone();
+                BookmarkItem relation = (BookmarkItem)entry.Value.Duplicate();
                 relation.Id = entry.Key.Replace(sourcekey, desKey);
                 if (!desPart.Relations.ContainsKey(relation.Id))
                 {
@@ -442,7 +442,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
         {
             ((OwnerHolder)this._shape).SetOwner(Owner);
             (this._shape as ShapeObject).ParentContainer = this;
-            return (this._shape as ShapeObject).GetPictureImpl(mc);
+            return (this._shape as ShapeObject).CreatePicture(mc);
         }
         return null;
     }

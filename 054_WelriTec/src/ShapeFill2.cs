@@ -6,9 +6,9 @@ using FillDimensionType = WelriTec.Fields.Shape.FillDimensionType;
 
 internal partial class ShapeFill2
 {
-	private readonly DataStore dataStore;
+	private readonly WelriTec.Fields.Shape.ShapeBase dataStore;
 
-	internal ShapeFill2(DataStore store)
+	internal ShapeFill2(WelriTec.Fields.Shape.ShapeBase store)
 	{
 		dataStore = store;
 	}

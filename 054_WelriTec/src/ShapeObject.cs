@@ -47,16 +47,16 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 		ShapeObject shape = new ShapeObject(document, ShapeType.Rectangle);
 		shape.eph(TextWrappingStyle.Inline);
 		shape.IsHidden(value: true);
-		shape.FillColor = BorderFormat2.nqd;
+		shape.FillColor = ShapeAttributes2.DefaultLineColor;
 		shape.IsLineVisible(value: false);
-		shape.Border().nqe(value: true);
-		shape.Border().nqi(value: true);
-		shape.eqq(1.5);
+		shape.Border().SetIsVisible(true);
+		shape.Border().SetIsAnchored(true);
+		shape.Height = 1.5;
 		if (document.Sections.Count > 0)
 		{
-			shape.epl(document.Sections[0].PageSetup.ClientWidth);
+			shape.Width = document.Sections[0].PageSetup.ClientWidth;
 		}
-		shape.Border().nqi(100.0);
+		shape.Border().SetWidth(100.0);
 		return shape;
 	}
 
@@ -94,37 +94,37 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsLineVisible()
 	{
-		return Line().eyd();
+		return Line().IsVisible();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public void IsLineVisible(bool value)
 	{
-		Line().eyc(value);
+		Line().SetVisible(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public double LineWidth()
 	{
-		return Line().eye();
+		return Line().GetWeight();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public void LineWidth(double value)
 	{
-		Line().eyc(value);
+		Line().SetWeight(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public Color LineColor()
 	{
-		return Line().eyf();
+		return Line().GetColor();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public void LineColor(Color value)
 	{
-		Line().eye(value);
+		Line().SetColor(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -172,7 +172,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void AlternateText(string value)
 	{
-		TextHelper.__n5feceb66ffc86f38d952786c(value, Spire.CompoundFile.Doc.ClipboardData.b("噟噱噳器噳噼器噺噷噣器噭噧噴噾噰器噾噪噩噳器噲噴噰噱噾噩噹噰\u2d55噭噳噳招噠噱噲噴器噳噴噲噩噴噰", 6));
+		StringHelper.ValidateNotNull(value, Spire.CompoundFile.Doc.ClipboardData.b("噟噱噳器噳噼器噺噷噣器噭噧噴噾噰器噾噪噩噳器噲噴噰噱噾噩噹噰\u2d55噭噳噳招噠噱噲噴器噳噴噲噩噴噰", 6));
 		eph(910, value);
 	}
 
@@ -185,7 +185,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void Title(string value)
 	{
-		TextHelper.__n5feceb66ffc86f38d952786c(value, Spire.CompoundFile.Doc.ClipboardData.b("噟噱噳器噳噼器噺噷噣器噭噧噴噾噰器噯噴噵噩噲", 7));
+		StringHelper.ValidateNotNull(value, Spire.CompoundFile.Doc.ClipboardData.b("噟噱噳器噳噼器噺噷噣器噭噧噴噾噰器噯噴噵噩噲", 7));
 		eph(919, value);
 	}
 
@@ -229,7 +229,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	{
 		if (eqc())
 		{
-			return TextFrame().__n7902699be42c8a8e46fbbb45();
+			return TextFrame().HasImage;
 		}
 		return false;
 	}
@@ -239,13 +239,13 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	{
 		if (eqc())
 		{
-			return TextFrame().HasImageBytes();
+			return TextFrame().ImageBytes != null && TextFrame().ImageBytes.Length > 0;
 		}
 		return false;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ShapeImage TextFrame()
+	internal WelriTec.Fields.DocPicture TextFrame()
 	{
 		if (!eqc())
 		{
@@ -254,13 +254,13 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 		if (etk == null)
 		{
 			WelriTec.Document document = Document;
-			etk = new ShapeImage(this, document);
+			etk = ImageData;
 		}
 		return etk;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal TextBody TextBody()
+	internal WelriTec.Fields.DocOleObject TextBody()
 	{
 		if (!epy())
 		{
@@ -268,7 +268,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 		}
 		if (etl == null)
 		{
-			etl = new TextBody(this);
+			etl = OleFormat;
 		}
 		return etl;
 	}
@@ -318,11 +318,11 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderFormat2 Border()
+	internal ShapeAttributes2 Border()
 	{
 		if (eto == null)
 		{
-			eto = new BorderFormat2(this);
+			eto = new ShapeAttributes2(this);
 		}
 		return eto;
 	}
@@ -361,7 +361,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 		}
 		if (epw())
 		{
-			if (TextBody().ufh())
+			if (TextBody().IsLinked)
 			{
 				return OleObjectType.Linked;
 			}
@@ -453,7 +453,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	[System.Runtime.CompilerServices.SpecialName]
 	internal new float Rotation
 	{
-		get { return (float)SizeCalculator.frw((int)__n4fc82b26aecb47d2868c4efb(459)); }
+		get { return (float)UnitConverter.EmuToPoints((int)__n4fc82b26aecb47d2868c4efb(459)); }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -601,10 +601,10 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 		if (array == null || array.Length <= 0)
 		{
 			StoreGroup group = new StoreGroup();
-			group.HeadBucket = new Coordinate(-esc(), false);
-			group.BodyBucket = new Coordinate(-esd(), false);
-			group.TailBucket = new Coordinate(esf() - esc(), false);
-			group.FooterBucket = new Coordinate(esg() - esd(), false);
+			group.HeadBucket = new Coordinate(-CoordOriginX, false);
+			group.BodyBucket = new Coordinate(-CoordOriginY, false);
+			group.TailBucket = new Coordinate(CoordSizeWidth - CoordOriginX, false);
+			group.FooterBucket = new Coordinate(CoordSizeHeight - CoordOriginY, false);
 			return new StoreGroup[1] { group };
 		}
 		return array;

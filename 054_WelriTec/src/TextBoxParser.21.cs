@@ -88,12 +88,12 @@ internal partial class DocxReader : IDisposable
 			return false;
 		}
 
-		private ParagraphBase ReadShapeParagraph(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, XmlParagraphItem paragraphItem)
+		private ParagraphBase ReadShapeParagraph(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, PictureParagraph paragraphItem)
 		{
 			return ReadShapeParagraphWithFormat(reader, items, textBoxStream, paragraphItem, null);
 		}
 
-		private ParagraphBase ReadShapeParagraphWithFormat(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, XmlParagraphItem paragraphItem, CharacterFormat characterFormat)
+		private ParagraphBase ReadShapeParagraphWithFormat(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, PictureParagraph paragraphItem, CharacterFormat characterFormat)
 		{
 			if (reader.LocalName != BookmarkStart.b("キ", 18))
 			{
@@ -111,12 +111,12 @@ internal partial class DocxReader : IDisposable
 			if (paragraphItem != null)
 			{
 				ShapeObject shapeObject = shapeBase as ShapeObject;
-				shapeObject.Fill.Stretch = paragraphItem.TextWrap;
-				shapeObject.Fill.Tiled = paragraphItem.IsShapeAnchored;
+				shapeObject.Fill.Stretch = paragraphItem.ShapeOptions;
+				shapeObject.Fill.Tiled = paragraphItem.IsBehindText;
 				shapeObject.Fill.Tile = paragraphItem.ymw();
-				if (!string.IsNullOrEmpty(paragraphItem.ImageName))
+				if (!string.IsNullOrEmpty(paragraphItem.Title))
 				{
-					shapeObject.AlternativeText = paragraphItem.ImageName;
+					shapeObject.AlternativeText = paragraphItem.Title;
 				}
 				if (!string.IsNullOrEmpty(paragraphItem.Description))
 				{
@@ -196,8 +196,8 @@ internal partial class DocxReader : IDisposable
 			}
 			RPS.ShapeBase property = ReadShapeBase(stream);
 			stream.Position = 0L;
-			XmlParagraphItem paragraphItem = ReadShapeContent(stream, true);
-			paragraphItem.yms(property);
+			PictureParagraph paragraphItem = ReadShapeContent(stream, true);
+			paragraphItem.Shape = property;
 			return paragraphItem;
 		}
 

@@ -218,7 +218,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         if (!string.IsNullOrEmpty(table.TableStyleName))
         {
-            table.bfv();
+            table.ApplyStyle();
         }
         writer.ᜊ(BookmarkStart.b("", 9));
         xh.ᜀ(table.TableFormat, true, false, (IWriterContext)this);
@@ -267,7 +267,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
     public override VisitorAction LeaveTableCell(TableCell tableCell)
     {
-        if (tableCell.Count == 0)
+        if (tableCell.ChildObjects.Count == 0)
         {
             writer.ᜊ(BookmarkStart.b("", 8));
             writer.ᜊ(BookmarkStart.b("", 8));
@@ -672,7 +672,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜊ(BookmarkStart.b("", 10));
         writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Author);
-        writer.ᜂ(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
+        writer.WriteValue(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
         writer.WriteAttributeString(BookmarkStart.b("", 10), BookmarkStart.b("", 10));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Initial);
         writer.ᜊ(BookmarkStart.b("", 10));
@@ -793,7 +793,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 {
                     BackgroundGradient gradient = background.Gradient;
                     output.ᜊ(BookmarkStart.b("", 2));
-                    output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(gradient.Color1, false, true));
+                    output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(gradient.Color1, false, true));
                     output.ᜐ();
                     WriteGradient(gradient, output);
                     break;
@@ -806,7 +806,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                     if (ShapeObject.ᜁ((ShapeObject)picture))
                     {
                         output.ᜊ(BookmarkStart.b("", 2));
-                        output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(picture.Fill.ColorInternal, false, true));
+                        output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(picture.Fill.ColorInternal, false, true));
                         yx.ᜀ((ShapeBase)picture, true, output, context);
                         output.ᜐ();
                         output.ᜐ();
@@ -815,7 +815,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 }
             case BackgroundType.Color:
                 output.ᜊ(BookmarkStart.b("", 2));
-                output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(background.Color, false, true));
+                output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(background.Color, false, true));
                 output.ᜐ();
                 break;
         }
@@ -827,7 +827,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         output.ᜊ(BookmarkStart.b("", 13));
         if (gradient.Color1 != System.Drawing.Color.White)
         {
-            output.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13) + ColorConverter.ᜁ(gradient.Color1));
+            output.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13) + FormatHelper.ColorToHex(gradient.Color1));
         }
         output.ᜊ(BookmarkStart.b("", 13));
         WriteGradientColors(gradient, output);
@@ -920,7 +920,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             System.Drawing.Color color = gradient.Color2;
             if (color.Name[0] != 'e')
             {
-                output.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + ColorConverter.ᜁ(gradient.Color2));
+                output.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + FormatHelper.ColorToHex(gradient.Color2));
             }
             else
             {
@@ -1091,7 +1091,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.ᜀ(BookmarkStart.b("", 14), i);
             writer.ᜂ(BookmarkStart.b("", 14), i);
             writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listStyle.ListLevelsType));
-            writer.ᜆ(BookmarkStart.b("", 14), sprᩬ.ᜁ(listStyle.TemplateCode));
+            writer.ᜆ(BookmarkStart.b("", 14), FormatHelper.ToHexString(listStyle.TemplateCode));
             writer.ᜆ(BookmarkStart.b("", 14), listStyle.Name);
             for (int levelIndex = 0; levelIndex < listStyle.Levels.Count; levelIndex++)
             {
@@ -1106,7 +1106,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         int overrideIndex = 1;
         foreach (string styleName in document.ListStyles.ListStyleNames.Values)
         {
-            int listIndex = document.ListStyles.ᜀ(styleName);
+            int listIndex = document.ListStyles.IndexOf(document.ListStyles.FindByName(styleName));
             if (listIndex < 0)
             {
                 continue;
@@ -1114,12 +1114,12 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.ᜊ(BookmarkStart.b("", 1));
             writer.ᜀ(BookmarkStart.b("", 1), overrideIndex);
             writer.ᜂ(BookmarkStart.b("", 1), listIndex);
-            sprី listOverride = document.ListOverrides.ᜁ(overrideIndex);
+            ListOverride listOverride = document.ListOverrides.FindById(overrideIndex);
             if (listOverride != null)
             {
-                foreach (KeyValuePair<int, int> entry in listOverride.ᜅ().ᜂ())
+                foreach (KeyValuePair<int, int> entry in listOverride.GetLevels().GetIndices())
                 {
-                    OverrideLevelFormat levelFormat = listOverride.ᜅ().ᜀ(entry.Key);
+                    OverrideLevelFormat levelFormat = listOverride.GetLevels().GetLevel(entry.Key);
                     writer.ᜊ(BookmarkStart.b("", 1));
                     writer.ᜀ(BookmarkStart.b("", 1), entry.Key);
                     if (levelFormat.OverrideStartAtValue)
@@ -1169,7 +1169,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜂ(BookmarkStart.b("", 14), false);
         if (listLevel.FollowCharacter != FollowCharacterType.Tab)
         {
-            writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listLevel.FollowCharacter));
+            writer.ᜆ(BookmarkStart.b("", 14), FormatMappings.FormatFollowCharacter(listLevel.FollowCharacter));
         }
 
         if (listLevel.NumberPrefix != null || listLevel.NumberSufix != null || listLevel.BulletCharacter != null)
@@ -1184,7 +1184,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 string prefix = string.Empty;
                 if (listLevel.NumberPrefix != null && listLevel.NumberPrefix.Length > 0)
                 {
-                    prefix = sprᩬ.ᜈ(listLevel.NumberPrefix);
+                    prefix = FormatHelper.ReplaceLevelPlaceholders(listLevel.NumberPrefix);
                 }
                 string lvlText = prefix;
                 if (!listLevel.NoLevelText && listLevel.NumberSufix != null)
@@ -1207,7 +1207,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         {
             writer.ᜂ(BookmarkStart.b("", 14), (int)listLevel.PicBulletId);
         }
-        writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listLevel.NumberAlignment));
+        writer.ᜆ(BookmarkStart.b("", 14), FormatMappings.FormatAlignment(listLevel.NumberAlignment));
         ParagraphFormatWriter.WriteParagraphFormat(listLevel.ParagraphFormat, this);
         Paragraph owner = listLevel.OwnerBase as Paragraph;
         hv.ᜀ(listLevel.CharacterFormat, (IRunAttrSource)owner, (IWriterContext)this);
@@ -1250,7 +1250,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         for (int i = 0; i < latentStyles.ᜄ().ᜀ(); i++)
         {
             LatentStyleException latentStyle = latentStyles.ᜄ().ᜀ(i);
-            string name = BorderTypeConverter.ᜀ(latentStyle.ᜄ(), "");
+            string name = EmptyMarker.StyleIdentifierNameWithDefault(latentStyle.ᜄ(), "");
             if (Utilities2.HasText(name) && latentStyle.ᜆ() != latentStyles.ᜅ())
             {
                 writer.ᜊ(BookmarkStart.b("", 15));
@@ -1282,7 +1282,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 typeName = BookmarkStart.b("", 18);
                 break;
             default:
-                typeName = BorderMapper2.ᜀ(style.StyleType);
+                typeName = DocEnumConverter2.GetStyleTypeName(style.StyleType);
                 break;
         }
         return typeName;
@@ -1294,11 +1294,11 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         {
             if (((IWriterContext)this).ᜀ().DefCharFormat != null)
             {
-                ((FormatBase)style.CharacterFormat).ᜄ(((IWriterContext)this).ᜀ().DefCharFormat);
+                ((FormatBase)style.CharacterFormat).ImportContainer(((IWriterContext)this).ᜀ().DefCharFormat);
             }
             if (((IWriterContext)this).ᜀ().DefParaFormat != null)
             {
-                ((FormatBase)style.ParaPr).ᜄ(((IWriterContext)this).ᜀ().DefParaFormat);
+                ((FormatBase)style.ParaPr).ImportContainer(((IWriterContext)this).ᜀ().DefParaFormat);
             }
         }
 
@@ -1315,7 +1315,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
 
         writer.ᜇ(BookmarkStart.b("", 2), documentContext.ResolveStyle(style.Istd));
-        string builtinName = BorderTypeConverter.ᜀ(style.StyleIdentifier, style.Name);
+        string builtinName = EmptyMarker.StyleIdentifierNameWithDefault(style.StyleIdentifier, style.Name);
         writer.ᜆ(BookmarkStart.b("", 2), builtinName);
         if (style.Name != builtinName)
         {
@@ -1344,7 +1344,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜂ(BookmarkStart.b("", 2), style.PersonalReply);
         if (style.Rsid != 0)
         {
-            writer.ᜆ(BookmarkStart.b("", 2), sprᩬ.ᜁ(style.Rsid));
+            writer.ᜆ(BookmarkStart.b("", 2), FormatHelper.ToHexString(style.Rsid));
         }
 
         switch (style.StyleType)
@@ -1439,15 +1439,15 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
         DocOleObject oleObject = shape.OleFormat;
         writer.ᜊ(BookmarkStart.b("", 16));
-        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.IsLink ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
+        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.IsLinked ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.ProgId);
         writer.WriteAttributeString(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
-        if (oleObject.IsLink)
+        if (oleObject.IsLinked)
         {
             writer.WriteAttributeString(BookmarkStart.b("", 16), BookmarkStart.b("", 16));
             writer.ᜂ(BookmarkStart.b("", 16), false);
-            writer.ᜈ(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
+            writer.WriteElement(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
         }
         else
         {
@@ -1474,8 +1474,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.WriteAttributeString(BookmarkStart.b("", 11), CoordinateFormatter.ᜁ((ShapeBase)shape));
             writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         }
-        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Width));
-        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Height));
+        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToPixelsRounded(shape.Width));
+        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToPixelsRounded(shape.Height));
         writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         writer.ᜐ();
     }
@@ -1654,7 +1654,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 if (br.ClearType != LineBreakClear.None)
                 {
                     writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
-                    writer.WriteAttributeString(BookmarkStart.b("", 11), LocaleParser.ᜀ(br.ClearType));
+                    writer.WriteAttributeString(BookmarkStart.b("", 11), EnumTextMappings.FormatLineBreakClear(br.ClearType));
                 }
                 break;
         }
@@ -1668,7 +1668,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter.WriteRunStart(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.WriteAttributeString(BookmarkStart.b("", 3), symbol.FontName);
-        writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
+        writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.CharacterCode, 16).ToUpper());
         writer.ᜐ();
         runFormatWriter.WriteRunEnd();
         WriteRevisionEnd(symbol.CharacterFormat);
@@ -1720,7 +1720,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)null, false);
         if (string.IsNullOrEmpty(field.Code))
         {
-            writer.ᜈ(BookmarkStart.b("", 11), value);
+            writer.WriteElement(BookmarkStart.b("", 11), value);
         }
         runFormatWriter.WriteRunEnd();
     }
@@ -1794,19 +1794,19 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             ((OwnerHolder)format).ᜀ(paragraph);
             if (cell.Owner.Owner is Table && (cell.Owner.Owner as Table).TableStyle != null)
             {
-                ag tableStyle = (cell.Owner.Owner as Table).TableStyle;
-                if (!paragraph.Format.HasKey(1220) && tableStyle.ᜀ().HasValue(1220))
+                TableStyle2 tableStyle = (cell.Owner.Owner as Table).TableStyle;
+                if (!paragraph.Format.HasKey(1220) && tableStyle.GetParagraphFormat().HasValue(1220))
                 {
-                    format.AfterSpacing = tableStyle.ᜀ().AfterSpacing;
+                    format.AfterSpacing = tableStyle.GetParagraphFormat().AfterSpacing;
                 }
-                if (!paragraph.Format.HasKey(1200) && tableStyle.ᜀ().HasValue(1200))
+                if (!paragraph.Format.HasKey(1200) && tableStyle.GetParagraphFormat().HasValue(1200))
                 {
-                    format.BeforeSpacing = tableStyle.ᜀ().BeforeSpacing;
+                    format.BeforeSpacing = tableStyle.GetParagraphFormat().BeforeSpacing;
                 }
-                if (!paragraph.Format.HasKey(1650) && tableStyle.ᜀ().HasValue(1650))
+                if (!paragraph.Format.HasKey(1650) && tableStyle.GetParagraphFormat().HasValue(1650))
                 {
-                    format.LineSpacing = tableStyle.ᜀ().LineSpacing;
-                    format.LineSpacingRule = tableStyle.ᜀ().LineSpacingRule;
+                    format.LineSpacing = tableStyle.GetParagraphFormat().LineSpacing;
+                    format.LineSpacingRule = tableStyle.GetParagraphFormat().LineSpacingRule;
                 }
                 if (paragraph.ParaStyle != null)
                 {
@@ -1925,7 +1925,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     void IWriterContext.ᜀ(HeaderFooter headerFooter)
     {
         writer.ᜊ(headerFooter.IsHeader ? BookmarkStart.b("", 9) : BookmarkStart.b("", 9));
-        writer.WriteAttributeString(BookmarkStart.b("", 9), EnumLabels.ᜀ(headerFooter.Type, false));
+        writer.WriteAttributeString(BookmarkStart.b("", 9), AttributeConverter2.FormatHeaderFooterType(headerFooter.Type, false));
         headerFooter.Accept(this);
         writer.ᜐ();
     }

@@ -97,7 +97,7 @@ internal partial class DocxPackageWriter : IDisposable
     private void WritePictureBullet(ListLevel level)
     {
         DocPicture picture = level.PicBullet;
-        string imageKey = GetOrAddImageKey(GetImageCollection(), picture.ImageRecord);
+        string imageKey = GetOrAddImageKey(GetBodyImages(), picture.ImageRecord);
         hasBitmap = true;
         int id = NextSequence();
         level.PicBulletId = (short)id;
@@ -140,14 +140,14 @@ internal partial class DocxPackageWriter : IDisposable
         namespaceMap = document.DocxNameSpace.GetNameSpaces()[""];
         MemoryStream stream = new MemoryStream();
         writer = CreateWriter(stream);
-        WriteDocumentStart(true);
+        SetSkipEmptyFlag(true);
         writer.WriteStartElement("", "", namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
         writer.WriteAttributeString("", "");
         writer.WriteStartElement("", "", namespaceMap[""]);
         writer.WriteStartElement("", "", namespaceMap[""]);
         writer.WriteAttributeString("", "");
-        if (document.Themes.GetColorScheme().Count > 0)
+        if (document.Themes.GetColors().Count > 0)
         {
             WriteColorScheme();
         }
@@ -165,10 +165,10 @@ internal partial class DocxPackageWriter : IDisposable
         }
         writer.WriteEndElement();
 
-        if (document.Themes.GetFormatScheme().Count > 0 && document.Themes.GetFormatScheme().ContainsKey(""))
+        if (document.Themes.GetFormatParts().Count > 0 && document.Themes.GetFormatParts().ContainsKey(""))
         {
-            Stream formatScheme = document.Themes.GetFormatScheme()[""];
-            CopyFormatScheme(formatScheme);
+            Stream formatScheme = document.Themes.GetFormatParts()[""];
+            WriteStreamContent(formatScheme);
         }
         writer.WriteEndElement();
         writer.WriteStartElement("", "", namespaceMap[""]);
@@ -185,22 +185,22 @@ internal partial class DocxPackageWriter : IDisposable
     /// </summary>
     private void WriteColorScheme()
     {
-        foreach (KeyValuePair<string, ThemeEntry> entry in document.Themes.GetColorScheme())
+        foreach (KeyValuePair<string, ThemeColor> entry in document.Themes.GetColors())
         {
-            switch (entry.Value.GetKind())
+            switch (entry.Value.GetColorType())
             {
-                case EntryKind2.System:
+                case ThemeColorTypes.sysClr:
                     writer.WriteStartElement("", entry.Value.GetName(), namespaceMap[""]);
                     writer.WriteStartElement("", "", namespaceMap[""]);
-                    writer.WriteAttributeString("", entry.Value.GetValue());
-                    writer.WriteAttributeString("", entry.Value.GetColor());
+                    writer.WriteAttributeString("", entry.Value.GetSystemColor());
+                    writer.WriteAttributeString("", entry.Value.GetColorValue());
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     break;
-                case EntryKind2.Rgb:
+                case ThemeColorTypes.srgbClr:
                     writer.WriteStartElement("", entry.Value.GetName(), namespaceMap[""]);
                     writer.WriteStartElement("", "", namespaceMap[""]);
-                    writer.WriteAttributeString("", entry.Value.GetColor());
+                    writer.WriteAttributeString("", entry.Value.GetColorValue());
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     break;
@@ -215,21 +215,21 @@ internal partial class DocxPackageWriter : IDisposable
     {
         string elementName = isMajor ? "" : "";
         writer.WriteStartElement("", elementName, namespaceMap[""]);
-        Dictionary<string, FontEntry> fonts = isMajor ? document.Themes.GetMajorFonts() : document.Themes.GetMinorFonts();
-        foreach (KeyValuePair<string, FontEntry> font in fonts)
+        Dictionary<string, ThemeFont> fonts = isMajor ? document.Themes.GetMajorFonts() : document.Themes.GetMinorFonts();
+        foreach (KeyValuePair<string, ThemeFont> font in fonts)
         {
-            string fontName = font.Value.GetFontName();
+            string fontName = font.Value.GetElementName();
             if (fontName != null && (fontName == "" || fontName == "" || fontName == ""))
             {
-                writer.WriteStartElement("", font.Value.GetFontName(), namespaceMap[""]);
-                writer.WriteAttributeString("", font.Value.GetResolvedName());
+                writer.WriteStartElement("", font.Value.GetElementName(), namespaceMap[""]);
+                writer.WriteAttributeString("", font.Value.GetTypeface());
                 writer.WriteEndElement();
             }
             else
             {
                 writer.WriteStartElement("", "", namespaceMap[""]);
-                writer.WriteAttributeString("", font.Value.GetAsciiName());
-                writer.WriteAttributeString("", font.Value.GetResolvedName());
+                writer.WriteAttributeString("", font.Value.GetScript());
+                writer.WriteAttributeString("", font.Value.GetTypeface());
                 writer.WriteEndElement();
             }
         }

@@ -5,7 +5,7 @@ namespace WelriTec
 	/// <summary>
 	/// The end of a bookmark; the bookmark start of the same name opens it.
 	/// </summary>
-	public class BookmarkEnd : WelriTec.Fields.ParagraphBase
+	public partial class BookmarkEnd : WelriTec.Fields.ParagraphBase
 	{
 		private string m_name;
 

@@ -6,7 +6,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A comment anchored in a paragraph: its author and date, and its text.
 	/// </summary>
-	public class Comment : ParagraphBase
+	public partial class Comment : ParagraphBase
 	{
 		private CommentFormat m_format;
 

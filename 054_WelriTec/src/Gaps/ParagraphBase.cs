@@ -10,7 +10,7 @@ namespace WelriTec.Fields
 	/// </summary>
 	public abstract partial class ParagraphBase : DocumentObject, IParagraphBase
 	{
-		private CharacterFormat m_charFormat;
+		private protected CharacterFormat m_charFormat;
 
 		private string m_styleName;
 
