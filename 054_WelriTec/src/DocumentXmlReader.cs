@@ -96,7 +96,7 @@ internal partial class DocxReader : System.IDisposable
   /// </summary>
   private void ReadShapeProperties(System.Xml.XmlReader reader, WelriTec.Interface.IDocumentObject obj)
   {
-    PictureShape2 shape = obj as PictureShape2;
+    WelriTec.Fields.DocPicture shape = obj as WelriTec.Fields.DocPicture;
     string attribute = reader.GetAttribute(WelriTec.BookmarkStart.GetString("\u200F\uE075\u0947\u1D69\u331B\u5A3D\uACFF\uB881\uD0C3\uE505\uF947\u0B89\u2BEB\u44ED\u60EF\u7CF1\u98F3\u4DF5\uC8F7\u05F9\u1DFB\u35FD\uE9FF\u11F1\uC2E3Ꮥ", 6));
     if (attribute != null)
     {
@@ -104,7 +104,7 @@ internal partial class DocxReader : System.IDisposable
       string[] source = attribute.Split(new char[1]{ ';' });
       for (int index = 0; index < source.Length; ++index)
       {
-        string[] strArray = ParseStyleEntry(source[index]);
+        string[] strArray = SplitColonPair(source[index]);
         if (strArray != null)
           ApplyDrawingProperty(shape, strArray[0], strArray[1]);
       }
@@ -126,14 +126,14 @@ internal partial class DocxReader : System.IDisposable
     }
     string value2 = reader.GetAttribute(WelriTec.BookmarkStart.GetString("\u200F\uE075\u0947\u1D69\u331B\u5A3D\uACFF\uB881\uD0C3\uE505\uF947\u0B89\u2BEB\u44ED\u60EF\u7CF1\u98F3\u4DF5\uC8F7\u05F9\u1DFB\u35FD\uE9FF\u11F1\uC2E3Ꮥ", 6));
     if (value2 != null)
-      borders.LineWidth = ParseLineWidth(value2);
+      borders.LineWidth = ParseLengthToPoints(value2);
   }
 
   /// <summary>
   /// Fills the picture.
   /// </summary>
   private void ApplyDrawingProperty(
-    PictureShape2 shape,
+    WelriTec.Fields.DocPicture shape,
     string name,
     string value)
   {
@@ -157,16 +157,16 @@ internal partial class DocxReader : System.IDisposable
     switch (index)
     {
       case 0:
-        shape.SetHorizontalPosition(ParseMeasure(value) / 127f);
+        shape.HorizontalPosition = ParseMeasure(value) / 127f;
         break;
       case 1:
-        shape.SetVerticalPosition(ParseMeasure(value) / 127f);
+        shape.VerticalPosition = ParseMeasure(value) / 127f;
         break;
       case 2:
-        shape.SetWidth(ParseMeasure(value) / 127f);
+        shape.Width = ParseMeasure(value) / 127f;
         break;
       case 3:
-        shape.SetHeight(ParseMeasure(value) / 127f);
+        shape.Height = ParseMeasure(value) / 127f;
         break;
       case 4:
         int orderIndex = int.Parse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
@@ -191,7 +191,7 @@ internal partial class DocxReader : System.IDisposable
   {
     shapeStream.Position = 0L;
     System.Xml.XmlReader xmlReader = XmlReaderFactory.Create((System.IO.Stream) shapeStream);
-    WelriTec.Fields.TextBox shapeBox = new WelriTec.Fields.TextBox((WelriTec.Interface.IDocument) this.document);
+    WelriTec.Fields.TextBox shapeBox = new WelriTec.Fields.TextBox((WelriTec.Document) this.document);
     if (styleStream != null)
     {
       styleStream.Position = 0L;

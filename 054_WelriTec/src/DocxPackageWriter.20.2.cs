@@ -24,14 +24,14 @@ internal partial class DocxPackageWriter : System.IDisposable
     {
         WriteFieldStart(null);
     }
-    void WriteField(WelriTec.Fields.Field field)
+    void WriteHyperlink(WelriTec.Fields.Field field)
     {
         if (!IsStandaloneField(field))
         {
             return;
         }
-        var code = field.pl();
-        if (field.Code == field.pl() && field.IsInSamePara)
+        var code = field.GetFieldCodeText();
+        if (field.Code == field.GetFieldCodeText() && field.IsInSamePara)
         {
             WelriTec.Hyperlink hyperlink = new WelriTec.Hyperlink(field);
             writer.aexu("HF_const_hyperlink_pic", namespaceMap["HF_const_hyperlink_pic"]);
@@ -151,29 +151,29 @@ internal partial class DocxPackageWriter : System.IDisposable
     {
         string identifier = NextIdentifier();
         string href = field.Value.Replace(QuoteString, string.Empty);
-        string code = field.pl();
+        string code = field.GetFieldCodeText();
         string value = ExtractFieldValue(code);
         if (!string.IsNullOrEmpty(value) && !href.Equals(value))
         {
             href = value;
         }
-        WelriTec.DocumentObject owner = field.hg().OwnerTextBody.Owner;
+        WelriTec.DocumentObject owner = field.OwnerParagraph.OwnerTextBody.Owner;
         href = href.Replace("\"", "\"");
         bool isLocalLink = href.StartsWith("#") || (field.IsLocal && string.IsNullOrEmpty(code) && string.IsNullOrEmpty(value));
         if (href.IndexOf("://") == -1 && href.IndexOf("mailto:") == -1 && href.IndexOf("\\\\") == -1 && href.IndexOf("www.") == -1 && href.IndexOf("file:") == -1)
         {
-            href = href.Replace(EscapeMarker + EscapeMarker, "\"");
+            href = href.Replace(BackSlashString + BackSlashString, "\"");
             if (href.Length > 2 && href.Substring(0, 3) == "../")
             {
                 href = href.Remove(0, 3);
             }
-            else if (field.IsLocal || field.FormattingString.IndexOf(EscapeMarker + EscapeMarker + "\"") != -1)
+            else if (field.IsLocal || field.FormattingString.IndexOf(BackSlashString + BackSlashString + "\"") != -1)
             {
                 href = href.Insert(0, "#");
             }
         }
         bool checkComment = true;
-        if (GetOwnerContainer(field.hg()) is WelriTec.HeaderFooter || inHeaderFooter)
+        if (GetOwnerContainer(field.OwnerParagraph) is WelriTec.HeaderFooter || inHeaderFooter)
         {
             string key = string.Empty;
             foreach (WelriTec.Documents.HeaderFooterType type in headerFootersByType.Keys)
@@ -188,7 +188,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                     }
                 }
             }
-            if (kll().ContainsKey(key))
+            if (GetNestedAttributes().ContainsKey(key))
             {
                 Dictionary<string, string> values = fieldAttributes[key];
                 values.Add(identifier, href);
@@ -197,7 +197,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             {
                 Dictionary<string, string> hrefInfo = new Dictionary<string, string>();
                 hrefInfo.Add(identifier, href);
-                kll().Add(key, hrefInfo);
+                GetNestedAttributes().Add(key, hrefInfo);
                 checkComment = false;
             }
         }
@@ -207,22 +207,22 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
         else if (owner is WelriTec.Section || owner is WelriTec.Fields.TextBox || owner is WelriTec.TableRow)
         {
-            kli().Add(identifier, href);
+            GetAttributesA().Add(identifier, href);
         }
         else if (owner is WelriTec.Fields.Footnote)
         {
             if ((owner as WelriTec.Fields.Footnote).FootnoteType == FootnoteType.Footnote)
             {
-                klj().Add(identifier, href);
+                GetAttributesB().Add(identifier, href);
             }
             else
             {
-                klk().Add(identifier, href);
+                GetAttributesC().Add(identifier, href);
             }
         }
         if (checkComment && owner is WelriTec.Fields.Comment)
         {
-            klh().Add(identifier, href);
+            GetParameterMap().Add(identifier, href);
         }
         if (isLocalLink)
         {

@@ -85,9 +85,9 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			name = ColumnCollection.b("", 7);
 		}
-		if (!GetKeywords().Contains(name))
+		if (!GetCustomPartNames().Contains(name))
 		{
-			GetKeywords().Add(name);
+			GetCustomPartNames().Add(name);
 		}
 	}
 

@@ -15,7 +15,7 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteEntry(ms, ColumnCollection.b("䃓乓丕丗㌙㼛䜝㸟㼡㰣搥倧䈩㴫刭刯䔱ᬳ%dŠt", 12), ColumnCollection.b("䃉乻俽刿匁䈃", 12));
 		WriteEntry(ms, ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ䰙倛䴝借椡唣唥伧", 12), ColumnCollection.b("䃉乻俽刿匁䈃", 12));
 
-		if (adjd || GetObjectRefs().Count > 0 || hasBodyRefs || hasFooterRefs)
+		if (hasBitmap || GetObjectRefs().Count > 0 || hasBodyRefs || hasFooterRefs)
 		{
 			WriteEntry(ms, ColumnCollection.b("䃓乓丕丗㌙㼛䜝㸟㼡㰣搥倧䈩㴫刭刯䔱ᬳ%dŠt", 12), ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嬟倡推䵣嵥᭧", 12));
 			WriteEntry(ms, ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ䰙倛䴝借椡唣唥伧", 12), ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嬟倡推䵣嵥᭧", 12));
@@ -145,7 +145,7 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 		}
 
-		WriteSections(ms);
+		WriteAllProperties(ms);
 		writer.vcq();
 		writer.vct();
 		archive.AddEntry(ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ洙θкίд৶", 12), ms, false, FileAttributes.Archive);

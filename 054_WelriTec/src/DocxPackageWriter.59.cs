@@ -88,7 +88,7 @@ partial class DocxPackageWriter :IDisposable
 
 	 void WriteEntryTable(System.IO.MemoryStream A_0){
 
-		foreach ( string a in kmz())
+		foreach ( string a in GetCustomPartNames())
 		{
 			if (LookupTables.ahqw == null) { 
 
@@ -113,53 +113,53 @@ partial class DocxPackageWriter :IDisposable
 				switch (d)
 				{
 					case 0:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 1:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 2:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 3:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 4:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 5:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 6:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 7:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 8:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 9:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 10:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 11:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					case 12:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 					default:{
-					koe(A_0, BookmarkStart.b("", 15), a);
+					WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 					break;}
 				}
 
 			}
 			else
 			{
-			koe(A_0, BookmarkStart.b("", 15), a);
+			WriteContentTypeEntry(A_0, BookmarkStart.b("", 15), a);
 			}
 		}
 

@@ -339,7 +339,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
 
-        if (ExtensionContentTypes().ContainsKey(BookmarkStart.Decrypt("", key)))
+        if (NumberIds.ContainsKey(BookmarkStart.Decrypt("", key)))
         {
             return;
         }
@@ -349,7 +349,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
 
-        ExtensionContentTypes().Add(extension, BookmarkStart.Decrypt("", key));
+        NumberIds.Add(extension, BookmarkStart.Decrypt("", key));
     }
 
     private void ReadRelationshipEntries(XmlReader reader, Dictionary<string, DictionaryEntry> entries)

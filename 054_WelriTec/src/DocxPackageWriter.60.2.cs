@@ -253,7 +253,7 @@ internal partial class DocxPackageWriter : IDisposable
             {
                 int svr; int sx;
                 svr = document.Settings.zid();
-                sx = document.bnp();
+                sx = document.GetWordVersion();
                 if (svr < sx)
                 {
                     return sx.ToString(System.Globalization.CultureInfo.InvariantCulture);

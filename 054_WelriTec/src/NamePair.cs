@@ -34,7 +34,7 @@ internal class NamePair
 		{
 			string first = values[0].Trim();
 			string second = values[1].Trim();
-			if (TextHelper.__n4fc82b26aecb47d2868c4efb(first) && TextHelper.__n4fc82b26aecb47d2868c4efb(second))
+			if (StringHelper.HasText(first) && StringHelper.HasText(second))
 			{
 				return new NamePair(first, second);
 			}

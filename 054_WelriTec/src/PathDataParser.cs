@@ -210,7 +210,7 @@ internal class PathDataParser
 
         Coordinate newValue = ParseValue(strValue);
 
-        bool isOdd = TextHelper.IsOdd(m_refCount);
+        bool isOdd = StringHelper.IsOdd(m_refCount);
 
         if ( m_isNonCoordinatePath )
         {
@@ -245,7 +245,7 @@ internal class PathDataParser
 
     internal static Coordinate ParseValue(string strValue)
     {
-        if ( !TextHelper.HasText(strValue) )
+        if ( !StringHelper.HasText(strValue) )
         {
             return new Coordinate();
         }

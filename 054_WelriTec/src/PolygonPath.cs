@@ -196,7 +196,7 @@ internal class PolygonPath
         System.Drawing.Point[] result = new System.Drawing.Point[points.Length];
         for (int i = 0; i < points.Length; i++)
         {
-            result[i] = SizeCalculator.ToPoint(points[i]);
+            result[i] = UnitConverter.PointFToPoint(points[i]);
         }
         return result;
     }

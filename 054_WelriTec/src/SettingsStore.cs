@@ -81,7 +81,7 @@ internal class SettingsStore
     }
     internal void SetEncodedValue(string name,string value)
     {
-        if (TextHelper.HasText(value))
+        if (StringHelper.HasText(value))
         {
             this[name] = CssValue.FromIdentifier(value);
             return;
@@ -89,7 +89,7 @@ internal class SettingsStore
     }
     internal void SetValue(string name,string value)
     {
-        if (TextHelper.HasText(value))
+        if (StringHelper.HasText(value))
         {
             this[name] = CssValue.FromString(value);
             return;
@@ -173,7 +173,7 @@ internal class SettingsStore
             int num2 = separator + 1;
             int num3 = entry.Length - num2;
             string text2 = TrimText(entry.Substring(num2,num3));
-            if (TextHelper.HasText(text) && TextHelper.HasText(text2))
+            if (StringHelper.HasText(text) && StringHelper.HasText(text2))
             {
                 this[text] = CssValue.FromDeclaration(text,text2);
             }

@@ -81,7 +81,7 @@ internal partial class ShapeFill2
 
 	public double GetOpacity()
 	{
-		return SizeCalculator.frc((int)GetProperty(386));
+		return UnitConverter.FixedToDouble((int)GetProperty(386));
 	}
 
 	public void SetOpacity(double value)
@@ -91,7 +91,7 @@ internal partial class ShapeFill2
 
 	internal double GetSecondaryOpacity()
 	{
-		return SizeCalculator.frc((int)GetProperty(388));
+		return UnitConverter.FixedToDouble((int)GetProperty(388));
 	}
 
 	internal void SetSecondaryOpacity(double value)
@@ -105,7 +105,7 @@ internal partial class ShapeFill2
 		{
 			throw new ArgumentOutOfRangeException(ClipboardData.b("蛀蓅焨甪牬䨯杲櫴䬰潬糢䔶≸㗺킼䚾橀윂䬶ㅈ㵊舌輎책㩐消檔긖험㨚弜謞࠺䨠᥺渤ㅦ歨ၪ丬訮䤰Ḳ", 11));
 		}
-		SetProperty(propertyId, SizeCalculator.frg(value));
+		SetProperty(propertyId, UnitConverter.DoubleToFixed(value));
 	}
 
 	internal int GetRotation()
@@ -124,7 +124,7 @@ internal partial class ShapeFill2
 
 	internal double GetFocus()
 	{
-		return SizeCalculator.frc((int)GetProperty(397));
+		return UnitConverter.FixedToDouble((int)GetProperty(397));
 	}
 
 	internal void SetFocus(double value)
@@ -133,12 +133,12 @@ internal partial class ShapeFill2
 		{
 			throw new ArgumentOutOfRangeException(ClipboardData.b("蛀蓅焨甪牬䨯杲櫴䬰潬糢䔶≸㗺킼䚾橀윂䬶ㅈ㵊舌輎책㩐消檔긖험㨚弜謞࠺䨠᥺渤ㅦ歨ၪ丬訮䤰Ḳ", 16));
 		}
-		SetProperty(397, SizeCalculator.frg(value));
+		SetProperty(397, UnitConverter.DoubleToFixed(value));
 	}
 
 	internal double GetBrightness()
 	{
-		return SizeCalculator.frc((int)GetProperty(398));
+		return UnitConverter.FixedToDouble((int)GetProperty(398));
 	}
 
 	internal void SetBrightness(double value)
@@ -147,7 +147,7 @@ internal partial class ShapeFill2
 		{
 			throw new ArgumentOutOfRangeException(ClipboardData.b("蛀蓅焨甪牬䨯杲櫴䬰潬糢䔶≸㗺킼䚾橀윂䬶ㅈ㵊舌輎책㩐消檔긖험㨚弜謞࠺䨠᥺渤ㅦ歨ၪ丬訮䤰Ḳ", 8));
 		}
-		SetProperty(398, SizeCalculator.frg(value));
+		SetProperty(398, UnitConverter.DoubleToFixed(value));
 	}
 
 	internal FontEntry[] GetGradientStops()
@@ -157,12 +157,12 @@ internal partial class ShapeFill2
 
 	internal double GetAngle()
 	{
-		return SizeCalculator.frc((int)GetProperty(395));
+		return UnitConverter.FixedToDouble((int)GetProperty(395));
 	}
 
 	internal void SetAngle(double value)
 	{
-		SetProperty(395, SizeCalculator.frg(value));
+		SetProperty(395, UnitConverter.DoubleToFixed(value));
 	}
 
 	public bool GetFilled()

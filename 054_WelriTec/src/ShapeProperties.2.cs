@@ -139,7 +139,7 @@ internal class ShapeProperties
 		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textPathOn, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 
 		tmpExtraction = new SettingsStore();
-		if (TextHelper.HasValue(this.fontFamily))
+		if (StringHelper.HasValue(this.fontFamily))
 		{
 			tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), string.Format(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontFamily));
 		}

@@ -1787,7 +1787,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private void WriteParagraphFormatting(Paragraph paragraph)
     {
         ParagraphFormat format = paragraph.Format;
-        TableCell cell = paragraph.ᜏ();
+        TableCell cell = paragraph.OwnerTextBody as TableCell;
         if (cell != null)
         {
             format = paragraph.Format.Clone() as ParagraphFormat;

@@ -135,7 +135,7 @@ internal partial class DrawingShape : ParagraphBase, sprᫎ, ICompositeObject
 		{
 			return ChildObjects().Count > 0;
 		}
-		foreach (DocumentShape shape in GetChildrenOfType(DocumentObjectType.Shape))
+		foreach (DrawingShape shape in GetChildrenOfType(DocumentObjectType.Shape))
 		{
 			if (shape.ChildObjects().Count > 0)
 			{
@@ -145,14 +145,14 @@ internal partial class DrawingShape : ParagraphBase, sprᫎ, ICompositeObject
 		return false;
 	}
 
-	private List<DocumentShape> GetChildrenOfType(DocumentObjectType type)
+	private List<DrawingShape> GetChildrenOfType(DocumentObjectType type)
 	{
-		List<DocumentShape> list = new List<DocumentShape>();
+		List<DrawingShape> list = new List<DrawingShape>();
 		foreach (DocumentObject child in ChildObjects())
 		{
 			if (child.DocumentObjectType == type)
 			{
-				list.Add((DocumentShape)child);
+				list.Add((DrawingShape)child);
 			}
 		}
 		return list;

@@ -6,7 +6,7 @@ namespace WelriTec
 	/// <summary>
 	/// A two-colour gradient: its colours, direction and variant.
 	/// </summary>
-	public class BackgroundGradient
+	public partial class BackgroundGradient
 	{
 		private Color m_color1 = Color.White;
 

@@ -552,16 +552,16 @@ internal partial class DocxReader
 		string key = ResolveImageName(fileName, usePrefixEntries, useDefaultEntries);
 		if (FieldIndexes().ContainsKey(key))
 		{
-			docPicture.ᜀ(document.Images.ᜀ(FieldIndexes()[key]));
+			docPicture.SetImageRecord(document.Images.ᜀ(FieldIndexes()[key]));
 			ImageData imageRecord = docPicture.ImageRecord;
-			imageRecord.ᜂ(imageRecord.ᜇ() + 1);
+			imageRecord.SetRevision(imageRecord.GetRevision() + 1);
 			return;
 		}
-		bytes = GetImageBytes(key);
+		bytes = ReadImageData(key);
 		if (bytes != null && bytes.Length > 0)
 		{
 			docPicture.LoadImage(bytes);
-			FieldIndexes().Add(key, docPicture.ImageRecord.ᜊ());
+			FieldIndexes().Add(key, docPicture.ImageRecord.GetImageIndex());
 		}
 		bytes = null;
 	}
@@ -1012,7 +1012,7 @@ internal partial class DocxReader
         id = reader.GetAttribute("wrapType");
         if (!string.IsNullOrEmpty(id))
         {
-            shape.WrapPolygon = GetWrapPolygon(id);
+            shape.WrapPolygon = ParsePairs(id);
         }
 
         id = reader.GetAttribute(BookmarkStart.b("", 1), attributeNames[BookmarkStart.b("", 1)]);
@@ -1266,7 +1266,7 @@ internal partial class DocxReader
 		Hyperlink hyperlink = new Hyperlink(field);
 		FieldStack.Push(field);
 		if (text != null) {
-			DictionaryEntry item = LookupFieldEntry(text);
+			DictionaryEntry item = FindFieldEntry(text);
 			if (item.Key == null || item.Key.ToString() != BookmarkStart.b("", 5)) {
 				return;
 			}
@@ -1291,7 +1291,7 @@ internal partial class DocxReader
 		AddParagraphItem(item3, items);
 		field.Separator = item3;
 		if (reader.LocalName.ToLower() == BookmarkStart.b("", 5)) {
-			ReadFieldContent(reader, items);
+			ReadParagraphItems2(reader, items);
 			FieldMark item2 = new FieldMark(document, FieldMarkType.FieldEnd);
 			AddParagraphItem(item2, items);
 			field.End = item2;
@@ -1397,7 +1397,7 @@ internal partial class DocxReader
 
 		MemoryStream shapeStream = CaptureNodeToStream(reader);
 		shapeStream.Position = 0;
-		ShapeBase shapeBase = LoadShape(shapeStream);
+		WelriTec.Fields.Shape.ShapeBase shapeBase = ParseShape(shapeStream);
 		if (shapeBase == null)
 			return null;
 
@@ -1425,22 +1425,22 @@ internal partial class DocxReader
 			{
 				stream.Position = 0;
 				reader = XmlReaderFactory.ᜀ(stream);
-				ReadTextBoxElement(reader, textBox);
+				ReadTextBoxFormat(reader, textBox);
 			}
 			return textBox;
 		}
 
-		HeaderFooter headerFooter = items.aky();
+		HeaderFooter headerFooter = items.GetOwnerHeaderFooter();
 		if (headerFooter != null
 			&& (headerFooter.Type == HeaderFooterType.HeaderOdd
 				|| headerFooter.Type == HeaderFooterType.HeaderFirstPage
 				|| headerFooter.Type == HeaderFooterType.HeaderEven)
-			&& shapeBase.ShapePr.dwj(192)
+			&& shapeBase.ShapePr.HasValue(192)
 			&& shapeBase.Name.StartsWith("\uee32"))
 		{
 			if (document.Watermark.Type == WatermarkType.NoWatermark)
 				headerFooter.WriteWatermark = true;
-			headerFooter.Watermark = shape.ᝪ();
+			headerFooter.Watermark = shape.CreateTextWatermark();
 			return null;
 		}
 
@@ -1460,7 +1460,7 @@ internal partial class DocxReader
 		{
 			if (document.Watermark.Type == WatermarkType.NoWatermark)
 				headerFooter.WriteWatermark = true;
-			headerFooter.Watermark = shape.nbi();
+			headerFooter.Watermark = shape.CreatePictureWatermark();
 			return null;
 		}
 

@@ -1,0 +1,15 @@
+// Written from its callers (session 26 WT145, for the WordML writer WordMlWriter: the last section writes the
+// document's section properties, and TextUtilities' walk up from a paragraph's last owners).
+namespace WelriTec
+{
+	public abstract partial class DocumentObject
+	{
+		/// <summary>
+		/// True when the node is the last of its owner's child list (it has no next sibling).
+		/// </summary>
+		internal bool IsLastChild
+		{
+			get { return NextSibling == null; }
+		}
+	}
+}
