@@ -300,7 +300,7 @@ internal partial class DocxPackageWriter : IDisposable
         float width;
         if (picture.TextWrappingStyle != TextWrappingStyle.Inline)
         {
-            marker = PictureToCss(picture);
+            marker = GetPictureLayout(picture);
         }
         else
         {

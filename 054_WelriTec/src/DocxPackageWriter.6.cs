@@ -61,7 +61,7 @@ internal partial class DocxPackageWriter : IDisposable
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
-        if (HasThemeParts())
+        if (GetIsNoteScope())
         {
             WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }

@@ -403,7 +403,7 @@ internal partial class DocxReader : IDisposable
 		}
 		byte[] nativeData = null;
 		part.GetStream().Position = 0L;
-		docOleObject.oleStream = part.GetStream();
+		docOleObject.OleStream = part.GetStream();
 		if (IsEmbeddedOleType(docOleObject.OleObjectType))
 		{
 			nativeData = new byte[part.GetStream().Length];

@@ -12,13 +12,13 @@ internal partial class LayoutBlock : IDisposable
     internal float MeasureWidth(TextRange textRange, FontResolver paragraphLayouter)
     {
         List<TextRange> list = new List<TextRange>();
-        DrawingShape shape = null;
+        TextSegment shape = null;
         float num;
         float num4;
 
         int currentPosition = Depth();
         // Text form fields whose Range holds more than two items are skipped; only the last
-        // DrawingShape seen is kept.
+        // TextSegment seen is kept.
         while (currentPosition < Children().Count)
         {
             LayoutBlock fieldIterator = Children().ᜀ(currentPosition);
@@ -28,9 +28,9 @@ internal partial class LayoutBlock : IDisposable
                 TextRange nextRange = fieldIterator.Owner() as TextRange;
                 list.Add(nextRange);
             }
-            else if (fieldIterator.Owner() is DrawingShape)
+            else if (fieldIterator.Owner() is TextSegment)
             {
-                shape = fieldIterator.Owner() as DrawingShape;
+                shape = fieldIterator.Owner() as TextSegment;
             }
             currentPosition++;
         }
@@ -82,13 +82,13 @@ internal partial class LayoutBlock : IDisposable
         return num / 2f;
     }
 
-    private void CompressRuns(List<TextRange> list, DrawingShape fieldResult, FontResolver paragraphLayouter)
+    private void CompressRuns(List<TextRange> list, TextSegment fieldResult, FontResolver paragraphLayouter)
     {
         // When the shape has marks, the first text range is measured and trimmed here against the
         // shape, so the loop below starts at index 1 to avoid measuring it twice.
-        if (fieldResult != null && fieldResult.ᜃ().Count > 0)
+        if (fieldResult != null && fieldResult.GetPunctuationMarks().Count > 0)
         {
-            MergeSequentialMarks(fieldResult.ᜃ(), fieldResult.ᜅ().Length);
+            MergeSequentialMarks(fieldResult.GetPunctuationMarks(), fieldResult.GetText().Length);
             if (list.Count > 0)
             {
                 list[0].ᜀ(paragraphLayouter, true);
@@ -97,7 +97,7 @@ internal partial class LayoutBlock : IDisposable
             }
         }
 
-        int start = (fieldResult != null && fieldResult.ᜃ().Count > 0) ? 1 : 0;
+        int start = (fieldResult != null && fieldResult.GetPunctuationMarks().Count > 0) ? 1 : 0;
         for (int j = start; j < list.Count; j++)
         {
             list[j].ᜀ(paragraphLayouter, true);
@@ -111,7 +111,7 @@ internal partial class LayoutBlock : IDisposable
         }
     }
 
-    private void TrimLeadingPunctuation(DrawingShape fieldResult, TextRange firstTextRange)
+    private void TrimLeadingPunctuation(TextSegment fieldResult, TextRange firstTextRange)
     {
         if (fieldResult == null)
         {
@@ -119,15 +119,15 @@ internal partial class LayoutBlock : IDisposable
         }
         // The shape's trailing mark is dropped unless the following text also starts with a mark
         // of the same kind.
-        if (!string.IsNullOrEmpty(fieldResult.ᜅ())
-            && PunctuationRules.IsClosingPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+        if (!string.IsNullOrEmpty(fieldResult.GetText())
+            && PunctuationRules.IsClosingPunctuation(fieldResult.GetText()[fieldResult.GetText().Length - 1])
             && !PunctuationRules.IsPunctuation(firstTextRange.Text[0])
-            && fieldResult.ᜃ().Count > 0)
+            && fieldResult.GetPunctuationMarks().Count > 0)
         {
-            fieldResult.ᜃ().RemoveAt(fieldResult.ᜃ().Count - 1);
+            fieldResult.GetPunctuationMarks().RemoveAt(fieldResult.GetPunctuationMarks().Count - 1);
         }
-        if (!string.IsNullOrEmpty(fieldResult.ᜅ())
-            && !PunctuationRules.IsOpeningPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+        if (!string.IsNullOrEmpty(fieldResult.GetText())
+            && !PunctuationRules.IsOpeningPunctuation(fieldResult.GetText()[fieldResult.GetText().Length - 1])
             && PunctuationRules.IsOpeningPunctuation(firstTextRange.Text[0])
             && firstTextRange.CompressedPunctuations.Count > 0)
         {
@@ -223,9 +223,9 @@ internal partial class LayoutBlock : IDisposable
             (firstList.Style() as TextRange).CompressedPunctuations.Remove(firstList);
             return;
         }
-        if (firstList.Style() is DrawingShape && (firstList.Style() as DrawingShape).ᜃ().Count > 0)
+        if (firstList.Style() is TextSegment && (firstList.Style() as TextSegment).GetPunctuationMarks().Count > 0)
         {
-            (firstList.Style() as DrawingShape).ᜃ().Remove(firstList);
+            (firstList.Style() as TextSegment).GetPunctuationMarks().Remove(firstList);
         }
     }
 }

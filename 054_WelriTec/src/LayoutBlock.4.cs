@@ -32,9 +32,9 @@ internal partial class LayoutBlock : IDisposable
             {
                 currentParagraph = layoutedWidget.Owner() as ParagraphBase;
             }
-            else if (layoutedWidget.Owner() is DrawingShape)
+            else if (layoutedWidget.Owner() is TextSegment)
             {
-                currentParagraph = (layoutedWidget.Owner() as DrawingShape).Anchor() as ParagraphBase;
+                currentParagraph = (layoutedWidget.Owner() as TextSegment).GetSourceItem() as ParagraphBase;
             }
 
             // Children not tied to a paragraph, and runs raised or lowered by a nonzero character

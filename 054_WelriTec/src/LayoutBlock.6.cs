@@ -95,7 +95,7 @@ internal partial class LayoutBlock : IDisposable
             double offset = ComputeLineOffset(paragraph, metrics, layouter, child);
             float position = 0f;
             object childOwner = child.Owner();
-            if (childOwner is ParagraphBase || childOwner is DrawingShape)
+            if (childOwner is ParagraphBase || childOwner is TextSegment)
             {
                 if (child.Owner().Format().IsSubSuperScript())
                 {
@@ -109,7 +109,7 @@ internal partial class LayoutBlock : IDisposable
                 }
                 else
                 {
-                    run = (object)((DrawingShape)childOwner).OwnerElement() as ParagraphBase;
+                    run = (object)((TextSegment)childOwner).GetSourceItem() as ParagraphBase;
                 }
                 CharacterFormatInfo info = ((FormatHolder)run.CharacterFormat).GetInfo() as CharacterFormatInfo;
                 position = info.GetPosition();
@@ -348,16 +348,16 @@ internal partial class LayoutBlock : IDisposable
         {
             LayoutBlock child = Children().ItemAt(i);
             object owner = child.Owner();
-            DrawingShape shape = owner as DrawingShape;
+            TextSegment shape = owner as TextSegment;
 
-            if (shape != null && shape.Text() != null)
+            if (shape != null && shape.GetText() != null)
             {
-                shape.OwnerElement();
-                int length = shape.Text().Length;
+                shape.GetSourceItem();
+                int length = shape.GetText().Length;
                 // The shape text is changed in place, so the trimmed spaces are gone for later
                 // layout as well, and the item width shrinks to the measured width.
-                shape.SetText(shape.Text().TrimEnd(' '));
-                int trimmed = length - shape.Text().Length;
+                shape.Text = shape.GetText().TrimEnd(' ');
+                int trimmed = length - shape.GetText().Length;
                 if (trimmed > 0)
                 {
                     SizeF size = shape.Measure(layouter);

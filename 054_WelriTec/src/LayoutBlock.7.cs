@@ -70,24 +70,24 @@ partial class LayoutBlock : IDisposable
             }
             else
             {
-                DrawingShape shape = block.Owner() as DrawingShape;
+                TextSegment shape = block.Owner() as TextSegment;
                 if (shape == null || shape.GetText() == null)
                 {
                     spaceCounts[i] = 0;
                 }
                 else
                 {
-                    shape.Refresh();
+                    shape.GetSourceItem();
                     if (i <= firstIndex && !(i == firstIndex && i == lastIndex))
                     {
                         if (!isParagraph)
                         {
-                            shape.SetText(shape.GetText().TrimStart());
+                            shape.Text = shape.GetText().TrimStart();
                         }
                     }
                     else if (i > firstIndex && i > lastIndex)
                     {
-                        shape.SetText(shape.GetText().TrimEnd(new char[] { ' ' }));
+                        shape.Text = shape.GetText().TrimEnd(new char[] { ' ' });
                         block.Bounds(new RectangleF(block.Bounds().Location, new SizeF(shape.Measure(layouter).Width, block.Bounds().Height)));
                     }
                     else if (i == lastIndex)
@@ -95,9 +95,9 @@ partial class LayoutBlock : IDisposable
                         int length = shape.GetText().Length;
                         if (i == firstIndex && !isParagraph)
                         {
-                            shape.SetText(shape.GetText().TrimStart());
+                            shape.Text = shape.GetText().TrimStart();
                         }
-                        shape.SetText(shape.GetText().TrimEnd());
+                        shape.Text = shape.GetText().TrimEnd();
                         trimmedTotal += length - shape.GetText().Length;
                         if (trimmedTotal > 0)
                         {
@@ -106,7 +106,7 @@ partial class LayoutBlock : IDisposable
                             block.Bounds(new RectangleF(block.Bounds().X, block.Bounds().Y, size.Width, block.Bounds().Height));
                         }
                     }
-                    text = shape.GetDisplayText();
+                    text = shape.GetText();
                     if (isParagraph && firstIndex >= i)
                     {
                         text = text.TrimStart(new char[] { ' ' });
@@ -139,11 +139,11 @@ partial class LayoutBlock : IDisposable
         {
             LayoutBlock block = list[j];
             TextElement textElement = block.Owner() as TextElement;
-            DrawingShape shape = null;
+            TextSegment shape = null;
             block.Move(offset, 0.0, true);
             if (textElement == null)
             {
-                shape = block.Owner() as DrawingShape;
+                shape = block.Owner() as TextSegment;
             }
             if (textElement == null && shape == null)
             {
@@ -199,10 +199,10 @@ partial class LayoutBlock : IDisposable
                     extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
                     runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));
                 }
-                else if (runs[i].Owner() is DrawingShape)
+                else if (runs[i].Owner() is TextSegment)
                 {
-                    DrawingShape shape = runs[i].Owner() as DrawingShape;
-                    shape.SetText(texts[i].TrimEnd(new char[] { ' ' }));
+                    TextSegment shape = runs[i].Owner() as TextSegment;
+                    shape.Text = texts[i].TrimEnd(new char[] { ' ' });
                     SizeF size = shape.Measure(layouter);
                     float remainder = runs[i].Bounds().Width - size.Width;
                     extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;

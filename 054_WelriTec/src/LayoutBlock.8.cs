@@ -41,7 +41,7 @@ internal partial class LayoutBlock : IDisposable
 		TextRange textRange = null;
 		FontMetrics metrics = default(FontMetrics);
 		object owner = block.Owner;
-		if (owner is TextRange || owner is DrawingShape)
+		if (owner is TextRange || owner is TextSegment)
 		{
 			if (owner is TextRange)
 			{
@@ -49,7 +49,7 @@ internal partial class LayoutBlock : IDisposable
 			}
 			else
 			{
-				textRange = (owner as DrawingShape).GetTextRun() as TextRange;
+				textRange = (owner as TextSegment).GetSourceItem() as TextRange;
 			}
 			metrics = layouter.GetRangeMetricsDefault(textRange);
 		}
@@ -262,7 +262,7 @@ internal partial class LayoutBlock : IDisposable
 			}
 			lineHeight = Math.Max(lineHeight, (double)child.Bounds().Height);
 			object owner = child.Owner;
-			if (owner is TextRunBase || owner is DrawingShape)
+			if (owner is TextRunBase || owner is TextSegment)
 			{
 				TextRunBase run = null;
 				if (owner is TextRunBase)
@@ -271,10 +271,10 @@ internal partial class LayoutBlock : IDisposable
 				}
 				else
 				{
-					DrawingShape shape = owner as DrawingShape;
+					TextSegment shape = owner as TextSegment;
 					if (shape != null)
 					{
-						run = shape.GetTextRun();
+						run = shape.GetSourceItem() as TextRunBase;
 					}
 				}
 				if (run == null)

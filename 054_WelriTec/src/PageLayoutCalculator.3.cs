@@ -37,10 +37,10 @@ internal partial class PageLayoutCalculator : IDisposable
             blnOwnFlg = this.ResolveTextRangeCell(owner as TextRange, ref table, ref cell);
             rightocaccess = this.IsTextRangeInFrame(owner as TextRange);
         }
-        else if (owner is DrawingShape)
+        else if (owner is TextSegment)
         {
-            blnOwnFlg = this.ResolveTextRangeCell((owner as DrawingShape).GetAnchor() as TextRange, ref table, ref cell);
-            rightocaccess = this.IsTextRangeInFrame((owner as DrawingShape).GetAnchor() as TextRange);
+            blnOwnFlg = this.ResolveTextRangeCell((owner as TextSegment).GetSourceItem() as TextRange, ref table, ref cell);
+            rightocaccess = this.IsTextRangeInFrame((owner as TextSegment).GetSourceItem() as TextRange);
         }
         else if (owner is Paragraph)
         {

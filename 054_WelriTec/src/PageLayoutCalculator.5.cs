@@ -65,7 +65,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				// Matches a block to the field either through the field held by its drawing shape
 				// or through its owner directly.
-				IField field3 = (((item.Owner() is DrawingShape) ? (((DrawingShape)item.Owner()).ᜂ() as IField) : null) ?? (item.Owner() as IField));
+				IField field3 = (((item.Owner() is TextSegment) ? (((TextSegment)item.Owner()).GetSourceItem() as IField) : null) ?? (item.Owner() as IField));
 				if (field != field3)
 				{
 					continue;
@@ -106,7 +106,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			foreach (LayoutBlock item in Shapes())
 			{
-				IField field3 = (((item.Owner() is DrawingShape) ? (((DrawingShape)item.Owner()).ᜂ() as IField) : null) ?? (item.Owner() as IField));
+				IField field3 = (((item.Owner() is TextSegment) ? (((TextSegment)item.Owner()).GetSourceItem() as IField) : null) ?? (item.Owner() as IField));
 				if (field == field3)
 				{
 					item.Label(field2.ᜀ(num.ToString(), field2.FormattingString, SectionSource().PageSetup.PageNumberStyle));

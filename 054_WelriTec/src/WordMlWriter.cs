@@ -793,7 +793,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 {
                     BackgroundGradient gradient = background.Gradient;
                     output.ᜊ(BookmarkStart.b("", 2));
-                    output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(gradient.Color1, false, true));
+                    output.ᜇ(BookmarkStart.b("", 2), CssColorCodec.FormatColor(gradient.Color1, false, true));
                     output.ᜐ();
                     WriteGradient(gradient, output);
                     break;
@@ -806,7 +806,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                     if (ShapeObject.ᜁ((ShapeObject)picture))
                     {
                         output.ᜊ(BookmarkStart.b("", 2));
-                        output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(picture.Fill.ColorInternal, false, true));
+                        output.ᜇ(BookmarkStart.b("", 2), CssColorCodec.FormatColor(picture.Fill.ColorInternal, false, true));
                         yx.ᜀ((ShapeBase)picture, true, output, context);
                         output.ᜐ();
                         output.ᜐ();
@@ -815,7 +815,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 }
             case BackgroundType.Color:
                 output.ᜊ(BookmarkStart.b("", 2));
-                output.ᜇ(BookmarkStart.b("", 2), ColorParser.FormatColorOptions(background.Color, false, true));
+                output.ᜇ(BookmarkStart.b("", 2), CssColorCodec.FormatColor(background.Color, false, true));
                 output.ᜐ();
                 break;
         }
@@ -1433,7 +1433,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         if (documentContext.Options != null && shape.mzf != null)
         {
             DocOleObject oleFormat = shape.OleFormat;
-            documentContext.Options.ᜀ(oleFormat, CoordinateFormatter.ᜀ((ShapeBase)shape));
+            documentContext.Options.ᜀ(oleFormat, PropertyFormatter.GetShapeName((ShapeBase)shape));
             return;
         }
 
@@ -1441,7 +1441,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜊ(BookmarkStart.b("", 16));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.IsLinked ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.ProgId);
-        writer.WriteAttributeString(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
+        writer.WriteAttributeString(BookmarkStart.b("", 16), PropertyFormatter.GetShapeName((ShapeBase)shape));
         writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
         if (oleObject.IsLinked)
         {
@@ -1471,7 +1471,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.WriteAttributeString(BookmarkStart.b("", 11), partName);
         if (!shape.IsInline)
         {
-            writer.WriteAttributeString(BookmarkStart.b("", 11), CoordinateFormatter.ᜁ((ShapeBase)shape));
+            writer.WriteAttributeString(BookmarkStart.b("", 11), PropertyFormatter.NameShape((ShapeBase)shape));
             writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         }
         writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToPixelsRounded(shape.Width));

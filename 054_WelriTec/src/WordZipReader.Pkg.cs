@@ -140,7 +140,7 @@ internal partial class DocxPackageWriter : IDisposable
         namespaceMap = document.DocxNameSpace.GetNameSpaces()[""];
         MemoryStream stream = new MemoryStream();
         writer = CreateWriter(stream);
-        SetSkipEmptyFlag(true);
+        SetIsNoteScope(true);
         writer.WriteStartElement("", "", namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
         writer.WriteAttributeString("", "");

@@ -5,7 +5,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// An OLE object in a paragraph: the object's data, its program id and kind, and the picture that shows it.
 	/// </summary>
-	public class DocOleObject : ParagraphBase
+	public partial class DocOleObject : ParagraphBase
 	{
 		private DocPicture m_olePicture;
 

@@ -1,0 +1,14 @@
+// Written from its callers (DocxReader.10.3 ReadOleObject, DocxPackageWriter.28 ReadOleObjectData) for WT144: the package
+// part an embedded object was read from (its oleObject*.bin or embedded file), which the docx writer writes back as it was.
+using System.IO;
+
+namespace WelriTec.Fields
+{
+	public partial class DocOleObject
+	{
+		/// <summary>
+		/// The stream of the part the object's data was read from; null for an object not read from a package.
+		/// </summary>
+		internal Stream OleStream { get; set; }
+	}
+}

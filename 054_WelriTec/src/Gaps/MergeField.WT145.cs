@@ -1,0 +1,33 @@
+// Written from its callers (session 26 WT145, for the field-code writers WordMlWriter and DocxPackageWriter.29.3): the
+// merge field's date format (\@), number format (\#) and text case (\*) switches, written after \b and \f.
+using WelriTec.Documents;
+
+namespace WelriTec.Fields
+{
+	public partial class MergeField
+	{
+		private string m_dateFormat = string.Empty;
+
+		private string m_numberFormat = string.Empty;
+
+		private TextFormat m_textFormat = TextFormat.None;
+
+		public string DateFormat
+		{
+			get { return m_dateFormat; }
+			set { m_dateFormat = value; }
+		}
+
+		public string NumberFormat
+		{
+			get { return m_numberFormat; }
+			set { m_numberFormat = value; }
+		}
+
+		public TextFormat TextFormat
+		{
+			get { return m_textFormat; }
+			set { m_textFormat = value; }
+		}
+	}
+}
