@@ -237,7 +237,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         if (wb.IsExternalReference(this.m_sheetIndex))
         {
             XlsExternWorksheet wsExternal = wb.GetExternWorksheet(this.m_sheetIndex);
-            rangeRet = new CellRangeRef(wsExternal, FirstRow + 1, FirstColumn + 1, LastRow + 1, LastColumn + 1);
+            rangeRet = new ExternalRange(wsExternal, FirstRow + 1, FirstColumn + 1, LastRow + 1, LastColumn + 1);
         }
         else
         {

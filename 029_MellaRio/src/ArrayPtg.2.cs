@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaTokenAttribute(FormulaToken.tArray3)]
 [FormulaTokenAttribute(FormulaToken.tArray1)]
 [FormulaTokenAttribute(FormulaToken.tArray2)]
-class ArrayPtg : Ptg, ComplexPtg, ICloneable
+class ArrayPtg : Ptg, AttributeToken, ICloneable
 {
 
     #region Constants

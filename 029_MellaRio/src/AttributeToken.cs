@@ -1,10 +1,10 @@
 using MellaRio.Core.Parser.Biff_Records;
 
 /// <summary>
-/// Parse takes a start offset into provider and returns an int. Length is read-only.
+/// InfillPTG reads the extra data from a start offset into provider and returns the offset after it; DataSize is its size in bytes.
 /// </summary>
 internal interface AttributeToken
 {
-    int Parse(DataProvider provider, int offset);
-    int Length { get; }
+    int InfillPTG(DataProvider provider, int offset);
+    int DataSize { get; }
 }

@@ -394,12 +394,12 @@ internal partial class Cell
 					continue;
 
 				entry = (Entry2)cell.Value;
-				if (!context.Context().FormulaCodec.CheckRecordMarker(1, entry.Content))
+				if (!context.Context().rhn().CheckRecordMarker(1, entry.Content))
 					continue;
 
 				int row = 0;
 				int column = 0;
-				context.Context().FormulaCodec.ReadRowAndColumn(entry.Content, out row, out column);
+				context.Context().rhn().ReadRowAndColumn(entry.Content, out row, out column);
 				if (row != rowIndex || column != columnIndex)
 					continue;
 
@@ -421,7 +421,7 @@ internal partial class Cell
 
 		DetachFromSheet();
 		string text = formula.Trim();
-		context.Context().FormulaCodec.WriteArrayFormula(this, text, rows, columns);
+		context.Context().rhn().WriteArrayFormula(this, text, rows, columns);
 		if (context.Context().Settings.IsChainEnabled)
 			context.Context().Settings.CalcChain.Register(this);
 
@@ -455,7 +455,7 @@ internal partial class Cell
 			throw new ArgumentOutOfRangeException();
 
 		DetachFromSheet();
-		context.Context().FormulaCodec.WriteArrayFormula(this, formula.Trim(), width, height);
+		context.Context().rhn().WriteArrayFormula(this, formula.Trim(), width, height);
 		Entry2 entry = (Entry2)Value;
 		entry.Handle.Range = bounds;
 		return entry.Content;

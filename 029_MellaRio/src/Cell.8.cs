@@ -122,7 +122,7 @@ internal partial class Cell {
         {
             return entry.Name;
         }
-        return (entry.Name = context.Context().FormulaWriter().Write(this));
+        return (entry.Name = context.Context().rfp().Serialize(this));
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void Text(string A_0)
@@ -130,7 +130,7 @@ internal partial class Cell {
         DetachFromSheet();
         if (A_0 != null && A_0 != "")
         {
-            context.Context().FormulaCompiler().Compile(this, A_0.Trim(), (byte)0, true);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, true);
         }
         if (!context.Context().Calculator().AutoCalculate)
         {
@@ -147,7 +147,7 @@ internal partial class Cell {
             var entry = (Entry2)Value;
             if (entry.Content != null)
             {
-                return context.Context().FormulaWriter().Write(this);
+                return context.Context().rfp().Serialize(this);
             }
             return entry.Name;
         }
@@ -159,7 +159,7 @@ internal partial class Cell {
     {
         if (context.Context().Calculator().Options().ParseOnAssign())
         {
-            context.Context().FormulaCompiler().Compile(this, A_0.Trim(), (byte)0, false);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, false);
         }
         else
         {
@@ -193,7 +193,7 @@ internal partial class Cell {
     {
         if (A_0 != null && A_0 != "")
         {
-            context.Context().FormulaCompiler().Compile(this, A_0.Trim(), (byte)0, true);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, true);
         }
     }
 
@@ -427,7 +427,7 @@ internal partial class Cell {
         DetachFromSheet();
 
         A_0 = A_0.Trim();
-        context.Context().FormulaCompiler().CompileArray(this, A_0, A_1, A_2);
+        context.Context().rhn().WriteSharedFormula(this, A_0, A_1, A_2);
         byte[] content = ((Entry2)Value).Content;
         ((Entry2)Value).IsLoaded(true);
         for (rw = rowIndex; rw < rowIndex + A_1; rw++)
@@ -462,7 +462,7 @@ internal partial class Cell {
         Cell cell;
 
         DetachFromSheet();
-        byte[] rpos = context.Context().FormulaCompiler().Tokens().CreateReference((byte)2, rowIndex, (int)columnIndex);
+        byte[] rpos = context.Context().rhn().GetFormulaEncoder.BuildHeader((byte)2, rowIndex, (int)columnIndex);
         Entry2 sf = new Entry2(null, rpos, null);
         Value = sf;
         HyperlinkRecord2 link = new HyperlinkRecord2();

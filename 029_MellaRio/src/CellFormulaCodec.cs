@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Text;
 
-internal class CellFormulaCodec
+internal partial class CellFormulaCodec
 {
 	internal const byte FlagKindOne = 1;
 
@@ -33,22 +33,22 @@ internal class CellFormulaCodec
 		{
 			return null;
 		}
-		if (A_0.Flags.BiffVersion == A_1.Flags.BiffVersion)
+		if (A_0.GetWorkbook().PendingState == A_1.GetWorkbook().PendingState)
 		{
 			array = new byte[A_2.Length];
 			Array.Copy(A_2, 0, array, 0, A_2.Length);
 			return array;
 		}
-		if (A_0.Flags.BiffVersion == ChangeState.Biff8)
+		if (A_0.GetWorkbook().PendingState == ChangeState.Legacy)
 		{
-			if (A_1.Flags.BiffVersion == ChangeState.Biff12)
+			if (A_1.GetWorkbook().PendingState == ChangeState.Pending)
 			{
 				array = RecordSerializer2.EncodeBlock(A_2, A_3, A_4, A_5, false);
 			}
 		}
-		else if (A_0.Flags.BiffVersion == ChangeState.Biff12)
+		else if (A_0.GetWorkbook().PendingState == ChangeState.Pending)
 		{
-			if (A_1.Flags.BiffVersion == ChangeState.Biff8)
+			if (A_1.GetWorkbook().PendingState == ChangeState.Legacy)
 			{
 				array = StreamEncoder.EncodeRecords(A_2, A_3);
 			}
@@ -195,7 +195,7 @@ internal class CellFormulaCodec
 		{
 			Entry2 failed = new Entry2(A_1, (byte[])null, null);
 			A_0.Bind(failed);
-			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_0.Text + ExceptionMessages.RemovedCF);
+			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address() + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_0.Text() + ExceptionMessages.RemovedCF);
 		}
 	}
 
@@ -210,10 +210,10 @@ internal class CellFormulaCodec
 			}
 			catch (Exception ex)
 			{
-				throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_0.Text + ExceptionMessages.RemovedCF);
+				throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address() + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_0.Text() + ExceptionMessages.RemovedCF);
 			}
 		}
-		throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Text + ExceptionMessages.RemovedCF);
+		throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Text() + ExceptionMessages.RemovedCF);
 	}
 
 	internal void WriteSharedFormula(Cell A_0, string A_1, int A_2, int A_3)
@@ -271,7 +271,7 @@ internal class CellFormulaCodec
 			}
 			catch (Exception ex)
 			{
-				throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_1 + ExceptionMessages.RemovedCF);
+				throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address() + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_1 + ExceptionMessages.RemovedCF);
 			}
 		}
 		throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_1 + ExceptionMessages.NotSupportCFForumla);
@@ -290,16 +290,16 @@ internal class CellFormulaCodec
 
 	internal DocumentNode ParseCellFormula(Cell A_0)
 	{
-		if (A_0.RawData != null)
+		if (A_0.RawData() != null)
 		{
 			return ParseStoredFormula(A_0, null, -1);
 		}
-		throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportDVBlank + A_0.Address + ExceptionMessages.ParseCF + A_0.Text + ExceptionMessages.RemovedCF);
+		throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportDVBlank + A_0.Address() + ExceptionMessages.ParseCF + A_0.Text() + ExceptionMessages.RemovedCF);
 	}
 
 	internal DocumentNode ParseStoredFormula(Cell A_0, byte[] A_1, int A_2)
 	{
-		if (workbook.Flags.IsBiff12)
+		if (workbook.GetWorkbook().IsPendingState())
 		{
 			return recordReader.ReadRecord(A_0, A_1, A_2);
 		}
@@ -310,7 +310,7 @@ internal class CellFormulaCodec
 	{
 		get
 		{
-			if (workbook.Flags.IsBiff12)
+			if (workbook.GetWorkbook().IsPendingState())
 			{
 				return recordReader.hasSharedFormula;
 			}
@@ -320,7 +320,7 @@ internal class CellFormulaCodec
 
 	internal bool CheckRecordMarker(byte A_0, byte[] A_1)
 	{
-		if (workbook.Flags.IsBiff12)
+		if (workbook.GetWorkbook().IsPendingState())
 		{
 			int num4 = BitConverter.ToInt32(A_1, 0);
 			if (num4 != 7)
@@ -338,7 +338,7 @@ internal class CellFormulaCodec
 
 	internal void ReadRowAndColumn(byte[] A_0, out int A_1, out int A_2)
 	{
-		if (workbook.Flags.IsBiff12)
+		if (workbook.GetWorkbook().IsPendingState())
 		{
 			A_1 = BitConverter.ToInt32(A_0, 5);
 			A_2 = ReferenceCodec.ReadUInt14(A_0, 9);

@@ -47,7 +47,7 @@ internal class CellRangeReference
             value = value.Substring(1);
         if (value.IndexOf(':') != -1 && value.IndexOf('!') == -1)
             value = "'" + workbook.SheetName + "'" + "!" + value;
-        formulaTokens = workbook.Records().rhn.kkk("=" + value, 0, 0, GridlineMode.Default, OperandKind.Default, false, true);
+        formulaTokens = workbook.Records().rhn().kkk("=" + value, 0, 0, GridlineMode.Default, OperandKind.Default, false, true);
     }
 
     internal CellDescriptor[] GetCells()

@@ -734,7 +734,7 @@ internal partial class CellRunList : CollectionBase
 				{
 					int arrayRow;
 					int arrayColumn;
-					Owner.Context().FormulaReader.ReadCellReference(cell.RawData, out arrayRow, out arrayColumn);
+					Owner.Context().rhn().ReadRowAndColumn(cell.RawData(), out arrayRow, out arrayColumn);
 					long key = (long)arrayColumn << 32 | arrayRow;
 					if (checkedArrays[key] == null)
 					{
@@ -1500,11 +1500,11 @@ internal partial class CellRunList : CollectionBase
 						if (target == null || !target.IsRecord())
 							continue;
 						byte[] formula = target.RawData();
-						if (!context.FormulaReader.HasToken(1, formula))
+						if (!context.rhn().CheckRecordMarker(1, formula))
 							continue;
 						int referenceRow;
 						int referenceColumn;
-						context.FormulaReader.ReadCellReference(formula, out referenceRow, out referenceColumn);
+						context.rhn().ReadRowAndColumn(formula, out referenceRow, out referenceColumn);
 						if (referenceRow != hostRow || referenceColumn != hostColumn)
 							continue;
 						target.SetObject(target.ComputedValue);

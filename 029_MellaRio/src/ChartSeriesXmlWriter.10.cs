@@ -113,7 +113,7 @@ internal partial class ChartSeriesXmlWriter
 		WriteErrorBars(writer, serie);
 		WriteCategoryReference(writer, serie, "xVal");
 		this.WriteValueReference(writer, serie, "yVal");
-		WriteRangeData(writer, serie.Bubbles, serie.EnteredDirectlyBubbles, "bubbleSize", serie);
+		WriteRangeElement(writer, serie.Bubbles, serie.EnteredDirectlyBubbles, "bubbleSize", serie);
 		WriteSeries2(writer, serie);
 		if (serie.SerieType == ExcelChartType.Bubble3D)
 		{
@@ -171,14 +171,14 @@ internal partial class ChartSeriesXmlWriter
 			string invertValue = (serie.InvertNegaColor == true) ? "1" : "0";
 			ChartXmlHelper.awqz(writer, "invertIfNegative", invertValue);
 		}
-		serie.byt();
+		serie.UpdateRecordCounts();
 		if (!serie.IsDefaultName)
 		{
 			string text = serie.NameOrFormula;
 			writer.WriteStartElement("tx", "tx");
 			if (text.Length > 0 && text[0] == '=')
 			{
-				this.WriteNameFormula(writer, text, serie);
+				this.WriteStringFormula(writer, text, serie);
 			}
 			else
 			{
@@ -244,21 +244,21 @@ internal partial class ChartSeriesXmlWriter
 
 	private void WriteCategoryReference(XmlWriter writer, XlsChartSerie serie, string elementName)
 	{
-		WriteRangeData(writer, serie.CategoryLabels, serie.EnteredDirectlyCategoryLabels, elementName, serie);
+		WriteRangeElement(writer, serie.CategoryLabels, serie.EnteredDirectlyCategoryLabels, elementName, serie);
 	}
 
 	private void WriteCategories(XmlWriter writer, XlsChartSerie serie)
 	{
-		WriteRangeData(writer, serie.CategoryLabels, serie.EnteredDirectlyCategoryLabels, "cat", serie);
+		WriteRangeElement(writer, serie.CategoryLabels, serie.EnteredDirectlyCategoryLabels, "cat", serie);
 	}
 
 	private void WriteValues(XmlWriter writer, XlsChartSerie serie)
 	{
-		WriteRangeData(writer, serie.Values, serie.EnteredDirectlyValues, "val", serie);
+		WriteRangeElement(writer, serie.Values, serie.EnteredDirectlyValues, "val", serie);
 	}
 
 	private void WriteValueReference(XmlWriter writer, XlsChartSerie serie, string elementName)
 	{
-		WriteRangeData(writer, serie.Values, serie.EnteredDirectlyValues, elementName, serie);
+		WriteRangeElement(writer, serie.Values, serie.EnteredDirectlyValues, elementName, serie);
 	}
 }

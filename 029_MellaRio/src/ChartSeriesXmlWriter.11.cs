@@ -45,9 +45,9 @@ partial class ChartSeriesXmlWriter {
                 {
                     if (range is ExternalRange)
                     {
-                        stringReference = (range as ExternalRange).__n5feceb66ffc86f38d952786c()
-                          || (range as ExternalRange).__n4b227777d4dd1fc61c6f884f();
-                        multiReference = (range as ExternalRange).aals();
+                        stringReference = (range as ExternalRange).IsNumReference
+                          || (range as ExternalRange).IsStringReference;
+                        multiReference = (range as ExternalRange).IsMultiReference;
                     }
                     else if (range is MellaRio.Core.Spreadsheet.XlsRange)
                     {
@@ -130,7 +130,7 @@ partial class ChartSeriesXmlWriter {
             else
             {
                 if (range is ExternalRange)
-                    return (range as ExternalRange).__n4b227777d4dd1fc61c6f884f();
+                    return (range as ExternalRange).IsStringReference;
                 else if (range is MellaRio.Core.Spreadsheet.XlsRange)
                     return (range as MellaRio.Core.Spreadsheet.XlsRange).IsStringReference;
                 else
@@ -227,7 +227,7 @@ partial class ChartSeriesXmlWriter {
                 if (formula != null)
                 {
                     if (formula[0] == '=')
-                        formula = MellaRio.Core.Spreadsheet.UtilityMethods.baia(formula);
+                        formula = MellaRio.Core.Spreadsheet.UtilityMethods.RemoveEqualSign(formula);
 
                     if (serie.StrRefFormula != null)
                         formula = serie.StrRefFormula;

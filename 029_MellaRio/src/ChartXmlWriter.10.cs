@@ -50,12 +50,12 @@ internal partial class ChartXmlWriter
         {
             bool IsStringReference = false;
             bool IsMultiReference = false;
-            CellRangeRef rangeRef = range as CellRangeRef;
+            ExternalRange rangeRef = range as ExternalRange;
             XlsRange xlsRange = range as XlsRange;
             if (rangeRef != null)
             {
-                IsStringReference = rangeRef.__n5feceb66ffc86f38d952786c() || rangeRef.__n4b227777d4dd1fc61c6f884f();
-                IsMultiReference = rangeRef.aaoh();
+                IsStringReference = rangeRef.IsNumReference || rangeRef.IsStringReference;
+                IsMultiReference = rangeRef.IsMultiReference;
             }
             else if (xlsRange != null)
             {
@@ -124,9 +124,9 @@ internal partial class ChartXmlWriter
         {
             return range.HasString;
         }
-        if (range is CellRangeRef)
+        if (range is ExternalRange)
         {
-            return (range as CellRangeRef).__n4b227777d4dd1fc61c6f884f();
+            return (range as ExternalRange).IsStringReference;
         }
         if (range is XlsRange)
         {
@@ -163,7 +163,7 @@ internal partial class ChartXmlWriter
                 formula = formula + Common_Lib_Encoder.RecordEncoder[24] + current.RangeGlobalAddress2007;
             }
         }
-        if (combinedRange != null && !(combinedRange is CellRangeRef))
+        if (combinedRange != null && !(combinedRange is ExternalRange))
         {
             values = null;
         }

@@ -5,20 +5,13 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Core.Spreadsheet.Chart;
-using MellaRio.Base.Collections;
-using MellaRio.Base;
 using System.Drawing;
 using MellaRio.Collections;
 using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Interfaces;
-using MellaRio.Core.Shapes;
 using MellaRio.Core.Spreadsheet.Charts;
 using System.Xml.Serialization;
-using MellaRio.Base.Drawing;
-using MellaRio.Base.Chart;
-using MellaRio.Core.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
 internal partial class ChartXmlWriter
@@ -36,13 +29,13 @@ internal partial class ChartXmlWriter
 		if (name.Length == 0)
 			throw new ArgumentOutOfRangeException("name");
 		writer.WriteStartDocument();
-		writer.WriteStartElement(OfficePackageConstants.Chartsheet_Tag, OfficeXmlConstants.MLPackageNamespace);
-		writer.WriteAttributeString("xmlns", "r", null, OfficeXmlConstants.RelationshipsNamespace);
-		writer.WriteElementString(OfficePackageConstants.Sheet_Pr_Tag, string.Empty);
-		writer.WriteStartElement(OfficePackageConstants.Sheet_View_Tag);
-		writer.WriteStartElement(OfficePackageConstants.sheetview_Tag);
-		WorksheetXmlWriter5.WriteIntAttribute(writer, OfficePackageConstants.Zoom_Scale_Attribute, chart.Zoom, 100);
-		writer.WriteAttributeString(OfficePackageConstants.SoomToFit_Attribute, OfficePackageConstants.SoomToFit_Value);
+		writer.WriteStartElement(OfficePackageConstants.Chartsheet_Tag, WorksheetXmlWriter5.Worksheet);
+		writer.WriteAttributeString("xmlns", "r", null, WorksheetXmlWriter5.OfficeDocumentRelation);
+		writer.WriteElementString(WorksheetXmlWriter5.SheetPr, string.Empty);
+		writer.WriteStartElement(WorksheetXmlWriter5.SheetViews);
+		writer.WriteStartElement(WorksheetXmlWriter5.SheetView);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, WorksheetXmlWriter5.ZoomScaleAttr, chart.Zoom, 100);
+		writer.WriteAttributeString(WorksheetXmlWriter5.WorkbookViewId, WorksheetXmlWriter5.ZeroString);
 		WorksheetXmlWriter5.WriteAttribute(writer, OfficePackageConstants.ZoomToFit_Attribute, chart.ZoomToFit, false);
 		writer.WriteEndElement();
 		writer.WriteEndElement();
@@ -55,8 +48,8 @@ internal partial class ChartXmlWriter
 		WorksheetXmlWriter5.WritePageSetup(writer, pageSetup, pageSetupTarget);
 		WorksheetXmlWriter5.WriteHeaderFooter(writer, chart.PageSetupBase, pageSetupTarget);
 
-		writer.WriteStartElement(OfficePackageConstants.Drawing_Tag);
-		writer.WriteAttributeString(OfficePackageConstants.Id_Tag, OfficeXmlConstants.RelationshipsNamespace, name);
+		writer.WriteStartElement(XMLTags.Worksheet_Drawing);
+		writer.WriteAttributeString(WorksheetXmlWriter5.eId, WorksheetXmlWriter5.OfficeDocumentRelation, name);
 		writer.WriteEndElement();
 		sheetWriter.WriteLegacyDrawing(writer, chart);
 		WorksheetXmlWriter5.WriteHeaderFooterDrawing(writer, chart, new NullWriteContext(), null);
@@ -70,21 +63,21 @@ internal partial class ChartXmlWriter
 		if (chart == null)
 			throw new ArgumentNullException("chart");
 		writer.WriteStartDocument(true);
-		writer.WriteStartElement(OfficePackageConstants.DrawingNamespacePrefix, OfficePackageConstants.WorksheetDrawing_Tag, OfficeXmlConstants.SpreadsheetDrawingNamespace);
-		writer.WriteAttributeString(OfficeXmlConstants.XmlnsPrefix, OfficeXmlConstants.DrawingMLNamespacePrefix, null, OfficeXmlConstants.DrawingMLNamespace);
-		writer.WriteStartElement(OfficePackageConstants.AbsoluteAnchor_Tag, OfficeXmlConstants.SpreadsheetDrawingNamespace);
-		writer.WriteStartElement(OfficePackageConstants.Position_Tag, OfficeXmlConstants.SpreadsheetDrawingNamespace);
-		writer.WriteAttributeString(OfficePackageConstants.X_Attribute, OfficePackageConstants.Zero_Value);
-		writer.WriteAttributeString(OfficePackageConstants.Y_Attribute, OfficePackageConstants.Zero_Value);
+		writer.WriteStartElement(WorksheetXmlWriter5.SpreadsheetDrawingPrefix, OfficePackageConstants.WorksheetDrawing_Tag, WorksheetXmlWriter5.SpreadsheetDrawingNamespace);
+		writer.WriteAttributeString(Tags.xmlns, OfficeXmlConstants.DrawingMLNamespacePrefix, null, OfficeXmlConstants.DrawingMLNamespace);
+		writer.WriteStartElement(OfficePackageConstants.AbsoluteAnchor_Tag, WorksheetXmlWriter5.SpreadsheetDrawingNamespace);
+		writer.WriteStartElement(OfficePackageConstants.Position_Tag, WorksheetXmlWriter5.SpreadsheetDrawingNamespace);
+		writer.WriteAttributeString(OfficePackageConstants.X_Attribute, WorksheetXmlWriter5.ZeroString);
+		writer.WriteAttributeString(OfficePackageConstants.Y_Attribute, WorksheetXmlWriter5.ZeroString);
 		writer.WriteEndElement();
 		Size size = new Size(chart.Width > 0 ? (int)chart.Width : 8666049,
 			chart.Height > 0 ? (int)chart.Height : 6293304);
 		WorksheetXmlWriter5.WriteSheetSize(writer, size);
-		writer.WriteStartElement(OfficePackageConstants.ChartsNamespacePrefix, OfficePackageConstants.RelationId_Tag);
+		writer.WriteStartElement(OfficePackageConstants.ChartsNamespacePrefix, WorksheetXmlWriter5.SpreadsheetDrawingNamespace);
 		writer.WriteAttributeString(OfficePackageConstants.Macro_Attribute, string.Empty);
 		writer.WriteStartElement(OfficePackageConstants.Chart_Tag, OfficeXmlConstants.ChartMLNamespace);
 		writer.WriteStartElement(OfficePackageConstants.Chart_Tag, OfficeXmlConstants.ChartMLNamespace);
-		writer.WriteAttributeString(OfficePackageConstants.Name_Tag, OfficePackageConstants.Id_Value);
+		writer.WriteAttributeString(WorksheetXmlWriter5.eId, OfficePackageConstants.Id_Value);
 		writer.WriteAttributeString(OfficePackageConstants.Value_Tag, chart.Name);
 		writer.WriteEndElement();
 		writer.WriteStartElement(OfficePackageConstants.Chart_Tag, OfficeXmlConstants.ChartMLNamespace);
@@ -93,17 +86,17 @@ internal partial class ChartXmlWriter
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 		writer.WriteEndElement();
-		ShapeXmlWriter.WriteTransform(writer, OfficePackageConstants.Transform_Tag, OfficeXmlConstants.SpreadsheetDrawingNamespace, 0, 0, 0, 0);
+		ShapeXmlWriter.WriteOff(writer, WorksheetXmlWriter5.SpreadsheetDrawingNamespace, OfficeXmlConstants.DrawingMLNamespace, 0, 0, 0, 0);
 		writer.WriteStartElement(OfficePackageConstants.Graphic_Tag, OfficeXmlConstants.DrawingMLNamespace);
 		writer.WriteStartElement(OfficePackageConstants.GraphicData_Tag, OfficeXmlConstants.DrawingMLNamespace);
 		writer.WriteAttributeString(OfficePackageConstants.Uri_Attribute, OfficeXmlConstants.ChartMLNamespace);
 		writer.WriteStartElement(OfficePackageConstants.ChartsNamespacePrefix, OfficePackageConstants.Chart_Tag, OfficeXmlConstants.ChartMLNamespace);
-		writer.WriteAttributeString(OfficePackageConstants.Id_Tag, OfficeXmlConstants.RelationshipsNamespace, chartPartName);
+		writer.WriteAttributeString(WorksheetXmlWriter5.eId, WorksheetXmlWriter5.OfficeDocumentRelation, chartPartName);
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 		writer.WriteEndElement();
-		writer.WriteElementString(OfficePackageConstants.ClientData_Tag, OfficeXmlConstants.SpreadsheetDrawingNamespace, string.Empty);
+		writer.WriteElementString(XmlSerializationHelper.ChildShapes, WorksheetXmlWriter5.SpreadsheetDrawingNamespace, string.Empty);
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 	}

@@ -336,10 +336,10 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
 
             if (bAddAdditionalData)
             {
-                ComplexPtg complexPtg = ptg as ComplexPtg;
+                AttributeToken complexPtg = ptg as AttributeToken;
                 if (complexPtg != null)
                 {
-                    iSize += complexPtg.__n5feceb66ffc86f38d952786c();
+                    iSize += complexPtg.DataSize;
                 }
             }
         }

@@ -146,7 +146,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context().FormulaCodec.CheckRecordMarker((byte)2, content))
+		if (!allocator.Context().rhn().CheckRecordMarker((byte)2, content))
 		{
 			return false;
 		}
@@ -174,7 +174,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context().FormulaCodec.CheckRecordMarker((byte)1, content))
+		if (!allocator.Context().rhn().CheckRecordMarker((byte)1, content))
 		{
 			return false;
 		}
@@ -200,9 +200,9 @@ class Entry2
 		}
 		int row;
 		int column;
-		if (context.FormulaCodec.CheckRecordMarker((byte)1, Content))
+		if (context.rhn().CheckRecordMarker((byte)1, Content))
 		{
-			context.FormulaCodec.ReadRowAndColumn(Content, out row, out column);
+			context.rhn().ReadRowAndColumn(Content, out row, out column);
 			// A non-null cell is expected to have a Handle, since shape.Data is read without a
 			// check. Once this branch is taken its result is returned and the raw content is not
 			// tried.
@@ -272,7 +272,7 @@ class Entry2
 			{
 				// Across contexts the formula is re-encoded from the trimmed source text, so it is
 				// built for the target cell.
-				Content = target.Context().Context().FormulaCodec.EncodeFormulaForCell(target, source.Text.Trim(), (byte)0);
+				Content = target.Context().Context().rhn().EncodeFormulaForCell(target, source.Text().Trim(), (byte)0);
 				Value = source.ComputedValue;
 			}
 			else

@@ -93,19 +93,19 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
         }
         this.m_entries = new System.Collections.Generic.List<ExternSheetRecord.ExternSheetEntry>((int)this.m_entryCount);
         for (int index = 0, offset = 2; index < this.m_entryCount; index++, offset += 6) {
-            ExternSheetRecord.ExternSheetEntry entry = new ExternSheetRecord.ExternSheetEntry(this.__n6b51d431df5d7f141cbececc(offset), this.__n6b51d431df5d7f141cbececc(offset + 2), this.__n6b51d431df5d7f141cbececc(offset + 4));
+            ExternSheetRecord.ExternSheetEntry entry = new ExternSheetRecord.ExternSheetEntry(this.ReadUInt16(offset), this.ReadUInt16(offset + 2), this.ReadUInt16(offset + 4));
             this.m_entries.Add(entry);
         }
     }
     public override void InfillInternalData(MellaRio.ExcelVersion version) {
         this.m_iLength = this.GetStoreSize(MellaRio.ExcelVersion.Version97to2003);
         this.Data = new byte[this.m_iLength];
-        this.__n5feceb66ffc86f38d952786c(0, this.m_entryCount);
+        this.WriteUInt16(0, this.m_entryCount);
         if (this.m_entries != null) {
             for (int index = 0, offset = 2, count = this.m_entries.Count; index < count; index++) {
-                this.__n5feceb66ffc86f38d952786c(offset, this.m_entries[index].SupBookIndex());
-                this.__n5feceb66ffc86f38d952786c(offset + 2, this.m_entries[index].FirstTab());
-                this.__n5feceb66ffc86f38d952786c(offset + 4, this.m_entries[index].LastTab());
+                this.WriteUInt16(offset, this.m_entries[index].SupBookIndex());
+                this.WriteUInt16(offset + 2, this.m_entries[index].FirstTab());
+                this.WriteUInt16(offset + 4, this.m_entries[index].LastTab());
                 offset += 6;
             }
         }

@@ -37,7 +37,7 @@ internal class FormulaCell4
 		WorkbookContext context = Book.Workbook.Context;
 		context.SetCurrentName(this);
 		sheetIndex = index;
-		CompiledFormula = context.GetParser().Compile(formula, 0, 0, GridlineMode.None, OperandKind.Reference, false, false);
+		CompiledFormula = context.rhn().EncodeFormulaText(formula, 0, 0, GridlineMode.None, OperandKind.Reference, false, false);
 		context.SetCurrentName(null);
 		formulaText = formula;
 	}

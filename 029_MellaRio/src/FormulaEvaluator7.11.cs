@@ -160,7 +160,7 @@ internal partial class FormulaEvaluator7
 				{
 					return ErrorValue2.Name;
 				}
-				DocumentNode parsed = workbook.GetFormulaParser().Parse(record, cell);
+				DocumentNode parsed = workbook.rhn().ParseFormulaFromReference(record, cell);
 				object value = ResolveValue(parsed, cell);
 				if (!(value is CellAnchor))
 				{
@@ -300,7 +300,7 @@ internal partial class FormulaEvaluator7
 					object result;
 					try
 					{
-						DocumentNode parsed = workbook.GetFormulaParser().Parse(record, cell);
+						DocumentNode parsed = workbook.rhn().ParseFormulaFromReference(record, cell);
 						result = ResolveValue(parsed, cell);
 					}
 					catch (Exception)

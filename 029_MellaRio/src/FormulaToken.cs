@@ -460,7 +460,7 @@ class Reference3dToken : RelativeRefPtg, IRangeResolver, IFormulaRenderer
         if (xlsWorkbook.IsExternalReference(m_identifier))
         {
             XlsExternWorksheet externWorksheet = xlsWorkbook.GetExternWorksheet(m_identifier);
-            retval = new CellRangeRef(externWorksheet, Row + 1, Column + 1);
+            retval = new ExternalRange(externWorksheet, Row + 1, Column + 1);
             return retval;
         }
 

@@ -65,7 +65,7 @@ internal class PivotCacheWriter2
         TrySerializePivotDimensions(writer, pivotCache);
         TrySerializeExtensionList(writer, pivotCache);
         writer.WriteEndElement();
-        CellRangeRef sourceRange = pivotCache.SourceRange as CellRangeRef;
+        ExternalRange sourceRange = pivotCache.SourceRange as ExternalRange;
         if (sourceRange != null)
             AddSourceStrings(book, sourceRange);
     }
@@ -86,12 +86,12 @@ internal class PivotCacheWriter2
         }
     }
 
-    private static void AddSourceStrings(XlsWorkbook book, CellRangeRef range)
+    private static void AddSourceStrings(XlsWorkbook book, ExternalRange range)
     {
         range.Refresh();
-        for (int row = range.FirstRow(); row <= range.LastRow(); row++)
+        for (int row = range.Row; row <= range.LastRow; row++)
         {
-            for (int column = range.FirstColumn(); column <= range.LastColumn(); column++)
+            for (int column = range.Column; column <= range.LastColumn; column++)
             {
                 IXLSRange cell = range.GetCell(row, column);
                 if (cell.HasString)
@@ -276,7 +276,7 @@ internal class PivotCacheWriter2
         {
             writer.WriteStartElement(RecordTableEnumerator.DecodeString("", 11));
             IXLSRange source = pivotCache.SourceRange;
-            CellRangeRef sourceRef = source as CellRangeRef;
+            ExternalRange sourceRef = source as ExternalRange;
             string id = null;
             if (sourceRef != null)
                 id = GenerateRelationId(sourceRef, relations);
@@ -299,7 +299,7 @@ internal class PivotCacheWriter2
     /// <summary>
     /// Registers a new relation for the source range and returns its id.
     /// </summary>
-    private static string GenerateRelationId(CellRangeRef sourceRange, RelationsCollection relations)
+    private static string GenerateRelationId(ExternalRange sourceRange, RelationsCollection relations)
     {
         string rel_id = relations.GenerateRelationId();
         string path = Path.GetFileName(sourceRange.GetWorksheet().Workbook.URL);

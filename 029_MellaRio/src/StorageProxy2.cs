@@ -21,13 +21,13 @@ internal class StorageProxy2
     {
         // The formula text is compiled relative to this cell's row and column, then turned into a
         // tree and evaluated without being stored on the cell.
-        byte[] array = workbook.Sheets().GetParser().Compile(formula, cell.Row, cell.Column, GridlineMode.None, OperandKind.Value, flag: true, flag2: false);
-        DocumentNode node = workbook.Sheets().GetParser().BuildTree(cell, array, 0);
+        byte[] array = workbook.Sheets().rhn().EncodeFormulaText(formula, cell.Row(), cell.Column(), GridlineMode.None, OperandKind.Value, true, false);
+        DocumentNode node = workbook.Sheets().rhn().ParseStoredFormula(cell, array, 0);
         return ReadEntry(node, cell);
     }
     internal object Find(Cell cell)
     {
-        DocumentNode node = workbook.Sheets().GetParser().GetTree(cell);
+        DocumentNode node = workbook.Sheets().rhn().ParseCellFormula(cell);
         if (node != null)
         {
             return ReadEntry(node, cell);
@@ -106,10 +106,10 @@ internal class StorageProxy2
     {
         // Walks every column in the cell's range and, within it, each row, skipping columns with
         // no track.
-        RangeBounds bounds = cell.Handle().GetBounds();
+        RangeBounds bounds = cell.Handle().Range;
         for (int i = bounds.FirstX; i <= bounds.LastX; i++)
         {
-            Track track = cell.Context().GetTracks().GetTrack(i);
+            Track track = cell.Context().Cells().FindOrInsertBlock(i, true, false);
             if (track == null)
             {
                 continue;
@@ -123,7 +123,7 @@ internal class StorageProxy2
                 {
                     continue;
                 }
-                DocumentNode node = workbook.Sheets().GetParser().GetTree(current);
+                DocumentNode node = workbook.Sheets().rhn().ParseCellFormula(current);
                 if (node == null)
                 {
                     // Mode 2 marks a record with no formula tree; Mode 1 is set before evaluating,

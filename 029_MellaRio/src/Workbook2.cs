@@ -174,7 +174,7 @@ internal partial class Workbook2
                 {
                     Cell cell = (Cell)cells.Current;
                     if (cell.IsRecord() && cell.GetRecord().Content == null)
-                        Sheets().GetFormulaCodec().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
+                        Sheets().rhn().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
                 }
             }
         }

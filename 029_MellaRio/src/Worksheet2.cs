@@ -1488,7 +1488,7 @@ internal partial class Worksheet2
         Cell cell = new Cell(0, (short)0, context);
         cell.AssignText(formula);
         StorageProxy2 proxy = new StorageProxy2(Records().rgl());
-        proxy.Backend((PrintOrientation)1);
+        proxy.Backend = (PrintOrientation)1;
         object result = proxy.LoadItem(cell);
         return result;
     }

@@ -106,9 +106,9 @@ namespace MellaRio.Core.Spreadsheet
             if (tokens != null)
                 for (int i = 0; i < tokens.Length; i++)
                 {
-                    ExternalReferencePtg reference = tokens[i] as ExternalReferencePtg;
+                    NameToken reference = tokens[i] as NameToken;
                     if (reference != null)
-                        usedNames[reference.Identifier()] = true;
+                        usedNames[reference.NameIndex() - 1] = true;
                 }
         }
 
@@ -118,12 +118,12 @@ namespace MellaRio.Core.Spreadsheet
             if (tokens != null)
                 for (int i = 0; i < tokens.Length; i++)
                 {
-                    ExternalReferencePtg reference = tokens[i] as ExternalReferencePtg;
+                    NameToken reference = tokens[i] as NameToken;
                     if (reference == null)
                         continue;
-                    int oldIndex = reference.Identifier();
+                    int oldIndex = reference.NameIndex() - 1;
                     int newIndex = newIndexes[oldIndex];
-                    reference.SetIdentifier((ushort)newIndex);
+                    reference.SetNameIndex((ushort)(newIndex + 1));
                     result = true;
                 }
             return (result);
@@ -256,7 +256,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (!(tokens[i] is AttributeToken))
                     continue;
-                finalOffset = ((AttributeToken)tokens[i]).ReadExtraData(provider, finalOffset);
+                finalOffset = ((AttributeToken)tokens[i]).InfillPTG(provider, finalOffset);
             }
             return tokens.ToArray();
         }

@@ -301,11 +301,11 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 (range as XlsRange).IsStringReference = isStrReference;
                 (range as XlsRange).IsMultiReference = isMultiReference;
             }
-            else if (range is CellRangeRef)
+            else if (range is ExternalRange)
             {
-                (range as CellRangeRef).__n5feceb66ffc86f38d952786c(isNumReference);
-                (range as CellRangeRef).__n6b86b273ff34fce19d6b804e(isStrReference);
-                (range as CellRangeRef).__nd4735e3a265e16eee03f5971(isMultiReference);
+                (range as ExternalRange).IsNumReference = isNumReference;
+                (range as ExternalRange).IsStringReference = isStrReference;
+                (range as ExternalRange).IsMultiReference = isMultiReference;
             }
             else if (range is XlsName)
             {

@@ -90,11 +90,11 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 				range = resolver.GetRange(wb, wb.Worksheets[0]);
 				if (range != null)
 				{
-					if (range is CellRangeRef)
+					if (range is ExternalRange)
 					{
-						(range as CellRangeRef).SetIsNumReference(isNumRef);
-						(range as CellRangeRef).SetIsStringReference(isStrRef);
-						(range as CellRangeRef).SetIsMultiReference(isMRef);
+						(range as ExternalRange).IsNumReference = isNumRef;
+						(range as ExternalRange).IsStringReference = isStrRef;
+						(range as ExternalRange).IsMultiReference = isMRef;
 					}
 					else if (range is XlsRange)
 					{
