@@ -23,7 +23,7 @@ internal class FormulaTokenParser
 
         if (data == null)
         {
-            data = cell.RawData;
+            data = cell.RawData();
             offset = -1;
         }
 
@@ -53,16 +53,16 @@ internal class FormulaTokenParser
                         ushort row = BitConverter.ToUInt16(data, offset + 1);
                         byte column = data[offset + 3];
                         Cell source = cell;
-                        if (cell.Row != row || cell.Column != column)
+                        if (cell.Row() != row || cell.Column() != column)
                             source = cell.Context().GetCell(row, column, false);
-                        if (source.Handle == null)
+                        if (source.Handle() == null)
                             return null;
                         if (resolvingReferencedTokens)
                             return null;
                         resolvingReferencedTokens = true;
                         try
                         {
-                            return ParseTokens(cell, source.Handle().GetTokens(), -1);
+                            return ParseTokens(cell, source.Handle().Data, -1);
                         }
                         finally
                         {
@@ -630,7 +630,7 @@ internal class FormulaTokenParser
                     {
                         stack.RemoveAt(stack.Count - argCount);
                         int nameIndex = BitConverter.ToUInt16(payload, 1) - 1;
-                        CellRecord name = context.DefinedNames.GetItem(nameIndex);
+                        CellRecord name = context.DefinedNames().GetItem(nameIndex);
                         if (!IsCompoundRef)
                             IsCompoundRef = RecordDefinition.IsFlagName(name.Text());
                         return BuildFunctionNode(name.Text(), argCount - 1, stack);
@@ -638,8 +638,8 @@ internal class FormulaTokenParser
 
                     ushort sheetIndex = BitConverter.ToUInt16(payload, 1);
                     int externIndex = BitConverter.ToUInt16(payload, 3);
-                    int bookIndex = context.ExternSheets.GetBookIndex(sheetIndex);
-                    NameCollection books = context.ExternalBooks;
+                    int bookIndex = context.ExternSheets().GetBookIndex(sheetIndex);
+                    NameCollection books = context.ExternalBooks();
                     if (books == null || books.Count == 0)
                         return null;
 

@@ -52,11 +52,11 @@ internal class SpreadsheetRecordReader2
                         {
                             source = cell.Context().GetCell(row, column, false);
                         }
-                        if (source.Handle == null)
+                        if (source.Handle() == null)
                         {
                             return null;
                         }
-                        return ReadRecord(cell, source.Handle().GetFormulaBytes(), -1);
+                        return ReadRecord(cell, source.Handle().Data, -1);
                     }
                 case 3:
                 case 4:
@@ -725,7 +725,7 @@ internal class SpreadsheetRecordReader2
                     {
                         stack.RemoveAt(stack.Count - argCount);
                         int nameIndex = System.BitConverter.ToUInt16(payload, 1) - 1;
-                        CellRecord nameRecord = context.GetNameTable().GetRecord(nameIndex);
+                        CellRecord nameRecord = context.DefinedNames().GetItem(nameIndex);
                         if (!hasSharedFormula)
                         {
                             hasSharedFormula = RecordDefinition.IsFlagName(nameRecord.Text());
