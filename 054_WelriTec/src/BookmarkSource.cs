@@ -52,19 +52,19 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 		return obj;
 	}
 
-	internal override bool Accept(DocumentVisitor visitor)
+	internal override bool Accept(DocumentVisitor2 visitor)
 	{
 		return this.ᜃ(visitor);
 	}
 
-	internal override VisitorAction AcceptStart(DocumentVisitor visitor)
+	internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)
 	{
-		return visitor.ᜁ(this);
+		return visitor.VisitSpan(this);
 	}
 
-	internal override VisitorAction AcceptEnd(DocumentVisitor visitor)
+	internal override VisitorAction AcceptEnd(DocumentVisitor2 visitor)
 	{
-		return visitor.ᜀ(this);
+		return visitor.LeaveSpan(this);
 	}
 
 	public string Description

@@ -45,7 +45,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
             if (lastItem is TextSegment)
             {
-                lastItem = (lastItem as TextSegment).GetParent();
+                lastItem = (lastItem as TextSegment).GetSourceItem();
             }
             if (lastItem is ParagraphBase)
             {

@@ -57,9 +57,9 @@ internal partial class DocumentPaginator : IDisposable
         {
             owner = element as Paragraph;
         }
-        else if (element is FieldWrapper)
+        else if (element is TextSegment)
         {
-            owner = ((element as FieldWrapper).GetTextRange() as DocumentObject).Owner;
+            owner = ((element as TextSegment).GetSourceItem() as DocumentObject).Owner;
         }
         else if (element is ParagraphHolder)
         {

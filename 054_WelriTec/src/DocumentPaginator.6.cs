@@ -178,8 +178,8 @@ internal partial class DocumentPaginator : IDisposable
 		IField field;
 		if (node.Owner() is IField)
 			field = node.Owner() as IField;
-		else if (node.Owner() is FieldWrapper && (node.Owner() as FieldWrapper).GetTextRange() is IField)
-			field = (node.Owner() as FieldWrapper).GetTextRange() as IField;
+		else if (node.Owner() is TextSegment && (node.Owner() as TextSegment).GetSourceItem() is IField)
+			field = (node.Owner() as TextSegment).GetSourceItem() as IField;
 		else
 			field = null;
 

@@ -72,7 +72,7 @@ internal class DocumentPartImporter : DocumentContext
             OleCompoundFile compoundFile = null;
             compoundFile = new OleCompoundFile(part.fch());
             OleObjectBuilder builder = new OleObjectBuilder();
-            builder.afmp(compoundFile.__n5feceb66ffc86f38d952786c());
+            builder.afmp(compoundFile.GetRootStorage());
             data = builder.afmo();
             if (A_1.OleObjectType == OleObjectType.Package)
                 A_1.yx(builder.afmq(), builder.afmr());

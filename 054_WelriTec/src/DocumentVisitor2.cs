@@ -1,7 +1,7 @@
 /// <summary>
 /// Document visitor base class.
 /// </summary>
-abstract class DocumentVisitor2
+abstract partial class DocumentVisitor2
 {
 	private int scopeDepth = 0;
 	protected DocumentVisitor2()

@@ -64,11 +64,11 @@ internal partial class DocxPackageWriter : IDisposable
     System.IO.Stream CreateEmbeddedStream(DocOleObject ole)
     {
         OleCompoundFile source;
-        PackageArchive storage;
+        IReader storage;
         OleCompoundFile target;
         int count;
         int index;
-        ByteStream targetStream, sourceStream;
+        NamedStream targetStream, sourceStream;
         System.IO.MemoryStream result = null;
 
         if (ole.Container.Position == ole.Container.Length)
@@ -77,7 +77,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
 
         source = new OleCompoundFile(ole.Container);
-        storage = source.GetRootStorage().OpenStorage(BookmarkStart.b("", 3) + ole.OleStorageName);
+        storage = source.GetRootStorage().GetStorage(BookmarkStart.b("", 3) + ole.OleStorageName);
 
         if (ole.OleObjectType == OleObjectType.Undefined)
         {
@@ -93,12 +93,12 @@ internal partial class DocxPackageWriter : IDisposable
         }
 
         index = 0;
-        count = storage.GetStreamNames().Length;
+        count = storage.Names().Length;
 
         while (index < count)
         {
-            targetStream = target.GetRootStorage().CreateStream(storage.GetStreamNames()[index]);
-            sourceStream = storage.OpenStream(storage.GetStreamNames()[index]);
+            targetStream = target.GetRootStorage().CreateStream(storage.Names()[index]);
+            sourceStream = storage.GetStream(storage.Names()[index]);
             sourceStream.CopyTo(targetStream);
 
             sourceStream.Close();
@@ -123,7 +123,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         result = OleClassMapper.GetClassId(ole.OleObjectType);
 
-        foreach (StorageEntry entry in file.GetDirectory().GetEntries())
+        foreach (ChunkOptions entry in file.GetDirectory().GetEntries())
         {
             if (entry.GetName() != BookmarkStart.b("", 4) + ole.OleStorageName)
             {

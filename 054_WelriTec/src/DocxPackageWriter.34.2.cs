@@ -79,13 +79,13 @@ partial class DocxPackageWriter : IDisposable {
 		writer.aexs();
 	}
 
-	private string GetImageFormatName(FlipMode2 mode) {
+	private string GetImageFormatName(FlipKind mode) {
 		switch (mode) {
-		case FlipMode2.X:
+		case FlipKind.Horizontal:
 			return BookmarkStart.b("", 19);
-		case FlipMode2.Y:
+		case FlipKind.Vertical:
 			return BookmarkStart.b("", 19);
-		case FlipMode2.XY:
+		case FlipKind.Both:
 			return BookmarkStart.b("", 19);
 		default:
 			return BookmarkStart.b("", 19);

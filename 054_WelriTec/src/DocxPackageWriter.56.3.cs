@@ -37,6 +37,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteEntryTable(ms);
 		}
+		WritePendingProperties(ms);
 
 		if (adit.IsMacroEnabled)
 		{
@@ -146,6 +147,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 
 		WriteAllProperties(ms);
+		WriteCustomProperties(ms);
 		writer.vcq();
 		writer.vct();
 		archive.AddEntry(ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ洙θкίд৶", 12), ms, false, FileAttributes.Archive);

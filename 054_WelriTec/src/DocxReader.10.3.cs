@@ -411,9 +411,9 @@ internal partial class DocxReader : IDisposable
 		}
 		else
 		{
-			OffsetCalculator calculator = new OffsetCalculator(part.GetStream());
+			OleCompoundFile calculator = new OleCompoundFile(part.GetStream());
 			OleObjectData writer = new OleObjectData();
-			writer.LoadFromStorage(calculator.GetStorage());
+			writer.LoadFromStorage(calculator.GetRootStorage());
 			nativeData = writer.Data();
 			if (docOleObject.OleObjectType == OleObjectType.Package)
 			{

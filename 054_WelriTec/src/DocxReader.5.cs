@@ -158,7 +158,7 @@ internal partial class DocxReader : IDisposable
             shapeObject = shape as ShapeObject;
             shapeObject.Fill.Stretch = shapeInfo.ShapeOptions;
             shapeObject.Fill.Tiled = shapeInfo.IsBehindText;
-            shapeObject.Fill.Tile = shapeInfo.LayoutInfo();
+            shapeObject.Fill.Tile = shapeInfo.LayoutFormat;
             if (!string.IsNullOrEmpty(shapeInfo.Title))
             {
                 shapeObject.AlternativeText = shapeInfo.Title;

@@ -13,7 +13,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     internal readonly Hashtable imageCache;
 
-    private readonly IExportContext context;
+    private readonly ShapeZOrderWriter context;
 
     private readonly MarkupWriter writer;
 
@@ -31,7 +31,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     private bool isActive;
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, MarkupWriter packageWriter)
+    internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, MarkupWriter packageWriter)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -40,7 +40,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         styles = new StyleTable(context.Document.Styles);
     }
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, MarkupWriter packageWriter)
+    internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, Document sourceDocument, MarkupWriter packageWriter)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -50,7 +50,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         styles = new StyleTable(document.Styles);
     }
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, MarkupWriter packageWriter, IExportOptions exportOptions)
+    internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, Document sourceDocument, MarkupWriter packageWriter, IExportOptions exportOptions)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -146,12 +146,12 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         return memoryStream2;
     }
 
-    public IExportContext Source
+    public ShapeZOrderWriter Source
     {
         get { return context; }
     }
 
-    IExportContext IPicturePartContext.Source
+    ShapeZOrderWriter IPicturePartContext.Source
     {
         get { return Source; }
     }

@@ -1,8 +1,10 @@
+using WelriTec.Core.DataStreamParser.Escher;
+
 internal struct FillTile
 {
-	public AlignPosition Alignment;
+	public RectAlignment Alignment;
 
-	public FlipMode2 FlipMode;
+	public FlipOrientation FlipMode;
 
 	public float OffsetX;
 
@@ -12,13 +14,13 @@ internal struct FillTile
 
 	public float ScaleY;
 
-	public FillTile(float offsetX, float offsetY)
+	public FillTile(float scaleX, float scaleY)
 	{
-		Alignment = AlignPosition.TopLeft;
-		FlipMode = FlipMode2.None;
-		OffsetX = offsetX;
-		OffsetY = offsetY;
-		ScaleX = 0f;
-		ScaleY = 0f;
+		Alignment = RectAlignment.TopLeft;
+		FlipMode = FlipOrientation.None;
+		OffsetX = 0f;
+		OffsetY = 0f;
+		ScaleX = scaleX;
+		ScaleY = scaleY;
 	}
 }

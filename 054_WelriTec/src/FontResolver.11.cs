@@ -25,7 +25,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		else
 		{
-			if (mergeField.Value == string.Empty || node.Owner() is FieldWrapper)
+			if (mergeField.Value == string.Empty || node.Owner() is TextSegment)
 			{
 				text = mergeField.Text;
 			}
@@ -77,7 +77,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 			SelectedRange = mergeField.TextItems[i] as TextRange;
 			string itemText;
-			if (mergeField.Value == string.Empty || node.Owner() is FieldWrapper)
+			if (mergeField.Value == string.Empty || node.Owner() is TextSegment)
 			{
 				itemText = SelectedRange.Text;
 			}

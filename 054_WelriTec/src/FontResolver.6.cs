@@ -29,7 +29,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 right = child.Bounds().Right;
             }
             if (!(child.Owner() is WelriTec.Fields.TextRange)
-                && !(child.Owner() is FieldWrapper)
+                && !(child.Owner() is TextSegment)
                 && !(child.Owner() is WelriTec.Fields.DocOleObject)
                 && !(child.Owner() is WelriTec.BookmarkStart)
                 && !(child.Owner() is WelriTec.BookmarkEnd)) {
@@ -86,7 +86,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
     }
     private bool ShouldBreakBefore(LayoutBlock node, bool fromStart) {
         WelriTec.Fields.TextRange range = node.Owner() as WelriTec.Fields.TextRange;
-        FieldWrapper field = node.Owner() as FieldWrapper;
+        TextSegment field = node.Owner() as TextSegment;
         char[] spaces = new char[] { ' ' };
         if (field != null) {
             string fieldText = field.GetText();
@@ -137,14 +137,14 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         bool removed = false;
         for (int i = line.Children().Count - 1; i >= 0; i--) {
             LayoutBlock child = line.Children().ItemAt(i);
-            if (!(child.Owner() is WelriTec.Fields.TextRange) && !(child.Owner() is FieldWrapper)) {
+            if (!(child.Owner() is WelriTec.Fields.TextRange) && !(child.Owner() is TextSegment)) {
                 break;
             }
             string text;
             if (child.Owner() is WelriTec.Fields.TextRange) {
                 text = (child.Owner() as WelriTec.Fields.TextRange).Text;
-            } else if (child.Owner() is FieldWrapper) {
-                text = (child.Owner() as FieldWrapper).GetText();
+            } else if (child.Owner() is TextSegment) {
+                text = (child.Owner() as TextSegment).GetText();
             } else {
                 text = string.Empty;
             }
@@ -152,8 +152,8 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 WelriTec.Fields.TextRange range;
                 if (child.Owner() is WelriTec.Fields.TextRange) {
                     range = child.Owner() as WelriTec.Fields.TextRange;
-                } else if (child.Owner() is FieldWrapper) {
-                    range = (child.Owner() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
+                } else if (child.Owner() is TextSegment) {
+                    range = (child.Owner() as TextSegment).GetSourceItem() as WelriTec.Fields.TextRange;
                 } else {
                     range = null;
                 }
@@ -214,12 +214,12 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                     continue;
                 }
                 float ascentRatio = 1f;
-                if (child.Owner() is WelriTec.Fields.TextRange || child.Owner() is FieldWrapper) {
+                if (child.Owner() is WelriTec.Fields.TextRange || child.Owner() is TextSegment) {
                     WelriTec.Fields.TextRange range;
                     if (child.Owner() is WelriTec.Fields.TextRange) {
                         range = child.Owner() as WelriTec.Fields.TextRange;
                     } else {
-                        range = (child.Owner() as FieldWrapper).GetTextRange() as WelriTec.Fields.TextRange;
+                        range = (child.Owner() as TextSegment).GetSourceItem() as WelriTec.Fields.TextRange;
                     }
                     FontMetrics rangeMetrics = GetRangeMetricsDefault(range);
                     ascentRatio = (float)(rangeMetrics.eqz() / (rangeMetrics.eqz() + rangeMetrics.erd()));

@@ -351,7 +351,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             LayoutBlock node = line.Children().ItemAt(i);
             // Only text runs and fields are read. Fields supply their shown text through mls(),
             // and their TextRange for measuring comes from mlt().
-            if (!(node.Owner() is TextRange) && !(node.Owner() is FieldWrapper))
+            if (!(node.Owner() is TextRange) && !(node.Owner() is TextSegment))
             {
                 continue;
             }
@@ -364,7 +364,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                item = (node.Owner() as FieldWrapper).GetTextRange();
+                item = (IHasIdentity)(node.Owner() as TextSegment).GetSourceItem();
             }
             TextRange range = item as TextRange;
 
@@ -375,7 +375,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                text = (node.Owner() as FieldWrapper).GetText();
+                text = (node.Owner() as TextSegment).GetText();
             }
 
             char[] chars = text.ToCharArray();

@@ -283,8 +283,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         float maxHeight = 0f;
         foreach (LayoutBlock child in firstLine.Children())
         {
-            IHasIdentity item = child.Owner() is FieldWrapper
-                ? (child.Owner() as FieldWrapper).GetTextRange()
+            IHasIdentity item = child.Owner() is TextSegment
+                ? (IHasIdentity)(child.Owner() as TextSegment).GetSourceItem()
                 : (IHasIdentity)child.Owner();
             if (item is TextRange && maxHeight < child.Bounds().Height)
             {
@@ -321,8 +321,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         float maxHeight = 0f;
         foreach (LayoutBlock child in firstLine.Children())
         {
-            IHasIdentity item = child.Owner() is FieldWrapper
-                ? (child.Owner() as FieldWrapper).GetTextRange()
+            IHasIdentity item = child.Owner() is TextSegment
+                ? (IHasIdentity)(child.Owner() as TextSegment).GetSourceItem()
                 : (IHasIdentity)child.Owner();
             if (item is TextRange && maxHeight < child.Bounds().Height)
             {

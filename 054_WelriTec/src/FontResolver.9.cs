@@ -79,7 +79,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (item.Owner() is TextRange)
                 return item.Bounds().Y;
 
-            if (item.Owner() is FieldWrapper)
+            if (item.Owner() is TextSegment)
                 return item.Bounds().Y;
 
             if ((item.Owner() is DocPicture) && (item.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
@@ -124,8 +124,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         bool para_bidi = false;
         RenderState format = new RenderState();
 
-        if (A_1.Owner() is FieldWrapper)
-            format.esf = (A_1.Owner() as FieldWrapper).GetPunctuationMarks();
+        if (A_1.Owner() is TextSegment)
+            format.esf = (A_1.Owner() as TextSegment).GetPunctuationMarks();
         else if (((A_1.Owner() as TextRange).hk as BlockSpacing).evo())
             format.esf = ((A_1.Owner() as TextRange).hk as BlockSpacing).evn();
 

@@ -32,9 +32,9 @@ internal partial class LayoutBlock : IDisposable
         {
             paragraph = owner as Paragraph;
         }
-        else if (owner is TextSegment)
+        else if (owner is CollectionSlice)
         {
-            paragraph = (owner as TextSegment).Root() as Paragraph;
+            paragraph = (owner as CollectionSlice).GetParagraph() as Paragraph;
         }
 
         double ascent;
@@ -44,7 +44,7 @@ internal partial class LayoutBlock : IDisposable
 
         FontMetrics metrics;
         // A zero or negative spacing height means no usable metrics are stored, so they are
-        // measured from the paragraph. A line owned by neither a paragraph nor a text segment
+        // measured from the paragraph. A line owned by neither a paragraph nor a paragraph slice
         // keeps the stored spacing.
         if (Spacing.Height() <= 0d && paragraph != null)
         {

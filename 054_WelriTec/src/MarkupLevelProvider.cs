@@ -64,19 +64,19 @@ internal class MarkupLevelProvider : DocumentObject, MarkupNode, IDocumentObject
         return element;
     }
 
-    internal override bool Accept(DocumentWriterBase visitor)
+    internal override bool Accept(DocumentVisitor2 visitor)
     {
         return VisitChildren(visitor);
     }
 
-    internal override VisitorAction AcceptStart(DocumentWriterBase visitor)
+    internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)
     {
-        return visitor.VisitStart(this);
+        return visitor.VisitAttributedElement(this);
     }
 
-    internal override VisitorAction AcceptEnd(DocumentWriterBase visitor)
+    internal override VisitorAction AcceptEnd(DocumentVisitor2 visitor)
     {
-        return visitor.VisitEnd(this);
+        return visitor.LeaveAttributedElement(this);
     }
 
     #endregion

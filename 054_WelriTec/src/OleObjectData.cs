@@ -109,10 +109,10 @@ internal partial class OleObjectData {
 		}
 		byte[] header = new byte[8];
 		Buffer.BlockCopy(rawData, 0, header, 0, 8);
-		if (!BlockStream.IsCompoundFileHeader(header)) {
+		if (!CompoundStorage.MatchesSignature(header, header.Length)) {
 			return;
 		}
-		BlockLocator locator = new BlockLocator(new MemoryStream(rawData));
+		OleCompoundFile locator = new OleCompoundFile(new MemoryStream(rawData));
 		IReader root = locator.GetRootStorage();
 		if (root.Exists("ObjectPool") && root.GetStorage("ObjectPool").Exists(storageName)) {
 			IReader pool = root.GetStorage("ObjectPool");
@@ -336,7 +336,7 @@ internal partial class OleObjectData {
 	internal byte[] BuildEmbeddedObject(byte[] documentData, byte[] contents, string sourcePath, WelriTec.Fields.DocOleObject oleObject) {
 		MemoryStream memoryStream = new MemoryStream(documentData);
 		string str = WelriTec.BookmarkStart.b("", 7) + oleObject.OleStorageName;
-		if (oleObject.OleStorageStream != null && oleObject.OleObjectType == WelriTec.Documents.OleObjectType.Undefined) {
+		if (oleObject.OleStream != null && oleObject.OleObjectType == WelriTec.Documents.OleObjectType.Undefined) {
 			return CopyNativeStorage(memoryStream, oleObject, str);
 		}
 		CompoundFileStream writer = new CompoundFileStream(memoryStream, (StorageMode)(SaveOptions.SectorRecycle | SaveOptions.LeaveOpen));
@@ -386,9 +386,9 @@ internal partial class OleObjectData {
 	}
 
 	private byte[] CopyNativeStorage(MemoryStream documentStream, WelriTec.Fields.DocOleObject oleObject, string storageName) {
-		BlockLocator source = new BlockLocator(documentStream);
+		OleCompoundFile source = new OleCompoundFile(documentStream);
 		IReader sourcePool = source.GetRootStorage().GetStorage(WelriTec.BookmarkStart.b("", 13));
-		BlockLocator target = new BlockLocator();
+		OleCompoundFile target = new OleCompoundFile();
 		target.GetRootStorage().CopyFrom(sourcePool);
 		IReader targetStorage = target.GetRootStorage().GetStorage(WelriTec.BookmarkStart.b("", 13));
 		if (!sourcePool.Exists(storageName)) {
@@ -403,8 +403,8 @@ internal partial class OleObjectData {
 			}
 		}
 		oleObject.StorageNameMap.Clear();
-		BlockLocator native = new BlockLocator(oleObject.OleStorageStream);
-		oleObject.OleStorageStream.Position = 0L;
+		OleCompoundFile native = new OleCompoundFile(oleObject.OleStream);
+		oleObject.OleStream.Position = 0L;
 		for (int i = 0; i < native.GetRootStorage().Names().Length; i++) {
 			NamedStream sourceStream = native.GetRootStorage().GetStream(native.GetRootStorage().Names()[i]);
 			NamedStream targetStream = targetStorage.CreateStream(native.GetRootStorage().Names()[i]);
@@ -503,7 +503,7 @@ internal partial class OleObjectData {
 	}
 
 	private void CopyStreams(CompoundFileStream writer, Stream source) {
-		BlockLocator locator = new BlockLocator(source);
+		OleCompoundFile locator = new OleCompoundFile(source);
 		string[] names = locator.GetRootStorage().Names();
 		for (int i = 0; i < names.Length; i++) {
 			NamedStream stream = locator.GetRootStorage().GetStream(names[i]);

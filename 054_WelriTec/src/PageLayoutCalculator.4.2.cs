@@ -93,9 +93,9 @@ internal partial class PageLayoutCalculator : IDisposable {
                 {
                     para = item_info.Owner() as IField;
                 }
-                else if (item_info.Owner() is FieldWrapper)
+                else if (item_info.Owner() is TextSegment)
                 {
-                    para = (item_info.Owner() as FieldWrapper).GetTextRange() as IField;
+                    para = (item_info.Owner() as TextSegment).GetSourceItem() as IField;
                 }
                 if (realStyleRefField != para)
                 {
@@ -155,11 +155,11 @@ internal partial class PageLayoutCalculator : IDisposable {
                 {
                     para = itemInfo.Owner() as WelriTec.Interface.IField;
                 }
-                else if (itemInfo.Owner() is FieldWrapper)
+                else if (itemInfo.Owner() is TextSegment)
                 {
-                    para = (itemInfo.Owner() as FieldWrapper).GetTextRange() as IField;
+                    para = (itemInfo.Owner() as TextSegment).GetSourceItem() as IField;
                 }
-                // A node matches a field either directly or through a FieldWrapper, and matching
+                // A node matches a field either directly or through a TextSegment, and matching
                 // is by reference.
                 if (realStyleRefField == para)
                 {

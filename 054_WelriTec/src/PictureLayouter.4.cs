@@ -17,7 +17,7 @@ internal partial class PictureLayouter : LayoutBase {
 		if (element is TextRange) {
 			range = element as TextRange;
 		} else if (element is TextSegment) {
-			range = (element as TextSegment).Source() as TextRange;
+			range = (element as TextSegment).GetSourceItem() as TextRange;
 		} else {
 			range = null;
 		}
@@ -26,7 +26,7 @@ internal partial class PictureLayouter : LayoutBase {
 		if (element is TextRange) {
 			text = (element as TextRange).Text;
 		} else if (element is TextSegment) {
-			text = (element as TextSegment).Text();
+			text = (element as TextSegment).GetText();
 		} else {
 			text = null;
 		}
@@ -206,8 +206,8 @@ internal partial class PictureLayouter : LayoutBase {
 						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
-						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).Text().Length) {
-							lineText = (owner as TextSegment).Text();
+						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).GetText().Length) {
+							lineText = (owner as TextSegment).GetText();
 						}
 						if (lineText == current.Text) {
 							Target().SetLineIndex(Target().LineIndex() - count);
@@ -349,8 +349,8 @@ internal partial class PictureLayouter : LayoutBase {
 						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
-						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).Text().Length) {
-							lineText = (owner as TextSegment).Text();
+						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).GetText().Length) {
+							lineText = (owner as TextSegment).GetText();
 						}
 						Target().SetLineIndex(Target().LineIndex() - count);
 						key = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Bounds();

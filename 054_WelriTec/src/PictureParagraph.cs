@@ -40,7 +40,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     bool _isBehindText = false;
 
     //layout format
-    ShapeLayout _layoutFormat = null;
+    FillTile _layoutFormat;
 
     //shape options
     Spacing _shapeOptions;
@@ -77,7 +77,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     }
 
     //layout format
-    internal ShapeLayout LayoutFormat
+    internal FillTile LayoutFormat
     {
         get { return _layoutFormat; }
         set { _layoutFormat = value; }

@@ -94,7 +94,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		{
 			return true;
 		}
-		return aot(visitor.__n5feceb66ffc86f38d952786c(this));
+		return aot(visitor.VisitRubyAnnotation(this));
 	}
 
 	internal bool IsVisibleTo(DocumentVisitor2 visitor)

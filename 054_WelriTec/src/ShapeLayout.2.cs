@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using WelriTec.Fields;
 using WelriTec.Fields.Shape;
+using RectAlignment = WelriTec.Core.DataStreamParser.Escher.RectAlignment;
 
 internal class ShapeLayout
 {
@@ -183,12 +184,12 @@ internal class ShapeLayout
 		}
 	}
 
-	internal TransformMatrix BuildFillTransform(FillSource source, bool keepAspectRatio, VMLFill fill)
+	internal TransformMatrix BuildFillTransform(FillSource source, bool keepAspectRatio, ShapeFill2 fill)
 	{
 		return BuildFillTransformCore(source, keepAspectRatio, fill);
 	}
 
-	internal TransformMatrix BuildFillTransformCore(FillSource source, bool keepAspectRatio, VMLFill fill)
+	internal TransformMatrix BuildFillTransformCore(FillSource source, bool keepAspectRatio, ShapeFill2 fill)
 	{
 		PointF[] array = new PointF[4]
 		{
@@ -255,7 +256,7 @@ internal class ShapeLayout
 		return matrix;
 	}
 
-	private void ApplyTile(ref RectangleF rect, ShapeSize2 txfmtoption, FillSource source, RectangleF irfi)
+	private void ApplyTile(ref RectangleF rect, FillTile txfmtoption, FillSource source, RectangleF irfi)
 	{
 		// Tile ScaleX and ScaleY are percentages of the source size, e.g. a 64-pixel width at 50
 		// gives 32.
@@ -266,51 +267,51 @@ internal class ShapeLayout
 		rect.Y += txfmtoption.OffsetY;
 	}
 
-	private void AlignRect(ref RectangleF rect, RectangleF irfi, AlignmentKind rectalign)
+	private void AlignRect(ref RectangleF rect, RectangleF irfi, RectAlignment rectalign)
 	{
 		float num = 0f;
 		float num2 = 0f;
 		switch (rectalign)
 		{
-		case AlignmentKind.TopLeft:
+		case RectAlignment.TopLeft:
 			break;
-		case AlignmentKind.BottomCenter:
+		case RectAlignment.Bottom:
 			num = irfi.Height - rect.Height;
 			num2 = (irfi.Width - rect.Width) / 2f;
 			rect.X += num2;
 			rect.Y += num;
 			break;
-		case AlignmentKind.BottomLeft:
+		case RectAlignment.BottomLeft:
 			num = irfi.Height - rect.Height;
 			rect.Y += num;
 			break;
-		case AlignmentKind.BottomRight:
+		case RectAlignment.BottomRight:
 			num = irfi.Height - rect.Height;
 			num2 = irfi.Width - rect.Width;
 			rect.X += num2;
 			rect.Y += num;
 			break;
-		case AlignmentKind.Center:
+		case RectAlignment.Center:
 			num = (irfi.Height - rect.Height) / 2f;
 			num2 = (irfi.Width - rect.Width) / 2f;
 			rect.X += num2;
 			rect.Y += num;
 			break;
-		case AlignmentKind.CenterLeft:
+		case RectAlignment.Left:
 			num = (irfi.Height - rect.Height) / 2f;
 			rect.Y += num;
 			break;
-		case AlignmentKind.CenterRight:
+		case RectAlignment.Right:
 			num = (irfi.Height - rect.Height) / 2f;
 			num2 = irfi.Width - rect.Width;
 			rect.X += num2;
 			rect.Y += num;
 			break;
-		case AlignmentKind.TopCenter:
+		case RectAlignment.Top:
 			num2 = (irfi.Width - rect.Width) / 2f;
 			rect.X += num2;
 			break;
-		case AlignmentKind.TopRight:
+		case RectAlignment.TopRight:
 			num2 = irfi.Width - rect.Width;
 			rect.X += num2;
 			break;
@@ -463,15 +464,15 @@ internal class ShapeLayout
 	{
 		switch (shape.FlipOrientation)
 		{
-		case AlignmentKind2.None:
+		case FlipKind.None:
 			break;
-		case AlignmentKind2.Horizontal:
+		case FlipKind.Horizontal:
 			matrix.Scale(-1f, 1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Vertical:
+		case FlipKind.Vertical:
 			matrix.Scale(1f, -1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Both:
+		case FlipKind.Both:
 			matrix.Scale(-1f, -1f, MatrixOrder.Append);
 			break;
 		}
@@ -490,15 +491,15 @@ internal class ShapeLayout
 		matrix.Translate(0f - x, 0f - y, MatrixOrder.Append);
 		switch (insp.FlipOrientation)
 		{
-		case AlignmentKind2.None:
+		case FlipKind.None:
 			break;
-		case AlignmentKind2.Horizontal:
+		case FlipKind.Horizontal:
 			matrix.Scale(-1f, 1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Vertical:
+		case FlipKind.Vertical:
 			matrix.Scale(1f, -1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Both:
+		case FlipKind.Both:
 			matrix.Scale(-1f, -1f, MatrixOrder.Append);
 			break;
 		}
@@ -557,15 +558,15 @@ internal class ShapeLayout
 		matrix.Translate(0f - x, 0f - y, MatrixOrder.Append);
 		switch (shape.FlipOrientation)
 		{
-		case AlignmentKind2.None:
+		case FlipKind.None:
 			break;
-		case AlignmentKind2.Horizontal:
+		case FlipKind.Horizontal:
 			matrix.Scale(-1f, 1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Vertical:
+		case FlipKind.Vertical:
 			matrix.Scale(1f, -1f, MatrixOrder.Append);
 			break;
-		case AlignmentKind2.Both:
+		case FlipKind.Both:
 			matrix.Scale(-1f, -1f, MatrixOrder.Append);
 			break;
 		}

@@ -7,7 +7,7 @@ using WelriTec.Fields.Shape;
 
 internal class ShapeZOrderWriter
 {
-	internal ShapeZOrderWriter(Document doc, Stream stream, string path, SaveOptionsBase options)
+	internal ShapeZOrderWriter(Document doc, Stream stream, string path, FormatHandler options)
 	{
 		this.Document = doc;
 		this.OutputStream = stream;
@@ -21,7 +21,7 @@ internal class ShapeZOrderWriter
 
 	internal string FileName;
 
-	internal SaveOptionsBase Options;
+	internal FormatHandler Options;
 
 	internal IPackageItem Relations = new IPackageItem();
 
@@ -51,7 +51,7 @@ internal class ShapeZOrderWriter
 
 	internal FileFormat GetFileFormat()
 	{
-		return this.Options.SaveFormat;
+		return this.Options.Format;
 	}
 
 	internal bool HasPendingShapes()

@@ -113,7 +113,7 @@ internal partial class DocxReader : IDisposable
 				ShapeObject shapeObject = shapeBase as ShapeObject;
 				shapeObject.Fill.Stretch = paragraphItem.ShapeOptions;
 				shapeObject.Fill.Tiled = paragraphItem.IsBehindText;
-				shapeObject.Fill.Tile = paragraphItem.ymw();
+				shapeObject.Fill.Tile = paragraphItem.LayoutFormat;
 				if (!string.IsNullOrEmpty(paragraphItem.Title))
 				{
 					shapeObject.AlternativeText = paragraphItem.Title;

@@ -14,7 +14,7 @@ using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWriterContext
+internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWriterContext
 {
     #region Fields
     private int pictureCounter;
@@ -67,10 +67,10 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public WordMlWriter(Document doc, Stream stream, IExportOptions options)
     {
         FormatHandler format = FormatHandler.CreateFor(FileFormat.WordML);
-        IExportContext context = new IExportContext(doc, stream, string.Empty, format);
-        context.ᜃ();
+        ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
+        context.AssignZOrder();
         document = doc;
-        writer = new MarkupWriter(stream, context.jjs.ᜈ());
+        writer = new MarkupWriter(stream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
         ((IPicturePartContext)documentContext).IsActive = true;
         runFormatWriter = new RunWriter(this);
@@ -81,11 +81,11 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     }
 
     #region Save
-    ConvertedResult IWordMlConverter.ᜀ(IExportContext context)
+    ConvertedResult IWordMlConverter.ᜀ(ShapeZOrderWriter context)
     {
-        context.ᜃ();
-        document = context.jjp;
-        writer = new MarkupWriter(context.jjq, context.jjs.ᜈ());
+        context.AssignZOrder();
+        document = context.Document;
+        writer = new MarkupWriter(context.OutputStream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, writer);
         runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
@@ -104,10 +104,10 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     public void SaveDocument(Document doc, Stream stream)
     {
         FormatHandler format = FormatHandler.CreateFor(FileFormat.WordML);
-        IExportContext context = new IExportContext(doc, stream, string.Empty, format);
-        context.ᜃ();
+        ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
+        context.AssignZOrder();
         document = doc;
-        writer = new MarkupWriter(stream, context.jjs.ᜈ());
+        writer = new MarkupWriter(stream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer);
         runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
@@ -282,21 +282,21 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction VisitStructureCell(StructureDocumentTagCell sdtCell)
+    public override VisitorAction VisitStructureDocumentTagCell(StructureDocumentTagCell sdtCell)
     {
         sdtCell.UpdateDataBinding();
         writer.ᜊ(BookmarkStart.b("", 14));
         mf.ᜀ(sdtCell.CellFormat, (IWriterContext)this);
-        return base.VisitStructureCell(sdtCell);
+        return base.VisitStructureDocumentTagCell(sdtCell);
     }
 
-    public override VisitorAction LeaveStructureCell(StructureDocumentTagCell sdtCell)
+    public override VisitorAction LeaveStructureDocumentTagCell(StructureDocumentTagCell sdtCell)
     {
         writer.ᜐ();
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction VisitStructureRow(StructureDocumentTagRow sdtRow)
+    public override VisitorAction VisitStructureDocumentTagRow(StructureDocumentTagRow sdtRow)
     {
         sdtRow.UpdateDataBinding();
         if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
@@ -307,7 +307,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction LeaveStructureRow(StructureDocumentTagRow sdtRow)
+    public override VisitorAction LeaveStructureDocumentTagRow(StructureDocumentTagRow sdtRow)
     {
         if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
         {
@@ -316,13 +316,13 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction VisitStructureInline(StructureDocumentTagInline inlineSdt)
+    public override VisitorAction VisitStructureDocumentTagInline(StructureDocumentTagInline inlineSdt)
     {
         inlineSdt.UpdateDataBinding();
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction VisitStructureTag(StructureDocumentTag sdt)
+    public override VisitorAction VisitStructureDocumentTag(StructureDocumentTag sdt)
     {
         sdt.UpdateDataBinding();
         return VisitorAction.Continue;

@@ -355,17 +355,17 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
   return clone;
  }
 
- internal override bool Accept(DocumentVisitor visitor)
+ internal override bool Accept(DocumentVisitor2 visitor)
  {
   return this.AcceptChildren(visitor);
  }
 
- internal override WelriTec.VisitorAction AcceptStart(DocumentVisitor visitor)
+ internal override WelriTec.VisitorAction AcceptStart(DocumentVisitor2 visitor)
  {
   return visitor.VisitCustomXmlStart(this);
  }
 
- internal override WelriTec.VisitorAction AcceptEnd(DocumentVisitor visitor)
+ internal override WelriTec.VisitorAction AcceptEnd(DocumentVisitor2 visitor)
  {
   return visitor.VisitCustomXmlEnd(this);
  }
@@ -595,7 +595,7 @@ internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, Wel
   get { return WelriTec.Documents.DocumentObjectType.SubDocument; }
  }
 
- internal override bool Accept(DocumentVisitor visitor)
+ internal override bool Accept(DocumentVisitor2 visitor)
  {
   return ((WelriTec.DocumentObject)this).IsVisitContinued(visitor.VisitSubDocument(this));
  }

@@ -18,7 +18,7 @@ internal sealed class HeaderFooterEmitter
 	{
 		if (context.zrf())
 		{
-			return VisitResult.SkipThisNode;
+			return VisitResult.SkipThisElement;
 		}
 		if (context.zri() != ContentKind3.wza)
 		{

@@ -242,7 +242,7 @@ namespace WelriTec
 		/// <summary>
 		/// Visits this node: start, the children of a composite node, end. False stops the walk.
 		/// </summary>
-		internal virtual bool Accept(DocumentVisitor visitor)
+		internal virtual bool Accept(DocumentVisitor2 visitor)
 		{
 			if (AcceptStart(visitor) == VisitorAction.SkipThisElement)
 			{
@@ -263,12 +263,12 @@ namespace WelriTec
 			return true;
 		}
 
-		internal virtual VisitorAction AcceptStart(DocumentVisitor visitor)
+		internal virtual VisitorAction AcceptStart(DocumentVisitor2 visitor)
 		{
 			return VisitorAction.Continue;
 		}
 
-		internal virtual VisitorAction AcceptEnd(DocumentVisitor visitor)
+		internal virtual VisitorAction AcceptEnd(DocumentVisitor2 visitor)
 		{
 			return VisitorAction.Continue;
 		}

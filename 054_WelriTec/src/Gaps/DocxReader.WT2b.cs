@@ -1407,7 +1407,7 @@ internal partial class DocxReader
 			ShapeObject shapeObject = shapeBase as ShapeObject;
 			shapeObject.Fill.Stretch = parser.ShapeOptions;
 			shapeObject.Fill.Tiled = parser.IsBehindText;
-			shapeObject.Fill.Tile = parser.Layout();
+			shapeObject.Fill.Tile = parser.LayoutFormat;
 			if (!string.IsNullOrEmpty(parser.Title))
 				shapeObject.AlternativeText = parser.Title;
 			if (!string.IsNullOrEmpty(parser.Description))

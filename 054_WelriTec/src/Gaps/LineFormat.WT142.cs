@@ -7,16 +7,9 @@ internal class LineFormat
 {
 	private readonly ShapeBase shape;
 
-	private readonly DrawingShape drawingShape;
-
 	internal LineFormat(ShapeBase shape)
 	{
 		this.shape = shape;
-	}
-
-	internal LineFormat(DrawingShape shape)
-	{
-		drawingShape = shape;
 	}
 
 	// fLine, key 508.
@@ -54,18 +47,11 @@ internal class LineFormat
 
 	private object GetAttr(int key)
 	{
-		return shape != null ? shape.GetShapeAttr(key) : drawingShape.GetPropertyOrDefault(key);
+		return shape.GetShapeAttr(key);
 	}
 
 	private void SetAttr(int key, object value)
 	{
-		if (shape != null)
-		{
-			shape.SetShapeAttr(key, value);
-		}
-		else
-		{
-			drawingShape.SetProperty(key, value);
-		}
+		shape.SetShapeAttr(key, value);
 	}
 }

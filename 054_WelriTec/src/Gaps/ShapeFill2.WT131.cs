@@ -1,12 +1,13 @@
 // Written from its callers for WT131 (session 25): the picture fill's stretch rectangle, tiled flag and tile rectangle that the
 // three renderings of the docx shape-fill routine (DocxReader.5, TextBoxParser.21, Gaps/DocxReader.WT2b) set from a picture's
 // image data, and that DocxPackageWriter.32 WriteFillStretch reads back as a:stretch/a:fillRect (Left/Top/Right/Bottom).
+// The tile is the FillTile record (a:tile scale/offset/alignment/flip; WT148 S26), as ShapeLayout.2 ApplyTile reads it.
 // Kept on the fill object itself (ShapeObject.Fill keeps one ShapeFill2 per shape).
 internal partial class ShapeFill2
 {
 	private Spacing stretch;
 	private bool tiled;
-	private Spacing tile;
+	private FillTile tile;
 
 	internal Spacing Stretch
 	{
@@ -20,7 +21,7 @@ internal partial class ShapeFill2
 		set { tiled = value; }
 	}
 
-	internal Spacing Tile
+	internal FillTile Tile
 	{
 		get { return tile; }
 		set { tile = value; }

@@ -1,4 +1,4 @@
-// Aliases and types written from their callers (WT43): shape path coordinates and vertex pairs, and the split-off text piece of line layout, under the names the other renderings use.
+// Aliases and types written from their callers (WT43): shape path coordinates and vertex pairs, under the names the other renderings use.
 // CoordinateValue = Coordinate: a path/vertex coordinate, a number plus the flag that it refers to a formula/adjust value (MS-ODRAW MSOPATHINFO/POINT; VML "@n"/"#n").
 global using CoordinateValue = Coordinate;
 // PathPoint = AttributePair: the vertex of a shape path (pVertices, property 325), stored by PathParser/PathDataParser and read back as one array type.
@@ -31,49 +31,5 @@ internal class AttributePair
     internal Coordinate GetSecond()
     {
         return this.second;
-    }
-}
-
-// Written from its callers (LayoutNode, LayoutNode.6, FontResolver.6-.9/.11, DocumentPaginator.5/.6, PageLayoutCalculator.4.2; twins TextFragment/TextPiece in files out of the build):
-// a piece of a text range's text split off by line breaking, laid out as its own item; it keeps the range it came from and the punctuation marks compressed in it.
-internal class FieldWrapper
-{
-    private readonly IHasIdentity textRange;
-
-    private string text;
-
-    private readonly System.Collections.Generic.List<MarkerState> punctuationMarks = new System.Collections.Generic.List<MarkerState>();
-
-    private float compressedWidth;
-
-    internal FieldWrapper(IHasIdentity textRange, string text)
-    {
-        this.textRange = textRange;
-        this.text = text;
-    }
-
-    internal string GetText()
-    {
-        return this.text;
-    }
-
-    internal void SetText(string value)
-    {
-        this.text = value;
-    }
-
-    internal IHasIdentity GetTextRange()
-    {
-        return this.textRange;
-    }
-
-    internal System.Collections.Generic.List<MarkerState> GetPunctuationMarks()
-    {
-        return this.punctuationMarks;
-    }
-
-    internal float GetCompressedWidth()
-    {
-        return this.compressedWidth;
     }
 }

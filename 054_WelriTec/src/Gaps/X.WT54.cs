@@ -20,24 +20,6 @@ internal partial class ShapeObject2
 	private System.Drawing.PointF location;
 }
 
-// DrawingShape's own state as its members use it (GetImage/GetImageBytes caches, ScaleFactor, ZOrder, ChildObjects, the size limits its static constructor sets); the class file names these fields but declares none.
-internal partial class DrawingShape
-{
-	private static double maxSize;
-
-	private static double minSize;
-
-	private System.Drawing.Image cachedImage;
-
-	private byte[] imageBytes;
-
-	private int? scaleFactor;
-
-	private int zOrder;
-
-	private WelriTec.Collections.DocumentObjectCollection childObjects;
-}
-
 // PictureShape3's own state behind its Blip and IsHidden properties (the class file uses the fields but declares none).
 internal partial class PictureShape3
 {

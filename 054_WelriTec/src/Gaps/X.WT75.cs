@@ -54,7 +54,7 @@ internal partial class ShapeObject : WelriTec.Documents.IRunAttrSource
 /// </summary>
 internal interface IPicturePartContext
 {
-	IExportContext Source { get; }
+	ShapeZOrderWriter Source { get; }
 
 	string PicturePrefix { get; }
 

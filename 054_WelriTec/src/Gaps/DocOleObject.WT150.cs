@@ -1,0 +1,33 @@
+// Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream, OleObjectData
+// CopyNativeStorage) for WT150: the compound file holding the object's storage, and the storage renames its copy takes.
+using System.Collections.Generic;
+using System.IO;
+
+namespace WelriTec.Fields
+{
+	public partial class DocOleObject
+	{
+		private Dictionary<string, string> m_storageNameMap;
+
+		/// <summary>
+		/// The compound file whose root holds the object's storage (named after OleStorageName); null when the object was not
+		/// read with one.
+		/// </summary>
+		internal Stream Container { get; set; }
+
+		/// <summary>
+		/// Storage names to give the entries of the object's copied storage (old name to new name); emptied once applied.
+		/// </summary>
+		internal Dictionary<string, string> StorageNameMap
+		{
+			get
+			{
+				if (m_storageNameMap == null)
+				{
+					m_storageNameMap = new Dictionary<string, string>();
+				}
+				return m_storageNameMap;
+			}
+		}
+	}
+}
