@@ -177,7 +177,7 @@ internal partial class Cell
 			entry.Name = null;
 			if (entry.Handle != null)
 			{
-				SerializerDispatch.WriteExtended(bounds, count, sheet, option, entry.Handle.GetData(), -1, -1, 0, 0, 0, 0);
+				SerializerDispatch.WriteExtended(bounds, count, sheet, option, entry.Handle.Data, -1, -1, 0, 0, 0, 0);
 			}
 			return;
 		case ChangeKind.DeleteRows:
@@ -218,7 +218,7 @@ internal partial class Cell
 		Entry2 entry = (Entry2)this.Value;
 		if (entry.Handle != null)
 		{
-			return SerializerDispatch.ContainsMarker(this.context.Context, entry.Handle.GetData(), -1);
+			return SerializerDispatch.ContainsMarker(this.context.Context(), entry.Handle.Data, -1);
 		}
 		if (entry.Content == null)
 		{

@@ -43,7 +43,7 @@ internal partial class ChartXmlWriter {
 
             if (split != 0)
             {
-                XLSXSplitType type = (XLSXSplitType)(format.SplitType);
+                SplitType2007 type = (SplitType2007)(format.SplitType);
                 ChartTextAreaWriter.WriteNamedElement(writer, RecordTableEnumerator.b("", 15), type.ToString());
                 ChartTextAreaWriter.WriteNamedElement(writer, RecordTableEnumerator.b("", 15), split.ToString());
             }

@@ -2,7 +2,7 @@
 /// Table-driven checksum processed most significant bit first; the running value starts at zero and
 /// is never reset, so successive Update calls accumulate.
 /// </summary>
-internal class Crc32
+internal partial class Crc32
 {
 	private uint[] table;
 	private uint checksum;

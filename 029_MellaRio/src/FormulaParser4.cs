@@ -196,12 +196,12 @@ internal class FormulaParser4
 		}
 		if (count == 1)
 		{
-			return records.aogv(0);
+			return records[0];
 		}
 		DocumentNode[] nodes = new DocumentNode[records.Count];
 		for (int i = 0; i < nodes.Length; i++)
 		{
-			nodes[i] = records.aogv(i);
+			nodes[i] = records[i];
 		}
 		return this.BuildTreeNode(nodes, 0, nodes.Length - 1, 1);
 	}
@@ -769,12 +769,12 @@ internal class FormulaParser4
 		}
 		if (count == 1)
 		{
-			return records.aogv(0);
+			return records[0];
 		}
 		DocumentNode[] nodes = new DocumentNode[records.Count];
 		for (int i = 0; i < nodes.Length; i++)
 		{
-			nodes[i] = records.aogv(i);
+			nodes[i] = records[i];
 		}
 		return this.BuildTreeNode(nodes, 0, nodes.Length - 1, 1);
 	}

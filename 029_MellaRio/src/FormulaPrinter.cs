@@ -77,7 +77,7 @@ internal partial class FormulaPrinter
 	{
 		formula = cell;
 		int index = 4;
-		byte[] data = cell.RawData;
+		byte[] data = cell.RawData();
 		if (data[index] == 1 && data[0] == 7)
 		{
 			int sourceRow = BitConverter.ToInt32(data, index + 1);
@@ -87,11 +87,11 @@ internal partial class FormulaPrinter
 			{
 				return null;
 			}
-			if (source.Handle == null)
+			if (source.Handle() == null)
 			{
 				return null;
 			}
-			return FormatFormula(-1, -1, source.Handle().abqy(), cell.Row, cell.Column, !source.Handle().abqx());
+			return FormatFormula(-1, -1, source.Handle().abqy(), cell.Row(), cell.Column(), !source.Handle().abqx());
 		}
 		if (data[index] == 2 && data[0] == 7)
 		{

@@ -49,11 +49,11 @@ class RelativeReferenceToken : RelativeRefPtg
    /// <param name="columnRelative">The column string.</param>
     public RelativeReferenceToken(int row, int column, String rowRelative, String columnRelative, bool useFlags2)
     {
-        this.Initialize(row, column, rowRelative, columnRelative, useFlags2);
+        this.Set(row, column, rowRelative, columnRelative, useFlags2);
         Column = Column - column;
         Row = Row - row;
 
-        RowRelative = true;
+        IsRowRelative = true;
         ColumnRelative = true;
     }
 
@@ -71,7 +71,7 @@ class RelativeReferenceToken : RelativeRefPtg
     public override Ptg ConvertSharedToken(IWorkbook book, int r, int c)
     {
         int column = ColumnRelative ? c + Column : Column;
-        int row = RowRelative ? r + Row : Row;
+        int row = IsRowRelative ? r + Row : Row;
 
         if (book.Version == ExcelVersion.Version97to2003)
         {
@@ -79,9 +79,9 @@ class RelativeReferenceToken : RelativeRefPtg
             row = (ushort)row;
         }
 
-        RelativeRefPtg retval = new RelativeRefPtg(row, column, this.Flags2());
+        RelativeRefPtg retval = new RelativeRefPtg(row, column, this.Flags2);
         int tokenCode = ConvertToken(TokenCode);
-        retval.TokenCode = RelativeRefPtg.ConvertToken(tokenCode);
+        retval.TokenCode = RelativeRefPtg.GetPtgType(tokenCode);
         return retval;
     }
 
@@ -98,10 +98,10 @@ class RelativeReferenceToken : RelativeRefPtg
         short curRow = (short)Row;
         short curColumn = (short)Column;
 
-        int newRow = RowRelative ? Math.Abs(row + curRow - 1) : Row;
+        int newRow = IsRowRelative ? Math.Abs(row + curRow - 1) : Row;
         int newColumn = ColumnRelative ? Math.Abs(column + curColumn - 1) : Column;
 
-        return RelativeRefPtg.ToString(row, column, newRow, newColumn, this.RowRelative, this.ColumnRelative, arrayElement);
+        return RelativeRefPtg.ToString(row, column, newRow, newColumn, this.IsRowRelative, this.ColumnRelative, arrayElement);
     }
 
     /// <summary>
@@ -201,7 +201,7 @@ class Reference3dToken : RelativeRefPtg, IRangeResolver, IFormulaRenderer
         string sheetName = match.Groups["InternalSheetName"].Value;
         string rowString = match.Groups["RowString"].Value;
         string columnString = match.Groups["ColumnString"].Value;
-        ParseCell(columnString, rowString);
+        Set(columnString, rowString);
         ParseReference(sheetName, parentWorkbook);
     }
 
@@ -560,13 +560,13 @@ class ReferenceError3dToken : Reference3dToken, IFormulaRenderer, IRangeResolver
     public override string ToString(FormulaUtil util, int row, int column, bool arrayElement, NumberFormatInfo numberInfo, bool isR1C1Mode)
     {
         if (util == null)
-            return ERR_WHEN_DEL_REF;
+            return RefErrorPtg.ErrorText;
 
         string sheetName = GetSheetNameReference(util.ParentWorkbook, Identifier);
         if (sheetName == null)
-            return ERR_WHEN_DEL_REF;
+            return RefErrorPtg.ErrorText;
 
-        return String.Format("{0}!{1}", sheetName, ERR_WHEN_DEL_REF);
+        return String.Format("{0}!{1}", sheetName, RefErrorPtg.ErrorText);
     }
 
     public override Ptg Offset(int AfterRow, int AfterColumn, int RInRows,

@@ -26,16 +26,16 @@ internal partial class FormulaTokenDecoder
 	internal String Format(Cell cell)
 	{
 		Int32 offset = 4;
-		byte[] data = cell.RawData;
+		byte[] data = cell.RawData();
 		if (data[offset] != 1)
-			return Format(-1, data, cell.Row, cell.Column, false);
+			return Format(-1, data, cell.Row(), cell.Column(), false);
 
 		Int32 hostRow = BitConverter.ToInt32(data, offset + 1);
 		Int32 hostColumn = ReferenceCodec.ReadUInt14(data, offset + 5);
-		Cell host = cell.Context().FindCell(hostRow, hostColumn, false);
-		if (host.Handle == null)
+		Cell host = cell.Context().GetCell(hostRow, hostColumn, false);
+		if (host.Handle() == null)
 			return null;
-		return Format(-1, -1, host.Handle().GetTokenData(), cell.Row, cell.Column, !host.Handle().IsFixed());
+		return Format(-1, -1, host.Handle().Data, cell.Row(), cell.Column(), !host.Handle().IsHidden);
 	}
 
 	internal String Format(Int32 start, byte[] formula, Int32 row, Int32 column, bool shiftReferences)

@@ -212,7 +212,7 @@ internal partial class ShapeRecord
         }
     }
 
-    internal void Render(Worksheet2 A_0, bool A_1, int A_2, int A_3, int A_4, int A_5)
+    internal void ShiftRows(Worksheet2 A_0, bool A_1, int A_2, int A_3, int A_4, int A_5)
     {
         if (A_4 == 0)
         {
@@ -226,7 +226,7 @@ internal partial class ShapeRecord
         SerializerDispatch.WriteHeader(A_0, A_1, A_5, A_4, A_2, A_3, -1, data.Length - 1, data);
     }
 
-    internal void PaintOffset(Worksheet2 A_0, bool A_1, RangeBounds A_2, int A_3, ChangeKind A_4, int A_5, int A_6, int A_7, int A_8)
+    internal void ApplyChange(Worksheet2 A_0, bool A_1, RangeBounds A_2, int A_3, ChangeKind A_4, int A_5, int A_6, int A_7, int A_8)
     {
         if (A_1 && A_4 == default(ChangeKind) && A_2.FirstX <= Range.FirstX && A_2.FirstY <= range.FirstY && A_2.LastY >= range.LastY)
         {
@@ -236,7 +236,7 @@ internal partial class ShapeRecord
         SerializerDispatch.WriteStage(A_2, A_3, A_4, A_0, A_1, data, -1, -1, A_5, A_6, A_7, A_8);
     }
 
-    internal void Adjust(Worksheet2 A_0, bool A_1, int A_2, int A_3, int A_4, int A_5)
+    internal void ShiftColumns(Worksheet2 A_0, bool A_1, int A_2, int A_3, int A_4, int A_5)
     {
         if (A_4 == 0)
         {

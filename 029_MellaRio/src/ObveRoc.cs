@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ObveRoc
+internal partial class ObveRoc
 {
     internal static bool IsSingleStringFormula(byte[] data, int offset)
     {

@@ -19,7 +19,7 @@ internal class RecordSerializer
 	/// </summary>
 	internal string Serialize(Cell cell)
 	{
-		if (workbook.GetSettings().UseTokenDecoder())
+		if (workbook.GetWorkbook().IsPendingState())
 		{
 			return tokenDecoder.Format(cell);
 		}
@@ -44,7 +44,7 @@ internal class RecordSerializer
 
 	internal string SerializeSpan(int first, int second, byte[] data, int offset, int length, bool option)
 	{
-		if (workbook.GetSettings().UseTokenDecoder())
+		if (workbook.GetWorkbook().IsPendingState())
 		{
 			return tokenDecoder.Format(first, second, data, offset, length, option);
 		}

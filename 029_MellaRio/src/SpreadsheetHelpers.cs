@@ -838,8 +838,8 @@ internal class SpreadsheetHelpers
                 ShapeRecord characters = shape.Handle();
                 if (characters != null)
                 {
-                    A_1 = characters.IsHidden();
-                    A_2 = !characters.IsHidden();
+                    A_1 = characters.IsHidden;
+                    A_2 = !characters.IsHidden;
                     rs = shape.Handle().Range;
                 }
             }

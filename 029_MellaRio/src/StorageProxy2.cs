@@ -109,7 +109,7 @@ internal class StorageProxy2
         RangeBounds bounds = cell.Handle().Range;
         for (int i = bounds.FirstX; i <= bounds.LastX; i++)
         {
-            Track track = cell.Context().Cells().FindOrInsertBlock(i, true, false);
+            Track track = cell.Context().GetRow(i);
             if (track == null)
             {
                 continue;

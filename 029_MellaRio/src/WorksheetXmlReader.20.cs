@@ -270,7 +270,7 @@ internal partial class WorksheetXmlReader
 
         if (!isRead)
         {
-            if (cells.sheet is MellaRio.Core.Spreadsheet.XlsExternWorksheet)
+            if (cells.owner is MellaRio.Core.Spreadsheet.XlsExternWorksheet)
             {
                 this.SetCellValue(WorksheetXmlWriter5.CellType.Number, "", cells, row, column, xfIndex);
             }

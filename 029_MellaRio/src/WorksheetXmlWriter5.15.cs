@@ -247,7 +247,7 @@ internal partial class WorksheetXmlWriter5
 
         WriteAttribute(writer, cHeightAttributeName, rowStorage.RowHeight / 20.0, 12.75);
 
-        if (rowStorage.RowHeight != table.sheet.DefaultPrintRowHeight && rowStorage.HasPendingData)
+        if (rowStorage.RowHeight != table.owner.DefaultPrintRowHeight && rowStorage.HasPendingData)
             rowStorage.HasBadFontHeight = true;
 
         WriteAttribute(writer, cCollapsedAttributeName, rowStorage.GetCollapsed(), false);

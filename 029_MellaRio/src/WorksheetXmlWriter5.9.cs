@@ -75,7 +75,7 @@
 				attrs = new Dictionary<string, string>();
 			attrs[RecordTableEnumerator.DecodeString("", 1)] = _sheet.Index.ToString();
 			
-			WriteCellRecords(A_0, _sheet.CellRecords, null, RecordTableEnumerator.DecodeString("", 1), attrs, false);
+			WriteTreeTable(A_0, _sheet.CellRecords, null, RecordTableEnumerator.DecodeString("", 1), attrs, false);
 	 	}
 	 	A_0.WriteEndElement();
 	}

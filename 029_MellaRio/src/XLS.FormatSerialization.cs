@@ -124,9 +124,9 @@ internal partial class WorksheetXmlWriter5
     {
         writer.WriteStartElement("extLst");
         writer.WriteStartElement("ext");
-        writer.WriteAttributeString("xmlns", "x14", null, OfficeKnown.X14MainDocument.Url);
+        writer.WriteAttributeString("xmlns", "x14", null, X14SpreadsheetNamespace);
         writer.WriteAttributeString("uri", ApplicationValues.ExcelGUID);
-        writer.WriteStartElement("x14", "id", OfficeKnown.X14MainDocument.Url);
+        writer.WriteStartElement("x14", "id", X14SpreadsheetNamespace);
         writer.WriteString(id);
         writer.WriteEndElement();
         writer.WriteEndElement();
@@ -174,11 +174,11 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartElement("iconSet");
 
         if (iconSet.IconSet != IconSetType.None)
-            writer.WriteAttributeString("iconSet", ConditionalFormatNames.IconSetTypeNames[(int)iconSet.IconSet]);
+            writer.WriteAttributeString("iconSet", ConditionalFormatNames.IconSetTypes[(int)iconSet.IconSet]);
 
-        SerializeBoolean(writer, "percentiles", iconSet.PercentileValues, false);
-        SerializeBoolean(writer, "reverse", iconSet.IsReverseOrder, false);
-        SerializeBoolean(writer, "showValue", !iconSet.ShowIconOnly, true);
+        WriteAttribute(writer, "percentiles", iconSet.PercentileValues, false);
+        WriteAttribute(writer, "reverse", iconSet.IsReverseOrder, false);
+        WriteAttribute(writer, "showValue", !iconSet.ShowIconOnly, true);
         criteria = iconSet.IconCriteria;
         count = criteria.Count;
 
@@ -198,7 +198,7 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartElement("dataBar");
         WriteIntAttribute(writer, "minLength", dataBar.PercentMin, 10);
         WriteIntAttribute(writer, "maxLength", dataBar.PercentMax, 90);
-        SerializeBoolean(writer, "showValue", dataBar.ShowValue, true);
+        WriteAttribute(writer, "showValue", dataBar.ShowValue, true);
         SerializeConditionValue(writer, dataBar.MinPoint);
         SerializeConditionValue(writer, dataBar.MaxPoint);
         WriteRgbColor(writer, "color", (OColor)dataBar.BarColor);
@@ -211,7 +211,7 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("writer");
         writer.WriteStartElement("cfvo");
         int type = (int)cv.Type;
-        string typeString = ConditionalFormatNames.ValueTypeNames[type];
+        string typeString = ConditionalFormatNames.ConditionValueTypes[type];
         writer.WriteAttributeString("type", typeString);
         writer.WriteAttributeString("val", cv.Value);
 

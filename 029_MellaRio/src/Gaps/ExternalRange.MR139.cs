@@ -1,10 +1,10 @@
 // Class held by no folder, written from its callers for MR139: the range a 3-D reference token returns when its
-// sheet reference points into another workbook (Area3DPtg, Area3dToken, Reference3dToken.GetRange: the external
-// sheet and the 1-based bounds), the chart series readers and writers (ChartParser.13/.14 set, ChartXmlWriter.10 and
-// ChartSeriesXmlWriter.11 read the kind of cached data the series holds: IsNumReference/IsStringReference/
-// IsMultiReference, as XlsRange's) and the pivot cache writer (PivotCacheWriter2: the bounds, its cells, the sheet
-// and so the external book's file). The external sheet (XlsExternWorksheet) holds no cells in this library, so the
-// range and its cells read as blank; the range cannot be edited or formatted (those members throw).
+// sheet reference points into another workbook (Area3DPtg, Reference3dToken.GetRange: the external sheet and the
+// 1-based bounds; Area3dToken and Ref3dPtg, out, name it too), the chart series readers and writers (ChartParser.13/.14
+// set, ChartXmlWriter.10 and ChartSeriesXmlWriter.11 read the kind of cached data the series holds: IsNumReference/
+// IsStringReference/IsMultiReference, as XlsRange's) and the pivot cache writer (PivotCacheWriter2: the bounds, its
+// cells, the sheet and so the external book's file). The external sheet (XlsExternWorksheet) holds no cells in this
+// library, so the range and its cells read as blank; the range cannot be edited or formatted (those members throw).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -423,9 +423,9 @@ internal class ExternalRange : IXLSRange, ICombinedRange
     {
         get
         {
-            string address = "R" + m_row + "C" + m_column;
+            string address = RelativeRefPtg.RowPrefix + m_row + RelativeRefPtg.ColumnPrefix + m_column;
             if (!IsSingleCell)
-                address = address + ":R" + m_lastRow + "C" + m_lastColumn;
+                address = address + ":" + RelativeRefPtg.RowPrefix + m_lastRow + RelativeRefPtg.ColumnPrefix + m_lastColumn;
             return address;
         }
     }

@@ -207,7 +207,7 @@ namespace MellaRio.Converter
                     page.Canvas.Save();
                     page.Canvas.ScaleTransform(xScaleFactor, yScaleFactor);
                     RectangleF rectRA = new RectangleF(PointF.Empty, pdfPage.Size);
-                    ((PdfLayoutWidget)pdfPage.CreateTemplate()).Draw(page, rectRA, converterSettings.EmbedFonts);
+                    ((PdfLayoutWidget)pdfPage.CreateTemplate()).Draw(page, rectRA, null);
                     page.Canvas.Restore();
                     page.Canvas.Restore(state);
 

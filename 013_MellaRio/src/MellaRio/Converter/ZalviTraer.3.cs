@@ -158,7 +158,7 @@ namespace MellaRio.Converter
                 return;
             }
 
-            if (!(font as PdfFontBase).GetLineInFont(str))
+            if (!SpreadsheetStyleLoader.ContainsGlyphs(font.Name, (FontStyle)font.Style, str))
             {
                 font = new PdfTrueTypeFont(new System.Drawing.Font("Times New Roman", (font as PdfFontBase).Size), true);
             }
@@ -169,7 +169,7 @@ namespace MellaRio.Converter
                 long key = ((long)cell.Row << 32) + (long)cell.Column;
                 if (!metafileCache.ContainsKey(key))
                 {
-                    image = (PdfMetafile)LanvoDex.Graphics.PdfImage.FromRtf(cell.RichText.RtfText, (rectMod.Width) * 72.0F / 96, PdfImageType.Metafile, stringFormat);
+                    image = new PdfMetafile(RtfMetafileRenderer.RenderRtfToMetafile(cell.RichText.RtfText));
                 }
                 else
                 {

@@ -36,8 +36,9 @@ namespace MellaRio.Converter
                 string source = range.RichText.RtfText;
                 //转化为像素值，1磅=4/3像素，除于1.333 = 乘以 0.75
                 width = bounds.Width / 1.3333334F;
-                picture = (PdfMetafile)PdfImage.FromRtf(source, width, PdfImageType.Metafile, sf);
-                pictureBounds = GetImageBounds(picture.InternalImage, sf);
+                System.Drawing.Imaging.Metafile rtfImage = RtfMetafileRenderer.RenderRtfToMetafile(source);
+                picture = new PdfMetafile(rtfImage);
+                pictureBounds = GetImageBounds(rtfImage, sf);
             }
             else
             {

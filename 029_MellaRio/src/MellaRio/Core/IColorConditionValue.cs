@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace MellaRio.Core
 {
-    public interface IColorConditionValue
+    public interface IColorConditionValue : IConditionValue
     {
         System.Drawing.Color FormatColor { get; set; }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public class XlsExternWorksheet : XlsObject
+    public partial class XlsExternWorksheet : XlsObject
     {
         private readonly int index;
         private string name;

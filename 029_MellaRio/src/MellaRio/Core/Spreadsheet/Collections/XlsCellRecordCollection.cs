@@ -10,12 +10,15 @@ namespace MellaRio.Core.Spreadsheet.Collections
     internal class XlsCellRecordCollection : XlsObject
     {
         internal readonly XlsWorksheet sheet;
+        // The sheet that owns the cells: the worksheet, or the sheet of an external workbook (its cached values).
+        internal readonly IInternalWorksheet owner;
         private CellBlock2 m_table;
 
         internal XlsCellRecordCollection(IApplicationContext application, object parent)
             : base(application, parent)
         {
             sheet = FindParent(typeof(XlsWorksheet), true) as XlsWorksheet;
+            owner = sheet != null ? (IInternalWorksheet)sheet : parent as IInternalWorksheet;
         }
 
         internal CellBlock2 Table
@@ -24,7 +27,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             {
                 if (m_table == null)
                 {
-                    m_table = new CellBlock2(sheet.ParentWorkbook.MaxRowCount, sheet);
+                    m_table = new CellBlock2(owner.ParentWorkbook.MaxRowCount, owner);
                 }
                 return m_table;
             }
@@ -60,7 +63,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         private RecordTableWriter GetRow(int row, bool create)
         {
-            return Table.GetOrCreate(row - 1, sheet.DefaultPrintRowHeight, create, Table.GetWorkbook().Version);
+            return Table.GetOrCreate(row - 1, owner.DefaultPrintRowHeight, create, Table.GetWorkbook().Version);
         }
 
         public BiffRecord3 GetCellRecord(int row, int column)
@@ -101,6 +104,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         private BiffRecordRaw CreateCellRecord(TBIFFRecord type, int row, int column)
         {
+            if (sheet == null)
+                return ((XlsExternWorksheet)owner).CreateCellRecord(type, row, column);
             return sheet.CreateCellRecord(type, row, column);
         }
 

@@ -1,0 +1,9 @@
+// Written from its callers for MR141 (ZipEntry.cs: the argument names and messages of its exceptions): a number-keyed
+// lookup of hidden strings whose table is in no folder; not written, each returns "" (as spr3814.MR29).
+internal static class spr3780
+{
+	internal static string qjb(int key)
+	{
+		return "";
+	}
+}
