@@ -54,7 +54,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 
 	internal override bool Accept(DocumentVisitor2 visitor)
 	{
-		return this.ᜃ(visitor);
+		return base.Accept(visitor);
 	}
 
 	internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)

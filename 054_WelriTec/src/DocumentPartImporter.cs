@@ -15,7 +15,7 @@ internal class DocumentPartImporter : DocumentContext
     readonly private DocxReader formatReader;
     private static readonly Hashtable readerAliases;
     private Dictionary<string, ShapeBase> shapes = new Dictionary<string, ShapeBase>();
-    private Dictionary<string, ShapeProperties> shapeProperties = new Dictionary<string, ShapeProperties>();
+    private Dictionary<string, ShapeAttributes> shapeProperties = new Dictionary<string, ShapeAttributes>();
 
     internal DocumentPartImporter(string A_0)
     {
@@ -37,12 +37,12 @@ internal class DocumentPartImporter : DocumentContext
         formatReader = A_2;
     }
 
-    Document DocumentContext.__n5feceb66ffc86f38d952786c()
+    Document DocumentContext.GetDocument()
     {
         return (document);
     }
 
-    DocumentReader DocumentContext.__nb17ef6d19c7a5b1ee83b907c()
+    DocumentReader DocumentContext.GetReader()
     {
         return (reader);
     }
@@ -55,60 +55,60 @@ internal class DocumentPartImporter : DocumentContext
     DocOleObject DocumentContext.__n4523540f1504cd17100c4835(string A_0, DocOleObject A_1)
     {
         byte[] data;
-        ContentPart part = GetContext().ResolveEntry(A_0);
+        AltChunkPart part = GetContext().ResolveField(A_0);
         if (part == null)
             return (null);
 
         data = null;
-        part.fch().Position = 0;
-        A_1.yn = part.fch();
+        part.GetStream().Position = 0;
+        A_1.OleStream = part.GetStream();
         if (GetContext().IsEmbeddedOleType(A_1.OleObjectType))
         {
-            data = new byte[part.fch().Length];
-            part.fch().Read(data, 0, data.Length);
+            data = new byte[part.GetStream().Length];
+            part.GetStream().Read(data, 0, data.Length);
         }
         else
         {
             OleCompoundFile compoundFile = null;
-            compoundFile = new OleCompoundFile(part.fch());
-            OleObjectBuilder builder = new OleObjectBuilder();
-            builder.afmp(compoundFile.GetRootStorage());
-            data = builder.afmo();
+            compoundFile = new OleCompoundFile(part.GetStream());
+            OleObjectData builder = new OleObjectData();
+            builder.LoadFromStorage(compoundFile.GetRootStorage());
+            data = builder.Data();
             if (A_1.OleObjectType == OleObjectType.Package)
-                A_1.yx(builder.afmq(), builder.afmr());
+                A_1.SetPackageInfo(builder.DisplayName(), builder.FilePath());
         }
-        part.fch().Position = 0;
-        A_1.__n5feceb66ffc86f38d952786c(data);
-        A_1.yx(data, string.Empty);
+        part.GetStream().Position = 0;
+        A_1.NativeData = data;
+        A_1.ParseNativeData(data, string.Empty);
         return (A_1);
     }
 
-    byte[] DocumentContext.__n4ec9599fc203d176a301536c(string A_0)
+    byte[] DocumentContext.ReadImageBytes(string A_0)
     {
         string key = GetContext().ResolveValue(A_0, false, false);
         if (GetContext().NameIndexes().ContainsKey(key))
         {
-            ImageData2 image = document.Images.fsh(GetContext().NameIndexes()[key]);
-            return (image.lrh());
+            ImageData image = document.Images.GetByIndex(GetContext().NameIndexes()[key]);
+            return (image.LoadBytes());
         }
         byte[] data = GetContext().ReadImageData(key);
-        ImageData2 created = new ImageData2(data);
-        document.Images.fsh(created);
-        GetContext().NameIndexes().Add(key, created.lre());
+        ImageData created = new ImageData(data);
+        document.Images.ᜀ(created);
+        GetContext().NameIndexes().Add(key, created.GetImageIndex());
         return (data);
     }
 
-    string DocumentContext.__n9400f1b21cb527d7fa3d3eab(string A_0)
+    string DocumentContext.GetImageLink(string A_0)
     {
         return null;
     }
 
-    bool DocumentContext.__nf5ca38f748a1d6eaf726b8a4(string A_0)
+    bool DocumentContext.IsLinkedImage(string A_0)
     {
         return false;
     }
 
-    void DocumentContext.__n5feceb66ffc86f38d952786c(ShapeBase A_0)
+    void DocumentContext.RegisterShape(ShapeBase A_0)
     {
     }
 
@@ -131,16 +131,16 @@ internal class DocumentPartImporter : DocumentContext
         return (null);
     }
 
-    void DocumentContext.__n6f4b6612125fb3a0daecd279()
+    void DocumentContext.ReadUnsupportedElement()
     {
     }
 
-    void DocumentContext.__n785f3ec7eb32f30b90cd0fcf(ShapeBase A_0)
+    void DocumentContext.ImportTextBox(ShapeBase A_0)
     {
         GetContext().ReadShapeContent(reader.jhs(), A_0);
     }
 
-    void DocumentContext.__n5feceb66ffc86f38d952786c(string A_0, ShapeProperties A_1)
+    void DocumentContext.AddShapeType(string A_0, ShapeAttributes A_1)
     {
         if (!shapeProperties.ContainsKey(A_0))
         {
@@ -152,7 +152,7 @@ internal class DocumentPartImporter : DocumentContext
         }
     }
 
-    ShapeProperties DocumentContext.__n6b86b273ff34fce19d6b804e(string A_0)
+    ShapeAttributes DocumentContext.__n6b86b273ff34fce19d6b804e(string A_0)
     {
         int key = 3;
         if (A_0.StartsWith(BookmarkStart.b("", key)))

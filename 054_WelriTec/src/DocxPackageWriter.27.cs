@@ -132,7 +132,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (oleObject.OleXmlItem != null)
         {
-            oleObject.OleXmlItem.StoreValue(oleObject.Owner);
+            oleObject.OleXmlItem.SetOwner(oleObject.Owner);
             WriteShape(oleObject.OleXmlItem);
             return;
         }
@@ -234,7 +234,7 @@ internal partial class DocxPackageWriter : IDisposable
         string classKey = GetOleClassKey(oleObject.OleObjectType);
         DictionaryEntry entry = new DictionaryEntry(classKey, linkPath);
         AddToCollection(oleObject, relationId, entry);
-        RegisterKeyword(oleObject.ObjectType);
+        RegisterKeyword(oleObject.ProgId);
         writer.WriteEndElement();
     }
 
@@ -287,7 +287,7 @@ internal partial class DocxPackageWriter : IDisposable
         Color chromaKey = picture.ChromaKey;
         if (!chromaKey.IsEmpty)
         {
-            writer.WriteAttributeString(BookmarkStart.b("", 9), BookmarkStart.b("", 9) + ColorToRgbHex(picture.ChromaKey));
+            writer.WriteAttributeString(BookmarkStart.b("", 9), BookmarkStart.b("", 9) + ColorToHex(picture.ChromaKey));
         }
         writer.WriteEndElement();
     }
@@ -334,7 +334,7 @@ internal partial class DocxPackageWriter : IDisposable
         return LoadPictureFromStream(folder.Files()[pictureId]);
     }
 
-    private DocPicture LoadPictureFromStream(ContentPart partForFix)
+    private DocPicture LoadPictureFromStream(DocumentPart partForFix)
     {
         int pictureDataLength;
         byte[] pictureData;

@@ -10,7 +10,7 @@ using WelriTec.Documents.Converters;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class DocxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     #region Methods (5)
 
@@ -47,31 +47,31 @@ internal partial class DocxParser : IDisposable
                         entry = entries[relId];
                     }
 
-                    if (!shape.XmlAttributes().ContainsKey(relId))
+                    if (!shape.XmlAttributes.ContainsKey(relId))
                     {
-                        shape.XmlAttributes().Add(relId, entry);
+                        shape.XmlAttributes.Add(relId, entry);
                     }
                 }
                 index++;
             }
         }
 
-        if (shape.Entries().Count > 0
+        if (shape.Entries.Count > 0
             && SeekElement(reader, BookmarkStart.b("", 10), BookmarkStart.b("", 10))
             && reader.LocalName == BookmarkStart.b("", 10))
         {
             MemoryStream nodeStream = CaptureNode(reader);
-            DocxParserShapeType docxParserShapeType = DetectShapeType(nodeStream);
-            if (docxParserShapeType == DocxParserShapeType.PictureShape)
+            WelriTec.Fields.Shape.ShapeType docxParserShapeType = DetectShapeType(nodeStream);
+            if (docxParserShapeType == WelriTec.Fields.Shape.ShapeType.PictureShape)
             {
                 DocPicture picture = new DocPicture(document);
                 nodeStream.Position = 0L;
                 XmlReader xmlReader = XmlReaderFactory.ᜀ(nodeStream);
-                ReadPictureAttributes(xmlReader, picture);
+                ReadPictureProperties(xmlReader, picture);
                 DocPicture docPicture = picture;
                 docPicture.IsShape = true;
                 ReadPicture(xmlReader, picture);
-                shape.Picture(docPicture);
+                shape.Picture = docPicture;
             }
         }
         return shape;
@@ -79,27 +79,27 @@ internal partial class DocxParser : IDisposable
 
     private bool IsFoundOrgoing(PictureParagraph shape, string relId)
     {
-        DocumentImage image = null;
+        ImageData image = null;
         bool isExternal = ValuePrefix.StartsWith(BookmarkStart.b("", 7)) || ValuePrefix.StartsWith(BookmarkStart.b("", 7));
-        string outgoingLink = LookupCustomValue(relId, isExternal, false);
-        if (fju().ContainsKey(outgoingLink))
+        string outgoingLink = ResolveValue(relId, isExternal, false);
+        if (NameIndexes().ContainsKey(outgoingLink))
         {
-            image = document.Images.ᜀ(fju()[outgoingLink]);
-            image.PageIndex = image.PageIndex + 1;
+            image = document.Images.ᜀ(NameIndexes()[outgoingLink]);
+            image.SetRevision(image.GetRevision() + 1);
         }
         else
         {
-            byte[] bytes = DecodeBinary(outgoingLink);
+            byte[] bytes = ReadImageData(outgoingLink);
             if (bytes != null && bytes.Length > 0)
             {
-                image = document.Images.ᜃ(bytes);
-                fju().Add(outgoingLink, image.ImageIndex);
+                image = document.Images.LoadImage(bytes);
+                NameIndexes().Add(outgoingLink, image.GetImageIndex());
             }
         }
 
-        if (image != null && !shape.Entries().ContainsKey(relId))
+        if (image != null && !shape.Entries.ContainsKey(relId))
         {
-            shape.Entries().Add(relId, image);
+            shape.Entries.Add(relId, image);
         }
 
         bool hasFound = image != null;
@@ -208,9 +208,9 @@ internal partial class DocxParser : IDisposable
         while (index < countToFind)
         {
             outGoingId = childInfo[index];
-            if (ᜐ().ContainsKey(outGoingId))
+            if (FieldFlags.ContainsKey(outGoingId))
             {
-                shape.iul = outGoingId;
+                shape.RelationId = outGoingId;
             }
             index++;
         }

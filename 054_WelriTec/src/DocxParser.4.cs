@@ -17,7 +17,7 @@ using WelriTec.Documents;
 using WelriTec.Documents.Converters;
 using System.Net;
 
-internal partial class DocxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     /// <summary>
     /// Reads the chroma key color of a picture.
@@ -157,7 +157,7 @@ internal partial class DocxParser : IDisposable
             {
                 if (SeekElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
                 {
-                    ShapeRect b = new ShapeRect();
+                    Spacing b = new Spacing();
                     string m_ExtendedProperties = a.GetAttribute(BookmarkStart.b("욆", 10));
                     string verticalPosition = a.GetAttribute(BookmarkStart.b("욆", 10));
                     string characterWidth = a.GetAttribute(BookmarkStart.b("욆", 10));
@@ -186,7 +186,7 @@ internal partial class DocxParser : IDisposable
                             float.Parse(twoLines,
                             NumberStyles.Float, CultureInfo.CurrentCulture) / 1000f;
                     }
-                    A_1.ShapeOptions(b);
+                    A_1.ShapeOptions = b;
                 }
             }
         }
@@ -205,8 +205,8 @@ internal partial class DocxParser : IDisposable
         {
             if (SeekElement(a, BookmarkStart.b("욋", 1), BookmarkStart.b("욋", 1)))
             {
-                A_1.IsBehindText(true);
-                TileLayout b = new TileLayout(100, 100);
+                A_1.IsBehindText = true;
+                FillTile b = new FillTile(100, 100);
                 string lineColor = a.GetAttribute(BookmarkStart.b("욆", 1));
                 string m_ExtendedProperties = a.GetAttribute(BookmarkStart.b("욆", 1));
                 string characterType = a.GetAttribute(BookmarkStart.b("욆", 1));
@@ -221,17 +221,17 @@ internal partial class DocxParser : IDisposable
                 }
                 if (!string.IsNullOrEmpty(m_ExtendedProperties))
                 {
-                    b.Flip = EditAsConverter.ᜃ(m_ExtendedProperties);
+                    b.FlipMode = ShapeEnumConverter.ParseFlipOrientation(m_ExtendedProperties);
                 }
                 if (!string.IsNullOrEmpty(characterType))
                 {
-                    b.Width =
+                    b.ScaleX =
                         float.Parse(characterType,
                         NumberStyles.Float, CultureInfo.CurrentCulture) / 1000f;
                 }
                 if (!string.IsNullOrEmpty(charPosY))
                 {
-                    b.Height =
+                    b.ScaleY =
                         float.Parse(charPosY,
                         NumberStyles.Float, CultureInfo.CurrentCulture) / 1000f;
                 }
@@ -244,9 +244,9 @@ internal partial class DocxParser : IDisposable
                 if (!string.IsNullOrEmpty(charHeight))
                 {
                     b.Alignment =
-                        EditAsConverter.ᜂ(charHeight);
+                        ShapeEnumConverter.ParseRectAlignment(charHeight);
                 }
-                A_1.LayoutFormat(b);
+                A_1.LayoutFormat = b;
             }
         }
     }
@@ -254,7 +254,7 @@ internal partial class DocxParser : IDisposable
     /// <summary>
     /// Parses a picture paragraph from the stream.
     /// </summary>
-    private PictureParagraph ParseStream(Stream A_0)
+    private PictureParagraph ReadBody(Stream A_0)
     {
         return ParseDocument(A_0, false);
     }
@@ -275,7 +275,7 @@ internal partial class DocxParser : IDisposable
             while (i < count)
             {
                 string str = b[i];
-                if (!ImportImage(a, str))
+                if (!IsFoundOrgoing(a, str))
                 {
                     DictionaryEntry entry = default(DictionaryEntry);
                     if (ValuePrefix != null && ValuePrefix != String.Empty)
@@ -290,31 +290,31 @@ internal partial class DocxParser : IDisposable
                     {
                         entry = entries[str];
                     }
-                    if (!a.XmlAttributes().ContainsKey(str))
+                    if (!a.XmlAttributes.ContainsKey(str))
                     {
-                        a.XmlAttributes().Add(str, entry);
+                        a.XmlAttributes.Add(str, entry);
                     }
                 }
                 i++;
             }
             k = XmlReaderFactory.ᜀ(A_0);
-            if (a.Entries().Count > 0)
+            if (a.Entries.Count > 0)
             {
                 if (!A_1
                     && SeekElement(k, BookmarkStart.b("날", 5), BookmarkStart.b("날", 5))
                     && k.LocalName == BookmarkStart.b("욇", 5))
                 {
                     MemoryStream ms = CaptureNode(k);
-                    if (DetectShapeType(ms) == DocxParserShapeType.PictureShape)
+                    if (DetectShapeType(ms) == WelriTec.Fields.Shape.ShapeType.PictureShape)
                     {
                         DocPicture m_docPicture = new DocPicture(document);
                         ms.Position = 0;
                         XmlReader k1 = XmlReaderFactory.ᜀ(ms);
-                        ReadPictureAttributes(k1, m_docPicture);
+                        ReadPictureProperties(k1, m_docPicture);
                         DocPicture picture = m_docPicture;
                         picture.IsShape = true;
                         ReadPicture(k1, m_docPicture);
-                        a.Picture(picture);
+                        a.Picture = picture;
                     }
                 }
                 ReadShapeSize(A_0, a);
@@ -328,12 +328,12 @@ internal partial class DocxParser : IDisposable
             string temp1 = k.GetAttribute(BookmarkStart.b("욆", 5));
             if (!string.IsNullOrEmpty(temp1))
             {
-                a.Title(temp1);
+                a.Title = temp1;
             }
             temp1 = k.GetAttribute(BookmarkStart.b("욆", 5));
             if (!string.IsNullOrEmpty(temp1))
             {
-                a.Description(temp1);
+                a.Description = temp1;
             }
         }
         A_0.Position = 0;
@@ -343,7 +343,7 @@ internal partial class DocxParser : IDisposable
             string temp1 = k.GetAttribute(BookmarkStart.b("욆", 5));
             if (!string.IsNullOrEmpty(temp1))
             {
-                a.IsHidden(IsKnownTableAttribute(temp1));
+                a.IsHidden = IsKnownTableAttribute(temp1);
             }
         }
         k.Close();

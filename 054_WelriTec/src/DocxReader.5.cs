@@ -263,8 +263,8 @@ internal partial class DocxReader : IDisposable
 
         ShapeBase shape = ParseShape(stream);
         stream.Position = 0;
-        ShapeParagraph item = ParseShapeTree(stream, true);
-        item.MeasureSize(shape);
+        PictureParagraph item = ParseDocument(stream, true);
+        item.Shape = shape;
         return item;
     }
 

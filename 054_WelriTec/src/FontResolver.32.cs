@@ -220,7 +220,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		double totalWidth = 0;
 		while ((currentTextLength = FindTrailingBreak(text, index)) > -1)
 		{
-			SizeF currentStringSize = textRange.Measure(this, text.Substring(index, currentTextLength));
+			SizeF currentStringSize = textRange.MeasureText(this, text.Substring(index, currentTextLength));
 			if (currentStringSize.Width + totalWidth > sizeWidth)
 			{
 				break;
@@ -260,7 +260,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			for (int index = 0; index < text.Length; index++)
 			{
-				SizeF currentStringSize = textRange.Measure(this, text.Substring(0, index + 1));
+				SizeF currentStringSize = textRange.MeasureText(this, text.Substring(0, index + 1));
 				if (currentStringSize.Width > sizeWidth)
 				{
 					lastDrawnTextIndex = index - 1;
@@ -299,7 +299,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		if (lineIndex == 1 && !HasWideCharacter(text))
 		{
-			SizeF textSize = textRange.Measure(this, text);
+			SizeF textSize = textRange.MeasureText(this, text);
 			if (Math.Round(lineWidth, 2) == Math.Round(sizeWidth, 2) && !WouldOverflowLine(textRange as TextRange, textSize, remainingWidth))
 			{
 				if (!(textSize.Width > remainingWidth) || Math.Round(remainingWidth, 2) > Math.Round(sizeWidth, 2))

@@ -97,20 +97,20 @@ internal interface IDataStore
 
 internal interface ITextMeasurer
 {
-	SizeF MeasureText(spr᪼ context, string text);
+	SizeF MeasureText(FontResolver context, string text);
 }
 
 internal interface ITextWidget : ISplittable, ITextMeasurer
 {
 	string Text { get; set; }
-	void Draw(spr᪼ context, LayoutElement element, string text);
+	void Draw(FontResolver context, LayoutElement element, string text);
 	/// <summary>
 	/// Fit returns an int count for the text that fits within width.
 	/// </summary>
-	int Fit(spr᪼ context, double width, string text, string suffix, float offset, float height, bool wrap);
-	double GetBaseline(spr᪼ context);
-	TextMetrics GetMetrics(spr᪼ context);
-	TextMetrics GetMetrics(spr᪼ context, bool includeSpacing);
+	int Fit(FontResolver context, double width, string text, string suffix, float offset, float height, bool wrap);
+	double GetBaseline(FontResolver context);
+	FontMetrics GetMetrics(FontResolver context);
+	FontMetrics GetMetrics(FontResolver context, bool includeSpacing);
 }
 
 #if WELRITEC_ICONTENTFORMATTER

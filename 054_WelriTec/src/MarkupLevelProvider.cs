@@ -66,7 +66,7 @@ internal class MarkupLevelProvider : DocumentObject, MarkupNode, IDocumentObject
 
     internal override bool Accept(DocumentVisitor2 visitor)
     {
-        return VisitChildren(visitor);
+        return base.Accept(visitor);
     }
 
     internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)

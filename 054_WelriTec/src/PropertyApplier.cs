@@ -26,7 +26,7 @@ internal class PropertyApplier
         switch (propertyId)
         {
             case 0x500:
-                this.editAsName = EditAsConverter.ᜀ((EditAs) value);
+                this.editAsName = ShapeEnumConverter.EditAsToName((EditAs) value);
                 this.pendingCount--;
                 return;
 

@@ -94,7 +94,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		{
 			return true;
 		}
-		return aot(visitor.VisitRubyAnnotation(this));
+		return IsVisitContinued(visitor.VisitRubyAnnotation(this));
 	}
 
 	internal bool IsVisibleTo(DocumentVisitor2 visitor)

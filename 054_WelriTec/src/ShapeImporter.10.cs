@@ -115,7 +115,7 @@ internal partial class ShapeImporter
 			}
 			if (text2 == "a:blip")
 			{
-				shape.SetAttr(4111, context.GetImageData(text));
+				shape.SetAttr(4111, context.ReadImageBytes(text));
 			}
 		}
 	}

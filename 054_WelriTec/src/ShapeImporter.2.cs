@@ -2,7 +2,7 @@ internal partial class ShapeImporter
 {
 	private static void ApplyShapeProperties(DocumentContext context, WelriTec.Fields.Shape.ShapeBase shape, bool flag)
 	{
-		DocumentReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
+		DocumentReader reader = context.GetReader();
 		string elementName = reader.jhl();
 		string shapeName = null;
 		string alternateName = null;
@@ -382,7 +382,7 @@ internal partial class ShapeImporter
 				ApplyShapeData(shape, context);
 				break;
 			case 1:
-				context.__n6f4b6612125fb3a0daecd279();
+				context.ReadUnsupportedElement();
 				break;
 			case 2:
 				WriteShapeOptions(shape, context);

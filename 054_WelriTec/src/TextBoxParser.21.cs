@@ -196,7 +196,7 @@ internal partial class DocxReader : IDisposable
 			}
 			RPS.ShapeBase property = ReadShapeBase(stream);
 			stream.Position = 0L;
-			PictureParagraph paragraphItem = ReadShapeContent(stream, true);
+			PictureParagraph paragraphItem = ParseDocument(stream, true);
 			paragraphItem.Shape = property;
 			return paragraphItem;
 		}

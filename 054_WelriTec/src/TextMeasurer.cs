@@ -11,7 +11,7 @@ using WelriTec.Fields;
 
 using System.Drawing.Drawing2D;
 
-internal class TextMeasurer
+internal partial class TextMeasurer
 {
     private const string SearchText = "{search}";
     private const string ReplaceText = "{replace}";

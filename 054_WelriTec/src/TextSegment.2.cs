@@ -89,7 +89,7 @@ internal partial class TextSegment : BlockLayout
 
     public SizeF Measure(FontResolver context)
     {
-        return ((ITextMeasurer)_tstr).Measure(context, GetText());
+        return ((ITextMeasurer)_tstr).MeasureText(context, GetText());
     }
 
     /// <summary>
@@ -122,26 +122,26 @@ internal partial class TextSegment : BlockLayout
 
         Font font;
         if (tstr is WelriTec.Fields.Field)
-            font = context.CreateFont((tstr as WelriTec.Fields.Field).CharacterFormat);
+            font = context.GetFont((tstr as WelriTec.Fields.Field).CharacterFormat);
         else
-            font = context.CreateFont(tstr as WelriTec.Fields.TextRange);
+            font = context.GetFont(tstr as WelriTec.Fields.TextRange);
 
         TextMeasurer measurer = new TextMeasurer();
-        measurer.Layout(context);
-        measurer.IsCompact(context.UsesCompactLayout(tstr as WelriTec.Fields.TextRange));
-        measurer.AttachHost((IIndexable)tstr);
-        LineInfo lines = measurer.Measure(strText, context.GetGraphics(), font, strFormat, new SizeF((float)Page_Width, float.MaxValue));
+        measurer.LayoutEngine = context;
+        measurer.WrapText = context.UsesCompactLayout(tstr as WelriTec.Fields.TextRange);
+        measurer.CurrentElement = (IHasIdentity)tstr;
+        TextMeasurer.LineLayout lines = measurer.BuildLayout(strText, context.GetGraphics(), font, strFormat, new SizeF((float)Page_Width, float.MaxValue));
         if (font != null)
         {
             font.Dispose();
             font = null;
         }
 
-        if (lines.Lines.Length <= 0)
+        if (lines.Fragments.Length <= 0)
         {
             if (tstr.Text == null || tstr.Text == string.Empty)
                 return null;
-            (tstr as WelriTec.Fields.TextRange).TextToSplit = lines.Text;
+            (tstr as WelriTec.Fields.TextRange).TextToSplit = lines.RemainingText;
             SizeF textSize = context.MeasureText(tstr as WelriTec.Fields.TextRange, (tstr as WelriTec.Fields.TextRange).TextToSplit);
             if (textSize.Width > Page_Width)
             {
@@ -149,25 +149,25 @@ internal partial class TextSegment : BlockLayout
             }
             BlockLayout[] tes = new BlockLayout[2];
             tes[0] = new TextSegment(tstr, string.Empty);
-            tes[1] = new TextSegment(tstr, lines.Text);
+            tes[1] = new TextSegment(tstr, lines.RemainingText);
             return tes;
         }
 
         BlockLayout[] resultArray = new BlockLayout[2];
-        resultArray[0] = new TextSegment(tstr, lines.Lines[0].Text);
+        resultArray[0] = new TextSegment(tstr, lines.Fragments[0].Text);
         string rest = string.Empty;
-        if (lines.Text != null || lines.Lines.Length <= 1)
+        if (lines.RemainingText != null || lines.Fragments.Length <= 1)
         {
-            rest = lines.Text;
+            rest = lines.RemainingText;
         }
         else
         {
-            for (int i = 1; i < lines.GetLineCount(); i++)
+            for (int i = 1; i < lines.Fragments.Length; i++)
             {
-                if (lines.Lines[i].Text == Spire.CompoundFile.Doc.ClipboardData.GetString("", key))
+                if (lines.Fragments[i].Text == Spire.CompoundFile.Doc.ClipboardData.GetString("", key))
                     rest += Spire.CompoundFile.Doc.ClipboardData.GetString("", key);
                 else
-                    rest = string.Concat(rest, Spire.CompoundFile.Doc.ClipboardData.GetString("", key), lines.Lines[i].Text);
+                    rest = string.Concat(rest, Spire.CompoundFile.Doc.ClipboardData.GetString("", key), lines.Fragments[i].Text);
             }
         }
 

@@ -357,7 +357,7 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
 
  internal override bool Accept(DocumentVisitor2 visitor)
  {
-  return this.AcceptChildren(visitor);
+  return base.Accept(visitor);
  }
 
  internal override WelriTec.VisitorAction AcceptStart(DocumentVisitor2 visitor)

@@ -6,7 +6,7 @@ namespace WelriTec
 	/// <summary>
 	/// A run of block content (paragraphs, tables): the text of a section, header, footer, cell, comment or text box.
 	/// </summary>
-	public class Body : DocumentContainer
+	public partial class Body : DocumentContainer
 	{
 		public Body(Document doc)
 			: base(doc)

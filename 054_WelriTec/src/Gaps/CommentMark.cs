@@ -5,7 +5,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// Where the text a comment is about starts or ends in a paragraph.
 	/// </summary>
-	public class CommentMark : ParagraphBase
+	public partial class CommentMark : ParagraphBase
 	{
 		private int m_commentId;
 

@@ -1,7 +1,7 @@
-// Written from its callers for WT131 (session 25): the members the docx picture reader DocxXmlReader.2 (a DocxReader half
-// since WT131) calls that no built file holds, after their twins in the other renderings: TryReadParagraphItem
-// (TextBoxParser.30), IsExpectedElement (WordXmlImporter.31 HasMatchingAttribute), ReadChromaKey (TextBoxParser.29) and
-// ImportPicture (WordXmlReader.10.3 ImportPicture, TextBoxParser.31 ApplyPictureFormat).
+// Written from its callers for WT131 (session 25): the member the docx picture reader DocxXmlReader.2 (a DocxReader half
+// since WT131) calls that no built file holds, after its twin in the other renderings: IsExpectedElement (WordXmlImporter.31
+// HasMatchingAttribute). TryReadParagraphItem, ReadChromaKey (DocxParser.4) and ImportPicture (DocxParser.2.2) are the
+// originals, DocxReader halves since WT153.
 using System.IO;
 using System.Xml;
 using WelriTec;
@@ -11,19 +11,6 @@ using WelriTec.Interface;
 
 internal partial class DocxReader
 {
-	// A picture that carries a hyperlink: the link is read as a hyperlink field round the picture; true when one was read.
-	private bool TryReadParagraphItem(XmlReader reader, ParagraphItemCollection items)
-	{
-		int key = 9;
-		SeekElement(reader, BookmarkStart.b("Xtq|{tvxL~|tBuver|rA", key), BookmarkStart.b("uvwy\\vyz", key));
-		if (reader.LocalName == BookmarkStart.b("uvwy\\vyz", key))
-		{
-			ReadHyperlinkField(reader, items);
-			return true;
-		}
-		return false;
-	}
-
 	// Whether the graphic is a picture (its graphic data names the picture namespace); else it is read as a shape.
 	private bool IsExpectedElement(XmlReader reader)
 	{
@@ -45,28 +32,5 @@ internal partial class DocxReader
 			return true;
 		}
 		return false;
-	}
-
-	private void ReadChromaKey(MemoryStream stream, IDocumentObject owner)
-	{
-		XmlReader xmlReader = XmlReaderFactory.Create(stream);
-		if (owner is DocPicture && SeekElement(xmlReader, "", "") && SeekElement(xmlReader, "", ""))
-		{
-			string colorValue = xmlReader.GetAttribute("");
-			(owner as DocPicture).ChromaKey = ParseColor(colorValue);
-		}
-	}
-
-	// The picture takes the run's character format, then its drawing anchor (size, position, wrapping). The anchor reader
-	// of this rendering, ReadPictureAnchor, is TextBoxParser.32 (a DocxReader half since WT137).
-	private ParagraphBase ImportPicture(XmlReader reader, DocPicture picture)
-	{
-		if (characterFormat != null)
-		{
-			picture.CharacterFormat.ImportContainer(characterFormat);
-		}
-		characterFormat = null;
-		ReadPictureAnchor(reader, picture);
-		return picture;
 	}
 }

@@ -30,6 +30,7 @@ internal static class ElementIndexTable
 	internal static Dictionary<string, int> BorderStyleNames;
 	internal static Dictionary<string, int> EditingGroupIndex;
 	internal static Dictionary<string, int> RowPropertyMap;
+	internal static Dictionary<string, int> ជ;
 	internal static Dictionary<string, int> ភ;
 	internal static Dictionary<string, int> ម;
 	internal static Dictionary<string, int> យ;

@@ -5,7 +5,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// The separator or the end mark of a field in a paragraph.
 	/// </summary>
-	public class FieldMark : ParagraphBase
+	public partial class FieldMark : ParagraphBase
 	{
 		private FieldMarkType m_type;
 

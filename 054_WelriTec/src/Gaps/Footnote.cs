@@ -6,7 +6,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A footnote or endnote: its reference mark in the paragraph and its text.
 	/// </summary>
-	public class Footnote : ParagraphBase
+	public partial class Footnote : ParagraphBase
 	{
 		private FootnoteType m_footnoteType;
 

@@ -7,7 +7,7 @@ namespace WelriTec
 	/// <summary>
 	/// End of a range that some users may edit in a protected document; the permission start of the same id opens it.
 	/// </summary>
-	public class PermissionEnd : WelriTec.Fields.ParagraphBase
+	public partial class PermissionEnd : WelriTec.Fields.ParagraphBase
 	{
 		private string m_id;
 

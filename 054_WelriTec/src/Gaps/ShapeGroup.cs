@@ -8,7 +8,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A group of shapes; the children are placed in the group's coordinate space (CoordOrigin, CoordSize).
 	/// </summary>
-	public class ShapeGroup : ShapeBase, ICompositeObject
+	public partial class ShapeGroup : ShapeBase, ICompositeObject
 	{
 		private DocumentObjectCollection m_childObjects;
 

@@ -6,7 +6,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// A block content control: paragraphs and tables inside a control with its properties.
 	/// </summary>
-	public class StructureDocumentTag : DocumentObject
+	public partial class StructureDocumentTag : DocumentObject
 	{
 		private SDTProperties m_sdtProperties;
 

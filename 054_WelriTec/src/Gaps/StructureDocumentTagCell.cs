@@ -5,7 +5,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// A content control around a table cell: the cell's content with the control's properties.
 	/// </summary>
-	public class StructureDocumentTagCell : TableCell
+	public partial class StructureDocumentTagCell : TableCell
 	{
 		private SDTProperties m_sdtProperties;
 

@@ -7,7 +7,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// An inline content control: paragraph items inside a control with its properties.
 	/// </summary>
-	public class StructureDocumentTagInline : ParagraphBase
+	public partial class StructureDocumentTagInline : ParagraphBase
 	{
 		private SDTProperties m_sdtProperties;
 

@@ -5,7 +5,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// A content control around a table row: the row's cells with the control's properties.
 	/// </summary>
-	public class StructureDocumentTagRow : TableRow
+	public partial class StructureDocumentTagRow : TableRow
 	{
 		private SDTProperties m_sdtProperties;
 

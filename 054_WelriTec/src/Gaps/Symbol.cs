@@ -5,7 +5,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A symbol character in a paragraph: a character code in a symbol font.
 	/// </summary>
-	public class Symbol : ParagraphBase
+	public partial class Symbol : ParagraphBase
 	{
 		private byte m_characterCode;
 

@@ -1,0 +1,40 @@
+// Written from its callers (the VML shape importers ShapeImporter.2/.3/.4/.7/.10) and its implementer (DocumentPartImporter,
+// whose explicit members name it) for WT154: the context the shape importers read through (the document, the attribute
+// reader, images and links by relation id, the shapes and shape types read so far, the text box reader). The members'
+// order and meaning are those of the out-of-build implementer DocumentImportHandler (GetFieldReader, LoadOleObject,
+// GetImageBytes, ResolveLink, ContainsItem, RegisterShape, SetShape, GetShape, Complete, ReadShape, SetShapeAttributes,
+// GetShapeAttributes); the names are the callers', hashed where no caller names the member.
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Fields;
+using WelriTec.Fields.Shape;
+using WelriTec.Documents;
+
+internal interface DocumentContext
+{
+    Document GetDocument();
+
+    DocumentReader GetReader();
+
+    DocOleObject __n4523540f1504cd17100c4835(string partName, DocOleObject oleObject);
+
+    byte[] ReadImageBytes(string id);
+
+    string GetImageLink(string id);
+
+    bool IsLinkedImage(string id);
+
+    void RegisterShape(ShapeBase shape);
+
+    void __n5feceb66ffc86f38d952786c(string name, ShapeBase shape);
+
+    ShapeBase __n5feceb66ffc86f38d952786c(string name);
+
+    void ReadUnsupportedElement();
+
+    void ImportTextBox(ShapeBase shape);
+
+    void AddShapeType(string id, ShapeAttributes attributes);
+
+    ShapeAttributes __n6b86b273ff34fce19d6b804e(string id);
+}
