@@ -33,7 +33,7 @@ internal class ShapeLayout
 
 	private SizeF size = SizeF.Empty;
 
-	internal ShapeLayout(ShapeObject shape, SizeF szi, LayoutContext2 context)
+	internal ShapeLayout(ShapeObject shape, SizeF szi, TransformState context)
 	{
 		this.shape = shape;
 		// An empty szi means the shape's own Size is used.
@@ -53,7 +53,7 @@ internal class ShapeLayout
 		BuildMatrices(false);
 	}
 
-	internal ShapeLayout(ShapeObject shape, SizeF szi, LayoutContext2 context, bool fillOnly)
+	internal ShapeLayout(ShapeObject shape, SizeF szi, TransformState context, bool fillOnly)
 	{
 		this.shape = shape;
 		this.size = ((szi.IsEmpty ? this.shape.Size : szi));
@@ -478,7 +478,7 @@ internal class ShapeLayout
 		}
 	}
 
-	internal static TransformMatrix CreateShapeMatrix(ShapeBase insp, LayoutContext2 fxc)
+	internal static TransformMatrix CreateShapeMatrix(ShapeBase insp, TransformState fxc)
 	{
 		int originX = insp.CoordOriginX;
 		int originY = insp.CoordOriginY;
