@@ -52,7 +52,7 @@ internal class DocumentPartImporter : DocumentContext
         return (this.formatReader);
     }
 
-    DocOleObject DocumentContext.__n4523540f1504cd17100c4835(string A_0, DocOleObject A_1)
+    DocOleObject DocumentContext.ImportOleData(string A_0, DocOleObject A_1)
     {
         byte[] data;
         AltChunkPart part = GetContext().ResolveField(A_0);
@@ -122,7 +122,7 @@ internal class DocumentPartImporter : DocumentContext
         shapes[A_0] = A_1;
     }
 
-    ShapeBase DocumentContext.__n5feceb66ffc86f38d952786c(string A_0)
+    ShapeBase DocumentContext.GetShape(string A_0)
     {
         if (shapes.ContainsKey(A_0))
         {

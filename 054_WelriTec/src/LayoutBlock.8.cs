@@ -281,7 +281,7 @@ internal partial class LayoutBlock : IDisposable
 				{
 					continue;
 				}
-				FontMetrics metrics = run.Measure(layouter, true);
+				FontMetrics metrics = run.GetMetrics(layouter, true);
 				double runHeight = metrics.GetFontHeight();
 				if (owner is CheckBoxFormField && (owner as CheckBoxFormField).SizeType == CheckBoxSizeType.Auto)
 				{

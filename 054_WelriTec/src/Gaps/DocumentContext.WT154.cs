@@ -3,7 +3,8 @@
 // reader, images and links by relation id, the shapes and shape types read so far, the text box reader). The members'
 // order and meaning are those of the out-of-build implementer DocumentImportHandler (GetFieldReader, LoadOleObject,
 // GetImageBytes, ResolveLink, ContainsItem, RegisterShape, SetShape, GetShape, Complete, ReadShape, SetShapeAttributes,
-// GetShapeAttributes); the names are the callers', hashed where no caller names the member.
+// GetShapeAttributes); the names are the callers' (ImportOleData and GetShape: the out-of-build OleShapeImporter.2's), hashed
+// where no caller names the member.
 using WelriTec;
 using WelriTec.Collections;
 using WelriTec.Fields;
@@ -16,7 +17,7 @@ internal interface DocumentContext
 
     DocumentReader GetReader();
 
-    DocOleObject __n4523540f1504cd17100c4835(string partName, DocOleObject oleObject);
+    DocOleObject ImportOleData(string partName, DocOleObject oleObject);
 
     byte[] ReadImageBytes(string id);
 
@@ -28,7 +29,7 @@ internal interface DocumentContext
 
     void __n5feceb66ffc86f38d952786c(string name, ShapeBase shape);
 
-    ShapeBase __n5feceb66ffc86f38d952786c(string name);
+    ShapeBase GetShape(string name);
 
     void ReadUnsupportedElement();
 
