@@ -307,7 +307,7 @@ internal class CacheWriter
 		{
 			foreach (CellRangeScanner item in worksheet.Colors)
 			{
-				item.esj(writer);
+				item.WriteTo(writer);
 			}
 		}
 		ColumnInfoRecord2 columnInfoRecord = new ColumnInfoRecord2(Session.Biff8);

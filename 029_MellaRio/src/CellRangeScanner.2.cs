@@ -11,7 +11,7 @@ internal partial class CellRangeScanner {
         }
         for (int x = bounds.FirstX; x <= bounds.LastX; x++) {
             for (int y = bounds.FirstY; y <= bounds.LastY; y++) {
-                Cell cell = Book.Package.Cells.GetCell(x, y);
+                Cell cell = Book.Worksheet.GetCells().GetCell(x, y);
                 condition.SetLeftChild(FormulaHelpers.ResolveSource(cell, context), false);
                 var result = condition.Bind(context);
                 if (((BoolToken)result).Value) {
@@ -34,7 +34,7 @@ internal partial class CellRangeScanner {
         }
         for (int x = bounds.FirstX; x <= bounds.LastX; x++) {
             for (int y = bounds.FirstY; y <= bounds.LastY; y++) {
-                Cell cell = Book.Package.Cells.GetCell(x, y);
+                Cell cell = Book.Worksheet.GetCells().GetCell(x, y);
                 var result = CriteriaEvaluator.CompareObjectsDefault(cell.ConvertValue(), value, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 10), false);
                 if (result is bool && (bool)result) {
                     matches.Add(new int[] {
@@ -81,7 +81,7 @@ internal partial class CellRangeScanner {
         AllowMove = true;
         Prefix = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 13);
         IsInitialized = true;
-        enabled = true;
+        IsTracking = true;
         Bordered = true;
         Revision = -1;
         alignmentCode = 19;

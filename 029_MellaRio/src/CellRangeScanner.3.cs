@@ -218,7 +218,7 @@ internal partial class CellRangeScanner
 		Worksheet2 sheet = Book.Worksheet;
 		// The data cache is copied into the caches of this instance's own worksheet rather than
 		// shared with the source.
-		Data = sheet.Records().GetCaches().CopyCache(source.Data, sheet);
+		Data = sheet.Records().PivotCaches().AcquireEntry(source.Data, sheet);
 		CacheFields = new SheetTableRecord(this, source.GetOptionText());
 		CacheFields.CopyFrom(source.CacheFields);
 		Charts = new PropertyRecord5(this);
@@ -279,7 +279,7 @@ internal partial class CellRangeScanner
 		CellStyles = new CellFormat5(this);
 		CellStyles.CopyFrom(source.CellStyles);
 		Worksheet2 sheet = Book.Worksheet;
-		Data = sheet.Records().GetCaches().CopyCache(source.Data, sheet);
+		Data = sheet.Records().PivotCaches().AcquireEntry(source.Data, sheet);
 		CacheFields = new SheetTableRecord(this, source.GetOptionText());
 		CacheFields.CopyFrom(source.CacheFields);
 		Charts = new PropertyRecord5(this);
@@ -299,7 +299,7 @@ internal partial class CellRangeScanner
 			int index = context.GetStyles().GetIndex(source.Value().Name());
 			NamedStyle style = context.GetStyles().GetAt(index);
 			style.CopyFrom(source.Value());
-			SetStyleName(style.Name());
+			Text = style.Name();
 			Result = style;
 		}
 	}

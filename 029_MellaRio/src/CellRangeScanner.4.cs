@@ -62,7 +62,7 @@ internal partial class CellRangeScanner
 		Tag = source.Tag;
 		Hyperlink = source.Hyperlink;
 		Worksheet2 sheet = Book.rob;
-		Data = sheet.Records().riu().aaxz(source.Data, sheet);
+		Data = sheet.Records().PivotCaches().AcquireEntry(source.Data, sheet);
 		CacheFields = new SheetTableRecord(this, source.GetOptionText());
 		CacheFields.RebuildPrimary(source.CacheFields.PrimaryRecords.Count());
 		if (Cells().Count() > 0)
@@ -267,7 +267,7 @@ internal partial class CellRangeScanner
 
 	public void AddNamedEntry(string name, string value, bool addToValues)
 	{
-		Data.ajob(name, value);
+		Data.AddCalculatedField(name, value);
 		if (addToValues)
 		{
 			ResolveIndex(MellaRio.AxisTypes.Data, CacheFields.PrimaryRecords.Count() - 1);

@@ -260,7 +260,7 @@ internal partial class CellRangeScanner
 		CellStyles.SetKind(kind);
 		for (int i = 0; i < Cells().anyp(); i++)
 		{
-			UnitInfo unit = Cells().anyq(i).oqz;
+			UnitInfo unit = Cells().anyq(i).optionSet;
 			switch (kind)
 			{
 			case NumberFormatId.Format2:

@@ -138,11 +138,11 @@ internal partial class CellRangeScanner
 	{
 		get
 		{
-			return Data.ajob(1);
+			return Data.HasFlag(1);
 		}
 		set
 		{
-			Data.ajob(value, 1);
+			Data.SetFlag(value, 1);
 		}
 	}
 
@@ -220,12 +220,12 @@ internal partial class CellRangeScanner
 					sheetName = text.Substring(1, first - 1);
 				}
 			}
-			Worksheet2 sheet = Book.rob.Document().adbc().rgg(sheetName);
+			Worksheet2 sheet = Book.rob.Document().adbc().FindByName(sheetName);
 			if (sheet == null)
 			{
 				return;
 			}
-			CellRange6 range = sheet.Context().aede(text);
+			CellRange6 range = sheet.Context().ResolveAddress(text);
 			token.Area = range;
 			token.SecondArea = range;
 			token.Name = range.SheetData();
@@ -267,11 +267,11 @@ internal partial class CellRangeScanner
 			}
 			if (shared)
 			{
-				Data.Workbook.aaxx++;
-				PivotCache2 copy = new PivotCache2(Data.Workbook, Data.Workbook.aaxx, Book.rob);
-				copy.ajob(Data);
+				Data.Workbook.IdCounter++;
+				PivotCache2 copy = new PivotCache2(Data.Workbook, Data.Workbook.IdCounter, Book.rob);
+				copy.CopyFrom(Data);
 				Data = copy;
-				Data.Workbook.aaya(copy);
+				Data.Workbook.AppendEntry(copy);
 			}
 			if (Data.Areas == null)
 			{
@@ -301,7 +301,7 @@ internal partial class CellRangeScanner
 		{
 			return null;
 		}
-		return Data.ajob();
+		return Data.GetReferences();
 	}
 
 	public void FillItemList()
@@ -322,7 +322,7 @@ internal partial class CellRangeScanner
 			ArrayList fields = new ArrayList();
 			if (Data.ajng != null)
 			{
-				Data.ajob(fields);
+				Data.CollectFields(fields);
 			}
 			if (second != null)
 			{
@@ -343,20 +343,20 @@ internal partial class CellRangeScanner
 		ArrayList removed = new ArrayList();
 		for (int itemIndex = 0; itemIndex < count; itemIndex++)
 		{
-			SheetCursor cursor = Items.addh(itemIndex);
-			if (cursor.adde.aluz.Count <= 0)
+			SheetCursor cursor = Items[itemIndex];
+			if (cursor.flags.items.Count <= 0)
 			{
 				continue;
 			}
-			for (int formatIndex = 0; formatIndex < cursor.adde.aluz.Count; formatIndex++)
+			for (int formatIndex = 0; formatIndex < cursor.flags.items.Count; formatIndex++)
 			{
-				CellFormat6 format = (CellFormat6)cursor.adde.aluz[formatIndex];
+				CellFormat6 format = (CellFormat6)cursor.flags.items[formatIndex];
 				if (format == null)
 				{
 					continue;
 				}
 				ushort span = format.Span();
-				if (span == 65534 || cursor.adde.aluz.Count <= 0 || format.Items.Count <= 0)
+				if (span == 65534 || cursor.flags.items.Count <= 0 || format.Items.Count <= 0)
 				{
 					continue;
 				}
@@ -364,7 +364,7 @@ internal partial class CellRangeScanner
 				{
 					continue;
 				}
-				removed.Add(Items.addh(itemIndex));
+				removed.Add(Items[itemIndex]);
 				break;
 			}
 		}

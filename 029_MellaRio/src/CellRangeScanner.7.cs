@@ -89,7 +89,7 @@ internal partial class CellRangeScanner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public bool IsSelected2()
+	public bool IsSelectedRecursive()
 	{
 		return Attributes.IsVisible();
 	}
@@ -244,11 +244,11 @@ internal partial class CellRangeScanner
 		PivotField2 field = Cells().anyq(index);
 		if (field == null)
 		{
-			throw new System.ArgumentException(Application.res.GetString(634));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(634));
 		}
 		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		ConfigurePivotField(field);
 	}
@@ -257,11 +257,11 @@ internal partial class CellRangeScanner
 	{
 		if (field == null)
 		{
-			throw new System.ArgumentException(Application.res.GetString(634));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(634));
 		}
 		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		SheetRecord cache = field.sxCache;
 		cache.antm = new PivotRange(cache);
@@ -328,11 +328,11 @@ internal partial class CellRangeScanner
 		PivotField2 field = Cells().anyq(index);
 		if (field == null)
 		{
-			throw new System.ArgumentException(Application.res.GetString(634));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(634));
 		}
 		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		ApplyNumericFilterToField(field, start, end, groupTypes, interval);
 	}
@@ -341,11 +341,11 @@ internal partial class CellRangeScanner
 	{
 		if (field == null)
 		{
-			throw new System.ArgumentException(Application.res.GetString(634));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(634));
 		}
 		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		if (groupTypes == null)
 		{
@@ -360,15 +360,15 @@ internal partial class CellRangeScanner
 		range.parentIndex = field.index;
 		if (!(start <= end))
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		if (groupTypes.Count != 1 || (DataValidationType)groupTypes[0] != DataValidationType.RangeOfValues)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		if (!(interval > 0.0))
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		range.startNumber = start;
 		range.endNumber = end;
@@ -391,11 +391,11 @@ internal partial class CellRangeScanner
 		PivotField2 field = Cells().anyq(index);
 		if (field == null)
 		{
-			throw new System.ArgumentException(Application.res.GetString(634));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(634));
 		}
 		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
-			throw new System.ArgumentException(Application.res.GetString(633));
+			throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(633));
 		}
 		ApplyDateFilterToField(field, start, end, groupTypes, interval);
 	}

@@ -126,7 +126,7 @@ internal partial class CellRangeScanner
             }
             derivedCache.Source = null;
             derivedField.ExpandSxItems();
-            Data.Records.Add(derivedCache);
+            Data.Fields.Add(derivedCache);
         }
     }
 
@@ -178,22 +178,22 @@ internal partial class CellRangeScanner
             return;
         }
         ProfilePacket profile = new ProfilePacket(CacheFields);
-        profile.Serialize(writer);
+        profile.WriteTo(writer);
         WriteFieldRecords(writer);
         WriteCacheLists(writer);
         ContinueRecord continueRecord = new ContinueRecord();
         continueRecord.SplitIntoChunks(Lines);
-        continueRecord.Serialize(writer);
+        continueRecord.WriteTo(writer);
         continueRecord.SplitIntoChunks(ColumnFields);
-        continueRecord.Serialize(writer);
-        Charts.ItemCount = (short)Items.Count;
+        continueRecord.WriteTo(writer);
+        Charts.Version = (short)Items.Count;
         ItemListRecord itemList = new ItemListRecord(Charts);
-        itemList.Serialize(writer);
+        itemList.WriteTo(writer);
         for (int i = 0; i < Items.Count; i++)
         {
-            SheetCursor cursor = Items.GetAt(i);
+            SheetCursor cursor = Items[i];
             if (cursor.State == 1 &&
-                cursor.LinkIndex == -1)
+                cursor.index == -1)
             {
                 continue;
             }
@@ -201,22 +201,22 @@ internal partial class CellRangeScanner
             CellFormat7 format = cursor.Next();
             RecordWriter5 recordWriter = new RecordWriter5(format);
             address.WriteOpcode(recordWriter.Size());
-            address.Serialize(writer);
-            RecordFlags2 details = cursor.Details;
+            address.WriteTo(writer);
+            RecordFlags2 details = cursor.flags;
             PropertyRecord4 property = new PropertyRecord4(details);
-            property.Serialize(writer);
-            for (int k = 0; k < details.Entries.Count; k++)
+            property.WriteTo(writer);
+            for (int k = 0; k < details.items.Count; k++)
             {
-                CellFormat6 entry = (CellFormat6)details.Entries[k];
+                CellFormat6 entry = (CellFormat6)details.items[k];
                 SheetHeaderRecord header = new SheetHeaderRecord(entry);
-                header.Serialize(writer);
+                header.WriteTo(writer);
                 if (entry.Items.Count > 0)
                 {
                     IntListBuffer buffer = new IntListBuffer(entry.Items);
-                    buffer.Serialize(writer);
+                    buffer.WriteTo(writer);
                 }
             }
-            recordWriter.Serialize(writer);
+            recordWriter.WriteTo(writer);
         }
         if (Charts.Chunks != null)
         {
@@ -232,7 +232,7 @@ internal partial class CellRangeScanner
         {
         }
         ParameterDescriptor parameters = new ParameterDescriptor(CellStyles);
-        parameters.Serialize(writer);
+        parameters.WriteTo(writer);
         if (BinaryBlockStore.Count <= 0)
         {
             PacketWriter2.WriteCellHeaders(writer, this);
@@ -267,7 +267,7 @@ internal partial class CellRangeScanner
                     {
                         int offset = 10;
                         string fieldName = SpreadsheetCodec.ReadPrefixedString(ref offset, nameLength, record);
-                        currentField = Cells().GetByName(fieldName);
+                        currentField = Cells()[fieldName];
                     }
                 }
                 PacketWriter2.WriteRawPacket(writer, record);
@@ -278,9 +278,9 @@ internal partial class CellRangeScanner
     internal void WriteFieldRecords(BinaryStreamWriter writer)
     {
         PivotField2 field = null;
-        for (int i = 0; i < Cells().Entries.Count; i++)
+        for (int i = 0; i < Cells().Items.Count; i++)
         {
-            field = (PivotField2)Cells().Entries[i];
+            field = (PivotField2)Cells().Items[i];
             RowWriter rowWriter = new RowWriter();
             rowWriter.WriteRows(field.flagSet);
             rowWriter.Serialize(writer);
@@ -307,18 +307,18 @@ internal partial class CellRangeScanner
         if (leadCount != 0)
         {
             itemList.WriteItems(leadRecords);
-            itemList.Serialize(writer);
+            itemList.WriteTo(writer);
         }
         if (trailCount != 0)
         {
             itemList.WriteItems(trailRecords);
-            itemList.Serialize(writer);
+            itemList.WriteTo(writer);
         }
         if (auxRecords.Count() != 0)
         {
             AreaListRecord areaList = new AreaListRecord();
             areaList.WriteEntries(auxRecords);
-            areaList.Serialize(writer);
+            areaList.WriteTo(writer);
         }
         if (extraRecords.Count() != 0)
         {
@@ -326,7 +326,7 @@ internal partial class CellRangeScanner
             for (int i = 0; i < extraRecords.Count(); i++)
             {
                 objectRecord.WriteObjectData(extraRecords.ItemAt(i).attributes);
-                objectRecord.Serialize(writer);
+                objectRecord.WriteTo(writer);
             }
         }
     }

@@ -218,7 +218,7 @@ internal partial class ChartTextAreaWriter
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 11));
 		}
 		writer.WriteStartElement(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
-		XLSXGradientPattern xLSXGradientPattern = (XLSXGradientPattern)pattern;
+		GradientPattern2007 xLSXGradientPattern = (GradientPattern2007)pattern;
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 11), xLSXGradientPattern.ToString());
 		if (!skipForeColor)
 		{
@@ -250,7 +250,7 @@ internal partial class ChartTextAreaWriter
 		{
 			return;
 		}
-		if (color.ColorType == OColorType.Indexed && color.Value == 65)
+		if (color.ColorType == ColorType.Known && color.Value == 65)
 		{
 			return;
 		}

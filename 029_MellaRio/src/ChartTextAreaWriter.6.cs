@@ -202,7 +202,7 @@ internal partial class ChartTextAreaWriter
             MemoryStream stream = new MemoryStream();
             XlsShapeFill.WriteBitmapHeader(stream, resData);
             stream.Write(imageData, 0, imageData.Length);
-            pic = UnitConverter.ImageFromStream(stream);
+            pic = UnitConverter.LoadImage(stream);
         }
 
         ChartTextAreaWriter.WriteBlipFill(writerFlag, pic, baseStreamFlag, relsFlag, fillFlag);

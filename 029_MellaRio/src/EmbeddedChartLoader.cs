@@ -41,7 +41,7 @@ internal class EmbeddedChartLoader
 		this.packageReader = packageReader;
 		this.recordIndex = recordIndex;
 		this.partName = partName;
-		this.references = recordIndex.Context.Sheets().riu();
+		this.references = recordIndex.Context.Sheets().PivotCaches();
 		this.workbook = recordIndex.Context;
 		this.cacheId = cacheId;
 		this.recordTable = recordTable;

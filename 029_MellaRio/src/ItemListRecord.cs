@@ -45,7 +45,7 @@ internal partial class ItemListRecord : PacketBase
 		offset += 6;
 
 		System.Array.Copy(System.BitConverter.GetBytes(properties.Revision), 0, data, offset, 2);
-		RecordList2 owners = properties.Owner.eso();
+		RecordList2 owners = properties.Owner.Names();
 		System.Array.Copy(System.BitConverter.GetBytes((short)owners.Count), 0, data, offset + 2, 2);
 		// Stored as 1 when any owner exists, else 0, beside the raw owner count.
 		int hasOwners = owners.Count() == 0 ? 0 : 1;

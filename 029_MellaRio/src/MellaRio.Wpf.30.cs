@@ -190,7 +190,7 @@ internal partial class ChartXmlWriter
         MellaRio.XLSXRadarStyle style = (MellaRio.XLSXRadarStyle)serie.SerieType;
         ChartTextAreaWriter.WriteNamedElement(writer, RecordTableEnumerator.b("", key), style.ToString());
         WriteVaryColors(writer, serie);
-        int result = WriteSerieList(writer, chart, serie, new ChartXmlWriter.SerieWriter(WritePieSeriesWithAngle));
+        int result = WriteSerieList(writer, chart, serie, new ChartXmlWriter.SerieWriter(WriteCategorySeries));
         WriteAxes(writer, chart, serie);
         writer.WriteEndElement();
         return result;

@@ -1201,13 +1201,15 @@ internal enum ChangeState : int
 {
     Unchanged = 0x00,
     Changed = 0x01,
-    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    Biff12 = 2,
-    Biff8 = 3,
+    // the callers' other names: Legacy and Pending take fresh values after the placeholders; Biff8 and xgx (the 65535-row,
+    // 255-column limits of WorkbookOptions2.Reset) are Legacy, Biff12 and xp (1048575 rows, 16383 columns) Pending, as
+    // Workbook2.ResolveState and the Legacy->Pending token conversion CellFormulaCodec and Workbook2.ConvertToPending share show
+    Biff12 = Pending,
+    Biff8 = Legacy,
     Legacy = 4,
     Pending = 5,
-    xgx = 6,
-    xp = 7
+    xgx = Legacy,
+    xp = Pending
 }
 
 internal interface IStreamSource

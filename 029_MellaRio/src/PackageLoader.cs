@@ -205,7 +205,7 @@ internal class PackageLoader
             for (int i = 0; i < sheet.Colors.Count; i++)
             {
                 CellRangeScanner scanner = sheet.Colors.roc(i);
-                scanner.Data = _recordIndex.Context.Sheets().riu().aaya(scanner.Slot);
+                scanner.Data = _recordIndex.Context.Sheets().PivotCaches().FindEntryById(scanner.Slot);
 
                 if (scanner.Data == null || scanner.Data.ajng == null)
                     continue;

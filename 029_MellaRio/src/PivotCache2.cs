@@ -247,17 +247,17 @@ internal partial class PivotCache2
             }
             for (int j = 0; j < sheet.Colors.Count; j++)
             {
-                if (sheet.Colors.roc(j).epp != (object)this)
+                if (sheet.Colors.roc(j).Data != (object)this)
                 {
                     continue;
                 }
-                sheet.Colors.roc(j).esr().anyp(calculatedField);
+                sheet.Colors.roc(j).Cells().AppendEntry(calculatedField);
                 for (int k = 0; k < Fields.Count; k++)
                 {
                     SheetRecord field = (SheetRecord)Fields[k];
-                    if (field.IsReadOnly() && field != calculatedField && sheet.Colors.roc(j).esr().anyr(field.antd) == null)
+                    if (field.IsReadOnly() && field != calculatedField && sheet.Colors.roc(j).Cells().FindByName(field.antd) == null)
                     {
-                        sheet.Colors.roc(j).esr().anyp(field);
+                        sheet.Colors.roc(j).Cells().AppendEntry(field);
                     }
                 }
             }

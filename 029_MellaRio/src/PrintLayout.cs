@@ -132,14 +132,14 @@ internal class PrintLayout
 	public void AddCells(SplitSegment segment)
 	{
 		ItemLayoutGroup group = (ItemLayoutGroup)this.items[this.items.Count - 1];
-		if (!FormatChecker.HasMixedFormatting(segment.Text))
+		if (!ListMeasure.anep(segment.Text))
 		{
 			group.AddItem(new TextBlockElement(segment));
 			this.contentSize = this.MeasureContent();
 			return;
 		}
 		RowCollector collector = new RowCollector();
-		ArrayList parts = collector.Split(segment);
+		ArrayList parts = collector.ReorderSegments(segment);
 		foreach (SplitSegment part in parts)
 		{
 			part.Owner.FontName(RecordTableEnumerator.b("\"df(mx", 7));

@@ -168,7 +168,7 @@ internal partial class RecordParser2
         }
         if (hasExtraName)
         {
-            scanner.esh(BinaryCodec.ReadString(data, ref offset));
+            scanner.Text = BinaryCodec.ReadString(data, ref offset);
         }
         if (hasThirdSkippedName)
         {
@@ -682,7 +682,7 @@ internal partial class RecordParser2
         scanner.SetVisible2((flags & 16) != 0);
         scanner.SetLocked2((flags & 32) != 0);
         int offset = 2;
-        scanner.esh(BinaryCodec.ReadString(data, ref offset));
+        scanner.Text = BinaryCodec.ReadString(data, ref offset);
     }
 
     private void ReadFilterDefinition()

@@ -59,14 +59,14 @@ internal partial class RecordParser4
 			ushort type = recordType;
 			if (type == 213)
 			{
-				pivotCache = new PivotCache2(context.riu());
-				context.riu().aaxz(pivotCache);
-				context.riu().aaxy++;
+				pivotCache = new PivotCache2(context.PivotCaches());
+				context.PivotCaches().InsertEntry(pivotCache);
+				context.PivotCaches().OrderCounter++;
 				pivotCache.ExtraRecords = new ArrayList();
 				pivotCache.SourceId = BitConverter.ToUInt16(recordData, 4);
-				if (pivotCache.SourceId > context.riu().aaxx)
+				if (pivotCache.SourceId > context.PivotCaches().IdCounter)
 				{
-					context.riu().aaxx = pivotCache.SourceId;
+					context.PivotCaches().IdCounter = pivotCache.SourceId;
 				}
 			}
 			else if (type == 227)

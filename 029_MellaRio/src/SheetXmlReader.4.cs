@@ -180,7 +180,7 @@ internal partial class SheetXmlReader {
                 }
 
                 if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) {
-                    Context.SetCodeText(reader.Value);
+                    Context.Text = reader.Value;
                 } else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) {
                     Context.SetVisible2(EnumTextConverter2.IsBooleanText(reader.Value));
                 } else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) {

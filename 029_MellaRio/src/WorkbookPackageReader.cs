@@ -158,7 +158,7 @@ internal class WorkbookPackageReader
             for (int rangeIndex = 0; rangeIndex < sheet.Colors.Count; rangeIndex++)
             {
                 CellRangeScanner scanner = sheet.Colors.roc(rangeIndex);
-                scanner.Data = Model.Context.Sheets().riu().aaya(scanner.Slot);
+                scanner.Data = Model.Context.Sheets().PivotCaches().FindEntryById(scanner.Slot);
                 if (scanner.Data == null || scanner.Data.ajng == null)
                 {
                     continue;

@@ -573,7 +573,7 @@ internal class WorkbookRecordParser
         int cacheIndex = BitConverter.ToUInt16(data, 14);
         if (workbook.PivotCaches().Count > 0)
         {
-            PivotCache2 cache = workbook.PivotCaches().FindById(cacheIndex);
+            PivotCache2 cache = workbook.PivotCaches().FindEntryById(cacheIndex);
             cache.ChangeCount++;
             SourceKind kind = cache.SourceKind;
             if (kind == SourceKind.Worksheet || kind == SourceKind.Consolidation)
