@@ -215,7 +215,7 @@ internal class TableStyler
         if (result.FillPattern == MellaRio.ExcelPatternType.None && values.ContainsKey(@"Shading.BackgroundPatternColor"))
         {
             result.FillPattern = MellaRio.ExcelPatternType.Solid;
-            result.BackColor = System.Drawing.ColorTranslator.FromHtml(values[@"Shading.BackgroundPatternColor"]);
+            result.Color = System.Drawing.ColorTranslator.FromHtml(values[@"Shading.BackgroundPatternColor"]);
         }
 
         foreach (KeyValuePair<BordersLineType, string> entry in borderElements)

@@ -103,7 +103,7 @@ internal partial class CellRangeScanner {
             return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.None);
         }
         if (Result is string) {
-            return Book.Package.Styles.TableStyles.GetByName((string)Result);
+            return Book.Worksheet.Document().GetContext().TableStyles().FindEntry((string)Result);
         }
         if (Result is CellKind3) {
             return Book.Package.Styles.TableStyles.GetBuiltIn((CellKind3)Result);
@@ -224,7 +224,7 @@ internal partial class CellRangeScanner {
         }
     }
     private void ApplyStyleElement(CellFormat7 format, CommentKind element) {
-        var entry = Value().Entries.Find(element);
+        var entry = Value().Entries().FindByKey(element);
         if (entry == null || format == null) {
             return;
         }

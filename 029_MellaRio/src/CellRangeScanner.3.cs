@@ -30,7 +30,7 @@ internal partial class CellRangeScanner
 		CellReference2 reference = null;
 		// The whole-table element is the starting format; if the style has no such entry, format
 		// stays null and every later ApplyStyleElement call receives null.
-		reference = style.Entries().Find(CommentKind.WholeTable);
+		reference = style.Entries().FindByKey(CommentKind.WholeTable);
 		if (reference != null)
 		{
 			format = reference.ResolveValue();
@@ -297,7 +297,7 @@ internal partial class CellRangeScanner
 		if (source.Items.Count == 0 || source.Result != null)
 		{
 			int index = context.GetStyles().GetIndex(source.Value().Name());
-			NamedStyle style = context.GetStyles().GetAt(index);
+			NamedStyle style = context.GetStyles().Item(index);
 			style.CopyFrom(source.Value());
 			Text = style.Name();
 			Result = style;

@@ -50,7 +50,7 @@ internal partial class CellRangeScanner
 		}
 		CellStyles = new CellFormat5(this);
 		CellStyles.CopyFrom(source.CellStyles);
-		SetFlag128(source.Text);
+		Text = source.Text;
 		Level2 = source.Level2;
 		IsDirty = source.IsDirty;
 		IsEnabled = source.IsEnabled;
@@ -119,7 +119,7 @@ internal partial class CellRangeScanner
 		}
 		TreeNode2 root = new TreeNode2();
 		root.Nodes = new ArrayList();
-		ArrayList records = Data.ItemStoreData.oty;
+		ArrayList records = Data.ItemStoreData.rows;
 		for (index = 0; index < records.Count; index++)
 		{
 			bool excluded = false;

@@ -360,7 +360,7 @@ internal partial class CellRangeScanner
 				{
 					continue;
 				}
-				if (Cells().anyq(span).ord == null || Cells().anyq(span).ord.antf.Count <= 1)
+				if (Cells().anyq(span).sxCache == null || Cells().anyq(span).sxCache.antf.Count <= 1)
 				{
 					continue;
 				}

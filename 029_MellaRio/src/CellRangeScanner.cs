@@ -141,7 +141,7 @@ internal partial class CellRangeScanner
 					{
 						for (int r = 0; r < CacheFields.ExtraRecords.anyl.Count; r++)
 						{
-							if (((PivotField2)CacheFields.ExtraRecords.anyl[r]).org.Equals(field))
+							if (((PivotField2)CacheFields.ExtraRecords.anyl[r]).parent.Equals(field))
 							{
 								CacheFields.ExtraRecords.anyl.RemoveAt(r);
 							}
@@ -154,7 +154,7 @@ internal partial class CellRangeScanner
 		{
 			foreach (string name in missingNames)
 			{
-				PivotField2 added = current.anyp(name);
+				PivotField2 added = current[name];
 				CacheFields.PrimaryRecords.anyl.Insert(added.index, added);
 			}
 		}

@@ -46,7 +46,7 @@ internal partial class ItemListRecord : PacketBase
 
 		System.Array.Copy(System.BitConverter.GetBytes(properties.Revision), 0, data, offset, 2);
 		RecordList2 owners = properties.Owner.Names();
-		System.Array.Copy(System.BitConverter.GetBytes((short)owners.Count), 0, data, offset + 2, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((short)owners.Count()), 0, data, offset + 2, 2);
 		// Stored as 1 when any owner exists, else 0, beside the raw owner count.
 		int hasOwners = owners.Count() == 0 ? 0 : 1;
 		System.Array.Copy(System.BitConverter.GetBytes((short)hasOwners), 0, data, offset + 4, 2);

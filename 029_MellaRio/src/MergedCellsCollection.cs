@@ -645,7 +645,7 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
         clone.InitializeWorksheet();
 
         clone.mergedCells = CloneRangesList(this.mergedCells);
-        clone.innerMergedCells = ArrayCloner.CloneBiffRecordList<MergeCellsRecord>(innerMergedCells);
+        clone.innerMergedCells = ArrayCloner.CloneList<MergeCellsRecord>(innerMergedCells);
 
         return clone;
     }

@@ -135,7 +135,7 @@ internal class OptionTable : EscherRecord, ICloneable, IOptionContainer
     protected override object CloneImpl()
     {
         OptionTable res = (OptionTable)base.CloneImpl();
-        res.fPropTable = ArrayCloner.CloneBiffRecordList<OptionEntry>(fPropTable);
+        res.fPropTable = ArrayCloner.CloneList<OptionEntry>(fPropTable);
 
         return res;
     }

@@ -590,7 +590,7 @@ internal partial class RecordList2
 		case MellaRio.AxisTypes.Data:
 			field.sheet = null;
 			records.ExtraRecords.Detach(field);
-			field.org.SetSelected(false);
+			field.parent.SetSelected(false);
 			break;
 		default:
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));

@@ -403,7 +403,7 @@ internal partial class RecordParser2
         field.SetIndex(values.Count());
         values.Append(field);
         int fieldIndex = BitConverter.ToInt32(data, 0);
-        field.org = scanner.Cells().anyq(fieldIndex);
+        field.parent = scanner.Cells().anyq(fieldIndex);
         field.SetSelected(true);
         NameIdentity identity = new NameIdentity();
         field.attributes = identity;

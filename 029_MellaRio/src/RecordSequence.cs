@@ -83,7 +83,7 @@ internal class RecordSequence : System.ICloneable
         RecordSequence copy = (RecordSequence)MemberwiseClone();
         // The list is replaced after the shallow copy so the copy does not share records with this
         // one.
-        copy.records = ArrayCloner.CloneBiffRecordList<MellaRio.Core.Parser.Biff_Records.BiffRecordRaw>(records);
+        copy.records = ArrayCloner.CloneList<MellaRio.Core.Parser.Biff_Records.BiffRecordRaw>(records);
         return copy;
     }
 }

@@ -347,12 +347,12 @@ internal partial class SheetRecordWriter
 					continue;
 				}
 
-				Hashtable group = groups[field.org.GetIndex()];
+				Hashtable group = groups[field.parent.GetIndex()];
 
 				if (group == null)
 				{
 					group = new Hashtable();
-					groups[field.org.GetIndex()] = group;
+					groups[field.parent.GetIndex()] = group;
 					groupCount++;
 				}
 
@@ -378,12 +378,12 @@ internal partial class SheetRecordWriter
 					continue;
 				}
 
-				Hashtable group = groups[field.org.GetIndex()];
+				Hashtable group = groups[field.parent.GetIndex()];
 
 				if (group == null)
 				{
 					group = new Hashtable();
-					groups[field.org.GetIndex()] = group;
+					groups[field.parent.GetIndex()] = group;
 					groupCount++;
 				}
 
@@ -404,12 +404,12 @@ internal partial class SheetRecordWriter
 					continue;
 				}
 
-				Hashtable group = groups[field.org.GetIndex()];
+				Hashtable group = groups[field.parent.GetIndex()];
 
 				if (group == null)
 				{
 					group = new Hashtable();
-					groups[field.org.GetIndex()] = group;
+					groups[field.parent.GetIndex()] = group;
 					groupCount++;
 				}
 
@@ -448,12 +448,12 @@ internal partial class SheetRecordWriter
 						continue;
 					}
 
-					Hashtable group = groups[field.org.GetIndex()];
+					Hashtable group = groups[field.parent.GetIndex()];
 
 					if (group == null)
 					{
 						group = new Hashtable();
-						groups[field.org.GetIndex()] = group;
+						groups[field.parent.GetIndex()] = group;
 						groupCount++;
 					}
 

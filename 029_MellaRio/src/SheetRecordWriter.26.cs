@@ -93,7 +93,7 @@ internal partial class SheetRecordWriter
 			{
 				CellRecord4 item = field.GetItems().oqu((int)field.GetOffset());
 				paths[pathIndex] = new int[2];
-				paths[pathIndex][0] = field.org.GetIndex();
+				paths[pathIndex][0] = field.parent.GetIndex();
 				paths[pathIndex][1] = item.ItemIndex();
 				pathIndex++;
 			}
@@ -177,7 +177,7 @@ internal partial class SheetRecordWriter
 		{
 			IsRebuilding = true;
 			aquk.Context().rfo(this);
-			object paths = BuildIndexPaths(field.org.sxCache.anth);
+			object paths = BuildIndexPaths(field.parent.sxCache.anth);
 			aquk.Context().rfo(null);
 			return paths;
 		}
