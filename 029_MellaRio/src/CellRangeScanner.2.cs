@@ -175,13 +175,13 @@ internal partial class CellRangeScanner {
                 target.Rules().Size(source.Rules().Size());
             }
             if (source.HasOption(RecordKind4.FontColor)) {
-                target.Rules().Color(source.Rules().Color());
+                target.Rules().SetColor(source.Rules().Color());
             }
             if (source.HasOption(RecordKind4.FontScript)) {
-                target.Rules().Script = source.Rules().Script;
+                target.Rules().RawScriptOffset = source.Rules().RawScriptOffset;
             }
             if (source.HasOption(RecordKind4.FontHeight)) {
-                target.Rules().Height = source.Rules().Height;
+                target.Rules().HeightTwips = source.Rules().HeightTwips;
             }
         }
         if (source.HasOption(RecordKind4.Border)) {

@@ -45,6 +45,11 @@ internal class PageSetupImpl : XlsObject, IPageSetup
         set { SetAll(p => p.AutoFirstPageNumber = value); }
     }
 
+    public string PrintTitleRows
+    {
+        get { return GetCommon(p => p.PrintTitleRows); }
+    }
+
     public bool BlackAndWhite
     {
         get { return GetCommon(p => p.BlackAndWhite); }

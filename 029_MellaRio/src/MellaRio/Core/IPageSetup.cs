@@ -38,5 +38,6 @@ namespace MellaRio.Core
         System.Drawing.Image LeftFooterImage { get; set; }
         System.Drawing.Image CenterFooterImage { get; set; }
         System.Drawing.Image RightFooterImage { get; set; }
+        string PrintTitleRows { get; }
     }
 }

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public class XlsPageSetup : XlsPageSetupBase, IPageSetup
+    public partial class XlsPageSetup : XlsPageSetupBase, IPageSetup
     {
         private bool m_bSummaryRowBelow = true;
         private bool m_bSummaryColumnRight = true;
