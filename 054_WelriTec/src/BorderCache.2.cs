@@ -75,7 +75,7 @@ internal class BorderCache
         {
             using (System.IO.Stream stream = spr2640.__nd4735e3a265e16eee03f5971(string.Format(WelriTec.BookmarkStart.b("\0335&1)%'5)on\".)9bm=%73+n0\",0,2,0,\",1,73+n07:+", key), name)))
             {
-                FillImage image = FillImage.__n4523540f1504cd17100c4835(1, 1, 96d, 96d);
+                FillSource image = FillSource.Create(1, 1, 96d, 96d);
                 result = spr13575.__n5feceb66ffc86f38d952786c(LongMath.__n5feceb66ffc86f38d952786c(stream), image);
             }
         }

@@ -320,7 +320,7 @@ abstract partial class DocumentVisitor2
 	/// </summary>
 	/// <param name="groupShape">The ShapeGroup instance.</param>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult VisitShapeGroup(WelriTec.Fields.ShapeGroup groupShape)
+	public virtual VisitResult VisitShapeGroup(GroupShape groupShape)
 	{
 		return VisitResult.Continue;
 	}
@@ -329,7 +329,7 @@ abstract partial class DocumentVisitor2
 	/// </summary>
 	/// <param name="groupShape">The ShapeGroup instance.</param>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult LeaveShapeGroup(WelriTec.Fields.ShapeGroup groupShape)
+	public virtual VisitResult LeaveShapeGroup(GroupShape groupShape)
 	{
 		return VisitResult.Continue;
 	}

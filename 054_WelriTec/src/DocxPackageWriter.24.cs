@@ -155,15 +155,15 @@ internal partial class DocxPackageWriter : System.IDisposable {
         WriteTextBoxFormat(format);
     }
 
-    private string FormatPolygon(PathPoint2[] points) {
+    private string FormatPolygon(AttributePair[] points) {
         int key = 5;
         StringBuilder result = new StringBuilder();
         int count = points.Length;
         for (int i = 0; i < count; i++) {
             if (i + 1 != count) {
-                result.Append(points[i].GetX() + WelriTec.BookmarkStart.b("", key) + points[i].GetY() + WelriTec.BookmarkStart.b("", key));
+                result.Append(points[i].GetFirst() + WelriTec.BookmarkStart.b("", key) + points[i].GetSecond() + WelriTec.BookmarkStart.b("", key));
             } else {
-                result.Append(points[i].GetX() + WelriTec.BookmarkStart.b("", key) + points[i].GetY());
+                result.Append(points[i].GetFirst() + WelriTec.BookmarkStart.b("", key) + points[i].GetSecond());
             }
         }
         return result.ToString();

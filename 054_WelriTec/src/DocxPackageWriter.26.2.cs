@@ -243,16 +243,16 @@ internal partial class DocxPackageWriter:IDisposable
         return stringBuilder.ToString();
       }
 
-      private string JoinPairs(CoordinatePair[] A_0)
+      private string JoinPairs(AttributePair[] A_0)
       {
         StringBuilder stringBuilder = new StringBuilder();
         int index = 0;
         for (int length = A_0.Length; index < length; ++index)
         {
           if (index + 1 != length)
-            stringBuilder.Append(A_0[index].yqp() + BookmarkStart.b("\uE883", 11) + A_0[index].yqq() + BookmarkStart.b("\uE883", 11));
+            stringBuilder.Append(A_0[index].GetFirst() + BookmarkStart.b("\uE883", 11) + A_0[index].GetSecond() + BookmarkStart.b("\uE883", 11));
           else
-            stringBuilder.Append(A_0[index].yqp() + BookmarkStart.b("\uE883", 11) + A_0[index].yqq());
+            stringBuilder.Append(A_0[index].GetFirst() + BookmarkStart.b("\uE883", 11) + A_0[index].GetSecond());
         }
         return stringBuilder.ToString();
       }

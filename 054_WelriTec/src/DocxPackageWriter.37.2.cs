@@ -47,7 +47,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     return stringBuilder.ToString();
   }
 
-  private void WriteShapeGroup(WelriTec.Fields.ShapeGroup group)
+  private void WriteShapeGroup(GroupShape group)
   {
     if (group == null)
       return;

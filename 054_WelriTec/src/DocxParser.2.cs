@@ -1,5 +1,5 @@
-internal partial class DocxParser : System.IDisposable {
-    private WelriTec.Documents.Converters.DocxParserShapeType ParseShapeType(System.IO.MemoryStream A_0) {
+internal partial class DocxReader : System.IDisposable {
+    private WelriTec.Fields.Shape.ShapeType DetectShapeType(System.IO.MemoryStream A_0) {
       string shapeId = null;
       string shapeType = null;
       string fillType = null;
@@ -53,9 +53,9 @@ internal partial class DocxParser : System.IDisposable {
 
         switch (index) {
           case 0:
-            return WelriTec.Documents.Converters.DocxParserShapeType.GroupedShape;
+            return WelriTec.Fields.Shape.ShapeType.GroupedShape;
           case 1:
-            return WelriTec.Documents.Converters.DocxParserShapeType.OleObject;
+            return WelriTec.Fields.Shape.ShapeType.OleObject;
           case 2:
             shapeType = reader.GetAttribute(WelriTec.BookmarkStart.b("ᜀ", 5));
             shapeId = reader.GetAttribute(WelriTec.BookmarkStart.b("ᜀ", 5));
@@ -71,7 +71,7 @@ internal partial class DocxParser : System.IDisposable {
           case 6:
             hasTextBox = true;
             if (hasText && hasTextBox) {
-              return WelriTec.Documents.Converters.DocxParserShapeType.TextboxShape;
+              return WelriTec.Fields.Shape.ShapeType.TextboxShape;
             }
 
             break;
@@ -85,11 +85,11 @@ internal partial class DocxParser : System.IDisposable {
             break;
           case 9:
           case 10:
-            return WelriTec.Documents.Converters.DocxParserShapeType.XmlParagraphItem;
+            return WelriTec.Fields.Shape.ShapeType.XmlParagraphItem;
           case 11:
             objectId = reader.GetAttribute(WelriTec.BookmarkStart.b("ᜀ", 5), namespaceUris[WelriTec.BookmarkStart.b("ᜀ", 5)]);
             if (!string.IsNullOrEmpty(objectId) && hasShape) {
-              return WelriTec.Documents.Converters.DocxParserShapeType.XmlParagraphItem;
+              return WelriTec.Fields.Shape.ShapeType.XmlParagraphItem;
             }
 
             break;
@@ -98,20 +98,20 @@ internal partial class DocxParser : System.IDisposable {
 
       if (!string.IsNullOrEmpty(shapeId)) {
         if (shapeId.StartsWith(WelriTec.BookmarkStart.b("ᜀ", 5)) && hasWatermarkMark) {
-          return WelriTec.Documents.Converters.DocxParserShapeType.WatermarkText;
+          return WelriTec.Fields.Shape.ShapeType.WatermarkText;
         }
 
         if (shapeId.StartsWith(WelriTec.BookmarkStart.b("ᜀ", 5)) && !hasWatermarkMark) {
-          return WelriTec.Documents.Converters.DocxParserShapeType.WatermarkPicture;
+          return WelriTec.Fields.Shape.ShapeType.WatermarkPicture;
         }
 
         if (shapeId.StartsWith(WelriTec.BookmarkStart.b("ᜀ", 5))) {
-          return WelriTec.Documents.Converters.DocxParserShapeType.WatermarkPicture;
+          return WelriTec.Fields.Shape.ShapeType.WatermarkPicture;
         }
       }
 
       if (hasText && (shapeType == WelriTec.BookmarkStart.b("ᜀ", 5))) {
-        return WelriTec.Documents.Converters.DocxParserShapeType.TextboxShape;
+        return WelriTec.Fields.Shape.ShapeType.TextboxShape;
       }
 
       if ((fillType != null)
@@ -120,26 +120,26 @@ internal partial class DocxParser : System.IDisposable {
                   && (shapeType == WelriTec.BookmarkStart.b("ᜀ", 5))
                   && hasImageData
                   && !hasText) {
-        return WelriTec.Documents.Converters.DocxParserShapeType.PictureShape;
+        return WelriTec.Fields.Shape.ShapeType.PictureShape;
       }
 
       if ((fillType == null)
                   && (shapeType == WelriTec.BookmarkStart.b("ᜀ", 5))
                   && !hasText) {
-        return WelriTec.Documents.Converters.DocxParserShapeType.PictureShape;
+        return WelriTec.Fields.Shape.ShapeType.PictureShape;
       }
 
       if ((linkId != null) && (linkId != string.Empty)) {
-        return WelriTec.Documents.Converters.DocxParserShapeType.PictureShape;
+        return WelriTec.Fields.Shape.ShapeType.PictureShape;
       }
 
-      if ((relationId != null) && bookmarkEntries.ContainsKey(relationId)) {
-        return WelriTec.Documents.Converters.DocxParserShapeType.PictureShape;
+      if ((relationId != null) && entries.ContainsKey(relationId)) {
+        return WelriTec.Fields.Shape.ShapeType.PictureShape;
       }
 
-      return WelriTec.Documents.Converters.DocxParserShapeType.XmlParagraphItem;
+      return WelriTec.Fields.Shape.ShapeType.XmlParagraphItem;
     }
-    private CoordinatePair[] ParsePairs(string A_0) {
+    private AttributePair[] ParsePairs(string A_0) {
       System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b("ᜀ", 0));
       System.Text.RegularExpressions.MatchCollection matchCollection = regex.Matches(A_0);
       string[] array = new string[matchCollection.Count];
@@ -147,10 +147,10 @@ internal partial class DocxParser : System.IDisposable {
         array[i] = matchCollection[i].Value;
       }
 
-      CoordinatePair[] array2 = new CoordinatePair[array.Length / 2];
+      AttributePair[] array2 = new AttributePair[array.Length / 2];
       int num = 0;
       while (num < array.Length / 2) {
-        array2[num] = new CoordinatePair(ValueDecoder.ᜀ(array[2 * num]), ValueDecoder.ᜀ(array[2 * num + 1]));
+        array2[num] = new AttributePair(PathParser.ParseToken(array[2 * num]), PathParser.ParseToken(array[2 * num + 1]));
         num++;
       }
 

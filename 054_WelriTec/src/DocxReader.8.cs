@@ -259,7 +259,7 @@ internal partial class DocxReader : IDisposable
         /// <summary>
         /// Read polygon points
         /// </summary>
-        private CoordinatePair[] ReadCoordinatePairs(MemoryStream stream, ref bool isParse)
+        private AttributePair[] ReadCoordinatePairs(MemoryStream stream, ref bool isParse)
         {
             XmlReader reader = XmlReaderFactory.ᜀ(stream);
 
@@ -290,8 +290,8 @@ internal partial class DocxReader : IDisposable
                     isParse = true;
             }
 
-            CoordinatePair[] pointArray = new CoordinatePair[50];
-            CoordinatePair[] objArray = null;
+            AttributePair[] pointArray = new AttributePair[50];
+            AttributePair[] objArray = null;
             int a = 0;
             while (reader.NodeType != XmlNodeType.EndElement && reader.LocalName != localName)
             {
@@ -311,7 +311,7 @@ internal partial class DocxReader : IDisposable
                     {
                         if (a == pointArray.Length)
                             Array.Resize(ref pointArray, pointArray.Length * 2);
-                        pointArray[a] = new CoordinatePair(new BorderFormat(int.Parse(attribute1, NumberStyles.Float, CultureInfo.InvariantCulture), false), new BorderFormat(int.Parse(attribute2, NumberStyles.Float, CultureInfo.InvariantCulture), false));
+                        pointArray[a] = new AttributePair(new Coordinate(int.Parse(attribute1, NumberStyles.Float, CultureInfo.InvariantCulture), false), new Coordinate(int.Parse(attribute2, NumberStyles.Float, CultureInfo.InvariantCulture), false));
                         a++;
                     }
                 }
@@ -321,7 +321,7 @@ internal partial class DocxReader : IDisposable
 
             if (a > 0)
             {
-                objArray = new CoordinatePair[a];
+                objArray = new AttributePair[a];
                 for (int i = 0; i < a; i++)
                     objArray[i] = pointArray[i];
 

@@ -19,27 +19,27 @@ internal partial class GroupShape : ShapeObject
 		get { return DocumentObjectType.ShapeGroup; }
 	}
 
-	internal override bool Accept(ContextBase visitor)
+	internal override bool Accept(DocumentVisitor2 visitor)
 	{
-		return anq(visitor);
+		return AcceptItems(visitor, ChildObjects);
 	}
 
-	internal override VisitorAction AcceptStart(ContextBase visitor)
+	internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)
 	{
-		return visitor.__n5feceb66ffc86f38d952786c(this);
+		return visitor.VisitShapeGroup(this);
 	}
 
-	internal override VisitorAction AcceptEnd(ContextBase visitor)
+	internal override VisitorAction AcceptEnd(DocumentVisitor2 visitor)
 	{
-		return visitor.__n6b86b273ff34fce19d6b804e(this);
+		return visitor.LeaveShapeGroup(this);
 	}
 
 	protected override void CreateLayoutInfo()
 	{
 		// Children of a group are laid out side by side in one horizontal run, never wrapped onto
 		// a new line.
-		ft = new LayoutContainer2(ChildrenLayoutDirection.Horizontal);
-		ft.IsWrapping = false;
+		LayoutInfo = new LayoutContainer2(ChildrenLayoutDirection.Horizontal);
+		aec.IsWrapping = false;
 		ft.__n5feceb66ffc86f38d952786c(false);
 	}
 

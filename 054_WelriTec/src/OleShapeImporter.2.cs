@@ -34,7 +34,7 @@ internal class OleShapeImporter
 
         ShapeObject shapeObject = (ShapeObject)context.GetShape(shapeId);
         shapeObject.SetShapeType(ShapeType.OleControl);
-        ResourceFile controlFile = new ResourceFile(context.GetRelationshipTarget(relationshipId), string.Empty);
+        ResourceFile controlFile = new ResourceFile(context.GetImageLink(relationshipId), string.Empty);
         DocumentReader controlReader = new DocumentReader(controlFile.ContentStream());
         string persistence = controlReader.GetAttribute(BookmarkStart.GetString("", 12), null);
         string classId = controlReader.GetAttribute(BookmarkStart.GetString("", 12), null);
@@ -151,7 +151,7 @@ internal class OleShapeImporter
         }
         else
         {
-            data = context.GetBinaryData(dataId);
+            data = context.ReadImageBytes(dataId);
             if (data != null)
             {
                 storage = new CompoundStorage(new MemoryStream(data));
@@ -240,12 +240,12 @@ internal class OleShapeImporter
 
         if (isLinked)
         {
-            oleObject.SetRelationType(OleLinkType.Link);
+            oleObject.SetLinkType(OleLinkType.Link);
             if (!string.IsNullOrEmpty(linkId))
             {
-                if (context.HasRelationship(linkId))
+                if (context.IsLinkedImage(linkId))
                 {
-                    sourcePath = context.GetRelationshipTarget(linkId);
+                    sourcePath = context.GetImageLink(linkId);
                 }
                 else
                 {

@@ -358,7 +358,7 @@ internal partial class TextMeasurer
 
         layout.Fragments = fragments.ToArray();
         layout.LineHeight = GetLineHeight();
-        if (!tokenizer.IsAtEnd())
+        if (!tokenizer.AtEnd)
         {
             int start = fragments[0].Text.Length;
             layout.RemainingText = formatText.Substring(start, formatText.Length - start).TrimStart(TextScanner.WhitespaceChars);
@@ -444,12 +444,12 @@ internal partial class TextMeasurer
             StringBuilder candidate = new StringBuilder();
             width = indent;
             TextScanner reader = new TextScanner(text);
-            string token = reader.PeekToken();
+            string token = reader.PeekWord();
 
             if (token.Length != reader.Length && token == LeadText)
             {
                 reader.Position = reader.Position + 1;
-                token = LeadText + reader.PeekToken();
+                token = LeadText + reader.PeekWord();
             }
 
             while (token != null)
@@ -483,7 +483,7 @@ internal partial class TextMeasurer
                 float right = candidateRect.Right + candidateCell.Bounds.Width;
                 float candidateWidth = MeasureWidth(candidate.ToString());
                 char lastChar = candidate[candidate.Length - 1];
-                FieldResultType charType = CharClassifier2.Classify(lastChar);
+                LineBreaksPunctuation charType = PunctuationRules.GetLineBreakPunctuation(lastChar);
                 bool isPunctuation = char.IsPunctuation(lastChar);
                 float tolerance = 0f;
                 if (isPunctuation)
@@ -494,12 +494,12 @@ internal partial class TextMeasurer
                 }
 
                 bool withinWidth = !(candidateWidth - maxWidth > 0.005)
-                    || (charType == FieldResultType.Punctuation && candidateWidth - maxWidth <= tolerance / 2f);
+                    || (charType == LineBreaksPunctuation.LineBreaksBefore && candidateWidth - maxWidth <= tolerance / 2f);
 
                 if (withinWidth && (candidateCell.Bounds.IsEmpty || IsOutOfFlow(candidateCell)))
                 {
                     if (breakable && (splitIndex > 0 || candidate.Length == 1)
-                        && charType == FieldResultType.Punctuation && candidateWidth - maxWidth <= tolerance / 2f)
+                        && charType == LineBreaksPunctuation.LineBreaksBefore && candidateWidth - maxWidth <= tolerance / 2f)
                     {
                         line.Length = 0;
                         line.Append(candidate.ToString());
@@ -520,8 +520,8 @@ internal partial class TextMeasurer
                     }
                     else
                     {
-                        reader.ReadToken();
-                        token = reader.PeekToken();
+                        reader.ReadWord();
+                        token = reader.PeekWord();
                     }
                     continue;
                 }
@@ -530,10 +530,10 @@ internal partial class TextMeasurer
                 {
                     if (right < LayoutEngine.GetLayoutArea().GetBounds().Right)
                     {
-                        LayoutEngine.GetActiveItem().SetWrapping(true);
+                        LayoutEngine.GetActiveItem().IsLinked = true;
                         float wrapRight = (float)(candidateCell.Bounds.Left + Math.Round((double)candidateCell.Bounds.Width, 6));
                         PageLayoutCalculator calculator = LayoutEngine.GetActiveItem();
-                        calculator.SetWrapOffset(Math.Max(candidateCell.Bounds.Right, wrapRight));
+                        calculator.Spacing = Math.Max(candidateCell.Bounds.Right, wrapRight);
                     }
                     else if (right > LayoutEngine.GetLayoutArea().GetBounds().Right && !wrapText
                         && (candidateRect.Left < candidateCell.Bounds.Left
@@ -594,11 +594,11 @@ internal partial class TextMeasurer
                 break;
             }
 
-            if (line.Length > 0 || LayoutEngine.GetActiveItem().IsWrapping())
+            if (line.Length > 0 || LayoutEngine.GetActiveItem().IsLinked)
             {
                 string fragmentText = line.ToString();
                 int fragmentLength = fragmentText.Length;
-                int extraLength = CharClassifier2.CountTrailingNoBreakChars(text, fragmentLength);
+                int extraLength = PunctuationRules.FindLineBreakIndex(text, fragmentLength);
                 if (extraLength != 0)
                 {
                     string extendedText = text.Substring(0, fragmentLength + extraLength);

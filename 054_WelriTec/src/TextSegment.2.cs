@@ -128,7 +128,7 @@ internal partial class TextSegment : BlockLayout
 
         TextMeasurer measurer = new TextMeasurer();
         measurer.LayoutEngine = context;
-        measurer.WrapText = context.UsesCompactLayout(tstr as WelriTec.Fields.TextRange);
+        measurer.WrapText = context.IsInTableCell(tstr as WelriTec.Fields.TextRange);
         measurer.CurrentElement = (IHasIdentity)tstr;
         TextMeasurer.LineLayout lines = measurer.BuildLayout(strText, context.GetGraphics(), font, strFormat, new SizeF((float)Page_Width, float.MaxValue));
         if (font != null)
@@ -194,7 +194,7 @@ internal partial class TextSegment : BlockLayout
             strLine = new TextSpan(0, strText.Length - 1);
         }
 
-        int pos = tstr.MeasureString(context, Page_Width, strLine.GetText(strText), strText, left_pos, right_pos);
+        int pos = tstr.Fit(context, Page_Width, strLine.GetText(strText), strText, left_pos, right_pos, false);
         if (pos > -1 && pos < strLine.GetLength())
         {
             BlockLayout[] tes = new BlockLayout[2];

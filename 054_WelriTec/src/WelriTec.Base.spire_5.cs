@@ -183,7 +183,7 @@ internal partial class ShapeImporter2
 			host.ImportCurrentElement();
 			break;
 		case 2:
-			shapeBase = new WelriTec.Fields.ShapeGroup(host.GetDocument());
+			shapeBase = new GroupShape(host.GetDocument());
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 3:

@@ -91,7 +91,7 @@ internal partial class ShapeObject2 : ShapeBase
     {
         foreach (TextBox textBox in TextBoxes())
         {
-            foreach (DocumentObject child in textBox.ChildObjects)
+            foreach (DocumentObject child in textBox.Body.ChildObjects)
             {
                 child.CloneRelationsTo(document, ownerHolder);
                 child.jo(document);
@@ -486,10 +486,10 @@ internal partial class ShapeObject2 : ShapeBase
             return;
         }
 
-        int count = shape.__n6c658ee83fb7e812482494f3().Count;
+        int count = shape.ChildObjects.Count;
         for (int i = 0; i < count; i++)
         {
-            DocumentObject child = shape.__n6c658ee83fb7e812482494f3()[i];
+            DocumentObject child = shape.ChildObjects[i];
             if (child is ShapeObject2 && child.DocumentObjectType == DocumentObjectType.ShapeGroup)
             {
                 InsertGroupTextBoxes(paragraph, (ShapeObject2)child, ref index);

@@ -13,7 +13,7 @@ namespace WelriTec.Fields
 		/// The compound file whose root holds the object's storage (named after OleStorageName); null when the object was not
 		/// read with one.
 		/// </summary>
-		internal Stream Container { get; set; }
+		internal Stream Container { get { return m_container ?? (m_container = BuildContainer()); } set { m_container = value; } }
 
 		/// <summary>
 		/// Storage names to give the entries of the object's copied storage (old name to new name); emptied once applied.

@@ -62,16 +62,22 @@ namespace WelriTec.Fields
 			set { m_nativeData = value; }
 		}
 
+		/// <summary>
+		/// The program id (the readers test OleObjectType right after setting it: the kind follows from it).
+		/// </summary>
 		public string ProgId
 		{
 			get { return m_progId; }
-			set { m_progId = value ?? string.Empty; }
+			set { m_progId = value ?? string.Empty; m_objectType = OleObjectTypeMapper.GetOleObjectType(m_progId); }
 		}
 
-		public OleObjectType ObjectType
+		/// <summary>
+		/// The program id again, under the name the readers and writers of every format use.
+		/// </summary>
+		public string ObjectType
 		{
-			get { return m_objectType; }
-			set { m_objectType = value; }
+			get { return ProgId; }
+			set { ProgId = value; }
 		}
 
 		/// <summary>

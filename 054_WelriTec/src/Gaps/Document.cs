@@ -302,6 +302,7 @@ namespace WelriTec
 				}
 				return m_background;
 			}
+			set { m_background = value; }
 		}
 
 		public BuiltinDocumentProperties BuiltinDocumentProperties

@@ -97,10 +97,6 @@ internal partial class DocxReader
 		return false;
 	}
 
-	private bool FindElement(XmlReader reader, string localName, string prefix)
-	{
-		return SeekElement(reader, localName, prefix);
-	}
 	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.26), by the
 	// method names DocxReader.10.2/.8.x call.
 	private WelriTec.Fields.Field GetCurrentField() { return CurrentField; }

@@ -298,8 +298,8 @@ namespace WelriTec.Documents
 		{
 			DocOleObject oleObject = new DocOleObject(Document);
 			oleObject.NativeData = System.IO.File.ReadAllBytes(fileName);
-			oleObject.ObjectType = type;
 			oleObject.ProgId = OleObjectTypeMapper.GetOleProgId(type, false);
+			oleObject.OleObjectType = type;
 			oleObject.SetOlePicture(olePicture);
 			Items.Add(oleObject);
 			return oleObject;

@@ -323,27 +323,6 @@ namespace WelriTec.Fields
 			return visitor.LeaveFootnote(this);
 		}
 	}
-
-	public partial class ShapeGroup
-	{
-		/// <summary>
-		/// Whether the group holds shapes (WordMlWriter.LeaveShapeGroup closes the group's content element then).
-		/// </summary>
-		internal bool HasChildElements
-		{
-			get { return ChildObjects.Count > 0; }
-		}
-
-		internal override VisitorAction AcceptStart(DocumentVisitor2 visitor)
-		{
-			return visitor.VisitShapeGroup(this);
-		}
-
-		internal override VisitorAction AcceptEnd(DocumentVisitor2 visitor)
-		{
-			return visitor.LeaveShapeGroup(this);
-		}
-	}
 }
 
 partial class ShapeObject

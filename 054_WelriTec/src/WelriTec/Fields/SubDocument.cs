@@ -25,7 +25,7 @@ namespace WelriTec.Fields
 
         internal void SetText(string value)
         {
-            StringHelper.ValidateArgument(value, "");
+            StringHelper.CheckNotNull(value, "");
             text = value;
         }
 
@@ -36,9 +36,9 @@ namespace WelriTec.Fields
                 return WelriTec.Documents.DocumentObjectType.SubDocument;
             }
         }
-        internal override bool Accept(IDocumaentObjectVisitor visitor)
+        internal override bool Accept(DocumentVisitor2 visitor)
         {
-            return HandleVisitResult(visitor.VisitSubDocument(this));
+            return IsVisitContinued(visitor.VisitSubDocument(this));
         }
         protected override void CreateLayoutInfo()
         {

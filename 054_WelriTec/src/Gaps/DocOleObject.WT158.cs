@@ -1,0 +1,54 @@
+// Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream /
+// FindClassIdForObject) for WT158: the compound file holding the object's storage. An object read from a .doc has its storage
+// in the document's ObjectPool (kept as read: its root holds the objects' storages); an object read from a package part has
+// its streams at the root of that part (OleStream), copied into a storage of the name CreateEmbeddedStream opens, as
+// OleObjectData.CopyNativeStorage copies them, the storage taking the part's class id (which FindClassIdForObject reads).
+using System.IO;
+using WelriTec;
+
+namespace WelriTec.Fields
+{
+	public partial class DocOleObject
+	{
+		private Stream m_container;
+
+		private Stream BuildContainer()
+		{
+			if (string.IsNullOrEmpty(OleStorageName))
+			{
+				return null;
+			}
+			if (OleStream == null)
+			{
+				if (Document == null || Document.ObjectPool == null)
+				{
+					return null;
+				}
+				return new MemoryStream(Document.ObjectPool);
+			}
+			string storageName = BookmarkStart.b("", 3) + OleStorageName;
+			OleStream.Position = 0L;
+			OleCompoundFile native = new OleCompoundFile(OleStream);
+			OleStream.Position = 0L;
+			OleCompoundFile target = new OleCompoundFile();
+			IReader targetStorage = target.GetRootStorage().Open(storageName);
+			string[] names = native.GetRootStorage().Names();
+			for (int i = 0; i < names.Length; i++)
+			{
+				NamedStream sourceStream = native.GetRootStorage().GetStream(names[i]);
+				NamedStream targetStream = targetStorage.CreateStream(names[i]);
+				sourceStream.CopyTo(targetStream);
+				targetStream.Flush();
+				targetStream.Close();
+				sourceStream.Close();
+			}
+			targetStorage.Dispose();
+			target.SetElementClass(new string[0], storageName, native.GetDirectory().GetEntries()[0].GetClassId());
+			native.Dispose();
+			target.Commit();
+			byte[] result = (target.GetBaseStream() as MemoryStream).ToArray();
+			target.Dispose();
+			return new MemoryStream(result);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+// Written from its callers (WelriTec.Fields.SubDocument.Accept; the out renderings _ilsp SubDocumentParagraph and 055
+// SubDocumentParagraph call it too) for WT155 (session 26): the visit of a subdocument reference, a leaf.
+abstract partial class DocumentVisitor2
+{
+	/// <summary>
+	/// Visits the subdocument.
+	/// </summary>
+	/// <returns>Next visit result.</returns>
+	public virtual VisitResult VisitSubDocument(WelriTec.Fields.SubDocument subDocument)
+	{
+		return VisitResult.Continue;
+	}
+}
