@@ -22,7 +22,7 @@ internal partial class LayoutBlock : IDisposable
         float result = Single.MaxValue;
         foreach (LayoutBlock layoutedWidget in Children())
         {
-            if (layoutedWidget.Owner().GetLayoutInfo().IsSkipped())
+            if ((layoutedWidget.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
             {
                 continue;
             }
@@ -101,7 +101,7 @@ internal partial class LayoutBlock : IDisposable
         for (int i = 0; i < Children().Count; i++)
         {
             LayoutBlock layoutedWidget = Children().ItemAt(i);
-            if (layoutedWidget.Owner().GetLayoutInfo().IsSkipped())
+            if ((layoutedWidget.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
             {
                 continue;
             }

@@ -181,10 +181,10 @@ internal partial class LayoutBlock : IDisposable
             else
             {
                 float baseHeight = PreferredWidth() == 0f ? bounds.Height : PreferredWidth();
-                context.SetRaisedOffset((double)maxRaise);
-                context.SetLoweredOffset((double)Math.Abs(minLower));
-                metrics.SetRaisedOffset((double)maxRaise);
-                metrics.SetLoweredOffset((double)Math.Abs(minLower));
+                context.Floor((double)maxRaise);
+                context.Ceiling((double)Math.Abs(minLower));
+                metrics.Floor((double)maxRaise);
+                metrics.Ceiling((double)Math.Abs(minLower));
 
                 // Once items are shifted up or down, the topmost one is pulled back to the line
                 // top so no raised item sticks out above the line.
@@ -270,7 +270,7 @@ internal partial class LayoutBlock : IDisposable
                             float required = (float)metrics.LineHeight() + extra;
                             // When the tallest item still fits in the current height, the line
                             // keeps its height and the grid step below is skipped.
-                            if (!(metrics.MaxHeight() > bounds.Height))
+                            if (!(metrics.Combined() > bounds.Height))
                             {
                                 required = bounds.Height;
                             }

@@ -19,7 +19,7 @@ internal partial class LayoutBlock : IDisposable
 		double height = blockBounds.Height;
 		RectangleF parentBounds = block.Parent().Bounds();
 		double width = parentBounds.Width;
-		double lineHeight = lineMetrics.HasExtraSpacing() ? lineMetrics.GetLineHeight() : lineMetrics.Height;
+		double lineHeight = lineMetrics.IsActive() ? lineMetrics.GetLineHeight() : lineMetrics.Height();
 		LineSpacingRule lineSpacingRule = paragraph.Format.LineSpacingRule;
 		if (lineSpacingRule != LineSpacingRule.Multiple)
 		{
@@ -70,22 +70,22 @@ internal partial class LayoutBlock : IDisposable
 		switch (alignment)
 		{
 		case TextAlignment.Center:
-			offset = (lineHeight - ((metrics.GetBaseline() == 0.0) ? height : metrics.GetBaseline())) / 2.0;
+			offset = (lineHeight - ((metrics.GetHeight() == 0.0) ? height : metrics.GetHeight())) / 2.0;
 			break;
 		case TextAlignment.Baseline:
 		case TextAlignment.Auto:
-			offset = lineHeight * lineMetrics.GetAscentRatio() - ((metrics.GetBaseline() == 0.0) ? (height + lineMetrics.GetOffset()) : metrics.GetFontHeight());
+			offset = lineHeight * lineMetrics.Ratio() - ((metrics.GetHeight() == 0.0) ? (height + lineMetrics.GetOffset()) : metrics.GetFontHeight());
 			break;
 		case TextAlignment.Bottom:
-			offset = lineHeight - ((metrics.GetBaseline() == 0.0) ? height : metrics.GetBaseline());
+			offset = lineHeight - ((metrics.GetHeight() == 0.0) ? height : metrics.GetHeight());
 			break;
 		}
-		if (metrics.HasExtraSpacing())
+		if (metrics.IsActive())
 		{
 			offset += metrics.GetExtraSpacing();
-			if (metrics.GetExtraSpacing() <= 0.0 && FloatComparer.Compare(metrics.GetBaseline(), metrics.GetAscent(), 0.005) != 0)
+			if (metrics.GetExtraSpacing() <= 0.0 && FloatComparer.Compare(metrics.GetHeight(), metrics.GetAscent(), 0.005) != 0)
 			{
-				double difference = metrics.GetAscent() - metrics.GetBaseline();
+				double difference = metrics.GetAscent() - metrics.GetHeight();
 				offset -= difference * 0.5;
 			}
 		}
@@ -256,7 +256,7 @@ internal partial class LayoutBlock : IDisposable
 			{
 				continue;
 			}
-			if (child.Owner().GetLayoutInfo().IsSkipped())
+			if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
 			{
 				continue;
 			}
@@ -317,7 +317,7 @@ internal partial class LayoutBlock : IDisposable
 			else if (!(owner is BookmarkEnd) && !(owner is BookmarkStart) && !(owner is FieldMark))
 			{
 				textHeight = lineHeight;
-				if (child.Owner().GetLayoutInfo().IsFloating())
+				if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsFloating)
 				{
 					if (owner is ShapeObject && (owner as ShapeObject).IsHorizontalRule)
 					{

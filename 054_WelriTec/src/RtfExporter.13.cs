@@ -247,9 +247,9 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         foreach (PathPoint2 trgSeg in points)
         {
             result.Append(BookmarkStart.b("", 19));
-            result.Append(trgSeg.ysl().ToString());
+            result.Append(trgSeg.GetFirst().ToString());
             result.Append(BookmarkStart.b("", 19));
-            result.Append(trgSeg.ysm().ToString());
+            result.Append(trgSeg.GetSecond().ToString());
             result.Append(BookmarkStart.b("", 19));
         }
         // delete the last separator

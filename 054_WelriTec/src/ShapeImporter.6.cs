@@ -483,32 +483,32 @@ internal partial class ShapeImporter
           case 2:
             state.uch = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucn = point.ysl();
-            state.uco = point.ysm();
+            state.ucn = point.GetFirst();
+            state.uco = point.GetSecond();
             continue;
           case 3:
             state.ucg = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucn = point.ysl();
-            state.uco = point.ysm();
+            state.ucn = point.GetFirst();
+            state.uco = point.GetSecond();
             continue;
           case 4:
             state.uce = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucp = point.ysl();
-            state.ucq = point.ysm();
+            state.ucp = point.GetFirst();
+            state.ucq = point.GetSecond();
             continue;
           case 5:
             state.ucf = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucp = point.ysl();
-            state.ucq = point.ysm();
+            state.ucp = point.GetFirst();
+            state.ucq = point.GetSecond();
             continue;
           case 6:
             state.ucf = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucr = point.ysl();
-            state.ucs = point.ysm();
+            state.ucr = point.GetFirst();
+            state.ucs = point.GetSecond();
             continue;
           default:
             continue;

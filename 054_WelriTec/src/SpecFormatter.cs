@@ -199,20 +199,20 @@ internal class SpecFormatter
 		{
 			if (isY)
 			{
-				value = new TitledValue(value.Level + lastY);
+				value = new TitledValue(value.GetLevel() + lastY);
 			}
 			else
 			{
-				value = new TitledValue(value.Level + lastX);
+				value = new TitledValue(value.GetLevel() + lastX);
 			}
 		}
 		else if (isY)
 		{
-			lastY = value.Level;
+			lastY = value.GetLevel();
 		}
 		else
 		{
-			lastX = value.Level;
+			lastX = value.GetLevel();
 		}
 		valueList.Add(value);
 		valueCount++;

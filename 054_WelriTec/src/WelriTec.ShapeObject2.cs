@@ -94,7 +94,7 @@ internal partial class ShapeObject2 : ShapeBase
             foreach (DocumentObject child in textBox.Body.ChildObjects)
             {
                 child.CloneRelationsTo(document, ownerHolder);
-                child.jo(document);
+                child.SetOwner(document, child.OwnerBase);
             }
         }
 
@@ -119,9 +119,9 @@ internal partial class ShapeObject2 : ShapeBase
 
     protected override void CreateLayoutInfo()
     {
-        kg = new LayoutContainer(Spire.Layouting.ChildrenLayoutDirection.Horizontal);
-        kg.__n6b86b273ff34fce19d6b804e(false);
-        kg.__n5feceb66ffc86f38d952786c(false);
+        LayoutInfo = new LayoutContainer(Spire.Layouting.ChildrenLayoutDirection.Horizontal);
+        aec.noLineBreaks = false;
+        aec.IsClipped = false;
     }
 
     void LayoutElement2.RenderBackground(FontResolver engine, LayoutBlock node)
