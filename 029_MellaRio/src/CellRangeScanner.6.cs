@@ -233,7 +233,7 @@ internal partial class CellRangeScanner
 		}
 		if (token.Area != null)
 		{
-			token.Area = Book.rob.Document().adbc().rft().ouo(text.Substring(1)).xxp();
+			token.Area = Book.rob.Document().adbc().rft().ouo(text.Substring(1)).GetRange();
 		}
 		token.Literal = text.Substring(1);
 		token.SecondArea = token.Area;

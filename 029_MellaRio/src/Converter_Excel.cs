@@ -521,10 +521,10 @@ internal class ColumnRange2 : DrawingObject
 		}
 		if (value < 0)
 		{
-			GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).sdz((string)null);
+			GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText((string)null);
 			return;
 		}
-		GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).sdz(current + 1);
+		GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).SetInteger(current + 1);
 	}
 
 	internal void ForceCurrent(int value)

@@ -223,7 +223,7 @@ internal class DataItem : DrawingObject
             return;
         }
         // Only the first cell of the parsed range receives the value.
-        Cell tableRange = this.GetSheetLayout().jvi().aecn(targetEntity.FirstX, targetEntity.FirstY, false);
+        Cell tableRange = this.GetSheetLayout().jvi().GetCellFlagged(targetEntity.FirstX, targetEntity.FirstY, false);
         if (A_0)
         {
             // Written one-based, so the third peer in order writes 3; unchecking writes 0.

@@ -55,7 +55,7 @@ internal class DefinedNameCollection2 : EntryCollection7
 			CellRange6 range = record.GetRange();
 			if (range != null)
 			{
-				Cell cell = range.SheetData().jvi().aecn(range.FirstColumn, range.FirstRow);
+				Cell cell = range.SheetData().jvi().GetCell(range.FirstColumn, range.FirstRow);
 				if (cell != null)
 				{
 					text = cell.DisplayText();

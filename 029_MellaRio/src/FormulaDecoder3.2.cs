@@ -384,7 +384,7 @@ internal partial class FormulaDecoder3
 			offset = offset + 6;
 			if (sheetSource != null)
 			{
-				Cell cell = sheetSource.Worksheet().jvi().aecn(BitConverter.ToUInt16(payload, offset - 4), payload[offset - 2] & 255);
+				Cell cell = sheetSource.Worksheet().jvi().GetCell(BitConverter.ToUInt16(payload, offset - 4), payload[offset - 2] & 255);
 				if (cell != null)
 				{
 					object value = cell.ComputedValue();

@@ -455,7 +455,7 @@ internal partial class FormulaEvaluator3
             cellAnchor = (CellAnchor)source;
             rowIndex = cellAnchor.Range.abqk + row;
             columnIndex = cellAnchor.Range.abqm + column;
-            target = Context.Sheets().rgm(cellAnchor.SheetIndex).jvi().aecn(rowIndex, columnIndex, false);
+            target = Context.Sheets().rgm(cellAnchor.SheetIndex).jvi().GetCell(rowIndex, columnIndex, false);
             return WriteRecord(target);
         }
 

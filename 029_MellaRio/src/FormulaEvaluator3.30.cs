@@ -139,7 +139,7 @@ internal partial class FormulaEvaluator3
                             {
                                 return (double)(int)(Context.Sheets().rgm(sheetIndex).jvi().aeds(parts[1]) + 0.5);
                             }
-                            target = Context.Sheets().rgm(sheetIndex).jvi().aecn(parts[0], parts[1]);
+                            target = Context.Sheets().rgm(sheetIndex).jvi().GetCell(parts[0], parts[1]);
                         }
                     }
                     break;

@@ -201,7 +201,7 @@ internal partial class FormulaEvaluator3
 					break;
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
-					Cell current = sheet.Context().aecn(row, column);
+					Cell current = sheet.Context().GetCell(row, column);
 					object value;
 					if (current == null)
 					{
@@ -243,7 +243,7 @@ internal partial class FormulaEvaluator3
 					break;
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
-					Cell current = sheet.Context().aecn(row, column);
+					Cell current = sheet.Context().GetCell(row, column);
 					if (current == null)
 						continue;
 					object value = WriteRecord(current);
@@ -281,7 +281,7 @@ internal partial class FormulaEvaluator3
 			{
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
-					Cell current = sheet.Context().aecn(row, column);
+					Cell current = sheet.Context().GetCell(row, column);
 					if (current == null)
 						continue;
 					object value = WriteRecord(current);
@@ -311,7 +311,7 @@ internal partial class FormulaEvaluator3
 			{
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
-					Cell current = sheet.Context().aecn(row, column);
+					Cell current = sheet.Context().GetCell(row, column);
 					if (current == null)
 						continue;
 					object value = WriteRecord(current);

@@ -88,7 +88,7 @@ internal partial class FormulaEvaluator4
 		int columnIndex = (int)ValueConverter.ToDouble(match);
 		if (isRange)
 		{
-			Cell target = evaluator.Context.adbc().rgm(anchor.SheetIndex).jvi().aecn(anchor.Range.abqk + rowIndex, anchor.Range.abqm + columnIndex);
+			Cell target = evaluator.Context.adbc().rgm(anchor.SheetIndex).jvi().GetCell(anchor.Range.abqk + rowIndex, anchor.Range.abqm + columnIndex);
 			if (target != null)
 			{
 				return evaluator.GetCellValue(target);

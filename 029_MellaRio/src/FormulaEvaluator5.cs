@@ -144,7 +144,7 @@ internal partial class FormulaEvaluator5
             return position;
         }
 
-        Cell resultCell = sheet.Context().aecn((int)ValueConverter.ToDouble(position) + firstRow, column + columnIndex);
+        Cell resultCell = sheet.Context().GetCell((int)ValueConverter.ToDouble(position) + firstRow, column + columnIndex);
         if (resultCell != null)
         {
             return evaluator.GetCellValue(resultCell);

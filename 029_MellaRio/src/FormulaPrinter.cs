@@ -82,7 +82,7 @@ internal partial class FormulaPrinter
 		{
 			int sourceRow = BitConverter.ToInt32(data, index + 1);
 			int sourceColumn = ReferenceCodec.ReadUInt14(data, index + 5);
-			Cell source = cell.Context().aecn(sourceRow, sourceColumn);
+			Cell source = cell.Context().GetCell(sourceRow, sourceColumn);
 			if (source == null)
 			{
 				return null;
@@ -97,7 +97,7 @@ internal partial class FormulaPrinter
 		{
 			int targetRow = BitConverter.ToInt32(data, index + 1);
 			int targetColumn = ReferenceCodec.ReadUInt14(data, index + 5);
-			Cell target = cell.Context().aecn(targetRow, targetColumn, false);
+			Cell target = cell.Context().GetCell(targetRow, targetColumn, false);
 			if (target.Link == null)
 			{
 				return null;

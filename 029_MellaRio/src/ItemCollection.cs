@@ -44,7 +44,7 @@ internal class ItemCollection : CollectionBase
         if (rw < 0 || rw >= Table.Cells().Count())
             throw new CriteriaException(StatusCode.IndexOutOfRange, "Row index is out of range.");
 
-        CellValueReader row = new CellValueReader(Table.Book.Workbook);
+        CellValueReader row = new CellValueReader(Table.Book.Worksheet);
         row.RankIndex = rw;
         row.FormatStyle = cds;
         return InnerList.Add(row);

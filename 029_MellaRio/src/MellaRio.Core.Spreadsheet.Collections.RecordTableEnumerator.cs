@@ -82,7 +82,7 @@ internal partial class FormulaDecoder3
 		{
 			ushort ixti = BitConverter.ToUInt16(array, num2 + 1);
 			byte ptgRefN = array[num2 + 3];
-			Cell target = cell.Context().aecn((int)ixti, (int)ptgRefN);
+			Cell target = cell.Context().GetCell((int)ixti, (int)ptgRefN);
 			if (target == null || target.Handle() == null)
 			{
 				return null;
@@ -93,7 +93,7 @@ internal partial class FormulaDecoder3
 		{
 			ushort ixti2 = BitConverter.ToUInt16(array, num2 + 1);
 			byte ptgRefN2 = array[num2 + 3];
-			Cell linked = cell.Context().aecn((int)ixti2, (int)ptgRefN2, false);
+			Cell linked = cell.Context().GetCell((int)ixti2, (int)ptgRefN2, false);
 			if (linked.Link() == null)
 			{
 				return null;

@@ -47,7 +47,7 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             extendedOptions.SetApplyWidthHeightFormats(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetAsteriskTotals(XmlConvert.ToBoolean(reader.Value));
+            pivotTable.Options.ShowAsteriskTotals = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.ShowColumnGrand = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
@@ -69,9 +69,9 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             extendedOptions.SetDataPosition(XmlConvert.ToInt16(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetShowFieldList(!XmlConvert.ToBoolean(reader.Value));
+            pivotTable.Options.ShowFieldList = !XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetShowDrill(XmlConvert.ToBoolean(reader.Value));
+            extendedOptions.ShowColumnGrandTotals(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.EnableDrilldown = XmlConvert.ToBoolean(reader.Value);
         else
@@ -83,7 +83,7 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.ErrorString = reader.Value;
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetEnableFieldProperties(XmlConvert.ToBoolean(reader.Value));
+            pivotTable.Options.EnableFieldProperties = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.DisplayErrorString = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
@@ -95,13 +95,13 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.RepeatItemsOnEachPrintedPage = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetIndent(XmlConvert.ToUInt32(reader.Value));
+            pivotTable.Options.Indent = XmlConvert.ToUInt32(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.IsRowGrand = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             pivotTable.IsColumnGrand = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetShowHeaders(XmlConvert.ToBoolean(reader.Value));
+            extendedOptions.ShowHeaders(XmlConvert.ToBoolean(reader.Value));
 
         bool? compact = null;
         bool? outline = null;
@@ -123,10 +123,10 @@ internal class PivotTableReader
         {
             bool overThenDown = XmlConvert.ToBoolean(reader.Value);
             if (overThenDown)
-                extendedOptions.SetPageFieldOrder(PivotPageAreaFieldsOrderType.OverThenDown);
+                pivotTable.Options.PageFieldsOrder = PivotPageAreaFieldsOrderType.OverThenDown;
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetShowEmptyRow(XmlConvert.ToBoolean(reader.Value));
+            extendedOptions.ShowEmptyRows(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             extendedOptions.SetShowEmptyColumn(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
@@ -134,11 +134,11 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             extendedOptions.SetCompactData(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetAsteriskTotals(XmlConvert.ToBoolean(reader.Value));
+            pivotTable.Options.ShowAsteriskTotals = XmlConvert.ToBoolean(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetGridDropZones(XmlConvert.ToBoolean(reader.Value));
+            extendedOptions.SetGridDrop(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
-            extendedOptions.SetPageWrap(XmlConvert.ToInt32(reader.Value));
+            pivotTable.Options.PageFieldWrapCount = XmlConvert.ToInt32(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))
             extendedOptions.SetMultipleFieldFilters(XmlConvert.ToBoolean(reader.Value));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 3)))

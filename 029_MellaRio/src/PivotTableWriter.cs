@@ -41,7 +41,7 @@ internal class PivotTableWriter
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ForceRefreshOnOpen(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.MaintainLayoutOnDataChange(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowMemberPropertyTips(), true);
-		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowDrill(), true);
+		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowColumnGrandTotals(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowMultipleLabels(), false);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsColumnGrand, true);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsRowGrand, true);
@@ -56,12 +56,12 @@ internal class PivotTableWriter
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), grandTotalCaption);
 		}
-		if (options.ReportLayout() == PivotTableLayoutType.Compact)
+		if (table.Options.RowLayout == PivotTableLayoutType.Compact)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		else if (options.ReportLayout() == PivotTableLayoutType.Outline)
+		else if (table.Options.RowLayout == PivotTableLayoutType.Outline)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
@@ -77,7 +77,7 @@ internal class PivotTableWriter
 		WriteByteAttribute(writer, RecordTableEnumerator.GetString("", key), options.UpdatedVersion());
 		WriteByteAttribute(writer, RecordTableEnumerator.GetString("", key), options.MinRefreshableVersion());
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowHeaders(), true);
-		writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), options.RowHeaderCaption());
+		writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), table.Options.RowHeaderCaption);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowDataFieldInRow, false);
 		if (options.DataPosition() >= 0)
 		{
@@ -86,21 +86,21 @@ internal class PivotTableWriter
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), !options.UseAutoFormat(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.AddToolbarButton(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.EnableDrilldown, true);
-		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PreserveFormatting(), false);
+		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.Options.PreserveFormatting, false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.EnableWizard, false);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IgnoreApplyingLayout(), false);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsConsecutiveGrouping(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ConsecutivePageFields(), false);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowDrillIndicators, true);
-		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PrintTitles(), false);
-		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.SaveData(), true);
+		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.Options.PrintTitles, false);
+		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.Options.IsSaveData, true);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.RepeatItemsOnEachPrintedPage, false);
-		WriteUIntAttribute(writer, RecordTableEnumerator.GetString("", key), options.Indent());
+		WriteUIntAttribute(writer, RecordTableEnumerator.GetString("", key), table.Options.Indent);
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.DisplayFieldCaptions, true);
-		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.GetString("", key), options.PageFieldWrapCount(), 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.GetString("", key), table.Options.PageFieldWrapCount, 0);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PageWrap(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.EnableFieldDialog(), false);
-		if (options.PageFieldOrder() == PivotPageAreaFieldsOrderType.OverThenDown)
+		if (table.Options.PageFieldsOrder == PivotPageAreaFieldsOrderType.OverThenDown)
 		{
 			WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), true, false);
 		}
@@ -115,7 +115,7 @@ internal class PivotTableWriter
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), options.TableName());
 		}
 		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsCompactData(), true);
-		if (options.ShowGridDropZones())
+		if (options.ShowGridDrop())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}

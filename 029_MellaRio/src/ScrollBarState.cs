@@ -51,11 +51,11 @@ internal class ScrollBarState : DrawingObject
 		}
 		if (newValue < 0)
 		{
-			GetSheetLayout().jvi().aecn(bounds.FirstX, bounds.FirstY, false).sdz((string)null);
+			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText((string)null);
 		}
 		else
 		{
-			GetSheetLayout().jvi().aecn(bounds.FirstX, bounds.FirstY, false).sdz((int)currentValue);
+			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).SetInteger((int)currentValue);
 		}
 	}
 	internal void SetValue(int newValue)

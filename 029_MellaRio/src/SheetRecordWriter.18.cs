@@ -29,16 +29,16 @@ internal partial class SheetRecordWriter {
 					item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
 					if (record.Row >= aqur)
 					{
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).sdz(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).sdz(string.Concat(NullToDefault(item.GetValue()), RecordTableEnumerator.b("", num), context.Values().anyq(record.GroupLevel()).GetText()));
+						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), RecordTableEnumerator.b("", num), context.Values().anyq(record.GroupLevel()).GetText()));
 					}
 				}
 				else if (record.IsLocked())
 				{
-					aquk.GetCellFlagged(A_0 + index, A_1, false).sdz(context.GetStoredName());
+					aquk.GetCellFlagged(A_0 + index, A_1, false).ParseAndSetText(context.GetStoredName());
 				}
 				else
 				{
@@ -46,7 +46,7 @@ internal partial class SheetRecordWriter {
 					{
 						if (column == aqur)
 						{
-							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).sdz(context.Values().anyq(record.GroupLevel()).GetText());
+							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
 						else
 						{
@@ -60,11 +60,11 @@ internal partial class SheetRecordWriter {
 			else if (record.IsActive())
 			{
 				item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
-				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).sdz(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 			}
 			else if (record.IsLocked())
 			{
-				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).sdz(context.GetStoredName());
+				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.GetStoredName());
 			}
 			else
 			{
@@ -102,13 +102,13 @@ internal partial class SheetRecordWriter {
 		{
 			if (context.Values().Count() == 0)
 			{
-				aquk.GetCellFlagged(A_0, A_1, false).sdz(text);
+				aquk.GetCellFlagged(A_0, A_1, false).ParseAndSetText(text);
 				return;
 			}
 			int count = context.Values().Count();
 			for (int i = 0; i < count; i++)
 			{
-				aquk.GetCellFlagged(A_0, A_1 + i, false).sdz(context.Values().anyq(i).GetText());
+				aquk.GetCellFlagged(A_0, A_1 + i, false).ParseAndSetText(context.Values().anyq(i).GetText());
 			}
 			return;
 		}
@@ -124,22 +124,22 @@ internal partial class SheetRecordWriter {
 					CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
 					if (record.Row >= aqur)
 					{
-						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).sdz(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).sdz(string.Concat(NullToDefault(item.GetValue()), text, context.Values().anyq(record.GroupLevel()).GetText()));
+						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), text, context.Values().anyq(record.GroupLevel()).GetText()));
 					}
 				}
 				else if (record.IsLocked())
 				{
 					if (context.CurrentAnchor() != null)
 					{
-						aquk.GetCellFlagged(A_0, A_1 + x, false).sdz(text + context.Values().anyq(record.GroupLevel()).GetText());
+						aquk.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(text + context.Values().anyq(record.GroupLevel()).GetText());
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0, A_1 + x, false).sdz(context.GetStoredName());
+						aquk.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(context.GetStoredName());
 					}
 				}
 				else
@@ -148,7 +148,7 @@ internal partial class SheetRecordWriter {
 					{
 						if (y == aqur)
 						{
-							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).sdz(context.Values().anyq(record.GroupLevel()).GetText());
+							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
 						else
 						{
@@ -161,11 +161,11 @@ internal partial class SheetRecordWriter {
 			else if (record.IsActive())
 			{
 				CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).sdz(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 			}
 			else if (record.IsLocked())
 			{
-				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).sdz(context.GetStoredName());
+				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.GetStoredName());
 			}
 			else
 			{

@@ -38,7 +38,7 @@ internal partial class FormulaDecoder2
 
     ushort sharedRow = BitConverter.ToUInt16(data, offset + 1);
     byte sharedColumn = data[offset + 3];
-    Cell sharedCell = cell.Context().aecn(sharedRow, sharedColumn, false);
+    Cell sharedCell = cell.Context().GetCell(sharedRow, sharedColumn, false);
     if (sharedCell.Handle() == null)
     {
       return null;

@@ -834,7 +834,7 @@ internal class SpreadsheetHelpers
                 int row, col;
                 A_0.Context().aedy().rhn().kkk(attXLink, out row, out col);
 
-                Cell shape = A_0.Context().aecn(row, col, false);
+                Cell shape = A_0.Context().GetCellFlagged(row, col, false);
                 ShapeRecord characters = shape.Handle();
                 if (characters != null)
                 {

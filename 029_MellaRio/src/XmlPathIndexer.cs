@@ -439,7 +439,7 @@ internal class XmlPathIndexer
 			}
 			for (int i = 0; i < region.Cells().Count; i++)
 			{
-				sheet.Context().aedh(0, i).sdz(region.Cells().aqyo(i).Name());
+				sheet.Context().aedh(0, i).ParseAndSetText(region.Cells().aqyo(i).Name());
 			}
 			sheet.ClearAll();
 			region.SetFirstRow(firstRow);

@@ -17,7 +17,7 @@ namespace MellaRio.Core.Spreadsheet
                 for (int i = 0; i < names.Count; i++)
                 {
                     INamedRange name = names[i];
-                    if (!name.IsLocal || !ReferenceEquals(name.Worksheet, sheet) || name.Name != NameRecord.PredefinedNames[7])
+                    if (!name.IsLocal || !ReferenceEquals(name.Worksheet, sheet) || name.Name != global::NameRecord.PredefinedNames[7])
                         continue;
                     foreach (string part in name.Value.TrimStart('=').Split(','))
                     {
