@@ -75,7 +75,7 @@ internal partial class DocxReader : IDisposable
                                 try
                                 {
                                     bool isAbsolutePositionPoint = true;
-                                    tbx.Format.WrapPolygon = ReadWrapPolygon(stream, ref isAbsolutePositionPoint);
+                                    tbx.Format.WrapPolygon = ReadCoordinatePairs(stream, ref isAbsolutePositionPoint);
                                     tbx.Format.IsEditWrapPolygonPoint = isAbsolutePositionPoint;
                                 }
 
@@ -98,7 +98,7 @@ internal partial class DocxReader : IDisposable
                                 try
                                 {
                                     bool isAbsolutePositionPoint = true;
-                                    tbx.Format.WrapPolygon = ReadWrapPolygon(ms, ref isAbsolutePositionPoint);
+                                    tbx.Format.WrapPolygon = ReadCoordinatePairs(ms, ref isAbsolutePositionPoint);
                                     tbx.Format.IsEditWrapPolygonPoint = isAbsolutePositionPoint;
                                 }
 

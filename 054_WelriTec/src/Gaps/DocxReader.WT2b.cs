@@ -1040,67 +1040,6 @@ internal partial class DocxReader
             format.Positioning.TableOverlap = false;
     }
 
-	// from WordXmlReader.6.2.cs
-    private AttributePair[] ReadWrapPolygon(MemoryStream stream, ref bool isEdited)
-    {
-        XmlReader reader = XmlReaderFactory.Create(stream);
-        if (reader.IsEmptyElement)
-        {
-            return null;
-        }
-        string localName = reader.LocalName;
-        reader.Read();
-        SkipWhitespace(reader);
-        if (reader.IsEmptyElement)
-        {
-            return null;
-        }
-        if (reader.LocalName == "WrapPolygon")
-        {
-            string attribute = reader.GetAttribute("Edited");
-            isEdited = attribute != "0" && attribute != "false";
-        }
-        AttributePair[] points = new AttributePair[50];
-        int count = 0;
-        while (reader.NodeType != XmlNodeType.EndElement && reader.LocalName != localName)
-        {
-            if (reader.NodeType != XmlNodeType.Element)
-            {
-                reader.Read();
-                SkipWhitespace(reader);
-                continue;
-            }
-            string name = reader.LocalName;
-            if (name == "Start" || name == "LineTo")
-            {
-                string x = reader.GetAttribute("X");
-                string y = reader.GetAttribute("Y");
-                if (!string.IsNullOrEmpty(x) && !string.IsNullOrEmpty(y))
-                {
-                    if (count == points.Length)
-                    {
-                        Array.Resize(ref points, points.Length * 2);
-                    }
-                    points[count] = new AttributePair(
-                        new Coordinate(int.Parse(x, NumberStyles.Float, CultureInfo.InvariantCulture), false),
-                        new Coordinate(int.Parse(y, NumberStyles.Float, CultureInfo.InvariantCulture), false));
-                    count++;
-                }
-            }
-            reader.Read();
-            SkipWhitespace(reader);
-        }
-        if (count <= 0)
-        {
-            return null;
-        }
-        AttributePair[] result = new AttributePair[count];
-        for (int i = 0; i < count; i++)
-        {
-            result[i] = points[i];
-        }
-        return result;
-    }
 
 	// from spr_.22.cs (class sprἭ, another rendering of this reader)
 	private bool IsKnownTableAttribute(string A_0)
