@@ -68,7 +68,7 @@ internal class FontSettings : ICloneable
 
 	private static byte? GetCharSet(ExcelFont font)
 	{
-		XlsFont xlsFont = font.__n5feceb66ffc86f38d952786c();
+		ExcelFont xlsFont = font;
 		if (xlsFont != null)
 		{
 			return new byte?(xlsFont.CharSet);

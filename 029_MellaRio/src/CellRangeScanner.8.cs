@@ -115,7 +115,7 @@ internal partial class CellRangeScanner
             }
             derivedRange.groupInterval = 1d;
             string levelName = SpreadsheetCodec.KindToText(derivedLevel);
-            derivedCache.DisplayName = levelName.Replace(levelName[0], (char)(levelName[0] - 32));
+            derivedCache.Name = levelName.Replace(levelName[0], (char)(levelName[0] - 32));
             derivedCache.IsDerived = true;
             derivedRange.groupItems = new ArrayList();
             foreach (object value in derivedCache.BuildTable(startText, endText, groupBy, 0d, derivedLevel))

@@ -980,7 +980,7 @@ internal partial struct ChartRenderer
                 {
                     ILabelStyle textLabel = trendline.GetLabel();
                     SizeF available = new SizeF((float)trendline.GetShape().GetChart().Width, (float)trendline.GetShape().GetChart().Height);
-                    Size textSize = TextMeasurer.MeasureString(context, text, textLabel.TextRotation, textLabel.GetTextArea().Font, available, textLabel.HorizontalAlignment, textLabel.VerticalAlignment);
+                    Size textSize = TextMeasure.MeasureRotatedText(context, text, textLabel.TextRotation, textLabel.GetTextArea().Font, available, textLabel.HorizontalAlignment, textLabel.VerticalAlignment);
                     Rectangle textBounds = new Rectangle((int)trendline.EndPoint.X - textSize.Width - 8, (int)trendline.EndPoint.Y - textSize.Height / 2, textSize.Width, textSize.Height);
                     if (below)
                     {
@@ -1236,21 +1236,21 @@ internal partial struct ChartRenderer
             {
                 if (equationParts.Count == 1)
                 {
-                    equationSize = TextMeasurer.MeasureString(context, equation, label.GetTextArea().Font);
+                    equationSize = TextMeasure.MeasureUnwrappedText(context, equation, label.GetTextArea().Font);
                 }
                 else
                 {
                     string firstPart = (string)equationParts[0];
-                    SizeF firstSize = TextMeasurer.MeasureString(context, firstPart, label.GetTextArea().Font);
+                    SizeF firstSize = TextMeasure.MeasureUnwrappedText(context, firstPart, label.GetTextArea().Font);
                     equationSize.Width += firstSize.Width;
                     equationSize.Height += firstSize.Height;
                     string secondPart = (string)equationParts[1];
-                    SizeF secondSize = TextMeasurer.MeasureString(context, secondPart, smallFont);
+                    SizeF secondSize = TextMeasure.MeasureUnwrappedText(context, secondPart, smallFont);
                     equationSize.Width += secondSize.Width;
                     if (equationParts.Count > 2)
                     {
                         string thirdPart = (string)equationParts[2];
-                        SizeF thirdSize = TextMeasurer.MeasureString(context, thirdPart, label.GetTextArea().Font);
+                        SizeF thirdSize = TextMeasure.MeasureUnwrappedText(context, thirdPart, label.GetTextArea().Font);
                         equationSize.Width += thirdSize.Width;
                     }
                 }
@@ -1259,14 +1259,14 @@ internal partial struct ChartRenderer
             if (rSquaredParts.Count > 0)
             {
                 string firstPart = (string)rSquaredParts[0];
-                SizeF firstSize = TextMeasurer.MeasureString(context, firstPart, label.GetTextArea().Font);
+                SizeF firstSize = TextMeasure.MeasureUnwrappedText(context, firstPart, label.GetTextArea().Font);
                 rSquaredSize.Width += firstSize.Width;
                 rSquaredSize.Height += firstSize.Height;
                 string secondPart = (string)rSquaredParts[1];
-                SizeF secondSize = TextMeasurer.MeasureString(context, secondPart, smallFont);
+                SizeF secondSize = TextMeasure.MeasureUnwrappedText(context, secondPart, smallFont);
                 rSquaredSize.Width += secondSize.Width;
                 string thirdPart = (string)rSquaredParts[2];
-                SizeF thirdSize = TextMeasurer.MeasureString(context, thirdPart, label.GetTextArea().Font);
+                SizeF thirdSize = TextMeasure.MeasureUnwrappedText(context, thirdPart, label.GetTextArea().Font);
                 rSquaredSize.Width += thirdSize.Width;
             }
             float equationShift = equationSize.Height / 4f;
@@ -1317,14 +1317,14 @@ internal partial struct ChartRenderer
                     location.Y += equationShift;
                     string firstPart = (string)equationParts[0];
                     context.DrawString(firstPart, label.GetTextArea().Font, new SolidBrush(label.GetTextArea().Color), location);
-                    SizeF firstSize = TextMeasurer.MeasureString(context, firstPart, label.GetTextArea().Font);
+                    SizeF firstSize = TextMeasure.MeasureUnwrappedText(context, firstPart, label.GetTextArea().Font);
                     location.X += firstSize.Width;
                     location.Y -= equationShift;
                     string secondPart = (string)equationParts[1];
                     context.DrawString(secondPart, smallFont, new SolidBrush(label.GetTextArea().Color), location);
                     if (equationParts.Count > 2)
                     {
-                        SizeF secondSize = TextMeasurer.MeasureString(context, secondPart, smallFont);
+                        SizeF secondSize = TextMeasure.MeasureUnwrappedText(context, secondPart, smallFont);
                         location.X += secondSize.Width;
                         location.Y += equationShift;
                         string thirdPart = (string)equationParts[2];
@@ -1340,14 +1340,14 @@ internal partial struct ChartRenderer
                 location.Y += rSquaredShift;
                 string firstPart = (string)rSquaredParts[0];
                 context.DrawString(firstPart, label.GetTextArea().Font, new SolidBrush(label.GetTextArea().Color), location);
-                SizeF firstSize = TextMeasurer.MeasureString(context, firstPart, label.GetTextArea().Font);
+                SizeF firstSize = TextMeasure.MeasureUnwrappedText(context, firstPart, label.GetTextArea().Font);
                 location.X += firstSize.Width;
                 location.Y -= rSquaredShift;
                 string secondPart = (string)rSquaredParts[1];
                 context.DrawString(secondPart, smallFont, new SolidBrush(label.GetTextArea().Color), location);
                 if (rSquaredParts.Count > 2)
                 {
-                    SizeF secondSize = TextMeasurer.MeasureString(context, secondPart, smallFont);
+                    SizeF secondSize = TextMeasure.MeasureUnwrappedText(context, secondPart, smallFont);
                     location.X += secondSize.Width;
                     location.Y += rSquaredShift;
                     string thirdPart = (string)rSquaredParts[2];
@@ -1360,8 +1360,8 @@ internal partial struct ChartRenderer
     private static void DrawRichTextLabel(Canvas context, RectangleF bounds, ILabelStyle label)
     {
         TextFormat format = new TextFormat();
-        format.Alignment = TextMeasurer.ToStringAlignment(label.HorizontalAlignment);
-        format.LineAlignment = TextMeasurer.ToStringAlignment(label.VerticalAlignment);
+        format.Alignment = TextMeasure.ToStringAlignment(label.HorizontalAlignment);
+        format.LineAlignment = TextMeasure.ToStringAlignment(label.VerticalAlignment);
         RichTextLayout layout = new RichTextLayout(bounds, format, label.RichText, label.GetTextArea().Font);
         layout.Draw(context);
     }

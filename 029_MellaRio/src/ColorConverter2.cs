@@ -1688,7 +1688,7 @@ internal class ColorConverter2
     {
         TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(font.FontName(), font.ToFontStyle(), false);
         float width = measurer.TextWidthUnits(number.ToString() + RecordTableEnumerator.b("", 16), (float)font.IntegerSize()) * (float)scale[0];
-        float height = measurer.ydw((float)font.IntegerSize()) * (float)scale[1];
+        float height = measurer.ScaledBaseline((float)font.IntegerSize()) * (float)scale[1];
         return new SizeF(width, height);
     }
 

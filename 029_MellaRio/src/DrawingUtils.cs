@@ -825,7 +825,7 @@ internal struct DrawingUtils
 		catch
 		{
 			TextMeasurer measurer = GraphicsUtilities.CreateTextFont(name, style);
-			font = new Font(name, size, measurer.Style());
+			font = new Font(name, size, measurer.Style);
 		}
 		return font;
 	}

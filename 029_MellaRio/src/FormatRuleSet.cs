@@ -132,7 +132,7 @@ internal class FormatRuleSet : NumberParserBase
                 {
                     // Date unit markers following a number
                     unit = 0;
-                    tokenLength = scanner.MatchKanjiTokenA(chars, pos);
+                    tokenLength = scanner.MatchKanjiToken(chars, pos);
                     if (tokenLength > 0)
                     {
                         unit = 1;

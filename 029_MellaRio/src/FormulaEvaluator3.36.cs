@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator3
 	internal void ReconcileRecords(Cell cell, Cell stopCell)
 	{
 		RangeBounds bounds = cell.Handle().abqw();
-		cell.Handle().abqv((byte)1);
+		cell.Handle().Category = (byte)1;
 		bool reversed = RecordPatcher.ValidateEntries(cell.Handle().abqy(), -1, -1, cell.Row(), cell.Column(), bounds);
 		if (!reversed)
 		{
@@ -42,7 +42,7 @@ internal partial class FormulaEvaluator3
 					}
 					if ((object)current == (object)stopCell)
 					{
-						cell.Handle().abqv((byte)0);
+						cell.Handle().Category = (byte)0;
 						return;
 					}
 				}
@@ -81,13 +81,13 @@ internal partial class FormulaEvaluator3
 					}
 					if ((object)current == (object)stopCell)
 					{
-						cell.Handle().abqv((byte)0);
+						cell.Handle().Category = (byte)0;
 						return;
 					}
 				}
 			}
 		}
-		cell.Handle().abqv((byte)2);
+		cell.Handle().Category = (byte)2;
 	}
 
 	private void WriteEntries()
@@ -141,7 +141,7 @@ internal partial class FormulaEvaluator3
 			if (cell.RawData() != null && Context.Sheets().rhn().CheckRecordMarker((byte)1, cell.RawData()))
 			{
 				Cell owner = cell.ResolveCell();
-				if (owner != null && owner.Mode() == 0 && owner.Handle() != null && !owner.Handle().abqx() && owner.Handle().abqv() == 0)
+				if (owner != null && owner.Mode() == 0 && owner.Handle() != null && !owner.Handle().abqx() && owner.Handle().Category == 0)
 				{
 					ReconcileRecords(owner, cell);
 				}

@@ -682,7 +682,7 @@ internal class FormulaParser4
 			{
 			case '!':
 			case '\'':
-				return this.context.rfr()[name.ToString().ToUpper()] == null;
+				return this.context.FindByName(name.ToString().ToUpper()) == null;
 			case '"':
 			case '(':
 			case ':':

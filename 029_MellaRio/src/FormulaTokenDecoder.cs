@@ -20,7 +20,7 @@ internal partial class FormulaTokenDecoder
 	private void AppendCellReference(byte[] formula, Int32 index)
 	{
 		Int32 sheetIndex = BitConverter.ToUInt16(formula, index) - 1;
-		formulaText.Append(formulaContext.GetSheetReferences().GetItem(sheetIndex).Text);
+		formulaText.Append(formulaContext.GetNamedRanges().GetItem(sheetIndex).Text());
 	}
 
 	internal String Format(Cell cell)
@@ -342,7 +342,7 @@ internal partial class FormulaTokenDecoder
 				positions.Add(formulaText.Length);
 				reader++;
 				nameIndex = BitConverter.ToUInt16(formula, reader);
-				linkIndex = formulaContext.GetExternalNameTable().GetLinkIndex(nameIndex);
+				linkIndex = formulaContext.GetSheetReferences().GetBookIndex(nameIndex);
 				link = null;
 				if (formulaContext.GetExternalLinks() != null && linkIndex < formulaContext.GetExternalLinks().Count)
 				{
@@ -361,10 +361,10 @@ internal partial class FormulaTokenDecoder
 				}
 				else
 				{
-					sheetRef = formulaContext.GetSheetReferences().GetItem(entryIndex - 1);
+					sheetRef = formulaContext.GetNamedRanges().GetItem(entryIndex - 1);
 					if (sheetRef.Index() != 0)
 					{
-						bookName = formulaContext.GetExternalBook(sheetRef.Index() - 1).GetBookName();
+						bookName = formulaContext.GetSheet(sheetRef.Index() - 1).SheetName();
 						if (bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1
 							|| bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1
 							|| bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1

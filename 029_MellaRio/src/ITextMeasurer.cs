@@ -9,13 +9,13 @@ internal interface ITextMeasurer
 
     int MatchAltSeparatorChar(char[] chars, int index);
 
-    int MatchNumberSymbol(char[] chars, int index, bool flag);
+    int MatchPercentSymbol(char[] chars, int index, bool flag);
 
     int MatchCurrencySymbol(char[] chars, int index, bool flag);
 
     int MatchSignedSpan(char[] chars, int index);
 
-    int MatchUnsignedSpan(char[] chars, int index);
+    int MatchTimeSpan(char[] chars, int index);
 
     int MatchEmptyToken(char[] chars, int index);
 

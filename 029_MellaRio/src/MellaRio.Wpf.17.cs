@@ -898,7 +898,7 @@ internal struct RenderHelpers
 		catch
 		{
 			TextMeasurer measurer = GraphicsUtilities.CreateTextFont(familyName, style);
-			font = new Font(familyName, size, measurer.Style());
+			font = new Font(familyName, size, measurer.Style);
 		}
 		return font;
 	}

@@ -179,7 +179,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 					}
 					if (cell.Handle() != null)
 					{
-						SerializerDispatch.WriteSorted(cell.Handle().ToBytes(), -1, -1, entries, workbook);
+						SerializerDispatch.WriteSorted(cell.Handle().Data, -1, -1, entries, workbook);
 					}
 					else
 					{
@@ -339,7 +339,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 					}
 					if (cell.Handle() != null)
 					{
-						SerializerDispatch.WriteFlags(cell.Handle().ToBytes(), -1, -1, array, workbook);
+						SerializerDispatch.WriteFlags(cell.Handle().Data, -1, -1, array, workbook);
 					}
 					else
 					{

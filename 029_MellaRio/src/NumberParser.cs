@@ -164,7 +164,7 @@ internal class NumberParser : NumberParserBase
                     break;
                 }
 
-                digitLength = _table.MatchDecimalSeparator(chars, left);
+                digitLength = _table.MatchSeparatorChar(chars, left);
                 if (digitLength > 0)
                 {
                     if (groupPos > -1)

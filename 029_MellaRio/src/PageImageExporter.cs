@@ -907,7 +907,7 @@ class PageImageExporter
         table.Initialize(options.GetFontName(), (object[])options.GetGlyphs());
         table.SetStyle(options.GetStyle());
         table.SetEmbedded(options.IsEmbedded());
-        loader.WriteDocument(source, table, stream, false, false);
+        loader.WriteDocument(XlsWorkbookLoader.LoadSheetByName(source.Name, source.Style, false), table, stream, false, false);
     }
     void RenderDocument()
     {

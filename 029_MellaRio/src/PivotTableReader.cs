@@ -227,7 +227,7 @@ internal class PivotTableReader
         }
         var internalFields = pivotTable.InternalFields;
 
-        pivotTable.ReportFilters = new CollectionExtended<PivotReportFilter>();
+        pivotTable.ReportFilters = new List<PivotReportFilter>();
         for (int k = 0; k < pivotTable.PageFields.Count; k++)
         {
             MellaRio.PivotField pf = (pivotTable.PageFields[k] as MellaRio.PivotField);
@@ -319,7 +319,7 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 4)))
             pivotTable.FirstDataCol = XmlConvert.ToInt32(reader.Value);
         XlsWorkbook workbook = pivotTable.Workbook;
-        FormulaUtil util = workbook.DataHolder.GetParser().GetFormulaUtil();
+        FormulaUtil util = workbook.DataHolder.GetWorksheetReader().GetFormulaUtility();
         Ptg[] array = util.ParseFormulaString(value);
         IRangeResolver resolver = array[0] as IRangeResolver;
         IWorksheet worksheet = pivotTable.Worksheet;

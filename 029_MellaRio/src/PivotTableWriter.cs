@@ -251,15 +251,15 @@ internal class PivotTableWriter
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 			break;
 		}
-		writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), format.FormatType.ToString().ToLower());
+		writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), format.TopType.ToString().ToLower());
 		if (format.PivotAreas != null)
 		{
 			WritePivotAreas(writer, format, table);
 		}
-		if (format.PreservedStream != null)
+		if (format.PivotAreasStream != null)
 		{
-			format.PreservedStream.Position = 0L;
-			ShapeParser.WriteNodeFromStream(writer, format.PreservedStream);
+			format.PivotAreasStream.Position = 0L;
+			ShapeParser.WriteNodeFromStream(writer, format.PivotAreasStream);
 		}
 		writer.WriteEndElement();
 	}

@@ -180,7 +180,7 @@ internal partial class TextStyle : IDisplayItem
 	internal float MeasuredWidth()
 	{
 		// Measures only the font, not the caption text, and rounds the result up.
-		return DrawingUtils.RoundUp(owner.Model().GetRenderContext().GetTextMeasurer().Measure(TextFont()));
+		return DrawingUtils.RoundUp(owner.Model().GetRenderContext().Context().GetFontHeight(TextFont()));
 	}
 
 	~TextStyle()

@@ -15,7 +15,7 @@ namespace MellaRio.Core
 
 namespace MellaRio.Core.Spreadsheet.PivotTables
 {
-    public class XlsPivotTable : XlsObject, IPivotTable
+    public partial class XlsPivotTable : XlsObject, IPivotTable
     {
         private List<int> m_colFieldsOrder = new List<int>();
         private PivotTableFields m_fields;

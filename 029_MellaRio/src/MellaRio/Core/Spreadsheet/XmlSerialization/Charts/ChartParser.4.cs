@@ -68,7 +68,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 			if (fmla == null)
 				return null;
 			XlsWorkbook xlsBook = book as XlsWorkbook;
-			FormulaUtil formulaUtil = xlsBook.DataHolder.GetParentWorkbook().GetFormulaUtil();
+			FormulaUtil formulaUtil = xlsBook.DataHolder.GetWorksheetReader().GetFormulaUtility();
 			Ptg[] tokens = formulaUtil.ParseFormulaString(fmla);
 			IRangeResolver ptg = tokens[0] as IRangeResolver;
 			return ptg.GetRange(book, book.Worksheets[0]);
