@@ -199,20 +199,20 @@ internal class BookmarkNameParser
 		{
 			if (odd)
 			{
-				value = new EdgeStyle(value.pfj() + baseY);
+				value = new EdgeStyle(value.GetLevel() + baseY);
 			}
 			else
 			{
-				value = new EdgeStyle(value.pfj() + baseX);
+				value = new EdgeStyle(value.GetLevel() + baseX);
 			}
 		}
 		else if (odd)
 		{
-			baseY = value.pfj();
+			baseY = value.GetLevel();
 		}
 		else
 		{
-			baseX = value.pfj();
+			baseX = value.GetLevel();
 		}
 		numberList.Add(value);
 		numberCount++;

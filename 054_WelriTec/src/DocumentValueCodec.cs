@@ -395,9 +395,9 @@ internal class DocumentValueCodec
 		{
 			CoordinatePair p = points[i];
 
-			str.Append(FormatPrefixedInt(p.GetX()));
+			str.Append(FormatPrefixedInt(p.GetFirst()));
 			str.Append(pointSplitter);
-			str.Append(FormatPrefixedInt(p.GetY()));
+			str.Append(FormatPrefixedInt(p.GetSecond()));
 			str.Append(coordinateSplitter);
 		}
 		str.Remove(str.Length - 1, 1);
@@ -409,13 +409,13 @@ internal class DocumentValueCodec
 	/// </summary>
 	/// <param name="adj"></param>
 	/// <returns></returns>
-	internal static string FormatPrefixedInt(BorderFormat adj)
+	internal static string FormatPrefixedInt(Coordinate adj)
 	{
-		if (adj.IsPrefixed())
+		if (adj.IsEnabled())
 		{
-			return ("Window") + NumberFormatter.FormatIntegerDefault(adj.GetValue());
+			return ("Window") + NumberFormatter.FormatIntegerDefault(adj.GetLevel());
 		}
-		return NumberFormatter.FormatIntegerDefault(adj.GetValue());
+		return NumberFormatter.FormatIntegerDefault(adj.GetLevel());
 	}
 
 	private static bool IsGzipped(byte[] a)

@@ -57,7 +57,7 @@ internal partial class DocxReader : IDisposable
         }
 
         if (shape.Entries.Count > 0
-            && SeekElement(reader, BookmarkStart.b("", 10), BookmarkStart.b("", 10))
+            && FindElement(reader, BookmarkStart.b("", 10), BookmarkStart.b("", 10))
             && reader.LocalName == BookmarkStart.b("", 10))
         {
             MemoryStream nodeStream = CaptureNode(reader);

@@ -27,9 +27,9 @@ internal partial class DocxReader : IDisposable
         XmlReader a = XmlReaderFactory.ᜀ(A_0);
         if (A_1 is DocPicture)
         {
-            if (SeekElement(a, BookmarkStart.b("설", 19), BookmarkStart.b("설", 19)))
+            if (FindElement(a, BookmarkStart.b("설", 19), BookmarkStart.b("설", 19)))
             {
-                if (SeekElement(a, BookmarkStart.b("설", 19), BookmarkStart.b("설", 19)))
+                if (FindElement(a, BookmarkStart.b("설", 19), BookmarkStart.b("설", 19)))
                 {
                     string b = a.GetAttribute(BookmarkStart.b("왆", 19));
                     (A_1 as DocPicture).ChromaKey = ParseColor(b);
@@ -90,7 +90,7 @@ internal partial class DocxReader : IDisposable
     /// </summary>
     private bool TryReadParagraphItem(XmlReader A_0, ParagraphItemCollection A_1)
     {
-        SeekElement(A_0, BookmarkStart.b("곈", 19), BookmarkStart.b("곈", 19));
+        FindElement(A_0, BookmarkStart.b("곈", 19), BookmarkStart.b("곈", 19));
         if (A_0.LocalName == BookmarkStart.b("곈", 19))
         {
             ReadHyperlink(A_0, A_1);
@@ -151,11 +151,11 @@ internal partial class DocxReader : IDisposable
     {
         A_0.Position = 0;
         XmlReader a = XmlReaderFactory.ᜀ(A_0);
-        if (SeekElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
+        if (FindElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
         {
-            if (SeekElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
+            if (FindElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
             {
-                if (SeekElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
+                if (FindElement(a, BookmarkStart.b("욌", 10), BookmarkStart.b("욌", 10)))
                 {
                     Spacing b = new Spacing();
                     string m_ExtendedProperties = a.GetAttribute(BookmarkStart.b("욆", 10));
@@ -201,9 +201,9 @@ internal partial class DocxReader : IDisposable
     {
         A_0.Position = 0;
         XmlReader a = XmlReaderFactory.ᜀ(A_0);
-        if (SeekElement(a, BookmarkStart.b("욋", 1), BookmarkStart.b("욋", 1)))
+        if (FindElement(a, BookmarkStart.b("욋", 1), BookmarkStart.b("욋", 1)))
         {
-            if (SeekElement(a, BookmarkStart.b("욋", 1), BookmarkStart.b("욋", 1)))
+            if (FindElement(a, BookmarkStart.b("욋", 1), BookmarkStart.b("욋", 1)))
             {
                 A_1.IsBehindText = true;
                 FillTile b = new FillTile(100, 100);
@@ -301,7 +301,7 @@ internal partial class DocxReader : IDisposable
             if (a.Entries.Count > 0)
             {
                 if (!A_1
-                    && SeekElement(k, BookmarkStart.b("날", 5), BookmarkStart.b("날", 5))
+                    && FindElement(k, BookmarkStart.b("날", 5), BookmarkStart.b("날", 5))
                     && k.LocalName == BookmarkStart.b("욇", 5))
                 {
                     MemoryStream ms = CaptureNode(k);
@@ -323,7 +323,7 @@ internal partial class DocxReader : IDisposable
         }
         A_0.Position = 0;
         k = XmlReaderFactory.ᜀ(A_0);
-        if (SeekElement(k, BookmarkStart.b("욏", 5), BookmarkStart.b("욏", 5)))
+        if (FindElement(k, BookmarkStart.b("욏", 5), BookmarkStart.b("욏", 5)))
         {
             string temp1 = k.GetAttribute(BookmarkStart.b("욆", 5));
             if (!string.IsNullOrEmpty(temp1))
@@ -338,7 +338,7 @@ internal partial class DocxReader : IDisposable
         }
         A_0.Position = 0;
         k = XmlReaderFactory.ᜀ(A_0);
-        if (SeekElement(k, BookmarkStart.b("욇", 5), BookmarkStart.b("욇", 5)))
+        if (FindElement(k, BookmarkStart.b("욇", 5), BookmarkStart.b("욇", 5)))
         {
             string temp1 = k.GetAttribute(BookmarkStart.b("욆", 5));
             if (!string.IsNullOrEmpty(temp1))

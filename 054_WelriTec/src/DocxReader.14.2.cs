@@ -350,7 +350,7 @@ internal partial class DocxReader : IDisposable
                             r = ReadBufferedReader(reader);
                             try
                             {
-                                if (SeekElement(r, "rot", "camera"))
+                                if (FindElement(r, "rot", "camera"))
                                 {
                                     string rotation = r.GetAttribute("rev");
                                     if ((rotation != null))

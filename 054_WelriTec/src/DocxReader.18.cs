@@ -183,7 +183,7 @@ internal partial class DocxReader
     private void ReadPicture(XmlReader reader)
     {
         string id = reader.GetAttribute("", this.attributeNames[""]);
-        if (!this.SeekElement(reader, "", ""))
+        if (!this.FindElement(reader, "", ""))
             return;
         string sizeString = this.ReadAttributeValue(reader);
         reader.Read();
@@ -269,7 +269,7 @@ internal partial class DocxReader
         stream.Position = 0L;
         XmlReader xmlReader = XmlReaderFactory.Create(stream);
         this.PushNamespace(xmlReader, "");
-        if (this.SeekElement(xmlReader, "", ""))
+        if (this.FindElement(xmlReader, "", ""))
             this.ReadDocumentDefaults(xmlReader);
         xmlReader.Close();
         this.PopNamespace();

@@ -11,7 +11,7 @@ using WelriTec.Fields;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_DOCXXMLREADER2_SEEKELEMENT_COPY // the same reader stands built in Gaps/DocxReader.cs (TextBoxParser.28's twin)
+#if WELRITEC_DOCXXMLREADER2_SEEKELEMENT_COPY // the same reader stands built as DocxParser.2's FindElement (TextBoxParser.28's twin)
     private bool SeekElement(XmlReader reader, string localName, string prefix)
     {
         reader.MoveToContent();
@@ -63,7 +63,7 @@ internal partial class DocxReader : IDisposable
         DocPicture picture = new DocPicture(document);
         string embedId = null;
         string linkId = null;
-        SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key));
+        FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key));
         MemoryStream effectsStream = CaptureNode(pictureReader);
         ReadImageEffects(effectsStream, picture, ref embedId, ref linkId);
 
@@ -91,7 +91,7 @@ internal partial class DocxReader : IDisposable
 
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        if (SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
+        if (FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
         {
             using (MemoryStream chromaStream = CaptureNode(pictureReader))
             {
@@ -101,7 +101,7 @@ internal partial class DocxReader : IDisposable
 
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        if (SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
+        if (FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
         {
             string bottom = pictureReader.GetAttribute(BookmarkStart.b("", key));
             if (bottom != null && bottom.Trim().Length > 0)
@@ -127,7 +127,7 @@ internal partial class DocxReader : IDisposable
 
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        if (SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
+        if (FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
         {
             string rotation = pictureReader.GetAttribute(BookmarkStart.b("", key));
             if (rotation != null)
@@ -138,7 +138,7 @@ internal partial class DocxReader : IDisposable
 
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        if (SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
+        if (FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
         {
             string lineWidth = pictureReader.GetAttribute(BookmarkStart.b("", key));
             string lineStyle = pictureReader.GetAttribute(BookmarkStart.b("", key));
@@ -213,7 +213,7 @@ internal partial class DocxReader : IDisposable
 
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        if (SeekElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
+        if (FindElement(pictureReader, BookmarkStart.b("", key), BookmarkStart.b("", key)))
         {
             string text = pictureReader.GetAttribute(BookmarkStart.b("", key));
             if (!string.IsNullOrEmpty(text))

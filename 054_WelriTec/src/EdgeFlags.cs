@@ -17,12 +17,12 @@ internal class EdgeFlags {
 	internal int ToFlags() {
 		int result=0;
 		result |= Hidden ? 8192 : 0;
-		result |= BottomEdge.pfi() ? 4096 : 0;
-		result |= TopEdge.pfi() ? 2048 : 0;
-		result |= OutsideEdge.pfi() ? 1024 : 0;
-		result |= InsideEdge.pfi() ? 512 : 0;
-		result |= RightEdge.pfi() ? 256 : 0;
-		result |= LeftEdge.pfi() ? 128 : 0;
+		result |= BottomEdge.IsEnabled() ? 4096 : 0;
+		result |= TopEdge.IsEnabled() ? 2048 : 0;
+		result |= OutsideEdge.IsEnabled() ? 1024 : 0;
+		result |= InsideEdge.IsEnabled() ? 512 : 0;
+		result |= RightEdge.IsEnabled() ? 256 : 0;
+		result |= LeftEdge.IsEnabled() ? 128 : 0;
 		result |= Locked ? 32 : 0;
 		result |= Highlighted ? 16 : 0;
 		result |= Visible ? 8 : 0;

@@ -93,7 +93,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable
                 }
 
                 float spacing = 0f;
-                if (lineMetrics.HasLineSpacing() && lineMetrics.GetLineSpacingFactor() != 0d)
+                if (lineMetrics.IsActive() && lineMetrics.GetLineSpacingFactor() != 0d)
                 {
                     spacing = (float)(lineMetrics.GetLineSpacingFactor() * lineMetrics.GetLineHeight());
                 }

@@ -31,7 +31,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 float ratio = (float)(metrics.eqz() / metrics.erg());
                 // The extra leading above the font height is counted only when erp() is true, and
                 // it is scaled by the share below the baseline.
-                float extra = metrics.erp() ? (float)((metrics.ere() - metrics.erg()) * (1f - ratio)) : 0f;
+                float extra = metrics.IsActive() ? (float)((metrics.ere() - metrics.erg()) * (1f - ratio)) : 0f;
                 float descent = contentHeight - (float)metrics.erd() - extra;
                 bounds = node.Bounds();
                 node.Bounds(new RectangleF(bounds.X, bounds.Y + (lineHeight * ratio - descent), bounds.Width, bounds.Height));

@@ -342,7 +342,7 @@ internal partial class LayoutBlock : IDisposable
         }
         LayoutBlock current = Children().ItemAt(currentIndex);
         TopEdge(current.Bounds().Y);
-        leftEdge = Children().ItemAt(currentIndex).Bounds().Y + (float)context.Offset();
+        leftEdge = Children().ItemAt(currentIndex).Bounds().Y + (float)context.GetAscent();
         foreach (LayoutBlock child in Children())
         {
             child.LeftEdge(leftEdge);

@@ -10,7 +10,7 @@ internal partial class LayoutBlock : IDisposable
 {
 	private double ComputeLineOffset(Paragraph paragraph, FontMetrics lineMetrics, FontResolver layouter, LayoutBlock block)
 	{
-		if (lineMetrics.GetAscent() <= 0.0)
+		if (lineMetrics.GetLineSpacing() <= 0.0)
 		{
 			return 0.0;
 		}
@@ -74,7 +74,7 @@ internal partial class LayoutBlock : IDisposable
 			break;
 		case TextAlignment.Baseline:
 		case TextAlignment.Auto:
-			offset = lineHeight * lineMetrics.Ratio() - ((metrics.GetHeight() == 0.0) ? (height + lineMetrics.GetOffset()) : metrics.GetFontHeight());
+			offset = lineHeight * lineMetrics.Ratio() - ((metrics.GetHeight() == 0.0) ? (height + lineMetrics.GetOffset()) : metrics.GetAscent());
 			break;
 		case TextAlignment.Bottom:
 			offset = lineHeight - ((metrics.GetHeight() == 0.0) ? height : metrics.GetHeight());
@@ -83,9 +83,9 @@ internal partial class LayoutBlock : IDisposable
 		if (metrics.IsActive())
 		{
 			offset += metrics.GetExtraSpacing();
-			if (metrics.GetExtraSpacing() <= 0.0 && FloatComparer.Compare(metrics.GetHeight(), metrics.GetAscent(), 0.005) != 0)
+			if (metrics.GetExtraSpacing() <= 0.0 && FloatComparer.Compare(metrics.GetHeight(), metrics.GetLineSpacing(), 0.005) != 0)
 			{
-				double difference = metrics.GetAscent() - metrics.GetHeight();
+				double difference = metrics.GetLineSpacing() - metrics.GetHeight();
 				offset -= difference * 0.5;
 			}
 		}

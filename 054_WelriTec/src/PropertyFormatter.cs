@@ -492,9 +492,9 @@ class PropertyFormatter
 		for (int i = 0; i < points.Length; i++)
 		{
 			CoordinatePair p = points[i];
-			builder.Append(PropertyFormatter.FormatDecimal(p.GetX()));
+			builder.Append(PropertyFormatter.FormatMeasure(p.GetFirst()));
 			builder.Append(seperator);
-			builder.Append(PropertyFormatter.FormatDecimal(p.GetY()));
+			builder.Append(PropertyFormatter.FormatMeasure(p.GetSecond()));
 			builder.Append(delimiter);
 		}
 		builder.Remove(builder.Length - 1, 1);
@@ -508,11 +508,11 @@ class PropertyFormatter
 	/// <returns>String representation.</returns>
 	internal static string FormatMeasure(EdgeStyle value)
 	{
-		if (value.HasPrefix())
+		if (value.IsEnabled())
 		{
-			return Constants.MeasurePrefix + ValueConverter2.FormatIntegerDefault(value.GetValue());
+			return Constants.MeasurePrefix + ValueConverter2.FormatIntegerDefault(value.GetLevel());
 		}
-		return ValueConverter2.FormatIntegerDefault(value.GetValue());
+		return ValueConverter2.FormatIntegerDefault(value.GetLevel());
 	}
 
 	#endregion

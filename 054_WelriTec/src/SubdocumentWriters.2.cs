@@ -351,7 +351,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                     iterator.SelectPiece(textBoxIndex);
                     nae(iterator, currentTextBox.Body);
                     // Pending items from one box are dropped so they never land in the next one.
-                    pendingItems.Clear();
+                    fieldCodes.Clear();
                     // Header text boxes lose a trailing empty paragraph, but only when another
                     // child remains, so the body is never emptied.
                     if (iterator.SubdocumentType == WelriTec.Core.WordSubdocument.HeaderTextBox

@@ -779,7 +779,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			this.nae(document);
 			this.WriteBody(context);
-			context.__ne629fa6598d732768f7c726b();
+			context.Release();
 		}
 	}
 }

@@ -188,7 +188,7 @@ internal partial class DocxReader : IDisposable
 			XmlReader xmlReader = DocumentIoHelpers.CreateXmlReader(stream);
 			if (xmlReader.LocalName != BookmarkStart.b("キ", 3))
 			{
-				SeekElement(xmlReader, BookmarkStart.b("キ", 3), BookmarkStart.b("キ", 3));
+				FindElement(xmlReader, BookmarkStart.b("キ", 3), BookmarkStart.b("キ", 3));
 			}
 			if (xmlReader.EOF)
 			{

@@ -117,7 +117,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                 // Baseline and Auto keep the baseline at the ascent fraction of the exact spacing.
                 // Top and any other alignment leave the item where it is.
                 ratio = (float)(ps.ᜇ() / ps.ᜎ());
-                if (ps.ᜊ())
+                if (ps.IsActive())
                     top = (float)((ps.ᜂ() - ps.ᜎ()) * (1f - ratio));
                 else
                     top = 0f;

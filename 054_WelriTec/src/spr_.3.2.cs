@@ -152,7 +152,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
                 float extra;
                 // The correction is added only when this flag holds and is scaled by the part that
                 // is not ascent. It is 0 otherwise.
-                if (A_4.ᜊ())
+                if (A_4.IsActive())
                 {
                     extra = (float)((A_4.ᜂ() - A_4.ᜎ()) * (1f - ratio));
                 }

@@ -5,7 +5,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// Who wrote a comment and when.
 	/// </summary>
-	public class CommentFormat : OwnerHolder
+	public partial class CommentFormat : OwnerHolder
 	{
 		private string m_author = string.Empty;
 

@@ -379,6 +379,7 @@ namespace WelriTec
 		internal bool IsEncrypted
 		{
 			get { return m_encryptionPassword != null; }
+			set { m_encryptionPassword = value ? Password : null; }
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ internal abstract partial class DocumentWriterBase
 	private readonly List<WelriTec.Fields.DocPicture> pictureBullets = new List<WelriTec.Fields.DocPicture>();
 
 	// One entry per open field: true while its code is read (before the separator), false in its result.
-	private readonly Stack<bool> fieldCodes = new Stack<bool>();
+	protected readonly Stack<bool> fieldCodes = new Stack<bool>();
 
 	protected void nae(WelriTec.Document document)
 	{

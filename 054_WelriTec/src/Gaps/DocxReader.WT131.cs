@@ -16,13 +16,13 @@ internal partial class DocxReader
 	{
 		int key = 8;
 		string name;
-		SeekElement(reader, BookmarkStart.b("", key), BookmarkStart.b("", key));
+		FindElement(reader, BookmarkStart.b("", key), BookmarkStart.b("", key));
 		if (reader.LocalName != BookmarkStart.b("", key))
 		{
 			return false;
 		}
 		name = reader.GetAttribute(BookmarkStart.b("", key));
-		SeekElement(reader, BookmarkStart.b("", key), BookmarkStart.b("", key));
+		FindElement(reader, BookmarkStart.b("", key), BookmarkStart.b("", key));
 		if (name == null)
 		{
 			return false;

@@ -71,32 +71,6 @@ internal partial class DocxReader
 		PopNamespace();
 	}
 
-	/// <summary>
-	/// Reads on to the element of that local name in the namespace the prefix stands for, taking in the prefix
-	/// maps met on the way; false at the end (the twin rendering's SeekElement, TextBoxParser.28).
-	/// </summary>
-	private bool SeekElement(XmlReader reader, string localName, string prefix)
-	{
-		reader.MoveToContent();
-		while (reader.Read())
-		{
-			if (reader.AttributeCount > 0 && reader.Prefix.ToLower() == prefix)
-			{
-				ReadNamespaceAttributes(reader);
-				reader.MoveToContent();
-			}
-			if (reader.NodeType != XmlNodeType.Element)
-			{
-				continue;
-			}
-			if (reader.LocalName == localName && reader.NamespaceURI == namespaceUris[prefix])
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.26), by the
 	// method names DocxReader.10.2/.8.x call.
 	private WelriTec.Fields.Field GetCurrentField() { return CurrentField; }

@@ -1,11 +1,10 @@
 // Run font metrics of the FontResolver page renderer (height, ascent, descent, size, em size, line spacing in points), filled by GetFontMetrics/GetRunFontMetrics.
+// Ascent and descent are FontMetrics.cs's lowerBound/upperBound (WT163): Ratio() = lowerBound / (lowerBound + upperBound) is the
+// ascent share FontResolver.6 takes as eqz / (eqz + erd), and CombineMaxima pairs the raise (floor) with lowerBound and the lowering
+// (ceiling) with upperBound, as LayoutBlock.6 takes the raise against the ascent and the lowering against the descent.
 internal partial struct FontMetrics
 {
 	private double height;
-
-	private double ascent;
-
-	private double descent;
 
 	private double size;
 
@@ -25,22 +24,22 @@ internal partial struct FontMetrics
 
 	internal double GetAscent()
 	{
-		return ascent;
+		return lowerBound;
 	}
 
 	internal void SetAscent(double A_0)
 	{
-		ascent = A_0;
+		lowerBound = A_0;
 	}
 
 	internal double GetDescent()
 	{
-		return descent;
+		return upperBound;
 	}
 
 	internal void SetDescent(double A_0)
 	{
-		descent = A_0;
+		upperBound = A_0;
 	}
 
 	internal double GetSize()
@@ -77,12 +76,12 @@ internal partial struct FontMetrics
 	// erd (descent), erg (font height) and ere (line spacing: GetLineSpacing/GetFontLineSpacing return it).
 	internal double eqz()
 	{
-		return ascent;
+		return lowerBound;
 	}
 
 	internal double erd()
 	{
-		return descent;
+		return upperBound;
 	}
 
 	internal double erg()

@@ -37,11 +37,11 @@ internal partial struct FontMetrics
 
 	internal double Ascent()
 	{
-		return ascent;
+		return lowerBound;
 	}
 
 	internal double Descent()
 	{
-		return descent;
+		return upperBound;
 	}
 }

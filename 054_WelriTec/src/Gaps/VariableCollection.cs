@@ -6,7 +6,7 @@ namespace WelriTec.Collections
 	/// The document variables (w:docVars, the binary variable table): name and value, in the order read.
 	/// Document.Variables holds them; the readers fill Items, the writers write it back.
 	/// </summary>
-	public class VariableCollection
+	public partial class VariableCollection
 	{
 		private readonly Dictionary<string, string> m_items = new Dictionary<string, string>();
 
