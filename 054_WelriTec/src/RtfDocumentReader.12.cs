@@ -196,29 +196,29 @@ internal partial class RtfDocumentReader : IDisposable
                 {
                     case 0:
                         {
-                            this.currentBorder = new BorderNode(document);
+                            this.currentBorder = new BorderBox(document);
                             this.borderSettings.Add(this.currentBorder);
                         }
                         break;
                     case 1:
-                        currentBorder.SetValue(this.borderSettings.Count + 1);
+                        currentBorder.SetId(this.borderSettings.Count + 1);
                         break;
                     case 2:
                         {
-                            currentBorder.SetValue(value != BookmarkStart.b("", 16));
+                            currentBorder.SetHasBorder(value != BookmarkStart.b("", 16));
                         }
                         break;
                     case 3:
-                        currentBorder.GetSpacing().Left = ParseTwipsToPoints(value);
+                        currentBorder.GetMargins().Left = ParseTwipsToPoints(value);
                         break;
                     case 4:
-                        currentBorder.GetSpacing().Right = ParseTwipsToPoints(value);
+                        currentBorder.GetMargins().Right = ParseTwipsToPoints(value);
                         break;
                     case 5:
-                        currentBorder.GetSpacing().Top = ParseTwipsToPoints(value);
+                        currentBorder.GetMargins().Top = ParseTwipsToPoints(value);
                         break;
                     case 6:
-                        currentBorder.GetSpacing().Bottom = ParseTwipsToPoints(value);
+                        currentBorder.GetMargins().Bottom = ParseTwipsToPoints(value);
                         break;
                 }
             }

@@ -210,9 +210,9 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private Stack<ParagraphFormat> paragraphFormatStack = new Stack<ParagraphFormat>();
 
-	private List<BorderNode> borderSettings = new List<BorderNode>();
+	private List<BorderBox> borderSettings = new List<BorderBox>();
 
-	private BorderNode currentBorder;
+	private BorderBox currentBorder;
 
 	private Stack<Paddings> paddingStack = new Stack<Paddings>();
 

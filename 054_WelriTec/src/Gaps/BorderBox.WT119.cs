@@ -5,7 +5,7 @@
 using System.Collections.Generic;
 using WelriTec.Documents;
 
-internal class BorderBox
+internal partial class BorderBox
 {
 	private int id;
 

@@ -94,5 +94,5 @@ internal static class Constants
 	internal const string CoordinatesFormat = "{0},{1}";
 	internal const string Zero = "0";
 	internal const string Twips = "pt";
-	internal const string MeasurePrefix = "m";
+	internal const string MeasurePrefix = "@"; // the formula-reference prefix BookmarkNameParser.ParseValue strips
 }

@@ -1,6 +1,7 @@
 // Written from its callers (WT162: the .doc text import SubdocumentWriters.ConvertDocument, WriteViewAndSettings and WriteComments):
 // whether the lists use picture bullets, the flag the reader hands on at the end of the load, the document variables of the file's
-// StwUser ([MS-DOC] 2.9.294) and a fresh bookmark tag for a comment that has none.
+// StwUser ([MS-DOC] 2.9.294), a fresh bookmark tag for a comment that has none, and the file's digital signatures (CompoundDocumentFile.Signatures,
+// Document.DigitalSignatures; the signature readers DigitalSignatureLoader/SignatureReader are out, so none are read yet).
 using System;
 using System.Text;
 
@@ -10,6 +11,9 @@ namespace WelriTec
 	{
 		// The bool the .doc reader hands on after the body is read (SubdocumentWriters.WriteViewAndSettings); nothing reads it yet.
 		internal bool arx;
+
+		// The digital signatures of the file the document was loaded from, kept for saving.
+		internal WelriTec.Fields.Shape.DigitalSignatures DigitalSignatures { get; set; }
 
 		// True when a level of the document's lists names a picture bullet (ListLevel.PicBulletId): the import then gives those
 		// levels their pictures.
@@ -70,5 +74,27 @@ namespace WelriTec.Formatting
 		{
 			this.TagBkmk = System.Threading.Interlocked.Increment(ref s_lastNewTag);
 		}
+	}
+}
+
+namespace WelriTec.Fields.Shape
+{
+	/// <summary>
+	/// The digital signatures a .doc file holds (its signature storage); CompoundStorage hands them to the reader.
+	/// </summary>
+	internal class DigitalSignatures
+	{
+	}
+}
+
+internal partial class CompoundStorage
+{
+	// The file's signatures under the name the .doc reader (CompoundDocumentFile.Signatures) calls them by; null unless set (the
+	// read layer keeps no signature storage, as it keeps no Macros or ObjectPool image).
+	private WelriTec.Fields.Shape.DigitalSignatures signatures;
+
+	internal WelriTec.Fields.Shape.DigitalSignatures duj()
+	{
+		return this.signatures;
 	}
 }
