@@ -40,12 +40,12 @@ internal partial class FormulaCodec
             result.Append('[');
             result.Append(RecordTableEnumerator.b("", 16));
             result.Append(RecordTableEnumerator.b("", 16));
-            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(firstColumn).Name()));
+            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(firstColumn).Name()));
             result.Append(RecordTableEnumerator.b("", 16));
             if (lastColumn != firstColumn)
             {
                 result.Append(RecordTableEnumerator.b("", 16));
-                result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(lastColumn).Name()));
+                result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(lastColumn).Name()));
                 result.Append(RecordTableEnumerator.b("", 16));
             }
             result.Append(RecordTableEnumerator.b("", 16));
@@ -58,12 +58,12 @@ internal partial class FormulaCodec
             result.Append('[');
             result.Append(RecordTableEnumerator.b("", 16));
             result.Append(RecordTableEnumerator.b("", 16));
-            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(firstColumn).Name()));
+            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(firstColumn).Name()));
             result.Append(RecordTableEnumerator.b("", 16));
             if (lastColumn != firstColumn)
             {
                 result.Append(RecordTableEnumerator.b("", 16));
-                result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(lastColumn).Name()));
+                result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(lastColumn).Name()));
                 result.Append(RecordTableEnumerator.b("", 16));
             }
             result.Append(RecordTableEnumerator.b("", 16));
@@ -84,14 +84,14 @@ internal partial class FormulaCodec
         if (firstColumn != lastColumn)
         {
             result.Append('[');
-            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(firstColumn).Name()));
+            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(firstColumn).Name()));
             result.Append(RecordTableEnumerator.b("", 16));
-            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(lastColumn).Name()));
+            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(lastColumn).Name()));
             result.Append(']');
         }
         else
         {
-            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().aqyo(firstColumn).Name()));
+            result.Append(FormulaHelper.EscapeQuotedText(table.Cells().Item(firstColumn).Name()));
         }
         result.Append(']');
         return result.ToString();
@@ -275,7 +275,7 @@ internal partial class FormulaCodec
                     flags |= 1;
                     for (int i = 0; i < table.Cells().Count; i++)
                     {
-                        if (table.Cells().aqyo(i).Name().ToUpper() == formula)
+                        if (table.Cells().Item(i).Name().ToUpper() == formula)
                         {
                             firstColumn = lastColumn = i;
                             break;
@@ -295,7 +295,7 @@ internal partial class FormulaCodec
                     }
                     for (int i = 0; i < table.Cells().Count; i++)
                     {
-                        if (table.Cells().aqyo(i).Name().ToUpper() == parts[0])
+                        if (table.Cells().Item(i).Name().ToUpper() == parts[0])
                         {
                             firstColumn = i;
                             break;
@@ -303,7 +303,7 @@ internal partial class FormulaCodec
                     }
                     for (int i = 0; i < table.Cells().Count; i++)
                     {
-                        if (table.Cells().aqyo(i).Name().ToUpper() == parts[1])
+                        if (table.Cells().Item(i).Name().ToUpper() == parts[1])
                         {
                             lastColumn = i;
                             break;
@@ -371,7 +371,7 @@ internal partial class FormulaCodec
             columns = columns.Replace(RecordTableEnumerator.b("", 17), RecordTableEnumerator.b("", 17));
             for (int i = 0; i < table.Cells().Count; i++)
             {
-                if (table.Cells().aqyo(i).Name().ToUpper() == columns)
+                if (table.Cells().Item(i).Name().ToUpper() == columns)
                 {
                     firstColumn = lastColumn = i;
                     break;
@@ -384,7 +384,7 @@ internal partial class FormulaCodec
             string lastName = columns.Substring(index + 3, columns.Length - (index + 4));
             for (int i = 0; i < table.Cells().Count; i++)
             {
-                string name = table.Cells().aqyo(i).Name().ToUpper();
+                string name = table.Cells().Item(i).Name().ToUpper();
                 if (name == firstName)
                 {
                     firstColumn = i;

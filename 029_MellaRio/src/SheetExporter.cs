@@ -66,7 +66,7 @@ internal partial class SheetExporter {
         int num;
         int num2;
         this.Workbook.Sheets().rhn().kkk(array, out num, out num2);
-        Cell target = cell.Context().aedh(num, num2);
+        Cell target = cell.Context().CellAt(num, num2);
         bool flag3 = target.Handle() == null;
         if (flag3) {
           text = null;

@@ -51,7 +51,7 @@ internal partial class SheetRecordWriter {
 						else
 						{
 							item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
-							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).seg(NullToDefault(item.GetValue()));
+							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
 						}
 						column++;
 					}
@@ -77,7 +77,7 @@ internal partial class SheetRecordWriter {
 						{
 							mergedColumn = A_1 + column - 1;
 						}
-						aquk.GetCellFlagged(A_0 + index, mergedColumn, false).seg(NullToDefault(item.GetValue()));
+						aquk.GetCellFlagged(A_0 + index, mergedColumn, false).SetObject(NullToDefault(item.GetValue()));
 					}
 					else
 					{
@@ -85,7 +85,7 @@ internal partial class SheetRecordWriter {
 						{
 							mergedColumn = -1;
 						}
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).seg(NullToDefault(item.GetValue()));
+						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
 					}
 					column++;
 				}
@@ -153,7 +153,7 @@ internal partial class SheetRecordWriter {
 						else
 						{
 							CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).seg(NullToDefault(item.GetValue()));
+							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
 						}
 					}
 				}
@@ -172,7 +172,7 @@ internal partial class SheetRecordWriter {
 				for (; y < record.Column; y++)
 				{
 					CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-					aquk.GetCellFlagged(A_0 + y, A_1 + x, false).seg(NullToDefault(item.GetValue()));
+					aquk.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
 				}
 			}
 		}

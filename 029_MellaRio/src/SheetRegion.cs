@@ -317,7 +317,7 @@ internal class SheetRegion
 		Track track = sheet.Cells().tvq(firstRow, false, true);
 		for (int i = 0; i < Cells().Count; i++)
 		{
-			track.ahnj(firstColumn + i).ParseAndSetText(Cells().aqyo(i).Name());
+			track.ahnj(firstColumn + i).ParseAndSetText(Cells().Item(i).Name());
 		}
 		int endRow = LastRow();
 		if (Cells().HasUnsetItems())
@@ -360,15 +360,15 @@ internal class SheetRegion
 			{
 				cell = sheet.GetCellFlagged(LastRow(), FirstColumn() + i, false);
 				cell.SetState(cell.GetState());
-				if (Cells().aqyo(i).Footer() != null)
+				if (Cells().Item(i).Footer() != null)
 				{
-					cell.ParseAndSetText(Cells().aqyo(i).Footer());
+					cell.ParseAndSetText(Cells().Item(i).Footer());
 				}
 			}
-			ChartSeries5 lastItem = Cells().aqyo(Cells().Count - 1);
+			ChartSeries5 lastItem = Cells().Item(Cells().Count - 1);
 			if (lastItem.Footer() == null && lastItem.Kind() == 0)
 			{
-				Cells().aqyo(Cells().Count - 1).Kind((BorderStyle4)6);
+				Cells().Item(Cells().Count - 1).Kind((BorderStyle4)6);
 			}
 			if (Revision() == 0)
 			{
@@ -427,7 +427,7 @@ internal class SheetRegion
 		}
 		for (int i = 0; i < cells.Count; i++)
 		{
-			ChartSeries5 item = cells.aqyo(i);
+			ChartSeries5 item = cells.Item(i);
 			Cell cell = track.FindEvent(item.Position());
 			switch (cell.ValueKind())
 			{
@@ -476,7 +476,7 @@ internal class SheetRegion
 				}
 				for (int i = position + count; i < cells.Count; i++)
 				{
-					ChartSeries5 item = cells.aqyo(i);
+					ChartSeries5 item = cells.Item(i);
 					item.Offset(item.Offset() + count);
 				}
 			}
@@ -495,7 +495,7 @@ internal class SheetRegion
 					}
 					for (int i = 0; i < cells.Count; i++)
 					{
-						ChartSeries5 item = cells.aqyo(i);
+						ChartSeries5 item = cells.Item(i);
 						item.Offset(item.Offset() - removedCount);
 					}
 				}
@@ -518,7 +518,7 @@ internal class SheetRegion
 						}
 						for (int i = position; i < cells.Count; i++)
 						{
-							ChartSeries5 item = cells.aqyo(i);
+							ChartSeries5 item = cells.Item(i);
 							item.Offset(item.Offset() + count);
 						}
 					}
@@ -573,7 +573,7 @@ internal class SheetRegion
 		lastColumn = bounds.LastY;
 		for (int i = 0; i < cells.Count; i++)
 		{
-			ChartSeries5 item = cells.aqyo(i);
+			ChartSeries5 item = cells.Item(i);
 			item.SetSize(row, count);
 		}
 		return false;
@@ -1563,7 +1563,7 @@ internal class SheetRegion
 		Allocator sheet = Book().Owner().jvi();
 		for (int i = 0; i < Cells().Count; i++)
 		{
-			ChartSeries5 item = Cells().aqyo(i);
+			ChartSeries5 item = Cells().Item(i);
 			if (item.Footer() != null && item.Kind() == 0)
 			{
 				Cell cell = sheet.GetCellFlagged(lastRow, firstColumn + i, false);

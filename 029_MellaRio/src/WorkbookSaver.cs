@@ -35,7 +35,7 @@ partial class WorkbookSaver
         new BiffRecord(345, count).WriteTo(this.stream);
         for (int i = 0; i < count; i++)
         {
-            ChartSeries5 series = this.region.Cells().aqyo(i);
+            ChartSeries5 series = this.region.Cells().Item(i);
             this.WriteSeries(series);
         }
         new BiffRecord(346).WriteTo(this.stream);

@@ -49,7 +49,7 @@ internal class XmlPathIndexer
 		{
 			series.Anchor.Label = parentPath + "".PadLeft(num) + name;
 		}
-		region.Cells().aqyo(series);
+		region.Cells().Item(series);
 	}
 
 	internal static void InitNodeRecord(string alias, object value, int depth, string path, ScanState state)
@@ -389,7 +389,7 @@ internal class XmlPathIndexer
 				for (int j = 0; j < records.Count; j++)
 				{
 					ScanState record = (ScanState)records[j];
-					ChartSeries5 existing = region.Cells().aqyo(record.Alias);
+					ChartSeries5 existing = region.Cells().Item(record.Alias);
 					if (existing != null)
 					{
 						existing.Order++;
@@ -404,7 +404,7 @@ internal class XmlPathIndexer
 					{
 						for (int k = 0; k < items.Count; k++)
 						{
-							sheet.Context().aedh(row, column).seg(items[k]);
+							sheet.Context().CellAt(row, column).SetObject(items[k]);
 							row++;
 						}
 					}
@@ -412,7 +412,7 @@ internal class XmlPathIndexer
 					{
 						for (int k = 0; k < record.Length; k++)
 						{
-							sheet.Context().aedh(row, column).seg(items[0]);
+							sheet.Context().CellAt(row, column).SetObject(items[0]);
 							row++;
 						}
 					}
@@ -420,7 +420,7 @@ internal class XmlPathIndexer
 					{
 						for (int k = 0; k < rowCount; k++)
 						{
-							sheet.Context().aedh(row, column).seg(items[0]);
+							sheet.Context().CellAt(row, column).SetObject(items[0]);
 							row++;
 						}
 					}
@@ -439,7 +439,7 @@ internal class XmlPathIndexer
 			}
 			for (int i = 0; i < region.Cells().Count; i++)
 			{
-				sheet.Context().aedh(0, i).ParseAndSetText(region.Cells().aqyo(i).Name());
+				sheet.Context().CellAt(0, i).ParseAndSetText(region.Cells().Item(i).Name());
 			}
 			sheet.ClearAll();
 			region.SetFirstRow(firstRow);

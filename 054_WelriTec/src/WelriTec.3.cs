@@ -90,6 +90,7 @@ internal interface IInvokable
 {
     void Invoke();
 }
+#if WELRITEC_3_UNUSED_INTERFACES // IItemHandler .. IRangeCollection: interfaces over placeholder types declared nowhere (Class692, sprㅫ, Class1053, Enum289, ...); nothing built implements or names them. IImageSource here is another rendering of the built Interfaces.2 IImageSource (WT165 S26)
 internal interface IItemHandler
 {
     void OnBegin(Class692 item);
@@ -407,6 +408,7 @@ internal interface IRangeCollection : System.Collections.IEnumerable
 
     bool IsComplete { get; }
 }
+#endif
 internal interface ITextContent : ILayoutElement, IElementHost, ITextSource, Interface10
 {
     string Content { get; set; }
@@ -427,10 +429,12 @@ internal interface IShapeHandler
 
     System.Collections.Hashtable Map { get; }
 }
+#if WELRITEC_3_IMATHPARSER_UNUSED // nothing built implements or names it; its OfficeMath is declared nowhere (WT165 S26)
 internal interface IMathParser
 {
     WelriTec.Fields.OMath.OfficeMath Parse(byte[] data, WelriTec.FileFormat format);
 }
+#endif
 internal interface ILinkedNode
 {
     ILinkedNode Next { get; set; }
@@ -505,6 +509,7 @@ internal interface IPageSource
     bool IsClipped { get; }
 }
 #endif
+#if WELRITEC_3_PAGEVISITOR_UNUSED // IStyleScope, ILayoutScopeFactory, IPageVisitor: page-model visitors over placeholder types (spr䟑, spr䟙, Class743, LayoutShape); nothing built implements or names them (WT165 S26)
 internal interface IStyleScope
 {
     spr䟑 GetStyle();
@@ -553,10 +558,12 @@ internal interface IPageVisitor
 
     IStyleScope GetScope();
 }
+#endif
 internal interface ILayoutElement
 {
     string GetName();
 }
+#if WELRITEC_3_FORMATOWNER_OLEOBJECT_COPY // ICharacterFormatOwner and IOleObject are built under these names in ICharacterFormatOwner.cs and Interfaces.2.cs (IOleObject implemented by DocOleObject); these are other renderings that nothing built needs (WT165 S26)
 internal interface ICharacterFormatOwner
 {
     WelriTec.Formatting.CharacterFormat GetCharacterFormat();
@@ -587,6 +594,7 @@ internal interface IOleObject : WelriTec.Interface.IParagraphBase, WelriTec.Inte
 
     void SetPicture(WelriTec.Fields.DocPicture picture);
 }
+#endif
 internal interface IPictureData
 {
     void LoadImage(System.Drawing.Image image);
@@ -625,12 +633,14 @@ internal interface IEmbeddedData
 
     byte[] Data { get; set; }
 }
+#if WELRITEC_3_IINDEXEDTABLE_UNUSED // nothing built implements or names it; its Class1607 is declared nowhere (WT165 S26)
 internal interface IIndexedTable
 {
     Class1607 GetItem(int index);
 
     int IndexOf(Class1607 item);
 }
+#endif
 internal interface IBinaryRecord
 {
     void Write(System.IO.BinaryWriter writer);
@@ -641,6 +651,7 @@ internal interface IShapeSource
 {
     System.Drawing.RectangleF Bounds { get; }
 }
+#if WELRITEC_3_SHAPELAYOUTER_UNUSED // IShapeLayouter: nothing built implements or names it; IShapeMeasurer: the same declaration stands in Runtime.cs, which is built (WT165 S26)
 internal interface IShapeLayouter
 {
     float Scale { get; set; }
@@ -671,6 +682,7 @@ internal interface IShapeMeasurer
 {
     System.Drawing.SizeF[] Measure(global::ShapeObject[] shapes);
 }
+#endif
 internal interface IElementHost
 {
     IElementOptions Options { get; }
@@ -855,11 +867,13 @@ internal struct TextMetric
 
     public byte CharSet;
 }
+#if WELRITEC_3_ITEMPAIR_UNUSED // nothing built names it; its Class1480/Class1481 are declared nowhere (WT165 S26)
 internal struct ItemPair
 {
     public Class1480 First;
     public Class1481 Second;
 }
+#endif
 /// <summary>
 /// Data is a raw address, not a managed reference. The struct neither keeps that memory alive nor
 /// frees it.
@@ -872,6 +886,7 @@ internal struct NativeBuffer
 
     internal int Count;
 }
+#if WELRITEC_3_FIELDRANGE_COPY // FieldRange is built in FieldResultCollector.cs (Start/End FieldPosition, as FieldSpan and the collector use it) (WT165 S26)
 internal struct FieldRange
 {
     public WelriTec.Fields.Field Field;
@@ -881,6 +896,7 @@ internal struct FieldRange
     public Struct30 End;
     public Struct29 State;
 }
+#endif
 internal struct FontEntry
 {
     public string Name;
@@ -893,6 +909,7 @@ internal interface IGraphicsFactory
 {
     System.Drawing.Graphics Create(DefaultLayout layout, System.IO.MemoryStream stream);
 }
+#if WELRITEC_3_ILISTCONTAINER_UNUSED // nothing built implements or names it; its lb/kx/md are declared nowhere (WT165 S26)
 internal interface IListContainer
 {
     lb Owner { get; }
@@ -903,6 +920,7 @@ internal interface IListContainer
 
     void Add(kx item);
 }
+#endif
 internal enum TriValue : int
 {
     Value0 = 0,
@@ -915,6 +933,7 @@ internal interface IStructuralNode
 
     IStructuralNode GetParent();
 }
+#if WELRITEC_3_LEVELKIND_COPY // LevelKind is built in ICharacterFormatOwner.cs (the level enum the built files use) (WT165 S26)
 internal enum LevelKind : int
 {
     Value0 = 0,
@@ -928,6 +947,7 @@ internal enum LevelKind : int
     Value8 = 8,
     Value9 = 9
 }
+#endif
 /// <summary>
 /// The numbers do not follow table reading order (WholeTable is 6, LastRow 7, FirstRow 9), so
 /// compare by name rather than relying on ascending values.
