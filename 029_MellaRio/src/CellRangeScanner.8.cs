@@ -281,17 +281,17 @@ internal partial class CellRangeScanner
         for (int i = 0; i < Cells().Items.Count; i++)
         {
             field = (PivotField2)Cells().Items[i];
-            RowWriter rowWriter = new RowWriter();
+            ViewFieldWriter rowWriter = new ViewFieldWriter();
             rowWriter.WriteRows(field.flagSet);
-            rowWriter.Serialize(writer);
+            rowWriter.WriteTo(writer);
             if (field.items != null &&
                 field.items.Count() != 0)
             {
                 field.items.WriteTo(writer);
             }
-            RecordWriter recordWriter = new RecordWriter();
+            ViewFieldExWriter recordWriter = new ViewFieldExWriter();
             recordWriter.WriteRecord(field.optionSet);
-            recordWriter.Serialize(writer);
+            recordWriter.WriteTo(writer);
         }
     }
 

@@ -1,18 +1,18 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Converter.Spreadsheet.helper_classes;
 
-internal class FormatInfo3
+internal partial class UnitInfo
 {
     internal ushort options;
     internal byte alignment;
     internal byte fontIndex;
     internal short numberFormat;
     internal string formatCode;
-    internal SheetEntry owner;
+    internal PivotField2 owner;
     internal string name;
     internal short leftIndent;
     internal short rightIndent;
-    internal FormatInfo3(SheetEntry sheet)
+    internal UnitInfo(PivotField2 sheet)
     {
         owner = sheet;
         options = 5150;
@@ -25,7 +25,7 @@ internal class FormatInfo3
         get { return formatCode; }
         set { formatCode = value; }
     }
-    internal void CopyFrom(FormatInfo3 other)
+    internal void CopyFrom(UnitInfo other)
     {
         options = other.options;
         alignment = other.alignment;
@@ -33,7 +33,7 @@ internal class FormatInfo3
         numberFormat = other.numberFormat;
         formatCode = other.formatCode;
         fontIndex = other.fontIndex;
-        owner.akdr.akdi.zql();
+        owner.sheet.owner.Cells();
         leftIndent = other.leftIndent;
         rightIndent = other.rightIndent;
     }

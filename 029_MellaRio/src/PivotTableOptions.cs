@@ -377,11 +377,11 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		string IPivotTableOptions.ErrorString
 		{
-			get { return m_viewInfo.Title(); }
+			get { return m_viewInfo.GetCaption(); }
 			set
 			{
 				IsMergeLabels = true;
-				m_viewInfo.SetTitle(value);
+				m_viewInfo.SetCaption(value);
 			}
 		}
 
@@ -393,8 +393,8 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		bool IPivotTableOptions.DisplayErrorString
 		{
-			get { return m_viewInfo.IsDocked(); }
-			set { m_viewInfo.SetIsDocked(value); }
+			get { return m_viewInfo.GetShowSpelling(); }
+			set { m_viewInfo.SetShowSpelling(value); }
 		}
 
 		/// <summary>
@@ -405,8 +405,8 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		bool IPivotTableOptions.DisplayNullString
 		{
-			get { return m_viewInfo.IsPrinted(); }
-			set { m_viewInfo.SetIsPrinted(value); }
+			get { return m_viewInfo.GetShowRowHeaders(); }
+			set { m_viewInfo.SetShowRowHeaders(value); }
 		}
 
 		/// <summary>
@@ -417,8 +417,8 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		bool IPivotTableOptions.MergeLabels
 		{
-			get { return m_viewInfo.IsLocked(); }
-			set { m_viewInfo.SetIsLocked(value); }
+			get { return m_viewInfo.GetShowLayout(); }
+			set { m_viewInfo.SetShowLayout(value); }
 		}
 
 		/// <summary>
@@ -430,12 +430,12 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		int IPivotTableOptions.PageFieldWrapCount
 		{
-			get { return m_viewInfo.TabIndex(); }
+			get { return m_viewInfo.GetZoomScale(); }
 			set
 			{
 				if (value < 0 || value > 15)
 					throw new ArgumentOutOfRangeException("value");
-				m_viewInfo.SetTabIndex((ushort)value);
+				m_viewInfo.SetZoomScale((ushort)value);
 			}
 		}
 
@@ -453,8 +453,8 @@ internal partial class PivotTableOptions : IPivotTableOptions
 		/// </value>
 		string IPivotTableOptions.NullString
 		{
-			get { return m_viewInfo.Author(); }
-			set { m_viewInfo.SetAuthor(value); }
+			get { return m_viewInfo.GetTitle(); }
+			set { m_viewInfo.SetTitle(value); }
 		}
 
 		/// <summary>

@@ -53,7 +53,7 @@ internal partial class RecordList2
 	{
 		PivotField2 field = new PivotField2(this);
 		field.flagSet.aqgx = 0;
-		field.optionSet.twb = 13328;
+		field.optionSet.Flags = 13328;
 		field.sxCache = record;
 		field.SetIndex(Count());
 		items.Add(field);

@@ -231,8 +231,8 @@ internal partial class RecordParser2
             field.kind = MellaRio.AxisTypes.Data;
         }
         int format = BitConverter.ToInt32(data, 4);
-        field.optionSet.twe = (short)format;
-        field.optionSet.twf = context.rfo((int)field.optionSet.twe);
+        field.optionSet.Weight = (short)format;
+        field.optionSet.Label = context.rfo((int)field.optionSet.Weight);
         short flags = BitConverter.ToInt16(data, 1);
         if ((flags & 1) == 0 && (!field.IsSelectedInParent() || field.kind != MellaRio.AxisTypes.Data))
         {

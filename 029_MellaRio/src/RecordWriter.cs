@@ -1,12 +1,12 @@
 using System;
 
-internal class RecordWriter : PacketBase
+internal class ViewFieldExWriter : PacketBase
 {
-	internal RecordWriter()
+	internal ViewFieldExWriter()
 	{
-		Tag = 256;
-		Size = 20;
-		data = new byte[Size];
+		Tag(256);
+		Size(20);
+		data = new byte[Size()];
 	}
 
 	internal void WriteRecord(UnitInfo hyperlink)
@@ -16,8 +16,8 @@ internal class RecordWriter : PacketBase
 		data[dp + 2] = hyperlink.Kind;
 		data[dp + 3] = hyperlink.Tier;
 		dp += 4;
-		Array.Copy(BitConverter.GetBytes(hyperlink.Order), 0, data, dp, 2);
-		Array.Copy(BitConverter.GetBytes(hyperlink.Priority), 0, data, dp + 2, 2);
+		Array.Copy(BitConverter.GetBytes(hyperlink.Order()), 0, data, dp, 2);
+		Array.Copy(BitConverter.GetBytes(hyperlink.Priority()), 0, data, dp + 2, 2);
 		Array.Copy(BitConverter.GetBytes(hyperlink.Weight), 0, data, dp + 4, 2);
 		dp += 6;
 		data[dp++] = (byte)255;

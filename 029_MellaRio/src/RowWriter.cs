@@ -1,10 +1,10 @@
 using System;
 
-internal class RowWriter : PacketBase
+internal class ViewFieldWriter : PacketBase
 {
-	internal RowWriter()
+	internal ViewFieldWriter()
 	{
-		Tag = 177;
+		Tag(177);
 	}
 
 	/// <summary>
@@ -14,15 +14,15 @@ internal class RowWriter : PacketBase
 	internal void WriteRows(BitField field)
 	{
 		PivotField2 owner = field.Owner;
-		Size = (short)(10 + SpreadsheetUtilities.GetUnicodeStringSize(field.Label));
-		data = new byte[Size];
+		Size((short)(10 + SpreadsheetUtilities.GetUnicodeStringSize(field.Label)));
+		data = new byte[Size()];
 		int itemCount = 0;
 		if (owner.items != null)
 		{
 			itemCount = owner.items.oqv();
 		}
 		int offset = 0;
-		short bitCount = field.BitCount();
+		short bitCount = field.BitCount;
 		ushort kind = (ushort)owner.kind;
 		if (owner.IsSelectedInParent())
 		{

@@ -180,8 +180,8 @@ internal partial class SheetXmlReader
 					field.IsModified = EnumTextConverter2.IsBooleanText(reader.Value);
 					break;
 				case 13:
-					field.optionSet.twe = EnumTextConverter2.ParseShort(reader.Value);
-					field.optionSet.twf = parseContext.Context.adbc().rfo((int)field.optionSet.twe);
+					field.optionSet.Weight = EnumTextConverter2.ParseShort(reader.Value);
+					field.optionSet.Label = parseContext.Context.adbc().rfo((int)field.optionSet.Weight);
 					break;
 				case 14:
 					field.SetOption64(EnumTextConverter2.IsBooleanText(reader.Value));

@@ -946,9 +946,9 @@ internal class WorkbookWriter2
         {
             writer.WriteAttributeString("xfId", EnumTextConverter2.ToInvariantString(field.GetRank()));
         }
-        if (field.optionSet.Value > 0)
+        if (field.optionSet.Weight > 0)
         {
-            writer.WriteAttributeString("count", EnumTextConverter2.ToInvariantString(field.optionSet.Value));
+            writer.WriteAttributeString("count", EnumTextConverter2.ToInvariantString(field.optionSet.Weight));
         }
         if (field.GetText() != null)
         {

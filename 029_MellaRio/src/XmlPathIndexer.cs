@@ -49,7 +49,7 @@ internal class XmlPathIndexer
 		{
 			series.Anchor.Label = parentPath + "".PadLeft(num) + name;
 		}
-		region.Cells().Item(series);
+		region.Cells().AddItem(series);
 	}
 
 	internal static void InitNodeRecord(string alias, object value, int depth, string path, ScanState state)
@@ -389,7 +389,7 @@ internal class XmlPathIndexer
 				for (int j = 0; j < records.Count; j++)
 				{
 					ScanState record = (ScanState)records[j];
-					ChartSeries5 existing = region.Cells().Item(record.Alias);
+					ChartSeries5 existing = region.Cells().FindItem(record.Alias);
 					if (existing != null)
 					{
 						existing.Order++;
