@@ -1,8 +1,8 @@
 using System.IO;
 
-internal class BitmapInfoHeader
+internal class DibHeader
 {
-    public BitmapInfoHeader()
+    public DibHeader()
     {
     }
 
@@ -30,7 +30,7 @@ internal class BitmapInfoHeader
 
     internal int yPixelsPerMeter;
 
-    internal int GetRowStride()
+    internal int GetPaletteSize()
     {
         if ((bitCount == 32 || bitCount == 16) && compression == 3u)
         {
@@ -55,7 +55,7 @@ internal class BitmapInfoHeader
         return (int)colors * 4;
     }
 
-    internal void ReadHeader(BinaryReader reader)
+    internal void Read(BinaryReader reader)
     {
         size = reader.ReadInt32();
         if (size == 12)
@@ -80,7 +80,7 @@ internal class BitmapInfoHeader
         importantColors = reader.ReadUInt32();
     }
 
-    internal void WriteHeader(BinaryWriter writer)
+    internal void Write(BinaryWriter writer)
     {
         writer.Write(size);
         writer.Write(width);

@@ -94,14 +94,14 @@ internal class DirectoryNode : IDisposable
 
     internal void AddEntry(FileSystemEntry ooo)
     {
-        FileEntry value = new FileEntry(ooo.ᜐ());
-        value.ᜂ(GetLastSegment(ooo.ᜇ()));
+        FileEntry value = new FileEntry(ooo.DataStream);
+        value.Label(GetLastSegment(ooo.FileName));
         AddFile(value);
     }
 
     internal void AddFile(FileEntry sdt)
     {
-        string[] strArray = sdt.ᜂ().Split(new char[] { '/' });
+        string[] strArray = sdt.Label().Split(new char[] { '/' });
         string key = strArray[strArray.Length - 1];
         Files().Add(key, sdt);
     }
@@ -145,13 +145,13 @@ internal class DirectoryNode : IDisposable
     internal void AddLink(FileSystemEntry moo)
     {
         LeafNode value = new LeafNode(moo);
-        Links().Add(moo.ᜇ(), value);
+        Links().Add(moo.FileName, value);
     }
 
     internal void AddLink(FileEntry sdt)
     {
         LeafNode value = new LeafNode(sdt);
-        Links().Add(sdt.ᜂ(), value);
+        Links().Add(sdt.Label(), value);
     }
 
     private string GetLastSegment(string iaa)
@@ -218,8 +218,8 @@ internal class DirectoryNode : IDisposable
         {
             foreach (KeyValuePair<string, LeafNode> pair4 in LinkTable)
             {
-                pair4.Value.ᜂ(BookmarkStart.b("楰樲బ籴", 1) + pair4.Value.ᜂ());
-                pair4.Value.ᜀ(BookmarkStart.b("景ቻ składቺ", 1));
+                pair4.Value.Label(BookmarkStart.b("楰樲బ籴", 1) + pair4.Value.Label());
+                pair4.Value.SetContentType(BookmarkStart.b("景ቻ składቺ", 1));
                 list.Add(pair4.Value);
             }
         }
@@ -230,122 +230,122 @@ internal class DirectoryNode : IDisposable
             {
                 string str2 = pair.Key.ToLower();
                 FileEntry value = pair.Value;
-                value.ᜂ(prefix + str2);
+                value.Label(prefix + str2);
                 if (str2.StartsWith(BookmarkStart.b("ݱ঱ܹ⁹র", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("䩲딲", 1));
+                    value.SetContentType(BookmarkStart.b("䩲딲", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("౱᬴ܹ⅝ڙ⁞Ⴐ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ؐఢᴲҲЯê", 1));
+                    value.SetContentType(BookmarkStart.b("ؐఢᴲҲЯê", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("൱᬴ܹ⅝࿏⁀Ⴐ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("겲놲ࠐᦐࠐꠐꠐ", 1));
+                    value.SetContentType(BookmarkStart.b("겲놲ࠐᦐࠐꠐꠐ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("龱髹骭骩骳鼾饰", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("૱କఽएඳઽ࣍එඑ", 1));
+                    value.SetContentType(BookmarkStart.b("૱କఽएඳઽ࣍එඑ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("ੲăĻ⌍īıŢĭį", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("৲უറ浼ౕขಙ", 1));
+                    value.SetContentType(BookmarkStart.b("৲უറ浼ౕขಙ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("ੲ⌧ĺĶĬĶ⌀ā", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("β΃Ж΄ͥ", 1));
+                    value.SetContentType(BookmarkStart.b("β΃Ж΄ͥ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("㨲Ȳ〰ଯଶ᷂", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("LLྻमज⁷४ऱ", 1));
+                    value.SetContentType(BookmarkStart.b("LLྻमज⁷४ऱ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("쬱ꔽ魵鬹髿輽", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ೱप⁂ไৠඝ൫", 1));
+                    value.SetContentType(BookmarkStart.b("ೱप⁂ไৠඝ൫", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("쬱ঽꀭ髿鱱輳", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("咲⃩⅟䌃ڤड⌻ॱ", 1));
+                    value.SetContentType(BookmarkStart.b("咲⃩⅟䌃ڤड⌻ॱ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("昰면歳欵歹屻攱", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("しபத書ယȈ৸", 1));
+                    value.SetContentType(BookmarkStart.b("しபத書ယȈ৸", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("ᤱ쬭㠭욹⌻⤷ྍ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ᨐerrorᨑޱū", 1));
+                    value.SetContentType(BookmarkStart.b("ᨐerrorᨑޱū", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("蜱鈹舿襭艽覻輱", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ᨐerrorᨑൖʸΒ", 1));
+                    value.SetContentType(BookmarkStart.b("ᨐerrorᨑൖʸΒ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("躱釽訿蘭訹蜻؁", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ীைௌ࡭㯝ಋ৾", 1));
+                    value.SetContentType(BookmarkStart.b("ীைௌ࡭㯝ಋ৾", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("爱砳硵砹珽礿춱ꊳ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ੳ⛴ሶጸᬺ⅀⅀", 1));
+                    value.SetContentType(BookmarkStart.b("ੳ⛴ሶጸᬺ⅀⅀", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("轱虹骭○起; ؁Ṳ ~,", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("┳ॼ⌿Ⰽ⌽⅑ⅅ", 1));
+                    value.SetContentType(BookmarkStart.b("┳ॼ⌿Ⰽ⌽⅑ⅅ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("ጱ쬭㠭욹⌻⤷ྍ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("ੳ኷⬽ἿЁὁ῍ͣύ]ῑ", 1));
+                    value.SetContentType(BookmarkStart.b("ੳ኷⬽ἿЁὁ῍ͣύ]ῑ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("爱砳硵Խ璵砹珽礿춱ꊳ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("︱굽䢽ౙ뒹烻", 1));
+                    value.SetContentType(BookmarkStart.b("︱굽䢽ౙ뒹烻", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("↱쬭㠭욹⌻ጷℍ눑", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾ疐亜甎䛖්ಒ৘", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾ疐亜甎䛖්ಒ৘", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("躱釽訿蜻؁", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("⓱ⅼᅾذ肐꘲䚔平篖ꢘ", 1));
+                    value.SetContentType(BookmarkStart.b("⓱ⅼᅾذ肐꘲䚔平篖ꢘ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("वमऴहब⁗ढग", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾذ甎䛖", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾذ甎䛖", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("૱୽ବᘻཱྀୖඳඑ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾƀƏĹ疐亜", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾƀƏĹ疐亜", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("咲ࡩऻॱ卢ण⌻ॱ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾذ肐꘲䚔平篖ꢘ", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾذ肐꘲䚔平篖ꢘ", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("伱ᖳṭẵ₸Ↄ⁍", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾ靐쨒靔靖둘䫼࿳", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾ靐쨒靔靖둘䫼࿳", 1));
                 }
                 else if (str2.StartsWith(BookmarkStart.b("૱७࣋ებᘻཱྀୖඳඑ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("景ሻቺዺ፨ᔸ豛", 1));
+                    value.SetContentType(BookmarkStart.b("景ሻቺዺ፨ᔸ豛", 1));
                 }
                 else if (str2.EndsWith(BookmarkStart.b("ݰবߢݳݰ⁰", 1)) || str2.EndsWith(BookmarkStart.b("౰ᰞݸقݯ群⁞Ⴐ", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("봰፴ᒲᤴንᰶὸῺ欼৾", 1));
+                    value.SetContentType(BookmarkStart.b("봰፴ᒲᤴንᰶὸῺ欼৾", 1));
                 }
                 else if (str2.EndsWith(BookmarkStart.b("౰ᰞܾ৾⁃⁂Ⴐܳ", 1)) || str2.EndsWith(BookmarkStart.b("㨲䀲ଗଢ᷀", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("舰海", 1));
+                    value.SetContentType(BookmarkStart.b("舰海", 1));
                 }
                 else if (str2.EndsWith(BookmarkStart.b("䀲଍", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("㳰佲", 1));
+                    value.SetContentType(BookmarkStart.b("㳰佲", 1));
                 }
                 else if (str2.EndsWith(BookmarkStart.b("Ⰲ଍", 1)))
                 {
-                    value.ᜀ(BookmarkStart.b("못ⅼᅾذ", 1));
+                    value.SetContentType(BookmarkStart.b("못ⅼᅾذ", 1));
                 }
                 else
                 {
-                    value.ᜀ(BookmarkStart.b("褰浯", 1));
+                    value.SetContentType(BookmarkStart.b("褰浯", 1));
                 }
                 list.Add(value);
             }
@@ -370,14 +370,14 @@ internal class DirectoryNode : IDisposable
         {
             foreach (string str in FileTable.Keys)
             {
-                node.Files().Add(str, FileTable[str].ᜀ() as FileEntry);
+                node.Files().Add(str, FileTable[str].Clone() as FileEntry);
             }
         }
         if (LinkTable != null)
         {
             foreach (string str2 in LinkTable.Keys)
             {
-                node.Links().Add(str2, LinkTable[str2].ᜀ() as LeafNode);
+                node.Links().Add(str2, LinkTable[str2].Duplicate() as LeafNode);
             }
         }
         if (DirectoryTable != null)

@@ -410,7 +410,7 @@ internal class ImageIo
         // Pixel data follows the header and palette directly, e.g. a 40 byte header with 256
         // palette entries of 4 bytes gives offset 40 + 1024 = 1064, and the rest of the block is
         // pixel data.
-        int data_offset = bitmap_header.HeaderSize + bitmap_header.GetPaletteSize();
+        int data_offset = bitmap_header.size + bitmap_header.GetPaletteSize();
         return ReadPixelData(reader, data_offset, blockSize - data_offset);
     }
 
@@ -495,7 +495,7 @@ internal class ImageIo
         // A bitmap file is the 14 byte file header, then the info header, then the palette, then
         // pixels; e.g. 14 + 40 + 1024 = 1078 is both the pixel offset and the file size before
         // pixel data.
-        int header_length = 14 + header.HeaderSize + palette.Length;
+        int header_length = 14 + header.size + palette.Length;
         byte[] result = new byte[header_length + blockSize];
         using (System.IO.MemoryStream ms = new System.IO.MemoryStream(result))
         {

@@ -363,7 +363,7 @@ internal partial class RtfDocumentReader : IDisposable
 				currentShape.AllowInCell = ((value != "t") ? true : false);
 				break;
 			case 79:
-				currentShape.AllowOverlap = ((value != "t") ? true : false);
+				currentShape.IsAllowOverlap((value != "t") ? true : false);
 				break;
 			case 80:
 				currentShape.SetAttribute(4155, int.Parse(value));

@@ -300,7 +300,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 	}
 
-	private void CopyShapeProperties(ShapeBase shape, ListState state)
+	private void CopyShapeProperties(global::ShapeObject shape, ListState state)
 	{
 		state.wly((float)shape.Width);
 		state.wlw((float)shape.Height);

@@ -619,7 +619,7 @@ internal interface IPictureData
 
     Class1565 ImageInfo { get; }
 
-    sprㄈ Format { get; }
+    Codec Format { get; }
 
     bool IsMetafile { get; }
 

@@ -350,9 +350,9 @@ internal class ImageHelper
     {
         int position = (int) reader.BaseStream.Position;
         DibHeader header = new DibHeader();
-        header.wbq(reader);
+        header.Read(reader);
         reader.BaseStream.Position = position;
-        int headerSize = header.wbl + header.wbq();
+        int headerSize = header.size + header.GetPaletteSize();
         return ReadBlockBytesWithSize(reader, headerSize, length - headerSize);
     }
 
@@ -360,8 +360,8 @@ internal class ImageHelper
     {
         int position = (int) reader.BaseStream.Position;
         DibHeader header = new DibHeader();
-        header.wbq(reader);
-        byte[] palette = reader.ReadBytes(header.wbq());
+        header.Read(reader);
+        byte[] palette = reader.ReadBytes(header.GetPaletteSize());
         // Jumps past header and palette as measured by the caller. This lets the pixel data start
         // later than the parsed palette ends.
         reader.BaseStream.Position = position + headerSize;
@@ -397,7 +397,7 @@ internal class ImageHelper
     /// </summary>
     internal static byte[] EncodeDibBody(DibHeader header, byte[] palette, BinaryReader reader, int dataSize)
     {
-        int offset = 14 + header.wbl + palette.Length;
+        int offset = 14 + header.size + palette.Length;
         byte[] buffer = new byte[offset + dataSize];
         MemoryStream stream = new MemoryStream(buffer);
         try
@@ -407,7 +407,7 @@ internal class ImageHelper
             fileHeader.oiy = (uint) (offset + dataSize);
             fileHeader.oiv = (uint) offset;
             fileHeader.oja(writer);
-            header.wbq(writer);
+            header.Write(writer);
             writer.Write(palette);
             // Flush before filling the pixel area directly, so the written headers are already in
             // the buffer.
@@ -594,7 +594,7 @@ internal class ImageHelper
         EmfHeader fileHeader = new EmfHeader();
         fileHeader.oja(reader);
         DibHeader header = new DibHeader();
-        header.wbq(reader);
+        header.Read(reader);
         input.Seek(-40L, SeekOrigin.Current);
         byte[] body = new byte[data.Length - 14];
         input.Read(body, 0, body.Length);

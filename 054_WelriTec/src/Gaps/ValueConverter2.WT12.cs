@@ -36,7 +36,7 @@ internal partial class ValueConverter2
     public static bool IsNumber(string text) { return IsDecimalText(text); }
     public static float ParseFloatOrZero(string text) { return ParseSingleOrZero(text); }
     public static bool TryParseIntInvariant(string text, out int value) { return TryParseInteger(text, out value); }
-    public static string FormatDoubleRoundTrip(double value) { return FormatDoubleInvariant(value); }
+    public static string FormatDoubleRoundTrip(double value) { return FormatDoubleWidthTen(value); }
 
     // dates
     public static System.DateTime aden(string text) { return ParseDateUniversal(text); }
