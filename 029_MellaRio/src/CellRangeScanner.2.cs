@@ -100,18 +100,18 @@ internal partial class CellRangeScanner {
     internal NamedStyle Value()
     {
         if (Result == null) {
-            return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.None);
+            return Book.Worksheet.Document().GetContext().TableStyles().CreateByCategory(CellKind3.None);
         }
         if (Result is string) {
             return Book.Worksheet.Document().GetContext().TableStyles().FindEntry((string)Result);
         }
         if (Result is CellKind3) {
-            return Book.Package.Styles.TableStyles.GetBuiltIn((CellKind3)Result);
+            return Book.Worksheet.Document().GetContext().TableStyles().CreateByCategory((CellKind3)Result);
         }
         if (Result is NamedStyle) {
             return (NamedStyle)Result;
         }
-        return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.Default);
+        return Book.Worksheet.Document().GetContext().TableStyles().CreateByCategory(CellKind3.Default);
     }
 
     internal void Value(NamedStyle value)

@@ -159,9 +159,9 @@ internal class FormatContext
         if (rule == null)
         {
             ExportSettings2 obj = new ExportSettings2();
-            obj.Host((ITextMeasurer)Parser());
-            obj.Culture(culture);
-            rule = new NumberParser(obj.Culture(), Symbols(), obj);
+            obj.Host = (ITextMeasurer)Parser();
+            obj.Culture = culture;
+            rule = new NumberParser(obj.Culture, Symbols(), obj);
         }
         return rule;
     }
@@ -171,9 +171,9 @@ internal class FormatContext
         if (ruleSet == null)
         {
             ExportSettings2 obj = new ExportSettings2();
-            obj.Host((ITextMeasurer)Parser());
-            obj.Culture(culture);
-            ruleSet = new FormatRuleSet(obj.Culture(), Symbols(), obj);
+            obj.Host = (ITextMeasurer)Parser();
+            obj.Culture = culture;
+            ruleSet = new FormatRuleSet(obj.Culture, Symbols(), obj);
         }
         return ruleSet;
     }

@@ -42,7 +42,7 @@ internal class FormatRuleSet : NumberParserBase
         this.culture = culture;
         this.formatInfo = formatInfo;
         this.settings = settings;
-        this.scanner = settings.Host();
+        this.scanner = settings.Host;
         if (scanner == null)
         {
             scanner = new DigitScanner(culture, formatInfo);
@@ -1948,7 +1948,7 @@ internal class FormatRuleSet : NumberParserBase
         int yearValue = values[year];
         if (ends[year] - starts[year] >= 3)
             return yearValue;
-        yearValue += settings.BaseYear();
+        yearValue += settings.BaseYear;
         return yearValue;
     }
 

@@ -24,7 +24,7 @@ internal partial class RecordParser3
 			return parser.GetValueBuffer();
 		}
 		FormatRuleSet ruleSet = context.RuleSet();
-		object date = ruleSet.ParseDate(text);
+		object date = ruleSet.Parse(text);
 		if (date == null)
 		{
 			return null;
@@ -50,7 +50,7 @@ internal partial class RecordParser3
 			return parser.GetValueBuffer();
 		}
 		FormatRuleSet ruleSet = options.Settings().RuleSet();
-		object date = ruleSet.ParseDate(text);
+		object date = ruleSet.Parse(text);
 		if (date == null)
 		{
 			return null;

@@ -116,7 +116,7 @@ internal class PivotField2
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsMergeable()
 	{
-		NumberFormatId format = sheet.anym.GetKind();
+		NumberFormatId format = sheet.owner.GetKind();
 		switch (format)
 		{
 			case NumberFormatId.dfh:
@@ -126,7 +126,7 @@ internal class PivotField2
 			case NumberFormatId.dfq:
 				if (flagSet != null)
 				{
-					return flagSet.BitCount() > 1;
+					return flagSet.BitCount > 1;
 				}
 				return true;
 			default:
@@ -136,7 +136,7 @@ internal class PivotField2
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsRemovable()
 	{
-		CellRangeScanner scanner = sheet.anym;
+		CellRangeScanner scanner = sheet.owner;
 		if (!scanner.IsChanged())
 		{
 			return false;
@@ -334,7 +334,7 @@ internal class PivotField2
 	[System.Runtime.CompilerServices.SpecialName]
 	public int GetRecordIndex()
 	{
-		RecordList2 collection = sheet.anym.SelectCollection(kind);
+		RecordList2 collection = sheet.owner.SelectCollection(kind);
 		return collection.IndexOf(this);
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -357,7 +357,7 @@ internal class PivotField2
 		{
 			return false;
 		}
-		return sheet.anyn == MellaRio.AxisTypes.Data;
+		return sheet.Kind() == MellaRio.AxisTypes.Data;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public string GetText()
@@ -397,7 +397,7 @@ internal class PivotField2
 			int key = 4;
 			throw new CriteriaException(StatusCode.dee, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(encoded, key));
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 		switch (flag)
 		{
 			case Flag.dfd:
@@ -505,7 +505,7 @@ internal class PivotField2
 		{
 			flagSet.Flags = 0;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsOption4Set()
@@ -678,7 +678,7 @@ internal class PivotField2
 					optionSet.SetFlag(value, 512);
 					break;
 			}
-			sheet.anym.IsLocked = false;
+			sheet.owner.IsLocked = false;
 		}
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -702,7 +702,7 @@ internal class PivotField2
 		{
 			optionSet.SetFlag(value, 1024);
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public int GetLevel()
@@ -731,7 +731,7 @@ internal class PivotField2
 				if (IsKindPending())
 				{
 					optionSet.RawOrder = (short)value;
-					sheet.anym.IsLocked = false;
+					sheet.owner.IsLocked = false;
 				}
 				break;
 		}
@@ -753,7 +753,7 @@ internal class PivotField2
 		{
 			optionSet.SetFlag(value, 2048);
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsOption4096Set()
@@ -772,7 +772,7 @@ internal class PivotField2
 		{
 			optionSet.SetFlag(value, 4096);
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public int GetSize()
@@ -794,7 +794,7 @@ internal class PivotField2
 		if (IsOption2048Set())
 		{
 			optionSet.Tier = (byte)value;
-			sheet.anym.IsLocked = false;
+			sheet.owner.IsLocked = false;
 		}
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -836,7 +836,7 @@ internal class PivotField2
 		{
 			attributes.Scope = value;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public Alignment8 GetAlignment()
@@ -855,7 +855,7 @@ internal class PivotField2
 		{
 			return;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 		attributes.Reference = value;
 		switch (value)
 		{
@@ -899,11 +899,11 @@ internal class PivotField2
 			case Alignment8.Center:
 			case Alignment8.Right:
 			case Alignment8.Fill:
-				sheet.anym.Cells().anyq(value);
+				sheet.owner.Cells().anyq(value);
 				attributes.Ordinal = value;
 				break;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public Width2 GetWidth()
@@ -925,7 +925,7 @@ internal class PivotField2
 		if (IsSelectedInParent())
 		{
 			attributes.Rank = (short)value;
-			sheet.anym.IsLocked = false;
+			sheet.owner.IsLocked = false;
 		}
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -950,11 +950,11 @@ internal class PivotField2
 			case Alignment8.Left:
 			case Alignment8.Center:
 			case Alignment8.Right:
-				sheet.anym.Cells().anyq(attributes.Ordinal).items.oqu(value);
+				sheet.owner.Cells().anyq(attributes.Ordinal).items.oqu(value);
 				attributes.Rank = (short)value;
 				break;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public short GetOffset()
@@ -971,7 +971,7 @@ internal class PivotField2
 		if (parent.extension != null)
 		{
 			parent.extension.Flags = value;
-			sheet.anym.IsLocked = false;
+			sheet.owner.IsLocked = false;
 		}
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1001,7 +1001,7 @@ internal class PivotField2
 			attributes.Alias((string)null);
 			attributes.Kind = (short)value;
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsOption64Set()
@@ -1121,7 +1121,7 @@ internal class PivotField2
 			optionSet.Weight = 0;
 			optionSet.Title(value);
 		}
-		sheet.anym.IsLocked = false;
+		sheet.owner.IsLocked = false;
 	}
 	public bool HasItemAt(int position)
 	{
@@ -1276,7 +1276,7 @@ internal class PivotField2
 		{
 			owner = this;
 		}
-		PivotCache2 cache = owner.sheet.anym.Data;
+		PivotCache2 cache = owner.sheet.owner.Data;
 		if (owner.sxCache.antf == null)
 		{
 			owner.sxCache.antf = new System.Collections.ArrayList();
@@ -1319,7 +1319,7 @@ internal class PivotField2
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetSelectionCount()
 	{
-		return flagSet.BitCount();
+		return flagSet.BitCount;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool GetIsFrozen()

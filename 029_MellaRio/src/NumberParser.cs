@@ -16,7 +16,7 @@ internal class NumberParser : NumberParserBase
         _info = culture;
         _data = data;
         _dataBegs = dataBegs;
-        _table = dataBegs.Host();
+        _table = dataBegs.Host;
         if (_table == null)
         {
             _table = new DigitScanner(culture, data);
@@ -56,7 +56,7 @@ internal class NumberParser : NumberParserBase
             }
             else if (first == '(')
             {
-                if (inBrackets || negative || !_dataBegs.IsEnabled())
+                if (inBrackets || negative || !_dataBegs.IsEnabled)
                     return null;
                 inBrackets = true;
                 sb.Append('(');

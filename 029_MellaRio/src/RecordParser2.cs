@@ -232,7 +232,7 @@ internal partial class RecordParser2
         }
         int format = BitConverter.ToInt32(data, 4);
         field.optionSet.Weight = (short)format;
-        field.optionSet.Label = context.rfo((int)field.optionSet.Weight);
+        field.optionSet.Label = context.GetFieldName((int)field.optionSet.Weight);
         short flags = BitConverter.ToInt16(data, 1);
         if ((flags & 1) == 0 && (!field.IsSelectedInParent() || field.kind != MellaRio.AxisTypes.Data))
         {
@@ -448,7 +448,7 @@ internal partial class RecordParser2
         identity.Ordinal = BitConverter.ToInt32(data, 12);
         identity.Rank = BitConverter.ToInt32(data, 16);
         identity.Kind = (short)BitConverter.ToInt32(data, 20);
-        identity.alias = context.rfo((int)identity.Kind);
+        identity.alias = context.GetFieldName((int)identity.Kind);
         int offset = 25;
         if (data[24] == 1)
         {

@@ -160,11 +160,11 @@ internal partial class SheetRecordWriter
 			{
 				if (context.Rows().GetCount() == 0)
 				{
-					aquk.GetCellFlagged(row, dataColumn, false).ParseAndSetText(context.Values().GetItem(0).GetText());
+					allocator.GetCellFlagged(row, dataColumn, false).ParseAndSetText(context.Values().GetItem(0).GetText());
 				}
 				else
 				{
-					aquk.GetCellFlagged(row, column, false).ParseAndSetText(context.Values().GetItem(0).GetText());
+					allocator.GetCellFlagged(row, column, false).ParseAndSetText(context.Values().GetItem(0).GetText());
 				}
 			}
 			if (context.Rows().GetCount() == 0)
@@ -173,11 +173,11 @@ internal partial class SheetRecordWriter
 				{
 					if (context.CurrentAnchor() != null)
 					{
-						aquk.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+						allocator.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 					}
 					else
 					{
-						aquk.GetCellFlagged(row + 1, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+						allocator.GetCellFlagged(row + 1, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 					}
 				}
 			}
@@ -185,11 +185,11 @@ internal partial class SheetRecordWriter
 			{
 				if (context.Rows().GetCount() != 1 || context.Values().GetCount() <= 1)
 				{
-					aquk.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+					allocator.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				}
 				else
 				{
-					aquk.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+					allocator.GetCellFlagged(row, dataColumn, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				}
 				if (IsVisible)
 				{
@@ -210,7 +210,7 @@ internal partial class SheetRecordWriter
 		{
 			if (IsVisible && context.Values().GetCount() != 0)
 			{
-				aquk.GetCellFlagged(dataRow, column, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+				allocator.GetCellFlagged(dataRow, column, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				if (hasHeaderRow)
 				{
 					BuildCellList(dataRow, dataColumn, null, aqun);
@@ -251,17 +251,17 @@ internal partial class SheetRecordWriter
 			}
 			if (context.Rows().GetCount() == 0)
 			{
-				aquk.GetCellFlagged(captionRow, column + i, false).ParseAndSetText(caption);
+				allocator.GetCellFlagged(captionRow, column + i, false).ParseAndSetText(caption);
 			}
 			else if (context.Enabled)
 			{
 				if (context.Rows().GetCount() == 1 && context.Rows().GetItem(0).index == -2 && context.AllowCopy)
 				{
-					aquk.GetCellFlagged(row, column + i, false).ParseAndSetText(caption);
+					allocator.GetCellFlagged(row, column + i, false).ParseAndSetText(caption);
 				}
 				else
 				{
-					aquk.GetCellFlagged(row + 1 + context.Rows().GetCount() - 1, column + i, false).ParseAndSetText(caption);
+					allocator.GetCellFlagged(row + 1 + context.Rows().GetCount() - 1, column + i, false).ParseAndSetText(caption);
 				}
 			}
 		}

@@ -29,16 +29,16 @@ internal partial class SheetRecordWriter {
 					item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
 					if (record.Row >= aqur)
 					{
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+						allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), RecordTableEnumerator.b("", num), context.Values().anyq(record.GroupLevel()).GetText()));
+						allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), RecordTableEnumerator.b("", num), context.Values().anyq(record.GroupLevel()).GetText()));
 					}
 				}
 				else if (record.IsLocked())
 				{
-					aquk.GetCellFlagged(A_0 + index, A_1, false).ParseAndSetText(context.GetStoredName());
+					allocator.GetCellFlagged(A_0 + index, A_1, false).ParseAndSetText(context.GetStoredName());
 				}
 				else
 				{
@@ -46,12 +46,12 @@ internal partial class SheetRecordWriter {
 					{
 						if (column == aqur)
 						{
-							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
+							allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
 						else
 						{
 							item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
-							aquk.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
+							allocator.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
 						}
 						column++;
 					}
@@ -60,11 +60,11 @@ internal partial class SheetRecordWriter {
 			else if (record.IsActive())
 			{
 				item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
-				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+				allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 			}
 			else if (record.IsLocked())
 			{
-				aquk.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.GetStoredName());
+				allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.GetStoredName());
 			}
 			else
 			{
@@ -77,7 +77,7 @@ internal partial class SheetRecordWriter {
 						{
 							mergedColumn = A_1 + column - 1;
 						}
-						aquk.GetCellFlagged(A_0 + index, mergedColumn, false).SetObject(NullToDefault(item.GetValue()));
+						allocator.GetCellFlagged(A_0 + index, mergedColumn, false).SetObject(NullToDefault(item.GetValue()));
 					}
 					else
 					{
@@ -85,7 +85,7 @@ internal partial class SheetRecordWriter {
 						{
 							mergedColumn = -1;
 						}
-						aquk.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
+						allocator.GetCellFlagged(A_0 + index, A_1 + column, false).SetObject(NullToDefault(item.GetValue()));
 					}
 					column++;
 				}
@@ -102,13 +102,13 @@ internal partial class SheetRecordWriter {
 		{
 			if (context.Values().Count() == 0)
 			{
-				aquk.GetCellFlagged(A_0, A_1, false).ParseAndSetText(text);
+				allocator.GetCellFlagged(A_0, A_1, false).ParseAndSetText(text);
 				return;
 			}
 			int count = context.Values().Count();
 			for (int i = 0; i < count; i++)
 			{
-				aquk.GetCellFlagged(A_0, A_1 + i, false).ParseAndSetText(context.Values().anyq(i).GetText());
+				allocator.GetCellFlagged(A_0, A_1 + i, false).ParseAndSetText(context.Values().anyq(i).GetText());
 			}
 			return;
 		}
@@ -124,22 +124,22 @@ internal partial class SheetRecordWriter {
 					CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
 					if (record.Row >= aqur)
 					{
-						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+						allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), text, context.Values().anyq(record.GroupLevel()).GetText()));
+						allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), text, context.Values().anyq(record.GroupLevel()).GetText()));
 					}
 				}
 				else if (record.IsLocked())
 				{
 					if (context.CurrentAnchor() != null)
 					{
-						aquk.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(text + context.Values().anyq(record.GroupLevel()).GetText());
+						allocator.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(text + context.Values().anyq(record.GroupLevel()).GetText());
 					}
 					else
 					{
-						aquk.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(context.GetStoredName());
+						allocator.GetCellFlagged(A_0, A_1 + x, false).ParseAndSetText(context.GetStoredName());
 					}
 				}
 				else
@@ -148,12 +148,12 @@ internal partial class SheetRecordWriter {
 					{
 						if (y == aqur)
 						{
-							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
+							allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
 						else
 						{
 							CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-							aquk.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
+							allocator.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
 						}
 					}
 				}
@@ -161,18 +161,18 @@ internal partial class SheetRecordWriter {
 			else if (record.IsActive())
 			{
 				CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
+				allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 			}
 			else if (record.IsLocked())
 			{
-				aquk.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.GetStoredName());
+				allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.GetStoredName());
 			}
 			else
 			{
 				for (; y < record.Column; y++)
 				{
 					CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-					aquk.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
+					allocator.GetCellFlagged(A_0 + y, A_1 + x, false).SetObject(NullToDefault(item.GetValue()));
 				}
 			}
 		}

@@ -33,7 +33,7 @@ internal partial class SheetRecordWriter
         {
             object value = ResolveNode(null, null, items, true, FindMatchingCell(group, null), 0, null);
             value = NormalizeValue(value);
-            aquk.GetCellFlagged(row, column, false).SetObject(value);
+            allocator.GetCellFlagged(row, column, false).SetObject(value);
             return;
         }
 
@@ -56,7 +56,7 @@ internal partial class SheetRecordWriter
                         if (!candidate.IsActive() || candidate.Row != 0)
                             continue;
 
-                        Cell cell = aquk.GetCellOrCreate(row, column + previous);
+                        Cell cell = allocator.GetCellOrCreate(row, column + previous);
 
                         if (cell == null || cell.IsEmptyString())
                             continue;
@@ -77,7 +77,7 @@ internal partial class SheetRecordWriter
                         if (candidate.IsActive())
                             continue;
 
-                        Cell cell = aquk.GetCellOrCreate(row, column + previous);
+                        Cell cell = allocator.GetCellOrCreate(row, column + previous);
 
                         if (cell == null || cell.IsEmptyString())
                             continue;
@@ -92,11 +92,11 @@ internal partial class SheetRecordWriter
 
                 if (lockedText == null)
                 {
-                    aquk.GetCellFlagged(row, column + index, false).SetObject(Statistics.ComputeStatistic(FindMatchingCell(group, current).GetStyle(), lockedCount, lockedValues, false));
+                    allocator.GetCellFlagged(row, column + index, false).SetObject(Statistics.ComputeStatistic(FindMatchingCell(group, current).GetStyle(), lockedCount, lockedValues, false));
                 }
                 else
                 {
-                    aquk.GetCellFlagged(row, column + index, false).ParseAndSetText(lockedText);
+                    allocator.GetCellFlagged(row, column + index, false).ParseAndSetText(lockedText);
                 }
                 continue;
             }
@@ -108,12 +108,12 @@ internal partial class SheetRecordWriter
                     ArrayList filtered = FilterItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
                     object value = ResolveNode(null, null, filtered, true, FindMatchingCell(group, current), 0, null);
                     value = NormalizeValue(value);
-                    aquk.GetCellFlagged(row, column + index, false).SetObject(value);
+                    allocator.GetCellFlagged(row, column + index, false).SetObject(value);
                 }
                 else
                 {
                     ArrayList filtered = FilterEmptyItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
-                    aquk.GetCellFlagged(row, column + index, false).SetObject(ResolveEmpty(filtered, true, group, current));
+                    allocator.GetCellFlagged(row, column + index, false).SetObject(ResolveEmpty(filtered, true, group, current));
                 }
                 continue;
             }
@@ -146,7 +146,7 @@ internal partial class SheetRecordWriter
                     if (!matches)
                         continue;
 
-                    Cell cell = aquk.GetCellOrCreate(row, column + previous);
+                    Cell cell = allocator.GetCellOrCreate(row, column + previous);
 
                     if (cell == null || cell.IsEmptyString())
                         continue;
@@ -181,7 +181,7 @@ internal partial class SheetRecordWriter
                     if (!matches)
                         continue;
 
-                    Cell cell = aquk.GetCellOrCreate(row, column + previous);
+                    Cell cell = allocator.GetCellOrCreate(row, column + previous);
 
                     if (cell == null || cell.IsEmptyString())
                         continue;
@@ -196,11 +196,11 @@ internal partial class SheetRecordWriter
 
             if (text == null)
             {
-                aquk.GetCellFlagged(row, column + index, false).SetObject(Statistics.ComputeStatistic(FindMatchingCell(group, current).GetStyle(), count, values, false));
+                allocator.GetCellFlagged(row, column + index, false).SetObject(Statistics.ComputeStatistic(FindMatchingCell(group, current).GetStyle(), count, values, false));
             }
             else
             {
-                aquk.GetCellFlagged(row, column + index, false).ParseAndSetText(text);
+                allocator.GetCellFlagged(row, column + index, false).ParseAndSetText(text);
             }
         }
     }
@@ -258,7 +258,7 @@ internal partial class SheetRecordWriter
 
             object value = ResolveNode(null, null, items, true, field, 0, null);
             value = NormalizeValue(value);
-            aquk.GetCellFlagged(row, column, false).SetObject(value);
+            allocator.GetCellFlagged(row, column, false).SetObject(value);
             return;
         }
 
@@ -281,7 +281,7 @@ internal partial class SheetRecordWriter
 
             object value = ResolveNode(null, null, filtered, true, field, index, current);
             value = NormalizeValue(value);
-            aquk.GetCellFlagged(row, column + index, false).SetObject(value);
+            allocator.GetCellFlagged(row, column + index, false).SetObject(value);
         }
     }
     private void AddRow(int[] indexes)

@@ -192,12 +192,12 @@ internal partial class SheetRecordWriter
 				}
 				if (!field.GetIsModified() || field.GetItems().Count() - field.GetItems().CountMatching() == 1)
 				{
-					cell = aquk.GetCellOrCreate(rowOffset + nameIndex, context.BaseColumn + 1);
+					cell = allocator.GetCellOrCreate(rowOffset + nameIndex, context.BaseColumn + 1);
 					cell.SetObject(field.GetItems().ItemAt((int)field.GetOffset()).GetValue());
 				}
 				else
 				{
-					cell = aquk.GetCellOrCreate(rowOffset + nameIndex, context.BaseColumn + 1);
+					cell = allocator.GetCellOrCreate(rowOffset + nameIndex, context.BaseColumn + 1);
 					cell.ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", key));
 				}
 			}
@@ -206,7 +206,7 @@ internal partial class SheetRecordWriter
 		{
 			for (int column = context.BaseColumn; column <= context.ColumnSpan; column++)
 			{
-				cell = aquk.GetCellOrCreate(row, column);
+				cell = allocator.GetCellOrCreate(row, column);
 				if (cell != null)
 				{
 					cell.SetState(-1);

@@ -157,12 +157,12 @@ internal partial class SheetRecordWriter
 
 		if (data != null)
 		{
-			node = aquk.Context().rhn().kkk((Cell)null, data, 0) as DocumentNode;
+			node = allocator.Context().rhn().kkk((Cell)null, data, 0) as DocumentNode;
 		}
 
 		if (node != null)
 		{
-			StorageProxy2 proxy = new StorageProxy2(aquk.Context().rgl());
+			StorageProxy2 proxy = new StorageProxy2(allocator.Context().rgl());
 			return proxy.ReadEntry(node, null);
 		}
 		else
@@ -176,9 +176,9 @@ internal partial class SheetRecordWriter
 		if (field.HasSxDefinition() && values.Count != 0)
 		{
 			IsRebuilding = true;
-			aquk.Context().rfo(this);
+			allocator.Context().rfo(this);
 			object paths = BuildIndexPaths(field.parent.sxCache.anth);
-			aquk.Context().rfo(null);
+			allocator.Context().rfo(null);
 			return paths;
 		}
 		int count;
