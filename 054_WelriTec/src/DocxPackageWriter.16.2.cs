@@ -232,13 +232,13 @@ internal partial class DocxPackageWriter : IDisposable
 
     string NextRevisionId()
     {
-        int value = IdGenerator.Next(0, int.MaxValue);
+        int value = idGenerator.Next(0, int.MaxValue);
         return value.ToString(BookmarkStart.DecryptString("", 1)).ToUpper().PadLeft(8, '0');
     }
 
     string NextParagraphId()
     {
-        int value = IdGenerator.Next(0, int.MaxValue);
+        int value = idGenerator.Next(0, int.MaxValue);
         return value.ToString(BookmarkStart.DecryptString("", 14)).ToUpper().PadLeft(8, '0');
     }
 

@@ -226,7 +226,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     string IPicturePartContext.AddImage(byte[] imageBytes)
     {
-        Guid key = GuidFactory.FromBytes(imageBytes);
+        Guid key = GuidHelper.GuidFromBytes(imageBytes);
         if (imageCache.ContainsKey(key))
         {
             return (string)imageCache[key];

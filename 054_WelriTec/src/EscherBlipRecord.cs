@@ -56,22 +56,22 @@ internal abstract class EscherBlipRecord : EscherRecordBase2 {
         return false;
     }
 
-    internal WelriTec.Core.Escher.MSOBlipType GetBlipType() {
-        return (WelriTec.Core.Escher.MSOBlipType) (base.GetHeader().hee() - 0xF018);
+    internal Codec GetBlipType() {
+        return (Codec) (base.GetHeader().hee() - 0xF018);
     }
 
     internal WelriTec.Documents.ImageFormat GetImageFormat() {
         int num = 15;
         switch (this.GetBlipType()) {
-            case MSOBlipType.msoblipEMF:
+            case Codec.Emf:
                 return ImageFormat.Emf;
-            case MSOBlipType.msoblipWMF:
+            case Codec.Wmf:
                 return ImageFormat.Wmf;
-            case MSOBlipType.msoblipJPEG:
+            case Codec.Jpeg:
                 return ImageFormat.Jpeg;
-            case MSOBlipType.msoblipPNG:
+            case Codec.Png:
                 return ImageFormat.Png;
-            case MSOBlipType.msoblipDIB:
+            case Codec.Dib:
                 return ImageFormat.Bmp;
         }
         throw new Exception(this.GetBlipType().ToString() + ColumnCollection.b("橱幾페區堄曼嘎渐嫾戼㸩⼫⇭㴯⌱⤳⠵㌷灹敻宽牴暾憿献궁☃旅☇潉嵋宍ⴏⰑ™▓≕㈗㴙減甝或਑噓㴕撗琙晛琝戟歡攥攧꼩⸫頭キ‱ⰳ㔵⁷敹瀻画扅暇昉景敋ⴍ苏稌癚潜癒⼞⌠堢⼤愦唨€ꄄ㥆작ႈᐊ", num));
@@ -94,13 +94,13 @@ internal abstract class EscherBlipRecord : EscherRecordBase2 {
     }
 
     internal bool IsDibBlip() {
-        return (this.GetBlipType() == MSOBlipType.msoblipDIB);
+        return (this.GetBlipType() == Codec.Dib);
     }
 
     internal abstract PresetTexture GetPresetTexture();
     internal abstract override EscherRecordBase2 CloneRecord();
     internal abstract byte[] GetPictureData();
     internal abstract void SetPictureData(byte[] data);
-    internal abstract BlipImage GetBlipRecord();
-    internal abstract void SetBlipRecord(BlipImage image);
+    internal abstract ImageData GetBlipRecord();
+    internal abstract void SetBlipRecord(ImageData image);
 }

@@ -585,10 +585,10 @@ internal class ImageIo
 
         reader.ReadUInt16();   // key
         // These four values are read as big-endian and swapped into place.
-        int x_left = EndianConverter.Convert(reader.ReadUInt16());
-        int y_lower = EndianConverter.Convert(reader.ReadUInt16());
-        int x_right = EndianConverter.Convert(reader.ReadUInt16());
-        int y_upper = EndianConverter.Convert(reader.ReadUInt16());
+        int x_left = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int y_lower = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int x_right = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int y_upper = BitHelper.ReverseBytes(reader.ReadUInt16());
 
         int h = UnitConverter2.ToPixels(y_upper - y_lower);
         int w = UnitConverter2.ToPixels(x_right - x_left);
@@ -975,7 +975,7 @@ internal class ImageIo
         reader.ReadUInt16();
         reader.ReadUInt16();
         reader.ReadUInt16();
-        word6 = EndianConverter.Convert(reader.ReadUInt16());
+        word6 = BitHelper.ReverseBytes(reader.ReadUInt16());
         if (word6 == 0x0111)
         {
             return true;
@@ -984,7 +984,7 @@ internal class ImageIo
         {
             return false;
         }
-        word7 = EndianConverter.Convert(reader.ReadUInt16());
+        word7 = BitHelper.ReverseBytes(reader.ReadUInt16());
 
         return word7 == 0x02FF;
     }

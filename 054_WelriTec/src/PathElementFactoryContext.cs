@@ -22,7 +22,7 @@ internal class PathElementFactoryContext
 			extrusionOn = shape.ExtrusionOn;
 			shadowOn = shape.ShadowOn;
 			// Flat extrusion needs both extrusion switched on and render mode Value0.
-			extrusionFlat = shape.ExtrusionOn && shape.RenderMode == Choice424.Value0;
+			extrusionFlat = shape.ExtrusionOn && shape.ThreeDMode() == WelriTec.Fields.Shape.ThreeDRenderMode.FullRender;
 		}
 		context = renderContext;
 		// This is computed from the render context even when the shape is null, so the context

@@ -178,7 +178,7 @@ internal partial class PictureShape3 : GroupShape2
 		}
 	}
 
-	internal BlipImage GetBlipImage(ContentWriter2 writer)
+	internal ImageData GetBlipImage(ContentWriter2 writer)
 	{
 		uint index = this.GetPropertyValue(390);
 		if (index != uint.MaxValue && (long)(index - 1u) < (long)writer.uha.fbi().Children().Count)
@@ -887,18 +887,18 @@ internal partial class PictureShape3 : GroupShape2
 		}
 		blipRecord.ownerDocument = document;
 		blipRecord.GetHeader().hdz = document;
-		Size size = blipRecord.GetBlipRecord().hrz();
-		ImageFormat imageFormat = blipRecord.GetBlipRecord().hsb();
+		Size size = blipRecord.GetBlipRecord().GetSize();
+		ImageFormat imageFormat = blipRecord.GetBlipRecord().GetImageFormat();
 		if (blipRecord is BlipShape)
 		{
-			(blipRecord as BlipShape).SetBlipRecord(document.Images.oto(blipRecord.GetBlipRecord().hrm, true));
+			(blipRecord as BlipShape).SetBlipRecord(document.Images.FindOrAdd(blipRecord.GetBlipRecord().imageBytes, true));
 		}
 		else
 		{
-			blipRecord.__n5feceb66ffc86f38d952786c(document.Images.otq(blipRecord.GetBlipRecord().hrw()));
+			blipRecord.SetBlipRecord(document.Images.Add(blipRecord.GetBlipRecord().LoadBytes()));
 		}
-		blipRecord.GetBlipRecord().hru(size);
-		blipRecord.GetBlipRecord().hru(imageFormat);
+		blipRecord.GetBlipRecord().SetSize(size);
+		blipRecord.GetBlipRecord().SetImageFormat(imageFormat);
 	}
 
 	internal void ResetShapeFlags()

@@ -251,7 +251,7 @@ internal class PointPolygon
 		}
 	}
 
-	internal bool IsClockwise => GeometryMath2.__n5feceb66ffc86f38d952786c(ToPointArray());
+	internal bool IsClockwise => GeometryHelper2.IsClockwise(ToPointArray());
 
 	internal int IndexOfLowestPoint
 	{

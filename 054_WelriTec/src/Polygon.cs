@@ -222,7 +222,7 @@ internal class Polygon
     {
         get
         {
-            return sprℱ.ᜀ(ToPointArray());
+            return GeometryHelper2.IsClockwise(ToPointArray());
         }
     }
 

@@ -152,7 +152,7 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private Stack<string> labelStack = new Stack<string>();
 
-	private ShapeProperties imageState = new ShapeProperties();
+	private ShapeAttributes imageState = new ShapeAttributes();
 
 	private string lastFontName = string.Empty;
 

@@ -300,7 +300,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 	}
 
-	private void CopyShapeProperties(global::ShapeObject shape, ListState state)
+	private void CopyShapeProperties(ShapeBase shape, ListState state)
 	{
 		state.wly((float)shape.Width);
 		state.wlw((float)shape.Height);
@@ -308,8 +308,8 @@ internal partial class RtfDocumentReader : IDisposable
 		state.wlv(100f);
 		state.wlg = shape.VerticalOrigin;
 		state.wlh = shape.HorizontalOrigin;
-		state.wkz = shape.HorizontalAlignment;
-		state.wlf = shape.VerticalAlignment;
+		state.wkz = ((global::ShapeObject)shape).HorizontalAlignment;
+		state.wlf = ((global::ShapeObject)shape).VerticalAlignment;
 		state.wlb = ((this.group != null) ? ((float)(shape.Top / 20.0)) : ((float)shape.Top));
 		state.wla = ((this.group != null) ? ((float)(shape.Left / 20.0 + (double)this.group.Left)) : ((float)shape.Left));
 		state.wld = (TextWrappingStyle)shape.__nd4735e3a265e16eee03f5971(4097);

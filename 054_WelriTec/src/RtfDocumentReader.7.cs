@@ -308,7 +308,7 @@ internal partial class RtfDocumentReader : IDisposable
 		appendedField.FormattingString = wia(fieldCode, fieldKey);
 		if (fieldKey == WelriTec.BookmarkStart.b("", 11) || fieldKey == WelriTec.BookmarkStart.b("", 11))
 		{
-			appendedField.pc();
+			appendedField.RefreshResult();
 		}
 		ApplyCharacterFormat(field.CharacterFormat, currentContext);
 		if (field.Type != WelriTec.FieldType.FieldPage && field.Type != WelriTec.FieldType.FieldNumPages && field.Type != WelriTec.FieldType.FieldDate && field.Type != WelriTec.FieldType.FieldTime)

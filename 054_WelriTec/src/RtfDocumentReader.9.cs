@@ -421,7 +421,7 @@ internal partial class RtfDocumentReader : IDisposable
         createdField.IsDirty = element.IsDirty();
         if (key == WelriTec.BookmarkStart.DecodeString("", stringKey) || key == WelriTec.BookmarkStart.DecodeString("", stringKey))
         {
-            createdField.Refresh();
+            createdField.RefreshResult();
         }
         ApplyCharacterFormat(field.CharacterFormat, currentContext);
 

@@ -12,7 +12,7 @@ using WelriTec.Documents;
 using System.IO;
 
 
-internal class ShapeProperties2 : IIndexedMap, IPictureData
+internal partial class ShapeProperties2 : IIndexedMap, IPictureData
 {
 	internal const double ZeroValue = 0;
 	internal const double OneValue = 1;
@@ -271,7 +271,7 @@ internal class ShapeProperties2 : IIndexedMap, IPictureData
 	
 	internal bool HasStoredColor
 	{
-		get { return _values.__n5feceb66ffc86f38d952786c(263) != null; }
+		get { return _values.GetItem(263) != null; }
 	}
 	
 	internal bool HasImageContent
@@ -292,12 +292,12 @@ internal class ShapeProperties2 : IIndexedMap, IPictureData
 	
 	private void SetValue(int key, object value)
 	{
-		_values.__n5feceb66ffc86f38d952786c(key, value);
+		_values.SetItem(key, value);
 	}
 	
-	object IIndexedMap.__n5feceb66ffc86f38d952786c(int key)
+	object IIndexedMap.GetByIndex(int key)
 	{
-		return _values.__n5feceb66ffc86f38d952786c(key);
+		return _values.GetItem(key);
 	}
 	
 	object IIndexedMap.Peek(int key)
@@ -305,13 +305,13 @@ internal class ShapeProperties2 : IIndexedMap, IPictureData
 		return _values.GetEntry(key);
 	}
 	
-	void IIndexedMap.__n5feceb66ffc86f38d952786c(int key, object value)
+	void IIndexedMap.SetByIndex(int key, object value)
 	{
 		SetValue(key, value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	System.Collections.SortedList IIndexedMap.__n5feceb66ffc86f38d952786c()
+	System.Collections.SortedList IIndexedMap.SortedValues()
 	{
 		return _borderKeys;
 	}

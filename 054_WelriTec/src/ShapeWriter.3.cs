@@ -160,7 +160,7 @@ internal class ShapeWriter
                     this.definition.isLocked = (bool)value;
                     break;
                 case 256:
-                    this.definition.dec = UnitConverter2.abnh((int)value);
+                    this.definition.scaleX = UnitConverter2.abnh((int)value);
                     break;
                 case 257:
                     this.definition.scaleY = UnitConverter2.abnh((int)value);
@@ -508,7 +508,7 @@ internal class ShapeWriter
             return;
         }
         ShapeObject shapeObject = (ShapeObject)shape;
-        if (this.definition.offsetX == 0d && this.definition.offsetY == 0d && this.definition.dec == 0d && this.definition.scaleY == 0d)
+        if (this.definition.offsetX == 0d && this.definition.offsetY == 0d && this.definition.scaleX == 0d && this.definition.scaleY == 0d)
         {
             return;
         }
@@ -521,7 +521,7 @@ internal class ShapeWriter
         {
             return;
         }
-        this.definition.altTextValue = string.Format("", DocumentFormatHelper.FormatPointsAsInches(this.definition.dec * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetY * imageSize.WidthPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.scaleY * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetX * imageSize.WidthPixels));
+        this.definition.altTextValue = string.Format("", DocumentFormatHelper.FormatPointsAsInches(this.definition.scaleX * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetY * imageSize.WidthPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.scaleY * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetX * imageSize.WidthPixels));
         this.definition.pageIndex++;
     }
 

@@ -40,6 +40,7 @@ internal abstract class NamedStream : Stream
 		}
 	}
 }
+#if WELRITEC_13_UNUSED_VISITOR // DocumentVisitor (the .doc chunk visitor over ChunkReaderBase/ChunkBase, declared nowhere), ElementHolderBase, ElementHolder: nothing built derives from, makes or names them; the classes deriving from a DocumentVisitor (RouteBuilder, SceneVisitor, ...) are out and mean other visitors (WT167 S26)
 [CLSCompliant(false)]
 internal abstract class DocumentVisitor
 {
@@ -298,6 +299,7 @@ internal class ElementHolder : ElementHolderBase
 		}
 	}
 }
+#endif
 internal abstract class StoredRecord : RecordBase3
 {
 	private int index;

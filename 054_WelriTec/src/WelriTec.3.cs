@@ -617,7 +617,7 @@ internal interface IPictureData
 
     bool HasImage { get; }
 
-    Class1565 ImageInfo { get; }
+    WelriTec.Fields.Shape.ImageSize ImageInfo { get; }
 
     Codec Format { get; }
 

@@ -14,7 +14,7 @@ internal class BlipShape : EscherBlipRecord
     private int sizeX;
     private int sizeY;
     private byte filter;
-    private BlipImage blipImage;
+    private ImageData blipImage;
 
     internal override WelriTec.Fields.Shape.PresetTexture GetPresetTexture() { return WelriTec.Fields.Shape.PresetTexture.Custom; }
 
@@ -24,24 +24,24 @@ internal class BlipShape : EscherBlipRecord
     {
         if (this.blipImage == null)
             return null;
-        return this.blipImage.hrw();
+        return this.blipImage.LoadBytes();
     }
 
     internal override void SetPictureData(byte[] data)
     {
-        this.blipImage = this.ownerDocument.Images.oto(data, false);
+        this.blipImage = this.ownerDocument.Images.FindOrAdd(data, false);
         if (this.blipImage != null)
         {
-            BlipImage image = this.blipImage;
+            ImageData image = this.blipImage;
             // The image store call registers another use of the image, and this decrement offsets
             // it. Removing it leaves the shared image with a usage count one too high.
-            image.hrz(image.hry() - 1);
+            image.SetRevision(image.GetRevision() - 1);
         }
     }
 
-    internal override BlipImage GetBlipRecord() { return this.blipImage; }
+    internal override ImageData GetBlipRecord() { return this.blipImage; }
 
-    internal override void SetBlipRecord(BlipImage image) { this.blipImage = image; }
+    internal override void SetBlipRecord(ImageData image) { this.blipImage = image; }
 
     protected override void WriteContent(Stream stream)
     {
@@ -67,13 +67,13 @@ internal class BlipShape : EscherBlipRecord
         BinaryIoHelper.WriteInt32(stream, this.sizeY);
         // The saved size is the length of the stored image bytes, not uncompressedSize; the two
         // fields are independent on write.
-        BinaryIoHelper.WriteInt32(stream, this.GetBlipRecord().hrm.Length);
+        BinaryIoHelper.WriteInt32(stream, this.GetBlipRecord().imageBytes.Length);
         // The compression byte is always written as zero here, while ReadContent treats only the
         // zip value as compressed. A record read as compressed is written back marked with this
         // zero value even though Compression() reports zip.
         stream.WriteByte((byte)0);
         stream.WriteByte(this.filter);
-        stream.Write(this.GetBlipRecord().hrm, 0, this.GetBlipRecord().hrm.Length);
+        stream.Write(this.GetBlipRecord().imageBytes, 0, this.GetBlipRecord().imageBytes.Length);
     }
 
     protected override void ReadContent(Stream stream)
@@ -100,9 +100,9 @@ internal class BlipShape : EscherBlipRecord
         stream.Read(data, 0, savedSize);
 
         if (compression != CompressionMethod.msocompressionZip)
-            this.blipImage = this.ownerDocument.Images.oto(data, false);
+            this.blipImage = this.ownerDocument.Images.FindOrAdd(data, false);
         else
-            this.blipImage = this.ownerDocument.Images.oto(data, true);
+            this.blipImage = this.ownerDocument.Images.FindOrAdd(data, true);
 
         // Resynchronizes on the header's length rather than on what was read, so any bytes after
         // the picture data inside the record are skipped and the next record starts where the
@@ -119,7 +119,7 @@ internal class BlipShape : EscherBlipRecord
         if (this.blipImage != null)
         {
             // Copies the image so changes to the clone's picture do not reach the source record.
-            clone.blipImage = this.blipImage.hru();
+            clone.blipImage = this.blipImage.Clone();
         }
 
         clone.SetHeader(this.GetHeader().heg());
@@ -140,7 +140,7 @@ internal class BlipShape : EscherBlipRecord
         base.Initialize();
     }
 
-    internal BlipShape(BlipImage image, WelriTec.Document document)
+    internal BlipShape(ImageData image, WelriTec.Document document)
         : base(document)
     {
         if (image != null)
@@ -151,15 +151,15 @@ internal class BlipShape : EscherBlipRecord
             // A new picture uses the same GUID for both slots.
             this.SetSecondaryGuid(this.GetPrimaryGuid());
             this.blipImage = image;
-            this.uncompressedSize = this.blipImage.hsc();
+            this.uncompressedSize = this.blipImage.GetByteLength();
             this.filter = 254;
-            this.boundsRight = image.hrz().Width;
-            this.boundsBottom = image.hrz().Height;
+            this.boundsRight = image.GetSize().Width;
+            this.boundsBottom = image.GetSize().Height;
             // Converts pixels at 96 per inch to EMU: 72/96 turns pixels into points and each point
             // is 12700 EMU. For example, 100 px gives 100*12700*72/96 = 952500. The product is
             // formed before the division, so widths beyond roughly 2348 px overflow int.
-            this.sizeX = image.hrz().Width * 12700 * 72 / 96;
-            this.sizeY = image.hrz().Height * 12700 * 72 / 96;
+            this.sizeX = image.GetSize().Width * 12700 * 72 / 96;
+            this.sizeY = image.GetSize().Height * 12700 * 72 / 96;
         }
     }
 

@@ -403,10 +403,10 @@ internal class ImageHelper
         try
         {
             BinaryWriter writer = new BinaryWriter(stream);
-            EmfHeader fileHeader = new EmfHeader();
-            fileHeader.oiy = (uint) (offset + dataSize);
-            fileHeader.oiv = (uint) offset;
-            fileHeader.oja(writer);
+            BitmapFileHeader fileHeader = new BitmapFileHeader();
+            fileHeader.FileSize = (uint) (offset + dataSize);
+            fileHeader.PixelDataOffset = (uint) offset;
+            fileHeader.Write(writer);
             header.Write(writer);
             writer.Write(palette);
             // Flush before filling the pixel area directly, so the written headers are already in
@@ -515,10 +515,10 @@ internal class ImageHelper
     {
         BinaryReader reader = new BinaryReader(stream);
         reader.ReadUInt16();
-        int top = BitHelper.efy(reader.ReadUInt16());
-        int left = BitHelper.efy(reader.ReadUInt16());
-        int bottom = BitHelper.efy(reader.ReadUInt16());
-        int right = BitHelper.efy(reader.ReadUInt16());
+        int top = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int left = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int bottom = BitHelper.ReverseBytes(reader.ReadUInt16());
+        int right = BitHelper.ReverseBytes(reader.ReadUInt16());
         int width = UnitConverter.efw((double) (right - left));
         int height = UnitConverter.efw((double) (bottom - top));
         return PageGeometry2.Create(left, top, right, bottom, width, height);
@@ -591,8 +591,8 @@ internal class ImageHelper
     {
         MemoryStream input = new MemoryStream(data);
         BinaryReader reader = new BinaryReader(input);
-        EmfHeader fileHeader = new EmfHeader();
-        fileHeader.oja(reader);
+        BitmapFileHeader fileHeader = new BitmapFileHeader();
+        fileHeader.Read(reader);
         DibHeader header = new DibHeader();
         header.Read(reader);
         input.Seek(-40L, SeekOrigin.Current);
@@ -904,8 +904,8 @@ internal class ImageHelper
         reader.ReadUInt16();
         reader.ReadUInt16();
         reader.ReadUInt16();
-        // The word at offset 10 is read with BitHelper.efy before being compared to the opcodes.
-        int opcode = BitHelper.efy(reader.ReadUInt16());
+        // The word at offset 10 is read with BitHelper.ReverseBytes before being compared to the opcodes.
+        int opcode = BitHelper.ReverseBytes(reader.ReadUInt16());
         if (opcode == 0x111)
         {
             return true;
@@ -914,7 +914,7 @@ internal class ImageHelper
         {
             return false;
         }
-        int version = BitHelper.efy(reader.ReadUInt16());
+        int version = BitHelper.ReverseBytes(reader.ReadUInt16());
         return (version == 0x2ff);
     }
 

@@ -27,7 +27,7 @@ internal class WrapPolygon
 		}
 	}
 
-	internal bool IsClockwise => spr⃯.ᜀ(ToPointArray());
+	internal bool IsClockwise => GeometryHelper2.IsClockwise(ToPointArray());
 
 	internal int LeftmostIndex
 	{

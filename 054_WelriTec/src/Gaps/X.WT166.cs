@@ -8,3 +8,6 @@ global using NumberFormatter = ValueConverter2;
 global using FileEntry = StreamHolder;
 global using LeafNode = LabeledStream;
 global using FileSystemEntry = ZipEntry;
+// CodePointEnumerable = CodePointEnumerator (CodePointEnumerator.2.cs): the code points of a string, surrogate pairs joined, as
+// ArchiveStreamWriter, SupportUtils and XmlContentWriter iterate them.
+global using CodePointEnumerable = CodePointEnumerator;
