@@ -10,38 +10,38 @@ using WelriTec.Documents;
 /// <summary>
 /// Represents the image.
 /// </summary>
-internal class BlipImage : BlipBase
+internal partial class BlipImage : EscherBlipRecord
 {
-    private SharedImage image;
+    private ImageData image;
     private PresetTexture texture;
     private static byte[] bitmapSignature;
     private static byte[] reservedBytes;
 
     #region Properites
-    internal override byte[] Data
+    internal byte[] Data
     {
         get
         {
             if (image == null)
                 return null;
             else
-                return image.GetBytes();
+                return image.LoadBytes();
         }
         set
         {
-            this.image = this.document.Images.FromStream(value);
+            this.image = this.ownerDocument.Images.Add(value);
             if (image != null)
-                image.ReferenceCount = image.ReferenceCount - 1;
+                image.SetRevision(image.GetRevision() - 1);
         }
     }
 
-    internal override SharedImage Image
+    internal ImageData Image
     {
         get { return image; }
         set { image = value; }
     }
 
-    internal override PresetTexture Texture
+    internal PresetTexture Texture
     {
         get { return texture; }
     }
@@ -53,7 +53,7 @@ internal class BlipImage : BlipBase
     {
     }
 
-    internal BlipImage(SharedImage image, bool isPng, WelriTec.Document doc)
+    internal BlipImage(ImageData image, bool isPng, WelriTec.Document doc)
         : base(doc)
     {
         if (isPng)
@@ -66,8 +66,8 @@ internal class BlipImage : BlipBase
             GetHeader().Type = MSOFBT.msofbtBlipJPEG;
             GetHeader().Instance = 0x46A;
         }
-        this.Uid = Guid.NewGuid();
-        base.SecondaryUid = this.Uid;
+        this.SetPrimaryGuid(Guid.NewGuid());
+        this.SetSecondaryGuid(this.GetPrimaryGuid());
         this.image = image;
     }
     #endregion
@@ -75,29 +75,29 @@ internal class BlipImage : BlipBase
     #region Protected Method
     protected override void ReadContent(Stream stream)
     {
-        base.ReadUids(stream);
+        this.ReadGuids(stream);
         texture = (PresetTexture)stream.ReadByte();
         int size = this.GetHeader().Length - 16 - 1;
         if (size < 0 || (stream.CanSeek && size > stream.Length - stream.Position))
             throw new InvalidDataException("Invalid image record length.");
         byte[] buffer = new byte[size];
         stream.Read(buffer, 0, size);
-        if (this.IsDib())
+        if (this.IsDibBlip())
         {
             buffer = AppendBitmapFileHeader(buffer);
         }
 
-        image = document.Images.FromStream(buffer);
+        image = ownerDocument.Images.Add(buffer);
     }
 
     protected override void WriteContent(Stream stream)
     {
-        Guid uid = this.Uid;
+        Guid uid = this.GetPrimaryGuid();
         byte[] uidBytes = uid.ToByteArray();
         stream.Write(uidBytes, 0, uidBytes.Length);
-        if (base.HasSecondaryUid)
+        if (this.ValidateHeader())
         {
-            Guid uid2 = base.SecondaryUid;
+            Guid uid2 = this.GetSecondaryGuid();
             uidBytes = uid2.ToByteArray();
             stream.Write(uidBytes, 0, uidBytes.Length);
         }
@@ -105,11 +105,11 @@ internal class BlipImage : BlipBase
         stream.Write(this.Data, 0, this.Data.Length);
     }
 
-    internal override EscherRecord Clone()
+    internal override EscherRecordBase2 CloneRecord()
     {
         BlipImage clone;
 
-        clone = new BlipImage(document);
+        clone = new BlipImage(ownerDocument);
 
         if (this.image != null)
         {
@@ -117,15 +117,15 @@ internal class BlipImage : BlipBase
         }
 
         clone.SetHeader(GetHeader().Clone());
-        clone.Uid = new Guid(this.Uid.ToByteArray());
-        clone.SecondaryUid = new Guid(this.SecondaryUid.ToByteArray());
-        clone.document = document;
+        clone.SetPrimaryGuid(new Guid(this.GetPrimaryGuid().ToByteArray()));
+        clone.SetSecondaryGuid(new Guid(this.GetSecondaryGuid().ToByteArray()));
+        clone.ownerDocument = ownerDocument;
         return clone;
     }
 
-    internal override void Reset()
+    internal override void Initialize()
     {
-        base.Reset();
+        base.Initialize();
     }
 
     /// <summary>

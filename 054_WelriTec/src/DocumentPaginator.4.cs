@@ -16,12 +16,12 @@ if(document == null || (!(document is Document)))
 return;
 }
 
-if((document as Document).LayoutVariables.lpo().Count <= 0)
+if((document as Document).LayoutVariables.GetIfFieldParagraphs().Count <= 0)
 {
 return;
 }
 
-foreach(DocumentObject kv in (document as Document).LayoutVariables.lpo())
+foreach(DocumentObject kv in (document as Document).LayoutVariables.GetIfFieldParagraphs())
 {
 if(!(kv is WelriTec.Documents.Paragraph))
 {

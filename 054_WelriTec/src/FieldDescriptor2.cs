@@ -62,7 +62,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 128, value);
         }
     }
@@ -78,7 +78,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 64, value);
         }
     }
@@ -94,7 +94,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 32, value);
         }
     }
@@ -110,7 +110,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 16, value);
         }
     }
@@ -126,7 +126,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 8, value);
         }
     }
@@ -142,7 +142,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
 
         set {
 
-            this.rawFlags = (byte)BitHelper.efy(
+            this.rawFlags = (byte)BitHelper.SetBits(
                 this.rawFlags, 4, value);
         }
     }

@@ -517,7 +517,7 @@ internal partial class PictureShape3 : GroupShape2
 			else
 			{
 				bool isBitmap = this.IsBitmapFormat(watermark.Picture.RawFormat);
-				blip = new BitmapBlip(watermark.WordPicture.ImageRecord, isBitmap, this.ownerDocument);
+				blip = new BlipImage(watermark.WordPicture.ImageRecord, isBitmap, this.ownerDocument);
 			}
 			Guid guid = blip.GetPrimaryGuid();
 			BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
@@ -566,7 +566,7 @@ internal partial class PictureShape3 : GroupShape2
 		if (!picture.ImageRecord.IsStored())
 		{
 			bool isBitmap = this.IsBitmapFormat(picture.Image.RawFormat);
-			blip = new BitmapBlip(picture.ImageRecord, isBitmap, this.ownerDocument);
+			blip = new BlipImage(picture.ImageRecord, isBitmap, this.ownerDocument);
 		}
 		else
 		{
@@ -647,7 +647,7 @@ internal partial class PictureShape3 : GroupShape2
 		else
 		{
 			bool isBitmap = this.IsBitmapFormat(picture.ImageRecord.GetImageFormat());
-			blip = new BitmapBlip(picture.ImageRecord, isBitmap, this.ownerDocument);
+			blip = new BlipImage(picture.ImageRecord, isBitmap, this.ownerDocument);
 		}
 		Guid guid = blip.GetPrimaryGuid();
 		BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
