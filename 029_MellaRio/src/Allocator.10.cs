@@ -262,11 +262,11 @@ internal partial class Allocator : IEnumerable
 			FormulaTable.AppendClones(source.FormulaTable);
 		}
 		ChartStore.CopyFrom(source.ChartStore, options);
-		if (source.aeck.Count > 0)
+		if (source.ranges.Count > 0)
 		{
-			for (int k = 0; k < source.aeck.Count; k++)
+			for (int k = 0; k < source.ranges.Count; k++)
 			{
-				CellRange6 sourceRange = source.aeck.ansv(k);
+				CellRange6 sourceRange = source.ranges[k];
 				CellRange6 range = new CellRange6(sourceRange.FirstColumn, sourceRange.FirstRow, sourceRange.Width(), sourceRange.Height(), this);
 				range.CopyFrom(sourceRange);
 			}

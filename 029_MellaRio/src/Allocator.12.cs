@@ -17,9 +17,9 @@ this.Context().Loader().EnsureLoaded();
 SpreadsheetUtilities.ValidateColumnIndex(position);
 this.aech.SplitEntriesAt(position, count);
 // Only a last index at or past position moves back by count.
-if (this.aecf >= position)
+if (this.cursorIndex >= position)
 {
-this.aecf -= (short) count;
+this.cursorIndex -= (short) count;
 }
 this.aeca.InsertRowRange(position, count);
 if (updateOtherSheets)
@@ -58,7 +58,7 @@ if (this.aecb.CurrentSorting() != null)
 this.aecb.Sorting().Shift(position, -count, this.aecb, true);
 }
 this.aecd.OffsetRangeRows(position, -count);
-foreach (CellRange6 range in this.aeck)
+foreach (CellRange6 range in this.ranges)
 {
 range.Shift(position, -count);
 }
@@ -157,7 +157,7 @@ if (this.aecb.Pictures != null)
 this.aecb.Pictures.Remove(start, -count);
 }
 this.aeby.SubtractSpan(start, -count);
-foreach (CellRange6 range in this.aeck)
+foreach (CellRange6 range in this.ranges)
 {
 range.ClampExtent(start, -count);
 }
@@ -250,13 +250,13 @@ if (this.CellCount == 0)
 this.aeca.ResetAll();
 this.aech.Clear();
 }
-if (this.aech.Count > 0 && this.aecf < this.aech.ReadEntry(this.aech.Count - 1).GetIndex())
+if (this.aech.Count > 0 && this.cursorIndex < this.aech.ReadEntry(this.aech.Count - 1).GetIndex())
 {
 // Entries are trimmed from the end, and the scan stops at the first index at or below aecf. This
 // relies on entries being in ascending index order.
 for (int entryIndex = this.aech.Count - 1; entryIndex >= 0; entryIndex--)
 {
-if (this.aech.ReadEntry(entryIndex).GetIndex() <= this.aecf)
+if (this.aech.ReadEntry(entryIndex).GetIndex() <= this.cursorIndex)
 {
 break;
 }
@@ -264,7 +264,7 @@ this.aech.RemoveAt(entryIndex);
 }
 }
 // FlushAll runs only for positions where ContainsPosition reports true.
-for (int position = this.aecf; position >= 0; position--)
+for (int position = this.cursorIndex; position >= 0; position--)
 {
 if (this.ContainsPosition(position))
 {
@@ -345,13 +345,13 @@ public void ResizeSpans(int position, int count)
 this.Context().Loader().EnsureLoaded();
 SpreadsheetUtilities.ValidateColumnIndex(position);
 this.aeca.ApplyRowHeight(position, count);
-if (position <= this.aecf)
+if (position <= this.cursorIndex)
 {
-this.aecf += (short) count;
+this.cursorIndex += (short) count;
 // Cap at 16383, the last index of 16,384 columns. For example, 16380 plus 10 stays at 16383.
-if (this.aecf > 16383)
+if (this.cursorIndex > 16383)
 {
-this.aecf = 16383;
+this.cursorIndex = 16383;
 }
 }
 this.aech.ApplyRangeChange(position, count);
@@ -367,7 +367,7 @@ this.aecb.Subtotals.Shift(position, count);
 this.aecd.OffsetRangeRows(position, count);
 this.aeby.SubtractOffsetSpan(position, count);
 this.ShiftRowsInRange(position, count);
-foreach (CellRange6 range in this.aeck)
+foreach (CellRange6 range in this.ranges)
 {
 range.Shift(position, count);
 }

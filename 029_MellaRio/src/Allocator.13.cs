@@ -135,7 +135,7 @@ internal partial class Allocator : IEnumerable
 		}
 		MergeRanges.OffsetRangeBounds(A_0, A_1);
 		FormulaTable.SubtractSpan(A_0, A_1);
-		foreach (CellRange6 range in aeck)
+		foreach (CellRange6 range in ranges)
 		{
 			range.ClampExtent(A_0, A_1);
 		}
@@ -188,7 +188,7 @@ internal partial class Allocator : IEnumerable
 		}
 		MergeRanges.OffsetRangeBounds(A_0, A_1);
 		FormulaTable.SubtractSpan(A_0, A_1);
-		foreach (CellRange6 range in aeck)
+		foreach (CellRange6 range in ranges)
 		{
 			range.ClampExtent(A_0, A_1);
 		}

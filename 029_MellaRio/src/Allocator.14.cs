@@ -81,7 +81,7 @@ internal partial class Allocator : System.Collections.IEnumerable
    [System.Runtime.CompilerServices.SpecialName]
    internal TokenCollection get_SheetView()
    {
-      return aeck;
+      return ranges;
    }
    public void SelectBounds(RangeBounds range)
    {

@@ -12,7 +12,7 @@ internal abstract class CellContent
 
         try
         {
-            DocumentNode rr = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, value.Data(), -1);
+            DocumentNode rr = cell.Context().Context().rhn().ParseStoredFormula(cell, value.Data(), -1);
             obj = storage.ReadEntry(rr, cell);
         }
         catch
@@ -23,11 +23,11 @@ internal abstract class CellContent
         {
             string s1 = "" + FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY) + "" + FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY) + "" + ValueConverter2.DoubleToInvariantString(((double)obj / 100)) + "";
 
-            byte[] ob1 = cell.Context().GetWorkbook().GetFormulaParser().ParseFormula(s1, cell.Row(), cell.Column(),
+            byte[] ob1 = cell.Context().Context().rhn().EncodeFormulaText(s1, cell.Row(), cell.Column(),
                 GridlineMode.Default,
                 OperandKind.Value, true, false);
 
-            DocumentNode ob2 = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, ob1, 0);
+            DocumentNode ob2 = cell.Context().Context().rhn().ParseStoredFormula(cell, ob1, 0);
 
             obj = storage.ReadEntry(ob2, cell);
         }
@@ -37,11 +37,11 @@ internal abstract class CellContent
             {
                 string s2 = "" + FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY) + "" + FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY) + "";
 
-                byte[] ob1 = cell.Context().GetWorkbook().GetFormulaParser().ParseFormula(s2, cell.Row(), cell.Column(),
+                byte[] ob1 = cell.Context().Context().rhn().EncodeFormulaText(s2, cell.Row(), cell.Column(),
                     GridlineMode.Default,
                     OperandKind.Value, true, false);
 
-                DocumentNode ob2 = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, ob1, 0);
+                DocumentNode ob2 = cell.Context().Context().rhn().ParseStoredFormula(cell, ob1, 0);
 
                 d1 = (double)storage.ReadEntry(ob2, cell);
 
@@ -56,11 +56,11 @@ internal abstract class CellContent
             {
                 string s2 = "" + FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY) + "" + FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY) + "";
 
-                byte[] ob1 = cell.Context().GetWorkbook().GetFormulaParser().ParseFormula(s2, cell.Row(), cell.Column(),
+                byte[] ob1 = cell.Context().Context().rhn().EncodeFormulaText(s2, cell.Row(), cell.Column(),
                     GridlineMode.Default,
                     OperandKind.Value, true, false);
 
-                DocumentNode ob2 = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, ob1, 0);
+                DocumentNode ob2 = cell.Context().Context().rhn().ParseStoredFormula(cell, ob1, 0);
 
                 d2 = (double)storage.ReadEntry(ob2, cell);
 
@@ -79,11 +79,11 @@ internal abstract class CellContent
             {
                 string s1 = "" + FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY) + "" + FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY) + "";
 
-                byte[] ob1 = cell.Context().GetWorkbook().GetFormulaParser().ParseFormula(s1, cell.Row(), cell.Column(),
+                byte[] ob1 = cell.Context().Context().rhn().EncodeFormulaText(s1, cell.Row(), cell.Column(),
                     GridlineMode.Default,
                     OperandKind.Value, true, false);
 
-                DocumentNode ob2 = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, ob1, 0);
+                DocumentNode ob2 = cell.Context().Context().rhn().ParseStoredFormula(cell, ob1, 0);
 
                 obj = storage.ReadEntry(ob2, cell);
 
@@ -100,11 +100,11 @@ internal abstract class CellContent
             {
                 string s2 = "" + FormatDetector.FormatCellAddress(bounds.FirstX, bounds.FirstY) + "" + FormatDetector.FormatCellAddress(bounds.LastX, bounds.LastY) + "";
 
-                byte[] ob3 = cell.Context().GetWorkbook().GetFormulaParser().ParseFormula(s2, cell.Row(), cell.Column(),
+                byte[] ob3 = cell.Context().Context().rhn().EncodeFormulaText(s2, cell.Row(), cell.Column(),
                     GridlineMode.Default,
                     OperandKind.Value, true, false);
 
-                DocumentNode ob4 = cell.Context().GetWorkbook().GetFormulaParser().BuildNode(cell, ob3, 0);
+                DocumentNode ob4 = cell.Context().Context().rhn().ParseStoredFormula(cell, ob3, 0);
 
                 obj = storage.ReadEntry(ob4, cell);
 

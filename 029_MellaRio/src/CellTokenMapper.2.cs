@@ -186,20 +186,20 @@ internal partial class CellTokenMapper
 		return result;
 	}
 
-	internal static string GetOrientationName(PageOrientation orientation)
+	internal static string GetOrientationName(MellaRio.PageOrientationType orientation)
 	{
 		switch (orientation)
 		{
-		case PageOrientation.Portrait:
+		case MellaRio.PageOrientationType.Portrait:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 202);
-		case PageOrientation.Landscape:
+		case MellaRio.PageOrientationType.Landscape:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 333);
 		default:
 			throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));
 		}
 	}
 
-	internal static PageOrientation ParseOrientationName(string name)
+	internal static MellaRio.PageOrientationType ParseOrientationName(string name)
 	{
 		string text = name;
 
@@ -207,15 +207,15 @@ internal partial class CellTokenMapper
 		{
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 189))
 			{
-				return PageOrientation.Portrait;
+				return MellaRio.PageOrientationType.Portrait;
 			}
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 189))
 			{
-				return PageOrientation.Landscape;
+				return MellaRio.PageOrientationType.Landscape;
 			}
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 333))
 			{
-				return PageOrientation.Landscape;
+				return MellaRio.PageOrientationType.Landscape;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));

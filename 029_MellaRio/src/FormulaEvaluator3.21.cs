@@ -81,9 +81,9 @@ internal partial class FormulaEvaluator3
                 {
                     lastRow = 65535;
                 }
-                if (lastRow > sheet.Context().aedf(0))
+                if (lastRow > sheet.Context().GetOffset(0))
                 {
-                    lastRow = sheet.Context().aedf(0);
+                    lastRow = sheet.Context().GetOffset(0);
                 }
                 if (node.Parent() != null && (functionName = node.Parent().Name()) != null
                     && (functionName == RecordTableEnumerator.b("", stringKey)
@@ -256,9 +256,9 @@ internal partial class FormulaEvaluator3
             {
                 lastRow = 65535;
             }
-            if (lastRow > cell.Context().aect().Context().aedf(0))
+            if (lastRow > cell.Context().aect().Context().GetOffset(0))
             {
-                lastRow = cell.Context().aect().Context().aedf(0);
+                lastRow = cell.Context().aect().Context().GetOffset(0);
             }
             if (node.Parent() != null && (functionName = node.Parent().Name()) != null)
             {

@@ -69,7 +69,7 @@ internal partial class FormulaEvaluator3 {
         Track track = null;
         int num3 = 0;
         Cell cell = null;
-        int num4 = A_1.Context().aedf();
+        int num4 = A_1.Context().Length;
         if (num4 == -1)
         {
             A_3 = A_4;

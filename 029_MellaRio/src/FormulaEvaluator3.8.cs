@@ -197,7 +197,7 @@ internal partial class FormulaEvaluator3
 		{
 			for (int row = firstRow; row <= lastRow; row++)
 			{
-				if (row > sheet.Context().aedf(0))
+				if (row > sheet.Context().GetOffset(0))
 					break;
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
@@ -239,7 +239,7 @@ internal partial class FormulaEvaluator3
 		{
 			for (int row = firstRow; row <= lastRow; row++)
 			{
-				if (row > sheet.Context().aedf(0))
+				if (row > sheet.Context().GetOffset(0))
 					break;
 				for (int column = firstColumn; column <= lastColumn; column++)
 				{
@@ -390,8 +390,8 @@ internal partial class FormulaEvaluator3
 		{
 			if (node.Parent().Children()[1] == node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
-			if (sheet.Context().aedf(0) < lastRow)
-				lastRow = sheet.Context().aedf(0);
+			if (sheet.Context().GetOffset(0) < lastRow)
+				lastRow = sheet.Context().GetOffset(0);
 			CellAnchor anchor = default(CellAnchor);
 			anchor.Range.abqk = firstRow;
 			anchor.Range.abql = lastRow;
@@ -405,8 +405,8 @@ internal partial class FormulaEvaluator3
 		case 26:
 		case 27:
 		{
-			if (sheet.Context().aedf(0) < lastRow)
-				lastRow = sheet.Context().aedf(0);
+			if (sheet.Context().GetOffset(0) < lastRow)
+				lastRow = sheet.Context().GetOffset(0);
 			CellAnchor anchor = default(CellAnchor);
 			anchor.Range.abqk = firstRow;
 			anchor.Range.abql = lastRow;
@@ -452,8 +452,8 @@ internal partial class FormulaEvaluator3
 		case 38:
 			return FillNumericRange(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn, false, false);
 		case 39:
-			if (lastRow > sheet.Context().aedf(0))
-				lastRow = sheet.Context().aedf(0);
+			if (lastRow > sheet.Context().GetOffset(0))
+				lastRow = sheet.Context().GetOffset(0);
 			return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 		case 40:
 		case 41:

@@ -65,7 +65,7 @@ internal partial class FormulaEvaluator7
 
 	private object BuildValueGrid(DocumentNode node, Worksheet2 sheet, Cell cell, int firstRow, int lastRow, int firstColumn, int lastColumn)
 	{
-		int a = sheet.Context().aedf();
+		int a = sheet.Context().Length;
 		if (a == -1)
 		{
 			firstRow = lastRow;

@@ -130,7 +130,7 @@ internal partial class FormulaEvaluator7 {
             if (ReferenceEquals(grandParent.Children()[1], node)) {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
-            lastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
+            lastRow = sheet.Context().GetOffset(0) < lastRow ? sheet.Context().GetOffset(0) : lastRow;
             CellAnchor anchor = default(CellAnchor);
             anchor.Range.FirstRow = firstRow;
             anchor.Range.LastRow = lastRow;
@@ -249,7 +249,7 @@ internal partial class FormulaEvaluator7 {
             if (ReferenceEquals(parent.Children()[1], node)) {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
-            lastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
+            lastRow = sheet.Context().GetOffset(0) < lastRow ? sheet.Context().GetOffset(0) : lastRow;
             CellAnchor anchor = default(CellAnchor);
             anchor.Range.FirstRow = firstRow;
             anchor.Range.LastRow = lastRow;
@@ -266,7 +266,7 @@ internal partial class FormulaEvaluator7 {
         case 21: {
             CellAnchor anchor = default(CellAnchor);
             anchor.Range.FirstRow = firstRow;
-            anchor.Range.LastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
+            anchor.Range.LastRow = sheet.Context().GetOffset(0) < lastRow ? sheet.Context().GetOffset(0) : lastRow;
             anchor.Range.FirstColumn = firstColumn;
             anchor.Range.LastColumn = lastColumn;
             anchor.SheetIndex = sheet.RowCount();

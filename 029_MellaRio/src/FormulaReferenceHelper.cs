@@ -113,10 +113,10 @@ result[1]=end;
 return result;
 }
 
-internal static void ParseColumnRowAddress(PageMargins2 A_0, out int A_1, out int A_2)
+internal static void ParseColumnRowAddress(PageSetup2 A_0, out int A_1, out int A_2)
 {
 A_2 = A_1 = -1;
-string range=A_0.GetColumnRange();
+string range=A_0.PrintTitleColumns();
 if ((range == null) || (range == ""))
 return;
 if (range[0] == '=')
@@ -136,10 +136,10 @@ parts[1] = parts[1].Substring(1);
 A_2 = DateConverter.ToColumnIndex(parts[1]);
 }
 
-internal static void ParseNumericAddress(PageMargins2 A_0, out int A_1, out int A_2)
+internal static void ParseNumericAddress(PageSetup2 A_0, out int A_1, out int A_2)
 {
 A_2 = A_1 = -1;
-string range=A_0.GetRowRange();
+string range=A_0.PrintTitleRows();
 if ((range == null) || (range == ""))
 return;
 if (range[0] == '=')

@@ -42,7 +42,7 @@ internal class PivotField2
 		CellValueReader result;
 		for (int i = 0; i < book.GetDocument().Count; i++)
 		{
-			result = book.GetDocument().aaxu(i);
+			result = book.GetDocument()[i];
 			if (index == result.RankIndex && result.FormatStyle == style)
 			{
 				return result;
@@ -56,7 +56,7 @@ internal class PivotField2
 		System.Collections.ArrayList result = new System.Collections.ArrayList();
 		for (int i = 0; i < book.GetDocument().Count; i++)
 		{
-			entry = book.GetDocument().aaxu(i);
+			entry = book.GetDocument()[i];
 			if (index == entry.RankIndex)
 			{
 				result.Add(entry);

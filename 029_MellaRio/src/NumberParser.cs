@@ -328,7 +328,7 @@ internal class NumberParser : NumberParserBase
             {
                 sb.Replace(",", "");
                 sb.Replace(".", "");
-                sb.Append(SR.DecimalSeparator);
+                sb.Append(_data.DecimalSeparator());
                 sb.Append(number.GetLabel());
                 number.SetLabel(sb.ToString());
             }

@@ -65,9 +65,9 @@ internal class PayloadResource : RecordKey {
             // text are never touched.
             if(ichFmla < this.Name.Length) {
                 int shrId = System.BitConverter.ToUInt16(row, i + 2);
-                var obj = wb.Context().aedy().rgc(shrId);
+                var obj = wb.Context().Context().rgc(shrId);
                 SpreadsheetUtilities.CopyStyleFlagsToTarget(nextShrObj, obj, nextShrId);
-                shrId = wb.Context().aedy().rfz(obj);
+                shrId = wb.Context().Context().rfz(obj);
                 // Only the low two bytes of the new index are written back, so indices above 65535
                 // would be truncated.
                 System.Array.Copy(System.BitConverter.GetBytes(shrId), 0, this.row, i + 2, 2);
@@ -102,7 +102,7 @@ internal class PayloadResource : RecordKey {
             // to that start is added with the default rules.
             if (iRow == 0 && ichFmla != 0) {
                 var crHead = new CellReference(0, ichFmla,
-                        targetWb.Context().aedy(),
+                        targetWb.Context().Context(),
                         false);
                 crHead.Target().CopyFrom(targetWb.GetRecord2().Rules());
                 lstNew.Add(crHead);
@@ -116,9 +116,9 @@ internal class PayloadResource : RecordKey {
             var cr = new CellReference(
                     ichFmla,
                     length,
-                    targetWb.Context().aedy(),
+                    targetWb.Context().Context(),
                     false);
-            cr.Target().CopyFrom(targetWb.Context().aedy().rgc(firstCol));
+            cr.Target().CopyFrom(targetWb.Context().Context().rgc(firstCol));
             lstNew.Add(cr);
         }
         this.entries = lstNew;
@@ -134,10 +134,10 @@ internal class PayloadResource : RecordKey {
         this.entries = new System.Collections.ArrayList();
         this.row = null;
 
-        var crsTmps = others.BuildEntries(wbFrom.Context().aedy(), wbFrom);
+        var crsTmps = others.BuildEntries(wbFrom.Context().Context(), wbFrom);
         for (int i = 0; i < crsTmps.Count; ++i) {
             var crTmp = (CellReference)crsTmps[i];
-            var cr = new CellReference(crTmp.Row(), crTmp.Column(), wbTo.Context().aedy(), false);
+            var cr = new CellReference(crTmp.Row(), crTmp.Column(), wbTo.Context().Context(), false);
             cr.Target().CopyFrom(crTmp.CurrentTarget());
             this.entries.Add(cr);
         }

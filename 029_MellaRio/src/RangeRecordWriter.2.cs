@@ -232,7 +232,7 @@ internal partial class RangeRecordWriter
 	internal void BuildRangeBuckets()
 	{
 		string sectionPrefix = "P_";
-		PageMargins2 pageSetup = Context.GetPageSetup();
+		PageSetup2 pageSetup = Context.PageSetup;
 		StoreHeaderSection(pageSetup.GetHeader(0), 0, sectionPrefix);
 		StoreHeaderSection(pageSetup.GetHeader(1), 1, sectionPrefix);
 		StoreHeaderSection(pageSetup.GetHeader(2), 2, sectionPrefix);
@@ -258,17 +258,17 @@ internal partial class RangeRecordWriter
 				MergeSectionFonts(fonts, FooterSections);
 			}
 		}
-		HasAltHeaderFooter = pageSetup.HasAltHeaderFooter();
+		HasAltHeaderFooter = pageSetup.DifferentOddEven();
 		if (!HasAltHeaderFooter)
 		{
 			return;
 		}
-		StoreAltHeaderSection(pageSetup.GetAltHeader(0), 0, sectionPrefix);
-		StoreAltHeaderSection(pageSetup.GetAltHeader(1), 1, sectionPrefix);
-		StoreAltHeaderSection(pageSetup.GetAltHeader(2), 2, sectionPrefix);
-		StoreAltFooterSection(pageSetup.GetAltFooter(0), 0, sectionPrefix);
-		StoreAltFooterSection(pageSetup.GetAltFooter(1), 1, sectionPrefix);
-		StoreAltFooterSection(pageSetup.GetAltFooter(2), 2, sectionPrefix);
+		StoreAltHeaderSection(pageSetup.GetEvenPageHeader(0), 0, sectionPrefix);
+		StoreAltHeaderSection(pageSetup.GetEvenPageHeader(1), 1, sectionPrefix);
+		StoreAltHeaderSection(pageSetup.GetEvenPageHeader(2), 2, sectionPrefix);
+		StoreAltFooterSection(pageSetup.GetEvenPageFooter(0), 0, sectionPrefix);
+		StoreAltFooterSection(pageSetup.GetEvenPageFooter(1), 1, sectionPrefix);
+		StoreAltFooterSection(pageSetup.GetEvenPageFooter(2), 2, sectionPrefix);
 		if (AltHeaderSections != null || AltFooterSections != null)
 		{
 			ArrayList fonts = Book.Fonts;

@@ -689,7 +689,7 @@ internal partial class RecordParser2
     {
         data = packageReader.ReadPrefixedBytes(reader);
         CellValueReader filter = new CellValueReader(worksheet);
-        scanner.Document.aaxu(filter);
+        scanner.Document.AddEntry(filter);
         filter.RankIndex = BitConverter.ToInt32(data, 0);
         filter.OffsetValue = BitConverter.ToInt32(data, 4);
         int style = BitConverter.ToInt32(data, 8);

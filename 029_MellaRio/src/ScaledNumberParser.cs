@@ -27,10 +27,10 @@ internal abstract class ScaledNumberParser : FormatParserBase
 		}
 	}
 
-	public override MarkedTextBuffer __n5feceb66ffc86f38d952786c(FormatContext context, TypeCode typeCode, object value)
+	public override MarkedTextBuffer Format(FormatContext context, TypeCode typeCode, object value)
 	{
-		MarkedTextBuffer buffer = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
-		if (buffer.Kind() != ValueKind6.Pending)
+		MarkedTextBuffer buffer = base.Format(context, typeCode, value);
+		if (buffer.Kind != ValueKind6.Pending)
 		{
 			return buffer;
 		}
@@ -43,11 +43,11 @@ internal abstract class ScaledNumberParser : FormatParserBase
 			this.__n5feceb66ffc86f38d952786c(context, (double)value * this.state.aaxd(), buffer);
 			return buffer;
 		case TypeCode.DateTime:
-			this.__n5feceb66ffc86f38d952786c(context, base.__n5feceb66ffc86f38d952786c((DateTime)value) * this.state.aaxd(), buffer);
+			this.__n5feceb66ffc86f38d952786c(context, base.ConvertToSerial((DateTime)value) * this.state.aaxd(), buffer);
 			return buffer;
 		case TypeCode.Decimal:
 		default:
-			base.__n5feceb66ffc86f38d952786c(value, typeCode, buffer);
+			base.WriteLiteral(value, typeCode, buffer);
 			return buffer;
 		}
 	}
@@ -61,7 +61,7 @@ internal abstract class ScaledNumberParser : FormatParserBase
 		end = chars.Length;
 		while (start < end)
 		{
-			start = this.__n5feceb66ffc86f38d952786c(chars, start, end, output);
+			start = this.ParseLiteral(chars, start, end, output);
 		}
 	}
 
@@ -196,7 +196,7 @@ internal abstract class ScaledNumberParser : FormatParserBase
 		output.Insert(digitPositions[0], separator);
 	}
 
-	protected override int __n5feceb66ffc86f38d952786c(char[] chars, int start, int end, StringBuilder output)
+	protected override int ParseLiteral(char[] chars, int start, int end, StringBuilder output)
 	{
 		switch (chars[start])
 		{
@@ -212,11 +212,11 @@ internal abstract class ScaledNumberParser : FormatParserBase
 			start++;
 			return start;
 		default:
-			return base.__n5feceb66ffc86f38d952786c(chars, start, end, output);
+			return base.ParseLiteral(chars, start, end, output);
 		}
 	}
 
-	public override ValueKind6 __n4e07408562bedb8b60ce05c1()
+	public override ValueKind6 GetKind()
 	{
 		return ValueKind6.Number;
 	}

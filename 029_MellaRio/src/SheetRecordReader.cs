@@ -262,7 +262,7 @@ internal class SheetRecordReader
 
         if (isCellFormat || source.IsStyleApplied)
         {
-            target.Name2(this.workbook.Sheets().rfo((int)source.BorderLeft));
+            target.Name2(this.workbook.Sheets().GetFieldName((int)source.BorderLeft));
             target.TagId((int)source.BorderLeft);
         }
         target.HasTopBorder(source.IsStyleApplied);

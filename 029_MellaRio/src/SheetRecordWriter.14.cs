@@ -146,7 +146,7 @@ internal partial class SheetRecordWriter
 	private void WriteSheetRecords()
 	{
 		int key = 8;
-		if (aquy)
+		if (IsCompact)
 		{
 			return;
 		}
@@ -213,11 +213,11 @@ internal partial class SheetRecordWriter
 				allocator.GetCellFlagged(dataRow, column, false).ParseAndSetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				if (hasHeaderRow)
 				{
-					BuildCellList(dataRow, dataColumn, null, aqun);
+					BuildCellList(dataRow, dataColumn, null, entries);
 				}
 				else
 				{
-					WriteCellRow(dataRow, dataColumn, null, aqun);
+					WriteCellRow(dataRow, dataColumn, null, entries);
 				}
 			}
 			return;
@@ -271,7 +271,7 @@ internal partial class SheetRecordWriter
 			BuildCellText(dataRow, column);
 		}
 
-		if (aqus & isRowOpen)
+		if (isDirty & isRowOpen)
 		{
 			for (int i = 0; i < bindings.Count; i++)
 			{
@@ -306,7 +306,7 @@ internal partial class SheetRecordWriter
 
 	private void WriteAllRows()
 	{
-		if (aquy)
+		if (IsCompact)
 		{
 			return;
 		}

@@ -60,8 +60,8 @@ internal partial class SheetRecordWriter {
 				band = context.Cells().anyq((int) lastSpan).osm();
 			} else {
 				// A Span of -2 marks an item with no cell of its own, so the band falls back to
-				// aqur.
-				band = aqur;
+				// recordIndex.
+				band = recordIndex;
 			}
 			int end = FindSegmentEnd(band);
 			ArrayList offsets = new ArrayList();
@@ -126,7 +126,7 @@ internal partial class SheetRecordWriter {
 			if (lastSpan != -2) {
 				band = context.Cells().anyq((int) lastSpan).osm();
 			} else {
-				band = aqur;
+				band = recordIndex;
 			}
 			ArrayList positions = new ArrayList();
 

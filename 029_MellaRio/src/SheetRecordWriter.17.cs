@@ -50,7 +50,7 @@ internal partial class SheetRecordWriter
 			}
 			else
 			{
-				fieldLevel = aqur;
+				fieldLevel = recordIndex;
 			}
 			if (field >= 0 && fieldLevel < context.Columns().GetCount() - 1 && context.Cells().GetItem(field).HasTotals())
 			{
@@ -128,7 +128,7 @@ internal partial class SheetRecordWriter
 				int fieldLevel;
 				if (useGroupLevel)
 				{
-					fieldLevel = aqur;
+					fieldLevel = recordIndex;
 				}
 				else
 				{
@@ -263,11 +263,11 @@ internal partial class SheetRecordWriter
 			{
 				if (mode == MellaRio.AxisTypes.Column)
 				{
-					InsertNode(aqur, group, columnGroups);
+					InsertNode(recordIndex, group, columnGroups);
 				}
 				else if (mode == MellaRio.AxisTypes.Row)
 				{
-					InsertNode(aqur, group, rowGroups);
+					InsertNode(recordIndex, group, rowGroups);
 				}
 				continue;
 			}
@@ -298,7 +298,7 @@ internal partial class SheetRecordWriter
 			short field = (short)current.Span();
 			if (field == -2 || field == 254)
 			{
-				currentLevel = aqur;
+				currentLevel = recordIndex;
 			}
 			else
 			{

@@ -27,7 +27,7 @@ internal partial class SheetRecordWriter {
 				if (record.IsActive())
 				{
 					item = context.Columns().anyq(column).GetItems().oqu(record.Payload[column]);
-					if (record.Row >= aqur)
+					if (record.Row >= recordIndex)
 					{
 						allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
@@ -44,7 +44,7 @@ internal partial class SheetRecordWriter {
 				{
 					while (column < record.Column)
 					{
-						if (column == aqur)
+						if (column == recordIndex)
 						{
 							allocator.GetCellFlagged(A_0 + index, A_1 + column, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
@@ -122,7 +122,7 @@ internal partial class SheetRecordWriter {
 				if (record.IsActive())
 				{
 					CellRecord4 item = context.Rows().anyq(y).GetItems().oqu(record.Payload[y]);
-					if (record.Row >= aqur)
+					if (record.Row >= recordIndex)
 					{
 						allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(string.Concat(NullToDefault(item.GetValue()), record.TypeName()));
 					}
@@ -146,7 +146,7 @@ internal partial class SheetRecordWriter {
 				{
 					for (; y < record.Column; y++)
 					{
-						if (y == aqur)
+						if (y == recordIndex)
 						{
 							allocator.GetCellFlagged(A_0 + y, A_1 + x, false).ParseAndSetText(context.Values().anyq(record.GroupLevel()).GetText());
 						}
@@ -202,9 +202,9 @@ internal partial class SheetRecordWriter {
 			}
 			return false;
 		}
-		for (int num2 = A_0.Row + A_0.Column; num2 < aqut.Length; num2++)
+		for (int num2 = A_0.Row + A_0.Column; num2 < rowSkipped.Length; num2++)
 		{
-			if (aqut[num2])
+			if (rowSkipped[num2])
 			{
 				return true;
 			}

@@ -245,7 +245,7 @@ internal partial class SheetRecordWriter
                 if (!context.Columns().GetItem(group.OutlineLevel()).IsOption128Set())
                     return;
 
-                items = FilterItems(aqun, group, mode == MellaRio.AxisTypes.Row, context.Columns());
+                items = FilterItems(entries, group, mode == MellaRio.AxisTypes.Row, context.Columns());
             }
         }
 
@@ -276,7 +276,7 @@ internal partial class SheetRecordWriter
             }
             else
             {
-                filtered = FilterItems(aqun, current, mode == MellaRio.AxisTypes.Column, context.Rows());
+                filtered = FilterItems(entries, current, mode == MellaRio.AxisTypes.Column, context.Rows());
             }
 
             object value = ResolveNode(null, null, filtered, true, field, index, current);
@@ -323,7 +323,7 @@ internal partial class SheetRecordWriter
             context.Lines = (pendingAnnotations = new ArrayList());
             bindings = (completedItems = new ArrayList());
             columnViews = (errorList = new ArrayList());
-            WriteEntries(aqul, context.Columns(), columnMask, 0, hasPlaceholder);
+            WriteEntries(primaryState, context.Columns(), columnMask, 0, hasPlaceholder);
         }
         else
         {
@@ -353,7 +353,7 @@ internal partial class SheetRecordWriter
             context.ColumnFields = (pendingAnnotations = new ArrayList());
             cellObjects = (completedItems = new ArrayList());
             cellViews = (errorList = new ArrayList());
-            WriteEntries(aqum, context.Rows(), rowMask, 0, hasPlaceholder);
+            WriteEntries(secondaryState, context.Rows(), rowMask, 0, hasPlaceholder);
         }
         else
         {

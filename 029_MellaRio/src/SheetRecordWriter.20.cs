@@ -7,7 +7,7 @@ internal partial class SheetRecordWriter
 		int a = context.BaseIndex;
 		int b = context.BaseColumn;
 
-		if (aquy)
+		if (IsCompact)
 		{
 			context.FirstRow = a + 13;
 			context.ColumnSpan = b + 6;
@@ -148,8 +148,8 @@ internal partial class SheetRecordWriter
 		keyCounter = 0;
 		rowLabels = new Hashtable();
 		columnLabels = new Hashtable();
-		CollectKeys(aqul, context.Columns(), 0);
-		WriteNode(aqum, context.Rows(), 0);
+		CollectKeys(primaryState, context.Columns(), 0);
+		WriteNode(secondaryState, context.Rows(), 0);
 	}
 
 	private void CollectKeys(ReceiveState node, RecordList2 fields, int depth)
@@ -245,7 +245,7 @@ internal partial class SheetRecordWriter
 		if (!parent.IsLocked2())
 		{
 			int recordIndex = parent.GetRecordIndex();
-			if (mode != MellaRio.AxisTypes.Row || recordIndex > aqur)
+			if (mode != MellaRio.AxisTypes.Row || recordIndex > this.recordIndex)
 			{
 				if (!parent.IsOption32Set() || !parent.IsOption128Set())
 				{
@@ -253,7 +253,7 @@ internal partial class SheetRecordWriter
 					loopCount++;
 				}
 			}
-			else if (recordIndex - aqur < -1)
+			else if (recordIndex - this.recordIndex < -1)
 			{
 				int valueCount = context.Values().Count();
 				for (int s = 0; s < valueCount; s++)

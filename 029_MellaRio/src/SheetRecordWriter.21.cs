@@ -71,10 +71,10 @@ internal partial class SheetRecordWriter
         }
 
         int recordIndex = parent.GetRecordIndex();
-        if (recordIndex - dataLevel == -1 || recordIndex == dataLevel)
+        if (recordIndex - this.recordIndex == -1 || recordIndex == this.recordIndex)
             return;
 
-        if (recordIndex >= dataLevel)
+        if (recordIndex >= this.recordIndex)
         {
             columnLabels[keyCounter] = level.ToString();
             keyCounter++;
@@ -119,19 +119,19 @@ internal partial class SheetRecordWriter
                 for (int nY = level + 1; nY < fields.Count(); nY++)
                     iterator[4 + nY] = 32767;
 
-                if (mode != fields.Kind() || level >= dataLevel)
+                if (mode != fields.Kind() || level >= recordIndex)
                 {
                     AddRowWithCells(iterator, child.Pending);
                 }
                 else if (field.IsOption32Set())
                 {
                     AddRowWithCells(iterator, child.Pending);
-                    iterator[2] = dataLevel + 1;
-                    iterator[0] = dataLevel;
+                    iterator[2] = recordIndex + 1;
+                    iterator[0] = recordIndex;
                     for (int nY = 0; nY < context.Values().Count(); nY++)
                     {
                         iterator[3] |= nY << 1;
-                        iterator[4 + dataLevel] = nY;
+                        iterator[4 + recordIndex] = nY;
                         AddRowWithCells(iterator, child.Pending);
                         iterator[3] &= 65025;
                     }
@@ -139,14 +139,14 @@ internal partial class SheetRecordWriter
                 }
                 else
                 {
-                    iterator[4 + dataLevel] = 0;
+                    iterator[4 + recordIndex] = 0;
                     AddRowWithCells(iterator, child.Pending);
-                    iterator[2] = dataLevel + 1;
-                    iterator[0] = dataLevel;
+                    iterator[2] = recordIndex + 1;
+                    iterator[0] = recordIndex;
                     for (int nY = 1; nY < context.Values().Count(); nY++)
                     {
                         iterator[3] |= nY << 1;
-                        iterator[4 + dataLevel] = nY;
+                        iterator[4 + recordIndex] = nY;
                         AddRowWithCells(iterator, child.Pending);
                         iterator[3] &= 65025;
                     }
@@ -275,7 +275,7 @@ internal partial class SheetRecordWriter
         for (int nY = 1; nY < fields.Count(); nY++)
             iterator[4 + nY] = 32767;
 
-        if (mode == fields.Kind() && level < dataLevel)
+        if (mode == fields.Kind() && level < recordIndex)
         {
             WriteIndexMask(iterator, level);
             return;

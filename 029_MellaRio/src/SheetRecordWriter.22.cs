@@ -11,7 +11,7 @@ internal partial class SheetRecordWriter
 			return;
 		}
 
-		if (aqus || field.IsVisible())
+		if (isDirty || field.IsVisible())
 		{
 			path[1] = 1;
 			WriteIndexMask(path, level);
@@ -94,13 +94,13 @@ internal partial class SheetRecordWriter
 
 		path[3] |= 512;
 
-		if (list.Kind() == mode && level < aqur)
+		if (list.Kind() == mode && level < recordIndex)
 		{
 			WriteRecordHeader(path, level, list, field);
 		}
 		else if (!field.HasFlag((Flag)0))
 		{
-			if (aqus || field.IsVisible())
+			if (isDirty || field.IsVisible())
 			{
 				path[1] = 1;
 				AddRowWithCells(path, cells);
@@ -319,15 +319,15 @@ internal partial class SheetRecordWriter
 
 	internal void BuildRecordIndex()
 	{
-		aqup = context.Data.ajne.otz;
+		processedFlags = context.Data.ajne.otz;
 
-		aqun = new ArrayList();
+		entries = new ArrayList();
 
 		ArrayList records = context.Data.ajne.oty;
 
 		int groupCount = 0;
 
-		Hashtable[] groups = new Hashtable[aqup.Length];
+		Hashtable[] groups = new Hashtable[processedFlags.Length];
 
 		for (int columnIndex = 0; columnIndex < context.Columns().anyp(); columnIndex++)
 		{
@@ -421,7 +421,7 @@ internal partial class SheetRecordWriter
 		{
 			for (int readerIndex = 0; readerIndex < context.GetDocument().Count; readerIndex++)
 			{
-				CellValueReader reader = context.GetDocument().aaxu(readerIndex);
+				CellValueReader reader = context.GetDocument()[readerIndex];
 
 				if (SpreadsheetCodec.IsExtendedFunction(reader.FormatStyle))
 				{
@@ -513,7 +513,7 @@ internal partial class SheetRecordWriter
 				}
 			}
 
-			aqun.Add(new ParameterSet2(values));
+			entries.Add(new ParameterSet2(values));
 		}
 	}
 

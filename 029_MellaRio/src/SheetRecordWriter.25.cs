@@ -133,7 +133,7 @@ internal partial class SheetRecordWriter
 						int limit = filter.Priority;
 						if (percent)
 						{
-							limit = limit * aqun.Count / 100;
+							limit = limit * entries.Count / 100;
 							if (limit == 0)
 							{
 								limit = 1;
@@ -232,7 +232,7 @@ internal partial class SheetRecordWriter
 			}
 			if (rowIndexes == null)
 			{
-				rowIndexes = new int[aqup.Length][];
+				rowIndexes = new int[processedFlags.Length][];
 			}
 			rowIndexes[rowIndex] = CollectIndexes(rowField);
 		}
@@ -249,7 +249,7 @@ internal partial class SheetRecordWriter
 			}
 			if (colMap == null)
 			{
-				colMap = new int[aqup.Length][];
+				colMap = new int[processedFlags.Length][];
 			}
 			colMap[columnIndex] = CollectIndexes(columnField);
 		}
@@ -258,19 +258,19 @@ internal partial class SheetRecordWriter
 	{
 		if (context.Rows().Count() != 0)
 		{
-			aqum = new ReceiveState();
-			aqum.Pending = aqun;
-			FillOutlineNodes(aqum, context.Rows(), 0, !(context.Columns().Count() == 0));
-			aqum.Pending = null;
+			secondaryState = new ReceiveState();
+			secondaryState.Pending = entries;
+			FillOutlineNodes(secondaryState, context.Rows(), 0, !(context.Columns().Count() == 0));
+			secondaryState.Pending = null;
 		}
 		if (context.Columns().Count() == 0)
 		{
 			return;
 		}
-		aqul = new ReceiveState();
-		aqul.Pending = aqun;
-		FillOutlineNodes(aqul, context.Columns(), 0, false);
-		aqul.Pending = null;
+		primaryState = new ReceiveState();
+		primaryState.Pending = entries;
+		FillOutlineNodes(primaryState, context.Columns(), 0, false);
+		primaryState.Pending = null;
 	}
 	private int[] CollectIndexes(PivotField2 field)
 	{

@@ -147,7 +147,7 @@ internal partial class SheetRecordWriter
 		int count;
 		bool flag;
 		PivotField2 field = context.Cells().anyq(record.CountOtherParents());
-		System.Collections.ArrayList values = ValueChecks.ReadRowValues(items, false, field, aqup, field.GetStyle(), context.Data, 0, null, out count, out flag);
+		System.Collections.ArrayList values = ValueChecks.ReadRowValues(items, false, field, processedFlags, field.GetStyle(), context.Data, 0, null, out count, out flag);
 		return Statistics.ComputeStatistic(field.GetStyle(), count, values, flag);
 	}
 
@@ -176,14 +176,14 @@ internal partial class SheetRecordWriter
 		if (field.HasSxDefinition() && values.Count != 0)
 		{
 			IsRebuilding = true;
-			allocator.Context().rfo(this);
+			allocator.Context().SetFormulaSource(this);
 			object paths = BuildIndexPaths(field.parent.sxCache.anth);
-			allocator.Context().rfo(null);
+			allocator.Context().SetFormulaSource(null);
 			return paths;
 		}
 		int count;
 		bool flag;
-		System.Collections.ArrayList rows = ValueChecks.ReadRowValues(values, includeAll, field, aqup, field.GetStyle(), context.Data, position, record, out count, out flag);
+		System.Collections.ArrayList rows = ValueChecks.ReadRowValues(values, includeAll, field, processedFlags, field.GetStyle(), context.Data, position, record, out count, out flag);
 		return Statistics.ComputeStatistic(field.GetStyle(), count, rows, flag);
 	}
 

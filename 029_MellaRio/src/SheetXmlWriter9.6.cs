@@ -9,15 +9,15 @@ internal partial class SheetXmlWriter9 : object
 	{
 		int textId = 10;
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
-		if (this.worksheet.Context().aedi(0) >= 0 && this.worksheet.Context().aedf(0) >= 0)
+		if (this.worksheet.Context().ResolveWidth(0) >= 0 && this.worksheet.Context().GetOffset(0) >= 0)
 		{
 			object[] parts = new object[]
 			{
-				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().aedg()),
-				this.worksheet.Context().aedz() + 1,
+				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().LastUsedIndex),
+				this.worksheet.Context().NonEmptyCount + 1,
 				RecordTableEnumerator.b("", textId),
-				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().aedi(0)),
-				this.worksheet.Context().aedf(0) + 1
+				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().ResolveWidth(0)),
+				this.worksheet.Context().GetOffset(0) + 1
 			};
 			string text = string.Concat(parts);
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), text);
