@@ -96,12 +96,12 @@ internal class VirtualFolder : IDisposable
     internal void AddArchiveEntry(ZipEntry entry)
     {
         StreamHolder file = new StreamHolder(entry.DataStream);
-        file.Label = GetFileName(entry.FileName);
+        file.Label(GetFileName(entry.FileName));
         AddFile(file);
     }
     internal void AddFile(StreamHolder file)
     {
-        string[] parts = file.Label.Split('/');
+        string[] parts = file.Label().Split('/');
         string key = parts[parts.Length - 1];
         Files.Add(key, file);
     }
@@ -146,7 +146,7 @@ internal class VirtualFolder : IDisposable
     internal void AddFileLink(StreamHolder file)
     {
         LabeledStream link = new LabeledStream(file);
-        Links.Add(file.Label, link);
+        Links.Add(file.Label(), link);
     }
     private string GetFileName(string path)
     {
@@ -206,8 +206,8 @@ internal class VirtualFolder : IDisposable
         {
             foreach (var kvpLink in LinkTable)
             {
-                kvpLink.Value.Label = "" + kvpLink.Value.Label;
-                kvpLink.Value.FileName = "";
+                kvpLink.Value.Label("" + kvpLink.Value.Label());
+                kvpLink.Value.FileName("");
                 entries.Add(kvpLink.Value);
             }
         }
@@ -220,66 +220,66 @@ internal class VirtualFolder : IDisposable
             {
                 string name = kvpFile.Key.ToLower();
                 StreamHolder file = kvpFile.Value;
-                file.Label = prefix + name;
+                file.Label(prefix + name);
 
                 if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.StartsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.EndsWith("") || name.EndsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.EndsWith("") || name.EndsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.EndsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else if (name.EndsWith(""))
-                    file.FileName = "";
+                    file.FileName("");
                 else
-                    file.FileName = "";
+                    file.FileName("");
 
                 entries.Add(file);
             }

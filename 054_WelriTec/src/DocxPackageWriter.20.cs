@@ -216,6 +216,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         this.writer.aezq();
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField, which is built (WT170 S26)
     private void WriteSequenceField(WelriTec.Fields.SequenceField field)
     {
         this.writer.aezr(WelriTec.BookmarkStart.b("", 0), WelriTec.BookmarkStart.b("", 0), this.tagNames[WelriTec.BookmarkStart.b("", 0)]);
@@ -244,6 +245,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         this.writer.aezt(stringBuilder.ToString());
         this.writer.aezq();
     }
+#endif
 
     private string ConvertTextFormat(WelriTec.Documents.TextFormat textFormat)
     {

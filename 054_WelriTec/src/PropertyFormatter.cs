@@ -394,7 +394,7 @@ class PropertyFormatter
 		// current meta file size
 		writer.Write((uint)data.Length);
 
-		ImageData2 metafile = ImageIo.LoadDibBytes(data);
+		PageGeometry2 metafile = ImageHelper.ReadPlaceableMetafileFromBytes(data);
 		writer.Write(metafile.PenCount());
 		writer.Write(metafile.BrushCount());
 		writer.Write(metafile.RegionCount());

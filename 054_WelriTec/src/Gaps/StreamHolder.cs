@@ -4,12 +4,10 @@ using System.IO;
 /// The names the package tree's users (PartContainer, OpcPackage, the readers and writers) give a kept part
 /// (DocumentPart): its stream, its path in the package (the label, which the flat-XML reader and writer call the
 /// part's name), its content type (set by the flat-XML reader and by PartContainer.GetParts, written by the flat-XML
-/// writer) and a copy of it.
+/// writer; kept where FileName() keeps it, the name Core.WeOnlyXmlNodeReader and DocxPackageWriter.3.2 give it) and a copy of it.
 /// </summary>
 internal partial class StreamHolder
 {
-	private string contentType;
-
 	internal Stream GetStream() { return BaseStream(); }
 	internal Stream fbr() { return BaseStream(); }
 
@@ -21,9 +19,9 @@ internal partial class StreamHolder
 	internal string GetName() { return Label(); }
 	internal void SetName(string value) { Label(value); }
 
-	internal string GetContentType() { return contentType; }
-	internal void SetContentType(string value) { contentType = value; }
-	internal void fbo(string value) { contentType = value; }
+	internal string GetContentType() { return FileName(); }
+	internal void SetContentType(string value) { FileName(value); }
+	internal void fbo(string value) { FileName(value); }
 
 	internal StreamHolder fbo() { return Clone(); }
 }

@@ -1,0 +1,11 @@
+// Written from its callers (DocxPackageWriter.20.3 GetNumberingSwitch, DocxPackageWriter.21 GetCaptionName) for WT170: the numbering
+// of a SEQ field. Nothing fixes the values; fresh distinct ones.
+namespace WelriTec.Documents
+{
+	public enum CaptionNumberingFormat
+	{
+		Number = 0,
+		Roman = 1,
+		Alphabetic = 2
+	}
+}

@@ -1,0 +1,31 @@
+// Written from its callers (the readers make it for FieldSequence codes: RtfDocumentReader.8, DocumentConverter.8, RtfImporter.8;
+// the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField) for WT170:
+// a SEQ field.
+using WelriTec.Documents;
+
+namespace WelriTec.Fields
+{
+	public class SequenceField : Field
+	{
+		public SequenceField(Document doc)
+			: base(doc)
+		{
+			Type = FieldType.FieldSequence;
+		}
+
+		/// <summary>
+		/// The name of the sequence the field counts (the SEQ identifier).
+		/// </summary>
+		public string CaptionName { get; set; }
+
+		/// <summary>
+		/// The case the number is written in (\* Upper, Lower, FirstCap, Caps).
+		/// </summary>
+		public TextFormat TextFormat { get; set; }
+
+		/// <summary>
+		/// The numbering of the sequence (\* Arabic, Roman, ALPHABETIC).
+		/// </summary>
+		public CaptionNumberingFormat NumberFormat { get; set; }
+	}
+}
