@@ -5,7 +5,7 @@ internal partial class EmfPictureBlip : BlipInfo
 {
     internal override WelriTec.Fields.Shape.PresetTexture TextureType() => WelriTec.Fields.Shape.PresetTexture.Custom;
 
-    internal WelriTec.Core.Escher.CompressionMethod Compression() => WelriTec.Core.Escher.CompressionMethod.msocompressionZip;
+    internal WelriTec.Core.Escher.CompressionMethod Compression() => WelriTec.Core.Escher.CompressionMethod.msocompressionDeflate;
 
     internal override byte[] ImageData() => ehw?.gpz();
 
@@ -99,7 +99,7 @@ internal partial class EmfPictureBlip : BlipInfo
         }
         byte[] data = new byte[length];
         stream.Read(data, 0, length);
-        if (compressionMethod != WelriTec.Core.Escher.CompressionMethod.msocompressionZip)
+        if (compressionMethod != WelriTec.Core.Escher.CompressionMethod.msocompressionDeflate)
         {
             ehw = Media.Images.lut(data, false);
         }

@@ -30,8 +30,8 @@ internal abstract class EscherBlipRecord : EscherRecordBase2 {
     }
 
     internal bool ValidateHeader() {
-        MSOFBT type = base.GetHeader().hee();
-        int instance = base.GetHeader().hea();
+        MSOFBT type = base.GetHeader().Type;
+        int instance = base.GetHeader().Instance;
         if (type == MSOFBT.msofbtBlipEMF && instance == 0x3D5) {
             return true;
         }
@@ -57,7 +57,7 @@ internal abstract class EscherBlipRecord : EscherRecordBase2 {
     }
 
     internal Codec GetBlipType() {
-        return (Codec) (base.GetHeader().hee() - 0xF018);
+        return (Codec) (base.GetHeader().Type - 0xF018);
     }
 
     internal WelriTec.Documents.ImageFormat GetImageFormat() {

@@ -203,13 +203,13 @@ internal partial class EscherShapeProperties : EscherRecordBase2
     [System.Runtime.CompilerServices.SpecialName]
     internal EscherShapeType ShapeType()
     {
-        return (EscherShapeType) GetHeader().hea();
+        return (EscherShapeType) GetHeader().Instance;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void ShapeType(EscherShapeType value)
     {
-        GetHeader().heb((int) value);
+        GetHeader().Instance = (int) value;
     }
 
     internal EscherShapeProperties(WelriTec.Document document) : base(WelriTec.Core.Escher.MSOFBT.msofbtSp, 2, document)

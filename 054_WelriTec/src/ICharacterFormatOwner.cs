@@ -2,6 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
+#if WELRITEC_FORMATOWNER_UNUSED // ICharacterFormatOwner: its base sprプ and source sprぢ are declared nowhere; nothing built implements or names it (the WelriTec.3.cs copy is under #if too) (WT169 S26)
 /// <summary>
 /// Adds paragraph, document and character-format access to the base contract. ReadCharacterFormat
 /// and WriteCharacterFormat are the read and write pair for this owner's own format.
@@ -21,6 +22,7 @@ internal interface ICharacterFormatOwner : sprプ
 
 	void WriteCharacterFormat(WelriTec.Formatting.CharacterFormat characterFormat);
 }
+#endif
 
 /// <summary>
 /// A single integer slot that is read and written as a pair.
@@ -32,6 +34,7 @@ internal interface IValueHolder
 	void WriteValue(int value);
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // IStyleManager: over sprヱ, declared nowhere; nothing built implements or names it (WT169 S26)
 /// <summary>
 /// Style lookup and naming. Styles can be found either by a pair of ints or by a key.
 /// </summary>
@@ -51,6 +54,7 @@ internal interface IStyleManager
 
 	string GetStyleName(WelriTec.Documents.Style style, bool option);
 }
+#endif
 
 /// <summary>
 /// Attributes are addressed by int key. GetAttribute and GetAttributeValue are separate entry
@@ -116,6 +120,7 @@ internal interface IIndexedReader
 	object ReadIndexed(int index);
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // IShapeContainer: over IShapeRegistry, declared nowhere; nothing built implements or names it (WT169 S26)
 /// <summary>
 /// Shapes and OLE objects are registered by string name. ContainsShape lets a caller check a name
 /// before fetching by it.
@@ -159,7 +164,9 @@ internal interface IShapeContainer
 
 	ShapeAttributes GetShapeEntry(string name);
 }
+#endif
 
+#if WELRITEC_FORMATOWNER_UNUSED // IEncodingProvider: over sprㆈ, declared nowhere; nothing built implements or names it (WT169 S26)
 /// <summary>
 /// Turns ints, byte arrays and strings into text, and exposes the name, label, options and flags of
 /// the encoding in use.
@@ -186,6 +193,7 @@ internal interface IEncodingProvider
 
 	void SetEncodingEnabled(bool value);
 }
+#endif
 
 /// <summary>
 /// Keyed property bag. HasProperty lets a caller tell an absent key apart from a stored value
@@ -206,6 +214,7 @@ internal interface IPropertyStore
 	bool HasProperty(int key);
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // IStyleFormatting (over sprづ/sprて/sprで, declared nowhere; nothing built implements or names it) and ProcessingMode Mode0..Mode2, a placeholder repeat of the built Enums.cs ProcessingMode (None/Read/Write...), whose members no file names (WT169 S26)
 /// <summary>
 /// A style that also carries paragraph, character, table and list formatting.
 /// </summary>
@@ -228,6 +237,7 @@ internal enum ProcessingMode : int
 	Mode1 = 1,
 	Mode2 = 2,
 }
+#endif
 
 internal enum MarkerKind : byte
 {
@@ -317,10 +327,12 @@ internal enum ScopeKind : int
 	Scope2 = 2,
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // IFieldUpdater: over sprゕ/sprゑ, declared nowhere; nothing built implements or names it (WT169 S26)
 internal interface IFieldUpdater
 {
 	void UpdateFields(sprゕ context, sprゑ[] items);
 }
+#endif
 
 internal interface IIndexLookup
 {
@@ -1036,6 +1048,7 @@ internal interface ITransactionalStore
 	void CommitTransaction();
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // ITextComposer (over RowBuffer) and IFontFactory (over spr䢼/spr䎠), declared nowhere; nothing built implements or names them (WT169 S26)
 internal interface ITextComposer
 {
 	/// <summary>
@@ -1058,3 +1071,4 @@ internal interface IFontFactory : spr䢼
 	/// </summary>
 	spr䎠 CreateStyledFont(string familyName, float size, FontStyle style, FontStyle secondStyle, bool option);
 }
+#endif

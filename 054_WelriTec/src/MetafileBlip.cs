@@ -45,12 +45,12 @@ internal class MetafileBlip : BlipRecord
         hny(bw);
         bw.Write(array.Length);
         PageGeometry2 dis = ImageHelper.ReadMetafileFromBytes(imageData);
-        bw.Write(dis.OriginX);
-        bw.Write(dis.OriginY);
+        bw.Write(dis.X);
+        bw.Write(dis.Y);
         bw.Write(dis.Right);
         bw.Write(dis.Bottom);
-        bw.Write(dis.PixelWidth);
-        bw.Write(dis.PixelHeight);
+        bw.Write(dis.RoundedWidthInPoints);
+        bw.Write(dis.RoundedHeightInPoints);
         if (array.Length > 16384)
         {
             MemoryStream memoryStream = new MemoryStream(array);
@@ -103,7 +103,7 @@ internal class MetafileBlip : BlipRecord
             int bottom = reader.ReadInt32();
             int width = reader.ReadInt32();
             int height = reader.ReadInt32();
-            PageGeometry2 rcBounds = PageGeometry2.Create(left, top, right, bottom, width, height);
+            PageGeometry2 rcBounds = PageGeometry2.FromCornersAndResolution(left, top, right, bottom, width, height);
             int compressedLength = reader.ReadInt32();
             if (compressedLength <= 0)
             {

@@ -18,7 +18,7 @@ internal class BlipShape : EscherBlipRecord
 
     internal override WelriTec.Fields.Shape.PresetTexture GetPresetTexture() { return WelriTec.Fields.Shape.PresetTexture.Custom; }
 
-    internal CompressionMethod Compression() { return CompressionMethod.msocompressionZip; }
+    internal CompressionMethod Compression() { return CompressionMethod.msocompressionDeflate; }
 
     internal override byte[] GetPictureData()
     {
@@ -68,9 +68,9 @@ internal class BlipShape : EscherBlipRecord
         // The saved size is the length of the stored image bytes, not uncompressedSize; the two
         // fields are independent on write.
         BinaryIoHelper.WriteInt32(stream, this.GetBlipRecord().imageBytes.Length);
-        // The compression byte is always written as zero here, while ReadContent treats only the
-        // zip value as compressed. A record read as compressed is written back marked with this
-        // zero value even though Compression() reports zip.
+        // The compression byte is always written as zero, the deflate value Compression() reports,
+        // whatever ReadContent found: a record read as uncompressed (0xFE) is written back marked
+        // as deflate.
         stream.WriteByte((byte)0);
         stream.WriteByte(this.filter);
         stream.Write(this.GetBlipRecord().imageBytes, 0, this.GetBlipRecord().imageBytes.Length);
@@ -88,7 +88,7 @@ internal class BlipShape : EscherBlipRecord
         this.sizeX = BinaryIoHelper.ReadInt32(stream);
         this.sizeY = BinaryIoHelper.ReadInt32(stream);
         int savedSize = BinaryIoHelper.ReadInt32(stream);
-        // Only the zip value is treated as compressed; every other byte value, including unknown
+        // Only the deflate value (0) is treated as compressed; every other byte value, including unknown
         // ones, is passed to the image store as uncompressed.
         CompressionMethod compression = (CompressionMethod)stream.ReadByte();
         this.filter = (byte)stream.ReadByte();
@@ -99,7 +99,7 @@ internal class BlipShape : EscherBlipRecord
         var data = new byte[savedSize];
         stream.Read(data, 0, savedSize);
 
-        if (compression != CompressionMethod.msocompressionZip)
+        if (compression != CompressionMethod.msocompressionDeflate)
             this.blipImage = this.ownerDocument.Images.FindOrAdd(data, false);
         else
             this.blipImage = this.ownerDocument.Images.FindOrAdd(data, true);
@@ -107,7 +107,7 @@ internal class BlipShape : EscherBlipRecord
         // Resynchronizes on the header's length rather than on what was read, so any bytes after
         // the picture data inside the record are skipped and the next record starts where the
         // header says it does.
-        stream.Position = (long)(startPosition + this.GetHeader().hed());
+        stream.Position = (long)(startPosition + this.GetHeader().Length);
     }
 
     internal override EscherRecordBase2 CloneRecord()
@@ -122,7 +122,7 @@ internal class BlipShape : EscherBlipRecord
             clone.blipImage = this.blipImage.Clone();
         }
 
-        clone.SetHeader(this.GetHeader().heg());
+        clone.SetHeader(this.GetHeader().Clone());
 
         var primaryGuid = this.GetPrimaryGuid();
         clone.SetPrimaryGuid(new Guid(primaryGuid.ToByteArray()));
@@ -145,8 +145,8 @@ internal class BlipShape : EscherBlipRecord
     {
         if (image != null)
         {
-            this.GetHeader().hec(MSOFBT.msofbtBlipEMF);
-            this.GetHeader().heb(980);
+            this.GetHeader().Type = MSOFBT.msofbtBlipEMF;
+            this.GetHeader().Instance = 980;
             this.SetPrimaryGuid(System.Guid.NewGuid());
             // A new picture uses the same GUID for both slots.
             this.SetSecondaryGuid(this.GetPrimaryGuid());
@@ -187,8 +187,8 @@ internal class GroupShape2 : EscherRecordBase2
         : base(document)
     {
         children = new EscherRecordCollection(document);
-        GetHeader().hec(true);
-        GetHeader().hec(recordType);
+        GetHeader().IsContainer = true;
+        GetHeader().Type = recordType;
     }
 
     /// <summary>
@@ -323,7 +323,7 @@ internal class GroupShape2 : EscherRecordBase2
             if (index < count)
             {
                 var record = children[index] as EscherRecordBase2;
-                if (record.GetHeader().hee() == recordType)
+                if (record.GetHeader().Type == recordType)
                     return record;
                 else
                     index++;
@@ -382,7 +382,7 @@ internal class GroupShape2 : EscherRecordBase2
 
     protected override void ReadContent(Stream stream)
     {
-        this.children.abxk(stream, this.GetHeader().hed());
+        this.children.abxk(stream, this.GetHeader().Length);
     }
 
     protected override void WriteContent(Stream stream)
@@ -400,7 +400,7 @@ internal class GroupShape2 : EscherRecordBase2
         foreach (EscherRecordBase2 escherRecord in Children())
         {
             EscherRecordBase2 childRecord = escherRecord.GetHeader().hef();
-            childRecord.SetHeader(escherRecord.GetHeader().heg());
+            childRecord.SetHeader(escherRecord.GetHeader().Clone());
             (clone as GroupShape2).Children().Add(escherRecord.CloneRecord());
         }
         clone.ownerDocument = this.ownerDocument;

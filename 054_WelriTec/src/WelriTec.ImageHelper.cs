@@ -460,7 +460,7 @@ internal class ImageHelper
         MemoryStream stream = new MemoryStream(data);
         try
         {
-            return PageGeometry2.Create();
+            return PageGeometry2.Empty();
         }
         finally
         {
@@ -478,7 +478,7 @@ internal class ImageHelper
 
     public static PageGeometry2 CreateDefaultMetafile(Stream stream)
     {
-        return PageGeometry2.Create();
+        return PageGeometry2.Empty();
     }
 
     public static PageGeometry2 CreateStandardMetafileFromBytes(byte[] data)
@@ -488,7 +488,7 @@ internal class ImageHelper
 
     public static PageGeometry2 CreateStandardMetafile(Stream stream)
     {
-        return PageGeometry2.Create();
+        return PageGeometry2.Empty();
     }
 
     public static PageGeometry2 ReadPlaceableMetafileFromBytes(byte[] data)
@@ -521,7 +521,7 @@ internal class ImageHelper
         int right = BitHelper.ReverseBytes(reader.ReadUInt16());
         int width = UnitConverter.efw((double) (right - left));
         int height = UnitConverter.efw((double) (bottom - top));
-        return PageGeometry2.Create(left, top, right, bottom, width, height);
+        return PageGeometry2.FromCornersAndResolution(left, top, right, bottom, width, height);
     }
 
     /// <summary>
@@ -542,17 +542,17 @@ internal class ImageHelper
             writer.Write((ushort) 0x9AC6);
             checksum ^= 0x9ac6;
             writer.Write((short) 0);
-            writer.Write((short) geometry.OriginX());
-            checksum ^= geometry.OriginX();
-            writer.Write((short) geometry.OriginY());
-            checksum ^= geometry.OriginY();
-            writer.Write((short) geometry.Right());
-            checksum ^= geometry.Right();
-            writer.Write((short) geometry.Bottom());
-            checksum ^= geometry.Bottom();
+            writer.Write((short) geometry.X);
+            checksum ^= geometry.X;
+            writer.Write((short) geometry.Y);
+            checksum ^= geometry.Y;
+            writer.Write((short) geometry.Right);
+            checksum ^= geometry.Right;
+            writer.Write((short) geometry.Bottom);
+            checksum ^= geometry.Bottom;
             // The horizontal resolution is written in the units-per-inch field.
-            writer.Write((short) geometry.HorizontalResolution());
-            checksum ^= (int) geometry.HorizontalResolution();
+            writer.Write((short) geometry.HorizontalResolution);
+            checksum ^= (int) geometry.HorizontalResolution;
             writer.Write((short) 0);
             writer.Write((short) 0);
             writer.Write((ushort) checksum);

@@ -1,5 +1,6 @@
 // Written from its callers (DocumentPaginator.3 TryRender, DocumentPaginator.4 RemoveTemporaryIfFields; twins DocumentLayouter.2/.3)
-// for WT170: the lists one layout pass gathers on the document, cleared before each pass.
+// for WT170: the lists one layout pass gathers on the document, cleared before each pass; and (DocumentPaginator.2 AddPageToDocument;
+// twins DocumentLayouter.2.3 and PageLayouter.2 OnPageRendered) the event raised for each rendered page.
 namespace WelriTec
 {
 	public partial class Document
@@ -15,6 +16,20 @@ namespace WelriTec
 					m_layoutVariables = new LayoutVariables(this);
 				}
 				return m_layoutVariables;
+			}
+		}
+
+		/// <summary>
+		/// Raised as each page is rendered to an image (with the ChangedEventHandler Interfaces.2 declares).
+		/// </summary>
+		internal event ChangedEventHandler PageRendered;
+
+		internal void AddPageDescriptor(PageDescriptor descriptor)
+		{
+			ChangedEventHandler handler = PageRendered;
+			if (handler != null)
+			{
+				handler(this, descriptor);
 			}
 		}
 	}

@@ -22,7 +22,7 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 		}
 		public TextboxData(WelriTec.Document document) : base(document)
 		{
-			GetHeader().hec(WelriTec.Core.Escher.MSOFBT.msofbtClientTextbox);
+			GetHeader().Type = WelriTec.Core.Escher.MSOFBT.msofbtClientTextbox;
 		}
 		protected override void ReadContent(System.IO.Stream stream)
 		{
