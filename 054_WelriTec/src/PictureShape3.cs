@@ -867,12 +867,12 @@ internal partial class PictureShape3 : GroupShape2
 	internal override void SetDocument(Document document)
 	{
 		this.ownerDocument = document;
-		this.GetHeader().hdz = document;
+		this.GetHeader().Document = document;
 		foreach (object child in this.Children())
 		{
 			EscherRecordBase2 record = (EscherRecordBase2)child;
 			record.ownerDocument = document;
-			record.GetHeader().hdz = document;
+			record.GetHeader().Document = document;
 		}
 		if (this.Blip == null)
 		{
@@ -886,7 +886,7 @@ internal partial class PictureShape3 : GroupShape2
 			return;
 		}
 		blipRecord.ownerDocument = document;
-		blipRecord.GetHeader().hdz = document;
+		blipRecord.GetHeader().Document = document;
 		Size size = blipRecord.GetBlipRecord().GetSize();
 		ImageFormat imageFormat = blipRecord.GetBlipRecord().GetImageFormat();
 		if (blipRecord is BlipShape)

@@ -395,12 +395,12 @@ class PropertyFormatter
 		writer.Write((uint)data.Length);
 
 		PageGeometry2 metafile = ImageHelper.ReadPlaceableMetafileFromBytes(data);
-		writer.Write(metafile.PenCount());
-		writer.Write(metafile.BrushCount());
-		writer.Write(metafile.RegionCount());
-		writer.Write(metafile.PathCount());
-		writer.Write(metafile.FontCount());
-		writer.Write(metafile.PictureCount());
+		writer.Write(metafile.X);
+		writer.Write(metafile.Y);
+		writer.Write(metafile.Right);
+		writer.Write(metafile.Bottom);
+		writer.Write(metafile.RoundedWidthInPoints);
+		writer.Write(metafile.RoundedHeightInPoints);
 		writer.Write((uint)0);
 		writer.Write((ushort)0xfe00);
 

@@ -53,7 +53,7 @@ internal class ShapeProperties
 			case 193:
 				break;
 			case 194:
-				this.alignment = EnumConverter.ToStyleValue((WelriTec.Fields.Shape.TextPathAlignment)propValue);
+				this.alignment = ShapeEnumConverter.TextPathAlignmentToName((WelriTec.Fields.Shape.TextPathAlignment)propValue);
 				break;
 			case 195:
 				this.fontSize = ValueFormatter.FormatFixed16((Int32)propValue) + Spire.CompoundFile.Doc.ClipboardData.b("", 17);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using WelriTec.Core.Escher;
+using WelriTec.Documents.Converters.BinaryDoc.evnelin;
 using EscherShapeType = WelriTec.Core.DataStreamParser.Escher.EscherShapeType;
 
 #region IMPLEMENTATION

@@ -509,7 +509,7 @@ internal class ImageHelper
 
     /// <summary>
     /// The first word is skipped. The four bounds are read in the order top, left, bottom, right.
-    /// Width and height come from the differences, converted by UnitConverter.efw.
+    /// Width and height come from the differences, converted by UnitConverter.PointsToEmu.
     /// </summary>
     public static PageGeometry2 ReadPlaceableMetafile(Stream stream)
     {
@@ -519,8 +519,8 @@ internal class ImageHelper
         int left = BitHelper.ReverseBytes(reader.ReadUInt16());
         int bottom = BitHelper.ReverseBytes(reader.ReadUInt16());
         int right = BitHelper.ReverseBytes(reader.ReadUInt16());
-        int width = UnitConverter.efw((double) (right - left));
-        int height = UnitConverter.efw((double) (bottom - top));
+        int width = UnitConverter.PointsToEmu((double) (right - left));
+        int height = UnitConverter.PointsToEmu((double) (bottom - top));
         return PageGeometry2.FromCornersAndResolution(left, top, right, bottom, width, height);
     }
 

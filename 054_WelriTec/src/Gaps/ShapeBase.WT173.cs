@@ -1,0 +1,13 @@
+// Written from its callers (DocumentPaginator.3 DetachShapeTextboxes; twins DocumentLayouter.2/.3.3 ExtractEmbeddedTextboxes,
+// PageLayouter.3) for WT173 (session 26).
+namespace WelriTec.Fields.Shape
+{
+	public abstract partial class ShapeBase
+	{
+		/// <summary>
+		/// Whether the text box embedded in this shape was taken out into its paragraph for layout; cleared when the
+		/// paginator removes the text box again.
+		/// </summary>
+		internal bool CompleteExtractionOfEmbeddedTextbox { get; set; }
+	}
+}
