@@ -320,12 +320,14 @@ internal enum SwitchState : int
 	On = 1,
 }
 
+#if WELRITEC_FORMATOWNER_UNUSED // ScopeKind Scope0..Scope2: placeholder repeat of src/ScopeKind.cs (Value0..Value2), whose members the built OoxmlSaveOptions names; that one is built (WT169 S26)
 internal enum ScopeKind : int
 {
 	Scope0 = 0,
 	Scope1 = 1,
 	Scope2 = 2,
 }
+#endif
 
 #if WELRITEC_FORMATOWNER_UNUSED // IFieldUpdater: over sprゕ/sprゑ, declared nowhere; nothing built implements or names it (WT169 S26)
 internal interface IFieldUpdater
