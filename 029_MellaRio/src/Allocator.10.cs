@@ -255,7 +255,7 @@ internal partial class Allocator : IEnumerable
 		{
 			SharedFormatTable.CopyFrom(source.SharedFormatTable);
 		}
-		aece = source.aece;
+		deferred = source.deferred;
 		isDirty = source.isDirty;
 		if (source.FormulaTable.Count > 0)
 		{

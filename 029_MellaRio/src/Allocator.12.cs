@@ -52,12 +52,12 @@ sheet.Children().ShiftColumns(position, -count, this.aecb, false);
 }
 }
 }
-this.aeby.SubtractOffsetSpan(position, -count);
+this.FormulaTable.SubtractOffsetSpan(position, -count);
 if (this.aecb.CurrentSorting() != null)
 {
 this.aecb.Sorting().Shift(position, -count, this.aecb, true);
 }
-this.aecd.OffsetRangeRows(position, -count);
+this.MergeRanges.OffsetRangeRows(position, -count);
 foreach (CellRange6 range in this.ranges)
 {
 range.Shift(position, -count);
@@ -156,7 +156,7 @@ if (this.aecb.Pictures != null)
 {
 this.aecb.Pictures.Remove(start, -count);
 }
-this.aeby.SubtractSpan(start, -count);
+this.FormulaTable.SubtractSpan(start, -count);
 foreach (CellRange6 range in this.ranges)
 {
 range.ClampExtent(start, -count);
@@ -165,7 +165,7 @@ if (this.aecb.FilterCount() != 0)
 {
 this.aecb.Filters().ResizeRange(start, -count);
 }
-this.aecd.OffsetRangeBounds(start, -count);
+this.MergeRanges.OffsetRangeBounds(start, -count);
 this.aecb.Rows2().Remove(start, -count);
 if (this.aecb.Subtotals != null)
 {
@@ -364,8 +364,8 @@ if (this.aecb.Subtotals != null)
 {
 this.aecb.Subtotals.Shift(position, count);
 }
-this.aecd.OffsetRangeRows(position, count);
-this.aeby.SubtractOffsetSpan(position, count);
+this.MergeRanges.OffsetRangeRows(position, count);
+this.FormulaTable.SubtractOffsetSpan(position, count);
 this.ShiftRowsInRange(position, count);
 foreach (CellRange6 range in this.ranges)
 {

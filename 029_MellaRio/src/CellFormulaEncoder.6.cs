@@ -100,7 +100,7 @@ internal partial class CellFormulaEncoder
                 {
                     PivotCache2 cache = (PivotCache2)this.Context.GetCurrentOwner();
                     int fieldIndex = -1;
-                    fieldIndex = cache.IndexOfField(name);
+                    fieldIndex = cache.GetSheetIndex(name);
                     if (fieldIndex == -1)
                     {
                         throw new CriteriaException(StatusCode.InvalidName, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));

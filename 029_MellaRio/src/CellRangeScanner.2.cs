@@ -158,18 +158,18 @@ internal partial class CellRangeScanner {
     }
     private void MergeFormat(CellFormat7 target, CellFormat7 source) {
         if (source.HasOption(RecordKind4.Font)) {
-            if (source.HasOption(RecordKind4.FontThemeColor)) {
-                target.Rules().SetThemeColor(source.Rules().ThemeColor, source.Rules().Tint);
+            if (source.HasOption(RecordKind4.FontName)) {
+                target.Rules().SetNameMode(source.Rules().FontName(), source.Rules().LineMode);
             }
             if (source.HasOption(RecordKind4.FontWeight)) {
                 target.Rules().Weight = source.Rules().Weight;
             }
-            if (source.HasOption(RecordKind4.FontStyle)) {
-                target.Rules().StyleFlags = source.Rules().StyleFlags;
-                target.SetOption(RecordKind4.FontStyle);
+            if (source.HasOption(RecordKind4.FontColor)) {
+                target.Rules().formatData.CopyFrom(source.Rules().formatData);
+                target.SetOption(RecordKind4.FontColor);
             }
-            if (source.HasOption(RecordKind4.FontColorIndex)) {
-                target.Rules().ColorIndex = source.Rules().ColorIndex;
+            if (source.HasOption(RecordKind4.FontItalic)) {
+                target.Rules().SetIsItalic(source.Rules().IsItalic());
             }
             if (source.HasOption(RecordKind4.FontSize)) {
                 target.Rules().Size(source.Rules().Size());

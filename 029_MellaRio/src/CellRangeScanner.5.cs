@@ -453,11 +453,11 @@ internal partial class CellRangeScanner
 		{
 			return SortOrder2.Automatic;
 		}
-		if (Data.ajns > 32500)
+		if (Data.StreamIndex > 32500)
 		{
 			return SortOrder2.Max;
 		}
-		if (Data.ajns == 0)
+		if (Data.StreamIndex == 0)
 		{
 			return SortOrder2.None;
 		}
@@ -473,13 +473,13 @@ internal partial class CellRangeScanner
 		switch (value)
 		{
 		case SortOrder2.Max:
-			Data.ajns = 1048576;
+			Data.StreamIndex = 1048576;
 			break;
 		case SortOrder2.None:
-			Data.ajns = 0;
+			Data.StreamIndex = 0;
 			break;
 		default:
-			Data.ajns = -1;
+			Data.StreamIndex = -1;
 			break;
 		}
 	}

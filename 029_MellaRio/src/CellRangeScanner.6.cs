@@ -152,7 +152,7 @@ internal partial class CellRangeScanner
 		{
 			if (Data != null)
 			{
-				return Data.ajof();
+				return Data.OptionFlag;
 			}
 			return false;
 		}
@@ -164,7 +164,7 @@ internal partial class CellRangeScanner
 		{
 			if (Data != null)
 			{
-				Data.ajob(value);
+				Data.OptionFlag = value;
 			}
 		}
 	}
@@ -318,7 +318,7 @@ internal partial class CellRangeScanner
 		for (int index = 0; index < Data.Areas.Length; index++)
 		{
 			CellRange6 second = Data.Areas[index].SecondArea;
-			Data.ajob(Data.Areas[index].FormatRange());
+			Data.LoadFromRange(Data.Areas[index].FormatRange());
 			ArrayList fields = new ArrayList();
 			if (Data.ajng != null)
 			{

@@ -186,20 +186,20 @@ internal partial class CellTokenMapper
 		return result;
 	}
 
-	internal static string GetOrientationName(MellaRio.PageOrientationType orientation)
+	internal static string GetOrientationName(FlagKind orientation)
 	{
 		switch (orientation)
 		{
-		case MellaRio.PageOrientationType.Portrait:
+		case FlagKind.Portrait:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 202);
-		case MellaRio.PageOrientationType.Landscape:
+		case FlagKind.Landscape:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 333);
 		default:
 			throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));
 		}
 	}
 
-	internal static MellaRio.PageOrientationType ParseOrientationName(string name)
+	internal static FlagKind ParseOrientationName(string name)
 	{
 		string text = name;
 
@@ -207,15 +207,15 @@ internal partial class CellTokenMapper
 		{
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 189))
 			{
-				return MellaRio.PageOrientationType.Portrait;
+				return FlagKind.Portrait;
 			}
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 189))
 			{
-				return MellaRio.PageOrientationType.Landscape;
+				return FlagKind.Landscape;
 			}
 			if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 333))
 			{
-				return MellaRio.PageOrientationType.Landscape;
+				return FlagKind.Landscape;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 340));

@@ -17,7 +17,7 @@ internal abstract class CfThresholdBase
 
         try
         {
-            valueFormula = cell.Workbook2().aebi().rew().khs(cell, threshold.Data(), -1);
+            valueFormula = cell.Workbook2().Workbook.rew().khs(cell, threshold.Data(), -1);
             result = evaluator.ahwz(valueFormula, cell);
         }
         catch (Exception) { }
@@ -82,8 +82,8 @@ internal abstract class CfThresholdBase
 
     private static object EvaluateFormula(Cell3 cell, string text, CellStyle5 evaluator)
     {
-        byte[] tokens = cell.Workbook2().aebi().rew().khs(text, cell.GetRow(), cell.GetColumn(), ParseOptions.None, ValueKind.Value, true, false);
-        FormulaNode2 formula = cell.Workbook2().aebi().rew().khs(cell, tokens, 0);
+        byte[] tokens = cell.Workbook2().Workbook.rew().khs(text, cell.GetRow(), cell.GetColumn(), ParseOptions.None, ValueKind.Value, true, false);
+        FormulaNode2 formula = cell.Workbook2().Workbook.rew().khs(cell, tokens, 0);
         return evaluator.ahwz(formula, cell);
     }
 }

@@ -550,11 +550,11 @@ internal partial class ColorParser
             {
                 if (reader.LocalName == "ChartNumFormat")
                 {
-                    formats.SetAlignment(EnumTextConverter2.ParseRecordType(reader.Value));
+                    formats.SetAlignment(EnumTextConverter2.ParseValueType2(reader.Value));
                 }
                 else if (reader.LocalName == "type")
                 {
-                    formats.SetDisplayMode(EnumTextConverter2.ParseValueType2(reader.Value));
+                    formats.SetDisplayMode(EnumTextConverter2.ParseRecordType(reader.Value));
                 }
             }
             reader.MoveToElement();

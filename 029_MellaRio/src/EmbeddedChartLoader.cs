@@ -125,22 +125,22 @@ internal class EmbeddedChartLoader
 		byte flags = this.buffer[3];
 		if ((flags & 1) != 1)
 		{
-			this.cache.ajob(false, 1);
+			this.cache.SetFlag(false, 1);
 		}
 		else
 		{
-			this.cache.ajob(true, 1);
+			this.cache.SetFlag(true, 1);
 		}
 		if ((flags & 4) == 0)
 		{
-			this.cache.ajob(false);
+			this.cache.OptionFlag = false;
 		}
 		else
 		{
-			this.cache.ajob(true);
+			this.cache.OptionFlag = true;
 		}
-		this.cache.ajns = BitConverter.ToInt32(this.buffer, 4);
-		this.cache.ajnd = BitConverter.ToInt32(this.buffer, 17);
+		this.cache.StreamIndex = BitConverter.ToInt32(this.buffer, 4);
+		this.cache.RecordCount = BitConverter.ToInt32(this.buffer, 17);
 		int offset = 21;
 		BinaryCodec.ReadString(this.buffer, ref offset);
 		this.externalLinkId = BinaryCodec.ReadString(this.buffer, ref offset);
@@ -302,7 +302,7 @@ internal class EmbeddedChartLoader
 			this.cache.MaxItemIndex = range.Width() - 1;
 			this.cache.Source = this.sheet;
 			this.cache.ajng = new ArrayList(this.cache.FieldCount);
-			this.cache.ItemStoreData = new CellBlock(this.cache, Math.Max(this.cache.MaxItemIndex, this.cache.ajnd), this.cache.FieldCount);
+			this.cache.ItemStoreData = new CellBlock(this.cache, Math.Max(this.cache.MaxItemIndex, this.cache.RecordCount), this.cache.FieldCount);
 			return;
 		}
 		bool noSheet = sheetName == null;
@@ -510,7 +510,7 @@ internal class EmbeddedChartLoader
 			this.cache.MaxItemIndex = range.Width() - 1;
 			this.cache.Source = this.sheet;
 			this.cache.ajng = new ArrayList(this.cache.FieldCount);
-			this.cache.ItemStoreData = new CellBlock(this.cache, Math.Max(this.cache.MaxItemIndex, this.cache.ajnd), this.cache.FieldCount);
+			this.cache.ItemStoreData = new CellBlock(this.cache, Math.Max(this.cache.MaxItemIndex, this.cache.RecordCount), this.cache.FieldCount);
 		}
 		this.cache.ExtraRecords = null;
 		if (areas.Count == 0)

@@ -45,7 +45,7 @@ internal class FormulaCell4
 	internal string FormatReference(int index, int style)
 	{
 		PivotCache2 book = Book;
-		SheetRecord record = (SheetRecord)book.SheetRecords[SheetIndex];
+		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
 		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates().GetSpan(0).EndValue];
@@ -74,7 +74,7 @@ internal class FormulaCell4
 	internal void AppendReference(StringBuilder builder, int index, bool includeBook)
 	{
 		PivotCache2 book = Book;
-		SheetRecord record = (SheetRecord)book.SheetRecords[SheetIndex];
+		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
 		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates().GetSpan(0).EndValue];
@@ -132,7 +132,7 @@ internal class FormulaCell4
 		PivotCache2 book = Book;
 		ItemCollection6 areas = Areas;
 		int result = -1;
-		SheetRecord record = (SheetRecord)book.SheetRecords[SheetIndex];
+		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		if (record == null)
 		{
 			return result;

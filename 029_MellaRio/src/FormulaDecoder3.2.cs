@@ -420,7 +420,7 @@ internal partial class FormulaDecoder3
 			else if (workbook.rfn() is PivotCache2)
 			{
 				PivotCache2 cache = (PivotCache2)workbook.rfn();
-				string entry = cache.ajoc(index);
+				string entry = cache.GetSheetName(index);
 				return entry;
 			}
 			else

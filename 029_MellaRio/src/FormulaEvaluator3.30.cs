@@ -137,7 +137,7 @@ internal partial class FormulaEvaluator3
                             int sheetIndex = parts[3];
                             if (infoKey == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
                             {
-                                return (double)(int)(Context.Sheets().rgm(sheetIndex).jvi().aeds(parts[1]) + 0.5);
+                                return (double)(int)(Context.Sheets().rgm(sheetIndex).jvi().GetColumnWidthChars(parts[1]) + 0.5);
                             }
                             target = Context.Sheets().rgm(sheetIndex).jvi().GetCell(parts[0], parts[1]);
                         }

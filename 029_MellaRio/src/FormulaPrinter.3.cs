@@ -21,7 +21,7 @@ internal partial class FormulaPrinter {
 			}
 			if (tokens.GetOwner() is PivotCache2) {
 				PivotCache2 cache = (PivotCache2)tokens.GetOwner();
-				return cache.GetItemName(index);
+				return cache.GetSheetName(index);
 			}
 			return System.String.Empty;
 		}

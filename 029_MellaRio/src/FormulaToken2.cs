@@ -77,7 +77,7 @@ internal class FormulaToken2 : NodeBase {
                 return;
             }
             if ( cell.Tag is PivotCache2 ) {
-                ( (PivotCache2)cell.Tag ).AppendFieldName ( builder, index );
+                ( (PivotCache2)cell.Tag ).AppendSheetName ( builder, index );
                 return;
             }
         }

@@ -209,7 +209,7 @@ internal class FormulaUtility2
         if (cell == null)
             return 8.0;
 
-        return (int)(cell.Context().aeds(cell.Column()) + 0.5);
+        return (int)(cell.Context().GetColumnWidthChars(cell.Column()) + 0.5);
     }
 
     /// <summary>

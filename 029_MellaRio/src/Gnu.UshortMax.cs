@@ -113,7 +113,7 @@ internal partial class WorksheetReader6 {
         bounds.LastY = lastY;
       }
 
-      Context.Context().aedw().kdx(bounds);
+      Context.Context().Notifier().Add(bounds);
     }
 
     reader.ReadEndElement();

@@ -1113,7 +1113,11 @@ internal enum Width2
 {
     Narrow = 32763,
     Normal = 32764,
-    Wide = 32765
+    Wide = 32765,
+    // PivotField2.GetWidth's names: Auto is the value it reads back as 32764 (SetWidth stores the value itself);
+    // Unset is fixed by nothing: a fresh value, no item index and none of the three above
+    Auto = Normal,
+    Unset = -1
 }
 
 internal enum BrushPalette : int

@@ -342,7 +342,7 @@ internal class PivotField2
 	{
 		if (IsPlaceholder())
 		{
-			return book.CacheFields.kcv;
+			return book.CacheFields.Label;
 		}
 		if (parent.sxCache != null)
 		{
@@ -364,7 +364,7 @@ internal class PivotField2
 	{
 		if (IsPlaceholder())
 		{
-			return book.CacheFields.kcv;
+			return book.CacheFields.Label;
 		}
 		if (IsRootRecord())
 		{
@@ -377,7 +377,7 @@ internal class PivotField2
 	{
 		if (IsPlaceholder())
 		{
-			book.CacheFields.kcv = value;
+			book.CacheFields.Label = value;
 		}
 		else if (IsRootRecord())
 		{
@@ -1234,7 +1234,7 @@ internal class PivotField2
 			}
 			if (sxCache.GetOwner().ItemStoreData != null)
 			{
-				sxCache.GetOwner().ItemStoreData.oud(sxCache);
+				sxCache.GetOwner().ItemStoreData.ReadRecord(sxCache);
 			}
 			if (sxCache.IsDirty())
 			{
@@ -1286,7 +1286,7 @@ internal class PivotField2
 		state.IsActive = true;
 		state.Payload = name;
 		owner.sxCache.antf.Add(state);
-		cache.ajoe(GetIndex());
+		cache.UpdateFieldTypes(GetIndex());
 		if (cache.Items == null)
 		{
 			cache.Items = new EntryList2();

@@ -229,10 +229,10 @@ internal class PackageLoader
             if (!field.HasChecked())
                 continue;
 
-            if (scanner.Data.ajnm == null)
+            if (scanner.Data.Items == null)
                 continue;
 
-            EntryList2 entries = scanner.Data.ajnm;
+            EntryList2 entries = scanner.Data.Items;
 
             for (int entryIndex = 0; entryIndex < entries.Count; entryIndex++)
             {

@@ -357,7 +357,7 @@ internal class PivotCacheDefinitionReader
 			}
 		}
 		reader.ReadEndElement();
-		int size = Math.Max(definition.MaxItemIndex, definition.ItemCountHint);
+		int size = Math.Max(definition.MaxItemIndex, definition.RecordCount);
 		definition.ItemStoreData = new CellBlock(definition, size, definition.FieldCount);
 	}
 
@@ -367,11 +367,11 @@ internal class PivotCacheDefinitionReader
 		SheetRecord field = new SheetRecord(definition);
 		definition.FieldCount++;
 		field.SetDeleted(true);
-		if (definition.Records == null)
+		if (definition.Fields == null)
 		{
-			definition.Records = new ArrayList();
+			definition.Fields = new ArrayList();
 		}
-		definition.Records.Add(field);
+		definition.Fields.Add(field);
 		if (reader.HasAttributes)
 		{
 			while (reader.MoveToNextAttribute())
@@ -830,7 +830,7 @@ internal class PivotCacheDefinitionReader
 			{
 				if (reader.Value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 				{
-					definition.SetFlag(true);
+					definition.OptionFlag = true;
 				}
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
@@ -842,7 +842,7 @@ internal class PivotCacheDefinitionReader
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 			{
-				definition.ItemCountHint = EnumTextConverter2.ParseInt(reader.Value);
+				definition.RecordCount = EnumTextConverter2.ParseInt(reader.Value);
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 			{
@@ -1128,8 +1128,8 @@ internal class PivotCacheDefinitionReader
 			definition.RecordCount = height;
 			definition.MaxItemIndex = area.Width() - 1;
 			definition.Source = sourceSheet;
-			definition.Records = new ArrayList(definition.FieldCount);
-			int size = Math.Max(definition.MaxItemIndex, definition.ItemCountHint);
+			definition.Fields = new ArrayList(definition.FieldCount);
+			int size = Math.Max(definition.MaxItemIndex, definition.RecordCount);
 			definition.ItemStoreData = new CellBlock(definition, size, definition.FieldCount);
 			return;
 		}
@@ -1190,7 +1190,7 @@ internal class PivotCacheDefinitionReader
 		definition.RecordCount = rangeHeight;
 		definition.MaxItemIndex = range.Width() - 1;
 		definition.Source = sourceSheet;
-		definition.Records = new ArrayList(definition.FieldCount);
+		definition.Fields = new ArrayList(definition.FieldCount);
 		definition.ItemStoreData = new CellBlock(definition, definition.MaxItemIndex, definition.FieldCount);
 	}
 
@@ -1260,7 +1260,7 @@ internal class PivotCacheDefinitionReader
 					prefix = path.Substring(0, separator + 1) + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + path.Substring(separator + 1) + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
 				}
 				token.Literal = prefix.Replace(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) + sheetName;
-				definition.Records = new ArrayList(definition.FieldCount);
+				definition.Fields = new ArrayList(definition.FieldCount);
 				if (areas.Count != 0)
 				{
 					definition.Areas = new ReferenceToken2[areas.Count];
@@ -1301,7 +1301,7 @@ internal class PivotCacheDefinitionReader
 				definition.RecordCount = height;
 				definition.MaxItemIndex = area.Width() - 1;
 				definition.Source = sourceSheet;
-				definition.Records = new ArrayList(definition.FieldCount);
+				definition.Fields = new ArrayList(definition.FieldCount);
 			}
 		}
 		else if (name != null)
@@ -1416,7 +1416,7 @@ internal class PivotCacheDefinitionReader
 			definition.RecordCount = rangeHeight;
 			definition.MaxItemIndex = range.Width() - 1;
 			definition.Source = sourceSheet;
-			definition.Records = new ArrayList(definition.FieldCount);
+			definition.Fields = new ArrayList(definition.FieldCount);
 		}
 		if (areas.Count == 0)
 		{

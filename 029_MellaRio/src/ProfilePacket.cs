@@ -58,7 +58,7 @@ class ProfilePacket : PacketBase
 		// When scanner.Data is null these two bytes stay zero from allocation.
 		if (scanner.Data != null)
 		{
-			Array.Copy(BitConverter.GetBytes((short)scanner.Data.GetIndex()), 0, data, offset, 2);
+			Array.Copy(BitConverter.GetBytes((short)scanner.Data.CurrentOffset), 0, data, offset, 2);
 		}
 		Array.Copy(BitConverter.GetBytes((short)0), 0, data, offset + 2, 2);
 		offset += 4;

@@ -58,7 +58,7 @@ internal class RangeLookupEvaluator {
             firstColumn = anchor.Range.FirstColumn;
             lastColumn = anchor.Range.LastColumn;
             lastRow = anchor.Range.LastRow;
-            int lastUsedRow = sheet.Context().LastUsedRow();
+            int lastUsedRow = sheet.Context().Length;
             // A sheet with no used rows cannot contain a match.
             if (lastUsedRow == -1) {
                 return ErrorValue2.NotAvailable;

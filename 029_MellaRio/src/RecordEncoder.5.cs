@@ -136,7 +136,7 @@ internal partial class RecordEncoder
                 {
                     PivotCache2 cache = (PivotCache2)context.GetFormulaSource();
                     int cacheIndex = -1;
-                    cacheIndex = cache.FindIndex(name);
+                    cacheIndex = cache.GetSheetIndex(name);
                     if (cacheIndex == -1)
                     {
                         throw new CriteriaException(StatusCode.NameNotFound, "");

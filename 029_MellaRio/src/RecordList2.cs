@@ -144,7 +144,7 @@ internal partial class RecordList2
 		}
 		if (record.GetOwner().ItemStoreData != null)
 		{
-			record.GetOwner().ItemStoreData.oud(record);
+			record.GetOwner().ItemStoreData.ReadRecord(record);
 		}
 		if (record.IsDirty())
 		{

@@ -145,10 +145,10 @@ internal partial class RecordParser2
         scanner.SelectCollection(EnumTextConverter2.ToBorderLineStyle(lineStyle));
         scanner.Slot = BitConverter.ToInt32(data, 28);
         int offset = 32;
-        scanner.CacheFields.kcu = BinaryCodec.ReadString(data, ref offset);
+        scanner.CacheFields.Caption = BinaryCodec.ReadString(data, ref offset);
         if (hasSecondCacheName)
         {
-            scanner.CacheFields.kcv = BinaryCodec.ReadString(data, ref offset);
+            scanner.CacheFields.Label = BinaryCodec.ReadString(data, ref offset);
         }
         if (hasFirstSkippedName)
         {

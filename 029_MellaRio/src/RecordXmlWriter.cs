@@ -144,9 +144,9 @@ internal class RecordXmlWriter
         {
             writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(shape.width));
         }
-        if (shape.Alignment() != (FormulaToken4)14)
+        if (shape.Alignment != (FormulaToken4)14)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToLabel(shape.Alignment()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToLabel(shape.Alignment));
         }
         if (shape.FontStyles() != null)
         {

@@ -56,7 +56,7 @@ internal partial class ReferenceCollection : CollectionBase
 
     internal int AppendEntry(PivotCache2 rge)
     {
-        rge.SetOrder(this.OrderCounter++);
+        rge.CurrentOffset = this.OrderCounter++;
 
         InnerList.Add(rge);
 

@@ -166,9 +166,9 @@ internal class ResourceTreeWriter {
             // z-order, so one object yields several consecutive z-orders.
             while (row <= range.CurrentRange.LastY) {
                 nextRow = row + 1;
-                mergedRanges = worksheet.Context().GetMergedRanges();
+                mergedRanges = worksheet.Context().Notifier();
                 for (index = 0; index < mergedRanges.Count; index++) {
-                    bounds = mergedRanges.GetAt(index);
+                    bounds = mergedRanges[index];
                     // A row inside a merged region spanning the column jumps past the region,
                     // clipped to the range's last row; e.g. merged rows 4 to 6 in range 2 to 5
                     // gives next row 6.

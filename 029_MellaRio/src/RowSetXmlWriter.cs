@@ -15,7 +15,7 @@ internal class RowSetXmlWriter
             writer.WriteStartElement("x:Document");
             writer.WriteAttributeString("xmlns:x", EnumTextConverter2.akpl);
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), null, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
-            rows = cache.ItemStoreData.oty;
+            rows = cache.ItemStoreData.rows;
             rowCount = rows.Count;
             writer.WriteAttributeString("RowCount", EnumTextConverter2.ToInvariantString(rowCount));
             rowIndex = 0;

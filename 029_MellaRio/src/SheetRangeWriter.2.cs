@@ -101,10 +101,10 @@ internal partial class SheetRangeWriter
         currentRow = range.StartRow;
         while (currentRow <= range.StartColumn)
         {
-            int pageBreak = sheet.GetFontTable().ors(currentRow + 1);
+            int pageBreak = sheet.Rows().IndexOfRow(currentRow + 1);
             if (pageBreak != -1)
             {
-                sheet.GetFontTable().orq(pageBreak);
+                sheet.Rows().RemoveEntry(pageBreak);
             }
 
             currentRow++;
@@ -409,7 +409,7 @@ internal partial class SheetRangeWriter
                         subtotalRow = -1;
                         if (pageBreaks && !reachedEnd)
                         {
-                            sheet.GetFontTable().orp(currentRow + 1, 0);
+                            sheet.Rows().CreateEntryFrom(currentRow + 1, 0);
                         }
 
                         currentLabel = text;
@@ -516,7 +516,7 @@ internal partial class SheetRangeWriter
             sheet.InsertEntries(area.StartRow, currentRow - 1, false);
         }
 
-        sheet.GetFontTable().orp(currentRow + 1, 0);
+        sheet.Rows().CreateEntryFrom(currentRow + 1, 0);
     }
 
     private void WriteSummariesAbove()
@@ -621,7 +621,7 @@ internal partial class SheetRangeWriter
             subtotalRow = -1;
             if (pageBreaks && !reachedStart)
             {
-                sheet.GetFontTable().orp(groupEnd + 1, 0);
+                sheet.Rows().CreateEntryFrom(groupEnd + 1, 0);
             }
 
             currentLabel = text;
@@ -687,7 +687,7 @@ internal partial class SheetRangeWriter
             sheet.InsertEntries(area.StartRow + 1, area.StartColumn, false);
         }
 
-        sheet.GetFontTable().orp(groupEnd + 1, 0);
+        sheet.Rows().CreateEntryFrom(groupEnd + 1, 0);
     }
 
     private void ApplyTotalStyle(bool apply, Cell3 cell)

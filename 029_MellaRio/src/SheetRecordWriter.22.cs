@@ -319,11 +319,11 @@ internal partial class SheetRecordWriter
 
 	internal void BuildRecordIndex()
 	{
-		processedFlags = context.Data.ajne.otz;
+		processedFlags = context.Data.ItemStoreData.flagged;
 
 		entries = new ArrayList();
 
-		ArrayList records = context.Data.ajne.oty;
+		ArrayList records = context.Data.ItemStoreData.rows;
 
 		int groupCount = 0;
 

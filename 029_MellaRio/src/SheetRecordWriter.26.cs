@@ -109,15 +109,15 @@ internal partial class SheetRecordWriter
 
 	internal object ResolveBinding(int index)
 	{
-		if (context.Data.ajnz == null)
+		if (context.Data.CurrentField == null)
 		{
 			return null;
 		}
-		if (index >= context.Data.ajnz.anti.Count)
+		if (index >= context.Data.CurrentField.anti.Count)
 		{
 			return null;
 		}
-		CellReference3 reference = (CellReference3)context.Data.ajnz.anti[index];
+		CellReference3 reference = (CellReference3)context.Data.CurrentField.anti[index];
 		if (reference.ansx >= context.Data.ajng.Count)
 		{
 			return null;

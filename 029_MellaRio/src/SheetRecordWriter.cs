@@ -104,7 +104,7 @@ internal partial class SheetRecordWriter
 		// A calculated item on a column field opens an extra row, and one on a row field adds a
 		// header row. Each break only leaves the item loop for that field, so every field is still
 		// scanned.
-		if (this.context.Data != null && this.context.Data.ajnm != null && this.context.Data.ajnm.Count != 0)
+		if (this.context.Data != null && this.context.Data.Items != null && this.context.Data.Items.Count != 0)
 		{
 			for (int i = 0; i < this.context.Columns().anyp(); i++)
 			{
@@ -136,7 +136,7 @@ internal partial class SheetRecordWriter
 				}
 			}
 
-			// Any non-empty ajnm collection marks the layout dirty, even when no calculated item
+			// Any non-empty Items collection marks the layout dirty, even when no calculated item
 			// was found.
 			this.isDirty = true;
 		}

@@ -266,7 +266,7 @@ internal class SheetSerializer
         if (context.PivotCaches() != null && context.PivotCaches().Count != 0)
         {
             foreach (PivotCache2 cache in context.PivotCaches())
-                cache.Write(writer);
+                cache.WriteTo(writer);
         }
 
         if (context.UsesSelfReferences())

@@ -207,7 +207,7 @@ internal class SheetTableRecord
         Array.Copy(BitConverter.GetBytes((ushort) last), 0, buffer, offset + 2, 2);
         Array.Copy(BitConverter.GetBytes((ushort) bounds.FirstY), 0, buffer, offset + 4, 2);
         offset += 6;
-        Array.Copy(BitConverter.GetBytes((short) this.Context.Data.GetCode()), 0, buffer, offset, 2);
+        Array.Copy(BitConverter.GetBytes((short) this.Context.Data.CurrentOffset), 0, buffer, offset, 2);
         Array.Copy(BitConverter.GetBytes((short) 0), 0, buffer, offset + 2, 2);
         offset += 4;
         if (this.ExtraRecords.Count() >= 2)

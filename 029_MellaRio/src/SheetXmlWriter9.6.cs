@@ -157,16 +157,16 @@ internal partial class SheetXmlWriter9 : object
 	private void WriteMergedRanges(System.Xml.XmlTextWriter writer)
 	{
 		int textId = 2;
-		if (this.worksheet.Context().aedw().Count == 0)
+		if (this.worksheet.Context().Notifier().Count == 0)
 		{
 			return;
 		}
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
-		CellRangeCollection list = this.worksheet.Context().aedw();
+		CellRangeCollection list = this.worksheet.Context().Notifier();
 		writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(list.Count));
 		for (int index = 0; index < list.Count; index++)
 		{
-			RangeBounds range = list.kdx(index);
+			RangeBounds range = list[index];
 			writer.WriteStartElement(RecordTableEnumerator.b("", textId));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.FormatRangeAddress(range));
 			writer.WriteEndElement();

@@ -829,10 +829,10 @@ internal class SpreadsheetHelpers
         if (A_0.IsRecord())
         {
             byte[] attXLink = A_0.RawData();
-            if (A_0.Context().aedy().rhn().kkk(1, attXLink))
+            if (A_0.Context().Context().rhn().kkk(1, attXLink))
             {
                 int row, col;
-                A_0.Context().aedy().rhn().kkk(attXLink, out row, out col);
+                A_0.Context().Context().rhn().kkk(attXLink, out row, out col);
 
                 Cell shape = A_0.Context().GetCellFlagged(row, col, false);
                 ShapeRecord characters = shape.Handle();

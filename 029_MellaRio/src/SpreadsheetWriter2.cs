@@ -95,7 +95,7 @@ internal class SpreadsheetWriter2
         foreach (PivotCache2 pivotCache in pivotCaches)
         {
           MemoryStream cacheStream = new MemoryStream();
-          pivotCache.ajob(cacheStream);
+          pivotCache.WriteCacheStream(cacheStream);
           string name = ValueConverter2.IntegerToTrimmedString(pivotCache.SourceId);
           if (!cacheStore.Contains(name))
             cacheStore.Put(name, cacheStream);

@@ -215,9 +215,9 @@ internal class TableLoader
                 }
                 offset += 4;
             }
-            else if (field < this.pivotCache.CacheFields.Count)
+            else if (field < this.pivotCache.Fields.Count)
             {
-                SheetRecord cacheField = (SheetRecord)this.pivotCache.CacheFields[field];
+                SheetRecord cacheField = (SheetRecord)this.pivotCache.Fields[field];
                 if (this.rowIndex < this.pivotCache.ItemStoreData.rows.Count && field < ((object[])this.pivotCache.ItemStoreData.rows[this.rowIndex]).Length)
                 {
                     if (cacheField.IsHighlighted())

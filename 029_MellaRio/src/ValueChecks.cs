@@ -102,7 +102,7 @@ internal class ValueChecks
 
         if (useSharedItems[index])
         {
-            SheetRecord sheetRecord = (SheetRecord)cache.Records[index];
+            SheetRecord sheetRecord = (SheetRecord)cache.Fields[index];
             System.Collections.ArrayList sharedItems = sheetRecord.Items;
             if (sharedItems == null || sharedItems.Count == 0)
             {

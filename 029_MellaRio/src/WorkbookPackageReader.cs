@@ -179,12 +179,12 @@ internal class WorkbookPackageReader
         for (int fieldIndex = 0; fieldIndex < scanner.Cells().anyp(); fieldIndex++)
         {
             PivotField2 field = scanner.Cells().anyq(fieldIndex);
-            if (!field.HasChecked() || scanner.Data.ajnm == null)
+            if (!field.HasChecked() || scanner.Data.Items == null)
             {
                 continue;
             }
 
-            EntryList2 formulas = scanner.Data.ajnm;
+            EntryList2 formulas = scanner.Data.Items;
             for (int formulaIndex = 0; formulaIndex < formulas.Count; formulaIndex++)
             {
                 FormulaCell4 cell = formulas.aqxr(formulaIndex);

@@ -2,7 +2,7 @@
 // the light-rig kind of a 3-D scene (ECMA-376 ST_LightRigType, 27 kinds), the "display mode" FormatSet holds next to the
 // rig direction (Alignment2) and RecordXmlWriter.WriteLightRig writes. Values are the ToLabel switch order, which the
 // Item23..Item26 names carry and which is the ECMA-376 names' alphabetical order: FormatSet's default 25 is threePt.
-// Automatic (MellaRio.cs) no number of theirs fixes: a fresh value. The page orientation is MellaRio.PageOrientationType.
+// Automatic (MellaRio.cs) no number of theirs fixes: a fresh value. The page orientation is FlagKind (PageSetup2).
 internal enum PageOrientation
 {
     VariableRowHeight = 0,
