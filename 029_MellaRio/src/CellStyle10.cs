@@ -30,7 +30,7 @@ internal class CellStyle10
         CellFormat7 expected = workbook.rgy().adrv(this.columnIndex);
         CellFormat7 actual = null;
         // -1 means the cell has no own format, so the workbook's default format is used.
-        int index = sheet.Context().aede(cell, 0, 0);
+        int index = sheet.Context().MeasureHeight(cell, 0, 0);
         if (index != -1)
         {
             actual = workbook.rhb(index);
