@@ -200,9 +200,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 && !cellFormat.TextureStyle.ToString().Contains("Bdiagonal");
             if (textured && !cellFormat.ForeColor.IsEmpty && this.colorRules.IsDarkColor(cellFormat.ForeColor))
                 color = Color.FromArgb(255, 255, 255, 255);
-            else if (cellFormat.BackColor.IsEmpty && paragraph.Owner.Owner.Owner is ShapeContainer)
+            else if (cellFormat.BackColor.IsEmpty && paragraph.Owner.Owner.Owner is TextBoxTable)
             {
-                ShapeContainer container = paragraph.Owner.Owner.Owner as ShapeContainer;
+                TextBoxTable container = paragraph.Owner.Owner.Owner as TextBoxTable;
                 if (this.colorRules.IsDarkColor(container.TextBox.Format.FillColor))
                     color = Color.FromArgb(255, 255, 255, 255);
             }

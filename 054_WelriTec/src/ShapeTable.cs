@@ -145,7 +145,7 @@ partial class ShapeTable
 
 		if (bDrwPrp == ShapeKind.Main && _shapeCurrent != null)
 		{
-			ShapeContainer2 sher = parsr.ToGroupRecord((WelriTec.Fields.Shape.ShapeBase)_shapeCurrent, ShapeAnchorMode.Group);
+			PictureShape3 sher = parsr.ToGroupRecord((WelriTec.Fields.Shape.ShapeBase)_shapeCurrent, ShapeAnchorMode.Group);
 			str.GetChildren().Add(sher);
 		}
 
@@ -240,8 +240,8 @@ partial class ShapeTable
 					break;
 
 				case ElementKind2.ShapeContainer:
-					ShapeContainer2 sher = (ShapeContainer2) parMapped;
-					if (sher.Shape.IsPatriarch() && !sher.Shape.IsDeleted())
+					PictureShape3 sher = (PictureShape3) parMapped;
+					if (sher.ShapeAtom.Flag2() && !sher.ShapeAtom.Flag3())
 					{
 						_shapeCurrent = parsr.ToShape(sher);
 					}
