@@ -301,9 +301,9 @@ internal class SheetPropertiesAdapter
             return;
         }
         BorderFormat3 border = item.BorderFormat();
-        border.hlm().rjx(FontFamilyKind.Standard);
-        border.hlo().hsb(PageOrientation.Automatic);
-        border.hlo().hsb(Alignment2.Center);
+        border.hlm().SetKind(FontFamilyKind.Standard);
+        border.hlo().SetDisplayMode(PageOrientation.Automatic);
+        border.hlo().SetAlignment(Alignment2.Center);
     }
 
     public SizeInfo Size
@@ -311,7 +311,7 @@ internal class SheetPropertiesAdapter
         get
         {
             EnsureBorderFormat();
-            return item.Shadow().omb();
+            return item.Shadow().FontStyle;
         }
     }
 
@@ -321,11 +321,11 @@ internal class SheetPropertiesAdapter
         {
             return false;
         }
-        if (item.GetShadowFormat().oma() == null)
+        if (item.GetShadowFormat().FontStyles() == null)
         {
             return false;
         }
-        return item.GetShadowFormat().oma().Unit != DashKind.None;
+        return item.GetShadowFormat().FontStyles().Unit != DashKind.None;
     }
 
     public FormulaToken4 Style
@@ -333,12 +333,12 @@ internal class SheetPropertiesAdapter
         get
         {
             EnsureBorderFormat();
-            return item.Shadow().omc();
+            return item.Shadow().Alignment;
         }
         set
         {
             EnsureBorderFormat();
-            item.Shadow().omd(value);
+            item.Shadow().Alignment = value;
         }
     }
 
@@ -347,12 +347,12 @@ internal class SheetPropertiesAdapter
         get
         {
             EnsureBorderFormat();
-            return item.BorderFormat().hlo().hsb();
+            return item.BorderFormat().hlo().GetDisplayMode();
         }
         set
         {
             EnsureBorderFormat();
-            item.BorderFormat().hlo().hsb(value);
+            item.BorderFormat().hlo().SetDisplayMode(value);
         }
     }
 
@@ -361,7 +361,7 @@ internal class SheetPropertiesAdapter
         get
         {
             EnsureBorderFormat();
-            return Math.Round((double)item.BorderFormat().hlo().hsa().ajik / (double)ExcelConstants.MsPerMinute, 1);
+            return Math.Round((double)item.BorderFormat().hlo().GetFormat().Sheet / (double)ExcelConstants.MsPerMinute, 1);
         }
         set
         {
@@ -370,7 +370,7 @@ internal class SheetPropertiesAdapter
             {
                 throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.b("", 17));
             }
-            item.BorderFormat().hlo().hsa().ajik = (int)(value * ExcelConstants.MsPerMinute);
+            item.BorderFormat().hlo().GetFormat().Sheet = (int)(value * ExcelConstants.MsPerMinute);
         }
     }
 }

@@ -207,7 +207,7 @@ internal class RecordXmlWriter
                     BorderFormat3 inherited = entry.DependencyHandler.GetBorderFormat();
                     if (inherited != null)
                     {
-                        this.item.BorderFormat().hlm(inherited);
+                        this.item.BorderFormat().CopyFrom(inherited);
                         scene = this.item.GetBorderFormat();
                     }
                 }

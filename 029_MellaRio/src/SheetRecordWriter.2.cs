@@ -60,7 +60,7 @@ internal partial class SheetRecordWriter
 
     internal void UpdatePivotCache(SheetContext sheet, string sheetName)
     {
-        if (this.context.Data.Cache == null)
+        if (this.context.Data.ItemStoreData == null)
         {
             return;
         }
@@ -321,7 +321,7 @@ internal partial class SheetRecordWriter
 
     internal void RebuildAll()
     {
-        if (this.context.Data.Cache == null)
+        if (this.context.Data.ItemStoreData == null)
         {
             return;
         }
@@ -342,7 +342,7 @@ internal partial class SheetRecordWriter
 
     internal void RefreshCaches()
     {
-        if (this.context.Data.Cache == null)
+        if (this.context.Data.ItemStoreData == null)
         {
             return;
         }
@@ -395,7 +395,7 @@ internal partial class SheetRecordWriter
         {
             return;
         }
-        if (this.context.Data.Cache == null)
+        if (this.context.Data.ItemStoreData == null)
         {
             return;
         }
