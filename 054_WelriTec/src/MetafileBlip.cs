@@ -4,7 +4,7 @@ using Spire.Compression.Zip;
 using WelriTec.Collections;
 using WelriTec.Documents;
 
-internal class MetafileBlip : BlipRecord
+internal class MetafileBlip : UidBlipRecord
 {
     private LazyImageReader lazyReader;
 
@@ -17,8 +17,8 @@ internal class MetafileBlip : BlipRecord
     internal MetafileBlip(Guid guid, byte[] image)
         : base(guid)
     {
-        hnw(ImageHelper.ToBlipImageType(ImageHelper.GetImageFormat(image)));
-        BlipImageType img = hnw();
+        BlipType = ImageHelper.ToBlipImageType(ImageHelper.GetImageFormat(image));
+        BlipImageType img = BlipType;
         switch (img)
         {
             case BlipImageType.Emf:
@@ -31,18 +31,18 @@ internal class MetafileBlip : BlipRecord
         }
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(BinaryReader br)
+    protected override void ReadBody(BinaryReader br)
     {
         int position = (int) br.BaseStream.Position;
-        hnw(br);
+        ReadUids(br);
         lazyReader = new LazyImageReader(br, (int) br.BaseStream.Position);
-        br.BaseStream.Position = (long) (position + hnh().hnr());
+        br.BaseStream.Position = (long) (position + Header.RecordLength());
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(BinaryWriter bw)
+    protected override void WriteBody(BinaryWriter bw)
     {
         byte[] array = ImageHelper.StripPlaceableHeader(imageData);
-        hny(bw);
+        WriteUids(bw);
         bw.Write(array.Length);
         PageGeometry2 dis = ImageHelper.ReadMetafileFromBytes(imageData);
         bw.Write(dis.X);
@@ -71,18 +71,21 @@ internal class MetafileBlip : BlipRecord
         bw.Write(array);
     }
 
-    internal override byte[] __n5feceb66ffc86f38d952786c()
+    internal override byte[] ImageData
     {
-        if (imageData == null && lazyReader != null)
+        get
         {
-            imageData = lazyReader.LoadImageBytes();
+            if (imageData == null && lazyReader != null)
+            {
+                imageData = lazyReader.LoadImageBytes();
+            }
+            return imageData;
         }
-        return imageData;
     }
 
-    internal override WelriTec.Fields.Shape.PresetTexture GetTextureType()
+    internal override WelriTec.Fields.Shape.PresetTexture Texture
     {
-        return WelriTec.Fields.Shape.PresetTexture.Custom;
+        get { return WelriTec.Fields.Shape.PresetTexture.Custom; }
     }
 
     private class LazyImageReader
@@ -110,10 +113,10 @@ internal class MetafileBlip : BlipRecord
                 return null;
             }
 
-            WelriTec.Fields.Shape.EsBlipCompression compression = (WelriTec.Fields.Shape.EsBlipCompression) reader.ReadByte();
+            WelriTec.Core.Escher.CompressionMethod compression = (WelriTec.Core.Escher.CompressionMethod) reader.ReadByte();
             reader.ReadByte();
             byte[] arr = reader.ReadBytes(compressedLength);
-            if (compression == WelriTec.Fields.Shape.EsBlipCompression.Deflate)
+            if (compression == WelriTec.Core.Escher.CompressionMethod.msocompressionDeflate)
             {
                 try
                 {
@@ -124,7 +127,7 @@ internal class MetafileBlip : BlipRecord
                     arr = StringHelper.gnp();
                 }
             }
-            else if (compression != WelriTec.Fields.Shape.EsBlipCompression.None)
+            else if (compression != WelriTec.Core.Escher.CompressionMethod.msocompressionNone)
             {
                 throw new InvalidOperationException(ColumnCollection.b("蹟蹫蹣蹮蹸蹥", 4));
             }
