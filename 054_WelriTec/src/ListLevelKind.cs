@@ -3,11 +3,11 @@
 /// </summary>
 internal enum ListLevelKind
 {
-	Value0 = 0x216,
-	Value1 = 0x3D4,
-	Value2 = 0x542,
-	Value3 = 0x6E0,
-	Value4 = 0x46A,
+	Wmf = 0x216,
+	Emf = 0x3D4,
+	Pict = 0x542,
+	Png = 0x6E0,
+	Jpeg = 0x46A,
 	Value5 = 0x602,
-	Value6 = 0x7A8
+	Bmp = 0x7A8
 }

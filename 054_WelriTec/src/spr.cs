@@ -158,12 +158,12 @@ internal abstract class UidBlipRecord : EscherRecordBase
     {
         get
         {
-            return ToBlipType(GetHeader().GetRecordType());
+            return ToBlipType(Header.RecordType());
         }
         set
         {
-            GetHeader().SetRecordType(ToRecordType(value));
-            GetHeader().SetInstance((int)ToBlipInstance(value));
+            Header.RecordType(ToRecordType(value));
+            Header.Instance((int)ToBlipInstance(value));
         }
     }
 
@@ -177,22 +177,22 @@ internal abstract class UidBlipRecord : EscherRecordBase
         return (WelriTec.Fields.Shape.EsRecordType)((int)imageType + BlipRecordTypeBase);
     }
 
-    private static WelriTec.Fields.Shape.EsBlipInstance ToBlipInstance(BlipImageType imageType)
+    private static ListLevelKind ToBlipInstance(BlipImageType imageType)
     {
         switch (imageType)
         {
             case BlipImageType.Emf:
-                return WelriTec.Fields.Shape.EsBlipInstance.Emf;
+                return ListLevelKind.Emf;
             case BlipImageType.Wmf:
-                return WelriTec.Fields.Shape.EsBlipInstance.Wmf;
+                return ListLevelKind.Wmf;
             case BlipImageType.Pict:
-                return WelriTec.Fields.Shape.EsBlipInstance.Pict;
+                return ListLevelKind.Pict;
             case BlipImageType.Jpeg:
-                return WelriTec.Fields.Shape.EsBlipInstance.Jpeg;
+                return ListLevelKind.Jpeg;
             case BlipImageType.Png:
-                return WelriTec.Fields.Shape.EsBlipInstance.Png;
+                return ListLevelKind.Png;
             case BlipImageType.Bmp:
-                return WelriTec.Fields.Shape.EsBlipInstance.Bmp;
+                return ListLevelKind.Bmp;
         }
 
         throw new InvalidOperationException(BookmarkStart.b("", 2));
@@ -202,7 +202,7 @@ internal abstract class UidBlipRecord : EscherRecordBase
     {
         uid = ReadGuid(reader);
 
-        if ((GetHeader().GetInstance() & 0x0001) == 0x0000)
+        if ((Header.Instance() & 0x0001) == 0x0000)
         {
             return;
         }
@@ -214,7 +214,7 @@ internal abstract class UidBlipRecord : EscherRecordBase
     {
         writer.Write(uid.ToByteArray());
 
-        if ((GetHeader().GetInstance() & 0x0001) == 0x0000)
+        if ((Header.Instance() & 0x0001) == 0x0000)
         {
             return;
         }
