@@ -3,7 +3,7 @@ using System.IO;
 
 internal partial class BlipStoreEntry : EscherRecordBase
 {
-    internal BlipStoreEntry() : base(WelriTec.Fields.Shape.EsRecordType.Bse, 2)
+    internal BlipStoreEntry() : base(ControlCode2.Bse, 2)
     {
     }
 

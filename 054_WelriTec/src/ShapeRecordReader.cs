@@ -11,21 +11,21 @@ internal class ShapeRecordReader {
     }
 
     private static EscherRecordBase CreateRecord(RecordHeader2 header, RenderOptions options) {
-        WelriTec.Fields.Shape.EsRecordType recordType = header.RecordType;
-        if (recordType == WelriTec.Fields.Shape.EsRecordType.Bse) {
+        ControlCode2 recordType = header.RecordType;
+        if (recordType == ControlCode2.Bse) {
             return new BlipStoreEntry();
         }
         switch (recordType) {
-        case WelriTec.Fields.Shape.EsRecordType.BlipEmf:
-        case WelriTec.Fields.Shape.EsRecordType.BlipPict:
-        case WelriTec.Fields.Shape.EsRecordType.BlipWmf:
+        case ControlCode2.BlipEmf:
+        case ControlCode2.BlipPict:
+        case ControlCode2.BlipWmf:
             return new MetafileBlip();
-        case WelriTec.Fields.Shape.EsRecordType.BlipJpeg:
-        case WelriTec.Fields.Shape.EsRecordType.BlipPng:
-        case WelriTec.Fields.Shape.EsRecordType.BlipDib:
+        case ControlCode2.BlipJpeg:
+        case ControlCode2.BlipPng:
+        case ControlCode2.BlipDib:
             return new BitmapBlip();
         }
-        if (recordType == WelriTec.Fields.Shape.EsRecordType.BlipJpeg2) {
+        if (recordType == ControlCode2.BlipJpegCmyk) {
             return new BitmapBlip();
         }
         return null;

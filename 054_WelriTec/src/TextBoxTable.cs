@@ -7,7 +7,7 @@ using WelriTec.Interface;
 /// <summary>
 /// Represents a textbox table.
 /// </summary>
-internal class TextBoxTable : Table, IParagraphBase
+internal partial class TextBoxTable : Table, IParagraphBase
 {
 	private TextBox textBox;
 
@@ -35,7 +35,7 @@ internal class TextBoxTable : Table, IParagraphBase
 		}
 	}
 
-	internal override ITextBox TextBox
+	internal override TextBox TextBox
 	{
 		get
 		{

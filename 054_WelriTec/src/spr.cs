@@ -167,14 +167,14 @@ internal abstract class UidBlipRecord : EscherRecordBase
         }
     }
 
-    private static BlipImageType ToBlipType(WelriTec.Fields.Shape.EsRecordType recordType)
+    private static BlipImageType ToBlipType(ControlCode2 recordType)
     {
         return (BlipImageType)((int)recordType - BlipRecordTypeBase);
     }
 
-    private static WelriTec.Fields.Shape.EsRecordType ToRecordType(BlipImageType imageType)
+    private static ControlCode2 ToRecordType(BlipImageType imageType)
     {
-        return (WelriTec.Fields.Shape.EsRecordType)((int)imageType + BlipRecordTypeBase);
+        return (ControlCode2)((int)imageType + BlipRecordTypeBase);
     }
 
     private static ListLevelKind ToBlipInstance(BlipImageType imageType)

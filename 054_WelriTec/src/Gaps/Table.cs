@@ -235,17 +235,17 @@ namespace WelriTec
 		/// <summary>
 		/// The table stands for a text box (the HTML writer writes a text box as a one-cell table marked so).
 		/// </summary>
-		internal bool IsTextBox { get; set; }
+		internal virtual bool IsTextBox { get; set; }
 
 		/// <summary>
 		/// The text box the table stands for (see <see cref="IsTextBox" />), or null.
 		/// </summary>
-		internal WelriTec.Fields.TextBox TextBox { get; set; }
+		internal virtual WelriTec.Fields.TextBox TextBox { get; set; }
 
 		/// <summary>
 		/// The format of the text box the table stands for, or null.
 		/// </summary>
-		internal TextBoxFormat TextBoxFormat
+		internal virtual TextBoxFormat TextBoxFormat
 		{
 			get { return TextBox != null ? TextBox.Format : null; }
 		}

@@ -27,9 +27,3 @@ internal partial class PictureShape3
 
 	private bool isHidden;
 }
-
-// ShapeContainer2's own state behind its IsHidden property (the class file uses the field but declares none).
-internal partial class ShapeContainer2
-{
-	private bool isHidden;
-}
