@@ -3,7 +3,7 @@ using System.IO;
 using WelriTec.Documents;
 using WelriTec.Fields.Shape;
 
-internal class BitmapBlip : BlipBase
+internal class BitmapBlip : UidBlipRecord
 {
 	private class LazyBlipReader
 	{
@@ -28,7 +28,7 @@ internal class BitmapBlip : BlipBase
 			reader.BaseStream.Position = offset;
 			if (imageType == BlipImageType.Bmp)
 			{
-				return BlipDecoder.ᜀ(reader, length);
+				return ImageHelper.ReadBlockBytes(reader, length);
 			}
 			return reader.ReadBytes(length);
 		}
@@ -48,8 +48,8 @@ internal class BitmapBlip : BlipBase
 		: base(uid)
 	{
 		texture = presetTexture;
-		ᜂ(ᜀ(BlipDecoder.dzw(imageData)));
-		BlipImageType blipImageType = ᜂ();
+		BlipType = ImageHelper.ToBlipImageType(ImageHelper.GetImageFormat(imageData));
+		BlipImageType blipImageType = BlipType;
 		switch (blipImageType)
 		{
 		case BlipImageType.Jpeg:
@@ -62,22 +62,22 @@ internal class BitmapBlip : BlipBase
 		}
 	}
 
-	protected override void ReadPayload(BinaryReader reader)
+	protected override void ReadBody(BinaryReader reader)
 	{
 		int start = (int)reader.BaseStream.Position;
-		ᜂ(reader);
+		ReadUids(reader);
 		texture = (PresetTexture)reader.ReadByte();
 		int headerLength = (int)reader.BaseStream.Position - start;
-		int length = ᜐ().ᜄ() - headerLength;
-		lazyReader = new LazyBlipReader(reader, (int)reader.BaseStream.Position, length, ᜂ());
-		reader.BaseStream.Position = start + ᜐ().ᜄ();
+		int length = Header.RecordLength() - headerLength;
+		lazyReader = new LazyBlipReader(reader, (int)reader.BaseStream.Position, length, BlipType);
+		reader.BaseStream.Position = start + Header.RecordLength();
 	}
 
-	protected override void WritePayload(BinaryWriter writer)
+	protected override void WriteBody(BinaryWriter writer)
 	{
-		ᜁ(writer);
+		WriteUids(writer);
 		writer.Write((byte)texture);
-		if (ᜂ() == BlipImageType.Bmp)
+		if (BlipType == BlipImageType.Bmp)
 		{
 			writer.Write(data, 14, data.Length - 14);
 		}
@@ -87,7 +87,7 @@ internal class BitmapBlip : BlipBase
 		}
 	}
 
-	internal override byte[] Data
+	internal override byte[] ImageData
 	{
 		get
 		{

@@ -6,6 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 
 #region ShapeDataAdapter
+#if WELRITEC_UNUSED_ADAPTER // ShapeDataAdapter: the 4104 name / 4102 data accessors over a PropertyBag, the same as DocumentPropertyAdapter (WelriTec.5.cs, #if'd out too); its interface IBlobEntry is declared nowhere, PropertyBag has no GetValue/SetValue/Remove(int), ChainReader is declared nowhere; named by no file (WT178 S26)
 internal class ShapeDataAdapter : IBlobEntry
 {
     private readonly PropertyBag properties;
@@ -47,6 +48,7 @@ internal class ShapeDataAdapter : IBlobEntry
         }
     }
 }
+#endif
 #endregion
 
 #region PictureStreamProvider
