@@ -260,7 +260,7 @@ internal class RecordXmlWriter
     private void WriteCamera(XmlTextWriter writer, TimeoutSettings camera)
     {
         writer.WriteStartElement("", null);
-        writer.WriteAttributeString("", EnumTextConverter2.ToRecordName(camera.Kind()));
+        writer.WriteAttributeString("", CellTokenMapper.ToRecordName(camera.Kind()));
         if (camera.intervalMilliseconds != 0)
         {
             writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(camera.intervalMilliseconds));

@@ -9,7 +9,7 @@ internal class StyleFormat {
     internal object Target;
     internal ConnectorKind TargetKind;
     private ShapeFormat4 fill;
-    private ChartRecordGroup border;
+    private BorderFormat3 border;
     private OutlineFormat outline;
     private ShadowFormat shadow;
     private ProtectionFormat protection;
@@ -51,16 +51,16 @@ internal class StyleFormat {
     internal void ClearFill() {
         fill = null;
     }
-    internal ChartRecordGroup PeekBorder() {
+    internal BorderFormat3 PeekBorder() {
         return border;
     }
     /// <summary>
     /// Created on first read, like Fill.
     /// </summary>
-    internal ChartRecordGroup Border {
+    internal BorderFormat3 Border {
         get {
             if (border == null) {
-                border = new ChartRecordGroup(this);
+                border = new BorderFormat3(this);
             }
             return border;
         }
@@ -96,7 +96,7 @@ internal class StyleFormat {
             fill.CopyFrom(source.fill);
         }
         if (source.border != null) {
-            border = new ChartRecordGroup(this);
+            border = new BorderFormat3(this);
             border.CopyFrom(source.border);
         }
     }
@@ -114,7 +114,7 @@ internal class StyleFormat {
             fill.CopyFrom(source.fill);
         }
         if (source.border != null) {
-            border = new ChartRecordGroup(this);
+            border = new BorderFormat3(this);
             border.CopyFrom(source.border);
         }
         if (source.ResolveTargetValue() != null) {

@@ -1,6 +1,6 @@
 internal class TimerSettings
 {
-	private TimerMode mode;
+	private FontFamilyKind mode;
 
 	internal int TimeoutMs;
 
@@ -10,7 +10,7 @@ internal class TimerSettings
 
 	internal TimerSettings()
 	{
-		mode = TimerMode.Default;
+		mode = FontFamilyKind.Default;
 		TimeoutMs = 100000;
 	}
 
@@ -26,7 +26,7 @@ internal class TimerSettings
 		}
 	}
 
-	internal TimerMode Mode
+	internal FontFamilyKind Mode
 	{
 		get
 		{
