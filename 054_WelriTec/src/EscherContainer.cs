@@ -17,8 +17,8 @@ internal class EscherContainer : EscherRecordBase
 
     internal EscherContainer(EscherRecordType recordType)
     {
-        this.Header.IsContainer = true;
-        this.Header.RecordType = recordType;
+        this.Header.IsContainer(true);
+        this.Header.RecordType(recordType);
     }
 
     public override string ToString2()
@@ -40,7 +40,7 @@ internal class EscherContainer : EscherRecordBase
         for (int i = 0; i < this.children.Count; i++)
         {
             EscherRecordBase record = this.children[i];
-            if (record.Header.RecordType == recordType)
+            if (record.Header.RecordType() == recordType)
             {
                 return record;
             }
@@ -85,7 +85,7 @@ internal class EscherContainer : EscherRecordBase
 
     protected override void ReadBody(BinaryReader reader)
     {
-        this.children.Read(reader, this.Header.Length);
+        this.children.Read(reader, this.Header.RecordLength());
     }
 
     protected override void WriteBody(BinaryWriter writer)

@@ -22,8 +22,8 @@ internal abstract class EscherRecord
 	internal EscherRecord(EscherRecordType recordType, int instance)
 		: this()
 	{
-		header.ᜀ(recordType);
-		header.ᜂ(instance);
+		header.RecordType(recordType);
+		header.Instance(instance);
 	}
 
 	public virtual string ToString2()
@@ -44,20 +44,20 @@ internal abstract class EscherRecord
 		if (SkipUnknownData)
 		{
 			reader.BaseStream.Position = start;
-			rawData = reader.ReadBytes(header.ᜄ());
+			rawData = reader.ReadBytes(header.RecordLength());
 		}
 	}
 
 	internal int Write(BinaryWriter writer)
 	{
 		int position = (int)writer.BaseStream.Position;
-		Header.ᜀ(writer);
+		Header.Write(writer);
 		int position2 = (int)writer.BaseStream.Position;
 		WriteContent(writer);
 		int position3 = (int)writer.BaseStream.Position;
-		Header.ᜀ(position3 - position2);
+		Header.RecordLength(position3 - position2);
 		writer.BaseStream.Seek(position, SeekOrigin.Begin);
-		Header.ᜀ(writer);
+		Header.Write(writer);
 		writer.BaseStream.Seek(position3, SeekOrigin.Begin);
 		return position3 - position;
 	}

@@ -17,8 +17,8 @@ internal abstract class EscherRecordBase
 	internal EscherRecordBase(EscherRecordType recordType, int instance)
 		: this()
 	{
-		header.RecordType = recordType;
-		header.Instance = instance;
+		header.RecordType(recordType);
+		header.Instance(instance);
 	}
 
 	internal EscherRecordHeader Header
@@ -31,7 +31,7 @@ internal abstract class EscherRecordBase
 
 	protected abstract void ReadBody(BinaryReader reader);
 
-	public string ToString2()
+	public virtual string ToString2()
 	{
 		return string.Format("{0}{{Header: {1}, Data: {2}}}", GetType().Name, header.ToString(), ArraySearch.ToDisplayString(bodyData));
 	}
@@ -49,7 +49,7 @@ internal abstract class EscherRecordBase
 		if (IsBodyReadEnabled)
 		{
 			reader.BaseStream.Position = bodyStart;
-			bodyData = reader.ReadBytes(header.RecordLength);
+			bodyData = reader.ReadBytes(header.RecordLength());
 		}
 	}
 
@@ -60,7 +60,7 @@ internal abstract class EscherRecordBase
 		int bodyStart = (int)writer.BaseStream.Position;
 		WriteBody(writer);
 		int end = (int)writer.BaseStream.Position;
-		Header.RecordLength = end - bodyStart;
+		Header.RecordLength(end - bodyStart);
 		writer.BaseStream.Seek(start, SeekOrigin.Begin);
 		Header.Write(writer);
 		writer.BaseStream.Seek(end, SeekOrigin.Begin);

@@ -8,7 +8,7 @@ internal class ShapeContainerRecord : EscherRecord
 	/// <summary>
 	/// Initializes a new instance of the ShapeContainerRecord class.
 	/// </summary>
-	internal ShapeContainerRecord() : base(EscherRecordType.SpContainer) {}
+	internal ShapeContainerRecord() : base(EscherRecordType.SpContainer, 0) {}
 
 	#region Properties
 
