@@ -1,8 +1,0 @@
-/// <summary>
-/// What a document visitor tells the walk to do after visiting a node.
-/// </summary>
-internal enum VisitResult
-{
-	Continue,
-	SkipThisNode
-}
