@@ -556,20 +556,20 @@ internal class ShapeAnchorWriter
     {
         switch (value.Kind())
         {
-            case DimensionKind.Start:
+            case WelriTec.Fields.Shape.HandlePositionType.LeftTop:
                 return isX ? "" : "";
-            case DimensionKind.End:
+            case WelriTec.Fields.Shape.HandlePositionType.RightBottom:
                 return isX ? "" : "";
-            case DimensionKind.Center:
+            case WelriTec.Fields.Shape.HandlePositionType.Center:
                 {
                     int local_p = isX
                         ? shape.CoordOriginX + shape.CoordSizeWidth / 2
                         : shape.CoordOriginY + shape.CoordSizeHeight / 2;
                     return ValueConverter.ToText(local_p);
                 }
-            case DimensionKind.Formula:
+            case WelriTec.Fields.Shape.HandlePositionType.Formula:
                 return ValueConverter.ToText(m_guide[value.Offset()]);
-            case DimensionKind.Adjust:
+            case WelriTec.Fields.Shape.HandlePositionType.Adjust:
                 return String.Format("#{0}", ValueConverter.ToText(value.Offset()));
             default:
                 return ValueConverter.ToText(value.Offset());

@@ -3,12 +3,12 @@ using WelriTec.Documents.Converters.BinaryDoc.evnelin;
 /// <summary>
 /// Shape container record.
 /// </summary>
-internal class ShapeContainerRecord : EscherRecord
+internal class ShapeContainerRecord : EscherContainer
 {
 	/// <summary>
 	/// Initializes a new instance of the ShapeContainerRecord class.
 	/// </summary>
-	internal ShapeContainerRecord() : base(EscherRecordType.SpContainer, 0) {}
+	internal ShapeContainerRecord() : base(EscherRecordType.SpContainer) {}
 
 	#region Properties
 
@@ -19,7 +19,7 @@ internal class ShapeContainerRecord : EscherRecord
 	/// <value>Shape properties.</value>
 	internal ShapeProperties2 Properties()
 	{
-		return (ShapeProperties2)FindChildRecord(typeof(ShapeProperties2));
+		return (ShapeProperties2)FindChildOfType(typeof(ShapeProperties2));
 	}
 	#endregion // Properties
 }

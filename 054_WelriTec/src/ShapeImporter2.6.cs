@@ -39,27 +39,27 @@ internal partial class ShapeImporter2
 	{
 		if (value == BookmarkStart.b("⴬剮卯奡錳抵⺷晹昻楽穿㛁促㈅Զ搉拋⁍《ᠭ⼯礱⋳秵㤷狹摻䥽癿襁蕃⮅之衍踏刑䖓ꈕ湗蚙怛桝ⴋ瑑輓⤕礗㛙驛剝刟⤡", 10))
 		{
-			return new DimensionValue(DimensionKind.TopLeft, 0);
+			return new DimensionValue(HandlePositionType.LeftTop, 0);
 		}
 		if (value == BookmarkStart.b("⴬剮卯奡錳抵⺷晹昻楽穿㛁促㈅Զ搉拋⁍《ᠭ⼯礱⋳秵㤷狹摻䥽癿襁蕃⮅之衍踏刑䖓ꈕ湗", 10))
 		{
-			return new DimensionValue(DimensionKind.BottomRight, 0);
+			return new DimensionValue(HandlePositionType.RightBottom, 0);
 		}
 		if (value == BookmarkStart.b("⴬剮卯奡錳抵⺷晹昻楽穿㛁促㈅Զ搉拋⁍《ᠭ⼯礱⋳秵㤷狹摻䥽癿襁蕃⮅之衍踏刑䖓ꈕ湗蚙怛桝ⴋ瑑輓⤕礗㛙驛剝刟⤡蔣", 10))
 		{
-			return new DimensionValue(DimensionKind.Center, 0);
+			return new DimensionValue(HandlePositionType.Center, 0);
 		}
 		if (value.StartsWith(BookmarkStart.b("⴬剮卯奡錳抵⺷晹昻楽穿㛁促㈅Զ搉拋⁍《ᠭ⼯礱⋳秵㤷狹摻䥽癿襁蕃⮅之衍踏刑䖓ꈕ湗蚙怛桝ⴋ瑑輓⤕礗㛙驛剝刟⤡蔣", 10)))
 		{
 			char[] trimChars = new char[]{'@'};
-			return new DimensionValue(DimensionKind.Formula, ValueConverter.adfc(value.TrimStart(trimChars)));
+			return new DimensionValue(HandlePositionType.Formula, ValueConverter.adfc(value.TrimStart(trimChars)));
 		}
 		if (value.StartsWith(BookmarkStart.b("⴬剮卯奡錳抵⺷晹昻楽穿㛁促㈅Զ搉拋⁍《ᠭ⼯礱⋳秵㤷狹摻䥽癿襁蕃⮅之衍踏刑䖓ꈕ湗蚙怛桝ⴋ瑑輓⤕礗㛙驛剝刟", 10)))
 		{
 			char[] trimChars = new char[]{'#'};
-			return new DimensionValue(DimensionKind.Adjustment, ValueConverter.adfc(value.TrimStart(trimChars)));
+			return new DimensionValue(HandlePositionType.Adjust, ValueConverter.adfc(value.TrimStart(trimChars)));
 		}
-		return new DimensionValue(DimensionKind.Constant, ValueConverter.adfc(value));
+		return new DimensionValue(HandlePositionType.Unknown, ValueConverter.adfc(value));
 	}
 
 	private static void WriteShapeAttributes(ShapeBase shape, AttributeReader reader)

@@ -1,17 +1,17 @@
 internal class ShapeRecordReader {
     internal static EscherRecordBase ReadRecord(System.IO.BinaryReader reader, RenderOptions options) {
-        RecordHeader2 header = new RecordHeader2(reader);
+        EscherRecordHeader header = new EscherRecordHeader(reader);
         System.IO.Stream stream = reader.BaseStream;
-        if (header.Length < 0 || stream.Position + header.Length > stream.Length) {
-            header.Length = (int)(stream.Length - stream.Position);
+        if (header.RecordLength() < 0 || stream.Position + header.RecordLength() > stream.Length) {
+            header.RecordLength((int)(stream.Length - stream.Position));
         }
         EscherRecordBase record = CreateRecord(header, options);
-        record.gzu(header, reader, options);
+        record.ReadRecord(header, reader);
         return record;
     }
 
-    private static EscherRecordBase CreateRecord(RecordHeader2 header, RenderOptions options) {
-        ControlCode2 recordType = header.RecordType;
+    private static EscherRecordBase CreateRecord(EscherRecordHeader header, RenderOptions options) {
+        ControlCode2 recordType = header.RecordType();
         if (recordType == ControlCode2.Bse) {
             return new BlipStoreEntry();
         }

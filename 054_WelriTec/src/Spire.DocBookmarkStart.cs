@@ -1,14 +1,15 @@
+using WelriTec.Fields.Shape;
 internal class DimensionValue {
-	private readonly DimensionKind kind;
+	private readonly HandlePositionType kind;
 
 	private readonly int offset;
 
 	internal DimensionValue()
-		: this(DimensionKind.Absolute, 0)
+		: this(HandlePositionType.Unknown, 0)
 	{
 	}
 
-	internal DimensionValue(DimensionKind kind, int offset)
+	internal DimensionValue(HandlePositionType kind, int offset)
 	{
 		this.kind = kind;
 		this.offset = offset;
@@ -20,22 +21,22 @@ internal class DimensionValue {
 		switch (code)
 		{
 		case 2:
-			kind = DimensionKind.Exact;
+			kind = HandlePositionType.Center;
 			break;
 		case 0:
-			kind = DimensionKind.Auto;
+			kind = HandlePositionType.LeftTop;
 			break;
 		case 1:
-			kind = DimensionKind.Minimum;
+			kind = HandlePositionType.RightBottom;
 			break;
 		default:
 			if (code < 3 || code > 132)
 			{
-				kind = DimensionKind.Extended;
+				kind = HandlePositionType.Adjust;
 				offset = code - 256;
 				break;
 			}
-			kind = DimensionKind.Indexed;
+			kind = HandlePositionType.Formula;
 			offset = code - 3;
 			break;
 		}
@@ -46,15 +47,15 @@ internal class DimensionValue {
 	{
 		switch (kind)
 		{
-		case DimensionKind.Auto:
+		case HandlePositionType.LeftTop:
 			return 0;
-		case DimensionKind.Minimum:
+		case HandlePositionType.RightBottom:
 			return 1;
-		case DimensionKind.Exact:
+		case HandlePositionType.Center:
 			return 2;
-		case DimensionKind.Indexed:
+		case HandlePositionType.Formula:
 			return 3 + offset;
-		case DimensionKind.Extended:
+		case HandlePositionType.Adjust:
 			return 256 + offset;
 		default:
 			return offset;
@@ -62,7 +63,7 @@ internal class DimensionValue {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal DimensionKind Kind()
+	internal HandlePositionType Kind()
 	{
 		return kind;
 	}

@@ -70,16 +70,16 @@ internal partial class TextBoxTable : Table, IParagraphBase
 		TextWrappingStyle textWrappingStyle = TextBoxFormat.TextWrappingStyle;
 		if (textWrappingStyle == TextWrappingStyle.Inline)
 		{
-			ft.__ne7f6c011776e8db7cd330b54(true);
+			aec.noLineBreaks = true;
 			return;
 		}
 		if (textWrappingStyle == TextWrappingStyle.InFrontOfText || textWrappingStyle == TextWrappingStyle.Behind)
 		{
-			ft.__n19581e27de7ced00ff1ce50b(true);
+			aec.IsSkipBottom = true;
 			ft.__n7902699be42c8a8e46fbbb45(false);
 			return;
 		}
-		ft.__n2c624232cdd221771294dfbb(true);
+		aec.IsSkipBottom = true;
 		ft.__n7902699be42c8a8e46fbbb45(false);
 	}
 
@@ -89,7 +89,7 @@ internal partial class TextBoxTable : Table, IParagraphBase
 	internal override void ResetLayoutInfo()
 	{
 		base.ResetLayoutInfo();
-		textBox.ft = null;
+		textBox.LayoutInfo = null;
 		textBox.aay = null;
 	}
 }
