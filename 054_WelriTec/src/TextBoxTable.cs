@@ -65,12 +65,12 @@ internal partial class TextBoxTable : Table, IParagraphBase
 		}
 		if (TextBoxFormat.TextWrappingStyle != 0)
 		{
-			ft.__nef2d127de37b942baad06145(true);
+			aec.noLineBreaks = true;
 		}
 		TextWrappingStyle textWrappingStyle = TextBoxFormat.TextWrappingStyle;
 		if (textWrappingStyle == TextWrappingStyle.Inline)
 		{
-			aec.noLineBreaks = true;
+			ft.__ne7f6c011776e8db7cd330b54(true);
 			return;
 		}
 		if (textWrappingStyle == TextWrappingStyle.InFrontOfText || textWrappingStyle == TextWrappingStyle.Behind)

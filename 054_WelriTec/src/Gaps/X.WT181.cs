@@ -3,6 +3,6 @@
 internal partial class LayoutContainer2
 {
 	// The table of a text box that is not inline keeps no room below it in the flow (twin 055 TextBoxTable:
-	// LayoutInfo.IsSkipBottom; the inline one sets IsSkip, here noLineBreaks).
+	// LayoutInfo.IsSkipBottom). Read by nothing built yet.
 	internal bool IsSkipBottom { get; set; }
 }
