@@ -75,11 +75,11 @@ internal partial class TextBoxTable : Table, IParagraphBase
 		}
 		if (textWrappingStyle == TextWrappingStyle.InFrontOfText || textWrappingStyle == TextWrappingStyle.Behind)
 		{
-			aec.IsSkipBottom = true;
+			ft.__n19581e27de7ced00ff1ce50b(true);
 			ft.__n7902699be42c8a8e46fbbb45(false);
 			return;
 		}
-		aec.IsSkipBottom = true;
+		ft.__n2c624232cdd221771294dfbb(true);
 		ft.__n7902699be42c8a8e46fbbb45(false);
 	}
 
