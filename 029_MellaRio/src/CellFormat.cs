@@ -1,4 +1,4 @@
-internal class CellFormat
+internal class ChartFillFormat
 {
     private ChartItem chartItem;
     private TimedSwitch borders;
@@ -9,7 +9,7 @@ internal class CellFormat
     private PlaybackState numberFormat;
     internal int SizeEmus;
 
-    internal CellFormat(ChartItem chartItem)
+    internal ChartFillFormat(ChartItem chartItem)
     {
         this.chartItem = chartItem;
     }
@@ -153,7 +153,7 @@ internal class CellFormat
         set { SizeEmus = (int)(value * ExcelConstants.EmusPerPoint); }
     }
 
-    internal void CopyFrom(CellFormat other)
+    internal void CopyFrom(ChartFillFormat other)
     {
         if (other.borders != null)
         {

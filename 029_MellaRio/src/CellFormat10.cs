@@ -3,7 +3,7 @@ using System;
 
 internal class CellFormat10
 {
-	private CellFormat format;
+	private ChartFillFormat format;
 
 	internal CellsColor fillColor;
 
@@ -27,7 +27,7 @@ internal class CellFormat10
 
 	internal int threshold = 100000;
 
-	internal CellFormat10(CellFormat format)
+	internal CellFormat10(ChartFillFormat format)
 	{
 		this.format = format;
 	}

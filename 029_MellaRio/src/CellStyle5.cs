@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class CellStyle5
 {
-	internal CellStyle5(CellFormat owner)
+	internal CellStyle5(ChartFillFormat owner)
 	{
 		this.owner = owner;
 	}
@@ -134,7 +134,7 @@ internal class CellStyle5
 		this.data = null;
 	}
 
-	private CellFormat owner;
+	private ChartFillFormat owner;
 
 	private MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color;
 

@@ -134,11 +134,11 @@ internal partial class CellTokenMapper {
 		}
 	}
 
-	internal static FullCode ParseRecordIdentifier(string identifier) {
+	internal static PageOrientation ParseRecordIdentifier(string identifier) {
 		int key = 13;
 		int index;
 		if (identifier == null) {
-			return FullCode.Unknown;
+			return PageOrientation.Item25;
 		}
 		if (FunctionTable.RecordIdentifiers == null) {
 			Dictionary<string, int> identifiers = new Dictionary<string, int>(27);
@@ -172,65 +172,65 @@ internal partial class CellTokenMapper {
 			FunctionTable.RecordIdentifiers = identifiers;
 		}
 		if (!FunctionTable.RecordIdentifiers.TryGetValue(identifier, out index)) {
-			return FullCode.Unknown;
+			return PageOrientation.Item25;
 		}
 		switch (index) {
 		case 0:
-			return FullCode.J;
+			return PageOrientation.Scenarios;
 		case 1:
-			return FullCode.K;
+			return PageOrientation.ScenarioRecordsOffset;
 		case 2:
-			return FullCode.L;
+			return PageOrientation.ConsolidationMethod;
 		case 3:
-			return FullCode.M;
+			return PageOrientation.CloseButton;
 		case 4:
-			return FullCode.R;
+			return PageOrientation.Theme;
 		case 5:
-			return FullCode.S;
+			return PageOrientation.SheetName;
 		case 6:
-			return FullCode.T;
+			return PageOrientation.Version;
 		case 7:
-			return FullCode.U;
+			return PageOrientation.KeepAlive;
 		case 8:
-			return FullCode.N;
+			return PageOrientation.Layout;
 		case 9:
-			return FullCode.O;
+			return PageOrientation.Width;
 		case 10:
-			return FullCode.P;
+			return PageOrientation.Height;
 		case 11:
-			return FullCode.Q;
+			return PageOrientation.Aspect;
 		case 12:
-			return FullCode.Unknown;
+			return PageOrientation.Item25;
 		case 13:
-			return FullCode.A;
+			return PageOrientation.VariableRowHeight;
 		case 14:
-			return FullCode.W;
+			return PageOrientation.Name;
 		case 15:
-			return FullCode.I;
+			return PageOrientation.ScenariosAttrOffset;
 		case 16:
-			return FullCode.F;
+			return PageOrientation.HidePrompt;
 		case 17:
-			return FullCode.D;
+			return PageOrientation.PromptBoxOptions;
 		case 18:
-			return FullCode.V;
+			return PageOrientation.MinRefreshableVersion;
 		case 19:
-			return FullCode.X;
+			return PageOrientation.Item23;
 		case 20:
-			return FullCode.Y;
+			return PageOrientation.Item24;
 		case 21:
-			return FullCode.C;
+			return PageOrientation.ShowErrorMessages;
 		case 22:
-			return FullCode.G;
+			return PageOrientation.Tag;
 		case 23:
-			return FullCode.E;
+			return PageOrientation.NeedPassword;
 		case 24:
-			return FullCode.Z;
+			return PageOrientation.Item26;
 		case 25:
-			return FullCode.H;
+			return PageOrientation.Result;
 		case 26:
-			return FullCode.B;
+			return PageOrientation.Topzone;
 		default:
-			return FullCode.Unknown;
+			return PageOrientation.Item25;
 		}
 	}
 }

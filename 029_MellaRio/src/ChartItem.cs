@@ -12,7 +12,7 @@ internal class ChartItem
 	internal ChartElementType targetKind;
 	private StyleContext shadow;
 	private BorderFormat3 border;
-	private CellFormat fillFormat;
+	private ChartFillFormat fillFormat;
 	private SheetPropertiesAdapter textFormat;
 	private FrameFormat2 frameFormat;
 
@@ -81,16 +81,16 @@ internal class ChartItem
 		this.border=value;
 	}
 
-	internal CellFormat GetFillFormat()
+	internal ChartFillFormat GetFillFormat()
 	{
 		return this.fillFormat;
 	}
 
-	internal CellFormat FillFormat()
+	internal ChartFillFormat FillFormat()
 	{
 			if(this.fillFormat==null)
 			{
-				this.fillFormat=new CellFormat(this);
+				this.fillFormat=new ChartFillFormat(this);
 			}
 			return this.fillFormat;
 		}
@@ -103,7 +103,7 @@ internal class ChartItem
 	{
 		if(source.fillFormat!=null)
 		{
-			this.fillFormat=new CellFormat(this);
+			this.fillFormat=new ChartFillFormat(this);
 			this.fillFormat.CopyFrom(source.fillFormat);
 		}
 		if(source.shadow!=null)
@@ -126,7 +126,7 @@ internal class ChartItem
 	{
 		if(source.fillFormat!=null)
 		{
-			this.fillFormat=new CellFormat(this);
+			this.fillFormat=new ChartFillFormat(this);
 			this.fillFormat.CopyFrom(source.fillFormat);
 		}
 		if(source.shadow!=null)

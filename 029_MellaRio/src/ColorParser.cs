@@ -131,7 +131,7 @@ internal partial class ColorParser
             reader.Skip();
             return;
         }
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
         {

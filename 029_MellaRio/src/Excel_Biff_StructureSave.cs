@@ -249,14 +249,14 @@ internal class BinaryPayload2
 internal partial class CellStyle9
 {
     #region Fields
-    private CellFormat format;
+    private ChartFillFormat format;
     internal MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color;
     private BindingCollection extraProps;
     internal int tintLevel;
     #endregion
 
     #region Constructors
-    internal CellStyle9(CellFormat A_0)
+    internal CellStyle9(ChartFillFormat A_0)
     {
         format = A_0;
     }

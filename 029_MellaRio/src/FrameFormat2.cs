@@ -23,7 +23,7 @@ internal class FrameFormat2
 
     private ColumnDataType DetectKind()
     {
-        CellFormat format = item.GetFillFormat();
+        ChartFillFormat format = item.GetFillFormat();
         if (format == null)
         {
             return ColumnDataType.None;
@@ -180,7 +180,7 @@ internal class FrameFormat2
 
     private void ApplyPatterns(int marginLeft, int marginRight, int marginTop, int rawWidth)
     {
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         format.ClearDefaults();
         CellStyle5 patterns = format.Patterns;
         patterns.marginLeft = marginLeft;
@@ -197,7 +197,7 @@ internal class FrameFormat2
 
     private void ApplyProtection(int length, int offset, int width, int capacity, int threshold, int index, int order, RangeFlags border, int rawSpacing)
     {
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         format.ClearDefaults();
         CellFormat10 protection = format.Protection;
         protection.length = length;
@@ -260,7 +260,7 @@ internal class FrameFormat2
 
     public CellsColor GetFillColor()
     {
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         CellFormat10 protection = format.GetProtection();
         CellStyle5 patterns = format.GetPatterns();
         if (protection != null)
@@ -282,7 +282,7 @@ internal class FrameFormat2
         {
             return;
         }
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         CellFormat10 protection = format.GetProtection();
         CellStyle5 patterns = format.GetPatterns();
         if (protection != null)
@@ -302,7 +302,7 @@ internal class FrameFormat2
 
     private void EnsureFormat()
     {
-        CellFormat format = item.FillFormat();
+        ChartFillFormat format = item.FillFormat();
         CellFormat10 protection = format.GetProtection();
         CellStyle5 patterns = format.GetPatterns();
         if (protection == null && patterns == null)

@@ -287,7 +287,7 @@ internal class RecordXmlWriter
 
     private void WriteEffects(XmlTextWriter writer)
     {
-        CellFormat effects = this.item.GetFillFormat();
+        ChartFillFormat effects = this.item.GetFillFormat();
         if ((effects == null || effects.IsDefault()) && this.item.targetKind == (ChartElementType)5)
         {
             TabState state = this.item.target as TabState;
@@ -296,7 +296,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    CellFormat inherited = entry.DependencyHandler.GetFillFormat();
+                    ChartFillFormat inherited = entry.DependencyHandler.GetFillFormat();
                     if (inherited != null && !inherited.IsDefault())
                     {
                         this.item.FillFormat().CopyFrom(inherited);

@@ -222,7 +222,7 @@ internal class StyleFormat {
     /// True for filter or visible kinds other than Group, for link kinds, and for Line and Arrow.
     /// </summary>
     private bool IsChartCell(SheetCell cell) {
-        TokenKind3 kind = cell.CellValue.GetShapeType();
+        TokenKind3 kind = cell.CellValue().GetShapeType();
         bool visible = SegmentCollection2.IsFilterKind(kind) || SegmentCollection2.IsVisibleKind(kind);
         bool link = SegmentCollection2.IsLinkKind(kind);
         if (visible && kind != TokenKind3.Group) {
