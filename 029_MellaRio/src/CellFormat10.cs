@@ -40,7 +40,7 @@ internal class CellFormat10
 	{
 		if (source.fillColor != null)
 		{
-			fillColor = new CellsColor(format.get_Owner());
+			fillColor = new CellsColor(format.Owner);
 			fillColor.ColorData.CopyFrom(source.fillColor.ColorData);
 		}
 		else

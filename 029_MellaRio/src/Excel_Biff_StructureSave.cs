@@ -282,7 +282,7 @@ internal partial class CellStyle9
     {
         if (color == null)
         {
-            color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.get_Owner());
+            color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.Owner);
         }
         return color;
     }
@@ -440,7 +440,7 @@ internal partial class CellStyle9
         tintLevel = A_0.tintLevel;
         if (A_0.color != null)
         {
-            color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.get_Owner());
+            color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.Owner);
             color.Entry = A_0.color.Entry;
         }
     }
