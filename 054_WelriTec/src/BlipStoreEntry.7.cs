@@ -4,26 +4,26 @@ using WelriTec;
 using WelriTec.Core.Escher;
 using WelriTec.Documents;
 
-internal partial class BlipStoreEntry : EscherRecord
+internal partial class BlipStoreEntry : EscherRecordBase2
 {
     internal BlipStoreEntry(Document doc)
         : base(WelriTec.Core.Escher.MSOFBT.msofbtBSE, 2, doc)
     {
-        header = new BlipStoreHeader();
+        header = new RecordHeader();
     }
 
-    protected override void Read(Stream reader)
+    protected override void ReadContent(Stream reader)
     {
         header.Read(reader);
-        if (GetRecordHeader().GetLength() <= 36)
+        if (GetHeader().Length <= 36)
         {
             return;
         }
         isLoaded = true;
-        blipData = EscherRecordFactory.ReadRecord(reader, Owner) as BlipData;
+        blipData = EscherRecordFactory.ReadRecord(reader, ownerDocument) as EscherBlipRecord;
     }
 
-    protected override void Write(Stream writer)
+    protected override void WriteContent(Stream writer)
     {
         int startPos = Convert.ToInt32(writer.Position);
         header.Write(writer);
@@ -31,7 +31,7 @@ internal partial class BlipStoreEntry : EscherRecord
         {
             return;
         }
-        header.Size = blipData.Write(writer);
+        header.FirstOffset = blipData.WriteRecord(writer);
         int endPos = Convert.ToInt32(writer.Position);
         writer.Position = startPos;
         header.Write(writer);
@@ -41,61 +41,61 @@ internal partial class BlipStoreEntry : EscherRecord
     internal void LoadBlip(Stream stream)
     {
         long leftPos = stream.Position;
-        stream.Position = header.DelayOffset;
-        blipData = EscherRecordFactory.ReadRecord(stream, Owner) as BlipData;
+        stream.Position = header.ThirdOffset;
+        blipData = EscherRecordFactory.ReadRecord(stream, ownerDocument) as EscherBlipRecord;
         stream.Position = leftPos;
     }
 
     internal void ReadHeader(Stream stream)
     {
-        header.DelayOffset = (int)stream.Position;
-        header.Size = 0;
+        header.ThirdOffset = (int)stream.Position;
+        header.FirstOffset = 0;
         if (blipData != null)
         {
-            header.Size = blipData.Write(stream);
+            header.FirstOffset = blipData.WriteRecord(stream);
         }
     }
 
-    internal void FillFromSource(BlipSource source)
+    internal void FillFromSource(ImageData source)
     {
-        BlipData blip;
+        EscherBlipRecord blip;
         if (source.IsMetafile())
         {
-            blip = new BlipDataWriter(source, Owner);
+            blip = new BlipShape(source, ownerDocument);
         }
         else
         {
-            bool isPngOrBmp = IsPngOrBmp(source.GetFormat());
-            blip = new BlipDataReader(source, isPngOrBmp, Owner);
+            bool isPngOrBmp = IsPngOrBmp(source.GetImageFormat());
+            blip = new BlipImage(source, isPngOrBmp, ownerDocument);
         }
-        GetRecordHeader().SetInstance((int)blip.GetBlipType());
-        Header.BlipTypeWin32 = (int)blip.GetBlipType();
-        Header.BlipTypeMacOS = (int)blip.GetBlipType();
-        BlipStoreHeader storeHeader = Header;
-        Guid uid = blip.GetUid();
-        storeHeader.Uid = uid.ToByteArray();
-        Header.Tag = 255;
-        Header.RefCount = 1;
+        GetHeader().Instance = (int)blip.GetBlipType();
+        Header.MajorVersion = (int)blip.GetBlipType();
+        Header.MinorVersion = (int)blip.GetBlipType();
+        RecordHeader storeHeader = Header;
+        Guid uid = blip.GetPrimaryGuid();
+        storeHeader.Signature = uid.ToByteArray();
+        Header.ItemCount = 255;
+        Header.SecondOffset = 1;
         BlipData = blip;
     }
 
-    internal override EscherRecord Clone()
+    internal override EscherRecordBase2 CloneRecord()
     {
-        BlipStoreEntry entry = new BlipStoreEntry(Owner);
+        BlipStoreEntry entry = new BlipStoreEntry(ownerDocument);
         entry.isLoaded = isLoaded;
         entry.header = header.Clone();
         if (blipData != null)
         {
-            entry.blipData = (BlipData)blipData.Clone();
+            entry.blipData = (EscherBlipRecord)blipData.CloneRecord();
         }
-        entry.SetRecordHeader(GetRecordHeader().Clone());
-        entry.Owner = Owner;
+        entry.SetHeader(GetHeader().Clone());
+        entry.ownerDocument = ownerDocument;
         return entry;
     }
 
-    private bool IsPngOrBmp(ImageFormat format)
+    private bool IsPngOrBmp(System.Drawing.Imaging.ImageFormat format)
     {
-        return format.Equals(ImageFormat.Png) || format.Equals(ImageFormat.Bmp);
+        return format.Equals(System.Drawing.Imaging.ImageFormat.Png) || format.Equals(System.Drawing.Imaging.ImageFormat.Bmp);
     }
 
     #region member properties
@@ -103,7 +103,7 @@ internal partial class BlipStoreEntry : EscherRecord
     /// <summary>
     /// Gets or sets blip for word "0xf007"
     /// </summary>
-    internal BlipData BlipData
+    internal EscherBlipRecord BlipData
     {
         get
         {
@@ -115,7 +115,7 @@ internal partial class BlipStoreEntry : EscherRecord
         }
     }
 
-    internal BlipStoreHeader Header
+    internal RecordHeader Header
     {
         get
         {

@@ -251,7 +251,7 @@ ContinuesFromPrevious = false;
 a = false;
 }
 }
-if((b.hk as BlockSpacing).evf())
+if((b.LayoutInfo as BlockSpacing).IsBreakBefore)
 {
 a = true;
 }

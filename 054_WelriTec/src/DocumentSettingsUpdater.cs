@@ -49,7 +49,7 @@ internal class DocumentSettingsUpdater
     }
 }
 
-internal class StyleNameCache
+internal partial class StyleNameCache
 {
     private readonly Hashtable namesByIstd;
 

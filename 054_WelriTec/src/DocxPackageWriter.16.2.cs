@@ -230,7 +230,7 @@ internal partial class DocxPackageWriter : IDisposable
         InsertColumnBreak(paragraph);
     }
 
-    string NextRevisionId()
+    internal string NextRevisionId()
     {
         int value = idGenerator.Next(0, int.MaxValue);
         return value.ToString(BookmarkStart.DecryptString("", 1)).ToUpper().PadLeft(8, '0');

@@ -90,7 +90,7 @@ internal partial class DocxReader : IDisposable
         string attribute = reader.GetAttribute(BookmarkStart.b("", 11), attributeNames[BookmarkStart.b("", 11)]);
         if (string.IsNullOrEmpty(attribute))
         {
-            attribute = UnescapeMarkup(reader.ReadInnerXml());
+            attribute = ReplaceSpecialCharacters(reader.ReadInnerXml());
         }
         Field topField = CreateField(attribute);
         topField.UpdateFieldCode(topField.Code);

@@ -332,7 +332,7 @@ internal partial class DocxReader : IDisposable
 		}
 		bool isGlossary = ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", 9)) || ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", 9));
 		string style = reader.GetAttribute(WelriTec.BookmarkStart.b("", 9));
-		MoveToChildElement(reader, WelriTec.BookmarkStart.b("", 9), WelriTec.BookmarkStart.b("", 9));
+		FindElement(reader, WelriTec.BookmarkStart.b("", 9), WelriTec.BookmarkStart.b("", 9));
 		if (reader.LocalName != WelriTec.BookmarkStart.b("", 9))
 		{
 			return;

@@ -90,12 +90,12 @@ internal partial class DocxReader : IDisposable
                     attribute = reader.GetAttribute("wrapText");
                     if (attribute != null)
                     {
-                        picture.TextWrappingStyle = ParseTextWrappingStyle(attribute);
+                        picture.TextWrappingStyle = ParseWrappingStyle(attribute);
                     }
                     attribute = reader.GetAttribute("wrapType");
                     if (attribute != null)
                     {
-                        picture.TextWrappingType = ParseTextWrappingType(attribute);
+                        picture.TextWrappingType = ParseWrappingType(attribute);
                     }
                     break;
                 case "lnT":

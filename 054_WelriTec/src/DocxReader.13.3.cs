@@ -140,7 +140,7 @@ internal partial class DocxReader : IDisposable
                 {
                     using (inReader = CopyToReader(reader))
                     {
-                        if (ReadToElement(inReader, "", ""))
+                        if (FindElement(inReader, "", ""))
                         {
                             //rotation value is stored in 60000ths of a degree
                             rotationStr = inReader.GetAttribute("");

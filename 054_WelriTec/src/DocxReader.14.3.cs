@@ -297,13 +297,13 @@ internal partial class DocxReader : IDisposable
             return;
         }
         background.Type = ((attribute == "background") ? BackgroundType.Texture : BackgroundType.Picture);
-        string text = GetImagePath(attribute2, false, false);
+        string text = ResolveValue(attribute2, false, false);
         if (FieldIndexes().ContainsKey(text))
         {
             background.ImageRecord = document.Images.GetImageRecord(FieldIndexes()[text]);
             return;
         }
-        background.ImageBytes = ReadImageBytes(text);
+        background.ImageBytes = ReadImageData(text);
         FieldIndexes().Add(text, background.ImageRecord.GetImageIndex());
     }
 
@@ -348,7 +348,7 @@ internal partial class DocxReader : IDisposable
                 switch (reader.LocalName)
                 {
                     case "sdtPr":
-                        ReadSdtProperties(reader, sdt.SDTProperties);
+                        ParseSdtProperties(reader, sdt.SDTProperties);
                         break;
                     case "sdtContent":
                         ReadSdtContent(reader, sdt.SDTContent);

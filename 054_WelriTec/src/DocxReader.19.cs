@@ -299,7 +299,7 @@ internal partial class DocxReader : IDisposable
                                 ReadBorderElements(reader, format.GetBorders());
                                 break;
                             case 6:
-                                ReadPaddings(reader, format.GetPaddings());
+                                ReadCellPaddings(reader, format.GetPaddings());
                                 break;
                             case 7:
                                 ReadColorAttributes(reader, format);

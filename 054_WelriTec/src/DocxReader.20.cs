@@ -460,7 +460,7 @@ internal partial class DocxReader : IDisposable
 	private void ReadFormatRevision(XmlReader reader, CharacterFormat format)
 	{
 		string attribute = reader.GetAttribute(BookmarkStart.b("", 15), attributeNames[BookmarkStart.b("", 15)]);
-		DateTime kot = sprẩ.kot(reader.GetAttribute(BookmarkStart.b("", 15), attributeNames[BookmarkStart.b("", 15)]));
+		DateTime kot = XmlDateConverter.ToDateTime(reader.GetAttribute(BookmarkStart.b("", 15), attributeNames[BookmarkStart.b("", 15)]));
 		format.IsChangedFormat = true;
 		CharacterFormat characterFormat = new CharacterFormat(document);
 		FormatRevisionInfo formatRevision = new FormatRevisionInfo(characterFormat, attribute, kot);

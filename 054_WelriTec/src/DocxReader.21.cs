@@ -105,7 +105,7 @@ internal partial class DocxReader : IDisposable
             return;
 
         string author = reader.GetAttribute(BookmarkStart.b("", 8), attributeNames[BookmarkStart.b("", 8)]);
-        DateTime date = sprẩ.ᜇ(reader.GetAttribute(BookmarkStart.b("", 8), attributeNames[BookmarkStart.b("", 8)]));
+        DateTime date = XmlDateConverter.ToDateTime(reader.GetAttribute(BookmarkStart.b("", 8), attributeNames[BookmarkStart.b("", 8)]));
         SectionFormat format = new SectionFormat(section);
         section.SectPr.IsChangedFormat = true;
         section.SectPr.FormatRevision = new FormatRevisionInfo(format, author, date);

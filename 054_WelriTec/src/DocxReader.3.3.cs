@@ -21,7 +21,7 @@ internal partial class DocxReader : IDisposable
             if (name == BookmarkStart.b("", key))
             {
                 xmlReader = XmlReaderFactory.ᜀ(stream);
-                ReadAppProperties(xmlReader);
+                ReadExtendedProperties(xmlReader);
                 xmlReader.Close();
             }
             else if (name == BookmarkStart.b("", key))

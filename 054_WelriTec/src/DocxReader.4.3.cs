@@ -189,7 +189,7 @@ internal partial class DocxReader : IDisposable
 							}
 						case 17:
 							{
-								ParagraphBase shape = this.ParseShape(reader, items, stream, null);
+								ParagraphBase shape = this.ReadParagraph(reader, items, stream, null);
 								items.Add(shape);
 								flag = true;
 								break;
@@ -348,7 +348,7 @@ internal partial class DocxReader : IDisposable
 		int key = 6;
 		string id = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
 		int num = int.Parse(id);
-		CommentMark item = new CommentMark(this.document, num);
+		CommentMark item = new CommentMark(this.document, num, CommentMarkType.CommentStart);
 		if (items == null || items.OwnerBase == null)
 		{
 			this.commentMarks.Add(item);

@@ -75,15 +75,15 @@ internal partial class DocxReader : IDisposable
 								if (owner is Comment)
 								{
 									string startId = reader.GetAttribute("Id", attributeNames["Id"]);
-									if (!string.IsNullOrEmpty(startId) && !ᜣ().ContainsKey(startId))
-										ᜣ().Add(startId, owner as Comment);
+									if (!string.IsNullOrEmpty(startId) && !CommentsById.ContainsKey(startId))
+										CommentsById.Add(startId, owner as Comment);
 									string endId = reader.GetAttribute("Id", attributeNames["Id"]);
-									if (!string.IsNullOrEmpty(endId) && !ᜡ().ContainsKey(endId))
-										ᜡ().Add(endId, owner as Comment);
+									if (!string.IsNullOrEmpty(endId) && !CommentsByName.ContainsKey(endId))
+										CommentsByName.Add(endId, owner as Comment);
 								}
 								IParagraph paragraph = GetOrAddParagraph(owner);
 								if (document.Styles.DefaultParaStyle != null)
-									(paragraph as Paragraph).ᜀ((IParagraphStyle)document.Styles.DefaultParaStyle);
+									(paragraph as Paragraph).SetStyle((IParagraphStyle)document.Styles.DefaultParaStyle);
 								Field field = fka();
 								if (field != null && field.Range.ᜅ().Contains(paragraph))
 									inFieldRange = true;
@@ -91,7 +91,7 @@ internal partial class DocxReader : IDisposable
 								AddPermissionStarts(paragraph);
 								AddPendingItems(paragraph);
 								FlushPendingBreaks(paragraph.Items);
-								fkf(reader, paragraph.Items);
+								ReadParagraphContent(reader, paragraph.Items);
 								if (field != null && field.IsFieldRange && inFieldRange)
 									field.IsFieldRange = false;
 								if (!string.IsNullOrEmpty(paragraph.StyleName))
@@ -133,7 +133,7 @@ internal partial class DocxReader : IDisposable
 									tableField.IsFieldRange = false;
 								if (table.Rows.Count > 0)
 								{
-									Section tableSection = (table as Table).ᝎ();
+									Section tableSection = (table as Table).OwnerSection();
 									if (tableSection != document.LastSection && table.Owner is SDTContent)
 									{
 										if (sdtItemSeen)
@@ -163,10 +163,10 @@ internal partial class DocxReader : IDisposable
 								ReadPermissionEnd(reader, owner);
 								break;
 							case 7:
-								ᜫ(reader);
+								ReadComment(reader);
 								break;
 							case 8:
-								ᜑ(reader, (ParagraphItemCollection)null);
+								ReadCommentRangeStart(reader, (ParagraphItemCollection)null);
 								break;
 							case 9:
 								ReadCommentEnd(reader, null);
@@ -179,13 +179,13 @@ internal partial class DocxReader : IDisposable
 							}
 							case 11:
 								if (owner is StructureDocumentTag)
-									ParseElement(reader, (owner as StructureDocumentTag).ChildObjects);
+									ReadEmbeddedContent(reader, (owner as StructureDocumentTag).ChildObjects);
 								else
-									ParseElement(reader, null);
+									ReadEmbeddedContent(reader, null);
 								break;
 							case 12:
 							case 13:
-								ReadRunBreak(reader, null);
+								ReadBreak(reader, null);
 								break;
 						}
 					}
@@ -268,7 +268,7 @@ internal partial class DocxReader : IDisposable
 	{
 		foreach (string item in pendingNames)
 		{
-			if (ᜏ().ContainsKey(item))
+			if (GetBookmarkStarts().ContainsKey(item))
 			{
 				AddBookmarkEnd(item, paragraph.Items);
 			}

@@ -335,10 +335,10 @@ internal partial class DocxReader : IDisposable
         string[] strArray = new string[2];
         for (int num = 0; num < strArray2.Length; num++)
         {
-            strArray = this.SplitStyleEntry(strArray2[num]);
+            strArray = this.SplitKeyValuePair(strArray2[num]);
             if (strArray != null)
             {
-                this.ApplyTextBoxProperty(box, strArray[0], strArray[1]);
+                this.ApplyStyleProperty(box, strArray[0], strArray[1]);
             }
         }
         this.ReadTextBoxAttributes(reader, box);

@@ -56,7 +56,7 @@ internal partial class DocxReader : IDisposable
         flag = false;
         A_0.Read();
         this.SkipWhitespace(A_0);
-        A_1.TableFormat.Paddings.Reset();
+        A_1.TableFormat.Paddings.ClearFormatting();
         while (A_0.LocalName != BookmarkStart.b("", 18))
         {
             flag = false;
@@ -222,7 +222,7 @@ internal partial class DocxReader : IDisposable
             {
                 if (localName == BookmarkStart.b("", 18))
                 {
-                    this.ReadSdtProperties(A_0, A_1.SDTProperties);
+                    this.ParseSdtProperties(A_0, A_1.SDTProperties);
                 }
                 else if (localName == BookmarkStart.b("", 18))
                 {
@@ -316,7 +316,7 @@ internal partial class DocxReader : IDisposable
             {
                 if (localName == BookmarkStart.b("", 7))
                 {
-                    this.ReadSdtProperties(A_0, A_1.SDTProperties);
+                    this.ParseSdtProperties(A_0, A_1.SDTProperties);
                 }
                 else if (localName == BookmarkStart.b("", 7))
                 {
@@ -375,7 +375,7 @@ internal partial class DocxReader : IDisposable
                 }
                 else if (localName == BookmarkStart.b("", 11))
                 {
-                    StructureDocumentTagRow sdtRow = new StructureDocumentTagRow(A_1);
+                    StructureDocumentTagRow sdtRow = new StructureDocumentTagRow(A_2);
                     this.ReadRowContent(A_0, sdtRow, A_2);
                 }
             }

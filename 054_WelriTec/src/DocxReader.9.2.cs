@@ -194,7 +194,7 @@ private ITable CreateTable(IDocumentObject owner)
             {
                 if (!(owner is Footnote))
                 {
-                    table = this.document.LastSection.AddTable();
+                    table = this.document.LastSection.AddTable(false);
                 }
                 else
                 {

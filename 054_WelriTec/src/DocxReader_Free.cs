@@ -254,7 +254,7 @@ internal partial class DocxReader : IDisposable
                     break;
                 case 8:
                     cellformat.SamePaddingsAsTable = false;
-                    ReadObjectPaddings(reader, cell);
+                    ReadPaddings(reader, cell);
                     break;
                 case 9:
                     ReadObjectBorders(reader, cell);
@@ -281,7 +281,7 @@ internal partial class DocxReader : IDisposable
                     cellRevisionEnabled = true;
                     cellformat.IsChangedFormat = true;
                     string istraker = reader.GetAttribute(BookmarkStart.b("", 2), attributeNames[BookmarkStart.b("", 2)]);
-                    DateTime date = sprẩ.kot(reader.GetAttribute(BookmarkStart.b("", 2), attributeNames[BookmarkStart.b("", 2)]));
+                    DateTime date = XmlDateConverter.ToDateTime(reader.GetAttribute(BookmarkStart.b("", 2), attributeNames[BookmarkStart.b("", 2)]));
                     CellFormat cellformatrivision = new CellFormat();
                     cellformatrivision.ᜀ(cellformat.OwnerBase);
                     cellformat.FormatRevision = new FormatRevisionInfo(cellformatrivision, istraker, date);

@@ -9,7 +9,7 @@ using WelriTec.Fields;
 
 internal class EmbeddedObjectExporter : IPicturePartContext
 {
-    private readonly IExportOptions options;
+    private readonly DocxPackageWriter options;
 
     internal readonly Hashtable imageCache;
 
@@ -17,7 +17,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     private readonly MarkupWriter writer;
 
-    private readonly StyleTable styles;
+    private readonly StyleNameCache styles;
 
     private readonly Document document;
 
@@ -37,7 +37,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         partIndex = 1;
         context = exportContext;
         writer = packageWriter;
-        styles = new StyleTable(context.Document.Styles);
+        styles = new StyleNameCache(context.Document.Styles);
     }
 
     internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, Document sourceDocument, MarkupWriter packageWriter)
@@ -47,10 +47,10 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         context = exportContext;
         document = sourceDocument;
         writer = packageWriter;
-        styles = new StyleTable(document.Styles);
+        styles = new StyleNameCache(document.Styles);
     }
 
-    internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, Document sourceDocument, MarkupWriter packageWriter, IExportOptions exportOptions)
+    internal EmbeddedObjectExporter(ShapeZOrderWriter exportContext, Document sourceDocument, MarkupWriter packageWriter, DocxPackageWriter exportOptions)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -60,7 +60,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         options = exportOptions;
         if (exportOptions == null)
         {
-            styles = new StyleTable(document.Styles);
+            styles = new StyleNameCache(document.Styles);
         }
     }
 
@@ -79,19 +79,19 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         get { return writer; }
     }
 
-    internal IExportOptions Options
+    internal DocxPackageWriter Options
     {
         get { return options; }
     }
 
     internal string ResolveStyle(int index)
     {
-        return styles.GetStyleName(index);
+        return styles.GetStyleNameByIstd(index);
     }
 
     internal string ResolveStyle(string name)
     {
-        return styles.GetStyleName(name);
+        return styles.GetStyleNameByStyleId(name);
     }
 
     internal MemoryStream Archive
@@ -212,7 +212,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
                 string name = item.Name;
                 if (name.StartsWith(BookmarkStart.b("", 9)))
                 {
-                    shapeNames[CoordinateFormatter.ParseShapeId(name)] = name;
+                    shapeNames[PropertyFormatter.ComputeNameCrc(name)] = name;
                 }
             }
         }
@@ -231,7 +231,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         {
             return (string)imageCache[key];
         }
-        ImageFormat imageFormat = BlipDecoder.GetImageFormat(imageBytes);
+        ImageFormat imageFormat = ImageHelper.GetImageFormat(imageBytes);
         byte[] data = imageBytes;
         string text;
         string text2;
@@ -240,7 +240,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
             case ImageFormat.Emf:
                 text = BookmarkStart.b("", 5);
                 text2 = BookmarkStart.b("", 5);
-                data = CoordinateFormatter.ConvertMetafile(imageBytes);
+                data = PropertyFormatter.CompressWithHeader(imageBytes);
                 break;
             case ImageFormat.Gif:
                 text = BookmarkStart.b("", 5);
@@ -261,7 +261,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
             case ImageFormat.Wmf:
                 text = BookmarkStart.b("", 5);
                 text2 = BookmarkStart.b("", 5);
-                data = CoordinateFormatter.ConvertMetafile(imageBytes);
+                data = PropertyFormatter.CompressWithHeader(imageBytes);
                 break;
             case ImageFormat.Bmp:
                 text = BookmarkStart.b("", 5);
@@ -290,13 +290,13 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         }
         DocPicture docPicture = new DocPicture(shape.Document);
         docPicture.LoadImage(imageBytes);
-        docPicture.OwnerBase = shape.Owner;
+        docPicture.SetOwner(shape.Owner);
         return AddPicture(docPicture);
     }
 
     public string AddPicture(DocPicture picture)
     {
-        return Options.ExportPicture(picture, false, null);
+        return Options.ResolveImageSource(picture, false, null);
     }
 
     internal string AddPart(string prefix, string extension, MemoryStream stream)

@@ -28,7 +28,7 @@ internal abstract class EscherRecord
 
 	public virtual string ToString2()
 	{
-		return string.Format(BookmarkStart.b("", 4), GetType().Name, header.ToString(), ArraySearch.ᜁ(rawData));
+		return string.Format(BookmarkStart.b("", 4), GetType().Name, header.ToString(), ByteArrayUtil.BytesToHex(rawData));
 	}
 
 	internal void Read(BinaryReader reader)

@@ -33,7 +33,7 @@ internal abstract class EscherRecordBase
 
 	public virtual string ToString2()
 	{
-		return string.Format("{0}{{Header: {1}, Data: {2}}}", GetType().Name, header.ToString(), ArraySearch.ToDisplayString(bodyData));
+		return string.Format("{0}{{Header: {1}, Data: {2}}}", GetType().Name, header.ToString(), ByteArrayUtil.BytesToHex(bodyData));
 	}
 
 	internal void Deserialize(BinaryReader reader)

@@ -80,7 +80,7 @@ internal class IntSortedList
 
 	public void SetItem(int key, object value)
 	{
-		int num = ArraySearch.BinarySearch(keys, 0, count, key);
+		int num = ByteArrayUtil.BinarySearchInts(keys, 0, count, key);
 		if (num >= 0)
 		{
 			values[num] = value;
@@ -93,7 +93,7 @@ internal class IntSortedList
 
 	public void Add(int key, object value)
 	{
-		int num = ArraySearch.BinarySearch(keys, 0, count, key);
+		int num = ByteArrayUtil.BinarySearchInts(keys, 0, count, key);
 		if (num >= 0)
 		{
 			throw new ArgumentException("key");
@@ -170,7 +170,7 @@ internal class IntSortedList
 
 	public int IndexOfKey(int key)
 	{
-		int num = ArraySearch.BinarySearch(keys, 0, count, key);
+		int num = ByteArrayUtil.BinarySearchInts(keys, 0, count, key);
 		if (num < 0)
 		{
 			return -1;

@@ -63,10 +63,10 @@ internal partial class LayoutBlock : IDisposable
 
         if (paragraph != null)
         {
-            ParagraphFormatInfo format = (object)Owner().Format() as ParagraphFormatInfo;
+            ParagraphLayoutInfo format = Owner().GetLayoutInfo() as ParagraphLayoutInfo;
             spacingRule = format.GetLineSpacingRule();
-            lineSpacing = Math.Abs(format.GetLineSpacing());
-            if (format.GetSnapToGrid())
+            lineSpacing = Math.Abs(format.LineSpacing);
+            if (format.SnapToGrid)
             {
                 Section section = paragraph.GetSection();
                 // Only a line grid snaps lines. No grid and a character-only grid leave the line
@@ -87,7 +87,7 @@ internal partial class LayoutBlock : IDisposable
         {
             LayoutBlock child = Children().ItemAt(i);
             // Hidden items take no part in positioning or in the height computation.
-            if (child == null || child.Owner().Format().IsHidden())
+            if (child == null || (child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
             {
                 continue;
             }
@@ -97,7 +97,7 @@ internal partial class LayoutBlock : IDisposable
             object childOwner = child.Owner();
             if (childOwner is ParagraphBase || childOwner is TextSegment)
             {
-                if (child.Owner().Format().IsSubSuperScript())
+                if ((child.Owner().GetLayoutInfo() as LayoutInfo).IsFloating)
                 {
                     hasScript = true;
                 }
@@ -111,8 +111,8 @@ internal partial class LayoutBlock : IDisposable
                 {
                     run = (object)((TextSegment)childOwner).GetSourceItem() as ParagraphBase;
                 }
-                CharacterFormatInfo info = ((FormatHolder)run.CharacterFormat).GetInfo() as CharacterFormatInfo;
-                position = info.GetPosition();
+                WelriTec.Formatting.CharacterFormat info = run.CharacterFormat;
+                position = info.Position;
 
                 if (position == 0f)
                 {
@@ -123,7 +123,7 @@ internal partial class LayoutBlock : IDisposable
                     hasRaised = true;
                     maxRaise = Math.Max(maxRaise, position);
                 }
-                else if (!child.Owner().Format().IsSubSuperScript())
+                else if (!(child.Owner().GetLayoutInfo() as LayoutInfo).IsFloating)
                 {
                     hasLowered = true;
                     minLower = Math.Min(minLower, position);
@@ -165,7 +165,7 @@ internal partial class LayoutBlock : IDisposable
                 for (int i = 0; i < Children().Count; i++)
                 {
                     LayoutBlock child = Children().ItemAt(i);
-                    if (child.Owner() == null || child.Owner().Format().IsHidden())
+                    if (child.Owner() == null || (child.Owner().GetLayoutInfo() as LayoutInfo).IsSkipped())
                     {
                         continue;
                     }

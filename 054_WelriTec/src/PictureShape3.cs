@@ -184,11 +184,11 @@ internal partial class PictureShape3 : GroupShape2
 		if (index != uint.MaxValue && (long)(index - 1u) < (long)writer.uha.fbi().Children().Count)
 		{
 			BlipStoreEntry entry = (BlipStoreEntry)writer.uha.fbi().Children()[(int)index - 1];
-			if (entry.aeqj() != null)
+			if (entry.BlipData != null)
 			{
 				try
 				{
-					return entry.aeqj().GetBlipRecord();
+					return entry.BlipData.GetBlipRecord();
 				}
 				catch
 				{
@@ -205,11 +205,11 @@ internal partial class PictureShape3 : GroupShape2
 		if (index != uint.MaxValue && (long)(index - 1u) < (long)writer.uha.fbi().Children().Count)
 		{
 			BlipStoreEntry entry = (BlipStoreEntry)writer.uha.fbi().Children()[(int)index - 1];
-			if (entry.aeqj() != null)
+			if (entry.BlipData != null)
 			{
 				try
 				{
-					return entry.aeqj().GetPictureData();
+					return entry.BlipData.GetPictureData();
 				}
 				catch
 				{
@@ -342,7 +342,7 @@ internal partial class PictureShape3 : GroupShape2
 			if (background.ImageBytes != null || background.Picture != null)
 			{
 				this.Blip = new BlipStoreEntry(this.ownerDocument);
-				this.Blip.__n5feceb66ffc86f38d952786c(background.ImageRecord);
+				this.Blip.FillFromSource(background.ImageRecord);
 				this.PropertyRecord.GetProperties().Remove(390);
 				this.PropertyRecord.GetProperties().Remove(384);
 				escher.uha.fbi().Children().Add(this.Blip);
@@ -521,13 +521,13 @@ internal partial class PictureShape3 : GroupShape2
 			}
 			Guid guid = blip.GetPrimaryGuid();
 			BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
-			entry.GetHeader().heb((int)blip.GetBlipType());
-			entry.__n6b86b273ff34fce19d6b804e().MajorVersion = (int)blip.GetBlipType();
-			entry.__n6b86b273ff34fce19d6b804e().MinorVersion = (int)blip.GetBlipType();
-			entry.__n6b86b273ff34fce19d6b804e().Signature = guid.ToByteArray();
-			entry.__n6b86b273ff34fce19d6b804e().ItemCount = 255;
-			entry.__n6b86b273ff34fce19d6b804e().SecondOffset = 1;
-			entry.__n5feceb66ffc86f38d952786c(blip);
+			entry.GetHeader().Instance = (int)blip.GetBlipType();
+			entry.Header.MajorVersion = (int)blip.GetBlipType();
+			entry.Header.MinorVersion = (int)blip.GetBlipType();
+			entry.Header.Signature = guid.ToByteArray();
+			entry.Header.ItemCount = 255;
+			entry.Header.SecondOffset = 1;
+			entry.BlipData = blip;
 			this.Blip = entry;
 		}
 		ShapeLayoutRecord position = new ShapeLayoutRecord(this.ownerDocument);
@@ -586,13 +586,13 @@ internal partial class PictureShape3 : GroupShape2
 		this.ApplyPictureOptions(settings);
 		properties.GetHeader().Instance = properties.GetProperties().Count;
 		BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
-		entry.GetHeader().heb((int)blip.GetBlipType());
-		entry.__n6b86b273ff34fce19d6b804e().MajorVersion = (int)blip.GetBlipType();
-		entry.__n6b86b273ff34fce19d6b804e().MinorVersion = (int)blip.GetBlipType();
-		entry.__n6b86b273ff34fce19d6b804e().Signature = blip.GetPrimaryGuid().ToByteArray();
-		entry.__n6b86b273ff34fce19d6b804e().ItemCount = 255;
-		entry.__n6b86b273ff34fce19d6b804e().SecondOffset = 1;
-		entry.__n5feceb66ffc86f38d952786c(blip);
+		entry.GetHeader().Instance = (int)blip.GetBlipType();
+		entry.Header.MajorVersion = (int)blip.GetBlipType();
+		entry.Header.MinorVersion = (int)blip.GetBlipType();
+		entry.Header.Signature = blip.GetPrimaryGuid().ToByteArray();
+		entry.Header.ItemCount = 255;
+		entry.Header.SecondOffset = 1;
+		entry.BlipData = blip;
 		this.Blip = entry;
 		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
 		anchor.SetBuffer(new byte[4]);
@@ -651,14 +651,14 @@ internal partial class PictureShape3 : GroupShape2
 		}
 		Guid guid = blip.GetPrimaryGuid();
 		BlipStoreEntry entry = new BlipStoreEntry(this.ownerDocument);
-		entry.GetHeader().heb((int)blip.GetBlipType());
-		entry.__n6b86b273ff34fce19d6b804e().MajorVersion = (int)blip.GetBlipType();
-		entry.__n6b86b273ff34fce19d6b804e().MinorVersion = (int)blip.GetBlipType();
-		entry.__n6b86b273ff34fce19d6b804e().Signature = guid.ToByteArray();
-		entry.__n6b86b273ff34fce19d6b804e().ItemCount = 255;
-		entry.__n6b86b273ff34fce19d6b804e().SecondOffset = 1;
-		entry.__n5feceb66ffc86f38d952786c(true);
-		entry.__n5feceb66ffc86f38d952786c(blip);
+		entry.GetHeader().Instance = (int)blip.GetBlipType();
+		entry.Header.MajorVersion = (int)blip.GetBlipType();
+		entry.Header.MinorVersion = (int)blip.GetBlipType();
+		entry.Header.Signature = guid.ToByteArray();
+		entry.Header.ItemCount = 255;
+		entry.Header.SecondOffset = 1;
+		entry.IsLoaded = true;
+		entry.BlipData = blip;
 		ClientAnchorRecord anchor = new ClientAnchorRecord(this.ownerDocument);
 		anchor.SetBuffer(new byte[]
 		{
@@ -842,13 +842,13 @@ internal partial class PictureShape3 : GroupShape2
 			throw new ArgumentException(ColumnCollection.b("⦝ᵡ↸傉憋攭氥摥垉晋敇ㅽ", 13));
 		}
 		EscherShapeProperties shapeAtom = shape.ShapeAtom;
-		if (shape.Blip == null || shape.Blip.aeqj() == null)
+		if (shape.Blip == null || shape.Blip.BlipData == null)
 		{
 			return null;
 		}
 		if (shapeAtom.ShapeType() == EscherShapeType.msosptPictureFrame || shapeAtom.ShapeType() == EscherShapeType.msosptNotPrimitive)
 		{
-			return shape.Blip.aeqj();
+			return shape.Blip.BlipData;
 		}
 		return null;
 	}
@@ -879,8 +879,8 @@ internal partial class PictureShape3 : GroupShape2
 			return;
 		}
 		this.Blip.ownerDocument = document;
-		this.Blip.GetHeader().hdz = document;
-		EscherBlipRecord blipRecord = this.Blip.aeqj();
+		this.Blip.GetHeader().Document = document;
+		EscherBlipRecord blipRecord = this.Blip.BlipData;
 		if (blipRecord == null)
 		{
 			return;

@@ -23,7 +23,7 @@ internal class RecordHeader : RecordBase3
     {
         MajorVersion = stream.ReadByte();
         MinorVersion = stream.ReadByte();
-        Signature = this.cjj(stream, 16);
+        Signature = this.ReadBytes(stream, 16);
         ItemCount = BinaryIoHelper.ReadInt16(stream);
         FirstOffset = BinaryIoHelper.ReadInt32(stream);
         SecondOffset = BinaryIoHelper.ReadInt32(stream);

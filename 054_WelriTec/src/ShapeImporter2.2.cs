@@ -121,7 +121,7 @@ internal partial class ShapeImporter2
 	private static void WriteShapeChildren(WelriTec.Fields.Shape.ShapeBase shape, string style, IDocumentHost host, AttributeReader reader, bool allowPosition)
 	{
 		int stringKey = 4;
-		ShapeOption[] options = ParseShapeOptions(style);
+		NameValue[] options = ParseItemList(style);
 		bool isInline = true;
 		for (int i = 0; i < options.Length; i++)
 		{

@@ -188,7 +188,7 @@ internal partial class ShapeImporter2
 
     private static void WriteShapeAttributes(WelriTec.Fields.Shape.ShapeBase shape, string text)
     {
-        ShapeOption[] options = ParseItemList(text);
+        NameValue[] options = ParseItemList(text);
         for (int i = 0; i < options.Length; i++)
         {
             string value = options[i].GetValue();

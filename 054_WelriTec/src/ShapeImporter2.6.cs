@@ -130,13 +130,13 @@ internal partial class ShapeImporter2
 
 	private static void WriteShapeOption(IDocumentHost host, ShapeBase shape, string value)
 	{
-		ShapeOption[] array = ParseItemList(value);
+		NameValue[] array = ParseItemList(value);
 		string text = null;
 		string text2 = null;
 		for (int i = 0; i < array.Length; i++)
 		{
-			string text3 = array[i].zok();
-			string name = array[i].zoj();
+			string text3 = array[i].GetValue();
+			string name = array[i].GetName();
 			if (name == null)
 			{
 				continue;
@@ -251,15 +251,15 @@ internal partial class ShapeImporter2
 			}
 			if (name == BookmarkStart.b("푺ꢼ胾ﶀ", 1))
 			{
-				result.FirstValue = ValueFormatter.rxv(text);
+				result.First = ValueFormatter.rxv(text);
 			}
 			else if (name == BookmarkStart.b("푺ꢼ胾ﶀ", 1))
 			{
-				result.SecondValue = ValueFormatter.rxv(text);
+				result.Second = ValueFormatter.rxv(text);
 			}
 			else if (name == BookmarkStart.b("푺ꢼ胾ﶀ", 1))
 			{
-				result.ThirdValue = ValueFormatter.rxv(text);
+				result.Third = ValueFormatter.rxv(text);
 			}
 		}
 		return result;

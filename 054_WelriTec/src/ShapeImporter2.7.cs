@@ -393,16 +393,16 @@ internal partial class ShapeImporter2
 		return measures;
 	}
 
-	private static ShapeOption[] ParseItemList(string text)
+	private static NameValue[] ParseItemList(string text)
 	{
 		string[] parts = text.Split(new char[]
 		{
 			';'
 		});
-		ShapeOption[] options = new ShapeOption[parts.Length];
+		NameValue[] options = new NameValue[parts.Length];
 		for (int i = 0; i < parts.Length; i++)
 		{
-			options[i] = ShapeOption.zok(parts[i]);
+			options[i] = NameValue.Parse(parts[i]);
 		}
 		return RemoveNulls(options);
 	}

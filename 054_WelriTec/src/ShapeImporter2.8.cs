@@ -1,6 +1,6 @@
 internal partial class ShapeImporter2
 {
-	private static ShapeOption[] RemoveNulls(ShapeOption[] A_0)
+	private static NameValue[] RemoveNulls(NameValue[] A_0)
 	{
 		int num = 0;
 		int num2 = 0;
@@ -14,7 +14,7 @@ internal partial class ShapeImporter2
 			}
 			num2++;
 		}
-		ShapeOption[] array = new ShapeOption[num];
+		NameValue[] array = new NameValue[num];
 		for (int i = 0; i < array.Length; i++)
 		{
 			array[i] = A_0[i];

@@ -93,7 +93,7 @@ internal class ShapeZOrderWriter
 		{
 			return;
 		}
-		shapes.Sort(new ShapeComparer());
+		shapes.Sort(new ShapeZOrderComparer());
 		int zIndex = 1;
 		int behindCount = 0;
 		foreach (object item in shapes)
@@ -139,7 +139,7 @@ internal class ShapeZOrderWriter
 		{
 			return;
 		}
-		shapes.Sort(new ShapeComparer());
+		shapes.Sort(new ShapeZOrderComparer());
 		uint offset = 0U;
 		foreach (object item in shapes)
 		{
@@ -195,7 +195,7 @@ internal class ShapeZOrderWriter
 		{
 			return;
 		}
-		shapes.Sort(new ShapeComparer());
+		shapes.Sort(new ShapeZOrderComparer());
 		int zIndex = 0;
 		foreach (object item in shapes)
 		{

@@ -19,7 +19,7 @@ internal class StyleCollection2
 
     internal void Add(LatentStyleException style)
     {
-        styles.SetByKey((int)style.GetIdentifier(), style);
+        styles.SetItem((int)style.GetIdentifier(), style);
     }
 
     internal void Clear()
@@ -31,7 +31,7 @@ internal class StyleCollection2
     {
         get
         {
-            return (LatentStyleException)styles.GetByKey((int)identifier);
+            return (LatentStyleException)styles.GetItem((int)identifier);
         }
     }
 

@@ -107,7 +107,7 @@ internal partial class DocxReader : IDisposable
             string name2 = A_0.LocalName;
             if (name2 == BookmarkStart.b("", 13) || name2 == BookmarkStart.b("", 13))
             {
-                ReadTextBoxStyles(A_0, A_1);
+                ReadStyleProperties(A_0, A_1);
                 ReadFillElement(A_0, A_1);
                 ReadWrapStyle(A_0, A_1);
             }
@@ -141,11 +141,11 @@ internal partial class DocxReader : IDisposable
             string name2 = A_0.LocalName;
             if (name2 == BookmarkStart.b("", 0))
             {
-                ReadTextBoxLine(A_0, A_1 as TextBox);
+                ReadLineFormat(A_0, A_1 as TextBox);
             }
             else if (name2 == BookmarkStart.b("", 0))
             {
-                ReadTextBoxMargins(A_0, A_1 as TextBox);
+                ReadInsets(A_0, A_1 as TextBox);
                 ReadTextDirection(A_0, A_1 as TextBox);
                 characterFormat = null;
                 ReadShapeContent(A_0, A_1);
@@ -155,7 +155,7 @@ internal partial class DocxReader : IDisposable
                 string wrapType = A_0.GetAttribute(BookmarkStart.b("", 0));
                 if (wrapType != null)
                 {
-                    (A_1 as TextBox).Format.TextWrappingStyle = ParseTextWrappingStyle(wrapType);
+                    (A_1 as TextBox).Format.TextWrappingStyle = ParseWrappingStyle(wrapType);
                 }
             }
             else if (name2 == BookmarkStart.b("", 0))
@@ -200,7 +200,7 @@ internal partial class DocxReader : IDisposable
                 string text2 = A_0.GetAttribute(BookmarkStart.b("", 7));
                 if (!string.IsNullOrEmpty(text2))
                 {
-                    (A_1 as TextBox).Format.TextWrappingStyle = ParseTextWrappingStyle(text2);
+                    (A_1 as TextBox).Format.TextWrappingStyle = ParseWrappingStyle(text2);
                 }
             }
 

@@ -142,7 +142,7 @@ internal partial class DocxReader : IDisposable
                             Paragraph ownerParagraph = paraFormat.OwnerBase as Paragraph;
                             if (ownerParagraph != null && !ownerParagraph.Format.IsChangedFormat)
                             {
-                                ownerParagraph.ApplyParagraphStyle(pstyle);
+                                ownerParagraph.SetStyle(pstyle);
                             }
                             else
                             {

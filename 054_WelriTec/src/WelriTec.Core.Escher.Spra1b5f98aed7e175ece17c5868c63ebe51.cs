@@ -209,7 +209,7 @@ internal class GroupShape2 : EscherRecordBase2
             {
                 if (item is PictureShape3)
                 {
-                    if ((item as PictureShape3).get_ShapeAtom().Instance() == shapeId)
+                    if ((item as PictureShape3).ShapeAtom.Instance() == shapeId)
                     {
                         container.Children().Remove(item);
                         found = true;
@@ -422,7 +422,7 @@ internal class GroupShape2 : EscherRecordBase2
             item = Children()[index] as EscherRecordBase2;
             if (item is PictureShape3)
             {
-                if ((item as PictureShape3).get_ShapeAtom().Flag4())
+                if ((item as PictureShape3).ShapeAtom.Flag4())
                 {
                     PictureShape3 local = item as PictureShape3;
                     local.ResetShapeFlags();
@@ -457,7 +457,7 @@ internal class GroupShape2 : EscherRecordBase2
         }
 
         if (properties.GetProperties().ContainsKey(267)
-            && (this as PictureShape3).get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
+            && (this as PictureShape3).ShapeAtom.ShapeType() == EscherShapeType.msosptHostControl)
         {
             propertyValue = properties.GetProperties()[267] as FlaggedRecord;
             if (startIndex == textIndex)
@@ -491,9 +491,9 @@ internal class GroupShape2 : EscherRecordBase2
         PictureShape3 pictureShape = this as PictureShape3;
         // textBoxIndex is not checked against textBoxes.Count, so more qualifying shapes than text
         // boxes would index past the end.
-        if (textBoxes != null && pictureShape != null && pictureShape.get_PropertyRecord() != null
-            && (pictureShape.get_PropertyRecord().GetPropertyOrNull() != null
-                || pictureShape.get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
+        if (textBoxes != null && pictureShape != null && pictureShape.PropertyRecord != null
+            && (pictureShape.PropertyRecord.GetPropertyOrNull() != null
+                || pictureShape.ShapeAtom.ShapeType() == EscherShapeType.msosptHostControl)
             && textBoxes.Count > 0)
         {
             (textBoxes[textBoxIndex] as WelriTec.Fields.TextBox).Spid = shape.Instance();

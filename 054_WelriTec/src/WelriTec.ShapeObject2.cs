@@ -272,13 +272,14 @@ internal partial class ShapeObject2 : ShapeBase
             }
         }
 
-        if (!pictureOnly)
+        if (!pictureOnly && !CompleteExtractionOfEmbeddedTextbox)
         {
             int index = (HostObject() != null
                 ? paragraph.Items.IndexOf(HostObject())
                 : paragraph.Items.IndexOf(this)) + 1;
             int start = index;
             InsertGroupTextBoxes(paragraph, this, ref index);
+            CompleteExtractionOfEmbeddedTextbox = true;
             if (start != index)
             {
                 document.DocObject.Add(paragraph);

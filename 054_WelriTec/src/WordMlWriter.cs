@@ -64,7 +64,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     /// <param name="doc">Document to serialize.</param>
     /// <param name="stream">Stream to serialize to.</param>
     /// <param name="options">Export options.</param>
-    public WordMlWriter(Document doc, Stream stream, IExportOptions options)
+    public WordMlWriter(Document doc, Stream stream, DocxPackageWriter options)
     {
         FormatHandler format = FormatHandler.CreateFor(FileFormat.WordML);
         ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
@@ -345,7 +345,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
-            documentContext.Options.ᜉ((ParagraphBase)field);
+            documentContext.Options.WriteParagraphItem((ParagraphBase)field);
             if (field.Type == FieldType.FieldHyperlink)
             {
                 foreach (ParagraphBase item in field.Range)
@@ -376,7 +376,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
-            documentContext.Options.ᜉ((ParagraphBase)fldChar);
+            documentContext.Options.WriteParagraphItem((ParagraphBase)fldChar);
         }
         else
         {
@@ -401,7 +401,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext.Options != null)
         {
-            documentContext.Options.ᜀ(bookmarkStart);
+            documentContext.Options.WriteBookmarkStart(bookmarkStart);
             return VisitorAction.Continue;
         }
 
@@ -432,7 +432,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext.Options != null)
         {
-            documentContext.Options.ᜀ(bookmarkEnd);
+            documentContext.Options.WriteBookmarkEnd(bookmarkEnd);
             return VisitorAction.Continue;
         }
 
@@ -464,7 +464,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext.Options != null)
         {
-            documentContext.Options.ᜀ(permStart);
+            documentContext.Options.WritePermissionStart(permStart);
             return VisitorAction.Continue;
         }
 
@@ -508,7 +508,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext.Options != null)
         {
-            documentContext.Options.ᜀ(permEnd);
+            documentContext.Options.WritePermissionEnd(permEnd);
             return VisitorAction.Continue;
         }
 
@@ -618,7 +618,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (shape.HasChildElements && documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
-            documentContext.Options.ᜀ(shape.ChildObjects as BodyRegionCollection, false);
+            documentContext.Options.WriteBodyRegions(shape.ChildObjects as BodyRegionCollection, false);
             LeaveShapeObject(shape);
             return VisitorAction.SkipThisElement;
         }
@@ -757,21 +757,21 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         return string.Format(BookmarkStart.b("", 14), qualifier, prefix, localName);
     }
 
-    public override VisitorAction VisitAttributedElement(MarkupLevelProvider element)
+    public override VisitorAction VisitSpan(BookmarkSource element)
     {
-        writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.ᜅ(), element.ᜀ()));
+        writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.ᜅ(), element.Name));
         if (Utilities2.HasText(element.ᜂ()))
         {
             writer.WriteAttributeString(BookmarkStart.b("", 7), element.ᜂ());
         }
-        foreach (LinkInfo attribute in element.ᜃ())
+        foreach (LinkInfo attribute in element.Properties)
         {
-            writer.WriteAttributeString(QualifyName(BookmarkStart.b("", 7), attribute.Title, attribute.Name), attribute.Target);
+            writer.WriteAttributeString(QualifyName(BookmarkStart.b("", 7), attribute.Title(), attribute.Name()), attribute.Target());
         }
         return VisitorAction.Continue;
     }
 
-    public override VisitorAction LeaveAttributedElement(MarkupLevelProvider element)
+    public override VisitorAction LeaveSpan(BookmarkSource element)
     {
         writer.ᜐ();
         return VisitorAction.Continue;
@@ -1433,7 +1433,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (documentContext.Options != null && shape.mzf != null)
         {
             DocOleObject oleFormat = shape.OleFormat;
-            documentContext.Options.ᜀ(oleFormat, PropertyFormatter.GetShapeName((ShapeBase)shape));
+            documentContext.Options.WriteOleObject(oleFormat, PropertyFormatter.GetShapeName((ShapeBase)shape));
             return;
         }
 
@@ -1862,12 +1862,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         bool flag = ((IWriterContext)this).ᜂ();
         if (format.HasInsertRevision)
         {
-            string id = flag ? documentContext.Options.ᝫ() : ((IWriterContext)this).ᜃ().ToString();
+            string id = flag ? documentContext.Options.NextRevisionId() : ((IWriterContext)this).ᜃ().ToString();
             writer.ᜀ(format.InsertRevision, id, flag);
         }
         if (format.HasDeleteRevision)
         {
-            string id = flag ? documentContext.Options.ᝫ() : ((IWriterContext)this).ᜃ().ToString();
+            string id = flag ? documentContext.Options.NextRevisionId() : ((IWriterContext)this).ᜃ().ToString();
             writer.ᜀ(format.DeleteRevision, id, flag);
         }
     }

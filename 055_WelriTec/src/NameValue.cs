@@ -32,11 +32,11 @@ internal class NameValue
 
         string name = parts[0].Trim();
         string value = parts[1].Trim();
-        if (!FlagChecker.ᜋ(name))
+        if (!Utilities.IsNonEmptyString(name))
         {
             return null;
         }
-        if (!FlagChecker.ᜋ(value))
+        if (!Utilities.IsNonEmptyString(value))
         {
             return null;
         }

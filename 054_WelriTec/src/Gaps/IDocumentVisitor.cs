@@ -84,7 +84,7 @@ internal interface IDocumentVisitor
 
 	void ᜎ();
 
-	void ᜀ(MarkupLevelProvider markup);
+	void ᜀ(BookmarkSource markup);
 
 	void ᜏ();
 }

@@ -15,7 +15,7 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 			PictureShape3 firstShape = Children()[0] as PictureShape3;
 			if (firstShape != null)
 			{
-				return firstShape.get_ShapeAtom();
+				return firstShape.ShapeAtom;
 			}
 			return null;
 		}
