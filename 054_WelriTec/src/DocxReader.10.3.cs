@@ -310,7 +310,7 @@ internal partial class DocxReader : IDisposable
 		}
 		MemoryStream shapeStream = CaptureNodeToStream(xmlReader);
 		shapeStream.Position = 0L;
-		ShapeBase shapeBase = ShapeFactory.CreateShape(new DocumentPartImporter(shapeStream, document, this));
+		ShapeBase shapeBase = ShapeImporter.ReadShapeReference(new DocumentPartImporter(shapeStream, document, this));
 		DocOleObject docOleObject = (shapeBase as ShapeObject).OleFormat;
 		return docOleObject;
 	}

@@ -281,7 +281,7 @@ internal partial class DocxReader : IDisposable
             throw new XmlException("");
         }
         Stream stream = CaptureNodeToStream(reader);
-        document.Background = new Background(document, ShapeFactory.CreateShape(new DocumentPartImporter(stream, document, this)));
+        document.Background = new Background(document, ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this)));
     }
 
     private void ReadBackgroundImage(XmlReader reader, Background background)

@@ -233,7 +233,7 @@ else
 {
 tab.Position = position;
 }
-tab.TabRelativeTo = ParseTabRelativeTo(reader.GetAttribute("relativeTo", attributeNames["relativeTo"]));
+tab.TabRelativePosition = ParseTabRelativeTo(reader.GetAttribute("relativeTo", attributeNames["relativeTo"]));
 }
 if (value != null && value != "clear")
 {

@@ -241,7 +241,7 @@ internal partial class DocxReader : IDisposable
     private ShapeBase ParseShape(MemoryStream stream)
     {
         stream.Position = 0;
-        ShapeBase shape = ShapeFactory.CreateShape(new ShapeSource(stream, document, this));
+        ShapeBase shape = ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
         return shape;
     }
 

@@ -150,7 +150,7 @@ internal partial class DocxReader : IDisposable
 							Tab tab = new Tab(document, 0f, justification, leader);
 							tab.TabRelativePosition = relativeTo;
 							tab.IsPTab = true;
-							tabParagraph.Format.Tabs.AddTab(tab);
+							tabParagraph.Format.Tabs.Add(tab);
 							if (!paragraphs.Contains(tabParagraph))
 							{
 								paragraphs.Add(tabParagraph);
@@ -199,14 +199,14 @@ internal partial class DocxReader : IDisposable
 						}
 						break;
 					case "_element_18":
-						ImportBodyItems(reader, items);
+						ReadEmbeddedContent(reader, items);
 						break;
 					case "_element32aa":
 						paragraphBase = ReadRuby(reader, items);
 						break;
 					case "_element359d":
 					{
-						ITable table = GetOrCreateTable(items.Owner.Owner);
+						ITable table = CreateTable(items.Owner.Owner);
 						ReadTable(reader, table as Table);
 						if (table.Rows.Count > 0 || !items.Owner.Owner.ChildObjects.Contains(table))
 						{

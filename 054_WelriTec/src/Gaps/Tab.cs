@@ -6,7 +6,7 @@ namespace WelriTec
 	/// A tab stop of a paragraph: position in points, alignment and leader. DeletePosition is the position of an
 	/// inherited tab stop this one clears.
 	/// </summary>
-	public class Tab : OwnerHolder
+	public partial class Tab : OwnerHolder
 	{
 		private float m_position;
 
