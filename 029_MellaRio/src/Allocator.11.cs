@@ -391,7 +391,7 @@ internal partial class Allocator : IEnumerable
             // Children are shifted only when there are some.
             if (worksheet.Children().Count > 0)
             {
-                worksheet.Children().ajwq(A_0, -1, this.owner, false);
+                worksheet.Children().ExportImageBlocks(A_0, -1, this.owner, false);
             }
         }
     }

@@ -48,14 +48,14 @@ cell.ShiftColumns(position, -count, this.aecb, false);
 }
 if (sheet.Children().Count > 0)
 {
-sheet.Children().ShiftColumns(position, -count, this.aecb, false);
+sheet.Children().ExportImageBlocks(position, -count, this.aecb, false);
 }
 }
 }
 this.FormulaTable.SubtractOffsetSpan(position, -count);
 if (this.aecb.CurrentSorting() != null)
 {
-this.aecb.Sorting().Shift(position, -count, this.aecb, true);
+this.aecb.Sorting().InsertColumns(position, -count, this.aecb, true);
 }
 this.MergeRanges.OffsetRangeRows(position, -count);
 foreach (CellRange6 range in this.ranges)
@@ -237,7 +237,7 @@ cell.ShiftRows(position, -count, this.aecb, false);
 }
 if (sheet.Children().Count > 0)
 {
-sheet.Children().ShiftRows(position, -count, this.aecb, false);
+sheet.Children().ExportImages(position, -count, this.aecb, false);
 }
 }
 }
@@ -357,7 +357,7 @@ this.cursorIndex = 16383;
 this.aech.ApplyRangeChange(position, count);
 if (this.aecb.CurrentSorting() != null)
 {
-this.aecb.Sorting().Shift(position, count, this.aecb, true);
+this.aecb.Sorting().InsertColumns(position, count, this.aecb, true);
 }
 this.aecb.Rows2().Shift(position, count);
 if (this.aecb.Subtotals != null)

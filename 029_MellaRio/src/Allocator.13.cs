@@ -40,7 +40,7 @@ internal partial class Allocator : IEnumerable
 				}
 				if (sheet.Children().Count > 0)
 				{
-					sheet.Children().ajwq(A_0, A_1, owner, false);
+					sheet.Children().ExportImageBlocks(A_0, A_1, owner, false);
 				}
 			}
 		}

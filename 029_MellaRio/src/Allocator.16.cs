@@ -341,7 +341,7 @@ internal partial class Allocator
         }
 
         if (owner.CurrentSorting() != null)
-            owner.Sorting().ApplyRangeChange(bounds, count, kind, owner, true);
+            owner.Sorting().ShiftRange(bounds, count, kind, owner, true);
 
         if (owner.Subtotals != null)
             owner.Subtotals2().ApplyRangeChange(bounds, count, kind, owner, true);

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class BindingCollection : CollectionBase
+internal partial class BindingCollection : CollectionBase
 {
     internal int Add(StyleSlot slot)
     {

@@ -5,7 +5,7 @@ internal class ChartFillFormat
     private CellStyle9 fonts;
     private CellStyle5 patterns;
     private CellFormat10 protection;
-    private ShapeFormat alignment;
+    private PresetShadowFormat alignment;
     private PlaybackState numberFormat;
     internal int SizeEmus;
 
@@ -111,20 +111,20 @@ internal class ChartFillFormat
         return protection;
     }
 
-    internal ShapeFormat Alignment
+    internal PresetShadowFormat Alignment
     {
         get
         {
             if (alignment == null)
             {
-                alignment = new ShapeFormat(this);
+                alignment = new PresetShadowFormat(this);
             }
             return alignment;
         }
         set { alignment = value; }
     }
 
-    internal ShapeFormat GetAlignment()
+    internal PresetShadowFormat GetAlignment()
     {
         return alignment;
     }
@@ -177,7 +177,7 @@ internal class ChartFillFormat
         }
         if (other.alignment != null)
         {
-            alignment = new ShapeFormat(this);
+            alignment = new PresetShadowFormat(this);
             alignment.CopyFrom(other.alignment);
         }
         if (other.numberFormat != null)

@@ -41,7 +41,7 @@ internal class CellFormat10
 		if (source.fillColor != null)
 		{
 			fillColor = new CellsColor(format.Owner);
-			fillColor.ColorData.CopyFrom(source.fillColor.ColorData);
+			fillColor.bagm.CopyFrom(source.fillColor.bagm);
 		}
 		else
 		{

@@ -54,7 +54,7 @@ internal class CellRangeReference
     {
         ApplyFormula();
 
-        Allocator allocator = workbook.Records().rgg(sheetName).Context;
+        Allocator allocator = workbook.Records().FindByName(sheetName).Context();
         CellDescriptor[] arrayCellRanges;
 
         if ( firstRow != lastRow)

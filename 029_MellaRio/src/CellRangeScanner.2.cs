@@ -174,14 +174,14 @@ internal partial class CellRangeScanner {
             if (source.HasOption(RecordKind4.FontSize)) {
                 target.Rules().Size(source.Rules().Size());
             }
-            if (source.HasOption(RecordKind4.FontColor)) {
-                target.Rules().SetColor(source.Rules().Color());
+            if (source.HasOption(RecordKind4.FontUnderline)) {
+                target.Rules().SetUnderlineKind(source.Rules().UnderlineKind());
             }
             if (source.HasOption(RecordKind4.FontScript)) {
                 target.Rules().RawScriptOffset = source.Rules().RawScriptOffset;
             }
-            if (source.HasOption(RecordKind4.FontHeight)) {
-                target.Rules().HeightTwips = source.Rules().HeightTwips;
+            if (source.HasOption(RecordKind4.FontStrikeout)) {
+                target.Rules().SetIsStrikeout(source.Rules().IsStrikeout());
             }
         }
         if (source.HasOption(RecordKind4.Border)) {

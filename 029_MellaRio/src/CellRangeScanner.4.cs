@@ -79,7 +79,7 @@ internal partial class CellRangeScanner
 
 	internal bool IsStateValid()
 	{
-		if (!hasKind)
+		if (!IsOption8Set())
 		{
 			return false;
 		}

@@ -269,7 +269,7 @@ internal partial class CellRangeScanner
 				unit.Kind = 160;
 				if (Columns().anyp() > 1)
 				{
-					Columns().anyq(0).otc(true);
+					Columns().anyq(0).SetOption64(true);
 				}
 				break;
 			case NumberFormatId.Format3:
@@ -277,7 +277,7 @@ internal partial class CellRangeScanner
 				unit.Kind = 32;
 				if (Columns().anyp() > 1)
 				{
-					Columns().anyq(0).otc(true);
+					Columns().anyq(0).SetOption64(true);
 				}
 				break;
 			case NumberFormatId.Format5:
@@ -288,7 +288,7 @@ internal partial class CellRangeScanner
 				{
 					for (int j = 0; j < Columns().anyp() - 1; j++)
 					{
-						Columns().anyq(j).otc(true);
+						Columns().anyq(j).SetOption64(true);
 					}
 				}
 				break;
@@ -299,7 +299,7 @@ internal partial class CellRangeScanner
 				{
 					for (int j = 0; j < Columns().anyp() - 1; j++)
 					{
-						Columns().anyq(j).otc(true);
+						Columns().anyq(j).SetOption64(true);
 					}
 				}
 				break;
@@ -312,7 +312,7 @@ internal partial class CellRangeScanner
 				unit.Kind = 0;
 				if (Columns().anyp() > 1)
 				{
-					Columns().anyq(0).otc(true);
+					Columns().anyq(0).SetOption64(true);
 				}
 				break;
 			}
@@ -321,15 +321,15 @@ internal partial class CellRangeScanner
 
 	public bool IsChanged()
 	{
-		return err;
+		return IsVisible;
 	}
 
 	public void SetChanged(bool value)
 	{
-		err = value;
+		IsVisible = value;
 		for (int i = 0; i < Columns().anyp(); i++)
 		{
-			Columns().anyq(i).otc(value);
+			Columns().anyq(i).SetOption64(value);
 		}
 	}
 

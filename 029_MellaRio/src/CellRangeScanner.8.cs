@@ -225,8 +225,8 @@ internal partial class CellRangeScanner
         try
         {
             ChatPacket chat = new ChatPacket();
-            chat.WriteMessage(Attributes);
-            chat.Serialize(writer);
+            chat.WriteSource(Attributes);
+            chat.WriteTo(writer);
         }
         catch (Exception)
         {

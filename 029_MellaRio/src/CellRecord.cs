@@ -287,7 +287,7 @@ internal partial class CellRecord
                 }
 
                 Worksheet2 sheet = this.book.rgm(sheetIndex);
-                if (sheet.CurrentSorting() != null && sheet.Children().Count > 0 && sheet.Children().ajwq(nameIndex))
+                if (sheet.CurrentSorting() != null && sheet.Children().Count > 0 && sheet.Children().HasImageAt(nameIndex))
                 {
                     return true;
                 }

@@ -70,7 +70,7 @@ internal class CellStyle5
 		StyleSlot slot = this.GetDataLazy().Find((PropertyKey)10);
 		if (null != slot)
 		{
-			slot.aved = value;
+			slot.Value = value;
 			return;
 		}
 		this.GetDataLazy().Upsert((PropertyKey)10, value);

@@ -332,7 +332,7 @@ internal class ChartElementFormat
             switch (kind)
             {
                 case RowHeightMode.Category:
-                    if (ShapeCollection2.IsSmartArt(workbook.GetChart()))
+                    if (ShapeCollection2.IsSmartArt(workbook.GetChartType()))
                     {
                         scale = value;
                         valueMode = ValueKind5.Custom;
@@ -517,7 +517,7 @@ internal class ChartElementFormat
             if (kind == RowHeightMode.Value)
                 textFormat.SetRotation(90);
 
-            textFormat.GetSurface().SetAutoFormat(false);
+            textFormat.GetSurface().SetAutomatic(false);
             textFormat.GetLayer().ColorType(ColorKind.Automatic);
             return textFormat;
         }
@@ -704,7 +704,7 @@ internal class ChartElementFormat
             if (line == null)
             {
                 line = new ElementRecord(workbook, this);
-                line.SetAutoFormat(false);
+                line.SetAutomatic(false);
             }
             return line;
         }
@@ -719,7 +719,7 @@ internal class ChartElementFormat
             if (secondLine == null)
             {
                 secondLine = new ElementRecord(workbook, this);
-                secondLine.SetAutoFormat(false);
+                secondLine.SetAutomatic(false);
             }
             return secondLine;
         }
@@ -732,9 +732,9 @@ internal class ChartElementFormat
             switch (kind)
             {
                 case RowHeightMode.Category:
-                    return workbook.GetCategoryFormat() == this;
+                    return workbook.PrimaryCategoryAxis() == this;
                 case RowHeightMode.Value:
-                    return workbook.GetValueFormat() == this;
+                    return workbook.PrimaryValueAxis() == this;
                 default:
                     return true;
             }

@@ -47,5 +47,7 @@ internal enum ChartElementType
     TextArea = 36,
     TitleLabel = 37,
     View = 38,
-    WorkbookPart = 39
+    WorkbookPart = 39,
+    // ChartItem casts a ChartElementFormat target under it (its fill and border); fresh, like the names above
+    Format = 40
 }

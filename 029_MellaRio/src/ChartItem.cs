@@ -24,7 +24,7 @@ internal class ChartItem
 	}
 	internal ChartItem(SheetContext sheet,object target,ChartElementType targetKind)
 	{
-		this.workbook=sheet.Book.Workbook;
+		this.workbook=sheet.GetWorkbook();
 		this.target=target;
 		this.targetKind=targetKind;
 	}
@@ -236,7 +236,7 @@ internal class ChartItem
 		}
 		CellFormat10 protection=this.FillFormat().Protection;
 		CellsColor color=new CellsColor(this.workbook);
-		color.ColorInfo.SetColor(FormulaErrorKind.Rgb,Color.Black.ToArgb());
+		color.bagm.SetColor(FormulaErrorKind.Rgb,Color.Black.ToArgb());
 		protection.SetFillColor(color);
 		// Fixed default values for the protection part created here.
 		protection.width=2700000;
@@ -272,7 +272,7 @@ internal class ChartItem
 				}
 				return ((CellEntry)this.target).PeekFormatData();
 			case ChartElementType.WorkbookPart:
-				return ((WorkbookPartHost)this.target).ExistingFontPart;
+				return ((WorkbookPartHost)this.target).ExistingFontPart();
 			case ChartElementType.Control:
 				return (ShapeColorFormat)this.target;
 			case ChartElementType.View:
@@ -307,7 +307,7 @@ internal class ChartItem
 				case ChartElementType.Shape:
 					return ((ShapeStyle7)this.target).Line;
 				case ChartElementType.Tab:
-					return ((TabState)this.target).Anchor;
+					return ((TabState)this.target).Anchor();
 				case ChartElementType.Cell:
 					if(this.IsDrawingCell((CellEntry)this.target))
 					{
@@ -352,7 +352,7 @@ internal class ChartItem
 			case ChartElementType.Cell:
 				return ((CellEntry)this.target).PeekRange();
 			case ChartElementType.WorkbookPart:
-				return ((WorkbookPartHost)this.target).ExistingFillPart;
+				return ((WorkbookPartHost)this.target).ExistingFillPart();
 			case ChartElementType.Control:
 				return ((ControlHost)this.target).GetSurface();
 			case ChartElementType.View:
@@ -366,7 +366,7 @@ internal class ChartItem
 			case ChartElementType.TitleLabel:
 				return ((ChartOptions)this.target).GetTitleLabel();
 			case ChartElementType.CellNote:
-				return ((CellEntry)this.target).ParentNoteValue;
+				return ((CellEntry)this.target).ParentNoteValue();
 			default:
 				return null;
 		}

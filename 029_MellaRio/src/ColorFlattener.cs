@@ -28,7 +28,7 @@ internal class ColorFlattener
             ShapeCollection2 shapes = book.Sheets().GetSheet(i).Shapes;
             for (int j = 0; j < shapes.Count; j++)
             {
-                AddColors(shapes.GetShape(j), colors);
+                AddColors(shapes[j], colors);
             }
         }
         // The ArrayList holds boxed Colors. Each one is unboxed into a typed array of the same

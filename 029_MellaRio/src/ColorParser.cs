@@ -171,7 +171,7 @@ internal partial class ColorParser
                 string attribute = reader.GetAttribute("name");
                 if (attribute != null)
                 {
-                    format.altx = EnumTextConverter2.ParseInt(attribute);
+                    format.SizeEmus = EnumTextConverter2.ParseInt(attribute);
                 }
                 reader.Skip();
             }
@@ -252,7 +252,7 @@ internal partial class ColorParser
         reader.Skip();
     }
 
-    private void Read(XmlTextReader reader, ShapeFormat shape)
+    private void Read(XmlTextReader reader, PresetShadowFormat shape)
     {
         if (reader.HasAttributes)
         {
@@ -273,7 +273,7 @@ internal partial class ColorParser
             }
             reader.MoveToElement();
         }
-        ExcelStyle.CellsColor value = ReadElement(reader, shape.Properties());
+        ExcelStyle.CellsColor value = ReadElement(reader, shape.Properties);
         shape.SetFillColor(value);
     }
 

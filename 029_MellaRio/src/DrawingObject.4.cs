@@ -172,7 +172,7 @@ internal partial class DrawingObject
 			}
 			if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)Sheet.GetParentContext();
+				SheetContext context = (SheetContext)Sheet.Parent;
 				return (int)(context.StyledCell.GetWidthPixels() * (get_Context().GetRowFormat().Span() - get_Context().GetRowFormat().Index()) / 4000f + 0.5);
 			}
 			return 0;
@@ -203,7 +203,7 @@ internal partial class DrawingObject
 			}
 			else if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)Sheet.GetParentContext();
+				SheetContext context = (SheetContext)Sheet.Parent;
 				int span = (int)(4000f * value / context.StyledCell.GetWidthPixels() + 0.5) + get_Context().GetRowFormat().Index();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Span(span > 4000 ? 4000 : span);
@@ -268,7 +268,7 @@ internal partial class DrawingObject
 			}
 			if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)Sheet.GetParentContext();
+				SheetContext context = (SheetContext)Sheet.Parent;
 				return (int)(context.StyledCell.GetHeightPixels() * (get_Context().GetRowFormat().Count() - get_Context().GetRowFormat().Level()) / 4000f + 0.5);
 			}
 			return 0;
@@ -299,7 +299,7 @@ internal partial class DrawingObject
 			}
 			else if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)Sheet.GetParentContext();
+				SheetContext context = (SheetContext)Sheet.Parent;
 				int count = (int)(4000f * value / context.StyledCell.GetHeightPixels() + 0.5) + get_Context().GetRowFormat().Level();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Count(count > 4000 ? 4000 : count);
@@ -352,7 +352,7 @@ internal partial class DrawingObject
 	{
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)Sheet.GetParentContext();
+			SheetContext context = (SheetContext)Sheet.Parent;
 			return (int)(context.StyledCell.GetWidthPixels() * get_Context().GetRowFormat().Index() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
@@ -368,7 +368,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)Sheet.GetParentContext();
+			SheetContext context = (SheetContext)Sheet.Parent;
 			int index = (int)(value * 4000f / context.StyledCell.GetWidthPixels() + 0.5);
 			if (index > 4000)
 			{
@@ -414,7 +414,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)Sheet.GetParentContext();
+			SheetContext context = (SheetContext)Sheet.Parent;
 			return (int)(get_Context().GetRowFormat().Level() * context.StyledCell.GetHeightPixels() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
@@ -430,7 +430,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)Sheet.GetParentContext();
+			SheetContext context = (SheetContext)Sheet.Parent;
 			int level = (int)(value * 4000f / context.StyledCell.GetHeightPixels() + 0.5);
 			if (level > 4000)
 			{

@@ -180,7 +180,7 @@ internal partial class DrawingObject
 		{
 			return Context.GetRowFormat().Span() - Context.GetRowFormat().Index();
 		}
-		SheetContext context = (SheetContext)Sheet.GetContext();
+		SheetContext context = (SheetContext)Sheet.Parent;
 		int width = (int)(Context.GetRowFormat().Span() * 4000f / context.GetViewport().GetWidthPixels() + 0.5);
 		if (width > 4000)
 		{
@@ -208,7 +208,7 @@ internal partial class DrawingObject
 			Context.GetRowFormat().Span(value + Context.GetRowFormat().Index());
 			return;
 		}
-		SheetContext context = (SheetContext)Sheet.GetContext();
+		SheetContext context = (SheetContext)Sheet.Parent;
 		Context.GetRowFormat().Span((int)(value * context.GetViewport().GetWidthPixels() / 4000f + 0.5));
 	}
 
@@ -226,7 +226,7 @@ internal partial class DrawingObject
 		{
 			return Context.GetRowFormat().Count() - Context.GetRowFormat().Level();
 		}
-		SheetContext context = (SheetContext)Sheet.GetContext();
+		SheetContext context = (SheetContext)Sheet.Parent;
 		int height = (int)(Context.GetRowFormat().Count() * 4000f / context.GetViewport().GetHeightPixels() + 0.5);
 		if (height > 4000)
 		{
@@ -254,7 +254,7 @@ internal partial class DrawingObject
 			Context.GetRowFormat().Count(value + Context.GetRowFormat().Level());
 			return;
 		}
-		SheetContext context = (SheetContext)Sheet.GetContext();
+		SheetContext context = (SheetContext)Sheet.Parent;
 		int height = (int)(value * context.GetViewport().GetHeightPixels() / 4000f + 0.5);
 		Context.GetRowFormat().Count(height);
 	}

@@ -110,7 +110,7 @@ internal class EmbeddedChartLoader
 		LookupEntry entry = new LookupEntry();
 		entry.Value = this.partName;
 		entry.aphy = this.cacheId;
-		this.workbook.adae.glu.nma.Add((object)entry);
+		this.workbook.adae.glu.CellLinks.Add((object)entry);
 		this.cache.Copied = true;
 	}
 
@@ -275,7 +275,7 @@ internal class EmbeddedChartLoader
 		}
 		if (rangeName == null && sheetName != null)
 		{
-			this.sheet = this.workbook.Sheets().rgg(sheetName);
+			this.sheet = this.workbook.Sheets().FindByName(sheetName);
 			if (this.sheet == null)
 			{
 				this.MarkUnsupported();
@@ -308,7 +308,7 @@ internal class EmbeddedChartLoader
 		bool noSheet = sheetName == null;
 		if (!noSheet)
 		{
-			this.sheet = this.workbook.Sheets().rgg(sheetName);
+			this.sheet = this.workbook.Sheets().FindByName(sheetName);
 			if (this.sheet == null)
 			{
 				this.MarkUnsupported();
@@ -483,7 +483,7 @@ internal class EmbeddedChartLoader
 		else
 		{
 			sheetName = BinaryCodec.ReadString(this.buffer, ref offset);
-			Worksheet2 source = (sheetName == null || sheetName == "") ? this.sheet : this.workbook.Sheets().rgg(sheetName);
+			Worksheet2 source = (sheetName == null || sheetName == "") ? this.sheet : this.workbook.Sheets().FindByName(sheetName);
 			if (source == null)
 			{
 				return;

@@ -344,7 +344,7 @@ internal partial class EntryIndexer : IDisposable
         {
             writer.SetFillKind(Formatter.ToFillKind(element.FillType()));
             writer.SetLineKind(Formatter.ToStyleKind(element.LineType()));
-            writer.SetUnitKind(Formatter.ToScaleKind(element.Unit()));
+            writer.SetUnitKind(Formatter.ToFillKind(element.Unit()));
             writer.SetHasHeader(element.HasHeader());
             if (!element.HasHeader())
             {

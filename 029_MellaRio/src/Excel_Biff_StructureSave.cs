@@ -45,7 +45,7 @@ internal class ChartWriter
     }
     internal WorkbookContext Root()
     {
-        return shapes.GetContext();
+        return shapes.Workbook;
     }
     internal int Save(DrawingObject objShape, System.IO.Stream objStream)
     {

@@ -59,7 +59,7 @@ internal partial class FormulaEvaluator3
 				byte[] data = node.Payload();
 				int row = BitConverter.ToUInt16(data, 2) + 1;
 				int column = data[4] & 255;
-				return ReadRowValues(node, cell.Context().aect(), cell, row, cell.Context().aedb(), column, column, false);
+				return ReadRowValues(node, cell.Context().aect(), cell, row, cell.Context().Length, column, column, false);
 			}
 			return ErrorValue2.Reference;
 		}

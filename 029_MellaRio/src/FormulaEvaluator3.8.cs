@@ -165,8 +165,8 @@ internal partial class FormulaEvaluator3
 		case 6:
 		{
 			double count = 0d;
-			if (lastRow > sheet.Context().aedb())
-				lastRow = sheet.Context().aedb();
+			if (lastRow > sheet.Context().Length)
+				lastRow = sheet.Context().Length;
 			for (int row = firstRow; row <= lastRow; row++)
 			{
 				Track track = sheet.Context().aecs().EnsureBlock(row);

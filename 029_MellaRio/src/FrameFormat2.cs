@@ -214,7 +214,7 @@ internal class FrameFormat2
         protection.SetFillColor(color);
         if (rawSpacing != -1)
         {
-            protection.RawSpacing(rawSpacing);
+            protection.RawSpacing = rawSpacing;
         }
     }
 
@@ -233,11 +233,11 @@ internal class FrameFormat2
             return false;
         }
         CellsColor color = protection.GetFillColor();
-        if (color == null || color.Type != FormulaErrorKind.Rgb)
+        if (color == null || color.bagm.Kind() != FormulaErrorKind.Rgb)
         {
             return false;
         }
-        return color.ColorValue.GetRgb() == 0;
+        return color.bagm.Rgb() == 0;
     }
 
     private bool MatchesPatterns(CellStyle5 patterns, int marginLeft, int marginRight, int marginTop)
@@ -251,11 +251,11 @@ internal class FrameFormat2
             return false;
         }
         CellsColor color = patterns.GetColor();
-        if (color == null || color.Type != FormulaErrorKind.Rgb)
+        if (color == null || color.bagm.Kind() != FormulaErrorKind.Rgb)
         {
             return false;
         }
-        return color.ColorValue.GetRgb() == 0;
+        return color.bagm.Rgb() == 0;
     }
 
     public CellsColor GetFillColor()
@@ -318,7 +318,7 @@ internal class FrameFormat2
         EnsureFormat();
         if (item.FillFormat().GetPatterns() == null)
         {
-            raw = item.FillFormat().GetProtection().RawSpacing();
+            raw = item.FillFormat().GetProtection().RawSpacing;
         }
         else
         {
@@ -336,7 +336,7 @@ internal class FrameFormat2
         EnsureFormat();
         if (item.FillFormat().GetPatterns() == null)
         {
-            item.FillFormat().GetProtection().RawSpacing((int)((1d - value) * 100000d));
+            item.FillFormat().GetProtection().RawSpacing = (int)((1d - value) * 100000d);
         }
         else
         {

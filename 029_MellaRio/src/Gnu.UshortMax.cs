@@ -208,7 +208,7 @@ internal partial class WorksheetReader6 {
       }
 
       if (hidden) {
-        Context.Context().aedb(rowIndex, height);
+        Context.Context().SetRowHeight(rowIndex, height);
       } else {
         if (height <= 409.5) {
           track.SetWidth((ushort)(height * 20d));

@@ -1,13 +1,13 @@
-internal class IndexRecord3 : RecordBase
+internal class ConnectRequest : PacketBase
 {
 	/// <summary>
 	/// 构造函数。
 	/// </summary>
-	internal IndexRecord3(Formula4 chartFrame)
+	internal ConnectRequest(FormulaCell4 chartFrame)
 	{
-		this.eml(259);
-		this.emh((short)4);
-		this.emd = new byte[this.emg()];
-		System.Array.Copy(System.BitConverter.GetBytes((System.Int16)chartFrame.lastRefIndex), 0, this.emd, 2, 2);
+		this.Tag(259);
+		this.Size((short)4);
+		this.data = new byte[this.Size()];
+		System.Array.Copy(System.BitConverter.GetBytes((System.Int16)chartFrame.ExternIndex), 0, this.data, 2, 2);
 	}
 }

@@ -300,9 +300,9 @@ internal partial class StyleRecord : PacketBase
 internal class StyleSlot
 {
 	/// The key.
-	internal PropertyKey key;
+	internal PropertyKey Key;
 	/// The value.
-	internal object value;
+	internal object Value;
 
 	public StyleSlot()
 	{

@@ -190,7 +190,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Worksheet2 sheet = workbook.GetSheet(i);
 			if (sheet.CurrentSorting() != null && sheet.Children().Count > 0)
 			{
-				sheet.Children().ProcessNames(entries);
+				sheet.Children().HasImagesSorted(entries);
 			}
 			RowCollection rows = sheet.Subtotals2();
 			for (int l = 0; l < rows.Count; l++)
@@ -350,7 +350,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Worksheet2 sheet = workbook.GetSheet(i);
 			if (sheet.CurrentSorting() != null && sheet.Children().Count > 0)
 			{
-				sheet.Children().ProcessNames(array);
+				sheet.Children().HasImagesMasked(array);
 			}
 			RowCollection rows = sheet.Subtotals2();
 			for (int l = 0; l < rows.Count; l++)
@@ -499,7 +499,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			Worksheet2 sheet = workbook.GetSheet(i);
 			if (sheet.CurrentSorting() != null)
 			{
-				sheet.Sorting().RemapNames(map);
+				sheet.Sorting().RemapIds(map);
 			}
 			RowCollection rows = workbook.GetSheet(i).Subtotals2();
 			for (int l = 0; l < rows.Count; l++)

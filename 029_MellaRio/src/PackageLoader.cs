@@ -452,7 +452,7 @@ internal class PackageLoader
         if (info != null)
             _workbook.adae.glo = StringDecoder.b("", 9) + info.Path;
 
-        _recordIndex.WriteNames(_workbook.adae.glu.nlz);
+        _recordIndex.WriteNames(_workbook.adae.glu.DefinedNames);
     }
 
     private void ReadPagePart()
@@ -903,7 +903,7 @@ internal class PackageLoader
         ArrayList entries = XmlEntryReader.FindAllEntries(lookup, StringDecoder.b("", 15));
 
         if (entries.Count != 0)
-            _workbook.adae.glu.nlz.AddRange(entries);
+            _workbook.adae.glu.DefinedNames.AddRange(entries);
 
         IEnumerator archiveEntries = _archive.GetEnumerator();
 
@@ -997,7 +997,7 @@ internal class PackageLoader
             XmlTextReader reader = OpenXmlReader(_archive, path);
 
             definitionReader.ReadCacheDefinition(reader);
-            definitionReader.CurrentDefinition().ajnt = relations;
+            definitionReader.CurrentDefinition.Lookup = relations;
             definitionReader.LoadRecords();
         }
     }

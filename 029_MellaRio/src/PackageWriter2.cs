@@ -113,7 +113,7 @@ internal class PackageWriter2
         {
             return;
         }
-        ArrayList items = m_workbook.Source.Notifier.Items;
+        ArrayList items = m_workbook.Source.Notifier.CellLinks;
         for (int i = 0; i < items.Count; i++)
         {
             LookupEntry item = (LookupEntry)items[i];
@@ -153,7 +153,7 @@ internal class PackageWriter2
     {
         if (m_workbook.Source != null)
         {
-            ArrayList items = m_workbook.Source.Notifier.Items;
+            ArrayList items = m_workbook.Source.Notifier.CellLinks;
             if (items.Count > 0)
             {
                 CopyExternalLinkParts();
@@ -204,18 +204,18 @@ internal class PackageWriter2
             XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(definitionPath, m_archive);
             cacheWriter.WriteDocument(writer);
             writer.Flush();
-            if (cache.Records != null && cache.Records.Count > 0)
+            if (cache.Lookup != null && cache.Lookup.Count > 0)
             {
                 ArrayList relations = new ArrayList();
-                foreach (string key in cache.Records.Keys)
+                foreach (string key in cache.Lookup.Keys)
                 {
-                    FilePathInfo info = (FilePathInfo)cache.Records[key];
+                    FilePathInfo info = (FilePathInfo)cache.Lookup[key];
                     int position = info.Path.IndexOf(RecordTableEnumerator.b("", 17));
                     if (position != -1)
                     {
                         info.Path = info.Path.Substring(0, position) + m_package.Suffix;
                     }
-                    relations.Add(cache.Records[key]);
+                    relations.Add(cache.Lookup[key]);
                 }
                 int slash = definitionPath.LastIndexOf(RecordTableEnumerator.b("", 17));
                 definitionPath = RecordTableEnumerator.b("", 17) + definitionPath.Substring(slash + 1) + RecordTableEnumerator.b("", 17);

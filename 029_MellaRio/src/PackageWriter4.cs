@@ -105,11 +105,11 @@ internal class PackageWriter4
 		}
 		if (this.Workbook.CurrentSorting() != null)
 		{
-			this.ContentRegistry.PartNames.AddRange(this.Workbook.CurrentSorting().GetNames());
+			this.ContentRegistry.PartNames.AddRange(this.Workbook.CurrentSorting().Relations);
 		}
 		for (int i = 0; i < this.Workbook.Children().Count; i++)
 		{
-			SheetContext child = this.Workbook.Children().GetChild(i);
+			SheetContext child = this.Workbook.Children()[i];
 			if (child.Content() != null)
 			{
 				this.ContentRegistry.PartNames.AddRange(child.Content().GetNames());

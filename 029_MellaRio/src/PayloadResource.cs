@@ -67,7 +67,7 @@ internal class PayloadResource : RecordKey {
                 int shrId = System.BitConverter.ToUInt16(row, i + 2);
                 var obj = wb.Context().Context().rgc(shrId);
                 SpreadsheetUtilities.CopyStyleFlagsToTarget(nextShrObj, obj, nextShrId);
-                shrId = wb.Context().Context().rfz(obj);
+                shrId = EnumTextConverter2.AppendEntry(obj, wb.Context().Context());
                 // Only the low two bytes of the new index are written back, so indices above 65535
                 // would be truncated.
                 System.Array.Copy(System.BitConverter.GetBytes(shrId), 0, this.row, i + 2, 2);

@@ -72,7 +72,7 @@ internal class PictureShape : DrawingObject
 
         {
 
-            this.PartCount(this.Sheet.Workbook().Images().Import(source.LastImagePart(), source.PartCount(), sameColumnInfo));
+            this.PartCount(this.Sheet.Chunks.EnsureStore().FindOrAdd(source.LastImagePart(), source.PartCount(), sameColumnInfo));
 
         }
 
@@ -126,7 +126,7 @@ internal class PictureShape : DrawingObject
 
         {
 
-            return this.Sheet.Workbook().Images().GetAt(this.PartCount() - 1);
+            return this.Sheet.Chunks.EnsureStore()[this.PartCount() - 1];
 
         }
 
@@ -258,7 +258,7 @@ internal class PictureShape : DrawingObject
 
             this.PartCount(0);
 
-            this.Sheet.RemoveImage(previous);
+            this.Sheet.RemovePicture(previous);
 
         }
 
@@ -268,7 +268,7 @@ internal class PictureShape : DrawingObject
 
             MemoryStream stream = new MemoryStream(data);
 
-            this.PartCount(this.Sheet.Workbook().Images().Add(stream) + 1);
+            this.PartCount(this.Sheet.Chunks.EnsureStore().LoadFromStream(stream) + 1);
 
         }
 

@@ -153,7 +153,7 @@ internal partial class PivotCache2
             }
             Workbook.Document.rgl().adae.ExportOptions.CopyBuffer = other.Workbook.Document.rgl().adae.ExportOptions.CopyBuffer;
             Workbook.Document.rgl().adae.ExportOptions.Document = other.Workbook.Document.rgl().adae.ExportOptions.Document;
-            Workbook.Document.rgl().adae.Notifier.nma = other.Workbook.Document.rgl().adae.Notifier.nma;
+            Workbook.Document.rgl().adae.Notifier.CellLinks = other.Workbook.Document.rgl().adae.Notifier.CellLinks;
             SourceId = other.SourceId;
             Copied = true;
             return;
@@ -203,7 +203,7 @@ internal partial class PivotCache2
         for (int i = 0; i < references.Count; i++)
         {
             CellReference3 reference = (CellReference3)references[i];
-            if (((SheetRecord)fields[(int)reference.ansx]).antd.ToUpper().Equals(name))
+            if (((SheetRecord)fields[(int)reference.Index]).antd.ToUpper().Equals(name))
             {
                 return i;
             }
@@ -314,7 +314,7 @@ internal partial class PivotCache2
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
             }
             sheet = token.Area.SheetData();
-            token.Area.SetRawName(((CellRecord)target).Caption);
+            token.Area.SetRawName(((CellRecord)target).Caption());
         }
         else if (target is SheetRegion)
         {
@@ -346,7 +346,7 @@ internal partial class PivotCache2
             }
             else
             {
-                token.Area.SetRawName(((SheetRegion)target).BaseName);
+                token.Area.SetRawName(((SheetRegion)target).BaseName());
             }
         }
         else
@@ -376,7 +376,7 @@ internal partial class PivotCache2
             for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
                 CellRecord record = sheet.Records().rft().ouq(j);
-                if (area.Name == record.Text)
+                if (area.Name() == record.Text())
                 {
                     token.Area = record.GetRange();
                     return;
@@ -409,7 +409,7 @@ internal partial class PivotCache2
             for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
                 CellRecord record = sheet.Records().rft().ouq(j);
-                if (area.Name == record.Text)
+                if (area.Name() == record.Text())
                 {
                     token.Area = record.GetRange();
                     return;
@@ -438,7 +438,7 @@ internal partial class PivotCache2
             for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
                 CellRecord record = sheet.Records().rft().ouq(j);
-                if (area.Name == record.Text)
+                if (area.Name() == record.Text())
                 {
                     token.Area = record.GetRange();
                     return;
@@ -461,7 +461,7 @@ internal partial class PivotCache2
         }
         ArrayList references = CurrentField.anti;
         CellReference3 reference = (CellReference3)references[index];
-        SheetRecord field = (SheetRecord)Fields[(int)reference.ansx];
+        SheetRecord field = (SheetRecord)Fields[(int)reference.Index];
         string fieldName = field.antd;
         string name;
         if (fieldName != null)
@@ -487,7 +487,7 @@ internal partial class PivotCache2
         }
         ArrayList references = CurrentField.anti;
         CellReference3 reference = (CellReference3)references[index];
-        SheetRecord field = (SheetRecord)Fields[(int)reference.ansx];
+        SheetRecord field = (SheetRecord)Fields[(int)reference.Index];
         string fieldName = field.antd;
         string name;
         if (fieldName != null)
@@ -588,16 +588,16 @@ internal partial class PivotCache2
         for (int column = 0; column < area.Height(); column++)
         {
             Cell cell = cells.GetCellFlagged(firstColumn, column + firstRow, false);
-            if (names.Contains(cell.DisplayText))
+            if (names.Contains(cell.DisplayText()))
             {
-                string name = string.Concat(cell.DisplayText, duplicateSuffix++);
+                string name = string.Concat(cell.DisplayText(), duplicateSuffix++);
                 names.Add(name, column);
                 Fields.Add(new SheetRecord(this, name, true));
             }
             else
             {
-                names.Add(cell.DisplayText, column);
-                Fields.Add(new SheetRecord(this, cell.DisplayText, true));
+                names.Add(cell.DisplayText(), column);
+                Fields.Add(new SheetRecord(this, cell.DisplayText(), true));
             }
 
             SheetRecord field = (SheetRecord)Fields[column];
@@ -1283,13 +1283,13 @@ internal partial class PivotCache2
                 {
                     for (int i = 0; i < formula.Areas.Count; i++)
                     {
-                        CellReference3 reference = formula.Areas.oqa(i);
+                        CellReference3 reference = formula.Areas.GetItem(i);
                         AnswerRecord answer = new AnswerRecord(reference);
                         answer.WriteTo(writer);
                         for (int j = 0; j < reference.EnsureCoordinates().Count; j++)
                         {
-                            GridSpan span = reference.EnsureCoordinates().auby(j);
-                            DimensionRecord dimension = new DimensionRecord(span);
+                            GridSpan span = reference.EnsureCoordinates()[j];
+                            FormulaPairRecord dimension = new FormulaPairRecord(span);
                             dimension.WriteTo(writer);
                         }
                     }
@@ -1297,11 +1297,11 @@ internal partial class PivotCache2
 
                 PropertyRecord4 property = new PropertyRecord4(formula.Tokens);
                 property.WriteTo(writer);
-                if (formula.Tokens.aluz != null)
+                if (formula.Tokens.items != null)
                 {
-                    for (int i = 0; i < formula.Tokens.aluz.Count; i++)
+                    for (int i = 0; i < formula.Tokens.items.Count; i++)
                     {
-                        CellFormat6 format = (CellFormat6)formula.Tokens.aluz[i];
+                        CellFormat6 format = (CellFormat6)formula.Tokens.items[i];
                         SheetHeaderRecord header = new SheetHeaderRecord(format);
                         header.WriteTo(writer);
                         byte[] record = new byte[6];
@@ -1521,12 +1521,12 @@ internal partial class PivotCache2
         Worksheet2 sheet = null;
         if (sheetName != null)
         {
-            sheet = context.rgg(sheetName);
+            sheet = context.FindByName(sheetName);
         }
 
         object target = null;
         object[] result = new object[2];
-        SheetRegion namedRegion = context.rgy(address);
+        SheetRegion namedRegion = context.FindRegion(address);
         if (namedRegion != null)
         {
             result[0] = namedRegion;
@@ -1545,7 +1545,7 @@ internal partial class PivotCache2
             for (int j = 0; j < candidate.jwh().Count; j++)
             {
                 SheetRegion region = candidate.jwh().rpb(j);
-                if (address.Length < region.DisplayName.Length)
+                if (address.Length < region.DisplayName().Length)
                 {
                     continue;
                 }
@@ -1558,16 +1558,16 @@ internal partial class PivotCache2
                     continue;
                 }
                 address = address.Replace(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6)).Replace(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6));
-                string prefix = address.Substring(0, region.DisplayName.Length);
-                if (!(prefix == region.DisplayName))
+                string prefix = address.Substring(0, region.DisplayName().Length);
+                if (!(prefix == region.DisplayName()))
                 {
                     continue;
                 }
                 int separator = address.IndexOf(':');
                 string firstName = address.Substring(prefix.Length + 2, separator - prefix.Length - 3);
                 string lastName = address.Substring(separator + 2, address.Length - separator - 4);
-                int firstIndex = region.Cells.aqyp(firstName);
-                int lastIndex = region.Cells.aqyp(lastName);
+                int firstIndex = region.Cells().IndexOfName(firstName);
+                int lastIndex = region.Cells().IndexOfName(lastName);
                 if (firstIndex == -1 || lastIndex == -1)
                 {
                     continue;
@@ -1580,7 +1580,7 @@ internal partial class PivotCache2
             }
         }
 
-        int rowCount = sheet == null ? -1 : sheet.RowCount;
+        int rowCount = sheet == null ? -1 : sheet.RowCount();
         target = SpreadsheetUtilities.ResolveReference(context, rowCount, address.ToCharArray());
         if (target == null)
         {

@@ -846,7 +846,7 @@ internal class PivotCacheDefinitionReader
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 			{
-				definition.VersionNumber = EnumTextConverter2.ParseInt(reader.Value);
+				definition.StreamIndex = EnumTextConverter2.ParseInt(reader.Value);
 			}
 		}
 		reader.MoveToElement();
@@ -1118,7 +1118,7 @@ internal class PivotCacheDefinitionReader
 				return;
 			}
 			ReferenceToken2 token = new ReferenceToken2(definition, sourceSheet, reference);
-			CellRange6 area = sourceSheet.Context().ParseRange(reference);
+			CellRange6 area = sourceSheet.Context().ResolveAddress(reference);
 			token.Area = area;
 			token.SecondArea = area;
 			areas.Add(token);
@@ -1290,7 +1290,7 @@ internal class PivotCacheDefinitionReader
 			if (reference != null)
 			{
 				token = new ReferenceToken2(definition, sourceSheet, reference);
-				CellRange6 area = sourceSheet.Context().ParseRange(reference);
+				CellRange6 area = sourceSheet.Context().ResolveAddress(reference);
 				token.Area = area;
 				token.SecondArea = area;
 				token.Alias = relationId;

@@ -30,6 +30,8 @@ internal enum PropertyKey
     Alpha = Key10,
     Line = Key10,
     Spacing = Key10,
+    // the preset shadow (PresetShadowFormat) keeps its alpha, in thousandths of a percent like CellFormat10.Spacing, under Width
+    Width = Key10,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     ColorIndex = 16
 }

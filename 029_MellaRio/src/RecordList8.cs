@@ -33,7 +33,7 @@ internal partial class RecordList8 : CollectionBase
             for (int i = 0; i < InnerList.Count; i++)
             {
                 SheetRegion _Region = (SheetRegion)InnerList[i];
-                if (_Region.BaseName.ToUpper() == strName.ToUpper())
+                if (_Region.BaseName().ToUpper() == strName.ToUpper())
                     return _Region;
             }
             return null;
@@ -96,7 +96,7 @@ internal partial class RecordList8 : CollectionBase
         for (int i = 0; i < InnerList.Count; i++)
         {
             SheetRegion _Region = (SheetRegion)InnerList[i];
-            if (_Region.DisplayName.ToUpper() == strName.ToUpper())
+            if (_Region.DisplayName().ToUpper() == strName.ToUpper())
                 return _Region;
         }
         return null;

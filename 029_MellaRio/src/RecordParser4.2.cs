@@ -36,11 +36,11 @@ internal partial class RecordParser4
 					break;
 				case 0x0012:
 					ReadRecordPayload(reader);
-					context.SetProtected(recordLength != 0 && recordData[0] == 1);
+					context.SetStructureLocked(recordLength != 0 && recordData[0] == 1);
 					break;
 				case 0x0013:
 					ReadRecordPayload(reader);
-					context.SetPasswordHash(BitConverter.ToUInt16(recordData, 0));
+					context.SetProtectionPassword(BitConverter.ToUInt16(recordData, 0));
 					break;
 				case 0x0017:
 					ReadCellRecords(reader);
@@ -50,7 +50,7 @@ internal partial class RecordParser4
 					break;
 				case 0x0019:
 					ReadRecordPayload(reader);
-					context.SetWindowProtected(recordData[0] == 1);
+					context.SetWindowsLocked(recordData[0] == 1);
 					break;
 				case 0x0022:
 					ReadRecordPayload(reader);

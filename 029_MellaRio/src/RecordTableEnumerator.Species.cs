@@ -578,7 +578,7 @@ internal class EmbeddedObject : DrawingObject
         if (recordIndex != -1)
             return recordIndex;
 
-        WorkbookContext workbook = Sheet.GetWorkbook();
+        WorkbookContext workbook = Sheet.Workbook;
         NameCollection names = workbook.GetNames();
         for (int index = 0; index < names.Count; index++)
         {
@@ -614,7 +614,7 @@ internal class EmbeddedObject : DrawingObject
         if (index == -1)
             return null;
 
-        WorkbookContext workbook = Sheet.GetWorkbook();
+        WorkbookContext workbook = Sheet.Workbook;
         workbook.GetNames();
         recordIndex = recordIndex + (workbook.GetLinkCount() > index ? 1 : 0);
         return "" + recordIndex + "";
@@ -639,7 +639,7 @@ internal class EmbeddedObject : DrawingObject
 
         m_byOLEType = 3;
         int index = int.Parse(number);
-        WorkbookContext workbook = Shapes.GetWorkbook();
+        WorkbookContext workbook = Shapes.Workbook;
         Hyperlink3 link = workbook.GetNames().GetEntryAt(index);
         m_sLinkPath = link.BaseAddress();
         recordIndex = index;
@@ -676,7 +676,7 @@ internal class EmbeddedObject : DrawingObject
         byte[] data = new byte[15];
         data[0] = 7;
         data[4] = 89;
-        WorkbookContext workbook = Sheet.GetWorkbook();
+        WorkbookContext workbook = Sheet.Workbook;
         NameCollection names = workbook.GetNames();
         Hyperlink3 link = names.GetEntryAt(FindObjectIndex());
         ArrayList entries = link.Entries();

@@ -334,10 +334,10 @@ internal class RecordXmlWriter
         {
             this.WriteReflection(writer, effects.GetNumberFormat());
         }
-        if (effects.altx != 0)
+        if (effects.SizeEmus != 0)
         {
             writer.WriteStartElement("", null);
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(effects.altx));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(effects.SizeEmus));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();
@@ -405,7 +405,7 @@ internal class RecordXmlWriter
         writer.WriteEndElement();
     }
 
-    private void WritePresetShadow(XmlTextWriter writer, ShapeFormat shadow)
+    private void WritePresetShadow(XmlTextWriter writer, PresetShadowFormat shadow)
     {
         writer.WriteStartElement("", null);
         if (shadow.name != null && shadow.name.Length != 0)
@@ -422,7 +422,7 @@ internal class RecordXmlWriter
         }
         if (shadow.GetFillColor() != null)
         {
-            int alpha = this.GetAlpha(shadow.Properties());
+            int alpha = this.GetAlpha(shadow.Properties);
             WriteCellValue(writer, shadow.GetFillColor().bagm, alpha, this.workbook);
         }
         writer.WriteEndElement();

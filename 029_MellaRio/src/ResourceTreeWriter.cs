@@ -74,13 +74,13 @@ internal class ResourceTreeWriter {
                 disposable.Dispose();
             }
         }
-        if (shapes.GetDrawingGroup().GetPendingRecord() == null) {
+        if (shapes.Writer.PeekCache() == null) {
             return;
         }
-        if (shapes.GetDrawingGroup().GetPendingRecord().Data == null) {
+        if (shapes.Writer.PeekCache().Data == null) {
             return;
         }
-        data = shapes.GetDrawingGroup().GetPendingRecord().Data;
+        data = shapes.Writer.PeekCache().Data;
         // Pending drawing data of at most 8224 bytes goes out as one record: a ushort type 236, a
         // ushort length, then the bytes, so the length always fits.
         if (data.Length <= 8224) {

@@ -532,7 +532,7 @@ internal partial class ShapeCollection : CollectionBase
 			return shape;
 		}
 		shape.Context.Anchor().Kind(ScaleMode.TwoCell);
-		int size = Sheet.Context().GetRowHeightUnits(topRow);
+		int size = Sheet.Context().GetHeightPixels(topRow);
 		topOffset = (int)(topOffset * RowFormat.DefaultHeight / size + 0.5);
 		if (topOffset > RowFormat.DefaultHeight)
 		{
@@ -548,7 +548,7 @@ internal partial class ShapeCollection : CollectionBase
 		shape.Context.Anchor().Index(leftOffset);
 		shape.Context.Anchor().Height(topRow);
 		shape.Context.Anchor().Level(topOffset);
-		size = Sheet.Context().GetRowHeightUnits(bottomRow);
+		size = Sheet.Context().GetHeightPixels(bottomRow);
 		bottomOffset = (int)(bottomOffset * RowFormat.DefaultHeight / size + 0.5);
 		if (bottomOffset > RowFormat.DefaultHeight)
 		{
@@ -1045,7 +1045,7 @@ internal partial class ShapeCollection : CollectionBase
 			return;
 		}
 		Sheet.Rows().CopyRows(source.Sheet.Rows(), sourceRow, destRow, count);
-		Sheet.Children().CopyRows(source.Sheet.Children(), sourceRow, destRow, count);
+		Sheet.Children().Reset(source.Sheet.Children(), sourceRow, destRow, count);
 	}
 
 	internal void CopyRows(ShapeCollection source, int sourceRow, int destRow, int count)
@@ -1730,7 +1730,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Children().Count != 0)
 		{
-			Sheet.Children().InsertRows(row, count, sheet, flag);
+			Sheet.Children().ExportImages(row, count, sheet, flag);
 		}
 		foreach (DrawingObject shape in this)
 		{
@@ -1891,7 +1891,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Children().Count != 0)
 		{
-			Sheet.Children().InsertColumns(column, count, sheet, flag);
+			Sheet.Children().ExportImageBlocks(column, count, sheet, flag);
 		}
 		foreach (DrawingObject shape in this)
 		{
@@ -2052,7 +2052,7 @@ internal partial class ShapeCollection : CollectionBase
 		}
 		if (Sheet.Children().Count != 0)
 		{
-			Sheet.Children().ShiftRange(range, count, change, sheet, flag);
+			Sheet.Children().ExportImageRange(range, count, change, sheet, flag);
 		}
 		if (change == ChangeKind.ShiftUp || change == ChangeKind.ShiftLeft)
 		{
@@ -2225,7 +2225,7 @@ internal partial class ShapeCollection : CollectionBase
 		switch (kind)
 		{
 		case ShapeKind.Chart:
-			m_sheet.Children().Remove(((StyledCell)shape).Style25());
+			m_sheet.Children().RemoveItem(((StyledCell)shape).Style25());
 			break;
 		case ShapeKind.TextBox:
 			m_sheet.TextBoxes().Remove((SheetRecord3)shape);
@@ -2419,7 +2419,7 @@ internal partial class ShapeCollection : CollectionBase
 	{
 		if (m_sheet.Children().Count > 0)
 		{
-			m_sheet.Children().RemapIds(map);
+			m_sheet.Children().ExportImageMap(map);
 		}
 		foreach (DrawingObject shape in this)
 		{
@@ -2494,7 +2494,7 @@ internal partial class ShapeCollection : CollectionBase
 			if (kind == ShapeKind.Chart)
 			{
 				SheetContext chart = ((StyledCell)shape).Style25();
-				chart.Encode();
+				chart.EncodeBuiltData();
 				continue;
 			}
 			switch (kind)
@@ -2551,7 +2551,7 @@ internal partial class ShapeCollection : CollectionBase
 			if (kind == ShapeKind.Chart)
 			{
 				SheetContext chart = ((StyledCell)shape).Style25();
-				chart.Prepare();
+				chart.EncodeParsedData();
 				continue;
 			}
 			switch (kind)

@@ -1,13 +1,13 @@
-internal class ShapeFormat
+internal class PresetShadowFormat
 {
-    private CellFormat format;
+    private ChartFillFormat format;
     private MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor fillColor;
     private BindingCollection properties;
     internal string name;
     internal int column;
     internal int rowHeight;
 
-    internal ShapeFormat(CellFormat format)
+    internal PresetShadowFormat(ChartFillFormat format)
     {
         this.format = format;
     }
@@ -83,12 +83,12 @@ internal class ShapeFormat
         }
     }
 
-    internal void CopyFrom(ShapeFormat source)
+    internal void CopyFrom(PresetShadowFormat source)
     {
         if (source.fillColor != null)
         {
             this.fillColor = new
-            MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(this.format.get_Owner());
+            MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(this.format.Owner);
             this.fillColor.bagm.fqf(source.fillColor.bagm);
         }
 

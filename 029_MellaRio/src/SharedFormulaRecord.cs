@@ -281,7 +281,7 @@ internal partial class SharedFormulaRecord
           if (ErrorConverter.vyi((string) payload, ref flag) && !flag)
             num += 6;
           else
-            num += 6 + TextHelper.ayjy((string) payload);
+            num += 6 + SpreadsheetUtilities.GetUnicodeStringSize((string) payload);
         }
         else if (payload is double)
           num += 12;
@@ -316,7 +316,7 @@ internal partial class SharedFormulaRecord
           if (ErrorConverter.vyi((string) payload, ref flag) && !flag)
             num += 6;
           else
-            num += 6 + TextHelper.ayjy((string) payload);
+            num += 6 + SpreadsheetUtilities.GetUnicodeStringSize((string) payload);
         }
         else if (payload is double)
           num += 12;
@@ -352,7 +352,7 @@ internal partial class SharedFormulaRecord
           if (ErrorConverter.vyi((string) payload, ref flag) && !flag)
             num += 6;
           else
-            num += 6 + TextHelper.ayjy((string) payload);
+            num += 6 + SpreadsheetUtilities.GetUnicodeStringSize((string) payload);
         }
         else if (payload is double)
           num += 12;
@@ -372,7 +372,7 @@ internal partial class SharedFormulaRecord
   [SpecialName]
   internal int ComputeTotalSize()
   {
-    int num = 20 + TextHelper.ayjy(this.name);
+    int num = 20 + SpreadsheetUtilities.GetUnicodeStringSize(this.name);
     num += 6;
     if (this.IsExported())
     {
@@ -395,7 +395,7 @@ internal partial class SharedFormulaRecord
           if (ErrorConverter.vyi((string) payload, ref flag) && !flag)
             num += 6;
           else
-            num += 6 + TextHelper.ayjy((string) payload);
+            num += 6 + SpreadsheetUtilities.GetUnicodeStringSize((string) payload);
         }
         else if (payload is double)
           num += 12;
@@ -657,7 +657,7 @@ internal partial class SharedFormulaRecord
       Array.Copy((Array) BitConverter.GetBytes((short) 3), 0, (Array) buffer, start + 2, 2);
       return 7;
     }
-    int num = StringCodec.ainq(buffer, textOffset, value);
+    int num = StringCodec.WritePrefixedString(buffer, textOffset, value);
     Array.Copy((Array) BitConverter.GetBytes((short) (2 + num)), 0, (Array) buffer, start + 2, 2);
     return 4 + num + 2;
   }

@@ -309,7 +309,7 @@ internal class SheetCacheBuilder
 		Drawings = new ArrayList();
 		for (int i = 0; i < Sheet.Sorting().Count; i++)
 		{
-			DrawingObject drawing = Sheet.Sorting().GetItem(i);
+			DrawingObject drawing = Sheet.Sorting()[i];
 			if (drawing.Mode() != ShapeKind.Comment)
 			{
 				Drawings.Add(new SheetMetrics2(drawing));

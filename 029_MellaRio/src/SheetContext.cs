@@ -1810,7 +1810,7 @@ CollectEntries(System.Collections.ArrayList output)
     internal void EncodeParsedData()
     {
         if (PeekShapes() != null && PeekShapes().Count > 0)
-            Shapes.EncodeBlocks();
+            Shapes.PrepareShapeData();
         TextBlock2 block = PeekTextBlock();
         if (block != null && block.Payload != null)
             block.Payload = RecordSerializer2.EncodeBlock(block.Payload, -1, 0, 0, false);
@@ -1866,7 +1866,7 @@ CollectEntries(System.Collections.ArrayList output)
     internal void EncodeBuiltData()
     {
         if (PeekShapes() != null && PeekShapes().Count > 0)
-            Shapes.EncodeRecords();
+            Shapes.EncodeShapeData();
         TextBlock2 block = PeekTextBlock();
         if (block != null && block.Payload != null)
             block.Payload = StreamEncoder.EncodeRecords(block.Payload, -1);

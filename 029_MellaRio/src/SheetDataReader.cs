@@ -35,7 +35,7 @@ internal class SheetDataReader
                 reader.Skip();
             }
         }
-        recordIndex.Context.adbc().rfz(activeIndex);
+        recordIndex.Context.adbc().SetActiveSheetIndex(activeIndex);
     }
     private void ReadSheets(System.Xml.XmlTextReader reader)
     {

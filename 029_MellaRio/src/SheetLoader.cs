@@ -69,11 +69,11 @@ internal class SheetLoader
     {
         this.buffer = this.packageReader.ReadPrefixedBytes(this.stream);
         WorkbookContext sheets = this.workbook.Sheets();
-        sheets.rfz(BitConverter.ToUInt16(this.buffer, 0));
+        sheets.SetProtectionPassword(BitConverter.ToUInt16(this.buffer, 0));
         bool first = (this.buffer[4] & 1) != 0;
         bool second = (this.buffer[4] & 2) != 0;
-        sheets.rgj(first);
-        sheets.rfo(second);
+        sheets.SetStructureLocked(first);
+        sheets.SetWindowsLocked(second);
     }
     private void ReadLookupEntry()
     {

@@ -154,7 +154,7 @@ internal class SheetPartReader
             reader.MoveToElement();
         }
 
-        Track row = worksheet.Context().CellRecords().GetOrCreateRow(rowIndex, 16);
+        Track row = worksheet.Context().Cells().AppendNewBlock(rowIndex, 16);
         if (styleIndex != -1 && styled)
         {
             object style = workbook.Sheets[styleIndex];
@@ -254,7 +254,7 @@ internal class SheetPartReader
             }
         }
 
-        Cell cell = row.GetOrCreateEvent(worksheet.Context().CellRecords(), column, false, false, false, 0);
+        Cell cell = row.GetOrCreateEvent(worksheet.Context().Cells(), column, false, false, false, 0);
         lastColumn = column;
         if (styleIndex == -1)
         {

@@ -159,10 +159,10 @@ internal partial class SheetRecord
         {
             if (this.consolidatedData != null)
             {
-                WorkbookContext context = this.owner.Workbook.aaxw;
-                context.rfo(this.owner);
+                WorkbookContext context = this.owner.Workbook.Document;
+                context.SetFormulaSource(this.owner);
                 string text = context.rfp().amfs(0, this.consolidatedData, 0, 0, false);
-                context.rfo(null);
+                context.SetFormulaSource(null);
                 result = text;
             }
             else

@@ -118,11 +118,11 @@ internal partial class SheetRecordWriter
 			return null;
 		}
 		CellReference3 reference = (CellReference3)context.Data.CurrentField.anti[index];
-		if (reference.ansx >= context.Data.ajng.Count)
+		if (reference.Index >= context.Data.ajng.Count)
 		{
 			return null;
 		}
-		SheetRecord record = (SheetRecord)context.Data.ajng[(int)reference.ansx];
+		SheetRecord record = (SheetRecord)context.Data.ajng[(int)reference.Index];
 		if (bindings == null)
 		{
 			return null;
@@ -136,7 +136,7 @@ internal partial class SheetRecordWriter
 		System.Collections.ArrayList items;
 		// Column bindings filter the current record's entries against columns; other bindings
 		// filter against the target cell object and rows.
-		if (context.Cells().anyq((int)reference.ansx).kind == MellaRio.AxisTypes.Column)
+		if (context.Cells().anyq((int)reference.Index).kind == MellaRio.AxisTypes.Column)
 		{
 			items = FilterItems(current.Entries, current, mode == MellaRio.AxisTypes.Column, context.Columns());
 		}
@@ -171,13 +171,13 @@ internal partial class SheetRecordWriter
 
 	internal object ResolveNode(CellRecord4 node, CellRecord4 parent, System.Collections.ArrayList values, bool includeAll, PivotField2 field, int position, BiffRecord2 record)
 	{
-		// With an sx definition and at least one value, index paths are returned in place of a
-		// statistic, and rfo is set only around their construction.
+		// With an sx definition and at least one value, the calculated field's formula is evaluated in place of a
+		// statistic, with this writer as the formula source around it.
 		if (field.HasSxDefinition() && values.Count != 0)
 		{
 			IsRebuilding = true;
 			allocator.Context().SetFormulaSource(this);
-			object paths = BuildIndexPaths(field.parent.sxCache.anth);
+			object paths = LoadFromBytes(field.parent.sxCache.anth);
 			allocator.Context().SetFormulaSource(null);
 			return paths;
 		}

@@ -75,7 +75,7 @@ internal partial class SheetXmlWriter5
         {
             for (int i = 0; i < sheet.Sorting().Count; i++)
             {
-                DrawingObject drawing = sheet.Sorting().ItemAt(i);
+                DrawingObject drawing = sheet.Sorting()[i];
                 if (drawing.Top() > maxColumn)
                 {
                     maxColumn = drawing.Top();

@@ -700,7 +700,7 @@ internal class SpreadsheetCodec
             {
                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
             }
-            sheet = sheet.Records().rgg(sheetName);
+            sheet = sheet.Records().FindByName(sheetName);
             if (sheet == null)
             {
                 return null;

@@ -171,7 +171,7 @@ internal partial class SpreadsheetRecordReader {
 						ReadPayload();
 						if ((recordData[2] & 6) != 0)
 						{
-							Styles.rfz(context.Count());
+							Styles.SetActiveSheetIndex(context.Count());
 						}
 					}
 					break;

@@ -1,32 +1,32 @@
 using System;
-internal class StringRecord5 : RecordBase
+internal class ChatPacket : PacketBase
 {
 	/// <summary>
 	/// 构造函数。
 	/// </summary>
-	internal StringRecord5()
+	internal ChatPacket()
 	{
-		this.eml(2050);
+		this.Tag(2050);
 	}
 	/// <summary>
 	/// 设置记录中指定的值。
 	/// </summary>
 	/// <param name="chartText">记录中要保存的值</param>
-	internal void WriteSource(ProtectionRecord chartText)
+	internal void WriteSource(FormatSpec chartText)
 	{
-		string title = chartText.aauh;
-		this.emh((short)(20 + TextHelper.ayjy(title)));
-		this.emd = new byte[this.emg()];
-		this.emd[0] = 0x02;
-		this.emd[1] = 0x08;
-		Array.Copy(chartText.aaui, 0, emd, 2, chartText.aaui.Length);
-		Array.Copy(BitConverter.GetBytes((short)title.Length), 0, emd, 16, 2);
+		string title = chartText.Name;
+		this.Size((short)(20 + SpreadsheetUtilities.GetUnicodeStringSize(title)));
+		this.data = new byte[this.Size()];
+		this.data[0] = 0x02;
+		this.data[1] = 0x08;
+		Array.Copy(chartText.Header, 0, data, 2, chartText.Header.Length);
+		Array.Copy(BitConverter.GetBytes((short)title.Length), 0, data, 16, 2);
 		short index = 18;
 		if (title.Length > 0)
 		{
-			index += StringCodec.ainq(emd, (int)index, title);
+			index += (short)StringCodec.WritePrefixedString(data, (int)index, title);
 		}
-		Array.Copy(BitConverter.GetBytes((short)chartText.aauj), 0, emd, index, 2);
+		Array.Copy(BitConverter.GetBytes((short)chartText.Visibility), 0, data, index, 2);
 	}
 	/// <summary>
 	/// 设置记录中指定的值。
@@ -35,18 +35,18 @@ internal class StringRecord5 : RecordBase
 	/// <param name="isDisplay">是否显示</param>
 	internal void WriteText(string str, bool isDisplay)
 	{
-		this.emh((short)(20 + TextHelper.ayjy(str)));
-		this.emd = new byte[this.emg()];
-		this.emd[0] = 0x02;
-		this.emd[1] = 0x08;
-		this.emd[4] = 0x01;
-		this.emd[6] = 0x01;
-		this.emd[12] = 0x02;
-		this.emd[14] = 0x10;
-		Array.Copy(BitConverter.GetBytes((short)str.Length), 0, emd, 16, 2);
+		this.Size((short)(20 + SpreadsheetUtilities.GetUnicodeStringSize(str)));
+		this.data = new byte[this.Size()];
+		this.data[0] = 0x02;
+		this.data[1] = 0x08;
+		this.data[4] = 0x01;
+		this.data[6] = 0x01;
+		this.data[12] = 0x02;
+		this.data[14] = 0x10;
+		Array.Copy(BitConverter.GetBytes((short)str.Length), 0, data, 16, 2);
 		short index = 18;
-		index += StringCodec.ainq(emd, (int)index, str);
+		index += (short)StringCodec.WritePrefixedString(data, (int)index, str);
 		int flags = (isDisplay ? 0 : 1);
-		Array.Copy(BitConverter.GetBytes((short)flags), 0, emd, index, 2);
+		Array.Copy(BitConverter.GetBytes((short)flags), 0, data, index, 2);
 	}
 }

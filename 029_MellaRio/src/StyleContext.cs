@@ -36,9 +36,9 @@ internal class StyleContext
         get
         {
             if (owner is DrawingObject)
-                return ((DrawingObject)owner).GetSheetLayout;
+                return ((DrawingObject)owner).GetSheetLayout();
             if (owner is ShapeColorFormat)
-                return ((ShapeColorFormat)owner).Owner.pub.ajwp;
+                return ((ShapeColorFormat)owner).Owner().Worksheet;
             return null;
         }
     }

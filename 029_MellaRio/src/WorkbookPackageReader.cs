@@ -88,7 +88,7 @@ internal class WorkbookPackageReader
             reader = OpenPartReader(Archive, relationsPath);
             Model.LookupTable = XmlEntryReader.ReadTable(reader);
             reader.Close();
-            Model.WriteItems(Workbook.adae.glu.nlz);
+            Model.WriteItems(Workbook.adae.glu.DefinedNames);
             SheetLoader sheetLoader = new SheetLoader(this);
             sheetLoader.ReadSheet(ReadPartBytes(Archive, workbookPath), Archive);
             ReadPackageEntries(Archive);
@@ -230,7 +230,7 @@ internal class WorkbookPackageReader
             Hashtable relations = LoadChartRelationships(fileName);
             string chartPath = RecordTableEnumerator.b("", 9) + fileName;
             loader.ReadRecord(ReadPartBytes(Archive, chartPath));
-            loader.CurrentRecord().ajnt = relations;
+            loader.CurrentRecord.Lookup = relations;
             loader.ExportExternalLink();
         }
     }

@@ -941,7 +941,7 @@ internal partial class Worksheet2
         if (value == (ViewMode3)0)
         {
             alignment = 0;
-            workbook.rfz(RowCount());
+            workbook.SetActiveSheetIndex(RowCount());
             return;
         }
         if (alignment != 0)
@@ -1006,7 +1006,7 @@ internal partial class Worksheet2
         if (value)
         {
             alignment = 0;
-            workbook.rfz(RowCount());
+            workbook.SetActiveSheetIndex(RowCount());
             return;
         }
         int index = -1;

@@ -598,7 +598,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        EnumTextConverter2.ReadIntAttribute(reader);
+        CellTokenMapper.ReadIntAttribute(reader);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
         {
@@ -663,7 +663,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_styles = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -723,7 +723,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_arrCellXFs = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -750,7 +750,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_arrStyleXFs = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -957,7 +957,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_borders = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -1088,7 +1088,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_fills = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -1281,7 +1281,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        int count = EnumTextConverter2.ReadIntAttribute(reader);
+        int count = CellTokenMapper.ReadIntAttribute(reader);
         m_fonts = new ArrayList(count);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
@@ -1544,7 +1544,7 @@ internal class WorksheetReader3
             reader.Skip();
             return;
         }
-        EnumTextConverter2.ReadIntAttribute(reader);
+        CellTokenMapper.ReadIntAttribute(reader);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
         {

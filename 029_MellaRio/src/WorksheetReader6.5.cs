@@ -100,7 +100,7 @@ internal partial class WorksheetReader6
 	{
 		if (System.Math.Abs(height - 0.0) < 0.0001)
 		{
-			Context.Context().aedb(0.0);
+			Context.Context().MarkZoomChanged(0.0);
 			return;
 		}
 		int unit = WorkbookContext.Context.adbc().rif();
@@ -111,14 +111,14 @@ internal partial class WorksheetReader6
 		}
 		if (scaled > 5.0)
 		{
-			Context.Context().aedb((scaled - 5.0) / unit);
+			Context.Context().MarkZoomChanged((scaled - 5.0) / unit);
 			return;
 		}
-		Context.Context().aedb(0.0);
+		Context.Context().MarkZoomChanged(0.0);
 		EntryList3 entries = Context.Context().aeed();
 		if (entries.HeadEntry == null)
 		{
-			entries.Head.voh((int)(scaled + 0.5));
+			entries.Head.DeriveAmount((int)(scaled + 0.5));
 		}
 	}
 
@@ -136,7 +136,7 @@ internal partial class WorksheetReader6
 				}
 				if (reader.LocalName == RecordTableEnumerator.b("", 18))
 				{
-					Context.Context().aecu(EnumTextConverter2.ParseDouble(reader.Value));
+					Context.Context().SetWidthPoints(EnumTextConverter2.ParseDouble(reader.Value));
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18))
 				{
@@ -161,7 +161,7 @@ internal partial class WorksheetReader6
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18) && reader.Value == RecordTableEnumerator.b("", 18))
 				{
-					Context.Context().aede(true);
+					Context.Context().IsLocked = true;
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 18) && reader.Value == RecordTableEnumerator.b("", 18))
 				{
@@ -173,11 +173,11 @@ internal partial class WorksheetReader6
 		reader.Skip();
 		if (hidden)
 		{
-			Context.Context().aedi(false);
+			Context.Context().IsVisible = false;
 		}
 		else
 		{
-			Context.Context().aedi(true);
+			Context.Context().IsVisible = true;
 		}
 	}
 
@@ -207,7 +207,7 @@ internal partial class WorksheetReader6
 			reader.Skip();
 			return;
 		}
-		EnumTextConverter2.ReadIntAttribute(reader);
+		CellTokenMapper.ReadIntAttribute(reader);
 		reader.Read();
 		while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 		{
@@ -304,7 +304,7 @@ internal partial class WorksheetReader6
 			reader.Skip();
 			return;
 		}
-		EnumTextConverter2.ReadIntAttribute(reader);
+		CellTokenMapper.ReadIntAttribute(reader);
 		reader.Read();
 		while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 		{

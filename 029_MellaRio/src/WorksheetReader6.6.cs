@@ -167,7 +167,7 @@ internal partial class WorksheetReader6
       reader.Skip();
       return;
     }
-    EnumTextConverter2.ReadIntAttribute(reader);
+    CellTokenMapper.ReadIntAttribute(reader);
     reader.Read();
     while (reader.NodeType != XmlNodeType.EndElement)
     {

@@ -112,7 +112,7 @@ internal partial class WorksheetXmlReader2
 				string text = this.ReadStringValue(reader);
 				if (text != null)
 				{
-					format.Mode(EnumTextConverter2.ParseChartAxisKind(text));
+					format.Unit(EnumTextConverter2.ParseChartAxisKind(text));
 					if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)
 						&& EnumTextConverter2.IsBasicToken(this.relationships.GetFunctionId())
 						&& format.Kind() == RowHeightMode.Auto

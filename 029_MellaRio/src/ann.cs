@@ -21,7 +21,7 @@ class ParameterPacket : PacketBase {
       // The stored length is the description's character count, which can differ from the encoded
       // byte count added to the size above.
       System.Array.Copy(System.BitConverter.GetBytes(a.Length), 0, data, 14, 2);
-      StringCodec.ainq(data, 16, a);
+      StringCodec.WritePrefixedString(data, 16, a);
     }
   }
 
@@ -102,7 +102,7 @@ class ColumnWriter2 : PacketBase {
     if(A_0.aqen != null){
       System.Array.Copy(System.BitConverter.GetBytes((short)(A_0.aqen.Length)), 0, data, c, 2);
       c += 2;
-      c += StringCodec.ainq(data, c, A_0.aqen);
+      c += StringCodec.WritePrefixedString(data, c, A_0.aqen);
     }
     else {
     data[c++] = (255);

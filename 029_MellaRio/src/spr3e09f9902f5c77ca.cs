@@ -131,9 +131,9 @@ internal class DocumentItem
 
 	private bool isArchived;
 
-	private HorizontalAlignment2 appearance;
+	private SaveMode appearance;
 
-	private SaveMode policy;
+	private HorizontalAlignment2 policy;
 
 	internal string Title
 	{
@@ -312,13 +312,13 @@ internal class DocumentItem
 		set { isArchived = value; }
 	}
 
-	internal HorizontalAlignment2 Appearance
+	internal SaveMode Appearance
 	{
 		get { return appearance; }
 		set { appearance = value; }
 	}
 
-	internal SaveMode Policy
+	internal HorizontalAlignment2 Policy
 	{
 		get { return policy; }
 		set { policy = value; }

@@ -55,7 +55,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
         CellEntry2 created = new CellEntry2(this, row, column);
         created.Render();
         this.InnerList.Add(created);
-        this.worksheet.Sorting().Add(created.Body);
+        this.worksheet.Sorting().Register(created.Body);
         return this.InnerList.Count - 1;
     }
 
@@ -75,7 +75,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
         CellEntry2 cell = new CellEntry2(this, row, column);
         cell.Render();
         this.InnerList.Add(cell);
-        this.worksheet.Sorting().Add(cell.Body);
+        this.worksheet.Sorting().Register(cell.Body);
         return this.InnerList.Count - 1;
     }
 

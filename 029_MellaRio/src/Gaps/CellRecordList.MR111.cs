@@ -2,10 +2,10 @@
 // writers keep their raw follow-up records in it): the list of record blocks (record data after the 4-byte header) that
 // WorkbookRecordParser adds, CellRangeScanner.8 writes back and the copy constructors copy. The class that stood under
 // this name in SpreadsheetFactory.cs (a cell table on the SpreadsheetFactory, out) is not what these callers mean;
-// its owner hooks AddTextCell/AddNumericCell, IsVisible/SetVisible and evk are still unwritten.
+// its owner hooks AddTextCell/AddNumericCell, IsVisible/SetVisible and Load are in CellRecordList.MR159.cs; evk is still unwritten.
 using System.Collections.Generic;
 
-internal class CellRecordList
+internal partial class CellRecordList
 {
     private readonly List<byte[]> m_blocks = new List<byte[]>();
 
@@ -26,6 +26,7 @@ internal class CellRecordList
 
     internal void CopyFrom(CellRecordList source)
     {
+        m_visible = source.m_visible;
         m_blocks.Clear();
         for (int i = 0; i < source.m_blocks.Count; i++)
         {
