@@ -420,7 +420,7 @@ internal partial class DocxReader : IDisposable
 
 	private void ApplyFontStyle(CharacterFormat format)
 	{
-		string text = format.HasValue(230) ? format.ᜆ((short)230) : null;
+		string text = format.HasValue(230) ? (string)format.GetPropertyValue((short)230) : null;
 		if (string.IsNullOrEmpty(text))
 		{
 			return;
@@ -446,7 +446,7 @@ internal partial class DocxReader : IDisposable
 		{
 			fontStyle |= FontStyle.Strikeout;
 		}
-		Font item = FontFactory.ᜀ(text, 11f, fontStyle);
+		Font item = FontFactory.CreateFont(text, 11f, fontStyle);
 		if (!document.UsedFontNames.Contains(item))
 		{
 			document.UsedFontNames.Add(item);

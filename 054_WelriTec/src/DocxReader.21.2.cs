@@ -13,7 +13,7 @@ internal partial class DocxReader : IDisposable
 {
 	internal byte[] GetPartBytes(string partName)
 	{
-		return ReadPartBytes(partName, "a");
+		return LoadResourceBytes(partName, "a");
 	}
 
 	private System.Drawing.Image LoadImage(string key, bool usePrefixEntries, bool useAlternateEntries)
@@ -79,7 +79,7 @@ internal partial class DocxReader : IDisposable
 		{
 			return null;
 		}
-		LinkItem link = folder.Links()["a" + 3 + name];
+		ContentPart link = folder.Links()["a" + 3 + name];
 		link.GetStream().Position = 0L;
 		System.Xml.XmlReader reader = XmlReaderFactory.CreateReader(link.GetStream());
 		Dictionary<string, DictionaryEntry> dictionary = new Dictionary<string, DictionaryEntry>();

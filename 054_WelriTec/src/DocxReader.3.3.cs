@@ -10,7 +10,7 @@ internal partial class DocxReader : IDisposable
     private void LoadCustomXmlParts(OpcPackage package)
     {
         int key = 8;
-        FolderNode folder = package.ᜁ(BookmarkStart.b("", key));
+        FolderNode folder = package.GetFolder2(BookmarkStart.b("", key));
         foreach (string name in folder.Files().Keys)
         {
             Stream stream = folder.Files()[name].GetStream();

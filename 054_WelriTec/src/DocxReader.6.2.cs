@@ -290,7 +290,7 @@ internal partial class DocxReader : IDisposable
 			reader.MoveToAttribute(i);
 			if (reader.Prefix == "w" || reader.LocalName == "xmlns")
 			{
-				this.document.DocxNameSpace.ᜀ(this.currentNamespace, reader.LocalName, reader.Value);
+				this.document.DocxNameSpace.AddNamespace(this.currentNamespace, reader.LocalName, reader.Value);
 			}
 			i++;
 		}

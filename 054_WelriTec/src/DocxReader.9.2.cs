@@ -294,7 +294,7 @@ private void ReadHyperlink(System.Xml.XmlReader reader, WelriTec.Collections.Par
         {
             field.m_fieldValue = "HYPERLINK" + value.Replace("\"", "\"") + "\"";
             field.Code = "HYPERLINK " + field.m_fieldValue;
-            if (this.fieldFlags != null && this.entries.ContainsKey(attribute) && !this.GetLinkFlags()[attribute])
+            if (this.fieldFlags != null && this.entries.ContainsKey(attribute) && !this.FieldFlags[attribute])
             {
                 field.IsLocal = true;
             }

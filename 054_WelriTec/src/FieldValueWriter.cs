@@ -10,7 +10,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Documents.Converters;
 
-internal class FieldValueWriter : PackageWriter
+internal class FieldValueWriter : ArchiveStreamWriter
 {
     readonly bool compactBooleans;
     private int nestingDepth;

@@ -289,11 +289,11 @@ internal partial class LayoutBlock : IDisposable
             {
                 if (maxHeight != 0f)
                 {
-                    height = maxHeight - (float)(((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Paddings().Vertical() + ((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Borders().Vertical());
+                    height = maxHeight - (float)((((LayoutElement2)(owner as TableCell)).GetLayoutInfo() as LayoutInfo).GetPaddings().GetVertical() + (((LayoutElement2)(owner as TableCell)).GetLayoutInfo() as LayoutInfo).GetBorders().GetVertical());
                 }
                 else
                 {
-                    width = maxWidth - (float)(((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Paddings().Horizontal() + ((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Borders().Horizontal()) - currWidth;
+                    width = maxWidth - (float)((((LayoutElement2)(owner as TableCell)).GetLayoutInfo() as LayoutInfo).GetPaddings().GetHorizontal() + (((LayoutElement2)(owner as TableCell)).GetLayoutInfo() as LayoutInfo).GetBorders().GetHorizontal()) - currWidth;
                 }
             }
 

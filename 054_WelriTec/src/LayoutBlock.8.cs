@@ -282,7 +282,7 @@ internal partial class LayoutBlock : IDisposable
 					continue;
 				}
 				FontMetrics metrics = run.GetMetrics(layouter, true);
-				double runHeight = metrics.GetFontHeight();
+				double runHeight = metrics.GetAscent();
 				if (owner is CheckBoxFormField && (owner as CheckBoxFormField).SizeType == CheckBoxSizeType.Auto)
 				{
 					CheckBoxFormField checkBox = owner as CheckBoxFormField;
@@ -298,7 +298,7 @@ internal partial class LayoutBlock : IDisposable
 					}
 				}
 				textHeight = Math.Max(textHeight, runHeight);
-				if (context.GetFontHeight() < runHeight)
+				if (context.GetAscent() < runHeight)
 				{
 					context = metrics;
 					currentIndex = i;
@@ -307,8 +307,8 @@ internal partial class LayoutBlock : IDisposable
 			else if (owner is Symbol)
 			{
 				FontMetrics symbolMetrics = layouter.GetSymbolMetrics(owner as Symbol);
-				double symbolHeight = symbolMetrics.GetFontHeight();
-				if (context.GetFontHeight() < symbolHeight)
+				double symbolHeight = symbolMetrics.GetAscent();
+				if (context.GetAscent() < symbolHeight)
 				{
 					context = symbolMetrics;
 					currentIndex = i;
@@ -322,8 +322,8 @@ internal partial class LayoutBlock : IDisposable
 					if (owner is ShapeObject && (owner as ShapeObject).IsHorizontalRule)
 					{
 						FontMetrics ruleMetrics = layouter.GetShapeMetrics(owner as ShapeObject);
-						double ruleHeight = ruleMetrics.GetFontHeight();
-						if (context.GetFontHeight() < ruleHeight)
+						double ruleHeight = ruleMetrics.GetAscent();
+						if (context.GetAscent() < ruleHeight)
 						{
 							context = ruleMetrics;
 							currentIndex = i;

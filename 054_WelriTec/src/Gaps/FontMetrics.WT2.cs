@@ -2,8 +2,9 @@
 
 internal partial struct FontMetrics
 {
-	// LayoutElement.6/.8 call the font height Height() (GetFontHeight() in LayoutBlock.8 at the same places) and set it with
-	// Height(x) where LayoutBlock.6 calls LineHeight(x): content taller than 1.2 font heights overrides the height.
+	// LayoutElement.6 sets the height with Height(x) where LayoutBlock.6 calls LineHeight(x): content taller than 1.2 font
+	// heights (GetFontHeight() in LayoutBlock.6) overrides the height. LayoutBlock.8's Symbol branch sets the symbol width with
+	// Height(x) where the twin LayoutNode.8 calls the setter the run metrics producers set the height with first.
 	internal double Height()
 	{
 		return height;

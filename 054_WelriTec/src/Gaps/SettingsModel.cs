@@ -6,7 +6,7 @@ using WelriTec.Documents;
 /// page and hyphenation options, grid, proofing, protection enforcement, web and XML options and the mail merge
 /// settings. Document.Settings holds one; the settings readers fill it and the writers write it back.
 /// </summary>
-internal class SettingsModel
+internal partial class SettingsModel
 {
 	private readonly MailMergeSettings m_mailMerge = new MailMergeSettings();
 

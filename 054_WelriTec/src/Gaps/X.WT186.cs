@@ -35,3 +35,80 @@ namespace WelriTec.Fields
 		}
 	}
 }
+
+// Written from its callers (WT186 S27): the docx settings reader DocxReader.13 keeps w:hideSpellingErrors, the
+// linguistic-data switch (also kept by DocumentSettingsSerializer.2, out) and the settings element's own attributes.
+internal partial class SettingsModel
+{
+	private System.Collections.Generic.Dictionary<string, string> m_extendedAttributes;
+
+	/// <summary>
+	/// Spelling errors are not marked in the document (w:hideSpellingErrors).
+	/// </summary>
+	internal bool HideSpellingErrors { get; set; }
+
+	/// <summary>
+	/// Linguistic data is embedded in the document (DocxReader.13 stores the inverse of the element it reads).
+	/// </summary>
+	internal bool EmbedLinguisticData { get; set; }
+
+	/// <summary>
+	/// The attributes of the settings part's root element, by local name, kept to be written back.
+	/// </summary>
+	internal System.Collections.Generic.Dictionary<string, string> GetExtendedAttributes()
+	{
+		if (m_extendedAttributes == null)
+		{
+			m_extendedAttributes = new System.Collections.Generic.Dictionary<string, string>();
+		}
+		return m_extendedAttributes;
+	}
+}
+
+// Written from its callers (WT186 S27): DocxReader.20 ApplyFontStyle notes each font (name, style) the runs use; the
+// HTML and EPUB exporters (HtmlExporter, EpubExporter, out) read the list back.
+namespace WelriTec
+{
+	public partial class Document
+	{
+		private System.Collections.Generic.List<System.Drawing.Font> m_usedFontNames;
+
+		/// <summary>
+		/// The fonts the document's runs use, each once.
+		/// </summary>
+		internal System.Collections.Generic.List<System.Drawing.Font> UsedFontNames
+		{
+			get
+			{
+				if (m_usedFontNames == null)
+				{
+					m_usedFontNames = new System.Collections.Generic.List<System.Drawing.Font>();
+				}
+				return m_usedFontNames;
+			}
+		}
+	}
+}
+
+// Written from its callers (WT186 S27): the docx cell-properties reader (DocxReader_Free ReadCellProperties, w:hideMark) sets it;
+// the key is the one the binary table reader and writer keep the cell's hide-mark flag under (TableReader.2: sprmTCellHideMark).
+namespace WelriTec.Formatting
+{
+	public partial class CellFormat
+	{
+		internal const int HideMarkKey = 3220;
+
+		/// <summary>
+		/// The cell's end-of-cell mark is ignored when the row height is laid out (w:hideMark).
+		/// </summary>
+		internal bool HideMark
+		{
+			get
+			{
+				object value = this[HideMarkKey];
+				return value is bool && (bool)value;
+			}
+			set { this[HideMarkKey] = value; }
+		}
+	}
+}

@@ -20,10 +20,3 @@ internal partial class ShapeObject2
 	private System.Drawing.PointF location;
 }
 
-// PictureShape3's own state behind its Blip and IsHidden properties (the class file uses the fields but declares none).
-internal partial class PictureShape3
-{
-	private BlipStoreEntry blip;
-
-	private bool isHidden;
-}

@@ -1,0 +1,12 @@
+// Written from its callers (LayoutBlock.8 ComputeLineOffset; twins LayoutNode.6, LayoutItem.7, BookmarkTextFitter.2, which read it
+// after IsInCell) for WT187: the table cell the paragraph stands in, null outside a cell.
+namespace WelriTec.Documents
+{
+	public partial class Paragraph
+	{
+		internal WelriTec.TableCell GetOwnerCell()
+		{
+			return Owner as WelriTec.TableCell;
+		}
+	}
+}
