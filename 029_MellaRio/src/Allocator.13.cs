@@ -128,7 +128,7 @@ internal partial class Allocator : IEnumerable
 		// and other parts below adjust against the new row positions.
 		aeca.WriteRowRecords(A_0, A_1, A_2);
 		Context().rft().ouq(owner.Count(), A_0, A_1);
-		owner.Pictures?.avsu(A_0, A_1);
+		owner.Pictures?.ShiftCells(A_0, A_1);
 		if (owner.CurrentSorting() != null && owner.CurrentSorting().Count != 0)
 		{
 			owner.Sorting().InsertRows(A_0, A_1, owner, true);

@@ -141,7 +141,7 @@ internal partial class Allocator : System.Collections.IEnumerable
 		System.Collections.ArrayList list = new System.Collections.ArrayList();
 		if (owner.Pictures != null)
 		{
-			System.Collections.Hashtable table = owner.Pictures.avsq;
+			System.Collections.Hashtable table = owner.Pictures.CellMap;
 			if (table != null && table.Count > 0)
 			{
 				System.Collections.IDictionaryEnumerator e = table.GetEnumerator();

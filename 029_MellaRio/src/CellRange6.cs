@@ -1155,7 +1155,7 @@ internal partial class CellRange6
     {
         WorkbookContext context = m_sheet.Context();
         int index = m_sheet.GetNodeHeight(x, y);
-        CellFormat7 format = context.DefaultFormat;
+        CellFormat7 format = context.rhx();
         CellFormat7 merged = null;
         if (index != -1 && index != DefaultFormatIndex)
         {

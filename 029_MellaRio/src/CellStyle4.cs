@@ -118,7 +118,7 @@ internal partial class CellStyle4
         else
         {
             color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(owner.GetParent());
-            color.ColorObject.CopyFrom(source.color.ColorObject);
+            color.bagm.CopyFrom(source.color.bagm);
         }
         Left = source.Left;
         Top = source.Top;

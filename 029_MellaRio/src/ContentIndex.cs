@@ -261,7 +261,7 @@ internal partial class ContentIndex
 			}
 			if (sheet.Pictures != null)
 			{
-				foreach (FilePathInfo item in sheet.Pictures.avsp)
+				foreach (FilePathInfo item in sheet.Pictures.Extras)
 				{
 					string a = Path.GetFileName(item.Path);
 					if (a == A_0)

@@ -43,7 +43,7 @@ internal class ExcelStyleReader {
         if (name.Equals("A1")) {
             return true;
         }
-        ValueMap values = worksheet.Pictures.avsd;
+        ValueMap values = worksheet.Pictures.ValueCache;
         if (name.Equals("B1")) {
             ReadColumns(reader, sheetReader);
         } else if (name.Equals("C1")) {

@@ -81,7 +81,7 @@ internal class PackageLoader
         {
             Worksheet2 sheet = _workbook.Sheets().rgm(sheetIndex);
 
-            if (sheet.Pictures != null && sheet.Pictures.avsn.Count > 0)
+            if (sheet.Pictures != null && sheet.Pictures.Backlog.Count > 0)
             {
                 for (int shapeIndex = sheet.Sorting().Count - 1; shapeIndex >= 0; shapeIndex--)
                 {
@@ -116,7 +116,7 @@ internal class PackageLoader
 
                     if (isLinked)
                     {
-                        if (sheet.Pictures.avsi.Count == 0)
+                        if (sheet.Pictures.Options.Count == 0)
                             continue;
 
                         XmlNodeList targets = root.GetElementsByTagName(StringDecoder.b("", 8));
@@ -129,18 +129,18 @@ internal class PackageLoader
                                 name = EnumTextConverter2.akpv(name);
                         }
 
-                        if (name == null || !sheet.Pictures.avsn.Contains(name))
+                        if (name == null || !sheet.Pictures.Backlog.Contains(name))
                             continue;
 
                         bool removed = false;
 
-                        for (int optionIndex = sheet.Pictures.avsi.Count - 1; optionIndex >= 0; optionIndex--)
+                        for (int optionIndex = sheet.Pictures.Options.Count - 1; optionIndex >= 0; optionIndex--)
                         {
-                            Option option = (Option)sheet.Pictures.avsi[optionIndex];
+                            Option option = (Option)sheet.Pictures.Options[optionIndex];
 
                             if (option.Key == id)
                             {
-                                sheet.Pictures.avsi.RemoveAt(optionIndex);
+                                sheet.Pictures.Options.RemoveAt(optionIndex);
                                 removed = true;
                                 break;
                             }
@@ -161,7 +161,7 @@ internal class PackageLoader
                                 name = EnumTextConverter2.akpv(name);
                         }
 
-                        if (name == null || !sheet.Pictures.avsn.Contains(name))
+                        if (name == null || !sheet.Pictures.Backlog.Contains(name))
                             continue;
 
                         sheet.Sorting().RemoveShapeAt(shapeIndex);
@@ -171,12 +171,12 @@ internal class PackageLoader
 
             if (sheet.Pictures != null)
             {
-                for (int optionIndex = 0; optionIndex < sheet.Pictures.avsi.Count; optionIndex++)
+                for (int optionIndex = 0; optionIndex < sheet.Pictures.Options.Count; optionIndex++)
                 {
-                    Option option = (Option)sheet.Pictures.avsi[optionIndex];
+                    Option option = (Option)sheet.Pictures.Options[optionIndex];
 
                     if (!option.IsEnabled)
-                        sheet.Pictures.avsi.RemoveAt(optionIndex--);
+                        sheet.Pictures.Options.RemoveAt(optionIndex--);
                 }
             }
         }
@@ -703,7 +703,7 @@ internal class PackageLoader
             ArchiveEntry entry = _archive.ffk(path);
             Stream stream = _archive.fer(entry);
             byte[] data = StreamHelper2.ReadStreamBytes(stream, false);
-            item.Schema.Pictures.avss.Add(info.Drive, data);
+            item.Schema.Pictures.Properties.Add(info.Drive, data);
         }
     }
 
@@ -849,7 +849,7 @@ internal class PackageLoader
         worksheetReader.ReadElements(reader);
         reader.Close();
 
-        item.Schema.Pictures.avry = path;
+        item.Schema.Pictures.Title = path;
     }
 
     private void ReadSheetRelations(ItemIndex item, ErrorKind kind, string fileName)
@@ -870,7 +870,7 @@ internal class PackageLoader
         item.ItemsByName = XmlEntryReader.ReadTable(reader);
         reader.Close();
 
-        item.LinkEntries(item.Schema.Pictures.avsj);
+        item.LinkEntries(item.Schema.Pictures.Records);
     }
 
     private void ReadChildNodes()
@@ -1064,7 +1064,7 @@ internal class PackageLoader
 
         PartXmlLoader loader = new PartXmlLoader(item, relations, _archive, path);
         loader.ReadDocumentElements();
-        item.Schema.Pictures.avsp = loader.GetProcessedValues();
+        item.Schema.Pictures.Extras = loader.GetProcessedValues();
         _workbook.adae.gmb(path);
     }
 
@@ -1090,7 +1090,7 @@ internal class PackageLoader
         worksheetReader.ReadWorksheet(reader);
         reader.Close();
 
-        item.Schema.Pictures.avry = path;
+        item.Schema.Pictures.Title = path;
     }
 
     private void ReadSheetLayout(ItemIndex item)

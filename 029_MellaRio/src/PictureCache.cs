@@ -217,7 +217,7 @@ internal class PictureCache
 
     internal bool IsPictureReady(Worksheet2 sheet)
     {
-        if (sheet.Pictures == null || sheet.Pictures.avrz == null)
+        if (sheet.Pictures == null || sheet.Pictures.DrawingTarget == null)
         {
             return false;
         }

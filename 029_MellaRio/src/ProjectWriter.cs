@@ -140,13 +140,13 @@ internal class ProjectWriter
     /// </summary>
     private void WriteReferenceEntries()
     {
-        if (part.Workbook.Pictures == null || part.Workbook.Pictures.avsh.Count == 0)
+        if (part.Workbook.Pictures == null || part.Workbook.Pictures.References.Count == 0)
         {
             return;
         }
         BiffRecord startRecord = new BiffRecord(643);
         startRecord.WriteTo(buffer);
-        ArrayList queryTableFieldCollection = part.Workbook.Pictures.avsh;
+        ArrayList queryTableFieldCollection = part.Workbook.Pictures.References;
         for (int intervalId = 0; intervalId < queryTableFieldCollection.Count; intervalId++)
         {
             ReferenceEntry entry = (ReferenceEntry)queryTableFieldCollection[intervalId];

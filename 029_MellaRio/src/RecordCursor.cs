@@ -36,7 +36,7 @@ internal class RecordCursor
             }
         }
 
-        CellFormat7 defaultFormat = format.Workbook().GetDefaultFormat();
+        CellFormat7 defaultFormat = format.Workbook().rhx();
         if (format.HasBottomBorder())
         {
             this.Tracker = new CellFormatSnapshot2(format.Rules());

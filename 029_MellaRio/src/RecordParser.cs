@@ -195,7 +195,7 @@ internal class RecordParser
         entry.Suffix = BinaryCodec.ReadString(data, ref offset);
         entry.Target = itemIndex.GetTargetPath(entry.Suffix);
         entry.Source = BinaryCodec.ReadString(data, ref offset);
-        worksheet.Pictures.ExternalReferences.Add(entry);
+        worksheet.Pictures.References.Add(entry);
     }
 
     private void ReadRowBreaks()

@@ -207,7 +207,7 @@ internal partial class ReferenceCollection : CollectionBase
     {
         foreach (PivotCache2 range in this)
         {
-            byte[] by = range.ToBytes();
+            byte[] by = range.Serialize();
             str.Write(by, 0, by.Length);
         }
     }

@@ -51,11 +51,11 @@ internal class ReferenceUpdater
 		for (int i = 0; i < count; i++)
 		{
 			Worksheet2 worksheet = workbookContext.rgm(i);
-			if (worksheet.Pictures == null || worksheet.Pictures.avsq.Count == 0)
+			if (worksheet.Pictures == null || worksheet.Pictures.CellMap.Count == 0)
 			{
 				continue;
 			}
-			IDictionaryEnumerator enumerator = worksheet.Pictures.avsq.GetEnumerator();
+			IDictionaryEnumerator enumerator = worksheet.Pictures.CellMap.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				ParsedEntry parsedEntry = (ParsedEntry)enumerator.Value;

@@ -46,7 +46,7 @@ internal partial class SheetXmlWriter {
 			ElementRecord label = options.SecondaryLabel();
 			if (label != null) {
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-				WriteElementContent(writer, options.Markers());
+				WriteExtensionLink(writer, options.Markers());
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
@@ -94,12 +94,12 @@ internal partial class SheetXmlWriter {
 			}
 			if (options.Transparent()) {
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-				WriteElementContent(writer, options.DataLabels());
+				WriteExtensionLink(writer, options.DataLabels());
 				writer.WriteEndElement();
 			}
 			if (options.IsEditable()) {
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-				WriteElementContent(writer, options.ErrorBars());
+				WriteExtensionLink(writer, options.ErrorBars());
 				writer.WriteEndElement();
 			}
 			if (options.Hidden()) {
@@ -109,11 +109,11 @@ internal partial class SheetXmlWriter {
 				}
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
 				WorkbookPartHost border = options.LeftBorder();
-				WriteElementContent(writer, border.BorderPart);
+				WriteExtensionLink(writer, border.BorderPart);
 				writer.WriteEndElement();
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
 				border = options.RightBorder();
-				WriteElementContent(writer, border.BorderPart);
+				WriteExtensionLink(writer, border.BorderPart);
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}
@@ -164,7 +164,7 @@ internal partial class SheetXmlWriter {
 			ElementRecord label = options.SecondaryLabel();
 			if (options.AutoSize() && label != null) {
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-				WriteElementContent(writer, options.Markers());
+				WriteExtensionLink(writer, options.Markers());
 				writer.WriteEndElement();
 			}
 			WriteLegend(writer, options);

@@ -64,7 +64,7 @@ internal partial class SheetXmlWriter
                 {
                     this.WriteValueElement(writer, "databaseField", item.Anchor().IsShared() ? "1" : "0");
                 }
-                this.WriteElementContent(writer, item.Observers());
+                this.WriteExtensionLink(writer, item.Observers());
                 if ((isLegacy || isFormControl || isBasic) && item.FindAppearance() != null)
                 {
                     this.WriteShapeElement(writer, item.Appearance(), item.IsEnabled(), item);

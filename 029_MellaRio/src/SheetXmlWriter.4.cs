@@ -358,7 +358,7 @@ internal partial class SheetXmlWriter
         {
             style.Shadow.Initialize(useDefaults);
         }
-        this.WriteElementContent(writer, style.Shadow);
+        this.WriteExtensionLink(writer, style.Shadow);
         writer.WriteEndElement();
     }
 

@@ -66,13 +66,13 @@ internal partial class SheetXmlWriter
         if ((format.LineOrNull() != null && format.LineOrCreate().aolu()) || EnumTextConverter2.IsBasicToken(chartModel.puf()))
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
-            WriteElementContent(writer, format.EffectReflection());
+            WriteExtensionLink(writer, format.EffectReflection());
             writer.WriteEndElement();
         }
         if (format.SecondLineOrNull() != null && format.SecondLine().aolu())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
-            WriteElementContent(writer, format.EffectSoftEdge());
+            WriteExtensionLink(writer, format.EffectSoftEdge());
             writer.WriteEndElement();
         }
         if (format.IsFilled())
@@ -107,7 +107,7 @@ internal partial class SheetXmlWriter
             unit = RecordTableEnumerator.b("", 11);
         }
         WriteValueElement(writer, RecordTableEnumerator.b("", 11), unit);
-        WriteElementContent(writer, format.EffectShadow());
+        WriteExtensionLink(writer, format.EffectShadow());
         if (!IsSameRankedItem(chartModel.pum().ResolveDisplay(), format.Glow().aiby()) || format.Glow().aicg() != 0)
         {
             FontInfo2 font = format.Glow().aiby();

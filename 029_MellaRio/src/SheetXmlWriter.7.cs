@@ -74,7 +74,7 @@ internal partial class SheetXmlWriter
         {
             WriteSeriesBody(writer, label);
         }
-        WriteElementContent(writer, label.GetTransition());
+        WriteExtensionLink(writer, label.GetTransition());
         if (!IsSameRankedItem(chartModel.pum().ResolveDisplay(), label.ResolveDisplay()))
         {
             WriteCellValue(writer, label.BuildDisplay(), false, label.Rotation(), null);
@@ -149,7 +149,7 @@ internal partial class SheetXmlWriter
                 WriteValueElement(writer, "underline", "double");
             }
         }
-        WriteElementContent(writer, part.GetTransition());
+        WriteExtensionLink(writer, part.GetTransition());
         if (!IsSameRankedItem(chartModel.pum().ResolveDisplay(), part.ResolveDisplay()))
         {
             WriteCellValue(writer, part.BuildDisplay(), false, 0, null);

@@ -63,7 +63,7 @@ internal partial class SheetXmlWriter
         if (this.chartModel.GetEmptyNotice() != null)
             this.WriteStringValue(io_xmlWriter);
         this.WriteBodyElements(io_xmlWriter);
-        this.WriteElementContent(io_xmlWriter, this.chartModel.GetView().GetTransition());
+        this.WriteExtensionLink(io_xmlWriter, this.chartModel.GetView().GetTransition());
         if (this.chartModel.GetView().ResolveDisplay() != null)
             this.WriteCellValue(io_xmlWriter, this.chartModel.GetView().ResolveDisplay(), false, 0, null);
         this.WriteEmptyTag(io_xmlWriter);
@@ -230,7 +230,7 @@ internal partial class SheetXmlWriter
             else
                 WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
         }
-        this.WriteElementContent(io_writer, io_text.GetTransition());
+        this.WriteExtensionLink(io_writer, io_text.GetTransition());
         if ((io_text.GetText() == null || io_text.ExportText() != null) && io_text.ResolveDisplay() != null)
             this.WriteCellValue(io_writer, io_text.BuildDisplay(), false, io_text.GetRotation(), null);
         io_writer.WriteEndElement();

@@ -173,7 +173,7 @@ internal partial class SheetXmlWriter6
         if (startID != null)
         {
             cat = EnumTextConverter2.akpv(startID.Value);
-            if (this.cellWriter.Workbook.juf.avsm.Contains(cat))
+            if (this.cellWriter.Workbook.Pictures.Batch.Contains(cat))
             {
                 return true;
             }

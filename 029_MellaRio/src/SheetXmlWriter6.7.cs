@@ -133,7 +133,7 @@ internal partial class SheetXmlWriter6
         string column = EnumTextConverter2.akpv(EnumTextConverter2.GetAttributeValue(A_0, ""));
         string row = EnumTextConverter2.akpv(EnumTextConverter2.GetAttributeValue(A_0, ""));
         string key = column + "" + row;
-        if (!cellWriter.Workbook.juf.avso.Contains(key))
+        if (!cellWriter.Workbook.Pictures.Outgoing.Contains(key))
         {
             return false;
         }

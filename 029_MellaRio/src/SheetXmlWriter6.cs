@@ -48,7 +48,7 @@ internal partial class SheetXmlWriter6
 		xmlDocument = new XmlDocument();
 		if (hasStyles)
 		{
-			xmlDocument = PartXmlLoader.LoadDocument(cellWriter.PackageState.zlm, cellWriter.Workbook.juf.avsa);
+			xmlDocument = PartXmlLoader.LoadDocument(cellWriter.PackageState.zlm, cellWriter.Workbook.Pictures.VmlDrawingTarget);
 			if (xmlDocument != null)
 			{
 				CollectAndPruneElements();

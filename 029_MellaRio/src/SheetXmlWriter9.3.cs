@@ -228,7 +228,7 @@ internal partial class SheetXmlWriter9
 		string pictureName = null;
 		if (this.worksheet.Pictures != null)
 		{
-			pictureName = this.worksheet.Pictures.avsb;
+			pictureName = this.worksheet.Pictures.CodeName;
 		}
 		string dirtyValue = null;
 		if (this.worksheet.IsDirty())

@@ -181,11 +181,11 @@ internal partial class SheetXmlWriter9
         {
             return;
         }
-        if (this.worksheet.Pictures.avse.Count <= 0)
+        if (this.worksheet.Pictures.Attributes.Count <= 0)
         {
             return;
         }
-        foreach (NamePair pair in this.worksheet.Pictures.avse)
+        foreach (NamePair pair in this.worksheet.Pictures.Attributes)
         {
             writer.WriteAttributeString(pair.Key, pair.Value);
         }
@@ -203,9 +203,9 @@ internal partial class SheetXmlWriter9
         {
             return;
         }
-        if (this.worksheet.Pictures.avsc != null)
+        if (this.worksheet.Pictures.RawXml != null)
         {
-            writer.WriteRaw(this.worksheet.Pictures.avsc);
+            writer.WriteRaw(this.worksheet.Pictures.RawXml);
         }
     }
 
@@ -298,12 +298,12 @@ internal partial class SheetXmlWriter9
         {
             return;
         }
-        if (this.worksheet.Pictures.avsh.Count == 0)
+        if (this.worksheet.Pictures.References.Count == 0)
         {
             return;
         }
         writer.WriteStartElement(spr151.aqgz);
-        ArrayList arrayList = this.worksheet.Pictures.avsh;
+        ArrayList arrayList = this.worksheet.Pictures.References;
         for (int i = 0; i < arrayList.Count; i++)
         {
             ReferenceEntry entry = (ReferenceEntry)arrayList[i];

@@ -298,7 +298,7 @@ internal class StyleBuilders
         int stringKey = 9;
         CellFormat7 format = new CellFormat7(workbook);
         format.SetMerged(false);
-        CellFormat7 defaultFormat = workbook.DefaultFormat();
+        CellFormat7 defaultFormat = workbook.rhx();
         switch (styleKind)
         {
             case MellaRio.BuiltInStyles.Normal:

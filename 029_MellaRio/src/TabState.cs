@@ -59,13 +59,13 @@ internal class TabState
 		if (snapshot == null)
 		{
 			snapshot = new ViewState2(context);
-			if (context.PeekFormat() != null)
+			if (context.PeekFormatInfo() != null)
 			{
 				snapshot.CopyFrom(context.EnsureFormat);
 			}
-			else if (context.CurrentRecord().aiek() != null)
+			else if (context.CurrentRecord().Details() != null)
 			{
-				snapshot.CopyFrom(context.CurrentRecord().aiei());
+				snapshot.CopyFrom(context.CurrentRecord().Details());
 			}
 		}
 		return snapshot;
@@ -124,7 +124,7 @@ internal class TabState
 		{
 			return EnsureSnapshot().GetSuspended();
 		}
-		if (context.PeekFormat() == null)
+		if (context.PeekFormatInfo() == null)
 		{
 			return false;
 		}

@@ -61,7 +61,7 @@ internal class TextWidthMeasurer : AutoFitBase
 		{
 			return true;
 		}
-		CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().DefaultFormat();
+		CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
 		FontInfo2 defaultFont = defaultFormat.Rules();
 		CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
 		FontInfo2 font = format.ExistingRules();
@@ -99,7 +99,7 @@ internal class TextWidthMeasurer : AutoFitBase
 
 	protected override void InitializePrimary()
 	{
-		FontInfo2 font = this.cell.Context().Context().Workbook().DefaultFormat().Rules();
+		FontInfo2 font = this.cell.Context().Context().Workbook().Sheets().rhx().Rules();
 		if (this.SecondaryRange == null || this.SecondaryRange.Style != font.ToFontStyle() || !(this.SecondaryRange.FontName == font.FontName()))
 		{
 			this.PrimaryRange = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), true, null);
@@ -127,7 +127,7 @@ internal class TextWidthMeasurer : AutoFitBase
 		int num = this.cell.ComputeIndex();
 		if (num != 15 && num >= 0 && num < this.cell.Context().Context().ExtendedFormats().Count)
 		{
-			CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().DefaultFormat();
+			CellFormat7 defaultFormat = this.cell.Context().Context().Workbook().Sheets().rhx();
 			FontInfo2 defaultFont = defaultFormat.Rules();
 			CellFormat7 format = this.cell.Context().Context().ExtendedFormats().GetFormat(num);
 			FontInfo2 font = format.ExistingRules();

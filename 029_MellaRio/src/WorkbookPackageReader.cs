@@ -478,7 +478,7 @@ internal class WorkbookPackageReader
 
         PartXmlLoader loader = new PartXmlLoader(item, relations, archive, path);
         loader.ReadDocumentElements();
-        item.Schema.Pictures.avsp = loader.GetProcessedValues();
+        item.Schema.Pictures.Extras = loader.GetProcessedValues();
         Workbook.adae.gmb(path);
     }
 
@@ -612,7 +612,7 @@ internal class WorkbookPackageReader
         System.Xml.XmlTextReader reader = OpenPartReader(archive, path);
         item.ItemsByName = XmlEntryReader.ReadTable(reader);
         reader.Close();
-        item.LinkEntries(item.Schema.Pictures.avsj);
+        item.LinkEntries(item.Schema.Pictures.Records);
     }
 
     internal void DecodeRecordStream(BinaryBufferReader reader)

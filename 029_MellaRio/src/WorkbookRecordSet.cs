@@ -1,18 +1,18 @@
 internal class WorkbookRecordSet
 {
     internal ValueMap ValueCache = new ValueMap();
-    internal System.Collections.ArrayList Items = new System.Collections.ArrayList();
+    internal System.Collections.ArrayList Attributes = new System.Collections.ArrayList();
     internal Worksheet2 Workbook;
     internal string Title;
-    internal string FilePath;
-    internal string Author;
-    internal string Description;
-    internal string Comment;
+    internal string DrawingTarget;
+    internal string VmlDrawingTarget;
+    internal string CodeName;
+    internal string RawXml;
     internal System.Collections.ArrayList Pending = new System.Collections.ArrayList();
     internal System.Collections.ArrayList References = new System.Collections.ArrayList();
-    internal System.Collections.ArrayList Removed = new System.Collections.ArrayList();
+    internal System.Collections.ArrayList Options = new System.Collections.ArrayList();
     internal System.Collections.ArrayList Records = new System.Collections.ArrayList();
-    internal System.Collections.ArrayList Buffer = new System.Collections.ArrayList(1);
+    internal System.Collections.ArrayList RawSegments = new System.Collections.ArrayList(1);
     internal System.Collections.ArrayList Queue = new System.Collections.ArrayList();
     internal System.Collections.ArrayList Batch = new System.Collections.ArrayList();
     internal System.Collections.ArrayList Backlog = new System.Collections.ArrayList();

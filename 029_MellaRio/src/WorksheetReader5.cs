@@ -89,7 +89,7 @@ internal class WorksheetReader5
 
     private void ReadOuterXmlElement(XmlTextReader reader)
     {
-        worksheet.Pictures.avsc = reader.ReadOuterXml();
+        worksheet.Pictures.RawXml = reader.ReadOuterXml();
     }
 
     private void ReadLegacyDrawingHeaderFooter(XmlTextReader reader)
@@ -155,7 +155,7 @@ internal class WorksheetReader5
     private void ReadSheetProperties(XmlTextReader reader)
     {
         int key = 11;
-        worksheet.Pictures.avsb = reader.GetAttribute(RecordTableEnumerator.b("", key));
+        worksheet.Pictures.CodeName = reader.GetAttribute(RecordTableEnumerator.b("", key));
         string tabName = reader.GetAttribute(RecordTableEnumerator.b("", key));
         if (tabName != null)
             worksheet.SetTabName(tabName);
@@ -205,9 +205,9 @@ internal class WorksheetReader5
             throw new CriteriaException(StatusCode.InvalidFormat, RecordTableEnumerator.b("", key));
         string targetPath = itemIndex.GetTargetPath(itemIndex.Prefix);
         if (targetPath[0] == '/')
-            worksheet.Pictures.avsa = RecordTableEnumerator.b("", key) + targetPath.Substring(3);
+            worksheet.Pictures.VmlDrawingTarget = RecordTableEnumerator.b("", key) + targetPath.Substring(3);
         else
-            worksheet.Pictures.avsa = RecordTableEnumerator.b("", key) + targetPath.Substring(2);
+            worksheet.Pictures.VmlDrawingTarget = RecordTableEnumerator.b("", key) + targetPath.Substring(2);
     }
 
     private void ReadHeaderFooter(XmlTextReader reader)

@@ -330,7 +330,7 @@ internal partial class WorksheetReader6
 			throw new CriteriaException(StatusCode.MissingAttribute, RecordTableEnumerator.b("", key));
 		}
 		string targetPath = Context2.GetTargetPath(Context2.Extension);
-		Context.Pictures.avrz = RecordTableEnumerator.b("", key) + targetPath.Substring(2);
+		Context.Pictures.DrawingTarget = RecordTableEnumerator.b("", key) + targetPath.Substring(2);
 	}
 
 	private void ReadRelationId(XmlTextReader reader)

@@ -8,7 +8,7 @@ internal partial class WorksheetReader6
 		{
 			Context.SetTabName(tabName);
 		}
-		Context.Pictures.avsb = reader.GetAttribute(RecordTableEnumerator.b("", 3));
+		Context.Pictures.CodeName = reader.GetAttribute(RecordTableEnumerator.b("", 3));
 		string autoSized = reader.GetAttribute(RecordTableEnumerator.b("", 3));
 		if (autoSized != null)
 		{
@@ -192,11 +192,11 @@ internal partial class WorksheetReader6
 		string target = Context2.GetTargetPath(Context2.Prefix);
 		if (target[0] == '/')
 		{
-			Context.Pictures.avsa = RecordTableEnumerator.b("", 1) + target.Substring(3);
+			Context.Pictures.VmlDrawingTarget = RecordTableEnumerator.b("", 1) + target.Substring(3);
 		}
 		else
 		{
-			Context.Pictures.avsa = RecordTableEnumerator.b("", 1) + target.Substring(2);
+			Context.Pictures.VmlDrawingTarget = RecordTableEnumerator.b("", 1) + target.Substring(2);
 		}
 	}
 

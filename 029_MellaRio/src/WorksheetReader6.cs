@@ -210,7 +210,7 @@ internal partial class WorksheetReader6
 		XmlNodeList elementsByTagName2 = val5.GetElementsByTagName(RecordTableEnumerator.b("", 18));
 		if (elementsByTagName2 == null || elementsByTagName2.Count != 1)
 		{
-			Context.Pictures.avsk.Add(text);
+			Context.Pictures.RawSegments.Add(text);
 			return;
 		}
 		XmlElement val = (XmlElement)elementsByTagName2[0];
@@ -237,7 +237,7 @@ internal partial class WorksheetReader6
 					val4.Key = EnumTextConverter2.GetAttributeValue(val6, RecordTableEnumerator.b("", 18));
 				}
 			}
-			Context.Pictures.avsi.Add(val4);
+			Context.Pictures.Options.Add(val4);
 		}
 	}
 
@@ -390,6 +390,6 @@ internal partial class WorksheetReader6
 
 	private void ReadRawXml(XmlTextReader A_0)
 	{
-		Context.Pictures.avsc = A_0.ReadOuterXml();
+		Context.Pictures.RawXml = A_0.ReadOuterXml();
 	}
 }
