@@ -166,7 +166,7 @@ internal partial class DocxReader : IDisposable
                 AppendParagraph(inlineSdt, items);
                 if (items.OwnerBase is Paragraph)
                 {
-                    (items.OwnerBase as Paragraph).krh = true;
+                    (items.OwnerBase as Paragraph).HasInlineSdt = true;
                 }
                 ReadStructureTagInline(reader, inlineSdt);
             }

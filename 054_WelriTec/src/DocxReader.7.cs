@@ -13,7 +13,7 @@ internal partial class DocxReader : IDisposable
     private void ReadBackground(XmlReader reader, Background background)
     {
         string attribute = reader.GetAttribute(BookmarkStart.b("", 1), this.namespaceUris[BookmarkStart.b("", 1)]);
-        background.PatternFill2010 = this.CopyNodeToStream(reader);
+        background.PatternFill = this.CopyNodeToStream(reader);
         if (attribute == null)
         {
             return;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class EmbeddedStorage : SortedList
+internal partial class EmbeddedStorage : SortedList
 {
 	private Guid id;
 

@@ -208,7 +208,7 @@ internal partial class DocxReader : IDisposable
 		if (target != null)
 		{
 			partReader.MoveToContent();
-			ReadElement(partReader, target);
+			ParseElement(partReader, target);
 		}
 		PopNamespace();
 	}

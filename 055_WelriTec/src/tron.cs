@@ -150,7 +150,7 @@ internal partial class sprᵮ : IDisposable
         bool hasPrefix;
         string partName;
         relationId = reader.GetAttribute(ColumnCollection.b("愾愬扉拼愪惁怲惁怲慐扲愘抶拡抮惞懂怡憗愵憌扪思扉", 5), attributeDefaults[ColumnCollection.b("", 5)]);
-        background.PatternFill2010 = CopyNodeToStream(reader);
+        background.PatternFill = CopyNodeToStream(reader);
         if (relationId != null)
         {
             hasPrefix = MarkupPrefix.StartsWith(ColumnCollection.b("愬戳懴怹戶貁戶扪", 5)) || MarkupPrefix.StartsWith(ColumnCollection.b("愬戳懴怹扻惾戹", 5));

@@ -1,6 +1,7 @@
 // Written from its callers (WT186 S27): the docx readers' positional tab (w:ptab): DocxReader.16.2 and WordXmlReader.7.3
 // keep the tab's relativeTo (margin or indent) on the tab stop they add, and mark the tab run they add (WordXmlReader.7.3).
 using WelriTec.Documents;
+using System.IO;
 
 namespace WelriTec
 {
@@ -109,6 +110,50 @@ namespace WelriTec.Formatting
 				return value is bool && (bool)value;
 			}
 			set { this[HideMarkKey] = value; }
+		}
+	}
+}
+
+// Written from its callers (WT186 S27): the docx paragraph-items readers (DocxReader.4.3 and its twin DocxReader.10.2) mark the
+// paragraph when they add an inline content control (w:sdt in a paragraph) to it.
+namespace WelriTec.Documents
+{
+	public partial class Paragraph
+	{
+		/// <summary>
+		/// The paragraph holds an inline content control.
+		/// </summary>
+		internal bool HasInlineSdt { get; set; }
+	}
+}
+
+// Written from its callers (WT186 S27): the docx readers (DocxReader.7 ReadBackground, 055 tron) keep a text box's pattern fill
+// element as read and the pattern picture it names; the docx writer (DocxPackageWriter.25.2 WriteFillFormat/WritePatternFill)
+// writes the element back, or the picture in its place. The readers' other name PatternFill2010 is pointed here.
+namespace WelriTec
+{
+	public partial class Background
+	{
+		private Stream m_patternFill;
+
+		private byte[] m_patternImageBytes;
+
+		/// <summary>
+		/// The pattern fill element as read, to be written back.
+		/// </summary>
+		internal Stream PatternFill
+		{
+			get { return m_patternFill; }
+			set { m_patternFill = value; }
+		}
+
+		/// <summary>
+		/// The encoded picture of the pattern fill.
+		/// </summary>
+		internal byte[] PatternImageBytes
+		{
+			get { return m_patternImageBytes; }
+			set { m_patternImageBytes = value; }
 		}
 	}
 }
