@@ -198,11 +198,11 @@ internal partial class LayoutBlock : IDisposable
                 float lower = Math.Abs(minLower);
                 float scriptLower = Math.Abs(minScriptLower);
                 // When every positioned item is raised and none sits on the baseline, the font
-                // ascent already holds part of the raise, so only the part beyond it adds height.
-                // A raise of 10 with an ascent of 7 adds 3, and a negative result is clamped to 0.
+                // descent already holds part of the raise, so only the part beyond it adds height.
+                // A raise of 10 with a descent of 7 adds 3, and a negative result is clamped to 0.
                 if (hasRaised && !hasLowered && !hasUnshifted)
                 {
-                    raise -= (float)Spacing.Ascent();
+                    raise -= (float)Spacing.GetDescent();
                     if (raise < 0f)
                     {
                         raise = 0f;
@@ -210,7 +210,7 @@ internal partial class LayoutBlock : IDisposable
                 }
                 else if (!hasRaised && hasLowered && !hasUnshifted)
                 {
-                    lower -= (float)Spacing.Descent();
+                    lower -= (float)Spacing.GetAscent();
                     if (lower < 0f)
                     {
                         lower = 0f;
@@ -220,7 +220,7 @@ internal partial class LayoutBlock : IDisposable
                 // widen the lowered depth, never add to it.
                 if (hasScriptLowered)
                 {
-                    scriptLower -= (float)Spacing.Descent();
+                    scriptLower -= (float)Spacing.GetAscent();
                     if (scriptLower < 0f)
                     {
                         scriptLower = 0f;
@@ -242,7 +242,7 @@ internal partial class LayoutBlock : IDisposable
                             // Both heights are rounded to two places, as the pitch is, so the
                             // comparison and the modulo below work on the same precision.
                             float current = (float)Math.Round((double)bounds.Height, 2);
-                            float required = (float)Math.Round((double)((float)metrics.LineHeight() + extra), 2);
+                            float required = (float)Math.Round((double)((float)metrics.GetLineSpacing() + extra), 2);
                             // Grows the line only when the needed height exceeds the current one
                             // by more than 0.01, so rounding noise never pushes a line onto the
                             // next grid step.
@@ -258,7 +258,7 @@ internal partial class LayoutBlock : IDisposable
                         }
                         else
                         {
-                            float required = (float)metrics.LineHeight() + extra;
+                            float required = (float)metrics.GetLineSpacing() + extra;
                             required = Math.Max(required, lineSpacing);
                             bounds = new RectangleF(new PointF(bounds.X, bounds.Y), new SizeF(bounds.Width, required));
                         }
@@ -267,7 +267,7 @@ internal partial class LayoutBlock : IDisposable
                         if (snapToGrid)
                         {
                             float current = bounds.Height;
-                            float required = (float)metrics.LineHeight() + extra;
+                            float required = (float)metrics.GetLineSpacing() + extra;
                             // When the tallest item still fits in the current height, the line
                             // keeps its height and the grid step below is skipped.
                             if (!(metrics.Combined() > bounds.Height))
@@ -291,16 +291,16 @@ internal partial class LayoutBlock : IDisposable
                             {
                                 // With sub- or superscripts, the extra depth from the raise is not
                                 // added on top of the height. Only the space the line holds beyond
-                                // its content is kept, then the lowered depth or the descent plus
+                                // its content is kept, then the lowered depth or the ascent plus
                                 // the full raise and lower is added back.
                                 float excess = height - (float)contentHeight;
-                                if (raise + (float)Spacing.Descent() < contentHeight)
+                                if (raise + (float)Spacing.GetAscent() < contentHeight)
                                 {
                                     height = (float)contentHeight + excess + lower;
                                 }
                                 else
                                 {
-                                    height = excess + (float)Spacing.Descent() + extra;
+                                    height = excess + (float)Spacing.GetAscent() + extra;
                                 }
                             }
                             bounds = new RectangleF(new PointF(bounds.X, bounds.Y), new SizeF(bounds.Width, height));

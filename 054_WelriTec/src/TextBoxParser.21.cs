@@ -178,7 +178,7 @@ internal partial class DocxReader : IDisposable
 		private RPS.ShapeBase ReadShapeBase(MemoryStream stream)
 		{
 			stream.Position = 0L;
-			RPS.ShapeBase result = ShapeImporter2.ImportShapeElement(new ShapeImporter(stream, document, this));
+			RPS.ShapeBase result = ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
 			return result;
 		}
 

@@ -1,4 +1,4 @@
-// Names the layout block and element renderings give the run font metrics' height, line spacing and ascent (forwarders).
+// Names the layout block and element renderings give the run font metrics' height and line spacing (forwarders).
 
 internal partial struct FontMetrics
 {
@@ -15,11 +15,6 @@ internal partial struct FontMetrics
 		height = A_0;
 	}
 
-	internal double LineHeight()
-	{
-		return height;
-	}
-
 	internal void LineHeight(double A_0)
 	{
 		height = A_0;
@@ -34,15 +29,5 @@ internal partial struct FontMetrics
 	internal double GetLineHeight()
 	{
 		return lineSpacing;
-	}
-
-	internal double Ascent()
-	{
-		return lowerBound;
-	}
-
-	internal double Descent()
-	{
-		return upperBound;
 	}
 }
