@@ -154,7 +154,7 @@ this.aecb.Sorting().Remove(start, -count, this.aecb, true);
 }
 if (this.aecb.Pictures != null)
 {
-this.aecb.Pictures.Remove(start, -count);
+this.aecb.Pictures.ShiftCells(start, -count);
 }
 this.FormulaTable.SubtractSpan(start, -count);
 foreach (CellRange6 range in this.ranges)
@@ -374,7 +374,7 @@ range.Shift(position, count);
 this.Context().Names().Shift(this.aecb.Count(), position, count);
 if (this.aecb.Pictures != null)
 {
-this.aecb.Pictures.Shift(position, count);
+this.aecb.Pictures.ShiftColumns(position, count);
 }
 if (this.aecb.IsPrinting())
 {

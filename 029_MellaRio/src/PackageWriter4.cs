@@ -118,7 +118,7 @@ internal class PackageWriter4
 		if (this.Workbook.Pictures != null)
 		{
 			this.ContentRegistry.PartNames.AddRange(this.Workbook.Pictures.PartNames);
-			if (this.Workbook.Pictures.Markup != null)
+			if (this.Workbook.Pictures.RawXml != null)
 			{
 				this.ReplaceResourceIds();
 			}
@@ -127,7 +127,7 @@ internal class PackageWriter4
 
 	private void ReplaceResourceIds()
 	{
-		string markup = this.Workbook.Pictures.Markup;
+		string markup = this.Workbook.Pictures.RawXml;
 		int length = markup.Length;
 		StringBuilder stringBuilder = new StringBuilder(length);
 		for (int i = 0; i < length; i++)
@@ -162,7 +162,7 @@ internal class PackageWriter4
 				stringBuilder.Append(c);
 			}
 		}
-		this.Workbook.Pictures.Markup = stringBuilder.ToString();
+		this.Workbook.Pictures.RawXml = stringBuilder.ToString();
 	}
 
 	private string FindDrive(string fullName)
@@ -246,14 +246,14 @@ internal class PackageWriter4
 				});
 			}
 		}
-		if (this.Workbook.Pictures != null && this.Workbook.Pictures.ImageData != null && this.Workbook.Pictures.ImageData.Count > 0)
+		if (this.Workbook.Pictures != null && this.Workbook.Pictures.Properties != null && this.Workbook.Pictures.Properties.Count > 0)
 		{
-			foreach (string key in this.Workbook.Pictures.ImageData.Keys)
+			foreach (string key in this.Workbook.Pictures.Properties.Keys)
 			{
 				string text2 = " r:id=\"" + this.PackageState.GroupCount++ + "\"";
 				string id = this.AddPartWithId(" r:id=\"", " r:id=\"" + text2);
 				this.ResourceIds.Add(key, id);
-				this.PartMap.Add(" r:id=\"" + text2, this.Workbook.Pictures.ImageData[key]);
+				this.PartMap.Add(" r:id=\"" + text2, this.Workbook.Pictures.Properties[key]);
 				if (this.PackageState.HasLinks)
 				{
 					this.PackageState.RelationEntries.Add(new LinkInfo

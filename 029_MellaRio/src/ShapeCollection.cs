@@ -2253,7 +2253,7 @@ internal partial class ShapeCollection : CollectionBase
 		Worksheet2 sheet = (Worksheet2)m_parent;
 		if (sheet.Pictures != null)
 		{
-			sheet.Pictures.Remove(shape);
+			sheet.Pictures.DetachEntry(shape);
 		}
 	}
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
-internal class SheetRecordWriter
+internal partial class SheetRecordWriter
 {
+#if MELLARIO_SHEETRECORDWRITER23_FIELDS
     CellRangeScanner context;
     int skippedColumn;
+#endif
     internal ArrayList FilterItems(ArrayList A_0, BiffRecord2 A_1, bool A_2, RecordList2 A_3)
     {
         ArrayList result = new ArrayList();
@@ -27,14 +29,14 @@ internal class SheetRecordWriter
             int start = (A_3.Kind() == MellaRio.AxisTypes.Grouped && A_2) ? 0 : A_1.Row;
             for (int i = start; i < A_1.Column; i++)
             {
-                if (A_2 && i == skippedColumn)
+                if (A_2 && i == recordIndex)
                 {
                     continue;
                 }
                 PivotField2 field = A_3.GetField(i);
                 // An item index past the field's item count means there is no item to compare, so
                 // that column does not filter.
-                if (A_1.Payload[i] >= field.GetItems().GetCount())
+                if (A_1.Payload[i] >= field.GetItems().Count())
                 {
                     continue;
                 }
@@ -42,14 +44,14 @@ internal class SheetRecordWriter
                 {
                     continue;
                 }
-                CellRecord4 cell = field.GetItems().GetItem(A_1.Payload[i]);
+                CellRecord4 cell = field.GetItems().ItemAt(A_1.Payload[i]);
                 if (cell.IsCalculated())
                 {
                     continue;
                 }
-                if (field.sxCache.GroupInfo != null && field.kind == MellaRio.AxisTypes.Grouped)
+                if (field.sxCache.RangeGroup != null && field.kind == MellaRio.AxisTypes.Grouped)
                 {
-                    int baseField = field.sxCache.GroupInfo.BaseField;
+                    int baseField = field.sxCache.RangeGroup.baseIndex;
                     bool found = false;
                     for (int r = 0; r < A_1.Entries.Count; r++)
                     {
@@ -124,8 +126,8 @@ internal class SheetRecordWriter
     {
         ArrayList list = new ArrayList();
         PivotField2 field = this.context.Cells().GetField(A_3);
-        DataValidationType groupBy = A_1.sxCache.GroupInfo.GroupBy;
-        int last = A_1.sxCache.GroupInfo.GroupItems.Count - 1;
+        DataValidationType groupBy = A_1.sxCache.RangeGroup.groupLevel;
+        int last = A_1.sxCache.RangeGroup.groupItems.Count - 1;
         if (groupBy == DataValidationType.Quarters)
         {
             for (int k = 0; k < field.sxCache.Items.Count; k++)

@@ -106,7 +106,7 @@ internal partial class SheetXmlWriter
 		{
 			WriteErrorBars(xmlWriter);
 		}
-		WriteSheetProperties(xmlWriter, chartModel.pul().GetTransition());
+		WriteExtensionLink(xmlWriter, chartModel.pul().GetTransition());
 		xmlWriter.WriteEndElement();
 	}
 
@@ -125,7 +125,7 @@ internal partial class SheetXmlWriter
 		if (options.IsEditable())
 		{
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 11), null);
-			WriteSheetProperties(xmlWriter, options.ErrorBars());
+			WriteExtensionLink(xmlWriter, options.ErrorBars());
 			xmlWriter.WriteEndElement();
 		}
 		if (options.Hidden())
@@ -137,11 +137,11 @@ internal partial class SheetXmlWriter
 			}
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 11), null);
 			WorkbookPartHost border = options.LeftBorder();
-			WriteSheetProperties(xmlWriter, border.BorderPart);
+			WriteExtensionLink(xmlWriter, border.BorderPart);
 			xmlWriter.WriteEndElement();
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 11), null);
 			border = options.RightBorder();
-			WriteSheetProperties(xmlWriter, border.BorderPart);
+			WriteExtensionLink(xmlWriter, border.BorderPart);
 			xmlWriter.WriteEndElement();
 			xmlWriter.WriteEndElement();
 		}
@@ -271,7 +271,7 @@ internal partial class SheetXmlWriter
 		if (options.Transparent())
 		{
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 17), null);
-			WriteSheetProperties(xmlWriter, options.DataLabels());
+			WriteExtensionLink(xmlWriter, options.DataLabels());
 			xmlWriter.WriteEndElement();
 		}
 		if (isFormType && chartModel.pvf() != 150)

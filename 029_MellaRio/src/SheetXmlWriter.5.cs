@@ -85,7 +85,7 @@ internal partial class SheetXmlWriter
                         writer.WriteEndElement();
                     }
 
-                    bool written = WriteRecordGroups(writer, item.GetTransition());
+                    bool written = WriteExtensionLink(writer, item.GetTransition());
                     if (!written && item.Index2() != 0)
                     {
                         writer.WriteElementString(RecordTableEnumerator.b("{386.$&",4), (string) null);
@@ -126,7 +126,7 @@ internal partial class SheetXmlWriter
                 writer.WriteAttributeString(RecordTableEnumerator.b("{386.$&",4), RecordTableEnumerator.b("{386.$&",4));
             }
             writer.WriteEndElement();
-            WriteRecordGroups(writer, mergeFormat.GetTransition());
+            WriteExtensionLink(writer, mergeFormat.GetTransition());
 
             if (!IsSameRankedItem(chartModel.GetDefaultView().ResolveDisplay(), mergeFormat.RootNode()) || mergeFormat.Index2() != 0)
             {

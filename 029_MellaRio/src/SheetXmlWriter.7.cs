@@ -183,7 +183,7 @@ internal partial class SheetXmlWriter
         }
         if (state.PeekSorter() != null)
         {
-            WriteFormula(writer, state.GetFormatter());
+            WriteExtensionLink(writer, state.GetFormatter());
         }
         if (!IsSameRankedItem(chartModel.pum().ResolveDisplay(), state.ResolveItem()))
         {
@@ -258,7 +258,7 @@ internal partial class SheetXmlWriter
         {
             WriteWrappedValueElement(writer, "cellStyles", "count", "1");
         }
-        WriteRecordGroups(writer, settings.Elements);
+        WriteExtensionLink(writer, settings.Elements);
         writer.WriteEndElement();
     }
 }

@@ -13,7 +13,7 @@ internal partial class SheetXmlWriter
             {
                 writer.WriteElementString(RecordTableEnumerator.b("", 11), shape.Caption());
             }
-            WriteCell(writer, shape.GetConnector());
+            WriteExtensionLink(writer, shape.GetConnector());
             string styleText = EnumTextConverter2.DescribeStyle(shape.Style());
             WriteWrappedValueElement(writer, RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11), styleText);
 

@@ -157,7 +157,7 @@ internal partial class SheetXmlWriter
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 12), (string)null);
-        this.WriteStringValue(io_writer, format.GetOverlay());
+        this.WriteExtensionLink(io_writer, format.GetOverlay());
         io_writer.WriteEndElement();
     }
 
@@ -167,7 +167,7 @@ internal partial class SheetXmlWriter
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 8), (string)null);
-        this.WriteStringValue(io_writer, format.GetOverlay());
+        this.WriteExtensionLink(io_writer, format.GetOverlay());
         io_writer.WriteEndElement();
     }
 
@@ -177,7 +177,7 @@ internal partial class SheetXmlWriter
         if (format == null)
             return;
         io_writer.WriteStartElement(RecordTableEnumerator.b("", 16), (string)null);
-        this.WriteStringValue(io_writer, format.GetOverlay());
+        this.WriteExtensionLink(io_writer, format.GetOverlay());
         io_writer.WriteEndElement();
     }
 

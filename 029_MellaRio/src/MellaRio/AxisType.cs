@@ -25,6 +25,8 @@ namespace MellaRio
         Horizontal = 256,
         Vertical = 512,
         Solid = 1024,
-        Outline = 2048
+        Outline = 2048,
+        // FilterItems' (SheetRecordWriter.23) name for a grouped axis and field kind: nothing sets it, a fresh flag value
+        Grouped = 4096
     }
 }
