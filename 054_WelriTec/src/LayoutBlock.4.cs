@@ -145,18 +145,18 @@ internal partial class LayoutBlock : IDisposable
             // Absolutely positioned tables never take the general recursive move. Inline text
             // boxes anchored to a paragraph follow both axes, other paragraph-anchored tables
             // follow only vertically, and the rest stay put.
-            if (lW.Owner() is Table && ((FrameHost)(lW.Owner() as Table)).Format().UseAbsolutePosition)
+            if (lW.Owner() is Table && ((ITableModel)(lW.Owner() as Table)).Layout().UseAbsolutePosition)
             {
                 Table table = lW.Owner() as Table;
                 if (table.IsTextBox
                     && (table.TextBox as TextBox).ShapeInfo != null
                     && (table.TextBox as TextBox).ShapeInfo.TextWrappingStyle == TextWrappingStyle.Inline
-                    && ((FrameHost)table).Format().TablePosition.VertRelationTo == VerticalRelation.Paragraph
+                    && ((ITableModel)table).Layout().TablePosition.VertRelationTo == VerticalRelation.Paragraph
                     && includeAnchored)
                 {
                     lW.Move(offsetX, offsetY, includeAnchored);
                 }
-                else if (((FrameHost)table).Format().TablePosition.VertRelationTo == VerticalRelation.Paragraph && includeAnchored)
+                else if (((ITableModel)table).Layout().TablePosition.VertRelationTo == VerticalRelation.Paragraph && includeAnchored)
                 {
                     lW.Move(0d, offsetY, includeAnchored);
                 }

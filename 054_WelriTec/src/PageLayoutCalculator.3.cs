@@ -252,10 +252,10 @@ internal partial class PageLayoutCalculator : IDisposable
             {
                 // The cast may give null, so the Table type check below must stay before host is
                 // used.
-                FrameHost host = ownerPara.Owner.Owner.Owner as FrameHost;
+                ITableModel host = ownerPara.Owner.Owner.Owner as ITableModel;
                 if (!(ownerPara.Owner.Owner.Owner is Table))
                     return false;
-                return host.GetBody().IsFrame;
+                return host.Layout().IsFrame;
             }
             else
             {

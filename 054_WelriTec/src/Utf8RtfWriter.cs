@@ -4,7 +4,7 @@ using System.Text;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal class Utf8RtfWriter : WelriTec.ContentWriter
+internal class Utf8RtfWriter : FieldValueWriter
 {
 	internal Utf8RtfWriter(Stream stream, bool shouldCloseStream) : base(stream, new UTF8Encoding(false), shouldCloseStream, true)
 	{
@@ -13,18 +13,18 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 	internal void WriteDefaultSettings()
 	{
 		int bookmarkIndex = 15;
-		GetWriter().WriteDeclaration(true);
-		GetWriter().WriteInstruction(BookmarkStart.b(string.Empty, bookmarkIndex), BookmarkStart.b(string.Empty, bookmarkIndex));
-		GetWriter().WriteDeclaration(BookmarkStart.b(string.Empty, bookmarkIndex), BookmarkStart.b(string.Empty, bookmarkIndex));
-		WriteStartElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		Writer.StartDocumentStandalone(true);
+		Writer.AddProcessingInstruction(BookmarkStart.b(string.Empty, bookmarkIndex), BookmarkStart.b(string.Empty, bookmarkIndex));
+		Writer.MapNamespace(BookmarkStart.b(string.Empty, bookmarkIndex), BookmarkStart.b(string.Empty, bookmarkIndex));
+		ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	protected override void WriteBorder2(string name, Border border, bool val)
+	protected override void OnWriteBorder(string name, Border border, bool val)
 	{
 		int bookmarkIndex = 2;
 		if (val)
 		{
-			WriteProperties(name, new object[12]
+			WriteElement(name, new object[12]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				BorderTypeConverter.ToName(border.BorderType),
@@ -35,14 +35,14 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				border.Color,
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				WelriTec.ContentWriter.BoxIfTrue(border.Shadow),
+				NullIfFalse(border.Shadow),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				WelriTec.ContentWriter.BoxIfTrue(border.Frame)
+				NullIfFalse(border.Frame)
 			});
 		}
 		else
 		{
-			WriteProperties(name, new object[14]
+			WriteElement(name, new object[14]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				BorderTypeConverter.ToName(border.BorderType),
@@ -55,19 +55,19 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				border.Color,
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				WelriTec.ContentWriter.BoxIfTrue(border.Shadow),
+				NullIfFalse(border.Shadow),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				WelriTec.ContentWriter.BoxIfTrue(border.Frame)
+				NullIfFalse(border.Frame)
 			});
 		}
 	}
 
-	internal override void WriteShading(ShadingInfo el)
+	internal override void VisitNode(ShadingInfo el)
 	{
 		int bookmarkIndex = 9;
 		if (el != null)
 		{
-			WriteProperties(BookmarkStart.b(string.Empty, bookmarkIndex), new object[6]
+			WriteElement(BookmarkStart.b(string.Empty, bookmarkIndex), new object[6]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				ColorFormatter.Format(el.GetBackColor(), false),
@@ -79,29 +79,29 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 		}
 	}
 
-	internal override void WriteRevisionInfo(FormatRevision2 bookmarkStart, string name, int id)
+	internal override void WriteRunProperty(RevisionInfo bookmarkStart, string name, int id)
 	{
 		int bookmarkIndex = 2;
 		WriteAuthorInfo(id.ToString(), bookmarkStart.GetAuthor(), bookmarkStart.GetDate(), BookmarkStart.b(string.Empty, bookmarkIndex), false);
-		WriteStartElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	internal override void WriteRevisionId(CloneableWrapper commentRangeStart, int id)
+	internal override void WriteElementIndex(RevisionMark commentRangeStart, int id)
 	{
-		ApplyFlagSetting(commentRangeStart, id.ToString(), false);
+		WriteElementFlag(commentRangeStart, id.ToString(), false);
 	}
 
-	internal override void WriteRevision(CloneableWrapper commentRangeEnd, string name, bool rootElement)
+	internal override void WriteElementFlag(RevisionMark commentRangeEnd, string name, bool rootElement)
 	{
 		int bookmarkIndex = 15;
 		if (rootElement)
 		{
-			string localName = (commentRangeEnd.GetSource() == RevisionScope.Inline) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
+			string localName = (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
 			WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDate(), localName, true);
 			return;
 		}
 		string text;
-		if (commentRangeEnd.GetSource() == RevisionScope.Inline)
+		if (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion)
 		{
 			text = BookmarkStart.b(string.Empty, bookmarkIndex);
 		}
@@ -111,27 +111,27 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 		}
 		string el = text;
 		WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDate(), el, false);
-		WriteStartElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	internal override void WriteEndOfRevisions()
+	internal override void Finish()
 	{
-		ApplyBoolSetting(RevisionKind.InsertedRun, false);
+		WriteRevision(WelriTec.Formatting.Revisions.EditRevisionType.Insertion, false);
 	}
 
-	internal override void WriteFieldCharType(RevisionKind phase, bool shouldWriteAttributes)
+	internal override void WriteRevision(WelriTec.Formatting.Revisions.EditRevisionType phase, bool shouldWriteAttributes)
 	{
 		int bookmarkIndex = 0;
 		if (shouldWriteAttributes)
 		{
-			WriteEndElement(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), (phase == RevisionKind.InsertedRun) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex)));
+			WriteEnd(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), (phase == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex)));
 			return;
 		}
-		WriteEndElement(BookmarkStart.b(string.Empty, bookmarkIndex));
-		WriteEndElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		WriteEnd(BookmarkStart.b(string.Empty, bookmarkIndex));
+		WriteEnd(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	internal override void WriteFieldResult(CountTarget field, int id)
+	internal override void WriteListLevelIndex(ListLevel2 field, int id)
 	{
 		int bookmarkIndex = 12;
 		string el = field.IsExtended() ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
@@ -141,29 +141,29 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 		WriteAuthorInfo(val, author, date, el, false);
 		if (field.HasPattern())
 		{
-			WriteElementString(BookmarkStart.b(string.Empty, bookmarkIndex), HtmlColorCodec.EncodeListPattern(field));
+			WriteEntry(BookmarkStart.b(string.Empty, bookmarkIndex), HtmlColorCodec.EncodeListPattern(field));
 		}
-		WriteEndElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		WriteEnd(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	internal override void WriteRevisionDelete(CloneableWrapper commentRangeStart, int id)
+	internal override void WriteIndexed(RevisionMark commentRangeStart, int id)
 	{
-		UpdateFlagSetting(commentRangeStart, id.ToString(), false);
+		WriteNamedFlag(commentRangeStart, id.ToString(), false);
 	}
 
-	internal override void WriteRevisionInsert(CloneableWrapper commentRangeEnd, string name, bool rootElement)
+	internal override void WriteNamedFlag(RevisionMark commentRangeEnd, string name, bool rootElement)
 	{
 		int bookmarkIndex = 7;
 		string author = commentRangeEnd.GetAuthor();
 		DateTime date = commentRangeEnd.GetDate();
 		if (rootElement)
 		{
-			WriteAuthorInfo(name, author, date, (commentRangeEnd.GetSource() == RevisionScope.Inline) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex), true);
-			WriteEndElement(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), (commentRangeEnd.GetSource() == RevisionScope.Inline) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex)));
+			WriteAuthorInfo(name, author, date, (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex), true);
+			WriteEnd(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex)));
 			return;
 		}
 		string text;
-		if (commentRangeEnd.GetSource() == RevisionScope.Inline)
+		if (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion)
 		{
 			text = BookmarkStart.b(string.Empty, bookmarkIndex);
 		}
@@ -173,7 +173,7 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 		}
 		string el = text;
 		WriteAuthorInfo(name, author, date, el, false);
-		WriteEndElement(BookmarkStart.b(string.Empty, bookmarkIndex));
+		WriteEnd(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
 	internal void WriteAuthorInfo(string id, string author, DateTime date, string localName, bool fullAttributes)
@@ -181,17 +181,17 @@ internal class Utf8RtfWriter : WelriTec.ContentWriter
 		int bookmarkIndex = 15;
 		if (fullAttributes)
 		{
-			WriteStartElement(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), localName));
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), id);
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), author);
+			ᜊ(string.Format(BookmarkStart.b(string.Empty, bookmarkIndex), localName));
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), id);
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), author);
 		}
 		else
 		{
-			WriteStartElement(BookmarkStart.b(string.Empty, bookmarkIndex));
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), id);
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), author);
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), ValueConverter2.FormatDateLong(date));
-			WriteStringValue(BookmarkStart.b(string.Empty, bookmarkIndex), localName);
+			ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), id);
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), author);
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), ValueConverter2.FormatDateLong(date));
+			WriteNonEmptyText(BookmarkStart.b(string.Empty, bookmarkIndex), localName);
 		}
 	}
 }

@@ -1496,7 +1496,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     private void WriteHyperlinkEnd()
     {
-        writer.ᜇ(BookmarkStart.b("", 0));
+        writer.WriteEndElement(BookmarkStart.b("", 0));
     }
 
     private void OpenShapeRun(ShapeObject shape)
@@ -1853,7 +1853,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (written)
         {
-            writer.ᜇ(BookmarkStart.b("", 14));
+            writer.WriteEndElement(BookmarkStart.b("", 14));
         }
     }
 
