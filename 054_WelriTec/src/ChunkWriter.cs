@@ -469,7 +469,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     /// <summary>
     /// Writes the form field.
     /// </summary>
-    public void InsertFormField(string code, FormFieldData formField)
+    public void InsertFormField(string code, FormFieldRecord formField)
     {
         if (code == null || code.Length == 0)
             throw new ArgumentException(ClipboardData.b("", 16));
@@ -479,8 +479,8 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         bool hasResult = false;
         if (formField != null)
         {
-            hasResult = formField.FieldType() == FormFieldType.TextInput;
-            if (formField.qxn() == 1)
+            hasResult = formField.FormKind() == FormFieldType.TextInput;
+            if (formField.Flags() == 1)
                 hasResult = true;
         }
 
@@ -493,7 +493,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
 
         if (formField != null)
         {
-            formField.qxo(Streams.dug());
+            formField.Save(Streams.dug());
             Target().Linked = true;
             Target().Ordinal = dataPosition;
             Target().Distributed = true;
@@ -646,23 +646,23 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     /// <summary>
     /// Writes the shape group.
     /// </summary>
-    public void SaveShape(ShapeGroup2 group)
+    public void SaveShape(ShapeObject group)
     {
-        if (GetDrawing().ShapeIndex().ContainsKey(group.ewe().hnv()))
+        if (GetDrawing().ShapeIndex().ContainsKey(group.FSPA.GetId()))
         {
-            EscherContainerBase container = GetDrawing().ShapeIndex()[group.ewe().hnv()];
-            TextBoxItemCollection textBoxes = group.ewg();
+            EscherContainerBase container = GetDrawing().ShapeIndex()[group.FSPA.GetId()];
+            TextBoxItemCollection textBoxes = group.AutoShapeTextCollection;
             TextBoxIndex = 0;
             if (textBoxes.Count > 0)
                 container.AssignShapeIds(textBoxes, ref NextShapeId, ref NextPictureId, ref m_textBoxIdCounter, ref TextBoxIndex);
 
             int shapeId = container.GetFirstShapeId();
-            group.ewe().hnw(shapeId);
+            group.FSPA.SetId(shapeId);
             GetDrawing().IndexContainer(container);
         }
 
         int offset = CurrentCharOffset();
-        Model.Styles.ShapeTable.AddTextRecord(group.ewe(), Subdocument2, offset);
+        Model.Styles.ShapeTable.AddTextRecord(group.FSPA, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
     }
 
@@ -796,7 +796,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         if (container.Sprms[17920] != null)
             record.SetListOverrideId((ushort)Length());
 
-        record.__n5feceb66ffc86f38d952786c((ushort)Length());
+        record.StyleId = (ushort)Length();
         Model.Navigator.pee((uint)stream.Position, record, Streams.dug());
     }
 
@@ -947,7 +947,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         if (shape == null
             || shape.GetPicture() == null
             || (picture.IsMetaFile && shape.GetPicture().Blip() is BlipImageRecord)
-            || shape.GetPicture().__n5feceb66ffc86f38d952786c().geb()
+            || shape.GetPicture().Blip().geb()
             || picture.Document.aua)
         {
             shape = new ShapeRecordBuilder(picture.Document);
@@ -964,7 +964,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
     internal void UpdatePictureShape(ShapeRecordBuilder shape, PictureFormat format)
     {
         RegisterShape(shape.GetShapeRecord().uky(), NextPictureId, shape);
-        shape.GetShapeRecord().ull(true);
+        shape.GetShapeRecord().SetHasAnchor(true);
         shape.GetShapeRecord().ukw(NextPictureId);
         NextPictureId++;
         shape.ApplyPictureOptions(format);

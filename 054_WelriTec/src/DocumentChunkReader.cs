@@ -282,7 +282,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         EscherShapeType shapeType = shape.GetShapeRecord().ull();
         if (shapeType == EscherShapeType.msosptMin)
         {
-            if (shape.GetPicture() != null && shape.GetPicture().__n5feceb66ffc86f38d952786c() != null)
+            if (shape.GetPicture() != null && shape.GetPicture().Blip() != null)
                 component = CreatePicture(shape, properties);
         }
         else if (shapeType == EscherShapeType.msosptPictureFrame)
@@ -296,10 +296,10 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return component;
     }
 
-    public FormFieldData ReadFormFieldData(FieldType fieldType)
+    public FormFieldRecord ReadFormFieldData(FieldType fieldType)
     {
         FileStream.dug().Position = (long)Range.efv();
-        FormFieldData data = new FormFieldData(fieldType, FileStream.duy());
+        FormFieldRecord data = new FormFieldRecord(fieldType, FileStream.duw());
         return data;
     }
 

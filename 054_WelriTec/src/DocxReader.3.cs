@@ -105,7 +105,7 @@ internal partial class DocxReader : IDisposable
         {
             document.Themes = new ThemeResolver(document);
         }
-        elementName = ReadFontName(stream, true);
+        majorFontName = ReadFontName(stream, true);
         bookmarkName = ReadFontName(stream, false);
         ReadColorScheme(stream);
         ReadFontScheme(stream);

@@ -102,7 +102,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
 
     internal void WriteColor(string name, System.Drawing.Color color)
     {
-        this.WriteText(name, sprᩪ.ᜀ(color));
+        this.WriteText(name, HtmlColorCodec.ColorToHex(color));
     }
 
     internal void WriteInt(string name, int value)
@@ -115,7 +115,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         if (data == null || data.Length <= 0)
             return;
 
-        this.WriteText(name, sprᩪ.ᜀ(data));
+        this.WriteText(name, HtmlColorCodec.ToDelimitedHex(data));
     }
 
     internal void WritePositiveInt(string name, int value)
@@ -263,7 +263,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         else if (value is System.Drawing.Color)
         {
             System.Drawing.Color color = (System.Drawing.Color)value;
-            this.WriteNonEmptyText(name, sprᩪ.ᜀ(color));
+            this.WriteNonEmptyText(name, HtmlColorCodec.ColorToHex(color));
         }
         else
         {
@@ -297,7 +297,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
 
     internal void WriteColorElement(string name, System.Drawing.Color color)
     {
-        this.ᜇ(name, sprᩪ.ᜀ(color));
+        this.ᜇ(name, HtmlColorCodec.ColorToHex(color));
     }
 
     internal void WriteIntElement(string name, int value)
@@ -307,7 +307,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
 
     internal void WriteBytesElement(string name, byte[] data)
     {
-        this.ᜇ(name, sprᩪ.ᜀ(data));
+        this.ᜇ(name, HtmlColorCodec.ToDelimitedHex(data));
     }
 
     internal void WriteDouble(string name, double value)

@@ -38,7 +38,7 @@ internal partial interface IDocumentEditor
     void InsertPicture(WelriTec.Fields.DocPicture picture, int width, int height);
     void InsertPicture(WelriTec.Fields.DocPicture picture, PictureFormat format);
     int InsertTextBox(WelriTec.Formatting.TextBoxFormat format);
-    void InsertFormField(string name, FormFieldData data);
+    void InsertFormField(string name, FormFieldRecord data);
     void InsertBookmark(string name, WelriTec.BookmarkStart start);
     void InsertWatermark(WelriTec.WatermarkBase watermark, UnitConverter unit, float value);
     void InsertText(string text);

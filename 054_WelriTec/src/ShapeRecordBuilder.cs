@@ -1104,7 +1104,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	internal void ApplyTextBoxDefaults()
 	{
-		GetShapeRecord().SetFlipped(false);
+		GetShapeRecord().SetOleShape(false);
 
 		if (GetShapeProperties().GetProperties().ContainsKey(267))
 		{
@@ -1155,7 +1155,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			this.SetProperty(properties, (uint)lineWidth, 459, false);
 		}
 
-		if (textBoxFormat.LineDashing != WelriTec.Documents.LineDashing.Solid)
+		if (textBoxFormat.LineDashing != WelriTec.LineDashing.Solid)
 		{
 			this.SetProperty(properties, (uint)textBoxFormat.LineDashing, 462, false);
 		}

@@ -4,7 +4,7 @@ using System.Text;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal class Utf8RtfWriter : FieldValueWriter
+internal partial class Utf8RtfWriter : FieldValueWriter
 {
 	internal Utf8RtfWriter(Stream stream, bool shouldCloseStream) : base(stream, new UTF8Encoding(false), shouldCloseStream, true)
 	{
@@ -70,11 +70,11 @@ internal class Utf8RtfWriter : FieldValueWriter
 			WriteElement(BookmarkStart.b(string.Empty, bookmarkIndex), new object[6]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				ColorFormatter.Format(el.GetBackColor(), false),
+				ColorFormatter.Format(el.PatternColor(), false),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				el.GetTexture(),
+				el.Texture(),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				el.GetForeColor()
+				el.ForeColor()
 			});
 		}
 	}
@@ -82,7 +82,7 @@ internal class Utf8RtfWriter : FieldValueWriter
 	internal override void WriteRunProperty(RevisionInfo bookmarkStart, string name, int id)
 	{
 		int bookmarkIndex = 2;
-		WriteAuthorInfo(id.ToString(), bookmarkStart.GetAuthor(), bookmarkStart.GetDate(), BookmarkStart.b(string.Empty, bookmarkIndex), false);
+		WriteAuthorInfo(id.ToString(), bookmarkStart.GetAuthor(), bookmarkStart.GetDateTime(), BookmarkStart.b(string.Empty, bookmarkIndex), false);
 		ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
@@ -97,7 +97,7 @@ internal class Utf8RtfWriter : FieldValueWriter
 		if (rootElement)
 		{
 			string localName = (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
-			WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDate(), localName, true);
+			WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDateTime(), localName, true);
 			return;
 		}
 		string text;
@@ -110,7 +110,7 @@ internal class Utf8RtfWriter : FieldValueWriter
 			text = BookmarkStart.b(string.Empty, bookmarkIndex);
 		}
 		string el = text;
-		WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDate(), el, false);
+		WriteAuthorInfo(name, commentRangeEnd.GetAuthor(), commentRangeEnd.GetDateTime(), el, false);
 		ᜊ(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
@@ -155,7 +155,7 @@ internal class Utf8RtfWriter : FieldValueWriter
 	{
 		int bookmarkIndex = 7;
 		string author = commentRangeEnd.GetAuthor();
-		DateTime date = commentRangeEnd.GetDate();
+		DateTime date = commentRangeEnd.GetDateTime();
 		if (rootElement)
 		{
 			WriteAuthorInfo(name, author, date, (commentRangeEnd.RevisionType == WelriTec.Formatting.Revisions.EditRevisionType.Insertion) ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex), true);

@@ -21,7 +21,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private bool shapeRunOpened;
     private RunWriter runFormatWriter;
     internal EmbeddedObjectExporter documentContext;
-    private MarkupWriter writer;
+    private Utf8RtfWriter writer;
     private Dictionary<string, int> listOverrideIds;
     private Paragraph lastSectionParagraph;
     private Section currentSection;
@@ -70,8 +70,8 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
         context.AssignZOrder();
         document = doc;
-        writer = new MarkupWriter(stream, context.Options.ᜈ());
-        documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
+        writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer, options);
         ((IPicturePartContext)documentContext).IsActive = true;
         runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
@@ -85,8 +85,8 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         context.AssignZOrder();
         document = context.Document;
-        writer = new MarkupWriter(context.OutputStream, context.Options.ᜈ());
-        documentContext = new EmbeddedObjectExporter(context, writer);
+        writer = new Utf8RtfWriter(context.OutputStream, context.Options.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, writer.Writer);
         runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
@@ -107,8 +107,8 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         ShapeZOrderWriter context = new ShapeZOrderWriter(doc, stream, string.Empty, format);
         context.AssignZOrder();
         document = doc;
-        writer = new MarkupWriter(stream, context.Options.ᜈ());
-        documentContext = new EmbeddedObjectExporter(context, doc, writer);
+        writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer);
         runFormatWriter = new RunWriter(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
@@ -172,7 +172,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         ᜄ();
         WriteOleData();
         WriteCustomData();
-        WriteBackground(document.Background, writer, (IPicturePartContext)documentContext);
+        WriteBackground(document.Background, writer.Writer, (IPicturePartContext)documentContext);
         fm.ᜀ(this);
         writer.ᜊ(BookmarkStart.b("", 13));
         DocumentObject child = document.FirstChild;
@@ -1447,7 +1447,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             writer.WriteAttributeString(BookmarkStart.b("", 16), BookmarkStart.b("", 16));
             writer.ᜂ(BookmarkStart.b("", 16), false);
-            writer.WriteElement(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
+            writer.WriteEntry(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
         }
         else
         {
@@ -1496,7 +1496,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     private void WriteHyperlinkEnd()
     {
-        writer.WriteEndElement(BookmarkStart.b("", 0));
+        writer.WriteEnd(BookmarkStart.b("", 0));
     }
 
     private void OpenShapeRun(ShapeObject shape)
@@ -1720,7 +1720,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)null, false);
         if (string.IsNullOrEmpty(field.Code))
         {
-            writer.WriteElement(BookmarkStart.b("", 11), value);
+            writer.WriteEntry(BookmarkStart.b("", 11), value);
         }
         runFormatWriter.WriteRunEnd();
     }
@@ -1853,7 +1853,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (written)
         {
-            writer.WriteEndElement(BookmarkStart.b("", 14));
+            writer.WriteEnd(BookmarkStart.b("", 14));
         }
     }
 
@@ -1863,12 +1863,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (format.HasInsertRevision)
         {
             string id = flag ? documentContext.Options.NextRevisionId() : ((IWriterContext)this).ᜃ().ToString();
-            writer.ᜀ(format.InsertRevision, id, flag);
+            writer.WriteElementFlag(format.InsertRevision, id, flag);
         }
         if (format.HasDeleteRevision)
         {
             string id = flag ? documentContext.Options.NextRevisionId() : ((IWriterContext)this).ᜃ().ToString();
-            writer.ᜀ(format.DeleteRevision, id, flag);
+            writer.WriteElementFlag(format.DeleteRevision, id, flag);
         }
     }
 
@@ -1876,11 +1876,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (format.HasInsertRevision)
         {
-            writer.ᜀ(format.InsertRevision.ᜂ(), ((IWriterContext)this).ᜂ());
+            writer.WriteRevision(format.InsertRevision.ᜂ(), ((IWriterContext)this).ᜂ());
         }
         if (format.HasDeleteRevision)
         {
-            writer.ᜀ(format.DeleteRevision.ᜂ(), ((IWriterContext)this).ᜂ());
+            writer.WriteRevision(format.DeleteRevision.ᜂ(), ((IWriterContext)this).ᜂ());
         }
     }
     #endregion
@@ -1898,7 +1898,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     MarkupWriter IWriterContext.ᜁ()
     {
-        return writer;
+        return writer.Writer;
     }
 
     bool IWriterContext.ᜂ()

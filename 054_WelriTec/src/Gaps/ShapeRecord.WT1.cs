@@ -4,7 +4,7 @@ using WelriTec;
 using WelriTec.Core.Escher;
 using WelriTec.Core.DataStreamParser.Escher;
 
-internal class ShapeRecord : OfficeArtRecord
+internal partial class ShapeRecord : OfficeArtRecord
 {
 	private int shapeId;
 
