@@ -24,30 +24,32 @@ internal enum ChartElementType
     // RecordXmlWriter tests by number the kinds whose targets it casts: 5 a TabState (Tab), 8 a CellEntry (Cell)
     Tab = Element5,
     Cell = Element8,
+    // ChartItem's switches name all 17 kinds in ascending order (Tab 5th and Cell 8th from 0, as above; ControlHost makes
+    // its item with Element10, the Control case; ChartOptions with 12 to 15, the four label cases), so each name is the
+    // number of its place
+    Format = Element0,
+    Line = Element1,
+    SecondLine = Element2,
+    Node = Element3,
+    Shape = Element4,
+    ElementRecord = Element6,
+    NestedRecord = Element7,
+    WorkbookPart = Element9,
+    Control = Element10,
+    View = Element11,
+    SecondaryLabel = Element12,
+    TertiaryLabel = Element13,
+    PrimaryLabel = Element14,
+    TitleLabel = Element15,
+    CellNote = Element16,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Auto = 17,
     Border = 18,
     CellChange = 19,
     CellChangeCopy = 20,
     CellDependency = 21,
-    CellNote = 22,
-    Control = 23,
-    ElementRecord = 24,
-    Line = 25,
-    NestedRecord = 26,
-    Node = 27,
-    PrimaryLabel = 28,
     Reflection = 29,
-    SecondaryLabel = 30,
-    SecondLine = 31,
     Shadow = 32,
-    Shape = 33,
     SoftEdge = 34,
-    TertiaryLabel = 35,
-    TextArea = 36,
-    TitleLabel = 37,
-    View = 38,
-    WorkbookPart = 39,
-    // ChartItem casts a ChartElementFormat target under it (its fill and border); fresh, like the names above
-    Format = 40
+    TextArea = 36
 }

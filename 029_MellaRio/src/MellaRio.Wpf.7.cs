@@ -192,9 +192,9 @@ internal class CellRecord4
 	public object GetValue()
 	{
 		SheetRecord table = Table();
-		if (table != null && table.Cache != null && table.Cache.Items != null && itemIndex < table.Cache.Items.Count && table.Cache.Items[itemIndex] != null)
+		if (table != null && table.Range != null && table.Range.groupItems != null && itemIndex < table.Range.groupItems.Count && table.Range.groupItems[itemIndex] != null)
 		{
-			return ((SharedState)table.Cache.Items[itemIndex]).Payload;
+			return ((SharedState)table.Range.groupItems[itemIndex]).Payload;
 		}
 		if (table == null || table.Items == null || itemIndex >= table.Items.Count || table.Items[itemIndex] == null)
 		{
@@ -220,19 +220,19 @@ internal class CellRecord4
 		}
 		if (Table().IsCollapsed())
 		{
-			if (Table().Cache == null)
+			if (Table().Range == null)
 			{
 				return null;
 			}
-			if (Table().Cache.Items == null)
+			if (Table().Range.groupItems == null)
 			{
 				return null;
 			}
-			if (Table().Cache.Items[ItemIndex()] == null)
+			if (Table().Range.groupItems[ItemIndex()] == null)
 			{
 				return null;
 			}
-			return ((SharedState)Table().Cache.Items[itemIndex]).Payload.ToString();
+			return ((SharedState)Table().Range.groupItems[itemIndex]).Payload.ToString();
 		}
 		if (Table().Items == null)
 		{

@@ -444,7 +444,7 @@ internal class PackageWriter2
             {
                 continue;
             }
-            object value = part.Workbook.Pictures.Entries[info.Path];
+            object value = part.Workbook.Pictures.CellMap[info.Path];
             if (value == null)
             {
                 continue;

@@ -117,7 +117,7 @@ internal class PackageWriter4
 		}
 		if (this.Workbook.Pictures != null)
 		{
-			this.ContentRegistry.PartNames.AddRange(this.Workbook.Pictures.PartNames);
+			this.ContentRegistry.PartNames.AddRange(this.Workbook.Pictures.Extras);
 			if (this.Workbook.Pictures.RawXml != null)
 			{
 				this.ReplaceResourceIds();
@@ -167,7 +167,7 @@ internal class PackageWriter4
 
 	private string FindDrive(string fullName)
 	{
-		ArrayList paths = this.Workbook.Pictures.Paths;
+		ArrayList paths = this.Workbook.Pictures.Records;
 		for (int i = 0; i < paths.Count; i++)
 		{
 			FilePathInfo info = (FilePathInfo)paths[i];
@@ -394,18 +394,18 @@ internal class PackageWriter4
 		{
 			return;
 		}
-		ArrayList paths = this.Workbook.Pictures.Paths;
+		ArrayList paths = this.Workbook.Pictures.Records;
 		for (int i = 0; i < paths.Count; i++)
 		{
 			FilePathInfo info = (FilePathInfo)paths[i];
 			info.FullName = info.Drive;
 			this.RegisterPart(info.Drive, info.Share, info.Path);
 		}
-		ArrayList entries = this.Workbook.Pictures.Entries;
+		ArrayList entries = this.Workbook.Pictures.References;
 		for (int i = 0; i < entries.Count; i++)
 		{
 			ReferenceEntry entry = (ReferenceEntry)entries[i];
-			entry.RelationId = this.AddPartWithId(" . r: embed=\"", entry.Target);
+			entry.Suffix = this.AddPartWithId(" . r: embed=\"", entry.Target);
 		}
 	}
 
@@ -461,7 +461,7 @@ internal class PackageWriter4
 
 	internal bool HasRelatedContent()
 	{
-		return this.Workbook.Pictures != null && this.Workbook.Pictures.Anchor != null;
+		return this.Workbook.Pictures != null && this.Workbook.Pictures.VmlDrawingTarget != null;
 	}
 
 	private void CollectLinks()

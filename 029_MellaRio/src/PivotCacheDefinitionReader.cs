@@ -405,9 +405,9 @@ internal class PivotCacheDefinitionReader
 					try
 					{
 						WorkbookContext context = references.Document;
-						context.SetActiveCache(definition);
-						field.ParsedFormula = context.Parser().Parse(field.Formula, 0, 0, GridlineMode.None, OperandKind.Reference, false, false);
-						context.SetActiveCache(null);
+						context.SetFormulaSource(definition);
+						field.ParsedFormula = context.rhn().EncodeFormulaText(field.Formula, 0, 0, GridlineMode.None, OperandKind.Reference, false, false);
+						context.SetFormulaSource(null);
 					}
 					catch (Exception)
 					{

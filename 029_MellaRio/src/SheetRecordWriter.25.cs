@@ -57,7 +57,7 @@ internal partial class SheetRecordWriter
 				matchNode.Pending = matches;
 				continue;
 			}
-			int baseFieldIndex = field.sxCache.RangeGroup.BaseFieldIndex;
+			int baseFieldIndex = field.sxCache.RangeGroup.parentIndex;
 			System.Collections.ArrayList values;
 			if (field.sxCache.GroupItems != null && field.sxCache.GroupItems.Count != 0)
 			{

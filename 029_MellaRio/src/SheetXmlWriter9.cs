@@ -309,7 +309,7 @@ internal partial class SheetXmlWriter9
             ReferenceEntry entry = (ReferenceEntry)arrayList[i];
             writer.WriteStartElement(spr151.aqgz);
             writer.WriteAttributeString(spr151.aqgz, entry.Key);
-            writer.WriteAttributeString(spr151.aqgz, null, entry.avsy);
+            writer.WriteAttributeString(spr151.aqgz, null, entry.Suffix);
             writer.WriteAttributeString(spr151.aqgz, entry.Source);
             writer.WriteEndElement();
         }

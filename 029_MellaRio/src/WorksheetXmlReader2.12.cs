@@ -97,7 +97,7 @@ internal partial class WorksheetXmlReader2
                 }
                 else if (reader.LocalName == "" && !reader.IsEmptyElement)
                 {
-                    this.ReadCell(reader, state.GetFormatter());
+                    this.ReadSectionBody(reader, state.GetFormatter());
                 }
                 else
                 {

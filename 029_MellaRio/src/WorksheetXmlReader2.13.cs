@@ -124,7 +124,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5) && !reader.IsEmptyElement)
 			{
-				this.ReadFontProperties(reader, format.EffectShadow());
+				this.ReadSectionBody(reader, format.EffectShadow());
 			}
 			else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
 			{

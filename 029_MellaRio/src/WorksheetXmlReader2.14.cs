@@ -26,7 +26,7 @@ internal partial class WorksheetXmlReader2 {
                     record.ApplyExtent(this.relationships, label);
                 }
             } else if ((reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) && !reader.IsEmptyElement) {
-                this.ReadCell(reader, label.GetTransition());
+                this.ReadSectionBody(reader, label.GetTransition());
             } else {
                 reader.Skip();
             }

@@ -76,7 +76,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 3))
 			{
-				ReadNestedContent(reader, options.Markers());
+				ReadOptionalRecord(reader, options.Markers());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 3))
 			{
@@ -155,7 +155,7 @@ internal partial class WorksheetXmlReader2
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 5))
 			{
 				options.Transparent(true);
-				ReadNestedContent(reader, options.DataLabels());
+				ReadOptionalRecord(reader, options.DataLabels());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.Decode("", 5))
 			{

@@ -80,7 +80,7 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{
-					ReadAttributes(reader, result.DependencyHandler);
+					ReadSectionBody(reader, result.DependencyHandler);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10))
 				{

@@ -274,7 +274,7 @@ shape.SetCaption(reader.ReadElementString());
 }
 else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) && !reader.IsEmptyElement)
 {
-ReadFontProperties(reader, shape.GetConnector());
+ReadSectionBody(reader, shape.GetConnector());
 }
 else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 {

@@ -41,7 +41,7 @@ internal partial class WorksheetXmlReader2
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7) && !reader.IsEmptyElement)
       {
-        this.ReadFontProperties(reader, format.GetTransition());
+        this.ReadSectionBody(reader, format.GetTransition());
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7))
       {
@@ -90,7 +90,7 @@ internal partial class WorksheetXmlReader2
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10) && !reader.IsEmptyElement)
       {
-        this.ReadFontProperties(reader, format.GetTransition());
+        this.ReadSectionBody(reader, format.GetTransition());
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {

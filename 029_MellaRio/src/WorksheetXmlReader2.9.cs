@@ -215,7 +215,7 @@ internal partial class WorksheetXmlReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
             {
-                this.ReadSheetProperties(reader, level.Observers());
+                this.ReadSectionBody(reader, level.Observers());
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
             {
@@ -279,7 +279,7 @@ internal partial class WorksheetXmlReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
             {
-                this.ReadSheetElement(reader, style.Shadow);
+                this.ReadSectionBody(reader, style.Shadow);
             }
             else
             {

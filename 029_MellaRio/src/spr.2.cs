@@ -70,9 +70,9 @@ internal class FrameBuilder : PacketBase
         }
         else
         {
-            if (record.IsCollapsed() && record.Group.Members != null)
+            if (record.IsCollapsed() && record.Range.groupItems != null)
             {
-                System.Array.Copy(BitConverter.GetBytes((ushort)record.Group.Members.Count), 0,
+                System.Array.Copy(BitConverter.GetBytes((ushort)record.Range.groupItems.Count), 0,
                        this.data, i, 2);
             }
             else if (record.Entries != null)
@@ -87,9 +87,9 @@ internal class FrameBuilder : PacketBase
                        this.data, i, 2);
             }
         }
-        if (record.IsCollapsed() && record.Group.Members != null)
+        if (record.IsCollapsed() && record.Range.groupItems != null)
         {
-            System.Array.Copy(BitConverter.GetBytes((short)record.Group.Members.Count), 0,
+            System.Array.Copy(BitConverter.GetBytes((short)record.Range.groupItems.Count), 0,
                    this.data, i + 2, 2);
         }
         else
