@@ -251,7 +251,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.vcr(ColumnCollection.b("蜂䇮", index), this.namespaceMap[ColumnCollection.b("蜂䇮", index)]);
         this.writer.vcr(ColumnCollection.b("蜂䇮", index), this.namespaceMap[ColumnCollection.b("蜂䇮", index)]);
         this.writer.vco(ColumnCollection.b("蜂䇮", index), ColumnCollection.b("屃按杈洐沐滊滖楮欮", index));
-        this.WriteTextBox2(textBox);
+        this.WriteTextBoxDrawing(textBox);
         this.writer.vcq();
         this.writer.vcr(ColumnCollection.b("蜂䇮", index), this.namespaceMap[ColumnCollection.b("蜂䇮", index)]);
         this.WriteShape((ShapeObject) textBox);

@@ -199,14 +199,14 @@ internal partial class DocxPackageWriter : System.IDisposable
         writer.WriteEndElement();
         writer.WriteEndElement();
 
-        if (textBox.Fill.FillType == FillKind.Picture)
+        if (textBox.Format.FillEfects.Type == WelriTec.Documents.BackgroundType.Picture)
         {
             WelriTec.Fields.DocPicture picture = new WelriTec.Fields.DocPicture(textBox.Document);
-            if (textBox.Fill.ImageBytes != null && textBox.Fill.ImageBytes.Length > 0)
+            if (textBox.Format.FillEfects.ImageBytes != null && textBox.Format.FillEfects.ImageBytes.Length > 0)
             {
-                picture.LoadImage(textBox.Fill.ImageBytes);
+                picture.LoadImage(textBox.Format.FillEfects.ImageBytes);
             }
-            picture.OwnerObject = textBox.Owner;
+            picture.SetOwner(textBox.Owner);
             string imageId = ResolveImageSource(picture, false, null);
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
@@ -214,7 +214,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             writer.WriteEndElement();
             writer.WriteEndElement();
         }
-        else if (textBox.Fill.FillType == FillKind.Solid)
+        else if (textBox.Format.FillEfects.Type == WelriTec.Documents.BackgroundType.Color)
         {
             System.Drawing.Color fillColor = textBox.Format.FillColor;
             if (!fillColor.IsEmpty)
@@ -242,7 +242,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
-                writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetLineDashingName(textBox.Format.LineDashing));
+                writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatLineDashing(textBox.Format.LineDashing));
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();
@@ -278,7 +278,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 break;
         }
 
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), GetWrapModeName(textBox.Format.TextBoxWrapMode));
+        writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), FormatWrapMode(textBox.Format.TextBoxWrapMode));
         double marginLeft = System.Math.Round((double)(textBox.Format.InternalMargin.Left * 12700f));
         writer.WriteAttribute(WelriTec.BookmarkStart.b("", key), marginLeft.ToString());
         double marginTop = System.Math.Round((double)(textBox.Format.InternalMargin.Top * 12700f));

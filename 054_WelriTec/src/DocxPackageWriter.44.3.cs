@@ -75,7 +75,7 @@ internal partial class DocxPackageWriter : IDisposable
             writer.vcr(spr3141.acnp(1, 0x134), this.namespaceMap[spr3141.acnp(1, 0x134)]);
             writer.vcq();
         }
-        if (this.adit.Settings.dnj)
+        if (this.adit.Settings.HideSpellingErrors)
         {
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
             writer.vcq();
@@ -139,24 +139,24 @@ internal partial class DocxPackageWriter : IDisposable
                 break;
         }
         writer.vcq();
-        if (this.adit.Settings.dog)
+        if (this.adit.Settings.AutoHyphenation)
         {
             writer.vcr(spr3141.acnp(1, 0x1bd), this.namespaceMap[spr3141.acnp(1, 0x1bd)]);
             writer.vcq();
         }
-        if (this.adit.Settings.doh > 0)
+        if (this.adit.Settings.ConsecutiveHyphenLimit > 0)
         {
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
-            writer.vcq(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)], adit.Settings.doh.ToString());
+            writer.vcq(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)], adit.Settings.ConsecutiveHyphenLimit.ToString());
             writer.vcq();
         }
-        if (this.adit.Settings.doi != 360)
+        if (this.adit.Settings.HyphenationZone != 360)
         {
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
-            writer.vcq(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)], adit.Settings.doi.ToString());
+            writer.vcq(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)], adit.Settings.HyphenationZone.ToString());
             writer.vcq();
         }
-        if (!this.adit.Settings.doj)
+        if (this.adit.Settings.DoNotHyphenateCaps)
         {
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
             writer.vcq();
@@ -166,12 +166,12 @@ internal partial class DocxPackageWriter : IDisposable
             writer.vcr(spr3141.acnp(1, 0x134), this.namespaceMap[spr3141.acnp(1, 0x134)]);
             writer.vcq();
         }
-        if (this.adit.Settings.dpf)
+        if (this.adit.Settings.BookFoldReversePrinting)
         {
             writer.vcr(spr3141.acnp(1, 0x108), this.namespaceMap[spr3141.acnp(1, 0x108)]);
             writer.vcq();
         }
-        if (!this.adit.Settings.dpg)
+        if (this.adit.Settings.DoNotShadeFormData)
         {
             writer.vcr(spr3141.acnp(1, 0x134), this.namespaceMap[spr3141.acnp(1, 0x134)]);
             writer.vcq();
@@ -198,11 +198,11 @@ internal partial class DocxPackageWriter : IDisposable
             }
             this.RewriteXml(this.adit.DocxProps2010[j], true);
         }
-        adps();
+        MergeCompatSettings();
         WriteSettingsPairs();
         if (this.adit.ThemeFontLanguage != null)
         {
-            this.WriteFormatting(this.adit.ThemeFontLanguage);
+            this.WriteLanguage(this.adit.ThemeFontLanguage);
         }
         if (this.adit.Variables.Count > 0)
         {
@@ -216,7 +216,7 @@ internal partial class DocxPackageWriter : IDisposable
     private void WriteSettingsPairs()
     {
         writer.vcr(spr3141.acnp(1, 11), this.namespaceMap[spr3141.acnp(1, 11)]);
-        foreach (KeyValuePair<string, string> pair in this.adit.Settings.drm())
+        foreach (KeyValuePair<string, string> pair in this.adit.Settings.GetExtendedAttributes())
         {
             writer.vcp(spr3141.acnp(1, 11), pair.Key, this.namespaceMap[spr3141.acnp(1, 11)], pair.Value);
         }

@@ -165,15 +165,15 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aexs();
     }
 
-    private void WriteLanguage(LocaleSettings settings)
+    private void WriteLanguage(LocaleIds settings)
     {
         int key = 7;
         this.writer.aexu(BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
-        string first = this.LocaleIdToName((int) settings.lnt());
+        string first = this.LocaleIdToName((int) settings.GetLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], first);
-        string second = this.LocaleIdToName((int) settings.lnu());
+        string second = this.LocaleIdToName((int) settings.GetEastAsiaLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], second);
-        string third = this.LocaleIdToName((int) settings.lns());
+        string third = this.LocaleIdToName((int) settings.GetBidiLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], third);
         this.writer.aexs();
     }

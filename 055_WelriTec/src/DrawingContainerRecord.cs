@@ -93,7 +93,7 @@ internal partial class DrawingContainerRecord : EscherContainerBase
     {
         DrawingContainerRecord record = (DrawingContainerRecord)base.Clone();
         record.docType = this.docType;
-        record.bda = this.bda;
+        record.document = this.document;
         return record;
     }
 }

@@ -6,7 +6,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A text box in a paragraph: a body of its own with a box format.
 	/// </summary>
-	public class TextBox : ParagraphBase
+	public partial class TextBox : ParagraphBase
 	{
 		private TextBoxFormat m_format;
 

@@ -6,7 +6,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// The format of a text box: size and position in points, wrapping, outline, fill and inner margins.
 	/// </summary>
-	public class TextBoxFormat : OwnerHolder
+	public partial class TextBoxFormat : OwnerHolder
 	{
 		private float m_width = 100f;
 		private float m_height = 50f;
