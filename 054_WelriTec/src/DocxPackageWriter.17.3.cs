@@ -280,7 +280,7 @@ internal partial class DocxPackageWriter : IDisposable
     hf = field.OwnerParagraph.GetOwnerHeaderFooter();
     if (hf == null)
     {
-        GetReferenceMap().Add(codeKey, code);
+        GetMetaMap().Add(codeKey, code);
         return codeKey;
     }
 
@@ -297,11 +297,11 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    if (!GetBookmarkMap().ContainsKey(headerFooterKey))
+    if (!GetNestedMetaMap().ContainsKey(headerFooterKey))
     {
         value = new Dictionary<string, string>();
         value.Add(codeKey, code);
-        GetBookmarkMap().Add(headerFooterKey, value);
+        GetNestedMetaMap().Add(headerFooterKey, value);
     }
     else
     {

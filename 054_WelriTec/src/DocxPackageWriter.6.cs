@@ -21,9 +21,9 @@ internal partial class DocxPackageWriter : IDisposable
 
         MemoryStream docMemoryStream = new MemoryStream();
 
-        writer = GetXmlWriter(docMemoryStream);
+        writer = CreateWriter(docMemoryStream);
 
-        writer.WriteRelation(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
+        writer.WriteStartElement(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
 
         WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
@@ -67,26 +67,26 @@ internal partial class DocxPackageWriter : IDisposable
         }
 
         WriteDictionaryEntries(docMemoryStream, GetBodyImages());
-        WriteDictionaryEntries(docMemoryStream, GetSectionImages());
+        WriteDictionaryEntries(docMemoryStream, GetMetaMap());
 
-        if (hasHyperlink && GetHyperlinks().Count > 0)
+        if (hasHyperlink && GetAttributesA().Count > 0)
         {
-            WriteDictionaryParts(docMemoryStream, GetHyperlinks());
+            WriteDictionaryParts(docMemoryStream, GetAttributesA());
         }
 
-        WriteParts(GetPendingParts());
-        WriteDictionaryEntries(docMemoryStream, GetEmbeddedImages());
+        WriteParts(StreamParts);
+        WriteDictionaryEntries(docMemoryStream, GetEntryTableA());
 
         if (document.CustomXMLContainer != null)
         {
             int ok;
             string[] ns;
             string name;
-            ns = new string[document.CustomXMLContainer.GetParts().Count];
-            document.CustomXMLContainer.GetParts().Keys.CopyTo(ns, 0);
+            ns = new string[document.CustomXMLContainer.EnsureFiles().Count];
+            document.CustomXMLContainer.EnsureFiles().Keys.CopyTo(ns, 0);
             for (ok = 0; ok < ns.Length; ok++)
             {
-                name = document.CustomXMLContainer.GetParts()[ns[ok]].GetId();
+                name = document.CustomXMLContainer.EnsureFiles()[ns[ok]].Label();
                 if (name.StartsWith(BookmarkStart.b("", stringKey)))
                 {
                     name = name.Replace(BookmarkStart.b("", stringKey), string.Empty);
@@ -101,8 +101,8 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (document.IsSaveTemplate && document.GlossaryContainer != null)
         {
-            string[] keys = new string[document.GlossaryContainer.GetParts().Count];
-            document.GlossaryContainer.GetParts().Keys.CopyTo(keys, 0);
+            string[] keys = new string[document.GlossaryContainer.EnsureFiles().Count];
+            document.GlossaryContainer.EnsureFiles().Keys.CopyTo(keys, 0);
             for (int i = 0; i < keys.Length; i++)
             {
                 if (keys[i].ToLower() == BookmarkStart.b("", stringKey))
@@ -135,11 +135,11 @@ internal partial class DocxPackageWriter : IDisposable
 
         MemoryStream packageMemoryStream = new MemoryStream();
 
-        writer = GetXmlWriter(packageMemoryStream);
+        writer = CreateWriter(packageMemoryStream);
 
-        writer.WriteRelation(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
+        writer.WriteStartElement(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
 
-        WriteDictionaryEntries(packageMemoryStream, GetPackageImages());
+        WriteDictionaryEntries(packageMemoryStream, GetObjectRefs());
 
         writer.WriteEndDocument();
         writer.Flush();

@@ -242,19 +242,19 @@ internal partial class DocxPackageWriter : IDisposable
         }
         else if (ancestor is Comment)
         {
-            GetCommentEntries().Add(prefix, dictionaryEntry);
+            GetEntryTableB().Add(prefix, dictionaryEntry);
         }
         else if (ancestor is Footnote)
         {
             Footnote note = (Footnote)ancestor;
             if (note.FootnoteType == FootnoteType.Footnote)
-                GetFootnoteEntries().Add(prefix, dictionaryEntry);
+                GetEntryTableC().Add(prefix, dictionaryEntry);
             else
-                GetEndnoteEntries().Add(prefix, dictionaryEntry);
+                GetEntryTableD().Add(prefix, dictionaryEntry);
         }
         else
         {
-            GetBodyEntries().Add(prefix, dictionaryEntry);
+            GetEntryTableA().Add(prefix, dictionaryEntry);
         }
     }
 }

@@ -94,7 +94,7 @@ internal partial class ShapeImporter
 				typeReference = value;
 				break;
 			case 4:
-				shape.__n5feceb66ffc86f38d952786c(1280, EnumFormatter.aexv(value));
+				shape.__n5feceb66ffc86f38d952786c(1280, ShapeEnumConverter.ParseEditAs(value));
 				break;
 			case 5:
 				shape.__n5feceb66ffc86f38d952786c(897, value);
@@ -176,7 +176,7 @@ internal partial class ShapeImporter
 				shape.__n5feceb66ffc86f38d952786c(778, (ShapeLayoutInfo)reader.jho());
 				break;
 			case 25:
-				shape.__n5feceb66ffc86f38d952786c(771, EnumFormatter.aext(value));
+				shape.__n5feceb66ffc86f38d952786c(771, ShapeEnumConverter.ParseConnectorType(value));
 				break;
 			case 26:
 				SetBooleanAttribute(shape, 508, value);
@@ -213,13 +213,13 @@ internal partial class ShapeImporter
 				SetBooleanAttribute(shape, 826, value);
 				break;
 			case 36:
-				shape.__n5feceb66ffc86f38d952786c(772, EnumFormatter.aewt(value));
+				shape.__n5feceb66ffc86f38d952786c(772, ShapeEnumConverter.ParseBWMode(value));
 				break;
 			case 37:
-				shape.__n5feceb66ffc86f38d952786c(773, EnumFormatter.aewt(value));
+				shape.__n5feceb66ffc86f38d952786c(773, ShapeEnumConverter.ParseBWMode(value));
 				break;
 			case 38:
-				shape.__n5feceb66ffc86f38d952786c(774, EnumFormatter.aewt(value));
+				shape.__n5feceb66ffc86f38d952786c(774, ShapeEnumConverter.ParseBWMode(value));
 				break;
 			case 39:
 				SetBooleanAttribute(shape, 948, value);
@@ -234,7 +234,7 @@ internal partial class ShapeImporter
 				SetMeasuredAttribute(shape, 915, value);
 				break;
 			case 43:
-				shape.__n5feceb66ffc86f38d952786c(916, EnumFormatter.aewv(value));
+				shape.__n5feceb66ffc86f38d952786c(916, ShapeEnumConverter.ParseShapeHorizontalAlignment(value));
 				break;
 			case 44:
 				if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)

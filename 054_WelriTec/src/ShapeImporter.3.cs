@@ -214,7 +214,7 @@ internal partial class ShapeImporter
             shape.SetShapeAttribute(4, (object)ParseIntOrZero(value));
             return;
         case 8:
-            shape.SetShapeAttribute(4096, (object)EnumFormatter.ParseFlip(value));
+            shape.SetShapeAttribute(4096, (object)ShapeEnumConverter.ParseFlipOrientation(value));
             return;
         case 9:
             SetFlagByMatch(shape, 958, WelriTec.BookmarkStart.DecodeString("", 15), WelriTec.BookmarkStart.DecodeString("", 15), value);
@@ -257,12 +257,12 @@ internal partial class ShapeImporter
             shape.SetShapeAttribute(914, (object)AttributeParser.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
             return;
         case 20:
-            shape.SetShapeAttribute(133, (object)EnumFormatter.ParseWrapType(value));
+            shape.SetShapeAttribute(133, (object)ShapeEnumConverter.ParseTextBoxWrapMode(value));
             return;
         case 21:
             return;
         case 22:
-            shape.SetShapeAttribute(135, (object)EnumFormatter.ParseWrapSide(value));
+            shape.SetShapeAttribute(135, (object)ShapeEnumConverter.ParseTextBoxAnchor(value));
             return;
         case 23:
             shape.SetShapeAttribute(1986, (object)NumberParser.ParseDistance(value));

@@ -75,7 +75,7 @@ internal partial class ShapeImporter
 					SetParsedAttribute(shape, 388, value);
 					break;
 				case 6:
-					shape.SetShapeProperty(405, EnumFormatter.ParseFillAspect(value));
+					shape.SetShapeProperty(405, ShapeEnumConverter.ParseFillDimensionType(value));
 					break;
 				case 7:
 					ApplyPairList(shape, 408, 409, value);
@@ -112,7 +112,7 @@ internal partial class ShapeImporter
 					SetAlternateAttribute(shape, 396, value);
 					break;
 				case 18:
-					shape.SetShapeProperty(384, EnumFormatter.ParseFillType(value));
+					shape.SetShapeProperty(384, ShapeEnumConverter.ParseFillType(value));
 					if (value == WelriTec.BookmarkStart.b("", stringKey) || value == WelriTec.BookmarkStart.b("", stringKey))
 					{
 						isGradient = true;
@@ -191,34 +191,34 @@ internal partial class ShapeImporter
 					shape.SetShapeProperty(454, value);
 					break;
 				case 3:
-					shape.SetShapeProperty(470, EnumFormatter.ParseJoinStyle(value));
+					shape.SetShapeProperty(470, ShapeEnumConverter.ParseStrokeJoinStyle(value));
 					break;
 				case 4:
-					shape.SetShapeProperty(462, EnumFormatter.ParseDashStyle(value));
+					shape.SetShapeProperty(462, ShapeEnumConverter.ParseLineDashing(value));
 					break;
 				case 5:
-					shape.SetShapeProperty(461, EnumFormatter.ParseLineStyle(value));
+					shape.SetShapeProperty(461, ShapeEnumConverter.ParseShapeLineStyle(value));
 					break;
 				case 6:
-					shape.SetShapeProperty(471, EnumFormatter.ParseEndCap(value));
+					shape.SetShapeProperty(471, ShapeEnumConverter.ParseStrokeEndCap(value));
 					break;
 				case 7:
-					shape.SetShapeProperty(464, EnumFormatter.ParseArrowhead(value));
+					shape.SetShapeProperty(464, ShapeEnumConverter.ParseArrowType(value));
 					break;
 				case 8:
-					shape.SetShapeProperty(466, EnumFormatter.ParseArrowWidth(value));
+					shape.SetShapeProperty(466, ShapeEnumConverter.ParseStrokeArrowWidth(value));
 					break;
 				case 9:
-					shape.SetShapeProperty(467, EnumFormatter.ParseArrowLength(value));
+					shape.SetShapeProperty(467, ShapeEnumConverter.ParseStrokeArrowLength(value));
 					break;
 				case 10:
-					shape.SetShapeProperty(465, EnumFormatter.ParseArrowhead(value));
+					shape.SetShapeProperty(465, ShapeEnumConverter.ParseArrowType(value));
 					break;
 				case 11:
-					shape.SetShapeProperty(468, EnumFormatter.ParseArrowWidth(value));
+					shape.SetShapeProperty(468, ShapeEnumConverter.ParseStrokeArrowWidth(value));
 					break;
 				case 12:
-					shape.SetShapeProperty(469, EnumFormatter.ParseArrowLength(value));
+					shape.SetShapeProperty(469, ShapeEnumConverter.ParseStrokeArrowLength(value));
 					break;
 				case 13:
 					SetParsedAttribute(shape, 449, value);
@@ -227,7 +227,7 @@ internal partial class ShapeImporter
 					shape.SetShapeProperty(450, CssColorCodec.ParseColor(value));
 					break;
 				case 15:
-					shape.SetShapeProperty(452, EnumFormatter.ParseLineFillType(value));
+					shape.SetShapeProperty(452, ShapeEnumConverter.ParseLineFillType(value));
 					break;
 				case 16:
 					SetTextAttribute(shape, 459, value);

@@ -31,7 +31,7 @@ internal partial class ShapeImporter
                     SetBooleanAttribute(shape, 574, value);
                     break;
                 case 1:
-                    shape.__n5feceb66ffc86f38d952786c(512, EnumFormatter.aexl(value));
+                    shape.__n5feceb66ffc86f38d952786c(512, ShapeEnumConverter.ParseShadowType(value));
                     break;
                 case 2:
                     shape.__n5feceb66ffc86f38d952786c(513, CssColorCodec.ParseColor(value));
@@ -99,7 +99,7 @@ internal partial class ShapeImporter
                     SetTextAttribute(shape, 645, value);
                     break;
                 case 7:
-                    shape.__n5feceb66ffc86f38d952786c(646, EnumFormatter.aexj(value));
+                    shape.__n5feceb66ffc86f38d952786c(646, ShapeEnumConverter.ParsePlaneType(value));
                     break;
                 case 8:
                     shape.__n5feceb66ffc86f38d952786c(647, CssColorCodec.ParseColor(value));
@@ -126,7 +126,7 @@ internal partial class ShapeImporter
                     ApplyThreeValues(shape, value);
                     break;
                 case 16:
-                    shape.__n5feceb66ffc86f38d952786c(713, EnumFormatter.aexk(value));
+                    shape.__n5feceb66ffc86f38d952786c(713, ShapeEnumConverter.ParseThreeDRenderMode(value));
                     break;
                 case 17:
                     SetParsedAttribute(shape, 714, value);
@@ -194,46 +194,46 @@ internal partial class ShapeImporter
             else
                 reader.jht();
         }
-        BorderSpec2[] items = (BorderSpec2[])formulas.ToArray(typeof(BorderSpec2));
+        ShapeOptions[] items = (ShapeOptions[])formulas.ToArray(typeof(ShapeOptions));
         shape.__n5feceb66ffc86f38d952786c(342, items);
     }
-    private static BorderSpec2 ParseFormula(string equation)
+    private static ShapeOptions ParseFormula(string equation)
     {
         string first, second, third;
         string[] parts = equation.Split(' ');
-        BorderSpec2 formula = new BorderSpec2();
-        formula.kcq = EnumFormatter.aews(parts[0]);
+        ShapeOptions formula = new ShapeOptions();
+        formula.PendingOperation = ShapeEnumConverter.ParseOperation(parts[0]);
         if (parts.Length > 1)
         {
             first = parts[1];
             if (NumberParser.adfr(first))
-                formula.kcs = NumberParser.adfn(first);
+                formula.Index = NumberParser.adfn(first);
             else
             {
-                formula.kcr = (ushort)(formula.kcr | 32);
-                formula.kcs = ParseFormulaArgument(first);
+                formula.Flags = (ushort)(formula.Flags | 32);
+                formula.Index = ParseFormulaArgument(first);
             }
         }
         if (parts.Length > 2)
         {
             second = parts[2];
             if (NumberParser.adfr(second))
-                formula.kct = NumberParser.adfn(second);
+                formula.Length = NumberParser.adfn(second);
             else
             {
-                formula.kcr = (ushort)(formula.kcr | 64);
-                formula.kct = ParseFormulaArgument(second);
+                formula.Flags = (ushort)(formula.Flags | 64);
+                formula.Length = ParseFormulaArgument(second);
             }
         }
         if (parts.Length > 3)
         {
             third = parts[3];
             if (NumberParser.adfr(third))
-                formula.kcu = NumberParser.adfn(third);
+                formula.Order = NumberParser.adfn(third);
             else
             {
-                formula.kcr = (ushort)(formula.kcr | 128);
-                formula.kcu = ParseFormulaArgument(third);
+                formula.Flags = (ushort)(formula.Flags | 128);
+                formula.Order = ParseFormulaArgument(third);
             }
         }
         return formula;

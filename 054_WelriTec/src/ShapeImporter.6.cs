@@ -100,7 +100,7 @@ internal partial class ShapeImporter
             shape.__n5feceb66ffc86f38d952786c(340, num3);
             continue;
           case 8:
-            shape.__n5feceb66ffc86f38d952786c(344, EnumFormatter.aewx(value));
+            shape.__n5feceb66ffc86f38d952786c(344, ShapeEnumConverter.ParseConnectionSiteType(value));
             continue;
           case 9:
             ShapeImporter.ApplyPointPairs(shape, value);
@@ -370,7 +370,7 @@ internal partial class ShapeImporter
             ShapeImporter.SetFlagByMatch(shape, 253, "", "", value);
             continue;
           case 7:
-            shape.__n5feceb66ffc86f38d952786c(194, EnumFormatter.aeww(value));
+            shape.__n5feceb66ffc86f38d952786c(194, ShapeEnumConverter.ParseTextPathAlignment(value));
             continue;
           case 8:
             ShapeImporter.SetFlagByMatch(shape, 244, "", "", value);

@@ -116,7 +116,7 @@ internal partial class ShapeImporter {
             shape.SetShapeAttribute(136, (object)WelriTec.Fields.Shape.LayoutFlow.BottomToTop);
             return;
         }
-        shape.SetShapeAttribute(136, (object)EnumFormatter.ParseLayoutFlow(flowValue));
+        shape.SetShapeAttribute(136, (object)ShapeEnumConverter.ParseLayoutFlow(flowValue));
     }
     private static void ParseFlags(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader) {
         string name;
@@ -213,16 +213,16 @@ internal partial class ShapeImporter {
             if (LookupTables.PropertyNames.TryGetValue(name, out index)) {
                 switch (index) {
                     case 1:
-                        shape.SetShapeAttribute(832, (object)EnumFormatter.ParseMode(value));
+                        shape.SetShapeAttribute(832, (object)ShapeEnumConverter.ParseCalloutType(value));
                         break;
                     case 2:
                         SetTextAttribute(shape, 833, value);
                         break;
                     case 3:
-                        shape.SetShapeAttribute(834, (object)EnumFormatter.ParseAlignment(value));
+                        shape.SetShapeAttribute(834, (object)ShapeEnumConverter.ParseCalloutAngle(value));
                         break;
                     case 4:
-                        shape.SetShapeAttribute(835, (object)EnumFormatter.ParseDashStyle(value));
+                        shape.SetShapeAttribute(835, (object)ShapeEnumConverter.ParseCalloutDropType(value));
                         break;
                     case 5:
                         SetTextAttribute(shape, 836, value);

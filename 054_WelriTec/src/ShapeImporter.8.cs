@@ -57,7 +57,7 @@ internal partial class ShapeImporter
 
             if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
             {
-                wrappingStyle = EnumFormatter.aexo(value);
+                wrappingStyle = ShapeEnumConverter.ParseTextWrappingStyle(value);
                 if (!shape.ShapePr.HasKey(4097) || wrappingStyle != TextWrappingStyle.Inline)
                 {
                     shape.ShapePr.Remove(954);
@@ -66,7 +66,7 @@ internal partial class ShapeImporter
             }
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
             {
-                shape.__n5feceb66ffc86f38d952786c(4098, (object)(EnumFormatter.aexs(value)));
+                shape.__n5feceb66ffc86f38d952786c(4098, (object)(ShapeEnumConverter.ParseTextWrappingType(value)));
             }
         }
     }
@@ -87,7 +87,7 @@ internal partial class ShapeImporter
                 continue;
 
             if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
-                border.SetAttr(2, (object)(EnumFormatter.aewy(value)));
+                border.SetAttr(2, (object)(ShapeEnumConverter.ParseBorderStyle(value)));
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
                 border.LineWidth = (NumberParser.adfp(value) / 8f);
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
