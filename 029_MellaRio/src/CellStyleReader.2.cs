@@ -230,7 +230,7 @@ internal partial class CellStyleReader
                 XmlTextReader reader = CreateElementReader(child);
                 borders.Left.aqgn = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 BindingCollection bindings = new BindingCollection();
-                ColorValue2 color = ColorParser.aypk(reader, bindings);
+                ColorValue2 color = ColorParser.Read(reader, bindings);
                 borders.Left.aqgo = color;
                 bool hasText = false;
                 if (properties != null && properties.CustomProperties != null)
@@ -267,7 +267,7 @@ internal partial class CellStyleReader
                 if (!reader.IsEmptyElement)
                 {
                     BindingCollection bindings = new BindingCollection();
-                    ColorValue2 color = ColorParser.aypk(reader, bindings);
+                    ColorValue2 color = ColorParser.Read(reader, bindings);
                     borders.Top.aqgo = color;
                 }
             }
@@ -283,7 +283,7 @@ internal partial class CellStyleReader
                 }
                 if (!reader.IsEmptyElement)
                 {
-                    ColorValue2 color = ColorParser.aypk(reader, (BindingCollection)null);
+                    ColorValue2 color = ColorParser.Read(reader, (BindingCollection)null);
                     borders.Bottom.aqgo = color;
                     if (!segmenter.Range().viv(RecordKind4.Color))
                     {
@@ -297,7 +297,7 @@ internal partial class CellStyleReader
                 borders.Right.aqgn = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 if (!reader.IsEmptyElement)
                 {
-                    borders.Right.aqgo = ColorParser.aypk(reader, (BindingCollection)null);
+                    borders.Right.aqgo = ColorParser.Read(reader, (BindingCollection)null);
                 }
             }
         }

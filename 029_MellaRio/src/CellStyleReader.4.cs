@@ -211,7 +211,7 @@ internal partial class CellStyleReader
 				reader = CreateElementReader(node);
 				bindings = new BindingCollection();
 				colors.FirstColor = new CellsColor(asmo);
-				colors.FirstColor.bagm = ColorParser.aypk(reader, bindings);
+				colors.FirstColor.bagm = ColorParser.Read(reader, bindings);
 				firstIndex = bindings.pnd(PropertyKey.ColorIndex);
 				if (firstIndex != null)
 				{
@@ -223,7 +223,7 @@ internal partial class CellStyleReader
 				reader = CreateElementReader(node);
 				bindings = new BindingCollection();
 				colors.SecondColor = new CellsColor(asmo);
-				colors.SecondColor.bagm = ColorParser.aypk(reader, bindings);
+				colors.SecondColor.bagm = ColorParser.Read(reader, bindings);
 				secondIndex = bindings.pnd(PropertyKey.ColorIndex);
 				if (secondIndex != null)
 				{

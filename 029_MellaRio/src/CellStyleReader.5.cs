@@ -140,7 +140,7 @@ internal partial class CellStyleReader
 				}
 				XmlTextReader reader = CreateElementReader(xmlElement);
 				BindingCollection bindings = new BindingCollection();
-				ColorValue2 color = ColorParser.aypk(reader, bindings);
+				ColorValue2 color = ColorParser.Read(reader, bindings);
 				format.FillColor(System.Drawing.Color.FromArgb(color.ResolveArgb(asmo)));
 				object alpha = bindings.pnd(PropertyKey.Alpha);
 				if (alpha != null)

@@ -78,7 +78,7 @@ internal partial class CellStyleReader {
 
                 if (!XmlHelper2.IsElementEmpty(child)) {
                     bindings = new BindingCollection();
-                    color = ColorParser.aypk(CreateElementReader(child), bindings);
+                    color = ColorParser.Read(CreateElementReader(child), bindings);
                     format.SetMode(FillKind.Solid);
                     format.GetFontHandler().arma(Color.FromArgb(color.ResolveArgb(asmo)));
                     alpha = bindings.pnd(PropertyKey.Alpha);
@@ -97,7 +97,7 @@ internal partial class CellStyleReader {
                 format.SetMode(FillKind.Gradient);
                 gradient = format.GetFillHandler();
                 gradientParser = new ColorParser(asml, asmg);
-                gradientParser.aypl(CreateElementReader(child), gradient);
+                gradientParser.ReadSection(CreateElementReader(child), gradient);
                 hasFill = true;
 
             } else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) {
@@ -106,7 +106,7 @@ internal partial class CellStyleReader {
                     properties.RevisionNumber = XmlElementSerializer.ToXmlString(child);
                 }
                 colorParser = new ColorParser(asml, asmg);
-                colorParser.aypk(CreateElementReader(child), format);
+                colorParser.ReadElement(CreateElementReader(child), format);
                 hasFill = true;
 
             } else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) {
@@ -115,7 +115,7 @@ internal partial class CellStyleReader {
                     properties.AppName = XmlElementSerializer.ToXmlString(child);
                 }
                 patternParser = new ColorParser(asml, asmg);
-                patternParser.aypm(CreateElementReader(child), format);
+                patternParser.Read(CreateElementReader(child), format);
                 hasFill = true;
 
             } else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) {

@@ -93,16 +93,16 @@ RawScale((int)((1-factor)*100000));
 }
 
 internal int Brightness(){
-BrightnessEntry entry = null;
-if (fillColor != null && fillColor.Adjustments.GetList() != null)
+CacheSlot entry = null;
+if (fillColor != null && fillColor.bagm.GetEffects() != null)
 {
-entry = fillColor.Adjustments.GetList().Find(BrightnessKey.LuminanceModulation);
+entry = fillColor.bagm.GetEffects().FindEntry(OptionKind2.LuminanceModulation);
 }
-return(entry!=null)?entry.Value:100000;
+return(entry!=null)?entry.Index:100000;
 }
 
 internal void Brightness(int value){
-FillColor().Adjustments.EnsureList().SetValue(BrightnessKey.LuminanceModulation,value);
+FillColor().bagm.Effects.SetValue(OptionKind2.LuminanceModulation,value);
 }
 
 public double TintFactor(){
@@ -116,7 +116,7 @@ tint=(int)(value*SpreadsheetConstants.EmusPerPoint);
 internal void CopyFrom(CellStyleSettings other){
 if(other.fillColor!=null){
 fillColor=new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.GetOwner());
-fillColor.Adjustments=other.fillColor.Adjustments;
+fillColor.bagm=other.fillColor.bagm;
 }
 tint=other.tint;
 if(other.styleStore!=null){

@@ -397,11 +397,11 @@ internal partial class CellStyle9
         {
             return 100000;
         }
-        if (color.Entry.PeekOptions() == null)
+        if (color.bagm.GetEffects() == null)
         {
             return 100000;
         }
-        styleBorderData = color.Entry.PeekOptions().Option(OptionKind2.ImageFontsStyle);
+        styleBorderData = color.bagm.GetEffects().FindEntry(OptionKind2.ImageFontsStyle);
         if (styleBorderData != null)
         {
             return styleBorderData.Index;
@@ -411,7 +411,7 @@ internal partial class CellStyle9
 
     internal void FontSize(int A_0)
     {
-        Color().Entry.Options().Option(OptionKind2.ImageFontsStyle, A_0);
+        Color().bagm.Effects.SetValue(OptionKind2.ImageFontsStyle, A_0);
     }
 
     public double Scale()
@@ -441,7 +441,7 @@ internal partial class CellStyle9
         if (A_0.color != null)
         {
             color = new MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor(format.Owner);
-            color.Entry = A_0.color.Entry;
+            color.bagm = A_0.color.bagm;
         }
     }
 }

@@ -528,7 +528,7 @@ internal class RecordParser
                     int styleIndex = BitConverter.ToInt32(data, 8);
                     if (styleIndex != -1 && styleIndex < workbook.Sheets().DifferentialFormats().Count)
                     {
-                        rule.Encoder.Apply(workbook.Sheets().DifferentialFormats().GetItem(styleIndex));
+                        rule.Encoder.CopyFrom(workbook.Sheets().DifferentialFormats().GetItem(styleIndex));
                     }
                     rule.IsShared = (data[28] & 2) != 0;
                     rule.Position = (int)BitConverter.ToInt16(data, 12);

@@ -12,7 +12,7 @@ internal partial class SheetRecordWriter
             if (state.Payload is System.DateTime)
             {
                 System.DateTime dateTime = (System.DateTime)state.Payload;
-                DataValidationType groupBy = field.sxCache.antm.dfc;
+                DataValidationType groupBy = field.sxCache.antm.groupLevel;
                 if (groupBy == (DataValidationType)6)
                 {
                     if ((dateTime.Month - 1) / 3 + 1 == groupIndex)
@@ -29,7 +29,7 @@ internal partial class SheetRecordWriter
                 }
                 else if (groupBy == (DataValidationType)7)
                 {
-                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.dfe.Count - 1)
+                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
                         string text = (string)criteria.GetValue();
                         int year = EnumTextConverter2.ParseInt(text.Substring(0, 4));
@@ -41,7 +41,7 @@ internal partial class SheetRecordWriter
                 }
                 else if (groupBy == (DataValidationType)4)
                 {
-                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.dfe.Count - 1)
+                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
                         if (groupIndex == dateTime.DayOfYear + 1)
                         {
@@ -51,7 +51,7 @@ internal partial class SheetRecordWriter
                 }
                 else if (groupBy == (DataValidationType)3)
                 {
-                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.dfe.Count - 1)
+                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
                         if (dateTime.Hour == groupIndex - 1)
                         {
@@ -61,7 +61,7 @@ internal partial class SheetRecordWriter
                 }
                 else if (groupBy == (DataValidationType)2)
                 {
-                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.dfe.Count - 1)
+                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
                         if (dateTime.Minute == groupIndex - 1)
                         {
@@ -71,7 +71,7 @@ internal partial class SheetRecordWriter
                 }
                 else if (groupBy == (DataValidationType)1)
                 {
-                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.dfe.Count - 1)
+                    if (groupIndex != 0 && groupIndex != field.sxCache.antm.groupItems.Count - 1)
                     {
                         if (dateTime.Second == groupIndex - 1)
                         {

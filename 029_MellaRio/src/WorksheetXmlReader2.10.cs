@@ -85,7 +85,7 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (A_0.LocalName == "scene3d")
 			{
-				this.ReadTextElement2(A_0, A_1.GetTransition());
+				this.ReadSectionBody(A_0, A_1.GetTransition());
 			}
 			else
 			{
@@ -188,7 +188,7 @@ internal partial class WorksheetXmlReader2
 	private void ReadSectionBody(XmlTextReader A_0, ChartItem A_1)
 	{
 		ColorParser parser = new ColorParser(A_1, sheetContext, relationships, lookupTable);
-		parser.aypk(A_0, A_1.target);
+		parser.Read(A_0, A_1.target);
 	}
 
 	private ChartAnchorRecord ReadOptionalRecord(XmlTextReader A_0)

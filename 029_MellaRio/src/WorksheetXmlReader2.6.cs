@@ -138,7 +138,7 @@ internal partial class WorksheetXmlReader2
 
             if (reader.LocalName == "fullCalcOnLoad")
             {
-                ColorValue2 color = ColorParser.aypk(reader, new BindingCollection());
+                ColorValue2 color = ColorParser.Read(reader, new BindingCollection());
                 if (!color.IsSystem() && entry.FormatData().mxi().aygw() == FillKind.Solid)
                 {
                     entry.FormatData().mxi().aygx().arlv = color;

@@ -301,15 +301,15 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
-				ReadTextElement(reader, relationships.pvj().mxs());
+				ReadOptionalRecord(reader, relationships.pvj().mxs());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
-				ReadTextElement(reader, relationships.pvo().mxs());
+				ReadOptionalRecord(reader, relationships.pvo().mxs());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
-				ReadTextElement(reader, relationships.pvq().mxs());
+				ReadOptionalRecord(reader, relationships.pvq().mxs());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
