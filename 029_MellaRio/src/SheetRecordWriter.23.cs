@@ -51,7 +51,7 @@ internal partial class SheetRecordWriter
                 }
                 if (field.sxCache.RangeGroup != null && field.kind == MellaRio.AxisTypes.Grouped)
                 {
-                    int baseField = field.sxCache.RangeGroup.baseIndex;
+                    int baseField = field.sxCache.RangeGroup.parentIndex;
                     bool found = false;
                     for (int r = 0; r < A_1.Entries.Count; r++)
                     {
