@@ -302,7 +302,7 @@ internal partial class DocEnumConverter
 		{
 			return "Normal";
 		}
-		string text = ColorFormatter.GetBuiltInStyleName(style.StyleIdentifier, "");
+		string text = EmptyMarker.StyleIdentifierNameWithDefault(style.StyleIdentifier, "");
 		if (StringHelper.HasText(text))
 		{
 			string name = (string)CollectionUtil.GetValueOrDefault(LookupTable06, text, text);
@@ -319,7 +319,7 @@ internal partial class DocEnumConverter
 	private static string ResolveStyleName(string name, BuiltInStyleId styleId)
 	{
 		string mappedName = (string)CollectionUtil.GetValueOrDefault(LookupTable05, name, name);
-		BuiltInStyleId mappedId = ColorFormatter.GetBuiltInStyleId(mappedName);
+		BuiltInStyleId mappedId = EmptyMarker.ParseStyleIdentifier(mappedName);
 		if (styleId == BuiltInStyleId.User && mappedId != BuiltInStyleId.User)
 		{
 			name = string.Format("{0} ({1})", name, "user");

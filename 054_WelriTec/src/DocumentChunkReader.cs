@@ -732,15 +732,15 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return textBox;
     }
 
-    private ShapeInfo CreatePicture(ShapeRecordBuilder shape, FloatingShapeLayout properties)
+    private PictureComponent CreatePicture(ShapeRecordBuilder shape, FloatingShapeLayout properties)
     {
         BlipData container = ShapeRecordBuilder.ToPictureShape((OfficeArtRecord)shape);
-        ShapeInfo picture = null;
+        PictureComponent picture = null;
         if (container != null)
         {
             try
             {
-                picture = new ShapeInfo(container.GetImageData());
+                picture = new PictureComponent(container.GetImageData());
             }
             catch (ArgumentException)
             {
@@ -882,38 +882,38 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     {
         uint value = shape.GetPropertyValue(459);
         if (value != uint.MaxValue)
-            textBox.pes().ovj((float)value / 12700f);
+            textBox.pes().SetLineWidth((float)value / 12700f);
 
         value = shape.GetPropertyValue(461);
         if (value != uint.MaxValue)
-            textBox.pes().ovg((TextBoxLineStyle)value);
+            textBox.pes().SetLineStyle((TextBoxLineStyle)value);
 
         value = shape.GetPropertyValue(462);
         if (value != uint.MaxValue)
-            textBox.pes().ovg((LineDashing)value);
+            textBox.pes().SetLineDashing((LineDashing)value);
 
         value = shape.GetPropertyValue(133);
         if (value != uint.MaxValue)
-            textBox.pes().ovg((WrapMode)value);
+            textBox.pes().SetWrapMode((WrapMode)value);
 
         value = shape.GetPropertyValue(385);
         if (value != uint.MaxValue)
-            textBox.pes().ovg(ColorConverter.sfe(value));
+            textBox.pes().SetFillColor(ColorConverter.sfe(value));
 
         value = shape.GetPropertyValue(448);
         if (value != uint.MaxValue)
-            textBox.pes().ovj(ColorConverter.sfe(value));
+            textBox.pes().SetLineColor(ColorConverter.sfe(value));
 
         value = shape.GetPropertyValue(447);
         bool filled = (value & 16u) == 16u;
         if (!filled)
-            textBox.pes().ovg(System.Drawing.Color.Empty);
+            textBox.pes().SetFillColor(System.Drawing.Color.Empty);
 
         value = shape.GetPropertyValue(511);
         if (value != uint.MaxValue)
-            textBox.pes().ovg((value & 8u) == 0u);
+            textBox.pes().SetNoLine((value & 8u) == 0u);
 
-        textBox.pes().ovg((float)shape.GetPropertyValue(128));
+        textBox.pes().SetTextId((float)shape.GetPropertyValue(128));
 
         if (shape.GetShapeLayout() != null)
         {
@@ -922,68 +922,68 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             if (shape.GetShapeLayout().dwg() != uint.MaxValue)
                 textBox.pes().SetVerticalAlignment((ShapeVerticalAlignment)shape.GetShapeLayout().dwg());
             if (shape.GetShapeLayout().dwe() != uint.MaxValue)
-                textBox.pes().hoh((HorizontalOrigin)shape.GetShapeLayout().dwe());
+                textBox.pes().SetHorizontalOrigin((HorizontalOrigin)shape.GetShapeLayout().dwe());
             if (shape.GetShapeLayout().dwi() != uint.MaxValue)
-                textBox.pes().hoh((VerticalOrigin)shape.GetShapeLayout().dwi());
+                textBox.pes().SetVerticalOrigin((VerticalOrigin)shape.GetShapeLayout().dwi());
         }
 
         value = shape.GetPropertyValue(129);
         if (value != uint.MaxValue)
-            textBox.pes().ovo(value);
+            textBox.pes().SetMarginLeft(value);
 
         value = shape.GetPropertyValue(131);
         if (value != uint.MaxValue)
-            textBox.pes().ovj(value);
+            textBox.pes().SetMarginRight(value);
 
         value = shape.GetPropertyValue(130);
         if (value != uint.MaxValue)
-            textBox.pes().ovk(value);
+            textBox.pes().SetMarginTop(value);
 
         value = shape.GetPropertyValue(132);
         if (value != uint.MaxValue)
-            textBox.pes().ovg(value);
+            textBox.pes().SetMarginBottom(value);
     }
 
-    internal void ApplyPictureFormat(ShapeInfo picture, ShapeRecordBuilder shape)
+    internal void ApplyPictureFormat(PictureComponent picture, ShapeRecordBuilder shape)
     {
         byte[] data = shape.GetComplexProperty(897);
         if (data != null)
-            picture.lnk().njq(Encoding.Unicode.GetString(data).Replace(Spire.CompoundFile.Doc.ClipboardData.b("", 16), string.Empty));
+            picture.lnk().SetPictureName(Encoding.Unicode.GetString(data).Replace(Spire.CompoundFile.Doc.ClipboardData.b("", 16), string.Empty));
 
         uint value = shape.GetPropertyValue(265);
         if (value != uint.MaxValue)
         {
             if (value <= 4294934528u)
-                picture.lnk().njl((float)(50u + value / 655u));
+                picture.lnk().SetWidthPercent((float)(50u + value / 655u));
             else
-                picture.lnk().njl((float)((value - 4294934528u) / 655u));
+                picture.lnk().SetWidthPercent((float)((value - 4294934528u) / 655u));
         }
 
         value = shape.GetPropertyValue(264);
         if (value != uint.MaxValue && value < 64226u)
-            picture.lnk().njk((float)(value / 1310u));
+            picture.lnk().SetHeightPercent((float)(value / 1310u));
 
         value = shape.GetPropertyValue(319);
         if (value != uint.MaxValue)
         {
-            picture.lnk().njq(PictureColor.Automatic);
-            if (picture.lnk().njk() == 85f && picture.lnk().njn() == 15f)
+            picture.lnk().SetPictureColor(PictureColor.Automatic);
+            if (picture.lnk().GetWidthPercent() == 85f && picture.lnk().GetHeightPercent() == 15f)
             {
-                picture.lnk().njq(PictureColor.Washout);
+                picture.lnk().SetPictureColor(PictureColor.Washout);
             }
             else if ((value & 6u) == 6u)
             {
-                picture.lnk().njq(PictureColor.BlackAndWhite);
+                picture.lnk().SetPictureColor(PictureColor.BlackAndWhite);
             }
             else if ((value & 4u) != 0u)
             {
-                picture.lnk().njq(PictureColor.Grayscale);
+                picture.lnk().SetPictureColor(PictureColor.Grayscale);
             }
         }
 
         value = shape.GetPropertyValue(263);
         if (value != uint.MaxValue)
-            picture.lnk().njq(ColorConverter.sfe(value));
+            picture.lnk().SetOutlineColor(ColorConverter.sfe(value));
 
         value = shape.GetPropertyValue(258);
         if (value != uint.MaxValue)
@@ -991,7 +991,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             float cropLeft = (float)value / 65536f;
             if (cropLeft >= 65535f)
                 cropLeft -= 65536f;
-            picture.lnk().njt(cropLeft);
+            picture.lnk().SetCropLeft(cropLeft);
         }
 
         value = shape.GetPropertyValue(259);
@@ -1000,7 +1000,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             float cropRight = (float)value / 65536f;
             if (cropRight >= 65535f)
                 cropRight -= 65536f;
-            picture.lnk().njv(cropRight);
+            picture.lnk().SetCropTop(cropRight);
         }
 
         value = shape.GetPropertyValue(256);
@@ -1009,7 +1009,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             float cropTop = (float)value / 65536f;
             if (cropTop >= 65535f)
                 cropTop -= 65536f;
-            picture.lnk().njw(cropTop);
+            picture.lnk().SetCropRight(cropTop);
         }
 
         value = shape.GetPropertyValue(257);
@@ -1018,24 +1018,24 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             float cropBottom = (float)value / 65536f;
             if (cropBottom >= 65535f)
                 cropBottom -= 65536f;
-            picture.lnk().njy(cropBottom);
+            picture.lnk().SetCropBottom(cropBottom);
         }
 
         value = shape.GetPropertyValue(900);
         if (value != uint.MaxValue)
-            picture.lnk().njp((float)value / 12700f);
+            picture.lnk().SetHorizontalSpacing((float)value / 12700f);
 
         value = shape.GetPropertyValue(902);
         if (value != uint.MaxValue)
-            picture.lnk().njq((float)value / 12700f);
+            picture.lnk().SetVerticalSpacing((float)value / 12700f);
 
         value = shape.GetPropertyValue(903);
         if (value != uint.MaxValue)
-            picture.lnk().nka((float)value / 12700f);
+            picture.lnk().SetScaleY((float)value / 12700f);
 
         value = shape.GetPropertyValue(901);
         if (value != uint.MaxValue)
-            picture.lnk().njn((float)value / 12700f);
+            picture.lnk().SetScaleX((float)value / 12700f);
     }
 
     private int ReadChunkText(int length)

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using WelriTec;
 
-internal class DocumentEncryptor
+internal partial class DocumentEncryptor
 {
     internal void CheckPassword(CompoundStorage storage, string tableStreamName, string password)
     {
@@ -126,7 +126,7 @@ internal class DocumentEncryptor
 
         try
         {
-            valid = provider.__n5feceb66ffc86f38d952786c(password);
+            valid = provider.VerifyPassword(password);
         }
         finally
         {
@@ -171,7 +171,7 @@ internal class DocumentEncryptor
         {
             CryptoKeyInfo keyInfo = header.acee();
             CryptoAlgorithmInfo algorithm = header.acea();
-            IntPtr key = provider.__n5feceb66ffc86f38d952786c(password, keyInfo.acct(), block, algorithm.acdr());
+            IntPtr key = provider.DeriveKey(password, keyInfo.acct(), block, algorithm.acdr());
             while ((long)position < length)
             {
                 int read = source.Read(array, 0, 16);
@@ -183,17 +183,17 @@ internal class DocumentEncryptor
                         read++;
                     }
                 }
-                array = provider.__n5feceb66ffc86f38d952786c(key, array);
+                array = provider.Decrypt(key, array);
                 stream.Write(array, 0, 16);
                 position += 16;
                 if (position % 512 == 0)
                 {
                     block += 1U;
-                    NativeCryptoApi.CryptDestroyKey(key);
-                    key = provider.__n5feceb66ffc86f38d952786c(password, keyInfo.acct(), block, algorithm.acdr());
+                    NativeCrypto.CryptDestroyKey(key);
+                    key = provider.DeriveKey(password, keyInfo.acct(), block, algorithm.acdr());
                 }
             }
-            NativeCryptoApi.CryptDestroyKey(key);
+            NativeCrypto.CryptDestroyKey(key);
         }
         finally
         {

@@ -70,8 +70,8 @@ internal partial class StyleNameCache
         }
         else
         {
-            name = ColorFormatter.jpl(style.StyleIdentifier, style.Name);
-            name = ColorFormatter.jpw(name);
+            name = EmptyMarker.StyleIdentifierNameWithDefault(style.StyleIdentifier, style.Name);
+            name = EmptyMarker.ResolveStyleName(name);
         }
         int istd = style.Istd;
         string uniqueName = CreateUniqueAlias(BookmarkStart.b("", 6), name);

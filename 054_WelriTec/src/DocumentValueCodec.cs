@@ -183,11 +183,11 @@ internal class DocumentValueCodec
 		for (int i = 0; i < shade.Length; i++)
 		{
 			if (i==0)
-				sb.Append(string.Format(("Window"), 0, ColorFormatter.ToColorString(shade[i].Color)));
+				sb.Append(string.Format(("Window"), 0, ColorParser.FormatColor(shade[i].Color)));
 			else if (i == shade.Length - 1)
-				sb.Append(string.Format(("Window"), 1, ColorFormatter.ToColorString(shade[i].Color)));
+				sb.Append(string.Format(("Window"), 1, ColorParser.FormatColor(shade[i].Color)));
 			else
-				sb.Append(string.Format(("Window"), FormatFixedPointValue(shade[i].Position), ColorFormatter.ToColorString(shade[i].Color)));
+				sb.Append(string.Format(("Window"), FormatFixedPointValue(shade[i].Position), ColorParser.FormatColor(shade[i].Color)));
 		}
 		if (sb.Length <= 0)
 		{
@@ -268,7 +268,7 @@ internal class DocumentValueCodec
 			if (color.HasColor())
 			{
 				Color cc = color.GetColor();
-				return ColorFormatter.ToColorString(cc);
+				return ColorParser.FormatColor(cc);
 			}
 		}
 		return s;

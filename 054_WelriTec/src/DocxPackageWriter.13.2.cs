@@ -9,7 +9,7 @@ internal partial class DocxPackageWriter : IDisposable
   {
     if (cell == null)
       return 1;
-    int cellIndex = cell.apa();
+    int cellIndex = cell.Index;
     Table ownerTable = cell.OwnerRow.OwnerTable;
     float tableWidth = ownerTable.GetTableWidth(ownerTable);
     float fullWidth = tableWidth * 20f;

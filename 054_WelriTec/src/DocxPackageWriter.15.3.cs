@@ -10,7 +10,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         else if (table.TableGrid.Count != 0)
             FormatIntList(table.TableGrid);
 
-        if (table.bgd != null && table.TrackTableGrid.Count != 0)
+        if (table.TableGridRevision != null && table.TrackTableGrid.Count != 0)
         {
             writer.vcr(WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)]);
             writer.vcq(WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)], NextId2());
@@ -90,6 +90,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         writer.vcq();
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER153_WRITEITEM_COPY
     internal void WriteItem(WelriTec.Fields.ParagraphBase item)
     {
         bool revisionWritten;
@@ -275,4 +276,5 @@ internal partial class DocxPackageWriter : System.IDisposable
         ProcessParagraph((WelriTec.Fields.ParagraphBase)ruby.adby());
         writer.vcq();
     }
+#endif
 }

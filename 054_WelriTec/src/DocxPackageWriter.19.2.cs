@@ -10,12 +10,12 @@ internal partial class DocxPackageWriter : System.IDisposable {
         string imageKey = string.Empty;
         System.Drawing.Image image = null;
         string id = null;
-        string code = field.pl();
+        string code = field.GetFieldCodeText();
         code = code.Trim();
         string[] parts = code.Split('\"');
         string url = string.Empty;
         string remainTxt = string.Empty;
-        bool ifExist = field.pk();
+        bool ifExist = field.NextSibling is WelriTec.Fields.MergeField;
         if (!ifExist) {
             if (parts.Length > 1) {
                 url = parts[1];
@@ -55,7 +55,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         foreach (WelriTec.DocumentObject item in field.Range) {
             if ((item is WelriTec.Fields.DocPicture)) {
                 picture = (item as WelriTec.Fields.DocPicture);
-                picture.aok(field.Owner);
+                picture.SetOwner(field.Owner);
                 pictureFound = true;
                 break;
             }
@@ -67,7 +67,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             }
             picture = new WelriTec.Fields.DocPicture(field.Document);
             picture.LoadImage(image);
-            picture.aok(field.Owner);
+            picture.SetOwner(field.Owner);
         }
         if (autoFlush) {
             imageKey = this.ResolveImageSource(picture, false, null);
@@ -155,7 +155,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         string id = this.NextIdentifier();
         WelriTec.HeaderFooter anchor = field.OwnerParagraph.GetOwnerHeaderFooter();
         if ((anchor == null)) {
-            klf().Add(id, url);
+            GetMetaMap().Add(id, url);
             return id;
         }
         string identification = string.Empty;
@@ -168,14 +168,14 @@ internal partial class DocxPackageWriter : System.IDisposable {
             }
         }
         
-        if (kld().ContainsKey(identification)) {
+        if (GetNestedMetaMap().ContainsKey(identification)) {
             System.Collections.Generic.Dictionary<string, string> temp = placeholderGroups[identification];
             temp.Add(id, url);
         }
         else {
             System.Collections.Generic.Dictionary<string, string> temp = new System.Collections.Generic.Dictionary<string, string>();
             temp.Add(id, url);
-            kld().Add(identification, temp);
+            GetNestedMetaMap().Add(identification, temp);
         }
         return id;
     }
@@ -187,7 +187,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
     /// <returns>The next item, or null when there is none.</returns>
     private WelriTec.Fields.ParagraphBase GetNextItem(WelriTec.Fields.ParagraphBase item) {
         WelriTec.Documents.Paragraph owner = null;
-        WelriTec.BodyRegion region = null;
+        WelriTec.DocumentObject region = null;
         int index = 0;
         if ((item.NextSibling != null)) {
             return (item.NextSibling as WelriTec.Fields.ParagraphBase);

@@ -206,7 +206,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             {
                 picture.LoadImage(textBox.Format.FillEfects.ImageBytes);
             }
-            picture.SetOwner(textBox.Owner);
+            picture.DetachedOwner = textBox.Owner;
             string imageId = ResolveImageSource(picture, false, null);
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);
             writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);

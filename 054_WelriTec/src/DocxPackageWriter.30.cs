@@ -88,7 +88,7 @@ internal partial class DocxPackageWriter : IDisposable
 			if (fieldMark.CharacterFormat.IsDefault && field != null)
 			{
 				fieldMark.CharacterFormat.ImportContainer(field.CharacterFormat);
-				fieldMark.CharacterFormat.jea(field.CharacterFormat);
+				fieldMark.CharacterFormat.CopyFormatFrom(field.CharacterFormat);
 			}
 			CharacterFormat format = PeekPendingField() != null ? PeekPendingField().CharacterFormat : fieldMark.CharacterFormat;
 			WriteRunProperties(format);

@@ -11,8 +11,8 @@ internal partial class DocxPackageWriter : IDisposable
     private IDocumentObject GetPictureContainer(DocPicture picture)
     {
         DocumentObject owner = picture.Owner;
-        if (owner == null && picture.ahz != null)
-            owner = picture.ahz;
+        if (owner == null && picture.DetachedOwner != null)
+            owner = picture.DetachedOwner;
 
         Paragraph paragraph = null;
         if (picture.Owner is DocOleObject)
@@ -28,7 +28,7 @@ internal partial class DocxPackageWriter : IDisposable
         else if (owner is Paragraph)
             paragraph = (Paragraph)owner;
         else if (owner is ShapeGroup)
-            paragraph = ((ParagraphBase)owner).hg();
+            paragraph = ((ParagraphBase)owner).OwnerParagraph;
 
         DocumentObject container = paragraph.Owner;
         while (container != null && !(container is HeaderFooter))

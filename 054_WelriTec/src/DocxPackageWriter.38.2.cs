@@ -88,21 +88,21 @@ partial class DocxPackageWriter : IDisposable
 				Body body = textRange.OwnerParagraph.Owner as Body;
 
 				newPara.Format.ImportContainer(prevPara.Format);
-				newPara.Format.jcs(prevPara.Format);
+				newPara.Format.CopyFormatFrom(prevPara.Format);
 				newPara.ListFormat.ImportContainer(prevPara.ListFormat);
 				if (prevPara.StyleName != null) {
 					newPara.ApplyStyle(prevPara.StyleName);
 				}
 
 				newPara.BreakCharacterFormat.ImportContainer(prevPara.BreakCharacterFormat);
-				newPara.BreakCharacterFormat.jcs(prevPara.BreakCharacterFormat);
+				newPara.BreakCharacterFormat.CopyFormatFrom(prevPara.BreakCharacterFormat);
 				int insertIndex = prevPara.Index + 1;
 				body.ChildObjects.Insert(insertIndex, newPara);
 				newText.Text = secondStr;
 				newText.CharacterFormat.ImportContainer(textRange.CharacterFormat);
-				newText.CharacterFormat.jcs(textRange.CharacterFormat);
+				newText.CharacterFormat.CopyFormatFrom(textRange.CharacterFormat);
 				newPara.Items.Insert(0, newText);
-				MoveChildObject(newPara, prevPara, textRange.apa() + 1);
+				MoveChildObject(newPara, prevPara, textRange.Index + 1);
 			}
 			
 			void ApplyLineFormatting() {
@@ -190,7 +190,7 @@ partial class DocxPackageWriter : IDisposable
 					if ((child is Field && !(child is MergeField)) || child is FormField) {
 						target.ChildObjects.InnerList.Add(child);
 						source.ChildObjects.InnerList.RemoveAt(index);
-						target.LastChild.aok(target);
+						target.LastChild.SetOwner(target);
 						ParagraphBase paragraphItem = child as ParagraphBase;
 						paragraphItem.StartPos = target.ChildObjects.Count > 1 ? 
 									   (target.ChildObjects.InnerList[target.ChildObjects.InnerList.Count - 2] as ParagraphBase).EndPos : 0;

@@ -9,6 +9,7 @@ using seg = WelriTec.BookmarkStart;
 
 internal partial class DocxPackageWriter : IDisposable
 {
+#if WELRITEC_DOCXPACKAGEWRITER442_NUMBERING_COPY // the numbering part writer again: built in DocxPackageWriter.45 (WriteNumbering)
     private void Export()
     {
         MemoryStream stream = null;
@@ -154,6 +155,7 @@ internal partial class DocxPackageWriter : IDisposable
             num++;
         }
     }
+#endif
 
     private void WriteLevel(ListLevel level, int levelIndex)
     {

@@ -186,16 +186,16 @@ internal partial class DocxPackageWriter : System.IDisposable {
         return BookmarkStart.b("", 3);
     }
     private int NextSequence() {
-        return sequence = sequence + 1;
+        return idCounter = idCounter + 1;
     }
     private int NextOrdinal() {
-        return flags = flags + 1;
+        return relationshipIndex = relationshipIndex + 1;
     }
     private int NextPosition() {
-        return position = position + 1;
+        return tableCounter = tableCounter + 1;
     }
     private int NextRevision() {
-        return bufferSize = bufferSize + 1;
+        return nextListId = nextListId + 1;
     }
     private string NormalizeLineBreaks(string text) {
         text = text.Replace(System.Environment.NewLine, '\r'.ToString());
@@ -248,17 +248,17 @@ internal partial class DocxPackageWriter : System.IDisposable {
         else if (container is WelriTec.Fields.Footnote) {
             WelriTec.Fields.Footnote footnote = container as WelriTec.Fields.Footnote;
             if (footnote.FootnoteType == WelriTec.FootnoteType.Footnote) {
-                knc().Add(key, entry);
+                GetEntryTableC().Add(key, entry);
             }
             else {
-                knd().Add(key, entry);
+                GetEntryTableD().Add(key, entry);
             }
         }
         else if (container is WelriTec.Fields.Comment) {
-            knb().Add(key, entry);
+            GetEntryTableB().Add(key, entry);
         }
         else {
-            kna().Add(key, entry);
+            GetEntryTableA().Add(key, entry);
         }
     }
     private WelriTec.Fields.ParagraphBase FindTocParagraph(WelriTec.Fields.ParagraphBase item) {

@@ -7,5 +7,6 @@ internal enum FeatureFlags2
 	Feature1 = 1,
 	Feature2 = 2,
 	Feature4 = 4,
-	Feature8 = 8
+	Feature8 = 8,
+	ShadeDefault = 0x4000000B // the fill shade type (key 412) the VML importer sets and the shape writers test for (ShapeWriter.3: 1073741835)
 }

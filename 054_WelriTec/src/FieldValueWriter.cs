@@ -205,7 +205,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         }
         if (value is System.Drawing.Color)
         {
-            this.WriteNonEmptyText(name, ColorFormatter.ᜁ((System.Drawing.Color)value));
+            this.WriteNonEmptyText(name, ColorParser.FormatColor((System.Drawing.Color)value));
             return;
         }
 

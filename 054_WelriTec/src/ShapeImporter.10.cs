@@ -251,7 +251,7 @@ internal partial class ShapeImporter
 		shapeObject.SetAttr(508, false);
 		shapeObject.SetAttr(4097, TextWrappingStyle.Inline);
 		shapeObject.SetAttr(127, true);
-		shapeObject.SetAttr(4096, AlignmentKind2.None);
+		shapeObject.SetAttr(4096, FlipKind.None);
 		shapeObject.SetAttr(4103, "r:embed");
 		shapeObject.SetAttr(958, true);
 		shapeObject.SetAttr(951, false);
@@ -270,8 +270,8 @@ internal partial class ShapeImporter
 			case "a:prstGeom":
 			{
 				shapeObject.SetAttr(922, c);
-				ImageSourceKind imageSourceKind = EnumFormatter.ParseImageSourceKind(c);
-				if (imageSourceKind != ImageSourceKind.Unknown)
+				ScriptLanguage imageSourceKind = ShapeEnumConverter.ParseScriptLanguage(c);
+				if (imageSourceKind != ScriptLanguage.None)
 				{
 					shapeObject.SetAttr(920, imageSourceKind);
 				}
@@ -298,7 +298,7 @@ internal partial class ShapeImporter
 				num = shape.Top - context.ToPoints();
 				shape.Top = context.ToPoints();
 			}
-			shape.AdjustHeight(num);
+			shape.SetHeight(num);
 		}
 	}
 
@@ -312,7 +312,7 @@ internal partial class ShapeImporter
 				num = shape.Left - context.ToPoints();
 				shape.Left = context.ToPoints();
 			}
-			shape.AdjustWidth(num);
+			shape.SetWidth(num);
 		}
 	}
 

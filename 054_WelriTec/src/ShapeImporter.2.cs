@@ -143,7 +143,7 @@ internal partial class ShapeImporter
 				{
 					coordSize = new System.Drawing.Size(1000, 1000);
 				}
-				shape.uj(coordSize);
+				shape.CoordSize = coordSize;
 				break;
 			}
 			case 16:
@@ -170,10 +170,10 @@ internal partial class ShapeImporter
 				shape.__n5feceb66ffc86f38d952786c(385, CssColorCodec.ParseColor(value));
 				break;
 			case 23:
-				shape.__n5feceb66ffc86f38d952786c(777, (ShapeGeometryInfo)reader.jho());
+				shape.__n5feceb66ffc86f38d952786c(777, (ProtectionType2)reader.jho());
 				break;
 			case 24:
-				shape.__n5feceb66ffc86f38d952786c(778, (ShapeLayoutInfo)reader.jho());
+				shape.__n5feceb66ffc86f38d952786c(778, (ResultCode)reader.jho());
 				break;
 			case 25:
 				shape.__n5feceb66ffc86f38d952786c(771, ShapeEnumConverter.ParseConnectorType(value));
@@ -406,13 +406,13 @@ internal partial class ShapeImporter
 				ApplyShapeOptions(shape, reader);
 				break;
 			case 7:
-				ApplyElementSettings(shape, reader);
+				ApplyShadowOptions(shape, reader);
 				break;
 			case 8:
-				ApplyElementValues(shape, reader);
+				ApplyExtrusionOptions(shape, reader);
 				break;
 			case 9:
-				ApplyElementRanges(shape, reader);
+				ApplyFormulas(shape, reader);
 				break;
 			case 10:
 				ApplyShapeAttributes(shape, reader);

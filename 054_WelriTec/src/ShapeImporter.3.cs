@@ -107,7 +107,7 @@ internal partial class ShapeImporter
 
     private static void SetIntProperty(WelriTec.Fields.Shape.ShapeBase shape, int key, string value)
     {
-        int num = MeasureConverter.ParseMeasure(value);
+        int num = MeasureConverter.ParseTrailingNumber(value);
         if (num == int.MinValue)
         {
             return;
@@ -117,7 +117,7 @@ internal partial class ShapeImporter
 
     private static void ApplyShapeEntries(WelriTec.Fields.Shape.ShapeBase shape, string style, DocumentContext context, DocumentReader reader, bool isTopLevel)
     {
-        ItemValue[] array = ParseItemList(style);
+        NameValue[] array = ParseItemList(style);
         bool flag = true;
         for (int i = 0; i < array.Length; i++)
         {
@@ -245,16 +245,16 @@ internal partial class ShapeImporter
             SetTextAttribute(shape, 903, value);
             return;
         case 16:
-            shape.SetShapeAttribute(911, (object)AttributeParser.ParseHorizontalPosition(value));
+            shape.SetShapeAttribute(911, (object)EnumStringMaps.ShapeHorizontalAlignmentFromName(value));
             return;
         case 17:
-            shape.SetShapeAttribute(912, (object)AttributeParser.ParseHorizontalRelation(value));
+            shape.SetShapeAttribute(912, (object)EmptyMarker.ParseRelativeHorizontalPosition(value));
             return;
         case 18:
-            shape.SetShapeAttribute(913, (object)AttributeParser.ParseVerticalPosition(value));
+            shape.SetShapeAttribute(913, (object)EnumStringMaps.ShapeVerticalAlignmentFromName(value));
             return;
         case 19:
-            shape.SetShapeAttribute(914, (object)AttributeParser.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
+            shape.SetShapeAttribute(914, (object)EmptyMarker.ParseRelativeVerticalPositionWithDefault(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
             return;
         case 20:
             shape.SetShapeAttribute(133, (object)ShapeEnumConverter.ParseTextBoxWrapMode(value));
@@ -277,10 +277,10 @@ internal partial class ShapeImporter
             shape.SetShapeAttribute(1985, (object)NumberParser.ParseDistance(value));
             return;
         case 27:
-            shape.SetShapeAttribute(1988, (object)AttributeParser.ParseWidthRelation(value));
+            shape.SetShapeAttribute(1988, (object)EmptyMarker.ParseRelativeWidth(value));
             return;
         case 28:
-            shape.SetShapeAttribute(1989, (object)AttributeParser.ParseHeightRelation(value));
+            shape.SetShapeAttribute(1989, (object)EmptyMarker.ParseRelativeHeight(value));
             return;
         default:
             return;

@@ -101,11 +101,11 @@ internal partial class ShapeImporter
 				case 16:
 					if (value == WelriTec.BookmarkStart.b("", stringKey))
 					{
-						shape.SetShapeProperty(412, BoolOptionValue.ShadeDefault);
+						shape.SetShapeProperty(412, FeatureFlags2.ShadeDefault);
 					}
 					else
 					{
-						shape.SetShapeProperty(412, BoolOptionValue.None);
+						shape.SetShapeProperty(412, FeatureFlags2.None);
 					}
 					break;
 				case 17:
@@ -132,11 +132,11 @@ internal partial class ShapeImporter
 			string gradientType = reader.GetAttribute(WelriTec.BookmarkStart.b("", stringKey), "");
 			if (gradientType == WelriTec.BookmarkStart.b("", stringKey))
 			{
-				shape.SetShapeProperty(384, EnumOptionValue.ShadeCenter);
+				shape.SetShapeProperty(384, WelriTec.Fields.Shape.FillType.ShadeCenter);
 			}
 			else if (gradientType == WelriTec.BookmarkStart.b("", stringKey))
 			{
-				shape.SetShapeProperty(384, EnumOptionValue.ShadeRadial);
+				shape.SetShapeProperty(384, WelriTec.Fields.Shape.FillType.ShadeUnscale);
 			}
 		}
 	}

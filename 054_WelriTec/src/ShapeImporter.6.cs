@@ -161,20 +161,20 @@ internal partial class ShapeImporter
       {
         ';'
       });
-      TextBoxRect[] rects = new TextBoxRect[strArray1.Length];
+      StoreGroup[] rects = new StoreGroup[strArray1.Length];
       for (int index = 0; index < strArray1.Length; ++index)
       {
         string[] strArray2 = strArray1[index].Split(new char[1]
         {
           ','
         });
-        TextBoxRect rect = new TextBoxRect();
+        StoreGroup rect = new StoreGroup();
         if (strArray2.Length == 4)
         {
-          rect.cvf = SpecFormatter.ParseOffset(strArray2[0]);
-          rect.cvg = SpecFormatter.ParseOffset(strArray2[1]);
-          rect.cvh = SpecFormatter.ParseOffset(strArray2[2]);
-          rect.cvi = SpecFormatter.ParseOffset(strArray2[3]);
+          rect.HeadBucket = SpecFormatter.ParseOffset(strArray2[0]);
+          rect.BodyBucket = SpecFormatter.ParseOffset(strArray2[1]);
+          rect.TailBucket = SpecFormatter.ParseOffset(strArray2[2]);
+          rect.FooterBucket = SpecFormatter.ParseOffset(strArray2[3]);
         }
         rects[index] = rect;
       }
@@ -267,11 +267,11 @@ internal partial class ShapeImporter
     /// <param name="text">The style text.</param>
     private static void ApplyShapeStyleText(WelriTec.Fields.Shape.ShapeBase shape, string text)
     {
-      ItemValue[] items = ShapeImporter.ParseItemList(text);
+      NameValue[] items = ShapeImporter.ParseItemList(text);
       for (int index = 0; index < items.Length; ++index)
       {
-        string value = items[index].zpf();
-        string name = items[index].zpe();
+        string value = items[index].GetValue();
+        string name = items[index].GetName();
         if (name == null)
           continue;
         if (LookupTables.aibr == null)
@@ -412,7 +412,7 @@ internal partial class ShapeImporter
         else
           reader.jht();
       }
-      FormulaState[] states = (FormulaState[]) list.ToArray(typeof (FormulaState));
+      EdgeFlags[] states = (EdgeFlags[]) list.ToArray(typeof (EdgeFlags));
       shape.__n5feceb66ffc86f38d952786c(341, states);
     }
 
@@ -421,13 +421,13 @@ internal partial class ShapeImporter
     /// </summary>
     /// <param name="reader">The style property values list.</param>
     /// <returns>Returns the specified point with various parameter.</returns>
-    private static FormulaState ReadShapeGeometry(DocumentReader reader)
+    private static EdgeFlags ReadShapeGeometry(DocumentReader reader)
     {
-      FormulaState state = new FormulaState();
-      state.ucp = new TitledValue(int.MinValue);
-      state.ucq = new TitledValue(int.MaxValue);
-      state.ucr = new TitledValue(int.MinValue);
-      state.ucs = new TitledValue(int.MaxValue);
+      EdgeFlags state = new EdgeFlags();
+      state.LeftEdge = new TitledValue(int.MinValue);
+      state.RightEdge = new TitledValue(int.MaxValue);
+      state.InsideEdge = new TitledValue(int.MinValue);
+      state.OutsideEdge = new TitledValue(int.MaxValue);
       while (reader.jhw())
       {
         string value = reader.jhn();
@@ -474,41 +474,41 @@ internal partial class ShapeImporter
         {
           case 0:
             ShapeOffset offset = ShapeImporter.ParseCoordinatePair(value);
-            state.ucl = offset.izv();
-            state.ucm = offset.izw();
+            state.PrimaryOptions = offset.GetFirst();
+            state.SecondaryOptions = offset.GetSecond();
             continue;
           case 1:
-            state.uci = true;
+            state.Selected = true;
             continue;
           case 2:
-            state.uch = true;
+            state.Visible = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucn = point.GetFirst();
-            state.uco = point.GetSecond();
+            state.TopEdge = point.GetFirst();
+            state.BottomEdge = point.GetSecond();
             continue;
           case 3:
-            state.ucg = true;
+            state.Highlighted = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucn = point.GetFirst();
-            state.uco = point.GetSecond();
+            state.TopEdge = point.GetFirst();
+            state.BottomEdge = point.GetSecond();
             continue;
           case 4:
-            state.uce = true;
+            state.Hidden = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucp = point.GetFirst();
-            state.ucq = point.GetSecond();
+            state.LeftEdge = point.GetFirst();
+            state.RightEdge = point.GetSecond();
             continue;
           case 5:
-            state.ucf = true;
+            state.Locked = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucp = point.GetFirst();
-            state.ucq = point.GetSecond();
+            state.LeftEdge = point.GetFirst();
+            state.RightEdge = point.GetSecond();
             continue;
           case 6:
-            state.ucf = true;
+            state.Locked = true;
             point = ShapeImporter.ParseRangePair(value);
-            state.ucr = point.GetFirst();
-            state.ucs = point.GetSecond();
+            state.InsideEdge = point.GetFirst();
+            state.OutsideEdge = point.GetSecond();
             continue;
           default:
             continue;

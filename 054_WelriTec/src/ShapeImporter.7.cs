@@ -14,19 +14,19 @@ internal partial class ShapeImporter {
             return new TitledValue(NumberParser.ParseInt(value), false);
         }
     }
-    private static FormulaOperand ParseTypedValue(string value) {
+    private static DimensionValue ParseTypedValue(string value) {
         if (value.StartsWith("@")) {
-            return new FormulaOperand(FillMode.Formula, NumberParser.ParseInt(value.TrimStart('@')));
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.Formula, NumberParser.ParseInt(value.TrimStart('@')));
         } else if (value.StartsWith("#")) {
-            return new FormulaOperand(FillMode.Adjustment, NumberParser.ParseInt(value.TrimStart('#')));
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.Adjust, NumberParser.ParseInt(value.TrimStart('#')));
         } else if (value == "end") {
-            return new FormulaOperand(FillMode.End, 0);
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.RightBottom, 0);
         } else if (value == "center") {
-            return new FormulaOperand(FillMode.Center, 0);
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.Center, 0);
         } else if (value == "begin") {
-            return new FormulaOperand(FillMode.Begin, 0);
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.LeftTop, 0);
         } else {
-            return new FormulaOperand(FillMode.Constant, NumberParser.ParseInt(value));
+            return new DimensionValue(WelriTec.Fields.Shape.HandlePositionType.Unknown, NumberParser.ParseInt(value));
         }
     }
     private static void WriteAttribute(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader) {
@@ -83,7 +83,7 @@ internal partial class ShapeImporter {
         int index;
         string name;
         string value;
-        ItemValue[] items;
+        NameValue[] items;
         string flowValue;
         string flowAltValue;
         items = ParseItemList(style);
@@ -167,7 +167,7 @@ internal partial class ShapeImporter {
     private static void WriteShapeOptions(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader) {
         string name;
         System.Collections.ArrayList entries;
-        CellEntry[] entryArray;
+        IntTriple[] entryArray;
         entries = new System.Collections.ArrayList();
         while (reader.ReadNextChild("zoom")) {
             if ((name = reader.GetLocalName()) == null) {
@@ -177,23 +177,23 @@ internal partial class ShapeImporter {
                 entries.Add(ReadShapeOption(reader));
             }
         }
-        entryArray = (CellEntry[])entries.ToArray(typeof(CellEntry));
+        entryArray = (IntTriple[])entries.ToArray(typeof(IntTriple));
         shape.SetShapeAttribute(1284, entryArray);
     }
-    private static CellEntry ReadShapeOption(DocumentReader reader) {
+    private static IntTriple ReadShapeOption(DocumentReader reader) {
         string value;
         string name;
-        CellEntry entry;
-        entry = new CellEntry();
+        IntTriple entry;
+        entry = new IntTriple();
         while (reader.MoveToNextAttribute()) {
             value = reader.GetValue();
             name = reader.GetLocalName();
             if (name == "hue") {
-                entry.Hue = StringEncoder.ParseValue(value);
+                entry.First = ValueFormatter.ComputeCrc(value);
             } else if (name == "saturation") {
-                entry.Saturation = StringEncoder.ParseValue(value);
+                entry.Second = ValueFormatter.ComputeCrc(value);
             } else if (name == "luminance") {
-                entry.Luminance = StringEncoder.ParseValue(value);
+                entry.Third = ValueFormatter.ComputeCrc(value);
             }
         }
         return entry;

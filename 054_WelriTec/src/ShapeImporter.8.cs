@@ -125,7 +125,7 @@ internal partial class ShapeImporter
     {
         BorderFormat2 result;
         result = new BorderFormat2();
-        result.acwa((CssColorCodec.ParseColor(text)));
+        result.Color = (CssColorCodec.ParseColor(text));
         return result;
     }
 
@@ -275,7 +275,7 @@ internal partial class ShapeImporter
         {
             value = parts[index];
             if (value != "")
-                shape.__n5feceb66ffc86f38d952786c(key, (object)(StringEncoder.ryr(value)));
+                shape.__n5feceb66ffc86f38d952786c(key, (object)(ValueFormatter.ParseFixedPoint(value)));
             index++;
         }
     }
@@ -397,28 +397,28 @@ internal partial class ShapeImporter
         return result;
     }
 
-    private static ItemValue[] ParseItemList(string text)
+    private static NameValue[] ParseItemList(string text)
     {
         string[] parts;
-        ItemValue[] items;
+        NameValue[] items;
         int index;
 
         parts = text.Split(';');
-        items = new ItemValue[parts.Length];
+        items = new NameValue[parts.Length];
 
         for (index = 0; index < parts.Length; index++)
         {
-            items[index] = ItemValue.zpf(parts[index]);
+            items[index] = NameValue.Parse(parts[index]);
         }
 
         return RemoveNullItems(items);
     }
 
-    private static ItemValue[] RemoveNullItems(ItemValue[] items)
+    private static NameValue[] RemoveNullItems(NameValue[] items)
     {
         int count;
         int index;
-        ItemValue[] result;
+        NameValue[] result;
         int copyIndex;
 
         count = 0;
@@ -430,7 +430,7 @@ internal partial class ShapeImporter
             }
         }
 
-        result = new ItemValue[count];
+        result = new NameValue[count];
 
         for (copyIndex = 0; copyIndex < result.Length; copyIndex++)
         {

@@ -5,19 +5,19 @@ internal partial class ShapeImporter
     private static void ApplyWidthPercent(ShapeBase shape, string value)
     {
         double percent = default;
-        var context = new LayoutContext(value);
-        if (context.IsPercentage())
+        var context = new MeasurementParser(value);
+        if (context.IsUnitThree)
         {
-            percent = context.GetPercentage() / 100d;
+            percent = context.ToWholeNumber() / 100d;
         }
         else
         {
-            if (!context.IsMeasure())
+            if (!context.IsUnitTwo)
             {
                 return;
             }
 
-            percent = UnitConverter2.FromMeasure(context.GetMeasure());
+            percent = UnitConverter2.FixedToDouble(context.ToFixedPointOrWhole());
         }
 
         double clamped;
@@ -31,7 +31,7 @@ internal partial class ShapeImporter
         }
 
         percent = clamped;
-        int width = AngleMath.RoundToInt(percent * shape.CoordSizeWidth);
+        int width = MathUtil.RoundToInt(percent * shape.CoordSizeWidth);
         shape.SetAttribute(327, width);
     }
 

@@ -139,14 +139,14 @@ internal partial class DocxReader : IDisposable
 				}
 				return internerTextbox;
 			}
-			HeaderFooter headerFooter = items.aov();
-			if (headerFooter != null && (headerFooter.Type == HeaderFooterType.HeaderOdd || headerFooter.Type == HeaderFooterType.HeaderFirstPage || headerFooter.Type == HeaderFooterType.HeaderEven) && shapeBase.ShapePr.jcv(192) && shapeBase.Name.StartsWith(BookmarkStart.b("キ", 18)))
+			HeaderFooter headerFooter = items.GetOwnerHeaderFooter();
+			if (headerFooter != null && (headerFooter.Type == HeaderFooterType.HeaderOdd || headerFooter.Type == HeaderFooterType.HeaderFirstPage || headerFooter.Type == HeaderFooterType.HeaderEven) && shapeBase.ShapePr.HasValue(192) && shapeBase.Name.StartsWith(BookmarkStart.b("キ", 18)))
 			{
 				if (document.Watermark.Type == WatermarkType.NoWatermark)
 				{
 					headerFooter.WriteWatermark = true;
 				}
-				headerFooter.Watermark = (shapeBase as ShapeObject).to();
+				headerFooter.Watermark = (shapeBase as ShapeObject).CreateTextWatermark();
 				return null;
 			}
 			if (shapeBase.ShapeType != ShapeType.Image && shapeBase.ShapeType != ShapeType.NonPrimitive && shapeBase.ShapeType != ShapeType.CustomShape)
@@ -163,7 +163,7 @@ internal partial class DocxReader : IDisposable
 				{
 					headerFooter.WriteWatermark = true;
 				}
-				headerFooter.Watermark = (shapeBase as ShapeObject).tp();
+				headerFooter.Watermark = (shapeBase as ShapeObject).CreatePictureWatermark();
 				return null;
 			}
 			DocPicture imageData = (shapeBase as ShapeObject).ImageData;

@@ -137,17 +137,17 @@ internal partial class DocxReader : System.IDisposable
                     themeShade = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 3), namespaceUris[WelriTec.BookmarkStart.b("", 3)]);
                     if (!string.IsNullOrEmpty(themeColor))
                     {
-                        A_1.TextThemeColor.hql(themeColor);
+                        A_1.TextThemeColor.ThemeColor = themeColor;
                         if (!string.IsNullOrEmpty(themeTint))
                         {
-                            A_1.TextThemeColor.hqm(themeTint);
+                            A_1.TextThemeColor.ThemeTint = themeTint;
                         }
                         if (!string.IsNullOrEmpty(themeShade))
                         {
-                            A_1.TextThemeColor.hqo(themeShade);
+                            A_1.TextThemeColor.ThemeShade = themeShade;
                         }
-                        themeColorValue = A_1.TextThemeColor.hqo();
-                        A_1.ajop(themeColorValue.IsEmpty ? ParseColor(colorValue) : themeColorValue);
+                        themeColorValue = A_1.TextThemeColor.ResolveColor();
+                        A_1.SetTextColor(themeColorValue.IsEmpty ? ParseColor(colorValue) : themeColorValue);
                     }
                     else if (colorValue != null)
                     {
@@ -155,7 +155,7 @@ internal partial class DocxReader : System.IDisposable
                         {
                             A_1.IsSetAsAutoColor = true;
                         }
-                        A_1.ajop(ParseColor(colorValue));
+                        A_1.SetTextColor(ParseColor(colorValue));
                     }
                     break;
                 case 8:

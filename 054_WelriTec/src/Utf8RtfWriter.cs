@@ -27,7 +27,7 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 			WriteElement(name, new object[12]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				BorderTypeConverter.ToName(border.BorderType),
+				ShapeEnumConverter.BorderStyleToName(border.BorderType),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				(int)(border.LineWidth * 8f),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
@@ -45,7 +45,7 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 			WriteElement(name, new object[14]
 			{
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				BorderTypeConverter.ToName(border.BorderType),
+				ShapeEnumConverter.BorderStyleToName(border.BorderType),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				(int)(border.LineWidth * 8f),
 				BookmarkStart.b(string.Empty, bookmarkIndex),

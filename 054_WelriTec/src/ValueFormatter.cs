@@ -143,15 +143,15 @@ internal partial class ValueFormatter
         {
             if (i == 0)
             {
-                builder.Append(string.Format("{0} {1},", 0, ColorFormatter.ToHexString(entries[i].Color)));
+                builder.Append(string.Format("{0} {1},", 0, ColorParser.FormatColor(entries[i].Color)));
             }
             else if (i == entries.Length - 1)
             {
-                builder.Append(string.Format("{0} {1},", 1, ColorFormatter.ToHexString(entries[i].Color)));
+                builder.Append(string.Format("{0} {1},", 1, ColorParser.FormatColor(entries[i].Color)));
             }
             else
             {
-                builder.Append(string.Format("{0} {1},", FormatEmuValue(entries[i].Position), ColorFormatter.ToHexString(entries[i].Color)));
+                builder.Append(string.Format("{0} {1},", FormatEmuValue(entries[i].Position), ColorParser.FormatColor(entries[i].Color)));
             }
         }
         if (builder.Length > 0)
@@ -227,7 +227,7 @@ internal partial class ValueFormatter
         {
             return string.Empty;
         }
-        return ColorFormatter.ToHexString(color.ToColor());
+        return ColorParser.FormatColor(color.ToColor());
     }
 
     internal static string FormatFixedPointInt(int value)

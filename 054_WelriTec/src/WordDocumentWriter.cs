@@ -286,7 +286,7 @@ internal class WordDocumentWriter : ChunkWriter, IDocumentEditorHost
 		SaveSummaryProperties();
 		if (!string.IsNullOrEmpty(password) && encrypt)
 		{
-			DocumentStreamWriter encryptor = new DocumentStreamWriter(Streams.duf(), Streams.due(), Streams.dug(), Model.Model);
+			DocumentEncryptor encryptor = new DocumentEncryptor(Streams.duf(), Streams.due(), Streams.dug(), Model.Model);
 			encryptor.Encrypt(password);
 			Streams.ReplaceStreams(encryptor.EncryptedTable(), encryptor.EncryptedWord(), encryptor.EncryptedData());
 		}

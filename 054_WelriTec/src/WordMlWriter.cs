@@ -1388,7 +1388,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private void WriteConditionalStyle(ConditionalFormattingCode conditionType, TableStyle2 formats)
     {
         writer.ᜊ(BookmarkStart.b("", 2));
-        writer.WriteAttributeString(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
+        writer.WriteAttributeString(BookmarkStart.b("", 2), EmptyMarker.TableStyleOverrideTypeName(conditionType));
         if (!formats.GetParagraphFormat().IsDefault)
         {
             ParagraphFormatWriter.WriteParagraphFormat(formats.GetParagraphFormat(), this);

@@ -27,7 +27,7 @@ internal class ContentWriter2 : sprḕ
 			string text = tagName;
 			object[] args = new object[14]
 			{
-				"w:val", BorderTypeConverter.ᜀ(border.BorderType), "w:sz", (int)(border.LineWidth * 8f), "w:space", (int)Math.Round((double)(border.LineWidth * 20f)), "w:shadow", border.Space, "w:color", border.Color,
+				"w:val", ShapeEnumConverter.BorderStyleToName(border.BorderType), "w:sz", (int)(border.LineWidth * 8f), "w:space", (int)Math.Round((double)(border.LineWidth * 20f)), "w:shadow", border.Space, "w:color", border.Color,
 				"w:shadow", sprḕ.ᜀ(border.Shadow), "w:frame", sprḕ.ᜀ(border.Frame)
 			};
 			ᜀ(text, args);
@@ -37,7 +37,7 @@ internal class ContentWriter2 : sprḕ
 			string text = tagName;
 			object[] args = new object[12]
 			{
-				"w:val", BorderTypeConverter.ᜀ(border.BorderType), "w:sz", (int)(border.LineWidth * 8f), "w:space", border.Space, "w:color", border.Color, "w:shadow", sprḕ.ᜀ(border.Shadow),
+				"w:val", ShapeEnumConverter.BorderStyleToName(border.BorderType), "w:sz", (int)(border.LineWidth * 8f), "w:space", border.Space, "w:color", border.Color, "w:shadow", sprḕ.ᜀ(border.Shadow),
 				"w:frame", sprḕ.ᜀ(border.Frame)
 			};
 			ᜀ(text, args);

@@ -6,7 +6,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// One border line: style, width and space in points, colour, shadow.
 	/// </summary>
-	public class Border : WordAttrCollection
+	public partial class Border : WordAttrCollection
 	{
 		internal const int ColorKey = 1;
 		internal const int BorderTypeKey = 2;
@@ -146,6 +146,7 @@ namespace WelriTec.Formatting
 				case SpaceKey:
 					return 0f;
 				case ShadowKey:
+				case FrameKey:
 					return false;
 			}
 			return base.GetDefValue(key);

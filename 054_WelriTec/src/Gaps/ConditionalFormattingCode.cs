@@ -19,6 +19,18 @@ namespace WelriTec.Documents
 		FirstColumn = 512,
 		LastRow = 1024,
 		FirstRow = 2048,
-		WholeTable = 4096
+		WholeTable = 4096,
+		// The same parts under the ECMA-376 table style override names (ST_TblStyleOverrideType) the WordML enum
+		// converter EmptyMarker uses (TableStyleOverrideType): se/sw/ne/nw corner cells, band1 = odd, band2 = even bands.
+		SECell = 1,
+		SWCell = 2,
+		NECell = 4,
+		NWCell = 8,
+		Band2Horz = 16,
+		Band1Horz = 32,
+		Band2Vert = 64,
+		Band1Vert = 128,
+		LastCol = 256,
+		FirstCol = 512
 	}
 }

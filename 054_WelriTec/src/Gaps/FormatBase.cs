@@ -7,7 +7,7 @@ namespace WelriTec.Formatting
 	/// A key not set here is taken from the base format (the style's format) and, failing that, from the
 	/// default value of the key.
 	/// </summary>
-	public abstract class FormatBase : OwnerHolder
+	public abstract partial class FormatBase : OwnerHolder
 	{
 		internal Dictionary<int, object> m_propertiesHash = new Dictionary<int, object>();
 

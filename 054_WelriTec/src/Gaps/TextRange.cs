@@ -22,11 +22,6 @@ namespace WelriTec.Fields
 		internal Paragraph OwnerEmptyParagraph { get; set; }
 
 		/// <summary>
-		/// Offset of the run's text in its paragraph's text (set by the text search and the layout).
-		/// </summary>
-		internal int StartPos { get; set; }
-
-		/// <summary>
 		/// True once the layout has split the run over lines.
 		/// </summary>
 		internal bool HasBeenSplitted { get; set; }

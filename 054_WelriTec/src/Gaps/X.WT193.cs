@@ -37,3 +37,31 @@ namespace WelriTec.Formatting
 		internal string DrawingShapeType { get; set; } = "rect";
 	}
 }
+
+// Written from its callers (WT193 S27): the picture writers' container lookup (DocxPackageWriter.35.2 GetPictureContainer, twin
+// DocxPackageWriter.34 FindPictureContainer) falls back to the owner a picture made outside the tree was given (the text box
+// writer DocxPackageWriter.24.2 gives a fill picture the text box's owner, as DocumentExporter.25 and DocumentImageExporter do).
+namespace WelriTec.Fields
+{
+	public partial class DocPicture
+	{
+		/// <summary>
+		/// The owner a picture that stands in no paragraph is written for (a text box's fill picture); null otherwise.
+		/// </summary>
+		internal DocumentObject DetachedOwner { get; set; }
+	}
+}
+
+// Written from its callers (WT193 S27): the table grid writers (DocxPackageWriter.15.3 WriteTable2, twins DocxPackageWriter.15 and
+// DocumentFieldWriter.16) write the tracked grid (w:tblGridChange over TrackTableGrid) only when the table holds the revision of
+// that change. No built reader records it yet (they fill TrackTableGrid only).
+namespace WelriTec
+{
+	public partial class Table
+	{
+		/// <summary>
+		/// The tracked change of the table grid (w:tblGridChange), or null when the grid was not changed under revision tracking.
+		/// </summary>
+		internal EditRevision TableGridRevision { get; set; }
+	}
+}

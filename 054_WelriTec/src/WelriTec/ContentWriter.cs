@@ -558,23 +558,23 @@ namespace WelriTec
 			if (width == null)
 				return;
 
-			int widthValue = (int)width.vog();
-			switch (width.voh())
+			int widthValue = (int)width.GetWidthValue();
+			switch (width.GetEffectiveWidthType())
 			{
 				case WidthUnit2.Auto:
 					widthValue = 0;
 				
 					break;
 				case WidthUnit2.Percentage:
-					widthValue = (int)(width.vog() * 50f);
+					widthValue = (int)(width.GetWidthValue() * 50f);
 				
 					break;
 				case WidthUnit2.Point:
-					widthValue = (int)(width.vog() * 20f);
+					widthValue = (int)(width.GetWidthValue() * 20f);
 				
 					break;
 			}
-		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), ColorFormatter.jpl(width.voh()));
+		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.GetEffectiveWidthType()));
 		}
 
 		internal void WriteMeasureValue(string name, PreferredWidth2 width)
@@ -582,23 +582,23 @@ namespace WelriTec
 			if (width == null)
 				return;
 
-			int widthValue = (int)width.vog();
-		    switch (width.voh())
+			int widthValue = (int)width.GetWidthValue();
+		    switch (width.GetEffectiveWidthType())
 		    {
 		        case WidthUnit2.Auto:
 		            widthValue = 0;
 
 		            break;
 		        case WidthUnit2.Percentage:
-		            widthValue = (int)(width.vog() * 50f);
+		            widthValue = (int)(width.GetWidthValue() * 50f);
 
 		            break;
 		        case WidthUnit2.Point:
-		            widthValue = (int)width.vog();
+		            widthValue = (int)width.GetWidthValue();
 
 		            break;
 		    }
-		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), ColorFormatter.jpl(width.voh()));
+		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.GetEffectiveWidthType()));
 		}
 
 
