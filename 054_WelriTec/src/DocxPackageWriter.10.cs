@@ -77,7 +77,7 @@ internal partial class DocxPackageWriter : IDisposable
             PermissionStart permissionStart = body.auh() as PermissionStart;
             if (permissionStart != null)
             {
-                inPermissionRange = true;
+                permissionOpen = true;
                 WritePermissionStart(permissionStart);
             }
         }
@@ -92,7 +92,7 @@ internal partial class DocxPackageWriter : IDisposable
             if (permissionEnd != null)
                 WritePermissionEnd(permissionEnd);
         }
-        inPermissionRange = false;
+        permissionOpen = false;
         writer.aezq();
     }
 

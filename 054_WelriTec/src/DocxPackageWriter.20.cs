@@ -1,5 +1,6 @@
 internal partial class DocxPackageWriter : System.IDisposable
 {
+#if WELRITEC_DOCXPACKAGEWRITER20_NOTES_COPY // the note reference and notes part writers again: built in DocxPackageWriter.19.3 (ExportFootnote, SavePackage, WriteNoteStreams, TransformXmlStream) and .20.3 (WriteNamedRange, WriteFootnoteBodies)
     private void WriteFootnoteReference(WelriTec.Fields.Footnote footnote)
     {
         footnote.zz();
@@ -215,6 +216,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
         this.writer.aezq();
     }
+#endif
 
 #if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField, which is built (WT170 S26)
     private void WriteSequenceField(WelriTec.Fields.SequenceField field)

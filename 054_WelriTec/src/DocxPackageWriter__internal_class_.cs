@@ -196,21 +196,21 @@ internal partial class DocxPackageWriter : IDisposable
             }
         }
         WriteXmlProps(rowFormat);
-        if ((rowFormat.OwnerRow != null) && rowFormat.IsChangedFormat && rowFormat.HasFormatRevision && !this.inNullTableRevision)
+        if ((rowFormat.OwnerRow != null) && rowFormat.IsChangedFormat && rowFormat.HasFormatRevision && !this.isWritingRevision)
         {
-            this.inNullTableRevision = true;
-            WriteRevisionRecord(BookmarkStart.b("", key), rowFormat.FormatRevision);
+            this.isWritingRevision = true;
+            WriteRevisionInfo(BookmarkStart.b("", key), rowFormat.FormatRevision);
             WriteRowFormat(rowFormat.FormatRevision.abwg() as RowFormat, null);
             this.writer.aezq();
-            this.inNullTableRevision = false;
+            this.isWritingRevision = false;
         }
-        if ((rowFormat.OwnerBase is Table) && rowFormat.IsChangedFormat && rowFormat.HasFormatRevision && !this.HasTableStyle)
+        if ((rowFormat.OwnerBase is Table) && rowFormat.IsChangedFormat && rowFormat.HasFormatRevision && !this.IncludeTableStyle)
         {
-            this.HasTableStyle = true;
-            WriteRevisionRecord(BookmarkStart.b("", key), rowFormat.FormatRevision);
+            this.IncludeTableStyle = true;
+            WriteRevisionInfo(BookmarkStart.b("", key), rowFormat.FormatRevision);
             WriteRowFormat(rowFormat.FormatRevision.abwg() as RowFormat, table);
             this.writer.aezq();
-            this.HasTableStyle = false;
+            this.IncludeTableStyle = false;
         }
         if (table != null)
         {

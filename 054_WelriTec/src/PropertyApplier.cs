@@ -55,11 +55,11 @@ internal class PropertyApplier
                 return;
 
             case 0x53C:
-                this.autoFormat = DocumentValueCodec.FormatNullableBool(value);
+                this.autoFormat = PropertyFormatter.FormatNullableBool(value);
                 return;
 
             case 0x53D:
-                this.reverse = DocumentValueCodec.FormatNullableBool(value);
+                this.reverse = PropertyFormatter.FormatNullableBool(value);
                 return;
         }
     }

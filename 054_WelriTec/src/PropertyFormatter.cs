@@ -9,7 +9,7 @@ using WelriTec.Fields.Shape;
 /// <summary>
 /// Formats shape property values to strings.
 /// </summary>
-class PropertyFormatter
+partial class PropertyFormatter
 {
 	#region const
 	const double MULTIPLIER = 16777216;

@@ -74,11 +74,11 @@ internal class ShapeFill {
 
         switch (option) {
             case 640:
-                option640 = ValueFormatter.rxw(value);
+                option640 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 641:
-                option641 = ValueFormatter.rxw(value);
+                option641 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 642:
@@ -86,15 +86,15 @@ internal class ShapeFill {
                 break;
 
             case 643:
-                option643 = ValueFormatter.rxt((int)value);
+                option643 = PropertyFormatter.FormatStyleReference((int)value);
                 break;
 
             case 644:
-                option644 = ValueFormatter.rxt((int)value);
+                option644 = PropertyFormatter.FormatStyleReference((int)value);
                 break;
 
             case 645:
-                option645 = ValueFormatter.rxt((int)value);
+                option645 = PropertyFormatter.FormatStyleReference((int)value);
                 break;
 
             case 646:
@@ -106,27 +106,27 @@ internal class ShapeFill {
                 break;
 
             case 700:
-                option700 = ValueFormatter.rxw(value, false);
+                option700 = PropertyFormatter.FormatChangedBool(value, false);
                 break;
 
             case 701:
-                option701 = ValueFormatter.rxw(value, false);
+                option701 = PropertyFormatter.FormatChangedBool(value, false);
                 break;
 
             case 702:
-                option702 = ValueFormatter.rxv(value);
+                option702 = PropertyFormatter.FormatNullableBool(value);
                 break;
 
             case 703:
-                option703 = ValueFormatter.rxw(value, true);
+                option703 = PropertyFormatter.FormatChangedBool(value, true);
                 break;
 
             case 704:
-                option704 = ValueFormatter.rxw(value);
+                option704 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 705:
-                option705 = ValueFormatter.rxw(value);
+                option705 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 706:
@@ -142,19 +142,19 @@ internal class ShapeFill {
                 break;
 
             case 709:
-                option709 = ValueFormatter.rxw(value);
+                option709 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 710:
-                option710 = ValueFormatter.rxw(value);
+                option710 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 711:
-                option711 = ValueFormatter.rxw(value);
+                option711 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 712:
-                option712 = ValueFormatter.rxu((int)value);
+                option712 = PropertyFormatter.FormatBorderReference((int)value);
                 break;
 
             case 713:
@@ -162,39 +162,39 @@ internal class ShapeFill {
                 break;
 
             case 714:
-                option714 = ValueFormatter.rxw(value);
+                option714 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 715:
-                option715 = ValueFormatter.rxu((int)value);
+                option715 = PropertyFormatter.FormatBorderReference((int)value);
                 break;
 
             case 716:
-                option716 = ValueFormatter.rxu((int)value);
+                option716 = PropertyFormatter.FormatBorderReference((int)value);
                 break;
 
             case 717:
-                option717 = ValueFormatter.rxu((int)value);
+                option717 = PropertyFormatter.FormatBorderReference((int)value);
                 break;
 
             case 718:
-                option718 = ValueFormatter.rxw(value);
+                option718 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 719:
-                option719 = ValueFormatter.rxw(value);
+                option719 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 720:
-                option720 = ValueFormatter.rxw(value);
+                option720 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 721:
-                option721 = ValueFormatter.rxw((int)value);
+                option721 = PropertyFormatter.FormatIntValue((int)value);
                 break;
 
             case 722:
-                option722 = ValueFormatter.rxw(value);
+                option722 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 723:
@@ -210,7 +210,7 @@ internal class ShapeFill {
                 break;
 
             case 726:
-                option726 = ValueFormatter.rxw(value);
+                option726 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 727:
@@ -226,15 +226,15 @@ internal class ShapeFill {
                 break;
 
             case 730:
-                option730 = ValueFormatter.rxw(value);
+                option730 = PropertyFormatter.FormatNullableInt(value);
                 break;
 
             case 763:
-                option763 = ValueFormatter.rxw(value, true);
+                option763 = PropertyFormatter.FormatChangedBool(value, true);
                 break;
 
             case 764:
-                option764 = ValueFormatter.rxw(value, false);
+                option764 = PropertyFormatter.FormatChangedBool(value, false);
                 break;
 
             case 765:
@@ -245,11 +245,11 @@ internal class ShapeFill {
                 break;
 
             case 766:
-                option766 = ValueFormatter.rxw(value, true);
+                option766 = PropertyFormatter.FormatChangedBool(value, true);
                 break;
 
             case 767:
-                option767 = ValueFormatter.rxw(value, false);
+                option767 = PropertyFormatter.FormatChangedBool(value, false);
                 break;
 
             default:

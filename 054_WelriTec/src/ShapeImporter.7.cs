@@ -189,11 +189,11 @@ internal partial class ShapeImporter {
             value = reader.GetValue();
             name = reader.GetLocalName();
             if (name == "hue") {
-                entry.First = ValueFormatter.ComputeCrc(value);
+                entry.First = PropertyFormatter.ComputeNameCrc(value);
             } else if (name == "saturation") {
-                entry.Second = ValueFormatter.ComputeCrc(value);
+                entry.Second = PropertyFormatter.ComputeNameCrc(value);
             } else if (name == "luminance") {
-                entry.Third = ValueFormatter.ComputeCrc(value);
+                entry.Third = PropertyFormatter.ComputeNameCrc(value);
             }
         }
         return entry;

@@ -275,7 +275,7 @@ internal partial class ShapeImporter
         {
             value = parts[index];
             if (value != "")
-                shape.__n5feceb66ffc86f38d952786c(key, (object)(ValueFormatter.ParseFixedPoint(value)));
+                shape.__n5feceb66ffc86f38d952786c(key, (object)(PropertyFormatter.ParseFixedPoint(value)));
             index++;
         }
     }

@@ -56,44 +56,44 @@ internal class ShapeProperties
 				this.alignment = ShapeEnumConverter.TextPathAlignmentToName((WelriTec.Fields.Shape.TextPathAlignment)propValue);
 				break;
 			case 195:
-				this.fontSize = ValueFormatter.FormatFixed16((Int32)propValue) + Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				this.fontSize = PropertyFormatter.FormatFixed16Value((Int32)propValue) + Spire.CompoundFile.Doc.ClipboardData.b("", 17);
 				break;
 			case 196:
-				this.spacing = ValueFormatter.FormatFixed16((Int32)propValue);
+				this.spacing = PropertyFormatter.FormatFixed16Value((Int32)propValue);
 				break;
 			case 197:
 				this.fontFamily = (string)propValue;
 				break;
 			case 240:
-				this.reverseRows = ValueFormatter.FormatBoxedBool(propValue);
+				this.reverseRows = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 241:
-				this.textPathOn = ValueFormatter.FormatBoxedBool(propValue);
+				this.textPathOn = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 242:
-				this.rotateLetters = ValueFormatter.FormatBoxedBool(propValue);
+				this.rotateLetters = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 243:
-				this.kerning = ValueFormatter.FormatBoxedBool(propValue);
+				this.kerning = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 244:
 				if ((bool)propValue)
 					this.tight = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
 				break;
 			case 245:
-				this.fitPath = ValueFormatter.FormatBoxedBool(propValue);
+				this.fitPath = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 246:
-				this.fitShape = ValueFormatter.FormatBoxedBool(propValue);
+				this.fitShape = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 247:
-				this.trim = ValueFormatter.FormatBoxedBool(propValue);
+				this.trim = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 248:
-				this.normalize = ValueFormatter.FormatBoxedBool(propValue);
+				this.normalize = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 249:
-				this.xScale = ValueFormatter.FormatBoxedBool(propValue);
+				this.xScale = PropertyFormatter.FormatNullableBool(propValue);
 				break;
 			case 250:
 				if ((bool)propValue)
@@ -158,7 +158,7 @@ internal class ShapeProperties
 		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.shadow);
 		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textDecoration);
 
-		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), ValueFormatter.FormatSpan(tmpExtraction));
+		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), PropertyFormatter.FormatStyleProperty(tmpExtraction));
 		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitPath, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 
 		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitShape);

@@ -358,9 +358,9 @@ internal partial class VbaProjectReader : sprῪ
         //Get the oleObject extension.
         extension = System.IO.Path.GetExtension(name).ToLower();
         if (extension == BookmarkStart.b("", 13) || extension == BookmarkStart.b("", 13))
-            oleBytes = DocumentValueCodec.DecompressIfGzipped(oleBytes);
+            oleBytes = PropertyFormatter.DecompressGzip(oleBytes);
         else if (extension == BookmarkStart.b("", 13))
-            oleBytes = DocumentValueCodec.StripGzipHeader(oleBytes);
+            oleBytes = PropertyFormatter.StripGzipHeader(oleBytes);
         items[name] = CacheBinary(oleBytes);
     }
 

@@ -46,28 +46,28 @@ internal class ShapeExporter {
             name = (string)value;
             break;
         case 256:
-            cropTop = ValueFormatter.FormatObjectInt(value);
+            cropTop = PropertyFormatter.FormatNullableInt(value);
             break;
         case 257:
-            cropBottom = ValueFormatter.FormatObjectInt(value);
+            cropBottom = PropertyFormatter.FormatNullableInt(value);
             break;
         case 258:
-            cropLeft = ValueFormatter.FormatObjectInt(value);
+            cropLeft = PropertyFormatter.FormatNullableInt(value);
             break;
         case 259:
-            cropRight = ValueFormatter.FormatObjectInt(value);
+            cropRight = PropertyFormatter.FormatNullableInt(value);
             break;
         case 266:
-            gamma = ValueFormatter.FormatObjectInt(value);
+            gamma = PropertyFormatter.FormatNullableInt(value);
             break;
         case 263:
             transparentColor = ColorFormatter.ToHexString((System.Drawing.Color)value);
             break;
         case 264:
-            contrast = ValueFormatter.FormatObjectInt(value);
+            contrast = PropertyFormatter.FormatNullableInt(value);
             break;
         case 265:
-            brightness = ValueFormatter.FormatObjectInt(value);
+            brightness = PropertyFormatter.FormatNullableInt(value);
             break;
         case 268: {
             var c = System.Drawing.Color.FromArgb((int)value);
@@ -80,19 +80,19 @@ internal class ShapeExporter {
             break;
         }
         case 313:
-            pictureActive = ValueFormatter.FormatBoolObject(value);
+            pictureActive = PropertyFormatter.FormatNullableBool(value);
             break;
         case 316:
-            biLevel = ValueFormatter.FormatBoolObject(value);
+            biLevel = PropertyFormatter.FormatNullableBool(value);
             break;
         case 317:
-            grayscale = ValueFormatter.FormatChangedBool(value, false);
+            grayscale = PropertyFormatter.FormatChangedBool(value, false);
             break;
         case 318:
-            blackLevel = ValueFormatter.FormatChangedBool(value, false);
+            blackLevel = PropertyFormatter.FormatChangedBool(value, false);
             break;
         case 319:
-            pictureFlags = ValueFormatter.FormatBoolObject(value);
+            pictureFlags = PropertyFormatter.FormatNullableBool(value);
             break;
         }
     }
