@@ -416,40 +416,40 @@ internal partial class AttributeSink : ArchiveStreamWriter
     {
         if (width == null)
             return;
-        int value = (int)width.vpg();
-        switch (width.vph())
+        int value = (int)width.LineSpacing;
+        switch (width.ResolveRule())
         {
-            case ImageKind.Auto:
+            case WidthUnit2.Auto:
                 value = 0;
                 break;
-            case ImageKind.Percentage:
-                value = (int)(width.vpg() * 50f);
+            case WidthUnit2.Percentage:
+                value = (int)(width.LineSpacing * 50f);
                 break;
-            case ImageKind.Twip:
-                value = (int)(width.vpg() * 20f);
+            case WidthUnit2.Twip:
+                value = (int)(width.LineSpacing * 20f);
                 break;
         }
-        WriteStringPair(name, ValueConverter.ades(value), DirectionConverter.jpy(width.vph()));
+        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolveRule()));
     }
 
     internal void WriteMeasureValue(string name, PreferredWidth2 width)
     {
         if (width == null)
             return;
-        int value = (int)width.vpg();
-        switch (width.vph())
+        int value = (int)width.LineSpacing;
+        switch (width.ResolveRule())
         {
-            case ImageKind.Auto:
+            case WidthUnit2.Auto:
                 value = 0;
                 break;
-            case ImageKind.Percentage:
-                value = (int)(width.vpg() * 50f);
+            case WidthUnit2.Percentage:
+                value = (int)(width.LineSpacing * 50f);
                 break;
-            case ImageKind.Twip:
-                value = (int)width.vpg();
+            case WidthUnit2.Twip:
+                value = (int)width.LineSpacing;
                 break;
         }
-        WriteStringPair(name, ValueConverter.ades(value), DirectionConverter.jpy(width.vph()));
+        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolveRule()));
     }
 
     internal virtual bool SupportsNesting()

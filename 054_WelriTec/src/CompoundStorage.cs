@@ -10,14 +10,14 @@ internal partial class CompoundStorage
     private SectorStream miniFat;
     private MemoryStream miniStream;
     private EntryTable2 entries;
-    private CompoundStorage2 root;
+    private EmbeddedStorage root;
 
-    public CompoundStorage(CompoundStorage2 storage)
+    public CompoundStorage(EmbeddedStorage storage)
     {
         this.root = storage;
     }
 
-    public CompoundStorage(System.Guid classId) : this(new CompoundStorage2(classId))
+    public CompoundStorage(System.Guid classId) : this(new EmbeddedStorage(classId))
     {
     }
 
@@ -35,7 +35,7 @@ internal partial class CompoundStorage
         this.Load(stream);
     }
 
-    public CompoundStorage2 Root()
+    public EmbeddedStorage Root()
     {
         if (this.root == null)
         {
@@ -157,12 +157,12 @@ internal partial class CompoundStorage
         }
     }
 
-    private void BuildEntries(CompoundStorage2 storage, DirectoryEntry2 parentEntry)
+    private void BuildEntries(EmbeddedStorage storage, DirectoryEntry2 parentEntry)
     {
         string str;
         object obj2;
         DirectoryEntry2 entry;
-        CompoundStorage2 childStorage;
+        EmbeddedStorage childStorage;
         if (parentEntry == null)
         {
             parentEntry = new DirectoryEntry2("", true, storage.GetClassId());
@@ -176,9 +176,9 @@ internal partial class CompoundStorage
         {
             str = (string) storage.GetKey(i);
             obj2 = storage.GetByIndex(i);
-            if (obj2 is CompoundStorage2)
+            if (obj2 is EmbeddedStorage)
             {
-                childStorage = (CompoundStorage2) obj2;
+                childStorage = (EmbeddedStorage) obj2;
                 entry = new DirectoryEntry2(str, false, childStorage.GetClassId());
                 this.entries.Add(entry);
                 this.BuildEntries(childStorage, entry);
@@ -317,7 +317,7 @@ internal partial class CompoundStorage
         this.BuildStorage(this.entries.GetEntry(0), null);
     }
 
-    private void BuildStorage(DirectoryEntry2 entry, CompoundStorage2 parent)
+    private void BuildStorage(DirectoryEntry2 entry, EmbeddedStorage parent)
     {
         if (entry.Visited)
         {
@@ -333,14 +333,14 @@ internal partial class CompoundStorage
             case DirEntryType.Storage:
             case DirEntryType.Root:
             {
-                CompoundStorage2 storage = new CompoundStorage2(entry.ClassId);
+                EmbeddedStorage storage = new EmbeddedStorage(entry.ClassId);
                 if ((entry.EntryType == DirEntryType.Root) && (this.root == null))
                 {
                     this.root = storage;
                 }
                 else
                 {
-                    parent.AddItem(entry.Name, storage);
+                    parent.Add(entry.Name, storage);
                 }
                 DirectoryEntry2 child = this.entries.GetEntry(entry, entry.ChildId);
                 if (child != null)
@@ -351,7 +351,7 @@ internal partial class CompoundStorage
             }
 
             case DirEntryType.Stream:
-                parent.AddItem(entry.Name, this.ReadChain(entry.StartSector, (int) entry.StreamSize, (int) entry.StreamSize, false));
+                parent.Add(entry.Name, this.ReadChain(entry.StartSector, (int) entry.StreamSize, (int) entry.StreamSize, false));
                 break;
 
             default:

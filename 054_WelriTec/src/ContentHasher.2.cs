@@ -20,7 +20,7 @@ class ContentHasher
     
     private void Process(HashNode properties)
     {
-        Guid guid = properties.__n5feceb66ffc86f38d952786c();
+        Guid guid = properties.GetClassId();
         AddToDigest(guid.ToByteArray());
         SortedList sortedList = new SortedList(new NormalizedKeyComparer());
         SortedList sortedList2 = new SortedList(new NormalizedKeyComparer());

@@ -126,7 +126,7 @@ internal partial class DocxPackageWriter : IDisposable
       this.writer.aexr(BookmarkStart.b("sGridBefore\u07B2ڲۿܼݶ", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridBefore.ToString());
       this.writer.aexs();
       this.writer.aexu(BookmarkStart.b("siDf|؂ں٪\u05ED", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)]);
-      switch (rowFormat.GridBeforeWidth.voh())
+      switch (rowFormat.GridBeforeWidth.ResolvedWidthType)
       {
         case WidthUnit2.Percentage:
           this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], BookmarkStart.b("sPercent\u088D؆٬س\u05C4߳ߴ", stringKey));
@@ -135,7 +135,7 @@ internal partial class DocxPackageWriter : IDisposable
           this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], BookmarkStart.b("sNil؊ؓن\u05C3߼", stringKey));
           break;
       }
-      this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridBeforeWidth.vog().ToString());
+      this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridBeforeWidth.WidthValue.ToString());
       this.writer.aexs();
     }
     if (rowFormat.GridAfter > 0)
@@ -144,7 +144,7 @@ internal partial class DocxPackageWriter : IDisposable
       this.writer.aexr(BookmarkStart.b("sGridAfter\u07B5ٳٲڰܥݳݴ߲߯\u07B5ߺ߽", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridAfter.ToString());
       this.writer.aexs();
       this.writer.aexu(BookmarkStart.b("siDf|؂ں٪\u05ED", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)]);
-      switch (rowFormat.GridAfterWidth.voh())
+      switch (rowFormat.GridAfterWidth.ResolvedWidthType)
       {
         case WidthUnit2.Percentage:
           this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], BookmarkStart.b("sPercent\u088D؆٬س\u05C4߳ߴ", stringKey));
@@ -153,7 +153,7 @@ internal partial class DocxPackageWriter : IDisposable
           this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], BookmarkStart.b("sNil؊ؓن\u05C3߼", stringKey));
           break;
       }
-      this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridAfterWidth.vog().ToString());
+      this.writer.aexr(BookmarkStart.b("sVal؆\u0881ݲރ\u07B3", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)], rowFormat.GridAfterWidth.WidthValue.ToString());
       this.writer.aexs();
     }
     if (rowFormat.HasValue(4360) && !rowFormat.IsBreakAcrossPages)

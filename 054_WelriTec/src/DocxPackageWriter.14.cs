@@ -137,7 +137,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         int key = 4;
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-        WidthType2 widthType = width.vqc();
+        WidthType2 widthType = width.ResolveRule();
         switch (widthType)
         {
             case WidthType2.None:
@@ -146,11 +146,11 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Percentage:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.vqb() * 50f));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.LineSpacing * 50f));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Point:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.vqb()));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.LineSpacing));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
         }

@@ -171,7 +171,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (item is DocPicture)
         {
             picture = item as DocPicture;
-            picture.UpdateShapeSize(field.Owner);
+            picture.SetOwner(field.Owner);
             isWriteImage = true;
             break;
         }
@@ -186,7 +186,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         picture = new DocPicture(field.Document);
         picture.LoadImage(image);
-        picture.UpdateShapeSize(field.Owner);
+        picture.SetOwner(field.Owner);
     }
 
     string attribute = ResolvePictureSource(picture, false, null);

@@ -80,7 +80,7 @@ internal partial class DocxPackageWriter : IDisposable
 				|| field.Type == WelriTec.FieldType.FieldNext
 				|| field.Type == WelriTec.FieldType.FieldSkipIf
 				|| field.Type == WelriTec.FieldType.FieldShape
-				|| (field.Type == WelriTec.FieldType.FieldHyperlink && field.Code == field.ph() && field.IsInSamePara)
+				|| (field.Type == WelriTec.FieldType.FieldHyperlink && field.Code == field.GetFieldCodeText() && field.IsInSamePara)
 				|| field.Type == WelriTec.FieldType.FieldFileName);
 		if (!skipRun)
 		{
@@ -127,7 +127,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (field.Type == WelriTec.FieldType.FieldHyperlink && field.IsInSamePara)
 		{
-			return field.Code == field.ph();
+			return field.Code == field.GetFieldCodeText();
 		}
 		return HasHyperlinkField((ParagraphBase)field);
 	}
@@ -139,7 +139,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			return false;
 		}
-		string code = field.ph();
+		string code = field.GetFieldCodeText();
 		return string.Equals(field.Code, code);
 	}
 

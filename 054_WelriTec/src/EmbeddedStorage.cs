@@ -22,7 +22,7 @@ internal partial class EmbeddedStorage : SortedList
 	{
 	}
 
-	internal EmbeddedStorage(Guid storageId) : base(new OrdinalKeyComparer())
+	internal EmbeddedStorage(Guid storageId) : base(new LengthComparer())
 	{
 		id = Guid.Empty;
 		id = storageId;

@@ -309,9 +309,9 @@ internal partial class VbaProjectReader : sprῪ
                     break;
                 default:
                     stream.Position = 0;
-                    CompoundFile2 readWriter = new CompoundFile2(stream);
+                    CompoundStorage readWriter = new CompoundStorage(stream);
                     OleDataEncoder scope = new OleDataEncoder();
-                    scope.ᜂ(readWriter.ᜇ());
+                    scope.ᜂ(readWriter.Root());
                     buffer = scope.ᜃ();
                     if (oleShape.OleObjectType == OleObjectType.Package)
                         oleShape.ᜀ(scope.ᜀ(), scope.ᜁ());

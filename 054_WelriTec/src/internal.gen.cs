@@ -21,6 +21,7 @@ System.Security.Cryptography;
 using
 System.IO;
 
+#if WELRITEC_CFB_COPY // repeat of CompoundStorage (CompoundStorage.cs): same reader/writer over the EmbeddedStorage item
 internal class CompoundFile2 {private NodeCollection entries;private SectorChain2 fat;private Stream stream;private FileHeader2 header;private SectorTable miniFat;private MemoryStream miniStream;private IPackageItem root;
 public CompoundFile2(IPackageItem item){root=item;}public CompoundFile2(Guid classId):this(new IPackageItem(classId)){}
 public CompoundFile2(string fileName){using(var input=File.OpenRead(fileName)){Load(input);LoadTree();}}public CompoundFile2(Stream input){Load(input);}
@@ -87,6 +88,7 @@ InvalidOperationException("XBINDINGBINDING");}
 var left=entries.GetChild(entry,entry.LeftSiblingId);if(left!=null)LoadEntry(left,parent);
 var right=entries.GetChild(entry,entry.RightSiblingId);if(right!=null)LoadEntry(right,parent);}
 public bool ContainsStream(string name){return entries.Find(name)!=null;}}
+#endif
 internal class MathUtil {private MathUtil(){}public static double ToRadians(double value){return 0.017453292519943295*value; }public static double ToDegrees(double value){
 return 57.29577951308232*value;}public static double Clamp(double value,double min,double max){return Math.Min(Math.Max(value,min),max);}public static float Clamp(float value,float min,float max){return Math.Min(Math.Max(value,min),max);}public static double[] Multiply(double[] matrix,double[] vector){var size=vector.Length;
 var result=new double[size];for(var index=0;index<matrix.Length;index++){result[index/size]+=matrix[index]*vector[index%size];}return result;}public static int RoundToInt(double value)

@@ -65,3 +65,16 @@ namespace WelriTec
 		internal EditRevision TableGridRevision { get; set; }
 	}
 }
+
+// Written from its callers (WT193 S27): the INCLUDEPICTURE writer DocxPackageWriter.17.3 writes a merge field nested in the
+// picture field itself and marks it, so that the merge field writer DocxPackageWriter.29.3 leaves it out when it meets it.
+namespace WelriTec.Fields
+{
+	public partial class MergeField
+	{
+		/// <summary>
+		/// The merge field was already written as part of the field it stands in.
+		/// </summary>
+		internal bool IsSkip { get; set; }
+	}
+}
