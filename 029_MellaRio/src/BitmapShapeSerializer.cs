@@ -27,14 +27,14 @@ class BitmapShapeSerializer : ShapeXmlWriter3
             throw new ArgumentNullException("记录表格");
         }
         string relationId =
-            '#' + string.Format("记录表格", shape.InnerSpRecord.dvs());
+            '#' + string.Format("记录表格", shape.InnerSpRecord.Instance);
         writer.WriteStartElement("记录表格", "记录表格");
         writer.WriteAttributeString("记录表格", shape.Name);
         writer.WriteAttributeString("记录表格", relationId);
         MellaRio.Core.Spreadsheet.Shapes.XlsBitmapShape bmpShape = (MellaRio.Core.Spreadsheet.Shapes.XlsBitmapShape)shape;
         List<string> styles = new List<string>();
-        ShapeSerializer.__n5feceb66ffc86f38d952786c(styles, shape);
-        ShapeXmlSerializer.__n5feceb66ffc86f38d952786c(writer, styles);
+        ShapeSerializer.SerializeInnerShapes(styles, shape);
+        ShapeXmlSerializer.WriteJoinedAttribute(writer, styles);
         WriteImageData(writer, shape, partWriter, null, true, partWriter.GetHeaderFooterRelations());
         writer.WriteEndElement();
     }

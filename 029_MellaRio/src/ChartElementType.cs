@@ -42,14 +42,19 @@ internal enum ChartElementType
     PrimaryLabel = Element14,
     TitleLabel = Element15,
     CellNote = Element16,
-    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
+    // the creators' names, by the switch kind that reads their target: WorkbookPartHost's one item (its FillPart/FontPart);
+    // NodeState's one item (its sorter); CellEntry's DependencyHandler (the Cell case: SheetXmlWriter.3 refreshes it,
+    // RecordXmlWriter's kind-8 test) and ChangeHandler (the other CellEntry kind, under both its creators' names);
+    // ChartElementFormat's EffectReflection/EffectSoftEdge (WorksheetXmlReader2.13 reads them with LineOrCreate/SecondLine)
+    Border = Element9,
+    TextArea = Element3,
+    CellDependency = Element8,
+    CellChange = Element16,
+    CellChangeCopy = Element16,
+    Reflection = Element1,
+    SoftEdge = Element2,
+    // names no switch kind fixes, fresh values after the placeholders: Auto (CellFormulaSettings, an ElementRecord: 6 or 7)
+    // and Shadow (ChartElementFormat's own item, the Format case, but also ShapeStyle7's, the Shape case)
     Auto = 17,
-    Border = 18,
-    CellChange = 19,
-    CellChangeCopy = 20,
-    CellDependency = 21,
-    Reflection = 29,
-    Shadow = 32,
-    SoftEdge = 34,
-    TextArea = 36
+    Shadow = 32
 }

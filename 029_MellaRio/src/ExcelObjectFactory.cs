@@ -196,13 +196,13 @@ internal class CommentShapeRecord : ShapeXmlSerializer
     /// </summary>
     /// <param name="writer">The writer.</param>
     /// <param name="shape">The shape.</param>
-    protected override void __n5feceb66ffc86f38d952786c(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
+    protected override void SerializeShapeAdditionalProperty(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
     {
         if (writer == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 13));
         if (shape == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 13));
-        base.__n5feceb66ffc86f38d952786c(writer, shape);
+        base.SerializeShapeAdditionalProperty(writer, shape);
 
         MellaRio.Core.Spreadsheet.Shapes.XlsComment comment = shape as MellaRio.Core.Spreadsheet.Shapes.XlsComment;
 

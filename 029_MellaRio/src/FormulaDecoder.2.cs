@@ -10,14 +10,18 @@ using System.Text;
 internal partial class FormulaDecoder
 {
     #region Fields
+    // One field set (session 27 MR164): FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's names
+    // for them are in Gaps/FormulaDecoder.MR164.cs.
+#if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
     System.Text.StringBuilder formulaBuilder;
     WorkbookContext nameTable;
     int position;
     int limit;
     internal bool Enabled;
+#endif
     #endregion
     #region Methods
-    internal string ReadFormula(int offset, int length, byte[] data, int row, int column, bool relative)
+    internal string ParseFormulaAt(int offset, int length, byte[] data, int row, int column, bool relative)
     {
         int end;
         string text;
@@ -41,19 +45,19 @@ internal partial class FormulaDecoder
         int id = 2;
         if (length != -1)
         {
-            position = length;
+            endPosition = length;
             limit = offset + length;
         }
         else if (offset != -1)
         {
-            position = 0;
+            endPosition = 0;
             limit = 0;
         }
         else
         {
             offset = 2;
-            position = BitConverter.ToUInt16(data, 0);
-            limit = offset + position;
+            endPosition = BitConverter.ToUInt16(data, 0);
+            limit = offset + endPosition;
         }
         end = limit;
         formulaBuilder.Remove(0, formulaBuilder.Length);
@@ -218,12 +222,12 @@ internal partial class FormulaDecoder
                     }
                     catch
                     {
-                        throw new CriteriaException(StatusCode.ParseError, RecordTableEnumerator.b("", id));
+                        throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", id));
                     }
                     break;
                 case 25:
                     offset++;
-                    SkipTokenWithSeparator(data, ref offset, operandStarts);
+                    ParseAttribute(data, ref offset, operandStarts);
                     break;
                 case 28:
                     operandStarts.Add(formulaBuilder.Length);
@@ -260,21 +264,21 @@ internal partial class FormulaDecoder
                 case 96:
                     if (limit == 0)
                         limit = offset + 1;
-                    DecodeArrayConstant(data, operandStarts);
+                    ParseArrayConstant(data, operandStarts);
                     offset += 8;
                     break;
                 case 33:
                 case 65:
                 case 97:
                     offset++;
-                    RenderFormula(data, offset, operandStarts);
+                    FormatFixedFunction(data, offset, operandStarts);
                     offset += 2;
                     break;
                 case 34:
                 case 66:
                 case 98:
                     offset++;
-                    WriteFormula(data, offset, operandStarts);
+                    FormatFunctionCall(data, offset, operandStarts);
                     offset += 3;
                     break;
                 case 35:
@@ -291,9 +295,9 @@ internal partial class FormulaDecoder
                     operandStarts.Add(formulaBuilder.Length);
                     offset++;
                     if (Enabled)
-                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + DecodeCellReference(data, offset) + RecordTableEnumerator.b("", id));
+                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + FormatCellReference(data, offset) + RecordTableEnumerator.b("", id));
                     else
-                        formulaBuilder.Append(DecodeCellReference(data, offset));
+                        formulaBuilder.Append(FormatCellReference(data, offset));
                     offset += 4;
                     break;
                 case 37:
@@ -302,9 +306,9 @@ internal partial class FormulaDecoder
                     operandStarts.Add(formulaBuilder.Length);
                     offset++;
                     if (Enabled)
-                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + DecodeReference(data, offset, row, column, relative) + RecordTableEnumerator.b("", id));
+                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + FormatAreaReference(data, offset, row, column, relative) + RecordTableEnumerator.b("", id));
                     else
-                        formulaBuilder.Append(DecodeReference(data, offset, row, column, relative));
+                        formulaBuilder.Append(FormatAreaReference(data, offset, row, column, relative));
                     offset += 8;
                     break;
                 case 38:
@@ -343,9 +347,9 @@ internal partial class FormulaDecoder
                     operandStarts.Add(formulaBuilder.Length);
                     offset++;
                     if (Enabled)
-                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + DecodeAreaReference(data, offset, row, column) + RecordTableEnumerator.b("", id));
+                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + FormatRelativeCellReference(data, offset, row, column) + RecordTableEnumerator.b("", id));
                     else
-                        formulaBuilder.Append(DecodeAreaReference(data, offset, row, column));
+                        formulaBuilder.Append(FormatRelativeCellReference(data, offset, row, column));
                     offset += 4;
                     break;
                 case 45:
@@ -354,9 +358,9 @@ internal partial class FormulaDecoder
                     operandStarts.Add(formulaBuilder.Length);
                     offset++;
                     if (Enabled)
-                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + DecodeReference(data, offset, row, column, true) + RecordTableEnumerator.b("", id));
+                        formulaBuilder.Append(RecordTableEnumerator.b("", id) + FormatAreaReference(data, offset, row, column, true) + RecordTableEnumerator.b("", id));
                     else
-                        formulaBuilder.Append(DecodeReference(data, offset, row, column, true));
+                        formulaBuilder.Append(FormatAreaReference(data, offset, row, column, true));
                     offset += 8;
                     break;
                 case 57:
@@ -396,7 +400,7 @@ internal partial class FormulaDecoder
                     offset++;
                     if (Enabled)
                         formulaBuilder.Append(RecordTableEnumerator.b("", id));
-                    sheetName = ReadNameReference(data, offset, out isRefError);
+                    sheetName = GetSheetName(data, offset, out isRefError);
                     if (isRefError)
                     {
                         offset += 2;
@@ -407,7 +411,7 @@ internal partial class FormulaDecoder
                         formulaBuilder.Append(sheetName);
                         formulaBuilder.Append('.');
                         offset += 2;
-                        formulaBuilder.Append(DecodeCellReference(data, offset));
+                        formulaBuilder.Append(FormatCellReference(data, offset));
                     }
                     if (Enabled)
                         formulaBuilder.Append(']');
@@ -420,7 +424,7 @@ internal partial class FormulaDecoder
                     offset++;
                     if (Enabled)
                         formulaBuilder.Append('[');
-                    areaSheetName = ReadNameReference(data, offset, out isRefError);
+                    areaSheetName = GetSheetName(data, offset, out isRefError);
                     if (isRefError)
                     {
                         offset += 2;
@@ -431,7 +435,7 @@ internal partial class FormulaDecoder
                         formulaBuilder.Append(areaSheetName);
                         formulaBuilder.Append('.');
                         offset += 2;
-                        formulaBuilder.Append(DecodeReference(data, offset, row, column, relative));
+                        formulaBuilder.Append(FormatAreaReference(data, offset, row, column, relative));
                     }
                     if (Enabled)
                         formulaBuilder.Append(']');

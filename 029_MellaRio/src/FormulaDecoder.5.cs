@@ -184,7 +184,7 @@ internal partial class FormulaDecoder
             isError = true;
             return "#REF!";
         }
-        return PackedIntReader.auvf(reference, workbook, 0, null);
+        return ExternalReferenceFormatter.FormatExternalReference(reference, workbook.Sheets(), 0, null);
     }
 
     private string FormatAreaReference(byte[] data, int offset, int rowOffset, int columnOffset, bool useOffsets)

@@ -3,6 +3,9 @@ using System.Text;
 
 internal partial class FormulaDecoder
 {
+	// One field set (session 27 MR164): FormulaDecoder.5.cs's output/workbook/endPosition/position/isEnabled; this half's
+	// names for them are in Gaps/FormulaDecoder.MR164.cs.
+#if FORMULADECODER_WORKBOOKCONTEXT_FIELDS
 	private StringBuilder formulaBuilder;
 
 	private WorkbookContext nameTable;
@@ -12,6 +15,7 @@ internal partial class FormulaDecoder
 	private int limit;
 
 	internal bool Enabled = true;
+#endif
 
 	internal FormulaDecoder(WorkbookContext context)
 	{
@@ -24,7 +28,7 @@ internal partial class FormulaDecoder
 		// The stored index is one-based, so subtracting one gives the zero-based lookup position;
 		// a stored zero yields -1.
 		int index = BitConverter.ToUInt16(data, offset) - 1;
-		formulaBuilder.Append(nameTable.rft().ouq(index).xwx());
+		formulaBuilder.Append(nameTable.rft().ouq(index).Text());
 	}
 
 	/// <summary>
@@ -32,6 +36,6 @@ internal partial class FormulaDecoder
 	/// </summary>
 	internal string ReadString(int kind, byte[] data, int offset, int length, bool isShared)
 	{
-		return ReadFormula(kind, -1, data, offset, length, isShared);
+		return ParseFormulaAt(kind, -1, data, offset, length, isShared);
 	}
 }

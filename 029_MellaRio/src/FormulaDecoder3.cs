@@ -466,7 +466,7 @@ internal partial class FormulaDecoder3
                     positions.Add(formulaText.Length);
                     position++;
                     int referenceIndex = BitConverter.ToUInt16(data, position);
-                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
                     formulaText.Append(reference);
                     formulaText.Append('!');
                     if (reference[0] == '#')
@@ -495,7 +495,7 @@ internal partial class FormulaDecoder3
                     positions.Add(formulaText.Length);
                     position++;
                     int referenceIndex = BitConverter.ToUInt16(data, position);
-                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
                     formulaText.Append(reference);
                     formulaText.Append('!');
                     if (reference[0] == '#')
@@ -517,7 +517,7 @@ internal partial class FormulaDecoder3
                     positions.Add(formulaText.Length);
                     position++;
                     int referenceIndex = BitConverter.ToUInt16(data, position);
-                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
                     formulaText.Append(reference);
                     if (reference[0] == '#')
                     {
@@ -537,7 +537,7 @@ internal partial class FormulaDecoder3
                     positions.Add(formulaText.Length);
                     position++;
                     int referenceIndex = BitConverter.ToUInt16(data, position);
-                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+                    string reference = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
                     formulaText.Append(reference);
                     if (reference[0] == '#')
                     {

@@ -139,7 +139,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 			WriteTransform(writer, RecordTableEnumerator.b("", 17), RecordTableEnumerator.b("", 17), coordinates2007.X, coordinates2007.Y, coordinates2007.Width, coordinates2007.Height, lineShape);
 		}
 		WriteGeometry(writer, lineShape);
-		this.__n5feceb66ffc86f38d952786c(writer, lineShape, dataHolder, relations);
+		this.WriteShapeProperty(writer, lineShape, dataHolder, relations);
 		writer.WriteEndElement();
 	}
 
@@ -218,7 +218,7 @@ internal class LineShapeWriter : ShapeXmlWriter
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
 		}
 		writer.WriteStartElement(RecordTableEnumerator.b("", 2), prefix);
-		base.__n5feceb66ffc86f38d952786c(writer, lineShape, partWriter, prefix);
+		base.WriteNVShapePr(writer, lineShape, partWriter, prefix);
 		writer.WriteStartElement(RecordTableEnumerator.b("", 2), prefix);
 		writer.WriteEndElement();
 		writer.WriteEndElement();

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 
-internal class RecordDefinition
+internal partial class RecordDefinition
 {
 	private const int ArgLimit = 255;
 

@@ -17,13 +17,13 @@ internal class ShapeSerializer : BitmapShapeSerializer
     public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter style, RelationsCollection relations)
     {
         writer.WriteStartElement("a:extLst", "c:extLst");
-        string shapeID = '#' + string.Format("{0:B}", shape.InnerSpRecord.GetId());
+        string shapeID = '#' + string.Format("{0:B}", shape.InnerSpRecord.Instance);
         string id = string.Format("{0}", shape.ShapeId);
         writer.WriteAttributeString("id", id);
         writer.WriteAttributeString("uri", shapeID);
         List<string> names = new List<string>();
         SerializeInnerShapes(names, shape);
-        ShapeXmlSerializer.SerializeNames(writer, names);
+        ShapeXmlSerializer.WriteJoinedAttribute(writer, names);
         writer.WriteAttributeString("a:ext", "c:ext");
         writer.WriteAttributeString("a:ext", "c:ext");
 
@@ -38,14 +38,14 @@ internal class ShapeSerializer : BitmapShapeSerializer
         writer.WriteAttributeString("a:graphicData", "c:graphicData");
         writer.WriteEndElement();
 
-        SerializeShapeProperties(writer, shape, style, string.Empty, true, relations);
-        SerializeTextBody(writer, shape, "p");
+        WriteImageData(writer, shape, style, string.Empty, true, relations);
+        SerializeShape(writer, shape, "p");
         writer.WriteEndElement();
     }
 
-    protected override void SerializeFloating(XmlWriter writer, XlsShape shape)
+    protected override void SerializeShapeAdditionalProperty(XmlWriter writer, XlsShape shape)
     {
-        base.SerializeFloating(writer, shape);
+        base.SerializeShapeAdditionalProperty(writer, shape);
 
         writer.WriteElementString("a:br", "c:br", RecordTableEnumerator.b(@"311C616B46405567|7.12.737", 17));
         writer.WriteElementString("a:fillRect", "c:fillRect", string.Empty);
@@ -79,11 +79,11 @@ internal class ShapeSerializer : BitmapShapeSerializer
 
     private static void SerializeInnerShapesProp(List<string> names, string pre, int prop)
     {
-        double value = Math.Round(UnitConverter.ConvertToInches(prop, MeasureUnits.Point), 2);
+        double value = Math.Round(UnitConverter.ConvertLength(prop, MeasureUnits.Point), 2);
         names.Add(string.Format("{0}{1}", pre, value.ToString(new CultureInfo("frFR"))));
     }
 
-    protected override string CreateRelationFile(XlsShape shape, WorksheetPartWriter style, bool isSlave, RelationsCollection rels)
+    protected override string SaveImageRelation(XlsShape shape, WorksheetPartWriter style, bool isSlave, RelationsCollection rels)
     {
         Image picture;
         int blipId;

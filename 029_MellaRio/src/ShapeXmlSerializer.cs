@@ -59,7 +59,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
         A_0.WriteStartElement(
             $"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", $"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}");
         string widAttr =
-            $"{'#'}{$"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.InnerSpRecord.dvs())}"}";
+            $"{'#'}{$"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.InnerSpRecord.Instance)}"}";
         string idAttr =
             $"{$"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.ShapeId)}"}";
         A_0.WriteAttributeString(
@@ -92,7 +92,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
                     $"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", fillForeColor);
             }
 
-            this.__n4e07408562bedb8b60ce05c1(A_0, shape, A_2, A_3);
+            this.SerializeTextboxFill(A_0, shape, A_2, A_3);
         }
         else
         {
@@ -141,7 +141,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
         this.WriteTextBoxBody(A_0, A_1);
         A_0.WriteEndElement();
         A_0.WriteEndElement();
-        this.__n5feceb66ffc86f38d952786c(A_0, A_1, this.ShapeName());
+        this.SerializeShape(A_0, A_1, this.ShapeName());
         A_0.WriteEndElement();
     }
     protected virtual void WriteShapeExtras(
@@ -202,7 +202,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
         List<string> collection = new List<string>();
         this.FillStyleEntries(collection, A_1);
         string len =
-            $"{MellaRio.Core.Spreadsheet.UtilityMethods.baju($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", collection)}";
+            $"{MellaRio.Core.Spreadsheet.UtilityMethods.JoinItems($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", collection)}";
         A_0.WriteAttributeString(
             $"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", len);
     }
@@ -234,7 +234,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
             if (A_1.Count > 0)
             {
                 string insetValue =
-                    $"{MellaRio.Core.Spreadsheet.UtilityMethods.baju($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1)}";
+                    $"{MellaRio.Core.Spreadsheet.UtilityMethods.JoinItems($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1)}";
                 A_0.WriteAttributeString(
                     $"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", insetValue);
             }
@@ -289,7 +289,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
             }
         }
     }
-    protected override void __n5feceb66ffc86f38d952786c(
+    protected override void SerializeShapeAdditionalProperty(
         XmlWriter A_0, MellaRio.Core.Spreadsheet.Shapes.XlsShape A_1)
     {
         int num = 18;
@@ -330,13 +330,13 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
                 $"{"\ufffb\ufffb\ufffa,ॹୈ\u0e4fྠစጤᐴᔨᘤᜌឨᡄᥠᩌ"[num]}");
         }
 
-        base.__n5feceb66ffc86f38d952786c(A_0, A_1);
+        base.SerializeShapeAdditionalProperty(A_0, A_1);
     }
     protected void WriteShapeReference(System.Xml.XmlWriter A_0, MellaRio.Core.Spreadsheet.Shapes.XlsShape A_1)
     {
         int num = 15;
         string newShapeId =
-            $"{'#'}{$"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.InnerSpRecord.dvs())}"}";
+            $"{'#'}{$"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.InnerSpRecord.Instance)}"}";
         string tid =
             $"{string.Format($"{"\ufffb\ufffb\ufffa,ॹୈഏาཞᄔጠᐬᑨᕤᙠᝌឨᡄᥠᩌ"[num]}", A_1.ShapeId)}";
         if (!string.IsNullOrEmpty(A_1.Name))

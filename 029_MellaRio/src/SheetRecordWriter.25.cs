@@ -40,7 +40,7 @@ internal partial class SheetRecordWriter
 			if (field.sxCache == null || field.sxCache.RangeGroup == null)
 			{
 				int itemIndex = item.ItemIndex();
-				int baseIndex = field.BaseField.GetIndex();
+				int baseIndex = field.GetParentIndex();
 				if (baseIndex < 0)
 				{
 					continue;
@@ -61,7 +61,7 @@ internal partial class SheetRecordWriter
 			System.Collections.ArrayList values;
 			if (field.sxCache.GroupItems != null && field.sxCache.GroupItems.Count != 0)
 			{
-				values = CollectGroupValues(index, field, item);
+				values = CollectGroupedItems(index, field, item);
 			}
 			else
 			{
@@ -104,7 +104,7 @@ internal partial class SheetRecordWriter
 		{
 			for (int readerIndex = 0; readerIndex < context.GetDocument().Count; readerIndex++)
 			{
-				CellValueReader reader = context.GetDocument().GetReader(readerIndex);
+				CellValueReader reader = context.GetDocument()[readerIndex];
 				int rankIndex = reader.RankIndex;
 				int depth = reader.Depth;
 				if (context.Values().Count() == 0)
@@ -322,7 +322,7 @@ internal partial class SheetRecordWriter
 			ReceiveState node = (ReceiveState)parent.Completed[index];
 			object value = ResolveNode(node.Request, null, node.Pending, true, field, index, null);
 			value = NormalizeValue(value);
-			valueIndex.Add(value, node.Position);
+			valueIndex.AddValue(value, node.Position);
 		}
 		System.Collections.Hashtable kept = valueIndex.ToHashtable();
 		for (int index = 0; index < parent.Completed.Count; index++)

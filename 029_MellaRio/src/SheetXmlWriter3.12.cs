@@ -54,6 +54,10 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
         }
 		#endregion
 
+		// Out (session 27 MR164): the worksheet part's WriteDocument of this rendering (over WorkbookModel, which no file holds;
+		// nothing builds SheetXmlWriter3 over it). It repeats the built worksheet writer SheetXmlWriter9.WriteDocument, and its name
+		// clashed with SheetXmlWriter3.cs's WriteDocument, the one SpreadsheetWriter calls on its SheetExporter writer.
+#if SHEETXMLWRITER3_WORKSHEET_DOCUMENT
         internal void WriteDocument ( XmlTextWriter A_0 )
 		{
 			A_0.WriteStartDocument(true);
@@ -128,6 +132,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 			//write
 			A_0.Flush();
 		}
+#endif
 
 		#region Private methods
         private void WriteCustomAttributes ( XmlTextWriter A_0 )

@@ -48,7 +48,7 @@ internal partial class SheetXmlWriter6
 		xmlDocument = new XmlDocument();
 		if (hasStyles)
 		{
-			xmlDocument = PartXmlLoader.LoadDocument(cellWriter.PackageState.zlm, cellWriter.Workbook.Pictures.VmlDrawingTarget);
+			xmlDocument = PartXmlLoader.LoadDocument(cellWriter.PackageState.Source, cellWriter.Workbook.Pictures.VmlDrawingTarget);
 			if (xmlDocument != null)
 			{
 				CollectAndPruneElements();
@@ -81,9 +81,9 @@ internal partial class SheetXmlWriter6
 		}
 		if (hasDrawings)
 		{
-			for (int i = 0; i < cellWriter.Workbook.jvh().Count; i++)
+			for (int i = 0; i < cellWriter.Workbook.Rows().Count; i++)
 			{
-				CellEntry2 entry = cellWriter.Workbook.jvh().mkf(i);
+				CellEntry2 entry = cellWriter.Workbook.Rows().mkf(i);
 				if (savedRecords.Count <= 0 || !savedRecords.Contains(entry))
 				{
 					WriteDrawing(entry);
@@ -92,19 +92,19 @@ internal partial class SheetXmlWriter6
 		}
 		if (hasSheets)
 		{
-			int imageCount = cellWriter.afac.Count;
+			int imageCount = cellWriter.ImageDescriptors.Count;
 			for (int i = 0; i < imageCount; i++)
 			{
-				ImageDescriptor image = (ImageDescriptor)cellWriter.afac[i];
+				ImageDescriptor image = (ImageDescriptor)cellWriter.ImageDescriptors[i];
 				WriteSheetElement(image);
 			}
 		}
 		if (hasUnlinkedItems)
 		{
-			int recordCount = cellWriter.afad.Count;
+			int recordCount = cellWriter.SourceRecords.Count;
 			for (int i = 0; i < recordCount; i++)
 			{
-				SourceRecord record = (SourceRecord)cellWriter.afad[i];
+				SourceRecord record = (SourceRecord)cellWriter.SourceRecords[i];
 				if (extraRecords.Count <= 0 || !extraRecords.Contains(record.Source))
 				{
 					WriteSheetData(record);
@@ -113,9 +113,9 @@ internal partial class SheetXmlWriter6
 		}
 		if (hasStringEntries)
 		{
-			foreach (DrawingObject item in cellWriter.afab.iyh)
+			foreach (DrawingObject item in cellWriter.ImageRelations.Shapes)
 			{
-				WriteSheet(item);
+				WriteShape(item);
 			}
 		}
 	}

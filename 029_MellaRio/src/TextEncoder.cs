@@ -27,6 +27,6 @@ if (context.rgl().adcb())
 {
 return printer.DecodeFormula(size, extra, data, offset, count, flag);
 }
-return decoder.ReadFormula(size, extra, data, offset, count, flag);
+return decoder.ParseFormulaAt(size, extra, data, offset, count, flag);
 }
 }

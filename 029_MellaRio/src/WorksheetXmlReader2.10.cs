@@ -95,7 +95,7 @@ internal partial class WorksheetXmlReader2
 		A_0.ReadEndElement();
 		if (styleWriter != null)
 		{
-			styleWriter.WriteCells(A_1, apje, A_2);
+			styleWriter.WriteCells(A_1, workbookContext, A_2);
 		}
 		if (!flag)
 		{
@@ -110,7 +110,7 @@ internal partial class WorksheetXmlReader2
 				{
 					style = styleWriter.CurrentFormatting;
 				}
-				shapeWriter.WriteRuns(style, A_1, apje, A_2);
+				shapeWriter.WriteRuns(style, A_1, workbookContext, A_2);
 			}
 			if (A_1.GetCharacterRuns() == null && A_1.GetText() == null)
 			{

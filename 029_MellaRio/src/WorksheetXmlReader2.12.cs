@@ -92,7 +92,7 @@ internal partial class WorksheetXmlReader2
                     if (writer.CurrentFormatting != null)
                     {
                         writer.ApplyScaledValue(relationships, false);
-                        state.SetData(EnumTextConverter2.AddNewEntry(writer.CurrentFormatting, apje));
+                        state.SelectedIndex(EnumTextConverter2.AddNewEntry(writer.CurrentFormatting, workbookContext));
                     }
                 }
                 else if (reader.LocalName == "" && !reader.IsEmptyElement)

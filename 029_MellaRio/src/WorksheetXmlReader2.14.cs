@@ -12,13 +12,13 @@ internal partial class WorksheetXmlReader2 {
             if ((reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))) {
                 shapes = ReadShapeCollection(reader);
                 if ((shapes != null)) {
-                    shapes.WriteText(label, this.apje);
+                    shapes.WriteText(label, this.workbookContext);
                 }
             } else if ((reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))) {
                 entry = ReadItemEntry(reader);
                 if ((entry.CurrentFormatting != null)) {
                     entry.ApplyScaledValue(this.relationships, false);
-                    label.SetIndex(EnumTextConverter2.AddNewEntry(entry.CurrentFormatting, this.apje));
+                    label.SetIndex(EnumTextConverter2.AddNewEntry(entry.CurrentFormatting, this.workbookContext));
                 }
             } else if ((reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) && !reader.IsEmptyElement) {
                 record = ReadOptionalRecord(reader);
@@ -101,7 +101,7 @@ internal partial class WorksheetXmlReader2 {
                 entry = ReadItemEntry(reader);
                 if ((entry.CurrentFormatting != null) && (cell != null)) {
                     entry.ApplyScaledValue(this.relationships, false);
-                    cell.Position = EnumTextConverter2.AddNewEntry(entry.CurrentFormatting, this.apje);
+                    cell.Position = EnumTextConverter2.AddNewEntry(entry.CurrentFormatting, this.workbookContext);
                 }
             } else {
                 reader.Skip();

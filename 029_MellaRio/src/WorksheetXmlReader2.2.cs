@@ -21,7 +21,7 @@ internal partial class WorksheetXmlReader2
 				string rotationX = ReadStringValue(reader);
 				if (rotationX != null)
 				{
-					apjf.SetRotationX(EnumTextConverter2.ParseInt(rotationX));
+					relationships.Elevation = EnumTextConverter2.ParseInt(rotationX);
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -29,7 +29,7 @@ internal partial class WorksheetXmlReader2
 				string heightPercent = ReadStringValue(reader);
 				if (heightPercent != null)
 				{
-					apjf.SetHeightPercent(EnumTextConverter2.ParseShort(heightPercent));
+					relationships.HeightPercent = EnumTextConverter2.ParseShort(heightPercent);
 					autoScaling = false;
 				}
 			}
@@ -38,8 +38,8 @@ internal partial class WorksheetXmlReader2
 				string rotationY = ReadStringValue(reader);
 				if (rotationY != null)
 				{
-					apjf.SetRotationY(EnumTextConverter2.ParseInt(rotationY));
-					apjm = true;
+					relationships.Rotation = EnumTextConverter2.ParseInt(rotationY);
+					needsFlush = true;
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -47,13 +47,13 @@ internal partial class WorksheetXmlReader2
 				string depthPercent = ReadStringValue(reader);
 				if (depthPercent != null)
 				{
-					apjf.SetDepthPercent(EnumTextConverter2.ParseInt(depthPercent));
+					relationships.DepthPercent = EnumTextConverter2.ParseInt(depthPercent);
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{
 				string rightAngleAxes = ReadStringValue(reader);
-				SheetContext context = apjf;
+				SheetContext context = relationships;
 				context.RightAngleAxes = rightAngleAxes != RecordTableEnumerator.GetString("", key);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -61,9 +61,9 @@ internal partial class WorksheetXmlReader2
 				string perspective = ReadStringValue(reader);
 				if (perspective != null)
 				{
-					apjf.SetPerspective(EnumTextConverter2.ParseShort(perspective));
+					relationships.Perspective = EnumTextConverter2.ParseShort(perspective);
 				}
-				apjf.SetRightAngleAxes(false);
+				relationships.RightAngleAxes = false;
 			}
 			else
 			{
@@ -73,14 +73,14 @@ internal partial class WorksheetXmlReader2
 		reader.ReadEndElement();
 		if (!autoScaling)
 		{
-			apjf.SetAutoScaling(false);
+			relationships.AutoScaling = false;
 		}
 	}
 
 	private void ReadLegend(XmlTextReader reader)
 	{
 		int key = 8;
-		BinaryPart legend = apjf.GetLegend();
+		BinaryPart legend = relationships.BinaryPart;
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement)
 		{
@@ -95,7 +95,7 @@ internal partial class WorksheetXmlReader2
 				ChartAnchorRecord layout = ReadOptionalRecord(reader);
 				if (layout != null)
 				{
-					layout.ApplyChartSize(apjf, legend);
+					layout.ApplyChartSize(relationships, legend);
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -119,8 +119,8 @@ internal partial class WorksheetXmlReader2
 				FormulaWriter textProperties = ReadItemEntry(reader);
 				if (textProperties.CurrentFormatting != null)
 				{
-					textProperties.ApplyScaledValue(apjf, false);
-					legend.SetFontIndex(EnumTextConverter2.AddNewEntry(textProperties.CurrentFormatting, apje));
+					textProperties.ApplyScaledValue(relationships, false);
+					legend.SetFontIndex(EnumTextConverter2.AddNewEntry(textProperties.CurrentFormatting, workbookContext));
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -147,7 +147,7 @@ internal partial class WorksheetXmlReader2
 	{
 		int key = 15;
 		reader.Read();
-		apjf.GetAxisGroup().SetHasSeriesAxis(false);
+		relationships.GetAxisGroup().SetHasSeriesAxis(false);
 		while (reader.NodeType != XmlNodeType.EndElement)
 		{
 			reader.MoveToContent();
@@ -161,7 +161,7 @@ internal partial class WorksheetXmlReader2
 				ChartAnchorRecord layout = ReadOptionalRecord(reader);
 				if (layout != null)
 				{
-					layout.ApplyDefaults(apjf);
+					layout.ApplyDefaults(relationships);
 				}
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key) || reader.LocalName == RecordTableEnumerator.GetString("", key))
@@ -227,17 +227,17 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{
-				apjf.GetAxisGroup().SetHasSeriesAxis(true);
+				relationships.GetAxisGroup().SetHasSeriesAxis(true);
 				ReadElement(reader, RecordTableEnumerator.GetString("", key));
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key) && !reader.IsEmptyElement)
 			{
-				ReadSheetProperties(reader, apjf.GetPlotArea().GetFormat());
+				ReadSheetProperties(reader, relationships.GetPlotArea().GetFormat());
 			}
 			else if (reader.LocalName == RecordTableEnumerator.GetString("", key))
 			{
-				apjf.SetHasDataTable(true);
-				NodeState dataTable = apjf.GetDataTable();
+				relationships.IsSelected = true;
+				NodeState dataTable = relationships.NodeState;
 				ReadSheetElement(reader, dataTable);
 			}
 			else
@@ -246,7 +246,7 @@ internal partial class WorksheetXmlReader2
 			}
 		}
 		reader.ReadEndElement();
-		if (apjh.Count > 0)
+		if (elementList.Count > 0)
 		{
 			ApplyLinkedStyles();
 		}

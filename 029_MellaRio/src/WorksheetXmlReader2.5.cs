@@ -19,7 +19,7 @@ internal partial class WorksheetXmlReader2
 {
     private CellEntry ReadSheet(XmlTextReader reader, ChartOptions chartOptions)
 	{
-		CellEntry result = new CellEntry(apje, relationships.puh(), 0);
+		CellEntry result = new CellEntry(workbookContext, relationships.puh(), 0);
 		result.CurrentRecord(chartOptions);
 		bool flag = false;
 		string text = null;

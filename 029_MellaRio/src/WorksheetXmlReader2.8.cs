@@ -31,13 +31,13 @@ internal partial class WorksheetXmlReader2
         hasEntry = true;
         FormulaWriter formulaWriter = ReadItemEntry(reader);
         if (format != null)
-          formulaWriter.WriteSegments(format, apje);
+          formulaWriter.WriteSegments(format, workbookContext);
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7))
       {
         FormulaWriter shapeWriter = ReadShapeCollection(reader);
         if (shapeWriter != null && format != null)
-          shapeWriter.WriteSegments(format, apje);
+          shapeWriter.WriteSegments(format, workbookContext);
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7) && !reader.IsEmptyElement)
       {
@@ -95,7 +95,7 @@ internal partial class WorksheetXmlReader2
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {
         FormulaWriter formulaWriter = ReadItemEntry(reader);
-        formulaWriter.WriteSegments(format, apje);
+        formulaWriter.WriteSegments(format, workbookContext);
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {

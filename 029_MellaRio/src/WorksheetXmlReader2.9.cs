@@ -127,7 +127,7 @@ internal partial class WorksheetXmlReader2
                 FormulaWriter writer = this.ReadItemEntry(reader);
                 if (format != null)
                 {
-                    writer.WriteSegments(format, this.apje);
+                    writer.WriteSegments(format, this.workbookContext);
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
@@ -135,7 +135,7 @@ internal partial class WorksheetXmlReader2
                 FormulaWriter shapes = this.ReadShapeCollection(reader);
                 if (shapes != null && format != null)
                 {
-                    shapes.WriteSegments(format, this.apje);
+                    shapes.WriteSegments(format, this.workbookContext);
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))

@@ -643,7 +643,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 {
                     ShapeRecord3 shapeRecord = container.GetChildList()[0] as ShapeRecord3;
                     if (shapeRecord != null)
-                        return shapeRecord.GetShapeId();
+                        return shapeRecord.ShapeId;
                 }
 
                 if (_shapeId > 0)
@@ -1727,7 +1727,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             }
 
             OnPrepareForSerialization();
-            ShapeRecord.SetShapeId(_shapeId);
+            ShapeRecord.ShapeId = _shapeId;
         }
 
         protected virtual void OnPrepareForSerialization()

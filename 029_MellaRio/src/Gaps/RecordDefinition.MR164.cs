@@ -1,0 +1,57 @@
+// Written from its callers (session 27 MR164, for CellRecordEncoder.2/.3, CellValueHelpers, FormulaDecoder.5 and FormulaDecoder3.5):
+// BinaryConstants is the function table RecordDefinition under the names those renderings give it. The hashed names follow
+// RecordDefinition's declaration order (Code ahvv, Name ahvw, MinArgs ahvx, MaxArgs ahvy, ..., ScalarKinds ahwb, UnsetKinds ahwc,
+// ListKinds ahwd, TripleKinds ahwe, PairKinds ahwf, TripleWithMiddleKinds ahwg, ReversedPairKinds ahwh); the twins agree:
+// CellFormulaEncoder.6/RecordEncoder.5 (FindRecordByName, Code == 480, UnsetKinds when not found, ArgKinds, MinArgs == MaxArgs,
+// ResultKind), CellFormulaEncoder.5/RecordEncoder.4 (the SUM attribute returns UnsetKinds), FormulaPrinter.5 (FindRecordByCode,
+// Name, MaxArgs as the argument count).
+global using BinaryConstants = global::RecordDefinition;
+
+internal partial class RecordDefinition
+{
+	internal ushort ahvv { get { return Code; } }
+
+	internal string ahvw { get { return Name; } }
+
+	internal byte ahvx { get { return MinArgs; } }
+
+	internal byte ahvy { get { return MaxArgs; } }
+
+	internal OperandKind[] ahvz { get { return ArgKinds; } }
+
+	internal OperandKind ahwa { get { return ResultKind; } }
+
+	internal int ArgumentCount { get { return MaxArgs; } }
+
+	internal static OperandKind[] ahwb { get { return ScalarKinds; } }
+
+	internal static OperandKind[] ahwc { get { return UnsetKinds; } }
+
+	internal static OperandKind[] ahwd { get { return ListKinds; } }
+
+	internal static OperandKind[] ahwf { get { return PairKinds; } }
+
+	internal static OperandKind[] ahwh { get { return ReversedPairKinds; } }
+
+	internal static OperandKind[] SumArgumentKinds { get { return UnsetKinds; } }
+
+	internal static RecordDefinition ahwr(int code)
+	{
+		return FindRecordByCode(code);
+	}
+
+	internal static RecordDefinition Find(int code)
+	{
+		return FindRecordByCode(code);
+	}
+
+	internal static RecordDefinition ahws(string name, GridlineMode mode)
+	{
+		return FindRecordByName(name, mode);
+	}
+
+	internal static bool ahws(int code)
+	{
+		return IsSpecialCode(code);
+	}
+}
