@@ -827,7 +827,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         output.ᜊ(BookmarkStart.b("", 13));
         if (gradient.Color1 != System.Drawing.Color.White)
         {
-            output.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13) + ColorParser.FormatColor(gradient.Color1));
+            output.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13) + CssColorCodec.ToCssString(gradient.Color1));
         }
         output.ᜊ(BookmarkStart.b("", 13));
         WriteGradientColors(gradient, output);
@@ -920,7 +920,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             System.Drawing.Color color = gradient.Color2;
             if (color.Name[0] != 'e')
             {
-                output.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + ColorParser.FormatColor(gradient.Color2));
+                output.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + CssColorCodec.ToCssString(gradient.Color2));
             }
             else
             {
