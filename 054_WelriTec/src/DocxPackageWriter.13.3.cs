@@ -78,7 +78,7 @@ internal partial class DocxPackageWriter : IDisposable
 					writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], ColumnCollection.GetString("", key));
 					break;
 			}
-			writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], format.GridBeforeWidth.GetWidth().ToString());
+			writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], format.GridBeforeWidth.GetWidthValue().ToString());
 			writer.WriteEndElement();
 		}
 
@@ -98,7 +98,7 @@ internal partial class DocxPackageWriter : IDisposable
 					writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], ColumnCollection.GetString("", key));
 					break;
 			}
-			writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], format.GridAfterWidth.GetWidth().ToString());
+			writer.WriteAttributeString(ColumnCollection.GetString("", key), namespaceMap[ColumnCollection.GetString("", key)], format.GridAfterWidth.GetWidthValue().ToString());
 			writer.WriteEndElement();
 		}
 

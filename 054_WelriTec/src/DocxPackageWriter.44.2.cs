@@ -172,15 +172,15 @@ internal partial class DocxPackageWriter : IDisposable
             this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), seg.b("芫茬茟渷", 13));
             this.writer.WriteStartElement(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)]);
             this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], seg.b("芫茬茟菰", 13));
-            if (level.CustomPattern.GetKind() == PatternKind.ThreeDigits)
+            if (level.CustomPattern.CustomPart == CustomPatternPart.LeadingTwoZero)
             {
                 this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], seg.b("晴暌晞", 13));
             }
-            else if (level.CustomPattern.GetKind() == PatternKind.FourDigits)
+            else if (level.CustomPattern.CustomPart == CustomPatternPart.LeadingThreedZero)
             {
                 this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], seg.b("", 13));
             }
-            else if (level.CustomPattern.GetKind() == PatternKind.FiveDigits)
+            else if (level.CustomPattern.CustomPart == CustomPatternPart.LeadingFourZero)
             {
                 this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], seg.b("", 13));
             }
@@ -188,7 +188,7 @@ internal partial class DocxPackageWriter : IDisposable
             this.writer.WriteEndElement();
             this.writer.WriteStartElement(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)]);
             this.writer.WriteStartElement(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)]);
-            this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], this.ListPatternToText(level.CustomPattern.GetFallbackPattern()));
+            this.writer.WriteAttributeString(seg.b("芫茬茟菰茳茶茩茟", 13), this.namespaceMap[seg.b("芫茬茟菰茳茶茩茟", 13)], this.ListPatternToText(level.CustomPattern.Pattern));
             this.writer.WriteEndElement();
             this.writer.WriteEndElement();
             this.writer.WriteEndElement();

@@ -7,8 +7,8 @@ internal partial class DocxPackageWriter : System.IDisposable {
         tagNames = document.DocxNameSpace.TagNameTables()[WelriTec.BookmarkStart.b("vs/ ..9029cd", key)];
         System.IO.MemoryStream stream = new System.IO.MemoryStream();
         writer = CreateWriter(stream);
-        BeginPart(true);
-        writer.WriteRootStart(WelriTec.BookmarkStart.b("xtS ..e7104b", key), WelriTec.BookmarkStart.b("vBnr ..ff0d70", key), tagNames[WelriTec.BookmarkStart.b("x/1", key)]);
+        SetIsFooterScope(true);
+        writer.WriteStartElement(WelriTec.BookmarkStart.b("xtS ..e7104b", key), WelriTec.BookmarkStart.b("vBnr ..ff0d70", key), tagNames[WelriTec.BookmarkStart.b("x/1", key)]);
         writer.WriteNamespace(WelriTec.BookmarkStart.b(" 5R/ ..04c18f", key), WelriTec.BookmarkStart.b("Pxvx ..9a9e28", key), null, tagNames[WelriTec.BookmarkStart.b("Z0x/ ..bf8f3a", key)]);
         writer.WriteNamespace(WelriTec.BookmarkStart.b("Uqgd ..fbfa73", key), WelriTec.BookmarkStart.b("jS3t ..3b0a2f", key), null, tagNames[WelriTec.BookmarkStart.b("vBn ..ae088e", key)]);
         writer.WriteNamespace(WelriTec.BookmarkStart.b("vBn1 ..1a0e05", key), WelriTec.BookmarkStart.b("i+d ..17b921", key), null, tagNames[WelriTec.BookmarkStart.b("/ucf ..451363", key)]);
@@ -51,7 +51,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
                 writer.WriteStartElement(WelriTec.BookmarkStart.b("im13 ..6a7a19", key), tagNames[WelriTec.BookmarkStart.b("Q7Px ..cb4642", key)]);
                 writer.WriteAttribute(WelriTec.BookmarkStart.b("c3Ss ..92fcb7", key), tagNames[WelriTec.BookmarkStart.b("1Ylb ..0a631d", key)], abstractId.ToString());
                 writer.WriteEndElement();
-                ListOverride listOverride = overrides.FindOverride(styleName);
+                WelriTec.ListOverride listOverride = overrides.FindOverride(styleName);
                 if (listOverride != null) {
                     WriteOverrideEntries(listOverride);
                 }
@@ -59,7 +59,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
             }
         }
     }
-    private void WriteOverrideEntries(ListOverride listOverride) {
+    private void WriteOverrideEntries(WelriTec.ListOverride listOverride) {
         foreach (System.Collections.Generic.KeyValuePair<int, int> entry in listOverride.GetLevels().GetIndices()) {
             WriteLevelOverride(entry.Key, listOverride.GetLevels().GetLevel(entry.Key));
         }

@@ -441,23 +441,23 @@ internal class FieldValueWriter : ArchiveStreamWriter
             return;
         else
         {
-            width = (int)preferredWidth.ᜃ();
+            width = (int)preferredWidth.WidthValue;
 
-            switch (preferredWidth.ᜁ())
+            switch (preferredWidth.ResolvedWidthType)
             {
                 case WelriTec.FtsWidth.Auto:
                     width = 0;
                     break;
                 case WelriTec.FtsWidth.Percentage:
-                    width = (int)(preferredWidth.ᜃ() * 50);
+                    width = (int)(preferredWidth.WidthValue * 50);
                     break;
                 case WelriTec.FtsWidth.Point:
-                    width = (int)(preferredWidth.ᜃ() * 20);
+                    width = (int)(preferredWidth.WidthValue * 20);
                     break;
             }
         }
 
-        this.WriteAttributePair(name, sprẬ.FormatIntegerDefault(width), BinaryConverter.ᜀ(preferredWidth.ᜁ()));
+        this.WriteAttributePair(name, sprẬ.FormatIntegerDefault(width), EmptyMarker.WidthTypeName((WelriTec.WidthType)preferredWidth.ResolvedWidthType));
     }
 
     internal void WriteTableWidth(string name, PreferredWidth preferredWidth)
@@ -468,23 +468,23 @@ internal class FieldValueWriter : ArchiveStreamWriter
             return;
         else
         {
-            width = (int)preferredWidth.ᜃ();
+            width = (int)preferredWidth.WidthValue;
 
-            switch (preferredWidth.ᜁ())
+            switch (preferredWidth.ResolvedWidthType)
             {
                 case WelriTec.FtsWidth.Auto:
                     width = 0;
                     break;
                 case WelriTec.FtsWidth.Percentage:
-                    width = (int)(preferredWidth.ᜃ() * 50);
+                    width = (int)(preferredWidth.WidthValue * 50);
                     break;
                 case WelriTec.FtsWidth.Point:
-                    width = (int)(preferredWidth.ᜃ());
+                    width = (int)(preferredWidth.WidthValue);
                     break;
             }
         }
 
-        this.WriteAttributePair(name, sprẬ.FormatIntegerDefault(width), BinaryConverter.ᜀ(preferredWidth.ᜁ()));
+        this.WriteAttributePair(name, sprẬ.FormatIntegerDefault(width), EmptyMarker.WidthTypeName((WelriTec.WidthType)preferredWidth.ResolvedWidthType));
     }
 
     internal virtual void WriteRunProperty(RevisionInfo revision, string name, int value)

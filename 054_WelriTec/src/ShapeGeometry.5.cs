@@ -59,7 +59,7 @@ internal class ShapeGeometry
     {
         RectangleF T;
         bool isHorizontal = IsHorizontalLayout(shapeObject);
-        sprẛ[] textBoxRects = shapeObject.TextBoxRects;
+        StoreGroup[] textBoxRects = shapeObject.TextBoxRects;
         switch (textBoxRects.Length)
         {
             case 1:
@@ -67,7 +67,7 @@ internal class ShapeGeometry
                 break;
             case 2:
                 {
-                    sprẛ dataRect;
+                    StoreGroup dataRect;
                     if (isHorizontal)
                     {
                         dataRect = textBoxRects[0];
@@ -92,7 +92,7 @@ internal class ShapeGeometry
         return T;
     }
 
-    private static RectangleF GetInterpolatedRectangle(ShapeObject shapeObject, sprẛ[] textBoxRects, int[] formulaValues)
+    private static RectangleF GetInterpolatedRectangle(ShapeObject shapeObject, StoreGroup[] textBoxRects, int[] formulaValues)
     {
         int startIndex = 0;
         if (textBoxRects.Length == 6 && !IsHorizontalLayout(shapeObject))
@@ -104,19 +104,19 @@ internal class ShapeGeometry
             return GetRectangle(textBoxRects[startIndex], formulaValues);
         }
 
-        sprᨛ textBoxAdjustHandle = shapeObject.Handles[0];
+        EdgeFlags textBoxAdjustHandle = shapeObject.Handles[0];
         int adjustValue = shapeObject.ᜅ(1);
         float rangeStart;
         float rangeEnd;
-        if (textBoxAdjustHandle.ᜇ.ᜂ() == Shape.HandlePositionType.Adjust && textBoxAdjustHandle.ᜇ.ᜀ() == 0)
+        if (textBoxAdjustHandle.PrimaryOptions.Kind() == Shape.HandlePositionType.Adjust && textBoxAdjustHandle.PrimaryOptions.Offset() == 0)
         {
-            rangeStart = GetHandleValue(textBoxAdjustHandle.ᜋ, formulaValues);
-            rangeEnd = GetHandleValue(textBoxAdjustHandle.ᜌ, formulaValues);
+            rangeStart = GetHandleValue(textBoxAdjustHandle.LeftEdge, formulaValues);
+            rangeEnd = GetHandleValue(textBoxAdjustHandle.RightEdge, formulaValues);
         }
         else
         {
-            rangeStart = GetHandleValue(textBoxAdjustHandle.ᜍ, formulaValues);
-            rangeEnd = GetHandleValue(textBoxAdjustHandle.ᜎ, formulaValues);
+            rangeStart = GetHandleValue(textBoxAdjustHandle.InsideEdge, formulaValues);
+            rangeEnd = GetHandleValue(textBoxAdjustHandle.OutsideEdge, formulaValues);
         }
         float middle = rangeStart + (rangeEnd - rangeStart) / 2f;
 
@@ -162,12 +162,12 @@ internal class ShapeGeometry
         return from + (float)((to - from) * percent);
     }
 
-    private static RectangleF GetRectangle(sprẛ rect, int[] formulaValues)
+    private static RectangleF GetRectangle(StoreGroup rect, int[] formulaValues)
     {
-        float X = GetCoordinateValue(rect.ᜀ, formulaValues);
-        float Y = GetCoordinateValue(rect.ᜁ, formulaValues);
-        float width = GetCoordinateValue(rect.ᜂ, formulaValues) - X;
-        float height = GetCoordinateValue(rect.ᜃ, formulaValues) - Y;
+        float X = GetCoordinateValue(rect.HeadBucket, formulaValues);
+        float Y = GetCoordinateValue(rect.BodyBucket, formulaValues);
+        float width = GetCoordinateValue(rect.TailBucket, formulaValues) - X;
+        float height = GetCoordinateValue(rect.FooterBucket, formulaValues) - Y;
         return new RectangleF(X, Y, width, height);
     }
 
@@ -328,33 +328,33 @@ internal class ShapeGeometry
         shape.ᜆ()[7] = new PointF(0f, coordSize.Height - radiusY);
     }
 
-    private static float GetHandleValue(sprῬ value, int[] formulaValues)
+    private static float GetHandleValue(Coordinate value, int[] formulaValues)
     {
         float result;
-        if (value.ᜁ())
+        if (value.IsEnabled())
         {
-            result = formulaValues[value.ᜂ() - 3];
+            result = formulaValues[value.GetLevel() - 3];
         }
         else
         {
-            result = value.ᜂ();
+            result = value.GetLevel();
         }
         return result;
     }
 
-    private static float GetCoordinateValue(sprῬ value, int[] formulaValues)
+    private static float GetCoordinateValue(Coordinate value, int[] formulaValues)
     {
         float result = 0f;
-        if (value.ᜁ())
+        if (value.IsEnabled())
         {
             if (formulaValues != null)
             {
-                result = formulaValues[value.ᜂ()];
+                result = formulaValues[value.GetLevel()];
             }
         }
         else
         {
-            result = value.ᜂ();
+            result = value.GetLevel();
         }
         return result;
     }

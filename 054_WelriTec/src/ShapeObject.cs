@@ -589,9 +589,9 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal AdjustHandle[] GroupChildren()
+	internal EdgeFlags[] GroupChildren()
 	{
-		return (AdjustHandle[])__n4fc82b26aecb47d2868c4efb(341);
+		return (EdgeFlags[])__n4fc82b26aecb47d2868c4efb(341);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

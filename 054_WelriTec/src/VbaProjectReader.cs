@@ -108,7 +108,7 @@ internal partial class VbaProjectReader : sprῪ
                     xmlStorage.ᜂ();
                     break;
                 case 10:
-                    ShapeFactory.ᜃ((IShapeSource)this);
+                    ShapeImporter.ImportBackground((DocumentContext)this);
                     break;
                 case 11:
                     spr᪱.ᜀ(this);

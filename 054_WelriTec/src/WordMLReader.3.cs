@@ -176,24 +176,24 @@ internal partial class DocxReader : IDisposable
                     if (format == BookmarkStart.b("", seed))
                     {
                         listLevel.PatternType = ListPatternType.CustomType;
-                        listLevel.CustomPattern = new ListCustomPattern();
+                        listLevel.CustomPattern = new ListFormat2();
                         string pattern = reader.GetAttribute(BookmarkStart.b("", seed), attributeNames[BookmarkStart.b("", seed)]);
                         if (pattern == BookmarkStart.b("", seed))
                         {
-                            listLevel.CustomPattern.Apply(ListPatternFormat.LeadingTwoZero);
+                            listLevel.CustomPattern.CustomPart = CustomPatternPart.LeadingTwoZero;
                         }
                         else if (pattern == BookmarkStart.b("", seed))
                         {
-                            listLevel.CustomPattern.Apply(ListPatternFormat.LeadingThreedZero);
+                            listLevel.CustomPattern.CustomPart = CustomPatternPart.LeadingThreedZero;
                         }
                         else if (pattern == BookmarkStart.b("", seed))
                         {
-                            listLevel.CustomPattern.Apply(ListPatternFormat.LeadingFourZero);
+                            listLevel.CustomPattern.CustomPart = CustomPatternPart.LeadingFourZero;
                         }
                     }
                     else if (format != BookmarkStart.b("", seed) && listLevel.PatternType == ListPatternType.CustomType)
                     {
-                        listLevel.CustomPattern.Apply(ParseListPatternType(format));
+                        listLevel.CustomPattern.Pattern = ParseListPatternType(format);
                     }
                 }
             }

@@ -4,8 +4,8 @@
 // is typed EditRevision: one class.
 global using RevisionMark = EditRevision;
 // The storage item (a sorted list of named streams and sub-storages with a class id) is EmbeddedStorage: OleEmbeddedObject
-// saves one through the compound-file writer (new CompoundFileReader(storage)), whose built renderings take their root as
-// ClassIdentifier (OleStorage, PropertyDigest) or IPackageItem (CompoundFile2 in internal.gen.cs, ShapeZOrderWriter's
-// pending lists): (Guid) constructor, Count/GetKey/GetByIndex, class id. StreamContainer is another copy of it.
+// saves one through the compound-file writer (new CompoundFileReader(storage)); the built CompoundStorage takes it by that
+// name, ShapeZOrderWriter's pending lists as IPackageItem, and files not built (OleShapeImporter, Sprint, CustomXmlSerializer,
+// DocumentImageExporter ...) as ClassIdentifier or IPackageItem: (Guid) constructor, Count/GetKey/GetByIndex, class id.
 global using IPackageItem = EmbeddedStorage;
 global using ClassIdentifier = EmbeddedStorage;
