@@ -17,46 +17,46 @@ internal partial class CellStyleReader
         {
             if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = asmp.trp(layout.Mode());
+                shape = shapes.trp(layout.Mode());
                 layout.Target = shape;
                 layout.ApplyLayout();
             }
             else if (isEmbedded)
             {
-                shape = asmp.trk(layout.Mode(), scaleMode, (int)(layout.RelLeft * 4000d), (int)(layout.RelTop * 4000d), (int)(layout.RelRight * 4000d), (int)(layout.RelBottom * 4000d));
+                shape = shapes.trk(layout.Mode(), scaleMode, (int)(layout.RelLeft * 4000d), (int)(layout.RelTop * 4000d), (int)(layout.RelRight * 4000d), (int)(layout.RelBottom * 4000d));
             }
             else if (layout.Mode() == ShapeKind.Chart)
             {
-                shape = asmp.trp(ShapeKind.Chart);
+                shape = shapes.trp(ShapeKind.Chart);
                 layout.Target = shape;
                 layout.ApplyLayout();
                 shape.Offset = new SheetInfo(true);
             }
             else if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = asmp.trk(layout.Mode(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
+                shape = shapes.trk(layout.Mode(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
                 shape.State(scaleMode);
             }
             else
             {
-                shape = asmp.trk(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, (byte[])null);
+                shape = shapes.trk(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, (byte[])null);
             }
         }
         else
         {
             if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = asmp.trk(layout.Align(), 0, 0, 0, 0);
+                shape = shapes.trk(layout.Align(), 0, 0, 0, 0);
                 layout.Target = shape;
                 layout.ApplyLayout();
             }
             else if (isEmbedded)
             {
-                shape = asmp.trp(layout.Align(), (int)(layout.RelTop * 4000d), (int)(layout.RelLeft * 4000d), (int)((layout.RelBottom - layout.RelTop) * 4000d), (int)((layout.RelRight - layout.RelLeft) * 4000d));
+                shape = shapes.trp(layout.Align(), (int)(layout.RelTop * 4000d), (int)(layout.RelLeft * 4000d), (int)((layout.RelBottom - layout.RelTop) * 4000d), (int)((layout.RelRight - layout.RelLeft) * 4000d));
             }
             else if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = asmp.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
+                shape = shapes.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
                 shape.State(scaleMode);
             }
             else
@@ -69,7 +69,7 @@ internal partial class CellStyleReader
                 {
                     layout.RightOffset = 1048575;
                 }
-                shape = asmp.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow);
+                shape = shapes.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow);
                 shape.Borders().Visible(false);
                 if (layout.Text != null)
                 {
@@ -252,7 +252,7 @@ internal partial class CellStyleReader
                 }
                 else
                 {
-                    format.FillColor(Color.FromArgb(color.ResolveArgb(asmo)));
+                    format.FillColor(Color.FromArgb(color.ResolveArgb(workbook)));
                     object alpha = bindings.pnd(PropertyKey.Alpha);
                     if (alpha != null)
                     {

@@ -69,7 +69,7 @@ internal partial class CellStyleReader
 			WorksheetXmlReader2.ReadRecords(reader, formulaWriter, flag);
 			if (formulaWriter.Entries != null)
 			{
-				Workbook2 workbook = asmo;
+				Workbook2 workbook = workbook;
 				for (int k = 0; k < formulaWriter.Entries.Count; k++)
 				{
 					ValidationPrompt prompt = (ValidationPrompt)formulaWriter.Entries[k];
@@ -86,7 +86,7 @@ internal partial class CellStyleReader
 					prompt.Rule.wjr(text);
 				}
 			}
-			formulaWriter.WriteFormula(formatting, asmo.Sheets());
+			formulaWriter.WriteFormula(formatting, workbook.Sheets());
 			if (flag)
 			{
 				flag = false;
@@ -166,7 +166,7 @@ internal partial class CellStyleReader
 	/// <param name="shape">The shape.</param>
 	private void LoadPartRelationship(ShapeLayout2 shape)
 	{
-		FilePathInfo pathInfo = (FilePathInfo)asmg[shape.Name];
+		FilePathInfo pathInfo = (FilePathInfo)styles[shape.Name];
 		XmlTextReader reader = null;
 		string fullpath = null;
 		if (pathInfo.Path.StartsWith(RecordTableEnumerator.b("", 17)))
@@ -177,13 +177,13 @@ internal partial class CellStyleReader
 		{
 			fullpath = RecordTableEnumerator.b("", 17) + Path.GetFileName(pathInfo.Path);
 		}
-		reader = PackageLoader.OpenXmlReader(asmn, fullpath);
+		reader = PackageLoader.OpenXmlReader(recordTable, fullpath);
 		SheetContext context;
-		Worksheet2 worksheet = asml.Schema;
+		Worksheet2 worksheet = itemIndex.Schema;
 		if (isEmbedded)
 		{
-			context = new SheetContext(worksheet, asmm.puc());
-			asmm.puc().trq(context.StyledCell);
+			context = new SheetContext(worksheet, sheetContext.puc());
+			sheetContext.puc().trq(context.StyledCell);
 		}
 		else
 		{
@@ -206,20 +206,20 @@ internal partial class CellStyleReader
 		shape.ApplyLayout();
 		Hashtable hashtable = null;
 		string relationshipPath = RecordTableEnumerator.b("", 17) + Path.GetFileName(fullpath) + RecordTableEnumerator.b("", 17);
-		if (asmn.fdp(relationshipPath, true) != -1)
+		if (recordTable.fdp(relationshipPath, true) != -1)
 		{
-			XmlTextReader relationshipReader = PackageLoader.OpenXmlReader(asmn, relationshipPath);
+			XmlTextReader relationshipReader = PackageLoader.OpenXmlReader(recordTable, relationshipPath);
 			hashtable = XmlEntryReader.ReadTable(relationshipReader);
 			relationshipReader.Close();
 		}
-		WorksheetXmlReader2 worksheetReader = new WorksheetXmlReader2(asml.Document, asml, context, hashtable);
-		reader = PackageLoader.OpenXmlReader(asmn, fullpath);
+		WorksheetXmlReader2 worksheetReader = new WorksheetXmlReader2(itemIndex.Document, itemIndex, context, hashtable);
+		reader = PackageLoader.OpenXmlReader(recordTable, fullpath);
 		worksheetReader.ReadDataElement(reader);
 		reader.Close();
-		reader = PackageLoader.OpenXmlReader(asmn, fullpath);
+		reader = PackageLoader.OpenXmlReader(recordTable, fullpath);
 		worksheetReader.ReadSheetElement(reader);
 		reader.Close();
-		asmo.adae.gmb(fullpath);
+		workbook.adae.gmb(fullpath);
 		if (context.pqx.Address != null)
 		{
 			LoadPartXml(context, fullpath);
@@ -236,7 +236,7 @@ internal partial class CellStyleReader
 		string fileName = Path.GetFileName(partPath);
 		string directory = partPath.Substring(0, partPath.Length - fileName.Length);
 		string relationshipPath = directory + RecordTableEnumerator.b("", 12) + fileName + RecordTableEnumerator.b("", 12);
-		XmlTextReader reader = PackageLoader.OpenXmlReader(asmn, relationshipPath);
+		XmlTextReader reader = PackageLoader.OpenXmlReader(recordTable, relationshipPath);
 		Hashtable hashtable = XmlEntryReader.ReadTable(reader);
 		reader.Close();
 		string key = context.pqx.Address;
@@ -255,23 +255,23 @@ internal partial class CellStyleReader
 		string sourceRelationshipPath = directory + RecordTableEnumerator.b("", 12) + Path.GetFileName(sourcePath) + RecordTableEnumerator.b("", 12);
 		context.pqx.Label = sourcePath;
 		Hashtable sourceTable = null;
-		if (asmn.fdp(sourceRelationshipPath, true) != -1)
+		if (recordTable.fdp(sourceRelationshipPath, true) != -1)
 		{
-			reader = PackageLoader.OpenXmlReader(asmn, sourceRelationshipPath);
+			reader = PackageLoader.OpenXmlReader(recordTable, sourceRelationshipPath);
 			sourceTable = XmlEntryReader.ReadTable(reader);
 			reader.Close();
 		}
-		ArchiveEntry entry = asmn.ffk(sourcePath);
-		Stream stream = asmn.fer(entry);
+		ArchiveEntry entry = recordTable.ffk(sourcePath);
+		Stream stream = recordTable.fer(entry);
 		XmlDocument document = XmlHelper2.LoadXmlStream(stream);
 		stream.Close();
-		CellStyleReader partReader = new CellStyleReader(asml, context, document, sourceTable, asmn);
+		CellStyleReader partReader = new CellStyleReader(itemIndex, context, document, sourceTable, recordTable);
 		partReader.WriteSheetRows();
 		if (partReader.items.Count > 0)
 		{
 			context.pud().Relations = partReader.items;
 		}
-		asmo.adae.gmb(sourcePath);
+		workbook.adae.gmb(sourcePath);
 	}
 
 	/// <summary>

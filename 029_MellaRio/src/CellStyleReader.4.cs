@@ -210,7 +210,7 @@ internal partial class CellStyleReader
 			{
 				reader = CreateElementReader(node);
 				bindings = new BindingCollection();
-				colors.FirstColor = new CellsColor(asmo);
+				colors.FirstColor = new CellsColor(workbook);
 				colors.FirstColor.bagm = ColorParser.Read(reader, bindings);
 				firstIndex = bindings.pnd(PropertyKey.ColorIndex);
 				if (firstIndex != null)
@@ -222,7 +222,7 @@ internal partial class CellStyleReader
 			{
 				reader = CreateElementReader(node);
 				bindings = new BindingCollection();
-				colors.SecondColor = new CellsColor(asmo);
+				colors.SecondColor = new CellsColor(workbook);
 				colors.SecondColor.bagm = ColorParser.Read(reader, bindings);
 				secondIndex = bindings.pnd(PropertyKey.ColorIndex);
 				if (secondIndex != null)
@@ -333,7 +333,7 @@ internal partial class CellStyleReader
 				{
 					continue;
 				}
-				entry = asmg[key];
+				entry = styles[key];
 				if (entry == null)
 				{
 					continue;

@@ -141,7 +141,7 @@ internal partial class CellStyleReader
 				XmlTextReader reader = CreateElementReader(xmlElement);
 				BindingCollection bindings = new BindingCollection();
 				ColorValue2 color = ColorParser.Read(reader, bindings);
-				format.FillColor(System.Drawing.Color.FromArgb(color.ResolveArgb(asmo)));
+				format.FillColor(System.Drawing.Color.FromArgb(color.ResolveArgb(workbook)));
 				object alpha = bindings.pnd(PropertyKey.Alpha);
 				if (alpha != null)
 				{

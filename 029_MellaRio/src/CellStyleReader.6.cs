@@ -80,7 +80,7 @@ internal partial class CellStyleReader {
                     bindings = new BindingCollection();
                     color = ColorParser.Read(CreateElementReader(child), bindings);
                     format.SetMode(FillKind.Solid);
-                    format.GetFontHandler().arma(Color.FromArgb(color.ResolveArgb(asmo)));
+                    format.GetFontHandler().arma(Color.FromArgb(color.ResolveArgb(workbook)));
                     alpha = bindings.pnd(PropertyKey.Alpha);
 
                     if (alpha != null) {
@@ -96,7 +96,7 @@ internal partial class CellStyleReader {
                 }
                 format.SetMode(FillKind.Gradient);
                 gradient = format.GetFillHandler();
-                gradientParser = new ColorParser(asml, asmg);
+                gradientParser = new ColorParser(itemIndex, styles);
                 gradientParser.ReadSection(CreateElementReader(child), gradient);
                 hasFill = true;
 
@@ -105,7 +105,7 @@ internal partial class CellStyleReader {
                 if (properties != null) {
                     properties.RevisionNumber = XmlElementSerializer.ToXmlString(child);
                 }
-                colorParser = new ColorParser(asml, asmg);
+                colorParser = new ColorParser(itemIndex, styles);
                 colorParser.ReadElement(CreateElementReader(child), format);
                 hasFill = true;
 
@@ -114,7 +114,7 @@ internal partial class CellStyleReader {
                 if (properties != null) {
                     properties.AppName = XmlElementSerializer.ToXmlString(child);
                 }
-                patternParser = new ColorParser(asml, asmg);
+                patternParser = new ColorParser(itemIndex, styles);
                 patternParser.Read(CreateElementReader(child), format);
                 hasFill = true;
 
@@ -174,7 +174,7 @@ internal partial class CellStyleReader {
         }
 
         hasPendingRow = hasFill;
-        asmr = hasCell;
+        hasPendingColumn = hasCell;
     }
     private void ParseDurationElement(System.Xml.XmlElement element, ShapeLayout2 layout) {
         string secondFlag = default, rawValue = default;

@@ -183,10 +183,10 @@ internal partial class CellStyleReader
         
         int extid;
         
-        ext=(FilePathInfo)asmg[wb.Name];
+        ext=(FilePathInfo)styles[wb.Name];
         if(wb.IsLocked)
         {
-            DrawingObject link=asmp.trp(0, 0, 0, 0, ext.Path);
+            DrawingObject link=shapes.trp(0, 0, 0, 0, ext.Path);
             wb.Target=link;
             wb.ApplyLayout();
             link.Offset=new SheetInfo(true);
@@ -197,27 +197,27 @@ internal partial class CellStyleReader
         if(ext.Path!=spr5433.b(0, 30))
         {
             extfn=EnumTextConverter2.NormalizePath(ext.Path);
-            s1=asml.Document.avtj[extfn];
+            s1=itemIndex.Document.avtj[extfn];
             if(s1!=null)
             {
                 extid=(int)s1;
-                asmo.Sheets().riq().anro().alto(extid-1).ansl();
+                workbook.Sheets().riq().anro().alto(extid-1).ansl();
             }
             else
             {
-                img=asmn.ffk(extfn);
+                img=recordTable.ffk(extfn);
                 if(img!=null)
                 {
-                    st=asmn.fer(img);
+                    st=recordTable.fer(img);
                     data=new byte[(int)img.fjb()];
                     if(data.Length<=0)
                     {
-                        asmo.adae.glt.Add(Path.GetFileName(ext.Path));
+                        workbook.adae.glt.Add(Path.GetFileName(ext.Path));
                         return;
                     }
                     st.Read(data, 0, (int)img.fjb());
-                    extid=asmo.Sheets().riq().anrm(new MemoryStream(data));
-                    asml.Document.avtj.Add(extfn, extid);
+                    extid=workbook.Sheets().riq().anrm(new MemoryStream(data));
+                    itemIndex.Document.avtj.Add(extfn, extid);
                 }
             }
         }
@@ -228,18 +228,18 @@ internal partial class CellStyleReader
         shape=null;
         if(wb.Kind==spr5433.b(0, 31))
         {
-            shape=asmp.trk(ShapeKind.Picture, 0, 0, 0, 0, (byte[])null, false);
+            shape=shapes.trk(ShapeKind.Picture, 0, 0, 0, 0, (byte[])null, false);
             wb.Target=shape;
             wb.ApplyLayout();
         }
         else if(isEmbedded==true)
         {
-            shape=asmp.trk(ShapeKind.Picture, t, (int)(wb.RelLeft*4000d), (int)(wb.RelTop*4000d), (int)(wb.RelRight*4000d), (int)(wb.RelBottom*4000d));
+            shape=shapes.trk(ShapeKind.Picture, t, (int)(wb.RelLeft*4000d), (int)(wb.RelTop*4000d), (int)(wb.RelRight*4000d), (int)(wb.RelBottom*4000d));
             wb.Target=shape;
         }
         else
         {
-            shape=asmp.trk(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, (byte[])null);
+            shape=shapes.trk(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, (byte[])null);
             wb.Target=shape;
             if(wb.Kind==spr5433.b(0, 32))
             {
@@ -253,7 +253,7 @@ internal partial class CellStyleReader
         }
         ((PictureShape)shape).PartCount(extid);
         shape.Offset=new SheetInfo(true);
-        asmo.adae.glt.Add(Path.GetFileName(ext.Path));
+        workbook.adae.glt.Add(Path.GetFileName(ext.Path));
     }
     void ApplyShapeStyle(ShapeLayout2 wb, string refferId, int pos)
     {
@@ -263,14 +263,14 @@ internal partial class CellStyleReader
         {
             if(wb.IsVisible)
             {
-                wb.Target=asmp.trp(type);
+                wb.Target=shapes.trp(type);
                 wb.ApplyLayout();
             }
             else if(isEmbedded==true)
-                wb.Target=asmp.trk(type, ScaleMode.Fixed, 0, 0, 0, 0);
+                wb.Target=shapes.trk(type, ScaleMode.Fixed, 0, 0, 0, 0);
             else
             {
-                wb.Target=asmp.trk(type, 0, 0, 0, 0, 0, 0);
+                wb.Target=shapes.trk(type, 0, 0, 0, 0, 0, 0);
                 wb.ApplyLayout();
             }
         }
@@ -295,9 +295,9 @@ internal partial class CellStyleReader
     }
     void RegisterMatchingKeys(string ss)
     {
-        if(asmg==null) return;
+        if(styles==null) return;
 
-        foreach (object o in asmg)
+        foreach (object o in styles)
         {
             string s=(string)((DictionaryEntry)o).Key;
             if(ss.IndexOf(s) >= 0)
@@ -310,8 +310,8 @@ internal partial class CellStyleReader
     void RegisterKey(string id)
     {
         object o;
-        if(asmg==null) return;
-        o=asmg[id];
+        if(styles==null) return;
+        o=styles[id];
         if(o==null) return;
         if(items.Contains(o)) return;
         items.Add(o);
@@ -319,14 +319,14 @@ internal partial class CellStyleReader
     void CollectNames(XmlElement e,string nm)
     {
         FilePathInfo ext;
-        if(asmg==null) return;
+        if(styles==null) return;
         
         RegisterKey(EnumTextConverter2.GetAttributeValue(e,spr5433.b(0, 1)));
         RegisterKey(EnumTextConverter2.GetAttributeValue(e,spr5433.b(0, 1)));
         RegisterKey(EnumTextConverter2.GetAttributeValue(e,spr5433.b(0, 1)));
         RegisterKey(EnumTextConverter2.GetAttributeValue(e,spr5433.b(0, 1)));
 
-        foreach (object o in asmg)
+        foreach (object o in styles)
         {
             ext=(FilePathInfo)((DictionaryEntry)o).Value;
             if(ext.Share==spr5433.b(0, 0) && ext.Path.EndsWith(nm)==true)

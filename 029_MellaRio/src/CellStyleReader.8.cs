@@ -36,7 +36,7 @@ internal partial class CellStyleReader
 
 	private void ReadDimensions(XmlElement element, ShapeLayout2 shape)
 	{
-		XmlNodeList xmlNodeList = XmlHelper2.GetElementsByTagNameNs(element, "a:effect", asmi);
+		XmlNodeList xmlNodeList = XmlHelper2.GetElementsByTagNameNs(element, "a:effect", repeatName);
 		for (int i = 0; i < xmlNodeList.Count; i++)
 		{
 			XmlElement xmlElement = (XmlElement)xmlNodeList[i];
@@ -177,10 +177,10 @@ internal partial class CellStyleReader
 						}
 						else if (node.LocalName == "reflection")
 						{
-							shape.Target = asmp.trk((ShapeKind)29, 0, 0, 0, 0, 0, 0);
+							shape.Target = shapes.trk((ShapeKind)29, 0, 0, 0, 0, 0, 0);
 							shape.ApplyLayout();
 							string key = EnumTextConverter2.GetAttributeValue(node, "endPos");
-							FilePathInfo info = (FilePathInfo)asmg[key];
+							FilePathInfo info = (FilePathInfo)styles[key];
 							string fileName = PathUtil.GetFileName(info.Path).Replace("a:", "sp:");
 							string path = EnumTextConverter2.NormalizePath(PathUtil.GetDirectory(info.Path) + ":" + fileName);
 							shape.Target.eij = path;
@@ -216,11 +216,11 @@ internal partial class CellStyleReader
 
 	private bool HasTableKey(string key)
 	{
-		if (key == null || asmg == null)
+		if (key == null || styles == null)
 		{
 			return false;
 		}
-		return asmg.ContainsKey(key);
+		return styles.ContainsKey(key);
 	}
 
 	private void ReadName(XmlElement element, ShapeLayout2 shape)

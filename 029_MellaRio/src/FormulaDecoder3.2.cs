@@ -188,12 +188,12 @@ internal partial class FormulaDecoder3
 			case 36:
 			case 68:
 			case 100:
-				builder.Append(ReadPackedReference(payload, 1));
+				builder.Append(FormatCell(payload, 1));
 				break;
 			case 37:
 			case 69:
 			case 101:
-				builder.Append(ReadAreaReference(payload, 1, row, column, relative));
+				builder.Append(FormatArea(payload, 1, row, column, relative));
 				break;
 			case 42:
 			case 74:
@@ -203,12 +203,12 @@ internal partial class FormulaDecoder3
 			case 44:
 			case 76:
 			case 108:
-				builder.Append(ReadRelativeReference(payload, 1, row, column));
+				builder.Append(FormatRelativeCell(payload, 1, row, column));
 				break;
 			case 45:
 			case 77:
 			case 109:
-				builder.Append(ReadAreaReference(payload, 1, row, column, true));
+				builder.Append(FormatArea(payload, 1, row, column, true));
 				break;
 			case 57:
 			case 89:
@@ -336,13 +336,13 @@ internal partial class FormulaDecoder3
 				{
 					offset++;
 					int referenceIndex = BitConverter.ToUInt16(payload, offset);
-					string bookPrefix = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+					string bookPrefix = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
 					builder.Append(bookPrefix);
 					builder.Append('!');
 					if (bookPrefix[0] != '#')
 					{
 						offset += 2;
-						builder.Append(ReadPackedReference(payload, offset));
+						builder.Append(FormatCell(payload, offset));
 					}
 					break;
 				}
@@ -352,13 +352,13 @@ internal partial class FormulaDecoder3
 				{
 					offset++;
 					int referenceIndex = BitConverter.ToUInt16(payload, offset);
-					string areaPrefix = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook, formulaVersion, externalNames);
+					string areaPrefix = ExternalReferenceFormatter.FormatExternalReference(referenceIndex, workbook.Sheets(), formulaVersion, externalNames);
 					builder.Append(areaPrefix);
 					builder.Append('!');
 					if (areaPrefix[0] != '#')
 					{
 						offset += 2;
-						builder.Append(ReadAreaReference(payload, offset, row, column, relative));
+						builder.Append(FormatArea(payload, offset, row, column, relative));
 					}
 					break;
 				}

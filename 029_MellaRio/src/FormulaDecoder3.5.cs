@@ -113,7 +113,7 @@ internal partial class FormulaDecoder3
 
 	internal string DecodeRecordAt(int index, byte[] data, int row, int column, bool relative)
 	{
-		return DecodeRecordAt(index, -1, data, row, column, relative);
+		return ParseFormula(index, -1, data, row, column, relative);
 	}
 
 	private string DecodeOperand(byte[] data, ref int offset, int rowOffset, int columnOffset)

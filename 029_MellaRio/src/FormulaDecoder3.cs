@@ -197,7 +197,7 @@ internal partial class FormulaDecoder3
                 }
                 case 25:
                     position++;
-                    position = EndGroup(data, position, positions);
+                    position = SkipAttribute(data, position, positions);
                     break;
                 case 28:
                     positions.Add(formulaText.Length);
@@ -255,7 +255,7 @@ internal partial class FormulaDecoder3
                 case 65:
                 case 97:
                     position++;
-                    AppendFormula(data, position, positions);
+                    AppendFixedFunction(data, position, positions);
                     position += 2;
                     break;
                 case 34:
@@ -278,7 +278,7 @@ internal partial class FormulaDecoder3
                 case 100:
                     positions.Add(formulaText.Length);
                     position++;
-                    formulaText.Append(ReadPackedReference(data, position));
+                    formulaText.Append(FormatCell(data, position));
                     position += 4;
                     break;
                 case 37:
@@ -286,7 +286,7 @@ internal partial class FormulaDecoder3
                 case 101:
                     positions.Add(formulaText.Length);
                     position++;
-                    formulaText.Append(ReadAreaReference(data, position, baseRow, baseColumn, isRelative));
+                    formulaText.Append(FormatArea(data, position, baseRow, baseColumn, isRelative));
                     position += 8;
                     break;
                 case 38:
@@ -324,7 +324,7 @@ internal partial class FormulaDecoder3
                 case 108:
                     positions.Add(formulaText.Length);
                     position++;
-                    formulaText.Append(ReadRelativeReference(data, position, baseRow, baseColumn));
+                    formulaText.Append(FormatRelativeCell(data, position, baseRow, baseColumn));
                     position += 4;
                     break;
                 case 45:
@@ -332,7 +332,7 @@ internal partial class FormulaDecoder3
                 case 109:
                     positions.Add(formulaText.Length);
                     position++;
-                    formulaText.Append(ReadAreaReference(data, position, baseRow, baseColumn, true));
+                    formulaText.Append(FormatArea(data, position, baseRow, baseColumn, true));
                     position += 8;
                     break;
                 case 57:
@@ -478,11 +478,11 @@ internal partial class FormulaDecoder3
                         position += 2;
                         if (!isRelative)
                         {
-                            formulaText.Append(ReadPackedReference(data, position));
+                            formulaText.Append(FormatCell(data, position));
                         }
                         else
                         {
-                            formulaText.Append(ReadRelativeReference(data, position, baseRow, baseColumn));
+                            formulaText.Append(FormatRelativeCell(data, position, baseRow, baseColumn));
                         }
                         position += 4;
                     }
@@ -505,7 +505,7 @@ internal partial class FormulaDecoder3
                     else
                     {
                         position += 2;
-                        formulaText.Append(ReadAreaReference(data, position, baseRow, baseColumn, isRelative));
+                        formulaText.Append(FormatArea(data, position, baseRow, baseColumn, isRelative));
                         position += 8;
                     }
                     break;

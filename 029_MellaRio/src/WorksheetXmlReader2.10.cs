@@ -171,7 +171,7 @@ internal partial class WorksheetXmlReader2
 		A_1.BuildDisplay().vjb(18.0);
 	}
 
-	private static string ReadStringValue(XmlTextReader A_0)
+	private string ReadStringValue(XmlTextReader A_0)
 	{
 		string text = A_0.GetAttribute("val");
 		if (text == null)
