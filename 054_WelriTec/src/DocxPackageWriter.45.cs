@@ -28,7 +28,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         writer.WriteNamespace(WelriTec.BookmarkStart.b("dURX ..606188", key), WelriTec.BookmarkStart.b("iTDy ..f598ee", key), null, tagNames[WelriTec.BookmarkStart.b("lyU ..03eeca", key)]);
         writer.WriteNamespace(WelriTec.BookmarkStart.b("aSxc ..f792f7", key), WelriTec.BookmarkStart.b("iGRs ..dc7f7a", key), null, WelriTec.BookmarkStart.b("w6ify   ", key));
         if (document.ListStyles.Count > 0) {
-            WriteListStyles(document.ListStyles);
+            WritePictureBullets(document.ListStyles);
             WriteAbstractNumbers(document.ListStyles);
             WriteListStyleIds(document.ListStyles);
             WriteOverrideTables(document.ListOverrides);

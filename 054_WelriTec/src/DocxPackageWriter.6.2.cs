@@ -91,8 +91,8 @@ internal partial class DocxPackageWriter : IDisposable
         bool hasExtraEntries;
 
         hasPartEntries = PartEntryMap().ContainsKey(partKey);
-        hasSecondaryEntries = SecondaryEntryMap().ContainsKey(partKey);
-        hasExtraEntries = ExtraEntryMap().ContainsKey(partKey);
+        hasSecondaryEntries = GetNestedAttributes().ContainsKey(partKey);
+        hasExtraEntries = GetNestedMetaMap().ContainsKey(partKey);
 
         if (!hasPartEntries && !hasSecondaryEntries)
         {
@@ -114,22 +114,22 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (hasSecondaryEntries)
         {
-            WriteEntries(stream, SecondaryEntryMap()[partKey]);
+            WriteDictionaryParts(stream, GetNestedAttributes()[partKey]);
         }
 
         if (hasExtraEntries)
         {
-            WriteDictionaryEntries(stream, ExtraEntryMap()[partKey]);
+            WriteDictionaryEntries(stream, GetNestedMetaMap()[partKey]);
         }
 
-        if (LinkedEntryMap().ContainsKey(partKey))
+        if (GetNestedStreams().ContainsKey(partKey))
         {
-            WriteEntries(LinkedEntryMap()[partKey]);
+            WriteParts(GetNestedStreams()[partKey]);
         }
 
-        if (RelatedEntryMap().ContainsKey(partKey))
+        if (GetNestedEntries().ContainsKey(partKey))
         {
-            WriteEntries(stream, RelatedEntryMap()[partKey]);
+            WriteEntries(stream, GetNestedEntries()[partKey]);
         }
 
         writer.WriteEndElement();

@@ -205,8 +205,8 @@ internal class EncryptedStreamWriter
 		byte[] verifier = null;
 		SHA1 sha1 = null;
 		CompoundStream stream = null;
-		EncryptionInfoBuilder info = null;
-		BinaryRecord record = null;
+		EncryptionInfo info = null;
+		EncryptionHeader record = null;
 		CipherParameters header = null;
 		byte[] hash = null;
 		Int32 remainder = default(Int32);
@@ -219,10 +219,10 @@ internal class EncryptedStreamWriter
 		stream = storage.CreateStream(ClipboardData.b("", 3));
 		try
 		{
-			info = new EncryptionInfoBuilder();
-			info.SetVersion(0x20003);
-			info.SetFlags(0x24);
-			header = info.GetHeader();
+			info = new EncryptionInfo();
+			info.PackedFlags = 0x20003;
+			info.RecordSize = 0x24;
+			header = info.Payload;
 			header.SetFlags(0x24);
 			header.SetAlgorithmId(0x660E);
 			header.SetHashAlgorithmId(0x8004);
@@ -231,21 +231,21 @@ internal class EncryptedStreamWriter
 			header.SetReserved1(0x0);
 			header.SetReserved2(0x0);
 			header.SetCspName(ClipboardData.b("", 3));
-			record = info.GetVerifier();
-			record.SetHeader(salt);
-			record.SetSignature(Encrypt(verifier, key));
+			record = info.Trailer;
+			record.Salt = salt;
+			record.VerifierHash = Encrypt(verifier, key);
 
 			hash = sha1.ComputeHash(verifier);
 			remainder = hash.Length % 0x10;
 
-			record.SetChecksum(hash.Length);
+			record.VerifierHashSize = hash.Length;
 
 			if (remainder != 0)
 			{
 				hash = cipher.Concat(hash, new byte[0x10 - remainder]);
 			}
 
-			record.SetTrailer(Encrypt(hash, key));
+			record.EncryptedVerifier = Encrypt(hash, key);
 			info.WriteTo((Stream)stream);
 		}
 		finally

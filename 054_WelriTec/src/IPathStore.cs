@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Hierarchical store of named entries. Child stores come back as new disposables.
 /// </summary>
-internal interface IPathStore : IDisposable
+internal partial interface IPathStore : IDisposable
 {
     /// <summary>
     /// Enter opens an existing child. Create makes a new one.

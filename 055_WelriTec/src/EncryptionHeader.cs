@@ -11,7 +11,7 @@ internal class EncryptionHeader
 
 	private int verifierHashSize;
 
-	private CipherUtil cipherUtil = new CipherUtil();
+	private CipherUtility cipherUtil = new CipherUtility();
 
 	internal byte[] Salt
 	{
@@ -84,7 +84,7 @@ internal class EncryptionHeader
 		if (!fixedSize)
 		{
 			byte[] array = new byte[4];
-			int num = this.cipherUtil.ᜀ(stream, array);
+			int num = this.cipherUtil.ReadInt32(stream, array);
 			if (num < 0 || num > stream.Length - stream.Position)
 			{
 				throw new System.IO.InvalidDataException("Invalid salt size.");
@@ -92,7 +92,7 @@ internal class EncryptionHeader
 			this.salt = new byte[num];
 			stream.Read(this.salt, 0, num);
 			stream.Read(this.verifierHash, 0, this.verifierHash.Length);
-			this.verifierHashSize = this.cipherUtil.ᜀ(stream, array);
+			this.verifierHashSize = this.cipherUtil.ReadInt32(stream, array);
 			long length = stream.Length;
 			long position = stream.Position;
 			if (this.verifierHashSize < 0 || this.verifierHashSize > length - position)
@@ -115,10 +115,10 @@ internal class EncryptionHeader
 	internal void WriteTo(System.IO.Stream stream)
 	{
 		int num = this.salt.Length;
-		this.cipherUtil.ᜀ(stream, num);
+		this.cipherUtil.WriteInt32(stream, num);
 		stream.Write(this.salt, 0, num);
 		stream.Write(this.verifierHash, 0, this.verifierHash.Length);
-		this.cipherUtil.ᜀ(stream, this.verifierHashSize);
+		this.cipherUtil.WriteInt32(stream, this.verifierHashSize);
 		int num2 = this.encryptedVerifier.Length;
 		stream.Write(this.encryptedVerifier, 0, num2);
 	}

@@ -44,7 +44,7 @@ internal class EncryptionInfo
         }
     }
 
-    internal PayloadBlock Payload
+    internal CipherParameters Payload
     {
         get
         {
@@ -67,11 +67,11 @@ internal class EncryptionInfo
     internal EncryptionInfo(Stream A_0)
     {
         byte[] a_ = new byte[4];
-        this.packedFlags = this.cipherUtil.ᜀ(A_0, a_);
+        this.packedFlags = this.cipherUtil.ReadInt32(A_0, a_);
         if (this.Instance == 2)
         {
-            this.recordSize = this.cipherUtil.ᜀ(A_0, a_);
-            this.payload.ᜁ(A_0);
+            this.recordSize = this.cipherUtil.ReadInt32(A_0, a_);
+            this.payload.ReadFrom(A_0);
             this.trailer.ReadFrom(A_0);
             return;
         }
@@ -80,9 +80,9 @@ internal class EncryptionInfo
 
     internal void WriteTo(Stream A_0)
     {
-        this.cipherUtil.ᜀ(A_0, this.packedFlags);
-        this.cipherUtil.ᜀ(A_0, this.recordSize);
-        this.payload.ᜀ(A_0);
+        this.cipherUtil.WriteInt32(A_0, this.packedFlags);
+        this.cipherUtil.WriteInt32(A_0, this.recordSize);
+        this.payload.WriteTo(A_0);
         this.trailer.WriteTo(A_0);
     }
 
@@ -90,9 +90,9 @@ internal class EncryptionInfo
 
     private int recordSize;
 
-    private PayloadBlock payload = new PayloadBlock();
+    private CipherParameters payload = new CipherParameters();
 
     private EncryptionHeader trailer = new EncryptionHeader();
 
-    private CipherUtil cipherUtil = new CipherUtil();
+    private CipherUtility cipherUtil = new CipherUtility();
 }

@@ -1,0 +1,4 @@
+// Session 27 WT201. The stream an IPathStore creates or opens (CreateStream/GetStream: EncryptedStreamWriter, CompoundFile2,
+// DocumentDecryptor.3, EncryptionHandler) is CompoundStream to those callers and NamedStream to the storage that makes it
+// (CompoundStorage2.CreateStream/GetStream): one class.
+global using CompoundStream = NamedStream;
