@@ -412,44 +412,44 @@ internal partial class AttributeSink : ArchiveStreamWriter
         WriteRaw(name, text.TrimEnd(','));
     }
 
-    internal void WriteMeasure(string name, PreferredWidth2 width)
+    internal void WriteMeasure(string name, PreferredWidth width)
     {
         if (width == null)
             return;
-        int value = (int)width.LineSpacing;
-        switch (width.ResolveRule())
+        int value = (int)width.WidthValue;
+        switch (width.ResolvedWidthType)
         {
             case WidthUnit2.Auto:
                 value = 0;
                 break;
             case WidthUnit2.Percentage:
-                value = (int)(width.LineSpacing * 50f);
+                value = (int)(width.WidthValue * 50f);
                 break;
             case WidthUnit2.Twip:
-                value = (int)(width.LineSpacing * 20f);
+                value = (int)(width.WidthValue * 20f);
                 break;
         }
-        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolveRule()));
+        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolvedWidthType));
     }
 
-    internal void WriteMeasureValue(string name, PreferredWidth2 width)
+    internal void WriteMeasureValue(string name, PreferredWidth width)
     {
         if (width == null)
             return;
-        int value = (int)width.LineSpacing;
-        switch (width.ResolveRule())
+        int value = (int)width.WidthValue;
+        switch (width.ResolvedWidthType)
         {
             case WidthUnit2.Auto:
                 value = 0;
                 break;
             case WidthUnit2.Percentage:
-                value = (int)(width.LineSpacing * 50f);
+                value = (int)(width.WidthValue * 50f);
                 break;
             case WidthUnit2.Twip:
-                value = (int)width.LineSpacing;
+                value = (int)width.WidthValue;
                 break;
         }
-        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolveRule()));
+        WriteStringPair(name, ValueConverter.ades(value), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolvedWidthType));
     }
 
     internal virtual bool SupportsNesting()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class CompoundStorage2 : Storage, IContainerHost
+internal partial class CompoundStorage2 : IPathStore, IContainerHost
 {
     CompoundFile2 _factory;
     DirectoryEntry _entry;
@@ -156,7 +156,7 @@ internal class CompoundStorage2 : Storage, IContainerHost
     /// </summary>
     /// <param name="storageName">Name of the storage to create</param>
     /// <returns>A new CompoundStorage within this CompoundStorage</returns>
-    public Storage CreateStorage(string storageName)
+    public IPathStore CreateStorage(string storageName)
     {
         DirectoryEntry entry;
         CompoundStorage2 child;
@@ -180,7 +180,7 @@ internal class CompoundStorage2 : Storage, IContainerHost
     /// </summary>
     /// <param name="storageName">The name of the child storage to open</param>
     /// <returns>The storage</returns>
-    public Storage OpenStorage(string storageName)
+    public IPathStore OpenStorage(string storageName)
     {
         CompoundStorage2 child = _children[storageName] as CompoundStorage2;
 
@@ -265,12 +265,12 @@ internal class CompoundStorage2 : Storage, IContainerHost
         return (_entry);
     }
 
-    public void CopyFrom(Storage source)
+    public void CopyFrom(IPathStore source)
     {
-        Storage child;
+        IPathStore child;
 
-        child = this.CreateStorage(source.Name);
-        string[] streamsName = source.StreamNames;
+        child = this.CreateStorage(source.Path());
+        string[] streamsName = source.Names();
 
         for (int index = 0; index < streamsName.Length; index++)
         {
@@ -278,10 +278,10 @@ internal class CompoundStorage2 : Storage, IContainerHost
                 child.WriteStream(stream);
         }
 
-        string[] storageNameStorages = source.StorageNames;
+        string[] storageNameStorages = source.Folders();
         for (int index = 0; index < storageNameStorages.Length; index++)
         {
-            using (Storage storage = source.OpenStorage(storageNameStorages[index]))
+            using (IPathStore storage = source.Enter(storageNameStorages[index]))
                 child.CopyFrom(storage);
         }
     }

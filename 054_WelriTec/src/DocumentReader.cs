@@ -301,11 +301,11 @@ internal partial class DocumentReader : ContentReaderBase
 
     internal int ReadPreferredWidthValue()
     {
-        return ReadPreferredWidth().Value;
+        return (int)ReadPreferredWidth().WidthValue;
     }
     internal float ReadPointsValue()
     {
-        return float.Parse(ReadPreferredWidth().Value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture) / 20f;
+        return float.Parse(ReadPreferredWidth().WidthValue.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture) / 20f;
     }
     internal float ReadLineWidth()
     {
@@ -319,7 +319,7 @@ internal partial class DocumentReader : ContentReaderBase
         return lineWidth;
     }
 
-    internal WelriTec.PreferredWidth2 ReadTableWidth()
+    internal PreferredWidth ReadTableWidth()
     {
         int tableWidth = 0;
         WidthType2 unitType = WidthType2.Auto;
@@ -344,7 +344,7 @@ internal partial class DocumentReader : ContentReaderBase
         {
             tableWidth /= 50;
         }
-        return new WelriTec.PreferredWidth2(unitType, tableWidth);
+        return new PreferredWidth(unitType, tableWidth);
     }
     internal PreferredWidth ReadPreferredWidth()
     {
@@ -371,14 +371,14 @@ internal partial class DocumentReader : ContentReaderBase
         {
             tableWidth /= 50;
         }
-        return new PreferredWidth(unitType, tableWidth);
+        return new PreferredWidth((FtsWidth)unitType, tableWidth);
 
     }
     internal void ParseCellWidth(CellFormat cellFormat)
     {
-        WelriTec.PreferredWidth2 preferredWidth = ReadTableWidth();
+        PreferredWidth preferredWidth = ReadTableWidth();
         cellFormat.PreferredWidth = preferredWidth;
-        switch (preferredWidth.GetEffectiveWidthType())
+        switch (preferredWidth.ResolvedWidthType)
         {
             case WidthType2.Auto:
                 cellFormat.WidthUnit = WidthType2.Auto;
@@ -401,25 +401,25 @@ internal partial class DocumentReader : ContentReaderBase
     }
     internal void ParseTableWidth(RowFormat rowFormat)
     {
-        WelriTec.PreferredWidth2 preferredWidth = ReadTableWidth();
-        WelriTec.PreferredWidth2 rWidth = rowFormat.TablePreferredWidthInfo;
-        switch (preferredWidth.GetEffectiveWidthType())
+        PreferredWidth preferredWidth = ReadTableWidth();
+        PreferredWidth rWidth = rowFormat.TablePreferredWidthInfo;
+        switch (preferredWidth.ResolvedWidthType)
         {
             case WidthType2.Auto:
                 rWidth.SetWidthType(WidthType2.Auto);
-                rWidth.SetWidthValue(0f);
+                rWidth.SetWidth(0f);
                 break;
             case WidthType2.None:
                 rWidth.SetWidthType(WidthType2.None);
-                rWidth.SetWidthValue(0f);
+                rWidth.SetWidth(0f);
                 break;
             case WidthType2.Percentage:
                 rWidth.SetWidthType(WidthType2.Percentage);
-                rWidth.SetWidthValue(preferredWidth.GetWidthValue());
+                rWidth.SetWidth(preferredWidth.GetWidthValue());
                 break;
             case WidthType2.Point:
                 rWidth.SetWidthType(WidthType2.Point);
-                rWidth.SetWidthValue(preferredWidth.GetWidthValue());
+                rWidth.SetWidth(preferredWidth.GetWidthValue());
                 break;
         }
     }

@@ -19,7 +19,7 @@ internal partial class DocxPackageWriter : IDisposable
         RowFormat rowFormat = cell.OwnerRow.RowFormat;
 
         writer.vcr("tc", namespaceMap["tc"]);
-        ExportCellStyle(cell);
+        ApplyCellStyle(cell);
         WritePreferredWidth(cell);
         WriteGridSpan(cell);
         WriteMerge(format);

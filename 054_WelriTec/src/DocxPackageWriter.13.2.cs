@@ -5,6 +5,7 @@ using WelriTec.Formatting;
 
 internal partial class DocxPackageWriter : IDisposable
 {
+#if WELRITEC_DOCXPACKAGEWRITER132_CELL_COPY // CalculateGridSpan and WriteCellWidth(TableCell) (w:tcW) again: built in DocxPackageWriter.12.3 (CalculateCellSpan, WritePreferredWidth), which WriteCellFormat calls; these are called by nothing
   private int CalculateGridSpan(TableCell cell, int gridIndex)
   {
     if (cell == null)
@@ -74,6 +75,7 @@ internal partial class DocxPackageWriter : IDisposable
       break;
     }
   }
+#endif
 
   private void WriteTableRowProperties(TableRow row)
   {
@@ -86,7 +88,7 @@ internal partial class DocxPackageWriter : IDisposable
     else if (row.OwnerTable.Owner != null && (row.OwnerTable.Owner.DocumentObjectType == DocumentObjectType.Table || row.OwnerTable.Owner.DocumentObjectType == DocumentObjectType.TableRow) || row.HasTblPrEx)
     {
       this.writer.aexu(BookmarkStart.b("siDf|؂ں٪\u05ED", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)]);
-      this.WriteTableFormat(rowFormat, null);
+      this.WriteRowFormat(rowFormat, null);
       this.writer.aexs();
     }
     this.writer.aexu(BookmarkStart.b("siDf|؂ں٪\u05ED", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)]);
@@ -119,7 +121,7 @@ internal partial class DocxPackageWriter : IDisposable
     }
     this.WriteXmlProps(rowFormat);
     for (int i = 0; i < rowFormat.XmlProps2010.Count; ++i)
-      this.WriteXmlProperty(rowFormat.XmlProps2010[i]);
+      this.WriteStreamContent(rowFormat.XmlProps2010[i]);
     if (rowFormat.GridBefore > 0)
     {
       this.writer.aexu(BookmarkStart.b("siDf|؂ں٪\u05ED", stringKey), this.namespaceMap[BookmarkStart.b("sColorl\u08B3", stringKey)]);

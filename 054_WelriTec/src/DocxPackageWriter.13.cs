@@ -6,7 +6,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 	private void ApplyRowStyle(WelriTec.TableRow row)
 	{
 		string styleName = row.OwnerTable.TableStyleName;
-		if (inNullTableRevision)
+		if (isWritingRevision)
 		{
 			object revisedStyleName = (row.RowFormat.FormatRevision.GetOriginalFormat() as WelriTec.Formatting.RowFormat).GetPropertyValue(4006);
 			if (revisedStyleName == null)
@@ -204,7 +204,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		});
 		if (conditions == WelriTec.BookmarkStart.DecryptString("", 8))
 		{
-			cellStyleChanged = true;
+			isStyleOpen = true;
 			return;
 		}
 		writer.WriteStartElement(WelriTec.BookmarkStart.DecryptString("", 8), tagNames[WelriTec.BookmarkStart.DecryptString("", 8)]);

@@ -133,11 +133,11 @@ internal partial class DocxPackageWriter : IDisposable
     /// <summary>
     /// Preferred width
     /// </summary>
-    private void WriteCellWidth(PreferredWidth2 width)
+    private void WriteCellWidth(PreferredWidth width)
     {
         int key = 4;
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-        WidthType2 widthType = width.ResolveRule();
+        WidthType2 widthType = width.ResolvedWidthType;
         switch (widthType)
         {
             case WidthType2.None:
@@ -146,11 +146,11 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Percentage:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.LineSpacing * 50f));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.WidthValue * 50f));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Point:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.LineSpacing));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.WidthValue));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
         }

@@ -101,13 +101,13 @@ internal partial class DocxPackageWriter : IDisposable
 			this.CheckPicture(imageRecord);
 			if (owner is Section)
 			{
-				this.ImageMap().Add(text, imageRecord.ImageRecord);
+				this.GetBodyImages().Add(text, imageRecord.ImageRecord);
 			}
 			else if (owner is HeaderFooter)
 			{
 				this.GetHeaderFooterImageKey(owner as HeaderFooter, imageRecord);
 			}
-			this.writer.WriteNamespacedAttribute("Props", this.namespaceMap["Props"], text);
+			this.writer.WriteAttribute("Props", this.namespaceMap["Props"], text);
 			if (fillEfects.Type == BackgroundType.Picture)
 			{
 				this.writer.WriteAttribute("", "");
@@ -122,7 +122,7 @@ internal partial class DocxPackageWriter : IDisposable
 			Background fillEfects = A_0.Format.FillEfects;
 			if (fillEfects.PatternImageBytes == null)
 			{
-				this.WritePatternXml(fillEfects.PatternFill);
+				this.WriteStreamContent(fillEfects.PatternFill);
 				return;
 			}
 			DocPicture docPicture = new DocPicture(this.document);
@@ -130,7 +130,7 @@ internal partial class DocxPackageWriter : IDisposable
 			string argImageName = string.Empty;
 			if (!A_1)
 			{
-				argImageName = this.GetOrAddImageKey(this.ImageMap(), docPicture.ImageRecord);
+				argImageName = this.GetOrAddImageKey(this.GetBodyImages(), docPicture.ImageRecord);
 			}
 			else
 			{
@@ -139,7 +139,7 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			this.hasBitmap = true;
 			Stream stream = this.CopyXmlStream(fillEfects.PatternFill, argImageName);
-			this.WritePatternXml(stream);
+			this.WriteStreamContent(stream);
 		}
 		private Stream CopyXmlStream(Stream A_0, string A_1)
 		{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 internal partial class DocxPackageWriter: System.IDisposable
 {
+#if WELRITEC_DOCXPACKAGEWRITER33_GRADIENT_NODE // DrawingML gradient fill writer (flip, stops, lin, path/fillToRect, tileRect; twin DocumentFieldWriter.34 WriteTimingNode) over a node type declared nowhere, called by nothing (WT200 S27)
 	private void WriteNode(DocumentNode node)
 	{
 		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0), tagNames[WelriTec.BookmarkStart.b("", 1)]);
@@ -146,6 +147,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 				return WelriTec.BookmarkStart.b("", 46);
 		}
 	}
+#endif
 
 	private void WriteHyperlinkField(WelriTec.Fields.DocPicture picture)
 	{
@@ -167,7 +169,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 			{
 				writer.WriteStartElement(WelriTec.BookmarkStart.b("", 47), tagNames[WelriTec.BookmarkStart.b("", 48)]);
 				writer.WriteAttribute(WelriTec.BookmarkStart.b("", 49), WelriTec.BookmarkStart.b("", 50), (string)null, tagNames[WelriTec.BookmarkStart.b("", 51)]);
-				CollectHeaderFooter(field);
+				RegisterFieldValue(field);
 				writer.WriteEndElement();
 			}
 		}

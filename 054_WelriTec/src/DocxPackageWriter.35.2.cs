@@ -76,10 +76,10 @@ internal partial class DocxPackageWriter : IDisposable
         WriteCharacterProperties(obj.CharacterFormat);
 
         Stream ms = new MemoryStream();
-        DocumentAdapter shapeWriter = new DocumentAdapter(document, ms, this);
-        ((DocumentSession)shapeWriter).__n5feceb66ffc86f38d952786c(true);
+        WordMlWriter shapeWriter = new WordMlWriter(document, ms, this);
+        ((IWriterContext)shapeWriter).ᜀ(true);
 
-        shapeWriter.__n6f4b6612125fb3a0daecd279().jgx(writer);
+        shapeWriter.GetWriter().SetWriter(writer);
 
         PropertyFormatter.WriteShapeCounter(_maxObjectId);
 
@@ -87,7 +87,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         _maxObjectId = PropertyFormatter.ReadShapeCounter();
 
-        shapeWriter.__n6f4b6612125fb3a0daecd279().jgw().aexw();
+        shapeWriter.GetWriter().Writer.aexw();
 
         writer.aexs();
     }
@@ -101,8 +101,8 @@ internal partial class DocxPackageWriter : IDisposable
         foreach (DocumentObject child in obj.ChildObjects)
         {
             ExportGroupChildren(child as ShapeObject, contentWriter, visitor);
-            contentWriter.jgw().aexs();
-            contentWriter.jgw().aexw();
+            contentWriter.Writer.aexs();
+            contentWriter.Writer.aexw();
         }
     }
 
@@ -154,11 +154,11 @@ internal partial class DocxPackageWriter : IDisposable
         if (picture.Title != null)
             writer.aexr(BookmarkStart.b("", stringKey), namespaceMap[BookmarkStart.b("", stringKey)], picture.Title);
 
-        int contrast = (int)picture.__nd4735e3a265e16eee03f5971(264);
+        int contrast = (int)picture.ShapePr.GetAttr(264);
         if (picture.Contrast != UnitConverter2.abmx(1d))
             writer.aext(BookmarkStart.b("", stringKey), contrast.ToString() + BookmarkStart.b("", stringKey));
 
-        int brightness = (int)picture.__nd4735e3a265e16eee03f5971(265);
+        int brightness = (int)picture.ShapePr.GetAttr(265);
         if (picture.Brightness != 0f)
             writer.aext(BookmarkStart.b("", stringKey), brightness.ToString() + BookmarkStart.b("", stringKey));
 
@@ -204,7 +204,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (picture.HasBorder)
         {
             if (picture.TextWrappingStyle == TextWrappingStyle.Inline)
-                WriteBorderProperties(picture.Borders);
+                WriteBorders(picture.Borders);
             else
                 ExportShapeProperties(picture);
         }

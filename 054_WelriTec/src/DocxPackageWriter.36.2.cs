@@ -8,6 +8,7 @@ using WelriTec.Fields.OMath;
 
 internal partial class DocxPackageWriter : IDisposable {
 
+#if WELRITEC_DOCXPACKAGEWRITER_36_2_COPY // repeats of the built .36.3 (line/wrap style names, WriteTextWrapping, WriteBorders/WriteBorder); only FormatBorderStyle below is built (WT200 S27)
 	private string FormatTextBoxLineStyle(TextBoxLineStyle lineStyle)
 	{
 		switch (lineStyle)
@@ -188,6 +189,7 @@ internal partial class DocxPackageWriter : IDisposable {
 			writer.aext(BookmarkStart.b("", 8), border.Shadow.ToString());
 		writer.aexs();
 	}
+#endif
 
 	private string FormatBorderStyle(WelriTec.Documents.BorderStyle borderStyle, bool alternate) {
 		switch (borderStyle)

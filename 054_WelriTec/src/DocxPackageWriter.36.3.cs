@@ -297,7 +297,7 @@ internal partial class DocxPackageWriter : IDisposable
 	private void WriteBorder(Border border, string elementName)
 	{
 		writer.vcr(elementName, namespaceMap[ColumnCollection.b("", 0)]);
-		writer.vco(ColumnCollection.b("", 0), GetBorderStyleName(border.BorderType, false));
+		writer.vco(ColumnCollection.b("", 0), FormatBorderStyle(border.BorderType, false));
 		float lineWidth = border.LineWidth;
 		writer.vco(ColumnCollection.b("", 0), lineWidth.ToString());
 		if (border.Shadow)

@@ -130,7 +130,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (shape.Borders.Left.BorderType != WelriTec.Documents.BorderStyle.Single)
         {
           this.writer.aexu(WelriTec.BookmarkStart.b("geo$火", 2), this.namespaceMap[WelriTec.BookmarkStart.b("geo$火", 2)]);
-          this.writer.aext(WelriTec.BookmarkStart.b("geo$灂", 2), this.GetBorderStyleValue(shape.Borders.Left.BorderType, true));
+          this.writer.aext(WelriTec.BookmarkStart.b("geo$灂", 2), this.FormatBorderStyle(shape.Borders.Left.BorderType, true));
           this.writer.aexs();
         }
       }
@@ -148,25 +148,25 @@ internal partial class DocxPackageWriter : System.IDisposable
   {
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灄", 13));
-    if (shape.rta() != 0.0)
+    if (shape.HorizontalPosition != 0.0)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灆", 13));
-      int num = (int) System.Math.Round((double) shape.rta());
+      int num = (int) System.Math.Round((double) shape.HorizontalPosition);
       string str = num.ToString() + WelriTec.BookmarkStart.b("geo$灥", 13);
       stringBuilder.Append(str);
     }
-    if (shape.rtd() != 0.0)
+    if (shape.VerticalPosition != 0.0)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灤", 13));
-      int num = (int) System.Math.Round((double) shape.rtd());
+      int num = (int) System.Math.Round((double) shape.VerticalPosition);
       string str = num.ToString() + WelriTec.BookmarkStart.b("geo$灥", 13);
       stringBuilder.Append(str);
     }
     stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灞", 13));
-    int first = (int) System.Math.Round((double) shape.rth());
+    int first = (int) System.Math.Round((double) shape.Width);
     stringBuilder.Append(first);
     stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灥", 13));
-    int second = (int) System.Math.Round((double) shape.rti());
+    int second = (int) System.Math.Round((double) shape.Height);
     stringBuilder.Append(second);
     stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灥", 13));
     return stringBuilder.ToString();

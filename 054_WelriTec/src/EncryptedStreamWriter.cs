@@ -107,7 +107,7 @@ internal class EncryptedStreamWriter
 				CompoundStream stream = primary.CreateStream(ClipboardData.b("", 0));
 				try
 				{
-					DirectoryEntry header = new DirectoryEntry();
+					TransformInfoHeader header = new TransformInfoHeader();
 					header.SetTransformType(1);
 					header.SetTransformId(ClipboardData.b("", 0));
 					header.SetTransformName(ClipboardData.b("", 0));
@@ -116,9 +116,9 @@ internal class EncryptedStreamWriter
 					header.SetWriterVersion(1);
 					header.WriteTo((Stream)stream);
 
-					DocumentWriter info = new DocumentWriter();
-					info.SetText(String.Empty);
-					info.WriteTo((Stream)stream);
+					EncryptionTransformInfo info = new EncryptionTransformInfo();
+					info.SetSignature(String.Empty);
+					info.Write((Stream)stream);
 				}
 				finally
 				{
@@ -168,17 +168,17 @@ internal class EncryptedStreamWriter
 
 	private void WriteDataSpaceMapStream(IPathStore storage)
 	{
-		CompoundStorage2 map = null;
+		EntryDirectory map = null;
 		CompoundStream stream = null;
-		DirectoryEntry2 entry;
+		DataSpaceMapEntry entry;
 		CryptoProviderEntry component;
 		if (storage == null)
 		{
 			throw new ArgumentNullException(ClipboardData.b("", 18));
 		}
 
-		map = new CompoundStorage2();
-		entry = new DirectoryEntry2();
+		map = new EntryDirectory();
+		entry = new DataSpaceMapEntry();
 		component = new CryptoProviderEntry(0, ClipboardData.b("", 18));
 		map.GetEntries().Add(entry);
 		entry.GetComponents().Add(component);

@@ -10,7 +10,7 @@ using Spire.CompoundFile.Doc.Net.Interfaces;
 /// </summary>
 internal interface IPackageWriter : IDisposable
 {
-    Storage RootStorage();
+    IPathStore RootStorage();
 
     IPackageIndex Body();
 

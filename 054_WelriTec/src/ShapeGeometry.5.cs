@@ -6,27 +6,27 @@ using WelriTec.Fields;
 
 internal class ShapeGeometry
 {
-    internal static void BuildGeometry(sprῢ shape)
+    internal static void BuildGeometry(ShapeRenderer shape)
     {
-        if (shape.ᜉ() == null)
+        if (shape.GetShape() == null)
             throw new System.ArgumentNullException();
 
-        ShapeObject shapeObject = shape.ᜉ();
+        ShapeObject shapeObject = shape.GetShape();
 
         int[] adjustmentValues = EvaluateFormulas(shapeObject);
-        Vertex[] vertices = shapeObject.Vertices;
+        PathPoint[] vertices = shapeObject.TextItems();
         PointF[] points = ConvertVertices(vertices, adjustmentValues);
 
-        shape.ᜀ(GetTextRectangle(shapeObject, adjustmentValues));
+        shape.SetBounds(GetTextRectangle(shapeObject, adjustmentValues));
         ApplyPath(shape, points);
     }
 
-    internal static PointF[] ConvertVertices(Vertex[] vertices)
+    internal static PointF[] ConvertVertices(PathPoint[] vertices)
     {
         return ConvertVertices(vertices, null);
     }
 
-    private static PointF[] ConvertVertices(Vertex[] vertices, int[] formulaValues)
+    private static PointF[] ConvertVertices(PathPoint[] vertices, int[] formulaValues)
     {
         PointF[] result = null;
         if (vertices != null)
@@ -35,18 +35,18 @@ internal class ShapeGeometry
             int index = 0;
             for (; index < vertices.Length; ++index)
             {
-                Vertex xy = vertices[index];
-                int x = xy.ᜂ().ᜂ();
-                int y = xy.ᜁ().ᜂ();
+                PathPoint xy = vertices[index];
+                int x = xy.GetFirst().GetLevel();
+                int y = xy.GetSecond().GetLevel();
                 if (formulaValues != null)
                 {
-                    if (xy.ᜁ().ᜁ())
+                    if (xy.GetSecond().IsEnabled())
                     {
-                        y = formulaValues[xy.ᜁ().ᜂ()];
+                        y = formulaValues[xy.GetSecond().GetLevel()];
                     }
-                    if (xy.ᜂ().ᜁ())
+                    if (xy.GetFirst().IsEnabled())
                     {
-                        x = formulaValues[xy.ᜂ().ᜂ()];
+                        x = formulaValues[xy.GetFirst().GetLevel()];
                     }
                 }
                 result[index] = new PointF(x, y);
@@ -140,7 +140,7 @@ internal class ShapeGeometry
 
     private static bool IsHorizontalLayout(ShapeObject shapeObject)
     {
-        return shapeObject.TextBox.ᜀ() == Shape.LayoutFlow.Horizontal || shapeObject.TextBox.ᜀ() == Shape.LayoutFlow.HorizontalIdeographic;
+        return shapeObject.TextBoxProperties.TextFlow == Shape.LayoutFlow.Horizontal || shapeObject.TextBoxProperties.TextFlow == Shape.LayoutFlow.HorizontalIdeographic;
     }
 
     private static float GetRatio(float start, float end, float value)
@@ -171,17 +171,17 @@ internal class ShapeGeometry
         return new RectangleF(X, Y, width, height);
     }
 
-    private static void ApplyPath(sprῢ shape, PointF[] points)
+    private static void ApplyPath(ShapeRenderer shape, PointF[] points)
     {
-        switch (shape.ᜉ().ShapeType)
+        switch (shape.GetShape().ShapeType)
         {
             case ShapeType.Rectangle:
                 SetRectanglePath(shape);
                 return;
             case ShapeType.RoundRectangle:
                 {
-                    Size coordSize = shape.ᜉ().CoordSize;
-                    int radius = shape.ᜉ().ᜅ(1);
+                    Size coordSize = shape.GetShape().CoordSize;
+                    int radius = shape.GetShape().ᜅ(1);
                     if (radius != 0)
                     {
                         SetRoundRectanglePath(shape, radius, coordSize);
@@ -193,63 +193,63 @@ internal class ShapeGeometry
                     return;
                 }
             case ShapeType.Ellipse:
-                shape.ᜀ(SetEllipsePath(shape));
+                shape.SetBounds(SetEllipsePath(shape));
                 return;
             case ShapeType.Line:
                 SetLinePath(shape);
                 return;
         }
-        shape.ᜀ(shape.ᜉ().SegmentInfo);
-        shape.ᜀ(points);
+        shape.SetSegments(shape.GetShape().GroupItems());
+        shape.SetPoints(points);
     }
 
-    private static void SetRectanglePath(sprῢ shape)
+    private static void SetRectanglePath(ShapeRenderer shape)
     {
-        Size coordSize = shape.ᜉ().CoordSize;
-        shape.ᜀ(new PathSegment[3]
+        Size coordSize = shape.GetShape().CoordSize;
+        shape.SetSegments(new PathSegment[3]
         {
             new PathSegment(Shape.PathType.MoveTo, 0),
             new PathSegment(Shape.PathType.LineTo, 3),
             new PathSegment(Shape.PathType.Close, 0)
         });
-        shape.ᜀ(new PointF[4]
+        shape.SetPoints(new PointF[4]
         {
             PointF.Empty,
             PointF.Empty,
             PointF.Empty,
             PointF.Empty
         });
-        shape.ᜆ()[0] = new PointF(0, 0);
-        shape.ᜆ()[1] = new PointF(coordSize.Width, 0);
-        shape.ᜆ()[2] = new PointF(coordSize.Width, coordSize.Height);
-        shape.ᜆ()[3] = new PointF(0, coordSize.Height);
+        shape.GetPoints()[0] = new PointF(0, 0);
+        shape.GetPoints()[1] = new PointF(coordSize.Width, 0);
+        shape.GetPoints()[2] = new PointF(coordSize.Width, coordSize.Height);
+        shape.GetPoints()[3] = new PointF(0, coordSize.Height);
     }
 
-    private static void SetLinePath(sprῢ shape)
+    private static void SetLinePath(ShapeRenderer shape)
     {
-        Size coordSize = shape.ᜉ().CoordSize;
-        shape.ᜀ(new PathSegment[2]
+        Size coordSize = shape.GetShape().CoordSize;
+        shape.SetSegments(new PathSegment[2]
         {
             new PathSegment(Shape.PathType.MoveTo, 0),
             new PathSegment(Shape.PathType.LineTo, 1)
         });
-        shape.ᜀ(new PointF[2]
+        shape.SetPoints(new PointF[2]
         {
             PointF.Empty,
             PointF.Empty
         });
-        shape.ᜆ()[1] = new PointF(coordSize.Width, coordSize.Height);
+        shape.GetPoints()[1] = new PointF(coordSize.Width, coordSize.Height);
     }
 
-    private static RectangleF SetEllipsePath(sprῢ shape)
+    private static RectangleF SetEllipsePath(ShapeRenderer shape)
     {
-        Size coordSize = shape.ᜉ().CoordSize;
-        shape.ᜀ(new PathSegment[2]
+        Size coordSize = shape.GetShape().CoordSize;
+        shape.SetSegments(new PathSegment[2]
         {
             new PathSegment(Shape.PathType.AngleEllipse, 3),
             new PathSegment(Shape.PathType.Close, 0)
         });
-        shape.ᜀ(new PointF[3]
+        shape.SetPoints(new PointF[3]
         {
             PointF.Empty,
             PointF.Empty,
@@ -257,9 +257,9 @@ internal class ShapeGeometry
         });
         float width = (float)coordSize.Width * 0.5f;
         float height = (float)coordSize.Height * 0.5f;
-        shape.ᜆ()[0] = new PointF(width, height);
-        shape.ᜆ()[1] = new PointF(width, height);
-        shape.ᜆ()[2] = new PointF(0f, -23592960f);
+        shape.GetPoints()[0] = new PointF(width, height);
+        shape.GetPoints()[1] = new PointF(width, height);
+        shape.GetPoints()[2] = new PointF(0f, -23592960f);
         return GetInscribedRectangle(coordSize);
     }
 
@@ -280,21 +280,21 @@ internal class ShapeGeometry
         return new RectangleF(pointF1, sizeF);
     }
 
-    private static void SetRoundRectanglePath(sprῢ shape, int radius, Size coordSize)
+    private static void SetRoundRectanglePath(ShapeRenderer shape, int radius, Size coordSize)
     {
         int radiusX;
         int radiusY;
-        if (shape.ᜌ().Width > shape.ᜌ().Height)
+        if (shape.GetOuterSize().Width > shape.GetOuterSize().Height)
         {
             radiusY = radius;
-            radiusX = (int)(shape.ᜌ().Height / shape.ᜌ().Width * radius);
+            radiusX = (int)(shape.GetOuterSize().Height / shape.GetOuterSize().Width * radius);
         }
         else
         {
             radiusX = radius;
-            radiusY = (int)(shape.ᜌ().Width / shape.ᜌ().Height * radius);
+            radiusY = (int)(shape.GetOuterSize().Width / shape.GetOuterSize().Height * radius);
         }
-        shape.ᜀ(new PathSegment[10]
+        shape.SetSegments(new PathSegment[10]
         {
             new PathSegment(Shape.PathType.MoveTo, 0),
             new PathSegment(Shape.PathType.EllipticalQuadrantY, 1),
@@ -307,7 +307,7 @@ internal class ShapeGeometry
             new PathSegment(Shape.PathType.Close, 1),
             new PathSegment(Shape.PathType.End, 0)
         });
-        shape.ᜀ(new PointF[8]
+        shape.SetPoints(new PointF[8]
         {
             PointF.Empty,
             PointF.Empty,
@@ -318,14 +318,14 @@ internal class ShapeGeometry
             PointF.Empty,
             PointF.Empty
         });
-        shape.ᜆ()[0] = new PointF(0f, radiusY);
-        shape.ᜆ()[1] = new PointF(radiusX, 0f);
-        shape.ᜆ()[2] = new PointF(coordSize.Width - radiusX, 0f);
-        shape.ᜆ()[3] = new PointF(coordSize.Width, radiusY);
-        shape.ᜆ()[4] = new PointF(coordSize.Width, coordSize.Height - radiusY);
-        shape.ᜆ()[5] = new PointF(coordSize.Width - radiusX, coordSize.Height);
-        shape.ᜆ()[6] = new PointF(radiusX, coordSize.Height);
-        shape.ᜆ()[7] = new PointF(0f, coordSize.Height - radiusY);
+        shape.GetPoints()[0] = new PointF(0f, radiusY);
+        shape.GetPoints()[1] = new PointF(radiusX, 0f);
+        shape.GetPoints()[2] = new PointF(coordSize.Width - radiusX, 0f);
+        shape.GetPoints()[3] = new PointF(coordSize.Width, radiusY);
+        shape.GetPoints()[4] = new PointF(coordSize.Width, coordSize.Height - radiusY);
+        shape.GetPoints()[5] = new PointF(coordSize.Width - radiusX, coordSize.Height);
+        shape.GetPoints()[6] = new PointF(radiusX, coordSize.Height);
+        shape.GetPoints()[7] = new PointF(0f, coordSize.Height - radiusY);
     }
 
     private static float GetHandleValue(Coordinate value, int[] formulaValues)
@@ -361,7 +361,7 @@ internal class ShapeGeometry
 
     internal static int[] EvaluateFormulas(ShapeObject shape)
     {
-        ShapeOperationState[] formulaList = shape.Formulas;
+        ShapeOptions[] formulaList = shape.AnchorItems();
         if (formulaList == null || formulaList.Length == 0)
         {
             return null;
@@ -369,12 +369,12 @@ internal class ShapeGeometry
         int[] array = new int[formulaList.Length];
         for (int i = 0; i < formulaList.Length; ++i)
         {
-            ShapeOperationState formula = formulaList[i];
-            int first = formula.IsFlipped() ? ResolveArgument(shape, array, formula.Length) : formula.Length;
-            int second = formula.IsReversed() ? ResolveArgument(shape, array, formula.Column) : formula.Column;
-            int third = formula.IsLocked() ? ResolveArgument(shape, array, formula.Row) : formula.Row;
+            ShapeOptions formula = formulaList[i];
+            int first = formula.HasBit32() ? ResolveArgument(shape, array, formula.Index) : formula.Index;
+            int second = formula.HasBit64() ? ResolveArgument(shape, array, formula.Length) : formula.Length;
+            int third = formula.HasBit128() ? ResolveArgument(shape, array, formula.Order) : formula.Order;
             int result;
-            switch (formula.Kind)
+            switch (formula.PendingOperation)
             {
                 case Shape.Operation.Sum:
                     result = first + second - third;
@@ -405,13 +405,13 @@ internal class ShapeGeometry
                     result = (int)Math.Sqrt((double)(first * first + second * second + third * third));
                     break;
                 case Shape.Operation.Atan2:
-                    result = (int)(sprỶ.ᜃ(Math.Atan2((double)second, (double)first)) * 65536d);
+                    result = (int)(MathHelper.ToDegrees(Math.Atan2((double)second, (double)first)) * 65536d);
                     break;
                 case Shape.Operation.Sin:
-                    result = (int)(first * Math.Sin(sprỶ.ᜄ(second / 65536f)));
+                    result = (int)(first * Math.Sin(MathHelper.ToRadians(second / 65536f)));
                     break;
                 case Shape.Operation.Cos:
-                    result = (int)(first * Math.Cos(sprỶ.ᜄ(second / 65536f)));
+                    result = (int)(first * Math.Cos(MathHelper.ToRadians(second / 65536f)));
                     break;
                 case Shape.Operation.CosAtan2:
                     result = (int)(first * Math.Cos(Math.Atan2((double)third, (double)second)));
@@ -429,7 +429,7 @@ internal class ShapeGeometry
                     result = (int)(third * Math.Sqrt(1.0 - Math.Pow((double)first / (double)second, 2.0)));
                     break;
                 case Shape.Operation.Tan:
-                    result = (int)(first * Math.Tan(sprỶ.ᜄ(second / 65536f)));
+                    result = (int)(first * Math.Tan(MathHelper.ToRadians(second / 65536f)));
                     break;
                 default:
                     throw new System.ArgumentOutOfRangeException();
@@ -476,21 +476,21 @@ internal class ShapeGeometry
             case 340:
                 return shapeObject.LimoY;
             case 508:
-                return shapeObject.IsStroked ? 1 : 0;
+                return shapeObject.Stroked ? 1 : 0;
             case 1271:
-                return (int)UnitConverter.ᜉ((int)shapeObject.LineWidth);
+                return (int)UnitConverter.PointsToPixels((int)shapeObject.LineWidth());
             case 1272:
-                return (int)TwipConverter.ᜄ(shapeObject.Width);
+                return (int)UnitConverter.PointsToPixels(shapeObject.Width);
             case 1273:
-                return (int)TwipConverter.ᜄ(shapeObject.Height);
+                return (int)UnitConverter.PointsToPixels(shapeObject.Height);
             case 1276:
-                return UnitConverter.ᜈ(shapeObject.Width);
+                return UnitConverter.PointsToEmu(shapeObject.Width);
             case 1277:
-                return UnitConverter.ᜈ(shapeObject.Height);
+                return UnitConverter.PointsToEmu(shapeObject.Height);
             case 1278:
-                return UnitConverter.ᜈ(shapeObject.Width * 0.5);
+                return UnitConverter.PointsToEmu(shapeObject.Width * 0.5);
             case 1279:
-                return UnitConverter.ᜈ(shapeObject.Height * 0.5);
+                return UnitConverter.PointsToEmu(shapeObject.Height * 0.5);
             default:
                 throw new System.ArgumentOutOfRangeException(BookmarkStart.b("", 8), string.Format(BookmarkStart.b("", 8), value));
         }

@@ -1,8 +1,13 @@
 // Written from its callers (session 27 WT201, for EncryptedStreamWriter and CompoundFile2, which create and open the streams
-// of a storage through it; CompoundStorage2 declares the same two members): the stream members of IPathStore.
+// of a storage through it, and CompoundStorage2.CopyFrom, which copies one storage into a new child; CompoundStorage2, the
+// storage of the compound file CompoundFile2, implements it): the stream members of IPathStore.
 internal partial interface IPathStore
 {
 	NamedStream CreateStream(string name);
 
 	NamedStream GetStream(string name);
+
+	void WriteStream(NamedStream stream);
+
+	void CopyFrom(IPathStore source);
 }

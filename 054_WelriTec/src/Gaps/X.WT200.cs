@@ -30,3 +30,22 @@ namespace WelriTec.Documents
 		}
 	}
 }
+
+// Written from its callers (WT200 S27): the VML fill reader (TextBoxParser.25 ReadBackground2; twins WordXmlImporter.25,
+// Core.CreateShapeReader) keeps the fill's recolor and rotate flags, and the text box fill writer (DocxPackageWriter.25.2
+// WriteFillFormat; twin .23 WriteFill) writes them back on the fill element.
+namespace WelriTec
+{
+	public partial class Background
+	{
+		/// <summary>
+		/// The fill picture is recoloured (VML fill recolor).
+		/// </summary>
+		internal bool Recolor { get; set; }
+
+		/// <summary>
+		/// The fill turns with the shape (VML fill rotate).
+		/// </summary>
+		internal bool Rotate { get; set; }
+	}
+}

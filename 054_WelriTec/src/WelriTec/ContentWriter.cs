@@ -553,13 +553,13 @@ namespace WelriTec
 			this.WriteStringValue(name, string.Format(BookmarkStart.b("", 19), first, second, third) .TrimEnd(new char[] { ',' }));
 		}
 
-		internal void WriteMeasure(string name, PreferredWidth2 width)
+		internal void WriteMeasure(string name, PreferredWidth width)
 		{
 			if (width == null)
 				return;
 
 			int widthValue = (int)width.GetWidthValue();
-			switch (width.GetEffectiveWidthType())
+			switch (width.ResolvedWidthType)
 			{
 				case WidthUnit2.Auto:
 					widthValue = 0;
@@ -574,16 +574,16 @@ namespace WelriTec
 				
 					break;
 			}
-		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.GetEffectiveWidthType()));
+		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolvedWidthType));
 		}
 
-		internal void WriteMeasureValue(string name, PreferredWidth2 width)
+		internal void WriteMeasureValue(string name, PreferredWidth width)
 		{
 			if (width == null)
 				return;
 
 			int widthValue = (int)width.GetWidthValue();
-		    switch (width.GetEffectiveWidthType())
+		    switch (width.ResolvedWidthType)
 		    {
 		        case WidthUnit2.Auto:
 		            widthValue = 0;
@@ -598,7 +598,7 @@ namespace WelriTec
 
 		            break;
 		    }
-		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.GetEffectiveWidthType()));
+		    this.WriteFormattedPair(name, ValueConverter2.FormatIntegerDefault(widthValue), EmptyMarker.WidthTypeName((WelriTec.WidthType)width.ResolvedWidthType));
 		}
 
 

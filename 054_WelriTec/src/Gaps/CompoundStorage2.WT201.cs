@@ -1,0 +1,47 @@
+// Written from its callers (session 27 WT201, for the IPathStore callers EncryptedStreamWriter and CompoundStorage2.CopyFrom):
+// the IPathStore names of the storage's own members (Enter = OpenStorage, Create = CreateStorage, Exists = ContainsChild,
+// Names = StreamNames, Folders = StorageNames, Path = Name; Remove deletes the child stream or storage of that name).
+internal partial class CompoundStorage2
+{
+	public IPathStore Enter(string name)
+	{
+		return OpenStorage(name);
+	}
+
+	public IPathStore Create(string name)
+	{
+		return CreateStorage(name);
+	}
+
+	public void Remove(string name)
+	{
+		if (_children[name] is CompoundStorage2)
+		{
+			DeleteStorage(name);
+		}
+		else
+		{
+			DeleteStream(name);
+		}
+	}
+
+	public bool Exists(string name)
+	{
+		return ContainsChild(name);
+	}
+
+	public string[] Names()
+	{
+		return StreamNames;
+	}
+
+	public string[] Folders()
+	{
+		return StorageNames;
+	}
+
+	public string Path()
+	{
+		return Name;
+	}
+}
