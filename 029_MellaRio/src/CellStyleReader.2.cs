@@ -17,46 +17,46 @@ internal partial class CellStyleReader
         {
             if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = shapes.trp(layout.Mode());
+                shape = shapes.CreateShape(layout.Mode());
                 layout.Target = shape;
                 layout.ApplyLayout();
             }
             else if (isEmbedded)
             {
-                shape = shapes.trk(layout.Mode(), scaleMode, (int)(layout.RelLeft * 4000d), (int)(layout.RelTop * 4000d), (int)(layout.RelRight * 4000d), (int)(layout.RelBottom * 4000d));
+                shape = shapes.AddShape(layout.Mode(), scaleMode, (int)(layout.RelLeft * 4000d), (int)(layout.RelTop * 4000d), (int)(layout.RelRight * 4000d), (int)(layout.RelBottom * 4000d));
             }
             else if (layout.Mode() == ShapeKind.Chart)
             {
-                shape = shapes.trp(ShapeKind.Chart);
+                shape = shapes.CreateShape(ShapeKind.Chart);
                 layout.Target = shape;
                 layout.ApplyLayout();
                 shape.Offset = new SheetInfo(true);
             }
             else if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = shapes.trk(layout.Mode(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
+                shape = shapes.AddShape(layout.Mode(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
                 shape.State(scaleMode);
             }
             else
             {
-                shape = shapes.trk(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, (byte[])null);
+                shape = shapes.AddShape(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, (byte[])null);
             }
         }
         else
         {
             if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = shapes.trk(layout.Align(), 0, 0, 0, 0);
+                shape = shapes.AddAutoShape(layout.Align(), 0, 0, 0, 0);
                 layout.Target = shape;
                 layout.ApplyLayout();
             }
             else if (isEmbedded)
             {
-                shape = shapes.trp(layout.Align(), (int)(layout.RelTop * 4000d), (int)(layout.RelLeft * 4000d), (int)((layout.RelBottom - layout.RelTop) * 4000d), (int)((layout.RelRight - layout.RelLeft) * 4000d));
+                shape = shapes.AddChartAutoShape(layout.Align(), (int)(layout.RelTop * 4000d), (int)(layout.RelLeft * 4000d), (int)((layout.RelBottom - layout.RelTop) * 4000d), (int)((layout.RelRight - layout.RelLeft) * 4000d));
             }
             else if (layout.Kind == RecordTableEnumerator.b("", 19))
             {
-                shape = shapes.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
+                shape = shapes.AddAutoShape(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.HeightUnits, layout.WidthUnits);
                 shape.State(scaleMode);
             }
             else
@@ -69,7 +69,7 @@ internal partial class CellStyleReader
                 {
                     layout.RightOffset = 1048575;
                 }
-                shape = shapes.trk(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow);
+                shape = shapes.AddAutoShape(layout.Align(), layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow);
                 shape.Borders().Visible(false);
                 if (layout.Text != null)
                 {
@@ -228,10 +228,10 @@ internal partial class CellStyleReader
             if (name == RecordTableEnumerator.b("", 6))
             {
                 XmlTextReader reader = CreateElementReader(child);
-                borders.Left.aqgn = reader.GetAttribute(RecordTableEnumerator.b("", 6));
+                borders.Left.Name = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 BindingCollection bindings = new BindingCollection();
                 ColorValue2 color = ColorParser.Read(reader, bindings);
-                borders.Left.aqgo = color;
+                borders.Left.Data = color;
                 bool hasText = false;
                 if (properties != null && properties.CustomProperties != null)
                 {
@@ -246,7 +246,7 @@ internal partial class CellStyleReader
                     continue;
                 }
                 ShapeFormat2 format = layout.Target.Borders();
-                if (borders.Left.aqgn == RecordTableEnumerator.b("", 6))
+                if (borders.Left.Name == RecordTableEnumerator.b("", 6))
                 {
                     format.Visible(false);
                 }
@@ -263,19 +263,19 @@ internal partial class CellStyleReader
             else if (name == RecordTableEnumerator.b("", 6))
             {
                 XmlTextReader reader = CreateElementReader(child);
-                borders.Top.aqgn = reader.GetAttribute(RecordTableEnumerator.b("", 6));
+                borders.Top.Name = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 if (!reader.IsEmptyElement)
                 {
                     BindingCollection bindings = new BindingCollection();
                     ColorValue2 color = ColorParser.Read(reader, bindings);
-                    borders.Top.aqgo = color;
+                    borders.Top.Data = color;
                 }
             }
             else if (name == RecordTableEnumerator.b("", 6))
             {
                 XmlTextReader reader = CreateElementReader(child);
                 string text = reader.GetAttribute(RecordTableEnumerator.b("", 6));
-                borders.Bottom.aqgn = text;
+                borders.Bottom.Name = text;
                 RangeSegmenter segmenter = layout.Target.GetProps();
                 if (text != null && text != "")
                 {
@@ -284,7 +284,7 @@ internal partial class CellStyleReader
                 if (!reader.IsEmptyElement)
                 {
                     ColorValue2 color = ColorParser.Read(reader, (BindingCollection)null);
-                    borders.Bottom.aqgo = color;
+                    borders.Bottom.Data = color;
                     if (!segmenter.Range().viv(RecordKind4.Color))
                     {
                         segmenter.Range().vig = color;
@@ -294,10 +294,10 @@ internal partial class CellStyleReader
             else if (name == RecordTableEnumerator.b("", 6))
             {
                 XmlTextReader reader = CreateElementReader(child);
-                borders.Right.aqgn = reader.GetAttribute(RecordTableEnumerator.b("", 6));
+                borders.Right.Name = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 if (!reader.IsEmptyElement)
                 {
-                    borders.Right.aqgo = ColorParser.Read(reader, (BindingCollection)null);
+                    borders.Right.Data = ColorParser.Read(reader, (BindingCollection)null);
                 }
             }
         }

@@ -69,7 +69,7 @@ internal partial class CellStyleReader
 			WorksheetXmlReader2.ReadRecords(reader, formulaWriter, flag);
 			if (formulaWriter.Entries != null)
 			{
-				Workbook2 workbook = workbook;
+				Workbook2 workbook = this.workbook;
 				for (int k = 0; k < formulaWriter.Entries.Count; k++)
 				{
 					ValidationPrompt prompt = (ValidationPrompt)formulaWriter.Entries[k];

@@ -228,18 +228,18 @@ internal partial class CellStyleReader
         shape=null;
         if(wb.Kind==spr5433.b(0, 31))
         {
-            shape=shapes.trk(ShapeKind.Picture, 0, 0, 0, 0, (byte[])null, false);
+            shape=shapes.AddShape(ShapeKind.Picture, 0, 0, 0, 0, (byte[])null, false);
             wb.Target=shape;
             wb.ApplyLayout();
         }
         else if(isEmbedded==true)
         {
-            shape=shapes.trk(ShapeKind.Picture, t, (int)(wb.RelLeft*4000d), (int)(wb.RelTop*4000d), (int)(wb.RelRight*4000d), (int)(wb.RelBottom*4000d));
+            shape=shapes.AddShape(ShapeKind.Picture, t, (int)(wb.RelLeft*4000d), (int)(wb.RelTop*4000d), (int)(wb.RelRight*4000d), (int)(wb.RelBottom*4000d));
             wb.Target=shape;
         }
         else
         {
-            shape=shapes.trk(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, (byte[])null);
+            shape=shapes.AddShape(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, (byte[])null);
             wb.Target=shape;
             if(wb.Kind==spr5433.b(0, 32))
             {
@@ -263,14 +263,14 @@ internal partial class CellStyleReader
         {
             if(wb.IsVisible)
             {
-                wb.Target=shapes.trp(type);
+                wb.Target=shapes.CreateShape(type);
                 wb.ApplyLayout();
             }
             else if(isEmbedded==true)
-                wb.Target=shapes.trk(type, ScaleMode.Fixed, 0, 0, 0, 0);
+                wb.Target=shapes.AddShape(type, ScaleMode.Fixed, 0, 0, 0, 0);
             else
             {
-                wb.Target=shapes.trk(type, 0, 0, 0, 0, 0, 0);
+                wb.Target=shapes.AddShape(type, 0, 0, 0, 0, 0, 0);
                 wb.ApplyLayout();
             }
         }

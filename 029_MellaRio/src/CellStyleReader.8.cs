@@ -177,7 +177,7 @@ internal partial class CellStyleReader
 						}
 						else if (node.LocalName == "reflection")
 						{
-							shape.Target = shapes.trk((ShapeKind)29, 0, 0, 0, 0, 0, 0);
+							shape.Target = shapes.AddShape((ShapeKind)29, 0, 0, 0, 0, 0, 0);
 							shape.ApplyLayout();
 							string key = EnumTextConverter2.GetAttributeValue(node, "endPos");
 							FilePathInfo info = (FilePathInfo)styles[key];

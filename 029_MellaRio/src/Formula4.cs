@@ -39,10 +39,10 @@ internal class Formula4
     internal string FormatReference( int referenceIndex, int mode )
     {
         ArrayTable table = Host;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
+        SheetRecord record = (SheetRecord) table.Fields[this.SheetIndex];
         StyleCollection2 refs = references;
         CellEntry6 entry = refs[referenceIndex];
-        StateHolder holder = (StateHolder) record.items[(int) entry.anqr()[0].adaj];
+        SharedState holder = (SharedState) record.Items[(int) entry.anqr()[0].adaj];
         object payload = holder.Payload;
         string text = "";
         if (payload != null)
@@ -61,7 +61,7 @@ internal class Formula4
         {
             return text;
         }
-        string sheetName = record.name;
+        string sheetName = record.Name;
         if (CellValueHelpers.IsPlainIdentifier(sheetName))
         {
             sheetName = '\'' + sheetName + '\'';
@@ -72,13 +72,13 @@ internal class Formula4
     internal void AppendReference( System.Text.StringBuilder builder, int referenceIndex, bool withSheet )
     {
         ArrayTable table = Host;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
+        SheetRecord record = (SheetRecord) table.Fields[this.SheetIndex];
         StyleCollection2 refs = references;
         CellEntry6 entry = refs[referenceIndex];
-        StateHolder holder = (StateHolder) record.items[(int) entry.anqr()[0].adaj];
+        SharedState holder = (SharedState) record.Items[(int) entry.anqr()[0].adaj];
         if (withSheet)
         {
-            string sheetName = record.name;
+            string sheetName = record.Name;
             if (ReferenceWriter.ihp(sheetName))
             {
                 builder.Append('\'');
@@ -134,18 +134,18 @@ internal class Formula4
         ArrayTable table = Host;
         StyleCollection2 refs = references;
         int result = -1;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
+        SheetRecord record = (SheetRecord) table.Fields[this.SheetIndex];
         if (record == null)
         {
             return result;
         }
-        System.Collections.ArrayList items = record.items;
+        System.Collections.ArrayList items = record.Items;
         for (int itemIndex = 0; itemIndex < items.Count; itemIndex++)
         {
             string itemName;
-            if (((StateHolder) items[itemIndex]).Payload != null)
+            if (((SharedState) items[itemIndex]).Payload != null)
             {
-                itemName = ((StateHolder) items[itemIndex]).Payload.ToString().ToUpper();
+                itemName = ((SharedState) items[itemIndex]).Payload.ToString().ToUpper();
             }
             else
             {

@@ -99,7 +99,7 @@ internal partial class PivotCacheWriter
 				return;
 			}
 			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
-			text = formula.FormulaText();
+			text = formula.FormulaText;
 			if (text.StartsWith(RecordTableEnumerator.b("煆熆熗燇熗燌煍煎燧燊燕熑煎煃煒燇煓煍煗熚燚揞搊搊握捳揞", 12)))
 			{
 				text = text.Substring(1);
@@ -149,7 +149,7 @@ internal partial class PivotCacheWriter
 			int i;
 			ArrayList fields;
 			int count;
-			SharedFormulaRecord field;
+			SheetRecord field;
 			writer.WriteStartElement(RecordTableEnumerator.b("穫穭穳積穡穣稈稖稊稐稖積穭稆稈穽穻", 3));
 			if (cache.Fields != null)
 			{
@@ -158,7 +158,7 @@ internal partial class PivotCacheWriter
 				fields = cache.Fields;
 				for (i = 0; i < fields.Count; i++)
 				{
-					field = (SharedFormulaRecord)fields[i];
+					field = (SheetRecord)fields[i];
 					WriteCacheField(writer, field);
 				}
 			}
@@ -171,9 +171,9 @@ internal partial class PivotCacheWriter
 			{
 				return;
 			}
-			StateHolder holder = (StateHolder)value;
+			SharedState holder = (SharedState)value;
 			object payload = holder.Payload;
-			bool isDirty = holder.IsDirty;
+			bool isDirty = holder.IsActive;
 			if (payload == null)
 			{
 				writer.WriteElementString(RecordTableEnumerator.b("夬央夨夷夞夫央大尾夼夷夵尦夭央大", 11), (string)null);
@@ -266,16 +266,16 @@ internal partial class PivotCacheWriter
 		private void WriteGroupValue(XmlTextWriter writer, object value)
 		{
 			string text;
-			StateHolder obj;
+			SharedState obj;
 			object payload;
 			bool isDirty;
 			if (value == null)
 			{
 				return;
 			}
-			obj = (StateHolder)value;
+			obj = (SharedState)value;
 			payload = obj.Payload;
-			isDirty = obj.IsDirty;
+			isDirty = obj.IsActive;
 			if (payload == null)
 			{
 				writer.WriteElementString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), (string)null);
@@ -349,28 +349,28 @@ internal partial class PivotCacheWriter
 			}
 		}
 
-		private void WriteCacheField(XmlTextWriter writer, SharedFormulaRecord field)
+		private void WriteCacheField(XmlTextWriter writer, SheetRecord field)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6));
-			writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), field.name);
-			if (field.Text() != null)
+			writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), field.Name);
+			if (field.ReadText() != null)
 			{
 				cache.CurrentField = field;
-				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.NormalizeFormula(field.Text()));
+				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.NormalizeFormula(field.ReadText()));
 				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 			}
 			else
 			{
-				if (field.anre)
+				if (field.IsExcluded)
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 				}
 				writer.WriteStartElement(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6));
 				if (field.HasSingleEntry())
 				{
-					if (field.IsDirty())
+					if (field.IsProtected())
 					{
-						if (!field.IsPending())
+						if (!field.CanEdit())
 						{
 							writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 						}
@@ -381,27 +381,27 @@ internal partial class PivotCacheWriter
 				}
 				else
 				{
-					if (!field.IsComplete())
+					if (!field.HasPendingChanges())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (field.IsDirty())
+					if (field.IsProtected())
 					{
-						if (!field.IsPending())
+						if (!field.CanEdit())
 						{
 							writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 						}
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (!field.IsReadOnly())
+					if (!field.IsDeleted())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (field.HasEmptyValues())
+					if (field.HasEntries())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (field.NeedsRefresh())
+					if (field.CanSave())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
@@ -409,13 +409,13 @@ internal partial class PivotCacheWriter
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (field.IsSelected())
+					if (field.IsHighlighted())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
-						if (field.items != null)
+						if (field.Items != null)
 						{
-							field.SetGrouped(true);
-							foreach (StateHolder entry in field.items)
+							field.SetPinned(true);
+							foreach (SharedState entry in field.Items)
 							{
 								if (!(entry.Payload is int) && !(entry.Payload is double))
 								{
@@ -432,69 +432,69 @@ internal partial class PivotCacheWriter
 								}
 								if (text.IndexOf('.') != -1)
 								{
-									field.SetGrouped(false);
-									field.SetCollapsed(true);
+									field.SetPinned(false);
+									field.UpdateVisibility(true);
 									break;
 								}
 							}
 						}
 					}
-					if (field.IsGrouped())
+					if (field.IsMarked())
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
-					if (field.isLocked)
+					if (field.HasLongText)
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 					}
 				}
-				if (field.items != null)
+				if (field.Items != null)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.ToInvariantString(field.items.Count));
-					foreach (object current in field.items)
+					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.ToInvariantString(field.Items.Count));
+					foreach (object current in field.Items)
 					{
 						WriteSharedItem(writer, current);
 					}
 				}
 				writer.WriteEndElement();
 			}
-			if (field.anrc != null)
+			if (field.Range != null)
 			{
 				WriteFieldGroup(writer, field);
 			}
 			writer.WriteEndElement();
 		}
 
-		private void WriteFieldGroup(XmlTextWriter writer, SharedFormulaRecord field)
+		private void WriteFieldGroup(XmlTextWriter writer, SheetRecord field)
 		{
 			int i;
-			SxRng range = field.anrc;
+			PivotRange range = field.Range;
 			writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
-			if (range.evnelin != -1)
+			if (range.baseIndex != -1)
 			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.evnelin));
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.baseIndex));
 			}
-			if (range.ddd != -1)
+			if (range.parentIndex != -1)
 			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddd));
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.parentIndex));
 			}
-			if (range.ddk != null)
+			if (range.groupTypeItems != null)
 			{
 				writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
-				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddk.Count));
-				for (i = 0; i < range.ddk.Count; i++)
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.groupTypeItems.Count));
+				for (i = 0; i < range.groupTypeItems.Count; i++)
 				{
 					writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), (string)range.ddk[i]);
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), (string)range.groupTypeItems[i]);
 					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();
 			}
-			else if (range.dcu != null)
+			else if (range.groupItems != null)
 			{
 				writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
-				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToDisplayName(range.dct));
-				if (range.dcs)
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), SpreadsheetCodec.KindToText(range.groupLevel));
+				if (range.autoEnd)
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
 				}
@@ -502,7 +502,7 @@ internal partial class PivotCacheWriter
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
 				}
-				if (range.dcr)
+				if (range.autoStart)
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
 				}
@@ -510,34 +510,34 @@ internal partial class PivotCacheWriter
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
 				}
-				if ((int)range.dct != 0)
+				if ((int)range.groupLevel != 0)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.dcw.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.dcx.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.startDate.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.endDate.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
 				}
 				else
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.dcy));
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddb));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.startNumber));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.endNumber));
 				}
-				if (range.ddc != 1d)
+				if (range.groupInterval != 1d)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddc));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.groupInterval));
 				}
 				writer.WriteEndElement();
 			}
-			if (range.dcu != null)
+			if (range.groupItems != null)
 			{
 				WriteGroupItems(writer, range);
 			}
 			writer.WriteEndElement();
 		}
 
-		private void WriteGroupItems(XmlTextWriter writer, SxRng range)
+		private void WriteGroupItems(XmlTextWriter writer, PivotRange range)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 11));
-			writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 11), CellTokenMapper.ToInvariantString(range.dcu.Count));
-			foreach (object item in range.dcu)
+			writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 11), CellTokenMapper.ToInvariantString(range.groupItems.Count));
+			foreach (object item in range.groupItems)
 			{
 				WriteGroupValue(writer, item);
 			}

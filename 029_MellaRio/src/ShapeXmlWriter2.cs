@@ -262,23 +262,23 @@ internal partial class ShapeXmlWriter2
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Left.aqgn);
-        RecordXmlWriter.WriteCellValue(writer, references.Left.aqgo, -1, m_context.apiv.zkz);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Left.Name);
+        RecordXmlWriter.WriteCellValue(writer, references.Left.Data, -1, m_context.apiv.zkz);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Top.aqgn);
-        RecordXmlWriter.WriteCellValue(writer, references.Top.aqgo, -1, m_context.apiv.zkz);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Top.Name);
+        RecordXmlWriter.WriteCellValue(writer, references.Top.Data, -1, m_context.apiv.zkz);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Right.aqgn);
-        RecordXmlWriter.WriteCellValue(writer, references.Right.aqgo, -1, m_context.apiv.zkz);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Right.Name);
+        RecordXmlWriter.WriteCellValue(writer, references.Right.Data, -1, m_context.apiv.zkz);
         writer.WriteEndElement();
 
         writer.WriteStartElement(RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Bottom.aqgn);
-        RecordXmlWriter.WriteCellValue(writer, references.Bottom.aqgo, -1, m_context.apiv.zkz);
+        writer.WriteAttributeString(RecordTableEnumerator.b("", key), references.Bottom.Name);
+        RecordXmlWriter.WriteCellValue(writer, references.Bottom.Data, -1, m_context.apiv.zkz);
         writer.WriteEndElement();
 
         writer.WriteEndElement();

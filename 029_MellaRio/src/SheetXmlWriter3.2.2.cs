@@ -5,6 +5,9 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial class SheetXmlWriter3
 {
+	// Out (session 27 MR169): halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
+	// WriteDocument (.4-.12 are out, nothing builds that writer); the built rendering writes the worksheet with SheetXmlWriter9.
+#if SHEETXMLWRITER3_WORKSHEET_DOCUMENT
 	private void WriteRawStyleEntries(XmlTextWriter writer)
 	{
 		if (this.aizg.arcr != null)
@@ -36,6 +39,7 @@ internal partial class SheetXmlWriter3
 			}
 		}
 	}
+#endif
 
 	internal static void WriteStyleRecords(XmlTextWriter writer, RangeSelection selection)
 	{
@@ -76,6 +80,9 @@ internal partial class SheetXmlWriter3
 		writer.WriteEndElement();
 	}
 
+	// Out (session 27 MR169): halves of the worksheet part writer over WorkbookModel; their only caller is SheetXmlWriter3.12's
+	// WriteDocument (.4-.12 are out, nothing builds that writer); the built rendering writes the worksheet with SheetXmlWriter9.
+#if SHEETXMLWRITER3_WORKSHEET_DOCUMENT
 	private void WriteStyleElements(XmlTextWriter writer)
 	{
 		ColumnSet groups = this.aizg.arge();
@@ -194,4 +201,5 @@ internal partial class SheetXmlWriter3
 		}
 		writer.WriteEndElement();
 	}
+#endif
 }

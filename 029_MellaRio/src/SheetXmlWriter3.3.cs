@@ -60,7 +60,7 @@ internal partial class SheetXmlWriter3
 		}
 		if (node.Entry != null && node.Entry.Items().Count > 0)
 		{
-			WriteEntry(writer, node.Entry);
+			WriteStyleRecords(writer, node.Entry);
 		}
 		writer.WriteEndElement();
 	}

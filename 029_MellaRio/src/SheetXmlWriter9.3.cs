@@ -17,9 +17,9 @@ internal partial class SheetXmlWriter9
 		}
 		if (node.drawings != null)
 		{
-			if (node.drawings.abid().Count > 0)
+			if (node.drawings.Entries.Count > 0)
 			{
-				WriteColumnRange(writer, node.drawings);
+				WriteSheetItem(writer, node.drawings);
 			}
 		}
 		writer.WriteEndElement();

@@ -78,8 +78,8 @@ internal class ValueHelpers
 		}
 		if (sharedColumns[index])
 		{
-			SharedFormulaRecord record = (SharedFormulaRecord)table.Fields[index];
-			ArrayList items = record.items;
+			SheetRecord record = (SheetRecord)table.Fields[index];
+			ArrayList items = record.Items;
 			if (items == null || items.Count == 0)
 			{
 				count = 0;
@@ -101,7 +101,7 @@ internal class ValueHelpers
 				{
 					continue;
 				}
-				object value = ((StateHolder)items[itemIndex]).Payload;
+				object value = ((SharedState)items[itemIndex]).Payload;
 				if (value == null)
 				{
 					continue;

@@ -1,5 +1,5 @@
-// Interface held by no folder: the worksheet as the cell storage sees it (the cell tables CellBlock2/CellBlock/
-// Table, the row storages, WorksheetHelper and the xlsx cell readers hold one), written from those callers:
+// Interface held by no folder: the worksheet as the cell storage sees it (the cell table CellBlock2, the row
+// storage RecordTableWriter, WorksheetHelper and the xlsx cell readers hold one), written from those callers:
 // its workbook, cell table, used bounds (kept up to date by the writers of cells and rows), default row height for new rows, the cached results of
 // formulas read from a file, and its allocated range. XlsWorksheet is the sheet that stands behind it.
 using MellaRio.Core.Spreadsheet;

@@ -34,7 +34,7 @@ namespace MellaRio.Core.Spreadsheet
             return (int)(key & 0xFFFFFFFF);
         }
 
-        // The names the cell tables (CellBlock, ReferenceParser, WorksheetReader4) call these by as ColumnLetterConverter.
+        // The names the cell-key callers call these by (ReferenceParser, WorksheetReader4 as ColumnLetterConverter; MergedCellsCollection, BorderReader, FormulaToken3).
         public static long ix(int column, int row)
         {
             return GetCellKey(column, row);
