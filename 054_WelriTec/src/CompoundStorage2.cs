@@ -235,11 +235,11 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
         foreach (var v in _children.Values)
         {
             if (child == null)
-                _entry.SetChildId(v.GetEntry().Id);
+                _entry.SetChildId(v.Entry().Id);
             else
             {
-                child.GetEntry().SetRightSiblingId(v.GetEntry().Id);
-                child.GetEntry().SetLeftSiblingId(-1);
+                child.Entry().SetRightSiblingId(v.Entry().Id);
+                child.Entry().SetLeftSiblingId(-1);
             }
             child = v;
         }

@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : IDisposable
                 writer.WriteEndElement();
             }
 
-            float value = GetDefaultFormatValue(document, (short)190);
+            float value = GetStyleFontSize(document, (short)190);
             if (value != 0f)
             {
                 writer.WriteStartElementNotEmpty(WelriTec.BookmarkStart.b("", 19), tagNames[WelriTec.BookmarkStart.b("", 19)]);
@@ -43,7 +43,7 @@ internal partial class DocxPackageWriter : IDisposable
                 writer.WriteEndElement();
             }
 
-            value = GetDefaultFormatValue(document, (short)350);
+            value = GetStyleFontSize(document, (short)350);
             if (value != 0f)
             {
                 writer.WriteStartElementNotEmpty(WelriTec.BookmarkStart.b("", 19), tagNames[WelriTec.BookmarkStart.b("", 19)]);
@@ -67,12 +67,12 @@ internal partial class DocxPackageWriter : IDisposable
         WriteLatentStyles();
 
         if (document.Styles.Count == 0 || document.Styles.FindByName(WelriTec.BookmarkStart.b("", 19)) == null)
-            WriteDefaultParagraphStyle();
-        if (!NeedsStyleFallback())
-            WriteFallbackStyle();
+            WriteBlockTwo();
+        if (!HasNoNonTableStyle())
+            WriteBlockFive();
         if (document.Styles.FindByName(WelriTec.BookmarkStart.b("", 19)) == null &&
             document.Styles.FindByName(WelriTec.BookmarkStart.b("", 19)) == null)
-            WriteDefaultCharacterStyle();
+            WriteBlockEight();
         if (document.Styles.FindByName(WelriTec.BookmarkStart.b("", 19)) == null &&
             document.Styles.FindByName(WelriTec.BookmarkStart.b("", 19)) == null)
             WriteStyleDefinitions();
