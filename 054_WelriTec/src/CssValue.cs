@@ -269,7 +269,7 @@ internal class CssValue
     private static int ToColorComponent(string text, bool isPercent)
     {
         double component = ValueConverter.adeu(text) * (isPercent ? 2.55 : 1.0);
-        return MathUtil.ahcf(MathUtil.ahcd(component, 0.0, 255.0));
+        return MathHelper.RoundToInt(MathHelper.Clamp(component, 0.0, 255.0));
     }
 
     private bool TryParseLength(string text)

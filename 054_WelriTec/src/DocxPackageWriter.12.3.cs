@@ -28,11 +28,11 @@ internal partial class DocxPackageWriter : IDisposable
         writer.vcq();
         WriteCellRowFormat(cell, tableFormat, rowFormat);
 
-        if (cell.blz != null && !isWritingTrackedFormat)
+        if (cell.CellFormat.FormatRevision != null && !isWritingTrackedFormat)
         {
             isWritingTrackedFormat = true;
             WriteEmptyRevision("tc");
-            WriteCellFormat(cell.TrackCellFormat);
+            WriteCellFormat(cell.CellFormat.FormatRevision.GetOriginalFormat() as CellFormat);
             writer.vcq();
             isWritingTrackedFormat = false;
         }
@@ -371,7 +371,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (isWritingTrackedFormat)
         {
-            width = (int)Math.Round((double)(cell.TrackCellFormat.CellWidth * 20f));
+            width = (int)Math.Round((double)((cell.CellFormat.FormatRevision.GetOriginalFormat() as CellFormat).CellWidth * 20f));
         }
         else
         {

@@ -12,6 +12,7 @@ using WelriTec.Interface;
 internal partial class DocxPackageWriter : IDisposable
 {
 
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_STYLEFONTSIZE_COPY // repeat of the built .60.2 GetStyleFontSize (same body) (WT200 S27)
     private float GetStyleFontSize(Document m_document, short keyFontsize)
     {
         Style style;
@@ -26,6 +27,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         return styleFontSize;
     }
+#endif
 
     private string GetListPatternText(ListLevel level)
     {
@@ -238,7 +240,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (ancestor is HeaderFooter)
         {
             HeaderFooter header = (HeaderFooter)ancestor;
-            AddHeaderFooterEntry(prefix, header, dictionaryEntry);
+            AddToHeaderFooterMap(prefix, header, dictionaryEntry);
         }
         else if (ancestor is Comment)
         {

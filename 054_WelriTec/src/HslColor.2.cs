@@ -141,7 +141,7 @@ internal class HslColor {
         }
         set
         {
-            this.hue = MathUtil.Clamp(value, 0.0, 1.0);
+            this.hue = MathHelper.Clamp(value, 0.0, 1.0);
         }
     }
 
@@ -153,7 +153,7 @@ internal class HslColor {
         }
         set
         {
-            this.saturation = MathUtil.Clamp(value, 0.0, 1.0);
+            this.saturation = MathHelper.Clamp(value, 0.0, 1.0);
         }
     }
 
@@ -165,7 +165,7 @@ internal class HslColor {
         }
         set
         {
-            this.lightness = MathUtil.Clamp(value, 0.0, 1.0);
+            this.lightness = MathHelper.Clamp(value, 0.0, 1.0);
         }
     }
 }

@@ -268,7 +268,7 @@ partial class PropertyFormatter
 		{
 			return PropertyFormatter.FormatPoints(value);
 		}
-		return ValueConverter2.FormatIntegerDefault(MathUtil.RoundToInt(value));
+		return ValueConverter2.FormatIntegerDefault(MathHelper.RoundToInt(value));
 	}
 
 	/// <summary>
@@ -362,7 +362,7 @@ partial class PropertyFormatter
 	/// <returns>Converted valued.</returns>
 	internal static int ParseFixedPoint(String value)
 	{
-		return MathUtil.RoundToInt(ValueConverter2.ParseDoubleOrZero(value) * MULTIPLIER);
+		return MathHelper.RoundToInt(ValueConverter2.ParseDoubleOrZero(value) * MULTIPLIER);
 	}
 
 	/// <summary>

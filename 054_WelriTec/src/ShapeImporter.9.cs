@@ -31,7 +31,7 @@ internal partial class ShapeImporter
         }
 
         percent = clamped;
-        int width = MathUtil.RoundToInt(percent * shape.CoordSizeWidth);
+        int width = MathHelper.RoundToInt(percent * shape.CoordSizeWidth);
         shape.SetAttribute(327, width);
     }
 

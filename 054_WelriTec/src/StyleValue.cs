@@ -262,7 +262,7 @@ internal partial class StyleValue
     private static int ParseColorComponent(string text, bool isPercent)
     {
         double value = ValueConverter2.ParseDoubleOrZero(text) * (isPercent ? 2.55 : 1d);
-        return MathUtil.RoundToInt(MathUtil.Clamp(value, 0d, 255d));
+        return MathHelper.RoundToInt(MathHelper.Clamp(value, 0d, 255d));
     }
 
     private bool TryLength(string value)

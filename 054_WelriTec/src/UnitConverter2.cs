@@ -86,12 +86,12 @@ internal partial class UnitConverter2 {
     }
 
     public static int PointsToPixelsRounded(double points) {
-        return MathUtilities.RoundToInt(PointsToPixels(points));
+        return MathHelper.RoundToInt(PointsToPixels(points));
     }
 
     public static int PointsToPixelsRoundedAtDpi(double points,
     double dpi) {
-        return MathUtilities.RoundToInt(PointsToPixelsAtDpi(points, dpi));
+        return MathHelper.RoundToInt(PointsToPixelsAtDpi(points, dpi));
     }
 
     public static int PointsToPixelsMinOne(double points, double dpi)
@@ -116,7 +116,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int MillimetersToPointsScaledRounded(double value) {
-        return MathUtilities.RoundToInt(MillimetersToPointsScaled(value));
+        return MathHelper.RoundToInt(MillimetersToPointsScaled(value));
     }
 
     public static double PixelsToPoints(double pixels) {
@@ -136,11 +136,11 @@ internal partial class UnitConverter2 {
     }
 
     public static int RatioToTwipsRounded(double value, double total) {
-        return MathUtilities.RoundToInt(value / total * TwipsPerInch);
+        return MathHelper.RoundToInt(value / total * TwipsPerInch);
     }
 
     public static int ProportionalRounded(double value, double source, double target) {
-        return MathUtilities.RoundToInt(value * target / source);
+        return MathHelper.RoundToInt(value * target / source);
     }
 
     public static double InchesToPoints(double inches) {
@@ -156,11 +156,11 @@ internal partial class UnitConverter2 {
     }
 
     public static int CentimetersToTwipsRounded(double value) {
-        return MathUtilities.RoundToInt(value * TwipsPerMillimeter);
+        return MathHelper.RoundToInt(value * TwipsPerMillimeter);
     }
 
     public static int MillimetersToPixelsRounded(double millimeters) {
-        return MathUtilities.RoundToInt(MillimetersToPixels(millimeters));
+        return MathHelper.RoundToInt(MillimetersToPixels(millimeters));
     }
 
     public static double MillimetersToPixels(double millimeters) {
@@ -188,7 +188,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int PercentOfBaseRounded(int percent) {
-        return MathUtilities.RoundToInt(percent * TwipsPerPica / 100d);
+        return MathHelper.RoundToInt(percent * TwipsPerPica / 100d);
     }
 
     public static double PointsToPicas(double points) {
@@ -196,7 +196,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int HalfPointUnitsRounded(double points) {
-        return MathUtilities.RoundToInt(points * 2);
+        return MathHelper.RoundToInt(points * 2);
     }
 
     public static double ToHalfPoints(int value) {
@@ -204,7 +204,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int EighthPointUnitsRounded(double points) {
-        return MathUtilities.RoundToInt(points * 8);
+        return MathHelper.RoundToInt(points * 8);
     }
 
     public static double EighthPointsToPoints(int value) {
@@ -212,11 +212,11 @@ internal partial class UnitConverter2 {
     }
 
     public static int TwoAndHalfRounded(int value) {
-        return MathUtilities.RoundToInt(value * 2.5);
+        return MathHelper.RoundToInt(value * 2.5);
     }
 
     public static int PointsToTwipsRounded(double points) {
-        return MathUtilities.RoundToInt(points * TwipsPerPoint);
+        return MathHelper.RoundToInt(points * TwipsPerPoint);
     }
 
     public static double TwipsToPoints(int twips) {
@@ -240,19 +240,19 @@ internal partial class UnitConverter2 {
     }
 
     public static int InchesToTwipsRounded(double inches) {
-        return MathUtilities.RoundToInt(inches * TwipsPerInch);
+        return MathHelper.RoundToInt(inches * TwipsPerInch);
     }
 
     public static int EmusToTwipsRounded(int emus) {
-        return MathUtilities.RoundToInt(emus / EmusPerTwip);
+        return MathHelper.RoundToInt(emus / EmusPerTwip);
     }
 
     public static int TwipsToEmusRounded(int twips) {
-        return MathUtilities.RoundToInt(twips * EmusPerTwip);
+        return MathHelper.RoundToInt(twips * EmusPerTwip);
     }
 
     public static int PointsToEmusRounded(double points) {
-        return MathUtilities.RoundToInt(points * EmusPerPoint);
+        return MathHelper.RoundToInt(points * EmusPerPoint);
     }
 
     public static RectangleF RectangleToEmusRounded(RectangleF rect) {
@@ -324,7 +324,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int ScaleFromMillipoints(double value, double dpi) {
-        return MathUtilities.RoundToInt(dpi * value / MillipointsPerInch);
+        return MathHelper.RoundToInt(dpi * value / MillipointsPerInch);
     }
 
     public static int PixelsToScaledMillipoints(int value) {
@@ -332,7 +332,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int ToThousandthsRounded(double value) {
-        return MathUtilities.RoundToInt(value * ThousandthFactor);
+        return MathHelper.RoundToInt(value * ThousandthFactor);
     }
 
     public static float ThousandthsToFloat(int value) {
@@ -348,7 +348,7 @@ internal partial class UnitConverter2 {
     }
 
     public static int ScaleByFiveHundred(double value) {
-        return MathUtilities.RoundToInt(value * FiveHundredStep);
+        return MathHelper.RoundToInt(value * FiveHundredStep);
     }
 
     public static float FiveHundredthsToFloat(int value) {
@@ -417,7 +417,7 @@ internal partial class UnitConverter2 {
             value = -32769f;
         }
 
-        return MathUtilities.RoundToInt(value * 65536d);
+        return MathHelper.RoundToInt(value * 65536d);
     }
 
     public static int DoubleToFixed(double value) {
@@ -427,15 +427,15 @@ internal partial class UnitConverter2 {
             value = MinFixedValue;
         }
 
-        return MathUtilities.RoundToInt(value * 65536d);
+        return MathHelper.RoundToInt(value * 65536d);
     }
 
     public static double DegreesToFixedAngle(double value) {
-        return MathUtilities.ApplyRounding(value / AngleScale);
+        return MathHelper.ToRadians(value / AngleScale);
     }
 
     public static double AngleRoundTrip(double value) {
-        return MathUtilities.RoundValue(value) * AngleScale;
+        return MathHelper.ToDegrees(value) * AngleScale;
     }
 
     public static double DegreesToAngleUnits(double degrees) {

@@ -89,8 +89,10 @@ var left=entries.GetChild(entry,entry.LeftSiblingId);if(left!=null)LoadEntry(lef
 var right=entries.GetChild(entry,entry.RightSiblingId);if(right!=null)LoadEntry(right,parent);}
 public bool ContainsStream(string name){return entries.Find(name)!=null;}}
 #endif
+#if WELRITEC_MATHUTIL_COPY // repeat of MathHelper (MathHelper.cs): same members in the same order; callers use MathHelper
 internal class MathUtil {private MathUtil(){}public static double ToRadians(double value){return 0.017453292519943295*value; }public static double ToDegrees(double value){
 return 57.29577951308232*value;}public static double Clamp(double value,double min,double max){return Math.Min(Math.Max(value,min),max);}public static float Clamp(float value,float min,float max){return Math.Min(Math.Max(value,min),max);}public static double[] Multiply(double[] matrix,double[] vector){var size=vector.Length;
 var result=new double[size];for(var index=0;index<matrix.Length;index++){result[index/size]+=matrix[index]*vector[index%size];}return result;}public static int RoundToInt(double value)
 {return(int)Math.Round(value);}public static int Truncate(double value){return(int)value;}public static bool IsZero(double value)
 {return Math.Abs(value)<double.Epsilon;}public static bool AlmostEquals(double first,double second){return AlmostEquals(first, second, 1e-10);}public static bool AlmostEquals(double first,double second,double tolerance){return Math.Abs(first-second)<Math.Abs(tolerance);}}
+#endif

@@ -122,7 +122,7 @@ internal class MeasureValue
 
 	internal int ToEmu()
 	{
-		return MathUtil.RoundToInt(ToPoints() * 12700.0);
+		return MathHelper.RoundToInt(ToPoints() * 12700.0);
 	}
 
 	internal double ToPoints()
@@ -183,11 +183,11 @@ internal class MeasureValue
 		}
 		if (unitText == WelriTec.BookmarkStart.b("", num))
 		{
-			return MathUtil.RoundToInt(value);
+			return MathHelper.RoundToInt(value);
 		}
 		if (unitText == "")
 		{
-			return MathUtil.RoundToInt(value * 65536.0);
+			return MathHelper.RoundToInt(value * 65536.0);
 		}
 		return 0;
 	}
@@ -196,7 +196,7 @@ internal class MeasureValue
 	{
 		if (HasUnitThree())
 		{
-			return MathUtil.RoundToInt(value);
+			return MathHelper.RoundToInt(value);
 		}
 		return 0;
 	}
@@ -209,8 +209,8 @@ internal class MeasureValue
 		}
 		if (!IsPlainNumber())
 		{
-			return MathUtil.RoundToInt(value);
+			return MathHelper.RoundToInt(value);
 		}
-		return MathUtil.RoundToInt(value * 65536.0);
+		return MathHelper.RoundToInt(value * 65536.0);
 	}
 }
