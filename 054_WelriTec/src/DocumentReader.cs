@@ -337,7 +337,7 @@ internal partial class DocumentReader : ContentReaderBase
             }
             if (name == RTFHelper.TblWDef)
             {
-                unitType = AttributeParser.jrh(jhn());
+                unitType = (FtsWidth)EmptyMarker.ParseWidthType(jhn());
             }
         }
         if (unitType == WidthType2.Percentage && !isPercent)
@@ -364,7 +364,7 @@ internal partial class DocumentReader : ContentReaderBase
             }
             if (name == RTFHelper.TblWDef)
             {
-                unitType = AttributeParser.jri(jhn());
+                unitType = EmptyMarker.ParseWidthType(jhn());
             }
         }
         if (unitType == WidthType.Percentage && !isPercent)

@@ -22,10 +22,10 @@ internal partial class DocxPackageWriter : System.IDisposable {
             verticalOrigin = FormatVerticalOrigin(format.VerticalOrigin);
         }
         if (format.HorizontalAlignment != ShapeHorizontalAlignment.None) {
-            horizontalAlignment = AlignmentFormatter.ToText(format.HorizontalAlignment);
+            horizontalAlignment = EnumStringMaps.NameFromShapeHorizontalAlignment(format.HorizontalAlignment);
         }
         if (format.VerticalAlignment != ShapeVerticalAlignment.None) {
-            verticalAlignment = AlignmentFormatter.ToText(format.VerticalAlignment);
+            verticalAlignment = EnumStringMaps.NameFromShapeVerticalAlignment(format.VerticalAlignment);
         }
         if (format.TextWrappingStyle != TextWrappingStyle.Inline) {
             style.Append(WelriTec.BookmarkStart.b("", key));

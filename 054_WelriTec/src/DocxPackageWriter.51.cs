@@ -131,17 +131,17 @@ internal partial class DocxPackageWriter : IDisposable
         {
             WriteCharacterProperty(130, BookmarkStart.b("", 13), format);
         }
-        if (!string.IsNullOrEmpty(format.TextThemeColor.hra()))
+        if (!string.IsNullOrEmpty(format.TextThemeColor.ThemeColor))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.hra());
-            if (!string.IsNullOrEmpty(format.TextThemeColor.hrb()))
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.ThemeColor);
+            if (!string.IsNullOrEmpty(format.TextThemeColor.ThemeTint))
             {
-                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.hrb());
+                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.ThemeTint);
             }
-            else if (!string.IsNullOrEmpty(format.TextThemeColor.hrd()))
+            else if (!string.IsNullOrEmpty(format.TextThemeColor.ThemeShade))
             {
-                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.hrd());
+                writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], format.TextThemeColor.ThemeShade);
             }
             writer.aezq();
         }

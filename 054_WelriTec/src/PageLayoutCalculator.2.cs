@@ -151,11 +151,11 @@ internal partial class PageLayoutCalculator : IDisposable
         InlineShapes.Add(shape);
     }
 
-    internal void Attach(BorderItem item)
+    internal void Attach(PictureRecord item)
     {
         // Any earlier reference to the same block is dropped first, so the list keeps at most one
         // entry per block. The match uses Equals, while RemovePending compares references.
-        Detach(item.GetNode());
+        Detach(item.Source);
         if (!BorderSetFirst.Contains(item))
         {
             BorderSetFirst.Add(item);
@@ -167,8 +167,8 @@ internal partial class PageLayoutCalculator : IDisposable
         int count = BorderSetFirst.Count;
         for (int i = 0; i < count; i++)
         {
-            BorderItem item = BorderSetFirst[i];
-            if (item.GetNode().Equals(block))
+            PictureRecord item = BorderSetFirst[i];
+            if (item.Source.Equals(block))
             {
                 BorderSetFirst.RemoveAt(i);
                 return;
@@ -195,7 +195,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void AddToPending(BorderItem item)
+    internal void AddToPending(PictureRecord item)
     {
         if (!BorderSetPrimary.Contains(item))
         {
@@ -208,8 +208,8 @@ internal partial class PageLayoutCalculator : IDisposable
         int count = BorderSetPrimary.Count;
         for (int i = 0; i < count; i++)
         {
-            BorderItem item = BorderSetPrimary[i];
-            if ((object)item.GetNode() == (object)block)
+            PictureRecord item = BorderSetPrimary[i];
+            if ((object)item.Source == (object)block)
             {
                 BorderSetPrimary.RemoveAt(i);
                 return;
@@ -217,7 +217,7 @@ internal partial class PageLayoutCalculator : IDisposable
         }
     }
 
-    internal void Register(BorderItem item)
+    internal void Register(PictureRecord item)
     {
         if (!BorderSetFirst.Contains(item))
         {

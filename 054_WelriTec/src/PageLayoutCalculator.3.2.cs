@@ -253,37 +253,37 @@ internal partial class PageLayoutCalculator : IDisposable
 		int count = shapes.Count;
 		for (int index = 0; index < count; index++)
 		{
-			BorderItem entry = shapes[index];
-			if (entry.IsBehindText() != behindText)
+			PictureRecord entry = shapes[index];
+			if (entry.IsDirty != behindText)
 			{
 				continue;
 			}
-			if (entry.GetShape() != null && entry.GetShape().HasImage)
+			if (entry.Picture != null && entry.Picture.HasImage)
 			{
-				renderer.RenderPicture(entry.GetShape(), entry.GetNode(), entry.GetImageMode());
+				renderer.RenderPicture(entry.Picture, entry.Source, entry.IsLocked);
 				continue;
 			}
-			if (entry.GetShape() != null && entry.GetShape().ShapeInfo != null && entry.GetShape().ShapeInfo is ShapeGroup)
+			if (entry.Picture != null && entry.Picture.ShapeInfo != null && entry.Picture.ShapeInfo is ShapeGroup)
 			{
-				renderer.RenderShapeGroup(entry.GetShape().ShapeInfo, entry.GetNode());
+				renderer.RenderShapeGroup(entry.Picture.ShapeInfo, entry.Source);
 				continue;
 			}
-			if (entry.GetShape() != null)
+			if (entry.Picture != null)
 			{
-				renderer.RenderShape2((ShapeObject)entry.GetShape(), entry.GetNode());
+				renderer.RenderShape2((ShapeObject)entry.Picture, entry.Source);
 				continue;
 			}
-			if (entry.GetNode() == null)
+			if (entry.Source == null)
 			{
 				continue;
 			}
-			if (!(entry.GetNode().Owner() is Table))
+			if (!(entry.Source.Owner() is Table))
 			{
-				entry.GetNode().Render(renderer);
+				entry.Source.Render(renderer);
 				continue;
 			}
-			Table table = entry.GetNode().Owner() as Table;
-			entry.GetNode().IsLastOnLine = false;
+			Table table = entry.Source.Owner() as Table;
+			entry.Source.IsLastOnLine = false;
 			GraphicsState state = null;
 			if (renderer.IsCanvasOutput())
 			{
@@ -293,32 +293,32 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				state = renderer.eml().Save();
 			}
-			RectangleF? clip = entry.GetNode().ClipRegion;
+			RectangleF? clip = entry.Source.ClipRegion;
 			if (clip.HasValue)
 			{
 				if (renderer.IsCanvasOutput())
 				{
 					GraphicsCanvas canvas = renderer.GetCanvas();
-					RectangleF? canvasClip = entry.GetNode().ClipRegion;
+					RectangleF? canvasClip = entry.Source.ClipRegion;
 					canvas.SetClip(canvasClip.Value);
 				}
 				else
 				{
 					Graphics graphics = renderer.eml();
-					RectangleF? graphicsClip = entry.GetNode().ClipRegion;
+					RectangleF? graphicsClip = entry.Source.ClipRegion;
 					graphics.SetClip(graphicsClip.Value, CombineMode.Intersect);
 				}
 			}
 			if (table.IsTextBox && table.TextBoxFormat.Rotation != 0f && !renderer.IsCanvasOutput())
 			{
-				RectangleF nodeBounds = entry.GetNode().GetBounds();
+				RectangleF nodeBounds = entry.Source.GetBounds();
 				renderer.eml().TranslateTransform(nodeBounds.X + nodeBounds.Width / 2f, nodeBounds.Y + nodeBounds.Height / 2f);
 				renderer.eml().RotateTransform(table.TextBoxFormat.Rotation);
 				renderer.eml().TranslateTransform(-(nodeBounds.X + nodeBounds.Width / 2f), -(nodeBounds.Y + nodeBounds.Height / 2f));
 			}
-			entry.GetNode().Render(renderer);
-			entry.GetNode().IsLastOnLine = true;
-			RectangleF? renderedClip = entry.GetNode().ClipRegion;
+			entry.Source.Render(renderer);
+			entry.Source.IsLastOnLine = true;
+			RectangleF? renderedClip = entry.Source.ClipRegion;
 			if (renderedClip.HasValue)
 			{
 				if (renderer.IsCanvasOutput())

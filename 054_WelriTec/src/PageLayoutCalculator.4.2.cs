@@ -11,39 +11,39 @@ using WelriTec.Interface;
 
 internal partial class PageLayoutCalculator : IDisposable {
 
-    internal void WriteFloatingShapes(SortedList<int, BorderItem> shapes, FontResolver resolver, bool behindText)
+    internal void WriteFloatingShapes(SortedList<int, PictureRecord> shapes, FontResolver resolver, bool behindText)
     {
-        foreach (KeyValuePair<int, BorderItem> app in shapes)
+        foreach (KeyValuePair<int, PictureRecord> app in shapes)
         {
-            BorderItem behindPara = app.Value;
+            PictureRecord behindPara = app.Value;
             // Only shapes on the requested side of the text are drawn, so callers make one pass
             // for behind-text shapes and another for the rest.
-            if (behindPara.IsBehindText() != behindText)
+            if (behindPara.IsDirty != behindText)
             {
                 continue;
             }
             // The order matters: pictures first, then groups, then other shapes. Entries with no
             // esr fall back to rendering est, and are skipped when est is null.
-            if (behindPara.GetShape() != null && behindPara.GetShape().HasImage)
+            if (behindPara.Picture != null && behindPara.Picture.HasImage)
             {
-                resolver.RenderPicture(behindPara.GetShape(), behindPara.GetNode(), behindPara.GetImageMode());
+                resolver.RenderPicture(behindPara.Picture, behindPara.Source, behindPara.IsLocked);
                 continue;
             }
-            if (behindPara.GetShape() != null && behindPara.GetShape().ShapeInfo is ShapeGroup)
+            if (behindPara.Picture != null && behindPara.Picture.ShapeInfo is ShapeGroup)
             {
-                resolver.RenderShape2(behindPara.GetShape().ShapeInfo, behindPara.GetNode());
+                resolver.RenderShape2(behindPara.Picture.ShapeInfo, behindPara.Source);
                 continue;
             }
-            if (behindPara.GetShape() != null)
+            if (behindPara.Picture != null)
             {
-                resolver.RenderShape2(behindPara.GetShape() as ShapeObject, behindPara.GetNode());
+                resolver.RenderShape2(behindPara.Picture as ShapeObject, behindPara.Source);
                 continue;
             }
-            if (behindPara.GetNode() == null)
+            if (behindPara.Source == null)
             {
                 continue;
             }
-            behindPara.GetNode().Render(resolver);
+            behindPara.Source.Render(resolver);
         }
     }
 

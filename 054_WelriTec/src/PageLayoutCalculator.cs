@@ -415,15 +415,15 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 		// The BorderSet getters create empty lists when none exist, so these calls never pass
 		// null, and a list that was never used is created only to be cleared.
-		DisposeItems((List<BorderItem>)BorderSetPrimary);
-		DisposeItems((List<BorderItem>)BorderSetFirst);
-		DisposeItems((List<BorderItem>)BorderSetEven);
+		DisposeItems((List<PictureRecord>)BorderSetPrimary);
+		DisposeItems((List<PictureRecord>)BorderSetFirst);
+		DisposeItems((List<PictureRecord>)BorderSetEven);
 		// Only the floating shapes are disposed here; InlineShapes, FooterFields and EvenFields
 		// are left as they are.
 		ClearShapes();
 	}
 
-	private void DisposeItems(List<BorderItem> A_0)
+	private void DisposeItems(List<PictureRecord> A_0)
 	{
 		if (A_0 == null)
 		{
@@ -433,7 +433,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		{
 			// Each border item is disposed before the list is cleared, so the list never keeps
 			// items that are already disposed.
-			foreach (BorderItem item in A_0)
+			foreach (PictureRecord item in A_0)
 			{
 				item.Dispose();
 			}

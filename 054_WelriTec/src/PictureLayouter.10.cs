@@ -497,24 +497,24 @@ internal partial class PictureLayouter : LayoutBase
 			orderIndex = 0L;
 		}
 
-		FloatingItemGroup group = new FloatingItemGroup();
-		group.rsn(picture);
-		group.rsq(true);
-		group.rsn(this.PageBounds);
-		group.rsn(this.eje().IsRunning);
-		group.rsn(orderIndex);
+		PictureRecord group = new PictureRecord();
+		group.Picture = picture;
+		group.IsLocked = true;
+		group.Source = this.PageBounds;
+		group.IsDirty = this.eje().IsRunning;
+		group.Position = orderIndex;
 
 		// In-front and top-and-bottom pictures always go in the front queue. Behind pictures go in
 		// the back queue.
 		if (region.GetStyle().icn() == TextWrappingStyle.InFrontOfText || region.GetStyle().icn() == TextWrappingStyle.TopAndBottom)
 		{
-			this.eje().GetActiveItem().vkr(group);
+			this.eje().GetActiveItem().Register(group);
 			return;
 		}
 
-		if (region.GetStyle().icn() == TextWrappingStyle.Behind || group.rsm().TextWrappingStyleEx == TextWrappingStyle.Behind)
+		if (region.GetStyle().icn() == TextWrappingStyle.Behind || group.Picture.TextWrappingStyleEx == TextWrappingStyle.Behind)
 		{
-			this.eje().GetActiveItem().vkg(group);
+			this.eje().GetActiveItem().AddToPending(group);
 			return;
 		}
 
@@ -522,13 +522,13 @@ internal partial class PictureLayouter : LayoutBase
 		// when it is negative. An order of 0 is not queued.
 		if (orderIndex > 0L && region.GetStyle().icn() != TextWrappingStyle.Inline)
 		{
-			this.eje().GetActiveItem().vkr(group);
+			this.eje().GetActiveItem().Register(group);
 			return;
 		}
 
 		if (orderIndex < 0L && region.GetStyle().icn() != TextWrappingStyle.Inline)
 		{
-			this.eje().GetActiveItem().vkg(group);
+			this.eje().GetActiveItem().AddToPending(group);
 		}
 	}
 }

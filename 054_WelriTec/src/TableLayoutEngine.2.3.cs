@@ -202,10 +202,10 @@ internal partial class TableLayoutEngine : LayoutBase
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind)
         {
-            this.qbm.Push(this.eiq().GetActiveItem().vjv());
+            this.qbm.Push(this.eiq().GetActiveItem().FloatingShapes);
             this.qbo.Push(ColumnBalancer.floatingBounds);
             this.qbn.Push(ColumnBalancer.floatingWrapStyles);
-            this.eiq().GetActiveItem().vjw(new List<ShapeGeometry>());
+            this.eiq().GetActiveItem().FloatingShapes = new WrapShapeList();
             ColumnBalancer.floatingBounds = new List<RectangleF>();
             ColumnBalancer.floatingWrapStyles = new List<TextWrappingStyle>();
         }
@@ -249,7 +249,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             if (this.qbm.Count > 0)
             {
-                this.eiq().GetActiveItem().vjw((List<ShapeGeometry>)this.qbm.Pop());
+                this.eiq().GetActiveItem().FloatingShapes = (WrapShapeList)this.qbm.Pop();
             }
             if (this.qbo.Count > 0)
             {
@@ -268,41 +268,41 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 return this.eie;
             }
-            ShapeGeometry wrapShape = new ShapeGeometry();
+            WrapShape wrapShape = new WrapShape();
             RectangleF wrapBounds = this.eie.sli();
             wrapBounds = new RectangleF(
                 wrapBounds.X - this.qbe.TableFormat.Positioning.DistanceFromLeft,
                 wrapBounds.Y - this.qbe.TableFormat.Positioning.DistanceFromTop,
                 wrapBounds.Width + this.qbe.TableFormat.Positioning.DistanceFromRight,
                 wrapBounds.Height + this.qbe.TableFormat.Positioning.DistanceFromBottom);
-            wrapShape.ick(wrapBounds);
-            wrapShape.Style().ica(TextWrappingStyle.Square);
-            wrapShape.Style().ica(TextWrappingType.Both);
+            wrapShape.SetBounds(wrapBounds);
+            wrapShape.GetStyle().SetWrapping(TextWrappingStyle.Square);
+            wrapShape.GetStyle().SetWrapping(TextWrappingType.Both);
             if (!(this.qbe.Owner is TableCell) || !(this.qbe.Owner.Owner.Owner as Table).IsTextBox)
             {
-                this.eiq().GetActiveItem().vjr(wrapShape);
+                this.eiq().GetActiveItem().Track(wrapShape);
             }
             return this.eie;
         }
 
-        ShapeGeometry textBoxShape = new ShapeGeometry();
+        WrapShape textBoxShape = new WrapShape();
         RectangleF textBoxBounds = this.eie.sli();
         textBoxBounds = new RectangleF(
             textBoxBounds.X - this.qbe.TextBoxFormat.WrapDistanceLeft,
             textBoxBounds.Y - this.qbe.TextBoxFormat.WrapDistanceTop,
             textBoxBounds.Width + this.qbe.TextBoxFormat.WrapDistanceRight + this.qbe.TextBoxFormat.WrapDistanceLeft,
             textBoxBounds.Height + this.qbe.TextBoxFormat.WrapDistanceBottom + this.qbe.TextBoxFormat.WrapDistanceTop);
-        textBoxShape.ick(this.qbe.TextBoxFormat.IsAllowInCell);
-        textBoxShape.ick(textBoxBounds);
-        textBoxShape.Style().ica(this.qbe.TextBoxFormat.TextWrappingStyle);
-        textBoxShape.Style().ica(this.qbe.TextBoxFormat.TextWrappingType);
-        textBoxShape.ick(this.qbe.TextBox as IIndexable);
+        textBoxShape.SetIsActive(this.qbe.TextBoxFormat.IsAllowInCell);
+        textBoxShape.SetBounds(textBoxBounds);
+        textBoxShape.GetStyle().SetWrapping(this.qbe.TextBoxFormat.TextWrappingStyle);
+        textBoxShape.GetStyle().SetWrapping(this.qbe.TextBoxFormat.TextWrappingType);
+        textBoxShape.SetFill(this.qbe.TextBox as IIndexable);
         if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline
             && !this.qbe.TextBox.Format.IsInShape)
         {
-            this.eiq().GetActiveItem().vjr(textBoxShape);
+            this.eiq().GetActiveItem().Track(textBoxShape);
         }
 
         PictureRecord item = new PictureRecord();
@@ -314,19 +314,19 @@ internal partial class TableLayoutEngine : LayoutBase
 
         if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText)
         {
-            this.eiq().GetActiveItem().vkc(item);
+            this.eiq().GetActiveItem().Register(item);
             item.Source.ska(true);
         }
         else if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind)
         {
-            this.eiq().GetActiveItem().vjr(item);
+            this.eiq().GetActiveItem().AddToPending(item);
             item.Source.ska(true);
         }
         else if (this.qbe.TextBoxFormat.OrderIndex > 0L)
         {
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
-                this.eiq().GetActiveItem().vkc(item);
+                this.eiq().GetActiveItem().Register(item);
                 item.Source.ska(true);
             }
         }
@@ -334,7 +334,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
-                this.eiq().GetActiveItem().vjr(item);
+                this.eiq().GetActiveItem().AddToPending(item);
                 item.Source.ska(true);
             }
         }
