@@ -30,7 +30,7 @@ internal class EncodingRouter
 			printer.Release();
 			return;
 		}
-		decoder.Reset();
+		decoder.ResetState();
 	}
 
 	/// <summary>
@@ -39,7 +39,7 @@ internal class EncodingRouter
 	internal EncodingRouter(WorkbookContext context)
 	{
 		workbook = context.GetWorkbook();
-		decoder = new FormulaDecoder3(context);
+		decoder = new FormulaDecoder3(workbook);
 		printer = new FormulaPrinter(context);
 	}
 
@@ -49,7 +49,7 @@ internal class EncodingRouter
 		{
 			return printer.FormatFormula(cell);
 		}
-		return decoder.DecodeFormula(cell);
+		return decoder.DecodeRecord(cell);
 	}
 
 	internal string EncodeBytes(int value, byte[] data, int offset, int length, bool flag)

@@ -382,9 +382,9 @@ internal partial class FormulaDecoder3
 		if (kind == 7)
 		{
 			offset = offset + 6;
-			if (sheetSource != null)
+			if (currentCell != null)
 			{
-				Cell cell = sheetSource.Worksheet().jvi().GetCell(BitConverter.ToUInt16(payload, offset - 4), payload[offset - 2] & 255);
+				Cell cell = currentCell.Worksheet().jvi().GetCell(BitConverter.ToUInt16(payload, offset - 4), payload[offset - 2] & 255);
 				if (cell != null)
 				{
 					object value = cell.ComputedValue();
@@ -402,7 +402,7 @@ internal partial class FormulaDecoder3
 
 		if (kind == 25)
 		{
-			string description = FormulaCodec.DescribeRecord(workbook, sheetSource, payload, offset, row, column);
+			string description = FormulaCodec.DescribeRecord(workbook.Sheets(), currentCell, payload, offset, row, column);
 			offset = offset + 14;
 			return description;
 		}

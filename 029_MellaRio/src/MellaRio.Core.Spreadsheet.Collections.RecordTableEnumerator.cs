@@ -4,6 +4,10 @@ using System.Text;
 
 internal partial class FormulaDecoder3
 {
+	// Out (session 27 MR169): this rendering over WorkbookContext repeats the built FormulaDecoder3.5 (over Workbook2): its
+	// fields (names forwarded in Gaps/FormulaDecoder3.MR2.cs; sheetSource = currentCell), BuildOffsetMap, Reset = ResetState,
+	// IsInitialized = IsMapBuilt and the constructor. Only AppendSheetName (the defined-name token) has no twin there.
+#if FORMULADECODER3_WORKBOOKCONTEXT
 	private int formulaVersion;
 
 	private Hashtable externalNames;
@@ -59,6 +63,7 @@ internal partial class FormulaDecoder3
 		formulaText = new StringBuilder();
 		workbook = lstRecord;
 	}
+#endif
 
 	private void AppendSheetName(StringBuilder sb, byte[] data, int iOffset)
 	{
@@ -73,6 +78,8 @@ internal partial class FormulaDecoder3
 		sb.Append(record.Text());
 	}
 
+	// Out (session 27 MR169): repeats of FormulaDecoder3.5 DecodeRecord (Cell3 = Cell) and DecodeRecordAt.
+#if FORMULADECODER3_WORKBOOKCONTEXT
 	internal string DecodeFormula(Cell cell)
 	{
 		sheetSource = cell;
@@ -120,4 +127,5 @@ internal partial class FormulaDecoder3
 	{
 		return ParseFormula(iExInstSlice, -1, data, iOffset, iLen, all);
 	}
+#endif
 }

@@ -1,4 +1,4 @@
-internal class RecordFlags2 {
+internal partial class RecordFlags2 {
     internal byte kind;
     internal byte index;
     internal ushort flags;

@@ -46,7 +46,7 @@ internal partial class SheetXmlWriter3
  }
  internal void WriteFilters()
  {
-  foreach(RecordCursor cursor in exporter.Formulas) if(null==cursor.asol.Text()) WriteFilter(cursor);
+  foreach(RecordCursor cursor in exporter.Formulas) if(null==cursor.Format.Text()) WriteFilter(cursor);
  }
  private void WriteFonts()
  {
@@ -118,10 +118,10 @@ internal partial class SheetXmlWriter3
   writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
   if(!SpreadsheetHelpers.IsEmpty(cursor.Label))
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,cursor.Label);
-  if(!SpreadsheetHelpers.IsEmpty(cursor.asog))
-   writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,cursor.asog);
-  if(cursor.asop || cursor.asoo || cursor.ason || cursor.asom)
-   WriteFormat(cursor,cursor.asol);
+  if(!SpreadsheetHelpers.IsEmpty(cursor.Reference))
+   writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,cursor.Reference);
+  if(cursor.AlignmentChanged || cursor.BorderChanged || cursor.PatternChanged || cursor.DiagonalChanged)
+   WriteFormat(cursor,cursor.Format);
   if(null!=cursor.Tracker)
    WriteFont(cursor.Tracker,true);
   writer.WriteEndElement();
@@ -139,11 +139,11 @@ internal partial class SheetXmlWriter3
  {
   int key=7;
   if(null!=page)
-   if(null!=page.acom && page.acom.Count>0)
-    foreach(SheetMetrics2 metrics in page.acom)
+   if(null!=page.Drawings && page.Drawings.Count>0)
+    foreach(SheetMetrics2 metrics in page.Drawings)
     {
      writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
-     int rowNumber=page.acoa.RowCount()+metrics.Source.FindIndex()+1;
+     int rowNumber=page.Sheet.RowCount()+metrics.Source.FindIndex()+1;
      writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key)+rowNumber);
      writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
      WriteShape(metrics);
@@ -200,7 +200,7 @@ internal partial class SheetXmlWriter3
   ItemKind verticalAlignment;
   int key=7;
   writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
-  if(cursor.asoo)
+  if(cursor.BorderChanged)
   {
    if(format.HasAnnotation())
    {
@@ -215,7 +215,7 @@ internal partial class SheetXmlWriter3
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
   }
   verticalAlignment=format.VerticalAlignment();
-  if(cursor.asop)
+  if(cursor.AlignmentChanged)
   {
    int rotation=format.Rotation();
    string rotationText=null;
@@ -263,10 +263,10 @@ internal partial class SheetXmlWriter3
    if(verticalAlignment==ItemKind.Fill)
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
   }
-  if(cursor.asom)
+  if(cursor.DiagonalChanged)
   {
    System.Drawing.Color backColor=format.BackColor();
-   if(format.PatternKind()==default(spr657) || backColor.IsEmpty)
+   if(format.PatternKind()==default(FillPattern3) || backColor.IsEmpty)
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
    else
    {
@@ -274,7 +274,7 @@ internal partial class SheetXmlWriter3
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,colorText);
    }
   }
-  if(cursor.ason)
+  if(cursor.PatternChanged)
   {
    bool hasContent=null==format.Text() ? true : format.HasPattern();
    if(hasContent)
@@ -296,12 +296,12 @@ internal partial class SheetXmlWriter3
    }
   }
   writer.WriteEndElement();
-  if(cursor.asop)
+  if(cursor.AlignmentChanged)
    WriteAlignment(verticalAlignment,format);
  }
  internal void WriteAttributeValue(BorderFormat border,string prefix,string localName)
  {
-  if(border.Style()==default(spr4810))
+  if(border.Style()==default(ImageLayer))
    return;
   string value=SpreadsheetHelpers.GetModeLabel(border.Style());
   if(!border.line.fqf())

@@ -120,7 +120,7 @@ internal partial class SheetXmlWriter6
     private void WriteChartObject(XmlElement parent, DrawingObject record)
     {
         XmlElement child1 = null;
-        var name = this.cellWriter.afab.iyk(record);
+        var name = this.cellWriter.ImageRelations.FindImageId(record);
 
         switch (record.Mode())
         {

@@ -154,7 +154,7 @@ internal partial class SheetXmlWriter6
         {
             XmlElement pictureElement = EnumTextConverter2.FindChildElement(A_0, "");
             XmlAttribute partAttribute = XmlHelper2.FindAttributeByLocalName(pictureElement, "");
-            partAttribute.Value = (string)cellWriter.afab.iye[((PictureShape)shape).PartCount()];
+            partAttribute.Value = (string)cellWriter.ImageRelations.FormatIds[((PictureShape)shape).PartCount()];
         }
 
         XmlElement textElement = EnumTextConverter2.FindChildElement(anchorElement, "");
@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter6
             }
         }
 
-        string styleName = cellWriter.afab.iyk((DrawingObject)A_5.Body);
+        string styleName = cellWriter.ImageRelations.FindImageId((DrawingObject)A_5.Body);
         if (styleName == null)
         {
             return;

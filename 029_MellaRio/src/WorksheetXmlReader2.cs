@@ -293,11 +293,11 @@ internal partial class WorksheetXmlReader2
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
-				ReadRangeElement(reader);
+				ReadView3D(reader);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
-				ReadHeaderElement(reader);
+				ReadPlotArea(reader);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
@@ -314,7 +314,7 @@ internal partial class WorksheetXmlReader2
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement)
 			{
 				keepDefault = false;
-				ReadCellElement(reader);
+				ReadLegend(reader);
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 18))
 			{
