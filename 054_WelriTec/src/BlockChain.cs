@@ -41,12 +41,12 @@ internal class BlockChain
     public BlockChain(Stream stream, FileHeader header)
     {
         // Количество секторов DIFAT
-        int difatSectorsCount = header.DifatSectorCount();
+        int difatSectorsCount = header.MasterStreamCounts;
 
         // Размер сектора
-        int sectorSize = header.SectorSize();
+        int sectorSize = header.SectorSize;
 
-        ushort sectorShift = header.SectorShift();
+        ushort sectorShift = header.SectorShift;
 
         // Рассчитать количество элементов таблицы: 109 значений из заголовка
         // и по (размер сектора - 4) / 4 значений в каждом секторе DIFAT
@@ -56,13 +56,13 @@ internal class BlockChain
         itemsList = new List<int>(capacity);
 
         // Заполняем его первыми 109 значениями
-        itemsList.AddRange(header.Difat());
+        itemsList.AddRange(header.MasterStreams);
 
         if (difatSectorsCount > 0)
         {
             // Расположение первого DIFAT сектора хранится в заголовке файла.
-            int difatSID = header.FirstDifatSector();
-            header.SectorShift();
+            int difatSID = header.MasterSectorNo;
+            _ = header.SectorShift;
 
             // Прочитать сектор Difat и прочитать значения цепочки секторов
             byte[] buffer = new byte[sectorSize];
@@ -115,7 +115,7 @@ internal class BlockChain
         int count = itemsList.Count;
 
         // Массив заголовка, в который будут копироваться номера секторов
-        int[] ints = header.Difat();
+        int[] ints = header.MasterStreams;
 
         // Обновление MSAT массива
         int currentDataIndex = 0;
@@ -127,14 +127,14 @@ internal class BlockChain
         // Обновление в заголовке первого сектора DIFAT и количества секторов DIFAT
         if (this.difatList.Count > 0)
         {
-            header.SetFirstDifatSector(this.difatList[0]);
-            header.SetDifatSectorCount(this.difatList.Count);
+            header.MasterSectorNo = this.difatList[0];
+            header.MasterStreamCounts = this.difatList.Count;
         }
 
-        byte[] buffer = new byte[header.SectorSize()];
+        byte[] buffer = new byte[header.SectorSize];
 
         // Определить размер сектора
-        int sectorSize = header.SectorSize();
+        int sectorSize = header.SectorSize;
 
         // Последнее значение в буфере на каждом секторе указывает на следующий сектор, или -2
         int lastValueIndex = sectorSize / 4 - 1;
@@ -144,7 +144,7 @@ internal class BlockChain
         for (int i = 0; i < difatSectorsCount; i++)
         {
             // Получение расположения сектора DIFAT в файле
-            long indexInFile = header.SectorPosition(this.difatList[i]);
+            long indexInFile = header.GetSectorPos(this.difatList[i]);
 
             int elementIndex = 0;
             for (int j = 0; j < lastValueIndex; j++, currentDataIndex++, elementIndex += 4)

@@ -4,7 +4,7 @@ using System;
 /// Exception thrown if Compound File format is not correct.
 /// </summary>
 [Serializable]
-internal class CompoundFileFormatException : Exception
+internal partial class CompoundFileFormatException : Exception
 {
     private const string DefaultMessage = "Unable to parse compound file. Wrong file format.";
 

@@ -40,8 +40,8 @@ internal class CompoundSectorTable
             throw new ArgumentNullException(ClipboardData.b("緦籶穐穊笼聮緰網穴秶秸眶窸", 16));
         stream = cdfReader.BaseStream();
         List<int> directoryEntryIds = directoryEntries.Entries;
-        int miniFATSize = fileHeader.trm();
-        sectorBits = fileHeader.trp();
+        int miniFATSize = fileHeader.SectorSize;
+        sectorBits = fileHeader.SectorShift;
         byte[] byteMiniFAT = new byte[miniFATSize];
         int[] intMiniFAT = new int[miniFATSize >> 2];
         headerSize = 512;
@@ -207,8 +207,8 @@ internal class CompoundSectorTable
     {
 
         int lCount = entries.Count;
-        int lMiniFatSize = pDirIds.trm();
-        ushort lBits = pDirIds.trp();
+        int lMiniFatSize = pDirIds.SectorSize;
+        ushort lBits = pDirIds.SectorShift;
         int lSectorSize = SectorSize() / 4;
         long lMFatSecNo =
            (long)Math.Ceiling(
@@ -218,7 +218,7 @@ internal class CompoundSectorTable
         // Save this number into the directory
 
 
-        pDirIds.trl((int)lMFatSecNo);
+        pDirIds.BBDStreamCount = (int)lMFatSecNo;
 
         byte[] lBBuf = new byte[lMiniFatSize];               // Buffer
 

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal partial class CompoundStorage2 : IPathStore, IContainerHost
+internal partial class CompoundStorage2 : IPathStore, IItemsHolder
 {
     CompoundFile2 _factory;
-    DirectoryEntry _entry;
-    SortedList<string, IContainerHost> _children = new SortedList<string, IContainerHost>(new MixedStringComparer());
+    CompoundEntry _entry;
+    SortedList<string, IItemsHolder> _children = new SortedList<string, IItemsHolder>(new MixedStringComparer());
     readonly List<string> _streamChildNames = new List<string>();
     readonly List<string> _storageChildNames = new List<string>();
 
@@ -15,15 +15,15 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
         if (factory == null)
             throw new ArgumentNullException("factory");
         _factory = factory;
-        _entry = new DirectoryEntry(name, DirEntryType.Storage, clsId);
+        _entry = new CompoundEntry(name, DirEntryType.Storage, clsId);
     }
 
-    public CompoundStorage2(CompoundFile2 factory, DirectoryEntry entry)
+    public CompoundStorage2(CompoundFile2 factory, CompoundEntry entry)
         : this(factory, entry, new HashSet<int>())
     {
     }
 
-    private CompoundStorage2(CompoundFile2 factory, DirectoryEntry entry, HashSet<int> visited)
+    private CompoundStorage2(CompoundFile2 factory, CompoundEntry entry, HashSet<int> visited)
     {
         if (factory == null)
             throw new ArgumentNullException("factory");
@@ -40,18 +40,18 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
 
     private void LoadChildren(int rootSid, HashSet<int> visited)
     {
-        DirectoryEntry entry = null;
+        CompoundEntry entry = null;
         string name = null;
-        DirectoryEntry.EntryType type = DirectoryEntry.EntryType.InvalidOrEmpty;
+        DirEntryType type = DirEntryType.Invalid;
         int sid;
-        List<DirectoryEntry> entries;
-        Stack<DirectoryEntry> pending = new Stack<DirectoryEntry>();
+        List<CompoundEntry> entries;
+        Stack<CompoundEntry> pending = new Stack<CompoundEntry>();
 
         if (rootSid < 0)
             return;
 
         // get directory entries
-        entries = _factory.DirectoryView.GetEntries();
+        entries = _factory.Parts().Entries;
         sid = rootSid;
         while (sid >= 0 || pending.Count > 0)
         {
@@ -92,7 +92,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
 
     public NamedStream CreateStream(string streamName)
     {
-        DirectoryEntry entry;
+        CompoundEntry entry;
         BaseRecord stream;
 
         if (ContainsStream(streamName) || ContainsChild(streamName))
@@ -158,7 +158,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
     /// <returns>A new CompoundStorage within this CompoundStorage</returns>
     public IPathStore CreateStorage(string storageName)
     {
-        DirectoryEntry entry;
+        CompoundEntry entry;
         CompoundStorage2 child;
         DateTime dt;
 
@@ -168,7 +168,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
         entry = _factory.CreateEntry(storageName, DirEntryType.Storage);
         dt = DateTime.Now;
         entry.SetCreationTime(dt);
-        entry.SetModificationTime(dt);
+        entry.SetModifiedTime(dt);
         child = new CompoundStorage2(_factory, entry);
         _storageChildNames.Add(storageName);
         _children.Add(storageName, child);
@@ -226,7 +226,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
 
     public void RecreateStorageTree()
     {
-        IContainerHost child = null;
+        IItemsHolder child = null;
 
         _entry.SetLeftSiblingId(-1);
         foreach (var v in _children.Values)
@@ -260,7 +260,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
         get { return _entry.Name; }
     }
 
-    public DirectoryEntry GetEntry()
+    public CompoundEntry GetEntry()
     {
         return (_entry);
     }
@@ -297,7 +297,7 @@ internal partial class CompoundStorage2 : IPathStore, IContainerHost
         if (stream == null)
             throw new ArgumentNullException("stream");
 
-        child = CreateStream(stream.GetName());
+        child = CreateStream(stream.Name);
         buf = new byte[bufsize];
         pos = stream.Position;
         stream.Position = 0;

@@ -114,9 +114,9 @@ internal partial class DocxPackageWriter : IDisposable
             firstColumn = BookmarkStart.DecryptString("", 14);
         if (((int)format.TableOption & 256) > 0)
             lastColumn = BookmarkStart.DecryptString("", 14);
-        if ((format.TableOption & TableOptionFlags.HorizontalBanding) == 0)
+        if ((format.TableOption & WelriTec.Documents.Convertors.TableStyleOptions.RowBands) == 0)
             noHorizontalBand = BookmarkStart.DecryptString("", 14);
-        if ((format.TableOption & TableOptionFlags.VerticalBanding) == 0)
+        if ((format.TableOption & WelriTec.Documents.Convertors.TableStyleOptions.ColumnBands) == 0)
             noVerticalBand = BookmarkStart.DecryptString("", 14);
 
         string value = string.Concat(new string[]

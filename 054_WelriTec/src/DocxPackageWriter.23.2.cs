@@ -238,7 +238,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		writer.aexs();
 		writer.aexs();
-		WriteWrapping(textBox.Format.TextWrappingStyle, textBox.Format.TextWrappingType);
+		WriteTextWrapping(textBox.Format.TextWrappingStyle, textBox.Format.TextWrappingType);
 		writer.aexs();
 		writer.aexs();
 		if (wrapInRun)

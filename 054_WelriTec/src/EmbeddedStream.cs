@@ -1,16 +1,16 @@
 using System.IO;
 
-internal class EmbeddedStream : BaseRecord, IContainerHost
+internal class EmbeddedStream : BaseRecord, IItemsHolder
 {
     private long _position;
 
-    public EmbeddedStream(CompoundFile2 storage, DirectoryEntry entry) : base(storage, entry)
+    public EmbeddedStream(CompoundFile2 storage, CompoundEntry entry) : base(storage, entry)
     {
     }
 
     public override void Flush()
     {
-        if (Entry.GetSize() < 32768u)
+        if (Entry.Size() < 32768u)
         {
             base.Flush();
         }
@@ -26,7 +26,7 @@ internal class EmbeddedStream : BaseRecord, IContainerHost
         }
         else
         {
-            result = Storage.ReadData(Entry, _position, buffer, count);
+            result = Storage.ReadEntryData(Entry, _position, buffer, count);
         }
         _position += result;
         return result;
@@ -39,13 +39,13 @@ internal class EmbeddedStream : BaseRecord, IContainerHost
             base.Write(buffer, offset, count);
             if (CacheStream.Length > 32768L)
             {
-                Storage.CommitStream(Entry, CacheStream);
+                Storage.SetEntryStream(Entry, CacheStream);
                 CacheStream = null;
             }
         }
         else
         {
-            Storage.WriteData(Entry, _position, buffer, offset, count);
+            Storage.WriteEntryData(Entry, _position, buffer, offset, count);
         }
 
         _position += count;
@@ -63,7 +63,7 @@ internal class EmbeddedStream : BaseRecord, IContainerHost
                 _position += offset;
                 break;
             case SeekOrigin.End:
-                _position = Entry.GetSize() + offset;
+                _position = Entry.Size() + offset;
                 break;
             case SeekOrigin.Begin:
                 _position = offset;
@@ -89,7 +89,7 @@ internal class EmbeddedStream : BaseRecord, IContainerHost
             {
                 return CacheStream.Length;
             }
-            return Entry.GetSize();
+            return Entry.Size();
         }
     }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Gives access to the compound entry holding the items.
 /// </summary>
-internal interface IItemsHolder
+internal partial interface IItemsHolder
 {
     CompoundEntry Entry();
 }

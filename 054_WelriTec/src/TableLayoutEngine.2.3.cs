@@ -239,7 +239,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
         }
 
-        this.qck();
+        this.AlignAndPruneCells();
         this.LayoutTableCell();
         this.qbe.LastLayoutPage = this.eiq().GetActiveItem();
 
@@ -315,19 +315,19 @@ internal partial class TableLayoutEngine : LayoutBase
         if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText)
         {
             this.eiq().GetActiveItem().Register(item);
-            item.Source.ska(true);
+            item.Source.IsLastOnLine = true;
         }
         else if (this.qbe.TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind)
         {
             this.eiq().GetActiveItem().AddToPending(item);
-            item.Source.ska(true);
+            item.Source.IsLastOnLine = true;
         }
         else if (this.qbe.TextBoxFormat.OrderIndex > 0L)
         {
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
                 this.eiq().GetActiveItem().Register(item);
-                item.Source.ska(true);
+                item.Source.IsLastOnLine = true;
             }
         }
         else if (this.qbe.TextBoxFormat.OrderIndex < 0L)
@@ -335,7 +335,7 @@ internal partial class TableLayoutEngine : LayoutBase
             if (this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
             {
                 this.eiq().GetActiveItem().AddToPending(item);
-                item.Source.ska(true);
+                item.Source.IsLastOnLine = true;
             }
         }
         return this.eie;

@@ -8,7 +8,7 @@ using System.IO;
 /// <remarks>
 /// Details: http://sc.openoffice.org/compdocfileformat.pdf
 /// </remarks>
-internal class CompoundFileHeader
+internal class FileHeader
 {
     #region Constants
     /// <summary>
@@ -71,7 +71,7 @@ internal class CompoundFileHeader
     /// <summary>
     /// Create new, empty Compound File.
     /// </summary>
-    public CompoundFileHeader()
+    public FileHeader()
     {
         System.Buffer.BlockCopy(_sign, 0, _signature, 0, 8);
     }
@@ -80,12 +80,12 @@ internal class CompoundFileHeader
     /// Initializes a new instance of the <see cref="CompoundFileHeader"/> class.
     /// </summary>
     /// <param name="stream">The stream.</param>
-    public CompoundFileHeader(Stream stream)
+    public FileHeader(Stream stream)
     {
         if (stream == null)
             throw new ArgumentNullException("stream");
         if (stream.Length < HeaderSize)
-            throw new CompoundFileException();
+            throw new CompoundFileFormatException();
         //Read data from provided stream, make sure it is the right place
         Byte[] buf = new Byte[HeaderSize];
         stream.Read(buf, 0, HeaderSize);
@@ -117,7 +117,7 @@ internal class CompoundFileHeader
         // Sector shift 2
         _sectorShift = BitConverter.ToUInt16(buf, offset);
         if (_sectorShift >= 31)
-            throw new CompoundFileException("Invalid compound file sector shift.");
+            throw new CompoundFileFormatException("Invalid compound file sector shift.");
         offset += 2;
 
         // Mini-sector shift 2
@@ -298,7 +298,7 @@ internal class CompoundFileHeader
     private void ValidateSignature()
     {
         if (!IsCompoundFile(_signature))
-            throw new CompoundFileException("Invalid compound file signature.");
+            throw new CompoundFileFormatException("Invalid compound file signature.");
     }
     #endregion
     #region Helper methods

@@ -1,6 +1,7 @@
 // Written from its callers (session 27 WT201, for the compound file Spire.CompoundFile.Doc.CompoundFile2, its directory
 // CompoundEntryList and IItemsHolder): one 128-byte directory entry of a compound file (MS-CFB 2.6): name, object type,
 // colour, sibling and child ids, class id, state bits, creation and modification times, start sector and stream size.
+// The object type is DirEntryType (MS-CFB 2.6.1 values; a nested EntryType of the same values stood here, WT206).
 // Besides, the sector the writer last reached in the entry's chain (CachedSector) and its end offset (CachedExtent).
 using System;
 using System.IO;
@@ -8,14 +9,6 @@ using System.Text;
 
 internal class CompoundEntry
 {
-	internal enum EntryType
-	{
-		Invalid = 0,
-		Storage = 1,
-		Stream = 2,
-		Root = 5
-	}
-
 	private const int EntrySize = 128;
 
 	private const int NoStream = -1;
@@ -24,7 +17,7 @@ internal class CompoundEntry
 
 	private string name = string.Empty;
 
-	private EntryType type;
+	private DirEntryType type;
 
 	private byte color = 1;
 
@@ -52,7 +45,7 @@ internal class CompoundEntry
 
 	internal int CachedExtent;
 
-	internal CompoundEntry(string name, EntryType type, int index)
+	internal CompoundEntry(string name, DirEntryType type, int index)
 	{
 		this.name = name;
 		this.type = type;
@@ -67,7 +60,7 @@ internal class CompoundEntry
 		{
 			name = Encoding.Unicode.GetString(data, offset, nameLength - 2);
 		}
-		type = (EntryType)data[offset + 66];
+		type = (DirEntryType)data[offset + 66];
 		color = data[offset + 67];
 		leftSiblingId = BitConverter.ToInt32(data, offset + 68);
 		rightSiblingId = BitConverter.ToInt32(data, offset + 72);
@@ -87,12 +80,58 @@ internal class CompoundEntry
 		index = value;
 	}
 
-	internal EntryType GetEntryType()
+	// CompoundStorage2's names (session 27 WT206): the entry's index in the directory, its name, object type and tree links.
+	internal int Id
+	{
+		get { return index; }
+	}
+
+	internal string Name
+	{
+		get { return name; }
+	}
+
+	internal DirEntryType Type
+	{
+		get { return type; }
+	}
+
+	internal int LeftSiblingId
+	{
+		get { return leftSiblingId; }
+	}
+
+	internal int RightSiblingId
+	{
+		get { return rightSiblingId; }
+	}
+
+	internal int RawChildId
+	{
+		get { return childId; }
+	}
+
+	internal void SetLeftSiblingId(int value)
+	{
+		leftSiblingId = value;
+	}
+
+	internal void SetRightSiblingId(int value)
+	{
+		rightSiblingId = value;
+	}
+
+	internal void SetChildId(int value)
+	{
+		childId = value;
+	}
+
+	internal DirEntryType GetEntryType()
 	{
 		return type;
 	}
 
-	internal void SetEntryType(EntryType value)
+	internal void SetEntryType(DirEntryType value)
 	{
 		type = value;
 	}
@@ -130,7 +169,7 @@ internal class CompoundEntry
 	internal void Write(Stream stream)
 	{
 		byte[] data = new byte[EntrySize];
-		if (type != EntryType.Invalid)
+		if (type != DirEntryType.Invalid)
 		{
 			byte[] nameBytes = Encoding.Unicode.GetBytes(name ?? string.Empty);
 			int nameLength = Math.Min(nameBytes.Length, 62);

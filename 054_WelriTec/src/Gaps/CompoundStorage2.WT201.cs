@@ -1,10 +1,10 @@
 // Written from its callers (session 27 WT201, for the IPathStore callers EncryptedStreamWriter and CompoundStorage2.CopyFrom,
-// and the IContainerHost callers, RecreateStorageTree): the IPathStore and IContainerHost names of the storage's own members
+// and the IItemsHolder callers, RecreateStorageTree): the IPathStore and IItemsHolder names of the storage's own members
 // (Enter = OpenStorage, Create = CreateStorage, Exists = ContainsChild, Names = StreamNames, Folders = StorageNames,
 // Path = Name, Entry = GetEntry; Remove deletes the child stream or storage of that name).
 internal partial class CompoundStorage2
 {
-	public DirectoryEntry Entry()
+	public CompoundEntry Entry()
 	{
 		return GetEntry();
 	}

@@ -23,7 +23,7 @@ namespace Spire.CompoundFile.Doc
 		// Directory
 		private CompoundEntryList _entries;
 		// Storage of directory entries
-		private EntryFactory _rootStorage;
+		private CompoundStorage2 _rootStorage;
 		// Short stream
 		private Stream _miniStream;
 		// Short stream container (SBAT table)
@@ -163,44 +163,44 @@ namespace Spire.CompoundFile.Doc
 			_header = new FileHeader(_stream);
 			_blockChain = new BlockChain(_stream, _header);
 			_sectorTable = new CompoundSectorTable(this, _stream, _blockChain, _header);
-			byte[] data = _sectorTable.ReadStreamData(_stream, _header.DirectoryStart(), this);
+			byte[] data = _sectorTable.ReadStreamData(_stream, _header.PropertyStreamStart, this);
 			_entries = new CompoundEntryList(data);
 			var entry = _entries.Entries[0];
-			_rootStorage = new EntryFactory(this, entry);
+			_rootStorage = new CompoundStorage2(this, entry);
 			int index = entry.StartSector();
 			if (index >= 0)
 			{
 				//Store Mini Stream
 				_miniStream = new MemoryStream(_sectorTable.ReadStreamData(_stream, index, this));
-				_miniTableStream = new MemoryStream(_sectorTable.ReadStreamData(_stream, _header.MiniFatStart(), this));
-				_miniSectorTable = new CompoundSectorTable(_miniStream, _header.MiniSectorShift(), _miniTableStream, 0);
+				_miniTableStream = new MemoryStream(_sectorTable.ReadStreamData(_stream, _header.MinStreamStart, this));
+				_miniSectorTable = new CompoundSectorTable(_miniStream, _header.MiniSectorShift, _miniTableStream, 0);
 
 				_sectorTable.ReleaseSector(index);
 
 				//Clear Sbat block
-				_sectorTable.ReleaseSector(_header.MiniFatStart());
+				_sectorTable.ReleaseSector(_header.MinStreamStart);
 			}
 		}
 
 		private void Initialize()
 		{
 			_entries = new CompoundEntryList();
-			_rootStorage = new EntryFactory(this, RootName, 0);
+			_rootStorage = new CompoundStorage2(this, RootName, 0);
 			_stream.SetLength(512);
 			_header = new FileHeader();
 			_blockChain = new BlockChain();
-			var entry = _rootStorage.RootEntry();
-			entry.SetEntryType(CompoundEntry.EntryType.Root);
+			var entry = _rootStorage.GetEntry();
+			entry.SetEntryType(DirEntryType.Root);
 			_entries.SetEntry(entry);
-			_sectorTable = new CompoundSectorTable(_stream, _header.SectorShift(), 512);
+			_sectorTable = new CompoundSectorTable(_stream, _header.SectorShift, 512);
 		}
 		/// <summary>
 		/// Reads one sector of the compound file to the provided buffer
 		/// </summary>
 		internal void ReadSector(byte[] buffer, int offset, int sector, FileHeader header)
 		{
-			ushort sectorShift = header.SectorShift();
-			int size = header.SectorSize();
+			ushort sectorShift = header.SectorShift;
+			int size = header.SectorSize;
 			long pos = SectorOffset(sector, sectorShift);
 			_stream.Position = pos;
 			_stream.Read(buffer, offset, size);
@@ -217,11 +217,11 @@ namespace Spire.CompoundFile.Doc
                 throw new ArgumentNullException("dirEntry");
 
             Stream st = null;
-            if (dirEntry.GetEntryType() == CompoundEntry.EntryType.Stream)
+            if (dirEntry.GetEntryType() == DirEntryType.Stream)
             {
                 CompoundSectorTable fat;
                 Stream source;
-                if (_miniSectorTable == null || dirEntry.Size() >= _header.MiniStreamCutoff())
+                if (_miniSectorTable == null || dirEntry.Size() >= _header.MinStreamSize)
                 {
                     fat = _sectorTable;
                     source = _stream;
@@ -262,7 +262,7 @@ namespace Spire.CompoundFile.Doc
 				throw new ArgumentNullException("dirEntry");
 
 			// Root to write to Ministream ?
-			if (data.Length < (long)(ulong)_header.MiniStreamCutoff())
+			if (data.Length < (long)(ulong)_header.MinStreamSize)
 			{
 				WriteMiniStream(dirEntry, data);
 			}
@@ -281,8 +281,8 @@ namespace Spire.CompoundFile.Doc
 		/// <param name="data">Data of entry</param>
 		private void WriteRegularStream(CompoundEntry entry, Stream data)
 		{
-			_header.SectorShift();
-			int sectorSize = _header.SectorSize();
+			_ = _header.SectorShift;
+			int sectorSize = _header.SectorSize;
 			long entryLength = entry.Size();
 			long dataLength = data.Length;
 
@@ -307,10 +307,10 @@ namespace Spire.CompoundFile.Doc
 			}
 			if (_miniSectorTable == null)
 			{
-				_miniSectorTable = new CompoundSectorTable(_miniStream, _header.MiniSectorShift(), 0);
+				_miniSectorTable = new CompoundSectorTable(_miniStream, _header.MiniSectorShift, 0);
 			}
 
-			_header.MiniSectorShift();
+			_ = _header.MiniSectorShift;
 			int sectorSize = _miniSectorTable.SectorSize();
 			long entryLength = entry.Size();
 			long dataLength = data.Length;
@@ -453,7 +453,7 @@ namespace Spire.CompoundFile.Doc
 		/// <param name="name">The entry name</param>
 		/// <param name="type">The entry type</param>
 		/// <returns>A new created entry</returns>
-		internal CompoundEntry CreateEntry(string name, CompoundEntry.EntryType type)
+		internal CompoundEntry CreateEntry(string name, DirEntryType type)
 		{
 			CompoundEntry de = new CompoundEntry(name, type, _entries.Entries.Count);
 			
@@ -473,8 +473,8 @@ namespace Spire.CompoundFile.Doc
             if (deEntry == null)
                 throw new ArgumentNullException("deEntry");
 
-            deEntry.SetEntryType(CompoundEntry.EntryType.Invalid);
-            if (deEntry.GetEntryType() == CompoundEntry.EntryType.Stream)
+            deEntry.SetEntryType(DirEntryType.Invalid);
+            if (deEntry.GetEntryType() == DirEntryType.Stream)
             {
                 _sectorTable.ReleaseSector(deEntry.StartSector());
                 deEntry.SetStartSector(-1);
@@ -506,8 +506,8 @@ namespace Spire.CompoundFile.Doc
 		{
 			// Determine wether the destination stream must be grown up
 			// First, we get existing and new sectors count
-			_header.SectorShift();
-			int sectorSize = _header.SectorSize();
+			_ = _header.SectorShift;
+			int sectorSize = _header.SectorSize;
 			long entryLength = entry.Size();
 			long newEntryLength = position + count;
 
@@ -592,7 +592,7 @@ namespace Spire.CompoundFile.Doc
 			SaveDirectory();
 			_sectorTable.WriteSectors(_stream, _blockChain, _header);
 			_blockChain.Save(_stream, _header);
-			_header.Write(_stream);
+			_header.WriteHeader(_stream);
 			_stream.Position = 0;
 		}
 
@@ -628,7 +628,7 @@ namespace Spire.CompoundFile.Doc
 			if (_miniStream == null || _miniStream.Length == 0)
 				return;
 
-			int sectNumberNew = (int)System.Math.Ceiling((double)_miniStream.Length / _header.SectorSize());
+			int sectNumberNew = (int)System.Math.Ceiling((double)_miniStream.Length / _header.SectorSize);
 			CompoundEntry root = _entries.Entries[0];
 			int sect = root.StartSector();
 			int sectNumberCur = (int)System.Math.Ceiling((double)root.Size() / _sectorTable.SectorSize());
@@ -638,13 +638,13 @@ namespace Spire.CompoundFile.Doc
 			root.SetSize((uint)_miniStream.Length);
 
 			MemoryStream table = new MemoryStream();
-			_miniSectorTable.WriteChainBuffer(table, _header.SectorSize());
-			sectNumberNew = (int)System.Math.Ceiling((double)table.Length / _header.SectorSize());
-			sect = ReallocateChain(_header.MiniFatStart(), _header.MiniFatSectorCount(), sectNumberNew, _sectorTable);
+			_miniSectorTable.WriteChainBuffer(table, _header.SectorSize);
+			sectNumberNew = (int)System.Math.Ceiling((double)table.Length / _header.SectorSize);
+			sect = ReallocateChain(_header.MinStreamStart, _header.DirectoryStreamCount, sectNumberNew, _sectorTable);
 			WriteData(_stream, sect, table, _sectorTable);
-			_header.SetMiniFatStart(sect);
-			_header.MiniSectorShift();
-			_header.SetMiniFatSectorCount(sectNumberNew);
+			_header.MinStreamStart = sect;
+			_ = _header.MiniSectorShift;
+			_header.DirectoryStreamCount = sectNumberNew;
 		}
 
 		/// <summary>
@@ -654,11 +654,11 @@ namespace Spire.CompoundFile.Doc
 		{
 			MemoryStream ms = new MemoryStream();
 			_entries.WriteEntries(ms);
-			int sectNumberNew = (int)System.Math.Ceiling((double)ms.Length / _header.SectorSize());
-			int sect = _header.DirectoryStart();
+			int sectNumberNew = (int)System.Math.Ceiling((double)ms.Length / _header.SectorSize);
+			int sect = _header.PropertyStreamStart;
 			int sectNumberCur = sect >= 0 ? _sectorTable.CountChain(sect) : 0;
 			sect = ReallocateChain(sect, sectNumberCur, sectNumberNew, _sectorTable);
-			_header.SetDirectoryStart(sect);
+			_header.PropertyStreamStart = sect;
 			WriteData(_stream, sect, ms, _sectorTable);
 		}
 
