@@ -76,4 +76,15 @@ internal partial class ColorValue2
     internal double Level() => this.Tint();
 
     internal void Level(double value) => this.Tint(value);
+
+    // The short names of the same members (overloads by argument type): fnq(other) copies a colour (BorderFormat.2's edge,
+    // CellRange2.2's border above), fnq() asks whether it is automatic (SheetXmlWriter7.8 then writes no colour), fnp(workbook)
+    // is the resolved RGB (PaletteBuilder compares it with a stop's ARGB), fnp(mode, value) sets the kind and payload.
+    internal void fnq(ColorValue2 other) => this.CopyFrom(other);
+
+    internal bool fnq() => this.IsSystem();
+
+    internal int fnp(Workbook2 workbook) => this.ResolveArgb(workbook);
+
+    internal void fnp(ColorMode mode, int value) => this.SetMode(mode, value);
 }

@@ -44,4 +44,49 @@ internal partial class RecordFlags2
         get { return this.changed; }
         set { this.changed = value; }
     }
+
+    // The same fields under the names the .xlsx pivot-area writer WorkbookWriter2 gives them (its reader twin SheetXmlReader.7
+    // reads them as alve, alva/group/slot/alvd and the reference list), and the calculated item FormulaCell4, SheetBuilder,
+    // SheetXmlReader.8 and PivotCacheDefinitionReader (the field index, the filters/references list).
+    internal bool marked
+    {
+        get { return this.changed; }
+        set { this.changed = value; }
+    }
+
+    internal byte first
+    {
+        get { return this.mode; }
+        set { this.mode = value; }
+    }
+
+    internal byte last
+    {
+        get { return this.state; }
+        set { this.state = value; }
+    }
+
+    internal byte Index
+    {
+        get { return this.index; }
+        set { this.index = value; }
+    }
+
+    internal ArrayList references
+    {
+        get { return this.items; }
+        set { this.items = value; }
+    }
+
+    internal ArrayList References
+    {
+        get { return this.items; }
+        set { this.items = value; }
+    }
+
+    internal ArrayList Formats
+    {
+        get { return this.items; }
+        set { this.items = value; }
+    }
 }
