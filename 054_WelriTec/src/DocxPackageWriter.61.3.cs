@@ -137,8 +137,8 @@ internal partial class DocxPackageWriter : IDisposable
             return "0";
         }
 
-        int latenStyleCount = adit.Settings.GetLatentStyleCount();
-        int j = adit.GetStyleCount();
+        int latenStyleCount = adit.Settings.GetCompatibilityMode();
+        int j = adit.GetWordVersion();
 
         if (j >= latenStyleCount)
         {
