@@ -288,7 +288,7 @@ internal partial class CellStyleReader
 			xmlElement = EnumTextConverter2.FindChildElement(element, RecordTableEnumerator.b("", 3));
 		}
 		shape.Target.Caption(EnumTextConverter2.GetAttributeValue(xmlElement, RecordTableEnumerator.b("", 3)));
-		shape.Target.Offset.akuf = EnumTextConverter2.GetAttributeValue(xmlElement, RecordTableEnumerator.b("", 3));
+		shape.Target.Offset.Value = EnumTextConverter2.GetAttributeValue(xmlElement, RecordTableEnumerator.b("", 3));
 		XmlNodeList childNodes = xmlElement.ChildNodes;
 		for (int j = 0; j < childNodes.Count; j++)
 		{

@@ -31,7 +31,7 @@ internal partial class CellStyleReader
 			node = EnumTextConverter2.FindChildElement(containerNode, RecordTableEnumerator.b("", number));
 		}
 		layout.Target.Caption(EnumTextConverter2.GetAttributeValue(node, RecordTableEnumerator.b("", number)));
-		layout.Target.Offset.akuf = EnumTextConverter2.GetAttributeValue(node, RecordTableEnumerator.b("", number));
+		layout.Target.Offset.Value = EnumTextConverter2.GetAttributeValue(node, RecordTableEnumerator.b("", number));
 		nl = node.ChildNodes;
 		for (i = 0; i < nl.Count; i++)
 		{
@@ -278,9 +278,9 @@ internal partial class CellStyleReader
 		int number = 2;
 		shape = layout.Target;
 		texts = null;
-		if (layout.Target.Offset.akui.ixt != null)
+		if (layout.Target.Offset.Options.ixt != null)
 		{
-			texts = layout.Target.Offset.akui.ixt.wcy.stw;
+			texts = layout.Target.Offset.Options.ixt.wcy.stw;
 		}
 		foreach (XmlAttribute attribute in shapeNode.Attributes)
 		{
@@ -288,7 +288,7 @@ internal partial class CellStyleReader
 			attrValue = attribute.Value;
 			if (attrName == RecordTableEnumerator.b("", number))
 			{
-				shape.ApplyMinWidth(EnumTextConverter2.akpv(attrValue));
+				shape.ApplyMinWidth(CellTokenMapper.UnescapeName(attrValue));
 			}
 			else if (attrName == RecordTableEnumerator.b("", number))
 			{

@@ -22,8 +22,8 @@ internal partial class CellStyleReader {
         int key = 3;
 
         properties = null;
-        if (layout.Target.Offset.akui.ixt != null) {
-            properties = layout.Target.Offset.akui.ixt.wcz;
+        if (layout.Target.Offset.Options.ixt != null) {
+            properties = layout.Target.Offset.Options.ixt.wcz;
         }
         format = layout.Target.Drawing();
         hasFill = false;
@@ -165,7 +165,7 @@ internal partial class CellStyleReader {
         }
 
         if (layout.Mode() == ShapeKind.Picture && !hasCell) {
-            layout.Target.Borders().aato(false);
+            layout.Target.Borders().Visible(false);
         }
 
         if (!hasFill) {

@@ -275,13 +275,13 @@ internal partial class CellStyleReader
             }
         }
         wb.Target.Offset=new SheetInfo(true);
-        wb.Target.Offset.akub=pos;
-        wb.Target.Offset.akud=refferId;
+        wb.Target.Offset.Index=pos;
+        wb.Target.Offset.Path=refferId;
         if(wb.Caption!=null)
         {
             try
             {
-                wb.Target.Offset.akue=EnumTextConverter2.ParseInt(wb.Caption);
+                wb.Target.Offset.EndIndex=EnumTextConverter2.ParseInt(wb.Caption);
             }
             catch
             {
@@ -290,7 +290,7 @@ internal partial class CellStyleReader
         
         if(addNew==true)
         {
-            RegisterMatchingKeys(wb.Target.Offset.akud);
+            RegisterMatchingKeys(wb.Target.Offset.Path);
         }
     }
     void RegisterMatchingKeys(string ss)

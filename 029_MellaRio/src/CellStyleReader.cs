@@ -115,20 +115,20 @@ internal partial class CellStyleReader
 					return;
 				}
 				layout.Target.Offset = new SheetInfo(true);
-				layout.Target.Offset.akub = index;
-				layout.Target.Offset.akud = text;
+				layout.Target.Offset.Index = index;
+				layout.Target.Offset.Path = text;
 				if (layout.Caption != null)
 				{
 					try
 					{
-						layout.Target.Offset.akue = EnumTextConverter2.ParseInt(layout.Caption);
+						layout.Target.Offset.EndIndex = EnumTextConverter2.ParseInt(layout.Caption);
 					}
 					catch
 					{
 					}
 				}
 				RegisterMatchingKeys(text);
-				layout.Target.Offset.akuc = layout.Kind;
+				layout.Target.Offset.Id = layout.Kind;
 				if (layout.Caption != null)
 				{
 					if (layout.Formula != null)
@@ -145,7 +145,7 @@ internal partial class CellStyleReader
 					}
 					try
 					{
-						layout.Target.Offset.akue = EnumTextConverter2.ParseInt(layout.Caption);
+						layout.Target.Offset.EndIndex = EnumTextConverter2.ParseInt(layout.Caption);
 					}
 					catch
 					{
@@ -194,8 +194,8 @@ internal partial class CellStyleReader
 		{
 			return;
 		}
-		layout.Target.Offset.akub = index;
-		layout.Target.Offset.akuc = layout.Kind;
+		layout.Target.Offset.Index = index;
+		layout.Target.Offset.Id = layout.Kind;
 		if (layout.Caption != null && !layout.Target.HasHyperlink())
 		{
 			if (layout.Formula != null)
@@ -212,7 +212,7 @@ internal partial class CellStyleReader
 			}
 			try
 			{
-				layout.Target.Offset.akue = EnumTextConverter2.ParseInt(layout.Caption);
+				layout.Target.Offset.EndIndex = EnumTextConverter2.ParseInt(layout.Caption);
 			}
 			catch
 			{

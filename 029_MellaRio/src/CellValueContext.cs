@@ -39,7 +39,7 @@ internal class CellValueContext
 			if (mode == ErrorKind.Warning)
 			{
 				this.Kind = SizeKind.Absolute;
-				if (drawing.Offset != null && drawing.Offset.akuc == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12))
+				if (drawing.Offset != null && drawing.Offset.Id == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12))
 				{
 					this.Kind = SizeKind.Linked;
 				}

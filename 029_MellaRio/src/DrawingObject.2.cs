@@ -107,9 +107,9 @@ internal partial class DrawingObject
 		if (cbx.Offset != null)
 		{
 			this.Offset = new SheetInfo();
-			Offset.akty = cbx.Offset.akty;
+			Offset.Name = cbx.Offset.Name;
 			Offset.SheetTitle = cbx.Offset.SheetTitle;
-			Offset.akua = cbx.Offset.akua;
+			Offset.StartIndex = cbx.Offset.StartIndex;
 		}
 		this.Data = CellFormulaCodec.ConvertBytesBetweenVersions(cbx.GetColumnInfo(), GetColumnInfo(), cbx.Data, 0, 0, 0);
 		get_Context().CopyChunksFrom(cbx.get_Context());

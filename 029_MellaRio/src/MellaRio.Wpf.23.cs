@@ -30,20 +30,20 @@ internal partial class SheetXmlWriter6 {
         this.AddAttribute(shape, RecordTableEnumerator.b("", key), this.BuildShapeAnchor(owner));
         this.AddAttribute(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         this.AddAttribute(shape, RecordTableEnumerator.b("", key), GetFillColor(owner));
-        if (owner.Borders().aatn()) {
+        if (owner.Borders().Visible()) {
             this.AddAttribute(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             this.AddAttribute(shape, RecordTableEnumerator.b("", key), FormatLabel(owner));
-            if (owner.Offset != null && owner.Offset.akui != null && owner.Offset.akui.ixy(FeatureFlags.StrokeWeight)) {
-                this.AddAttribute(shape, RecordTableEnumerator.b("", key), owner.Borders().aaty() + RecordTableEnumerator.b("", key));
+            if (owner.Offset != null && owner.Offset.Options != null && owner.Offset.Options.ixy(FeatureFlags.StrokeWeight)) {
+                this.AddAttribute(shape, RecordTableEnumerator.b("", key), owner.Borders().LineWidth() + RecordTableEnumerator.b("", key));
             }
         }
         this.AddQualifiedAttribute(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), attributeName, RecordTableEnumerator.b("", key));
         XmlElement fill = this.AppendQualifiedElement(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), apks);
         this.AddAttribute(fill, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
-        if (owner.Borders().aatn()) {
+        if (owner.Borders().Visible()) {
             XmlElement stroke = this.AppendQualifiedElement(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), apks);
-            this.AddAttribute(stroke, RecordTableEnumerator.b("", key), EnumTextConverter2.ColorToRgbHex(owner.Borders().aatt()));
-            this.AddAttribute(stroke, RecordTableEnumerator.b("", key), EnumTextConverter2.ToKeyword(owner.Borders().aatp()));
+            this.AddAttribute(stroke, RecordTableEnumerator.b("", key), EnumTextConverter2.ToFormatName(owner.Borders().FillMode()));
+            this.AddAttribute(stroke, RecordTableEnumerator.b("", key), EnumTextConverter2.ToCode(owner.Borders().LineStyle()));
         }
         if (image.ImageAlt != null) {
             XmlElement imageData = this.AppendQualifiedElement(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), apks);

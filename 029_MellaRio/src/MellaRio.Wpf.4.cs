@@ -301,7 +301,7 @@ internal partial class SheetReader2
         {
             return;
         }
-        ChartSeries5 series = new ChartSeries5(region.Cells(), EnumTextConverter2.akpv(name), index);
+        ChartSeries5 series = new ChartSeries5(region.Cells(), CellTokenMapper.UnescapeName(name), index);
         region.Cells().AddItem(series);
         ReadSeriesAttributes(reader, series);
         if (reader.IsEmptyElement)

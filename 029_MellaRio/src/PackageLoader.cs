@@ -87,10 +87,10 @@ internal class PackageLoader
                 {
                     DrawingObject shape = sheet.Sorting().trj(shapeIndex);
 
-                    if (shape.Offset == null || shape.Offset.akud == null || shape.Offset.akud.Length <= 0)
+                    if (shape.Offset == null || shape.Offset.Path == null || shape.Offset.Path.Length <= 0)
                         continue;
 
-                    XmlDocument xmlDoc = XmlHelper2.ParseXml(shape.Offset.akud);
+                    XmlDocument xmlDoc = XmlHelper2.ParseXml(shape.Offset.Path);
                     XmlElement root = xmlDoc.DocumentElement;
 
                     if (xmlDoc == null || root.LocalName != StringDecoder.b("", 8))
@@ -126,7 +126,7 @@ internal class PackageLoader
                             name = EnumTextConverter2.GetAttributeValue((XmlElement)targets[0], StringDecoder.b("", 8));
 
                             if (name != null)
-                                name = EnumTextConverter2.akpv(name);
+                                name = CellTokenMapper.UnescapeName(name);
                         }
 
                         if (name == null || !sheet.Pictures.Backlog.Contains(name))
@@ -158,7 +158,7 @@ internal class PackageLoader
                             name = EnumTextConverter2.GetAttributeValue((XmlElement)targets[0], StringDecoder.b("", 8));
 
                             if (name != null)
-                                name = EnumTextConverter2.akpv(name);
+                                name = CellTokenMapper.UnescapeName(name);
                         }
 
                         if (name == null || !sheet.Pictures.Backlog.Contains(name))

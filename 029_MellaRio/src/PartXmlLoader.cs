@@ -152,13 +152,13 @@ internal class PartXmlLoader
 		foreach (XmlAttribute attr in element.Attributes)
 		{
 			string localName = attr.LocalName;
-			string value = EnumTextConverter2.DecodeText(attr.Value);
+			string value = CellTokenMapper.UnescapeName(attr.Value);
 			if (localName.Equals(RecordTableEnumerator.b("", 16)))
 			{
 				shape.Key(value);
 				if (shape.Mode() != ShapeKind.Comment && shape.Mode() != ShapeKind.Picture)
 					m_itemIndex.Schema.Registry.PendingNames.Add(value);
-				shape.Offset.Identifier = value;
+				shape.Offset.Name = value;
 			}
 			else if (localName.Equals(RecordTableEnumerator.b("", 16)))
 			{
@@ -213,8 +213,8 @@ internal class PartXmlLoader
 
 		if (shape.Offset.SheetTitle != null)
 			m_itemIndex.Schema.Registry.UsedNames.Add(shape.Offset.SheetTitle);
-		else if (shape.Offset.Identifier != null)
-			m_itemIndex.Schema.Registry.UsedNames.Add(shape.Offset.Identifier);
+		else if (shape.Offset.Name != null)
+			m_itemIndex.Schema.Registry.UsedNames.Add(shape.Offset.Name);
 
 		if (shape.Mode() == ShapeKind.CheckBox || shape.Mode() == ShapeKind.OptionButton)
 		{
@@ -265,8 +265,8 @@ internal class PartXmlLoader
 				XmlElement columnElement = EnumTextConverter2.FindChildElement(clientData, RecordTableEnumerator.b("", 9));
 				if (rowElement != null && columnElement != null)
 				{
-					string rowText = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(rowElement));
-					string columnText = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(columnElement));
+					string rowText = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(rowElement));
+					string columnText = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(columnElement));
 					if (rowText != null && columnText != null)
 					{
 						int row = EnumTextConverter2.ParseInt(rowText);
@@ -330,12 +330,12 @@ internal class PartXmlLoader
 			string value = attr.Value;
 			if (localName.Equals(RecordTableEnumerator.b("", 2)))
 			{
-				firstName = EnumTextConverter2.DecodeText(value);
+				firstName = CellTokenMapper.UnescapeName(value);
 				firstIndex = EnumTextConverter2.ParseTrailingInteger(value);
 			}
 			else if (localName.Equals(RecordTableEnumerator.b("", 2)))
 			{
-				secondName = EnumTextConverter2.DecodeText(value);
+				secondName = CellTokenMapper.UnescapeName(value);
 				secondIndex = EnumTextConverter2.ParseTrailingInteger(value);
 			}
 		}
@@ -515,7 +515,7 @@ internal class PartXmlLoader
 			{
 				try
 				{
-					shape.Offset.Order = EnumTextConverter2.ParseInt(pair[1]);
+					shape.Offset.StartIndex = EnumTextConverter2.ParseInt(pair[1]);
 				}
 				catch { }
 			}
@@ -593,7 +593,7 @@ internal class PartXmlLoader
 		foreach (XmlAttribute attr in fill.Attributes)
 		{
 			string localName = attr.LocalName;
-			string value = EnumTextConverter2.DecodeText(attr.Value);
+			string value = CellTokenMapper.UnescapeName(attr.Value);
 			if (localName.Equals(RecordTableEnumerator.b("", 11)))
 			{
 				if (!shape.Fill().IsVisible())
@@ -677,7 +677,7 @@ internal class PartXmlLoader
 		foreach (XmlAttribute attr in element.Attributes)
 		{
 			string name = attr.Name;
-			string value = EnumTextConverter2.DecodeText(attr.Value);
+			string value = CellTokenMapper.UnescapeName(attr.Value);
 			if (name.Equals(RecordTableEnumerator.b("", 3)))
 				shape.Handle().Leading(EntryListReader.ParseNumber(value));
 			else if (name.Equals(RecordTableEnumerator.b("", 3)))
@@ -718,13 +718,13 @@ internal class PartXmlLoader
 			XmlElement horizontal = EnumTextConverter2.FindChildElement(clientData, RecordTableEnumerator.b("", 1));
 			if (horizontal != null)
 			{
-				string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(horizontal));
+				string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(horizontal));
 				text.Alignment(EnumTextConverter2.ParseLookupResult(value));
 			}
 			XmlElement vertical = EnumTextConverter2.FindChildElement(clientData, RecordTableEnumerator.b("", 1));
 			if (vertical != null)
 			{
-				string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(vertical));
+				string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(vertical));
 				text.Kind(EnumTextConverter2.ParseLookupResult(value));
 			}
 		}
@@ -920,7 +920,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 6)))
 			{
 				if (value == null || value == "")
@@ -942,7 +942,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 10)) || localName.Equals(RecordTableEnumerator.b("", 10)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -967,7 +967,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 12)) || localName.Equals(RecordTableEnumerator.b("", 12)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -1001,7 +1001,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 19)) || localName.Equals(RecordTableEnumerator.b("", 19)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -1101,7 +1101,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 11)) || localName.Equals(RecordTableEnumerator.b("", 11)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -1148,7 +1148,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 15)) || localName.Equals(RecordTableEnumerator.b("", 15)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -1207,7 +1207,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 0)) || localName.Equals(RecordTableEnumerator.b("", 0)))
 			{
 				if (!EnumTextConverter2.IsBooleanText(value))
@@ -1269,7 +1269,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 16)))
 				button.SetFormulaText(value);
 		}
@@ -1284,7 +1284,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 17)))
 				label.SetFormulaText(value);
 		}
@@ -1362,7 +1362,7 @@ internal class PartXmlLoader
 				continue;
 			XmlElement child = (XmlElement)children[index];
 			string localName = child.LocalName;
-			string value = EnumTextConverter2.DecodeText(XmlHelper2.GetInnerText(child));
+			string value = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(child));
 			if (localName.Equals(RecordTableEnumerator.b("", 12)))
 			{
 				if (RecordTableEnumerator.b("", 12).Equals(value))

@@ -59,9 +59,9 @@ internal class PictureCache
 
     internal int NextPictureIndex(DrawingObject shape)
     {
-        if (shape.Offset != null && shape.Offset.akue != -1)
+        if (shape.Offset != null && shape.Offset.EndIndex != -1)
         {
-            return shape.Offset.akue;
+            return shape.Offset.EndIndex;
         }
         return this.PictureCounter++;
     }
@@ -118,7 +118,7 @@ internal class PictureCache
             while (enumerator.MoveNext())
             {
                 DrawingObject shape = (DrawingObject)enumerator.Current;
-                if (shape.Offset != null && shape.Offset.akty != null)
+                if (shape.Offset != null && shape.Offset.Name != null)
                 {
                     continue;
                 }
@@ -129,7 +129,7 @@ internal class PictureCache
                     {
                         continue;
                     }
-                    if (shape.Offset == null || shape.Offset.akud == null)
+                    if (shape.Offset == null || shape.Offset.Path == null)
                     {
                         if (picture.IsHidden4())
                         {
@@ -199,9 +199,9 @@ internal class PictureCache
 
     private void UpdatePictureCounter(DrawingObject shape)
     {
-        if (shape.Offset != null && shape.Offset.akue >= this.PictureCounter)
+        if (shape.Offset != null && shape.Offset.EndIndex >= this.PictureCounter)
         {
-            this.PictureCounter = shape.Offset.akue + 1;
+            this.PictureCounter = shape.Offset.EndIndex + 1;
         }
     }
 
@@ -230,7 +230,7 @@ internal class PictureCache
         for (int i = 0; i < count; i++)
         {
             DrawingObject shape = shapes.trj(i);
-            if (shape != null && shape.Mode() == ShapeKind.AutoShape && shape.Offset != null && shape.Offset.akud != null)
+            if (shape != null && shape.Mode() == ShapeKind.AutoShape && shape.Offset != null && shape.Offset.Path != null)
             {
                 return true;
             }

@@ -33,7 +33,7 @@ internal partial class ShapeXmlWriter2
         else
             m_prefix = RecordTableEnumerator.b("", key);
         if (context.apin.Offset != null)
-            m_properties = context.apin.Offset.akui;
+            m_properties = context.apin.Offset.Options;
     }
 
     #endregion
@@ -190,8 +190,8 @@ internal partial class ShapeXmlWriter2
 
     private bool IsConnector(DrawingObject shape)
     {
-        if (shape.Offset == null || shape.Offset.akui == null || shape.Offset.akui.Context == null ||
-            !shape.Offset.akui.Context.wcs)
+        if (shape.Offset == null || shape.Offset.Options == null || shape.Offset.Options.Context == null ||
+            !shape.Offset.Options.Context.wcs)
             return false;
 
         if (shape.Mode() == ShapeKind.Line)

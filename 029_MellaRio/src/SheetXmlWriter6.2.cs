@@ -9,11 +9,11 @@ internal partial class SheetXmlWriter6
         WriteShapeAttributes(shapeElement, shape);
         WriteChartObject(shapeElement, shape);
 
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             XmlElement strokeElement = AppendQualifiedElement(shapeElement, "", "", apks);
-            AddAttribute(strokeElement, "", EnumTextConverter2.GetBorderLineStyleCode(shape.Borders().aatt()));
-            AddAttribute(strokeElement, "", EnumTextConverter2.ToKeyword(shape.Borders().aatp()));
+            AddAttribute(strokeElement, "", EnumTextConverter2.ToFormatName(shape.Borders().FillMode()));
+            AddAttribute(strokeElement, "", EnumTextConverter2.ToCode(shape.Borders().LineStyle()));
         }
 
         if (kind == ShapeKind.OptionButton || kind == ShapeKind.CheckBox)
@@ -87,16 +87,16 @@ internal partial class SheetXmlWriter6
         }
 
         string stroked = "";
-        if (!shape.Borders().aatn())
+        if (!shape.Borders().Visible())
         {
             stroked = "";
         }
         AddAttribute(element, "", stroked);
 
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             AddAttribute(element, "", FormatLabel(shape));
-            AddAttribute(element, "", string.Concat(shape.Borders().aaty(), ""));
+            AddAttribute(element, "", string.Concat(shape.Borders().LineWidth(), ""));
         }
 
         if (shape.IsGrouped)

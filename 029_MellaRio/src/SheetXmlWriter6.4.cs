@@ -19,20 +19,20 @@ internal partial class SheetXmlWriter6
         this.AddAttribute(parent, RecordTableEnumerator.b("", 6), this.BuildShapeAnchor(shape));
         this.AddAttribute(parent, RecordTableEnumerator.b("", 6), fillColor);
 
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             this.AddAttribute(parent, "date1904", lineColor);
-            this.AddAttribute(parent, "branchId", shape.Borders().aaty() + RecordTableEnumerator.b("", 6));
+            this.AddAttribute(parent, "branchId", shape.Borders().LineWidth() + RecordTableEnumerator.b("", 6));
         }
 
         this.AddQualifiedAttribute(parent, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), attributeName, RecordTableEnumerator.b("", 6));
         this.WriteChartObject(parent, shape);
 
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             var props = this.AppendQualifiedElement(parent, "workbookView", RecordTableEnumerator.b("", 6), apks);
-            this.AddAttribute(props, "tabRatio", EnumTextConverter2.ToInvariantString(shape.Borders().aatt()));
-            this.AddAttribute(props, "showHorizontalScroll", EnumTextConverter2.ColorToArgbHex(shape.Borders().aatp()));
+            this.AddAttribute(props, "tabRatio", EnumTextConverter2.ToFormatName(shape.Borders().FillMode()));
+            this.AddAttribute(props, "showHorizontalScroll", EnumTextConverter2.ToCode(shape.Borders().LineStyle()));
         }
 
         var child1 = this.AppendQualifiedElement(parent, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), apks);
@@ -66,7 +66,7 @@ internal partial class SheetXmlWriter6
         string value = null;
 
         if (record.Offset != null)
-            value = record.Offset.akty;
+            value = record.Offset.Name;
 
         var text = record.get_Context().aubf().axqi(50048);
 
@@ -81,10 +81,10 @@ internal partial class SheetXmlWriter6
 
     private string FormatLabel(DrawingObject record)
     {
-        if (!record.Borders().aatn())
+        if (!record.Borders().Visible())
             return null;
 
-        return RecordTableEnumerator.b("", 9) + EnumTextConverter2.ColorToRgbHex(record.Borders().aatr());
+        return RecordTableEnumerator.b("", 9) + EnumTextConverter2.ColorToRgbHex(record.Borders().FillColor());
     }
 
     private string GetFillColor(DrawingObject record)
@@ -114,7 +114,7 @@ internal partial class SheetXmlWriter6
     {
         if (worksheet.Offset == null)
             return null;
-        return XmlConvert.EncodeName(worksheet.Offset.aktz);
+        return XmlConvert.EncodeName(worksheet.Offset.SheetTitle);
     }
 
     private void WriteChartObject(XmlElement parent, DrawingObject record)

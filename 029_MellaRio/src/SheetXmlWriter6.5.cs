@@ -33,22 +33,22 @@ internal partial class SheetXmlWriter6
         this.AddAttribute(shapeElement, StringTable.b("", stringKey), this.BuildShapeAnchor(shape));
         this.AddAttribute(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey));
         this.AddAttribute(shapeElement, StringTable.b("", stringKey), GetFillColor(shape));
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             this.AddAttribute(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey));
             this.AddAttribute(shapeElement, StringTable.b("", stringKey), FormatLabel(shape));
-            if (shape.Offset != null && shape.Offset.akui != null && shape.Offset.akui.ixy(FeatureFlags.LineWeight))
-                this.AddAttribute(shapeElement, StringTable.b("", stringKey), string.Concat(shape.Borders().aaty(), StringTable.b("", stringKey)));
+            if (shape.Offset != null && shape.Offset.Options != null && shape.Offset.Options.ixy(FeatureFlags.LineWeight))
+                this.AddAttribute(shapeElement, StringTable.b("", stringKey), string.Concat(shape.Borders().LineWidth(), StringTable.b("", stringKey)));
         }
 
         this.AddQualifiedAttribute(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey), attributeName, StringTable.b("", stringKey));
         XmlElement fillElement = this.AppendQualifiedElement(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey), apks);
         this.AddAttribute(fillElement, StringTable.b("", stringKey), StringTable.b("", stringKey));
-        if (shape.Borders().aatn())
+        if (shape.Borders().Visible())
         {
             XmlElement strokeElement = this.AppendQualifiedElement(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey), apks);
-            this.AddAttribute(strokeElement, StringTable.b("", stringKey), EnumTextConverter2.GetBorderLineStyleCode(shape.Borders().aatt()));
-            this.AddAttribute(strokeElement, StringTable.b("", stringKey), EnumTextConverter2.ColorToArgbHex(shape.Borders().aatp()));
+            this.AddAttribute(strokeElement, StringTable.b("", stringKey), EnumTextConverter2.ToFormatName(shape.Borders().FillMode()));
+            this.AddAttribute(strokeElement, StringTable.b("", stringKey), EnumTextConverter2.ToCode(shape.Borders().LineStyle()));
         }
 
         if (record.Caption != null)
@@ -240,10 +240,10 @@ internal partial class SheetXmlWriter6
 
     private int ResolveIndex(DrawingObject shape)
     {
-        if (shape.Offset == null || shape.Offset.akua == -1)
+        if (shape.Offset == null || shape.Offset.StartIndex == -1)
             return apld++;
-        if (apld <= shape.Offset.akua)
-            apld = shape.Offset.akua + 1;
-        return shape.Offset.akua;
+        if (apld <= shape.Offset.StartIndex)
+            apld = shape.Offset.StartIndex + 1;
+        return shape.Offset.StartIndex;
     }
 }

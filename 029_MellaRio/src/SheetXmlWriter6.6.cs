@@ -172,7 +172,7 @@ internal partial class SheetXmlWriter6
         startID = XmlHelper2.FindAttributeByLocalName((XmlElement)node, RecordTableEnumerator.b("constv", 3));
         if (startID != null)
         {
-            cat = EnumTextConverter2.akpv(startID.Value);
+            cat = CellTokenMapper.UnescapeName(startID.Value);
             if (this.cellWriter.Workbook.Pictures.Batch.Contains(cat))
             {
                 return true;

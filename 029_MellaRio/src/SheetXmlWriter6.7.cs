@@ -130,8 +130,8 @@ internal partial class SheetXmlWriter6
             return false;
         }
 
-        string column = EnumTextConverter2.akpv(EnumTextConverter2.GetAttributeValue(A_0, ""));
-        string row = EnumTextConverter2.akpv(EnumTextConverter2.GetAttributeValue(A_0, ""));
+        string column = CellTokenMapper.UnescapeName(EnumTextConverter2.GetAttributeValue(A_0, ""));
+        string row = CellTokenMapper.UnescapeName(EnumTextConverter2.GetAttributeValue(A_0, ""));
         string key = column + "" + row;
         if (!cellWriter.Workbook.Pictures.Outgoing.Contains(key))
         {
@@ -188,7 +188,7 @@ internal partial class SheetXmlWriter6
     {
         foreach (DrawingObject shape in cellWriter.Workbook.jxn())
         {
-            if (shape.Offset != null && shape.Offset.akty == A_0 && shape.Offset.aktz == A_1)
+            if (shape.Offset != null && shape.Offset.Name == A_0 && shape.Offset.SheetTitle == A_1)
             {
                 return shape;
             }

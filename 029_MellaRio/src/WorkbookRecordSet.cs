@@ -115,13 +115,13 @@ internal class WorkbookRecordSet
         }
         int num = -1;
         int num2 = -1;
-        if (A_0.Offset.akty != null)
+        if (A_0.Offset.Name != null)
         {
-            num = EnumTextConverter2.ParseTrailingInteger(A_0.Offset.akty);
+            num = EnumTextConverter2.ParseTrailingInteger(A_0.Offset.Name);
         }
-        if (A_0.Offset.aktz != null)
+        if (A_0.Offset.SheetTitle != null)
         {
-            num2 = EnumTextConverter2.ParseTrailingInteger(A_0.Offset.aktz);
+            num2 = EnumTextConverter2.ParseTrailingInteger(A_0.Offset.SheetTitle);
         }
         if (num == -1 && num2 == -1)
         {

@@ -191,7 +191,7 @@ internal class WorksheetReader7
 			else if (reader.LocalName == "xml" + Convert.ToChar(58) + "space")
 			{
 				ValidationPrompt plainRun = new ValidationPrompt();
-				plainRun.Message = EnumTextConverter2.akpv(reader.ReadElementString());
+				plainRun.Message = CellTokenMapper.UnescapeName(reader.ReadElementString());
 				runs.Add(plainRun);
 			}
 			else
@@ -242,7 +242,7 @@ internal class WorksheetReader7
 			}
 			if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "text" && !reader.IsEmptyElement)
 			{
-				run.Message = EnumTextConverter2.akpv(reader.ReadElementString());
+				run.Message = CellTokenMapper.UnescapeName(reader.ReadElementString());
 				continue;
 			}
 			reader.Skip();
