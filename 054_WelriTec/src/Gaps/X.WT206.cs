@@ -39,3 +39,13 @@ internal partial class CompoundFileFormatException
 	{
 	}
 }
+
+namespace Spire.CompoundFile.Doc
+{
+	internal partial class CompoundFile2
+	{
+		// CompoundStorage2.CreateStream makes an EmbeddedStream (data written straight into the sectors once past 32768 bytes)
+		// when it is set, else a cached BaseRecord; nothing sets it.
+		internal bool UseEmbeddedStreams { get; set; }
+	}
+}

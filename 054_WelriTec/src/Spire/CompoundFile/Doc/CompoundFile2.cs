@@ -6,7 +6,7 @@ namespace Spire.CompoundFile.Doc
 	/// <summary>
 	/// Definition of a compound file class
 	/// </summary>
-	internal class CompoundFile2 : IPackage
+	internal partial class CompoundFile2 : IPackage
 	{
 		#region Private Fields
 
