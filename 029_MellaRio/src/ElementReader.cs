@@ -44,7 +44,7 @@ internal class ElementReader {
             } else {
                 if (object.ReferenceEquals((object)reader.NamespaceURI, (object)propertyNamespace)) {
                     string typeName = reader.LocalName;
-                    string value = spr5794.akpv(reader.ReadElementString());
+                    string value = CellTokenMapper.UnescapeName(reader.ReadElementString());
                     SetValue(entry, name, value, typeName);
                     continue;
                 }

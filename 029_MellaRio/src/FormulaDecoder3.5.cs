@@ -149,20 +149,20 @@ internal partial class FormulaDecoder3
 		{
 			int referenceIndex = BitConverter.ToInt32(data, offset + 2);
 			offset = offset + 6;
-			if (workbook.GetReferenceSource() == null)
+			if (workbook.rfn() == null)
 			{
 				return RecordTableEnumerator.Decode("", 11);
 			}
-			if (workbook.GetReferenceSource() is Formula4)
+			if (workbook.rfn() is FormulaCell4)
 			{
-				Formula4 formula = (Formula4)workbook.GetReferenceSource();
+				FormulaCell4 formula = (FormulaCell4)workbook.rfn();
 				return formula.FormatReference(referenceIndex, mapState);
 			}
-			if (!(workbook.GetReferenceSource() is ArrayTable))
+			if (!(workbook.rfn() is ArrayTable))
 			{
 				return RecordTableEnumerator.Decode("", 11);
 			}
-			ArrayTable table = (ArrayTable)workbook.GetReferenceSource();
+			ArrayTable table = (ArrayTable)workbook.rfn();
 			return table.GetSheetName(referenceIndex);
 		}
 		offset = offset + 1;

@@ -80,9 +80,9 @@ internal partial class FormulaToken3 : ExprNode
         else if (subCode == 29 && context != null && context.Mode == BindingMode.Table)
         {
             int index = BitConverter.ToInt32(data, offset + 2);
-            if (context.Owner is Formula4)
+            if (context.Owner is FormulaCell4)
             {
-                ((Formula4)context.Owner).AppendReference(builder, index, context.IsR1C1());
+                ((FormulaCell4)context.Owner).AppendReference(builder, index, context.IsR1C1());
                 return;
             }
             if (context.Owner is ArrayTable)

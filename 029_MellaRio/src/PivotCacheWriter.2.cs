@@ -61,9 +61,9 @@ internal partial class PivotCacheWriter
 		private void WriteFormulaItems(XmlTextWriter writer)
 		{
 			int num = 0;
-			EntryCollection4 formulas;
+			EntryList2 formulas;
 			int i;
-			Formula4 formula;
+			FormulaCell4 formula;
 			if (cache.Items != null)
 			{
 				num = cache.Items.Count;
@@ -83,37 +83,37 @@ internal partial class PivotCacheWriter
 			}
 		}
 
-		private void WriteFormulaItem(XmlTextWriter writer, Formula4 formula)
+		private void WriteFormulaItem(XmlTextWriter writer, FormulaCell4 formula)
 		{
 			string text;
-			BorderSettings settings;
+			RecordFlags2 settings;
 			ArrayList items;
 			int count;
-			PivotGroupItem item;
+			CellFormat6 item;
 			int num;
-			settings = formula.formulaRecord;
-			items = settings.alsp;
+			settings = formula.Tokens;
+			items = settings.aluz;
 			count = items.Count;
 			if (count == 0)
 			{
 				return;
 			}
 			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
-			text = formula.FormulaText;
+			text = formula.Formula;
 			if (text.StartsWith(RecordTableEnumerator.b("煆熆熗燇熗燌煍煎燧燊燕熑煎煃煒燇煓煍煗熚燚揞搊搊握捳揞", 12)))
 			{
 				text = text.Substring(1);
 			}
 			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), text);
 			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
-			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.altb() ? 1 : 0));
-			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.altd() ? 1 : 0));
-			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToDisplayName(settings.alsl));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.IsDeleted() ? 1 : 0));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.IsEnabled() ? 1 : 0));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.Index));
 			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(count));
 			for (num = 0; num < count; num++)
 			{
-				item = (PivotGroupItem)items[num];
+				item = (CellFormat6)items[num];
 				WriteGroupItem(writer, item);
 			}
 			writer.WriteEndElement();
@@ -121,24 +121,24 @@ internal partial class PivotCacheWriter
 			writer.WriteEndElement();
 		}
 
-		private void WriteGroupItem(XmlTextWriter writer, PivotGroupItem item)
+		private void WriteGroupItem(XmlTextWriter writer, CellFormat6 item)
 		{
 			int i;
 			int num;
 			ArrayList values;
-			values = item.hzq;
+			values = item.Items;
 			num = values.Count;
 			if (num == 0)
 			{
 				return;
 			}
 			writer.WriteStartElement(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19));
-			writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.iah()));
+			writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.Span()));
 			writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString(num));
 			for (i = 0; i < num; i++)
 			{
 				writer.WriteStartElement(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19));
-				writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.hzq[i]));
+				writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.Items[i]));
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();

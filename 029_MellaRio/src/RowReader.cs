@@ -46,7 +46,7 @@ internal class RowReader {
                 continue;
             }
             if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement) {
-                text = spr5794.akpv(reader.ReadElementString());
+                text = CellTokenMapper.UnescapeName(reader.ReadElementString());
             } else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18) && !reader.IsEmptyElement) {
                 if (builder == null) {
                     builder = new System.Text.StringBuilder();
@@ -110,7 +110,7 @@ internal class RowReader {
                 style = WorksheetReader3.ReadRow(reader, recordIndex, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
             } else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13) && !reader.IsEmptyElement) {
                 string text = reader.ReadElementString();
-                builder.Append(spr5794.akpv(text));
+                builder.Append(CellTokenMapper.UnescapeName(text));
             } else {
                 reader.Skip();
             }

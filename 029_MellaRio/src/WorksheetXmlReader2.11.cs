@@ -121,7 +121,7 @@ internal partial class WorksheetXmlReader2
             else if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 18))
             {
                 reader.WhitespaceHandling = WhitespaceHandling.All;
-                prompt.Message = EnumTextConverter2.DecodeText(reader.ReadElementString());
+                prompt.Message = CellTokenMapper.UnescapeName(reader.ReadElementString());
                 reader.WhitespaceHandling = WhitespaceHandling.Significant;
             }
             else

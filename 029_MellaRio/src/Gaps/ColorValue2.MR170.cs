@@ -87,4 +87,20 @@ internal partial class ColorValue2
     internal int fnp(Workbook2 workbook) => this.ResolveArgb(workbook);
 
     internal void fnp(ColorMode mode, int value) => this.SetMode(mode, value);
+
+    // ColorValue2's own short names where one member has the signature: fqg() the kind (CacheWriter, CellStyle7), fqh(workbook)
+    // the resolved colour (ModelSerializer's gradient stops), fqe(kind, value) sets kind and payload (PageList,
+    // SheetRecordWriter.22). fqh(ColorValue2) has two candidates (IsSameAs, IsDifferentFrom), fqi() several: left to their callers.
+    internal FormulaErrorKind fqg() => this.Kind();
+
+    internal Color fqh(Workbook2 workbook) => this.ResolveColor(workbook);
+
+    internal void fqe(FormulaErrorKind kind, int value) => this.SetColor(kind, value);
+
+    // After copying a font of the workbook list, the display fonts mark its colour theme-based: fqe(true) (CellFormat3, ViewNode)
+    // and fnp(true) (Coordinate2, LayerState) stand where their twins write IsThemeBased = true (mtasm.cs, NodeState.cs) and
+    // UsesAlpha(true) (LordeTo.3).
+    internal void fqe(bool value) => this.IsThemeBased = value;
+
+    internal void fnp(bool A_0) => this.IsThemeBased = A_0;
 }
