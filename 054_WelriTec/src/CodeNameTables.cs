@@ -2,23 +2,23 @@ using WelriTec.Documents;
 
 internal class CodeNameTables
 {
-	private static readonly GridMap primaryNames;
+	private static readonly IntSortedList primaryNames;
 
 	private static readonly AttributeMap secondaryCodes;
 
 	private static readonly AttributeMap tertiaryCodes;
 
-	private static readonly GridMap secondaryNames;
+	private static readonly IntSortedList secondaryNames;
 
-	private static readonly GridMap tertiaryNames;
+	private static readonly IntSortedList tertiaryNames;
 
 	static CodeNameTables()
 	{
-		primaryNames = new GridMap(50);
+		primaryNames = new IntSortedList(50);
 		secondaryCodes = new AttributeMap(false);
 		tertiaryCodes = new AttributeMap(false);
-		secondaryNames = new GridMap();
-		tertiaryNames = new GridMap();
+		secondaryNames = new IntSortedList();
+		tertiaryNames = new IntSortedList();
 		object[] entries = new object[48]
 		{
 			ImageFormat.Bmp, "", "ListParagraph", "",
@@ -75,17 +75,17 @@ internal class CodeNameTables
 
 	public static string GetSecondaryName(ImageFormat format)
 	{
-		return (string)secondaryNames.qad((int)format);
+		return (string)secondaryNames.GetItem((int)format);
 	}
 
 	public static string GetTertiaryName(ImageFormat format)
 	{
-		return (string)tertiaryNames.qad((int)format);
+		return (string)tertiaryNames.GetItem((int)format);
 	}
 
 	public static string GetPrimaryName(ImageFormat format)
 	{
-		return (string)primaryNames.qad((int)format);
+		return (string)primaryNames.GetItem((int)format);
 	}
 
 	private static void RegisterEntries(params object[] entries)
@@ -96,15 +96,15 @@ internal class CodeNameTables
 			string primaryName = (string)entries[i + 1];
 			string secondaryName = (string)entries[i + 2];
 			string tertiaryName = (string)entries[i + 3];
-			if (!primaryNames.qaf((int)format))
+			if (!primaryNames.ContainsKey((int)format))
 			{
-				primaryNames.qaf((int)format, primaryName);
+				primaryNames.Add((int)format, primaryName);
 			}
 			if (secondaryName != null)
 			{
-				if (!secondaryNames.qaf((int)format))
+				if (!secondaryNames.ContainsKey((int)format))
 				{
-					secondaryNames.qaf((int)format, secondaryName);
+					secondaryNames.Add((int)format, secondaryName);
 				}
 				if (!secondaryCodes.Contains(secondaryName))
 				{
@@ -113,9 +113,9 @@ internal class CodeNameTables
 			}
 			if (tertiaryName != null)
 			{
-				if (!tertiaryNames.qaf((int)format))
+				if (!tertiaryNames.ContainsKey((int)format))
 				{
-					tertiaryNames.qaf((int)format, tertiaryName);
+					tertiaryNames.Add((int)format, tertiaryName);
 				}
 				if (!tertiaryCodes.Contains(tertiaryName))
 				{

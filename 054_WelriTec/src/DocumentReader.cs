@@ -494,13 +494,13 @@ internal partial class DocumentReader : ContentReaderBase
             case NMLUnit.Point:
                 break;
             case NMLUnit.Inch:
-                scaleFactor = UnitConverter2.abox(value);
+                scaleFactor = UnitConverter.InchesToPoints(value);
                 break;
             case NMLUnit.Centimeter:
-                scaleFactor = UnitConverter2.aboz(value);
+                scaleFactor = UnitConverter.CentimetersToPoints(value);
                 break;
             case NMLUnit.Milimiter:
-                scaleFactor = UnitConverter2.abpg(value);
+                scaleFactor = UnitConverter.MillimetersToPoints(value);
                 break;
             default:
                 throw new InvalidOperationException(RTFHelper.DefaultUnitTypeError);

@@ -207,10 +207,10 @@ internal partial class DocxPackageWriter : IDisposable
             // Link the serializing comment to the paragraph
             if (currentComment != null)
             {
-                if (!CommentRevisionIds().ContainsKey(currentComment))
-                    CommentRevisionIds().Add(currentComment, revisionId);
+                if (!GetCommentTexts().ContainsKey(currentComment))
+                    GetCommentTexts().Add(currentComment, revisionId);
                 else
-                    CommentRevisionIds()[currentComment] = revisionId;
+                    GetCommentTexts()[currentComment] = revisionId;
             }
         }
 

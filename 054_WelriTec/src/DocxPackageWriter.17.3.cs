@@ -22,11 +22,11 @@ internal partial class DocxPackageWriter : IDisposable
     {
     case FieldType.FieldAdvance:
     case FieldType.FieldAddressBlock:
-    WriteFieldValue(field);
+    WriteAddressBlockField(field);
     return;
     case FieldType.FieldHyperlink:
     hasCustomXmlParts = true;
-    WriteFieldResult(field);
+    WriteField(field);
     return;
     case FieldType.FieldFileName:
     WriteFieldCode(field);
@@ -34,7 +34,7 @@ internal partial class DocxPackageWriter : IDisposable
     case FieldType.FieldNext:
     if (!field.ConvertedToText)
     {
-        WriteFieldBlock(field);
+        WriteFieldResult(field);
     }
     return;
     case FieldType.FieldIncludePicture:
@@ -66,7 +66,7 @@ internal partial class DocxPackageWriter : IDisposable
     }
     else
     {
-        writer.WriteText(GetFieldTypeName(field.Type));
+        writer.WriteText(GetFieldCode(field.Type));
         writer.WriteText(GetCaseSwitch2(field.TextFormat));
         if (field.Value == "")
         {

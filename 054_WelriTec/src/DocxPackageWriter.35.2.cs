@@ -155,7 +155,7 @@ internal partial class DocxPackageWriter : IDisposable
             writer.aexr(BookmarkStart.b("", stringKey), namespaceMap[BookmarkStart.b("", stringKey)], picture.Title);
 
         int contrast = (int)picture.ShapePr.GetAttr(264);
-        if (picture.Contrast != UnitConverter2.abmx(1d))
+        if (picture.Contrast != UnitConverter.DoubleToFixed(1d))
             writer.aext(BookmarkStart.b("", stringKey), contrast.ToString() + BookmarkStart.b("", stringKey));
 
         int brightness = (int)picture.ShapePr.GetAttr(265);

@@ -229,17 +229,17 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (!(tableStyle.GetTableFormat().IsDefault))
         {
-            this.WriteRowAlignment(tableStyle.GetTableFormat());
+            this.WriteTableProperties(tableStyle.GetTableFormat());
         }
 
         if (!(tableStyle.GetRowFormat().IsDefault))
         {
-            this.WriteRowFormat(tableStyle.GetRowFormat());
+            this.WriteParagraphProperties(tableStyle.GetRowFormat());
         }
 
         if (!(tableStyle.GetCellFormat().IsDefault))
         {
-            this.WriteListStyle(tableStyle.GetCellFormat());
+            this.WriteRunProperties(tableStyle.GetCellFormat());
         }
 
         foreach (KeyValuePair<WelriTec.Documents.ConditionalFormattingCode, TableStyle2> pair in tableStyle.GetConditionalStyles())
@@ -267,17 +267,17 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (!(rule.GetTableFormat().IsDefault))
         {
-            this.WriteRowAlignment(rule.GetTableFormat());
+            this.WriteTableProperties(rule.GetTableFormat());
         }
 
         if (!(rule.GetRowFormat().IsDefault))
         {
-            this.WriteRowFormat(rule.GetRowFormat());
+            this.WriteParagraphProperties(rule.GetRowFormat());
         }
 
         if (!(rule.GetCellFormat().IsDefault))
         {
-            this.WriteListStyle(rule.GetCellFormat());
+            this.WriteRunProperties(rule.GetCellFormat());
         }
 
         this.writer.aexs();
@@ -343,6 +343,7 @@ internal partial class DocxPackageWriter : IDisposable
         return name;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER_45_2_CELLSTYLE_COPY // repeat of the built .47.3 WriteRunProperties (the table style cell format writer, same steps), which the calls above use (WT208 S27)
     private void WriteListStyle(CellFormatSettings settings)
     {
         this.writer.aexu(WelriTec.BookmarkStart.b("", 5), this.namespaceMap[WelriTec.BookmarkStart.b("", 5)]);
@@ -372,5 +373,6 @@ internal partial class DocxPackageWriter : IDisposable
         this.WriteVerticalAlignment(settings.VerticalAlignment());
         this.writer.aexs();
     }
+#endif
     #endregion
 }

@@ -5,45 +5,45 @@ using WelriTec.Documents;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-    private void WriteRunProperties(RunFormat format)
+    private void WriteRunProperties(ExtendedCellFormat format)
     {
         writer.vcr(ColumnCollection.b("", 10), namespaceMap[ColumnCollection.b("", 10)]);
-        if (!format.vuk().IsDefault && format.HasValue(1))
+        if (!format.Borders.IsDefault && format.HasValue(1))
         {
             writer.vcr(ColumnCollection.b("", 10), namespaceMap[ColumnCollection.b("", 10)]);
-            WriteBorders(format.vuk(), 8);
+            WriteBorders(format.Borders, 8);
             writer.vcq();
         }
         WriteBorderProperties(format);
-        if (!format.vui())
+        if (!format.Wrap)
         {
             writer.vcr(ColumnCollection.b("", 10), namespaceMap[ColumnCollection.b("", 10)]);
             writer.vcq();
         }
-        if (!format.vug().IsDefault && format.HasValue(2))
+        if (!format.Paddings.IsDefault && format.HasValue(2))
         {
             writer.vcr(ColumnCollection.b("", 10), namespaceMap[ColumnCollection.b("", 10)]);
-            WritePaddings(format.vug());
+            WritePaddings(format.Paddings);
             writer.vcq();
         }
-        WriteVerticalAlignment(format.vul());
+        WriteVerticalAlignment(format.VerticalAlignment);
         writer.vcq();
     }
 
-    private void WriteParagraphProperties(ParagraphFormat2 format)
+    private void WriteParagraphProperties(WelriTec.Formatting.RowFormat format)
     {
         writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
-        if (format.xtu())
+        if (format.IsHeader)
         {
             writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
             writer.vcq();
         }
-        if (format.xtw())
+        if (format.IsHidden)
         {
             writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
             writer.vcq();
         }
-        if (!format.xty())
+        if (!format.IsBreakAcrossPages)
         {
             writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
             writer.vcq();
@@ -51,14 +51,14 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasValue(4290))
         {
             writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
-            writer.vcq(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)], ToRoundedString(format.xtv() * 20f));
+            writer.vcq(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)], ToRoundedString(format.CellSpacingEx * 20f));
             writer.vcq(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)], ColumnCollection.b("", 15));
             writer.vcq();
         }
         if (format.HasValue(4010))
         {
             writer.vcr(ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)]);
-            switch (format.xtx())
+            switch (format.HorizontalAlignment)
             {
                 case RowAlignment.Center:
                     writer.vcp(ColumnCollection.b("", 15), ColumnCollection.b("", 15), namespaceMap[ColumnCollection.b("", 15)], ColumnCollection.b("", 15));
@@ -76,28 +76,28 @@ internal partial class DocxPackageWriter : IDisposable
         writer.vcq();
     }
 
-    private void WriteTableProperties(TableFormat2 format)
+    private void WriteTableProperties(WelriTec.Formatting.RowFormat format)
     {
         writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-        if (format.OwnerBase is ConditionalFormatSource)
+        if (format.OwnerBase is TableStyle2)
         {
             if (format.HasValue(4500))
             {
                 writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-                writer.vcp(ColumnCollection.b("", 11), ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], format.oeg().ToString());
+                writer.vcp(ColumnCollection.b("", 11), ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], format.GetRowBandSize().ToString());
                 writer.vcq();
             }
             if (format.HasValue(4510))
             {
                 writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-                writer.vcp(ColumnCollection.b("", 11), ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], format.oef().ToString());
+                writer.vcp(ColumnCollection.b("", 11), ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], format.GetColumnBandSize().ToString());
                 writer.vcq();
             }
         }
         if (format.HasValue(4010))
         {
             writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-            switch (format.ody())
+            switch (format.HorizontalAlignment)
             {
                 case RowAlignment.Center:
                     writer.vcp(ColumnCollection.b("", 11), ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ColumnCollection.b("", 11));
@@ -115,42 +115,42 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasValue(4290))
         {
             writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-            writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ToRoundedString(format.oed() * 20f));
+            writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ToRoundedString(format.CellSpacingEx * 20f));
             writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ColumnCollection.b("", 11));
             writer.vcq();
         }
         if (format.HasValue(4340))
         {
             writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-            writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ToRoundedString(format.oee() * 20f));
+            writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ToRoundedString(format.LeftIndent * 20f));
             writer.vcq(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)], ColumnCollection.b("", 11));
             writer.vcq();
         }
-        if (!format.oeb().IsDefault && format.HasValue(1))
+        if (!format.Borders.IsDefault && format.HasValue(1))
         {
             writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-            WriteBorders(format.oeb(), 8);
+            WriteBorders(format.Borders, 8);
             writer.vcq();
         }
-        if (!format.oec().IsDefault && format.HasValue(3))
+        if (!format.Paddings.IsDefault && format.HasValue(3))
         {
             writer.vcr(ColumnCollection.b("", 11), namespaceMap[ColumnCollection.b("", 11)]);
-            WritePaddings(format.oec());
+            WritePaddings(format.Paddings);
             writer.vcq();
         }
         WriteCellProperties(format);
         writer.vcq();
     }
 
-    private void WriteBorderProperties(RunFormat format)
+    private void WriteBorderProperties(ExtendedCellFormat format)
     {
         string str;
         if (format.HasValue(3) || format.HasValue(4) || format.HasValue(5))
         {
             writer.vcr(ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)]);
-            str = GetTextureName(format.vuj());
+            str = GetTextureName(format.Texture);
             writer.vcp(ColumnCollection.b("", 2), ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)], str);
-            if (format.vuh() == Color.Empty)
+            if (format.ForegroundColor == Color.Empty)
             {
                 if (format.HasKey(4))
                 {
@@ -159,9 +159,9 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                writer.vcq(ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)], ColorToHex(format.vuh()));
+                writer.vcq(ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)], ColorToHex(format.ForegroundColor));
             }
-            if (format.vuf() == Color.Empty)
+            if (format.BackgroundColor == Color.Empty)
             {
                 if (format.HasKey(3))
                 {
@@ -170,21 +170,21 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                writer.vcq(ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)], ColorToHex(format.vuf()));
+                writer.vcq(ColumnCollection.b("", 2), namespaceMap[ColumnCollection.b("", 2)], ColorToHex(format.BackgroundColor));
             }
             writer.vcq();
         }
     }
 
-    private void WriteCellProperties(TableFormat2 format)
+    private void WriteCellProperties(WelriTec.Formatting.RowFormat format)
     {
         string str;
         if (format.HasValue(108) || format.HasValue(111) || format.HasValue(110))
         {
             writer.vcr(ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)]);
-            str = GetTextureName(format.odz());
+            str = GetTextureName(format.TextureStyle);
             writer.vcp(ColumnCollection.b("", 1), ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)], str);
-            if (format.odx() == Color.Empty)
+            if (format.ForeColor == Color.Empty)
             {
                 if (format.HasKey(111))
                 {
@@ -193,9 +193,9 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                writer.vcq(ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)], ColorToHex(format.odx()));
+                writer.vcq(ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)], ColorToHex(format.ForeColor));
             }
-            if (format.odv() == Color.Empty)
+            if (format.BackColor == Color.Empty)
             {
                 if (format.HasKey(108))
                 {
@@ -204,7 +204,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                writer.vcq(ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)], ColorToHex(format.odv()));
+                writer.vcq(ColumnCollection.b("", 1), namespaceMap[ColumnCollection.b("", 1)], ColorToHex(format.BackColor));
             }
             writer.vcq();
         }

@@ -141,21 +141,21 @@ internal class MeasurementParser {
 		case 0:
 			return this.value;
 		case 1:
-			return UnitConverter2.MillimetersToPoints(this.value);
+			return UnitConverter.MillimetersToPoints(this.value);
 		case 2:
 			return this.value;
 		case 3:
-			return UnitConverter2.InchesToPoints(this.value);
+			return UnitConverter.InchesToPoints(this.value);
 		case 4:
-			return UnitConverter2.PicasToPoints(this.value);
+			return UnitConverter.PicasToPoints(this.value);
 		case 5:
-			return UnitConverter2.FromPointUnit(this.value);
+			return UnitConverter.FromPointUnit(this.value);
 		}
 		return 0d;
 	}
 
 	internal GuideValue ToMeasureValue() {
-		return new GuideValue(UnitConverter2.ToGuideUnits(this.ToPoints()), false);
+		return new GuideValue(UnitConverter.ToGuideUnits(this.ToPoints()), false);
 	}
 
 	internal int ToFixedPoint() {

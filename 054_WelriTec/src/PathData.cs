@@ -107,10 +107,10 @@ internal class RotatedBounds
             y1 = y2;
             y2 = temp;
         }
-        ApplyToShape(shape, UnitConverter2.abpm(x1), 
-            UnitConverter2.abpm(y1), 
-            UnitConverter2.abpm(x2 - x1),
-            UnitConverter2.abpm(y2 - y1));
+        ApplyToShape(shape, UnitConverter.TwipsToPointsExact(x1), 
+            UnitConverter.TwipsToPointsExact(y1), 
+            UnitConverter.TwipsToPointsExact(x2 - x1),
+            UnitConverter.TwipsToPointsExact(y2 - y1));
     }
 
     internal static void ApplyToShape(ShapeBase shape, double x, double y, double w,

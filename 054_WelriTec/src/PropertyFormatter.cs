@@ -29,7 +29,7 @@ partial class PropertyFormatter
 	/// <returns>String that represents the specified value.</returns>
 	internal static String FormatStyleReference(int value)
 	{
-		return FormatIntValue(UnitConverter2.ConvertValue(value));
+		return FormatIntValue(UnitConverter.ConvertValue(value));
 	}
 
 	/// <summary>
@@ -39,7 +39,7 @@ partial class PropertyFormatter
 	/// <returns>String that represents the specified value.</returns>
 	internal static String FormatBorderReference(int value)
 	{
-		return FormatStyleProperty(UnitConverter2.GetBorderList(value));
+		return FormatStyleProperty(UnitConverter.GetBorderList(value));
 	}
 
 	/// <summary>
@@ -112,7 +112,7 @@ partial class PropertyFormatter
 		{
 			if (colors[(int)i] != null)
 			{
-				retVal.Append(PropertyFormatter.FormatIntValue(UnitConverter2.ConvertValue((int)colors[(int)i])));
+				retVal.Append(PropertyFormatter.FormatIntValue(UnitConverter.ConvertValue((int)colors[(int)i])));
 			}
 			retVal.Append(',');
 		}
@@ -187,7 +187,7 @@ partial class PropertyFormatter
 
 	internal static String FormatIntOrDecimal(int value)
 	{
-		double converted = UnitConverter2.ConvertToPoints(value);
+		double converted = UnitConverter.TwentiethPointsToPoints(value);
 		if (converted == Math.Round(converted))
 		{
 			return ValueConverter2.FormatIntegerDefault((int)converted);

@@ -347,7 +347,7 @@ internal partial class ShapeImporter
             }));
             continue;
           case 1:
-            shape.__n5feceb66ffc86f38d952786c(195, UnitConverter2.abov(ShapeImporter.ParseDoubleOrDefault(value, 36.0)));
+            shape.__n5feceb66ffc86f38d952786c(195, UnitConverter.DoubleToFixed(ShapeImporter.ParseDoubleOrDefault(value, 36.0)));
             continue;
           case 2:
             ShapeImporter.SetFlagByMatch(shape, 251, "", "", value);

@@ -17,7 +17,7 @@ internal partial class ShapeImporter
                 return;
             }
 
-            percent = UnitConverter2.FixedToDouble(context.ToFixedPointOrWhole());
+            percent = UnitConverter.FixedToDouble(context.ToFixedPointOrWhole());
         }
 
         double clamped;

@@ -160,16 +160,16 @@ internal class ShapeWriter
                     this.definition.isLocked = (bool)value;
                     break;
                 case 256:
-                    this.definition.scaleX = UnitConverter2.abnh((int)value);
+                    this.definition.scaleX = UnitConverter.FixedToDouble((int)value);
                     break;
                 case 257:
-                    this.definition.scaleY = UnitConverter2.abnh((int)value);
+                    this.definition.scaleY = UnitConverter.FixedToDouble((int)value);
                     break;
                 case 258:
-                    this.definition.offsetX = UnitConverter2.abnh((int)value);
+                    this.definition.offsetX = UnitConverter.FixedToDouble((int)value);
                     break;
                 case 259:
-                    this.definition.offsetY = UnitConverter2.abnh((int)value);
+                    this.definition.offsetY = UnitConverter.FixedToDouble((int)value);
                     break;
                 case 264:
                     this.definition.textBody = DocumentFormatHelper.FormatSignedPercent((int)value);
@@ -533,7 +533,7 @@ internal class ShapeWriter
             this.definition.pageIndex--;
             return;
         }
-        border.bottomBorderText = DocumentFormatHelper.FormatPointsAsInches(UnitConverter2.abnm(spacing));
+        border.bottomBorderText = DocumentFormatHelper.FormatPointsAsInches(UnitConverter.EmuToPoints(spacing));
     }
 
     private static string ResolveAnchorText(ShapeAttributes attributes, AttrSize size, bool horizontal)

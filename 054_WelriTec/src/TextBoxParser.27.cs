@@ -85,7 +85,7 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 14), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (float)UnitConverter2.PicasToPoints(number);
+			return (float)UnitConverter.PicasToPoints(number);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 14)))
 		{
@@ -121,7 +121,7 @@ internal partial class DocxReader : IDisposable
 		{
 			value = value.Replace(BookmarkStart.b("", 4), string.Empty);
 			number = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-			return (int)((float)UnitConverter2.PicasToPoints(number) * 20f);
+			return (int)((float)UnitConverter.PicasToPoints(number) * 20f);
 		}
 		if (value.EndsWith(BookmarkStart.b("", 4)))
 		{

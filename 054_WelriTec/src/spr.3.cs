@@ -471,13 +471,13 @@ internal class TextBoxProperties
     {
         get
         {
-            return UnitConverter2.fsk((int)this.GetProperty(129));
+            return UnitConverter.EmuToPoints((int)this.GetProperty(129));
         }
         set
         {
             if (value < 0)
                 throw new ArgumentOutOfRangeException(ClipboardData.b("", 19));
-            this.SetProperty(129, UnitConverter2.fsn(value));
+            this.SetProperty(129, UnitConverter.PointsToEmu(value));
         }
     }
     /// <summary>
@@ -487,13 +487,13 @@ internal class TextBoxProperties
     {
         get
         {
-            return UnitConverter2.fsk((int)this.GetProperty(131));
+            return UnitConverter.EmuToPoints((int)this.GetProperty(131));
         }
         set
         {
             if (value < 0)
                 throw new ArgumentOutOfRangeException(ClipboardData.b("", 12));
-            this.SetProperty(131, UnitConverter2.fsn(value));
+            this.SetProperty(131, UnitConverter.PointsToEmu(value));
         }
     }
     /// <summary>
@@ -503,13 +503,13 @@ internal class TextBoxProperties
     {
         get
         {
-            return UnitConverter2.fsk((int)this.GetProperty(130));
+            return UnitConverter.EmuToPoints((int)this.GetProperty(130));
         }
         set
         {
             if (value < 0)
                 throw new ArgumentOutOfRangeException(ClipboardData.b("", 5));
-            this.SetProperty(130, UnitConverter2.fsn(value));
+            this.SetProperty(130, UnitConverter.PointsToEmu(value));
         }
     }
     /// <summary>
@@ -519,13 +519,13 @@ internal class TextBoxProperties
     {
         get
         {
-            return UnitConverter2.fsk((int)this.GetProperty(132));
+            return UnitConverter.EmuToPoints((int)this.GetProperty(132));
         }
         set
         {
             if (value < 0)
                 throw new ArgumentOutOfRangeException(ClipboardData.b("", 10));
-            this.SetProperty(132, UnitConverter2.fsn(value));
+            this.SetProperty(132, UnitConverter.PointsToEmu(value));
         }
     }
     public bool AllowOverlap

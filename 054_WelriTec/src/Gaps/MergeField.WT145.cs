@@ -10,7 +10,6 @@ namespace WelriTec.Fields
 
 		private string m_numberFormat = string.Empty;
 
-		private TextFormat m_textFormat = TextFormat.None;
 
 		public string DateFormat
 		{
@@ -22,12 +21,6 @@ namespace WelriTec.Fields
 		{
 			get { return m_numberFormat; }
 			set { m_numberFormat = value; }
-		}
-
-		public TextFormat TextFormat
-		{
-			get { return m_textFormat; }
-			set { m_textFormat = value; }
 		}
 	}
 }

@@ -100,10 +100,5 @@ namespace WelriTec.Fields
 		{
 			get { return Prefix == "TableEnd" || Prefix == "GroupEnd"; }
 		}
-
-		/// <summary>
-		/// True once the merge field was replaced by its text (the writers then write the text only).
-		/// </summary>
-		internal bool ConvertedToText { get; set; }
 	}
 }

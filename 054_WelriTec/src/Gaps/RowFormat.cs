@@ -40,10 +40,11 @@ namespace WelriTec.Formatting
 		internal const int TableOptionKey = 4140;
 		internal const int PreferredWidthKey = 4230;
 
-		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), keys of 055's table style writer.
-		internal const int ColumnBandSizeKey = 4;
+		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), the keys the 054 table style writers
+		// read them under (DocxPackageWriter.47.3/.46.2, DocumentExporter.50: 4500 row, 4510 column) (WT208 S27).
+		internal const int ColumnBandSizeKey = 4510;
 
-		internal const int RowBandSizeKey = 5;
+		internal const int RowBandSizeKey = 4500;
 
 		// The istd of the table's style (sprmTIstd), the key the binary readers and writers read as an int.
 		internal const int StyleIndexKey = 4005;

@@ -19,11 +19,6 @@ namespace WelriTec.Fields
 		public string CaptionName { get; set; }
 
 		/// <summary>
-		/// The case the number is written in (\* Upper, Lower, FirstCap, Caps).
-		/// </summary>
-		public TextFormat TextFormat { get; set; }
-
-		/// <summary>
 		/// The numbering of the sequence (\* Arabic, Roman, ALPHABETIC).
 		/// </summary>
 		public CaptionNumberingFormat NumberFormat { get; set; }

@@ -9,7 +9,6 @@ namespace WelriTec.Fields
 	{
 		private TextFormFieldType m_textFieldType = TextFormFieldType.RegularText;
 		private string m_defaultText = string.Empty;
-		private TextFormat m_textFormat = TextFormat.None;
 		private string m_stringFormat = string.Empty;
 		private int m_maximumLength;
 		private TextRange m_textRange;
@@ -40,12 +39,6 @@ namespace WelriTec.Fields
 		{
 			get { return m_defaultText; }
 			set { m_defaultText = value ?? string.Empty; }
-		}
-
-		public TextFormat TextFormat
-		{
-			get { return m_textFormat; }
-			set { m_textFormat = value; }
 		}
 
 		/// <summary>

@@ -6,5 +6,5 @@ internal partial class UnitConverter
 
 	internal static double efn(int value) { return FixedToDouble(value); }
 
-	internal static double TwipsToPointsExact(double twips) { return TwipsToPoints(twips); }
+	internal static double TwipsToPointsExact(double twips) { return TwentiethPointsValue(twips); }
 }

@@ -1,7 +1,0 @@
-// Written from its callers (PropertyFormatter FormatStyleReference, FormatHashtableIds) for WT175 (session 26): ConvertValue, an
-// MS-ODRAW EMU length (line width, text insets 129-132) in whole points, as the twins do (ValueFormatter UnitConverter.ToPointsInt,
-// DocumentValueCodec UnitConverter.EmuToPoints) before FormatIntValue appends the point unit.
-internal partial class UnitConverter2
-{
-    internal static int ConvertValue(int emus) { return MathHelper.RoundToInt(EmusToPointsValue(emus)); }
-}
