@@ -77,9 +77,9 @@ internal partial class CharacterFormatSerializer
 			rasterizationDpiScaleFactor = 1.3333334f;
 		}
 
-		width = (int)Math.Round(PrintUnitConverter.GetSharedInstance().ToPixels(picture.Width * picture.WidthScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
+		width = (int)Math.Round(UnitConverter.GetSharedInstance().ToPixels(picture.Width * picture.WidthScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
 
-		height = (int)Math.Round(PrintUnitConverter.GetSharedInstance().ToPixels(picture.Height * picture.HeightScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
+		height = (int)Math.Round(UnitConverter.GetSharedInstance().ToPixels(picture.Height * picture.HeightScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
 
 		if(width < 0 || height < 0)
 		{

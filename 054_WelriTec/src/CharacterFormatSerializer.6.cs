@@ -92,7 +92,7 @@ internal partial class CharacterFormatSerializer
 
                 if (table.IsFrame)
                 {
-                    PrintUnitConverter.GetSharedInstance().ToPixels(row.Height, PrintUnits.Point);
+                    UnitConverter.GetSharedInstance().ToPixels(row.Height, PrintUnits.Point);
 
                     string widthText;
                     if (cellWidth > 0f && !spanned)
@@ -106,7 +106,7 @@ internal partial class CharacterFormatSerializer
 
                     float frameHeight = table.FirstRow.Cells[0].Paragraphs[0].Format.FrameHeight;
                     frameHeight /= 20f;
-                    frameHeight = PrintUnitConverter.GetSharedInstance().ToPixels(frameHeight, PrintUnits.Point);
+                    frameHeight = UnitConverter.GetSharedInstance().ToPixels(frameHeight, PrintUnits.Point);
 
                     xmlWriter.WriteStartElement(ClipboardData.b("", 18));
                     xmlWriter.WriteAttributeString(ClipboardData.b("", 18), string.Format(ClipboardData.b("", 18), frameHeight, widthText));
@@ -383,7 +383,7 @@ internal partial class CharacterFormatSerializer
 
         if (width > 0f)
         {
-            width = PrintUnitConverter.GetSharedInstance().ToPixels(width, PrintUnits.Point);
+            width = UnitConverter.GetSharedInstance().ToPixels(width, PrintUnits.Point);
         }
 
         return width;

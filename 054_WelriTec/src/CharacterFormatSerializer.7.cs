@@ -33,7 +33,7 @@ internal partial class CharacterFormatSerializer
 
 		if (table.TableFormat.CellSpacing > 0f)
 		{
-			xmlWriter.WriteAttributeString(Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key), XmlConvert.ToString(PrintUnitConverter.GetSharedInstance().ToPixels(table.TableFormat.CellSpacing, Spire.Layouting.PrintUnits.Point)));
+			xmlWriter.WriteAttributeString(Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key), XmlConvert.ToString(UnitConverter.GetSharedInstance().ToPixels(table.TableFormat.CellSpacing, Spire.Layouting.PrintUnits.Point)));
 		}
 		else
 		{
@@ -80,11 +80,11 @@ internal partial class CharacterFormatSerializer
 
 		if (row.Height > 0f)
 		{
-			text = XmlConvert.ToString(PrintUnitConverter.GetSharedInstance().ToPixels(row.Height, Spire.Layouting.PrintUnits.Point)) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
+			text = XmlConvert.ToString(UnitConverter.GetSharedInstance().ToPixels(row.Height, Spire.Layouting.PrintUnits.Point)) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
 		}
 		else if (row.Cells.Count > 0 && row.Cells[0].Paragraphs.Count > 0)
 		{
-			text = XmlConvert.ToString(PrintUnitConverter.GetSharedInstance().ToPixels(row.Cells[0].Paragraphs[0].BreakCharacterFormat.FontSize, Spire.Layouting.PrintUnits.Point)) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
+			text = XmlConvert.ToString(UnitConverter.GetSharedInstance().ToPixels(row.Cells[0].Paragraphs[0].BreakCharacterFormat.FontSize, Spire.Layouting.PrintUnits.Point)) + Spire.CompoundFile.Doc.ClipboardData.b("яҽԼ६Ԣѳ", key);
 		}
 		else
 		{

@@ -237,7 +237,7 @@ internal partial class DocxPackageWriter:IDisposable
         {
             if (field.DefaultText.Length > 0)
             {
-                if (field.TextFieldType != TextFormFieldType.Regular)
+                if (field.TextFieldType != TextFormFieldType.RegularText)
                 {
                     field.TextRange.Text = field.DefaultText;
                 }
@@ -248,7 +248,7 @@ internal partial class DocxPackageWriter:IDisposable
             }
             bEmpty = true;
         }
-        else if (field.TextFieldType == TextFormFieldType.Regular)
+        else if (field.TextFieldType == TextFormFieldType.RegularText)
         {
             field.TextRange.Text = FormFieldConverter.ApplyTextFormat(field.TextFormat, field.TextRange.Text);
         }

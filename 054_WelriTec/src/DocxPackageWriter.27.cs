@@ -177,7 +177,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         relationId = null;
         headerFooterKey = null;
-        container = FindContainer(oleObject);
+        container = GetOwnerContainer(oleObject);
         if (container.DocumentObjectType == DocumentObjectType.HeaderFooter)
         {
             headerFooterKey = FindHeaderFooterKey(container as HeaderFooter);

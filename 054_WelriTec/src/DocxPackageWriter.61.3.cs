@@ -105,6 +105,7 @@ internal partial class DocxPackageWriter : IDisposable
         return ret;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_REPEATS // MapToControlChar..NextSequenceNumber, NormalizeNewlines, AddToContainerCollection: repeats of the built .62 MapControlChar/FormatCount/ReplaceSpecialTokens/FormatPageNumber/NextOrdinal/NextPosition/NormalizeLineBreaks/AddToCollection, reached only by out .26.3/.27.3/.32.3/.38.3/.42.3/.59.3 (WT210 S27)
     private char MapToControlChar(int character)
     {
         switch (character)
@@ -189,11 +190,13 @@ internal partial class DocxPackageWriter : IDisposable
         return ++tableCounter;
     }
 
+#endif
     private int NextSequenceCount()
     {
         return ++nextListId;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_REPEATS
     private string NormalizeNewlines(string text)
     {
         text = text.Replace(Environment.NewLine, '\r'.ToString());
@@ -203,6 +206,7 @@ internal partial class DocxPackageWriter : IDisposable
         return text;
     }
 
+#endif
     DocumentObject GetOwnerContainer(DocumentObject child)
     {
         DocumentObject parent = child;
@@ -234,6 +238,7 @@ internal partial class DocxPackageWriter : IDisposable
         return false;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER_61_3_REPEATS
     private void AddToContainerCollection(ParagraphBase paragraph, String prefix, DictionaryEntry dictionaryEntry)
     {
         DocumentObject ancestor = GetOwnerContainer(paragraph);
@@ -259,4 +264,5 @@ internal partial class DocxPackageWriter : IDisposable
             GetEntryTableA().Add(prefix, dictionaryEntry);
         }
     }
+#endif
 }

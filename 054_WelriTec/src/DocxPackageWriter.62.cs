@@ -194,9 +194,11 @@ internal partial class DocxPackageWriter : System.IDisposable {
     private int NextPosition() {
         return tableCounter = tableCounter + 1;
     }
+#if WELRITEC_DOCXPACKAGEWRITER_62_REPEATS // NextRevision, FindContainer, IsFloatingContent: repeats of .61.3 NextSequenceCount/GetOwnerContainer/IsInNonBodyContainer (same bodies), which the built callers name; NextRevision reached only by out .34 (WT210 S27)
     private int NextRevision() {
         return nextListId = nextListId + 1;
     }
+#endif
     private string NormalizeLineBreaks(string text) {
         text = text.Replace(System.Environment.NewLine, '\r'.ToString());
         text = text.Replace('\n', '\r');
@@ -204,6 +206,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         text = text.Replace('\b'.ToString(), string.Empty);
         return text;
     }
+#if WELRITEC_DOCXPACKAGEWRITER_62_REPEATS
     private WelriTec.DocumentObject FindContainer(WelriTec.DocumentObject item) {
         WelriTec.DocumentObject current = item;
         while (current.Owner != null) {
@@ -239,8 +242,9 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         return false;
     }
+#endif
     private void AddToCollection(WelriTec.Fields.ParagraphBase item, string key, System.Collections.DictionaryEntry entry) {
-        WelriTec.DocumentObject container = FindContainer((WelriTec.DocumentObject)item);
+        WelriTec.DocumentObject container = GetOwnerContainer((WelriTec.DocumentObject)item);
         if (container is WelriTec.HeaderFooter) {
             WelriTec.HeaderFooter headerFooter = container as WelriTec.HeaderFooter;
             AddToHeaderFooterMap(key, headerFooter, entry);

@@ -210,6 +210,7 @@ internal class CompressedStream : System.IO.Stream {
     }
 }
 
+#if WELRITEC_WELRITEC7_DIFATTABLE_COPY // DifatTable: a rendering of BlockChain (the DIFAT: 109 header slots, then the DIFAT sector chain; ExpandTo = PrepareBlocks) with the header and the compound file under swapped names; named only by SectorTable.cs (out), the rendering of CompoundSectorTable (WT211 S27)
 internal class DifatTable {
     public const int DifatHeaderCount = 109;
 
@@ -405,6 +406,7 @@ internal class DifatTable {
         }
     }
 }
+#endif
 
 #if WELRITEC_WELRITEC7_SIZEDRECORD_COPY // SizedRecord: another rendering of SizedRecord.cs (the Record2 complex-property record with Read/Write/Size that MarkerRecord, RawRecord, HyperlinkRecord override); its base RecordBase is the .doc index table, not this record (WT1 S18f)
 internal abstract class SizedRecord : RecordBase {

@@ -154,13 +154,13 @@ internal class MeasureValue
 		case 0:
 			return value;
 		case 1:
-			return UnitConverter.ConvertUnitOne(value);
+			return UnitConverter.MillimetersToPoints(value);
 		case 2:
 			return value;
 		case 3:
-			return UnitConverter.ConvertUnitThree(value);
+			return UnitConverter.InchesToPoints(value);
 		case 4:
-			return UnitConverter.ConvertUnitFour(value);
+			return UnitConverter.PicasToPoints(value);
 		case 5:
 			return UnitConverter.ConvertUnitFive(value);
 		default:

@@ -19,9 +19,15 @@ namespace WelriTec.Documents
 			get { return DocumentObjectType.SDTInlineContent; }
 		}
 
-		public DocumentObjectCollection Items
+		public ParagraphItemCollection Items
 		{
-			get { return ChildObjects; }
+			get { return (ParagraphItemCollection)ChildObjects; }
+		}
+
+		// Paragraph items, as in a paragraph: the writers and the docx reader take them as a ParagraphItemCollection (WT208 S27).
+		protected override DocumentObjectCollection CreateChildObjects()
+		{
+			return new ParagraphItemCollection(this);
 		}
 
 		/// <summary>

@@ -86,3 +86,16 @@ namespace WelriTec.Documents
 		internal bool RemoveEmpty { get; set; }
 	}
 }
+
+// The items of an inline content control are paragraph items (SDTInlineContent.Items; its callers DocxPackageWriter.30/.9.2,
+// DocxReader.14.3, TextConverter take them as a ParagraphItemCollection) (WT208 S27).
+namespace WelriTec.Collections
+{
+	public partial class ParagraphItemCollection
+	{
+		internal ParagraphItemCollection(WelriTec.Documents.SDTInlineContent owner)
+			: base(owner.Document, owner)
+		{
+		}
+	}
+}
