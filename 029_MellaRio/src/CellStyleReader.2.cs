@@ -110,7 +110,7 @@ internal partial class CellStyleReader
 
     private void ParseElementProperties(XmlElement element, ShapeLayout2 layout)
     {
-        PropertyReader reader = layout.Target.Offset.Options;
+        FeatureState reader = layout.Target.Offset.Options;
         string name = element.LocalName;
         if (name == RecordTableEnumerator.b("", 4))
         {

@@ -278,9 +278,9 @@ internal partial class CellStyleReader
 		int number = 2;
 		shape = layout.Target;
 		texts = null;
-		if (layout.Target.Offset.Options.ixt != null)
+		if (layout.Target.Offset.Options.Context != null)
 		{
-			texts = layout.Target.Offset.Options.ixt.wcy.stw;
+			texts = layout.Target.Offset.Options.Context.Settings.settings;
 		}
 		foreach (XmlAttribute attribute in shapeNode.Attributes)
 		{

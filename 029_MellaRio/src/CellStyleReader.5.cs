@@ -63,9 +63,9 @@ internal partial class CellStyleReader
 	private void ReadCell(XmlElement A_0, ShapeLayout2 A_1)
 	{
 		TextBlock a = null;
-		if (A_1.Target.Offset.Options.ixt != null)
+		if (A_1.Target.Offset.Options.Context != null)
 		{
-			a = A_1.Target.Offset.Options.ixt.wcz.zkx;
+			a = A_1.Target.Offset.Options.Context.Options.CustomProperties;
 		}
 		ShapeFormat2 format = A_1.Target.Borders();
 		System.Collections.IEnumerator enumerator = default(System.Collections.IEnumerator);

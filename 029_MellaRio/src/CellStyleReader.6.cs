@@ -22,8 +22,8 @@ internal partial class CellStyleReader {
         int key = 3;
 
         properties = null;
-        if (layout.Target.Offset.Options.ixt != null) {
-            properties = layout.Target.Offset.Options.ixt.wcz;
+        if (layout.Target.Offset.Options.Context != null) {
+            properties = layout.Target.Offset.Options.Context.Options;
         }
         format = layout.Target.Drawing();
         hasFill = false;

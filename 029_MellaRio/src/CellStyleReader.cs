@@ -224,7 +224,7 @@ internal partial class CellStyleReader
 	private void WriteCellFormat(XmlElement element, ShapeLayout2 layout)
 	{
 		TryCreateShape(layout);
-		PropertyReader options = layout.Target.Offset.Options;
+		FeatureState options = layout.Target.Offset.Options;
 		if (layout.IsVisible)
 		{
 			options.Context = new WorkbookOptions();

@@ -442,7 +442,7 @@ internal partial class DrawingObject
 		{
 			return;
 		}
-		Offset.Options.ixz(flags);
+		Offset.Options.SetFlag(flags);
 	}
 
 	internal RangeSegmenter GetProps()

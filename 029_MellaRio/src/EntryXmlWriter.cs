@@ -37,7 +37,7 @@ internal class EntryXmlWriter
         value = entry.Value;
         writer.WriteStartElement(name);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15), null, entry.Key);
-        writer.WriteRaw(EnumTextConverter2.akps(value));
+        writer.WriteRaw(CellTokenMapper.EncodeName(value));
         writer.WriteEndElement();
     }
 }

@@ -1,12 +1,12 @@
 internal class FeatureState
 {
-	internal RuntimeContext context;
+	internal WorkbookOptions Context;
 
-	internal string title;
+	internal string Title;
 
-	internal string path;
+	internal string Subtitle;
 
-	internal string label;
+	internal string Footer;
 
 	/// <summary>
 	/// Stored as long so flags above bit 31 fit, e.g. 140737488355328 is bit 47.
@@ -15,13 +15,13 @@ internal class FeatureState
 
 	/// <summary>
 	/// A field initializer cannot have run before this check, so context is always null here and
-	/// every new instance gets its own RuntimeContext.
+	/// every new instance gets its own WorkbookOptions.
 	/// </summary>
 	internal FeatureState()
 	{
-		if (context == null)
+		if (Context == null)
 		{
-			context = new RuntimeContext();
+			Context = new WorkbookOptions();
 		}
 	}
 
@@ -54,7 +54,7 @@ internal class FeatureState
 	/// </summary>
 	internal string GetFieldValue(CellFlags flag)
 	{
-		if (context == null || HasFlag(flag))
+		if (Context == null || HasFlag(flag))
 		{
 			return null;
 		}
@@ -63,238 +63,238 @@ internal class FeatureState
 		switch (flag)
 		{
 		case (CellFlags)8L:
-			return context.wah;
+			return Context.Path;
 		case (CellFlags)32L:
-			return context.waj;
+			return Context.Description;
 		case (CellFlags)4L:
-			return context.wag;
+			return Context.Caption;
 		case (CellFlags)16L:
-			return context.wai;
+			return Context.Source;
 		case (CellFlags)64L:
-			return context.wam;
+			return Context.Label;
 		case (CellFlags)128L:
-			return context.wan;
+			return Context.Note;
 		case (CellFlags)256L:
 			// Each nested source is checked level by level so a missing intermediate object yields
 			// null instead of throwing.
-			if (context.wak == null)
+			if (Context.Settings == null)
 			{
 				return null;
 			}
-			return context.wak.srh;
+			return Context.Settings.label;
 		case (CellFlags)140737488355328L:
-			if (context.wak == null || context.wak.srg == null)
+			if (Context.Settings == null || Context.Settings.settings == null)
 			{
 				return null;
 			}
-			return context.wak.srg.lek;
+			return Context.Settings.settings.FourthText;
 		case (CellFlags)8192L:
-			if (context.wak == null || context.wak.srg == null)
+			if (Context.Settings == null || Context.Settings.settings == null)
 			{
 				return null;
 			}
-			return context.wak.srg.lei;
+			return Context.Settings.settings.SecondText;
 		case (CellFlags)16384L:
-			if (context.wak == null || context.wak.srg == null)
+			if (Context.Settings == null || Context.Settings.settings == null)
 			{
 				return null;
 			}
-			return context.wak.srg.lej;
+			return Context.Settings.settings.ThirdText;
 		case (CellFlags)512L:
-			if (context.wak == null || context.wak.srg == null)
+			if (Context.Settings == null || Context.Settings.settings == null)
 			{
 				return null;
 			}
-			return context.wak.srg.leh;
-		// Every case from here through 1073741824 reads from context.wal.zii, so both wal and zii
+			return Context.Settings.settings.FirstText;
+		// Every case from here through 1073741824 reads from Context.Options.CustomProperties, so both wal and zii
 		// must be non-null.
 		case (CellFlags)8589934592L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuo;
+			return Context.Options.CustomProperties.Text04;
 		case (CellFlags)4398046511104L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iux;
+			return Context.Options.CustomProperties.Text13;
 		case (CellFlags)2147483648L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.ium;
+			return Context.Options.CustomProperties.Text02;
 		case (CellFlags)4294967296L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iun;
+			return Context.Options.CustomProperties.Text03;
 		case (CellFlags)274877906944L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iut;
+			return Context.Options.CustomProperties.Text09;
 		case (CellFlags)35184372088832L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iva;
+			return Context.Options.CustomProperties.Text16;
 		case (CellFlags)68719476736L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iur;
+			return Context.Options.CustomProperties.Text07;
 		case (CellFlags)8796093022208L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuy;
+			return Context.Options.CustomProperties.Text14;
 		case (CellFlags)1099511627776L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuv;
+			return Context.Options.CustomProperties.Text11;
 		case (CellFlags)17179869184L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iup;
+			return Context.Options.CustomProperties.Text05;
 		case (CellFlags)137438953472L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.ius;
+			return Context.Options.CustomProperties.Text08;
 		case (CellFlags)549755813888L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuu;
+			return Context.Options.CustomProperties.Text10;
 		case (CellFlags)2199023255552L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuw;
+			return Context.Options.CustomProperties.Text12;
 		case (CellFlags)34359738368L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuq;
+			return Context.Options.CustomProperties.Text06;
 		case (CellFlags)17592186044416L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iuz;
+			return Context.Options.CustomProperties.Text15;
 		case (CellFlags)1073741824L:
-			if (context.wal == null || context.wal.zii == null)
+			if (Context.Options == null || Context.Options.CustomProperties == null)
 			{
 				return null;
 			}
-			return context.wal.zii.iul;
-		// The cases from here on read directly from context.wal and need only wal to be non-null.
+			return Context.Options.CustomProperties.Text01;
+		// The cases from here on read directly from Context.Options and need only wal to be non-null.
 		case (CellFlags)8388608L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zic;
+			return Context.Options.AppName;
 		case (CellFlags)32768L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhu;
+			return Context.Options.Title;
 		case (CellFlags)131072L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhw;
+			return Context.Options.Author;
 		case (CellFlags)67108864L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zif;
+			return Context.Options.Category;
 		case (CellFlags)134217728L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zig;
+			return Context.Options.Manager;
 		case (CellFlags)536870912L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zij;
+			return Context.Options.Version;
 		case (CellFlags)2097152L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zia;
+			return Context.Options.LastAuthor;
 		case (CellFlags)16777216L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zid;
+			return Context.Options.CreatedTime;
 		case (CellFlags)524288L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhy;
+			return Context.Options.Comments;
 		case (CellFlags)4194304L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zib;
+			return Context.Options.RevisionNumber;
 		case (CellFlags)262144L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhx;
+			return Context.Options.Keywords;
 		case (CellFlags)33554432L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zie;
+			return Context.Options.ModifiedTime;
 		case (CellFlags)1048576L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhz;
+			return Context.Options.Template;
 		case (CellFlags)268435456L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zih;
+			return Context.Options.Company;
 		case (CellFlags)65536L:
-			if (context.wal == null)
+			if (Context.Options == null)
 			{
 				return null;
 			}
-			return context.wal.zhv;
+			return Context.Options.Subject;
 		default:
 			return null;
 		}

@@ -169,7 +169,7 @@ internal partial class FormulaPrinter
 							text = text.Replace("\"", "\"\"");
 							if (baseRow == 1)
 							{
-								buffer.Append(EnumTextConverter2.akps(text));
+								buffer.Append(CellTokenMapper.EncodeName(text));
 							}
 							else
 							{

@@ -170,7 +170,7 @@ internal partial class FormulaPrinter
 					string item = Encoding.Unicode.GetString(data, offset + 2, 2 * length).Replace(Environment.NewLine, Environment.NewLine);
 					if (baseRow == 1)
 					{
-						builder.Append(EnumTextConverter2.akps(item));
+						builder.Append(CellTokenMapper.EncodeName(item));
 					}
 					else
 					{

@@ -162,7 +162,7 @@ internal class PivotCacheWriter
         }
         if (value is string)
         {
-            string text = EnumTextConverter2.akps((string)value);
+            string text = CellTokenMapper.EncodeName((string)value);
             bool isError = false;
             if (text != null)
             {

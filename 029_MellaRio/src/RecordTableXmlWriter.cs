@@ -79,7 +79,7 @@ internal class RecordTableXmlWriter
         writer.WriteStartElement(RecordTableEnumerator.b("", num));
         writer.WriteAttributeString(RecordTableEnumerator.b("", num), record.Drive);
         writer.WriteAttributeString(RecordTableEnumerator.b("", num), record.Share);
-        writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.akps(record.Path));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", num), CellTokenMapper.EncodeName(record.Path));
         if (record.Scheme != null && record.Scheme.Length != 0)
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), record.Scheme);

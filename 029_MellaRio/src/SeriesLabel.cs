@@ -12,7 +12,7 @@ internal class SeriesLabel
 		label.Flags.CopyFrom(shape.TextBody()[edge].FillColor);
 		if (label.Flags.IsRelative())
 		{
-			label.Flags.SetMode(ColorMode.Shade, 64);
+			label.Flags.SetMode(ColorMode.Indexed, 64);
 		}
 		label.Label = CellTokenMapper.KindToString(shape.TextBody()[edge].Pattern());
 		label.Bounds = shape.TextBody()[edge].Pattern();
@@ -25,7 +25,7 @@ internal class SeriesLabel
 		label.Flags.CopyFrom(format.FillColor);
 		if (label.Flags.IsRelative())
 		{
-			label.Flags.SetMode(ColorMode.Shade, 64);
+			label.Flags.SetMode(ColorMode.Indexed, 64);
 		}
 		label.Label = CellTokenMapper.KindToString(format.Pattern());
 		label.Bounds = format.Pattern();

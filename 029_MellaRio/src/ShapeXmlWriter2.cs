@@ -13,7 +13,7 @@ internal partial class ShapeXmlWriter2
     private int m_dpiX;
     private DrawingObject m_shape;
     private string m_prefix;
-    private PropertyReader m_properties;
+    private FeatureState m_properties;
     private PictureCache m_pictureCache;
 
     #endregion
@@ -191,7 +191,7 @@ internal partial class ShapeXmlWriter2
     private bool IsConnector(DrawingObject shape)
     {
         if (shape.Offset == null || shape.Offset.Options == null || shape.Offset.Options.Context == null ||
-            !shape.Offset.Options.Context.wcs)
+            !shape.Offset.Options.Context.IsHidden)
             return false;
 
         if (shape.Mode() == ShapeKind.Line)
@@ -818,7 +818,7 @@ internal partial class ShapeXmlWriter2
 
         string name = m_shape.Key();
         if (name != null && name != "")
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.akps(name));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), CellTokenMapper.EncodeName(name));
 
         string description = m_shape.Expression();
         if (description != null && description != "")
@@ -1304,7 +1304,7 @@ internal partial class ShapeXmlWriter2
     {
         if (m_properties == null || m_properties.Context == null)
             return null;
-        return m_properties.ResolveValue(flag);
+        return m_properties.GetFieldValue(flag);
     }
 
     private bool IsModified(FeatureFlags flag)

@@ -16,7 +16,7 @@ internal class SheetInfo
 
     internal bool IsProtected;
 
-    internal PropertyReader Options;
+    internal FeatureState Options;
 
     internal int StartIndex = -1;
 
@@ -30,7 +30,7 @@ internal class SheetInfo
     {
         if (createOptions)
         {
-            Options = new PropertyReader();
+            Options = new FeatureState();
         }
     }
 }

@@ -150,7 +150,7 @@ internal partial class SheetXmlWriter
 
         WriteCellAttributes(writer, font, RecordTableEnumerator.b("", key), workbook);
         writer.WriteStartElement(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), null);
-        writer.WriteString(EnumTextConverter2.akps(text));
+        writer.WriteString(CellTokenMapper.EncodeName(text));
         writer.WriteEndElement();
         writer.WriteEndElement();
     }

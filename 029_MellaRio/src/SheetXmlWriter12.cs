@@ -56,7 +56,7 @@ internal class SheetXmlWriter12
     private void WriteText(XmlTextWriter writer,string text)
     {
         int key=5;
-        string value=EnumTextConverter2.akps(text);
+        string value=CellTokenMapper.EncodeName(text);
         writer.WriteStartElement(RecordTableEnumerator.b("",key));
         if(EnumTextConverter2.IsBlankLine(value))
         {

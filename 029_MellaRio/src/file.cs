@@ -136,7 +136,7 @@ internal partial class CellStyle9 {
 
   internal void MarkChanged(CellFlags flags) {
     if (this.Bounds != null && this.Bounds.Details != null) {
-      this.Bounds.Details.Mark(flags);
+      this.Bounds.Details.SetFlag(flags);
     }
   }
 
