@@ -2,31 +2,31 @@ internal partial class BorderFormat
 {
     internal int Index;
 
-    internal SeriesLabel LeftEdge;
+    internal TextStyle2 LeftEdge;
 
-    internal SeriesLabel TopEdge;
+    internal TextStyle2 TopEdge;
 
-    internal SeriesLabel RightEdge;
+    internal TextStyle2 RightEdge;
 
-    internal SeriesLabel BottomEdge;
+    internal TextStyle2 BottomEdge;
 
-    internal SeriesLabel DiagonalEdge;
+    internal TextStyle2 DiagonalEdge;
 
-    internal SeriesLabel Outline;
+    internal TextStyle2 Outline;
 
-    internal SeriesLabel Inside;
+    internal TextStyle2 Inside;
 
     internal bool IsVisible;
 
     internal bool IsCompact;
 
-    private void ApplyEdge(SeriesLabel edge, ShapeBorderEdge format)
+    private void ApplyEdge(TextStyle2 edge, ShapeBorderEdge format)
     {
-        if (edge.Label != null && edge.Label.Length > 0)
+        if (edge.FontName != null && edge.FontName.Length > 0)
         {
-            format.Pattern(CellTokenMapper.ParseKind(edge.Label));
+            format.Pattern(CellTokenMapper.ParseKind(edge.FontName));
         }
-        format.aybo.fnq(edge.Flags);
+        format.aybo.fnq(edge.Formatting);
     }
 
     internal void ApplyTo(SheetShape shape)
@@ -73,17 +73,17 @@ internal partial class BorderFormat
     internal static BorderFormat FromContext(SheetShape shape)
     {
         BorderFormat format = new BorderFormat();
-        format.LeftEdge = SeriesLabel.FromItem(shape, BorderEdge.Left);
-        format.TopEdge = SeriesLabel.FromItem(shape, BorderEdge.Top);
-        format.RightEdge = SeriesLabel.FromItem(shape, BorderEdge.Right);
-        format.BottomEdge = SeriesLabel.FromItem(shape, BorderEdge.Bottom);
+        format.LeftEdge = TextStyle2.FromItem(shape, BorderEdge.Left);
+        format.TopEdge = TextStyle2.FromItem(shape, BorderEdge.Top);
+        format.RightEdge = TextStyle2.FromItem(shape, BorderEdge.Right);
+        format.BottomEdge = TextStyle2.FromItem(shape, BorderEdge.Bottom);
         if (shape.TextBody().ypj() != null)
         {
-            format.Outline = SeriesLabel.FromSummary(shape.TextBody().ypj());
+            format.Outline = TextStyle2.FromSummary(shape.TextBody().ypj());
         }
         if (shape.TextBody().ypl() != null)
         {
-            format.Inside = SeriesLabel.FromSummary(shape.TextBody().ypl());
+            format.Inside = TextStyle2.FromSummary(shape.TextBody().ypl());
         }
         int borderMode = shape.TextBody().ypp();
         switch (borderMode)
@@ -107,11 +107,11 @@ internal partial class BorderFormat
         }
         if (format.IsVisible)
         {
-            format.DiagonalEdge = SeriesLabel.FromItem(shape, BorderEdge.DiagonalDown);
+            format.DiagonalEdge = TextStyle2.FromItem(shape, BorderEdge.DiagonalDown);
         }
         else if (format.IsCompact)
         {
-            format.DiagonalEdge = SeriesLabel.FromItem(shape, BorderEdge.DiagonalUp);
+            format.DiagonalEdge = TextStyle2.FromItem(shape, BorderEdge.DiagonalUp);
         }
         return format;
     }
@@ -126,7 +126,7 @@ internal partial class BorderFormat
         {
             return true;
         }
-        if (!SeriesLabel.AreEquivalent(first.RightEdge, second.RightEdge) || !SeriesLabel.AreEquivalent(first.LeftEdge, second.LeftEdge) || !SeriesLabel.AreEquivalent(first.TopEdge, second.TopEdge) || !SeriesLabel.AreEquivalent(first.BottomEdge, second.BottomEdge) || !SeriesLabel.AreEquivalent(first.DiagonalEdge, second.DiagonalEdge) || !SeriesLabel.AreEquivalent(first.Outline, second.Outline) || !SeriesLabel.AreEquivalent(first.Inside, second.Inside) || first.IsVisible != second.IsVisible || first.IsCompact != second.IsCompact)
+        if (!TextStyle2.MatchesStyle(first.RightEdge, second.RightEdge) || !TextStyle2.MatchesStyle(first.LeftEdge, second.LeftEdge) || !TextStyle2.MatchesStyle(first.TopEdge, second.TopEdge) || !TextStyle2.MatchesStyle(first.BottomEdge, second.BottomEdge) || !TextStyle2.MatchesStyle(first.DiagonalEdge, second.DiagonalEdge) || !TextStyle2.MatchesStyle(first.Outline, second.Outline) || !TextStyle2.MatchesStyle(first.Inside, second.Inside) || first.IsVisible != second.IsVisible || first.IsCompact != second.IsCompact)
         {
             return false;
         }

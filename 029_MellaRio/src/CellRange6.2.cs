@@ -398,6 +398,8 @@ internal partial class CellRange6
             value;
     }
 
+#if CELLRANGE6_LAYOUT_NAME
+    // Repeats the Name()/Name(string) of CellRange6.cs (the range name m_name, kept in the workbook names).
     public string
         Name()
     {
@@ -412,6 +414,7 @@ internal partial class CellRange6
         name =
             value;
     }
+#endif
 
     internal bool
         HasName()

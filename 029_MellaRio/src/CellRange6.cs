@@ -59,10 +59,12 @@ internal partial class CellRange6
         return m_sheet.Document();
     }
 
-    public string Name
+    public string Name()
     {
-        get { return m_name; }
-        set
+        return m_name;
+    }
+
+    public void Name(string value)
         {
             string name = value.Trim();
             if (name.Length > 255)
@@ -74,7 +76,6 @@ internal partial class CellRange6
             CellRecord record = m_sheet.Context().NamedRanges.GetItem(index);
             record.LoadFormula(m_sheet.Document().RowCount(), range);
         }
-    }
 
     /// <summary>
     /// Returns a <code>String</code> representing the position of this range, with its sheet.

@@ -48,9 +48,9 @@ internal partial class CellTokenMapper
 	{
 		IsReady = true;
 		IsActive = true;
-		akna = "";
+		CachedValue1 = "";
 		CachedValue2 = "";
-		aknc = "";
-		aknd = "";
+		CachedValue3 = "";
+		CachedValue4 = "";
 	}
 }

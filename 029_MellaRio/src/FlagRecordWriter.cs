@@ -225,7 +225,7 @@ internal class FlagRecordWriter : PacketBase
 		if (m_format.IsSet(RecordKind4.FontColor))
 		{
 			// 32767 is the fallback index passed when the color does not resolve.
-			color = m_format.ResolveColor(m_format.Rules().Color(), 32767);
+			color = m_format.ResolveColor(m_format.Rules().formatData, 32767);
 		}
 		Array.Copy(BitConverter.GetBytes(color), 0, data, m_offset + 80, 4);
 		for (int i = 0; i < 4; i++)
@@ -270,26 +270,26 @@ internal class FlagRecordWriter : PacketBase
 		int color = 64;
 		if (m_format.IsSet(RecordKind4.BorderLeft))
 		{
-			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Left).GetLineStyle();
-			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Left).Color, 64);
+			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Left).LineStyle();
+			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Left).line, 64);
 			colors |= color;
 		}
 		if (m_format.IsSet(RecordKind4.BorderRight))
 		{
-			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Right).GetLineStyle() << 4;
-			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Right).Color, 64);
+			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Right).LineStyle() << 4;
+			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Right).line, 64);
 			colors |= color << 7;
 		}
 		if (m_format.IsSet(RecordKind4.BorderTop))
 		{
-			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Top).GetLineStyle() << 8;
-			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Top).Color, 64);
+			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Top).LineStyle() << 8;
+			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Top).line, 64);
 			colors |= color << 16;
 		}
 		if (m_format.IsSet(RecordKind4.BorderBottom))
 		{
-			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Bottom).GetLineStyle() << 12;
-			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Bottom).Color, 64);
+			lineStyles |= (int)m_format.Annotation2().GetBorder(BorderEdge.Bottom).LineStyle() << 12;
+			color = m_format.ResolveColor(m_format.Annotation2().GetBorder(BorderEdge.Bottom).line, 64);
 			colors |= color << 23;
 		}
 		Array.Copy(BitConverter.GetBytes((short)lineStyles), 0, data, m_offset, 2);
@@ -306,7 +306,7 @@ internal class FlagRecordWriter : PacketBase
 		if (m_format.IsSet(RecordKind4.PatternStyle))
 		{
 			// Pattern style occupies the bits from 10 upward of the 16-bit word.
-			pattern |= (int)m_format.PatternKind << 10;
+			pattern |= (int)m_format.PatternKind() << 10;
 		}
 		Array.Copy(BitConverter.GetBytes((short)pattern), 0, data, m_offset, 2);
 

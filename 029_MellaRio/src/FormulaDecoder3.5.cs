@@ -78,32 +78,32 @@ internal partial class FormulaDecoder3
 			ushort row = BitConverter.ToUInt16(data, index + 1);
 			byte column = data[index + 3];
 			Cell3 source = cell.Workbook2().GetCell(row, column);
-			if (source == null || source.Data() == null)
+			if (source == null || source.Handle() == null)
 			{
 				return null;
 			}
-			return DecodeRecordAt(-1, -1, source.Data().GetTokens(), cell.GetRow(), cell.GetColumn(), !source.Data().IsArrayFormula());
+			return ParseFormula(-1, -1, source.Handle().abqy(), cell.GetRow(), cell.GetColumn(), !source.Handle().abqx());
 		}
 		if (data[index] == 2 && data[0] == 5)
 		{
 			ushort row = BitConverter.ToUInt16(data, index + 1);
 			byte column = data[index + 3];
 			Cell3 source = cell.Workbook2().GetCell(row, column, false);
-			if (source.Info == null)
+			if (source.Link == null)
 			{
 				return null;
 			}
 			StringBuilder text = new StringBuilder();
-			CellFormatRecord2 info = source.Info;
+			HyperlinkRecord2 info = source.Link;
 			text.Append(RecordTableEnumerator.Decode("", 0));
-			if (info.IsEmphasized)
+			if (info.HasAddress())
 			{
-				text.Append(info.Address);
+				text.Append(info.FirstCellReference());
 			}
 			text.Append(RecordTableEnumerator.Decode("", 0));
-			if (info.IsPlain())
+			if (info.HasNoAddress())
 			{
-				text.Append(info.EndAddress);
+				text.Append(info.SecondCellReference());
 			}
 			text.Append(RecordTableEnumerator.Decode("", 0));
 			return text.ToString();

@@ -21,7 +21,7 @@ internal partial class PivotCacheWriter
 		{
 			writer.WriteStartDocument(true);
 			writer.WriteStartElement(RecordTableEnumerator.b("窻凹冐冃凅刋冞冿凱刡凿函凡冄刎冂冾刃冘凕", 15));
-			writer.WriteAttributeString(RecordTableEnumerator.b("泦泛注測洷汽沱沩欜欙", 15), CellTokenMapper.akna);
+			writer.WriteAttributeString(RecordTableEnumerator.b("泦泛注測洷汽沱沩欜欙", 15), CellTokenMapper.CachedValue1);
 			WriteRootAttributes(writer);
 			WriteCacheSource(writer);
 			WriteCacheFields(writer);
@@ -644,9 +644,9 @@ internal partial class PivotCacheWriter
 			}
 			if (source.Area != null)
 			{
-				if (source.Area.Name != null && source.Area.Name.Length > 0)
+				if (source.Area.Name() != null && source.Area.Name().Length > 0)
 				{
-					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.Name);
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Area.Name());
 				}
 				else
 				{
@@ -668,9 +668,9 @@ internal partial class PivotCacheWriter
 				writer.WriteStartElement(RecordTableEnumerator.b("横檶檼橅橄橛橘橎檂檾檰橃橅橂橑橄橊橑橍橝檲檾檹檸橚橐橄橛橍", 1));
 				if (source.Area != null)
 				{
-					if (source.Area.Name != null && source.Area.Name.Length > 0)
+					if (source.Area.Name() != null && source.Area.Name().Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.Name);
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Area.Name());
 					}
 					else
 					{
@@ -679,9 +679,9 @@ internal partial class PivotCacheWriter
 				}
 				else if (source.SecondArea != null)
 				{
-					if (source.SecondArea.Name != null && source.SecondArea.Name.Length > 0)
+					if (source.SecondArea.Name() != null && source.SecondArea.Name().Length > 0)
 					{
-						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.SecondArea.Name);
+						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.SecondArea.Name());
 					}
 				}
 				if (source.Name != null && !source.IsQuoted)

@@ -114,7 +114,7 @@ internal class RecordWriter5 : PacketBase
                 // With no format name only 2 bytes were reserved, so exactly two bytes are written
                 // here.
                 data[offset++] = 0;
-                data[offset++] = (byte)format.OutlineLevel;
+                data[offset++] = (byte)format.OutlineLevel();
             }
         }
 
@@ -195,7 +195,7 @@ internal class RecordWriter5 : PacketBase
             // resolved with 32767 as the fallback.
             int color = -1;
             if (format.IsSpecified(RecordKind4.FontColor))
-                color = format.ResolveColor(format.Rules().Color(), 32767);
+                color = format.ResolveColor(format.Rules().formatData, 32767);
 
             Array.Copy(BitConverter.GetBytes(color), 0, data, offset + 80, 4);
             Array.Copy(BitConverter.GetBytes((short)1), 0, data, offset + 116, 2);
@@ -225,7 +225,7 @@ internal class RecordWriter5 : PacketBase
                 flags |= 4u;
 
             if (format.IsSpecified(RecordKind4.Rotation))
-                data[offset + 1] = (byte)format.Rotation;
+                data[offset + 1] = (byte)format.Rotation();
             else
                 flags |= 8u;
 
@@ -238,11 +238,11 @@ internal class RecordWriter5 : PacketBase
                 // byte 4; smaller values go into byte 2, and byte 4 gets 255.
                 if (format.Indent() > 15)
                 {
-                    data[offset + 4] = (byte)format.Indent;
+                    data[offset + 4] = (byte)format.Indent();
                 }
                 else
                 {
-                    data[offset + 2] |= (byte)format.Indent;
+                    data[offset + 2] |= (byte)format.Indent();
                     data[offset + 4] = 255;
                 }
             }
@@ -297,8 +297,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.LeftBorder))
             {
-                lineStyles |= (ushort)(int)format.Annotation2().GetBorder(BorderEdge.Left).LineStyle;
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Left).Color, 64);
+                lineStyles |= (ushort)(int)format.Annotation2().GetBorder(BorderEdge.Left).LineStyle();
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Left).line, 64);
                 colors |= (ushort)color;
             }
             else
@@ -306,8 +306,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.RightBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Right).LineStyle << 4);
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Right).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Right).LineStyle() << 4);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Right).line, 64);
                 colors |= (ushort)(color << 7);
             }
             else
@@ -315,8 +315,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.TopBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Top).LineStyle << 8);
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Top).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Top).LineStyle() << 8);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Top).line, 64);
                 extra |= (uint)color;
             }
             else
@@ -324,8 +324,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.BottomBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Bottom).LineStyle << 12);
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Bottom).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Bottom).LineStyle() << 12);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Bottom).line, 64);
                 extra |= (uint)(color << 7);
             }
             else
@@ -337,8 +337,8 @@ internal class RecordWriter5 : PacketBase
                 // share the same line-style and colour bits in extra, so when both are set their
                 // values are OR-ed together.
                 colors |= 16384;
-                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalDown).LineStyle << 21;
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalDown).Color, 64);
+                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalDown).LineStyle() << 21;
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalDown).line, 64);
                 extra |= (uint)(color << 14);
             }
             else
@@ -347,8 +347,8 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.DiagonalUpBorder))
             {
                 colors |= 32768;
-                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalUp).LineStyle << 21;
-                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalUp).Color, 64);
+                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalUp).LineStyle() << 21;
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalUp).line, 64);
                 extra |= (uint)(color << 14);
             }
             else
@@ -367,7 +367,7 @@ internal class RecordWriter5 : PacketBase
             int patternColors = 0;
 
             if (format.IsSpecified(RecordKind4.PatternStyle))
-                pattern |= (int)format.PatternKind << 10;
+                pattern |= (int)format.PatternKind() << 10;
             else
                 flags |= 65536u;
 

@@ -1,37 +1,42 @@
 using System;
 
-internal class SeriesLabel
+// SeriesLabel is the border-edge holder TextStyle2 (spr.cs) under a second name (same three fields, ColorSpec = ColorValue2);
+// these are its shape-border creators.
+internal partial class TextStyle2
 {
+#if false // repeats of TextStyle2.FontName/Formatting/FontInfo
 	internal string Label;
 	internal ColorSpec Flags = new ColorSpec(false);
 	internal ImageLayer Bounds;
+#endif
 
-	internal static SeriesLabel FromItem(SheetShape shape, BorderEdge edge)
+	internal static TextStyle2 FromItem(SheetShape shape, BorderEdge edge)
 	{
-		SeriesLabel label = new SeriesLabel();
-		label.Flags.CopyFrom(shape.TextBody()[edge].FillColor);
-		if (label.Flags.IsRelative())
+		TextStyle2 label = new TextStyle2();
+		label.Formatting.CopyFrom(shape.TextBody()[edge].FillColor);
+		if (label.Formatting.IsRelative())
 		{
-			label.Flags.SetMode(ColorMode.Indexed, 64);
+			label.Formatting.SetMode(ColorMode.Indexed, 64);
 		}
-		label.Label = CellTokenMapper.KindToString(shape.TextBody()[edge].Pattern());
-		label.Bounds = shape.TextBody()[edge].Pattern();
+		label.FontName = CellTokenMapper.KindToString(shape.TextBody()[edge].Pattern());
+		label.FontInfo = shape.TextBody()[edge].Pattern();
 		return label;
 	}
 
-	internal static SeriesLabel FromSummary(ShapeBorderEdge format)
+	internal static TextStyle2 FromSummary(ShapeBorderEdge format)
 	{
-		SeriesLabel label = new SeriesLabel();
-		label.Flags.CopyFrom(format.FillColor);
-		if (label.Flags.IsRelative())
+		TextStyle2 label = new TextStyle2();
+		label.Formatting.CopyFrom(format.FillColor);
+		if (label.Formatting.IsRelative())
 		{
-			label.Flags.SetMode(ColorMode.Indexed, 64);
+			label.Formatting.SetMode(ColorMode.Indexed, 64);
 		}
-		label.Label = CellTokenMapper.KindToString(format.Pattern());
-		label.Bounds = format.Pattern();
+		label.FontName = CellTokenMapper.KindToString(format.Pattern());
+		label.FontInfo = format.Pattern();
 		return label;
 	}
 
+#if false // repeat of TextStyle2.MatchesStyle
 	internal static bool AreEquivalent(SeriesLabel first, SeriesLabel second)
 	{
 		if (first == null)
@@ -48,4 +53,5 @@ internal class SeriesLabel
 		}
 		return first.Label.Equals(second.Label);
 	}
+#endif
 }

@@ -335,7 +335,7 @@ internal class ShapeTemplate
 		return result;
 	}
 }
-internal class TextStyle2
+internal partial class TextStyle2
 {
 	internal string FontName;
 
