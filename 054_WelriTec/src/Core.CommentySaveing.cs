@@ -160,7 +160,7 @@ internal partial class DocxPackageWriter : IDisposable
         string id = null;
         if (mark.Type == WelriTec.Documents.CommentMarkType.CommentStart)
         {
-            CommentIdRegistry.hnn().Add(mark.CommentId);
+            UniqueIdAllocator.FreeIds.Add(mark.CommentId);
             int tempId = NextSequence();
             id = tempId.ToString();
             GetTextByIndex().Add(mark.CommentId, id);

@@ -149,7 +149,7 @@ internal partial class DocxReader : IDisposable
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {
-                        ReadRowShading(reader, formats.GetCellFormat());
+                        ReadCellFormat(reader, formats.GetCellFormat());
                     }
                 }
             }

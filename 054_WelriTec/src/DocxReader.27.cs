@@ -148,7 +148,7 @@ internal partial class DocxReader : IDisposable
 	{
 		Stream result;
 		bool isSupported;
-		CompoundFileReader compoundReader;
+		CompoundFile2 compoundReader;
 		
 		if (stream == null)
 			throw new ArgumentNullException("src");
@@ -156,11 +156,11 @@ internal partial class DocxReader : IDisposable
 		result = new MemoryStream();
 
 		isSupported = false;
-		compoundReader = doc.OpenCompoundFile( stream );
+		compoundReader = new CompoundFile2( stream );
 		
 		try
 		{
-			EncryptionHeader header = compoundReader.ReadEncryptionHeader();
+			IPathStore header = compoundReader.Root();
 			EncryptionInfo info = new EncryptionInfo();
 			switch ( info.GetEncryptionType( header ) )
 			{

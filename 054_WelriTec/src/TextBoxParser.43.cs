@@ -117,7 +117,7 @@ internal partial class DocxReader : IDisposable
                             ReadTextProperties(reader, (style as TableStyle2).GetRowFormat());
                             break;
                         case 4:
-                            ReadBackground(reader, (style as TableStyle2).GetListFormat());
+                            ReadCellFormat(reader, (style as TableStyle2).GetCellFormat());
                             break;
                         case 5:
                             ReadStyle(reader, style);

@@ -166,8 +166,8 @@ internal partial class VbaProjectReader : sprῪ
         if (data.Length > 0)
         {
             Stream stream = new MemoryStream(data);
-            CompoundFileReader reader = new CompoundFileReader(stream);
-            foreach (DictionaryEntry entry in reader.ᜃ())
+            CompoundStorage reader = new CompoundStorage(stream);
+            foreach (DictionaryEntry entry in reader.Root())
             {
                 byte[] buffer = ExtractContent((Stream)entry.Value);
                 buildInEventItems[(string)entry.Key] = buffer;
@@ -218,8 +218,8 @@ internal partial class VbaProjectReader : sprῪ
                         //Decompress the section.
                         byte[] decompressBytes = ZipCompressionHelper.DecompressLength(bytesVBA, compressionInfo, CompressionMethod.Stored);
                         MemoryStream msDecompress = new MemoryStream(decompressBytes);
-                        CompoundFileReader vbaProject = new CompoundFileReader(msDecompress);
-                        document.VbaMacros = vbaProject.ᜃ();
+                        CompoundStorage vbaProject = new CompoundStorage(msDecompress);
+                        document.VbaMacros = vbaProject.Root();
                     }
                     break;
                 case -268369920:
