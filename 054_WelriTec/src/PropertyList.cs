@@ -56,7 +56,7 @@ internal class PropertyList
     }
     internal void SetDoubleInvariant(string name, double value)
     {
-        this.SetEntry(name, StyleValue.FromNumberInvariant(value));
+        this.SetEntry(name, StyleValue.FromNumber(value));
     }
     internal string GetText(string name)
     {
@@ -125,7 +125,7 @@ internal class PropertyList
         {
             return;
         }
-        this.SetEntry(name, StyleValue.FromDeclaration(name, value));
+        this.SetEntry(name, StyleValue.Parse(name, value));
     }
     private static string TrimValue(string text)
     {
@@ -163,11 +163,11 @@ internal class PropertyList
                         values.SetItemAt(i, PropertyList.GetSide(shorthand, i));
                     }
                 }
-                map["$styleid"] = StyleValue.FromItemList(values);
+                map["$styleid"] = StyleValue.Compact(values);
             }
             else if (found == keys.Length)
             {
-                map.Add("$base", StyleValue.FromItemList(values));
+                map.Add("$base", StyleValue.Compact(values));
                 for (int i = 0; i < keys.Length; i++)
                 {
                     map.Remove(keys[i]);

@@ -129,7 +129,7 @@ internal class ShapeProperties
 	/// </summary>
 	internal void Commit()
 	{
-		SettingsStore tmpExtraction;
+		PropertyList tmpExtraction;
 
 		if (this.propertyCount <= 0)
 			return;
@@ -138,25 +138,25 @@ internal class ShapeProperties
 		writer.WriteStartElement(Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textPathOn, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 
-		tmpExtraction = new SettingsStore();
+		tmpExtraction = new PropertyList();
 		if (StringHelper.HasValue(this.fontFamily))
 		{
-			tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), string.Format(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontFamily));
+			tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), string.Format(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontFamily));
 		}
 
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontSize);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontWeight);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontStyle);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontVariant);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.alignment);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.spacing);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.reverseRows);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.rotateLetters);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.kerning);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.tight);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.normalize);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.shadow);
-		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textDecoration);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontSize);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontWeight);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontStyle);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontVariant);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.alignment);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.spacing);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.reverseRows);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.rotateLetters);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.kerning);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.tight);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.normalize);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.shadow);
+		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textDecoration);
 
 		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), PropertyFormatter.FormatStyleProperty(tmpExtraction));
 		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitPath, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
