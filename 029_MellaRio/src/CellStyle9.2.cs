@@ -69,10 +69,10 @@ internal partial class CellStyle9
 	{
 		if (source.Bounds != null)
 		{
-			this.Bounds = new ExportState();
+			this.Bounds = new SheetInfo();
 			this.Bounds.Name = source.Bounds.Name;
-			this.Bounds.Value = source.Bounds.Value;
-			this.Bounds.RowIndex = source.Bounds.RowIndex;
+			this.Bounds.SheetTitle = source.Bounds.SheetTitle;
+			this.Bounds.StartIndex = source.Bounds.StartIndex;
 		}
 		this.Payload = FormulaCodec.ExtractRange(source.GetFormat(), this.GetFormat(), source.Payload, 0, 0, 0);
 		this.GetView().CopyChunksFrom(source.GetView());

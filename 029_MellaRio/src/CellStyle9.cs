@@ -3,7 +3,7 @@ using System.Web;
 
 internal partial class CellStyle9
 {
-    internal ExportState Bounds;
+    internal SheetInfo Bounds;
 
     internal string formulaText;
 

@@ -157,7 +157,7 @@ internal class FlagRecordWriter : PacketBase
 		if (m_format.IsSet(RecordKind4.FontHeight))
 		{
 			// Height is stored in twentieths of a point, so a size of 11 gives 220.
-			Array.Copy(BitConverter.GetBytes(m_format.Rules().GetSize() * 20), 0, data, m_offset + 64, 4);
+			Array.Copy(BitConverter.GetBytes(m_format.Rules().Size() * 20), 0, data, m_offset + 64, 4);
 		}
 		else
 		{
@@ -199,7 +199,7 @@ internal class FlagRecordWriter : PacketBase
 		byte underline = 255;
 		if (m_format.IsSet(RecordKind4.FontUnderline))
 		{
-			switch (m_format.Rules().GetUnderline())
+			switch (m_format.Rules().UnderlineKind())
 			{
 				case MellaRio.FontUnderlineType.Single:
 					underline = 1;
@@ -311,11 +311,11 @@ internal class FlagRecordWriter : PacketBase
 		Array.Copy(BitConverter.GetBytes((short)pattern), 0, data, m_offset, 2);
 
 		bool foreFlag = false;
-		int foreColor = m_format.FillProps.GetColorIndex(m_format.Workbook, 64, out foreFlag);
+		int foreColor = m_format.ResolveColorFlagged(m_format.FillProps, 64, out foreFlag);
 		colors |= foreColor;
 
 		bool backFlag = false;
-		int backColor = m_format.BackgroundProps.GetColorIndex(m_format.Workbook, 65, out backFlag);
+		int backColor = m_format.ResolveColorFlagged(m_format.BackgroundProps, 65, out backFlag);
 		// Foreground index in the low 7 bits, background shifted 7; the sum is cut to 16 bits.
 		colors |= backColor << 7;
 

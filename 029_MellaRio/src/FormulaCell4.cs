@@ -34,11 +34,11 @@ internal class FormulaCell4
 
 	internal void SetFormula(int index, string formula)
 	{
-		WorkbookContext context = Book.Workbook.Context;
-		context.SetCurrentName(this);
+		WorkbookContext context = Book.Workbook.Document;
+		context.SetFormulaSource(this);
 		sheetIndex = index;
 		CompiledFormula = context.rhn().EncodeFormulaText(formula, 0, 0, GridlineMode.None, OperandKind.Reference, false, false);
-		context.SetCurrentName(null);
+		context.SetFormulaSource(null);
 		formulaText = formula;
 	}
 
@@ -48,7 +48,7 @@ internal class FormulaCell4
 		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
-		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates().GetSpan(0).EndValue];
+		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates()[0].EndValue];
 		object payload = state.Payload;
 		string text = "";
 		if (payload != null)
@@ -77,7 +77,7 @@ internal class FormulaCell4
 		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
-		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates().GetSpan(0).EndValue];
+		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates()[0].EndValue];
 		if (includeBook)
 		{
 			string bookName = record.Name;
@@ -155,7 +155,7 @@ internal class FormulaCell4
 				CellReference3 cellReference = areas.GetItem(num3);
 				for (int num4 = 0; num4 < cellReference.EnsureCoordinates().Count; num4++)
 				{
-					GridSpan span = cellReference.EnsureCoordinates().GetSpan(num4);
+					GridSpan span = cellReference.EnsureCoordinates()[num4];
 					if (span.EndValue == num2)
 					{
 						result = num3;
@@ -182,10 +182,10 @@ internal class FormulaCell4
 			{
 				if (CompiledFormula != null)
 				{
-					WorkbookContext context = Book.Workbook.Context;
-					context.SetCurrentName(this);
-					string text = context.GetFormatter().Format(0, CompiledFormula, 0, 0, false);
-					context.SetCurrentName(null);
+					WorkbookContext context = Book.Workbook.Document;
+					context.SetFormulaSource(this);
+					string text = context.rfp().amfs(0, CompiledFormula, 0, 0, false);
+					context.SetFormulaSource(null);
 					result = text;
 				}
 				else

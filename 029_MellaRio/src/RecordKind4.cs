@@ -102,6 +102,10 @@ internal enum RecordKind4
 	FillForeColor = ForeColor,
 	Border = Borders,
 	PatternStyle = Pattern,
+	// The DXF fill writers (FlagRecordWriter, RecordWriter5) pair PatternForeColor with FillProps (index 64) and
+	// PatternBackColor with the second colour (index 65).
+	PatternForeColor = FillForeground,
+	PatternBackColor = FillBackground,
 	DiagonalLine = DiagonalLines,
 	// The font writers' names for the font properties FontInfo2.ShouldNotify answers (bold is the weight).
 	Name = FontName,

@@ -171,7 +171,7 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.FontUnderline))
             {
                 byte underline = 0;
-                switch (format.Rules().Underline)
+                switch (format.Rules().UnderlineKind())
                 {
                     case MellaRio.FontUnderlineType.Single:
                         underline = 1;

@@ -15,13 +15,13 @@ internal partial class SheetExporter
 
     internal int GetOrAssignIndex(CellStyle9 cell)
     {
-        if (cell.Bounds == null || cell.Bounds.akrt == -1)
+        if (cell.Bounds == null || cell.Bounds.EndIndex == -1)
         {
             int v = SequenceNumber;
             SequenceNumber = v + 1;
             return v;
         }
-        return cell.Bounds.akrt;
+        return cell.Bounds.EndIndex;
     }
 
     internal ArrayList Entries = new ArrayList();
@@ -97,7 +97,7 @@ internal partial class SheetExporter
         int index = 0;
         foreach (CellStyle9 cell in context)
         {
-            if (cell.Bounds != null && cell.Bounds.akrn != null)
+            if (cell.Bounds != null && cell.Bounds.Name != null)
                 continue;
 
             if (cell.Source() == RecordKind.Picture)
@@ -105,7 +105,7 @@ internal partial class SheetExporter
                 Picture2 picture = (Picture2)cell;
                 if (picture.Label() != null && picture.Label().Length > 0)
                     continue;
-                if (cell.Bounds == null || cell.Bounds.akrs == null)
+                if (cell.Bounds == null || cell.Bounds.Path == null)
                 {
                     if (picture.IsPrinted())
                     {
@@ -176,9 +176,9 @@ internal partial class SheetExporter
     {
         if (cell.Bounds == null)
             return;
-        if (cell.Bounds.akrt < SequenceNumber)
+        if (cell.Bounds.EndIndex < SequenceNumber)
             return;
-        SequenceNumber = cell.Bounds.akrt + 1;
+        SequenceNumber = cell.Bounds.EndIndex + 1;
     }
 
     private void AddPart(Worksheet2 sheet)

@@ -45,7 +45,7 @@ internal partial class SheetXmlWriter7
 		{
 			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), GetFormulaReference(shape));
-			if (shape.Bounds != null && shape.Bounds.akrx != null && shape.Bounds.akrx.ivg(CellFlags.HasFill))
+			if (shape.Bounds != null && shape.Bounds.Options != null && shape.Bounds.Options.HasFlag(CellFlags.HasFill))
 			{
 				AddAttribute(shapeElement, RecordTableEnumerator.b("", key), shape.Appearance.aarj() + RecordTableEnumerator.b("", key));
 			}
@@ -261,14 +261,14 @@ internal partial class SheetXmlWriter7
 
 	private int ResolveRowIndex(CellStyle9 shape)
 	{
-		if (shape.Bounds == null || shape.Bounds.akrp == -1)
+		if (shape.Bounds == null || shape.Bounds.StartIndex == -1)
 		{
 			return apis++;
 		}
-		if (apis <= shape.Bounds.akrp)
+		if (apis <= shape.Bounds.StartIndex)
 		{
-			apis = shape.Bounds.akrp + 1;
+			apis = shape.Bounds.StartIndex + 1;
 		}
-		return shape.Bounds.akrp;
+		return shape.Bounds.StartIndex;
 	}
 }

@@ -76,7 +76,7 @@ internal partial class SheetXmlWriter7 {
 
    private CellStyle9 FindEntry(string first, string second) {
       foreach (CellStyle9 entry in apid.Source.juv()) {
-         if (entry.Bounds != null && entry.Bounds.akrn == first && entry.Bounds.akro == second) {
+         if (entry.Bounds != null && entry.Bounds.Name == first && entry.Bounds.SheetTitle == second) {
             return entry;
          }
       }

@@ -56,11 +56,11 @@ internal class StyleSheetBuilder
 	internal void AddDefaultStyle()
 	{
 		BorderFormat fill = new BorderFormat();
-		fill.TopEdge = new SeriesLabel();
-		fill.BottomEdge = new SeriesLabel();
-		fill.LeftEdge = new SeriesLabel();
-		fill.RightEdge = new SeriesLabel();
-		fill.DiagonalEdge = new SeriesLabel();
+		fill.TopEdge = new TextStyle2();
+		fill.BottomEdge = new TextStyle2();
+		fill.LeftEdge = new TextStyle2();
+		fill.RightEdge = new TextStyle2();
+		fill.DiagonalEdge = new TextStyle2();
 		fill.Index = this.Borders.Add(fill);
 	}
 

@@ -427,20 +427,20 @@ partial class StylesheetWriter
         }
         writer.WriteEndElement();
     }
-    private void WriteBorderEdge(XmlTextWriter writer, SeriesLabel edge, string elementName)
+    private void WriteBorderEdge(XmlTextWriter writer, TextStyle2 edge, string elementName)
     {
         if(edge == null)
         {
             return;
         }
         writer.WriteStartElement(elementName);
-        if(edge.Label != null && edge.Label != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16))
+        if(edge.FontName != null && edge.FontName != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16))
         {
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), edge.Label);
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), edge.FontName);
         }
-        if(!edge.Flags.IsRelative())
+        if(!edge.Formatting.IsRelative())
         {
-            WriteColorElement(writer, edge.Flags, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
+            WriteColorElement(writer, edge.Formatting, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
         }
         writer.WriteEndElement();
     }

@@ -135,8 +135,8 @@ internal partial class CellStyle9 {
   }
 
   internal void MarkChanged(CellFlags flags) {
-    if (this.Bounds != null && this.Bounds.Details != null) {
-      this.Bounds.Details.SetFlag(flags);
+    if (this.Bounds != null && this.Bounds.Options != null) {
+      this.Bounds.Options.SetFlag(flags);
     }
   }
 
