@@ -126,11 +126,11 @@ internal partial class DocxReader
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
-                    ReadTableWrap(reader, table);
+                    ReadTextWrapping(reader, table);
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
-                    ReadRowShading(reader, rowFormat);
+                    ReadBackground(reader, rowFormat);
                 }
                 else if (name == WelriTec.BookmarkStart.b("", 4))
                 {
@@ -146,7 +146,7 @@ internal partial class DocxReader
                 }
                 else if (reader.LocalName != string.Empty && !(owner is TableRow))
                 {
-                    if (hasContent)
+                    if (formatRevisionEnabled)
                     {
                         table.TrackTblFormat.NodeArray2010.Add((Stream)CaptureNodeToStream(reader));
                     }
@@ -172,7 +172,7 @@ internal partial class DocxReader
 
     private void ReadRowRevision(XmlReader reader, RowFormat format, IDocumentObject owner)
     {
-        hasContent = true;
+        formatRevisionEnabled = true;
         string author = reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]);
         DateTime date = XmlDateConverter.ToDateTime(reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]));
         RowFormat oldFormat = new RowFormat(document);
@@ -182,7 +182,7 @@ internal partial class DocxReader
         reader.Read();
         SkipWhitespaceNodes(reader);
         ReadTableElement(reader, owner);
-        hasContent = false;
+        formatRevisionEnabled = false;
     }
 
     private void SkipElement2(XmlReader reader)
@@ -225,7 +225,7 @@ internal partial class DocxReader
 
         int num = int.Parse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         WelriTec.Documents.Convertors.TableStyleOptions tableOptions = (WelriTec.Documents.Convertors.TableStyleOptions)(num ^ 1536);
-        if (hasContent)
+        if (formatRevisionEnabled)
         {
             (table.TableFormat.FormatRevision.ᜀ() as RowFormat).TableOption = tableOptions;
         }

@@ -197,7 +197,7 @@ internal partial class StyleValue
         if (!IsListProperty(propertyName))
             return new StyleValue(value);
 
-        Regex regex = StringHelper.nnn(propertyName, WelriTec.BookmarkStart.b("", 15)) ? regExp2 : regExp1;
+        Regex regex = SupportUtils.IsEqualText(propertyName, WelriTec.BookmarkStart.b("", 15)) ? regExp2 : regExp1;
         MatchCollection matches = regex.Matches(value);
         ItemList2 list = new ItemList2(matches.Count);
         foreach (Match match in matches)

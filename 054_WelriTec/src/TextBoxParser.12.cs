@@ -8,6 +8,7 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
+#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadChildElements/ReadRowFormatRevision/ReadTableLookOption: repeats of DocxReader.6.3 ReadTableElement/ReadRowRevision/ReadTableOptions (the w:tblPr reader the docx load reaches, DocxReader.8.2); named by nothing else (WT216 S27)
 	private void ReadChildElements(XmlReader reader, IDocumentObject owner)
 	{
 		int stringKey = 4;
@@ -222,6 +223,7 @@ internal partial class DocxReader : IDisposable
 			table.TableFormat.TableOption = tableOption;
 		}
 	}
+#endif
 
 	private bool IsKnownTableElement(string val)
 	{
@@ -232,6 +234,7 @@ internal partial class DocxReader : IDisposable
 			|| val == BookmarkStart.b("", stringKey);
 	}
 
+#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadLookFlag/ReadCellMargins: repeats of DocxReader.6.3 ReadLookFlags/ReadCellPaddings; named by nothing built (WT216 S27)
 	private string ReadLookFlag(XmlReader reader, string name)
 	{
 		int stringKey = 14;
@@ -338,4 +341,5 @@ internal partial class DocxReader : IDisposable
 			reader.Read();
 		}
 	}
+#endif
 }

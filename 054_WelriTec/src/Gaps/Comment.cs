@@ -12,6 +12,8 @@ namespace WelriTec.Fields
 
 		private Body m_body;
 
+		private WelriTec.Collections.ParagraphItemCollection m_items;
+
 		public Comment(Document doc)
 			: base(doc)
 		{
@@ -45,11 +47,20 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
-		/// The paragraphs and tables of the comment's text.
+		/// The commented range: the paragraph items the comment covers, which stay in their paragraphs (the readers
+		/// DocxReader, SubdocumentWriters add to it, the writers Core.CommentySaveing, RtfExporter.20 write it between
+		/// the range marks). The comment's own text is <see cref="Body" />.
 		/// </summary>
-		public WelriTec.Collections.DocumentObjectCollection Items
+		public WelriTec.Collections.ParagraphItemCollection Items
 		{
-			get { return Body.ChildObjects; }
+			get
+			{
+				if (m_items == null)
+				{
+					m_items = new WelriTec.Collections.ParagraphItemCollection(Document, true);
+				}
+				return m_items;
+			}
 		}
 
 		/// <summary>
@@ -68,6 +79,7 @@ namespace WelriTec.Fields
 			clone.m_format.Initial = m_format.Initial;
 			clone.m_format.DateTime = m_format.DateTime;
 			clone.m_body = null;
+			clone.m_items = null;
 			if (m_body != null)
 			{
 				clone.m_body = (Body)m_body.Clone();

@@ -20,6 +20,12 @@ namespace WelriTec.Collections
 		}
 
 		/// <summary>
+		/// True for a view of items that belong elsewhere (a comment's commented range): adding or removing an item
+		/// leaves its owner and its place in its own paragraph as they are.
+		/// </summary>
+		internal bool KeepsItemOwners { get; set; }
+
+		/// <summary>
 		/// The node whose children these are (null for a holder that belongs to no node).
 		/// </summary>
 		internal DocumentObject Owner
@@ -56,7 +62,7 @@ namespace WelriTec.Collections
 			{
 				throw new ArgumentException("This collection does not take " + item.GetType().Name + " items.");
 			}
-			if (item.Owner != null && item.Owner.ChildObjects != null)
+			if (!KeepsItemOwners && item.Owner != null && item.Owner.ChildObjects != null)
 			{
 				DocumentObjectCollection old = item.Owner.ChildObjects;
 				int oldIndex = old.IndexOf(item);
@@ -70,6 +76,10 @@ namespace WelriTec.Collections
 				}
 			}
 			InnerList.Insert(index, item);
+			if (KeepsItemOwners)
+			{
+				return;
+			}
 			item.SetOwner(OwnerBase != null ? OwnerBase : Document);
 			OnInsertComplete(index, item);
 		}
@@ -97,6 +107,10 @@ namespace WelriTec.Collections
 		{
 			DocumentObject item = this[index];
 			InnerList.RemoveAt(index);
+			if (KeepsItemOwners)
+			{
+				return;
+			}
 			item.SetOwner(item.Document, null);
 			OnRemoveComplete(index, item);
 		}

@@ -8,7 +8,7 @@ internal partial class DocxReader
 {
 	private bool InFormatRevision;
 	private bool fieldActive;
-	private bool hasContent;
+	// hasContent: joined with the own DocxReader.26 formatRevisionEnabled (the w:tblPrChange flag) (WT216 S27)
 	private bool hasThemeFonts;
 	private bool hasEmbeddedFlag;
 	private bool hasSectionCount;

@@ -1022,6 +1022,7 @@ internal partial class DocxReader
         }
     }
 
+#if WELRITEC_GAP_READTABLEWRAP // repeat of TextBoxParser.13 ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 now names (WT216 S27)
 	// from WordXmlReader.5.3.cs
     private void ReadTableWrap( XmlReader reader, Table table )
     {
@@ -1039,6 +1040,7 @@ internal partial class DocxReader
         if ( value == BookmarkStart.b( "around", 16 ) )
             format.Positioning.TableOverlap = false;
     }
+#endif
 
 
 	// from spr_.22.cs (class sprἭ, another rendering of this reader)
