@@ -1,11 +1,10 @@
 // Session 27 WT210. Written from its callers (PropertyList, ShapeZOrderWriter, CodeNameTables, BinarySerializer, RecordState;
-// ListStr as BookmarkTable, SettingsStore as SortedEntries): the sorted keyed table with a (bool) constructor that
+// ListStr as BookmarkTable): the sorted keyed table with a (bool) constructor that
 // no folder declares. The built fragments CaseInsensitiveSortedList/KeyedSortedList/SortedItemList/SortedIndexList/
 // OrdinalSortedList (054, 055) held only its default constructor `: this(true)`; twins KindCatalog/ImageEncoder construct
 // the name lookups (file extensions) with false, the name-keyed tables with true: true keeps keys case-sensitive, false
 // ignores case (the code's own CaseInsensitiveComparer). Keys are strings or ints (BinarySerializer keys its records by code).
 global using BookmarkTable = AttributeMap;
-global using SortedEntries = AttributeMap;
 
 using System.Collections;
 
