@@ -909,7 +909,7 @@ internal class EmbeddedChartLoader
 			this.cache.Items = new EntryList2();
 		}
 		this.cache.Items.Add(formula);
-		formula.SheetIndex(BitConverter.ToInt32(this.buffer, 0));
+		formula.SheetIndex = BitConverter.ToInt32(this.buffer, 0);
 		int offset = 4;
 		int length = BitConverter.ToInt32(this.buffer, offset);
 		if (length > 0)
@@ -918,9 +918,9 @@ internal class EmbeddedChartLoader
 			{
 				throw new ArgumentOutOfRangeException("length");
 			}
-			formula.ahry = new byte[length];
-			Array.Copy(this.buffer, offset + 4, formula.ahry, 0, length);
-			formula.SetText(formula.Formula());
+			formula.CompiledFormula = new byte[length];
+			Array.Copy(this.buffer, offset + 4, formula.CompiledFormula, 0, length);
+			formula.SetText(formula.Formula);
 		}
 		formula.Tokens = new RecordFlags2();
 		this.ReadFormulaOptions(formula.Tokens);

@@ -236,7 +236,7 @@ internal class PackageLoader
 
             for (int entryIndex = 0; entryIndex < entries.Count; entryIndex++)
             {
-                FormulaCell4 formula = entries.aqxr(entryIndex);
+                FormulaCell4 formula = entries[entryIndex];
                 CellFormat6 cell = (CellFormat6)formula.Tokens.aluz[0];
 
                 if (cell.Span() != field.index)
@@ -249,7 +249,7 @@ internal class PackageLoader
                 else if (field.kind == MellaRio.AxisTypes.Data)
                     cell.Packed = 8;
 
-                formula.SetFormula(formula.SheetIndex(), formula.GetText());
+                formula.SetFormula(formula.SheetIndex, formula.GetText());
             }
         }
     }

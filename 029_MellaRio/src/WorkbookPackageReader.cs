@@ -187,7 +187,7 @@ internal class WorkbookPackageReader
             EntryList2 formulas = scanner.Data.Items;
             for (int formulaIndex = 0; formulaIndex < formulas.Count; formulaIndex++)
             {
-                FormulaCell4 cell = formulas.aqxr(formulaIndex);
+                FormulaCell4 cell = formulas[formulaIndex];
                 CellFormat6 format = (CellFormat6)cell.Tokens.aluz[0];
                 if (format.Span() != field.index)
                 {
@@ -207,7 +207,7 @@ internal class WorkbookPackageReader
                     format.Packed = 8;
                 }
 
-                cell.SetFormula(cell.SheetIndex(), cell.GetText());
+                cell.SetFormula(cell.SheetIndex, cell.GetText());
             }
         }
     }
