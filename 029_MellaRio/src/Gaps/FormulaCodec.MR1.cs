@@ -2,7 +2,7 @@
 // their arguments; each forwards to the member that does the work.
 internal partial class FormulaCodec
 {
-	// Formula text to token bytes (CellWriter, Formula4).
+	// Formula text to token bytes (CellWriter; the out Formula4).
 	internal byte[] khs(string formula, int row, int column, ParseOptions options, ValueKind valueKind, bool isShared, bool validate)
 	{
 		return CompileFormula(formula, row, column, options, valueKind, isShared, validate);
