@@ -147,10 +147,10 @@ internal partial class DocxReader : IDisposable
             }
             return null;
         }
-        if (fieldActive)
+        if (fieldBegun)
         {
             ProcessFieldContent(reader, paragraphItems);
-            fieldActive = false;
+            fieldBegun = false;
             return textRange;
         }
         string text = ReadElementText(reader);
@@ -298,13 +298,13 @@ internal partial class DocxReader : IDisposable
         }
         background.Type = ((attribute == "background") ? BackgroundType.Texture : BackgroundType.Picture);
         string text = ResolveValue(attribute2, false, false);
-        if (FieldIndexes().ContainsKey(text))
+        if (Counters.ContainsKey(text))
         {
-            background.ImageRecord = document.Images.GetImageRecord(FieldIndexes()[text]);
+            background.ImageRecord = document.Images.GetImageRecord(Counters[text]);
             return;
         }
         background.ImageBytes = ReadImageData(text);
-        FieldIndexes().Add(text, background.ImageRecord.GetImageIndex());
+        Counters.Add(text, background.ImageRecord.GetImageIndex());
     }
 
     private IStructureDocument GetStructureBody(IDocumentObject documentObject)

@@ -16,7 +16,7 @@ internal partial class DocxReader : IDisposable
 		SectionFormat sectionFormat = null;
 		if (isSection)
 		{
-			if (InFormatRevision)
+			if (inHeaderFooter)
 			{
 				sectionFormat = document.LastSection.SectPr.FormatRevision.ᜀ() as SectionFormat;
 			}

@@ -105,14 +105,14 @@ internal partial class DocxReader : System.IDisposable {
                     string themeFont = GetAttributeOrDefault(reader, WelriTec.BookmarkStart.b("", 3), attributeNames[WelriTec.BookmarkStart.b("", 3)]);
                     if (!string.IsNullOrEmpty(themeFont) && !IsTableAttribute(themeFont))
                     {
-                        hasThemeFonts = true;
+                        HasPendingNode = true;
                     }
                     break;
                 case 8:
                     string embeddedValue = GetAttributeOrDefault(reader, WelriTec.BookmarkStart.b("", 3), attributeNames[WelriTec.BookmarkStart.b("", 3)]);
                     if (!string.IsNullOrEmpty(embeddedValue) && !IsTableAttribute(embeddedValue))
                     {
-                        hasEmbeddedFlag = true;
+                        IsCompatibilityMode = true;
                     }
                     break;
                 case 9:
@@ -189,7 +189,7 @@ internal partial class DocxReader : System.IDisposable {
                     }
                     break;
                 case 24:
-                    hasSectionCount = true;
+                    HasHeaderFooterSection = true;
                     if (document.Sections.Count != 0)
                     {
                         document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = true;

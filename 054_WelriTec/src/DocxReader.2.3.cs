@@ -134,8 +134,8 @@ internal partial class DocxReader : IDisposable
 			if (section.PageSetup.PageBorderOffsetFrom == PageBorderOffsetFrom.Text)
 			{
 				section.PageSetup.AlignBordersAndEdges = fix;
-				section.PageSetup.PageBorderIncludeFooter = hasEmbeddedFlag;
-				section.PageSetup.PageBorderIncludeHeader = hasThemeFonts;
+				section.PageSetup.PageBorderIncludeFooter = IsCompatibilityMode;
+				section.PageSetup.PageBorderIncludeHeader = HasPendingNode;
 			}
 			if (currentStyle != null)
 			{
@@ -153,7 +153,7 @@ internal partial class DocxReader : IDisposable
 				}
 			}
 		}
-		if (hasSectionCount && document.Sections.Count != 0)
+		if (HasHeaderFooterSection && document.Sections.Count != 0)
 		{
 			document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = true;
 		}

@@ -66,9 +66,9 @@ internal partial class DocxReader : IDisposable
 
 	private Dictionary<string, DictionaryEntry> LoadEntries(string name)
 	{
-		if (NestedFieldData().ContainsKey(name))
+		if (NestedEntries.ContainsKey(name))
 		{
-			return NestedFieldData()[name];
+			return NestedEntries[name];
 		}
 		FolderNode folder = this.document.DocxPackage.OpenFolder("a" + 3);
 		if (!folder.Links().ContainsKey("a" + 3 + name))
@@ -84,8 +84,8 @@ internal partial class DocxReader : IDisposable
 		System.Xml.XmlReader reader = XmlReaderFactory.CreateReader(link.GetStream());
 		Dictionary<string, DictionaryEntry> dictionary = new Dictionary<string, DictionaryEntry>();
 		this.ReadEntries(reader, dictionary);
-		NestedFieldData().Add(name, dictionary);
-		return NestedFieldData()[name];
+		NestedEntries.Add(name, dictionary);
+		return NestedEntries[name];
 	}
 
 	private float ParseLength2(string value)

@@ -328,13 +328,13 @@ internal partial class DocxReader : IDisposable
 				string str2 = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
 				string str3 = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
 				string str4 = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
-				if (!string.IsNullOrEmpty(str2) && this.CommentIndex().ContainsKey(str2))
+				if (!string.IsNullOrEmpty(str2) && this.CommentsByName.ContainsKey(str2))
 				{
-					this.CommentIndex()[str2].MarkCommentDone(this.IsTableAttribute(str4));
-					if (!string.IsNullOrEmpty(str3) && this.CommentIndex().ContainsKey(str3))
+					this.CommentsByName[str2].MarkCommentDone(this.IsTableAttribute(str4));
+					if (!string.IsNullOrEmpty(str3) && this.CommentsByName.ContainsKey(str3))
 					{
-						Comment comment = this.CommentIndex()[str3];
-						Comment comment2 = this.CommentIndex()[str2];
+						Comment comment = this.CommentsByName[str3];
+						Comment comment2 = this.CommentsByName[str2];
 						comment.ReplyToComment(comment2);
 					}
 				}
@@ -357,9 +357,9 @@ internal partial class DocxReader : IDisposable
 		{
 			items.Add(item);
 		}
-		if (this.Comments().ContainsKey(id))
+		if (this.CommentsById.ContainsKey(id))
 		{
-			this.CommentStack().Push(this.Comments()[id]);
+			this.OpenComments.Push(this.CommentsById[id]);
 		}
 		if (this.CommentRangeIndex.Contains(num))
 		{

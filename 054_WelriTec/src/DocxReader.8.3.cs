@@ -154,7 +154,7 @@ internal partial class DocxReader : IDisposable
             return;
         }
         Field field = CreateField(text);
-        if (fieldActive || CurrentField == null || (IsFormField() && field == CurrentField))
+        if (fieldBegun || CurrentField == null || (IsFormField() && field == CurrentField))
         {
             if (field.Type != FieldType.FieldMergeField)
             {

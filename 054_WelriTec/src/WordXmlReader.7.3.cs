@@ -116,7 +116,7 @@ internal partial class DocxReader : IDisposable
 					case "_element1f69":
 					case "_element_07":
 						ProcessFieldContent(reader, items);
-						fieldActive = false;
+						fieldBegun = false;
 						break;
 					case "_element49ac":
 					case "_element98dd":
@@ -176,9 +176,9 @@ internal partial class DocxReader : IDisposable
 					case "_element_15":
 					{
 						string commentKey = reader.GetAttribute("_attribute_05", attributeNames["_namespace_05"]);
-						if (Comments().ContainsKey(commentKey))
+						if (CommentsById.ContainsKey(commentKey))
 						{
-							paragraphBase = Comments()[commentKey];
+							paragraphBase = CommentsById[commentKey];
 							int commentId = (paragraphBase as Comment).Format.CommentId;
 							if (CommentRangeIndex.Contains(commentId))
 							{

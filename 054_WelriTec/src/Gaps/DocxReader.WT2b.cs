@@ -550,9 +550,9 @@ internal partial class DocxReader
 	{
 		byte[] bytes = null;
 		string key = ResolveImageName(fileName, usePrefixEntries, useDefaultEntries);
-		if (FieldIndexes().ContainsKey(key))
+		if (Counters.ContainsKey(key))
 		{
-			docPicture.SetImageRecord(document.Images.ᜀ(FieldIndexes()[key]));
+			docPicture.SetImageRecord(document.Images.ᜀ(Counters[key]));
 			ImageData imageRecord = docPicture.ImageRecord;
 			imageRecord.SetRevision(imageRecord.GetRevision() + 1);
 			return;
@@ -561,7 +561,7 @@ internal partial class DocxReader
 		if (bytes != null && bytes.Length > 0)
 		{
 			docPicture.LoadImage(bytes);
-			FieldIndexes().Add(key, docPicture.ImageRecord.GetImageIndex());
+			Counters.Add(key, docPicture.ImageRecord.GetImageIndex());
 		}
 		bytes = null;
 	}
@@ -1177,9 +1177,9 @@ internal partial class DocxReader
 	// from (out-of-build copy) DocxReader.25.cs
     private Dictionary<string, DictionaryEntry> LoadRelationships(string uri)
     {
-        if (NestedFieldData().ContainsKey(uri))
+        if (NestedEntries.ContainsKey(uri))
         {
-            return NestedFieldData()[uri];
+            return NestedEntries[uri];
         }
         DocxPart packagePart = document.DocxPackage.GetPart("/docProps");
         if (!packagePart.GetItems().ContainsKey("/docProps" + uri))
@@ -1191,8 +1191,8 @@ internal partial class DocxReader
         XmlReader xmlReader = XmlReaderFactory.Create(part.GetStream());
         Dictionary<string, DictionaryEntry> dictionary = new Dictionary<string, DictionaryEntry>();
         ReadCustomProperties(xmlReader, dictionary);
-        NestedFieldData().Add(uri, dictionary);
-        return NestedFieldData()[uri];
+        NestedEntries.Add(uri, dictionary);
+        return NestedEntries[uri];
     }
 
 	// from WordXmlReader.6.3.cs
