@@ -1,4 +1,5 @@
-internal partial class BorderFormat
+// The shape border set (twin of CellStyleSet over a shape's TextBody edges), not the single edge BorderFormat.
+internal class ShapeBorderSet
 {
     internal int Index;
 
@@ -70,9 +71,9 @@ internal partial class BorderFormat
         }
     }
 
-    internal static BorderFormat FromContext(SheetShape shape)
+    internal static ShapeBorderSet FromContext(SheetShape shape)
     {
-        BorderFormat format = new BorderFormat();
+        ShapeBorderSet format = new ShapeBorderSet();
         format.LeftEdge = TextStyle2.FromItem(shape, BorderEdge.Left);
         format.TopEdge = TextStyle2.FromItem(shape, BorderEdge.Top);
         format.RightEdge = TextStyle2.FromItem(shape, BorderEdge.Right);
@@ -116,7 +117,7 @@ internal partial class BorderFormat
         return format;
     }
 
-    internal static bool AreEqual(BorderFormat first, BorderFormat second)
+    internal static bool AreEqual(ShapeBorderSet first, ShapeBorderSet second)
     {
         if (first != null ^ second != null)
         {

@@ -28,7 +28,7 @@ internal class CellStyleSet
 		{
 			border.Style(CellTokenMapper.ParseKind(style.FontName));
 		}
-		border.line.SetFormatting(style.Formatting);
+		border.line.CopyFrom(style.Formatting);
 	}
 
 	internal void Serialize(CellFormat7 format)
@@ -51,13 +51,13 @@ internal class CellStyleSet
 		}
 		if (this.Style != null)
 		{
-			format.Annotation2().SetVerticalBorder(new BorderFormat(format.Annotation2(), BorderEdge.Vertical));
-			this.ApplyBorder(this.Style, format.Annotation2().GetVerticalBorder());
+			format.Annotation2().Diagonal = new BorderFormat(format.Annotation2(), BorderEdge.Vertical);
+			this.ApplyBorder(this.Style, format.Annotation2().Diagonal);
 		}
 		if (this.Extension != null)
 		{
-			format.Annotation2().SetHorizontalBorder(new BorderFormat(format.Annotation2(), BorderEdge.Horizontal));
-			this.ApplyBorder(this.Extension, format.Annotation2().GetHorizontalBorder());
+			format.Annotation2().Outline = new BorderFormat(format.Annotation2(), BorderEdge.Horizontal);
+			this.ApplyBorder(this.Extension, format.Annotation2().Outline);
 		}
 		if (this.Pattern != null)
 		{
@@ -79,15 +79,15 @@ internal class CellStyleSet
 		set.TopBorder = TextStyle2.Create(format, BorderEdge.Top);
 		set.RightBorder = TextStyle2.Create(format, BorderEdge.Right);
 		set.BottomBorder = TextStyle2.Create(format, BorderEdge.Bottom);
-		if (format.Annotation2().GetVerticalBorder() != null)
+		if (format.Annotation2().Diagonal != null)
 		{
-			set.Style = TextStyle2.Create(format.Annotation2().GetVerticalBorder());
+			set.Style = TextStyle2.Create(format.Annotation2().Diagonal);
 		}
-		if (format.Annotation2().GetHorizontalBorder() != null)
+		if (format.Annotation2().Outline != null)
 		{
-			set.Extension = TextStyle2.Create(format.Annotation2().GetHorizontalBorder());
+			set.Extension = TextStyle2.Create(format.Annotation2().Outline);
 		}
-		switch (format.Annotation2().GetDiagonalKind())
+		switch (format.Annotation2().EdgeState)
 		{
 		case 0:
 			set.IsCustom = false;

@@ -898,18 +898,18 @@ internal class WorksheetReader3
             {
                 if (reader.Value == RecordTableEnumerator.b("", 15) || reader.Value.ToLower() == RecordTableEnumerator.b("", 15))
                 {
-                    alignment.IsWrapped = true;
+                    alignment.Underline = true;
                 }
             }
             else if (name == RecordTableEnumerator.b("", 15))
             {
-                alignment.Indent = EnumTextConverter2.ParseInt(reader.Value);
+                alignment.IndentLevel = EnumTextConverter2.ParseInt(reader.Value);
             }
             else if (name == RecordTableEnumerator.b("", 15))
             {
                 if (reader.Value == RecordTableEnumerator.b("", 15))
                 {
-                    alignment.IsShrunk = true;
+                    alignment.Shrink = true;
                 }
             }
             else if (name == RecordTableEnumerator.b("", 15))
@@ -1242,7 +1242,7 @@ internal class WorksheetReader3
         if (type != null)
         {
             EnumTextConverter2.ParseFieldKind(type);
-            pattern.PatternType = type;
+            pattern.Pattern = type;
         }
         if (reader.IsEmptyElement)
         {

@@ -226,21 +226,21 @@ internal class WorksheetXmlWriter2 {
             WriteRange(writer, format);
         } else {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-            string pattern = format.Style.PatternName;
+            string pattern = format.Style.Pattern;
             if (pattern == null || pattern != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) {
                 if (pattern != null && pattern == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) {
                     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-                    WriteColorAttribute(writer, format.Style.ForeColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    WriteColorAttribute(writer, format.Style.ForegroundColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                     writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                     writer.WriteEndElement();
                 } else {
-                    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), format.Style.PatternName);
-                    if (!format.Style.ForeColor.IsSystem()) {
-                        WriteColorAttribute(writer, format.Style.ForeColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), format.Style.Pattern);
+                    if (!format.Style.ForegroundColor.IsSystem()) {
+                        WriteColorAttribute(writer, format.Style.ForegroundColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                     }
-                    if (!format.Style.BackColor.IsSystem()) {
-                        WriteColorAttribute(writer, format.Style.BackColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                    if (!format.Style.BackgroundColor.IsSystem()) {
+                        WriteColorAttribute(writer, format.Style.BackgroundColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                     }
                 }
             }
@@ -477,7 +477,7 @@ internal class WorksheetXmlWriter2 {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         }
         if (format.HasProperty(RecordKind4.Rotation)) {
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(alignment.Rotation));
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(alignment.IndentLevel));
         }
         if (format.HasProperty(RecordKind4.ShrinkToFit)) {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
@@ -499,13 +499,13 @@ internal class WorksheetXmlWriter2 {
         if (writeAll || alignment.Level > 0) {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(alignment.Level));
         }
-        if (writeAll || alignment.WrapText) {
+        if (writeAll || alignment.Underline) {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         }
-        if (writeAll || alignment.Rotation > 0) {
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(alignment.Rotation));
+        if (writeAll || alignment.IndentLevel > 0) {
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(alignment.IndentLevel));
         }
-        if (writeAll || alignment.ShrinkToFit) {
+        if (writeAll || alignment.Shrink) {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         }
         if (writeAll || alignment.Anchor != 0) {
@@ -568,7 +568,7 @@ internal class WorksheetXmlWriter2 {
                 WriteElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             }
         }
-        if (format.HasProperty(RecordKind4.VerticalPosition) && (font.IsSubscript() || font.IsSuperscript())) {
+        if (format.HasProperty(RecordKind4.ScriptOffset) && (font.IsSubscript() || font.IsSuperscript())) {
             string position = null;
             if (font.IsSubscript()) {
                 position = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
@@ -607,13 +607,13 @@ internal class WorksheetXmlWriter2 {
         } else {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             if (format.HasProperty(RecordKind4.FillPattern)) {
-                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), fill.Style.PatternName);
+                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), fill.Style.Pattern);
             }
-            if (format.HasProperty(RecordKind4.FillPatternColor)) {
-                WriteColorAttribute(writer, fill.Style.ForeColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+            if (format.HasProperty(RecordKind4.FillForeColor)) {
+                WriteColorAttribute(writer, fill.Style.ForegroundColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             }
             if (format.HasProperty(RecordKind4.FillBackColor)) {
-                WriteColorAttribute(writer, fill.Style.BackColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
+                WriteColorAttribute(writer, fill.Style.BackgroundColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
             }
             writer.WriteEndElement();
         }
@@ -648,7 +648,7 @@ internal class WorksheetXmlWriter2 {
                 writer.WriteEndElement();
             }
         }
-        if (format.HasProperty(RecordKind4.FillPattern) || format.HasProperty(RecordKind4.FillPatternColor) || format.HasProperty(RecordKind4.FillBackColor) || format.IsSuperscript()) {
+        if (format.HasProperty(RecordKind4.FillPattern) || format.HasProperty(RecordKind4.FillForeColor) || format.HasProperty(RecordKind4.FillBackColor) || format.IsSuperscript()) {
             FormatRecord4 fill = FormatRecord4.ReadFormat(format);
             WriteFill(format, writer, fill);
         }
