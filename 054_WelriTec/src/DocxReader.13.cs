@@ -185,7 +185,7 @@ internal partial class DocxReader : System.IDisposable {
             {
                 case 0:
                     {
-                        gutterAtTop = true;
+                        HasSectionsLoaded = true;
                         document.Settings.GutterAtTop = true;
                         IEnumerator enumerator = document.Sections.GetEnumerator();
                         try
@@ -242,7 +242,7 @@ internal partial class DocxReader : System.IDisposable {
                         if (string.IsNullOrEmpty(align)
                             || align.ToLower() == WelriTec.BookmarkStart.b("", 19)
                             || align == WelriTec.BookmarkStart.b("", 19))
-                            alignBordersAndEdges = true;
+                            ShouldSkipSection = true;
                         break;
                     }
 
@@ -251,7 +251,7 @@ internal partial class DocxReader : System.IDisposable {
                         string space = namespaceUris[WelriTec.BookmarkStart.b("", 19)];
                         string val = ReadAttributeValue(A_0, WelriTec.BookmarkStart.b("", 19), space);
                         if (!string.IsNullOrEmpty(val) && !IsTableElementName(val))
-                            isLastParagraph = true;
+                            HasPendingNode = true;
                         break;
                     }
 
@@ -260,7 +260,7 @@ internal partial class DocxReader : System.IDisposable {
                         string space = namespaceUris[WelriTec.BookmarkStart.b("", 19)];
                         string val = ReadAttributeValue(A_0, WelriTec.BookmarkStart.b("", 19), space);
                         if (!string.IsNullOrEmpty(val) && !IsTableElementName(val))
-                            isFirstRun = true;
+                            IsCompatibilityMode = true;
                         break;
                     }
 
@@ -281,7 +281,7 @@ internal partial class DocxReader : System.IDisposable {
                     {
                         string space = namespaceUris[WelriTec.BookmarkStart.b("", 19)];
                         string val = ReadAttributeValue(A_0, WelriTec.BookmarkStart.b("", 19), space);
-                        lastSectionName = val;
+                        ThemeFontName = val;
                         IEnumerator enumerator1 = document.Sections.GetEnumerator();
                         WelriTec.Section section;
                         try
@@ -357,7 +357,7 @@ internal partial class DocxReader : System.IDisposable {
                     break;
 
                 case 24:
-                    evenAndOddHeaders = true;
+                    HasHeaderFooterSection = true;
                     if (document.Sections.Count != 0)
                         document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = true;
                     break;

@@ -198,15 +198,15 @@ internal partial class DocxReader : IDisposable
                 }
                 DictionaryEntry value = new DictionaryEntry(type, target);
                 relations.Add(id, value);
-                if (type.Equals(BookmarkStart.b("", 6)) && !GetTargets().Contains(target))
+                if (type.Equals(BookmarkStart.b("", 6)) && !NameList.Contains(target))
                 {
-                    GetTargets().Add(target);
+                    NameList.Add(target);
                 }
                 mode = reader.GetAttribute(BookmarkStart.b("", 6));
                 bool isExternal = mode == BookmarkStart.b("", 6);
-                if (isExternal && !GetExternalTargets().ContainsKey(id))
+                if (isExternal && !FieldFlags.ContainsKey(id))
                 {
-                    GetExternalTargets().Add(id, isExternal);
+                    FieldFlags.Add(id, isExternal);
                 }
             }
         }
@@ -267,9 +267,9 @@ internal partial class DocxReader : IDisposable
         {
             this.document.CustomXMLContainer = part;
         }
-        if (GetTargets().Count > 0)
+        if (NameList.Count > 0)
         {
-            foreach (string target in GetTargets())
+            foreach (string target in NameList)
             {
                 this.ReplaceBookmarkContent(package, target);
             }

@@ -99,13 +99,13 @@ internal partial class DocxReader : System.IDisposable {
     private void ApplyPageSetup() {
         int i = 2;
         foreach (WelriTec.Section section in document.Sections) {
-            section.PageSetup.GutterAtTop = gutterAtTop;
+            section.PageSetup.GutterAtTop = HasSectionsLoaded;
             if (section.PageSetup.PageBorderOffsetFrom == WelriTec.PageBorderOffsetFrom.Text) {
-                section.PageSetup.AlignBordersAndEdges = alignBordersAndEdges;
-                section.PageSetup.PageBorderIncludeFooter = isFirstRun;
-                section.PageSetup.PageBorderIncludeHeader = isLastParagraph;
+                section.PageSetup.AlignBordersAndEdges = ShouldSkipSection;
+                section.PageSetup.PageBorderIncludeFooter = IsCompatibilityMode;
+                section.PageSetup.PageBorderIncludeHeader = HasPendingNode;
             }
-            string spacing = lastSectionName;
+            string spacing = ThemeFontName;
             if (spacing == null) {
                 continue;
             }
@@ -119,7 +119,7 @@ internal partial class DocxReader : System.IDisposable {
                 section.PageSetup.CharacterSpacingControl = WelriTec.CharacterSpacing.compressPunctuationAndJapaneseKana;
             }
         }
-        if (evenAndOddHeaders && document.Sections.Count != 0) {
+        if (HasHeaderFooterSection && document.Sections.Count != 0) {
             document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = true;
         }
     }

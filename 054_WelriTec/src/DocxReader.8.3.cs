@@ -173,8 +173,8 @@ internal partial class DocxReader : IDisposable
                 {
                     field.ApplyCharacterFormat(characterFormat);
                 }
-                field.IsLocked = isDeleted;
-                isDeleted = false;
+                field.IsLocked = isFieldEnd;
+                isFieldEnd = false;
                 AddItem(field, items);
                 ApplyRevisionMarks(field);
                 if (!(field is FormField))
@@ -188,8 +188,8 @@ internal partial class DocxReader : IDisposable
             {
                 field.ApplyCharacterFormat(characterFormat);
             }
-            field.IsLocked = isDeleted;
-            isDeleted = false;
+            field.IsLocked = isFieldEnd;
+            isFieldEnd = false;
             AddItem(field, items);
             FieldStack.Push(field);
             return;
@@ -240,8 +240,8 @@ internal partial class DocxReader : IDisposable
                 {
                     replaced.ApplyCharacterFormat(characterFormat);
                 }
-                replaced.IsLocked = isDeleted;
-                isDeleted = false;
+                replaced.IsLocked = isFieldEnd;
+                isFieldEnd = false;
                 items.Add(replaced);
                 if (CurrentField != replaced)
                 {
@@ -269,8 +269,8 @@ internal partial class DocxReader : IDisposable
                 replaced = CreateField(code);
                 replaced.Code = previous.Code;
                 replaced.ApplyCharacterFormat(previous.CharacterFormat);
-                replaced.IsLocked = isDeleted;
-                isDeleted = false;
+                replaced.IsLocked = isFieldEnd;
+                isFieldEnd = false;
                 ownerItems.Insert(position, replaced);
                 if (CurrentField != replaced)
                 {
@@ -315,7 +315,7 @@ internal partial class DocxReader : IDisposable
         string lockValue = reader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
         if (charType == BookmarkStart.b("", key) && lockValue != null)
         {
-            isDeleted = IsTableAttribute(lockValue);
+            isFieldEnd = IsTableAttribute(lockValue);
         }
         if (charType == null)
         {

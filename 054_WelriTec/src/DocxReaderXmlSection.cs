@@ -15,7 +15,7 @@ internal partial class DocxReader : IDisposable
 		SectionFormat sectionFormat = null;
 		if (inSectionProperties)
 		{
-			if (inHeading)
+			if (inHeaderFooter)
 				sectionFormat = document.LastSection.SectPr.FormatRevision.GetRevisedFormat() as SectionFormat;
 			else
 				sectionFormat = document.LastSection.SectPr;

@@ -14,7 +14,7 @@ internal partial class DocxReader : System.IDisposable
         SectionFormat sectionFormat;
         if (!isSectionLevel)
             sectionFormat = null;
-        else if (inHeading)
+        else if (inHeaderFooter)
             sectionFormat = document.LastSection.SectPr.FormatRevision.ᜀ() as SectionFormat;
         else
             sectionFormat = document.LastSection.SectPr;
@@ -117,7 +117,7 @@ internal partial class DocxReader : System.IDisposable
         SectionFormat sectionFormat;
         if (!isSectionLevel)
             sectionFormat = null;
-        else if (inHeading)
+        else if (inHeaderFooter)
             sectionFormat = document.LastSection.SectPr.FormatRevision.ᜀ() as SectionFormat;
         else
             sectionFormat = document.LastSection.SectPr;

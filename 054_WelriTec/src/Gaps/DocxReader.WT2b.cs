@@ -22,28 +22,9 @@ using WelriTec;
 
 internal partial class DocxReader
 {
-	// Reading state its pieces use: heading part flag, the relationship targets found.
-	private bool inHeading;
-	private List<string> targets;
-	private Dictionary<string, bool> externalTargets;
-
-	private List<string> GetTargets()
-	{
-		if (targets == null)
-		{
-			targets = new List<string>();
-		}
-		return targets;
-	}
-
-	private Dictionary<string, bool> GetExternalTargets()
-	{
-		if (externalTargets == null)
-		{
-			externalTargets = new Dictionary<string, bool>();
-		}
-		return externalTargets;
-	}
+	// The reading state its pieces use stands in DocxReader.26: the w:sectPrChange flag is inHeaderFooter (set by
+	// DocxReader.21; a gap inHeading here was set by nothing), the relationship targets found and the external
+	// relationship flags are NameList and FieldFlags (as this file's rels reader fills them) (WT217 S27).
 
 	// from WordXmlReader.16.cs
 	private void ReadToElement(XmlReader reader, string localName, Stack<string> elementStack)
@@ -790,7 +771,7 @@ internal partial class DocxReader
 			return;
 		}
 		SectionFormat sectionFormat;
-		if (inHeading)
+		if (inHeaderFooter)
 		{
 			sectionFormat = section.SectPr.FormatRevision.GetRevisedFormat() as SectionFormat;
 		}
@@ -823,7 +804,7 @@ internal partial class DocxReader
 	private void ReadPageNumbering(XmlReader reader, Section section)
 	{
 		SectionFormat sectionFormat;
-		if (inHeading)
+		if (inHeaderFooter)
 		{
 			sectionFormat = section.SectPr.FormatRevision.GetRevisedFormat() as SectionFormat;
 		}

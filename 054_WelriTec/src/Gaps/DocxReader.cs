@@ -29,16 +29,9 @@ internal partial class DocxReader
 	}
 
 	// The document settings the settings reader (ReadSettings, DocxReader.13) keeps until ApplyPageSetup
-	// (DocxReader.2) hands them to every section: no built piece declared them.
-	private bool gutterAtTop;
-	private bool alignBordersAndEdges;
-	private bool isLastParagraph;
-	private bool isFirstRun;
-	private string lastSectionName;
-	private bool evenAndOddHeaders;
-	// The lock of the field char being read (fldLock; ReadFieldInstruction sets it, the next field made takes it as
-	// IsLocked): DocxReader.8.3 names it so, no built piece declared it.
-	private bool isDeleted;
+	// (DocxReader.2) hands them to every section, and the fldLock flag (DocxReader.8.3), are the own DocxReader.26
+	// fields (HasSectionsLoaded, ShouldSkipSection, HasPendingNode, IsCompatibilityMode, ThemeFontName,
+	// HasHeaderFooterSection; isFieldEnd), as the twins DocxReader.22/.3.2 and TextBoxParser.17 name them (WT217 S27).
 
 	/// <summary>
 	/// Enters the prefix map of a part: PushNamespace (DocxReader.16), by the name DocxReader.2/.3/.12 call.
