@@ -154,8 +154,8 @@ internal class MeasurementParser {
 		return 0d;
 	}
 
-	internal GuideValue ToMeasureValue() {
-		return new GuideValue(UnitConverter.ToGuideUnits(this.ToPoints()), false);
+	internal Coordinate ToMeasureValue() {
+		return new Coordinate(UnitConverter.ToGuideUnits(this.ToPoints()), false);
 	}
 
 	internal int ToFixedPoint() {

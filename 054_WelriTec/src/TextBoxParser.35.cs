@@ -178,7 +178,7 @@ internal partial class DocxReader : IDisposable
             }
             if (fieldBegun)
             {
-                ProcessFieldInstruction(reader, childObjects);
+                ProcessFieldContent(reader, childObjects);
                 fieldBegun = false;
                 return tr;
             }
