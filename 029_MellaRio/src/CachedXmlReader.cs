@@ -336,7 +336,7 @@ internal class CachedXmlReader
 		string refreshError = reader.GetAttribute("");
 		if (refreshError != null)
 		{
-			rows.GetStore().SetProperty(ContentKind.RefreshError, refreshError);
+			rows.GetStore().SetValue(ContentKind.RefreshError, refreshError);
 		}
 		if (reader.IsEmptyElement)
 		{

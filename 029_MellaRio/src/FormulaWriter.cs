@@ -624,7 +624,7 @@ internal partial class FormulaWriter
 		}
 		if (this.Prefix != null)
 		{
-			A_0.EnsureStyles().Register(ContentKind.Prefix, (object)this.Prefix);
+			A_0.EnsureStyles().SetValue(ContentKind.Prefix, (object)this.Prefix);
 		}
 	}
 

@@ -184,7 +184,7 @@ internal class PageReader
 				}
 
 				if (attributes.Count > 0)
-					setting.Items.avtc(ContentKind.Attributes, attributes);
+					setting.Items.SetValue(ContentKind.Attributes, attributes);
 			}
 
 			if (color != null)

@@ -87,7 +87,7 @@ internal partial class RecordReader2
 		SortedRecordList2 detail = target.GetOrCreateDetail(index);
 		if (flag)
 		{
-			detail.GetStore().Value(ContentKind.Format, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("", 18));
+			detail.GetStore().SetValue(ContentKind.Format, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("", 18));
 		}
 		Packet packet = null;
 		while (true)

@@ -83,7 +83,7 @@ internal partial class SheetPartWriter
 			if (detail != null)
 			{
 				bool flag2 = false;
-				object obj = detail.GetStore().Value(ContentKind.Format);
+				object obj = detail.GetStore().GetValue(ContentKind.Format);
 				if (obj != null)
 				{
 					if (((string)obj).Equals(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString(" List 1", 13)))

@@ -86,9 +86,9 @@ internal class SheetWriter2
 			}
 			writer.WriteStartElement("" + 14);
 			writer.WriteAttributeString("" + 14, EnumTextConverter2.ToInvariantString(g));
-			if (detail.Properties != null)
+			if (detail.m_store != null)
 			{
-				object refreshError = detail.Properties.GetValue(ContentKind.RefreshError);
+				object refreshError = detail.m_store.GetValue(ContentKind.RefreshError);
 				if (refreshError != null)
 				{
 					writer.WriteAttributeString("" + 14, (string)refreshError);

@@ -45,7 +45,7 @@ internal partial class SheetXmlWriter
 
         if (entry.Source != null)
         {
-            object raw = entry.Source.avtc(ContentKind.Xml);
+            object raw = entry.Source.GetValue(ContentKind.Xml);
             if (raw != null)
             {
                 writer.WriteRaw((string)raw);

@@ -28,8 +28,11 @@ internal enum ContentKind
 	RefreshError = 22,
 	RootAttributes = 23,
 	Text = 24,
-	TrailingXml = 25,
-	Xml = 26
+	// the styles part's extLst: WorksheetXmlWriter2.WriteTrailingContent writes back (last child of the root) what its twin reader WorksheetReader3.ReadExtensions keeps
+	TrailingXml = ExtensionList,
+	Xml = 26,
+	// a SortedRecordList2 detail's format entry (RecordReader2 sets, SheetPartWriter reads): no number of it reaches a file; a fresh value
+	Format = 27
 }
 
 /// <summary>

@@ -121,7 +121,7 @@ internal class WorksheetReader3
 
     private void ReadExtensions(XmlTextReader reader)
     {
-        m_book.Context.Package.Preserved.Set(ContentKind.ExtensionList, reader.ReadOuterXml());
+        m_book.Context.adae.Context.SetValue(ContentKind.ExtensionList, reader.ReadOuterXml());
     }
 
     private void ReadTableStyles(XmlTextReader reader)
@@ -1533,7 +1533,7 @@ internal class WorksheetReader3
         reader.MoveToElement();
         if (attributes.Count > 0)
         {
-            m_book.Context.Package.Preserved.Set(ContentKind.RootAttributes, attributes);
+            m_book.Context.adae.Context.SetValue(ContentKind.RootAttributes, attributes);
         }
     }
 

@@ -34,10 +34,10 @@ internal class WorksheetXmlWriter2 {
         } else {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ResolvedSuffix);
         }
-        if (workbook.CustomData == null) {
+        if (workbook.adae == null) {
             return;
         }
-        object items = workbook.CustomData.Parts.GetContent(ContentKind.RootAttributes);
+        object items = workbook.adae.Context.GetValue(ContentKind.RootAttributes);
         if (items == null) {
             return;
         }
@@ -46,10 +46,10 @@ internal class WorksheetXmlWriter2 {
         }
     }
     private void WriteTrailingContent(System.Xml.XmlTextWriter writer) {
-        if (workbook.CustomData == null) {
+        if (workbook.adae == null) {
             return;
         }
-        object content = workbook.CustomData.Parts.GetContent(ContentKind.TrailingXml);
+        object content = workbook.adae.Context.GetValue(ContentKind.TrailingXml);
         if (content != null) {
             writer.WriteRaw((string)content);
         }

@@ -158,7 +158,7 @@ internal partial class XmlPartWriter
         XmlElement rgbColor = CreateElement(colorElement, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), namespaceUri);
         AddAttribute(rgbColor, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(string.Empty, key), EnumTextConverter2.ColorToRgbHex(A_1.wmb()));
 
-        object attributes = A_1.Items.avtc(ContentKind.Attributes);
+        object attributes = A_1.Items.GetValue(ContentKind.Attributes);
         if (attributes == null)
         {
             return;
