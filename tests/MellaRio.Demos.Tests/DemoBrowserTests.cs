@@ -169,7 +169,8 @@ namespace MellaRio.Demos.Tests
                 Call(form, "StartProcess", exe, Path.Combine(demo, "CreateWorkbook.csproj"), string.Empty);
                 Directory.Delete(demo + "\\bin"); // the empty folder BuildSample made by that name
             }
-            for (int i = 0; i < 100 && !File.Exists(sheet); i++)
+            // The demo creates the file, then writes its lines: wait for a whole first line (a busy machine is slow).
+            for (int i = 0; i < 600 && !(File.Exists(sheet) && File.ReadAllText(sheet).Contains("\n")); i++)
                 Thread.Sleep(100);
             Assert.Equal("Product,Price", File.ReadLines(sheet).First());
         }
