@@ -1676,12 +1676,14 @@ internal enum ChangeFlag : uint
     Width = Bit11
 }
 
+#if MELLARIO_ITEMRECORD_FILLINFO // session 27 MR180: named only by the out ItemRecord.cs
 internal enum FillInfo
 {
     Info0,
     Info1,
     Info2
 }
+#endif
 
 internal enum BorderKind
 {
