@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 [CLSCompliant(false)]
+#if WELRITEC_DOCUMENTDECRYPTOR2_DECRYPTOR // the decryptor is out (its callers are out); EncryptionTransformInfo below is built
 internal class DocumentDecryptor
 {
     private BinaryHelper binaryHelper = new BinaryHelper();
@@ -349,13 +350,14 @@ internal class DocumentDecryptor
 }
 
 [CLSCompliant(false)]
+#endif
 internal class EncryptionTransformInfo
 {
     private string signature;
     private int flags;
     private int algorithm;
     private int keyLength = 4;
-    private BinaryHelper binaryHelper = new BinaryHelper();
+    private CipherUtility binaryHelper = new CipherUtility(); // this piece's BinaryHelper is the package cipher helper (Gaps/CipherUtility.cs)
 
     [System.Runtime.CompilerServices.SpecialName]
     internal string Signature()

@@ -193,29 +193,4 @@ internal class TransformInfoHeader
 	}
 }
 
-[CLSCompliant(false)]
-internal class EncryptionTransformInfo
-{
-	private string signature = string.Empty;
-
-	private int flags;
-
-	private int algorithm;
-
-	private int keyLength = 4;
-
-	private CipherUtility cipherUtil = new CipherUtility();
-
-	internal void SetSignature(string value)
-	{
-		signature = value;
-	}
-
-	internal void Write(Stream stream)
-	{
-		cipherUtil.WriteString(stream, signature);
-		cipherUtil.WriteInt32(stream, flags);
-		cipherUtil.WriteInt32(stream, algorithm);
-		cipherUtil.WriteInt32(stream, keyLength);
-	}
-}
+// EncryptionTransformInfo is the given class in DocumentDecryptor.2.cs (built for it).
