@@ -5,8 +5,8 @@ using System.IO;
 [CLSCompliant(false)]
 internal class DocumentDecryptor
 {
-    private CompoundStorage2 dataSpaceMap;
-    private EncryptionInfoBuilder encryptionInfo;
+    private EntryDirectory dataSpaceMap;
+    private EncryptionInfo encryptionInfo;
     private IPathStore storage;
     private byte[] secretKey;
 
@@ -15,7 +15,7 @@ internal class DocumentDecryptor
         if (secretKey != null)
         {
             MemoryStream result = new MemoryStream();
-            CompoundStream stream = storage.__n6b86b273ff34fce19d6b804e(Properties.Resources.ClipboardData);
+            CompoundStream stream = storage.GetStream(Properties.Resources.ClipboardData);
             try
             {
                 byte[] lengthBuffer;
@@ -64,11 +64,11 @@ internal class DocumentDecryptor
         else
         {
             storage = store;
-            Stream infoStream = store.__n6b86b273ff34fce19d6b804e(Properties.Resources.ClipboardData);
+            Stream infoStream = store.GetStream(Properties.Resources.ClipboardData);
 
             try
             {
-                encryptionInfo = new EncryptionInfoBuilder(infoStream);
+                encryptionInfo = new EncryptionInfo(infoStream);
             }
             finally
             {
@@ -76,7 +76,7 @@ internal class DocumentDecryptor
                     infoStream.Dispose();
             }
 
-            IPathStore dataSpaces = store.__nef2d127de37b942baad06145(Properties.Resources.ClipboardData);
+            IPathStore dataSpaces = store.Enter(Properties.Resources.ClipboardData);
             try
             {
                 ReadDataSpaceMap(dataSpaces);
@@ -92,20 +92,20 @@ internal class DocumentDecryptor
 
     internal bool Unlock(string password)
     {
-        BinaryRecord info = encryptionInfo.per();
+        EncryptionHeader info = encryptionInfo.Trailer;
         secretKey = DeriveKey(password, info);
 
         return (secretKey != null);
     }
 
-    private byte[] DeriveKey(string password, BinaryRecord info)
+    private byte[] DeriveKey(string password, EncryptionHeader info)
     {
-        byte[] salt = info.GetHeader();
+        byte[] salt = info.Salt;
 
         byte[] secretKey = cipher.mbl(password, salt, 16);
-        byte[] secretKey1Handler = Decrypt(info.GetSignature(), secretKey);
+        byte[] secretKey1Handler = Decrypt(info.VerifierHash, secretKey);
 
-        byte[] secretKey2Handler = Decrypt(info.GetTrailer(), secretKey);
+        byte[] secretKey2Handler = Decrypt(info.EncryptedVerifier, secretKey);
 
         SHA1 sha = new SHA1Managed();
         sha.ComputeHash(secretKey1Handler);
@@ -116,30 +116,30 @@ internal class DocumentDecryptor
     private byte[] Decrypt(byte[] data, byte[] key)
     {
         AesCipher aesEncrypt = new AesCipher(AesCipher.KeySize.Bits128, key);
-        byte[] result = cipher.mbl(data, new AgileCipher.CipherTransformAdapter(aesEncrypt.juy), key.Length);
+        byte[] result = cipher.mbl(data, new AgileCipher.CipherTransformAdapter(aesEncrypt.DecryptBlock), key.Length);
 
         return result;
     }
 
     private void ReadDataSpaceInfo(IPathStore dataSpaces)
     {
-        var dirEntries = dataSpaceMap.fgi();
+        var dirEntries = dataSpaceMap.GetEntries();
         if (dirEntries.Count != 1)
             throw new Exception(Properties.Resources.ClipboardData);
 
         var dirEntry = dirEntries[0];
-        string dirEntryName = dirEntry.hmk();
+        string dirEntryName = dirEntry.GetName();
 
         string newDirName = null;
 
-        IPathStore info = dataSpaces.__nef2d127de37b942baad06145(Properties.Resources.ClipboardData);
+        IPathStore info = dataSpaces.Enter(Properties.Resources.ClipboardData);
         try
         {
-            Stream s = info.__n6b86b273ff34fce19d6b804e(dirEntryName);
+            Stream s = info.GetStream(dirEntryName);
             try
             {
                 var dirE = new DataSpaceMap(s);
-                var storageDirEntries = dirE.gds();
+                var storageDirEntries = dirE.GetTransformNames();
                 if (storageDirEntries.Count != 1)
                     throw new Exception(Properties.Resources.ClipboardData);
 
@@ -158,10 +158,10 @@ internal class DocumentDecryptor
                 info.Dispose();
         }
 
-        IPathStore transforms = dataSpaces.__nef2d127de37b942baad06145(Properties.Resources.ClipboardData);
+        IPathStore transforms = dataSpaces.Enter(Properties.Resources.ClipboardData);
         try
         {
-            IPathStore stream1 = transforms.__nef2d127de37b942baad06145(newDirName);
+            IPathStore stream1 = transforms.Enter(newDirName);
             try
             {
                 ReadStreams(stream1);
@@ -183,10 +183,10 @@ internal class DocumentDecryptor
     {
         if (dataSpaces == null) throw new ArgumentNullException(Properties.Resources.ClipboardData);
 
-        CompoundStream stream = dataSpaces.__n6b86b273ff34fce19d6b804e(Properties.Resources.ClipboardData);
+        CompoundStream stream = dataSpaces.GetStream(Properties.Resources.ClipboardData);
         try
         {
-            dataSpaceMap = new CompoundStorage2(stream);
+            dataSpaceMap = new EntryDirectory(stream);
         }
         finally
         {
@@ -197,12 +197,12 @@ internal class DocumentDecryptor
 
     private void ReadStreams(IPathStore store)
     {
-        CompoundStream stream = store.__n6b86b273ff34fce19d6b804e(Properties.Resources.ClipboardData);
+        CompoundStream stream = store.GetStream(Properties.Resources.ClipboardData);
         try
         {
-            new DirectoryEntry(stream);
+            new TransformInfoHeader(stream);
 
-            new DocumentWriter(stream);
+            new EncryptionTransformInfo(stream);
         }
         finally
         {

@@ -77,7 +77,7 @@ internal class DocumentXmlSerializer
 
 		reader.Read();
 
-		while (reader.LocalName != XmlName)
+		while (!reader.EOF && reader.LocalName != XmlName)
 		{
 			if (reader.NodeType == XmlNodeType.Element)
 			{

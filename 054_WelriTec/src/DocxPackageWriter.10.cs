@@ -74,7 +74,7 @@ internal partial class DocxPackageWriter : IDisposable
         BodyRegion item = null;
         if (body != null)
         {
-            PermissionStart permissionStart = body.auh() as PermissionStart;
+            PermissionStart permissionStart = body.FirstParagraphItem() as PermissionStart;
             if (permissionStart != null)
             {
                 permissionOpen = true;
@@ -88,7 +88,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (body != null)
         {
-            PermissionEnd permissionEnd = body.aui() as PermissionEnd;
+            PermissionEnd permissionEnd = body.LastParagraphItem() as PermissionEnd;
             if (permissionEnd != null)
                 WritePermissionEnd(permissionEnd);
         }
@@ -193,7 +193,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (structureCell.SDTProperties.SDTType != SdtType.None
             && structureCell.SDTProperties.SDTType != SdtType.RichText)
         {
-            BookmarkStart bookmarkStart = structureCell.ayx() as BookmarkStart;
+            BookmarkStart bookmarkStart = structureCell.FirstParagraphItem() as BookmarkStart;
             if (bookmarkStart != null)
             {
                 inBookmark = true;
@@ -215,7 +215,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (structureCell.SDTProperties.SDTType != SdtType.None
             && structureCell.SDTProperties.SDTType != SdtType.RichText)
         {
-            BookmarkEnd bookmarkEnd = structureCell.ayz() as BookmarkEnd;
+            BookmarkEnd bookmarkEnd = structureCell.LastParagraphItem() as BookmarkEnd;
             if (bookmarkEnd != null)
                 WriteBookmarkEnd(bookmarkEnd);
         }

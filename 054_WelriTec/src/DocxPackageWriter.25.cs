@@ -271,7 +271,7 @@ internal partial class DocxPackageWriter : IDisposable
 
                 if (current != null && current.Type == FieldType.FieldShape)
                 {
-                    fieldEndPending = false;
+                    skipContent = false;
                     return false;
                 }
             }
@@ -290,12 +290,12 @@ internal partial class DocxPackageWriter : IDisposable
             if (mark != null && mark.Type == FieldMarkType.FieldEnd)
             {
                 fieldStack.Pop();
-                fieldEndPending = true;
+                skipContent = true;
             }
             return true;
         }
 
-        if (!fieldEndPending)
+        if (!skipContent)
             return false;
 
         return fieldStack != null && fieldStack.Count != 0;

@@ -42,18 +42,18 @@ internal partial class DocxPackageWriter : IDisposable
 			return;
 		}
 		string text = NormalizeLineBreaks(mergeField.Text);
-		int index = text.IndexOf(FieldKeys.uvy);
+		int index = text.IndexOf(DocumentChars.ParagraphBreak);
 		if (index == -1)
 		{
 			string combined = string.Concat(mergeField.TextBefore, mergeField.Text, mergeField.TextAfter);
-			combined = mergeField.anw(combined);
+			combined = mergeField.FormatText(combined);
 			writer.aezt(BookmarkStart.b(string.Empty, 1), tagNames[BookmarkStart.b(string.Empty, 1)]);
 			WriteRunProperties(mergeField.CharacterFormat);
 			WriteTextSegment(combined, mergeField.CharacterFormat.IsDeleteRevision);
 			writer.aezq();
 			return;
 		}
-		mergeField.Text = mergeField.anx();
+		mergeField.Text = mergeField.GetFormattedText();
 		if (!string.IsNullOrEmpty(mergeField.TextBefore))
 		{
 			writer.aezt(BookmarkStart.b(string.Empty, 1), tagNames[BookmarkStart.b(string.Empty, 1)]);

@@ -92,9 +92,9 @@ internal partial class DocxPackageWriter : IDisposable
         writer.aexs();
     }
 
-    private void ExportGroupChildren(ShapeObject obj, ContentWriter contentWriter, GroupChildVisitor visitor)
+    private void ExportGroupChildren(ShapeObject obj, ContentWriter contentWriter, EmbeddedObjectExporter visitor)
     {
-        new GroupChildVisitor(writer, document, this);
+        new EmbeddedObjectExporter(null, document, writer, this);
         if (!obj.IsGroup)
             return;
 

@@ -5,7 +5,7 @@ internal partial class DocxPackageWriter : IDisposable {
 	private void
 	WriteBookmarks() {
 		int ean = 13;
-		writer.WriteStartElementWithPrefix(BookmarkStart.DecodeString("@", ean), BookmarkStart.DecodeString("A", ean), namespaceMap[BookmarkStart.DecodeString("B", ean)]);
+		writer.StartFullElement(BookmarkStart.DecodeString("@", ean), BookmarkStart.DecodeString("A", ean), namespaceMap[BookmarkStart.DecodeString("B", ean)]);
 		writer.WriteAttribute(BookmarkStart.DecodeString("C", ean), namespaceMap[BookmarkStart.DecodeString("D", ean)], BookmarkStart.DecodeString("E", ean));
 		writer.WriteAttribute(BookmarkStart.DecodeString("F", ean), namespaceMap[BookmarkStart.DecodeString("G", ean)], BookmarkStart.DecodeString("H", ean));
 		writer.WriteAttribute(BookmarkStart.DecodeString("I", ean), namespaceMap[BookmarkStart.DecodeString("J", ean)], BookmarkStart.DecodeString("K", ean));
@@ -15,7 +15,7 @@ internal partial class DocxPackageWriter : IDisposable {
 		writer.WriteStartElement(BookmarkStart.DecodeString("O", ean), namespaceMap[BookmarkStart.DecodeString("P", ean)]);
 		writer.WriteEndElement();
 		writer.WriteEndElement();
-		writer.WriteStartElementWithPrefix(BookmarkStart.DecodeString("Z", ean), BookmarkStart.DecodeString("a", ean), namespaceMap[BookmarkStart.DecodeString("b", ean)]);
+		writer.StartFullElement(BookmarkStart.DecodeString("Z", ean), BookmarkStart.DecodeString("a", ean), namespaceMap[BookmarkStart.DecodeString("b", ean)]);
 		writer.WriteAttribute(BookmarkStart.DecodeString("c", ean), namespaceMap[BookmarkStart.DecodeString("d", ean)], BookmarkStart.DecodeString("e", ean));
 		writer.WriteAttribute(BookmarkStart.DecodeString("f", ean), namespaceMap[BookmarkStart.DecodeString("g", ean)], BookmarkStart.DecodeString("h", ean));
 		writer.WriteAttribute(BookmarkStart.DecodeString("i", ean), namespaceMap[BookmarkStart.DecodeString("j", ean)], BookmarkStart.DecodeString("k", ean));

@@ -155,7 +155,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             {
                 replaceNode = true;
                 if (nd.NodeType == XmlNodeType.Element)
-                    nd.WriteTo(this.writer.GetInnerWriter());
+                    nd.WriteTo(this.writer.Writer);
             }
         }
         if (dummyCharFormat.HasKey(310))
@@ -244,7 +244,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                 continue;
             }
             if (n.NodeType == XmlNodeType.Element)
-                n.WriteTo(this.writer.GetInnerWriter());
+                n.WriteTo(this.writer.Writer);
         }
         this.writer.WriteEndElement();
     }

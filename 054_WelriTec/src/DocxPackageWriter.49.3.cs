@@ -225,7 +225,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (!format.Shading.IsDefault)
 		{
-			WriteCharacterShading(format);
+			WriteColors(format);
 		}
 		if (format.HasKey(210))
 		{

@@ -97,7 +97,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (!format.Frame.IsDefault)
         {
-            this.WriteParagraph(format);
+            this.WriteFrame(format);
         }
         else if (paragraph != null
             && paragraph.ParaStyle != null

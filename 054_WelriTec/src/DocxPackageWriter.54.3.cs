@@ -27,7 +27,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (paragraphFormat.HasKey(1210))
         {
-            if (paragraphFormat.IsSpacingBeforeAuto)
+            if (paragraphFormat.BeforeAutoSpacing)
             {
                 writer.WriteAttributeString("margin-top:", namespaceMap[entrykey], "");
             }
@@ -43,7 +43,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (paragraphFormat.HasKey(1230))
         {
-            if (paragraphFormat.IsSpacingAfterAuto)
+            if (paragraphFormat.AfterAutoSpacing)
             {
                 writer.WriteAttributeString("margin-bottom:", namespaceMap[entrykey], "");
             }

@@ -108,7 +108,7 @@ internal partial class DocxPackageWriter : IDisposable
 			{
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], this.ColorToHex(background.Color));
 				this.writer.WriteStartElement(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)]);
-				if (background.FillType != BackgroundFillKind.Picture)
+				if (background.FillType != BackgroundFillType.msofillPicture)
 				{
 					this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.ColorToHex(background.Color));
 				}
@@ -116,11 +116,11 @@ internal partial class DocxPackageWriter : IDisposable
 				DocPicture docPicture = new DocPicture(background.Document);
 				docPicture.LoadImage(background.ImageBytes);
 				this.MarkPictureKind(docPicture);
-				string text = this.FindOrAddPictureKey(this.GetPictureMap(), docPicture.ImageRecord);
+				string text = this.FindOrAddPictureKey(this.GetBodyImages(), docPicture.ImageRecord);
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], text);
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), this.tagNames[BookmarkStart.b("", 11)], background.FillBlipName);
 				this.writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11) + this.ColorToHex(background.Gradient.Color2));
-				if (background.FillType == BackgroundFillKind.Pattern)
+				if (background.FillType == BackgroundFillType.msofillPattern)
 				{
 					this.writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
 				}

@@ -161,27 +161,27 @@ internal partial class DocxReader : IDisposable
 		try
 		{
 			IPathStore header = compoundReader.Root();
-			EncryptionInfo info = new EncryptionInfo();
+			AgileCipher info = new AgileCipher();
 			switch ( info.GetEncryptionType( header ) )
 			{
-				case EncryptionInfo.EncrytionType.Standard:
+				case AgileCipher.EncrytionType.Standard:
 					isSupported = true;
-					StandardDecryptor standardDecryptor = new StandardDecryptor();
-					standardDecryptor.Initialize( header );
-					if ( !standardDecryptor.VerifyPassword( doc.Password ))
+					DocumentDecryptor standardDecryptor = new DocumentDecryptor();
+					standardDecryptor.Load( header );
+					if ( !standardDecryptor.Unlock( doc.Password ))
 						throw new PasswordErrorException("This is not the correct password. Please try again. If you have any questions, you can view Help for more informaton");
 					else
-						result = standardDecryptor.Decrypt();
+						result = standardDecryptor.DecryptPackage();
 					break;
 
-				case EncryptionInfo.EncrytionType.Agile:
+				case AgileCipher.EncrytionType.Agile:
 					isSupported = true;
-					AgileDecryptor agileDecryptor = new AgileDecryptor();
-					agileDecryptor.Initialize( header );
+					EncryptionHandler agileDecryptor = new EncryptionHandler();
+					agileDecryptor.Load( header );
 					if ( !agileDecryptor.VerifyPassword( doc.Password ))
 						throw new PasswordErrorException("This is not the correct password. Please try again. If you have any questions, you can view Help for more informaton");
 					else
-						result = agileDecryptor.Decrypt();
+						result = agileDecryptor.DecryptToStream();
 					break;
 			}
 		}

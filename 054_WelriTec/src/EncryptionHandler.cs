@@ -12,7 +12,7 @@ internal class EncryptionHandler
 {
     const int SegmentLength = 4096;
 
-    CompoundStorage2 dataSpaceMap;
+    EntryDirectory dataSpaceMap;
     EncryptionInfoBuilder2 encryptionInfo;
     IPathStore rootStore;
     AgileCipher cipher = new AgileCipher ();
@@ -29,7 +29,7 @@ internal class EncryptionHandler
         CryptoParams keyData = encryptionInfo.Info().KeyData();
         SHA1 sha1 = new SHA1Managed();
 
-        using (CompoundStream package = rootStore.Names (ClipboardData.GetString ("", 5)))
+        using (CompoundStream package = rootStore.GetStream (ClipboardData.GetString ("", 5)))
         {
             byte[] sizeBytes = new byte[8];
             package.Read (sizeBytes, 0, 8);
@@ -93,11 +93,11 @@ internal class EncryptionHandler
 
         rootStore = store;
 
-        using (Stream infoStream = store.Names (ClipboardData.GetString ("", 2)))
+        using (Stream infoStream = store.GetStream (ClipboardData.GetString ("", 2)))
         {
             encryptionInfo = new EncryptionInfoBuilder2 (infoStream);
         }
-        using (IPathStore dataSpaces = store.OpenStorage (ClipboardData.GetString ("", 2)))
+        using (IPathStore dataSpaces = store.Enter (ClipboardData.GetString ("", 2)))
         {
             ReadDataSpaceMap (dataSpaces);
             LoadTransform (dataSpaces);
@@ -111,16 +111,16 @@ internal class EncryptionHandler
         KeyDerivationParams keyEncryptor = encryptionInfo.Info().KeyEncryptors().PasswordEncryptor();
 
         byte[] verifierInputBlockKey = new byte[8] { 0xFE, 0xA7, 0xD2, 0x76, 0x3B, 0x4B, 0x9E, 0x79 }; // blockKey Constant
-        byte[] verifierInputKey = cipher.DeriveKey(password, keyEncryptor.Salt(), verifierInputBlockKey,
+        byte[] verifierInputKey = cipher.DeriveKey(password, keyEncryptor.Hash, verifierInputBlockKey,
             keyEncryptor.KeyBits() >> 3, keyEncryptor.SpinCount());
         byte[] verifierInput = DecryptData(keyEncryptor.EncryptedVerifierHashInput(), keyEncryptor.BlockSize(), verifierInputKey,
-            keyEncryptor.Salt(), keyEncryptor.SaltSize());
+            keyEncryptor.Hash, keyEncryptor.SaltSize());
 
         byte[] verifierHashBlockKey = new byte[8] { 0xD7, 0xAA, 0x0F, 0x6D, 0x30, 0x61, 0x34, 0x4E }; // blockKey Constant
-        byte[] verifierHashKey = cipher.DeriveKey(password, keyEncryptor.Salt(), verifierHashBlockKey,
+        byte[] verifierHashKey = cipher.DeriveKey(password, keyEncryptor.Hash, verifierHashBlockKey,
             keyEncryptor.KeyBits() >> 3, keyEncryptor.SpinCount());
         byte[] verifierHash = DecryptData(keyEncryptor.EncryptedVerifierHashValue(), keyEncryptor.BlockSize(), verifierHashKey,
-            keyEncryptor.Salt(), keyEncryptor.HashSize());
+            keyEncryptor.Hash, keyEncryptor.HashSize());
 
         SHA1 sha1 = new SHA1Managed();
         byte[] computedHash = sha1.ComputeHash(verifierInput);
@@ -128,10 +128,10 @@ internal class EncryptionHandler
         bool matches = cipher.AreEqual(verifierHash, computedHash);
 
         byte[] keyValueBlockKey = new byte[8] { 0x14, 0x6E, 0x0B, 0xE7, 0xAB, 0xAC, 0xD0, 0xD6 }; // keyValue Constant
-        byte[] keyValueKey = cipher.DeriveKey(password, keyEncryptor.Salt(), keyValueBlockKey,
+        byte[] keyValueKey = cipher.DeriveKey(password, keyEncryptor.Hash, keyValueBlockKey,
             keyEncryptor.KeyBits() >> 3, keyEncryptor.SpinCount());
         secretKey = DecryptData(keyEncryptor.EncryptedKeyValue(), keyEncryptor.BlockSize(),
-            keyValueKey, keyEncryptor.Salt(), keyData.KeyBits() / 8);
+            keyValueKey, keyEncryptor.Hash, keyData.KeyBits() / 8);
 
         return matches;
 
@@ -147,7 +147,7 @@ internal class EncryptionHandler
         byte[] hmacKeyBlockKey = new byte[8] { 0x5F, 0xB2, 0xAD, 0x01, 0x0C, 0xB9, 0xE1, 0xF6 }; // blockKey Constant
         byte[] hmacKeyIv = sha1.ComputeHash(cipher.Concat(keyData.Salt(), hmacKeyBlockKey));
         hmacKeyIv = cipher.Resize(hmacKeyIv, keyData.BlockSize(), 0x00);
-        byte[] hmacKey = DecryptData(integrity.PixelData(), keyData.BlockSize(),
+        byte[] hmacKey = DecryptData(integrity.PixelData, keyData.BlockSize(),
             secretKey, hmacKeyIv,
             keyData.HashSize());
 
@@ -160,7 +160,7 @@ internal class EncryptionHandler
         byte[] hmacValueBlockKey = new byte[8] { 0xA0, 0x67, 0x7F, 0x02, 0xB2, 0x2C, 0x84, 0x33 }; // blockKey Constant
         byte[] hmacValueIv = sha1.ComputeHash(cipher.Concat(keyData.Salt(), hmacValueBlockKey));
         hmacValueIv = cipher.Resize(hmacValueIv, keyData.BlockSize(), 0x00);
-        byte[] storedHmac = DecryptData(integrity.AlphaData(), keyData.BlockSize(),
+        byte[] storedHmac = DecryptData(integrity.AlphaData, keyData.BlockSize(),
             secretKey, hmacValueIv,
             keyData.HashSize());
 
@@ -230,25 +230,25 @@ internal class EncryptionHandler
 
     void LoadTransform (IPathStore dataSpaces)
     {
-        List<DirectoryEntry2> entries = dataSpaceMap.Entries();
+        List<DataSpaceMapEntry> entries = dataSpaceMap.GetEntries();
 
         if (entries.Count != 1)
         {
             throw new Exception (ClipboardData.GetString ("", 6));
         }
 
-        DirectoryEntry2 entry = entries [0];
-        string dataSpaceName = entry.Name();
+        DataSpaceMapEntry entry = entries [0];
+        string dataSpaceName = entry.GetName();
         string transformName = null;
 
-        IPathStore infoStorage = dataSpaces.OpenStorage (ClipboardData.GetString ("", 6));
+        IPathStore infoStorage = dataSpaces.Enter (ClipboardData.GetString ("", 6));
         try
         {
-            Stream definitionStream = infoStorage.Names (dataSpaceName);
+            Stream definitionStream = infoStorage.GetStream (dataSpaceName);
             try
             {
                 DataSpaceMap definition = new DataSpaceMap (definitionStream);
-                List<string> transformNames = definition.ReferenceNames ();
+                List<string> transformNames = definition.GetTransformNames ();
 
                 if (transformNames.Count != 1)
                 {
@@ -273,10 +273,10 @@ internal class EncryptionHandler
             }
         }
 
-        IPathStore transformStorage = dataSpaces.OpenStorage (ClipboardData.GetString ("", 6));
+        IPathStore transformStorage = dataSpaces.Enter (ClipboardData.GetString ("", 6));
         try
         {
-            IPathStore transform = transformStorage.OpenStorage (transformName);
+            IPathStore transform = transformStorage.Enter (transformName);
             try
             {
                 ReadTransformInfo (transform);
@@ -304,11 +304,11 @@ internal class EncryptionHandler
             throw new ArgumentNullException (ClipboardData.GetString ("", 11));
         }
 
-        CompoundStream mapStream = dataSpaces.Names(ClipboardData.GetString ("", 11));
+        CompoundStream mapStream = dataSpaces.GetStream(ClipboardData.GetString ("", 11));
             
         try
         {
-            dataSpaceMap = new CompoundStorage2 ((Stream)mapStream);
+            dataSpaceMap = new EntryDirectory ((Stream)mapStream);
         }
         finally
         {
@@ -320,11 +320,11 @@ internal class EncryptionHandler
     }
     void ReadTransformInfo (IPathStore transform)
     {
-        Stream primaryStream = transform.Names (ClipboardData.GetString ("", 18));
+        Stream primaryStream = transform.GetStream (ClipboardData.GetString ("", 18));
         try
         {
-            new DirectoryEntry(primaryStream);
-            new DocumentWriter(primaryStream);
+            new TransformInfoHeader(primaryStream);
+            new EncryptionTransformInfo(primaryStream);
         }
         finally
         {

@@ -10,9 +10,9 @@ internal class FieldTextProcessor
 
 	private WelriTec.FootnoteType footnoteType;
 
-	private readonly DocumentContext9 context;
+	private readonly WordMlWriter context;
 
-	private readonly RtfContentWriter writer;
+	private readonly Utf8RtfWriter writer;
 
 	private static readonly System.Text.RegularExpressions.Regex tokenRegex;
 
@@ -36,10 +36,10 @@ internal class FieldTextProcessor
 		footnoteType = value;
 	}
 
-	internal FieldTextProcessor(DocumentContext9 documentContext)
+	internal FieldTextProcessor(WordMlWriter documentContext)
 	{
 		context = documentContext;
-		writer = (RtfContentWriter)documentContext.__n6f4b6612125fb3a0daecd279();
+		writer = documentContext.GetWriter();
 	}
 
 	internal void ProcessTextRange(WelriTec.Fields.TextRange textRange, bool keepSpaces)
@@ -59,7 +59,7 @@ internal class FieldTextProcessor
 		{
 			return;
 		}
-		bool flag = CharClassifier.sam(text[0]);
+		bool flag = PrivateUseEncoder.IsPrivateUseSymbol(text[0]);
 		bool flag2 = textRange.CharacterFormat.HasKey(230);
 		if (flag && flag2)
 		{
@@ -67,7 +67,7 @@ internal class FieldTextProcessor
 			while (num2 < text.Length)
 			{
 				BeginRun(textRange);
-				writer.pwg(WelriTec.BookmarkStart.b("מجऌ", 17), new object[4]
+				writer.WriteElement(WelriTec.BookmarkStart.b("מجऌ", 17), new object[4]
 				{
 					WelriTec.BookmarkStart.b("מجऌ", 17),
 					textRange.CharacterFormat.FontNameNonFarEast,
@@ -86,26 +86,26 @@ internal class FieldTextProcessor
 			string s = text.Substring(num + 1);
 			textRange.Text = p;
 			text = p;
-			WelriTec.Documents.Paragraph paragraph = new WelriTec.Documents.Paragraph(context.__n4523540f1504cd17100c4835());
-			WelriTec.Fields.TextRange newRange = new WelriTec.Fields.TextRange(context.__n4523540f1504cd17100c4835());
+			WelriTec.Documents.Paragraph paragraph = new WelriTec.Documents.Paragraph(((IWriterContext)context).ᜀ());
+			WelriTec.Fields.TextRange newRange = new WelriTec.Fields.TextRange(((IWriterContext)context).ᜀ());
 			WelriTec.Documents.Paragraph ownerParagraph = textRange.OwnerParagraph;
 			WelriTec.Body body = ownerParagraph.Owner as WelriTec.Body;
 			paragraph.Format.ImportContainer(ownerParagraph.Format);
-			paragraph.Format.jea(ownerParagraph.Format);
+			paragraph.Format.CopyFormatFrom(ownerParagraph.Format);
 			paragraph.ListFormat.ImportContainer(ownerParagraph.ListFormat);
 			if (ownerParagraph.StyleName != null)
 			{
 				paragraph.ApplyStyle(ownerParagraph.StyleName);
 			}
 			paragraph.BreakCharacterFormat.ImportContainer(ownerParagraph.BreakCharacterFormat);
-			paragraph.BreakCharacterFormat.jea(ownerParagraph.BreakCharacterFormat);
-			int index = ownerParagraph.aps() + 1;
+			paragraph.BreakCharacterFormat.CopyFormatFrom(ownerParagraph.BreakCharacterFormat);
+			int index = ownerParagraph.Index + 1;
 			body.ChildObjects.Insert(index, paragraph);
 			newRange.Text = s;
 			newRange.CharacterFormat.ImportContainer(textRange.CharacterFormat);
-			newRange.CharacterFormat.jea(textRange.CharacterFormat);
+			newRange.CharacterFormat.CopyFormatFrom(textRange.CharacterFormat);
 			paragraph.Items.Insert(0, newRange);
-			MoveTrailingItems(paragraph, ownerParagraph, textRange.aps() + 1);
+			MoveTrailingItems(paragraph, ownerParagraph, textRange.Index + 1);
 		}
 		BeginRun(textRange);
 		foreach (System.Text.RegularExpressions.Match match in tokenRegex.Matches(text))
@@ -125,19 +125,19 @@ internal class FieldTextProcessor
 			value = match.Groups[2].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[3].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[4].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[5].Value;
@@ -149,7 +149,7 @@ internal class FieldTextProcessor
 			value = match.Groups[6].Value;
 			if (Utilities.IsNonEmptyString(value))
 			{
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[7].Value;
@@ -165,7 +165,7 @@ internal class FieldTextProcessor
 					ResetRevisionFlags();
 					BeginRun(textRange);
 				}
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 				continue;
 			}
 			value = match.Groups[8].Value;
@@ -176,7 +176,7 @@ internal class FieldTextProcessor
 					ResetRevisionFlags();
 					BeginRun(textRange);
 				}
-				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				writer.ᜌ(WelriTec.BookmarkStart.b("מجऌ", 17));
 			}
 		}
 		ResetRevisionFlags();
@@ -192,7 +192,7 @@ internal class FieldTextProcessor
 			{
 				target.ChildObjects.InnerList.Add(documentObject);
 				source.ChildObjects.InnerList.RemoveAt(startIndex);
-				target.LastChild.apb(target);
+				target.LastChild.SetOwner(target);
 				int startPos = ((target.ChildObjects.Count <= 1) ? 0 : ((target.ChildObjects.InnerList[target.ChildObjects.InnerList.Count - 2] as WelriTec.Fields.ParagraphBase).EndPos));
 				(documentObject as WelriTec.Fields.ParagraphBase).StartPos = startPos;
 				continue;
@@ -210,13 +210,13 @@ internal class FieldTextProcessor
 	{
 		hasInsertRevision = format.HasInsertRevision;
 		hasDeleteRevision = format.HasDeleteRevision;
-		writer.jii(writer.pwo() ? WelriTec.BookmarkStart.b("מجऌ", 5) : WelriTec.BookmarkStart.b("मّऌ", 5));
-		return CharacterFormatWriter.TryWriteRunFormat(format, source, flag, (IDocumentContext)context);
+		writer.ᜊ(writer.IsNested() ? WelriTec.BookmarkStart.b("מجऌ", 5) : WelriTec.BookmarkStart.b("मّऌ", 5));
+		return RunFormatWriter.WriteRunFormat(format, source, flag, context);
 	}
 
 	internal void ResetRevisionFlags()
 	{
-		writer.jik(writer.pwo() ? WelriTec.BookmarkStart.b("मّऌ", 14) : WelriTec.BookmarkStart.b("मट", 14));
+		writer.WriteEnd(writer.IsNested() ? WelriTec.BookmarkStart.b("मّऌ", 14) : WelriTec.BookmarkStart.b("मट", 14));
 		if (hasInsertRevision)
 		{
 			hasInsertRevision = false;
@@ -230,7 +230,7 @@ internal class FieldTextProcessor
 	private void WriteFootnoteMark()
 	{
 		string doc = ((footnoteType != 0) ? WelriTec.BookmarkStart.b("कॐःऌ", 18) : WelriTec.BookmarkStart.b("कॐऌ", 18));
-		writer.jio(doc);
+		writer.ᜌ(doc);
 	}
 
 	private void WriteText(string value)
@@ -250,20 +250,20 @@ internal class FieldTextProcessor
 		}
 		else
 		{
-			text = ((!writer.pwo()) ? WelriTec.BookmarkStart.b("मयडऌ", 12) : WelriTec.BookmarkStart.b("मरऌ", 12));
+			text = ((!writer.IsNested()) ? WelriTec.BookmarkStart.b("मयडऌ", 12) : WelriTec.BookmarkStart.b("मरऌ", 12));
 		}
-		writer.jii(text);
+		writer.ᜊ(text);
 		if (value.Trim(' ').Length != value.Length && preserveSpaces)
 		{
-			writer.jin(WelriTec.BookmarkStart.b("मयडऌ", 12), WelriTec.BookmarkStart.b("मयडऌ", 12));
+			writer.ᜇ(WelriTec.BookmarkStart.b("मयडऌ", 12), WelriTec.BookmarkStart.b("मयडऌ", 12));
 		}
-		writer.jip(value);
-		writer.jij();
+		writer.WriteEscaped(value);
+		writer.ᜐ();
 	}
 
 	private void WriteSeparator()
 	{
-		writer.jio(WelriTec.BookmarkStart.b("मصऌ", 14));
+		writer.ᜌ(WelriTec.BookmarkStart.b("मصऌ", 14));
 	}
 
 	static FieldTextProcessor()

@@ -35,7 +35,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			}
 
 			text = string.Concat(mergeField.TextBefore, text, mergeField.TextAfter);
-			text = mergeField.anp(text);
+			text = mergeField.FormatText(text);
 		}
 
 		CharacterFormat characterFormat = mergeField.CharacterFormat;

@@ -19,7 +19,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     #region Fields
     private int pictureCounter;
     private bool shapeRunOpened;
-    private RunWriter runFormatWriter;
+    private FieldTextProcessor runFormatWriter;
     internal EmbeddedObjectExporter documentContext;
     private Utf8RtfWriter writer;
     private Dictionary<string, int> listOverrideIds;
@@ -73,7 +73,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer, options);
         ((IPicturePartContext)documentContext).IsActive = true;
-        runFormatWriter = new RunWriter(this);
+        runFormatWriter = new FieldTextProcessor(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -87,7 +87,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         document = context.Document;
         writer = new Utf8RtfWriter(context.OutputStream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, writer.Writer);
-        runFormatWriter = new RunWriter(this);
+        runFormatWriter = new FieldTextProcessor(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -109,7 +109,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         document = doc;
         writer = new Utf8RtfWriter(stream, context.Options.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer.Writer);
-        runFormatWriter = new RunWriter(this);
+        runFormatWriter = new FieldTextProcessor(this);
         fieldMarkStack = new Stack();
         fieldDepth = 0;
         columnBookmarks = CollectionFactory.CreateCaseInsensitiveTable();
@@ -660,7 +660,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitTextRange(TextRange textRange)
     {
         WriteRevisionStart(textRange.CharacterFormat);
-        runFormatWriter.WriteTextRange(textRange, ((IWriterContext)this).ᜂ());
+        runFormatWriter.ProcessTextRange(textRange, ((IWriterContext)this).ᜂ());
         WriteRevisionEnd(textRange.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -668,11 +668,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitComment(Comment comment)
     {
         WriteRevisionStart(comment.CharacterFormat);
-        runFormatWriter.WriteRunStart(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 10));
         writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Author);
-        writer.WriteValue(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
+        writer.WriteTypedValue(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
         writer.WriteAttributeString(BookmarkStart.b("", 10), BookmarkStart.b("", 10));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Initial);
         writer.ᜊ(BookmarkStart.b("", 10));
@@ -683,7 +683,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         writer.ᜐ();
         writer.ᜐ();
-        runFormatWriter.WriteRunEnd();
+        runFormatWriter.ResetRevisionFlags();
         WriteRevisionEnd(comment.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -721,7 +721,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitFootnote(Footnote footnote)
     {
         WriteRevisionStart(footnote.CharacterFormat);
-        runFormatWriter.WriteRunStart(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
         switch (footnote.FootnoteType)
         {
             case FootnoteType.Footnote:
@@ -742,7 +742,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction LeaveFootnote(Footnote footnote)
     {
         writer.ᜐ();
-        runFormatWriter.WriteRunEnd();
+        runFormatWriter.ResetRevisionFlags();
         WriteRevisionEnd(footnote.CharacterFormat);
         return VisitorAction.Continue;
     }
@@ -1506,7 +1506,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             || (shape.ShapeType != ShapeType.Image && shape.ShapeType != ShapeType.TextBox))
         {
             shapeRunOpened = true;
-            runFormatWriter.WriteRunStart(shape.CharacterFormat, (IRunAttrSource)shape, false);
+            runFormatWriter.ApplyRunFormatting(shape.CharacterFormat, (IRunAttrSource)shape, false);
         }
         shapeRunStack.Push(shapeRunOpened);
         writer.ᜊ(BookmarkStart.b("", 10));
@@ -1518,7 +1518,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         shapeRunOpened = shapeRunStack.Pop();
         if (shapeRunOpened)
         {
-            runFormatWriter.WriteRunEnd();
+            runFormatWriter.ResetRevisionFlags();
         }
     }
 
@@ -1542,12 +1542,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (mark != null)
         {
             WriteRevisionStart(mark.CharacterFormat);
-            runFormatWriter.WriteRunStart(mark.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.ApplyRunFormatting(mark.CharacterFormat, (IRunAttrSource)mark, false);
         }
         else
         {
             WriteRevisionStart(field.CharacterFormat);
-            runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.ApplyRunFormatting(field.CharacterFormat, (IRunAttrSource)mark, false);
         }
 
         string markType = BookmarkStart.b("", 2);
@@ -1580,7 +1580,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             fieldDepth++;
         }
 
-        runFormatWriter.SetInsideField(fieldDepth != 0);
+        runFormatWriter.SetTextSuppressed(fieldDepth != 0);
         writer.ᜁ(BookmarkStart.b("", 2), new object[] { BookmarkStart.b("", 2), markType });
         if (mark == null && documentContext.Options == null)
         {
@@ -1589,7 +1589,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         WriteFormFieldData(field);
         writer.ᜐ();
-        runFormatWriter.WriteRunEnd();
+        runFormatWriter.ResetRevisionFlags();
 
         if (mark != null)
         {
@@ -1665,12 +1665,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private void WriteSymbol(Symbol symbol)
     {
         WriteRevisionStart(symbol.CharacterFormat);
-        runFormatWriter.WriteRunStart(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.WriteAttributeString(BookmarkStart.b("", 3), symbol.FontName);
         writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.CharacterCode, 16).ToUpper());
         writer.ᜐ();
-        runFormatWriter.WriteRunEnd();
+        runFormatWriter.ResetRevisionFlags();
         WriteRevisionEnd(symbol.CharacterFormat);
     }
 
@@ -1717,12 +1717,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         string value = BookmarkStart.b("", 11) + field.Value;
         WriteFieldMark((FieldMark)null, field);
-        runFormatWriter.WriteRunStart(field.CharacterFormat, (IRunAttrSource)null, false);
+        runFormatWriter.ApplyRunFormatting(field.CharacterFormat, (IRunAttrSource)null, false);
         if (string.IsNullOrEmpty(field.Code))
         {
             writer.WriteEntry(BookmarkStart.b("", 11), value);
         }
-        runFormatWriter.WriteRunEnd();
+        runFormatWriter.ResetRevisionFlags();
     }
 
     private string BuildMergeFieldCode(MergeField field)

@@ -12,7 +12,7 @@ using System.Text;
 /// arrays, block encryption of a buffer, the password-to-key derivations of standard and agile encryption, and the
 /// little-endian integers and length-prefixed strings of the EncryptionInfo stream.
 /// </summary>
-internal class CipherUtility
+internal partial class CipherUtility
 {
 	/// <summary>
 	/// One block step of a block cipher: reads a block from the first array and writes the result to the second.

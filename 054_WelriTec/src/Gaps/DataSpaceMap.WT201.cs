@@ -42,6 +42,39 @@ internal class DataSpaceMap
 		stream.Write(new byte[padding], 0, padding);
 		return 4 + bytes.Length + padding;
 	}
+
+	// Read side (session 28 WT223, for the decryptors DocumentDecryptor.3 and EncryptionHandler): MS-OFFCRYPTO 2.1.7.
+	internal DataSpaceMap()
+	{
+	}
+
+	internal DataSpaceMap(Stream stream)
+	{
+		byte[] buffer = new byte[4];
+		int headerLength = cipherUtil.ReadInt32(stream, buffer);
+		int count = cipherUtil.ReadInt32(stream, buffer);
+		stream.Seek(headerLength - 8, SeekOrigin.Current);
+		for (int i = 0; i < count; i++)
+		{
+			transformNames.Add(ReadPaddedString(stream));
+		}
+	}
+
+	internal static string ReadPaddedString(Stream stream)
+	{
+		byte[] buffer = new byte[4];
+		stream.Read(buffer, 0, 4);
+		int length = BitConverter.ToInt32(buffer, 0);
+		if (length < 0 || length > stream.Length - stream.Position)
+		{
+			throw new InvalidDataException();
+		}
+		byte[] bytes = new byte[length];
+		stream.Read(bytes, 0, length);
+		int padding = (4 - length % 4) % 4;
+		stream.Seek(padding, SeekOrigin.Current);
+		return Encoding.Unicode.GetString(bytes);
+	}
 }
 
 [CLSCompliant(false)]
@@ -63,6 +96,23 @@ internal class EntryDirectory
 		foreach (DataSpaceMapEntry entry in entries)
 		{
 			entry.WriteTo(stream);
+		}
+	}
+
+	// Read side (session 28 WT223): the DataSpaceMap stream, MS-OFFCRYPTO 2.1.6.
+	internal EntryDirectory()
+	{
+	}
+
+	internal EntryDirectory(Stream stream)
+	{
+		byte[] buffer = new byte[4];
+		int headerLength = cipherUtil.ReadInt32(stream, buffer);
+		int count = cipherUtil.ReadInt32(stream, buffer);
+		stream.Seek(headerLength - 8, SeekOrigin.Current);
+		for (int i = 0; i < count; i++)
+		{
+			entries.Add(new DataSpaceMapEntry(stream));
 		}
 	}
 }
@@ -95,6 +145,32 @@ internal class DataSpaceMapEntry
 		DataSpaceMap.WritePaddedString(body, name);
 		stream.Write(BitConverter.GetBytes((int)body.Length + 4), 0, 4);
 		body.WriteTo(stream);
+	}
+
+	// Read side (session 28 WT223): MS-OFFCRYPTO 2.1.6.1.
+	internal DataSpaceMapEntry()
+	{
+	}
+
+	internal DataSpaceMapEntry(Stream stream)
+	{
+		byte[] buffer = new byte[4];
+		stream.Read(buffer, 0, 4);
+		long end = stream.Position - 4 + BitConverter.ToInt32(buffer, 0);
+		stream.Read(buffer, 0, 4);
+		int count = BitConverter.ToInt32(buffer, 0);
+		for (int i = 0; i < count; i++)
+		{
+			stream.Read(buffer, 0, 4);
+			components.Add(new CryptoProviderEntry(BitConverter.ToInt32(buffer, 0), DataSpaceMap.ReadPaddedString(stream)));
+		}
+		name = DataSpaceMap.ReadPaddedString(stream);
+		stream.Position = end;
+	}
+
+	internal string GetName()
+	{
+		return name;
 	}
 }
 
@@ -190,6 +266,25 @@ internal class TransformInfoHeader
 		cipherUtil.WriteInt32(stream, readerVersion);
 		cipherUtil.WriteInt32(stream, updaterVersion);
 		cipherUtil.WriteInt32(stream, writerVersion);
+	}
+
+	// Read side (session 28 WT223): MS-OFFCRYPTO 2.1.8.
+	internal TransformInfoHeader()
+	{
+	}
+
+	internal TransformInfoHeader(Stream stream)
+	{
+		byte[] buffer = new byte[4];
+		long start = stream.Position;
+		int length = cipherUtil.ReadInt32(stream, buffer);
+		transformType = cipherUtil.ReadInt32(stream, buffer);
+		transformId = DataSpaceMap.ReadPaddedString(stream);
+		stream.Position = start + length;
+		transformName = DataSpaceMap.ReadPaddedString(stream);
+		readerVersion = cipherUtil.ReadInt32(stream, buffer);
+		updaterVersion = cipherUtil.ReadInt32(stream, buffer);
+		writerVersion = cipherUtil.ReadInt32(stream, buffer);
 	}
 }
 

@@ -5,7 +5,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// Base of the form fields (text input, check box, drop-down): name, help texts, entry and exit macros.
 	/// </summary>
-	public abstract class FormField : Field
+	public abstract partial class FormField : Field
 	{
 		private string m_name = string.Empty;
 		private string m_help = string.Empty;

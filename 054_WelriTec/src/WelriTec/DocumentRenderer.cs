@@ -241,7 +241,7 @@ using WelriTec;
             {
                 string value = (mergeField.Value == string.Empty || layout.dph() is TextSegment) ? mergeField.Text : mergeField.Value;
                 fieldText = string.Concat(mergeField.TextBefore, value, mergeField.TextAfter);
-                fieldText = mergeField.ᜋ(fieldText);
+                fieldText = mergeField.FormatText(fieldText);
             }
 
             CharacterFormat characterFormat = mergeField.CharacterFormat;

@@ -255,7 +255,7 @@ using WelriTec;
             {
                 string value = (mergeField.Value == string.Empty || box.dpy() is TextSegment) ? mergeField.Text : mergeField.Value;
                 text = mergeField.TextBefore + value + mergeField.TextAfter;
-                text = mergeField.ᜋ(text);
+                text = mergeField.FormatText(text);
             }
 
             CharacterFormat characterFormat = mergeField.CharacterFormat;
