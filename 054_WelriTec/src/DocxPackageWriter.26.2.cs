@@ -96,20 +96,20 @@ internal partial class DocxPackageWriter:IDisposable
           stringBuilder1.Append(str);
         }
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-        stringBuilder.Append(this.TextBoxWrapModeName(A_0.TextBoxWrapMode));
+        stringBuilder.Append(this.FormatWrapMode(A_0.TextBoxWrapMode));
         if (A_0.WidthPercent > 0.0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
           stringBuilder.Append((A_0.WidthPercent * 10f).ToString().ToLower());
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(this.RelationName(A_0.RelationWidth).ToLower());
+          stringBuilder.Append(this.FormatHorizontalOrigin(A_0.RelationWidth).ToLower());
         }
         if (A_0.HeightPercent > 0.0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
           stringBuilder.Append((A_0.HeightPercent * 10f).ToString().ToLower());
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(this.RelationName(A_0.RelationHeight).ToLower());
+          stringBuilder.Append(this.FormatVerticalOrigin(A_0.RelationHeight).ToLower());
         }
         if (A_0.HasDocxProps)
         {
