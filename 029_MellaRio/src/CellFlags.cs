@@ -1,5 +1,5 @@
 using MellaRio.Core.Spreadsheet.Collections;
-internal class CellFlags
+internal class ChartAxisFlags
 {
     internal bool IsLocked;
     internal bool IsHidden;

@@ -63,7 +63,7 @@ internal partial class CellStyle9
         }
         set
         {
-            MarkChanged(CellFlags.Formula);
+            MarkChanged(CellFlags.Macro);
             formulaText = value;
         }
     }

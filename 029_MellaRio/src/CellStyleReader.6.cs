@@ -80,11 +80,11 @@ internal partial class CellStyleReader {
                     bindings = new BindingCollection();
                     color = ColorParser.Read(CreateElementReader(child), bindings);
                     format.SetMode(FillKind.Solid);
-                    format.GetFontHandler().arma(Color.FromArgb(color.ResolveArgb(workbook)));
+                    format.GetFontHandler().SetForegroundColor(Color.FromArgb(color.ResolveArgb(workbook)));
                     alpha = bindings.pnd(PropertyKey.Alpha);
 
                     if (alpha != null) {
-                        format.GetFontHandler().arma((int)alpha);
+                        format.GetFontHandler().SetTransparencyRaw((int)alpha);
                     }
                     hasFill = true;
                 }

@@ -67,7 +67,7 @@ internal partial class ShapeColorFormat
    {
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
-         return this.ColorInfo().GetFontHandler().armc();
+         return this.ColorInfo().GetFontHandler().BackgroundColor();
       }
       if (this.ColorInfo().GetMode() == FillKind.Pattern)
       {
@@ -81,7 +81,7 @@ internal partial class ShapeColorFormat
       this.ColorType(ColorKind.Custom);
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
-         this.ColorInfo().GetFontHandler().armb(value);
+         this.ColorInfo().GetFontHandler().SetBackgroundColor(value);
       }
       else
       {
@@ -97,7 +97,7 @@ internal partial class ShapeColorFormat
    {
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
-         return this.ColorInfo().GetFontHandler().arlz();
+         return this.ColorInfo().GetFontHandler().ForegroundColor();
       }
       if (this.ColorInfo().GetMode() == FillKind.Pattern)
       {
@@ -111,7 +111,7 @@ internal partial class ShapeColorFormat
       this.ColorType(ColorKind.Custom);
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
-         this.ColorInfo().GetFontHandler().arma(value);
+         this.ColorInfo().GetFontHandler().SetForegroundColor(value);
       }
       else
       {
@@ -189,7 +189,7 @@ internal partial class ShapeColorFormat
       {
          if (this.colorInfo.GetMode() == FillKind.Solid)
          {
-            result = this.colorInfo.GetFontHandler().arme();
+            result = this.colorInfo.GetFontHandler().Transparency();
          }
          else
          {
@@ -215,7 +215,7 @@ internal partial class ShapeColorFormat
       {
          if (this.colorInfo.GetMode() == FillKind.Solid)
          {
-            this.colorInfo.GetFontHandler().armb(code);
+            this.colorInfo.GetFontHandler().SetTransparency(code);
          }
          else
          {

@@ -69,11 +69,11 @@ internal partial class ColorParser
                 if (!color.IsSystem())
                 {
                     format.ColorInfo().SetMode(FillKind.Solid);
-                    format.ColorInfo().GetFontHandler().arlu = color;
+                    format.ColorInfo().GetFontHandler().foregroundColors = color;
                     object alpha = bindings.pnd(PropertyKey.Alpha);
                     if (alpha != null)
                     {
-                        format.ColorInfo().GetFontHandler().arma((int)alpha);
+                        format.ColorInfo().GetFontHandler().SetTransparencyRaw((int)alpha);
                     }
                 }
             }

@@ -211,7 +211,7 @@ internal partial class ColorValue2
 			result = Color.FromArgb(rgb);
 			break;
 		case 2:
-			result = workbook.Theme.GetThemeColor(rgb);
+			result = workbook.colorScheme.GetColor(rgb);
 			break;
 		case 3:
 			result = workbook.Sheets().GetPalette().GetColor(rgb);
@@ -528,7 +528,7 @@ internal partial class ColorValue2
 		EntryList4 entries = Effects;
 		if (entries.Count == 1)
 		{
-			CacheSlot entry = entries.GetEntry(0);
+			CacheSlot entry = entries[0];
 			if (entry.Source != OptionKind2.LumMod)
 			{
 				return 0.0;
@@ -541,7 +541,7 @@ internal partial class ColorValue2
 			CacheSlot lumOff = null;
 			for (int i = 0; i < entries.Count; i++)
 			{
-				CacheSlot entry = entries.GetEntry(i);
+				CacheSlot entry = entries[i];
 				switch (entry.Source)
 				{
 				case OptionKind2.LumMod:
@@ -571,7 +571,7 @@ internal partial class ColorValue2
 		EntryList4 entries = Effects;
 		for (int i = 0; i < entries.Count; i++)
 		{
-			CacheSlot entry = entries.GetEntry(i);
+			CacheSlot entry = entries[i];
 			if (entry.Source == OptionKind2.Lum || entry.Source == OptionKind2.Sat || entry.Source == OptionKind2.LumMod || entry.Source == OptionKind2.LumOff || entry.Source == OptionKind2.Shade || entry.Source == OptionKind2.Tint)
 			{
 				// The i-- rechecks the entry that has shifted into the removed slot.

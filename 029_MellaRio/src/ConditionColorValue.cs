@@ -9,14 +9,14 @@ internal class ConditionColorValue : ConditionValueProxy,
     {
         get
         {
-            return ColorValue().__n5feceb66ffc86f38d952786c();
+            return ((MellaRio.Core.IColorConditionValue)ColorValue()).FormatColor;
         }
         set
         {
             // The write sits between BeginChange and EndChange so the updater sees a single
             // change.
             BeginChange();
-            ColorValue().__n5feceb66ffc86f38d952786c(value);
+            ((MellaRio.Core.IColorConditionValue)ColorValue()).FormatColor = value;
             EndChange();
         }
     }

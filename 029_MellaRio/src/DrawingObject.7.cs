@@ -237,7 +237,7 @@ internal partial class DrawingObject
 
 	internal void SetReference(string reference)
 	{
-		Bind(FeatureFlags.CellLink);
+		Bind(CellFlags.TextLink);
 		if (reference == null || reference == "")
 		{
 			Data = null;
@@ -436,7 +436,7 @@ internal partial class DrawingObject
 		}
 	}
 
-	internal void Bind(FeatureFlags flags)
+	internal void Bind(CellFlags flags)
 	{
 		if (Offset == null || Offset.Options == null)
 		{

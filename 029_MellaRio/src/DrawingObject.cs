@@ -35,7 +35,7 @@ internal partial class DrawingObject {
     [System.Runtime.CompilerServices.SpecialName]
     internal void Caption(string value)
     {
-        Bind(FeatureFlags.const_8);
+        Bind(CellFlags.Macro);
         CaptionText = value;
     }
 
@@ -198,7 +198,7 @@ internal partial class DrawingObject {
                 if (enabled)
                 {
                     Drawing().SetMode(FillKind.const_2);
-                    Drawing().GetFontHandler().arma(System.Drawing.Color.White);
+                    Drawing().GetFontHandler().SetForegroundColor(System.Drawing.Color.White);
                     Borders().LineWidth(0.75);
                 }
                 else
@@ -374,7 +374,7 @@ internal partial class DrawingObject {
                 if (enabled)
                 {
                     Drawing().SetMode(FillKind.const_2);
-                    Drawing().GetFontHandler().arma(System.Drawing.Color.White);
+                    Drawing().GetFontHandler().SetForegroundColor(System.Drawing.Color.White);
                     Borders().LineWidth(0.75);
                 }
                 else
@@ -461,7 +461,7 @@ internal partial class DrawingObject {
     [System.Runtime.CompilerServices.SpecialName]
     public void Key(string value)
     {
-        Bind(FeatureFlags.const_1024);
+        Bind(CellFlags.Summary);
         get_Context().Primary().axqi((ushort)50048, PropertyKind.const_2, (object)value);
     }
 
@@ -613,7 +613,7 @@ internal partial class DrawingObject {
     [System.Runtime.CompilerServices.SpecialName]
     public void IsHidden(bool value)
     {
-        Bind(FeatureFlags.const_4096);
+        Bind(CellFlags.Wrapped);
         get_Context().Primary().axqh((ushort)959, 1, value);
     }
 }

@@ -32,7 +32,7 @@ internal partial class FillFormat3
 
         {
 
-            color = this.format.GetFontHandler().GetColor();
+            color = this.format.GetFontHandler().ForegroundColor();
 
         }
 
@@ -66,7 +66,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetFontHandler().SetColor(color);
+            this.format.GetFontHandler().SetForegroundColor(color);
 
             return;
 
@@ -88,7 +88,7 @@ internal partial class FillFormat3
 
             this.format.SetMode(FillKind.Solid);
 
-            this.format.GetFontHandler().SetColor(color);
+            this.format.GetFontHandler().SetForegroundColor(color);
 
         }
 
@@ -126,7 +126,7 @@ internal partial class FillFormat3
 
         {
 
-            transparency = 1.0 - this.format.GetFontHandler().GetTransparency();
+            transparency = 1.0 - this.format.GetFontHandler().Opacity();
 
         }
 
@@ -304,7 +304,7 @@ internal partial class FillFormat3
 
         this.format.SetMode(FillKind.Gradient);
 
-        this.format.GetFillHandler().SetGradient(color, degree, orientation, variant);
+        this.format.GetFillHandler().SetSingleColor(color, degree, orientation, variant);
 
     }
 
@@ -338,7 +338,7 @@ internal partial class FillFormat3
 
         {
 
-            return this.format.GetBorderHandler().Crop;
+            return this.format.GetBorderHandler().Options;
 
         }
 
@@ -356,7 +356,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetBorderHandler().Crop = crop;
+            this.format.GetBorderHandler().Options = crop;
 
         }
 

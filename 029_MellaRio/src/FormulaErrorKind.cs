@@ -30,9 +30,10 @@ internal enum FormulaErrorKind : int
     Empty = None,
     // SystemColor: ColorValue2's fifth colour kind (read like Indexed as an RGB value); System: the same kind as CellFormat7 and
     // RecordParser4.12 give the BIFF colour indexes of 64 and up (below 64: Indexed); Scheme: a scheme (theme) colour index
-    // (ColorParser); Name: the callers' other name, no number of theirs reaches a file: a fresh value
+    // (ColorParser); Name: a theme colour index (PageList sets it with a built-in style's theme index and tint, as its twin SheetItemList
+    // (ColorMode)4; CacheWriter writes the tab colour extension for it)
     SystemColor = 5,
     System = SystemColor,
     Scheme = Theme,
-    Name = 6
+    Name = Theme
 }

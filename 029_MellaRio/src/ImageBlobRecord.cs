@@ -19,7 +19,7 @@ internal class ImageBlobRecord : PacketBase
 
 	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		base.WriteRecord(writer);
+		base.WriteTo(writer);
 		if (imageData != null)
 		{
 			writer.WriteInt16(512);

@@ -33,7 +33,7 @@ internal partial class SheetXmlWriter6 {
         if (owner.Borders().Visible()) {
             this.AddAttribute(shape, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             this.AddAttribute(shape, RecordTableEnumerator.b("", key), FormatLabel(owner));
-            if (owner.Offset != null && owner.Offset.Options != null && owner.Offset.Options.HasFlag(FeatureFlags.StrokeWeight)) {
+            if (owner.Offset != null && owner.Offset.Options != null && owner.Offset.Options.HasFlag(CellFlags.LineWidth)) {
                 this.AddAttribute(shape, RecordTableEnumerator.b("", key), owner.Borders().LineWidth() + RecordTableEnumerator.b("", key));
             }
         }

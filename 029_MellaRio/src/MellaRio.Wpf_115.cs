@@ -582,7 +582,7 @@ internal class ImageRecordFactory
                 return;
             case FillKind.Solid:
                 style.GetFill().SetAutomatic(false);
-                style.GetFill().SetColor(BlendColor(drawing.GetFontHandler().GetTransparency(), drawing.GetFontHandler().GetColor()));
+                style.GetFill().SetColor(BlendColor(drawing.GetFontHandler().Opacity(), drawing.GetFontHandler().ForegroundColor()));
                 style.GetFill().SetBrushBuilder(null);
                 return;
             case FillKind.Gradient:

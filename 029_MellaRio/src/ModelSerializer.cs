@@ -415,8 +415,8 @@ internal partial class ModelSerializer {
                 }
             case FillKind.Solid: {
                     fill.hlw(PrintScaleKind.Solid);
-                    fill.hly(format.GetFontHandler().arlz());
-                    fill.hly(format.GetFontHandler().arma());
+                    fill.hly(format.GetFontHandler().ForegroundColor());
+                    fill.hly(format.GetFontHandler().Opacity());
                     break;
                 }
             case FillKind.Pattern: {

@@ -4,7 +4,7 @@ using System;
 internal partial class ParseException : ApplicationException
 {
 	public ParseException()
-		: this("")
+		: this("", null)
 	{
 	}
 

@@ -3,8 +3,8 @@ internal class PartProperties
 	private string m_title;
 	private string m_description;
 	private string m_caption;
-	private DataLabelPosition m_style;
-	private BorderStyle3 m_layout;
+	private BorderStyle3 m_style;
+	private DataLabelPosition m_layout;
 
 	internal string Title
 	{
@@ -24,13 +24,13 @@ internal class PartProperties
 		set { m_caption = value; }
 	}
 
-	internal DataLabelPosition Style
+	internal BorderStyle3 Style
 	{
 		get { return m_style; }
 		set { m_style = value; }
 	}
 
-	internal BorderStyle3 Layout
+	internal DataLabelPosition Layout
 	{
 		get { return m_layout; }
 		set { m_layout = value; }

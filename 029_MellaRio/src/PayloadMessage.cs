@@ -2,7 +2,7 @@ internal class PayloadMessage : PacketBase
 {
 	internal PayloadMessage()
 	{
-		SetCode((short)144);
+		Tag((short)144);
 	}
 
 	private byte[] payload;

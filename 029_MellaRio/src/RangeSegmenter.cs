@@ -382,7 +382,7 @@ internal class RangeSegmenter
     {
         if (this.owner != null)
         {
-            this.owner.Bind(FeatureFlags.TextChanged);
+            this.owner.Bind(CellFlags.TextBody);
         }
     }
 

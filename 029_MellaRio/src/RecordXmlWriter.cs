@@ -589,15 +589,15 @@ internal class RecordXmlWriter
         {
             writer.WriteStartElement("", null);
             int alpha;
-            if (format.GetFontHandler().armd() != 100000)
+            if (format.GetFontHandler().TransparencyRaw() != 100000)
             {
-                alpha = format.GetFontHandler().armd();
+                alpha = format.GetFontHandler().TransparencyRaw();
             }
             else
             {
                 alpha = -1;
             }
-            WriteCellValue(writer, format.GetFontHandler().arlu, alpha, this.workbook);
+            WriteCellValue(writer, format.GetFontHandler().foregroundColors, alpha, this.workbook);
             writer.WriteEndElement();
         }
     }

@@ -457,7 +457,7 @@ internal class ShapeConverter {
                 break;
             case FillKind.Solid:
                 target.getSelectionHandler().IsVisible = false;
-                target.getSelectionHandler().OutlineColor = AdjustColor(_slBlipFill.GetFontHandler().Transparency(), _slBlipFill.GetFontHandler().Color());
+                target.getSelectionHandler().OutlineColor = AdjustColor(_slBlipFill.GetFontHandler().Transparency(), _slBlipFill.GetFontHandler().ForegroundColor());
                 target.getSelectionHandler().Fill = (BrushFactory2)null;
                 break;
             case FillKind.Gradient:

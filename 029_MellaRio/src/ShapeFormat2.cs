@@ -48,7 +48,7 @@ internal class ShapeFormat2
 	}
 	public void FillMode(DashStyle2 value)
 	{
-		drawing.Bind(FeatureFlags.LineStyle);
+		drawing.Bind(CellFlags.LineCompound);
 		int raw = 0;
 		switch (value)
 		{
@@ -92,7 +92,7 @@ internal class ShapeFormat2
 	}
 	public void FillColor(Color value)
 	{
-		drawing.Bind(FeatureFlags.LineColor);
+		drawing.Bind(CellFlags.LineSolidFill);
 		PropertyTable().Set(448, PropertyKind.Color, value);
 		Visible(true);
 	}
@@ -130,7 +130,7 @@ internal class ShapeFormat2
 	}
 	public void LineStyle(ChartMarkerKind value)
 	{
-		drawing.Bind(FeatureFlags.LineDash);
+		drawing.Bind(CellFlags.LinePresetDash);
 		int raw = 0;
 		PropertyTable().Remove(471);
 		switch (value)
@@ -179,7 +179,7 @@ internal class ShapeFormat2
 	}
 	public void Transparency(double value)
 	{
-		drawing.Bind(FeatureFlags.LineColor);
+		drawing.Bind(CellFlags.LineSolidFill);
 		Opacity(1d - value);
 	}
 	internal double Opacity()
@@ -212,7 +212,7 @@ internal class ShapeFormat2
 	}
 	public void LineWidth(double value)
 	{
-		drawing.Bind(FeatureFlags.LineWeight);
+		drawing.Bind(CellFlags.LineWidth);
 		PropertyTable().Set(459, PropertyKind.Integer, (int)(value * 12700.0 + 0.5));
 	}
 	internal Alignment9 HorizontalAlign()

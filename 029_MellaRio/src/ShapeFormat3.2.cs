@@ -59,7 +59,7 @@ internal partial class ShapeFormat3
 		}
 		set
 		{
-			cellStyle.egq((CellFlags)4294967296L);
+			cellStyle.MarkChanged((CellFlags)4294967296L);
 			int code = 0;
 			switch (value)
 			{
@@ -108,7 +108,7 @@ internal partial class ShapeFormat3
 		}
 		set
 		{
-			cellStyle.egq((CellFlags)34359738368L);
+			cellStyle.MarkChanged((CellFlags)34359738368L);
 			Store.axoa(448, (DefaultKey)1, value);
 			Visible = true;
 		}
@@ -155,7 +155,7 @@ internal partial class ShapeFormat3
 		}
 		set
 		{
-			cellStyle.egq((CellFlags)549755813888L);
+			cellStyle.MarkChanged((CellFlags)549755813888L);
 			int code = 0;
 			Store.axny(471);
 			switch (value)
@@ -205,7 +205,7 @@ internal partial class ShapeFormat3
 		}
 		set
 		{
-			cellStyle.egq((CellFlags)34359738368L);
+			cellStyle.MarkChanged((CellFlags)34359738368L);
 			Opacity = 1.0 - value;
 		}
 	}
@@ -251,7 +251,7 @@ internal partial class ShapeFormat3
 		}
 		set
 		{
-			cellStyle.egq((CellFlags)1073741824L);
+			cellStyle.MarkChanged((CellFlags)1073741824L);
 			Store.axoa(459, (DefaultKey)0, (int)(value * 12700.0 + 0.5));
 		}
 	}

@@ -23,7 +23,7 @@ internal class ShapeFormat5
         }
         set
         {
-            owner.SetFlag(CellFlags.Locked);
+            owner.MarkChanged(CellFlags.TextMargins);
             Options.SetBool((ushort)191, 1, value);
         }
     }

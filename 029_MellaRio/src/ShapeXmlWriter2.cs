@@ -151,7 +151,7 @@ internal partial class ShapeXmlWriter2
         int key = 8;
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
         WriteNonVisualDrawingProperties(writer);
-        string raw = GetRawXml(FeatureFlags.ShapeLocks);
+        string raw = GetRawXml(CellFlags.ShapeLocks);
         if (raw != null)
         {
             writer.WriteRaw(raw);
@@ -174,7 +174,7 @@ internal partial class ShapeXmlWriter2
         if (m_context.apio == SizeKind.Relative)
             return;
 
-        string raw = GetRawXml(FeatureFlags.ClientData);
+        string raw = GetRawXml(CellFlags.ClientData);
         if (raw != null)
         {
             writer.WriteRaw(raw);
@@ -293,7 +293,7 @@ internal partial class ShapeXmlWriter2
             writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
 
         WriteNonVisualDrawingProperties(writer);
-        string raw = GetRawXml(FeatureFlags.ShapeLocks);
+        string raw = GetRawXml(CellFlags.ShapeLocks);
         if (raw != null)
         {
             writer.WriteRaw(raw);
@@ -479,9 +479,9 @@ internal partial class ShapeXmlWriter2
     private void WriteTextBody(XmlTextWriter writer)
     {
         int key = 7;
-        if (!IsModified(FeatureFlags.TextBody))
+        if (!IsModified(CellFlags.TextBody))
         {
-            WriteRawXml(FeatureFlags.TextBody, writer);
+            WriteRawXml(CellFlags.TextBody, writer);
             return;
         }
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
@@ -810,7 +810,7 @@ internal partial class ShapeXmlWriter2
     {
         int key = 10;
         writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
-        string id = GetRawXml(FeatureFlags.ShapeId);
+        string id = GetRawXml(CellFlags.ShapeId);
         if (id != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), id);
         else if (m_context.apip != -1)
@@ -838,11 +838,11 @@ internal partial class ShapeXmlWriter2
             writer.WriteEndElement();
         }
 
-        string hyperlinks = GetRawXml(FeatureFlags.Hyperlinks);
+        string hyperlinks = GetRawXml(CellFlags.Hyperlinks);
         if (hyperlinks != null)
             writer.WriteRaw(hyperlinks);
 
-        string extensions = GetRawXml(FeatureFlags.NonVisualExtensions);
+        string extensions = GetRawXml(CellFlags.NonVisualExtensions);
         if (extensions != null)
             writer.WriteRaw(extensions);
         writer.WriteEndElement();
@@ -851,23 +851,23 @@ internal partial class ShapeXmlWriter2
     private void WriteShapeAttributes(XmlTextWriter writer)
     {
         int key = 15;
-        string macro = GetRawXml(FeatureFlags.Macro);
+        string macro = GetRawXml(CellFlags.Macro);
         if (macro != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), macro);
         else if (m_shape.Caption() != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), m_shape.Caption());
 
-        string published = GetRawXml(FeatureFlags.Published);
+        string published = GetRawXml(CellFlags.Published);
         if (published != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), published);
 
-        string locksText = GetRawXml(FeatureFlags.LocksText);
+        string locksText = GetRawXml(CellFlags.LocksText);
         if (locksText != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), locksText);
         else if (m_shape.Mode() == ShapeKind.TextBox && !((SheetRecord3)m_shape).GetProps().IsDirty)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 
-        string textLink = GetRawXml(FeatureFlags.TextLink);
+        string textLink = GetRawXml(CellFlags.TextLink);
         if (textLink != null)
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), textLink);
@@ -890,7 +890,7 @@ internal partial class ShapeXmlWriter2
         else
             writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
 
-        string mode = GetRawXml(FeatureFlags.BlackWhiteMode);
+        string mode = GetRawXml(CellFlags.BlackWhiteMode);
         if (mode != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), mode);
 
@@ -1112,12 +1112,12 @@ internal partial class ShapeXmlWriter2
 
     private void WriteEffects(XmlTextWriter writer)
     {
-        bool written = WriteRawXml(FeatureFlags.EffectList, writer);
+        bool written = WriteRawXml(CellFlags.EffectList, writer);
         if (!written)
-            WriteRawXml(FeatureFlags.EffectDag, writer);
-        WriteRawXml(FeatureFlags.Scene3D, writer);
-        WriteRawXml(FeatureFlags.Shape3D, writer);
-        WriteRawXml(FeatureFlags.ShapeExtensions, writer);
+            WriteRawXml(CellFlags.EffectDag, writer);
+        WriteRawXml(CellFlags.Scene3D, writer);
+        WriteRawXml(CellFlags.Shape3D, writer);
+        WriteRawXml(CellFlags.ShapeExtensions, writer);
     }
 
     #endregion
@@ -1148,23 +1148,23 @@ internal partial class ShapeXmlWriter2
     private void WriteLineAttributes(XmlTextWriter writer)
     {
         int key = 0;
-        string width = GetRawXml(FeatureFlags.LineWidth);
-        if (IsModified(FeatureFlags.LineWidth))
+        string width = GetRawXml(CellFlags.LineWidth);
+        if (IsModified(CellFlags.LineWidth))
             width = EnumTextConverter2.ToInvariantString(EnumTextConverter2.PointsToEmu(m_shape.Borders().LineWidth()));
         if (width != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), width);
 
-        string cap = GetRawXml(FeatureFlags.LineCap);
+        string cap = GetRawXml(CellFlags.LineCap);
         if (cap != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), cap);
 
-        string compound = GetRawXml(FeatureFlags.LineCompound);
-        if (IsModified(FeatureFlags.LineCompound))
+        string compound = GetRawXml(CellFlags.LineCompound);
+        if (IsModified(CellFlags.LineCompound))
             compound = EnumTextConverter2.ToTypeName(m_shape.Borders().FillMode());
         if (compound != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), compound);
 
-        string alignment = GetRawXml(FeatureFlags.LineAlignment);
+        string alignment = GetRawXml(CellFlags.LineAlignment);
         if (alignment != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), alignment);
     }
@@ -1172,13 +1172,13 @@ internal partial class ShapeXmlWriter2
     private void WriteLineFill(XmlTextWriter writer)
     {
         int key = 10;
-        if (!IsModified(FeatureFlags.LineSolidFill))
+        if (!IsModified(CellFlags.LineSolidFill))
         {
-            if (WriteRawXml(FeatureFlags.LineNoFill, writer))
+            if (WriteRawXml(CellFlags.LineNoFill, writer))
                 return;
-            if (WriteRawXml(FeatureFlags.LineGradientFill, writer))
+            if (WriteRawXml(CellFlags.LineGradientFill, writer))
                 return;
-            WriteRawXml(FeatureFlags.LineSolidFill, writer);
+            WriteRawXml(CellFlags.LineSolidFill, writer);
             return;
         }
 
@@ -1223,10 +1223,10 @@ internal partial class ShapeXmlWriter2
     private void WriteLineDash(XmlTextWriter writer)
     {
         int key = 11;
-        if (!IsModified(FeatureFlags.LinePresetDash))
+        if (!IsModified(CellFlags.LinePresetDash))
         {
-            if (!WriteRawXml(FeatureFlags.LineCustomDash, writer))
-                WriteRawXml(FeatureFlags.LinePresetDash, writer);
+            if (!WriteRawXml(CellFlags.LineCustomDash, writer))
+                WriteRawXml(CellFlags.LinePresetDash, writer);
             return;
         }
         if (m_shape.Borders().LineStyle() == ChartMarkerKind.Solid)
@@ -1240,10 +1240,10 @@ internal partial class ShapeXmlWriter2
 
     private void WriteLineJoin(XmlTextWriter writer)
     {
-        WriteRawXml(FeatureFlags.LineJoinRound, writer);
-        WriteRawXml(FeatureFlags.LineJoinBevel, writer);
-        WriteRawXml(FeatureFlags.LineJoinMiter, writer);
-        WriteRawXml(FeatureFlags.LineExtensions, writer);
+        WriteRawXml(CellFlags.LineJoinRound, writer);
+        WriteRawXml(CellFlags.LineJoinBevel, writer);
+        WriteRawXml(CellFlags.LineJoinMiter, writer);
+        WriteRawXml(CellFlags.LineExtensions, writer);
     }
 
     private void WriteLineEnd(XmlTextWriter writer, bool head)
@@ -1289,7 +1289,7 @@ internal partial class ShapeXmlWriter2
 
     #region Stored properties
 
-    private bool WriteRawXml(FeatureFlags flag, XmlTextWriter writer)
+    private bool WriteRawXml(CellFlags flag, XmlTextWriter writer)
     {
         string raw = GetRawXml(flag);
         if (raw != null)
@@ -1300,14 +1300,14 @@ internal partial class ShapeXmlWriter2
         return false;
     }
 
-    private string GetRawXml(FeatureFlags flag)
+    private string GetRawXml(CellFlags flag)
     {
         if (m_properties == null || m_properties.Context == null)
             return null;
         return m_properties.GetFieldValue(flag);
     }
 
-    private bool IsModified(FeatureFlags flag)
+    private bool IsModified(CellFlags flag)
     {
         if (m_properties == null || m_properties.Context == null)
             return true;

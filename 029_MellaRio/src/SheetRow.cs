@@ -470,7 +470,7 @@ internal class SheetRow
 	{
 		if (owner != null)
 		{
-			owner.egq(CellFlags.TextChanged);
+			owner.MarkChanged(CellFlags.TextBody);
 		}
 	}
 }

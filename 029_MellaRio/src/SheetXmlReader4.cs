@@ -511,38 +511,38 @@ internal class SheetXmlReader4
 	private void ApplyStyle(DrawingObject shape, ItemPair style)
 	{
 		StyleSettings settings = style.Header;
-		if (settings.anbm != null)
+		if (settings.Name != null)
 		{
-			shape.Enabled(SpreadsheetHelpers.IsNotPlaceholder(settings.anbm));
+			shape.Enabled(SpreadsheetHelpers.IsNotPlaceholder(settings.Name));
 		}
 		if (settings.PatternName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
 		{
 			shape.IsUpdating = false;
 		}
-		if (settings.anbn != null || settings.anbo != null || settings.anbp != null || settings.Underline != null)
+		if (settings.FontName != null || settings.FontSize != null || settings.FontStyle != null || settings.Underline != null)
 		{
 			StyleProperties2 textFrame = shape.TextFrame();
-			textFrame.SpacingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbn));
-			textFrame.PaddingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbo));
-			textFrame.WidthRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbp));
+			textFrame.SpacingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.FontName));
+			textFrame.PaddingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.FontSize));
+			textFrame.WidthRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.FontStyle));
 			textFrame.HeightRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Underline));
 			textFrame.FlagThree(false);
 		}
-		if (settings.anbr != null && settings.anbs != null)
+		if (settings.ForeColor != null && settings.BackColor != null)
 		{
 			RangeSegmenter segmenter = shape.GetProps();
-			segmenter.Alignment(SpreadsheetHelpers.ParseErrorValue(settings.anbr));
-			segmenter.Kind(SpreadsheetHelpers.ParseErrorName(settings.anbs));
+			segmenter.Alignment(SpreadsheetHelpers.ParseErrorValue(settings.ForeColor));
+			segmenter.Kind(SpreadsheetHelpers.ParseErrorName(settings.BackColor));
 		}
 		if (context.NameTable != null && context.NameTable.Count > 0)
 		{
-			if (settings.anbt == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
+			if (settings.Alignment == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
 			{
-				shape.Drawing.aygx(FillKind.Picture);
+				shape.Drawing().SetMode(FillKind.Picture);
 			}
-			if (settings.anbu != null)
+			if (settings.NumberFormat != null)
 			{
-				PartProperties image = (PartProperties)context.NameTable[settings.anbu];
+				PartProperties image = (PartProperties)context.NameTable[settings.NumberFormat];
 				if (image != null)
 				{
 					LoadFill(shape, image);
@@ -551,18 +551,18 @@ internal class SheetXmlReader4
 		}
 		if (settings.HyperlinkText != null && settings.HyperlinkText != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
 		{
-			shape.Borders.aato(LookupHelpers.ParseBoolFlag(settings.HyperlinkText));
-			shape.Borders.aatn((double)SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Comment));
-			shape.Borders.aatn(settings.anby);
+			shape.Borders().Placement(LookupHelpers.ParseBoolFlag(settings.HyperlinkText));
+			shape.Borders().LineWidth((double)SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Comment));
+			shape.Borders().FillColor(settings.FillColor);
 			if (settings.Prefix != null)
 			{
-				shape.Borders.aatw(SpreadsheetHelpers.ParsePercentage(settings.Prefix));
+				shape.Borders().Opacity(SpreadsheetHelpers.ParsePercentage(settings.Prefix));
 			}
-			shape.Borders.aato(true);
+			shape.Borders().Visible(true);
 		}
 		else
 		{
-			shape.Borders.aato(false);
+			shape.Borders().Visible(false);
 		}
 	}
 
@@ -573,9 +573,9 @@ internal class SheetXmlReader4
 		Stream stream = archive.fer(entry);
 		byte[] data = new byte[(int)entry.fjb()];
 		stream.Read(data, 0, (int)entry.fjb());
-		shape.Fill.mhj(data);
-		shape.Fill.mhj(CellFlags3.Texture);
-		shape.Fill.mhj(image.Caption);
+		shape.Fill().ImageBytes(data);
+		shape.Fill().Crop(CellFlags3.Texture);
+		shape.Fill().ImagePath(image.Caption);
 	}
 
 	private Stream OpenEntryStream(string path)

@@ -20,7 +20,7 @@ internal partial class SheetXmlWriter
 			&& chartModel.pul().GetIsVerticalAuto()
 			&& chartModel.pul().GetIsFixedCore();
 		WriteShapeAnchor(xmlWriter, chartModel.pul(), RecordTableEnumerator.b("", 5), false, isAutoLayout, chartModel.pul().GetIsCollapsed());
-		CellFlags flags = new CellFlags();
+		ChartAxisFlags flags = new ChartAxisFlags();
 		GroupItemCollection groups = chartModel.pug();
 		for (int index = 0; index < groups.Count; index++)
 		{

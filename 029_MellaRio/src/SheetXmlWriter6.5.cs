@@ -37,7 +37,7 @@ internal partial class SheetXmlWriter6
         {
             this.AddAttribute(shapeElement, StringTable.b("", stringKey), StringTable.b("", stringKey));
             this.AddAttribute(shapeElement, StringTable.b("", stringKey), FormatLabel(shape));
-            if (shape.Offset != null && shape.Offset.Options != null && shape.Offset.Options.HasFlag(FeatureFlags.LineWeight))
+            if (shape.Offset != null && shape.Offset.Options != null && shape.Offset.Options.HasFlag(CellFlags.LineWidth))
                 this.AddAttribute(shapeElement, StringTable.b("", stringKey), string.Concat(shape.Borders().LineWidth(), StringTable.b("", stringKey)));
         }
 

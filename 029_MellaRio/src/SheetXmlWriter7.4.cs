@@ -136,7 +136,7 @@ internal partial class SheetXmlWriter7
         {
             AddAttribute(shape, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
             AddAttribute(shape, RecordTableEnumerator.b("", 15), GetFormulaReference(style));
-            if (style.Bounds != null && style.Bounds.Options != null && style.Bounds.Options.HasFlag(CellFlags.Rotated))
+            if (style.Bounds != null && style.Bounds.Options != null && style.Bounds.Options.HasFlag(CellFlags.LineWidth))
             {
                 AddAttribute(shape, RecordTableEnumerator.b("", 15), string.Concat(style.Appearance.Angle(), RecordTableEnumerator.b("", 15)));
             }

@@ -45,7 +45,7 @@ internal partial class SheetXmlWriter7
 		{
 			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), GetFormulaReference(shape));
-			if (shape.Bounds != null && shape.Bounds.Options != null && shape.Bounds.Options.HasFlag(CellFlags.HasFill))
+			if (shape.Bounds != null && shape.Bounds.Options != null && shape.Bounds.Options.HasFlag(CellFlags.LineWidth))
 			{
 				AddAttribute(shapeElement, RecordTableEnumerator.b("", key), shape.Appearance.aarj() + RecordTableEnumerator.b("", key));
 			}

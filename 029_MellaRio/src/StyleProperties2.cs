@@ -19,7 +19,7 @@ internal class StyleProperties2
 
 	public void FlagOne(bool value)
 	{
-			owner.Bind(FeatureFlags.TextMargins);
+			owner.Bind(CellFlags.TextMargins);
 			GetFormat().SetBool(191, 1, value);
 		}
 

@@ -74,7 +74,7 @@ internal class StyledBrushBuilder
 		for (int num = 0; num < count; num++)
 		{
 			ColorTint colorTint = (ColorTint)arrayList[num];
-			int num2 = colorTint.Styles.GetRgb(worksheet.Document);
+			int num2 = colorTint.Styles.GetRgb(worksheet.Document());
 			int num3 = num2 & 0xFF;
 			int num4 = (num2 & 0xFF00) >> 8;
 			int num5 = (num2 & 0xFF0000) >> 16;

@@ -1010,31 +1010,31 @@ internal class WorkbookPartReader
                 switch (index)
                 {
                     case 0:
-                        settings.anbm = this.reader.Value;
+                        settings.Name = this.reader.Value;
                         break;
                     case 1:
-                        settings.anbn = this.reader.Value;
+                        settings.FontName = this.reader.Value;
                         break;
                     case 2:
-                        settings.anbo = this.reader.Value;
+                        settings.FontSize = this.reader.Value;
                         break;
                     case 3:
-                        settings.anbp = this.reader.Value;
+                        settings.FontStyle = this.reader.Value;
                         break;
                     case 4:
                         settings.Underline = this.reader.Value;
                         break;
                     case 5:
-                        settings.anbr = this.reader.Value;
+                        settings.ForeColor = this.reader.Value;
                         break;
                     case 6:
-                        settings.anbs = this.reader.Value;
+                        settings.BackColor = this.reader.Value;
                         break;
                     case 7:
-                        settings.anbt = this.reader.Value;
+                        settings.Alignment = this.reader.Value;
                         break;
                     case 8:
-                        settings.anbu = this.reader.Value;
+                        settings.NumberFormat = this.reader.Value;
                         break;
                     case 9:
                         settings.PatternName = this.reader.Value;
@@ -1046,16 +1046,16 @@ internal class WorkbookPartReader
                         settings.Comment = this.reader.Value;
                         break;
                     case 12:
-                        settings.anby = SpreadsheetHelpers.ParseHexColor(this.reader.Value);
+                        settings.FillColor = SpreadsheetHelpers.ParseHexColor(this.reader.Value);
                         break;
                     case 13:
                         settings.Prefix = this.reader.Value;
                         break;
                     case 14:
-                        settings.anca = this.reader.Value;
+                        settings.Suffix = this.reader.Value;
                         break;
                     case 15:
-                        settings.ancb = this.reader.Value;
+                        settings.Tag = this.reader.Value;
                         break;
                 }
             }

@@ -443,7 +443,7 @@ internal class WorksheetXmlParser
                         }
                         cell.FormulaText = ranges[cellIndex];
                     }
-                    target.puh().aico(cell);
+                    target.puh().Include(cell);
                     if (cellStyle != null)
                     {
                         Color borderColor = cellStyle.BorderColor;

@@ -20,7 +20,7 @@ internal partial class WorksheetXmlReader2
     private CellEntry ReadSheet(XmlTextReader reader, ChartOptions chartOptions)
 	{
 		CellEntry result = new CellEntry(workbookContext, relationships.puh(), 0);
-		result.CurrentRecord(chartOptions);
+		result.SetCurrentRecord(chartOptions);
 		bool flag = false;
 		string text = null;
 		reader.Read();
@@ -58,7 +58,7 @@ internal partial class WorksheetXmlReader2
 						result.IndentLevel = EnumTextConverter2.ParseInt(text2);
 						if (!isDirty && flag)
 						{
-							IEnumerator enumerator2 = result.TextRun().ion();
+							IEnumerator enumerator2 = result.TextRun().GetEnumerator();
 							try
 							{
 								while (enumerator2.MoveNext())
@@ -111,7 +111,7 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{
-					result.IsLocked = ReadRecordValue(reader, result.FormatProperties());
+					result.IsLocked = ReadFontProperties(reader, result.FormatProperties());
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{
@@ -160,7 +160,7 @@ internal partial class WorksheetXmlReader2
 					string text4 = ReadStringValue(reader);
 					if (text4 != null)
 					{
-						result.IsFilled(text4 != RecordTableEnumerator.b("",10));
+						result.IsFilled = text4 != RecordTableEnumerator.b("",10);
 					}
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10))
@@ -176,7 +176,7 @@ internal partial class WorksheetXmlReader2
 					string text6 = ReadStringValue(reader);
 					if (text6 != null)
 					{
-						result.Alignment(EnumTextConverter2.ParseOperandKind(text6));
+						result.Alignment = EnumTextConverter2.ParseOperandKind(text6);
 					}
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10))
@@ -193,7 +193,7 @@ internal partial class WorksheetXmlReader2
 				reader.Skip();
 			}
 		}
-		relationships.puh().aico(result);
+		relationships.puh().Include(result);
 		this.entries.Add(result);
 		return result;
 	}

@@ -238,7 +238,7 @@ internal class XmlContentWriter
 	public void WriteBase64(byte[] buffer, int index, int count)
 	{
 		Base64LineReader b64Text = new Base64LineReader(buffer, index, count);
-		while (!b64Text.IsAtEnd())
+		while (!b64Text.IsAtEnd)
 		{
 			WriteText(b64Text.NextLine());
 			xmlWriter.WriteWhitespace(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17));

@@ -98,7 +98,7 @@ internal partial class CellStyle9 {
   internal void ParseFormula(string formula) {
     // Change tracking is marked before the early return, so clearing the formula also counts as a
     // change.
-    this.MarkChanged(CellFlags.Formula);
+    this.MarkChanged(CellFlags.TextLink);
     if (formula == null || formula == "") {
       this.Payload = null;
       return;

@@ -203,7 +203,12 @@ internal enum CellFlags3
     Flag2,
     Flag3,
     Flag4,
-    Flag8 = 8
+    Flag8 = 8,
+    // The picture fill's mode under the names FillFormat3.Crop() (None), the ODS fill reader SheetXmlReader4.LoadFill
+    // (Texture) and SpreadsheetXmlWriter.WriteDrawing (Image) give it; nothing fixes their values (fresh).
+    None = 16,
+    Texture = 17,
+    Image = 18
 }
 
 internal enum ItemStyle

@@ -90,7 +90,7 @@ internal partial class ColorValue2
 
     // ColorValue2's own short names where one member has the signature: fqg() the kind (CacheWriter, CellStyle7), fqh(workbook)
     // the resolved colour (ModelSerializer's gradient stops), fqe(kind, value) sets kind and payload (PageList,
-    // SheetRecordWriter.22). fqh(ColorValue2) has two candidates (IsSameAs, IsDifferentFrom), fqi() several: left to their callers.
+    // SheetRecordWriter.22). fqh(ColorValue2) and fqi(): Gaps/ColorValue2.MR184.cs.
     internal FormulaErrorKind fqg() => this.Kind();
 
     internal Color fqh(Workbook2 workbook) => this.ResolveColor(workbook);
