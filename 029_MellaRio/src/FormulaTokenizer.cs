@@ -596,7 +596,7 @@ internal class FormulaTokenizer {
     }
 
     public void RaiseError(string message, Exception innerException) {
-        if (innerException is SheetReferenceException) {
+        if (innerException is FormulaArgumentException) {
             message = message + RecordTableEnumerator.b("", 15) + innerException.Message;
         }
         else {
@@ -606,7 +606,7 @@ internal class FormulaTokenizer {
             }
         }
 
-        throw new SheetReferenceException(message, m_formula, m_position, innerException);
+        throw new FormulaArgumentException(message, m_formula, m_position, innerException);
     }
 
     public void ReportError(string message) {

@@ -554,7 +554,7 @@ internal class SortedMap : IEnumerable
 
     public IEnumerator GetEnumerator()
     {
-        return new TreeEnumerator(header.GetLeft());
+        return new TreeNodeEnumerator(header.GetLeft());
     }
 
     internal delegate void NodeAction(TreeNode node);
