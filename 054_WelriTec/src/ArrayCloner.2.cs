@@ -225,6 +225,6 @@ internal sealed class ArrayCloner
 
 	public static Stream WrapStream(Stream source)
 	{
-		return ZipEntry.BufferStream(source);
+		return DocumentIoHelpers.CloneStream(source);
 	}
 }

@@ -13,7 +13,7 @@ internal class BinaryStringEntry
         Int16 charCount = reader.ReadInt16();
 
         this.rawBytes = reader.ReadBytes(byteCount);
-        this.text = StringCodec.upt(reader, charCount, encoding);
+        this.text = StringCodec.ReadCodePageString(reader, charCount, encoding);
     }
 
     internal void WriteTo(BinaryWriter writer, Int32 encoding)
@@ -21,7 +21,7 @@ internal class BinaryStringEntry
         writer.Write((Int16)this.rawBytes.Length);
         writer.Write((Int16)(this.text.Length + 1));
         writer.Write(this.rawBytes);
-        StringCodec.upp(writer, this.text, encoding, false);
+        StringCodec.WriteCodePageString(writer, this.text, encoding, false);
     }
 
     internal Byte[] GetRawBytes() => this.rawBytes;

@@ -16,7 +16,7 @@ internal class CellSpacingRecord : IBinarySerializable
         this.spacing = reader.ReadInt16();
     }
 
-    void IBinarySerializable.Write(System.IO.BinaryWriter writer)
+    void IBinarySerializable.WriteTo(System.IO.BinaryWriter writer)
     {
         writer.Write((ushort)startColumn);
         writer.Write((ushort)endColumn);

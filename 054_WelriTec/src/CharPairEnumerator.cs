@@ -50,9 +50,9 @@ internal class CharPairEnumerator : IEnumerable, IEnumerator
     {
         if (position < text.Length)
         {
-            if (CharPairHelper.IsPair(text, position))
+            if (SurrogateHelper.IsSurrogatePairAt(text, position))
             {
-                current = CharPairHelper.GetCodePoint(text, position);
+                current = SurrogateHelper.GetCodePointAt(text, position);
                 position += 2;
             }
             else

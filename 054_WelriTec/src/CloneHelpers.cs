@@ -200,6 +200,6 @@ using pdf_link = Spire.CompoundFile.Doc.ClipboardData;
 
     public static Stream CloneStream(Stream source)
     {
-      return StreamHelpers.obe(source);
+      return DocumentIoHelpers.CloneStream(source);
     }
   }

@@ -71,7 +71,7 @@ internal class ColorStringConverter
                 return Color.Black;
             if (name == Spire.CompoundFile.Doc.ClipboardData.b("", 2))
                 return Color.Empty;
-            return ColorName.Convert(name);
+            return ColorNameTable.ColorForName(name);
         }
 
         if (StringUtil.IsNotEmpty(hex))
@@ -156,7 +156,7 @@ internal class ColorStringConverter
             return value2.ToString();
         }
 
-        string name = ColorName.Convert(value);
+        string name = ColorNameTable.NameForColor(value);
         if (name != "")
             return name;
 

@@ -5,11 +5,11 @@ using System.Text;
 internal class CryptoProvider
     : IDisposable
 {
-    private CryptoContext context;
+    private EncryptionInfo context;
     private bool lastResult;
     private IntPtr providerHandle = IntPtr.Zero;
 
-    public CryptoProvider(CryptoContext context)
+    public CryptoProvider(EncryptionInfo context)
     {
         int keyIndex = 9;
         this.context = context;
@@ -23,10 +23,10 @@ internal class CryptoProvider
 
     internal bool VerifyPassword(string password)
     {
-        EncryptedPayload payload = this.context.mlj();
-        IntPtr key = this.DeriveKey(password, payload.GetHeader(), 0, this.context.mlf().ldh());
-        byte[] verifier = this.Decrypt(key, payload.GetIv());
-        byte[] verifierHash = this.Decrypt(key, payload.GetPayload());
+        EncryptionHeader payload = this.context.Trailer;
+        IntPtr key = this.DeriveKey(password, payload.Salt, 0, this.context.Payload.GetKeySize());
+        byte[] verifier = this.Decrypt(key, payload.VerifierHash);
+        byte[] verifierHash = this.Decrypt(key, payload.EncryptedVerifier);
         NativeCrypto.CryptDestroyKey(key);
         byte[] computedHash = new SHA1Managed().ComputeHash(verifier);
         bool matches = true;

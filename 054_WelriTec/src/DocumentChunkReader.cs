@@ -254,7 +254,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         return CurrentChunkType;
     }
 
-    public virtual ChunkStream CreateTextRun(Document document)
+    public virtual PictureEscherData CreateTextRun(Document document)
     {
         return Context.CreateChunkStream(FileStream, Range.efv(), document);
     }

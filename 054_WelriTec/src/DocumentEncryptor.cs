@@ -88,12 +88,12 @@ internal partial class DocumentEncryptor
 
         stream.Read(array, 0, context.rbv);
 
-        EncryptionHeader header = null;
+        EncryptionInfo header = null;
         MemoryStream headerStream = new MemoryStream(array);
 
         try
         {
-            header = new EncryptionHeader(headerStream);
+            header = new EncryptionInfo(headerStream);
         }
         finally
         {
@@ -119,9 +119,9 @@ internal partial class DocumentEncryptor
         throw new PasswordErrorException("文件需要輸入密碼打開: " + password + "請重新輸入密碼。");
     }
 
-    private bool VerifyCryptoApiPassword(string password, EncryptionHeader header)
+    private bool VerifyCryptoApiPassword(string password, EncryptionInfo header)
     {
-        CryptoProvider provider = new CryptoProvider(header.acea(), header.acee());
+        CryptoProvider provider = new CryptoProvider(header);
         bool valid;
 
         try
@@ -158,7 +158,7 @@ internal partial class DocumentEncryptor
         deriver.ProcessStream(key, (MemoryStream)stream, size);
     }
 
-    private MemoryStream DecryptCryptoApiStream(Stream source, string password, EncryptionHeader header)
+    private MemoryStream DecryptCryptoApiStream(Stream source, string password, EncryptionInfo header)
     {
         byte[] array = new byte[16];
         MemoryStream stream = new MemoryStream();
@@ -166,12 +166,12 @@ internal partial class DocumentEncryptor
         int position = 0;
         source.Position = position;
         uint block = 0U;
-        CryptoProvider provider = new CryptoProvider(header.acea(), header.acee());
+        CryptoProvider provider = new CryptoProvider(header);
         try
         {
-            CryptoKeyInfo keyInfo = header.acee();
-            CryptoAlgorithmInfo algorithm = header.acea();
-            IntPtr key = provider.DeriveKey(password, keyInfo.acct(), block, algorithm.acdr());
+            EncryptionHeader keyInfo = header.Trailer;
+            CipherParameters algorithm = header.Payload;
+            IntPtr key = provider.DeriveKey(password, keyInfo.Salt, block, algorithm.GetKeySize());
             while ((long)position < length)
             {
                 int read = source.Read(array, 0, 16);
@@ -190,7 +190,7 @@ internal partial class DocumentEncryptor
                 {
                     block += 1U;
                     NativeCrypto.CryptDestroyKey(key);
-                    key = provider.DeriveKey(password, keyInfo.acct(), block, algorithm.acdr());
+                    key = provider.DeriveKey(password, keyInfo.Salt, block, algorithm.GetKeySize());
                 }
             }
             NativeCrypto.CryptDestroyKey(key);

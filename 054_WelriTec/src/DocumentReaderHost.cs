@@ -33,9 +33,9 @@ internal class DocumentReaderHost
 
 	internal WordBinaryDocument GetFileInfo() { return this.binaryDocument; }
 
-	internal ChunkStream CreateChunkStream(CompoundStorage storage, int offset, Document document)
+	internal PictureEscherData CreateChunkStream(CompoundStorage storage, int offset, Document document)
 	{
-		return new ChunkStream(storage.dug(), offset, document);
+		return new PictureEscherData(storage.dug(), offset, document);
 	}
 
 	/// <summary>

@@ -190,12 +190,12 @@ internal partial class DocxPackageWriter : IDisposable
         int key = 17;
         string value = null;
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-        if (positioning.jdq(61))
+        if (positioning.HasValue(61))
         {
             value = this.RoundToIntegerText(positioning.HorizPositionEx * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         }
-        if (positioning.jdq(62))
+        if (positioning.HasValue(62))
         {
             value = this.RoundToIntegerText(positioning.VertPositionEx * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);

@@ -19,7 +19,7 @@ internal partial class DocxPackageWriter : IDisposable
         string fieldId = NextIdentifier();
         string value = field.Value.Replace(this.QuoteString, string.Empty);
 
-        string text = ExtractArgument(code);
+        string text = ExtractFieldValue(code);
 
         if (string.IsNullOrEmpty(text))
             text = value;
@@ -298,7 +298,7 @@ internal partial class DocxPackageWriter : IDisposable
     private void TransformXmlStream(Stream stream, string noteId)
     {
         stream.Position = 0L;
-        XmlReader reader = XmlReaderFactory2.aaxv(stream);
+        XmlReader reader = XmlReaderFactory.Create(stream);
         while (reader.Read())
         {
             switch (reader.NodeType)

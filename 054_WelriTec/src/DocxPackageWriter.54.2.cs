@@ -189,7 +189,7 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void WriteCharacterFlag(short key, string elementName, CharacterFormat format)
     {
-        bool flag = format.ajns(key);
+        bool flag = format.GetBoolValue(key);
         if (flag)
         {
             this.writer.aexu(elementName, this.namespaceMap[BookmarkStart.b("", 18)]);

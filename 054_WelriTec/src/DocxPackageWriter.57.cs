@@ -92,7 +92,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 	{
 		if (value != 1034)
 		{
-			return AlignmentFormatter.GetName((WelriTec.LocaleIDs)value);
+			return EnumStringMaps.NameFromLocaleId((WelriTec.LocaleIDs)value);
 		}
 		return WelriTec.BookmarkStart.b("", 16);
 	}
@@ -105,7 +105,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 	/// <param name="characterFormat"></param>
 	private void WriteCharacterProperty(short key, string tag, WelriTec.Formatting.CharacterFormat characterFormat)
 	{
-		if (characterFormat.GetToggleValue(key))
+		if (characterFormat.GetBoolValue(key))
 		{
 			writer.WriteStartElement(tag, tagNames[WelriTec.BookmarkStart.b("", 9)]);
 			writer.WriteEndElement();

@@ -57,7 +57,7 @@ internal class FieldCode2
                     break;
                 case 1:
                 case 2:
-                    timestamp = ConvertHelper.ParseInvariantDateTime(reader.ReadValue());
+                    timestamp = ValueConverter2.ParseInvariantDateTime(reader.ReadValue());
                     break;
                 case 3:
                     text = reader.ReadValue();

@@ -20,7 +20,7 @@ internal class FieldDescriptor2 : IBinarySerializable {
         this.rawFlags = reader.ReadByte();
     }
 
-    void IBinarySerializable.Write(
+    void IBinarySerializable.WriteTo(
         System.IO.BinaryWriter writer) {
 
         writer.Write((byte)this.marker);

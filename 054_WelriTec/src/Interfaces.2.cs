@@ -15,9 +15,11 @@ internal interface IContentProvider {
     FormatBase2 Format { get; }
 }
 
+#if WELRITEC_INTERFACES2_BINARYSERIALIZABLE_COPY // IBinarySerializable: the same one-method interface stands in InternalInterfaces.cs (WriteTo), which its implementers use (WT222 S28)
 internal interface IBinarySerializable {
     void Write(BinaryWriter writer);
 }
+#endif
 
 internal interface IIndexedValueProvider {
     object GetValue(int index);

@@ -31,7 +31,7 @@ internal class LabeledRange
     {
         startIndex = reader.ReadInt32();
         endIndex = reader.ReadInt32();
-        label = BitFieldHelper.oqu(reader, true, false);
+        label = StringCodec.ReadString(reader, true, false);
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ internal class LabeledRange
     {
         writer.Write(startIndex);
         writer.Write(endIndex);
-        BitFieldHelper.oqu(label, label.Length, writer, true, false);
+        StringCodec.WriteString(label, label.Length, writer, true, false);
     }
 
     internal int StartIndex

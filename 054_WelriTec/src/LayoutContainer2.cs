@@ -51,7 +51,9 @@ internal partial class LayoutContainer2 : IPairAccessor
 
    private bool isKeepTogether;
 
+#if WELRITEC_LAYOUTITEM2_CHILDREN // the child list of the LayoutItem rendering (055 LayoutItem2, out: reached by nothing built); nothing built fills or reads it (WT226 S28)
    private List<LayoutItem2> children;
+#endif
 
    private bool isInvalidated;
 
@@ -449,6 +451,7 @@ internal partial class LayoutContainer2 : IPairAccessor
       }
    }
 
+#if WELRITEC_LAYOUTITEM2_CHILDREN
    internal List<LayoutItem2> Children
    {
       get
@@ -471,4 +474,5 @@ internal partial class LayoutContainer2 : IPairAccessor
 
       return false;
    }
+#endif
 }

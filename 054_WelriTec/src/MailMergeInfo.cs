@@ -37,7 +37,7 @@ internal class MailMergeInfo
     public MailMergeInfo Clone()
     {
         MailMergeInfo clone = (MailMergeInfo)MemberwiseClone();
-        clone.options = options.Duplicate();
+        clone.options = options.Clone();
         return clone;
     }
 

@@ -28,7 +28,7 @@ internal class NameBinding
 			if (_header == null)
 				if (Owner != null)
 				{
-					return Owner.Name;
+					return Owner.StyleName;
 				}
 				else
 					return null;

@@ -11,8 +11,8 @@ internal class NameRecord2
     {
 	this.code=code;this.version=version;this.label=label;    }
     internal NameRecord2(BinaryReader reader){
-	code=reader.ReadInt32();version=reader.ReadInt32();label=StringCodec.upp(reader,true,false);	}
-    internal void Save(BinaryWriter writer){writer.Write(code);writer.Write(version);StringCodec.upp(label,label.Length,writer,true,false);	}
+	code=reader.ReadInt32();version=reader.ReadInt32();label=StringCodec.ReadString(reader,true,false);	}
+    internal void Save(BinaryWriter writer){writer.Write(code);writer.Write(version);StringCodec.WriteString(label,label.Length,writer,true,false);	}
     [System.Runtime.CompilerServices.SpecialName]
     internal int Code(){return code;	}
     [System.Runtime.CompilerServices.SpecialName]

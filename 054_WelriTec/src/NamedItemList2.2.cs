@@ -15,7 +15,7 @@ internal class NamedItemList2 : ArrayList
 			while (enumerator.MoveNext())
 			{
 				SectionInfo item = (SectionInfo)enumerator.Current;
-				if (item.Title == name)
+				if (item.Title() == name)
 				{
 					return item;
 				}

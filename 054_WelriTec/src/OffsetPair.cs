@@ -21,7 +21,7 @@ internal class OffsetPair : IBinarySerializable
 	}
 
 	// Interface methods
-	void IBinarySerializable.Write(BinaryWriter writer)
+	void IBinarySerializable.WriteTo(BinaryWriter writer)
 	{
 		writer.Write((UInt16)Key);
 		writer.Write((Int16)Delta);

@@ -2,7 +2,7 @@ internal class PartEntry
 {
     internal CompatibilityLevel level;
 
-    internal byte[] data = ByteArrayUtil.Empty;
+    internal byte[] data = ByteArrayUtil.EmptyBytes;
 
     internal PartEntry()
     {

@@ -44,7 +44,7 @@ internal class SurrogateAwareEnumerator : IEnumerable, IEnumerator
 		}
 		if (SurrogateHelper.IsSurrogatePairAt(text, position))
 		{
-			current = SurrogateHelper.CodePointAt(text, position);
+			current = SurrogateHelper.GetCodePointAt(text, position);
 			position += 2;
 			return true;
 		}

@@ -33,7 +33,7 @@ internal static class TextHelpers
 
         if (match.Success && match.Groups.Count >= 2)
         {
-            var attribute = DateFormatter.smethod_16(match.Groups[1].Value);
+            var attribute = ValueConverter2.ParseDoubleInvariant(match.Groups[1].Value);
 
             // A NaN from the conversion falls back to defaultValue, the same as a string that does
             // not match.

@@ -6,13 +6,13 @@ using System.Security.Cryptography.Xml;
 
 #pragma warning disable
 
-internal class TripleRecordReader : RecordBase2
+internal class TripleRecordReader : SizedItemList
 {
     internal TripleRecordReader() : base(6)
     {
     }
 
-    protected override object __n5feceb66ffc86f38d952786c(System.IO.BinaryReader reader)
+    protected override object ReadItem(System.IO.BinaryReader reader)
     {
         return new TripleRecord(reader);
     }

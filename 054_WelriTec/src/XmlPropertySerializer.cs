@@ -97,7 +97,7 @@ internal class XmlPropertySerializer {
 		string size = reader.GetAttribute(BookmarkStart.b("", stringKey));
 		reader.GetAttribute(BookmarkStart.b("", stringKey));
 		reader.Read();
-		return FontFactory.ᜀ(fontName, System.Xml.XmlConvert.ToSingle(size));
+		return FontFactory.CreateFont(fontName, System.Xml.XmlConvert.ToSingle(size));
 	}
 
 	private System.Drawing.Color ReadColor()

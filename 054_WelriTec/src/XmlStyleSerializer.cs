@@ -119,7 +119,7 @@ internal class XmlStyleSerializer
 		string attribute2 = xmlReader.GetAttribute("value");
 		xmlReader.GetAttribute("value");
 		xmlReader.Read();
-		return FontFactory.ᜀ(attribute, float.Parse(attribute2));
+		return FontFactory.CreateFont(attribute, float.Parse(attribute2));
 	}
 
 	private Color ReadColor()

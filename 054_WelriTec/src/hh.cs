@@ -434,7 +434,7 @@ internal class SizedItemList : RecordWriterBase, IRecordParser
             }
 
             IBinarySerializable item = (IBinarySerializable)enw(num2);
-            item.__n5feceb66ffc86f38d952786c(writer);
+            item.WriteTo(writer);
         }
 
         return ByteSize();
@@ -503,7 +503,7 @@ internal class OffsetLengthRecord : RecordBase2, IBinarySerializable
         Length = reader.ReadInt32();
     }
 
-    void IBinarySerializable.__n5feceb66ffc86f38d952786c(BinaryWriter writer)
+    void IBinarySerializable.WriteTo(BinaryWriter writer)
     {
         writer.Write(GetStart());
         writer.Write(Length);

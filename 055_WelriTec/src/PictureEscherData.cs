@@ -10,20 +10,20 @@ using WelriTec.Collections;
 /// The escher part.
 /// </summary>
 [CLSCompliant(false)]
-internal class PictureEscherData : IBlipData
+internal partial class PictureEscherData : IBlipData
 {
     #region fields
     private readonly MemoryStream _stream;
     private int _offsetInMemoryStream;
     private Image _image;
-    private EscherContainer _container;
+    private ShapeRecordBuilder _container;
     private string _name;
     private byte[] _inlineData;
     private int _actualSize;
-    private BlipRecord _blip;
-    private BlipImageData _imageData;
+    private BlipData _blip;
+    private ImageData _imageData;
     private string _imagePath = string.Empty;
-    private FieldData _header = new FieldData();
+    private PictureDescriptor _header = new PictureDescriptor();
 
     #endregion
 
@@ -44,8 +44,8 @@ internal class PictureEscherData : IBlipData
     /// <value>The blip type.</value>
     public short BlipType
     {
-        get { return _header.BlipType; }
-        set { _header.BlipType = value; }
+        get { return (short)BlipEntry().MajorVersion; }
+        set { BlipEntry().MajorVersion = value; }
     }
 
     short IBlipData.BlipType
@@ -59,8 +59,8 @@ internal class PictureEscherData : IBlipData
     /// <value>The tag.</value>
     public short Tag
     {
-        get { return _header.Tag; }
-        set { _header.Tag = value; }
+        get { return (short)BlipEntry().Format; }
+        set { BlipEntry().Format = value; }
     }
 
     short IBlipData.Tag
@@ -88,7 +88,7 @@ internal class PictureEscherData : IBlipData
     /// <value>The blip record size.</value>
     public int BlipRecordSize
     {
-        get { return _header.BlipRecordSize; }
+        get { return BlipEntry().DataSize; }
     }
 
     int IBlipData.BlipRecordSize
@@ -102,7 +102,7 @@ internal class PictureEscherData : IBlipData
     /// <value>The reference count.</value>
     public int ReferenceCount
     {
-        get { return _header.ReferenceCount; }
+        get { return BlipEntry().DataOffset; }
     }
 
     int IBlipData.ReferenceCount
@@ -114,7 +114,7 @@ internal class PictureEscherData : IBlipData
     /// Gets the drawing container.
     /// </summary>
     /// <value>The drawing container.</value>
-    internal EscherContainer Container
+    internal ShapeRecordBuilder Container
     {
         get { return _container; }
     }
@@ -123,7 +123,7 @@ internal class PictureEscherData : IBlipData
     /// Gets the image data of the blip.
     /// </summary>
     /// <value>The image data.</value>
-    internal BlipImageData ImageData
+    internal ImageData ImageData
     {
         get { return _imageData; }
     }
@@ -132,7 +132,7 @@ internal class PictureEscherData : IBlipData
     /// Gets the picture header.
     /// </summary>
     /// <value>The picture header.</value>
-    internal FieldData Header
+    internal PictureDescriptor Header
     {
         get { return _header; }
     }
@@ -141,7 +141,7 @@ internal class PictureEscherData : IBlipData
     /// Gets the blip.
     /// </summary>
     /// <value>The blip.</value>
-    internal BlipRecord Blip
+    internal BlipData Blip
     {
         get { return _blip; }
     }
@@ -184,24 +184,24 @@ internal class PictureEscherData : IBlipData
             BinaryReader br = new BinaryReader((Stream)stream);
 
             //read the picture header
-            _header.Read(br);
+            _header = new PictureDescriptor(br);
 
             this._actualSize = (int)_stream.Position;
 
-            _container = EscherContainer.ReadContainer(_header.DataLength - _header.HeaderLength, this._stream, doc);
+            _container = ShapeRecordBuilder.Load(_header.TotalSize - _header.HeaderSize, this._stream, doc);
             CreateName();
-            BlipStoreEntry entry = EscherContainer.FindBlipStoreEntry((EscherContainerRecord)_container);
-            _blip = entry.Blip;
+            PictureBlipEntry entry = _container.GetPicture();
+            _blip = entry.Blip();
             if (_blip != null)
             {
-                _imageData = new BlipImageData(_blip);
+                _imageData = _blip.GetImageData();
             }
         }
         catch
         {
             if (this._container == null)
             {
-                int blipStoreEntryLength = _header.DataLength - _header.HeaderLength;
+                int blipStoreEntryLength = _header.TotalSize - _header.HeaderSize;
                 if (blipStoreEntryLength > 0 && blipStoreEntryLength < (_stream.Length - this._actualSize))
                 {
                     _stream.Position = 0;
@@ -226,7 +226,7 @@ internal class PictureEscherData : IBlipData
     /// </summary>
     private void CreateName()
     {
-        byte[] data = this._container.GetOptByteValue(897);
+        byte[] data = this._container.GetComplexProperty(897);
         if (data != null)
         {
             //unicode encoding

@@ -49,6 +49,12 @@ internal class CipherParameters
 		keySize = value;
 	}
 
+	// The key size in bits (session 28 WT227, for the RC4 CryptoAPI readers DocumentEncryptor and CryptoProvider).
+	internal int GetKeySize()
+	{
+		return keySize;
+	}
+
 	internal void SetProviderType(int value)
 	{
 		providerType = value;

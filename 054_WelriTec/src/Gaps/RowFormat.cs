@@ -424,15 +424,15 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public class TablePositioning : WordAttrCollection
 		{
-			internal const int HorizPositionKey = 1;
-			internal const int VertPositionKey = 2;
+			internal const int HorizPositionKey = 61;
+			internal const int VertPositionKey = 62;
 			internal const int HorizRelationToKey = 3;
 			internal const int VertRelationToKey = 4;
 			internal const int HorizPositionAbsKey = 5;
 			internal const int VertPositionAbsKey = 6;
-			// The distances from the text and the overlap take the keys the binary table reader and writer use
-			// (TableReader.2: TDyaFromText 65, TDyaFromTextBottom 66, TDxaFromText 67, TDxaFromTextRight 68,
-			// TFNoAllowOverlap 69 as "overlap allowed").
+			// The position, the distances from the text and the overlap take the keys the binary table reader and writer use
+			// (TableReader.2: TFrameLeft 61, TFrameTop 62 (the keys the docx writers test), TDyaFromText 65, TDyaFromTextBottom 66,
+			// TDxaFromText 67, TDxaFromTextRight 68, TFNoAllowOverlap 69 as "overlap allowed").
 			internal const int DistanceFromTopKey = 65;
 			internal const int DistanceFromBottomKey = 66;
 			internal const int DistanceFromLeftKey = 67;

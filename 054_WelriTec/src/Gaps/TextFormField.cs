@@ -5,7 +5,7 @@ namespace WelriTec.Fields
 	/// <summary>
 	/// A text input form field: its kind (text, number, date, ...), default text, format and maximum length.
 	/// </summary>
-	public class TextFormField : FormField
+	public partial class TextFormField : FormField
 	{
 		private TextFormFieldType m_textFieldType = TextFormFieldType.RegularText;
 		private string m_defaultText = string.Empty;
