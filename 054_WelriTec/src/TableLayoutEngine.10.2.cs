@@ -7,6 +7,7 @@ using WelriTec.Formatting;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
+#if WELRITEC_TABLELAYOUTENGINE10_2_CONTENTWIDTH // named by no built file; the built width pass is EnsureTableWidth (.13.2: ComputeTableLayoutWidth/ApplyTableLayoutWidth over LayoutStateScope); another copy stands in out FloatingTableLayout.13 (WT226 S28)
 	private float ComputeTableWidth(Table table, float availableWidth)
 	{
 		float a = table.TableFormat.Paddings.Left;
@@ -140,9 +141,10 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 	}
 
+#endif
 	private void ArrangeCellBounds(ref RectangleF bounds, bool placeHorizontally)
 	{
-		ITableLayout tableLayout = this.GetTableLayout();
+		ITableLayout tableLayout = this.qbs().Layout();
 		if (!this.currentTable.IsHasCaculatedCellWidth)
 		{
 			this.EnsureTableWidth(this.currentTable, bounds.Width);
@@ -152,30 +154,30 @@ internal partial class TableLayoutEngine : LayoutBase
 		{
 			this.PlaceRectangleHorizontally(ref bounds);
 		}
-		if (this.GetTableLayout().Height > 0f && tableLayout.Height < bounds.Height)
+		if (this.qbs().Layout().Height > 0f && tableLayout.Height < bounds.Height)
 		{
 			bounds.Height = tableLayout.Height;
 		}
 		this.ApplyCellSpacingInset(ref bounds);
-		this.eix(bounds, paddings);
+		this.ejc(bounds, paddings);
 	}
 
 	private void LayoutRowCells(LayoutBase layout, RectangleF bounds)
 	{
 		LayoutElement element = null;
 		TableCell tableCell;
-		if (layout.eiu() is TableCell)
+		if (layout.jfg() is TableCell)
 		{
-			tableCell = layout.eiu() as TableCell;
+			tableCell = layout.jfg() as TableCell;
 		}
 		else
 		{
-			tableCell = (layout.eiu() as LayoutSlice).Parent as TableCell;
+			tableCell = (layout.jfg() as LayoutSlice).Parent as TableCell;
 		}
 		TableCell previousCell;
-		if (this.currentCellIndex > 0)
+		if (this.qat > 0)
 		{
-			previousCell = this.currentTable.Rows[this.GetCurrentRowIndex()].Cells[this.currentCellIndex - 1];
+			previousCell = this.currentTable.Rows[this.GetCurrentRowIndex()].Cells[this.qat - 1];
 		}
 		else
 		{
@@ -188,15 +190,15 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 		else
 		{
-			(layout.eio() as CellLayout).aoi((PageLayout.skh().Indexer() as CellLayout).aoh());
+			(layout.eio() as CellLayout).aoi((this.qaw.skh().GetLayoutInfo() as CellLayout).aoh());
 			(layout.eio() as CellLayout).aoq(bounds.X + layout.eio().__n4a44dc15364204a80fe80e90().ucp() + layout.eio().__n4fc82b26aecb47d2868c4efb().ucp());
 			(layout.eio() as CellLayout).aos(bounds.Y + layout.eio().__n4a44dc15364204a80fe80e90().ucr() + layout.eio().__n4fc82b26aecb47d2868c4efb().ucr());
-			element = layout.eix(bounds);
+			element = layout.Layout(bounds);
 			LayoutElement firstElement = element;
 			bool overlaps = false;
 			for (int i = 0; i < firstElement.slk().Count; i++)
 			{
-				overlaps = this.eiq().hyv().vjr(firstElement.slk()[i].sli(), true);
+				overlaps = this.eiq().GetActiveItem().vjr(firstElement.slk()[i].sli(), true);
 				if (overlaps)
 				{
 					break;
@@ -204,24 +206,24 @@ internal partial class TableLayoutEngine : LayoutBase
 			}
 			if (overlaps)
 			{
-				this.ApplyTextWrapping(this.lastElement);
+				this.ApplyTextWrapping(this.qax);
 				LayoutBase current = this.GetCurrentElement();
 				current.eix(true);
-				element = current.eix(bounds);
+				element = current.Layout(bounds);
 			}
 		}
 		this.ArrangeCell(element);
-		IIndexable owner = layout.eiu();
+		IIndexable owner = (IIndexable)layout.jfg();
 		RectangleF elementBounds = element.sli();
 		LayoutElement rowElement = new LayoutElement(owner, elementBounds.Location);
-		rowElement.slk().slr(element);
-		rowElement.skb(element.skr());
+		rowElement.slk().Add(element);
+		rowElement.SetParent(element.Parent());
 		rowElement.skf(element.sli());
-		this.lastElement = rowElement;
+		this.qax = rowElement;
 		RectangleF finalBounds = element.sli();
 		if (Math.Round((double)finalBounds.Right) > Math.Round(bounds.Right + layout.eio().__n4a44dc15364204a80fe80e90().ucq()))
 		{
-			this.lastElement.skf(Spire.CompoundFile.Doc.ClipboardData.b("", 5));
+			this.qax.Label = Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 		}
 	}
 
@@ -260,13 +262,13 @@ internal partial class TableLayoutEngine : LayoutBase
 			{
 				continue;
 			}
-			tableElement.skf(Spire.CompoundFile.Doc.ClipboardData.b("", 16));
-			tableElement.skm(limit);
+			tableElement.Label = Spire.CompoundFile.Doc.ClipboardData.b("", 16);
+			tableElement.RightEdge = limit;
 			for (int j = 0; j < tableElement.slk().Count; j++)
 			{
 				LayoutElement rowElement = tableElement.slk()[j];
-				rowElement.skf(Spire.CompoundFile.Doc.ClipboardData.b("", 16));
-				rowElement.skm(limit);
+				rowElement.Label = Spire.CompoundFile.Doc.ClipboardData.b("", 16);
+				rowElement.RightEdge = limit;
 				if (rowElement.slk().Count <= 0)
 				{
 					continue;
@@ -276,8 +278,8 @@ internal partial class TableLayoutEngine : LayoutBase
 					RectangleF cellBounds = rowElement.slk()[k].sli();
 					if (cellBounds.Right > limit && rowElement.slk()[k].sli().Left < limit)
 					{
-						rowElement.slk()[k].skf(Spire.CompoundFile.Doc.ClipboardData.b("", 16));
-						rowElement.slk()[k].skm(limit);
+						rowElement.slk()[k].Label = Spire.CompoundFile.Doc.ClipboardData.b("", 16);
+						rowElement.slk()[k].RightEdge = limit;
 						float width = limit - element.sli().X;
 						rowElement.skf(width, 0f, limit - element.sli().X, 0f);
 					}

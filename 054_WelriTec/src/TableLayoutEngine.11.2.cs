@@ -141,7 +141,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void DispatchLayout(LayoutBase A_0)
     {
-        switch (A_0.ein())
+        switch (A_0.ejb())
         {
             case LayoutState.Splitted:
             {
@@ -168,7 +168,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 // This commits the element like the other states but records no height or row for
                 // the cell.
                 this.qaw.slk().Add(this.qax);
-                this.qaw.skb(this.qax.skr());
+                this.qaw.SetParent(this.qax.Parent());
                 this.qba = true;
                 return;
             }
@@ -186,16 +186,16 @@ internal partial class TableLayoutEngine : LayoutBase
         // is made when the result holds none.
         if (cellLayout.IsSplit())
         {
-            LayoutSlice slice = A_0.eim() as LayoutSlice;
+            LayoutSlice slice = A_0.eja() as LayoutSlice;
             if (slice == null)
             {
-                slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
+                slice = new LayoutSlice(A_0.jfg() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
             ((CellLayout)this.qbb[this.qat].Children).SetIsSplit(true);
         }
         this.qaw.slk().Add(this.qax);
-        this.qaw.skb(this.qax.skr());
+        this.qaw.SetParent(this.qax.Parent());
         if (cellLayout.IsVerticalMergeStart)
         {
             // The stored height is the laid-out height plus three extra metric values.
@@ -274,16 +274,16 @@ internal partial class TableLayoutEngine : LayoutBase
     {
         if (!((CellLayout)this.qaw.skh().GetLayoutInfo()).IsSplit())
         {
-            LayoutSlice slice = A_0.eim() as LayoutSlice;
+            LayoutSlice slice = A_0.eja() as LayoutSlice;
             if (slice == null)
             {
-                slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
+                slice = new LayoutSlice(A_0.jfg() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
             ((CellLayout)this.qbb[this.qat].Children).SetIsSplit(true);
         }
         this.qaw.slk().Add(this.qax);
-        this.qaw.skb(this.qax.skr());
+        this.qaw.SetParent(this.qax.Parent());
         CellLayout cellLayout = this.qax.skh().GetLayoutInfo() as CellLayout;
         if (cellLayout.IsVerticalMergeStart)
         {

@@ -102,15 +102,15 @@ internal partial class TableLayoutEngine : LayoutBase
                     RectangleF currentColumnArea = (LayoutContext as SectionLayouter).LastBounds;
                     if (currentColumnArea.Right + section.Columns[columnIndex].Space < element.sli().Right)
                     {
-                        element.skf(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey));
+                        element.Label = Spire.CompoundFile.Doc.ClipboardData.b("", stringKey);
                         RectangleF area = (LayoutContext as SectionLayouter).LastBounds;
-                        element.skm(area.Right + section.Columns[columnIndex].Space);
+                        element.RightEdge = area.Right + section.Columns[columnIndex].Space;
                     }
                 }
             }
         }
 
-        if (element.slg() == Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))
+        if (element.Label == Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))
         {
             RectangleF elementBounds = element.sli();
             LayoutTextBoxes(element, (float)(elementBounds.Right
