@@ -71,7 +71,7 @@ internal partial class ShapeColorFormat
       }
       if (this.ColorInfo().GetMode() == FillKind.Pattern)
       {
-         return this.ColorInfo().GetAlignmentHandler().ytp();
+         return this.ColorInfo().GetAlignmentHandler().BackgroundRgb;
       }
       return System.Drawing.Color.Empty;
    }
@@ -87,7 +87,7 @@ internal partial class ShapeColorFormat
       {
          if (this.ColorInfo().GetMode() == FillKind.Pattern)
          {
-            this.ColorInfo().GetAlignmentHandler().ytq(value);
+            this.ColorInfo().GetAlignmentHandler().BackgroundRgb = value;
          }
       }
       this.ClearColor();
@@ -101,7 +101,7 @@ internal partial class ShapeColorFormat
       }
       if (this.ColorInfo().GetMode() == FillKind.Pattern)
       {
-         return this.ColorInfo().GetAlignmentHandler().yts();
+         return this.ColorInfo().GetAlignmentHandler().ForegroundRgb;
       }
       return System.Drawing.Color.Empty;
    }
@@ -117,7 +117,7 @@ internal partial class ShapeColorFormat
       {
          if (this.ColorInfo().GetMode() == FillKind.Pattern)
          {
-            this.ColorInfo().GetAlignmentHandler().yto(value);
+            this.ColorInfo().GetAlignmentHandler().ForegroundRgb = value;
          }
       }
       this.ClearColor();
@@ -195,13 +195,13 @@ internal partial class ShapeColorFormat
          {
             if (this.colorInfo.GetMode() == FillKind.Pattern)
             {
-               result = this.colorInfo.GetAlignmentHandler().ytu();
+               result = this.colorInfo.GetAlignmentHandler().TintLevel;
             }
             else
             {
                if (this.colorInfo.GetMode() == FillKind.Texture)
                {
-                  result = this.colorInfo.GetBorderHandler().adum();
+                  result = this.colorInfo.GetBorderHandler().GetSpinCountInThousands();
                }
             }
          }
@@ -221,13 +221,13 @@ internal partial class ShapeColorFormat
          {
             if (this.colorInfo.GetMode() == FillKind.Pattern)
             {
-               this.colorInfo.GetAlignmentHandler().yto(code);
+               this.colorInfo.GetAlignmentHandler().TintLevel = code;
             }
             else
             {
                if (this.colorInfo.GetMode() == FillKind.Texture)
                {
-                  this.colorInfo.GetBorderHandler().adun(code);
+                  this.colorInfo.GetBorderHandler().SetSpinCountInThousands(code);
                }
             }
          }

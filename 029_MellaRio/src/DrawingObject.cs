@@ -519,7 +519,7 @@ internal partial class DrawingObject {
             bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), (object)this, GetColumnInfo().rgl(), true);
             if (bindings.GetMode() == FillKind.const_4)
             {
-                bindings.GetBorderHandler().adun(IsUpdating);
+                bindings.GetBorderHandler().SetAgileEncryption(IsUpdating);
             }
         }
     }
@@ -532,7 +532,7 @@ internal partial class DrawingObject {
             bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), (object)this, GetColumnInfo().rgl(), false);
             if (bindings.GetMode() == FillKind.const_4)
             {
-                bindings.GetBorderHandler().adun(IsUpdating);
+                bindings.GetBorderHandler().SetAgileEncryption(IsUpdating);
             }
         }
         return bindings;

@@ -40,7 +40,7 @@ internal partial class FillFormat3
 
         {
 
-            color = this.format.GetAlignmentHandler().GetForeColor();
+            color = this.format.GetAlignmentHandler().ForegroundRgb;
 
         }
 
@@ -76,7 +76,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetAlignmentHandler().SetForeColor(color);
+            this.format.GetAlignmentHandler().ForegroundRgb = color;
 
             return;
 
@@ -134,7 +134,7 @@ internal partial class FillFormat3
 
         {
 
-            transparency = 1.0 - this.format.GetBorderHandler().GetTransparency();
+            transparency = 1.0 - this.format.GetBorderHandler().GetSpinDiscount();
 
         }
 
@@ -142,7 +142,7 @@ internal partial class FillFormat3
 
         {
 
-            transparency = 1.0 - this.format.GetAlignmentHandler().GetTransparency();
+            transparency = 1.0 - this.format.GetAlignmentHandler().TintFactor;
 
         }
 
@@ -160,7 +160,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetFontHandler().SetTransparency(1.0 - value);
+            this.format.GetFontHandler().SetOpacity(1.0 - value);
 
             return;
 
@@ -170,7 +170,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetBorderHandler().SetTransparency(1.0 - value);
+            this.format.GetBorderHandler().SetSpinDiscount(1.0 - value);
 
             return;
 
@@ -180,7 +180,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetAlignmentHandler().SetTransparency(1.0 - value);
+            this.format.GetAlignmentHandler().TintFactor = 1.0 - value;
 
         }
 
@@ -198,7 +198,7 @@ internal partial class FillFormat3
 
         {
 
-            color = this.format.GetAlignmentHandler().GetBackColor();
+            color = this.format.GetAlignmentHandler().BackgroundRgb;
 
         }
 
@@ -224,7 +224,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetAlignmentHandler().SetBackColor(color);
+            this.format.GetAlignmentHandler().BackgroundRgb = color;
 
         }
 
@@ -242,7 +242,7 @@ internal partial class FillFormat3
 
         {
 
-            return this.format.GetBorderHandler().GetImageData();
+            return this.format.GetBorderHandler().GetHeaderPayload();
 
         }
 
@@ -258,7 +258,7 @@ internal partial class FillFormat3
 
         this.format.SetMode(FillKind.Picture);
 
-        this.format.GetBorderHandler().SetImageData(data);
+        this.format.GetBorderHandler().LoadEncryptionHeader(data);
 
     }
 
@@ -272,7 +272,7 @@ internal partial class FillFormat3
 
         {
 
-            return this.format.GetBorderHandler().ImagePath;
+            return this.format.GetBorderHandler().Password;
 
         }
 
@@ -290,7 +290,7 @@ internal partial class FillFormat3
 
         {
 
-            this.format.GetBorderHandler().ImagePath = path;
+            this.format.GetBorderHandler().Password = path;
 
         }
 
@@ -320,7 +320,7 @@ internal partial class FillFormat3
 
         {
 
-            channel = this.format.GetBorderHandler().GetChannel();
+            channel = this.format.GetBorderHandler().GetEncryptionType();
 
         }
 

@@ -41,7 +41,7 @@ internal partial class FormulaDecoder3
 				skipped++;
 				continue;
 			}
-			if (reference.Kind() == ExternalReferenceKind.Workbook
+			if (reference.Kind() == CellValueKind3.Workbook
 				&& (reference.WorkbookName == null || reference.WorkbookName.Trim() == ""))
 			{
 				skipped++;
@@ -141,7 +141,7 @@ internal partial class FormulaDecoder3
 		}
 		if (tokenType == 25)
 		{
-			string text = Placeholder.Format(workbook, currentCell, data, offset, rowOffset, columnOffset);
+			string text = FormulaCodec.DescribeRecord(workbook.Sheets(), currentCell, data, offset, rowOffset, columnOffset);
 			offset = offset + 14;
 			return text;
 		}

@@ -177,7 +177,7 @@ internal class FormulaParser2
 		Source = source;
 		Position = position;
 		char[] chars = format.ToCharArray();
-		AttributeList token = null;
+		ItemGroup token = null;
 		int end = -1;
 		string bracketText = null;
 		int decimalDigits = 0;
@@ -194,7 +194,7 @@ internal class FormulaParser2
 			{
 			case '"':
 				end = IndexOfChar(chars, c, index);
-				token = new AttributeList(ContentKind3.const_0, format.Substring(index + 1, end - index - 1));
+				token = new ItemGroup(ShapeKind6.Kind0, format.Substring(index + 1, end - index - 1));
 				Tokens.Add(token);
 				index = end;
 				break;
@@ -206,16 +206,16 @@ internal class FormulaParser2
 					State = ErrorClass.const_1;
 				}
 				end = ParseRangeToken(chars, index, ref hasThousands, ref hasPoint, ref zeroDigits, ref totalDigits);
-				token = new AttributeList(ContentKind3.const_4, null);
+				token = new ItemGroup(ShapeKind6.Kind4, null);
 				Tokens.Add(token);
-				token.amzt.Add(new string[2]
+				token.Parts.Add(new string[2]
 				{
 					"",
 					FormulaReferenceHelper.IntToString(zeroDigits)
 				});
 				if (hasThousands)
 				{
-					token.amzt.Add(new string[2]
+					token.Parts.Add(new string[2]
 					{
 						"",
 						""
@@ -223,7 +223,7 @@ internal class FormulaParser2
 				}
 				if (!hasPoint)
 				{
-					token.amzt.Insert(0, new string[2]
+					token.Parts.Insert(0, new string[2]
 					{
 						"",
 						""
@@ -235,13 +235,13 @@ internal class FormulaParser2
 			case '\u20ac':
 			case '\uffe1':
 			case '\uffe5':
-				token = new AttributeList(ContentKind3.const_3, c.ToString());
+				token = new ItemGroup(ShapeKind6.Kind3, c.ToString());
 				Tokens.Add(token);
 				State = ErrorClass.const_0;
 				break;
 			case '%':
 				State = ErrorClass.const_6;
-				token = new AttributeList(ContentKind3.const_0, "");
+				token = new ItemGroup(ShapeKind6.Kind0, "");
 				Tokens.Add(token);
 				break;
 			case '*':
@@ -253,7 +253,7 @@ internal class FormulaParser2
 				}
 				if (State == ErrorClass.const_2 || State == ErrorClass.const_3)
 				{
-					token = new AttributeList(ContentKind3.const_0, "");
+					token = new ItemGroup(ShapeKind6.Kind0, "");
 					Tokens.Add(token);
 				}
 				else
@@ -261,22 +261,22 @@ internal class FormulaParser2
 					end = ParseNumberToken(chars, index + 1, ref decimalDigits, ref optionalOnly);
 					if (token == null)
 					{
-						token = new AttributeList(ContentKind3.const_4, null);
+						token = new ItemGroup(ShapeKind6.Kind4, null);
 						Tokens.Add(token);
-						token.amzt.Add(new string[2]
+						token.Parts.Add(new string[2]
 						{
 							"",
 							""
 						});
 					}
-					token.amzt.Add(new string[2]
+					token.Parts.Add(new string[2]
 					{
 						"",
 						FormulaReferenceHelper.IntToString(decimalDigits)
 					});
 					if (optionalOnly)
 					{
-						token.amzt.Add(new string[2]
+						token.Parts.Add(new string[2]
 						{
 							"",
 							""
@@ -290,15 +290,15 @@ internal class FormulaParser2
 				if (end < chars.Length)
 				{
 					State = ErrorClass.const_1;
-					token = new AttributeList(ContentKind3.const_13, null);
-					token.amzt.Add(new string[2]
+					token = new ItemGroup(ShapeKind6.Kind13, null);
+					token.Parts.Add(new string[2]
 					{
 						"",
 						FormulaReferenceHelper.IntToString(end - index)
 					});
 					index = end;
 					end = SkipPastChar(chars, '?', end);
-					token.amzt.Add(new string[2]
+					token.Parts.Add(new string[2]
 					{
 						"",
 						FormulaReferenceHelper.IntToString(end - index)
@@ -312,20 +312,20 @@ internal class FormulaParser2
 				{
 					State = ErrorClass.const_5;
 				}
-				token = new AttributeList(ContentKind3.const_1, null);
+				token = new ItemGroup(ShapeKind6.Kind1, null);
 				Tokens.Add(token);
 				break;
 			case 'A':
 			case 'a':
 				if (index != chars.Length - 1 && (chars[index + 1] == 'M' || chars[index + 1] == 'm'))
 				{
-					token = new AttributeList(ContentKind3.const_12, null);
+					token = new ItemGroup(ShapeKind6.Kind12, null);
 					Tokens.Add(token);
 					index += 4;
 				}
 				else
 				{
-					token = new AttributeList(ContentKind3.const_0, c.ToString());
+					token = new ItemGroup(ShapeKind6.Kind0, c.ToString());
 					Tokens.Add(token);
 				}
 				break;
@@ -335,15 +335,15 @@ internal class FormulaParser2
 				State = ErrorClass.const_2;
 				if (end - index != 4)
 				{
-					token = new AttributeList(ContentKind3.const_8, null);
+					token = new ItemGroup(ShapeKind6.Kind8, null);
 				}
 				else
 				{
-					token = new AttributeList(ContentKind3.const_15, null);
+					token = new ItemGroup(ShapeKind6.Kind15, null);
 				}
 				if (end - index >= 2)
 				{
-					token.amzt.Add(DefaultPair);
+					token.Parts.Add(DefaultPair);
 				}
 				Tokens.Add(token);
 				index = end - 1;
@@ -352,10 +352,10 @@ internal class FormulaParser2
 			case 'e':
 				if (token != null)
 				{
-					token.amzs = ContentKind3.const_14;
+					token.Kind = ShapeKind6.Kind14;
 					int exponentDigits = 0;
 					end = ParseSignedToken(chars, index + 1, ref exponentDigits);
-					token.amzt.Add(new string[2]
+					token.Parts.Add(new string[2]
 					{
 						"",
 						FormulaReferenceHelper.IntToString(exponentDigits)
@@ -363,18 +363,18 @@ internal class FormulaParser2
 				}
 				else
 				{
-					token = new AttributeList(ContentKind3.const_0, c.ToString());
+					token = new ItemGroup(ShapeKind6.Kind0, c.ToString());
 					Tokens.Add(token);
 				}
 				if (totalDigits != zeroDigits)
 				{
-					for (int i = 0; i < token.amzt.Count; i++)
+					for (int i = 0; i < token.Parts.Count; i++)
 					{
-						string[] pair = (string[])token.amzt[i];
+						string[] pair = (string[])token.Parts[i];
 						if (pair[0] == "")
 						{
-							token.amzt.RemoveAt(i);
-							token.amzt.Add(new string[2]
+							token.Parts.RemoveAt(i);
+							token.Parts.Add(new string[2]
 							{
 								"",
 								FormulaReferenceHelper.IntToString(totalDigits)
@@ -388,14 +388,14 @@ internal class FormulaParser2
 			case 'H':
 			case 'h':
 				end = ScanToCharIgnoreCase(chars, 'h', index);
-				token = new AttributeList(ContentKind3.const_9, null);
+				token = new ItemGroup(ShapeKind6.Kind9, null);
 				if (State == ErrorClass.const_7)
 				{
 					State = ErrorClass.const_3;
 				}
 				if (end - index >= 2)
 				{
-					token.amzt.Add(DefaultPair);
+					token.Parts.Add(DefaultPair);
 				}
 				Tokens.Add(token);
 				index = end - 1;
@@ -409,44 +409,44 @@ internal class FormulaParser2
 					{
 						State = ErrorClass.const_3;
 					}
-					token = new AttributeList(ContentKind3.const_10, null);
+					token = new ItemGroup(ShapeKind6.Kind10, null);
 					if (end - index >= 2)
 					{
-						token.amzt.Add(DefaultPair);
+						token.Parts.Add(DefaultPair);
 					}
 				}
 				else
 				{
 					State = ErrorClass.const_2;
-					token = new AttributeList(ContentKind3.const_7, null);
+					token = new ItemGroup(ShapeKind6.Kind7, null);
 					switch (end - index)
 					{
 					case 1:
 						break;
 					case 2:
-						token.amzt.Add(DefaultPair);
+						token.Parts.Add(DefaultPair);
 						break;
 					case 3:
-						token.amzt.Add(new string[2]
+						token.Parts.Add(new string[2]
 						{
 							"",
 							""
 						});
 						break;
 					case 5:
-						token.amzt.Add(new string[2]
+						token.Parts.Add(new string[2]
 						{
 							"",
 							""
 						});
 						break;
 					default:
-						token.amzt.Add(new string[2]
+						token.Parts.Add(new string[2]
 						{
 							"",
 							""
 						});
-						token.amzt.Add(DefaultPair);
+						token.Parts.Add(DefaultPair);
 						break;
 					}
 				}
@@ -456,20 +456,20 @@ internal class FormulaParser2
 			case 'S':
 			case 's':
 				end = ScanToCharIgnoreCase(chars, 's', index);
-				token = new AttributeList(ContentKind3.const_11, null);
+				token = new ItemGroup(ShapeKind6.Kind11, null);
 				if (State == ErrorClass.const_7)
 				{
 					State = ErrorClass.const_3;
 				}
 				if (end - index >= 2)
 				{
-					token.amzt.Add(DefaultPair);
+					token.Parts.Add(DefaultPair);
 				}
 				index = end;
 				if (end != chars.Length && chars[end] == '.')
 				{
 					end = SkipPastChar(chars, '0', index);
-					token.amzt.Add(new string[2]
+					token.Parts.Add(new string[2]
 					{
 						"",
 						FormulaReferenceHelper.IntToString(end - index - 1)
@@ -482,10 +482,10 @@ internal class FormulaParser2
 			case 'y':
 				end = ScanToCharIgnoreCase(chars, 'y', index);
 				State = ErrorClass.const_2;
-				token = new AttributeList(ContentKind3.const_6, null);
+				token = new ItemGroup(ShapeKind6.Kind6, null);
 				if (end - index > 2)
 				{
-					token.amzt.Add(DefaultPair);
+					token.Parts.Add(DefaultPair);
 				}
 				Tokens.Add(token);
 				index = end - 1;
@@ -500,7 +500,7 @@ internal class FormulaParser2
 						"",
 						""
 					});
-					token = new AttributeList(ContentKind3.const_9, null);
+					token = new ItemGroup(ShapeKind6.Kind9, null);
 					Tokens.Add(token);
 				}
 				else if (bracketText[0] != '$' && FormulaUtilities.IsKnownShortName(bracketText.ToLower()))
@@ -508,8 +508,8 @@ internal class FormulaParser2
 					Color color = Color.FromName(bracketText);
 					if (!color.IsEmpty)
 					{
-						token = new AttributeList(ContentKind3.const_2, null);
-						token.amzt.Add(new string[2]
+						token = new ItemGroup(ShapeKind6.Kind2, null);
+						token.Parts.Add(new string[2]
 						{
 							"",
 							FormulaReferenceHelper.ToRgbHexPrefixed(color)
@@ -523,30 +523,30 @@ internal class FormulaParser2
 				index++;
 				if (index < format.Length)
 				{
-					token = new AttributeList(ContentKind3.const_0, format[index].ToString());
+					token = new ItemGroup(ShapeKind6.Kind0, format[index].ToString());
 					Tokens.Add(token);
 				}
 				break;
 			case '_':
 				index++;
-				if (token != null && token.amzs == ContentKind3.const_0)
+				if (token != null && token.Kind == ShapeKind6.Kind0)
 				{
-					token.amzu = token.amzu + "";
+					token.Text2 = token.Text2 + "";
 				}
 				else
 				{
-					token = new AttributeList(ContentKind3.const_0, "");
+					token = new ItemGroup(ShapeKind6.Kind0, "");
 					Tokens.Add(token);
 				}
 				break;
 			default:
-				if (token != null && token.amzs == ContentKind3.const_0)
+				if (token != null && token.Kind == ShapeKind6.Kind0)
 				{
-					token.amzu += c;
+					token.Text2 += c;
 				}
 				else
 				{
-					token = new AttributeList(ContentKind3.const_0, c.ToString());
+					token = new ItemGroup(ShapeKind6.Kind0, c.ToString());
 					Tokens.Add(token);
 				}
 				break;
@@ -565,19 +565,19 @@ internal class FormulaParser2
 	internal void AddAddressRows(int count)
 	{
 		IsBuilt = true;
-		AttributeList attributeList = null;
+		ItemGroup attributeList = null;
 		string text = "";
 		string text2 = "";
 		switch (count)
 		{
 		case 2:
-			attributeList = new AttributeList(ContentKind3.const_5, null);
-			attributeList.amzt.Add(new string[2]
+			attributeList = new ItemGroup(ShapeKind6.Kind5, null);
+			attributeList.Parts.Add(new string[2]
 			{
 				text,
 				""
 			});
-			attributeList.amzt.Add(new string[2]
+			attributeList.Parts.Add(new string[2]
 			{
 				text2,
 				"" + Position + "" + "0"
@@ -586,25 +586,25 @@ internal class FormulaParser2
 			break;
 		case 3:
 		case 4:
-			attributeList = new AttributeList(ContentKind3.const_5, null);
-			attributeList.amzt.Add(new string[2]
+			attributeList = new ItemGroup(ShapeKind6.Kind5, null);
+			attributeList.Parts.Add(new string[2]
 			{
 				text,
 				""
 			});
-			attributeList.amzt.Add(new string[2]
+			attributeList.Parts.Add(new string[2]
 			{
 				text2,
 				"" + Position + "" + "0"
 			});
 			Tokens.Add(attributeList);
-			attributeList = new AttributeList(ContentKind3.const_5, null);
-			attributeList.amzt.Add(new string[2]
+			attributeList = new ItemGroup(ShapeKind6.Kind5, null);
+			attributeList.Parts.Add(new string[2]
 			{
 				text,
 				""
 			});
-			attributeList.amzt.Add(new string[2]
+			attributeList.Parts.Add(new string[2]
 			{
 				text2,
 				"" + Position + "" + "1"
@@ -612,13 +612,13 @@ internal class FormulaParser2
 			Tokens.Add(attributeList);
 			if (count == 4)
 			{
-				attributeList = new AttributeList(ContentKind3.const_5, null);
-				attributeList.amzt.Add(new string[2]
+				attributeList = new ItemGroup(ShapeKind6.Kind5, null);
+				attributeList.Parts.Add(new string[2]
 				{
 					text,
 					""
 				});
-				attributeList.amzt.Add(new string[2]
+				attributeList.Parts.Add(new string[2]
 				{
 					text2,
 					"" + Position + "" + "2"

@@ -1169,41 +1169,41 @@ return "";
 return "";
 }
 
-public static string OperatorKindToText(ContentKind3 A_0)
+public static string OperatorKindToText(ShapeKind6 A_0)
 {
 switch (A_0)
 {
-case ContentKind3.Kind0:
+case ShapeKind6.Kind0:
 return "";
-case ContentKind3.Kind1:
+case ShapeKind6.Kind1:
 return "";
-case ContentKind3.Kind2:
+case ShapeKind6.Kind2:
 return "";
-case ContentKind3.Kind3:
+case ShapeKind6.Kind3:
 return "";
-case ContentKind3.Kind4:
+case ShapeKind6.Kind4:
 return "";
-case ContentKind3.Kind5:
+case ShapeKind6.Kind5:
 return "";
-case ContentKind3.Kind6:
+case ShapeKind6.Kind6:
 return "";
-case ContentKind3.Kind7:
+case ShapeKind6.Kind7:
 return "";
-case ContentKind3.Kind8:
+case ShapeKind6.Kind8:
 return "";
-case ContentKind3.Kind9:
+case ShapeKind6.Kind9:
 return "";
-case ContentKind3.Kind10:
+case ShapeKind6.Kind10:
 return "";
-case ContentKind3.Kind11:
+case ShapeKind6.Kind11:
 return "";
-case ContentKind3.Kind12:
+case ShapeKind6.Kind12:
 return "";
-case ContentKind3.Kind13:
+case ShapeKind6.Kind13:
 return "";
-case ContentKind3.Kind14:
+case ShapeKind6.Kind14:
 return "";
-case ContentKind3.Kind15:
+case ShapeKind6.Kind15:
 return "";
 }
 return "";

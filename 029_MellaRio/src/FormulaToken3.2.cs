@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using MellaRio.Core.Spreadsheet.Formula;
 
 internal partial class FormulaToken3 : ExprNode
 {
@@ -24,17 +25,17 @@ internal partial class FormulaToken3 : ExprNode
         get { return offset; }
     }
 
-    public override SlotKind NodeKind
+    public override SlotKind Kind
     {
         get { return SlotKind.Extended; }
     }
 
-    public override object Operand
+    public override object Value
     {
         get { return null; }
     }
 
-    public override byte TokenCode
+    public override byte Priority
     {
         get { return data[offset]; }
     }
@@ -56,7 +57,7 @@ internal partial class FormulaToken3 : ExprNode
         return new ErrorPtg(ErrorValue2.NA);
     }
 
-    public override void AppendTo3(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         byte code = data[offset];
         if (code != 24)
@@ -66,10 +67,10 @@ internal partial class FormulaToken3 : ExprNode
         byte subCode = data[offset + 1];
         if (subCode == 7)
         {
-            Cell3 cell = context.Sheet.GetCells().GetCell(BitConverter.ToUInt16(data, offset + 2), data[offset + 4] & 255);
+            Cell3 cell = context.Cell.Sheet().GetCells().GetCell(BitConverter.ToUInt16(data, offset + 2), data[offset + 4] & 255);
             if (cell != null)
             {
-                object value = cell.Value2;
+                object value = cell.Value2();
                 if (value is string)
                 {
                     builder.Append((string)value);

@@ -420,15 +420,15 @@ internal partial class ModelSerializer {
                     break;
                 }
             case FillKind.Pattern: {
-                    byte[] pattern = ColorCodes.hlw(format.GetAlignmentHandler().yto());
+                    byte[] pattern = ColorCodes.hlw(format.GetAlignmentHandler().Pattern);
                     if (pattern != null) {
                         fill.hlw(PrintScaleKind.Pattern);
                         fill.hmb(pattern);
-                        fill.hly(format.GetAlignmentHandler().yts());
-                        fill.hly(format.GetAlignmentHandler().ytv());
-                        fill.hlw(format.GetAlignmentHandler().ytp());
+                        fill.hly(format.GetAlignmentHandler().ForegroundRgb);
+                        fill.hly(format.GetAlignmentHandler().TintFactor);
+                        fill.hlw(format.GetAlignmentHandler().BackgroundRgb);
                         // Stores the complement of the handler value, that is 1 minus it.
-                        fill.hmg(1d - format.GetAlignmentHandler().ytw());
+                        fill.hmg(1d - format.GetAlignmentHandler().ShadeFactor);
                     }
                     break;
                 }

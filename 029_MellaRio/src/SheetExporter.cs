@@ -130,11 +130,11 @@ internal partial class SheetExporter {
   private void AddPlaceholderRow(int index) {
     FormulaParser2 value = new FormulaParser2();
     this.Rows.Add(value);
-    value.Reference = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + index;
+    value.Source = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + index;
     value.State = ProtectionFlags.Normal;
     ItemGroup value2 = new ItemGroup(ShapeKind6.Text, null);
     value.Tokens.Add(value2);
-    value2.ancd.Add(new string[]
+    value2.Parts.Add(new string[]
                          {
       MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12),
       MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12)
@@ -156,7 +156,7 @@ internal partial class SheetExporter {
         bool flag3 = num > 0;
         if (flag3) {
           FormulaParser2 spr = new FormulaParser2();
-          spr.BuildReference(num);
+          spr.InitializeFromCode(num);
           this.Rows.Add(spr);
         }
       } else {
@@ -183,9 +183,9 @@ internal partial class SheetExporter {
                                       });
               }
               spr = new FormulaParser2();
-              spr.ParseFormula(text3, num, array[j]);
+              spr.ParseExpression(text3, num, array[j]);
               if (!flag6) {
-                spr.Notes.Add(new string[]
+                spr.Items.Add(new string[]
                               {
                   MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15),
                   MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15)
@@ -193,10 +193,10 @@ internal partial class SheetExporter {
               }
               this.Rows.Add(spr);
             }
-            spr.BuildRangeTokens(array.Length);
+            spr.AddAddressRows(array.Length);
           } else {
             FormulaParser2 spr = new FormulaParser2();
-            spr.ParseFormula(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) + num, num, text);
+            spr.ParseExpression(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) + num, num, text);
             this.Rows.Add(spr);
           }
         }
@@ -229,28 +229,28 @@ internal partial class SheetExporter {
       FormulaParser2 spr = (FormulaParser2)this.Rows[i];
       bool built = spr.IsBuilt;
       if (!built) {
-        hashtable[spr.Index] = spr.State;
+        hashtable[spr.Position] = spr.State;
         i--;
       } else {
-        int key = spr.Index;
+        int key = spr.Position;
         i--;
         while (i >= 0) {
           FormulaParser2 previous = (FormulaParser2)this.Rows[i];
-          if (previous.Index != key) {
+          if (previous.Position != key) {
             break;
           }
-          ProtectionFlags parentState = previous.State;
+          ErrorClass parentState = previous.State;
           bool flag = parentState == ProtectionFlags.Grouped || parentState == ProtectionFlags.Shared;
           if (flag) {
-            ProtectionFlags state = spr.State;
+            ErrorClass state = spr.State;
             bool flag2 = state == ProtectionFlags.Override || state == ProtectionFlags.Unset;
             if (flag2) {
-              hashtable[spr.Index] = ProtectionFlags.Normal;
+              hashtable[spr.Position] = ProtectionFlags.Normal;
             } else {
-              hashtable[spr.Index] = previous.State;
+              hashtable[spr.Position] = previous.State;
             }
           } else {
-            hashtable[spr.Index] = previous.State;
+            hashtable[spr.Position] = previous.State;
           }
           i--;
         }

@@ -164,17 +164,17 @@ internal partial class SheetXmlWriter10
             str = null;
             foreach (FormulaParser2 parser in list)
             {
-                this.writer.WriteStartElement("e" + SpreadsheetHelpers.GetValueMessage(parser.State) + "");
-                this.writer.WriteAttributeString("t", "t", null, parser.Reference);
+                this.writer.WriteStartElement("e" + FormulaReferenceHelper.ErrorClassToText(parser.State) + "");
+                this.writer.WriteAttributeString("t", "t", null, parser.Source);
                 if (str == null)
                 {
-                    str = parser.Reference;
+                    str = parser.Source;
                 }
                 foreach (ItemGroup group in parser.Tokens)
                 {
-                    string text = group.ance;
-                    this.writer.WriteStartElement("v" + SpreadsheetHelpers.GetValueMessage(group.ancc));
-                    foreach (string[] strArray in group.ancd)
+                    string text = group.Text2;
+                    this.writer.WriteStartElement("v" + FormulaReferenceHelper.OperatorKindToText(group.Kind));
+                    foreach (string[] strArray in group.Parts)
                     {
                         this.writer.WriteAttributeString("t", strArray[0], null, strArray[1]);
                     }
@@ -249,7 +249,7 @@ internal partial class SheetXmlWriter10
             if (index > 0)
             {
                 FormulaParser2 reference = new FormulaParser2();
-                reference.BuildReference(index);
+                reference.InitializeFromCode(index);
                 list.Add(reference);
             }
             return list;
@@ -263,7 +263,7 @@ internal partial class SheetXmlWriter10
         if (strArray.Length <= 1)
         {
             FormulaParser2 item = new FormulaParser2();
-            item.ParseFormula("a" + index, index, text);
+            item.ParseExpression("a" + index, index, text);
             list.Add(item);
             return list;
         }
@@ -280,14 +280,14 @@ internal partial class SheetXmlWriter10
                 name = "" + index + "" + i;
             }
             current = new FormulaParser2();
-            current.ParseFormula(name, index, strArray[i]);
+            current.ParseExpression(name, index, strArray[i]);
             if (i != (strArray.Length - 1))
             {
-                current.Notes.Add(new string[] { "a", "a" });
+                current.Items.Add(new string[] { "a", "a" });
             }
             list.Add(current);
         }
-        current.BuildRangeTokens(strArray.Length);
+        current.AddAddressRows(strArray.Length);
         return list;
     }
 }

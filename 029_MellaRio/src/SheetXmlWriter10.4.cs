@@ -10,11 +10,11 @@ internal partial class SheetXmlWriter10
         int key = 1;
         FormulaParser2 entry = new FormulaParser2();
         entries.Add(entry);
-        entry.Reference = RecordTableEnumerator.GetString("", key) + index;
+        entry.Source = RecordTableEnumerator.GetString("", key) + index;
         entry.State = ProtectionFlags.Locked;
         ItemGroup group = new ItemGroup(ShapeKind6.TextBox, null);
         entry.Tokens.Add(group);
-        ArrayList values = group.Values;
+        ArrayList values = group.Parts;
         string[] pair = new string[2];
         pair[0] = RecordTableEnumerator.GetString("", key);
         pair[1] = RecordTableEnumerator.GetString("", key);

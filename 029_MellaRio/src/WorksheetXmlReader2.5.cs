@@ -84,10 +84,10 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10))
 				{
-					if (result.FormatData().mxh() || result.IsCollapsed)
+					if (result.FormatData().IsDirty() || result.IsCollapsed)
 					{
-						result.armi.ixc = reader.ReadOuterXml();
-						XmlTextReader xmlTextReader = XmlHelper.CreateXmlReaderFromStringReader(new StringReader(result.armi.ixc));
+						result.textHolder.Text = reader.ReadOuterXml();
+						XmlTextReader xmlTextReader = XmlHelper.CreateXmlReaderFromStringReader(new StringReader(result.textHolder.Text));
 						xmlTextReader.Read();
 						xmlTextReader.MoveToContent();
 						if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.LocalName == RecordTableEnumerator.b("",10))
@@ -106,7 +106,7 @@ internal partial class WorksheetXmlReader2
 					string text3 = ReadStringValue(reader);
 					if (text3 != null)
 					{
-						result.FormatData().mxf(text3 != RecordTableEnumerator.b("",10));
+						result.FormatData().IsDirty(text3 != RecordTableEnumerator.b("",10));
 					}
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
