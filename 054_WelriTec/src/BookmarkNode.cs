@@ -31,7 +31,7 @@ internal class BookmarkNode
     {
         get
         {
-            return NameHelper.Decode(name).Split(new char[] { '?' })[0];
+            return HtmlEntityDecoder.Decode(name).Split(new char[] { '?' })[0];
         }
     }
 

@@ -5,7 +5,7 @@ internal class FontData
 {
 	internal RecordType2 font;
 
-	internal byte[] data = FontDataDefaults.byte_0;
+	internal byte[] data = ByteArrayUtil.EmptyBytes;
 
 	internal FontData()
 	{

@@ -34,7 +34,7 @@ internal class ListEntry2
     {
         // Split always returns at least one element, so index 0 is safe even with no '?'; the
         // whole name is used then.
-        get { return sprἏ.ᜀ(this.name).Split('?')[0]; }
+        get { return HtmlEntityDecoder.Decode(this.name).Split('?')[0]; }
     }
 
     internal string Target

@@ -126,10 +126,10 @@ internal class MeasurementParser {
 			System.Collections.Generic.Dictionary<string, int> vStringIntegerDictionary = new System.Collections.Generic.Dictionary<string, int>(6);
 			vStringIntegerDictionary.Add(string.Empty, 0);
 			vStringIntegerDictionary.Add("mm", 1);
-			vStringIntegerDictionary.Add("cm", 2);
+			vStringIntegerDictionary.Add("cm", 5);
 			vStringIntegerDictionary.Add("in", 3);
 			vStringIntegerDictionary.Add("pc", 4);
-			vStringIntegerDictionary.Add("pt", 5);
+			vStringIntegerDictionary.Add("pt", 2); // keys 2/5 were swapped (1cm read as 1pt): pt is the key returning the value as is, cm the converted one, as twins MeasureValue.2/Measure.cs
 			AlignmentLookup.UnitTable = vStringIntegerDictionary;
 		}
 
@@ -149,13 +149,13 @@ internal class MeasurementParser {
 		case 4:
 			return UnitConverter.PicasToPoints(this.value);
 		case 5:
-			return UnitConverter.FromPointUnit(this.value);
+			return UnitConverter.CentimetersToPoints(this.value);
 		}
 		return 0d;
 	}
 
 	internal Coordinate ToMeasureValue() {
-		return new Coordinate(UnitConverter.ToGuideUnits(this.ToPoints()), false);
+		return new Coordinate(UnitConverter.TwentiethPointsRounded(this.ToPoints()), false); // points to twentieths, as twin MeasureValue.2.ToTwips (PointsToTwips)
 	}
 
 	internal int ToFixedPoint() {

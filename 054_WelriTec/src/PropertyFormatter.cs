@@ -39,7 +39,7 @@ partial class PropertyFormatter
 	/// <returns>String that represents the specified value.</returns>
 	internal static String FormatBorderReference(int value)
 	{
-		return FormatStyleProperty(UnitConverter.GetBorderList(value));
+		return FormatDecimal(UnitConverter.EmuToPoints(value)); // keys 712, 715-717 are EMU lengths (read back by ToEmus): in points, by FormatDecimal as the twin DocumentValueCodec's second formatter (FormatDoubleWithSuffix); GetBorderList (a style list from an int) is named nowhere else
 	}
 
 	/// <summary>
@@ -137,13 +137,13 @@ partial class PropertyFormatter
 	{
 		if (value == 0)
 		{
-			return Constants.Auto;
+			return Constants.Zero; // one name (Auto) stood for two literals (twin ValueFormatter: "None"/"%"): zero as FormatIntValue,
 		}
 		if ((value % 16384) == 0)
 		{
 			return ValueConverter2.FormatDoubleWidthFour(value / 65536d);
 		}
-		return value.ToString() + Constants.Auto;
+		return value.ToString() + Constants.FixedSuffix; // the raw 16.16 value with the suffix MeasurementParser.IsUnitTwo reads back raw
 	}
 
 	/// <summary>

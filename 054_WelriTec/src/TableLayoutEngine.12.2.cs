@@ -102,11 +102,11 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         CellLayout cellLayout = qaw.skh().GetLayoutInfo() as CellLayout;
-        if (cellLayout.aoh())
+        if (cellLayout.IsFixedSize())
         {
-            height = cellLayout.aov();
+            height = cellLayout.Size();
         }
-        else if (height < cellLayout.aov())
+        else if (height < cellLayout.Size())
         {
             // When the two metric rectangles differ in height, the cell height is set to zero and
             // is not stretched to the content.
@@ -116,7 +116,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
             else
             {
-                height = cellLayout.aov();
+                height = cellLayout.Size();
             }
         }
 

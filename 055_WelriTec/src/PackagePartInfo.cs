@@ -10,7 +10,7 @@ internal class PackagePartInfo
 
 	private string relationshipId = "";
 
-	private byte[] data = sprↄ.kyi;
+	private byte[] data = ByteArrayUtil.EmptyBytes;
 
 	public PackagePartInfo()
 	{
