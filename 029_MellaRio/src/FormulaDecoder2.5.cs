@@ -390,7 +390,7 @@ internal partial class FormulaDecoder2
                 case 0x7a:
                 case 0x7b:
                     {
-                        objStack.Push(new AreaPtg2(
+                        objStack.Push(new MellaRio.Core.Spreadsheet.Formula.AreaPtg2(
                             m_iCONTXLSParser.ReadReference(m_iVersion)));
                     }
                     break;

@@ -11,7 +11,7 @@ internal partial class FormulaDecoder3
 		ushort code = BitConverter.ToUInt16(data, offset + 1);
 		if (code == 255)
 		{
-			ApplyTokenRuns(data, offset, positions);
+			AppendUserFunction(data, offset, positions);
 			return;
 		}
 

@@ -372,7 +372,7 @@ internal partial class FormulaDecoder3
                         }
                         else
                         {
-                            formulaText.Append(record.Text);
+                            formulaText.Append(record.Text());
                         }
                     }
                     else if (link.IsUrlLink())

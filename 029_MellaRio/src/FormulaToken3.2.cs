@@ -81,14 +81,14 @@ internal partial class FormulaToken3 : ExprNode
         else if (subCode == 29 && context != null && context.Mode == BindingMode.Table)
         {
             int index = BitConverter.ToInt32(data, offset + 2);
-            if (context.Owner is FormulaCell4)
+            if (context.Options.Workbook.rfn() is FormulaCell4)
             {
-                ((FormulaCell4)context.Owner).AppendReference(builder, index, context.IsR1C1());
+                ((FormulaCell4)context.Options.Workbook.rfn()).AppendReference(builder, index, context.IsR1C1());
                 return;
             }
-            if (context.Owner is ArrayTable)
+            if (context.Options.Workbook.rfn() is ArrayTable)
             {
-                ((ArrayTable)context.Owner).AppendSheetName(builder, index);
+                ((ArrayTable)context.Options.Workbook.rfn()).AppendSheetName(builder, index);
                 return;
             }
         }

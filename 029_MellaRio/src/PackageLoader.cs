@@ -61,7 +61,7 @@ internal class PackageLoader
 
         ReadSheets();
 
-        _workbook.adae.glz();
+        _workbook.adae.ScanFiles();
 
         _workbook.Sheets().rio().pgm(_workbook.Sheets().rgg());
         _workbook.Sheets().rft().ouo(true);

@@ -227,7 +227,7 @@ internal class PackageWriter5
 		int a = 4;
 		if (this.Workbook.ExternalData != null)
 		{
-			ArrayList entries = this.Workbook.ExternalData.Lookups.Entries;
+			ArrayList entries = this.Workbook.ExternalData.Notifier.CellLinks;
 			for (int i = 0; i < entries.Count; i++)
 			{
 				LookupEntry entry = (LookupEntry)entries[i];
@@ -780,7 +780,7 @@ internal class PackageWriter5
 				LookupEntry entry = (LookupEntry)enumerator.Value;
 				PivotCache2 cache = (PivotCache2)enumerator.Key;
 				string str = RecordTableEnumerator.b("", a) + entry.Number + RecordTableEnumerator.b("", a);
-				if (cache.ItemStoreData != null || (this.Workbook.ExternalData != null && this.Workbook.ExternalData.Lookups.Entries.Count > 0))
+				if (cache.ItemStoreData != null || (this.Workbook.ExternalData != null && this.Workbook.ExternalData.Notifier.CellLinks.Count > 0))
 				{
 					string str2 = RecordTableEnumerator.b("", a) + entry.Number + RecordTableEnumerator.b("", a);
 					this.AddExternalRelation(str2, RecordTableEnumerator.b("", a));
@@ -867,7 +867,7 @@ internal class PackageWriter5
 		int a = 10;
 		if (this.Workbook.ExternalData != null)
 		{
-			ArrayList links = this.Workbook.ExternalData.Links;
+			ArrayList links = this.Workbook.ExternalData.Folders;
 			for (int i = 0; i < links.Count; i++)
 			{
 				LinkInfo info = (LinkInfo)links[i];
@@ -885,7 +885,7 @@ internal class PackageWriter5
 		int a = 5;
 		if (this.Workbook.ExternalData != null)
 		{
-			ArrayList links = this.Workbook.ExternalData.Links;
+			ArrayList links = this.Workbook.ExternalData.Folders;
 			for (int i = 0; i < links.Count; i++)
 			{
 				LinkInfo info = (LinkInfo)links[i];
@@ -912,7 +912,7 @@ internal class PackageWriter5
 		int a = 1;
 		if (this.Workbook.ExternalData != null)
 		{
-			ArrayList paths = this.Workbook.ExternalData.Lookups.Paths;
+			ArrayList paths = this.Workbook.ExternalData.Notifier.DefinedNames;
 			for (int i = 0; i < paths.Count; i++)
 			{
 				FilePathInfo info = (FilePathInfo)paths[i];

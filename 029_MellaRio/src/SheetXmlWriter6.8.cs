@@ -77,10 +77,10 @@ internal partial class SheetXmlWriter6
     {
         int n = 14;
 
-        if (_size.ActiveSheet == null || _size.ActiveSheet.Profile == null || _size.ActiveSheet.Profile.Description == null)
+        if (_size.ActiveSheet == null || _size.ActiveSheet.Notifier == null || _size.ActiveSheet.Notifier.ResultText == null)
             return;
 
-        XmlDocument document = XmlHelper2.LoadDocumentFromXml(_size.ActiveSheet.Profile.Description);
+        XmlDocument document = XmlHelper2.ParseXml(_size.ActiveSheet.Notifier.ResultText);
         XmlNodeList nodes = document.GetElementsByTagName(RecordTableEnumerator.b("", n), RecordTableEnumerator.b("", n));
         foreach (XmlNode node in nodes)
         {
@@ -88,11 +88,11 @@ internal partial class SheetXmlWriter6
             XmlAttribute attribute = XmlHelper2.GetAttributeNs(element, RecordTableEnumerator.b("", n), CellTokenMapper.CachedValue3);
             if (attribute == null)
                 continue;
-            foreach (FileLocation location in _size.ActiveSheet.Profile.Entries)
+            foreach (FilePathInfo location in _size.ActiveSheet.Notifier.DefinedNames)
             {
-                if (location.root == attribute.Value)
+                if (location.FullName == attribute.Value)
                 {
-                    attribute.Value = location.prefix;
+                    attribute.Value = location.Drive;
                     break;
                 }
             }
@@ -102,11 +102,11 @@ internal partial class SheetXmlWriter6
 
     private void WriteCategory(SheetStreamWriterImpl writer)
     {
-        if (_size.ActiveSheet == null || _size.ActiveSheet.Profile == null)
+        if (_size.ActiveSheet == null || _size.ActiveSheet.Notifier == null)
             return;
-        if (_size.ActiveSheet.Profile.Category != null)
+        if (_size.ActiveSheet.Notifier.FormulaText != null)
         {
-            writer.WriteRaw(_size.ActiveSheet.Profile.Category);
+            writer.WriteRaw(_size.ActiveSheet.Notifier.FormulaText);
         }
     }
 
@@ -290,18 +290,18 @@ internal partial class SheetXmlWriter6
     {
         int n = 4;
 
-        bool hasItems = _size.ActiveSheet != null && _size.ActiveSheet.Profile.NamedItems.Count != 0;
+        bool hasItems = _size.ActiveSheet != null && _size.ActiveSheet.Notifier.CellLinks.Count != 0;
         if (!hasItems && _sheets.CacheTable == null)
             return;
 
         writer.WriteStartElement(RecordTableEnumerator.b("", n));
         if (_size.ActiveSheet != null)
         {
-            ArrayList items = _size.ActiveSheet.Profile.NamedItems;
+            ArrayList items = _size.ActiveSheet.Notifier.CellLinks;
             for (int i = 0; i < items.Count; i++)
             {
-                SheetProperties item = (SheetProperties)items[i];
-                WriteCacheEntry(writer, item.Title, item.Author);
+                LookupEntry item = (LookupEntry)items[i];
+                WriteCacheEntry(writer, item.Name, item.Value);
             }
         }
         Hashtable caches = _sheets.CacheTable;
@@ -387,11 +387,11 @@ internal partial class SheetXmlWriter6
         string suffix = null;
         if (_size.ActiveSheet != null)
         {
-            ProfileSyncer profile = _size.ActiveSheet.Profile;
-            sourcePath = profile.SourcePath;
-            currentName = profile.CurrentName;
-            prefix = profile.Prefix;
-            suffix = profile.Suffix;
+            ReferenceUpdater profile = _size.ActiveSheet.Notifier;
+            sourcePath = profile.PrefixText;
+            currentName = profile.SuffixText;
+            prefix = profile.SecondText;
+            suffix = profile.ThirdText;
         }
         writer.WriteStartElement(RecordTableEnumerator.b("", n));
         if (_size.BookModel().IsDate1904())
@@ -522,10 +522,10 @@ internal partial class SheetXmlWriter6
     {
         if (_size.ActiveSheet == null)
             return;
-        if (_size.ActiveSheet.Profile.Labels.Count == 0)
+        if (_size.ActiveSheet.Notifier.ResolvedLinks.Count == 0)
             return;
 
-        ArrayList labels = _size.ActiveSheet.Profile.Labels;
+        ArrayList labels = _size.ActiveSheet.Notifier.ResolvedLinks;
         for (int i = 0; i < labels.Count; i++)
         {
             int localSheetId = -1;

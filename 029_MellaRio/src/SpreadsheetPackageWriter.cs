@@ -702,7 +702,7 @@ internal partial class SpreadsheetPackageWriter
          return;
 
       string sourceName;
-      sourceName = RecordTableEnumerator.b("",1) + Path.GetFileName(workbook.Original.FileName) + RecordTableEnumerator.b("",1);
+      sourceName = RecordTableEnumerator.b("",1) + Path.GetFileName(workbook.Original.RootPath) + RecordTableEnumerator.b("",1);
       string targetName;
       targetName = RecordTableEnumerator.b("",1);
       CopyEntry(sourceName, targetName);

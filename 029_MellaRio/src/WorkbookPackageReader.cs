@@ -130,7 +130,7 @@ internal class WorkbookPackageReader
 
             CollectPartPairs(Archive);
             LoadWorksheetParts(Archive);
-            Workbook.adae.glz();
+            Workbook.adae.ScanFiles();
             LoadEmbeddedCharts();
             LinkRangeRecords();
         }

@@ -104,7 +104,7 @@ internal class WorkbookRecordSet
             object value = arrayList[i];
             this.Records.Remove(value);
         }
-        this.Workbook.Document().adae.gmc();
+        this.Workbook.Document().adae.Refresh();
     }
 
     internal void DetachEntry(DrawingObject A_0)

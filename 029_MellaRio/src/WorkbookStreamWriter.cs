@@ -5,6 +5,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
+#if MELLARIO_WORKBOOKSTREAMWRITER_COPY // session 28 MR187: a second rendering of PropertySetWriter (over StreamIndex = RecordIndex3, ListItem = RecordTableSerializer), named by no built file.
 internal class WorkbookStreamWriter
 {
 	private CoreProperties coreProperties;
@@ -204,6 +205,7 @@ internal class WorkbookStreamWriter
 		fileTimeEpoch = new DateTime(1601, 1, 1);
 	}
 }
+#endif
 internal class FlagsRecord2 : BiffRecord
 {
 	internal FlagsRecord2()
