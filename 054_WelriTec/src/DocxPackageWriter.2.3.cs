@@ -390,12 +390,12 @@ internal partial class DocxPackageWriter : IDisposable
         // in one of the three collections checked below.
         if (commentsChanged)
         {
-            WriteDocumentComments();
+            WriteCommentsPart();
             if (GetCommentImages().Count > 0 || GetParameterMap().Count > 0 || GetEntryTableB().Count > 0)
             {
                 WriteTertiaryPart();
             }
-            WriteCommentsPart();
+            WriteCommentsExtendedPart();
         }
 
         // SavePackage(true) runs for headers and SavePackage(false) for footers; each follow-up

@@ -208,7 +208,7 @@ internal partial class TableLayoutEngine : LayoutBase
 			{
 				this.ApplyTextWrapping(this.qax);
 				LayoutBase current = this.GetCurrentElement();
-				current.eix(true);
+				current.ejl(true);
 				element = current.Layout(bounds);
 			}
 		}
@@ -281,7 +281,7 @@ internal partial class TableLayoutEngine : LayoutBase
 						rowElement.slk()[k].Label = Spire.CompoundFile.Doc.ClipboardData.b("", 16);
 						rowElement.slk()[k].RightEdge = limit;
 						float width = limit - element.sli().X;
-						rowElement.skf(width, 0f, limit - element.sli().X, 0f);
+						rowElement.LayoutContent(width, 0f, limit - element.sli().X, 0f);
 					}
 					else if (rowElement.slk()[k].sli().Left > limit)
 					{

@@ -75,7 +75,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             num3 = Math.Max(num3, 0f);
             num5 = Math.Max(num5, 0f);
-            A_0.skf(-num3, -num5, true);
+            A_0.Move(-num3, -num5, true);
         }
         A_0.skf(rectangleF);
     }

@@ -33,7 +33,7 @@ internal class LayoutLine : List<LayoutElement>
     public void AddElement(LayoutElement element)
     {
         this.Add(element);
-        element.skb(this.Owner);
+        element.SetParent(this.Owner);
         if (this.Owner != null)
         {
             if (element.skh() is WelriTec.Documents.Paragraph)
@@ -102,7 +102,7 @@ internal class LayoutLine : List<LayoutElement>
         this.bounds = new RectangleF(new PointF((float)(this.bounds.X + offsetX), (float)(this.bounds.Y + offsetY)), this.bounds.Size);
         for (int i = 0; i < this.Count; i++)
         {
-            this[i].skf(offsetX, offsetY, firstFlag, secondFlag);
+            this[i].MoveWithin(offsetX, offsetY, firstFlag, secondFlag);
         }
     }
 }

@@ -1,7 +1,7 @@
 namespace WelriTec.Documents
 {
     /// <summary>
-    /// The numbers are each kind's integer identity and run from 0 to 63 without gaps. Renumbering
+    /// The numbers are each kind's integer identity and run from 0 to 64 without gaps. Renumbering
     /// changes what any cast or stored number maps to.
     /// </summary>
     public enum DocumentObjectType
@@ -69,7 +69,8 @@ namespace WelriTec.Documents
         SpecialChar = 60,
         GlossaryDocument = 61,
         BuildingBlock = 62,
-        FormField = 63
+        FormField = 63,
+        CommentEnd = 64
     }
 
     public enum DocumentVersion
