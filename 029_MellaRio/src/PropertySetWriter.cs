@@ -28,7 +28,7 @@ internal class PropertySetWriter {
     private void ReadSummaryStream(Stream A_0) {
         RecordIndex3 spr = new RecordIndex3(A_0);
         if (spr.Records.Count > 0) {
-            SheetEntryList a_ = spr.Records.GetAt(0).Entries();
+            SheetEntryList a_ = spr.Records[0].Entries();
             PropertySetWriter.ReadEntries(a_, this.properties, EntryKind.Summary);
         }
     }
@@ -36,11 +36,11 @@ internal class PropertySetWriter {
     private void ReadDocumentSummaryStream(Stream A_0) {
         RecordIndex3 spr = new RecordIndex3(A_0);
         if (spr.Records.Count > 0) {
-            SheetEntryList spr2 = spr.Records.GetAt(0).Entries();
+            SheetEntryList spr2 = spr.Records[0].Entries();
             PropertySetWriter.ReadEntries(spr2, this.properties, EntryKind.DocumentSummary);
         }
         if (spr.Records.Count > 1) {
-            SheetEntryList a_ = spr.Records.GetAt(1).Entries();
+            SheetEntryList a_ = spr.Records[1].Entries();
             PropertySetWriter.ReadEntries(a_, this.customProperties, EntryKind.Custom);
         }
     }
@@ -48,13 +48,13 @@ internal class PropertySetWriter {
     private static void ReadEntries(SheetEntryList A_0, EntryCollection7 A_1, EntryKind A_2) {
         string text = null;
         for (int i = 0; i < A_0.Count; i++) {
-            TagInfo spr = A_0.GetAt(i);
+            TagInfo spr = A_0[i];
             bool generated = false;
             switch (A_2) {
                 case EntryKind.Summary:
-                    text = PropertyRegistry.GetPropertyName(spr.Id, A_2);
-                    switch ((CellFormatFlags)spr.Id) {
-                        case CellFormatFlags.RevisionNumber:
+                    text = PropertyRegistry.FindName(spr.Id, A_2);
+                    switch ((MellaRio.BuiltInPropertyType)spr.Id) {
+                        case MellaRio.BuiltInPropertyType.RevisionNumber:
                             try {
                                 spr.Value = int.Parse((string)spr.Value);
                             }
@@ -62,14 +62,14 @@ internal class PropertySetWriter {
                                 spr.Value = 0;
                             }
                             break;
-                        case CellFormatFlags.EditTime:
+                        case MellaRio.BuiltInPropertyType.EditTime:
                             TimeSpan timeSpan = (DateTime)spr.Value - PropertySetWriter.FileTimeEpoch;
                             spr.Value = timeSpan.TotalMinutes;
                             break;
                     }
                     break;
                 case EntryKind.DocumentSummary:
-                    text = PropertyRegistry.GetPropertyName(spr.Id, A_2);
+                    text = PropertyRegistry.FindName(spr.Id, A_2);
                     break;
                 case EntryKind.Custom:
                     text = spr.Name;
@@ -141,11 +141,11 @@ internal class PropertySetWriter {
             switch (a_) {
                 case EntryKind.Summary: {
                     object obj = spr.Value;
-                    CellFormatFlags spr2 = (CellFormatFlags)spr.Flags;
-                    if (spr2 == CellFormatFlags.RevisionNumber) {
+                    MellaRio.BuiltInPropertyType spr2 = (MellaRio.BuiltInPropertyType)spr.Flags;
+                    if (spr2 == MellaRio.BuiltInPropertyType.RevisionNumber) {
                         obj = obj.ToString();
                     }
-                    else if (spr2 == CellFormatFlags.EditTime) {
+                    else if (spr2 == MellaRio.BuiltInPropertyType.EditTime) {
                         TimeSpan timeSpan = TimeSpan.FromMinutes((double)obj);
                         obj = PropertySetWriter.FileTimeEpoch + timeSpan;
                     }

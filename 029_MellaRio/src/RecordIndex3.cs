@@ -53,10 +53,10 @@ internal class RecordIndex3
         int i = 0;
         while (i < this.records.Count)
         {
-            binaryWriter.Write(this.records.adjw(i).OwnerGuid().ToByteArray());
+            binaryWriter.Write(this.records[i].OwnerGuid().ToByteArray());
             int value = num + (int)memoryStream.Length;
             binaryWriter.Write(value);
-            byte[] array = this.records.adjw(i).ToBytes();
+            byte[] array = this.records[i].ToBytes();
             memoryStream.Write(array, 0, array.Length);
             i++;
         }

@@ -64,10 +64,10 @@ internal class RecordTableSerializer
 		}
 		for (int j = 0; j < pairs.Count; j++)
 		{
-			int propertyId = pairs.GetItem(j).First;
+			int propertyId = pairs[j].First;
 			if (propertyId != 0 && propertyId != 1)
 			{
-				reader.BaseStream.Position = position + (long)pairs.GetItem(j).Second;
+				reader.BaseStream.Position = position + (long)pairs[j].Second;
 				object obj = ReadValue(reader, num);
 				if (obj != null)
 				{
@@ -83,14 +83,14 @@ internal class RecordTableSerializer
 		MemoryStream memoryStream = new MemoryStream();
 		BinaryWriter binaryWriter = new BinaryWriter(memoryStream, Encoding.Unicode);
 		int num = 8 + 8 * entries.Count;
-		if (entries.ContainsFlagged())
+		if (entries.ContainsFlagged)
 		{
 			num += 8;
 		}
 		num += 8;
 		memoryStream.Position = num;
 		KeyedItemList pairs = new KeyedItemList();
-		if (entries.ContainsFlagged())
+		if (entries.ContainsFlagged)
 		{
 			pairs.Add(new IntPair(0, (int)memoryStream.Position));
 			WriteDictionary(binaryWriter, entries);
@@ -99,7 +99,7 @@ internal class RecordTableSerializer
 		WriteValue(binaryWriter, (short)1200);
 		for (int j = 0; j < entries.Count; j++)
 		{
-			TagInfo entry = entries.GetEntry(j);
+			TagInfo entry = entries[j];
 			pairs.Add(new IntPair(entry.Id, (int)memoryStream.Position));
 			WriteValue(binaryWriter, entry.Value);
 		}
@@ -108,7 +108,7 @@ internal class RecordTableSerializer
 		binaryWriter.Write(pairs.Count);
 		for (int i = 0; i < pairs.Count; i++)
 		{
-			pairs.GetItem(i).WriteTo(binaryWriter);
+			pairs[i].WriteTo(binaryWriter);
 		}
 		return memoryStream.ToArray();
 	}
@@ -152,10 +152,10 @@ internal class RecordTableSerializer
 
 	private static void WriteDictionary(BinaryWriter writer, SheetEntryList list)
 	{
-		writer.Write(list.CountFlagged());
+		writer.Write(list.CountFlagged);
 		for (int i = 0; i < list.Count; i++)
 		{
-			TagInfo entry = list.GetEntry(i);
+			TagInfo entry = list[i];
 			if (entry.HasName())
 			{
 				writer.Write(entry.Id);

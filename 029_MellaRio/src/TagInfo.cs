@@ -1,14 +1,14 @@
 internal class TagInfo
 {
     internal int Id;
-    internal string name;
-    internal object value;
+    internal string Name;
+    internal object Value;
 
     internal TagInfo(int A_0, string A_1, object A_2)
     {
         this.Id = A_0;
-        this.name = A_1;
-        this.value = A_2;
+        this.Name = A_1;
+        this.Value = A_2;
     }
 
     /// <summary>
@@ -16,9 +16,9 @@ internal class TagInfo
     /// </summary>
     internal bool HasName()
     {
-        if (this.name != null)
+        if (this.Name != null)
         {
-            return this.name != "";
+            return this.Name != "";
         }
         return false;
     }
