@@ -8,46 +8,46 @@ internal class CharacterFormatWriter {
 	private CharacterFormatWriter() {
 	}
 
-	internal static bool TryWriteRunFormat(CharacterFormat format, IRunAttrSource source, bool writeStartTag, IDocumentContext context) {
-		DocumentWriter3 writer = context.__n6b86b273ff34fce19d6b804e();
+	internal static bool TryWriteRunFormat(CharacterFormat format, IRunAttrSource source, bool writeStartTag, IWriterContext context) {
+		Utf8RtfWriter writer = context.ᜁ();
 		if (format.FormatRevision != null && format.IsChangedFormat)
 		{
 			WriteRunProperties(format, source, true, writeStartTag, true, context, false);
-			writer.pwg(format.FormatRevision, BookmarkStart.b("", 10), context.__n4e07408562bedb8b60ce05c1());
+			writer.WriteRunProperty(format.FormatRevision, BookmarkStart.b("", 10), context.ᜃ());
 			if (WriteRunProperties(format.FormatRevision.abwg() as CharacterFormat, source, true, false, false, context, true))
 			{
-				writer.jik(BookmarkStart.b("", 10));
+				writer.WriteEnd(BookmarkStart.b("", 10));
 			}
-			writer.pwf();
-			writer.jik(BookmarkStart.b("", 10));
+			writer.Finish();
+			writer.WriteEnd(BookmarkStart.b("", 10));
 			return true;
 		}
 		if (!WriteRunProperties(format, source, true, writeStartTag, false, context, false))
 		{
 			return false;
 		}
-		writer.jik(BookmarkStart.b("", 10));
+		writer.WriteEnd(BookmarkStart.b("", 10));
 		return true;
 	}
 
-	private static void TouchWriter(IDocumentContext context, CharacterFormat format) {
-		context.__n6b86b273ff34fce19d6b804e();
+	private static void TouchWriter(IWriterContext context, CharacterFormat format) {
+		context.ᜁ();
 	}
 
-	internal static void WriteRunFormat(CharacterFormat format, IRunAttrSource source, IDocumentContext context) {
+	internal static void WriteRunFormat(CharacterFormat format, IRunAttrSource source, IWriterContext context) {
 		if (!WriteRunProperties(format, source, false, false, false, context, false))
 		{
 			return;
 		}
-		context.__n6b86b273ff34fce19d6b804e().jik(BookmarkStart.b("", 14));
+		context.ᜁ().WriteEnd(BookmarkStart.b("", 14));
 	}
 
-	private static bool WriteRunProperties(CharacterFormat format, IRunAttrSource source, bool inRun, bool writeOuterStart, bool writeWhenEmpty, IDocumentContext context, bool forRevision) {
+	private static bool WriteRunProperties(CharacterFormat format, IRunAttrSource source, bool inRun, bool writeOuterStart, bool writeWhenEmpty, IWriterContext context, bool forRevision) {
 		if (format == null)
 		{
 			return false;
 		}
-		bool alternate = context.__nd4735e3a265e16eee03f5971();
+		bool alternate = context.ᜂ();
 		int count = 0;
 		string styleRef = null;
 		string attr230 = null;
@@ -90,7 +90,7 @@ internal class CharacterFormatWriter {
 		string attr450 = null;
 		string attr310 = null;
 		WelriTec.Formatting.Border attr360 = null;
-		ColorBorder attr370 = null;
+		ShadingInfo attr370 = null;
 		string spareText1 = null;
 		string spareText2 = null;
 		string attr210 = null;
@@ -110,49 +110,49 @@ internal class CharacterFormatWriter {
 		bool has760 = false;
 		for (int index = 0; index < format.Count; index++)
 		{
-			int key = format.jdy(index);
-			object value = format.jdz(index);
+			int key = format.GetKeyAt(index);
+			object value = format.GetValueAt(index);
 			count++;
 			switch (key)
 			{
 			case 10:
-				attr10 = format.ajqj((short)key);
+				attr10 = format.GetBoolValue((short)key);
 				break;
 			case 20:
-				attr20 = LocaleParser.wyq((Color)value, alternate);
+				attr20 = EnumTextMappings.FormatColorName((Color)value, alternate);
 				break;
 			case 45:
 				count--;
 				break;
 			case 60:
-				attr60 = format.ajqj((short)key);
+				attr60 = format.GetBoolValue((short)key);
 				break;
 			case 70:
-				attr70 = format.ajqj((short)key);
+				attr70 = format.GetBoolValue((short)key);
 				break;
 			case 80:
-				attr80 = format.ajqj((short)key);
+				attr80 = format.GetBoolValue((short)key);
 				break;
 			case 90:
-				attr90 = format.ajqj((short)key);
+				attr90 = format.GetBoolValue((short)key);
 				break;
 			case 100:
-				attr100 = format.ajqj((short)key);
+				attr100 = format.GetBoolValue((short)key);
 				break;
 			case 110:
-				attr110 = format.ajqj((short)key);
+				attr110 = format.GetBoolValue((short)key);
 				break;
 			case 120:
-				attr120 = format.ajqj((short)key);
+				attr120 = format.GetBoolValue((short)key);
 				break;
 			case 130:
-				attr130 = format.ajqj((short)key);
+				attr130 = format.GetBoolValue((short)key);
 				break;
 			case 132:
-				attr132 = format.ajqj((short)key);
+				attr132 = format.GetBoolValue((short)key);
 				break;
 			case 140:
-				attr140 = LocaleParser.wyq((WelriTec.Documents.UnderlineStyle)value, alternate);
+				attr140 = EnumTextMappings.FormatUnderlineStyle((WelriTec.Documents.UnderlineStyle)value, alternate);
 				break;
 			case 150:
 				if ((float)value != 0f)
@@ -164,10 +164,10 @@ internal class CharacterFormatWriter {
 				attr160 = value;
 				break;
 			case 170:
-				attr170 = format.ajqj((short)key);
+				attr170 = format.GetBoolValue((short)key);
 				break;
 			case 180:
-				attr180 = format.ajqj((short)key);
+				attr180 = format.GetBoolValue((short)key);
 				break;
 			case 190:
 				attr190 = value;
@@ -176,7 +176,7 @@ internal class CharacterFormatWriter {
 				attr200 = (float)value * 2f;
 				break;
 			case 210:
-				attr210 = LocaleParser.wyq((WelriTec.Documents.SubSuperScript)value);
+				attr210 = EnumTextMappings.FormatSubSuperScript((WelriTec.Documents.SubSuperScript)value);
 				break;
 			case 220:
 				attr220 = (float)value * 2f;
@@ -191,16 +191,16 @@ internal class CharacterFormatWriter {
 				attr240 = (string)value;
 				break;
 			case 250:
-				attr250 = format.ajqj((short)key);
+				attr250 = format.GetBoolValue((short)key);
 				break;
 			case 260:
-				attr260 = format.ajqj((short)key);
+				attr260 = format.GetBoolValue((short)key);
 				break;
 			case 265:
-				attr265 = format.ajqj((short)key);
+				attr265 = format.GetBoolValue((short)key);
 				break;
 			case 268:
-				attr268 = format.ajqj((short)key);
+				attr268 = format.GetBoolValue((short)key);
 				break;
 			case 270:
 				attr270 = (string)value;
@@ -209,16 +209,16 @@ internal class CharacterFormatWriter {
 				attr290 = value;
 				break;
 			case 300:
-				attr300 = format.ajqj((short)key);
+				attr300 = format.GetBoolValue((short)key);
 				break;
 			case 310:
-				attr310 = LocaleParser.wyq((WelriTec.TextEffect)value, alternate);
+				attr310 = EnumTextMappings.FormatTextEffect((WelriTec.TextEffect)value, alternate);
 				break;
 			case 330:
-				attr330 = format.ajqj((short)key);
+				attr330 = format.GetBoolValue((short)key);
 				break;
 			case 340:
-				attr340 = LocaleParser.wyq((int)(short)value, alternate);
+				attr340 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr340))
 				{
 					count--;
@@ -231,27 +231,27 @@ internal class CharacterFormatWriter {
 				attr360 = (WelriTec.Formatting.Border)value;
 				break;
 			case 370:
-				attr370 = (ColorBorder)value;
+				attr370 = (ShadingInfo)value;
 				break;
 			case 380:
-				attr380 = LocaleParser.wyq((int)(short)value, alternate);
+				attr380 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr380))
 				{
 					count--;
 				}
 				break;
 			case 390:
-				attr390 = LocaleParser.wyq((int)(short)value, alternate);
+				attr390 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr390))
 				{
 					count--;
 				}
 				break;
 			case 400:
-				attr400 = LocaleParser.wyq((CharCategory)Enum.ToObject(typeof(CharCategory), value), alternate);
+				attr400 = EnumTextMappings.FormatCharacterCategory((CharacterCategory)Enum.ToObject(typeof(CharacterCategory), value), alternate);
 				break;
 			case 440:
-				attr440 = format.ajqj((short)key);
+				attr440 = format.GetBoolValue((short)key);
 				break;
 			case 450:
 				attr450 = MeasureConverter.dij((Color)value);
@@ -263,7 +263,7 @@ internal class CharacterFormatWriter {
 				}
 				else
 				{
-					attr460 = LocaleParser.wyq((ThemeColorType)value);
+					attr460 = EnumTextMappings.FormatHyphenRule((HyphenRule)value);
 				}
 				break;
 			case 470:
@@ -355,7 +355,7 @@ internal class CharacterFormatWriter {
 				has760 = true;
 				break;
 			case 770:
-				attr770 = LocaleParser.wyq((ColorKind)value, alternate);
+				attr770 = EnumTextMappings.FormatEmphasis((WelriTec.Documents.Emphasis)value, alternate);
 				break;
 			case 780:
 				attr780 = (ShapeState)value;
@@ -381,7 +381,7 @@ internal class CharacterFormatWriter {
 			{
 				if (!alternate)
 				{
-					styleRef = context.__n5feceb66ffc86f38d952786c(style.StyleDocId);
+					styleRef = context.ᜀ(style.StyleDocId);
 				}
 				else
 				{
@@ -402,29 +402,29 @@ internal class CharacterFormatWriter {
 		{
 			return false;
 		}
-		DocumentWriter3 writer = context.__n6b86b273ff34fce19d6b804e();
+		Utf8RtfWriter writer = context.ᜁ();
 		if (writeOuterStart)
 		{
-			writer.jii(BookmarkStart.b("", 14));
+			writer.ᜊ(BookmarkStart.b("", 14));
 		}
-		writer.jii(BookmarkStart.b("", 14));
+		writer.ᜊ(BookmarkStart.b("", 14));
 		if (!forRevision && source is Paragraph)
 		{
 			if (format.HasInsertRevision)
 			{
-				string author = alternate ? (context as DocumentContext9).lsf.jjj().kqg() : context.__n4e07408562bedb8b60ce05c1().ToString();
-				writer.pwf(format.InsertRevision, author, alternate);
+				string author = alternate ? (context as WordMlWriter).documentContext.Options.NextRevisionId() : context.ᜃ().ToString();
+				writer.WriteElementFlag(format.InsertRevision, author, alternate);
 			}
 			if (format.HasDeleteRevision)
 			{
-				string author = alternate ? (context as DocumentContext9).lsf.jjj().kqg() : context.__n4e07408562bedb8b60ce05c1().ToString();
-				writer.pwf(format.DeleteRevision, author, alternate);
+				string author = alternate ? (context as WordMlWriter).documentContext.Options.NextRevisionId() : context.ᜃ().ToString();
+				writer.WriteElementFlag(format.DeleteRevision, author, alternate);
 			}
 		}
-		writer.pwh(BookmarkStart.b("", 14), styleRef);
+		writer.ᜆ(BookmarkStart.b("", 14), styleRef);
 		if (!alternate)
 		{
-			writer.pwg(BookmarkStart.b("", 14), new object[]
+			writer.WriteElement(BookmarkStart.b("", 14), new object[]
 			{
 				BookmarkStart.b("", 14),
 				attr230,
@@ -440,8 +440,8 @@ internal class CharacterFormatWriter {
 		}
 		else
 		{
-			writer.pwh(BookmarkStart.b("", 14), has760);
-			writer.pwg(BookmarkStart.b("", 14), new object[]
+			writer.WriteFlagIfTrue(BookmarkStart.b("", 14), has760);
+			writer.WriteElement(BookmarkStart.b("", 14), new object[]
 			{
 				BookmarkStart.b("", 14),
 				attr230,
@@ -463,29 +463,29 @@ internal class CharacterFormatWriter {
 				attr400
 			});
 		}
-		writer.pwf(BookmarkStart.b("", 14), attr60);
-		writer.pwf(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), attr250);
-		writer.pwf(BookmarkStart.b("", 14), attr70);
-		writer.pwf(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), attr260);
-		writer.pwf(BookmarkStart.b("", 14), attr120);
-		writer.pwf(BookmarkStart.b("", 14), attr110);
-		writer.pwf(BookmarkStart.b("", 14), attr80);
-		writer.pwf(BookmarkStart.b("", 14), attr300);
-		writer.pwf(BookmarkStart.b("", 14), attr90);
-		writer.pwf(BookmarkStart.b("", 14), attr100);
-		writer.pwf(BookmarkStart.b("", 14), attr170);
-		writer.pwf(BookmarkStart.b("", 14), attr180);
-		writer.pwf(BookmarkStart.b("", 14), attr440);
-		writer.pwf(BookmarkStart.b("", 14), attr330);
-		writer.pwf(BookmarkStart.b("", 14), attr130);
-		writer.pwf(BookmarkStart.b("", 14), attr132);
+		writer.WriteValue(BookmarkStart.b("", 14), attr60);
+		writer.WriteValue(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), attr250);
+		writer.WriteValue(BookmarkStart.b("", 14), attr70);
+		writer.WriteValue(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), attr260);
+		writer.WriteValue(BookmarkStart.b("", 14), attr120);
+		writer.WriteValue(BookmarkStart.b("", 14), attr110);
+		writer.WriteValue(BookmarkStart.b("", 14), attr80);
+		writer.WriteValue(BookmarkStart.b("", 14), attr300);
+		writer.WriteValue(BookmarkStart.b("", 14), attr90);
+		writer.WriteValue(BookmarkStart.b("", 14), attr100);
+		writer.WriteValue(BookmarkStart.b("", 14), attr170);
+		writer.WriteValue(BookmarkStart.b("", 14), attr180);
+		writer.WriteValue(BookmarkStart.b("", 14), attr440);
+		writer.WriteValue(BookmarkStart.b("", 14), attr330);
+		writer.WriteValue(BookmarkStart.b("", 14), attr130);
+		writer.WriteValue(BookmarkStart.b("", 14), attr132);
 		if (!alternate)
 		{
-			writer.pwf(BookmarkStart.b("", 14), attr160);
+			writer.WriteValue(BookmarkStart.b("", 14), attr160);
 		}
 		else
 		{
-			writer.pwg(BookmarkStart.b("", 14), new object[]
+			writer.WriteElement(BookmarkStart.b("", 14), new object[]
 			{
 				BookmarkStart.b("", 14),
 				attr160,
@@ -497,37 +497,37 @@ internal class CharacterFormatWriter {
 				attr520
 			});
 		}
-		writer.pwf(BookmarkStart.b("", 14), attr150);
-		writer.pwf(BookmarkStart.b("", 14), attr290);
-		writer.pwf(BookmarkStart.b("", 14), attr220);
-		writer.pwf(BookmarkStart.b("", 14), attr200);
-		writer.pwf(BookmarkStart.b("", 14), writer.pwg(attr190, 2f));
-		writer.pwf(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), writer.pwg(attr350, 2f));
-		writer.pwf(BookmarkStart.b("", 14), attr20);
-		writer.pwg(BookmarkStart.b("", 14), new object[]
+		writer.WriteValue(BookmarkStart.b("", 14), attr150);
+		writer.WriteValue(BookmarkStart.b("", 14), attr290);
+		writer.WriteValue(BookmarkStart.b("", 14), attr220);
+		writer.WriteValue(BookmarkStart.b("", 14), attr200);
+		writer.WriteValue(BookmarkStart.b("", 14), writer.ScaleValue(attr190, 2f));
+		writer.WriteValue(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), writer.ScaleValue(attr350, 2f));
+		writer.WriteValue(BookmarkStart.b("", 14), attr20);
+		writer.WriteElement(BookmarkStart.b("", 14), new object[]
 		{
 			BookmarkStart.b("", 14),
 			attr140,
 			BookmarkStart.b("", 14),
 			attr450
 		});
-		writer.pwh(BookmarkStart.b("", 14), attr310);
-		writer.pwf(BookmarkStart.b("", 14), attr360, alternate);
-		writer.pwg(attr370);
-		writer.pwg(BookmarkStart.b("", 14), new object[]
+		writer.ᜆ(BookmarkStart.b("", 14), attr310);
+		writer.WriteBorder(BookmarkStart.b("", 14), attr360, alternate);
+		writer.VisitNode(attr370);
+		writer.WriteElement(BookmarkStart.b("", 14), new object[]
 		{
 			BookmarkStart.b("", 14),
 			spareText1,
 			BookmarkStart.b("", 14),
 			spareText2
 		});
-		writer.pwh(BookmarkStart.b("", 14), attr210);
-		writer.pwf(BookmarkStart.b("", 14), attr265);
-		writer.pwf(BookmarkStart.b("", 14), attr268);
-		writer.pwh(BookmarkStart.b("", 14), attr770);
+		writer.ᜆ(BookmarkStart.b("", 14), attr210);
+		writer.WriteValue(BookmarkStart.b("", 14), attr265);
+		writer.WriteValue(BookmarkStart.b("", 14), attr268);
+		writer.ᜆ(BookmarkStart.b("", 14), attr770);
 		if (!alternate)
 		{
-			writer.pwg(BookmarkStart.b("", 14), new object[]
+			writer.WriteElement(BookmarkStart.b("", 14), new object[]
 			{
 				BookmarkStart.b("", 14),
 				spareText3,
@@ -535,7 +535,7 @@ internal class CharacterFormatWriter {
 				attr460
 			});
 		}
-		writer.pwg(BookmarkStart.b("", 14), new object[]
+		writer.WriteElement(BookmarkStart.b("", 14), new object[]
 		{
 			BookmarkStart.b("", 14),
 			attr380,
@@ -548,11 +548,11 @@ internal class CharacterFormatWriter {
 		{
 			WriteShapeState(writer, attr780, alternate);
 		}
-		writer.pwf(BookmarkStart.b("", 14), attr10);
+		writer.WriteValue(BookmarkStart.b("", 14), attr10);
 		if (!alternate)
 		{
-			writer.pwf(BookmarkStart.b("", 14), spareValue1);
-			writer.pwg(BookmarkStart.b("", 14), new object[]
+			writer.WriteValue(BookmarkStart.b("", 14), spareValue1);
+			writer.WriteElement(BookmarkStart.b("", 14), new object[]
 			{
 				BookmarkStart.b("", 14),
 				spareValue2,
@@ -563,8 +563,8 @@ internal class CharacterFormatWriter {
 		return true;
 	}
 
-	private static void WriteShapeState(DocumentWriter3 writer, ShapeState state, bool alternate) {
-		writer.pwg(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), new object[]
+	private static void WriteShapeState(Utf8RtfWriter writer, ShapeState state, bool alternate) {
+		writer.WriteElement(alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14), new object[]
 		{
 			BookmarkStart.b("", 14),
 			state.getZOrder(),
@@ -575,7 +575,7 @@ internal class CharacterFormatWriter {
 			BookmarkStart.b("", 14),
 			state.getIsLocked(),
 			alternate ? BookmarkStart.b("", 14) : BookmarkStart.b("", 14),
-			LocaleParser.wyq(state.getLayout())
+			EnumTextMappings.FormatCombineBrackets(state.getLayout())
 		});
 	}
 

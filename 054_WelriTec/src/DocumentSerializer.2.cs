@@ -176,7 +176,7 @@ internal class DocumentSerializer
                     text1 = (string)enumerator.Current;
                     writer.Write((ushort)num2++);
                     // Each name is written with a limit of 255.
-                    StringCodec2.WriteString(text1, 255, writer, true, true);
+                    StringCodec.WriteString(text1, 255, writer, true, true);
                 }
             }
             finally

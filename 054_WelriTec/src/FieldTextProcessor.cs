@@ -211,7 +211,7 @@ internal class FieldTextProcessor
 		hasInsertRevision = format.HasInsertRevision;
 		hasDeleteRevision = format.HasDeleteRevision;
 		writer.ᜊ(writer.IsNested() ? WelriTec.BookmarkStart.b("מجऌ", 5) : WelriTec.BookmarkStart.b("मّऌ", 5));
-		return RunFormatWriter.WriteRunFormat(format, source, flag, context);
+		return CharacterFormatWriter.TryWriteRunFormat(format, source, flag, context);
 	}
 
 	internal void ResetRevisionFlags()

@@ -487,7 +487,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         this.WriteAttributePair(name, sprẬ.FormatIntegerDefault(width), EmptyMarker.WidthTypeName((WelriTec.WidthType)preferredWidth.ResolvedWidthType));
     }
 
-    internal virtual void WriteRunProperty(RevisionInfo revision, string name, int value)
+    internal virtual void WriteRunProperty(FormatRevision2 revision, string name, int value)
     {
         throw new System.NotSupportedException(WTextBox.ᜀ(95364));
     }

@@ -29,7 +29,7 @@ internal class KeyedPayload
         int nSize = reader.ReadInt16();
         payload = reader.ReadBytes(nLangLen);
 
-        label = StringCodec2.ReadCodePageString(reader, nSize, nVersion);
+        label = StringCodec.ReadCodePageString(reader, nSize, nVersion);
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ internal class KeyedPayload
         // written as 6.
         writer.Write((short)(label.Length + 1));
         writer.Write(payload);
-        StringCodec2.WriteCodePageString(writer, label, nVersion, false);
+        StringCodec.WriteCodePageString(writer, label, nVersion, false);
     }
 
     /// <summary>

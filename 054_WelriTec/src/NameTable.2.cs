@@ -23,10 +23,10 @@ internal class NameTable
     {
         primaryNames = new StringCollection();
         secondaryNames = new StringCollection();
-        sourceName = StringCodec.upp(A_0, true, false);
-        targetName = StringCodec.upp(A_0, true, false);
-        StringCollectionIO.pyz(A_0, PrimaryNames());
-        StringCollectionIO.pyz(A_0, SecondaryNames());
+        sourceName = StringCodec.ReadString(A_0, true, false);
+        targetName = StringCodec.ReadString(A_0, true, false);
+        StringListRecord.ReadFrom(A_0, PrimaryNames());
+        StringListRecord.ReadFrom(A_0, SecondaryNames());
     }
 
     #endregion
@@ -35,10 +35,10 @@ internal class NameTable
 
     internal void Write(BinaryWriter A_0)
     {
-        StringCodec.upp(SourceName(), SourceName().Length, A_0, true, false);
-        StringCodec.upp(TargetName(), TargetName().Length, A_0, true, false);
-        StringCollectionIO.pyz(A_0, PrimaryNames(), true);
-        StringCollectionIO.pyz(A_0, SecondaryNames(), true);
+        StringCodec.WriteString(SourceName(), SourceName().Length, A_0, true, false);
+        StringCodec.WriteString(TargetName(), TargetName().Length, A_0, true, false);
+        StringListRecord.WriteTo(A_0, PrimaryNames(), true);
+        StringListRecord.WriteTo(A_0, SecondaryNames(), true);
     }
 
     internal int FindOrAddPrimary(string A_0)

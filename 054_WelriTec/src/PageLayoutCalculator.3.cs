@@ -298,7 +298,7 @@ internal partial class PageLayoutCalculator : IDisposable
         return table.IsFrame;
     }
 
-    internal float ComputeTextBoxY(WelriTec.Documents.Paragraph paragraph, LayoutBase layout, PointF position, FontResolver layouter, TextBoxFormat format)
+    internal float ComputeTextBoxY(WelriTec.Documents.Paragraph paragraph, ParagraphLayoutInfo layout, PointF position, FontResolver layouter, TextBoxFormat format)
     {
         // p keeps the caller's position before Y is moved to the layout top. Behind and in-front
         // shapes use the moved point as origin, and wrapped shapes keep the original one.

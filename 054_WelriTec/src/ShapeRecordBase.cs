@@ -75,7 +75,7 @@ internal abstract class ShapeRecordBase
 
     private void ReadEntry(System.IO.BinaryReader reader, bool hasLongSizes)
     {
-        string str = new string(StringCodec2.urk(reader, hasLongSizes, hasLongSizes ? reader.ReadInt16() : reader.ReadByte()));
+        string str = new string(StringCodec.ReadChars(reader, hasLongSizes, hasLongSizes ? reader.ReadInt16() : reader.ReadByte()));
         this.ReadText(str, reader);
     }
 
@@ -113,6 +113,6 @@ internal abstract class ShapeRecordBase
 
     protected static void WriteText(string text, System.IO.BinaryWriter writer)
     {
-        StringCodec2.urk(text, int.MaxValue, writer, true, false);
+        StringCodec.WriteString(text, int.MaxValue, writer, true, false);
     }
 }

@@ -11,7 +11,7 @@ internal class ShapeState
 
     private bool isLocked;
 
-    private LayoutInfo layout;
+    private WelriTec.CombineBrackets layout;
 
     private bool isGroup;
 
@@ -42,13 +42,13 @@ internal class ShapeState
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal LayoutInfo getLayout()
+    internal WelriTec.CombineBrackets getLayout()
     {
         return this.layout;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void setLayout(LayoutInfo value)
+    internal void setLayout(WelriTec.CombineBrackets value)
     {
         this.layout = value;
     }

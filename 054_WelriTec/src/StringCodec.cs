@@ -247,13 +247,13 @@ internal class StringCodec
         }
     }
 
-    internal static EscherDrawingType ToEscherDrawingType(SubDocumentType type)
+    internal static WelriTec.Core.DataStreamParser.Escher.ShapeDocType ToEscherDrawingType(SubDocumentType type)
     {
         int key = 11;
         return type switch
         {
-            SubDocumentType.Main => EscherDrawingType.Main,
-            SubDocumentType.Header => EscherDrawingType.Header,
+            SubDocumentType.Main => WelriTec.Core.DataStreamParser.Escher.ShapeDocType.Main,
+            SubDocumentType.Header => WelriTec.Core.DataStreamParser.Escher.ShapeDocType.HeaderFooter,
             _ => throw new InvalidOperationException(BookmarkStart.b("", key)),
         };
     }

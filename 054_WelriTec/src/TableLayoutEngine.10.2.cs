@@ -198,7 +198,7 @@ internal partial class TableLayoutEngine : LayoutBase
 			bool overlaps = false;
 			for (int i = 0; i < firstElement.slk().Count; i++)
 			{
-				overlaps = this.eiq().GetActiveItem().vjr(firstElement.slk()[i].sli(), true);
+				overlaps = this.eiq().GetActiveItem().HasVisibleItemAt(firstElement.slk()[i].sli(), true);
 				if (overlaps)
 				{
 					break;

@@ -79,7 +79,7 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 		}
 	}
 
-	internal override void WriteRunProperty(RevisionInfo bookmarkStart, string name, int id)
+	internal override void WriteRunProperty(FormatRevision2 bookmarkStart, string name, int id)
 	{
 		int bookmarkIndex = 2;
 		WriteAuthorInfo(id.ToString(), bookmarkStart.GetAuthor(), bookmarkStart.GetDateTime(), BookmarkStart.b(string.Empty, bookmarkIndex), false);

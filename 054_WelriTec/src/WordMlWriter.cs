@@ -274,7 +274,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             writer.ᜊ(BookmarkStart.b("", 8));
             writer.WriteAttributeString(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
             writer.ᜐ();
-            hv.ᜀ(tableCell.CharacterFormat, (IRunAttrSource)null, (IWriterContext)this);
+            CharacterFormatWriter.WriteRunFormat(tableCell.CharacterFormat, (IRunAttrSource)null, (IWriterContext)this);
             writer.ᜐ();
             writer.ᜐ();
         }
@@ -1210,7 +1210,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         writer.ᜆ(BookmarkStart.b("", 14), FormatMappings.FormatAlignment(listLevel.NumberAlignment));
         ParagraphFormatWriter.WriteParagraphFormat(listLevel.ParagraphFormat, this);
         Paragraph owner = listLevel.OwnerBase as Paragraph;
-        hv.ᜀ(listLevel.CharacterFormat, (IRunAttrSource)owner, (IWriterContext)this);
+        CharacterFormatWriter.WriteRunFormat(listLevel.CharacterFormat, (IRunAttrSource)owner, (IWriterContext)this);
         writer.ᜐ();
     }
 
@@ -1351,14 +1351,14 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             case StyleType.ParagraphStyle:
                 ParagraphFormatWriter.WriteParagraphFormat((style as ParagraphStyle).ParagraphFormat, this);
-                hv.ᜀ((style as ParagraphStyle).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                CharacterFormatWriter.WriteRunFormat((style as ParagraphStyle).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.CharacterStyle:
-                hv.ᜀ((style as CharacterStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                CharacterFormatWriter.WriteRunFormat((style as CharacterStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
             case StyleType.TableStyle:
                 ParagraphFormatWriter.WriteParagraphFormat((style as TableStyle2).GetParagraphFormat(), this);
-                hv.ᜀ((style as TableStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                CharacterFormatWriter.WriteRunFormat((style as TableStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
                 break;
         }
 
@@ -1395,7 +1395,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!formats.CharacterFormat.IsDefault)
         {
-            hv.ᜀ(formats.CharacterFormat, (IRunAttrSource)formats, (IWriterContext)this);
+            CharacterFormatWriter.WriteRunFormat(formats.CharacterFormat, (IRunAttrSource)formats, (IWriterContext)this);
         }
         if (!formats.GetRowFormat().IsDefault)
         {
@@ -1839,7 +1839,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         bool written = ParagraphFormatWriter.WriteParagraphProperties(format, (IWriterContext)this);
         listText = null;
         listFontName = null;
-        bool breakWritten = hv.ᜀ(paragraph.BreakCharacterFormat, (IRunAttrSource)paragraph, !written, (IWriterContext)this);
+        bool breakWritten = CharacterFormatWriter.TryWriteRunFormat(paragraph.BreakCharacterFormat, (IRunAttrSource)paragraph, !written, (IWriterContext)this);
         written = written || breakWritten;
 
         if (paragraph == lastSectionParagraph && !currentSection.IsLastChild)
@@ -1896,9 +1896,9 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         return documentContext.ResolveStyle(styleName);
     }
 
-    MarkupWriter IWriterContext.ᜁ()
+    Utf8RtfWriter IWriterContext.ᜁ()
     {
-        return writer.Writer;
+        return writer;
     }
 
     bool IWriterContext.ᜂ()

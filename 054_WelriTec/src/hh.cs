@@ -347,6 +347,7 @@ internal partial class FormattingSprmHandler : ISprmHandler
     }
 }
 
+#if WELRITEC_SIZEDITEMLIST_PLEX // the .doc PLC (n+1 CPs, then n items of itemSize bytes) again, over RecordWriterBase, declared nowhere: the built PLC base is RecordBase (Gaps/RecordBase.WT1.cs; DefaultRecord, EntryCollection); SizedItemList/IntegerItemList/ObjectItemList are named only by TripleRecordReader and TxidRecordList, out (WT232 S28)
 internal class SizedItemList : RecordWriterBase, IRecordParser
 {
     private const int OffsetSize = 4;
@@ -480,6 +481,7 @@ internal class ObjectItemList : SizedItemList
         return new spr136(reader);
     }
 }
+#endif
 
 internal abstract class RecordBase2
 {

@@ -125,7 +125,7 @@ namespace WelriTec.Fields
 			set
 			{
 				m_imageRecord = value;
-				m_imageBytes = value != null ? value.imageBytes : null;
+				m_imageBytes = value != null ? value.LoadBytes() : null;
 			}
 		}
 

@@ -207,6 +207,14 @@ internal abstract partial class DocumentWriterBase
 					this.StartParagraph(chunk);
 					this.WriteComments(chunk);
 					break;
+				case WordChunkType.Image:
+					if (this.fieldCodes.Count > 0 && this.fieldCodes.Peek())
+					{
+						this.SkipChunk(chunk);
+						break;
+					}
+					this.AppendPicture(chunk);
+					break;
 				case WordChunkType.Shape:
 					if (!this.CanWrite(chunk))
 					{

@@ -10,8 +10,8 @@ internal interface IWriterContext
     /// <summary>The style id of a style name.</summary>
     string ᜀ(string styleName);
 
-    /// <summary>The XML writer of the document part.</summary>
-    MarkupWriter ᜁ();
+    /// <summary>The WordML element writer of the document part (the writer field itself, as in the renderings WordMlWriter.2/.3).</summary>
+    Utf8RtfWriter ᜁ();
 
     /// <summary>The flag WordMlWriter keeps in inWpgGroup (IsInRevision in the plain rendering); ᜀ(bool) sets it.</summary>
     bool ᜂ();

@@ -59,7 +59,7 @@ namespace WelriTec.Fields
 	{
 		private IPictureShape m_pictureShape;
 
-		// The picture's .doc data record (PICF + shape container); made on first use.
+		// The picture's .doc data record (PICF + shape container); made on first use, or the record read with a loaded picture.
 		internal IPictureShape PictureShape
 		{
 			get
@@ -70,6 +70,7 @@ namespace WelriTec.Fields
 				}
 				return m_pictureShape;
 			}
+			set { m_pictureShape = value; }
 		}
 	}
 }
