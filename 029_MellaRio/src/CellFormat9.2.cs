@@ -280,7 +280,7 @@ internal class CellFormat9 {
 
     public FormulaKind Picture() {
         if (this.Kind() == ColorKind.Texture && this.FontPart().GetPasswordEncryptor() != null) {
-            return this.FontPart().GetPasswordEncryptor().fqq();
+            return this.FontPart().GetPasswordEncryptor().Fill;
         }
         return default(FormulaKind);
     }
@@ -290,14 +290,14 @@ internal class CellFormat9 {
             return;
         }
         if (this.FontPart().GetPasswordEncryptor() == null) {
-            this.FontPart().SetPasswordEncryptor(new CellFormat6());
+            this.FontPart().SetPasswordEncryptor(new CellFormat4());
         }
-        this.FontPart().GetPasswordEncryptor().fqp(value);
+        this.FontPart().GetPasswordEncryptor().Fill = value;
     }
 
     public double Opacity() {
         if (this.Kind() == ColorKind.Texture && this.FontPart().GetPasswordEncryptor() != null) {
-            return this.FontPart().GetPasswordEncryptor().fqr();
+            return this.FontPart().GetPasswordEncryptor().Scale;
         }
         return 100d;
     }
@@ -307,9 +307,9 @@ internal class CellFormat9 {
             return;
         }
         if (this.FontPart().GetPasswordEncryptor() == null) {
-            this.FontPart().SetPasswordEncryptor(new CellFormat6());
+            this.FontPart().SetPasswordEncryptor(new CellFormat4());
         }
-        this.FontPart().GetPasswordEncryptor().fqp(value);
+        this.FontPart().GetPasswordEncryptor().Scale = value;
     }
 
     public byte[] Payload() {

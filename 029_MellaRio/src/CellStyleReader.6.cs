@@ -190,11 +190,11 @@ internal partial class CellStyleReader {
 
         firstFlag = EnumTextConverter2.GetAttributeValue(element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         if (firstFlag != null) {
-            layout.Target.get_Context().aubl().altk(EnumTextConverter2.IsBooleanText(firstFlag));
+            layout.Target.get_Context().aubl().SetFlippedVertically(EnumTextConverter2.IsBooleanText(firstFlag));
         }
         secondFlag = EnumTextConverter2.GetAttributeValue(element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         if (secondFlag != null) {
-            layout.Target.get_Context().aubl().altd(EnumTextConverter2.IsBooleanText(secondFlag));
+            layout.Target.get_Context().aubl().SetFlippedHorizontally(EnumTextConverter2.IsBooleanText(secondFlag));
         }
         rawValue = EnumTextConverter2.GetAttributeValue(element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 

@@ -141,7 +141,7 @@ internal partial class CellStyleReader
         {
             ver=EnumTextConverter2.ResolveRecordType(l);
             wb.Target.Mode();
-            wb.Target.Context.aubl().altd((int)(short)EnumTextConverter2.ToStatusCode(ver));
+            wb.Target.Context.aubl().SetInstance((int)(short)EnumTextConverter2.ToStatusCode(ver));
         }
         z=EnumTextConverter2.FindChildElement(e,spr5433.b(0, 26));
         if(z!=null)

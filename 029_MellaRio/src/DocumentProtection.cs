@@ -15,7 +15,7 @@ internal class DocumentProtection
   {
     this.workbook = workbook;
     this.owner = owner;
-    this.encryptor = (object) new CellFormat6();
+    this.encryptor = (object) new CellFormat4();
   }
 
   internal MetafilePicture GetEncryptionData()
@@ -154,32 +154,32 @@ internal class DocumentProtection
   {
     if (value)
     {
-      if (this.encryptor is CellFormat6)
+      if (this.encryptor is CellFormat4)
         this.encryptor = (object) new PageSetup7();
     }
     else if (this.encryptor is PageSetup7)
     {
-      this.encryptor = (object) new CellFormat6();
+      this.encryptor = (object) new CellFormat4();
     }
   }
 
-  public CellFormat6 GetPasswordEncryptor()
+  public CellFormat4 GetPasswordEncryptor()
   {
     if (this.IsCertificateEncryptor())
-      return (CellFormat6) null;
-    return (CellFormat6) this.encryptor;
+      return (CellFormat4) null;
+    return (CellFormat4) this.encryptor;
   }
 
-  public void SetPasswordEncryptor(CellFormat6 value)
+  public void SetPasswordEncryptor(CellFormat4 value)
   {
     this.encryptor = (object) value;
   }
 
-  internal CellFormat6 FindPasswordEncryptor()
+  internal CellFormat4 FindPasswordEncryptor()
   {
     if (this.IsCertificateEncryptor())
-      return (CellFormat6) null;
-    return (CellFormat6) this.encryptor;
+      return (CellFormat4) null;
+    return (CellFormat4) this.encryptor;
   }
 
   public PageSetup7 GetCertificateEncryptor()
@@ -198,28 +198,28 @@ internal class DocumentProtection
   {
     if (this.GetPasswordEncryptor() == null)
       return FormulaKind.None;
-    return this.GetPasswordEncryptor().fqq();
+    return this.GetPasswordEncryptor().Fill;
   }
 
   public void SetProtectionLevel(FormulaKind value)
   {
     if (this.GetPasswordEncryptor() == null)
-      this.encryptor = (object) new CellFormat6();
-    this.GetPasswordEncryptor().fqp(value);
+      this.encryptor = (object) new CellFormat4();
+    this.GetPasswordEncryptor().Fill = value;
   }
 
   public double GetPercentage()
   {
     if (this.GetPasswordEncryptor() == null)
       return 100.0;
-    return this.GetPasswordEncryptor().fqr();
+    return this.GetPasswordEncryptor().Scale;
   }
 
   public void SetPercentage(double value)
   {
     if (this.GetPasswordEncryptor() == null)
-      this.encryptor = (object) new CellFormat6();
-    this.GetPasswordEncryptor().fqp(value);
+      this.encryptor = (object) new CellFormat4();
+    this.GetPasswordEncryptor().Scale = value;
   }
 
   internal int GetScaleThousandths()
@@ -267,8 +267,8 @@ internal class DocumentProtection
     }
     else
     {
-      this.encryptor = (object) new CellFormat6();
-      ((CellFormat6) this.encryptor).fqp(source.GetPasswordEncryptor());
+      this.encryptor = (object) new CellFormat4();
+      ((CellFormat4) this.encryptor).CopyFrom(source.GetPasswordEncryptor());
     }
   }
 }

@@ -75,9 +75,9 @@ internal partial class DrawingObject
     {
         // A stored value outside the enum reads back as All rather than as an undefined member.
         var type = typeof(CellErrorValue);
-        if (Enum.IsDefined(type, Context.aubl().altd()))
+        if (Enum.IsDefined(type, Context.aubl().Rotation))
         {
-            return (CellErrorValue)Context.aubl().altd();
+            return (CellErrorValue)Context.aubl().Rotation;
         }
         return CellErrorValue.All;
     }
@@ -85,7 +85,7 @@ internal partial class DrawingObject
     public void Options(CellErrorValue value)
     {
         // The value is cast through short, so only its low 16 bits reach the store.
-        Context.aubl().altd((int)(short)value);
+        Context.aubl().SetInstance((int)(short)value);
     }
 
     public ScaleMode State()

@@ -386,19 +386,19 @@ internal partial class DrawingObject
 		buffer[offset + 3] = 240;
 		buffer[offset + 4] = 16;
 		offset += 8;
-		int left = insets.Left + (int)(insets.Top * (Context.GetFormat().Index / 4000f) + 0.5);
+		int left = insets.Left + (int)(insets.Top * (Context.Anchor().Index() / 4000f) + 0.5);
 		Array.Copy(BitConverter.GetBytes(left), 0, buffer, offset, 4);
 		offset += 4;
-		int top = insets.Right + (int)(insets.Bottom * (Context.GetFormat().Level / 4000f) + 0.5);
+		int top = insets.Right + (int)(insets.Bottom * (Context.Anchor().Level() / 4000f) + 0.5);
 		Array.Copy(BitConverter.GetBytes(top), 0, buffer, offset, 4);
 		offset += 4;
 		int edge = 0;
 		// The right and bottom edges are the scaled extents added to the left and top just
 		// written, so they depend on left and top being computed first.
-		edge = (int)(insets.Top * (Context.GetFormat().Span / 4000f) + 0.5) + left;
+		edge = (int)(insets.Top * (Context.Anchor().Span() / 4000f) + 0.5) + left;
 		Array.Copy(BitConverter.GetBytes(edge), 0, buffer, offset, 4);
 		offset += 4;
-		edge = (int)(insets.Bottom * (Context.GetFormat().Count / 4000f) + 0.5) + top;
+		edge = (int)(insets.Bottom * (Context.Anchor().Count() / 4000f) + 0.5) + top;
 		Array.Copy(BitConverter.GetBytes(edge), 0, buffer, offset, 4);
 		offset += 4;
 		buffer[offset + 2] = 17;
@@ -413,7 +413,7 @@ internal partial class DrawingObject
 		buffer[offset + 3] = 240;
 		buffer[offset + 4] = 18;
 		offset += 8;
-		ScaleMode kind = Context.GetFormat().Kind;
+		ScaleMode kind = Context.Anchor().Kind();
 		switch (kind)
 		{
 		case ScaleMode.FreeFloating:
@@ -423,7 +423,7 @@ internal partial class DrawingObject
 			buffer[offset] = 2;
 			break;
 		default:
-			if (Context.GetFormat().Flagged)
+			if (Context.Anchor().Flagged())
 			{
 				buffer[offset] = 1;
 			}
@@ -439,28 +439,28 @@ internal partial class DrawingObject
 		}
 		else
 		{
-			int level = Context.GetFormat().Level;
-			int index = Context.GetFormat().Index;
-			int count = Context.GetFormat().Count;
-			int span = Context.GetFormat().Span;
-			int height = Context.GetFormat().Height;
-			int margin = Context.GetFormat().Margin;
-			int width = Context.GetFormat().Width;
-			int padding = Context.GetFormat().Padding;
-			ScaleMode state = State;
-			State = ScaleMode.MoveAndSize;
+			int level = Context.Anchor().Level();
+			int index = Context.Anchor().Index();
+			int count = Context.Anchor().Count();
+			int span = Context.Anchor().Span();
+			int height = Context.Anchor().Height();
+			int margin = Context.Anchor().Margin();
+			int width = Context.Anchor().Width();
+			int padding = Context.Anchor().Padding();
+			ScaleMode state = State();
+			State(ScaleMode.MoveAndSize);
 			offset = WritePointRecords(buffer, offset);
-			Context.GetFormat().Level = level;
-			Context.GetFormat().Height = height;
-			Context.GetFormat().Index = index;
-			Context.GetFormat().Margin = margin;
-			Context.GetFormat().Count = count;
-			Context.GetFormat().Width = width;
-			Context.GetFormat().Span = span;
-			Context.GetFormat().Padding = padding;
+			Context.Anchor().Level(level);
+			Context.Anchor().Height(height);
+			Context.Anchor().Index(index);
+			Context.Anchor().Margin(margin);
+			Context.Anchor().Count(count);
+			Context.Anchor().Width(width);
+			Context.Anchor().Span(span);
+			Context.Anchor().Padding(padding);
 			// Kind receives the saved State, so the placement mode read before the switch is
 			// restored along with the coordinates.
-			Context.GetFormat().Kind = state;
+			Context.Anchor().Kind(state);
 		}
 		buffer[offset + 2] = 17;
 		buffer[offset + 3] = 240;
@@ -474,24 +474,24 @@ internal partial class DrawingObject
 	{
 		// Grouped shapes write four raw 32-bit coordinates and skip the cell-and-offset form
 		// below.
-		if (IsGrouped2)
+		if (IsGrouped2())
 		{
-			Array.Copy(BitConverter.GetBytes(Context.GetFormat().Index), 0, buffer, offset, 4);
+			Array.Copy(BitConverter.GetBytes(Context.Anchor().Index()), 0, buffer, offset, 4);
 			offset += 4;
-			Array.Copy(BitConverter.GetBytes(Context.GetFormat().Level), 0, buffer, offset, 4);
+			Array.Copy(BitConverter.GetBytes(Context.Anchor().Level()), 0, buffer, offset, 4);
 			offset += 4;
-			Array.Copy(BitConverter.GetBytes(Context.GetFormat().Span), 0, buffer, offset, 4);
+			Array.Copy(BitConverter.GetBytes(Context.Anchor().Span()), 0, buffer, offset, 4);
 			offset += 4;
-			Array.Copy(BitConverter.GetBytes(Context.GetFormat().Count), 0, buffer, offset, 4);
+			Array.Copy(BitConverter.GetBytes(Context.Anchor().Count()), 0, buffer, offset, 4);
 			offset += 4;
 			return offset;
 		}
 		// Each corner takes 4 bytes, two 16-bit halves. When the first half would not fit, a fixed
 		// 4-byte pattern is written in place of both halves, and the field still takes 4 bytes.
-		if (Context.GetFormat().Margin <= 255)
+		if (Context.Anchor().Margin() <= 255)
 		{
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Margin), 0, buffer, offset, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Index), 0, buffer, offset + 2, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Margin()), 0, buffer, offset, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Index()), 0, buffer, offset + 2, 2);
 		}
 		else
 		{
@@ -501,10 +501,10 @@ internal partial class DrawingObject
 			buffer[offset + 3] = 4;
 		}
 		offset += 4;
-		if (Context.GetFormat().Height <= 65535)
+		if (Context.Anchor().Height() <= 65535)
 		{
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Height), 0, buffer, offset, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Level), 0, buffer, offset + 2, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Height()), 0, buffer, offset, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Level()), 0, buffer, offset + 2, 2);
 		}
 		else
 		{
@@ -514,10 +514,10 @@ internal partial class DrawingObject
 			buffer[offset + 3] = 1;
 		}
 		offset += 4;
-		if (Context.GetFormat().Padding <= 255)
+		if (Context.Anchor().Padding() <= 255)
 		{
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Padding), 0, buffer, offset, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Span), 0, buffer, offset + 2, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Padding()), 0, buffer, offset, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Span()), 0, buffer, offset + 2, 2);
 		}
 		else
 		{
@@ -527,10 +527,10 @@ internal partial class DrawingObject
 			buffer[offset + 3] = 4;
 		}
 		offset += 4;
-		if (Context.GetFormat().Width <= 65535)
+		if (Context.Anchor().Width() <= 65535)
 		{
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Width), 0, buffer, offset, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)Context.GetFormat().Count), 0, buffer, offset + 2, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Width()), 0, buffer, offset, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)Context.Anchor().Count()), 0, buffer, offset + 2, 2);
 		}
 		else
 		{

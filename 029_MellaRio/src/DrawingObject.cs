@@ -69,7 +69,7 @@ internal partial class DrawingObject {
         StateFlags = 0;
         if (kind == ShapeKind.const_30)
         {
-            get_Context().Buffer().altd((short)code);
+            get_Context().Buffer().SetInstance((short)code);
             get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
             get_Context().Primary().axqi((ushort)385, PropertyKind.const_0, (object)134217793);
             get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
@@ -135,14 +135,14 @@ internal partial class DrawingObject {
         {
             case ShapeKind.const_0:
             {
-                get_Context().Buffer().altd(0);
-                get_Context().Buffer().alte(true);
+                get_Context().Buffer().SetInstance(0);
+                get_Context().Buffer().SetPrimary(true);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)262148);
                 break;
             }
             case ShapeKind.const_1:
             {
-                get_Context().Buffer().altd(20);
+                get_Context().Buffer().SetInstance(20);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)324, PropertyKind.const_0, (object)4);
                 get_Context().Primary().axqi((ushort)383, PropertyKind.const_0, (object)65536);
@@ -153,7 +153,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_2:
             {
-                get_Context().Buffer().altd(1);
+                get_Context().Buffer().SetInstance(1);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)385, PropertyKind.const_0, (object)134217793);
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
@@ -161,7 +161,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_3:
             {
-                get_Context().Buffer().altd(3);
+                get_Context().Buffer().SetInstance(3);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)385, PropertyKind.const_0, (object)134217793);
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
@@ -169,7 +169,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_4:
             {
-                get_Context().Buffer().altd(19);
+                get_Context().Buffer().SetInstance(19);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)385, PropertyKind.const_0, (object)134217793);
                 get_Context().Primary().axqi((ushort)447, PropertyKind.const_0, (object)1048576);
@@ -186,12 +186,12 @@ internal partial class DrawingObject {
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217805);
                 get_Context().Primary().axqi((ushort)511, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)575, PropertyKind.const_0, (object)131072);
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 break;
             }
             case ShapeKind.const_6:
             {
-                get_Context().Buffer().altd(202);
+                get_Context().Buffer().SetInstance(202);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019360);
                 get_Context().Primary().axqi((ushort)139, PropertyKind.const_0, (object)2);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
@@ -210,7 +210,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_7:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019308);
                 get_Context().Primary().axqi((ushort)133, PropertyKind.const_0, (object)1);
@@ -224,7 +224,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_8:
             {
-                get_Context().Buffer().altd(75);
+                get_Context().Buffer().SetInstance(75);
                 get_Context().Primary().axqi((ushort)511, PropertyKind.const_0, (object)1572864);
                 break;
             }
@@ -236,12 +236,12 @@ internal partial class DrawingObject {
             case ShapeKind.const_22:
             case ShapeKind.const_23:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 break;
             }
             case ShapeKind.const_11:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019320);
                 get_Context().Primary().axqi((ushort)133, PropertyKind.const_0, (object)1);
@@ -265,7 +265,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_12:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Link().Hidden = false;
                 get_Link().Printable = false;
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
@@ -289,7 +289,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_14:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019656);
                 get_Context().Primary().axqi((ushort)133, PropertyKind.const_0, (object)1);
@@ -313,7 +313,7 @@ internal partial class DrawingObject {
             case ShapeKind.const_16:
             case ShapeKind.const_17:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)17039620);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
@@ -322,7 +322,7 @@ internal partial class DrawingObject {
             case ShapeKind.const_18:
             case ShapeKind.const_20:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Link().Printable = false;
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)17039620);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
@@ -332,7 +332,7 @@ internal partial class DrawingObject {
             }
             case ShapeKind.const_19:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019476);
                 get_Context().Primary().axqi((ushort)133, PropertyKind.const_0, (object)1);
@@ -360,13 +360,13 @@ internal partial class DrawingObject {
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
                 get_Context().Primary().axqi((ushort)511, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)575, PropertyKind.const_0, (object)131072);
-                get_Context().Buffer().altf(true);
-                get_Context().Buffer().altd(75);
+                get_Context().Buffer().SetChild(true);
+                get_Context().Buffer().SetInstance(75);
                 break;
             }
             case ShapeKind.const_25:
             {
-                get_Context().Buffer().altd(202);
+                get_Context().Buffer().SetInstance(202);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30347012);
                 get_Context().Primary().axqi((ushort)139, PropertyKind.const_0, (object)2);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
@@ -390,7 +390,7 @@ internal partial class DrawingObject {
             }
             default:
             {
-                get_Context().Buffer().altd(201);
+                get_Context().Buffer().SetInstance(201);
                 break;
             }
         }
@@ -445,10 +445,10 @@ internal partial class DrawingObject {
         {
             return key;
         }
-        number = get_Context().Buffer().alte() - Sheet.Writer.CountBlocks();
+        number = get_Context().Buffer().GetId() - Sheet.Writer.CountBlocks();
         if (number <= 0)
         {
-            return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) + get_Context().Buffer().alte();
+            return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) + get_Context().Buffer().GetId();
         }
         number %= 1024;
         if (Mode() == ShapeKind.const_30)

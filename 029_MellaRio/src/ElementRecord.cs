@@ -163,7 +163,7 @@ internal partial class ElementRecord
 
     internal void SetCellType(ZoomLevel2 value) { GetFormulaBuffer().Upsert(PropertyKey.EndArrowWidth, value); }
 
-    public System.Drawing.Color GetColor() { return CellFormula.ResolveColor(context.GetWorkbook().GetPalette()); }
+    public System.Drawing.Color GetColor() { return CellFormula.ResolveColor(context.GetWorkbook()); }
 
     public void SetCellType(System.Drawing.Color value)
     {
@@ -639,7 +639,7 @@ internal partial class ElementRecord
         {
             if (gradient == null)
             {
-                gradient = new GradientFill(this, context.GetWorkbook().GetPalette());
+                gradient = new GradientFill(this, context.GetWorkbook());
             }
 
             return gradient;
@@ -652,7 +652,7 @@ internal partial class ElementRecord
     {
         if (source.CellFormula.Kind() == FormulaErrorKind.Rgb && !ReferenceEquals(source.context.GetWorkbook(), context.GetWorkbook()))
         {
-            CellFormula.SetColor(FormulaErrorKind.Rgb, source.CellFormula.ResolveArgb(source.context.GetWorkbook().GetPalette()));
+            CellFormula.SetColor(FormulaErrorKind.Rgb, source.CellFormula.ResolveArgb(source.context.GetWorkbook()));
         }
         else
         {
@@ -667,7 +667,7 @@ internal partial class ElementRecord
 
         if (source.gradient != null)
         {
-            gradient = new GradientFill(this, context.GetWorkbook().GetPalette());
+            gradient = new GradientFill(this, context.GetWorkbook());
             gradient.CopyFrom(source.gradient);
         }
 

@@ -44,7 +44,7 @@ internal class RecordCursor
         else if (parent != null && format.ExistingRules != null)
         {
             FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook().GetDefaultFont();
-            if (format.Rules().Index() != 0 && !format.Rules().IsEqualWith(baseFont, format.Workbook().GetPalette(), format.Workbook().GetPalette()))
+            if (format.Rules().Index() != 0 && !format.Rules().IsEqualWith(baseFont, format.Workbook().GetWorkbook(), format.Workbook().GetWorkbook()))
             {
                 this.Tracker = new CellFormatSnapshot2(format.Rules());
             }

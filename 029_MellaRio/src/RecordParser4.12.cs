@@ -387,10 +387,10 @@ internal partial class RecordParser4
             }
             else if (type == 61450)
             {
-                shape.Context.aubl().altd((short)(BitConverter.ToUInt16(recordData, pos) >> 4));
+                shape.Context.aubl().SetInstance((short)(BitConverter.ToUInt16(recordData, pos) >> 4));
                 pos += 8;
-                shape.Context.aubl().altf(BitConverter.ToInt32(recordData, pos));
-                shape.Context.aubl().altg(BitConverter.ToInt32(recordData, pos + 4));
+                shape.Context.aubl().Width = BitConverter.ToInt32(recordData, pos);
+                shape.Context.aubl().OptionFlags = BitConverter.ToInt32(recordData, pos + 4);
                 pos += 8;
             }
             else if (type == 61451)

@@ -1166,10 +1166,10 @@ internal class RecordReader
                     break;
                 case 61450:
                     size = 8;
-                    shape.get_Context().aubl().altd((int)(short)(BitConverter.ToUInt16(data, position) >> 4));
+                    shape.get_Context().aubl().SetInstance((int)(short)(BitConverter.ToUInt16(data, position) >> 4));
                     position += 8;
-                    shape.get_Context().aubl().altf(BitConverter.ToInt32(data, position));
-                    shape.get_Context().aubl().altg(BitConverter.ToInt32(data, position + 4));
+                    shape.get_Context().aubl().Width = BitConverter.ToInt32(data, position);
+                    shape.get_Context().aubl().OptionFlags = BitConverter.ToInt32(data, position + 4);
                     position += 8;
                     break;
                 case 61451:

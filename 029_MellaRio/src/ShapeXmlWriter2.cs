@@ -923,8 +923,8 @@ internal partial class ShapeXmlWriter2
     private void WriteTransform(XmlTextWriter writer)
     {
         int key = 16;
-        bool flipVertical = m_shape.get_Context().aubl().altf();
-        bool flipHorizontal = m_shape.get_Context().aubl().altl();
+        bool flipVertical = m_shape.get_Context().aubl().IsFlippedVertically();
+        bool flipHorizontal = m_shape.get_Context().aubl().IsFlippedHorizontally();
         if (m_shape.Mode() != ShapeKind.Chart)
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
         else

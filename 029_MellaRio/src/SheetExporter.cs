@@ -13,7 +13,7 @@ internal partial class SheetExporter {
 
   internal System.Collections.ArrayList Pages;
 
-  internal ProtectionFlags[] CellKinds;
+  internal ErrorClass[] CellKinds;
 
   internal System.Collections.Hashtable Registry;
 
@@ -131,7 +131,7 @@ internal partial class SheetExporter {
     FormulaParser2 value = new FormulaParser2();
     this.Rows.Add(value);
     value.Source = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12) + index;
-    value.State = ProtectionFlags.Normal;
+    value.State = ErrorClass.Normal;
     ItemGroup value2 = new ItemGroup(ShapeKind6.Text, null);
     value.Tokens.Add(value2);
     value2.Parts.Add(new string[]
@@ -240,12 +240,12 @@ internal partial class SheetExporter {
             break;
           }
           ErrorClass parentState = previous.State;
-          bool flag = parentState == ProtectionFlags.Grouped || parentState == ProtectionFlags.Shared;
+          bool flag = parentState == ErrorClass.Grouped || parentState == ErrorClass.Shared;
           if (flag) {
             ErrorClass state = spr.State;
-            bool flag2 = state == ProtectionFlags.Override || state == ProtectionFlags.Unset;
+            bool flag2 = state == ErrorClass.Override || state == ErrorClass.Unset;
             if (flag2) {
-              hashtable[spr.Position] = ProtectionFlags.Normal;
+              hashtable[spr.Position] = ErrorClass.Normal;
             } else {
               hashtable[spr.Position] = previous.State;
             }
@@ -256,16 +256,16 @@ internal partial class SheetExporter {
         }
       }
     }
-    this.CellKinds = new ProtectionFlags[records.Count];
+    this.CellKinds = new ErrorClass[records.Count];
     for (int j = 0; j < records.Count; j++) {
       CellFormat7 format = records.yqz(j);
       this.Formulas.Add(new RecordCursor(format, j));
       object value = hashtable[format.TagId()];
       bool flag3 = value == null;
       if (flag3) {
-        this.CellKinds[j] = ProtectionFlags.Unset;
+        this.CellKinds[j] = ErrorClass.Unset;
       } else {
-        this.CellKinds[j] = (ProtectionFlags)value;
+        this.CellKinds[j] = (ErrorClass)value;
       }
     }
   }

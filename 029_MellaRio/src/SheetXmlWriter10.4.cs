@@ -11,7 +11,7 @@ internal partial class SheetXmlWriter10
         FormulaParser2 entry = new FormulaParser2();
         entries.Add(entry);
         entry.Source = RecordTableEnumerator.GetString("", key) + index;
-        entry.State = ProtectionFlags.Locked;
+        entry.State = ErrorClass.Normal;
         ItemGroup group = new ItemGroup(ShapeKind6.TextBox, null);
         entry.Tokens.Add(group);
         ArrayList values = group.Parts;

@@ -175,23 +175,23 @@ internal partial class SheetXmlWriter2
         {
             return;
         }
-        CellFormat6 encryptor = protection.GetPasswordEncryptor();
+        CellFormat4 encryptor = protection.GetPasswordEncryptor();
         writer.WriteStartElement(RecordTableEnumerator.b("", 12));
-        if (!encryptor.IsDefaultHash())
+        if (!encryptor.IsItalic)
         {
             this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
-        if (!encryptor.IsDefaultSalt())
+        if (!encryptor.IsLocked)
         {
             this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
-        if (!encryptor.IsDefaultSpin())
+        if (!encryptor.IsWrapped)
         {
             this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
         string @is = CellTokenMapper.ToDisplayName(encryptor.ProtectionLevel());
         this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), @is);
-        if (encryptor.ProtectionLevel() == FormulaKind.Custom)
+        if (encryptor.Fill == FormulaKind.Custom)
         {
             this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), CellTokenMapper.ToDisplayName(encryptor.Algorithm()));
         }

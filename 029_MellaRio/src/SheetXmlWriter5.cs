@@ -617,11 +617,11 @@ internal partial class SheetXmlWriter5
             {
                 if (!cell.IsArray())
                 {
-                    writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5) + builder.CellFormats.GetFormulaText(cell));
+                    writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5) + builder.Exporter.EvaluateCell(cell));
                 }
                 else if (cell.HasData())
                 {
-                    writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5) + builder.CellFormats.GetFormulaText(cell));
+                    writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5) + builder.Exporter.EvaluateCell(cell));
                     ShapeRecord shape = cell.Handle();
                     int columnSpan = shape.Range.LastY - shape.Range.FirstY + 1;
                     int rowSpan = shape.Range.LastX - shape.Range.FirstX + 1;
@@ -640,7 +640,7 @@ internal partial class SheetXmlWriter5
             if (cell.ValueKind() != ValueKind8.Empty)
             {
                 writeData = true;
-                ProtectionFlags category = builder.CellFormats.Categories[cell.ComputeIndex()];
+                ErrorClass category = builder.Exporter.CellKinds[cell.ComputeIndex()];
                 switch (kind)
                 {
                     case ValueKind8.Boolean:
@@ -650,15 +650,15 @@ internal partial class SheetXmlWriter5
                     case ValueKind8.Number:
                         switch (category)
                         {
-                            case ProtectionFlags.Number:
+                            case ErrorClass.Number:
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatDoubleInvariant(cell.ToDouble()));
                                 break;
-                            case ProtectionFlags.Date:
+                            case ErrorClass.Date:
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, cell.DateValue().ToString(RecordTableEnumerator.b("", 5)));
                                 break;
-                            case ProtectionFlags.Time:
+                            case ErrorClass.Time:
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
                                 writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatDuration(cell.ToDouble()));
                                 break;
@@ -669,12 +669,12 @@ internal partial class SheetXmlWriter5
                         }
                         break;
                     case ValueKind8.NegativeNumber:
-                        if (category == ProtectionFlags.General)
+                        if (category == ErrorClass.General)
                         {
                             writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
                             writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatDoubleInvariant(cell.ToDouble()));
                         }
-                        else if (category == ProtectionFlags.Scientific)
+                        else if (category == ErrorClass.Percent)
                         {
                             writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5));
                             writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatDoubleInvariant(cell.ToDouble()));

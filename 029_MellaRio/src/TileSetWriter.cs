@@ -470,7 +470,7 @@ internal partial class TileSetWriter
             if (this.cell.Fill == null || this.cell.Fill.ForeColor == null)
                 return;
             target.Fill(PrintScaleKind.Solid);
-            target.Shade(this.cell.Fill.ForeColor.Value.Resolve(this.cell.GetFormat().GetPalette()));
+            target.Shade(this.cell.Fill.ForeColor.Value.ResolveColor(this.cell.GetFormat()));
             return;
         }
 
@@ -539,7 +539,7 @@ internal partial class TileSetWriter
                 for (var index = 0; index < entries.Count; ++index)
                 {
                     ColorEntry entry = entries[index];
-                    var color = entry.Color.Resolve(this.cell.GetFormat().GetPalette());
+                    var color = entry.Color.ResolveColor(this.cell.GetFormat());
                     stops[offset] = color.R;
                     stops[offset + 1] = color.G;
                     stops[offset + 2] = color.B;

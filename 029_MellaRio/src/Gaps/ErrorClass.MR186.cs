@@ -21,5 +21,20 @@ internal enum ErrorClass
     const_4 = Kind4,
     const_5 = Kind5,
     const_6 = Kind6,
-    const_7 = Kind7
+    const_7 = Kind7,
+    // (MR191) names of the twin parser FormulaParser2.cs, set at the same cases as FormulaParser2.2's const_N; WorksheetXmlWriter.2
+    // (out) reads them under these names
+    Number = Kind1,
+    Date = Kind2,
+    Time = Kind3,
+    Percent = Kind6,
+    // the placeholder row's value (SheetExporter.AddPlaceholderRow = SheetXmlWriter10.4 AddNumberedEntry = SheetXmlWriter9.3.2
+    // AddFallbackItem): 4, the one value no parser case sets while ErrorClassToText writes it
+    Normal = Kind4,
+    // names nothing fixes (SheetXmlWriter5/WorksheetXmlWriter.2 General, SheetExporter.ResolveCellTypes): fresh values
+    General = 8,
+    Grouped = 9,
+    Shared = 10,
+    Override = 11,
+    Unset = 12
 }
