@@ -24,8 +24,8 @@ internal class CodePointEnumerator : System.Collections.IEnumerable, System.Coll
 			return false;
 		}
 
-		if (HexFormatter.IsSurrogatePair(text, currentIndex)) {
-			currentElement = HexFormatter.ToCodePoint(text, currentIndex);
+		if (SurrogateHelper.IsSurrogatePairAt(text, currentIndex)) {
+			currentElement = SurrogateHelper.GetCodePointAt(text, currentIndex);
 			currentIndex += 2;
 			return true;
 		}

@@ -885,7 +885,7 @@ internal class DataUtilities
     {
         StringBuilder Str = new StringBuilder();
 
-        foreach (int c in new TextUnitEnumerator(text))
+        foreach (int c in new CodePointEnumerator(text))
         {
             if (c == 0) break;
             Str.Append(SurrogateHelper.ConvertFromCodePoint(c));

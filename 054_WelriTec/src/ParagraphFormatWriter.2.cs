@@ -124,7 +124,7 @@ internal class ParagraphFormatWriter {
                         frame6 = frame.ᜎ();
                     }
                     if (frame.HasKey(7)) {
-                        frame7 = sprᾡ.ᜀ(frame.ffv(), isAltFormat);
+                        frame7 = EnumStringConverter.FormatFrameTextWrap(frame.ffv(), isAltFormat);
                     }
                     if (frame.HasKey(9)) {
                         frame9 = frame.ᜇ();
@@ -133,28 +133,28 @@ internal class ParagraphFormatWriter {
                         frame16 = frame.ffx();
                     }
                     if (frame.HasKey(18)) {
-                        frame18 = sprᾡ.ᜀ(frame.ᜍ(), isAltFormat);
+                        frame18 = EnumStringConverter.FormatFrameSizeRule(frame.ᜍ(), isAltFormat);
                     }
                     if (frame.HasKey(11)) {
-                        frame11 = sprᾡ.ᜁ((byte) (int) frame.ᜭ());
+                        frame11 = EnumStringConverter.FormatFrameVertAnchorCode((byte) (int) frame.ᜭ());
                     }
                     if (frame.HasKey(12)) {
-                        frame12 = sprᾡ.ᜀ((byte) (int) frame.ᜌ());
+                        frame12 = EnumStringConverter.FormatFrameHorzAnchorCode((byte) (int) frame.ᜌ());
                     }
                     if (frame.HasKey(3)) {
                         frame3 = frame.ᜫ();
                     }
                     if (frame.HasKey(8)) {
-                        frame8 = sprᾡ.ᜀ(frame.ᜧ());
+                        frame8 = EnumStringConverter.FormatHorizontalPosition(frame.ᜧ());
                     }
                     if (frame.HasKey(4)) {
                         frame4 = frame.ᜨ();
                     }
                     if (frame.HasKey(15)) {
-                        frame15 = sprᾡ.ᜀ(frame.ffu());
+                        frame15 = EnumStringConverter.FormatVerticalPosition(frame.ffu());
                     }
                     if (frame.HasKey(21)) {
-                        frame21 = sprᾡ.ᜀ(frame.ᜩ());
+                        frame21 = EnumStringConverter.FormatDropCapPosition(frame.ᜩ());
                     }
                     if (frame.HasKey(20)) {
                         frame20 = frame.ᜆ();
@@ -162,7 +162,7 @@ internal class ParagraphFormatWriter {
                     continue;
                 }
                 case 1020:
-                    horizontalAlignment = sprᾡ.ᜀ((WelriTec.Documents.HorizontalAlignment) value, false);
+                    horizontalAlignment = EnumStringConverter.FormatHorizontalAlignment((WelriTec.Documents.HorizontalAlignment) value, false);
                     continue;
                 case 1022:
                     attr1022 = value;
@@ -290,7 +290,7 @@ internal class ParagraphFormatWriter {
                     textDirection = BorderTypeConverter.ᜀ((WelriTec.Documents.TextDirection) value, isAltFormat);
                     continue;
                 case 1510:
-                    textAlignment = sprᾡ.ᜀ((WelriTec.Documents.TextAlignment) value);
+                    textAlignment = EnumStringConverter.FormatTextAlignment((WelriTec.Documents.TextAlignment) value);
                     continue;
                 case 1560:
                     attr1560 = value;
@@ -299,7 +299,7 @@ internal class ParagraphFormatWriter {
                     lineSpacing = System.Math.Abs((float) value);
                     continue;
                 case 1655:
-                    lineSpacingRule = sprᾡ.ᜀ((WelriTec.LineSpacingRule) value, isAltFormat);
+                    lineSpacingRule = EnumStringConverter.FormatLineSpacingRule((WelriTec.LineSpacingRule) value, isAltFormat);
                     continue;
                 case 1660:
                     attr1660 = value;
@@ -514,13 +514,13 @@ internal class ParagraphFormatWriter {
         for (int index = 0; index < tabs.Count; ++index)
         {
             WelriTec.Tab tab = tabs[index];
-            string leader = sprᾡ.ᜀ(tab.TabLeader, context.ᜂ());
+            string leader = EnumStringConverter.FormatTabLeader(tab.TabLeader, context.ᜂ());
             int position = System.Math.Max(System.Convert.ToInt32(tab.Position * 20f), MinTabPosition);
             int deletePosition = System.Math.Max(System.Convert.ToInt32(tab.DeletePosition), MinTabPosition);
             if (tab.Position == 0f && tab.DeletePosition != 0f)
                 writer.ᜀ(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), BookmarkStart.b("", 3), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), deletePosition });
             else
-                writer.ᜀ(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), sprᾡ.ᜀ(tab.Justification, context.ᜂ()), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), position });
+                writer.ᜀ(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), EnumStringConverter.FormatTabJustification(tab.Justification, context.ᜂ()), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), position });
         }
         writer.ᜐ();
     }

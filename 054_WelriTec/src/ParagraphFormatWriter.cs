@@ -139,33 +139,33 @@ internal class ParagraphFormatWriter
                         if (frame.HasKey(6))
                             frameHorizontalDistance = frame.ᜎ();
                         if (frame.HasKey(7))
-                            frameWrap = sprᾤ.FormatFrameTextWrap(frame.ffn(), isLinked);
+                            frameWrap = EnumStringConverter.FormatFrameTextWrap(frame.ffn(), isLinked);
                         if (frame.HasKey(9))
                             frameVerticalDistance = frame.ᜇ();
                         if (frame.HasKey(16))
                             frameHeight = frame.ffp();
                         if (frame.HasKey(18))
-                            frameHeightRule = sprᾤ.FormatFrameSizeRule(frame.ᜍ(), isLinked);
+                            frameHeightRule = EnumStringConverter.FormatFrameSizeRule(frame.ᜍ(), isLinked);
                         if (frame.HasKey(11))
-                            frameVerticalAnchor = sprᾤ.FormatByteMarker((byte)(int)frame.ᜭ());
+                            frameVerticalAnchor = EnumStringConverter.FormatFrameVertAnchorCode((byte)(int)frame.ᜭ());
                         if (frame.HasKey(12))
-                            frameHorizontalAnchor = sprᾤ.FormatByteIndicator((byte)(int)frame.ᜌ());
+                            frameHorizontalAnchor = EnumStringConverter.FormatFrameHorzAnchorCode((byte)(int)frame.ᜌ());
                         if (frame.HasKey(3))
                             frameX = frame.ᜫ();
                         if (frame.HasKey(8))
-                            frameXAlign = sprᾤ.FormatHorizontalPosition(frame.ᜧ());
+                            frameXAlign = EnumStringConverter.FormatHorizontalPosition(frame.ᜧ());
                         if (frame.HasKey(4))
                             frameY = frame.ᜨ();
                         if (frame.HasKey(15))
-                            frameYAlign = sprᾤ.FormatVerticalPosition(frame.ffm());
+                            frameYAlign = EnumStringConverter.FormatVerticalPosition(frame.ffm());
                         if (frame.HasKey(21))
-                            dropCap = sprᾤ.FormatDropCapPosition(frame.ᜩ());
+                            dropCap = EnumStringConverter.FormatDropCapPosition(frame.ᜩ());
                         if (frame.HasKey(20))
                             dropCapLines = frame.ᜆ();
                     }
                     break;
                 case 1020:
-                    alignment = sprᾤ.FormatHorizontalAlignment((HorizontalAlignment)val, false);
+                    alignment = EnumStringConverter.FormatHorizontalAlignment((HorizontalAlignment)val, false);
                     break;
                 case 1022:
                     contextualSpacing = val;
@@ -293,7 +293,7 @@ internal class ParagraphFormatWriter
                     textDirection = BinaryConverter.ᜀ((TextDirection)val, isLinked);
                     break;
                 case 1510:
-                    textAlignment = sprᾤ.FormatTextAlignment((TextAlignment)val);
+                    textAlignment = EnumStringConverter.FormatTextAlignment((TextAlignment)val);
                     break;
                 case 1560:
                     rightToLeft = val;
@@ -302,7 +302,7 @@ internal class ParagraphFormatWriter
                     lineSpacing = Math.Abs((float)val);
                     break;
                 case 1655:
-                    lineSpacingRule = sprᾤ.FormatLineSpacingRule((LineSpacingRule)val, isLinked);
+                    lineSpacingRule = EnumStringConverter.FormatLineSpacingRule((LineSpacingRule)val, isLinked);
                     break;
                 case 1660:
                     mirrorIndents = val;
@@ -508,13 +508,13 @@ internal class ParagraphFormatWriter
             for (int i = 0; i < tabNum.Count; i++)
             {
                 WelriTec.Tab tab = tabNum[i];
-                string leader = sprᾤ.FormatTabLeader(tab.TabLeader, wordDocument.IsLinked());
+                string leader = EnumStringConverter.FormatTabLeader(tab.TabLeader, wordDocument.IsLinked());
                 int val = Math.Max(Convert.ToInt32(tab.Position * 20), MIN_INDENT);
                 int deletePosition = Math.Max(Convert.ToInt32(tab.DeletePosition), MIN_INDENT);
                 if (tab.Position == 0 && tab.DeletePosition != 0)
                     writer.WriteElement(BookmarkStart.b("", 19), new object[] { BookmarkStart.b("", 19), BookmarkStart.b("", 19), BookmarkStart.b("", 19), leader != BookmarkStart.b("", 19) ? leader : null, BookmarkStart.b("", 19), deletePosition });
                 else
-                    writer.WriteElement(BookmarkStart.b("", 19), new object[] { BookmarkStart.b("", 19), sprᾤ.FormatTabJustification(tab.Justification, wordDocument.IsLinked()), BookmarkStart.b("", 19), leader != BookmarkStart.b("", 19) ? leader : null, BookmarkStart.b("", 19), val });
+                    writer.WriteElement(BookmarkStart.b("", 19), new object[] { BookmarkStart.b("", 19), EnumStringConverter.FormatTabJustification(tab.Justification, wordDocument.IsLinked()), BookmarkStart.b("", 19), leader != BookmarkStart.b("", 19) ? leader : null, BookmarkStart.b("", 19), val });
             }
             writer.ᜐ();
         }

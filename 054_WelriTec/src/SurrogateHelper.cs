@@ -249,7 +249,7 @@ internal class SurrogateHelper
         if (DataUtilities.HasText(text))
         {
             var result = new CodePointBuffer();
-            foreach (int v in new TextUnitEnumerator(text))
+            foreach (int v in new CodePointEnumerator(text))
             {
                 result.Add(v);
             }
