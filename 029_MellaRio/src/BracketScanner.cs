@@ -10,7 +10,7 @@ internal abstract class BracketScanner : FormatPart
     {
     }
 
-    public override int TryParse(string format, int index)
+    public override int Parse(string format, int index)
     {
         int length;
         int start;

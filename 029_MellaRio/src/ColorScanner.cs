@@ -88,7 +88,7 @@ internal class ColorScanner : BracketScanner
 
     private int FindColorName(string format, int index)
     {
-        return FindString(ColorNames, format, index, true);
+        return FindIndex(ColorNames, format, index, true);
     }
 
     private int ParseColorIndex(string format, int index, int endIndex)

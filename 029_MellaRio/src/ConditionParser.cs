@@ -23,7 +23,7 @@ internal class ConditionParser : BracketScanner
         if (startPosition >= length || startPosition < 0)
             throw new ArgumentOutOfRangeException("startPosition", "Value is out of range.");
 
-        int opCode = ParseOperation(Operations, content, startPosition, false);
+        int opCode = FindIndex(Operations, content, startPosition, false);
         if (opCode >= 0)
         {
             string operation = Operations[opCode];

@@ -67,7 +67,7 @@ internal class CultureFormatToken : FormatPartBase
 	/// <param name="culture">The culture.</param>
 	/// <param name="options">The format options.</param>
 	/// <returns>String that would be formatted.</returns>
-	public override string FormatNumber(ref double value, bool minusSign, CultureInfo culture, FormatOptions2 options)
+	public override string ApplyFormat(ref double value, bool minusSign, CultureInfo culture, NumberFormat2 options)
 	{
 		return string.Empty;
 	}

@@ -22,9 +22,9 @@ internal class DayFormatToken : FormatPart
 
     #region ExcelDisplayToken Members
 
-    public override int FindMatch(string strSource, int iCurrentPos)
+    public override int Parse(string strSource, int iCurrentPos)
     {
-        int iResult = FindMatch(regexDay, strSource, iCurrentPos);
+        int iResult = Match(regexDay, strSource, iCurrentPos);
         if (iResult != iCurrentPos)
             m_strLowerToken = Text.ToLower();
         return iResult;

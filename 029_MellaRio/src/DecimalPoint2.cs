@@ -8,12 +8,12 @@ internal class DecimalPoint2 : EscapedLiteral
 
     #region Properties
 
-    public override String FormatNumber(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
+    public override String ApplyFormat(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
     {
         return System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
     }
 
-    public override String FormatText(String format, Boolean ignoreTrailingZeroes)
+    public override String ApplyFormat(String format, Boolean ignoreTrailingZeroes)
     {
         return String.Empty;
     }

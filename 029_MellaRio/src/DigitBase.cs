@@ -37,7 +37,7 @@ internal abstract class DigitBase : EscapedLiteral
     #region Methods
 
     #region Match
-    public override String FormatNumber(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo currentCultureInfo, NumberFormat2 numberFormat)
+    public override String ApplyFormat(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo currentCultureInfo, NumberFormat2 numberFormat)
     {
         Int32 digit = GetNextDigit(ref value);
 
@@ -49,7 +49,7 @@ internal abstract class DigitBase : EscapedLiteral
         return Token(value, digit, ignoreTrailingZeroes);
     }
 
-    public override String FormatText(String format, Boolean ignoreTrailingZeroes)
+    public override String ApplyFormat(String format, Boolean ignoreTrailingZeroes)
     {
         return format;
     }

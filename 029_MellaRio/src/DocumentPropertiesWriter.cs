@@ -52,9 +52,9 @@ internal class DocumentPropertiesWriter
         {
             writer.WriteElementString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString((int)(properties.GetReal1() * 60.0)));
         }
-        if (properties.__n5feceb66ffc86f38d952786c() > 0)
+        if (properties.GetInt3() > 0)
         {
-            writer.WriteElementString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(properties.__n5feceb66ffc86f38d952786c()));
+            writer.WriteElementString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(properties.GetInt3()));
         }
         if (properties.Contains(RecordTableEnumerator.b("", num)) && properties.GetText7() != "")
         {

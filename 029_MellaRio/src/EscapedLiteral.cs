@@ -28,12 +28,12 @@ internal abstract class EscapedLiteral : FormatPart
         return start;
     }
 
-    public override String FormatNumber(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
+    public override String ApplyFormat(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
     {
         return Text;
     }
 
-    public override String FormatText(String format, Boolean ignoreTrailingZeroes)
+    public override String ApplyFormat(String format, Boolean ignoreTrailingZeroes)
     {
         return Text;
     }

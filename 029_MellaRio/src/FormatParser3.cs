@@ -61,19 +61,19 @@ internal class FormatParser3 : XlsObject
             for (int index = 0; index < count; index++)
             {
                 FormatPart part = parsers[index];
-                int next = part.__n5feceb66ffc86f38d952786c(format, position);
+                int next = part.Parse(format, position);
                 if (next <= position)
                 {
                     continue;
                 }
                 part = (FormatPart)part.Clone();
-                if (part.__n5feceb66ffc86f38d952786c() == TokenType.Section)
+                if (part.TokenType == TokenType.Section)
                 {
                     if (list.Count == 0)
                     {
                         list.Add(parsers[17]);
                     }
-                    else if (list[list.Count - 1].__n5feceb66ffc86f38d952786c() == TokenType.Section)
+                    else if (list[list.Count - 1].TokenType == TokenType.Section)
                     {
                         list.Add(parsers[17]);
                     }
@@ -83,7 +83,7 @@ internal class FormatParser3 : XlsObject
                 break;
             }
         }
-        if (list.Count > 0 && list[list.Count - 1].__n5feceb66ffc86f38d952786c() == TokenType.Section)
+        if (list.Count > 0 && list[list.Count - 1].TokenType == TokenType.Section)
         {
             list.Add(parsers[17]);
         }

@@ -12,7 +12,7 @@ internal abstract class FormatPartBase : ICloneable
 
     public abstract string ApplyFormat(string value, bool showReservedSymbols);
 
-    public abstract string ApplyFormat(ref double value, bool showReservedSymbols, CultureInfo culture, FormatOptions2 options);
+    public abstract string ApplyFormat(ref double value, bool showReservedSymbols, CultureInfo culture, NumberFormat2 options);
 
     internal abstract TokenType TokenType { get; }
 

@@ -137,7 +137,7 @@ internal partial class FormulaDecoder2
                     }
                 case 0x17:
                     {
-                        objStack.Push(new StringValue(m_iCONTXLSParser.ReadString()));
+                        objStack.Push(new StringValue(m_iCONTXLSParser.GetFormula()));
                         break;
                     }
                 case 0x18:
@@ -312,7 +312,7 @@ internal partial class FormulaDecoder2
                             }
 
                             Expression ipgDefName = (Expression)objStack.Pop();
-                            switch (ipgDefName.GetKind())
+                            switch (ipgDefName.Kind)
                             {
                                 case SlotKind.Function:
                                     priFuncVar = (ArrayConstant)ipgDefName;
@@ -322,11 +322,11 @@ internal partial class FormulaDecoder2
                                     string strFuncName;
                                     if (!priNameRef.IsBound())
                                     {
-                                        strFuncName = ((NameRecord)priNameRef.Value()).GetName();
+                                        strFuncName = ((NameRecord)priNameRef.Value).Name;
                                     }
                                     else
                                     {
-                                        strFuncName = ((ExprNode)priNameRef).Evaluate(m_iVersion);
+                                        strFuncName = ((ExprNode)priNameRef).ToString(m_iVersion);
                                     }
 
                                     FunctionDefinition priNamedFunction = FunctionDefinition.GetByName(strFuncName);
@@ -338,7 +338,7 @@ internal partial class FormulaDecoder2
                                     break;
                                 default:
                                     throw new RecordException(ErrorCode.InvalidFormula,
-                                            "" + ipgDefName.GetKind());
+                                            "" + ipgDefName.Kind);
                             }
                             priFuncVar.SetElements(paraArr);
                         }
@@ -408,7 +408,7 @@ internal partial class FormulaDecoder2
                 case 0x7c:
                 case 0x7d:
                     {
-                        objStack.Push(m_iCONTXLSParser.ReadErrorReference(m_iVersion));
+                        objStack.Push(m_iCONTXLSParser.ReadErrorPtg(m_iVersion));
                     }
                     break;
 
@@ -441,20 +441,20 @@ internal partial class FormulaDecoder2
                 continue;
             }
 
-            Expression priParent = ((Expression)gsvd[i]).Parent(priPtg);
+            Expression priParent = ((ExprNode)gsvd[i]).Merge(priPtg);
             if (priParent == null)
             {
                 continue;
             }
 
-            OwnershipLink priLink = priParent.Operand();
+            OwnershipLink priLink = ((ExprNode)priParent).Operand;
             if (priLink == null)
             {
                 priLink = new OwnershipLink();
-                priParent.SetOperand(priLink);
+                ((ExprNode)priParent).Operand = priLink;
             }
 
-            priPtg.SetOperand(priLink);
+            ((ExprNode)priPtg).Operand = priLink;
             return;
         }
     }
@@ -474,7 +474,7 @@ internal partial class FormulaDecoder2
 
         StringBuilder tmpstrBuf = new StringBuilder();
         tmpstrBuf.Append('=');
-        priPtg.AppendTo(tmpstrBuf, m_iVersion);
+        ((ExprNode)priPtg).AppendTo(tmpstrBuf, m_iVersion);
         return tmpstrBuf.ToString();
     }
 }

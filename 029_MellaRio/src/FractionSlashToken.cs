@@ -23,9 +23,9 @@ internal class FractionSlashToken : EscapedLiteral
 	/// <summary>
 	/// Gets a char that represent this class.
 	/// </summary>
-    public override char EscapeChar()
+    public override char EscapeChar
 	{
-		return DEFSEP_CHAR;
+		get { return DEFSEP_CHAR; }
 	}
 
 	/// <summary>

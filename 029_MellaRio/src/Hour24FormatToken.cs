@@ -17,7 +17,7 @@ internal class Hour24FormatToken : FormatPart
 
     public override int Parse(string strSource, int iCurrentPos)
     {
-        return FindMatch(mitmRegExp, strSource, iCurrentPos);
+        return Match(mitmRegExp, strSource, iCurrentPos);
     }
 
     public override string ApplyFormat(ref   double                  Arg,

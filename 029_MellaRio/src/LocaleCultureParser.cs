@@ -25,7 +25,7 @@ internal class LocaleCultureParser : FormatPart
     public override int Parse(string value, int index)
     {
         Match match;
-        int newIndex = base.Parse(patt, value, index, out match);
+        int newIndex = base.Match(patt, value, index, out match);
 
         if (newIndex != index)
         {

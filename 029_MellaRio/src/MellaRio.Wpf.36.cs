@@ -275,10 +275,10 @@ internal class YearFormatPart : FormatPartBase
 
     public override int Parse(string A_0, int A_1)
     {
-        return base.__n5feceb66ffc86f38d952786c(TheYearRegex, A_0, A_1);
+        return base.TryParseRegex(TheYearRegex, A_0, A_1);
     }
 
-    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, NumberFormat2 A_3)
     {
         DateTime now;
         if (A_0 > 2.95846599999999E+06)
@@ -334,10 +334,10 @@ internal class MinuteFormatPart : FormatPartBase
 
     public override int Parse(string A_0, int A_1)
     {
-        return base.__n5feceb66ffc86f38d952786c(TheMinuteRegex, A_0, A_1);
+        return base.TryParseRegex(TheMinuteRegex, A_0, A_1);
     }
 
-    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, NumberFormat2 A_3)
     {
         DateTime now;
         if (A_0 > 2.95846599999999E+06)
@@ -369,9 +369,9 @@ internal class MinuteFormatPart : FormatPartBase
         return string.Empty;
     }
 
-    protected override void PrepareFormatText()
+    protected override void OnFormatChanged()
     {
-        base.PrepareFormatText();
+        base.OnFormatChanged();
         this.FormatText = this.FormatText.ToLower();
     }
 
@@ -395,7 +395,7 @@ internal class MillisecondFormatPart : FormatPartBase
     {
     }
 
-    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, NumberFormat2 A_3)
     {
         DateTime next;
         if (A_0 > 2.95846599999999E+06)
@@ -422,7 +422,7 @@ internal class MillisecondFormatPart : FormatPartBase
         else
         {
             int digits = FullPatternLength - length;
-            milliSeconds = (int) FormatOptions2.ajfe(milliSeconds / Math.Pow(10.0, digits));
+            milliSeconds = (int) NumberFormat2.RoundHalfUp(milliSeconds / Math.Pow(10.0, digits));
             pattern = base.FormatText.Substring(1, length - 1);
         }
         return RecordTableEnumerator.b("", 17) + milliSeconds.ToString(pattern) + lastPattern;

@@ -17,7 +17,7 @@ internal class MinuteFormatter: FormatPart
 
 	public override int Parse(string format, int index)
 	{
-		return ParseComplexPatternToken(s_regexp, format, index);
+		return Match(s_regexp, format, index);
 	}
 	
 	public override string ApplyFormat(ref double value, bool showHiddenNames, CultureInfo culture, NumberFormat2 fractionSettings)

@@ -15,7 +15,7 @@ internal class MinuteToken : FormatPart
 
     public override int Parse(string format, int index)
     {
-        return TryParseRegex(MinuteRegex, format, index);
+        return Match(MinuteRegex, format, index);
     }
 
     public override string ApplyFormat(ref double value, bool showHiddenSymbols, CultureInfo culture, NumberFormat2 section)
@@ -58,9 +58,9 @@ internal class MinuteToken : FormatPart
         }
     }
 
-    protected override void OnTextChanged()
+    protected override void OnTokenChanged()
     {
-        base.OnTextChanged();
+        base.OnTokenChanged();
         Text = Text.ToLower();
     }
 

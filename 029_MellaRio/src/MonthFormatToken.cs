@@ -21,9 +21,9 @@ internal class MonthFormatToken : FormatPart
 
     #region ExcelDisplayToken Members
 
-    public override int FindMatch(string strSource, int iCurrentPos)
+    public override int Parse(string strSource, int iCurrentPos)
     {
-        return FindMatch(mitmRegExp, strSource, iCurrentPos);
+        return Match(mitmRegExp, strSource, iCurrentPos);
     }
 
     public override string ApplyFormat (ref   double            Arg, 
@@ -62,9 +62,9 @@ internal class MonthFormatToken : FormatPart
 
     #region ICloneable Members
 
-    protected override void PartialCopy()
+    protected override void OnTokenChanged()
     {
-        base.PartialCopy();
+        base.OnTokenChanged();
         Text =Text.ToUpper();
     }
 

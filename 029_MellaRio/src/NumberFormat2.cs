@@ -165,7 +165,7 @@ internal class NumberFormat2 : XlsObject
         int last = m_integerEndIndex - 1;
         for (int i = 0; i <= last; i++)
         {
-            if (TokenAt(i).CheckType != TokenType.ThousandsSeparator)
+            if (TokenAt(i).TokenType != TokenType.ThousandsSeparator)
                 continue;
             if (!(TokenAt(i - 1) is DigitBase))
                 continue;
@@ -187,7 +187,7 @@ internal class NumberFormat2 : XlsObject
         for (int i = 0; i < count; i++)
         {
             FormatPart token = TokenAt(i);
-            TokenType type = token.CheckType;
+            TokenType type = token.TokenType;
 
             if (type == TokenType.Minute)
             {
@@ -285,7 +285,7 @@ internal class NumberFormat2 : XlsObject
                 i += TokenCount;
 
             FormatPart token = TokenAt(i);
-            if (token.CheckType == TokenType.Hour)
+            if (token.TokenType == TokenType.Hour)
                 return (PercentPart)token;
             if (i == index)
                 return null;
@@ -635,7 +635,7 @@ internal class NumberFormat2 : XlsObject
         for (int i = 0; i < count; i++)
         {
             FormatPart token = TokenAt(i);
-            if (token.CheckType == TokenType.Percent)
+            if (token.TokenType == TokenType.Percent)
                 value = value * 100d;
         }
     }
@@ -786,7 +786,7 @@ internal class NumberFormat2 : XlsObject
         for (int i = 0; i < count; i++)
         {
             FormatPart token = TokenAt(i);
-            if (!ContainsSorted(types, token.CheckType))
+            if (!ContainsSorted(types, token.TokenType))
                 return false;
         }
         return true;
@@ -799,7 +799,7 @@ internal class NumberFormat2 : XlsObject
     {
         FormatPart token = TokenAt(index);
 
-        if (token.CheckType != TokenType.Minute)
+        if (token.TokenType != TokenType.Minute)
             throw new ArgumentException(RecordTableEnumerator.b("", 15));
 
         bool isMinute;
@@ -827,7 +827,7 @@ internal class NumberFormat2 : XlsObject
         for (int i = start; i >= 0 && i < count; i += step)
         {
             FormatPart token = TokenAt(i);
-            TokenType type = token.CheckType;
+            TokenType type = token.TokenType;
 
             if (Array.IndexOf<TokenType>(stopTypes, type) != -1)
                 return -1;
@@ -849,13 +849,13 @@ internal class NumberFormat2 : XlsObject
         while (i < count)
         {
             FormatPart token = TokenAt(i);
-            if (token.CheckType == TokenType.DecimalPoint)
+            if (token.TokenType == TokenType.DecimalPoint)
             {
                 int start = i;
                 string digits = string.Empty;
                 i++;
 
-                while (i < count && Array.IndexOf<TokenType>(m_significant, TokenAt(i).CheckType) != -1)
+                while (i < count && Array.IndexOf<TokenType>(m_significant, TokenAt(i).TokenType) != -1)
                 {
                     digits += TokenAt(i).GetToken();
                     i++;
@@ -881,7 +881,7 @@ internal class NumberFormat2 : XlsObject
         for (int j = 0; j < count; j++)
         {
             FormatPart token = TokenAt(j);
-            if (token.CheckType == TokenType.Second)
+            if (token.TokenType == TokenType.Second)
                 ((DigitPlaceholderPart)token).SetRound(false);
         }
     }
@@ -896,7 +896,7 @@ internal class NumberFormat2 : XlsObject
             bool result = true;
             foreach (FormatPart token in m_tokens)
             {
-                if (Array.IndexOf<TokenType>(m_dateTokens, token.CheckType) >= 0)
+                if (Array.IndexOf<TokenType>(m_dateTokens, token.TokenType) >= 0)
                 {
                     result = false;
                     break;
@@ -1051,7 +1051,7 @@ internal class NumberFormat2 : XlsObject
         {
             FormatPart token = (FormatPart)m_tokens[i].Clone();
             result.m_tokens.Add(token);
-            TokenType type = token.CheckType;
+            TokenType type = token.TokenType;
 
             if (type == TokenType.Condition)
                 result.m_condition = (ConditionParser)token;

@@ -56,7 +56,7 @@ internal class NumericCondition : ConditionBase
         return start;
     }
 
-    override public string Format(ref double value, bool round, CultureInfo ci, FormatOptions2 vf)
+    override public string Format(ref double value, bool round, CultureInfo ci, NumberFormat2 vf)
     {
         return string.Empty;
     }

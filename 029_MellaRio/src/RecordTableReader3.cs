@@ -7,10 +7,10 @@ internal class RecordTableReader3
     internal void ReadRecords(CompoundFile3 file)
     {
         int keyIndex = 14;
-        System.IO.MemoryStream stream = file.Root.uad(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
+        System.IO.MemoryStream stream = file.Root.FindStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
         if (stream == null)
         {
-            stream = file.Root.uad(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
+            stream = file.Root.FindStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", keyIndex));
         }
         if (stream == null)
         {

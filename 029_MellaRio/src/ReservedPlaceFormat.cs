@@ -35,7 +35,7 @@ internal class ReservedPlaceFormat : FormatPartBase
 	}
 
 	public override string ApplyFormat(ref double value, bool specialFormat, CultureInfo culture,
-		FormatOptions2 args)
+		NumberFormat2 args)
 	{
 		return ApplyFormat(string.Empty, specialFormat);
 	}

@@ -32,7 +32,7 @@ internal class ScientificFormat : FormatPartBase
 		return index;
 	}
 
-	public override string ApplyFormat(ref double value, bool showReservedSymbols, CultureInfo culture, FormatOptions2 options)
+	public override string ApplyFormat(ref double value, bool showReservedSymbols, CultureInfo culture, NumberFormat2 options)
 	{
 		if (m_iFormatIndex == 0)
 		{

@@ -26,7 +26,7 @@ internal class ScientificFormatToken : FormatPart
 		{
 			throw new ArgumentOutOfRangeException("index", "Index is out of range.");
 		}
-		foundIndex = FindString(exponentSigns, format, index, false);
+		foundIndex = FindIndex(exponentSigns, format, index, false);
 		if (foundIndex < 0)
 		{
 			return index;

@@ -16,7 +16,7 @@ internal class SheetInfoRecord : PacketBase
 		byte b = 4;
 		Size(b);
 		data = new byte[Size()];
-		data[0] = cursor.adam;
+		data[0] = cursor.state;
 	}
 
 	internal void SetFlags(short A_0)

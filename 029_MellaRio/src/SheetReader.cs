@@ -102,7 +102,7 @@ internal partial class SheetReader
                     value = ReadIntElement(reader);
                     if (value != -1)
                     {
-                        properties.__n5feceb66ffc86f38d952786c(value);
+                        properties.SetInt8(value);
                     }
                     break;
 
@@ -154,7 +154,7 @@ internal partial class SheetReader
                     value = ReadIntElement(reader);
                     if (value != -1)
                     {
-                        properties.__n5feceb66ffc86f38d952786c(value / 60d);
+                        properties.SetReal1(value / 60d);
                     }
                     break;
 

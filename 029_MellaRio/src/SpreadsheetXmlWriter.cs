@@ -140,9 +140,9 @@ internal partial class SpreadsheetXmlWriter
 
 	private void WriteItems(ItemGroup group, string prefix)
 	{
-		for (int i = 0; i < group.Items.Count; i++)
+		for (int i = 0; i < group.Parts.Count; i++)
 		{
-			string[] pair = (string[])group.Items[i];
+			string[] pair = (string[])group.Parts[i];
 			writer.WriteAttributeString(prefix, pair[0], null, pair[1]);
 		}
 	}
@@ -153,37 +153,37 @@ internal partial class SpreadsheetXmlWriter
 		string tag = null;
 		switch (shape.State)
 		{
-			case ProtectionFlags.Shape:
+			case ErrorClass.Kind0:
 				tag = "";
 				break;
-			case ProtectionFlags.ShapeType:
+			case ErrorClass.Kind1:
 				tag = "";
 				break;
-			case ProtectionFlags.Rect:
+			case ErrorClass.Kind2:
 				tag = "";
 				break;
-			case ProtectionFlags.RoundRect:
+			case ErrorClass.Kind3:
 				tag = "";
 				break;
-			case ProtectionFlags.Oval:
+			case ErrorClass.Kind4:
 				tag = "";
 				break;
-			case ProtectionFlags.Line:
+			case ErrorClass.Kind5:
 				tag = "";
 				break;
-			case ProtectionFlags.Group:
+			case ErrorClass.Kind6:
 				tag = "";
 				break;
-			case ProtectionFlags.Image:
+			case ErrorClass.Kind7:
 				tag = "";
 				break;
 		}
 
 		writer.WriteStartElement(tag);
-		writer.WriteAttributeString("", "", null, shape.Reference);
-		for (int i = 0; i < shape.Notes.Count; i++)
+		writer.WriteAttributeString("", "", null, shape.Source);
+		for (int i = 0; i < shape.Items.Count; i++)
 		{
-			string[] attribute = (string[])shape.Notes[i];
+			string[] attribute = (string[])shape.Items[i];
 			char[] chars = { ':' };
 			string[] prefixStrs = attribute[0].Split(chars);
 			writer.WriteAttributeString(prefixStrs[0], prefixStrs[1], null, attribute[1]);
@@ -196,9 +196,9 @@ internal partial class SpreadsheetXmlWriter
 			{
 				case ShapeKind6.Text:
 					writer.WriteStartElement("");
-					if (!SpreadsheetHelpers.IsEmpty(child.Text))
+					if (!SpreadsheetHelpers.IsEmpty(child.Text2))
 					{
-						writer.WriteString(child.Text);
+						writer.WriteString(child.Text2);
 					}
 					writer.WriteEndElement();
 					break;

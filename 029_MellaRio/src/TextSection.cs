@@ -8,12 +8,12 @@ internal class TextSection : EscapedLiteral
 
     #region Properties
 
-    public override String FormatNumber(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
+    public override String ApplyFormat(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat)
     {
         return value.ToString(ci);
     }
 
-    public override String FormatText(String format, Boolean ignoreTrailingZeroes)
+    public override String ApplyFormat(String format, Boolean ignoreTrailingZeroes)
     {
         if (Text != null)
             return format;

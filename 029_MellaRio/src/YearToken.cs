@@ -24,7 +24,7 @@ internal class YearToken : FormatPart
 
     public override int Parse(string format, int index)
     {
-        return TryParseRegex(YearToken.YearRegex, format, index);
+        return Match(YearToken.YearRegex, format, index);
     }
 
     public override string ApplyFormat(ref double value, bool showHiddenSymbols, CultureInfo culture, NumberFormat2 section)

@@ -35,7 +35,7 @@ internal abstract partial class RecordReader2 {
 	/// <summary>
 	/// Returns the range for the given parse context.
 	/// </summary>
-	public abstract AreaRange GetRange(ParseContext context);
+	public abstract AreaRange ReadReference(ParseContext context);
 	
 	/// <summary>
 	/// Returns the expression tables.
