@@ -28,9 +28,9 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 RectangleF area = new RectangleF(
                     qbk.X,
-                    LayoutMetrics.GetAvailableBounds().Y,
+                    LayoutMetrics.GetClientActiveArea().Y,
                     qbk.Width,
-                    LayoutMetrics.GetAvailableBounds().Height);
+                    LayoutMetrics.GetClientActiveArea().Height);
                 if (gridBefore > 0f)
                 {
                     area.X = area.X + gridBefore / 20f;
@@ -56,7 +56,7 @@ internal partial class TableLayoutEngine : LayoutBase
             bool merged = cellLayout != null && cellLayout.IsMerged();
             ClientLayoutArea cellBounds = GetCellRectangle(merged, GetRowIndex(), qat);
 
-            RectangleF available = LayoutMetrics.GetAvailableBounds();
+            RectangleF available = LayoutMetrics.GetClientActiveArea();
             // A cell taller than the remaining space is marked not fitted, unless the space is
             // already a full page (it would never fit anywhere) or the table is a frame.
             if (cellBounds.GetHeight() > available.Height
@@ -87,13 +87,13 @@ internal partial class TableLayoutEngine : LayoutBase
     /// </summary>
     private void LayoutTableRows()
     {
-        rowCounter = 0;
-        cellCounter = 0;
+        qbf = 0;
+        qbg = 0;
         bool canRelayout = true;
         TableRow row = GetRows().GetRow(GetRowIndex()) as TableRow;
         Table table = row.OwnerTable;
 
-        if (eib == LayoutState.Unknown && canLayoutCells)
+        if (eib == LayoutState.Unknown && qba)
         {
             ComputeRowHeight();
             for (int cell = 0; cell < CurrentTable.Rows[GetRowIndex()].Cells.Count; cell++)
@@ -103,7 +103,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
             // Wrapped tables that must not break skip this splitting path.
             if ((!table.TableFormat.WrapTextAround || !table.DontBreakWrappedTables)
-                && previousState == LayoutState.Splitted)
+                && qbc == LayoutState.Splitted)
             {
                 // A keep-with-next first paragraph prevents splitting this row even when it allows
                 // breaking across pages.
@@ -149,9 +149,9 @@ internal partial class TableLayoutEngine : LayoutBase
             // Skipped after a row split, since the row layout was already handed off.
             if (canRelayout)
             {
-                // The row is detached before resizing so its bounds can be recomputed and
-                // realigned.
-                DocumentLayout.GetChildren().DetachElement(qaw);
+                // The row that fitted is added to the table element before the area is resized, so
+                // the bottom is updated past it.
+                DocumentLayout.GetChildren().Add(qaw);
                 ResizeLayoutArea();
                 UpdateBottomHeight();
 
@@ -172,14 +172,14 @@ internal partial class TableLayoutEngine : LayoutBase
                                     RectangleF centerBounds = qaw.GetBounds();
                                     // Half of the spare width centres the row; with a client width
                                     // of 200 and a row width of 160 the offset is 20.
-                                    float centerOffset = (clientArea.Width - centerBounds.Width) / 2f;
-                                    float centerShift = clientArea.Left - qbk.Left + centerOffset;
+                                    float centerOffset = (qbl.Width - centerBounds.Width) / 2f;
+                                    float centerShift = qbl.Left - qbk.Left + centerOffset;
                                     qaw.Move((double)centerShift, 0d, true);
                                     break;
                                 case RowAlignment.Right:
                                     RectangleF rightBounds = qaw.GetBounds();
-                                    float rightOffset = clientArea.Right - rightBounds.Right;
-                                    float rightShift = clientArea.Right - qbk.Right + rightOffset;
+                                    float rightOffset = qbl.Right - rightBounds.Right;
+                                    float rightShift = qbl.Right - qbk.Right + rightOffset;
                                     qaw.Move((double)rightShift, 0d, true);
                                     break;
                             }
@@ -208,12 +208,12 @@ internal partial class TableLayoutEngine : LayoutBase
             return;
         }
 
-        if (GetWrappedElements().Count > 0)
+        if (GetPendingCells().Count > 0)
         {
             // The wrapped elements are copied first because the adjustment may change the
             // collection being enumerated.
             List<LayoutElement> wrapped = new List<LayoutElement>();
-            foreach (LayoutElement element in GetWrappedElements().Values)
+            foreach (LayoutElement element in GetPendingCells().Values)
             {
                 wrapped.Add(element);
             }

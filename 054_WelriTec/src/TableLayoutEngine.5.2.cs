@@ -10,11 +10,11 @@ internal partial class TableLayoutEngine : LayoutBase
     {
         RectangleF current = qaw.sli();
         RectangleF content = qax.sli();
-        double rightSpacing = eif ? 0 : layout.eis();
-        double bottomSpacing = eif ? 0 : layout.eit();
+        double rightSpacing = UseSimpleLayout ? 0 : layout.ContentWidth();
+        double bottomSpacing = UseSimpleLayout ? 0 : layout.ContentHeight();
         SizeF size;
         double right = Math.Max(content.Right + rightSpacing, current.Right);
-        TableCell cell = layout.eiu() as TableCell;
+        TableCell cell = layout.jfg() as TableCell;
         if (cell != null
             && (cell.Owner.Owner as Table).IsFrame
             && (cell.Owner.Owner as Table).FrameFormat.FrameHeightRule != FrameSizeRule.Auto
@@ -83,7 +83,7 @@ internal partial class TableLayoutEngine : LayoutBase
             qas++;
             return;
         }
-        qaw = new LayoutElement(qbs().__n6b86b273ff34fce19d6b804e(qbt()));
+        qaw = new LayoutElement(qbs().GetRow(qbt()));
         qaw.skf(new RectangleF(eii.hvb().Location, default(SizeF)));
         int cellNum = 0;
         while (cellNum < (qaw.skh() as TableRow).Cells.Count)
@@ -129,34 +129,34 @@ internal partial class TableLayoutEngine : LayoutBase
         for (int cellIndex = 0; cellIndex < qaw.slk().Count; cellIndex++)
         {
             LayoutElement cellElement = qaw.slk()[cellIndex];
-            CellLayout cellLayout = cellElement.skh().Indexer() as CellLayout;
-            bool cellSpans = cellLayout.aon();
+            CellLayout cellLayout = cellElement.skh().GetLayoutInfo() as CellLayout;
+            bool cellSpans = cellLayout.IsVerticalMergeContinue;
             bool nextCellSpans = false;
-            maxPadding = Math.Max(maxPadding, cellElement.skh().Indexer().__n4a44dc15364204a80fe80e90().ucs() + cellElement.skh().Indexer().__n4a44dc15364204a80fe80e90().ucr());
-            if (qbt() != qbs().__nef2d127de37b942baad06145() - 1)
+            maxPadding = Math.Max(maxPadding, (cellElement.skh().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucs() + (cellElement.skh().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucr());
+            if (qbt() != qbs().RowCount() - 1)
             {
                 int spanEnd = FindSpanEndColumn(qbt(), cellIndex);
-                CellLayout2 nextCell = qbs().__n5feceb66ffc86f38d952786c(qbt() + 1, spanEnd);
+                IIndexedCollection nextCell = qbs().GetCell(qbt() + 1, spanEnd);
                 if (nextCell != null)
                 {
-                    nextCellSpans = (((IIndexable)nextCell).Indexer() as CellLayout).aon();
+                    nextCellSpans = (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
                 }
             }
-            if ((cellSpans || cellLayout.aol()) && !nextCellSpans)
+            if ((cellSpans || cellLayout.IsVerticalMergeStart) && !nextCellSpans)
             {
                 int heightIndex = cellIndex;
                 if (qbt() > 0 && eie.slk().Count > 0)
                 {
                     RectangleF cellBounds = cellElement.sli();
-                    heightIndex = qbz(cellBounds.X, cellIndex);
+                    heightIndex = FindLayoutMergeColumn(cellBounds.X, cellIndex);
                 }
                 bounds.Height = (float)Math.Max(qay[heightIndex], (double)bounds.Height);
             }
         }
 
-        CellLayout rowLayout = qaw.skh().Indexer() as CellLayout;
-        double rowHeight = rowLayout.aov();
-        if (!rowLayout.aoh())
+        CellLayout rowLayout = qaw.skh().GetLayoutInfo() as CellLayout;
+        double rowHeight = rowLayout.Size();
+        if (!rowLayout.IsFixedSize())
         {
             rowHeight += (float)maxPadding;
         }
@@ -166,19 +166,19 @@ internal partial class TableLayoutEngine : LayoutBase
             RectangleF end = eii.hvb();
             bounds.Width = end.Width;
         }
-        if (rowLayout.aoh() && rowHeight > 0)
+        if (rowLayout.IsFixedSize() && rowHeight > 0)
         {
             bounds.Height = (float)rowHeight;
         }
         else if (rowLayout.__n2c624232cdd221771294dfbb())
         {
-            if (rowLayout.aov() != 0)
+            if (rowLayout.Size() != 0)
             {
                 bounds.Height = (float)rowHeight;
             }
             else
             {
-                SizeF textSize = eiq().rqj(Spire.CompoundFile.Doc.ClipboardData.b("", 11),
+                SizeF textSize = eiq().MeasureString(Spire.CompoundFile.Doc.ClipboardData.b("", 11),
                     qbe.Rows[qbt()].Cells[0].LastParagraph.BreakCharacterFormat.Font, null);
                 bounds.Height = (float)rowHeight + textSize.Height;
             }
@@ -188,7 +188,7 @@ internal partial class TableLayoutEngine : LayoutBase
             bool hasFlaggedCell = false;
             for (int i = 0; i < qaw.slk().Count; i++)
             {
-                if (qaw.slk()[i].skh().Indexer().__n2c624232cdd221771294dfbb())
+                if ((qaw.slk()[i].skh().GetLayoutInfo() as LayoutInfo).__n2c624232cdd221771294dfbb())
                 {
                     hasFlaggedCell = true;
                     break;
@@ -219,7 +219,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     {
                         cell = null;
                     }
-                    if (!slotContent.Indexer().__n2c624232cdd221771294dfbb()
+                    if (!(slotContent.GetLayoutInfo() as LayoutInfo).__n2c624232cdd221771294dfbb()
                         && tallest < height
                         && cell != null
                         && cell.CellFormat.VerticalMerge == CellMerge.None)
@@ -269,8 +269,8 @@ internal partial class TableLayoutEngine : LayoutBase
     {
         if (index < qaw.slk().Count)
         {
-            qci(index);
-            qcj(index);
+            FitCellWidth(index);
+            FitCellHeight(index);
         }
     }
 }

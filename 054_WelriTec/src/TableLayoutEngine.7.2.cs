@@ -131,7 +131,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     }
                 }
             }
-            if (mergeAllRows || (mergeStartRow == rowIndex && resumeMerge))
+            if (qbj || (qbi == rowIndex && qbh))
             {
                 if (cellLayout.IsVerticalMergeContinue)
                 {
@@ -140,7 +140,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     cellLayout.IsVerticalMergeStart = DocumentLayout.GetChildren().Count == GetCurrentRowIndex() - rowIndex;
                 }
                 rowOffset = GetCurrentRowIndex();
-                mergeStartRow = rowIndex;
+                qbi = rowIndex;
             }
             if (cellLayout.IsVerticalMergeStart && DocumentLayout.GetChildren().Count + rowOffset > rowIndex)
             {
@@ -175,12 +175,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF mergedBounds = mergedCell.GetBounds();
                 // The first history entry keeps the cell's original bounds; each later entry adds
                 // the slice covering the current row.
-                if (mergedCell.GetBoundsHistory().Count == 0)
+                if (mergedCell.Segments().Count == 0)
                 {
-                    mergedCell.GetBoundsHistory().Add(mergedCell.GetBounds());
+                    mergedCell.Segments().Add(mergedCell.GetBounds());
                 }
                 mergedBounds.Height = rowBounds.Bottom - mergedCell.GetBounds().Top;
-                mergedCell.GetBoundsHistory().Add(new RectangleF(mergedBounds.X, rowBounds.Y, mergedBounds.Width, rowBounds.Height));
+                mergedCell.Segments().Add(new RectangleF(mergedBounds.X, rowBounds.Y, mergedBounds.Width, rowBounds.Height));
                 mergedCell.Bounds(mergedBounds);
                 if (!GetPendingCells().ContainsKey(mergedCell.GetEntity()))
                 {
@@ -265,7 +265,7 @@ internal partial class TableLayoutEngine : LayoutBase
             case TextDirection.RightToLeftRotated:
                 // For rotated or vertical text, the cell's height becomes the layout width, and
                 // the section's client height becomes the available length.
-                float clientHeight = cell.GetSection().PageSetup.ClientHeight;
+                float clientHeight = cell.OwnerSection().PageSetup.ClientHeight;
                 bounds = new RectangleF(bounds.Location, new SizeF(bounds.Height, clientHeight));
                 break;
         }
