@@ -512,7 +512,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         throw new System.NotSupportedException(WTextBox.ᜀ(95402));
     }
 
-    internal virtual void WriteListLevelIndex(ListLevel2 level, int index)
+    internal virtual void WriteListLevelIndex(CountTarget level, int index)
     {
         throw new System.NotSupportedException(WTextBox.ᜀ(95315));
     }

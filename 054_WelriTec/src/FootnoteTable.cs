@@ -23,7 +23,7 @@ internal partial class FootnoteTable
 		bool num = type == FootnoteType.Footnote;
 		EntryCollection fileSpecialCharactersEnd = references;
 		BinaryReader reader = stream;
-		IntPairRecord2 refTableOffset;
+		DataSection refTableOffset;
 		if (num)
 		{
 			refTableOffset = fib.rdk.ody;
@@ -35,7 +35,7 @@ internal partial class FootnoteTable
 		fileSpecialCharactersEnd.dnl(reader, refTableOffset);
 		DefaultRecord footnoteReferenceCharacterPositions = positions;
 		BinaryReader reader2 = stream;
-		IntPairRecord2 refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
+		DataSection refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
 		footnoteReferenceCharacterPositions.dnl(reader2, refTableOffset2);
 	}
 
@@ -43,10 +43,10 @@ internal partial class FootnoteTable
 	{
 		int position = (int)stream.BaseStream.Position;
 		int num = references.dnk(stream);
-		IntPairRecord2 item = new IntPairRecord2(position, num);
+		DataSection item = new DataSection(position, num);
 		position = (int)stream.BaseStream.Position;
 		num = positions.dnk(stream);
-		IntPairRecord2 item2 = new IntPairRecord2(position, num);
+		DataSection item2 = new DataSection(position, num);
 		switch (noteType)
 		{
 		case FootnoteType.Footnote:

@@ -19,15 +19,15 @@ internal class ParagraphFormatWriter {
         if (format.Count == 0) {
             return false;
         }
-        BookmarkWriter2 writer = context.ᜁ();
+        Utf8RtfWriter writer = context.ᜁ();
         if (format.FormatRevision != null && format.IsChangedFormat) {
             writer.ᜊ(BookmarkStart.b("", 16));
             ParagraphFormatWriter.WriteFormatAttributes(format, false, context, false);
-            writer.ᜀ(format.FormatRevision, BookmarkStart.b("", 16), context.ᜃ());
+            writer.WriteRunProperty(format.FormatRevision, BookmarkStart.b("", 16), context.ᜃ());
             writer.ᜊ(BookmarkStart.b("", 16));
             ParagraphFormatWriter.WriteFormatAttributes(format.FormatRevision.ᜀ(), false, context, true);
-            writer.ᜇ(BookmarkStart.b("", 16));
-            writer.ᜁ();
+            writer.WriteEnd(BookmarkStart.b("", 16));
+            writer.Finish();
             return true;
         }
         return ParagraphFormatWriter.WriteFormatAttributes(format, true, context, false);
@@ -35,7 +35,7 @@ internal class ParagraphFormatWriter {
 
     private static bool WriteFormatAttributes(WelriTec.Formatting.WordAttrCollection attrs, bool openElement, IWriterContext context, bool isRevision) {
         bool isAltFormat = context.ᜂ();
-        BookmarkWriter2 writer = context.ᜁ();
+        Utf8RtfWriter writer = context.ᜁ();
         int writtenCount = 0;
         string styleId = null;
         object attr1050 = null;
@@ -65,7 +65,7 @@ internal class ParagraphFormatWriter {
         WelriTec.Formatting.Border rightBorder = null;
         WelriTec.Formatting.Border border1390 = null;
         WelriTec.Formatting.Border border1400 = null;
-        CellBorders cellBorders = null;
+        ShadingInfo cellBorders = null;
         WelriTec.Collections.TabCollection tabs = null;
         object attr1410 = null;
         object attr1070 = null;
@@ -100,10 +100,10 @@ internal class ParagraphFormatWriter {
         string textDirection = null;
         string textAlignment = null;
         object attr1280 = null;
-        ListFormat2 listFormat2 = null;
+        CountTarget listFormat2 = null;
         for (int index = 0; index < attrs.Count; ++index) {
-            int key = attrs.dws(index);
-            object value = attrs.dwt(index);
+            int key = attrs.GetKeyAt(index);
+            object value = attrs.GetValueAt(index);
             ++writtenCount;
             switch (key) {
                 case 20:
@@ -116,48 +116,48 @@ internal class ParagraphFormatWriter {
                     if ((attrs as WelriTec.Formatting.ParagraphFormat).Frame.IsDefault) {
                         continue;
                     }
-                    PropertyTable frame = value as PropertyTable;
+                    WelriTec.Formatting.FrameProperties frame = value as WelriTec.Formatting.FrameProperties;
                     if (frame.HasKey(17)) {
-                        frame17 = frame.ᜤ();
+                        frame17 = frame.Width;
                     }
                     if (frame.HasKey(6)) {
-                        frame6 = frame.ᜎ();
+                        frame6 = frame.Height;
                     }
                     if (frame.HasKey(7)) {
-                        frame7 = EnumStringConverter.FormatFrameTextWrap(frame.ffv(), isAltFormat);
+                        frame7 = EnumStringConverter.FormatFrameSizeRule(frame.HeightRule, isAltFormat);
                     }
                     if (frame.HasKey(9)) {
-                        frame9 = frame.ᜇ();
+                        frame9 = frame.HorizontalDistance;
                     }
                     if (frame.HasKey(16)) {
-                        frame16 = frame.ffx();
+                        frame16 = frame.VerticalDistance;
                     }
                     if (frame.HasKey(18)) {
-                        frame18 = EnumStringConverter.FormatFrameSizeRule(frame.ᜍ(), isAltFormat);
+                        frame18 = EnumStringConverter.FormatFrameTextWrap(frame.WrapType, isAltFormat);
                     }
                     if (frame.HasKey(11)) {
-                        frame11 = EnumStringConverter.FormatFrameVertAnchorCode((byte) (int) frame.ᜭ());
+                        frame11 = EnumStringConverter.FormatFrameHorzAnchorCode((byte) (int) frame.HorizontalAnchor);
                     }
                     if (frame.HasKey(12)) {
-                        frame12 = EnumStringConverter.FormatFrameHorzAnchorCode((byte) (int) frame.ᜌ());
+                        frame12 = EnumStringConverter.FormatFrameVertAnchorCode((byte) (int) frame.VerticalAnchor);
                     }
                     if (frame.HasKey(3)) {
-                        frame3 = frame.ᜫ();
+                        frame3 = frame.X;
                     }
                     if (frame.HasKey(8)) {
-                        frame8 = EnumStringConverter.FormatHorizontalPosition(frame.ᜧ());
+                        frame8 = EnumStringConverter.FormatHorizontalPosition(frame.XAlign);
                     }
                     if (frame.HasKey(4)) {
-                        frame4 = frame.ᜨ();
+                        frame4 = frame.Y;
                     }
                     if (frame.HasKey(15)) {
-                        frame15 = EnumStringConverter.FormatVerticalPosition(frame.ffu());
+                        frame15 = EnumStringConverter.FormatVerticalPosition(frame.YAlign);
                     }
                     if (frame.HasKey(21)) {
-                        frame21 = EnumStringConverter.FormatDropCapPosition(frame.ᜩ());
+                        frame21 = EnumStringConverter.FormatDropCapPosition(frame.DropCap);
                     }
                     if (frame.HasKey(20)) {
-                        frame20 = frame.ᜆ();
+                        frame20 = frame.DropCapLines;
                     }
                     continue;
                 }
@@ -196,8 +196,8 @@ internal class ParagraphFormatWriter {
                     continue;
                 case 1125:
                     if (!isRevision) {
-                        listFormat2 = (ListFormat2) value;
-                        if (!listFormat2.ᜅ()) {
+                        listFormat2 = (CountTarget) value;
+                        if (!listFormat2.HasNumRM()) {
                             listFormat2 = null;
                             --writtenCount;
                         }
@@ -281,13 +281,13 @@ internal class ParagraphFormatWriter {
                     attr1410 = value;
                     continue;
                 case 1460:
-                    cellBorders = (CellBorders) value;
+                    cellBorders = (ShadingInfo) value;
                     continue;
                 case 1470:
                     attr1470 = value;
                     continue;
                 case 1480:
-                    textDirection = BorderTypeConverter.ᜀ((WelriTec.Documents.TextDirection) value, isAltFormat);
+                    textDirection = EmptyMarker.FormatTextDirection((WelriTec.Documents.TextDirection) value, isAltFormat);
                     continue;
                 case 1510:
                     textAlignment = EnumStringConverter.FormatTextAlignment((WelriTec.Documents.TextAlignment) value);
@@ -345,7 +345,7 @@ internal class ParagraphFormatWriter {
         if (listFormat != null) {
             if (listFormat.ListType != WelriTec.Documents.ListType.NoList && listFormat.HasKey(1) && !listFormat.IsEmptyList) {
                 if (isAltFormat) {
-                    listStyleId = (context as WordMlWriter).documentContext.ᜁ().ᜀ(listFormat);
+                    listStyleId = (context as WordMlWriter).documentContext.Options.GetListIdentifier(listFormat);
                 } else {
                     listStyleId = (context as WordMlWriter).GetListStyleId(listFormat);
                 }
@@ -362,16 +362,16 @@ internal class ParagraphFormatWriter {
             writer.ᜊ(BookmarkStart.b("", 11));
         }
         writer.ᜆ(BookmarkStart.b("", 11), styleId);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1050);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1040);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1060);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1050);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1040);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1060);
         if (frame3 != null) {
             frame8 = null;
         }
         if (frame4 != null) {
             frame15 = null;
         }
-        writer.ᜀ(BookmarkStart.b("", 11), new object[] {
+        writer.WriteElement(BookmarkStart.b("", 11), new object[] {
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
             frame21,
             BookmarkStart.b("", 11),
@@ -403,19 +403,19 @@ internal class ParagraphFormatWriter {
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
             null
         });
-        writer.ᜁ(BookmarkStart.b("", 11), attr1470);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1470);
         bool hasListLevel = listLevel != null;
         bool hasListStyle = listStyleId != null;
-        string listText = isAltFormat ? null : ((WordMlWriter) context).ListText();
-        string listFontName = isAltFormat ? null : ((WordMlWriter) context).ListFontName();
-        bool hasListFormat2 = listFormat2 != null && listFormat2.ᜅ();
+        string listText = isAltFormat ? null : ((WordMlWriter) context).ListText;
+        string listFontName = isAltFormat ? null : ((WordMlWriter) context).ListFontName;
+        bool hasListFormat2 = listFormat2 != null && listFormat2.HasNumRM();
         if (hasListLevel || hasListStyle || hasListFormat2 || listText != null || listFontName != null) {
             writer.ᜊ(isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11));
             if (hasListLevel) {
-                writer.ᜁ(BookmarkStart.b("", 11), listLevel);
+                writer.WriteValue(BookmarkStart.b("", 11), listLevel);
             }
             if (hasListStyle) {
-                writer.ᜁ(isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11), listStyleId);
+                writer.WriteValue(isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11), listStyleId);
             }
             if (listText != null) {
                 writer.ᜆ(BookmarkStart.b("", 11), listText);
@@ -424,12 +424,12 @@ internal class ParagraphFormatWriter {
                 writer.ᜆ(BookmarkStart.b("", 11), listFontName);
             }
             if (hasListFormat2) {
-                writer.ᜀ(listFormat2, context.ᜃ());
+                writer.WriteListLevelIndex(listFormat2, context.ᜃ());
             }
             writer.ᜐ();
         }
-        writer.ᜁ(isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11), attr1130);
-        writer.ᜀ(BookmarkStart.b("", 11), isAltFormat, new object[] {
+        writer.WriteValue(isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11), attr1130);
+        writer.WriteBorders(BookmarkStart.b("", 11), isAltFormat, new object[] {
             BookmarkStart.b("", 11),
             topBorder,
             BookmarkStart.b("", 11),
@@ -443,62 +443,62 @@ internal class ParagraphFormatWriter {
             BookmarkStart.b("", 11),
             border1400
         });
-        writer.ᜀ(cellBorders);
+        writer.VisitNode(cellBorders);
         ParagraphFormatWriter.WriteTabs(tabs, context);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1410);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1070);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1080);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1090);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1100);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1240);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1250);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1560);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1270);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1260);
-        writer.ᜀ(BookmarkStart.b("", 11), new object[] {
+        writer.WriteValue(BookmarkStart.b("", 11), attr1410);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1070);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1080);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1090);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1100);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1240);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1250);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1560);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1270);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1260);
+        writer.WriteElement(BookmarkStart.b("", 11), new object[] {
             BookmarkStart.b("", 11),
-            writer.ᜀ(spaceBefore, 20f),
+            writer.ScaleValue(spaceBefore, 20f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(spaceBeforeLines, 100f),
+            writer.ScaleValue(spaceBeforeLines, 100f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
             spaceBeforeAuto,
             BookmarkStart.b("", 11),
-            writer.ᜀ(spaceAfter, 20f),
+            writer.ScaleValue(spaceAfter, 20f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(spaceAfterLines, 100f),
+            writer.ScaleValue(spaceAfterLines, 100f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
             spaceAfterAuto,
             BookmarkStart.b("", 11),
-            writer.ᜀ(lineSpacing, 20f),
+            writer.ScaleValue(lineSpacing, 20f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
             lineSpacingRule
         });
-        writer.ᜀ(BookmarkStart.b("", 11), new object[] {
+        writer.WriteElement(BookmarkStart.b("", 11), new object[] {
             BookmarkStart.b("", 11),
-            writer.ᜀ(leftIndent, 20f),
+            writer.ScaleValue(leftIndent, 20f),
             BookmarkStart.b("", 11),
-            writer.ᜀ(rightIndent, 20f),
+            writer.ScaleValue(rightIndent, 20f),
             BookmarkStart.b("", 11),
-            writer.ᜀ(hangingIndent, 20f),
+            writer.ScaleValue(hangingIndent, 20f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(firstLineIndent, 20f),
+            writer.ScaleValue(firstLineIndent, 20f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(leftIndentChars, 100f),
+            writer.ScaleValue(leftIndentChars, 100f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(rightIndentChars, 100f),
+            writer.ScaleValue(rightIndentChars, 100f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(hangingIndentChars, 100f),
+            writer.ScaleValue(hangingIndentChars, 100f),
             isAltFormat ? BookmarkStart.b("", 11) : BookmarkStart.b("", 11),
-            writer.ᜀ(firstLineIndentChars, 100f)
+            writer.ScaleValue(firstLineIndentChars, 100f)
         });
-        writer.ᜁ(BookmarkStart.b("", 11), attr1022);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1660);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1022);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1660);
         writer.ᜆ(BookmarkStart.b("", 11), horizontalAlignment);
         writer.ᜆ(BookmarkStart.b("", 11), textDirection);
         writer.ᜆ(BookmarkStart.b("", 11), textAlignment);
-        writer.ᜁ(BookmarkStart.b("", 11), attr1280);
+        writer.WriteValue(BookmarkStart.b("", 11), attr1280);
         if (isAltFormat) {
-            writer.ᜁ(BookmarkStart.b("", 11), attr1145);
+            writer.WriteValue(BookmarkStart.b("", 11), attr1145);
         }
         return true;
     }
@@ -509,7 +509,7 @@ internal class ParagraphFormatWriter {
             return;
         if (tabs.Count == 0)
             return;
-        BookmarkWriter2 writer = context.ᜁ();
+        Utf8RtfWriter writer = context.ᜁ();
         writer.ᜊ(BookmarkStart.b("", 3));
         for (int index = 0; index < tabs.Count; ++index)
         {
@@ -518,9 +518,9 @@ internal class ParagraphFormatWriter {
             int position = System.Math.Max(System.Convert.ToInt32(tab.Position * 20f), MinTabPosition);
             int deletePosition = System.Math.Max(System.Convert.ToInt32(tab.DeletePosition), MinTabPosition);
             if (tab.Position == 0f && tab.DeletePosition != 0f)
-                writer.ᜀ(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), BookmarkStart.b("", 3), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), deletePosition });
+                writer.WriteElement(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), BookmarkStart.b("", 3), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), deletePosition });
             else
-                writer.ᜀ(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), EnumStringConverter.FormatTabJustification(tab.Justification, context.ᜂ()), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), position });
+                writer.WriteElement(BookmarkStart.b("", 3), new object[] { BookmarkStart.b("", 3), EnumStringConverter.FormatTabJustification(tab.Justification, context.ᜂ()), BookmarkStart.b("", 3), leader != BookmarkStart.b("", 3) ? leader : null, BookmarkStart.b("", 3), position });
         }
         writer.ᜐ();
     }

@@ -100,7 +100,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
     {
         byte[] data = new byte[4];
 
-        Kind = (PropertyType)StreamPrimitives.ReadInt32(stream, data);
+        Kind = (PropertyType)StreamHelper.ReadInt32(stream, data);
 
         // A set vector flag means a count followed by that many values of the base type.
         if ((Kind & PropertyType.Vector) != 0)
@@ -127,7 +127,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
         byte[] data = new byte[4];
 
         //get the number of items to expect
-        int size = StreamPrimitives.ReadInt32(stream, data);
+        int size = StreamHelper.ReadInt32(stream, data);
 
         // Rejects a negative count or one that could not fit in the bytes left, so a corrupt
         // header never allocates an oversized array.
@@ -190,21 +190,21 @@ internal partial class PropertyValue : IVariantValue, IComparable
                 value = null;
                 break;
             case PropertyType.Int16:
-                value = StreamPrimitives.ReadInt16(stream, data);
+                value = StreamHelper.ReadInt16(stream, data);
                 // A two-byte value occupies a four-byte slot, so the position skips the two
                 // padding bytes. The matching write emits only two bytes and relies on the padding
                 // step.
                 stream.Position += 2;
                 break;
             case PropertyType.Int32:
-                value = StreamPrimitives.ReadInt32(stream, data);
+                value = StreamHelper.ReadInt32(stream, data);
                 break;
             case PropertyType.Double:
-                value = StreamPrimitives.ReadDouble(stream, data);
+                value = StreamHelper.ReadDouble(stream, data);
                 break;
             case PropertyType.Bool:
                 //0 = false, anything else is true.
-                value = StreamPrimitives.ReadInt32(stream, data) != 0;
+                value = StreamHelper.ReadInt32(stream, data) != 0;
                 break;
             case PropertyType.DateTime:
                 value = GetDateTimeValue(stream, data);
@@ -221,18 +221,18 @@ internal partial class PropertyValue : IVariantValue, IComparable
                 value = GetOlePropertyValue(stream, length - 4);
                 break;
             case PropertyType.AsciiString:
-                value = StreamPrimitives.ReadAnsiString(stream, length - 4);
+                value = StreamHelper.ReadAnsiString(stream, length - 4);
                 break;
             case PropertyType.String:
-                value = StreamPrimitives.ReadUnicodeString(stream, length - 4);
+                value = StreamHelper.ReadUnicodeString(stream, length - 4);
                 break;
             case PropertyType.UInt32:
                 // This reads two bytes for a four-byte type and leaves the stream two bytes short
                 // of the next entry.
-                value = (uint)StreamPrimitives.ReadInt16(stream, data);
+                value = (uint)StreamHelper.ReadInt16(stream, data);
                 break;
             case PropertyType.Int:
-                value = StreamPrimitives.ReadInt32(stream, data);
+                value = StreamHelper.ReadInt32(stream, data);
                 break;
             default:
                 throw new NotSupportedException();
@@ -243,7 +243,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
 
     private object GetStreamValue(Stream stream, byte[] data)
     {
-        int length = StreamPrimitives.ReadInt32(stream, data);
+        int length = StreamHelper.ReadInt32(stream, data);
 
         // Same guard for binary data: a negative or oversize length fails before allocating the
         // buffer.
@@ -304,7 +304,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
     {
         byte[] data = new byte[4];
 
-        PropertyType type = (PropertyType)StreamPrimitives.ReadInt32(stream, data);
+        PropertyType type = (PropertyType)StreamHelper.ReadInt32(stream, data);
 
         return this.GetValue(type, stream, length - 4);
     }	//GetOleProperty
@@ -325,7 +325,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
         else
             throw new NotSupportedException();
 
-        StreamPrimitives.WriteInt32(stream, (int)type);
+        StreamHelper.WriteInt32(stream, (int)type);
         return this.Write(stream, val, type) + 4;
     }
 
@@ -336,7 +336,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
     /// <returns>The number of bytes written to the stream.</returns>
     public int Serialize(Stream stream)
     {
-        int length = StreamPrimitives.WriteInt32(stream, (int)Kind);
+        int length = StreamHelper.WriteInt32(stream, (int)Kind);
 
         if ((Kind & PropertyType.Vector) == PropertyType.Vector)
         {
@@ -357,7 +357,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
         }
 
         // Pads the entry to a four-byte boundary and adds the padding to the returned length.
-        StreamPrimitives.WritePadding(stream, ref length);
+        StreamHelper.WritePadding(stream, ref length);
         return length;
     }	//Serialize
 
@@ -366,11 +366,11 @@ internal partial class PropertyValue : IVariantValue, IComparable
         int length = 0;
 
         //write all dictionary entries
-        length += StreamPrimitives.WriteInt32(stream, dic.Count);
+        length += StreamHelper.WriteInt32(stream, dic.Count);
         foreach (KeyValuePair<int, string> kv in dic)
         {
-            length += StreamPrimitives.WriteInt32(stream, kv.Key);
-            length += StreamPrimitives.WriteAnsiString(stream, kv.Value);
+            length += StreamHelper.WriteInt32(stream, kv.Key);
+            length += StreamHelper.WriteAnsiString(stream, kv.Value);
         }	//foreach
         return length;
     }  // Write
@@ -379,7 +379,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
     {
         //number of entries in the list
         int size = array.Count;
-        StreamPrimitives.WriteInt32(stream, size);
+        StreamHelper.WriteInt32(stream, size);
 
         //always start writing the array data at 4.
         int arrayOffset = 4;
@@ -406,22 +406,22 @@ internal partial class PropertyValue : IVariantValue, IComparable
                 //these have no associated data
                 break;
             case PropertyType.Int16:
-                length += StreamPrimitives.WriteInt16(stream, (short)val);
+                length += StreamHelper.WriteInt16(stream, (short)val);
                 break;
             case PropertyType.Int32:
-                length += StreamPrimitives.WriteInt32(stream, (int)val);
+                length += StreamHelper.WriteInt32(stream, (int)val);
                 break;
             case PropertyType.UInt32:
                 // The unsigned value is reinterpreted as int so all 32 bits are written; values
                 // over int.MaxValue become negative but keep their bits.
-                length += StreamPrimitives.WriteInt32(stream, (int)(uint)val);
+                length += StreamHelper.WriteInt32(stream, (int)(uint)val);
                 break;
             case PropertyType.Double:
-                length += StreamPrimitives.WriteDouble(stream, (double)val);
+                length += StreamHelper.WriteDouble(stream, (double)val);
                 break;
             case PropertyType.Bool:
                 bool b = (bool)val;
-                length += StreamPrimitives.WriteInt32(stream, b ? 1 : 0);
+                length += StreamHelper.WriteInt32(stream, b ? 1 : 0);
                 break;
             case PropertyType.DateTime:
                 if (val is TimeSpan)
@@ -450,16 +450,16 @@ internal partial class PropertyValue : IVariantValue, IComparable
                 length += this.Write(stream, (byte[])val);
                 break;
             case PropertyType.AsciiString:
-                length += StreamPrimitives.WriteAnsiString(stream, (string)val);
+                length += StreamHelper.WriteAnsiString(stream, (string)val);
                 break;
             case PropertyType.Int:
-                length += StreamPrimitives.WriteInt32(stream, (int)val);
+                length += StreamHelper.WriteInt32(stream, (int)val);
                 break;
             case PropertyType.Object:
                 length += WriteOlePropertyValue(stream, val);
                 break;
             case PropertyType.String:
-                length += StreamPrimitives.WriteUnicodeString(stream, (string)val);
+                length += StreamHelper.WriteUnicodeString(stream, (string)val);
                 break;
             default:
                 throw new NotSupportedException();
@@ -472,7 +472,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
         int length = 0;
         int size = val.Length;
 
-        length += StreamPrimitives.WriteInt32(stream, size);
+        length += StreamHelper.WriteInt32(stream, size);
         stream.Write(val, 0, size);
         length += size;
 

@@ -150,7 +150,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     float totalWidth = 0f;
                     float maxWordWidth = 0f;
 
-                    foreach (WelriTec.BodyRegion bodyItem in cell.Items)
+                    foreach (BodyRegion bodyItem in cell.Items)
                     {
                         if (bodyItem is WelriTec.Documents.Paragraph)
                         {

@@ -44,9 +44,9 @@ internal partial class TableLayoutEngine : LayoutBase
 		{
 			float x = bounds.X;
 			float y = bounds.Y;
-			SizeF pageSize = eiq().hyv().vjz().PageSize;
+			SizeF pageSize = eiq().GetActiveItem().vjz().PageSize;
 			float w = pageSize.Width;
-			SizeF pageSizeForHeight = eiq().hyv().vjz().PageSize;
+			SizeF pageSizeForHeight = eiq().GetActiveItem().vjz().PageSize;
 			float h = pageSizeForHeight.Height;
 			// A negative X snaps to 0, otherwise an overflowing right edge pulls the frame back;
 			// the page height check wins over a negative Y in the same way.

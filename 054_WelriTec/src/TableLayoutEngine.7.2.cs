@@ -46,11 +46,11 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 else
                 {
-                    (column.GetChildren()[j].GetEntity().GetLayoutInfo() as TableCell.LayoutInfo).SetClipped(true);
+                    (column.GetChildren()[j].GetEntity().GetLayoutInfo() as CellLayout).SetIsSplit(true);
                     // The cut point is the row bottom less the cell's top and bottom padding.
                     float newBottom = (float)(rowLayout.GetBounds().Bottom - ((rowLayout.GetEntity().GetLayoutInfo() as LayoutInfo).GetPaddings().GetTop() + (rowLayout.GetEntity().GetLayoutInfo() as LayoutInfo).GetPaddings().GetBottom()));
                     float height = newBottom - column.GetChildren()[j].GetBounds().Y;
-                    column.SetBounds(0f, height, 0f, height);
+                    column.LayoutContent(0f, height, 0f, height);
                 }
             }
         }

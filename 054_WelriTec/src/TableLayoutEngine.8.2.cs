@@ -141,7 +141,7 @@ internal partial class TableLayoutEngine : LayoutBase
                         if (Math.Round((double)cellBounds.Height) > Math.Round(contentBounds.Height + contentLayout.GetPaddings().GetVerticalSpace()))
                         {
                             offset = (cellBounds.Height - contentBounds.Height) / 2f;
-                            autoFit = false;
+                            qbh = false;
                         }
                         break;
 
@@ -150,15 +150,15 @@ internal partial class TableLayoutEngine : LayoutBase
                         // the offset is 50. If the content is taller, the offset is negative and
                         // no move is made.
                         offset = (float)(cellBounds.Height - contentLayout.GetPaddings().GetVerticalSpace() - contentBounds.Height);
-                        autoFit = false;
+                        qbh = false;
                         break;
                 }
                 // Zero or negative offsets are ignored, so content is never moved upward.
                 if (offset > 0f)
                 {
-                    content.Reposition(0d, (double)offset, true);
+                    content.Move(0d, (double)offset, true);
                 }
-                content.Reposition(RectangleF.Empty);
+                content.LayoutBounds(RectangleF.Empty);
             }
         }
     }

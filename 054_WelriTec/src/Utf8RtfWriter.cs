@@ -131,10 +131,10 @@ internal partial class Utf8RtfWriter : FieldValueWriter
 		WriteEnd(BookmarkStart.b(string.Empty, bookmarkIndex));
 	}
 
-	internal override void WriteListLevelIndex(ListLevel2 field, int id)
+	internal override void WriteListLevelIndex(CountTarget field, int id)
 	{
 		int bookmarkIndex = 12;
-		string el = field.IsExtended() ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
+		string el = field.IsInserted() ? BookmarkStart.b(string.Empty, bookmarkIndex) : BookmarkStart.b(string.Empty, bookmarkIndex);
 		string val = id.ToString();
 		string author = field.GetAuthor();
 		DateTime date = field.GetDate();

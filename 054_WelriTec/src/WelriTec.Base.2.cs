@@ -147,7 +147,7 @@ internal class PropertySection
 		for (int i = 0; i < count; i++)
 		{
 			int id = StreamHelper.ReadInt32(stream, buffer);
-			string name = StreamHelper.ReadString(stream, -1);
+			string name = StreamHelper.ReadAnsiString(stream, -1);
 			result.Add(id, name);
 		}
 		return result;

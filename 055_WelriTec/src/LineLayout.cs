@@ -56,9 +56,9 @@ internal class LineLayout
 	{
 		// Orientation is fixed first so the bottom-to-top walk below follows one consistent
 		// winding.
-		this.polygon.EnsureOrientation(true);
-		this.bottomIndex = this.polygon.BottommostIndex();
-		this.topIndex = this.polygon.TopmostIndex();
+		this.polygon.SetClockwise(true);
+		this.bottomIndex = this.polygon.MinYIndex;
+		this.topIndex = this.polygon.MaxYIndex;
 		this.count = this.polygon.Count;
 		// Two chains split at the lowest and highest vertex; each holds CountBetween + 1 edges,
 		// e.g. bottom 0, top 3 gives edges 0-1, 1-2, 2-3.
@@ -67,8 +67,8 @@ internal class LineLayout
 		this.ascending = true;
 		this.currentRun = null;
 		this.runs = new ArrayList();
-		this.bottomLeft = this.polygon.GetVertex(this.polygon.BottomLeftIndex()).GetPoint();
-		this.rightmost = this.polygon.GetVertex(this.polygon.RightmostIndex()).GetPoint();
+		this.bottomLeft = this.polygon.GetVertex(this.polygon.MinXIndex).GetPoint();
+		this.rightmost = this.polygon.GetVertex(this.polygon.MaxXIndex).GetPoint();
 		this.bottomLeftLine = LineSegment2.Create(this.bottomLeft, false);
 		this.rightmostLine = LineSegment2.Create(this.rightmost, false);
 	}
@@ -323,6 +323,6 @@ internal class LineLayout
 		PointF[] array2 = array;
 		LineSegment2.IntersectLines(a3, a, array2);
 		// The single projected intersection replaces all removed vertices.
-		this.polygon.Insert(num, new Vertex(array2[0]));
+		this.polygon.Insert(num, new WrapVertex(array2[0]));
 	}
 }

@@ -4,7 +4,7 @@ namespace WelriTec.Formatting
 	/// The text frame of a paragraph (w:framePr), kept inside the paragraph format under the keys the docx frame
 	/// writer and the binary paragraph readers use; positions, sizes and distances in twips.
 	/// </summary>
-	public class FrameProperties : WordAttrCollection
+	public partial class FrameProperties : WordAttrCollection
 	{
 		internal const int XKey = 3;
 		internal const int YKey = 4;

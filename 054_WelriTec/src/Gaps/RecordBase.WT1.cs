@@ -23,18 +23,18 @@ internal abstract class RecordBase
 	}
 
 	/// <summary>
-	/// Reads the table stored at range.First, range.Second bytes long; an empty range leaves the table empty.
+	/// Reads the table stored at range.first, range.second bytes long; an empty range leaves the table empty.
 	/// </summary>
-	internal void dnl(BinaryReader reader, IntPairRecord2 range)
+	internal void dnl(BinaryReader reader, DataSection range)
 	{
 		positions.Clear();
 		items.Clear();
-		if (range == null || range.Second < 4)
+		if (range == null || range.second < 4)
 		{
 			return;
 		}
-		reader.BaseStream.Position = range.First;
-		int count = (range.Second - 4) / (4 + itemSize);
+		reader.BaseStream.Position = range.first;
+		int count = (range.second - 4) / (4 + itemSize);
 		for (int i = 0; i <= count; i++)
 		{
 			positions.Add(reader.ReadInt32());

@@ -253,8 +253,8 @@ internal partial class FootnoteTable
 	{
 		bool isFootnote = type == FootnoteType.Footnote;
 		BinaryReader reader = new BinaryReader(stream);
-		references.dnl(reader, isFootnote ? new IntPairRecord2(fib.FootnotesOffset(), fib.FootnotesLength()) : new IntPairRecord2(fib.EndnotesOffset(), fib.EndnotesLength()));
-		positions.dnl(reader, isFootnote ? new IntPairRecord2(fib.Clx.Slot3.int_0, fib.Clx.Slot3.int_1) : new IntPairRecord2(fib.Clx.Slot47.int_0, fib.Clx.Slot47.int_1));
+		references.dnl(reader, isFootnote ? new DataSection(fib.FootnotesOffset(), fib.FootnotesLength()) : new DataSection(fib.EndnotesOffset(), fib.EndnotesLength()));
+		positions.dnl(reader, isFootnote ? new DataSection(fib.Clx.Slot3.int_0, fib.Clx.Slot3.int_1) : new DataSection(fib.Clx.Slot47.int_0, fib.Clx.Slot47.int_1));
 	}
 
 	internal int ItemCount()

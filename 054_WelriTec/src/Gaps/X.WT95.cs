@@ -13,24 +13,26 @@ internal partial class FontResolver
 internal partial class ColumnBalancer
 {
 	/// <summary>
-	/// The rest of the pass under the name LayoutRemainingItems (.4.3) sets it by: the rest the child layouter left
-	/// (its twin ColumnBalancer.4.2 CompleteChildLayout: RemainingElement = child.GetRemainder()), LayoutBase.eic.
+	/// The overflow flag under the name LayoutRemainingItems (.4.3) and ListParagraphLayout.2 set it by from the child
+	/// layouter's (ejj): the out rendering ColumnBalancer.5.2 LayoutRemainingBody writes the same statement eik = item.eiv(), the
+	/// 055 ParagraphLayoutElement.OnNotFitted Finished = item.IsFinished (the balancer's names are the table layouter's moved on
+	/// by 14 letters: eip/eiq/eiw/eix = eib/eic/eii/eij), LayoutBase.IsOverflowing (WT233 S28; it was joined to the rest eic).
 	/// </summary>
-	private object eiy
+	private bool eiy
 	{
-		get { return eic; }
-		set { eic = value; }
+		get { return IsOverflowing; }
+		set { IsOverflowing = value; }
 	}
 }
 
 internal abstract partial class LayoutBase
 {
 	/// <summary>
-	/// The rest this layouter left for the next area, as the column balancer reads it from a child layouter (.4.3 ejj;
-	/// the twin .4.2 calls it GetRemainder): the same as eja().
+	/// Whether the child layouter's pass ended NotFitted with an item taller than the area, as the column balancer reads it
+	/// (.4.3 ejj; the table layouter's eiv, Gaps/LayoutBase.WT233.cs) (WT233 S28).
 	/// </summary>
-	internal object ejj()
+	internal bool ejj()
 	{
-		return eja();
+		return eiv();
 	}
 }
