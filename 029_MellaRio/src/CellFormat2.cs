@@ -325,7 +325,7 @@ internal partial class CellFormat2
     {
         if (this.GetMode() != FillKind.Texture)
         {
-            return ChannelKind.None;
+            return ChannelKind.NotSet;
         }
 
         return this.GetBorderHandler().GetEncryptionType();
@@ -333,7 +333,7 @@ internal partial class CellFormat2
 
     public void SetLineStyle(ChannelKind value)
     {
-        if (value == ChannelKind.None)
+        if (value == ChannelKind.NotSet)
         {
             return;
         }

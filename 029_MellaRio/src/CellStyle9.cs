@@ -466,9 +466,9 @@ internal partial class CellStyle9
             return;
         }
         cellObject = new CellFormat9(new ByteSignatures(this, GetView().GetLayer(), GetFormat().GetOptions()), this, GetFormat().GetOptions(), true);
-        if (cellObject.Kind() == ColorKind.Indexed)
+        if (cellObject.Kind() == ColorKind.Texture)
         {
-            cellObject.FontPart().SetLocked(isLocked);
+            cellObject.FontPart().SetCertificateMode(isLocked);
         }
     }
 
@@ -481,9 +481,9 @@ internal partial class CellStyle9
                 return cellObject;
             }
             cellObject = new CellFormat9(new ByteSignatures(this, GetView().GetLayer(), GetFormat().GetOptions()), this, GetFormat().GetOptions(), false);
-            if (cellObject.Kind() == ColorKind.Indexed)
+            if (cellObject.Kind() == ColorKind.Texture)
             {
-                cellObject.FontPart().SetLocked(isLocked);
+                cellObject.FontPart().SetCertificateMode(isLocked);
             }
             return cellObject;
         }

@@ -7,7 +7,7 @@ internal class DocumentProtection
   private CodePageKind kind;
   internal MetafilePicture Encryption;
   private object encryptor;
-  internal ContentKind2 ContentKind;
+  internal CellFlags3 ContentKind;
   internal string Description = "";
   private int scaleThousandths = 100000;
 

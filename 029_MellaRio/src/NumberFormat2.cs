@@ -455,7 +455,7 @@ internal class NumberFormat2 : XlsObject
 
             if (digit != null)
             {
-                digit.SetOriginalValue(originalValue);
+                digit.SetScaledValue(originalValue);
                 digitCount = FormatDigitPart(digit, i, first, ref value, digitCount, builder, forward, showHidden, useThousands);
 
                 if (!forward)
@@ -744,7 +744,7 @@ internal class NumberFormat2 : XlsObject
     public bool MatchesCondition(double value)
     {
         if (HasCondition)
-            return m_condition.CheckCondition(value);
+            return m_condition.Compare(value);
         return false;
     }
 

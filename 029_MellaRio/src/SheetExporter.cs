@@ -110,7 +110,7 @@ internal partial class SheetExporter {
     this.AppendIndexToCaptions();
     this.AppendRows((System.Collections.ArrayList)items[2]);
     this.RegisterFormats((System.Collections.ArrayList)items[0]);
-    this.ResolveCellTypes((RecordCollection4)items[1]);
+    this.ResolveCellTypes((CellFormatRecords)items[1]);
   }
 
   private void AppendIndexToCaptions() {
@@ -222,7 +222,7 @@ internal partial class SheetExporter {
     }
   }
 
-  internal void ResolveCellTypes(RecordCollection4 records) {
+  internal void ResolveCellTypes(CellFormatRecords records) {
     System.Collections.Hashtable hashtable = new System.Collections.Hashtable();
     int i = this.Rows.Count - 1;
     while (i >= 0) {

@@ -256,7 +256,7 @@ internal partial class SheetXmlWriter10
         }
         if (text.IndexOf("a") != -1)
         {
-            this.FillReferenceList(index, list);
+            this.AddNumberedEntry(index, list);
             return list;
         }
         string[] strArray = SpreadsheetHelpers.SplitQuotedList(text);

@@ -179,21 +179,21 @@ internal partial class SheetXmlWriter2
         writer.WriteStartElement(RecordTableEnumerator.b("", 12));
         if (!encryptor.IsItalic)
         {
-            this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+            WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
         if (!encryptor.IsLocked)
         {
-            this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+            WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
         if (!encryptor.IsWrapped)
         {
-            this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+            WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
         }
-        string @is = CellTokenMapper.ToDisplayName(encryptor.ProtectionLevel());
-        this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), @is);
+        string @is = CellTokenMapper.ToDisplayString(encryptor.Fill);
+        WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), @is);
         if (encryptor.Fill == FormulaKind.Custom)
         {
-            this.WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), CellTokenMapper.ToDisplayName(encryptor.Algorithm()));
+            WriteQualifiedElement(writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), CellTokenMapper.ToInvariantString(encryptor.Scale));
         }
         writer.WriteEndElement();
     }

@@ -34,7 +34,7 @@ internal partial class SheetXmlWriter9 : object
 		int textId = 1;
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
-		if (this.afem.Sheets().rik())
+		if (this.afem.Sheets().ProtectsWindows())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}

@@ -194,7 +194,7 @@ internal partial class SpreadsheetXmlWriter
 			ItemGroup child = (ItemGroup)shape.Tokens[i];
 			switch (child.Kind)
 			{
-				case ShapeKind6.Text:
+				case ShapeKind6.Kind0:
 					writer.WriteStartElement("");
 					if (!SpreadsheetHelpers.IsEmpty(child.Text2))
 					{
@@ -202,74 +202,74 @@ internal partial class SpreadsheetXmlWriter
 					}
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Empty:
+				case ShapeKind6.Kind1:
 					writer.WriteStartElement("");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Fill:
-					writer.WriteStartElement("");
-					this.WriteItems(child, "");
-					writer.WriteEndElement();
-					break;
-				case ShapeKind6.Lock:
-					writer.WriteStartElement("");
-					writer.WriteEndElement();
-					break;
-				case ShapeKind6.Stroke:
+				case ShapeKind6.Kind2:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Shadow:
+				case ShapeKind6.Kind3:
+					writer.WriteStartElement("");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Kind4:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Path:
+				case ShapeKind6.Kind5:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.TextPath:
+				case ShapeKind6.Kind6:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.ImageData:
+				case ShapeKind6.Kind7:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Formulas:
+				case ShapeKind6.Kind8:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Handles:
+				case ShapeKind6.Kind9:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Textbox:
+				case ShapeKind6.Kind10:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Skew:
-					writer.WriteStartElement("");
-					writer.WriteEndElement();
-					break;
-				case ShapeKind6.Extrusion:
+				case ShapeKind6.Kind11:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.Callout:
+				case ShapeKind6.Kind12:
+					writer.WriteStartElement("");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Kind13:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();
 					break;
-				case ShapeKind6.ClientData:
+				case ShapeKind6.Kind14:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Kind15:
 					writer.WriteStartElement("");
 					this.WriteItems(child, "");
 					writer.WriteEndElement();

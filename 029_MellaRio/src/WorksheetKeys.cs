@@ -615,6 +615,13 @@ internal enum AlignmentMode2
     Value2 = 2,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Custom = 3,
+    // the picture format kind under its second name FormulaKind (DocumentProtection, CellFormat9, CellTokenMapper.18):
+    // ParseVisibilityState/ToDisplayString order these as EnumTextConverter2's ParseAlignmentMode2/ToText order 0-2;
+    // None is DocumentProtection's 'no password encryptor' value, (AlignmentMode2)0 in the twin WorkbookEncryption
+    Normal = 0,
+    Array = 1,
+    Shared = 2,
+    None = 0,
     Horizontal = 4,
     Indexed = 5,
     Rgb = 6,

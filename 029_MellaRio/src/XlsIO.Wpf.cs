@@ -80,12 +80,12 @@ internal partial class WindowOptionsRecord : BiffRecord
 	{
 		recordId = 534;
 		data = new byte[6];
-		Array.Copy(BitConverter.GetBytes(context.rim()), 0, data, 0, 2);
-		if (context.ril())
+		Array.Copy(BitConverter.GetBytes(context.PasswordHash()), 0, data, 0, 2);
+		if (context.ProtectsStructure())
 		{
 			data[4] = (byte)(data[4] | 1u);
 		}
-		if (context.rik())
+		if (context.ProtectsWindows())
 		{
 			data[4] = (byte)(data[4] | 2u);
 		}
