@@ -117,7 +117,7 @@ internal class Polygon
     {
         PointF[] points = ToPointArray();
         Point[] result = new Point[points.Length];
-        for (int index = 0; index < points.Length; ++index) result[index] = __n7513aa59aa994cff5352c550.ᜀ(points[index]);
+        for (int index = 0; index < points.Length; ++index) result[index] = UnitConverter.PointFToPoint(points[index]);
         return result;
     }
 

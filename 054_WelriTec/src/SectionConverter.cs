@@ -13,33 +13,33 @@ internal class SectionConverter
 	internal static void WriteSection(Section section, IWriterContext context)
 	{
 		WordAttrCollection wordAttrCollection = section.SectPr;
-		BookmarkWriter2 writer = context.GetWriter();
-		writer.WriteStartElement(BookmarkStart.b("", 3));
-		if (context.IsOoxml())
+		Utf8RtfWriter writer = context.ᜁ();
+		writer.ᜊ(BookmarkStart.b("", 3));
+		if (context.ᜂ())
 		{
-			writer.WriteAttribute(BookmarkStart.b("", 3), HexFormatter.ToHex(wordAttrCollection.GetAttrValue(2250)));
+			writer.WriteAttributeString(BookmarkStart.b("", 3), HtmlColorCodec.ObjectToHex(wordAttrCollection.GetAttrValue(2250)));
 		}
 		WriteHeadersFooters(section, context);
 		WriteSectionProperties(wordAttrCollection, false, context);
 		if (wordAttrCollection.FormatRevision != null && wordAttrCollection.IsChangedFormat)
 		{
-			writer.WriteRevisionStart(wordAttrCollection.FormatRevision, BookmarkStart.b("", 3), context.GetRevisionContext());
-			writer.WriteStartElement(BookmarkStart.b("", 3));
-			if (context.IsOoxml())
+			writer.WriteRunProperty(wordAttrCollection.FormatRevision, BookmarkStart.b("", 3), context.ᜃ());
+			writer.ᜊ(BookmarkStart.b("", 3));
+			if (context.ᜂ())
 			{
-				writer.WriteAttribute(BookmarkStart.b("", 3), HexFormatter.ToHex(wordAttrCollection.GetAttrValue(2250)));
+				writer.WriteAttributeString(BookmarkStart.b("", 3), HtmlColorCodec.ObjectToHex(wordAttrCollection.GetAttrValue(2250)));
 			}
-			WriteSectionProperties((AttrCollection)wordAttrCollection.FormatRevision.GetPreviousFormat(), true, context);
-			writer.WriteEndElement();
-			writer.WriteRevisionEnd();
+			WriteSectionProperties((WordAttrCollection)wordAttrCollection.FormatRevision.ᜀ(), true, context);
+			writer.ᜐ();
+			writer.Finish();
 		}
-		writer.WriteEndElement(BookmarkStart.b("", 3));
+		writer.WriteEnd(BookmarkStart.b("", 3));
 	}
 
-	private static void WriteSectionProperties(AttrCollection attrs, bool isRevision, IWriterContext context)
+	private static void WriteSectionProperties(WordAttrCollection attrs, bool isRevision, IWriterContext context)
 	{
-		BookmarkWriter2 writer = context.GetWriter();
-		bool isOoxml = context.IsOoxml();
+		Utf8RtfWriter writer = context.ᜁ();
+		bool isOoxml = context.ᜂ();
 		string pageWidth = null;
 		string pageHeight = null;
 		string orientation = null;
@@ -86,8 +86,8 @@ internal class SectionConverter
 		object textFlow = null;
 		for (int i = 0; i < attrs.Count; i++)
 		{
-			int key = attrs.GetKey(i);
-			object value = attrs.GetValue(i);
+			int key = attrs.GetKeyAt(i);
+			object value = attrs.GetValueAt(i);
 			switch (key)
 			{
 			case 1990:
@@ -99,21 +99,21 @@ internal class SectionConverter
 			case 2000:
 			{
 				MarginsF margins = (MarginsF)value;
-				marginTop = context.GetWriter().Scale((object)margins.Top, 20f).ToString();
-				marginLeft = context.GetWriter().Scale((object)margins.Left, 20f).ToString();
-				marginRight = context.GetWriter().Scale((object)margins.Right, 20f).ToString();
-				marginBottom = context.GetWriter().Scale((object)margins.Bottom, 20f).ToString();
-				gutter = context.GetWriter().Scale((object)margins.Gutter, 20f).ToString();
+				marginTop = context.ᜁ().ScaleValue((object)margins.Top, 20f).ToString();
+				marginLeft = context.ᜁ().ScaleValue((object)margins.Left, 20f).ToString();
+				marginRight = context.ᜁ().ScaleValue((object)margins.Right, 20f).ToString();
+				marginBottom = context.ᜁ().ScaleValue((object)margins.Bottom, 20f).ToString();
+				gutter = context.ᜁ().ScaleValue((object)margins.Gutter, 20f).ToString();
 				break;
 			}
 			case 2010:
 				pageNumberFormat = BorderMapper2.GetLabel((object)(WelriTec.Documents.ListPatternType)value);
 				break;
 			case 2020:
-				chapterSeparator = EnumLabels.GetLabel((PageSeparator)value, isOoxml);
+				chapterSeparator = EnumTextConverter.FormatChapterPageSeparator((WelriTec.Fields.Shape.ChapterPageSeparator)value, isOoxml);
 				break;
 			case 2030:
-				sectionType = EnumLabels.GetLabel((WelriTec.Documents.SectionBreakType)value, isOoxml);
+				sectionType = EnumTextConverter.FormatSectionBreakType((WelriTec.Documents.SectionBreakType)value, isOoxml);
 				break;
 			case 2040:
 				bidi = value;
@@ -122,73 +122,73 @@ internal class SectionConverter
 				equalWidth = value;
 				break;
 			case 2070:
-				firstPageTray = ValueFormatter.FormatInt((int)value);
+				firstPageTray = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2080:
-				otherPagesTray = ValueFormatter.FormatInt((int)value);
+				otherPagesTray = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2090:
-				paperCode = ValueFormatter.FormatInt((int)value);
+				paperCode = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2100:
 				titlePage = value;
 				break;
 			case 2110:
-				lineRestart = EnumLabels.GetLabel((LineNumberingRestartMode)value, isOoxml);
+				lineRestart = EnumTextConverter.FormatLineNumberingRestartMode((LineNumberingRestartMode)value, isOoxml);
 				break;
 			case 2120:
-				lineCountBy = ValueFormatter.FormatInt((int)value);
+				lineCountBy = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2170:
-				gridLinePitch = context.GetWriter().Scale(value, 20f).ToString();
+				gridLinePitch = context.ᜁ().ScaleValue(value, 20f).ToString();
 				break;
 			case 2180:
-				lineStart = ValueFormatter.FormatInt((int)value - 1);
+				lineStart = ValueConverter2.FormatIntegerDefault((int)value - 1);
 				break;
 			case 2190:
-				chapterStyle = ValueFormatter.FormatInt((int)value);
+				chapterStyle = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2200:
 				if ((bool)attrs.GetAttr(2050))
 				{
-					pageNumberStart = ValueFormatter.FormatInt((int)value);
+					pageNumberStart = ValueConverter2.FormatIntegerDefault((int)value);
 				}
 				break;
 			case 2210:
-				orientation = EnumLabels.GetLabel((WelriTec.Documents.PageOrientation)value);
+				orientation = EnumTextConverter.FormatPageOrientation((WelriTec.Documents.PageOrientation)value);
 				break;
 			case 2220:
-				borderDisplay = EnumLabels.GetLabel((PageBordersApplyType)value, isOoxml);
+				borderDisplay = EnumTextConverter.FormatPageBordersApplyType((PageBordersApplyType)value, isOoxml);
 				break;
 			case 2230:
 				borderZOrder = (bool)value ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15);
 				break;
 			case 2240:
-				borderOffsetFrom = EnumLabels.GetLabel((PageBorderOffsetFrom)value);
+				borderOffsetFrom = EnumTextConverter.FormatPageBorderOffsetFrom((PageBorderOffsetFrom)value);
 				break;
 			case 2260:
-				pageWidth = context.GetWriter().Scale(value, 20f).ToString();
+				pageWidth = context.ᜁ().ScaleValue(value, 20f).ToString();
 				break;
 			case 2270:
-				pageHeight = context.GetWriter().Scale(value, 20f).ToString();
+				pageHeight = context.ᜁ().ScaleValue(value, 20f).ToString();
 				break;
 			case 2320:
-				headerDistance = context.GetWriter().Scale(value, 20f).ToString();
+				headerDistance = context.ᜁ().ScaleValue(value, 20f).ToString();
 				break;
 			case 2330:
-				footerDistance = context.GetWriter().Scale(value, 20f).ToString();
+				footerDistance = context.ᜁ().ScaleValue(value, 20f).ToString();
 				break;
 			case 2340:
-				verticalAlignment = EnumLabels.GetLabel((WelriTec.Documents.PageAlignment)value);
+				verticalAlignment = EnumTextConverter.FormatPageAlignment((WelriTec.Documents.PageAlignment)value);
 				break;
 			case 2350:
-				columnCount = ValueFormatter.FormatInt((int)value);
+				columnCount = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2360:
 				columnSeparator = value;
 				break;
 			case 2370:
-				columnSpacing = ValueFormatter.FormatInt((int)value);
+				columnSpacing = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2380:
 				columnCollection = (ColumnCollection)value;
@@ -198,16 +198,16 @@ internal class SectionConverter
 				formsUnlocked = !(bool)value;
 				break;
 			case 2400:
-				lineDistance = ValueFormatter.FormatUInt(Convert.ToUInt32(value));
+				lineDistance = ValueConverter2.FormatUnsignedDefault(Convert.ToUInt32(value));
 				break;
 			case 2410:
 				gutterOption = value;
 				break;
 			case 2420:
-				gridCharSpace = ValueFormatter.FormatInt((int)value);
+				gridCharSpace = ValueConverter2.FormatIntegerDefault((int)value);
 				break;
 			case 2430:
-				gridType = EnumLabels.GetLabel((WelriTec.Documents.GridPitchType)value, isOoxml);
+				gridType = EnumTextConverter.FormatGridPitchType((WelriTec.Documents.GridPitchType)value, isOoxml);
 				break;
 			case 2440:
 				textFlow = BorderMapper2.GetLabel((WelriTec.Documents.TextDirection)value);
@@ -221,19 +221,19 @@ internal class SectionConverter
 		{
 			if (headerDistance == null)
 			{
-				headerDistance = context.GetWriter().Scale((object)(float)attrs.GetAttr(2320), 20f).ToString();
+				headerDistance = context.ᜁ().ScaleValue((object)(float)attrs.GetAttr(2320), 20f).ToString();
 			}
 			if (footerDistance == null)
 			{
-				footerDistance = context.GetWriter().Scale((object)(float)attrs.GetAttr(2330), 20f).ToString();
+				footerDistance = context.ᜁ().ScaleValue((object)(float)attrs.GetAttr(2330), 20f).ToString();
 			}
 			if (columnSpacing == null && columnCollection != null && columnCollection.Count > 0)
 			{
 				columnSpacing = (columnCollection[0].Space * 20f).ToString();
 			}
 		}
-		context.ProcessAttributes(attrs, false);
-		writer.WriteStringValue(BookmarkStart.b("", 15), sectionType);
+		((WordMlWriter)context).WriteAttributes(attrs, false);
+		writer.ᜆ(BookmarkStart.b("", 15), sectionType);
 		bool landscape = (WelriTec.Documents.PageOrientation)attrs[2210] == WelriTec.Documents.PageOrientation.Landscape;
 		string w = pageWidth;
 		string h = pageHeight;
@@ -281,15 +281,15 @@ internal class SectionConverter
 		});
 		if (borderTop != null || borderLeft != null || borderBottom != null || borderRight != null)
 		{
-			writer.WriteStartElement(BookmarkStart.b("", 15));
-			writer.WriteAttribute(isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15), borderZOrder);
-			writer.WriteAttribute(BookmarkStart.b("", 15), borderDisplay);
-			writer.WriteAttribute(isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15), borderOffsetFrom);
+			writer.ᜊ(BookmarkStart.b("", 15));
+			writer.WriteAttributeString(isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15), borderZOrder);
+			writer.WriteAttributeString(BookmarkStart.b("", 15), borderDisplay);
+			writer.WriteAttributeString(isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15), borderOffsetFrom);
 			writer.WriteBorder(BookmarkStart.b("", 15), borderTop, isOoxml);
 			writer.WriteBorder(BookmarkStart.b("", 15), borderLeft, isOoxml);
 			writer.WriteBorder(BookmarkStart.b("", 15), borderBottom, isOoxml);
 			writer.WriteBorder(BookmarkStart.b("", 15), borderRight, isOoxml);
-			writer.WriteEndElement();
+			writer.ᜐ();
 		}
 		writer.WriteElement(BookmarkStart.b("", 15), new object[8]
 		{
@@ -313,7 +313,7 @@ internal class SectionConverter
 			isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15),
 			chapterSeparator
 		});
-		if (writer.TryWriteStartElement(BookmarkStart.b("", 15), new object[8]
+		if (writer.ᜁ(BookmarkStart.b("", 15), new object[8]
 		{
 			BookmarkStart.b("", 15),
 			columnCount,
@@ -338,10 +338,10 @@ internal class SectionConverter
 					});
 				}
 			}
-			writer.WriteEndElement();
+			writer.ᜐ();
 		}
 		writer.WriteValue(BookmarkStart.b("", 15), formsUnlocked);
-		writer.WriteStringValue(BookmarkStart.b("", 15), verticalAlignment);
+		writer.ᜆ(BookmarkStart.b("", 15), verticalAlignment);
 		writer.WriteValue(BookmarkStart.b("", 15), titlePage);
 		writer.WriteValue(BookmarkStart.b("", 15), bidi);
 		writer.WriteValue(isOoxml ? BookmarkStart.b("", 15) : BookmarkStart.b("", 15), textFlow);
@@ -373,7 +373,7 @@ internal class SectionConverter
 		HeaderFooter headerFooter = section.HeadersFooters[type];
 		if (headerFooter != null && headerFooter.ChildObjects.Count > 0)
 		{
-			context.WriteHeaderFooter(headerFooter);
+			context.ᜀ(headerFooter);
 		}
 	}
 }

@@ -206,7 +206,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         section.Body.Accept(this);
         if (currentSection.IsLastChild)
         {
-            sprḴ.ᜁ(currentSection, this);
+            SectionConverter.WriteSection(currentSection, this);
         }
         writer.ᜐ();
     }
@@ -1849,7 +1849,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                 writer.ᜊ(BookmarkStart.b("", 14));
                 written = true;
             }
-            sprḴ.ᜁ(currentSection, this);
+            SectionConverter.WriteSection(currentSection, this);
         }
         if (written)
         {
