@@ -274,7 +274,7 @@ internal partial class CellFormat
       case (CellKind5) 8:
         return this.IsSpecialShape((Cell2) this.source) ? (FillFormat2) null : ((Cell2) this.source).xbs();
       case (CellKind5) 9:
-        return ((SessionContext) this.source).Content();
+        return ((SessionContext) this.source).Content;
       case (CellKind5) 10:
         return (FillFormat2) this.source;
       case (CellKind5) 11:
@@ -359,7 +359,7 @@ internal partial class CellFormat
       case (CellKind5) 8:
         return ((Cell2) this.source).xbv();
       case (CellKind5) 9:
-        return ((SessionContext) this.source).Headers();
+        return ((SessionContext) this.source).Headers;
       case (CellKind5) 10:
         return ((ArraySource) this.source).lkp();
       case (CellKind5) 11:

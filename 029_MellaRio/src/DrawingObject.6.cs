@@ -29,10 +29,10 @@ internal partial class DrawingObject
 		first++;
 		index = 0;
 		counted = 0;
-		allocator.Cells().FindIndex(first, out index);
+		allocator.Cells().TryFindBlock(first, out index);
 		while (index < allocator.Cells().Count)
 		{
-			Track track = allocator.Cells().GetAt(index);
+			Track track = allocator.Cells().BlockAt(index);
 			if (track.channel >= first)
 			{
 				if (track.channel >= last)
@@ -40,7 +40,7 @@ internal partial class DrawingObject
 					break;
 				}
 				counted++;
-				total += (int)(track.Length * GetColumnInfo().GetDpi() / 1440 + 0.5);
+				total += (int)(track.Length() * GetColumnInfo().GetDpi() / 1440 + 0.5);
 			}
 			index++;
 		}
@@ -58,7 +58,7 @@ internal partial class DrawingObject
 
 	/// <summary>
 	/// This works like SumSpanWidth but over the column format table. Hidden entries, where
-	/// IsEnabled is true, add nothing, and SumWidths covers the columns with no entry.
+	/// IsEnabled is true, add nothing, and ComputeRoundedTotal covers the columns with no entry.
 	/// </summary>
 	internal int SumSpanWidthByRows(int first, int firstOffset, int last, int lastOffset)
 	{
@@ -78,10 +78,10 @@ internal partial class DrawingObject
 		lastFull = first;
 		first++;
 		counted = 0;
-		allocator.FormatTable().FindIndex(first, out index);
+		allocator.FormatTable().TryFindIndex(first, out index);
 		while (index < allocator.FormatTable().Count)
 		{
-			AttributeValue value = allocator.FormatTable().GetAt(index);
+			AttributeValue value = allocator.FormatTable().GetEntry(index);
 			if (value.GetCode() >= first)
 			{
 				if (value.GetCode() >= last)
@@ -89,14 +89,14 @@ internal partial class DrawingObject
 					break;
 				}
 				counted++;
-				if (!value.IsEnabled)
+				if (!value.IsEnabled())
 				{
 					total += SpreadsheetUtilities.ComputeColumnWidthPixels(value.GetAmount(), GetColumnInfo());
 				}
 			}
 			index++;
 		}
-		total += allocator.FormatTable().SumWidths(lastFull + counted + 1, last - 1, true, true);
+		total += allocator.FormatTable().ComputeRoundedTotal(lastFull + counted + 1, last - 1, true, true);
 		size = allocator.GetColumnWidthPixels(last);
 		total += (int)(lastOffset * size / RowFormat.DefaultWidth + 0.5);
 		return total;
@@ -125,10 +125,10 @@ internal partial class DrawingObject
 		lastFull = first;
 		first++;
 		counted = 0;
-		allocator.FormatTable().FindIndex(first, out index);
+		allocator.FormatTable().TryFindIndex(first, out index);
 		while (index < allocator.FormatTable().Count)
 		{
-			AttributeValue value = allocator.FormatTable().GetAt(index);
+			AttributeValue value = allocator.FormatTable().GetEntry(index);
 			if (value.GetCode() >= first)
 			{
 				if (value.GetCode() >= last)
@@ -136,14 +136,14 @@ internal partial class DrawingObject
 					break;
 				}
 				counted++;
-				if (!value.IsEnabled)
+				if (!value.IsEnabled())
 				{
 					total += SpreadsheetUtilities.ComputeColumnWidthPixels(value.GetAmount(), GetColumnInfo());
 				}
 			}
 			index++;
 		}
-		total += allocator.FormatTable().SumWidths(lastFull + counted + 1, last - 1, false, true);
+		total += allocator.FormatTable().ComputeRoundedTotal(lastFull + counted + 1, last - 1, false, true);
 		size = allocator.GetColumnWidthRounded(last);
 		total += (int)(lastOffset * size / RowFormat.DefaultWidth + 0.5);
 		return total;
@@ -174,25 +174,25 @@ internal partial class DrawingObject
 			distance -= rest;
 		}
 		int index = 0;
-		allocator.FormatTable().FindIndex(column, out index);
+		allocator.FormatTable().TryFindIndex(column, out index);
 		while (true)
 		{
 			double width = 0d;
 			if (index >= allocator.FormatTable().Count)
 			{
-				width = allocator.FormatTable().GetWidth(column, false);
+				width = allocator.FormatTable().ValueAt(column, false);
 			}
 			else
 			{
-				AttributeValue value = allocator.FormatTable().GetAt(index);
+				AttributeValue value = allocator.FormatTable().GetEntry(index);
 				if (value.GetCode() != column)
 				{
-					width = allocator.FormatTable().GetWidth(column, false);
+					width = allocator.FormatTable().ValueAt(column, false);
 				}
 				else
 				{
 					index++;
-					width = value.IsEnabled ? 0d : value.Amount;
+					width = value.IsEnabled() ? 0d : value.Amount;
 				}
 			}
 			size = SpreadsheetUtilities.ComputeColumnWidthPixels(width, GetColumnInfo());
@@ -337,29 +337,28 @@ internal partial class DrawingObject
 
 	private int ToDeviceUnits(double value)
 	{
-		return (int)(value * GetColumnInfo().GetUnitScale() + 0.5);
+		return (int)(value * GetColumnInfo().GetResolution() + 0.5);
 	}
 
 	internal double FromDeviceUnits(double value)
 	{
-		return value / GetColumnInfo().GetUnitScale();
+		return value / GetColumnInfo().GetResolution();
 	}
 
 	private int ToHundredthsInch(double value)
 	{
 		// The 2.54 factor (float-rounded) converts centimetre-based device units, and the result
 		// is rounded to the nearest integer.
-		return (int)(value * GetColumnInfo().GetUnitScale() / 2.5399999618530273 + 0.5);
+		return (int)(value * GetColumnInfo().GetResolution() / 2.5399999618530273 + 0.5);
 	}
 
 	internal double ToInchesFromUnits(int value)
 	{
-		return value * 2.5399999618530273 / GetColumnInfo().GetUnitScale();
+		return value * 2.5399999618530273 / GetColumnInfo().GetResolution();
 	}
 
-	private bool IsActiveView
+	private bool IsActiveView()
 	{
-		get
 		{
 			// This is true only for a chart that is the sheet's first drawing on a chart-type
 			// sheet.
@@ -367,11 +366,11 @@ internal partial class DrawingObject
 			{
 				return false;
 			}
-			if ((object)this != (object)GetSheetLayout().GetDrawings().GetItem(0).GetShape())
+			if ((object)this != (object)GetSheetLayout().Sorting()[0])
 			{
 				return false;
 			}
-			return GetSheetLayout().GetErrorKind() == ErrorKind.ChartSheet;
+			return GetSheetLayout().PrintMode() == BoundSheetType.Chart;
 		}
 	}
 
