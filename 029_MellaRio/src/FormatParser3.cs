@@ -87,7 +87,7 @@ internal class FormatParser3 : XlsObject
         {
             list.Add(parsers[17]);
         }
-        return new NumberFormatCollection(ReservedHandle, this, list);
+        return new NumberFormatCollection((ExcelObjectFactory)ReservedHandle, this, list);
     }
 
     internal void ClearParsers()
