@@ -7,7 +7,7 @@ using System.Text;
 /// </summary>
 internal abstract class ExprNode : Expression
 {
-    public abstract void AppendTo(System.Text.StringBuilder builder, ParseContext context);
+    public abstract override void AppendTo(System.Text.StringBuilder builder, ParseContext context);
     public abstract byte Priority { get; }
     public abstract override SlotKind Kind { get; }
     public abstract override object Value { get; }
@@ -26,7 +26,7 @@ internal abstract class ExprNode : Expression
         get { return parent != null ? parent.Root : this; }
     }
 
-    public virtual ValueKind Evaluate(ParseContext context)
+    public override ValueKind Evaluate(ParseContext context)
     {
         return ValueKind.Value;
     }
@@ -180,7 +180,7 @@ internal abstract class ExprNode : Expression
     /// <summary>
     /// Returns this when the other node is the same, and null when they cannot be merged.
     /// </summary>
-    public virtual Expression Merge(Expression other)
+    public override Expression Merge(Expression other)
     {
         if (IsSame(other))
         {

@@ -15,4 +15,8 @@ internal abstract class Expression
     public abstract ArrayRange ToRange(ParseContext context, ValueKind kind);
     public abstract bool IsSame(Expression other);
     public abstract bool AttachCell(Cell3 cell);
+    // Named by OperatorNode, ParenthesisToken, FormulaDecoder2.5 and FormulaEvaluator5.2 on an operand (MR197).
+    public abstract ValueKind Evaluate(ParseContext context);
+    public abstract void AppendTo(System.Text.StringBuilder builder, ParseContext context);
+    public abstract Expression Merge(Expression other);
 }

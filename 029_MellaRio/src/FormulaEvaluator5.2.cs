@@ -951,7 +951,7 @@ internal abstract partial class FormulaEvaluator5
         {
             if (left[i] != null)
             {
-                if (!left[i].Merge(right[i]))
+                if (!left[i].IsSame(right[i]))
                     return false;
             }
             else if (right[i] != null)

@@ -79,8 +79,7 @@ internal abstract class OperatorNode : PairNode
 
 	private Expression rightChild;
 
-	[SpecialName]
-	public abstract int OperatorCode();
+	public abstract int Precedence { get; }
 
 	public abstract void AppendSymbol(StringBuilder builder, ParseContext context);
 
@@ -104,7 +103,7 @@ internal abstract class OperatorNode : PairNode
 		leftChild = child;
 		if (setParent && child != null)
 		{
-			child.SetParent(this);
+			((ExprNode)child).Parent = this;
 		}
 	}
 
@@ -119,7 +118,7 @@ internal abstract class OperatorNode : PairNode
 		rightChild = child;
 		if (setParent && child != null)
 		{
-			child.SetParent(this);
+			((ExprNode)child).Parent = this;
 		}
 	}
 
@@ -141,22 +140,22 @@ internal abstract class OperatorNode : PairNode
 		return rightChild != null;
 	}
 
-	public override ValueKind Resolve(ParseContext context)
+	public override ValueKind Evaluate(ParseContext context)
 	{
 		Expression left = LeftChild();
-		if (left != null && left.Resolve(context) == ValueKind.Array)
+		if (left != null && left.Evaluate(context) == ValueKind.Array)
 		{
 			return ValueKind.Array;
 		}
 		Expression right = RightChild();
-		if (right != null && right.Resolve(context) == ValueKind.Array)
+		if (right != null && right.Evaluate(context) == ValueKind.Array)
 		{
 			return ValueKind.Array;
 		}
 		return ValueKind.Single;
 	}
 
-	public override void Render(StringBuilder builder, ParseContext context)
+	public override void AppendTo(StringBuilder builder, ParseContext context)
 	{
 		if (leftChild != null)
 		{
@@ -169,16 +168,14 @@ internal abstract class OperatorNode : PairNode
 		}
 	}
 
-	[SpecialName]
-	public override SlotKind NodeKind()
+	public override SlotKind Kind
 	{
-		return SlotKind.Operator;
+		get { return SlotKind.Operator; }
 	}
 
-	[SpecialName]
-	public override object Value3()
+	public override object Value
 	{
-		return null;
+		get { return null; }
 	}
 
 	public override ArrayRange ToRange(ParseContext context, ValueKind kind)
@@ -190,21 +187,21 @@ internal abstract class OperatorNode : PairNode
 			return new BinaryExpression(this, context, kind);
 		}
 		Expression left = LeftChild();
-		if (left != null && left.Resolve(context) == ValueKind.Array)
+		if (left != null && left.Evaluate(context) == ValueKind.Array)
 		{
 			Expression otherRight = RightChild();
-			if (otherRight == null || otherRight.Resolve(context) == ValueKind.Array)
+			if (otherRight == null || otherRight.Evaluate(context) == ValueKind.Array)
 			{
 				return new BinaryExpression(this, context, kind);
 			}
 			// Only the scalar right side is normalized; the array side is kept as is for
 			// element-wise evaluation.
-			return new BinaryExpression(Priority(), LeftChild(), otherRight.Normalize(context), context, kind);
+			return new BinaryExpression(Priority, LeftChild(), otherRight.Normalize(context), context, kind);
 		}
 		Expression right = RightChild();
-		if (right != null && right.Resolve(context) == ValueKind.Array)
+		if (right != null && right.Evaluate(context) == ValueKind.Array)
 		{
-			byte priority = Priority();
+			byte priority = Priority;
 			Expression normalizedLeft = null;
 			if (LeftChild() != null)
 			{
@@ -228,12 +225,12 @@ internal abstract class OperatorNode : PairNode
 	/// </summary>
 	public override bool IsSame(Expression other)
 	{
-		if (other.NodeKind() != SlotKind.Operator)
+		if (other.Kind != SlotKind.Operator)
 		{
 			return false;
 		}
 		OperatorNode node = (OperatorNode)other;
-		if (node.Priority() != Priority())
+		if (node.Priority != Priority)
 		{
 			return false;
 		}
@@ -259,7 +256,7 @@ internal abstract class OperatorNode : PairNode
 	/// Returns the first subtree equal to target, searching this node, then left, then right; null
 	/// if none.
 	/// </summary>
-	public override Expression Reduce(Expression target)
+	public override Expression Merge(Expression target)
 	{
 		if (IsSame(target))
 		{
@@ -267,7 +264,7 @@ internal abstract class OperatorNode : PairNode
 		}
 		if (leftChild != null)
 		{
-			Expression found = leftChild.Reduce(target);
+			Expression found = leftChild.Merge(target);
 			if (found != null)
 			{
 				return found;
@@ -277,7 +274,7 @@ internal abstract class OperatorNode : PairNode
 		{
 			return null;
 		}
-		Expression foundRight = rightChild.Reduce(target);
+		Expression foundRight = rightChild.Merge(target);
 		if (foundRight != null)
 		{
 			return foundRight;

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class ParenthesisToken : OperatorNode
 {
-    public override byte Root
+    public override byte Priority
     {
         get { return 21; }
     }
@@ -31,7 +31,7 @@ internal class ParenthesisToken : OperatorNode
         {
             return ValueKind.Empty;
         }
-        return operand.GetValueKind(context);
+        return operand.Evaluate(context);
     }
 
     protected override Expression Compute(ParseContext context)

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class StringOperandToken : OperatorNode
 {
-    public override byte Root
+    public override byte Priority
     {
         get { return 8; }
     }
@@ -28,7 +28,7 @@ internal class StringOperandToken : OperatorNode
             node = node.Reduce(context);
             if (node != null)
             {
-                if (node.GetKind() == ExpressionKind.Error)
+                if (node.Kind == SlotKind.Error)
                 {
                     return node;
                 }
@@ -48,7 +48,7 @@ internal class StringOperandToken : OperatorNode
             node = node.Reduce(context);
             if (node != null)
             {
-                if (node.GetKind() == ExpressionKind.Error)
+                if (node.Kind == SlotKind.Error)
                 {
                     return node;
                 }
