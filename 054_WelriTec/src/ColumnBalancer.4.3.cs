@@ -304,13 +304,13 @@ internal partial class ColumnBalancer : LayoutBase
             }
             else if (attachToCurrent)
             {
-                eje().GetActiveItem().vkr(rc);
-                eje().GetActiveItem().vkl(rc);
+                eje().GetActiveItem().RemovePending(rc);
+                eje().GetActiveItem().Detach(rc);
             }
             else
             {
-                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].vkr(rc);
-                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].vkl(rc);
+                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].RemovePending(rc);
+                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].Detach(rc);
             }
         }
     }

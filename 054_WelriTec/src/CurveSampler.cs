@@ -66,7 +66,7 @@ internal class CurveSampler
         }
         // The constant term equals the first point's coordinate, so the curve starts exactly
         // there.
-        return a * PointMath.__n5feceb66ffc86f38d952786c(A_0) + A_0 * b + c;
+        return a * GeometryHelper2.Square(A_0) + A_0 * b + c;
     }
 
     private static float QuadraticCoefficient(BezierPoints A_0, bool A_1)

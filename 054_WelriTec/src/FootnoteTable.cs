@@ -26,16 +26,16 @@ internal partial class FootnoteTable
 		DataSection refTableOffset;
 		if (num)
 		{
-			refTableOffset = fib.rdk.ody;
+			refTableOffset = fib.Clx.Slot2;
 		}
 		else
 		{
-			refTableOffset = fib.rdk.ofq;
+			refTableOffset = fib.Clx.Slot46;
 		}
 		fileSpecialCharactersEnd.dnl(reader, refTableOffset);
 		DefaultRecord footnoteReferenceCharacterPositions = positions;
 		BinaryReader reader2 = stream;
-		DataSection refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
+		DataSection refTableOffset2 = (num ? fib.Clx.Slot3 : fib.Clx.Slot47);
 		footnoteReferenceCharacterPositions.dnl(reader2, refTableOffset2);
 	}
 
@@ -50,12 +50,12 @@ internal partial class FootnoteTable
 		switch (noteType)
 		{
 		case FootnoteType.Footnote:
-			fib.rdk.ody = item;
-			fib.rdk.odz = item2;
+			fib.Clx.Slot2 = item;
+			fib.Clx.Slot3 = item2;
 			return;
 		case FootnoteType.Endnote:
-			fib.rdk.ofq = item;
-			fib.rdk.ofr = item2;
+			fib.Clx.Slot46 = item;
+			fib.Clx.Slot47 = item2;
 			return;
 		default:
 			throw new InvalidOperationException(BookmarkStart.b("", 3));

@@ -7,7 +7,7 @@ internal class ShapeNode2 : DrawableElement {
     private bool isFilled;
     private bool isHiddenFlag;
     private WelriTec.Fields.Shape.ShapeBase shape;
-    private PointPolygon format;
+    private Polygon format;
     private System.Drawing.SizeF size = System.Drawing.SizeF.Empty;
     private System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
 
@@ -96,11 +96,11 @@ internal class ShapeNode2 : DrawableElement {
         return imageData;
     }
 
-    internal PointPolygon Format() {
+    internal Polygon Format() {
         return format;
     }
 
-    internal void Format(PointPolygon value) {
+    internal void Format(Polygon value) {
         format = value;
     }
 

@@ -271,7 +271,7 @@ internal partial class TableLayoutEngine : LayoutBase
     private double GetColumnOffset(int rowIndex, int cellIndex)
     {
         // If the first row needs more grid columns than the grid has, no offset can be worked out.
-        if (qbe.Rows[0].ala() + 1 > qbe.TableGrid.Count)
+        if (qbe.Rows[0].GetGridColumnCount() + 1 > qbe.TableGrid.Count)
         {
             return 0d;
         }
@@ -378,7 +378,7 @@ internal partial class TableLayoutEngine : LayoutBase
         LayoutElement row = DocumentLayout.slk()[rowIndex];
         bool isHeader = (row.skh() as TableRow).IsHeader;
         // This walks upward through the laid-out rows. It returns true once an earlier row has too
-        // few cells to reach this column, or once a matching cell passes the IsLastRow check and the
+        // few cells to reach this column, or once a matching cell passes the IsVerticalMergeStart check and the
         // header flag agrees with this row's.
         while (current > 0)
         {
@@ -390,7 +390,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 return true;
             }
 
-            if ((previous.slk()[column].skh().GetLayoutInfo() as CellLayout).IsLastRow() && isHeader == previousIsHeader)
+            if ((previous.slk()[column].skh().GetLayoutInfo() as CellLayout).IsVerticalMergeStart && isHeader == previousIsHeader)
             {
                 return true;
             }

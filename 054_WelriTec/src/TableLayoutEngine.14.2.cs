@@ -189,22 +189,22 @@ internal partial class TableLayoutEngine : LayoutBase
                                         && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.Behind
                                         && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        minWidth = eiq().rqj(wrapper.umz() as ShapeGroup2).Width;
+                                        minWidth = eiq().MeasureObject(wrapper.umz() as ShapeGroup2).Width;
                                     }
                                 }
                                 else if (paragraph.WidgetCollection[0] is ShapeGroup2)
                                 {
                                     ShapeGroup2 shape = paragraph.WidgetCollection[0] as ShapeGroup2;
 
-                                    if (shape.erk() != WelriTec.Documents.TextWrappingStyle.Behind
-                                        && shape.erk() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    if (shape.WrapStyle() != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && shape.WrapStyle() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        minWidth = eiq().rqj(shape).Width;
+                                        minWidth = eiq().MeasureObject(shape).Width;
                                     }
                                 }
-                                else if (paragraph.WidgetCollection[0] is LayoutItem)
+                                else if (paragraph.WidgetCollection[0] is DocElement)
                                 {
-                                    minWidth = (paragraph.WidgetCollection[0] as LayoutItem).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                    minWidth = (paragraph.WidgetCollection[0] as DocElement).__nd4735e3a265e16eee03f5971(eiq()).Width;
                                 }
 
                                 float contentWidth = 0f;
@@ -233,7 +233,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                         }
                                         else if (lineItem is ShapeGroup2)
                                         {
-                                            lineWidth = eiq().rqj(lineItem as ShapeGroup2).Width;
+                                            lineWidth = eiq().MeasureObject(lineItem as ShapeGroup2).Width;
                                         }
                                     }
 

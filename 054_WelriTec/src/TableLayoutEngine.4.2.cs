@@ -188,7 +188,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
             }
 
-            if (qaw.IsFitted())
+            if (qaw.EndsWithBreak())
             {
                 // Only a row with rows after it needs a resume point; the last row ends with a
                 // plain break.
@@ -288,9 +288,9 @@ internal partial class TableLayoutEngine : LayoutBase
 
             if (floating)
             {
-                // Removing before adding keeps each item registered once.
-                eje().GetFloatingItems().RemoveFloatingItem(child);
-                eje().GetFloatingItems().AddFloatingItem(child);
+                // The item is taken off both floating lists of the page (behind and in front).
+                eje().GetActiveItem().RemovePending(child);
+                eje().GetActiveItem().Detach(child);
             }
             else
             {

@@ -59,12 +59,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
             }
 
-            if (cell.Colspan > 1 && bounds.Width != cellWidth)
+            if (cell.GridSpan > 1 && bounds.Width != cellWidth)
             {
                 bounds.Width = cellWidth;
             }
             else if (element.skh() is LayoutSlice
-                && (bounds.Width < cellWidth || (bounds.Width > cellWidth && cell.Colspan > 1)))
+                && (bounds.Width < cellWidth || (bounds.Width > cellWidth && cell.GridSpan > 1)))
             {
                 bounds.Width = cellWidth;
             }

@@ -137,6 +137,7 @@ internal abstract class ShapeLayoutBase
     #endregion
 }
 #endif
+#if WELRITEC_INFINITELINE // InfiniteLine: a second rendering of Line2 (Line2.2.cs, built: slope/intercept line, CreateUnitStep, TryGetIntersection), named by nothing built (WT235 S28)
 internal class InfiniteLine
 {
     private float slope = 0;
@@ -365,6 +366,7 @@ internal class InfiniteLine
     }
     #endregion
 }
+#endif
 internal class BezierMath
 {
     #region 双方程

@@ -26,9 +26,9 @@ internal class LineLayout
 
 	private PointF rightmost;
 
-	private LineSegment2 bottomLeftLine;
+	private Line2 bottomLeftLine;
 
-	private LineSegment2 rightmostLine;
+	private Line2 rightmostLine;
 
 	/// <summary>
 	/// Polygons with fewer than four vertices are left untouched; there is no hidden run to
@@ -69,8 +69,8 @@ internal class LineLayout
 		this.runs = new ArrayList();
 		this.bottomLeft = this.polygon.GetVertex(this.polygon.MinXIndex).GetPoint();
 		this.rightmost = this.polygon.GetVertex(this.polygon.MaxXIndex).GetPoint();
-		this.bottomLeftLine = LineSegment2.Create(this.bottomLeft, false);
-		this.rightmostLine = LineSegment2.Create(this.rightmost, false);
+		this.bottomLeftLine = Line2.CreateUnitStep(this.bottomLeft, false);
+		this.rightmostLine = Line2.CreateUnitStep(this.rightmost, false);
 	}
 
 	private void ScanEdges()
@@ -197,17 +197,17 @@ internal class LineLayout
 		return num;
 	}
 
-	private static bool IsBlocked(PointF A_0, int A_1, Segment2[] A_2, LineSegment2 A_3)
+	private static bool IsBlocked(PointF A_0, int A_1, Segment2[] A_2, Line2 A_3)
 	{
 		// A vertex is blocked when the segment from it to the reference line crosses an edge other
 		// than its own neighbours.
-		LineSegment2 a = LineSegment2.Create(A_0, true);
+		Line2 a = Line2.CreateUnitStep(A_0, true);
 		PointF[] array = new PointF[1]
 		{
 			PointF.Empty
 		};
 		PointF[] array2 = array;
-		if (!LineSegment2.Intersect(A_3, a, array2, true))
+		if (!Line2.TryGetIntersection(A_3, a, array2, true))
 		{
 			return false;
 		}
@@ -303,7 +303,7 @@ internal class LineLayout
 		PointF pointF4 = A_0.BottomRight();
 		// A level run gets no projected point; OffsetY is raised instead, so later shifts count no
 		// inserted vertex.
-		if (PointMath.AreEqual(pointF3.Y, pointF4.Y))
+		if (GeometryHelper2.AreEqual(pointF3.Y, pointF4.Y))
 		{
 			A_0.SetOffsetY(A_0.OffsetY() + 1);
 			return;
@@ -312,16 +312,16 @@ internal class LineLayout
 		// BottomRight.
 		bool flag = (A_0.TopLeft().X < A_0.BottomRight().X) ? A_0.IsActive() : (!A_0.IsActive());
 		PointF pointF = flag ? A_0.TopLeft() : A_0.BottomRight();
-		LineSegment2 a3 = LineSegment2.Create(pointF, true);
+		Line2 a3 = Line2.CreateUnitStep(pointF, true);
 		PointF pointF5 = flag ? A_0.BottomLeft() : A_0.TopRight();
 		PointF point = flag ? A_0.BottomRight() : A_0.TopLeft();
-		LineSegment2 a = new LineSegment2(pointF5, point);
+		Line2 a = new Line2(pointF5, point);
 		PointF[] array = new PointF[1]
 		{
 			PointF.Empty
 		};
 		PointF[] array2 = array;
-		LineSegment2.IntersectLines(a3, a, array2);
+		Line2.GetIntersectionPoint(a3, a, array2);
 		// The single projected intersection replaces all removed vertices.
 		this.polygon.Insert(num, new WrapVertex(array2[0]));
 	}

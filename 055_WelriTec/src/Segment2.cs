@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class Segment2 : LineSegment2
+internal class Segment2 : Line2
 {
     private readonly PointF start;
 
@@ -13,12 +13,12 @@ internal class Segment2 : LineSegment2
     {
         this.start = start;
         this.end = end;
-        length = PointMath.ᜁ(this.start, this.end);
+        length = GeometryHelper2.Distance(this.start, this.end);
     }
 
     internal float Length()
     {
-        return PointMath.ᜁ(start, end);
+        return GeometryHelper2.Distance(start, end);
     }
 
     internal PointF Start()
@@ -33,20 +33,20 @@ internal class Segment2 : LineSegment2
 
     internal bool ContainsPoint(PointF point)
     {
-        if (PointMath.ᜀ(start, point))
+        if (GeometryHelper2.AreEqual(start, point))
             return true;
-        if (PointMath.ᜀ(end, point))
+        if (GeometryHelper2.AreEqual(end, point))
             return true;
-        if (!ᜁ(point))
+        if (!IsPointAbove(point))
             return false;
-        float distance = PointMath.ᜁ(start, point);
+        float distance = GeometryHelper2.Distance(start, point);
         // A point on the far side of start can still lie within length of it, so the sign test
         // below must also pass.
         if (distance > length)
             return false;
         // Compare the sign of end and of point relative to start on one axis, so only points in
         // start's direction toward end are accepted.
-        if (ᜃ())
+        if (IsVertical)
             return end.Y - start.Y > 0f == point.Y - start.Y > 0f;
         return end.X - start.X > 0f == point.X - start.X > 0f;
     }
@@ -62,23 +62,23 @@ internal class Segment2 : LineSegment2
             return PointF.Empty;
         if (distance == 0f)
             return Start();
-        if (PointMath.ᜀ(distance, segmentLength))
+        if (GeometryHelper2.AreEqual(distance, segmentLength))
             return End();
 
         // When reversed, the step from Start is negated so that, for example, distance 3 on a
         // piece running from X=10 to X=4 is taken toward X=4.
         bool reversed = false;
-        if (ᜄ() >= 0f && Start().X > End().X)
+        if (Slope >= 0f && Start().X > End().X)
             reversed = true;
-        else if (ᜄ() < 0f && Start().X < End().X)
+        else if (Slope < 0f && Start().X < End().X)
             reversed = true;
-        else if (ᜃ() && Start().Y > End().Y)
+        else if (IsVertical && Start().Y > End().Y)
             reversed = true;
 
         PointF[] result = new PointF[1];
         result[0] = PointF.Empty;
         int direction = reversed ? -1 : 1;
-        ᜀ(Start(), distance * direction, result);
+        GetOffsetPoint(Start(), distance * direction, result);
         return result[0];
     }
 
@@ -86,7 +86,7 @@ internal class Segment2 : LineSegment2
     {
         // points must have at least one element; points[0] receives the candidate crossing, which
         // must then lie within both pieces.
-        if (!LineSegment2.ᜀ(first, second, points, flag))
+        if (!Line2.TryGetIntersection(first, second, points, flag))
             return false;
         if (!first.ContainsPoint(points[0]))
             return false;
@@ -95,10 +95,10 @@ internal class Segment2 : LineSegment2
         return true;
     }
 
-    internal static bool Intersects(Segment2 first, LineSegment2 second, PointF[] points, bool flag)
+    internal static bool Intersects(Segment2 first, Line2 second, PointF[] points, bool flag)
     {
         // Only first's extent is checked here; second is not limited to its end points.
-        if (!LineSegment2.ᜀ(first, second, points, flag))
+        if (!Line2.TryGetIntersection(first, second, points, flag))
             return false;
         if (!first.ContainsPoint(points[0]))
             return false;
@@ -107,7 +107,7 @@ internal class Segment2 : LineSegment2
 
     internal static bool Intersects(Segment2 first, Segment2 second, PointF[] points)
     {
-        if (!LineSegment2.ᜀ(first, second, points))
+        if (!Line2.TryGetIntersection(first, second, points))
             return false;
         if (!first.ContainsPoint(points[0]))
             return false;

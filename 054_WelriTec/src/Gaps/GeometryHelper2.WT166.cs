@@ -5,7 +5,7 @@
 using System;
 using System.Drawing;
 
-internal class GeometryHelper2
+internal partial class GeometryHelper2
 {
 	internal static bool AreEqual(float first, float second)
 	{

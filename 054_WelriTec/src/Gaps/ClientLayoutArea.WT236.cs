@@ -1,0 +1,13 @@
+// Written from its callers (LayoutBase.SetClientArea, for TableLayoutEngine.4.2) for WT236 (session 28): the area of 055
+// LayoutArea.2 (rect, orgirect, ownerBase): the given client area is the original and client area, the bounds its active part.
+using System.Drawing;
+
+internal partial class ClientLayoutArea
+{
+	internal ClientLayoutArea(RectangleF rect, RectangleF clientBounds)
+	{
+		m_originalBounds = clientBounds;
+		m_currentBounds = clientBounds;
+		m_bounds = rect;
+	}
+}
