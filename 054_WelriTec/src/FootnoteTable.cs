@@ -62,14 +62,14 @@ internal partial class FootnoteTable
 		}
 	}
 
-	internal NoteReference GetNoteReference(int cpOffset)
+	internal FlaggedIntRange GetNoteReference(int cpOffset)
 	{
 		int num = references.dmu(cpOffset);
 		if (num < 0)
 		{
 			return null;
 		}
-		return new NoteReference(positions.dnf(num), positions.dnf(num + 1), references[num].Value);
+		return new FlaggedIntRange(positions.dnf(num), positions.dnf(num + 1), references[num].Value);
 	}
 
 	internal void SetAutoNumbered(int cp, bool automatic)
@@ -90,13 +90,13 @@ internal partial class FootnoteTable
 		positions.dnb(offset);
 	}
 
-	internal static ContainerKind GetNumberFormat(FootnoteType type)
+	internal static WelriTec.Documents.Converters.BinaryDoc.SubDocumentType GetNumberFormat(FootnoteType type)
 	{
 		if (type != FootnoteType.Footnote)
 		{
-			return ContainerKind.lkt;
+			return WelriTec.Documents.Converters.BinaryDoc.SubDocumentType.Endnote;
 		}
-		return ContainerKind.lku;
+		return WelriTec.Documents.Converters.BinaryDoc.SubDocumentType.Footnote;
 	}
 
 	internal FootnoteType NoteType

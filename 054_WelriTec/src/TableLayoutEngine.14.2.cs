@@ -163,7 +163,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                 if (firstRange != null)
                                 {
                                     if (isHorizontalText)
-                                        minWidth = ((LayoutItem)firstRange).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                        minWidth = ((ISplittable)firstRange).Measure(eiq()).Width;
                                 }
                                 else if (paragraph.WidgetCollection[0] is WelriTec.Fields.DocPicture)
                                 {
@@ -220,7 +220,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                     {
                                         if (lineItem is WelriTec.Fields.TextRange)
                                         {
-                                            lineWidth += (lineItem as LayoutItem).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                            lineWidth += (lineItem as ISplittable).Measure(eiq()).Width;
                                             maxWordWidth = System.Math.Max(maxWordWidth, eiq().MeasureText(lineItem as WelriTec.Fields.TextRange, Spire.CompoundFile.Doc.ClipboardData.b("", 5)).Width);
                                         }
                                         else if (lineItem is WelriTec.Fields.DocPicture)

@@ -2,7 +2,7 @@ using System;
 
 using WelriTec;
 
-internal class TableLayoutEngine : LayoutBase
+internal partial class TableLayoutEngine : LayoutBase
 {
 	private void LayoutCellWidths(Table table, LayoutStateScope layoutState, float width, float availableWidth)
 	{
@@ -15,22 +15,22 @@ internal class TableLayoutEngine : LayoutBase
 			throw new NullReferenceException();
 		}
 
-		if (table.PreferredTableWidth.bij() != FtsWidth.Point)
+		if (table.PreferredTableWidth.GetWidthType() != FtsWidth.Point)
 		{
 			availableWidth = (float)Math.Round(availableWidth + table.TableFormat.Paddings.PaddingWidth, 2);
 		}
 		width = (float)Math.Round(width, 2);
 
-		if (layoutState.qdk() <= 0 || layoutState.qdk() != table.Rows.Count)
+		if (layoutState.RowCount() <= 0 || layoutState.RowCount() != table.Rows.Count)
 			return;
 
 		float scale = 1;
-		if (layoutState.qdh() && !layoutState.qdu())
+		if (layoutState.WidthSpecified() && !layoutState.IsSealed())
 		{
 			width = (float)Math.Round(width, 2);
-			layoutState.qec(width);
-			float maxLayoutWidthOfTable = (float)Math.Round(layoutState.qdy(), 2);
-			FtsWidth t = table.PreferredTableWidth.bij();
+			layoutState.LayoutWidth(width);
+			float maxLayoutWidthOfTable = (float)Math.Round(layoutState.TotalWidth(), 2);
+			FtsWidth t = table.PreferredTableWidth.GetWidthType();
 			switch (t)
 			{
 				case FtsWidth.Auto:
@@ -59,7 +59,7 @@ internal class TableLayoutEngine : LayoutBase
 					break;
 			}
 
-			if ((table.PreferredTableWidth.bij() != FtsWidth.Point && !table.GrowAuotFit && width > availableWidth)
+			if ((table.PreferredTableWidth.GetWidthType() != FtsWidth.Point && !table.GrowAuotFit && width > availableWidth)
 				|| (table.TableFormat.LayoutType == LayoutType.AutoFit && table.IsInCell && width > availableWidth))
 			{
 				scale = availableWidth / width;
@@ -67,40 +67,40 @@ internal class TableLayoutEngine : LayoutBase
 		}
 		else
 		{
-			if (layoutState.qdi())
+			if (layoutState.MergeAllowed())
 			{
-				layoutState.qed(width);
+				layoutState.ArrangeWidths(width);
 			}
-			else if (layoutState.qdm())
+			else if (layoutState.HasUnresolvedColumn())
 			{
-				layoutState.qee(width);
+				layoutState.LayoutTable(width);
 			}
 			else
 			{
-				layoutState.qeg();
+				layoutState.AutoFitColumns();
 			}
 
-			layoutState.qec(width);
-			float maxLayoutWidthOfTable = (float)Math.Round(layoutState.qdy(), 2);
-			if (table.PreferredTableWidth.bij() != FtsWidth.Auto && width > 0 && maxLayoutWidthOfTable > 0 && width != maxLayoutWidthOfTable)
+			layoutState.LayoutWidth(width);
+			float maxLayoutWidthOfTable = (float)Math.Round(layoutState.TotalWidth(), 2);
+			if (table.PreferredTableWidth.GetWidthType() != FtsWidth.Auto && width > 0 && maxLayoutWidthOfTable > 0 && width != maxLayoutWidthOfTable)
 			{
-				layoutState.qdw(width);
+				layoutState.ScaleColumns(width);
 			}
-			else if (table.PreferredTableWidth.bij() == FtsWidth.Auto && width > 0 && maxLayoutWidthOfTable > 0
+			else if (table.PreferredTableWidth.GetWidthType() == FtsWidth.Auto && width > 0 && maxLayoutWidthOfTable > 0
 				&& !table.GrowAuotFit && maxLayoutWidthOfTable - availableWidth > 1)
 			{
-				layoutState.qdw(availableWidth);
+				layoutState.ScaleColumns(availableWidth);
 			}
 
 			scale = 1;
-			if (layoutState.qdj() && !layoutState.qdp() && layoutState.qdq())
+			if (layoutState.SplitAllowed() && !layoutState.ConsistentCellCount() && layoutState.UniformRowWidth())
 			{
-				layoutState.qeq();
+				layoutState.ApplyRowSpans();
 			}
 
-			layoutState.qec(width);
-			float currentWidth = layoutState.qdy();
-			if (table.PreferredWidth.Type == WidthType.Auto && currentWidth != width && currentWidth <= availableWidth)
+			layoutState.LayoutWidth(width);
+			float currentWidth = layoutState.TotalWidth();
+			if (table.PreferredTableWidth.GetWidthType() == FtsWidth.Auto && currentWidth != width && currentWidth <= availableWidth)
 			{
 				table.LayoutWidth = currentWidth;
 			}
@@ -110,9 +110,9 @@ internal class TableLayoutEngine : LayoutBase
 			}
 		}
 
-		for (int r = 0; r < layoutState.qdk(); r++)
+		for (int r = 0; r < layoutState.RowCount(); r++)
 		{
-			CellCollection cells = layoutState.qee(r);
+			LayoutCellCollection cells = layoutState.RowAt(r);
 			int startCol = 0;
 			int cellIndex = 0;
 			int? leftIndent = cells.GetLeftIndent();
@@ -123,29 +123,29 @@ internal class TableLayoutEngine : LayoutBase
 
 			for (int i = 0; i < cells.GetCount(); i++)
 			{
-				Cell cell = cells.FindCell(i);
-				if (cell.qhb())
+				LayoutGridCell cell = cells.FindCell(i);
+				if (cell.IsContinued())
 				{
 					continue;
 				}
 
 				float cellWidth = 0;
-				int columnCount = layoutState.qdo().Count;
-				int lastColumn = layoutState.qeb();
+				int columnCount = layoutState.ColumnBoundaries().Count;
+				int lastColumn = layoutState.MaxRowCells();
 				if (columnCount > 1 && lastColumn == columnCount - 1)
 				{
-					cellWidth = layoutState.qec(startCol + cellIndex, cell);
-					startCol += cell.qhc() - 1;
+					cellWidth = layoutState.GetSpanWidth(startCol + cellIndex, cell);
+					startCol += cell.GetSpan() - 1;
 				}
-				else if (cell.qhc() <= 1)
+				else if (cell.GetSpan() <= 1)
 				{
-					cellWidth = layoutState.qeh(cell.qhe());
+					cellWidth = layoutState.GetColumnWidth(cell.GetColumnIndex());
 				}
 				else
 				{
-					for (int col = cell.qhe(); col < cell.qhc() + cell.qhe(); col++)
+					for (int col = cell.GetColumnIndex(); col < cell.GetSpan() + cell.GetColumnIndex(); col++)
 					{
-						cellWidth += layoutState.qeh(col);
+						cellWidth += layoutState.GetColumnWidth(col);
 					}
 				}
 
@@ -166,31 +166,31 @@ internal class TableLayoutEngine : LayoutBase
 			throw new NullReferenceException();
 		}
 
-		if (table.PreferredTableWidth.bij() != FtsWidth.Point)
+		if (table.PreferredTableWidth.GetWidthType() != FtsWidth.Point)
 		{
 			availableWidth = (float)Math.Round(availableWidth + table.TableFormat.Paddings.PaddingWidth, 2);
 		}
 		width = (float)Math.Round(width, 2);
 
-		if (layoutState.qdk() <= 0)
+		if (layoutState.RowCount() <= 0)
 			return;
 
-		layoutState.qec(width);
+		layoutState.LayoutWidth(width);
 		float scale = 1;
-		if ((table.PreferredTableWidth.bij() == FtsWidth.Point || table.PreferredTableWidth.bij() == FtsWidth.Percentage)
-			&& width != layoutState.qdy())
+		if ((table.PreferredTableWidth.GetWidthType() == FtsWidth.Point || table.PreferredTableWidth.GetWidthType() == FtsWidth.Percentage)
+			&& width != layoutState.TotalWidth())
 		{
-			scale = width / layoutState.qdy();
+			scale = width / layoutState.TotalWidth();
 		}
 
-		if (table.PreferredWidth.Type == WidthType.Auto && layoutState.qdy() != width)
+		if (table.PreferredTableWidth.GetWidthType() == FtsWidth.Auto && layoutState.TotalWidth() != width)
 		{
-			table.LayoutWidth = layoutState.qdy();
+			table.LayoutWidth = layoutState.TotalWidth();
 		}
 
-		for (int r = 0; r < layoutState.qdk(); r++)
+		for (int r = 0; r < layoutState.RowCount(); r++)
 		{
-			CellCollection cells = layoutState.qee(r);
+			LayoutCellCollection cells = layoutState.RowAt(r);
 			int startCol = 0;
 			int cellIndex = 0;
 			int? leftIndent = cells.GetLeftIndent();
@@ -201,29 +201,29 @@ internal class TableLayoutEngine : LayoutBase
 
 			for (int i = 0; i < cells.GetCount(); i++)
 			{
-				Cell cell = cells.FindCell(i);
-				if (cell.qhb())
+				LayoutGridCell cell = cells.FindCell(i);
+				if (cell.IsContinued())
 				{
 					continue;
 				}
 
 				float cellWidth = 0;
-				int columnCount = layoutState.qdo().Count;
-				int lastColumn = layoutState.qeb();
+				int columnCount = layoutState.ColumnBoundaries().Count;
+				int lastColumn = layoutState.MaxRowCells();
 				if (columnCount > 1 && lastColumn == columnCount - 1)
 				{
-					cellWidth = layoutState.qec(startCol + cellIndex, cell);
-					startCol += cell.qhc() - 1;
+					cellWidth = layoutState.GetSpanWidth(startCol + cellIndex, cell);
+					startCol += cell.GetSpan() - 1;
 				}
-				else if (cell.qhc() <= 1)
+				else if (cell.GetSpan() <= 1)
 				{
-					cellWidth = layoutState.qeh(cell.qhe());
+					cellWidth = layoutState.GetColumnWidth(cell.GetColumnIndex());
 				}
 				else
 				{
-					for (int col = cell.qhe(); col < cell.qhc() + cell.qhe(); col++)
+					for (int col = cell.GetColumnIndex(); col < cell.GetSpan() + cell.GetColumnIndex(); col++)
 					{
-						cellWidth += layoutState.qeh(col);
+						cellWidth += layoutState.GetColumnWidth(col);
 					}
 				}
 

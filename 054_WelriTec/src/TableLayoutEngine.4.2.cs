@@ -40,7 +40,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     area.Width = area.Width - gridAfter / 20f;
                 }
                 ApplyCellSpacingInset(ref area);
-                SetClientArea(area, LayoutMetrics.GetBounds());
+                SetClientArea(area, LayoutMetrics.GetClientArea());
             }
         }
 
@@ -60,7 +60,7 @@ internal partial class TableLayoutEngine : LayoutBase
             // A cell taller than the remaining space is marked not fitted, unless the space is
             // already a full page (it would never fit anywhere) or the table is a frame.
             if (cellBounds.GetHeight() > available.Height
-                && available.Height != LayoutMetrics.GetBounds().Height
+                && available.Height != LayoutMetrics.GetClientArea().Height
                 && !CurrentTable.IsFrame)
             {
                 (((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as TableCell.CellLayoutFlags).SetFitted(false);
@@ -68,7 +68,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
             else
             {
-                LayoutRowCells(layout, cellBounds.GetBounds());
+                LayoutRowCells(layout, cellBounds.GetClientArea());
                 DispatchLayout(layout);
             }
 

@@ -278,6 +278,7 @@ internal class OfficeMathParagraph : MathObjectBase
 #endregion
 
 #region RecordEntryList
+#if WELRITEC_UNUSED_RECORDENTRYLIST // RecordEntryList: the 0xFFFF/Int32-count list of reader-built records (Write(writer, index)), a repeat of SectionTable (Spire.cs); its element is no built RecordEntry (the 054 RecordEntry.cs ByteBlock has neither member; the shape is StructuredTagRecord's, out), its StreamRange is DataSection; named by no file (WT239 S28)
 internal class RecordEntryList : IEnumerable
 {
     private readonly ArrayList entries = new ArrayList();
@@ -345,6 +346,7 @@ internal class RecordEntryList : IEnumerable
         }
     }
 }
+#endif
 #endregion
 
 #region CaseInsensitiveList

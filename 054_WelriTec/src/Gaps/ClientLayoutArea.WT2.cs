@@ -206,6 +206,8 @@ internal partial class ClientLayoutArea
 		return hur(size);
 	}
 
+	// The active area for ColumnBalancer.7.3 and TextMeasurer; the table layouter (TableLayoutEngine.4.2) reads the whole
+	// client area there (GetClientArea), as its twins TableCellLayout.3 (CurrentBounds) and 055 TableLayouter (ᜈ) do.
 	internal RectangleF GetBounds()
 	{
 		return m_bounds;
