@@ -80,9 +80,9 @@ internal class AmPmToken2 : FormatPart
             throw new ArgumentNullException(format);
         }
         CultureInfo currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        int num = new PercentPart().TryParse(format, 0);
+        int num = new HourFormatter().Parse(format, 0);
         int num2 = new MinuteToken().Parse(format, num);
-        int num3 = new DigitPlaceholderPart().TryParse(format, num2);
+        int num3 = new DigitPlaceholderPart().Parse(format, num2);
         bool flag = num != 0 || num2 != 0 || num3 != 0;
         if (!flag)
         {

@@ -4,6 +4,7 @@ using System.IO;
 
 internal class BinarySerializer
 {
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over SheetRow, the text store of the shape CellStyle9 (out, project file); called by no file
 	/// <summary>
 	/// Reads a flag byte, a string, then, if bit 0 is set, a run count and 4-byte runs (start,
 	/// style index).
@@ -45,6 +46,7 @@ internal class BinarySerializer
 			position += 4;
 		}
 	}
+#endif
 
 	internal static CellRange7 ReadBounds(byte[] data, int offset)
 	{

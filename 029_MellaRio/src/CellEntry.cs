@@ -615,17 +615,17 @@ internal class CellEntry
 		SheetContext context = owner.Host;
 		if(owner.Count == 1)
 		{
-			context.ApplyKind(value);
+			context.ChartKind = value;
 			return;
 		}
 		if(ShapeCollection2.IsFormType(value))
 		{
-			context.ApplyKind(value);
+			context.ChartKind = value;
 			return;
 		}
-		if(ShapeCollection2.IsFormType(context.GetSharedKind()))
+		if(ShapeCollection2.IsFormType(context.ChartKind))
 		{
-			context.ApplyKind(value);
+			context.ChartKind = value;
 			return;
 		}
 		if(ShapeCollection2.IsTextBox(value))
@@ -1388,15 +1388,15 @@ internal class CellEntry
 	{
 		get
 		{
-			PageCollection pages = SheetRows().Host.GetValueStore().GetPages();
+			PageCollection pages = SheetRows().Host.BinaryPart.Items;
 			return pages.GetOrAdd(IndexOfSelf);
 		}
 	}
 	internal CellRef PeekValueAt()
 	{
-		if(SheetRows().Host.GetValueStore().PeekPages() == null)
+		if(SheetRows().Host.BinaryPart.PeekItems() == null)
 			return null;
-		return SheetRows().Host.GetValueStore().GetPages().Find(IndexOfSelf);
+		return SheetRows().Host.BinaryPart.Items.Find(IndexOfSelf);
 	}
 
 	internal bool IsReadOnly

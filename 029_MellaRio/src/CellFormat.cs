@@ -2,7 +2,7 @@ internal class ChartFillFormat
 {
     private ChartItem chartItem;
     private TimedSwitch borders;
-    private CellStyle9 fonts;
+    private GlowFormat fonts;
     private CellStyle5 patterns;
     private CellFormat10 protection;
     private PresetShadowFormat alignment;
@@ -50,20 +50,20 @@ internal class ChartFillFormat
         return borders;
     }
 
-    internal CellStyle9 Fonts
+    internal GlowFormat Fonts
     {
         get
         {
             if (fonts == null)
             {
-                fonts = new CellStyle9(this);
+                fonts = new GlowFormat(this);
             }
             return fonts;
         }
         set { fonts = value; }
     }
 
-    internal CellStyle9 GetFonts()
+    internal GlowFormat GetFonts()
     {
         return fonts;
     }
@@ -162,7 +162,7 @@ internal class ChartFillFormat
         }
         if (other.fonts != null)
         {
-            fonts = new CellStyle9(this);
+            fonts = new GlowFormat(this);
             fonts.CopyFrom(other.fonts);
         }
         if (other.patterns != null)

@@ -131,7 +131,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         {
             PrepareFormat();
 
-            return formats[0].ajhx();
+            return formats[0].FormatType;
         }
     }
 
@@ -141,7 +141,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         {
             PrepareFormat();
 
-            return formats[0].ajhz();
+            return formats[0].IsMinuteMode;
         }
     }
 
@@ -151,7 +151,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         {
             PrepareFormat();
 
-            return formats[0].ajia();
+            return formats[0].HasDecimalPart;
         }
     }
 
@@ -161,7 +161,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         {
             PrepareFormat();
 
-            return formats[0].ajib();
+            return formats[0].HasThousandsSeparator;
         }
     }
 
@@ -172,7 +172,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         {
             PrepareFormat();
 
-            return formats[0].ajic();
+            return formats[0].DecimalPlaces;
         }
     }
 

@@ -1,6 +1,7 @@
 #pragma warning disable 1591
 internal partial class CellTokenMapper
 {
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file); called only by the out WorkbookNames.cs
     internal static bool ShouldSkipRecord(CellStyle9 record)
     {
         Element3 element;
@@ -46,6 +47,7 @@ internal partial class CellTokenMapper
         }
         return false;
     }
+#endif
 
     internal static string ToDisplayName(RepeatMode2 mode)
     {

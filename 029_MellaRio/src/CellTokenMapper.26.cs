@@ -324,6 +324,7 @@ internal partial class CellTokenMapper
 		return CellErrorValue.Nil;
 	}
 
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
 	internal static bool IsValidRecord(CellStyle9 style)
 	{
 		if (style.Source() == RecordKind.Value8)
@@ -336,6 +337,7 @@ internal partial class CellTokenMapper
 		}
 		return true;
 	}
+#endif
 
 	internal static string GetRecordName(CellErrorValue kind)
 	{

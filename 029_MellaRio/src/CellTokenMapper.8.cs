@@ -93,6 +93,7 @@ internal partial class CellTokenMapper
         }
         throw new RecordException(ErrorCode.AmsUnknownValue, string.Empty);
     }
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over the shape CellStyle9 (out, project file: constructed by no built file); called by no built file
     internal static string BuildRecordKey(CellStyle9 A_0)
     {
         Alignment5 value = A_0.Mode();
@@ -116,6 +117,7 @@ internal partial class CellTokenMapper
         A_0.Mode(value);
         return stringBuilder.ToString();
     }
+#endif
     internal static bool AreStylesEqual(SheetShape A_0, SheetShape A_1)
     {
         if (A_0.Placement() == A_1.Placement())

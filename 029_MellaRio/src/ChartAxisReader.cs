@@ -283,7 +283,7 @@ internal class ChartAxisReader
                     case Excel97To2007Mapping.Element.ShapeProperty:
                         XlsChartInterior interior = axis.FrameFormat.Interior as XlsChartInterior;
                         interior.UseDefaultFormat = false;
-                        FillFormat2 fill = axis.FrameFormat.Fill as FillFormat2;
+                        FillFormat4 fill = axis.FrameFormat.Fill as FillFormat4;
                         IChartFormat2 format = new ChartFormatSnapshot(axis.FrameFormat.Border as XlsChartBorder, interior, fill,
                             axis.ShadowProperties as ChartShadow, axis.FrameFormat.Format3D);
                         ShapeXmlReader.ReadRelatedContent(reader, format, holder, relations);

@@ -421,7 +421,7 @@ internal class ChartItem
 	/// <summary>
 	/// Reading this creates the fill part if it is absent.
 	/// </summary>
-	public CellStyle9 FillColor
+	public GlowFormat FillColor
 	{
 		get
 		{

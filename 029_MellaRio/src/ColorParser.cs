@@ -365,7 +365,7 @@ internal partial class ColorParser
         return null;
     }
 
-    private void Read(XmlTextReader reader, CellStyle9 style)
+    private void Read(XmlTextReader reader, GlowFormat style)
     {
         if (reader.HasAttributes)
         {

@@ -87,7 +87,9 @@ internal class DiagramShape : ElementBase
 
 	public Worksheet2 Sheet;
 
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: the source shape CellStyle9 (out, project file); set only by the out ShapeRenderer4.2.cs
 	public CellStyle9 Tag;
+#endif
 
 	public PointF Offset = PointF.Empty;
 

@@ -54,6 +54,7 @@ internal class ElementDescriptor
 		return result;
 	}
 
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over SheetRow, the text store of the shape CellStyle9 (out, project file); called only by the out ShapeXmlWriter4.cs
 	internal static ElementDescriptor Create(SheetRow A_0, Workbook3 A_1)
 	{
 		ElementDescriptor result = new ElementDescriptor();
@@ -69,7 +70,9 @@ internal class ElementDescriptor
 		result.Origin = A_0.Layout;
 		return result;
 	}
+#endif
 
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: over PageNode, a shape CellStyle9 subclass (out, project file); called only by the out ShapeXmlWriter4.cs
 	internal static ElementDescriptor Create(PageNode A_0, Workbook3 A_1)
 	{
 		// Delegates to the attribute-set factory, then marks the result deferred when a formula is
@@ -80,6 +83,7 @@ internal class ElementDescriptor
 		}
 		return result;
 	}
+#endif
 
 	internal static ElementDescriptor Create(ShapeFormat2 A_0, Workbook3 A_1)
 	{

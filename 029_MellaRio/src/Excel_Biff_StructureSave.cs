@@ -246,7 +246,7 @@ internal class BinaryPayload2
     #endregion
 }
 /// <exclude />
-internal partial class CellStyle9
+internal class GlowFormat
 {
     #region Fields
     private ChartFillFormat format;
@@ -256,7 +256,7 @@ internal partial class CellStyle9
     #endregion
 
     #region Constructors
-    internal CellStyle9(ChartFillFormat A_0)
+    internal GlowFormat(ChartFillFormat A_0)
     {
         format = A_0;
     }
@@ -426,7 +426,7 @@ internal partial class CellStyle9
 
     #endregion
 
-    internal void CopyFrom(CellStyle9 A_0)
+    internal void CopyFrom(GlowFormat A_0)
     {
         if (A_0.extraProps != null)
         {

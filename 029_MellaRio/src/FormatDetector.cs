@@ -679,10 +679,12 @@ internal partial class FormatDetector
 		}
 	}
 
+#if MELLARIO_COLORFLATTENER // session 28 MR198: named by nothing built; ColorFlattener.cs is out (see the project file).
 	public static Color[] GetThemeColors(Workbook2 workbook)
 	{
 		return ColorFlattener.ToColorArray(workbook);
 	}
+#endif
 
 	public static void ApplyBorderStyles(string name, int minCount, int maxCount, ExportFormat[] formats, ExportFormat returnFormat)
 	{

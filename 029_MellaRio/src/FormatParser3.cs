@@ -17,7 +17,7 @@ internal class FormatParser3 : XlsObject
         parsers.Add(new YearToken());
         parsers.Add(new MonthFormatToken());
         parsers.Add(new DayFormatToken());
-        parsers.Add(new PercentPart());
+        parsers.Add(new HourFormatter());
         parsers.Add(new Hour24FormatToken());
         parsers.Add(new MinuteToken());
         parsers.Add(new MinuteFormatter());

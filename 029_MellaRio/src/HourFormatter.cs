@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.FormatParser.FormatTokens;
 
-internal class HourFormatter : FormatToken2
+internal class HourFormatter : FormatPart
 {
     #region Constructors
 
@@ -33,12 +33,12 @@ internal class HourFormatter : FormatToken2
     #region Methods
 
 
-    public override int TryParse(string formatString, int iStartPos)
+    public override int Parse(string formatString, int iStartPos)
     {
-        return TryParse(HourRegex, formatString, iStartPos);
+        return Match(HourRegex, formatString, iStartPos);
     }
 
-    public override string ApplyFormat(ref double value, bool showHidden, CultureInfo culture, NumberFormatter3 section)
+    public override string ApplyFormat(ref double value, bool showHidden, CultureInfo culture, NumberFormat2 section)
     {
         DateTime date = DateTime.FromOADate(value);
         int hour = date.Hour;
@@ -47,7 +47,7 @@ internal class HourFormatter : FormatToken2
             if (hour > 12)
                 hour -= 12;
         }
-        if (fbo.Length > 1)
+        if (Text.Length > 1)
             return hour.ToString(CellsColor.b("", 2));
         return hour.ToString();
     }

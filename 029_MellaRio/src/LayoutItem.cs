@@ -36,7 +36,9 @@ internal class LayoutItem : ElementBase {
     public bool renderAsSheet;
     public bool isEdited;
     public Worksheet2 renderer;
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: a shape CellStyle9 (out, project file); read and set by no file
     public CellStyle9 cellStyle;
+#endif
     /// <summary>
     /// One flag covers both drawBounds and layoutBounds. Whichever is computed first marks both
     /// ready.

@@ -116,7 +116,7 @@ internal class ShapeFormat {
             }
             if (format.effectFormat != null)
             {
-                effectFormat = new StyleFormat(sheet.ParentSheet(), this, ConnectorKind.Interior);
+                effectFormat = new StyleFormat(sheet.ParentSheet(), this, ConnectorKind.Shape);
                 effectFormat.CopyAll(format.effectFormat);
             }
         }
@@ -253,7 +253,7 @@ internal class ShapeFormat {
         internal StyleFormat EffectFormat()
         {
             if (effectFormat == null)
-                effectFormat = new StyleFormat(sheet.ParentSheet(), this, ConnectorKind.Interior);
+                effectFormat = new StyleFormat(sheet.ParentSheet(), this, ConnectorKind.Shape);
             return effectFormat;
         }
         internal object Owner()

@@ -258,6 +258,7 @@ internal abstract class EncryptedRecordBase : RawDataRecord, ICloneable
     }
 }
 
+#if MELLARIO_FORMATPARTBASE_TOKENS // session 28 MR200: the FormatPartBase renderings of YearToken, MinuteToken and MilliSecondToken, named only by the out NumberFormatParser.cs.
 internal class YearFormatPart : FormatPartBase
 {
     // Fields
@@ -442,3 +443,4 @@ internal class MillisecondFormatPart : FormatPartBase
         }
     }
 }
+#endif

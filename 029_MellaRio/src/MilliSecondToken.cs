@@ -12,6 +12,13 @@ internal class MilliSecondToken : FormatPart
     {
     }
 
+    // Not read from the format text: NumberFormat2 joins the decimal point and the zeros after the seconds into this
+    // token (SetToken), so at any position it takes nothing.
+    public override int Parse(string format, int index)
+    {
+        return index;
+    }
+
     public override string ApplyFormat(ref double value, bool showHiddenSymbols, CultureInfo culture, NumberFormat2 section)
     {
         DateTime dateTime;

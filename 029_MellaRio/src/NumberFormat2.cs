@@ -199,9 +199,9 @@ internal class NumberFormat2 : XlsObject
             {
                 case TokenType.AmPm:
                     {
-                        PercentPart hour = GetTokenGroup(i);
+                        HourFormatter hour = GetTokenGroup(i);
                         if (hour != null)
-                            hour.SetAmPm(true);
+                            hour.IsTwelveHour = true;
                         break;
                     }
                 case TokenType.Condition:
@@ -275,7 +275,7 @@ internal class NumberFormat2 : XlsObject
     /// <summary>
     /// Searches backwards (wrapping around) for the hour token that belongs to the given position.
     /// </summary>
-    public PercentPart GetTokenGroup(int index)
+    public HourFormatter GetTokenGroup(int index)
     {
         int i = index;
         while (true)
@@ -286,7 +286,7 @@ internal class NumberFormat2 : XlsObject
 
             FormatPart token = TokenAt(i);
             if (token.TokenType == TokenType.Hour)
-                return (PercentPart)token;
+                return (HourFormatter)token;
             if (i == index)
                 return null;
         }

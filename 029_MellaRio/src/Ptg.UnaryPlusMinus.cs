@@ -35,7 +35,7 @@ internal class StringOperandToken : OperatorNode
                 StringValue value = node.Lookup(context);
                 if (value == null)
                 {
-                    return ErrorPtg.DefaultError;
+                    return ErrorPtg.ValueError;
                 }
                 left = value.Text();
             }
@@ -55,7 +55,7 @@ internal class StringOperandToken : OperatorNode
                 StringValue value = node.Lookup(context);
                 if (value == null)
                 {
-                    return ErrorPtg.DefaultError;
+                    return ErrorPtg.ValueError;
                 }
                 right = value.Text();
             }

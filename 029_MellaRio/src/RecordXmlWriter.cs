@@ -523,7 +523,7 @@ internal class RecordXmlWriter
         return (int)value;
     }
 
-    private void WriteGlow(XmlTextWriter writer, CellStyle9 glow)
+    private void WriteGlow(XmlTextWriter writer, GlowFormat glow)
     {
         if (!glow.HasTint())
         {

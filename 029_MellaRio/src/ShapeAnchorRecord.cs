@@ -24,7 +24,7 @@ internal class ShapeAnchorRecord : PacketBase {
 	}
 	internal void WritePosition(ViewNode node) {
 		if (node.GetBottom() + node.GetRight() == 0) {
-			node.GetEnvironment().Refresh(false, false);
+			node.GetEnvironment().Invalidate(false, false);
 		}
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(node.GetLeft()), 0, (System.Array)data, 4, 2);
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes(node.GetTop()), 0, (System.Array)data, 8, 4);
@@ -46,20 +46,20 @@ internal class ShapeAnchorRecord : PacketBase {
 	}
 	internal void WriteObjectAnchor(TextBlock2 block) {
 		if (block.GetStyleSheet() == ErrorCode3.XLBorder && (block.GetIsPinnedCore() || block.GetIsExpandedCore())) {
-			block.GetEnvironment().Refresh(false, false);
+			block.GetEnvironment().Invalidate(false, false);
 			int left = block.GetLeft() - block.GetPaddingLeft();
 			int top = block.GetTop() - block.GetPaddingTop();
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(left), 0, (System.Array)data, 4, 4);
 			System.Array.Copy((System.Array)System.BitConverter.GetBytes(top), 0, (System.Array)data, 8, 4);
 		} else if (block.GetStyleSheet() == ErrorCode3.XLBottom && (block.GetIsPinnedCore() || block.GetIsExpandedCore()) && block.ElementFormat != null) {
-			block.GetEnvironment().Refresh(false, false);
+			block.GetEnvironment().Invalidate(false, false);
 			int left = block.GetLeft() - block.GetPaddingLeft();
 			int top = block.GetTop() - block.GetPaddingTop();
 			ChartElementFormat format = block.ElementFormat;
 			float x = left * format.Workbook().GetPageSetup().GetWidth() / 4000f;
 			float y = top * format.Workbook().GetPageSetup().GetHeight() / 4000f;
-			float width = format.Workbook().GetPlotNode().GetBottom() * format.Workbook().GetPageSetup().GetWidth() / 4000f;
-			float height = format.Workbook().GetPlotNode().GetRight() * format.Workbook().GetPageSetup().GetHeight() / 4000f;
+			float width = format.Workbook().Margins.GetBottom() * format.Workbook().GetPageSetup().GetWidth() / 4000f;
+			float height = format.Workbook().Margins.GetRight() * format.Workbook().GetPageSetup().GetHeight() / 4000f;
 			int relativeX = (int)(x * 1000f / width + 0.5);
 			int relativeY = (int)(y * 1000f / height + 0.5);
 			int anchorX = 0;

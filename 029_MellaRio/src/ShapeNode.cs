@@ -93,7 +93,9 @@ internal partial class ShapeNode : ConverterContext
 
     public SheetModel Exporter;
 
+#if MELLARIO_CELLSTYLE9_SHAPE // session 28 MR196: a shape CellStyle9 (out, project file); read and set by no file
     public CellStyle9 BorderSettings;
+#endif
 
     private RectangleF outerBounds;
 

@@ -217,10 +217,10 @@ class ShapeRenderer10 : ShapeRenderer4
         // ShapeRenderer9 receives white rather than the default.
         if (this.Shape.getSelectionHandler().HasFill())
         {
-            this.Shape.getSelectionHandler().FillColor(System.Drawing.Color.White);
+            this.Shape.getSelectionHandler().OutlineColor = System.Drawing.Color.White;
         }
         ShapeRenderer9 cs = new ShapeRenderer9(ShapeKind3.CircularArrow, left, top, width, height, this.Shape.getHandleStyle().BorderColor(),
-           this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().FillColor(), custom);
+           this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, custom);
         // The rotation must be set before Draw is called for it to apply to this drawing.
         cs.Rotation = (float)this.Shape.getAngle();
         cs.Draw(Canvas, Shape, r);

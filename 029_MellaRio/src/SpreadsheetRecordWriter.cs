@@ -81,7 +81,7 @@ internal class SpreadsheetRecordWriter
     this.WriteCellContent(this.sheet.PrimaryCategoryAxis());
     this.WriteCellContent(this.sheet.PrimaryValueAxis());
     if (ShapeCollection2.IsChartType(kind) && this.sheet.SeriesAxis() != null && this.sheet.SeriesAxis().TextFormatOrNull() != null)
-      this.WriteCellContent(this.sheet.SeriesAxisLabel());
+      this.WriteCellContent(this.sheet.SeriesAxis());
     if (this.sheet.PlotFrame().GetLayer().ColorType() != ColorKind.Kind1 || this.sheet.PlotFrame().GetSurface().IsDefined())
     {
       this.writer.Write(4149);
@@ -242,9 +242,9 @@ internal class SpreadsheetRecordWriter
   {
     if (!ShapeCollection2.IsFormType(kind))
       return;
-    if (this.sheet.LinkedPanel() == null)
+    if (this.sheet.PeekPanel() == null)
       return;
-    ThemedPanel panel = this.sheet.ThemePanel();
+    ThemedPanel panel = this.sheet.Panel;
     SingleBytePacket singleBytePacket = new SingleBytePacket(3);
     singleBytePacket.WriteTo(this.writer);
     PixelColorPacket pixelPacket = new PixelColorPacket(this.workbook.GetSession(), this.workbook.GetColorTable());
@@ -255,9 +255,9 @@ internal class SpreadsheetRecordWriter
 
   internal void WriteNameRecord()
   {
-    if (this.sheet.NameHostOrNull() == null)
+    if (this.sheet.PeekControlHost() == null)
       return;
-    ControlHost host = this.sheet.NameHost();
+    ControlHost host = this.sheet.ControlHost;
     SingleBytePacket singleBytePacket = new SingleBytePacket(3);
     singleBytePacket.WriteTo(this.writer);
     PixelColorPacket pixelPacket = new PixelColorPacket(this.workbook.GetSession(), this.workbook.GetColorTable());
@@ -407,20 +407,20 @@ internal class SpreadsheetRecordWriter
     this.writer.Write((short) mode);
     if (this.sheet.PlotFrame().GetWidth() + this.sheet.PlotFrame().GetHeight() == 0)
     {
-      this.sheet.ResetLayout(false, false);
+      this.sheet.Invalidate(false, false);
       this.sheet.PlotFrame().SetIsHorizontalAuto(false);
       this.sheet.PlotFrame().SetIsVerticalAuto(false);
       this.sheet.PlotFrame().SetIsFixedCore(false);
       this.sheet.PlotFrame().SetNeedsRefresh(false);
       this.sheet.PlotFrame().SetIsCollapsed(false);
-      if (this.sheet.PendingStyle() != null)
+      if (this.sheet.StyleRecord != null)
       {
         long position = this.writer.GetPosition();
-        this.writer.SetPosition(this.sheet.PendingStyle().Position);
-        this.sheet.PendingStyle().ReadFrom(this.sheet);
-        this.sheet.PendingStyle().WriteTo(this.writer);
+        this.writer.SetPosition(this.sheet.StyleRecord.Position);
+        this.sheet.StyleRecord.ReadFrom(this.sheet);
+        this.sheet.StyleRecord.WriteTo(this.writer);
         this.writer.SetPosition(position);
-        this.sheet.SetPendingStyle(null);
+        this.sheet.StyleRecord = null;
       }
     }
     this.writer.Write(this.sheet.PlotFrame().GetX());
@@ -747,7 +747,7 @@ internal class SpreadsheetRecordWriter
       case FunctionId.Kind54:
       case FunctionId.Kind55:
       case FunctionId.Kind56:
-        FrameHeader2 defaultFrameHeader = new FrameHeader2(this.session, options.Overlap(), this.sheet.DefaultZoom());
+        FrameHeader2 defaultFrameHeader = new FrameHeader2(this.session, options.Overlap(), this.sheet.DefaultZoomPercent);
         defaultFrameHeader.ApplyMode(kind, options.Reversed());
         defaultFrameHeader.WriteTo(this.writer);
         this.WriteParameters();
@@ -815,7 +815,7 @@ internal class SpreadsheetRecordWriter
       portPacket.SetDefaults();
       portPacket.WriteTo(this.writer);
     }
-    if (this.sheet.HasPart() && writePart)
+    if (this.sheet.IsContentShown && writePart)
       this.WritePart();
     if (options.Hidden())
       this.WriteBorders(options);

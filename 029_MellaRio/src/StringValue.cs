@@ -22,22 +22,19 @@ internal partial class StringValue : ExprNode
 		text = value;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override SlotKind Root()
+	public override SlotKind Kind
 	{
-		return SlotKind.Text;
+		get { return SlotKind.Text; }
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override object Operand()
+	public override object Value
 	{
-		return text;
+		get { return text; }
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override byte Precedence()
+	public override byte Priority
 	{
-		return 23;
+		get { return 23; }
 	}
 
 	public override bool AttachCell(Cell3 operand)

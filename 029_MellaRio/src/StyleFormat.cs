@@ -243,7 +243,7 @@ internal class StyleFormat {
             case ConnectorKind.Cell:
                 return ((CellProperties)Target).Font;
             case ConnectorKind.Shape:
-                return ((ShapeFormat)Target).LineFormat;
+                return ((ShapeFormat)Target).LineFormat();
             case ConnectorKind.Region:
                 return ((Region2)Target).yth();
             case ConnectorKind.SheetCell:
@@ -319,7 +319,7 @@ internal class StyleFormat {
             case ConnectorKind.Cursor:
                 return ((Cursor2)Target).GetShapes();
             case ConnectorKind.Shape:
-                return ((ShapeFormat)Target).FillFormat;
+                return ((ShapeFormat)Target).FillFormat();
             case ConnectorKind.Region:
                 return ((Region2)Target).ytf();
             case ConnectorKind.Style:

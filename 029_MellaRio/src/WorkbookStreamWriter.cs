@@ -248,6 +248,7 @@ internal class CellFormatRecord3 : BiffRecord
 		recordId = 137;
 	}
 
+#if MELLARIO_WSVIEW_B // session 28 MR198: the sheet-view record over the B-engine sheet (SheetContext as a sheet); named by nothing built.
 	internal void WriteCellFlags(SheetContext context)
 	{
 		payload = new byte[30];
@@ -296,4 +297,5 @@ internal class CellFormatRecord3 : BiffRecord
 		payload[24] = 100;
 		payload[26] = 0;
 	}
+#endif
 }
