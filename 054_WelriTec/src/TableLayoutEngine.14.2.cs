@@ -175,21 +175,21 @@ internal partial class TableLayoutEngine : LayoutBase
                                         minWidth = eiq().GetPictureSize(picture).Width;
                                     }
                                 }
-                                else if (paragraph.WidgetCollection[0] is ContentWrapper)
+                                else if (paragraph.WidgetCollection[0] is XmlParagraphItem2)
                                 {
-                                    ContentWrapper wrapper = paragraph.WidgetCollection[0] as ContentWrapper;
+                                    XmlParagraphItem2 wrapper = paragraph.WidgetCollection[0] as XmlParagraphItem2;
 
-                                    if (wrapper.umy() != null
-                                        && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
-                                        && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
+                                    if (wrapper.Picture != null
+                                        && wrapper.Picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
+                                        && wrapper.Picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
                                     {
-                                        minWidth = eiq().GetPictureSize(wrapper.umy()).Width;
+                                        minWidth = eiq().GetPictureSize(wrapper.Picture).Width;
                                     }
-                                    else if (wrapper.umz() != null
-                                        && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.Behind
-                                        && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    else if (wrapper.Drawing != null
+                                        && wrapper.Drawing.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && wrapper.Drawing.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        minWidth = eiq().MeasureObject(wrapper.umz() as ShapeGroup2).Width;
+                                        minWidth = eiq().MeasureShape(wrapper.Drawing as ShapeObject).Width;
                                     }
                                 }
                                 else if (paragraph.WidgetCollection[0] is ShapeGroup2)
