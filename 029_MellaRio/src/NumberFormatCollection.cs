@@ -76,7 +76,7 @@ internal class NumberFormatCollection
         {
             FormatPart token = tokens[i];
 
-            if (token.GetTokenType()
+            if (token.TokenType
                 == TokenType.Section)
             {
                 InnerList.Add(new NumberFormat2(
@@ -219,7 +219,7 @@ internal class NumberFormatCollection
 
     #region ICloneParent Members
 
-    public override object Clone8(object parent)
+    public override object Clone(object parent)
     {
         if (parent == null)
             throw new ArgumentNullException("parent");
