@@ -88,7 +88,7 @@ internal class BorderFormatter
                 rightValue = endOffset;
             }
 
-            if (DocEnumConverter2.zwi(border.BorderType) == BookmarkStart.b("", 5))
+            if (DocEnumConverter.BorderStyleToName(border.BorderType) == BookmarkStart.b("", 5))
             {
                 const string format = "{{0}};\n {{1}}; \n {{2}}";
 

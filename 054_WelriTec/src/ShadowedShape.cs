@@ -20,6 +20,7 @@ internal class ShadowedShape {
         borderLeft = new BorderFormatter();
     }
 
+#if WELRITEC_UNUSED_BORDERWRITER // WriteBorders: called by no file; its writer ElementWriter3 is declared nowhere, and the BorderFormatter half it calls (WriteBorders) stands under the same #if (WT242 S28)
     internal void WriteBorders(ElementWriter3 writer) {
         borderTop.WriteBorderValues(writer, "w:top");
         borderRight.WriteBorderValues(writer, "w:left");
@@ -29,6 +30,7 @@ internal class ShadowedShape {
             writer.omx("w", string.Format("w:lineWidth=\"{0}\" w:lineCap=\"{1}\"", ValueConverter3.aebg(maxLineWidth), ValueConverter3.aebg(maxLineWidth)));
         }
     }
+#endif
 
     internal bool HasVisibleBorder(bool A_0, bool A_1) {
         bool result = false;
@@ -48,14 +50,14 @@ internal class ShadowedShape {
     }
 
     private bool CheckBorder(BorderFormatter border, bool A_1, bool A_2) {
-        if (border.BorderInfo != null && border.BorderInfo.Shadow) {
+        if (border.border != null && border.border.Shadow) {
             hasShadow = true;
-            if (border.BorderInfo.LineWidth > maxLineWidth) {
-                maxLineWidth = border.BorderInfo.LineWidth;
+            if (border.border.LineWidth > maxLineWidth) {
+                maxLineWidth = border.border.LineWidth;
             }
         }
-        border.isEnabled = lineVisible;
-        if (border.TryLayoutBorder(A_1, A_2)) {
+        border.isCollapsed = lineVisible;
+        if (border.TryLayoutBorders(A_1, A_2)) {
             return true;
         }
         return hasShadow;

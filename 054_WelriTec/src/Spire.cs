@@ -80,7 +80,7 @@ internal class KeyList : List<SortKey>
             {
                 SortKey right = this[end];
                 SortKey left = this[begin];
-                if (right.CompareTo(left) < 0)
+                if (SortKey.Compare(right, left) < 0)
                 {
                     Swap(ref right, ref left);
                     this[end] = right;

@@ -1,0 +1,11 @@
+// Written from its callers (Spire.cs WordTokenizer.NextToken/ClassifySeparator, alias WelriTec.Utilities.Text.Separator) for WT242 (session 28).
+namespace WelriTec.Utilities.Text
+{
+    internal enum Separator
+    {
+        None,
+        Separator,
+        InitialQuotePunctuation,
+        G7FFLetter
+    }
+}
