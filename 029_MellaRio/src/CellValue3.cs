@@ -69,7 +69,7 @@ internal class CellValue3
         if (cachedValue is string && ((string)cachedValue).StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))
         {
             string formula = (string)cachedValue;
-            int[] position = cell.Host.aygl();
+            int[] position = cell.Host.GetTopLeft();
             if (position != null)
             {
                 int row = position[0];
@@ -103,7 +103,7 @@ internal class CellValue3
         cachedValue = SerializerDispatch.Deserialize(cell.GetContext(), rawData, -1);
         if (cachedValue == null)
         {
-            int[] position = cell.Host.aygl();
+            int[] position = cell.Host.GetTopLeft();
             if (position != null)
             {
                 int row = position[0];
@@ -119,7 +119,7 @@ internal class CellValue3
         {
             if (rawData != null)
             {
-                int[] position = cell.Host.aygl();
+                int[] position = cell.Host.GetTopLeft();
                 if (position == null)
                 {
                     position = new int[2];
@@ -147,7 +147,7 @@ internal class CellValue3
         set
         {
             string formula = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8) + value;
-            int[] position = cell.Host.aygl();
+            int[] position = cell.Host.GetTopLeft();
             if (position == null)
             {
                 position = new int[2];

@@ -73,6 +73,7 @@ internal class MetafileCodec
 		return array;
 	}
 }
+#if MELLARIO_EXPRNODE_TREE // OperatorNode, ChildNode: the ExprNode calc tree over ParseContext, reached by nothing built (MR203)
 internal abstract class OperatorNode : PairNode
 {
 	private Expression leftChild;
@@ -415,3 +416,4 @@ internal class ChildNode : RangeCursor
 		Target = target;
 	}
 }
+#endif

@@ -50,11 +50,11 @@ internal class ShapeFormat {
             switch (kind)
             {
                 case AlignmentKind5.Automatic:
-                    FillFormat().SetValue(ColorType.Transparent);
+                    FillFormat().LineColorType = ColorType.Transparent;
                     LineFormat().SetValue(LockState.None);
                     break;
                 case AlignmentKind5.Solid:
-                    FillFormat().SetValue(ColorType.LinearGradient);
+                    FillFormat().LineColorType = ColorType.LinearGradient;
                     LineFormat().SetValue(LockState.LinearGradient);
                     break;
             }
@@ -107,7 +107,7 @@ internal class ShapeFormat {
             if (format.fillFormat != null)
             {
                 fillFormat = new StyleSource2(sheet.ParentSheet(), this);
-                fillFormat.SetValue(format.fillFormat);
+                fillFormat.CopyFrom(format.fillFormat);
             }
             if (format.lineFormat != null)
             {
@@ -122,12 +122,12 @@ internal class ShapeFormat {
         }
         internal Color FillColor()
         {
-            return FillFormat().GetColor();
+            return FillFormat().LineColor;
         }
         internal void SetFillColor(Color value)
         {
-            FillFormat().SetValue(value);
-            FillFormat().SetValue(ColorType.Solid);
+            FillFormat().SetColorValue(value);
+            FillFormat().LineColorType = ColorType.Solid;
             NotifyChanged();
             UpdateKind();
         }
@@ -135,7 +135,7 @@ internal class ShapeFormat {
         {
             if (this.fillFormat == null)
                 return LockState.None;
-            switch (FillFormat().GetColorType())
+            switch (FillFormat().LineColorType)
             {
                 case ColorType.Solid:
                     if (fillFormat.Colors.IsEmpty())
@@ -151,14 +151,14 @@ internal class ShapeFormat {
             switch (value)
             {
                 case LockState.None:
-                    FillFormat().SetValue(ColorType.Transparent);
+                    FillFormat().LineColorType = ColorType.Transparent;
                     FillFormat().Colors.IsEmpty(true);
                     break;
                 case LockState.LinearGradient:
-                    FillFormat().SetValue(ColorType.LinearGradient);
+                    FillFormat().LineColorType = ColorType.LinearGradient;
                     break;
                 default:
-                    FillFormat().SetValue(ColorType.Solid);
+                    FillFormat().LineColorType = ColorType.Solid;
                     break;
             }
             NotifyChanged();
@@ -193,10 +193,10 @@ internal class ShapeFormat {
                     FillFormat().Colors.IsEmpty(true);
                     break;
                 case LockState.LinearGradient:
-                    FillFormat().SetValue(ColorType.LinearGradient);
+                    FillFormat().LineColorType = ColorType.LinearGradient;
                     break;
                 default:
-                    FillFormat().SetValue(ColorType.Solid);
+                    FillFormat().LineColorType = ColorType.Solid;
                     break;
             }
         }

@@ -172,6 +172,7 @@ class GraphicsTextMeasurer: IPainter
         }
     }
 }
+#if MELLARIO_EXPRNODE_TREE // OwnershipLink: named by nothing built, over the ExprNode tree (MR203)
 class OwnershipLink
 {
     private Expression owner;
@@ -194,6 +195,7 @@ class OwnershipLink
         this.owner = A_1;
     }
 }
+#endif
 class DirtyTracker
 {
     internal bool isDirty;

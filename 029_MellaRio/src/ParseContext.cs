@@ -110,12 +110,12 @@ internal class ParseContext
         return maxColumn;
     }
 
-    internal Expression GetCachedValue(object record)
+    internal Operand GetCachedValue(object record)
     {
-        return (Expression)cachedValues[record];
+        return (Operand)cachedValues[record];
     }
 
-    internal void SetCachedValue(object record, Expression value)
+    internal void SetCachedValue(object record, Operand value)
     {
         cachedValues[record] = value;
     }
@@ -140,11 +140,13 @@ internal class ParseContext
         evaluating[source] = true;
     }
 
+#if MELLARIO_EXPRNODE_TREE // DateToNumber: named by nothing built, a DoubleConstant of the ExprNode tree (MR203)
     // Serial day number of a date (1900 or 1904 date system).
     internal DoubleConstant DateToNumber(DateTime date)
     {
         return new DoubleConstant(ExcelDateConverter.ToSerialDays(date, date1904));
     }
+#endif
 
     internal bool IsValidDate(double serial)
     {

@@ -72,7 +72,7 @@ internal class PageRecord
     internal bool IsHidden;
     internal int Offset;
     internal bool IsLocked;
-    internal AlignmentKind5 Owner;
+    internal LockMode Owner;
     internal Alignment2 Primary;
     internal Alignment2 Secondary;
 
@@ -151,7 +151,7 @@ internal class PageRecord
         {
             format.apav(Level);
         }
-        format.apam(Owner);
+        format.LockState(Owner);
     }
 
     internal static PageRecord ReadFrom(CellFormat7 format)
@@ -194,7 +194,7 @@ internal class PageRecord
         record.IsHidden = format.apbr();
         record.Offset = format.apbk();
         record.IsLocked = format.apbx();
-        record.Owner = format.apby();
+        record.Owner = format.LockState();
         record.Primary = format.apbq();
         record.Secondary = format.apbp();
         return record;

@@ -762,12 +762,12 @@ internal class SpreadsheetHelpers
     public static string[] BuildRangeAddresses(FormulaCell3 A_0)
     {
         A_0.RefreshEncodedForms();
-        TextEncoder cf = new TextEncoder(A_0.Host.ayfv.amnv.Records());
+        TextEncoder cf = new TextEncoder(A_0.Host.Book.amnv.Records());
         int shtSharedStringCount = A_0.Host.aygc();
         if (shtSharedStringCount == 0)
             return null;
 
-        int[] vec = A_0.Host.aygl();
+        int[] vec = A_0.Host.GetTopLeft();
         int docEncoding = vec[0];
         int encoding = vec[1];
         string[] values = new string[2];

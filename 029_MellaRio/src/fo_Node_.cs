@@ -303,6 +303,7 @@ internal abstract class Node : ScopedNodeBase
                 return false;
         }
     }
+#if MELLARIO_EXPRNODE_TREE // FromCode, FromSymbol: named by nothing built; their operator/parenthesis tokens were bound to the ExprNode tree (MR203)
 
     /// <summary>
     /// Unknown codes return null, so callers must check the result.
@@ -495,6 +496,7 @@ internal abstract class Node : ScopedNodeBase
                 return null;
         }
     }
+#endif
 
     protected Node()
     {
