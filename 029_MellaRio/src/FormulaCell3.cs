@@ -71,8 +71,8 @@ internal class FormulaCell3
     {
         int row = 0;
         int column = 0;
-        WorkbookContext sourceContext = source.Host.Book.amnv.jvf();
-        WorkbookContext targetContext = this.Host.Book.amnv.jvf();
+        WorkbookContext sourceContext = source.Host.Book.Owner.jvf();
+        WorkbookContext targetContext = this.Host.Book.Owner.jvf();
         int[] topLeft = source.Host.GetTopLeft();
         if (topLeft != null)
         {
@@ -105,7 +105,7 @@ internal class FormulaCell3
         }
         if (source.encoder != null)
         {
-            this.encoder = new CellFormat7(this.Host.Book.amnv.jvf());
+            this.encoder = new CellFormat7(this.Host.Book.Owner.jvf());
             this.encoder.CopyFrom(source.Encoder);
         }
         this.valueType = source.valueType;
@@ -119,12 +119,12 @@ internal class FormulaCell3
         }
         if (source.ranges != null)
         {
-            this.ranges = new CellStyle4(this.Host.Book.amnv.jvf().rgl(), this);
+            this.ranges = new CellStyle4(this.Host.Book.Owner.jvf().rgl(), this);
             this.ranges.CopyFrom(source.ranges, settings, row, column);
         }
         if (source.criteria != null)
         {
-            this.criteria = new DataBarFormat(this.Host.Book.amnv.jvf().rgl(), this);
+            this.criteria = new DataBarFormat(this.Host.Book.Owner.jvf().rgl(), this);
             this.criteria.CopyFrom(source.criteria, settings, row, column);
         }
         if (source.rules != null)
@@ -144,8 +144,8 @@ internal class FormulaCell3
     {
         int row = 0;
         int column = 0;
-        WorkbookContext sourceContext = source.Host.Book.amnv.jvf();
-        WorkbookContext targetContext = this.Host.Book.amnv.jvf();
+        WorkbookContext sourceContext = source.Host.Book.Owner.jvf();
+        WorkbookContext targetContext = this.Host.Book.Owner.jvf();
         int[] topLeft = source.Host.GetTopLeft();
         if (topLeft != null)
         {
@@ -170,7 +170,7 @@ internal class FormulaCell3
         }
         if (source.encoder != null)
         {
-            this.encoder = new CellFormat7(this.Host.Book.amnv.jvf());
+            this.encoder = new CellFormat7(this.Host.Book.Owner.jvf());
             this.encoder.CopyFrom(source.Encoder);
         }
         this.valueType = source.valueType;
@@ -184,12 +184,12 @@ internal class FormulaCell3
         }
         if (source.ranges != null)
         {
-            this.ranges = new CellStyle4(this.Host.Book.amnv.jvf().rgl(), this);
+            this.ranges = new CellStyle4(this.Host.Book.Owner.jvf().rgl(), this);
             this.ranges.CopyFrom(source.ranges, null, row, column);
         }
         if (source.criteria != null)
         {
-            this.criteria = new DataBarFormat(this.Host.Book.amnv.jvf().rgl(), this);
+            this.criteria = new DataBarFormat(this.Host.Book.Owner.jvf().rgl(), this);
             this.criteria.CopyFrom(source.criteria, null, row, column);
         }
         if (source.rules != null)

@@ -762,7 +762,7 @@ internal class SpreadsheetHelpers
     public static string[] BuildRangeAddresses(FormulaCell3 A_0)
     {
         A_0.RefreshEncodedForms();
-        TextEncoder cf = new TextEncoder(A_0.Host.Book.amnv.Records());
+        TextEncoder cf = new TextEncoder(A_0.Host.Book.Owner.Records());
         int shtSharedStringCount = A_0.Host.aygc();
         if (shtSharedStringCount == 0)
             return null;
