@@ -336,7 +336,7 @@ internal partial class WorksheetReader6
                 {
                     if (reader.LocalName == "")
                     {
-                        value.Text(reader.ReadElementString());
+                        value.Text = reader.ReadElementString();
                     }
                     else
                     {
@@ -354,7 +354,7 @@ internal partial class WorksheetReader6
 
         if (reader.GetAttribute("") != null && !reader.GetAttribute("").Equals(""))
         {
-            value.Text(reader.GetAttribute(""));
+            value.Text = reader.GetAttribute("");
         }
         reader.Skip();
         return value;
