@@ -220,6 +220,7 @@ internal class FillStyle
         }
         return EdgeMode.Linear;
     }
+#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: GetHitZone is named by no other file
     /// <summary>
     /// Only circle and rectangle boxes map to a zone. The corner tests run before the center test,
     /// and the first match wins.
@@ -256,6 +257,7 @@ internal class FillStyle
         }
         return HitZone.None;
     }
+#endif
     /// <summary>
     /// Integer division drops any remainder of the stored angle. Non-angle fills give 0.
     /// </summary>
@@ -617,6 +619,7 @@ internal class FillStyle
             }
         }
     }
+#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: ApplyOneColor/ApplyTwoColors are named by no other file
     public void ApplyOneColor(Color color, double ratio, ColorMode2 style, int variant)
     {
         this.ApplyColors(FrameKind.OneColor, color, ratio, color, style, variant);
@@ -625,6 +628,7 @@ internal class FillStyle
     {
         this.ApplyColors(FrameKind.TwoColor, first, 0.0, second, style, variant);
     }
+#endif
     /// <summary>
     /// Same layout as ApplyColors, but takes ColorSpec values directly and applies no blending.
     /// </summary>
@@ -786,6 +790,7 @@ internal class FillStyle
             }
         }
     }
+#if MELLARIO_FILLSTYLE_UNUSED // session 28 MR206: ApplyColors is called only by ApplyOneColor/ApplyTwoColors (under #if above)
     /// <summary>
     /// Builds stops from plain colors. In one-color mode the second stop is the first color run
     /// through Blend with ratio, so ratio 0 gives black, 0.5 the same color and 1 white.
@@ -975,6 +980,7 @@ internal class FillStyle
             }
         }
     }
+#endif
     /// <summary>
     /// Returns the stored kind, deriving it from the fill first if needed.
     /// </summary>

@@ -1137,6 +1137,7 @@ internal class PieChart : IDisposable
   return new RectangleF(point, size);
  }
 
+#if MELLARIO_PIECHART_HITTEST // session 28 MR206: HitTest is named by no other file; FindFrontSliceIndex is called only by it
  /// <summary>
  /// 点测试
  /// </summary>
@@ -1261,6 +1262,7 @@ internal class PieChart : IDisposable
   }
   return -1;
  }
+#endif
  protected RectangleF GetBoundingRect()
  {
   // This expects at least one slice; an empty Slices array throws here.

@@ -132,6 +132,7 @@ internal class StyleSource2
         }
     }
 
+#if MELLARIO_LINE_ARROWS // session 28 MR206: the head/tail arrow properties are named by no other file
     internal AlignmentKind7 HeadArrowType
     {
         get
@@ -233,6 +234,7 @@ internal class StyleSource2
             Entries.Put(LookupKey.TailArrowWidth, value);
         }
     }
+#endif
 
     public Color LineColor
     {
