@@ -16,77 +16,77 @@ internal partial class TableStyleFactory
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.4499954222235786);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.3499862666707358);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.GetFont().SetBold(true);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         tableStyle = new TableStyle(workbook.GetStyleCollection(), CellsColor.Decode("", key));
         tableStyle.SetElementFormat(TableStyleElementType.WHOLETABLE, 1, formats[10]);
@@ -117,81 +117,81 @@ internal partial class TableStyleFactory
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 4, 0.7999816888943144);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 4, 0.7999816888943144);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.apam(2, ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 4, 0.7999816888943144);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 4, 0.7999816888943144);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.apam(2, ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.5999938962981048);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 4, -0.249977111117893);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
+        wlTableStyle16.GetFont().SetBold(true);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 4, 0d);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 0, 0d);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(0, ColorKind.Theme, 4, -0.249977111117893);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 4, 0.7999816888943144);
 
         tableStyle = new TableStyle(workbook.GetStyleCollection(), CellsColor.Decode("", key));
         tableStyle.SetElementFormat(TableStyleElementType.WHOLETABLE, 1, formats[11]);
@@ -222,84 +222,84 @@ internal partial class TableStyleFactory
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 0, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.1499984740745262);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 0, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 0, -0.3499862666707358);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.1499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 0, 0d);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 0, -0.3499862666707358);
+        wlTableStyle16.apam(2, ColorKind.Theme, 0, -0.3499862666707358);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, ColorKind.Theme, 0, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 0, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 1, 0.499984740745262);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.GetFont().SetBold(true);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(0, ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(2, ColorKind.Theme, 1, 0.499984740745262);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 1, 0.499984740745262);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 0, -0.1499984740745262);
 
         tableStyle = new TableStyle(workbook.GetStyleCollection(), CellsColor.Decode("", key));
         tableStyle.SetElementFormat(TableStyleElementType.WHOLETABLE, 1, formats[12]);
@@ -331,81 +331,81 @@ internal partial class TableStyleFactory
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 5, 0.7999816888943144);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 5, 0.7999816888943144);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 5, 0.7999816888943144);
+        wlTableStyle16.apam(2, ColorKind.Theme, 5, 0.7999816888943144);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 5, 0.7999816888943144);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 5, 0.7999816888943144);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 5, 0.7999816888943144);
+        wlTableStyle16.apam(2, ColorKind.Theme, 5, 0.7999816888943144);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 5, 0.7999816888943144);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 5, 0.7999816888943144);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 5, 0.7999816888943144);
+        wlTableStyle16.apam(2, ColorKind.Theme, 5, 0.7999816888943144);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 5, 0.5999938962981048);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 5, 0.5999938962981048);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(3, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
-        wlTableStyle16.Apply(4, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
-
-        wlTableStyle16 = new CellFormat7(workbook);
-        formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
-        wlTableStyle16.Apply(7, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 5, 0.5999938962981048);
+        wlTableStyle16.apam(2, ColorKind.Theme, 5, 0.5999938962981048);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
-        wlTableStyle16.Apply(0, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.5999938962981048);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(3, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
+        wlTableStyle16.apam(4, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
+        wlTableStyle16.apam(7, CellsColor.Decode("", key), ColorKind.Theme, 5, 0.3999755851924192);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
         wlTableStyle16.GetFont().SetBold(true);
-        wlTableStyle16.Apply(0, ColorKind.Theme, 0, 0d);
-        wlTableStyle16.Apply(FillPattern4.Solid);
-        wlTableStyle16.Apply(1, ColorKind.Theme, 5, 0d);
-        wlTableStyle16.Apply(2, ColorKind.Theme, 5, 0d);
-        wlTableStyle16.Apply(5, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
+        wlTableStyle16.apam(0, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
 
         wlTableStyle16 = new CellFormat7(workbook);
         formats[index++] = wlTableStyle16;
-        wlTableStyle16.Apply(0, ColorKind.Theme, 1, 0d);
+        wlTableStyle16.GetFont().SetBold(true);
+        wlTableStyle16.apam(0, ColorKind.Theme, 0, 0d);
+        wlTableStyle16.apam(FillPattern4.Solid);
+        wlTableStyle16.apam(1, ColorKind.Theme, 5, 0d);
+        wlTableStyle16.apam(2, ColorKind.Theme, 5, 0d);
+        wlTableStyle16.apam(5, CellsColor.Decode("", key), ColorKind.Theme, 5, -0.249977111117893);
+
+        wlTableStyle16 = new CellFormat7(workbook);
+        formats[index++] = wlTableStyle16;
+        wlTableStyle16.apam(0, ColorKind.Theme, 1, 0d);
 
         tableStyle = new TableStyle(workbook.GetStyleCollection(), CellsColor.Decode("", key));
         tableStyle.SetElementFormat(TableStyleElementType.WHOLETABLE, 1, formats[11]);
