@@ -1,6 +1,6 @@
 /// <summary>
 /// Style0 to Style4 run 0 to 4 without gaps; the callers' names after them alias a StyleN or take
-/// fresh values from 25 up (CellColorMapper casts 1 to 24). default(DashStyle2) is Style0.
+/// fresh values from 25 up (the out CellColorMapper casts 1 to 24). default(DashStyle2) is Style0.
 /// </summary>
 internal enum DashStyle2
 {
@@ -22,7 +22,7 @@ internal enum DashStyle2
     ThinThick = Style3,
     ThickBetweenThin = Style4,
     Triple = Style4,
-    // the callers' other names: no number of theirs reaches a file; fresh values after 24 (CellColorMapper casts 1 to 24)
+    // the callers' other names: no number of theirs reaches a file; fresh values after 24 (the out CellColorMapper casts 1 to 24)
     Dash = 25,
     DashDot = 26,
     DashDotDot = 27,
