@@ -192,14 +192,14 @@ internal partial class TableLayoutEngine : LayoutBase
                                         minWidth = eiq().MeasureShape(wrapper.Drawing as ShapeObject).Width;
                                     }
                                 }
-                                else if (paragraph.WidgetCollection[0] is ShapeGroup2)
+                                else if (paragraph.WidgetCollection[0] is ShapeObject)
                                 {
-                                    ShapeGroup2 shape = paragraph.WidgetCollection[0] as ShapeGroup2;
+                                    ShapeObject shape = paragraph.WidgetCollection[0] as ShapeObject;
 
-                                    if (shape.WrapStyle() != WelriTec.Documents.TextWrappingStyle.Behind
-                                        && shape.WrapStyle() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    if (shape.WrapType != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && shape.WrapType != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        minWidth = eiq().MeasureObject(shape).Width;
+                                        minWidth = eiq().MeasureShape(shape).Width;
                                     }
                                 }
                                 else if (paragraph.WidgetCollection[0] is DocElement)
@@ -231,9 +231,9 @@ internal partial class TableLayoutEngine : LayoutBase
                                         {
                                             lineWidth = (lineItem as WelriTec.Fields.TextBox).Format.Width;
                                         }
-                                        else if (lineItem is ShapeGroup2)
+                                        else if (lineItem is ShapeObject)
                                         {
-                                            lineWidth = eiq().MeasureObject(lineItem as ShapeGroup2).Width;
+                                            lineWidth = eiq().MeasureShape(lineItem as ShapeObject).Width;
                                         }
                                     }
 
