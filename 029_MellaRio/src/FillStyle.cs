@@ -135,61 +135,61 @@ internal class FillStyle
             {
                 // The angle is scaled by the same constant that Angle divides by. The result is
                 // cast to int, so any fraction left after scaling is cut off.
-                this.fill = new AngleFill() { Angle = (int)(angle * SpreadsheetConstants.MillisecondsPerMinute) };
+                this.fill = new AngleFill() { Offset = (int)(angle * SpreadsheetConstants.MillisecondsPerMinute) };
                 break;
             }
-            case EdgeMode.Circle:
-            case EdgeMode.Rectangle:
+            case EdgeMode.Radial:
+            case EdgeMode.Rectangular:
             {
                 BoxLayout box = new BoxLayout();
                 this.fill = box;
-                box.Kind = (kind == EdgeMode.Rectangle) ? Orientation4.Rectangle : Orientation4.Circle;
+                box.Format = (kind == EdgeMode.Rectangular) ? BorderStyle6.Rectangle : BorderStyle6.Circle;
                 // Corner zones also set an alternate box with the opposite edges at -100000.
                 // FromCenter leaves any earlier alternate box in place.
                 switch (zone)
                 {
-                    case HitZone.FromTopLeft:
+                    case HitZone.TopLeft:
                     {
-                        box.Left = box.Top = 50000;
+                        box.Row = box.Column = 50000;
                         this.altBox = new BoxLayout();
-                        this.altBox.Right = this.altBox.Bottom = -100000;
+                        this.altBox.ColumnSpan = this.altBox.RowSpan = -100000;
                         break;
                     }
-                    case HitZone.FromBottomLeft:
+                    case HitZone.BottomLeft:
                     {
-                        box.Bottom = box.Left = 50000;
+                        box.RowSpan = box.Row = 50000;
                         this.altBox = new BoxLayout();
-                        this.altBox.Right = this.altBox.Top = -100000;
+                        this.altBox.ColumnSpan = this.altBox.Column = -100000;
                         break;
                     }
-                    case HitZone.FromTopRight:
+                    case HitZone.TopRight:
                     {
-                        box.Right = box.Top = 50000;
+                        box.ColumnSpan = box.Column = 50000;
                         this.altBox = new BoxLayout();
-                        this.altBox.Bottom = this.altBox.Left = -100000;
+                        this.altBox.RowSpan = this.altBox.Row = -100000;
                         break;
                     }
-                    case HitZone.FromBottomRight:
+                    case HitZone.BottomRight:
                     {
-                        box.Right = box.Bottom = 50000;
+                        box.ColumnSpan = box.RowSpan = 50000;
                         this.altBox = new BoxLayout();
-                        this.altBox.Left = this.altBox.Top = -100000;
+                        this.altBox.Row = this.altBox.Column = -100000;
                         break;
                     }
-                    case HitZone.FromCenter:
+                    case HitZone.Center:
                     {
-                        box.Left = box.Right = box.Bottom = box.Top = 50000;
+                        box.Row = box.ColumnSpan = box.RowSpan = box.Column = 50000;
                         break;
                     }
                 }
                 break;
             }
-            case EdgeMode.Shape:
+            case EdgeMode.Path:
             {
                 BoxLayout box = new BoxLayout();
                 this.fill = box;
-                box.Kind = Orientation4.Shape;
-                box.Right = box.Left = box.Bottom = box.Top = 50000;
+                box.Format = BorderStyle6.Shape;
+                box.ColumnSpan = box.Row = box.RowSpan = box.Column = 50000;
                 break;
             }
         }
@@ -203,19 +203,19 @@ internal class FillStyle
         {
             return EdgeMode.Linear;
         }
-        switch (((BoxLayout)this.fill).Kind)
+        switch (((BoxLayout)this.fill).Format)
         {
-            case Orientation4.Circle:
+            case BorderStyle6.Circle:
             {
-                return EdgeMode.Circle;
+                return EdgeMode.Radial;
             }
-            case Orientation4.Rectangle:
+            case BorderStyle6.Rectangle:
             {
-                return EdgeMode.Rectangle;
+                return EdgeMode.Rectangular;
             }
-            case Orientation4.Shape:
+            case BorderStyle6.Shape:
             {
-                return EdgeMode.Shape;
+                return EdgeMode.Path;
             }
         }
         return EdgeMode.Linear;
@@ -265,7 +265,7 @@ internal class FillStyle
     {
         if ((this.fill != null) && (this.fill is AngleFill))
         {
-            return (((AngleFill)this.fill).Angle / SpreadsheetConstants.MillisecondsPerMinute);
+            return (((AngleFill)this.fill).Offset / SpreadsheetConstants.MillisecondsPerMinute);
         }
         return 0;
     }
@@ -276,7 +276,7 @@ internal class FillStyle
     {
         if ((this.fill != null) && (this.fill is AngleFill))
         {
-            ((AngleFill)this.fill).Angle = angle * SpreadsheetConstants.MillisecondsPerMinute;
+            ((AngleFill)this.fill).Offset = angle * SpreadsheetConstants.MillisecondsPerMinute;
         }
     }
     /// <summary>
@@ -410,27 +410,27 @@ internal class FillStyle
                 {
                     case ColorMode2.DiagonalUp:
                     {
-                        angleFill.Angle = 315 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 315 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.DiagonalDown:
                     {
-                        angleFill.Angle = 45 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 45 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.Horizontal:
                     {
-                        angleFill.Angle = 5400000;
+                        angleFill.Offset = 5400000;
                         break;
                     }
                     case ColorMode2.Vertical:
                     {
-                        angleFill.Angle = 0;
+                        angleFill.Offset = 0;
                         break;
                     }
                 }
                 // Scaled is set for every angle style, whatever the variant.
-                angleFill.Scaled = true;
+                angleFill.HasValue = true;
                 // A variant outside 1 to 4 leaves the previous stops in place.
                 switch (variant)
                 {
@@ -462,37 +462,37 @@ internal class FillStyle
                 // Only variant 1 passes true, so every other variant builds the same stops.
                 this.stops = PaletteBuilder.CreateFromKind(this, kind, variant == 1, false);
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
-                box.Right = box.Left = box.Bottom = box.Top = 50000;
+                box.ColumnSpan = box.Row = box.RowSpan = box.Column = 50000;
                 break;
             }
             case ColorMode2.FromCorner:
             {
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
                 this.stops = PaletteBuilder.CreateFromKind(this, kind, false, false);
                 switch (variant)
                 {
                     case 1:
                     {
-                        box.Right = box.Bottom = 100000;
+                        box.ColumnSpan = box.RowSpan = 100000;
                         break;
                     }
                     case 2:
                     {
-                        box.Right = box.Top = 100000;
+                        box.ColumnSpan = box.Column = 100000;
                         break;
                     }
                     case 3:
                     {
-                        box.Bottom = box.Left = 100000;
+                        box.RowSpan = box.Row = 100000;
                         break;
                     }
                     case 4:
                     {
-                        box.Left = box.Top = 100000;
+                        box.Row = box.Column = 100000;
                         break;
                     }
                 }
@@ -522,26 +522,26 @@ internal class FillStyle
                 {
                     case ColorMode2.DiagonalUp:
                     {
-                        angleFill.Angle = 315 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 315 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.DiagonalDown:
                     {
-                        angleFill.Angle = 45 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 45 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.Horizontal:
                     {
-                        angleFill.Angle = 5400000;
+                        angleFill.Offset = 5400000;
                         break;
                     }
                     case ColorMode2.Vertical:
                     {
-                        angleFill.Angle = 0;
+                        angleFill.Offset = 0;
                         break;
                     }
                 }
-                angleFill.Scaled = true;
+                angleFill.HasValue = true;
                 bool twoColor = false;
                 switch (variant)
                 {
@@ -581,37 +581,37 @@ internal class FillStyle
             {
                 this.stops = PaletteBuilder.BuildFromBytes(this, data, variant == 1, false);
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
-                box.Right = box.Left = box.Bottom = box.Top = 50000;
+                box.ColumnSpan = box.Row = box.RowSpan = box.Column = 50000;
                 break;
             }
             case ColorMode2.FromCorner:
             {
                 this.stops = PaletteBuilder.BuildFromBytes(this, data, false, false);
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
                 switch (variant)
                 {
                     case 1:
                     {
-                        box.Right = box.Bottom = 100000;
+                        box.ColumnSpan = box.RowSpan = 100000;
                         break;
                     }
                     case 2:
                     {
-                        box.Right = box.Top = 100000;
+                        box.ColumnSpan = box.Column = 100000;
                         break;
                     }
                     case 3:
                     {
-                        box.Bottom = box.Left = 100000;
+                        box.RowSpan = box.Row = 100000;
                         break;
                     }
                     case 4:
                     {
-                        box.Left = box.Top = 100000;
+                        box.Row = box.Column = 100000;
                         break;
                     }
                 }
@@ -649,26 +649,26 @@ internal class FillStyle
                 {
                     case ColorMode2.DiagonalUp:
                     {
-                        angleFill.Angle = 315 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 315 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.DiagonalDown:
                     {
-                        angleFill.Angle = 45 * SpreadsheetConstants.MillisecondsPerMinute;
+                        angleFill.Offset = 45 * SpreadsheetConstants.MillisecondsPerMinute;
                         break;
                     }
                     case ColorMode2.Horizontal:
                     {
-                        angleFill.Angle = 5400000;
+                        angleFill.Offset = 5400000;
                         break;
                     }
                     case ColorMode2.Vertical:
                     {
-                        angleFill.Angle = 0;
+                        angleFill.Offset = 0;
                         break;
                     }
                 }
-                angleFill.Scaled = true;
+                angleFill.HasValue = true;
                 switch (variant)
                 {
                     case 1:
@@ -748,9 +748,9 @@ internal class FillStyle
                 entry.SetPosition(100.0);
                 this.stops.Add(entry);
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
-                box.Right = box.Left = box.Bottom = box.Top = 50000;
+                box.ColumnSpan = box.Row = box.RowSpan = box.Column = 50000;
                 break;
             }
             case ColorMode2.FromCorner:
@@ -764,25 +764,25 @@ internal class FillStyle
                 entry.SetPosition(100.0);
                 this.stops.Add(entry);
                 BoxLayout box = new BoxLayout();
-                box.Kind = Orientation4.Rectangle;
+                box.Format = BorderStyle6.Rectangle;
                 this.fill = box;
                 // Variant 1 leaves every box edge at its default.
                 switch (variant)
                 {
                     case 2:
                     {
-                        box.Bottom = box.Top = 100000;
+                        box.RowSpan = box.Column = 100000;
                         break;
                     }
                     case 3:
                     {
-                        box.Right = box.Left = 100000;
+                        box.ColumnSpan = box.Row = 100000;
                         break;
                     }
                     case 4:
                     {
-                        box.Right = box.Bottom = 100000;
-                        box.Left = box.Top = 100000;
+                        box.ColumnSpan = box.RowSpan = 100000;
+                        box.Row = box.Column = 100000;
                         break;
                     }
                 }
@@ -1035,7 +1035,7 @@ internal class FillStyle
         if (this.fill is AngleFill)
         {
             AngleFill angleFill = (AngleFill)this.fill;
-            int angle = angleFill.Angle;
+            int angle = angleFill.Offset;
             // Stored angles other than the recognised ones fall back to Horizontal.
             if (angle > 2700000)
             {
@@ -1128,7 +1128,7 @@ internal class FillStyle
         BoxLayout box = (BoxLayout)this.fill;
         // A box with all four edges at 50000 reads back as FromCenter level 1, whatever the stop
         // order.
-        if ((box.Right == 50000) && (box.Top == 50000) && (box.Left == 50000) && (box.Bottom == 50000))
+        if ((box.ColumnSpan == 50000) && (box.Column == 50000) && (box.Row == 50000) && (box.RowSpan == 50000))
         {
             this.settings.Style = ColorMode2.FromCenter;
             this.settings.Level = 1;
@@ -1139,13 +1139,13 @@ internal class FillStyle
         this.settings.Kind = twoStops ? FrameKind.TwoColor : FrameKind.Preset;
         // Level comes only from Top and Left. If Top is neither 0 nor 100000, Level keeps its
         // default.
-        if (box.Top == 0)
+        if (box.Column == 0)
         {
-            this.settings.Level = (box.Left == 0) ? 1 : 3;
+            this.settings.Level = (box.Row == 0) ? 1 : 3;
         }
-        else if (box.Top == 100000)
+        else if (box.Column == 100000)
         {
-            this.settings.Level = (box.Left == 0) ? 2 : 4;
+            this.settings.Level = (box.Row == 0) ? 2 : 4;
         }
     }
     /// <summary>

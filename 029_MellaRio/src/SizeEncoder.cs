@@ -159,10 +159,10 @@ internal class SizeEncoder : PacketBase
             buffer[offset] = 1;
             offset += 12;
             // Box values are divided by 100000, so 50000 is written as 0.5.
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().kop / 100000.0), 0, buffer, offset, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().kos / 100000.0), 0, buffer, offset + 8, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().koq / 100000.0), 0, buffer, offset + 0x10, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().kor / 100000.0), 0, buffer, offset + 0x18, 8);
+            Array.Copy(BitConverter.GetBytes(fill.BoxFill().Row / 100000.0), 0, buffer, offset, 8);
+            Array.Copy(BitConverter.GetBytes(fill.BoxFill().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+            Array.Copy(BitConverter.GetBytes(fill.BoxFill().Column / 100000.0), 0, buffer, offset + 0x10, 8);
+            Array.Copy(BitConverter.GetBytes(fill.BoxFill().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
         }
         else
         {
@@ -174,10 +174,10 @@ internal class SizeEncoder : PacketBase
             // freshly allocated array holds zeros.
             if (fill.AltBox() != null)
             {
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().kop / 100000.0), 0, buffer, offset, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().kos / 100000.0), 0, buffer, offset + 8, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().koq / 100000.0), 0, buffer, offset + 0x10, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().kor / 100000.0), 0, buffer, offset + 0x18, 8);
+                Array.Copy(BitConverter.GetBytes(fill.AltBox().Row / 100000.0), 0, buffer, offset, 8);
+                Array.Copy(BitConverter.GetBytes(fill.AltBox().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+                Array.Copy(BitConverter.GetBytes(fill.AltBox().Column / 100000.0), 0, buffer, offset + 0x10, 8);
+                Array.Copy(BitConverter.GetBytes(fill.AltBox().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
             }
         }
         // Steps past the four doubles in both branches, whether or not they were written.
