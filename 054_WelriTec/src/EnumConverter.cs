@@ -46,7 +46,7 @@ internal class EnumConverter
     /// This method converts the text to equavalent value
     /// </summary>
     /// <param name="name">Name of the string</param>
-    internal static SearchOptions ParseSearchOptions(string name)
+    internal static WelriTec.ProtectionType ParseSearchOptions(string name)
     {
         if (name != null)
         {
@@ -69,22 +69,22 @@ internal class EnumConverter
                 switch (val)
                 {
                     case 0:
-                        return SearchOptions.None;
+                        return WelriTec.ProtectionType.NoProtection;
 
                     case 1:
-                        return SearchOptions.Revisions;
+                        return WelriTec.ProtectionType.AllowOnlyRevisions;
 
                     case 2:
-                        return SearchOptions.Comments;
+                        return WelriTec.ProtectionType.AllowOnlyComments;
 
                     case 3:
-                        return SearchOptions.FormFields;
+                        return WelriTec.ProtectionType.AllowOnlyFormFields;
 
                     case 4:
-                        return SearchOptions.Reading;
+                        return WelriTec.ProtectionType.AllowOnlyReading;
 
                     case 5:
-                        return SearchOptions.Reading;
+                        return WelriTec.ProtectionType.AllowOnlyReading;
                     case 6:
                         return SearchOptions.Forms;
                     case 7:
@@ -92,29 +92,29 @@ internal class EnumConverter
                 }
             }
         }
-        return SearchOptions.Reading;
+        return WelriTec.ProtectionType.AllowOnlyReading;
     }
 
-    internal static string FormatSearchOptions(SearchOptions value, bool escape)
+    internal static string FormatSearchOptions(WelriTec.ProtectionType value, bool escape)
     {
         switch (value)
         {
-            case SearchOptions.Reading:
+            case WelriTec.ProtectionType.AllowOnlyReading:
                 return escape ? "AllowOnlyDrawingsAndShapes" : "AllowOnlyReading";
 
             case SearchOptions.Forms:
                 return escape ? "AllowOnlyCommentsInTrackedChanges" : "Forms";
 
-            case SearchOptions.Comments:
+            case WelriTec.ProtectionType.AllowOnlyComments:
                 return "AllowOnlyComments";
 
-            case SearchOptions.None:
+            case WelriTec.ProtectionType.NoProtection:
                 return "None";
 
-            case SearchOptions.Revisions:
+            case WelriTec.ProtectionType.AllowOnlyRevisions:
                 return "AllowOnlyRevisions";
 
-            case SearchOptions.FormFields:
+            case WelriTec.ProtectionType.AllowOnlyFormFields:
                 return "AllowOnlyFormFields";
             default:
                 throw new InvalidOperationException("Value not valid.");
