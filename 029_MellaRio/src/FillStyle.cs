@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal class FillStyle
 {
-    private Channel settings;
+    private ProcessingOptions settings;
     internal object fill;
     private BoxLayout altBox;
     internal bool isVisible;
@@ -17,7 +17,7 @@ internal class FillStyle
         this.owner = owner;
         this.palette = palette;
         this.stops = new StyleCollection3(this);
-        this.mode = LayoutMode.Transparent;
+        this.mode = LayoutMode.None;
         this.isVisible = true;
     }
     /// <summary>
@@ -56,10 +56,10 @@ internal class FillStyle
         }
         if (source.settings != null)
         {
-            this.settings = new Channel();
-            this.settings.Kind = source.settings.Kind;
-            this.settings.Ratio = source.settings.Ratio;
-            this.settings.Style = source.settings.Style;
+            this.settings = new ProcessingOptions();
+            this.settings.Binding = source.settings.Binding;
+            this.settings.Scale = source.settings.Scale;
+            this.settings.Orientation = source.settings.Orientation;
             this.settings.Level = source.settings.Level;
         }
         else
@@ -290,7 +290,7 @@ internal class FillStyle
         this.EnsureSettings(workbook);
         // FromCorner always keeps the stored order. Other styles swap the colors for levels 2 and
         // 4, which store the second color first.
-        if (this.settings.Style == ColorMode2.FromCorner)
+        if (this.settings.Orientation == Orientation3.FromCorner)
         {
             first = this.stops[0].Color;
             second = this.stops[1].Color;
@@ -323,7 +323,7 @@ internal class FillStyle
                 }
             }
         }
-        shape.SetAppearance(first, second, this.settings.Style, this.settings.Level);
+        shape.SetAppearance(first, second, (ColorMode2)this.settings.Orientation, this.settings.Level);
     }
     /// <summary>
     /// Returns Color.Empty when there are no stops or the level is outside 1 to 4.
@@ -335,7 +335,7 @@ internal class FillStyle
             return Color.Empty;
         }
         this.EnsureSettings(this.palette);
-        if (this.settings.Style == ColorMode2.FromCorner)
+        if (this.settings.Orientation == Orientation3.FromCorner)
         {
             return this.stops[0].Color.ToColor(this.palette);
         }
@@ -362,7 +362,7 @@ internal class FillStyle
             return Color.Empty;
         }
         this.EnsureSettings(this.palette);
-        if (this.settings.Style == ColorMode2.FromCorner)
+        if (this.settings.Orientation == Orientation3.FromCorner)
         {
             return this.stops[1].Color.ToColor(this.palette);
         }
@@ -385,7 +385,7 @@ internal class FillStyle
     {
         if (this.settings != null)
         {
-            return this.settings.Ratio;
+            return this.settings.Scale;
         }
         return 0.0;
     }
@@ -396,7 +396,7 @@ internal class FillStyle
     internal void Configure(LayoutMode kind, ColorMode2 style, int variant)
     {
         this.mode = kind;
-        this.settings = new Channel() { Kind = FrameKind.Preset, Style = style, Level = variant };
+        this.settings = new ProcessingOptions() { Binding = FrameKind.Preset, Orientation = (Orientation3)style, Level = variant };
         switch (style)
         {
             case ColorMode2.DiagonalUp:
@@ -506,9 +506,9 @@ internal class FillStyle
     /// </summary>
     internal void LoadFromBytes(byte[] data, ColorMode2 style, int variant)
     {
-        // Level is not set here. Unless the two-color test below passes, it keeps the Channel
+        // Level is not set here. Unless the two-color test below passes, it keeps the ProcessingOptions
         // default.
-        this.settings = new Channel() { Kind = FrameKind.Preset, Style = style };
+        this.settings = new ProcessingOptions() { Binding = FrameKind.Preset, Orientation = (Orientation3)style };
         switch (style)
         {
             case ColorMode2.DiagonalUp:
@@ -572,7 +572,7 @@ internal class FillStyle
                 }
                 if (twoColor)
                 {
-                    this.settings.Kind = FrameKind.TwoColor;
+                    this.settings.Binding = FrameKind.TwoColor;
                     this.settings.Level = variant;
                 }
                 break;
@@ -635,7 +635,7 @@ internal class FillStyle
     internal void Build(FrameKind kind, ColorSpec first, double ratio, ColorSpec second, ColorMode2 style, int variant)
     {
         ColorEntry entry;
-        this.settings = new Channel() { Style = style, Level = variant, Ratio = ratio, Kind = kind };
+        this.settings = new ProcessingOptions() { Orientation = (Orientation3)style, Level = variant, Scale = ratio, Binding = kind };
         switch (style)
         {
             case ColorMode2.DiagonalUp:
@@ -800,7 +800,7 @@ internal class FillStyle
         ColorEntry entry;
         // Settings are stored as given rather than derived, so later reads of Level and
         // CurrentColorMode return these exact values.
-        this.settings = new Channel() { Style = style, Level = variant, Ratio = ratio, Kind = kind };
+        this.settings = new ProcessingOptions() { Orientation = (Orientation3)style, Level = variant, Scale = ratio, Binding = kind };
         ColorSpec first = new ColorSpec(true);
         ColorSpec second = new ColorSpec(true);
         first.SetMode(ColorMode.Rgb, firstColor.ToArgb());
@@ -987,7 +987,7 @@ internal class FillStyle
     internal FrameKind Render()
     {
         this.EnsureSettings(this.palette);
-        return this.settings.Kind;
+        return this.settings.Binding;
     }
     internal LayoutMode Mode()
     {
@@ -1002,7 +1002,7 @@ internal class FillStyle
         this.mode = kind;
         if (this.settings != null)
         {
-            this.settings.Kind = FrameKind.Preset;
+            this.settings.Binding = FrameKind.Preset;
         }
         this.stops = PaletteBuilder.CreateFromKind(this, kind, false, false);
     }
@@ -1014,7 +1014,7 @@ internal class FillStyle
     internal ColorMode2 CurrentColorMode()
     {
         this.EnsureSettings(this.palette);
-        return this.settings.Style;
+        return (ColorMode2)this.settings.Orientation;
     }
     /// <summary>
     /// Works the settings back out of a stored fill only when none exist yet. Apply clears settings
@@ -1026,7 +1026,7 @@ internal class FillStyle
         {
             return;
         }
-        this.settings = new Channel();
+        this.settings = new ProcessingOptions();
         // With no fill the settings stay at their defaults.
         if (this.fill == null)
         {
@@ -1041,34 +1041,34 @@ internal class FillStyle
             {
                 if (angle == 5400000)
                 {
-                    this.settings.Style = ColorMode2.Horizontal;
+                    this.settings.Orientation = Orientation3.Horizontal;
                 }
                 else if (angle == 18900000)
                 {
-                    this.settings.Style = ColorMode2.DiagonalUp;
+                    this.settings.Orientation = Orientation3.DiagonalUp;
                 }
                 else
                 {
-                    this.settings.Style = ColorMode2.Horizontal;
+                    this.settings.Orientation = Orientation3.Horizontal;
                 }
             }
             else if (angle == 0)
             {
-                this.settings.Style = ColorMode2.Vertical;
+                this.settings.Orientation = Orientation3.Vertical;
             }
             else if (angle == 2700000)
             {
-                this.settings.Style = ColorMode2.DiagonalDown;
+                this.settings.Orientation = Orientation3.DiagonalDown;
             }
             else
             {
-                this.settings.Style = ColorMode2.Horizontal;
+                this.settings.Orientation = Orientation3.Horizontal;
             }
             // Without stops the fill is treated as a preset with a transparent layout.
             if (this.stops == null)
             {
-                this.settings.Kind = FrameKind.Preset;
-                this.mode = LayoutMode.Transparent;
+                this.settings.Binding = FrameKind.Preset;
+                this.mode = LayoutMode.None;
                 return;
             }
             switch (this.stops.Count)
@@ -1082,7 +1082,7 @@ internal class FillStyle
                 case 2:
                 {
                     this.settings.Level = 1;
-                    this.settings.Kind = FrameKind.TwoColor;
+                    this.settings.Binding = FrameKind.TwoColor;
                     return;
                 }
                 case 3:
@@ -1092,7 +1092,7 @@ internal class FillStyle
                     if ((this.stops[0].Position() == 0.0) && (this.stops[1].Position() == 50.0) && (this.stops[2].Position() == 100.0)
                         && (this.stops[0].Color.ToRgb(workbook) == this.stops[2].Color.ToRgb(workbook)))
                     {
-                        this.settings.Kind = FrameKind.TwoColor;
+                        this.settings.Binding = FrameKind.TwoColor;
                         this.settings.Level = 3;
                         return;
                     }
@@ -1101,19 +1101,19 @@ internal class FillStyle
                     if ((this.stops[0].Position() == 50.0) && (this.stops[1].Position() == 0.0) && (this.stops[2].Position() == 100.0)
                         && (this.stops[1].Color.ToRgb(workbook) == this.stops[2].Color.ToRgb(workbook)))
                     {
-                        this.settings.Kind = FrameKind.TwoColor;
+                        this.settings.Binding = FrameKind.TwoColor;
                         this.settings.Level = 4;
                         return;
                     }
                     // Any other three-stop layout is handled as a preset.
-                    this.settings.Kind = FrameKind.Preset;
-                    this.mode = LayoutMode.Transparent;
+                    this.settings.Binding = FrameKind.Preset;
+                    this.mode = LayoutMode.None;
                     return;
                 }
                 default:
                 {
-                    this.settings.Kind = FrameKind.Preset;
-                    this.mode = LayoutMode.Transparent;
+                    this.settings.Binding = FrameKind.Preset;
+                    this.mode = LayoutMode.None;
                     return;
                 }
             }
@@ -1130,13 +1130,13 @@ internal class FillStyle
         // order.
         if ((box.ColumnSpan == 50000) && (box.Column == 50000) && (box.Row == 50000) && (box.RowSpan == 50000))
         {
-            this.settings.Style = ColorMode2.FromCenter;
+            this.settings.Orientation = Orientation3.FromCenter;
             this.settings.Level = 1;
-            this.settings.Kind = twoStops ? FrameKind.TwoColor : FrameKind.Preset;
+            this.settings.Binding = twoStops ? FrameKind.TwoColor : FrameKind.Preset;
             return;
         }
-        this.settings.Style = ColorMode2.FromCorner;
-        this.settings.Kind = twoStops ? FrameKind.TwoColor : FrameKind.Preset;
+        this.settings.Orientation = Orientation3.FromCorner;
+        this.settings.Binding = twoStops ? FrameKind.TwoColor : FrameKind.Preset;
         // Level comes only from Top and Left. If Top is neither 0 nor 100000, Level keeps its
         // default.
         if (box.Column == 0)

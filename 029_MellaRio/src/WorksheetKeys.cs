@@ -1035,7 +1035,10 @@ internal enum LayoutMode
     Mode46,
     Mode47,
     Mode48,
-    Mode49
+    Mode49,
+    // the callers' other names: no number of theirs reaches a file; a fresh value after the placeholders (FillStyle's
+    // mode before any preset is chosen, as GradientFill's BorderStyle5.None; ShapeStyle2's no layout)
+    None = 50
 }
 
 internal enum ContrastMode
