@@ -10,7 +10,7 @@ internal class CellFormatWriter
 	{
 	}
 
-	internal static void WriteCellFormat(CellFormat format, DocumentSession session)
+	internal static void WriteCellFormat(CellFormat format, IWriterContext session)
 	{
 		if (format == null)
 		{
@@ -21,22 +21,22 @@ internal class CellFormatWriter
 			return;
 		}
 		WordAttrCollection attrs = format;
-		ContentWriter writer = session.__n6b86b273ff34fce19d6b804e();
+		Utf8RtfWriter writer = session.ᜁ();
 		writer.jha(BookmarkStart.b("", 4));
 		if (attrs.FormatRevision != null && attrs.IsChangedFormat)
 		{
 			WriteAttributes(attrs, session);
-			writer.WriteUnsupportedField(attrs.FormatRevision, BookmarkStart.b("", 4), session.__n4e07408562bedb8b60ce05c1());
-			if (session.__nd4735e3a265e16eee03f5971())
+			writer.WriteRunProperty(attrs.FormatRevision, BookmarkStart.b("", 4), session.ᜃ());
+			if (session.ᜂ())
 			{
 				writer.jha(BookmarkStart.b("", 4));
 			}
-			WriteAttributes((AttrCollection)attrs.FormatRevision.Attributes, session);
-			if (session.__nd4735e3a265e16eee03f5971())
+			WriteAttributes(attrs.FormatRevision.Attributes, session);
+			if (session.ᜂ())
 			{
 				writer.jhb();
 			}
-			writer.Reset();
+			writer.Finish();
 		}
 		else
 		{
@@ -45,11 +45,11 @@ internal class CellFormatWriter
 		writer.jhb();
 	}
 
-	private static void WriteAttributes(AttrCollection attributes, DocumentSession session)
+	private static void WriteAttributes(WordAttrCollection attributes, IWriterContext session)
 	{
-		bool alternate = session.__nd4735e3a265e16eee03f5971();
-		ContentWriter writer = session.__n6b86b273ff34fce19d6b804e();
-		PreferredWidth2 width = null;
+		bool alternate = session.ᜂ();
+		Utf8RtfWriter writer = session.ᜁ();
+		PreferredWidth width = null;
 		object widthType = null;
 		object twipWidth = null;
 		object percentWidth = null;
@@ -76,8 +76,8 @@ internal class CellFormatWriter
 		object spanValue = null;
 		for (int i = 0; i < attributes.Count; i++)
 		{
-			int key = attributes.jcq(i);
-			object value = attributes.jcr(i);
+			int key = attributes.GetKeyAt(i);
+			object value = attributes.GetValueAt(i);
 			switch (key)
 			{
 			case 1:
@@ -99,40 +99,40 @@ internal class CellFormatWriter
 			case 2:
 			{
 				Paddings paddings = value as Paddings;
-				paddingTop = paddings.Top >= 0f ? writer.ScaleToInt(paddings.Top, 20f).ToString() : BookmarkStart.b("", 0);
-				paddingLeft = paddings.Left >= 0f ? writer.ScaleToInt(paddings.Left, 20f).ToString() : BookmarkStart.b("", 0);
-				paddingBottom = paddings.Bottom >= 0f ? writer.ScaleToInt(paddings.Bottom, 20f).ToString() : BookmarkStart.b("", 0);
-				paddingRight = paddings.Right >= 0f ? writer.ScaleToInt(paddings.Right, 20f).ToString() : BookmarkStart.b("", 0);
+				paddingTop = paddings.Top >= 0f ? writer.ScaleValue(paddings.Top, 20f).ToString() : BookmarkStart.b("", 0);
+				paddingLeft = paddings.Left >= 0f ? writer.ScaleValue(paddings.Left, 20f).ToString() : BookmarkStart.b("", 0);
+				paddingBottom = paddings.Bottom >= 0f ? writer.ScaleValue(paddings.Bottom, 20f).ToString() : BookmarkStart.b("", 0);
+				paddingRight = paddings.Right >= 0f ? writer.ScaleValue(paddings.Right, 20f).ToString() : BookmarkStart.b("", 0);
 				break;
 			}
 			case 6:
-				percentWidth = writer.ScaleToInt(value, 50f);
+				percentWidth = writer.ScaleValue(value, 50f);
 				break;
 			case 3012:
-				twipWidth = writer.ScaleToInt(value, 20f);
+				twipWidth = writer.ScaleValue(value, 20f);
 				break;
 			case 3014:
 				widthType = (WidthUnit2)value;
 				break;
 			case 3020:
-				width = (PreferredWidth2)value;
+				width = (PreferredWidth)value;
 				break;
 			case 3030:
-				secondMergeText = EnumStringConverter.CellMergeToString((CellMerge)value);
+				secondMergeText = AlignmentConverter.FormatCellMerge((CellMerge)value);
 				break;
 			case 3040:
-				mergeText = EnumStringConverter.CellMergeToString((CellMerge)value);
+				mergeText = AlignmentConverter.FormatCellMerge((CellMerge)value);
 				break;
 			case 3050:
 				if ((TextDirection)value != default(TextDirection))
 				{
-					textDirection = ColorFormatter.jpl((TextDirection)value, alternate);
+					textDirection = EmptyMarker.FormatTextDirection((TextDirection)value, alternate);
 				}
 				break;
 			case 3060:
 				if ((VerticalAlignment)value != VerticalAlignment.Top)
 				{
-					verticalAlignment = EnumStringConverter.VerticalAlignmentToString((VerticalAlignment)value);
+					verticalAlignment = AlignmentConverter.FormatVerticalAlignment((VerticalAlignment)value);
 				}
 				break;
 			case 3170:
@@ -165,18 +165,18 @@ internal class CellFormatWriter
 		{
 			if ((WidthType)widthType == WidthType.Percentage)
 			{
-				width = new PreferredWidth2((WidthUnit2)widthType, (short)(int)percentWidth);
-				writer.WriteMeasure(BookmarkStart.b("", 0), width);
+				width = new PreferredWidth((WidthUnit2)widthType, (short)(int)percentWidth);
+				writer.WritePreferredWidth(BookmarkStart.b("", 0), width);
 			}
 			else if ((WidthType)widthType == WidthType.Twip)
 			{
-				width = new PreferredWidth2((WidthUnit2)widthType, (short)(int)twipWidth);
-				writer.WriteMeasure(BookmarkStart.b("", 0), width);
+				width = new PreferredWidth((WidthUnit2)widthType, (short)(int)twipWidth);
+				writer.WritePreferredWidth(BookmarkStart.b("", 0), width);
 			}
 		}
 		else if (width != null)
 		{
-			writer.WriteMeasure(BookmarkStart.b("", 0), width);
+			writer.WritePreferredWidth(BookmarkStart.b("", 0), width);
 		}
 		if (mergeText != BookmarkStart.b("", 0) && spanValue != null && (short)spanValue > 1)
 		{
@@ -189,7 +189,7 @@ internal class CellFormatWriter
 		}
 		else
 		{
-			writer.WriteNonEmptyString(mergeName, mergeText);
+			writer.WriteText(mergeName, mergeText);
 		}
 		string secondMergeName = alternate ? BookmarkStart.b("", 0) : BookmarkStart.b("", 0);
 		if (secondMergeText == BookmarkStart.b("", 0))
@@ -198,7 +198,7 @@ internal class CellFormatWriter
 		}
 		else
 		{
-			writer.WriteNonEmptyString(secondMergeName, secondMergeText);
+			writer.WriteText(secondMergeName, secondMergeText);
 		}
 		writer.WriteBorders(BookmarkStart.b("", 0), alternate, new object[]
 		{
@@ -211,16 +211,16 @@ internal class CellFormatWriter
 			BookmarkStart.b("", 0), diagonalDownBorder,
 			BookmarkStart.b("", 0), diagonalUpBorder
 		});
-		writer.WriteNode(shading);
+		writer.VisitNode(shading);
 		writer.WriteValue(BookmarkStart.b("", 0), negatedFlag);
 		if (!(attributes.OwnerBase is TableCell) || !((TableCell)attributes.OwnerBase).CellFormat.SamePaddingsAsTable)
 		{
-			writer.WriteStrings(BookmarkStart.b("", 0), paddingTop, paddingLeft, paddingBottom, paddingRight);
+			writer.WriteNonEmptyAttributes(BookmarkStart.b("", 0), paddingTop, paddingLeft, paddingBottom, paddingRight);
 		}
 		string directionName = alternate ? BookmarkStart.b("", 0) : BookmarkStart.b("", 0);
-		writer.WriteNonEmptyString(directionName, textDirection);
+		writer.WriteText(directionName, textDirection);
 		writer.WriteValue(BookmarkStart.b("", 0), firstFlag);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 0), verticalAlignment);
+		writer.WriteText(BookmarkStart.b("", 0), verticalAlignment);
 		writer.WriteValue(BookmarkStart.b("", 0), secondFlag);
 	}
 }

@@ -261,11 +261,11 @@ internal partial class FloatingShapeLayout : BitHelper
         this.id = shape.Id;
         this.isProtected = false;
         this.isLayoutLocked = false;
-        ShapeBounds bounds = ShapeBounds.wep(shape);
+        ShapeBounds bounds = ShapeBounds.ReadBounds(shape);
 
         if (shape.WrapType != TextWrappingStyle.Inline)
         {
-            this.horizontalOrigin = (int)shape.RelativeHorizontalPosition;
+            this.horizontalOrigin = (int)shape.HorizontalOrigin;
             // Origins are capped at 2 because the flag word gives each origin only two bits (0 to
             // 3). Larger enum values fold to 2.
             if (this.horizontalOrigin > 2)
@@ -273,14 +273,14 @@ internal partial class FloatingShapeLayout : BitHelper
                 this.horizontalOrigin = 2;
             }
 
-            this.verticalOrigin = (int)shape.RelativeVerticalPosition;
+            this.verticalOrigin = (int)shape.VerticalOrigin;
             if (this.verticalOrigin > 2)
             {
                 this.verticalOrigin = 2;
             }
 
             this.wrapStyle = (int)shape.WrapType;
-            this.wrapType = (int)shape.WrapSide;
+            this.wrapType = (int)shape.TextWrappingType;
             this.behindText = shape.BehindText;
             this.anchorLocked = shape.AnchorLocked;
         }
@@ -288,8 +288,8 @@ internal partial class FloatingShapeLayout : BitHelper
         {
             // Zeroing the position here leaves only the size in the record, so an inline shape is
             // stored at 0,0.
-            bounds.wel = 0.0;
-            bounds.wem = 0.0;
+            bounds.Left = 0.0;
+            bounds.Top = 0.0;
             this.horizontalOrigin = 2;
             this.verticalOrigin = 2;
             this.wrapStyle = 3;
@@ -300,10 +300,10 @@ internal partial class FloatingShapeLayout : BitHelper
 
         // Each edge is converted from the summed double position, not from a converted left plus
         // width, so rounding is applied once per edge.
-        this.left = CoordinateConverter.dyq(bounds.wel);
-        this.top = CoordinateConverter.dyq(bounds.wem);
-        this.right = CoordinateConverter.dyq(bounds.wel + bounds.wen);
-        this.bottom = CoordinateConverter.dyq(bounds.wem + bounds.weo);
+        this.left = UnitConverter.TwentiethPointsRounded(bounds.Left);
+        this.top = UnitConverter.TwentiethPointsRounded(bounds.Top);
+        this.right = UnitConverter.TwentiethPointsRounded(bounds.Left + bounds.Width);
+        this.bottom = UnitConverter.TwentiethPointsRounded(bounds.Top + bounds.Height);
         this.reserved = 0;
     }
 
@@ -402,7 +402,7 @@ internal partial class FloatingShapeLayout : BitHelper
     /// </summary>
     internal void ApplyTo(ShapeBase shape, bool skipOrigins)
     {
-        ShapePositionWriter.hdf(shape, this.GetLeft(), this.GetRight(), this.GetTop(), this.GetBottom());
+        ShapeBounds.SetNormalizedBounds(shape, this.GetLeft(), this.GetRight(), this.GetTop(), this.GetBottom());
         ShapeAttributes properties = shape.ShapePr;
 
         // The shape's own behind-text flag decides between Behind and InFrontOfText, overriding

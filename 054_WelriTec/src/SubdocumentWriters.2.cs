@@ -109,13 +109,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             shapeItem.TextBoxes().Add(textBox);
         }
 
-        protected override void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture docPicture)
+        protected override void WritePictureBody(ComponentBase part, WelriTec.Fields.DocPicture docPicture)
         {
             if (textBoxWriter == null)
             {
                 return;
             }
-            WelriTec.Fields.TextBox textBox = textBoxWriter.GetTextBox(part.ParentPart.GetShapeId());
+            WelriTec.Fields.TextBox textBox = textBoxWriter.GetTextBox(part.GetOwner().GetId());
             if (textBox == null)
             {
                 return;

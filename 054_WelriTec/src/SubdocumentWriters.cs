@@ -589,13 +589,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	protected override void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture picture)
+	protected override void WritePictureBody(ComponentBase part, WelriTec.Fields.DocPicture picture)
 	{
 		if (this.nbl == null)
 		{
 			return;
 		}
-		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(part.ParentPart.hoj());
+		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(part.GetOwner().GetId());
 		if (textBox != null)
 		{
 			picture.EmbedBody = textBox.Body;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 internal class TextBoxFormatConverter
 {
+#if WELRITEC_TEXTBOX_CONTEXT // ReadTextBoxProperties/WriteTextBoxProperties over TextBoxContext (declared nowhere): named by no file
         public static void ReadTextBoxProperties(TextBoxContext context, WelriTec.Formatting.TextBoxFormat format)
         {
             // Position and size are stored in twips, 20 per point, so 1440 twips reads as 72
@@ -99,6 +100,7 @@ internal class TextBoxFormatConverter
             context.hnw(format.TextBoxShapeID);
             context.ovg(format.TextBoxIdentificator);
         }
+#endif
 
         /// <summary>
         /// When preserveOrigins is true, the origins already on the format are kept unless the

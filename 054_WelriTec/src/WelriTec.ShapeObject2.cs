@@ -69,16 +69,16 @@ internal partial class ShapeObject2 : ShapeBase
     internal ShapeObject2(IDocument document) : base((Document)document)
     {
         formatData = new FloatingShapeLayout();
-        textBoxes = new TextBoxItemCollection(document);
-        m_charFormat = new CharacterFormat(document);
+        textBoxes = new TextBoxItemCollection((Document)document);
+        m_charFormat = new CharacterFormat((Document)document);
         SetShapeType(ShapeType.Group);
     }
 
     internal ShapeObject2(IDocument document, ShapeType shapeType) : base((Document)document)
     {
         formatData = new FloatingShapeLayout();
-        textBoxes = new TextBoxItemCollection(document);
-        m_charFormat = new CharacterFormat(document);
+        textBoxes = new TextBoxItemCollection((Document)document);
+        m_charFormat = new CharacterFormat((Document)document);
         SetShapeType(shapeType);
     }
 

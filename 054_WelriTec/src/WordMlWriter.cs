@@ -249,7 +249,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitTableCell(TableCell tableCell)
     {
         writer.ᜊ(BookmarkStart.b("", 7));
-        mf.ᜀ(tableCell.CellFormat, (IWriterContext)this);
+        CellFormatWriter.WriteCellFormat(tableCell.CellFormat, (IWriterContext)this);
         return VisitorAction.Continue;
     }
 
@@ -286,7 +286,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         sdtCell.UpdateDataBinding();
         writer.ᜊ(BookmarkStart.b("", 14));
-        mf.ᜀ(sdtCell.CellFormat, (IWriterContext)this);
+        CellFormatWriter.WriteCellFormat(sdtCell.CellFormat, (IWriterContext)this);
         return base.VisitStructureDocumentTagCell(sdtCell);
     }
 
@@ -1375,7 +1375,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             }
             if (!tableStyle.GetCellFormat().IsDefault)
             {
-                mf.ᜀ((CellFormat)tableStyle.GetCellFormat(), (IWriterContext)this);
+                CellFormatWriter.WriteCellFormat((CellFormat)tableStyle.GetCellFormat(), (IWriterContext)this);
             }
             foreach (KeyValuePair<ConditionalFormattingCode, TableStyle2> entry in tableStyle.GetConditionalStyles())
             {
@@ -1407,7 +1407,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!formats.GetCellFormat().IsDefault)
         {
-            mf.ᜀ((CellFormat)formats.GetCellFormat(), (IWriterContext)this);
+            CellFormatWriter.WriteCellFormat((CellFormat)formats.GetCellFormat(), (IWriterContext)this);
         }
         writer.ᜐ();
     }

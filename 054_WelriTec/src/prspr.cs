@@ -302,7 +302,7 @@ internal class FontTable : OwnerHolder, IDisposable
 
 internal partial class BitHelper
 {
-    private BitHelper()
+    protected BitHelper()
     {
     }
 

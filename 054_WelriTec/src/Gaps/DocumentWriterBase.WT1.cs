@@ -66,7 +66,7 @@ internal abstract partial class DocumentWriterBase
 	{
 	}
 
-	protected virtual void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture picture)
+	protected virtual void WritePictureBody(ComponentBase part, WelriTec.Fields.DocPicture picture)
 	{
 	}
 
