@@ -42,5 +42,10 @@ internal enum BorderSide2 : int
     MediumDashed = 16,
     Round = 17,
     Square = 18,
-    Thin = 19
+    Thin = 19,
+    // StyleSource2's line dash names (its DashStyle, the twin of ElementRecord.GetLineStyle): no number of theirs reaches a file
+    LongDash = 20,
+    LongDashDot = 21,
+    RoundDot = 22,
+    SquareDot = 23
 }

@@ -19,7 +19,7 @@ internal class BrushProvider
 
 		private ElementStyle2 host;
 
-		private FillStyle renderState;
+		private GradientFill renderState;
 
 		public BrushProvider(ElementStyle2 host)
 	    {
@@ -50,7 +50,7 @@ internal class BrushProvider
 			return host;
 		}
 
-		internal FillStyle GetRenderState()
+		internal GradientFill GetRenderState()
 		{
 			return renderState;
 		}

@@ -13,7 +13,7 @@ internal class CellBorder2 : IBorder, ICloneable
 
     ExcelColors IBorder.KnownColor
     {
-        get { return _color.ColorType == ColorType.Indexed ? (ExcelColors)_color.Value : ExcelColors.None; }
+        get { return _color.ColorType == MellaRio.ColorType.Indexed ? (ExcelColors)_color.Value : ExcelColors.None; }
         set { _color.SetKnownColor(value); }
     }
 
@@ -24,7 +24,7 @@ internal class CellBorder2 : IBorder, ICloneable
 
     Color IBorder.Color
     {
-        get { return _color.ColorType == ColorType.RGB ? PresetColors.ColorFromArgb(_color.Value) : PresetColors.Transparent; }
+        get { return _color.ColorType == MellaRio.ColorType.RGB ? PresetColors.ColorFromArgb(_color.Value) : PresetColors.Transparent; }
         set { _color.ApplyDrawingColor(value); }
     }
 

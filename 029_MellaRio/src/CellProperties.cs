@@ -623,7 +623,7 @@ internal class CellProperties
                 shape.SetAngle(90);
             }
             shape.GetBindingTracker().SetAuto(false);
-            shape.GetAnimator().SetLockState(LockState.Locked);
+            shape.GetAnimator().muq(LockState.Locked);
         }
         return shape;
     }

@@ -43,7 +43,7 @@ internal partial class CellStyle4
     {
         get
         {
-            object value = Properties.GetValue(LookupKey.Priority);
+            object value = Properties.GetValue(PropertyKey.Width);
             if (value != null)
             {
                 return (int)value / 1000;
@@ -52,7 +52,7 @@ internal partial class CellStyle4
         }
         set
         {
-            Properties.Put(LookupKey.Priority, value * 1000);
+            Properties.Put(PropertyKey.Width, value * 1000);
         }
     }
 
@@ -60,7 +60,7 @@ internal partial class CellStyle4
     {
         get
         {
-            object value = Properties.GetValue(LookupKey.Priority);
+            object value = Properties.GetValue(PropertyKey.Width);
             if (value != null)
             {
                 return (int)value;
@@ -69,10 +69,10 @@ internal partial class CellStyle4
         }
         set
         {
-            TaggedValue entry = Properties.FindEntry(LookupKey.Priority);
+            TaggedValue entry = Properties.FindEntry(PropertyKey.Width);
             if (entry == null)
             {
-                Properties.Put(LookupKey.Priority, value);
+                Properties.Put(PropertyKey.Width, value);
                 return;
             }
             entry.Tag = value;

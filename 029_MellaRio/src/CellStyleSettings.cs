@@ -52,7 +52,7 @@ return styleStore;
 }
 
 internal int ScalePercent(){
-var stored=EnsureStyleStore().GetValue(LookupKey.Scale);
+var stored=EnsureStyleStore().GetValue(PropertyKey.Spacing);
 if(stored!=null){
 return(int)stored/1000;
 }
@@ -60,11 +60,11 @@ return 100;
 }
 
 internal void ScalePercent(int percent){
-EnsureStyleStore().Put(LookupKey.Scale,percent*1000);
+EnsureStyleStore().Put(PropertyKey.Spacing,percent*1000);
 }
 
 internal int RawScale(){
-var stored=EnsureStyleStore().GetValue(LookupKey.Scale);
+var stored=EnsureStyleStore().GetValue(PropertyKey.Spacing);
 if(stored!=null){
 return(int)stored;
 }
@@ -72,9 +72,9 @@ return 100;
 }
 
 internal void RawScale(int value){
-var entry=EnsureStyleStore().GetEntry(LookupKey.Scale);
+var entry=EnsureStyleStore().FindEntry(PropertyKey.Spacing);
 if(entry==null){
-EnsureStyleStore().Put(LookupKey.Scale,value);
+EnsureStyleStore().Put(PropertyKey.Spacing,value);
 }
 else{
 entry.Tag=value;

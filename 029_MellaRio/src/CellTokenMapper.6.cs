@@ -256,39 +256,39 @@ internal partial class CellTokenMapper
 		return BorderStyle6.None;
 	}
 
-	internal static string ToDisplayName(LineThickness value)
+	internal static string ToDisplayName(SortOrder3 value)
 	{
 		switch (value)
 		{
-		case LineThickness.Hairline:
+		case SortOrder3.Hairline:
 			return RecordTableEnumerator.b("left|center|right", 16);
-		case LineThickness.Thin:
+		case SortOrder3.Narrow:
 			return RecordTableEnumerator.b("left|center|right", 16);
-		case LineThickness.Medium:
+		case SortOrder3.Medium:
 			return RecordTableEnumerator.b("left|center|right", 16);
-		case LineThickness.Thick:
+		case SortOrder3.Wide:
 			return RecordTableEnumerator.b("left|center|right", 16);
 		default:
 			throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("left|center|right", 16));
 		}
 	}
 
-	internal static LineThickness ParseDirection(string text)
+	internal static SortOrder3 ParseDirection(string text)
 	{
 		int width = ParseInt32(text);
 		if (width < 3176)
 		{
-			return LineThickness.Hairline;
+			return SortOrder3.Hairline;
 		}
 		if (width < 12701)
 		{
-			return LineThickness.Thin;
+			return SortOrder3.Narrow;
 		}
 		if (width < 25401)
 		{
-			return LineThickness.Medium;
+			return SortOrder3.Medium;
 		}
-		return LineThickness.Thick;
+		return SortOrder3.Wide;
 	}
 
 	internal static string ToDisplayName(UnderlineStyle value)

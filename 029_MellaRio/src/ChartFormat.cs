@@ -7,7 +7,7 @@ internal class ChartFormat
 
 	internal byte[] rawData;
 
-	private CellRecord2 textBody;
+	private CellFormat12 textBody;
 
 	private TokenKind3 shapeType;
 
@@ -136,17 +136,17 @@ internal class ChartFormat
 		}
 	}
 
-	internal CellRecord2 GetTextBody()
+	internal CellFormat12 GetTextBody()
 	{
 		return textBody;
 	}
 
-	internal void SetTextBody(CellRecord2 value)
+	internal void SetTextBody(CellFormat12 value)
 	{
 		textBody = value;
 	}
 
-	internal CellRecord2 GetTextBodyRef()
+	internal CellFormat12 GetTextBodyRef()
 	{
 		return textBody;
 	}
@@ -191,7 +191,7 @@ internal class ChartFormat
 		case TokenKind3.Kind61:
 		case TokenKind3.Kind62:
 		case TokenKind3.Kind64:
-			textBody = new CellRecord2(this);
+			textBody = new CellFormat12(this);
 			textBody.mxh();
 			break;
 		default:
@@ -266,7 +266,7 @@ internal class ChartFormat
 		{
 			if (textBody == null)
 			{
-				textBody = new CellRecord2(this);
+				textBody = new CellFormat12(this);
 			}
 			textBody.mwm(source.textBody);
 		}

@@ -39,5 +39,11 @@ internal enum ChartMarkerKind : int
     LongDashDot = 21,
     LongDashDotDot = 22,
     RoundDot = 23,
-    SquareDot = 24
+    SquareDot = 24,
+    // StyleSource2's preset-dash names (its DashType, the twin of ElementRecord.GetPresetDash): Default is its unset value,
+    // Thin/Thick/LongSquareDot only in its DashStyle switch; nothing numbers them, so fresh values
+    Default = 25,
+    Thin = 26,
+    Thick = 27,
+    LongSquareDot = 28
 }

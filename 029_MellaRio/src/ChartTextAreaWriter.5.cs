@@ -250,7 +250,7 @@ internal partial class ChartTextAreaWriter
 		{
 			return;
 		}
-		if (color.ColorType == ColorType.Known && color.Value == 65)
+		if (color.ColorType == MellaRio.ColorType.Known && color.Value == 65)
 		{
 			return;
 		}

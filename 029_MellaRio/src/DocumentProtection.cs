@@ -23,7 +23,7 @@ internal class DocumentProtection
     if (this.Encryption == null && this.kind != CodePageKind.None)
     {
       this.Encryption = new MetafilePicture();
-      this.Encryption.LoadPlaceable(PaletteBuilder.GetBytesForCode(this.kind), this.workbook.acym().rfs());
+      this.Encryption.LoadPlaceable(TrackCodec.GetFormatBytes(this.kind), this.workbook.acym().rfs());
     }
     return this.Encryption;
   }
@@ -113,7 +113,7 @@ internal class DocumentProtection
       return this.Encryption.BuildRecordBytes();
     if (this.kind == CodePageKind.None)
       return (byte[]) null;
-    return PaletteBuilder.GetBytesForCode(this.kind);
+    return TrackCodec.GetFormatBytes(this.kind);
   }
 
   public CodePageKind GetKind()

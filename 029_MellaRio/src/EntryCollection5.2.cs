@@ -7,7 +7,7 @@ internal partial class EntryCollection5 : CollectionBase
         return base.InnerList.Add(entry);
     }
 
-    internal void Put(LookupKey key, object value)
+    internal void Put(PropertyKey key, object value)
     {
         if (base.InnerList.Count > 0)
         {
@@ -27,14 +27,14 @@ internal partial class EntryCollection5 : CollectionBase
         base.InnerList.Add(newEntry);
     }
 
-    internal object GetValue(LookupKey key)
+    internal object GetValue(PropertyKey key)
     {
         if (base.InnerList.Count > 0)
         {
             foreach (object obj in base.InnerList)
             {
                 TaggedValue entry = (TaggedValue)obj;
-                // Keys are matched with LookupKey's == operator. Because AddEntry allows duplicate
+                // Keys are matched with PropertyKey's == operator. Because AddEntry allows duplicate
                 // keys, the first matching entry wins.
                 if (entry.Descriptor == key)
                 {

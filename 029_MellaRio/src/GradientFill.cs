@@ -4,7 +4,7 @@ using System.IO;
 using System.Drawing.Drawing2D;
 
 
-internal class GradientFill
+internal partial class GradientFill
 {
     private ProcessingOptions options;
     internal object brush;

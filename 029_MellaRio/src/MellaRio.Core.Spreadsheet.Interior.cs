@@ -11,9 +11,9 @@ internal class ShapeFormat {
         private int scaleLevel = 5;
         internal bool isDefaultScale = true;
         private object owner;
-        private CellRecord2 sheet;
+        private CellFormat12 sheet;
         private StyleFormat effectFormat;
-        internal ShapeFormat(object owner, CellRecord2 sheet)
+        internal ShapeFormat(object owner, CellFormat12 sheet)
         {
             this.owner = owner;
             this.sheet = sheet;
@@ -51,11 +51,11 @@ internal class ShapeFormat {
             {
                 case AlignmentKind5.Automatic:
                     FillFormat().LineColorType = ColorType.Transparent;
-                    LineFormat().SetValue(LockState.None);
+                    LineFormat().muq(LockState.None);
                     break;
                 case AlignmentKind5.Solid:
                     FillFormat().LineColorType = ColorType.LinearGradient;
-                    LineFormat().SetValue(LockState.LinearGradient);
+                    LineFormat().muq(LockState.LinearGradient);
                     break;
             }
         }
@@ -112,7 +112,7 @@ internal class ShapeFormat {
             if (format.lineFormat != null)
             {
                 lineFormat = new Animator(sheet.ParentSheet(), this);
-                lineFormat.SetValue(format.lineFormat);
+                lineFormat.muq(format.lineFormat);
             }
             if (format.effectFormat != null)
             {
@@ -171,7 +171,7 @@ internal class ShapeFormat {
         internal void SetLineColor(Color value)
         {
             LineFormat().SetValue(value);
-            LineFormat().SetValue(LockState.Solid);
+            LineFormat().muq(LockState.Solid);
             NotifyChanged();
             UpdateKind();
         }
@@ -181,7 +181,7 @@ internal class ShapeFormat {
         }
         internal void SetLineType(LockState val)
         {
-            LineFormat().SetValue(val);
+            LineFormat().muq(val);
             NotifyChanged();
             UpdateKind();
         }
@@ -202,7 +202,7 @@ internal class ShapeFormat {
         }
         internal void ApplyFillType(LockState value)
         {
-            LineFormat().SetValue(value);
+            LineFormat().muq(value);
         }
         internal Worksheet2 OwnerSettings()
         {

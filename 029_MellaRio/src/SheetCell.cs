@@ -4,7 +4,7 @@ internal class SheetCell {
     private int index;
     private int cachedIndex = -1;
     private ItemList2 validation;
-    private CellRecord2 cellStyle;
+    private CellFormat12 cellStyle;
     internal TextHolder annotations;
     private CellList sheetRows;
     private object rawValue;
@@ -115,9 +115,9 @@ internal class SheetCell {
         }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal CellRecord2 CellStyleOrCreate() {
+    internal CellFormat12 CellStyleOrCreate() {
         if (cellStyle == null) {
-            cellStyle = new CellRecord2(this);
+            cellStyle = new CellFormat12(this);
             if (cellValue.GetTextBody() != null) {
                 cellStyle.mwm(cellValue.GetTextBody());
             }
@@ -125,10 +125,10 @@ internal class SheetCell {
         return cellStyle;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal void AssignCellStyle(CellRecord2 value) {
+    internal void AssignCellStyle(CellFormat12 value) {
         cellStyle = value;
     }
-    internal CellRecord2 CellStyle() {
+    internal CellFormat12 CellStyle() {
         return cellStyle;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -396,7 +396,7 @@ internal class SheetCell {
     internal void CopyFrom(SheetCell other, CopyOptions options) {
         AssignCellValue(sheetRows.aiaf().poz[other.CellValue().FindOwnerIndex()]);
         if (other.cellStyle != null) {
-            this.cellStyle = new CellRecord2(this);
+            this.cellStyle = new CellFormat12(this);
             cellStyle.mwm(other.cellStyle);
         }
         if (other.primaryStyle != null) {

@@ -50,7 +50,7 @@ internal class SizeEncoder : PacketBase
                 case FieldId.GradientFill:
                     // A 52-byte gradient header plus 22 bytes per stop. For example, 2 stops give
                     // 52 + 44 = 96.
-                    size += (short)(0x34 + (0x16 * ((FillStyle)items[i].mra).Stops().Count));
+                    size += (short)(0x34 + (0x16 * ((GradientFill)items[i].mra).Stops().Count));
                     break;
 
                 case FieldId.FontScheme:
@@ -132,7 +132,7 @@ internal class SizeEncoder : PacketBase
                 }
 
                 case FieldId.GradientFill:
-                    offset = WriteGradient(buffer, offset, (FillStyle) node.mra);
+                    offset = WriteGradient(buffer, offset, (GradientFill) node.mra);
                     break;
 
                 case FieldId.Indent:
@@ -149,20 +149,20 @@ internal class SizeEncoder : PacketBase
     /// Layout: a 4-byte header, then 12 bytes, then 32 bytes of four doubles, then a 4-byte stop
     /// count. That totals 52 (0x34) bytes before the 22-byte stops, matching MeasureItems.
     /// </summary>
-    private static int WriteGradient(byte[] buffer, int offset, FillStyle fill)
+    private static int WriteGradient(byte[] buffer, int offset, GradientFill fill)
     {
         buffer[offset] = 6;
         Array.Copy(BitConverter.GetBytes((ushort) (0x34 + (0x16 * fill.Stops().Count))), 0, buffer, offset + 2, 2);
         offset += 4;
-        if (fill.GetFillKind() == EdgeMode.Path)
+        if (fill.Placement() == SizeMode.Path)
         {
             buffer[offset] = 1;
             offset += 12;
             // Box values are divided by 100000, so 50000 is written as 0.5.
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().Row / 100000.0), 0, buffer, offset, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().Column / 100000.0), 0, buffer, offset + 0x10, 8);
-            Array.Copy(BitConverter.GetBytes(fill.BoxFill().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
+            Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Row / 100000.0), 0, buffer, offset, 8);
+            Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+            Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Column / 100000.0), 0, buffer, offset + 0x10, 8);
+            Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
         }
         else
         {
@@ -172,12 +172,12 @@ internal class SizeEncoder : PacketBase
             offset += 12;
             // Without an alternate box, these 32 bytes keep whatever the buffer already holds. A
             // freshly allocated array holds zeros.
-            if (fill.AltBox() != null)
+            if (fill.Gradient() != null)
             {
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().Row / 100000.0), 0, buffer, offset, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().Column / 100000.0), 0, buffer, offset + 0x10, 8);
-                Array.Copy(BitConverter.GetBytes(fill.AltBox().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
+                Array.Copy(BitConverter.GetBytes(fill.Gradient().Row / 100000.0), 0, buffer, offset, 8);
+                Array.Copy(BitConverter.GetBytes(fill.Gradient().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+                Array.Copy(BitConverter.GetBytes(fill.Gradient().Column / 100000.0), 0, buffer, offset + 0x10, 8);
+                Array.Copy(BitConverter.GetBytes(fill.Gradient().RowSpan / 100000.0), 0, buffer, offset + 0x18, 8);
             }
         }
         // Steps past the four doubles in both branches, whether or not they were written.
@@ -186,9 +186,9 @@ internal class SizeEncoder : PacketBase
         offset += 4;
         for (int i = 0; i < fill.Stops().Count; i++)
         {
-            ColorEntry stop = fill.Stops()[i];
-            int rgb = stop.Color.Rgb();
-            switch (stop.Color.Mode())
+            ColorTint stop = fill.Stops()[i];
+            int rgb = stop.Styles.Rgb();
+            switch (stop.Styles.Mode())
             {
                 case ColorMode.None:
                 case ColorMode.Auto:
@@ -218,8 +218,8 @@ internal class SizeEncoder : PacketBase
             Array.Copy(BitConverter.GetBytes(rgb), 0, buffer, offset + 2, 4);
             // The stop position is divided by 100, so 50 is written as 0.5. Each stop is 2 + 4 + 8
             // + 8 = 22 bytes.
-            Array.Copy(BitConverter.GetBytes(stop.Position() / 100.0), 0, buffer, offset + 6, 8);
-            Array.Copy(BitConverter.GetBytes(stop.Color.Level()), 0, buffer, offset + 14, 8);
+            Array.Copy(BitConverter.GetBytes(stop.GetSeconds() / 100.0), 0, buffer, offset + 6, 8);
+            Array.Copy(BitConverter.GetBytes(stop.Styles.Level()), 0, buffer, offset + 14, 8);
             offset += 22;
         }
         return offset;

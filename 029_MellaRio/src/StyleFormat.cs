@@ -197,7 +197,7 @@ internal class StyleFormat {
     internal Animator ResolveTargetValue() {
         switch (TargetKind) {
         case ConnectorKind.Cell:
-            return ((CellProperties)Target).CurrentFont;
+            return ((CellProperties)Target).CurrentFont();
         case ConnectorKind.Shape:
             return ((ShapeFormat)Target).GetLineFormat();
         case ConnectorKind.Region:
@@ -205,7 +205,7 @@ internal class StyleFormat {
         case ConnectorKind.SheetCell:
             // Checked cells get no value here, so CopyAll skips the fallback copy for them.
             if (!IsChartCell((SheetCell)Target)) {
-                return ((SheetCell)Target).ChartElementOrNull;
+                return ((SheetCell)Target).ChartElementOrNull();
             }
             return null;
         case ConnectorKind.Book:
@@ -241,14 +241,14 @@ internal class StyleFormat {
         get {
             switch (TargetKind) {
             case ConnectorKind.Cell:
-                return ((CellProperties)Target).Font;
+                return ((CellProperties)Target).Font();
             case ConnectorKind.Shape:
                 return ((ShapeFormat)Target).LineFormat();
             case ConnectorKind.Region:
                 return ((Region2)Target).yth();
             case ConnectorKind.SheetCell:
                 if (!IsChartCell((SheetCell)Target)) {
-                    return ((SheetCell)Target).ChartElement;
+                    return ((SheetCell)Target).ChartElement();
                 }
                 return null;
             case ConnectorKind.Book:

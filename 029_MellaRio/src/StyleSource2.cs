@@ -64,7 +64,7 @@ internal class StyleSource2
             {
                 return FlagKind.Single;
             }
-            object value = m_Entries.GetValue(LookupKey.Compound);
+            object value = m_Entries.GetValue(PropertyKey.DashStyle);
             if (value == null)
             {
                 return FlagKind.Single;
@@ -73,25 +73,25 @@ internal class StyleSource2
         }
         set
         {
-            Entries.Put(LookupKey.Compound, value);
+            Entries.Put(PropertyKey.DashStyle, value);
             Invalidate();
         }
     }
 
-    internal AlignmentKind6 DashType
+    internal ChartMarkerKind DashType
     {
         get
         {
-            object value = Entries.GetValue(LookupKey.DashType);
+            object value = Entries.GetValue(PropertyKey.PresetDash);
             if (value != null)
             {
-                return (AlignmentKind6)value;
+                return (ChartMarkerKind)value;
             }
-            return AlignmentKind6.Default;
+            return ChartMarkerKind.Default;
         }
         set
         {
-            Entries.Put(LookupKey.DashType, value);
+            Entries.Put(PropertyKey.PresetDash, value);
             Invalidate();
         }
     }
@@ -100,7 +100,7 @@ internal class StyleSource2
     {
         get
         {
-            object value = Entries.GetValue(LookupKey.JoinType);
+            object value = Entries.GetValue(PropertyKey.JoinType);
             if (value != null)
             {
                 return (ModeKind)value;
@@ -109,7 +109,7 @@ internal class StyleSource2
         }
         set
         {
-            Entries.Put(LookupKey.JoinType, value);
+            Entries.Put(PropertyKey.JoinType, value);
             Invalidate();
         }
     }
@@ -118,7 +118,7 @@ internal class StyleSource2
     {
         get
         {
-            object value = Entries.GetValue(LookupKey.CapType);
+            object value = Entries.GetValue(PropertyKey.CapType);
             if (value == null)
             {
                 return CapStyle.Flat;
@@ -127,7 +127,7 @@ internal class StyleSource2
         }
         set
         {
-            Entries.Put(LookupKey.CapType, value);
+            Entries.Put(PropertyKey.CapType, value);
             Invalidate();
         }
     }
@@ -282,7 +282,7 @@ internal class StyleSource2
     {
         get
         {
-            object value = Entries.GetValue(LookupKey.Alpha);
+            object value = Entries.GetValue(PropertyKey.Alpha);
             if (value != null)
             {
                 return (int)value / 1000;
@@ -291,10 +291,10 @@ internal class StyleSource2
         }
         set
         {
-            TaggedValue entry = Entries.pkn(LookupKey.Alpha);
+            TaggedValue entry = Entries.FindEntry(PropertyKey.Alpha);
             if (entry == null)
             {
-                Entries.Put(LookupKey.Alpha, value * 1000);
+                Entries.Put(PropertyKey.Alpha, value * 1000);
                 return;
             }
             entry.Tag = value * 1000;
@@ -336,80 +336,80 @@ internal class StyleSource2
         }
     }
 
-    public CellStyleKind DashStyle
+    public BorderSide2 DashStyle
     {
         get
         {
-            if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+            if (ExistingEntries() != null && DashType != ChartMarkerKind.Default)
             {
                 switch (DashType)
                 {
-                    case AlignmentKind6.Solid:
-                    case AlignmentKind6.Thin:
-                    case AlignmentKind6.Thick:
-                        return CellStyleKind.Solid;
-                    case AlignmentKind6.RoundDot:
-                        return CellStyleKind.RoundDot;
-                    case AlignmentKind6.Dash:
-                        return CellStyleKind.Dash;
-                    case AlignmentKind6.SquareDot:
-                    case AlignmentKind6.LongSquareDot:
-                        return CellStyleKind.SquareDot;
+                    case ChartMarkerKind.Solid:
+                    case ChartMarkerKind.Thin:
+                    case ChartMarkerKind.Thick:
+                        return BorderSide2.Solid;
+                    case ChartMarkerKind.RoundDot:
+                        return BorderSide2.RoundDot;
+                    case ChartMarkerKind.Dash:
+                        return BorderSide2.Dash;
+                    case ChartMarkerKind.SquareDot:
+                    case ChartMarkerKind.LongSquareDot:
+                        return BorderSide2.SquareDot;
                 }
             }
             switch ((m_Flags & 240) >> 4)
             {
                 case 1:
-                    return CellStyleKind.Solid;
+                    return BorderSide2.Solid;
                 case 2:
-                    return CellStyleKind.SquareDot;
+                    return BorderSide2.SquareDot;
                 case 3:
-                    return CellStyleKind.RoundDot;
+                    return BorderSide2.RoundDot;
                 case 4:
-                    return CellStyleKind.Dash;
+                    return BorderSide2.Dash;
                 case 6:
-                    return CellStyleKind.DashDotDot;
+                    return BorderSide2.DashDotDot;
                 case 7:
-                    return CellStyleKind.LongDash;
+                    return BorderSide2.LongDash;
                 case 8:
-                    return CellStyleKind.LongDashDot;
+                    return BorderSide2.LongDashDot;
                 default:
-                    return CellStyleKind.None;
+                    return BorderSide2.None;
             }
         }
         set
         {
             m_Flags &= -241;
-            if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+            if (ExistingEntries() != null && DashType != ChartMarkerKind.Default)
             {
-                DashType = AlignmentKind6.Default;
+                DashType = ChartMarkerKind.Default;
             }
             Visible = true;
             switch (value)
             {
-                case CellStyleKind.Solid:
+                case BorderSide2.Solid:
                     m_Flags |= 16;
-                    DashType = AlignmentKind6.Solid;
+                    DashType = ChartMarkerKind.Solid;
                     break;
-                case CellStyleKind.SquareDot:
+                case BorderSide2.SquareDot:
                     m_Flags |= 32;
-                    DashType = AlignmentKind6.SquareDot;
+                    DashType = ChartMarkerKind.SquareDot;
                     break;
-                case CellStyleKind.RoundDot:
+                case BorderSide2.RoundDot:
                     m_Flags |= 48;
-                    DashType = AlignmentKind6.RoundDot;
+                    DashType = ChartMarkerKind.RoundDot;
                     break;
-                case CellStyleKind.Dash:
+                case BorderSide2.Dash:
                     m_Flags |= 64;
-                    DashType = AlignmentKind6.Dash;
+                    DashType = ChartMarkerKind.Dash;
                     break;
-                case CellStyleKind.DashDotDot:
+                case BorderSide2.DashDotDot:
                     m_Flags |= 96;
                     break;
-                case CellStyleKind.LongDash:
+                case BorderSide2.LongDash:
                     m_Flags |= 112;
                     break;
-                case CellStyleKind.LongDashDot:
+                case BorderSide2.LongDashDot:
                     m_Flags |= 128;
                     break;
             }
@@ -418,76 +418,76 @@ internal class StyleSource2
         }
     }
 
-    internal void SetDashStyle(CellStyleKind value)
+    internal void SetDashStyle(BorderSide2 value)
     {
         m_Flags &= -241;
-        if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+        if (ExistingEntries() != null && DashType != ChartMarkerKind.Default)
         {
-            DashType = AlignmentKind6.Default;
+            DashType = ChartMarkerKind.Default;
         }
         switch (value)
         {
-            case CellStyleKind.Solid:
+            case BorderSide2.Solid:
                 m_Flags |= 16;
-                DashType = AlignmentKind6.Solid;
+                DashType = ChartMarkerKind.Solid;
                 break;
-            case CellStyleKind.SquareDot:
+            case BorderSide2.SquareDot:
                 m_Flags |= 32;
-                DashType = AlignmentKind6.SquareDot;
+                DashType = ChartMarkerKind.SquareDot;
                 break;
-            case CellStyleKind.RoundDot:
+            case BorderSide2.RoundDot:
                 m_Flags |= 48;
-                DashType = AlignmentKind6.RoundDot;
+                DashType = ChartMarkerKind.RoundDot;
                 break;
-            case CellStyleKind.Dash:
+            case BorderSide2.Dash:
                 m_Flags |= 64;
-                DashType = AlignmentKind6.Dash;
+                DashType = ChartMarkerKind.Dash;
                 break;
-            case CellStyleKind.DashDotDot:
+            case BorderSide2.DashDotDot:
                 m_Flags |= 96;
                 break;
-            case CellStyleKind.LongDash:
+            case BorderSide2.LongDash:
                 m_Flags |= 112;
                 break;
-            case CellStyleKind.LongDashDot:
+            case BorderSide2.LongDashDot:
                 m_Flags |= 128;
                 break;
         }
         m_Flags |= 2048;
     }
 
-    public LineThickness Weight
+    public SortOrder3 Weight
     {
         get
         {
             if (m_LineWidth <= 3175)
             {
-                return LineThickness.Hairline;
+                return SortOrder3.Hairline;
             }
             if (m_LineWidth <= 12700)
             {
-                return LineThickness.Thin;
+                return SortOrder3.Narrow;
             }
             if (m_LineWidth <= 25400)
             {
-                return LineThickness.Medium;
+                return SortOrder3.Medium;
             }
-            return LineThickness.Thick;
+            return SortOrder3.Wide;
         }
         set
         {
             switch (value)
             {
-                case LineThickness.Hairline:
+                case SortOrder3.Hairline:
                     m_LineWidth = 3175;
                     break;
-                case LineThickness.Thin:
+                case SortOrder3.Narrow:
                     m_LineWidth = 12700;
                     break;
-                case LineThickness.Medium:
+                case SortOrder3.Medium:
                     m_LineWidth = 25400;
                     break;
-                case LineThickness.Thick:
+                case SortOrder3.Wide:
                     m_LineWidth = 38100;
                     break;
             }

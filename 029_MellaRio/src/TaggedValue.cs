@@ -1,8 +1,8 @@
 /// <summary>
-/// Associates an arbitrary object with a LookupKey; neither field is checked for null here.
+/// Associates an arbitrary object with a PropertyKey; neither field is checked for null here.
 /// </summary>
 internal class TaggedValue
     {
-        internal LookupKey Descriptor;
+        internal PropertyKey Descriptor;
         internal object Tag;
 }

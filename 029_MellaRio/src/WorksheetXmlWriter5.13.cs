@@ -91,7 +91,7 @@ internal partial class WorksheetXmlWriter5
 
     private void WriteColor(XmlWriter xmlWriter, String elementName, OColor color)
     {
-        ColorType colorType;
+        MellaRio.ColorType colorType;
 
         xmlWriter.WriteStartElement(elementName);
 
@@ -99,13 +99,13 @@ internal partial class WorksheetXmlWriter5
 
         switch (colorType)
         {
-            case ColorType.Known:
+            case MellaRio.ColorType.Known:
                 xmlWriter.WriteAttributeString("indexed", color.Value.ToString());
                 break;
-            case ColorType.RGB:
+            case MellaRio.ColorType.RGB:
                 xmlWriter.WriteAttributeString("rgb", color.Value.ToString("X"));
                 break;
-            case ColorType.Theme:
+            case MellaRio.ColorType.Theme:
                 xmlWriter.WriteAttributeString("theme", color.Value.ToString());
                 break;
         }
@@ -265,12 +265,12 @@ internal partial class WorksheetXmlWriter5
         else
         {
             color = fill.PatternColorObject;
-            if (color.ColorType != ColorType.Known ||
+            if (color.ColorType != MellaRio.ColorType.Known ||
                 color.ResolveKnownColor(workbook) != ExcelColors.None)
                 WriteColor(xmlWriter, RecordTableEnumerator.b("", 6), color);
 
             color = fill.OColor;
-            if (color.ColorType != ColorType.Known ||
+            if (color.ColorType != MellaRio.ColorType.Known ||
                 color.ResolveKnownColor(workbook) != ExcelColors.BlackCustom)
                 WriteColor(xmlWriter, "bgColor", color);
         }

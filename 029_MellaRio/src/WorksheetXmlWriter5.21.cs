@@ -197,8 +197,8 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartElement("");
 
         if (format.FillPattern == ExcelPatternType.None
-            && format.OColor.ColorType == ColorType.Known && format.OColor.Value == 65
-            && format.BackColorObject.ColorType == ColorType.Known && format.BackColorObject.Value == 64)
+            && format.OColor.ColorType == MellaRio.ColorType.Known && format.OColor.Value == 65
+            && format.BackColorObject.ColorType == MellaRio.ColorType.Known && format.BackColorObject.Value == 64)
         {
             writer.WriteAttributeString(strPatternType, GetPatternName(ExcelPatternType.None));
         }
@@ -208,7 +208,7 @@ internal partial class WorksheetXmlWriter5
         }
         OColor forecolor = format.OColor;
         OColor backcolor = format.BackColorObject;
-        if (forecolor.ColorType != ColorType.Known || forecolor.Value != 65)
+        if (forecolor.ColorType != MellaRio.ColorType.Known || forecolor.Value != 65)
             WriteColor(writer, strPatternType, forecolor);
         WriteColor(writer, strPatternType, backcolor);
         writer.WriteEndElement();

@@ -127,7 +127,7 @@ internal partial class WorksheetXmlWriter5
                 writer.WriteAttributeString("codeName", str);
         }
 
-        if (sheet.TabColorObject.ColorType == ColorType.Theme)
+        if (sheet.TabColorObject.ColorType == MellaRio.ColorType.Theme)
         {
             writer.WriteStartElement("tabColor");
             if (sheet.TabColorObject.Value != -1)

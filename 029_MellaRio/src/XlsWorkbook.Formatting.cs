@@ -288,18 +288,18 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentOutOfRangeException("name");
         }
 
-        ColorType type = color.ColorType;
+        MellaRio.ColorType type = color.ColorType;
         switch (type)
         {
-            case ColorType.Known:
+            case MellaRio.ColorType.Known:
                 SerializeColor(writer, name, (ExcelColors)color.Value, color.IsAuto);
                 break;
-            case ColorType.RGB:
+            case MellaRio.ColorType.RGB:
                 {
                     WriteRgbColor(writer, name, color);
                     break;
                 }
-            case ColorType.Theme:
+            case MellaRio.ColorType.Theme:
                 WriteThemeColor(writer, name, color);
                 break;
             default:

@@ -295,8 +295,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 			if (shape.IsMirrored())
 			{
-				FillStyle fill = new FillStyle(null, null);
-				fill.Build(FrameKind.TwoColor, shape.BackgroundFill, 0.0, shape.ForegroundFill, shape.Effect(), shape.Spacing());
+				GradientFill fill = new GradientFill(null, null);
+				fill.SetGradient(BindingMode.TwoColor, shape.BackgroundFill, 0.0, shape.ForegroundFill, (Orientation3)shape.Effect(), shape.Spacing());
 				AddKeyed(FieldId.Gradient, fill);
 			}
 			else if (shape.HasChange(NodeFlag.Pattern))
@@ -352,8 +352,8 @@ namespace MellaRio.Core.Spreadsheet.Collections
 					break;
 				case FieldId.Gradient:
 					{
-						FillStyle fill = (FillStyle)node.mra;
-						fill.Paint(shape, shape.Drawing().rdq());
+						GradientFill fill = (GradientFill)node.mra;
+						fill.DrawGradient(shape, shape.Drawing().rdq());
 						break;
 					}
 				case FieldId.TopBorderColor:
