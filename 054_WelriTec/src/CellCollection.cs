@@ -17,7 +17,7 @@ internal class LayoutCellCollection : IDisposable
     private bool autoWidth = true;
     private bool emptyCell = true;
     private bool noWrap = false;
-    private LayoutStateScope rowFormat;
+    private TableLayout2 rowFormat;
     private int? leftIndent;
     private int? rightIndent;
 
@@ -116,7 +116,7 @@ internal class LayoutCellCollection : IDisposable
         return FindCell(index);
     }
 
-    public LayoutStateScope GetRowFormat()
+    public TableLayout2 GetRowFormat()
     {
         return rowFormat;
     }
@@ -126,7 +126,7 @@ internal class LayoutCellCollection : IDisposable
         cells = new Dictionary<int, LayoutGridCell>();
     }
 
-    public LayoutCellCollection(LayoutStateScope format)
+    public LayoutCellCollection(TableLayout2 format)
         : this()
     {
         rowFormat = format;
@@ -322,7 +322,7 @@ internal class LayoutCellCollection : IDisposable
         }
     }
 
-    internal CellSet CreateScaledSet(float availableWidth)
+    internal LayoutOffset CreateScaledSet(float availableWidth)
     {
         return BuildScaledSet(cells, availableWidth);
     }
@@ -331,9 +331,9 @@ internal class LayoutCellCollection : IDisposable
     /// Cells whose maximum width fits the even share take their content width and leave the pool.
     /// The rest are solved again with the width that remains.
     /// </summary>
-    internal CellSet BuildScaledSet(Dictionary<int, LayoutGridCell> source, float availableWidth)
+    internal LayoutOffset BuildScaledSet(Dictionary<int, LayoutGridCell> source, float availableWidth)
     {
-        CellSet result = new CellSet();
+        LayoutOffset result = new LayoutOffset();
         Dictionary<int, LayoutGridCell> rest = new Dictionary<int, LayoutGridCell>();
         float preferredTotal = 0f;
         // For example, 300 across 3 cells gives 100. A cell with maximum 80 and content 60
@@ -355,12 +355,12 @@ internal class LayoutCellCollection : IDisposable
             {
                 cell.SetWidth(average);
                 // The key is narrowed to ushort, so keys above 65535 wrap.
-                result.SetCellIndex((ushort)entry.Key);
-                result.SetWidth(average);
-                result.SetPreferredWidth(cell.GetPreferredWidth());
-                result.SetMargins(cell.GetMargins());
-                result.Format = cell.GetFormat();
-                result.SetScaled(true);
+                result.Code((ushort)entry.Key);
+                result.OffsetY(average);
+                result.Ratio(cell.GetPreferredWidth());
+                result.Threshold(cell.GetMargins());
+                result.Bias = cell.GetMargins();
+                result.IsLinked(true);
                 continue;
             }
 

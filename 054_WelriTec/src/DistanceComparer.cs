@@ -8,4 +8,4 @@ using System.Collections;
  internal class DistanceComparer : IComparer {
 
 	public int Compare(object x, object y) {
-return (x as LayoutElement).DistanceX().CompareTo((y as LayoutElement).DistanceX()); }}
+return (x as Column2).DistanceX().CompareTo((y as Column2).DistanceX()); }}

@@ -5,7 +5,7 @@ using System;
 /// Layout item holding position, size, weight and state flags; the default ordering compares cached
 /// DistanceX values.
 /// </summary>
-internal class LayoutElement : IComparable
+internal class Column2 : IComparable
 {
 	private float posX;
 	private float posY;
@@ -131,11 +131,11 @@ internal class LayoutElement : IComparable
 	}
 
 	/// <summary>
-	/// Throws InvalidCastException for a non-LayoutElement argument.
+	/// Throws InvalidCastException for a non-Column2 argument.
 	/// </summary>
 	public int CompareTo(object obj)
 	{
-		LayoutElement other = (LayoutElement)obj;
+		Column2 other = (Column2)obj;
 		return DistanceX().CompareTo(other.DistanceX());
 	}
 }

@@ -200,7 +200,7 @@ internal class PathDataParser
             if ( c == Spire.CompoundFile.Doc.ClipboardData.b("⅔", 16) ) return Shape.PathType.MoveTo;
         }
 
-        return EnumConverter.ToPathType(c);
+        return ShapeEnumConverter.ParsePathType(c);
     }
 
     private void ProcessStringValue()

@@ -214,6 +214,7 @@ internal partial class PictureDescriptor
 		scaleY = (int)Math.Round(sizeF.Height / shape.Height * 1000.0);
 	}
 
+#if WELRITEC_PICF_TOBORDER // ToBorder: named by no file (its twin sprm_AUTOLNUMLVL.ToBorder likewise); over aar, declared nowhere
 	internal Border ToBorder(object value)
 	{
 		aar source = (aar)value;
@@ -226,6 +227,7 @@ internal partial class PictureDescriptor
 		border.ShadeTheme = source.ᜎ();
 		return border;
 	}
+#endif
 
 	internal void Write(BinaryWriter writer)
 	{
@@ -284,8 +286,8 @@ internal partial class PictureDescriptor
 		}
 		double width = goalWidth * factorX;
 		double height = goalHeight * factorY;
-		shape.ᜀ(height / 20.0);
-		shape.ᜁ(width / 20.0);
+		shape.SetHeight(height / 20.0);
+		shape.SetWidth(width / 20.0);
 		shape.agb();
 		if (leftBorder != null)
 		{

@@ -85,8 +85,8 @@ internal class ShapeBounds
         }
         shape.Left = bounds.Left;
         shape.Top = bounds.Top;
-        shape.SetWidthInternal(bounds.Width);
-        shape.SetHeightInternal(bounds.Height);
+        shape.SetWidth(bounds.Width);
+        shape.SetHeight(bounds.Height);
     }
 
     internal static ShapeBounds ReadBounds(ShapeBase shape)

@@ -28,7 +28,7 @@ internal class TableLayout2 : IDisposable
 
     private bool splitAllowed = true;
 
-    private Dictionary<int, CellGrid> rows;
+    private Dictionary<int, LayoutCellCollection> rows;
 
     private bool allowAutoFit;
 
@@ -50,7 +50,7 @@ internal class TableLayout2 : IDisposable
 
     public TableLayout2()
     {
-        this.rows = new Dictionary<int, CellGrid>();
+        this.rows = new Dictionary<int, LayoutCellCollection>();
     }
 
     internal List<Column2> Columns()
@@ -103,7 +103,7 @@ internal class TableLayout2 : IDisposable
     {
         for (int i = 0; i < this.Columns().Count; i++)
         {
-            if (!this.Columns()[i].qiy() && this.Columns()[i].qjj())
+            if (!this.Columns()[i].IsVisible() && this.Columns()[i].IsActive())
             {
                 return true;
             }
@@ -115,7 +115,7 @@ internal class TableLayout2 : IDisposable
     {
         for (int i = 0; i < this.Columns().Count; i++)
         {
-            if (!this.Columns()[i].qiy() && this.Columns()[i].qjl())
+            if (!this.Columns()[i].IsVisible() && this.Columns()[i].IsMarked())
             {
                 return true;
             }
@@ -173,7 +173,7 @@ internal class TableLayout2 : IDisposable
         this.TotalWidth();
         for (int i = 0; i < this.ColumnCount(); i++)
         {
-            if (this.Columns()[i].qjf() > this.MinimumRowWidth())
+            if (this.Columns()[i].PosY() > this.MinimumRowWidth())
             {
                 return true;
             }
@@ -201,7 +201,7 @@ internal class TableLayout2 : IDisposable
         return this.maxRowCells;
     }
 
-    public CellGrid GetRow(int A_0)
+    public LayoutCellCollection GetRow(int A_0)
     {
         return this.RowAt(A_0);
     }
@@ -220,7 +220,7 @@ internal class TableLayout2 : IDisposable
         }
         if (this.rows != null)
         {
-            foreach (KeyValuePair<int, CellGrid> item in this.rows)
+            foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
             {
                 if (item.Value != null)
                 {
@@ -243,33 +243,33 @@ internal class TableLayout2 : IDisposable
     private float FitToWidth(float width, TableLayout2 source, bool keepWidths)
     {
         float result = 0f;
-        Dictionary<int, Slot> slots = new Dictionary<int, Slot>();
+        Dictionary<int, LayoutOffset> slots = new Dictionary<int, LayoutOffset>();
         int rowCount = this.RowCount();
         for (int i = 0; i < rowCount; i++)
         {
-            CellGrid row = source.rows[i];
-            Slot slot = row.qgl(width);
-            if (slot.qkd())
+            LayoutCellCollection row = source.rows[i];
+            LayoutOffset slot = row.CreateScaledSet(width);
+            if (slot.HasCode())
             {
                 // Only one slot is kept per key. When two rows give the same key, the slot with
-                // the larger qjx value wins.
-                if (!slots.ContainsKey(slot.qkb().Value))
+                // the larger OffsetY value wins.
+                if (!slots.ContainsKey(slot.Code().Value))
                 {
-                    slots.Add(slot.qkb().Value, slot);
+                    slots.Add(slot.Code().Value, slot);
                 }
                 else
                 {
-                    Slot existing = slots[slot.qkb().Value];
-                    if (existing.qjx() < slot.qjx())
+                    LayoutOffset existing = slots[slot.Code().Value];
+                    if (existing.OffsetY() < slot.OffsetY())
                     {
-                        existing.qjy(slot.qjx());
-                        existing.qjx(slot.qjz());
-                        existing.qkb(slot.qka());
+                        existing.OffsetY(slot.OffsetY());
+                        existing.Ratio(slot.Ratio());
+                        existing.Threshold(slot.Threshold());
                     }
                 }
             }
             // Tracks the largest row minimum seen in this pass on the layout being fitted.
-            source.minimumRowWidth = Math.Max(source.minimumRowWidth, row.qgh());
+            source.minimumRowWidth = Math.Max(source.minimumRowWidth, row.GetWidth());
         }
         float total = source.TotalWidth();
         if (total > width)
@@ -284,7 +284,7 @@ internal class TableLayout2 : IDisposable
             float share = width / list.Count;
             float half = share / 2f;
             float excess = total - width;
-            Dictionary<int, Slot> resolved;
+            Dictionary<int, LayoutOffset> resolved;
             if (excess <= half)
             {
                 resolved = this.CreateSlots(list);
@@ -299,18 +299,18 @@ internal class TableLayout2 : IDisposable
             }
             if (resolved.Count > 0 || slots.Count > 0)
             {
-                List<Slot> candidates = new List<Slot>();
+                List<LayoutOffset> candidates = new List<LayoutOffset>();
                 if (resolved.Count > 0)
                 {
                     if (slots.Count > 0)
                     {
-                        foreach (KeyValuePair<int, Slot> item in slots)
+                        foreach (KeyValuePair<int, LayoutOffset> item in slots)
                         {
                             // A slot found both by the row pass and by the column pass is marked
                             // rather than added twice.
                             if (resolved.ContainsKey(item.Key))
                             {
-                                resolved[item.Key].qjx(true);
+                                resolved[item.Key].IsReady(true);
                             }
                             else
                             {
@@ -337,18 +337,18 @@ internal class TableLayout2 : IDisposable
             float sum = 0f;
             for (int i = 0; i < source.Columns().Count; i++)
             {
-                sum += source.Columns()[i].qjd();
+                sum += source.Columns()[i].PosX();
             }
             int count = source.ColumnCount();
             for (int i = 0; i < count; i++)
             {
-                float columnWidth = source.Columns()[i].qjd() / sum * width;
+                float columnWidth = source.Columns()[i].PosX() / sum * width;
                 // An all-zero column set gives 0/0, which would be NaN, so zero is used instead.
                 if (float.IsNaN(columnWidth))
                 {
                     columnWidth = 0f;
                 }
-                this.SetColumnWidth((ushort)source.Columns()[i].qjk(), columnWidth);
+                this.SetColumnWidth((ushort)source.Columns()[i].Index(), columnWidth);
             }
         }
         slots.Clear();
@@ -360,25 +360,25 @@ internal class TableLayout2 : IDisposable
         int index = 0;
         TableLayout2 autoLayout = new TableLayout2();
         TableLayout2 fixedLayout = new TableLayout2();
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
-            CellGrid autoRow = item.Value.qgn();
-            CellGrid fixedRow = item.Value.qgn();
+            LayoutCellCollection autoRow = item.Value.Clone();
+            LayoutCellCollection fixedRow = item.Value.Clone();
             int autoCount = 0;
             int fixedCount = 0;
-            // Each cell goes to the auto or the non-auto sub-layout by its column's qjj flag. Both
+            // Each cell goes to the auto or the non-auto sub-layout by its column's IsActive flag. Both
             // sub-layouts keep the row index.
-            for (int i = 0; i < item.Value.qfy(); i++)
+            for (int i = 0; i < item.Value.GetCount(); i++)
             {
-                Cell cell = item.Value.qgl(i);
-                if (this.Columns()[i].qjj())
+                LayoutGridCell cell = item.Value.GetCell(i);
+                if (this.Columns()[i].IsActive())
                 {
-                    autoRow.qgd(autoCount, cell);
+                    autoRow.AddCell(autoCount, cell);
                     autoCount++;
                 }
                 else
                 {
-                    fixedRow.qgd(fixedCount, cell);
+                    fixedRow.AddCell(fixedCount, cell);
                     fixedCount++;
                 }
             }
@@ -416,15 +416,15 @@ internal class TableLayout2 : IDisposable
         for (int i = 0; i < count; i++)
         {
             Column2 column = this.Columns()[i];
-            if (column.qiy())
+            if (column.IsVisible())
             {
                 continue;
             }
-            if (column.qjd() > column.qjf())
+            if (column.PosX() > column.PosY())
             {
                 wider.Add(column);
             }
-            else if (column.qjd() < column.qjf())
+            else if (column.PosX() < column.PosY())
             {
                 narrower.Add(column);
             }
@@ -445,26 +445,26 @@ internal class TableLayout2 : IDisposable
                 {
                     Column2 column = wider[i];
                     float floor;
-                    // A column may first drop to its qjb width when that lies between its minimum
-                    // qjf and its current width. Such columns are remembered so they can later
-                    // fall further, to qjf.
-                    if (column.qjd() > column.qjb() && column.qjd() > column.qjf() && column.qjb() > column.qjf())
+                    // A column may first drop to its Weight width when that lies between its minimum
+                    // PosY and its current width. Such columns are remembered so they can later
+                    // fall further, to PosY.
+                    if (column.PosX() > column.Weight() && column.PosX() > column.PosY() && column.Weight() > column.PosY())
                     {
-                        floor = column.qjb();
+                        floor = column.Weight();
                         shrunk.Add(column);
                     }
                     else
                     {
-                        floor = column.qjf();
+                        floor = column.PosY();
                     }
-                    float spare = column.qjd() - floor;
+                    float spare = column.PosX() - floor;
                     if (spare > excess)
                     {
-                        column.qje(floor + (spare - excess));
+                        column.PosX(floor + (spare - excess));
                         excess = 0f;
                         break;
                     }
-                    column.qje(floor);
+                    column.PosX(floor);
                     excess -= spare;
                 }
                 if (excess > 0f && shrunk.Count > 0)
@@ -472,15 +472,15 @@ internal class TableLayout2 : IDisposable
                     for (int i = 0; i < shrunk.Count; i++)
                     {
                         Column2 column = shrunk[i];
-                        float minimum = column.qjf();
-                        float spare = column.qjd() - minimum;
+                        float minimum = column.PosY();
+                        float spare = column.PosX() - minimum;
                         if (spare > excess)
                         {
-                            column.qje(minimum + (spare - excess));
+                            column.PosX(minimum + (spare - excess));
                             excess = 0f;
                             break;
                         }
-                        column.qje(minimum);
+                        column.PosX(minimum);
                         excess -= spare;
                     }
                 }
@@ -493,7 +493,7 @@ internal class TableLayout2 : IDisposable
                     for (int i = 0; i < count; i++)
                     {
                         Column2 column = this.Columns()[i];
-                        column.qje(column.qjd() - excess * (column.qjd() / current));
+                        column.PosX(column.PosX() - excess * (column.PosX() / current));
                     }
                 }
             }
@@ -504,19 +504,19 @@ internal class TableLayout2 : IDisposable
             if (narrower.Count > 0)
             {
                 narrower.Sort();
-                // Spare room first lifts the columns that sit below their qjf minimum, going
+                // Spare room first lifts the columns that sit below their PosY minimum, going
                 // through the sorted list from the end.
                 for (int i = narrower.Count - 1; i >= 0; i--)
                 {
                     Column2 column = narrower[i];
-                    float gap = column.qjf() - column.qjd();
+                    float gap = column.PosY() - column.PosX();
                     if (gap > remaining)
                     {
-                        column.qje(column.qjd() + remaining);
+                        column.PosX(column.PosX() + remaining);
                         remaining = 0f;
                         break;
                     }
-                    column.qje(column.qjf());
+                    column.PosX(column.PosY());
                     remaining -= gap;
                 }
             }
@@ -527,11 +527,11 @@ internal class TableLayout2 : IDisposable
                 for (int i = 0; i < count; i++)
                 {
                     Column2 column = this.Columns()[i];
-                    if (column.qiy())
+                    if (column.IsVisible())
                     {
                         continue;
                     }
-                    if (column.qjd() < column.qjb())
+                    if (column.PosX() < column.Weight())
                     {
                         growable.Add(column);
                     }
@@ -542,24 +542,24 @@ internal class TableLayout2 : IDisposable
                 }
                 if (growable.Count > 0)
                 {
-                    growable.Sort(new ColumnComparer());
+                    growable.Sort(new DistanceComparer());
                     for (int i = growable.Count - 1; i >= 0; i--)
                     {
                         Column2 column = growable[i] as Column2;
-                        float gap = column.qjb() - column.qjd();
+                        float gap = column.Weight() - column.PosX();
                         if (gap > remaining)
                         {
-                            column.qje(column.qjd() + remaining);
+                            column.PosX(column.PosX() + remaining);
                             remaining = 0f;
                             break;
                         }
-                        column.qje(column.qjb());
+                        column.PosX(column.Weight());
                         remaining -= gap;
                     }
                 }
                 if (remaining > 0f)
                 {
-                    // When columns could grow toward qjb, the rest is shared only among the other
+                    // When columns could grow toward Weight, the rest is shared only among the other
                     // columns, in proportion to their widths. Otherwise it is shared across all
                     // columns.
                     if (growable.Count > 0)
@@ -567,12 +567,12 @@ internal class TableLayout2 : IDisposable
                         float sum = 0f;
                         for (int i = 0; i < others.Count; i++)
                         {
-                            sum += (others[i] as Column2).qjd();
+                            sum += (others[i] as Column2).PosX();
                         }
                         for (int i = 0; i < others.Count; i++)
                         {
                             Column2 column = others[i] as Column2;
-                            column.qje(column.qjd() + remaining * (column.qjd() / sum));
+                            column.PosX(column.PosX() + remaining * (column.PosX() / sum));
                         }
                     }
                     else
@@ -581,7 +581,7 @@ internal class TableLayout2 : IDisposable
                         for (int i = 0; i < count; i++)
                         {
                             Column2 column = this.Columns()[i];
-                            column.qje(column.qjd() + remaining * (column.qjd() / current));
+                            column.PosX(column.PosX() + remaining * (column.PosX() / current));
                         }
                     }
                 }
@@ -598,7 +598,7 @@ internal class TableLayout2 : IDisposable
         int count = this.Columns().Count;
         for (int i = 0; i < count; i++)
         {
-            if (this.Columns()[i].qja())
+            if (this.Columns()[i].HasArrived())
             {
                 return true;
             }
@@ -618,7 +618,7 @@ internal class TableLayout2 : IDisposable
         for (int i = 0; i < this.Columns().Count; i++)
         {
             Column2 column = this.Columns()[i];
-            if (column.qja())
+            if (column.HasArrived())
             {
                 fitted.Add(column);
             }
@@ -632,8 +632,8 @@ internal class TableLayout2 : IDisposable
             float growth = 0f;
             foreach (Column2 column in fitted)
             {
-                growth += (float)Math.Round(column.qjf() - column.qjd());
-                this.SetColumnWidth((ushort)column.qjk(), column.qjf());
+                growth += (float)Math.Round(column.PosY() - column.PosX());
+                this.SetColumnWidth((ushort)column.Index(), column.PosY());
             }
             // The width the fitted columns gained is taken in equal parts from the others. With no
             // others, this divides by zero and gives infinity or NaN.
@@ -644,10 +644,10 @@ internal class TableLayout2 : IDisposable
             int count = others.Count;
             for (int i = 0; i < count; i++)
             {
-                float newWidth = others[i].qjd() - shrink;
-                if (newWidth >= others[i].qjf())
+                float newWidth = others[i].PosX() - shrink;
+                if (newWidth >= others[i].PosY())
                 {
-                    this.SetColumnWidth((ushort)others[i].qjk(), newWidth);
+                    this.SetColumnWidth((ushort)others[i].Index(), newWidth);
                 }
                 else
                 {
@@ -667,7 +667,7 @@ internal class TableLayout2 : IDisposable
         float share = A_0 / this.pendingColumns.Count;
         for (int i = 0; i < this.pendingColumns.Count; i++)
         {
-            this.SetColumnWidth((ushort)this.pendingColumns[i].qjk(), share, true);
+            this.SetColumnWidth((ushort)this.pendingColumns[i].Index(), share, true);
         }
     }
 
@@ -684,31 +684,31 @@ internal class TableLayout2 : IDisposable
                     for (int i = 0; i < count; i++)
                     {
                         Column2 column = A_2.Columns()[i];
-                        // An auto-width column whose text is narrower than qjb or qjf is sized to
+                        // An auto-width column whose text is narrower than Weight or PosY is sized to
                         // the larger of those two.
-                        if (column.qjg() && (column.qiz() < column.qjb() || column.qiz() < column.qjf()))
+                        if (column.IsSelected() && (column.Depth() < column.Weight() || column.Depth() < column.PosY()))
                         {
-                            width = column.qjb() > column.qjf() ? column.qjb() : column.qjf();
+                            width = column.Weight() > column.PosY() ? column.Weight() : column.PosY();
                         }
                         else
                         {
-                            float textWidth = column.qiz();
-                            if (column.qjc() > textWidth)
+                            float textWidth = column.Depth();
+                            if (column.Scale() > textWidth)
                             {
-                                width = column.qjb();
+                                width = column.Weight();
                             }
                             // These checks run in order and a later one overrides an earlier one.
-                            // Any non-zero text width finally wins, raised to at least qjf.
-                            if (column.qjb() > textWidth)
+                            // Any non-zero text width finally wins, raised to at least PosY.
+                            if (column.Weight() > textWidth)
                             {
-                                width = column.qjf();
+                                width = column.PosY();
                             }
                             if (textWidth != 0f)
                             {
-                                width = column.qjf() > textWidth ? column.qjf() : textWidth;
+                                width = column.PosY() > textWidth ? column.PosY() : textWidth;
                             }
                         }
-                        this.SetColumnWidth((ushort)column.qjk(), width);
+                        this.SetColumnWidth((ushort)column.Index(), width);
                         total += width;
                     }
                     break;
@@ -719,8 +719,8 @@ internal class TableLayout2 : IDisposable
                     for (int i = 0; i < count; i++)
                     {
                         Column2 column = A_2.Columns()[i];
-                        width = column.qjb() > column.qjf() ? column.qjb() : column.qjf();
-                        this.SetColumnWidth((ushort)column.qjk(), width);
+                        width = column.Weight() > column.PosY() ? column.Weight() : column.PosY();
+                        this.SetColumnWidth((ushort)column.Index(), width);
                         total += width;
                     }
                     break;
@@ -729,19 +729,19 @@ internal class TableLayout2 : IDisposable
                 {
                     // Column 0 starts as the default choice even when it is pending. Later columns
                     // replace it only if they are not pending.
-                    float widest = A_2.Columns()[0].qjl() ? A_2.Columns()[0].qjd() : A_2.Columns()[0].qiz();
+                    float widest = A_2.Columns()[0].IsMarked() ? A_2.Columns()[0].PosX() : A_2.Columns()[0].Depth();
                     int widestIndex = 0;
                     for (int i = 1; i < A_2.Columns().Count; i++)
                     {
-                        if (A_2.Columns()[i].qiz() > widest && !A_2.Columns()[i].qjl())
+                        if (A_2.Columns()[i].Depth() > widest && !A_2.Columns()[i].IsMarked())
                         {
-                            widest = A_2.Columns()[i].qiz();
+                            widest = A_2.Columns()[i].Depth();
                             widestIndex = i;
                         }
                     }
                     // The extra width is added to the column's current width, not set in its
                     // place.
-                    this.SetColumnWidth((ushort)A_2.Columns()[widestIndex].qjk(), A_0, true);
+                    this.SetColumnWidth((ushort)A_2.Columns()[widestIndex].Index(), A_0, true);
                     break;
                 }
             case AdjustType.AdjustBasedOnEmptyCol:
@@ -750,15 +750,15 @@ internal class TableLayout2 : IDisposable
                     for (int i = 0; i < count; i++)
                     {
                         Column2 column = A_2.Columns()[i];
-                        if (column.qjb() > column.qiz() || column.qjl())
+                        if (column.Weight() > column.Depth() || column.IsMarked())
                         {
-                            width = Math.Max(column.qjb(), column.qjf());
-                            this.SetColumnWidth((ushort)column.qjk(), width);
+                            width = Math.Max(column.Weight(), column.PosY());
+                            this.SetColumnWidth((ushort)column.Index(), width);
                             total += width;
                         }
                         else
                         {
-                            total += column.qjd();
+                            total += column.PosX();
                         }
                     }
                     break;
@@ -773,17 +773,17 @@ internal class TableLayout2 : IDisposable
         source.TotalWidth();
         for (int i = 0; i < source.RowCount(); i++)
         {
-            CellGrid row = source.rows[i];
-            int cellCount = row.qfy();
+            LayoutCellCollection row = source.rows[i];
+            int cellCount = row.GetCount();
             for (int j = 0; j < cellCount; j++)
             {
-                if (row.qgb(j))
+                if (row.ContainsCell(j))
                 {
-                    total += source.Columns()[j].qjh();
+                    total += source.Columns()[j].Width();
                 }
             }
             // Only the first row that has cells is counted.
-            if (row.qfy() != 0)
+            if (row.GetCount() != 0)
             {
                 return total;
             }
@@ -791,7 +791,7 @@ internal class TableLayout2 : IDisposable
         return total;
     }
 
-    private void ShrinkSlots(List<Slot> slots, float excess, float share)
+    private void ShrinkSlots(List<LayoutOffset> slots, float excess, float share)
     {
         if (slots.Count <= 0)
         {
@@ -804,13 +804,13 @@ internal class TableLayout2 : IDisposable
             float sum = 0f;
             for (int i = 0; i < slots.Count; i++)
             {
-                sum += slots[i].qjx();
+                sum += slots[i].OffsetY();
             }
             for (int i = 0; i < slots.Count; i++)
             {
-                Slot slot = slots[i];
-                float newWidth = slot.qjx() - excess * (slot.qjx() / sum);
-                this.SetColumnWidth(slot.qkb().Value, newWidth);
+                LayoutOffset slot = slots[i];
+                float newWidth = slot.OffsetY() - excess * (slot.OffsetY() / sum);
+                this.SetColumnWidth(slot.Code().Value, newWidth);
             }
             return;
         }
@@ -819,50 +819,50 @@ internal class TableLayout2 : IDisposable
         float width = 0f;
         float limit = 0f;
         int count = slots.Count;
-        // Larger excess is removed in sorted order. Each slot drops to its qjz value, and the last
-        // slot absorbs whatever is left. The loop stops once a slot would fall to its qka limit or
+        // Larger excess is removed in sorted order. Each slot drops to its Ratio value, and the last
+        // slot absorbs whatever is left. The loop stops once a slot would fall to its Threshold limit or
         // below.
         for (int i = 0; i < count; i++)
         {
-            Slot slot = slots[i];
+            LayoutOffset slot = slots[i];
             width = 0f;
             if (i == count - 1)
             {
-                width = slot.qjx() - excess;
+                width = slot.OffsetY() - excess;
             }
             else
             {
-                excess -= slot.qjx() - slot.qjz();
-                width = slot.qjz();
+                excess -= slot.OffsetY() - slot.Ratio();
+                width = slot.Ratio();
             }
-            if (width - slot.qjt <= slot.qka())
+            if (width - slot.Bias <= slot.Threshold())
             {
-                width -= slot.qjt;
-                limit = slot.qka();
+                width -= slot.Bias;
+                limit = slot.Threshold();
                 break;
             }
-            this.SetColumnWidth(slot.qkb().Value, width);
+            this.SetColumnWidth(slot.Code().Value, width);
         }
-        // Once a limit is hit, slots whose qjz is at most a share are pinned to it. The other
-        // slots are scaled by one common ratio, so their qjz values together cover what still has
+        // Once a limit is hit, slots whose Ratio is at most a share are pinned to it. The other
+        // slots are scaled by one common ratio, so their Ratio values together cover what still has
         // to go.
         if (width <= limit)
         {
-            List<Slot> flexible = new List<Slot>();
+            List<LayoutOffset> flexible = new List<LayoutOffset>();
             float minimumSum = 0f;
             float widthSum = 0f;
             for (int i = 0; i < slots.Count; i++)
             {
-                Slot slot = slots[i];
-                if (slot.qjz() <= share)
+                LayoutOffset slot = slots[i];
+                if (slot.Ratio() <= share)
                 {
-                    remaining -= slot.qjx() - slot.qjz();
-                    this.SetColumnWidth(slot.qkb().Value, slot.qjz());
+                    remaining -= slot.OffsetY() - slot.Ratio();
+                    this.SetColumnWidth(slot.Code().Value, slot.Ratio());
                 }
                 else
                 {
-                    minimumSum += slot.qjz();
-                    widthSum += slot.qjx();
+                    minimumSum += slot.Ratio();
+                    widthSum += slot.OffsetY();
                     flexible.Add(slot);
                 }
             }
@@ -871,89 +871,89 @@ internal class TableLayout2 : IDisposable
                 float ratio = (minimumSum - (remaining - (widthSum - minimumSum))) / minimumSum;
                 for (int i = 0; i < flexible.Count; i++)
                 {
-                    Slot slot = flexible[i];
-                    this.SetColumnWidth(slot.qkb().Value, slot.qjz() * ratio);
+                    LayoutOffset slot = flexible[i];
+                    this.SetColumnWidth(slot.Code().Value, slot.Ratio() * ratio);
                 }
             }
         }
     }
 
-    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0)
+    private Dictionary<int, LayoutOffset> CreateSlots(List<Column2> A_0)
     {
-        Slot widest = new Slot();
+        LayoutOffset widest = new LayoutOffset();
         for (int i = 0; i < A_0.Count; i++)
         {
-            if (!widest.qkd() || widest.qjx() < A_0[i].qjd())
+            if (!widest.HasCode() || widest.OffsetY() < A_0[i].PosX())
             {
-                widest.qjx(new ushort?((ushort)A_0[i].qjk()));
-                widest.qjy(A_0[i].qjd());
-                widest.qjx(A_0[i].qjf());
-                widest.qkb(A_0[i].qjh());
-                widest.qjt = A_0[i].qix();
+                widest.Code(new ushort?((ushort)A_0[i].Index()));
+                widest.OffsetY(A_0[i].PosX());
+                widest.Ratio(A_0[i].PosY());
+                widest.Threshold(A_0[i].Width());
+                widest.Bias = A_0[i].Height();
             }
         }
-        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
-        if (widest.qkd())
+        Dictionary<int, LayoutOffset> result = new Dictionary<int, LayoutOffset>();
+        if (widest.HasCode())
         {
-            result.Add(widest.qkb().Value, widest);
+            result.Add(widest.Code().Value, widest);
         }
         return result;
     }
 
-    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0, float A_1)
+    private Dictionary<int, LayoutOffset> CreateSlots(List<Column2> A_0, float A_1)
     {
-        Slot widest = new Slot();
+        LayoutOffset widest = new LayoutOffset();
         for (int i = 0; i < A_0.Count; i++)
         {
-            if (!widest.qkd() || widest.qjx() < A_0[i].qjd())
+            if (!widest.HasCode() || widest.OffsetY() < A_0[i].PosX())
             {
-                widest.qjx(new ushort?((ushort)i));
-                widest.qjy(A_0[i].qjd());
-                widest.qjx(A_0[i].qjf());
-                widest.qkb(A_0[i].qjh());
-                widest.qjt = A_0[i].qix();
+                widest.Code(new ushort?((ushort)i));
+                widest.OffsetY(A_0[i].PosX());
+                widest.Ratio(A_0[i].PosY());
+                widest.Threshold(A_0[i].Width());
+                widest.Bias = A_0[i].Height();
             }
         }
-        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
-        if (!widest.qkd())
+        Dictionary<int, LayoutOffset> result = new Dictionary<int, LayoutOffset>();
+        if (!widest.HasCode())
         {
             return result;
         }
-        result.Add(widest.qkb().Value, widest);
-        for (int i = widest.qkb().Value + 1; i < A_0.Count; i++)
+        result.Add(widest.Code().Value, widest);
+        for (int i = widest.Code().Value + 1; i < A_0.Count; i++)
         {
-            if (A_0[i].qjd() > A_1)
+            if (A_0[i].PosX() > A_1)
             {
-                Slot slot = new Slot();
-                slot.qjx(new ushort?((ushort)i));
-                slot.qjy(A_0[i].qjd());
-                slot.qjx(A_0[i].qjf());
-                slot.qkb(A_0[i].qjh());
-                slot.qjt = A_0[i].qix();
-                result.Add(slot.qkb().Value, slot);
+                LayoutOffset slot = new LayoutOffset();
+                slot.Code(new ushort?((ushort)i));
+                slot.OffsetY(A_0[i].PosX());
+                slot.Ratio(A_0[i].PosY());
+                slot.Threshold(A_0[i].Width());
+                slot.Bias = A_0[i].Height();
+                result.Add(slot.Code().Value, slot);
             }
         }
         return result;
     }
 
-    private Dictionary<int, Slot> CreateSlots(List<Column2> A_0, float A_1, bool A_2)
+    private Dictionary<int, LayoutOffset> CreateSlots(List<Column2> A_0, float A_1, bool A_2)
     {
         if (!A_2)
         {
             return this.CreateSlots(A_0, A_1);
         }
-        Dictionary<int, Slot> result = new Dictionary<int, Slot>();
+        Dictionary<int, LayoutOffset> result = new Dictionary<int, LayoutOffset>();
         for (int i = 0; i < A_0.Count; i++)
         {
-            if (A_0[i].qjd() > A_1)
+            if (A_0[i].PosX() > A_1)
             {
-                Slot slot = new Slot();
-                slot.qjx(new ushort?((ushort)i));
-                slot.qjy(A_0[i].qjd());
-                slot.qjx(A_0[i].qjf());
-                slot.qkb(A_0[i].qjh());
-                slot.qjt = A_0[i].qix();
-                result.Add(slot.qkb().Value, slot);
+                LayoutOffset slot = new LayoutOffset();
+                slot.Code(new ushort?((ushort)i));
+                slot.OffsetY(A_0[i].PosX());
+                slot.Ratio(A_0[i].PosY());
+                slot.Threshold(A_0[i].Width());
+                slot.Bias = A_0[i].Height();
+                result.Add(slot.Code().Value, slot);
             }
         }
         return result;
@@ -980,7 +980,7 @@ internal class TableLayout2 : IDisposable
         for (int i = 0; i < count; i++)
         {
             Column2 column = this.Columns()[i];
-            if (column.qja())
+            if (column.HasArrived())
             {
                 fitted.Add(column);
             }
@@ -994,8 +994,8 @@ internal class TableLayout2 : IDisposable
             float growth = 0f;
             foreach (Column2 column in fitted)
             {
-                growth += (float)Math.Round(column.qjf() - column.qjd());
-                this.SetColumnWidth((ushort)column.qjk(), column.qjf());
+                growth += (float)Math.Round(column.PosY() - column.PosX());
+                this.SetColumnWidth((ushort)column.Index(), column.PosY());
             }
             shrink = growth / others.Count;
         }
@@ -1004,10 +1004,10 @@ internal class TableLayout2 : IDisposable
             int otherCount = others.Count;
             for (int i = 0; i < otherCount; i++)
             {
-                float newWidth = others[i].qjd() - shrink;
-                if (newWidth >= others[i].qjf())
+                float newWidth = others[i].PosX() - shrink;
+                if (newWidth >= others[i].PosY())
                 {
-                    this.SetColumnWidth((ushort)others[i].qjk(), newWidth);
+                    this.SetColumnWidth((ushort)others[i].Index(), newWidth);
                 }
                 else
                 {
@@ -1021,9 +1021,9 @@ internal class TableLayout2 : IDisposable
 
     public void ReleaseRows(bool A_0)
     {
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
-            item.Value.qgo();
+            item.Value.Dispose();
         }
     }
 
@@ -1032,8 +1032,8 @@ internal class TableLayout2 : IDisposable
         int count = this.RowCount();
         for (int i = 0; i < count; i++)
         {
-            CellGrid row = this.rows[i];
-            row.qgd(A_0, A_1);
+            LayoutCellCollection row = this.rows[i];
+            row.ScaleCells(A_0, A_1);
         }
     }
 
@@ -1041,12 +1041,12 @@ internal class TableLayout2 : IDisposable
     {
         for (int i = 0; i < this.rows.Count; i++)
         {
-            CellGrid row = this.rows[i];
-            int cellCount = row.qfy();
+            LayoutCellCollection row = this.rows[i];
+            int cellCount = row.GetCount();
             for (int j = 0; j < cellCount; j++)
             {
-                Cell cell = row.qgl(j);
-                cell.qht(this.SpanWidth(j, cell));
+                LayoutGridCell cell = row.GetCell(j);
+                cell.SetScale(this.SpanWidth(j, cell));
             }
         }
     }
@@ -1059,7 +1059,7 @@ internal class TableLayout2 : IDisposable
         foreach (Column2 item in this.Columns())
         {
             // A negative width is counted as 1 so the boundaries still rise across each column.
-            float num2 = item.qjd() >= 0f ? item.qjd() : 1f;
+            float num2 = item.PosX() >= 0f ? item.PosX() : 1f;
             float d = num2;
             // Rounding to 2 decimals keeps float drift from making edges that ought to be equal
             // look different to the span matching above.
@@ -1078,13 +1078,13 @@ internal class TableLayout2 : IDisposable
         int index = 0;
         for (int count = this.rows.Count; index < count; ++index)
         {
-            CellGrid row = this.rows[index];
-            for (int index2 = 0; index2 < row.qfy(); ++index2)
+            LayoutCellCollection row = this.rows[index];
+            for (int index2 = 0; index2 < row.GetCount(); ++index2)
             {
                 // Runs the cell widths up per row, rounded to 4 decimals, and adds each distinct
                 // edge once. The result is the union of every row's cell edges. Example: rows
                 // 30+70 and 50+50 give 0, 30, 50, 100.
-                num = (float)Math.Round(num + row.qgd(index2).qif(), 4);
+                num = (float)Math.Round(num + row.FindCell(index2).GetLayoutWidth(), 4);
                 if (!arrayList.Contains((object)num))
                     arrayList.Add((object)num);
             }
@@ -1100,7 +1100,7 @@ internal class TableLayout2 : IDisposable
         this.columnBoundaries = this.ComputeColumnBoundaries();
     }
 
-    public CellGrid RowAt(int A_0)
+    public LayoutCellCollection RowAt(int A_0)
     {
         return this.rows[A_0];
     }
@@ -1111,30 +1111,30 @@ internal class TableLayout2 : IDisposable
         float width = 0f;
         if (this.Columns().Count > A_0 && this.Columns().Count == this.maxRowCells)
         {
-            return this.Columns()[A_0].qjd();
+            return this.Columns()[A_0].PosX();
         }
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
-            if (!item.Value.qgb(A_0))
+            if (!item.Value.ContainsCell(A_0))
             {
                 continue;
             }
-            Cell cell = item.Value.qgd(A_0);
-            if (cell.qhu() != CellMerge.None || cell.qhr() != 1 || cell.qhw() == CellMerge.Continue)
+            LayoutGridCell cell = item.Value.FindCell(A_0);
+            if (cell.GetHorizontalMerge() != CellMerge.None || cell.GetSpan() != 1 || cell.GetVerticalMerge() == CellMerge.Continue)
             {
                 continue;
             }
-            if (cell.qhl() != 0f)
+            if (cell.GetWidth() != 0f)
             {
-                width = Math.Max(width, cell.qhl());
+                width = Math.Max(width, cell.GetWidth());
             }
-            else if (cell.qih() == FtsWidth.Auto || cell.qih() == FtsWidth.None)
+            else if (cell.GetWidthType() == FtsWidth.Auto || cell.GetWidthType() == FtsWidth.None)
             {
-                width = Math.Max(width, Math.Max(cell.qhp(), cell.qhx()));
+                width = Math.Max(width, Math.Max(cell.GetMinimumWidth(), cell.GetMaximumWidth()));
             }
             else
             {
-                width = Math.Max(width, cell.qhp());
+                width = Math.Max(width, cell.GetMinimumWidth());
             }
         }
         return width;
@@ -1151,9 +1151,9 @@ internal class TableLayout2 : IDisposable
         bool noSpacing = true;
         bool marked = false;
         bool? autoWidth = null;
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
-            if (!item.Value.qgb(A_0))
+            if (!item.Value.ContainsCell(A_0))
             {
                 continue;
             }
@@ -1162,7 +1162,7 @@ internal class TableLayout2 : IDisposable
             // When a row's two cell counts agree, or this is column 0, the column index is the
             // cell index. Otherwise the spans of earlier cells are added up to find the cell that
             // begins at this column.
-            if (item.Value.qfz() == item.Value.qfy() || A_0 == 0)
+            if (item.Value.GetTotalSpan() == item.Value.GetCount() || A_0 == 0)
             {
                 cellIndex = A_0;
             }
@@ -1170,7 +1170,7 @@ internal class TableLayout2 : IDisposable
             {
                 for (int i = 1; i <= A_0; i++)
                 {
-                    position += item.Value.qgl(i - 1).qhr();
+                    position += item.Value.GetCell(i - 1).GetSpan();
                     if (position == A_0)
                     {
                         cellIndex = i;
@@ -1184,31 +1184,31 @@ internal class TableLayout2 : IDisposable
             {
                 continue;
             }
-            Cell cell = item.Value.qgd(cellIndex);
-            if (cell.qho())
+            LayoutGridCell cell = item.Value.FindCell(cellIndex);
+            if (cell.IsTopEdge())
             {
                 flagged = true;
             }
-            if (cell.qie() != 0f)
+            if (cell.GetContentWidth() != 0f)
             {
                 noSpacing = false;
             }
-            if (cell.qib())
+            if (cell.IsFixed())
             {
                 marked = true;
             }
-            if (cell.qih() == FtsWidth.Point || cell.qih() == FtsWidth.Percentage)
+            if (cell.GetWidthType() == FtsWidth.Point || cell.GetWidthType() == FtsWidth.Percentage)
             {
                 noRelativeWidth = false;
             }
             // Continuation cells still set the flags above, but their widths are not counted.
-            if (cell.qhw() == CellMerge.Continue)
+            if (cell.GetVerticalMerge() == CellMerge.Continue)
             {
                 continue;
             }
-            if (cell.qhr() == 1)
+            if (cell.GetSpan() == 1)
             {
-                switch (cell.qhu())
+                switch (cell.GetHorizontalMerge())
                 {
                     case CellMerge.None:
                         this.MergeCellWidth(cell, ref column, ref autoWidth);
@@ -1221,11 +1221,11 @@ internal class TableLayout2 : IDisposable
                         break;
                 }
             }
-            else if (cell.qhq() && cell.qhr() < 1)
+            else if (cell.IsContinued() && cell.GetSpan() < 1)
             {
                 this.MergeCellWidth(cell, ref continueColumn, ref autoWidth);
             }
-            else if (cell.qhr() > 1 && cell.qhu() == CellMerge.Start)
+            else if (cell.GetSpan() > 1 && cell.GetHorizontalMerge() == CellMerge.Start)
             {
                 this.MergeCellWidth(cell, ref spanColumn, ref autoWidth);
             }
@@ -1233,56 +1233,56 @@ internal class TableLayout2 : IDisposable
         // A column whose plain cells gave no width takes its values from merge-start cells first,
         // then from continuation cells. It falls back to a spanning cell's index only when both
         // are empty.
-        if (column.qjd() <= 0f)
+        if (column.PosX() <= 0f)
         {
-            column.qje(startColumn.qjd());
-            column.qjg(Math.Max(column.qjf(), startColumn.qjf()));
-            column.qji(Math.Max(column.qjh(), startColumn.qjh()));
-            column.qiy(Math.Max(column.qix(), startColumn.qix()));
-            column.qja(Math.Max(column.qiz(), startColumn.qiz()));
-            column.qjc(Math.Max(column.qjb(), startColumn.qjb()));
-            column.qjb(Math.Max(column.qjc(), startColumn.qjc()));
-            if (column.qjk() == 0 && startColumn.qjk() > 0)
+            column.PosX(startColumn.PosX());
+            column.PosY(Math.Max(column.PosY(), startColumn.PosY()));
+            column.Width(Math.Max(column.Width(), startColumn.Width()));
+            column.Height(Math.Max(column.Height(), startColumn.Height()));
+            column.Depth(Math.Max(column.Depth(), startColumn.Depth()));
+            column.Weight(Math.Max(column.Weight(), startColumn.Weight()));
+            column.Scale(Math.Max(column.Scale(), startColumn.Scale()));
+            if (column.Index() == 0 && startColumn.Index() > 0)
             {
-                column.qja(startColumn.qjk());
+                column.Index(startColumn.Index());
             }
         }
-        if (column.qjd() <= 0f)
+        if (column.PosX() <= 0f)
         {
-            column.qje(continueColumn.qjd());
-            column.qjg(Math.Max(column.qjf(), continueColumn.qjf()));
-            column.qji(Math.Max(column.qjh(), continueColumn.qjh()));
-            column.qiy(Math.Max(column.qix(), continueColumn.qix()));
-            column.qja(Math.Max(column.qiz(), continueColumn.qiz()));
-            column.qjc(Math.Max(column.qjb(), continueColumn.qjb()));
-            column.qjb(Math.Max(column.qjc(), continueColumn.qjc()));
-            if (column.qjk() == 0 && continueColumn.qjk() > 0)
+            column.PosX(continueColumn.PosX());
+            column.PosY(Math.Max(column.PosY(), continueColumn.PosY()));
+            column.Width(Math.Max(column.Width(), continueColumn.Width()));
+            column.Height(Math.Max(column.Height(), continueColumn.Height()));
+            column.Depth(Math.Max(column.Depth(), continueColumn.Depth()));
+            column.Weight(Math.Max(column.Weight(), continueColumn.Weight()));
+            column.Scale(Math.Max(column.Scale(), continueColumn.Scale()));
+            if (column.Index() == 0 && continueColumn.Index() > 0)
             {
-                column.qja(continueColumn.qjk());
+                column.Index(continueColumn.Index());
             }
         }
-        if (column.qjd() <= 0f && column.qjk() == 0 && spanColumn.qjk() > 0)
+        if (column.PosX() <= 0f && column.Index() == 0 && spanColumn.Index() > 0)
         {
-            column.qja(spanColumn.qjk());
+            column.Index(spanColumn.Index());
         }
-        column.qje(noRelativeWidth);
-        column.qiy(flagged);
-        column.qjg(noSpacing);
-        column.qja(marked);
+        column.IsActive(noRelativeWidth);
+        column.IsSelected(flagged);
+        column.IsMarked(noSpacing);
+        column.IsPaused(marked);
         return column;
     }
 
-    private Cell FindSpanningCell(int A_0, int A_1)
+    private LayoutGridCell FindSpanningCell(int A_0, int A_1)
     {
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
-            if (!item.Value.qgb(A_0))
+            if (!item.Value.ContainsCell(A_0))
             {
                 continue;
             }
             int cellIndex = 0;
             int position = 0;
-            if (item.Value.qfz() == item.Value.qfy() || A_0 == 0)
+            if (item.Value.GetTotalSpan() == item.Value.GetCount() || A_0 == 0)
             {
                 cellIndex = A_0;
             }
@@ -1290,7 +1290,7 @@ internal class TableLayout2 : IDisposable
             {
                 for (int i = 1; i <= A_0; i++)
                 {
-                    position += item.Value.qgl(i - 1).qhr();
+                    position += item.Value.GetCell(i - 1).GetSpan();
                     if (position == A_0)
                     {
                         cellIndex = i;
@@ -1302,8 +1302,8 @@ internal class TableLayout2 : IDisposable
             {
                 continue;
             }
-            Cell cell = item.Value.qgd(cellIndex);
-            if (cell.qhr() == A_1)
+            LayoutGridCell cell = item.Value.FindCell(cellIndex);
+            if (cell.GetSpan() == A_1)
             {
                 return cell;
             }
@@ -1311,50 +1311,50 @@ internal class TableLayout2 : IDisposable
         return null;
     }
 
-    private void MergeCellWidth(Cell A_0, ref Column2 A_1, ref bool? A_2)
+    private void MergeCellWidth(LayoutGridCell A_0, ref Column2 A_1, ref bool? A_2)
     {
         if (A_0 == null)
         {
             return;
         }
-        A_1.qja(A_0.qht());
-        bool autoCandidate = A_0.qhl() == 0f && (A_0.qih() == FtsWidth.Auto || A_0.qih() == FtsWidth.None);
+        A_1.Index(A_0.GetColumnIndex());
+        bool autoCandidate = A_0.GetWidth() == 0f && (A_0.GetWidthType() == FtsWidth.Auto || A_0.GetWidthType() == FtsWidth.None);
         // autoWidth holds the first width kind seen. Null means none yet, true means auto, false
         // means an explicit point or percentage width has been seen. Auto content widths only grow
         // the column until an explicit width appears.
         if (autoCandidate && (!A_2.HasValue || A_2.Value))
         {
-            float contentWidth = Math.Max(A_0.qhp(), A_0.qhx());
-            if (A_1.qjd() < contentWidth)
+            float contentWidth = Math.Max(A_0.GetMinimumWidth(), A_0.GetMaximumWidth());
+            if (A_1.PosX() < contentWidth)
             {
-                A_1.qje(contentWidth);
+                A_1.PosX(contentWidth);
                 A_2 = true;
             }
         }
-        else if (A_0.qih() == FtsWidth.Point || A_0.qih() == FtsWidth.Percentage)
+        else if (A_0.GetWidthType() == FtsWidth.Point || A_0.GetWidthType() == FtsWidth.Percentage)
         {
             // The first explicit width replaces whatever auto width came before. Later explicit
             // widths may only widen the column.
             if (!A_2.HasValue || A_2.Value)
             {
-                A_1.qje(A_0.qhl());
+                A_1.PosX(A_0.GetWidth());
             }
             else
             {
-                A_1.qje(Math.Max(A_1.qjd(), A_0.qhl()));
+                A_1.PosX(Math.Max(A_1.PosX(), A_0.GetWidth()));
             }
             A_2 = false;
         }
         else
         {
-            A_1.qje(Math.Max(A_1.qjd(), A_0.qhl()));
+            A_1.PosX(Math.Max(A_1.PosX(), A_0.GetWidth()));
         }
-        A_1.qjg(Math.Max(A_1.qjf(), A_0.qhx()));
-        A_1.qji(Math.Max(A_1.qjh(), A_0.qig()));
-        A_1.qiy(Math.Max(A_1.qix(), A_0.qic()));
-        A_1.qja(Math.Max(A_1.qiz(), A_0.qhn()));
-        A_1.qjc(Math.Max(A_1.qjb(), A_0.qhp()));
-        A_1.qjb(Math.Max(A_1.qjc(), A_0.qie()));
+        A_1.PosY(Math.Max(A_1.PosY(), A_0.GetMaximumWidth()));
+        A_1.Width(Math.Max(A_1.Width(), A_0.GetMaxWordWidth()));
+        A_1.Height(Math.Max(A_1.Height(), A_0.GetMargins()));
+        A_1.Depth(Math.Max(A_1.Depth(), A_0.GetPreferredWidth()));
+        A_1.Weight(Math.Max(A_1.Weight(), A_0.GetMinimumWidth()));
+        A_1.Scale(Math.Max(A_1.Scale(), A_0.GetContentWidth()));
     }
 
     internal void LayoutWidth(float A_0)
@@ -1375,8 +1375,8 @@ internal class TableLayout2 : IDisposable
         {
             Column2 column = this.Columns()[i];
             // Columns narrower than 0.3 count as collapsed. In fixed layout every such column is
-            // repaired. In auto-fit only those whose qiy flag is off are repaired.
-            if ((this.Layout() == LayoutType.Fixed || (!column.qiy() && this.Layout() == LayoutType.AutoFit)) && column.qjd() < 0.3f)
+            // repaired. In auto-fit only those whose IsVisible flag is off are repaired.
+            if ((this.Layout() == LayoutType.Fixed || (!column.IsVisible() && this.Layout() == LayoutType.AutoFit)) && column.PosX() < 0.3f)
             {
                 list.Add(column);
             }
@@ -1384,7 +1384,7 @@ internal class TableLayout2 : IDisposable
         for (int i = 0; i < list.Count; i++)
         {
             Column2 column = list[i];
-            int index = column.qjk();
+            int index = column.Index();
             // The first column has nothing to its left, so it cannot be rebuilt from a spanning
             // cell.
             if (index <= 0)
@@ -1398,17 +1398,17 @@ internal class TableLayout2 : IDisposable
             // one makes two.
             for (int j = index - 1; j >= 0; j--, span++)
             {
-                preceding += this.Columns()[j].qjd();
-                Cell cell = this.FindSpanningCell(j, span);
+                preceding += this.Columns()[j].PosX();
+                LayoutGridCell cell = this.FindSpanningCell(j, span);
                 if (cell == null)
                 {
                     continue;
                 }
                 // This column's width is the spanning cell's width less the widths already taken
                 // by the columns it covers. Example: a span of 120 over a preceding 80 leaves 40.
-                // If the result is negative, the cell's qic value is used.
-                float width = (cell.qhn() == 0f ? cell.qhl() : cell.qhn()) - preceding;
-                column.qje(width >= 0f ? width : cell.qic());
+                // If the result is negative, the cell's GetMargins value is used.
+                float width = (cell.GetPreferredWidth() == 0f ? cell.GetWidth() : cell.GetPreferredWidth()) - preceding;
+                column.PosX(width >= 0f ? width : cell.GetMargins());
                 break;
             }
         }
@@ -1421,7 +1421,7 @@ internal class TableLayout2 : IDisposable
         for (int i = 0; i < count; i++)
         {
             Column2 column = this.Columns()[i];
-            if (column.qjd() < 0.3f && (this.Layout() == LayoutType.Fixed || (!column.qiy() && this.Layout() == LayoutType.AutoFit)))
+            if (column.PosX() < 0.3f && (this.Layout() == LayoutType.Fixed || (!column.IsVisible() && this.Layout() == LayoutType.AutoFit)))
             {
                 return true;
             }
@@ -1447,13 +1447,13 @@ internal class TableLayout2 : IDisposable
         }
         for (int j = 0; j < this.rows.Count; j++)
         {
-            CellGrid row = this.rows[j];
+            LayoutCellCollection row = this.rows[j];
             int num2 = 0;
             int num3 = 0;
-            int num4 = row.qfy();
+            int num4 = row.GetCount();
             while (num3 < num4)
             {
-                Cell cell = row.qgd(num3);
+                LayoutGridCell cell = row.FindCell(num3);
                 int num6 = num3 + num2;
                 int num7 = num6;
                 float num5 = (float)arrayList[num6];
@@ -1462,14 +1462,14 @@ internal class TableLayout2 : IDisposable
                 // crossed becomes the span. Example: boundaries 0, 50, 100, 150 and a cell of
                 // width 100 starting at 0 stop at index 2, giving span 2. If no boundary matches,
                 // the walk stops at the end of the list.
-                while (num7 < count && Math.Round((float)arrayList[num7] - num5, 2) != Math.Round(cell.qhl(), 2))
+                while (num7 < count && Math.Round((float)arrayList[num7] - num5, 2) != Math.Round(cell.GetWidth(), 2))
                 {
                     num7++;
                 }
                 int num9 = num7 - num6;
                 if (num9 > 1)
                 {
-                    cell.qhs(num9);
+                    cell.SetSpan(num9);
                     // Later cells in the row start after the extra columns this cell now covers,
                     // so the offset grows by span minus one.
                     num2 += num9 - 1;
@@ -1479,27 +1479,27 @@ internal class TableLayout2 : IDisposable
         }
     }
 
-    public float GetSpanWidth(int A_0, Cell A_1)
+    public float GetSpanWidth(int A_0, LayoutGridCell A_1)
     {
         ArrayList arrayList = this.ComputeColumnBoundaries();
         int num = arrayList.Count;
         // The span must end inside the boundary list. Otherwise the cell's own width is used.
-        if (A_0 + A_1.qhr() < num)
+        if (A_0 + A_1.GetSpan() < num)
         {
-            return (float)arrayList[A_0 + A_1.qhr()] - (float)arrayList[A_0];
+            return (float)arrayList[A_0 + A_1.GetSpan()] - (float)arrayList[A_0];
         }
-        return A_1.qhl();
+        return A_1.GetWidth();
     }
 
-    public float SpanWidth(int A_0, Cell A_1)
+    public float SpanWidth(int A_0, LayoutGridCell A_1)
     {
         ArrayList arrayList = this.GetColumnBoundaries();
         int num = arrayList.Count;
-        if (A_0 + A_1.qhr() < num)
+        if (A_0 + A_1.GetSpan() < num)
         {
-            return (float)Math.Round((float)arrayList[A_0 + A_1.qhr()] - (float)arrayList[A_0], 4);
+            return (float)Math.Round((float)arrayList[A_0 + A_1.GetSpan()] - (float)arrayList[A_0], 4);
         }
-        return A_1.qif();
+        return A_1.GetLayoutWidth();
     }
 
     private float SumColumnWidths()
@@ -1507,7 +1507,7 @@ internal class TableLayout2 : IDisposable
         float num = 0f;
         foreach (Column2 item in this.Columns())
         {
-            num += item.qjd();
+            num += item.PosX();
         }
         return num;
     }
@@ -1520,7 +1520,7 @@ internal class TableLayout2 : IDisposable
         {
             Column2 column = this.BuildColumn(i);
             this.columns.Add(column);
-            if (column.qjl())
+            if (column.IsMarked())
             {
                 this.pendingColumns.Add(column);
             }
@@ -1530,32 +1530,32 @@ internal class TableLayout2 : IDisposable
     public float MaxRowWidth()
     {
         float result = 0f;
-        foreach (KeyValuePair<int, CellGrid> item in this.rows)
+        foreach (KeyValuePair<int, LayoutCellCollection> item in this.rows)
         {
             float num = 0f;
-            for (int i = 0; i < item.Value.qfy(); i++)
+            for (int i = 0; i < item.Value.GetCount(); i++)
             {
-                num += item.Value.qgl(i).qhl();
+                num += item.Value.GetCell(i).GetWidth();
             }
             result = Math.Max(result, num);
         }
         return result;
     }
 
-    public void ApplyRow(CellGrid A_0, Dictionary<int, CellGrid> A_1)
+    public void ApplyRow(LayoutCellCollection A_0, Dictionary<int, LayoutCellCollection> A_1)
     {
         int position = 0;
-        int cellCount = A_0.qfy();
+        int cellCount = A_0.GetCount();
         for (int i = 0; i < cellCount; i++)
         {
-            Cell cell = A_0.qgl(i);
+            LayoutGridCell cell = A_0.GetCell(i);
             // Cells with a negative span are skipped and not counted in the position.
-            if (cell.qhr() < 0)
+            if (cell.GetSpan() < 0)
             {
                 continue;
             }
-            position += cell.qhr();
-            if (cell.qhw() != CellMerge.Continue)
+            position += cell.GetSpan();
+            if (cell.GetVerticalMerge() != CellMerge.Continue)
             {
                 continue;
             }
@@ -1565,64 +1565,64 @@ internal class TableLayout2 : IDisposable
                 // not itself a continuation, and copies its widths into this cell. When that cell
                 // has a percentage width and this cell does not, only the percentage-related
                 // values are copied.
-                Cell above = A_1[j].qgo(position);
-                if (above.qhw() == CellMerge.Continue)
+                LayoutGridCell above = A_1[j].FindCellByColumn(position);
+                if (above.GetVerticalMerge() == CellMerge.Continue)
                 {
                     continue;
                 }
-                if (above.qih() == FtsWidth.Percentage && cell.qih() != FtsWidth.Percentage)
+                if (above.GetWidthType() == FtsWidth.Percentage && cell.GetWidthType() != FtsWidth.Percentage)
                 {
-                    cell.qht(above.qif());
-                    cell.qhp(above.qic());
-                    cell.qhs(above.qih());
-                    cell.qhr(above.qig());
+                    cell.SetScale(above.GetLayoutWidth());
+                    cell.SetMargins(above.GetMargins());
+                    cell.SetWidthType(above.GetWidthType());
+                    cell.SetMaxWordWidth(above.GetMaxWordWidth());
                 }
                 else
                 {
-                    cell.qhm(above.qhl());
-                    cell.qhq(above.qhp());
-                    cell.qhy(above.qhx());
-                    cell.qhp(above.qic());
-                    cell.qhs(above.qhr());
-                    cell.qhs(above.qih());
-                    cell.qhr(above.qig());
+                    cell.SetWidth(above.GetWidth());
+                    cell.SetMinimumWidth(above.GetMinimumWidth());
+                    cell.SetMaximumWidth(above.GetMaximumWidth());
+                    cell.SetMargins(above.GetMargins());
+                    cell.SetSpan(above.GetSpan());
+                    cell.SetWidthType(above.GetWidthType());
+                    cell.SetMaxWordWidth(above.GetMaxWordWidth());
                 }
                 break;
             }
         }
     }
 
-    public void UpdateRow(int A_0, CellGrid A_1)
+    public void UpdateRow(int A_0, LayoutCellCollection A_1)
     {
-        if (A_1.qgk())
+        if (A_1.GetRightEdge())
         {
             this.ApplyRow(A_1, this.rows);
         }
         if (this.minimumRowWidth > 0f && this.uniformRowWidth)
         {
-            this.uniformRowWidth = this.minimumRowWidth == A_1.qgh();
+            this.uniformRowWidth = this.minimumRowWidth == A_1.GetWidth();
         }
-        // fixedWidthSet ends up true only while the running minimum and the newest row's qgh are
+        // fixedWidthSet ends up true only while the running minimum and the newest row's GetWidth are
         // both zero.
-        this.fixedWidthSet = this.minimumRowWidth == 0f && A_1.qgh() == 0f;
-        this.minimumRowWidth = Math.Max(this.minimumRowWidth, A_1.qgh());
+        this.fixedWidthSet = this.minimumRowWidth == 0f && A_1.GetWidth() == 0f;
+        this.minimumRowWidth = Math.Max(this.minimumRowWidth, A_1.GetWidth());
         if (this.ColumnCount() > 0 && this.consistentCellCount)
         {
-            this.consistentCellCount = this.ColumnCount() == A_1.qfy();
+            this.consistentCellCount = this.ColumnCount() == A_1.GetCount();
         }
-        // columnCount keeps the largest qfy seen across rows. consistentCellCount turns false as
+        // columnCount keeps the largest GetCount seen across rows. consistentCellCount turns false as
         // soon as a row differs from it.
-        this.columnCount = (ushort)Math.Max((int)this.ColumnCount(), A_1.qfy());
-        if (!this.isSealed && A_1.qgi())
+        this.columnCount = (ushort)Math.Max((int)this.ColumnCount(), A_1.GetCount());
+        if (!this.isSealed && A_1.GetFixed())
         {
             this.isSealed = true;
         }
-        if (this.widthRule && this.maxRowCells > 0 && this.maxRowCells != A_1.qfz())
+        if (this.widthRule && this.maxRowCells > 0 && this.maxRowCells != A_1.GetTotalSpan())
         {
             this.widthRule = false;
         }
-        this.maxRowCells = (ushort)Math.Max((int)this.maxRowCells, A_1.qfz());
-        float rowMinimum = A_1.qgq();
+        this.maxRowCells = (ushort)Math.Max((int)this.maxRowCells, A_1.GetTotalSpan());
+        float rowMinimum = A_1.GetRoundedWidth();
         // float.MaxValue means no row has been added yet. Rows whose value is 1 do not make the
         // minimum inconsistent.
         if (this.minimumWidth == float.MaxValue)
@@ -1633,19 +1633,19 @@ internal class TableLayout2 : IDisposable
         {
             this.minimumWidthConsistent = false;
         }
-        if (this.widthSpecified && !A_1.qfu())
+        if (this.widthSpecified && !A_1.GetSpanning())
         {
             this.widthSpecified = false;
         }
-        if (this.mergeAllowed && !A_1.qfv())
+        if (this.mergeAllowed && !A_1.GetAutoWidth())
         {
             this.mergeAllowed = false;
         }
-        if (this.splitAllowed && !A_1.qfw())
+        if (this.splitAllowed && !A_1.GetEmptyCell())
         {
             this.splitAllowed = false;
         }
-        if (!this.allowAutoFit && A_1.qgf())
+        if (!this.allowAutoFit && A_1.GetNoWrap())
         {
             this.allowAutoFit = true;
         }
@@ -1667,20 +1667,20 @@ internal class TableLayout2 : IDisposable
         int count = this.rows.Count;
         for (int i = 0; i < count; i++)
         {
-            CellGrid row = this.rows[i];
+            LayoutCellCollection row = this.rows[i];
             // Rows too short to reach this column are skipped.
-            if (A_0 >= row.qfy())
+            if (A_0 >= row.GetCount())
             {
                 continue;
             }
             if (A_2)
             {
-                Cell cell = row.qgl((int)A_0);
-                cell.qhm(cell.qhl() + A_1);
+                LayoutGridCell cell = row.GetCell((int)A_0);
+                cell.SetWidth(cell.GetWidth() + A_1);
             }
             else
             {
-                row.qgl((int)A_0).qhm(A_1);
+                row.GetCell((int)A_0).SetWidth(A_1);
             }
         }
     }

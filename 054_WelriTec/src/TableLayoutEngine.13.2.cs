@@ -166,10 +166,10 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         float result;
-        using (LayoutStateScope scope = new LayoutStateScope())
+        using (TableLayout2 scope = new TableLayout2())
         {
             table.ApplyStyle();
-            scope.SetLayoutType(table.TableFormat.LayoutType);
+            scope.SetLayout(table.TableFormat.LayoutType);
             float tableWidth = MeasureTableWidth(table, clientWidth);
             ComputeCellWidths(table, scope, tableWidth);
             if (table.IndentFromLeft != 0f
@@ -195,9 +195,9 @@ internal partial class TableLayoutEngine : LayoutBase
 
         float tableWidth = MeasureTableWidth(table, clientWidth);
         table.LayoutWidth = tableWidth;
-        using (LayoutStateScope scope = new LayoutStateScope())
+        using (TableLayout2 scope = new TableLayout2())
         {
-            scope.SetLayoutType(table.TableFormat.LayoutType);
+            scope.SetLayout(table.TableFormat.LayoutType);
             ComputeCellWidths(table, scope, tableWidth);
             LayoutRowWidths(table, scope, tableWidth, clientWidth);
         }

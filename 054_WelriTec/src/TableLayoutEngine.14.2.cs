@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
-    private void ComputeCellWidths(WelriTec.Table table, LayoutStateScope scope, float availableWidth)
+    private void ComputeCellWidths(WelriTec.Table table, TableLayout2 scope, float availableWidth)
     {
         if (table == null)
             throw new System.NullReferenceException(Spire.CompoundFile.Doc.ClipboardData.b("", 5));
@@ -158,7 +158,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
                             if (paragraph.Items.Count > 0)
                             {
-                                WelriTec.Fields.TextRange firstRange = paragraph.cak();
+                                WelriTec.Fields.TextRange firstRange = paragraph.GetFirstTextRange();
 
                                 if (firstRange != null)
                                 {
@@ -349,7 +349,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
 
             if (cells.GetCount() > 0)
-                scope.qdw(rowIndex, cells);
+                scope.UpdateRow(rowIndex, cells);
         }
     }
 }

@@ -4,7 +4,7 @@ using WelriTec;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
-	private void LayoutCellWidths(Table table, LayoutStateScope layoutState, float width, float availableWidth)
+	private void LayoutCellWidths(Table table, TableLayout2 layoutState, float width, float availableWidth)
 	{
 		if (table == null)
 		{
@@ -155,7 +155,7 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 	}
 
-	private void LayoutRowWidths(Table table, LayoutStateScope layoutState, float width, float availableWidth)
+	private void LayoutRowWidths(Table table, TableLayout2 layoutState, float width, float availableWidth)
 	{
 		if (table == null)
 		{

@@ -11,7 +11,7 @@ using WelriTec.Documents;
 /// One grid column of a row in the table width model: the cell's width and preferred width, its measured minimum,
 /// maximum and content widths, its padding, its grid position and span, its width type and its merges.
 /// </summary>
-internal class LayoutGridCell : IDisposable
+internal partial class LayoutGridCell : IDisposable
 {
     private LayoutCellCollection row;
     private float width;
