@@ -222,7 +222,7 @@ internal class DataUtilities
 
     public static Stream OpenResourceStream()
     {
-        return ResourceLoader.GetResourceStream(WelriTec.BookmarkStart.b("Ŗ", 13));
+        return CultureHelper.OpenEmbeddedResource(WelriTec.BookmarkStart.b("Ŗ", 13));
     }
 
 

@@ -7,7 +7,7 @@ internal class FootnoteFormatter
 	{
 	}
 
-	internal static void ApplyFootnoteProperties(ContextHolder context, FootnoteType footnoteType, FormatBase attributes, bool writeSeparators)
+	internal static void ApplyFootnoteProperties(IWriterContext context, FootnoteType footnoteType, FormatBase attributes, bool writeSeparators)
 	{
 		bool isEndnote = footnoteType == FootnoteType.Endnote;
 		object position = attributes.FetchAttr(2);
@@ -18,15 +18,15 @@ internal class FootnoteFormatter
 		{
 			return;
 		}
-		AttributeSink writer = context.GetWriter();
-		writer.WriteText(isEndnote ? "" : "");
+		Utf8RtfWriter writer = context.ᜁ();
+		writer.ᜊ(isEndnote ? "" : "");
 		if (position != null)
 		{
-			writer.WriteString("format", AttributeConverter2.FormatFootnotePosition((FootnotePosition)position, false));
+			writer.WriteText("format", AttributeConverter2.FormatFootnotePosition((FootnotePosition)position, false));
 		}
 		if (numberFormat != null)
 		{
-			writer.WriteString("numfmt", BorderTypeConverter.ToAttributeValue(BorderTypeConverter.ToNumberStyle((FootnoteNumberFormat)numberFormat)));
+			writer.WriteText("numfmt", BorderTypeConverter.ToAttributeValue(BorderTypeConverter.ToNumberStyle((FootnoteNumberFormat)numberFormat)));
 		}
 		if (startAt != null)
 		{
@@ -34,17 +34,17 @@ internal class FootnoteFormatter
 		}
 		if (restartRule != null)
 		{
-			writer.WriteString("numrestart", AttributeConverter2.FormatFootnoteRestartRule((FootnoteRestartRule)restartRule, false));
+			writer.WriteText("numrestart", AttributeConverter2.FormatFootnoteRestartRule((FootnoteRestartRule)restartRule, false));
 		}
 		if (writeSeparators)
 		{
-			WriteSeparator(context, isEndnote, isEndnote ? Direction.EndnoteSeparator : Direction.FootnoteSeparator);
-			WriteSeparator(context, isEndnote, isEndnote ? Direction.EndnoteContinuationSeparator : Direction.FootnoteContinuationSeparator);
+			WriteSeparator(context, isEndnote, isEndnote ? FootnoteSeparatorType.EndnoteSeparator : FootnoteSeparatorType.FootnoteSeparator);
+			WriteSeparator(context, isEndnote, isEndnote ? FootnoteSeparatorType.EndnoteContinuation : FootnoteSeparatorType.FootnoteContinuation);
 		}
-		writer.EndLine();
+		writer.ᜐ();
 	}
 
-	private static void WriteSeparator(ContextHolder context, bool isEndnote, Direction separator)
+	private static void WriteSeparator(IWriterContext context, bool isEndnote, FootnoteSeparatorType separator)
 	{
 	}
 }

@@ -38,7 +38,7 @@ internal class RowFormatProperties
 
 	internal readonly bool AllowRowBreak;
 
-	internal readonly SpacingValue CellMargins;
+	internal readonly PreferredWidth CellMargins;
 
 	internal readonly string Alignment;
 
@@ -58,7 +58,7 @@ internal class RowFormatProperties
 
 	internal readonly Border VerticalBorder;
 
-	internal readonly CellShading Shading;
+	internal readonly ShadingInfo Shading;
 
 	internal readonly string TopPadding;
 
@@ -109,8 +109,8 @@ internal class RowFormatProperties
 		IsCompatible = context.ᜂ();
 		for (int i = 0; i < rowFormat.Count; i++)
 		{
-			int key = rowFormat.dvz(i);
-			object value = rowFormat.dwa(i);
+			int key = rowFormat.GetKeyAt(i);
+			object value = rowFormat.GetValueAt(i);
 			switch (key)
 			{
 				case 1:
@@ -133,10 +133,10 @@ internal class RowFormatProperties
 						Paddings paddings = value as Paddings;
 						if (!paddings.IsDefault)
 						{
-							BottomPadding = context.ᜁ().ᜀ(paddings.Bottom, 20f).ToString();
-							LeftPadding = context.ᜁ().ᜀ(paddings.Left, 20f).ToString();
-							TopPadding = context.ᜁ().ᜀ(paddings.Top, 20f).ToString();
-							RightPadding = context.ᜁ().ᜀ(paddings.Right, 20f).ToString();
+							BottomPadding = context.ᜁ().ScaleValue(paddings.Bottom, 20f).ToString();
+							LeftPadding = context.ᜁ().ScaleValue(paddings.Left, 20f).ToString();
+							TopPadding = context.ᜁ().ScaleValue(paddings.Top, 20f).ToString();
+							RightPadding = context.ᜁ().ScaleValue(paddings.Right, 20f).ToString();
 							ParamCount += 4;
 						}
 						break;
@@ -148,23 +148,23 @@ internal class RowFormatProperties
 					{
 						IsPositioned = true;
 						RowFormat.TablePositioning tablePositioning = value as RowFormat.TablePositioning;
-						DistanceFromTop = ((tablePositioning.DistanceFromTop != 0f) ? context.ᜁ().ᜀ(tablePositioning.DistanceFromTop, 20f).ToString() : null);
-						DistanceFromLeft = ((tablePositioning.DistanceFromLeft != 9f) ? context.ᜁ().ᜀ(tablePositioning.DistanceFromLeft, 20f).ToString() : null);
-						DistanceFromBottom = ((tablePositioning.DistanceFromBottom != 0f) ? context.ᜁ().ᜀ(tablePositioning.DistanceFromBottom, 20f).ToString() : null);
-						DistanceFromRight = ((tablePositioning.DistanceFromRight != 9f) ? context.ᜁ().ᜀ(tablePositioning.DistanceFromRight, 20f).ToString() : null);
-						HorizRelationTo = PositionConverter.ᜀ(PositionConverter.ᜀ(tablePositioning.HorizRelationTo));
-						VertRelationTo = PositionConverter.ᜀ((VerticalOrigin)tablePositioning.VertRelationTo);
-						HorizPositionAbs = ((tablePositioning.HorizPositionAbs != HorizontalPosition.Left) ? PositionConverter.ᜀ(tablePositioning.HorizPositionAbs) : null);
-						VertPositionAbs = ((tablePositioning.VertPositionAbs != 0) ? PositionConverter.ᜀ(tablePositioning.VertPositionAbs) : null);
-						HorizPositionEx = context.ᜁ().ᜀ(tablePositioning.HorizPositionEx, 20f).ToString();
-						VertPositionEx = context.ᜁ().ᜀ(tablePositioning.VertPositionEx, 20f).ToString();
+						DistanceFromTop = ((tablePositioning.DistanceFromTop != 0f) ? context.ᜁ().ScaleValue(tablePositioning.DistanceFromTop, 20f).ToString() : null);
+						DistanceFromLeft = ((tablePositioning.DistanceFromLeft != 9f) ? context.ᜁ().ScaleValue(tablePositioning.DistanceFromLeft, 20f).ToString() : null);
+						DistanceFromBottom = ((tablePositioning.DistanceFromBottom != 0f) ? context.ᜁ().ScaleValue(tablePositioning.DistanceFromBottom, 20f).ToString() : null);
+						DistanceFromRight = ((tablePositioning.DistanceFromRight != 9f) ? context.ᜁ().ScaleValue(tablePositioning.DistanceFromRight, 20f).ToString() : null);
+						HorizRelationTo = EnumStringMaps.NameFromHorizontalOrigin(PositionConverter.ToHorizontalOrigin(tablePositioning.HorizRelationTo));
+						VertRelationTo = EnumStringMaps.NameFromVerticalOrigin((VerticalOrigin)tablePositioning.VertRelationTo);
+						HorizPositionAbs = ((tablePositioning.HorizPositionAbs != HorizontalPosition.Left) ? EnumStringMaps.NameFromHorizontalPosition(tablePositioning.HorizPositionAbs) : null);
+						VertPositionAbs = ((tablePositioning.VertPositionAbs != 0) ? EnumStringMaps.NameFromVerticalPosition(tablePositioning.VertPositionAbs) : null);
+						HorizPositionEx = context.ᜁ().ScaleValue(tablePositioning.HorizPositionEx, 20f).ToString();
+						VertPositionEx = context.ᜁ().ScaleValue(tablePositioning.VertPositionEx, 20f).ToString();
 						AllowOverlap = tablePositioning.TableOverlap;
 						break;
 					}
 				case 4006:
 					if (value != null)
 					{
-						Style style = context.ᜀ().Styles.ᜆ((string)value) as Style;
+						Style style = context.ᜀ().Styles.FindByName((string)value) as Style;
 						if (context.ᜂ())
 						{
 							TableStyleId = style.StyleId;
@@ -176,7 +176,7 @@ internal class RowFormatProperties
 					}
 					break;
 				case 4010:
-					Alignment = RowConverter.ᜀ((RowAlignment)value);
+					Alignment = AlignmentConverter.FormatRowAlignment((RowAlignment)value);
 					SetCount++;
 					ParamCount++;
 					break;
@@ -192,7 +192,7 @@ internal class RowFormatProperties
 						TableRowHeightType tableRowHeightType = (TableRowHeightType)value;
 						if (tableRowHeightType != 0)
 						{
-							HeightRule = RowConverter.ᜀ(tableRowHeightType, IsCompatible);
+							HeightRule = AlignmentConverter.FormatRowHeightType(tableRowHeightType, IsCompatible);
 							SetCount++;
 						}
 						if (IsCompatible && tableRowHeightType == TableRowHeightType.Auto && Height == null)
@@ -202,15 +202,15 @@ internal class RowFormatProperties
 						break;
 					}
 				case 4120:
-					Height = sprẦ.ᜍ((int)context.ᜁ().ᜀ(value, 20f));
+					Height = ValueConverter2.FormatIntegerDefault((int)context.ᜁ().ScaleValue(value, 20f));
 					SetCount++;
 					break;
 				case 4140:
-					StyleOptions = sprẦ.ᜂ(sprụ.ᜀ((TableStyleOptions)value));
+					StyleOptions = TableLookFormatter.FormatShortHex(TableLookFormatter.ToLookFlags((WelriTec.Documents.Convertors.TableStyleOptions)value));
 					ParamCount++;
 					break;
 				case 4230:
-					CellMargins = (SpacingValue)value;
+					CellMargins = (PreferredWidth)value;
 					if (IsCompatible)
 					{
 						ParamCount++;
@@ -224,30 +224,30 @@ internal class RowFormatProperties
 					}
 					break;
 				case 4250:
-					CellSpacing = (int)Math.Round((double)(value as SpacingValue).ᜃ());
+					CellSpacing = (int)Math.Round((double)(value as PreferredWidth).WidthValue);
 					if (CellSpacing > 0)
 					{
 						SetCount++;
 					}
 					break;
 				case 4260:
-					PreferredRowWidth = (int)(value as SpacingValue).ᜃ();
+					PreferredRowWidth = (int)(value as PreferredWidth).WidthValue;
 					if (PreferredRowWidth > 0)
 					{
 						SetCount++;
 					}
 					break;
 				case 4290:
-					LeftIndent = context.ᜁ().ᜀ(value, 20f).ToString();
+					LeftIndent = context.ᜁ().ScaleValue(value, 20f).ToString();
 					SetCount++;
 					ParamCount++;
 					break;
 				case 4330:
-					Shading = (CellShading)value;
+					Shading = (ShadingInfo)value;
 					ParamCount++;
 					break;
 				case 4340:
-					RightIndent = context.ᜁ().ᜀ(value, 20f).ToString();
+					RightIndent = context.ᜁ().ScaleValue(value, 20f).ToString();
 					ParamCount++;
 					break;
 				case 4360:
@@ -261,13 +261,13 @@ internal class RowFormatProperties
 					AllowRowBreak = (bool)value;
 					break;
 				case 4400:
-					TextDirection = sprᩨ.ᜁ((int)value);
+					TextDirection = ByteReader2.FormatHexInt((int)value);
 					break;
 				case 4500:
-					TopSpacing = sprẦ.ᜁ((long)value);
+					TopSpacing = ValueConverter2.FormatLongInvariant((long)value);
 					break;
 				case 4510:
-					BottomSpacing = sprẦ.ᜁ((long)value);
+					BottomSpacing = ValueConverter2.FormatLongInvariant((long)value);
 					break;
 				case 4520:
 					if (context.ᜂ())

@@ -8,28 +8,28 @@ internal class RowFormatRevisionWriter
 	{
 	}
 
-	internal static void WriteRowFormat(RowFormat format, bool writeTableProperties, bool compatibilityMode, DocumentSession session)
+	internal static void WriteRowFormat(RowFormat format, bool writeTableProperties, bool compatibilityMode, IWriterContext session)
 	{
 		WriteRowFormatWithOptions(format, writeTableProperties, compatibilityMode, session, default(TemplateInfo));
 	}
 
-	internal static void WriteRowFormatWithOptions(RowFormat format, bool writeTableProperties, bool compatibilityMode, DocumentSession session, TemplateInfo template)
+	internal static void WriteRowFormatWithOptions(RowFormat format, bool writeTableProperties, bool compatibilityMode, IWriterContext session, TemplateInfo template)
 	{
 		if (format == null)
 		{
 			return;
 		}
-		ContentWriter writer = session.GetContentWriter();
-		RowRevisionInfo info = new RowRevisionInfo(format, compatibilityMode, session);
+		Utf8RtfWriter writer = session.ᜁ();
+		RowFormatProperties info = new RowFormatProperties(format, compatibilityMode, session);
 		if (writeTableProperties)
 		{
 			WriteTableProperties(info, format, writer, compatibilityMode, session, template, true);
 			return;
 		}
-		if (info.UseAlternateSyntax)
+		if (info.IsCompatible)
 		{
-			writer.WriteStringValue(BookmarkStart.b("", 7), info.FirstIdentifier);
-			writer.WriteStringValue(BookmarkStart.b("", 7), info.SecondIdentifier);
+			writer.WriteNonEmptyText(BookmarkStart.b("", 7), info.TextDirection);
+			writer.WriteNonEmptyText(BookmarkStart.b("", 7), info.Description);
 		}
 		WriteTableExceptions(info, format, writer, compatibilityMode, session, template, true);
 		WriteRowProperties(info, format, writer, compatibilityMode, session, template, true);
@@ -46,7 +46,7 @@ internal class RowFormatRevisionWriter
 	{
 		if (format.HasFormatRevision)
 		{
-			WordAttrCollection changed = format.CloneAttributes();
+			WordAttrCollection changed = (WordAttrCollection)format.Clone();
 			WordAttrCollection accepted = AcceptRevision(format);
 			for (int i = 0; i < accepted.Count; i++)
 			{
@@ -64,148 +64,148 @@ internal class RowFormatRevisionWriter
 			changed.FormatRevision = format.FormatRevision;
 			return (RowFormat)changed;
 		}
-		if (format.HasDeleteRevision || format.HasInsertRevision)
+		if (format.IsDeleteRevision || format.IsInsertRevision)
 		{
 			return format;
 		}
 		return null;
 	}
 
-	private static void WriteTableProperties(RowRevisionInfo info, RowFormat format, ContentWriter writer, bool compatibilityMode, DocumentSession session, TemplateInfo template, bool writeWrapper)
+	private static void WriteTableProperties(RowFormatProperties info, RowFormat format, Utf8RtfWriter writer, bool compatibilityMode, IWriterContext session, TemplateInfo template, bool writeWrapper)
 	{
 		if (writeWrapper)
 		{
-			writer.WriteStartElement(BookmarkStart.b("", 14));
+			writer.ᜊ(BookmarkStart.b("", 14));
 		}
 		WriteTableLevelProperties(info, writer, template);
-		if (info.TablePropertyCount > 0)
+		if (info.ParamCount > 0)
 		{
 			WriteTableExceptionProperties(info, writer, compatibilityMode);
 		}
-		WriteFormatRevision(BookmarkStart.b("", 14), format, writer, compatibilityMode, session, template, session.NeedsWrapperElements());
+		WriteFormatRevision(BookmarkStart.b("", 14), format, writer, compatibilityMode, session, template, session.ᜂ());
 		if (writeWrapper)
 		{
-			writer.WriteEndElement();
+			writer.ᜐ();
 		}
 	}
 
-	private static void WriteRowProperties(RowRevisionInfo info, RowFormat format, ContentWriter writer, bool compatibilityMode, DocumentSession session, TemplateInfo template, bool writeWrapper)
+	private static void WriteRowProperties(RowFormatProperties info, RowFormat format, Utf8RtfWriter writer, bool compatibilityMode, IWriterContext session, TemplateInfo template, bool writeWrapper)
 	{
 		if (writeWrapper)
 		{
-			writer.WriteStartElement(BookmarkStart.b("", 6));
+			writer.ᜊ(BookmarkStart.b("", 6));
 		}
-		if (info.GridBefore != 0)
+		if (info.LeftMarginTwips != 0)
 		{
-			writer.WriteNonEmptyString(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.GridBefore));
+			writer.WriteText(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.LeftMarginTwips));
 		}
-		if (info.GridAfter > 0)
+		if (info.RightMarginTwips > 0)
 		{
-			writer.WriteNonEmptyString(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.GridAfter));
+			writer.WriteText(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.RightMarginTwips));
 		}
-		if (info.WidthBefore > 0)
+		if (info.CellSpacing > 0)
 		{
-			writer.WriteStringWithPrefix(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.WidthBefore));
+			writer.WriteAttributeIfPresent(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.CellSpacing));
 		}
-		if (info.WidthAfter > 0)
+		if (info.PreferredRowWidth > 0)
 		{
-			writer.WriteStringWithPrefix(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.WidthAfter));
+			writer.WriteAttributeIfPresent(BookmarkStart.b("", 6), ValueConverter2.FormatIntegerDefault(info.PreferredRowWidth));
 		}
-		if (info.CantSplit)
+		if (info.AllowRowBreak)
 		{
-			writer.WriteEmptyElement(BookmarkStart.b("", 6));
+			writer.ᜌ(BookmarkStart.b("", 6));
 		}
-		if (!info.HeightSpecified)
+		if (!info.AllowAutoResize)
 		{
-			writer.WriteEmptyElement(BookmarkStart.b("", 6));
+			writer.ᜌ(BookmarkStart.b("", 6));
 		}
-		writer.WriteProperties(BookmarkStart.b("", 6), new object[]
+		writer.WriteElement(BookmarkStart.b("", 6), new object[]
 		{
-			info.UseAlternateSyntax ? BookmarkStart.b("", 6) : BookmarkStart.b("", 6),
+			info.IsCompatible ? BookmarkStart.b("", 6) : BookmarkStart.b("", 6),
 			info.HeightRule,
 			BookmarkStart.b("", 6),
-			info.HeightValue
+			info.Height
 		});
 		if (info.IsHeader)
 		{
-			writer.WriteEmptyElement(BookmarkStart.b("", 6));
+			writer.ᜌ(BookmarkStart.b("", 6));
 		}
-		writer.WriteStringWithPrefix(BookmarkStart.b("", 6), info.CellSpacing);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 6), info.Alignment);
-		WriteFormatRevision(BookmarkStart.b("", 6), format, writer, compatibilityMode, session, template, session.NeedsWrapperElements());
+		writer.WriteAttributeIfPresent(BookmarkStart.b("", 6), info.LeftIndent);
+		writer.WriteText(BookmarkStart.b("", 6), info.Alignment);
+		WriteFormatRevision(BookmarkStart.b("", 6), format, writer, compatibilityMode, session, template, session.ᜂ());
 		if (format != null)
 		{
-			if (format.HasDeleteRevision)
+			if (format.IsDeleteRevision)
 			{
-				writer.WriteRevision(format.DeleteRevision, session.GetRevisionContext());
-				writer.Reset();
+				writer.WriteElementIndex(format.DeleteRevision, session.ᜃ());
+				writer.Finish();
 			}
-			if (format.HasInsertRevision)
+			if (format.IsInsertRevision)
 			{
-				writer.WriteRevision(format.InsertRevision, session.GetRevisionContext());
-				writer.Reset();
+				writer.WriteElementIndex(format.InsertRevision, session.ᜃ());
+				writer.Finish();
 			}
 		}
 		if (writeWrapper)
 		{
-			writer.WriteEndElement();
+			writer.ᜐ();
 		}
 	}
 
-	private static void WriteTableExceptions(RowRevisionInfo info, RowFormat format, ContentWriter writer, bool compatibilityMode, DocumentSession session, TemplateInfo template, bool writeWrapper)
+	private static void WriteTableExceptions(RowFormatProperties info, RowFormat format, Utf8RtfWriter writer, bool compatibilityMode, IWriterContext session, TemplateInfo template, bool writeWrapper)
 	{
-		if (info.TablePropertyCount <= 0)
+		if (info.ParamCount <= 0)
 		{
 			return;
 		}
 		if (writeWrapper)
 		{
-			writer.WriteStartElement(BookmarkStart.b("", 6));
+			writer.ᜊ(BookmarkStart.b("", 6));
 		}
 		WriteTableExceptionProperties(info, writer, compatibilityMode);
-		WriteFormatRevision(BookmarkStart.b("", 6), format, writer, compatibilityMode, session, template, session.NeedsWrapperElements());
+		WriteFormatRevision(BookmarkStart.b("", 6), format, writer, compatibilityMode, session, template, session.ᜂ());
 		if (writeWrapper)
 		{
-			writer.WriteEndElement();
+			writer.ᜐ();
 		}
 	}
 
-	private static void WriteFormatRevision(string kind, RowFormat format, ContentWriter writer, bool compatibilityMode, DocumentSession session, TemplateInfo template, bool writeWrapper)
+	private static void WriteFormatRevision(string kind, RowFormat format, Utf8RtfWriter writer, bool compatibilityMode, IWriterContext session, TemplateInfo template, bool writeWrapper)
 	{
 		if (format == null || format.FormatRevision == null || !format.IsChangedFormat)
 		{
 			return;
 		}
-		RowRevisionInfo info = new RowRevisionInfo(format.FormatRevision.GetFormat() as RowFormat, compatibilityMode, session);
+		RowFormatProperties info = new RowFormatProperties(format.FormatRevision.GetFormat() as RowFormat, compatibilityMode, session);
 		if (kind == null)
 		{
 			throw new ArgumentException(BookmarkStart.b("", 19));
 		}
 		if (kind == BookmarkStart.b("", 19))
 		{
-			if (info.TablePropertyCount > 0)
+			if (info.ParamCount > 0)
 			{
-				writer.WriteRevision(format.FormatRevision, kind, session.GetRevisionContext());
+				writer.WriteRunProperty(format.FormatRevision, kind, session.ᜃ());
 				WriteTableProperties(info, null, writer, compatibilityMode, session, template, writeWrapper);
-				writer.Reset();
+				writer.Finish();
 			}
 		}
 		else if (kind == BookmarkStart.b("", 19))
 		{
-			if (info.TablePropertyCount > 0)
+			if (info.ParamCount > 0)
 			{
-				writer.WriteRevision(format.FormatRevision, kind, session.GetRevisionContext());
+				writer.WriteRunProperty(format.FormatRevision, kind, session.ᜃ());
 				WriteTableExceptions(info, null, writer, compatibilityMode, session, template, writeWrapper);
-				writer.Reset();
+				writer.Finish();
 			}
 		}
 		else if (kind == BookmarkStart.b("", 19))
 		{
-			if (info.RowPropertyCount > 0)
+			if (info.SetCount > 0)
 			{
-				writer.WriteRevision(format.FormatRevision, kind, session.GetRevisionContext());
+				writer.WriteRunProperty(format.FormatRevision, kind, session.ᜃ());
 				WriteRowProperties(info, null, writer, compatibilityMode, session, template, writeWrapper);
-				writer.Reset();
+				writer.Finish();
 			}
 		}
 		else
@@ -214,59 +214,59 @@ internal class RowFormatRevisionWriter
 		}
 	}
 
-	private static void WriteTableLevelProperties(RowRevisionInfo info, ContentWriter writer, TemplateInfo template)
+	private static void WriteTableLevelProperties(RowFormatProperties info, Utf8RtfWriter writer, TemplateInfo template)
 	{
-		writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.TableStyle);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.StyleRowBandSize);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.StyleColumnBandSize);
-		if (info.UseAlternateSyntax && template != default(TemplateInfo))
+		writer.WriteText(BookmarkStart.b("", 8), info.TableStyleId);
+		writer.WriteText(BookmarkStart.b("", 8), info.TopSpacing);
+		writer.WriteText(BookmarkStart.b("", 8), info.BottomSpacing);
+		if (info.IsCompatible && template != default(TemplateInfo))
 		{
-			writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.Caption);
-			writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.Description);
+			writer.WriteText(BookmarkStart.b("", 8), info.StyleName);
+			writer.WriteText(BookmarkStart.b("", 8), info.Tag);
 		}
-		if (info.HasPosition)
+		if (info.IsPositioned)
 		{
-			writer.WriteProperties(BookmarkStart.b("", 8), new object[]
+			writer.WriteElement(BookmarkStart.b("", 8), new object[]
 			{
 				BookmarkStart.b("", 8),
-				info.LeftFromText,
+				info.DistanceFromLeft,
 				BookmarkStart.b("", 8),
-				info.RightFromText,
+				info.DistanceFromRight,
 				BookmarkStart.b("", 8),
-				info.TopFromText,
+				info.DistanceFromTop,
 				BookmarkStart.b("", 8),
-				info.BottomFromText,
+				info.DistanceFromBottom,
 				BookmarkStart.b("", 8),
-				info.VerticalAnchor,
+				info.VertRelationTo,
 				BookmarkStart.b("", 8),
-				info.HorizontalAnchor,
+				info.HorizRelationTo,
 				BookmarkStart.b("", 8),
-				info.HorizontalAlignment,
+				info.HorizPositionAbs,
 				BookmarkStart.b("", 8),
-				info.HorizontalPosition,
+				info.HorizPositionEx,
 				BookmarkStart.b("", 8),
-				info.VerticalAlignment,
+				info.VertPositionAbs,
 				BookmarkStart.b("", 8),
-				info.VerticalPosition
+				info.VertPositionEx
 			});
 		}
 		if (!info.AllowOverlap)
 		{
-			writer.WriteNonEmptyString(BookmarkStart.b("", 8), info.UseAlternateSyntax ? BookmarkStart.b("", 8) : BookmarkStart.b("", 8));
+			writer.WriteText(BookmarkStart.b("", 8), info.IsCompatible ? BookmarkStart.b("", 8) : BookmarkStart.b("", 8));
 		}
 		if (info.IsRightToLeft)
 		{
-			writer.WriteEmptyElement(BookmarkStart.b("", 8));
+			writer.ᜌ(BookmarkStart.b("", 8));
 		}
 	}
 
-	private static void WriteTableExceptionProperties(RowRevisionInfo info, ContentWriter writer, bool compatibilityMode)
+	private static void WriteTableExceptionProperties(RowFormatProperties info, Utf8RtfWriter writer, bool compatibilityMode)
 	{
-		writer.WriteMeasureValue(BookmarkStart.b("", 5), info.TableWidth);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 5), info.Alignment);
-		writer.WriteStringWithPrefix(BookmarkStart.b("", 5), info.CellSpacing);
-		writer.WriteStringWithPrefix(BookmarkStart.b("", 5), info.TableIndent);
-		writer.WriteBorders(BookmarkStart.b("", 5), info.UseAlternateSyntax, new object[]
+		writer.WriteTableWidth(BookmarkStart.b("", 5), info.CellMargins);
+		writer.WriteText(BookmarkStart.b("", 5), info.Alignment);
+		writer.WriteAttributeIfPresent(BookmarkStart.b("", 5), info.LeftIndent);
+		writer.WriteAttributeIfPresent(BookmarkStart.b("", 5), info.RightIndent);
+		writer.WriteBorders(BookmarkStart.b("", 5), info.IsCompatible, new object[]
 		{
 			BookmarkStart.b("", 5),
 			info.TopBorder,
@@ -277,20 +277,20 @@ internal class RowFormatRevisionWriter
 			BookmarkStart.b("", 5),
 			info.RightBorder,
 			BookmarkStart.b("", 5),
-			info.InsideHorizontalBorder,
+			info.HorizontalBorder,
 			BookmarkStart.b("", 5),
-			info.InsideVerticalBorder
+			info.VerticalBorder
 		});
-		writer.WriteNode(info.Shading);
-		if (!compatibilityMode && !info.HasDefaultLayout)
+		writer.VisitNode(info.Shading);
+		if (!compatibilityMode && !(bool)info.AutoFit)
 		{
-			writer.WriteProperties(BookmarkStart.b("", 5), new object[]
+			writer.WriteElement(BookmarkStart.b("", 5), new object[]
 			{
 				BookmarkStart.b("", 5),
-				info.UseAlternateSyntax ? BookmarkStart.b("", 5) : BookmarkStart.b("", 5)
+				info.IsCompatible ? BookmarkStart.b("", 5) : BookmarkStart.b("", 5)
 			});
 		}
-		writer.WriteStrings(BookmarkStart.b("", 5), info.CellMarginTop, info.CellMarginLeft, info.CellMarginBottom, info.CellMarginRight);
-		writer.WriteNonEmptyString(BookmarkStart.b("", 5), info.TableLook);
+		writer.WriteNonEmptyAttributes(BookmarkStart.b("", 5), info.TopPadding, info.LeftPadding, info.BottomPadding, info.RightPadding);
+		writer.WriteText(BookmarkStart.b("", 5), info.StyleOptions);
 	}
 }

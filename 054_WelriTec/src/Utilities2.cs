@@ -109,7 +109,7 @@ class Utilities2 {
         }
     }
     public static Stream GetResourceStream() {
-        return ResourceLoader.ᜂ(WelriTec.BookmarkStart.b("", 15));
+        return CultureHelper.OpenEmbeddedResource(WelriTec.BookmarkStart.b("", 15));
     }
     public static byte[] ReadResourceBytes() {
         using (Stream source = GetResourceStream()) {

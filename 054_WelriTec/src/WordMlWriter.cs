@@ -221,7 +221,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             table.ApplyStyle();
         }
         writer.ᜊ(BookmarkStart.b("", 9));
-        xh.ᜀ(table.TableFormat, true, false, (IWriterContext)this);
+        RowFormatRevisionWriter.WriteRowFormat(table.TableFormat, true, false, (IWriterContext)this);
         spr᷎.ᜀ(writer, table);
         return VisitorAction.Continue;
     }
@@ -235,7 +235,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitTableRow(TableRow tableRow)
     {
         writer.ᜊ(BookmarkStart.b("", 13));
-        xh.ᜀ(tableRow.RowFormat, false, false, (IWriterContext)this);
+        RowFormatRevisionWriter.WriteRowFormat(tableRow.RowFormat, false, false, (IWriterContext)this);
         return VisitorAction.Continue;
     }
 
@@ -302,7 +302,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
         {
             writer.ᜊ(BookmarkStart.b("", 8));
-            xh.ᜀ(sdtRow.RowFormat, false, false, (IWriterContext)this);
+            RowFormatRevisionWriter.WriteRowFormat(sdtRow.RowFormat, false, false, (IWriterContext)this);
         }
         return VisitorAction.Continue;
     }
@@ -1367,11 +1367,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             TableStyle2 tableStyle = (TableStyle2)style;
             if (!tableStyle.GetRowFormat().IsDefault)
             {
-                xh.ᜀ((RowFormat)tableStyle.GetRowFormat(), true, true, (IWriterContext)this);
+                RowFormatRevisionWriter.WriteRowFormat((RowFormat)tableStyle.GetRowFormat(), true, true, (IWriterContext)this);
             }
             if (!tableStyle.GetRowFormat().IsDefault)
             {
-                xh.ᜀ((RowFormat)tableStyle.GetRowFormat(), false, true, (IWriterContext)this);
+                RowFormatRevisionWriter.WriteRowFormat((RowFormat)tableStyle.GetRowFormat(), false, true, (IWriterContext)this);
             }
             if (!tableStyle.GetCellFormat().IsDefault)
             {
@@ -1399,11 +1399,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!formats.GetRowFormat().IsDefault)
         {
-            xh.ᜀ((RowFormat)formats.GetRowFormat(), true, true, (IWriterContext)this);
+            RowFormatRevisionWriter.WriteRowFormat((RowFormat)formats.GetRowFormat(), true, true, (IWriterContext)this);
         }
         if (!formats.GetRowFormat().IsDefault)
         {
-            xh.ᜀ((RowFormat)formats.GetRowFormat(), false, true, (IWriterContext)this);
+            RowFormatRevisionWriter.WriteRowFormat((RowFormat)formats.GetRowFormat(), false, true, (IWriterContext)this);
         }
         if (!formats.GetCellFormat().IsDefault)
         {
@@ -1943,11 +1943,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             FootEndnoteOptions option = attr as FootEndnoteOptions;
             if (!attr.IsDefault && option.OptionsType == FootnoteType.Footnote)
             {
-                adt.ᜀ(this, FootnoteType.Footnote, attr, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Footnote, attr, isImplicit);
             }
             if (!attr.IsDefault && option.OptionsType == FootnoteType.Endnote)
             {
-                adt.ᜀ(this, FootnoteType.Endnote, attr, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Endnote, attr, isImplicit);
             }
         }
         else if (attr is SectionFormat)
@@ -1955,12 +1955,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             FootEndnoteOptions footnoteOptions = (attr as SectionFormat).lsf();
             if (!footnoteOptions.IsDefault && footnoteOptions.OptionsType == FootnoteType.Footnote)
             {
-                adt.ᜀ(this, FootnoteType.Footnote, (FormatBase)footnoteOptions, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Footnote, (FormatBase)footnoteOptions, isImplicit);
             }
             FootEndnoteOptions endnoteOptions = (attr as SectionFormat).ᜯ();
             if (!endnoteOptions.IsDefault && endnoteOptions.OptionsType == FootnoteType.Endnote)
             {
-                adt.ᜀ(this, FootnoteType.Endnote, (FormatBase)endnoteOptions, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Endnote, (FormatBase)endnoteOptions, isImplicit);
             }
         }
     }

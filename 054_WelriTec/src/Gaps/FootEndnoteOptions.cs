@@ -8,7 +8,7 @@ namespace WelriTec
 	/// position (2), restart rule (3) and start number (4). Values not set come from the base options (a section's
 	/// come from its document's), else from the defaults of the note kind.
 	/// </summary>
-	public class FootEndnoteOptions : WordAttrCollection
+	public partial class FootEndnoteOptions : WordAttrCollection
 	{
 		internal const int NumberFormatKey = 1;
 		internal const int PositionKey = 2;
