@@ -385,7 +385,7 @@ internal class CharacterSprmHelper
 				{
 					shading.SetTexture(format.TextureStyle);
 				}
-				format.CharacterProps.Stamp(shading);
+				props.Stamp = shading;
 				break;
 			case 10:
 				props.Fill = (byte)(SubSuperScript)value;
@@ -513,7 +513,7 @@ internal class CharacterSprmHelper
 				props.Distributed = (bool)value;
 				break;
 			case 110:
-				props.Distributed = (byte)value;
+				props.Distributed2 = (byte)value;
 				break;
 			case 111:
 				props.Ordinal = (int)value;

@@ -164,7 +164,7 @@ internal partial class TableCellLayout : LayoutBase
 
                                 float linesWidth = 0f;
                                 float extra;
-                                List<List<DocumentObject>> lines = paragraph.cad(eje(), out extra);
+                                List<List<DocumentObject>> lines = paragraph.GetAllTextAndImages(eje(), out extra);
                                 foreach (List<DocumentObject> line in lines)
                                 {
                                     float lineWidth = 0f;

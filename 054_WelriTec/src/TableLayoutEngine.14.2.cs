@@ -210,7 +210,7 @@ internal partial class TableLayoutEngine : LayoutBase
                                 float contentWidth = 0f;
                                 float unusedWidth = 0f;
 
-                                List<List<WelriTec.DocumentObject>> lines = paragraph.bzu(eiq(), out unusedWidth);
+                                List<List<WelriTec.DocumentObject>> lines = paragraph.GetAllTextAndImages(eiq(), out unusedWidth);
 
                                 foreach (List<WelriTec.DocumentObject> line in lines)
                                 {

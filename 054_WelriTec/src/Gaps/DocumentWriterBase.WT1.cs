@@ -221,6 +221,12 @@ internal abstract partial class DocumentWriterBase
 						FloatingShapeLayout properties = chunk.GetShapeProperties();
 						if (properties != null)
 						{
+							PictureComponent picture = chunk.ReadShape() as PictureComponent;
+							if (picture != null)
+							{
+								this.AppendShapePicture(chunk, picture);
+								break;
+							}
 							this.StartParagraph(chunk);
 							this.WriteTextBox(chunk, properties);
 						}

@@ -20,6 +20,11 @@ internal class PictureComponent : ComponentBase
 		Owner = new PictureFormat();
 	}
 
+	internal ImageData GetImageData()
+	{
+		return image;
+	}
+
 	// The picture format: the layout with the picture's alternative text, brightness, contrast, colour mode, transparent
 	// colour, crops and wrap distances.
 	internal PictureFormat lnk()
