@@ -15,51 +15,51 @@ internal class FontTableWriter
 		int key = 4;
 		writer.jha(BookmarkStart.b("", key));
 		writer.jha(BookmarkStart.b("", key));
-		writer.jhf(BookmarkStart.b("", key), document.DefaultFontNameTable.log());
-		writer.jhf(BookmarkStart.b("", key), document.DefaultFontNameTable.loh());
-		writer.jhf(BookmarkStart.b("", key), document.DefaultFontNameTable.loi());
-		writer.jhf(BookmarkStart.b("", key), document.DefaultFontNameTable.loj());
+		writer.jhf(BookmarkStart.b("", key), document.StandardNonFarEastFont);
+		writer.jhf(BookmarkStart.b("", key), document.StandardAsciiFont);
+		writer.jhf(BookmarkStart.b("", key), document.StandardFarEastFont);
+		writer.jhf(BookmarkStart.b("", key), document.StandardBidiFont);
 		writer.jhb();
 
 		foreach (FontInfo font in document.FontInfoList)
 		{
 			writer.jha(BookmarkStart.b("", key));
-			writer.jhf(BookmarkStart.b("", key), font.jat());
+			writer.jhf(BookmarkStart.b("", key), font.FontName);
 
-			if (StringHelper.nns(font.jav()))
+			if (StringHelper.nns(font.AltName))
 			{
-				if (font.jav().IndexOf(BookmarkStart.b("", key)) >= 0)
+				if (font.AltName.IndexOf(BookmarkStart.b("", key)) >= 0)
 				{
-					font.jaw(font.jav().Substring(0, font.jav().IndexOf(BookmarkStart.b("", key))));
+					font.AltName = font.AltName.Substring(0, font.AltName.IndexOf(BookmarkStart.b("", key)));
 				}
 
-				writer.WriteNonEmptyString(BookmarkStart.b("", key), font.jav().Replace(BookmarkStart.b("", key), BookmarkStart.b("", key)));
+				writer.WriteText(BookmarkStart.b("", key), font.AltName.Replace(BookmarkStart.b("", key), BookmarkStart.b("", key)));
 			}
 
-			if (font.jax() != null)
+			if (font.Panose != null)
 			{
-				writer.WriteNonEmptyString(BookmarkStart.b("", key), StringHelper.nnn(font.jax()));
+				writer.WriteText(BookmarkStart.b("", key), Utilities.BytesToHexString(font.Panose));
 			}
 
-			writer.WriteNonEmptyString(BookmarkStart.b("", key), ValueConverter2.FormatIntegerWidthNine(font.jay()));
-			writer.WriteNonEmptyString(BookmarkStart.b("", key), BorderTypeConverter.zmz(font.jaz()));
+			writer.WriteText(BookmarkStart.b("", key), ValueConverter2.FormatIntegerWidthNine(font.Charset));
+			writer.WriteText(BookmarkStart.b("", key), CharacterCodes.FontFamilyKindToName((Alignment4)font.Family));
 
-			if (!font.jbb())
+			if (!font.IsTrueType)
 			{
 				writer.jhg(BookmarkStart.b("", key));
 			}
 
-			writer.WriteNonEmptyString(BookmarkStart.b("", key), ColorFormatter.jpl(font.jba()));
+			writer.WriteText(BookmarkStart.b("", key), EmptyMarker.FontPitchName(font.Pitch));
 
-			if (font.jbc() != null)
+			if (font.Signature != null)
 			{
 				writer.jha(BookmarkStart.b("", key));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 0));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 4));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 8));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 12));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 16));
-				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.jbc(), 20));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 0));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 4));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 8));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 12));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 16));
+				writer.jhf(BookmarkStart.b("", key), HtmlColorCodec.ToGroupedHex(font.Signature, 20));
 				writer.jhb();
 			}
 

@@ -10,7 +10,7 @@ internal partial class PageLayoutCalculator : IDisposable
 {
 	internal float LayoutParagraph(Paragraph paragraph, PointF location, FontResolver renderer, PointF limit, ref bool isWrapped, DocumentObject previousItem)
 	{
-		if (renderer.IsLayoutSuppressed())
+		if (renderer.IsRunning)
 		{
 			return 0f;
 		}
@@ -35,11 +35,11 @@ internal partial class PageLayoutCalculator : IDisposable
 		SizeF size;
 		if (renderer.IsCanvasOutput())
 		{
-			size = renderer.MeasureText(text, renderer.CreateTextFont(range.CharacterFormat), null);
+			size = renderer.MeasureText(text, renderer.GetResolvedFont(range.CharacterFormat), null);
 		}
 		else
 		{
-			size = renderer.MeasureFormattedText(text, renderer.CreateFont(range.CharacterFormat), null);
+			size = renderer.MeasureFormattedText(text, renderer.GetFont(range.CharacterFormat), null);
 		}
 		Section section = paragraph.GetOwnerSection();
 		float left = section.PageSetup.Margins.Left;
@@ -265,7 +265,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			if (entry.Picture != null && entry.Picture.ShapeInfo != null && entry.Picture.ShapeInfo is ShapeGroup)
 			{
-				renderer.RenderShapeGroup(entry.Picture.ShapeInfo, entry.Source);
+				renderer.RenderShape2((ShapeObject)entry.Picture.ShapeInfo, entry.Source);
 				continue;
 			}
 			if (entry.Picture != null)
@@ -287,7 +287,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			GraphicsState state = null;
 			if (renderer.IsCanvasOutput())
 			{
-				renderer.GetCanvas().SaveState();
+				renderer.GetPsRenderer().SaveState();
 			}
 			else
 			{
@@ -298,7 +298,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			{
 				if (renderer.IsCanvasOutput())
 				{
-					GraphicsCanvas canvas = renderer.GetCanvas();
+					ClipController canvas = renderer.GetPsRenderer();
 					RectangleF? canvasClip = entry.Source.ClipRegion;
 					canvas.SetClip(canvasClip.Value);
 				}
@@ -332,7 +332,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			if (renderer.IsCanvasOutput())
 			{
-				renderer.GetCanvas().RestoreState();
+				renderer.GetPsRenderer().RestoreState();
 			}
 			else
 			{

@@ -31,7 +31,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             }
             if (behindPara.Picture != null && behindPara.Picture.ShapeInfo is ShapeGroup)
             {
-                resolver.RenderShape2(behindPara.Picture.ShapeInfo, behindPara.Source);
+                resolver.RenderShape2((ShapeObject)behindPara.Picture.ShapeInfo, behindPara.Source);
                 continue;
             }
             if (behindPara.Picture != null)

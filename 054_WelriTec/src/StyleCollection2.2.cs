@@ -11,15 +11,15 @@ internal class StyleCollection2
         clone.styles = new IntSortedList();
         for (int i = 0; i < styles.Count(); i++)
         {
-            LatentStyleException style = (LatentStyleException)styles.ValueAt(i);
+            LatentStyle style = (LatentStyle)styles.ValueAt(i);
             clone.styles.Add(styles.KeyAt(i), style.Clone());
         }
         return clone;
     }
 
-    internal void Add(LatentStyleException style)
+    internal void Add(LatentStyle style)
     {
-        styles.SetItem((int)style.GetIdentifier(), style);
+        styles.SetItem((int)style.StyleId, style);
     }
 
     internal void Clear()
@@ -27,19 +27,19 @@ internal class StyleCollection2
         styles.Clear();
     }
 
-    internal LatentStyleException this[StyleIdentifier identifier]
+    internal LatentStyle this[StyleIdentifier identifier]
     {
         get
         {
-            return (LatentStyleException)styles.GetItem((int)identifier);
+            return (LatentStyle)styles.GetItem((int)identifier);
         }
     }
 
-    internal LatentStyleException this[int index]
+    internal LatentStyle this[int index]
     {
         get
         {
-            return (LatentStyleException)styles.ValueAt(index);
+            return (LatentStyle)styles.ValueAt(index);
         }
     }
 

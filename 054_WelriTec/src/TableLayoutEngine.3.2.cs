@@ -157,7 +157,7 @@ internal partial class TableLayoutEngine : LayoutBase
 					|| (qbe.TextBox as WelriTec.Fields.TextBox).ShapeInfo != null)
 					return;
 			}
-			if (ColumnBalancer.floatingBounds.Count <= 0 || (LayoutContext as ColumnStateHandle).lqs() || qbe.IsFrame)
+			if (ColumnBalancer.floatingBounds.Count <= 0 || (LayoutContext as SectionLayouter).IsHeaderFooter || qbe.IsFrame)
 				return;
 			RectangleF area = (LayoutContext as SectionLayouter).LastBounds;
 			for (int i = 0; i < ColumnBalancer.floatingBounds.Count; i++)

@@ -63,7 +63,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 && available.Height != LayoutMetrics.GetClientArea().Height
                 && !CurrentTable.IsFrame)
             {
-                (((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as TableCell.CellLayoutFlags).SetFitted(false);
+                (((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as CellLayout).SetFitted(false);
                 eib = LayoutState.NotFitted;
             }
             else

@@ -166,7 +166,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             writer.ᜏ().ᜃ(string.Format(BookmarkStart.b("", 13), (object)BookmarkStart.b("", 13)));
         }
         vk.ᜀ(document, writer, false);
-        sprᤚ.ᜀ(document, writer);
+        FontTableWriter.WriteFontTable(document, writer);
         vj.ᜀ(document, writer, false);
         WriteNumbering();
         ᜄ();
@@ -1243,19 +1243,19 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private void WriteLatentStyles()
     {
         Document sourceDocument = documentContext.SourceDocument;
-        sprỷ latentStyles = sourceDocument.Styles.LatentStyles;
+        LatentStyleSettings latentStyles = sourceDocument.Styles.LatentStyles;
         writer.ᜊ(BookmarkStart.b("", 15));
-        writer.ᜀ(BookmarkStart.b("", 15), latentStyles.ᜅ());
-        writer.ᜀ(BookmarkStart.b("", 15), latentStyles.ᜇ());
-        for (int i = 0; i < latentStyles.ᜄ().ᜀ(); i++)
+        writer.WriteAttributeString(BookmarkStart.b("", 15), latentStyles.GetIsCustom());
+        writer.ᜀ(BookmarkStart.b("", 15), latentStyles.GetSortOrder());
+        for (int i = 0; i < latentStyles.GetStyles().Count(); i++)
         {
-            LatentStyleException latentStyle = latentStyles.ᜄ().ᜀ(i);
-            string name = EmptyMarker.StyleIdentifierNameWithDefault(latentStyle.ᜄ(), "");
-            if (Utilities2.HasText(name) && latentStyle.ᜆ() != latentStyles.ᜅ())
+            LatentStyle latentStyle = latentStyles.GetStyles()[i];
+            string name = EmptyMarker.StyleIdentifierNameWithDefault(latentStyle.StyleId, "");
+            if (Utilities2.HasText(name) && latentStyle.Locked != latentStyles.GetIsCustom())
             {
                 writer.ᜊ(BookmarkStart.b("", 15));
                 writer.ᜇ(BookmarkStart.b("", 15), name);
-                writer.ᜀ(BookmarkStart.b("", 15), latentStyle.ᜆ());
+                writer.WriteAttributeString(BookmarkStart.b("", 15), latentStyle.Locked);
                 writer.ᜐ();
             }
         }

@@ -10,7 +10,7 @@ namespace WelriTec.Collections
 	/// The styles of a document, in the order they were added. Names compare without case; a style added under
 	/// the name of one already there takes its place.
 	/// </summary>
-	public class StyleCollection : IEnumerable
+	public partial class StyleCollection : IEnumerable
 	{
 		private readonly Document m_doc;
 
