@@ -253,14 +253,14 @@ internal class BrushBuilder2
         bool useBrush = false;
         if (kind == BrushKind.Gradient)
         {
-            Color startColor = gradient.StartColor();
-            Color endColor = gradient.EndColor();
+            Color startColor = gradient.StartColor;
+            Color endColor = gradient.EndColor;
             // Reverse swaps the two colours for both the corner triangles and the brush drawn
             // through CreateOutlinedBrush.
             if (reverse)
             {
-                startColor = gradient.EndColor();
-                endColor = gradient.StartColor();
+                startColor = gradient.EndColor;
+                endColor = gradient.StartColor;
             }
             PointF topLeft = new PointF(bounds.X, bounds.Y);
             PointF topRight = new PointF(bounds.Right, bounds.Y);
@@ -269,7 +269,7 @@ internal class BrushBuilder2
             // A single brush cannot give a corner gradient, so the rectangle is split along a
             // diagonal into two triangles. Each triangle gets its own linear gradient at 0 or 90
             // degrees.
-            if (gradient.Kind() != GradientKind.Corner)
+            if (gradient.Kind != GradientKind.Corner)
             {
                 useBrush = true;
             }
@@ -277,7 +277,7 @@ internal class BrushBuilder2
             {
                 // A mode that matches no case draws nothing and leaves useBrush false, so the
                 // shape stays unfilled.
-                switch (gradient.Mode())
+                switch (gradient.Mode)
                 {
                     case BlendDirection.FromTopLeft:
                         FillTriangle(canvas, bounds, startColor, endColor, 90f, topLeft, bottomLeft, bottomRight);

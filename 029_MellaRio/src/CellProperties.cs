@@ -622,7 +622,7 @@ internal class CellProperties
             {
                 shape.SetAngle(90);
             }
-            shape.GetBindingTracker().SetAuto(false);
+            shape.GetBindingTracker().IsAutomatic = false;
             shape.GetAnimator().muq(LockState.Locked);
         }
         return shape;
@@ -828,7 +828,7 @@ internal class CellProperties
         if (lineBorder == null)
         {
             lineBorder = new StyleSource2(sheet, this);
-            lineBorder.SetAuto(false);
+            lineBorder.IsAutomatic = false;
         }
         return lineBorder;
     }
@@ -848,7 +848,7 @@ internal class CellProperties
         if (outlineBorder == null)
         {
             outlineBorder = new StyleSource2(sheet, this);
-            outlineBorder.SetAuto(false);
+            outlineBorder.IsAutomatic = false;
         }
         return outlineBorder;
     }

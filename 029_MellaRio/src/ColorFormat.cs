@@ -254,7 +254,7 @@ internal partial class ShapeColorFormat
          {
             for (int i = 0; i < fill.Stops().Count; i++)
             {
-               fill.Stops().ampd(i).krf(colorCode);
+               fill.Stops().ampd(i).SetPercent(colorCode);
             }
          }
       }

@@ -1,7 +1,7 @@
 /// <summary>
 /// One key and its captured value.
 /// </summary>
-internal class Entry
+internal partial class Entry
 {
 	internal ChartType3 Key;
 

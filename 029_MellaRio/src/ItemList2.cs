@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 
-internal class ItemList2
+internal class NodeList
 {
     internal ArrayList Items;
 
     private SheetCell cell;
 
-    internal ItemList2(SheetCell cell)
+    internal NodeList(SheetCell cell)
     {
         this.cell = cell;
         this.Items = new ArrayList();
@@ -31,7 +31,7 @@ internal class ItemList2
     {
         for (int i = 0; i < this.Items.Count; i++)
         {
-            Region2 region = (Region2)this.Items[i];
+            SeriesPoint region = (SeriesPoint)this.Items[i];
             if (region.yso == key)
             {
                 this.Items.RemoveAt(i);
@@ -82,12 +82,12 @@ internal class ItemList2
     /// Fetches or creates the item for key. Only a newly created item gets the cell's event
     /// binding, so existing items keep theirs.
     /// </summary>
-    public Region2 this[int key]
+    public SeriesPoint this[int key]
     {
         get
         {
             bool flag;
-            Region2 region = this.GetOrCreate(key, out flag);
+            SeriesPoint region = this.GetOrCreate(key, out flag);
             bool flag2 = flag && this.cell.EventBindingOrNull() != null;
             if (flag2)
             {
@@ -101,12 +101,12 @@ internal class ItemList2
     /// Inserts region in key order, replacing any item that already has the same key, so keys stay
     /// unique.
     /// </summary>
-    internal void InsertSorted(Region2 region)
+    internal void InsertSorted(SeriesPoint region)
     {
         int i = 0;
         while (i < this.Items.Count)
         {
-            Region2 current = (Region2)this.Items[i];
+            SeriesPoint current = (SeriesPoint)this.Items[i];
             bool flag = current.yso > region.yso;
             if (flag)
             {
@@ -128,17 +128,17 @@ internal class ItemList2
     /// Linear version of fetch-or-create. created is false only when an existing item with key was
     /// found.
     /// </summary>
-    private Region2 GetOrInsertLinear(int key, out bool created)
+    private SeriesPoint GetOrInsertLinear(int key, out bool created)
     {
         created = true;
         int i = 0;
         while (i < this.Items.Count)
         {
-            Region2 region = (Region2)this.Items[i];
+            SeriesPoint region = (SeriesPoint)this.Items[i];
             bool flag = region.yso > key;
             if (flag)
             {
-                Region2 region2 = new Region2(this.cell, key);
+                SeriesPoint region2 = new SeriesPoint(this.cell, key);
                 this.Items.Insert(i, region2);
                 return region2;
             }
@@ -150,21 +150,21 @@ internal class ItemList2
             }
             i++;
         }
-        Region2 region3 = new Region2(this.cell, key);
+        SeriesPoint region3 = new SeriesPoint(this.cell, key);
         this.Items.Add(region3);
         return region3;
     }
 
-    private Region2 GetOrInsertLinear(int key)
+    private SeriesPoint GetOrInsertLinear(int key)
     {
         int i = 0;
         while (i < this.Items.Count)
         {
-            Region2 region = (Region2)this.Items[i];
+            SeriesPoint region = (SeriesPoint)this.Items[i];
             bool flag = region.yso > key;
             if (flag)
             {
-                Region2 region2 = new Region2(this.cell, key);
+                SeriesPoint region2 = new SeriesPoint(this.cell, key);
                 this.Items.Insert(i, region2);
                 return region2;
             }
@@ -175,12 +175,12 @@ internal class ItemList2
             }
             i++;
         }
-        Region2 region3 = new Region2(this.cell, key);
+        SeriesPoint region3 = new SeriesPoint(this.cell, key);
         this.Items.Add(region3);
         return region3;
     }
 
-    internal Region2 Obtain(int key)
+    internal SeriesPoint Obtain(int key)
     {
         bool flag;
         return this.GetOrCreate(key, out flag);
@@ -190,20 +190,20 @@ internal class ItemList2
     /// Fast path: when keys are dense from zero, the item with key k sits at index k. For example,
     /// keys 0,1,2 give Items[2].yso == 2. Otherwise this falls back to binary search.
     /// </summary>
-    private Region2 GetOrCreate(int key, out bool created)
+    private SeriesPoint GetOrCreate(int key, out bool created)
     {
         created = true;
         bool flag = this.Items.Count == 0;
         if (flag)
         {
-            Region2 region = new Region2(this.cell, key);
+            SeriesPoint region = new SeriesPoint(this.cell, key);
             this.Items.Add(region);
             return region;
         }
         bool flag2 = this.Items.Count > key;
         if (flag2)
         {
-            Region2 region2 = (Region2)this.Items[key];
+            SeriesPoint region2 = (SeriesPoint)this.Items[key];
             bool flag3 = key == region2.yso;
             if (flag3)
             {
@@ -217,21 +217,21 @@ internal class ItemList2
     }
 
     /// <summary>
-    /// Binary search over Items[low..high] that inserts a new Region2 for key when absent, keeping
+    /// Binary search over Items[low..high] that inserts a new SeriesPoint for key when absent, keeping
     /// Items sorted by yso. Precondition: Items is sorted ascending with no duplicate keys, and low
     /// &lt;= high.
     /// </summary>
-    private Region2 FindOrInsert(int key, int low, int high, out bool created)
+    private SeriesPoint FindOrInsert(int key, int low, int high, out bool created)
     {
         created = true;
         int num = high - low;
-        Region2 result;
+        SeriesPoint result;
         if (num == 0)
         {
-            Region2 region = (Region2)this.Items[low];
+            SeriesPoint region = (SeriesPoint)this.Items[low];
             if (key > region.yso)
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 bool flag = high == this.Items.Count - 1;
                 if (flag)
                 {
@@ -250,18 +250,18 @@ internal class ItemList2
             }
             else
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 this.Items.Insert(low, added);
                 result = added;
             }
         }
         else if (num == 1)
         {
-            Region2 first = (Region2)this.Items[low];
-            Region2 last = (Region2)this.Items[high];
+            SeriesPoint first = (SeriesPoint)this.Items[low];
+            SeriesPoint last = (SeriesPoint)this.Items[high];
             if (key > last.yso)
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 bool flag2 = high == this.Items.Count - 1;
                 if (flag2)
                 {
@@ -280,7 +280,7 @@ internal class ItemList2
             }
             else if (key > first.yso)
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 this.Items.Insert(high, added);
                 result = added;
             }
@@ -291,18 +291,18 @@ internal class ItemList2
             }
             else
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 this.Items.Insert(low, added);
                 result = added;
             }
         }
         else
         {
-            Region2 first = (Region2)this.Items[low];
-            Region2 last = (Region2)this.Items[high];
+            SeriesPoint first = (SeriesPoint)this.Items[low];
+            SeriesPoint last = (SeriesPoint)this.Items[high];
             if (key > last.yso)
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 bool flag3 = high == this.Items.Count - 1;
                 if (flag3)
                 {
@@ -321,7 +321,7 @@ internal class ItemList2
             }
             else if (key < first.yso)
             {
-                Region2 added = new Region2(this.cell, key);
+                SeriesPoint added = new SeriesPoint(this.cell, key);
                 this.Items.Insert(low, added);
                 result = added;
             }
@@ -333,7 +333,7 @@ internal class ItemList2
             else
             {
                 int num2 = (high + low) / 2;
-                Region2 middle = (Region2)this.Items[num2];
+                SeriesPoint middle = (SeriesPoint)this.Items[num2];
                 if (key > middle.yso)
                 {
                     // When middle and high are adjacent, key falls strictly between them, so it is
@@ -341,7 +341,7 @@ internal class ItemList2
                     bool flag4 = high - num2 == 1;
                     if (flag4)
                     {
-                        Region2 added = new Region2(this.cell, key);
+                        SeriesPoint added = new SeriesPoint(this.cell, key);
                         this.Items.Insert(high, added);
                         result = added;
                     }
@@ -364,7 +364,7 @@ internal class ItemList2
                     bool flag5 = num2 - low == 1;
                     if (flag5)
                     {
-                        Region2 added = new Region2(this.cell, key);
+                        SeriesPoint added = new SeriesPoint(this.cell, key);
                         this.Items.Insert(num2, added);
                         result = added;
                     }
@@ -379,7 +379,7 @@ internal class ItemList2
     }
 
     /// <summary>
-    /// Makes keys contiguous from 0 up to CountMatches()-1 by inserting empty Region2 items. For
+    /// Makes keys contiguous from 0 up to CountMatches()-1 by inserting empty SeriesPoint items. For
     /// example, keys 1,4 with a count of 6 become 0..5.
     /// </summary>
     private void FillGaps()
@@ -394,7 +394,7 @@ internal class ItemList2
         int i = 0;
         while (i < this.Items.Count)
         {
-            Region2 region = (Region2)this.Items[i];
+            SeriesPoint region = (SeriesPoint)this.Items[i];
             if (region.yso == i)
             {
                 num2 = i;
@@ -406,7 +406,7 @@ internal class ItemList2
                 int num3 = region.yso - 1;
                 while (num3 > num2)
                 {
-                    this.Items.Insert(i, new Region2(this.cell, num3));
+                    this.Items.Insert(i, new SeriesPoint(this.cell, num3));
                     num3--;
                 }
                 // Skips over the items just inserted so that i lands on region again. num2 then
@@ -422,7 +422,7 @@ internal class ItemList2
         {
             for (int j = num2 + 1; j < num; j++)
             {
-                this.Items.Add(new Region2(this.cell, j));
+                this.Items.Add(new SeriesPoint(this.cell, j));
             }
         }
     }
@@ -432,11 +432,11 @@ internal class ItemList2
         return this.Items.Count;
     }
 
-    private Region2 FindLinear(int key)
+    private SeriesPoint FindLinear(int key)
     {
         for (int i = 0; i < this.Items.Count; i++)
         {
-            Region2 region = (Region2)this.Items[i];
+            SeriesPoint region = (SeriesPoint)this.Items[i];
             bool flag = region.yso == key;
             if (flag)
             {
@@ -449,10 +449,10 @@ internal class ItemList2
     /// <summary>
     /// Returns null when no item has key; unlike Obtain, it never adds one.
     /// </summary>
-    internal Region2 Lookup(int key)
+    internal SeriesPoint Lookup(int key)
     {
         bool flag = this.Items.Count == 0;
-        Region2 result;
+        SeriesPoint result;
         if (flag)
         {
             result = null;
@@ -462,7 +462,7 @@ internal class ItemList2
             bool flag2 = this.Items.Count > key;
             if (flag2)
             {
-                Region2 region = (Region2)this.Items[key];
+                SeriesPoint region = (SeriesPoint)this.Items[key];
                 bool flag3 = region.yso == key;
                 if (flag3)
                 {
@@ -479,17 +479,17 @@ internal class ItemList2
     /// Recursive binary search for key; returns null when absent and never modifies Items. The ends
     /// low and high are tested directly, so each recursion excludes them as well as the midpoint.
     /// </summary>
-    private Region2 BinaryFind(int key, int low, int high)
+    private SeriesPoint BinaryFind(int key, int low, int high)
     {
         int num = high - low;
         // Ranges of one or two items are handled directly in the else branch below; num < 0 also
         // takes this branch.
         bool flag = num > 1 || num < 0;
-        Region2 result;
+        SeriesPoint result;
         if (flag)
         {
-            Region2 region = (Region2)this.Items[low];
-            Region2 region2 = (Region2)this.Items[high];
+            SeriesPoint region = (SeriesPoint)this.Items[low];
+            SeriesPoint region2 = (SeriesPoint)this.Items[high];
             bool flag2 = key == region.yso;
             if (flag2)
             {
@@ -519,7 +519,7 @@ internal class ItemList2
                         else
                         {
                             int num2 = (high + low) / 2;
-                            Region2 region3 = (Region2)this.Items[num2];
+                            SeriesPoint region3 = (SeriesPoint)this.Items[num2];
                             bool flag6 = key == region3.yso;
                             if (flag6)
                             {
@@ -560,17 +560,17 @@ internal class ItemList2
         }
         else
         {
-            bool flag12 = key == ((Region2)this.Items[low]).yso;
+            bool flag12 = key == ((SeriesPoint)this.Items[low]).yso;
             if (flag12)
             {
-                result = (Region2)this.Items[low];
+                result = (SeriesPoint)this.Items[low];
             }
             else
             {
-                bool flag13 = num == 1 && key == ((Region2)this.Items[high]).yso;
+                bool flag13 = num == 1 && key == ((SeriesPoint)this.Items[high]).yso;
                 if (flag13)
                 {
-                    result = (Region2)this.Items[high];
+                    result = (SeriesPoint)this.Items[high];
                 }
                 else
                 {
@@ -581,9 +581,9 @@ internal class ItemList2
         return result;
     }
 
-    internal Region2 ItemAt(int index)
+    internal SeriesPoint ItemAt(int index)
     {
-        return (Region2)this.Items[index];
+        return (SeriesPoint)this.Items[index];
     }
 
     /// <summary>
@@ -601,15 +601,15 @@ internal class ItemList2
     }
 
     /// <summary>
-    /// Appends a new Region2 for each source item and then copies that item's state with yta. It
+    /// Appends a new SeriesPoint for each source item and then copies that item's state with yta. It
     /// does not clear this list first.
     /// </summary>
-    internal void CopyFrom(ItemList2 source)
+    internal void CopyFrom(NodeList source)
     {
         for (int i = 0; i < source.ItemCount(); i++)
         {
-            Region2 region = (Region2)source.Items[i];
-            Region2 region2 = new Region2(this.cell, region.yso);
+            SeriesPoint region = (SeriesPoint)source.Items[i];
+            SeriesPoint region2 = new SeriesPoint(this.cell, region.yso);
             this.Items.Add(region2);
             region2.yta(region);
         }

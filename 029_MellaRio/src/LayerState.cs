@@ -232,7 +232,7 @@ internal class LayerState
             bindingTracker = new StyleSource2(context, this);
             if (this is AttributeSet)
             {
-                bindingTracker.aojl(false);
+                bindingTracker.Visible = false;
             }
             updated = wasUpdated;
         }
@@ -253,7 +253,7 @@ internal class LayerState
         bindingTracker = A_0;
         if (A_0 != null)
         {
-            A_0.aoie(this);
+            A_0.CurrValue = this;
         }
         updated = false;
     }
@@ -307,7 +307,7 @@ internal class LayerState
         // source applies below.
         if (Content == null)
         {
-            Content = new FontFormat(context.Workbook(), null, true);
+            Content = new FontFormat(context.Document(), null, true);
             Content.SetFontSizeRaw(10.0);
             // With an index, font and column bounds come from the workbook entry for that index;
             // the bounds are cloned so this object never shares the workbook's instance.
@@ -324,7 +324,7 @@ internal class LayerState
                     Content.Tag(copy);
                 }
             }
-            else if (context.Workbook().rdq().aczl() && this is TextBoxFormat)
+            else if (context.Document().rdq().aczl() && this is TextBoxFormat)
             {
                 TextBoxFormat.ApplyDefaultFormat(context, Content, ((TextBoxFormat)this).abgn == null);
             }
@@ -690,7 +690,7 @@ internal class LayerState
             // The tracker is cleared before GetBindingTracker so a new one bound to this object
             // receives the source's state.
             bindingTracker = null;
-            GetBindingTracker().aoie(A_0.bindingTracker);
+            GetBindingTracker().CopyFrom(A_0.bindingTracker);
         }
         else
         {
@@ -705,7 +705,7 @@ internal class LayerState
         // materialises them before copying.
         if (A_0.Content != null || A_0.Index != -1)
         {
-            Content = new FontFormat(context.Workbook(), null, true);
+            Content = new FontFormat(context.Document(), null, true);
             Content.CopyFrom(A_0.BuildContent());
             // The column bounds tag is copied only when the source is enabled, matching
             // SetEnabled, which keeps the tag only while enabled.

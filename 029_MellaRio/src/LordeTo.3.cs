@@ -55,7 +55,7 @@ internal class Cursor2
         // Calling GetLayer on the source creates the source's font in the second case.
         if (source.m_font != null || source.m_index != -1)
         {
-            m_font = new FontFormat(m_sheet.Workbook(), null, true);
+            m_font = new FontFormat(m_sheet.Document(), null, true);
             m_font.CopyFrom(source.GetLayer());
             // Column bounds are copied only while the source is enabled. They are cloned, so the
             // two items never share one bounds object.
@@ -84,7 +84,7 @@ internal class Cursor2
         else
         {
             m_shapes = new StyleSource2(m_sheet, this);
-            m_shapes.aoie(source.m_shapes);
+            m_shapes.CopyFrom(source.m_shapes);
         }
 
         if (source.m_connectors != null)
@@ -104,7 +104,7 @@ internal class Cursor2
             return m_font;
         }
 
-        m_font = new FontFormat(m_sheet.Workbook(), null, true);
+        m_font = new FontFormat(m_sheet.Document(), null, true);
         // A new font starts at 10 points. When there is no index, that stays its size, and the
         // column bounds below are built from it.
         m_font.FontSizePoints(10);

@@ -210,8 +210,8 @@ internal class ShapeFormat {
                 return null;
             else if (owner is SheetCell)
                 return ((SheetCell)owner).SheetRows().GetWorksheet();
-            else if (owner is Region2)
-                return ((Region2)owner).GetCell().SheetRows().GetWorksheet();
+            else if (owner is SeriesPoint)
+                return ((SeriesPoint)owner).ysx().SheetRows().GetWorksheet();
             else if (owner is ChartFormat)
                 return ((ChartFormat)owner).GetOwner().GetWorksheet();
             else

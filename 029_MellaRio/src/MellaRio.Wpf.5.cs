@@ -191,7 +191,7 @@ internal class FilterRecord : PacketBase
 		int num = 0;
 		for (int i = 0; i < items.Count; i++)
 		{
-			switch (items.GetAt(i).Key)
+			switch (items[i].Key)
 			{
 			case ChartType3.ForegroundColor:
 			case ChartType3.BackgroundColor:
@@ -207,7 +207,7 @@ internal class FilterRecord : PacketBase
 				// Gradient entry size is a fixed 52 bytes plus 22 per stop; three stops give 52 +
 				// 66 = 118. This must match WriteGradient's length field and per-stop stride or
 				// later entries land at the wrong offset.
-				num += (short)(52 + 22 * ((GradientFill)items.GetAt(i).Value).Stops().Count);
+				num += (short)(52 + 22 * ((GradientFill)items[i].Value).Stops().Count);
 				break;
 			case ChartType3.FontScheme:
 				num += 5;
@@ -224,7 +224,7 @@ internal class FilterRecord : PacketBase
 	{
 		for (int i = 0; i < items.Count; i++)
 		{
-			Entry entry = items.GetAt(i);
+			Entry entry = items[i];
 			// Each entry starts with its key byte, followed by its size at offset + 2; the offset
 			// then advances by that same size.
 			buffer[offset] = (byte)entry.Key;
@@ -312,20 +312,20 @@ internal class FilterRecord : PacketBase
 			if (fill.Gradient() != null)
 			{
 				// Edges are divided by 100000.0, so 50000 is written as 0.5.
-				Array.Copy(BitConverter.GetBytes(fill.Gradient().Left / 100000.0), 0, buffer, offset, 8);
-				Array.Copy(BitConverter.GetBytes(fill.Gradient().Right / 100000.0), 0, buffer, offset + 8, 8);
-				Array.Copy(BitConverter.GetBytes(fill.Gradient().Top / 100000.0), 0, buffer, offset + 16, 8);
-				Array.Copy(BitConverter.GetBytes(fill.Gradient().Bottom / 100000.0), 0, buffer, offset + 24, 8);
+				Array.Copy(BitConverter.GetBytes(fill.Gradient().Row / 100000.0), 0, buffer, offset, 8);
+				Array.Copy(BitConverter.GetBytes(fill.Gradient().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+				Array.Copy(BitConverter.GetBytes(fill.Gradient().Column / 100000.0), 0, buffer, offset + 16, 8);
+				Array.Copy(BitConverter.GetBytes(fill.Gradient().RowSpan / 100000.0), 0, buffer, offset + 24, 8);
 			}
 		}
 		else
 		{
 			buffer[offset] = 1;
 			offset += 12;
-			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Left / 100000.0), 0, buffer, offset, 8);
-			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Right / 100000.0), 0, buffer, offset + 8, 8);
-			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Top / 100000.0), 0, buffer, offset + 16, 8);
-			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Bottom / 100000.0), 0, buffer, offset + 24, 8);
+			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Row / 100000.0), 0, buffer, offset, 8);
+			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().ColumnSpan / 100000.0), 0, buffer, offset + 8, 8);
+			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().Column / 100000.0), 0, buffer, offset + 16, 8);
+			Array.Copy(BitConverter.GetBytes(fill.GetGradientBrush().RowSpan / 100000.0), 0, buffer, offset + 24, 8);
 		}
 		offset += 32;
 		Array.Copy(BitConverter.GetBytes(fill.Stops().Count), 0, buffer, offset, 4);

@@ -579,7 +579,7 @@ internal class ShapeConverter {
         builder.SetShapeKind(MapVerticalAlign(_slFillShape.Pick()));
         for (int _slColorIndex = 0; _slColorIndex < _slFillShape.Stops().Count; _slColorIndex++) {
             var _slColorStop = _slFillShape.Stops().Get(_slColorIndex);
-            var color = System.Drawing.Color.FromArgb(_slColorStop.GetPercent() * 255 / 100, _slColorStop.CellColor().Color.R, _slColorStop.CellColor().Color.G, _slColorStop.CellColor().Color.B);
+            var color = System.Drawing.Color.FromArgb(_slColorStop.GetPercent() * 255 / 100, _slColorStop.CellColor.Color.R, _slColorStop.CellColor.Color.G, _slColorStop.CellColor.Color.B);
             builder.GetColorStopList().Add(color, (float)_slColorStop.GetSeconds());
         }
     }

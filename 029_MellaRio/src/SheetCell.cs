@@ -3,7 +3,7 @@ using System.Drawing;
 internal class SheetCell {
     private int index;
     private int cachedIndex = -1;
-    private ItemList2 validation;
+    private NodeList validation;
     private CellFormat12 cellStyle;
     internal TextHolder annotations;
     private CellList sheetRows;
@@ -76,13 +76,13 @@ internal class SheetCell {
         }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public ItemList2 Validation() {
+    public NodeList Validation() {
         if (validation == null) {
-            validation = new ItemList2(this);
+            validation = new NodeList(this);
         }
         return validation;
     }
-    internal ItemList2 ExistingValidation() {
+    internal NodeList ExistingValidation() {
         return validation;
     }
     internal void ClearValidation() {

@@ -56,15 +56,15 @@ internal partial class SheetXmlWriter2
         }
         if (cell.ExistingValidation() != null)
         {
-            ItemList2 items = cell.Validation();
+            NodeList items = cell.Validation();
             int r = 0;
             while (r < items.ItemCount())
             {
-                Region2 s = items.ItemAt(r);
+                SeriesPoint s = items.ItemAt(r);
                 if (!s.IsSkipped())
                 {
                     writer.WriteStartElement(RecordTableEnumerator.b("", 17));
-                    this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), CellTokenMapper.ToInvariantString(s.Id));
+                    this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), CellTokenMapper.ToInvariantString(s.yso));
                     if (flag3 && s.RowSpan() != cell.RowSpan())
                     {
                         this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), CellTokenMapper.ToInvariantString(s.RowSpan()));
@@ -72,7 +72,7 @@ internal partial class SheetXmlWriter2
                     if (flag)
                     {
                         string @is;
-                        if (s.Element().IsEnabled())
+                        if (s.yth().IsEnabled())
                         {
                             @is = RecordTableEnumerator.b("", 17);
                         }
@@ -85,7 +85,7 @@ internal partial class SheetXmlWriter2
                     this.WriteField(writer, s.Label());
                     if ((flag2 || flag5 || flag6) && s.ResolvedCellFormat() != null)
                     {
-                        this.WriteProperty(writer, s.CellFormat(), s.IsShrunk(), s);
+                        this.WriteProperty(writer, s.CellFormat(), s.yta(), s);
                     }
                     writer.WriteEndElement();
                 }

@@ -260,9 +260,9 @@ return;
 if(kind != AlignmentKind5.None)
 {
 bool writeKind=true;
-if(owner is Region2)
+if(owner is SeriesPoint)
 {
-SheetCell cell=((Region2)owner).ysx();
+SheetCell cell=((SeriesPoint)owner).ysx();
 ShapeFormat parent=cell.ResolvedCellFormat();
 if(parent != null && parent.Kind() == kind)
 writeKind=false;
@@ -286,10 +286,10 @@ if(comments != null)
 return true;
 if(cell.ExistingValidation() == null)
 return false;
-ItemList2 items = cell.Validation();
+NodeList items = cell.Validation();
 for(int i=0;i<items.ItemCount();i++)
 {
-Region2 item = items.ItemAt(i);
+SeriesPoint item = items.ItemAt(i);
 if(item.ytt() != null)
 return true;
 }

@@ -25,9 +25,9 @@ internal partial class SheetXmlWriter2 {
 		AttributeSet comment = cell.CommentsOrNull();
 		writer.WriteStartElement("");
 		if (cell.ExistingValidation() != null) {
-			ItemList2 regions = cell.Validation();
+			NodeList regions = cell.Validation();
 			for (int index = 0; index < regions.ItemCount(); index++) {
-				Region2 region = regions.ItemAt(index);
+				SeriesPoint region = regions.ItemAt(index);
 				AttributeSet regionAttrs = region.ytt();
 				if (regionAttrs == null || (comment != null && comment.abkt(regionAttrs))) {
 					continue;
@@ -44,7 +44,7 @@ internal partial class SheetXmlWriter2 {
 				}
 				if (regionAttrs.abla() != null && regionAttrs.abla().Length > 0) {
 					this.WriteField(writer, regionAttrs);
-				} else if (comment == null || !AreEquivalentValues(comment.able(), regionAttrs.able()) || regionAttrs.abkw() != 0 || (regionAttrs.abme() && regionAttrs.ablv() is Region2)) {
+				} else if (comment == null || !AreEquivalentValues(comment.able(), regionAttrs.able()) || regionAttrs.abkw() != 0 || (regionAttrs.abme() && regionAttrs.ablv() is SeriesPoint)) {
 					FontFormat font = regionAttrs.pmr();
 					if (font == null && regionAttrs.abkw() != 0) {
 						font = regionAttrs.__n19581e27de7ced00ff1ce50b();
@@ -115,9 +115,9 @@ internal partial class SheetXmlWriter2 {
 		writer.WriteEndElement();
 	}
 
-	private bool HasPopulatedItems(ItemList2 items) {
+	private bool HasPopulatedItems(NodeList items) {
 		for (int index = 0; index < items.ItemCount(); index++) {
-			Region2 region = items.ItemAt(index);
+			SeriesPoint region = items.ItemAt(index);
 			if (region.ytt() != null) {
 				return true;
 			}

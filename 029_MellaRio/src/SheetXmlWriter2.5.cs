@@ -81,14 +81,14 @@ internal partial class SheetXmlWriter2
         if (cell.Shape() != null)
             WriteNode(writer, cell.Shape(), false);
 
-        if ((cell.LineBorderValue() != null && cell.LineBorder().IsDefined()) || CellTokenMapper.IsLegacyLayout(workbook.Layout()))
+        if ((cell.LineBorderValue() != null && cell.LineBorder().Visible) || CellTokenMapper.IsLegacyLayout(workbook.Layout()))
         {
             writer.WriteStartElement("c11");
             WriteRows(writer, cell.RowList());
             writer.WriteEndElement();
         }
 
-        if (cell.OutlineBorderValue() != null && cell.OutlineBorder().IsDefined())
+        if (cell.OutlineBorderValue() != null && cell.OutlineBorder().Visible)
         {
             writer.WriteStartElement("z");
             WriteRowElements(writer, cell.FilterListValue());

@@ -19,7 +19,7 @@ internal class StyleFormat {
         TargetKind = targetKind;
     }
     internal StyleFormat(Worksheet2 sheet, object target, ConnectorKind targetKind) {
-        workbook = sheet.Workbook().rdq();
+        workbook = sheet.Document().rdq();
         Target = target;
         TargetKind = targetKind;
     }
@@ -126,7 +126,7 @@ internal class StyleFormat {
         if (source.GetTargetProperty() != null) {
             StyleSource2 property = TargetProperty;
             if (property != null) {
-                property.aoie(source.GetTargetProperty());
+                property.CopyFrom(source.GetTargetProperty());
             }
         }
     }
@@ -137,7 +137,7 @@ internal class StyleFormat {
         } else if (TargetKind == ConnectorKind.SheetCell) {
             ((SheetCell)Target).SetMerged(HasOutline);
         } else if (TargetKind == ConnectorKind.Region) {
-            ((Region2)Target).yta(HasOutline);
+            ((SeriesPoint)Target).yta(HasOutline);
         }
     }
     internal void LoadFromTarget() {
@@ -153,7 +153,7 @@ internal class StyleFormat {
             value = ((SheetCell)Target).IsShrunk();
         } else if (TargetKind == ConnectorKind.Region) {
             found = true;
-            value = ((Region2)Target).yta();
+            value = ((SeriesPoint)Target).yta();
         }
         // Writes only on a change, because setting HasOutline always resets the outline and, when
         // true, rebuilds its default settings, which would discard any customised outline.
@@ -201,7 +201,7 @@ internal class StyleFormat {
         case ConnectorKind.Shape:
             return ((ShapeFormat)Target).GetLineFormat();
         case ConnectorKind.Region:
-            return ((Region2)Target).yti();
+            return ((SeriesPoint)Target).yti();
         case ConnectorKind.SheetCell:
             // Checked cells get no value here, so CopyAll skips the fallback copy for them.
             if (!IsChartCell((SheetCell)Target)) {
@@ -245,7 +245,7 @@ internal class StyleFormat {
             case ConnectorKind.Shape:
                 return ((ShapeFormat)Target).LineFormat();
             case ConnectorKind.Region:
-                return ((Region2)Target).yth();
+                return ((SeriesPoint)Target).yth();
             case ConnectorKind.SheetCell:
                 if (!IsChartCell((SheetCell)Target)) {
                     return ((SheetCell)Target).ChartElement();
@@ -278,7 +278,7 @@ internal class StyleFormat {
         case ConnectorKind.Shape:
             return ((ShapeFormat)Target).GetFillFormat();
         case ConnectorKind.Region:
-            return ((Region2)Target).ytg();
+            return ((SeriesPoint)Target).ytg();
         // Style and StyleCopy targets are themselves the property object, so both lookups return
         // Target unchanged.
         case ConnectorKind.Style:
@@ -321,7 +321,7 @@ internal class StyleFormat {
             case ConnectorKind.Shape:
                 return ((ShapeFormat)Target).FillFormat();
             case ConnectorKind.Region:
-                return ((Region2)Target).ytf();
+                return ((SeriesPoint)Target).ytf();
             case ConnectorKind.Style:
                 return (StyleSource2)Target;
             case ConnectorKind.StyleCopy:

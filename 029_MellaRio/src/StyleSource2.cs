@@ -114,16 +114,16 @@ internal class StyleSource2
         }
     }
 
-    internal CapStyle CapType
+    internal ColorValue CapType
     {
         get
         {
             object value = Entries.GetValue(PropertyKey.CapType);
             if (value == null)
             {
-                return CapStyle.Flat;
+                return ColorValue.Default;
             }
-            return (CapStyle)value;
+            return (ColorValue)value;
         }
         set
         {
@@ -240,7 +240,7 @@ internal class StyleSource2
     {
         get
         {
-            return Colors.ToColor(m_Sheet.Workbook().rdq());
+            return Colors.ToColor(m_Sheet.Document().rdq());
         }
         set
         {
@@ -325,9 +325,9 @@ internal class StyleSource2
             {
                 ((LayerState)Content).ResetLoaded(null);
             }
-            else if (Content is CellRecord2)
+            else if (Content is CellFormat12)
             {
-                ((CellRecord2)Content).mwm((object)null);
+                ((CellFormat12)Content).mwm((object)null);
             }
         }
         if (LineColorType == ColorType.Automatic)
@@ -661,7 +661,7 @@ internal class StyleSource2
             }
             if (m_Fill == null)
             {
-                m_Fill = new FillStyle(this, m_Sheet.Workbook().rdq());
+                m_Fill = new FillStyle(this, m_Sheet.Document().rdq());
             }
             return m_Fill;
         }
@@ -669,9 +669,9 @@ internal class StyleSource2
 
     internal void CopyFrom(StyleSource2 source)
     {
-        if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Workbook != m_Sheet.Workbook)
+        if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Document() != m_Sheet.Document())
         {
-            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Workbook().rdq()));
+            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Document().rdq()));
         }
         else
         {
@@ -684,7 +684,7 @@ internal class StyleSource2
         }
         if (source.m_Fill != null)
         {
-            m_Fill = new FillStyle(this, m_Sheet.Workbook().rdq());
+            m_Fill = new FillStyle(this, m_Sheet.Document().rdq());
             m_Fill.CopyFrom(source.m_Fill);
         }
         m_LineWidth = source.m_LineWidth;

@@ -390,7 +390,7 @@ internal class TextBoxFormat : LayerState
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsLocked3()
     {
-        if (!this.GetBindingTracker().IsActive())
+        if (!this.GetBindingTracker().Visible)
         {
             if (this.GetAnimator().GetLockState() == LockState.Unlocked)
             {

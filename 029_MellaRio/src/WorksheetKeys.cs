@@ -1605,7 +1605,9 @@ internal enum ColorValue
     Value0,
     Value1,
     Value2,
-    Value3
+    Value3,
+    // the cap of a line with none given: EnumTextConverter2.ClassifySearch(null) reads no text as Value3
+    Default = Value3
 }
 
 internal enum FillMode2 : byte

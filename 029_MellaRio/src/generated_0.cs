@@ -985,8 +985,14 @@ internal enum ChartType3
     FontColor = Type13,
     FontScheme = Type14,
     Indent = Type15,
+    // the spellings of the other rendering of this list (RecordCollection3 in Collections/CellFormatRecord2.cs, SizeEncoder),
+    // by the twin EntryCollection5: its gradient key, and its indent key (SheetShape.Transparency, over 15 only, as Indent)
+    GradientFill = Type6,
+    Transparency = Type15,
     // EntryCollection5's underline key: neither the reader's table nor the spec gives it a code; a fresh value
-    Underline = 16
+    Underline = 16,
+    // RecordCollection3.ApplyTo's name for the same key (values 1 and 2)
+    Script = Underline
 }
 
 /// <summary>

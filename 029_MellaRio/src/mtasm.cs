@@ -67,7 +67,7 @@ internal class PageLayout3
 	}
 }
 
-internal class DataPointCollection : CollectionBase
+internal partial class DataPointCollection : CollectionBase
 {
 	private GradientFill owner;
 

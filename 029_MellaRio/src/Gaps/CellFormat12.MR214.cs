@@ -48,6 +48,10 @@ internal class CellFormat12
         {
             return ((ChartFormat)owner).GetOwner().GetWorksheet();
         }
+        if (owner is SeriesPoint)
+        {
+            return ((SeriesPoint)owner).ysx().SheetRows().GetWorksheet();
+        }
         return null;
     }
 
