@@ -49,7 +49,7 @@ internal class FontTableWriter
 				writer.jhg(BookmarkStart.b("", key));
 			}
 
-			writer.WriteText(BookmarkStart.b("", key), EmptyMarker.FontPitchName(font.Pitch));
+			writer.WriteText(BookmarkStart.b("", key), CharacterCodes.FontPitchToName(font.Pitch));
 
 			if (font.Signature != null)
 			{

@@ -1090,7 +1090,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             writer.ᜊ(BookmarkStart.b("", 14));
             writer.ᜀ(BookmarkStart.b("", 14), i);
             writer.ᜂ(BookmarkStart.b("", 14), i);
-            writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listStyle.ListLevelsType));
+            writer.ᜆ(BookmarkStart.b("", 14), ListEnumMaps.LevelsToName(listStyle.ListLevelsType));
             writer.ᜆ(BookmarkStart.b("", 14), FormatHelper.ToHexString(listStyle.TemplateCode));
             writer.ᜆ(BookmarkStart.b("", 14), listStyle.Name);
             for (int levelIndex = 0; levelIndex < listStyle.Levels.Count; levelIndex++)
@@ -1430,7 +1430,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     private void WriteEmbeddedOle(ShapeObject shape)
     {
-        if (documentContext.Options != null && shape.mzf != null)
+        if (documentContext.Options != null && shape.OleData() != null)
         {
             DocOleObject oleFormat = shape.OleFormat;
             documentContext.Options.WriteOleObject(oleFormat, PropertyFormatter.GetShapeName((ShapeBase)shape));

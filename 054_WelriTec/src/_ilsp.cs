@@ -327,6 +327,7 @@ internal class HeaderTextBoxWriter : TextBoxWriter
  }
 }
 #endif
+#if WELRITEC_ILSP_CUSTOMXMLPART_UNUSED // CustomXmlPart: repeat of the custom XML node BookmarkSource (element name, namespace, prefix, properties, markup level, children; VisitSpan/LeaveSpan), the one built (WT102 S24); its fields, properties class and marker interface stand nowhere (WT253 S29)
 internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, WelriTec.Interface.IDocumentObject
 {
  public CustomXmlPart(WelriTec.Document document, WelriTec.Documents.Markup.MarkupLevel level) : base(document, document)
@@ -430,6 +431,7 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
   return GetDocumentMarkupLevel();
  }
 }
+#endif
 #if WELRITEC_ILSP_STYLELINKLIST_UNUSED // StyleLinkList: style link list host named by no built file (WT2 S18e)
 internal class StyleLinkList : SynchronizedListHost
 {
@@ -507,7 +509,7 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
  internal TableStyle2(WelriTec.Documents.ConditionalFormattingCode code, WelriTec.Interface.IDocument document) : base((WelriTec.Document)document)
  {
   this.m_conditionalCode = code;
-  this.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Interface.IDocument)this.Document);
+  this.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Document)this.Document);
   ((WelriTec.OwnerHolder)this.m_ParaPr).SetOwner(this);
   this.m_cellFormat = new ExtendedCellFormat(this.Document);
   ((WelriTec.OwnerHolder)this.m_cellFormat).SetOwner(this);
@@ -530,7 +532,7 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
  protected override object CloneImpl()
  {
   var clone = (TableStyle2)base.CloneImpl();
-  clone.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Interface.IDocument)this.Document);
+  clone.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Document)this.Document);
   clone.m_ParaPr.ImportContainer(this.GetOwnParagraphFormat());
   ((WelriTec.OwnerHolder)clone.m_ParaPr).SetOwner(clone);
   clone.m_cellFormat = new ExtendedCellFormat(this.Document);

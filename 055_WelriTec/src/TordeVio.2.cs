@@ -19,6 +19,7 @@ internal class ColorItem
     {
     }
 }
+#if WELRITEC_TORDEVIO_ODSOSETTINGS_UNUSED // OdsoSettings (mail-merge data source settings) and MergePropertiesWriter: named by no built file (OdsoSettings only by 055 MailMergeDataWriter.cs, not built); their field-map/recipient collections and DateFormatter stand nowhere (WT253 S29)
 internal class OdsoSettings
 {
     private char delimiter;
@@ -201,6 +202,7 @@ internal class MergePropertiesWriter
         writer.EndLine();
     }
 }
+#endif
 // Piece-table writer rendering under the name SubdocumentReader; nothing built names it. The built SubdocumentReader (base of
 // FootnoteReader, AnnotationReader, TextBoxReader) is src/SubdocumentReader.cs.
 #if WELRITEC_TORDEVIO_SUBDOCUMENTREADER_COPY

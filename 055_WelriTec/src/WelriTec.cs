@@ -27,7 +27,7 @@ internal class TableBuilder {
 	internal static void FormatRows(DocumentWriter writer, WelriTec.Formatting.RowFormat format)
 	{
 
-		CustomXmlPart customXml = default;
+		BookmarkSource customXml = default;
 
 		WelriTec.TableCell tableCell = default;
 
@@ -48,7 +48,7 @@ internal class TableBuilder {
 			customXml = RowMarkupFactory.ᜀ(writer, WelriTec.Documents.Markup.MarkupLevel.Row);
 			writer.ᜁ(customXml);
 
-			while (cursor.ᜃ(customXml.GetNamespaceUri()))
+			while (cursor.ᜃ(customXml.Description))
 			{
 				FormatRows(writer, format);
 			}
