@@ -105,7 +105,7 @@ internal partial class ColumnBalancer : LayoutBase
                     partTemp.cdo(objSize.X);
                 }
 
-                bool skipParagraph = htzisHidden && hasFrame && !eje().hze().IsHidden
+                bool skipParagraph = htzisHidden && hasFrame && !eje().GetPdfParameters().IsHidden
                     && !(PeekNextItem() is Table && (PeekNextItem() as Table).TableFormat.WrapTextAround);
                 if (skipParagraph || eiw.hvp().Width - paragraph.Format.LeftIndent < 0f)
                 {
@@ -147,7 +147,7 @@ internal partial class ColumnBalancer : LayoutBase
                     }
                 }
 
-                if (isHidden && !eje().hze().IsHidden)
+                if (isHidden && !eje().GetPdfParameters().IsHidden)
                 {
                     if (MoveNextFrame())
                     {

@@ -142,6 +142,7 @@ ApplyNoteOptions(true, c);
 ColumnBalancer.floatingBounds = new System.Collections.Generic.List<System.Drawing.RectangleF>();
 ColumnBalancer.floatingWrapStyles = new System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle>();
 Pages.Add(CurrentPage);
+CurrentPage.Container = Pages;
 PageIndex = PageIndex + 1;
 ColumnOffset = 0;
 columnIndex = 0;

@@ -6,13 +6,13 @@ internal class DocumentPropertyWriter2
 {
 	private DocumentPropertyWriter2() {}
 
-	internal static void WriteDocumentProperties(Document document, WelriTec.ContentWriter writer, bool normalize)
+	internal static void WriteDocumentProperties(Document document, Utf8RtfWriter writer, bool normalize)
 	{
 		WriteBuiltinProperties(document.BuiltinDocumentProperties, writer, normalize);
 		WriteCustomProperties(document.CustomDocumentProperties, writer, normalize);
 	}
 
-	private static void WriteBuiltinProperties(BuiltinDocumentProperties properties, WelriTec.ContentWriter writer, bool normalize)
+	private static void WriteBuiltinProperties(BuiltinDocumentProperties properties, Utf8RtfWriter writer, bool normalize)
 	{
 		string tagName = BookmarkStart.b("",18);
 		writer.jha(tagName);
@@ -22,28 +22,28 @@ internal class DocumentPropertyWriter2
 		WriteTextProperty(writer,tagName,properties.Keywords,normalize);
 		WriteTextProperty(writer,tagName,properties.Comments,normalize);
 		WriteTextProperty(writer,tagName,properties.LastAuthor,normalize);
-		writer.jhh(tagName,properties.RevisionNumber);
-		writer.jgx(tagName,properties.LastPrinted);
-		writer.jgx(tagName,properties.CreateDate);
-		writer.jgx(tagName,properties.LastSaveDate);
-		writer.jhi(tagName,properties.PageCount);
-		writer.jhi(tagName,properties.WordCount);
-		writer.jhi(tagName,properties.CharCount);
+		writer.WriteEntry(tagName,properties.RevisionNumber);
+		writer.WriteDate(tagName,properties.LastPrinted);
+		writer.WriteDate(tagName,properties.CreateDate);
+		writer.WriteDate(tagName,properties.LastSaveDate);
+		writer.WriteNumber(tagName,properties.PageCount);
+		writer.WriteNumber(tagName,properties.WordCount);
+		writer.WriteNumber(tagName,properties.CharCount);
 		WriteTextProperty(writer,tagName,properties.Category,normalize);
 		WriteTextProperty(writer,tagName,properties.Manager,normalize);
 		WriteTextProperty(writer,tagName,properties.Company,normalize);
 		if (properties.BytesCount > 0)
 		{
-			writer.jhi(tagName,properties.BytesCount);
+			writer.WriteNumber(tagName,properties.BytesCount);
 		}
-		writer.jhi(tagName,properties.LinesCount);
-		writer.jhi(tagName,properties.ParagraphCount);
+		writer.WriteNumber(tagName,properties.LinesCount);
+		writer.WriteNumber(tagName,properties.ParagraphCount);
 		writer.jhb();
 	}
 
-	private static void WriteTextProperty(WelriTec.ContentWriter writer, string tagName, string value, bool normalize)
+	private static void WriteTextProperty(Utf8RtfWriter writer, string tagName, string value, bool normalize)
 	{
-		writer.jgy(tagName,PrepareText(value,normalize));
+		writer.BeginSection(tagName,PrepareText(value,normalize));
 	}
 
 	private static string PrepareText(string text, bool normalize)
@@ -56,7 +56,7 @@ internal class DocumentPropertyWriter2
 			text.Replace(BookmarkStart.b("",5),BookmarkStart.b("",5));
 	}
 
-	private static void WriteCustomProperties(CustomDocumentProperties properties, WelriTec.ContentWriter writer, bool normalize)
+	private static void WriteCustomProperties(CustomDocumentProperties properties, Utf8RtfWriter writer, bool normalize)
 	{
 		if (!HasWritableProperties(properties))
 		{
@@ -77,7 +77,7 @@ internal class DocumentPropertyWriter2
 		writer.jhb();
 	}
 
-	private static void WriteCustomProperty(DocumentProperty property, WelriTec.ContentWriter writer, bool normalize)
+	private static void WriteCustomProperty(DocumentProperty property, Utf8RtfWriter writer, bool normalize)
 	{
 		PropertyValueType valueType = property.ValueType;
 		writer.jha(EncodeName(property.Name));
@@ -85,27 +85,27 @@ internal class DocumentPropertyWriter2
 		{
 		case PropertyValueType.String:
 			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
-			writer.WriteStringValue(BookmarkStart.b("",2),property.LinkSource);
-			writer.jhh(PrepareText(property.ToString(),normalize));
+			writer.WriteNonEmptyText(BookmarkStart.b("",2),property.LinkSource);
+			writer.WriteEscaped(PrepareText(property.ToString(),normalize));
 			break;
 		case PropertyValueType.Boolean:
 			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
-			writer.jhh(property.ToBool()?BookmarkStart.b("",2):BookmarkStart.b("",2));
+			writer.WriteEscaped(property.ToBool()?BookmarkStart.b("",2):BookmarkStart.b("",2));
 			break;
 		case PropertyValueType.Date:
 			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
-			writer.jhh(
+			writer.WriteEscaped(
 				ValueConverter2.FormatDateLong(property.ToDateTime()));
 			break;
 		case PropertyValueType.Double:
 			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
-			writer.jhh(
+			writer.WriteEscaped(
 				ValueConverter2.FormatDoubleInvariant(property.ToDouble()));
 			break;
 		case PropertyValueType.Float:
 		case PropertyValueType.Int:
 			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
-			writer.jhh(property.ToString());
+			writer.WriteEscaped(property.ToString());
 			break;
 		default:
 			throw new InvalidOperationException(BookmarkStart.b("",2));
@@ -189,15 +189,15 @@ internal class DocumentPropertyWriter2
 		}
 	}
 
-	internal static void WriteLinkTargets(DocumentSettings settings, WelriTec.ContentWriter writer, string target)
+	internal static void WriteLinkTargets(DocumentSettings settings, Utf8RtfWriter writer, string target)
 	{
 		if (StringHelper.nns(settings.languageTag))
 		{
-			writer.WriteProperties(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.languageTag});
+			writer.WriteElement(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.languageTag});
 		}
 		if (StringHelper.nns(settings.fontFamily))
 		{
-			writer.WriteProperties(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.fontFamily});
+			writer.WriteElement(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.fontFamily});
 		}
 	}
 }

@@ -33,7 +33,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	private int distance;
 	private int ordinal;
 	private DrawPageState drawState;
-	private SectionLayoutCollection container;
+	private List<PageLayoutCalculator> container;
 	private bool isVisible;
 	private Section currentSection;
 
@@ -58,7 +58,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 	}
 
-	internal SectionLayoutCollection Container
+	internal List<PageLayoutCalculator> Container
 	{
 		get { return container; }
 		set { container = value; }
@@ -367,7 +367,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		headersFooters = A_0.HeadersFooters;
 		sectionIndex = A_1;
 		IDocument document = A_0.Document;
-		backgroundImage = document.Background.Image;
+		backgroundImage = document.Background.Picture;
 		backgroundColor = document.Background.Color;
 	}
 

@@ -61,21 +61,21 @@ internal partial class PictureLayouter : LayoutBase
             float clientHeight = section.PageSetup.ClientHeight;
             float pageHeight = section.PageSetup.PageSize.Height;
             float pageWidth = section.PageSetup.PageSize.Width;
-            float areaHeight = (ParentLayouter as SectionLayouter).LastBounds().Height;
-            float areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width;
+            float areaHeight = (LayoutContext as SectionLayouter).LastBounds.Height;
+            float areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width;
             // Indented paragraphs lose margins and indents from the area width, e.g. 500 wide with
             // 20+20 margins and 10+10 indents leaves 440.
             if( layoutInfo.IsSplit() ) {
-                areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width -
+                areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width -
                     (float)(layoutInfo.Margins.Left + layoutInfo.Margins.Right + layoutInfo.IndentOffset + layoutInfo.GetFirstLineIndent());
             } else if( section.Columns.Count != 1 ) {
-                areaWidth = eje().GetColumnWidth(section);
+                areaWidth = eje().GetClientWidth(section);
             } else {
                 areaWidth = section.PageSetup.ClientWidth;
             }
             // With at least two header/footer areas on the page the body height replaces the last
             // section bounds.
-            if( eje().GetActiveItem().HeaderFooterAreas().Count >= 2 ) {
+            if( eje().GetActiveItem().HeaderFooters.Count >= 2 ) {
                 areaHeight = eje().GetActiveItem().BodyHeight();
             }
 
@@ -152,9 +152,9 @@ internal partial class PictureLayouter : LayoutBase
             float clientHeight = eje().GetActiveItem().GetPageSetup().ClientHeight;
             // Header and footer areas are indexed as 0 and 1, so at least two must exist when
             // headers are not ignored.
-            if( !eje().IgnoresHeaderFooter() ) {
-                float headerHeight = eje().GetActiveItem().HeaderFooterAreas()[0].Bounds().Height;
-                float footerHeight = eje().GetActiveItem().HeaderFooterAreas()[1].Bounds().Height;
+            if( !eje().IsRunning ) {
+                float headerHeight = eje().GetActiveItem().HeaderFooters[0].Bounds().Height;
+                float footerHeight = eje().GetActiveItem().HeaderFooters[1].Bounds().Height;
                 clientHeight = clientHeight - headerHeight - footerHeight;
             }
             if( size.Height <= LayoutGeometry.ClientArea().Height ) {

@@ -146,7 +146,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         this.ArrangeCellBounds(ref area, useOwnPosition);
-        if (this.qbe != null && this.qbe.IsTextBox && this.eiq().hyq().IsAtLast)
+        if (this.qbe != null && this.qbe.IsTextBox && this.eiq().GetPdfParameters().IsAtLast)
         {
             this.qbe.Rows[0].HeightType = TableRowHeightType.AtLeast;
         }

@@ -165,7 +165,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             writer.ᜏ().ᜃ(string.Format(BookmarkStart.b("", 13), (object)BookmarkStart.b("", 13)));
         }
-        vk.ᜀ(document, writer, false);
+        DocumentPropertyWriter2.WriteDocumentProperties(document, writer, false);
         FontTableWriter.WriteFontTable(document, writer);
         vj.ᜀ(document, writer, false);
         WriteNumbering();
@@ -759,10 +759,10 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     public override VisitorAction VisitSpan(BookmarkSource element)
     {
-        writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.ᜅ(), element.Name));
-        if (Utilities2.HasText(element.ᜂ()))
+        writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.Description, element.Name));
+        if (Utilities2.HasText(element.Remarks))
         {
-            writer.WriteAttributeString(BookmarkStart.b("", 7), element.ᜂ());
+            writer.WriteAttributeString(BookmarkStart.b("", 7), element.Remarks);
         }
         foreach (LinkInfo attribute in element.Properties)
         {

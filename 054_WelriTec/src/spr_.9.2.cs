@@ -174,7 +174,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
 			A_0.ScalingAuto = false;
 		}
 		Bitmap bitmap = new Bitmap(A_0.Picture);
-		A_2 = ᜀ(A_0, A_2, A_1);
+		A_2 = GetPictureWatermarkBounds(A_0, A_2, A_1);
 		// The size from the helper is overwritten here, so only its position is kept and the size
 		// always comes from the picture scales.
 		A_2.Height = A_0.WordPicture.Height * (A_0.WordPicture.HeightScale / 100f);

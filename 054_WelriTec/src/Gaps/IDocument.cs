@@ -8,5 +8,10 @@ namespace WelriTec.Interface
 		WelriTec.Collections.SectionCollection Sections { get; }
 
 		Section LastSection { get; }
+
+		/// <summary>
+		/// The page background (colour or picture) every page is drawn on (PageLayoutCalculator/PageLayout2 constructors).
+		/// </summary>
+		Background Background { get; }
 	}
 }
