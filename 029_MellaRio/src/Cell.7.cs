@@ -181,6 +181,7 @@ internal partial class Cell
         if (!attribute.IsHandleValid()) return state == 15;
         return attribute.GetHandle() == state;
     }
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     internal void WriteValue(IRangeFormatter value, FormulaEvaluationCell formula, bool copyContext)
     {
         if (value == null || value.__n4e07408562bedb8b60ce05c1())
@@ -338,4 +339,5 @@ internal partial class Cell
         formula.Depth = 0;
         formula.SpanIndex = 0;
     }
+#endif
 }

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 
 internal partial class Cell {
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     private IRangeFormatter ParseFormula(FormulaEvaluationCell A_0, bool A_1)
     {
         FormulaParser6 parser;
@@ -109,6 +110,7 @@ internal partial class Cell {
         }
         return sb.ToString();
     }
+#endif
     [System.Runtime.CompilerServices.SpecialName]
     public string Text()
     {

@@ -70,6 +70,7 @@ internal partial class Cell
 		}
 	}
 
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
 	internal void SaveAndRender(bool isDirty, FormatOptions options, bool isEnabled)
 	{
 		FormulaEvaluationCell formula = new FormulaEvaluationCell(context.Document());
@@ -318,6 +319,7 @@ internal partial class Cell
 		}
 		return value;
 	}
+#endif
 
 	internal void WriteWithErrors(bool ignoreErrors, FormatOptions options)
 	{

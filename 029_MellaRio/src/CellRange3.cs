@@ -324,6 +324,7 @@ internal class CellRange3
 		return MatchesKey(other.key);
 	}
 
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
 	public bool Matches(CellRange3 other, FormulaEvaluationCell cell)
 	{
 		if (firstRow != other.firstRow)
@@ -344,6 +345,7 @@ internal class CellRange3
 		}
 		return MatchesKeyWith(other.key, cell);
 	}
+#endif
 
 	internal bool MatchesBounds(RangeBounds bounds)
 	{
@@ -387,6 +389,7 @@ internal class CellRange3
 		return key.SheetIndex == address.SheetIndex;
 	}
 
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
 	internal bool MatchesKeyWith(CellAddress address, FormulaEvaluationCell cell)
 	{
 		if (ReferenceEquals(key, address))
@@ -413,6 +416,7 @@ internal class CellRange3
 		}
 		return key.SheetIndex == address.SheetIndex;
 	}
+#endif
 
 	public override string ToString()
 	{

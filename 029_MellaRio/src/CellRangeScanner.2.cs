@@ -1,6 +1,7 @@
 using System.Collections;
 
 internal partial class CellRangeScanner {
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     internal ArrayList FindCells(Node condition, bool useBaseBounds, FormulaEvaluationCell context) {
         var matches = new ArrayList();
         var bounds = default(RangeBounds);
@@ -24,6 +25,7 @@ internal partial class CellRangeScanner {
         }
         return matches;
     }
+#endif
     internal ArrayList FindCells(object value, bool useBaseBounds) {
         var matches = new ArrayList();
         var bounds = default(RangeBounds);

@@ -284,13 +284,13 @@ internal class CellRecord7
 		m_title = value;
 	}
 
-	internal RecordCollection3 GetRecordList(SheetShape shape)
+	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 GetRecordList(SheetShape shape)
 	{
 		if (shape == null)
 		{
 			return null;
 		}
-		RecordCollection3 list = new RecordCollection3();
+		MellaRio.Core.Spreadsheet.Collections.RecordCollection3 list = new MellaRio.Core.Spreadsheet.Collections.RecordCollection3();
 		list.PopulateFrom(shape);
 		if (list.Count < 1)
 		{

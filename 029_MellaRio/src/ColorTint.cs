@@ -22,7 +22,7 @@ internal class ColorTint {
 
     public CellsColor CellColor {
         get {
-            Workbook2 workbook = owner.Owner.ryl;
+            Workbook2 workbook = owner.Owner.context;
             CellsColor color = new CellsColor(workbook);
             color.bagm = Styles;
             return color;

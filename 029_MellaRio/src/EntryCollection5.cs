@@ -60,7 +60,7 @@ internal partial class EntryCollection5 : CollectionBase
         switch (color.Kind())
         {
             case FormulaErrorKind.Rgb:
-                return !workbook.rgk().phb(color.ResolveColor(workbook.rgl()));
+                return !workbook.rgk().ContainsColor(color.ResolveColor(workbook.rgl()));
             default:
                 return false;
         }

@@ -122,7 +122,7 @@ internal class FormulaRecordWriter : PacketBase
 		}
 	}
 
-	internal static int WriteArrayConstant(BinaryData data, RecordCollection3 items, byte[] buffer, int offset)
+	internal static int WriteArrayConstant(BinaryData data, MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items, byte[] buffer, int offset)
 	{
 		offset += 4;
 		int start = offset;

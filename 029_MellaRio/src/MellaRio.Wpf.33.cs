@@ -254,6 +254,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
     }
 }
 
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
 internal partial class BinaryFormula : PatternMatcher {
     public BinaryFormula(Node node, FormulaEvaluationCell cell, OperandKind kind) : base(cell, CreateOperands(node.LeftChild(), node.RightChild(), cell, kind)) {
         operandKind = kind;
@@ -376,3 +377,4 @@ internal partial class NumberValue2 : NodeBase {
         Zero = new NumberValue2(0d);
     }
 }
+#endif

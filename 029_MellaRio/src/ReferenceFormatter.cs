@@ -4,6 +4,7 @@ using System.Text;
 #pragma warning restore
 internal partial class ReferenceFormatter
 {
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     public static void AppendRange(CellAddress A_0, StringBuilder A_1)
     {
         A_1.Append(CellRefParser.ikj);
@@ -210,6 +211,7 @@ internal partial class ReferenceFormatter
         char[] array = A_0.ToCharArray();
         return ParsesAsReference(A_1, array, 0, array.Length);
     }
+#endif
     public static bool IsSimpleName(string A_0)
     {
         int num = 0;
@@ -256,10 +258,12 @@ internal partial class ReferenceFormatter
         }
         return num == A_0.Length;
     }
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     public static string ReplaceNewLines(string A_0)
     {
         return A_0.Replace(CellRefParser.ikj, CellRefParser.ikj + CellRefParser.ikj);
     }
+#endif
 }
 #pragma warning disable
 #pragma warning restore

@@ -2,7 +2,7 @@ internal partial class SegmentReader
 {
     internal byte[] Data;
     internal FormulaRecord2 Source;
-    internal RecordCollection3 records;
+    internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 records;
     internal BinaryData binaryData;
     internal int Id;
     internal int State;
@@ -76,7 +76,7 @@ internal partial class SegmentReader
             return;
         }
         this.binaryData = new BinaryData(this.Source.Layout);
-        this.records = new RecordCollection3();
+        this.records = new MellaRio.Core.Spreadsheet.Collections.RecordCollection3();
         this.records.PopulateFrom(this.Source.Layout);
         if (this.records.Count < 1)
         {

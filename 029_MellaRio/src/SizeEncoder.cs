@@ -12,7 +12,7 @@ internal class SizeEncoder : PacketBase
     /// items start at byte 20. The header size is set before the measured item length is added, so
     /// the buffer covers both.
     /// </summary>
-    internal void EncodeMessage(int index, RecordCollection3 items)
+    internal void EncodeMessage(int index, MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items)
     {
         long length = MeasureItems(items);
         base.Size(20);
@@ -29,7 +29,7 @@ internal class SizeEncoder : PacketBase
     /// Each size here must equal the number of bytes WriteItems advances for the same field, or
     /// later items land at the wrong offset. Fields not listed add nothing in either method.
     /// </summary>
-    internal static int MeasureItems(RecordCollection3 items)
+    internal static int MeasureItems(MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items)
     {
         int size = 0;
         for (int i = 0; i < items.Count; i++)
@@ -69,7 +69,7 @@ internal class SizeEncoder : PacketBase
     /// Byte 0 of each entry is the field id and byte 2 is the entry's own length. Returns the
     /// offset just past the last entry.
     /// </summary>
-    internal static int WriteItems(RecordCollection3 items, byte[] buffer, int offset)
+    internal static int WriteItems(MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items, byte[] buffer, int offset)
     {
         for (int i = 0; i < items.Count; i++)
         {

@@ -33,7 +33,7 @@ internal class StyledBrushBuilder
 		switch (gradientFill.Placement())
 		{
 		case SizeMode.Linear:
-			return new LinearGradientBrush(rectangleF, Color.Red, Color.Green, (float)gradientFill.Angle)
+			return new LinearGradientBrush(rectangleF, Color.Red, Color.Green, (float)gradientFill.Angle())
 			{
 				InterpolationColors = colorBlend
 			};
@@ -65,7 +65,7 @@ internal class StyledBrushBuilder
 	private ColorBlend CreateColorBlend(Worksheet2 worksheet, float brightness)
 	{
 		ArrayList arrayList = new ArrayList();
-		arrayList.AddRange((ICollection)gradientFill.Stops);
+		arrayList.AddRange((ICollection)gradientFill.Stops());
 		PositionComparer positionComparer = new PositionComparer();
 		arrayList.Sort((IComparer)positionComparer);
 		int count = arrayList.Count;

@@ -801,6 +801,7 @@ internal partial class Workbook2
         }
     }
 
+#if MELLARIO_RANGEFORMATTER_TREE // the IRangeFormatter/Node calc tree over FormulaEvaluationCell: reached by no built path (MR215)
     internal void ValidateCells(bool markDirty, FormatOptions formatOptions)
     {
         FormulaEvaluationCell formulaCell = new FormulaEvaluationCell(this);
@@ -832,6 +833,7 @@ internal partial class Workbook2
             formulaCell.PurgeEntries(i);
         }
     }
+#endif
 
     internal CellFormat7 PageLayout
     {

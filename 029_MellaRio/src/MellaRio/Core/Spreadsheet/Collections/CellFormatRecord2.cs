@@ -277,7 +277,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			ColorMode mode = color.Mode();
 			if (mode == ColorMode.Rgb)
 			{
-				return !workbook.rdp().pem(color.ToColor(workbook.rdq()));
+				return !workbook.rdp().ContainsColor(color.ToColor(workbook.rdq()));
 			}
 			return false;
 		}
