@@ -25,11 +25,11 @@ internal class CellRecord7
 	private string m_title;
 	internal int[] slots = new int[] { -1, -1, -1 };
 	internal SheetShape leftRecord;
-	internal RecordCollection3 leftList;
+	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 leftList;
 	internal SheetShape primaryRecord;
-	internal RecordCollection3 rightList;
+	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 rightList;
 	internal SheetShape secondaryRecord;
-	internal RecordCollection3 secondaryList;
+	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 secondaryList;
 	internal int rowCount;
 	internal int ordinal = -1;
 	internal uint stamp;

@@ -119,9 +119,9 @@ internal partial class EntryCollection5 : CollectionBase
         {
             AddKeyed(ChartType3.BottomBorderColor, format.Annotation2().ysb(BorderEdge.Bottom).aydw);
         }
-        if (format.amim(RecordKind4.DiagonalBorder) && Matches(workbook, format.Annotation2().ysc()))
+        if (format.amim(RecordKind4.DiagonalBorder) && Matches(workbook, format.Annotation2().Fill))
         {
-            AddKeyed(ChartType3.DiagonalBorderColor, format.Annotation2().ysc());
+            AddKeyed(ChartType3.DiagonalBorderColor, format.Annotation2().Fill);
         }
     }
 
@@ -176,10 +176,10 @@ internal partial class EntryCollection5 : CollectionBase
                     switch (underline)
                     {
                         case 1:
-                            format.Rules().viv(ConnectorKind2.Single);
+                            format.Rules().viv(MellaRio.FontUnderlineType.Single);
                             break;
                         case 2:
-                            format.Rules().viv(ConnectorKind2.Double);
+                            format.Rules().viv(MellaRio.FontUnderlineType.Double);
                             break;
                     }
                     break;

@@ -18,7 +18,7 @@ internal class StyleSource2
 
     private int m_Flags;
 
-    private FillStyle m_Fill;
+    private GradientFill m_Fill;
 
     internal object CurrValue
     {
@@ -651,7 +651,7 @@ internal class StyleSource2
         }
     }
 
-    public FillStyle Fill
+    public GradientFill Fill
     {
         get
         {
@@ -661,7 +661,7 @@ internal class StyleSource2
             }
             if (m_Fill == null)
             {
-                m_Fill = new FillStyle(this, m_Sheet.Document().rdq());
+                m_Fill = new GradientFill(this, m_Sheet.Document().rdq());
             }
             return m_Fill;
         }
@@ -684,7 +684,7 @@ internal class StyleSource2
         }
         if (source.m_Fill != null)
         {
-            m_Fill = new FillStyle(this, m_Sheet.Document().rdq());
+            m_Fill = new GradientFill(this, m_Sheet.Document().rdq());
             m_Fill.CopyFrom(source.m_Fill);
         }
         m_LineWidth = source.m_LineWidth;

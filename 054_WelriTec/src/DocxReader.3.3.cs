@@ -14,7 +14,7 @@ internal partial class DocxReader : IDisposable
         foreach (string name in folder.Files().Keys)
         {
             Stream stream = folder.Files()[name].GetStream();
-            CustomXmlPart part = new CustomXmlPart();
+            CustomXmlDataPart part = new CustomXmlDataPart();
             part.Data = XmlReaderFactory.ᜂ(stream);
             document.CustomXmlParts.Add(part);
 

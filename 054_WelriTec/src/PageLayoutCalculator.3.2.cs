@@ -270,7 +270,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			if (entry.Picture != null)
 			{
-				renderer.RenderShape2((ShapeObject)entry.Picture, entry.Source);
+				renderer.RenderShape2((ShapeObject)entry.Picture.ShapeInfo, entry.Source);
 				continue;
 			}
 			if (entry.Source == null)

@@ -36,7 +36,7 @@ internal partial class PageLayoutCalculator : IDisposable {
             }
             if (behindPara.Picture != null)
             {
-                resolver.RenderShape2(behindPara.Picture as ShapeObject, behindPara.Source);
+                resolver.RenderShape2(behindPara.Picture.ShapeInfo as ShapeObject, behindPara.Source);
                 continue;
             }
             if (behindPara.Source == null)

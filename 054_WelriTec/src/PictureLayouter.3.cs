@@ -1,6 +1,6 @@
 using WelriTec;
 
-internal class PictureLayouter : LayoutBase
+internal partial class PictureLayouter : LayoutBase
 {
     private bool IsTableInTextBoxOrCell(WelriTec.Table table)
     {

@@ -248,7 +248,7 @@ internal partial class PictureLayouter : LayoutBase
         if( !inTextBox && !IsTableInTextBoxOrCell(cell.OwnerRow.OwnerTable) ) {
             return false;
         }
-        return SizeComparer.Compare((double)size.Width, (double)LayoutGeometry.ClientArea().Width) <= 0;
+        return NumericHelper.Compare((double)size.Width, (double)LayoutGeometry.ClientArea().Width) <= 0;
     }
 
     private bool CanFitTextRange(System.Drawing.SizeF size)
@@ -287,7 +287,7 @@ internal partial class PictureLayouter : LayoutBase
             LayoutElement2 item = textRange.OwnerParagraph;
             if( item is WelriTec.Documents.Paragraph ) {
                 // Right paddings are subtracted unless the text matches the marker pattern.
-                measured.Width = (float)(measured.Width - item.LayoutInfo().Paddings().Right());
+                measured.Width = (float)(measured.Width - (item.GetLayoutInfo() as ParagraphLayoutInfo).Paddings.Right);
             }
         }
         return FitsWithinParagraphFrame(measured);
@@ -299,11 +299,11 @@ internal partial class PictureLayouter : LayoutBase
         // before the client area edge.
         if( IsInTableCellText() ) {
             WelriTec.TableCell cell = (Host() as WelriTec.Fields.TextRange).OwnerParagraph.OwnerTextBody as WelriTec.TableCell;
-            if( (ParentLayouter as SectionLayouter).Options().XPosition() >=
-                (cell.CellLayout as CellLayoutInfo).ContentRight() + eje().GetAvailableHeight(Host() as WelriTec.DocumentObject) ) {
+            if( (LayoutContext as SectionLayouter).Options.GetPosition() >=
+                (cell.LayoutInfo as CellLayoutInfo).GetContentLeft() + eje().GetAvailableHeight(Host() as WelriTec.DocumentObject) ) {
                 return true;
             }
         }
-        return (ParentLayouter as SectionLayouter).Options().XPosition() >= LayoutGeometry.ClientArea().Right;
+        return (LayoutContext as SectionLayouter).Options.GetPosition() >= LayoutGeometry.ClientArea().Right;
     }
 }

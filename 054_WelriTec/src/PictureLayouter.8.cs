@@ -12,8 +12,8 @@ internal partial class PictureLayouter : LayoutBase
 	{
 		bool result = false;
 		if (ejc().__n5feceb66ffc86f38d952786c()
-			&& SizeComparer.peb(A_0.Width, LayoutGeometry.hvg()) <= 0
-			&& SizeComparer.peb(A_0.Height, LayoutGeometry.hvh(), false) <= 0)
+			&& NumericHelper.Compare(A_0.Width, LayoutGeometry.hvg()) <= 0
+			&& NumericHelper.Compare(A_0.Height, LayoutGeometry.hvh(), false) <= 0)
 		{
 			result = true;
 		}
@@ -21,7 +21,7 @@ internal partial class PictureLayouter : LayoutBase
 		{
 			double rightLimit = (eix as SectionLayouter).Options.GetPosition();
 			RectangleF bounds = LayoutGeometry.hvp();
-			if (SizeComparer.peb(rightLimit, Math.Abs(bounds.Right)) > 0)
+			if (NumericHelper.Compare(rightLimit, Math.Abs(bounds.Right)) > 0)
 			{
 				result = true;
 			}
@@ -52,17 +52,17 @@ internal partial class PictureLayouter : LayoutBase
 		{
 			if (ownerParagraph.Format.FrameHeight > 0)
 			{
-				return SizeComparer.peb(A_0.Width, LayoutGeometry.hvp().Width) <= 0;
+				return NumericHelper.Compare(A_0.Width, LayoutGeometry.hvp().Width) <= 0;
 			}
 			if (ownerParagraph.Format.FrameHeight >= 0)
 			{
 				return result;
 			}
-			if (SizeComparer.peb(A_0.Width, LayoutGeometry.hvp().Width) > 0)
+			if (NumericHelper.Compare(A_0.Width, LayoutGeometry.hvp().Width) > 0)
 			{
 				return false;
 			}
-			return SizeComparer.peb(A_0.Height, -LayoutGeometry.hvp().Height, false) <= 0;
+			return NumericHelper.Compare(A_0.Height, -LayoutGeometry.hvp().Height, false) <= 0;
 		}
 		if (ownerParagraph == null || !ownerParagraph.IsInCell)
 		{
@@ -75,15 +75,15 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		RectangleF pageSize3 = LayoutGeometry.hvp();
 		if ((ownerParagraph.Owner.Owner as TableRow).HeightType == TableRowHeightType.Exactly
-			&& SizeComparer.peb(A_0.Height, pageSize3.Height, false) > 0)
+			&& NumericHelper.Compare(A_0.Height, pageSize3.Height, false) > 0)
 		{
 			return true;
 		}
-		if (SizeComparer.peb(A_0.Width, pageSize3.Width) > 0)
+		if (NumericHelper.Compare(A_0.Width, pageSize3.Width) > 0)
 		{
 			return false;
 		}
-		return SizeComparer.peb(A_0.Height, pageSize3.Height, false) <= 0;
+		return NumericHelper.Compare(A_0.Height, pageSize3.Height, false) <= 0;
 	}
 
 	internal LayoutBlock SplitRunToFit(RectangleF A_0, SizeF A_1)

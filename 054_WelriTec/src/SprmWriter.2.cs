@@ -480,9 +480,9 @@ internal partial class SprmWriter
     public static void WriteRowProperties(ParagraphProperties2 properties, TableRow row)
     {
         // Row data is parsed only when it has between 1 and 399 bytes; otherwise it is ignored.
-        if (row.DataArray != null && row.DataArray.Length < 400 && row.DataArray.Length > 0)
+        if (row.RowFormat.Sprms != null && row.RowFormat.Sprms.ToBytesLength() < 400 && row.RowFormat.Sprms.ToBytesLength() > 0)
         {
-            PropertyCollection rowSprms = new PropertyCollection(row.DataArray, 0);
+            PropertyCollection rowSprms = row.RowFormat.Sprms.Clone();
             int total = rowSprms.Count;
             for (int i = 0; i < total; i++)
             {

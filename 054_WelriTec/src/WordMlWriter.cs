@@ -801,7 +801,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             case BackgroundType.Picture:
             case BackgroundType.Texture:
                 {
-                    DocPicture picture = new DocPicture((IDocument)background.Document);
+                    DocPicture picture = new DocPicture((Document)background.Document);
                     picture.LoadImage(background.ImageBytes);
                     if (ShapeObject.ᜁ((ShapeObject)picture))
                     {
