@@ -91,7 +91,7 @@ internal partial class ColumnBalancer : LayoutBase
                     hasFrame = paragraph.cbm();
                 }
 
-                if (!__n4e07408562bedb8b60ce05c1(paragraph))
+                if (!IsFloatingFrameParagraph(paragraph))
                 {
                     ParagraphLayoutInfo partTemp = item.GetLayoutInfo() as ParagraphLayoutInfo;
                     RectangleF newHvpms = eiw.hvp();
@@ -195,7 +195,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (A_0 is Paragraph)
         {
             (A_0.GetLayoutInfo() as ParagraphLayoutInfo).ceg(true);
-            if (!__n4e07408562bedb8b60ce05c1(A_0 as Paragraph))
+            if (!IsFloatingFrameParagraph(A_0 as Paragraph))
             {
                 ParagraphLayoutInfo partTemp = A_0.GetLayoutInfo() as ParagraphLayoutInfo;
                 RectangleF newHvpms = eiw.hvp();

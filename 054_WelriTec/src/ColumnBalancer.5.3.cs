@@ -26,7 +26,7 @@ internal partial class ColumnBalancer : LayoutBase
           lastParagraph = lastBlock.Owner() as WelriTec.Documents.Paragraph;
         else if (lastBlock.Owner() is ChildWindow)
           lastParagraph = (lastBlock.Owner() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
-        if (lastParagraph != null && lastParagraph == paragraph && lastBlock.Bounds().Width > 1f && lastBlock.Bounds().Height > 1f && !lastBlock.HasPageBreak())
+        if (lastParagraph != null && lastParagraph == paragraph && lastBlock.Bounds().Width > 1f && lastBlock.Bounds().Height > 1f && !lastBlock.EndsWithBreak())
         {
           WelriTec.Section section = null;
           if (previousBlock.Owner() is WelriTec.Section)
@@ -42,8 +42,8 @@ internal partial class ColumnBalancer : LayoutBase
             {
               movedItem = lastBlock.Children()[lastBlock.Children().Count - 1].Owner();
               lastBlock.Children().RemoveAt(lastBlock.Children().Count - 1);
-              ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
-              System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
+              ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.LayoutItems.IndexOf(lastParagraph));
+              System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().GetClientArea().Size);
               this.eir = window;
               this.childArea = window;
               this.SetCurrentIndex(0);
@@ -53,7 +53,7 @@ internal partial class ColumnBalancer : LayoutBase
               return;
             }
             float height = element.CurrentBlock().Bounds().Height + lastBlock.Bounds().Height;
-            if (height < element.Area().Bounds().Height)
+            if (height < element.Area().GetClientArea().Height)
             {
               previousBlock.Children().RemoveAt(count - 1);
               this.AttachFloatingObjects(lastBlock, false);
@@ -63,13 +63,13 @@ internal partial class ColumnBalancer : LayoutBase
               for (int index = count - 1; index >= 0; --index)
               {
                 LayoutBlock candidate = previousBlock.Children()[index];
-                WelriTec.Documents.Paragraph.LayoutInfo info = candidate.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo;
+                ParagraphLayoutInfo info = candidate.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
                 if (info == null || !info.IsKeepWithNext())
                   break;
                 keptBlocks.Add(candidate);
                 keptHeight += candidate.Bounds().Height;
               }
-              if (keptBlocks.Count > 0 && height + keptHeight < element.Area().Bounds().Height)
+              if (keptBlocks.Count > 0 && height + keptHeight < element.Area().GetClientArea().Height)
               {
                 LayoutBlock firstKept = keptBlocks[keptBlocks.Count - 1];
                 if (firstKept.Owner() is WelriTec.Documents.Paragraph)
@@ -87,11 +87,11 @@ internal partial class ColumnBalancer : LayoutBase
                 height += keptHeight;
               }
               keptBlocks.Clear();
-              if (height < element.Area().Bounds().Height)
+              if (height < element.Area().GetClientArea().Height)
               {
-                ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
-                (movedItem.GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).SetSplit(true);
-                System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
+                ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.LayoutItems.IndexOf(lastParagraph));
+                (movedItem.GetLayoutInfo() as ParagraphLayoutInfo).SetSplit(true);
+                System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().GetClientArea().Size);
                 this.eir = window;
                 this.childArea = window;
                 this.SetCurrentIndex(0);
@@ -110,7 +110,7 @@ internal partial class ColumnBalancer : LayoutBase
     if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange != null)
     {
       this.PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.GetString("", 18);
-      this.Reschedule(this.BuildFieldTextRange);
+      this.CreateLayoutArea(this.BuildFieldTextRange);
       this.eip = global::LayoutState.Splitted;
       return;
     }
@@ -119,7 +119,7 @@ internal partial class ColumnBalancer : LayoutBase
       if (this.BuildFieldTextRange == null)
         this.childArea = new ChildWindow(this.Document, (LayoutElement2) element.GetOwner(), this.Document.Count - 1);
       else
-        this.Reschedule(this.BuildFieldTextRange);
+        this.CreateLayoutArea(this.BuildFieldTextRange);
       if (this.BuildFieldTextRange != null && (this.BuildFieldTextRange as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
       {
         this.eip = global::LayoutState.Splitted;
@@ -128,25 +128,25 @@ internal partial class ColumnBalancer : LayoutBase
       this.eip = global::LayoutState.Breaked;
       return;
     }
-    if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
+    if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.IsFloatingFrameParagraph(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
       System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
       if (this.ExceedsPageBounds(frameBounds) && !this.eje().IsRunning)
       {
-        (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
-        this.Reschedule(this.BuildFieldTextRange);
+        (this.LayoutContext as SectionLayouter).ClipBounds = new System.Drawing.RectangleF();
+        this.CreateLayoutArea(this.BuildFieldTextRange);
         this.eip = global::LayoutState.Splitted;
       }
       return;
     }
-    if (!this.retryPending)
-      this.retryPending = true;
+    if (!this.hub)
+      this.hub = true;
   }
 
   private bool ExceedsPageBounds(System.Drawing.RectangleF bounds)
   {
-    if (System.Math.Round((double) bounds.Height, 2) > System.Math.Round((double) this.geometry.ClientBounds().Height, 2))
-      return System.Math.Round((double) bounds.Bottom, 2) > System.Math.Round((double) this.geometry.ClientBounds().Bottom, 2);
+    if (System.Math.Round((double) bounds.Height, 2) > System.Math.Round((double) this.LayoutMetrics.GetClientBounds().Height, 2))
+      return System.Math.Round((double) bounds.Bottom, 2) > System.Math.Round((double) this.LayoutMetrics.GetClientBounds().Bottom, 2);
     return false;
   }
 
@@ -161,8 +161,8 @@ internal partial class ColumnBalancer : LayoutBase
 
   protected virtual void LayoutRemainder(LayoutBase element)
   {
-    this.clientArea = element.ClientArea();
-    ParagraphLayoutInfo info = this.LayoutInfo() as ParagraphLayoutInfo;
+    this.IsOverflowing = element.eiv();
+    ParagraphLayoutInfo info = this.eio() as ParagraphLayoutInfo;
     if (info != null)
     {
       if (info.IndentOffset > 0f)
@@ -181,7 +181,7 @@ internal partial class ColumnBalancer : LayoutBase
       }
     }
     this.RelayoutSections(element);
-    this.Reschedule(element.NextItem());
+    this.CreateLayoutArea((LayoutElement2) element.eja());
     this.eip = global::LayoutState.Splitted;
   }
 
@@ -203,7 +203,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
           if (this.Document[index] == item)
           {
-            this.splitIndex = index;
+            this.hty = index;
             break;
           }
         }
@@ -212,7 +212,7 @@ internal partial class ColumnBalancer : LayoutBase
     this.MoveNextFrame();
     if (this.BuildFieldTextRange != null)
     {
-      this.Reschedule(this.BuildFieldTextRange);
+      this.CreateLayoutArea(this.BuildFieldTextRange);
       this.eip = global::LayoutState.Splitted;
       return;
     }

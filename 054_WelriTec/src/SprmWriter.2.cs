@@ -486,11 +486,11 @@ internal partial class SprmWriter
             int total = rowSprms.Count;
             for (int i = 0; i < total; i++)
             {
-                if (!properties.ContainsSprm(rowSprms[i].GetRawValue())
+                if (!properties.ContainsSprm(rowSprms.GetAt(i).GetRawValue())
                     || properties.ContainsSprm(50751)
                     || properties.ContainsSprm(50799))
                 {
-                    properties.Sprms.ToList().Add(rowSprms[i]);
+                    properties.Sprms.ToList().Add(rowSprms.GetAt(i));
                 }
             }
         }
