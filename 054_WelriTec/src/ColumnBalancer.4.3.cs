@@ -185,7 +185,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
 
             textBox.ShapeInfo.SetOwner(textBox.Owner);
-            textBox.ShapeInfo.SetParentObject(textBox);
+            textBox.ShapeInfo.ParentContainer = textBox;
             return LayoutBase.ejl((LayoutElement2)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
         }
     }

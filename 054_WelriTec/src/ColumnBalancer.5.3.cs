@@ -195,8 +195,8 @@ internal partial class ColumnBalancer : LayoutBase
       if (lastBlock != null)
       {
         LayoutElement2 item = lastBlock.Owner();
-        if (item is WelriTec.Fields.DocPicture && (item as WelriTec.Fields.DocPicture).ShapeInfo != null && (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() != null)
-          item = (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() as LayoutElement2;
+        if (item is WelriTec.Fields.DocPicture && (item as WelriTec.Fields.DocPicture).ShapeInfo != null && (item as WelriTec.Fields.DocPicture).ShapeInfo.ParentContainer != null)
+          item = (item as WelriTec.Fields.DocPicture).ShapeInfo.ParentContainer as LayoutElement2;
         else if (item is WelriTec.Table && (item as WelriTec.Table).IsTextBox && (item as WelriTec.Table).TextBox != null)
           item = (item as WelriTec.Table).TextBox as LayoutElement2;
         for (int index = 0; index < this.Document.Count; ++index)

@@ -201,17 +201,17 @@ internal partial class PictureLayouter : LayoutBase {
 						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, (StringFormat)null).Width;
 					}
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
-					if (fits && current != null && count <= Target().CurrentLine().Children().Count) {
+					if (fits && current != null && count <= Target().CurrentBlock().Children().Count) {
 						string lineText = current.Text;
-						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
+						LayoutElement2 owner = Target().CurrentBlock().Children()[Target().CurrentBlock().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
 						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).GetText().Length) {
 							lineText = (owner as TextSegment).GetText();
 						}
 						if (lineText == current.Text) {
-							Target().SetLineIndex(Target().LineIndex() - count);
-							key = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Bounds();
+							Target().SetCurrentIndex(Target().CurrentIndex - count);
+							key = Target().CurrentBlock().Children()[Target().CurrentBlock().Children().Count - count].Bounds();
 							if (current.Text.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 								int lastSpace = lineText.LastIndexOf(' ');
 								parts[0] = new TextSegment(current, lineText.Substring(0, lastSpace + 1));
@@ -236,9 +236,9 @@ internal partial class PictureLayouter : LayoutBase {
 								}
 							}
 							for (int i = 0; i < count; i++) {
-								Target().CurrentLine().Children().RemoveAt(Target().CurrentLine().Children().Count - 1);
+								Target().CurrentBlock().Children().RemoveAt(Target().CurrentBlock().Children().Count - 1);
 							}
-							Target().CurrentLine().FitWidth();
+							Target().CurrentBlock().RecalculateWidth();
 						}
 					}
 				} else if (next.Text.Length <= 1
@@ -344,16 +344,16 @@ internal partial class PictureLayouter : LayoutBase {
 						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, (StringFormat)null).Width;
 					}
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
-					if (fits && current != null && Target().CurrentLine().Children().Count > 0 && count <= Target().CurrentLine().Children().Count) {
+					if (fits && current != null && Target().CurrentBlock().Children().Count > 0 && count <= Target().CurrentBlock().Children().Count) {
 						string lineText = current.Text;
-						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
+						LayoutElement2 owner = Target().CurrentBlock().Children()[Target().CurrentBlock().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
 						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).GetText().Length) {
 							lineText = (owner as TextSegment).GetText();
 						}
-						Target().SetLineIndex(Target().LineIndex() - count);
-						key = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Bounds();
+						Target().SetCurrentIndex(Target().CurrentIndex - count);
+						key = Target().CurrentBlock().Children()[Target().CurrentBlock().Children().Count - count].Bounds();
 						if (lineText.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 							int lastSpace = lineText.LastIndexOf(' ');
 							parts[0] = new TextSegment(current, lineText.Substring(0, lastSpace + 1));
@@ -378,9 +378,9 @@ internal partial class PictureLayouter : LayoutBase {
 							}
 						}
 						for (int i = 0; i < count; i++) {
-							Target().CurrentLine().Children().RemoveAt(Target().CurrentLine().Children().Count - 1);
+							Target().CurrentBlock().Children().RemoveAt(Target().CurrentBlock().Children().Count - 1);
 						}
-						Target().CurrentLine().FitWidth();
+						Target().CurrentBlock().RecalculateWidth();
 					}
 				}
 			}

@@ -1,10 +1,25 @@
-// Written from its callers for WT256 (session 29): the pattern PictureLayouter.7 (CanFitTextRange) tests trimmed text
-// against before taking the paragraph's right padding off its width. The out constructor piece PictureLayouter.cs makes it
-// (splitPattern; twin DocumentLayoutHelper udd); the built constructor (Gaps/X.WT85.cs) does not, so it is made here.
+// Written from its callers for WT256 (session 29): members of PictureLayouter that only its out constructor piece
+// PictureLayouter.cs declares (the built constructor is in Gaps/X.WT85.cs).
+// MarkerPattern: the pattern PictureLayouter.7 (CanFitTextRange) tests trimmed text against before taking the paragraph's
+// right padding off its width (PictureLayouter.cs splitPattern; twin DocumentLayoutHelper udd).
+// Target: the column balancer that runs this layouter (ColumnBalancer.7.3 ProcessLayouter hands itself over; PictureLayouter.4
+// reads its block and item index, .10 its relayout flag); PictureLayouter.cs keeps it as the Target property over columnBalancer.
 using System.Text.RegularExpressions;
 using Spire.CompoundFile.Doc;
 
 internal partial class PictureLayouter
 {
 	private readonly Regex MarkerPattern = new Regex(ClipboardData.b("", 15));
+
+	private ColumnBalancer columnBalancer;
+
+	internal ColumnBalancer Target()
+	{
+		return columnBalancer;
+	}
+
+	internal void Target(ColumnBalancer value)
+	{
+		columnBalancer = value;
+	}
 }
