@@ -256,14 +256,14 @@ internal class PropertySet
   /// </summary>
   public byte[] Serialize()
   {
-    bool hasDictionary = properties.HasVisibleEntries() || formatId.Equals(UserDefinedGuid);
+    bool hasDictionary = properties.HasVisibleEntries || formatId.Equals(UserDefinedGuid);
     
     MemoryStream ms = new MemoryStream();
     BinaryWriter binWriter = new BinaryWriter(ms);
 
     // Write the data into a temporary stream so we know the
     // required stream size beforehand.
-    int propertyStart = 4 + 4 + 8 + (8 * properties.Count());
+    int propertyStart = 4 + 4 + 8 + (8 * properties.Count);
     if (hasDictionary)
       propertyStart += 8;
     ms.Position = propertyStart;
@@ -283,9 +283,9 @@ internal class PropertySet
     WriteValue(binWriter, (short)codePage, codePage, true);
 
     // 3. other properties
-    for (int i = 0; i < properties.Count(); i++)
+    for (int i = 0; i < properties.Count; i++)
     {
-      PropertyEntry prop = properties.nox(i);
+      PropertyEntry prop = properties[i];
       entries.Add(new PropertyDescriptor(prop.Id, (int)ms.Position));
       WriteValue(binWriter, prop.Value, codePage, true);
     }
@@ -342,12 +342,12 @@ internal class PropertySet
   private static void WriteDictionary(BinaryWriter writer, ShapeEntryList entries, int codePage)
   {
     // Write the total number of dictionary entries
-    writer.Write(entries.VisibleCount());
+    writer.Write(entries.VisibleCount);
 
     // Write each named entry (pid, length, name)
-    for (int i = 0; i < entries.Count(); i++)
+    for (int i = 0; i < entries.Count; i++)
     {
-      PropertyEntry dictionaryEntry = entries.nox(i);
+      PropertyEntry dictionaryEntry = entries[i];
       if (!dictionaryEntry.HasName())
         continue;
       writer.Write(dictionaryEntry.Id);

@@ -19,7 +19,7 @@ internal class ShapeEntryList
         get
         {
             for (int i = 0; i < m_items.Count; i++)
-                if (this[i].HasName)
+                if (this[i].HasName())
                     return true;
             return false;
         }
@@ -31,7 +31,7 @@ internal class ShapeEntryList
         {
             int count = 0;
             for (int i = 0; i < m_items.Count; i++)
-                if (this[i].HasName)
+                if (this[i].HasName())
                     count++;
             return count;
         }

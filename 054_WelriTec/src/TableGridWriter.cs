@@ -10,35 +10,36 @@ internal class TableGridWriter
     {
     }
 
-    internal static void WriteTableColumns(AttributeWriter writer, Table table)
+    internal static void WriteTableColumns(Utf8RtfWriter writer, Table table)
     {
         int stringKey = 18;
         RowFormat format = table.TableFormat;
         ArrayList revisedColumns = GetGridColumns(format.RevisedPr);
         ArrayList columns = format.HasFormatRevision ? GetGridColumns(format) : null;
 
-        writer.omd(ColumnCollection.b("", stringKey));
+        writer.ᜊ(ColumnCollection.b("", stringKey));
         foreach (int width in revisedColumns)
         {
-            writer.omt(ColumnCollection.b("", stringKey), new object[] { ColumnCollection.b("", stringKey), width });
+            writer.WriteElement(ColumnCollection.b("", stringKey), new object[] { ColumnCollection.b("", stringKey), width });
         }
 
         if (columns != null)
         {
-            writer.omd(ColumnCollection.b("", stringKey));
-            writer.omd(ColumnCollection.b("", stringKey));
+            writer.ᜊ(ColumnCollection.b("", stringKey));
+            writer.ᜊ(ColumnCollection.b("", stringKey));
             foreach (int width in columns)
             {
-                writer.omt(ColumnCollection.b("", stringKey), new object[] { ColumnCollection.b("", stringKey), width });
+                writer.WriteElement(ColumnCollection.b("", stringKey), new object[] { ColumnCollection.b("", stringKey), width });
             }
 
-            writer.ome();
-            writer.ome();
+            writer.ᜐ();
+            writer.ᜐ();
         }
 
-        writer.ome();
+        writer.ᜐ();
     }
 
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader and the cell-width sync: their callers (RowBuilder, RowFormatter) are out; GridWidthInfo, GridEquality and CellAttributes are declared nowhere, ShapeAttributeReader is out (WT258 S29)
     internal static void ReadGridColumns(ShapeAttributeReader reader, RowFormat format)
     {
         int stringKey = 2;
@@ -272,8 +273,9 @@ internal class TableGridWriter
         }
     }
 
+#endif
     private static ArrayList GetGridColumns(WordAttrCollection format)
     {
-        return (ArrayList)format.ebg(5103);
+        return (ArrayList)format.GetAttr(5103);
     }
 }

@@ -222,7 +222,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         writer.ᜊ(BookmarkStart.b("", 9));
         RowFormatRevisionWriter.WriteRowFormat(table.TableFormat, true, false, (IWriterContext)this);
-        spr᷎.ᜀ(writer, table);
+        TableGridWriter.WriteTableColumns(writer, table);
         return VisitorAction.Continue;
     }
 
