@@ -6,4 +6,5 @@ internal interface BorderWriter
     TextAlign Source();
     BrushBuilderBase BrushBuilder();
     bool IsActive();
+    IPageLayout LineEndsView();
 }

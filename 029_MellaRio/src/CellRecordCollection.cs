@@ -249,7 +249,7 @@ internal class CellRecordCollection : CollectionBase {
 			u.FontIndex(i);
 			if (i == 4)
 				i = 5;
-			workbook.rfc().Add(u);
+			workbook.fge().Add(u);
 		}
 	}
 	/// <summary>
@@ -262,7 +262,7 @@ internal class CellRecordCollection : CollectionBase {
 			u.FontIndex(i);
 			if (i == 4)
 				i = 5;
-			workbook.rfc().Add(u);
+			workbook.fge().Add(u);
 		}
 		SheetShape r = new SheetShape(workbook);
 		r.IsAutoSized(false);

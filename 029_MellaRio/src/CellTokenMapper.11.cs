@@ -126,7 +126,7 @@ internal partial class CellTokenMapper {
     /// </summary>
     /// <param name="font">The font.</param>
     internal static int AppendToList(FontFormat font, Workbook2 book) {
-        System.Collections.ArrayList fonts = book.rfc();
+        System.Collections.ArrayList fonts = book.fge();
         int i;
         for (i = 0; i < fonts.Count; i++) {
             FontFormat existing = (FontFormat)fonts[i];

@@ -227,38 +227,38 @@ internal class ChartFormat
 		scale = source.scale;
 		if (printable && source.glow != null)
 		{
-			glow = new StyleSource2(owner.kov(), this);
-			glow.aoie(source.glow);
+			glow = new StyleSource2(owner.GetOwner(), this);
+			glow.CopyFrom(source.glow);
 		}
 		resizable = source.resizable;
 		if (resizable && source.border != null)
 		{
-			border = new StyleSource2(owner.kov(), this);
-			border.aoie(source.border);
+			border = new StyleSource2(owner.GetOwner(), this);
+			border.CopyFrom(source.border);
 		}
 		locked = source.locked;
 		if (locked && source.shadow != null)
 		{
-			shadow = new StyleSource2(owner.kov(), this);
-			shadow.aoie(source.shadow);
+			shadow = new StyleSource2(owner.GetOwner(), this);
+			shadow.CopyFrom(source.shadow);
 		}
 		drawingEnabled = source.drawingEnabled;
 		if (drawingEnabled && source.fill != null)
 		{
-			fill = new StyleSource2(owner.kov(), this);
-			fill.aoie(source.fill);
+			fill = new StyleSource2(owner.GetOwner(), this);
+			fill.CopyFrom(source.fill);
 		}
 		flipped = source.flipped;
 		if (flipped)
 		{
 			if (source.position != null)
 			{
-				position = new BookRecord(owner.kov());
+				position = new BookRecord(owner.GetOwner());
 				position.yse(source.position);
 			}
 			if (source.size != null)
 			{
-				size = new BookRecord(owner.kov());
+				size = new BookRecord(owner.GetOwner());
 				size.yse(source.size);
 			}
 		}
@@ -272,22 +272,22 @@ internal class ChartFormat
 		}
 		if (source.gradient != null)
 		{
-			gradient = new StyleFormat(owner.kov(), this, ConnectorKind.Gradient);
+			gradient = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Gradient);
 			gradient.CopyAll(source.gradient);
 		}
 		if (source.texture != null)
 		{
-			texture = new StyleFormat(owner.kov(), this, ConnectorKind.Texture);
+			texture = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Texture);
 			texture.CopyAll(source.texture);
 		}
 		if (source.pattern != null)
 		{
-			pattern = new StyleFormat(owner.kov(), this, ConnectorKind.Pattern);
+			pattern = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Pattern);
 			pattern.CopyAll(source.pattern);
 		}
 		if (source.picture != null)
 		{
-			picture = new StyleFormat(owner.kov(), this, ConnectorKind.Picture);
+			picture = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Picture);
 			picture.CopyAll(source.picture);
 		}
 	}
@@ -362,7 +362,7 @@ internal class ChartFormat
 	internal int CountMatchingItems()
 	{
 		int num = 0;
-		foreach (SheetCell current in owner.kov().prr())
+		foreach (SheetCell current in owner.GetOwner().prr())
 		{
 			if (current.CellValue() == this)
 			{
@@ -411,7 +411,7 @@ internal class ChartFormat
 	{
 		if (border == null)
 		{
-			border = new StyleSource2(owner.kov(), this);
+			border = new StyleSource2(owner.GetOwner(), this);
 		}
 		return border;
 	}
@@ -456,7 +456,7 @@ internal class ChartFormat
 	{
 		if (shadow == null)
 		{
-			return shadow = new StyleSource2(owner.kov(), this);
+			return shadow = new StyleSource2(owner.GetOwner(), this);
 		}
 		return shadow;
 	}
@@ -487,7 +487,7 @@ internal class ChartFormat
 	{
 		if (glow == null)
 		{
-			return glow = new StyleSource2(owner.kov(), this);
+			return glow = new StyleSource2(owner.GetOwner(), this);
 		}
 		return glow;
 	}
@@ -518,7 +518,7 @@ internal class ChartFormat
 	{
 		if (position == null)
 		{
-			position = new BookRecord(owner.kov());
+			position = new BookRecord(owner.GetOwner());
 		}
 		return position;
 	}
@@ -527,7 +527,7 @@ internal class ChartFormat
 	{
 		if (size == null)
 		{
-			size = new BookRecord(owner.kov());
+			size = new BookRecord(owner.GetOwner());
 		}
 		return size;
 	}
@@ -722,7 +722,7 @@ internal class ChartFormat
 	{
 		if (fill == null)
 		{
-			return fill = new StyleSource2(owner.kov(), this);
+			return fill = new StyleSource2(owner.GetOwner(), this);
 		}
 		return fill;
 	}
@@ -751,7 +751,7 @@ internal class ChartFormat
 	{
 		if (gradient == null)
 		{
-			gradient = new StyleFormat(owner.kov(), this, ConnectorKind.Gradient);
+			gradient = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Gradient);
 		}
 		return gradient;
 	}
@@ -760,7 +760,7 @@ internal class ChartFormat
 	{
 		if (texture == null)
 		{
-			texture = new StyleFormat(owner.kov(), this, ConnectorKind.Texture);
+			texture = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Texture);
 		}
 		return texture;
 	}
@@ -769,7 +769,7 @@ internal class ChartFormat
 	{
 		if (pattern == null)
 		{
-			pattern = new StyleFormat(owner.kov(), this, ConnectorKind.Pattern);
+			pattern = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Pattern);
 		}
 		return pattern;
 	}
@@ -778,7 +778,7 @@ internal class ChartFormat
 	{
 		if (picture == null)
 		{
-			picture = new StyleFormat(owner.kov(), this, ConnectorKind.Picture);
+			picture = new StyleFormat(owner.GetOwner(), this, ConnectorKind.Picture);
 		}
 		return picture;
 	}

@@ -19,8 +19,8 @@ internal class ColumnBounds
 
     internal void UpdateBounds(int height)
     {
-        this.left = (ushort)(this.host.PageSetup().GetLeft() * 20 * 72f / this.host.Workbook().GetDpi() + 0.5 - 135.0);
-        this.right = (ushort)(this.host.PageSetup().GetRight() * 20 * 72f / this.host.Workbook().GetDpi() + 0.5 - 135.0);
+        this.left = (ushort)(this.host.PageSetup().GetLeft() * 20 * 72f / this.host.Records().GetDpi() + 0.5 - 135.0);
+        this.right = (ushort)(this.host.PageSetup().GetRight() * 20 * 72f / this.host.Records().GetDpi() + 0.5 - 135.0);
         if (this.left > 32767)
         {
             this.left = 0;
@@ -83,7 +83,7 @@ internal class ColumnBounds
     {
         if (this.sheetIndex != -1)
         {
-            return (FontFormat)this.host.Workbook().GetFonts()[(this.sheetIndex <= 4) ? this.sheetIndex : (this.sheetIndex - 1)];
+            return (FontFormat)this.host.Records().GetFonts()[(this.sheetIndex <= 4) ? this.sheetIndex : (this.sheetIndex - 1)];
         }
         return null;
     }

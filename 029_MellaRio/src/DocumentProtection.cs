@@ -47,7 +47,7 @@ internal class DocumentProtection
     byte[] checksum = picture.Checksum();
     if (checksum == null)
       return result;
-    return ByteSignatures.hjg(checksum);
+    return ColorCodes.hly(checksum);
   }
 
   internal static CodePageKind KindFromByte(byte value)
@@ -140,7 +140,7 @@ internal class DocumentProtection
     this.Encryption = new MetafilePicture(value, this.workbook.acym().rfs());
     byte[] checksum = this.Encryption.Checksum();
     if (checksum != null)
-      this.kind = ByteSignatures.hjg(checksum);
+      this.kind = ColorCodes.hly(checksum);
     else
       this.kind = CodePageKind.None;
   }

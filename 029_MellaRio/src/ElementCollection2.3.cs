@@ -2,22 +2,21 @@ using System;
 using System.Collections;
 using System.Reflection;
 
-[DefaultMember("Item")]
-internal partial class ElementCollection2 : CollectionBase
+internal class ContentList : CollectionBase
 {
     private SheetModel owner;
 
-    internal ElementCollection2(SheetModel owner)
+    internal ContentList(SheetModel owner)
     {
         this.owner = owner;
     }
 
-    internal void AddRange(ElementCollection2 other)
+    internal void AddRange(ContentList other)
     {
         for(int i = 0; i < other.Count; i++)
         {
-            ShapeFormat item = new ShapeFormat(this);
-            item.CopyFrom(other.GetItem(i));
+            ChartFormat item = new ChartFormat(this);
+            item.CopyFrom(other[i]);
             base.InnerList.Add(item);
         }
     }
@@ -28,29 +27,28 @@ internal partial class ElementCollection2 : CollectionBase
         return this.owner;
     }
 
-    [System.Runtime.CompilerServices.SpecialName]
-    public ShapeFormat GetItem(int index)
+    public ChartFormat this[int index]
     {
-        return (ShapeFormat)base.InnerList[index];
+        get { return (ChartFormat)base.InnerList[index]; }
     }
 
-    internal ShapeFormat GetOrCreateItem(int index)
+    internal ChartFormat GetOrCreateItem(int index)
     {
         if(index >= base.Count)
         {
             for(int num = base.Count; num <= index; num++)
             {
-                ShapeFormat item = new ShapeFormat(this);
+                ChartFormat item = new ChartFormat(this);
                 base.InnerList.Add(item);
             }
         }
-        return this.GetItem(index);
+        return this[index];
     }
 
-    internal int AddItem(ShapeFormat item)
+    internal int AddItem(ChartFormat item)
     {
         int result;
-        if(item.IsVisible())
+        if(item.GetVisible())
         {
             base.InnerList.Add(item);
             result = base.Count - 1;
@@ -59,8 +57,8 @@ internal partial class ElementCollection2 : CollectionBase
         {
             for(int i = 0; i < base.InnerList.Count; i++)
             {
-                ShapeFormat existing = (ShapeFormat)base.InnerList[i];
-                if(existing.IsVisible())
+                ChartFormat existing = (ChartFormat)base.InnerList[i];
+                if(existing.GetVisible())
                 {
                     base.InnerList.Insert(i, item);
                     result = base.Count - 1;
@@ -73,7 +71,7 @@ internal partial class ElementCollection2 : CollectionBase
         return result;
     }
 
-    internal void InsertItem(int index, ShapeFormat item)
+    internal void InsertItem(int index, ChartFormat item)
     {
         base.InnerList.Insert(index, item);
     }
@@ -87,8 +85,8 @@ internal partial class ElementCollection2 : CollectionBase
         {
             while(enumerator.MoveNext())
             {
-                ShapeFormat item = (ShapeFormat)enumerator.Current;
-                if(item.IsVisible())
+                ChartFormat item = (ChartFormat)enumerator.Current;
+                if(item.GetVisible())
                 {
                     result = true;
                     break;
@@ -106,16 +104,16 @@ internal partial class ElementCollection2 : CollectionBase
         return result;
     }
 
-    internal ShapeFormat FindItem(bool visible)
+    internal ChartFormat FindItem(bool visible)
     {
-        ShapeFormat result = null;
+        ChartFormat result = null;
         IEnumerator enumerator = this.GetEnumerator();
         try
         {
             while(enumerator.MoveNext())
             {
-                ShapeFormat item = (ShapeFormat)enumerator.Current;
-                if(item.IsVisible() == visible)
+                ChartFormat item = (ChartFormat)enumerator.Current;
+                if(item.GetVisible() == visible)
                 {
                     result = item;
                     break;
@@ -133,13 +131,13 @@ internal partial class ElementCollection2 : CollectionBase
         return result;
     }
 
-    internal void RemoveItem(ShapeFormat item)
+    internal void RemoveItem(ChartFormat item)
     {
         base.InnerList.Remove(item);
     }
 
-    internal ElementCollection2 Clone(bool deep)
+    internal ContentList Clone(bool deep)
     {
-        return new ElementCollection2(this.owner);
+        return new ContentList(this.owner);
     }
 }

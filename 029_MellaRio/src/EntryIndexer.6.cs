@@ -221,25 +221,25 @@ internal partial class EntryIndexer : IDisposable
 
         if (!CanRender)
         {
-            writer.GetLineStyle().Apply(Formatter.ToWeightKind(line.GetWeight()));
-            writer.GetLineStyle().Apply((double)Formatter.ToSpanValue(line.GetWidthKind()));
+            writer.LineEndsView().Theme(Formatter.ToTrimKind(line.GetLineStyle()));
+            writer.LineEndsView().Offset((double)Formatter.ToSpanValue(line.GetWeight()));
             return;
         }
 
         if (line.HasWidth())
         {
-            writer.GetLineStyle().Apply(line.GetWidth() * Sheet.GetDisplay().GetDpi() / 72d);
+            writer.LineEndsView().Offset(line.GetWidth() * Sheet.GetDisplay().GetDpi() / 72d);
         }
-        writer.GetLineStyle().Apply(Formatter.ToDashKind(line.GetDashStyle()));
-        writer.GetLineStyle().Apply(Formatter.ToJoinKind(line.GetJoinStyle()));
-        writer.GetLineStyle().Apply(Formatter.ToCapKind(line.GetCapStyle()));
-        writer.GetLineStyle().Apply(Formatter.ToShapeKind(line.GetBeginArrow()));
-        writer.GetLineStyle().Apply(Formatter.ToScaleKind(line.GetBeginArrowLength()));
-        writer.GetLineStyle().Apply(Formatter.ToShapeKind(line.GetEndArrow()));
-        writer.GetLineStyle().Apply(Formatter.ToScaleKind(line.GetEndArrowLength()));
-        writer.GetLineStyle().Assign(Formatter.ToSideKind(line.GetBeginArrowWidth()));
-        writer.GetLineStyle().Assign(Formatter.ToSideKind(line.GetEndArrowWidth()));
-        writer.GetLineStyle().Assign(Formatter.ToLevelKind(line.GetCompoundType()));
+        writer.LineEndsView().Theme(Formatter.ToDashKind(line.GetPresetDash()));
+        writer.LineEndsView().Brush(Formatter.ToAnchorKind(line.GetJoinType()));
+        writer.LineEndsView().LineStyle(Formatter.ToTextKind(line.GetCapType()));
+        writer.LineEndsView().Arrow(Formatter.ToBlendKind(line.GetBeginArrowStyle()));
+        writer.LineEndsView().Unit(Formatter.ToPositionKind(line.GetBeginArrowLength()));
+        writer.LineEndsView().Flow(Formatter.ToBlendKind(line.GetEndArrowStyle()));
+        writer.LineEndsView().Scale(Formatter.ToPositionKind(line.GetEndArrowLength()));
+        writer.LineEndsView().Align(Formatter.ToWrapKind(line.GetBeginArrowWidth()));
+        writer.LineEndsView().Alignment(Formatter.ToWrapKind(line.GetEndArrowWidth()));
+        writer.LineEndsView().Palette(Formatter.ToGradientKind(line.GetDashStyle()));
 
         if (line.GetGradient() != null)
         {

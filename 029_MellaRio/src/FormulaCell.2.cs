@@ -74,7 +74,7 @@ internal class FormulaCell
     }
     if (source.tokenBytes != null)
     {
-      this.tokenBytes = FormulaSerializer.CloneFormulaBytes(sourceBook, targetBook, source.tokenBytes, -1, row, column);
+      this.tokenBytes = FormulaCodec.ExtractRange(sourceBook, targetBook, source.tokenBytes, -1, row, column);
       if (options != null && !options.axcr && options.axcu != null)
         ArrayUtil.acti(this.tokenBytes, -1, this.tokenBytes.Length, options.axcu, targetBook);
     }
@@ -82,7 +82,7 @@ internal class FormulaCell
       this.Text = source.Text;
     if (source.sharedTokenBytes != null)
     {
-      this.sharedTokenBytes = FormulaSerializer.CloneFormulaBytes(sourceBook, targetBook, source.sharedTokenBytes, -1, row, column);
+      this.sharedTokenBytes = FormulaCodec.ExtractRange(sourceBook, targetBook, source.sharedTokenBytes, -1, row, column);
       if (options != null && !options.axcr && options.axcu != null)
         ArrayUtil.acti(this.sharedTokenBytes, -1, this.sharedTokenBytes.Length, options.axcu, targetBook);
     }
@@ -132,11 +132,11 @@ internal class FormulaCell
     int row = origin[0];
     int column = origin[1];
     if (source.tokenBytes != null)
-      this.tokenBytes = FormulaSerializer.CloneFormulaBytes(sourceBook, targetBook, source.tokenBytes, -1, row, column);
+      this.tokenBytes = FormulaCodec.ExtractRange(sourceBook, targetBook, source.tokenBytes, -1, row, column);
     else if (source.Text != null)
       this.Text = source.Text;
     if (source.sharedTokenBytes != null)
-      this.sharedTokenBytes = FormulaSerializer.CloneFormulaBytes(sourceBook, targetBook, source.sharedTokenBytes, -1, row, column);
+      this.sharedTokenBytes = FormulaCodec.ExtractRange(sourceBook, targetBook, source.sharedTokenBytes, -1, row, column);
     else if (source.SharedText != null)
       this.SharedText = source.SharedText;
     if (source.Parsed != null)

@@ -777,6 +777,7 @@ public static int GetParsedIndex(NameRecord A_0)
 return A_0.GetIndex();
 }
 
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
 public static CellRange7 ResolveCellRecord(Cell3 A_0, out bool A_1, out bool A_2)
 {
 A_2 = A_1 = false;
@@ -796,6 +797,7 @@ A_1=picture.IsShared();
 A_2= !picture.IsShared();
 return cell.Data().GetRange();
 }
+#endif
 
 #if AUTOFILTER_B
 // Out (MR49): B twin of SpreadsheetHelpers.GetValueAndFlags over CellRangeStyle (the B autofilter, out); no caller.
@@ -886,11 +888,11 @@ int last=count - 1;
 int first=0;
 while (first < last)
 {
-if (IsNoneKind(cells[first].GetChartFormat().GetShapeType()))
+if (IsNoneKind(cells[first].CellValue().GetShapeType()))
 {
 for (int other=last; other > first; other--)
 {
-if (IsNoneKind(cells[other].GetChartFormat().GetShapeType()))
+if (IsNoneKind(cells[other].CellValue().GetShapeType()))
 {
 indexes[used++]=first;
 indexes[used++]=other;

@@ -52,9 +52,9 @@ internal class NodeList
         if (flag)
         {
             bool flag2 = false;
-            ArrayList arrayList = this.cell.FormulaObject().ahqu(true, this.cell.SheetRows().aiaf().pqv(), out flag2);
+            ArrayList arrayList = this.cell.FormulaObject().ahqu(true, this.cell.SheetRows().Owner().pqv(), out flag2);
             num += arrayList.Count;
-            bool flag3 = this.cell.SheetRows().aiaf().prc();
+            bool flag3 = this.cell.SheetRows().Owner().prc();
             if (flag3)
             {
                 int i = 0;

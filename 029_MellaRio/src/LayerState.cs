@@ -313,7 +313,7 @@ internal class LayerState
             // the bounds are cloned so this object never shares the workbook's instance.
             if (Index != -1)
             {
-                FontFormat source = GetContext().Document().rcs(Index);
+                FontFormat source = (FontFormat)GetContext().Document().fge()[Index];
                 Content.CopyFrom(source);
                 Content.ColorData.fnp(A_0: true);
                 ColumnBounds bounds = GetContext().prg(Index);
@@ -351,7 +351,7 @@ internal class LayerState
         {
             if (Index != -1)
             {
-                return context.Document().rcs(Index);
+                return (FontFormat)context.Document().fge()[Index];
             }
         }
         return Content;

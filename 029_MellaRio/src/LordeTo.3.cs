@@ -119,7 +119,7 @@ internal class Cursor2
             return m_font;
         }
 
-        ArrayList fonts = m_sheet.Document().rfc();
+        ArrayList fonts = m_sheet.Document().fge();
         int fontIndex;
         // Indexes above 4 are shifted down by one when reading the list. For example, index 6
         // reads entry 5, while index 4 reads entry 4.
@@ -161,7 +161,7 @@ internal class Cursor2
         {
             return m_font;
         }
-        return m_sheet.Document().rcs(m_index);
+        return (FontFormat)m_sheet.Document().fge()[m_index];
     }
 
     internal int GetIndex()

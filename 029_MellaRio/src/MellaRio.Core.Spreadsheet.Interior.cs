@@ -209,11 +209,11 @@ internal class ShapeFormat {
             if (owner == null)
                 return null;
             else if (owner is SheetCell)
-                return ((SheetCell)owner).SheetRows().GetWorksheet();
+                return ((SheetCell)owner).SheetRows().Owner();
             else if (owner is SeriesPoint)
-                return ((SeriesPoint)owner).ysx().SheetRows().GetWorksheet();
+                return ((SeriesPoint)owner).ysx().SheetRows().Owner();
             else if (owner is ChartFormat)
-                return ((ChartFormat)owner).GetOwner().GetWorksheet();
+                return ((ChartFormat)owner).GetOwner().GetOwner();
             else
                 return null;
         }

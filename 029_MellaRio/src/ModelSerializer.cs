@@ -275,7 +275,7 @@ internal partial class ModelSerializer {
                     EntryCollection lineset = (EntryCollection) paths[i];
                     for (int j = 0; j < lineset.GetEntries().Count; j++) {
                         ItemHolder2 item = (ItemHolder2) lineset.GetEntries()[j];
-                        switch (item.Owner()) {
+                        switch (item.Owner) {
                             case CategoryKind.Line:
                                 points.Add(item.Items()[1]);
                                 break;
@@ -351,8 +351,8 @@ internal partial class ModelSerializer {
                     for (int x = 0; x < lineset.GetEntries().Count; x++) {
                         ItemHolder2 item = (ItemHolder2) lineset.GetEntries()[x];
                         int count = 0;
-                        int type = CodeConverter.ShapeToInt(item.Owner());
-                        switch (item.Owner()) {
+                        int type = CodeConverter.ShapeToInt(item.Owner);
+                        switch (item.Owner) {
                             case CategoryKind.Line:
                             case CategoryKind.Curve:
                             case CategoryKind.Close:
@@ -365,7 +365,7 @@ internal partial class ModelSerializer {
                         Array.Copy(BitConverter.GetBytes((type << 13) + count), 0, data, pos, 2);
                         pos = pos + 2;
 
-                        if (item.Owner() == CategoryKind.MoveTo) {
+                        if (item.Owner == CategoryKind.MoveTo) {
                             // Escape bytes follow their MoveTo segment and use the same 2-byte
                             // slots. ParseChunks maps them back to the kind and flag settings.
                             if (lineset.kind == AlignmentKind2.None) {
@@ -403,9 +403,9 @@ internal partial class ModelSerializer {
 
         switch (format.GetMode()) {
             case FillKind.Automatic: {
-                    if (host.Layout() != null && host.Layout().aqgk != null) {
+                    if (host.Layout() != null && host.Layout().Top != null) {
                         fill.hlw(PrintScaleKind.Solid);
-                        fill.hly(host.Layout().aqgk.aqgo.fqh(host.GetColumnInfo().rgl()));
+                        fill.hly(host.Layout().Top.Data.fqh(host.GetColumnInfo().rgl()));
                     }
                     break;
                 }
@@ -440,7 +440,7 @@ internal partial class ModelSerializer {
                         fill.hlw(PrintScaleKind.Texture);
                     }
                     if (picture.GetEncryptionHeader() != null) {
-                        fill.hmb(picture.GetEncryptionHeader().ansf());
+                        fill.hmb(picture.GetEncryptionHeader().SerializeRecord());
                     }
                     fill.hly(picture.GetSpinDiscount());
                     break;

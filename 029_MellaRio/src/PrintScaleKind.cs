@@ -22,5 +22,8 @@ internal enum PrintScaleKind : int
     Shade = 4,
     ShadeCenter = 5,
     ShadeShape = 6,
-    ShadeScale = 7
+    ShadeScale = 7,
+    // no fill type given (CellFormat2.Load: filled or not, automatic colour unless a fill colour is given); the one code
+    // above MS-ODRAW's 0-9
+    Automatic = Scale100
 }

@@ -2,16 +2,16 @@ using System.Collections;
 using System.Drawing;
 using CellsColor = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor;
 
-internal class RowCollection2 : CollectionBase
+internal class CellList : CollectionBase
 {
     private SheetModel _sheet;
 
-    internal RowCollection2(SheetModel sheet)
+    internal CellList(SheetModel sheet)
     {
         _sheet = sheet;
     }
 
-    internal WorkbookContext Styles()
+    internal SheetContext Styles()
     {
         return _sheet.GetContext();
     }
@@ -21,17 +21,17 @@ internal class RowCollection2 : CollectionBase
         return _sheet.GetBook();
     }
 
-    public Cell2 this[int index]
+    public SheetCell this[int index]
     {
         get
         {
-            return (Cell2)InnerList[index];
+            return (SheetCell)InnerList[index];
         }
     }
 
     public void RemoveItem(int index)
     {
-        Cell2 row = (Cell2)InnerList[index];
+        SheetCell row = (SheetCell)InnerList[index];
         InnerList.RemoveAt(index);
     }
 
@@ -40,9 +40,10 @@ internal class RowCollection2 : CollectionBase
         InnerList.RemoveRange(index, count);
     }
 
+#if MELLARIO_CELLLIST_B // session 29 MR219: B series-list members over the B series Cell2 (text, defaults, formula parsing); SheetCell has none of their members, and nothing built calls them
     public string ActiveText()
     {
-        foreach (Cell2 cell in this)
+        foreach (SheetCell cell in this)
         {
             if (!cell.IsPending())
             {
@@ -56,7 +57,7 @@ internal class RowCollection2 : CollectionBase
     public void ApplyText(string value)
     {
         string val = value.Trim();
-        foreach (Cell2 cell in this)
+        foreach (SheetCell cell in this)
         {
             if (cell.IsPending())
                 continue;
@@ -67,7 +68,7 @@ internal class RowCollection2 : CollectionBase
 
     public string PendingText()
     {
-        foreach (Cell2 cell in this)
+        foreach (SheetCell cell in this)
             if (cell.IsPending())
             {
                 return cell.GetText();
@@ -79,7 +80,7 @@ internal class RowCollection2 : CollectionBase
     public void ApplyPendingText(string value)
     {
         string val = value.Trim();
-        foreach (Cell2 cell in this)
+        foreach (SheetCell cell in this)
         {
             if (!cell.IsPending())
                 continue;
@@ -88,7 +89,7 @@ internal class RowCollection2 : CollectionBase
         }
     }
 
-    private void ApplyDefaults(Cell2 cell)
+    private void ApplyDefaults(SheetCell cell)
     {
         switch (_sheet.GetKind())
         {
@@ -144,7 +145,7 @@ internal class RowCollection2 : CollectionBase
         }
     }
 
-    private void PrepareCell(Cell2 cell)
+    private void PrepareCell(SheetCell cell)
     {
         ApplyDefaults(cell);
         if (cell.GetKind() == CellChar.Bubble3D)
@@ -153,11 +154,12 @@ internal class RowCollection2 : CollectionBase
         }
     }
 
-    private void AddCell(Cell2 cell)
+    private void AddCell(SheetCell cell)
     {
         PrepareCell(cell);
         InnerList.Add(cell);
     }
+#endif
 
     public void SwapItems(int i, int j)
     {
@@ -182,7 +184,7 @@ internal class RowCollection2 : CollectionBase
         InnerList.RemoveAt(oldIndex);
     }
 
-    internal void InsertCell(int index, Cell2 cell)
+    internal void InsertCell(int index, SheetCell cell)
     {
 
         if (index < Count)
@@ -191,11 +193,12 @@ internal class RowCollection2 : CollectionBase
             InnerList.Add(cell);
     }
 
-    internal void AppendCell(Cell2 cell)
+    internal void AppendCell(SheetCell cell)
     {
         InnerList.Add(cell);
     }
 
+#if MELLARIO_CELLLIST_B // session 29 MR219: as above
     internal void WriteRowValues(int index, string value)
     {
         if (index >= Count)
@@ -304,14 +307,14 @@ internal class RowCollection2 : CollectionBase
         formula = formula.Trim();
         CellBuilder builder = ReportFactory.Create(Formats(), Styles(), formula);
         int index = Count;
-        Cell2 cell;
+        SheetCell cell;
         switch (builder.GetState())
         {
             case BlockState.Values:
             case BlockState.Array:
             case BlockState.Value:
             case BlockState.Text:
-                cell = new Cell2(Formats(), this, Count);
+                cell = new SheetCell(Formats(), this, Count);
                 cell.SetFormula(formula);
                 cell.Assign(_sheet.GetKind());
                 AddCell(cell);
@@ -341,7 +344,7 @@ internal class RowCollection2 : CollectionBase
                         bool single = within ? reference.ColumnCount() == 1 : reference.RowCount() == 1;
                         if (single)
                         {
-                            cell = new Cell2(Formats(), this, Count);
+                            cell = new SheetCell(Formats(), this, Count);
                             cell.Assign(builder);
                             cell.Assign(_sheet.GetKind());
                             AddCell(cell);
@@ -386,7 +389,7 @@ internal class RowCollection2 : CollectionBase
                 string NameString = DateConverter.GetCellName(colStart, k);
                 string RightString = DateConverter.GetCellName(colEnd, k);
 
-                Cell2 cell = new Cell2(Formats(), this, Count);
+                SheetCell cell = new SheetCell(Formats(), this, Count);
                 cell.SetFormula(f + NameString + CellsColor.TemporaryColor + RightString);
                 cell.Assign(_sheet.GetKind());
                 if (Count < 65535)
@@ -402,7 +405,7 @@ internal class RowCollection2 : CollectionBase
                 string NameString = DateConverter.GetCellName(k, rowStart);
                 string RightString = DateConverter.GetCellName(k, rowEnd);
 
-                Cell2 cell = new Cell2(Formats(), this, Count);
+                SheetCell cell = new SheetCell(Formats(), this, Count);
                 cell.SetFormula(f + NameString + CellsColor.TemporaryColor + RightString);
                 cell.Assign(_sheet.GetKind());
                 if (Count < 65535)
@@ -413,16 +416,17 @@ internal class RowCollection2 : CollectionBase
         }
     }
 
-    internal void CopyRowsFrom(RowCollection2 source, CopyOptions options)
+    internal void CopyRowsFrom(CellList source, CopyOptions options)
     {
         for (int i = 0; i < source.InnerList.Count; i++)
         {
-            Cell2 item = (Cell2)source.InnerList[i];
-            Cell2 cell = new Cell2(Formats(), this, Count);
+            SheetCell item = (SheetCell)source.InnerList[i];
+            SheetCell cell = new SheetCell(Formats(), this, Count);
             cell.Set(item, options);
             InnerList.Add(cell);
         }
     }
+#endif
 
     public bool IsVisible()
     {
@@ -457,9 +461,9 @@ internal class RowCollection2 : CollectionBase
     internal int CountMatching(bool value)
     {
         int result = 0;
-        foreach (Cell2 item in this)
+        foreach (SheetCell item in this)
         {
-            if (item.GetShapeFormat().IsVisible() == value)
+            if (item.CellValue().GetVisible() == value)
             {
                 result++;
             }
@@ -467,9 +471,10 @@ internal class RowCollection2 : CollectionBase
         return result;
     }
 
+#if MELLARIO_CELLLIST_B // session 29 MR219: as above
     internal void RegisterListener(ShapeFormat format, RangeFormat rangeFormat)
     {
-        foreach (Cell2 item in this)
+        foreach (SheetCell item in this)
         {
             if (ReferenceEquals(item.GetShapeFormat(), format) && item.GetRangeFormat() == null)
             {
@@ -477,4 +482,5 @@ internal class RowCollection2 : CollectionBase
             }
         }
     }
+#endif
 }

@@ -63,7 +63,7 @@ internal class SheetCell {
             if (end < 0) {
                 end = 0;
             }
-            sheetRows.aiab(start, end);
+            sheetRows.MoveItem(start, end);
         } else {
             int start;
             int end;
@@ -72,7 +72,7 @@ internal class SheetCell {
             if (end >= sheetRows.Count) {
                 end = sheetRows.Count - 1;
             }
-            sheetRows.aiac(start, end);
+            sheetRows.MoveItemTo(start, end);
         }
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -137,11 +137,11 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal Workbook2 Workbook() {
-        return sheetRows.aiab();
+        return sheetRows.Formats();
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SheetContext Sheet() {
-        return sheetRows.aiaa();
+        return sheetRows.Styles();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public string TextValue() {
@@ -394,7 +394,7 @@ internal class SheetCell {
         SetAlignment(value);
     }
     internal void CopyFrom(SheetCell other, CopyOptions options) {
-        AssignCellValue(sheetRows.aiaf().poz[other.CellValue().FindOwnerIndex()]);
+        AssignCellValue(sheetRows.Owner().poz[other.CellValue().FindOwnerIndex()]);
         if (other.cellStyle != null) {
             this.cellStyle = new CellFormat12(this);
             cellStyle.mwm(other.cellStyle);
@@ -435,7 +435,7 @@ internal class SheetCell {
             comments = null;
         } else {
             if (comments == null) {
-                this.comments = new AttributeSet(this, SheetRows().aiaf());
+                this.comments = new AttributeSet(this, SheetRows().Owner());
             }
             comments.abku(other.comments);
         }
@@ -450,7 +450,7 @@ internal class SheetCell {
         inherited = other.inherited;
         cachedFont = other.cachedFont;
         if (other.shapeProperties != null) {
-            this.shapeProperties = new StyleFormat(cellValue.GetOwner().kov(), this, ConnectorKind.Cell);
+            this.shapeProperties = new StyleFormat(cellValue.GetOwner().GetOwner(), this, ConnectorKind.Cell);
             shapeProperties.CopyAll(other.shapeProperties);
         }
         locked = other.locked;
@@ -459,7 +459,7 @@ internal class SheetCell {
     [System.Runtime.CompilerServices.SpecialName]
     public AttributeSet Comments() {
         if (comments == null) {
-            this.comments = new AttributeSet(this, SheetRows().aiaf());
+            this.comments = new AttributeSet(this, SheetRows().Owner());
         }
         return comments;
     }
@@ -476,14 +476,14 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void ParseFormula(TokenKind3 kind) {
-        Worksheet2 sheet;
+        SheetModel sheet;
         ChartFormat current;
         bool single;
         bool visible;
         if (cellValue.GetShapeType() == kind) {
             return;
         }
-        sheet = sheetRows.aiaf();
+        sheet = sheetRows.Owner();
         if (sheetRows.Count == 1) {
             sheet.pqn(kind);
             return;
@@ -502,22 +502,22 @@ internal class SheetCell {
         if (SegmentCollection2.IsLinkKind(kind) && SegmentCollection2.IsLinkKind(cellValue.GetShapeType())) {
             switch (kind) {
                 case TokenKind3.LinkPlain:
-                    Font().aojl(false);
+                    Font().Visible = false;
                     SetErrorKind(AlignmentKind5.Automatic);
                     return;
                 case TokenKind3.LinkOpen:
-                    Font().aojl(true);
+                    Font().Visible = true;
                     SetWrapped(true);
                     SetErrorKind(AlignmentKind5.None);
                     return;
                 case TokenKind3.LinkOpenHigh:
-                    Font().aojl(true);
+                    Font().Visible = true;
                     SetWrapped(true);
                     SetErrorKind(AlignmentKind5.Automatic);
                     return;
                 case TokenKind3.LinkClosed:
                 case TokenKind3.LinkClosedHigh:
-                    Font().aojl(true);
+                    Font().Visible = true;
                     SetWrapped(false);
                     SetErrorKind(AlignmentKind5.Automatic);
                     return;
@@ -603,7 +603,7 @@ internal class SheetCell {
                 throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
             visible = true;
-            if (!sheet.poz.kow()) {
+            if (!sheet.poz.AnyMatch()) {
                 if (single) {
                     cellValue.SetShapeType(kind);
                     CellValue().SetVisible(true);
@@ -611,15 +611,15 @@ internal class SheetCell {
                 }
                 cellValue.FindOwnerIndex();
                 cellValue = new ChartFormat(sheet.poz, kind, true);
-                sheet.poz.kow(cellValue);
+                sheet.poz.AddItem(cellValue);
                 return;
             }
-            if (!SegmentCollection2.IsInRange(sheet.poz.kov(true).GetShapeType(), kind)) {
+            if (!SegmentCollection2.IsInRange(sheet.poz.FindItem(true).GetShapeType(), kind)) {
                 throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
         }
         if (single) {
-            sheet.poz.kov(cellValue);
+            sheet.poz.RemoveItem(cellValue);
         }
         foreach (ChartFormat item in sheet.poz) {
             if (item.GetVisible() != visible) {
@@ -636,10 +636,10 @@ internal class SheetCell {
             }
         }
         cellValue = new ChartFormat(sheet.poz, kind, visible);
-        sheet.poz.kow(cellValue);
+        sheet.poz.AddItem(cellValue);
     }
     internal void SetFirstCell(TokenKind3 kind) {
-        cellValue = sheetRows.aiaf().poz[0];
+        cellValue = sheetRows.Owner().poz[0];
     }
     internal TokenKind3 CurrentToken() {
         return cellValue.GetShapeType();
@@ -662,7 +662,7 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasDefinedFormula() {
-        if (!sheetRows.aiaf().IsHidden()) {
+        if (!sheetRows.Owner().IsHidden()) {
             return true;
         }
         if (formula != null) {
@@ -746,7 +746,7 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void SetHasText(bool value) {
-        Worksheet2 sheet;
+        SheetModel sheet;
         ChartFormat existing, created;
         if (cellValue.GetVisible() == value) {
             return;
@@ -754,20 +754,20 @@ internal class SheetCell {
         if (SegmentCollection2.IsNumericCode(cellValue.GetShapeType())) {
             throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
         }
-        if (!cellValue.GetVisible() && sheetRows.aiad(false) <= 1) {
+        if (!cellValue.GetVisible() && sheetRows.CountMatching(false) <= 1) {
             throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
         }
-        sheet = sheetRows.aiaf();
+        sheet = sheetRows.Owner();
         if (cellValue.CountMatchingItems() == 1) {
-            sheet.poz.kov(cellValue);
+            sheet.poz.RemoveItem(cellValue);
         }
-        existing = sheet.poz.kov(value);
+        existing = sheet.poz.FindItem(value);
         if (existing == null) {
             created = new ChartFormat(sheet.poz);
             created.CopyFrom(cellValue);
             created.SetVisible(value);
             cellValue = created;
-            sheet.poz.kow(created);
+            sheet.poz.AddItem(created);
             if (!value) {
                 return;
             }
@@ -804,7 +804,7 @@ internal class SheetCell {
         created.CopyFrom(cellValue);
         created.SetVisible(value);
         cellValue = created;
-        sheet.poz.kow(created);
+        sheet.poz.AddItem(created);
     }
     [System.Runtime.CompilerServices.SpecialName]
     public CellSource PrimaryStyle() {
@@ -1060,7 +1060,7 @@ internal class SheetCell {
     [System.Runtime.CompilerServices.SpecialName]
     internal StyleFormat ShapeProperties() {
         if (shapeProperties == null) {
-            shapeProperties = new StyleFormat(cellValue.GetOwner().kov(), this, ConnectorKind.Row);
+            shapeProperties = new StyleFormat(cellValue.GetOwner().GetOwner(), this, ConnectorKind.Row);
         }
         return shapeProperties;
     }
@@ -1076,14 +1076,14 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public CellEntry5 CurrentItem() {
-        ItemList items = SheetRows().aiaf().psd().yru();
+        ItemList items = SheetRows().Owner().psd().yru();
         return items[FindIndex()];
     }
     internal CellEntry5 CurrentItemOrNull() {
-        if (SheetRows().aiaf().psd().yrw() == null) {
+        if (SheetRows().Owner().psd().yrw() == null) {
             return null;
         }
-        return SheetRows().aiaf().psd().yru().pjd(FindIndex());
+        return SheetRows().Owner().psd().yru().pjd(FindIndex());
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsFiltered() {
@@ -1098,7 +1098,7 @@ internal class SheetCell {
     [System.Runtime.CompilerServices.SpecialName]
     public StyleFormat EventBinding() {
         if (eventBinding == null) {
-            eventBinding = new StyleFormat(sheetRows.aiaf(), this, ConnectorKind.Column);
+            eventBinding = new StyleFormat(sheetRows.Owner(), this, ConnectorKind.Column);
         }
         return eventBinding;
     }

@@ -323,7 +323,7 @@ internal class SheetShape
             return;
         if (this.name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
         {
-            this.drawing.rfc()[0] = (object)this.ChildShapes();
+            this.drawing.fge()[0] = (object)this.ChildShapes();
             this.drawing.rfr();
         }
 
@@ -526,9 +526,9 @@ internal class SheetShape
         ushort xid = BitConverter.ToUInt16(data, 0);
         if (xid > (ushort)4)
             --xid;
-        if ((int)xid >= this.drawing.rfc().Count)
+        if ((int)xid >= this.drawing.fge().Count)
             xid = (ushort)0;
-        this.ChildShapes().CopyFrom((FontFormat)this.drawing.rfc()[(int)xid]);
+        this.ChildShapes().CopyFrom((FontFormat)this.drawing.fge()[(int)xid]);
 
         ushort formatIndex = BitConverter.ToUInt16(data, 2);
         for (int i = 0; i < this.drawing.rfd().Count; i++)

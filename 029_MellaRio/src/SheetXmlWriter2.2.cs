@@ -201,7 +201,7 @@ internal partial class SheetXmlWriter2
     private void WriteArrayItems(XmlTextWriter writer)
     {
         IRecordProperties formula = null;
-        foreach (SheetCell current in this.workbook.Cells())
+        foreach (SheetCell current in this.chart.Cells())
         {
             if (!current.HasText())
             {
@@ -223,7 +223,7 @@ internal partial class SheetXmlWriter2
         if (formula != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 18));
-            bool flag = SheetValueHelpers.ContainsMatch(formula, this.workbook.Workbook());
+            bool flag = SheetValueHelpers.ContainsMatch(formula, this.chart.Workbook());
             this.WriteCell(writer, formula, true, flag);
             writer.WriteEndElement();
         }

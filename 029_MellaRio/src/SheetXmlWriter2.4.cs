@@ -87,7 +87,7 @@ internal partial class SheetXmlWriter2 {
 			}
 			writer.WriteEndElement();
 			this.WriteRowElements(writer, comment.pns());
-			if (!AreEquivalentValues(workbook.Filter().pmr(), comment.able()) || comment.abkw() != 0) {
+			if (!AreEquivalentValues(chart.Filter().pmr(), comment.able()) || comment.abkw() != 0) {
 				FontFormat font = comment.pmr();
 				if (comment.abkw() != 0) {
 					font = comment.__n19581e27de7ced00ff1ce50b();

@@ -81,7 +81,7 @@ internal partial class SheetXmlWriter2
         if (cell.Shape() != null)
             WriteNode(writer, cell.Shape(), false);
 
-        if ((cell.LineBorderValue() != null && cell.LineBorder().Visible) || CellTokenMapper.IsLegacyLayout(workbook.Layout()))
+        if ((cell.LineBorderValue() != null && cell.LineBorder().Visible) || CellTokenMapper.IsLegacyLayout(chart.Layout()))
         {
             writer.WriteStartElement("c11");
             WriteRows(writer, cell.RowList());
@@ -126,13 +126,13 @@ internal partial class SheetXmlWriter2
         WriteAttributeElement(writer, "f", f);
 
         d = CellTokenMapper.ToDisplayName(cell.LineStyleValue());
-        if (CellTokenMapper.IsLegacyLayout(workbook.Layout()) && cell.Kind() == 0 && workbook.Items.Count > 0 && !workbook.Items[0].IsDefault())
+        if (CellTokenMapper.IsLegacyLayout(chart.Layout()) && cell.Kind() == 0 && chart.Items.Count > 0 && !chart.Items[0].IsDefault())
             d = "dg";
 
         WriteAttributeElement(writer, "ddd", d);
         WriteRowCells(writer, cell.ConditionListValue());
 
-        if (AreEquivalentValues(workbook.Filter().DefaultFont(), cell.TextFormat().PrimaryFont()) && cell.TextFormat().FontIndex() == 0)
+        if (AreEquivalentValues(chart.Filter().DefaultFont(), cell.TextFormat().PrimaryFont()) && cell.TextFormat().FontIndex() == 0)
             return;
 
         v = cell.TextFormat().PrimaryFont();
@@ -148,7 +148,7 @@ internal partial class SheetXmlWriter2
     /// <param name="writer">The writer.</param>
     private void WriteWorkbookInfo(XmlTextWriter writer)
     {
-        CellProperties sg = workbook.DefaultCell();
+        CellProperties sg = chart.DefaultCell();
 
         writer.WriteStartElement("q");
         WriteAttributeElement(writer, "q", CellTokenMapper.ToInvariantString(sg.GetHashCode()));
@@ -159,7 +159,7 @@ internal partial class SheetXmlWriter2
 
         WriteCellDetails(writer, sg);
 
-        CellProperties dk = workbook.BottomBorder();
+        CellProperties dk = chart.BottomBorder();
         WriteAttributeElement(writer, "share", CellTokenMapper.ToInvariantString(dk.GetHashCode()));
 
         if (dk.ValueKind() == ValueKind5.Percent)

@@ -72,7 +72,7 @@ internal partial class SheetXmlWriter2
             this.WriteStyleDetails(writer, shape);
         }
         this.WriteStyleElement(writer, shape.GetSubscription());
-        if (!AreEquivalentValues(workbook.Filter().ResolveContent(), shape.ResolveContent()))
+        if (!AreEquivalentValues(chart.Filter().ResolveContent(), shape.ResolveContent()))
         {
             this.WriteElementNode(writer, shape.BuildContent(), false, shape.Rotation(), (AttributeSet)null);
         }
@@ -116,11 +116,11 @@ internal partial class SheetXmlWriter2
 
     private void WriteWorksheetView(XmlTextWriter writer)
     {
-        if (!workbook.psj())
+        if (!chart.psj())
         {
             return;
         }
-        Canvas2 canvas = workbook.psd();
+        Canvas2 canvas = chart.psd();
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 17));
         string value = CellTokenMapper.aknf(canvas.yrr());
         if (canvas.yrr() == BorderStyleKind.Custom && canvas.yri.Length > 16)
@@ -165,7 +165,7 @@ internal partial class SheetXmlWriter2
             }
         }
         this.WriteStyleElement(writer, canvas.GetSubscription());
-        if (!AreEquivalentValues(workbook.Filter().ResolveContent(), canvas.ResolveContent()))
+        if (!AreEquivalentValues(chart.Filter().ResolveContent(), canvas.ResolveContent()))
         {
             this.WriteElementNode(writer, canvas.BuildContent(), false, 0, (AttributeSet)null);
         }
@@ -174,7 +174,7 @@ internal partial class SheetXmlWriter2
 
     private void WriteProtectionRecord(XmlTextWriter writer)
     {
-        Cursor2 pivots = workbook.Pivots();
+        Cursor2 pivots = chart.Pivots();
         if (pivots != null)
         {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 12));
@@ -198,7 +198,7 @@ internal partial class SheetXmlWriter2
             {
                 this.WriteStyleElement(writer, pivots.GetConnectors());
             }
-            if (!AreEquivalentValues(workbook.Filter().ResolveContent(), pivots.FindLayer()))
+            if (!AreEquivalentValues(chart.Filter().ResolveContent(), pivots.FindLayer()))
             {
                 this.WriteElementNode(writer, pivots.GetLayer(), false, 0, (AttributeSet)null);
             }
@@ -212,19 +212,19 @@ internal partial class SheetXmlWriter2
         string value2;
         if (format.GetVisible())
         {
-            value = CellTokenMapper.ToInvariantString(workbook.RightBorder().GetHashCode());
-            value2 = CellTokenMapper.ToInvariantString(workbook.LeftBorder().GetHashCode());
+            value = CellTokenMapper.ToInvariantString(chart.RightBorder().GetHashCode());
+            value2 = CellTokenMapper.ToInvariantString(chart.LeftBorder().GetHashCode());
         }
         else
         {
-            value = CellTokenMapper.ToInvariantString(workbook.TopBorder().GetHashCode());
-            value2 = CellTokenMapper.ToInvariantString(workbook.BottomBorder().GetHashCode());
+            value = CellTokenMapper.ToInvariantString(chart.TopBorder().GetHashCode());
+            value2 = CellTokenMapper.ToInvariantString(chart.BottomBorder().GetHashCode());
         }
         WriteAttributeElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 1), value);
         WriteAttributeElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 1), value2);
         if (SegmentCollection2.IsFixedKind(format.GetShapeType()))
         {
-            string value3 = CellTokenMapper.ToInvariantString(workbook.psb().GetHashCode());
+            string value3 = CellTokenMapper.ToInvariantString(chart.psb().GetHashCode());
             WriteAttributeElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 1), value3);
         }
     }

@@ -12,7 +12,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", key);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), value);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -43,7 +43,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", key);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), value);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -92,7 +92,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", key);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), value);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -127,7 +127,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", key);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), value);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -167,9 +167,9 @@ internal partial class SheetXmlWriter2
             writer.WriteEndElement();
         }
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
-        if (format.GetShapeType() == TokenKind3.Kind43 && workbook.ZoomPercent() != 150)
+        if (format.GetShapeType() == TokenKind3.Kind43 && chart.ZoomPercent() != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(workbook.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
         }
         WriteColorElements2(writer, format);
         writer.WriteEndElement();
@@ -196,7 +196,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", key);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), value);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -214,9 +214,9 @@ internal partial class SheetXmlWriter2
         {
             WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(format.GetSpacing()));
         }
-        if (isNumeric && workbook.ZoomPercent() != 150)
+        if (isNumeric && chart.ZoomPercent() != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(workbook.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
         }
         if (isNumeric)
         {

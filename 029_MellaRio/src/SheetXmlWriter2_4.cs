@@ -7,24 +7,24 @@ internal partial class SheetXmlWriter2
     {
         int stringKey = 12;
         writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-        if (workbook.prv().__nd4735e3a265e16eee03f5971())
+        if (chart.prv().__nd4735e3a265e16eee03f5971())
         {
-            workbook.pqn(false, false);
-            workbook.prv().SetPrimary(false);
-            workbook.prv().SetSecondary(false);
-            workbook.prv().SetQueuedFlag(false);
-            workbook.prv().SetUpdated(false);
-            workbook.prv().IsFrozen(false);
+            chart.pqn(false, false);
+            chart.prv().SetPrimary(false);
+            chart.prv().SetSecondary(false);
+            chart.prv().SetQueuedFlag(false);
+            chart.prv().SetUpdated(false);
+            chart.prv().IsFrozen(false);
         }
 
-        bool queued = (workbook.Flags() & 24) != 24
-            && workbook.prv().IsPrimary()
-            && workbook.prv().IsSecondary()
-            && workbook.prv().IsQueuedFlag();
-        WriteAnchor(writer, (LayerState)workbook.prv(), RecordTableEnumerator.b("", stringKey), false, queued, workbook.prv().IsFrozen());
+        bool queued = (chart.Flags() & 24) != 24
+            && chart.prv().IsPrimary()
+            && chart.prv().IsSecondary()
+            && chart.prv().IsQueuedFlag();
+        WriteAnchor(writer, (LayerState)chart.prv(), RecordTableEnumerator.b("", stringKey), false, queued, chart.prv().IsFrozen());
 
         CellFormatApplier applier = new CellFormatApplier();
-        ContentList formats = workbook.Styles;
+        ContentList formats = chart.Styles;
         for (int index = 0; index < formats.Count; index++)
         {
             ChartFormat format = formats[index];
@@ -81,26 +81,26 @@ internal partial class SheetXmlWriter2
         {
             if (applier.IsItalic)
             {
-                WriteCellRecord(writer, workbook.TopBorder(), workbook.BottomBorder(), applier.IsMerged, applier.IsWrapped, true);
-                WriteCellRecord(writer, workbook.BottomBorder(), workbook.TopBorder(), applier.IsMerged, applier.IsWrapped, true);
+                WriteCellRecord(writer, chart.TopBorder(), chart.BottomBorder(), applier.IsMerged, applier.IsWrapped, true);
+                WriteCellRecord(writer, chart.BottomBorder(), chart.TopBorder(), applier.IsMerged, applier.IsWrapped, true);
             }
             else if (applier.IsLocked)
             {
-                WriteCellPair(writer, workbook.TopBorder(), workbook.BottomBorder(), applier.IsMerged, applier.IsWrapped);
-                WriteCellRecord(writer, workbook.BottomBorder(), workbook.TopBorder(), applier.IsMerged, applier.IsWrapped, false);
+                WriteCellPair(writer, chart.TopBorder(), chart.BottomBorder(), applier.IsMerged, applier.IsWrapped);
+                WriteCellRecord(writer, chart.BottomBorder(), chart.TopBorder(), applier.IsMerged, applier.IsWrapped, false);
             }
 
             if (applier.IsHidden)
             {
                 if (applier.IsUnderlined)
                 {
-                    WriteCellRecord(writer, workbook.RightBorder(), workbook.LeftBorder(), applier.IsStrikethrough, applier.IsShrunk, true);
-                    WriteCellRecord(writer, workbook.LeftBorder(), workbook.RightBorder(), applier.IsStrikethrough, applier.IsShrunk, true);
+                    WriteCellRecord(writer, chart.RightBorder(), chart.LeftBorder(), applier.IsStrikethrough, applier.IsShrunk, true);
+                    WriteCellRecord(writer, chart.LeftBorder(), chart.RightBorder(), applier.IsStrikethrough, applier.IsShrunk, true);
                 }
                 else
                 {
-                    WriteCellPair(writer, workbook.RightBorder(), workbook.LeftBorder(), applier.IsStrikethrough, applier.IsShrunk);
-                    WriteCellRecord(writer, workbook.LeftBorder(), workbook.RightBorder(), applier.IsStrikethrough, applier.IsShrunk, false);
+                    WriteCellPair(writer, chart.RightBorder(), chart.LeftBorder(), applier.IsStrikethrough, applier.IsShrunk);
+                    WriteCellRecord(writer, chart.LeftBorder(), chart.RightBorder(), applier.IsStrikethrough, applier.IsShrunk, false);
                 }
             }
 
@@ -110,11 +110,11 @@ internal partial class SheetXmlWriter2
             }
         }
 
-        if (workbook.pso())
+        if (chart.pso())
         {
             WriteProtectionRecord(writer);
         }
-        WriteField(writer, workbook.prv().GetSubscription());
+        WriteField(writer, chart.prv().GetSubscription());
         writer.WriteEndElement();
     }
 
@@ -122,7 +122,7 @@ internal partial class SheetXmlWriter2
     {
         int stringKey = 7;
         writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -165,7 +165,7 @@ internal partial class SheetXmlWriter2
     {
         int stringKey = 10;
         writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -209,7 +209,7 @@ internal partial class SheetXmlWriter2
             WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), RecordTableEnumerator.b("", stringKey));
         }
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -234,7 +234,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", stringKey);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), stateText);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -259,7 +259,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", stringKey);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), stateText);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -293,7 +293,7 @@ internal partial class SheetXmlWriter2
             : RecordTableEnumerator.b("", stringKey);
         WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), stateText);
 
-        CellList cells = workbook.Cells();
+        CellList cells = chart.Cells();
         for (int index = 0; index < cells.Count; index++)
         {
             SheetCell cell = cells[index];
@@ -310,9 +310,9 @@ internal partial class SheetXmlWriter2
             writer.WriteEndElement();
         }
 
-        if (isNumeric && workbook.ZoomPercent() != 150)
+        if (isNumeric && chart.ZoomPercent() != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), CellTokenMapper.ToInvariantString(workbook.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
         }
 
         WriteColorElements2(writer, format);

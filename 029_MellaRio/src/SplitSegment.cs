@@ -83,13 +83,13 @@ class SplitSegment
             {
                 font--;
             }
-            if (font < workbook.acym().rfc().Count)
+            if (font < workbook.acym().fge().Count)
             {
-                segment.Owner = (FontFormat)workbook.acym().rfc()[font];
+                segment.Owner = (FontFormat)workbook.acym().fge()[font];
             }
             else
             {
-                segment.Owner = (FontFormat)workbook.acym().rfc()[0];
+                segment.Owner = (FontFormat)workbook.acym().fge()[0];
             }
         }
         segments.Add(segment);

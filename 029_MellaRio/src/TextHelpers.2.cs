@@ -84,7 +84,7 @@ internal class TextHelpers
 
     internal static int[] GetCellFontMetrics(Workbook2 workbook)
     {
-        FontFormat font = (FontFormat)workbook.rfc()[0];
+        FontFormat font = (FontFormat)workbook.fge()[0];
         if (font.FontSizePoints() == 0)
         {
             throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", 17));

@@ -50,7 +50,7 @@ internal class WorkbookEncryption
 		ChannelKind result = (ChannelKind)24;
 		if (header.GetRecord() != null)
 		{
-			result = MapEncryptionType(header.GetRecord().aavr);
+			result = MapEncryptionType(header.GetRecord().Marker);
 		}
 		if (result == (ChannelKind)24)
 		{

@@ -8,7 +8,7 @@ using Spire.License;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class Worksheet2
+internal partial class SheetModel
 {
     internal DocumentProperties2 owner;
     internal ArrayList pendingItems;
@@ -64,7 +64,7 @@ internal partial class Worksheet2
     private double scale = 1d;
     private double scaleFactor = 1d;
 
-    internal Worksheet2(SheetContext context, TokenKind3 kind)
+    internal SheetModel(SheetContext context, TokenKind3 kind)
     {
         workbook = context.Workbook;
         document = context;
@@ -85,7 +85,7 @@ internal partial class Worksheet2
         InitializeLayout();
     }
 
-    internal Worksheet2(SheetContext context)
+    internal SheetModel(SheetContext context)
     {
         workbook = context.Workbook;
         document = context;
@@ -101,7 +101,7 @@ internal partial class Worksheet2
         styles = new ContentList(this);
     }
 
-    internal Worksheet2(SheetContext context, SheetContext2 sheet)
+    internal SheetModel(SheetContext context, SheetContext2 sheet)
     {
         workbook = context.Workbook;
         document = context;

@@ -169,6 +169,7 @@ internal partial class FormulaCodec
 		return stringBuilder.ToString();
 	}
 
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
 	internal void WriteFormulaValue(Cell3 cell, string formula, byte kind, bool keepName)
 	{
 		int start = 1;
@@ -194,6 +195,7 @@ internal partial class FormulaCodec
 			throw new RecordException(ErrorCode.InvalidFormula, string.Concat(RecordTableEnumerator.b("", 15), cell.Address, RecordTableEnumerator.b("", 15), ex.Message, RecordTableEnumerator.b("", 15), cell.GetText(), RecordTableEnumerator.b("", 15)));
 		}
 	}
+#endif
 
 	internal byte[] CompileCellFormula(Cell3 cell, string formula, byte kind)
 	{
@@ -212,6 +214,7 @@ internal partial class FormulaCodec
 		throw new RecordException(ErrorCode.InvalidFormula, RecordTableEnumerator.b("", 8) + cell.GetText() + RecordTableEnumerator.b("", 8));
 	}
 
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
 	internal void SetArrayFormula(Cell3 cell, string formula, int rowCount, int columnCount)
 	{
 		if (formula[0] != '=')
@@ -232,6 +235,7 @@ internal partial class FormulaCodec
 		entry.Content = content;
 		cell.AssignPayload(entry);
 	}
+#endif
 
 	internal FormulaNode2 ParseFormula(string formula)
 	{
@@ -243,6 +247,7 @@ internal partial class FormulaCodec
 		return parser.ParseFormula(formula, start);
 	}
 
+#if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)
 	internal void SetSharedFormula(Cell3 cell, string formula, int rowCount, int columnCount)
 	{
 		if (formula[0] != '=')
@@ -270,6 +275,7 @@ internal partial class FormulaCodec
 			throw new RecordException(ErrorCode.InvalidFormula, string.Concat(RecordTableEnumerator.b("", 14), cell.Address, RecordTableEnumerator.b("", 14), ex.Message, RecordTableEnumerator.b("", 14), formula, RecordTableEnumerator.b("", 14)));
 		}
 	}
+#endif
 
 	internal FormulaNode2 ParseReferenceFormula(NameRecord nameRecord, Cell3 cell)
 	{

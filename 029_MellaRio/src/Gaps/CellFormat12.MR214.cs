@@ -42,15 +42,15 @@ internal class CellFormat12
     {
         if (owner is SheetCell)
         {
-            return ((SheetCell)owner).SheetRows().GetWorksheet();
+            return ((SheetCell)owner).SheetRows().Owner();
         }
         if (owner is ChartFormat)
         {
-            return ((ChartFormat)owner).GetOwner().GetWorksheet();
+            return ((ChartFormat)owner).GetOwner().GetOwner();
         }
         if (owner is SeriesPoint)
         {
-            return ((SeriesPoint)owner).ysx().SheetRows().GetWorksheet();
+            return ((SeriesPoint)owner).ysx().SheetRows().Owner();
         }
         return null;
     }

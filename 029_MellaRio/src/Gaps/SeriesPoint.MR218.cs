@@ -102,7 +102,7 @@ internal class SeriesPoint
     {
         if (binding == null)
         {
-            binding = new StyleFormat(cell.SheetRows().aiaf(), this, ConnectorKind.Region);
+            binding = new StyleFormat(cell.SheetRows().Owner(), this, ConnectorKind.Region);
         }
         return binding;
     }
