@@ -7,8 +7,9 @@ using System.Xml;
 using WelriTec;
 using WelriTec.Documents.Markup;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
+#if WELRITEC_TEXTBOXPARSER_38_REPEATS // ImportCustomXmlParts, ReadCustomXmlPart, ReadPartContent, ReadSchemas: the custom XML part importer (item, itemProps, schema list), called only from TextBoxParser.37 (out); it is the twin of ReplaceBookmarkContent, which DocxReader.16 ReadCustomParts calls and nothing built declares, and stays out until its package calls (ahay/ahax/ahau/ahar/fbr) are joined (WT259 S29)
 	private void ImportCustomXmlParts(OpcPackage package, string path)
 	{
 		path = path.Replace("\a", string.Empty);
@@ -164,8 +165,9 @@ internal partial class TextBoxParser : IDisposable
 			}
 		}
 	}
+#endif
 
-	private void ReadCustomProperties(XmlReader A_0)
+	private void ReadDocumentProperties(XmlReader A_0)
 	{
 		if (A_0 == null)
 		{
@@ -198,7 +200,7 @@ internal partial class TextBoxParser : IDisposable
 			}
 			SkipWhitespace(A_0);
 		}
-		ExitNamespace();
+		PopNamespace();
 	}
 
 	private void ReadCustomProperty(XmlReader A_0, CustomDocumentProperties A_1)
@@ -247,7 +249,7 @@ internal partial class TextBoxParser : IDisposable
 				{
 					documentProperty = new DocumentProperty(text, DecodeXmlName(A_0.Value));
 				}
-				if (!this.document.CustomDocumentProperties.avd(documentProperty.Name))
+				if (!this.document.CustomDocumentProperties.Contains(documentProperty.Name))
 				{
 					this.document.CustomDocumentProperties.CustomHash.Add(documentProperty.Name, documentProperty);
 				}
@@ -301,7 +303,7 @@ internal partial class TextBoxParser : IDisposable
 		switch (value)
 		{
 		case 0:
-			result = ReadFlagAttribute(A_0);
+			result = ParseBoolValue(A_0);
 			break;
 		case 1:
 		case 2:

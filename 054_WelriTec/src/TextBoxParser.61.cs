@@ -80,7 +80,7 @@ internal partial class DocxReader : System.IDisposable {
 			var reader = DocumentIoHelpers.CreateXmlReader(relationshipPart.fbr());
 
 			var dictionary = new System.Collections.Generic.Dictionary<string, System.Collections.DictionaryEntry>();
-			this.ReadCustomXmlMappings(reader, dictionary);
+			this.ReadCustomProperties(reader, dictionary);
 			this.NestedEntries.Add(name, dictionary);
 			return this.NestedEntries[name];
 		}
