@@ -897,7 +897,7 @@ internal partial class CellRange6
         this.SheetData().Document().Reset();
         if (source.m_sheet.Document().Workbook().Count != 0)
         {
-            m_sheet.Document().Workbook().CopyRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook().MoveRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
         }
 
         RangeBounds from = source.range;
@@ -1651,7 +1651,7 @@ internal partial class CellRange6
         CopyMergedCells(source, false);
         if (source.m_sheet.Document().Workbook().Count != 0)
         {
-            m_sheet.Document().Workbook().CopyRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook().MoveRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
         }
         if (source.m_sheet.Document().Sorting().Count != 0)
         {

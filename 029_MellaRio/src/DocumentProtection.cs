@@ -41,7 +41,7 @@ internal class DocumentProtection
   {
     CodePageKind result = CodePageKind.None;
     if (picture.Body() != null)
-      result = DocumentProtection.KindFromByte(picture.Body().aatc);
+      result = DocumentProtection.KindFromByte(picture.Body().fillMark);
     if (result != CodePageKind.None)
       return result;
     byte[] checksum = picture.Checksum();

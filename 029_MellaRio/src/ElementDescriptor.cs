@@ -42,7 +42,7 @@ internal class ElementDescriptor
 		ElementDescriptor result = new ElementDescriptor();
 		result.Kind = A_0.GetKind();
 		result.Border = A_0.GetBorder();
-		if (A_0.GetIndex() != -1 || A_0.GetSource() != null) {
+		if (A_0.GetIndex() != -1 || A_0.ResolveContent() != null) {
 			result.Content = A_0.BuildContent();
 		}
 		result.Text = A_0.GetText();

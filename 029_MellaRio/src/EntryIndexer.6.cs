@@ -196,7 +196,7 @@ internal partial class EntryIndexer : IDisposable
         {
             return;
         }
-        if (!line.HasLine())
+        if (!line.IsVisible())
         {
             writer.SetFillType(TextAlign.None);
             return;
@@ -226,7 +226,7 @@ internal partial class EntryIndexer : IDisposable
             return;
         }
 
-        if (line.HasWidth())
+        if (line.IsWidthSet())
         {
             writer.LineEndsView().Offset(line.GetWidth() * Sheet.GetDisplay().GetDpi() / 72d);
         }

@@ -42,7 +42,7 @@ internal class NodeList
 
     /// <summary>
     /// Expected number of items, from the cell's formula object. Records whose frj is false are not
-    /// counted when prc() is true, and one more is added for array or shared formula tokens.
+    /// counted when prc() is true, and one more is added when the series' type is apcx or apdb (the B twin's chart types).
     /// Returns 0 when the cell has no formula object.
     /// </summary>
     public int CountMatches()
@@ -69,7 +69,7 @@ internal class NodeList
                     i++;
                 }
             }
-            bool flag4 = this.cell.ValueToken() == TokenKind3.ArrayFormula || this.cell.ValueToken() == TokenKind3.SharedFormula;
+            bool flag4 = this.cell.ValueToken() == TokenKind3.apcx || this.cell.ValueToken() == TokenKind3.apdb;
             if (flag4)
             {
                 num++;
@@ -91,7 +91,7 @@ internal class NodeList
             bool flag2 = flag && this.cell.EventBindingOrNull() != null;
             if (flag2)
             {
-                region.ytw().dzy(this.cell.EventBinding());
+                region.ytw().CopyFrom(this.cell.EventBinding());
             }
             return region;
         }

@@ -168,7 +168,7 @@ internal class LayoutWriter
 		}
 		if (FirstRowText == RecordTableEnumerator.b("DKB", num) && TopEdgeText != null)
 		{
-			attributes.__n4e07408562bedb8b60ce05c1((int)(CellTokenMapper.ParseDouble(TopEdgeText) * 4000.0 + 0.5));
+			attributes.SetOffsetX((int)(CellTokenMapper.ParseDouble(TopEdgeText) * 4000.0 + 0.5));
 			attributes.SetPrimary(false);
 			attributes.SetLockedFlag(true);
 		}

@@ -82,7 +82,7 @@ internal partial class SheetXmlWriter2
                         }
                         this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), @is);
                     }
-                    this.WriteField(writer, s.Label());
+                    this.WriteField(writer, s.ytw());
                     if ((flag2 || flag5 || flag6) && s.ResolvedCellFormat() != null)
                     {
                         this.WriteProperty(writer, s.CellFormat(), s.yta(), s);

@@ -4,15 +4,15 @@ internal partial class SheetXmlWriter2 {
 	private void WriteMarginElement(System.Xml.XmlTextWriter writer, AttributeSet attrs, int mode) {
 		writer.WriteStartElement("");
 		writer.WriteStartElement("");
-		if (attrs.pnt()) {
-			if (!attrs.pnu()) {
-				attrs.pmk().pqn(false, false);
+		if (attrs.IsDirty()) {
+			if (!attrs.IsReady()) {
+				attrs.GetContext().pqn(false, false);
 			}
-			attrs.__n19581e27de7ced00ff1ce50b(attrs.__n2c624232cdd221771294dfbb() - attrs.pnv());
-			attrs.poc(attrs.pmt() - attrs.pnw());
+			attrs.SetCachedIndex(attrs.GetOffsetX() - attrs.GetLeft());
+			attrs.SetCachedOffset(attrs.GetOffsetY() - attrs.GetTop());
 		}
-		WriteAttributeElement(writer, "", CellTokenMapper.ToInvariantString(attrs.poa() / 4000d));
-		WriteAttributeElement(writer, "", CellTokenMapper.ToInvariantString(attrs.pob() / 4000d));
+		WriteAttributeElement(writer, "", CellTokenMapper.ToInvariantString(attrs.GetCachedIndex() / 4000d));
+		WriteAttributeElement(writer, "", CellTokenMapper.ToInvariantString(attrs.GetCachedOffset() / 4000d));
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 	}
@@ -39,15 +39,15 @@ internal partial class SheetXmlWriter2 {
 					writer.WriteEndElement();
 					continue;
 				}
-				if (!regionAttrs.pmw() || regionAttrs.pnt()) {
+				if (!regionAttrs.IsPrimary() || regionAttrs.IsDirty()) {
 					this.WriteMarginElement(writer, regionAttrs, 1);
 				}
-				if (regionAttrs.abla() != null && regionAttrs.abla().Length > 0) {
+				if (regionAttrs.GetText() != null && regionAttrs.GetText().Length > 0) {
 					this.WriteField(writer, regionAttrs);
 				} else if (comment == null || !AreEquivalentValues(comment.able(), regionAttrs.able()) || regionAttrs.abkw() != 0 || (regionAttrs.abme() && regionAttrs.ablv() is SeriesPoint)) {
-					FontFormat font = regionAttrs.pmr();
+					FontFormat font = regionAttrs.ResolveContent();
 					if (font == null && regionAttrs.abkw() != 0) {
-						font = regionAttrs.__n19581e27de7ced00ff1ce50b();
+						font = regionAttrs.BuildContent();
 					}
 					this.WriteElementNode(writer, font, false, regionAttrs.abkw(), regionAttrs);
 				}
@@ -55,12 +55,12 @@ internal partial class SheetXmlWriter2 {
 					writer.WriteStartElement("");
 					string text = this.GetStringValue(regionAttrs);
 					writer.WriteAttributeString("", text);
-					if (regionAttrs.abmd()) {
+					if (regionAttrs.IsDefault) {
 						writer.WriteAttributeString("", "");
 					}
 					writer.WriteEndElement();
 				}
-				bool written = this.WriteRowElements(writer, regionAttrs.pns());
+				bool written = this.WriteRowElements(writer, regionAttrs.GetSubscription());
 				if (!written && regionAttrs.abkw() != 0) {
 					writer.WriteElementString("", null);
 				}
@@ -86,11 +86,11 @@ internal partial class SheetXmlWriter2 {
 				writer.WriteAttributeString("", "");
 			}
 			writer.WriteEndElement();
-			this.WriteRowElements(writer, comment.pns());
+			this.WriteRowElements(writer, comment.GetSubscription());
 			if (!AreEquivalentValues(chart.Filter().pmr(), comment.able()) || comment.abkw() != 0) {
-				FontFormat font = comment.pmr();
+				FontFormat font = comment.ResolveContent();
 				if (comment.abkw() != 0) {
-					font = comment.__n19581e27de7ced00ff1ce50b();
+					font = comment.BuildContent();
 				}
 				this.WriteElementNode(writer, font, false, comment.abkw(), comment);
 			}
@@ -133,7 +133,7 @@ internal partial class SheetXmlWriter2 {
 				hasText = true;
 			}
 		}
-		if (attrs.abkj || attrs.pnt()) {
+		if (attrs.abkj || attrs.IsDirty()) {
 			WriteAttributeElement(writer, "", attrs.ablw() ? "" : "");
 			WriteAttributeElement(writer, "", attrs.ablj() ? "" : "");
 			WriteAttributeElement(writer, "", attrs.ablq() ? "" : "");

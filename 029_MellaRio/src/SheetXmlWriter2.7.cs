@@ -56,7 +56,7 @@ internal partial class SheetXmlWriter2
 				{
 					this.WriteMarginElement(writer, data, 2);
 				}
-				if (data.abla() != null && data.abla().Length > 0)
+				if (data.GetText() != null && data.GetText().Length > 0)
 				{
 					this.WriteField(writer, data);
 				}
@@ -74,7 +74,7 @@ internal partial class SheetXmlWriter2
 					writer.WriteStartElement(RecordTableEnumerator.b("", 11));
 					string value = this.GetStringValue(data);
 					writer.WriteAttributeString(RecordTableEnumerator.b("", 11), value);
-					if (data.abmd())
+					if (data.IsDefault)
 					{
 						writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
 					}

@@ -248,16 +248,23 @@ internal class ColorCodes
 
     internal ChannelKind hou()
     {
-        byte[] data = properties.GetBytes(FillBlip) ?? properties.GetBytes(FillBlipComplex);
-        return data == null ? (ChannelKind)24 : hly(data);
+        Picture2 picture = hmt();
+        return picture == null || picture.GetData() == null ? (ChannelKind)24 : hly(picture.GetData());
     }
 
-    // the preset texture whose blip the given picture data is; 24 = none
-    internal static ChannelKind hly(byte[] data)
+    // the preset texture whose blip has the given checksum (the blip's 16-byte uid, Picture2.GetData); 24 = none
+    internal static ChannelKind hly(byte[] uid)
     {
         for (int kind = 0; kind < 24; kind++)
         {
-            if (SameBytes(TrackCodec.GetFormatBytes((ChannelKind)kind), data))
+            byte[] table = TrackCodec.GetFormatBytes((ChannelKind)kind);
+            if (table == null)
+            {
+                continue;
+            }
+            Picture2 preset = new Picture2();
+            preset.LoadFromBytes(table, 96);
+            if (SameBytes(preset.GetData(), uid))
             {
                 return (ChannelKind)kind;
             }

@@ -6,7 +6,10 @@
 // (Region targets: yta, yth, yti, ytf, ytg, the same members as the series' SetMerged/IsShrunk, ChartElement,
 // ChartElementOrNull, FontBase, FontOrNull), the chart part writer SheetXmlWriter2 (.2 data points, .3/.4 data labels),
 // the marker format ShapeFormat (Interior.cs) and the .xls reader BiffSheetReader.8 (out: yta(data format)).
-// Not written: the data label ytt() (SheetXmlWriter2.3/.4), whose type AttributeSet is declared nowhere yet.
+// Added in session 29 (MR220), as the other rendering's TabState (Adapter/CurrentAdapter, ItemCount, FindAppearance): the
+// data label yts()/ytt() (SheetXmlWriter2.3/.4; the .xls reader BiffSheetReader.8, out), the explosion RowSpan() and the
+// marker format without creating it, ResolvedCellFormat() (SheetXmlWriter2.2). Not written: IsSkipped() (no member of
+// the data format CellFormat12 tells which flag it reads).
 internal class SeriesPoint
 {
     private SheetCell cell;
@@ -16,6 +19,8 @@ internal class SeriesPoint
     private CellFormat12 format;
 
     private StyleFormat binding;
+
+    private AttributeSet label;
 
     internal SeriesPoint(SheetCell cell, int index)
     {
@@ -93,9 +98,48 @@ internal class SeriesPoint
         return format.mwu();
     }
 
+    // The point's explosion, else its series' (the other rendering's TabState.ItemCount; SheetCell.RowSpan).
+    internal int RowSpan()
+    {
+        if (format != null && format.mww() != null)
+        {
+            return format.mww().mxk();
+        }
+        return cell.RowSpan();
+    }
+
+    internal ShapeFormat ResolvedCellFormat()
+    {
+        if (format == null)
+        {
+            return null;
+        }
+        return format.mwy();
+    }
+
     internal ShapeFormat CellFormat()
     {
         return FormatOrCreate().mwx();
+    }
+
+    internal AttributeSet ytt()
+    {
+        return label;
+    }
+
+    // A new point label starts as a copy of its series' label, its flags not its own (they follow the series).
+    internal AttributeSet yts()
+    {
+        if (label == null)
+        {
+            label = new AttributeSet(this, cell.SheetRows().Owner());
+            if (cell.CommentsOrNull() != null)
+            {
+                label.abku(cell.Comments());
+                label.abkj = false;
+            }
+        }
+        return label;
     }
 
     internal StyleFormat ytw()
