@@ -362,7 +362,7 @@ internal class ChartFormat
 	internal int CountMatchingItems()
 	{
 		int num = 0;
-		foreach (SheetCell current in owner.GetOwner().prr())
+		foreach (SheetCell current in owner.GetOwner().Cells())
 		{
 			if (current.CellValue() == this)
 			{

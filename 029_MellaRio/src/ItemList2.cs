@@ -42,7 +42,7 @@ internal class NodeList
 
     /// <summary>
     /// Expected number of items, from the cell's formula object. Records whose frj is false are not
-    /// counted when prc() is true, and one more is added when the series' type is apcx or apdb (the B twin's chart types).
+    /// counted when the chart plots visible cells only (IsHidden), and one more is added when the series' type is apcx or apdb (the B twin's chart types).
     /// Returns 0 when the cell has no formula object.
     /// </summary>
     public int CountMatches()
@@ -54,7 +54,7 @@ internal class NodeList
             bool flag2 = false;
             ArrayList arrayList = this.cell.FormulaObject().ahqu(true, this.cell.SheetRows().Owner().pqv(), out flag2);
             num += arrayList.Count;
-            bool flag3 = this.cell.SheetRows().Owner().prc();
+            bool flag3 = this.cell.SheetRows().Owner().IsHidden;
             if (flag3)
             {
                 int i = 0;

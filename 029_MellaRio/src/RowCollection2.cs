@@ -13,12 +13,12 @@ internal class CellList : CollectionBase
 
     internal SheetContext Styles()
     {
-        return _sheet.GetContext();
+        return _sheet.Document;
     }
 
     internal Workbook2 Formats()
     {
-        return _sheet.GetBook();
+        return _sheet.Workbook;
     }
 
     public SheetCell this[int index]

@@ -394,7 +394,7 @@ internal class SheetCell {
         SetAlignment(value);
     }
     internal void CopyFrom(SheetCell other, CopyOptions options) {
-        AssignCellValue(sheetRows.Owner().poz[other.CellValue().FindOwnerIndex()]);
+        AssignCellValue(sheetRows.Owner().styles[other.CellValue().FindOwnerIndex()]);
         if (other.cellStyle != null) {
             this.cellStyle = new CellFormat12(this);
             cellStyle.mwm(other.cellStyle);
@@ -485,15 +485,15 @@ internal class SheetCell {
         }
         sheet = sheetRows.Owner();
         if (sheetRows.Count == 1) {
-            sheet.pqn(kind);
+            sheet.Layout = kind;
             return;
         }
         if (SegmentCollection2.IsNumericCode(kind)) {
-            sheet.pqn(kind);
+            sheet.Layout = kind;
             return;
         }
-        if (SegmentCollection2.IsNumericCode(sheet.Layout())) {
-            sheet.pqn(kind);
+        if (SegmentCollection2.IsNumericCode(sheet.Layout)) {
+            sheet.Layout = kind;
             return;
         }
         if (SegmentCollection2.IsVisibleKind(kind)) {
@@ -603,25 +603,25 @@ internal class SheetCell {
                 throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
             visible = true;
-            if (!sheet.poz.AnyMatch()) {
+            if (!sheet.styles.AnyMatch()) {
                 if (single) {
                     cellValue.SetShapeType(kind);
                     CellValue().SetVisible(true);
                     return;
                 }
                 cellValue.FindOwnerIndex();
-                cellValue = new ChartFormat(sheet.poz, kind, true);
-                sheet.poz.AddItem(cellValue);
+                cellValue = new ChartFormat(sheet.styles, kind, true);
+                sheet.styles.AddItem(cellValue);
                 return;
             }
-            if (!SegmentCollection2.IsInRange(sheet.poz.FindItem(true).GetShapeType(), kind)) {
+            if (!SegmentCollection2.IsInRange(sheet.styles.FindItem(true).GetShapeType(), kind)) {
                 throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
         }
         if (single) {
-            sheet.poz.RemoveItem(cellValue);
+            sheet.styles.RemoveItem(cellValue);
         }
-        foreach (ChartFormat item in sheet.poz) {
+        foreach (ChartFormat item in sheet.styles) {
             if (item.GetVisible() != visible) {
                 continue;
             }
@@ -635,11 +635,11 @@ internal class SheetCell {
                 return;
             }
         }
-        cellValue = new ChartFormat(sheet.poz, kind, visible);
-        sheet.poz.AddItem(cellValue);
+        cellValue = new ChartFormat(sheet.styles, kind, visible);
+        sheet.styles.AddItem(cellValue);
     }
     internal void SetFirstCell(TokenKind3 kind) {
-        cellValue = sheetRows.Owner().poz[0];
+        cellValue = sheetRows.Owner().styles[0];
     }
     internal TokenKind3 CurrentToken() {
         return cellValue.GetShapeType();
@@ -662,7 +662,7 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasDefinedFormula() {
-        if (!sheetRows.Owner().IsHidden()) {
+        if (!sheetRows.Owner().IsHidden) {
             return true;
         }
         if (formula != null) {
@@ -759,15 +759,15 @@ internal class SheetCell {
         }
         sheet = sheetRows.Owner();
         if (cellValue.CountMatchingItems() == 1) {
-            sheet.poz.RemoveItem(cellValue);
+            sheet.styles.RemoveItem(cellValue);
         }
-        existing = sheet.poz.FindItem(value);
+        existing = sheet.styles.FindItem(value);
         if (existing == null) {
-            created = new ChartFormat(sheet.poz);
+            created = new ChartFormat(sheet.styles);
             created.CopyFrom(cellValue);
             created.SetVisible(value);
             cellValue = created;
-            sheet.poz.AddItem(created);
+            sheet.styles.AddItem(created);
             if (!value) {
                 return;
             }
@@ -786,7 +786,7 @@ internal class SheetCell {
         if (!SegmentCollection2.IsInRange(existing.GetShapeType(), cellValue.GetShapeType())) {
             throw new RecordException(ErrorCode.RowUnusable, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
         }
-        foreach (ChartFormat item in sheet.poz) {
+        foreach (ChartFormat item in sheet.styles) {
             if (item.GetVisible() != value) {
                 continue;
             }
@@ -800,11 +800,11 @@ internal class SheetCell {
                 return;
             }
         }
-        created = new ChartFormat(sheet.poz);
+        created = new ChartFormat(sheet.styles);
         created.CopyFrom(cellValue);
         created.SetVisible(value);
         cellValue = created;
-        sheet.poz.AddItem(created);
+        sheet.styles.AddItem(created);
     }
     [System.Runtime.CompilerServices.SpecialName]
     public CellSource PrimaryStyle() {
@@ -1076,14 +1076,14 @@ internal class SheetCell {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public CellEntry5 CurrentItem() {
-        ItemList items = SheetRows().Owner().psd().yru();
+        ItemList items = SheetRows().Owner().Canvas.yru();
         return items[FindIndex()];
     }
     internal CellEntry5 CurrentItemOrNull() {
-        if (SheetRows().Owner().psd().yrw() == null) {
+        if (SheetRows().Owner().Canvas.yrw() == null) {
             return null;
         }
-        return SheetRows().Owner().psd().yru().pjd(FindIndex());
+        return SheetRows().Owner().Canvas.yru().pjd(FindIndex());
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsFiltered() {

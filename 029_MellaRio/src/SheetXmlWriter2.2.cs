@@ -223,7 +223,7 @@ internal partial class SheetXmlWriter2
         if (formula != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 18));
-            bool flag = SheetValueHelpers.ContainsMatch(formula, this.chart.Workbook());
+            bool flag = SheetValueHelpers.ContainsMatch(formula, this.chart.Workbook);
             this.WriteCell(writer, formula, true, flag);
             writer.WriteEndElement();
         }

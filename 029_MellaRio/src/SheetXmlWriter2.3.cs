@@ -160,7 +160,7 @@ void WriteRows ( System.Xml.XmlTextWriter
 writer,IRecordProperties record) {string suffix =MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17);
 if(record.GetValues() == null || record.GetValues().Count<=0)
 {
-if(record.GetValues() != null && chart.Name() != null)
+if(record.GetValues() != null && chart.Name != null)
 {
 writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17),suffix),null);
 writer.WriteEndElement();
@@ -205,7 +205,7 @@ void WriteNamedItems ( System.Xml.XmlTextWriter
 writer,IRecordProperties record,System.String suffix ) {
 if(record.GetValues() == null || record.GetValues().Count<=0)
 {
-if(record.GetValues() != null && chart.Name() != null)
+if(record.GetValues() != null && chart.Name != null)
 {
 writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19),suffix),null);
 writer.WriteEndElement();

@@ -81,7 +81,7 @@ internal partial class SheetXmlWriter2
         if (cell.Shape() != null)
             WriteNode(writer, cell.Shape(), false);
 
-        if ((cell.LineBorderValue() != null && cell.LineBorder().Visible) || CellTokenMapper.IsLegacyLayout(chart.Layout()))
+        if ((cell.LineBorderValue() != null && cell.LineBorder().Visible) || CellTokenMapper.IsLegacyLayout(chart.Layout))
         {
             writer.WriteStartElement("c11");
             WriteRows(writer, cell.RowList());
@@ -126,7 +126,7 @@ internal partial class SheetXmlWriter2
         WriteAttributeElement(writer, "f", f);
 
         d = CellTokenMapper.ToDisplayName(cell.LineStyleValue());
-        if (CellTokenMapper.IsLegacyLayout(chart.Layout()) && cell.Kind() == 0 && chart.Items.Count > 0 && !chart.Items[0].IsDefault())
+        if (CellTokenMapper.IsLegacyLayout(chart.Layout) && cell.Kind() == 0 && chart.Items.Count > 0 && !chart.Items[0].IsDefault())
             d = "dg";
 
         WriteAttributeElement(writer, "ddd", d);

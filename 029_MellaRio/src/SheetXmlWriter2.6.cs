@@ -120,7 +120,7 @@ internal partial class SheetXmlWriter2
         {
             return;
         }
-        Canvas2 canvas = chart.psd();
+        Canvas2 canvas = chart.Canvas;
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 17));
         string value = CellTokenMapper.aknf(canvas.yrr());
         if (canvas.yrr() == BorderStyleKind.Custom && canvas.yri.Length > 16)
@@ -174,7 +174,7 @@ internal partial class SheetXmlWriter2
 
     private void WriteProtectionRecord(XmlTextWriter writer)
     {
-        Cursor2 pivots = chart.Pivots();
+        Cursor2 pivots = chart.Pivots;
         if (pivots != null)
         {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 12));

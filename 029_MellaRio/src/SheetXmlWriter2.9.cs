@@ -167,9 +167,9 @@ internal partial class SheetXmlWriter2
             writer.WriteEndElement();
         }
         WriteAttributeElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
-        if (format.GetShapeType() == TokenKind3.Kind43 && chart.ZoomPercent() != 150)
+        if (format.GetShapeType() == TokenKind3.Kind43 && chart.ZoomPercent != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent));
         }
         WriteColorElements2(writer, format);
         writer.WriteEndElement();
@@ -214,9 +214,9 @@ internal partial class SheetXmlWriter2
         {
             WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(format.GetSpacing()));
         }
-        if (isNumeric && chart.ZoomPercent() != 150)
+        if (isNumeric && chart.ZoomPercent != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", key), CellTokenMapper.ToInvariantString(chart.ZoomPercent));
         }
         if (isNumeric)
         {

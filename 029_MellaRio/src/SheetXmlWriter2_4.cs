@@ -7,21 +7,21 @@ internal partial class SheetXmlWriter2
     {
         int stringKey = 12;
         writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-        if (chart.prv().__nd4735e3a265e16eee03f5971())
+        if (chart.PlotArea.__nd4735e3a265e16eee03f5971())
         {
-            chart.pqn(false, false);
-            chart.prv().SetPrimary(false);
-            chart.prv().SetSecondary(false);
-            chart.prv().SetQueuedFlag(false);
-            chart.prv().SetUpdated(false);
-            chart.prv().IsFrozen(false);
+            chart.Refresh(false, false);
+            chart.PlotArea.SetPrimary(false);
+            chart.PlotArea.SetSecondary(false);
+            chart.PlotArea.SetQueuedFlag(false);
+            chart.PlotArea.SetUpdated(false);
+            chart.PlotArea.IsFrozen(false);
         }
 
-        bool queued = (chart.Flags() & 24) != 24
-            && chart.prv().IsPrimary()
-            && chart.prv().IsSecondary()
-            && chart.prv().IsQueuedFlag();
-        WriteAnchor(writer, (LayerState)chart.prv(), RecordTableEnumerator.b("", stringKey), false, queued, chart.prv().IsFrozen());
+        bool queued = (chart.Flags & 24) != 24
+            && chart.PlotArea.IsPrimary()
+            && chart.PlotArea.IsSecondary()
+            && chart.PlotArea.IsQueuedFlag();
+        WriteAnchor(writer, (LayerState)chart.PlotArea, RecordTableEnumerator.b("", stringKey), false, queued, chart.PlotArea.IsFrozen());
 
         CellFormatApplier applier = new CellFormatApplier();
         ContentList formats = chart.Styles;
@@ -114,7 +114,7 @@ internal partial class SheetXmlWriter2
         {
             WriteProtectionRecord(writer);
         }
-        WriteField(writer, chart.prv().GetSubscription());
+        WriteField(writer, chart.PlotArea.GetSubscription());
         writer.WriteEndElement();
     }
 
@@ -310,9 +310,9 @@ internal partial class SheetXmlWriter2
             writer.WriteEndElement();
         }
 
-        if (isNumeric && chart.ZoomPercent() != 150)
+        if (isNumeric && chart.ZoomPercent != 150)
         {
-            WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), CellTokenMapper.ToInvariantString(chart.ZoomPercent()));
+            WriteAttributeElement(writer, RecordTableEnumerator.b("", stringKey), CellTokenMapper.ToInvariantString(chart.ZoomPercent));
         }
 
         WriteColorElements2(writer, format);

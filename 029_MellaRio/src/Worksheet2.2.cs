@@ -226,9 +226,9 @@ internal partial class SheetModel
             return;
         }
         bool readOnly = HasReadOnlyFormula();
-        for (int i = 0; i < Cells.Count; i++)
+        for (int i = 0; i < Cells().Count; i++)
         {
-            SheetCell cell = Cells[i];
+            SheetCell cell = Cells()[i];
             if (cell.DisplayFormulaObject != null && cell.DisplayFormulaObject.Data != null && cell.DisplayFormulaObject.Data.Length > 0)
                 SerializeReferences(readOnly, cell.DisplayFormulaObject);
             if (cell.FormulaObject != null && cell.FormulaObject.Data != null && cell.FormulaObject.Data.Length > 0)
@@ -350,9 +350,9 @@ internal partial class SheetModel
 
     private bool HasReadOnlyFormula()
     {
-        for (int i = 0; i < Cells.Count; i++)
+        for (int i = 0; i < Cells().Count; i++)
         {
-            IRecordProperties formula = Cells[i].FormulaObject;
+            IRecordProperties formula = Cells()[i].FormulaObject;
             if (formula != null && formula.IsReadOnly)
                 return true;
         }
@@ -450,35 +450,35 @@ internal partial class SheetModel
             case TokenKind3.RingChart:
                 format = new ChartFormat(styles, TokenKind3.Doughnut, false);
                 format.SetResizable(true);
-                styles.Add(format);
+                styles.AddItem(format);
                 return;
             case TokenKind3.RingChartReversed:
                 format = new ChartFormat(styles, TokenKind3.Doughnut, false);
                 format.SetResizable(true);
                 format.SetFlipped(true);
-                styles.Add(format);
+                styles.AddItem(format);
                 return;
             case TokenKind3.RingChartStacked:
-                LeftBorder.SetEnabled(true);
+                LeftBorder().SetEnabled(true);
                 format = new ChartFormat(styles, TokenKind3.ColumnClustered, false);
-                styles.Add(format);
+                styles.AddItem(format);
                 format = new ChartFormat(styles, TokenKind3.Doughnut, true);
                 format.SetResizable(true);
-                styles.Add(format);
+                styles.AddItem(format);
                 return;
             case TokenKind3.RingChartStackedReversed:
-                LeftBorder.SetEnabled(true);
+                LeftBorder().SetEnabled(true);
                 format = new ChartFormat(styles, TokenKind3.ColumnClustered, false);
-                styles.Add(format);
+                styles.AddItem(format);
                 format = new ChartFormat(styles, TokenKind3.Doughnut, true);
                 format.SetResizable(true);
                 format.SetSpacing(100);
                 format.SetFlipped(true);
-                styles.Add(format);
+                styles.AddItem(format);
                 return;
             default:
                 format = new ChartFormat(styles, layout, false);
-                styles.Add(format);
+                styles.AddItem(format);
                 return;
         }
     }
@@ -608,9 +608,9 @@ internal partial class SheetModel
         pageSetup.SetCellRegion(firstRow, firstColumn, lastRow, lastColumn);
     }
 
-    public CellList Cells
+    public CellList Cells()
     {
-        get { return cells; }
+        return cells;
     }
 
     public TextBoxFormat Outline
@@ -647,29 +647,29 @@ internal partial class SheetModel
         get { return plotArea; }
     }
 
-    public AxisInfo Filter
+    public AxisInfo Filter()
     {
-        get { return filter; }
+        return filter;
     }
 
-    public CellProperties TopBorder
+    public CellProperties TopBorder()
     {
-        get { return topBorder; }
+        return topBorder;
     }
 
-    public CellProperties BottomBorder
+    public CellProperties BottomBorder()
     {
-        get { return bottomBorder; }
+        return bottomBorder;
     }
 
-    public CellProperties LeftBorder
+    public CellProperties LeftBorder()
     {
-        get { return leftBorder; }
+        return leftBorder;
     }
 
-    public CellProperties RightBorder
+    public CellProperties RightBorder()
     {
-        get { return rightBorder; }
+        return rightBorder;
     }
 
     public CellProperties DepthBorder
@@ -1310,8 +1310,8 @@ internal partial class SheetModel
         CollectFonts(topBorder, fonts);
         CollectFonts(bottomBorder, fonts);
         CollectFonts(leftBorder, fonts);
-        CollectFonts(RightBorder, fonts);
-        CollectFonts(bottomBorder, LeftBorder, fonts);
+        CollectFonts(RightBorder(), fonts);
+        CollectFonts(bottomBorder, LeftBorder(), fonts);
         if (DiagonalBorder != null)
             CollectFonts(DiagonalBorder, fonts);
         for (int i = 0; i < cells.Count; i++)
@@ -1414,7 +1414,7 @@ internal partial class SheetModel
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
-        coordinate = LeftBorder.ExtraPattern;
+        coordinate = LeftBorder().ExtraPattern;
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
@@ -1425,7 +1425,7 @@ internal partial class SheetModel
                 coordinate.Owner = workbook.ResolveReference(coordinate.Label);
         }
 
-        coordinate = RightBorder.ExtraPattern;
+        coordinate = RightBorder().ExtraPattern;
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
