@@ -2,6 +2,7 @@ using System;
 
 using System.Xml;
 
+#if WELRITEC_UNREACHED_SPRREADER // the paragraph copier of the sprῪ reader family (DocumentTraverser, VbaProjectReader: out): named by no built file (WT261)
 internal class ParagraphCopier
 {
     private ParagraphCopier() { }
@@ -142,6 +143,7 @@ internal class ParagraphCopier
         return result;
     }
 }
+#endif
 
 internal partial class CompoundFileHeader
 {

@@ -99,7 +99,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
                 else
                 {
-                    RectangleF objSize = this.ejl((DocumentObject)paragraph, eiw.hvp());
+                    RectangleF objSize = this.CalculateBounds((DocumentObject)paragraph, eiw.hvp());
                     ParagraphLayoutInfo partTemp = item.GetLayoutInfo() as ParagraphLayoutInfo;
                     partTemp.cdm(objSize.Y);
                     partTemp.cdo(objSize.X);
@@ -121,7 +121,7 @@ internal partial class ColumnBalancer : LayoutBase
             Table table = item as Table;
             if (table != null && IsStandaloneTable(table))
             {
-                this.ejl((DocumentObject)table, eiw.hvp());
+                this.CalculateBounds((DocumentObject)table, eiw.hvp());
             }
 
             TextRange textRange = item as TextRange;
@@ -203,7 +203,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
             else
             {
-                RectangleF objSize = this.ejl((DocumentObject)(A_0 as Paragraph), eiw.hvp());
+                RectangleF objSize = this.CalculateBounds((DocumentObject)(A_0 as Paragraph), eiw.hvp());
                 (A_0.GetLayoutInfo() as ParagraphLayoutInfo).cdm(objSize.Y);
             }
         }

@@ -6,44 +6,44 @@ internal partial class DocEnumConverter
 	// Methods
 	static DocEnumConverter()
 	{
-		ztj = new System.Collections.Hashtable();
-		ztk = new System.Collections.Hashtable();
-		ztl = new System.Collections.Hashtable();
-		ztm = new System.Collections.Hashtable();
-		ztn = new System.Collections.Hashtable();
-		zto = new System.Collections.Hashtable();
-		ztp = new System.Collections.Hashtable();
-		ztq = new System.Collections.Hashtable();
-		ztr = new System.Collections.Hashtable();
-		zts = new System.Collections.Hashtable();
-		ztt = new System.Collections.Hashtable();
-		ztu = new System.Collections.Hashtable();
-		ztv = new System.Collections.Hashtable();
-		ztw = new System.Collections.Hashtable();
-		ztx = new System.Collections.Hashtable();
-		zty = new System.Collections.Hashtable();
-		ztz = new System.Collections.Hashtable();
-		zua = new System.Collections.Hashtable();
-		zub = new System.Collections.Hashtable();
-		zuc = new System.Collections.Hashtable();
-		zud = new System.Collections.Hashtable();
-		zue = new System.Collections.Hashtable();
-		zuf = new System.Collections.Hashtable();
-		zug = new System.Collections.Hashtable();
-		zuh = new System.Collections.Hashtable();
-		zui = new System.Collections.Hashtable();
+		LookupTable01 = new System.Collections.Hashtable();
+		IndexToNameMap = new System.Collections.Hashtable();
+		LookupTable03 = new System.Collections.Hashtable();
+		LookupTable04 = new System.Collections.Hashtable();
+		LookupTable05 = new System.Collections.Hashtable();
+		LookupTable06 = new System.Collections.Hashtable();
+		LookupTable07 = new System.Collections.Hashtable();
+		LookupTable08 = new System.Collections.Hashtable();
+		FootnotePositionByName = new System.Collections.Hashtable();
+		FootnotePositionNames = new System.Collections.Hashtable();
+		CodeByName = new System.Collections.Hashtable();
+		CodeNames = new System.Collections.Hashtable();
+		FontPitchByName = new System.Collections.Hashtable();
+		FontPitchNames = new System.Collections.Hashtable();
+		LookupTable15 = new System.Collections.Hashtable();
+		LookupTable16 = new System.Collections.Hashtable();
+		LookupTable17 = new System.Collections.Hashtable();
+		LookupTable18 = new System.Collections.Hashtable();
+		LookupTable19 = new System.Collections.Hashtable();
+		LookupTable20 = new System.Collections.Hashtable();
+		LookupTable21 = new System.Collections.Hashtable();
+		LookupTable22 = new System.Collections.Hashtable();
+		LookupTable23 = new System.Collections.Hashtable();
+		LookupTable24 = new System.Collections.Hashtable();
+		StringToKind = new System.Collections.Hashtable();
+		KindToString = new System.Collections.Hashtable();
 
 		CollectionUtil.uhh(new object[]
 		{
 			"", RelativeHorizontalPosition.Character,
 			"", RelativeHorizontalPosition.Page
-		}, zud, zue);
+		}, LookupTable21, LookupTable22);
 
 		CollectionUtil.uhh(new object[]
 		{
 			"portrait", PageOrientation.Portrait,
 			"landscape", PageOrientation.Landscape
-		}, zub, zuc);
+		}, LookupTable19, LookupTable20);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -51,7 +51,7 @@ internal partial class DocEnumConverter
 			"", JustificationKind.Center,
 			"", JustificationKind.Left,
 			"", JustificationKind.Both
-		}, ztz, zua);
+		}, LookupTable17, LookupTable18);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -59,13 +59,13 @@ internal partial class DocEnumConverter
 			"", VerticalPosition.Center,
 			"", VerticalPosition.Top,
 			"", VerticalPosition.None
-		}, ztx, zty);
+		}, LookupTable15, LookupTable16);
 
 		CollectionUtil.uhh(new object[]
 		{
 			"Fixed", FontPitch.Fixed,
 			"Variable", FontPitch.Variable
-		}, ztv, ztw);
+		}, FontPitchByName, FontPitchNames);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -75,7 +75,7 @@ internal partial class DocEnumConverter
 			"", AlignmentKind3.Right,
 			"", AlignmentKind3.Distribute,
 			"", AlignmentKind3.Justify
-		}, ztt, ztu);
+		}, CodeByName, CodeNames);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -83,14 +83,14 @@ internal partial class DocEnumConverter
 			"", FootnotePosition.PrintAtBottomOfPage,
 			"", FootnotePosition.PrintAsEndOfSection,
 			"", FootnotePosition.PrintAsEndOfDocument
-		}, ztr, zts);
+		}, FootnotePositionByName, FootnotePositionNames);
 
 		CollectionUtil.uhh(new object[]
 		{
 			"", SubSuperScript.None,
 			"superscript", SubSuperScript.SuperScript,
 			"subscript", SubSuperScript.SubScript
-		}, ztp, ztq);
+		}, LookupTable07, LookupTable08);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -100,13 +100,13 @@ internal partial class DocEnumConverter
 			"", LookupKey.RowFormat,
 			"", LookupKey.CellFormat,
 			"", LookupKey.SectionFormat
-		}, ztj, ztk);
+		}, LookupTable01, IndexToNameMap);
 
 		CollectionUtil.uhh(new object[]
 		{
 			"paragraph", StyleType.ParagraphStyle,
 			"character", StyleType.CharacterStyle
-		}, ztl, ztm);
+		}, LookupTable03, LookupTable04);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -127,7 +127,7 @@ internal partial class DocEnumConverter
 			"", "",
 			"", "",
 			"", ""
-		}, ztn, zto);
+		}, LookupTable05, LookupTable06);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -140,7 +140,7 @@ internal partial class DocEnumConverter
 			"", OutlineLevel.Level7,
 			"", OutlineLevel.Level8,
 			"", OutlineLevel.Level9
-		}, zuf, zug);
+		}, LookupTable23, LookupTable24);
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -148,7 +148,7 @@ internal partial class DocEnumConverter
 			"", ColorValue.Rgb,
 			"", ColorValue.Theme,
 			"", ColorValue.System
-		}, zuh, zui);
+		}, StringToKind, KindToString);
 	}
 
 	private static string GetHyphenSeparatedPart(string value, int index)
@@ -167,11 +167,11 @@ internal partial class DocEnumConverter
 
 	internal static string PageOrientationToName(PageOrientation orientation)
 	{
-		return (string)CollectionUtil.uhi(zuc, orientation, "");
+		return (string)CollectionUtil.uhi(LookupTable20, orientation, "");
 	}
 
 	internal static PageOrientation NameToPageOrientation(string orientation)
 	{
-		return (PageOrientation)CollectionUtil.uhi(zub, orientation, PageOrientation.Portrait);
+		return (PageOrientation)CollectionUtil.uhi(LookupTable19, orientation, PageOrientation.Portrait);
 	}
 }

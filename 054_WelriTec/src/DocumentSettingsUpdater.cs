@@ -5,6 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Interface;
 
+#if WELRITEC_UNREACHED_SETTINGSUPDATER // the settings-part import of the DocumentWriter reader: named by no built file (WT261)
 internal class DocumentSettingsUpdater
 {
     private DocumentSettingsUpdater()
@@ -48,6 +49,7 @@ internal class DocumentSettingsUpdater
         }
     }
 }
+#endif
 
 internal partial class StyleNameCache
 {

@@ -87,13 +87,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
                     // From compatibility level 15 on, a tab stop past the right edge of the text
                     // area is clamped so the gap it reserves ends at that edge.
-                    if ((compatibility >= 15) && (previousTab.currentStop.evt() > rightEdge))
+                    if ((compatibility >= 15) && (previousTab.currentStop.Position > rightEdge))
                     {
                         previousTab.Margin = rightEdge - node.Children().ItemAt(groupStart).Bounds().X;
                     }
                     // A non-zero Margin on the tab overrides the distance from the group start to
                     // the tab stop position.
-                    float space = (previousTab.Margin != 0f) ? previousTab.Margin : (previousTab.currentStop.evt() - node.Children().ItemAt(groupStart).Bounds().X);
+                    float space = (previousTab.Margin != 0f) ? previousTab.Margin : (previousTab.currentStop.Position - node.Children().ItemAt(groupStart).Bounds().X);
                     // The tab item is widened to fill the gap when the group fits inside the
                     // space, or when the group already reaches the right edge. For example, space
                     // 40 and group width 25 give a tab width of 15 and a shift of 15.
@@ -143,7 +143,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_2))
             {
                 bounds = node.Children().ItemAt(index).Bounds();
-                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.Position - bounds.X, bounds.Height));
             }
         }
         groupClosed = true;
@@ -165,7 +165,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     TabStopLayout previousTab = node.Children().ItemAt(index - 1).Owner().GetLayoutInfo() as TabStopLayout;
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
                     float halfWidth = (node.Children().ItemAt(lastIndex).Bounds().Right - node.Children().ItemAt(groupStart).Bounds().X) / 2f;
-                    float space = previousTab.currentStop.evt() - node.Children().ItemAt(groupStart).Bounds().X;
+                    float space = previousTab.currentStop.Position - node.Children().ItemAt(groupStart).Bounds().X;
                     if (halfWidth < space)
                     {
                         shift = space - halfWidth;
@@ -173,7 +173,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                         float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
                         // For a stop left of the right edge, the limit is reduced by the value
                         // read from ipv().
-                        if (previousTab.currentStop.evt() < rightEdge)
+                        if (previousTab.currentStop.Position < rightEdge)
                         {
                             rightEdge -= (float) (node.Owner().GetLayoutInfo() as LayoutInfo).__nc6f3ac57944a531490cd3990().ipv();
                         }
@@ -211,7 +211,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_1))
             {
                 bounds = node.Children().ItemAt(index).Bounds();
-                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+                node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.Position - bounds.X, bounds.Height));
             }
         }
         // Line tabs, paragraph tabs and centring run only after both group passes have placed the

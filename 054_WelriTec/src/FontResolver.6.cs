@@ -46,7 +46,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                     if (tabStop.Margin != 0f) {
                         tabOffset = tabStop.Margin;
                     } else {
-                        tabOffset = tabStop.currentStop.evt() - child.Bounds().X;
+                        tabOffset = tabStop.currentStop.Position - child.Bounds().X;
                     }
                     if (lastIndex == count - 1) {
                         right = child.Bounds().Left + tabOffset;

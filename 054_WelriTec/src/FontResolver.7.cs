@@ -99,7 +99,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 if (lastStop != null && lastStop.currentStop.evs() == CpuTier.Decimal)
                 {
                     RectangleF bounds = node.Bounds();
-                    node.Bounds(new RectangleF(bounds.X, bounds.Y, lastStop.currentStop.evt() - bounds.X, bounds.Height));
+                    node.Bounds(new RectangleF(bounds.X, bounds.Y, lastStop.currentStop.Position - bounds.X, bounds.Height));
                 }
             }
         }
@@ -194,7 +194,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // must be at least 1 and that node must be a TabStopLayout; the stop position is made
             // relative to the first run's X.
             TabStopLayout previousStop = line.Children().ItemAt(start - 1).Owner().GetLayoutInfo() as TabStopLayout;
-            tabPosition = previousStop.currentStop.evt() - line.Children().ItemAt(start).Bounds().X;
+            tabPosition = previousStop.currentStop.Position - line.Children().ItemAt(start).Bounds().X;
         }
 
         // The runs move only when the text before the number is narrower than the stop. Then the

@@ -50,7 +50,7 @@ internal partial class PictureLayouter : LayoutBase
                 Paragraph paragraph = hostRun.OwnerParagraph ?? hostRun.OwnerEmptyParagraph;
                 if (paragraph != null && paragraph.Format.IsFrame && (paragraph.adn as ParagraphLayoutInfo).cdn() != float.MinValue)
                 {
-                    tabStops.CopyParagraphTabs(paragraph, (paragraph.adn as ParagraphLayoutInfo).cdn(), tabStops);
+                    tabStops.ApplyParagraphTabs(paragraph, (paragraph.adn as ParagraphLayoutInfo).cdn(), tabStops);
                 }
             }
 
@@ -81,7 +81,7 @@ internal partial class PictureLayouter : LayoutBase
 
         bool fitsTab = CanFitTabContent(tabSize);
         bool fits = !fitsTab
-            || (tabStops != null && runRight <= tabStops.currentStop.ekk() && size.Height <= LayoutGeometry.hvo().Height)
+            || (tabStops != null && runRight <= tabStops.currentStop.Position && size.Height <= LayoutGeometry.hvo().Height)
             || (size.Width < LayoutGeometry.hvo().Width && size.Height <= LayoutGeometry.hvo().Height);
 
         // Page number fields are always placed when there is no width left.

@@ -66,28 +66,28 @@ internal partial class PictureLayouter : LayoutBase
     private void MeasureTabRegion(ref RectangleF bounds, ref SizeF size)
     {
         float position = bounds.X;
-        float offset = bounds.X - ((ParentLayout as SectionLayouter).Options().GetPosition() - (ParentLayout as SectionLayouter).Spacing());
-        if ((ParentLayout as SectionLayouter).Options().GetJustification() == TabJustification.Centered
-            && offset / 2f < (ParentLayout as SectionLayouter).Spacing())
+        float offset = bounds.X - ((LayoutContext as SectionLayouter).Options.GetPosition() - (LayoutContext as SectionLayouter).Spacing);
+        if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Centered
+            && offset / 2f < (LayoutContext as SectionLayouter).Spacing)
         {
-            position = (ParentLayout as SectionLayouter).Options().GetPosition() + offset / 2f;
-            if (bounds.Right < (ParentLayout as SectionLayouter).Options().GetPosition() + offset / 2f)
+            position = (LayoutContext as SectionLayouter).Options.GetPosition() + offset / 2f;
+            if (bounds.Right < (LayoutContext as SectionLayouter).Options.GetPosition() + offset / 2f)
             {
                 position = bounds.Right;
             }
             bounds.Width -= position - bounds.X;
             bounds.X = position;
-            SetLayoutBounds(bounds);
+            ejq(bounds);
         }
-        else if ((ParentLayout as SectionLayouter).Options().GetJustification() == TabJustification.Right
-            && bounds.X < (ParentLayout as SectionLayouter).Options().GetPosition())
+        else if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right
+            && bounds.X < (LayoutContext as SectionLayouter).Options.GetPosition())
         {
-            position = (ParentLayout as SectionLayouter).Options().GetPosition();
+            position = (LayoutContext as SectionLayouter).Options.GetPosition();
             bounds.Width -= position - bounds.X;
             bounds.X = position;
-            SetLayoutBounds(bounds);
+            ejq(bounds);
         }
-        else if ((ParentLayout as SectionLayouter).Options().GetJustification() == TabJustification.Decimal)
+        else if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Decimal)
         {
             AdjustTabPosition(ref bounds, ref position, offset);
         }
@@ -109,39 +109,39 @@ internal partial class PictureLayouter : LayoutBase
         if (inCell && host is TextRange)
         {
             TableCell cell = paragraph.Owner as TableCell;
-            tabs.SetIndentOffset((double)(cell.LayoutInfo as CellLayoutInfo).GetIndent());
+            tabs.Offset = (double)(cell.LayoutInfo as CellLayoutInfo).GetContentLeft();
         }
 
         Section section = FindParentSection((DocumentObject)range);
         if (section != null
             && section.Columns.Count > 1
-            && GetContainerLayout() is SectionLayouter
-            && (GetContainerLayout() as SectionLayouter).ItemIndex() > 0)
+            && LayoutContext is SectionLayouter
+            && (LayoutContext as SectionLayouter).ItemIndex > 0)
         {
-            int columnCount = (GetContainerLayout() as SectionLayouter).ItemIndex();
+            int columnCount = (LayoutContext as SectionLayouter).ItemIndex;
             float columnOffset = 0f;
             for (int i = 0; i < columnCount; i++)
             {
                 columnOffset += section.Columns[i].Width + section.Columns[i].Space;
             }
-            int stopCount = tabs.tabStops.Count;
+            int stopCount = tabs.TabStops.Count;
             for (int i = 0; i < stopCount; i++)
             {
-                if (tabs.GetTabs().Count != tabs.GetTabStops().Count)
+                if (tabs.SavedTabs.Count != tabs.TabStops.Count)
                 {
                     continue;
                 }
-                TabStopLayout.TabStopEntry entry = tabs.GetTabStops()[i];
+                TabStopLayout.TabStop entry = tabs.TabStops[i];
                 float tabPosition;
-                if (tabs.GetTabs()[i].Position != 0f)
+                if (tabs.SavedTabs[i].Position != 0f)
                 {
-                    tabPosition = tabs.GetTabs()[i].Position;
+                    tabPosition = tabs.SavedTabs[i].Position;
                 }
                 else
                 {
-                    tabPosition = tabs.GetTabs()[i].DeletePosition / 20f;
+                    tabPosition = tabs.SavedTabs[i].DeletePosition / 20f;
                 }
-                entry.SetPosition(tabPosition + (float)tabs.GetIndentOffset() + columnOffset);
+                entry.Position = tabPosition + (float)tabs.Offset + columnOffset;
             }
         }
 
@@ -153,42 +153,42 @@ internal partial class PictureLayouter : LayoutBase
         {
             indent = paragraph.Format.LeftIndent;
         }
-        float width = (float)tabs.AlignToNextTab((double)position, paragraph);
-        if (position < indent + tabs.GetIndentOffset()
-            && width + position > indent + tabs.GetIndentOffset()
+        float width = (float)tabs.Align((double)position, paragraph);
+        if (position < indent + tabs.Offset
+            && width + position > indent + tabs.Offset
             && paragraph.Format.FirstLineIndent != 0f)
         {
-            width = indent - (position - (float)tabs.GetIndentOffset());
+            width = indent - (position - (float)tabs.Offset);
         }
         if (!range.Document.DOP.GetCompatibility().UsesLegacyTabs()
-            && tabs.tabStops.Count == 0
+            && tabs.TabStops.Count == 0
             && indent != 0f
-            && position + width < indent + tabs.GetIndentOffset())
+            && position + width < indent + tabs.Offset)
         {
-            width = indent - (position - (float)tabs.GetIndentOffset());
+            width = indent - (position - (float)tabs.Offset);
         }
-        if (position > indent + tabs.GetIndentOffset() && range.CharacterFormat.CharacterSpacing != 0f)
+        if (position > indent + tabs.Offset && range.CharacterFormat.CharacterSpacing != 0f)
         {
             width += range.CharacterFormat.CharacterSpacing;
         }
         if (inCell
             && width > LayoutGeometry.GetClientArea().Width
-            && (tabs.currentStop.GetJustification() != TabJustification.Left || tabs.currentStop.GetPosition() != 0f))
+            && ((TabJustification)tabs.currentStop.Justification != TabJustification.Left || tabs.currentStop.Position != 0f))
         {
             width = LayoutGeometry.GetClientArea().Width;
         }
 
         size.Width = width;
-        if ((tabs.GetCurrentJustification() == TabJustification.Centered
-            || tabs.GetCurrentJustification() == TabJustification.Right
-            || tabs.GetCurrentJustification() == TabJustification.Decimal)
+        if (((TabJustification)tabs.CurrentJustification == TabJustification.Centered
+            || (TabJustification)tabs.CurrentJustification == TabJustification.Right
+            || (TabJustification)tabs.CurrentJustification == TabJustification.Decimal)
             && !HasNextTabRun())
         {
             size.Width = 0f;
         }
-        (ParentLayout as SectionLayouter).Spacing(width);
-        tabs.SetBaseSpacing(width);
-        (ParentLayout as SectionLayouter).Options(tabs.currentStop);
+        (LayoutContext as SectionLayouter).Spacing = width;
+        tabs.Margin = width;
+        (LayoutContext as SectionLayouter).Options = tabs.currentStop;
     }
 
     private bool IsSpecialPhrase(string text)
@@ -225,14 +225,14 @@ internal partial class PictureLayouter : LayoutBase
                 break;
             }
         }
-        float textWidth = GetMeasurer().MeasureRange(paragraph, start, end);
-        if (textWidth < (ParentLayout as SectionLayouter).Spacing())
+        float textWidth = eje().MeasureParagraphText(paragraph, start, end);
+        if (textWidth < (LayoutContext as SectionLayouter).Spacing)
         {
             offset -= textWidth;
-            position = (ParentLayout as SectionLayouter).Options().GetPosition() + offset;
+            position = (LayoutContext as SectionLayouter).Options.GetPosition() + offset;
             bounds.Width -= position - bounds.X;
             bounds.X = position;
-            SetLayoutBounds(bounds);
+            ejq(bounds);
         }
     }
 

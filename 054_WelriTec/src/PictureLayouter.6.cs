@@ -64,15 +64,15 @@ internal partial class PictureLayouter : LayoutBase
             // The right edge is the left margin plus the client width, in the same page
             // coordinates as the tab stop.
             float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
-            float baseSpacing = tabLayout.GetBaseSpacing();
+            float baseSpacing = tabLayout.Margin;
             System.Drawing.RectangleF bounds = LayoutGeometry.hvp();
             if (baseSpacing + bounds.X >= section.PageSetup.ClientWidth)
             {
                 // Positions are rounded to two decimals so float noise cannot make a stop at
-                // exactly the right edge compare as just short of it. A stop whose ekj and ekk are
+                // exactly the right edge compare as just short of it. A stop whose justification and position are
                 // both zero also counts as reaching the edge.
-                bool reachesEdge = System.Math.Round(tabLayout.currentStop.ekk(), 2) >= System.Math.Round(rightEdge, 2)
-                    || (tabLayout.currentStop.ekj() == 0 && tabLayout.currentStop.ekk() == 0f);
+                bool reachesEdge = System.Math.Round(tabLayout.currentStop.Position, 2) >= System.Math.Round(rightEdge, 2)
+                    || (tabLayout.currentStop.Justification == 0 && tabLayout.currentStop.Position == 0f);
                 // The out-of-area flag is only ever set here and never cleared in this method.
                 // Once set, it sticks for the paragraph.
                 if (reachesEdge && paragraph.LastTabPosition >= section.PageSetup.ClientWidth)

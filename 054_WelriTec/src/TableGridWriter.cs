@@ -39,7 +39,7 @@ internal class TableGridWriter
         writer.ᜐ();
     }
 
-#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader and the cell-width sync: their callers (RowBuilder, RowFormatter) are out; GridWidthInfo, GridEquality and CellAttributes are declared nowhere, ShapeAttributeReader is out (WT258 S29)
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader and the revision sync: their callers (RowBuilder, RowFormatter) are out; GridWidthInfo, GridEquality and CellAttributes are declared nowhere, ShapeAttributeReader is out (WT258 S29)
     internal static void ReadGridColumns(ShapeAttributeReader reader, RowFormat format)
     {
         int stringKey = 2;
@@ -118,6 +118,7 @@ internal class TableGridWriter
         }
     }
 
+#endif
     internal static void ApplyRowDefaults(TableRow row)
     {
         ApplyRowFormatting(row, false, false, 0);
@@ -125,7 +126,7 @@ internal class TableGridWriter
 
     internal static void ApplyRowFormatting(TableRow row, bool setWidth, bool usePercentage, int totalWidth)
     {
-        Table table = row.ParentTable;
+        Table table = row.OwnerTable;
         if (!table.TableFormat.HasKey(5103))
         {
             InitializeGridFromFirstRow(table);
@@ -139,6 +140,7 @@ internal class TableGridWriter
         ApplyCellWidths(row, true, setWidth, usePercentage, totalWidth);
     }
 
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // GridWidthInfo is declared nowhere (WT258 S29)
     private static void ApplyGridInfo(RowFormat format, GridWidthInfo info)
     {
         format.SetAttr(5104, info.acnk());
@@ -146,13 +148,14 @@ internal class TableGridWriter
         format.GridBeforeWidth.aewq((float)info.acnl());
         format.GridAfterWidth.aewq((float)info.acnn());
     }
+#endif
 
     private static void ApplyCellWidths(TableRow row, bool acceptRevision, bool setWidth, bool usePercentage, int totalWidth)
     {
         RowFormat rowFormat = GetEffectiveFormat(row.RowFormat, acceptRevision);
-        RowFormat tableFormat = GetEffectiveFormat(row.ParentTable.TableFormat, acceptRevision);
-        ArrayList columns = (ArrayList)tableFormat.ebg(5103);
-        int gridBefore = (int)rowFormat.ebh(5104);
+        RowFormat tableFormat = GetEffectiveFormat(row.OwnerTable.TableFormat, acceptRevision);
+        ArrayList columns = (ArrayList)tableFormat.GetAttr(5103);
+        int gridBefore = (int)rowFormat.GetAttr(5104);
         if (columns.Count <= 0)
         {
             return;
@@ -163,7 +166,7 @@ internal class TableGridWriter
         {
             int width = 0;
             CellFormat cellFormat = cell.CellFormat;
-            short span = (short)GetEffectiveFormat(cellFormat, acceptRevision).ebh(3900);
+            short span = (short)GetEffectiveFormat(cellFormat, acceptRevision).GetAttr(3900);
             int end = Math.Min(column + span, columns.Count);
             while (column < end)
             {
@@ -199,11 +202,11 @@ internal class TableGridWriter
                 {
                     if (usePercentage)
                     {
-                        cell.SetCellWidth((float)width / (float)totalWidth * 100f, CellWidthType.Percentage);
+                        cell.SetCellWidth((float)width / (float)totalWidth * 100f, FtsWidth.Percentage);
                     }
                     else
                     {
-                        cell.SetCellWidth(width / 20f, CellWidthType.Point);
+                        cell.SetCellWidth(width / 20f, FtsWidth.Point);
                     }
                 }
 
@@ -216,7 +219,7 @@ internal class TableGridWriter
     {
         if (acceptRevision)
         {
-            RowFormat accepted = format.nzx();
+            RowFormat accepted = (RowFormat)format.Clone();
             accepted.AcceptFormatRevision();
             return accepted;
         }
@@ -250,6 +253,7 @@ internal class TableGridWriter
         }
     }
 
+#if WELRITEC_TABLEGRIDWRITER_READER_SYNC // the grid reader (WT258 S29)
     private static void ReadRevisedGrid(ShapeAttributeReader reader, RowFormat format)
     {
         int stringKey = 1;

@@ -9,8 +9,7 @@ using WelriTec.Documents.Markup;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_TEXTBOXPARSER_38_REPEATS // ImportCustomXmlParts, ReadCustomXmlPart, ReadPartContent, ReadSchemas: the custom XML part importer (item, itemProps, schema list), called only from TextBoxParser.37 (out); it is the twin of ReplaceBookmarkContent, which DocxReader.16 ReadCustomParts calls and nothing built declares, and stays out until its package calls (ahay/ahax/ahau/ahar/fbr) are joined (WT259 S29)
-	private void ImportCustomXmlParts(OpcPackage package, string path)
+	private void ReplaceBookmarkContent(OpcPackage package, string path)
 	{
 		path = path.Replace("\a", string.Empty);
 		string folder = string.Empty;
@@ -22,26 +21,26 @@ internal partial class DocxReader : IDisposable
 			fileName = path.Substring(index + 1);
 		}
 		string relationsPath = folder + "\a" + fileName + "\a";
-		PartContainer container = package.ahay(folder);
+		PartContainer container = package.GetFolder2(folder);
 		if (container == null)
 		{
 			return;
 		}
-		DocumentPart part = container.ahax(fileName);
+		DocumentPart part = container.GetFile(fileName);
 		if (part == null)
 		{
 			return;
 		}
-		CustomXmlPart customXmlPart = new CustomXmlPart();
+		CustomXmlDataPart customXmlPart = new CustomXmlDataPart();
 		customXmlPart.Data = DocumentIoHelpers.StreamToBytes(part.fbr());
-		ContentPart relations = container.ahau(relationsPath);
+		ContentPart relations = container.GetLink(relationsPath);
 		if (relations != null)
 		{
 			Dictionary<string, DictionaryEntry> mappings = new Dictionary<string, DictionaryEntry>();
 			XmlReader reader = XmlReader.Create(relations.fbr());
 			try
 			{
-				ReadCustomXmlMappings(reader, mappings);
+				ReadCustomProperties(reader, mappings);
 			}
 			finally
 			{
@@ -56,11 +55,11 @@ internal partial class DocxReader : IDisposable
 				{
 					DictionaryEntry value2 = value.Value;
 					string id = (string)value2.Value;
-					if (!container.ahar().ContainsKey(id))
+					if (!container.EnsureFiles().ContainsKey(id))
 					{
 						continue;
 					}
-					DocumentPart propertiesPart = container.ahar()[id];
+					DocumentPart propertiesPart = container.EnsureFiles()[id];
 					if (propertiesPart != null)
 					{
 						ReadCustomXmlPart(propertiesPart.fbr(), customXmlPart);
@@ -73,7 +72,7 @@ internal partial class DocxReader : IDisposable
 		document.CustomXmlParts.Add(customXmlPart);
 	}
 
-	private void ReadCustomXmlPart(Stream stream, CustomXmlPart part)
+	private void ReadCustomXmlPart(Stream stream, CustomXmlDataPart part)
 	{
 		if (stream.Length == 0L)
 		{
@@ -125,7 +124,7 @@ internal partial class DocxReader : IDisposable
 		}
 	}
 
-	private void ReadPartContent(XmlReader reader, CustomXmlPart part)
+	private void ReadPartContent(XmlReader reader, CustomXmlDataPart part)
 	{
 		if (reader == null)
 		{
@@ -154,7 +153,7 @@ internal partial class DocxReader : IDisposable
 		}
 	}
 
-	private void ReadSchemas(XmlReader reader, CustomXmlPart part)
+	private void ReadSchemas(XmlReader reader, CustomXmlDataPart part)
 	{
 		while (reader.MoveToNextAttribute())
 		{
@@ -165,7 +164,6 @@ internal partial class DocxReader : IDisposable
 			}
 		}
 	}
-#endif
 
 	private void ReadDocumentProperties(XmlReader A_0)
 	{

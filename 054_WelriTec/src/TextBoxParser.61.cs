@@ -57,10 +57,10 @@ internal partial class DocxReader : System.IDisposable {
 	private DocumentPart FindPackagePart(string containerName, string partKey)
 	{
 		partKey = partKey.Replace(containerName, string.Empty);
-		var storageRoot = this.document.DocxPackage.ahay(containerName);
-		if (storageRoot.ahar().ContainsKey(partKey))
+		var storageRoot = this.document.DocxPackage.GetFolder2(containerName);
+		if (storageRoot.EnsureFiles().ContainsKey(partKey))
 		{
-			return storageRoot.ahar()[partKey];
+			return storageRoot.EnsureFiles()[partKey];
 		}
 		return null;
 	}
@@ -72,10 +72,10 @@ internal partial class DocxReader : System.IDisposable {
             return this.NestedEntries[name];
         }
 
-        var container = document.DocxPackage.ahay(WelriTec.BookmarkStart.b("",16));
-        if(container.ahat().ContainsKey(WelriTec.BookmarkStart.b("",16) + name) && container.ahat()[WelriTec.BookmarkStart.b("",16) + name].fbr() != null)
+        var container = document.DocxPackage.GetFolder2(WelriTec.BookmarkStart.b("",16));
+        if(container.EnsureLinks().ContainsKey(WelriTec.BookmarkStart.b("",16) + name) && container.EnsureLinks()[WelriTec.BookmarkStart.b("",16) + name].fbr() != null)
 		{
-            var relationshipPart = container.ahat()[WelriTec.BookmarkStart.b("",16) + name];
+            var relationshipPart = container.EnsureLinks()[WelriTec.BookmarkStart.b("",16) + name];
 			relationshipPart.fbr().Position = 0L;
 			var reader = DocumentIoHelpers.CreateXmlReader(relationshipPart.fbr());
 

@@ -275,6 +275,7 @@ internal class BorderSet2
 	}
 }
 
+#if WELRITEC_UNREACHED_SETTINGSUPDATER // called only by DocumentSettingsUpdater.UpdateDocumentSettings (#if above): named by no built file (WT261)
 internal class DocumentBackgroundCleaner
 {
 
@@ -311,3 +312,4 @@ internal class DocumentBackgroundCleaner
 		writer.ApplyNumberingState(true, true);
 	}
 }
+#endif

@@ -1,6 +1,7 @@
 // Written from its callers for WT255 (DocxReader.3.3 LoadCustomXmlParts; twins WordXmlImporter.5, XmlOpc, 055 CustomXmlReader):
 // the OOXML custom XML data part (customXml/itemN.xml, ECMA-376 Part 1 15.2.5) kept as its bytes, and the document's list of
 // them. The twins name it CustomXmlPart, a name the other files use for the custom XML node (BookmarkSource) as well.
+// Id and Schemas written from their callers for WT263 (DocxReader.ReadCustomXmlPart/ReadSchemas in TextBoxParser.38: itemProps).
 using System.Collections.Generic;
 
 /// <summary>
@@ -9,6 +10,8 @@ using System.Collections.Generic;
 internal class CustomXmlDataPart
 {
 	private byte[] m_data;
+	private string m_id;
+	private readonly List<string> m_schemas = new List<string>();
 
 	internal CustomXmlDataPart()
 	{
@@ -21,6 +24,23 @@ internal class CustomXmlDataPart
 	{
 		get { return m_data; }
 		set { m_data = value; }
+	}
+
+	/// <summary>
+	/// The data store item id its properties part (itemProps) gives.
+	/// </summary>
+	internal string Id
+	{
+		get { return m_id; }
+		set { m_id = value; }
+	}
+
+	/// <summary>
+	/// The schema references (uri) its properties part lists.
+	/// </summary>
+	internal List<string> Schemas
+	{
+		get { return m_schemas; }
 	}
 }
 

@@ -176,7 +176,12 @@ internal abstract partial class DocumentWriterBase
 					this.currentCell = null;
 					break;
 				case WordChunkType.TableRow:
-					// The row mark carries the row's properties and no text; the next cell starts a new row.
+					// The row mark carries the row's properties and no text; the next cell starts a new row. The row ends as
+					// the twin builders end theirs (DocumentBuilder.2 row.UpdateCellWidths, DocumentConverter row.CompleteRow).
+					if (this.currentRow != null)
+					{
+						this.currentRow.CompleteRow();
+					}
 					this.currentRow = null;
 					this.currentCell = null;
 					break;

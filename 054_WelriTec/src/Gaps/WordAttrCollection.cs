@@ -3,7 +3,7 @@ namespace WelriTec.Formatting
 	/// <summary>
 	/// A format kept on its own or inside another format under a key (borders, shading, preferred widths).
 	/// </summary>
-	public abstract class WordAttrCollection : FormatBase
+	public abstract partial class WordAttrCollection : FormatBase
 	{
 		protected WordAttrCollection()
 		{
