@@ -140,13 +140,13 @@ internal partial class ColumnBalancer : LayoutBase
         TabStopLayout tabLayout = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner().GetLayoutInfo() as TabStopLayout;
         if (tabLayout == null || this.CurrentBlock == null)
             return;
-        if ((WelriTec.Documents.TabJustification)tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Left ||
-            (WelriTec.Documents.TabJustification)tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Right)
+        if (tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Left ||
+            tabLayout.CurrentJustification == WelriTec.Documents.TabJustification.Right)
             return;
      
         RectangleF bounds = this.CurrentBlock.Bounds();
         float diff = (float)tabLayout.Align(bounds.X, null);
-        WelriTec.Documents.TabJustification alignment = (WelriTec.Documents.TabJustification)tabLayout.CurrentJustification;
+        WelriTec.Documents.TabJustification alignment = tabLayout.CurrentJustification;
         // A centered stop puts the block's midpoint on the stop, e.g. stop 100 from X and width 40
         // gives a shift of 80; decimal subtracts the full width.
         if (alignment != WelriTec.Documents.TabJustification.Centered)

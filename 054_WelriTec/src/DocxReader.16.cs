@@ -165,7 +165,7 @@ internal partial class DocxReader : IDisposable
     private void Load(Stream stream)
     {
         XmlReader reader = XmlReaderFactory.Create(stream);
-        ReadCustomProperties(reader, GetRelations());
+        ReadCustomProperties(reader, Entries);
     }
     private void ReadCustomProperties(XmlReader reader, Dictionary<string, DictionaryEntry> relations)
     {

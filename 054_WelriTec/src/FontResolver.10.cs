@@ -140,13 +140,13 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
 		switch (tabStop.CurrentLeader)
 		{
-			case PageNumberStyle2.Dotted:
+			case WelriTec.Documents.TabLeader.Dotted:
 				WrapRunText(textRange, textPainter, format, ref newStr);
 				break;
-			case PageNumberStyle2.Hyphenated:
+			case WelriTec.Documents.TabLeader.Hyphenated:
 				WrapRunBreaks(textRange, textPainter, format, ref newStr);
 				break;
-			case PageNumberStyle2.Single:
+			case WelriTec.Documents.TabLeader.Single:
 				WrapRunSpaces(textRange, textPainter, format, ref newStr);
 				break;
 		}

@@ -66,7 +66,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         for (int index = 0; index < node.Children().Count; index++)
         {
             TabStopLayout tab = node.Children().ItemAt(index).Owner().GetLayoutInfo() as TabStopLayout;
-            bool inGroup = (node.Children().ItemAt(index).TabAlignment == CpuTier.const_2) && (tab == null);
+            bool inGroup = (node.Children().ItemAt(index).TabAlignment == WelriTec.Documents.TabJustification.Right) && (tab == null);
             // The first pass handles items whose itn() is const_2. A group needs a preceding item
             // (index >= 1) because the width of the item at groupStart - 1 is rewritten.
             if (inGroup && groupClosed && (index >= 1))
@@ -123,7 +123,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutBlock item = node.Children().ItemAt(groupStart);
-                    if ((item.TabAlignment == CpuTier.const_2) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
+                    if ((item.TabAlignment == WelriTec.Documents.TabJustification.Right) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
                     {
                         WelriTec.Fields.DocPicture picture = item.Owner() as WelriTec.Fields.DocPicture;
                         // Pictures placed in front of or behind text keep their position and are
@@ -140,7 +140,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             }
             // A tab that ends the line and has no content after it is stretched to reach its own
             // stop position.
-            if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_2))
+            if (isLast && (tab != null) && (tab.currentStop.Justification == WelriTec.Documents.TabJustification.Right))
             {
                 bounds = node.Children().ItemAt(index).Bounds();
                 node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.Position - bounds.X, bounds.Height));
@@ -153,7 +153,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         for (int index = 0; index < node.Children().Count; index++)
         {
             TabStopLayout tab = node.Children().ItemAt(index).Owner().GetLayoutInfo() as TabStopLayout;
-            bool inGroup = (node.Children().ItemAt(index).TabAlignment == CpuTier.const_1) && (tab == null);
+            bool inGroup = (node.Children().ItemAt(index).TabAlignment == WelriTec.Documents.TabJustification.Centered) && (tab == null);
             if (inGroup && groupClosed)
             {
                 groupStart = index;
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutBlock item = node.Children().ItemAt(groupStart);
-                    if ((item.TabAlignment == CpuTier.const_1) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
+                    if ((item.TabAlignment == WelriTec.Documents.TabJustification.Centered) && !(item.Owner().GetLayoutInfo() is TabStopLayout))
                     {
                         bounds = item.Bounds();
                         item.Bounds(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
@@ -208,7 +208,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 groupClosed = true;
             }
-            if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_1))
+            if (isLast && (tab != null) && (tab.currentStop.Justification == WelriTec.Documents.TabJustification.Centered))
             {
                 bounds = node.Children().ItemAt(index).Bounds();
                 node.Children().ItemAt(index).Bounds(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.Position - bounds.X, bounds.Height));

@@ -77,7 +77,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // A node that is not on a decimal tab, or that is a tab stop itself, ends the current
             // group. The runs from start up to here are then shifted by the offset measured when
             // the group began.
-            if (node.TabAlignment != CpuTier.Decimal || tabStop != null)
+            if (node.TabAlignment != WelriTec.Documents.TabJustification.Decimal || tabStop != null)
             {
                 arranged = ArrangeTabRuns(line, start, afterTab, i, offset, false);
                 afterTab = false;
@@ -96,7 +96,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 arranged = ArrangeTabRuns(line, start, afterTab, i, offset, false);
                 TabStopLayout lastStop = node.Owner().GetLayoutInfo() as TabStopLayout;
-                if (lastStop != null && lastStop.currentStop.evs() == CpuTier.Decimal)
+                if (lastStop != null && lastStop.currentStop.Justification == WelriTec.Documents.TabJustification.Decimal)
                 {
                     RectangleF bounds = node.Bounds();
                     node.Bounds(new RectangleF(bounds.X, bounds.Y, lastStop.currentStop.Position - bounds.X, bounds.Height));
@@ -155,7 +155,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // With shiftAll every node in the range moves. Otherwise only decimal runs that follow
             // a tab move, and the tab stop itself stays put.
             bool shift = shiftAll
-                || (node.TabAlignment == CpuTier.Decimal && !(node.Owner().GetLayoutInfo() is TabStopLayout) && afterTab);
+                || (node.TabAlignment == WelriTec.Documents.TabJustification.Decimal && !(node.Owner().GetLayoutInfo() is TabStopLayout) && afterTab);
             if (shift)
             {
                 RectangleF bounds = node.Bounds();

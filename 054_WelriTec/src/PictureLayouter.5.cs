@@ -173,15 +173,15 @@ internal partial class PictureLayouter : LayoutBase
         }
         if (inCell
             && width > LayoutGeometry.GetClientArea().Width
-            && ((TabJustification)tabs.currentStop.Justification != TabJustification.Left || tabs.currentStop.Position != 0f))
+            && (tabs.currentStop.Justification != TabJustification.Left || tabs.currentStop.Position != 0f))
         {
             width = LayoutGeometry.GetClientArea().Width;
         }
 
         size.Width = width;
-        if (((TabJustification)tabs.CurrentJustification == TabJustification.Centered
-            || (TabJustification)tabs.CurrentJustification == TabJustification.Right
-            || (TabJustification)tabs.CurrentJustification == TabJustification.Decimal)
+        if ((tabs.CurrentJustification == TabJustification.Centered
+            || tabs.CurrentJustification == TabJustification.Right
+            || tabs.CurrentJustification == TabJustification.Decimal)
             && !HasNextTabRun())
         {
             size.Width = 0f;

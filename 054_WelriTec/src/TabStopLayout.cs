@@ -69,7 +69,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 		}
 	}
 
-	public PageNumberStyle2 CurrentLeader
+	public TabLeader CurrentLeader
 	{
 		get
 		{
@@ -77,7 +77,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 		}
 	}
 
-	public CpuTier CurrentJustification
+	public TabJustification CurrentJustification
 	{
 		get
 		{
@@ -146,7 +146,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 				{
 					if (i != stops.Count - 1)
 					{
-						if (stops[i + 1].Justification == CpuTier.Bar)
+						if (stops[i + 1].Justification == TabJustification.Bar)
 						{
 							da = dTabWidth;
 						}
@@ -162,7 +162,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 				i--;
 			}
 
-			if (!bFound && stops[0].Justification != CpuTier.Bar)
+			if (!bFound && stops[0].Justification != TabJustification.Bar)
 			{
 				da = stops[0].Position;
 				currentStop = stops[0];
@@ -229,7 +229,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 		}
 	}
 
-	public void AddStop(float fPosition, CpuTier justification, PageNumberStyle2 leader)
+	public void AddStop(float fPosition, TabJustification justification, TabLeader leader)
 	{
 		TabStop tab = new TabStop(fPosition, justification, leader);
 		if (!CheckTabs(tab))
@@ -283,7 +283,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 
 		if (!noHangingTab && pf.FirstLineIndent < 0f)
 		{
-			layout.AddStop(fOffset + pf.LeftIndent, CpuTier.Left, PageNumberStyle2.NoLeader);
+			layout.AddStop(fOffset + pf.LeftIndent, TabJustification.Left, TabLeader.NoLeader);
 		}
 
 		IParagraphStyle pstyle = paragraph.GetStyle();
@@ -305,7 +305,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 			tab = pf.Tabs[i];
 			if (tab.Position != 0 || tab.DeletePosition == 0)
 			{
-				layout.AddStop((tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset, (CpuTier)tab.Justification, (PageNumberStyle2)tab.TabLeader);
+				layout.AddStop((tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset, (TabJustification)tab.Justification, (TabLeader)tab.TabLeader);
 			}
 			layout.SavedTabs.Add(tab);
 		}
@@ -342,7 +342,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 			bool onlyCleared = tab.Position == 0f && tab.DeletePosition != 0f;
 			if (!onlyCleared && !isTabCleared && !isTabPosExist)
 			{
-				layout.AddStop((tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset, (CpuTier)tab.Justification, (PageNumberStyle2)tab.TabLeader);
+				layout.AddStop((tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset, (TabJustification)tab.Justification, (TabLeader)tab.TabLeader);
 				layout.SavedTabs.Add(tab);
 			}
 			else if (isTabCleared)
@@ -351,9 +351,9 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 			}
 			else if (isTabPosExist)
 			{
-				layout.stops[position].Justification = (CpuTier)tab.Justification;
+				layout.stops[position].Justification = (TabJustification)tab.Justification;
 				layout.stops[position].Position = (tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset;
-				layout.stops[position].Leader = (PageNumberStyle2)tab.TabLeader;
+				layout.stops[position].Leader = (TabLeader)tab.TabLeader;
 			}
 		}
 	}
@@ -363,13 +363,13 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 	/// </summary>
 	internal class TabStop
 	{
-		private CpuTier justification;
+		private TabJustification justification;
 
-		private PageNumberStyle2 leader;
+		private TabLeader leader;
 
 		private float position;
 
-		public CpuTier Justification
+		public TabJustification Justification
 		{
 			get
 			{
@@ -381,7 +381,7 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 			}
 		}
 
-		public PageNumberStyle2 Leader
+		public TabLeader Leader
 		{
 			get
 			{
@@ -406,11 +406,11 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 		}
 
 		internal TabStop()
-			: this(0f, CpuTier.Left, PageNumberStyle2.NoLeader)
+			: this(0f, TabJustification.Left, TabLeader.NoLeader)
 		{
 		}
 
-		internal TabStop(float fPosition, CpuTier tabJustification, PageNumberStyle2 tabLeader)
+		internal TabStop(float fPosition, TabJustification tabJustification, TabLeader tabLeader)
 		{
 			position = fPosition;
 			justification = tabJustification;
