@@ -40,12 +40,12 @@ internal class BorderTableEntry
         }
         if (FillFormat != null)
         {
-            format.apar().arvn(new BorderFormat(format.apar(), BorderEdge.Fill));
+            format.apar().arvn(new BorderFormat(format.apar(), BorderEdge.InsideHorizontal));
             ApplyTo(FillFormat, format.apar().arvm());
         }
         if (PatternFormat != null)
         {
-            format.apar().arvp(new BorderFormat(format.apar(), BorderEdge.Pattern));
+            format.apar().arvp(new BorderFormat(format.apar(), BorderEdge.InsideVertical));
             ApplyTo(PatternFormat, format.apar().arvo());
         }
         if (InnerFormat != null)

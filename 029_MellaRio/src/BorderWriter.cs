@@ -1,5 +1,5 @@
 /// <summary>
-/// Only queries are declared, so callers cannot change the reported state through this interface.
+/// The chart line writer: the line kind is set through Kind(value) and the line ends through LineEndsView(); the rest are queries.
 /// </summary>
 internal interface BorderWriter
 {
@@ -7,4 +7,5 @@ internal interface BorderWriter
     BrushBuilderBase BrushBuilder();
     bool IsActive();
     IPageLayout LineEndsView();
+    void Kind(TextAlign value);
 }

@@ -29,7 +29,7 @@ internal class CellList2 : CollectionBase
 		{
 			for (int i = 0; i < Count; i++)
 			{
-				if (this[i].Owner() == key)
+				if (this[i].Owner == key)
 				{
 					return this[i];
 				}
@@ -42,7 +42,7 @@ internal class CellList2 : CollectionBase
 	{
 		for (int i = 0; i < Count; i++)
 		{
-			if (this[i].Owner() == key)
+			if (this[i].Owner == key)
 			{
 				return i;
 			}
@@ -62,7 +62,7 @@ internal class CellList2 : CollectionBase
 		for (int i = 0; i < source.Count; i++)
 		{
 			ItemCursor item = source[i];
-			ItemCursor copy = new ItemCursor(this, item.Owner());
+			ItemCursor copy = new ItemCursor(this, item.Owner);
 			copy.CopyFrom(item);
 			InnerList.Add(copy);
 		}

@@ -2,44 +2,44 @@ using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class CellTokenMapper {
-	internal static string ToDisplayName(CellFieldKind field, TokenKind3 token) {
+	internal static string ToDisplayName(RecordKind3 field, TokenKind3 token) {
 		int key = 4;
 		if (SegmentCollection2.IsBorderKind(token)) {
 			switch (field) {
-			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Number: return null;
-			case CellFieldKind.Currency: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Date: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Text: return RecordTableEnumerator.b("", key);
+			case RecordKind3.First: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Second: return null;
+			case RecordKind3.Third: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Fourth: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Ninth: return RecordTableEnumerator.b("", key);
 			}
 			return null;
 		}
 		if (SegmentCollection2.IsSpacingKind(token) || SegmentCollection2.IsVisibleKind(token)) {
 			switch (field) {
-			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Number: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Currency: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Date: return RecordTableEnumerator.b("", key);
+			case RecordKind3.First: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Second: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Third: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Fourth: return RecordTableEnumerator.b("", key);
 			}
 			return null;
 		}
 		if (SegmentCollection2.IsFilterKind(token) || SegmentCollection2.IsLinkKind(token) || SegmentCollection2.IsPrintKind(token)) {
 			switch (field) {
-			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Number: return null;
-			case CellFieldKind.Currency: return null;
-			case CellFieldKind.Date: return null;
-			case CellFieldKind.Time: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Percent: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Fraction: return RecordTableEnumerator.b("", key);
-			case CellFieldKind.Scientific: return RecordTableEnumerator.b("", key);
+			case RecordKind3.First: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Second: return null;
+			case RecordKind3.Third: return null;
+			case RecordKind3.Fourth: return null;
+			case RecordKind3.Fifth: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Sixth: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Seventh: return RecordTableEnumerator.b("", key);
+			case RecordKind3.Eighth: return RecordTableEnumerator.b("", key);
 			}
 			return null;
 		}
 		return null;
 	}
 
-	internal static CellFieldKind ParseTokenKind2(string value) {
+	internal static RecordKind3 ParseTokenKind2(string value) {
 		string name;
 		int index;
 		int key = 12;
@@ -60,16 +60,16 @@ internal partial class CellTokenMapper {
 			}
 			if (FunctionTable.azqc.TryGetValue(name, out index)) {
 				switch (index) {
-				case 0: return CellFieldKind.Date;
-				case 1: return CellFieldKind.Time;
-				case 2: return CellFieldKind.Percent;
-				case 3: return CellFieldKind.Text;
-				case 4: return CellFieldKind.General;
-				case 5: return CellFieldKind.Number;
-				case 6: return CellFieldKind.Currency;
-				case 7: return CellFieldKind.Fraction;
-				case 8: return CellFieldKind.Scientific;
-				case 9: return CellFieldKind.Special;
+				case 0: return RecordKind3.Fourth;
+				case 1: return RecordKind3.Fifth;
+				case 2: return RecordKind3.Sixth;
+				case 3: return RecordKind3.Ninth;
+				case 4: return RecordKind3.First;
+				case 5: return RecordKind3.Second;
+				case 6: return RecordKind3.Third;
+				case 7: return RecordKind3.Seventh;
+				case 8: return RecordKind3.Eighth;
+				case 9: return RecordKind3.Tenth;
 				}
 			}
 		}
@@ -185,26 +185,26 @@ internal partial class CellTokenMapper {
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static string ToDisplayName(SeparatorKind value) {
+	internal static string ToDisplayName(HorizontalAlignment2 value) {
 		int key = 13;
 		switch (value) {
-		case SeparatorKind.Comma: return RecordTableEnumerator.b("", key);
-		case SeparatorKind.Semicolon: return RecordTableEnumerator.b("", key);
-		case SeparatorKind.Tab: return RecordTableEnumerator.b("", key);
-		case SeparatorKind.Space: return RecordTableEnumerator.b("", key);
-		case SeparatorKind.Pipe: return RecordTableEnumerator.b("", key);
-		case SeparatorKind.Other: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.General: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.Left: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.Center: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.Right: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.Fill: return RecordTableEnumerator.b("", key);
+		case HorizontalAlignment2.Justify: return RecordTableEnumerator.b("", key);
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
 	}
 
-	internal static SeparatorKind ParseSeparatorKind(string value) {
+	internal static HorizontalAlignment2 ParseSeparatorKind(string value) {
 		int key = 17;
-		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Tab;
-		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Pipe;
-		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Space;
-		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Semicolon;
-		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Other;
-		return SeparatorKind.Tab;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return HorizontalAlignment2.Center;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return HorizontalAlignment2.Fill;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return HorizontalAlignment2.Right;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return HorizontalAlignment2.Left;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return HorizontalAlignment2.Justify;
+		return HorizontalAlignment2.Center;
 	}
 }

@@ -7,7 +7,7 @@ internal class ChainEnumerator : EnumerableBase
 
 	internal ChainEnumerator(SheetContext context)
 	{
-		trackEnumerator = context.jsq().aeac().GetEnumerator();
+		trackEnumerator = context.jsq().Cells().GetEnumerator();
 	}
 
 	public Track NextTrack()

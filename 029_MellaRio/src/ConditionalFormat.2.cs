@@ -75,7 +75,7 @@ internal partial class ConditionalFormat
         }
     }
 
-    internal void AddCondition( CellKey key, int index, SheetShape shape )
+    internal void AddCondition( CellKey key, int index, CellFormat7 shape )
     {
         if (conditions == null)
         {

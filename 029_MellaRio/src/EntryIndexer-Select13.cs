@@ -314,7 +314,7 @@ internal partial class EntryIndexer : IDisposable
         // was.
         if (element.LineOrNull() == null)
         {
-            writer.Header().SetAlign(default(TextAlign));
+            writer.Header().Kind(default(TextAlign));
         }
         else
         {

@@ -198,12 +198,12 @@ internal partial class EntryIndexer : IDisposable
         }
         if (!line.IsVisible())
         {
-            writer.SetFillType(TextAlign.None);
+            writer.Kind(TextAlign.None);
             return;
         }
         if (line.IsAutomatic())
         {
-            writer.SetFillType(TextAlign.Automatic);
+            writer.Kind(TextAlign.Automatic);
             return;
         }
 

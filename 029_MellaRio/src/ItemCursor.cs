@@ -48,9 +48,9 @@ internal class ItemCursor
 		}
 	}
 
-	public SheetShape ResolveItem()
+	public CellFormat7 ResolveItem()
 	{
-		SheetShape item = new SheetShape(Workbook);
+		CellFormat7 item = new CellFormat7(Workbook);
 		if (pendingItem != null)
 		{
 			item.CopyFrom(pendingItem);
@@ -60,17 +60,17 @@ internal class ItemCursor
 		{
 			return item;
 		}
-		SheetShape stored = Workbook.rfe()[Position];
+		CellFormat7 stored = Workbook.rfe()[Position];
 		item.CopyFrom(stored);
 		return item;
 	}
 
-	public void SelectItem(SheetShape item)
+	public void SelectItem(CellFormat7 item)
 	{
 		Position = Workbook.rfe().adpg(item);
 	}
 
-	internal SheetShape CurrentItem()
+	internal CellFormat7 CurrentItem()
 	{
 		if (pendingItem != null)
 		{
@@ -83,7 +83,7 @@ internal class ItemCursor
 		return Workbook.rfe()[Position];
 	}
 
-	internal void PendingItem(SheetShape item)
+	internal void PendingItem(CellFormat7 item)
 	{
 		pendingItem = item;
 	}
@@ -96,5 +96,5 @@ internal class ItemCursor
 
 	internal int Position = -1;
 
-	private SheetShape pendingItem;
+	private CellFormat7 pendingItem;
 }

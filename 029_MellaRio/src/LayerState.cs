@@ -313,7 +313,7 @@ internal class LayerState
             // the bounds are cloned so this object never shares the workbook's instance.
             if (Index != -1)
             {
-                FontFormat source = (FontFormat)GetContext().Document().fge()[Index];
+                FontFormat source = GetContext().Document().rcs(Index);
                 Content.CopyFrom(source);
                 Content.ColorData.fnp(A_0: true);
                 ColumnBounds bounds = GetContext().prg(Index);
@@ -351,7 +351,7 @@ internal class LayerState
         {
             if (Index != -1)
             {
-                return (FontFormat)context.Document().fge()[Index];
+                return context.Document().rcs(Index);
             }
         }
         return Content;

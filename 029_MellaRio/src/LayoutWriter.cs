@@ -178,7 +178,7 @@ internal class LayoutWriter
 			attributes.SetSecondary(false);
 			attributes.SetHiddenFlag(true);
 		}
-		attributes.abkr(CellFieldKind.Anchor);
+		attributes.abkr(RecordKind3.Anchored);
 	}
 
 	internal void WriteAnchorLayout(Worksheet2 worksheet, ShapeFormat2 shape)

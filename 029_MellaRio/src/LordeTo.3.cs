@@ -161,7 +161,7 @@ internal class Cursor2
         {
             return m_font;
         }
-        return (FontFormat)m_sheet.Document().fge()[m_index];
+        return m_sheet.Document().rcs(m_index);
     }
 
     internal int GetIndex()

@@ -22,9 +22,9 @@ internal partial class SheetXmlWriter2
         this.WriteFormulaCell(writer, cell);
         if (kind == TokenKind3.GroupStart || kind == TokenKind3.GroupEnd)
         {
-            cell.EventBinding().Prepare();
+            cell.EventBinding().LoadFromTarget();
         }
-        this.WriteRelationship(writer, cell.EventBinding());
+        this.WriteExtensionLink(writer, cell.EventBinding());
         if (flag3)
         {
             this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), CellTokenMapper.ToInvariantString(cell.RowSpan()));
@@ -82,7 +82,7 @@ internal partial class SheetXmlWriter2
                         }
                         this.WriteAttributeElement(writer, RecordTableEnumerator.b("", 17), @is);
                     }
-                    this.WriteField(writer, s.ytw());
+                    this.WriteExtensionLink(writer, s.ytw());
                     if ((flag2 || flag5 || flag6) && s.ResolvedCellFormat() != null)
                     {
                         this.WriteProperty(writer, s.CellFormat(), s.yta(), s);

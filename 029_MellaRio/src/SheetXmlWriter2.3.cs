@@ -275,9 +275,9 @@ WriteAttributeElement(writer,MellaRio.Core.Spreadsheet.Collections.RecordTableEn
 }
 if(!format.adsm)
 WriteAttributeElement(writer,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17),CellTokenMapper.ToInvariantString(format.ScaleLevel()));
-if(!format.EffectFormat().eaf())
-format.EffectFormat().dzy(applyDefault);
-this.WriteFillRecord(writer,format.EffectFormat());
+if(!format.EffectFormat().HasOutline)
+format.EffectFormat().HasOutline = applyDefault;
+this.WriteExtensionLink(writer,format.EffectFormat());
 writer.WriteEndElement();}
 private 
 bool HasItems ( SheetCell

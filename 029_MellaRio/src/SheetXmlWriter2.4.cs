@@ -60,12 +60,12 @@ internal partial class SheetXmlWriter2 {
 					}
 					writer.WriteEndElement();
 				}
-				bool written = this.WriteRowElements(writer, regionAttrs.GetSubscription());
+				bool written = this.WriteExtensionLink(writer, regionAttrs.GetSubscription());
 				if (!written && regionAttrs.abkw() != 0) {
 					writer.WriteElementString("", null);
 				}
 				bool hasText = false;
-				if (!regionAttrs.abkl && regionAttrs.ablx() != CellFieldKind.Custom) {
+				if (!regionAttrs.abkl && regionAttrs.ablx() != RecordKind3.Inherited) {
 					string label = CellTokenMapper.ToDisplayName(regionAttrs.ablx(), kind);
 					if (label != null) {
 						hasText = true;
@@ -86,7 +86,7 @@ internal partial class SheetXmlWriter2 {
 				writer.WriteAttributeString("", "");
 			}
 			writer.WriteEndElement();
-			this.WriteRowElements(writer, comment.GetSubscription());
+			this.WriteExtensionLink(writer, comment.GetSubscription());
 			if (!AreEquivalentValues(chart.Filter().pmr(), comment.able()) || comment.abkw() != 0) {
 				FontFormat font = comment.ResolveContent();
 				if (comment.abkw() != 0) {
@@ -109,7 +109,7 @@ internal partial class SheetXmlWriter2 {
 		}
 		if (cell.CellValue().aidk() != null) {
 			writer.WriteStartElement("");
-			this.WriteCellElement(writer, cell.CellValue().aich());
+			this.WriteExtensionLink(writer, cell.CellValue().aich());
 			writer.WriteEndElement();
 		}
 		writer.WriteEndElement();
@@ -128,7 +128,7 @@ internal partial class SheetXmlWriter2 {
 	private void WriteStyledElement(System.Xml.XmlTextWriter writer, AttributeSet attrs, bool isRegion, bool hasText) {
 		string value = null;
 		if (attrs.abmg() && attrs.abkn() != 0) {
-			value = CellTokenMapper.DescribeValue(attrs.abkn());
+			value = CellTokenMapper.ToDisplayName(attrs.abkn());
 			if (isRegion) {
 				hasText = true;
 			}

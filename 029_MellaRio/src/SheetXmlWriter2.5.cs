@@ -91,7 +91,7 @@ internal partial class SheetXmlWriter2
         if (cell.OutlineBorderValue() != null && cell.OutlineBorder().Visible)
         {
             writer.WriteStartElement("z");
-            WriteRowElements(writer, cell.FilterListValue());
+            WriteExtensionLink(writer, cell.FilterListValue());
             writer.WriteEndElement();
         }
 
@@ -130,7 +130,7 @@ internal partial class SheetXmlWriter2
             d = "dg";
 
         WriteAttributeElement(writer, "ddd", d);
-        WriteRowCells(writer, cell.ConditionListValue());
+        WriteExtensionLink(writer, cell.ConditionListValue());
 
         if (AreEquivalentValues(chart.Filter().DefaultFont(), cell.TextFormat().PrimaryFont()) && cell.TextFormat().FontIndex() == 0)
             return;

@@ -71,7 +71,7 @@ internal partial class SheetXmlWriter2
         {
             this.WriteStyleDetails(writer, shape);
         }
-        this.WriteStyleElement(writer, shape.GetSubscription());
+        this.WriteExtensionLink(writer, shape.GetSubscription());
         if (!AreEquivalentValues(chart.Filter().ResolveContent(), shape.ResolveContent()))
         {
             this.WriteElementNode(writer, shape.BuildContent(), false, shape.Rotation(), (AttributeSet)null);
@@ -164,7 +164,7 @@ internal partial class SheetXmlWriter2
                 WriteAttributeElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 17), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 17));
             }
         }
-        this.WriteStyleElement(writer, canvas.GetSubscription());
+        this.WriteExtensionLink(writer, canvas.GetSubscription());
         if (!AreEquivalentValues(chart.Filter().ResolveContent(), canvas.ResolveContent()))
         {
             this.WriteElementNode(writer, canvas.BuildContent(), false, 0, (AttributeSet)null);
@@ -196,7 +196,7 @@ internal partial class SheetXmlWriter2
             }
             if (pivots.GetShapeList() != null)
             {
-                this.WriteStyleElement(writer, pivots.GetConnectors());
+                this.WriteExtensionLink(writer, pivots.GetConnectors());
             }
             if (!AreEquivalentValues(chart.Filter().ResolveContent(), pivots.FindLayer()))
             {
@@ -272,7 +272,7 @@ internal partial class SheetXmlWriter2
         {
             WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16));
         }
-        this.WriteField(writer, source.aoke());
+        this.WriteExtensionLink(writer, source.aoke());
         writer.WriteEndElement();
     }
 }

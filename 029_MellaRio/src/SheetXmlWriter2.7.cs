@@ -80,7 +80,7 @@ internal partial class SheetXmlWriter2
 					}
 					writer.WriteEndElement();
 				}
-				bool written = this.WriteCellElement(writer, data.GetSubscription());
+				bool written = this.WriteExtensionLink(writer, data.GetSubscription());
 				if (!written && data.abkw() != 0)
 				{
 					writer.WriteElementString(RecordTableEnumerator.b("", 11), null);

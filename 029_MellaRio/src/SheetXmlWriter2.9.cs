@@ -69,7 +69,7 @@ internal partial class SheetXmlWriter2
         if (shadow != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-            WriteFillRecord(writer, format.GetGradient());
+            WriteExtensionLink(writer, format.GetGradient());
             writer.WriteEndElement();
         }
         writer.WriteEndElement();
@@ -140,13 +140,13 @@ internal partial class SheetXmlWriter2
         if (format.GetPrintable())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-            WriteStyleElement(writer, format.GetTexture());
+            WriteExtensionLink(writer, format.GetTexture());
             writer.WriteEndElement();
         }
         if (format.IsResizable())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-            WriteStyleDetails(writer, format.GetPattern());
+            WriteExtensionLink(writer, format.GetPattern());
             writer.WriteEndElement();
         }
         if (format.GetFlipped())
@@ -231,7 +231,7 @@ internal partial class SheetXmlWriter2
         if (format.GetLocked() && shadow != null)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-            WriteFillRecord(writer, format.GetGradient());
+            WriteExtensionLink(writer, format.GetGradient());
             writer.WriteEndElement();
         }
         WriteColorElements2(writer, format);

@@ -135,7 +135,7 @@ internal partial class SheetXmlWriter2
         if (format.IsResizable())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-            WriteField(writer, format.GetPattern());
+            WriteExtensionLink(writer, format.GetPattern());
             writer.WriteEndElement();
         }
 
@@ -148,11 +148,11 @@ internal partial class SheetXmlWriter2
             }
             writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
             BookRecord record = format.GetPosition();
-            WriteField(writer, record.ysh());
+            WriteExtensionLink(writer, record.ysh());
             writer.WriteEndElement();
             writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
             record = format.GetSize();
-            WriteField(writer, record.ysh());
+            WriteExtensionLink(writer, record.ysh());
             writer.WriteEndElement();
             writer.WriteEndElement();
         }
@@ -306,7 +306,7 @@ internal partial class SheetXmlWriter2
         if (format.GetPrintable())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", stringKey), null);
-            WriteField(writer, format.GetTexture());
+            WriteExtensionLink(writer, format.GetTexture());
             writer.WriteEndElement();
         }
 

@@ -31,7 +31,7 @@ internal partial class ViewRenderer : ISessionHost
 		backBuffer = new TileStyle(view);
 		Context().SetFill(TextAlign.Solid);
 		Context().SecondaryColor(System.Drawing.Color.White);
-		Border().SetLine(TextAlign.Solid);
+		Border().Kind(TextAlign.Solid);
 		Border().SetLine(System.Drawing.Color.Black);
 	}
 

@@ -76,7 +76,7 @@ internal partial class SheetModel
         plotArea.Initialize();
         topBorder = new CellProperties(ValueKind7.Category, true, this);
         bottomBorder = new CellProperties(ValueKind7.Value, true, this);
-        bottomBorder.LineBorder.SetAuto(true);
+        bottomBorder.LineBorder().SetAuto(true);
         leftBorder = new CellProperties(ValueKind7.Value, false, this);
         rightBorder = new CellProperties(ValueKind7.Category, false, this);
         leftBorder.SetValueKind(ValueKind5.Secondary);
@@ -229,10 +229,10 @@ internal partial class SheetModel
         for (int i = 0; i < Cells().Count; i++)
         {
             SheetCell cell = Cells()[i];
-            if (cell.DisplayFormulaObject != null && cell.DisplayFormulaObject.Data != null && cell.DisplayFormulaObject.Data.Length > 0)
-                SerializeReferences(readOnly, cell.DisplayFormulaObject);
-            if (cell.FormulaObject != null && cell.FormulaObject.Data != null && cell.FormulaObject.Data.Length > 0)
-                SerializeReferences(cell.FormulaObject);
+            if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data != null && cell.DisplayFormulaObject().Data.Length > 0)
+                SerializeReferences(readOnly, cell.DisplayFormulaObject());
+            if (cell.FormulaObject() != null && cell.FormulaObject().Data != null && cell.FormulaObject().Data.Length > 0)
+                SerializeReferences(cell.FormulaObject());
         }
     }
 
@@ -352,7 +352,7 @@ internal partial class SheetModel
     {
         for (int i = 0; i < Cells().Count; i++)
         {
-            IRecordProperties formula = Cells()[i].FormulaObject;
+            IRecordProperties formula = Cells()[i].FormulaObject();
             if (formula != null && formula.IsReadOnly)
                 return true;
         }
@@ -543,7 +543,7 @@ internal partial class SheetModel
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     for (int i = 0; i < 3; i++)
                     {
-                        cells[i].Font.SetAuto(false);
+                        cells[i].Font().SetAuto(false);
                         cells[i].AssignCellValue(styles[0]);
                     }
                     cells[2].SetErrorKind(AlignmentKind5.None);
@@ -555,7 +555,7 @@ internal partial class SheetModel
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     for (int i = 0; i < 4; i++)
                     {
-                        cells[i].Font.SetAuto(false);
+                        cells[i].Font().SetAuto(false);
                         cells[i].AssignCellValue(styles[0]);
                     }
                     return;
@@ -565,7 +565,7 @@ internal partial class SheetModel
                     cells[0].AssignCellValue(styles[0]);
                     for (int i = 1; i < 4; i++)
                     {
-                        cells[i].Font.SetAuto(false);
+                        cells[i].Font().SetAuto(false);
                         cells[i].AssignCellValue(styles[1]);
                     }
                     cells[3].SetErrorKind(AlignmentKind5.None);
@@ -578,7 +578,7 @@ internal partial class SheetModel
                     cells[0].AssignCellValue(styles[0]);
                     for (int i = 1; i < 5; i++)
                     {
-                        cells[i].Font.SetAuto(false);
+                        cells[i].Font().SetAuto(false);
                         cells[i].AssignCellValue(styles[1]);
                     }
                     return;
@@ -1165,7 +1165,7 @@ internal partial class SheetModel
 
     internal void RegisterBoundFont(FontFormat font, ArrayList fonts)
     {
-        ColumnBounds bounds = (ColumnBounds)font.Tag;
+        ColumnBounds bounds = (ColumnBounds)font.Tag();
         if (bounds == null)
             return;
         foreach (ColumnBounds existing in childRows)
@@ -1173,15 +1173,15 @@ internal partial class SheetModel
             if (existing.IsSameBounds(bounds, font))
             {
                 font.FontIndex = existing.sheetIndex;
-                bounds.sheetIndex = font.FontIndex;
+                bounds.sheetIndex = font.FontIndex();
                 return;
             }
         }
         fonts.Add(font);
         font.FontIndex = fonts.Count;
-        ColumnBounds added = (ColumnBounds)font.Tag;
+        ColumnBounds added = (ColumnBounds)font.Tag();
         childRows.Add(added);
-        added.sheetIndex = font.FontIndex;
+        added.sheetIndex = font.FontIndex();
     }
 
     internal int FindOrAddFont(FontFormat font, ArrayList fonts, int startIndex, ref bool added)
@@ -1191,7 +1191,7 @@ internal partial class SheetModel
         for (; index < fonts.Count; index++)
         {
             FontFormat existing = (FontFormat)fonts[index];
-            if (font.IsFontHolderTag && existing.IsFontHolderTag && font.Tag == existing.Tag)
+            if (font.IsFontHolderTag && existing.IsFontHolderTag && font.Tag() == existing.Tag())
                 continue;
             if (font.IsSameFontFormat(existing))
             {
@@ -1228,7 +1228,7 @@ internal partial class SheetModel
             }
             foreach (ColumnBounds bounds in childRows)
             {
-                if (bounds.sheetIndex == font.FontIndex)
+                if (bounds.sheetIndex == font.FontIndex())
                 {
                     conflict = true;
                     break;
@@ -1266,17 +1266,17 @@ internal partial class SheetModel
         {
             FontFormat font = filter.BuildContent();
             RegisterBoundFont(font, fonts);
-            ChildRows.Remove(font.Tag);
-            ChildRows.Insert(0, font.Tag);
+            ChildRows.Remove(font.Tag());
+            ChildRows.Insert(0, font.Tag());
             ColumnBounds bounds = new ColumnBounds(this, 0, false);
-            bounds.CopyFrom((ColumnBounds)font.Tag);
+            bounds.CopyFrom((ColumnBounds)font.Tag());
             bounds.level = 0;
             FontFormat copy = new FontFormat(Workbook, (object)bounds, true);
             copy.CopyFrom(font);
             copy.Tag = bounds;
             RegisterBoundFont(copy, fonts);
-            ChildRows.Remove(copy.Tag);
-            ChildRows.Insert(0, copy.Tag);
+            ChildRows.Remove(copy.Tag());
+            ChildRows.Insert(0, copy.Tag());
             filter.SetIndex(filter.BuildContent().FontIndex);
         }
         else
@@ -1320,13 +1320,13 @@ internal partial class SheetModel
             CollectFonts((LayerState)cell.CommentsOrNull(), fonts);
             if (cell.ExistingValidation != null)
             {
-                ItemList2 validation = cell.Validation;
+                ItemList2 validation = cell.Validation();
                 for (int j = 0; j < validation.ItemCount; j++)
                     CollectFonts((LayerState)validation.ItemAt(j).Attributes, fonts);
             }
-            if (cell.BordersOrNull() != null && cell.Borders.Count != 0)
+            if (cell.BordersOrNull() != null && cell.Borders().Count != 0)
             {
-                for (int j = 0; j < cell.Borders.Count; j++)
+                for (int j = 0; j < cell.Borders().Count; j++)
                 {
                     CellRecord record = cell.Borders[j];
                     CollectFonts((LayerState)record.Layer, fonts);
@@ -1342,7 +1342,7 @@ internal partial class SheetModel
         if (format.ResolveContent() != null)
         {
             CollectFonts(format.BuildContent(), fonts);
-            format.SetIndex(format.BuildContent().FontIndex);
+            format.SetIndex(format.BuildContent().FontIndex());
         }
         if (format.GetEntries() == null)
             return;
@@ -1360,7 +1360,7 @@ internal partial class SheetModel
         if (layer != null && layer.ResolveContent() != null)
         {
             CollectFonts(layer.BuildContent(), fonts);
-            layer.SetIndex(layer.BuildContent().FontIndex);
+            layer.SetIndex(layer.BuildContent().FontIndex());
         }
     }
 
@@ -1375,10 +1375,10 @@ internal partial class SheetModel
         }
         if (border.Frame != null && border.Frame.ResolveContent() != null)
         {
-            CollectFonts(border.Comment.BuildContent(), fonts);
-            border.Comment.SetIndex(border.Comment.BuildContent().FontIndex);
+            CollectFonts(border.Comment().BuildContent(), fonts);
+            border.Comment().SetIndex(border.Comment().BuildContent().FontIndex());
         }
-        CollectFonts(border.Shape, fonts);
+        CollectFonts(border.Shape(), fonts);
     }
 
     internal void CollectFonts(CellProperties first, CellProperties second, ArrayList fonts)
@@ -1387,45 +1387,45 @@ internal partial class SheetModel
         FontFormat font = null;
         if (hasComment)
         {
-            font = first.Comment.BuildContent();
+            font = first.Comment().BuildContent();
             CollectFonts(font, fonts);
-            if (first.Comment.IsEnabled)
-                ((ColumnBounds)font.Tag).sheetIndex = font.FontIndex;
-            first.Comment.SetIndex(font.FontIndex);
+            if (first.Comment().IsEnabled)
+                ((ColumnBounds)font.Tag()).sheetIndex = font.FontIndex();
+            first.Comment().SetIndex(font.FontIndex());
         }
         hasComment = second.Kind == ValueKind7.Value && (int)second.Parent != 0 && second.IsCommentHidden;
         if (hasComment)
         {
-            font = second.Comment.BuildContent();
+            font = second.Comment().BuildContent();
             CollectFonts(font, fonts);
-            if (second.Comment.IsEnabled)
-                ((ColumnBounds)font.Tag).sheetIndex = font.FontIndex;
-            second.Comment.SetIndex(font.FontIndex);
+            if (second.Comment().IsEnabled)
+                ((ColumnBounds)font.Tag()).sheetIndex = font.FontIndex();
+            second.Comment().SetIndex(font.FontIndex());
         }
     }
 
     internal void ApplyStyles()
     {
-        Coordinate2 coordinate = topBorder.ExtraPattern;
+        Coordinate2 coordinate = topBorder.ExtraPattern();
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
-        coordinate = bottomBorder.ExtraPattern;
+        coordinate = bottomBorder.ExtraPattern();
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
-        coordinate = LeftBorder().ExtraPattern;
+        coordinate = LeftBorder().ExtraPattern();
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
         if (DiagonalBorder != null)
         {
-            coordinate = DiagonalBorder.ExtraPattern;
+            coordinate = DiagonalBorder.ExtraPattern();
             if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
                 coordinate.Owner = workbook.ResolveReference(coordinate.Label);
         }
 
-        coordinate = RightBorder().ExtraPattern;
+        coordinate = RightBorder().ExtraPattern();
         if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
             coordinate.Owner = workbook.ResolveReference(coordinate.Label);
 
@@ -1434,12 +1434,12 @@ internal partial class SheetModel
             AttributeSet attributes = null;
             if (cell.ExistingValidation != null)
             {
-                ArrayList items = cell.ExistingValidation.Items;
-                foreach (Region2 region in items)
+                ArrayList items = cell.ExistingValidation().Items;
+                foreach (SeriesPoint region in items)
                 {
-                    if (region.Attributes == null || !region.Attributes.HasLink)
+                    if (region.ytt() == null || !region.ytt().HasLink)
                         continue;
-                    attributes = region.Attributes;
+                    attributes = region.ytt();
                     if (!attributes.IsLinkPending && attributes.LinkLabel != null)
                         attributes.LinkOwner = workbook.ResolveReference(attributes.LinkLabel);
                 }
@@ -1490,11 +1490,11 @@ internal partial class SheetModel
         if (format != null && format.data != null)
             format.data = RecordCodec.WriteSizedBlock(format.data, -1, 0, 0, false);
 
-        format = topBorder.Shape;
+        format = topBorder.Shape();
         if (format != null && format.data != null)
             format.data = RecordCodec.WriteSizedBlock(format.data, -1, 0, 0, false);
 
-        format = bottomBorder.Shape;
+        format = bottomBorder.Shape();
         if (format != null && format.data != null)
             format.data = RecordCodec.WriteSizedBlock(format.data, -1, 0, 0, false);
 
@@ -1532,13 +1532,13 @@ internal partial class SheetModel
 
             if (cell.ExistingValidation != null)
             {
-                ArrayList items = cell.ExistingValidation.Items;
+                ArrayList items = cell.ExistingValidation().Items;
                 for (int j = 0; j < items.Count; j++)
                 {
-                    Region2 region = (Region2)items[j];
-                    if (region.Attributes == null)
+                    SeriesPoint region = (SeriesPoint)items[j];
+                    if (region.ytt() == null)
                         continue;
-                    AttributeSet attributes = region.Attributes;
+                    AttributeSet attributes = region.ytt();
                     if (attributes.payload != null)
                         attributes.payload = RecordCodec.WriteSizedBlock(attributes.payload, -1, 0, 0, false);
                 }
@@ -1555,11 +1555,11 @@ internal partial class SheetModel
         if (format != null && format.data != null)
             format.data = TableEncoder.Transform(format.data, -1);
 
-        format = topBorder.Shape;
+        format = topBorder.Shape();
         if (format != null && format.data != null)
             format.data = TableEncoder.Transform(format.data, -1);
 
-        format = bottomBorder.Shape;
+        format = bottomBorder.Shape();
         if (format != null && format.data != null)
             format.data = TableEncoder.Transform(format.data, -1);
 
@@ -1597,13 +1597,13 @@ internal partial class SheetModel
 
             if (cell.ExistingValidation != null)
             {
-                ArrayList items = cell.ExistingValidation.Items;
+                ArrayList items = cell.ExistingValidation().Items;
                 for (int j = 0; j < items.Count; j++)
                 {
-                    Region2 region = (Region2)items[j];
-                    if (region.Attributes == null)
+                    SeriesPoint region = (SeriesPoint)items[j];
+                    if (region.ytt() == null)
                         continue;
-                    AttributeSet attributes = region.Attributes;
+                    AttributeSet attributes = region.ytt();
                     if (attributes.payload != null)
                         attributes.payload = TableEncoder.Transform(attributes.payload, -1);
                 }

@@ -6,7 +6,8 @@
 // AttachedLabel bits the readers set: legend key, value, category name, series name, percent, bubble size.
 // Callers: SheetXmlWriter2.3/.4/.7/.8 (the chart part writer), ElementDescriptor, LayoutWriter, SheetCell, SeriesPoint.
 // Not written: the font inheritance from the series label (CellFormat3.BuildNode; LayerState.BuildContent serves),
-// the position setter abkr(CellFieldKind) and the flag setter abku(BorderEdge2, bool) (their types are declared nowhere).
+// the flag setter abku(BorderEdge2, bool) (its type is declared nowhere). The position (MR225) is RecordKind3, the label
+// position of the twin CellFormat3 (CellTokenMapper.ToDisplayName = EnumTextConverter2.ParseToken), the separator HorizontalAlignment2.
 using System.Collections;
 
 internal class AttributeSet : LayerState
@@ -45,12 +46,12 @@ internal class AttributeSet : LayerState
 
     private bool linkedFormat = true;
 
-    private SeparatorKind separator;
+    private HorizontalAlignment2 separator;
 
     // The show flags were set on this label itself (else a point's label follows its series' label).
     internal bool abkj;
 
-    private CellFieldKind position;
+    private RecordKind3 position;
 
     // The position is the chart type's default.
     internal bool abkl = true;
@@ -226,7 +227,7 @@ internal class AttributeSet : LayerState
         return (explicitMask & 1) != 0;
     }
 
-    internal SeparatorKind abkn()
+    internal HorizontalAlignment2 abkn()
     {
         return separator;
     }
@@ -297,8 +298,15 @@ internal class AttributeSet : LayerState
         return abli() || showSeriesName || showValue;
     }
 
-    internal CellFieldKind ablx()
+    internal RecordKind3 ablx()
     {
         return position;
+    }
+
+    // Sets the position and marks it as set on this label (twin CellFormat3.SetKindInternal).
+    internal void abkr(RecordKind3 value)
+    {
+        position = value;
+        abkl = false;
     }
 }

@@ -5,7 +5,7 @@
 // styles reader (SheetRecordReader) append them in file order.
 using System.Collections;
 
-internal class DifferentialFormatList : CollectionBase
+internal partial class DifferentialFormatList : CollectionBase
 {
     private WorkbookContext workbook;
 

@@ -1,0 +1,9 @@
+// Written from its callers (session 29 MR227, for ItemCursor and CellRecord7): adpg is the find-or-add of a differential
+// format, its index returned (adrw), as the twins SheetCursor.Locate and SheetRegion's copy call it.
+internal partial class DifferentialFormatList
+{
+    internal int adpg(CellFormat7 format)
+    {
+        return adrw(format);
+    }
+}
