@@ -5,6 +5,7 @@ using WelriTec;
 
 internal partial class DocEnumConverter
 {
+#if WELRITEC_UNCALLED_ENUM_NAMES // GetLineDashing..GetBorderStyleName: called by no file (ApplyBorderStyle over the reader-rendering DocumentWriter) (WT261)
     internal static WelriTec.LineDashing GetLineDashing(string name, BorderSpec spec)
     {
         string key;
@@ -262,6 +263,7 @@ internal partial class DocEnumConverter
         }
         return null;
     }
+#endif
 
     internal static string GetRestartRuleName(WelriTec.FootnoteRestartRule rule)
     {
@@ -277,6 +279,7 @@ internal partial class DocEnumConverter
         return WelriTec.FootnoteRestartRule.DoNotRestart;
     }
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // GetCodeName/ParseCode: called by no file; AlignmentKind3 declared nowhere (WT261)
     internal static string GetCodeName(AlignmentKind3 kind)
     {
         return (string)CollectionUtil.GetValueOrDefault(CodeNames, kind, "");
@@ -286,6 +289,7 @@ internal partial class DocEnumConverter
     {
         return (AlignmentKind3)CollectionUtil.GetValueOrDefault(CodeByName, name, AlignmentKind3.None);
     }
+#endif
 
     internal static string GetFontPitchName(WelriTec.Documents.FontPitch pitch)
     {

@@ -106,7 +106,7 @@ internal partial class DocxReader : IDisposable
             document.Themes = new ThemeResolver(document);
         }
         majorFontName = ReadFontName(stream, true);
-        bookmarkName = ReadFontName(stream, false);
+        currentHref = ReadFontName(stream, false);
         ReadColorScheme(stream);
         ReadFontScheme(stream);
         ReadThemeStreams(stream);

@@ -190,7 +190,7 @@ internal partial class DocxReader : IDisposable
         }
         if (!(A_1 is StructureDocumentTagRow))
         {
-            TableRowHelper.Normalize(A_1);
+            TableGridWriter.ApplyRowDefaults(A_1);
         }
     }
 

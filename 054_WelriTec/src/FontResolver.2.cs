@@ -195,7 +195,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
                             RectangleF currentBounds = current.Bounds();
                             float newWidth = currentBounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
-                            if (current.TabAlignment == CpuTier.Medium || current.TabAlignment == CpuTier.Low)
+                            if (current.TabAlignment == WelriTec.Documents.TabJustification.Right || current.TabAlignment == WelriTec.Documents.TabJustification.Centered)
                             {
                                 continue;
                             }
@@ -209,7 +209,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                             {
                                 RectangleF currentBounds = current.Bounds();
                                 float newWidth = currentBounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
-                                if (current.TabAlignment != CpuTier.Medium && current.TabAlignment != CpuTier.Low)
+                                if (current.TabAlignment != WelriTec.Documents.TabJustification.Right && current.TabAlignment != WelriTec.Documents.TabJustification.Centered)
                                 {
                                     current.Bounds(new RectangleF(currentBounds.X, currentBounds.Y, newWidth, currentBounds.Height));
                                 }

@@ -37,7 +37,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             }
             if (info.paw() == TableAlignment.Center || info.paw() == TableAlignment.Right) {
                 TabStopLayout tabStop = child.Owner().GetLayoutInfo() as TabStopLayout;
-                if (tabStop != null && (child.TabAlignment == CpuTier.TabLeader || child.TabAlignment == CpuTier.Tab)) {
+                if (tabStop != null && (child.TabAlignment == WelriTec.Documents.TabJustification.Right || child.TabAlignment == WelriTec.Documents.TabJustification.Centered)) {
                     int lastIndex = i;
                     if (i < count - 1) {
                         lastIndex = FindLastItemIndex(line, i + 1);

@@ -30,6 +30,7 @@ abstract class LayoutConstants
     }
 }
 
+#if WELRITEC_UNNAMED_CLASSES // BookmarkCollection: named by no file (WT261)
 class BookmarkCollection : IEnumerable 
 {
     //fields:
@@ -112,3 +113,4 @@ class BookmarkCollection : IEnumerable
         return null;
     }
 }
+#endif

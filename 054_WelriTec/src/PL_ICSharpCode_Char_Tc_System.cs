@@ -4,6 +4,7 @@ using System.IO;
 using WelriTec;
 using WelriTec.Formatting;
 
+#if WELRITEC_UNNAMED_CLASSES // ScopeTracker (over DocumentContext10): named by no file (WT261)
 internal class ScopeTracker {
     internal ScopeTracker (DocumentContext10 A_0) {
         context = A_0;
@@ -107,6 +108,7 @@ internal class ScopeTracker {
     int depth;
     readonly ArrayList stack = new ArrayList ();
 }
+#endif
 
 internal class DefaultRecord : RecordBase {
     internal DefaultRecord () : base (0) {

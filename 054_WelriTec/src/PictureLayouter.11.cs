@@ -164,10 +164,10 @@ internal partial class PictureLayouter : LayoutBase
             RectangleF clientArea = LayoutGeometry.GetClientArea();
             if (clientArea.Width > 0f)
             {
-                if ((Layouter as SectionLayouter).Options().GetJustification() == TabJustification.Right
-                    || (Layouter as SectionLayouter).Options().GetJustification() == TabJustification.Centered)
+                if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right
+                    || (LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Centered)
                 {
-                    if (IsInTableCellText() && (Layouter as SectionLayouter).Options().GetJustification() == TabJustification.Right)
+                    if (IsInTableCellText() && (LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right)
                     {
                         return LayoutGeometry.GetClientArea().Width;
                     }
@@ -207,7 +207,7 @@ internal partial class PictureLayouter : LayoutBase
         else
         {
             RectangleF clientArea = LayoutGeometry.GetClientArea();
-            RectangleF lastBounds = (Layouter as SectionLayouter).LastBounds();
+            RectangleF lastBounds = (LayoutContext as SectionLayouter).LastBounds;
             stringsplitresult = element.Split(GetPainter(), clientArea.Size, lastBounds.Width, maxWidth);
         }
 

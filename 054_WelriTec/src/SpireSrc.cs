@@ -1,3 +1,4 @@
+#if WELRITEC_UNNAMED_CLASSES // SectionWriter3 (over DocumentWriter3): named by no file (WT261)
 internal class SectionWriter3 {
     private DocumentWriter3 writer;
     private IDocumentModel model;
@@ -87,6 +88,7 @@ internal class SectionWriter3 {
         writer.EndElement();
     }
 }
+#endif
 
 internal class EnvironmentHelper {
     private static readonly System.Globalization.CultureInfo originalCulture;

@@ -1,3 +1,4 @@
+#if WELRITEC_UNNAMED_CLASSES // TableRowFormatter: named by no file (WT261)
 internal class TableRowFormatter {
     private TableRowFormatter() {
     }
@@ -292,6 +293,7 @@ internal class TableRowFormatter {
         }
     }
 }
+#endif
 internal class ObjectList {
     private object[] items;
     private int capacity;

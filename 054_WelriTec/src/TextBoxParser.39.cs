@@ -258,7 +258,7 @@ internal partial class DocxReader : IDisposable
         if ((listFormat.CurrentListLevel != null))
         {
             string styleId = (paragraphFormat.OwnerBase as ParagraphStyle).StyleId;
-            foreach (string current in DocumentStyleIds().Keys)
+            foreach (string current in StyleNameIds.Keys)
             {
                 if ((current.Equals(styleId)))
                 {
@@ -352,9 +352,9 @@ internal partial class DocxReader : IDisposable
                         {
                             listFormat.ApplyStyle(text3);
                         }
-                        if (StyleLookup().ContainsKey(text2))
+                        if (ImageIdMap.ContainsKey(text2))
                         {
-                            listFormat.LFOStyleName = StyleLookup()[text2];
+                            listFormat.LFOStyleName = ImageIdMap[text2];
                         }
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
+#if WELRITEC_UNNAMED_CLASSES // BufferInfo: named by no file (WT261)
 /// <summary>
 /// Without an explicit StructLayout a struct is laid out sequentially, so the order of these fields
 /// fixes any marshaled layout. The uint fields are why the type is marked as not CLS-compliant.
@@ -45,6 +46,7 @@ internal struct BufferInfo {
 	public IntPtr StartAddress;
 	public IntPtr EndAddress;
 }
+#endif
 internal enum ToggleState2 : int {
 	Off = 0,
 	On = 1,

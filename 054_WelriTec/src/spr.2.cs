@@ -5,6 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
+#if WELRITEC_UNREACHED_SPR2 // HeaderFooterEmitter (over DocumentContext2): named by no file (WT261)
 internal sealed class HeaderFooterEmitter
 {
 	private readonly DocumentContext2 context;
@@ -48,6 +49,7 @@ internal sealed class HeaderFooterEmitter
 		return text;
 	}
 }
+#endif
 
 internal class MarkupWriter2 : WelriTec.ContentWriter
 {
@@ -214,6 +216,7 @@ internal class PageMetrics
 	}
 }
 
+#if WELRITEC_UNREACHED_SPR2 // BorderSet2 (a border set over the undeclared BorderFactory): named by no file (WT261)
 internal class BorderSet2
 {
 	private BorderFactory top;
@@ -274,6 +277,7 @@ internal class BorderSet2
 		right = value;
 	}
 }
+#endif
 
 #if WELRITEC_UNREACHED_SETTINGSUPDATER // called only by DocumentSettingsUpdater.UpdateDocumentSettings (#if above): named by no built file (WT261)
 internal class DocumentBackgroundCleaner

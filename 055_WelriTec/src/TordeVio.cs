@@ -214,6 +214,7 @@ internal partial class ElementList : IDisposable
 }
 #endif
 
+#if WELRITEC_UNNAMED_CLASSES // SignatureTransform: named by no file (WT261)
 internal class SignatureTransform
 {
 	private const string C14nAlgorithm = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
@@ -294,6 +295,7 @@ internal class SignatureTransform
 		return xmlDocument;
 	}
 }
+#endif
 
 internal class LayoutValues
 {

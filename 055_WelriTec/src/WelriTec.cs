@@ -1,3 +1,4 @@
+#if WELRITEC_UNCALLED_TABLEBUILDER // the table reader over the reader-rendering DocumentWriter: BuildTable/FormatRows called by no file outside it (WT261)
 internal class TableBuilder {
 	private TableBuilder()
 	{
@@ -163,6 +164,7 @@ internal class TableBuilder {
 
 	}
 }
+#endif
 internal partial class DictionaryHelper {
 	private DictionaryHelper()
 	{

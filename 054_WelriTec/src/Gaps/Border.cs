@@ -69,12 +69,15 @@ namespace WelriTec.Formatting
 			set { this[ShadeThemeKey] = value; }
 		}
 
+		private bool m_hasNoneStyle;
+
 		/// <summary>
-		/// True when no line is drawn (no style, or the border was cleared).
+		/// True when the file gave the border the style "none" (the readers set it), so that it hides an inherited line.
 		/// </summary>
 		internal bool HasNoneStyle
 		{
-			get { return BorderType == BorderStyle.None || BorderType == BorderStyle.Cleared; }
+			get { return m_hasNoneStyle; }
+			set { m_hasNoneStyle = value; }
 		}
 
 		private bool m_isChanged;

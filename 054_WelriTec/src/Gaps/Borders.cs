@@ -137,7 +137,7 @@ namespace WelriTec.Documents
 			{
 				foreach (Border border in Outer)
 				{
-					if (!border.HasNoneStyle)
+					if (border.BorderType != BorderStyle.None && border.BorderType != BorderStyle.Cleared)
 					{
 						return false;
 					}
