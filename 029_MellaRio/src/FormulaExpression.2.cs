@@ -231,11 +231,11 @@ internal partial class FormulaExpression : IRecordProperties
 		{
 			if (numeric)
 			{
-				list.Add(new FormulaRecord3((object)0.0, 0, (string)null));
+				list.Add(new Fragment((object)0.0, 0, (string)null));
 			}
 			else
 			{
-				list.Add(new FormulaRecord3((object)null, 0, (string)null));
+				list.Add(new Fragment((object)null, 0, (string)null));
 			}
 			return;
 		}
@@ -253,24 +253,24 @@ internal partial class FormulaExpression : IRecordProperties
 				{
 					if (!numeric)
 					{
-						list.Add(new FormulaRecord3((object)array[i][j].ToString(), 0, (string)null));
+						list.Add(new Fragment((object)array[i][j].ToString(), 0, (string)null));
 					}
 					else if (array[i][j] is double)
 					{
-						list.Add(new FormulaRecord3(array[i][j], 0, (string)null));
+						list.Add(new Fragment(array[i][j], 0, (string)null));
 					}
 					else
 					{
-						list.Add(new FormulaRecord3((object)0.0, 0, (string)null));
+						list.Add(new Fragment((object)0.0, 0, (string)null));
 					}
 				}
 				else if (numeric)
 				{
-					list.Add(new FormulaRecord3((object)0.0, 0, (string)null));
+					list.Add(new Fragment((object)0.0, 0, (string)null));
 				}
 				else
 				{
-					list.Add(new FormulaRecord3((object)null, 0, (string)null));
+					list.Add(new Fragment((object)null, 0, (string)null));
 				}
 			}
 		}
@@ -290,17 +290,17 @@ internal partial class FormulaExpression : IRecordProperties
 		}
 		if (arrayList.Count != 0)
 		{
-			FormulaRecord3 record = (FormulaRecord3)arrayList[0];
+			Fragment record = (Fragment)arrayList[0];
 			return record.frn();
 		}
 		return "";
 	}
 
-	public FormulaRecord3 CreateAndAddValue(ArrayList list, SheetDataWriter writer, int row, int column, bool numeric)
+	public Fragment CreateAndAddValue(ArrayList list, SheetDataWriter writer, int row, int column, bool numeric)
 	{
 		SheetShape shape = null;
 		Cell3 cell = null;
-		FormulaRecord3 record = new FormulaRecord3();
+		Fragment record = new Fragment();
 		if (writer.GetRowHeight2(row) == 0.0 || writer.GetColumnWidth(column) == 0.0)
 		{
 			record.frj = false;

@@ -60,7 +60,7 @@ internal class NodeList
                 int i = 0;
                 while (i < arrayList.Count)
                 {
-                    FormulaRecord3 formulaRecord = (FormulaRecord3)arrayList[i];
+                    Fragment formulaRecord = (Fragment)arrayList[i];
                     bool frj = formulaRecord.frj;
                     if (!frj)
                     {

@@ -59,7 +59,7 @@ internal class SheetValueHelpers
 			while (enumerator.MoveNext())
 			{
 				object current = enumerator.Current;
-				FormulaRecord3 item = new FormulaRecord3(current, 0, null);
+				Fragment item = new Fragment(current, 0, null);
 				records.Add(item);
 				if (current is double || current is int)
 				{
@@ -205,7 +205,7 @@ internal class SheetValueHelpers
 			{
 				for (int row = 0; row < rowCount; row++)
 				{
-					((ArrayList)rows[row]).Add(new FormulaRecord3(null, 0, null));
+					((ArrayList)rows[row]).Add(new Fragment(null, 0, null));
 				}
 				continue;
 			}
@@ -214,11 +214,11 @@ internal class SheetValueHelpers
 				int lineIndex = rowCount - 1 - row;
 				if (lineIndex >= lines[column].Length)
 				{
-					((ArrayList)rows[row]).Add(new FormulaRecord3(null, 0, null));
+					((ArrayList)rows[row]).Add(new Fragment(null, 0, null));
 					continue;
 				}
 				string s = lines[column][lineIndex];
-				FormulaRecord3 item = new FormulaRecord3(s, 0, null);
+				Fragment item = new Fragment(s, 0, null);
 				((ArrayList)rows[row]).Add(item);
 				if (s == null)
 				{

@@ -80,7 +80,7 @@ if(depth == 1)
 {
 for(int i=0;i<rows.Count;i++)
 {
-FormulaRecord3 item=(FormulaRecord3)rows[i];
+Fragment item=(Fragment)rows[i];
 if(item.frm == CellType2.String)
 return false;
 }
@@ -92,7 +92,7 @@ for(int r=0;r<rowCount;r++)
 System.Collections.ArrayList row=(System.Collections.ArrayList)rows[r];
 for(int c=0;c<row.Count;c++)
 {
-FormulaRecord3 item=(FormulaRecord3)row[c];
+Fragment item=(Fragment)row[c];
 if(item.frm == CellType2.String)
 return false;
 }

@@ -229,9 +229,9 @@ internal partial class SheetModel
         for (int i = 0; i < Cells().Count; i++)
         {
             SheetCell cell = Cells()[i];
-            if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data != null && cell.DisplayFormulaObject().Data.Length > 0)
+            if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null && cell.DisplayFormulaObject().Data().Length > 0)
                 SerializeReferences(readOnly, cell.DisplayFormulaObject());
-            if (cell.FormulaObject() != null && cell.FormulaObject().Data != null && cell.FormulaObject().Data.Length > 0)
+            if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null && cell.FormulaObject().Data().Length > 0)
                 SerializeReferences(cell.FormulaObject());
         }
     }
@@ -353,7 +353,7 @@ internal partial class SheetModel
         for (int i = 0; i < Cells().Count; i++)
         {
             IRecordProperties formula = Cells()[i].FormulaObject();
-            if (formula != null && formula.IsReadOnly)
+            if (formula != null && formula.IsReadOnly())
                 return true;
         }
         return false;
@@ -691,7 +691,7 @@ internal partial class SheetModel
     {
         if (secondary)
         {
-            switch (border.Kind)
+            switch (border.Kind())
             {
                 case ValueKind7.Category:
                     rightBorder = border;
@@ -702,7 +702,7 @@ internal partial class SheetModel
             }
             return;
         }
-        switch (border.Kind)
+        switch (border.Kind())
         {
             case ValueKind7.Category:
                 topBorder = border;
@@ -1172,13 +1172,13 @@ internal partial class SheetModel
         {
             if (existing.IsSameBounds(bounds, font))
             {
-                font.FontIndex = existing.sheetIndex;
+                font.FontIndex(existing.sheetIndex);
                 bounds.sheetIndex = font.FontIndex();
                 return;
             }
         }
         fonts.Add(font);
-        font.FontIndex = fonts.Count;
+        font.FontIndex(fonts.Count);
         ColumnBounds added = (ColumnBounds)font.Tag();
         childRows.Add(added);
         added.sheetIndex = font.FontIndex();
@@ -1195,12 +1195,12 @@ internal partial class SheetModel
                 continue;
             if (font.IsSameFontFormat(existing))
             {
-                font.FontIndex = existing.FontIndex;
+                font.FontIndex(existing.FontIndex());
                 return index;
             }
         }
         fonts.Add(font);
-        font.FontIndex = fonts.Count;
+        font.FontIndex(fonts.Count);
         added = true;
         return index;
     }
@@ -1211,7 +1211,7 @@ internal partial class SheetModel
         {
             if (existing.IsSameFontFormat(font))
             {
-                font.FontIndex = existing.FontIndex;
+                font.FontIndex(existing.FontIndex());
                 return;
             }
         }
@@ -1273,7 +1273,7 @@ internal partial class SheetModel
             bounds.level = 0;
             FontFormat copy = new FontFormat(Workbook, (object)bounds, true);
             copy.CopyFrom(font);
-            copy.Tag = bounds;
+            copy.Tag(bounds);
             RegisterBoundFont(copy, fonts);
             ChildRows.Remove(copy.Tag());
             ChildRows.Insert(0, copy.Tag());
@@ -1318,11 +1318,11 @@ internal partial class SheetModel
         {
             SheetCell cell = cells[i];
             CollectFonts((LayerState)cell.CommentsOrNull(), fonts);
-            if (cell.ExistingValidation != null)
+            if (cell.ExistingValidation() != null)
             {
-                ItemList2 validation = cell.Validation();
-                for (int j = 0; j < validation.ItemCount; j++)
-                    CollectFonts((LayerState)validation.ItemAt(j).Attributes, fonts);
+                NodeList validation = cell.Validation();
+                for (int j = 0; j < validation.ItemCount(); j++)
+                    CollectFonts((LayerState)validation.ItemAt(j).ytt(), fonts);
             }
             if (cell.BordersOrNull() != null && cell.Borders().Count != 0)
             {
@@ -1368,10 +1368,10 @@ internal partial class SheetModel
     {
         if (border == null)
             return;
-        if (border.ExtraPattern != null && border.Coordinate.GetEntries() != null)
+        if (border.ExtraPattern() != null && border.ExtraPattern().GetEntries() != null)
         {
-            CollectFonts(border.Coordinate.PrepareEntries(), fonts);
-            border.Coordinate.CurrentIndex = border.Coordinate.PrepareEntries().FontIndex;
+            CollectFonts(border.ExtraPattern().PrepareEntries(), fonts);
+            border.ExtraPattern().CurrentIndex(border.ExtraPattern().PrepareEntries().FontIndex());
         }
         if (border.Frame != null && border.Frame.ResolveContent() != null)
         {
@@ -1383,7 +1383,7 @@ internal partial class SheetModel
 
     internal void CollectFonts(CellProperties first, CellProperties second, ArrayList fonts)
     {
-        bool hasComment = first.Kind == ValueKind7.Value && (int)first.Parent != 0 && first.IsCommentHidden;
+        bool hasComment = first.Kind() == ValueKind7.Value && (int)first.Parent() != 0 && first.IsCommentHidden();
         FontFormat font = null;
         if (hasComment)
         {
@@ -1393,7 +1393,7 @@ internal partial class SheetModel
                 ((ColumnBounds)font.Tag()).sheetIndex = font.FontIndex();
             first.Comment().SetIndex(font.FontIndex());
         }
-        hasComment = second.Kind == ValueKind7.Value && (int)second.Parent != 0 && second.IsCommentHidden;
+        hasComment = second.Kind() == ValueKind7.Value && (int)second.Parent() != 0 && second.IsCommentHidden();
         if (hasComment)
         {
             font = second.Comment().BuildContent();
@@ -1407,32 +1407,32 @@ internal partial class SheetModel
     internal void ApplyStyles()
     {
         Coordinate2 coordinate = topBorder.ExtraPattern();
-        if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
-            coordinate.Owner = workbook.ResolveReference(coordinate.Label);
+        if (coordinate != null && coordinate.Label() != null && !coordinate.LabelPending())
+            coordinate.Owner(workbook.ResolveReference(coordinate.Label()));
 
         coordinate = bottomBorder.ExtraPattern();
-        if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
-            coordinate.Owner = workbook.ResolveReference(coordinate.Label);
+        if (coordinate != null && coordinate.Label() != null && !coordinate.LabelPending())
+            coordinate.Owner(workbook.ResolveReference(coordinate.Label()));
 
         coordinate = LeftBorder().ExtraPattern();
-        if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
-            coordinate.Owner = workbook.ResolveReference(coordinate.Label);
+        if (coordinate != null && coordinate.Label() != null && !coordinate.LabelPending())
+            coordinate.Owner(workbook.ResolveReference(coordinate.Label()));
 
         if (DiagonalBorder != null)
         {
             coordinate = DiagonalBorder.ExtraPattern();
-            if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
-                coordinate.Owner = workbook.ResolveReference(coordinate.Label);
+            if (coordinate != null && coordinate.Label() != null && !coordinate.LabelPending())
+                coordinate.Owner(workbook.ResolveReference(coordinate.Label()));
         }
 
         coordinate = RightBorder().ExtraPattern();
-        if (coordinate != null && coordinate.Label != null && !coordinate.LabelPending)
-            coordinate.Owner = workbook.ResolveReference(coordinate.Label);
+        if (coordinate != null && coordinate.Label() != null && !coordinate.LabelPending())
+            coordinate.Owner(workbook.ResolveReference(coordinate.Label()));
 
         foreach (SheetCell cell in cells)
         {
             AttributeSet attributes = null;
-            if (cell.ExistingValidation != null)
+            if (cell.ExistingValidation() != null)
             {
                 ArrayList items = cell.ExistingValidation().Items;
                 foreach (SeriesPoint region in items)
@@ -1530,7 +1530,7 @@ internal partial class SheetModel
                     source.SetPrimaryFormula((IRecordProperties)((ExpressionWriter)(object)source.PrimaryFormula).ConvertExpression());
             }
 
-            if (cell.ExistingValidation != null)
+            if (cell.ExistingValidation() != null)
             {
                 ArrayList items = cell.ExistingValidation().Items;
                 for (int j = 0; j < items.Count; j++)
@@ -1595,7 +1595,7 @@ internal partial class SheetModel
                     source.SetPrimaryFormula((IRecordProperties)((FormulaExpression)(object)source.PrimaryFormula).CloneExpression());
             }
 
-            if (cell.ExistingValidation != null)
+            if (cell.ExistingValidation() != null)
             {
                 ArrayList items = cell.ExistingValidation().Items;
                 for (int j = 0; j < items.Count; j++)
