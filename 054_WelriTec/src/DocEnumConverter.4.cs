@@ -396,6 +396,7 @@ internal partial class DocEnumConverter
 		return (ShapeVerticalAlignment)CollectionUtil.uhi(LookupTable15, value, ShapeVerticalAlignment.Top);
 	}
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // PositionKindToName/ParsePositionKind: called by no file; JustificationKind declared nowhere (WT267)
 	internal static string PositionKindToName(JustificationKind kind)
 	{
 		return CollectionUtil.uhi(LookupTable18, kind, "") as string;
@@ -405,6 +406,7 @@ internal partial class DocEnumConverter
 	{
 		return (JustificationKind)CollectionUtil.uhi(LookupTable17, value, (JustificationKind)2);
 	}
+#endif
 
 	internal static string RelativeHorizontalPositionToName(RelativeHorizontalPosition position)
 	{

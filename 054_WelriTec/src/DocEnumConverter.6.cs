@@ -333,6 +333,7 @@ internal partial class DocEnumConverter
 		return (string)CollectionUtil.GetValueOrDefault(LookupTable05, name, name);
 	}
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // IndexToName/NameToIndex: called by no file; no reachable enum LookupKey, ValueConverter2 has no ConvertIndex (WT267)
 	internal static string IndexToName(int index)
 	{
 		string text = (string)CollectionUtil.GetValueOrDefault(IndexToNameMap, (LookupKey)index, "");
@@ -352,6 +353,7 @@ internal partial class DocEnumConverter
 		}
 		return num;
 	}
+#endif
 
 	internal static string ResolveDefaultStyleName(string name)
 	{

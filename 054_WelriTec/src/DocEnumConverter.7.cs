@@ -1,5 +1,6 @@
 using WelriTec;
 using WelriTec.Documents;
+using WelriTec.Fields.Shape;
 
 internal partial class DocEnumConverter
 {
@@ -45,6 +46,7 @@ internal partial class DocEnumConverter
 			"landscape", PageOrientation.Landscape
 		}, LookupTable19, LookupTable20);
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // the JustificationKind tables: read only by PositionKindToName/ParsePositionKind, under #if (called by no file); JustificationKind declared nowhere (WT267)
 		CollectionUtil.uhh(new object[]
 		{
 			"", JustificationKind.Right,
@@ -52,6 +54,7 @@ internal partial class DocEnumConverter
 			"", JustificationKind.Left,
 			"", JustificationKind.Both
 		}, LookupTable17, LookupTable18);
+#endif
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -67,6 +70,7 @@ internal partial class DocEnumConverter
 			"Variable", FontPitch.Variable
 		}, FontPitchByName, FontPitchNames);
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // the AlignmentKind3 tables: read only by DocEnumConverter.3 GetCodeName/ParseCode, under #if (called by no file); AlignmentKind3 declared nowhere (WT267)
 		CollectionUtil.uhh(new object[]
 		{
 			"", AlignmentKind3.None,
@@ -76,6 +80,7 @@ internal partial class DocEnumConverter
 			"", AlignmentKind3.Distribute,
 			"", AlignmentKind3.Justify
 		}, CodeByName, CodeNames);
+#endif
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -92,6 +97,7 @@ internal partial class DocEnumConverter
 			"subscript", SubSuperScript.SubScript
 		}, LookupTable07, LookupTable08);
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // the LookupKey tables: read only by IndexToName/NameToIndex, under #if (called by no file); no reachable enum LookupKey (WT267)
 		CollectionUtil.uhh(new object[]
 		{
 			"", LookupKey.CharacterFormat,
@@ -101,6 +107,7 @@ internal partial class DocEnumConverter
 			"", LookupKey.CellFormat,
 			"", LookupKey.SectionFormat
 		}, LookupTable01, IndexToNameMap);
+#endif
 
 		CollectionUtil.uhh(new object[]
 		{
@@ -142,6 +149,7 @@ internal partial class DocEnumConverter
 			"", OutlineLevel.Level9
 		}, LookupTable23, LookupTable24);
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // the ColorValue tables: read only by ParseKind/FormatKind, under #if (called by no file); no reachable enum ColorValue (WT267)
 		CollectionUtil.uhh(new object[]
 		{
 			"", ColorValue.None,
@@ -149,6 +157,7 @@ internal partial class DocEnumConverter
 			"", ColorValue.Theme,
 			"", ColorValue.System
 		}, StringToKind, KindToString);
+#endif
 	}
 
 	private static string GetHyphenSeparatedPart(string value, int index)

@@ -115,10 +115,10 @@ internal partial class DocxPackageWriter : IDisposable
 		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8));
-		if (this.document.WebSettings.GetDivs().Count > 0)
+		if (this.document.WebSettings.Helper.Count > 0)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
-			foreach (BorderBox div in this.document.WebSettings.GetDivs())
+			foreach (WebSection div in this.document.WebSettings.Helper)
 			{
 				this.WriteSectionTree(div);
 			}
@@ -175,32 +175,32 @@ internal partial class DocxPackageWriter : IDisposable
 		this.archive.AddEntry(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), memoryStream, false, FileAttributes.Archive);
 	}
 
-	private void WriteSectionTree(BorderBox box)
+	private void WriteSectionTree(WebSection box)
 	{
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], box.GetId().ToString());
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], box.Id.ToString());
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.GetMargins().Left * 20f));
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.Margins.Left * 20f));
 		this.writer.WriteEndElement();
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.GetMargins().Right * 20f));
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.Margins.Right * 20f));
 		this.writer.WriteEndElement();
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.GetMargins().Top * 20f));
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.Margins.Top * 20f));
 		this.writer.WriteEndElement();
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.GetMargins().Bottom * 20f));
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.RoundToIntegerText(box.Margins.Bottom * 20f));
 		this.writer.WriteEndElement();
 		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-		this.WriteBorder(box.GetBorders().Top, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
-		this.WriteBorder(box.GetBorders().Left, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
-		this.WriteBorder(box.GetBorders().Bottom, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
-		this.WriteBorder(box.GetBorders().Right, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.Borders.Top, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.Borders.Left, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.Borders.Bottom, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.Borders.Right, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
 		this.writer.WriteEndElement();
-		if (box.GetChildren().Count > 0)
+		if (box.Helper.Count > 0)
 		{
 			this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
-			foreach (BorderBox child in box.GetChildren())
+			foreach (WebSection child in box.Helper)
 			{
 				this.WriteSectionTree(child);
 			}

@@ -173,7 +173,7 @@ internal partial class DocxReader : IDisposable
                                 MemoryStream s = CaptureNode(reader);
                                 try
                                 {
-                                    ParseShape(s, tbx);
+                                    ApplyShapeProperties(s, tbx);
                                 }
 
                                 finally

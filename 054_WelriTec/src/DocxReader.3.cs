@@ -31,12 +31,12 @@ internal partial class DocxReader : IDisposable
         return WebTarget.None;
     }
 
-    private WebDiv ReadMarginSettings(XmlReader reader, int parentId)
+    private WebSection ReadMarginSettings(XmlReader reader, int parentId)
     {
         float value = float.MaxValue;
         string divName = reader.LocalName;
-        WebDiv div = new WebDiv(document);
-        div.SetId(int.Parse(reader.GetAttribute(BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)])));
+        WebSection div = new WebSection(document);
+        div.Id = int.Parse(reader.GetAttribute(BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)]));
         div.SetParentId(parentId);
         reader.Read();
         while (reader.NodeType == XmlNodeType.Element && reader.LocalName != divName)
@@ -49,7 +49,7 @@ internal partial class DocxReader : IDisposable
                     value = ReadTwipsAttribute(reader, BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)]);
                     if (value != float.MaxValue)
                     {
-                        div.GetMargins().Left = value;
+                        div.Margins.Left = value;
                     }
                 }
                 else if (name == BookmarkStart.GetResourceString("", 10))
@@ -57,7 +57,7 @@ internal partial class DocxReader : IDisposable
                     value = ReadTwipsAttribute(reader, BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)]);
                     if (value != float.MaxValue)
                     {
-                        div.GetMargins().Right = value;
+                        div.Margins.Right = value;
                     }
                 }
                 else if (name == BookmarkStart.GetResourceString("", 10))
@@ -65,7 +65,7 @@ internal partial class DocxReader : IDisposable
                     value = ReadTwipsAttribute(reader, BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)]);
                     if (value != float.MaxValue)
                     {
-                        div.GetMargins().Top = value;
+                        div.Margins.Top = value;
                     }
                 }
                 else if (name == BookmarkStart.GetResourceString("", 10))
@@ -73,12 +73,12 @@ internal partial class DocxReader : IDisposable
                     value = ReadTwipsAttribute(reader, BookmarkStart.GetResourceString("", 10), namespaceUris[BookmarkStart.GetResourceString("", 10)]);
                     if (value != float.MaxValue)
                     {
-                        div.GetMargins().Bottom = value;
+                        div.Margins.Bottom = value;
                     }
                 }
                 else if (name == BookmarkStart.GetResourceString("", 10))
                 {
-                    ReadBorders(reader, div.GetBorders());
+                    ReadBorderElements(reader, div.Borders);
                 }
                 else if (name == BookmarkStart.GetResourceString("", 10))
                 {
@@ -86,7 +86,7 @@ internal partial class DocxReader : IDisposable
                     reader.Read();
                     while (reader.NodeType == XmlNodeType.Element && reader.LocalName != childrenName)
                     {
-                        document.WebSettings.GetDivs().Add(ReadMarginSettings(reader, div.GetId()));
+                        document.WebSettings.Helper.Apply(ReadMarginSettings(reader, div.Id));
                         reader.Read();
                         SkipToElement(reader);
                     }

@@ -379,10 +379,10 @@ internal partial class PictureLayouter : LayoutBase
 			&& (this.Host() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
 			&& height > this.LayoutGeometry.hvo().Width)
 		{
-			ILayoutContainer cellContainer = (ownerParagraph.OwnerTextBody as TableCell).adn;
-			height = this.LayoutGeometry.hvo().Width + ownerParagraph.adn.Secondary().udf()
-				- 2d * (cellContainer.Secondary().udg() + cellContainer.Secondary().udh())
-				- (cellContainer.Secondary().ude() + cellContainer.Secondary().udf());
+			LayoutContainer2 cellContainer = (ownerParagraph.OwnerTextBody as TableCell).aec;
+			height = this.LayoutGeometry.hvo().Width + ownerParagraph.aec.GetMargins().udf()
+				- 2d * (cellContainer.GetMargins().udg() + cellContainer.GetMargins().udh())
+				- (cellContainer.GetMargins().ude() + cellContainer.GetMargins().udf());
 		}
 
 		this.PageBounds = new LayoutBlock(item);
@@ -398,7 +398,7 @@ internal partial class PictureLayouter : LayoutBase
 			this.PageBounds.Bounds(new RectangleF(left, (float)(this.LayoutGeometry.hvo().Y - this.ejc().Primary().udg() + y), (float)width, (float)height));
 		}
 
-		this.PageBounds.TabAlignment = (this.eix as SectionLayouter).Options.GetJustification();
+		this.PageBounds.TabAlignment = (this.eix as SectionLayouter).Options.Justification;
 
 		// Only DocPicture items go on to get borders, a wrap region and queuing.
 		if (picture == null)

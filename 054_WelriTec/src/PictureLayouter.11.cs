@@ -61,7 +61,7 @@ internal partial class PictureLayouter : LayoutBase
     private double ComputeHorizontalPosition(DocPicture picture)
     {
         double position = 0;
-        IDualEndpoint cellLayout = (picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo;
+        LayoutContainer2 cellLayout = (picture.OwnerParagraph.OwnerTextBody as TableCell).aec;
 
         double availableWidth = GetPainter().GetAvailableHeight(picture) + cellLayout.Primary().GetLeft() + cellLayout.Primary().GetRight();
         double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as TableCell).LayoutInfo as CellLayoutInfo).GetContentLeft() - cellLayout.Primary().GetLeft();
@@ -129,8 +129,8 @@ internal partial class PictureLayouter : LayoutBase
         if (!(PageBounds.Owner() as TextRange).OwnerParagraph.IsInCell)
             return;
 
-        TableCell cell = (GetCurrentItem() as TextRange).OwnerParagraph.Owner as TableCell;
-        ILayoutContainer cellLayout = ((LayoutElement2)cell).GetLayoutInfo();
+        TableCell cell = (Host() as TextRange).OwnerParagraph.Owner as TableCell;
+        LayoutContainer2 cellLayout = cell.aec;
         RectangleF bounds = PageBounds.Bounds();
         if (!(bounds.X < (cellLayout as CellLayoutInfo).GetContentLeft()))
             return;
@@ -141,7 +141,7 @@ internal partial class PictureLayouter : LayoutBase
             cellspace = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
         }
 
-        float width = (float)(cellLayout.Primary().GetLeft() + cellLayout.Secondary().GetLeft() - cellspace);
+        float width = (float)(cellLayout.Primary().GetLeft() + cellLayout.GetBorders().GetLeft() - cellspace);
         PageBounds.Margin((cellLayout as CellLayoutInfo).GetContentLeft() - PageBounds.Bounds().X - width);
     }
 
@@ -164,10 +164,10 @@ internal partial class PictureLayouter : LayoutBase
             RectangleF clientArea = LayoutGeometry.GetClientArea();
             if (clientArea.Width > 0f)
             {
-                if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right
-                    || (LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Centered)
+                if ((LayoutContext as SectionLayouter).Options.Justification == TabJustification.Right
+                    || (LayoutContext as SectionLayouter).Options.Justification == TabJustification.Centered)
                 {
-                    if (IsInTableCellText() && (LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right)
+                    if (IsInTableCellText() && (LayoutContext as SectionLayouter).Options.Justification == TabJustification.Right)
                     {
                         return LayoutGeometry.GetClientArea().Width;
                     }
@@ -179,18 +179,18 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        if (item is DocPicture && (item as DocPicture).LayoutInCell && GetContainer().HasFixedSize()
-            && width > LayoutGeometry.GetLayoutArea().Width + (paragraph.Owner as TableCell).LayoutInfo.Primary().GetRight()
-            && !GetContainer().IsCollapsed())
+        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedSize()
+            && width > LayoutGeometry.GetLayoutArea().Width + (paragraph.Owner as TableCell).aec.Primary().GetRight()
+            && !ejc().IsCollapsed)
         {
-            return LayoutGeometry.GetClientArea().Width + (paragraph.Owner as TableCell).LayoutInfo.Primary().GetRight();
+            return LayoutGeometry.GetClientArea().Width + (paragraph.Owner as TableCell).aec.Primary().GetRight();
         }
 
-        if (item is DocPicture && (item as DocPicture).LayoutInCell && GetContainer().HasFixedSize()
-            && width > LayoutGeometry.GetLayoutArea().Height + (paragraph.Owner as TableCell).LayoutInfo.Primary().GetBottom()
-            && GetContainer().IsCollapsed())
+        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedSize()
+            && width > LayoutGeometry.GetLayoutArea().Height + (paragraph.Owner as TableCell).aec.Primary().GetBottom()
+            && ejc().IsCollapsed)
         {
-            return LayoutGeometry.GetClientArea().Height + (paragraph.Owner as TableCell).LayoutInfo.Primary().GetBottom();
+            return LayoutGeometry.GetClientArea().Height + (paragraph.Owner as TableCell).aec.Primary().GetBottom();
         }
 
         return width;
@@ -200,7 +200,7 @@ internal partial class PictureLayouter : LayoutBase
     {
         ISplittable[] stringsplitresult = null;
 
-        if (GetContainer() is TabStopLayout)
+        if (ejc() is TabStopLayout)
         {
             stringsplitresult = new ISplittable[] { element, element };
         }
@@ -259,7 +259,7 @@ internal partial class PictureLayouter : LayoutBase
 
         LayoutPicture(size, (LayoutElement2)stringsplitresult[0]);
 
-        if (GetContainer().IsAutoSized() || stringsplitresult[1] != null)
+        if (ejc().IsAutoSize || stringsplitresult[1] != null)
         {
             SplitRemainder = stringsplitresult[1];
             LayoutStatus = LayoutState.Splitted;

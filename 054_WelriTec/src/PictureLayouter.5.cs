@@ -66,12 +66,12 @@ internal partial class PictureLayouter : LayoutBase
     private void MeasureTabRegion(ref RectangleF bounds, ref SizeF size)
     {
         float position = bounds.X;
-        float offset = bounds.X - ((LayoutContext as SectionLayouter).Options.GetPosition() - (LayoutContext as SectionLayouter).Spacing);
-        if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Centered
+        float offset = bounds.X - ((LayoutContext as SectionLayouter).Options.Position - (LayoutContext as SectionLayouter).Spacing);
+        if ((LayoutContext as SectionLayouter).Options.Justification == TabJustification.Centered
             && offset / 2f < (LayoutContext as SectionLayouter).Spacing)
         {
-            position = (LayoutContext as SectionLayouter).Options.GetPosition() + offset / 2f;
-            if (bounds.Right < (LayoutContext as SectionLayouter).Options.GetPosition() + offset / 2f)
+            position = (LayoutContext as SectionLayouter).Options.Position + offset / 2f;
+            if (bounds.Right < (LayoutContext as SectionLayouter).Options.Position + offset / 2f)
             {
                 position = bounds.Right;
             }
@@ -79,15 +79,15 @@ internal partial class PictureLayouter : LayoutBase
             bounds.X = position;
             ejq(bounds);
         }
-        else if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Right
-            && bounds.X < (LayoutContext as SectionLayouter).Options.GetPosition())
+        else if ((LayoutContext as SectionLayouter).Options.Justification == TabJustification.Right
+            && bounds.X < (LayoutContext as SectionLayouter).Options.Position)
         {
-            position = (LayoutContext as SectionLayouter).Options.GetPosition();
+            position = (LayoutContext as SectionLayouter).Options.Position;
             bounds.Width -= position - bounds.X;
             bounds.X = position;
             ejq(bounds);
         }
-        else if ((LayoutContext as SectionLayouter).Options.GetJustification() == TabJustification.Decimal)
+        else if ((LayoutContext as SectionLayouter).Options.Justification == TabJustification.Decimal)
         {
             AdjustTabPosition(ref bounds, ref position, offset);
         }
@@ -229,7 +229,7 @@ internal partial class PictureLayouter : LayoutBase
         if (textWidth < (LayoutContext as SectionLayouter).Spacing)
         {
             offset -= textWidth;
-            position = (LayoutContext as SectionLayouter).Options.GetPosition() + offset;
+            position = (LayoutContext as SectionLayouter).Options.Position + offset;
             bounds.Width -= position - bounds.X;
             bounds.X = position;
             ejq(bounds);

@@ -299,11 +299,11 @@ internal partial class PictureLayouter : LayoutBase
         // before the client area edge.
         if( IsInTableCellText() ) {
             WelriTec.TableCell cell = (Host() as WelriTec.Fields.TextRange).OwnerParagraph.OwnerTextBody as WelriTec.TableCell;
-            if( (LayoutContext as SectionLayouter).Options.GetPosition() >=
+            if( (LayoutContext as SectionLayouter).Options.Position >=
                 (cell.LayoutInfo as CellLayoutInfo).GetContentLeft() + eje().GetAvailableHeight(Host() as WelriTec.DocumentObject) ) {
                 return true;
             }
         }
-        return (LayoutContext as SectionLayouter).Options.GetPosition() >= LayoutGeometry.ClientArea().Right;
+        return (LayoutContext as SectionLayouter).Options.Position >= LayoutGeometry.ClientArea().Right;
     }
 }

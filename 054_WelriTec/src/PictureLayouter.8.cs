@@ -19,7 +19,7 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		else
 		{
-			double rightLimit = (eix as SectionLayouter).Options.GetPosition();
+			double rightLimit = (eix as SectionLayouter).Options.Position;
 			RectangleF bounds = LayoutGeometry.hvp();
 			if (NumericHelper.Compare(rightLimit, Math.Abs(bounds.Right)) > 0)
 			{

@@ -196,12 +196,12 @@ internal partial class RtfDocumentReader : IDisposable
                 {
                     case 0:
                         {
-                            this.currentBorder = new BorderBox(document);
+                            this.currentBorder = new WebSection(document);
                             this.borderSettings.Add(this.currentBorder);
                         }
                         break;
                     case 1:
-                        currentBorder.SetId(this.borderSettings.Count + 1);
+                        currentBorder.Id = this.borderSettings.Count + 1;
                         break;
                     case 2:
                         {
@@ -209,16 +209,16 @@ internal partial class RtfDocumentReader : IDisposable
                         }
                         break;
                     case 3:
-                        currentBorder.GetMargins().Left = ParseTwipsToPoints(value);
+                        currentBorder.Margins.Left = ParseTwipsToPoints(value);
                         break;
                     case 4:
-                        currentBorder.GetMargins().Right = ParseTwipsToPoints(value);
+                        currentBorder.Margins.Right = ParseTwipsToPoints(value);
                         break;
                     case 5:
-                        currentBorder.GetMargins().Top = ParseTwipsToPoints(value);
+                        currentBorder.Margins.Top = ParseTwipsToPoints(value);
                         break;
                     case 6:
-                        currentBorder.GetMargins().Bottom = ParseTwipsToPoints(value);
+                        currentBorder.Margins.Bottom = ParseTwipsToPoints(value);
                         break;
                 }
             }

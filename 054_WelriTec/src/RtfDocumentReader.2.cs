@@ -210,9 +210,9 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private Stack<ParagraphFormat> paragraphFormatStack = new Stack<ParagraphFormat>();
 
-	private List<BorderBox> borderSettings = new List<BorderBox>();
+	private List<WebSection> borderSettings = new List<WebSection>();
 
-	private BorderBox currentBorder;
+	private WebSection currentBorder;
 
 	private Stack<Paddings> paddingStack = new Stack<Paddings>();
 

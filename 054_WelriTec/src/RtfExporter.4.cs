@@ -112,7 +112,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
         if (format.HasValue(1461))
         {
-            BorderBox divStyle = this.document.WebSettings.nff(format.DivId);
+            WebSection divStyle = this.document.WebSettings.FindSection(format.DivId);
             if (divStyle != null)
             {
                 cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15) + (this.divStyles.Count + 1));

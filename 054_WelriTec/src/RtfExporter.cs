@@ -105,7 +105,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
     private Dictionary<string, int> fontIndexes = new Dictionary<string, int>();
     private Dictionary<string, NameEntry> nameEntries = new Dictionary<string, NameEntry>();
-    private List<BorderBox> divStyles = new List<BorderBox>();
+    private List<WebSection> divStyles = new List<WebSection>();
 
     private Stack<Field> fieldStack;
     #endregion
@@ -426,17 +426,17 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             controlPrefix + BookmarkStart.b("", 17) +
             controlPrefix + BookmarkStart.b("", 17));
 
-        foreach (BorderBox box in divStyles)
+        foreach (WebSection box in divStyles)
         {
             buffer.AppendText(BookmarkStart.b("", 17) +
                 controlPrefix + BookmarkStart.b("", 17) +
                 controlPrefix + BookmarkStart.b("", 17) + index++);
             buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) +
                 (box.HasBorder() ? BookmarkStart.b("", 17) : BookmarkStart.b("", 17)));
-            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.GetMargins().Left * 20f));
-            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.GetMargins().Right * 20f));
-            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.GetMargins().Top * 20f));
-            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.GetMargins().Bottom * 20f));
+            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.Margins.Left * 20f));
+            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.Margins.Right * 20f));
+            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.Margins.Top * 20f));
+            buffer.AppendText(controlPrefix + BookmarkStart.b("", 17) + (box.Margins.Bottom * 20f));
             buffer.AppendText(BookmarkStart.b("", 17));
         }
 

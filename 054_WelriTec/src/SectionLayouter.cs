@@ -8,7 +8,7 @@ internal class SectionLayouter : ILayoutListener2
 
     private bool isHeaderFooter;
 
-    private TabLayoutInfo.TabStop options;
+    private TabStopLayout.TabStop options;
 
     private float spacing;
 
@@ -96,13 +96,13 @@ internal class SectionLayouter : ILayoutListener2
         get { return isHeaderFooter; }
     }
 
-    internal TabLayoutInfo.TabStop Options
+    internal TabStopLayout.TabStop Options
     {
         get
         {
             if (options == null)
             {
-                options = new TabLayoutInfo.TabStop();
+                options = new TabStopLayout.TabStop();
             }
             return options;
         }

@@ -60,7 +60,7 @@ internal partial class DocxReader : IDisposable
                     string[] pair = val.Split(':');
                     if (pair.Length > 1)
                     {
-                        ApplyPictureAttribute(w.WordPicture, pair[0], pair[1]);
+                        ApplyPictureProperty(w.WordPicture, pair[0], pair[1]);
                     }
                 }
 

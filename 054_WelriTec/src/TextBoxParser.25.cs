@@ -47,7 +47,7 @@ internal partial class DocxReader : IDisposable
                 {
                     using (MemoryStream stream = CopyNodeToStream(xmlReader))
                     {
-                        ReadTextBoxContent2(stream, A_1);
+                        ApplyShapeProperties(stream, A_1);
                     }
 
                     contentRead = true;
@@ -217,7 +217,7 @@ internal partial class DocxReader : IDisposable
         {
             if (b == BookmarkStart.b("", 3) || b == BookmarkStart.b("", 3))
             {
-                ReadTextBoxFill(A_0, A_1, b);
+                ReadFillImage(A_0, A_1, b);
             }
             else if (b == BookmarkStart.b("", 3) || b == BookmarkStart.b("", 3))
             {

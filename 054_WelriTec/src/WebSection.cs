@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 using WelriTec.Documents;
 
-internal class WebSection:OwnerHolder
+internal partial class WebSection:OwnerHolder
 {
 	private MarginsF margins;
 	

@@ -458,7 +458,7 @@ internal partial class ShapeObject2 : ShapeBase
         textBox.Format.VerticalOrigin = (VerticalOrigin)ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Left) : ((float)Left / 20f));
         textBox.Format.VerticalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Top) : ((float)Top / 20f));
-        textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ZOrder : ((ShapeGroup2)Owner).ZOrder());
+        textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ZOrder : ((GroupShape)Owner).ZOrder);
         textBox.Format.NoLine = true;
         textBox.Format.FillColor = Color.Empty;
         textBox.Format.LineWidth = 0f;
@@ -515,14 +515,14 @@ internal partial class ShapeObject2 : ShapeBase
 
         TextBox textBox = shape.TextBoxes()[0].Clone() as TextBox;
         DocumentObject documentObject = shape.Owner;
-        ShapeGroup2 group = null;
+        GroupShape group = null;
         List<PointF> list = new List<PointF>();
         list.Add(shape.GetBounds().Location);
         while (documentObject != null && !(documentObject is Paragraph))
         {
-            if (documentObject is ShapeGroup2)
+            if (documentObject is GroupShape)
             {
-                group = (ShapeGroup2)documentObject;
+                group = (GroupShape)documentObject;
                 list.Add(group.Location());
             }
 
@@ -553,7 +553,7 @@ internal partial class ShapeObject2 : ShapeBase
         textBox.Format.VerticalOrigin = (VerticalOrigin)shape.ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.Left));
         textBox.Format.VerticalPosition = (inGroup ? offset.Y : ((float)shape.Top));
-        textBox.Format.OrderIndex = (inGroup ? group.ZOrder() : shape.ZOrder);
+        textBox.Format.OrderIndex = (inGroup ? group.ZOrder : shape.ZOrder);
         textBox.Format.NoLine = true;
         textBox.Format.FillColor = Color.Empty;
         textBox.Format.LineWidth = 0f;

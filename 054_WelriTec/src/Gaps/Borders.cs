@@ -25,6 +25,9 @@ namespace WelriTec.Documents
 		private readonly FormatBase m_keyOwner;
 		private readonly int[] m_sideKeys;
 
+		/// <summary>Set when a reader marked the borders as given (IsDefault = false).</summary>
+		private bool m_given;
+
 		public Borders()
 			: this(null, 0)
 		{
@@ -147,12 +150,17 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
-		/// True when nothing is set on any border.
+		/// True when nothing is set on any border. A reader sets it false when the format gives its borders
+		/// (w:tcBorders), even when they draw no line.
 		/// </summary>
 		public bool IsDefault
 		{
 			get
 			{
+				if (m_given)
+				{
+					return false;
+				}
 				foreach (Border border in new Border[] { Left, Top, Bottom, Right, Horizontal, Vertical, m_diagonalDown, m_diagonalUp })
 				{
 					if (!border.IsDefault)
@@ -161,6 +169,10 @@ namespace WelriTec.Documents
 					}
 				}
 				return true;
+			}
+			set
+			{
+				m_given = !value;
 			}
 		}
 

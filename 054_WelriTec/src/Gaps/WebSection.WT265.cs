@@ -1,0 +1,35 @@
+// Written from its callers (session 29 WT265, for the docx reader DocxReader.3 ReadMarginSettings (w:div, parent id), the RTF
+// reader RtfDocumentReader.12 (division border keyword) and the RTF writer RtfExporter/.4 (border flag, paragraph in a cell);
+// the members they name that WebSection lacks, as the former stand-in BorderBox (WT119/WT161) kept them).
+internal partial class WebSection
+{
+	private int parentId;
+
+	private bool hasBorderKeyword;
+
+	private bool isInCell;
+
+	// The id of the division this one is nested in (w:divsChild); 0 for a top-level division.
+	internal void SetParentId(int value)
+	{
+		this.parentId = value;
+	}
+
+	// The RTF division's border flag as read.
+	internal void SetHasBorder(bool value)
+	{
+		this.hasBorderKeyword = value;
+	}
+
+	// Whether one of the division's borders draws a line.
+	internal bool HasBorder()
+	{
+		return !this.Borders.NoBorder;
+	}
+
+	// Set when a paragraph in a table cell uses the division (RtfExporter.4, twin RtfWriter method_12(paragraph.IsInCell)).
+	internal void nfv(bool inCell)
+	{
+		this.isInCell = inCell;
+	}
+}
