@@ -245,8 +245,8 @@ internal class CellRecordCollection : CollectionBase {
 	/// </summary>
 	internal void InitializeRows() {
 		for (int i = 0; i < 5; i++) {
-			FontFormat u = new FontFormat(workbook, null, false);
-			u.FontIndex(i);
+			FontInfo2 u = new FontInfo2(workbook.Sheets(), null, false);
+			u.Index(i);
 			if (i == 4)
 				i = 5;
 			workbook.fge().Add(u);
@@ -258,8 +258,8 @@ internal class CellRecordCollection : CollectionBase {
 	internal void BuildHeaderRow() {
 		int key = 3;
 		for (int i = 0; i < 5; i++) {
-			FontFormat u = new FontFormat(workbook, null, false);
-			u.FontIndex(i);
+			FontInfo2 u = new FontInfo2(workbook.Sheets(), null, false);
+			u.Index(i);
 			if (i == 4)
 				i = 5;
 			workbook.fge().Add(u);

@@ -46,7 +46,7 @@ internal class ColumnBounds
         this.height = source.height;
     }
 
-    internal bool IsSameBounds(ColumnBounds other, FontFormat font)
+    internal bool IsSameBounds(ColumnBounds other, FontInfo2 font)
     {
         bool result;
         if (this.left != other.left)
@@ -69,7 +69,7 @@ internal class ColumnBounds
                 {
                     if (this.sheetIndex != -1)
                     {
-                        return this.GetRenderState().IsSameFontFormat(font);
+                        return this.GetRenderState().IsFormatEqual(font);
                     }
                     result = false;
                 }
@@ -79,11 +79,11 @@ internal class ColumnBounds
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal FontFormat GetRenderState()
+    internal FontInfo2 GetRenderState()
     {
         if (this.sheetIndex != -1)
         {
-            return (FontFormat)this.host.Records().GetFonts()[(this.sheetIndex <= 4) ? this.sheetIndex : (this.sheetIndex - 1)];
+            return (FontInfo2)this.host.Records().GetFonts()[(this.sheetIndex <= 4) ? this.sheetIndex : (this.sheetIndex - 1)];
         }
         return null;
     }

@@ -84,8 +84,8 @@ internal class TextHelpers
 
     internal static int[] GetCellFontMetrics(Workbook2 workbook)
     {
-        FontFormat font = (FontFormat)workbook.fge()[0];
-        if (font.FontSizePoints() == 0)
+        FontInfo2 font = (FontInfo2)workbook.fge()[0];
+        if (font.IntegerSize() == 0)
         {
             throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", 17));
         }
@@ -109,8 +109,8 @@ internal class TextHelpers
                 {
                     style |= FontStyle.Italic;
                 }
-                string fontName = workbook.rdq().acyc(font.AlternateName);
-                float fontSize = (float)font.FontSize;
+                string fontName = workbook.rdq().acyc(font.DisplayName);
+                float fontSize = (float)font.Size();
                 if (fontSize > 409.5)
                 {
                     fontName = RecordTableEnumerator.b("", 17);
@@ -231,7 +231,7 @@ internal class TextHelpers
         }
         else
         {
-            padding = rangeWidth + (font.FontSizePoints() > 30 ? 2 : 1);
+            padding = rangeWidth + (font.IntegerSize() > 30 ? 2 : 1);
         }
         int scaledWidth = (int)(padding * 1d / charWidth * 256d);
         return new int[] { dpiX, dpiY, charWidth, scaledWidth, padding };
