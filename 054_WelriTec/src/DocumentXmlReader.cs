@@ -198,7 +198,7 @@ internal partial class DocxReader : System.IDisposable
       System.Xml.XmlReader styleReader = XmlReaderFactory.Create((System.IO.Stream) styleStream);
       ReadTextBoxFormat(styleReader, shapeBox);
     }
-    ReadTextBoxContent(xmlReader, (WelriTec.Interface.IDocumentObject) shapeBox);
+    ReadShapeElement(xmlReader, (WelriTec.Interface.IDocumentObject) shapeBox);
     WelriTec.Fields.Shape.ShapeBase shapeBase = ParseShape(shapeStream);
     shapeBox.ShapeInfo = shapeBase as global::ShapeObject;
     return shapeBox;

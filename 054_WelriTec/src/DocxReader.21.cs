@@ -78,7 +78,7 @@ internal partial class DocxReader : IDisposable
                         ReadTextDirection(reader, (IDocumentObject)(owner as Section));
                         break;
                     case "rtlGutter":
-                        format.ᜀ(ReadBoolValue(reader));
+                        format.SetAttr(2410, ReadBoolValue(reader));
                         break;
                     case "paperSrc":
                         ReadPageNumbering(reader, owner as Section);
