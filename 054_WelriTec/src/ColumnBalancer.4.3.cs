@@ -223,7 +223,7 @@ internal partial class ColumnBalancer : LayoutBase
             Break textPartTemp = temp as Break;
             if (textPartTemp.BreakType == default(BreakType) || textPartTemp.BreakType == BreakType.ColumnBreak)
             {
-                ParagraphLayoutInfo p29hvazf = paragraph.adn as ParagraphLayoutInfo;
+                ParagraphLayoutInfo p29hvazf = paragraph.LayoutInfo as ParagraphLayoutInfo;
                 RectangleF newHvpms = eiw.hvp();
                 p29hvazf.cdm(newHvpms.Y);
             }
@@ -232,11 +232,11 @@ internal partial class ColumnBalancer : LayoutBase
 
         if (eje().GetActiveItem().vkc().Count == 2)
         {
-            float remainLength = (paragraph.adn as ParagraphLayoutInfo).cdl();
+            float remainLength = (paragraph.LayoutInfo as ParagraphLayoutInfo).cdl();
             RectangleF newHvpms = eiw.hvp();
             if (remainLength > newHvpms.Y)
             {
-                ParagraphLayoutInfo p29hvazf = paragraph.adn as ParagraphLayoutInfo;
+                ParagraphLayoutInfo p29hvazf = paragraph.LayoutInfo as ParagraphLayoutInfo;
                 RectangleF newHvpms2 = eiw.hvp();
                 p29hvazf.cdm(newHvpms2.Y);
             }

@@ -142,7 +142,7 @@ internal partial class PictureLayouter : LayoutBase
         }
 
         float width = (float)(cellLayout.Primary().GetLeft() + cellLayout.GetBorders().GetLeft() - cellspace);
-        PageBounds.Margin((cellLayout as CellLayoutInfo).GetContentLeft() - PageBounds.Bounds().X - width);
+        PageBounds.Leading((cellLayout as CellLayoutInfo).GetContentLeft() - PageBounds.Bounds().X - width);
     }
 
     private double ComputeAvailableWidth(double width, LayoutElement2 item)
