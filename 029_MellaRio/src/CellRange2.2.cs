@@ -1211,34 +1211,34 @@ internal class CellRange2
    {
       Workbook2 workbook = this.worksheet.Workbook;
       int index = this.worksheet.ResolveRowCount(row, column);
-      SheetShape style = workbook.rfh();
-      SheetShape result = null;
+      CellFormat7 style = workbook.Sheets().rhx();
+      CellFormat7 result = null;
 
       if (index != -1 && index != 15)
-         style = workbook.rff()[index];
+         style = workbook.Formats()[index];
 
-      if (row == this.range.StartRow && row != 0 && (int) style.TextBody[BorderEdge.Top].Pattern() == 0)
+      if (row == this.range.StartRow && row != 0 && (int) style.Annotation2()[BorderEdge.Top].Style() == 0)
       {
          Cell3 above = this.worksheet.GetCellAt(row - 1, column);
 
-         if (above != null && above.IsValid)
+         if (above != null && above.IsValid())
          {
-            SheetShape aboveStyle = above.NewNode();
+            CellFormat7 aboveStyle = above.NewNode();
 
-            if ((int) aboveStyle.TextBody[BorderEdge.Bottom].Pattern() != 0)
+            if ((int) aboveStyle.Annotation2()[BorderEdge.Bottom].Style() != 0)
             {
-               result = new SheetShape(workbook);
+               result = new CellFormat7(workbook);
                result.CopyFrom(style);
 
-               ShapeBorderEdge border = result.TextBody[BorderEdge.Top];
-               border.Pattern(aboveStyle.TextBody[BorderEdge.Bottom].Pattern());
-               border.aybo.fnq(aboveStyle.TextBody[BorderEdge.Bottom].aybo());
+               BorderFormat border = result.Annotation2()[BorderEdge.Top];
+               border.Style(aboveStyle.Annotation2()[BorderEdge.Bottom].Style());
+               border.LineColor.CopyFrom(aboveStyle.Annotation2()[BorderEdge.Bottom].LineColor);
             }
          }
       }
 
       if (result != null)
-         index = workbook.rff().yok(result);
+         index = workbook.Formats().UpsertRecord(result);
 
       return index;
    }

@@ -98,11 +98,11 @@ partial class CellStyle7
             else
             {
                 object fontIndex = context.Fonts[name];
-                SheetShape shape = context.Book.acym().rff()[(int)fontIndex];
+                CellFormat7 shape = context.Book.acym().Formats()[(int)fontIndex];
 
-                if (shape.Name() != null && shape.Name() != "")
+                if (shape.Text() != null && shape.Text() != "")
                 {
-                    this.StringIndex = context.Book.acym().rff().yok(shape, (int)fontIndex);
+                    this.StringIndex = context.Book.acym().Formats().FindOrInsertAt(shape, (int)fontIndex);
                 }
                 else
                 {

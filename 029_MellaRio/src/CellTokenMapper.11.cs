@@ -125,26 +125,26 @@ internal partial class CellTokenMapper {
     /// Adds the font to the workbook's font list unless an equal one is already there.
     /// </summary>
     /// <param name="font">The font.</param>
-    internal static int AppendToList(FontFormat font, Workbook2 book) {
+    internal static int AppendToList(FontInfo2 font, Workbook2 book) {
         System.Collections.ArrayList fonts = book.fge();
         int i;
         for (i = 0; i < fonts.Count; i++) {
-            FontFormat existing = (FontFormat)fonts[i];
-            if (existing.IsSameFontStyle(font)) {
-                return existing.FontIndex();
+            FontInfo2 existing = (FontInfo2)fonts[i];
+            if (existing.IsLayoutEqual(font)) {
+                return existing.Index();
             }
         }
         if (fonts.Count <= 3) {
-            font.FontIndex(fonts.Count);
+            font.Index(fonts.Count);
         }
         else {
-            font.FontIndex(fonts.Count + 1);
+            font.Index(fonts.Count + 1);
         }
         fonts.Add(font);
         return fonts.Count;
     }
     internal static int WriteItems(ColorList2 colors, Workbook2 book) {
-        FontFormat font = new FontFormat(book, null, false);
+        FontInfo2 font = new FontInfo2(book.Sheets(), null, false);
         colors.whd(font);
         return AppendToList(font, book);
     }

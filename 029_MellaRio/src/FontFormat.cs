@@ -25,9 +25,9 @@ internal class FontFormat
     {
             switch (this.Underline)
             {
-                case RecordFlags.Superscript:
+                case ConnectorKind2.Superscript:
                     return RecordTableEnumerator.GetString("", 12);
-                case RecordFlags.Subscript:
+                case ConnectorKind2.Subscript:
                     return RecordTableEnumerator.GetString("", 12);
             }
             return null;
@@ -37,21 +37,21 @@ internal class FontFormat
     {
         if (string.IsNullOrEmpty(value))
         {
-            this.Underline = RecordFlags.None;
+            this.Underline = ConnectorKind2.None;
             return;
         }
         string tmp = value.ToLower();
         if (tmp == RecordTableEnumerator.GetString("", 8))
         {
-            this.Underline = RecordFlags.Superscript;
+            this.Underline = ConnectorKind2.Superscript;
         }
         else if (tmp == RecordTableEnumerator.GetString("", 8))
         {
-            this.Underline = RecordFlags.Subscript;
+            this.Underline = ConnectorKind2.Subscript;
         }
         else if (tmp == RecordTableEnumerator.GetString("", 8))
         {
-            this.Underline = RecordFlags.None;
+            this.Underline = ConnectorKind2.None;
         }
     }
 
@@ -89,11 +89,11 @@ internal class FontFormat
         if (_worksheets != null)
         {
             this.Owner = _worksheets;
-            if (_worksheets.Fonts.Count > 0)
+            if (_worksheets.fge().Count > 0)
             {
-                FontFormat font = (FontFormat)_worksheets.Fonts[0];
+                FontInfo2 font = (FontInfo2)_worksheets.fge()[0];
                 this.fontName = font.FontName();
-                this.sizeTwips = font.sizeTwips;
+                this.sizeTwips = (ushort)font.HeightTwips;
 
             }
             else
@@ -177,20 +177,20 @@ internal class FontFormat
         }
     }
 
-    public OutlineKind OutlineKind
+    public StrikeMode OutlineKind
     {
         get
         {
             switch ((this.flags & 24) >> 3)
             {
                 case 0:
-                    return OutlineKind.None;
+                    return StrikeMode.None;
                 case 1:
-                    return OutlineKind.Single;
+                    return StrikeMode.Single;
                 case 2:
-                    return OutlineKind.Double;
+                    return StrikeMode.Double;
             }
-            return OutlineKind.None;
+            return StrikeMode.None;
         }
         set
         {
@@ -198,12 +198,12 @@ internal class FontFormat
 
             switch (value)
             {
-                case OutlineKind.None:
+                case StrikeMode.None:
                     break;
-                case OutlineKind.Single:
+                case StrikeMode.Single:
                     this.flags |= 8;
                     break;
-                case OutlineKind.Double:
+                case StrikeMode.Double:
                     this.flags |= 16;
                     break;
             }
@@ -212,17 +212,17 @@ internal class FontFormat
     }
 
     public bool HasNoOutline()
-    { return this.OutlineKind == OutlineKind.Single; }
+    { return this.OutlineKind == StrikeMode.Single; }
 
     public void Outlined(bool value)
     {
             if (value)
             {
-                this.OutlineKind = OutlineKind.Single;
+                this.OutlineKind = StrikeMode.Single;
             }
-            else if (this.OutlineKind == OutlineKind.Single)
+            else if (this.OutlineKind == StrikeMode.Single)
             {
-                this.OutlineKind = OutlineKind.None;
+                this.OutlineKind = StrikeMode.None;
             }
             else
             {
@@ -354,7 +354,7 @@ internal class FontFormat
                 this.charset = 134;
             }
             else this.charset = 0;
-            this.Underline = RecordFlags.None;
+            this.Underline = ConnectorKind2.None;
         }
 
     internal void FontNameRaw(string A_0)
@@ -371,7 +371,7 @@ internal class FontFormat
         else this.charset = 0;
     }
 
-    internal void FontNameWithUnderline(string A_0, RecordFlags A_1)
+    internal void FontNameWithUnderline(string A_0, ConnectorKind2 A_1)
     {
         this.fontName = A_0;
         this.MarkChanged(NodeFlag.FontName);
@@ -411,21 +411,21 @@ internal class FontFormat
 
     internal void SizeTwips(int value) { this.sizeTwips = (ushort)value; this.MarkChanged(NodeFlag.Size); }
 
-    public ColorOption ColorOption
+    public WeightedBinding ColorOption
     {
         get
         {
             if (this.ColorData.Mode() == ColorMode.Theme)
             {
-                CellAddress address = ErrorConverter.IndexToAddress(this.ColorData.Rgb);
-                return new ColorOption(address, this.ColorData.Level);
+                ResultKind address = ErrorConverter.IntToHandle(this.ColorData.Rgb());
+                return new WeightedBinding(address, this.ColorData.Level());
             }
             return null;
         }
         set
         {
-            this.ColorData.SetMode(ColorMode.Theme, ErrorConverter.AddressToIndex(value.Address));
-            this.ColorData.Level(value.Level);
+            this.ColorData.SetMode(ColorMode.Theme, ErrorConverter.HandleToInt(value.Binding));
+            this.ColorData.Level(value.Weight);
             this.MarkChanged(NodeFlag.Color);
         }
     }
@@ -434,9 +434,9 @@ internal class FontFormat
     {
             if (this.ColorData.IsRelative())
             {
-                return Color().Black;
+                return System.Drawing.Color.Black;
             }
-            return this.ColorData.ToColor(this.Owner.Book);
+            return this.ColorData.ToColor(this.Owner);
         }
 
     public void Color(Color value)
@@ -477,7 +477,7 @@ internal class FontFormat
     {
         this.charset = A_0.charset;
         if (this.Owner != A_0.Owner && A_0.ColorData.Mode() == ColorMode.Indexed)
-            this.ColorData.SetMode(ColorMode.Rgb, A_0.ColorData.ToRgb(A_0.Owner.Book));
+            this.ColorData.SetMode(ColorMode.Rgb, A_0.ColorData.ToRgb(A_0.Owner));
         else
             this.ColorData.CopyFrom(A_0.ColorData);
         this.pitchFamily = A_0.pitchFamily;
@@ -498,30 +498,30 @@ internal class FontFormat
 
     public bool IsSmallCaps { get { return (this.flags & 131072) != 0; } set { if (value) this.flags |= 131072; else this.flags &= ~131072; } }
 
-    internal RecordFlags Underline
+    internal ConnectorKind2 Underline
     {
         get
         {
             switch (((this.flags) >> 7) & 3)
             {
                 case 0:
-                    return RecordFlags.None;
+                    return ConnectorKind2.None;
                 case 1:
-                    return RecordFlags.Superscript;
+                    return ConnectorKind2.Superscript;
                 case 2:
-                    return RecordFlags.Subscript;
+                    return ConnectorKind2.Subscript;
             }
-            return RecordFlags.None;
+            return ConnectorKind2.None;
         }
         set
         {
             short position = 0;
             switch (value)
             {
-                case RecordFlags.Superscript:
+                case ConnectorKind2.Superscript:
                     position = 1;
                     break;
-                case RecordFlags.Subscript:
+                case ConnectorKind2.Subscript:
                     position = 2;
                     break;
             }

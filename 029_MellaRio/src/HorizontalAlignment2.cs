@@ -16,18 +16,20 @@ internal enum HorizontalAlignment2 : int
     Value3 = Align3,
     Value4 = Align4,
     Value5 = Align5,
-    // the label separators: StyledCell2 names Space, Comma, Period, Semicolon, NewLine in that order and CellTextLayout.2
-    // FormatSpacingText gives 0 the text of 2 (the automatic separator is the comma); CellFormat3 tests General as the default
+    // the label separators: CellTextLayout.2 GetCellText/FormatSpacingText switch on 0-5 where their twins
+    // CellTextRenderer.2 GetCellText/FormatHorizontalAlignment name General, Left, Center, Right, Fill, Justify (0 and 2 share
+    // the text: the automatic separator is the comma); FontRecord2 (DataLabExtContents) writes " ", ", ", "; ", ". ", "\n"
+    // for Left..Justify and StyledCell2 reads those characters as Space, Comma, Semicolon, Period, NewLine; CellFormat3 tests
+    // General as the default
     General = Align0,
     Space = Align1,
     Comma = Align2,
-    Period = Align3,
-    Semicolon = Align4,
+    Semicolon = Align3,
+    Period = Align4,
     NewLine = Align5,
-    // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
-    Center = 6,
-    Fill = 7,
-    Justify = 8,
-    Left = 9,
-    Right = 10
+    Left = Space,
+    Center = Comma,
+    Right = Semicolon,
+    Fill = Period,
+    Justify = NewLine
 }

@@ -316,7 +316,7 @@ internal class LayerState
                 FontFormat source = GetContext().Document().rcs(Index);
                 Content.CopyFrom(source);
                 Content.ColorData.fnp(A_0: true);
-                ColumnBounds bounds = GetContext().prg(Index);
+                ColumnBounds bounds = GetContext().FindBounds(Index);
                 if (bounds != null)
                 {
                     ColumnBounds copy = new ColumnBounds(bounds.host, 0, false);

@@ -136,7 +136,7 @@ internal class Cursor2
         m_font.ColorData.UsesAlpha(true);
 
         // The sheet bounds for this index are cloned onto the font rather than shared.
-        ColumnBounds sourceBounds = m_sheet.prg(m_index);
+        ColumnBounds sourceBounds = m_sheet.FindBounds(m_index);
         if (sourceBounds != null)
         {
             ColumnBounds bounds = new ColumnBounds(sourceBounds.host, 0, false);

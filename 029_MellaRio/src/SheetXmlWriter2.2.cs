@@ -97,13 +97,13 @@ internal partial class SheetXmlWriter2
         {
             this.WriteRowElements(writer, cell.Borders());
         }
-        if (!flag3 && !flag6 && cell.SecondaryStyleOrNull() != null && cell.SecondaryStyle().Kind() != ValueKind11.Empty)
+        if (!flag3 && !flag6 && cell.SecondaryStyleOrNull() != null && cell.SecondaryStyle().Direction() != ValueKind11.Empty)
         {
-            this.WriteColorElements2(writer, cell.SecondaryStyle());
+            this.WriteFillRecord(writer, cell.SecondaryStyle());
         }
-        if (flag5 && cell.PrimaryStyleOrNull() != null && cell.PrimaryStyle().Kind() != ValueKind11.Empty)
+        if (flag5 && cell.PrimaryStyleOrNull() != null && cell.PrimaryStyle().Direction() != ValueKind11.Empty)
         {
-            this.WriteColorElements2(writer, cell.PrimaryStyle());
+            this.WriteFillRecord(writer, cell.PrimaryStyle());
         }
         if (flag5 || flag7)
         {

@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter2 {
 		writer.WriteStartElement("");
 		if (attrs.IsDirty()) {
 			if (!attrs.IsReady()) {
-				attrs.GetContext().pqn(false, false);
+				attrs.GetContext().Refresh(false, false);
 			}
 			attrs.SetCachedIndex(attrs.GetOffsetX() - attrs.GetLeft());
 			attrs.SetCachedOffset(attrs.GetOffsetY() - attrs.GetTop());

@@ -233,7 +233,7 @@ internal partial class SheetXmlWriter2
     {
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16));
         string value;
-        if (source.aokg())
+        if (source.IsVertical())
         {
             value = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16);
         }
@@ -242,37 +242,37 @@ internal partial class SheetXmlWriter2
             value = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16);
         }
         WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), value);
-        value = CellTokenMapper.aknf(source.aokd());
+        value = CellTokenMapper.aknf(source.Direction());
         WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), value);
-        value = CellTokenMapper.ToDisplayName(source.aokc());
+        value = CellTokenMapper.ToDisplayName(source.Kind());
         WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), value);
-        if (source.aokc() != 0)
+        if (source.Kind() != 0)
         {
-            if (source.aokc() != CellKind2.Formula)
+            if (source.Kind() != CellKind2.Formula)
             {
-                WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), CellTokenMapper.aknf(source.aokf()));
+                WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), CellTokenMapper.aknf(source.Amount()));
             }
         }
         else
         {
-            if (source.aokj() != null)
+            if (source.PlusValues() != null)
             {
                 writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16));
-                this.WriteStyledElement(writer, source.aokj(), false, false);
+                this.WriteCell(writer, source.PlusValues(), false, false);
                 writer.WriteEndElement();
             }
-            if (source.aokl() != null)
+            if (source.MinusValues() != null)
             {
                 writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16));
-                this.WriteStyledElement(writer, source.aokl(), false, false);
+                this.WriteCell(writer, source.MinusValues(), false, false);
                 writer.WriteEndElement();
             }
         }
-        if (!source.aokh())
+        if (!source.HasCap())
         {
             WriteQualifiedElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 16));
         }
-        this.WriteExtensionLink(writer, source.aoke());
+        this.WriteExtensionLink(writer, source.Elements);
         writer.WriteEndElement();
     }
 }

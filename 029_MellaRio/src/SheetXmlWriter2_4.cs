@@ -114,7 +114,7 @@ internal partial class SheetXmlWriter2
         {
             WriteProtectionRecord(writer);
         }
-        WriteField(writer, chart.PlotArea.GetSubscription());
+        WriteExtensionLink(writer, chart.PlotArea.GetSubscription());
         writer.WriteEndElement();
     }
 
