@@ -35,9 +35,9 @@ internal partial class ColumnBalancer : LayoutBase
         textRange.ApplyCharacterFormat(@field.CharacterFormat);
         textRange.IsFieldToTextRange = true;
         textRange.FieldOwner = @field.Owner;
-        if (@field.adn != null)
+        if (@field.LayoutInfo != null)
         {
-          textRange.adn = @field.adn;
+          textRange.LayoutInfo = @field.LayoutInfo;
         }
 
         return textRange;
@@ -54,7 +54,7 @@ internal partial class ColumnBalancer : LayoutBase
       WelriTec.Fields.TextRange nextRange = mark.NextSibling as WelriTec.Fields.TextRange;
       if (nextRange == null
           || nextRange.DocumentObjectType != WelriTec.Documents.DocumentObjectType.TextRange
-          || nextRange.adn == null
+          || nextRange.LayoutInfo == null
           || !nextRange.adn.__n6b86b273ff34fce19d6b804e())
       {
         return item;

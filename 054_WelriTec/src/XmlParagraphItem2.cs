@@ -137,7 +137,7 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
 
     protected override void CreateLayoutInfo()
     {
-        adn = new ChildLayoutBase();
+        LayoutInfo = new ChildLayoutBase();
         if (Picture != null || Drawing != null)
             adn.__n6b86b273ff34fce19d6b804e(false);
     }
