@@ -25,42 +25,42 @@ internal class FlippedShape2 : ShapeBase
 		{
 			adjustValue = Convert.ToInt64(ShapeContext.Adjustments.Values[0]);
 		}
-		ColorStop[] adjustments = new ColorStop[]
+		NamedValue[] adjustments = new NamedValue[]
 		{
-			new ColorStop(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), adjustValue)
+			new NamedValue(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), adjustValue)
 		};
-		CellFormat10[] guides = new CellFormat10[]
+		FormulaToken5[] guides = new FormulaToken5[]
 		{
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.MultiplyDivide, 50000L, -27273042329603L, -27273042329604L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.Pin, 0L, 27273042316901L, -27273042329612L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.Cosine, -27273042329602L, 2700000L, 0L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.Sine, -27273042329614L, 2700000L, 0L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.AddSubtract, -27273042329614L, 0L, -27273042329617L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.AddSubtract, -27273042329611L, -27273042329617L, -27273042329614L, false),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-			new CellFormat10(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), BorderStyle3.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.MultiplyDivide, 50000L, -27273042329603L, -27273042329604L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.Pin, 0L, 27273042316901L, -27273042329612L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.Cosine, -27273042329602L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.Sine, -27273042329614L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.AddSubtract, -27273042329614L, 0L, -27273042329617L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.AddSubtract, -27273042329611L, -27273042329617L, -27273042329614L, false),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaToken5(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), SegmentKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
 		};
-		ColorBand[] connectionSites = new ColorBand[]
+		ArchiveEntry2[] connectionSites = new ArchiveEntry2[]
 		{
-			new ColorBand(-27273042329610L, -27273042329609L, -27273042329621L),
-			new ColorBand(-27273042329608L, -27273042329607L, -27273042329622L),
-			new ColorBand(-27273042329610L, -27273042329611L, -27273042329623L)
+			new ArchiveEntry2(-27273042329610L, -27273042329609L, -27273042329621L),
+			new ArchiveEntry2(-27273042329608L, -27273042329607L, -27273042329622L),
+			new ArchiveEntry2(-27273042329610L, -27273042329611L, -27273042329623L)
 		};
-		ColorScheme[] handles = new ColorScheme[]
+		FontMetricsData[] handles = new FontMetricsData[]
 		{
-			new ColorScheme(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316901L, 0L, -27273042329612L, -27273042329608L, -27273042329614L)
+			new FontMetricsData(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316901L, 0L, -27273042329612L, -27273042329608L, -27273042329614L)
 		};
-		ColorSeries[] paths = new ColorSeries[2];
-		ColorCode[] fillCommands = new ColorCode[5];
-		fillCommands[0] = ColorCode.MoveTo;
-		fillCommands[1] = ColorCode.ArcTo;
-		fillCommands[2] = ColorCode.LineTo;
-		fillCommands[3] = ColorCode.ArcTo;
-		paths[0] = new ColorSeries(fillCommands, new long[]
+		PathGeometry[] paths = new PathGeometry[2];
+		PathPointType[] fillCommands = new PathPointType[5];
+		fillCommands[0] = PathPointType.MoveTo;
+		fillCommands[1] = PathPointType.ArcTo;
+		fillCommands[2] = PathPointType.LineTo;
+		fillCommands[3] = PathPointType.ArcTo;
+		paths[0] = new PathGeometry(fillCommands, new long[]
 		{
 			-27273042329610L,
 			-27273042329611L,
@@ -75,12 +75,12 @@ internal class FlippedShape2 : ShapeBase
 			-27273042329622L,
 			-27273042329621L
 		}, 0L, 0L, FillMode2.Normal, false, false);
-		ColorCode[] strokeCommands = new ColorCode[4];
-		strokeCommands[0] = ColorCode.MoveTo;
-		strokeCommands[1] = ColorCode.ArcTo;
-		strokeCommands[2] = ColorCode.LineTo;
-		strokeCommands[3] = ColorCode.ArcTo;
-		paths[1] = new ColorSeries(strokeCommands, new long[]
+		PathPointType[] strokeCommands = new PathPointType[4];
+		strokeCommands[0] = PathPointType.MoveTo;
+		strokeCommands[1] = PathPointType.ArcTo;
+		strokeCommands[2] = PathPointType.LineTo;
+		strokeCommands[3] = PathPointType.ArcTo;
+		paths[1] = new PathGeometry(strokeCommands, new long[]
 		{
 			-27273042329610L,
 			-27273042329611L,
@@ -95,13 +95,13 @@ internal class FlippedShape2 : ShapeBase
 			-27273042329622L,
 			-27273042329621L
 		}, 0L, 0L, FillMode2.None, true, true);
-		FormulaEngine2 engine = new FormulaEngine2(adjustments, guides, connectionSites, handles, paths, new ColorRange(-27273042329618L, -27273042329619L), new ColorRange(-27273042329610L, -27273042329620L));
-		engine.Source(ColorFlag.None);
+		PresetGeometry engine = new PresetGeometry(adjustments, guides, connectionSites, handles, paths, new SegmentBounds(-27273042329618L, -27273042329619L), new SegmentBounds(-27273042329610L, -27273042329620L));
+		engine.Kind(RenderFlags.None);
 		RectangleF bounds = new RectangleF(OffsetX, OffsetY, ShapeContext.GetBounds().Width, ShapeContext.GetBounds().Height);
 		SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = BrushFactory2.CreatePen(ShapeContext.GetLine());
-		GraphicsPath[] shapePaths = engine.BuildShapePaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		GraphicsPath[] shapePaths = engine.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		if (shapePaths.Length == 0)
 		{
 			return;
