@@ -39,7 +39,7 @@ internal partial class DocxReader : IDisposable
                     value = reader.GetAttribute(BookmarkStart.b("",13));
                     if (!string.IsNullOrEmpty(value) && value == BookmarkStart.b("",13))
                     {
-                        ((ShapeObject)picture).PreferRelative = false;
+                        picture.PreferRelative = false;
                     }
                 }
 

@@ -230,7 +230,7 @@ internal partial class DocxReader : IDisposable
         pictureReader.Close();
         stream.Position = 0L;
         pictureReader = XmlReaderFactory.Create(stream);
-        ((ShapeObject)picture).ImageData = picture;
+        picture.ImageData = picture;
 
         if (!hasErrors)
         {
