@@ -97,11 +97,11 @@ internal partial class SheetXmlWriter2
         {
             this.WriteRowElements(writer, cell.Borders());
         }
-        if (!flag3 && !flag6 && cell.SecondaryStyleOrNull() != null && cell.SecondaryStyle().Direction() != ValueKind11.Empty)
+        if (!flag3 && !flag6 && cell.SecondaryStyleOrNull() != null && cell.SecondaryStyle().Direction() != ErrorBarSide.None)
         {
             this.WriteFillRecord(writer, cell.SecondaryStyle());
         }
-        if (flag5 && cell.PrimaryStyleOrNull() != null && cell.PrimaryStyle().Direction() != ValueKind11.Empty)
+        if (flag5 && cell.PrimaryStyleOrNull() != null && cell.PrimaryStyle().Direction() != ErrorBarSide.None)
         {
             this.WriteFillRecord(writer, cell.PrimaryStyle());
         }

@@ -8,7 +8,7 @@
 // PlusValues, aokl/aoke(IRecordProperties) = MinusValues, aoke() = Elements, aokk() = Owner); the copy keeps the
 // name SheetCell.CopyFrom calls, aokb(CellSource).
 // Kind is CellKind2 as its callers name it (Custom, Fixed, Percentage, StandardDeviation, StandardError: no such members
-// there); Direction is ValueKind11 (None, Both, Plus, Minus: declared nowhere).
+// there); Direction is ErrorBarSide (the callers' ValueKind11, Gaps/ErrorBarSide.MR233.cs).
 internal class CellSource : StyleSource2
 {
     private SheetCell owner;
@@ -17,7 +17,7 @@ internal class CellSource : StyleSource2
 
     private CellKind2 kind;
 
-    private ValueKind11 direction;
+    private ErrorBarSide direction;
 
     private double amount;
 
@@ -59,13 +59,13 @@ internal class CellSource : StyleSource2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public ValueKind11 Direction()
+    public ErrorBarSide Direction()
     {
         return direction;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void Direction(ValueKind11 value)
+    public void Direction(ErrorBarSide value)
     {
         direction = value;
     }
