@@ -169,9 +169,9 @@ internal class CachedFont
 
 	public static SizeF MeasureText(string text, Font font)
 	{
-		CellFormat6 format = SpreadsheetStyleLoader.ResolveFormat(font.Name, font.Style, false);
-		float height = format.avts(font.SizeInPoints);
-		float width = format.avty(text, font.SizeInPoints);
+		TextMetrics format = FontRegistry.GetFont(font.Name, font.Style, false);
+		float height = format.ConvertUnits((float)format.LineHeight, font.SizeInPoints);
+		float width = format.ScaleStringWidth(text, font.SizeInPoints);
 		return new SizeF(width, height);
 	}
 

@@ -158,7 +158,7 @@ namespace MellaRio.Converter
                 return;
             }
 
-            if (!SpreadsheetStyleLoader.ContainsGlyphs(font.Name, (FontStyle)font.Style, str))
+            if (!FontRegistry.CanRender(font.Name, (FontStyle)font.Style, str))
             {
                 font = new PdfTrueTypeFont(new System.Drawing.Font("Times New Roman", (font as PdfFontBase).Size), true);
             }
