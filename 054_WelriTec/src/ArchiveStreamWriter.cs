@@ -175,7 +175,7 @@ internal partial class ArchiveStreamWriter
 		{
 			if (IsValidXmlChar(codePoint))
 			{
-				escapeBuffer.Append(CodePointFormatter.hug(codePoint));
+				escapeBuffer.Append(CodePointConverter.FromCodePoint(codePoint));
 			}
 		}
 

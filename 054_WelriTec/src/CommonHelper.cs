@@ -744,7 +744,7 @@ internal class CommonHelper
     {
         StringBuilder retVal = new StringBuilder();
 
-        foreach (int chInt in new sprᰧ(str))
+        foreach (int chInt in new CodePointEnumerator(str))
         {
             if (chInt == 0)
                 break;

@@ -180,7 +180,7 @@ internal partial class DocxPackageWriter : IDisposable
             this.WriteRotatedTextBox(textBox);
             return;
         }
-        this.WriteShape((ShapeObject) textBox);
+        this.ExportShape(textBox);
     }
 
     private void WriteTextBoxContent(TextBox textBox, bool writeRun)
@@ -254,7 +254,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.WriteTextBoxDrawing(textBox);
         this.writer.vcq();
         this.writer.vcr(ColumnCollection.b("蜂䇮", index), this.namespaceMap[ColumnCollection.b("蜂䇮", index)]);
-        this.WriteShape((ShapeObject) textBox);
+        this.ExportShape(textBox);
         this.writer.vcq();
         this.writer.vcq();
         this.writer.vcq();

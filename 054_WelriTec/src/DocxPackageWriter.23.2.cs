@@ -229,7 +229,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (!textBox.Format.IsFitShapeToText)
 		{
-			GetShapeAttributes(textBox);
+			WriteTextBoxMargins(textBox);
 		}
 		writer.aexu("", namespaceMap[""]);
 		for (int num = 0; num < textBox.Body.Items.Count; num++)

@@ -150,7 +150,7 @@ internal partial class DocxPackageWriter:IDisposable
           this.writer.aext(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2));
           return;
         }
-        this.WriteXmlProps(A_0);
+        this.WriteTextBoxFormat(A_0);
       }
 
       private string HorizontalOriginAlias(HorizontalOrigin A_0)

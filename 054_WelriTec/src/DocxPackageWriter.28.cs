@@ -316,6 +316,7 @@ internal partial class DocxPackageWriter : IDisposable
         return marker;
     }
 
+#if WELRITEC_DOCXPACKAGEWRITER28_READATTRIBUTE_UNNAMED // over a node finder no file declares (XmlChildFinder; 055 DocxWriter.6 names it XmlNodeLookup); called by no file (WT270 S30)
     void ReadAttributeValue(XmlNode node)
     {
         XmlNode child = XmlChildFinder.FindChild(node, BookmarkStart.b("", 9));
@@ -324,5 +325,6 @@ internal partial class DocxPackageWriter : IDisposable
         if (attr == null) return;
         RegisterKeyword(attr.Value);
     }
+#endif
     #endregion methods
 }

@@ -69,7 +69,7 @@ internal partial class DocxPackageWriter : IDisposable
         return doc;
     }
 
-    private void ExportShape(ShapeObject obj)
+    private void ExportShape(ParagraphBase obj)
     {
         const int stringKey = 5;
         writer.aexu(BookmarkStart.b("", stringKey), namespaceMap[BookmarkStart.b("", stringKey)]);
@@ -221,7 +221,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer.aexs();
     }
 
-    private void ExportShapeProperties(ShapeObject shape)
+    private void ExportShapeProperties(DocPicture shape)
     {
         const int stringKey = 12;
         object value;

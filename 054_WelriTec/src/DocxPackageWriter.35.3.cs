@@ -84,7 +84,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         this.writer.vcq();
     }
 
-    private void WriteLineProperties(ShapeObject shape) {
+    private void WriteLineProperties(DocPicture shape) {
         object value;
         this.writer.vcr(WelriTec.Collections.ColumnCollection.b("", 16), this.namespaceMap[WelriTec.Collections.ColumnCollection.b("", 16)]);
         if (shape.ShapePr.HasKey(470)) {

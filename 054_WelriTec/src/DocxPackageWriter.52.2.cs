@@ -262,7 +262,7 @@ internal partial class DocxPackageWriter : IDisposable
             && paragraph.IsEndOfSection
             && paragraph.GetOwnerHeaderFooter() == null)
         {
-            Section section = paragraph.adne();
+            Section section = paragraph.GetOwnerSection();
             if (section != null && section.NextSibling != null)
             {
                 string text = this.NormalizeLineBreaks(paragraph.Text);

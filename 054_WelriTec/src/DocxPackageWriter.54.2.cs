@@ -70,7 +70,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(7))
         {
-            FrameHeightRule2 heightRule = format.Frame.ncb();
+            FrameHeightRule2 heightRule = format.Frame.HeightRule;
             switch (heightRule)
             {
                 case FrameHeightRule2.Auto:

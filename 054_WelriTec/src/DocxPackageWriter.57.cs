@@ -67,6 +67,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		writer.WriteEndElement();
 	}
 
+#if WELRITEC_DOCXPACKAGEWRITER57_LANGUAGE_COPY // the theme font languages again: built in DocxPackageWriter.54.2 (WriteLanguage over LocaleIds, which the settings writer .44.3 calls); called by no file (WT270 S30)
 	/// <summary>
 	/// Write the language values
 	/// </summary>
@@ -82,6 +83,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text3);
 		writer.WriteEndElement();
 	}
+#endif
 
 	/// <summary>
 	/// Converts the locale id to its string representation

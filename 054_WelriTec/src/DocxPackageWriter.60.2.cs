@@ -252,7 +252,7 @@ internal partial class DocxPackageWriter : IDisposable
             if (document != null)
             {
                 int svr; int sx;
-                svr = document.Settings.zid();
+                svr = document.Settings.GetCompatibilityMode();
                 sx = document.GetWordVersion();
                 if (svr < sx)
                 {

@@ -139,7 +139,7 @@ internal partial class DocxReader : IDisposable
                 }
                 else if (str2 == BookmarkStart.b("", 14))
                 {
-                    IStructureDocument document = box.Body.aoc();
+                    IStructureDocument document = box.Body.GetStructureDocument();
                     this.ReadSdtProperties(reader, document as StructureDocumentTag);
                 }
             }

@@ -117,7 +117,7 @@ internal partial class DocxReader : IDisposable
                         }
                         break;
                     case 3:
-                        iStructureDocument1 = cell.aok();
+                        iStructureDocument1 = cell.GetStructureDocument();
                         ReadSdtProperties(reader, iStructureDocument1 as StructureDocumentTag);
                         break;
                     case 4:

@@ -261,7 +261,7 @@ internal partial class DocxReader : IDisposable
             color = doc.ColorScheme[schemeName];
             return color;
         }
-        string colorName = ColorResolver.FindColorName(schemeName);
+        string colorName = ThemeColorMapper.FindNameByValue(schemeName);
         if (doc.ColorScheme.ContainsKey(colorName))
         {
             color = doc.ColorScheme[colorName];

@@ -276,9 +276,9 @@ internal partial class PictureLayouter : LayoutBase
 							{
 								// A frame paragraph reuses its stored left position unless that
 								// position is float.MinValue, which marks it as unset.
-								if (anchorParagraph.Format.IsFrame && (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as Paragraph.k).cdn() != float.MinValue)
+								if (anchorParagraph.Format.IsFrame && (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).GetIndentPosition() != float.MinValue)
 								{
-									columnLeft = (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as Paragraph.k).cdn();
+									columnLeft = (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).GetIndentPosition();
 								}
 								else
 								{

@@ -48,9 +48,9 @@ internal partial class PictureLayouter : LayoutBase
             if (hostRun != null)
             {
                 Paragraph paragraph = hostRun.OwnerParagraph ?? hostRun.OwnerEmptyParagraph;
-                if (paragraph != null && paragraph.Format.IsFrame && (paragraph.LayoutInfo as ParagraphLayoutInfo).cdn() != float.MinValue)
+                if (paragraph != null && paragraph.Format.IsFrame && (paragraph.LayoutInfo as ParagraphLayoutInfo).GetIndentPosition() != float.MinValue)
                 {
-                    tabStops.ApplyParagraphTabs(paragraph, (paragraph.LayoutInfo as ParagraphLayoutInfo).cdn(), tabStops);
+                    tabStops.ApplyParagraphTabs(paragraph, (paragraph.LayoutInfo as ParagraphLayoutInfo).GetIndentPosition(), tabStops);
                 }
             }
 

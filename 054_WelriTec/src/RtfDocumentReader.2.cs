@@ -328,7 +328,7 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private void ApplySettings()
 	{
-		this.document.Settings.GetInternalSettings().Reset();
+		this.document.Settings.GetOptions().Reset();
 	}
 	#endregion
 

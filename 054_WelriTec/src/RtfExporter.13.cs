@@ -64,7 +64,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     private RtfExporter.BufferedTextWriter WriteShapeAttributes(WelriTec.Fields.Shape.ShapeBase shape)
     {
         RtfExporter.BufferedTextWriter result = new RtfExporter.BufferedTextWriter();
-        Type pShape = typeof(ShapeFlagTable);
+        Type pShape = typeof(MessageCodes);
 
         FieldInfo[] MyFields = pShape.GetFields(BindingFlags.Static | BindingFlags.NonPublic);
         foreach (FieldInfo field in MyFields)
@@ -220,7 +220,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     {
         RtfExporter.BufferedTextWriter result = new RtfExporter.BufferedTextWriter();
         // Count of elements
-        result.Append(((int)segments[0].qou()).ToString() + BookmarkStart.b("", 11));
+        result.Append(((int)segments[0].PathType).ToString() + BookmarkStart.b("", 11));
         result.Append(segments.Length.ToString() + BookmarkStart.b("", 11));
 
         foreach (PathSegment trgSeg in segments)

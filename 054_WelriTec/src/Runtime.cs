@@ -33,7 +33,7 @@ internal interface IDataTransferSource {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
 	 uint SetData(ref TabStopInfo format,ref TransferMedium medium,int release);
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-	 uint EnumFormats(uint direction,ref IAdviseSink enumerator);
+	 uint EnumFormats(uint direction,ref WelriTec.IAdviseSink enumerator);
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
 	 uint Advise(ref TabStopInfo format,uint flags,IntPtr sink,ref uint connection);
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -173,9 +173,11 @@ internal enum ZoomLevel {
     Level3,
     Level4,
 }
+#if WELRITEC_UNNAMED_CLASSES // IRequestResolver: named by no file; its ResolveRequest is declared nowhere (WT272)
 internal interface IRequestResolver {
     NameHolder Resolve(ResolveRequest request);
 }
+#endif
 internal enum PaintStage {
     Stage0,
     Stage1,
@@ -905,6 +907,7 @@ internal enum AnchorFlags {
     Flag2 = 2,
     Flag1 = 1,
 }
+#if WELRITEC_UNNAMED_CLASSES // IMergeable: named by no file; its base IDeepCopyable is declared nowhere (WT272)
 /// <summary>
 /// IMergeable also requires IDeepCopyable, so every implementer must provide both contracts.
 /// </summary>
@@ -912,6 +915,7 @@ internal interface IMergeable: IDeepCopyable {
     IMergeable Merge(IMergeable other);
     void Apply(IMergeable other);
 }
+#endif
 /// <summary>
 /// There is no zero member, so default(PenStyle) is an unnamed value.
 /// </summary>

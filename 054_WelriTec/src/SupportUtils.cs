@@ -432,7 +432,7 @@ internal class SupportUtils
 			{
 				break;
 			}
-			sb.Append(CodePointFormatter.hug(codePoint));
+			sb.Append(CodePointConverter.FromCodePoint(codePoint));
 		}
 		return sb.ToString();
 	}

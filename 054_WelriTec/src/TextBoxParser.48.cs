@@ -36,7 +36,7 @@ internal partial class DocxReader : IDisposable
         if (string.IsNullOrEmpty(localeText))
             return -1;
         string localeName = localeText.Replace('-', '_');
-        return (int)AlignmentConverter.abik(localeName);
+        return (int)(LocaleIDs)Enum.Parse(typeof(LocaleIDs), localeName);
     }
 
     private TextureStyle ParseTextureStyle(string value)

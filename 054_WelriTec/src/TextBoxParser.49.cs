@@ -42,7 +42,7 @@ internal partial class DocxReader : IDisposable
         }
     }
 
-    private void ReadLocaleSettings(XmlReader reader, LocaleSettings settings)
+    private void ReadLocaleSettings(XmlReader reader, LocaleIds settings)
     {
         string value = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
         if (!string.IsNullOrEmpty(value))
@@ -50,7 +50,7 @@ internal partial class DocxReader : IDisposable
             LocaleIDs asciiId = EnumStringMaps.LocaleIdFromName(value);
             if (asciiId != LocaleIDs.x_none)
             {
-                settings.SetLocaleIdAscii((short)asciiId);
+                settings.SetFallbackLocale((short)asciiId);
             }
         }
         value = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
@@ -59,7 +59,7 @@ internal partial class DocxReader : IDisposable
             LocaleIDs farEastId = EnumStringMaps.LocaleIdFromName(value);
             if (farEastId != LocaleIDs.x_none)
             {
-                settings.SetLocaleIdFarEast((short)farEastId);
+                settings.SetAlternateLocale((short)farEastId);
             }
         }
         string bidiValue = reader.GetAttribute(BookmarkStart.b("", 8), this.namespaceUris[BookmarkStart.b("", 8)]);
@@ -68,7 +68,7 @@ internal partial class DocxReader : IDisposable
             LocaleIDs bidiId = EnumStringMaps.LocaleIdFromName(bidiValue);
             if (bidiId != LocaleIDs.x_none)
             {
-                settings.SetLocaleIdBi((short)bidiId);
+                settings.SetDefaultLocale((short)bidiId);
             }
         }
     }

@@ -652,7 +652,7 @@ internal class Utilities
     public static string ConvertCharsToString(string text)
     {
         StringBuilder stringBuilder = new StringBuilder();
-        IEnumerator enumerator = new CharSequenceWrapper(text).GetEnumerator();
+        IEnumerator enumerator = new CodePointEnumerator(text).GetEnumerator();
         try
         {
             while (enumerator.MoveNext())
@@ -662,7 +662,7 @@ internal class Utilities
                 {
                     break;
                 }
-                stringBuilder.Append(SurrogateCharacters.ConvertFromUtf32(codePoint));
+                stringBuilder.Append(CodePointConverter.FromCodePoint(codePoint));
             }
         }
         finally

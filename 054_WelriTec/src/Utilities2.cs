@@ -379,7 +379,7 @@ class Utilities2 {
     /// Return a list of possible list separators.
     /// </summary>
     public static char[] GetListSeparators() {
-        char c = sprẩ.ᜂ();
+        char c = ValueConverter2.GetDecimalSeparatorChar();
         if (c == ',') {
             return SemicolonSeparators;
         }
@@ -467,7 +467,7 @@ class Utilities2 {
             if (codePoint == 0) {
                 break;
             }
-            stringBuilder.Append(HexFormatter.ᜂ(codePoint));
+            stringBuilder.Append(CodePointConverter.FromCodePoint(codePoint));
         }
         return stringBuilder.ToString();
     }

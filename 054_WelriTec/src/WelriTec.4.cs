@@ -870,11 +870,11 @@ using System.Runtime.CompilerServices;
     }
     enum Tier
     {
-        Tier0 = 0,
-        Tier1 = 1,
-        Tier2 = 2,
-        Tier3 = 3,
-        Tier4 = 4,
+        Lines = 0,
+        LinesClosed = 1,
+        Curves = 2,
+        CurvesClosed = 3,
+        Complex = 4,
         Tier5 = 5
     }
     enum Kind

@@ -803,11 +803,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                 {
                     DocPicture picture = new DocPicture((Document)background.Document);
                     picture.LoadImage(background.ImageBytes);
-                    if (ShapeObject.ᜁ((ShapeObject)picture))
+                    if (picture.HasImage)
                     {
                         output.ᜊ(BookmarkStart.b("", 2));
                         output.ᜇ(BookmarkStart.b("", 2), CssColorCodec.FormatColor(picture.Fill.ColorInternal, false, true));
-                        yx.ᜀ((ShapeBase)picture, true, output, context);
+                        yx.ᜀ(picture, true, output, context);
                         output.ᜐ();
                         output.ᜐ();
                     }
@@ -1057,7 +1057,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                 writer.ᜊ(BookmarkStart.b("", 9));
                 writer.ᜀ(BookmarkStart.b("", 9), (int)level.PicBulletId);
                 writer.ᜊ(BookmarkStart.b("", 9));
-                yx.ᜀ((ShapeBase)level.PicBullet, writer, (IPicturePartContext)documentContext);
+                yx.ᜀ(level.PicBullet, writer, (IPicturePartContext)documentContext);
                 writer.ᜐ();
                 writer.ᜐ();
                 writer.ᜐ();

@@ -102,7 +102,7 @@ internal partial class XmlContentWriter
 		{
 			if (IsValidXmlChar(codePoint))
 			{
-				textBuffer.Append(CodePointFormatter.hug(codePoint));
+				textBuffer.Append(CodePointConverter.FromCodePoint(codePoint));
 			}
 		}
 		return textBuffer.ToString();

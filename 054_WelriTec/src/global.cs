@@ -210,7 +210,7 @@ internal enum Quality : int {
 /// not match a setter to a getter by its number. Option11, Option14, Option25, Weight and Priority2
 /// have no setter here.
 /// </summary>
-internal interface ISettings : CellFormat2 {
+internal interface ISettings : WelriTec.CellFormat2 {
 	[System.Runtime.CompilerServices.SpecialName]
 	bool Option0();
 
@@ -1096,12 +1096,14 @@ internal enum Stance2 : int {
 	Value5 = 5,
 	Value6 = 6,
 }
+#if WELRITEC_UNNAMED_CLASSES // IComparable2: named by no file (its base IDeepCopyable is declared nowhere) (WT272)
 internal interface IComparable2 : IDeepCopyable {
 
 	IComparable2 Merge(IComparable2 other);
 
 	void Assign(IComparable2 other);
 }
+#endif
 /// <summary>
 /// Every value is 0 or a negative multiple of 4, stepping down from 0 to -16.
 /// </summary>
@@ -1180,6 +1182,7 @@ internal enum Spacing : int {
 	Value28 = 28,
 	Value29 = 29,
 }
+#if WELRITEC_UNNAMED_CLASSES // IRegion: named only by out files (BookmarkTextFitter, ParagraphFrameLayout, BodyLayoutPass, TableRowLayout); its LayoutContext2 is declared nowhere (WT272)
 internal interface IRegion {
 	[System.Runtime.CompilerServices.SpecialName]
 	FontResolver Resolver();
@@ -1198,6 +1201,7 @@ internal interface IRegion {
 
 	void Add(LayoutBlock node);
 }
+#endif
 /// <summary>
 /// These values overlap in bits: 3 lies within 7, 7 within 31, and 22 and 30 within 31. HasFlag on
 /// a combined value therefore reports every member whose bits happen to be covered.

@@ -411,11 +411,12 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
-		/// The frame's vertical position in points (FrameY is in twips).
+		/// The frame's vertical position in twips (FrameY): the layouters divide it by 20 (LayoutBase.WT260, twins 055
+		/// LayoutItem2/LayoutElement.2) and the RTF writer writes it as the posy twips value.
 		/// </summary>
 		internal float FrameYEx
 		{
-			get { return FrameY / 20f; }
+			get { return FrameY; }
 		}
 
 		/// <summary>
