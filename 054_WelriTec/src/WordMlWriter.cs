@@ -1625,7 +1625,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             return;
         }
         writer.ᜊ(BookmarkStart.b("", 9));
-        MemoryStream data = formField.ᜄ();
+        MemoryStream data = formField.GetFormFieldData();
         writer.ᜀ((Stream)data);
         writer.ᜐ();
     }

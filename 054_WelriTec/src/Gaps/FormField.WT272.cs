@@ -1,5 +1,5 @@
 // Written from its callers (session 30 WT272, for the WordML writer WordMlWriter.WriteFormFieldData, which writes the bytes as
-// binary data; its twin WordMlWriter.2 names the member GetFormFieldData, WordMlWriter.cs the hashed ᜄ): the FFDATA builder,
+// binary data; its twin WordMlWriter.2 names the member GetFormFieldData): the FFDATA builder,
 // the form-field data as a .doc file keeps it in the Data stream - NilPICFAndBinData (lcb, cbHeader 0x44, 62 ignored bytes)
 // around FFData ([MS-DOC] 2.9.78: version 0xFFFFFFFF, FFDataBits, cch, hps, xstzName, xstzTextDef or wDef, xstzTextFormat,
 // xstzHelpText, xstzStatText, xstzEntMcr, xstzExitMcr, hsttbDropList), the layout the .doc reader DocumentConverter.27
@@ -92,14 +92,6 @@ namespace WelriTec.Fields
 			writer.Flush();
 			stream.Position = 0;
 			return stream;
-		}
-
-		/// <summary>
-		/// The hashed name the WordML writer (WordMlWriter.cs) calls the FFDATA builder by.
-		/// </summary>
-		internal MemoryStream ᜄ()
-		{
-			return GetFormFieldData();
 		}
 
 		private static void WriteXstz(BinaryWriter writer, string value, bool terminated)
