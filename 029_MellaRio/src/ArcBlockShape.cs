@@ -6,7 +6,7 @@ internal class ArcBlockShape : ShapeRenderer7 {
     internal ArcBlockShape(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style) {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds) {
+    internal override GraphicsPath CreateBasePath(RectangleF bounds) {
         float x = bounds.X;
         float y = bounds.Y;
         float width = bounds.Width;

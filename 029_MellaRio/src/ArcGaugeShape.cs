@@ -8,7 +8,7 @@ internal class ArcGaugeShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF A_0)
+	internal override GraphicsPath CreateBasePath(RectangleF A_0)
 	{
 		// Position comes from the original left and top rather than the passed rectangle; only its
 		// size is used.

@@ -6,7 +6,7 @@ internal class ArcIndicator : ShapeRenderer7 {
     internal ArcIndicator(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style) {
     }
 
-    internal override void Draw() {
+    internal override void DrawShape() {
         // The previous mode is saved so it can be restored before the label is drawn.
         SmoothingMode previousMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

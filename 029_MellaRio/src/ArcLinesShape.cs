@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
 		internal ArcLinesShape(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style)
 		{
 		}
-		internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+		internal override GraphicsPath CreateBasePath(RectangleF bounds)
 		{
 			float inset = 0f;
 			float left = bounds.X;

@@ -13,7 +13,7 @@ internal class ArcOutlineShape : ShapeRenderer7
     }
 
     #region Methods
-    internal override void Draw()
+    internal override void DrawShape()
     {
         System.Drawing.PointF[] points;
         int rotation = 0;

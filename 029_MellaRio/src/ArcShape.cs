@@ -9,7 +9,7 @@ internal class ArcShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF A_0)
+	internal override GraphicsPath CreateBasePath(RectangleF A_0)
 	{
 		float height = A_0.Height;
 		float width = A_0.Width;

@@ -10,7 +10,7 @@ internal class ArrowShape : ShapeRenderer7
   /// <summary>
   /// Builds a horizontal one-way block arrow as seven points joined in order and closed.
   /// </summary>
-  internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+  internal override GraphicsPath CreateBasePath(RectangleF rect)
   {
     float shaftHeight;
     float headOffset;

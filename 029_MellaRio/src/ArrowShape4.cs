@@ -37,7 +37,7 @@ internal class ArrowShape4 : ShapeRenderer7
     /// </summary>
     /// <param name="rect">Bounding box.</param>
     /// <returns>Path for arrow callout shape.</returns>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         var left = OriginalLeft;
         var top = OriginalTop;

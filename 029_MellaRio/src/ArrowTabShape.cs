@@ -12,7 +12,7 @@ internal ArrowTabShape(Canvas canvas, float x, float y, ShapeStyle5 style) : bas
 }
 #endregion
 #region Methods
-internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds) { 
+internal override GraphicsPath CreateBasePath(RectangleF bounds) { 
 float x=bounds.X;
 float y=bounds.Y;
 float width=bounds.Width;

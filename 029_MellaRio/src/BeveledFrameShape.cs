@@ -10,7 +10,7 @@ internal class BeveledFrameShape : ShapeRenderer7
 {
     internal BeveledFrameShape(Canvas canvas, float left, float top, ShapeStyle5 shape) : base(canvas, left, top, shape) { }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         float x = bounds.X;

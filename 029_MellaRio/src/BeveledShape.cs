@@ -11,7 +11,7 @@ internal class BeveledShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         float firstInset = 0f;
         float secondInset = 0f;

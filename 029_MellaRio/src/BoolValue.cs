@@ -72,7 +72,7 @@ internal class BoolValue : ArrayBase
 
     public override NumberConstant ToNumber(ParseContext context, ArrayFlags flags)
     {
-        if (!CellValueEvaluator.aklc(flags))
+        if (!CellValueEvaluator.ConvertsBoolean(flags))
             return null;
 
         return new NumberConstant(_value ? 1d : 0d);

@@ -23,7 +23,7 @@ internal class CalloutShape5 : ShapeRenderer7
     /// </summary>
     /// <param name="rect">The bounds of the shape.</param>
     /// <returns>Returns the GraphicsPath representing the shape.</returns>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         float startX = rect.X;
         float startY = rect.Y;

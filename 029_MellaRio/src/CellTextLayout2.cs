@@ -220,21 +220,21 @@ internal class CellTextLayout2
     int length = description.IndexOf(',');
     if (length == -1)
     {
-      fontFormat.FontNameRaw(description);
+      fontFormat.SetName(description);
       return;
     }
-    fontFormat.FontNameRaw(description.Substring(0, length));
+    fontFormat.SetName(description.Substring(0, length));
     description = description.Substring(length + 1);
     foreach (string str in description.Split(' '))
     {
       if (str == "S" || str == "\u0302")
-        fontFormat.IsBold(true);
+        fontFormat.SetIsBold(true);
       else if (str == "-" || str == "\u0302-")
-        fontFormat.IsItalic(true);
+        fontFormat.SetIsItalic(true);
       else if (str == "\u0301" || str == "\u0301-")
       {
-        fontFormat.IsItalic(false);
-        fontFormat.IsBold(false);
+        fontFormat.SetIsItalic(false);
+        fontFormat.SetIsBold(false);
       }
     }
   }

@@ -10,8 +10,8 @@ internal abstract class CellValueEvaluator
         {
             return null;
         }
-        int rowCount = area.__n5feceb66ffc86f38d952786c();
-        int columnCount = area.__n6b86b273ff34fce19d6b804e();
+        int rowCount = area.Width();
+        int columnCount = area.Length();
         if (row >= rowCount)
         {
             if (rowCount != 1)
@@ -28,39 +28,39 @@ internal abstract class CellValueEvaluator
             }
             column = 0;
         }
-        return area.__n4ec9599fc203d176a301536c(row, column);
+        return area.FindItem(row, column);
     }
 
     public static NumberConstant ParseNumber(string text, ParseContext context)
     {
-        spr1818 cell = spr2088.aqcp(text, context.arrv().ahgo());
+        Annotation cell = RecordParser3.ResolveEntry(text, context.Options.GetWorkbook().Document());
         if (cell == null)
         {
             return null;
         }
-        CellKind6 kind = cell.ahps();
-        if (kind == CellKind6.DateTime)
+        ValueKind8 kind = cell.GetKind();
+        if (kind == ValueKind8.DateTime)
         {
-            return context.arsh((DateTime)cell.ahpt());
+            return context.CreateDateValue((DateTime)cell.GetValue());
         }
-        if (kind == CellKind6.Number)
+        if (kind == ValueKind8.Number)
         {
-            return new NumberConstant((double)cell.ahpt());
+            return new NumberConstant((double)cell.GetValue());
         }
         return null;
     }
 
     public static NumberConstant ParseDate(string text, ParseContext context)
     {
-        spr1818 cell = spr2088.aqcp(text, context.arrv().ahgo());
+        Annotation cell = RecordParser3.ResolveEntry(text, context.Options.GetWorkbook().Document());
         if (cell == null)
         {
             return null;
         }
-        CellKind6 kind = cell.ahps();
-        if (kind == CellKind6.DateTime)
+        ValueKind8 kind = cell.GetKind();
+        if (kind == ValueKind8.DateTime)
         {
-            return context.arsh((DateTime)cell.ahpt());
+            return context.CreateDateValue((DateTime)cell.GetValue());
         }
         return null;
     }
@@ -88,7 +88,7 @@ internal abstract class CellValueEvaluator
         if (text.Equals(""))
         {
             ExpressionBase emptyCheck = new ZeroCheck();
-            emptyCheck.SetRight(TextValue.qel);
+            emptyCheck.SetRight(TextValue.Empty);
             return emptyCheck;
         }
 
@@ -146,11 +146,11 @@ internal abstract class CellValueEvaluator
             string upperText = operandText.ToUpper();
             if (upperText.Equals(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)))
             {
-                operand = BoolValue.qeq;
+                operand = BoolValue.True;
             }
             else if (upperText.Equals(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)))
             {
-                operand = BoolValue.qer;
+                operand = BoolValue.False;
             }
             else
             {
@@ -196,7 +196,7 @@ internal abstract class CellValueEvaluator
 
     public static Operand FromDateTime(DateTime value, ParseContext context)
     {
-        return context.arsh(value);
+        return context.CreateDateValue(value);
     }
 
     public static Operand FromObject(object value, ParseContext context)
@@ -215,9 +215,9 @@ internal abstract class CellValueEvaluator
             case TypeCode.Boolean:
                 if ((bool)value)
                 {
-                    return BoolValue.qeq;
+                    return BoolValue.True;
                 }
-                return BoolValue.qer;
+                return BoolValue.False;
             case TypeCode.Int32:
             {
                 int number = (int)value;
@@ -294,17 +294,17 @@ internal abstract class CellValueEvaluator
                         {
                             return 0;
                         }
-                        return string.Compare((string)first.__n19581e27de7ced00ff1ce50b(), (string)second.__n19581e27de7ced00ff1ce50b(), true);
+                        return string.Compare((string)first.GetValue(), (string)second.GetValue(), true);
                     case NodeKind5.Number:
                         return -1;
                     default:
-                        Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + first.GetNodeKind());
+                        ErrorLog.LogMessage(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + first.GetNodeKind());
                         return -1;
                 }
             case NodeKind5.Number:
                 return CompareToNumber(first, ((NumberConstant)second).GetNumber());
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + second.GetNodeKind());
+                ErrorLog.LogMessage(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + second.GetNodeKind());
                 return -1;
         }
     }
@@ -320,7 +320,7 @@ internal abstract class CellValueEvaluator
             case NodeKind5.Number:
             {
                 double number = ((NumberConstant)operand).GetNumber();
-                if (BinaryOperators.aoxq(number, value))
+                if (ApproximateMath.AreApproximatelyEqual(number, value))
                 {
                     return 0;
                 }
@@ -335,7 +335,7 @@ internal abstract class CellValueEvaluator
                 return 0;
             }
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
+                ErrorLog.LogMessage(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return -1;
         }
     }
@@ -359,7 +359,7 @@ internal abstract class CellValueEvaluator
             case NodeKind5.Number:
                 return -1;
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
+                ErrorLog.LogMessage(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return -1;
         }
     }
@@ -377,7 +377,7 @@ internal abstract class CellValueEvaluator
                 return 0;
             case NodeKind5.Text:
             {
-                string text = (string)operand.__n19581e27de7ced00ff1ce50b();
+                string text = (string)operand.GetValue();
                 if (text.Equals(""))
                 {
                     return 0;
@@ -398,7 +398,7 @@ internal abstract class CellValueEvaluator
                 return 0;
             }
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
+                ErrorLog.LogMessage(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return 1;
         }
     }
@@ -488,7 +488,7 @@ internal abstract class CellValueEvaluator
                         {
                             return false;
                         }
-                        return BinaryOperators.aoxq(number.GetNumber(), ((NumberConstant)target).GetNumber());
+                        return ApproximateMath.AreApproximatelyEqual(number.GetNumber(), ((NumberConstant)target).GetNumber());
                     }
                     default:
                         return code == 14;
@@ -500,7 +500,7 @@ internal abstract class CellValueEvaluator
         {
             return code == 14;
         }
-        criteria.tlp(value, false);
+        criteria.SetLeft(value, false);
         Operand result = criteria.Evaluate(context);
         if (result.GetNodeKind() != NodeKind5.Boolean)
         {
@@ -631,7 +631,7 @@ internal abstract class CellValueEvaluator
             {
                 return (ErrorValue)operand;
             }
-            TextValue text = operand.__n4b227777d4dd1fc61c6f884f(context);
+            TextValue text = operand.ToText(context);
             if (text == null)
             {
                 return ErrorValue.tme;
@@ -656,7 +656,7 @@ internal abstract class CellValueEvaluator
                 {
                     return ErrorValue.tlz;
                 }
-                values[i] = context.arru(0d);
+                values[i] = context.FromSerialNumber(0d);
                 continue;
             }
             if (operand.GetNodeKind() == NodeKind5.Error)
@@ -668,16 +668,16 @@ internal abstract class CellValueEvaluator
             {
                 return ErrorValue.tme;
             }
-            if (!context.arsh(number.GetNumber()))
+            if (!context.IsValidDate(number.GetNumber()))
             {
                 return ErrorValue.tly;
             }
-            values[i] = context.arru(number.GetNumber());
+            values[i] = context.FromSerialNumber(number.GetNumber());
         }
         return null;
     }
 
-    public static ErrorValue ReadComplexNumbers(Operand[] operands, ParseContext context, int offset, spr1793[] values)
+    public static ErrorValue ReadComplexNumbers(Operand[] operands, ParseContext context, int offset, ComplexNumber[] values)
     {
         string suffix = null;
         for (int i = 0; i < values.Length; i++)
@@ -698,12 +698,12 @@ internal abstract class CellValueEvaluator
                 case NodeKind5.Text:
                     try
                     {
-                        values[i] = new spr1793(((TextValue)operand).GetText());
+                        values[i] = new ComplexNumber(((TextValue)operand).GetText());
                         if (suffix == null)
                         {
-                            suffix = values[i].lic();
+                            suffix = values[i].Units;
                         }
-                        if (!suffix.Equals(values[i].lic()))
+                        if (!suffix.Equals(values[i].Units))
                         {
                             return ErrorValue.tly;
                         }
@@ -714,7 +714,7 @@ internal abstract class CellValueEvaluator
                     }
                     break;
                 case NodeKind5.Number:
-                    values[i] = new spr1793(((NumberConstant)operand).GetNumber(), 0d);
+                    values[i] = new ComplexNumber(((NumberConstant)operand).GetNumber(), 0d);
                     break;
                 default:
                     return ErrorValue.tly;
@@ -740,10 +740,10 @@ internal abstract class CellValueEvaluator
             {
                 return (ErrorValue)operand;
             }
-            areas[i] = operand.__n5feceb66ffc86f38d952786c(context, kind);
-            if (areas[i].__n9400f1b21cb527d7fa3d3eab() == 0)
+            areas[i] = operand.ToArea(context, kind);
+            if (areas[i].Kind() == 0)
             {
-                return (ErrorValue)areas[i].__n4ec9599fc203d176a301536c(0, 0);
+                return (ErrorValue)areas[i].FindItem(0, 0);
             }
         }
         return null;
@@ -766,12 +766,12 @@ internal abstract class CellValueEvaluator
             {
                 return (ErrorValue)operand;
             }
-            AreaTag area = operand.__n5feceb66ffc86f38d952786c(context, ValueKind2.Number);
-            if (area.__n9400f1b21cb527d7fa3d3eab() == 0)
+            AreaTag area = operand.ToArea(context, ValueKind2.Number);
+            if (area.Kind() == 0)
             {
-                return (ErrorValue)area.__n4ec9599fc203d176a301536c(0, 0);
+                return (ErrorValue)area.FindItem(0, 0);
             }
-            double[] values = new double[area.__nd4735e3a265e16eee03f5971()];
+            double[] values = new double[area.Count()];
             if (keepPositions)
             {
                 for (int j = 0; j < values.Length; j++)
@@ -779,7 +779,7 @@ internal abstract class CellValueEvaluator
                     values[j] = fillValue;
                 }
             }
-            area.__n4e07408562bedb8b60ce05c1();
+            area.Reset();
             Operand result = CollectNumbers(area, values, context, flags, errorCode, keepPositions);
             if (result.GetNodeKind() == NodeKind5.Error)
             {
@@ -817,13 +817,13 @@ internal abstract class CellValueEvaluator
             {
                 return (ErrorValue)operand;
             }
-            AreaTag area = operand.__n5feceb66ffc86f38d952786c(context, ValueKind2.Number);
-            if (area.__n9400f1b21cb527d7fa3d3eab() == 0)
+            AreaTag area = operand.ToArea(context, ValueKind2.Number);
+            if (area.Kind() == 0)
             {
-                return (ErrorValue)area.__n4ec9599fc203d176a301536c(0, 0);
+                return (ErrorValue)area.FindItem(0, 0);
             }
-            double[][] table = new double[area.__n5feceb66ffc86f38d952786c()][];
-            int columnCount = area.__n6b86b273ff34fce19d6b804e();
+            double[][] table = new double[area.Width()][];
+            int columnCount = area.Length();
             for (int row = 0; row < table.Length; row++)
             {
                 table[row] = new double[columnCount];
@@ -835,7 +835,7 @@ internal abstract class CellValueEvaluator
                     }
                 }
             }
-            area.__n4e07408562bedb8b60ce05c1();
+            area.Reset();
             ErrorValue error = CollectNumberTable(area, table, context, flags, errorCode);
             if (error != null)
             {
@@ -850,9 +850,9 @@ internal abstract class CellValueEvaluator
     {
         int count = 0;
         bool emptyAsZero = TreatsEmptyAsZero(flags);
-        while (area.__n4b227777d4dd1fc61c6f884f())
+        while (area.MoveNext())
         {
-            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
+            Operand cell = area.Current().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
@@ -924,10 +924,10 @@ internal abstract class CellValueEvaluator
         int row = 0;
         int column = 0;
         bool emptyAsZero = TreatsEmptyAsZero(flags);
-        while (area.__n4b227777d4dd1fc61c6f884f())
+        while (area.MoveNext())
         {
-            int cellRow = area.__ne7f6c011776e8db7cd330b54();
-            int cellColumn = area.__n7902699be42c8a8e46fbbb45();
+            int cellRow = area.BaseOffset();
+            int cellColumn = area.CurrentOffset();
             if (errorCode > 0)
             {
                 if (cellRow != row)
@@ -978,7 +978,7 @@ internal abstract class CellValueEvaluator
                 }
             }
 
-            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
+            Operand cell = area.Current().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
@@ -1049,10 +1049,10 @@ internal abstract class CellValueEvaluator
         int row = 0;
         int column = 0;
         bool emptyAsZero = TreatsEmptyAsZero(flags);
-        while (area.__n4b227777d4dd1fc61c6f884f())
+        while (area.MoveNext())
         {
-            int cellRow = area.__ne7f6c011776e8db7cd330b54();
-            int cellColumn = area.__n7902699be42c8a8e46fbbb45();
+            int cellRow = area.BaseOffset();
+            int cellColumn = area.CurrentOffset();
             if (errorCode > 0)
             {
                 if (cellRow != row)
@@ -1103,7 +1103,7 @@ internal abstract class CellValueEvaluator
                 }
             }
 
-            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
+            Operand cell = area.Current().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
@@ -1212,11 +1212,11 @@ internal abstract class CellValueEvaluator
             case NodeKind5.Area:
             case NodeKind5.Area3D:
             {
-                if (operand.__n5feceb66ffc86f38d952786c(context) != 0)
+                if (operand.GetValueKind(context) != ValueKind2.Reference)
                 {
                     return null;
                 }
-                Operand target = operand.__nd4735e3a265e16eee03f5971(context);
+                Operand target = operand.Simplify(context);
                 if (ReferenceEquals(target, operand))
                 {
                     return null;
@@ -1267,7 +1267,7 @@ internal abstract class CellValueEvaluator
                     return false;
                 }
             }
-            else if (!first[i].__n6b86b273ff34fce19d6b804e(second[i]))
+            else if (!first[i].IsSameAs(second[i]))
             {
                 return false;
             }
@@ -1329,7 +1329,7 @@ internal abstract class CellValueEvaluator
 
     internal static ErrorValue CreateError(int code)
     {
-        return new ErrorValue(AddressEncoder.aiut((byte)code));
+        return new ErrorValue(CodeConverter.ByteToToken((byte)code));
     }
 
     internal static ErrorValue GetErrorValue(string text)
@@ -1343,7 +1343,7 @@ internal abstract class CellValueEvaluator
         {
             return ErrorValue.tmf;
         }
-        if (ColorIndexTable.baav == null)
+        if (LookupTables.LookupTable102 == null)
         {
             Dictionary<string, int> names = new Dictionary<string, int>(7);
             names.Add(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), 0);
@@ -1353,10 +1353,10 @@ internal abstract class CellValueEvaluator
             names.Add(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), 4);
             names.Add(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), 5);
             names.Add(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), 6);
-            ColorIndexTable.baav = names;
+            LookupTables.LookupTable102 = names;
         }
         int index;
-        if (!ColorIndexTable.baav.TryGetValue(text, out index))
+        if (!LookupTables.LookupTable102.TryGetValue(text, out index))
         {
             return ErrorValue.tmf;
         }

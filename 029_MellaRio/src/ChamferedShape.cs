@@ -11,7 +11,7 @@ class ChamferedShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         // The position comes from the original left and top, not bounds.X/Y; only the size is

@@ -5,7 +5,7 @@ internal class ChamferedShapeGeometry : ShapeRenderer7
 	{
 	}
 
-	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		float inset1 = 0f;
 		float inset2 = 0f;

@@ -9,7 +9,7 @@ internal class ChartDrawer : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		long num = 0L;
 		long num1 = 0L;

@@ -149,17 +149,17 @@ internal struct ChartPainter3
 
     private static void DrawTextLayout(Canvas context, DiagramShape shape, System.Drawing.RectangleF bounds)
     {
-        TextFormatOptions options = new TextFormatOptions();
-        options.Set(shape.Fill());
-        options.Set(ToStringAlignment(shape.Alignment()));
-        options.Set(shape.Weight());
-        options.SetLineAlignment(ToStringAlignment(shape.Anchor()));
+        StringFormatSettings options = new StringFormatSettings();
+        options.LayoutTemplate = shape.Fill();
+        options.HorizontalAlignment = ToStringAlignment(shape.Alignment());
+        options.Trimming = shape.Weight();
+        options.VerticalAlignment = ToStringAlignment(shape.Anchor());
         if (shape.Weight() == BorderStyle8.Downward)
         {
             System.Drawing.SizeF textSize = MeasureText(context, shape.Text(), shape.Font(), new System.Drawing.SizeF(2.1474836E+09f, 2.1474836E+09f));
             bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y, textSize.Width, bounds.Height);
         }
-        CellTextLayout2 layout = new CellTextLayout2(bounds, options, shape.Children(), shape.Font());
+        CellTextLayout layout = new CellTextLayout(bounds, options, shape.Children(), shape.Font());
         ShapeKind2 anchor = shape.Anchor();
         ShapeKind2 alignment = shape.Alignment();
         if (shape.Weight() == BorderStyle8.Downward || shape.Weight() == BorderStyle8.Upward)

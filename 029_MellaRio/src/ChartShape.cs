@@ -9,7 +9,7 @@ internal class ChartShape : ShapeRenderer7
     {
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         long num1 = 0;
         if (Shape.Geometry != null)

@@ -36,7 +36,7 @@ internal class ChartShapeRenderer : ShapeRenderer7
     /// <summary>
     ///     Draw shape.
     /// </summary>
-    internal override void Draw()
+    internal override void DrawShape()
     {
 
         long adj1 = 0, adj2 = 0, adj3 = 0;

@@ -11,7 +11,7 @@ class CloudShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         float x = bounds.X;
         float y = bounds.Y;

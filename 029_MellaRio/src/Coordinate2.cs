@@ -21,7 +21,7 @@ internal class Coordinate2
   {
     this.properties = A_0;
     if (A_0.Sheet().prw() != null)
-      this.enabled = A_0.Sheet().prw().plz();
+      this.enabled = A_0.Sheet().prw().IsEnabled();
   }
 
   public FontFormat PrepareEntries()
@@ -33,7 +33,7 @@ internal class Coordinate2
       FontFormat source;
       if (this.currentIndex == -1)
       {
-        source = this.properties.Sheet().prw().__n19581e27de7ced00ff1ce50b();
+        source = this.properties.Sheet().prw().BuildContent();
         this.format.CopyFrom(source);
         if (this.Enabled())
           this.format.Tag((object) new ColumnBounds(this.properties.Sheet(), this.format.FontSizePoints(), true));

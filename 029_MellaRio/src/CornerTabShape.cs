@@ -17,7 +17,7 @@ internal CornerTabShape(Canvas canvas, float left, float top, ShapeStyle5 style)
 /// Returns a new path the caller owns. If Shape.aora is not 1 to 4, or fltHandleSize is negative,
 /// no branch adds segments and the result is an empty closed figure.
 /// </summary>
-internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+internal override GraphicsPath CreateBasePath(RectangleF rect)
 {
 GraphicsPath gp = null;
 float fltValfret, fltNew1X, fltNewWidth;

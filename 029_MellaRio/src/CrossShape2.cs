@@ -37,7 +37,7 @@ internal class CrossShape2 : ShapeRenderer7
     /// </summary>
     /// <param name="rect">Bounding box.</param>
     /// <returns>Path for four-way arrow callout shape.</returns>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         var left = rect.X;
         var top = rect.Y;

@@ -11,7 +11,7 @@ internal class CrossShape3 : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float shaftWidth = 0f;

@@ -8,7 +8,7 @@ internal class CrossShape4 : ShapeRenderer7
     /// <summary>
     /// Builds a plus shape whose arms reach from 13.5% to 86.5% of the width and height.
     /// </summary>
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         PointF[] points = new PointF[12];

@@ -9,7 +9,7 @@ internal class CrossShape7 : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath graphicsPath = new GraphicsPath();
         float num1 = (float)AngleConverter3.ToRadians(AngleConverter3.ToDegrees(Math.Atan((double)(bounds.Height / bounds.Width))));

@@ -14,7 +14,7 @@ internal class CurvedShape2 : ShapeRenderer7
 
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         long adjust1 = 0L;
         long adjust2 = 0L;

@@ -11,7 +11,7 @@ internal class CutCornerPathShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath path = new GraphicsPath();
 		float cut;

@@ -12,7 +12,7 @@ internal class CutCornerShape2 : ShapeRenderer7
         : base(shape, centerX, centerY, sp)
     {
     }
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         float adj = 0;
         float r = 0;

@@ -8,7 +8,7 @@ internal class CutCornerShape4 : ShapeRenderer7
   {
   }
 
-  internal override GraphicsPath CreatePath(RectangleF bounds)
+  internal override GraphicsPath CreateBasePath(RectangleF bounds)
   {
     float x = bounds.X;
     float y = bounds.Y;

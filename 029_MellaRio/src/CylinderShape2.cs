@@ -10,7 +10,7 @@ internal class CylinderShape2 : ShapeRenderer7
   internal CylinderShape2(Canvas canvas, float scaleX, float scaleY, ShapeStyle5 style)
     : base(canvas, scaleX, scaleY, style) { }
 
-  internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+  internal override GraphicsPath CreateBasePath(RectangleF rect)
   {
     float x = rect.X;
     float y = rect.Y;

@@ -7,7 +7,7 @@ internal class CylinderShape4 : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		float left = this.OriginalLeft;
 		float top = this.OriginalTop;

@@ -13,7 +13,7 @@ internal class DiamondShape3 : ShapeRenderer7
     /// <summary>
     /// Diamond touching the midpoint of each side, with a horizontal bar across its middle.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         float x = bounds.X;
         float y = bounds.Y;

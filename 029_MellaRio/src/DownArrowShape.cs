@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class DownArrowShape : ShapeRenderer7 {
     internal DownArrowShape(Canvas canvas, float x, float y, ShapeStyle5 shape) : base(canvas, x, y, shape) { }
-    internal override GraphicsPath GraphOutLinePath(RectangleF rec) {
+    internal override GraphicsPath CreateBasePath(RectangleF rec) {
         float width = Shape.GetBounds().Width, height = Shape.GetBounds().Height;
         float adjx = 0, adjy = 0, yw = 0, yh = 0, xw = 0, xh = 0, headY = 0, minsfl = Math.Min(width, height);
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0) {

@@ -37,7 +37,7 @@ internal class EllipseShape : ShapeRenderer7
     /// </summary>
     /// <param name="rect">Bounding box.</param>
     /// <returns>Path for donut shape.</returns>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         var left = OriginalLeft;
         var top = OriginalTop;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 internal class EqualsShape : ShapeRenderer7 {
     internal EqualsShape(Canvas canvas, float x, float y, ShapeStyle5 shape) : base(canvas, x, y, shape) {
     }
-    internal override GraphicsPath GraphOutLinePath(RectangleF rec) {
+    internal override GraphicsPath CreateBasePath(RectangleF rec) {
         GraphicsPath calcPath = new GraphicsPath();
         PointF[] points = new PointF[8];
         #region OuterShape

@@ -5,7 +5,7 @@
 // the operator writes its left operand, its symbol and its right operand; a missing side is left out.
 using System.Text;
 
-internal abstract class ExpressionBase : Operand
+internal abstract partial class ExpressionBase : Operand
 {
     private Operand left;
 

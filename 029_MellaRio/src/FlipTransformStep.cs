@@ -22,7 +22,7 @@ internal class FlipTransformStep : ShapeRenderer7 {
         }
     }
 
-    internal override void Draw() {
+    internal override void DrawShape() {
         long adjust1, adjust2, adjust3;
         int key = 5;
         if (Shape.Adjustments == null || Shape.Adjustments.Values.Count <= 0) {

@@ -32,7 +32,7 @@ internal class FlipTransformedShape : ShapeRenderer7
     /// Builds the callout box plus three joined leader segments and a vertical line at leftMin. The
     /// box is shifted so leader points that fall outside it stay on positive coordinates.
     /// </summary>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         float leftMin, leftMax, rightMin, rightMax, topMin, topMax, bottomMin, bottomMax,
             minX, maxX, minY, maxY,

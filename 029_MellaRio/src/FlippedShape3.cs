@@ -34,7 +34,7 @@ internal class FlippedShape3 : ShapeRenderer7 {
 		}
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		long adjustX;
 		long adjustY;

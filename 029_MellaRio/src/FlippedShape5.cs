@@ -38,7 +38,7 @@ internal class FlippedShape5 : ShapeRenderer7
 		}
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float x = bounds.X;

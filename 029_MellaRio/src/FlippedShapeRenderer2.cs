@@ -20,7 +20,7 @@ internal class FlippedShapeRenderer2 : ShapeRenderer7
       }
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
       long num;
       if (this.Shape.Adjustments != null)

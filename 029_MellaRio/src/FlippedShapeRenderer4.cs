@@ -17,7 +17,7 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         }
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         System.Drawing.Drawing2D.GraphicsPath fillPath;
         float left;

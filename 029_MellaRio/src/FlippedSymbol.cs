@@ -56,7 +56,7 @@ class FlippedSymbol : ShapeRenderer7
     /// <summary>
     /// Draws the FlippedSymbol.
     /// </summary>
-    internal override void Render()
+    internal override void DrawShape()
     {
         GraphicsPath gp = new GraphicsPath();
         float startX = Shape.GetStartX();

@@ -10,7 +10,7 @@ internal class FramePainter : ShapeRenderer7 {
    /// Builds five separate paths instead of one, so fills and outlines of overlapping curls layer
    /// in a fixed order.
    /// </summary>
-   internal override void Draw() {
+   internal override void DrawShape() {
       float x = Shape.GetLeft();
       float y = Shape.GetTop();
       float width = Shape.GetWidth();

@@ -10,7 +10,7 @@ internal class GaugeRenderer : ShapeRenderer7
   {
   }
 
-  internal override void Draw()
+  internal override void DrawShape()
   {
     long adjust1;
     long adjust2;

@@ -8,7 +8,7 @@ internal class GaugeShape : ShapeRenderer7
     {
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         NamedValue[] adjustValues = new NamedValue[0];
         FormulaToken5[] guides = new FormulaToken5[0];

@@ -5,7 +5,7 @@ internal class GridFrameShape : ShapeRenderer7 {
     internal GridFrameShape(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style) {
     }
 
-    internal override void Draw() {
+    internal override void DrawShape() {
         float left = OriginalLeft;
         float top = OriginalTop;
         RectangleF size = Shape.aosi();

@@ -7,7 +7,7 @@ internal class HexagonShape2 : ShapeRenderer7
     internal HexagonShape2(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style)
 	{
 	}
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 		System.Drawing.PointF[] array = new System.Drawing.PointF[6];

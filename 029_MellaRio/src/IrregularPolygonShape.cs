@@ -7,7 +7,7 @@ internal class IrregularPolygonShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath GetPath(RectangleF rect)
+	internal override GraphicsPath CreateBasePath(RectangleF rect)
 	{
 		float x = rect.X;
 		float y = rect.Y;

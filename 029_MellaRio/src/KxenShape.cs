@@ -38,7 +38,7 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 		}
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		GraphicsPath path = new GraphicsPath();
 		float rectLeft = Shape.GetLeft();
@@ -239,7 +239,7 @@ internal class ChamferedShapeRenderer : ShapeRenderer7
 	/// Octagon with corners cut by adjust; the default cut is 30% of the shorter side, e.g. 100×60
 	/// gives 18.
 	/// </summary>
-	internal override GraphicsPath ContentPath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		float adjust;
 		if (Shape.Geometry == null || Shape.Geometry.AdjustValues.Count <= 0)

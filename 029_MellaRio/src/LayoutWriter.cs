@@ -83,7 +83,7 @@ internal class LayoutWriter
 			}
 			if ((ThirdRowText == null || ThirdRowText == RecordTableEnumerator.b("DKB", num)) && LeftEdgeText != null)
 			{
-				point.__nef2d127de37b942baad06145((int)(4000.0 * CellTokenMapper.ParseDouble(LeftEdgeText) + 0.5));
+				point.SetHeight((int)(4000.0 * CellTokenMapper.ParseDouble(LeftEdgeText) + 0.5));
 				point.SetSelected(false);
 			}
 			if ((FourthRowText == null || FourthRowText == RecordTableEnumerator.b("DKB", num)) && BottomEdgeText != null)
@@ -141,7 +141,7 @@ internal class LayoutWriter
 		}
 		if ((ThirdRowText == null || ThirdRowText == RecordTableEnumerator.b("DKB", num)) && LeftEdgeText != null)
 		{
-			canvas.__nef2d127de37b942baad06145((int)(CellTokenMapper.ParseDouble(LeftEdgeText) * 4000.0 + 0.5));
+			canvas.SetHeight((int)(CellTokenMapper.ParseDouble(LeftEdgeText) * 4000.0 + 0.5));
 			canvas.SetSelected(false);
 		}
 		if ((FourthRowText == null || FourthRowText == RecordTableEnumerator.b("DKB", num)) && BottomEdgeText != null)

@@ -269,7 +269,7 @@ internal class SpokeStarShape : ShapeRenderer7
     {
     }
 
-    internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF A_0)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF A_0)
     {
         float left = A_0.X;
         float top = A_0.Y;

@@ -9,7 +9,7 @@ internal class BadgeShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// The path uses the stored origin rather than the bounds position; only the width and
@@ -66,7 +66,7 @@ internal class ShapePainter2 : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		PresetGeometry geometry = new PresetGeometry();
 		geometry.Kind(RenderFlags.Heart);
@@ -111,7 +111,7 @@ internal class DiamondShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		PointF[] points = new PointF[4];
@@ -166,7 +166,7 @@ internal class ArrowShape3 : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		// The current smoothing mode is read but not kept, so anti-aliasing stays on after this
 		// shape is drawn.

@@ -14,7 +14,7 @@ internal class MergeRenderer : ShapeRenderer7
 		}
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		long adjustment = 8333L;
 		if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0)

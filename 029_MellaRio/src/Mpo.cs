@@ -502,6 +502,7 @@ internal class ElementStyle
 	public bool HasDetail => detail != null;
 }
 #endif
+#if MELLARIO_MPO_TRAPEZOID_COPY
 internal class TrapezoidShape : ShapeRenderer3
 {
 	internal TrapezoidShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)
@@ -540,6 +541,7 @@ internal class TrapezoidShape : ShapeRenderer3
 		return graphicsPath;
 	}
 }
+#endif
 internal class BatteryShape : ShapeRenderer3
 {
 	internal BatteryShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)

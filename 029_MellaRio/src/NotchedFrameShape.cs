@@ -12,7 +12,7 @@ internal class NotchedFrameShape : ShapeRenderer7
     {
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         float top = Shape.GetLeft();
         float left = Shape.GetTop();

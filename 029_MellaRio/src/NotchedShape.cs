@@ -10,7 +10,7 @@ internal class NotchedShape : ShapeRenderer7
     /// <summary>
     /// Draws a horizontal band spanning 13.5% to 86.5% of the width and centred vertically.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath graphicsPath = new GraphicsPath();
         float bandHeight;

@@ -11,7 +11,7 @@ internal class NotchedShape2 : ShapeRenderer7
   {
   }
 
-  internal override GraphicsPath CreatePath(RectangleF bounds)
+  internal override GraphicsPath CreateBasePath(RectangleF bounds)
   {
     GraphicsPath graphicsPath = new GraphicsPath();
     PointF[] points = new PointF[6];

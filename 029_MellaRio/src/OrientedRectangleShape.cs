@@ -31,7 +31,7 @@ class OrientedRectangleShape : ShapeRenderer7
         }
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         float x = bounds.X;

@@ -29,7 +29,7 @@ internal class OrientedShape : ShapeRenderer7 {
 		}
 	}
 
-	internal override GraphicsPath CreateShapePath(RectangleF rect) {
+	internal override GraphicsPath CreateBasePath(RectangleF rect) {
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float tipX = 0f;
 		float tipY = 0f;

@@ -9,7 +9,7 @@ internal class OutlinedRectangleRenderer : ShapeRenderer7
 	{
 	}
 
-	internal override void Render()
+	internal override void DrawShape()
 	{
 		// The caller's smoothing mode is saved and put back after the label is drawn.
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();

@@ -7,7 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class ParseContext
+internal partial class ParseContext
 {
     private SheetContext options;
     private Stack<Cell3> entered = new Stack<Cell3>();

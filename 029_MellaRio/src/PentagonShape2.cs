@@ -12,7 +12,7 @@ internal class PentagonShape2 : ShapeRenderer7
     /// Uses fixed proportions with no adjustment values: the side vertices sit 24% of the
     /// half-height off the centre line and the base corners 62% of the half-width from the centre.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         PointF[] points = new PointF[5];

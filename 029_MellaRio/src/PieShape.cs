@@ -8,7 +8,7 @@ internal class PieShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		float left = this.OriginalLeft;
 		float top = this.OriginalTop;

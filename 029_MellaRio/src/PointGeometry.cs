@@ -1,4 +1,5 @@
 using System;
+using MellaRio.Core.Spreadsheet.Shapes;
 
 internal struct PointGeometry
 {

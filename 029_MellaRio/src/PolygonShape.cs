@@ -15,7 +15,7 @@ internal class PolygonShape : ShapeRenderer7
     /// where the head points. Any FlipMode other than 1 to 4 leaves every point at the origin, so
     /// the polygon is empty.
     /// </summary>
-    internal override GraphicsPath CreatePath(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         float x, y, width, height;
         float shaftWidth, headWidth, headLength, minSide, shaftOffset;

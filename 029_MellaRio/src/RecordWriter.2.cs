@@ -12,16 +12,16 @@ internal class RecordWriter: BiffRecord{
     size=6;
     if(shape.ExistingChildShapes()!=null&&shape.HasChange(NodeFlag.Font)){
       font=shape.ChildShapes();
-      if(shape.HasChange(NodeFlag.FontColor))records.Add(BuildRecord(5,font.ColorData,font.EffectiveColorIndex(),false,workbook));
+      if(shape.HasChange(NodeFlag.FontColor))records.Add(BuildRecord(5,font.formatData,font.MeasuredWidth(),false,workbook));
       if(shape.HasChange(NodeFlag.FontName)&&font.FontName()!=null)records.Add(BuildRecord(24,font.FontName()));
-      if(shape.HasChange(NodeFlag.FontWeight))records.Add(BuildRecord(25,(ushort)font.FontWeight()));
-      if(shape.HasChange(NodeFlag.FontFamily))records.Add(BuildRecord(26,(ushort)ByteCodec.ToCode(font.FontFamily())));
-      if(shape.HasChange(NodeFlag.FontScript))records.Add(BuildRecord(27,(ushort)font.ScriptKind()));
-      if(shape.ChildShapes().DisplayText()!=null)records.Add(BuildRecord(37,ByteCodec.ToCode(shape.ChildShapes().DisplayText())));
+      if(shape.HasChange(NodeFlag.FontWeight))records.Add(BuildRecord(25,(ushort)font.Weight));
+      if(shape.HasChange(NodeFlag.FontFamily))records.Add(BuildRecord(26,(ushort)ByteCodec.ToCode(font.UnderlineKind())));
+      if(shape.HasChange(NodeFlag.FontScript))records.Add(BuildRecord(27,(ushort)font.ScriptDirection));
+      if(shape.ChildShapes().StyleName!=null)records.Add(BuildRecord(37,ByteCodec.ToCode(shape.ChildShapes().StyleName)));
       if(shape.HasChange(NodeFlag.FontItalic))records.Add(BuildRecord(28,font.IsItalic()));
-      if(shape.HasChange(NodeFlag.FontOutline))records.Add(BuildRecord(29,font.HasNoOutline()));
-      if(shape.HasChange(NodeFlag.FontPitch))records.Add(BuildRecord(35,font.PitchFamily()));
-      if(shape.HasChange(NodeFlag.FontSize))records.Add(BuildRecord(36,font.SizeTwips()));
+      if(shape.HasChange(NodeFlag.FontOutline))records.Add(BuildRecord(29,font.IsStrikeout()));
+      if(shape.HasChange(NodeFlag.FontPitch))records.Add(BuildRecord(35,font.FontFamily));
+      if(shape.HasChange(NodeFlag.FontSize))records.Add(BuildRecord(36,font.HeightTwips));
     }
     if(shape.HasChange(NodeFlag.Text)){
       level=shape.Level();

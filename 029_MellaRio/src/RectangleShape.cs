@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
 		{
 		}
 
-		internal override GraphicsPath CreatePath(RectangleF bounds)
+		internal override GraphicsPath CreateBasePath(RectangleF bounds)
 		{
 			GraphicsPath path = new GraphicsPath();
 			path.AddRectangle(bounds);

@@ -12,7 +12,7 @@ internal class RoundedCornerShape2 : ShapeRenderer7
         : base(shape, centerX, centerY, sp)
     {
     }
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         // Both lengths scale from the shorter side, so they stay proportional on wide or tall
         // rectangles.

@@ -12,7 +12,7 @@ internal class RoundedRadiusPathShape : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		float firstRadius;
 		float secondRadius;

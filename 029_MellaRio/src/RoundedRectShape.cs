@@ -11,7 +11,7 @@ internal class RoundedRectShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath graphicsPath = new GraphicsPath();
         if (Shape.Geometry != null)

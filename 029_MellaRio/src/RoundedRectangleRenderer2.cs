@@ -12,7 +12,7 @@ internal class RoundedRectangleRenderer2 : ShapeRenderer7
 		{
 		}
 
-	internal override  void Draw()
+	internal override  void DrawShape()
 		{
 		float left = Shape.GetLeft();
 		float top = Shape.GetTop();

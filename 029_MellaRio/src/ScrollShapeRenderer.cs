@@ -10,7 +10,7 @@ internal class ScrollShapeRenderer : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		float left = Left;
 		float top = Top;

@@ -16,7 +16,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 	/// Fill is painted before the outline so the pen strokes stay visible on top of the shaded
 	/// faces.
 	/// </summary>
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		float num = OriginalLeft;
 		float num2 = OriginalTop;

@@ -10,7 +10,7 @@ internal class SeriesShapeRenderer : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		long adjust1 = 0L;
 		long adjust2 = 0L;

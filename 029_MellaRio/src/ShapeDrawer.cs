@@ -9,7 +9,7 @@ internal class ShapeDrawer : ShapeRenderer7
     {
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         long num = 0L;
         if (this.Shape.AdjustValues == null || this.Shape.AdjustValues.Values.Count <= 0)

@@ -9,7 +9,7 @@ internal class ShapeGeometry2 : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		float shaftHeight;
 		float headWidth;

@@ -5,7 +5,7 @@ internal class ShapeOutlineDrawer : ShapeRenderer7
     {
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         float left = OriginalLeft;
         float top = OriginalTop;

@@ -147,19 +147,19 @@ internal partial class ShapeProperties
             this.source = font;
             // Validity comes from the font's colour data, not from the other properties copied
             // below.
-            this.valid = font.ColorData.fnq();
+            this.valid = font.formatData.IsSystem();
             this.tint = font.Color();
             // The flags are copied one to one in this fixed pairing: bold, italic, no outline,
             // subscript and superscript fill the locked, selected, dashed, filled and gradient
             // fields in that order.
             this.isLocked = font.IsBold();
             this.isSelected = font.IsItalic();
-            this.isDashed = font.HasNoOutline();
-            this.isFilled = font.IsSubscript;
-            this.isGradient = font.IsSuperscript;
+            this.isDashed = font.IsStrikeout();
+            this.isFilled = font.IsSubscript();
+            this.isGradient = font.IsSuperscript();
             this.label = font.FontName();
-            this.thickness = font.FontSize();
-            this.outline = font.FontFamily();
+            this.thickness = font.Size();
+            this.outline = (UnderlineStyle)font.UnderlineKind();
         }
     }
 }

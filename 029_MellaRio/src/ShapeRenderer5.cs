@@ -12,7 +12,7 @@ internal class ShapeRenderer5 : ShapeRenderer7
     /// The text box is shrunk by half the line width so text stays inside the visible outline, then
     /// grown to at least the font height.
     /// </summary>
-    internal override void Render()
+    internal override void DrawShape()
     {
         DrawBackground(Canvas, Shape);
         RectangleF bounds = Shape.aosi();
@@ -47,13 +47,13 @@ internal class ShapeRenderer5 : ShapeRenderer7
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
-            PointF topLeft = PointGeometry.ajyg(corners);
-            PointF bottomRight = PointGeometry.ajye(corners);
+            PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
+            PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);
             bounds = new RectangleF(topLeft.X, topLeft.Y, bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
         }
         CapRenderer.DrawRotatedText(Canvas, Shape, bounds, Shape.aosw(), Shape.aosr(), Shape.aosl(), Shape.aosm(), Shape.aosn(), Shape.aoso());
@@ -73,13 +73,13 @@ internal class ShapeRenderer5 : ShapeRenderer7
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.ajye((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
-            PointF topLeft = PointGeometry.ajyg(corners);
-            PointF bottomRight = PointGeometry.ajye(corners);
+            PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
+            PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);
             bounds = new RectangleF(topLeft.X, topLeft.Y, bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
             rotated = true;
         }

@@ -164,7 +164,7 @@ internal class SheetShape
     internal void Drawing(Workbook2 value)
     {
         this.drawing = value;
-        if (this.childShapes != null) this.childShapes.Owner = drawing;
+        if (this.childShapes != null) this.childShapes.sheet = drawing.Sheets();
     }
     public System.Drawing.Color ForegroundColor()
     {
@@ -781,7 +781,7 @@ internal class SheetShape
                 return false;
         }
 
-        if (this.IsLocked() && !this.ChildShapes().IsSameFontWithCompare(s.ChildShapes(), this.drawing.rdq(), s.drawing.rdq()))
+        if (this.IsLocked() && !this.ChildShapes().IsEqualWith(s.ChildShapes(), this.drawing.rdq(), s.drawing.rdq()))
             return false;
 
         if (this.HasChange(NodeFlag.NumberFormat))
@@ -872,18 +872,18 @@ internal class SheetShape
         {
             if (s.childShapes != null)
             {
-                if (!this.childShapes.IsSameFontWithCompare(s.childShapes, this.drawing.rdq(), s.drawing.rdq()))
+                if (!this.childShapes.IsEqualWith(s.childShapes, this.drawing.rdq(), s.drawing.rdq()))
                     return false;
             }
             else
             {
-                if (!this.childShapes.IsSameFontWithCompare(this.drawing.rfn(), this.drawing.rdq(), s.drawing.rdq()))
+                if (!this.childShapes.IsEqualWith(this.drawing.rfn(), this.drawing.rdq(), s.drawing.rdq()))
                     return false;
             }
         }
         else if (s.childShapes != null)
         {
-            if (!s.childShapes.IsSameFontWithCompare(this.drawing.rfn(), s.drawing.rdq(), this.drawing.rdq()))
+            if (!s.childShapes.IsEqualWith(this.drawing.rfn(), s.drawing.rdq(), this.drawing.rdq()))
                 return false;
         }
 
@@ -948,18 +948,18 @@ internal class SheetShape
         {
             if (s.childShapes != null)
             {
-                if (!this.childShapes.IsSameFontWithCompare(s.childShapes, this.drawing.rdq(), s.drawing.rdq()))
+                if (!this.childShapes.IsEqualWith(s.childShapes, this.drawing.rdq(), s.drawing.rdq()))
                     return false;
             }
             else
             {
-                if (!this.childShapes.IsSameFontWithCompare(this.drawing.rfn(), this.drawing.rdq(), s.drawing.rdq()))
+                if (!this.childShapes.IsEqualWith(this.drawing.rfn(), this.drawing.rdq(), s.drawing.rdq()))
                     return false;
             }
         }
         else if (s.childShapes != null)
         {
-            if (!s.childShapes.IsSameFontWithCompare(this.drawing.rfn(), s.drawing.rdq(), this.drawing.rdq()))
+            if (!s.childShapes.IsEqualWith(this.drawing.rfn(), s.drawing.rdq(), this.drawing.rdq()))
                 return false;
         }
 
@@ -1002,13 +1002,13 @@ internal class SheetShape
         {
             if (s.childShapes != null)
             {
-                if (!this.childShapes.IsSameFontFormat(s.childShapes))
+                if (!this.childShapes.IsFormatEqual(s.childShapes))
                     return false;
             }
-            else if (this.childShapes.FontIndex() != 0)
+            else if (this.childShapes.Index() != 0)
                 return false;
         }
-        else if (s.childShapes != null && s.childShapes.FontIndex() != 0)
+        else if (s.childShapes != null && s.childShapes.Index() != 0)
             return false;
 
         bool textEmpty = this.text == null || this.text == "";
@@ -1330,7 +1330,7 @@ internal class SheetShape
             this.AppendBorders(stringBuilder);
         stringBuilder.Append(transparency.ToString());
         if (this.childShapes != null)
-            this.childShapes.AppendSummary(stringBuilder);
+            this.childShapes.AppendTo(stringBuilder);
         stringBuilder.Append(BackgroundFill.ToString());
         stringBuilder.Append(layoutBits.ToString());
         stringBuilder.Append(transparency.ToString());
@@ -1402,7 +1402,7 @@ internal class SheetShape
             if (this.drawing != null && this.drawing.rff().Count > 15)
             {
                 this.childShapes.CopyFrom(this.drawing.rfn());
-                this.childShapes.ResetFlags();
+                this.childShapes.ResetExtraFlags();
             }
         }
         return this.childShapes;
@@ -2141,7 +2141,7 @@ internal class SheetShape
                 this.SetChangeFlag(NodeFlag.PatBackColor);
                 break;
             case 0:
-                this.ChildShapes().ColorData = color;
+                this.ChildShapes().formatData = color;
                 this.SetChangeFlag(NodeFlag.FontColor);
                 break;
             case 2:

@@ -87,7 +87,7 @@ internal partial class SheetXmlWriter2 {
 			}
 			writer.WriteEndElement();
 			this.WriteExtensionLink(writer, comment.GetSubscription());
-			if (!AreEquivalentValues(chart.Filter().pmr(), comment.able()) || comment.abkw() != 0) {
+			if (!AreEquivalentValues(chart.Filter().ResolveContent(), comment.able()) || comment.abkw() != 0) {
 				FontFormat font = comment.ResolveContent();
 				if (comment.abkw() != 0) {
 					font = comment.BuildContent();

@@ -132,7 +132,7 @@ internal partial class SheetXmlWriter2
         WriteAttributeElement(writer, "ddd", d);
         WriteExtensionLink(writer, cell.ConditionListValue());
 
-        if (AreEquivalentValues(chart.Filter().DefaultFont(), cell.TextFormat().PrimaryFont()) && cell.TextFormat().FontIndex() == 0)
+        if (AreEquivalentValues(chart.Filter().ResolveContent(), cell.TextFormat().PrimaryFont()) && cell.TextFormat().FontIndex() == 0)
             return;
 
         v = cell.TextFormat().PrimaryFont();

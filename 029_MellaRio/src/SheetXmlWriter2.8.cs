@@ -50,9 +50,9 @@ internal partial class SheetXmlWriter2
     }
     private static int GetPriorityOrder(FontFormat font)
     {
-        if (font.IsSubscript)
+        if (font.IsSubscript())
             return 30000;
-        if (font.IsSuperscript)
+        if (font.IsSuperscript())
             return -25000;
         return 0;
     }
@@ -62,6 +62,6 @@ internal partial class SheetXmlWriter2
             return second == null;
         if (second == null)
             return true;
-        return first.IsSameFontFormat(second);
+        return first.IsFormatEqual(second);
     }
 }

@@ -7,7 +7,7 @@ internal class SimpleShapeRenderer : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		NamedValue[] values = new NamedValue[0];
 		FormulaToken5[] formulas = new FormulaToken5[0];

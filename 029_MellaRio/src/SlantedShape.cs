@@ -11,7 +11,7 @@ internal class SlantedShape : ShapeRenderer7
     /// Builds a parallelogram whose horizontal offset is 30% of the shorter side, e.g. 15 for a
     /// 100x50 box.
     /// </summary>
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         PointF[] array = new PointF[4];
         float slant = 0.3f * Math.Min(bounds.Width, bounds.Height);

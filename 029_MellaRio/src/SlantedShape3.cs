@@ -11,7 +11,7 @@ internal class SlantedShape3 : ShapeRenderer7
         : base(shape, centerX, centerY, sp)
     {
     }
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+    internal override GraphicsPath CreateBasePath(RectangleF rect)
     {
         float x = rect.X, y = rect.Y, width = rect.Width, height = rect.Height;
         GraphicsPath path = new GraphicsPath();

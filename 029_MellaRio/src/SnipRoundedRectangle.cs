@@ -12,7 +12,7 @@ internal SnipRoundedRectangle(Canvas canvas, float x, float y, ShapeStyle5 style
 }
 #endregion
 #region Methods
-internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds) { 
+internal override GraphicsPath CreateBasePath(RectangleF bounds) { 
 float sx=bounds.X;
 float sy=bounds.Y;
 float width=bounds.Width;

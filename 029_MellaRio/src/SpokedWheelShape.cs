@@ -13,7 +13,7 @@ using System.Drawing.Drawing2D;
 		{
 		}
 
-		internal override GraphicsPath CreatePath(RectangleF bounds)
+		internal override GraphicsPath CreateBasePath(RectangleF bounds)
 		{
 			float left = bounds.X;
 			float top = bounds.Y;

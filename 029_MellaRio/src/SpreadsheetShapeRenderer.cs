@@ -8,7 +8,7 @@ internal class SpreadsheetShapeRenderer : ShapeRenderer7
 	{
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		int stringKey = 10;
 		long adjustment = 0L;

@@ -13,7 +13,7 @@ internal class StarShape : ShapeRenderer7
 	/// Ten-pointed outline: outer points every 36 degrees starting at 18, inner points halfway
 	/// between them.
 	/// </summary>
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		float left = bounds.X;
 		float top = bounds.Y;

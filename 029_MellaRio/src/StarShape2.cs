@@ -7,7 +7,7 @@ internal class StarShape2 : ShapeRenderer7
 	/// Builds a 24-point star as 24 zigzags, each running from an outer point to an inner point and
 	/// back out to the next outer point.
 	/// </summary>
-	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		float innerWidth;
 		float innerHeight;

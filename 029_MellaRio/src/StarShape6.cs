@@ -10,7 +10,7 @@ internal class StarShape6 : ShapeRenderer7
   /// <summary>
   /// Builds a vertical two-way block arrow as ten points joined in order and closed.
   /// </summary>
-  internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF rect)
+  internal override GraphicsPath CreateBasePath(RectangleF rect)
   {
     float shaftWidth;
     float headOffset;

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 		internal StepShape(Canvas canvas, float left, float top, ShapeStyle5 style) : base(canvas, left, top, style)
 		{
 		}
-		internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+		internal override GraphicsPath CreateBasePath(RectangleF bounds)
 		{
 			// Block arrow; stemWidth is the shaft width, stemLength the shaft length along the
 			// height.

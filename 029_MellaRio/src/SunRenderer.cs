@@ -30,7 +30,7 @@ internal class SunRenderer : ShapeRenderer7
 		}
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float x = OriginalLeft;

@@ -35,7 +35,7 @@ internal class TextBlockElement : PositionedElement
 	private SizeF MeasureText(SplitSegment source)
 	{
 		FontCache font = CreateFont(source);
-		TextElement2 element = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
+		TextElement2 element = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
 		SizeF sizeF = element.MeasureSize();
 		float width = sizeF.Width;
 		Size size = TextMetrics.MeasureTextSize(font.Name, (int)font.Size, RecordTableEnumerator.GetString("", 17), font.Style);
@@ -51,18 +51,18 @@ internal class TextBlockElement : PositionedElement
 		}
 		Color color = Color.FromArgb(255, source.Owner.Color().R, source.Owner.Color().G, source.Owner.Color().B);
 		source.Text = source.Text.Replace('\r', ' ');
-		TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(location.X, location.Y - font.Descent2), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
-		element.Underline = (int)source.Owner.FontFamily();
+		TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(location.X, location.Y - font.Descent2), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
+		element.Underline = (int)source.Owner.UnderlineKind();
 		((PaintTarget)context).Add(element);
 	}
 
 	private FontCache CreateFont(SplitSegment source)
 	{
-		float size = Math.Max(1f, (float)source.Owner.FontSizePoints());
+		float size = Math.Max(1f, (float)source.Owner.IntegerSize());
 		FontStyle style = (source.Owner.IsBold() ? FontStyle.Bold : FontStyle.Regular)
 			| (source.Owner.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
-			| (source.Owner.HasNoOutline() ? FontStyle.Strikeout : FontStyle.Regular)
-			| (((int)source.Owner.FontFamily() != 0) ? FontStyle.Underline : FontStyle.Regular);
+			| (source.Owner.IsStrikeout() ? FontStyle.Strikeout : FontStyle.Regular)
+			| (((int)source.Owner.UnderlineKind() != 0) ? FontStyle.Underline : FontStyle.Regular);
 		return FontCache.GetCached(source.Owner.FontName(), size, style);
 	}
 }

@@ -210,18 +210,18 @@ internal class TextBoxFormat : LayerState
 
     internal static void ApplyDefaultFormat(Worksheet2 sheet, FontFormat font, bool isTitle)
     {
-        font.CopyFrom(sheet.Filter().GetFont());
+        font.CopyFrom(sheet.Filter().BuildContent());
         font.ResetFlags();
         int index;
         if (isTitle)
         {
-            if (!sheet.Filter().GetFont().IsChangeFlagSet(NodeFlag.Bold))
+            if (!sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Bold))
             {
                 font.ApplyBold(true);
             }
-            if (sheet.Filter().GetFont().IsChangeFlagSet(NodeFlag.Size))
+            if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
             {
-                font.SetFontSizeRaw(sheet.Filter().GetFont().FontSize() * 1.2);
+                font.SetFontSizeRaw(sheet.Filter().BuildContent().FontSize() * 1.2);
                 return;
             }
             index = sheet.SheetIndexValue();
@@ -239,13 +239,13 @@ internal class TextBoxFormat : LayerState
             font.SetFontSizeRaw(18.0);
             return;
         }
-        if (!sheet.Filter().GetFont().IsChangeFlagSet(NodeFlag.Bold))
+        if (!sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Bold))
         {
             font.ApplyBold(true);
         }
-        if (sheet.Filter().GetFont().IsChangeFlagSet(NodeFlag.Size))
+        if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
         {
-            font.SetFontSizeRaw(sheet.Filter().GetFont().FontSize());
+            font.SetFontSizeRaw(sheet.Filter().BuildContent().FontSize());
         }
         index = sheet.SheetIndexValue();
         if (index >= 41 && index <= 48)

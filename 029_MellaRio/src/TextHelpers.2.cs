@@ -426,16 +426,16 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline())
+            if (format.IsStrikeout())
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.FontFamily != 0)
+            if ((int)format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
             fontName = format.FontName();
-            size = (float)format.FontSize;
+            size = (float)format.Size();
         }
         TextMetrics metrics = FontRegistry.aoci(fontName, style, false);
         int width = 0;
@@ -461,16 +461,16 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline())
+            if (format.IsStrikeout())
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.FontFamily != 0)
+            if ((int)format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
             fontName = format.FontName();
-            size = format.FontSizePoints();
+            size = format.IntegerSize();
         }
         Font font;
         try
@@ -524,16 +524,16 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline())
+            if (format.IsStrikeout())
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.FontFamily != 0)
+            if ((int)format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
             fontName = format.FontName();
-            size = format.FontSizePoints();
+            size = format.IntegerSize();
         }
         Font font;
         try

@@ -72,8 +72,8 @@ internal class TextValue : ArrayBase
 
     public override NumberConstant ToNumber(ParseContext context, ArrayFlags flags)
     {
-        if (CellValueEvaluator.akle(flags))
-            return CellValueEvaluator.aklc(_value, context);
+        if (CellValueEvaluator.ConvertsText(flags))
+            return CellValueEvaluator.ParseNumber(_value, context);
 
         return null;
     }

@@ -31,7 +31,7 @@ internal class TransformedShape : ShapeRenderer7
 		}
 	}
 
-	internal override void Draw()
+	internal override void DrawShape()
 	{
 		long num = 0L;
 		long num2 = 0L;

@@ -10,7 +10,7 @@ internal class TrapezoidShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         float x = bounds.X;
         float y = bounds.Y;

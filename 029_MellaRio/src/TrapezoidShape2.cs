@@ -8,7 +8,7 @@ internal class TrapezoidShape2 : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath CreatePath(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         PointF[] array;
         float high;

@@ -10,7 +10,7 @@ internal class TriangleCutShape : ShapeRenderer7
     {
     }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         PointF[] points = new PointF[3];

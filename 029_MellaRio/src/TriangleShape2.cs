@@ -9,7 +9,7 @@ internal class TriangleShape2 : ShapeRenderer7
 {
     internal TriangleShape2(Canvas canvas, float left, float top, ShapeStyle5 shape) : base(canvas, left, top, shape) { }
 
-    internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override GraphicsPath CreateBasePath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
         PointF[] points = new PointF[3];

@@ -11,7 +11,7 @@ internal class TripleBarRenderer : ShapeRenderer7
   {
   }
 
-  internal override void Draw()
+  internal override void DrawShape()
   {
     SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
     this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

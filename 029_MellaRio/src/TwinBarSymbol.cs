@@ -20,7 +20,7 @@ class TwinBarSymbol : ShapeRenderer7
     /// <summary>
     /// Draws the TwinBarSymbol.
     /// </summary>
-    internal override void Render()
+    internal override void DrawShape()
     {
         float startX = OriginalLeft;
         float startY = OriginalTop;

@@ -73,7 +73,7 @@ internal partial class SheetModel
         cells = new CellList(this);
         filter = new AxisInfo(this);
         plotArea = new PointValue(this);
-        plotArea.Initialize();
+        plotArea.ResetLayout();
         topBorder = new CellProperties(ValueKind7.Category, true, this);
         bottomBorder = new CellProperties(ValueKind7.Value, true, this);
         bottomBorder.LineBorder().SetAuto(true);
@@ -532,7 +532,7 @@ internal partial class SheetModel
             if (layout == value)
                 return;
             layout = value;
-            if (canvas != null && canvas.Source != null)
+            if (canvas != null && canvas.yrw() != null)
                 canvas.Reset();
             InitializeLayout();
 
@@ -637,7 +637,7 @@ internal partial class SheetModel
         get
         {
             LayerState frame = new LayerState(this);
-            frame.SetBounds(plotArea.X, plotArea.Y, plotArea.Width, plotArea.Height);
+            frame.SetBounds(plotArea.GetOffsetX(), plotArea.GetOffsetY(), plotArea.GetWidth(), plotArea.GetHeight());
             return frame;
         }
     }
@@ -1262,7 +1262,7 @@ internal partial class SheetModel
         if (filter.ResolveContent() == null && filter.GetIndex() != -1 && filter.ReferenceIndex != -1)
             return;
 
-        if (filter.IsEnabled)
+        if (filter.IsEnabled())
         {
             FontFormat font = filter.BuildContent();
             RegisterBoundFont(font, fonts);
@@ -1296,9 +1296,9 @@ internal partial class SheetModel
         if (canvas != null)
         {
             CollectFonts((LayerState)canvas, fonts);
-            if (showGridlines && canvas.Source != null)
+            if (showGridlines && canvas.yrw() != null)
             {
-                ItemList items = canvas.Items;
+                ItemList items = canvas.yru();
                 for (int i = 0; i < items.Count; i++)
                 {
                     CellEntry5 entry = items.EntryAt(i);
@@ -1515,19 +1515,19 @@ internal partial class SheetModel
             if (cell.PrimaryStyleOrNull() != null)
             {
                 CellSource source = cell.PrimaryStyleOrNull();
-                if (source.SecondaryFormula != null)
-                    source.SetSecondaryFormula((IRecordProperties)((ExpressionWriter)(object)source.SecondaryFormula).ConvertExpression());
-                if (source.PrimaryFormula != null)
-                    source.SetPrimaryFormula((IRecordProperties)((ExpressionWriter)(object)source.PrimaryFormula).ConvertExpression());
+                if (source.MinusValues() != null)
+                    source.MinusValues((IRecordProperties)((ExpressionWriter)(object)source.MinusValues()).ConvertExpression());
+                if (source.PlusValues() != null)
+                    source.PlusValues((IRecordProperties)((ExpressionWriter)(object)source.PlusValues()).ConvertExpression());
             }
 
             if (cell.SecondaryStyleOrNull() != null)
             {
                 CellSource source = cell.SecondaryStyleOrNull();
-                if (source.SecondaryFormula != null)
-                    source.SetSecondaryFormula((IRecordProperties)((ExpressionWriter)(object)source.SecondaryFormula).ConvertExpression());
-                if (source.PrimaryFormula != null)
-                    source.SetPrimaryFormula((IRecordProperties)((ExpressionWriter)(object)source.PrimaryFormula).ConvertExpression());
+                if (source.MinusValues() != null)
+                    source.MinusValues((IRecordProperties)((ExpressionWriter)(object)source.MinusValues()).ConvertExpression());
+                if (source.PlusValues() != null)
+                    source.PlusValues((IRecordProperties)((ExpressionWriter)(object)source.PlusValues()).ConvertExpression());
             }
 
             if (cell.ExistingValidation() != null)
@@ -1580,19 +1580,19 @@ internal partial class SheetModel
             if (cell.PrimaryStyleOrNull() != null)
             {
                 CellSource source = cell.PrimaryStyleOrNull();
-                if (source.SecondaryFormula != null)
-                    source.SetSecondaryFormula((IRecordProperties)((FormulaExpression)(object)source.SecondaryFormula).CloneExpression());
-                if (source.PrimaryFormula != null)
-                    source.SetPrimaryFormula((IRecordProperties)((FormulaExpression)(object)source.PrimaryFormula).CloneExpression());
+                if (source.MinusValues() != null)
+                    source.MinusValues((IRecordProperties)((FormulaExpression)(object)source.MinusValues()).CloneExpression());
+                if (source.PlusValues() != null)
+                    source.PlusValues((IRecordProperties)((FormulaExpression)(object)source.PlusValues()).CloneExpression());
             }
 
             if (cell.SecondaryStyleOrNull() != null)
             {
                 CellSource source = cell.SecondaryStyleOrNull();
-                if (source.SecondaryFormula != null)
-                    source.SetSecondaryFormula((IRecordProperties)((FormulaExpression)(object)source.SecondaryFormula).CloneExpression());
-                if (source.PrimaryFormula != null)
-                    source.SetPrimaryFormula((IRecordProperties)((FormulaExpression)(object)source.PrimaryFormula).CloneExpression());
+                if (source.MinusValues() != null)
+                    source.MinusValues((IRecordProperties)((FormulaExpression)(object)source.MinusValues()).CloneExpression());
+                if (source.PlusValues() != null)
+                    source.PlusValues((IRecordProperties)((FormulaExpression)(object)source.PlusValues()).CloneExpression());
             }
 
             if (cell.ExistingValidation() != null)

@@ -5,7 +5,7 @@ internal class BlockArrowShape : ShapeRenderer7
     {
     }
 
-    internal override System.Drawing.Drawing2D.GraphicsPath GetPath(System.Drawing.RectangleF bounds)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
     {
         float thickness = 1f;
         float headOffset = 1f;
@@ -100,7 +100,7 @@ internal class ChartRenderer : ShapeRenderer7
         }
     }
 
-    internal override void Draw()
+    internal override void DrawShape()
     {
         long adjustValue = 0L;
         if (Shape.AdjustValues != null)
@@ -238,7 +238,7 @@ internal class HexagonShape : ShapeRenderer7
     {
     }
 
-    internal override System.Drawing.Drawing2D.GraphicsPath GetPath(System.Drawing.RectangleF bounds)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         if (Shape.AdjustValues != null)

@@ -14,7 +14,7 @@ if(!Shape.IsFlippedHorizontally()) { Shape.Rotation(180); 		return;}
 Shape.Rotation(0);
 	}
 
-	internal override void Draw() {
+	internal override void DrawShape() {
 		float X=Shape.GetLeft();
 		float Y=Shape.GetTop();
 		float W=Shape.GetWidth();
@@ -112,7 +112,7 @@ internal class RoundedBorderShape:ShapeRenderer7{
 
 	}
 		
-	internal override GraphicsPath CreatePath(System.Drawing.RectangleF A_0) {
+	internal override GraphicsPath CreateBasePath(System.Drawing.RectangleF A_0) {
 		float X=Shape.GetLeft();
 		float Y=Shape.GetTop();
 		float W=Shape.GetWidth();
@@ -169,7 +169,7 @@ internal class ChartSeriesShape:ShapeRenderer7{
 	internal ChartSeriesShape(Canvas A_0 , float A_1, float A_2, ShapeStyle5 A_3 ) : base ( A_0, A_1, A_2, A_3 ) {
 	}
 
-	internal override void Draw() {
+	internal override void DrawShape() {
 	
 		long val1=0;
 		long val2=0;

@@ -17,7 +17,7 @@ internal class CrossShape6 : ShapeRenderer7
 	/// Returns a new closed polygon path sized from bounds and the adjustment list. Every point is
 	/// an absolute coordinate offset from bounds.X and bounds.Y.
 	/// </summary>
-	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		float x = bounds.X;
 		float y = bounds.Y;
@@ -137,7 +137,7 @@ internal class BarShape : ShapeRenderer7
 	{
 	}
 
-	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		float barThickness = 0f;
@@ -324,7 +324,7 @@ internal class FreeformShape : ShapeRenderer7
 	{
 	}
 
-	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+	internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		// The origin comes from OriginalLeft and OriginalTop, not from bounds.X and bounds.Y. Only

@@ -11,7 +11,7 @@ internal class CalloutShape4 : ShapeRenderer7
     {
     }
 
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF rect)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF rect)
     {
         float shaftWidth = 1f;
         float shaftLength = 1f;
@@ -112,7 +112,7 @@ internal class RoundedRectangleShape : ShapeRenderer7
     {
     }
 
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF rect)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreateBasePath(System.Drawing.RectangleF rect)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         System.Drawing.PointF[] points = new System.Drawing.PointF[8];

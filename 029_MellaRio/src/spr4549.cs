@@ -11,7 +11,7 @@ internal class StarShape4 : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		PointF[] points = new PointF[10];
@@ -50,7 +50,7 @@ internal class CrossShape5 : ShapeRenderer7
 	{
 	}
 
-	internal override GraphicsPath CreatePath(RectangleF bounds)
+	internal override GraphicsPath CreateBasePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		PointF[] points = new PointF[12];

@@ -47,17 +47,17 @@ namespace MellaRio.Core.Spreadsheet
             if (format == null)
                 throw new ArgumentNullException("format");
             m_fontName = format.FontName();
-            m_size = format.FontSize();
+            m_size = format.Size();
             m_bold = format.IsBold();
             m_italic = format.IsItalic();
-            m_strikethrough = format.HasNoOutline();
-            if (format.IsSuperscript)
+            m_strikethrough = format.IsStrikeout();
+            if (format.IsSuperscript())
                 m_verticalAlignment = FontVertialAlignmentType.Superscript;
-            else if (format.IsSubscript)
+            else if (format.IsSubscript())
                 m_verticalAlignment = FontVertialAlignmentType.Subscript;
-            m_charSet = format.Charset;
-            m_family = format.PitchFamily();
-            int colorIndex = format.EffectiveColorIndex();
+            m_charSet = format.CharSet;
+            m_family = format.FontFamily;
+            int colorIndex = format.MeasuredWidth();
             m_color = new OColor(ColorType.Known, colorIndex);
             m_color.IsAuto = colorIndex == 32767;
         }

@@ -289,9 +289,9 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			{
 				AddKeyed(FieldId.Transparency, shape.Transparency());
 			}
-			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().ColorData))
+			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().formatData))
 			{
-				AddKeyed(FieldId.FontColor, shape.ChildShapes().ColorData);
+				AddKeyed(FieldId.FontColor, shape.ChildShapes().formatData);
 			}
 			if (shape.IsMirrored())
 			{
@@ -374,17 +374,17 @@ namespace MellaRio.Core.Spreadsheet.Collections
 					break;
 				case FieldId.FontColor:
 					result = true;
-					shape.ChildShapes().ColorData = (ColorSpec)node.mra;
+					shape.ChildShapes().formatData = (ColorValue2)node.mra;
 					break;
 				case FieldId.Script:
 					result = true;
 					switch ((int)node.mra)
 					{
 					case 1:
-						shape.ChildShapes().Superscript = true;
+						shape.ChildShapes().IsSuperscript(true);
 						break;
 					case 2:
-						shape.ChildShapes().Subscript = true;
+						shape.ChildShapes().IsSubscript(true);
 						break;
 					}
 					break;

@@ -45,7 +45,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         /// originalLength between them, crossed by a slanted bar at the given angle. Coordinates
         /// are offset by OriginalLeft and OriginalTop, not by the rectangle's X and Y.
         /// </summary>
-        internal override GraphicsPath GetPath(RectangleF A_0)
+        internal override GraphicsPath CreateBasePath(RectangleF A_0)
         {
             GraphicsPath path = new GraphicsPath();
             PointF[] pts = new PointF[20];

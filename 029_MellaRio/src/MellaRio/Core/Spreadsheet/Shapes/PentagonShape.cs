@@ -13,7 +13,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         /// Five-point pentagon filling the rectangle. Its side corners sit at 20% or 80% of the
         /// height.
         /// </summary>
-        internal override GraphicsPath GetPath(RectangleF A_0)
+        internal override GraphicsPath CreateBasePath(RectangleF A_0)
         {
             float left = A_0.X;
             float top = A_0.Y;
