@@ -621,7 +621,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				owner.LinkSource = value.Value as string;
 				continue;
 			}
-			if (value.Data is Spire.CompoundFile.Doc.ClipboardData)
+			if (value.Data is Spire.CompoundFile.Doc.ClipboardValue)
 			{
 				continue;
 			}

@@ -353,14 +353,14 @@ internal partial class DocxPackageWriter : IDisposable
         this.adit = doc;
 
         WriteMainDocument();
-        WriteStylesPart2();
+        WriteStyles();
         WriteNumbering();
         WriteSettingsPart();
         WriteSettings2();
         SaveCoreProperties();
         WriteBuiltinProperties();
         EmbedFonts();
-        WriteThemePart();
+        WriteTheme();
 
         if (adit.CustomDocumentProperties != null && adit.CustomDocumentProperties.Count > 0)
         {

@@ -123,8 +123,8 @@ internal class RotatedBounds
 
         shape.Left = r.left;
         shape.Top = r.top;
-        shape.uj(r.width);
-        shape.uk(r.height);
+        shape.SetWidth(r.width);
+        shape.SetHeight(r.height);
     }
 
     internal static RotatedBounds FromShape(ShapeBase shape)

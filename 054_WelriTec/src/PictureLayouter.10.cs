@@ -259,7 +259,7 @@ internal partial class PictureLayouter : LayoutBase
 							bool columnReset = false;
 							if (section == null)
 							{
-								columnLeft = this.eje().GetActiveItem().vkg(anchorParagraph, new PointF(this.LayoutGeometry.hvo().X, (float)y), this.eje(), ref columnReset);
+								columnLeft = this.eje().GetActiveItem().ComputeTextBoxPositionWithFlag(anchorParagraph, new PointF(this.LayoutGeometry.hvo().X, (float)y), this.eje(), default(PointF), ref columnReset);
 								// A zero or reset column position falls back to the current layout
 								// origin.
 								if (columnLeft == 0f || columnReset)
@@ -276,13 +276,13 @@ internal partial class PictureLayouter : LayoutBase
 							{
 								// A frame paragraph reuses its stored left position unless that
 								// position is float.MinValue, which marks it as unset.
-								if (anchorParagraph.Format.IsFrame && (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).GetIndentPosition() != float.MinValue)
+								if (anchorParagraph.Format.IsFrame && (this.Target().CurrentBlock().Owner().GetLayoutInfo() as ParagraphLayoutInfo).GetIndentPosition() != float.MinValue)
 								{
-									columnLeft = (this.Target().ejf().Owner().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).GetIndentPosition();
+									columnLeft = (this.Target().CurrentBlock().Owner().GetLayoutInfo() as ParagraphLayoutInfo).GetIndentPosition();
 								}
 								else
 								{
-									columnLeft = this.eje().GetActiveItem().vkg(anchorParagraph, new PointF(section.PageSetup.Margins.Left, (float)y), this.eje(), ref columnReset);
+									columnLeft = this.eje().GetActiveItem().ComputeTextBoxPositionWithFlag(anchorParagraph, new PointF(section.PageSetup.Margins.Left, (float)y), this.eje(), default(PointF), ref columnReset);
 								}
 
 								if (columnLeft == 0f || columnReset)
@@ -490,7 +490,7 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		else if (picture.ShapeInfo != null)
 		{
-			orderIndex = picture.ShapeInfo.esm();
+			orderIndex = picture.ShapeInfo.ZOrder;
 		}
 		else
 		{

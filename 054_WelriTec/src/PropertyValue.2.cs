@@ -264,7 +264,7 @@ internal partial class PropertyValue : IVariantValue, IComparable
 
     private object GetClipboardValue(Stream stream, byte[] data)
     {
-        ClipboardData val = new ClipboardData();
+        ClipboardValue val = new ClipboardValue();
 
         val.Parse(stream);
 

@@ -455,7 +455,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 	{
 		if (context.PropertyTable != null)
 		{
-			this.mzz.DOP = context.PropertyTable;
+			this.mzz.DOP.ReadDop(context.PropertyTable);
 		}
 	}
 

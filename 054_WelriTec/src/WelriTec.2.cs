@@ -1,8 +1,10 @@
+#if WELRITEC_UNNAMED_ENUM_COPIES // ToggleState Zero/One: placeholder repeat of Runtime.cs ToggleState (State0/State1), which is built (WT270 S30)
 internal enum ToggleState
 {
 	Zero,
 	One
 }
+#endif
 internal enum ColorMode
 {
 	Zero,
@@ -10,6 +12,7 @@ internal enum ColorMode
 	Two,
 	Three
 }
+#if WELRITEC_UNNAMED_ENUM_COPIES // SwitchState and ZoomLevel: placeholder repeats of ICharacterFormatOwner.cs SwitchState (Off/On) and Runtime.cs ZoomLevel (Level0..Level4; AttributeConverter2 casts up to 4), which are built (WT270 S30)
 internal enum SwitchState
 {
 	Zero,
@@ -22,6 +25,7 @@ internal enum ZoomLevel
 	Two,
 	Three
 }
+#endif
 internal enum SortOrder
 {
 	Zero,
@@ -46,6 +50,7 @@ internal enum ErrorCode
 	Four,
 	Five
 }
+#if WELRITEC_UNNAMED_ENUM_COPIES // PriorityLevel Zero..Four: placeholder repeat of ICharacterFormatOwner.cs PriorityLevel (Priority0 = 1 ...), which is built (WT270 S30)
 internal enum PriorityLevel
 {
 	Zero,
@@ -54,6 +59,7 @@ internal enum PriorityLevel
 	Three,
 	Four
 }
+#endif
 internal enum SeverityLevel
 {
 	One = 1,
@@ -72,6 +78,7 @@ internal enum DisplayMode
 	Two,
 	Three
 }
+#if WELRITEC_UNNAMED_ENUM_COPIES // ViewMode Zero..Three: placeholder repeat of Enums.cs ViewMode (None/Print/Outline/Master/Normal/Web), which is built; no member named by any file (WT270 S30)
 internal enum ViewMode
 {
 	Zero,
@@ -79,6 +86,7 @@ internal enum ViewMode
 	Two,
 	Three
 }
+#endif
 internal enum RenderQuality
 {
 	Zero,

@@ -5,7 +5,7 @@ namespace WelriTec
 	/// <summary>
 	/// The custom properties of a document, by name.
 	/// </summary>
-	public class CustomDocumentProperties
+	public partial class CustomDocumentProperties
 	{
 		private readonly Dictionary<string, DocumentProperty> m_customHash = new Dictionary<string, DocumentProperty>();
 

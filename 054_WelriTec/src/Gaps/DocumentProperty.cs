@@ -187,7 +187,7 @@ namespace WelriTec
 			if (value is byte[]) return PropertyValueType.ByteArray;
 			if (value is string[]) return PropertyValueType.StringArray;
 			if (value is object[]) return PropertyValueType.ObjectArray;
-			if (value is Spire.CompoundFile.Doc.ClipboardData) return PropertyValueType.ClipData;
+			if (value is Spire.CompoundFile.Doc.ClipboardValue) return PropertyValueType.ClipData;
 			return PropertyValueType.Other;
 		}
 

@@ -216,7 +216,7 @@ namespace Spire.CompoundFile.Doc
 
         private object ReadClipboardData(Stream stream, byte[] buffer)
         {
-            ClipboardData data = new ClipboardData();
+            ClipboardValue data = new ClipboardValue();
             data.Parse(stream);
             return data;
         }
