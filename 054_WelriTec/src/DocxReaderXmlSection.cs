@@ -8,7 +8,7 @@ internal partial class DocxReader : IDisposable
 	private void ReadNoteProperties(XmlReader xmlReader, bool isFootnote, bool inSectionProperties)
 	{
 		XmlReader reader = xmlReader;
-		string attrValue = reader.GetAttribute("w:val", strWNamespace);
+		string attrValue = reader.GetAttribute("w:val", attributeNames["w:val"]);
 		if (string.IsNullOrEmpty(attrValue))
 			return;
 

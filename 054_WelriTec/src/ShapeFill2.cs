@@ -6,9 +6,9 @@ using FillDimensionType = WelriTec.Fields.Shape.FillDimensionType;
 
 internal partial class ShapeFill2
 {
-	private readonly WelriTec.Fields.Shape.ShapeBase dataStore;
+	private readonly IShapeAttributeStore dataStore;
 
-	internal ShapeFill2(WelriTec.Fields.Shape.ShapeBase store)
+	internal ShapeFill2(IShapeAttributeStore store)
 	{
 		dataStore = store;
 	}

@@ -27,7 +27,7 @@ namespace WelriTec.Formatting
 		private float m_rotation;
 		private bool m_isBelowText;
 		private int m_textBoxShapeID;
-		private int m_orderIndex;
+		private long m_orderIndex;
 		private bool m_isFitShapeToText;
 		private ShapeVerticalAlignment m_textAnchor;
 		private MarginsF m_internalMargin = new MarginsF(7.2f, 3.6f, 7.2f, 3.6f);
@@ -158,7 +158,7 @@ namespace WelriTec.Formatting
 		/// <summary>
 		/// Drawing order among the floating objects.
 		/// </summary>
-		public int OrderIndex
+		public long OrderIndex
 		{
 			get { return m_orderIndex; }
 			set { m_orderIndex = value; }
