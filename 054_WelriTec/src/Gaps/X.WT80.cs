@@ -287,7 +287,7 @@ namespace WelriTec.Documents.Converters.BinaryDoc.Shapes
 /// and prm.
 /// </summary>
 [System.CLSCompliant(false)]
-internal class PieceTableEntry : BinaryIoHelper
+internal partial class PieceTableEntry : BinaryIoHelper
 {
 	internal const int Size = 8;
 
