@@ -9,7 +9,7 @@ internal class ArcWedgeShape : ShapeRenderer7
   {
   }
 
-  internal override void __n5feceb66ffc86f38d952786c()
+  internal override void DrawShape()
   {
     SmoothingMode oldMode = this.Canvas.SmoothingMode();
     this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

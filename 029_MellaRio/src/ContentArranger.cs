@@ -32,7 +32,7 @@ internal class ContentArranger : ShapeRenderer7
     shape.GetLine().SetTailKind(tailKind);
   }
 
-  internal override void ArrangeContent()
+  internal override void DrawShape()
   {
     ContentArranger.DrawFrame(this.Canvas, this.Shape);
     if (this.Shape.GetOrientation() == 1)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 internal class CylinderShape : ShapeRenderer7 {
     internal CylinderShape(Canvas canvas, float x, float y, ShapeStyle5 shape) : base(canvas, x, y, shape) {
     }
-    internal override void GraphAction() {
+    internal override void DrawShape() {
         float x = OriginalLeft, y = OriginalTop, width = Shape.GetBounds().Width, height = Shape.GetBounds().Height;
         RectangleF rec = new RectangleF(x, y, width, height);
 

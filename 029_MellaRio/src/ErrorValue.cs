@@ -43,7 +43,7 @@ internal partial class ErrorValue : ArrayBase
             }
             builder.Append('!');
         }
-        builder.Append(AddressEncoder.Encode(errorCode));
+        builder.Append(CodeConverter.FormatToken(errorCode));
     }
     public override bool IsSameAs(Operand other)
     {

@@ -15,7 +15,7 @@ internal class FlippedShape2 : ShapeRenderer7
     }
   }
 
-  internal override void __n5feceb66ffc86f38d952786c()
+  internal override void DrawShape()
   {
     int stringKey = 18;
     long adjust;

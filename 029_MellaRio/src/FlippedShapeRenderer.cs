@@ -35,7 +35,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			}
 		}
 
-		internal override void __n5feceb66ffc86f38d952786c()
+		internal override void DrawShape()
 		{
 			GraphicsPath graphicsPath = new GraphicsPath();
 			float left = Shape.aosf();

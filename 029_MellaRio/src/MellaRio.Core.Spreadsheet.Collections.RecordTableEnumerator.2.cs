@@ -26,7 +26,7 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 		}
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void DrawShape()
 	{
 		long adjust1;
 		long adjust2;

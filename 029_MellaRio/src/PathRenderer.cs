@@ -101,7 +101,7 @@ internal class PathRenderer : ShapeRenderer7
 		return array;
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void DrawShape()
 	{
 		RectangleF size = Shape.aosi();
 		float x = size.X;

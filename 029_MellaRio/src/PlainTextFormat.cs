@@ -7,7 +7,7 @@ internal class PlainTextFormat : ExpressionBase {
 	}
 
 	public override void AppendOperator(StringBuilder yp1y, ParseContext ctx) {
-		yp1y.Append(ctx.arsc());
+		yp1y.Append(ctx.GetListSeparator());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -8,7 +8,7 @@ internal class ShapeRenderer13 : ShapeRenderer7
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void DrawShape()
 	{
 		PresetGeometry geometry = new PresetGeometry(new NamedValue[0], new FormulaToken5[]
 		{

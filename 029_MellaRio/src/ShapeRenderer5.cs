@@ -41,16 +41,16 @@ internal class ShapeRenderer5 : ShapeRenderer7
         bounds.Y += (float)Shape.aorv().absl();
         // When rotated and flipped, the text box becomes the axis-aligned box around the four
         // rotated corners, so it is always at least as large as the unrotated one.
-        if (Shape.aosh() != 0 && Shape.flipped)
+        if (Shape.Rotation() != 0 && Shape.flipped)
         {
             float centerX = bounds.X + bounds.Width / 2f;
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
             PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
             PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);
@@ -67,16 +67,16 @@ internal class ShapeRenderer5 : ShapeRenderer7
     {
         RectangleF bounds = Shape.aosi();
         bool rotated = false;
-        if (Shape.aosh() != 0 && Shape.flipped)
+        if (Shape.Rotation() != 0 && Shape.flipped)
         {
             float centerX = bounds.X + bounds.Width / 2f;
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.aosh(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
             PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
             PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);

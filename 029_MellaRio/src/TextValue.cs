@@ -106,7 +106,7 @@ internal class TextValue : ArrayBase
         if (_value == null || _value == "")
             return;
 
-        _pattern = context.arsj(_value);
+        _pattern = context.LookupOrCreate(_value);
     }
 
     public bool IsEqualText(TextValue other)

@@ -1172,16 +1172,16 @@ internal partial class SheetModel
         {
             if (existing.IsSameBounds(bounds, font))
             {
-                font.FontIndex(existing.sheetIndex);
-                bounds.sheetIndex = font.FontIndex();
+                font.Index(existing.sheetIndex);
+                bounds.sheetIndex = font.Index();
                 return;
             }
         }
         fonts.Add(font);
-        font.FontIndex(fonts.Count);
+        font.Index(fonts.Count);
         ColumnBounds added = (ColumnBounds)font.Tag();
         childRows.Add(added);
-        added.sheetIndex = font.FontIndex();
+        added.sheetIndex = font.Index();
     }
 
     internal int FindOrAddFont(FontFormat font, ArrayList fonts, int startIndex, ref bool added)
@@ -1195,12 +1195,12 @@ internal partial class SheetModel
                 continue;
             if (font.IsSameFontFormat(existing))
             {
-                font.FontIndex(existing.FontIndex());
+                font.Index(existing.Index());
                 return index;
             }
         }
         fonts.Add(font);
-        font.FontIndex(fonts.Count);
+        font.Index(fonts.Count);
         added = true;
         return index;
     }
@@ -1211,7 +1211,7 @@ internal partial class SheetModel
         {
             if (existing.IsSameFontFormat(font))
             {
-                font.FontIndex(existing.FontIndex());
+                font.Index(existing.Index());
                 return;
             }
         }
@@ -1228,7 +1228,7 @@ internal partial class SheetModel
             }
             foreach (ColumnBounds bounds in childRows)
             {
-                if (bounds.sheetIndex == font.FontIndex())
+                if (bounds.sheetIndex == font.Index())
                 {
                     conflict = true;
                     break;
@@ -1277,12 +1277,12 @@ internal partial class SheetModel
             RegisterBoundFont(copy, fonts);
             ChildRows.Remove(copy.Tag());
             ChildRows.Insert(0, copy.Tag());
-            filter.SetIndex(filter.BuildContent().FontIndex);
+            filter.SetIndex(filter.BuildContent().Index());
         }
         else
         {
             CollectFonts(filter.BuildContent(), fonts);
-            filter.SetIndex(filter.BuildContent().FontIndex);
+            filter.SetIndex(filter.BuildContent().Index());
         }
         filter.ReferenceIndex = -1;
     }
@@ -1342,7 +1342,7 @@ internal partial class SheetModel
         if (format.ResolveContent() != null)
         {
             CollectFonts(format.BuildContent(), fonts);
-            format.SetIndex(format.BuildContent().FontIndex());
+            format.SetIndex(format.BuildContent().Index());
         }
         if (format.GetEntries() == null)
             return;
@@ -1360,7 +1360,7 @@ internal partial class SheetModel
         if (layer != null && layer.ResolveContent() != null)
         {
             CollectFonts(layer.BuildContent(), fonts);
-            layer.SetIndex(layer.BuildContent().FontIndex());
+            layer.SetIndex(layer.BuildContent().Index());
         }
     }
 
@@ -1371,12 +1371,12 @@ internal partial class SheetModel
         if (border.ExtraPattern() != null && border.ExtraPattern().GetEntries() != null)
         {
             CollectFonts(border.ExtraPattern().PrepareEntries(), fonts);
-            border.ExtraPattern().CurrentIndex(border.ExtraPattern().PrepareEntries().FontIndex());
+            border.ExtraPattern().CurrentIndex(border.ExtraPattern().PrepareEntries().Index());
         }
         if (border.Frame != null && border.Frame.ResolveContent() != null)
         {
             CollectFonts(border.Comment().BuildContent(), fonts);
-            border.Comment().SetIndex(border.Comment().BuildContent().FontIndex());
+            border.Comment().SetIndex(border.Comment().BuildContent().Index());
         }
         CollectFonts(border.Shape(), fonts);
     }
@@ -1390,8 +1390,8 @@ internal partial class SheetModel
             font = first.Comment().BuildContent();
             CollectFonts(font, fonts);
             if (first.Comment().IsEnabled)
-                ((ColumnBounds)font.Tag()).sheetIndex = font.FontIndex();
-            first.Comment().SetIndex(font.FontIndex());
+                ((ColumnBounds)font.Tag()).sheetIndex = font.Index();
+            first.Comment().SetIndex(font.Index());
         }
         hasComment = second.Kind() == ValueKind7.Value && (int)second.Parent() != 0 && second.IsCommentHidden();
         if (hasComment)
@@ -1399,8 +1399,8 @@ internal partial class SheetModel
             font = second.Comment().BuildContent();
             CollectFonts(font, fonts);
             if (second.Comment().IsEnabled)
-                ((ColumnBounds)font.Tag()).sheetIndex = font.FontIndex();
-            second.Comment().SetIndex(font.FontIndex());
+                ((ColumnBounds)font.Tag()).sheetIndex = font.Index();
+            second.Comment().SetIndex(font.Index());
         }
     }
 

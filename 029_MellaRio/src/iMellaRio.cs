@@ -211,7 +211,7 @@ internal class BracketShape : ShapeRenderer7
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void DrawShape()
 	{
 		float left = Left;
 		float top = Top;

@@ -168,7 +168,7 @@ internal class ShapeRenderer : ShapeRenderer7
     {
     }
 
-    internal override void __n5feceb66ffc86f38d952786c()
+    internal override void DrawShape()
     {
         long adjustValue = 18750L;
         if (Shape.aorn != null && Shape.aorn.ktl.Count > 0)
