@@ -20,6 +20,7 @@ internal partial class ShapeBorderEdge
 		this.kind = kind;
 	}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the edge colour through its owner ShapeBorders.Shape, the cell format SheetShape (out, reached by nothing built)
 	public System.Drawing.Color Color()
 	{
 			if (this.ColorValue.IsRelative())
@@ -73,6 +74,7 @@ internal partial class ShapeBorderEdge
 				break;
 			}
 	}
+#endif
 
 	internal BorderEdge Kind
 	{
@@ -91,6 +93,7 @@ internal partial class ShapeBorderEdge
 			return this.pattern;
 	}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: marks the change on its owner, the cell format SheetShape (out, reached by nothing built)
 	public void Pattern(ImageLayer value)
 	{
 			this.pattern = value;
@@ -128,12 +131,14 @@ internal partial class ShapeBorderEdge
 				break;
 			}
 	}
+#endif
 
 	internal void SetPattern(ImageLayer pattern)
 	{
 		this.pattern = pattern;
 	}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the workbook of its owner, the cell format SheetShape (out, reached by nothing built)
 	internal void CopyFrom(ShapeBorderEdge other)
 	{
 		if (other.ColorValue().Mode == (ColorMode)3 && other.record.Shape.Drawing() != this.record.Shape.Drawing())
@@ -146,6 +151,7 @@ internal partial class ShapeBorderEdge
 		}
 		this.pattern = other.pattern;
 	}
+#endif
 
 	internal bool DiffersFromInRange(ShapeBorderEdge other, Workbook3 first, Workbook3 second)
 	{

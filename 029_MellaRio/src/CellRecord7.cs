@@ -24,11 +24,11 @@ internal class CellRecord7
 	private string m_note;
 	private string m_title;
 	internal int[] slots = new int[] { -1, -1, -1 };
-	internal SheetShape leftRecord;
+	internal CellFormat7 leftRecord;
 	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 leftList;
-	internal SheetShape primaryRecord;
+	internal CellFormat7 primaryRecord;
 	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 rightList;
-	internal SheetShape secondaryRecord;
+	internal CellFormat7 secondaryRecord;
 	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 secondaryList;
 	internal int rowCount;
 	internal int ordinal = -1;
@@ -284,6 +284,7 @@ internal class CellRecord7
 		m_title = value;
 	}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the property list of the cell format SheetShape (out, reached by nothing built); called by no file
 	internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 GetRecordList(SheetShape shape)
 	{
 		if (shape == null)
@@ -298,23 +299,24 @@ internal class CellRecord7
 		}
 		return list;
 	}
+#endif
 
-	internal SheetShape GetPrimaryRecord()
+	internal CellFormat7 GetPrimaryRecord()
 	{
 		if (primaryRecord == null)
 		{
-			primaryRecord = new SheetShape(GetWorkbook());
-			primaryRecord.PresenceFlags(0);
+			primaryRecord = new CellFormat7(GetWorkbook());
+			primaryRecord.Flags(0);
 		}
 		return primaryRecord;
 	}
 
-	internal SheetShape GetSecondaryRecord()
+	internal CellFormat7 GetSecondaryRecord()
 	{
 		if (secondaryRecord == null)
 		{
-			secondaryRecord = new SheetShape(GetWorkbook());
-			secondaryRecord.PresenceFlags(0);
+			secondaryRecord = new CellFormat7(GetWorkbook());
+			secondaryRecord.Flags(0);
 		}
 		return secondaryRecord;
 	}

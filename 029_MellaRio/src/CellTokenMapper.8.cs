@@ -118,6 +118,7 @@ internal partial class CellTokenMapper
         return stringBuilder.ToString();
     }
 #endif
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: compares the cell format SheetShape (out, reached by nothing built); called by no file (the built twin over CellFormat7 is EnumTextConverter2.5)
     internal static bool AreStylesEqual(SheetShape A_0, SheetShape A_1)
     {
         if (A_0.Placement() == A_1.Placement())
@@ -134,6 +135,7 @@ internal partial class CellTokenMapper
         }
         return false;
     }
+#endif
     internal static string NormalizeFormula(string A_0)
     {
         if (A_0 != null)

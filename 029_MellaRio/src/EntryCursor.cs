@@ -14,14 +14,14 @@ internal class EntryCursor {
     /// The located position depends on the owner's current shape list, so it must be refreshed when
     /// that list changes.
     /// </summary>
-    internal void LocateIndex(SheetShape shape) {
+    internal void LocateIndex(CellFormat7 shape) {
         index = owner.host.emy.rlm.jsn().rfe().adpg(shape);
     }
     /// <summary>
     /// Returns null when the cursor is unlocated or its index is past the end of the shape list,
     /// for example after shapes were removed.
     /// </summary>
-    internal SheetShape Current() {
+    internal CellFormat7 Current() {
         if (index != -1 && index < owner.host.emy.rlm.jsn().rfe().Count) {
             return owner.host.emy.rlm.jsn().rfe()[index];
         }

@@ -296,6 +296,7 @@ internal partial class FormulaExpression : IRecordProperties
 		return "";
 	}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell style as the cell format SheetShape (out, reached by nothing built); called by no file
 	public Fragment CreateAndAddValue(ArrayList list, SheetDataWriter writer, int row, int column, bool numeric)
 	{
 		SheetShape shape = null;
@@ -366,6 +367,7 @@ internal partial class FormulaExpression : IRecordProperties
 		list.Add(record);
 		return record;
 	}
+#endif
 
 	private double ToNumber(Cell3 cell)
 	{

@@ -13,7 +13,7 @@ internal partial class FormulaRecord2
     private string identifier;
     internal string FormulaTextValue;
     internal string AltFormulaTextValue;
-    internal SheetShape Layout;
+    internal CellFormat7 Layout;
     private bool isMarked;
     private int depth;
     private int index;
@@ -97,7 +97,7 @@ internal partial class FormulaRecord2
             this.AltFormulaTextValue = source.AltFormulaTextValue;
         if (source.Layout != null)
         {
-            this.Layout = new SheetShape(this.Sheet.aydn.amll.jsn());
+            this.Layout = new CellFormat7(this.Sheet.aydn.amll.jsn());
             this.Layout.CopyFrom(source.EnsureLayout());
         }
         this.Token = source.Token;
@@ -159,7 +159,7 @@ internal partial class FormulaRecord2
             this.AltFormulaTextValue = source.AltFormulaTextValue;
         if (source.Layout != null)
         {
-            this.Layout = new SheetShape(this.Sheet.aydn.amll.jsn());
+            this.Layout = new CellFormat7(this.Sheet.aydn.amll.jsn());
             this.Layout.CopyFrom(source.EnsureLayout());
         }
         this.Token = source.Token;
@@ -329,17 +329,17 @@ internal partial class FormulaRecord2
         return Sheet.ayds.jsn();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public SheetShape EnsureLayout()
+    public CellFormat7 EnsureLayout()
     {
         if (Layout == null)
         {
-            Layout = new SheetShape(FormatContext());
-            Layout.PresenceFlags(0);
+            Layout = new CellFormat7(FormatContext());
+            Layout.Flags(0);
         }
         return Layout;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetLayout(SheetShape value)
+    public void SetLayout(CellFormat7 value)
     {
         Layout = value;
     }
@@ -397,7 +397,7 @@ internal partial class FormulaRecord2
                 break;
         }
         int length = BitConverter.ToInt16(data, 2);
-        int position = SheetRecordParser.ParseRecord(data, 6, this.EnsureLayout());
+        int position = RecordParser4.DecodeRecord(data, 6, this.EnsureLayout());
         byte[] formula = new byte[length + 2];
         Array.Copy(BitConverter.GetBytes(length), 0, formula, 0, 2);
         Array.Copy(data, position, formula, 2, length);

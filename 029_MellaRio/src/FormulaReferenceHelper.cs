@@ -660,6 +660,7 @@ return A_0.Substring(2);
 return A_0;
 }
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the number formats of the cell format SheetShape (out, reached by nothing built) in CellRecordCollection (out); called by no file
 public static object[] SerializeSheetData(Workbook3 A_0)
 {
 A_0.GetRecordTable().Refresh();
@@ -708,6 +709,7 @@ rows.Add(row);
 }
 return result;
 }
+#endif
 
 public static string[] BuildCellFormulaPair(FormulaRecord2 A_0)
 {

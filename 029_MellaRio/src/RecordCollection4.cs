@@ -7,7 +7,7 @@ internal partial class RecordCollection4 : System.Collections.CollectionBase
 		owner = sheet;
 	}
 
-	internal SheetShape GetCell(int row, int column)
+	internal CellFormat7 GetCell(int row, int column)
 	{
 		CellContext record = FindRecord(row, column);
 		if (record != null)

@@ -1,6 +1,7 @@
 internal class RecordWriter: BiffRecord{
   private System.Collections.ArrayList records;
   internal RecordWriter(){recordId=507;}
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: writes the cell format SheetShape (out, reached by nothing built); called by no file
   internal void WriteRecords(SheetShape shape,bool setHeaderFlag,Workbook3 workbook){
     FontFormat font;
     LineFormat line;
@@ -88,6 +89,7 @@ internal class RecordWriter: BiffRecord{
       offset+=record.Length;
     }
   }
+#endif
   private byte[]BuildRecord(int code,double value,ColorSpec color,Workbook3 workbook)
   {
     byte[]a=new byte[22];
@@ -164,6 +166,7 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)b,0,(System.Array)a,6,b.Length);
     return a;
   }
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell format SheetShape (out, reached by nothing built); its one caller WriteRecords is under #if
   private byte[]BuildRecord(int code,BorderEdge edge,ShapeBorderEdge format,SheetShape shape,bool useDefault,Workbook3 workbook)
   {
     int pattern;
@@ -176,4 +179,5 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)pattern),0,(System.Array)payload,12,2);
     return payload;
   }
+#endif
 }

@@ -311,9 +311,9 @@ internal partial class SheetRangeWriter
         int functionNumber = CellFormatter.gcn(function);
         string formulaPrefix = string.Concat((object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), (object)functionNumber, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
         Cell3 labelCell = null;
-        SheetShape totalStyle = new SheetShape(sheet.Workbook);
-        totalStyle.ChildShapes().vgo(true);
-        totalStyle.HasShadow(true);
+        CellFormat7 totalStyle = new CellFormat7(sheet.Workbook);
+        totalStyle.Rules().vgo(true);
+        totalStyle.IsShrunk(true);
         int styleIndex = sheet.Workbook.rde(totalStyle);
 
         if (replace)
@@ -529,9 +529,9 @@ internal partial class SheetRangeWriter
         int functionNumber = CellFormatter.gcn(function);
         string formulaPrefix = string.Concat((object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12), (object)functionNumber, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
         Cell3 labelCell = null;
-        SheetShape totalStyle = new SheetShape(sheet.Workbook);
-        totalStyle.ChildShapes().vgo(true);
-        totalStyle.HasShadow(true);
+        CellFormat7 totalStyle = new CellFormat7(sheet.Workbook);
+        totalStyle.Rules().vgo(true);
+        totalStyle.IsShrunk(true);
         int styleIndex = sheet.Workbook.rde(totalStyle);
 
         for (currentRow = area.StartColumn; currentRow >= area.StartRow; currentRow--)

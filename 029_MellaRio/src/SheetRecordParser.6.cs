@@ -4,6 +4,7 @@ using System.Text;
 
 internal partial class SheetRecordParser
 {
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the DXF reader into the cell format SheetShape (out, reached by nothing built); RecordParser4.DecodeRecord (RecordParser4.7) is its built twin over CellFormat7
     internal static int ParseRecord(byte[] data, int offset, SheetShape shape)
     {
         Workbook2 workbook = shape.Drawing;
@@ -255,6 +256,7 @@ internal partial class SheetRecordParser
         }
         return offset;
     }
+#endif
 
     private static string ReadString(byte[] data, ref int offset)
     {

@@ -9,6 +9,7 @@ internal partial class StyleEntry
 	internal LineFormat Key;
 
 	#region Static
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: reads the cell format SheetShape (out, reached by nothing built); its one caller RecordWriter.WriteRecords is under #if
 	internal static StyleEntry FromCell(SheetShape xf)
 	{
 		StyleEntry cfExt = new StyleEntry();
@@ -23,6 +24,7 @@ internal partial class StyleEntry
 
 		return cfExt;
 	}
+#endif
 
 	internal static bool IsSameEntry(StyleEntry first, StyleEntry second)
 	{

@@ -2,15 +2,15 @@ internal partial class WrapperRecord
 {
 	internal bool Enabled;
 
-	internal SheetShape Source;
+	internal CellFormat7 Source;
 
 	internal FontFormat Snapshot()
 	{
-		return Source.ChildShapes();
+		return Source.Rules();
 	}
 
 	internal WrapperRecord(Workbook2 book)
 	{
-		Source = new SheetShape(book);
+		Source = new CellFormat7(book);
 	}
 }

@@ -28,9 +28,9 @@ internal partial class CellContext
 	private bool showColumnStripes;
 	private TableColumns columns;
 	private CellRangeState autoFilter;
-	private SheetShape headerRowFormat;
-	private SheetShape dataFormat;
-	private SheetShape totalsRowFormat;
+	private CellFormat7 headerRowFormat;
+	private CellFormat7 dataFormat;
+	private CellFormat7 totalsRowFormat;
 	private uint flags;
 	private int cachePosition;
 	private int cacheSize;
@@ -126,29 +126,29 @@ internal partial class CellContext
 	}
 
 	// .xls List12BlockLevel formats (dxfHeader, dxfData, dxfAgg)
-	internal SheetShape HeaderRowFormat()
+	internal CellFormat7 HeaderRowFormat()
 	{
 		if (headerRowFormat == null)
 		{
-			headerRowFormat = new SheetShape(tables.Owner().jsn());
+			headerRowFormat = new CellFormat7(tables.Owner().jsn());
 		}
 		return headerRowFormat;
 	}
 
-	internal SheetShape DataFormat()
+	internal CellFormat7 DataFormat()
 	{
 		if (dataFormat == null)
 		{
-			dataFormat = new SheetShape(tables.Owner().jsn());
+			dataFormat = new CellFormat7(tables.Owner().jsn());
 		}
 		return dataFormat;
 	}
 
-	internal SheetShape TotalsRowFormat()
+	internal CellFormat7 TotalsRowFormat()
 	{
 		if (totalsRowFormat == null)
 		{
-			totalsRowFormat = new SheetShape(tables.Owner().jsn());
+			totalsRowFormat = new CellFormat7(tables.Owner().jsn());
 		}
 		return totalsRowFormat;
 	}
@@ -236,7 +236,7 @@ internal partial class CellContext
 	}
 
 	// the column format that applies to a cell of the table: totals row or data rows
-	internal SheetShape GetCellFormat(int row, int column)
+	internal CellFormat7 GetCellFormat(int row, int column)
 	{
 		if (!Covers(row, column) || column - firstColumn >= columns.Count)
 		{

@@ -5,6 +5,7 @@ using System;
 
 internal partial class GradientFill
 {
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: paints the cell format SheetShape (out, reached by nothing built); its one caller RecordCollection3.ApplyTo(SheetShape) is under #if
     internal void DrawGradient(SheetShape shape, Workbook2 workbook)
     {
         ColorValue2 first;
@@ -37,4 +38,5 @@ internal partial class GradientFill
         }
         shape.SetAppearance(first, second, (ColorMode2)this.options.Orientation, this.options.Level);
     }
+#endif
 }

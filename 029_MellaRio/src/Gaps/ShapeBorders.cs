@@ -3,7 +3,9 @@ using System.Drawing;
 
 internal class ShapeBorders
 {
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the owner, the cell format SheetShape (out, reached by nothing built)
 	private SheetShape shape;
+#endif
 
 	private ShapeBorderEdge left;
 
@@ -22,6 +24,7 @@ internal class ShapeBorders
 
 	private ShapeBorderEdge edge64;
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: made by and for the cell format SheetShape (out, reached by nothing built)
 	internal ShapeBorders(SheetShape shape)
 	{
 		this.shape = shape;
@@ -40,6 +43,7 @@ internal class ShapeBorders
 			return shape;
 		}
 	}
+#endif
 
 	internal ShapeBorderEdge this[BorderEdge edge]
 	{
@@ -80,11 +84,13 @@ internal class ShapeBorders
 	}
 
 	// the one diagonal line style, on both diagonals (SheetShape's part 6 sets their one colour with it)
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: over the edge setters under #if with SheetShape (out, reached by nothing built)
 	internal void ypk(ImageLayer pattern)
 	{
 		diagonalDown.Pattern(pattern);
 		diagonalUp.Pattern(pattern);
 	}
+#endif
 
 	internal ShapeBorderEdge ypl()
 	{
@@ -97,6 +103,7 @@ internal class ShapeBorders
 	}
 
 	// copies every edge of another style's borders (SheetShape's copy)
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: SheetShape's copy (out, reached by nothing built)
 	internal void ypm(ShapeBorders other)
 	{
 		left.CopyFrom(other.left);
@@ -119,6 +126,7 @@ internal class ShapeBorders
 		edge.CopyFrom(source);
 		return edge;
 	}
+#endif
 
 	// the diagonal mode as the cell's XF keeps it: 1 down, 2 up, 3 both
 	internal int ypp()
@@ -142,6 +150,7 @@ internal class ShapeBorders
 	}
 
 	// one line style and colour on the four outer edges
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: over the edge setters under #if with SheetShape (out, reached by nothing built)
 	internal void SetBorder(ImageLayer pattern, Color color)
 	{
 		foreach (ShapeBorderEdge edge in new ShapeBorderEdge[] { left, right, top, bottom })
@@ -150,4 +159,5 @@ internal class ShapeBorders
 			edge.Color(color);
 		}
 	}
+#endif
 }

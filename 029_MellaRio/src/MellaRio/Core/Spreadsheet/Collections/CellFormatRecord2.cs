@@ -282,6 +282,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			return false;
 		}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: to/from the cell format SheetShape (out, reached by nothing built)
 		internal void PopulateFrom(SheetShape shape)
 		{
 			Workbook2 drawing = shape.Drawing();
@@ -395,6 +396,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 			return result;
 		}
+#endif
 	}
 
 	#pragma warning restore
