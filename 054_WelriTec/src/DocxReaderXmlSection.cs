@@ -8,7 +8,7 @@ internal partial class DocxReader : IDisposable
 	private void ReadNoteProperties(XmlReader xmlReader, bool isFootnote, bool inSectionProperties)
 	{
 		XmlReader reader = xmlReader;
-		string attrValue = reader.GetAttribute("w:val", attributeNames["w:val"]);
+		string attrValue = reader.GetAttribute("val", attributeNames["val"]);
 		if (string.IsNullOrEmpty(attrValue))
 			return;
 

@@ -108,7 +108,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     private void BuildArchive()
     {
-        DocumentContext2 storageContext = new DocumentContext2(Guid.Empty);
+        CompoundStorage storageContext = new CompoundStorage(Guid.Empty);
         IEnumerator<KeyValuePair<string, DocOleObject>> enumerator = context.Document.DocOleObjects.GetEnumerator();
         try
         {
@@ -119,25 +119,25 @@ internal class EmbeddedObjectExporter : IPicturePartContext
                 DocOleObject value = current.Value;
                 Guid classId = OleHelper.GetClassId(value.ObjectType);
                 CompoundStorage storage = OleHelper.CreateStorage(classId, value.ObjectType, value, value.DisplayAsIcon);
-                storageContext.Streams.Add(key, PackStorage(storage));
+                storageContext.Root().Add(key, PackStorage(storage));
             }
         }
         finally
         {
             enumerator.Dispose();
         }
-        if (storageContext.Streams.Count > 0)
+        if (storageContext.Root().Count > 0)
         {
             archive = new MemoryStream();
-            storageContext.Save(archive);
+            storageContext.WriteStream(archive);
         }
     }
 
     private static MemoryStream PackStorage(CompoundStorage storage)
     {
-        DocumentContext2 storageContext = new DocumentContext2(storage);
+        CompoundStorage storageContext = new CompoundStorage(storage.Root());
         MemoryStream memoryStream = new MemoryStream();
-        storageContext.Save(memoryStream);
+        storageContext.WriteStream(memoryStream);
         memoryStream.Position = 0L;
         MemoryStream memoryStream2 = new MemoryStream();
         uint length = (uint)memoryStream.Length;

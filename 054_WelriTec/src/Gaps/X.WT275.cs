@@ -5,6 +5,11 @@
 // owner: a shape (ShapeObject.Fill, ShapeRenderer.5) or a picture, whose own drawing properties (DocPicture.ShapePr) the docx
 // readers set and the writers read by key as a shape's (DocxXmlReader.2, DocxPackageWriter.35.2). IShapeAttributeStore is
 // that pair of accessors, under the names ShapeFill2 calls.
+// Document.GetChildElements for the WordML writer's picture context (EmbeddedObjectExporter, the shape names by name CRC; twin
+// ShapeExporter.2, and the out renderings that ask a section, a body or a paragraph the same way): the objects of one type
+// under the document, its direct children only or the whole tree, in document order.
+using System.Collections.Generic;
+using WelriTec.Documents;
 using WelriTec.Fields;
 
 internal interface IShapeAttributeStore
@@ -65,6 +70,41 @@ namespace WelriTec.Fields
 		void IShapeAttributeStore.__n5feceb66ffc86f38d952786c(int key, object value)
 		{
 			SetShapeAttr(key, value);
+		}
+	}
+}
+
+namespace WelriTec
+{
+	public partial class Document
+	{
+		/// <summary>
+		/// The objects of <paramref name="type" /> among the document's children, or in its whole tree when <paramref name="deep" />.
+		/// </summary>
+		internal List<DocumentObject> GetChildElements(DocumentObjectType type, bool deep)
+		{
+			List<DocumentObject> found = new List<DocumentObject>();
+			CollectChildElements(this, type, deep, found);
+			return found;
+		}
+
+		private static void CollectChildElements(DocumentObject node, DocumentObjectType type, bool deep, List<DocumentObject> found)
+		{
+			if (node.ChildObjects == null)
+			{
+				return;
+			}
+			foreach (DocumentObject child in node.ChildObjects)
+			{
+				if (child.DocumentObjectType == type)
+				{
+					found.Add(child);
+				}
+				if (deep)
+				{
+					CollectChildElements(child, type, deep, found);
+				}
+			}
 		}
 	}
 }
