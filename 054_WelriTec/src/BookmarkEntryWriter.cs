@@ -1,5 +1,5 @@
 internal class BookmarkEntryWriter {
-    private ContentWriter writer;
+    private Utf8RtfWriter writer;
     private int changeCount;
     private string value119;
     private string value120;
@@ -11,7 +11,7 @@ internal class BookmarkEntryWriter {
     private string value126;
     private string value127;
     private string value828;
-    internal BookmarkEntryWriter(ContentWriter contentWriter) {
+    internal BookmarkEntryWriter(Utf8RtfWriter contentWriter) {
         writer = contentWriter;
     }
     internal void SetAttribute(int id, object value) {
@@ -64,12 +64,12 @@ internal class BookmarkEntryWriter {
         if (changeCount <= 0) {
             return;
         }
-        writer.WriteStartElement(WelriTec.BookmarkStart.b("", 7));
-        writer.WriteStringValue(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7));
-        writer.WriteStringValue(WelriTec.BookmarkStart.b("", 7), value120);
-        writer.WriteStringValue(WelriTec.BookmarkStart.b("", 7), value124);
-        writer.WriteStringValue(WelriTec.BookmarkStart.b("", 7), value125);
-        writer.WriteStringValue(WelriTec.BookmarkStart.b("", 7), value828);
-        writer.WriteEndElement();
+        writer.WriteText(WelriTec.BookmarkStart.b("", 7));
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7));
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 7), value120);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 7), value124);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 7), value125);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 7), value828);
+        writer.EndLine();
     }
 }

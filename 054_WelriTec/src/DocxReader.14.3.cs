@@ -156,7 +156,7 @@ internal partial class DocxReader : IDisposable
         string text = ReadElementText(reader);
         if (text.Length > 0)
         {
-            text = text.Replace("", "").Replace("", "");
+            text = text.Replace(WelriTec.BookmarkStart.b("\uc4fb\u3a34", 18), "").Replace(WelriTec.BookmarkStart.b("\ue279\u83d9", 18), "");
         }
         if (text.Contains(""))
         {

@@ -212,20 +212,20 @@ internal partial class DocxReader
 
     private void ApplyPictureSize(DocPicture picture, string sizeString)
     {
-        sizeString = sizeString.Replace("", string.Empty);
+        sizeString = sizeString.Replace(Spire.CompoundFile.Doc.ClipboardData.b("済瑳湡⁨", 19), string.Empty);
         string[] strArray = sizeString.Split(';');
         int length = strArray.Length;
         for (int index = 0; index < length; ++index)
         {
             string size = strArray[index];
-            if (size.StartsWith(""))
+            if (size.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("樰楤⁨", 19)))
             {
-                size = size.Replace("", string.Empty);
+                size = size.Replace(Spire.CompoundFile.Doc.ClipboardData.b("樰楤⁨", 19), string.Empty);
                 picture.Width = this.ParseStyleLength(size);
             }
-            else if (size.StartsWith(""))
+            else if (size.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("汨楤⁨", 19)))
             {
-                size = size.Replace("", string.Empty);
+                size = size.Replace(Spire.CompoundFile.Doc.ClipboardData.b("汨楤⁨", 19), string.Empty);
                 picture.Height = this.ParseStyleLength(size);
             }
         }
@@ -233,12 +233,12 @@ internal partial class DocxReader
 
     private float ParseStyleLength(string val)
     {
-        if (val.EndsWith(""))
+        if (val.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("ⱺ", 4)))
         {
-            int inches = int.Parse(val.Replace("", string.Empty));
+            int inches = int.Parse(val.Replace(Spire.CompoundFile.Doc.ClipboardData.b("㙺", 4), string.Empty));
             return (float) UnitConverter.GetInstance().ConvertUnits((double) inches, PrintUnits.Inch, PrintUnits.Point);
         }
-        val = val.Replace("", string.Empty);
+        val = val.Replace(Spire.CompoundFile.Doc.ClipboardData.b("㙺", 4), string.Empty);
         return this.ParseLength2(val);
     }
 

@@ -2,7 +2,7 @@ using WelriTec;
 
 class ShapeCallout
 {
-	private AttributeSink sink;
+	private Utf8RtfWriter sink;
 
 	private string value01;
 
@@ -30,7 +30,7 @@ class ShapeCallout
 
 	private int setCount;
 
-	internal ShapeCallout(AttributeSink A_0)
+	internal ShapeCallout(Utf8RtfWriter A_0)
 	{
 		sink = A_0;
 	}
@@ -85,18 +85,18 @@ class ShapeCallout
 		{
 			int aBMKStart = 1;
 			sink.WriteText(BookmarkStart.b("", aBMKStart));
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value01);
-			sink.WriteBoolAttribute(BookmarkStart.b("", aBMKStart), flag02);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value03);
-			sink.WriteBoolAttribute(BookmarkStart.b("", aBMKStart), flag04);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value05);
-			sink.WriteBoolAttribute(BookmarkStart.b("", aBMKStart), flag06);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value07);
-			sink.WriteBoolAttribute(BookmarkStart.b("", aBMKStart), flag08);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value09);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value10);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value11);
-			sink.WriteRaw(BookmarkStart.b("", aBMKStart), value12);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value01);
+			sink.WriteBoolValue(BookmarkStart.b("", aBMKStart), flag02);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value03);
+			sink.WriteBoolValue(BookmarkStart.b("", aBMKStart), flag04);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value05);
+			sink.WriteBoolValue(BookmarkStart.b("", aBMKStart), flag06);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value07);
+			sink.WriteBoolValue(BookmarkStart.b("", aBMKStart), flag08);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value09);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value10);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value11);
+			sink.WriteNonEmptyText(BookmarkStart.b("", aBMKStart), value12);
 			sink.EndLine();
 		}
 	}

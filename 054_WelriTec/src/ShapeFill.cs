@@ -1,5 +1,5 @@
 internal class ShapeFill {
-    private AttributeSink sink;
+    private Utf8RtfWriter sink;
     private int changedCount;
 
     private string option640;
@@ -47,7 +47,7 @@ internal class ShapeFill {
     private string option766;
     private string option767;
 
-    internal ShapeFill(AttributeSink sink) {
+    internal ShapeFill(Utf8RtfWriter sink) {
         this.sink = sink;
     }
 
@@ -267,38 +267,38 @@ internal class ShapeFill {
 
         sink.WriteText(WelriTec.BookmarkStart.b("", key));
         
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option640);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option641);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option642);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option643);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option644);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option645);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option646);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option647);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option700);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option701);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option703);
-        sink.WriteFormattedPair(WelriTec.BookmarkStart.b("", key), option705, option704);
-        sink.WriteFormattedTriple(WelriTec.BookmarkStart.b("", key), option706, option707, option708);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option709);
-        sink.WriteFormattedTriple(WelriTec.BookmarkStart.b("", key), option710, option711, option712);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option713);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option714);
-        sink.WriteFormattedTriple(WelriTec.BookmarkStart.b("", key), option715, option716, option717);
-        sink.WriteFormattedPair(WelriTec.BookmarkStart.b("", key), option718, option719);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option720);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option721);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option722);
-        sink.WriteFormattedTriple(WelriTec.BookmarkStart.b("", key), option723, option724, option725);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option726);
-        sink.WriteFormattedTriple(WelriTec.BookmarkStart.b("", key), option727, option728, option729);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option730);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option763);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option764);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option765);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option766);
-        sink.WriteRaw(WelriTec.BookmarkStart.b("", key), option767);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option640);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option641);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option642);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option643);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option644);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option645);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option646);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option647);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option700);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option701);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option703);
+        sink.WriteCommaPair(WelriTec.BookmarkStart.b("", key), option705, option704);
+        sink.WriteCommaTriple(WelriTec.BookmarkStart.b("", key), option706, option707, option708);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option709);
+        sink.WriteCommaTriple(WelriTec.BookmarkStart.b("", key), option710, option711, option712);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option713);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option714);
+        sink.WriteCommaTriple(WelriTec.BookmarkStart.b("", key), option715, option716, option717);
+        sink.WriteCommaPair(WelriTec.BookmarkStart.b("", key), option718, option719);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option720);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option721);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option722);
+        sink.WriteCommaTriple(WelriTec.BookmarkStart.b("", key), option723, option724, option725);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option726);
+        sink.WriteCommaTriple(WelriTec.BookmarkStart.b("", key), option727, option728, option729);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option730);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option763);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option764);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option765);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option766);
+        sink.WriteNonEmptyText(WelriTec.BookmarkStart.b("", key), option767);
         sink.EndLine();
     }
 }

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class ShapeProperties
 {
-	PropertyWriter writer;
+	Utf8RtfWriter writer;
 	int propertyCount = 0;
 	object textPathOn;
 	string fitPath;
@@ -32,7 +32,7 @@ internal class ShapeProperties
 	/// Конструктор, создатель объекта
 	/// </summary>
 	/// <param name="writer"></param>
-	internal ShapeProperties(PropertyWriter writer)
+	internal ShapeProperties(Utf8RtfWriter writer)
 	{
 		this.writer = writer;
 	}
@@ -135,8 +135,8 @@ internal class ShapeProperties
 			return;
 
 		//Сохраняем свойства
-		writer.WriteStartElement(Spire.CompoundFile.Doc.ClipboardData.b("", 7));
-		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textPathOn, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+		writer.WriteText(Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+		writer.WriteValueIfChanged(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textPathOn, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 
 		tmpExtraction = new PropertyList();
 		if (StringHelper.HasValue(this.fontFamily))
@@ -158,13 +158,13 @@ internal class ShapeProperties
 		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.shadow);
 		tmpExtraction.SetParsed(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textDecoration);
 
-		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), PropertyFormatter.FormatStyleProperty(tmpExtraction));
-		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitPath, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+		writer.WriteNonEmptyText(Spire.CompoundFile.Doc.ClipboardData.b("", 7), PropertyFormatter.FormatStyleProperty(tmpExtraction));
+		writer.WriteValueIfChanged(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitPath, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
 
-		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitShape);
-		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.trim);
-		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.xScale);
-		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.text);
-		writer.WriteEndElement();
+		writer.WriteObject(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitShape);
+		writer.WriteObject(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.trim);
+		writer.WriteObject(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.xScale);
+		writer.WriteObject(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.text);
+		writer.EndLine();
 	}
 }

@@ -3,39 +3,41 @@ using System.Collections;
 using System.Drawing;
 using System.Text;
 using WelriTec;
+using WelriTec.Core.DataStreamParser.Escher;
+using WelriTec.Fields.Shape;
 
 internal class ShapeSerializer {
     private ShapeSerializer() {
     }
-    internal static void WriteShapeWithDefaults(WelriTec.Fields.Shape.ShapeBase shape, ContentWriter writer, ShapeContext2 context) {
+    internal static void WriteShapeWithDefaults(WelriTec.Fields.Shape.ShapeBase shape, Utf8RtfWriter writer, IPicturePartContext context) {
         WriteShapeContent(shape, false, writer, context);
     }
-    internal static void WriteShapeContent(WelriTec.Fields.Shape.ShapeBase shape, bool isChild, ContentWriter writer, ShapeContext2 context) {
+    internal static void WriteShapeContent(WelriTec.Fields.Shape.ShapeBase shape, bool isChild, Utf8RtfWriter writer, IPicturePartContext context) {
         int stringKey = 17;
         string elementName = BookmarkStart.b("", stringKey);
         string shapeTypeId = null;
         bool customType = false;
         switch (shape.ShapeType) {
-            case WelriTec.Documents.ShapeType.OleObject:
+            case WelriTec.Fields.Shape.ShapeType.OleObject:
             shapeTypeId = string.Format(BookmarkStart.b("", stringKey), 75);
             customType = true;
             break;
-            case WelriTec.Documents.ShapeType.Group:
+            case WelriTec.Fields.Shape.ShapeType.Group:
             elementName = BookmarkStart.b("", stringKey);
             break;
-            case WelriTec.Documents.ShapeType.NonPrimitive:
+            case WelriTec.Fields.Shape.ShapeType.NonPrimitive:
             elementName = BookmarkStart.b("", stringKey);
             break;
-            case WelriTec.Documents.ShapeType.Rectangle:
+            case WelriTec.Fields.Shape.ShapeType.Rectangle:
             elementName = BookmarkStart.b("", stringKey);
             break;
-            case WelriTec.Documents.ShapeType.RoundRectangle:
+            case WelriTec.Fields.Shape.ShapeType.RoundRectangle:
             elementName = BookmarkStart.b("", stringKey);
             break;
-            case WelriTec.Documents.ShapeType.Ellipse:
+            case WelriTec.Fields.Shape.ShapeType.Ellipse:
             elementName = BookmarkStart.b("", stringKey);
             break;
-            case WelriTec.Documents.ShapeType.Line:
+            case WelriTec.Fields.Shape.ShapeType.Line:
             elementName = BookmarkStart.b("", stringKey);
             break;
             default:
@@ -50,26 +52,26 @@ internal class ShapeSerializer {
         ShapeWriter2 shapeWriter = new ShapeWriter2(shape, writer, context);
         ShapeTransform transform = new ShapeTransform(shape, writer, context);
         ShapeEffects effects = new ShapeEffects(writer);
-        ShadowFormat shadow = new ShadowFormat(writer);
+        ShapeFill shadow = new ShapeFill(writer);
         ShapeTextFormat textFormat = new ShapeTextFormat(shape, writer);
-        PropertyRecord record = new PropertyRecord(writer);
+        ShapeProperties record = new ShapeProperties(writer);
         BookmarkEntryWriter bookmarkWriter = new BookmarkEntryWriter(writer);
         InkFormat ink = new InkFormat(context, writer);
-        GeometryFormat geometry = new GeometryFormat(writer);
-        TextFrameFormat textFrame = new TextFrameFormat(writer);
+        CalloutWriter geometry = new CalloutWriter(writer.Writer);
+        ShapeCallout textFrame = new ShapeCallout(writer);
         string adjustValue = null;
         string secondAdjustValue = null;
         Hashtable properties = new Hashtable();
         ShapeAttributes attributes = shape.ShapePr;
         for (int i = 0; i < attributes.Count; i++) {
-            int key = attributes.jcq(i);
-            object value = attributes.jcr(i);
+            int key = attributes.GetKeyAt(i);
+            object value = attributes.GetValueAt(i);
             switch (key & -64) {
                 case 64:
                 bookmarkWriter.SetAttribute(key, value);
                 continue;
                 case 192:
-                record.ApplyProperty(key, value);
+                record.SetAttribute(key, value);
                 continue;
                 case 256:
                 transform.htg(key, value);
@@ -92,10 +94,10 @@ internal class ShapeSerializer {
                 continue;
                 case 640:
                 case 704:
-                shadow.fey(key, value);
+                shadow.ApplyOption(key, value);
                 continue;
                 case 832:
-                geometry.ugk(key, value);
+                geometry.ApplyProperty(key, value);
                 continue;
                 case 1280:
                 ink.adcf(key, value);
@@ -103,10 +105,10 @@ internal class ShapeSerializer {
             }
             switch (key) {
                 case 133:
-                properties[key] = EnumFormatter.aeuu((FlagValue)value);
+                properties[key] = ShapeEnumConverter.TextBoxWrapModeToName((TextBoxWrapMode)value);
                 break;
                 case 135:
-                properties[key] = EnumFormatter.aeuu((ConnectorSetting)value);
+                properties[key] = ShapeEnumConverter.TextBoxAnchorToName((TextBoxAnchor)value);
                 break;
                 case 190:
                 if ((bool)value) {
@@ -114,12 +116,12 @@ internal class ShapeSerializer {
                 }
                 break;
                 case 771:
-                properties[key] = EnumFormatter.aeuu((AnchorKind)value);
+                properties[key] = ShapeEnumConverter.ConnectorTypeToName((ConnectorType)value);
                 break;
                 case 772:
                 case 773:
                 case 774:
-                properties[key] = EnumFormatter.aeuu((FieldCode)value);
+                properties[key] = ShapeEnumConverter.BWModeToName((BWMode)value);
                 break;
                 case 777:
                 adjustValue = ValueConverter2.FormatIntegerDefault((int)value);
@@ -134,31 +136,31 @@ internal class ShapeSerializer {
                 case 901:
                 case 902:
                 case 903:
-                properties[key] = UnitConverter2.abnm((int)value);
+                properties[key] = UnitConverter.EmuToPoints((int)value);
                 break;
                 case 911:
                 if ((WelriTec.HorizontalPosition)value != WelriTec.HorizontalPosition.None) {
-                    properties[key] = ColorFormatter.jpl((WelriTec.HorizontalPosition)value);
+                    properties[key] = EnumStringMaps.NameFromHorizontalPosition((WelriTec.HorizontalPosition)value);
                 }
                 break;
                 case 912:
                 if ((WelriTec.Documents.HorizontalOrigin)value != WelriTec.Documents.HorizontalOrigin.Column) {
-                    properties[key] = ColorFormatter.jpl((WelriTec.Documents.HorizontalOrigin)value);
+                    properties[key] = EnumStringMaps.NameFromHorizontalOrigin((WelriTec.Documents.HorizontalOrigin)value);
                 }
                 break;
                 case 913:
                 if ((WelriTec.VerticalPosition)value != WelriTec.VerticalPosition.None) {
-                    properties[key] = ColorFormatter.jpl((WelriTec.VerticalPosition)value);
+                    properties[key] = EnumStringMaps.NameFromVerticalPosition((WelriTec.VerticalPosition)value);
                 }
                 break;
                 case 914:
                 if ((WelriTec.Documents.VerticalOrigin)value != WelriTec.Documents.VerticalOrigin.Paragraph) {
-                    properties[key] = ColorFormatter.jpl((WelriTec.Documents.VerticalOrigin)value);
+                    properties[key] = EnumStringMaps.NameFromVerticalOrigin((WelriTec.Documents.VerticalOrigin)value);
                 }
                 break;
                 case 916:
                 if ((WelriTec.ShapeHorizontalAlignment)value != WelriTec.ShapeHorizontalAlignment.Left) {
-                    properties[key] = EnumFormatter.aeuu((WelriTec.ShapeHorizontalAlignment)value);
+                    properties[key] = ShapeEnumConverter.ShapeHorizontalAlignmentToName((WelriTec.ShapeHorizontalAlignment)value);
                 }
                 break;
                 case 1921:
@@ -173,7 +175,7 @@ internal class ShapeSerializer {
                 case 1981:
                 case 1982:
                 case 1983:
-                textFrame.wpx(key, value);
+                textFrame.SetValue(key, value);
                 break;
                 case 1984:
                 case 1985:
@@ -182,13 +184,13 @@ internal class ShapeSerializer {
                 properties[key] = ValueConverter2.FormatIntegerInvariant((int)(float)value);
                 break;
                 case 1988:
-                properties[key] = ColorFormatter.jpl((CharacterSpacing2)value);
+                properties[key] = EmptyMarker.RelativeWidthName((RelativeWidth)value);
                 break;
                 case 1989:
-                properties[key] = ColorFormatter.jpl((ThemeColor)value);
+                properties[key] = EmptyMarker.RelativeHeightName((RelativeHeight)value);
                 break;
                 case 4096:
-                properties[key] = EnumFormatter.aeuu((FlipMode2)value);
+                properties[key] = ShapeEnumConverter.FlipOrientationToName((FlipOrientation)value);
                 break;
                 case 4102:
                 case 4103:
@@ -212,54 +214,54 @@ internal class ShapeSerializer {
                 break;
             }
         }
-        if (!context.__n4b227777d4dd1fc61c6f884f() && properties[952] != null && (bool)properties[952]) {
+        if (!context.IsActive && properties[952] != null && (bool)properties[952]) {
             string text;
             if (properties[922] != null) {
                 text = properties[922] as string;
             } else {
-                text = EnumFormatter.aeuu(properties[920]);
+                text = ShapeEnumConverter.AnyToScriptLanguageName(properties[920]);
             }
-            writer.jha(BookmarkStart.b("", stringKey));
-            writer.jhh(BookmarkStart.b("", stringKey), text);
-            writer.jhh(BookmarkStart.b("", stringKey), properties[919] as string);
-            writer.jhh(BookmarkStart.b("", stringKey), properties[910] as string);
+            writer.WriteText(BookmarkStart.b("", stringKey));
+            writer.WriteEntry(BookmarkStart.b("", stringKey), text);
+            writer.WriteEntry(BookmarkStart.b("", stringKey), properties[919] as string);
+            writer.WriteEntry(BookmarkStart.b("", stringKey), properties[910] as string);
             return;
         }
-        if (!context.__n4b227777d4dd1fc61c6f884f() && customType && !context.__n5feceb66ffc86f38d952786c().Contains(shapeTypeId)) {
-            context.__n5feceb66ffc86f38d952786c().Add(shapeTypeId);
-            string definition = ShapeTypeInfo.nmy(shape.ShapeType);
+        if (!context.IsActive && customType && !context.Parts.Contains(shapeTypeId)) {
+            context.Parts.Add(shapeTypeId);
+            string definition = ShapeLookup.GetShapeName(shape.ShapeType);
             if (StringHelper.nns(definition)) {
-                writer.jhf(BookmarkStart.b("", stringKey));
-                writer.jhf(definition);
-                writer.jhf(BookmarkStart.b("", stringKey));
+                writer.WriteRaw(BookmarkStart.b("", stringKey));
+                writer.WriteRaw(definition);
+                writer.WriteRaw(BookmarkStart.b("", stringKey));
             }
         }
         if (transform.hti() != null) {
-            transform.hth(context.__n5feceb66ffc86f38d952786c(transform.hti()));
+            transform.hth(context.AddImage(transform.hti()));
             if (StringHelper.nns(transform.htj()) && transform.htj() != transform.htg()) {
-                transform.htg(context.__n5feceb66ffc86f38d952786c(transform.htj()));
+                transform.htg(context.ResolveName(transform.htj()));
             }
         } else if (StringHelper.nns(transform.htj())) {
-            transform.hth(context.__n5feceb66ffc86f38d952786c(transform.htj()));
+            transform.hth(context.ResolveName(transform.htj()));
         }
         if (fill.abkl() != null) {
-            fill.abki(context.__n5feceb66ffc86f38d952786c(fill.abkl()));
+            fill.abki(context.AddImage(fill.abkl()));
         }
         if (shapeWriter.ImageBytes != null) {
-            shapeWriter.ShapeName = context.__n5feceb66ffc86f38d952786c(shapeWriter.ImageBytes);
+            shapeWriter.ShapeName = context.AddImage(shapeWriter.ImageBytes);
         }
-        writer.jha(elementName);
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape) {
+        writer.WriteText(elementName);
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.CustomShape) {
             string name = (string)properties[896];
             if (!StringHelper.nns(name)) {
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+                writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
             } else if (!(shape is WelriTec.Fields.DocOleObject)) {
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), name);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+                writer.WriteObject(BookmarkStart.b("", stringKey), name);
+                writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
             } else {
                 string shapeName = PropertyFormatter.NameShape(shape);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteObject(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteObject(BookmarkStart.b("", stringKey), shapeName);
             }
             if (shapeWriter.Description == null) {
                 shapeWriter.Description = BookmarkStart.b("", stringKey);
@@ -271,27 +273,27 @@ internal class ShapeSerializer {
                 properties[4128] = shape.CoordSizeHeight;
             }
         } else if (!StringHelper.nns((string)properties[896])) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeTypeId);
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), ink.adcf());
+            writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+            writer.WriteObject(BookmarkStart.b("", stringKey), shapeTypeId);
+            writer.WriteObject(BookmarkStart.b("", stringKey), ink.adcf());
         } else {
             if (!(shape is WelriTec.Fields.DocOleObject)) {
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[896]);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+                writer.WriteObject(BookmarkStart.b("", stringKey), properties[896]);
+                writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
             } else {
                 string shapeName = PropertyFormatter.NameShape(shape);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteObject(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteObject(BookmarkStart.b("", stringKey), shapeName);
             }
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeTypeId);
+            writer.WriteObject(BookmarkStart.b("", stringKey), shapeTypeId);
         }
         if (shape.IsInline && shape.IsImage) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[897]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[897]);
         } else {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[898]);
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[4120]);
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[909]);
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[897]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[898]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[4120]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[909]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[897]);
         }
         if (!isChild) {
             PropertyList style = new PropertyList();
@@ -302,7 +304,7 @@ internal class ShapeSerializer {
             if (shape.IsTopLevel) {
                 prefix = BookmarkStart.b("", stringKey);
             }
-            if (shape.ShapeType != WelriTec.Documents.ShapeType.Line) {
+            if (shape.ShapeType != WelriTec.Fields.Shape.ShapeType.Line) {
                 if (!shape.IsInline) {
                     if (shape.IsTopLevel || shape.Left != 0d) {
                         style.SetParsed(string.Concat(prefix, BookmarkStart.b("", stringKey)), PropertyFormatter.FormatDoubleValue(shape.Left, shape.IsTopLevel));
@@ -311,8 +313,8 @@ internal class ShapeSerializer {
                         style.SetParsed(string.Concat(prefix, BookmarkStart.b("", stringKey)), PropertyFormatter.FormatDoubleValue(shape.Top, shape.IsTopLevel));
                     }
                 }
-                if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.OleObject) {
-                    WelriTec.Fields.DocPicture picture = (shape as WelriTec.Fields.ShapeObject).ImageData;
+                if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject) {
+                    WelriTec.Fields.DocPicture picture = (shape as ShapeObject).ImageData;
                     float widthScale = picture.WidthScale / 100f;
                     float heightScale = picture.HeightScale / 100f;
                     style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoubleValue(shape.Width * widthScale, shape.IsTopLevel));
@@ -350,7 +352,7 @@ internal class ShapeSerializer {
             style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[912]);
             style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[913]);
             style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[914]);
-            if (context.__n4b227777d4dd1fc61c6f884f()) {
+            if (context.IsActive) {
                 style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1986]);
                 style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1987]);
                 style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1984]);
@@ -360,59 +362,59 @@ internal class ShapeSerializer {
             }
             style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[133]);
             style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[135]);
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(style));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(style));
         }
         if (properties[780] != null) {
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), Encoding.UTF8.GetString((byte[])properties[780]));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), Encoding.UTF8.GetString((byte[])properties[780]));
         }
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4147]);
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4148]);
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4149]);
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[772]);
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[773]);
-        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[774]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[4147]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[4148]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[4149]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[772]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[773]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[774]);
         if (!isChild) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[826]);
+            writer.WriteObject(BookmarkStart.b("", stringKey), properties[826]);
         }
         if (shape.IsInline && shape.IsOle) {
-            writer.jhf(BookmarkStart.b("", stringKey), "");
+            writer.WriteAttribute(BookmarkStart.b("", stringKey), "");
         }
         if (shape.IsInline) {
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4106]));
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4107]));
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4108]));
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4109]));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4106]));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4107]));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4108]));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4109]));
         }
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.RoundRectangle) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFixed16Value(GetArcSize(shape)));
-        } else if (shape.ShapeType == WelriTec.Documents.ShapeType.Line) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left, shape.Top, shape.IsTopLevel));
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left + shape.Width, shape.Top + shape.Height, shape.IsTopLevel));
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.RoundRectangle) {
+            writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFixed16Value(GetArcSize(shape)));
+        } else if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line) {
+            writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left, shape.Top, shape.IsTopLevel));
+            writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left + shape.Width, shape.Top + shape.Height, shape.IsTopLevel));
         }
         WritePointAttribute(writer, properties, 4125, 4126, BookmarkStart.b("", stringKey));
         WritePointAttribute(writer, properties, 4127, 4128, BookmarkStart.b("", stringKey));
-        writer.WriteIfDifferent(BookmarkStart.b("", stringKey), properties[944], true);
-        writer.WriteIfDifferent(BookmarkStart.b("", stringKey), properties[950], true);
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape) {
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        writer.WriteValueIfChanged(BookmarkStart.b("", stringKey), properties[944], true);
+        writer.WriteValueIfChanged(BookmarkStart.b("", stringKey), properties[950], true);
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.CustomShape) {
+            writer.WriteObject(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
         if (adjustValue != null) {
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), adjustValue);
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), adjustValue);
         }
         if (secondAdjustValue != null) {
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), secondAdjustValue);
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), secondAdjustValue);
         }
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[771]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[771]);
         textFormat.fcx();
         textFormat.fcy();
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[827]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[956]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[915]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[916]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[946]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[947]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[948]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[945]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[827]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[956]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[915]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[916]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[946]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[947]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[948]);
+        writer.WriteObject(BookmarkStart.b("", stringKey), properties[945]);
         WriteCoordinatePairs(writer, (CoordinatePair[])properties[899]);
         fill.abkj();
         if (!isChild) {
@@ -422,7 +424,7 @@ internal class ShapeSerializer {
         shapeWriter.WriteAllProperties();
         transform.hth();
         effects.wqt();
-        shadow.fey();
+        shadow.Flush();
         if (elementName == BookmarkStart.b("", stringKey)) {
             textFormat.fda();
             textFormat.fdb();
@@ -433,39 +435,39 @@ internal class ShapeSerializer {
             bookmarkWriter.Commit();
         }
         if (shape.InkData != null) {
-            writer.jha(BookmarkStart.b("", stringKey));
-            writer.WriteBytesValue(BookmarkStart.b("", stringKey), shape.InkData);
-            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shape.InkAnnotation);
-            writer.jhb();
+            writer.WriteText(BookmarkStart.b("", stringKey));
+            writer.WriteBytesElement(BookmarkStart.b("", stringKey), shape.InkData);
+            writer.WriteObject(BookmarkStart.b("", stringKey), shape.InkAnnotation);
+            writer.EndLine();
         }
-        textFrame.wpx();
+        textFrame.Flush();
         ink.adcg();
-        geometry.ugk();
+        geometry.Commit();
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4106], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4107], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4108], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4109], writer);
-        bool isLinkedTextBox = context.__n6b86b273ff34fce19d6b804e().aaap.__n5feceb66ffc86f38d952786c(shape.Id);
+        bool isLinkedTextBox = context.Source.aaap.__n5feceb66ffc86f38d952786c(shape.Id);
         if (shape.IsGroup) {
             return;
         }
-        if (!shape.HasChildElements && !isLinkedTextBox && shape.ShapeType != WelriTec.Documents.ShapeType.TextBox) {
+        if (!shape.HasChildElements && !isLinkedTextBox && shape.ShapeType != WelriTec.Fields.Shape.ShapeType.TextBox) {
             return;
         }
-        writer.jha(BookmarkStart.b("", stringKey));
+        writer.WriteText(BookmarkStart.b("", stringKey));
         PropertyList textBoxStyle = new PropertyList();
         if (properties.Contains(136)) {
             WelriTec.Fields.Shape.LayoutFlow flow = (WelriTec.Fields.Shape.LayoutFlow)properties[136];
             if (flow != WelriTec.Fields.Shape.LayoutFlow.BottomToTop) {
-                textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), EnumFormatter.aevr(flow));
+                textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), ShapeEnumConverter.LayoutFlowToName(flow));
             } else {
                 textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
                 textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
             }
         }
         int nextShapeId = shape.TextboxNextShapeId;
-        if (nextShapeId != 0 && context.__n6b86b273ff34fce19d6b804e().aaao.ContainsKey(nextShapeId)) {
-            WelriTec.Fields.ShapeObject nextShape = (WelriTec.Fields.ShapeObject)context.__n6b86b273ff34fce19d6b804e().aaao[nextShapeId];
+        if (nextShapeId != 0 && context.Source.aaao.ContainsKey(nextShapeId)) {
+            ShapeObject nextShape = (ShapeObject)context.Source.aaao[nextShapeId];
             string link;
             if (StringHelper.nns(nextShape.Name)) {
                 link = string.Format(BookmarkStart.b("", stringKey), nextShape.Name);
@@ -475,76 +477,76 @@ internal class ShapeSerializer {
             textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), link);
         }
         textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), (string)properties[190]);
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(textBoxStyle));
-        writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatHashtableIds(properties));
-        writer.jha(BookmarkStart.b("", stringKey));
+        writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(textBoxStyle));
+        writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.FormatHashtableIds(properties));
+        writer.WriteText(BookmarkStart.b("", stringKey));
         if (!shape.HasChildElements && isLinkedTextBox) {
-            writer.jhc(BookmarkStart.b("", stringKey));
-            writer.jhc(BookmarkStart.b("", stringKey));
+            writer.Newline(BookmarkStart.b("", stringKey));
+            writer.Newline(BookmarkStart.b("", stringKey));
         }
     }
-    private static void WriteCoordinatePairs(ContentWriter writer, CoordinatePair[] pairs) {
+    private static void WriteCoordinatePairs(Utf8RtfWriter writer, CoordinatePair[] pairs) {
         int stringKey = 4;
         if (pairs != null && pairs.Length > 0) {
-            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatCoordinatePairs(pairs, ' ', ' '));
+            writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatCoordinatePairs(pairs, ' ', ' '));
         }
     }
-    private static void WritePointAttribute(ContentWriter writer, Hashtable properties, int xKey, int yKey, string name) {
+    private static void WritePointAttribute(Utf8RtfWriter writer, Hashtable properties, int xKey, int yKey, string name) {
         object x = properties[xKey];
         object y = properties[yKey];
         if (x != null && y != null) {
-            writer.WriteTypedValue(name, PropertyFormatter.FormatPoint(new Point((int)x, (int)y)));
+            writer.WriteObject(name, PropertyFormatter.FormatPoint(new Point((int)x, (int)y)));
         }
     }
-    internal static void WriteShapeLayout(WelriTec.Fields.Shape.ShapeBase shape, ContentWriter writer) {
+    internal static void WriteShapeLayout(WelriTec.Fields.Shape.ShapeBase shape, Utf8RtfWriter writer) {
         int stringKey = 19;
         ShapeAttributes attributes = shape.ShapePr;
         string wrapStyle;
         if (attributes.HasKey(4097)) {
-            wrapStyle = EnumFormatter.aeuu((WelriTec.Documents.TextWrappingStyle)attributes[4097]);
+            wrapStyle = ShapeEnumConverter.TextWrappingStyleToName((WelriTec.Documents.TextWrappingStyle)attributes[4097]);
         } else {
             wrapStyle = "";
         }
         if (shape.ShapePr.HasKey(4097)) {
-            string horizontal = ColorFormatter.jpl(shape.HorizontalOrigin);
+            string horizontal = EnumStringMaps.NameFromHorizontalOrigin(shape.HorizontalOrigin);
             if (horizontal == BookmarkStart.b("", stringKey)) {
                 horizontal = "";
             }
-            string vertical = ColorFormatter.jpl(shape.VerticalOrigin);
+            string vertical = EnumStringMaps.NameFromVerticalOrigin(shape.VerticalOrigin);
             if (vertical == BookmarkStart.b("", stringKey)) {
                 vertical = "";
             }
             string wrapType;
             if (attributes.HasKey(4098)) {
-                wrapType = EnumFormatter.aeuu(shape.TextWrappingType);
+                wrapType = ShapeEnumConverter.TextWrappingTypeToName(shape.TextWrappingType);
             } else {
                 wrapType = "";
             }
             if (!shape.IsInline) {
                 if (StringHelper.nns(wrapStyle)) {
-                    writer.jha(BookmarkStart.b("", stringKey));
-                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapStyle);
-                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapType);
-                    writer.jhb();
+                    writer.WriteText(BookmarkStart.b("", stringKey));
+                    writer.WriteObject(BookmarkStart.b("", stringKey), wrapStyle);
+                    writer.WriteObject(BookmarkStart.b("", stringKey), wrapType);
+                    writer.EndLine();
                 } else if (StringHelper.nns(horizontal) || StringHelper.nns(vertical)) {
-                    writer.jha(BookmarkStart.b("", stringKey));
-                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapType);
+                    writer.WriteText(BookmarkStart.b("", stringKey));
+                    writer.WriteObject(BookmarkStart.b("", stringKey), wrapType);
                     if (IsKnownOrigin(horizontal)) {
-                        writer.WriteTypedValue(BookmarkStart.b("", stringKey), horizontal);
+                        writer.WriteObject(BookmarkStart.b("", stringKey), horizontal);
                     }
                     if (IsKnownOrigin(vertical)) {
-                        writer.WriteTypedValue(BookmarkStart.b("", stringKey), vertical);
+                        writer.WriteObject(BookmarkStart.b("", stringKey), vertical);
                     }
-                    writer.jhb();
+                    writer.EndLine();
                 }
             } else if (horizontal == BookmarkStart.b("", stringKey) && vertical == BookmarkStart.b("", stringKey)) {
-                writer.jha(BookmarkStart.b("", stringKey));
-                writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapStyle);
-                writer.jhb();
+                writer.WriteText(BookmarkStart.b("", stringKey));
+                writer.WriteObject(BookmarkStart.b("", stringKey), wrapStyle);
+                writer.EndLine();
             }
         }
         if (shape.AnchorLocked) {
-            writer.jhg(BookmarkStart.b("", stringKey));
+            writer.WriteValue(BookmarkStart.b("", stringKey));
         }
     }
     private static bool IsKnownOrigin(string value) {
@@ -557,25 +559,25 @@ internal class ShapeSerializer {
         }
         return value == BookmarkStart.b("", stringKey);
     }
-    private static void WriteBorderElement(string name, object value, ContentWriter writer) {
+    private static void WriteBorderElement(string name, object value, Utf8RtfWriter writer) {
         int stringKey = 5;
         if (value is WelriTec.Formatting.Border) {
             WelriTec.Formatting.Border border = (WelriTec.Formatting.Border)value;
             if (!border.IsDefault) {
-                writer.jha(name);
-                writer.WriteStringValue(BookmarkStart.b("", stringKey), EnumFormatter.aeuu(border.BorderType));
-                writer.WriteStringValue(BookmarkStart.b("", stringKey), ValueConverter2.FormatDoubleWidthFour((double)(border.LineWidth * 8f)));
-                writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatChangedBool(border.Shadow, false));
-                writer.jhb();
+                writer.WriteText(name);
+                writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), ShapeEnumConverter.BorderStyleToName(border.BorderType));
+                writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), ValueConverter2.FormatDoubleWidthFour((double)(border.LineWidth * 8f)));
+                writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), PropertyFormatter.FormatChangedBool(border.Shadow, false));
+                writer.EndLine();
             }
         }
     }
     private static int GetArcSize(WelriTec.Fields.Shape.ShapeBase shape) {
-        object value = shape.__n5feceb66ffc86f38d952786c(327);
+        object value = shape.ShapePr.GetDirectValue(327);
         if (value != null) {
             int arc = (int)value;
             double ratio = (double)arc / (double)shape.CoordSizeWidth;
-            return UnitConverter2.abmx(ratio);
+            return UnitConverter.DoubleToFixed(ratio);
         }
         return 10923;
     }

@@ -121,7 +121,7 @@ internal class TextBoxFormatConverter
             format.TextWrappingType = shapeProperties.GetWrapType();
             format.IsHeaderTextBox = shapeProperties.GetIsProtected();
             format.TextBoxShapeID = shapeProperties.GetId();
-            format.aav(builder, format.Document);
+            format.ReadShapeProperties(builder, format.Document);
             // Each of the following properties is optional. uint.MaxValue means absent, and an
             // absent property leaves the format's value untouched unless an else branch resets it.
             uint num2 = builder.GetPropertyValue(459);

@@ -9,7 +9,7 @@ using WelriTec.Fields;
 using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 
-internal partial class ShapeObject2 : ShapeBase
+internal partial class ShapeObject2 : ShapeBase, IMeasurable
 {
     public override DocumentObjectType DocumentObjectType
     {
@@ -137,7 +137,7 @@ internal partial class ShapeObject2 : ShapeBase
     {
         int key = 1;
         base.WriteXmlAttributes(writer);
-        writer.WriteValue(BookmarkStart.b("<;", key), ParagraphItemType.ShapeObject);
+        writer.WriteValue(BookmarkStart.b("<;", key), DocumentObjectType.Shape);
         writer.WriteValue(BookmarkStart.b("LHL\u0002", key), formatData.ShapeId);
         writer.WriteValue(BookmarkStart.b("LHl/MS", key), formatData.IsBelowText);
         writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.HorizontalOrigin);
@@ -560,7 +560,7 @@ internal partial class ShapeObject2 : ShapeBase
         textBox.Format.LineColor = Color.Empty;
         textBox.Format.FillEfects.Type = BackgroundType.NoBackground;
         textBox.Format.IsInShape = true;
-        textBox.ShapeInfo = (inGroup ? ((IShapeTarget)group) : ((IShapeTarget)shape));
+        textBox.ShapeInfo = (inGroup ? ((ShapeBase)group) : ((ShapeBase)shape));
         textBox.Format.IsInGroupShape = inGroup;
 
         if (shape.TextBoxProperties != null)

@@ -106,7 +106,7 @@ internal partial class DocxPackageWriter : IDisposable
         style.Append("");
         style.Append(picture.Height.ToString());
         style.Append("");
-        style.Replace("", "");
+        style.Replace(BookmarkStart.b("ᜑ", 12), BookmarkStart.b("ᜒ", 12));
         writer.WriteStartElement("", namespaceMap[""]);
         writer.WriteAttributeString("", namespaceMap[""], id.ToString());
         writer.WriteStartElement("", namespaceMap[""]);

@@ -259,7 +259,7 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
     public SizeF GetSize(FontResolver painter)
     {
         if (Drawing != null)
-            return Drawing.eri();
+            return Drawing.Size;
         return SizeF.Empty;
     }
 

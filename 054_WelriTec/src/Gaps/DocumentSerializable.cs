@@ -5,7 +5,7 @@ namespace WelriTec.Documents.XML
 	/// <summary>
 	/// Base of the document parts that the XDLS reader creates from their tags (styles, document objects).
 	/// </summary>
-	public abstract class DocumentSerializable : OwnerHolder, IDocumentSerializable
+	public abstract partial class DocumentSerializable : OwnerHolder, IDocumentSerializable
 	{
 		protected DocumentSerializable()
 		{

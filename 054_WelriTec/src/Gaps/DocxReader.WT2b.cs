@@ -1410,7 +1410,7 @@ internal partial class DocxReader
 	// from WordXmlReader.9.3.cs
     private string[] SplitColonPair(string A_0)
     {
-        A_0 = A_0.Replace("", string.Empty);
+        A_0 = A_0.Replace(BookmarkStart.b("28498", 13), string.Empty);
         char[] chArray = new char[1];
         chArray[0] = ':';
         char[] separator = chArray;
