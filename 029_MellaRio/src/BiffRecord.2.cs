@@ -114,9 +114,9 @@ internal class BiffRecord
 		payload[7] = color.A;
 	}
 
-	internal void WriteNumericValue(byte[] buffer, int offset, ColorSpec color, int index)
+	internal void WriteNumericValue(byte[] buffer, int offset, ColorValue2 color, int index)
 	{
-		if (color.IsRelative())
+		if (color.IsSystem())
 		{
 			payload[offset] = 1;
 			Array.Copy(BitConverter.GetBytes((ushort)index), 0, payload, offset + 1, 2);
@@ -125,16 +125,16 @@ internal class BiffRecord
 
 		payload[offset] = 4;
 		Workbook3 workbook = new Workbook3();
-		int rgb = color.ToRgb(workbook);
+		int rgb = color.ResolveArgb(workbook);
 		payload[offset + 4] = (byte)((rgb & 0xFF0000) >> 16);
 		payload[offset + 5] = (byte)((rgb & 0xFF00) >> 8);
 		payload[offset + 6] = (byte)(rgb & 0xFF);
 		payload[offset + 7] = 255;
 	}
 
-	internal void WriteCellValue(byte[] buffer, int offset, ColorSpec color, int index, Workbook3 workbook)
+	internal void WriteCellValue(byte[] buffer, int offset, ColorValue2 color, int index, Workbook3 workbook)
 	{
-		if (color.IsRelative())
+		if (color.IsSystem())
 		{
 			buffer[offset] = 1;
 			Array.Copy(BitConverter.GetBytes((ushort)index), 0, buffer, offset + 1, 2);
@@ -147,8 +147,8 @@ internal class BiffRecord
 			buffer[offset] = (byte)(GetTypeCode(color.Mode()) << 1);
 
 		buffer[offset + 1] = (byte)color.Rgb();
-		Array.Copy(BitConverter.GetBytes((short)(color.Level() * 32767d)), 0, buffer, offset + 2, 2);
-		int rgb = color.ToRgb(workbook);
+		Array.Copy(BitConverter.GetBytes((short)(color.Tint() * 32767d)), 0, buffer, offset + 2, 2);
+		int rgb = color.ResolveArgb(workbook);
 		buffer[offset + 4] = (byte)((rgb & 0xFF0000) >> 16);
 		buffer[offset + 5] = (byte)((rgb & 0xFF00) >> 8);
 		buffer[offset + 6] = (byte)(rgb & 0xFF);

@@ -461,7 +461,7 @@ internal class CacheWriter
 			int selectedCount = worksheet.SelectedCount();
 			// The status packet is skipped only in the default case: 64 selected and an error kind
 			// other than Name.
-			if (selectedCount != 64 || worksheet.objectFlags.fqg() == FormulaErrorKind.Name)
+			if (selectedCount != 64 || worksheet.objectFlags.Kind() == FormulaErrorKind.Name)
 			{
 				StatusPacket2 statusPacket = new StatusPacket2(selectedCount, worksheet.objectFlags);
 				statusPacket.WriteTo(writer);

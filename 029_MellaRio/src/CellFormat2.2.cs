@@ -8,15 +8,15 @@ internal partial class ShapeBorderEdge
 	internal ShapeBorderEdge(ShapeBorders record)
 	{
 		this.record = record;
-		this.ColorValue = new ColorSpec(false);
-		this.ColorValue.IsRelative(true);
+		this.ColorValue = new ColorValue2(false);
+		this.ColorValue.IsSystem(true);
 	}
 
 	internal ShapeBorderEdge(ShapeBorders record, BorderEdge kind)
 	{
 		this.record = record;
-		this.ColorValue = new ColorSpec(false);
-		this.ColorValue.IsRelative(true);
+		this.ColorValue = new ColorValue2(false);
+		this.ColorValue.IsSystem(true);
 		this.kind = kind;
 	}
 
@@ -155,7 +155,7 @@ internal partial class ShapeBorderEdge
 
 	internal bool DiffersFromInRange(ShapeBorderEdge other, Workbook3 first, Workbook3 second)
 	{
-		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.IsDifferentAppearance(other.ColorValue, first, second));
+		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.DiffersFrom(other.ColorValue, first, second));
 	}
 
 	internal bool DiffersFrom(ShapeBorderEdge other)
@@ -165,7 +165,7 @@ internal partial class ShapeBorderEdge
 
 	private ShapeBorders record;
 
-	internal ColorSpec ColorValue;
+	internal ColorValue2 ColorValue;
 
 	private BorderEdge kind;
 

@@ -859,7 +859,7 @@ internal class CellFormat3 : ViewNode
 		{
 			FontInfo2 indexedDisplay = GetEnvironment().Workbook.rgc(Index);
 			Display.CopyFrom(indexedDisplay);
-			Display.formatData.fqe(true);
+			Display.formatData.IsThemeBased = true;
 			LayoutCursor cursor = GetEnvironment().pto(Index);
 			if (cursor != null)
 			{

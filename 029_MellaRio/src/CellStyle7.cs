@@ -79,7 +79,7 @@ internal partial class CellStyle7
     {
         // Reports a color only when both slots hold equal values on fqg and fqi and the indices
         // are -1 and 0; any other pairing, including null slots, gives null.
-        if (this.ColorSlots != null && this.ColorSlots.FirstColor != null && this.ColorSlots.SecondColor != null && this.ColorSlots.FirstColor.bagm.fqg() == this.ColorSlots.SecondColor.bagm.fqg() && this.ColorSlots.FirstColor.bagm.fqi() == this.ColorSlots.SecondColor.bagm.fqi() && this.ColorSlots.FirstIndex == -1 && this.ColorSlots.SecondIndex == 0)
+        if (this.ColorSlots != null && this.ColorSlots.FirstColor != null && this.ColorSlots.SecondColor != null && this.ColorSlots.FirstColor.bagm.Kind() == this.ColorSlots.SecondColor.bagm.Kind() && this.ColorSlots.FirstColor.bagm.fqi() == this.ColorSlots.SecondColor.bagm.fqi() && this.ColorSlots.FirstIndex == -1 && this.ColorSlots.SecondIndex == 0)
         {
             // Returns a fresh color object that shares FirstColor's bagm, so callers do not get
             // the slot itself.

@@ -76,6 +76,7 @@ internal abstract partial class ExpressionBase : Operand
         return Compute(context);
     }
 
+#if MELLARIO_ARRAYAREA_UNUSED // array area over sub-areas (CompositeFormula, out): reached by no built path
     /// <summary>
     /// In an array formula, for an array result, or when an operand is an array, the operator is kept
     /// whole over the operands' areas (an array side stays, the other side is simplified); otherwise it
@@ -106,6 +107,7 @@ internal abstract partial class ExpressionBase : Operand
         }
         return result.ToArea(context, kind);
     }
+#endif
 
     /// <summary>
     /// Two operators match when their token codes match and their operands match side by side; an

@@ -517,7 +517,7 @@ internal class FormulaRecordWriter : PacketBase
 		return offset;
 	}
 
-	internal static int WriteColorValue(ColorSpec color, byte[] buffer, int offset)
+	internal static int WriteColorValue(ColorValue2 color, byte[] buffer, int offset)
 	{
 		switch (color.Mode())
 		{
@@ -547,7 +547,7 @@ internal class FormulaRecordWriter : PacketBase
 			}
 		}
 		offset += 4;
-		Array.Copy(BitConverter.GetBytes(color.Level()), 0, buffer, offset, 8);
+		Array.Copy(BitConverter.GetBytes(color.Tint()), 0, buffer, offset, 8);
 		offset += 8;
 		return offset;
 	}

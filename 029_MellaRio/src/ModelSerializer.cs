@@ -405,7 +405,7 @@ internal partial class ModelSerializer {
             case FillKind.Automatic: {
                     if (host.Layout() != null && host.Layout().Top != null) {
                         fill.hlw(PrintScaleKind.Solid);
-                        fill.hly(host.Layout().Top.Data.fqh(host.GetColumnInfo().rgl()));
+                        fill.hly(host.Layout().Top.Data.ResolveColor(host.GetColumnInfo().rgl()));
                     }
                     break;
                 }
@@ -466,7 +466,7 @@ internal partial class ModelSerializer {
                             int pos = 6;
                             for (int n = 0; n < stopList.Count; n++) {
                                 ColorTint stop = stopList.ampd(n);
-                                Color color = stop.Styles.fqh(host.GetColumnInfo().rgl());
+                                Color color = stop.Styles.ResolveColor(host.GetColumnInfo().rgl());
                                 stops[pos] = color.R;
                                 stops[pos + 1] = color.G;
                                 stops[pos + 2] = color.B;

@@ -26,7 +26,7 @@ internal class PageList
         // The record kind is set twice: the solid pattern is applied under the format kind, then
         // the kind switches to formula result before the result kind and value are stored.
         format.amij(RecordKind4.FormulaResult);
-        format.FillProps.fqe(FormulaErrorKind.Name, (int) resultKind);
+        format.FillProps.SetColor(FormulaErrorKind.Name, (int) resultKind);
         format.FillProps.fqf(value);
         return format;
     }

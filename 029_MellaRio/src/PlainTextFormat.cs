@@ -23,7 +23,9 @@ internal class PlainTextFormat : ExpressionBase {
 		return this;
 	}
 
+#if MELLARIO_ARRAYAREA_UNUSED // union area spr4965, declared nowhere: reached by no built path
 	public override AreaTag ToArea(ParseContext ctx, ValueKind2 refs) {
 		return new spr4965(this, ctx, refs);
 	}
+#endif
 }

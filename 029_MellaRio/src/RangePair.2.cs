@@ -1,8 +1,8 @@
 /// <summary>
-/// Plain holder of two ColorSpec values, with no checks on either.
+/// Plain holder of two ColorValue2 values, with no checks on either.
 /// </summary>
 internal class RangePair
 {
-	internal ColorSpec first;
-	internal ColorSpec second;
+	internal ColorValue2 first;
+	internal ColorValue2 second;
 }

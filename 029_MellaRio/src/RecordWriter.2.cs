@@ -90,7 +90,7 @@ internal class RecordWriter: BiffRecord{
     }
   }
 #endif
-  private byte[]BuildRecord(int code,double value,ColorSpec color,Workbook3 workbook)
+  private byte[]BuildRecord(int code,double value,ColorValue2 color,Workbook3 workbook)
   {
     byte[]a=new byte[22];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
@@ -144,7 +144,7 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((int)value),0,(System.Array)a,4,4);
     return a;
   }
-  private byte[]BuildRecord(int code,ColorSpec color,int colorIndex,bool useDefault,Workbook3 workbook)
+  private byte[]BuildRecord(int code,ColorValue2 color,int colorIndex,bool useDefault,Workbook3 workbook)
   {
     payload=new byte[12];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)payload,0,2);

@@ -1,12 +1,12 @@
 using System.Windows;
 
 /// <summary>
-/// Same two-ColorSpec shape as RangePair, plus a private comment field.
+/// Same two-ColorValue2 shape as RangePair, plus a private comment field.
 /// </summary>
 internal class SegmentPair
 {
-	internal ColorSpec first;
-	internal ColorSpec second;
+	internal ColorValue2 first;
+	internal ColorValue2 second;
 
 	#region CommentText-related definitions
 

@@ -29,7 +29,7 @@ internal partial class TextStyle2
 	{
 		TextStyle2 label = new TextStyle2();
 		label.Formatting.CopyFrom(format.FillColor);
-		if (label.Formatting.IsRelative())
+		if (label.Formatting.IsSystem())
 		{
 			label.Formatting.SetMode(ColorMode.Indexed, 64);
 		}

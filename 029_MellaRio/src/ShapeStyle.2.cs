@@ -2,15 +2,15 @@ using System.Drawing;
 
 internal partial class ShapeStyle
 {
-    private ColorSpec fill;
+    private ColorValue2 fill;
     private FlagState border;
-    private ColorSpec shadow;
+    private ColorValue2 shadow;
     private FlagState outline;
     private Workbook3 workbook;
     internal ShapeStyle(ArrayToken token) 
     {
-        shadow = new ColorSpec(false);
-        fill = new ColorSpec(false);
+        shadow = new ColorValue2(false);
+        fill = new ColorValue2(false);
         workbook = token.Workbook;
     }
 
@@ -24,12 +24,12 @@ internal partial class ShapeStyle
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal ColorSpec FillStyle()
+    internal ColorValue2 FillStyle()
     {
         return this.fill;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal void FillStyle(ColorSpec spec)
+    internal void FillStyle(ColorValue2 spec)
     {
         this.fill = spec;
     }
@@ -37,7 +37,7 @@ internal partial class ShapeStyle
     [System.Runtime.CompilerServices.SpecialName]
     public Color FillColor()
     {
-        return this.fill.ToColor(this.workbook);
+        return this.fill.ResolveColor(this.workbook);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -59,13 +59,13 @@ internal partial class ShapeStyle
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal ColorSpec ShadowStyle()
+    internal ColorValue2 ShadowStyle()
     {
         return this.shadow;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void ShadowStyle(ColorSpec spec)
+    internal void ShadowStyle(ColorValue2 spec)
     {
         this.shadow = spec;
     }
@@ -73,7 +73,7 @@ internal partial class ShapeStyle
     [System.Runtime.CompilerServices.SpecialName]
     public Color ShadowColor()
     {
-        return this.shadow.ToColor(this.workbook);
+        return this.shadow.ResolveColor(this.workbook);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

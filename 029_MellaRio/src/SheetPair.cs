@@ -1,8 +1,8 @@
 internal class SheetPair
 {
-	internal ColorSpec PrimaryBorders = new ColorSpec(false);
+	internal ColorValue2 PrimaryBorders = new ColorValue2(false);
 
-	internal ColorSpec SecondaryBorders = new ColorSpec(false);
+	internal ColorValue2 SecondaryBorders = new ColorValue2(false);
 
 	internal AlignmentCode PrimaryModel;
 

@@ -294,7 +294,7 @@ internal partial class SheetRecordWriter
 	{
 		format.HasRightBorder(true);
 
-		border.line.fqe((FormulaErrorKind)3, value);
+		border.line.SetColor((FormulaErrorKind)3, value);
 
 		BorderEdge edge = border.Sides;
 

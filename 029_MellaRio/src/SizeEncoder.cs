@@ -94,7 +94,7 @@ internal class SizeEncoder : PacketBase
                 case FieldId.TextColor:
                 {
                     buffer[offset + 2] = 20;
-                    ColorSpec color = (ColorSpec) node.mra;
+                    ColorValue2 color = (ColorValue2) node.mra;
                     switch (color.Mode())
                     {
                         case ColorMode.None:
@@ -123,7 +123,7 @@ internal class SizeEncoder : PacketBase
                             buffer[offset + 4] = 3;
                             // The level is scaled to a 16-bit value. For example, a level of 0.5
                             // becomes 16383 after truncation.
-                            Array.Copy(BitConverter.GetBytes((short) (color.Level() * 32767.0)), 0, buffer, offset + 6, 2);
+                            Array.Copy(BitConverter.GetBytes((short) (color.Tint() * 32767.0)), 0, buffer, offset + 6, 2);
                             Array.Copy(BitConverter.GetBytes(color.Rgb()), 0, buffer, offset + 8, 4);
                             break;
                     }
@@ -219,7 +219,7 @@ internal class SizeEncoder : PacketBase
             // The stop position is divided by 100, so 50 is written as 0.5. Each stop is 2 + 4 + 8
             // + 8 = 22 bytes.
             Array.Copy(BitConverter.GetBytes(stop.GetSeconds() / 100.0), 0, buffer, offset + 6, 8);
-            Array.Copy(BitConverter.GetBytes(stop.Styles.Level()), 0, buffer, offset + 14, 8);
+            Array.Copy(BitConverter.GetBytes(stop.Styles.Tint()), 0, buffer, offset + 14, 8);
             offset += 22;
         }
         return offset;

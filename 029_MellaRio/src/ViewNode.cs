@@ -43,7 +43,7 @@ internal class ViewNode
 		{
 			resultArray = GetEnvironment().Workbook.rgc(Index);
 			Display.CopyFrom(resultArray);
-			Display.formatData.fqe(true);
+			Display.formatData.IsThemeBased = true;
 			// A cursor returned by the environment is cloned, not shared, so later edits to this
 			// element's tag do not reach the indexed entry.
 			selectedScheme = GetEnvironment().pto(Index);

@@ -222,7 +222,7 @@ internal class FlagsRecord2 : BiffRecord
 }
 internal class TwoPartRecord : BiffRecord
 {
-	internal TwoPartRecord(ColorSpec color, Workbook3 workbook)
+	internal TwoPartRecord(ColorValue2 color, Workbook3 workbook)
 	{
 		recordId = 564;
 		payload = new byte[8];

@@ -1,7 +1,7 @@
 // Other names under which the callers reach a border edge's colour and copy (CellFormat2.2.cs, ShapeBorderEdge).
 internal partial class ShapeBorderEdge
 {
-	internal ColorSpec aybo
+	internal ColorValue2 aybo
 	{
 		get
 		{
@@ -13,9 +13,9 @@ internal partial class ShapeBorderEdge
 		}
 	}
 
-	internal ColorSpec lineColor => ColorValue;
+	internal ColorValue2 lineColor => ColorValue;
 
-	internal ColorSpec FillColor => ColorValue;
+	internal ColorValue2 FillColor => ColorValue;
 
 #if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: CopyFrom is under #if with SheetShape (out, reached by nothing built)
 	internal void aybs(ShapeBorderEdge other) => CopyFrom(other);

@@ -144,7 +144,7 @@ internal class ShapeBorders
 	}
 
 	// the XF's one diagonal colour (both diagonals are read with it)
-	internal ColorSpec ypn()
+	internal ColorValue2 ypn()
 	{
 		return (diagonalDown.Pattern() != ImageLayer.None ? diagonalDown : diagonalUp).ColorValue;
 	}

@@ -272,12 +272,12 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 		}
 
-		internal bool MatchesValue(Workbook2 workbook, ColorSpec color)
+		internal bool MatchesValue(Workbook2 workbook, ColorValue2 color)
 		{
 			ColorMode mode = color.Mode();
 			if (mode == ColorMode.Rgb)
 			{
-				return !workbook.rdp().ContainsColor(color.ToColor(workbook.rdq()));
+				return !workbook.rdp().ContainsColor(color.ResolveColor(workbook.rdq()));
 			}
 			return false;
 		}
