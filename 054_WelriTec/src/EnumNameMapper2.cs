@@ -69,18 +69,18 @@ internal class EnumNameMapper2
         return (string)CollectionUtil.uhi(characterSpacingNames, value, BookmarkStart.b("", 19));
     }
 
-    internal static BorderSettings ParseToggleState(string name)
+    internal static ProofState ParseToggleState(string name)
     {
         if (name != null && name == BookmarkStart.b("", 5))
         {
-            return BorderSettings.Enabled;
+            return ProofState.Clean;
         }
-        return BorderSettings.None;
+        return ProofState.None;
     }
 
-    internal static string FormatToggleState(BorderSettings value)
+    internal static string FormatToggleState(ProofState value)
     {
-        if (value == BorderSettings.Enabled)
+        if (value == ProofState.Clean)
         {
             return BookmarkStart.b("", 19);
         }
