@@ -10,18 +10,24 @@ using MellaRio.Core.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
+#if false // namespace declared nowhere in MellaRio
 using MellaRio.Core.Spreadsheet.Utilities;
+#endif
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Shapes;
+#if false // namespaces declared nowhere in MellaRio
 using MellaRio.Core.Spreadsheet.Chart;
 using MellaRio.Core.Spreadsheet.PivotTable.Parsing;
 using MellaRio.Core.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Asian.XPhonetic;
+#endif
 
 
 internal partial class FormulaEvaluator3
 {
+#if false // repeat of FormulaEvaluator3.Context (FormulaEvaluator3.cs)
     internal Workbook2 Context;
+#endif
 
     private object EvaluateMaximum (DocumentNode node, Cell cell)
     {

@@ -184,7 +184,7 @@ internal partial class FormulaEvaluator3
             case 21:
                 return FinancialFunctions.CumulativePrincipal(args[0], args[1], args[2], args[3], args[4], args[5]);
             case 22:
-                return DistributionMath.amgv((int)args[0], args[1], args[2]);
+                return DistributionMath.BinomialCriterion((int)args[0], args[1], args[2]);
             case 23:
                 return args[0] * 180d / Math.PI;
             case 24:
@@ -256,7 +256,7 @@ internal partial class FormulaEvaluator3
             case 43:
                 return DistributionMath.AtanhInverse(args[0], args[1], args[2]);
             case 44:
-                return DistributionMath.amgx(args[0], args[1], args[2]);
+                return DistributionMath.LogNormalCdf(args[0], args[1], args[2]);
             case 45:
                 return FinancialFunctions.OddLastYield(AsDate(args[0]), AsDate(args[1]), args[2], args[3], (int)args[4], args.Length > 5 ? (int)args[5] : 0);
             case 46:

@@ -386,7 +386,7 @@ internal partial class FormulaEvaluator7
             case 12:
                 return MathFunctions2.BinomialCoefficient(array[0], array[1]);
             case 13:
-                return DistributionMath.amgv(array[0], array[1], (int)array[2]);
+                return DistributionMath.ConfidenceInterval(array[0], array[1], (int)array[2]);
             case 14:
                 return FinancialFunctions.CouponDaysBeforeSettlement(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), (int)array[2], (int)((array.Length <= 3) ? 0.0 : array[3]));
             case 15:
@@ -408,7 +408,7 @@ internal partial class FormulaEvaluator7
             case 21:
                 return FinancialFunctions.CumulativePrincipal(array[0], array[1], array[2], array[3], array[4], array[5]);
             case 22:
-                return DistributionMath.amgv((int)array[0], array[1], array[2]);
+                return DistributionMath.BinomialCriterion((int)array[0], array[1], array[2]);
             case 23:
                 return array[0] * 180.0 / 3.1415926535897931;
             case 24:
@@ -496,7 +496,7 @@ internal partial class FormulaEvaluator7
             case 45:
                 return DistributionMath.AtanhInverse(array[0], array[1], array[2]);
             case 46:
-                return DistributionMath.amgx(array[0], array[1], array[2]);
+                return DistributionMath.LogNormalCdf(array[0], array[1], array[2]);
             case 47:
                 return FinancialFunctions.OddLastYield(FormatDetector.ToDateTimeValue(array[0], Context.adat().xip()), FormatDetector.ToDateTimeValue(array[1], Context.adat().xip()), array[2], array[3], (int)array[4], (int)((array.Length <= 5) ? 0.0 : array[5]));
             case 48:

@@ -1039,8 +1039,8 @@ internal partial class NumberFormatter
             case ValueKind6.Scientific:
                 return value.ToString(format);
             case ValueKind6.Literal:
-                format = format.Replace("", null);
-                format = format.Replace("", null);
+                format = format.Replace("_-", null);
+                format = format.Replace("_)", null);
                 return format;
         }
         if (!quoted)

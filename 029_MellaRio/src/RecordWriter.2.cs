@@ -99,6 +99,7 @@ internal class RecordWriter: BiffRecord{
     WriteCellValue(a,14,color,64,workbook);
     return a;
   }
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: its one caller RecordWriter.WriteRecords (the writer of the cell format SheetShape, out) is under #if
   private byte[]BuildRecord(int code,LineFormat line)
   {
     int key=6;
@@ -114,6 +115,7 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((double)line.VerticalScale),0,(System.Array)a,40,8);
     return a;
   }
+#endif
   private byte[]BuildRecord(int code,bool value)
   {
     int c=code;int d;

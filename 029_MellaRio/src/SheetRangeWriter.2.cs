@@ -312,9 +312,9 @@ internal partial class SheetRangeWriter
         string formulaPrefix = string.Concat((object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), (object)functionNumber, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
         Cell3 labelCell = null;
         CellFormat7 totalStyle = new CellFormat7(sheet.Workbook);
-        totalStyle.Rules().vgo(true);
+        totalStyle.Rules().SetBold(true);
         totalStyle.IsShrunk(true);
-        int styleIndex = sheet.Workbook.rde(totalStyle);
+        int styleIndex = sheet.Workbook.GetWorkbook().AddFormat(totalStyle);
 
         if (replace)
         {
@@ -530,9 +530,9 @@ internal partial class SheetRangeWriter
         string formulaPrefix = string.Concat((object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12), (object)functionNumber, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
         Cell3 labelCell = null;
         CellFormat7 totalStyle = new CellFormat7(sheet.Workbook);
-        totalStyle.Rules().vgo(true);
+        totalStyle.Rules().SetBold(true);
         totalStyle.IsShrunk(true);
-        int styleIndex = sheet.Workbook.rde(totalStyle);
+        int styleIndex = sheet.Workbook.GetWorkbook().AddFormat(totalStyle);
 
         for (currentRow = area.StartColumn; currentRow >= area.StartRow; currentRow--)
         {

@@ -5,7 +5,9 @@ using System;
 internal partial class StyleEntry
 {
 	internal int Index;
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: the CF extension payload (RecordPayload, declared nowhere), set only by FromCell (under #if)
 	internal RecordPayload Payload;
+#endif
 	internal LineFormat Key;
 
 	#region Static
@@ -26,6 +28,7 @@ internal partial class StyleEntry
 	}
 #endif
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: compares the payload above; called by no file
 	internal static bool IsSameEntry(StyleEntry first, StyleEntry second)
 	{
 		if(first == null && second == null)
@@ -43,5 +46,6 @@ internal partial class StyleEntry
 
 		return true;
 	}
+#endif
 	#endregion  
 }
