@@ -7,11 +7,11 @@ internal partial class DocxPackageWriter : IDisposable
 {
     private void WriteStructureTag(StructureDocumentTag tag)
     {
-        bool writesBookmarks = tag.SDTProperties.SDTTypeEx != default(SdtType)
-            && tag.SDTProperties.SDTTypeEx != SdtType.RichText;
+        bool writesBookmarks = tag.SDTProperties.SDTType != default(SdtType)
+            && tag.SDTProperties.SDTType != SdtType.RichText;
         if (writesBookmarks)
         {
-            BookmarkStart bookmarkStart = tag.aika() as BookmarkStart;
+            BookmarkStart bookmarkStart = tag.SDTContent.FirstParagraphItem() as BookmarkStart;
             if (bookmarkStart != null)
             {
                 this.inBookmark = true;
@@ -30,7 +30,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer.aexs();
         if (writesBookmarks)
         {
-            BookmarkEnd bookmarkEnd = tag.aikb() as BookmarkEnd;
+            BookmarkEnd bookmarkEnd = tag.SDTContent.LastParagraphItem() as BookmarkEnd;
             if (bookmarkEnd != null)
             {
                 WriteBookmarkEnd(bookmarkEnd);
@@ -39,6 +39,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.inBookmark = false;
     }
 
+#if WELRITEC_DPW102_SDTPROPERTIES_COPY // WriteSdtProperties .. WriteControlContent again: built in DocxPackageWriter.10.3 (WriteSdtProperties, ContainsBoundSdt, WriteLockSettings, WriteSdtControl) (WT283 S30)
     private void WriteSdtProperties(SDTProperties properties)
     {
         writer.aexu(BookmarkStart.b("", 6), namespaceMap[BookmarkStart.b("", 6)]);
@@ -272,4 +273,5 @@ internal partial class DocxPackageWriter : IDisposable
                 break;
         }
     }
+#endif
 }

@@ -148,7 +148,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (structureRow.SdtRows.Count <= 0)
             WriteRow(structureRow, IsRowInsertRevision, IsRowDeleteRevision);
         else
-            WriteRow(structureRow.SdtRows.dsa(0), IsRowInsertRevision, IsRowDeleteRevision);
+            WriteRow(structureRow.SdtRows[0], IsRowInsertRevision, IsRowDeleteRevision);
         writer.aezq();
         writer.aezq();
     }

@@ -26,9 +26,10 @@ internal partial class DocxPackageWriter : IDisposable
 
         sdt.ReadOuterXml();
 
-        WriteSetting(id);
+        RegisterKeyword(id);
     }
 
+#if WELRITEC_DPW29_SETTING_SYMBOL_COPY // WriteSetting .. CaseSwitchFor again: built in DocxPackageWriter.29.3 (RegisterKeyword, WriteSymbol, WriteMergeField, BuildFieldCode, WriteFieldText, GetCaseSwitch) (WT283 S30)
     private void WriteSetting(string id)
     {
         string tagValue = null;
@@ -313,4 +314,5 @@ internal partial class DocxPackageWriter : IDisposable
         }
         return (textFormatingSwitches);
     }
+#endif
 }

@@ -19,7 +19,7 @@ internal partial class DocxPackageWriter : IDisposable
         MemoryStream stream = new MemoryStream();
         writer = CreateWriter(stream);
         writer.aezt("components", this.tagNames["components"]);
-        kod(stream, this.knn(), "componentEntry", "component");
+        WriteXmlElement(stream, this.NextIdentifier(), "componentEntry", "component");
         writer.aezq();
         writer.aezv();
         archive.AddEntry("components", stream, false, FileAttributes.Archive);

@@ -9,7 +9,6 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 using WelriTec.Lists;
-using WelriTec.Bookmarks;
 
 using DocPicture = WelriTec.Fields.DocPicture;
 

@@ -25,8 +25,8 @@ internal class EnumNameMapper2
 
         object[] breakKinds = new object[]
         {
-            BookmarkStart.b("", 1), BreakKind.Page,
-            BookmarkStart.b("", 1), BreakKind.Column
+            BookmarkStart.b("", 1), WelriTec.Documents.Convertors.AutoFormatDocumentType.Letter,
+            BookmarkStart.b("", 1), WelriTec.Documents.Convertors.AutoFormatDocumentType.Email
         };
         CollectionUtil.uhh(breakKinds, breakKindByName, breakKindNames);
 
@@ -143,12 +143,12 @@ internal class EnumNameMapper2
         return (string)CollectionUtil.uhi(zoomTypeNames, value, BookmarkStart.b("", 13));
     }
 
-    internal static BreakKind ParseBreakKind(string name)
+    internal static WelriTec.Documents.Convertors.AutoFormatDocumentType ParseBreakKind(string name)
     {
-        return (BreakKind)CollectionUtil.uhi(breakKindByName, name, BreakKind.None);
+        return (WelriTec.Documents.Convertors.AutoFormatDocumentType)CollectionUtil.uhi(breakKindByName, name, WelriTec.Documents.Convertors.AutoFormatDocumentType.Normal);
     }
 
-    internal static string FormatBreakKind(BreakKind value)
+    internal static string FormatBreakKind(WelriTec.Documents.Convertors.AutoFormatDocumentType value)
     {
         return (string)CollectionUtil.uhi(breakKindNames, value, "");
     }

@@ -1,5 +1,4 @@
 using WelriTec;
-using WelriTec.Bookmarks;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Fields.Shapes;

@@ -4,7 +4,7 @@ using System.Text;
 
 internal class PropertyWriter2
 {
-    private readonly AttributeSink sink;
+    private readonly Utf8RtfWriter sink;
     private int count;
     private string anchorMode;
     private string primaryColor;
@@ -25,7 +25,7 @@ internal class PropertyWriter2
     private string leadingValue;
     private string trailingValue;
 
-    internal PropertyWriter2(AttributeSink sink) => this.sink = sink;
+    internal PropertyWriter2(Utf8RtfWriter sink) => this.sink = sink;
 
     internal void SetProperty(int id, object value)
     {
@@ -34,7 +34,7 @@ internal class PropertyWriter2
         switch (id)
         {
             case 512:
-                this.anchorMode = EnumConverter2.aevu((ShapeAnchorMode) value);
+                this.anchorMode = ShapeEnumConverter.ShadowTypeToName((WelriTec.Fields.Shape.ShadowType) value);
                 break;
             case 513:
                 this.primaryColor = ColorConverter2.ryo((Color) value);
@@ -43,31 +43,31 @@ internal class PropertyWriter2
                 this.secondaryColor = ColorConverter2.ryo((Color) value);
                 break;
             case 516:
-                this.textValue = ValueFormatter.rxw(value);
+                this.textValue = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 517:
-                this.firstPairLeft = ValueFormatter.rxt((int) value);
+                this.firstPairLeft = PropertyFormatter.FormatStyleReference((int) value);
                 break;
             case 518:
-                this.firstPairRight = ValueFormatter.rxt((int) value);
+                this.firstPairRight = PropertyFormatter.FormatStyleReference((int) value);
                 break;
             case 519:
-                this.secondPairLeft = ValueFormatter.rxt((int) value);
+                this.secondPairLeft = PropertyFormatter.FormatStyleReference((int) value);
                 break;
             case 520:
-                this.secondPairRight = ValueFormatter.rxt((int) value);
+                this.secondPairRight = PropertyFormatter.FormatStyleReference((int) value);
                 break;
             case 521:
-                this.listItem1 = ValueFormatter.rxw(value);
+                this.listItem1 = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 522:
-                this.listItem2 = ValueFormatter.rxw(value);
+                this.listItem2 = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 523:
-                this.listItem3 = ValueFormatter.rxw(value);
+                this.listItem3 = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 524:
-                this.listItem4 = ValueFormatter.rxw(value);
+                this.listItem4 = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 525:
                 this.listItem5 = ValueFormatter.rxv((int) value);
@@ -76,16 +76,16 @@ internal class PropertyWriter2
                 this.listItem6 = ValueFormatter.rxv((int) value);
                 break;
             case 528:
-                this.thirdPairLeft = ValueFormatter.rxw(value);
+                this.thirdPairLeft = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 529:
-                this.thirdPairRight = ValueFormatter.rxw(value);
+                this.thirdPairRight = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 574:
-                this.leadingValue = ValueFormatter.rxw(value, false);
+                this.leadingValue = PropertyFormatter.FormatChangedBool(value, false);
                 break;
             case 575:
-                this.trailingValue = ValueFormatter.rxw(value, false);
+                this.trailingValue = PropertyFormatter.FormatChangedBool(value, false);
                 break;
         }
     }
@@ -94,18 +94,18 @@ internal class PropertyWriter2
     {
         if (this.count <= 0)
             return;
-        this.sink.jhn(BookmarkStart.b("", 11));
-        this.sink.pvq(BookmarkStart.b("", 11), this.leadingValue);
-        this.sink.pvq(BookmarkStart.b("", 11), this.anchorMode);
-        this.sink.pvq(BookmarkStart.b("", 11), this.primaryColor);
-        this.sink.pvq(BookmarkStart.b("", 11), this.secondaryColor);
-        this.sink.pvq(BookmarkStart.b("", 11), this.textValue);
-        this.sink.pvp(BookmarkStart.b("", 11), this.thirdPairLeft, this.thirdPairRight);
-        this.sink.pvp(BookmarkStart.b("", 11), this.firstPairLeft, this.firstPairRight);
-        this.sink.pvp(BookmarkStart.b("", 11), this.secondPairLeft, this.secondPairRight);
-        this.sink.pvq(BookmarkStart.b("", 11), this.BuildList());
-        this.sink.pvq(BookmarkStart.b("", 11), this.trailingValue);
-        this.sink.jho();
+        this.sink.WriteText(BookmarkStart.b("", 11));
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.leadingValue);
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.anchorMode);
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.primaryColor);
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.secondaryColor);
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.textValue);
+        this.sink.WriteCommaPair(BookmarkStart.b("", 11), this.thirdPairLeft, this.thirdPairRight);
+        this.sink.WriteCommaPair(BookmarkStart.b("", 11), this.firstPairLeft, this.firstPairRight);
+        this.sink.WriteCommaPair(BookmarkStart.b("", 11), this.secondPairLeft, this.secondPairRight);
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.BuildList());
+        this.sink.WriteNonEmptyText(BookmarkStart.b("", 11), this.trailingValue);
+        this.sink.EndLine();
     }
 
     internal string BuildList()

@@ -225,7 +225,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
         foreach (PathSegment trgSeg in segments)
         {
-            result.Append((PaletteEntryFactory.uag(trgSeg)).ToString());
+            result.Append((ShapePathBuilder.EncodePathSegment(trgSeg)).ToString());
             result.Append(BookmarkStart.b("", 11));
         }
         // delete the last separator

@@ -113,7 +113,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
       return true;
     if (paragraph.NextSibling != null)
       return true;
-    return paragraph.apc() != null;
+    return paragraph.GetOwnerHeaderFooter() != null;
   }
 
   private string EscapeText(string text)

@@ -185,7 +185,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         }
 
         cf.AppendAll(this.BuildListStyle(paragraph, format));
-        cf.Append(this.WriteTabs(format.TabsEx));
+        cf.Append(this.WriteTabs(format.Tabs));
 
         if ((paragraph != null) && (paragraph.ParaStyle != null))
         {

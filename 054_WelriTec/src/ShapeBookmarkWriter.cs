@@ -5,9 +5,9 @@ using WelriTec.Fields;
 
 internal class ShapeBookmarkWriter
 {
-    private readonly DocumentWriter3 _writer;
+    private readonly Utf8RtfWriter _writer;
     private readonly WelriTec.Fields.Shape.ShapeBase _shape;
-    private readonly IDocumentModel _model;
+    private readonly IPicturePartContext _model;
     private byte[] _imageData;
     private string _originalName;
     private string _title;
@@ -28,7 +28,7 @@ internal class ShapeBookmarkWriter
     private string _pictureFlag3;
     private string _recolorTarget;
 
-    internal ShapeBookmarkWriter(WelriTec.Fields.Shape.ShapeBase shape, DocumentWriter3 writer, IDocumentModel model)
+    internal ShapeBookmarkWriter(WelriTec.Fields.Shape.ShapeBase shape, Utf8RtfWriter writer, IPicturePartContext model)
     {
         this._writer = writer;
         this._shape = shape;
@@ -40,19 +40,19 @@ internal class ShapeBookmarkWriter
         switch (property)
         {
             case 0x100:
-                this._cropTop = StringEncoder.ryr(value);
+                this._cropTop = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x101:
-                this._cropBottom = StringEncoder.ryr(value);
+                this._cropBottom = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x102:
-                this._cropLeft = StringEncoder.ryr(value);
+                this._cropLeft = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x103:
-                this._cropRight = StringEncoder.ryr(value);
+                this._cropRight = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x107:
@@ -60,15 +60,15 @@ internal class ShapeBookmarkWriter
                 return;
 
             case 0x108:
-                this._gain = StringEncoder.ryr(value);
+                this._gain = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x109:
-                this._blackLevel = StringEncoder.ryr(value);
+                this._blackLevel = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x10a:
-                this._gamma = StringEncoder.ryr(value);
+                this._gamma = PropertyFormatter.FormatNullableInt(value);
                 return;
 
             case 0x10c:
@@ -86,23 +86,23 @@ internal class ShapeBookmarkWriter
             }
 
             case 0x139:
-                this._pictureFlag1 = StringEncoder.ryq(value);
+                this._pictureFlag1 = PropertyFormatter.FormatNullableBool(value);
                 return;
 
             case 0x13c:
-                this._pictureFlag2 = StringEncoder.ryq(value);
+                this._pictureFlag2 = PropertyFormatter.FormatNullableBool(value);
                 return;
 
             case 0x13d:
-                this._grayscale = StringEncoder.ryr(value, false);
+                this._grayscale = PropertyFormatter.FormatChangedBool(value, false);
                 return;
 
             case 0x13e:
-                this._biLevel = StringEncoder.ryr(value, false);
+                this._biLevel = PropertyFormatter.FormatChangedBool(value, false);
                 return;
 
             case 0x13f:
-                this._pictureFlag3 = StringEncoder.ryq(value);
+                this._pictureFlag3 = PropertyFormatter.FormatNullableBool(value);
                 return;
 
             case 0x1006:
@@ -128,41 +128,41 @@ internal class ShapeBookmarkWriter
         {
             return;
         }
-        this._writer.jii(BookmarkStart.b("", 18));
-        IShapeExtension extension = this._model as IShapeExtension;
-        if ((extension.jjj() != null) && (((this._shape as ShapeObject).ShapeType == ShapeType.Image) || (this._shape as ShapeObject).HasImage))
+        this._writer.WriteText(BookmarkStart.b("", 18));
+        EmbeddedObjectExporter extension = this._model as EmbeddedObjectExporter;
+        if ((extension.Options != null) && (((this._shape as ShapeObject).ShapeType == ShapeType.Image) || (this._shape as ShapeObject).HasImage))
         {
-            this._writer.pwl(this._model.__nd4735e3a265e16eee03f5971(), extension.jjk(this.ImageData, this._shape as ShapeObject));
+            this._writer.WriteNonEmptyText(this._model.PictureExtension, extension.AddShapeImage(this.ImageData, this._shape as ShapeObject));
         }
         else
         {
             if ((this._imageData != null) && (this._name != this._originalName))
             {
-                this._writer.pwl(this._model.__n4e07408562bedb8b60ce05c1(), this._name);
+                this._writer.WriteNonEmptyText(this._model.__n4e07408562bedb8b60ce05c1(), this._name);
             }
             if ((this._imageData == null) && (this._name == this._originalName))
             {
-                this._writer.pwl(this._model.__nd4735e3a265e16eee03f5971(), "");
+                this._writer.WriteNonEmptyText(this._model.PictureExtension, "");
             }
             else
             {
-                this._writer.pwl(this._model.__nd4735e3a265e16eee03f5971(), this._originalName);
+                this._writer.WriteNonEmptyText(this._model.PictureExtension, this._originalName);
             }
         }
-        this._writer.jin(BookmarkStart.b("", 18), this._title);
-        this._writer.pwl(BookmarkStart.b("", 18), this._cropTop);
-        this._writer.pwl(BookmarkStart.b("", 18), this._cropBottom);
-        this._writer.pwl(BookmarkStart.b("", 18), this._cropLeft);
-        this._writer.pwl(BookmarkStart.b("", 18), this._cropRight);
-        this._writer.pwl(BookmarkStart.b("", 18), this._chromaKey);
-        this._writer.pwl(BookmarkStart.b("", 18), this._gain);
-        this._writer.pwl(BookmarkStart.b("", 18), this._blackLevel);
-        this._writer.pwl(BookmarkStart.b("", 18), this._gamma);
-        this._writer.pwl(BookmarkStart.b("", 18), this._grayscale);
-        this._writer.pwl(BookmarkStart.b("", 18), this._biLevel);
-        this._writer.pwl(BookmarkStart.b("", 18), this._embossColor);
-        this._writer.pwl(BookmarkStart.b("", 18), this._recolorTarget);
-        this._writer.jij();
+        this._writer.WriteAttribute(BookmarkStart.b("", 18), this._title);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._cropTop);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._cropBottom);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._cropLeft);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._cropRight);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._chromaKey);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._gain);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._blackLevel);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._gamma);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._grayscale);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._biLevel);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._embossColor);
+        this._writer.WriteNonEmptyText(BookmarkStart.b("", 18), this._recolorTarget);
+        this._writer.EndLine();
     }
 
     internal byte[] ImageData

@@ -7,11 +7,11 @@ using System.Drawing;
 internal class ShapeOptionWriter
 {
 
-    private readonly DocumentWriter3 writer;
+    private readonly Utf8RtfWriter writer;
 
     private readonly ShapeBase shape;
 
-    private readonly IDocumentModel document;
+    private readonly IPicturePartContext document;
 
     private int pendingCount;
 
@@ -83,7 +83,7 @@ internal class ShapeOptionWriter
 
     private string flag447;
 
-    internal ShapeOptionWriter(ShapeBase shape, DocumentWriter3 writer, IDocumentModel document)
+    internal ShapeOptionWriter(ShapeBase shape, Utf8RtfWriter writer, IPicturePartContext document)
     {
         this.writer = writer;
         this.shape = shape;
@@ -97,12 +97,12 @@ internal class ShapeOptionWriter
         switch (optionId)
         {
             case 384:
-                fillType = EnumFormatter.Format((EnumOptionValue)value);
-                if ((EnumOptionValue)value == EnumOptionValue.Gradient)
+                fillType = ShapeEnumConverter.FillTypeToName((WelriTec.Fields.Shape.FillType)value);
+                if ((WelriTec.Fields.Shape.FillType)value == WelriTec.Fields.Shape.FillType.ShadeCenter)
                 {
                     gradientFill = true;
                 }
-                else if ((EnumOptionValue)value == EnumOptionValue.Pattern)
+                else if ((WelriTec.Fields.Shape.FillType)value == WelriTec.Fields.Shape.FillType.ShadeUnscale)
                 {
                     patternFill = true;
                 }
@@ -112,64 +112,64 @@ internal class ShapeOptionWriter
                 --pendingCount;
                 return;
             case 386:
-                fillOpacity = StringEncoder.Encode(value);
+                fillOpacity = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 387:
                 fillBackColor = CssColorCodec.ToCssString((Color)value);
                 return;
             case 388:
-                fillBackOpacity = StringEncoder.Encode(value);
+                fillBackOpacity = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 391:
                 fillImageName = (string)value;
                 return;
             case 395:
-                fillAngle = StringEncoder.Encode(value);
+                fillAngle = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 396:
                 fillFocus = StringEncoder.Encode((int)value);
                 return;
             case 397:
-                fillToLeft = StringEncoder.Encode(value);
+                fillToLeft = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 398:
-                fillToTop = StringEncoder.Encode(value);
+                fillToTop = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 399:
-                fillToRight = StringEncoder.Encode(value);
+                fillToRight = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 400:
-                fillToBottom = StringEncoder.Encode(value);
+                fillToBottom = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 401:
-                fillRectLeft = StringEncoder.Encode(value);
+                fillRectLeft = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 402:
-                fillRectTop = StringEncoder.Encode(value);
+                fillRectTop = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 403:
-                fillRectRight = StringEncoder.Encode(value);
+                fillRectRight = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 404:
-                fillRectBottom = StringEncoder.Encode(value);
+                fillRectBottom = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 405:
-                fillSizeType = EnumFormatter.Format((LineStyleValue)value);
+                fillSizeType = ShapeEnumConverter.FillDimensionTypeToName((WelriTec.Fields.Shape.FillDimensionType)value);
                 return;
             case 407:
-                fillShadeColors = StringEncoder.EncodeOption((BorderStyle2[])value);
+                fillShadeColors = PropertyFormatter.FormatGradientStops((BorderStyle4[])value);
                 return;
             case 408:
-                fillOriginX = StringEncoder.Encode(value);
+                fillOriginX = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 409:
-                fillOriginY = StringEncoder.Encode(value);
+                fillOriginY = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 410:
-                fillShapeOriginX = StringEncoder.Encode(value);
+                fillShapeOriginX = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 411:
-                fillShapeOriginY = StringEncoder.Encode(value);
+                fillShapeOriginY = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 412:
                 if ((int)value != 1073741835)
@@ -196,7 +196,7 @@ internal class ShapeOptionWriter
                     --pendingCount;
                     return;
                 }
-                flag441 = StringEncoder.EncodeOption(value);
+                flag441 = PropertyFormatter.FormatNullableBool(value);
                 return;
             case 442:
                 if (!(bool)value)
@@ -204,26 +204,26 @@ internal class ShapeOptionWriter
                     --pendingCount;
                     return;
                 }
-                flag442 = StringEncoder.EncodeOption(value);
+                flag442 = PropertyFormatter.FormatNullableBool(value);
                 return;
             case 443:
-                filled = StringEncoder.EncodeOption(value);
+                filled = PropertyFormatter.FormatNullableBool(value);
                 --pendingCount;
                 return;
             case 444:
-                flag444 = StringEncoder.EncodeOption(value);
+                flag444 = PropertyFormatter.FormatNullableBool(value);
                 --pendingCount;
                 return;
             case 445:
-                flag445 = StringEncoder.EncodeOption((bool)value);
+                flag445 = PropertyFormatter.FormatBoolValue((bool)value);
                 --pendingCount;
                 return;
             case 446:
-                flag446 = StringEncoder.EncodeOption(value);
+                flag446 = PropertyFormatter.FormatNullableBool(value);
                 --pendingCount;
                 return;
             case 447:
-                flag447 = StringEncoder.EncodeOption(value);
+                flag447 = PropertyFormatter.FormatNullableBool(value);
                 return;
             default:
                 if (optionId == 4111)
@@ -239,10 +239,10 @@ internal class ShapeOptionWriter
         int key = 19;
         if (shape.ShapeType != ShapeType.Line)
         {
-            writer.WriteOptionalAttribute(BookmarkStart.b("", key), filled);
+            writer.WriteNonEmptyText(BookmarkStart.b("", key), filled);
         }
 
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillColor);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillColor);
     }
 
     internal void WriteOptions()
@@ -253,14 +253,14 @@ internal class ShapeOptionWriter
             return;
         }
 
-        writer.WriteStartElement(BookmarkStart.b("", key));
-        if ((document as IShapeExtension).GetImageRelation() == null)
+        writer.WriteText(BookmarkStart.b("", key));
+        if ((document as EmbeddedObjectExporter).Options == null)
         {
-            writer.WriteOptionalAttribute(document.GetRelationAttributeName(), shapeName);
+            writer.WriteNonEmptyText(document.PictureExtension, shapeName);
         }
         else
         {
-            writer.WriteOptionalAttribute(document.GetRelationAttributeName(), (document as IShapeExtension).AddImageRelation(GetImageBytes(), shape as ShapeObject));
+            writer.WriteNonEmptyText(document.PictureExtension, (document as EmbeddedObjectExporter).AddShapeImage(GetImageBytes(), shape as ShapeObject));
         }
 
         if (shapeName != null)
@@ -268,27 +268,27 @@ internal class ShapeOptionWriter
             writer.WriteAttribute(BookmarkStart.b("", key), fillImageName);
         }
 
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillOpacity);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillBackColor);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillBackOpacity);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillSizeType);
-        writer.WritePairAttribute(BookmarkStart.b("", key), fillOriginX, fillOriginY);
-        writer.WritePairAttribute(BookmarkStart.b("", key), fillShapeOriginX, fillShapeOriginY);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), flag441);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), flag442);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillAngle);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillShadeColors);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillOpacity);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillBackColor);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillBackOpacity);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillSizeType);
+        writer.WriteCommaPair(BookmarkStart.b("", key), fillOriginX, fillOriginY);
+        writer.WriteCommaPair(BookmarkStart.b("", key), fillShapeOriginX, fillShapeOriginY);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), flag441);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), flag442);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillAngle);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillShadeColors);
 
         if (fillToLeft != null || fillToTop != null)
         {
-            writer.WritePairAttribute(BookmarkStart.b("", key), fillToLeft, fillToTop);
+            writer.WriteCommaPair(BookmarkStart.b("", key), fillToLeft, fillToTop);
             writer.WriteAttribute(BookmarkStart.b("", key), "");
         }
 
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillShadeType);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillFocus);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), fillType);
-        writer.WriteOptionalAttribute(BookmarkStart.b("", key), flag447);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillShadeType);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillFocus);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), fillType);
+        writer.WriteNonEmptyText(BookmarkStart.b("", key), flag447);
 
         if (gradientFill || patternFill)
         {
@@ -306,10 +306,10 @@ internal class ShapeOptionWriter
                 args[3] = BookmarkStart.b("", key);
             }
 
-            writer.WriteFormattedAttribute(name, args);
+            writer.WriteElement(name, args);
         }
 
-        writer.WriteEndElement();
+        writer.EndLine();
     }
 
     internal byte[] GetImageBytes()

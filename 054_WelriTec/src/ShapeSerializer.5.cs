@@ -48,12 +48,12 @@ internal class ShapeSerializer {
         if (isChild) {
             elementName = BookmarkStart.b("", stringKey);
         }
-        FillFormat fill = new FillFormat(shape, writer, context);
+        ShapeOptionWriter fill = new ShapeOptionWriter(shape, writer, context);
         ShapeWriter2 shapeWriter = new ShapeWriter2(shape, writer, context);
-        ShapeTransform transform = new ShapeTransform(shape, writer, context);
-        ShapeEffects effects = new ShapeEffects(writer);
+        ShapeBookmarkWriter transform = new ShapeBookmarkWriter(shape, writer, context);
+        PropertyWriter2 effects = new PropertyWriter2(writer);
         ShapeFill shadow = new ShapeFill(writer);
-        ShapeTextFormat textFormat = new ShapeTextFormat(shape, writer);
+        ShapeSerializer2 textFormat = new ShapeSerializer2(shape, writer);
         ShapeProperties record = new ShapeProperties(writer);
         BookmarkEntryWriter bookmarkWriter = new BookmarkEntryWriter(writer);
         InkFormat ink = new InkFormat(context, writer);
@@ -74,23 +74,23 @@ internal class ShapeSerializer {
                 record.SetAttribute(key, value);
                 continue;
                 case 256:
-                transform.htg(key, value);
+                transform.ApplyShapeProperty(key, value);
                 continue;
                 case 320:
-                textFormat.fcw(key, value);
+                textFormat.ApplyOption(key, value);
                 continue;
                 case 384:
-                fill.abki(key, value);
+                fill.ApplyOption(key, value);
                 continue;
                 case 448:
                 if (key != 507) {
                     shapeWriter.ApplyAttribute(key, value);
                 } else {
-                    textFormat.fcw(key, value);
+                    textFormat.ApplyOption(key, value);
                 }
                 continue;
                 case 512:
-                effects.wqs(key, value);
+                effects.SetProperty(key, value);
                 continue;
                 case 640:
                 case 704:
@@ -195,13 +195,13 @@ internal class ShapeSerializer {
                 case 4102:
                 case 4103:
                 case 4104:
-                transform.htg(key, value);
+                transform.ApplyShapeProperty(key, value);
                 break;
                 case 4110:
                 shapeWriter.ApplyAttribute(key, value);
                 break;
                 case 4111:
-                fill.abki(key, value);
+                fill.ApplyOption(key, value);
                 break;
                 case 4125:
                 case 4126:
@@ -236,16 +236,16 @@ internal class ShapeSerializer {
                 writer.WriteRaw(BookmarkStart.b("", stringKey));
             }
         }
-        if (transform.hti() != null) {
-            transform.hth(context.AddImage(transform.hti()));
-            if (StringHelper.nns(transform.htj()) && transform.htj() != transform.htg()) {
-                transform.htg(context.ResolveName(transform.htj()));
+        if (transform.ImageData != null) {
+            transform.OriginalName = context.AddImage(transform.ImageData);
+            if (StringHelper.nns(transform.Name) && transform.Name != transform.OriginalName) {
+                transform.Name = context.ResolveName(transform.Name);
             }
-        } else if (StringHelper.nns(transform.htj())) {
-            transform.hth(context.ResolveName(transform.htj()));
+        } else if (StringHelper.nns(transform.Name)) {
+            transform.OriginalName = context.ResolveName(transform.Name);
         }
-        if (fill.abkl() != null) {
-            fill.abki(context.AddImage(fill.abkl()));
+        if (fill.GetImageBytes() != null) {
+            fill.SetShapeName(context.AddImage(fill.GetImageBytes()));
         }
         if (shapeWriter.ImageBytes != null) {
             shapeWriter.ShapeName = context.AddImage(shapeWriter.ImageBytes);
@@ -405,8 +405,8 @@ internal class ShapeSerializer {
             writer.WriteNonEmptyText(BookmarkStart.b("", stringKey), secondAdjustValue);
         }
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[771]);
-        textFormat.fcx();
-        textFormat.fcy();
+        textFormat.BuildPendingValues();
+        textFormat.WritePathSegments();
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[827]);
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[956]);
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[915]);
@@ -416,20 +416,20 @@ internal class ShapeSerializer {
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[948]);
         writer.WriteObject(BookmarkStart.b("", stringKey), properties[945]);
         WriteCoordinatePairs(writer, (CoordinatePair[])properties[899]);
-        fill.abkj();
+        fill.WriteOutlineColor();
         if (!isChild) {
             shapeWriter.WriteMainProperties();
         }
-        fill.abkk();
+        fill.WriteOptions();
         shapeWriter.WriteAllProperties();
-        transform.hth();
-        effects.wqt();
+        transform.WriteBookmark();
+        effects.WriteProperties();
         shadow.Flush();
         if (elementName == BookmarkStart.b("", stringKey)) {
-            textFormat.fda();
-            textFormat.fdb();
+            textFormat.WriteLineStyles();
+            textFormat.WriteShape();
             record.Commit();
-            textFormat.fdd();
+            textFormat.WriteStyleOptions();
         }
         if (!isChild) {
             bookmarkWriter.Commit();

@@ -3,7 +3,7 @@ using System.Text;
 
 internal class ShapeSerializer2
 {
-    private readonly DocumentWriter3 writer;
+    private readonly Utf8RtfWriter writer;
     private readonly WelriTec.Fields.Shape.ShapeBase shape;
     private bool arrowheadsOk;
     private bool fillOk = true;
@@ -15,16 +15,16 @@ internal class ShapeSerializer2
     private int limoX;
     private int limoY;
     private string connectionType;
-    private TextBoxRect[] inscribeRects;
+    private StoreGroup[] inscribeRects;
     private PathPoint2[] connectionSites;
     private int[] connectionSiteDirections;
     private PathPoint2[] vertices;
     private PathSegment[] segments;
     private readonly string[] adjustValues = new string[10];
-    private BorderSpec2[] guides;
-    private FormulaState[] handles;
+    private ShapeOptions[] guides;
+    private EdgeFlags[] handles;
 
-    internal ShapeSerializer2(WelriTec.Fields.Shape.ShapeBase shape, DocumentWriter3 writer)
+    internal ShapeSerializer2(WelriTec.Fields.Shape.ShapeBase shape, Utf8RtfWriter writer)
     {
         this.writer = writer;
         this.shape = shape;
@@ -72,19 +72,19 @@ internal class ShapeSerializer2
                 return;
 
             case 341:
-                this.handles = (FormulaState[]) value;
+                this.handles = (EdgeFlags[]) value;
                 return;
 
             case 342:
-                this.guides = (BorderSpec2[]) value;
+                this.guides = (ShapeOptions[]) value;
                 return;
 
             case 343:
-                this.inscribeRects = (TextBoxRect[]) value;
+                this.inscribeRects = (StoreGroup[]) value;
                 return;
 
             case 344:
-                this.connectionType = EnumFormatter.aewr((ColorKind2) value);
+                this.connectionType = ShapeEnumConverter.ConnectionSiteTypeToName((WelriTec.Fields.Shape.ConnectionSiteType) value);
                 return;
 
             case 378:
@@ -122,11 +122,11 @@ internal class ShapeSerializer2
 
     internal void BuildPendingValues()
     {
-        if (this.shape.ShapeType == WelriTec.Documents.ShapeType.RoundRectangle)
+        if (this.shape.ShapeType == WelriTec.Fields.Shape.ShapeType.RoundRectangle)
         {
             return;
         }
-        if (this.shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape)
+        if (this.shape.ShapeType == WelriTec.Fields.Shape.ShapeType.CustomShape)
         {
             if (this.adjustValues[0] == null)
             {
@@ -146,7 +146,7 @@ internal class ShapeSerializer2
             }
             builder.Append(',');
         }
-        this.writer.pwk(WelriTec.BookmarkStart.b("", 6), builder.ToString().TrimEnd(new char[] { ',' }));
+        this.writer.WriteObject(WelriTec.BookmarkStart.b("", 6), builder.ToString().TrimEnd(new char[] { ',' }));
     }
 
     internal void WritePathSegments()
@@ -164,8 +164,8 @@ internal class ShapeSerializer2
         for (int j = 0; j < this.segments.Length; j++)
         {
             PathSegment segment = this.segments[j];
-            builder.Append(EnumFormatter.aewr(segment.qou()));
-            int count = segment.qow();
+            builder.Append(ShapeEnumConverter.PathTypeToName(segment.PathType));
+            int count = segment.GetPointCount();
             for (int k = 0; k < count; k++)
             {
                 if (vertexIndex >= this.vertices.Length)
@@ -173,9 +173,9 @@ internal class ShapeSerializer2
                     throw new InvalidOperationException(WelriTec.BookmarkStart.b("", 15));
                 }
                 PathPoint2 point = this.vertices[vertexIndex];
-                builder.Append(this.FormatCoordinate(point.ysl()));
+                builder.Append(this.FormatCoordinate(point.GetFirst()));
                 builder.Append(',');
-                builder.Append(this.FormatCoordinate(point.ysm()));
+                builder.Append(this.FormatCoordinate(point.GetSecond()));
                 builder.Append(',');
                 vertexIndex++;
             }
@@ -184,31 +184,31 @@ internal class ShapeSerializer2
                 builder.Remove(builder.Length - 1, 1);
             }
         }
-        this.writer.pwl(WelriTec.BookmarkStart.b("", 15), builder.ToString());
+        this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 15), builder.ToString());
     }
 
     private string FormatCoordinate(TitledValue value)
     {
-        if (value.IsMarked())
+        if (value.IsEnabled())
         {
-            return (WelriTec.BookmarkStart.b("", 8) + value.Level());
+            return (WelriTec.BookmarkStart.b("", 8) + value.GetLevel());
         }
-        return NumberParser.adfv(value.Level());
+        return NumberParser.adfv(value.GetLevel());
     }
 
     internal void WriteLineStyles()
     {
         if (this.guides != null)
         {
-            this.writer.jii(WelriTec.BookmarkStart.b("", 19));
+            this.writer.WriteText(WelriTec.BookmarkStart.b("", 19));
             for (int i = 0; i < this.guides.Length; i++)
             {
-                BorderSpec2 guide = this.guides[i];
-                this.writer.jii(WelriTec.BookmarkStart.b("", 19));
-                this.writer.jin(WelriTec.BookmarkStart.b("", 19), this.FormatGuide(guide));
-                this.writer.jij();
+                ShapeOptions guide = this.guides[i];
+                this.writer.WriteText(WelriTec.BookmarkStart.b("", 19));
+                this.writer.WriteAttribute(WelriTec.BookmarkStart.b("", 19), this.FormatGuide(guide));
+                this.writer.EndLine();
             }
-            this.writer.jij();
+            this.writer.EndLine();
         }
     }
 
@@ -222,37 +222,37 @@ internal class ShapeSerializer2
         {
             return;
         }
-        this.writer.jii(WelriTec.BookmarkStart.b("", 12));
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.arrowheadsOk, false);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.fillOk, true);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.lineOk, true);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.shadowOk, true);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.threeDOk, true);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.fillShadeOk, false);
-        this.writer.pwg(WelriTec.BookmarkStart.b("", 12), this.textPathOk, false);
+        this.writer.WriteText(WelriTec.BookmarkStart.b("", 12));
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.arrowheadsOk, false);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.fillOk, true);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.lineOk, true);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.shadowOk, true);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.threeDOk, true);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.fillShadeOk, false);
+        this.writer.WriteBoolIfChanged(WelriTec.BookmarkStart.b("", 12), this.textPathOk, false);
         if ((this.limoX != 0) || (this.limoY != 0))
         {
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 12), string.Format(WelriTec.BookmarkStart.b("", 12), this.limoX, this.limoY));
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 12), string.Format(WelriTec.BookmarkStart.b("", 12), this.limoX, this.limoY));
         }
         if ((this.connectionSites != null) && (this.connectionSites.Length > 0) && (this.connectionType == null))
         {
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 12), WelriTec.BookmarkStart.b("", 12));
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 12), WelriTec.BookmarkStart.b("", 12));
         }
         else
         {
-            this.writer.pwf(WelriTec.BookmarkStart.b("", 12), this.connectionType, WelriTec.BookmarkStart.b("", 12));
+            this.writer.WriteStringIfChanged(WelriTec.BookmarkStart.b("", 12), this.connectionType, WelriTec.BookmarkStart.b("", 12));
         }
         this.WriteConnectionSites();
         this.WriteConnectionDirections();
         this.WriteInscribeRects();
-        this.writer.jij();
+        this.writer.EndLine();
     }
 
     private void WriteConnectionSites()
     {
         if ((this.connectionSites != null) && (this.connectionSites.Length > 0))
         {
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 9), StringEncoder.ryq(this.connectionSites, ',', ';'));
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 9), StringEncoder.ryq(this.connectionSites, ',', ';'));
         }
     }
 
@@ -268,7 +268,7 @@ internal class ShapeSerializer2
                 builder.Append(',');
             }
             builder.Remove(builder.Length - 1, 1);
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 12), builder.ToString());
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 12), builder.ToString());
         }
     }
 
@@ -277,37 +277,37 @@ internal class ShapeSerializer2
         if (this.inscribeRects != null)
         {
             string str2 = this.FormatRects(this.inscribeRects);
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 0), str2);
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 0), str2);
             return;
         }
         if (this.shape.IsGroup || !this.shape.HasChildElements)
         {
             return;
         }
-        if (this.shape.ShapeType == WelriTec.Documents.ShapeType.TextBox)
+        if (this.shape.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox)
         {
-            string str = this.FormatRects(((WelriTec.Fields.ShapeObject) this.shape).TextBoxRects);
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 0), str);
+            string str = this.FormatRects(((ShapeObject) this.shape).TextBoxRects);
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 0), str);
         }
         else
         {
-            this.writer.pwl(WelriTec.BookmarkStart.b("", 0), WelriTec.BookmarkStart.b("", 0));
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 0), WelriTec.BookmarkStart.b("", 0));
         }
     }
 
-    private string FormatRects(TextBoxRect[] rects)
+    private string FormatRects(StoreGroup[] rects)
     {
         StringBuilder builder = new StringBuilder();
         for (int i = 0; i < rects.Length; i++)
         {
-            TextBoxRect rect = rects[i];
-            builder.Append(StringEncoder.ryq(rect.cvf));
+            StoreGroup rect = rects[i];
+            builder.Append(StringEncoder.ryq(rect.HeadBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.cvg));
+            builder.Append(StringEncoder.ryq(rect.BodyBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.cvh));
+            builder.Append(StringEncoder.ryq(rect.TailBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.cvi));
+            builder.Append(StringEncoder.ryq(rect.FooterBucket));
             if (i < rects.Length - 1)
             {
                 builder.Append(WelriTec.BookmarkStart.b("", 18));
@@ -320,48 +320,48 @@ internal class ShapeSerializer2
     {
         if ((this.handles != null) && (this.handles.Length > 0))
         {
-            this.writer.jii(WelriTec.BookmarkStart.b("", 14));
+            this.writer.WriteText(WelriTec.BookmarkStart.b("", 14));
             for (int i = 0; i < this.handles.Length; i++)
             {
-                FormulaState handle = this.handles[i];
-                this.writer.jii(WelriTec.BookmarkStart.b("", 14));
-                this.WritePair(WelriTec.BookmarkStart.b("", 14), new TitledValue(handle.ucl.cvm(), true), new TitledValue(handle.ucm.cvm(), true));
-                if (handle.uci)
+                EdgeFlags handle = this.handles[i];
+                this.writer.WriteText(WelriTec.BookmarkStart.b("", 14));
+                this.WritePair(WelriTec.BookmarkStart.b("", 14), new TitledValue(handle.PrimaryOptions.Value(), true), new TitledValue(handle.SecondaryOptions.Value(), true));
+                if (handle.Selected)
                 {
-                    this.writer.jin(WelriTec.BookmarkStart.b("", 14), "");
+                    this.writer.WriteAttribute(WelriTec.BookmarkStart.b("", 14), "");
                 }
-                if (handle.uch)
+                if (handle.Visible)
                 {
-                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.ucn, handle.uco);
+                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.TopEdge, handle.BottomEdge);
                 }
-                if (handle.ucg)
+                if (handle.Highlighted)
                 {
-                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.ucn, handle.uco);
+                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.TopEdge, handle.BottomEdge);
                 }
-                if (handle.uce)
+                if (handle.Hidden)
                 {
-                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.ucp, handle.ucq);
+                    this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.LeftEdge, handle.RightEdge);
                 }
-                if (handle.ucf)
+                if (handle.Locked)
                 {
-                    if ((handle.ucp.Level() != int.MinValue) || (handle.ucq.Level() != int.MaxValue))
+                    if ((handle.LeftEdge.GetLevel() != int.MinValue) || (handle.RightEdge.GetLevel() != int.MaxValue))
                     {
-                        this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.ucp, handle.ucq);
+                        this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.LeftEdge, handle.RightEdge);
                     }
-                    if ((handle.ucr.Level() != int.MinValue) || (handle.ucs.Level() != int.MaxValue))
+                    if ((handle.InsideEdge.GetLevel() != int.MinValue) || (handle.OutsideEdge.GetLevel() != int.MaxValue))
                     {
-                        this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.ucr, handle.ucs);
+                        this.WritePair(WelriTec.BookmarkStart.b("", 14), handle.InsideEdge, handle.OutsideEdge);
                     }
                 }
-                this.writer.jij();
+                this.writer.EndLine();
             }
-            this.writer.jij();
+            this.writer.EndLine();
         }
     }
 
     private void WritePair(string name, TitledValue first, TitledValue second)
     {
-        this.writer.jin(name, FormatPair(FormatValue(first), FormatValue(second)));
+        this.writer.WriteAttribute(name, FormatPair(FormatValue(first), FormatValue(second)));
     }
 
     private static string FormatPair(string first, string second)
@@ -371,11 +371,11 @@ internal class ShapeSerializer2
 
     private static string FormatValue(TitledValue value)
     {
-        if (!value.IsMarked())
+        if (!value.IsEnabled())
         {
-            return value.Level().ToString();
+            return value.GetLevel().ToString();
         }
-        switch (value.Level())
+        switch (value.GetLevel())
         {
             case 0:
                 return WelriTec.BookmarkStart.b("", 12);
@@ -386,45 +386,45 @@ internal class ShapeSerializer2
             case 2:
                 return WelriTec.BookmarkStart.b("", 12);
         }
-        if (value.Level() >= 0x100)
+        if (value.GetLevel() >= 0x100)
         {
-            return (WelriTec.BookmarkStart.b("", 12) + (value.Level() - 0x100));
+            return (WelriTec.BookmarkStart.b("", 12) + (value.GetLevel() - 0x100));
         }
-        return (WelriTec.BookmarkStart.b("", 12) + (value.Level() - 3));
+        return (WelriTec.BookmarkStart.b("", 12) + (value.GetLevel() - 3));
     }
 
-    private string FormatGuide(BorderSpec2 guide)
+    private string FormatGuide(ShapeOptions guide)
     {
-        if ((guide.kcq == FormulaOperation.Sum) && (guide.kct == 0) && (guide.kcu == 0))
+        if ((guide.PendingOperation == WelriTec.Fields.Shape.Operation.Sum) && (guide.Length == 0) && (guide.Order == 0))
         {
-            string[] valueParts = new string[] { WelriTec.BookmarkStart.b("", 15), this.FormatOperand(guide.kcs, guide.kcv()) };
+            string[] valueParts = new string[] { WelriTec.BookmarkStart.b("", 15), this.FormatOperand(guide.Index, guide.HasBit32()) };
             return JoinWithSpaces(valueParts);
         }
-        string str2 = EnumFormatter.aewr(guide.kcq);
-        switch (guide.kcq)
+        string str2 = ShapeEnumConverter.OperationToName(guide.PendingOperation);
+        switch (guide.PendingOperation)
         {
-            case FormulaOperation.Mid:
-            case FormulaOperation.Min:
-            case FormulaOperation.Max:
-            case FormulaOperation.ATan2:
-            case FormulaOperation.Sin:
-            case FormulaOperation.Cos:
+            case WelriTec.Fields.Shape.Operation.Mid:
+            case WelriTec.Fields.Shape.Operation.Min:
+            case WelriTec.Fields.Shape.Operation.Max:
+            case WelriTec.Fields.Shape.Operation.Atan2:
+            case WelriTec.Fields.Shape.Operation.Sin:
+            case WelriTec.Fields.Shape.Operation.Cos:
                 string[] twoArgumentParts = new string[3];
                 twoArgumentParts[0] = str2;
-                twoArgumentParts[1] = this.FormatOperand(guide.kcs, guide.kcv());
-                twoArgumentParts[2] = this.FormatOperand(guide.kct, guide.kcw());
+                twoArgumentParts[1] = this.FormatOperand(guide.Index, guide.HasBit32());
+                twoArgumentParts[2] = this.FormatOperand(guide.Length, guide.HasBit64());
                 return JoinWithSpaces(twoArgumentParts);
 
-            case FormulaOperation.Abs:
-            case FormulaOperation.Sqrt:
-                string[] oneArgumentParts = new string[] { str2, this.FormatOperand(guide.kcs, guide.kcv()) };
+            case WelriTec.Fields.Shape.Operation.Abs:
+            case WelriTec.Fields.Shape.Operation.Sqrt:
+                string[] oneArgumentParts = new string[] { str2, this.FormatOperand(guide.Index, guide.HasBit32()) };
                 return JoinWithSpaces(oneArgumentParts);
         }
         string[] threeArgumentParts = new string[4];
         threeArgumentParts[0] = str2;
-        threeArgumentParts[1] = this.FormatOperand(guide.kcs, guide.kcv());
-        threeArgumentParts[2] = this.FormatOperand(guide.kct, guide.kcw());
-        threeArgumentParts[3] = this.FormatOperand(guide.kcu, guide.kcx());
+        threeArgumentParts[1] = this.FormatOperand(guide.Index, guide.HasBit32());
+        threeArgumentParts[2] = this.FormatOperand(guide.Length, guide.HasBit64());
+        threeArgumentParts[3] = this.FormatOperand(guide.Order, guide.HasBit128());
         return JoinWithSpaces(threeArgumentParts);
     }
 

@@ -6,9 +6,9 @@ using System.Drawing;
 
 internal class ShapeWriter2
 {
-	private readonly ContentWriter writer;
+	private readonly Utf8RtfWriter writer;
 
-	private readonly ShapeContext2 context;
+	private readonly IPicturePartContext context;
 
 	private readonly ShapeBase shape;
 
@@ -54,7 +54,7 @@ internal class ShapeWriter2
 
 	private string strokeOnFlag;
 
-	internal ShapeWriter2(ShapeBase shape, ContentWriter writer, ShapeContext2 context)
+	internal ShapeWriter2(ShapeBase shape, Utf8RtfWriter writer, IPicturePartContext context)
 	{
 		this.shape = shape;
 		this.writer = writer;
@@ -77,7 +77,7 @@ internal class ShapeWriter2
 			lineBackColor = ColorParser.FormatColor((Color)value);
 			break;
 		case 452:
-			lineType = EnumFormatter.aeuu((WrapKind)value);
+			lineType = ShapeEnumConverter.LineFillTypeToName((WelriTec.Fields.Shape.LineFillType)value);
 			break;
 		case 454:
 			lineImageName = (string)value;
@@ -90,34 +90,34 @@ internal class ShapeWriter2
 			pendingCount--;
 			break;
 		case 461:
-			lineStyle = EnumFormatter.aeuu((ShapeLineStyle)value);
+			lineStyle = ShapeEnumConverter.ShapeLineStyleToName((ShapeLineStyle)value);
 			break;
 		case 462:
-			lineDashing = EnumFormatter.aeuu((LineDashing)value);
+			lineDashing = ShapeEnumConverter.LineDashingToName((LineDashing)value);
 			break;
 		case 464:
-			startArrowhead = EnumFormatter.aeuu((AnchorKind2)value);
+			startArrowhead = ShapeEnumConverter.ArrowTypeToName((WelriTec.Fields.Shape.ArrowType)value);
 			break;
 		case 465:
-			endArrowhead = EnumFormatter.aeuu((AnchorKind2)value);
+			endArrowhead = ShapeEnumConverter.ArrowTypeToName((WelriTec.Fields.Shape.ArrowType)value);
 			break;
 		case 466:
-			startArrowWidth = EnumFormatter.aeuu((AttrSize)value);
+			startArrowWidth = ShapeEnumConverter.StrokeArrowWidthToName((StrokeArrowWidth)value);
 			break;
 		case 467:
-			startArrowLength = EnumFormatter.aeuu((AttrFlag)value);
+			startArrowLength = ShapeEnumConverter.StrokeArrowLengthToName((StrokeArrowLength)value);
 			break;
 		case 468:
-			endArrowWidth = EnumFormatter.aeuu((AttrSize)value);
+			endArrowWidth = ShapeEnumConverter.StrokeArrowWidthToName((StrokeArrowWidth)value);
 			break;
 		case 469:
-			endArrowLength = EnumFormatter.aeuu((AttrFlag)value);
+			endArrowLength = ShapeEnumConverter.StrokeArrowLengthToName((StrokeArrowLength)value);
 			break;
 		case 470:
-			joinStyle = EnumFormatter.aeuu((ShadowKind)value);
+			joinStyle = ShapeEnumConverter.StrokeJoinStyleToName((StrokeJoinStyle)value);
 			break;
 		case 471:
-			endCapStyle = EnumFormatter.aeuu((ArrowKind)value);
+			endCapStyle = ShapeEnumConverter.StrokeEndCapToName((StrokeEndCap)value);
 			break;
 		case 505:
 			insetPenFlag = PropertyFormatter.FormatNullableBool(value);
@@ -160,10 +160,10 @@ internal class ShapeWriter2
 
 	internal void WriteMainProperties()
 	{
-		writer.WriteStringValue("", strokeOnFlag);
-		writer.WriteStringValue("", lineColor);
-		writer.WriteStringValue("", lineWidth);
-		writer.WriteStringValue("", insetPenFlag);
+		writer.WriteNonEmptyText("", strokeOnFlag);
+		writer.WriteNonEmptyText("", lineColor);
+		writer.WriteNonEmptyText("", lineWidth);
+		writer.WriteNonEmptyText("", insetPenFlag);
 	}
 
 	internal void WriteAllProperties()
@@ -172,33 +172,33 @@ internal class ShapeWriter2
 		{
 			return;
 		}
-		writer.jha("");
-		if ((context as DocumentImageExporter).Renderer == null)
+		writer.WriteText("");
+		if ((context as EmbeddedObjectExporter).Options == null)
 		{
-			writer.WriteStringValue(context.ImageUriPrefix, shapeName);
+			writer.WriteNonEmptyText(context.PictureExtension, shapeName);
 		}
 		else
 		{
-			writer.WriteStringValue(context.ImageUriPrefix, (context as DocumentImageExporter).RenderShapeImage(ImageBytes, shape as ShapeObject));
+			writer.WriteNonEmptyText(context.PictureExtension, (context as EmbeddedObjectExporter).AddShapeImage(ImageBytes, shape as ShapeObject));
 		}
 		if (lineImageName != null || !string.IsNullOrEmpty(shapeName))
 		{
-			writer.jhf("", lineImageName);
+			writer.WriteAttribute("", lineImageName);
 		}
-		writer.WriteStringValue("", joinStyle);
-		writer.WriteStringValue("", lineDashing);
-		writer.WriteStringValue("", lineStyle);
-		writer.WriteStringValue("", endCapStyle);
-		writer.WriteStringValue("", startArrowhead);
-		writer.WriteStringValue("", startArrowWidth);
-		writer.WriteStringValue("", startArrowLength);
-		writer.WriteStringValue("", endArrowhead);
-		writer.WriteStringValue("", endArrowWidth);
-		writer.WriteStringValue("", endArrowLength);
-		writer.WriteStringValue("", lineOpacity);
-		writer.WriteStringValue("", lineBackColor);
-		writer.WriteStringValue("", lineType);
-		writer.jhb();
+		writer.WriteNonEmptyText("", joinStyle);
+		writer.WriteNonEmptyText("", lineDashing);
+		writer.WriteNonEmptyText("", lineStyle);
+		writer.WriteNonEmptyText("", endCapStyle);
+		writer.WriteNonEmptyText("", startArrowhead);
+		writer.WriteNonEmptyText("", startArrowWidth);
+		writer.WriteNonEmptyText("", startArrowLength);
+		writer.WriteNonEmptyText("", endArrowhead);
+		writer.WriteNonEmptyText("", endArrowWidth);
+		writer.WriteNonEmptyText("", endArrowLength);
+		writer.WriteNonEmptyText("", lineOpacity);
+		writer.WriteNonEmptyText("", lineBackColor);
+		writer.WriteNonEmptyText("", lineType);
+		writer.EndLine();
 	}
 
 	internal byte[] ImageBytes

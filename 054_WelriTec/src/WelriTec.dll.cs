@@ -9,7 +9,7 @@ internal partial class DocxPackageWriter : IDisposable
     private void MergeCompatSettings()
     {
         writer.aezt(BookmarkStart.b("", 10), tagNames[BookmarkStart.b("", 10)]);
-        WriteProperties(document.Settings.zka());
+        WriteAttributes(document.Settings.zka());
         List<string> values = new List<string>();
         int count = document.DocxPropsCompat2010.Count;
         for (int index = 0; index < count; index++)

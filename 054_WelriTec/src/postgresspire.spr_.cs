@@ -9,130 +9,130 @@ internal class SettingsPartWriter
 	{
 	}
 
-	internal static void WriteDocument(DocumentHost host)
+	internal static void WriteDocument(WordMlWriter host)
 	{
 		const int key = 18;
-		Document document = host.__n9ba8e90e2376b82eff7294a5();
-		DocumentSettings settings = document.Settings;
-		ElementWriter writer = host.__n01485efd6a05ab365aec7ee8();
+		Document document = ((IWriterContext)host).ᜀ();
+		SettingsModel settings = document.Settings;
+		Utf8RtfWriter writer = ((IWriterContext)host).ᜁ();
 		writer.ᜊ(BookmarkStart.b("", key));
-		writer.ᜆ(BookmarkStart.b("", key), EnumFormatter.ᜀ(document.ViewSetup.DocumentViewType));
+		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatDocumentViewType(document.ViewSetup.DocumentViewType));
 		WriteZoom(document.ViewSetup, writer);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixu);
-		writer.ᜂ(BookmarkStart.b("", key), document.ViewSetup.DoNotDisplayPageBoundaries);
-		writer.ᜂ(BookmarkStart.b("", key), document.ViewSetup.DisplayBackgroundShape);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixx);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixy);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iya);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyb);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜟ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜠ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜡ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜢ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜣ);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.RemovePersonalInformation);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.ViewSetup.DoNotDisplayPageBoundaries);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.ViewSetup.DisplayBackgroundShape);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.PrintFormData);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.EmbedTrueTypeFonts);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.SubsetFonts);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.SaveFormData);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.MirrorMargins);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AlignBordersAndEdges);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BordersDoNotSurroundHeader);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BordersDoNotSurroundFooter);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.GutterAtTop);
 		WriteFormattedPair(settings, writer);
-		writer.ᜂ(BookmarkStart.b("", key), document.ViewSetup.FormsDesign);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜦ);
-		writer.ᜆ(BookmarkStart.b("", key), EnumFormatter.ᜀ(settings.ᜬ));
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜮ);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.ViewSetup.FormsDesign);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ᜦ);
+		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatBreakKind(settings.AutoFormatType));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TrackRevisions);
 		WriteProtection(document, writer);
-		writer.ᜁ(BookmarkStart.b("", key), (object)document.Settings.iye);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyf);
-		writer.ᜁ(BookmarkStart.b("", key), settings.iyg);
-		writer.ᜀ(BookmarkStart.b("", key), settings.iyh, 360);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyi);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝃ);
-		writer.ᜀ(BookmarkStart.b("", key), settings.ᝇ, 180);
-		writer.ᜀ(BookmarkStart.b("", key), settings.ᝈ, 180);
-		writer.ᜀ(BookmarkStart.b("", key), settings.ᝉ, 1);
-		writer.ᜀ(BookmarkStart.b("", key), settings.ᝊ, 1);
-		writer.ᜂ(BookmarkStart.b("", key), !settings.ᝋ);
-		if (!settings.ᝋ)
+		writer.WriteValue(BookmarkStart.b("", key), (object)document.Settings.DefaultTabStop);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AutoHyphenation);
+		writer.WritePositiveInt(BookmarkStart.b("", key), settings.ConsecutiveHyphenLimit);
+		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.HyphenationZone, 360);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotHyphenateCaps);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.FacingPages);
+		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridHorizontalSpacing, 180);
+		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridVerticalSpacing, 180);
+		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridHorizontalEvery, 1);
+		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridVerticalEvery, 1);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !settings.GridFollowsMargins);
+		if (!settings.GridFollowsMargins)
 		{
-			writer.ᜀ(BookmarkStart.b("", key), settings.ᝌ, 1800);
-			writer.ᜀ(BookmarkStart.b("", key), settings.ᝍ, 1440);
+			writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridOriginX, 1800);
+			writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.GridOriginY, 1440);
 		}
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝎ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝏ);
-		writer.ᜆ(BookmarkStart.b("", key), EnumFormatter.ᜀ(settings.ᝐ));
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝑ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyq);
-		SettingsSectionWriter.ᜀ(settings, writer, FlagConverter.ᜀ((int)settings.iyr, false));
-		host.ᜀ(document.FootnoteOptions, true);
-		host.ᜀ(document.EndnoteOptions, true);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixz);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyj);
-		writer.ᜁ(BookmarkStart.b("", key), settings.ᝠ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝡ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝤ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝧ);
-		if (StringUtil.ᜋ(settings.ᝨ))
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotShadeFormData);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.KerningPunctuation);
+		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatCharacterSpacing(settings.CharacterSpacingControl));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TwoLinesInOne);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.UseKinsokuLevel);
+		DocumentPropertyWriter2.WriteLinkTargets(settings, writer, EnumTextMappings.GetLocaleName((int)settings.KinsokuLanguage, false));
+		host.WriteAttributes(document.FootnoteOptions, true);
+		host.WriteAttributes(document.EndnoteOptions, true);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotEmbedSystemFonts);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.MailEnvelopeVisible);
+		writer.WriteFlag(BookmarkStart.b("", key), settings.ValidateXml);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.SaveInvalidXml);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.IgnoreMixedContent);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ApplyCustomTransform);
+		if (CommonHelper.IsNotNullOrEmpty(settings.ᝨ))
 		{
 			writer.ᜊ(BookmarkStart.b("", key));
 			writer.ᜇ(BookmarkStart.b("", key), settings.ᝨ);
 			writer.ᜐ();
 		}
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyv);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyw);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyx);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyy);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iyz);
-		writer.ᜂ(BookmarkStart.b("", key), settings.iza);
-		writer.ᜂ(BookmarkStart.b("", key), settings.izb);
-		if (settings.izc != 96)
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.WebSettings.Enabled);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.RelyOnVml);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AllowPng);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotRelyOnCss);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), document.WebSettings.Hidden);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotOrganizeInFolder);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotUseLongFileNames);
+		if (settings.PixelsPerInch != 96)
 		{
-			writer.ᜂ(BookmarkStart.b("", key), settings.izc);
+			writer.WriteInt(BookmarkStart.b("", key), settings.PixelsPerInch);
 		}
-		if (settings.izd != ScreenSize.Size800x600)
+		if (settings.TargetScreenSize != ScreenSize.Size800x600)
 		{
-			writer.ᜆ(BookmarkStart.b("", key), ScreenSizeFormatter.ᜀ(settings.izd));
+			writer.WriteText(BookmarkStart.b("", key), EmptyMarker.ScreenSizeName(settings.TargetScreenSize));
 		}
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝩ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝥ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝅ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝄ);
-		if (settings.ᝅ || settings.ᝄ)
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AlwaysMergeEmptyNamespace);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ShowPlaceholderText);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BookFoldPrinting);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.BookFoldReversePrinting);
+		if (settings.BookFoldPrinting || settings.BookFoldReversePrinting)
 		{
-			writer.ᜂ(BookmarkStart.b("", key), settings.ᝆ);
+			writer.WriteInt(BookmarkStart.b("", key), settings.BookFoldPrintingSheets);
 		}
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᝦ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ᜧ);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixw);
-		writer.ᜂ(BookmarkStart.b("", key), settings.ixv);
-		WriteCompatibility(settings.ᜃ(), writer);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.DoNotDemarcateInvalidXml);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.LinkStyles);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ixw);
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.ixv);
+		WriteCompatibility(settings.GetCompatibility(), writer);
 		WriteVariables(document.Variables, writer);
 		writer.ᜐ();
 	}
 
-	private static void WriteZoom(ViewSetup viewSetup, ElementWriter writer)
+	private static void WriteZoom(ViewSetup viewSetup, Utf8RtfWriter writer)
 	{
 		const int key = 13;
 		writer.ᜊ(BookmarkStart.b("", key));
 		if (viewSetup.ZoomType != ZoomType.None)
 		{
-			writer.ᜃ(BookmarkStart.b("", key), EnumFormatter.ᜀ(viewSetup.ZoomType));
+			writer.WriteAttributeString(BookmarkStart.b("", key), EnumNameMapper2.FormatZoomType(viewSetup.ZoomType));
 		}
-		writer.ᜀ(BookmarkStart.b("", key), viewSetup.ZoomPercent);
+		writer.WriteIntElement(BookmarkStart.b("", key), viewSetup.ZoomPercent);
 		writer.ᜐ();
 	}
 
-	private static void WriteFormattedPair(DocumentSettings settings, ElementWriter writer)
+	private static void WriteFormattedPair(SettingsModel settings, Utf8RtfWriter writer)
 	{
 		const int key = 5;
-		writer.ᜀ(BookmarkStart.b("", key), new object[]
+		writer.WriteElement(BookmarkStart.b("", key), new object[]
 		{
 			BookmarkStart.b("", key),
-			EnumFormatter.ᜀ(settings.ᜤ),
+			EnumNameMapper2.FormatToggleState(settings.ᜤ),
 			BookmarkStart.b("", key),
-			EnumFormatter.ᜀ(settings.ᜥ)
+			EnumNameMapper2.FormatToggleState(settings.GrammarState)
 		});
 	}
 
-	private static void WriteProtection(Document document, ElementWriter writer)
+	private static void WriteProtection(Document document, Utf8RtfWriter writer)
 	{
 		const int key = 10;
 		string edit = string.Empty;
-		ProtectionType protectionType = document.Settings.ᜁ();
+		ProtectionType protectionType = document.ProtectionType;
 		switch (protectionType)
 		{
 		case ProtectionType.AllowOnlyRevisions:
@@ -151,75 +151,75 @@ internal class SettingsPartWriter
 		if (edit != string.Empty)
 		{
 			writer.ᜊ(BookmarkStart.b("", key));
-			writer.ᜃ(BookmarkStart.b("", key), edit);
-			writer.ᜃ(BookmarkStart.b("", key), document.Settings.ixs);
+			writer.WriteAttributeString(BookmarkStart.b("", key), edit);
+			writer.WriteAttributeString(BookmarkStart.b("", key), document.Settings.EnforceStyleLock);
 			string name = BookmarkStart.b("", key);
 			string enforcement = document.EnforceDocProt ? BookmarkStart.b("", key) : BookmarkStart.b("", key);
-			writer.ᜃ(name, enforcement);
-			writer.ᜃ(BookmarkStart.b("", key), sprᩨ.ᜀ((object)document.Settings.iyp));
+			writer.WriteAttributeString(name, enforcement);
+			writer.WriteAttributeString(BookmarkStart.b("", key), HtmlColorCodec.ObjectToHex((object)document.LegacyHash));
 			writer.ᜐ();
 		}
 	}
 
-	private static void WriteCompatibility(CompatibilityOptions options, ElementWriter writer)
+	private static void WriteCompatibility(CompatibilityOptionSet options, Utf8RtfWriter writer)
 	{
 		const int key = 8;
 		writer.ᜊ(BookmarkStart.b("", key));
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜉ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝇ());
-		writer.ᜂ(BookmarkStart.b("", key), options.izy());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜬ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜆ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜢ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jal());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜮ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝊ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝍ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jak());
-		writer.ᜂ(BookmarkStart.b("", key), options.jaj());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜑ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jad());
-		writer.ᜂ(BookmarkStart.b("", key), options.jan());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝑ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jag());
-		writer.ᜂ(BookmarkStart.b("", key), options.jai());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜊ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜰ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜥ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜇ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜨ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jaa());
-		writer.ᜂ(BookmarkStart.b("", key), options.jae());
-		writer.ᜂ(BookmarkStart.b("", key), options.jaf());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜣ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jab());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝋ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jaq());
-		writer.ᜂ(BookmarkStart.b("", key), options.jac());
-		writer.ᜂ(BookmarkStart.b("", key), options.jav());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝁ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝏ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝉ());
-		writer.ᜂ(BookmarkStart.b("", key), !options.ᝂ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜍ());
-		writer.ᜂ(BookmarkStart.b("", key), options.izz());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝐ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jau());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜐ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜋ());
-		writer.ᜁ(BookmarkStart.b("", key), !options.ᝅ());
-		writer.ᜂ(BookmarkStart.b("", key), !options.jah());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝆ());
-		writer.ᜂ(BookmarkStart.b("", key), options.jap());
-		writer.ᜂ(BookmarkStart.b("", key), !options.jaw());
-		writer.ᜂ(BookmarkStart.b("", key), !options.jay());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᜅ());
-		writer.ᜂ(BookmarkStart.b("", key), !options.ᜯ());
-		writer.ᜂ(BookmarkStart.b("", key), options.ᝎ());
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.OrigWordTableRules));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.WPJust));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.NoTabForInd));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.NoExtLeading));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontMakeSpaceForUL));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.NoColumnBalance));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontBlnSbDbWid));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.TransparentMetafiles));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ExactOnTop));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.LeaveBackslashAlone));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontULTrlSpc));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.ExpShRtn));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.TruncDxaExpand));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.LineWrapLikeWord6));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.PrintBodyBeforeHdr));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.MapPrintTextColor));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.WPSpace));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ShowBreaksInFrames));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SubOnSize));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ExtraAfter));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SuppressTopSpacing));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SuppressTopSpacingMac5));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.F2ptExtLeadingOnly));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SuppressSpBfAfterPgBrk));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SwapBordersFacingPgs));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ConvMailMergeEsc));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.TruncFontHeight));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.MWSmallCaps));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.PrintMet));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.WW6BorderRules));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.WrapTrailSpaces));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.FtnLayoutLikeWW8));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.SpLayoutLikeWW8));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.AlignTablesRowByRow));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ForgetLastTabAlign));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontAdjustLineHeightInTable));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.UseAutospaceForFullWidthAlpha));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.NoSpaceRaiseLower));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.DontUseHTMLParagraphAutoSpacing));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.LayoutRawTableWidth));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.LayoutTableRowsApart));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.UseWord97LineBreakingRules));
+		writer.WriteFlag(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontBreakWrappedTables));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontSnapToGridInCell));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.DontAllowFieldEndSelect));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.ApplyBreakingRules));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontWrapTextWithPunct));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.DontUseAsianBreakRules));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.UseWord2002TableStyleRules));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), !options.IsEnabled(CompatibilityOptions.GrowAutoFit));
+		writer.WriteFlagIfTrue(BookmarkStart.b("", key), options.IsEnabled(CompatibilityOptions.UnderlineTabInNumList));
 		writer.ᜐ();
 	}
 
-	private static void WriteVariables(VariableCollection variables, ElementWriter writer)
+	private static void WriteVariables(WelriTec.Collections.VariableCollection variables, Utf8RtfWriter writer)
 	{
 		const int key = 11;
 		if (variables.Count > 0)
@@ -227,7 +227,7 @@ internal class SettingsPartWriter
 			writer.ᜊ(BookmarkStart.b("", key));
 			foreach (KeyValuePair<string, string> current in variables.Items)
 			{
-				writer.ᜀ(BookmarkStart.b("", key), new object[]
+				writer.WriteElement(BookmarkStart.b("", key), new object[]
 				{
 					BookmarkStart.b("", key),
 					current.Key.ToString(),
