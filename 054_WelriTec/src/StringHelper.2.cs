@@ -1,11 +1,13 @@
 using System;
 using System.Globalization;
 
-internal class StringHelper
+internal partial class StringHelper
 {
+#if WELRITEC_STRINGHELPER2_CTOR_COPY // the private constructor again: built in StringHelper.cs (WT283 S30)
 	private StringHelper()
 	{
 	}
+#endif
 
 	public static bool EqualsSubstring(string strA, int indexA, string strB, int indexB, int length)
 	{

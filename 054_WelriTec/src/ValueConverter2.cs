@@ -452,7 +452,7 @@ internal partial class ValueConverter2
 
     private static bool MatchesAt(string text, int index, string part)
     {
-        return spr5425.ryl(text, index, part, 0, part.Length);
+        return StringHelper.EqualsSubstring(text, index, part, 0, part.Length);
     }
 
     public static string GetShortDatePattern()
@@ -515,7 +515,7 @@ internal partial class ValueConverter2
 
     public static string NormalizeCurrencySymbol(string text)
     {
-        string symbol = FileStreamFactory.adcj();
+        string symbol = CultureHelper.GetCultureName();
         if (WelriTec.BookmarkStart.b("", 2).Equals(symbol) && text.IndexOf(WelriTec.BookmarkStart.b("", 2)) >= 0)
         {
             text = text.Replace(WelriTec.BookmarkStart.b("", 2), WelriTec.BookmarkStart.b("", 2));

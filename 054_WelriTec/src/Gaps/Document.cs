@@ -67,6 +67,8 @@ namespace WelriTec
 		public Document()
 			: base(null)
 		{
+			// The docx writer (DocxPackageWriter.44 WriteSettings2) writes the web-settings part of every document.
+			WebSettings = new WebSettings(this);
 		}
 
 		/// <summary>
@@ -594,8 +596,8 @@ namespace WelriTec
 		internal int bob() { return GetWordVersion(); }
 
 		/// <summary>
-		/// The web settings part of the document (frames, divisions, target screen size); the readers set it when the
-		/// document has one.
+		/// The web settings part of the document (frames, divisions, target screen size); made with the document, the
+		/// readers fill it.
 		/// </summary>
 		internal WebSettings WebSettings { get; set; }
 
