@@ -227,7 +227,7 @@ partial class DocxPackageWriter : IDisposable
 				WriteCharacterProperties(toc.TOCField.CharacterFormat);
 				writer.aext(BookmarkStart.b("", 19), BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)]);
 				writer.aext(GetFieldCode(FieldType.FieldTOC));
-				toc.acd();
+				toc.UpdateFormattingString();
 				
 				writer.aext(BookmarkStart.b("", 19) + toc.FormattingString);
 				writer.aexs();

@@ -80,7 +80,7 @@ internal partial class DocxPackageWriter : IDisposable
                 writer.aezq();
             }
 
-            if (settings.zkj(SettingKind.TableStyleOverride))
+            if (settings.zkj(SettingKind.overrideTableStyleFontSizeAndJustification))
             {
                 writer.aezt(string.Empty, tagNames[string.Empty]);
                 writer.aezq(string.Empty, string.Empty, tagNames[string.Empty], string.Empty);

@@ -104,7 +104,7 @@ internal partial class DocxReader : IDisposable
                         return false;
 
                     case 4:
-                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontMakeSpaceForUL, ReadToggleValue(reader));
+                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontMakeSpaceForUL, !ReadToggleValue(reader));
                         return false;
 
                     case 5:
@@ -112,7 +112,7 @@ internal partial class DocxReader : IDisposable
                         return false;
 
                     case 6:
-                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontBlnSbDbWid, ReadToggleValue(reader));
+                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontBlnSbDbWid, !ReadToggleValue(reader));
                         return false;
 
                     case 7:
@@ -120,15 +120,15 @@ internal partial class DocxReader : IDisposable
                         return false;
 
                     case 8:
-                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.LeaveBackslashAlone, ReadToggleValue(reader));
+                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.LeaveBackslashAlone, !ReadToggleValue(reader));
                         return false;
 
                     case 9:
-                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontULTrlSpc, ReadToggleValue(reader));
+                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontULTrlSpc, !ReadToggleValue(reader));
                         return false;
 
                     case 10:
-                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.ExpShRtn, ReadToggleValue(reader));
+                        document.Settings.GetCompatibility().SetOption(CompatibilityOptions.ExpShRtn, !ReadToggleValue(reader));
                         return false;
 
                     case 11:

@@ -47,7 +47,7 @@ internal interface IComStreamHandler {
     [PreserveSig]
     int Open(ref Guid formatId, SaveOptions mode, out IComStorageAccess storage);
     void Delete(ref Guid formatId);
-    void Enumerate(out INativeView enumerator);
+    void Enumerate(out IObjectEnumerator enumerator);
 }
 
 internal interface IStringTransformer {

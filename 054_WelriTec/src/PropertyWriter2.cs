@@ -70,10 +70,10 @@ internal class PropertyWriter2
                 this.listItem4 = PropertyFormatter.FormatNullableInt(value);
                 break;
             case 525:
-                this.listItem5 = ValueFormatter.rxv((int) value);
+                this.listItem5 = PropertyFormatter.FormatFixedPoint((int) value);
                 break;
             case 526:
-                this.listItem6 = ValueFormatter.rxv((int) value);
+                this.listItem6 = PropertyFormatter.FormatFixedPoint((int) value);
                 break;
             case 528:
                 this.thirdPairLeft = PropertyFormatter.FormatNullableInt(value);

@@ -138,7 +138,7 @@ internal class ShapeBookmarkWriter
         {
             if ((this._imageData != null) && (this._name != this._originalName))
             {
-                this._writer.WriteNonEmptyText(this._model.__n4e07408562bedb8b60ce05c1(), this._name);
+                this._writer.WriteNonEmptyText(this._model.PicturePrefix, this._name);
             }
             if ((this._imageData == null) && (this._name == this._originalName))
             {

@@ -127,7 +127,7 @@ internal class ShapeOptionWriter
                 fillAngle = PropertyFormatter.FormatNullableInt(value);
                 return;
             case 396:
-                fillFocus = StringEncoder.Encode((int)value);
+                fillFocus = PropertyFormatter.FormatIntValue((int)value);
                 return;
             case 397:
                 fillToLeft = PropertyFormatter.FormatNullableInt(value);

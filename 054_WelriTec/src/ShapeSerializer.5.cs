@@ -56,7 +56,7 @@ internal class ShapeSerializer {
         ShapeSerializer2 textFormat = new ShapeSerializer2(shape, writer);
         ShapeProperties record = new ShapeProperties(writer);
         BookmarkEntryWriter bookmarkWriter = new BookmarkEntryWriter(writer);
-        InkFormat ink = new InkFormat(context, writer);
+        SectionWriter3 ink = new SectionWriter3(context, writer);
         CalloutWriter geometry = new CalloutWriter(writer.Writer);
         ShapeCallout textFrame = new ShapeCallout(writer);
         string adjustValue = null;
@@ -100,7 +100,7 @@ internal class ShapeSerializer {
                 geometry.ApplyProperty(key, value);
                 continue;
                 case 1280:
-                ink.adcf(key, value);
+                ink.ApplySetting(key, value);
                 continue;
             }
             switch (key) {
@@ -275,7 +275,7 @@ internal class ShapeSerializer {
         } else if (!StringHelper.nns((string)properties[896])) {
             writer.WriteObject(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
             writer.WriteObject(BookmarkStart.b("", stringKey), shapeTypeId);
-            writer.WriteObject(BookmarkStart.b("", stringKey), ink.adcf());
+            writer.WriteObject(BookmarkStart.b("", stringKey), ink.Title);
         } else {
             if (!(shape is WelriTec.Fields.DocOleObject)) {
                 writer.WriteObject(BookmarkStart.b("", stringKey), properties[896]);
@@ -441,13 +441,13 @@ internal class ShapeSerializer {
             writer.EndLine();
         }
         textFrame.Flush();
-        ink.adcg();
+        ink.WriteEntries();
         geometry.Commit();
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4106], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4107], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4108], writer);
         WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4109], writer);
-        bool isLinkedTextBox = context.Source.aaap.__n5feceb66ffc86f38d952786c(shape.Id);
+        bool isLinkedTextBox = context.Source.LinkedTextBoxes.ContainsKey(shape.Id);
         if (shape.IsGroup) {
             return;
         }
@@ -466,8 +466,8 @@ internal class ShapeSerializer {
             }
         }
         int nextShapeId = shape.TextboxNextShapeId;
-        if (nextShapeId != 0 && context.Source.aaao.ContainsKey(nextShapeId)) {
-            ShapeObject nextShape = (ShapeObject)context.Source.aaao[nextShapeId];
+        if (nextShapeId != 0 && context.Source.ShapesById.ContainsKey(nextShapeId)) {
+            ShapeObject nextShape = (ShapeObject)context.Source.ShapesById[nextShapeId];
             string link;
             if (StringHelper.nns(nextShape.Name)) {
                 link = string.Format(BookmarkStart.b("", stringKey), nextShape.Name);

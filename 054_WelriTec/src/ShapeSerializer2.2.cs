@@ -252,7 +252,7 @@ internal class ShapeSerializer2
     {
         if ((this.connectionSites != null) && (this.connectionSites.Length > 0))
         {
-            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 9), StringEncoder.ryq(this.connectionSites, ',', ';'));
+            this.writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 9), PropertyFormatter.FormatCoordinatePairs(this.connectionSites, ',', ';'));
         }
     }
 
@@ -264,7 +264,7 @@ internal class ShapeSerializer2
             for (int i = 0; i < this.connectionSiteDirections.Length; i++)
             {
                 int direction = this.connectionSiteDirections[i];
-                builder.Append(StringEncoder.ryu(direction));
+                builder.Append(PropertyFormatter.FormatIntOrDecimal(direction));
                 builder.Append(',');
             }
             builder.Remove(builder.Length - 1, 1);
@@ -301,13 +301,13 @@ internal class ShapeSerializer2
         for (int i = 0; i < rects.Length; i++)
         {
             StoreGroup rect = rects[i];
-            builder.Append(StringEncoder.ryq(rect.HeadBucket));
+            builder.Append(PropertyFormatter.FormatMeasure(rect.HeadBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.BodyBucket));
+            builder.Append(PropertyFormatter.FormatMeasure(rect.BodyBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.TailBucket));
+            builder.Append(PropertyFormatter.FormatMeasure(rect.TailBucket));
             builder.Append(',');
-            builder.Append(StringEncoder.ryq(rect.FooterBucket));
+            builder.Append(PropertyFormatter.FormatMeasure(rect.FooterBucket));
             if (i < rects.Length - 1)
             {
                 builder.Append(WelriTec.BookmarkStart.b("", 18));

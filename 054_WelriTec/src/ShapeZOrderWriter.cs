@@ -5,7 +5,7 @@ using System.IO;
 using WelriTec;
 using WelriTec.Fields.Shape;
 
-internal class ShapeZOrderWriter
+internal partial class ShapeZOrderWriter
 {
 	internal ShapeZOrderWriter(Document doc, Stream stream, string path, FormatHandler options)
 	{

@@ -1,7 +1,7 @@
-#if WELRITEC_UNNAMED_CLASSES // SectionWriter3 (over DocumentWriter3): named by no file (WT261)
+// SectionWriter3: the diagram writer of the VML shape writer ShapeSerializer.5 (keys 1280-1341: editAs, the diagram element and its relation table), on Utf8RtfWriter (WT286)
 internal class SectionWriter3 {
-    private DocumentWriter3 writer;
-    private IDocumentModel model;
+    private Utf8RtfWriter writer;
+    private IPicturePartContext model;
     private string title;
     private int settingCount;
     private string firstNumber;
@@ -11,9 +11,9 @@ internal class SectionWriter3 {
     private string measures;
     private string firstText;
     private string secondText;
-    private CellEntry[] entries;
+    private IntTriple[] entries;
 
-    internal SectionWriter3(IDocumentModel model, DocumentWriter3 writer) {
+    internal SectionWriter3(IPicturePartContext model, Utf8RtfWriter writer) {
         this.writer = writer;
         this.model = model;
     }
@@ -26,7 +26,7 @@ internal class SectionWriter3 {
         settingCount++;
         switch (key) {
         case 1280:
-            title = EnumFormatter.ToName((NameToken)value);
+            title = ShapeEnumConverter.EditAsToName((WelriTec.EditAs)value);
             settingCount--;
             return;
         case 1281:
@@ -36,7 +36,7 @@ internal class SectionWriter3 {
         case 1283:
             return;
         case 1284:
-            entries = (CellEntry[])value;
+            entries = (IntTriple[])value;
             return;
         case 1285:
             secondNumber = NumberParser.FormatNumber((int)value);
@@ -48,13 +48,13 @@ internal class SectionWriter3 {
             fourthNumber = NumberParser.FormatNumber((int)value);
             return;
         case 1288:
-            measures = MeasureConverter.FormatValues((int[])value);
+            measures = ByteReader2.FormatIntArray((int[])value);
             return;
         case 1340:
-            firstText = StringEncoder.Encode(value);
+            firstText = PropertyFormatter.FormatNullableBool(value);
             return;
         case 1341:
-            secondText = StringEncoder.Encode(value);
+            secondText = PropertyFormatter.FormatNullableBool(value);
             return;
         }
     }
@@ -63,32 +63,32 @@ internal class SectionWriter3 {
         if (settingCount <= 0) {
             return;
         }
-        writer.StartElement(WelriTec.BookmarkStart.b("", 10));
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), firstNumber);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), secondNumber);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), thirdNumber);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), fourthNumber);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), measures);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), firstText);
-        writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), secondText);
+        writer.WriteText(WelriTec.BookmarkStart.b("", 10));
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), firstNumber);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), secondNumber);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), thirdNumber);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), fourthNumber);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), measures);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), firstText);
+        writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), secondText);
         if (entries != null && entries.Length > 0) {
-            writer.StartElement(WelriTec.BookmarkStart.b("", 10));
-            writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
-            foreach (CellEntry entry in entries) {
-                writer.StartElement(WelriTec.BookmarkStart.b("", 10));
-                writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
-                writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), model.FormatValue(entry.FirstValue));
-                writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), model.FormatValue(entry.SecondValue));
-                writer.WriteAttribute(WelriTec.BookmarkStart.b("", 10), model.FormatValue(entry.ThirdValue));
-                writer.EndElement();
+            writer.WriteText(WelriTec.BookmarkStart.b("", 10));
+            writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
+            foreach (IntTriple entry in entries) {
+                writer.WriteText(WelriTec.BookmarkStart.b("", 10));
+                writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), WelriTec.BookmarkStart.b("", 10));
+                writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), model.GetShapeName(entry.First));
+                writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), model.GetShapeName(entry.Second));
+                writer.WriteNonEmptyText(WelriTec.BookmarkStart.b("", 10), model.GetShapeName(entry.Third));
+                writer.EndLine();
             }
-            writer.EndElement();
+            writer.EndLine();
         }
-        writer.EndElement();
+        writer.EndLine();
     }
 }
-#endif
+
 
 internal class EnvironmentHelper {
     private static readonly System.Globalization.CultureInfo originalCulture;

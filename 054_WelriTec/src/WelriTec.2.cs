@@ -237,6 +237,7 @@ internal enum CursorMode
 	Zero,
 	One
 }
+#if WELRITEC_UNNAMED_ENUM_COPIES // StatusCode: placeholder repeat of global.cs StatusCode; no file names its members (WT283 S30)
 internal enum StatusCode
 {
 	Zero,
@@ -279,6 +280,7 @@ internal enum StatusCode
 	SeventyOne,
 	SeventyTwo
 }
+#endif
 internal enum UploadStage
 {
 	Zero,

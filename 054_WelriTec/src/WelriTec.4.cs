@@ -22,6 +22,7 @@ using System.Runtime.CompilerServices;
         void RemoveItem(int index);
         void Clear();
     }
+#if WELRITEC_UNNAMED_CLASSES // IStreamProvider: named by no file; its SourceDescriptor is declared nowhere (WT283 S30)
     /// <summary>
     /// Opens a stream for the given source. The returned Stream is handed to the caller.
     /// </summary>
@@ -29,6 +30,7 @@ using System.Runtime.CompilerServices;
     {
         System.IO.Stream OpenStream(SourceDescriptor source);
     }
+#endif
     /// <summary>
     /// The members mirror IIndexedStore, but the mutators are named SetItem2, RemoveItem2 and
     /// Clear2. A class implementing both interfaces can therefore keep separate mutation paths
@@ -45,6 +47,7 @@ using System.Runtime.CompilerServices;
         void RemoveItem2(int index);
         void Clear2();
     }
+#if WELRITEC_UNNAMED_CLASSES // Orientation: repeat of Runtime.cs Orientation; named by no file as a type (WT283 S30)
     /// <summary>
     /// Default shares the value 1 with Horizontal, so Enum.ToString and Enum.Parse round trips
     /// cannot tell the two names apart.
@@ -56,6 +59,7 @@ using System.Runtime.CompilerServices;
         Vertical = 2,
         Default = 1
     }
+#endif
     enum Placement
     {
         None = 0,
@@ -724,6 +728,7 @@ using System.Runtime.CompilerServices;
         Stage5 = 5,
         Stage6 = 6
     }
+#if WELRITEC_UNNAMED_CLASSES // Step: repeat of global.cs Step; no file names its members (WT283 S30)
     /// <summary>
     /// There is no Step0 and no Step29. default(Step) is 0, which has no name.
     /// </summary>
@@ -799,6 +804,7 @@ using System.Runtime.CompilerServices;
         Step69 = 69,
         Step70 = 70
     }
+#endif
     enum Scope
     {
         None = 0,
@@ -816,6 +822,7 @@ using System.Runtime.CompilerServices;
         Layer8 = 8,
         Layer14 = 14
     }
+#if WELRITEC_UNNAMED_CLASSES // Channel: repeat of global.cs Channel; no file names its members (WT283 S30)
     enum Channel
     {
         Channel0 = 0,
@@ -825,11 +832,14 @@ using System.Runtime.CompilerServices;
         Channel4 = 4,
         Channel5 = 5
     }
+#endif
+#if WELRITEC_UNNAMED_CLASSES // Toggle: repeat of global.cs Toggle (Off/On) (WT283 S30)
     enum Toggle
     {
         Off = 0,
         On = 1
     }
+#endif
     /// <summary>
     /// Combinations are expected here. ReadWrite is exactly Read | Write, so HasFlag(ReadWrite) is
     /// true only when both bits are set.
@@ -903,10 +913,12 @@ using System.Runtime.CompilerServices;
         Success = 1,
         Failure = 2
     }
+#if WELRITEC_UNNAMED_CLASSES // StatusChangedHandler: named by no file; its StatusChangedEventArgs is declared nowhere (WT283 S30)
     /// <summary>
     /// Handler for status changes. It receives the sender and a StatusChangedEventArgs.
     /// </summary>
     delegate void StatusChangedHandler(object sender, StatusChangedEventArgs e);
+#endif
     /// <summary>
     /// There is no Option2. The value 2 is undefined even though it falls inside the range.
     /// </summary>
@@ -919,12 +931,14 @@ using System.Runtime.CompilerServices;
         Option5 = 5,
         Option6 = 6
     }
+#if WELRITEC_UNNAMED_CLASSES // Direction: repeat of ICharacterFormatOwner.cs Direction; no file names its members (WT283 S30)
     enum Direction
     {
         Forward = 0,
         Backward = 1,
         Both = 2
     }
+#endif
     /// <summary>
     /// State is exposed as a method marked SpecialName, so in C# it is called as State().
     /// </summary>
@@ -933,6 +947,7 @@ using System.Runtime.CompilerServices;
         [SpecialName]
         StateKind State();
     }
+#if WELRITEC_UNNAMED_CLASSES // StateKind: repeat of ICharacterFormatOwner.cs StateKind; no file names its members (WT283 S30)
     enum StateKind
     {
         None = 0,
@@ -941,6 +956,7 @@ using System.Runtime.CompilerServices;
         Completed = 3,
         Failed = 4
     }
+#endif
     enum Precision
     {
         Low = 0,
@@ -965,11 +981,14 @@ using System.Runtime.CompilerServices;
         Shape2 = 2,
         Shape3 = 3
     }
+#if WELRITEC_UNNAMED_CLASSES // Switch: repeat of global.cs Switch; no file names its members (WT283 S30)
     enum Switch
     {
         No = 0,
         Yes = 1
     }
+#endif
+#if WELRITEC_UNNAMED_CLASSES // IResolver: repeat of global.cs IResolver; its LookupRequest/LookupResult are declared nowhere (WT283 S30)
     /// <summary>
     /// Has the same shape as ILookupResolver but a different method name, so one class can
     /// implement both with separate behaviour.
@@ -978,6 +997,7 @@ using System.Runtime.CompilerServices;
     {
         LookupResult Resolve(LookupRequest request);
     }
+#endif
     enum Sorting
     {
         None = 0,
@@ -1030,6 +1050,7 @@ using System.Runtime.CompilerServices;
     /// an empty set both print as "0".
     /// </summary>
     [Flags]
+#if WELRITEC_UNNAMED_CLASSES // Capabilities: repeat of global.cs Capabilities; no file names its members (WT283 S30)
     enum Capabilities
     {
         Bit0 = 1,
@@ -1046,10 +1067,14 @@ using System.Runtime.CompilerServices;
         Bit13 = 8192,
         Bit14 = 16384
     }
+#endif
+#if WELRITEC_UNNAMED_CLASSES // ILookupResolver: named by no file; its LookupRequest/LookupResult are declared nowhere (WT283 S30)
     interface ILookupResolver
     {
         LookupResult Lookup(LookupRequest request);
     }
+#endif
+#if WELRITEC_UNNAMED_CLASSES // ILogSink: named by no file; its LogCategory is declared nowhere (WT283 S30)
     /// <summary>
     /// Two overloads exist: the second adds one argument object alongside the message.
     /// </summary>
@@ -1058,6 +1083,7 @@ using System.Runtime.CompilerServices;
         void Write(LogLevel2 level, LogCategory category, string message);
         void Write(LogLevel2 level, LogCategory category, string message, object argument);
     }
+#endif
     /// <summary>
     /// The levels rise from Trace = 0 to Error = 4, so a threshold filter can compare them
     /// numerically.
@@ -1118,6 +1144,7 @@ using System.Runtime.CompilerServices;
         Style3 = 3,
         Style4 = 4
     }
+#if WELRITEC_UNNAMED_CLASSES // ResourceEntry: repeat of the built class ResourceEntry (HyperlinkInfo.cs) (WT283 S30)
     /// <summary>
     /// This is a value type, so assigning it copies all three fields. In default(ResourceEntry),
     /// Name and Location are null and Priority is 0.
@@ -1128,6 +1155,7 @@ using System.Runtime.CompilerServices;
         public string Location;
         public int Priority;
     }
+#endif
     enum Strategy
     {
         Strategy0 = 0,
@@ -1154,6 +1182,7 @@ using System.Runtime.CompilerServices;
     /// true only when all of its bits are present, and the two composites overlap on 512.
     /// </summary>
     [Flags]
+#if WELRITEC_UNNAMED_CLASSES // Features: repeat of global.cs Features; no file names its members (WT283 S30)
     enum Features
     {
         None = 0,
@@ -1166,6 +1195,7 @@ using System.Runtime.CompilerServices;
         Feature1536 = 1536,
         Feature672 = 672
     }
+#endif
     enum Grade
     {
         Grade0 = 0,

@@ -571,14 +571,14 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             OpenShapeRun((ShapeObject)shape);
         }
-        yx.ᜀ((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
+        ShapeSerializer.WriteShapeWithDefaults((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
         return VisitorAction.Continue;
     }
 
     public override VisitorAction LeaveShapeGroup(ShapeGroup shape)
     {
-        yx.ᜀ((ShapeBase)shape, writer);
-        if (shape.HasChildElements && !shape.IsGroup && !documentContext.Source.ᜎ.ᜁ(shape.Id))
+        ShapeSerializer.WriteShapeLayout((ShapeBase)shape, writer);
+        if (shape.HasChildElements && !shape.IsGroup && !documentContext.Source.LinkedTextBoxes.ContainsKey(shape.Id))
         {
             writer.ᜐ();
             writer.ᜐ();
@@ -614,7 +614,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!IsInlineOleControl(shape))
         {
-            yx.ᜀ((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
+            ShapeSerializer.WriteShapeWithDefaults((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
         }
         if (shape.HasChildElements && documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
@@ -634,7 +634,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!IsInlineOleControl(shape))
         {
-            yx.ᜀ((ShapeBase)shape, writer);
+            ShapeSerializer.WriteShapeLayout((ShapeBase)shape, writer);
             writer.ᜐ();
         }
         if (shape.IsOle)

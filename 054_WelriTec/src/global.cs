@@ -1061,6 +1061,7 @@ internal interface IBounds {
 	[System.Runtime.CompilerServices.SpecialName]
 	RectangleF Bounds();
 }
+#if WELRITEC_UNNAMED_CLASSES // INativeView: repeat of the built IObjectEnumerator.cs (the property-set enumerator, same IID 0000013b); its ICookie is IStatStorage there (WT283 S30)
 /// <summary>
 /// Next, Skip, Reset and Clone follow the COM enumerator slot order, and native calls bind by slot,
 /// so the order must stay. item receives one ICookie, so each Next call yields at most one.
@@ -1077,6 +1078,7 @@ internal interface INativeView {
 
 	void Clone(out INativeView clone);
 }
+#endif
 internal enum Group2 : int {
 	Value0 = 0,
 	Value1 = 1,
@@ -1146,6 +1148,7 @@ internal enum Align : int {
 internal enum Code2 : int {
 	Value1343 = 1343,
 }
+#if WELRITEC_UNNAMED_CLASSES // Spacing -1..29: no file names its members; the Spacing callers name is the struct in PathData.cs (Left/Top/Right/Bottom, the picture fill stretch rectangle) (WT283 S30)
 /// <summary>
 /// Minus1 sits below the 0 to 29 run, so a range check on this type must allow -1.
 /// </summary>
@@ -1182,6 +1185,7 @@ internal enum Spacing : int {
 	Value28 = 28,
 	Value29 = 29,
 }
+#endif
 #if WELRITEC_UNNAMED_CLASSES // IRegion: named only by out files (BookmarkTextFitter, ParagraphFrameLayout, BodyLayoutPass, TableRowLayout); its LayoutContext2 is declared nowhere (WT272)
 internal interface IRegion {
 	[System.Runtime.CompilerServices.SpecialName]

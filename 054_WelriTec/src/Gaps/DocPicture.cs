@@ -72,11 +72,20 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
-		/// The picture; setting it sizes the picture to the image (at 96 dpi when the image has no resolution).
+		/// The picture; setting it sizes the picture to the image (at 96 dpi when the image has no resolution). A picture
+		/// the readers gave by its image store entry (SetImageRecord) has only the bytes: the image is made from them on
+		/// first use (none when they are no image).
 		/// </summary>
 		public Image Image
 		{
-			get { return m_image; }
+			get
+			{
+				if (m_image == null && m_imageBytes != null)
+				{
+					m_image = global::ImageData.TryDecodeImage(m_imageBytes);
+				}
+				return m_image;
+			}
 			set { LoadImage(value); }
 		}
 
@@ -110,7 +119,9 @@ namespace WelriTec.Fields
 
 		/// <summary>
 		/// The picture's entry for the document's image store (the .doc, docx, RTF and HTML writers key images by it):
-		/// made over the picture bytes on first use; setting it takes the entry's bytes as the picture bytes.
+		/// made over the picture bytes on first use, in the document's store (Document.Images, one entry per content),
+		/// whose index the docx readers note to give the same part's next picture (DocxReader.15 LoadPicture); setting
+		/// it takes the entry's bytes as the picture bytes.
 		/// </summary>
 		internal ImageData ImageRecord
 		{
@@ -118,13 +129,14 @@ namespace WelriTec.Fields
 			{
 				if (m_imageRecord == null && m_imageBytes != null)
 				{
-					m_imageRecord = new ImageData(Document, m_imageBytes);
+					m_imageRecord = Document != null ? Document.Images.LoadImage(m_imageBytes) : new ImageData(Document, m_imageBytes);
 				}
 				return m_imageRecord;
 			}
 			set
 			{
 				m_imageRecord = value;
+				m_image = null;
 				m_imageBytes = value != null ? value.LoadBytes() : null;
 			}
 		}

@@ -6,7 +6,7 @@ using WelriTec.Interface;
 
 namespace WelriTec.Fields
 {
-	public class TableOfContent : ParagraphBase
+	public partial class TableOfContent : ParagraphBase
 	{
 		private Field m_tocField;
 
