@@ -116,7 +116,7 @@ namespace WelriTec
 			}
 			set
 			{
-				ImageBytes = value != null ? value.imageBytes : null;
+				ImageBytes = value != null ? value.LoadBytes() : null;
 				m_imageRecord = value;
 			}
 		}
