@@ -39,11 +39,11 @@ internal class ArcOutlineShape : ShapeRenderer7
         // 100-high shape gets a 17-high cap.
         float height1 = rect.Height * 0.17F;
 
-        if (this.Shape.ObjectFormat != null && this.Shape.ObjectFormat.Adjustments.Count > 0)
+        if (this.Shape.Adjustments != null && this.Shape.Adjustments.Values.Count > 0)
         {
             // Adjustment 0 is in 1/100000 units of the shorter side, e.g. 25000 on a 200x80 shape
             // gives 80 * 0.25 = 20.
-            height1 = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(this.Shape.ObjectFormat.Adjustments[0]) / 100000F;
+            height1 = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(this.Shape.Adjustments.Values[0]) / 100000F;
         }
 
         points = new System.Drawing.PointF[4];

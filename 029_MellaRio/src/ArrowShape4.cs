@@ -83,7 +83,7 @@ internal class ArrowShape4 : ShapeRenderer7
         var points = new PointF[11];
         var path = new GraphicsPath();
 
-        switch (Shape.Orientation)
+        switch (Shape.FlipMode)
         {
             case 1:
             case 4:

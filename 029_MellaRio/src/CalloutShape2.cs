@@ -372,11 +372,11 @@ internal class CalloutShape2 : ShapeRenderer7
       System.Drawing.RectangleF textRect = default(System.Drawing.RectangleF);
       if (tipAngle > 0f && tipAngle < 90f - cornerAngle)
       {
-         textRect = Shape.GetTextBounds();
+         textRect = Shape.Frame;
       }
       else if (tipAngle > 90f - cornerAngle && tipAngle < 90f)
       {
-         textRect = Shape.GetTextBounds();
+         textRect = Shape.Frame;
       }
       else if (tipAngle > 90f && tipAngle < 90f + cornerAngle)
       {
@@ -385,11 +385,11 @@ internal class CalloutShape2 : ShapeRenderer7
             float offsetX = tipX - Shape.GetWidth();
             // Only the position moves. The width and height stay those of the unshifted text
             // bounds, so the text keeps its size when the body is offset.
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.Frame.Width, Shape.Frame.Height);
          }
          else
          {
-            textRect = Shape.GetTextBounds();
+            textRect = Shape.Frame;
          }
       }
       else if (tipAngle > 90f + cornerAngle && tipAngle < 180f)
@@ -399,7 +399,7 @@ internal class CalloutShape2 : ShapeRenderer7
          // moving left of the shape in this quadrant.
          if (offsetX < 0f)
             offsetX = 0f;
-         textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+         textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.Frame.Width, Shape.Frame.Height);
       }
       else if (tipAngle > 180f && tipAngle < 180f + (90f - cornerAngle))
       {
@@ -407,12 +407,12 @@ internal class CalloutShape2 : ShapeRenderer7
          {
             float offsetX = tipX - Shape.GetWidth();
             float offsetY = tipY - Shape.GetHeight();
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop() + offsetY, Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
          }
          else
          {
             float offsetX = tipX - Shape.GetWidth();
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop(), Shape.Frame.Width, Shape.Frame.Height);
          }
       }
       else if (tipAngle > 180f + (90f - cornerAngle) && tipAngle < 270f)
@@ -421,29 +421,29 @@ internal class CalloutShape2 : ShapeRenderer7
          {
             float offsetX = tipX - Shape.GetWidth();
             float offsetY = tipY - Shape.GetHeight();
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop() + offsetY, Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft() + offsetX, Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
          }
          else
          {
             float offsetY = tipY - Shape.GetHeight();
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
          }
       }
       else if (tipAngle > 270f && tipAngle < 270f + cornerAngle)
       {
          float offsetY = tipY - Shape.GetHeight();
-         textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+         textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
       }
       else if (tipAngle > 270f + cornerAngle && tipAngle < 360f)
       {
          if (tipY > Shape.GetHeight())
          {
             float offsetY = tipY - Shape.GetHeight();
-            textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.GetTextBounds().Width, Shape.GetTextBounds().Height);
+            textRect = new System.Drawing.RectangleF(Shape.GetLeft(), Shape.GetTop() + offsetY, Shape.Frame.Width, Shape.Frame.Height);
          }
          else
          {
-            textRect = Shape.GetTextBounds();
+            textRect = Shape.Frame;
          }
       }
 
@@ -467,8 +467,8 @@ internal class CalloutShape2 : ShapeRenderer7
       }
       float insetX = 0f;
       float insetY = 0f;
-      // The inset is only subtracted for text direction 0. Other directions keep zero insets.
-      if (Shape.TextFrame != null && Shape.TextFrame.GetTextDirection() == 0)
+      // The inset is only subtracted for a shape inside a group (its parent's kind is 0, Group); otherwise it stays zero.
+      if (Shape.parent != null && Shape.parent.Kind == 0)
       {
          ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
       }

@@ -7,12 +7,12 @@ internal partial struct CapRenderer
     private static void ComputeRotatedLayout(Canvas A_0, ShapeStyle5 A_1, RectangleF A_2)
     {
         StringFormatSettings vFormatSettings = new StringFormatSettings();
-        vFormatSettings.Options(A_1.GetFormatOptions());
+        vFormatSettings.Options(A_1.Border);
         vFormatSettings.HorizontalAlignment = ToAlignment(A_1.GetHorizontalAlignment());
-        vFormatSettings.Trimming = A_1.GetTextDirection();
+        vFormatSettings.Trimming = A_1.WrapMode;
         vFormatSettings.VerticalAlignment = ToAlignment(A_1.GetVerticalAlignment());
 
-        if (A_1.GetTextDirection() == ValueKind7.Vertical270)
+        if (A_1.WrapMode == ValueKind7.Vertical270)
         {
             SizeF vTextSize = GraphicsHelper.MeasureTextSize(
                 A_0, A_1.GetText(), A_1.GetFont(), new SizeF(int.MaxValue, int.MaxValue));
@@ -22,16 +22,16 @@ internal partial struct CapRenderer
             A_2 = new RectangleF(A_2.X, A_2.Y, vTextSize.Width, A_2.Height);
         }
 
-        CellTextLayout vLayout = new CellTextLayout(A_2, vFormatSettings, A_1.GetTextRuns(), A_1.GetFont());
+        CellTextLayout vLayout = new CellTextLayout(A_2, vFormatSettings, A_1.Children, A_1.GetFont());
         ShapeStyleKind vVertical = A_1.GetVerticalAlignment();
         ShapeStyleKind vHorizontal = A_1.GetHorizontalAlignment();
 
-        if (A_1.GetTextDirection() == ValueKind7.Vertical270 || A_1.GetTextDirection() == ValueKind7.Vertical)
+        if (A_1.WrapMode == ValueKind7.Vertical270 || A_1.WrapMode == ValueKind7.Vertical)
         {
             // Vertical270 turns the text counter-clockwise by 90 degrees and Vertical turns it
             // clockwise.
             float vAngle = -90f;
-            if (A_1.GetTextDirection() == ValueKind7.Vertical)
+            if (A_1.WrapMode == ValueKind7.Vertical)
             {
                 vAngle = 90f;
             }
@@ -45,11 +45,11 @@ internal partial struct CapRenderer
 
             if (vVertical == ShapeStyleKind.Center && vHorizontal == ShapeStyleKind.Center)
             {
-                vMatrix.Translate(0, -(vCenter.X - A_1.GetTextWidth() / 2));
+                vMatrix.Translate(0, -(vCenter.X - A_1.Width() / 2));
             }
             else if (vVertical == ShapeStyleKind.Top && vHorizontal == ShapeStyleKind.Center)
             {
-                vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_2.Height / 2 - (vCenter.X - A_1.GetTextWidth() / 2) - 5);
+                vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_2.Height / 2 - (vCenter.X - A_1.Width() / 2) - 5);
             }
             else if (vVertical == ShapeStyleKind.Top && vHorizontal == ShapeStyleKind.Left)
             {
@@ -58,13 +58,13 @@ internal partial struct CapRenderer
             else if (vVertical == ShapeStyleKind.Top && vHorizontal == ShapeStyleKind.Right)
             {
                 // Offsets differ depending on whether the text is wider than the cell.
-                if (A_1.GetTextWidth() > A_2.Width)
+                if (A_1.Width() > A_2.Width)
                 {
-                    vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_1.GetTextHeight() / 2 + A_1.GetTextWidth() / 2);
+                    vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_1.Height() / 2 + A_1.Width() / 2);
                 }
                 else
                 {
-                    vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_1.GetTextHeight() / 2 - A_1.GetTextWidth() / 2);
+                    vMatrix.Translate(A_2.Height / 2 - A_2.Width / 2, A_1.Height() / 2 - A_1.Width() / 2);
                 }
             }
             else if (vVertical == ShapeStyleKind.Top && vHorizontal == ShapeStyleKind.Justify)
@@ -77,7 +77,7 @@ internal partial struct CapRenderer
             }
             else if (vVertical == ShapeStyleKind.Center && vHorizontal == ShapeStyleKind.Right)
             {
-                vMatrix.Translate(0, -(vCenter.X - A_1.GetTextWidth() + A_2.Left));
+                vMatrix.Translate(0, -(vCenter.X - A_1.Width() + A_2.Left));
             }
             else if (vVertical == ShapeStyleKind.Center && vHorizontal == ShapeStyleKind.Justify)
             {
@@ -85,9 +85,9 @@ internal partial struct CapRenderer
             }
             else if (vVertical == ShapeStyleKind.Bottom && vHorizontal == ShapeStyleKind.Left)
             {
-                if (A_2.Width > A_1.GetTextWidth())
+                if (A_2.Width > A_1.Width())
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.GetTextWidth()));
+                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.Width()));
                 }
                 else
                 {
@@ -96,31 +96,31 @@ internal partial struct CapRenderer
             }
             else if (vVertical == ShapeStyleKind.Bottom && vHorizontal == ShapeStyleKind.Center)
             {
-                if (A_2.Width > A_1.GetTextWidth())
+                if (A_2.Width > A_1.Width())
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.GetTextWidth() / 2 - A_2.Left));
+                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.Width() / 2 - A_2.Left));
                 }
                 else
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 - (A_1.GetTextWidth() / 2 - A_2.Width / 2) - A_2.Left));
+                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 - (A_1.Width() / 2 - A_2.Width / 2) - A_2.Left));
                 }
             }
             else if (vVertical == ShapeStyleKind.Bottom && vHorizontal == ShapeStyleKind.Right)
             {
-                if (A_2.Width > A_1.GetTextWidth())
+                if (A_2.Width > A_1.Width())
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - A_1.GetTextWidth()), -(A_2.Height / 2 + A_1.GetTextWidth() / 2 + A_2.Left));
+                    vMatrix.Translate(-(A_2.Height / 2 - A_1.Width()), -(A_2.Height / 2 + A_1.Width() / 2 + A_2.Left));
                 }
                 else
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - (A_1.GetTextWidth() - A_2.Width + 10)), -(A_2.Height / 2 - A_1.GetTextWidth() / 2 - A_2.Left));
+                    vMatrix.Translate(-(A_2.Height / 2 - (A_1.Width() - A_2.Width + 10)), -(A_2.Height / 2 - A_1.Width() / 2 - A_2.Left));
                 }
             }
             else if (vVertical == ShapeStyleKind.Bottom && vHorizontal == ShapeStyleKind.Justify)
             {
-                if (A_2.Width > A_1.GetTextWidth())
+                if (A_2.Width > A_1.Width())
                 {
-                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.GetTextWidth()));
+                    vMatrix.Translate(-(A_2.Height / 2 - A_2.Width / 2), -(A_2.Height / 2 + A_1.Width()));
                 }
                 else
                 {
@@ -133,30 +133,30 @@ internal partial struct CapRenderer
             }
             else if (vVertical == ShapeStyleKind.Justify && vHorizontal == ShapeStyleKind.Center)
             {
-                if (A_1.GetTextWidth() < A_2.Width)
+                if (A_1.Width() < A_2.Width)
                 {
-                    vMatrix.Translate(vCenter.X - A_2.Height / 2, vCenter.Y - A_1.GetTextWidth() / 2);
+                    vMatrix.Translate(vCenter.X - A_2.Height / 2, vCenter.Y - A_1.Width() / 2);
                 }
                 else
                 {
                     // A quarter of the overflow is used. Example: text 100 wide in a 60-wide cell
                     // gives 10.
-                    float vOffset = (A_1.GetTextWidth() - A_2.Width) / 4;
+                    float vOffset = (A_1.Width() - A_2.Width) / 4;
                     vMatrix.Translate(vCenter.X - A_2.Height / 2 - vOffset, vCenter.Y + vOffset);
                 }
             }
             else if (vVertical == ShapeStyleKind.Justify && vHorizontal == ShapeStyleKind.Right)
             {
-                if (A_1.GetTextWidth() < A_2.Width)
+                if (A_1.Width() < A_2.Width)
                 {
-                    vMatrix.Translate(vCenter.X - A_2.Height / 2, A_2.Height / 2 - A_2.Width / 2 + A_1.GetTextWidth() / 2);
+                    vMatrix.Translate(vCenter.X - A_2.Height / 2, A_2.Height / 2 - A_2.Width / 2 + A_1.Width() / 2);
                 }
                 else
                 {
                     // The whole overflow shifts the text so that its far end stays on the right
                     // edge.
-                    float vOverflow = A_1.GetTextWidth() - A_2.Width;
-                    vMatrix.Translate(vCenter.X - A_2.Height / 2 - vOverflow, vCenter.Y + A_1.GetTextWidth() / 2);
+                    float vOverflow = A_1.Width() - A_2.Width;
+                    vMatrix.Translate(vCenter.X - A_2.Height / 2 - vOverflow, vCenter.Y + A_1.Width() / 2);
                 }
             }
             else if (vVertical == ShapeStyleKind.Justify && vHorizontal == ShapeStyleKind.Justify)
@@ -186,7 +186,7 @@ internal partial struct CapRenderer
 
         // Stacked text narrows the box to a single column. Its alignment comes from where the box
         // is placed, so the format keeps its default alignment.
-        if (A_1.GetTextDirection() == ValueKind7.Stacked) //vertical text
+        if (A_1.WrapMode == ValueKind7.Stacked) //vertical text
         {
             // The stacked column is always 12 units wide, whatever font is passed.
             float vCharWidth = 12;//The width of one char

@@ -68,9 +68,9 @@ internal partial struct CapRenderer
 
         float position_X = slot.X();
         float position_Y = slot.Y();
-        RectangleF extent = slot.extent();
+        RectangleF extent = slot.Frame;
         float width = extent.Width + extraWidth;
-        RectangleF extent2 = slot.extent();
+        RectangleF extent2 = slot.Frame;
         RectangleF rect = new RectangleF(position_X, position_Y, width, extent2.Height + extraHeight);
 
         return rect;
@@ -221,15 +221,15 @@ internal partial struct CapRenderer
         }
         else if (num > slot.shape_width() && num2 < slot.shape_height())
         {
-            rect = new RectangleF(slot.X(), slot.Y(), num, slot.extent().Height);
+            rect = new RectangleF(slot.X(), slot.Y(), num, slot.Frame.Height);
         }
         else if (num < slot.shape_width() && num2 > slot.shape_height())
         {
-            rect = new RectangleF(slot.X(), slot.Y(), slot.extent().Width, num2);
+            rect = new RectangleF(slot.X(), slot.Y(), slot.Frame.Width, num2);
         }
         else if (num < slot.shape_width() && num2 < slot.shape_height())
         {
-            rect = new RectangleF(slot.X(), slot.Y(), slot.extent().Width, slot.extent().Height);
+            rect = new RectangleF(slot.X(), slot.Y(), slot.Frame.Width, slot.Frame.Height);
         }
 
         // The rectangle is inflated by half the line width on every side, so the stroke centred on

@@ -296,7 +296,7 @@ internal partial struct CapRenderer
 
 		// Text runs take their own layout path; the plain string and the direction angle are
 		// ignored then.
-		if (shape.GetTextRuns().Count > 0)
+		if (shape.Children.Count > 0)
 		{
 			ComputeRotatedLayout(canvas, shape, bounds);
 		}

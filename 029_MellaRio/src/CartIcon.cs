@@ -158,8 +158,8 @@ internal class CartIcon : ShapeRenderer7
 		{
 			rectangleF.Width -= num;
 		}
-		rectangleF.X += (float)Shape.GetTextOffset().GetX();
-		rectangleF.Y += (float)Shape.GetTextOffset().GetY() + layerOffsetY * 2f;
+		rectangleF.X += (float)Shape.GetMargins().GetLeft();
+		rectangleF.Y += (float)Shape.GetMargins().GetTop() + layerOffsetY * 2f;
 		rectangleF.Width -= layerOffsetX * 3f;
 		// If the box is shorter than one line of text, it is grown to the font height and stays
 		// centred on the old box, so a single line can still be drawn.

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class CellRange2
+internal class CachedRange
 {
 	internal int FirstRow;
 	internal int FirstColumn;
@@ -11,7 +11,7 @@ internal class CellRange2
 	internal bool IsLocked;
 	internal bool IsHidden;
 	internal Hashtable Attributes;
-	public CellRange2()
+	public CachedRange()
 	{
 	}
 }

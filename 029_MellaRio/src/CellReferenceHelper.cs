@@ -118,14 +118,14 @@ internal class CellReferenceHelper
         public static string[] GetFormulaOperands(FormulaRecord2 record)
         {
             record.RecomputeParsed();
-            ReferenceFormatter2 formatter = new ReferenceFormatter2(record.Sheet.aydn.amll.jsn());
-            int count = record.Sheet.aydu();
+            ReferenceFormatter2 formatter = new ReferenceFormatter2(record.Sheet.Book.Owner.Document());
+            int count = record.Sheet.RangeCount;
             if (count == 0)
             {
                 return null;
             }
 
-            int[] anchor = record.Sheet.ayed();
+            int[] anchor = record.Sheet.GetTopLeft();
             int firstRow = anchor[0];
             int firstColumn = anchor[1];
             string[] result = new string[2];

@@ -150,7 +150,7 @@ internal struct ChartPainter3
     private static void DrawTextLayout(Canvas context, DiagramShape shape, System.Drawing.RectangleF bounds)
     {
         StringFormatSettings options = new StringFormatSettings();
-        options.LayoutTemplate = shape.Fill();
+        options.Set(shape.Fill());
         options.HorizontalAlignment = ToStringAlignment(shape.Alignment());
         options.Trimming = shape.Weight();
         options.VerticalAlignment = ToStringAlignment(shape.Anchor());

@@ -48,8 +48,8 @@ internal class ContentArranger : ShapeRenderer7
       rect.Width -= padding;
     rect.X += (float) this.Shape.GetMargins().GetLeft();
     rect.Y += (float) this.Shape.GetMargins().GetTop();
-    rect.Width -= (float) this.Shape.GetMargins().GetHorizontal();
-    rect.Height -= (float) this.Shape.GetMargins().GetVertical();
+    rect.Width -= (float) this.Shape.GetMargins().GetRight();
+    rect.Height -= (float) this.Shape.GetMargins().GetBottom();
     if (rect.Height < this.Shape.GetFont().Height)
     {
       float offset = (this.Shape.GetFont().Height - rect.Height) / 2f;

@@ -15,7 +15,7 @@ internal class CutCornerShape4 : ShapeRenderer7
     float width = bounds.Width;
     float height = bounds.Height;
     PointF[] points = new PointF[5];
-    switch (this.Shape.Variant)
+    switch (this.Shape.FlipMode)
     {
       case 1:
         points[0] = new PointF(x + 0.2f * width, y);

@@ -290,9 +290,9 @@ internal override void DrawLabel()
 
     insetX = 0f;
     insetY = 0f;
-    // Insets are subtracted only when the text frame is present and its inset mode is the default
-    // value; otherwise both stay zero.
-    if (Shape.TextFrame != null && Shape.TextFrame.GetInsetMode() == default)
+    // Insets are subtracted only for a shape inside a group (its parent's kind is 0, Group);
+    // otherwise both stay zero.
+    if (Shape.parent != null && Shape.parent.Kind == 0)
     {
         ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
     }

@@ -78,13 +78,13 @@ internal partial class EmfExporter : GraphicsWrapper
             else
                 emfType = EmfType.EmfOnly;
 
-            if (excelToImg != null && excelToImg.GetColumnWidth() != 0)
+            if (excelToImg != null && excelToImg.Rotation() != 0)
             {
-                int columnWidth = excelToImg.GetColumnWidth();
+                int columnWidth = excelToImg.Rotation();
                 if (excelToImg.GetFillType() != CellErrorValue.Texture &&
                     excelToImg.GetFillType() != CellErrorValue.Picture)
                 {
-                    ImageRecordFactory.AdjustSize(
+                    ImageRecordFactory.GetRotatedSize(
                         columnWidth,
                         m_width,
                         m_height,

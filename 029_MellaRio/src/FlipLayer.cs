@@ -185,9 +185,9 @@ internal class FlipLayer : ShapeRenderer7
 
         RectangleF textRect = new RectangleF(left + shiftX, top + shiftY, width, height);
         // Half the border width is taken from each side, so text does not overlap the stroke.
-        if (!Shape.GetBorder().IsEmpty())
+        if (!Shape.Line().IsEmpty())
         {
-            textRect.Inflate(-(Shape.GetBorder().GetWidth() / 2f), -(Shape.GetBorder().GetWidth() / 2f));
+            textRect.Inflate(-(Shape.Line().GetWidth() / 2f), -(Shape.Line().GetWidth() / 2f));
         }
 
         float padding = CapRenderer.MeasureFontPadding(Shape.GetFont());
@@ -205,7 +205,7 @@ internal class FlipLayer : ShapeRenderer7
 
         float insetX = 0f;
         float insetY = 0f;
-        if (Shape.TextFrame != null && Shape.TextFrame.GetMarginMode() == TextMarginMode.Auto)
+        if (Shape.parent != null && Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
         }

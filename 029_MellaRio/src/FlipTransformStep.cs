@@ -132,7 +132,7 @@ internal class FlipTransformStep : ShapeRenderer7 {
         PresetGeometry geometry = new PresetGeometry(adjustValues, formulas, handles, adjustHandles, paths, new SegmentBounds(-27273042329620L, -27273042329627L), new SegmentBounds(-27273042329623L, -27273042329646L));
         geometry.Kind(RenderFlags.None);
 
-        System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginalLeft, OriginalTop, Shape.GetClientBounds().Width, Shape.GetClientBounds().Height);
+        System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginalLeft, OriginalTop, Shape.Frame.Width, Shape.Frame.Height);
         System.Drawing.Drawing2D.SmoothingMode previousMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Pen pen = CapRenderer.CreatePen(Shape.GetLineFormat());

@@ -401,9 +401,9 @@ internal class FlipTransformedShape : ShapeRenderer7
 
         insetX = 0f;
         insetY = 0f;
-        // Text insets are applied only when the text frame's anchor mode is 0; otherwise both stay
+        // Text insets are applied only for a shape inside a group (its parent's kind is 0, Group); otherwise both stay
         // zero.
-        if (Shape.TextFrame != null && Shape.TextFrame.AnchorMode == 0)
+        if (Shape.parent != null && Shape.parent.Kind == 0)
         {
             GetTextInset(Shape, out insetX, out insetY);
         }
@@ -411,7 +411,7 @@ internal class FlipTransformedShape : ShapeRenderer7
         // The insets move the rectangle up and left without changing its size.
         rect2.X -= insetX;
         rect2.Y -= insetY;
-        CapRenderer.DrawRotatedText(Canvas, Shape, rect2, Shape.Text, Shape.WrapMode, Shape.Font,
-            Shape.ForeColor, Shape.HorizontalAlign, Shape.VerticalAlign);
+        CapRenderer.DrawRotatedText(Canvas, Shape, rect2, Shape.Text(), Shape.WrapMode, Shape.Font(),
+            Shape.TextColor(), Shape.HorizontalAlign, Shape.VerticalAlign);
     }
 }

@@ -196,8 +196,8 @@ internal class FlippedShape3 : ShapeRenderer7 {
 		{
 			rect.Width -= padding;
 		}
-		rect.X += (float)Shape.TextOffset().OffsetX();
-		rect.Y += (float)Shape.TextOffset().OffsetY();
+		rect.X += (float)Shape.GetMargins().GetLeft();
+		rect.Y += (float)Shape.GetMargins().GetTop();
 		CapRenderer.DrawRotatedText(Canvas, Shape, rect, Shape.Text(), Shape.GetTextFormat(), Shape.Font(), Shape.GetFontColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
 	}
 }

@@ -239,7 +239,7 @@ internal class FlippedShape4 : ShapeRenderer7
         }
         float x61 = 0f;
         float y61 = 0f;
-        if (this.Shape.TextFrame != null && this.Shape.TextFrame.GetInsetMode() == TextInsetMode.Default)
+        if (this.Shape.parent != null && this.Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(this.Shape, out x61, out y61);
         }

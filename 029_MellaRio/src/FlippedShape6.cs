@@ -204,9 +204,9 @@ internal class FlippedShape6 : ShapeRenderer7
 
         float insetX = 0f;
         float insetY = 0f;
-        // The inset moves the box left and up without changing its size, and only when the inset
-        // mode is 0.
-        if (Shape.TextFrame != null && Shape.TextFrame.GetInsetMode() == 0)
+        // The inset moves the box left and up without changing its size, and only when the
+        // shape is inside a group (its parent's kind is 0, Group).
+        if (Shape.parent != null && Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
         }

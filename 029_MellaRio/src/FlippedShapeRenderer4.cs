@@ -236,9 +236,9 @@ class FlippedShapeRenderer4 : ShapeRenderer7 {
         }
         insetX = 0f;
         insetY = 0f;
-        // Insets apply only to horizontal text. Otherwise they stay zero and the bounds are
+        // Insets apply only to a shape inside a group (its parent's kind is 0, Group). Otherwise they stay zero and the bounds are
         // unchanged.
-        if (Shape.TextFrame != null && Shape.TextFrame.GetOrientation() == TextOrientation.Horizontal)
+        if (Shape.parent != null && Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
         }

@@ -59,8 +59,8 @@ class FlippedSymbol : ShapeRenderer7
     internal override void DrawShape()
     {
         GraphicsPath gp = new GraphicsPath();
-        float startX = Shape.GetStartX();
-        float startY = Shape.GetStartY();
+        float startX = Shape.X();
+        float startY = Shape.Y();
         float width = Shape.GetWidth();
         float height = Shape.GetHeight();
         float m_a = 0;
@@ -180,8 +180,8 @@ class FlippedSymbol : ShapeRenderer7
         // This repeats the offset calculation in Render so that the text box matches the drawn
         // rectangle. Only dx and dy are needed here, so the points themselves are not mirrored.
         // Keep both copies in step.
-        float startX = Shape.GetStartX();
-        float startY = Shape.GetStartY();
+        float startX = Shape.X();
+        float startY = Shape.Y();
         float width = Shape.GetWidth();
         float height = Shape.GetHeight();
         float m_a = 0;
@@ -270,9 +270,9 @@ class FlippedSymbol : ShapeRenderer7
         float defX = 0;
         float defY = 0;
 
-        // The inset is subtracted only for anchor mode 0; in every other mode defX and defY stay
+        // The inset is subtracted only for a shape inside a group (its parent's kind is 0, Group); otherwise defX and defY stay
         // 0.
-        if (Shape.TextFrame != null && Shape.TextFrame.GetAnchorMode() == 0)
+        if (Shape.parent != null && Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(Shape, out defX, out defY);
         }

@@ -119,7 +119,7 @@ internal partial class VLookupFunction
             }
         }
 
-        CellRange2 block = evaluator.ReadBlock(sheet.RowCount(), firstRow, firstColumn, lastRow, firstColumn, true, true);
+        CachedRange block = evaluator.ReadBlock(sheet.RowCount(), firstRow, firstColumn, lastRow, firstColumn, true, true);
         object[][] keyColumn = block.Tag as object[][];
         if (keyColumn == null)
         {

@@ -214,7 +214,7 @@ internal partial class FormulaEvaluator3
 						anchor.Range.abql = row;
 						anchor.Range.abqm = column;
 						anchor.Range.abqn = column;
-						anchor.SheetIndex = cell.Context().aect().jwn();
+						anchor.SheetIndex = cell.Context().aect().RowCount();
 						return anchor;
 					}
 					if (parentName == "" || parentName == "")

@@ -478,8 +478,8 @@ internal partial class FormulaEvaluator3 {
                     case 112: return false;
                     case 113: return EvaluateFourthStatistic(node, cell);
                     case 114: return EvaluatePairwise(node, cell);
-                    case 115: return EvaluateArrayWithMode(node, cell, false);
-                    case 116: return EvaluateArrayWithMode(node, cell, true);
+                    case 115: return EvaluateFind(node, cell, false);
+                    case 116: return EvaluateFind(node, cell, true);
                     case 117: return EvaluateFifthStatistic(node, cell);
                     case 118:
                     case 119: return EvaluateFunction3(node, cell);
@@ -501,9 +501,9 @@ internal partial class FormulaEvaluator3 {
                     case 135:
                     case 136: return EvaluateFunction(node, cell, 1);
                     case 137: return HLookupFunction.EvaluateFunction(this, node, cell);
-                    case 138: return EvaluateExtraFunction(node, cell);
+                    case 138: return EvaluateLastText(node, cell);
                     case 139: return EvaluateFunction3(node, cell);
-                    case 140: return EvaluateExtraFunction3(node, cell);
+                    case 140: return EvaluateIf(node, cell);
                     case 141:
                     case 142:
                     case 143:
@@ -556,7 +556,7 @@ internal partial class FormulaEvaluator3 {
                     case 190: return EvaluateElementwise(node, cell);
                     case 191:
                     case 192: return EvaluateFunction3(node, cell);
-                    case 193: return EvaluateExtraFunction2(node, cell);
+                    case 193: return EvaluateLookup(node, cell);
                     case 194: return EvaluateCase(node, cell, false);
                     case 195: return EvaluateViaHelper(node, cell);
                     case 196: return EvaluateMaximum(node, cell);
@@ -625,8 +625,8 @@ internal partial class FormulaEvaluator3 {
                     case 259: return EvaluateFinancialFunction(node, cell);
                     case 260: return EvaluateFunction3(node, cell);
                     case 261: return BuildLabeledTable(node, cell);
-                    case 262: return EvaluateArgumentArrays(node, cell, false);
-                    case 263: return EvaluateArgumentArrays(node, cell, true);
+                    case 262: return EvaluateReplace(node, cell, false);
+                    case 263: return EvaluateReplace(node, cell, true);
                     case 264: return EvaluateConcatenate(node, cell);
                     case 265: return EvaluateRight(node, cell, false);
                     case 266: return EvaluateRight(node, cell, true);
@@ -635,8 +635,8 @@ internal partial class FormulaEvaluator3 {
                     case 269: return EvaluateOperator(node, cell, -1);
                     case 270: return EvaluateOperator(node, cell, 1);
                     case 271: return EvaluateSumProduct(node, cell);
-                    case 272: return EvaluateOperator(node, cell, false);
-                    case 273: return EvaluateOperator(node, cell, true);
+                    case 272: return EvaluateSearch(node, cell, false);
+                    case 273: return EvaluateSearch(node, cell, true);
                     case 274: return EvaluateWithArray(node, cell);
                     case 275: return EvalSign(node, cell);
                     case 276: return Sine(node, cell);

@@ -110,7 +110,7 @@ internal partial class FormulaEvaluator3 {
 			return format.ToString();
 		}
 
-		if (System.Text.RegularExpressions.Regex.IsMatch(formatText, FormatHelper.DatePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && isNumber) {
+		if (System.Text.RegularExpressions.Regex.IsMatch(formatText, FormatHelper.DateTokenPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && isNumber) {
 			if (formatText == "" || formatText == "")
 				return (double)(int)((double)value * 24d);
 			if ((double)value < 0d)

@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator3
     {
         if ((node.Children() == null) || (node.Children().Count < 3) || (node.Children().Count > 5))
         {
-            throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context().aect().jvp() + spr4076.rzg(1) + srcElement.Address);
+            throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context().aect().jvp() + spr4076.rzg(1) + srcElement.Address());
         }
         object reference = EvaluateToken((DocumentNode) node.Children()[0], srcElement);
         if (reference is ErrorValue2)
@@ -225,7 +225,7 @@ internal partial class FormulaEvaluator3
     {
         if ((node.Children() == null) || (node.Children().Count == 0) || (node.Children().Count > 30))
         {
-            throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context().aect().jvp() + spr4076.rzg(1) + srcElement.Address);
+            throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context().aect().jvp() + spr4076.rzg(1) + srcElement.Address());
         }
         bool flag = true;
         for (int index = 0; index < node.Children().Count; index++)

@@ -82,7 +82,7 @@ internal partial class FormulaEvaluator3
                     valueRows[row][0] = parts[1];
                 }
             }
-            return FunctionInvoker.Invoke(this, this.Context.Sheets(), cell, targetRange, ranges, operatorRows, valueRows, mode);
+            return FunctionInvoker.CalculateByOperator(this, this.Context.Sheets(), cell, targetRange, ranges, operatorRows, valueRows, mode);
         }
         else if (criteria is double)
         {
@@ -103,11 +103,11 @@ internal partial class FormulaEvaluator3
         if (functionName == null)
             return null;
         if (functionName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey))
-            return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 0);
+            return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 0);
         if (functionName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey))
-            return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 1);
+            return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 1);
         if (functionName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey))
-            return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 2);
+            return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, targetRange, ranges, operators, values, 2);
         return null;
     }
 
@@ -133,7 +133,7 @@ internal partial class FormulaEvaluator3
             operators[index] = (string)parts[0];
             values[index] = parts[1];
         }
-        return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, first, ranges, operators, values, 0);
+        return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, first, ranges, operators, values, 0);
     }
 
     private object EvaluatePairedArguments(DocumentNode node, Cell cell)
@@ -154,7 +154,7 @@ internal partial class FormulaEvaluator3
             operators[index] = (string)parts[0];
             values[index] = parts[1];
         }
-        return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, ranges[0], ranges, operators, values, 2);
+        return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, ranges[0], ranges, operators, values, 2);
     }
 
     private object EvaluateKeyValueListArguments(DocumentNode node, Cell cell)
@@ -179,7 +179,7 @@ internal partial class FormulaEvaluator3
             operators[index] = (string)parts[0];
             values[index] = parts[1];
         }
-        return FunctionInvoker.Invoke(node, this, this.Context.Sheets(), cell, first, ranges, operators, values, 1);
+        return FunctionInvoker.CalculateOnArray(node, this, this.Context.Sheets(), cell, first, ranges, operators, values, 1);
     }
 
     private object EvaluateLogicalNot(DocumentNode node, Cell cell)

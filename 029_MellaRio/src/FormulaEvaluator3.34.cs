@@ -158,7 +158,7 @@ internal partial class FormulaEvaluator3
             case 12:
                 return MathFunctions2.BinomialCoefficient(args[0], args[1]);
             case 13:
-                return DistributionMath.amgv(args[0], args[1], (int)args[2]);
+                return DistributionMath.ConfidenceInterval(args[0], args[1], (int)args[2]);
             case 14:
                 return FinancialFunctions.CouponDaysBeforeSettlement(AsDate(args[0]), AsDate(args[1]), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
             case 15:

@@ -13,7 +13,7 @@ internal partial class FormulaEvaluator3
 		{
 			for (int x = bounds.FirstX; x <= bounds.LastX; x++)
 			{
-				Track track = cell.Context().aecs().tvt(x);
+				Track track = cell.Context().aecs().EnsureBlock(x);
 				if (track == null)
 				{
 					continue;
@@ -29,11 +29,11 @@ internal partial class FormulaEvaluator3
 					{
 						break;
 					}
-					current.Mode((byte)1);
+					current.SetMode((byte)1);
 					DocumentNode node = Context.Sheets().rhn().ParseCellFormula(current);
 					if (node == null)
 					{
-						current.Mode((byte)2);
+						current.SetMode((byte)2);
 					}
 					else
 					{
@@ -52,7 +52,7 @@ internal partial class FormulaEvaluator3
 		{
 			for (int x = bounds.LastX; x >= bounds.FirstX; x--)
 			{
-				Track track = cell.Context().aecs().tvt(x);
+				Track track = cell.Context().aecs().EnsureBlock(x);
 				if (track == null)
 				{
 					continue;
@@ -68,11 +68,11 @@ internal partial class FormulaEvaluator3
 					{
 						break;
 					}
-					current.Mode((byte)1);
+					current.SetMode((byte)1);
 					DocumentNode node = Context.Sheets().rhn().ParseCellFormula(current);
 					if (node == null)
 					{
-						current.Mode((byte)2);
+						current.SetMode((byte)2);
 					}
 					else
 					{
@@ -99,7 +99,7 @@ internal partial class FormulaEvaluator3
 		{
 			CacheEntry entry = (CacheEntry)enumerator.Current;
 			entries[entry.version] = entry;
-			entry.aycr.Mode((byte)2);
+			entry.cell.SetMode((byte)2);
 		}
 		for (int pass = 0; pass < Context.Document().xje(); pass++)
 		{
@@ -107,14 +107,14 @@ internal partial class FormulaEvaluator3
 			for (int i = 0; i < entries.Length; i++)
 			{
 				CacheEntry entry = entries[i];
-				object value = EvaluateToken(entry.owner, entry.aycr);
-				object same = CriteriaEvaluator.CompareObjectsDefault(value, entry.ayco, RecordTableEnumerator.b("", 17), Context.Document().xip());
+				object value = EvaluateToken(entry.owner, entry.cell);
+				object same = CriteriaEvaluator.CompareObjectsDefault(value, entry.value, RecordTableEnumerator.b("", 17), Context.Document().xip());
 				if (same == null || !(same is bool) || !(bool)same)
 				{
 					stable = false;
 				}
-				entry.ayco = value;
-				entry.aycr.ApplyValue(value, (byte)2);
+				entry.value = value;
+				entry.cell.ApplyValue(value, (byte)2);
 			}
 			if (stable)
 			{
@@ -123,7 +123,7 @@ internal partial class FormulaEvaluator3
 		}
 		for (int i = 0; i < entries.Length; i++)
 		{
-			entries[i].aycr.Locked(true);
+			entries[i].cell.Locked = true;
 		}
 		EntryTable.Clear();
 		IsDirty = false;
@@ -150,18 +150,18 @@ internal partial class FormulaEvaluator3
 			{
 				return cell.ConvertValue();
 			}
-			cell.Mode((byte)1);
+			cell.SetMode((byte)1);
 			DocumentNode node = Context.Sheets().rhn().ParseCellFormula(cell);
 			if (node == null)
 			{
-				cell.Mode((byte)2);
+				cell.SetMode((byte)2);
 				return cell.ComputedValue();
 			}
 			object value = EvaluateToken(node, cell);
 			if (cell.Locked)
 			{
 				cell.Locked = false;
-				cell.Mode((byte)2);
+				cell.SetMode((byte)2);
 				return cell.ConvertValue();
 			}
 			if (cell.HasData())
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (!Context.Document().xjc())
 			{
-				cell.Mode((byte)2);
+				cell.SetMode((byte)2);
 				return ErrorValue2.Div0;
 			}
 			string key = cell.Context().aect().jvp() + RecordTableEnumerator.b("", 18) + cell.Address();
@@ -192,10 +192,10 @@ internal partial class FormulaEvaluator3
 				DocumentNode node = Context.Sheets().rhn().ParseCellFormula(cell);
 				entry.owner = node;
 				entry.count = 1;
-				entry.ayco = cell.ComputedValue();
+				entry.value = cell.ComputedValue();
 				entry.dirty = false;
 				entry.version = EntryTable.Count;
-				entry.aycr = cell;
+				entry.cell = cell;
 				Entries[key] = entry;
 				EvaluateToken(node, cell);
 				return cell.ConvertValue();
@@ -205,7 +205,7 @@ internal partial class FormulaEvaluator3
 			{
 				WriteEntries();
 			}
-			return cached.ayco;
+			return cached.value;
 		}
 		return cell.ConvertValue();
 	}
@@ -235,7 +235,7 @@ internal partial class FormulaEvaluator3
 					Cell cell = (Cell)PendingItems[i];
 					if (cell.Mode() != 2)
 					{
-						cell.Mode((byte)0);
+						cell.SetMode((byte)0);
 					}
 					else
 					{

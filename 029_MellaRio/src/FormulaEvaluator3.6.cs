@@ -232,7 +232,7 @@ partial class FormulaEvaluator3
 					anchor.Range.LastX = row;
 					anchor.Range.FirstY = column;
 					anchor.Range.LastY = column;
-					anchor.Owner = this.Context.Sheets().Owner();
+					anchor.BookIndex = this.Context.Sheets().rgu();
 					anchor.SheetIndex = sheet.RowCount();
 					anchor.Sheet = sheet;
 					return anchor;
@@ -245,7 +245,7 @@ partial class FormulaEvaluator3
 						anchor.Range.FirstY = column;
 						anchor.Range.LastY = column;
 						anchor.SheetIndex = sheet.RowCount();
-						anchor.Owner = this.Context.Sheets().Owner();
+						anchor.BookIndex = this.Context.Sheets().rgu();
 						anchor.Sheet = sheet;
 						return anchor;
 					}

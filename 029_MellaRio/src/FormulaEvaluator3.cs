@@ -22,7 +22,7 @@ internal partial class FormulaEvaluator3
 		Context = context;
 		CachedBlocks = new ArrayList();
 		valueCache = new Hashtable();
-		Offset = context.Document().BaseOffset();
+		Offset = context.Document().xjj();
 	}
 
 	internal void Attach( bool useCache , FormatOptions listener )
@@ -50,7 +50,7 @@ internal partial class FormulaEvaluator3
 			ColumnLimits = new int[count];
 			for ( int i = 0 ; i < count ; i++ )
 			{
-				ColumnLimits[i] = Context.Sheets().GetSheet( i ).Cells().GetLastRow();
+				ColumnLimits[i] = Context.Sheets().GetSheet( i ).Context().TotalSize;
 				if ( ColumnLimits[i] < 0 )
 					ColumnLimits[i] = 0;
 			}
@@ -58,7 +58,7 @@ internal partial class FormulaEvaluator3
 		return ColumnLimits[sheet];
 	}
 
-	internal CellRange2 LoadBlock( CellAnchor anchor , bool create , bool fill , bool useLimits )
+	internal CachedRange LoadBlock( CellAnchor anchor , bool create , bool fill , bool useLimits )
 	{
 		int sheet = anchor.SheetIndex;
 		int firstRow = anchor.Range.FirstX;
@@ -75,19 +75,19 @@ internal partial class FormulaEvaluator3
 		if ( useLimits )
 			limit = GetSheetIndex( sheet );
 		else
-			limit = Context.Sheets().GetSheet( sheet ).Cells().GetLastRow( 0 );
+			limit = Context.Sheets().GetSheet( sheet ).Context().GetOffset( 0 );
 		if ( lastRow > limit && limit > firstRow )
 			lastRow = limit;
 		return ReadBlock( sheet , firstRow , firstColumn , lastRow , lastColumn , create , fill );
 	}
 
-	internal CellRange2 ReadBlock( int sheet , int firstRow , int firstColumn , int lastRow , int lastColumn , bool create , bool fill )
+	internal CachedRange ReadBlock( int sheet , int firstRow , int firstColumn , int lastRow , int lastColumn , bool create , bool fill )
 	{
-		CellRange2 block = null;
+		CachedRange block = null;
 		bool found = false;
 		for ( int i = 0 ; i < CachedBlocks.Count ; i++ )
 		{
-			block = (CellRange2)CachedBlocks[i];
+			block = (CachedRange)CachedBlocks[i];
 			if ( block.FirstRow == sheet && block.FirstColumn == firstRow && block.LastRow == firstColumn && block.LastColumn == lastRow && block.Depth == lastColumn )
 			{
 				found = true;
@@ -100,7 +100,7 @@ internal partial class FormulaEvaluator3
 			block = null;
 			if ( create )
 			{
-				block = new CellRange2();
+				block = new CachedRange();
 				block.FirstRow = sheet;
 				block.FirstColumn = firstRow;
 				block.LastRow = firstColumn;
@@ -118,7 +118,7 @@ internal partial class FormulaEvaluator3
 		object[][] values = new object[rowCount][];
 		values[0] = new object[columnCount];
 		block.Tag = values;
-		CellRunList runs = Context.Sheets().GetSheet( sheet ).Cells().GetRowRuns();
+		CellRunList runs = Context.Sheets().GetSheet( sheet ).Context().Cells();
 		int index = runs.FindRowIndex( firstRow , lastRow );
 		if ( index == -1 )
 			return block;
@@ -162,7 +162,7 @@ internal partial class FormulaEvaluator3
 				{
 				case 0:
 				{
-					DocumentNode anchorNode = Context.Sheets().FormulaParser().Parse( anchor );
+					DocumentNode anchorNode = Context.Sheets().rhn().ParseCellFormula( anchor );
 					if ( anchorNode != null )
 					{
 						result = EvaluateToken( anchorNode , anchor );
@@ -331,7 +331,7 @@ internal partial class FormulaEvaluator3
 				lastColumn = firstColumn;
 				firstColumn = swap;
 			}
-			return ReadRowValues( node , cell.Context().ActiveSheet() , cell , firstRow , lastRow , firstColumn , lastColumn , asArray );
+			return ReadRowValues( node , cell.Context().aect() , cell , firstRow , lastRow , firstColumn , lastColumn , asArray );
 		}
 		if ( !( leftValue is CellAnchor ) )
 			return null;

@@ -8,7 +8,7 @@ internal partial class FormulaEvaluator5
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount,
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context().aect().SheetName()
-                + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Address);
+                + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Address());
         }
 
         object lookupValue = evaluator.ResolveValue((DocumentNode)node.Children()[0], cell);
@@ -131,7 +131,7 @@ internal partial class FormulaEvaluator5
             }
         }
 
-        CellRange2 range = evaluator.BuildRange(sheet.RowCount, firstRow, column, lastRow, column, true, true, false);
+        CachedRange range = evaluator.BuildRange(sheet.RowCount(), firstRow, column, lastRow, column, true, true, false);
         object[][] values = range.Tag as object[][];
         if (values == null)
         {

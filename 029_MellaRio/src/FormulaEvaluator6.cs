@@ -4,7 +4,7 @@ internal class FormulaEvaluator6
 {
     internal static Object EvaluateCell(FormulaEvaluator7 evaluator, WorkbookContext context, Cell cell, Object source, int rowOffset, int columnOffset)
     {
-        CellAnchor anchor = null;
+        CellAnchor anchor = default(CellAnchor);
         int row = 0;
         int column = 0;
         Allocator cells = null;
@@ -81,7 +81,7 @@ internal class FormulaEvaluator6
 
     internal static int[] GetDimensions(Object range)
     {
-        CellAnchor anchor = null;
+        CellAnchor anchor = default(CellAnchor);
         int[] size = new int[]{1,1};
 
         if (range is CellAnchor)
@@ -189,8 +189,8 @@ internal class FormulaEvaluator6
         int[] size = null;
         int row = 0;
         int column = 0;
-        CellAnchor anchor = null;
-        CellAnchor valueAnchor = null;
+        CellAnchor anchor = default(CellAnchor);
+        CellAnchor valueAnchor = default(CellAnchor);
 
         if (valueRange is CellAnchor)
         {
@@ -198,7 +198,7 @@ internal class FormulaEvaluator6
             // Trimming must happen before FindCell, because the values are read from the resized
             // anchor.
             valueAnchor = TrimRangeToArray(valueAnchor, criteriaRanges);
-            valueRange = evaluator.FindCell(valueAnchor, true, true, true, false).Values;
+            valueRange = evaluator.FindCell(valueAnchor, true, true, true, false).Tag;
         }
         for (index = 0; index < criteriaRanges.Length; index++)
         {
@@ -206,7 +206,7 @@ internal class FormulaEvaluator6
             if (argument is CellAnchor)
             {
                 anchor = (CellAnchor)argument;
-                criteriaRanges[index] = evaluator.FindCell(anchor, true, true, true, false).Values;
+                criteriaRanges[index] = evaluator.FindCell(anchor, true, true, true, false).Tag;
             }
         }
 

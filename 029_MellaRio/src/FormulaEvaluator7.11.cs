@@ -49,9 +49,9 @@ internal partial class FormulaEvaluator7
 				{
 					int bindingIndex = BitConverter.ToInt32(payload, 2);
 					var workbook = Context.GetWorkbook();
-					if (workbook.GetRecordWriter() != null)
+					if (workbook.rfn() != null)
 					{
-						return ((SheetRecordWriter)workbook.GetRecordWriter()).ResolveBinding(bindingIndex);
+						return ((SheetRecordWriter)workbook.rfn()).ResolveBinding(bindingIndex);
 					}
 				}
 				return ErrorValue2.Ref;
@@ -85,16 +85,16 @@ internal partial class FormulaEvaluator7
 		case 99:
 			{
 				var workbook = Context.GetWorkbook();
-				if (workbook.GetNames().Count == 0)
+				if (workbook.rft().Count == 0)
 				{
 					return null;
 				}
 				ushort nameIndex = BitConverter.ToUInt16(payload, 1);
-				if (nameIndex == 0 || nameIndex > workbook.GetNames().Count)
+				if (nameIndex == 0 || nameIndex > workbook.rft().Count)
 				{
 					return ErrorValue2.Name;
 				}
-				CellRecord record = workbook.GetNames().GetItem(nameIndex - 1);
+				CellRecord record = workbook.rft().ouq(nameIndex - 1);
 				int[] bounds;
 				if (cell == null)
 				{
@@ -277,11 +277,11 @@ internal partial class FormulaEvaluator7
 				{
 					return ErrorValue2.Ref;
 				}
-				if (nameIndex == 0 || nameIndex > workbook.GetNames().Count)
+				if (nameIndex == 0 || nameIndex > workbook.rft().Count)
 				{
 					return ErrorValue2.Name;
 				}
-				CellRecord record = workbook.GetNames().GetItem(nameIndex - 1);
+				CellRecord record = workbook.rft().ouq(nameIndex - 1);
 				int[] bounds;
 				if (cell == null)
 				{

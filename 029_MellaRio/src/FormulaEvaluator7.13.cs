@@ -152,7 +152,7 @@ internal partial class FormulaEvaluator7
                     case 0: return EvaluateAbs(node, cell);
                     case 1:
                     case 2: return EvaluateOptionalArgsCall(node, cell);
-                    case 3: return EvaluateTextPattern(node, cell);
+                    case 3: return EvaluateAddress(node, cell);
                     case 4: return EvaluateRangeAggregate(node, cell);
                     case 5: return EvaluateAcos(node, cell);
                     case 6: return EvaluateAcosh(node, cell);
@@ -386,8 +386,8 @@ internal partial class FormulaEvaluator7
                     case 234:
                     case 235:
                     case 236: return EvaluateFunction(node, cell);
-                    case 237: return EvaluateVariadic(node, cell);
-                    case 238: return EvaluateVariadic2(node, cell);
+                    case 237: return EvaluateOffset(node, cell);
+                    case 238: return EvaluateOr(node, cell);
                     case 239: return EvaluateDotProduct(node, cell);
                     case 240: return EvaluateVectorArgs(node, cell, 1);
                     case 241: return EvaluateEquality(node, cell);

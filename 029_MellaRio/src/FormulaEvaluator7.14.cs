@@ -83,7 +83,7 @@ internal partial class FormulaEvaluator7 {
             default:
                 return format.ToString();
         }
-        if (System.Text.RegularExpressions.Regex.IsMatch(pattern, FormatHelper.DatePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && convert) {
+        if (System.Text.RegularExpressions.Regex.IsMatch(pattern, FormatHelper.DateTokenPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase) && convert) {
             if (pattern == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14) || pattern == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14)) {
                 return (double)(int)((double)value * 24d);
             }

@@ -19,7 +19,7 @@ internal partial class FormulaEvaluator7
             return right;
         }
 
-        bool arrayMode = cell == null ? true : cell.IsArray;
+        bool arrayMode = cell == null ? true : cell.IsArray();
 
         if (left is string)
         {

@@ -301,7 +301,7 @@ internal partial class FormulaEvaluator7
         lookupVector = ResolveValue((DocumentNode)node.Children()[1], cell);
         if ((node.Children().Count == 2))
         {
-            return ArrayElementResolver.ResolveArrayElement(lookupValue, lookupVector, Context.Document().UseStrictComparison());
+            return ArrayElementResolver.ResolveArrayElement(lookupValue, lookupVector, Context.Document().xip());
         }
         resultVector = ResolveValue((DocumentNode)node.Children()[2], cell);
         if ((lookupValue == null))
@@ -336,7 +336,7 @@ internal partial class FormulaEvaluator7
                 {
                     continue;
                 }
-                comparison = CriteriaEvaluator.CompareObjects(lookupValue, item, Context.Document().UseStrictComparison(), true);
+                comparison = CriteriaEvaluator.CompareObjects(lookupValue, item, Context.Document().xip(), true);
                 if ((comparison is ErrorValue2))
                 {
                     return comparison;
@@ -361,7 +361,7 @@ internal partial class FormulaEvaluator7
             {
                 continue;
             }
-            comparison = CriteriaEvaluator.CompareObjects(lookupValue, item, Context.Document().UseStrictComparison(), true);
+            comparison = CriteriaEvaluator.CompareObjects(lookupValue, item, Context.Document().xip(), true);
             if ((comparison is ErrorValue2))
             {
                 return comparison;
@@ -416,7 +416,7 @@ internal partial class FormulaEvaluator7
             anchor = (CellAnchor)value;
             targetRow = (anchor.Range.FirstRow + row);
             targetColumn = (anchor.Range.FirstColumn + column);
-            target = Context.Sheets().GetSheet(anchor.SheetName).Cells().GetCell(targetRow, targetColumn, false);
+            target = Context.Sheets().GetSheet(anchor.SheetIndex).Context().GetCell(targetRow, targetColumn, false);
             return GetCellValue(target);
         }
         if ((row != 0))

@@ -459,12 +459,12 @@ internal partial class FormulaEvaluator7
 		case 67:
 		case 99:
 		{
-			if (Context.Sheets().NameRecords().Count == 0)
+			if (Context.Sheets().DefinedNames().Count == 0)
 			{
 				return false;
 			}
 			ushort recordIndex = BitConverter.ToUInt16(argument.Payload(), 1);
-			CellRecord record = Context.Sheets().NameRecords().GetRecord(recordIndex - 1);
+			CellRecord record = Context.Sheets().DefinedNames().GetAt(recordIndex - 1);
 			int[] bounds = record.GetBounds(0, 0, false);
 			if (bounds == null)
 			{

@@ -243,7 +243,7 @@ internal partial class FormulaEvaluator7
                             {
                                 return (double)(int)(Context.Sheets().GetSheet(sheetIndex).Cells().GetColumnWidth(reference[1]) + 0.5);
                             }
-                            targetCell = Context.Sheets().GetSheet(sheetIndex).Cells().GetCell(reference[0], reference[1]);
+                            targetCell = Context.Sheets().GetSheet(sheetIndex).Context().GetCell(reference[0], reference[1]);
                         }
                     }
                 }

@@ -163,7 +163,7 @@ internal partial class FormulaEvaluator7
                 Allocator allocator = sheet.Context();
                 for (int row = firstRow; row <= lastRow; row++)
                 {
-                    Track rowInfo = allocator.Cells().tvt(row);
+                    Track rowInfo = allocator.Cells().EnsureBlock(row);
                     if (rowInfo == null)
                     {
                         continue;

@@ -10,13 +10,13 @@ internal partial class FormulaEvaluator7
       RangeBounds bounds = source.Handle().abqw();
       for (int x = bounds.FirstX; x <= bounds.LastX; ++x)
       {
-        Track track = source.Context().aecs().tvt(x);
+        Track track = source.Context().aecs().EnsureBlock(x);
         if (track == null)
           continue;
         for (int y = bounds.FirstY; y <= bounds.LastY; ++y)
         {
           Cell cell = track.FindEventAtOrAfter(y);
-          if (cell == null || !cell.IsRecord() || !JaggedArrayMath.BytesEqual(cell.RawData, source.RawData))
+          if (cell == null || !cell.IsRecord() || !JaggedArrayMath.BytesEqual(cell.RawData(), source.RawData()))
             continue;
           if (cell.Mode() != 0)
             break;
@@ -66,7 +66,7 @@ internal partial class FormulaEvaluator7
           break;
       }
       for (int index = 0; index < this.pendingItems.Count; ++index)
-        ((CellRange2) this.pendingItems[index]).IsHidden = false;
+        ((CachedRange) this.pendingItems[index]).IsHidden = false;
       for (int index = initialCount; index < this.EntryList.Count; ++index)
         ((CacheEntry) this.EntryList[index]).cell.Locked = false;
       this.entryMap.Clear();
@@ -83,7 +83,7 @@ internal partial class FormulaEvaluator7
       {
         case 0:
         {
-          if (cell.RawData != null && this.Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData))
+          if (cell.RawData() != null && this.Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData()))
           {
             Cell source = cell.ResolveCell();
             if (source != null && source.Mode() == 0 && source.Handle != null && !source.Handle().abqx())
@@ -107,7 +107,7 @@ internal partial class FormulaEvaluator7
             cell.SetMode(2);
             return cell.ConvertValue();
           }
-          if (cell.HasData)
+          if (cell.HasData())
             CellFormulaCodec.FillRangeValues(value, cell);
           else
             cell.ApplyValue(value, 2);

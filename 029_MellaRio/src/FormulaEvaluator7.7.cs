@@ -289,7 +289,7 @@ internal partial class FormulaEvaluator7
 							anchor.Range.FirstY = column;
 							anchor.Range.LastY = column;
 							anchor.SheetIndex = sheet.RowCount();
-							anchor.Book = Context.Sheets().Book();
+							anchor.BookIndex = Context.Sheets().rgu();
 							anchor.Sheet = sheet;
 							return anchor;
 						}
@@ -320,7 +320,7 @@ internal partial class FormulaEvaluator7
 						anchor.Range.FirstY = column;
 						anchor.Range.LastY = column;
 						anchor.SheetIndex = sheet.RowCount();
-						anchor.Book = Context.Sheets().Book();
+						anchor.BookIndex = Context.Sheets().rgu();
 						anchor.Sheet = sheet;
 						return anchor;
 					}
@@ -334,7 +334,7 @@ internal partial class FormulaEvaluator7
 							anchor.Range.FirstY = column;
 							anchor.Range.LastY = column;
 							anchor.SheetIndex = sheet.RowCount();
-							anchor.Book = Context.Sheets().Book();
+							anchor.BookIndex = Context.Sheets().rgu();
 							anchor.Sheet = sheet;
 							return anchor;
 						}
@@ -361,14 +361,14 @@ internal partial class FormulaEvaluator7
 		{
 			string key = string.Concat(cell.Context().Worksheet().SheetName(), RecordTableEnumerator.b("照珗七\u0006䨎ኁ䏖", 18), cell.Address());
 			CacheEntry entry = new CacheEntry();
-			entry.owner = Context.Sheets().Parser().ParseCell(cell);
+			entry.owner = Context.Sheets().rhn().ParseCellFormula(cell);
 			entry.count = 1;
-			entry.computedValue = cell.ComputedValue();
+			entry.value = cell.ComputedValue();
 			entry.dirty = false;
 			entry.version = entryMap.Count;
 			entry.cell = cell;
 			cell.Locked = true;
-			EntryMap()[key] = entry;
+			EntryMap[key] = entry;
 			EntryList.Add(entry);
 		}
 		return value;

@@ -11,7 +11,7 @@ internal partial class FormulaEvaluator7
 		}
 		for (int i = firstRow; i <= lastRow; i++)
 		{
-			Track track = sheet.Context().aecs().tvt(i);
+			Track track = sheet.Context().aecs().EnsureBlock(i);
 			if (track == null)
 			{
 				continue;
@@ -45,7 +45,7 @@ internal partial class FormulaEvaluator7
 	{
 		if (node.Parent() == null || cell == null || cell.IsArray() || node.Parent().Name() != "" || firstRow == lastRow)
 		{
-			CellRange2 cellRange = BuildRange(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true, true);
+			CachedRange cellRange = BuildRange(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true, true);
 			if (cellRange != null)
 			{
 				return cellRange.Tag;
@@ -85,7 +85,7 @@ internal partial class FormulaEvaluator7
 		}
 		for (int i = firstRow; i <= lastRow; i++)
 		{
-			Track track = sheet.Context().aecs().tvt(i);
+			Track track = sheet.Context().aecs().EnsureBlock(i);
 			if (track == null)
 			{
 				continue;

@@ -240,7 +240,7 @@ internal partial class FormulaEvaluator7 {
             anchor.Range.FirstColumn = firstColumn;
             anchor.Range.LastColumn = lastColumn;
             anchor.SheetIndex = sheet.RowCount();
-            anchor.SheetCount = Context.Sheets().GetCount();
+            anchor.BookIndex = Context.Sheets().rgu();
             return anchor;
         }
         case 13:

@@ -106,7 +106,7 @@ internal partial class FormulaEvaluator7 {
     return value;
   }
 
-  internal CellRange2 FindCell(CellAnchor anchor, bool createIfMissing, bool reuse, bool useCachedSpan, bool resolveCells) {
+  internal CachedRange FindCell(CellAnchor anchor, bool createIfMissing, bool reuse, bool useCachedSpan, bool resolveCells) {
     int sheetIndex;
     Allocator allocator;
     int firstX;
@@ -147,7 +147,7 @@ internal partial class FormulaEvaluator7 {
     return this.BuildRange(sheetIndex, firstX, firstY, lastX, lastY, createIfMissing, reuse, resolveCells);
   }
 
-  internal CellRange2 BuildRange(int sheetIndex, int firstRow, int firstColumn, int lastRow, int lastColumn, bool createIfMissing, bool reuse, bool resolveCells) {
+  internal CachedRange BuildRange(int sheetIndex, int firstRow, int firstColumn, int lastRow, int lastColumn, bool createIfMissing, bool reuse, bool resolveCells) {
     object[][] rows;
     object[] cells;
     int rowIndex;
@@ -163,10 +163,10 @@ internal partial class FormulaEvaluator7 {
     int columnOffset;
     Track track;
     Cell cell;
-    CellRange2 range = null;
+    CachedRange range = null;
     bool found = false;
     for (int index = 0; (index < this.pendingItems.Count); index++) {
-      range = (CellRange2)this.pendingItems[index];
+      range = (CachedRange)this.pendingItems[index];
       if ((((((range.FirstRow == sheetIndex) && (range.FirstColumn == firstRow)) && (range.LastRow == firstColumn)) && (range.LastColumn == lastRow)) && (range.Depth == lastColumn))) {
         found = true;
         reuse = true;
@@ -181,7 +181,7 @@ internal partial class FormulaEvaluator7 {
     else {
       range = null;
       if ((createIfMissing == true)) {
-        range = new CellRange2();
+        range = new CachedRange();
         range.FirstRow = sheetIndex;
         range.FirstColumn = firstRow;
         range.LastRow = firstColumn;

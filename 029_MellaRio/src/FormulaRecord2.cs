@@ -5,7 +5,8 @@ using System.IO;
 using System.Text;
 internal partial class FormulaRecord2
 {
-    internal RecordList Sheet;
+    // the rule's range group: RecordTable (the twin FormulaCell3's Host); RecordList is the built picture list
+    internal RecordTable Sheet;
     internal MellaRio.ComparisonOperatorType KindValue;
     internal TokenKind Token;
     private byte[] parsedFormula;
@@ -22,7 +23,7 @@ internal partial class FormulaRecord2
     private ChartElement functionNode;
     private ViewSettings options;
     private OutlineState attributes;
-    private AlignmentStyle valueType;
+    private ValueKind2 valueType;
     internal byte[] ParsedFormula()
     {
         return parsedFormula;
@@ -49,7 +50,7 @@ internal partial class FormulaRecord2
         altParsedFormula = value;
         AltFormulaTextValue = null;
     }
-    internal FormulaRecord2(RecordList sheet)
+    internal FormulaRecord2(RecordTable sheet)
     {
         this.identifier = "" + Guid.NewGuid().ToString() + "";
         this.index = -1;
@@ -64,9 +65,9 @@ internal partial class FormulaRecord2
         int[] position;
         int row;
         int column;
-        sourceBook = source.Sheet.aydn.amll.jsn();
-        targetBook = this.Sheet.aydn.amll.jsn();
-        position = source.Sheet.ayed();
+        sourceBook = source.Sheet.Book.Owner.Document();
+        targetBook = this.Sheet.Book.Owner.Document();
+        position = source.Sheet.GetTopLeft();
         if (position != null)
         {
             row = position[0];
@@ -82,7 +83,7 @@ internal partial class FormulaRecord2
             byte[] sourceFormula = source.parsedFormula;
             this.parsedFormula = FormulaCodec.ExtractRange(sourceBook, targetBook, sourceFormula, -1, row, column);
             if (copyOptions != null && !copyOptions.zpd && copyOptions.zpg != null)
-                BinaryFieldCodec.WriteHashtable(this.parsedFormula, -1, this.parsedFormula.Length, copyOptions.zpg, targetBook);
+                SerializerDispatch.WriteItems(this.parsedFormula, -1, this.parsedFormula.Length, copyOptions.zpg, targetBook.adbc());
         }
         else if (source.FormulaTextValue != null)
             this.FormulaTextValue = source.FormulaTextValue;
@@ -91,13 +92,13 @@ internal partial class FormulaRecord2
             byte[] sourceAltFormula = source.altParsedFormula;
             this.altParsedFormula = FormulaCodec.ExtractRange(sourceBook, targetBook, sourceAltFormula, -1, row, column);
             if (copyOptions != null && !copyOptions.zpd && copyOptions.zpg != null)
-                BinaryFieldCodec.WriteHashtable(this.altParsedFormula, -1, this.altParsedFormula.Length, copyOptions.zpg, targetBook);
+                SerializerDispatch.WriteItems(this.altParsedFormula, -1, this.altParsedFormula.Length, copyOptions.zpg, targetBook.adbc());
         }
         else if (source.AltFormulaTextValue != null)
             this.AltFormulaTextValue = source.AltFormulaTextValue;
         if (source.Layout != null)
         {
-            this.Layout = new CellFormat7(this.Sheet.aydn.amll.jsn());
+            this.Layout = new CellFormat7(this.Sheet.Book.Owner.Document());
             this.Layout.CopyFrom(source.EnsureLayout());
         }
         this.Token = source.Token;
@@ -111,12 +112,12 @@ internal partial class FormulaRecord2
         }
         if (source.functionNode != null)
         {
-            this.functionNode = new ChartElement(this.Sheet.aydn.amll.jsn().rdq(), this);
+            this.functionNode = new ChartElement(this.Sheet.Book.Owner.Document().rdq(), this);
             this.functionNode.avbi(source.functionNode, copyOptions, row, column);
         }
         if (source.referenceNode != null)
         {
-            this.referenceNode = new ArrayToken(this.Sheet.aydn.amll.jsn().rdq(), this);
+            this.referenceNode = new ArrayToken(this.Sheet.Book.Owner.Document().rdq(), this);
             this.referenceNode.pif(source.referenceNode, copyOptions, row, column);
         }
         if (source.nodes != null)
@@ -138,9 +139,9 @@ internal partial class FormulaRecord2
         int[] position;
         int row;
         int column;
-        sourceBook = source.Sheet.aydn.amll.jsn();
-        targetBook = this.Sheet.aydn.amll.jsn();
-        position = source.Sheet.ayed();
+        sourceBook = source.Sheet.Book.Owner.Document();
+        targetBook = this.Sheet.Book.Owner.Document();
+        position = source.Sheet.GetTopLeft();
         row = position[0];
         column = position[1];
         if (source.parsedFormula != null)
@@ -159,7 +160,7 @@ internal partial class FormulaRecord2
             this.AltFormulaTextValue = source.AltFormulaTextValue;
         if (source.Layout != null)
         {
-            this.Layout = new CellFormat7(this.Sheet.aydn.amll.jsn());
+            this.Layout = new CellFormat7(this.Sheet.Book.Owner.Document());
             this.Layout.CopyFrom(source.EnsureLayout());
         }
         this.Token = source.Token;
@@ -173,12 +174,12 @@ internal partial class FormulaRecord2
         }
         if (source.functionNode != null)
         {
-            this.functionNode = new ChartElement(this.Sheet.aydn.amll.jsn().rdq(), this);
+            this.functionNode = new ChartElement(this.Sheet.Book.Owner.Document().rdq(), this);
             this.functionNode.avbi(source.functionNode, null, row, column);
         }
         if (source.referenceNode != null)
         {
-            this.referenceNode = new ArrayToken(this.Sheet.aydn.amll.jsn().rdq(), this);
+            this.referenceNode = new ArrayToken(this.Sheet.Book.Owner.Document().rdq(), this);
             this.referenceNode.pif(source.referenceNode, null, row, column);
         }
         if (source.nodes != null)
@@ -198,7 +199,7 @@ internal partial class FormulaRecord2
     {
         if (this.FormulaTextValue == null && this.parsedFormula != null)
         {
-            int[] position = Sheet.ayed();
+            int[] position = Sheet.GetTopLeft();
             if (position != null)
                 this.FormulaTextValue = DecodeText(this.parsedFormula, -1, position[0], position[1]);
         }
@@ -215,19 +216,19 @@ internal partial class FormulaRecord2
         }
         FormulaTextValue = value;
         parsedFormula = null;
-        if (Sheet.aydp.Count == 0)
+        if (Sheet.Ranges.Count == 0)
             return;
         this.parsedFormula = EncodeFormula(value);
-        if (BinaryFieldCodec.DecodeFlag(Sheet.ayds.jsn(), parsedFormula, -1, false))
+        if (SerializerDispatch.ReadFlag(Sheet.Counter.jvf(), parsedFormula, -1, false))
             FormulaTextValue = null;
     }
     public string RenderCell(int row, int column)
     {
         bool inRange = false;
-        for (int i = 0; i < Sheet.aydp.Count; i++)
+        for (int i = 0; i < Sheet.Ranges.Count; i++)
         {
-            CellRange7 range = (CellRange7)Sheet.aydp[i];
-            if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow && column <= range.EndColumn)
+            RangeBounds range = (RangeBounds)Sheet.Ranges[i];
+            if (row >= range.FirstX && row <= range.LastX && column >= range.FirstY && column <= range.LastY)
             {
                 inRange = true;
                 break;
@@ -243,7 +244,7 @@ internal partial class FormulaRecord2
     {
         if (this.AltFormulaTextValue == null && this.altParsedFormula != null)
         {
-            int[] position = Sheet.ayed();
+            int[] position = Sheet.GetTopLeft();
             if (position != null)
                 this.AltFormulaTextValue = DecodeText(this.altParsedFormula, -1, position[0], position[1]);
         }
@@ -260,19 +261,19 @@ internal partial class FormulaRecord2
         }
         AltFormulaTextValue = value;
         altParsedFormula = null;
-        if (Sheet.aydp.Count == 0)
+        if (Sheet.Ranges.Count == 0)
             return;
         this.altParsedFormula = EncodeFormula(value);
-        if (BinaryFieldCodec.DecodeFlag(Sheet.ayds.jsn(), altParsedFormula, -1, false))
+        if (SerializerDispatch.ReadFlag(Sheet.Counter.jvf(), altParsedFormula, -1, false))
             AltFormulaTextValue = null;
     }
     public string RenderAltCell(int row, int column)
     {
         bool inRange = false;
-        for (int i = 0; i < Sheet.aydp.Count; i++)
+        for (int i = 0; i < Sheet.Ranges.Count; i++)
         {
-            CellRange7 range = (CellRange7)Sheet.aydp[i];
-            if (row >= range.StartRow && row <= range.StartColumn && column >= range.EndRow && column <= range.EndColumn)
+            RangeBounds range = (RangeBounds)Sheet.Ranges[i];
+            if (row >= range.FirstX && row <= range.LastX && column >= range.FirstY && column <= range.LastY)
             {
                 inRange = true;
                 break;
@@ -326,7 +327,7 @@ internal partial class FormulaRecord2
     [System.Runtime.CompilerServices.SpecialName]
     internal Workbook2 FormatContext()
     {
-        return Sheet.ayds.jsn();
+        return Sheet.Counter.Document();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public CellFormat7 EnsureLayout()
@@ -416,7 +417,7 @@ internal partial class FormulaRecord2
     {
         if (FormatContext().rdq().aczk())
         {
-            if (!TextHelper.ayjs(value))
+            if (!SpreadsheetUtilities.IsNumericLiteral(value))
             {
                 byte[] text = Encoding.Unicode.GetBytes(value);
                 byte[] result = new byte[text.Length + 3];
@@ -441,9 +442,9 @@ internal partial class FormulaRecord2
         }
         else
         {
-            if (!TextHelper.ayjs(value))
+            if (!SpreadsheetUtilities.IsNumericLiteral(value))
             {
-                byte[] text = TextHelper.ayjo(value);
+                byte[] text = SpreadsheetUtilities.EncodeAsSingleByteChars(value);
                 byte[] result = new byte[text.Length + 3];
                 result[0] = 0x17;
                 result[1] = (byte)value.Length;
@@ -472,13 +473,13 @@ internal partial class FormulaRecord2
         {
             if (value[0] == '=')
             {
-                int records = Sheet.aydu();
+                int records = Sheet.RangeCount;
                 if (records < 1)
                 {
                     throw new RecordException(ErrorCode.InvalidFormula, "Error in Formula -- Mismatched #END record");
                 }
                 int row = 0, column = 0;
-                int[] position = Sheet.ayed();
+                int[] position = Sheet.GetTopLeft();
                 row = position[0];
                 column = position[1];
                 return FormatContext().rew().CompileFormula(value, row, column, ParseOptions.None, ValueKind.Formula, true, true);
@@ -511,8 +512,8 @@ internal partial class FormulaRecord2
     {
         if (data == null)
             return null;
-        bool isLiteral = BinaryFieldCodec.DecodeFlag(FormatContext(), data, offset, true);
-        string text = FormatContext().rcy().amdi(offset, data, row, column, true);
+        bool isLiteral = SerializerDispatch.ReadFlag(FormatContext().adbc(), data, offset, true);
+        string text = FormatContext().adbc().rfp().amfs(offset, data, row, column, true);
         if (isLiteral)
         {
             text = text.Substring(1);
@@ -541,7 +542,7 @@ internal partial class FormulaRecord2
     {
         int[] position;
         string cell;
-        position = Sheet.ayed();
+        position = Sheet.GetTopLeft();
         if (position == null)
             return null;
         cell = DateConverter.asia(position[0], position[1]);
@@ -550,9 +551,9 @@ internal partial class FormulaRecord2
         {
             case global::TokenKind.TopBottom:
                 ViewSettings settings = PeekOptions();
-                if (settings != null && Sheet.aydp.Count == 1)
+                if (settings != null && Sheet.Ranges.Count == 1)
                 {
-                    string range = this.BuildRangeList(Sheet.aydp);
+                    string range = this.BuildRangeList(Sheet.Ranges);
                     if (settings.IsEnabled)
                     {
                         sb.Append("");
@@ -662,50 +663,39 @@ internal partial class FormulaRecord2
                 sb.Append("");
                 break;
             case global::TokenKind.TimePeriod:
-                AlignmentStyle period = ValueType();
+                ValueKind2 period = ValueType();
                 switch (period)
                 {
-                    case AlignmentStyle.Today:
+                    case ValueKind2.Today:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.Yesterday:
+                    case ValueKind2.Yesterday:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.Tomorrow:
+                    case ValueKind2.Tomorrow:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.Last7Days:
-                        sb.Append("");
-                        sb.Append(cell);
-                        sb.Append("");
-                        sb.Append(cell);
-                        sb.Append("");
-                        break;
-                    case AlignmentStyle.ThisMonth:
+                    case ValueKind2.Last7Days:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.LastMonth:
-                        sb.Append("");
-                        sb.Append(cell);
-                        sb.Append("");
-                        sb.Append(cell);
+                    case ValueKind2.ThisMonth:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.NextMonth:
+                    case ValueKind2.LastMonth:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
@@ -716,21 +706,32 @@ internal partial class FormulaRecord2
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.ThisWeek:
+                    case ValueKind2.NextMonth:
+                        sb.Append("");
+                        sb.Append(cell);
+                        sb.Append("");
+                        sb.Append(cell);
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.LastWeek:
+                    case ValueKind2.ThisWeek:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
                         break;
-                    case AlignmentStyle.NextWeek:
+                    case ValueKind2.LastWeek:
+                        sb.Append("");
+                        sb.Append(cell);
+                        sb.Append("");
+                        sb.Append(cell);
+                        sb.Append("");
+                        break;
+                    case ValueKind2.NextWeek:
                         sb.Append("");
                         sb.Append(cell);
                         sb.Append("");
@@ -754,15 +755,15 @@ internal partial class FormulaRecord2
     {
         StringBuilder builder = new StringBuilder();
         builder.Append("");
-        for (int i = 0; i < Sheet.aydp.Count; i++)
+        for (int i = 0; i < Sheet.Ranges.Count; i++)
         {
-            CellRange7 range = (CellRange7)Sheet.aydp[i];
+            RangeBounds range = (RangeBounds)Sheet.Ranges[i];
             builder.Append("");
             AppendRange(range, builder);
             builder.Append("");
             builder.Append(cell);
             builder.Append(')');
-            if ((i == Sheet.aydp.Count - 1))
+            if ((i == Sheet.Ranges.Count - 1))
                 continue;
             builder.Append('+');
         }
@@ -779,7 +780,7 @@ internal partial class FormulaRecord2
             builder.Append("(");
         for (int i = 0; i < ranges.Count; i++)
         {
-            CellRange7 range = (CellRange7)ranges[i];
+            RangeBounds range = (RangeBounds)ranges[i];
             AppendRange(range, builder);
             if ((i == ranges.Count - 1))
                 continue;
@@ -789,17 +790,17 @@ internal partial class FormulaRecord2
             builder.Append(")");
         return builder.ToString();
     }
-    private void AppendRange(CellRange7 range, StringBuilder builder)
+    private void AppendRange(RangeBounds range, StringBuilder builder)
     {
         builder.Append("$");
-        builder.Append(DateConverter.asib(range.EndRow));
+        builder.Append(DateConverter.asib(range.FirstY));
         builder.Append("$");
-        builder.Append(range.StartRow + 1);
+        builder.Append(range.FirstX + 1);
         builder.Append(":");
         builder.Append("$");
-        builder.Append(DateConverter.asib(range.EndColumn));
+        builder.Append(DateConverter.asib(range.LastY));
         builder.Append("$");
-        builder.Append(range.StartColumn + 1);
+        builder.Append(range.LastX + 1);
     }
     [System.Runtime.CompilerServices.SpecialName]
     public ColorLegend Nodes()
@@ -880,12 +881,12 @@ internal partial class FormulaRecord2
         AltFormulaText(value);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public AlignmentStyle ValueType()
+    public ValueKind2 ValueType()
     {
         return valueType;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void ValueType(AlignmentStyle value)
+    public void ValueType(ValueKind2 value)
     {
         valueType = value;
     }

@@ -554,15 +554,15 @@ internal class FormulaRecordWriter : PacketBase
 
 	private StringBuilder AppendLocation(StringBuilder builder)
 	{
-		CellRange7 range = (CellRange7)formula.Sheet.aydp[0];
+		RangeBounds range = (RangeBounds)formula.Sheet.Ranges[0];
 		if (builder == null)
 		{
 			builder = new StringBuilder();
 		}
-		builder.Append(RecordTableEnumerator.b("", 6)).Append(formula.Sheet.aydn.amll.jsx()).Append(RecordTableEnumerator.b("", 6));
-		builder.Append(DateConverter.asia(range.StartRow, range.EndRow));
+		builder.Append(RecordTableEnumerator.b("", 6)).Append(formula.Sheet.Book.Owner.jsx()).Append(RecordTableEnumerator.b("", 6));
+		builder.Append(DateConverter.asia(range.FirstX, range.FirstY));
 		builder.Append(RecordTableEnumerator.b("", 6));
-		builder.Append(DateConverter.asia(range.StartColumn, range.EndColumn));
+		builder.Append(DateConverter.asia(range.LastX, range.LastY));
 		builder.Append(RecordTableEnumerator.b("", 6));
 		return builder;
 	}

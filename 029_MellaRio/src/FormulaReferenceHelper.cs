@@ -714,13 +714,13 @@ return result;
 public static string[] BuildCellFormulaPair(FormulaRecord2 A_0)
 {
 A_0.RecomputeParsed();
-EncoderSelector encoder=new EncoderSelector(A_0.Sheet.Owner.Context.GetWorkbook());
-int count=A_0.Sheet.GetSharedCount();
+EncoderSelector encoder=new EncoderSelector(A_0.Sheet.Book.Owner.Document());
+int count=A_0.Sheet.RangeCount;
 if (count == 0)
 {
 return null;
 }
-int[] origin=A_0.Sheet.GetSharedOrigin();
+int[] origin=A_0.Sheet.GetTopLeft();
 int row=origin[0];
 int column=origin[1];
 string[] result=new string[2];

@@ -270,7 +270,7 @@ internal class FunctionInvoker
 		if (sumRange != null && sumRange is CellAnchor)
 		{
 			CellAnchor anchor = (CellAnchor)sumRange;
-			sumRange = evaluator.LoadBlock(anchor, true, true, true).Values;
+			sumRange = evaluator.LoadBlock(anchor, true, true, true).Tag;
 		}
 		for (int i = 0; i < criteriaRanges.Length; i++)
 		{
@@ -278,7 +278,7 @@ internal class FunctionInvoker
 			if (criteriaRange != null && criteriaRange is CellAnchor)
 			{
 				CellAnchor criteriaAnchor = (CellAnchor)criteriaRange;
-				criteriaRanges[i] = evaluator.LoadBlock(criteriaAnchor, true, true, true).Values;
+				criteriaRanges[i] = evaluator.LoadBlock(criteriaAnchor, true, true, true).Tag;
 			}
 		}
 

@@ -30,15 +30,15 @@ internal class GaugeRenderer : ShapeRenderer7
     PresetGeometry defaultGeometry = GaugeRenderer.CreateGeometry(adjust1, adjust2, adjust3);
     float X;
     float Y;
-    if (this.Shape.UseOrigin || this.Shape.isRotatable)
+    if (this.Shape.swapOnRotation || this.Shape.isRotatable)
     {
       X = this.OriginalLeft;
       Y = this.OriginalTop;
     }
     else
     {
-      X = -this.Shape.GetViewBounds().X;
-      Y = -this.Shape.GetViewBounds().Y;
+      X = -this.Shape.Bounds().X;
+      Y = -this.Shape.Bounds().Y;
     }
     RectangleF bounds = new RectangleF(X, Y, this.Shape.GetBounds().Width, this.Shape.GetBounds().Height);
     SmoothingMode smoothingMode = this.Canvas.SmoothingMode();

@@ -32,7 +32,7 @@ internal class GaugeShape : ShapeRenderer7
         geometry.Kind(RenderFlags.None);
         float x = 0.0f;
         float y = 0.0f;
-        if (Shape.IsGrouped)
+        if (Shape.swapOnRotation)
         {
             x = this.OriginalLeft;
             y = this.OriginalTop;
@@ -40,9 +40,9 @@ internal class GaugeShape : ShapeRenderer7
         else
         {
             RectangleF rectangleF;
-            rectangleF = Shape.GetGroupBounds();
+            rectangleF = Shape.Bounds();
             x = -rectangleF.X;
-            rectangleF = Shape.GetGroupBounds();
+            rectangleF = Shape.Bounds();
             y = -rectangleF.Y;
         }
         float width1 = this.Shape.GetBounds().Width;

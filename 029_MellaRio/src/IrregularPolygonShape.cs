@@ -49,7 +49,7 @@ internal class IrregularPolygonShape : ShapeRenderer7
 
 	internal override void DrawLabel()
 	{
-		RectangleF textBounds = this.Shape.TextBounds();
+		RectangleF textBounds = this.Shape.Frame;
 		float left = textBounds.X + textBounds.Width * 0.28f;
 		float top = textBounds.Y + textBounds.Height * 0.36f;
 		float width = textBounds.Width * 0.37f;
@@ -68,8 +68,8 @@ internal class IrregularPolygonShape : ShapeRenderer7
 		{
 			bounds.Width -= padding;
 		}
-		bounds.X += (float)this.Shape.TextMargins().Left();
-		bounds.Y += (float)this.Shape.TextMargins().Top();
+		bounds.X += (float)this.Shape.GetMargins().GetLeft();
+		bounds.Y += (float)this.Shape.GetMargins().GetTop();
 		CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.GetTextFormat(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
 	}
 }

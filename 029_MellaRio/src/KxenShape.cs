@@ -216,8 +216,8 @@ internal class MirroredShapeRenderer : ShapeRenderer7
 
 		float insetX = 0f;
 		float insetY = 0f;
-		// Insets apply only when inset mode is 0; the rectangle is moved by them, not shrunk.
-		if (Shape.TextFrame != null && Shape.TextFrame.GetInsetMode() == 0)
+		// Insets apply only to a shape inside a group (its parent's kind is 0, Group); the rectangle is moved by them, not shrunk.
+		if (Shape.parent != null && Shape.parent.Kind == 0)
 		{
 			GetTextInset(Shape, out insetX, out insetY);
 		}

@@ -52,7 +52,7 @@ internal class LookupFunction {
                 return ErrorValue2.NotAvailable;
             }
             lastColumn = anchor.Range.LastColumn;
-            values = (object[][]) this.evaluator.ReadBlock(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true).Values;
+            values = (object[][]) this.evaluator.ReadBlock(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true).Tag;
         } else if (range is object[][]) {
             values = (object[][]) range;
             firstRow = 0;

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Four plain margin values with no range checks; all start at zero.
 /// </summary>
-internal class Margins
+internal partial class Margins
 {
     private double top;
 

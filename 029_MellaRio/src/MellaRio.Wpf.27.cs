@@ -129,7 +129,7 @@ internal class DiamondShape : ShapeRenderer7
 
 	internal override void DrawLabel()
 	{
-		RectangleF coordinates = Shape.GetTextBounds();
+		RectangleF coordinates = Shape.Frame;
 		// The label is placed in the middle 40% of the text box, which stays within the diamond;
 		// for a 100 by 50 box it becomes 40 by 20 starting at (30, 15) from the box corner.
 		coordinates.X += coordinates.Width * 0.3f;
@@ -154,8 +154,8 @@ internal class DiamondShape : ShapeRenderer7
 		}
 		// The text offset is applied after padding and inset, so it moves the final box without
 		// changing its size.
-		coordinates.X += (float)Shape.GetTextOffset().GetX();
-		coordinates.Y += (float)Shape.GetTextOffset().GetY();
+		coordinates.X += (float)Shape.GetMargins().GetLeft();
+		coordinates.Y += (float)Shape.GetMargins().GetTop();
 		CapRenderer.DrawRotatedText(Canvas, Shape, coordinates, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetFontColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
 	}
 }

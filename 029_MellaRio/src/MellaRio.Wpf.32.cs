@@ -1782,7 +1782,9 @@ internal enum SliceStyle
         Scaled = 26,
         Text = 27,
         WhiteFontColor = 28,
-        Zoom = 29
+        Zoom = 29,
+        // the crossing SheetModel gives its two secondary axes; nothing numbers it
+        Secondary = 30
 }
 
     internal enum BlockTable2

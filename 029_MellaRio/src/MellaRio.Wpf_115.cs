@@ -19,7 +19,7 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        style.Initialize();
+        style.Refresh();
         return style.GetBounds();
     }
 
@@ -39,7 +39,7 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        if (!style.IsRenderable())
+        if (!style.TryGrowToFit())
             return PointF.Empty;
         ImageFormat imageFormat = converterSetting.ImageFormat;
         Canvas canvas = CreateCanvas(shape, style, stream, imageFormat, converterSetting);
@@ -65,12 +65,12 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        if (!style.IsChild)
+        if (!style.swapOnRotation)
         {
             style.X(0f);
             style.Y(0f);
         }
-        if (!style.IsRenderable())
+        if (!style.TryGrowToFit())
             return;
         ConverterSetting setting = new ConverterSetting();
         setting.ImageFormat = imageFormat;
@@ -95,12 +95,12 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        if (!style.IsChild)
+        if (!style.swapOnRotation)
         {
             style.X(0f);
             style.Y(0f);
         }
-        if (!style.IsRenderable())
+        if (!style.TryGrowToFit())
             return;
         ImageFormat imageFormat = ImageFormat.Bmp;
         imageFormat = ImageFormatHelper.GetImageFormat(Path.GetExtension(filename), imageFormat);
@@ -128,12 +128,12 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        if (!style.IsChild)
+        if (!style.swapOnRotation)
         {
             style.X(0f);
             style.Y(0f);
         }
-        if (!style.IsRenderable())
+        if (!style.TryGrowToFit())
             return;
         ImageFormat imageFormat = converterSetting.ImageFormat;
         Canvas canvas = CreateCanvas(shape, style, stream, imageFormat, converterSetting);
@@ -196,12 +196,12 @@ internal class ImageRecordFactory
         }
         ShapeStyle5 style = new ShapeStyle5(Map(shape.Mode()));
         FillStyle(shape, style);
-        if (!style.IsChild)
+        if (!style.swapOnRotation)
         {
             style.X(0f);
             style.Y(0f);
         }
-        if (!style.IsRenderable())
+        if (!style.TryGrowToFit())
             return null;
         ImageFormat imageFormat = ImageFormat.Bmp;
         Canvas canvas = CreateCanvas(shape, style, null, imageFormat, converterSetting);
@@ -227,8 +227,8 @@ internal class ImageRecordFactory
     private static Canvas CreateCanvas(DrawingObject shape, ShapeStyle5 style, Stream stream, ImageFormat imageFormat, ConverterSetting converterSetting)
     {
         int mode = EmfExportFactory.ExportModeFlag;
-        Canvas canvas = EmfExportFactory.CreateExport(mode, (int)Math.Ceiling((double)style.GetSize().Width),
-            (int)Math.Ceiling((double)style.GetSize().Height), imageFormat, converterSetting, stream, (IObjectReference)style);
+        Canvas canvas = EmfExportFactory.CreateExport(mode, (int)Math.Ceiling((double)style.ComputeLayoutBounds.Width),
+            (int)Math.Ceiling((double)style.ComputeLayoutBounds.Height), imageFormat, converterSetting, stream, (IObjectReference)style);
         return canvas;
     }
 
@@ -288,9 +288,9 @@ internal class ImageRecordFactory
         }
 
         style.isRotatable = shape.IsGrouped2();
-        style.SetOptions(shape.Options());
-        style.SetWorkbook(shape.GetColumnInfo().GetWorkbook());
-        style.SetSheetLayout(shape.GetSheetLayout());
+        style.Style = shape.Options();
+        style.Fill(shape.GetColumnInfo().GetWorkbook());
+        style.Outline = shape.GetSheetLayout();
         style.SetUpdating(shape.IsUpdating);
         if (!string.IsNullOrEmpty(shape.GetFormulaText()))
             hasFormula = true;
@@ -341,11 +341,11 @@ internal class ImageRecordFactory
                         DrawingObject child = (DrawingObject)ordered[i];
                         ShapeStyle5 childStyle = new ShapeStyle5(Map(child.Mode()));
                         childStyle.parent = style;
-                        childStyle.IsChild = true;
+                        childStyle.swapOnRotation = true;
                         if (child.Mode() == ShapeKind.Chart)
                         {
-                            childStyle.IsChart = true;
-                            childStyle.ChartContext = ((StyledCell)ordered[i]).Style25();
+                            childStyle.renderAsImage = true;
+                            childStyle.sheetContext = ((StyledCell)ordered[i]).Style25();
                         }
                         FillStyle(child, childStyle);
                         style.items.Add(childStyle);
@@ -598,7 +598,7 @@ internal class ImageRecordFactory
                     MemoryStream stream = new MemoryStream(data);
                     Image image = Image.FromStream(stream);
                     GraphicsPath path = new GraphicsPath();
-                    path.AddRectangle(style.GetArea());
+                    path.AddRectangle(style.Frame);
                     builder.SetTexture(image, path);
                 }
                 return;
@@ -687,46 +687,46 @@ internal class ImageRecordFactory
 
     private static void ApplyBorder(DrawingObject shape, ShapeStyle5 style)
     {
-        style.GetFormat().Apply(!shape.Borders().Visible());
+        style.Line().IsVisible = !shape.Borders().Visible();
         if (!shape.Borders().Visible())
             return;
         ShapeFormat2 border = shape.Borders();
-        style.GetFormat().Apply(Map(border.LineStyle()));
-        style.GetFormat().Apply(Map(border.FillMode()));
-        style.GetFormat().Apply((float)(int)(border.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
-        if (style.GetFormat().GetWidth() < 1.01f)
-            style.GetFormat().Apply(1.01f);
-        style.GetFormat().ApplyAlternate(BlendColor(border.Transparency(), border.FillColor()));
+        style.Line().Mode = Map(border.LineStyle());
+        style.Line().Outline = Map(border.FillMode());
+        style.Line().Scale((float)(int)(border.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
+        if (style.Line().Scale() < 1.01f)
+            style.Line().Scale(1.01f);
+        style.Line().ForeColor = BlendColor(border.Transparency(), border.FillColor());
     }
 
     private static void ApplyTextAlignment(CellFormatOptions options, ShapeStyle5 style)
     {
-        style.GetFormat().Apply(Map(options.Flags()));
-        style.GetFormat().Apply(Map(options.Weight()));
-        style.GetFormat().ApplyAlternate(Map(options.Alignment()));
-        style.GetFormat().ApplyAlternate(Map(options.Mode9()));
-        style.GetFormat().ApplyAlternate(Map(options.Level()));
-        style.GetFormat().Apply(Map(options.Style26()));
+        style.Line().Fill(Map(options.Flags()));
+        style.Line().Style(Map(options.Weight()));
+        style.Line().Border(Map(options.Alignment()));
+        style.Line().Highlight(Map(options.Mode9()));
+        style.Line().Shadow(Map(options.Level()));
+        style.Line().Frame(Map(options.Style26()));
     }
 
     private static void ApplyTextAlignment(ParagraphFormat paragraph, ShapeStyle5 style)
     {
-        style.GetFormat().Apply(Map(paragraph.Borders().HorizontalAlign()));
-        style.GetFormat().Apply(Map(paragraph.Borders().Rotation()));
-        style.GetFormat().ApplyAlternate(Map(paragraph.Borders().VerticalAlign()));
-        style.GetFormat().ApplyAlternate(Map(paragraph.Borders().TextWrap()));
-        style.GetFormat().ApplyAlternate(Map(paragraph.Borders().Indent()));
-        style.GetFormat().Apply(Map(paragraph.Borders().VerticalJustify()));
+        style.Line().Fill(Map(paragraph.Borders().HorizontalAlign()));
+        style.Line().Style(Map(paragraph.Borders().Rotation()));
+        style.Line().Border(Map(paragraph.Borders().VerticalAlign()));
+        style.Line().Highlight(Map(paragraph.Borders().TextWrap()));
+        style.Line().Shadow(Map(paragraph.Borders().Indent()));
+        style.Line().Frame(Map(paragraph.Borders().VerticalJustify()));
     }
 
     private static void ApplyTextAlignment(ChartDataFormat2 dataFormat, ShapeStyle5 style)
     {
-        style.GetFormat().Apply(Map(dataFormat.Borders().HorizontalAlign()));
-        style.GetFormat().Apply(Map(dataFormat.Borders().Rotation()));
-        style.GetFormat().ApplyAlternate(Map(dataFormat.Borders().VerticalAlign()));
-        style.GetFormat().ApplyAlternate(Map(dataFormat.Borders().TextWrap()));
-        style.GetFormat().ApplyAlternate(Map(dataFormat.Borders().Indent()));
-        style.GetFormat().Apply(Map(dataFormat.Borders().VerticalJustify()));
+        style.Line().Fill(Map(dataFormat.Borders().HorizontalAlign()));
+        style.Line().Style(Map(dataFormat.Borders().Rotation()));
+        style.Line().Border(Map(dataFormat.Borders().VerticalAlign()));
+        style.Line().Highlight(Map(dataFormat.Borders().TextWrap()));
+        style.Line().Shadow(Map(dataFormat.Borders().Indent()));
+        style.Line().Frame(Map(dataFormat.Borders().VerticalJustify()));
     }
 
     private static void ApplyText(RangeSegmenter segments, ShapeStyle5 style)
@@ -747,9 +747,9 @@ internal class ImageRecordFactory
             style.Font(CreateFont(segments.Range()));
             style.TextColor(Color.FromArgb(255, segments.Range().Color()));
         }
-        style.SetKind(Map(segments.Kind()));
-        style.SetAlignment(Map(segments.Alignment()));
-        style.SetMode(Map(segments.Mode()));
+        style.HorizontalAlign = Map(segments.Kind());
+        style.VerticalAlign = Map(segments.Alignment());
+        style.WrapMode = Map(segments.Mode());
         style.SetPosition(segments.Position);
         if (!segments.HasSegments)
             return;
@@ -774,7 +774,7 @@ internal class ImageRecordFactory
             Font font = CreateFont(fontInfo);
             style.TextColor(Color.FromArgb(255, fontInfo.Color()));
             TextPiece label = new TextPiece(piece, font, Color.FromArgb(255, fontInfo.Color()), LabelMode.Rich);
-            style.GetRuns().Add(label);
+            style.Children.Add(label);
         }
     }
 
@@ -1333,11 +1333,11 @@ internal class ImageRecordFactory
 
     private static void ApplyTextAlignment(CodedRecord record, ShapeStyle5 style)
     {
-        style.GetFormat().Apply(Map(record.Borders().HorizontalAlign()));
-        style.GetFormat().Apply(Map(record.Borders().Rotation()));
-        style.GetFormat().ApplyAlternate(Map(record.Borders().VerticalAlign()));
-        style.GetFormat().ApplyAlternate(Map(record.Borders().TextWrap()));
-        style.GetFormat().ApplyAlternate(Map(record.Borders().Indent()));
-        style.GetFormat().Apply(Map(record.Borders().VerticalJustify()));
+        style.Line().Fill(Map(record.Borders().HorizontalAlign()));
+        style.Line().Style(Map(record.Borders().Rotation()));
+        style.Line().Border(Map(record.Borders().VerticalAlign()));
+        style.Line().Highlight(Map(record.Borders().TextWrap()));
+        style.Line().Shadow(Map(record.Borders().Indent()));
+        style.Line().Frame(Map(record.Borders().VerticalJustify()));
     }
 }

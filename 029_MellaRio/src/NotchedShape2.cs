@@ -36,7 +36,7 @@ internal class NotchedShape2 : ShapeRenderer7
       graphicsPath.AddLine(points[1], points[2]);
       return graphicsPath;
     }
-    switch (this.Shape.Variant)
+    switch (this.Shape.FlipMode)
     {
       case 1:
         points[0] = new PointF(this.OriginalLeft, this.OriginalTop);

@@ -242,9 +242,9 @@ internal class OrientedPageRenderer : ShapeRenderer7
 		{
 			textRect.Width -= padding;
 		}
-		textRect.X += (float)Shape.GetTextOffset().GetX();
-		textRect.Y += (float)Shape.GetTextOffset().GetY();
-		if (Shape.TextBox != null && Shape.TextBox.GetInsetMode() == 0)
+		textRect.X += (float)Shape.GetMargins().GetLeft();
+		textRect.Y += (float)Shape.GetMargins().GetTop();
+		if (Shape.parent != null && Shape.parent.Kind == 0)
 		{
 			ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
 		}

@@ -247,8 +247,8 @@ class OrientedRectangleShape : ShapeRenderer7
         }
         float topLeftAdjusting_dx = 0f;
         float topLeftAdjusting_dy = 0f;
-        // Insets apply only when text is anchored outside the shape.
-        if (base.Shape.TextFrame != null && base.Shape.TextFrame.GetAnchor() == TextAnchor.Outside)
+        // Insets apply only to a shape inside a group (its parent's kind is 0, Group).
+        if (base.Shape.parent != null && base.Shape.parent.Kind == 0)
         {
             ShapeRenderer7.GetTextInset(base.Shape, out topLeftAdjusting_dx, out topLeftAdjusting_dy);
         }

@@ -18,13 +18,13 @@ internal class OrientedShape : ShapeRenderer7 {
 	internal OrientedShape(Canvas canvas, float offsetX, float offsetY, ShapeStyle5 shape) : base(canvas, offsetX, offsetY, shape) { 
 		switch (Shape.FlipMode) {
 		   case 3:
-		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.GetPageBounds().Width, Shape.GetPageBounds().Height));
+		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width, Shape.ComputeLayoutBounds.Height));
 		      break;
 		   case 4:
-		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, Shape.GetPageBounds().Width, 0f));
+		      Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, 1f, Shape.ComputeLayoutBounds.Width, 0f));
 		      break;
 		   case 2:
-		      Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, Shape.GetPageBounds().Height));
+		      Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ComputeLayoutBounds.Height));
 		      break;
 		}
 	}
@@ -300,15 +300,15 @@ internal class OrientedShape : ShapeRenderer7 {
 		// A stroke is centred on the outline, so half its weight falls inside the box. Shrinking
 		// each side by weight/2 keeps text off the line. For example, a 2pt line takes 1pt from
 		// each side.
-		if (!Shape.GetLine().IsHidden()) {
+		if (!Shape.GetLine().IsNone()) {
 			textBounds.Inflate(-(Shape.GetLine().GetWeight() / 2f), -(Shape.GetLine().GetWeight() / 2f));
 		}
 		// For vertical text the padding moves the start position. For horizontal text (direction
 		// 0) and WordArtVertical it shortens the width instead.
 		float padding = CapRenderer.MeasureFontPadding(Shape.GetFont());
-		if (Shape.GetTextDirection() == ShapeStyleKind.Vertical270 || Shape.GetTextDirection() == ShapeStyleKind.EastAsianVertical || Shape.GetTextDirection() == ShapeStyleKind.Vertical) {
+		if (Shape.HorizontalAlign == ShapeStyleKind.Vertical270 || Shape.HorizontalAlign == ShapeStyleKind.EastAsianVertical || Shape.HorizontalAlign == ShapeStyleKind.Vertical) {
 			textBounds.X += padding;
-		} else if (Shape.GetTextDirection() == 0 || Shape.GetTextDirection() == ShapeStyleKind.WordArtVertical) {
+		} else if (Shape.HorizontalAlign == 0 || Shape.HorizontalAlign == ShapeStyleKind.WordArtVertical) {
 			textBounds.Width -= padding;
 		}
 		// Reserves one character's width, measured from the first character only, so wrapping
@@ -327,9 +327,9 @@ internal class OrientedShape : ShapeRenderer7 {
 		}
 		float insetX = 0f;
 		float insetY = 0f;
-		// Insets are read only when inset mode is 0. Otherwise both stay 0 and the box is not
+		// Insets are read only for a shape inside a group (its parent's kind is 0, Group). Otherwise both stay 0 and the box is not
 		// moved.
-		if (Shape.TextFrame != null && Shape.TextFrame.GetInsetMode() == 0) {
+		if (Shape.parent != null && Shape.parent.Kind == 0) {
 			ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
 		}
 		textBounds.X -= insetX;
@@ -338,11 +338,11 @@ internal class OrientedShape : ShapeRenderer7 {
 		// shape they cancel the box shift from the pointer side, so the mirrored label lines up
 		// with the mirrored outline.
 		if (Shape.FlipMode == 2) {
-			Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.GetPageBounds().Width + rectangleF.X - Shape.GetLeft(), Shape.GetPageBounds().Height));
+			Canvas.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, Shape.ComputeLayoutBounds.Width + rectangleF.X - Shape.GetLeft(), Shape.ComputeLayoutBounds.Height));
 		}
 		if (Shape.FlipMode == 4) {
 			Canvas.MultiplyTransform(new Matrix(1f, 0f, 0f, 1f, -rectangleF.X + Shape.GetLeft(), 0f));
 		}
-		CapRenderer.DrawRotatedText(Canvas, Shape, textBounds, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetFontColor(), Shape.GetTextDirection(), Shape.GetTextAnchor());
+		CapRenderer.DrawRotatedText(Canvas, Shape, textBounds, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetFontColor(), Shape.HorizontalAlign, Shape.VerticalAlign);
 	}
 }

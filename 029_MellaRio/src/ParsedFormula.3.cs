@@ -106,7 +106,7 @@ internal partial class ParsedFormula
         if (includeAsterisk)
         {
             string strUpperFormat = element.Name;
-            if (NameUtil.NeedsQuotes(strUpperFormat))
+            if (ReferenceFormatter.IsSimpleName(strUpperFormat))
             {
                 strBuilder.Append('\'');
                 strBuilder.Append(strUpperFormat);
@@ -125,7 +125,7 @@ internal partial class ParsedFormula
         else
             tempCode = "NULL";
 
-        if (NameUtil.NeedsQuotes(tempCode))
+        if (ReferenceFormatter.IsSimpleName(tempCode))
         {
             strBuilder.Append('\'');
             strBuilder.Append(tempCode);

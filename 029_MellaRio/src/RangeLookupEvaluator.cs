@@ -91,7 +91,7 @@ internal class RangeLookupEvaluator {
                     lastRow = firstRow;
                 }
             }
-            values = (object[][])evaluator.BuildRange(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true, false).Values;
+            values = (object[][])evaluator.BuildRange(sheet.RowCount(), firstRow, firstColumn, lastRow, lastColumn, true, true, false).Tag;
         } else if (range is object[][]) {
             values = (object[][])range;
             firstRow = 0;

@@ -31,7 +31,7 @@ class RoundedCornerShape : ShapeRenderer7
         }
         if (firstRadius != 0f && secondRadius != 0f)
         {
-            switch (Shape.Direction)
+            switch (Shape.FlipMode)
             {
                 case 1:
                 case 4:
@@ -71,7 +71,7 @@ class RoundedCornerShape : ShapeRenderer7
         }
         else if (firstRadius != 0f)
         {
-            switch (Shape.Direction)
+            switch (Shape.FlipMode)
             {
                 case 1:
                 case 4:
@@ -106,7 +106,7 @@ class RoundedCornerShape : ShapeRenderer7
         }
         else if (secondRadius != 0f)
         {
-            switch (Shape.Direction)
+            switch (Shape.FlipMode)
             {
                 case 1:
                 case 4:

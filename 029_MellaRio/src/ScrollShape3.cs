@@ -14,7 +14,7 @@ internal class ScrollShape3 : ShapeRenderer7
 		float width = rect.Width;
 		float height = rect.Height;
 		GraphicsPath graphicsPath = new GraphicsPath();
-		switch (this.Shape.ShapeType)
+		switch (this.Shape.FlipMode)
 		{
 		case 1:
 		case 2:

@@ -77,9 +77,7 @@ internal partial class SegmentReader
         }
         this.binaryData = new BinaryData(this.Source.Layout);
         this.records = new MellaRio.Core.Spreadsheet.Collections.RecordCollection3();
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: RecordCollection3.PopulateFrom reads the cell format SheetShape (out, reached by nothing built); the rule format Layout is a CellFormat7
         this.records.PopulateFrom(this.Source.Layout);
-#endif
         if (this.records.Count < 1)
         {
             this.records = null;

@@ -213,7 +213,7 @@ internal class SegmentedBadgePainter : ShapeRenderer7
 				}
 			}
 		}
-		if (!Shape.GetLine().isNone())
+		if (!Shape.GetLine().IsNone())
 		{
 			// With no bevel depth the outline is an ellipse on integer-truncated bounds, not the
 			// rectangle filled above.

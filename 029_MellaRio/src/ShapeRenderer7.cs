@@ -65,7 +65,7 @@ internal class ShapeRenderer7 : IDisposable
             case CellErrorValue.StraightConnector1:
                 if (this.Shape.Rotation() > 0)
                 {
-                    if (this.Shape.isRotated == true)
+                    if (this.Shape.swapOnRotation == true)
                     {
                         this.RotateCanvas(shape.Rotation());
                     }
@@ -117,7 +117,7 @@ internal class ShapeRenderer7 : IDisposable
             default:
                 if (this.Shape.Rotation() > 0)
                 {
-                    if (this.Shape.isRotated == true)
+                    if (this.Shape.swapOnRotation == true)
                     {
                         this.RotateCanvas(shape.Rotation());
                     }
@@ -264,7 +264,7 @@ internal class ShapeRenderer7 : IDisposable
             int adjustment = (int)shape.Adjustments.Values[0];
             if (adjustment < 0)
             {
-                System.Drawing.RectangleF outerBounds = shape.OuterBounds();
+                System.Drawing.RectangleF outerBounds = shape.ComputeLayoutBounds;
                 if (outerBounds.Width > shape.Bounds().Width && !shape.IsFlipHorizontal())
                 {
                     insetX = outerBounds.Width - shape.Bounds().Width;
@@ -273,7 +273,7 @@ internal class ShapeRenderer7 : IDisposable
             adjustment = (int)shape.Adjustments.Values[1];
             if (adjustment < 0)
             {
-                System.Drawing.RectangleF outerBounds = shape.OuterBounds();
+                System.Drawing.RectangleF outerBounds = shape.ComputeLayoutBounds;
                 if (outerBounds.Height > shape.Bounds().Height)
                 {
                     if (shape.IsFlipVertical())
@@ -296,9 +296,9 @@ internal class ShapeRenderer7 : IDisposable
         float insetX = 0;
         float insetY = 0;
 
-        if (this.Shape.TextFrame != null)
+        if (this.Shape.parent != null)
         {
-            if (this.Shape.TextFrame.Orientation() == 0)
+            if (this.Shape.parent.Kind == 0)
             {
                 GetTextInset(this.Shape, out insetX, out insetY);
             }
@@ -397,7 +397,7 @@ internal class ShapeRenderer7 : IDisposable
         matrix.RotateAt((float)(shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -rotation : rotation), new PointF(centerX, centerY));
         if (isSideways)
         {
-            if (shape.isRotatable || shape.isRotated)
+            if (shape.isRotatable || shape.swapOnRotation)
             {
                 if (rotation == 270 && !shape.IsFlipVertical() && !shape.IsFlipHorizontal())
                 {

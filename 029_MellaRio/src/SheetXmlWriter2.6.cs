@@ -123,7 +123,7 @@ internal partial class SheetXmlWriter2
         Canvas2 canvas = chart.Canvas;
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("̀ ू਄୆ை", 17));
         string value = CellTokenMapper.aknf(canvas.yrr());
-        if (canvas.yrr() == BorderStyleKind.Custom && canvas.yri.Length > 16)
+        if (canvas.yrr() == MellaRio.LegendPositionType.NotDocked && canvas.yri.Length > 16)
         {
             int num = canvas.yri[16] >> 1;
             switch (num)

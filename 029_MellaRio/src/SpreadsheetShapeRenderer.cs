@@ -36,15 +36,15 @@ internal class SpreadsheetShapeRenderer : ShapeRenderer7
 		geometry.Kind(RenderFlags.None);
 		float left = 0f;
 		float top = 0f;
-		if (this.Shape.isInGroup || this.Shape.isRotatable)
+		if (this.Shape.swapOnRotation || this.Shape.isRotatable)
 		{
 			left = this.OriginalLeft;
 			top = this.OriginalTop;
 		}
 		else
 		{
-			left = -this.Shape.GroupBounds().X;
-			top = -this.Shape.GroupBounds().Y;
+			left = -this.Shape.Bounds().X;
+			top = -this.Shape.Bounds().Y;
 		}
 		RectangleF bounds = new RectangleF(left, top, this.Shape.Bounds().Width, this.Shape.Bounds().Height);
 		SmoothingMode smoothingMode = this.Canvas.SmoothingMode();

@@ -221,7 +221,7 @@ internal class TextBoxFormat : LayerState
             }
             if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
             {
-                font.SetFontSizeRaw(sheet.Filter().BuildContent().FontSize() * 1.2);
+                font.SetFontSizeRaw(sheet.Filter().BuildContent().Size() * 1.2);
                 return;
             }
             index = sheet.SheetIndexValue();
@@ -245,7 +245,7 @@ internal class TextBoxFormat : LayerState
         }
         if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
         {
-            font.SetFontSizeRaw(sheet.Filter().BuildContent().FontSize());
+            font.SetFontSizeRaw(sheet.Filter().BuildContent().Size());
         }
         index = sheet.SheetIndexValue();
         if (index >= 41 && index <= 48)

@@ -312,9 +312,9 @@ internal class TransformedShape : ShapeRenderer7
 		val9.Kind(RenderFlags.None);
 		float num4 = OriginalLeft;
 		float num5 = OriginalTop;
-		RectangleF val10 = Shape.GetExtent();
+		RectangleF val10 = Shape.Frame;
 		float width = val10.Width;
-		val10 = Shape.GetExtent();
+		val10 = Shape.Frame;
 		RectangleF val11 = new RectangleF(num4, num5, width, val10.Height);
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);

@@ -66,9 +66,9 @@ internal partial class SheetModel
 
     internal SheetModel(SheetContext context, TokenKind3 kind)
     {
-        workbook = context.Workbook;
+        workbook = context.GetWorkbook();
         document = context;
-        isEnabled = !context.Workbook.Settings.IsLoading;
+        isEnabled = !context.Workbook.GetSettings().IsLoading();
         pageSetup = new SharedFormulaRecord2(context.Sheet, this);
         cells = new CellList(this);
         filter = new AxisInfo(this);
@@ -76,7 +76,7 @@ internal partial class SheetModel
         plotArea.ResetLayout();
         topBorder = new CellProperties(ValueKind7.Category, true, this);
         bottomBorder = new CellProperties(ValueKind7.Value, true, this);
-        bottomBorder.LineBorder().SetAuto(true);
+        bottomBorder.LineBorder().Visible = true;
         leftBorder = new CellProperties(ValueKind7.Value, false, this);
         rightBorder = new CellProperties(ValueKind7.Category, false, this);
         leftBorder.SetValueKind(ValueKind5.Secondary);
@@ -87,9 +87,9 @@ internal partial class SheetModel
 
     internal SheetModel(SheetContext context)
     {
-        workbook = context.Workbook;
+        workbook = context.GetWorkbook();
         document = context;
-        isEnabled = !context.Workbook.Settings.IsLoading;
+        isEnabled = !context.Workbook.GetSettings().IsLoading();
         pageSetup = new SharedFormulaRecord2(context.Sheet, this);
         cells = new CellList(this);
         filter = new AxisInfo(this);
@@ -103,9 +103,9 @@ internal partial class SheetModel
 
     internal SheetModel(SheetContext context, SheetContext2 sheet)
     {
-        workbook = context.Workbook;
+        workbook = context.GetWorkbook();
         document = context;
-        isEnabled = !context.Workbook.Settings.IsLoading;
+        isEnabled = !context.Workbook.GetSettings().IsLoading();
         pageSetup = new SharedFormulaRecord2(sheet, this);
         cells = new CellList(this);
         filter = new AxisInfo(this);
@@ -275,7 +275,7 @@ internal partial class SheetModel
     {
         int dimensions = 1;
         StringBuilder builder = new StringBuilder(50);
-        ArrayList references = formula.GetReferences(readOnly, false, ref dimensions);
+        ArrayList references = formula.ExpandValues(readOnly, false, ref dimensions);
         if (references != null && references.Count != 0)
         {
             if (dimensions == 1)
@@ -283,12 +283,12 @@ internal partial class SheetModel
                 bool first = true;
                 for (int i = 0; i < references.Count; i++)
                 {
-                    FormulaRecord3 reference = (FormulaRecord3)references[i];
-                    if (IsHidden && !reference.isVisible)
+                    Fragment reference = (Fragment)references[i];
+                    if (IsHidden && !reference.frj)
                         continue;
                     string text = "";
-                    if (!reference.isError && reference.GetText() != "")
-                        text = reference.GetText();
+                    if (!reference.frl && reference.frn() != "")
+                        text = reference.frn();
                     if (first)
                         builder.Append(text);
                     else
@@ -309,10 +309,10 @@ internal partial class SheetModel
                     ArrayList rowReferences = (ArrayList)references[row];
                     for (int column = 0; column < rowReferences.Count; column++)
                     {
-                        FormulaRecord3 reference = (FormulaRecord3)rowReferences[column];
+                        Fragment reference = (Fragment)rowReferences[column];
                         string text = "";
-                        if (!reference.isError && reference.GetText() != "")
-                            text = reference.GetText();
+                        if (!reference.frl && reference.frn() != "")
+                            text = reference.frn();
                         StringBuilder columnText = (StringBuilder)columns[column];
                         if (row != rowCount - 1)
                             columnText.Append(RecordTableEnumerator.GetString("", 13) + text);
@@ -334,12 +334,12 @@ internal partial class SheetModel
         string result = builder.ToString();
         if (result.Length == 0)
         {
-            formula.SetReferences((ArrayList)null);
+            formula.SetValues((ArrayList)null);
             return;
         }
         ArrayList parts = new ArrayList();
         parts.AddRange(result.Split(new char[] { ',' }));
-        formula.SetReferences(parts);
+        formula.SetValues(parts);
     }
 
     private void TrimTrailing(StringBuilder builder, char value)
@@ -413,8 +413,8 @@ internal partial class SheetModel
 
         if (SegmentCollection2.IsBorderKind(layout))
         {
-            plotArea.GetBindingTracker().SetAuto(false);
-            plotArea.GetAnimator().SetState(LockState.Locked);
+            plotArea.GetBindingTracker().Visible = false;
+            plotArea.GetAnimator().muq(LockState.Locked);
         }
         else if (SegmentCollection2.IsNumericCode(layout) && !SegmentCollection2.IsHighKind(layout))
         {
@@ -434,8 +434,8 @@ internal partial class SheetModel
                 rotation = 0;
                 autoSize = false;
                 break;
-            case TokenKind3.ConeTop:
-            case TokenKind3.PyramidTop:
+            case TokenKind3.SurfaceTopView:
+            case TokenKind3.SurfaceTopViewWireframe:
                 autoSize = false;
                 tilt = 90;
                 rotation = 0;
@@ -447,27 +447,27 @@ internal partial class SheetModel
         ChartFormat format;
         switch (layout)
         {
-            case TokenKind3.RingChart:
+            case TokenKind3.StockHighLowClose:
                 format = new ChartFormat(styles, TokenKind3.Doughnut, false);
                 format.SetResizable(true);
                 styles.AddItem(format);
                 return;
-            case TokenKind3.RingChartReversed:
+            case TokenKind3.StockOpenHighLowClose:
                 format = new ChartFormat(styles, TokenKind3.Doughnut, false);
                 format.SetResizable(true);
                 format.SetFlipped(true);
                 styles.AddItem(format);
                 return;
-            case TokenKind3.RingChartStacked:
-                LeftBorder().SetEnabled(true);
+            case TokenKind3.StockVolumeHighLowClose:
+                LeftBorder().SetMerged(true);
                 format = new ChartFormat(styles, TokenKind3.ColumnClustered, false);
                 styles.AddItem(format);
                 format = new ChartFormat(styles, TokenKind3.Doughnut, true);
                 format.SetResizable(true);
                 styles.AddItem(format);
                 return;
-            case TokenKind3.RingChartStackedReversed:
-                LeftBorder().SetEnabled(true);
+            case TokenKind3.StockVolumeOpenHighLowClose:
+                LeftBorder().SetMerged(true);
                 format = new ChartFormat(styles, TokenKind3.ColumnClustered, false);
                 styles.AddItem(format);
                 format = new ChartFormat(styles, TokenKind3.Doughnut, true);
@@ -538,47 +538,47 @@ internal partial class SheetModel
 
             switch (layout)
             {
-                case TokenKind3.RingChart:
+                case TokenKind3.StockHighLowClose:
                     if (cells.Count != 3)
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     for (int i = 0; i < 3; i++)
                     {
-                        cells[i].Font().SetAuto(false);
+                        cells[i].Font().Visible = false;
                         cells[i].AssignCellValue(styles[0]);
                     }
                     cells[2].SetErrorKind(AlignmentKind5.None);
                     cells[2].SetTextColor(Color.Black);
                     cells[2].SetBorderColor(Color.Black);
                     return;
-                case TokenKind3.RingChartReversed:
+                case TokenKind3.StockOpenHighLowClose:
                     if (cells.Count != 4)
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     for (int i = 0; i < 4; i++)
                     {
-                        cells[i].Font().SetAuto(false);
+                        cells[i].Font().Visible = false;
                         cells[i].AssignCellValue(styles[0]);
                     }
                     return;
-                case TokenKind3.RingChartStacked:
+                case TokenKind3.StockVolumeHighLowClose:
                     if (cells.Count != 4)
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     cells[0].AssignCellValue(styles[0]);
                     for (int i = 1; i < 4; i++)
                     {
-                        cells[i].Font().SetAuto(false);
+                        cells[i].Font().Visible = false;
                         cells[i].AssignCellValue(styles[1]);
                     }
                     cells[3].SetErrorKind(AlignmentKind5.None);
                     cells[3].SetTextColor(Color.Black);
                     cells[3].SetBorderColor(Color.Black);
                     return;
-                case TokenKind3.RingChartStackedReversed:
+                case TokenKind3.StockVolumeOpenHighLowClose:
                     if (cells.Count != 5)
                         throw new RecordException(ErrorCode.General, RecordTableEnumerator.GetString("", 14));
                     cells[0].AssignCellValue(styles[0]);
                     for (int i = 1; i < 5; i++)
                     {
-                        cells[i].Font().SetAuto(false);
+                        cells[i].Font().Visible = false;
                         cells[i].AssignCellValue(styles[1]);
                     }
                     return;
@@ -620,8 +620,8 @@ internal partial class SheetModel
             if (outline == null)
             {
                 outline = new TextBoxFormat(this);
-                outline.GetBindingTracker().SetAuto(false);
-                outline.GetAnimator().SetState(LockState.Locked);
+                outline.GetBindingTracker().Visible = false;
+                outline.GetAnimator().muq(LockState.Locked);
             }
             return outline;
         }
@@ -1152,7 +1152,7 @@ internal partial class SheetModel
 
     internal void PrepareFonts(ArrayList fonts)
     {
-        if (Workbook.Settings.IsLoading)
+        if (Workbook.GetSettings().IsLoading())
             return;
         pendingFonts = new ArrayList();
         if (childRows == null)
@@ -1193,7 +1193,7 @@ internal partial class SheetModel
             FontFormat existing = (FontFormat)fonts[index];
             if (font.IsFontHolderTag && existing.IsFontHolderTag && font.Tag() == existing.Tag())
                 continue;
-            if (font.IsSameFontFormat(existing))
+            if (font.IsFormatEqual(existing))
             {
                 font.Index(existing.Index());
                 return index;
@@ -1209,7 +1209,7 @@ internal partial class SheetModel
     {
         foreach (FontFormat existing in pendingFonts)
         {
-            if (existing.IsSameFontFormat(font))
+            if (existing.IsFormatEqual(font))
             {
                 font.Index(existing.Index());
                 return;
@@ -1257,7 +1257,7 @@ internal partial class SheetModel
 
     internal void CollectFilterFonts(ArrayList fonts)
     {
-        if (workbook.Settings.FileFormat == FileFormatKind.Binary && filter.ResolveContent() == null)
+        if (workbook.aczl() && filter.ResolveContent() == null)
             return;
         if (filter.ResolveContent() == null && filter.GetIndex() != -1 && filter.ReferenceIndex != -1)
             return;
@@ -1437,16 +1437,16 @@ internal partial class SheetModel
                 ArrayList items = cell.ExistingValidation().Items;
                 foreach (SeriesPoint region in items)
                 {
-                    if (region.ytt() == null || !region.ytt().HasLink)
+                    if (region.ytt() == null || !region.ytt().abme())
                         continue;
                     attributes = region.ytt();
-                    if (!attributes.IsLinkPending && attributes.LinkLabel != null)
-                        attributes.LinkOwner = workbook.ResolveReference(attributes.LinkLabel);
+                    if (!attributes.IsDefault && attributes.Name != null)
+                        attributes.Index = workbook.ResolveReference(attributes.Name);
                 }
             }
             attributes = cell.CommentsOrNull();
-            if (attributes != null && attributes.HasLink && !attributes.IsLinkPending && attributes.LinkLabel != null)
-                attributes.LinkOwner = workbook.ResolveReference(attributes.LinkLabel);
+            if (attributes != null && attributes.abme() && !attributes.IsDefault && attributes.Name != null)
+                attributes.Index = workbook.ResolveReference(attributes.Name);
         }
     }
 
@@ -1506,28 +1506,28 @@ internal partial class SheetModel
                 cell.AssignValue((object)RecordCodec.WriteSizedBlock((byte[])value, -1, 0, 0, false));
 
             if (cell.DisplayFormulaObject != null)
-                cell.SetDisplayFormulaObject((IRecordProperties)((ExpressionWriter)(object)cell.DisplayFormulaObject).ConvertExpression());
+                cell.SetDisplayFormulaObject((IRecordProperties)((FormulaExpression)(object)cell.DisplayFormulaObject).ConvertExpression());
             if (cell.FormulaObject != null)
-                cell.SetFormulaObject((IRecordProperties)((ExpressionWriter)(object)cell.FormulaObject).ConvertExpression());
+                cell.SetFormulaObject((IRecordProperties)((FormulaExpression)(object)cell.FormulaObject).ConvertExpression());
             if (cell.ArrayFormulaObject != null)
-                cell.SetArrayFormulaObject((IRecordProperties)((ExpressionWriter)(object)cell.ArrayFormulaObject).ConvertExpression());
+                cell.SetArrayFormulaObject((IRecordProperties)((FormulaExpression)(object)cell.ArrayFormulaObject).ConvertExpression());
 
             if (cell.PrimaryStyleOrNull() != null)
             {
                 CellSource source = cell.PrimaryStyleOrNull();
                 if (source.MinusValues() != null)
-                    source.MinusValues((IRecordProperties)((ExpressionWriter)(object)source.MinusValues()).ConvertExpression());
+                    source.MinusValues((IRecordProperties)((FormulaExpression)(object)source.MinusValues()).ConvertExpression());
                 if (source.PlusValues() != null)
-                    source.PlusValues((IRecordProperties)((ExpressionWriter)(object)source.PlusValues()).ConvertExpression());
+                    source.PlusValues((IRecordProperties)((FormulaExpression)(object)source.PlusValues()).ConvertExpression());
             }
 
             if (cell.SecondaryStyleOrNull() != null)
             {
                 CellSource source = cell.SecondaryStyleOrNull();
                 if (source.MinusValues() != null)
-                    source.MinusValues((IRecordProperties)((ExpressionWriter)(object)source.MinusValues()).ConvertExpression());
+                    source.MinusValues((IRecordProperties)((FormulaExpression)(object)source.MinusValues()).ConvertExpression());
                 if (source.PlusValues() != null)
-                    source.PlusValues((IRecordProperties)((ExpressionWriter)(object)source.PlusValues()).ConvertExpression());
+                    source.PlusValues((IRecordProperties)((FormulaExpression)(object)source.PlusValues()).ConvertExpression());
             }
 
             if (cell.ExistingValidation() != null)

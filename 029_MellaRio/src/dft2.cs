@@ -50,7 +50,7 @@ internal class BlockArrowShape : ShapeRenderer7
                 return graphicsPath;
             }
         }
-        switch (Shape.Variant)
+        switch (Shape.FlipMode)
         {
             case 1:
             case 2:
@@ -88,12 +88,12 @@ internal class ChartRenderer : ShapeRenderer7
     internal ChartRenderer(Canvas canvas, float left, float top, ShapeStyle5 style)
         : base(canvas, left, top, style)
     {
-        switch (Shape.Variant)
+        switch (Shape.FlipMode)
         {
             case 1:
             case 4:
                 {
-                    System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.GetSize().Width, 0f);
+                    System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ComputeLayoutBounds.Width, 0f);
                     Canvas.MultiplyTransform(matrix);
                     break;
                 }
@@ -295,8 +295,8 @@ internal class HexagonShape : ShapeRenderer7
         {
             rectangleF.Width -= padding;
         }
-        rectangleF.X += (float)Shape.GetTextMargins().GetLeft() + inset;
-        rectangleF.Y += (float)Shape.GetTextMargins().GetTop();
+        rectangleF.X += (float)Shape.GetMargins().GetLeft() + inset;
+        rectangleF.Y += (float)Shape.GetMargins().GetTop();
         rectangleF.Width -= inset * 2f;
         if (rectangleF.Height < Shape.GetFont().Height)
         {

@@ -206,16 +206,16 @@ internal class ChartSeriesShape:ShapeRenderer7{
 
 		float X=0;
 		float Y=0;
-		if(Shape.IsInGroup || Shape.IsInChart)
+		if(Shape.swapOnRotation || Shape.isRotatable)
 		{
 		X=OriginalLeft;
 		Y=OriginalTop;
 		}
 		else
 		{
-		RectangleF text=Shape.GetAnchorBounds();
+		RectangleF text=Shape.Bounds();
 		X=-text.X;
-		RectangleF text2= Shape.GetAnchorBounds();
+		RectangleF text2= Shape.Bounds();
 		Y=-text2.Y;
 		}
 		RectangleF ni = Shape.GetBounds();

@@ -310,7 +310,9 @@ internal enum ValueKind7
     Upward = 22,
     Value = 23,
     Vertical = 24,
-    Vertical270 = 25
+    Vertical270 = 25,
+    // the chart's third (series) axis, as SheetModel makes it (MS-XLS Axis wType 2); no number of its reaches a file
+    Series = 26
 }
 
 internal enum VerticalAlignment2

@@ -28,6 +28,9 @@ internal class AttributeSet : LayerState
 
     private string text;
 
+    // The label's text formula bytes (the twin CellFormat3's payloadData), which SheetModel converts with the rest.
+    internal byte[] payload;
+
     private bool showValue;
 
     private bool showBubbleSize;
@@ -198,6 +201,10 @@ internal class AttributeSet : LayerState
         get
         {
             return formatIndex;
+        }
+        set
+        {
+            formatIndex = value;
         }
     }
 

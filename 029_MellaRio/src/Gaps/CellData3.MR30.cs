@@ -71,7 +71,7 @@ internal class CellData3
         {
             if (rawData != null)
             {
-                int[] position = record.Sheet.ayed();
+                int[] position = record.Sheet.GetTopLeft();
                 if (position == null)
                 {
                     position = new int[2];
@@ -111,7 +111,7 @@ internal class CellData3
         {
             if (rawData != null)
             {
-                return !BinaryFieldCodec.DecodeFlag(record.FormatContext(), rawData, -1, false);
+                return !SerializerDispatch.ReadFlag(record.FormatContext().adbc(), rawData, -1, false);
             }
             if (cachedValue is string)
             {

@@ -87,12 +87,13 @@ internal class RecordedSegment : ChartPageData
 }
 
 // What a ShapeStyle5 is and so how it is drawn (ShapeStyle5's paint switch): the drawing-object kinds the sheet reader
-// maps to it (ImageRecordFactory.Map) and the drawing forms of its parts. Names from the callers; the numbers are our
-// own (the kind lives in memory only: no cast, table or file value meets it).
+// maps to it (ImageRecordFactory.Map) and the drawing forms of its parts. Names from the callers; Group is 0 (the
+// renderers test a parent's kind against 0 before taking the text inset, as the twin LayoutItem renderers do with
+// their kind 0, the group case of its bounds switch); the other numbers are our own.
 internal enum ShadowKind
 {
-	None,
 	Group,
+	None,
 	Label,
 	Button,
 	GroupBox,

@@ -282,61 +282,62 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			return false;
 		}
 
-#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: to/from the cell format SheetShape (out, reached by nothing built)
-		internal void PopulateFrom(SheetShape shape)
+		// the rule format's extended properties (the twin EntryCollection5.Capture: SheetShape's names -> CellFormat7's)
+		internal void PopulateFrom(CellFormat7 shape)
 		{
-			Workbook2 drawing = shape.Drawing();
-			if (shape.HasChange(NodeFlag.Transparency) && shape.Transparency() > 15)
+			Workbook2 drawing = shape.Workbook().GetBook();
+			if (shape.IsChanged(RecordKind4.Indent) && shape.Indent() > 15)
 			{
-				AddKeyed(FieldId.Transparency, shape.Transparency());
+				AddKeyed(FieldId.Transparency, shape.Indent());
 			}
-			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().formatData))
+			if (shape.IsChanged(RecordKind4.FontColor) && MatchesValue(drawing, shape.Rules().formatData))
 			{
-				AddKeyed(FieldId.FontColor, shape.ChildShapes().formatData);
+				AddKeyed(FieldId.FontColor, shape.Rules().formatData);
 			}
-			if (shape.IsMirrored())
+			if (shape.IsSuperscript())
 			{
 				GradientFill fill = new GradientFill(null, null);
-				fill.SetGradient(BindingMode.TwoColor, shape.BackgroundFill, 0.0, shape.ForegroundFill, (Orientation3)shape.Effect(), shape.Spacing());
+				fill.SetGradient(BindingMode.TwoColor, shape.FillProps, 0.0, shape.ForeProps, (Orientation3)shape.FillStyle(), shape.FillIndex());
 				AddKeyed(FieldId.Gradient, fill);
 			}
-			else if (shape.HasChange(NodeFlag.Pattern))
+			else if (shape.IsChanged(RecordKind4.Pattern))
 			{
-				if (shape.HasChange(NodeFlag.BackgroundColor) && MatchesValue(drawing, shape.BackgroundFill))
+				if (shape.IsChanged(RecordKind4.FillColor) && MatchesValue(drawing, shape.FillProps))
 				{
-					AddKeyed(FieldId.BackgroundColor, shape.BackgroundFill);
+					AddKeyed(FieldId.BackgroundColor, shape.FillProps);
 				}
-				if (shape.HasChange(NodeFlag.ForegroundColor) && MatchesValue(drawing, shape.ForegroundFill))
+				if (shape.IsChanged(RecordKind4.FillBackColor) && MatchesValue(drawing, shape.ForeProps))
 				{
-					AddKeyed(FieldId.ForegroundColor, shape.ForegroundFill);
+					AddKeyed(FieldId.ForegroundColor, shape.ForeProps);
 				}
 			}
-			if (!shape.HasChange(NodeFlag.Borders))
+			if (!shape.IsChanged(RecordKind4.Borders))
 			{
 				return;
 			}
-			if (shape.HasChange(NodeFlag.LeftBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Left].aybo))
+			if (shape.IsChanged(RecordKind4.LeftBorder) && MatchesValue(drawing, shape.Annotation2()[BorderEdge.Left].line))
 			{
-				AddKeyed(FieldId.LeftBorderColor, shape.TextBody()[BorderEdge.Left].aybo);
+				AddKeyed(FieldId.LeftBorderColor, shape.Annotation2()[BorderEdge.Left].line);
 			}
-			if (shape.HasChange(NodeFlag.RightBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Right].aybo))
+			if (shape.IsChanged(RecordKind4.RightBorder) && MatchesValue(drawing, shape.Annotation2()[BorderEdge.Right].line))
 			{
-				AddKeyed(FieldId.RightBorderColor, shape.TextBody()[BorderEdge.Right].aybo);
+				AddKeyed(FieldId.RightBorderColor, shape.Annotation2()[BorderEdge.Right].line);
 			}
-			if (shape.HasChange(NodeFlag.TopBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Top].aybo))
+			if (shape.IsChanged(RecordKind4.TopBorder) && MatchesValue(drawing, shape.Annotation2()[BorderEdge.Top].line))
 			{
-				AddKeyed(FieldId.TopBorderColor, shape.TextBody()[BorderEdge.Top].aybo);
+				AddKeyed(FieldId.TopBorderColor, shape.Annotation2()[BorderEdge.Top].line);
 			}
-			if (shape.HasChange(NodeFlag.BottomBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Bottom].aybo))
+			if (shape.IsChanged(RecordKind4.BottomBorder) && MatchesValue(drawing, shape.Annotation2()[BorderEdge.Bottom].line))
 			{
-				AddKeyed(FieldId.BottomBorderColor, shape.TextBody()[BorderEdge.Bottom].aybo);
+				AddKeyed(FieldId.BottomBorderColor, shape.Annotation2()[BorderEdge.Bottom].line);
 			}
-			if (shape.HasChange(NodeFlag.DiagonalBorder) && MatchesValue(drawing, shape.TextBody().ypn()))
+			if (shape.IsChanged(RecordKind4.DiagonalBorder) && MatchesValue(drawing, shape.Annotation2().Fill))
 			{
-				AddKeyed(FieldId.DiagonalBorderColor, shape.TextBody().ypn());
+				AddKeyed(FieldId.DiagonalBorderColor, shape.Annotation2().Fill);
 			}
 		}
 
+#if MELLARIO_SHEETSHAPE_UNUSED // session 30 MR239: to the cell format SheetShape (out, reached by nothing built); its one caller SheetRecordParser.2 is out
 		internal bool ApplyTo(SheetShape shape)
 		{
 			bool result = false;

@@ -56,25 +56,25 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             // of 100, length is 23.52, originalLength is 11.759 and the angle is 110 degrees.
             if (Shape.Adjustments == null)
             {
-                length = Shape.GetShortSide() * 23520 / 100000f;
+                length = Shape.Height() * 23520 / 100000f;
                 angle = 110;
-                originalLength = Shape.GetShortSide() * 11759 / 100000f;
+                originalLength = Shape.Height() * 11759 / 100000f;
             }
             else
             {
                 if (Shape.Adjustments.Values.Count > 0)
                 {
-                    length = Shape.GetShortSide() * Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000;
+                    length = Shape.Height() * Convert.ToSingle(Shape.Adjustments.Values[0]) / 100000;
                     // The angle adjustment is in 60000ths of a degree, so 6600000 gives 110.
                     angle = Convert.ToSingle(Shape.Adjustments.Values[1]) / 60000;
-                    originalLength = Shape.GetShortSide() * Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000;
+                    originalLength = Shape.Height() * Convert.ToSingle(Shape.Adjustments.Values[2]) / 100000;
 
                 }
                 else
                 {
-                    length = Shape.GetShortSide() * 23520 / 100000f;
+                    length = Shape.Height() * 23520 / 100000f;
                     angle = 110;
-                    originalLength = Shape.GetShortSide() * 11759 / 100000f;
+                    originalLength = Shape.Height() * 11759 / 100000f;
                 }
             }
 
