@@ -396,7 +396,7 @@ internal partial class FileInformationBlock
         Clx.WriteFrame(writer);
         DocumentProperties.WriteLayer(writer);
         StyleSheet.WriteObject(writer);
-        FontTable.roq(writer, Clx.iys.mtt);
+        FontTable.roq(writer, Clx.Slot33.mtt);
         writer.Write((ushort)0x02);
         writer.Write((ushort)FibVersion);
         writer.Write((ushort)0x00);

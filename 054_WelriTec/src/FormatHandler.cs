@@ -107,9 +107,9 @@ internal abstract class FormatHandler
 		case FileFormat.Dotm:
 		case FileFormat.Dotx:
 		case FileFormat.Docx:
-			return new GenericFormatHandler(A_0);
+			return new WordFormatSaveOptions(A_0);
 		case FileFormat.WordML:
-			return new DocumentHost();
+			return new WordMLFormatSaveOptions();
 		case FileFormat.Odt:
 		case FileFormat.Ott:
 			return new OdtSaveOptions(A_0);

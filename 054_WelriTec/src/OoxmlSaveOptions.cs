@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 using WelriTec.Fields;
 
-internal class OoxmlSaveOptions : spr㐃
+internal partial class OoxmlSaveOptions : FormatHandler
 {
 	#region Felder
 	private bool versionChanged;
@@ -31,21 +31,21 @@ internal class OoxmlSaveOptions : spr㐃
 	/// The field initializers include headers, footers, footnotes and comments. A reset turns all
 	/// four off and leaves text boxes as they are.
 	/// </summary>
-	internal override void ResetDefaults()
+	internal override void Reset()
 	{
-		base.ResetDefaults();
+		base.Reset();
 		SetIncludeHeaders(false);
 		SetIncludeFooters(false);
 		SetIncludeFootnotes(false);
 		SetIncludeComments(false);
 	}
 
-	public override FileFormat GetFileFormat()
+	public FileFormat GetFileFormat()
 	{
 		return fileFormat;
 	}
 
-	public override void SetFileFormat(FileFormat format)
+	public void SetFileFormat(FileFormat format)
 	{
 		ApplyFileFormat(format);
 	}

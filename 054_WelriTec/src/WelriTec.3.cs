@@ -409,10 +409,12 @@ internal interface IRangeCollection : System.Collections.IEnumerable
     bool IsComplete { get; }
 }
 #endif
+#if WELRITEC_3_ITEXTCONTENT_UNUSED // nothing built implements or names it (its namers InlineItemLayouter.2/.3 and WelriTec/ParagraphLayout.cs are out); its base Interface10 is declared nowhere (WT289 S30)
 internal interface ITextContent : ILayoutElement, IElementHost, ITextSource, Interface10
 {
     string Content { get; set; }
 }
+#endif
 internal interface IShapeProcessor
 {
     void Process(global::ShapeObject shape);
@@ -903,7 +905,7 @@ internal struct FontEntry
 
     public float Size;
 
-    public Enum265 Style;
+    public Measure2 Style; // Enum265: the line-kind enum of the same struct's rendering TextFragment (Style) (WT289 S30)
 }
 internal interface IGraphicsFactory
 {

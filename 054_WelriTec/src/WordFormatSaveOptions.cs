@@ -4,14 +4,14 @@ using WelriTec;
 /// <summary>
 /// Accepts only the Docx, Dotx, Docm and Dotm formats, OOXML and WordXml.
 /// </summary>
-internal class WordFormatSaveOptions : spr㐃
+internal partial class WordFormatSaveOptions : FormatHandler
 {
     public WordFormatSaveOptions()
         : this(FileFormat.Docx)
     {
     }
     /// <summary>
-    /// Starts true, but ResetState sets it to false, so a new instance and a reset one differ here.
+    /// Starts true, but Reset sets it to false, so a new instance and a reset one differ here.
     /// </summary>
     private bool keepFields = true;
 
@@ -22,19 +22,19 @@ internal class WordFormatSaveOptions : spr㐃
         this.ApplyFileFormat(format);
     }
 
-    internal override void ResetState()
+    internal override void Reset()
     {
         // The base reset runs first, and then KeepFields is turned off on top of it.
-        base.ResetState();
+        base.Reset();
         this.set_KeepFields(false);
     }
 
-    public override FileFormat get_FileFormat()
+    public FileFormat get_FileFormat()
     {
         return this.fileFormat;
     }
 
-    public override void set_FileFormat(FileFormat format)
+    public void set_FileFormat(FileFormat format)
     {
         this.ApplyFileFormat(format);
     }

@@ -4,14 +4,14 @@ using WelriTec;
 /// <summary>
 /// Always reports WordML.
 /// </summary>
-internal class WordMLFormatSaveOptions : spr㐃
+internal partial class WordMLFormatSaveOptions : FormatHandler
 {
-    public override FileFormat get_FileFormat()
+    public FileFormat get_FileFormat()
     {
         return FileFormat.WordML;
     }
 
-    public override void set_FileFormat(FileFormat format)
+    public void set_FileFormat(FileFormat format)
     {
         // Nothing is stored. Any format other than WordML throws ArgumentException.
         if (format != FileFormat.WordML)

@@ -169,7 +169,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         FontTableWriter.WriteFontTable(document, writer);
         vj.ᜀ(document, writer, false);
         WriteNumbering();
-        ᜄ();
+        WriteStyles();
         WriteOleData();
         WriteCustomData();
         WriteBackground(document.Background, writer.Writer, (IPicturePartContext)documentContext);

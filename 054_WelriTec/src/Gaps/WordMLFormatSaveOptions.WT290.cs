@@ -1,0 +1,13 @@
+// Written from its callers (session 30 WT290, for FormatHandler.CreateFor, whose WordML case builds this class, and the WordML
+// writer WordMlWriter, whose export context reads the format through FormatHandler.Format): the format of the WordML handler,
+// over the accessors this rendering gives (get_FileFormat always WordML; set_FileFormat rejects any other format).
+using WelriTec;
+
+internal partial class WordMLFormatSaveOptions
+{
+    public override FileFormat Format
+    {
+        get { return get_FileFormat(); }
+        set { set_FileFormat(value); }
+    }
+}
