@@ -11,13 +11,13 @@ internal class CellRecordWriter3 : PacketBase
 	{
 		FormulaRecord2 formula = reader.Source;
 		int length;
-		if (reader.amle == null)
+		if (reader.binaryData == null)
 		{
 			length = 12;
 		}
 		else
 		{
-			length = reader.amle.Size() + 6;
+			length = reader.binaryData.Size() + 6;
 		}
 		int dataLength = 0;
 		int altLength = 0;
@@ -62,14 +62,14 @@ internal class CellRecordWriter3 : PacketBase
 		Array.Copy(BitConverter.GetBytes((short)dataLength), 0, this.data, offset, 2);
 		Array.Copy(BitConverter.GetBytes((short)altLength), 0, this.data, offset + 2, 2);
 		offset += 4;
-		if (reader.amle == null)
+		if (reader.binaryData == null)
 		{
 			offset += 6;
 		}
 		else
 		{
-			Array.Copy(reader.amle.Payload(), 0, this.data, offset, reader.amle.Size());
-			offset += reader.amle.Size();
+			Array.Copy(reader.binaryData.Payload(), 0, this.data, offset, reader.binaryData.Size());
+			offset += reader.binaryData.Size();
 		}
 		Array.Copy(data, 2, this.data, offset, data.Length - 2);
 		offset += data.Length - 2;

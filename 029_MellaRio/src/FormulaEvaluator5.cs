@@ -205,7 +205,7 @@ internal partial class FormulaEvaluator5
             }
             string candidate = value.ToString();
             int comparison = hasWildcards
-                ? TextHelpers.CompareWithWildcards(text, candidate, true)
+                ? TextHelpers.CompareWildcard(text, candidate, true)
                 : string.Compare(text, candidate, true);
             if (comparison == 0)
             {

@@ -83,7 +83,7 @@ internal class FormulaRecordWriter : PacketBase
 			}
 		}
 		offset += 4;
-		offset = WriteArrayConstant(reader.amle, reader.amld, data, offset);
+		offset = WriteArrayConstant(reader.binaryData, reader.records, data, offset);
 		if (formula1 != null)
 		{
 			Array.Copy(formula1, 2, data, offset, formula1.Length - 2);
@@ -122,7 +122,7 @@ internal class FormulaRecordWriter : PacketBase
 		}
 	}
 
-	internal static int WriteArrayConstant(BinaryData data, MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items, byte[] buffer, int offset)
+	internal static int WriteArrayConstant(FlagRecordWriter data, MellaRio.Core.Spreadsheet.Collections.RecordCollection3 items, byte[] buffer, int offset)
 	{
 		offset += 4;
 		int start = offset;
@@ -185,25 +185,25 @@ internal class FormulaRecordWriter : PacketBase
 			case TokenKind.TimePeriod:
 				switch (record.ValueType())
 				{
-					case AlignmentStyle.Today:
+					case ValueKind2.Today:
 						return 15;
-					case AlignmentStyle.Yesterday:
+					case ValueKind2.Yesterday:
 						return 17;
-					case AlignmentStyle.Tomorrow:
+					case ValueKind2.Tomorrow:
 						return 16;
-					case AlignmentStyle.Last7Days:
+					case ValueKind2.Last7Days:
 						return 18;
-					case AlignmentStyle.ThisMonth:
+					case ValueKind2.ThisMonth:
 						return 24;
-					case AlignmentStyle.LastMonth:
+					case ValueKind2.LastMonth:
 						return 19;
-					case AlignmentStyle.NextMonth:
+					case ValueKind2.NextMonth:
 						return 20;
-					case AlignmentStyle.ThisWeek:
+					case ValueKind2.ThisWeek:
 						return 21;
-					case AlignmentStyle.LastWeek:
+					case ValueKind2.LastWeek:
 						return 23;
-					case AlignmentStyle.NextWeek:
+					case ValueKind2.NextWeek:
 						return 22;
 				}
 				return 1;
@@ -259,34 +259,34 @@ internal class FormulaRecordWriter : PacketBase
 				short period = 0;
 				switch (record.ValueType())
 				{
-					case AlignmentStyle.Today:
+					case ValueKind2.Today:
 						period = 0;
 						break;
-					case AlignmentStyle.Yesterday:
+					case ValueKind2.Yesterday:
 						period = 1;
 						break;
-					case AlignmentStyle.Tomorrow:
+					case ValueKind2.Tomorrow:
 						period = 6;
 						break;
-					case AlignmentStyle.Last7Days:
+					case ValueKind2.Last7Days:
 						period = 2;
 						break;
-					case AlignmentStyle.ThisMonth:
+					case ValueKind2.ThisMonth:
 						period = 9;
 						break;
-					case AlignmentStyle.LastMonth:
+					case ValueKind2.LastMonth:
 						period = 5;
 						break;
-					case AlignmentStyle.NextMonth:
+					case ValueKind2.NextMonth:
 						period = 8;
 						break;
-					case AlignmentStyle.ThisWeek:
+					case ValueKind2.ThisWeek:
 						period = 3;
 						break;
-					case AlignmentStyle.LastWeek:
+					case ValueKind2.LastWeek:
 						period = 4;
 						break;
-					case AlignmentStyle.NextWeek:
+					case ValueKind2.NextWeek:
 						period = 7;
 						break;
 				}

@@ -188,7 +188,7 @@ internal class LookupFunction {
                     object value = this.ReadEntry(table, index, fixedIndex, vertical);
                     // Exact text matching goes through the wildcard comparer with the original
                     // lookup text and stops at the first hit.
-                    if (value != null && TextHelpers.CompareWithWildcards(lookupText, value.ToString(), true) == 0) {
+                    if (value != null && TextHelpers.CompareWildcard(lookupText, value.ToString(), true) == 0) {
                         return (double) index;
                     }
                 }

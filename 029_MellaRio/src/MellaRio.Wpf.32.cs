@@ -1782,9 +1782,7 @@ internal enum SliceStyle
         Scaled = 26,
         Text = 27,
         WhiteFontColor = 28,
-        Zoom = 29,
-        // the crossing SheetModel gives its two secondary axes; nothing numbers it
-        Secondary = 30
+        Zoom = 29
 }
 
     internal enum BlockTable2

@@ -325,7 +325,7 @@ internal class RangeLookupEvaluator {
                     if (item == null) {
                         continue;
                     }
-                    if (TextHelpers.CompareWithWildcards(text, item.ToString(), true) == 0) {
+                    if (TextHelpers.CompareWildcard(text, item.ToString(), true) == 0) {
                         return (double)index;
                     }
                 }

@@ -3,7 +3,7 @@ internal partial class SegmentReader
     internal byte[] Data;
     internal FormulaRecord2 Source;
     internal MellaRio.Core.Spreadsheet.Collections.RecordCollection3 records;
-    internal BinaryData binaryData;
+    internal FlagRecordWriter binaryData;
     internal int Id;
     internal int State;
     internal SegmentReader(int id, FormulaRecord2 source, int state)
@@ -57,7 +57,7 @@ internal partial class SegmentReader
         int size = 4;
         if (this.binaryData != null)
         {
-            size += this.binaryData.emg();
+            size += this.binaryData.Size();
         }
         if (this.records != null)
         {
@@ -75,7 +75,7 @@ internal partial class SegmentReader
         {
             return;
         }
-        this.binaryData = new BinaryData(this.Source.Layout);
+        this.binaryData = new FlagRecordWriter(this.Source.Layout);
         this.records = new MellaRio.Core.Spreadsheet.Collections.RecordCollection3();
         this.records.PopulateFrom(this.Source.Layout);
         if (this.records.Count < 1)

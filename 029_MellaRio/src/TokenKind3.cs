@@ -536,9 +536,5 @@ internal enum TokenKind
     Intersect = 1413,
     Monday = 1414,
     Picture = 1415,
-    Xlsx = 1416,
-    // The chart types SheetModel (Worksheet2.2.cs) names that no file numbers (its twin SheetContext.InitializeDefaults
-    // names them FunctionId.Id14 and Id43): fresh values.
-    ColumnClustered = 1417,
-    Surface3D = 1418
+    Xlsx = 1416
 }

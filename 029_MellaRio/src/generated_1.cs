@@ -310,9 +310,7 @@ internal enum ValueKind7
     Upward = 22,
     Value = 23,
     Vertical = 24,
-    Vertical270 = 25,
-    // the chart's third (series) axis, as SheetModel makes it (MS-XLS Axis wType 2); no number of its reaches a file
-    Series = 26
+    Vertical270 = 25
 }
 
 internal enum VerticalAlignment2

@@ -28,9 +28,6 @@ internal class AttributeSet : LayerState
 
     private string text;
 
-    // The label's text formula bytes (the twin CellFormat3's payloadData), which SheetModel converts with the rest.
-    internal byte[] payload;
-
     private bool showValue;
 
     private bool showBubbleSize;
@@ -201,10 +198,6 @@ internal class AttributeSet : LayerState
         get
         {
             return formatIndex;
-        }
-        set
-        {
-            formatIndex = value;
         }
     }
 
