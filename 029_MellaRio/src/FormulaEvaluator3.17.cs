@@ -10,12 +10,12 @@ using MellaRio.Core.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-#if false // namespace declared nowhere in MellaRio
+#if MELLARIO_NAMESPACE_UNUSED // namespace declared nowhere in MellaRio
 using MellaRio.Core.Spreadsheet.Utilities;
 #endif
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Shapes;
-#if false // namespaces declared nowhere in MellaRio
+#if MELLARIO_NAMESPACE_UNUSED // namespaces declared nowhere in MellaRio
 using MellaRio.Core.Spreadsheet.Chart;
 using MellaRio.Core.Spreadsheet.PivotTable.Parsing;
 using MellaRio.Core.Spreadsheet.PivotTable;
@@ -25,7 +25,7 @@ using MellaRio.Core.Spreadsheet.Asian.XPhonetic;
 
 internal partial class FormulaEvaluator3
 {
-#if false // repeat of FormulaEvaluator3.Context (FormulaEvaluator3.cs)
+#if MELLARIO_REPEAT_UNUSED // repeat of FormulaEvaluator3.Context (FormulaEvaluator3.cs)
     internal Workbook2 Context;
 #endif
 

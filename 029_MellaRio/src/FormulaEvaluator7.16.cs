@@ -1,5 +1,5 @@
 internal partial class FormulaEvaluator7 {
-#if false // repeat of FormulaEvaluator7.Context (FormulaEvaluator7.cs)
+#if MELLARIO_REPEAT_UNUSED // repeat of FormulaEvaluator7.Context (FormulaEvaluator7.cs)
     internal Workbook2 Context;
 #endif
     private object EvaluateFiveValues(DocumentNode node, Cell cell) {
