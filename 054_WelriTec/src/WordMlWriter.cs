@@ -254,13 +254,13 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public override VisitorAction VisitIgnoredElement(OfficeMathObject element)
+    public override VisitorAction VisitElement(CommentContainer element)
     {
         return VisitorAction.Continue;
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public override VisitorAction LeaveIgnoredElement(OfficeMathObject element)
+    public override VisitorAction LeaveElement(CommentContainer element)
     {
         return VisitorAction.Continue;
     }
