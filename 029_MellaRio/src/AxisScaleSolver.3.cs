@@ -310,7 +310,7 @@ internal partial class AxisScaleSolver
 		RadialPlotter.DrawPlotSegments(canvas, view, radialRows);
 		if (view.GetSeriesFactory().HasLabel())
 		{
-			ElementRenderer.RenderSourceElement(view, view.GetSeriesFactory());
+			ElementRenderer.RenderElement(view, view.GetSeriesFactory());
 		}
 		// Anti-aliasing is turned on only around axis bands and axis labels and restored right
 		// after. Series shapes and data labels keep the caller's hint.
@@ -410,13 +410,13 @@ internal partial class AxisScaleSolver
 		{
 			view.GetXAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			view.GetXAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetXAxis().Scroller());
+			ElementRenderer.RenderElement(view, view.GetXAxis().Scroller());
 		}
 		if (view.GetTitleBox().Scroller().HasLabel())
 		{
 			view.GetTitleBox().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			view.GetTitleBox().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetTitleBox().Scroller());
+			ElementRenderer.RenderElement(view, view.GetTitleBox().Scroller());
 		}
 		// Secondary axis titles appear only when at least one series actually uses the secondary
 		// axis.
@@ -424,13 +424,13 @@ internal partial class AxisScaleSolver
 		{
 			view.GetYAxis().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			view.GetYAxis().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetYAxis().Scroller());
+			ElementRenderer.RenderElement(view, view.GetYAxis().Scroller());
 		}
 		if (view.GetLegend().Scroller().HasLabel() && secondary.Count > 0)
 		{
 			view.GetLegend().Scroller().GetRenderer().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			view.GetLegend().Scroller().GetRenderer().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
-			ElementRenderer.RenderSourceElement(view, view.GetLegend().Scroller());
+			ElementRenderer.RenderElement(view, view.GetLegend().Scroller());
 		}
 
 		// When printing, the sheet region is aligned with the plot area's X and width. It is

@@ -42,14 +42,14 @@ internal struct ElementRenderer
         TextRenderingHint hint = view.GetCanvas().TextRenderingHint();
         // Anti-aliasing is applied only when both the chart area and the box have transparent
         // backgrounds.
-        if (view.GetChartArea().GetTextFlow().IsTransparent() && element.GetRenderer().GetTextFlow().IsTransparent())
+        if (view.GetChartArea().GetTextFlow().IsTransparent && element.GetRenderer().GetTextFlow().IsTransparent)
         {
             view.GetCanvas().SetTextRenderingHint(TextRenderingHint.AntiAlias);
         }
-        DrawRotatedText(view.GetCanvas(), layout.currentBounds, element.Title(), element.GetIndex(), layout.CellFont(), layout.TextColor(), element.HorizontalAlignment(), element.Secondary());
+        DrawRotatedText(view.GetCanvas(), layout.currentBounds, element.Title(), element.GetIndex(), layout.CellFont(), layout.FontColor(), element.GetStartCap(), element.Secondary());
         // The saved hint is restored under the same condition, so the canvas setting does not leak
         // to later drawing.
-        if (view.GetChartArea().GetTextFlow().IsTransparent() && layout.GetTextFlow().IsTransparent())
+        if (view.GetChartArea().GetTextFlow().IsTransparent && layout.GetTextFlow().IsTransparent)
         {
             view.GetCanvas().SetTextRenderingHint(hint);
         }
@@ -85,7 +85,7 @@ internal struct ElementRenderer
         {
             canvas.DrawRectangle(LineStyleRenderer.CreateDashedPen(layout.GetFormatSettings()), bounds);
         }
-        DrawRotatedText(view.GetCanvas(), layout.currentBounds, element.Name(), element.Rotation(), layout.CellFont(), layout.TextColor(), element.Primary(), element.VerticalAlignment());
+        DrawRotatedText(view.GetCanvas(), layout.currentBounds, element.Name(), element.Index(), layout.CellFont(), layout.FontColor(), element.Primary(), element.Fill());
     }
 
     public static Size MeasureElement(ChartView view, TextFormat element, SizeF available, Rectangle bounds)
@@ -94,18 +94,18 @@ internal struct ElementRenderer
         Size size = new Size(0, 0);
         if (element.Status() != 0 && element.IsOpen())
         {
-            size = TextMeasure.MeasureRotatedSize(view.GetCanvas(), element.Name(), element.Rotation(), layout.CellFont(), available, element.Primary(), element.VerticalAlignment());
+            size = TextMeasure.MeasureRotatedSize(view.GetCanvas(), element.Name(), element.Index(), layout.CellFont(), available, element.Primary(), element.Fill());
             layout.SetFallbackWidth(bounds.Width);
             layout.SetFallbackHeight(bounds.Height);
         }
         // A closed or zero-status element stores and returns a zero size.
-        layout.measuredBounds.Size = size;
+        layout.initialBounds.Size = size;
         return size;
     }
 
     public static Size MeasureText(Canvas canvas, StrokeContext element, SizeF available)
     {
-        Size size = TextMeasure.MeasureRotatedSize(canvas, element.Title(), element.GetIndex(), element.GetRenderer().CellFont(), available, element.HorizontalAlignment(), element.Secondary());
+        Size size = TextMeasure.MeasureRotatedSize(canvas, element.Title(), element.GetIndex(), element.GetRenderer().CellFont(), available, element.GetStartCap(), element.Secondary());
         return size;
     }
 

@@ -251,10 +251,10 @@ internal class ImageRecordFactory
         bool hasFormula = false;
         StyleProperties2 textFrame = shape.TextFrame();
         Margins margins = new Margins();
-        margins.SetTop(textFrame.Width() * (shape.GetColumnInfo().GetDpiX() / 72));
-        margins.SetBottom(textFrame.Spacing() * (shape.GetColumnInfo().GetDpiY() / 72));
-        margins.SetLeft(textFrame.Height() * (shape.GetColumnInfo().GetDpiY() / 72));
-        margins.SetRight(textFrame.Padding() * (shape.GetColumnInfo().GetDpiY() / 72));
+        margins.SetLeft(textFrame.Width() * (shape.GetColumnInfo().GetDpiX() / 72));
+        margins.SetTop(textFrame.Spacing() * (shape.GetColumnInfo().GetDpiY() / 72));
+        margins.SetRight(textFrame.Height() * (shape.GetColumnInfo().GetDpiY() / 72));
+        margins.SetBottom(textFrame.Padding() * (shape.GetColumnInfo().GetDpiY() / 72));
         style.SetMargins(margins);
         if (style.Kind == ShadowKind.None)
             return;
