@@ -55,7 +55,7 @@ internal class CellValueRecord : PacketBase
 
 	internal void WriteString(string text)
 	{
-		byte[] bytes = TextHelper.ayjo(text);
+		byte[] bytes = SpreadsheetUtilities.EncodeAsSingleByteChars(text);
 		Size((short)(5 + bytes.Length));
 		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes(text.Length), 0, data, 2, 2);
@@ -65,13 +65,13 @@ internal class CellValueRecord : PacketBase
 
 	internal void WriteStringTable(string url, string[] sheetNames)
 	{
-		byte[] urlBytes = TextHelper.ayjo(url);
+		byte[] urlBytes = SpreadsheetUtilities.EncodeAsSingleByteChars(url);
 		Size((short)(5 + urlBytes.Length));
 		byte[][] nameBytes = new byte[sheetNames.Length][];
 		int overflowIndex = -1;
 		for (int index = 0; index < sheetNames.Length; index++)
 		{
-			nameBytes[index] = TextHelper.ayjo(sheetNames[index]);
+			nameBytes[index] = SpreadsheetUtilities.EncodeAsSingleByteChars(sheetNames[index]);
 			if (overflowIndex == -1)
 			{
 				int entrySize = 3 + (nameBytes[index] == null ? 0 : nameBytes[index].Length);

@@ -25,7 +25,7 @@ internal class StringRecordPacket : PacketBase
 			Array.Copy(BitConverter.GetBytes(formatIndex), 0, data, 4, 2);
 			return;
 		}
-		byte[] array = TextHelper.ayjo(text);
+		byte[] array = SpreadsheetUtilities.EncodeAsSingleByteChars(text);
 		Size((short)(9 + array.Length));
 		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes(row), 0, data, 0, 2);

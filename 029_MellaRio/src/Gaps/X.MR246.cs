@@ -54,3 +54,53 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts.Records
         internal static string GetRecordCode(BIFFRecordType code) { return string.Empty; }
     }
 }
+
+// TextLayout, TextElement (MellaRio.Wpf.11), ShapeConverter.ApplyRichText: the kind of a laid-out text piece. No file fixes a
+// number: fresh values, Normal (a word) the default of TextElement.Mode.
+internal enum TextAlignment2
+{
+    Normal,
+    NewLine,
+    Space,
+    Left,
+    Right,
+    Justify
+}
+
+// BlipStoreEntry (BlipType, the bitmap and metafile lists), MellaRio.Wpf.35: the blip store entry's type, the record
+// instance of OfficeArtFBSE; values of MSOBLIPTYPE (MS-ODRAW 2.4.1).
+internal enum MsoBlipType
+{
+    msoblipEMF = 0x02,
+    msoblipWMF = 0x03,
+    msoblipPICT = 0x04,
+    msoblipJPEG = 0x05,
+    msoblipPNG = 0x06,
+    msoblipDIB = 0x07
+}
+
+// SheetReader (its attribute lookup table): the attribute names by a number.
+internal static class spr1058
+{
+    internal static string akvw(int index) { return string.Empty; }
+}
+
+// GraphicsHelper (DefaultFont, the padding pattern): texts by a number.
+internal static class spr6787
+{
+    internal static string vsg(int index) { return string.Empty; }
+}
+
+// SheetXmlReader3 (the external-book readers): element and attribute names.
+internal static class afdg
+{
+    internal static readonly string a = string.Empty;
+    internal static readonly string ad = string.Empty;
+    internal static readonly string av = string.Empty;
+    internal static readonly string aw = string.Empty;
+    internal static readonly string ax = string.Empty;
+    internal static readonly string ay = string.Empty;
+    internal static readonly string az = string.Empty;
+    internal static readonly string r = string.Empty;
+    internal static readonly string t = string.Empty;
+}
