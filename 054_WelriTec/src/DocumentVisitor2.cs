@@ -333,6 +333,7 @@ abstract partial class DocumentVisitor2
 	{
 		return VisitResult.Continue;
 	}
+#if WELRITEC_COMMENTCONTAINER_UNUSED // CommentContainer is declared in no file (session 30 WT292); nothing built calls these hooks
 	/// <summary>
 	/// Visit the comment container end.
 	/// </summary>
@@ -349,6 +350,7 @@ abstract partial class DocumentVisitor2
 	{
 		return VisitResult.Continue;
 	}
+#endif
 	/// <summary>
 	/// Visits the custom XML node start.
 	/// </summary>
