@@ -249,7 +249,7 @@ internal partial class DocxReader : IDisposable
         {
             listFormat = (paragraphFormat.OwnerBase as TableStyleDefinition).ListFormat();
         }
-        ReadListFormat(reader, listFormat);
+        ReadListFormat(reader, listFormat, paragraphFormat);
         if (!isStyleFormat)
         {
             return;
@@ -299,7 +299,7 @@ internal partial class DocxReader : IDisposable
         }
         return null;
     }
-    private void ReadListFormat(XmlReader reader, ListFormat listFormat)
+    private void ReadListFormat(XmlReader reader, ListFormat listFormat, ParagraphFormat paragraphFormat)
     {
         string LocalName = reader.LocalName;
         reader.Read();
@@ -321,6 +321,7 @@ internal partial class DocxReader : IDisposable
                     {
                         level = 8;
                     }
+                    paragraphFormat.SetAttr(1110, (byte)level);
                     listFormat.ListLevelNumber = level;
                 }
             }
@@ -329,6 +330,7 @@ internal partial class DocxReader : IDisposable
                 string text2 = reader.GetAttribute("val", namespaceUris["val"]);
                 if (!string.IsNullOrEmpty(text2))
                 {
+                    paragraphFormat.SetAttr(1120, int.Parse(text2));
                     if (text2 == "0")
                     {
                         listFormat.IsEmptyList = true;
