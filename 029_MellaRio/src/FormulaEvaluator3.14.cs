@@ -95,7 +95,7 @@ internal partial class FormulaEvaluator3
                 type = 1d;
             }
         }
-        return FinancialFunctions.AnnuityValue(firstValue, secondValue, thirdValue, fourthValue, type);
+        return FinancialFunctions.FutureValue(firstValue, secondValue, thirdValue, fourthValue, type);
     }
 
     private object EvaluateConditional(DocumentNode node, Cell cell)

@@ -42,7 +42,7 @@ partial class FormulaEvaluator3
 					flag = 1;
 			}
 		}
-		return FinancialFunctions.iku(first, second, third, fourth, fifth, flag);
+		return FinancialFunctions.PrincipalPayment(first, second, third, fourth, fifth, flag);
 	}
 
 	private object EvaluateProduct2(DocumentNode node, Cell cell)

@@ -123,7 +123,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (index >= node.Children().Count)
 			{
-				return FinancialFunctions.iku(values[0], values[1], values[2], values[3], values[4]);
+				return FinancialFunctions.PresentValue(values[0], values[1], values[2], values[3], values[4]);
 			}
 			child = (DocumentNode)node.Children()[index];
 			value = EvaluateToken(child, cell);
@@ -163,7 +163,7 @@ internal partial class FormulaEvaluator3
 			{
 				if ((values[0] != 0.0) || (values[1] != 0.0))
 				{
-					return FinancialFunctions.PeriodCount(values[0], values[1], values[2], values[3], values[4]);
+					return FinancialFunctions.Payment(values[0], values[1], values[2], values[3], values[4]);
 				}
 				else
 				{
@@ -206,7 +206,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (index >= node.Children().Count)
 			{
-				return FinancialFunctions.ikp(values[0], values[1], values[2], values[3], values[4]);
+				return FinancialFunctions.PeriodCount(values[0], values[1], values[2], values[3], values[4]);
 			}
 			child = (DocumentNode)node.Children()[index];
 			value = EvaluateToken(child, cell);

@@ -76,7 +76,7 @@ internal partial class FormulaEvaluator7 {
                 fifth = 1;
             }
         }
-        return FinancialFunctions.iks(first, second, third, fourth, fifth);
+        return FinancialFunctions.FutureValue(first, second, third, fourth, fifth);
     }
     private object EvaluateFourValuesWithFlag(DocumentNode node, Cell cell) {
         double first;

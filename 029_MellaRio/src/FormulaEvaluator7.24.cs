@@ -76,7 +76,7 @@ internal partial class FormulaEvaluator7
             }
         }
 
-        return FinancialFunctions.PeriodPayment(rate, period, periods, presentValue, futureValue, dueType);
+        return FinancialFunctions.PrincipalPayment(rate, period, periods, presentValue, futureValue, dueType);
     }
 
     private object EvaluateProduct(DocumentNode node, Cell cell)

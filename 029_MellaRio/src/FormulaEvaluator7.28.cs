@@ -385,7 +385,7 @@ internal partial class FormulaEvaluator7
 			}
 			values[i] = (double)value;
 		}
-		return FinancialFunctions.ComputeFivePointSeries(values[0], values[1], values[2], values[3], values[4]);
+		return FinancialFunctions.PresentValue(values[0], values[1], values[2], values[3], values[4]);
 	}
 
 	private object EvaluateFivePointSeriesAlternate(DocumentNode node, Cell cell)
@@ -417,6 +417,6 @@ internal partial class FormulaEvaluator7
 		{
 			return ErrorValue2.Div0;
 		}
-		return FinancialFunctions.PeriodCount(values[0], values[1], values[2], values[3], values[4]);
+		return FinancialFunctions.Payment(values[0], values[1], values[2], values[3], values[4]);
 	}
 }

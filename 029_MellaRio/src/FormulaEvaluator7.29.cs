@@ -29,7 +29,7 @@ internal partial class FormulaEvaluator7
             }
             array[i] = (double)obj;
         }
-        return FinancialFunctions.Compute(array[0], array[1], array[2], array[3], array[4]);
+        return FinancialFunctions.PeriodCount(array[0], array[1], array[2], array[3], array[4]);
     }
 
     private object SumArguments(DocumentNode A_0, Cell A_1)

@@ -65,7 +65,7 @@ internal partial class FormulaEvaluator7
                 }
                 if (sorted.count >= position)
                 {
-                    return sorted.ijz(position - 1);
+                    return sorted[position - 1];
                 }
                 return ErrorValue2.Num;
             }

@@ -173,7 +173,7 @@ internal partial class FormulaEvaluator7
         {
             num5 = array[4];
         }
-        return FinancialFunctions.ComputePeriodic(num, num2, num3, num4, num5);
+        return FinancialFunctions.FixedDecliningBalance(num, num2, num3, num4, num5);
     }
     private object EvaluateTextCall(DocumentNode f, Cell cell)
     {

@@ -58,7 +58,7 @@ internal partial class FormulaEvaluator3
         if (paymentType < 0d)
             return ErrorValue2.Num;
 
-        return FinancialFunctions.PeriodPayment(rate, period, periods, presentValue, futureValue, paymentType);
+        return FinancialFunctions.InterestPayment(rate, period, periods, presentValue, futureValue, paymentType);
     }
 
     private object EvaluateArrayArgument(DocumentNode node, Cell cell)

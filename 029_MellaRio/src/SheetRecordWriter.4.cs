@@ -88,21 +88,21 @@ internal partial class SheetRecordWriter {
             }
             // Each custom element is optional. It is applied only when it exists and carries a
             // format, so a missing element leaves that region untouched.
-            CellReference2 element = context.Value().GetStyleElements().Find(CommentKind.Region0);
+            CellReference2 element = context.Value().Entries().FindByKey(CommentKind.Region0);
             if (element != null && element.GetValue() != null) {
                 WriteAllBlocks(element.GetValue());
             }
-            element = context.Value().GetStyleElements().Find(CommentKind.Region1);
+            element = context.Value().Entries().FindByKey(CommentKind.Region1);
             if (element != null && element.GetValue() != null) {
                 WriteRowBlocks(element.GetValue());
             }
-            element = context.Value().GetStyleElements().Find(CommentKind.Region2);
+            element = context.Value().Entries().FindByKey(CommentKind.Region2);
             if (element != null && element.GetValue() != null) {
                 WriteRowBlocksAlt(element.GetValue());
             }
 
-            CellReference2 first = context.Value().GetStyleElements().Find(CommentKind.Region3);
-            CellReference2 second = context.Value().GetStyleElements().Find(CommentKind.Region4);
+            CellReference2 first = context.Value().Entries().FindByKey(CommentKind.Region3);
+            CellReference2 second = context.Value().Entries().FindByKey(CommentKind.Region4);
             // The row range is written if either element has a format. The missing side is passed
             // as null with index 1, so WriteRowRange must accept a null format.
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null)) {
@@ -127,8 +127,8 @@ internal partial class SheetRecordWriter {
                 WriteRowRange(firstFormat, secondFormat, firstIndex, secondIndex);
             }
 
-            first = context.Value().GetStyleElements().Find(CommentKind.Region5);
-            second = context.Value().GetStyleElements().Find(CommentKind.Region6);
+            first = context.Value().Entries().FindByKey(CommentKind.Region5);
+            second = context.Value().Entries().FindByKey(CommentKind.Region6);
             // The column range is written if either element has a format. The missing side is
             // passed as null.
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null)) {
@@ -156,22 +156,22 @@ internal partial class SheetRecordWriter {
 
             // The remaining single elements are applied in a fixed order after the range groups. A
             // later write to an overlapping block may replace an earlier one.
-            element = context.Value().GetStyleElements().Find(CommentKind.Region8);
+            element = context.Value().Entries().FindByKey(CommentKind.Region8);
             if (element != null && element.GetValue() != null) {
                 WriteTopBlocks(element.GetValue());
             }
-            element = context.Value().GetStyleElements().Find(CommentKind.Region9);
+            element = context.Value().Entries().FindByKey(CommentKind.Region9);
             if (element != null && element.GetValue() != null) {
                 WriteRowBlocks2(element.GetValue());
             }
-            element = context.Value().GetStyleElements().Find(CommentKind.Region11);
+            element = context.Value().Entries().FindByKey(CommentKind.Region11);
             if (element != null && element.GetValue() != null) {
                 WriteColumnBlocks(element.GetValue());
             }
 
-            first = context.Value().GetStyleElements().Find(CommentKind.Region15);
-            second = context.Value().GetStyleElements().Find(CommentKind.Region16);
-            CellReference2 third = context.Value().GetStyleElements().Find(CommentKind.Region17);
+            first = context.Value().Entries().FindByKey(CommentKind.Region15);
+            second = context.Value().Entries().FindByKey(CommentKind.Region16);
+            CellReference2 third = context.Value().Entries().FindByKey(CommentKind.Region17);
             // The three label formats are written together if any one is present. Absent ones are
             // passed as null.
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null) || (third != null && third.GetValue() != null)) {
@@ -190,14 +190,14 @@ internal partial class SheetRecordWriter {
                 ReadLabelRanges(firstFormat, secondFormat, thirdFormat);
             }
 
-            element = context.Value().GetStyleElements().Find(CommentKind.Region18);
+            element = context.Value().Entries().FindByKey(CommentKind.Region18);
             if (element != null && element.GetValue() != null) {
                 WriteColumnLabels(element.GetValue());
             }
 
-            first = context.Value().GetStyleElements().Find(CommentKind.Region19);
-            second = context.Value().GetStyleElements().Find(CommentKind.Region20);
-            third = context.Value().GetStyleElements().Find(CommentKind.Region21);
+            first = context.Value().Entries().FindByKey(CommentKind.Region19);
+            second = context.Value().Entries().FindByKey(CommentKind.Region20);
+            third = context.Value().Entries().FindByKey(CommentKind.Region21);
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null) || (third != null && third.GetValue() != null)) {
                 CellFormat7 firstFormat = null;
                 CellFormat7 secondFormat = null;
@@ -214,9 +214,9 @@ internal partial class SheetRecordWriter {
                 WriteRowLabels(firstFormat, secondFormat, thirdFormat);
             }
 
-            first = context.Value().GetStyleElements().Find(CommentKind.Region22);
-            second = context.Value().GetStyleElements().Find(CommentKind.Region23);
-            third = context.Value().GetStyleElements().Find(CommentKind.Region24);
+            first = context.Value().Entries().FindByKey(CommentKind.Region22);
+            second = context.Value().Entries().FindByKey(CommentKind.Region23);
+            third = context.Value().Entries().FindByKey(CommentKind.Region24);
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null) || (third != null && third.GetValue() != null)) {
                 CellFormat7 firstFormat = null;
                 CellFormat7 secondFormat = null;
@@ -233,9 +233,9 @@ internal partial class SheetRecordWriter {
                 WriteBlock(firstFormat, secondFormat, thirdFormat);
             }
 
-            first = context.Value().GetStyleElements().Find(CommentKind.Region25);
-            second = context.Value().GetStyleElements().Find(CommentKind.Region26);
-            third = context.Value().GetStyleElements().Find(CommentKind.Region27);
+            first = context.Value().Entries().FindByKey(CommentKind.Region25);
+            second = context.Value().Entries().FindByKey(CommentKind.Region26);
+            third = context.Value().Entries().FindByKey(CommentKind.Region27);
             if ((first != null && first.GetValue() != null) || (second != null && second.GetValue() != null) || (third != null && third.GetValue() != null)) {
                 CellFormat7 firstFormat = null;
                 CellFormat7 secondFormat = null;
@@ -254,11 +254,11 @@ internal partial class SheetRecordWriter {
 
             // Borders are drawn last among the custom elements, after all fills and labels have
             // been collected.
-            element = context.Value().GetStyleElements().Find(CommentKind.Region28);
+            element = context.Value().Entries().FindByKey(CommentKind.Region28);
             if (element != null && element.GetValue() != null) {
                 DrawColumnBorders(element.GetValue());
             }
-            element = context.Value().GetStyleElements().Find(CommentKind.Region29);
+            element = context.Value().Entries().FindByKey(CommentKind.Region29);
             if (element != null && element.GetValue() != null) {
                 DrawRangeBorders(element.GetValue());
             }
