@@ -264,7 +264,7 @@ internal partial struct ArrayConstantReader
                 SampleCollection2 points = ((ChartSeries2)A_0[i]).Points();
                 for (int j = 0; j < points.Count; j++)
                 {
-                    LayoutNode point = points.ItemAt(j);
+                    LayoutNode point = points.GetSample(j);
                     // Blank points are skipped. A null point is counted as the value 0.
                     if (point != null && point.IsBlank())
                     {
@@ -313,11 +313,11 @@ internal partial struct ArrayConstantReader
             SampleCollection2 points = ((ChartSeries2)A_0[i]).Points();
             for (int j = 0; j < points.Count; j++)
             {
-                if (points.ItemAt(j) == null)
+                if (points.GetSample(j) == null)
                 {
                     continue;
                 }
-                double value = points.ItemAt(j).GetWidthValue();
+                double value = points.GetSample(j).GetWidthValue();
                 if (value > 0d)
                 {
                     hasPositive = true;
@@ -350,7 +350,7 @@ internal partial struct ArrayConstantReader
         SampleCollection2 points = A_0.Points();
         for (int i = 0; i < points.Count; i++)
         {
-            ConnectorKind kind = points.ItemAt(i).GetPrimaryStyle();
+            ConnectorKind kind = points.GetSample(i).GetPrimaryStyle();
             if (kind != ConnectorKind.Zero && kind != ConnectorKind.Span && kind != ConnectorKind.Gap)
             {
                 return true;

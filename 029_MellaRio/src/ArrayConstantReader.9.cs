@@ -23,7 +23,7 @@ internal partial struct ArrayConstantReader
 
             for (int pointIndex = 0; pointIndex < series.Points().Count; pointIndex++)
             {
-                LayoutNode point = series.Points().ItemAt(pointIndex);
+                LayoutNode point = series.Points().GetSample(pointIndex);
                 // Stacked charts use GetWidthValue because the running totals below are built from
                 // that same accessor.
                 double value = stacked ? point.GetWidthValue() : point.GetScaleFactor();
@@ -62,7 +62,7 @@ internal partial struct ArrayConstantReader
                     double total = value;
                     for (int previousIndex = 0; previousIndex < seriesIndex; previousIndex++)
                     {
-                        LayoutNode previous = ((ChartSeries2)seriesList[previousIndex]).Points().ItemAt(pointIndex);
+                        LayoutNode previous = ((ChartSeries2)seriesList[previousIndex]).Points().GetSample(pointIndex);
                         // An earlier series with fewer points adds nothing at this index.
                         if (previous == null)
                         {
@@ -91,7 +91,7 @@ internal partial struct ArrayConstantReader
                     double absoluteSum = 0.0;
                     for (int previousIndex = 0; previousIndex < seriesIndex; previousIndex++)
                     {
-                        LayoutNode previous = ((ChartSeries2)seriesList[previousIndex]).Points().ItemAt(pointIndex);
+                        LayoutNode previous = ((ChartSeries2)seriesList[previousIndex]).Points().GetSample(pointIndex);
                         if (previous == null)
                         {
                             continue;
@@ -113,7 +113,7 @@ internal partial struct ArrayConstantReader
                     // the earlier ones, so mixed signs still add up to the full 100 percent span.
                     for (int otherIndex = 0; otherIndex < seriesList.Count; otherIndex++)
                     {
-                        LayoutNode other = ((ChartSeries2)seriesList[otherIndex]).Points().ItemAt(pointIndex);
+                        LayoutNode other = ((ChartSeries2)seriesList[otherIndex]).Points().GetSample(pointIndex);
                         if (other == null)
                         {
                             continue;

@@ -74,7 +74,7 @@ internal partial class AxisScaleSolver
 			RoundedPainter.PaintRoundedBorder(canvas, view.GetPlotArea());
 		}
 
-		Rectangle plotBounds = view.GetPlotArea().Bounds;
+		Rectangle plotBounds = view.GetPlotArea().currentBounds;
 		float primaryX = InterpolateValue(view.GetTitleBox(), plotBounds.X, plotBounds.Width, primaryFlag);
 		double primaryCross = view.GetTitleBox().ZoomLevel();
 		float secondaryX = InterpolateValue(view.GetLegend(), plotBounds.X, plotBounds.Width, secondaryFlag);
@@ -138,9 +138,9 @@ internal partial class AxisScaleSolver
 				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 				pointOverlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			}
-			for (int viewIndex = 0; viewIndex < series.ElementAt(index).GetViews().Count; viewIndex++)
+			for (int viewIndex = 0; viewIndex < series.ElementAt(index).GetEntries().Count; viewIndex++)
 			{
-				PageView pageView = series.ElementAt(index).GetViews().ViewAt(viewIndex);
+				PageView pageView = series.ElementAt(index).GetEntries().GetEntry(viewIndex);
 				pageView.GetRenderer().GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 				pageView.GetRenderer().GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
 			}
@@ -203,7 +203,7 @@ internal partial class AxisScaleSolver
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.LineStacked }))
 			{
-				lineRows.AddRange(LabelLayout.BuildSeriesRows(canvas, group, plotBounds, count));
+				lineRows.AddRange(LabelLayout.BuildStackedBarLabels(canvas, group, plotBounds, count));
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.LineStacked100 }))
 			{
@@ -243,7 +243,7 @@ internal partial class AxisScaleSolver
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.ColumnStacked }))
 			{
-				labelRows.AddRange(ChartLayout3.LayoutStackedSeries(canvas, view, group, plotBounds, size, count));
+				labelRows.AddRange(ChartLayout3.ComputeStackedPoints(canvas, view, group, plotBounds, size, count));
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.ColumnStacked100 }))
 			{
@@ -267,8 +267,8 @@ internal partial class AxisScaleSolver
 		for (int index = 0; index < sorted.Count; index++)
 		{
 			ChartSeriesGroup group = (ChartSeriesGroup)sorted[index];
-			DrawingUtils.DrawSeriesPoints(canvas, group.GetValues(), group.GetKind(), plotBounds);
-			DrawingUtils.DrawSeriesPoints(canvas, group.GetCategoryValues(), group.GetKind(), plotBounds);
+			DrawingUtils.DrawSeriesPoints(canvas, group.GetFillSeries(), group.GetKind(), plotBounds);
+			DrawingUtils.DrawSeriesPoints(canvas, group.GetSecondarySeries(), group.GetKind(), plotBounds);
 		}
 
 		// Value labels take the same primary/secondary position, cross and size as the layout
@@ -289,7 +289,7 @@ internal partial class AxisScaleSolver
 				cross = primaryCross;
 				size = primaryY;
 			}
-			if (group.GetViews().Count > 0)
+			if (group.GetEntries().Count > 0)
 			{
 				if (group.GetKind() == PatternKind2.Bar || group.GetKind() == PatternKind2.BarStacked || group.GetKind() == PatternKind2.BarStacked100)
 				{
@@ -445,14 +445,14 @@ internal partial class AxisScaleSolver
 			bool keepVertical = CanEvaluateCell(view.GetXAxis()) || IsNumericCategory(view.GetChartType());
 			if (!keepVertical)
 			{
-				view.GetRenderOptions().Area.X = view.GetPlotArea().currentBounds.X;
-				view.GetRenderOptions().Area.Y = view.GetPlotArea().currentBounds.Bottom;
-				view.GetRenderOptions().Area.Width = view.GetPlotArea().currentBounds.Width;
+				view.GetRenderOptions().bounds.X = view.GetPlotArea().currentBounds.X;
+				view.GetRenderOptions().bounds.Y = view.GetPlotArea().currentBounds.Bottom;
+				view.GetRenderOptions().bounds.Width = view.GetPlotArea().currentBounds.Width;
 			}
 			else
 			{
-				view.GetRenderOptions().Area.X = view.GetPlotArea().currentBounds.X;
-				view.GetRenderOptions().Area.Width = view.GetPlotArea().currentBounds.Width;
+				view.GetRenderOptions().bounds.X = view.GetPlotArea().currentBounds.X;
+				view.GetRenderOptions().bounds.Width = view.GetPlotArea().currentBounds.Width;
 			}
 			SheetPrinter.DrawWorksheet(canvas, view.GetRenderOptions(), primaryFlag);
 			if (view.GetChartArea().GetTextFlow().IsTransparent)
@@ -462,7 +462,7 @@ internal partial class AxisScaleSolver
 		}
 
 		// Read before the early return but only used for the legend choice below.
-		bool showCategories = view.GetChartBorder().ShowCategories;
+		bool showCategories = view.GetChartBorder().isSimpleLayout;
 		if (!view.IsGridVisible())
 		{
 			return;

@@ -198,7 +198,7 @@ internal partial struct BarChartLayout
                 ChartSeries4 errorBars = series.FillFormat();
                 // Error bars are recorded only for the target series, at the same stacked position
                 // the point itself receives.
-                if (errorBars != null && errorBars.GetKind() != ChartKind.None && isTarget)
+                if (errorBars != null && errorBars.Kind() != ChartKind.None && isTarget)
                 {
                     PointF origin = new PointF((float)x, zeroLine);
                     double plus = 0d;

@@ -174,7 +174,7 @@ internal partial struct BarChartLayout
                 float y = (float)Math.Abs(stacked) * 100f / (float)total / valueSpan * plotArea.Height;
 
                 ChartSeries4 errorBars = series.FillFormat();
-                if (errorBars != null && errorBars.GetKind() != ChartKind.None && current.Equals(series))
+                if (errorBars != null && errorBars.Kind() != ChartKind.None && current.Equals(series))
                 {
                     PointF errorPoint = new PointF(x, zeroY);
                     double plus = 0d;

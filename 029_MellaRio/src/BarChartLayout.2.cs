@@ -62,7 +62,7 @@ internal partial struct BarChartLayout
         double categoryWidth = (double) A_2.Width / (double) categoryCount;
         for (int index = 0; index < pointCount; ++index)
         {
-            LayoutNode point = A_1.Points().ItemAt(index);
+            LayoutNode point = A_1.Points().GetSample(index);
             // Each category holds seriesCount bars, minus the overlapped parts, plus one gap.
             // Example: 3 series, overlap 0, gap 1.5 and a category width of 90 give 90 / 4.5 = 20
             // per bar.
@@ -99,7 +99,7 @@ internal partial struct BarChartLayout
             if (barHeight == 0f)
                 isZero = true;
             ChartSeries4 errorBars = A_1.FillFormat();
-            if (errorBars != null && errorBars.GetKind() != ChartKind.None)
+            if (errorBars != null && errorBars.Kind() != ChartKind.None)
             {
                 PointF anchor = new PointF(left + barWidth / 2f, A_3);
                 double minus = 0.0;
@@ -252,7 +252,7 @@ internal partial struct BarChartLayout
     private static void DrawLabel(Canvas A_0, LogarithmicAxis A_1, int A_2, int A_3, RectangleF A_4, bool A_5, int A_6)
     {
         SegmentCollection segments = A_1.Owner2().PageListHost();
-        DataLabelRenderer label = segments.SegmentAt(A_2).Points().ItemAt(A_3).GetFooterElement();
+        DataLabelRenderer label = segments.SegmentAt(A_2).Points().GetSample(A_3).GetFooterElement();
         SizeF size = CellTextRenderer.MeasureContent(A_0, A_1, segments, A_2, A_3, A_6);
         // Labels are always centred horizontally on the unclipped bar.
         float x = A_4.X + A_4.Width / 2f - size.Width / 2f;

@@ -174,7 +174,7 @@ internal partial struct BarChartLayout
 		{
 			for (int row = 0; row < segments.Count; row++)
 			{
-				LayoutNode item = segments.SegmentAt(row).Points().ItemAt(column);
+				LayoutNode item = segments.SegmentAt(row).Points().GetSample(column);
 				if (item == null)
 				{
 					continue;

@@ -38,11 +38,11 @@ internal partial struct BarChartLayout {
             path.AddPolygon(new[] { points[0], points[1], points[2], points[3] });
             if (preview.BorderSize() > 0)
             {
-                brushFactory.ApplyShade(path, 0.6666667f);
+                brushFactory.FillArea(path, 0.6666667f);
             }
             else
             {
-                brushFactory.ApplyShade(path, 0.33333334f);
+                brushFactory.FillArea(path, 0.33333334f);
             }
             node.GetMainController().FillShape(path);
         }
@@ -279,7 +279,7 @@ internal partial struct BarChartLayout {
                 {
                     path.AddPolygon(new[] { points[4], points[5], points[6], points[7] });
                 }
-                brushFactory.ApplyShade(path, 0.6666667f);
+                brushFactory.FillArea(path, 0.6666667f);
                 node.GetMainController().FillShape(path);
             }
             else if (preview.BorderSize() < 0)
@@ -293,7 +293,7 @@ internal partial struct BarChartLayout {
                 {
                     path.AddPolygon(new[] { points[0], points[1], points[2], points[3] });
                 }
-                brushFactory.ApplyShade(path, 0.33333334f);
+                brushFactory.FillArea(path, 0.33333334f);
                 node.GetMainController().FillShape(path);
             }
         }

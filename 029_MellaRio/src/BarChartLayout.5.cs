@@ -105,7 +105,7 @@ internal partial struct BarChartLayout
 				// 100, minimum 0 and height 300, a value of 25 becomes 75 pixels.
 				double offset = (value - origin) / (maximum - minimum) * bounds.Height;
 				ChartSeries4 errorBars = series.FillFormat();
-				if (errorBars != null && current.Equals(series) && errorBars.GetKind() != ChartKind.None)
+				if (errorBars != null && current.Equals(series) && errorBars.Kind() != ChartKind.None)
 				{
 					PointF center = new PointF((float)px, baseline);
 					double plus = 0d;

@@ -16,7 +16,7 @@ internal struct CellTextRenderer
 	{
 		ChartSeries2 series = segments.SegmentAt(seriesIndex);
 		PagePreview chart = series.Workbook();
-		LayoutNode point = series.Points().ItemAt(pointIndex);
+		LayoutNode point = series.Points().GetSample(pointIndex);
 		DataLabelRenderer label = point.GetFooterElement();
 		if (!label.CanRender())
 		{
@@ -200,7 +200,7 @@ internal struct CellTextRenderer
 	{
 		ChartSeries2 series = segments.SegmentAt(seriesIndex);
 		PagePreview chart = series.Workbook();
-		LayoutNode point = series.Points().ItemAt(pointIndex);
+		LayoutNode point = series.Points().GetSample(pointIndex);
 		DataLabelRenderer label = point.GetFooterElement();
 		if (!label.CanRender() && series.Categories() == null)
 		{

@@ -61,7 +61,7 @@ internal partial struct ChartLayoutHelper
         double slotHeight = (double)bounds.Height / (double)slotCount;
         for (int index = 0; index < categoryCount; index++)
         {
-            LayoutNode point = series.Points().ItemAt(index);
+            LayoutNode point = series.Points().GetSample(index);
             // Each bar is one slot divided by the effective bar count, where overlap shrinks the
             // stack and the gap adds one gap width. For example, 3 series, 0% overlap and 150% gap
             // give slotHeight / 4.5 per bar.

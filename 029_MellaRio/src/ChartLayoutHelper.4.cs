@@ -61,7 +61,7 @@ internal partial struct ChartLayoutHelper
         System.Collections.ArrayList cornerPoints = new System.Collections.ArrayList();
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
         {
-            LayoutNode point = series.Points().ItemAt(pointIndex);
+            LayoutNode point = series.Points().GetSample(pointIndex);
             // Bar height divides the slot among groupCount bars, less the shared overlap, plus one
             // gap. Example: slot 60, 3 bars, overlap 0.5, gap 1.0 gives 60 / (3 - 1 + 1) = 20.
             float barHeight = (float)(slotHeight / (groupCount - overlap * (groupCount - 1) + gapWidth));
@@ -123,7 +123,7 @@ internal partial struct ChartLayoutHelper
                     // separately.
                     for (int previous = 0; previous < seriesPosition; previous++)
                     {
-                        LayoutNode other = ((ChartSeries2)groupSeries[previous]).Points().ItemAt(pointIndex);
+                        LayoutNode other = ((ChartSeries2)groupSeries[previous]).Points().GetSample(pointIndex);
                         if (other == null)
                         {
                             continue;
@@ -141,7 +141,7 @@ internal partial struct ChartLayoutHelper
                     // mirroring the positive branch.
                     for (int previous = 0; previous < seriesPosition; previous++)
                     {
-                        LayoutNode other = ((ChartSeries2)groupSeries[previous]).Points().ItemAt(pointIndex);
+                        LayoutNode other = ((ChartSeries2)groupSeries[previous]).Points().GetSample(pointIndex);
                         if (other == null)
                         {
                             continue;

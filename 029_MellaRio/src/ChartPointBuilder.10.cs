@@ -31,7 +31,7 @@ internal partial struct ChartPointBuilder
             tempPoints[3] = points[7];
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path, 0.6666667f);
+            factory.FillArea(path, 0.6666667f);
             node.GetMainController().DrawPath(path);
 
             tempPoints = new PointF[4];
@@ -41,7 +41,7 @@ internal partial struct ChartPointBuilder
             tempPoints[3] = points[3];
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path, 0.6666667f);
+            factory.FillArea(path, 0.6666667f);
             node.GetMainController().DrawPath(path);
         }
         else
@@ -53,7 +53,7 @@ internal partial struct ChartPointBuilder
             tempPoints[3] = points[3];
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path, 0.6666667f);
+            factory.FillArea(path, 0.6666667f);
             node.GetMainController().DrawPath(path);
 
             tempPoints = new PointF[4];
@@ -63,7 +63,7 @@ internal partial struct ChartPointBuilder
             tempPoints[3] = points[7];
             path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path, 0.6666667f);
+            factory.FillArea(path, 0.6666667f);
             node.GetMainController().DrawPath(path);
         }
 
@@ -80,7 +80,7 @@ internal partial struct ChartPointBuilder
             path.AddPolygon(tempPoints);
             // The side wall uses a 0.5 factor while the end faces use 0.6666667, so the wall is
             // shaded differently from the faces.
-            factory.Transform(path, 0.5f);
+            factory.FillArea(path, 0.5f);
             node.GetMainController().DrawPath(path);
         }
     }
@@ -103,7 +103,7 @@ internal partial struct ChartPointBuilder
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(points);
-            factory.Transform(path);
+            factory.FillArea(path);
             node.GetMainController().DrawPath(path);
         }
         else if (preview.ShadowSize() <= 270)
@@ -116,7 +116,7 @@ internal partial struct ChartPointBuilder
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path);
+            factory.FillArea(path);
             node.GetMainController().DrawPath(path);
         }
     }
@@ -191,7 +191,7 @@ internal partial struct ChartPointBuilder
                 tempPoints[3] = split[0];
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
-                factory.Transform(path, 0.6666667f);
+                factory.FillArea(path, 0.6666667f);
                 node.GetMainController().DrawPath(path);
 
                 edge = (PointF[])lastRow[i];
@@ -202,7 +202,7 @@ internal partial struct ChartPointBuilder
                 tempPoints[3] = split[0];
                 path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
-                factory.Transform(path, 0.6666667f);
+                factory.FillArea(path, 0.6666667f);
                 node.GetMainController().DrawPath(path);
             }
             else if (IsBelowEdge(lastRow, firstRow, i))
@@ -216,7 +216,7 @@ internal partial struct ChartPointBuilder
                 tempPoints[3] = edge[0];
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(tempPoints);
-                factory.Transform(path, 0.6666667f);
+                factory.FillArea(path, 0.6666667f);
                 node.GetMainController().DrawPath(path);
             }
         }
@@ -248,7 +248,7 @@ internal partial struct ChartPointBuilder
             tempPoints[3] = to[0];
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(tempPoints);
-            factory.Transform(path, 0.5f);
+            factory.FillArea(path, 0.5f);
             node.GetMainController().DrawPath(path);
         }
 
@@ -281,7 +281,7 @@ internal partial struct ChartPointBuilder
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(points);
-            factory.Transform(path);
+            factory.FillArea(path);
             node.GetMainController().DrawPath(path);
         }
     }

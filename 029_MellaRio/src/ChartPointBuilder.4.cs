@@ -94,7 +94,7 @@ internal partial struct ChartPointBuilder
 			{
 				// An empty data point falls to the baseline rather than being skipped, so every
 				// band keeps one point per category.
-				LayoutNode node = segments.SegmentAt(currentIndex).Points().ItemAt(j);
+				LayoutNode node = segments.SegmentAt(currentIndex).Points().GetSample(j);
 				int category = int.Parse(categories[j].ToString());
 				category = LabelRenderer.TruncateToUnit(range, category, preview.IsDirty());
 				int steps = LabelRenderer.GetUnitDifference(range, category, minIndex, preview.IsDirty());
@@ -124,7 +124,7 @@ internal partial struct ChartPointBuilder
 				double sum = 0.0;
 				for (int m = 0; m < currentPosition; m++)
 				{
-					LayoutNode below = ((ChartSeries2)stacked[m]).Points().ItemAt(j);
+					LayoutNode below = ((ChartSeries2)stacked[m]).Points().GetSample(j);
 					if (below != null)
 					{
 						total += below.GetWidthValue();
@@ -135,7 +135,7 @@ internal partial struct ChartPointBuilder
 				// gives 25.
 				for (int m = 0; m < stacked.Count; m++)
 				{
-					LayoutNode other = ((ChartSeries2)stacked[m]).Points().ItemAt(j);
+					LayoutNode other = ((ChartSeries2)stacked[m]).Points().GetSample(j);
 					if (other != null)
 					{
 						sum += Math.Abs(other.GetWidthValue());

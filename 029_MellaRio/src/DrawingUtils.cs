@@ -39,7 +39,7 @@ internal struct DrawingUtils
 			{
 				continue;
 			}
-			if (series.GetKind() == ChartKind.None)
+			if (series.Kind() == ChartKind.None)
 			{
 				continue;
 			}
@@ -67,7 +67,7 @@ internal struct DrawingUtils
 				{
 					startY = bounds.Bottom;
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Plus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Plus)
 				{
 					endX = point.X;
 					endY = point.Y - plusLength;
@@ -88,7 +88,7 @@ internal struct DrawingUtils
 						LineStyleRenderer.DrawLineCoords(canvas, point.X - capHalfWidth, point.Y - plusLength, point.X + capHalfWidth, point.Y - plusLength, series.GetStyle());
 					}
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Minus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Minus)
 				{
 					endX = point.X;
 					endY = point.Y + minusLength;
@@ -124,7 +124,7 @@ internal struct DrawingUtils
 				{
 					continue;
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Plus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Plus)
 				{
 					endX = point.X + plusLength;
 					endY = point.Y;
@@ -145,7 +145,7 @@ internal struct DrawingUtils
 						LineStyleRenderer.DrawLineCoords(canvas, point.X + plusLength, point.Y - capHalfWidth, point.X + plusLength, point.Y + capHalfWidth, series.GetStyle());
 					}
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Minus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Minus)
 				{
 					endX = point.X - minusLength;
 					endY = point.Y;

@@ -81,8 +81,8 @@ internal partial class EmfExporter : GraphicsWrapper
             if (excelToImg != null && excelToImg.Rotation() != 0)
             {
                 int columnWidth = excelToImg.Rotation();
-                if (excelToImg.GetFillType() != CellErrorValue.Texture &&
-                    excelToImg.GetFillType() != CellErrorValue.Picture)
+                if (excelToImg.Style != CellErrorValue.Texture &&
+                    excelToImg.Style != CellErrorValue.Picture)
                 {
                     ImageRecordFactory.GetRotatedSize(
                         columnWidth,
@@ -95,7 +95,7 @@ internal partial class EmfExporter : GraphicsWrapper
             }
 
             RectangleF bounds = new RectangleF(0, 0, m_width, m_height);
-            if (!m_directOutput && Converter.ScaleByDpi)
+            if (!m_directOutput && Converter.ResampleAtDpi)
             {
                 stream = new MemoryStream();
                 mfTarget = new Metafile(stream, hd, bounds, MetafileFrameUnit.Pixel, emfType);
@@ -107,20 +107,20 @@ internal partial class EmfExporter : GraphicsWrapper
             else
             {
                 bool isTranslucent = false;
-                if (excelToImg.GetFillType() == CellErrorValue.Solid ||
-                    excelToImg.GetFillType() == CellErrorValue.Gradient)
+                if (excelToImg.Style == CellErrorValue.Solid ||
+                    excelToImg.Style == CellErrorValue.Gradient)
                 {
-                    Color fillColor = excelToImg.GetFillColor().ToColor();
+                    Color fillColor = excelToImg.GetFill().GetColor();
                     if (fillColor.A != 255)
                     {
-                        Color backColor = excelToImg.GetFillColor().ToColor();
+                        Color backColor = excelToImg.GetFill().GetColor();
                         isTranslucent = backColor.A != 0;
                     }
                 }
 
                 if (isTranslucent)
                     mfTarget = new Metafile(m_files, hd, bounds, MetafileFrameUnit.Pixel, EmfType.EmfPlusOnly);
-                else if (ImageRecordFactory.IsRasterRequired(excelToImg))
+                else if (ImageRecordFactory.HasTransparentFill(excelToImg))
                     tool = new Bitmap(m_width, m_height);
                 else
                     mfTarget = new Metafile(m_files, hd, bounds, MetafileFrameUnit.Pixel, emfType);
@@ -161,7 +161,7 @@ internal partial class EmfExporter : GraphicsWrapper
             {
                 tool.Dispose();
             }
-            if (!m_directOutput && Converter.ScaleByDpi)
+            if (!m_directOutput && Converter.ResampleAtDpi)
             {
                 stream.Seek(0, SeekOrigin.Begin);
             }
@@ -176,7 +176,7 @@ internal partial class EmfExporter : GraphicsWrapper
             Paint();
         }
 
-        if (m_directOutput || !Converter.ScaleByDpi || stream == null)
+        if (m_directOutput || !Converter.ResampleAtDpi || stream == null)
             return;
 
         try

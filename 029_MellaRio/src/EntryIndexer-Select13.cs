@@ -366,7 +366,7 @@ internal partial class EntryIndexer : IDisposable
             if (element.IsEnabled())
             {
                 writer.PageBreaks().SetVisible(true);
-                WriteContainerStyle(element.DataLabels(), writer.PageBreaks());
+                WriteCellContent(element.DataLabels(), writer.PageBreaks());
             }
             else
             {

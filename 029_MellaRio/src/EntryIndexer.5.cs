@@ -230,8 +230,8 @@ internal partial class EntryIndexer : IDisposable
     private void WriteCellContent(ChartLabel label, IDocumentReader reader)
     {
         this.WriteStyleProperties(label, reader.Layout());
-        reader.Position(Formatter.ToLabelPositionKind(label.LabelPosition()));
-        reader.Status(Formatter.ToLegendPositionKind(label.LegendPosition()));
+        reader.Position(Formatter.ToWeightKind(label.LabelPosition()));
+        reader.Status(Formatter.ToWeightKind(label.LegendPosition()));
         reader.Rotation(label.Rotation());
         if (label.Text() != null && label.Text() != "")
         {

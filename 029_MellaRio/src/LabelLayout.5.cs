@@ -137,7 +137,7 @@ internal partial struct LabelLayout
 				// range 0..100, height 200 gives 60.
 				double offset = (value - baseValue) / (maxValue - minValue) * bounds.Height;
 				ChartSeries3 errorBars = series.GetErrorBars();
-				if (errorBars != null && errorBars.GetKind() != (ChartKind)2)
+				if (errorBars != null && errorBars.Kind() != (ChartKind)2)
 				{
 					PointF origin = new PointF((float)x, baseY);
 					double plus = 0d;

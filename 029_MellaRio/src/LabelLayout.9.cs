@@ -172,7 +172,7 @@ internal partial struct LabelLayout
 				// below.
 				float height = (float)Math.Abs(stacked) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
 				ChartSeries3 errorBars = group.GetErrorBars();
-				if (errorBars != null && errorBars.GetKind() != ChartKind.Horizontal)
+				if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal)
 				{
 					PointF origin = new PointF((float)x, baseY);
 					double plus = 0d;

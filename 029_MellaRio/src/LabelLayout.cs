@@ -114,7 +114,7 @@ internal partial struct LabelLayout
 				skipCell = true;
 			}
 			ChartSeries3 errorBars = group.GetErrorBars();
-			if (errorBars != null && errorBars.GetKind() != ChartKind.None)
+			if (errorBars != null && errorBars.Kind() != ChartKind.None)
 			{
 				PointF anchor = new PointF(left + barWidth / 2f, baseline);
 				double plus = 0.0;

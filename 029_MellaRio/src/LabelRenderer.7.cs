@@ -195,7 +195,7 @@ internal partial struct LabelRenderer {
         renderer.SheetContext.Bounds.X = bounds.Right - renderer.SheetContext.Bounds.Width;
         ItemTextFormat format = axis.Painter();
         // The series format comes from the first point only and is applied to every label.
-        LayoutNode firstPoint = series.Points().ItemAt(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetFormatCode();
         bool linked = firstPoint.GetIsVisible();
         bool useSeriesFormat = false;

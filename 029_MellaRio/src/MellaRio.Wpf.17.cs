@@ -32,7 +32,7 @@ internal struct RenderHelpers
 			{
 				continue;
 			}
-			if (series.GetKind() == ChartKind.None)
+			if (series.Kind() == ChartKind.None)
 			{
 				continue;
 			}
@@ -60,7 +60,7 @@ internal struct RenderHelpers
 				{
 					startY = bounds.Bottom;
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Plus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Plus)
 				{
 					endX = location.X;
 					endY = location.Y - plusLength;
@@ -81,7 +81,7 @@ internal struct RenderHelpers
 						series.GetLayer().DrawLine(location.X - capSize, location.Y - plusLength, location.X + capSize, location.Y - plusLength);
 					}
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Minus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Minus)
 				{
 					endX = location.X;
 					endY = location.Y + minusLength;
@@ -117,7 +117,7 @@ internal struct RenderHelpers
 				{
 					continue;
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Plus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Plus)
 				{
 					endX = location.X + plusLength;
 					endY = location.Y;
@@ -138,7 +138,7 @@ internal struct RenderHelpers
 						series.GetLayer().DrawLine(location.X + plusLength, location.Y - capSize, location.X + plusLength, location.Y + capSize);
 					}
 				}
-				if (series.GetKind() == ChartKind.Both || series.GetKind() == ChartKind.Minus)
+				if (series.Kind() == ChartKind.Both || series.Kind() == ChartKind.Minus)
 				{
 					endX = location.X - minusLength;
 					endY = location.Y;

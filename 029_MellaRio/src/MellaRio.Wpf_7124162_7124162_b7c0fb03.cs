@@ -357,7 +357,7 @@ internal partial struct BarChartLayout
                 ChartSeries4 errorBars = series.FillFormat();
                 // Error-bar anchors sit at the bar center, at the outer edge of the stack. Custom
                 // values past the end of their lists count as 0.
-                if (errorBars != null && errorBars.GetKind() != ChartKind.Value)
+                if (errorBars != null && errorBars.Kind() != ChartKind.Value)
                 {
                     System.Drawing.PointF anchor = new System.Drawing.PointF(left + barWidth / 2f, baseline);
                     double plusValue = 0d;

@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer
   {
     ChartSeries2 series = A_1.SegmentAt(A_2);
     PagePreview workbook = series.Workbook();
-    LayoutNode point = series.Points().ItemAt(A_3);
+    LayoutNode point = series.Points().GetSample(A_3);
     if (point == null)
       point = series.CurrentPoint();
     AxisKind axisKind = series.Visibility();

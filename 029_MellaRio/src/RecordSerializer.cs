@@ -1,4 +1,4 @@
-internal class RecordSerializer
+internal partial class RecordSerializer
 {
 	private WorkbookContext workbook;
 

@@ -94,7 +94,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
@@ -104,7 +104,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
@@ -115,7 +115,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.VerticalAlignment(ItemKind.Hair);
 		style.SetCustomValue(FirstColumn, "86", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -164,7 +164,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldGreyFilledStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.VerticalAlignment(ItemKind.Thick);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));
@@ -173,7 +173,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildWhiteFilledBlackTextStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
@@ -183,7 +183,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.SetCustomValue(FirstColumn, "71", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
@@ -203,7 +203,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldWhiteStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -213,7 +213,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldWhiteBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -225,7 +225,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.VerticalAlignment(ItemKind.Hair);
 		style.PatternKind(FillPattern3.Solid);
@@ -235,20 +235,20 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldOnlyStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
@@ -256,7 +256,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildDarkGreyFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		return style;
 	}
@@ -277,7 +277,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.SetCustomValue(FirstColumn, "70", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
@@ -293,7 +293,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildYellowFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(255, 255, 204));
@@ -302,14 +302,14 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldOnlyStyleB(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "85", FormulaErrorKind.Value, Color.FromArgb(51, 51, 51).ToArgb(), 0.0);
 		return style;
@@ -322,7 +322,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -334,7 +334,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -347,7 +347,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
@@ -364,14 +364,14 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldOnlyStyleC(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		return style;
 	}
 	internal static CellFormat7 BuildGreyBoldCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));
 		style.SetCustomValue(FirstColumn, "190", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -388,7 +388,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.SetCustomValue(FirstColumn, "7", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -396,7 +396,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -410,7 +410,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildPurpleFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -420,7 +420,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildPurpleBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
@@ -431,7 +431,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildLavenderFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.Rules().Size(11);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(204, 204, 255));
@@ -441,7 +441,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules().Bold = true;
+		style.Rules().SetIsBold(true);
 		style.SetCustomValue(FirstColumn, "60", FormulaErrorKind.Value, Color.FromArgb(51, 51, 153).ToArgb(), 0.0);
 		return style;
 	}

@@ -134,7 +134,7 @@ internal partial class TextBlockLayout
 		for (int i = 0; i < items.Count; i++)
 		{
 			TextItem item = (TextItem)items[i];
-			if (item.Kind() != VerticalAlignment2.Word)
+			if (item.GetStyle() != VerticalAlignment2.Word)
 			{
 				continue;
 			}
@@ -176,7 +176,7 @@ internal partial class TextBlockLayout
 		}
 		foreach (TextItem item in items)
 		{
-			if (item.Kind() != VerticalAlignment2.Word)
+			if (item.GetStyle() != VerticalAlignment2.Word)
 			{
 				continue;
 			}
@@ -270,7 +270,7 @@ internal partial class TextBlockLayout
 		for (int i = 0; i < items.Count; i++)
 		{
 			TextItem item = (TextItem)items[i];
-			if (item.Kind() == VerticalAlignment2.LineBreak)
+			if (item.GetStyle() == VerticalAlignment2.LineBreak)
 			{
 				SizeF breakSize = MeasureText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7), item.Font());
 				breakSize.Width *= scaleX;
@@ -464,7 +464,7 @@ internal partial class TextBlockLayout
 		{
 			TextItem item = (TextItem)items[index];
 			float available = bounds.Right - position.X;
-			if (item.Kind() == VerticalAlignment2.LineBreak)
+			if (item.GetStyle() == VerticalAlignment2.LineBreak)
 			{
 				item.Bounds = new RectangleF(bounds.X, position.Y, bounds.Width, item.Size.Height);
 				position.X = bounds.Location.X;
@@ -472,7 +472,7 @@ internal partial class TextBlockLayout
 				lineMax = float.MinValue;
 				continue;
 			}
-			if (item.Kind() == VerticalAlignment2.Space)
+			if (item.GetStyle() == VerticalAlignment2.Space)
 			{
 				if (item.Size.Width < available)
 				{
@@ -491,12 +491,12 @@ internal partial class TextBlockLayout
 				}
 				continue;
 			}
-			if (item.Kind() != VerticalAlignment2.Word)
+			if (item.GetStyle() != VerticalAlignment2.Word)
 			{
 				continue;
 			}
 			TextItem previous = (index > 0) ? ((TextItem)items[index - 1]) : null;
-			if (previous == null || previous.Kind() != VerticalAlignment2.Space)
+			if (previous == null || previous.GetStyle() != VerticalAlignment2.Space)
 			{
 				if (item.Size.Width < available)
 				{
@@ -583,7 +583,7 @@ internal partial class TextBlockLayout
 			while (end < items.Count)
 			{
 				TextItem next = (TextItem)items[end];
-				if (next.Kind() != VerticalAlignment2.Word)
+				if (next.GetStyle() != VerticalAlignment2.Word)
 				{
 					break;
 				}
@@ -687,7 +687,7 @@ internal partial class TextBlockLayout
 		for (int index = 0; index < items.Count; index++)
 		{
 			TextItem item = (TextItem)items[index];
-			if (item.Kind() == VerticalAlignment2.LineBreak)
+			if (item.GetStyle() == VerticalAlignment2.LineBreak)
 			{
 				continue;
 			}
@@ -696,11 +696,11 @@ internal partial class TextBlockLayout
 				for (int trailing = index - 1; trailing > lineStart; trailing--)
 				{
 					TextItem last = (TextItem)items[trailing];
-					if (last.Kind() == VerticalAlignment2.Word)
+					if (last.GetStyle() == VerticalAlignment2.Word)
 					{
 						break;
 					}
-					if (last.Kind() == VerticalAlignment2.Space)
+					if (last.GetStyle() == VerticalAlignment2.Space)
 					{
 						lineWidth -= last.Size.Width;
 					}
@@ -709,7 +709,7 @@ internal partial class TextBlockLayout
 				for (int k = lineStart; k < index; k++)
 				{
 					TextItem part = (TextItem)items[k];
-					if (part.Kind() == VerticalAlignment2.Word)
+					if (part.GetStyle() == VerticalAlignment2.Word)
 					{
 						part.Bounds.X += offset;
 					}
@@ -723,11 +723,11 @@ internal partial class TextBlockLayout
 		for (int trailing = items.Count - 1; trailing > lineStart; trailing--)
 		{
 			TextItem last = (TextItem)items[trailing];
-			if (last.Kind() == VerticalAlignment2.Word)
+			if (last.GetStyle() == VerticalAlignment2.Word)
 			{
 				break;
 			}
-			if (last.Kind() == VerticalAlignment2.Space)
+			if (last.GetStyle() == VerticalAlignment2.Space)
 			{
 				lineWidth -= last.Size.Width;
 			}
@@ -736,7 +736,7 @@ internal partial class TextBlockLayout
 		for (int k = lineStart; k < items.Count; k++)
 		{
 			TextItem part = (TextItem)items[k];
-			if (part.Kind() == VerticalAlignment2.Word)
+			if (part.GetStyle() == VerticalAlignment2.Word)
 			{
 				part.Bounds.X += lastOffset;
 			}
@@ -753,7 +753,7 @@ internal partial class TextBlockLayout
 		for (int index = 0; index < items.Count; index++)
 		{
 			TextItem item = (TextItem)items[index];
-			if (item.Kind() != VerticalAlignment2.Word)
+			if (item.GetStyle() != VerticalAlignment2.Word)
 			{
 				continue;
 			}
@@ -769,7 +769,7 @@ internal partial class TextBlockLayout
 					for (int k = lineStart; k < index; k++)
 					{
 						TextItem part = (TextItem)items[k];
-						if (part.Kind() != VerticalAlignment2.Word || part == tallest)
+						if (part.GetStyle() != VerticalAlignment2.Word || part == tallest)
 						{
 							continue;
 						}
@@ -806,7 +806,7 @@ internal partial class TextBlockLayout
 		for (int k = lineStart; k < items.Count; k++)
 		{
 			TextItem part = (TextItem)items[k];
-			if (part.Kind() != VerticalAlignment2.Word || part == tallest)
+			if (part.GetStyle() != VerticalAlignment2.Word || part == tallest)
 			{
 				continue;
 			}
@@ -824,11 +824,11 @@ internal partial class TextBlockLayout
 		for (int index = items.Count - 1; index >= 0; index--)
 		{
 			TextItem item = (TextItem)items[index];
-			if (item.Kind() == VerticalAlignment2.LineBreak)
+			if (item.GetStyle() == VerticalAlignment2.LineBreak)
 			{
 				if (index < items.Count - 1)
 				{
-					if (((TextItem)items[index + 1]).Kind() != VerticalAlignment2.Word)
+					if (((TextItem)items[index + 1]).GetStyle() != VerticalAlignment2.Word)
 					{
 						totalHeight += lineHeight;
 					}
@@ -841,7 +841,7 @@ internal partial class TextBlockLayout
 				lineY = float.MinValue;
 				continue;
 			}
-			if (item.Kind() != VerticalAlignment2.Word)
+			if (item.GetStyle() != VerticalAlignment2.Word)
 			{
 				continue;
 			}
@@ -864,7 +864,7 @@ internal partial class TextBlockLayout
 		for (int index = items.Count - 1; index >= 0; index--)
 		{
 			TextItem item = (TextItem)items[index];
-			if (item.Kind() == VerticalAlignment2.Word)
+			if (item.GetStyle() == VerticalAlignment2.Word)
 			{
 				item.Bounds.Y += offset;
 			}
