@@ -75,7 +75,7 @@ internal partial struct BarChartLayout
         ArrayList connectors = new ArrayList();
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
         {
-            LayoutNode point = series.Points().GetItem(pointIndex);
+            LayoutNode point = series.Points().GetSample(pointIndex);
             // The slot holds seriesCount bars, minus the shared overlap between neighbours, plus
             // one gap; for example 3 series, 0.5 overlap and 1.5 gap divide the slot by 3.5.
             float barWidth = (float)(slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth));
@@ -137,7 +137,7 @@ internal partial struct BarChartLayout
                 {
                     for (int below = 0; below < stackIndex; below++)
                     {
-                        LayoutNode belowPoint = ((ChartSeries2)stacked[below]).Points().GetItem(pointIndex);
+                        LayoutNode belowPoint = ((ChartSeries2)stacked[below]).Points().GetSample(pointIndex);
                         if (belowPoint != null)
                         {
                             double belowValue = belowPoint.GetWidthValue();
@@ -152,7 +152,7 @@ internal partial struct BarChartLayout
                 {
                     for (int below = 0; below < stackIndex; below++)
                     {
-                        LayoutNode belowPoint = ((ChartSeries2)stacked[below]).Points().GetItem(pointIndex);
+                        LayoutNode belowPoint = ((ChartSeries2)stacked[below]).Points().GetSample(pointIndex);
                         if (belowPoint != null)
                         {
                             double belowValue = belowPoint.GetWidthValue();
@@ -166,7 +166,7 @@ internal partial struct BarChartLayout
 
                 for (int other = 0; other < stacked.Count; other++)
                 {
-                    LayoutNode otherPoint = ((ChartSeries2)stacked[other]).Points().GetItem(pointIndex);
+                    LayoutNode otherPoint = ((ChartSeries2)stacked[other]).Points().GetSample(pointIndex);
                     if (otherPoint != null)
                     {
                         double otherValue = otherPoint.GetWidthValue();

@@ -93,7 +93,7 @@ internal partial struct BarChartLayout
 
             for (int index = 0; index < categoryCount; index++)
             {
-                LayoutNode point = current.Points().GetPoint(index);
+                LayoutNode point = current.Points().GetSample(index);
                 // A null entry keeps the slot so indices still line up with categories in the
                 // later cross-series pass.
                 if (point == null || point.IsEmpty())
@@ -130,7 +130,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesPosition; k++)
                     {
-                        LayoutNode previous = ((ChartSeries2)stackedSeries[k]).Points().GetPoint(index);
+                        LayoutNode previous = ((ChartSeries2)stackedSeries[k]).Points().GetSample(index);
                         if (previous != null)
                         {
                             double previousValue = previous.GetWidthValue();
@@ -143,7 +143,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesPosition; k++)
                     {
-                        LayoutNode previous = ((ChartSeries2)stackedSeries[k]).Points().GetPoint(index);
+                        LayoutNode previous = ((ChartSeries2)stackedSeries[k]).Points().GetSample(index);
                         if (previous != null)
                         {
                             double previousValue = previous.GetWidthValue();
@@ -157,7 +157,7 @@ internal partial struct BarChartLayout
                 // reaches 100 percent when all values share one sign.
                 for (int k = 0; k < stackedSeries.Count; k++)
                 {
-                    LayoutNode other = ((ChartSeries2)stackedSeries[k]).Points().GetPoint(index);
+                    LayoutNode other = ((ChartSeries2)stackedSeries[k]).Points().GetSample(index);
                     if (other != null)
                         total += Math.Abs(other.GetWidthValue());
                 }

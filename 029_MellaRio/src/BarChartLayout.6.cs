@@ -107,7 +107,7 @@ internal partial struct BarChartLayout
             ArrayList points = new ArrayList();
             for (int index = 0; index < categoryCount; index++)
             {
-                LayoutNode node = current.Points().GetItem(index);
+                LayoutNode node = current.Points().GetSample(index);
                 // A null stays in the list so that list position matches the category index. The
                 // per-category pass below reads points[index] from every list.
                 if (node == null || node.IsBlank())

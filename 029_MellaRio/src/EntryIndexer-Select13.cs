@@ -362,7 +362,7 @@ internal partial class EntryIndexer : IDisposable
         // always written, and the labels only when enabled.
         if (element.LinkedSeries() != 0)
         {
-            writer.PageBreaks().SetPosition(Formatter.ToPositionKind(element.LinkedSeries()));
+            writer.PageBreaks().SetPosition(Formatter.ToStatusCode(element.LinkedSeries()));
             if (element.IsEnabled())
             {
                 writer.PageBreaks().SetVisible(true);

@@ -23,7 +23,7 @@ internal partial struct LabelRenderer
 
         ItemTextFormat textFormat = axis.Painter();
         ChartSeries2 series = preview.PageListHost().GetItem(0);
-        LayoutNode firstPoint = series.Points().GetItem(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool isEnabled = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;

@@ -15,7 +15,7 @@ internal partial struct LabelRenderer {
         axis.MajorAxis().DrawLine(corners[0], corners[1]);
         ItemTextFormat format = axis.Painter();
         ChartSeries2 series = preview.PageListHost().GetSeries(0);
-        LayoutNode firstPoint = series.Points().GetItem(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool sourceLinked = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;

@@ -17,7 +17,7 @@ internal partial struct LabelRenderer {
         ChartSeries2 series = segments.SegmentAt(0);
         PagePreview preview = axis.Owner2();
         ItemTextFormat textFormat = axis.Painter();
-        LayoutNode firstPoint = series.Points().GetPoint(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         bool useSourceFormat = textFormat.IsLinkedToSource() && firstPoint != null;
 
         int spokeCount = ArrayConstantReader.MaxGroupWidth(segments.Items());
@@ -152,7 +152,7 @@ internal partial struct LabelRenderer {
         }
 
         PagePreview preview = axis.Owner2();
-        LayoutNode firstPoint = series.Points().GetPoint(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         PatternKind2 token = series.LastToken();
         ItemTextFormat textFormat = axis.Painter();
         string numberFormat = firstPoint != null ? firstPoint.GetSubtitleText() : null;

@@ -11,7 +11,7 @@ internal partial struct LabelRenderer
         PatternKind2 lastToken = series.LastToken();
         PagePreview preview = axis.Owner2();
         ItemTextFormat textFormat = axis.Painter();
-        LayoutNode firstPoint = series.Points().GetItem(0);
+        LayoutNode firstPoint = series.Points().GetSample(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool isEnabled = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;

@@ -16,7 +16,7 @@ internal partial struct PieChartRenderer
     {
         preview.AdjustRectBorderLimit(ref bounds);
         ChartSeries2 series = preview.PageListHost().GetSeries(seriesIndex);
-        LayoutNode point = series.Points().GetItem(pointIndex);
+        LayoutNode point = series.Points().GetSample(pointIndex);
         if (point == null)
             point = series.CurrentPoint();
 

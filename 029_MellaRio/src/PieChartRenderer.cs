@@ -69,7 +69,7 @@ internal partial struct PieChartRenderer
         SampleCollection2 points = series.Points();
         for (int i = 0; i < points.Count; i++)
         {
-            sum += Math.Abs(points.GetItem(i).GetWidthValue());
+            sum += Math.Abs(points.GetSample(i).GetWidthValue());
         }
         if (sum == 0d)
             return;
@@ -86,7 +86,7 @@ internal partial struct PieChartRenderer
         for (int i = 0; i < points.Count; i++)           // 绘制各扇区
         {
             LayoutNode point = points.GetSample(i);
-            csweep = ComputeArcAngle(points.GetItem(i).GetWidthValue(), sum);
+            csweep = ComputeArcAngle(points.GetSample(i).GetWidthValue(), sum);
             if (point.GetCachedHeight() > 0f)
             {
                 DrawRotatedBand(point, rectf, start, (double)(float)(csweep == 0d ? 0.01 : csweep), cstart);
@@ -119,7 +119,7 @@ internal partial struct PieChartRenderer
         for (int i = 0; i < points.Count; i++)           // 绘制各扇区的轮廓
         {
             LayoutNode point = points.GetSample(i);
-            csweep = ComputeArcAngle(points.GetItem(i).GetWidthValue(), sum);
+            csweep = ComputeArcAngle(points.GetSample(i).GetWidthValue(), sum);
             if (i == 0)
                 previous = PointOnCircle(centerX, centerY, cstart, r);
             current = PointOnCircle(centerX, centerY, cstart - csweep, r);

@@ -792,11 +792,11 @@ internal partial struct SeriesRenderer
 		bool first = true;
 		for (int index = 0; index < points.Count; index++)
 		{
-			if (points.GetPoint(index) == null || points.GetPoint(index).GetIsDirty())
+			if (points.GetSample(index) == null || points.GetSample(index).GetIsDirty())
 			{
 				continue;
 			}
-			double x = points.GetPoint(index).GetScaleFactor();
+			double x = points.GetSample(index).GetScaleFactor();
 			if (first)
 			{
 				minimum = x;
