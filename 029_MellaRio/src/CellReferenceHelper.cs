@@ -115,6 +115,7 @@ internal class CellReferenceHelper
             return formatter.abdw(cell);
         }
 
+#if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
         public static string[] GetFormulaOperands(FormulaRecord2 record)
         {
             record.RecomputeParsed();
@@ -145,6 +146,7 @@ internal class CellReferenceHelper
 
             return result;
         }
+#endif
 
         public static string[] GetOperandPair(RangeValue value, SheetContext context)
         {

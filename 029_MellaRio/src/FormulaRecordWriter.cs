@@ -4,7 +4,7 @@ internal class FormulaRecordWriter : PacketBase
 {
 	internal FormulaRecordWriter()
 	{
-		Tag = 2167;
+		Tag(2167);
 	}
 
 	internal int ComputeLength(SheetRegion region)
@@ -30,11 +30,11 @@ internal class FormulaRecordWriter : PacketBase
 
 	internal void BuildHeader(SheetRegion region)
 	{
-		Size = (short)ComputeLength(region);
-		data = new byte[Size];
+		Size((short)ComputeLength(region));
+		data = new byte[Size()];
 		data[0] = 119;
 		data[1] = 8;
-		Array.Copy(BitConverter.GetBytes(region.BaseIndex), 0, data, 14, 4);
+		Array.Copy(BitConverter.GetBytes(region.BaseIndex()), 0, data, 14, 4);
 		Array.Copy(BitConverter.GetBytes(uint.MaxValue), 0, data, 22, 4);
 		Array.Copy(BitConverter.GetBytes(uint.MaxValue), 0, data, 30, 4);
 		Array.Copy(BitConverter.GetBytes(uint.MaxValue), 0, data, 38, 4);
@@ -73,27 +73,27 @@ internal class FormulaRecordWriter : PacketBase
 
 	internal void WriteStrings(SheetRegion region)
 	{
-		string text = region.DisplayName;
-		string text2 = region.Note;
-		Size = 24;
+		string text = region.DisplayName();
+		string text2 = region.Note();
+		Size(24);
 		byte[] array = null;
 		if (text != null && text != "")
 		{
 			array = SpreadsheetUtilities.EncodeAsSingleByteChars(text);
-			Size = (short)(Size + array.Length);
+			Size((short)(Size() + array.Length));
 		}
 		byte[] array2 = null;
 		if (text2 != null && text2 != "")
 		{
 			array2 = SpreadsheetUtilities.EncodeAsSingleByteChars(text2);
-			Size = (short)(Size + array2.Length);
+			Size((short)(Size() + array2.Length));
 		}
-		data = new byte[Size];
+		data = new byte[Size()];
 		data[0] = 119;
 		data[1] = 8;
 		int num = 12;
 		data[12] = 2;
-		Array.Copy(BitConverter.GetBytes(region.BaseIndex), 0, data, num + 2, 4);
+		Array.Copy(BitConverter.GetBytes(region.BaseIndex()), 0, data, num + 2, 4);
 		num += 6;
 		if (text != null && text != "")
 		{
@@ -136,15 +136,15 @@ internal class FormulaRecordWriter : PacketBase
 			text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
 		}
 		byte[] array = SpreadsheetUtilities.EncodeAsSingleByteChars(text);
-		Size = (short)(5 + array.Length + 18);
-		data = new byte[Size];
+		Size((short)(5 + array.Length + 18));
+		data = new byte[Size()];
 		data[0] = 119;
 		data[1] = 8;
 		int num = 12;
 		data[12] = 1;
-		Array.Copy(BitConverter.GetBytes(region.BaseIndex), 0, data, num + 2, 4);
+		Array.Copy(BitConverter.GetBytes(region.BaseIndex()), 0, data, num + 2, 4);
 		num += 6;
-		data[num] = region.Options;
+		data[num] = region.Options();
 		num += 2;
 		Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, data, num, 2);
 		num += 2;

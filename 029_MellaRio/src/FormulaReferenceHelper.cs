@@ -711,6 +711,7 @@ return result;
 }
 #endif
 
+#if MELLARIO_CFRULE2_UNUSED // session 30 MR250: the conditional-format rule rendering FormulaRecord2.cs (out; twin FormulaCell3) - called by no file
 public static string[] BuildCellFormulaPair(FormulaRecord2 A_0)
 {
 A_0.RecomputeParsed();
@@ -736,6 +737,7 @@ result[1]=encoder.Encode(-1, altData, row, column, true);
 }
 return result;
 }
+#endif
 
 public static string[] BuildRangeFormulaPair(RangeValue A_0, SheetContext A_1)
 {
