@@ -45,7 +45,7 @@ internal partial class CellRecordEncoder
             }
         }
 
-        if (TextHelper.IsNumeric(text))
+        if (SpreadsheetUtilities.IsValidNumericText(text))
         {
             double value = double.Parse(text, CultureInfo.InvariantCulture);
             if (value < 0d || value > 65535d || value - (ushort)value > double.Epsilon)

@@ -414,7 +414,7 @@ internal partial class CellRecordEncoder
 			}
 			return;
 		}
-		else if (TextHelper.ayjr(formula))
+		else if (SpreadsheetUtilities.IsValidNumericText(formula))
 		{
 			double num = double.Parse(formula, CultureInfo.InvariantCulture);
 			A_0.pdg(new byte[9]);

@@ -28,22 +28,22 @@ internal class Coordinate2
   {
     if (this.format == null)
     {
-      this.format = new FontFormat(this.properties.Sheet().prk(), (object) null, true);
-      this.format.FontSizePoints(10);
+      this.format = new FontFormat(this.properties.Sheet().Document().Sheets(), (object) null, true);
+      this.format.SetIntegerSize(10);
       FontFormat source;
       if (this.currentIndex == -1)
       {
         source = this.properties.Sheet().prw().BuildContent();
         this.format.CopyFrom(source);
         if (this.Enabled())
-          this.format.Tag((object) new ColumnBounds(this.properties.Sheet(), this.format.FontSizePoints(), true));
+          this.format.Tag((object) new ColumnBounds(this.properties.Sheet(), this.format.IntegerSize(), true));
       }
       else
       {
-        source = this.properties.Sheet().prk().rcs(this.currentIndex);
+        source = this.properties.Sheet().Document().rcs(this.currentIndex);
         this.format.CopyFrom(source);
-        this.format.ColorData.fnp(true);
-        ColumnBounds bounds = this.properties.Sheet().prg(this.currentIndex);
+        this.format.formatData.IsThemeBased = true;
+        ColumnBounds bounds = this.properties.Sheet().FindBounds(this.currentIndex);
         if (bounds != null)
         {
           ColumnBounds t = new ColumnBounds(bounds.host, 0, false);
@@ -58,7 +58,7 @@ internal class Coordinate2
   internal FontFormat GetEntries()
   {
     if (this.format == null && this.currentIndex != -1)
-      return this.properties.Sheet().prk().rcs(this.currentIndex);
+      return this.properties.Sheet().Document().rcs(this.currentIndex);
     return this.format;
   }
 
@@ -75,7 +75,7 @@ internal class Coordinate2
     if (A_0)
     {
       if (this.format != null)
-        this.format.Tag((object) new ColumnBounds(this.properties.Sheet(), this.format.FontSizePoints(), true));
+        this.format.Tag((object) new ColumnBounds(this.properties.Sheet(), this.format.IntegerSize(), true));
     }
     else
       this.PrepareEntries().Tag((object) null);
@@ -192,7 +192,7 @@ internal class Coordinate2
     }
     else
     {
-      this.format = new FontFormat(this.properties.Sheet().prk(), (object) null, true);
+      this.format = new FontFormat(this.properties.Sheet().Document().Sheets(), (object) null, true);
       this.format.CopyFrom(A_0.PrepareEntries());
       if (A_0.PrepareEntries().Tag() != null && A_0.enabled)
       {

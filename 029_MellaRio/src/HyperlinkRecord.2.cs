@@ -301,7 +301,7 @@ class HyperlinkRecord : PacketBase
 			else if (address.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) != -1 && address.LastIndexOf('#') == -1)
 			{
 				string[] parts = address.Split(new char[] { '!' });
-				if (parts[1] != null && parts[1] != "" && TextHelper.ayjw(parts[1]))
+				if (parts[1] != null && parts[1] != "" && SpreadsheetUtilities.IsValidCellAddress(parts[1]))
 				{
 					isFilePath = false;
 				}

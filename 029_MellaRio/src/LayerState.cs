@@ -307,15 +307,15 @@ internal class LayerState
         // source applies below.
         if (Content == null)
         {
-            Content = new FontFormat(context.Document(), null, true);
-            Content.SetFontSizeRaw(10.0);
+            Content = new FontFormat(context.Document().Sheets(), null, true);
+            Content.SetSize(10.0);
             // With an index, font and column bounds come from the workbook entry for that index;
             // the bounds are cloned so this object never shares the workbook's instance.
             if (Index != -1)
             {
                 FontFormat source = GetContext().Document().rcs(Index);
                 Content.CopyFrom(source);
-                Content.ColorData.fnp(A_0: true);
+                Content.formatData.IsThemeBased = true;
                 ColumnBounds bounds = GetContext().FindBounds(Index);
                 if (bounds != null)
                 {
@@ -386,7 +386,7 @@ internal class LayerState
             {
                 if (Content != null)
                 {
-                    ColumnBounds A_1 = new ColumnBounds(context, Content.FontSizePoints(), true);
+                    ColumnBounds A_1 = new ColumnBounds(context, Content.IntegerSize(), true);
                     Content.Tag(A_1);
                 }
             }
@@ -705,7 +705,7 @@ internal class LayerState
         // materialises them before copying.
         if (A_0.Content != null || A_0.Index != -1)
         {
-            Content = new FontFormat(context.Document(), null, true);
+            Content = new FontFormat(context.Document().Sheets(), null, true);
             Content.CopyFrom(A_0.BuildContent());
             // The column bounds tag is copied only when the source is enabled, matching
             // SetEnabled, which keeps the tag only while enabled.

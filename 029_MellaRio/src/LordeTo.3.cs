@@ -55,7 +55,7 @@ internal class Cursor2
         // Calling GetLayer on the source creates the source's font in the second case.
         if (source.m_font != null || source.m_index != -1)
         {
-            m_font = new FontFormat(m_sheet.Document(), null, true);
+            m_font = new FontFormat(m_sheet.Document().Sheets(), null, true);
             m_font.CopyFrom(source.GetLayer());
             // Column bounds are copied only while the source is enabled. They are cloned, so the
             // two items never share one bounds object.
@@ -104,17 +104,17 @@ internal class Cursor2
             return m_font;
         }
 
-        m_font = new FontFormat(m_sheet.Document(), null, true);
+        m_font = new FontFormat(m_sheet.Document().Sheets(), null, true);
         // A new font starts at 10 points. When there is no index, that stays its size, and the
         // column bounds below are built from it.
-        m_font.FontSizePoints(10);
+        m_font.SetIntegerSize(10);
 
         // With no index, the default font is kept and nothing is read from the workbook list.
         if (m_index == -1)
         {
             if (IsEnabled())
             {
-                m_font.Tag(new ColumnBounds(m_sheet, m_font.FontSizePoints(), true));
+                m_font.Tag(new ColumnBounds(m_sheet, m_font.IntegerSize(), true));
             }
             return m_font;
         }
@@ -133,7 +133,7 @@ internal class Cursor2
         }
         FontFormat sourceFont = (FontFormat)fonts[fontIndex];
         m_font.CopyFrom(sourceFont);
-        m_font.ColorData.UsesAlpha(true);
+        m_font.formatData.IsThemeBased = true;
 
         // The sheet bounds for this index are cloned onto the font rather than shared.
         ColumnBounds sourceBounds = m_sheet.FindBounds(m_index);
@@ -192,7 +192,7 @@ internal class Cursor2
         {
             if (m_font != null)
             {
-                ColumnBounds bounds = new ColumnBounds(m_sheet, m_font.FontSizePoints(), true);
+                ColumnBounds bounds = new ColumnBounds(m_sheet, m_font.IntegerSize(), true);
                 m_font.Tag(bounds);
             }
         }
@@ -303,7 +303,7 @@ internal class CellBorderMatcher
 
     private bool m_useDefault = true;
 
-    private ColorSpec m_brush = new ColorSpec(false);
+    private ColorValue2 m_brush = new ColorValue2(false);
     #endregion
 
     internal CellBorderMatcher(SheetCellState state)
@@ -343,9 +343,9 @@ internal class CellBorderMatcher
         // bits must be zero and alpha is ignored, so both 0xFF000000 and 0x00000000 match.
         if (!m_useDefault)
         {
-            if (!expected.amfi.IsRelative())
+            if (!expected.amfi.IsSystem())
             {
-                return actual.ChildShapes().ColorData.IsSameAppearance(expected.amfi, workbook.rdq(), workbook.rdq());
+                return actual.ChildShapes().formatData.IsEqualTo(expected.amfi, workbook.rdq(), workbook.rdq());
             }
             Color color = actual.ChildShapes().Color();
             return (color.ToArgb() & 0xFFFFFF) == 0;
@@ -362,18 +362,18 @@ internal class CellBorderMatcher
                 {
                     return false;
                 }
-                return actual.amfi.IsSameAppearance(expected.amfi, workbook.rdq(), workbook.rdq());
+                return actual.amfi.IsEqualTo(expected.amfi, workbook.rdq(), workbook.rdq());
         }
 
         if (actual.Placement() != expected.Placement())
         {
             return false;
         }
-        if (!actual.amfi.IsSameAppearance(expected.amfi, workbook.rdq(), workbook.rdq()))
+        if (!actual.amfi.IsEqualTo(expected.amfi, workbook.rdq(), workbook.rdq()))
         {
             return false;
         }
-        return actual.ForegroundFill.IsSameAppearance(expected.ForegroundFill, workbook.rdq(), workbook.rdq());
+        return actual.ForegroundFill.IsEqualTo(expected.ForegroundFill, workbook.rdq(), workbook.rdq());
     }
 
     /// <summary>
@@ -406,19 +406,19 @@ internal class CellBorderMatcher
         m_rowIndex = value;
     }
 
-    internal ColorSpec GetBrush()
+    internal ColorValue2 GetBrush()
     {
         return m_brush;
     }
 
-    internal void SetBrush(ColorSpec value)
+    internal void SetBrush(ColorValue2 value)
     {
         m_brush = value;
     }
 
     public Color GetColor(Workbook2 workbook)
     {
-        return m_brush.ToColor(workbook.rdq());
+        return m_brush.ResolveColor(workbook.rdq());
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ internal class StyleSource2
 
     private EntryCollection5 m_Entries;
 
-    internal ColorSpec Colors;
+    internal ColorValue2 Colors;
 
     /// <summary>
     /// Line width in EMU
@@ -36,7 +36,7 @@ internal class StyleSource2
     {
         Content = Value;
         m_Sheet = Sheet;
-        Colors = new ColorSpec(true);
+        Colors = new ColorValue2(true);
     }
 
     internal EntryCollection5 ExistingEntries()
@@ -240,7 +240,7 @@ internal class StyleSource2
     {
         get
         {
-            return Colors.ToColor(m_Sheet.Document().rdq());
+            return Colors.ResolveColor(m_Sheet.Document().rdq());
         }
         set
         {
@@ -671,7 +671,7 @@ internal class StyleSource2
     {
         if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Document() != m_Sheet.Document())
         {
-            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Document().rdq()));
+            Colors.SetMode(ColorMode.Rgb, source.Colors.ResolveArgb(source.m_Sheet.Document().rdq()));
         }
         else
         {

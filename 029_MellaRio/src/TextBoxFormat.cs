@@ -211,7 +211,7 @@ internal class TextBoxFormat : LayerState
     internal static void ApplyDefaultFormat(Worksheet2 sheet, FontFormat font, bool isTitle)
     {
         font.CopyFrom(sheet.Filter().BuildContent());
-        font.ResetFlags();
+        font.ResetExtraFlags();
         int index;
         if (isTitle)
         {
@@ -221,22 +221,22 @@ internal class TextBoxFormat : LayerState
             }
             if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
             {
-                font.SetFontSizeRaw(sheet.Filter().BuildContent().Size() * 1.2);
+                font.SetSize(sheet.Filter().BuildContent().Size() * 1.2);
                 return;
             }
             index = sheet.SheetIndexValue();
             if (index == -1 || index == 2)
             {
-                font.SetFontSizeRaw(18.0);
+                font.SetSize(18.0);
                 return;
             }
             if (index >= 41 && index <= 48)
             {
-                font.SetFontSizeRaw(18.0);
-                font.ColorData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
+                font.SetSize(18.0);
+                font.formatData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
                 return;
             }
-            font.SetFontSizeRaw(18.0);
+            font.SetSize(18.0);
             return;
         }
         if (!sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Bold))
@@ -245,12 +245,12 @@ internal class TextBoxFormat : LayerState
         }
         if (sheet.Filter().BuildContent().IsChangeFlagSet(NodeFlag.Size))
         {
-            font.SetFontSizeRaw(sheet.Filter().BuildContent().Size());
+            font.SetSize(sheet.Filter().BuildContent().Size());
         }
         index = sheet.SheetIndexValue();
         if (index >= 41 && index <= 48)
         {
-            font.ColorData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
+            font.formatData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
         }
     }
 

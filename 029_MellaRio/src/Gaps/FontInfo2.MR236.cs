@@ -1,37 +1,13 @@
 // Written from its callers (session 30, MR236), for the chart, comment and sheet-shape code that names the font
 // FontFormat: src/FontFormat.cs (out) is a second rendering of FontInfo2 (the same fields, flag bits, change mask and
 // BIFF FONT reader; owner Workbook2 where FontInfo2 holds the sheet list WorkbookContext, ColorSpec = ColorValue2), and
-// the workbook font list fge() that both read holds FontInfo2, so FontFormat is FontInfo2. Most callers now use
-// FontInfo2's names; the names below are still called by files another helper holds (LayerState, LordeTo.3,
-// Coordinate2, TextBoxFormat) and by SheetShape's NodeFlag-typed change queries.
+// the workbook font list fge() that both read holds FontInfo2, so FontFormat is FontInfo2. The callers use
+// FontInfo2's names (the Workbook2 owner passes its sheet list, book.Sheets()); the names below are still called by
+// the NodeFlag-typed change queries of TextBoxFormat (and of SheetShape, out).
 global using FontFormat = global::FontInfo2;
 
 internal partial class FontInfo2
 {
-  // FontFormat(Workbook2, tag, ignoreTheme): the owner is the workbook; the font belongs to its sheet list.
-  internal FontInfo2(Workbook2 book, object ownerTag, bool themed)
-    : this(book != null ? book.Sheets() : null, ownerTag, themed)
-  {
-  }
-
-  // FontFormat.ColorData: the font colour.
-  internal ColorValue2 ColorData
-  {
-    get { return formatData; }
-    set { formatData = value; }
-  }
-
-  // FontFormat.FontSizePoints: the size in whole points.
-  internal int FontSizePoints() => this.IntegerSize();
-
-  internal void FontSizePoints(int value) => this.SetIntegerSize(value);
-
-  // FontFormat.SetFontSizeRaw: the size in points, set without marking a change.
-  internal void SetFontSizeRaw(double size) => this.SetSize(size);
-
-  // FontFormat.ResetFlags: clears the change mask.
-  internal void ResetFlags() => this.ResetExtraFlags();
-
   // FontFormat.IsChangeFlagSet/MarkChanged over the NodeFlag names: each NodeFlag case of FontFormat's switches is the
   // RecordKind4 case of FontInfo2's that tests or sets the same bit of the change mask; the flags FontFormat did not
   // list test false and mark no bit (Value0 is in neither switch) but still notify the owner, as before.
