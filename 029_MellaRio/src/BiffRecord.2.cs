@@ -141,10 +141,10 @@ internal class BiffRecord
 			return;
 		}
 
-		if (color.Mode() != ColorMode.Rgb)
-			buffer[offset] = (byte)((GetTypeCode(color.Mode()) << 1) + 1);
+		if (color.Kind() != FormulaErrorKind.Rgb)
+			buffer[offset] = (byte)((GetTypeCode(color.Kind()) << 1) + 1);
 		else
-			buffer[offset] = (byte)(GetTypeCode(color.Mode()) << 1);
+			buffer[offset] = (byte)(GetTypeCode(color.Kind()) << 1);
 
 		buffer[offset + 1] = (byte)color.Rgb();
 		Array.Copy(BitConverter.GetBytes((short)(color.Tint() * 32767d)), 0, buffer, offset + 2, 2);

@@ -17,7 +17,7 @@ internal partial class TextStyle2
 		label.Formatting.CopyFrom(shape.TextBody()[edge].FillColor);
 		if (label.Formatting.IsRelative())
 		{
-			label.Formatting.SetMode(ColorMode.Indexed, 64);
+			label.Formatting.SetColor(FormulaErrorKind.Indexed, 64);
 		}
 		label.FontName = CellTokenMapper.KindToString(shape.TextBody()[edge].Pattern());
 		label.FontInfo = shape.TextBody()[edge].Pattern();
@@ -31,7 +31,7 @@ internal partial class TextStyle2
 		label.Formatting.CopyFrom(format.FillColor);
 		if (label.Formatting.IsSystem())
 		{
-			label.Formatting.SetMode(ColorMode.Indexed, 64);
+			label.Formatting.SetColor(FormulaErrorKind.Indexed, 64);
 		}
 		label.FontName = CellTokenMapper.KindToString(format.Pattern());
 		label.FontInfo = format.Pattern();

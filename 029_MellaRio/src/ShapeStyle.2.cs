@@ -43,7 +43,7 @@ internal partial class ShapeStyle
     [System.Runtime.CompilerServices.SpecialName]
     public void FillColor(Color color)
     {
-        this.fill.SetMode(ColorMode.Rgb, color.ToArgb());
+        this.fill.SetColor(FormulaErrorKind.Rgb, color.ToArgb());
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -79,7 +79,7 @@ internal partial class ShapeStyle
     [System.Runtime.CompilerServices.SpecialName]
     public void ShadowColor(Color color)
     {
-        this.shadow.SetMode(ColorMode.Rgb, color.ToArgb());
+        this.shadow.SetColor(FormulaErrorKind.Rgb, color.ToArgb());
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -75,7 +75,7 @@ internal class SheetValueHelpers
 						item.NumberValue = 0.0;
 					}
 				}
-				else if (parseText && TextHelper.IsNumeric(text))
+				else if (parseText && SpreadsheetUtilities.IsValidNumericText(text))
 				{
 					item.NumberValue = double.Parse(text, CultureInfo.InvariantCulture);
 					item.CellType = CellType2.Number;

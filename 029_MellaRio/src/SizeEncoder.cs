@@ -95,7 +95,7 @@ internal class SizeEncoder : PacketBase
                 {
                     buffer[offset + 2] = 20;
                     ColorValue2 color = (ColorValue2) node.mra;
-                    switch (color.Mode())
+                    switch (color.Kind())
                     {
                         case ColorMode.None:
                         case ColorMode.Auto:
@@ -188,7 +188,7 @@ internal class SizeEncoder : PacketBase
         {
             ColorTint stop = fill.Stops()[i];
             int rgb = stop.Styles.Rgb();
-            switch (stop.Styles.Mode())
+            switch (stop.Styles.Kind())
             {
                 case ColorMode.None:
                 case ColorMode.Auto:

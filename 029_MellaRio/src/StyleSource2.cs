@@ -246,11 +246,11 @@ internal class StyleSource2
         {
             if (value.IsEmpty)
             {
-                Colors.SetMode(ColorMode.None, 0);
+                Colors.SetColor(FormulaErrorKind.Auto, 0);
             }
             else
             {
-                Colors.SetMode(ColorMode.Rgb, value.ToArgb());
+                Colors.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
                 if (LineColorType == ColorType.None || LineColorType == ColorType.Automatic)
                 {
                     LineColorType = ColorType.Solid;
@@ -265,11 +265,11 @@ internal class StyleSource2
     {
         if (value.IsEmpty)
         {
-            Colors.SetMode(ColorMode.None, 0);
+            Colors.SetColor(FormulaErrorKind.Auto, 0);
         }
         else
         {
-            Colors.SetMode(ColorMode.Rgb, value.ToArgb());
+            Colors.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
         }
         Invalidate();
         m_Flags |= 1024;
@@ -669,9 +669,9 @@ internal class StyleSource2
 
     internal void CopyFrom(StyleSource2 source)
     {
-        if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Document() != m_Sheet.Document())
+        if (source.Colors.Kind() == FormulaErrorKind.Rgb && source.m_Sheet.Document() != m_Sheet.Document())
         {
-            Colors.SetMode(ColorMode.Rgb, source.Colors.ResolveArgb(source.m_Sheet.Document().rdq()));
+            Colors.SetColor(FormulaErrorKind.Rgb, source.Colors.ResolveArgb(source.m_Sheet.Document().rdq()));
         }
         else
         {

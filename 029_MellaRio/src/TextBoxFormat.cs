@@ -233,7 +233,7 @@ internal class TextBoxFormat : LayerState
             if (index >= 41 && index <= 48)
             {
                 font.SetSize(18.0);
-                font.formatData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
+                font.formatData.SetColor(FormulaErrorKind.Rgb, Color.White.ToArgb());
                 return;
             }
             font.SetSize(18.0);
@@ -250,7 +250,7 @@ internal class TextBoxFormat : LayerState
         index = sheet.SheetIndexValue();
         if (index >= 41 && index <= 48)
         {
-            font.formatData.SetMode(ColorMode.Rgb, Color.White.ToArgb());
+            font.formatData.SetColor(FormulaErrorKind.Rgb, Color.White.ToArgb());
         }
     }
 

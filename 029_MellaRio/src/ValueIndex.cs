@@ -107,7 +107,7 @@ internal class ValueIndex
 	private void AddErrorValue(ErrorValue val, int nSrcIndex)
 	{
 		ValueGroup pSerie = null;
-		int nNewValue = TextHelper.ayjn(val);
+		int nNewValue = SpreadsheetUtilities.GetPriorityRank(val.GetCode());
 		int nOldValue = -1;
 		bool bIsFind = false;
 		for (int i = 0; i < this.groups.Count; i++)
@@ -115,7 +115,7 @@ internal class ValueIndex
 			pSerie = (ValueGroup)groups[i];
 			if (pSerie.tuv is ErrorValue)
 			{
-				nOldValue = TextHelper.ayjn((ErrorValue)pSerie.tuv);
+				nOldValue = SpreadsheetUtilities.GetPriorityRank(((ErrorValue)pSerie.tuv).GetCode());
 				if (nNewValue == nOldValue)
 				{
 					pSerie.tuw.Add(nSrcIndex);

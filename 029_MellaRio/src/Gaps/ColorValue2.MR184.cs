@@ -6,7 +6,7 @@ internal partial class ColorValue2
     // twin StyleMerger amzg), as it takes the other font parts only where the target has none of its own.
     internal bool fqh(ColorValue2 other) => this.IsSameAs(other);
 
-    // fqi(): the 24-bit payload, compared after the kind fqg() (CellStyle7.ResolvedColor), the pair IsSameAs compares.
+    // fqi(): the 24-bit payload, compared after the kind Kind() (CellStyle7.ResolvedColor), the pair IsSameAs compares.
     internal int fqi() => this.Rgb();
 
     // fqf(value): the tint, set after fqe(kind, index) on a built-in style's theme colour (PageList; twin SheetItemList

@@ -274,7 +274,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
 		internal bool MatchesValue(Workbook2 workbook, ColorValue2 color)
 		{
-			ColorMode mode = color.Mode();
+			FormulaErrorKind mode = color.Kind();
 			if (mode == ColorMode.Rgb)
 			{
 				return !workbook.rdp().ContainsColor(color.ResolveColor(workbook.rdq()));
