@@ -205,13 +205,13 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     {
         int stringKey = 7;
 
-        bool isSet = cf.ajqj(key);
+        bool isSet = cf.GetBoolValue(key);
         if (isSet)
         {
             rtfStr.Append(keyword);
             return;
         }
-        if (cf.ajqc(key))
+        if (cf.HasKey(key))
         {
             rtfStr.Append(keyword + BookmarkStart.b("", stringKey));
             return;
