@@ -9,7 +9,7 @@ internal class SheetValueHelpers
 	{
 		if (properties.Data() != null)
 		{
-			int[] array = CodecSelector.ReadOffsets(workbook, properties.Data(), -1, true, 0, 0);
+			int[] array = FormulaReaderDispatcher.DispatchArray(workbook.Sheets(), properties.Data(), -1, true, 0, 0);
 			if (array != null)
 			{
 				return array[1] != array[3] && array[2] != array[4];
