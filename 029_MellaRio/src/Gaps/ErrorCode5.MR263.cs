@@ -1,8 +1,9 @@
 // Written from its callers for MR263: the display unit of a value axis label (IDocumentReader.SetPosition, TextFormat.Style,
 // CellRenderer.RenderState, Gaps/X.MR252.cs), held by no folder. Formatter.ToStatusCode gives the numbered names from the
 // display-unit codes of LegendPosition: the value is the power of ten the axis values are divided by, negated (hundreds -2,
-// thousands -3, millions -6, billions -9, trillions -12; 0 none). TextFormat.Name tests nine other names, one per built-in unit, but its label texts
-// are hidden strings that tell none apart, so nothing fixes which unit each stands for: they take fresh distinct values.
+// thousands -3, millions -6, billions -9, trillions -12; 0 none). TextFormat.Name tests nine other names, one per built-in
+// unit, but its label texts are hidden strings that tell none apart, so nothing fixes which unit each stands for: they take
+// fresh distinct values.
 internal enum ErrorCode5
 {
     Value0 = 0,
