@@ -333,7 +333,7 @@ internal class ShapeSerializer {
             }
             if (shape.IsTopLevel && !shape.IsInline) {
                 if (shape.BehindText && shape.ZOrder > 0L) {
-                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.ZOrderEx);
+                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.TempZIndex);
                 } else {
                     style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.ZOrder);
                 }

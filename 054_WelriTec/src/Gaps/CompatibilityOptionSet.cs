@@ -7,7 +7,7 @@ namespace WelriTec.Documents
 	/// document properties' compatibility bits): the readers set them, the layout and the writers ask for them.
 	/// An option never set is off.
 	/// </summary>
-	internal class CompatibilityOptionSet
+	internal partial class CompatibilityOptionSet
 	{
 		private readonly Dictionary<CompatibilityOptions, bool> m_options = new Dictionary<CompatibilityOptions, bool>();
 
