@@ -278,7 +278,7 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	{
 		if (epx())
 		{
-			return TextBody().ufs() != null;
+			return TextBody().OleObject != null;
 		}
 		return false;
 	}
