@@ -201,7 +201,7 @@ internal partial class CellRecord
 
     public void Formula(string value)
     {
-        string a = StringSplitter.avrt(value, 0, 0);
+        string a = StringSplitter.ConvertR1C1ToA1(value, 0, 0);
         this.Formula2 = a;
     }
 

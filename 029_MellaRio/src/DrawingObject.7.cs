@@ -280,7 +280,7 @@ internal partial class DrawingObject
 			{
 				return;
 			}
-			CellRange6 range = GetColumnInfo().rge(label);
+			CellRange6 range = GetColumnInfo().FindNamedRange(label);
 			if (range != null)
 			{
 				return;

@@ -193,12 +193,12 @@ internal partial class FormatDetector
 
 	public static string GetSubstring(string value, int row, int column)
 	{
-		return StringSplitter.avrt(value, row, column);
+		return StringSplitter.ConvertR1C1ToA1(value, row, column);
 	}
 
 	public static string ExtractText(string value, int row, int column)
 	{
-		return StringSplitter.avrv(value, row, column);
+		return StringSplitter.ConvertA1ToR1C1(value, row, column);
 	}
 
 	public static DateTime ToDateTimeValue(double value, bool is1904)

@@ -24,7 +24,7 @@ internal partial class FormulaEvaluator3
             {
                 return ErrorValue2.Ref;
             }
-            text = StringSplitter.avrt(text, cell.Row(), cell.Column());
+            text = StringSplitter.ConvertR1C1ToA1(text, cell.Row(), cell.Column());
         }
 
         if (text.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1)
@@ -43,7 +43,7 @@ internal partial class FormulaEvaluator3
             {
                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
             }
-            int sheetIndex = this.Context.Sheets().rgj(sheetName);
+            int sheetIndex = this.Context.Sheets().IndexOfSheet(sheetName);
             if (sheetIndex == -1)
             {
                 return ErrorValue2.Ref;
@@ -283,7 +283,7 @@ internal partial class FormulaEvaluator3
             return this.ReadRowValues(node, cell.Context().aect(), cell, (int)(ushort)firstRow, (int)(ushort)lastRow, (int)(byte)firstColumn, (int)(byte)lastColumn, true);
         }
 
-        CellRange6 range = this.Context.Sheets().rge(text);
+        CellRange6 range = this.Context.Sheets().FindNamedRange(text);
         if (range == null)
         {
             return ErrorValue2.Ref;
@@ -358,7 +358,7 @@ internal partial class FormulaEvaluator3
         {
             return this.ReadRangeValues(node, range.SheetData(), cell, range.FirstColumn, range.FirstColumn + range.Width() - 1, range.FirstRow, range.FirstRow + range.Height() - 1);
         }
-        Cell firstCell = range.kcn(0, 0);
+        Cell firstCell = range.CellAt(0, 0);
         return this.EvaluateCellValue(null, firstCell.Context().aect(), cell, firstCell.Row(), firstCell.Column());
     }
 }

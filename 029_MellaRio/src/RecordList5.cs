@@ -307,7 +307,7 @@ internal class RecordList5 : CollectionBase
 
     public int ParseTrimmed(string text, bool byColumns)
     {
-        text = StringSplitter.avrt(text, 0, 0);
+        text = StringSplitter.ConvertR1C1ToA1(text, 0, 0);
         return ParseRows(text, byColumns);
     }
 
