@@ -509,7 +509,7 @@ internal class Utilities
 
     public static bool IsSameValue(string first, string second)
     {
-        return StringHelper.sah(first, second);
+        return StringHelper.EqualsIgnoreCase(first, second);
     }
 
     public static bool AreSizesApproximatelyEqual(SizeF first, SizeF second, bool swapDimensions, double tolerance)

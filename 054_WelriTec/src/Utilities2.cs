@@ -353,7 +353,7 @@ class Utilities2 {
         return BytesToHex(bytes, 0, bytes.Length, false);
     }
     public static bool AreEqual(string first, string second) {
-        return StringOperations.ᜃ(first, second);
+        return StringHelper.EqualsIgnoreCase(first, second);
     }
     public static bool SizesApproximatelyEqual(System.Drawing.SizeF first, System.Drawing.SizeF second, bool swapDimensions, double tolerance) {
         if (swapDimensions) {
