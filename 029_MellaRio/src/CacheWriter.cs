@@ -404,9 +404,9 @@ internal class CacheWriter
 				writer.Write(data);
 			}
 		}
-		if (worksheet.jwi() != null)
+		if (worksheet.CurrentRecordList() != null)
 		{
-			RecordList8 recordList = worksheet.jwi();
+			RecordList8 recordList = worksheet.CurrentRecordList();
 			if (recordList.Count > 0)
 			{
 				OffsetWriter offsetWriter = new OffsetWriter();
