@@ -62,7 +62,7 @@ internal partial class DocumentFieldWriter : IDisposable
 		if (obj.OleObjectType != OleObjectType.Undefined)
 		{
 			package = new BlockLocator(string.Concat(BookmarkStart.GetString("", 16), obj.OleStorageName), true);
-			package.GetDirectory().GetEntries()[0].SetClassId(OleObjectTypeMapper.GetOleClassId(obj.OleObjectType));
+			package.GetDirectory().GetEntries()[0].SetClassId(OleObjectMapper.GetOleObjectClassId(obj.OleObjectType));
 		}
 		else
 		{
@@ -95,7 +95,7 @@ internal partial class DocumentFieldWriter : IDisposable
 	/// <returns>Class id of the storage</returns>
 	private Guid FindClassId(BlockLocator cf, DocOleObject obj)
 	{
-		Guid guid = OleObjectTypeMapper.GetOleClassId(obj.OleObjectType);
+		Guid guid = OleObjectMapper.GetOleObjectClassId(obj.OleObjectType);
 		foreach (ChunkOptions storage in cf.GetDirectory().GetEntries())
 		{
 			if (storage.GetName() == BookmarkStart.GetString(".", 17) + obj.OleStorageName)
@@ -130,7 +130,7 @@ internal partial class DocumentFieldWriter : IDisposable
 	/// <returns>Storage name</returns>
 	private string ResolveStorageKey(OleObjectType type)
 	{
-		string progId = OleObjectTypeMapper.GetOleProgId(type, false);
+		string progId = OleObjectMapper.GetOleObjectProgId(type, false);
 		int index;
 		if (progId != null)
 		{
@@ -197,7 +197,7 @@ internal partial class DocumentFieldWriter : IDisposable
 	/// <returns>Type name</returns>
 	private string ResolveTypeName(OleObjectType type)
 	{
-		string progId = OleObjectTypeMapper.GetOleProgId(type, false);
+		string progId = OleObjectMapper.GetOleObjectProgId(type, false);
 		int index;
 		if (progId != null)
 		{

@@ -84,7 +84,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (ole.OleObjectType != OleObjectType.Undefined)
         {
             newCompoundFileStorage = new CompoundStorage2(ObjectPool + ole.OleStorageName, true);
-            newCompoundFileStorage.GetDirectory().GetEntries()[0].SetClassId(OleClassMapper.GetClassId(ole.OleObjectType));
+            newCompoundFileStorage.GetDirectory().GetEntries()[0].SetClassId(OleObjectMapper.GetOleObjectClassId(ole.OleObjectType));
         }
         else
         {
@@ -119,7 +119,7 @@ internal partial class DocxPackageWriter : IDisposable
     /// <returns></returns>
     private Guid FindOleClassId(CompoundStorage2 storage, DocOleObject ole)
     {
-        Guid ClassID = OleClassMapper.GetClassId(ole.OleObjectType);
+        Guid ClassID = OleObjectMapper.GetOleObjectClassId(ole.OleObjectType);
         foreach (ItemList entry in storage.GetDirectory().GetEntries())
         {
             if (entry.GetName() != ColumnCollection.b("", 12) + ole.OleStorageName) continue;
@@ -135,7 +135,7 @@ internal partial class DocxPackageWriter : IDisposable
     private string GetOleTypeKey(OleObjectType oleType)
     {
         string partName = null;
-        string key = OleClassMapper.GetTypeKey(oleType, false);
+        string key = OleObjectMapper.GetOleObjectProgId(oleType, false);
         int index;
         if (key != null)
         {
@@ -212,7 +212,7 @@ internal partial class DocxPackageWriter : IDisposable
     private string GetOleTypeLabel(OleObjectType oleType)
     {
         string label = null;
-        string key = OleClassMapper.GetTypeKey(oleType, false);
+        string key = OleObjectMapper.GetOleObjectProgId(oleType, false);
         int index;
         if (key != null)
         {

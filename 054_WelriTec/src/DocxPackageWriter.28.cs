@@ -89,7 +89,7 @@ internal partial class DocxPackageWriter : IDisposable
             target = new OleCompoundFile(BookmarkStart.b("", 3) + ole.OleStorageName, true);
 
             // Set the class id of the root entry to the value of the OleObjectType.
-            target.GetDirectory().GetEntries()[0].SetClassId(OleClassMapper.GetClassId(ole.OleObjectType));
+            target.GetDirectory().GetEntries()[0].SetClassId(OleObjectMapper.GetOleObjectClassId(ole.OleObjectType));
         }
 
         index = 0;
@@ -121,7 +121,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         System.Guid result;
 
-        result = OleClassMapper.GetClassId(ole.OleObjectType);
+        result = OleObjectMapper.GetOleObjectClassId(ole.OleObjectType);
 
         foreach (ChunkOptions entry in file.GetDirectory().GetEntries())
         {
@@ -158,7 +158,7 @@ internal partial class DocxPackageWriter : IDisposable
     string GetOleProgIdKey(OleObjectType oleObjectType)
     {
         String mimeString = null;
-        String oleObjectMimeString = OleClassMapper.GetProgId(oleObjectType, false);
+        String oleObjectMimeString = OleObjectMapper.GetOleObjectProgId(oleObjectType, false);
         int num = -1;
 
         if (oleObjectMimeString != null)
@@ -241,7 +241,7 @@ internal partial class DocxPackageWriter : IDisposable
     string GetOleClassKey(OleObjectType oleObjectType)
     {
         String mimeString = null;
-        String oleObjectMimeString = OleClassMapper.GetProgId(oleObjectType, false);
+        String oleObjectMimeString = OleObjectMapper.GetOleObjectProgId(oleObjectType, false);
         int num = -1;
 
         if (oleObjectMimeString != null)

@@ -117,7 +117,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
                 KeyValuePair<string, DocOleObject> current = enumerator.Current;
                 string key = current.Key;
                 DocOleObject value = current.Value;
-                Guid classId = OleClassMapper.GetClassId(OleClassMapper.ParseOleObjectType(value.ObjectType));
+                Guid classId = OleObjectMapper.GetOleObjectClassId(OleObjectMapper.ParseOleObjectType(value.ObjectType));
                 CompoundStorage storage = OleHelper.CreateStorage(classId, value.ObjectType, value, value.DisplayAsIcon);
                 storageContext.Root().Add(key, PackStorage(storage));
             }

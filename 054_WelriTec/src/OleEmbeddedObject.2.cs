@@ -106,7 +106,7 @@ internal class OleEmbeddedObject : ByteBlock
 			case OleObjectType.Package:
 			case OleObjectType.VideoClip:
 			case OleObjectType.VisioDrawing_2013:
-				this.displayName = OleObjectTypeMapper.GetOleProgId(A_0, true) + ClipboardData.Decrypt("", num);
+				this.displayName = OleObjectMapper.GetOleObjectProgId(A_0, true) + ClipboardData.Decrypt("", num);
 				break;
 			default:
 				break;

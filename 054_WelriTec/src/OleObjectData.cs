@@ -69,7 +69,7 @@ internal partial class OleObjectData {
 			objectType = WelriTec.Documents.OleObjectType.Undefined;
 			return objectType;
 		}
-		objectType = OleObjectTypeMapper.GetOleObjectType(oleTypeRecord.TypeName());
+		objectType = OleObjectMapper.ParseOleObjectType(oleTypeRecord.TypeName());
 		if (objectData == null || objectData.Length <= 2 || objectData[0] != 208 || objectData[1] != 207) {
 			return objectType;
 		}

@@ -68,7 +68,7 @@ namespace WelriTec.Fields
 		public string ProgId
 		{
 			get { return m_progId; }
-			set { m_progId = value ?? string.Empty; m_objectType = OleObjectTypeMapper.GetOleObjectType(m_progId); }
+			set { m_progId = value ?? string.Empty; m_objectType = OleObjectMapper.ParseOleObjectType(m_progId); }
 		}
 
 		/// <summary>

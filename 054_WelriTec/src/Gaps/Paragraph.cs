@@ -298,7 +298,7 @@ namespace WelriTec.Documents
 		{
 			DocOleObject oleObject = new DocOleObject(Document);
 			oleObject.NativeData = System.IO.File.ReadAllBytes(fileName);
-			oleObject.ProgId = OleObjectTypeMapper.GetOleProgId(type, false);
+			oleObject.ProgId = OleObjectMapper.GetOleObjectProgId(type, false);
 			oleObject.OleObjectType = type;
 			oleObject.SetOlePicture(olePicture);
 			Items.Add(oleObject);

@@ -91,7 +91,7 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 				case WelriTec.Documents.OleObjectType.VideoClip:
 				case WelriTec.Documents.OleObjectType.VisioDrawing_2013:
 				{
-					ysr = OleClassMapper.tmv(objectType, true) + ColumnCollection.b("|guZq", stringKey);
+					ysr = OleObjectMapper.GetOleObjectProgId(objectType, true) + ColumnCollection.b("|guZq", stringKey);
 					break;
 				}
 				case WelriTec.Documents.OleObjectType.VisioDrawing:
