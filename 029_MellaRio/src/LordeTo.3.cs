@@ -452,6 +452,8 @@ internal class CellBorderMatcher
 }
 #endif
 
+#if MELLARIO_RANGEIMAGE_A
+// Out (MR261): the A sparkline image job over RangeImage; made only by RangeImageExporter (out). The built job is ExportJob.
 /// <summary>
 /// Exports a chart with the renderer matching its kind.
 /// </summary>
@@ -461,7 +463,7 @@ internal partial class EmfExportJob : IObjectReference
 
     private ConverterSetting m_setting;
 
-    private ChartTheme m_chart;
+    private SheetContext2 m_chart;
 
     private RangeImage m_image;
 
@@ -476,7 +478,7 @@ internal partial class EmfExportJob : IObjectReference
     private string m_fileName = "";
     #endregion
 
-    internal EmfExportJob(string fileName, ConverterSetting setting, ChartTheme chart, RangeImage image, int width, int height)
+    internal EmfExportJob(string fileName, ConverterSetting setting, SheetContext2 chart, RangeImage image, int width, int height)
     {
         m_fileName = fileName;
         m_setting = setting;
@@ -486,7 +488,7 @@ internal partial class EmfExportJob : IObjectReference
         m_height = height;
     }
 
-    internal EmfExportJob(ConverterSetting setting, ChartTheme chart, RangeImage image, int width, int height)
+    internal EmfExportJob(ConverterSetting setting, SheetContext2 chart, RangeImage image, int width, int height)
     {
         m_setting = setting;
         m_chart = chart;
@@ -495,7 +497,7 @@ internal partial class EmfExportJob : IObjectReference
         m_height = height;
     }
 
-    internal EmfExportJob(string fileName, ChartTheme chart, RangeImage image, int width, int height)
+    internal EmfExportJob(string fileName, SheetContext2 chart, RangeImage image, int width, int height)
     {
         m_fileName = fileName;
         m_chart = chart;
@@ -504,7 +506,7 @@ internal partial class EmfExportJob : IObjectReference
         m_height = height;
     }
 
-    internal EmfExportJob(Stream stream, ConverterSetting setting, ChartTheme chart, RangeImage image, int width, int height)
+    internal EmfExportJob(Stream stream, ConverterSetting setting, SheetContext2 chart, RangeImage image, int width, int height)
     {
         m_stream = stream;
         m_setting = setting;
@@ -530,25 +532,26 @@ internal partial class EmfExportJob : IObjectReference
     /// </summary>
     public void Export()
     {
-        if (m_chart.xjr() == Definition.Trend)
+        if (m_chart.GetMode() == ConverterMode.Trend)
         {
             TrendChartRenderer trendRenderer = new TrendChartRenderer(m_chart, m_image.GetRecords(), m_width, m_height, null, GetContext());
             trendRenderer.Render();
             return;
         }
-        if (m_chart.xjr() == Definition.Standard)
+        if (m_chart.GetMode() == ConverterMode.Chart)
         {
             ChartRenderer3 chartRenderer = new ChartRenderer3(m_chart, m_image.GetRecords(), m_width, m_height, null, GetContext());
             chartRenderer.Render();
             return;
         }
-        if (m_chart.xjr() == Definition.Bar)
+        if (m_chart.GetMode() == ConverterMode.Bar)
         {
-            BarChartRenderer barRenderer = new BarChartRenderer(m_chart, m_image.GetRecords(), m_width, m_height, null, GetContext());
+            BarChartRenderer2 barRenderer = new BarChartRenderer2(m_chart, m_image.GetRecords(), m_width, m_height, null, GetContext());
             barRenderer.Render();
         }
     }
 }
+#endif
 
 /// <summary>
 /// Draws the outline line of a border shape.

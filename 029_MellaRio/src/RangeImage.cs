@@ -71,7 +71,7 @@ internal class RangeImage
         }
     }
 
-    internal DataPoint2[] GetRecords()
+    internal CellDescriptor[] GetRecords()
     {
         if (this.table != null)
         {

@@ -10,7 +10,7 @@ using Enums = MellaRio.Core.ExEnums;
 
 internal class RangeImageExporter
 {
-    public static void WriteImageFile(string A_0, ChartTheme A_1, RangeImage A_2, int A_3, int A_4)
+    public static void WriteImageFile(string A_0, SheetContext2 A_1, RangeImage A_2, int A_3, int A_4)
     {
         Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
@@ -44,7 +44,7 @@ internal class RangeImageExporter
         return;
     }
 
-    public static System.Drawing.Bitmap RenderBitmap(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_0, ChartTheme A_1, RangeImage A_2, int A_3, int A_4)
+    public static System.Drawing.Bitmap RenderBitmap(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_0, SheetContext2 A_1, RangeImage A_2, int A_3, int A_4)
     {
         System.Drawing.Imaging.ImageFormat a = A_0.ImageFormat;
         IObjectReference b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4);
@@ -58,7 +58,7 @@ internal class RangeImageExporter
         return null;
     }
 
-    public static void WriteImageFileWithSettings(string A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, ChartTheme A_2, RangeImage A_3, int A_4, int A_5)
+    public static void WriteImageFileWithSettings(string A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, SheetContext2 A_2, RangeImage A_3, int A_4, int A_5)
     {
         Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
@@ -92,7 +92,7 @@ internal class RangeImageExporter
         return;
     }
 
-    public static void WriteImageStream(System.IO.Stream A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, ChartTheme A_2, RangeImage A_3, int A_4, int A_5)
+    public static void WriteImageStream(System.IO.Stream A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, SheetContext2 A_2, RangeImage A_3, int A_4, int A_5)
     {
         Canvas c = null;
 

@@ -7,6 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Interfaces;
 using MellaRio.Core.Spreadsheet;
 
+#if MELLARIO_RANGEIMAGE_A
 internal partial class EmfExportJob
 {
 	void IObjectReference.Register(Canvas canvas)
@@ -19,6 +20,7 @@ internal partial class EmfExportJob
 		Export();
 	}
 }
+#endif
 
 internal partial class WorksheetImageRenderer
 {
