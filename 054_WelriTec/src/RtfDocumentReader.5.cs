@@ -145,7 +145,7 @@ internal partial class RtfDocumentReader
 	{
 		if (text.StartsWith(WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃て", 0))
 			&& text.Contains(WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㕃㭅㑇ウえ", 0))
-			&& this.tokenizer.ReadPendingText() == WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃よ", 0))
+			&& this.tokenizer.PeekNextChar() == WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃よ", 0))
 		{
 			return;
 		}
@@ -157,11 +157,11 @@ internal partial class RtfDocumentReader
 		if (this.inBorder && this.pendingBreak)
 		{
 			this.pendingBreak = false;
-			this.tokenizer.Finished = true;
-			this.tokenizer.AtStart = false;
+			this.tokenizer.AtStart = true;
+			this.tokenizer.Finished = false;
 			if (this.currentOleObject != null)
 			{
-				this.currentOleObject.ProgId = text;
+				this.currentOleObject.zq(text);
 			}
 			return;
 		}
@@ -172,7 +172,7 @@ internal partial class RtfDocumentReader
 		}
 		if (this.whb().ContainsKey(WelriTec.BookmarkStart.b("＀氂㻄⅄っ䑆ྈ", 0)))
 		{
-			this.tokenizer.Finished = true;
+			this.tokenizer.AtStart = true;
 		}
 		if (this.inField || text == null)
 		{
