@@ -26,7 +26,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
         ResetParagraphFormat(currentParagraph.Format);
         NormalizeParagraphFormat(host);
         CopyParagraphProperties(host, currentParagraph);
-        if (GetLastKeyword() != WelriTec.BookmarkStart.GetText("", 14)) {
+        if (GetCurrentKeyword() != WelriTec.BookmarkStart.GetText("", 14)) {
             return;
         }
         if (currentContext != null && currentContext.HasFirstBorder) {

@@ -88,7 +88,7 @@ internal partial class RtfDocumentReader : IDisposable
         if (this.currentText == BookmarkStart.b("⭚㑜㱞ᕠ", 0))
         {
             this.GetPropertyTable()[BookmarkStart.b("⭚㑜㱞ᕠ", 0)] = string.Empty;
-            this.tokenizer.Finished = false;
+            this.tokenizer.AtStart = false;
         }
         this.ProcessFieldCode(this.currentText, array[0], array[1]);
         this.lastText = array[0];
