@@ -188,7 +188,7 @@ internal partial class DocxPackageWriter : IDisposable
         int key = 0;
         switch (mode)
         {
-            case ColorMode.Automatic:
+            case ColorMode.Default:
                 return BookmarkStart.DecryptString("", key);
             case ColorMode.BlackWhite:
                 return BookmarkStart.DecryptString("", key);

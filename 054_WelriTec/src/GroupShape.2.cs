@@ -40,7 +40,7 @@ internal partial class GroupShape : ShapeObject
 		// a new line.
 		LayoutInfo = new LayoutContainer2(ChildrenLayoutDirection.Horizontal);
 		aec.IsWrapping = false;
-		ft.__n5feceb66ffc86f38d952786c(false);
+		aec.IsClipped = false;
 	}
 
 	/// <summary>

@@ -9,18 +9,18 @@ using WelriTec.Fields;
 
 internal partial class ShapeImporter
 {
-    private static BorderStyle2[] ParseStyleEntries(string text)
+    private static BorderStyle4[] ParseStyleEntries(string text)
     {
         string[] parts;
         int index;
         string firstPart = "";
         MeasurementParser context;
         string[] entries;
-        BorderStyle2[] result;
+        BorderStyle4[] result;
 
         entries = text.Split(';');
 
-        result = new BorderStyle2[entries.Length];
+        result = new BorderStyle4[entries.Length];
 
         for (index = 0; index < entries.Length; index++)
         {
@@ -30,9 +30,9 @@ internal partial class ShapeImporter
             context = new MeasurementParser(firstPart);
             if (context.IsUnitTwo)
             {
-                BorderStyle2 entry = new BorderStyle2();
-                entry.abak = context.ToFixedPointOrWhole();
-                entry.abaj = (CssColorCodec.ParseColor(parts[1]));
+                BorderStyle4 entry = new BorderStyle4();
+                entry.BorderWidth = context.ToFixedPointOrWhole();
+                entry.BorderColor = (CssColorCodec.ParseColor(parts[1]));
                 result[index] = (entry);
             } 
             else 

@@ -5,6 +5,7 @@ internal enum ToggleState
 	One
 }
 #endif
+#if WELRITEC_UNNAMED_ENUM_COPIES // ColorMode Zero..Three: the note-separator kind of NoteSeparator.cs (out: named by no built file); Enums.cs ColorMode (the picture colour mode) is built (WT306 S31)
 internal enum ColorMode
 {
 	Zero,
@@ -12,6 +13,7 @@ internal enum ColorMode
 	Two,
 	Three
 }
+#endif
 #if WELRITEC_UNNAMED_ENUM_COPIES // SwitchState and ZoomLevel: placeholder repeats of ICharacterFormatOwner.cs SwitchState (Off/On) and Runtime.cs ZoomLevel (Level0..Level4; AttributeConverter2 casts up to 4), which are built (WT270 S30)
 internal enum SwitchState
 {
@@ -225,6 +227,7 @@ internal enum ThemeStyle
 	Two,
 	Three
 }
+#if WELRITEC_UNNAMED_ENUM_COPIES // BorderStyle2 Zero..Three: placeholder repeat of Runtime.cs BorderStyle2 (Style0..Style5); no built file names it (ShapeImporter.8's gradient stops are BorderStyle4) (WT306 S31)
 internal enum BorderStyle2
 {
 	Zero,
@@ -232,6 +235,7 @@ internal enum BorderStyle2
 	Two,
 	Three
 }
+#endif
 internal enum CursorMode
 {
 	Zero,
