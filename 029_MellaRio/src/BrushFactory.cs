@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class BrushFactory : BrushHost {
+internal partial class BrushFactory : BrushHost {
     private PagePreview preview;
     private AreaKind kind;
     private Color backColor;

@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// Implements IDisposable, so whoever holds one should dispose it when done.
 /// </summary>
-internal interface BrushHost : IDisposable
+internal partial interface BrushHost : IDisposable
 {
     bool IsEmpty { get; }
     Color Color { get; }

@@ -371,7 +371,7 @@ internal class CacheWriter
 				itemListPacket.WriteTo(writer);
 				for (int i = 0; i < worksheet.Rows2().Count; i++)
 				{
-					SharedFormula sharedFormula = worksheet.Rows2().ayfp(i);
+					SharedFormula sharedFormula = worksheet.Rows2()[i];
 					PacketCodec packetCodec = new PacketCodec(worksheet);
 					if (packetCodec.Serialize(sharedFormula))
 					{

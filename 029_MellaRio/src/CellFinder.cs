@@ -150,7 +150,7 @@ internal class CellFinder
                 this.worksheet.Cells().tvq(this.startCell.Row(), this.startCell.Column(), out startTrack, out startIndex);
                 for (int i = startTrack; i < this.worksheet.Cells().Count; i++)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     for (int j = (i == startTrack) ? startIndex + 1 : 0; j < track.Count(); j++)
                     {
                         Cell cell = track.GetEvent(j);
@@ -165,7 +165,7 @@ internal class CellFinder
             {
                 for (int i = 0; i < this.worksheet.Cells().Count; i++)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     for (int j = 0; j < track.Count(); j++)
                     {
                         Cell cell = track.GetEvent(j);
@@ -186,7 +186,7 @@ internal class CellFinder
                 this.worksheet.Cells().tvq(this.startCell.Row(), this.startCell.Column(), out startTrack, out startIndex);
                 for (int i = startTrack; i >= 0; i--)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     for (int j = (i == startTrack) ? startIndex - 1 : track.Count() - 1; j >= 0; j--)
                     {
                         Cell cell = track.GetEvent(j);
@@ -201,7 +201,7 @@ internal class CellFinder
             {
                 for (int i = this.worksheet.Cells().Count - 1; i >= 0; i--)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     for (int j = track.Count() - 1; j >= 0; j--)
                     {
                         Cell cell = track.GetEvent(j);
@@ -231,7 +231,7 @@ internal class CellFinder
                 this.worksheet.Cells().tvq(this.startCell.Row(), this.startCell.Column(), out startTrack, out startIndex);
                 for (int i = startTrack; i < this.worksheet.Cells().Count; i++)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     // Forward, channels below FirstX are skipped, and the first channel above
                     // LastX ends the search.
                     if (track.channel < a.FirstX)
@@ -264,7 +264,7 @@ internal class CellFinder
             {
                 for (int i = 0; i < this.worksheet.Cells().Count; i++)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     if (track.channel < a.FirstX)
                     {
                         continue;
@@ -301,7 +301,7 @@ internal class CellFinder
                 this.worksheet.Cells().tvq(this.startCell.Row(), this.startCell.Column(), out startTrack, out startIndex);
                 for (int i = startTrack; i >= 0; i--)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     // Backward, the tests are mirrored: channels above LastX are skipped, and the
                     // first channel below FirstX ends the search.
                     if (track.channel > a.LastX)
@@ -336,7 +336,7 @@ internal class CellFinder
             {
                 for (int i = this.worksheet.Cells().Count - 1; i >= 0; i--)
                 {
-                    Track track = this.worksheet.Cells().tvr(i);
+                    Track track = this.worksheet.Cells().GetBlock(i);
                     if (track.channel > a.LastX)
                     {
                         continue;

@@ -24,7 +24,7 @@ internal class CellMargins : ViewNode
 	{
 		if (ShapeCollection2.IsTextBased(base.GetEnvironment().puf()))
 		{
-			this.GetSurface().aolv(false);
+			this.GetSurface().SetVisible(false);
 			this.GetLayer().ColorType(ColorKind.Custom);
 			return;
 		}

@@ -156,7 +156,7 @@ internal partial class CellRecord
 
     public void Text(string value)
     {
-        this.book.rft().ouo(this, value);
+        this.book.rft().Rename(this, value);
         this.text = value;
     }
 
@@ -263,7 +263,7 @@ internal partial class CellRecord
                 Allocator allocator = this.book.rgm(sheetIndex).Context();
                 for (int cellIndex = 0; cellIndex < allocator.Cells().Count; cellIndex++)
                 {
-                    Track track = allocator.Cells().tvr(cellIndex);
+                    Track track = allocator.Cells().GetBlock(cellIndex);
                     for (int eventIndex = 0; eventIndex < track.Count(); eventIndex++)
                     {
                         Cell cell = track.GetEvent(eventIndex);
@@ -317,7 +317,7 @@ internal partial class CellRecord
                 CellRangeCollection3 rows = sheet.Rows2();
                 for (int rowIndex = 0; rowIndex < rows.Count; rowIndex++)
                 {
-                    SharedFormula shared = rows.ayfp(rowIndex);
+                    SharedFormula shared = rows[rowIndex];
                     if (shared.TextBytes != null)
                     {
                         byte[] textBytes = shared.TextBytes;

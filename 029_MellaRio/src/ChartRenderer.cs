@@ -1268,11 +1268,11 @@ internal partial struct ChartRenderer
     /// </summary>
     private static void DrawRichText(Canvas context, RectangleF bounds, LabelElement label)
     {
-        CellStyle3 style = new CellStyle3();
-        style.SetHorizontalAlignment(TextMeasurer2.ToStringAlignment(label.HorizontalAlignment()));
-        style.SetVerticalAlignment(TextMeasurer2.ToStringAlignment(label.VerticalAlignment()));
-        TextBox box = new TextBox(bounds, style, label.RichText(), label.Frame().Font());
-        box.DrawRuns(context);
+        TextAlignment style = new TextAlignment();
+        style.Horizontal(TextMeasurer2.ToStringAlignment(label.HorizontalAlignment()));
+        style.Vertical(TextMeasurer2.ToStringAlignment(label.VerticalAlignment()));
+        TextBlockLayout box = new TextBlockLayout(bounds, style, label.RichText(), label.Frame().Font());
+        box.Draw(context);
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class ChartSeries2 : CellItem
+internal partial class ChartSeries2 : CellItem
 {
     private PagePreview workbook;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class ChartSeriesGroup : CellItem
+internal partial class ChartSeriesGroup : CellItem
 {
 	private ChartView m_view;
 

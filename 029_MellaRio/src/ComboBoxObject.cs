@@ -29,7 +29,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		}
 		set
 		{
-			BiffRecordRaw.SetBit(rawData, 10, value, 3);
+			BiffRecordRaw.SetBitInVar(ref rawData[10], value, 3);
 		}
 	}
 
@@ -219,9 +219,9 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 	{
 		linkage = new StringRecordEntry();
 		objectType = TObjType.otComboBox;
-		DataLength = _baseDataLength;
+		DataSize = _baseDataLength;
 		objectType = _objectType;
-		ParseData(_data);
+		ParseBits(_data);
 	}
 
 	protected override void ParseBits(byte[] _data)
@@ -242,7 +242,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 			}
 			byte[] array = new byte[length];
 			Buffer.BlockCopy(rawData, position, array, 0, length);
-			formulas = FormulaUtil.ReadTokens(new ByteDataProvider(array), length, ExcelVersion.Version97to2003);
+			formulas = FormulaUtil.ReadTokens(new ByteArrayDataProvider(array), length, ExcelVersion.Version97to2003);
 			position = formulaSize + 2;
 		}
 		itemCount = BitConverter.ToInt16(_data, position);
@@ -260,7 +260,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		position += 2;
 		if (objectType == TObjType.otComboBox)
 		{
-			position = linkage.Read(new ByteDataProvider(_data), position);
+			position = linkage.Read(new ByteArrayDataProvider(_data), position);
 		}
 		if (AllowsMultipleSelection)
 		{
@@ -282,10 +282,10 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 	public override object Clone()
 	{
 		ComboBoxObject obj = (ComboBoxObject)base.Clone();
-		obj.rawData = ArrayCloner.CloneArray(rawData);
-		obj.formulas = ArrayCloner.CloneArray(formulas);
+		obj.rawData = ArrayCloner.CloneByteArray(rawData);
+		obj.formulas = ArrayCloner.ClonePtgArray(formulas);
 		obj.linkage = linkage.Clone();
-		obj.selectedItems = ArrayCloner.CloneArray(selectedItems);
+		obj.selectedItems = ArrayCloner.CloneBoolArray(selectedItems);
 		return obj;
 	}
 

@@ -101,9 +101,9 @@ internal partial class DrawingObject
 
 	public void Export(Stream stream, ImageFormat format)
 	{
-		if (GetColumnInfo().rgl().adca())
+		if (GetColumnInfo().rgl().IsPending)
 		{
-			ImageRecordFactory.aigq(stream, format, this);
+			ImageRecordFactory.Convert(stream, format, this);
 		}
 		else
 		{
@@ -113,9 +113,9 @@ internal partial class DrawingObject
 
 	public void Export(Stream stream, ConverterSetting setting)
 	{
-		if (GetColumnInfo().rgl().adca())
+		if (GetColumnInfo().rgl().IsPending)
 		{
-			ImageRecordFactory.aigq(stream, setting, this);
+			ImageRecordFactory.Convert(stream, setting, this);
 		}
 		else
 		{
@@ -125,9 +125,9 @@ internal partial class DrawingObject
 
 	internal void Export(string fileName, ConverterSetting setting)
 	{
-		if (GetColumnInfo().rgl().adca())
+		if (GetColumnInfo().rgl().IsPending)
 		{
-			ImageRecordFactory.aigq(fileName, setting, this);
+			ImageRecordFactory.Convert(fileName, setting, this);
 		}
 		else
 		{
@@ -139,13 +139,13 @@ internal partial class DrawingObject
 	{
 		if (!IsLocked)
 		{
-			if (!GetColumnInfo().rgl().adca())
+			if (!GetColumnInfo().rgl().IsPending)
 			{
 				Bounds = ShapeConverter.GetBounds(this);
 			}
 			else
 			{
-				Bounds = ImageRecordFactory.aigo(this);
+				Bounds = ImageRecordFactory.GetBounds(this);
 			}
 			IsLocked = true;
 		}
@@ -268,7 +268,7 @@ internal partial class DrawingObject
 		if (Mode() == ShapeKind.DropDown)
 		{
 			SharedString dropDown = (SharedString)(object)this;
-			dropDown.aawe = null;
+			dropDown.items = null;
 		}
 	}
 

@@ -133,11 +133,11 @@ internal partial class EmfExporter : GraphicsWrapper
             else
             {
                 this.Graphics = Graphics.FromImage(tool);
-                this.Graphics.SmoothingMode = SmoothingMode.HighQuality;
+                this.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 this.Graphics.FillRectangle(new SolidBrush(Color.Transparent), new Rectangle(0, 0, m_width, m_height));
             }
 
-            SetContext(new GraphicsMeasurer(this.Graphics));
+            SetHost(new GraphicsMeasurer(this.Graphics));
             this.Graphics.FillRectangle(new SolidBrush(Color.Empty), 0, 0, m_width, m_height);
             m_converstionBook.Render();
         }

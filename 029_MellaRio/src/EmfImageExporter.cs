@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Saves a rendered bitmap to a stream in the requested image format.
 /// </summary>
-internal class EmfImageExporter : GraphicsWrapper
+internal partial class EmfImageExporter : GraphicsWrapper
 {
     #region Fields
 
@@ -72,7 +72,7 @@ internal class EmfImageExporter : GraphicsWrapper
     /// <summary>
     /// Writes the bitmap to the output stream.
     /// </summary>
-    public override void Save()
+    public override void Prepare()
     {
         if (m_bitmap == null || m_stream == null)
             return;
@@ -83,7 +83,7 @@ internal class EmfImageExporter : GraphicsWrapper
             {
                 m_metafileStream = new MemoryStream();
                 Canvas canvas = EmfExportFactory.CreateExport(EmfExportFactory.ExportModeFlag, m_bitmap.Width, m_bitmap.Height, ImageFormat.Emf, null, m_metafileStream, m_objectReference);
-                ((EmfExporter)canvas).IsImageOutput = true;
+                ((EmfExporter)canvas).m_directOutput = true;
                 canvas.Prepare();
                 SaveBitmap(m_bitmap, m_stream);
             }
@@ -103,7 +103,7 @@ internal class EmfImageExporter : GraphicsWrapper
     /// Renders the content and returns the resulting bitmap.
     /// </summary>
     /// <returns>The rendered bitmap, or null when there is none.</returns>
-    public override Bitmap ResetClip()
+    public override Bitmap CreateBitmap()
     {
         if (m_bitmap == null)
             return null;
@@ -114,7 +114,7 @@ internal class EmfImageExporter : GraphicsWrapper
             {
                 m_metafileStream = new MemoryStream();
                 Canvas canvas = EmfExportFactory.CreateExport(EmfExportFactory.ExportModeFlag, m_bitmap.Width, m_bitmap.Height, ImageFormat.Emf, null, m_metafileStream, m_objectReference);
-                ((EmfExporter)canvas).IsImageOutput = true;
+                ((EmfExporter)canvas).m_directOutput = true;
                 canvas.Prepare();
                 return ScaleToDpi(m_bitmap);
             }
@@ -131,7 +131,7 @@ internal class EmfImageExporter : GraphicsWrapper
     /// <summary>
     /// Disposes the graphics object.
     /// </summary>
-    public override void Flush()
+    public override void Paint()
     {
         if (Graphics != null)
         {
@@ -143,7 +143,7 @@ internal class EmfImageExporter : GraphicsWrapper
     /// <summary>
     /// Disposes the bitmap.
     /// </summary>
-    public override void Release()
+    public override void Finish()
     {
         if (m_bitmap != null)
         {

@@ -17,7 +17,7 @@ internal partial class EntryIndexer : IDisposable
         ShapeColorFormat textRun = entry.PeekFormatData() != null ? entry.PeekFormatData() : entry.CurrentRecord().GetPlotSpan();
         if (textRun != null)
         {
-            WriteTextRun(textRun, target.GetTextTarget());
+            WriteTextRun(textRun, target.GetBrushHost());
         }
 
         ShapeStyle7 runProperties = entry.PeekFormatProperties() != null ? entry.PeekFormatProperties() : entry.CurrentRecord().GetItemLabel();
@@ -55,7 +55,7 @@ internal partial class EntryIndexer : IDisposable
             // keeps its current count.
             if (!state.IsReady())
             {
-                target.SetItemCount((float)state.ItemCount());
+                target.SetCachedHeight((float)state.ItemCount());
             }
 
             // The border resolves in three steps: the level's bounds, then the entry's range, then
@@ -79,7 +79,7 @@ internal partial class EntryIndexer : IDisposable
 
             if (textRun != null)
             {
-                WriteTextRun(textRun, target.GetTextTarget());
+                WriteTextRun(textRun, target.GetBrushHost());
             }
 
             ShapeStyle7 runProperties = state.FindAppearance() != null ? state.FindAppearance() : entry.PeekFormatProperties();
@@ -124,7 +124,7 @@ internal partial class EntryIndexer : IDisposable
 
             if (textRun != null)
             {
-                WriteTextRun(textRun, target.GetTextTarget());
+                WriteTextRun(textRun, target.GetBrushHost());
             }
 
             ShapeStyle7 runProperties = entry.PeekFormatProperties();
@@ -342,7 +342,7 @@ internal partial class EntryIndexer : IDisposable
         // a change.
         if (element.IsChanged())
         {
-            writer.SetFillKind(Formatter.ToFillKind(element.FillType()));
+            writer.SetFillKind(Formatter.ToStyleKind(element.FillType()));
             writer.SetLineKind(Formatter.ToStyleKind(element.LineType()));
             writer.SetUnitKind(Formatter.ToFillKind(element.Unit()));
             writer.SetHasHeader(element.HasHeader());
@@ -395,7 +395,7 @@ internal partial class EntryIndexer : IDisposable
         IPropertyHolder holder = Output.DataTableView();
         holder.SetLocked(table.IsLocked);
         WriteStyleProperties((ViewNode)table, holder.Layout());
-        holder.SetSideKind(Formatter.ToSideKind(table.Mode));
+        holder.SetMode(Formatter.ToSideKind(table.Mode));
         holder.Layout().SetFixed(table.GetIsFixedCore());
         holder.Layout().SetHorizontalAuto(table.GetIsHorizontalAuto());
         holder.Layout().SetVerticalAuto(table.GetIsVerticalAuto());

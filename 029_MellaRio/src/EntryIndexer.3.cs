@@ -4,33 +4,33 @@ using System.Collections.Generic;
 
 internal partial class EntryIndexer : IDisposable {
     private void WriteRecord(CellEntry entry, CellItem item) {
-        item.SetAlignment(Formatter.ToTileKind(entry.Alignment));
+        item.DataSource(Formatter.ToTileKind(entry.Alignment));
         string text = null;
         bool hidden = false;
         if (entry.CellValue() != null) {
             if (entry.CellValue() is string) {
-                item.SetName(entry.CellTextValue);
+                item.Name(entry.CellTextValue);
             }
             else if (HasContent && entry.RawFormula != null) {
-                item.SetFormulaData(entry.RawFormula);
+                item.Name(entry.RawFormula);
             }
             else {
                 bool isArray = false;
                 FormulaBase formula = WriterFactory.Create(entry.OwnerWorkbook, entry.OwnerContext);
                 formula.Load((byte[])entry.CellValue());
-                ArrayList items = formula.Evaluate(false, HasContent, ref isArray);
+                ArrayList items = formula.ReadValues(false, HasContent, ref isArray);
                 if (isArray) {
                     if (entry.RawFormula != null) {
-                        item.SetFormulaData(entry.RawFormula);
+                        item.Name(entry.RawFormula);
                     }
                 }
                 else if (items != null && items.Count != 0) {
-                    item.SetName("");
+                    item.Name("");
                     for (int index = 0; index < items.Count; index++) {
                         CellValue2 value = (CellValue2)items[index];
-                        item.SetName(string.Concat(item.Name(), ResolveCellText(value)));
+                        item.Name(string.Concat(item.Name(), ResolveCellText(value)));
                         if (index != items.Count - 1) {
-                            item.SetName(string.Concat(item.Name(), new string('\t', 8)));
+                            item.Name(string.Concat(item.Name(), new string('\t', 8)));
                         }
                     }
                 }
@@ -48,9 +48,9 @@ internal partial class EntryIndexer : IDisposable {
                     else {
                         count = range.Height();
                     }
-                    item.SetCategories(new List<string>());
+                    item.Categories(new List<string>());
                     for (int row = 0; row < count; row++) {
-                        Cell cell = range.GetCell(0, row);
+                        Cell cell = range.CellAt(0, row);
                         if (cell.ComputedValue() != null) {
                             string cellText = cell.FormatWithPadding();
                             item.Categories().Add(cellText);
@@ -64,9 +64,9 @@ internal partial class EntryIndexer : IDisposable {
                     else {
                         count = range.Width();
                     }
-                    item.SetCategories(new List<string>());
+                    item.Categories(new List<string>());
                     for (int column = 0; column < count; column++) {
-                        Cell columnCell = range.GetCell(column, 0);
+                        Cell columnCell = range.CellAt(column, 0);
                         if (columnCell.ComputedValue() != null) {
                             string columnText = columnCell.FormatWithPadding();
                             item.Categories().Add(columnText);
@@ -80,7 +80,7 @@ internal partial class EntryIndexer : IDisposable {
             item.HasErrorBars(entry.IsOverflowing);
         }
         bool hasArray = false;
-        ArrayList values = entry.Formula().Evaluate(true, HasContent, ref hasArray);
+        ArrayList values = entry.Formula().ReadValues(true, HasContent, ref hasArray);
         if (values == null || values.Count == 0) {
             return;
         }
@@ -113,7 +113,7 @@ internal partial class EntryIndexer : IDisposable {
             point.SetSecondaryStyle(Formatter.ToCompositeKind(pointValue.ValueKind));
             text = pointValue.Text;
             if ((text == null || text == "") && pointValue.Position != 0) {
-                text = RenderSettings.Workbook().NumberFormats().GetFormat(pointValue.Position);
+                text = RenderSettings.Document().Settings().GetFormat(pointValue.Position);
             }
             point.SetTitleText(text);
             point.SetIsEnabled(hidden);
@@ -137,7 +137,7 @@ internal partial class EntryIndexer : IDisposable {
                 renumber = true;
             }
             else {
-                values = entry.LowerBoundFormula().Evaluate(true, HasContent, ref hasArray);
+                values = entry.LowerBoundFormula().ReadValues(true, HasContent, ref hasArray);
                 for (int index = 0; index < values.Count; index++) {
                     CellValue2 categoryValue = (CellValue2)values[index];
                     int pointIndex = index;
@@ -152,7 +152,7 @@ internal partial class EntryIndexer : IDisposable {
                     categoryPoint.SetCategoryKind(Formatter.ToCompositeKind(categoryValue.ValueKind));
                     text = categoryValue.Text;
                     if ((text == null || text == "") && categoryValue.Position != 0) {
-                        text = RenderSettings.Workbook().NumberFormats().GetFormat(categoryValue.Position);
+                        text = RenderSettings.Document().Settings().GetFormat(categoryValue.Position);
                     }
                     categoryPoint.SetCategoryText(text);
                     categoryPoint.SetIsCategoryHidden(hidden);
@@ -203,8 +203,8 @@ internal partial class EntryIndexer : IDisposable {
         if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()) && entry.UpperBoundFormula() != null) {
             item.SetPrecision(entry.Precision);
             item.ShowDropLines(entry.HasRichValue);
-            item.SetFlagKind(Formatter.ToFlagKind(entry.RichValue));
-            values = entry.UpperBoundFormula().Evaluate(true, HasContent, ref hasArray);
+            item.Layout(Formatter.ToFlagKind(entry.RichValue));
+            values = entry.UpperBoundFormula().ReadValues(true, HasContent, ref hasArray);
             int position = 0;
             IEnumerator enumerator = values.GetEnumerator();
             try {
@@ -217,7 +217,7 @@ internal partial class EntryIndexer : IDisposable {
                     target.SetSubtitleValue(number);
                     text = value.Text;
                     if ((text == null || text == "") && value.Position != 0) {
-                        text = RenderSettings.Workbook().NumberFormats().GetFormat(value.Position);
+                        text = RenderSettings.Document().Settings().GetFormat(value.Position);
                     }
                     target.SetSubtitleText(text);
                     target.SetIsSelected(hidden);
@@ -236,19 +236,19 @@ internal partial class EntryIndexer : IDisposable {
         }
 
         if (IsFunctionCode(entry.ValueKind())) {
-            WriteStyleProperties(entry.FormatProperties(), item.ShapePropertiesRef());
+            WriteRunProperties(entry.FormatProperties(), item.ShapePropertiesRef());
         }
         if (entry.PeekFormatData() != null) {
-            WriteNodeChildren(entry.FormatData(), item.ErrorBarsRef());
+            WriteTextRun(entry.FormatData(), item.ErrorBarsRef());
         }
-        else if (entry.CurrentRecord().ErrorBarDefaults() != null) {
-            WriteNodeChildren(entry.CurrentRecord().ErrorBarDefaults(), item.ErrorBarsRef());
+        else if (entry.CurrentRecord().GetPlotSpan() != null) {
+            WriteTextRun(entry.CurrentRecord().GetPlotSpan(), item.ErrorBarsRef());
         }
         if (entry.PeekRange() != null) {
-            WriteElement(entry.MaxBound, item.MarkerFormatRef());
+            WriteBorder(entry.MaxBound, item.MarkerFormatRef());
         }
-        else if (entry.CurrentRecord().MarkerDefaults() != null) {
-            WriteElement(entry.CurrentRecord().MarkerDefaults(), item.MarkerFormatRef());
+        else if (entry.CurrentRecord().GetLegend() != null) {
+            WriteBorder(entry.CurrentRecord().GetLegend(), item.MarkerFormatRef());
         }
 
         bool hasCustomPoints = false;
@@ -275,22 +275,22 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
 
-        if (item.ShapePropertiesRef().Kind() != ImageFormat2.Automatic) {
+        if (item.ShapePropertiesRef().Format() != ImageFormat2.Automatic) {
             PatternKind2 chartKind = item.NextToken();
             switch (chartKind) {
             case PatternKind2.LineMarkers:
-                item.SetChartKind(PatternKind2.Line);
+                item.NextToken(PatternKind2.Line);
                 break;
             case PatternKind2.ScatterMarkers:
-                item.SetChartKind(PatternKind2.Scatter);
+                item.NextToken(PatternKind2.Scatter);
                 break;
             }
         }
 
         item.SetIsWrapped(entry.IsWrapped);
-        item.SetIsHidden(entry.IsHidden);
+        item.IsHidden(entry.IsHidden);
         if (entry.PeekMergeRegion() != null) {
-            WriteDrawingObject(entry.MergeRegion(), item.DrawingRef(), entry.ValueKind());
+            WriteDrawingObject(entry.MergeRegion(), item.Stream(), entry.ValueKind());
             if (!hasCustomPoints) {
                 for (int index = 0; index < item.PointsRef().Count; index++) {
                     WriteDrawingObject(entry.MergeRegion(), item.PointsRef().GetPoint(index).GetShapeProperties(), entry.ValueKind());
@@ -314,12 +314,12 @@ internal partial class EntryIndexer : IDisposable {
         }
         item.SetHasSpill(entry.HasSpill);
         if (entry.HasSpill) {
-            WriteContainerStyle(entry.SourceValue, item.AreaFormatRef());
+            WriteBorder(entry.SourceValue, item.AreaFormatRef());
         }
         item.SetIsProtected(entry.IsProtected);
         if (entry.IsProtected) {
-            WriteBorder(entry.Border, item.CategoryLabelsRef());
-            WriteBorder(entry.BottomBorder, item.ValueLabelsRef());
+            WriteNodeChildren(entry.Border, item.CategoryLabelsRef());
+            WriteNodeChildren(entry.BottomBorder, item.ValueLabelsRef());
         }
         item.SetFontIndex((int)entry.FontIndex);
         item.SetXfIndex((int)entry.XfIndex);
@@ -327,18 +327,18 @@ internal partial class EntryIndexer : IDisposable {
         item.SetAutoSizeWidth(entry.AutoSizeWidth);
         item.SetPrefixIndex((int)entry.PrefixIndex);
         if (!entry.HasMergedRange) {
-            item.SetIndentLevel((float)entry.IndentLevel);
+            item.Transparency((float)entry.IndentLevel);
         }
         if (entry.IsNumeric) {
-            item.SetErrorCode(ErrorCode7.None);
+            item.MarkerShape(ErrorCode7.None);
         }
         else {
-            item.SetFormatKind(Formatter.ToFormatKind(entry.DataValue));
-            item.SetNumericValue(entry.NumericValue);
+            item.MarkerShape(Formatter.ToFormatKind(entry.DataValue));
+            item.BubbleSize(entry.NumericValue);
         }
         item.SetIsRotated(entry.IsRotated);
         if (entry.IsRotated) {
-            WriteCellContent(entry.RotationValue, item.SurfaceFormatRef());
+            WriteBorder(entry.RotationValue, item.SurfaceFormatRef());
         }
         item.SetRowIndex(entry.RowIndex);
         item.SetSelfIndex(entry.IndexOfSelf);

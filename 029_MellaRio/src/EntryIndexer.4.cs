@@ -34,7 +34,7 @@ internal partial class EntryIndexer : IDisposable
             // no string is set and Position is non-zero.
             if ((text == null || text == "") && cellValue.Position != 0)
             {
-                text = RenderSettings.Document().xjw().mnz(cellValue.Position);
+                text = RenderSettings.Document().Settings().GetFormat(cellValue.Position);
             }
             // The serial number is converted using the workbook's date setting from xip(), so the
             // same number can map to different dates.
@@ -45,7 +45,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 text = null;
             }
-            StyledText styledText = RenderSettings.Document().xjw().mnz(text, (object)value, false);
+            StyledText styledText = RenderSettings.Document().Settings().ResolveByName(text, (object)value, false);
             return styledText.Text();
         }
         if (cellValue.Value == null || cellValue.GetText() == "")
@@ -55,13 +55,13 @@ internal partial class EntryIndexer : IDisposable
         string format = cellValue.Text;
         if ((format == null || format == "") && cellValue.Position != 0)
         {
-            format = RenderSettings.Document().xjw().mnz(cellValue.Position);
+            format = RenderSettings.Document().Settings().GetFormat(cellValue.Position);
         }
         if (format == "")
         {
             format = null;
         }
-        StyledText styled = RenderSettings.Document().xjw().mnz(format, cellValue.Value, false);
+        StyledText styled = RenderSettings.Document().Settings().ResolveByName(format, cellValue.Value, false);
         return styled.Text();
     }
 
@@ -183,7 +183,7 @@ internal partial class EntryIndexer : IDisposable
         ShapeColorFormat line = style.GetLine();
         if (line != null)
         {
-            WriteTextRun(line, reader.__n5feceb66ffc86f38d952786c());
+            WriteTextRun(line, reader.Host());
         }
     }
 
@@ -195,7 +195,7 @@ internal partial class EntryIndexer : IDisposable
         }
         if (host.ExistingFillPart() != null)
         {
-            WriteBorder(host.FillPart, layout.__n6b86b273ff34fce19d6b804e());
+            WriteBorder(host.FillPart, layout.GetBorderWriter());
         }
     }
 
@@ -204,7 +204,7 @@ internal partial class EntryIndexer : IDisposable
         bool flag = false;
         // A single result is treated as a scalar and repeated once per item of the entry's text
         // run. Otherwise each value is copied in order.
-        ArrayList arrayList = formula.__n5feceb66ffc86f38d952786c(true, HasContent, ref flag);
+        ArrayList arrayList = formula.ReadValues(true, HasContent, ref flag);
         ArrayList arrayList2 = new ArrayList();
         if (arrayList.Count == 1)
         {
@@ -226,7 +226,7 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteCellFormat(CellFormulaSettings settings, SeriesBase series)
     {
-        series.__n5feceb66ffc86f38d952786c(Formatter.ToFormatKind(settings.Kind));
+        series.__n5feceb66ffc86f38d952786c(Formatter.ToEdgeKind(settings.Kind));
         series.__n5feceb66ffc86f38d952786c(settings.Width);
         series.__n5feceb66ffc86f38d952786c(Formatter.ToAlignKind(settings.Alignment));
         // Argument lists are written only when Kind is 0 and the alignment is 0 or 1. In that case
@@ -268,7 +268,7 @@ internal partial class EntryIndexer : IDisposable
             }
         }
         series.__n5feceb66ffc86f38d952786c(settings.Enabled);
-        WriteBorder((ElementRecord)settings, series.__n5feceb66ffc86f38d952786c());
+        WriteBorder((ElementRecord)settings, series.Border());
     }
 
     private void WriteDrawingObject(CellFormat3 cell, IWorkbookStream stream, FunctionId function)
@@ -297,10 +297,10 @@ internal partial class EntryIndexer : IDisposable
                     {
                         CellReference cellReference = (CellReference)cell.Children()[0];
                         stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellReference.Target()));
-                        Color empty = cellReference.Target().vjs();
+                        Color empty = cellReference.Target().Color();
                         if (!empty.IsEmpty)
                         {
-                            Color y = cellReference.Target().vjs();
+                            Color y = cellReference.Target().Color();
                             if (y.A != 0)
                             {
                                 stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(y);
@@ -328,16 +328,16 @@ internal partial class EntryIndexer : IDisposable
         stream.SetIsBusy(cell.FrozenEffective());
         stream.__n4e07408562bedb8b60ce05c1(cell.EnabledEffective());
         stream.__nef2d127de37b942baad06145(cell.RequiredEffective());
-        stream.__n5feceb66ffc86f38d952786c(Formatter.ToPositionKind(cell.Border2()));
+        stream.SetMode(Formatter.ToLevelKind(cell.Border2()));
         // When abna is set, the shape kind comes from the function token instead of the cell's own
         // Kind.
         if (!cell.abna)
         {
-            stream.__n5feceb66ffc86f38d952786c(Formatter.ToShapeKind(cell.Kind()));
+            stream.SetAnchor(Formatter.ToShapeKind(cell.Kind()));
         }
         else
         {
-            stream.__n5feceb66ffc86f38d952786c(ClassifyToken(function));
+            stream.SetAnchor(ClassifyToken(function));
         }
         WriteStyleProperties(cell, stream.__n5feceb66ffc86f38d952786c());
         // The shape has neither a display nor an index of its own and belongs to a tab, so font
@@ -349,10 +349,10 @@ internal partial class EntryIndexer : IDisposable
             if (cellEntry.MergeRegion().ResolveDisplay() != null || cellEntry.MergeRegion().GetIndex() != -1)
             {
                 stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellEntry.MergeRegion().BuildDisplay()));
-                Color vjs = cellEntry.MergeRegion().BuildDisplay().vjs();
+                Color vjs = cellEntry.MergeRegion().BuildDisplay().Color();
                 if (!vjs.IsEmpty)
                 {
-                    Color color = cellEntry.MergeRegion().BuildDisplay().vjs();
+                    Color color = cellEntry.MergeRegion().BuildDisplay().Color();
                     if (color.A != 0)
                     {
                         stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(color);
@@ -375,15 +375,15 @@ internal partial class EntryIndexer : IDisposable
         {
             if (cell.Position() != 0)
             {
-                stream.__n5feceb66ffc86f38d952786c(RenderSettings.Document().xjw().mnz(cell.Position()));
+                stream.__n5feceb66ffc86f38d952786c(RenderSettings.Document().Settings().GetFormat(cell.Position()));
             }
             else if (cell.abon() != null && cell.abon() != "")
             {
                 stream.__n5feceb66ffc86f38d952786c(cell.abon());
             }
         }
-        stream.__n5feceb66ffc86f38d952786c(cell.Index2());
-        stream.__n5feceb66ffc86f38d952786c(Formatter.ToWeightKind(cell.Alignment()));
+        stream.SetIndex(cell.Index2());
+        stream.SetHorizontalAlign(Formatter.ToWeightKind(cell.Alignment()));
         stream.SetVerticalAlign(Formatter.ToWeightKind(cell.VerticalAlignment()));
         // The dirty and margin branches send bottom and right to the last two setters in opposite
         // orders. Keep each order as it is when editing.

@@ -116,8 +116,8 @@ internal partial class EntryIndexer : IDisposable
             }
         }
 
-        session.SetAlignment(Formatter.ToAlignKind(block.GetLeadingStyle()));
-        session.ApplyPrimary(Formatter.ToAnchorKind(block.GetTrailingStyle()));
+        session.SetAlignment(Formatter.ToWeightKind(block.GetLeadingStyle()));
+        session.ApplyPrimary(Formatter.ToWeightKind(block.GetTrailingStyle()));
     }
 
     /// <summary>
@@ -228,7 +228,7 @@ internal partial class EntryIndexer : IDisposable
 
         if (line.IsWidthSet())
         {
-            writer.LineEndsView().Offset(line.GetWidth() * Sheet.GetDisplay().GetDpi() / 72d);
+            writer.LineEndsView().Offset(line.GetWidth() * Sheet.Workbook.GetDpi() / 72d);
         }
         writer.LineEndsView().Theme(Formatter.ToDashKind(line.GetPresetDash()));
         writer.LineEndsView().Brush(Formatter.ToAnchorKind(line.GetJoinType()));
@@ -243,7 +243,7 @@ internal partial class EntryIndexer : IDisposable
 
         if (line.GetGradient() != null)
         {
-            WriteColorStops(line.GetGradient(), writer.GetGradient());
+            WriteColorStops(line.GetGradient(), writer.BrushBuilder());
         }
     }
 
@@ -286,7 +286,7 @@ internal partial class EntryIndexer : IDisposable
                     brush.SetFillType(TextAlign.Pattern);
                     Color foreColor = ToOpaque(format.GetTarget().DisplayColor());
                     Color backColor = ToOpaque(format.GetTarget().Color());
-                    gradient.SetPattern(foreColor, backColor, Formatter.ToHatchStyle(format.GetUnderline()));
+                    gradient.Fill(foreColor, backColor, Formatter.ToHatchStyle(format.GetUnderline()));
                     return;
                 }
             case FillKind4.Gradient:
@@ -299,8 +299,8 @@ internal partial class EntryIndexer : IDisposable
                     byte[] data = format.GetBorderHandler().GetHeaderPayload();
                     MemoryStream stream = new MemoryStream(data);
                     Image image = Image.FromStream(stream);
-                    WriteLine(format, format.GetBorderHandler(), gradient.GetImage());
-                    gradient.GetImage().Apply(image);
+                    WriteLine(format, format.GetBorderHandler(), gradient.Image);
+                    gradient.Image.Apply(image);
                     return;
                 }
         }
@@ -314,14 +314,14 @@ internal partial class EntryIndexer : IDisposable
     private void WriteColorStops(GradientFill fill, BrushBuilderBase builder)
     {
         builder.SetAngle((float)fill.Angle());
-        builder.Apply(Formatter.ToPositionKind(fill.Placement()));
-        builder.Apply(Formatter.ToGradientKind(fill.Pick()));
+        builder.Side = Formatter.ToScaleKind(fill.Placement());
+        builder.Angle = Formatter.ToRotateKind(fill.Pick());
         for (int i = 0; i < fill.Stops().Count; i++)
         {
             ColorTint stop = fill.Stops().GetItem(i);
             Color baseColor = stop.CellColor.Color;
             Color stopColor = Color.FromArgb(stop.GetPercent() * 255 / 100, baseColor.R, baseColor.G, baseColor.B);
-            builder.GetColorStops().Add(stopColor, (float)stop.GetSeconds());
+            builder.Palette.Add(stopColor, (float)stop.GetSeconds());
         }
     }
 

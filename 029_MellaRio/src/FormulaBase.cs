@@ -4,7 +4,7 @@ using System.Collections;
 /// Tokens is an untyped ArrayList, so elements must be cast when read. The First/Last members
 /// expose bounds separately from Range.
 /// </summary>
-internal interface FormulaBase
+internal partial interface FormulaBase
 {
     bool IsArray { get; }
     bool IsShared { get; }

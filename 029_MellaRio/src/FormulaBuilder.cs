@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 
-internal class FormulaBuilder : FormulaBase
+internal partial class FormulaBuilder : FormulaBase
 {
     private WorkbookContext workbook;
 
@@ -916,9 +916,9 @@ internal class FormulaBuilder : FormulaBase
                                 }
                                 if (format != null)
                                 {
-                                    placeholder.Position = format.OutlineLevel;
-                                    placeholder.Text = format.Name;
-                                    placeholder.HasError = format.IsAutoWrap;
+                                    placeholder.Position = format.OutlineLevel();
+                                    placeholder.Text = format.Name();
+                                    placeholder.HasError = format.IsAutoWrap();
                                 }
                             }
                         }
@@ -983,9 +983,9 @@ internal class FormulaBuilder : FormulaBase
             }
             if (format != null)
             {
-                value.Position = format.OutlineLevel;
-                value.Text = format.Name;
-                value.HasError = format.IsAutoWrap;
+                value.Position = format.OutlineLevel();
+                value.Text = format.Name();
+                value.HasError = format.IsAutoWrap();
             }
         }
         else
@@ -1015,9 +1015,9 @@ internal class FormulaBuilder : FormulaBase
             }
             if (format != null)
             {
-                value.Text = format.Name;
-                value.Position = format.OutlineLevel;
-                value.HasError = format.IsAutoWrap;
+                value.Text = format.Name();
+                value.Position = format.OutlineLevel();
+                value.HasError = format.IsAutoWrap();
             }
             else
             {

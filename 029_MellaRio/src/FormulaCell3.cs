@@ -474,7 +474,7 @@ internal class FormulaCell3
 
     internal byte[] EncodeValue(string value)
     {
-        bool wideText = this.GetContext().rgl().adca();
+        bool wideText = this.GetContext().rgl().IsPending;
         if (SpreadsheetUtilities.IsNumericLiteral(value))
         {
             double number = double.Parse(value);
@@ -518,7 +518,7 @@ internal class FormulaCell3
         {
             byte[] encoded = this.EncodeValue(text);
             byte[] result;
-            if (!this.GetContext().rgl().adca())
+            if (!this.GetContext().rgl().IsPending)
             {
                 result = new byte[encoded.Length + 2];
                 Array.Copy(BitConverter.GetBytes(encoded.Length), 0, result, 0, 2);

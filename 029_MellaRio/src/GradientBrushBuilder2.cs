@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientBrushBuilder2 : BrushBuilderBase
+internal partial class GradientBrushBuilder2 : BrushBuilderBase
 {
 	private BorderSide3 fillType;
 

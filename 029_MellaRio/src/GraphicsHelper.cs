@@ -311,10 +311,10 @@ internal struct GraphicsHelper
     private static void RenderLayout(Canvas canvas, Shape shape, RectangleF bounds)
     {
         TextFormat2 format = new TextFormat2();
-        format.Theme(shape.getLayout());
-        format.HorizontalAlignment(ToStringAlignment(shape.getStartCap()));
-        format.Style(shape.getAlignment());
-        format.VerticalAlignment(ToStringAlignment(shape.getEndCap()));
+        format.Theme = shape.getLayout();
+        format.HorizontalAlignment = ToStringAlignment(shape.getStartCap());
+        format.Style = shape.getAlignment();
+        format.VerticalAlignment = ToStringAlignment(shape.getEndCap());
         if (shape.getAlignment() == ValueKind7.Upward)
         {
             SizeF labelSize = MeasureTextSize(canvas, shape.getLabel(), shape.getFont(), new SizeF(2.1474836e+09f, 2.1474836e+09f));
@@ -536,7 +536,7 @@ internal struct GraphicsHelper
 
     public static SizeF MeasureTextSize(Canvas canvas, string text, Font font, SizeF layoutSize)
     {
-        int lineHeight = CeilToInt(canvas.GetTextMetrics().GetHeight(font));
+        int lineHeight = CeilToInt(canvas.Context().GetFontHeight(font));
         if (text == null)
             return new SizeF(0f, lineHeight);
         if (text.Length == 0)

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class HatchBrushPainter : GradientBuilder
+internal partial class HatchBrushPainter : GradientBuilder
 {
 	private BrushHost host;
 

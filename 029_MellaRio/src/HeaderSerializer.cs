@@ -31,7 +31,7 @@ internal class HeaderSerializer : BiffRecord
 		this.data = new byte[size];
 		byte flags = 0;
 		BinaryCodec.WriteRegion(this.GetBounds(region), this.data, 0);
-		int value = ContentTypeCatalog.ReferenceTypeToCode(region.Host());
+		int value = ContentTypeCatalog.SortOrderToCode(region.Host());
 		Array.Copy(BitConverter.GetBytes(value), 0, this.data, 16, 4);
 		Array.Copy(BitConverter.GetBytes(region.BaseIndex()), 0, this.data, 20, 4);
 		int headerRows;

@@ -53,7 +53,7 @@ internal class ItemList4
         if (this.owner.Formula == null)
             return total;
         bool found = false;
-        ArrayList values = this.owner.Formula().__n5feceb66ffc86f38d952786c(true, this.owner.SheetRows().aics().ptl(), ref found);
+        ArrayList values = this.owner.Formula().ReadValues(true, this.owner.SheetRows().aics().ptl(), ref found);
         total += values.Count;
         if (this.owner.SheetRows().aics().ptt())
         {

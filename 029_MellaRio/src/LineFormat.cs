@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class LineFormat : ICloneable, BorderWriter
+internal partial class LineFormat : ICloneable, BorderWriter
 {
     #region Fields
 

@@ -939,7 +939,7 @@ internal enum EventKind : int
 /// Workbook object state in getter and setter pairs; some values, such as IsInitialized and
 /// ScaleFactor, expose only a getter here.
 /// </summary>
-internal interface IWorkbookObject : IDisposable
+internal partial interface IWorkbookObject : IDisposable
 {
     bool GetIsInitialized();
     bool GetIsDirty();

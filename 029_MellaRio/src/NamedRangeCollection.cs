@@ -215,7 +215,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			CellRangeCollection3 ranges = sheet.Rows2();
 			for (int n = 0; n < ranges.Count; n++)
 			{
-				SharedFormula sharedFormula = ranges.GetSharedFormula(n);
+				SharedFormula sharedFormula = ranges[n];
 				if (sharedFormula.TextBytes != null)
 				{
 					byte[] expr3 = sharedFormula.TextBytes;
@@ -375,7 +375,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			CellRangeCollection3 ranges = sheet.Rows2();
 			for (int n = 0; n < ranges.Count; n++)
 			{
-				SharedFormula sharedFormula = ranges.GetSharedFormula(n);
+				SharedFormula sharedFormula = ranges[n];
 				if (sharedFormula.TextBytes != null)
 				{
 					byte[] expr3 = sharedFormula.TextBytes;
@@ -524,7 +524,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 			CellRangeCollection3 ranges = sheet.Rows2();
 			for (int n = 0; n < ranges.Count; n++)
 			{
-				SharedFormula sharedFormula = ranges.GetSharedFormula(n);
+				SharedFormula sharedFormula = ranges[n];
 				if (sharedFormula.TextBytes != null)
 				{
 					byte[] expr3 = sharedFormula.TextBytes;

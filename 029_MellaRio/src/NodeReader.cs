@@ -91,7 +91,7 @@ internal class NodeReader
 		this.region.SetLastColumn(bounds.LastY);
 		this.worksheet.Regions().Add(this.region);
 		int sortOrder = BitConverter.ToInt32(this.buffer, 16);
-		this.region.SetValueTag(ContentTypeCatalog.SortOrderFromCode(sortOrder));
+		this.region.SetHost(ContentTypeCatalog.SortOrderFromCode(sortOrder));
 		int baseIndex = BitConverter.ToInt32(this.buffer, 20);
 		this.region.SetBaseIndex(baseIndex);
 		int scale = BitConverter.ToInt32(this.buffer, 24);

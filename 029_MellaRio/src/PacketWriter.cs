@@ -380,13 +380,13 @@ internal class PacketWriter : PacketBase {
 			lineCount = item.Count();
 			this.Size((short)(this.Size() + 7 + listFormula.Length));
 		}
-		if (item.aawe != null)
+		if (item.items != null)
 		{
-			for (int index = 0; index < item.aawe.Length; index++)
+			for (int index = 0; index < item.items.Length; index++)
 			{
 				// Each item takes a 2-byte length, 1 flag byte and two bytes per character, so
 				// "Yes" needs 3 + 3*2 = 9 bytes.
-				int entryLength = 3 + item.aawe[index].Length * 2;
+				int entryLength = 3 + item.items[index].Length * 2;
 				// Item text is counted only while the record stays within 8224 bytes; later items
 				// are left for WriteListBoxData to spill into continuation records.
 				if (this.Size() + entryLength > 8224)
@@ -427,7 +427,7 @@ internal class PacketWriter : PacketBase {
 				}
 			}
 		}
-		this.WriteListBoxData(offset, listFormula, lineCount, item.Index3(), item.IsHidden3(), 0, item.DefaultWidth(), null, item.aawe);
+		this.WriteListBoxData(offset, listFormula, lineCount, item.Index3(), item.IsHidden3(), 0, item.DefaultWidth(), null, item.items);
 	}
 
 	internal void WriteAttributeEntry(FormulaRecord2 item)

@@ -19,7 +19,7 @@ internal class PageImageExporter2
     {
         // The check on the drawing's column info chooses whether a ShapeStyle5 or a Shape is built
         // from the drawing's mode. Both are returned as IObjectReference.
-        if (drawing.GetColumnInfo().rgl().adca())
+        if (drawing.GetColumnInfo().rgl().IsPending)
         {
             ShapeStyle5 style = new ShapeStyle5(ImageRecordFactory.Map(drawing.Mode()));
             ImageRecordFactory.FillStyle(drawing, style);

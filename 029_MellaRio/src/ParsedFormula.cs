@@ -1069,9 +1069,9 @@ internal partial class ParsedFormula : FormulaBase
                                             value.Value = 0d;
                                         if (format != null)
                                         {
-                                            value.Position = format.OutlineLevel;
-                                            value.Text = format.Name;
-                                            value.HasError = format.IsAutoWrap;
+                                            value.Position = format.OutlineLevel();
+                                            value.Text = format.Name();
+                                            value.HasError = format.IsAutoWrap();
                                         }
                                     }
                                 }
@@ -1136,7 +1136,7 @@ internal partial class ParsedFormula : FormulaBase
         if (cell != null)
         {
             value.IsNull = false;
-            value.ValueKind = cell.ValueKind;
+            value.ValueKind = cell.ValueKind();
             ValueKind8 kind = cell.ValueKind();
             if (kind != ValueKind8.Blank)
             {
@@ -1160,9 +1160,9 @@ internal partial class ParsedFormula : FormulaBase
             }
             else
             {
-                value.Text = format.Name;
-                value.Position = format.OutlineLevel;
-                value.HasError = format.IsAutoWrap;
+                value.Text = format.Name();
+                value.Position = format.OutlineLevel();
+                value.HasError = format.IsAutoWrap();
             }
         }
         else
@@ -1176,9 +1176,9 @@ internal partial class ParsedFormula : FormulaBase
                 value.Value = 0d;
             if (format != null)
             {
-                value.Position = format.OutlineLevel;
-                value.Text = format.Name;
-                value.HasError = format.IsAutoWrap;
+                value.Position = format.OutlineLevel();
+                value.Text = format.Name();
+                value.HasError = format.IsAutoWrap();
             }
         }
         values.Add(value);

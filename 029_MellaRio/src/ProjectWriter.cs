@@ -365,7 +365,7 @@ internal class ProjectWriter
         countRecord.WriteTo(buffer);
         for (int i = 0; i < sheet.Rows2().Count; i++)
         {
-            SharedFormula formula = sheet.Rows2().ayfp(i);
+            SharedFormula formula = sheet.Rows2()[i];
             ObjectSerializer serializer = new ObjectSerializer();
             serializer.SerializeRecord(formula);
             serializer.WriteTo(buffer);
@@ -600,7 +600,7 @@ internal class ProjectWriter
         Allocator autoFilterWorksheetCollection = part.Workbook.Context();
         for (int intervalId = 0; intervalId < autoFilterWorksheetCollection.Cells().Count; intervalId++)
         {
-            Track track = autoFilterWorksheetCollection.Cells().tvr(intervalId);
+            Track track = autoFilterWorksheetCollection.Cells().GetBlock(intervalId);
             if (track.Events().Count != 0)
             {
                 this.WriteTrackCells(autoFilterWorksheetCollection, track, track.Events());
@@ -621,7 +621,7 @@ internal class ProjectWriter
     /// </summary>
     private void WriteTracksAfter(Allocator allocator, int channel)
     {
-        int lastChannel = allocator.Cells().tvr(allocator.Cells().Count - 1).channel;
+        int lastChannel = allocator.Cells().GetBlock(allocator.Cells().Count - 1).channel;
         channel++;
         int trackIndex = -1;
         while (channel <= lastChannel)
@@ -639,7 +639,7 @@ internal class ProjectWriter
         }
         while (trackIndex < allocator.Cells().Count)
         {
-            Track currentRange = allocator.Cells().tvr(trackIndex);
+            Track currentRange = allocator.Cells().GetBlock(trackIndex);
             FileHeaderRecord headerRecord = new FileHeaderRecord();
             headerRecord.WriteRecord(currentRange, 0, 0, package.Relations.wlc);
             headerRecord.WriteTo(buffer);
@@ -674,7 +674,7 @@ internal class ProjectWriter
             }
             if (found != -1)
             {
-                Track range = allocator.Cells().tvr(found);
+                Track range = allocator.Cells().GetBlock(found);
                 FileHeaderRecord headerRecord = new FileHeaderRecord();
                 headerRecord.WriteRecord(range, 0, 0, package.Relations.wlc);
                 headerRecord.WriteTo(buffer);

@@ -13,17 +13,17 @@ using RadioButton = MellaRio.RadioButton;
 
 internal class RadioButtonWriter : ShapeXmlSerializer
 {
-    protected override int ShapeType
+    protected override int ShapeType()
     {
-        get { return 201; }
+        return 201;
     }
 
-    protected override string ShapeName
+    protected override string ShapeName()
     {
-        get { return STRING_RADIO_BUTTON_SHAPE_NAME; }
+        return STRING_RADIO_BUTTON_SHAPE_NAME;
     }
 
-    protected override void InitShape(XmlWriter writer, XlsShape sh)
+    protected override void SerializeShapeAdditionalProperty(XmlWriter writer, XlsShape sh)
     {
         if (writer == null)
         {
@@ -131,7 +131,7 @@ internal class RadioButtonWriter : ShapeXmlSerializer
         //Fill Properties
         if (txtBox.Fill.FillType == ShapeFillType.SolidColor)
         {
-            if (ShapeXmlWriter3.IsEmptyColor(txtBox.Fill.ForeColor))
+            if (ColorHelper.IsEmptyColor(txtBox.Fill.ForeColor))
             {
                 txtBox.HasFill = false;
             }
@@ -171,12 +171,12 @@ internal class RadioButtonWriter : ShapeXmlSerializer
             writer.WriteAttributeString(STRING_ALTERMATIVE_TEXT, txtBox.AlternativeText);
         }
 
-        WriteDefaultValue(writer, shape);
+        WriteShapeProperties(writer, shape);
         writer.WriteAttributeString(STRING_ATTRIBUTE_INSET_MODE, STRING_OFFICE_NAMESPACE, STRING_CONST_AUTO);
 
         if (txtBox.HasFill)
         {
-            WriteFillProperties(writer, shape, context, relations);
+            SerializeTextboxFill(writer, shape, context, relations);
         }
 
         if (txtBox.HasLineFormat)
@@ -192,7 +192,7 @@ internal class RadioButtonWriter : ShapeXmlSerializer
         writer.WriteEndElement();
         writer.WriteEndElement();
 
-        WriteClientData(writer, shape, ShapeName);
+        SerializeShape(writer, shape, ShapeName());
 
         writer.WriteEndElement();
     }

@@ -105,7 +105,7 @@ internal class RecordList5 : CollectionBase
         switch (context.puf())
         {
             case FunctionId.StockHighLowClose:
-                entry.MinBound.aolv(false);
+                entry.MinBound.SetVisible(false);
                 if (InnerList.Count == 2)
                 {
                     entry.HorizontalAlign = FontWeight.Bold;
@@ -114,10 +114,10 @@ internal class RecordList5 : CollectionBase
                 }
                 break;
             case FunctionId.StockOpenHighLowClose:
-                entry.MinBound.aolv(false);
+                entry.MinBound.SetVisible(false);
                 break;
             case FunctionId.StockVolumeHighLowClose:
-                entry.MinBound.aolv(false);
+                entry.MinBound.SetVisible(false);
                 entry.HorizontalAlign = FontWeight.None;
                 if (InnerList.Count == 0)
                 {
@@ -146,7 +146,7 @@ internal class RecordList5 : CollectionBase
                 }
                 else if (InnerList.Count < 5)
                 {
-                    entry.MinBound.aolv(false);
+                    entry.MinBound.SetVisible(false);
                     entry.HorizontalAlign = FontWeight.None;
                     entry.SetCurrentRecord(context.prp.krn(1));
                     entry.FontIndex = 100;
@@ -216,12 +216,12 @@ internal class RecordList5 : CollectionBase
         }
         text = text.Trim();
         FormulaBase formula = WriterFactory.Create(Factory, Context, text);
-        switch (formula.__ne629fa6598d732768f7c726b())
+        switch (formula.ResultKind)
         {
             case ValueKind4.Values:
             case ValueKind4.Array:
             {
-                ArrayList values = formula.__n4e07408562bedb8b60ce05c1();
+                ArrayList values = formula.Tokens;
                 if (values == null || values.Count == 0)
                 {
                     return;
@@ -233,14 +233,15 @@ internal class RecordList5 : CollectionBase
                 break;
             }
             case ValueKind4.Constant:
-                this[index].CellValue(formula.__n4b227777d4dd1fc61c6f884f());
+                this[index].CellValue(formula.Data);
                 break;
             case ValueKind4.Reference:
             {
-                int firstRow = formula.__n4fc82b26aecb47d2868c4efb();
-                int firstColumn = formula.__n6b51d431df5d7f141cbececc();
-                int lastRow = formula.__n3fdba35f04dc8c462986c992();
-                int lastColumn = formula.__n8527a891e224136950ff32ca();
+                // FormulaBase's 12th and 13th members hold the first column and the last row (bodies: ParsedFormula.StartColumn/FirstColumn, FormulaBuilder.ReadFirstColumn/ReadFirstRow).
+                int firstRow = formula.FirstRow;
+                int firstColumn = formula.LastRow;
+                int lastRow = formula.FirstColumn;
+                int lastColumn = formula.LastColumn;
                 if (firstRow == lastRow)
                 {
                     for (int column = firstColumn; column <= lastColumn && index < Count; column++)
@@ -259,7 +260,7 @@ internal class RecordList5 : CollectionBase
             }
             case ValueKind4.NamedRange:
             {
-                CellRange6 range = formula.__n4a44dc15364204a80fe80e90();
+                CellRange6 range = formula.Range;
                 if (range == null)
                 {
                     return;
@@ -321,7 +322,7 @@ internal class RecordList5 : CollectionBase
         FormulaBase formula = WriterFactory.Create(Factory, Context, text);
         int start = Count;
         CellEntry entry;
-        switch (formula.__ne629fa6598d732768f7c726b())
+        switch (formula.ResultKind)
         {
             case ValueKind4.Values:
             case ValueKind4.Array:
@@ -337,7 +338,7 @@ internal class RecordList5 : CollectionBase
                 string sheetName = "";
                 int unused = 0;
                 int sheetIndex = 0;
-                formula.__n5feceb66ffc86f38d952786c(out unused, out sheetIndex);
+                formula.GetBounds(out unused, out sheetIndex);
                 if (sheetIndex != Context.Count())
                 {
                     sheetName = Factory.rgm(sheetIndex).SheetName();
@@ -346,12 +347,12 @@ internal class RecordList5 : CollectionBase
                 {
                     throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 17));
                 }
-                AddRangeEntries(byColumns, sheetName, formula.__n4fc82b26aecb47d2868c4efb(), formula.__n6b51d431df5d7f141cbececc(), formula.__n3fdba35f04dc8c462986c992(), formula.__n8527a891e224136950ff32ca(), false);
+                AddRangeEntries(byColumns, sheetName, formula.FirstRow, formula.LastRow, formula.FirstColumn, formula.LastColumn, false);
                 break;
             }
             case ValueKind4.NamedRange:
             {
-                CellRange6 range = formula.__n4a44dc15364204a80fe80e90();
+                CellRange6 range = formula.Range;
                 if (range != null)
                 {
                     int extent = byColumns ? range.Height() : range.Width();

@@ -972,10 +972,10 @@ internal class RecordReader
                     offset += 3 + length;
                 }
             }
-            item.aawe = new string[values.Count];
+            item.items = new string[values.Count];
             for (int valueIndex = 0; valueIndex < values.Count; valueIndex++)
             {
-                item.aawe[valueIndex] = (string)values[valueIndex];
+                item.items[valueIndex] = (string)values[valueIndex];
             }
         }
         if (kept.Count <= 0)

@@ -444,7 +444,7 @@ internal partial class SpreadsheetRecordReader
          spr.aoko(BorderSide2.DashDotDot);
          break;
       case 5:
-         spr.aolv(false);
+         spr.SetVisible(false);
          break;
       case 6:
          spr.aoko(BorderSide2.DarkGray);
@@ -540,7 +540,7 @@ internal partial class SpreadsheetRecordReader
          line.aoko(BorderSide2.DashDotDot);
          return;
       case 5:
-         line.aolv(false);
+         line.SetVisible(false);
          return;
       case 6:
          line.aoko(BorderSide2.DarkGray);

@@ -213,7 +213,7 @@ internal struct RotatedTextHelper
     public static SizeF MeasureEllipsizedText(Canvas g, string str, Font font, SizeF size)
     {
         size = new SizeF(size.Width, size.Height);
-        int lineHeight = RenderHelpers.CeilingToInt(g.GetGraphics().GetHeight(font));
+        int lineHeight = RenderHelpers.CeilingToInt(g.Context().GetFontHeight(font));
         if (str == null || str.Length == 0)
         {
             return new SizeF(0f, lineHeight);

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-internal class ShapeElement : IWorkbookObject
+internal partial class ShapeElement : IWorkbookObject
 {
     private SampleCollection samples;
     private ChartView chartView;

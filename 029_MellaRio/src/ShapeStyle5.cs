@@ -461,7 +461,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
                     System.IO.Stream output = new System.IO.MemoryStream();
                     Canvas exporter = new EmfImageExporter(graphics, bitmap, System.Drawing.Imaging.ImageFormat.Png, new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting(), output, this);
-                    exporter.SetGraphicsContext(new GraphicsMeasurer(graphics));
+                    ((EmfImageExporter)exporter).SetHost(new GraphicsMeasurer(graphics));
                     for (int index = 0; index < items.Count; index++)
                     {
                         ShapeStyle5 child = (ShapeStyle5)items[index];
@@ -472,7 +472,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             // bitmap, so they are not rotated with the group.
                             SheetContext context = child.sheetContext;
                             System.IO.MemoryStream stream = new System.IO.MemoryStream();
-                            context.SaveAsImage(stream, System.Drawing.Imaging.ImageFormat.Emf);
+                            context.SaveToStream(stream, System.Drawing.Imaging.ImageFormat.Emf);
                             // An empty EMF stream means there is nothing to draw, and
                             // Image.FromStream would throw on it, so the child is skipped.
                             if (stream.Length == 0L)
@@ -536,7 +536,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     {
                         SheetContext context = child.sheetContext;
                         System.IO.MemoryStream stream = new System.IO.MemoryStream();
-                        context.SaveAsImage(stream, System.Drawing.Imaging.ImageFormat.Emf);
+                        context.SaveToStream(stream, System.Drawing.Imaging.ImageFormat.Emf);
                         if (stream.Length == 0L)
                         {
                             continue;
@@ -1098,7 +1098,7 @@ internal partial class ShapeStyle5 : IObjectReference
             case ShadowKind.Group:
                 // The padding is added to the size, then half of it on every side. Example: frame
                 // 0,0,100,50 with scale 2 becomes 0,0,102,52, then -1,-1,104,54.
-                layoutBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame().Width + padding.Scale, Frame().Height + padding.Scale);
+                layoutBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame.Width + padding.Scale(), Frame.Height + padding.Scale());
                 layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 break;
             case ShadowKind.Connector:
@@ -1185,7 +1185,7 @@ internal partial class ShapeStyle5 : IObjectReference
                         case CellErrorValue.Value32:
                             // A padding scale of 1 or less selects the element-bounds helper. A
                             // larger scale selects the general bounds helper.
-                            if (Padding().Scale <= 1f)
+                            if (Padding.Scale() <= 1f)
                             {
                                 rect = CapRenderer.ComputeElementBounds(this);
                             }
@@ -1443,7 +1443,7 @@ internal partial class ShapeStyle5 : IObjectReference
         {
             case ShadowKind.Group:
                 // As in the layout pass, frame 0,0,100,50 with scale 2 gives -1,-1,104,54.
-                contentBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame().Width + padding.Scale, Frame().Height + padding.Scale);
+                contentBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame.Width + padding.Scale(), Frame.Height + padding.Scale());
                 contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 break;
             case ShadowKind.Connector:
@@ -1522,7 +1522,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     {
                         case CellErrorValue.Value20:
                         case CellErrorValue.Value32:
-                            if (Padding().Scale <= 1f)
+                            if (Padding.Scale() <= 1f)
                             {
                                 rect = CapRenderer.ComputeElementBounds(this);
                             }

@@ -111,7 +111,7 @@ internal class ShapeStyle7
 		owner = A_0;
 		viewState = A_1;
 		SheetContext sheetContext = A_1.GetHost();
-		if (sheetContext != null && sheetContext.Workbook.rgl().adca())
+		if (sheetContext != null && sheetContext.Workbook.rgl().IsPending)
 		{
 			fontSize = 7;
 		}
@@ -273,11 +273,11 @@ internal class ShapeStyle7
 		}
 		if (owner is TabState)
 		{
-			return ((TabState)owner).Context().SheetRows().aics();
+			return ((TabState)owner).Context().SheetRows().Host;
 		}
 		if (owner is CellEntry)
 		{
-			return ((CellEntry)owner).SheetRows().aics();
+			return ((CellEntry)owner).SheetRows().Host;
 		}
 		if (owner is ChartOptions)
 		{

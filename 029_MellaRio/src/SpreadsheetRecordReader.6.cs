@@ -228,7 +228,7 @@ internal partial class SpreadsheetRecordReader
         recordId = reader.ReadUInt16(buffer);
         if (recordId != 4146)
         {
-            Workbook.pum().GetSurface().aolv(false);
+            Workbook.pum().GetSurface().SetVisible(false);
             Workbook.pum().GetLayer().ColorType(ColorKind.Automatic);
             reader.SkipBytes(-2);
         }

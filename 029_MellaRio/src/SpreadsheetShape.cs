@@ -30,7 +30,7 @@ internal class SpreadsheetShape : ElementRecord
     }
 
     internal SpreadsheetShape(CellEntry entry, DataType2 style)
-        : base(entry.SheetRows().aics(), entry)
+        : base(entry.SheetRows().Host, entry)
     {
         this.style = style;
         isActive = true;
@@ -39,7 +39,7 @@ internal class SpreadsheetShape : ElementRecord
     }
 
     internal SpreadsheetShape(CellEntry entry)
-        : base(entry.SheetRows().aics(), entry)
+        : base(entry.SheetRows().Host, entry)
     {
         isActive = true;
         ApplyDefaults(entry);
@@ -47,7 +47,7 @@ internal class SpreadsheetShape : ElementRecord
     }
 
     internal SpreadsheetShape(CellEntry entry, DataType2 style, string caption)
-        : base(entry.SheetRows().aics(), entry)
+        : base(entry.SheetRows().Host, entry)
     {
         this.style = style;
         this.caption = caption;
@@ -57,7 +57,7 @@ internal class SpreadsheetShape : ElementRecord
 
     private void ApplyDefaults(CellEntry entry)
     {
-        if (entry.SheetRows().aics().pwj() == ContentMode.File95)
+        if (entry.SheetRows().Host.pwj() == ContentMode.File95)
         {
             aoko(SortOrder3.Descending);
         }
@@ -186,7 +186,7 @@ internal class SpreadsheetShape : ElementRecord
     {
         if (value && shapeData == null)
         {
-            shapeData = new CellFormat3(this, hostSheet.SheetRows().aics());
+            shapeData = new CellFormat3(this, hostSheet.SheetRows().Host);
         }
         isDrawn = value;
     }
@@ -200,7 +200,7 @@ internal class SpreadsheetShape : ElementRecord
     {
         if (value && shapeData == null)
         {
-            shapeData = new CellFormat3(this, hostSheet.SheetRows().aics());
+            shapeData = new CellFormat3(this, hostSheet.SheetRows().Host);
         }
         isVisible = value;
     }
@@ -220,7 +220,7 @@ internal class SpreadsheetShape : ElementRecord
     {
         if (shapeData == null)
         {
-            shapeData = new CellFormat3(this, hostSheet.SheetRows().aics());
+            shapeData = new CellFormat3(this, hostSheet.SheetRows().Host);
         }
         return shapeData;
     }
@@ -252,17 +252,17 @@ internal class SpreadsheetShape : ElementRecord
 
     public CellRef CurrentCell()
     {
-        PageCollection put = hostSheet.SheetRows().aics().put().yuj();
+        PageCollection put = hostSheet.SheetRows().Host.put().Items;
         return put.GetOrAdd(index + hostSheet.SheetRows().Count);
     }
 
     internal CellRef GetCellOrNull()
     {
-        if (hostSheet.SheetRows().aics().put().yul() == null)
+        if (hostSheet.SheetRows().Host.put().PeekItems() == null)
         {
             return null;
         }
-        PageCollection put = hostSheet.SheetRows().aics().put().yuj();
+        PageCollection put = hostSheet.SheetRows().Host.put().Items;
         return put.Find(index + hostSheet.SheetRows().Count);
     }
 

@@ -221,7 +221,7 @@ internal class StyledCell2 : TextBlock2
         // Both surface switches are set before the common properties are copied, and the layer is
         // reset to General. The tail of this method sets them again when the element is not
         // hidden.
-        block.GetSurface().aolv(true);
+        block.GetSurface().SetVisible(true);
         block.GetSurface().aolg(true);
         block.GetLayer().ColorType(ColorKind.Automatic);
         // The clip bounds are set again after the common copy, and the fixed flag is forced on
@@ -258,7 +258,7 @@ internal class StyledCell2 : TextBlock2
         // the defaults set at the top of the method.
         if (!hidden)
         {
-            block.GetSurface().aolv(false);
+            block.GetSurface().SetVisible(false);
             block.GetLayer().ColorType(ColorKind.None);
         }
     }

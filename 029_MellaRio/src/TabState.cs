@@ -281,7 +281,7 @@ internal class TabState
 	{
 		if (adapter == null)
 		{
-			adapter = new CellFormat3(this, context.SheetRows().aics());
+			adapter = new CellFormat3(this, context.SheetRows().Host);
 			if (context.PeekMergeRegion() != null)
 			{
 				adapter.CopyFrom(context.MergeRegion());
@@ -335,7 +335,7 @@ internal class TabState
 		}
 		if (source.adapter != null)
 		{
-			adapter = new CellFormat3(this, context.SheetRows().aics());
+			adapter = new CellFormat3(this, context.SheetRows().Host);
 			adapter.CopyFrom(source.adapter);
 		}
 	}

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class TileStyle : BrushHost
+internal partial class TileStyle : BrushHost
 {
     private ChartView owner;
     private Color primaryColor;

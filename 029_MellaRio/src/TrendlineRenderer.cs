@@ -1057,11 +1057,11 @@ internal partial struct TrendlineRenderer
 
     private static void DrawLabelTextBox(Canvas context, RectangleF bounds, CellData label)
     {
-        CellStyle3 style = new CellStyle3();
-        style.amrs(TextLayoutHelper.ToStringAlignment(label.__n4a44dc15364204a80fe80e90()));
-        style.amrt(TextLayoutHelper.ToStringAlignment(label.__n4fc82b26aecb47d2868c4efb()));
-        TextBox textBox = new TextBox(bounds, style, label.__nb17ef6d19c7a5b1ee83b907c(), label.zbx().__n5f9c4ab08cac7457e9111a30());
-        textBox.DrawRuns(context);
+        TextAlignment style = new TextAlignment();
+        style.Horizontal(TextLayoutHelper.ToStringAlignment(label.__n4a44dc15364204a80fe80e90()));
+        style.Vertical(TextLayoutHelper.ToStringAlignment(label.__n4fc82b26aecb47d2868c4efb()));
+        TextBlockLayout textBox = new TextBlockLayout(bounds, style, label.__nb17ef6d19c7a5b1ee83b907c(), label.zbx().__n5f9c4ab08cac7457e9111a30());
+        textBox.Draw(context);
     }
 
     private static string TrimTrailingZeros(string text)

@@ -254,7 +254,7 @@ internal class ViewNode
 			surface = new ElementRecord(context, this);
 			if (this is CellFormat3)
 			{
-				surface.aolv(false);
+				surface.SetVisible(false);
 			}
 			needsRefresh = pending;
 		}

@@ -252,7 +252,7 @@ internal partial class Worksheet2
         {
             for (int i = rows2.Count - 1; i >= 0; i--)
             {
-                ArrayList list = rows2.ayfp(i).imt();
+                ArrayList list = rows2[i].Ranges;
                 for (int n = list.Count - 1; n >= 0; n--)
                 {
                     RangeBounds bounds = (RangeBounds)list[n];

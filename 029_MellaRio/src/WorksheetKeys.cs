@@ -717,7 +717,7 @@ internal interface IChartAreaFlags
 
 // A chart series as its callers and its two implementations (ChartSeries2, ChartSeriesGroup) use it: each value a
 // getter method, and a setter method of the same name where the value can be set.
-internal interface CellItem : IDisposable
+internal partial interface CellItem : IDisposable
 {
     int ZOrder();
     IWorkbookStream Stream();

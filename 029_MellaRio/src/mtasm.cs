@@ -148,7 +148,7 @@ internal class ChartLabel : ViewNode
 		: base(element.Workbook())
 	{
 		this.element = element;
-		GetSurface().aolv(false);
+		GetSurface().SetVisible(false);
 		GetLayer().ColorType(ColorKind.Custom);
 		if (!ShapeCollection2.IsArrowType(element.Workbook().puf()))
 		{
