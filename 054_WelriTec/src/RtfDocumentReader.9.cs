@@ -439,6 +439,6 @@ internal partial class RtfDocumentReader : IDisposable
         }
         TextRange fieldResultRange = createdField.NextSibling.NextSibling as TextRange;
         ApplyCharacterFormat(fieldResultRange.CharacterFormat, currentContext);
-        LinkFieldResult(fieldResultRange, createdField);
+        SplitRangeIntoParagraphs(fieldResultRange, createdField);
     }
 }
