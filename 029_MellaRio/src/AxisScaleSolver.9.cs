@@ -30,7 +30,7 @@ internal partial class AxisScaleSolver
                         // Custom bars read the point's own entry; a point past the end of either
                         // list gets no bar on that side.
                         minus = bars.Items().Count > pointIndex ? bars.ToDouble(bars.Items()[pointIndex]) : 0d;
-                        plus = bars.PlusItems().Count > pointIndex ? bars.ToDouble(bars.PlusItems()[pointIndex]) : 0d;
+                        plus = bars.Values().Count > pointIndex ? bars.ToDouble(bars.Values()[pointIndex]) : 0d;
                         break;
                     case StepKind2.FixedValue:
                         minus = bars.Weight();

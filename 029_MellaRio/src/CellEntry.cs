@@ -219,7 +219,7 @@ internal class CellEntry
 			{
 				v = v.Substring(1);
 				FormulaBase ptgs = WriterFactory.Create(OwnerWorkbook, OwnerContext, v);
-				object formula = ptgs.ToTokens();
+				object formula = ptgs.Data;
 				if(formula != null)
 					cellValue = formula;
 				else
@@ -270,7 +270,7 @@ internal class CellEntry
 		{
 			if(cellFormula == null)
 				return null;
-			return cellFormula.ToText();
+			return cellFormula.Text;
 		}
 		set
 		{
@@ -321,7 +321,7 @@ internal class CellEntry
 		{
 			if(lowerBoundFormula == null)
 				return null;
-			return lowerBoundFormula.ToText();
+			return lowerBoundFormula.Text;
 		}
 		set
 		{
@@ -352,7 +352,7 @@ internal class CellEntry
 		{
 			if(upperBoundFormula == null)
 				return null;
-			return upperBoundFormula.ToText();
+			return upperBoundFormula.Text;
 		}
 		set
 		{
@@ -524,7 +524,7 @@ internal class CellEntry
 
 				FormulaBase ptgs = WriterFactory.Create(OwnerWorkbook, OwnerContext);
 				ptgs.Load(sourceFormula, source.OwnerContext.Count, properties);
-				cellValue = ptgs.ToTokens();
+				cellValue = ptgs.Data;
 			}
 		}
 		

@@ -219,8 +219,8 @@ internal class CellFormat3 : ViewNode
 			{
 				SheetContext context = GetEnvironment();
 				FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
-				formula.__n5feceb66ffc86f38d952786c(payloadData);
-				text = formula.__n7902699be42c8a8e46fbbb45();
+				formula.Load(payloadData);
+				text = formula.ToDisplayString();
 			}
 			return text;
 		}
@@ -256,24 +256,24 @@ internal class CellFormat3 : ViewNode
 		}
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
-		formula.__n5feceb66ffc86f38d952786c(payloadData);
-		formula.__n5feceb66ffc86f38d952786c(ValueKind4.Text);
-		return formula.__ne7f6c011776e8db7cd330b54();
+		formula.Load(payloadData);
+		formula.Load(ValueKind4.Text);
+		return formula.Text;
 	}
 
 	public void Payload(string value)
 	{
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
-		payloadData = formula.__n4b227777d4dd1fc61c6f884f();
-		text = formula.__n7902699be42c8a8e46fbbb45();
+		payloadData = formula.Data;
+		text = formula.ToDisplayString();
 	}
 
 	internal void SetPayloadOnly(string value)
 	{
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
-		payloadData = formula.__n4b227777d4dd1fc61c6f884f();
+		payloadData = formula.Data;
 	}
 
 	public LockMode Style()

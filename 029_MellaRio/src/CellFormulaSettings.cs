@@ -96,7 +96,7 @@ internal class CellFormulaSettings : ElementRecord
 		{
 			if (_formula != null)
 			{
-				return _formula.ToFormulaText();
+				return _formula.Text;
 			}
 			return null;
 		}
@@ -156,7 +156,7 @@ internal class CellFormulaSettings : ElementRecord
 			{
 				return null;
 			}
-			return _acceptedValueFormula.ToFormulaText();
+			return _acceptedValueFormula.Text;
 		}
 		set
 		{

@@ -111,7 +111,7 @@ internal class CellValueRecord2 : PacketBase
 			writer.Write(0);
 			return;
 		}
-		switch (formula.GetKind())
+		switch (formula.ResultKind)
 		{
 		case ValueKind4.Text:
 		case ValueKind4.Constant:
@@ -134,7 +134,7 @@ internal class CellValueRecord2 : PacketBase
 			{
 				writer.Write(0);
 			}
-			writer.Write(formula.ToBytes());
+			writer.Write(formula.Data);
 			return;
 		case ValueKind4.AreaReference:
 			writer.WriteInt16(19);
@@ -149,12 +149,12 @@ internal class CellValueRecord2 : PacketBase
 			{
 				writer.Write(0);
 			}
-			writer.Write(formula.ToBytes());
+			writer.Write(formula.Data);
 			return;
 		case ValueKind4.Formula:
 		case ValueKind4.NamedFormula:
 		{
-			byte[] bytes = formula.ToBytes();
+			byte[] bytes = formula.Data;
 			writer.Write((short)(bytes.Length + 6));
 			writer.Write(id);
 			writer.Write((byte)2);

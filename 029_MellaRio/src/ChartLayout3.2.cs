@@ -233,9 +233,9 @@ internal partial struct ChartLayout3
                                     upper = 0d;
                                 }
 
-                                if (errorBar.__nef2d127de37b942baad06145().Count > pointIndex)
+                                if (errorBar.Values().Count > pointIndex)
                                 {
-                                    lower = errorBar.ToDouble(errorBar.__nef2d127de37b942baad06145()[pointIndex]);
+                                    lower = errorBar.ToDouble(errorBar.Values()[pointIndex]);
                                 }
                                 else
                                 {

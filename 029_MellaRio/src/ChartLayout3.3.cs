@@ -145,7 +145,7 @@ internal partial struct ChartLayout3
 
 				if (group.Equals(seriesGroup))
 				{
-					ChartSeries3 errorBars = seriesGroup.GetErrorBars();
+					ChartSeries3 errorBars = seriesGroup.GetFillSeries();
 					if (errorBars != null)
 					{
 						double firstAmount = 0d;
@@ -154,7 +154,7 @@ internal partial struct ChartLayout3
 						{
 							case StepKind2.Custom:
 								firstAmount = errorBars.Items().Count > category ? errorBars.ToDouble(errorBars.Items()[category]) : 0d;
-								secondAmount = errorBars.SecondaryItems().Count > category ? errorBars.ToDouble(errorBars.SecondaryItems()[category]) : 0d;
+								secondAmount = errorBars.Values().Count > category ? errorBars.ToDouble(errorBars.Values()[category]) : 0d;
 								break;
 							case StepKind2.Fixed:
 								firstAmount = errorBars.Weight();

@@ -195,7 +195,7 @@ internal partial struct ChartLayout3
                 // beneath it that is laid out for stacking.
                 if (group.Equals(series))
                 {
-                    ChartSeries3 errorBars = series.GetErrorBars();
+                    ChartSeries3 errorBars = series.GetFillSeries();
                     if (errorBars != null)
                     {
                         double plus = 0d;
@@ -206,7 +206,7 @@ internal partial struct ChartLayout3
                                 // Custom bars read per-point values; indices past the end of
                                 // either list give a zero-height bar on that side.
                                 plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
-                                minus = errorBars.MinusValues().Count > pointIndex ? errorBars.ToDouble(errorBars.MinusValues()[pointIndex]) : 0d;
+                                minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
                                 break;
                             case StepKind2.Fixed:
                                 plus = errorBars.Weight();
@@ -411,7 +411,7 @@ internal partial struct ChartLayout3
 
                 if (group.Equals(series))
                 {
-                    ChartSeries3 errorBars = series.GetErrorBars();
+                    ChartSeries3 errorBars = series.GetFillSeries();
                     if (errorBars != null)
                     {
                         double plus = 0d;
@@ -420,7 +420,7 @@ internal partial struct ChartLayout3
                         {
                             case StepKind2.Custom:
                                 plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
-                                minus = errorBars.MinusValues().Count > pointIndex ? errorBars.ToDouble(errorBars.MinusValues()[pointIndex]) : 0d;
+                                minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
                                 break;
                             case StepKind2.Fixed:
                                 plus = errorBars.Weight();

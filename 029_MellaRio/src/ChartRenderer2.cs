@@ -105,7 +105,7 @@ internal partial struct ChartRenderer2
                         // Custom error values are read per point; a point past the end of either
                         // list gets a zero-length bar on that side.
                         plus = xErrors.Items().Count > index ? xErrors.ToDouble(xErrors.Items()[index]) : 0d;
-                        minus = xErrors.MinusItems().Count > index ? xErrors.ToDouble(xErrors.MinusItems()[index]) : 0d;
+                        minus = xErrors.Values().Count > index ? xErrors.ToDouble(xErrors.Values()[index]) : 0d;
                         break;
                     case StepKind2.Fixed:
                         plus = xErrors.Weight();
@@ -136,7 +136,7 @@ internal partial struct ChartRenderer2
                 {
                     case StepKind2.Custom:
                         plus = yErrors.Items().Count > index ? yErrors.ToDouble(yErrors.Items()[index]) : 0d;
-                        minus = yErrors.MinusItems().Count > index ? yErrors.ToDouble(yErrors.MinusItems()[index]) : 0d;
+                        minus = yErrors.Values().Count > index ? yErrors.ToDouble(yErrors.Values()[index]) : 0d;
                         break;
                     case StepKind2.Fixed:
                         plus = yErrors.Weight();

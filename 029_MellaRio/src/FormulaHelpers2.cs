@@ -6,9 +6,9 @@ internal class FormulaHelpers2
 {
 	internal static bool MatchesFormulaTokens(FormulaBase acceptedFormula, WorkbookContext rangeData)
 	{
-		if (acceptedFormula.GetTokens() != null)
+		if (acceptedFormula.Data != null)
 		{
-			int[] array = FormulaReaderDispatcher.DispatchArray(rangeData, acceptedFormula.GetTokens(), -1, true, 0, 0);
+			int[] array = FormulaReaderDispatcher.DispatchArray(rangeData, acceptedFormula.Data, -1, true, 0, 0);
 			if (array != null)
 			{
 				if (array[1] == array[3])
@@ -22,11 +22,11 @@ internal class FormulaHelpers2
 				return true;
 			}
 		}
-		if (acceptedFormula.GetValues() == null)
+		if (acceptedFormula.Tokens == null)
 		{
 			return false;
 		}
-		foreach (object obj in acceptedFormula.GetValues())
+		foreach (object obj in acceptedFormula.Tokens)
 		{
 			if (obj == null || !(obj is string))
 			{

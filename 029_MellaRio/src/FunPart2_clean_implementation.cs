@@ -43,7 +43,7 @@ internal class MessageBuilder : BiffRecord
 		  {
 		    data[0] = (1);
 		    data[4] = (0);
-		    data[16] = (byte)ContentTypeCatalog.SortOrderToCode(cell.Kind);
+		    data[16] = (byte)ContentTypeCatalog.ChartKindToCode(cell.Kind);
 		    break;
 		  }
 
@@ -368,7 +368,7 @@ internal class AddressMessageBuilder : BiffRecord
 	{
 		// Six bytes: a 4-byte scale code, then one flag byte, with the last byte left zero.
 		data = new byte[6];
-		byte[] c = BitConverter.GetBytes(ContentTypeCatalog.ScaleTypeToCode(format.ValueType()));
+		byte[] c = BitConverter.GetBytes(ContentTypeCatalog.FontFamilyToCode(format.ValueType()));
 		Array.Copy(c, 0, data, 0, 4);
 		// Bit 2 is set when the value is hidden, not when it is shown.
 		if (!format.ShowValue())

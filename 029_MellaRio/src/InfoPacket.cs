@@ -11,7 +11,7 @@ internal class InfoPacket : PacketBase
         data[1] = 8;
         // Owner type code, index and value index are written as consecutive 4-byte fields from
         // offset 12.
-        Array.Copy(BitConverter.GetBytes(ContentTypeCatalog.ReferenceTypeToCode(A_0.Owner)), 0, data, 12, 4);
+        Array.Copy(BitConverter.GetBytes(ContentTypeCatalog.CellErrorKindToCode(A_0.Owner)), 0, data, 12, 4);
         Array.Copy(BitConverter.GetBytes(A_0.Index), 0, data, 0x10, 4);
         Array.Copy(BitConverter.GetBytes(A_0.valueIndex), 0, data, 20, 4);
     }

@@ -207,7 +207,7 @@ internal partial struct LabelLayout
 							// error. The percentage kind scales with the absolute value, so 10% of
 							// -50 gives 5 each way.
 							lowerError = trend.Items().Count > pointIndex ? trend.ToDouble(trend.Items()[pointIndex]) : 0d;
-							upperError = trend.__nef2d127de37b942baad06145().Count > pointIndex ? trend.ToDouble(trend.__nef2d127de37b942baad06145()[pointIndex]) : 0d;
+							upperError = trend.Values().Count > pointIndex ? trend.ToDouble(trend.Values()[pointIndex]) : 0d;
 							break;
 						case (StepKind2)1:
 							lowerError = trend.Weight();

@@ -144,8 +144,8 @@ internal partial struct LabelLayout
               plus = errorBars.ToDouble(errorBars.Items()[index]);
             else
               plus = 0d;
-            if (errorBars.__nef2d127de37b942baad06145().Count > index)
-              minus = errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[index]);
+            if (errorBars.Values().Count > index)
+              minus = errorBars.ToDouble(errorBars.Values()[index]);
             else
               minus = 0d;
             break;

@@ -188,7 +188,7 @@ internal partial struct LabelLayout
 					isZeroHeight = true;
 				}
 
-				ChartSeries3 errorBars = group.GetErrorBars();
+				ChartSeries3 errorBars = group.GetFillSeries();
 				if (errorBars != null && errorBars.GetDisplayKind() != (ChartKind)2 && !point.IsBlank())
 				{
 					PointF anchor = new PointF(left + barWidth / 2f, baseY);
@@ -198,7 +198,7 @@ internal partial struct LabelLayout
 					{
 					case (StepKind2)0:
 						plusValue = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-						minusValue = errorBars.MinusItems().Count > index ? errorBars.ToDouble(errorBars.MinusItems()[index]) : 0d;
+						minusValue = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
 						break;
 					case (StepKind2)1:
 						plusValue = errorBars.Weight();

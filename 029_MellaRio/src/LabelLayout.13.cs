@@ -159,7 +159,7 @@ internal partial struct LabelLayout
                 if (total != 0d)
                     offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
 
-                ChartSeries3 errorBars = series.GetErrorBars();
+                ChartSeries3 errorBars = series.GetFillSeries();
                 if (errorBars != null && errorBars.GetDirection() != ChartKind.Horizontal && !point.IsEmpty())
                 {
                     PointF anchor = new PointF((float)x, baseline);
@@ -169,7 +169,7 @@ internal partial struct LabelLayout
                     {
                         case StepKind2.Custom:
                             minus = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-                            plus = errorBars.SecondaryItems().Count > index ? errorBars.ToDouble(errorBars.SecondaryItems()[index]) : 0d;
+                            plus = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.FixedValue:
                             minus = errorBars.Weight();

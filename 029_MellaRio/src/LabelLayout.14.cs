@@ -207,7 +207,7 @@ internal partial struct LabelLayout
                 // Height is the stacked share in percent mapped onto the value-axis span; e.g.
                 // stacked 30 of total 60 is 50, and on a 0..100 axis that is half the plot height.
                 float height = (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
-                ChartSeries3 errorBars = group.GetErrorBars();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 if (errorBars != null && errorBars.Position() != ChartKind.Horizontal && current.Equals(group) && !point.IsEmpty())
                 {
                     PointF barOrigin = new PointF(x, origin);
@@ -217,7 +217,7 @@ internal partial struct LabelLayout
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
-                            minus = errorBars.SecondaryItems().Count > pointIndex ? errorBars.ToDouble(errorBars.SecondaryItems()[pointIndex]) : 0d;
+                            minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();

@@ -58,11 +58,11 @@ internal partial struct LabelLayout
         {
             if (stacked && percent)
             {
-                GetPercentTotals(seriesGroup.Values(), A_1.IndexInParent(), out de, out de_b);
+                GetPercentTotals(seriesGroup.GetOwner(), A_1.IndexInParent(), out de, out de_b);
             }
             else
             {
-                GetStackTotals(seriesGroup.Values(), A_1.IndexInParent(), out de, out de_b);
+                GetStackTotals(seriesGroup.GetOwner(), A_1.IndexInParent(), out de, out de_b);
             }
 
             // A zero value repeats the previous scale, so the segment takes no height.

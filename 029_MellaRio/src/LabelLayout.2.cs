@@ -186,9 +186,9 @@ internal partial struct LabelLayout
                         {
                             plus = 0.0;
                         }
-                        if (errorBars.__nef2d127de37b942baad06145().Count > i)
+                        if (errorBars.Values().Count > i)
                         {
-                            minus = errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[i]);
+                            minus = errorBars.ToDouble(errorBars.Values()[i]);
                         }
                         else
                         {

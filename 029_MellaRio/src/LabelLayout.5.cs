@@ -136,7 +136,7 @@ internal partial struct LabelLayout
 				// Offset is the value's share of the axis range in pixels, e.g. value 30, base 0,
 				// range 0..100, height 200 gives 60.
 				double offset = (value - baseValue) / (maxValue - minValue) * bounds.Height;
-				ChartSeries3 errorBars = series.GetErrorBars();
+				ChartSeries3 errorBars = series.GetFillSeries();
 				if (errorBars != null && errorBars.Kind() != (ChartKind)2)
 				{
 					PointF origin = new PointF((float)x, baseY);
@@ -147,7 +147,7 @@ internal partial struct LabelLayout
 						case (StepKind2)0:
 							// Custom error amounts missing for this index count as 0.
 							plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
-							minus = errorBars.MinusValues().Count > pointIndex ? errorBars.ToDouble(errorBars.MinusValues()[pointIndex]) : 0d;
+							minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
 							break;
 						case (StepKind2)1:
 							plus = errorBars.Weight();

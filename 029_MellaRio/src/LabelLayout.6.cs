@@ -214,7 +214,7 @@ internal partial struct LabelLayout
 					{
 					case StepKind2.Custom:
 						plusValue = errorBars.Items().Count > categoryIndex ? errorBars.ToDouble(errorBars.Items()[categoryIndex]) : 0d;
-						minusValue = errorBars.__nef2d127de37b942baad06145().Count > categoryIndex ? errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[categoryIndex]) : 0d;
+						minusValue = errorBars.Values().Count > categoryIndex ? errorBars.ToDouble(errorBars.Values()[categoryIndex]) : 0d;
 						break;
 					case StepKind2.FixedValue:
 						plusValue = errorBars.Weight();

@@ -210,7 +210,7 @@ internal partial struct LabelLayout
 				{
 				case (StepKind2)0:
 					upper = series.Items().Count > pointIndex ? series.ToDouble(series.Items()[pointIndex]) : 0d;
-					lower = series.__nef2d127de37b942baad06145().Count > pointIndex ? series.ToDouble(series.__nef2d127de37b942baad06145()[pointIndex]) : 0d;
+					lower = series.Values().Count > pointIndex ? series.ToDouble(series.Values()[pointIndex]) : 0d;
 					break;
 				case (StepKind2)1:
 					upper = series.Weight();

@@ -186,7 +186,7 @@ internal partial struct LabelLayout
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-                            minus = errorBars.__nef2d127de37b942baad06145().Count > index ? errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[index]) : 0d;
+                            minus = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();

@@ -171,7 +171,7 @@ internal partial struct LabelLayout
 				// Height uses the magnitude; the sign picks the direction from the base line
 				// below.
 				float height = (float)Math.Abs(stacked) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
-				ChartSeries3 errorBars = group.GetErrorBars();
+				ChartSeries3 errorBars = group.GetFillSeries();
 				if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal)
 				{
 					PointF origin = new PointF((float)x, baseY);
@@ -185,7 +185,7 @@ internal partial struct LabelLayout
 						{
 						case StepKind2.Custom:
 							plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
-							minus = errorBars.MinusItems().Count > pointIndex ? errorBars.ToDouble(errorBars.MinusItems()[pointIndex]) : 0d;
+							minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
 							break;
 						case StepKind2.FixedValue:
 							plus = errorBars.Weight();

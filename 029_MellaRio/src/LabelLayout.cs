@@ -113,7 +113,7 @@ internal partial struct LabelLayout
 			{
 				skipCell = true;
 			}
-			ChartSeries3 errorBars = group.GetErrorBars();
+			ChartSeries3 errorBars = group.GetFillSeries();
 			if (errorBars != null && errorBars.Kind() != ChartKind.None)
 			{
 				PointF anchor = new PointF(left + barWidth / 2f, baseline);
@@ -123,7 +123,7 @@ internal partial struct LabelLayout
 				{
 					case StepKind2.Custom:
 						plus = ((errorBars.Items().Count > i) ? errorBars.ToDouble(errorBars.Items()[i]) : 0.0);
-						minus = ((errorBars.MinusItems().Count > i) ? errorBars.ToDouble(errorBars.MinusItems()[i]) : 0.0);
+						minus = ((errorBars.Values().Count > i) ? errorBars.ToDouble(errorBars.Values()[i]) : 0.0);
 						break;
 					case StepKind2.Fixed:
 						plus = errorBars.Weight();

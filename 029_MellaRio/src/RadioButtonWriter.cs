@@ -171,7 +171,7 @@ internal class RadioButtonWriter : ShapeXmlSerializer
             writer.WriteAttributeString(STRING_ALTERMATIVE_TEXT, txtBox.AlternativeText);
         }
 
-        WriteShapeProperties(writer, shape);
+        WriteDefaultValue(writer, shape);
         writer.WriteAttributeString(STRING_ATTRIBUTE_INSET_MODE, STRING_OFFICE_NAMESPACE, STRING_CONST_AUTO);
 
         if (txtBox.HasFill)

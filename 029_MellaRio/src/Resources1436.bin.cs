@@ -346,7 +346,7 @@ internal partial class SpreadsheetRecordReader
       case 57:
       case 89:
       case 121:
-         formula.__n5feceb66ffc86f38d952786c(ValueKind4.Name);
+         formula.Load(ValueKind4.Name);
          break;
       case 58:
       case 60:
@@ -354,10 +354,10 @@ internal partial class SpreadsheetRecordReader
       case 92:
       case 122:
       case 124:
-         formula.__n5feceb66ffc86f38d952786c(ValueKind4.Reference);
+         formula.Load(ValueKind4.Reference);
          if (num != 7)
          {
-            formula.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+            formula.Load(ValueKind4.Formula);
          }
 
          break;
@@ -367,19 +367,19 @@ internal partial class SpreadsheetRecordReader
       case 93:
       case 123:
       case 125:
-         formula.__n5feceb66ffc86f38d952786c(ValueKind4.Range);
+         formula.Load(ValueKind4.Range);
          if (num != 11)
          {
-            formula.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+            formula.Load(ValueKind4.Formula);
          }
 
          break;
       default:
-         formula.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+         formula.Load(ValueKind4.Formula);
          break;
       }
 
-      formula.__n5feceb66ffc86f38d952786c(array);
+      formula.Load(array);
       switch (this.recordData[0])
       {
       case 0:

@@ -107,7 +107,7 @@ internal partial struct SeriesLayout
                 {
                     case (StepKind2)0:
                         minus = horizontalBars.Items().Count > index ? horizontalBars.ToDouble(horizontalBars.Items()[index]) : 0d;
-                        plus = horizontalBars.__nef2d127de37b942baad06145().Count > index ? horizontalBars.ToDouble(horizontalBars.__nef2d127de37b942baad06145()[index]) : 0d;
+                        plus = horizontalBars.Values().Count > index ? horizontalBars.ToDouble(horizontalBars.Values()[index]) : 0d;
                         break;
                     case (StepKind2)1:
                         minus = horizontalBars.Weight();
@@ -146,7 +146,7 @@ internal partial struct SeriesLayout
                 {
                     case (StepKind2)0:
                         minus = verticalBars.Items().Count > index ? verticalBars.ToDouble(verticalBars.Items()[index]) : 0d;
-                        plus = verticalBars.__nef2d127de37b942baad06145().Count > index ? verticalBars.ToDouble(verticalBars.__nef2d127de37b942baad06145()[index]) : 0d;
+                        plus = verticalBars.Values().Count > index ? verticalBars.ToDouble(verticalBars.Values()[index]) : 0d;
                         break;
                     case (StepKind2)1:
                         minus = verticalBars.Weight();

@@ -100,17 +100,17 @@ internal partial class ShapeCollection2 : CollectionBase
 		{
 			foreach (CellEntry entry in context.puh())
 			{
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					entry.Formula().__nb17ef6d19c7a5b1ee83b907c();
+					entry.Formula().Clear();
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					entry.LowerBoundFormula().__nb17ef6d19c7a5b1ee83b907c();
+					entry.LowerBoundFormula().Clear();
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					entry.UpperBoundFormula().__nb17ef6d19c7a5b1ee83b907c();
+					entry.UpperBoundFormula().Clear();
 				}
 			}
 		}
@@ -129,27 +129,27 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteHeader(target, flag, first, second, 0, 0, -1, -1, array);
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteHeader(target, flag, first, second, 0, 0, -1, -1, array);
-					if (entry.Formula().__n4e07408562bedb8b60ce05c1() != null && entry.Formula().__n5feceb66ffc86f38d952786c())
+					if (entry.Formula().Tokens != null && entry.Formula().IsArray)
 					{
-						entry.Formula().__n5feceb66ffc86f38d952786c((ArrayList)null);
+						entry.Formula().Load((ArrayList)null);
 					}
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteHeader(target, flag, first, second, 0, 0, -1, -1, array);
-					if (entry.LowerBoundFormula().__n4e07408562bedb8b60ce05c1() != null && entry.LowerBoundFormula().__n5feceb66ffc86f38d952786c())
+					if (entry.LowerBoundFormula().Tokens != null && entry.LowerBoundFormula().IsArray)
 					{
-						entry.LowerBoundFormula().__n5feceb66ffc86f38d952786c((ArrayList)null);
+						entry.LowerBoundFormula().Load((ArrayList)null);
 					}
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteHeader(target, flag, first, second, 0, 0, -1, -1, array);
 				}
 			}
@@ -173,19 +173,19 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteBody(target, flag, first, second, 0, 0, -1, -1, array);
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteBody(target, flag, first, second, 0, 0, -1, -1, array);
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteBody(target, flag, first, second, 0, 0, -1, -1, array);
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteBody(target, flag, first, second, 0, 0, -1, -1, array);
 				}
 			}
@@ -205,19 +205,19 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteStage(range, index, change, target, flag, array, -1, -1, 0, 0, 0, 0);
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteStage(range, index, change, target, flag, array, -1, -1, 0, 0, 0, 0);
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteStage(range, index, change, target, flag, array, -1, -1, 0, 0, 0, 0);
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteStage(range, index, change, target, flag, array, -1, -1, 0, 0, 0, 0);
 				}
 			}
@@ -237,19 +237,19 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteItems(array, -1, -1, map, worksheet.Records());
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteItems(array, -1, -1, map, worksheet.Records());
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteItems(array, -1, -1, map, worksheet.Records());
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteItems(array, -1, -1, map, worksheet.Records());
 				}
 			}
@@ -272,25 +272,25 @@ internal partial class ShapeCollection2 : CollectionBase
 						return true;
 					}
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					if (SerializerDispatch.ReadInt(array, -1, -1, index, worksheet.Records()))
 					{
 						return true;
 					}
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					if (SerializerDispatch.ReadInt(array, -1, -1, index, worksheet.Records()))
 					{
 						return true;
 					}
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					if (SerializerDispatch.ReadInt(array, -1, -1, index, worksheet.Records()))
 					{
 						return true;
@@ -314,19 +314,19 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteSorted(array, -1, -1, list, worksheet.Records());
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteSorted(array, -1, -1, list, worksheet.Records());
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteSorted(array, -1, -1, list, worksheet.Records());
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteSorted(array, -1, -1, list, worksheet.Records());
 				}
 			}
@@ -347,19 +347,19 @@ internal partial class ShapeCollection2 : CollectionBase
 					array = (byte[])obj;
 					SerializerDispatch.WriteFlags(array, -1, -1, flags, worksheet.Records());
 				}
-				if (entry.Formula() != null && entry.Formula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.Formula() != null && entry.Formula().Data != null)
 				{
-					array = entry.Formula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.Formula().Data;
 					SerializerDispatch.WriteFlags(array, -1, -1, flags, worksheet.Records());
 				}
-				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.LowerBoundFormula() != null && entry.LowerBoundFormula().Data != null)
 				{
-					array = entry.LowerBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.LowerBoundFormula().Data;
 					SerializerDispatch.WriteFlags(array, -1, -1, flags, worksheet.Records());
 				}
-				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f() != null)
+				if (entry.UpperBoundFormula() != null && entry.UpperBoundFormula().Data != null)
 				{
-					array = entry.UpperBoundFormula().__n4b227777d4dd1fc61c6f884f();
+					array = entry.UpperBoundFormula().Data;
 					SerializerDispatch.WriteFlags(array, -1, -1, flags, worksheet.Records());
 				}
 			}

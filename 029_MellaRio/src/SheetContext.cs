@@ -323,7 +323,7 @@ builder[builder.Length - 1] == separator)
         for (int i = 0; i < Records.Count; i++)
         {
             FormulaBase worksheet = Records.GetAt(i).Formula();
-            if (worksheet != null && worksheet.IsRangeToken())
+            if (worksheet != null && worksheet.IsVolatile)
             {
                 return true;
             }

@@ -42,13 +42,13 @@ internal partial class SheetExporter {
   }
 
   public string EvaluateFormula(WorkbookContext context, FormulaBase formula) {
-    bool flag = formula == null || formula.__n4b227777d4dd1fc61c6f884f() == null;
+    bool flag = formula == null || formula.Data == null;
     string text;
     if (flag) {
       text = null;
     } else {
       this.encoder.SetOptions(false);
-      text = this.encoder.Encode(-1, formula.__n4b227777d4dd1fc61c6f884f(), 0, 0, true);
+      text = this.encoder.Encode(-1, formula.Data, 0, 0, true);
       this.encoder.SetOptions(true);
     }
     return text;

@@ -159,7 +159,7 @@ internal partial class SheetRecordWriter
                         }
                     }
                 }
-                columnEntry.LowerBoundFormula().SetItems(labels);
+                columnEntry.LowerBoundFormula().Load(labels);
                 for (int bindingIndex = 0; bindingIndex < bindings.Count; bindingIndex++)
                 {
                     BiffRecord2 binding = (BiffRecord2)bindings[bindingIndex];
@@ -177,7 +177,7 @@ internal partial class SheetRecordWriter
                     value = this.NormalizeValue(value);
                     values.Add(value);
                 }
-                columnEntry.Formula().SetItems(values);
+                columnEntry.Formula().Load(values);
                 return;
             }
         }
@@ -269,7 +269,7 @@ internal partial class SheetRecordWriter
                     }
                 }
             }
-            entry.LowerBoundFormula().SetItems(rowLabels);
+            entry.LowerBoundFormula().Load(rowLabels);
             for (int bindingIndex = 0; bindingIndex < bindings.Count; bindingIndex++)
             {
                 BiffRecord2 binding = (BiffRecord2)bindings[bindingIndex];
@@ -288,7 +288,7 @@ internal partial class SheetRecordWriter
                 value = this.NormalizeValue(value);
                 results.Add(value);
             }
-            entry.Formula().SetItems(results);
+            entry.Formula().Load(results);
             entryIndex++;
         }
     }

@@ -213,12 +213,12 @@ internal partial class SheetXmlWriter
     }
     private string NormalizeReference(FormulaBase formula)
     {
-        string text = formula.GetText();
+        string text = formula.Text;
         if (text == null)
         {
             return null;
         }
-        if (formula.ReferenceKind() == ValueKind4.Formula && text.IndexOf('!') == -1)
+        if (formula.ResultKind == ValueKind4.Formula && text.IndexOf('!') == -1)
         {
             if (text[0] != '=')
             {
@@ -230,7 +230,7 @@ internal partial class SheetXmlWriter
             }
         }
         text = EnumTextConverter2.NormalizeFormulaText(text);
-        if ((formula.ReferenceKind() == ValueKind4.Reference || formula.ReferenceKind() == ValueKind4.Union) && text[0] != '(' && text.IndexOf(',') != -1 && text[0] != '{')
+        if ((formula.ResultKind == ValueKind4.Reference || formula.ResultKind == ValueKind4.Union) && text[0] != '(' && text.IndexOf(',') != -1 && text[0] != '{')
         {
             text = "(" + text + ")";
         }

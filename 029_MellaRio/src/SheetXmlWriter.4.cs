@@ -11,7 +11,7 @@ internal partial class SheetXmlWriter
         string prefix = null;
         string itemName = null;
 
-        string referenceText = record.GetReferenceText();
+        string referenceText = record.Text;
         if (referenceText != null && referenceText.Length > 0)
         {
             reference = this.NormalizeReference(record);
@@ -63,7 +63,7 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        if (record.GetValueKind() == ValueKind4.Number)
+        if (record.ResultKind == ValueKind4.Number)
         {
             itemName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
         }
@@ -72,7 +72,7 @@ internal partial class SheetXmlWriter
             itemName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
         }
 
-        if (record.GetValueKind() == ValueKind4.Array && !detectNumeric && this.AllItemsValid(record.GetItems()))
+        if (record.ResultKind == ValueKind4.Array && !detectNumeric && this.AllItemsValid(record.Tokens))
         {
             itemName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
         }
@@ -101,7 +101,7 @@ internal partial class SheetXmlWriter
 
     private bool HasVisibleRecords(FormulaBase record)
     {
-        if (record.GetValueKind() == ValueKind4.Number)
+        if (record.ResultKind == ValueKind4.Number)
         {
             return true;
         }
@@ -220,9 +220,9 @@ internal partial class SheetXmlWriter
     {
         string suffix = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
 
-        if (record.GetItems() != null && record.GetItems().Count > 0)
+        if (record.Tokens != null && record.Tokens.Count > 0)
         {
-            ArrayList items = record.GetItems();
+            ArrayList items = record.Tokens;
             int count = items.Count;
 
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), suffix), (string)null);
@@ -253,7 +253,7 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        if (record.GetItems() != null && this.chartModel.GetOwner() != null)
+        if (record.Tokens != null && this.chartModel.GetOwner() != null)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), suffix), (string)null);
             writer.WriteEndElement();
@@ -269,9 +269,9 @@ internal partial class SheetXmlWriter
 
     private void WriteRecordItems(XmlTextWriter writer, FormulaBase record, string suffix)
     {
-        if (record.GetItems() != null && record.GetItems().Count > 0)
+        if (record.Tokens != null && record.Tokens.Count > 0)
         {
-            ArrayList items = record.GetItems();
+            ArrayList items = record.Tokens;
             int count = items.Count;
 
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17), suffix), (string)null);
@@ -293,7 +293,7 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        if (record.GetItems() != null && this.chartModel.GetOwner() != null)
+        if (record.Tokens != null && this.chartModel.GetOwner() != null)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17), suffix), (string)null);
             writer.WriteEndElement();

@@ -146,8 +146,8 @@ internal class TextBlock2 : ViewNode
 		{
 			SheetContext context = GetEnvironment();
 			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
-			formula.__n5feceb66ffc86f38d952786c(Payload);
-			Text = formula.__n7902699be42c8a8e46fbbb45();
+			formula.Load(Payload);
+			Text = formula.ToDisplayString();
 		}
 		return Text;
 	}
@@ -348,10 +348,10 @@ internal class TextBlock2 : ViewNode
 			Worksheet2 sourceSheet = source.GetEnvironment().ptj();
 			Worksheet2 targetSheet = GetEnvironment().ptj();
 			FormulaBase reader = WriterFactory.Create(sourceSheet.Records(), sourceSheet);
-			reader.__n5feceb66ffc86f38d952786c(source.Payload);
+			reader.Load(source.Payload);
 			FormulaBase writer = WriterFactory.Create(targetSheet.Records(), targetSheet);
-			writer.__n5feceb66ffc86f38d952786c(reader, sourceSheet.Count(), properties);
-			Payload = writer.__n4b227777d4dd1fc61c6f884f();
+			writer.Load(reader, sourceSheet.Count(), properties);
+			Payload = writer.Data;
 		}
 		autoSized = source.autoSized;
 		visible = source.visible;
@@ -374,19 +374,19 @@ internal class TextBlock2 : ViewNode
 		}
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
-		formula.__n5feceb66ffc86f38d952786c(Payload);
-		formula.__n5feceb66ffc86f38d952786c((ValueKind4)2);
-		return formula.__ne7f6c011776e8db7cd330b54();
+		formula.Load(Payload);
+		formula.Load((ValueKind4)2);
+		return formula.Text;
 	}
 
 	public void SetFormulaText(string value)
 	{
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
-		Payload = formula.__n4b227777d4dd1fc61c6f884f();
-		if (formula.__n4b227777d4dd1fc61c6f884f() != null)
+		Payload = formula.Data;
+		if (formula.Data != null)
 		{
-			Text = formula.__n7902699be42c8a8e46fbbb45();
+			Text = formula.ToDisplayString();
 			return;
 		}
 		Text = value;

@@ -258,14 +258,14 @@ internal class ChartLabel : ViewNode
 			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 			formula.Load(tokens);
 			formula.Load(ValueKind4.Formula);
-			return formula.GetFormulaText();
+			return formula.Text;
 		}
 
 	public void Serialized(string value)
 	{
 			SheetContext context = GetEnvironment();
 			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
-			tokens = formula.ReadTokens();
+			tokens = formula.Data;
 			text = formula.ToDisplayString();
 		}
 
@@ -273,7 +273,7 @@ internal class ChartLabel : ViewNode
 	{
 		SheetContext context = GetEnvironment();
 		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), formulaText);
-		tokens = formula.ReadTokens();
+		tokens = formula.Data;
 	}
 
 	public override FontInfo2 BuildDisplay()
