@@ -55,7 +55,7 @@ internal partial class ColumnBalancer : LayoutBase
       if (nextRange == null
           || nextRange.DocumentObjectType != WelriTec.Documents.DocumentObjectType.TextRange
           || nextRange.LayoutInfo == null
-          || !nextRange.adn.__n6b86b273ff34fce19d6b804e())
+          || !nextRange.aec.IsSkipped())
       {
         return item;
       }

@@ -18,7 +18,7 @@ internal partial class ColumnBalancer : LayoutBase
                 return null;
             }
 
-            if (item.GetLayoutInfo() != null && item.GetLayoutInfo().__n6b86b273ff34fce19d6b804e()
+            if (item.GetLayoutInfo() != null && (item.GetLayoutInfo() as LayoutInfo).IsSkipped()
                 && !(PeekNextItem() is Table && (PeekNextItem() as Table).TableFormat.WrapTextAround))
             {
                 if (MoveNextFrame())

@@ -11,7 +11,7 @@ internal class DualEncodedText : BinaryHelper
   private byte[] unicodeBytes;
 
   private string text;
-  internal override int __n5feceb66ffc86f38d952786c()
+  internal override int ComputeSize()
   {
     if (asciiBytes == null)
       return 0;
@@ -24,7 +24,7 @@ internal class DualEncodedText : BinaryHelper
   {
     byte[] numArray = new byte[_param1.Length];
     _param1.Read(numArray, 0, numArray.Length);
-    __n5feceb66ffc86f38d952786c(numArray, 0);
+    LoadFromBytesAt(numArray, 0);
   }
 
   internal DualEncodedText(string _param1)
@@ -36,7 +36,7 @@ internal class DualEncodedText : BinaryHelper
     unicodeBytes = unicodeEncoding.GetBytes(text);
   }
 
-  internal override void __n5feceb66ffc86f38d952786c(byte[] _param1, int _param2)
+  internal override void LoadFromBytesAt(byte[] _param1, int _param2)
   {
     int index1 = 0;
     int num2 = _param1.Length;
@@ -63,14 +63,14 @@ internal class DualEncodedText : BinaryHelper
     unicodeBytes = BinaryHelper.__n5feceb66ffc86f38d952786c(_param1, num5, ref dest2_2);
   }
 
-  internal override int ParseLength(byte[] _param1, int _param2)
+  internal override int CopyToBuffer(byte[] _param1, int _param2)
   {
     throw new NotImplementedException(BookmarkStart.b("", 8));
   }
 
   internal void WriteTo(CompoundFileStream _param1)
   {
-    byte[] numArray = new byte[__n5feceb66ffc86f38d952786c()];
+    byte[] numArray = new byte[ComputeSize()];
     int _param2 = 0;
     numArray[_param2] = (byte) asciiBytes.Length;
     int num1 = _param2 + 2;

@@ -154,7 +154,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     else if (next.Owner() is ParagraphHolder)
                     {
                         ParagraphHolder holder = next.Owner() as ParagraphHolder;
-                        if (holder.__n5feceb66ffc86f38d952786c(0) is Break)
+                        if (holder[0] is Break)
                         {
                             endsLine = true;
                         }

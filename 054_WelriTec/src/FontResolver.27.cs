@@ -205,7 +205,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (characterFormat == null)
             return default(SizeF);
 
-        CharacterFormatAdapter adapter = ((IContentProvider)characterFormat).__n5feceb66ffc86f38d952786c() as CharacterFormatAdapter;
+        CharacterFormatAdapter adapter = ((IContentProvider)characterFormat).Format as CharacterFormatAdapter;
         SizeF size = default(SizeF);
         StringFormat format = null;
         Font font = null;

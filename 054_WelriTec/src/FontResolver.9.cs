@@ -234,7 +234,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         }
 
         CharacterFormat fc = A_0.CharacterFormat;
-        ((IContentProvider)fc).__n5feceb66ffc86f38d952786c();
+        _ = ((IContentProvider)fc).Format;
         RectangleF bounds = A_1.Bounds();
         StringFormat x = null;
         Font w = null;

@@ -277,7 +277,7 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        __n4b227777d4dd1fc61c6f884f();
+        ApplyPendingLayout();
         if (PageBounds == null)
         {
             return PageBounds;

@@ -139,7 +139,7 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
     {
         LayoutInfo = new ChildLayoutBase();
         if (Picture != null || Drawing != null)
-            adn.__n6b86b273ff34fce19d6b804e(false);
+            aec.noLineBreaks = false;
     }
 
     /// <summary>
