@@ -277,7 +277,7 @@ internal partial struct CellRenderer3
         // Evaluated before the render-option check, but used only once that check passes.
         bool sameSource = view.GetTitleBox().BottomMargin() == view.GetTitleBox().ZoomLevel();
         // Only a negative render option allows the reset.
-        if (view.GetRenderOptionsView() >= 0)
+        if (view.GetLegendWidth() >= 0)
         {
             return;
         }

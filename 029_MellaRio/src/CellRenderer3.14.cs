@@ -168,7 +168,7 @@ internal partial struct CellRenderer3 {
             RectangleF rect = RectangleF.Empty;
             // Non-negative options place labels below or beside the axis; otherwise labels are
             // only placed above when the axis is not at the end and scaling is 2.
-            if (view.GetRenderOptionsView() >= 0) {
+            if (view.GetLegendWidth() >= 0) {
                 if (corners[0].Y == corners[1].Y) {
                     rect.X = corners[0].X + index * stepX + stepX / 2f - A_1.tickWidth / 2f;
                     rect.Y = corners[0].Y + labelOffset;

@@ -53,7 +53,7 @@ internal partial struct CellRenderer3
         {
             LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y - lineOffset, corners[1].X, corners[1].Y - lineOffset, layout.PrimaryAxis());
         }
-        if (view.GetRenderOptionsView() >= 0)
+        if (view.GetLegendWidth() >= 0)
         {
             LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y, corners[1].X, corners[1].Y, layout.PrimaryAxis());
         }
@@ -146,7 +146,7 @@ internal partial struct CellRenderer3
             PatternKind hAlign = PatternKind.Center;
             PatternKind vAlign = PatternKind.Center;
 
-            if (view.GetRenderOptionsView() >= 0)
+            if (view.GetLegendWidth() >= 0)
             {
                 // Labels below the axis.
                 if (corners[0].Y == corners[1].Y)

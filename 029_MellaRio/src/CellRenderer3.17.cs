@@ -39,7 +39,7 @@ internal partial struct CellRenderer3
             // zero offset does not draw the same line twice.
             LineStyleRenderer.DrawLineCoords(canvas, gridPosition[0].X, gridPosition[0].Y - crossOffset, gridPosition[1].X, gridPosition[1].Y - crossOffset, layout.PrimaryAxis());
         }
-        if (activeGrid.GetRenderOptionsView() >= 0)
+        if (activeGrid.GetLegendWidth() >= 0)
         {
             LineStyleRenderer.DrawLineCoords(canvas, gridPosition[0].X, gridPosition[0].Y, gridPosition[1].X, gridPosition[1].Y, layout.PrimaryAxis());
         }
@@ -145,7 +145,7 @@ internal partial struct CellRenderer3
             // onto the tick itself.
             float centerX = gridPosition[0].X + i * num6 + num6 / 2f;
 
-            if (activeGrid.GetRenderOptionsView() < 0)
+            if (activeGrid.GetLegendWidth() < 0)
             {
                 if (!flag && layout.Scaling() == Alignment6.NextToAxis)
                 {

@@ -52,7 +52,7 @@ internal partial struct CellRenderer3
 
         // When the render option is negative, the single pass is drawn at the offset position and
         // no second pass follows.
-        if (view.GetRenderOptionsView() < 0 && offset > 0)
+        if (view.GetLegendWidth() < 0 && offset > 0)
         {
             corners[0].Y -= offset;
             corners[1].Y -= offset;
@@ -177,7 +177,7 @@ internal partial struct CellRenderer3
     private static bool IsPrimaryTickSide(ChartView view, bool horizontal)
     {
         if (horizontal)
-            return view.GetRenderOptionsView() >= 0;
+            return view.GetLegendWidth() >= 0;
 
         int rotation = view.ShadowSize();
         // For a non-horizontal axis the side follows the rotation: below 90 degrees or from 225 up

@@ -65,7 +65,7 @@ internal partial struct CellRenderer3
         // With a negative render-options value and a positive offset, the corners are raised once
         // here and offset is cleared, so the pass below runs only once at the raised position
         // instead of twice.
-        if (view.GetRenderOptionsView() < 0 && offset > 0)
+        if (view.GetLegendWidth() < 0 && offset > 0)
         {
             corners[0].Y -= offset;
             corners[1].Y -= offset;
@@ -89,7 +89,7 @@ internal partial struct CellRenderer3
                         break;
 
                     case PaneKind.Inside:
-                        if (view.GetRenderOptionsView() < 0)
+                        if (view.GetLegendWidth() < 0)
                         {
                             majorBelow = true;
                         }
@@ -103,7 +103,7 @@ internal partial struct CellRenderer3
                         break;
 
                     case PaneKind.Outside:
-                        if (view.GetRenderOptionsView() < 0)
+                        if (view.GetLegendWidth() < 0)
                         {
                             majorAbove = true;
                         }
@@ -166,7 +166,7 @@ internal partial struct CellRenderer3
                         break;
 
                     case PaneKind.Inside:
-                        if (view.GetRenderOptionsView() < 0)
+                        if (view.GetLegendWidth() < 0)
                         {
                             minorBelow = true;
                         }
@@ -180,7 +180,7 @@ internal partial struct CellRenderer3
                         break;
 
                     case PaneKind.Outside:
-                        if (view.GetRenderOptionsView() < 0)
+                        if (view.GetLegendWidth() < 0)
                         {
                             minorAbove = true;
                         }

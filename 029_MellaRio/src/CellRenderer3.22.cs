@@ -46,7 +46,7 @@ internal partial struct CellRenderer3
 			// of zero would just redraw the edge line.
 			LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y - offset, corners[1].X, corners[1].Y - offset, layout.PrimaryAxis());
 		}
-		if (view.GetRenderOptionsView() >= 0)
+		if (view.GetLegendWidth() >= 0)
 		{
 			LineStyleRenderer.DrawLineCoords(canvas, corners[0].X, corners[0].Y, corners[1].X, corners[1].Y, layout.PrimaryAxis());
 		}
@@ -103,7 +103,7 @@ internal partial struct CellRenderer3
 			horizontal = PatternKind.Center;
 			vertical = PatternKind.Center;
 			float centerX = corners[0].X + index * stepX + stepX / 2f;
-			if (view.GetRenderOptionsView() >= 0)
+			if (view.GetLegendWidth() >= 0)
 			{
 				if (corners[0].Y == corners[1].Y)
 				{

@@ -57,11 +57,11 @@ internal struct ChartLabelLayout
 		{
 			// For isBar, elevation and rotation are clamped to 0..44, which keeps the rotation in
 			// octant 0.
-			if (view.GetRenderOptionsView() < 0)
+			if (view.GetLegendWidth() < 0)
 			{
 				view.set_LegendWidth(0);
 			}
-			if (view.GetRenderOptionsView() > 44)
+			if (view.GetLegendWidth() > 44)
 			{
 				view.set_LegendWidth(44);
 			}
@@ -223,7 +223,7 @@ internal struct ChartLabelLayout
 			GetRotatedCorners(view);
 			// The table goes under the plot when elevation is zero or less, or for the isBar
 			// layout. Octants 1, 2, 5 and 6 also fall back to below.
-			bool below = view.GetRenderOptionsView() <= 0 || isBar;
+			bool below = view.GetLegendWidth() <= 0 || isBar;
 			if (!below)
 			{
 				switch (octant)
@@ -338,7 +338,7 @@ internal struct ChartLabelLayout
 				// With negative elevation the value labels stick out above the grid top. With
 				// positive elevation they stick out below, so half the label height is reserved on
 				// that side.
-				if (view.GetRenderOptionsView() < 0)
+				if (view.GetLegendWidth() < 0)
 				{
 					float top = anchor.Y - view.GetGridStyle().Margin();
 					RectangleF viewBounds = view.GetBounds();
@@ -427,7 +427,7 @@ internal struct ChartLabelLayout
 				int extraHeight = tableHeight - view.GetRenderOptions().GetBaseHeight();
 				view.GetRenderOptions().bounds.Height += extraHeight;
 				GetRotatedCorners(view);
-				if (view.GetRenderOptionsView() <= 0 || isBar)
+				if (view.GetLegendWidth() <= 0 || isBar)
 				{
 					bounds.Height -= extraHeight;
 					view.GetRenderOptions().bounds.Y -= extraHeight;
@@ -511,7 +511,7 @@ internal struct ChartLabelLayout
 				}
 				view.GetDataLabels().Scroller().GetRenderer().initialBounds.Y = (int)(Math.Abs(edge[0].Y + edge[1].Y) / 2f);
 			}
-			else if (view.GetRenderOptionsView() >= 0)
+			else if (view.GetLegendWidth() >= 0)
 			{
 				view.GetDataLabels().Scroller().GetRenderer().initialBounds.X = (int)((edge[0].X + edge[1].X) / 2f - view.GetDataLabels().Scroller().GetRenderer().initialBounds.Width / 2);
 			}
@@ -521,7 +521,7 @@ internal struct ChartLabelLayout
 		if (!DrawingUtils.IsDegenerate(bounds) && view.IsPrinting() && !isBar)
 		{
 			PointF[] corners = GetRotatedCorners(view);
-			if (view.GetRenderOptionsView() > 0)
+			if (view.GetLegendWidth() > 0)
 			{
 				switch (octant)
 				{
@@ -772,11 +772,11 @@ internal struct ChartLabelLayout
 			view.GetTitleBox().SecondaryAxis().SetAlignment((TextAlign)0);
 			view.GetTitleBox().TertiaryAxis().SetAlignment((TextAlign)0);
 		}
-		if (view.GetRenderOptionsView() < 1)
+		if (view.GetLegendWidth() < 1)
 		{
 			view.set_LegendWidth(1);
 		}
-		if (view.GetRenderOptionsView() > 90)
+		if (view.GetLegendWidth() > 90)
 		{
 			view.set_LegendWidth(90);
 		}
@@ -819,7 +819,7 @@ internal struct ChartLabelLayout
 		// dx is the sideways shift of the back edge from the folded rotation; dy is the vertical
 		// shift from the elevation angle. Example: depth 100 at angle 30 gives dx 50.
 		float dx = depth * (float)Math.Sin(angle * Math.PI / 180d);
-		float dy = depth * (float)Math.Sin(view.GetRenderOptionsView() * Math.PI / 180d);
+		float dy = depth * (float)Math.Sin(view.GetLegendWidth() * Math.PI / 180d);
 		PointF[] p = new PointF[4];
 		// Each case lists the corners in a different order, so callers must read them through
 		// GetRotatedCorners, GetEdgeCorners or GetAnchorPoint, never by raw index. Octant 8
@@ -1100,7 +1100,7 @@ internal struct ChartLabelLayout
 			return;
 		}
 		PointF[] corners = GetRotatedCorners(view);
-		if (view.GetRenderOptionsView() == 0)
+		if (view.GetLegendWidth() == 0)
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
@@ -1113,7 +1113,7 @@ internal struct ChartLabelLayout
 			}
 			return;
 		}
-		if (view.GetRenderOptionsView() <= 0)
+		if (view.GetLegendWidth() <= 0)
 		{
 			axis.Scroller().SetLabel("");
 			return;
@@ -1185,7 +1185,7 @@ internal struct ChartLabelLayout
 		Size titleSize = Size.Empty;
 		ChartView view = axis.Model();
 		PointF[] edge = GetEdgeCorners(view);
-		if (view.GetRenderOptionsView() == 0)
+		if (view.GetLegendWidth() == 0)
 		{
 			SizeF maxSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
 			titleSize = ElementRenderer.MeasureText(canvas, axis.Scroller(), maxSize);
@@ -1197,7 +1197,7 @@ internal struct ChartLabelLayout
 				bounds.Height -= titleSize.Height + padding - space;
 			}
 		}
-		if (view.GetRenderOptionsView() <= 0)
+		if (view.GetLegendWidth() <= 0)
 		{
 			axis.Scroller().SetLabel("");
 			return;
@@ -1295,7 +1295,7 @@ internal struct ChartLabelLayout
 		PointF[] corners = GetRotatedCorners(view);
 		if (corners[0].Y == corners[1].Y)
 		{
-			if (view.GetRenderOptionsView() >= 0)
+			if (view.GetLegendWidth() >= 0)
 			{
 				axis.Scroller().GetRenderer().initialBounds.X = (int)((corners[0].X + corners[1].X) / 2f - axis.Scroller().GetRenderer().initialBounds.Width / 2);
 			}

@@ -39,7 +39,7 @@ internal struct ChartLabelLayout2
 	internal static void LayoutRotatedBounds(ref Rectangle A_0, ChartView A_1, int A_2)
 	{
 		double hypotenuseLen=1.0/7/Math.Cos(10.0 / 180 * Math.PI);
-        double angle = A_1.GetRenderOptionsView() * Math.PI / 180;
+        double angle = A_1.GetLegendWidth() * Math.PI / 180;
 		double leftLength=A_0.Width * (Math.Sin(angle) + hypotenuseLen * A_1.PageSpacing() / 100 * Math.Cos(angle));
 		
 		double width = A_0.Height / (Math.Sin(angle) + hypotenuseLen * A_1.PageSpacing() / 100 * Math.Cos(angle));

@@ -14,7 +14,7 @@ internal partial struct ChartLayout3
             bool frontIsLower = points[0].Y + points[1].Y + points[2].Y + points[3].Y > points[4].Y + points[5].Y + points[6].Y + points[7].Y;
             // A non-positive view option keeps the lower-face test as is; a positive one inverts
             // it, so the face drawn second always ends on top.
-            bool backFirst = view.GetRenderOptionsView() <= 0 ? frontIsLower : !frontIsLower;
+            bool backFirst = view.GetLegendWidth() <= 0 ? frontIsLower : !frontIsLower;
 
             PointF[] front = new PointF[] { points[0], points[1], points[2], points[3] };
             PointF[] back = new PointF[] { points[4], points[5], points[6], points[7] };

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Settings for one data series: its style, label and value lists, and laid-out point boxes.
 /// </summary>
-internal class ChartSeries3 : SeriesBase
+internal partial class ChartSeries3 : SeriesBase
 {
 	private ElementStyle style;
 

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Holds one chart series' drawing state: its line format, scale, kind, step style, flags, two item
 /// lists and the marker points added during layout.
 /// </summary>
-internal class ChartSeries4 : SeriesBase
+internal partial class ChartSeries4 : SeriesBase
 {
 	private ChartSeries2 series;
 

@@ -216,18 +216,18 @@ internal class ContentTypeCatalog
     }
     #endregion
 
-    #region Convert from LineStyle5
-    internal static int ReferenceTypeToCode(LineStyle5 style)
+    #region Convert from FontUnderlineType
+    internal static int ReferenceTypeToCode(MellaRio.FontUnderlineType style)
     {
         switch (style)
         {
-            case LineStyle5.Style1:
+            case MellaRio.FontUnderlineType.Single:
                 return 1;
-            case LineStyle5.Style2:
+            case MellaRio.FontUnderlineType.Double:
                 return 2;
-            case LineStyle5.Style3:
+            case MellaRio.FontUnderlineType.SingleAccounting:
                 return 33;
-            case LineStyle5.Style4:
+            case MellaRio.FontUnderlineType.DoubleAccounting:
                 return 34;
             default:
                 return 0;

@@ -134,7 +134,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 array3[k] = array[k].wmb();
             }
-            Output.__n5feceb66ffc86f38d952786c(array3);
+            Output.SetPalette(array3);
             return;
         }
         SortedList sortedList = workbook.Sheets().rgk().pha();
@@ -162,7 +162,7 @@ internal partial class EntryIndexer : IDisposable
             int b2 = (num3 & 255 << 16) >> 16;
             array2[num++] = Color.FromArgb(r2, g2, b2);
         }
-        Output.__n5feceb66ffc86f38d952786c(array2);
+        Output.SetPalette(array2);
     }
 
     private void WriteRunProperties(ShapeStyle7 style, IStreamReader reader)
@@ -172,9 +172,9 @@ internal partial class EntryIndexer : IDisposable
             // The font size in points is scaled by the factor from rii() over 72 and rounded half
             // up by adding 0.5 before truncating. For example, 12pt at 96 gives 16.5, which
             // becomes 16.
-            reader.__n5feceb66ffc86f38d952786c((int)(style.FontSize * RenderSettings.Sheets().rii() / 72f + 0.5f));
+            reader.SetScale((int)(style.FontSize * RenderSettings.Sheets().rii() / 72f + 0.5f));
         }
-        reader.__n5feceb66ffc86f38d952786c(Formatter.ToPatternKind(style.Kind));
+        reader.SetFormat(Formatter.ToPatternKind(style.Kind));
         ElementRecord fill = style.GetFill();
         if (fill != null)
         {
@@ -191,7 +191,7 @@ internal partial class EntryIndexer : IDisposable
     {
         if (host.ExistingFontPart() != null)
         {
-            WriteRunProperties(host.FontPart, layout.__n5feceb66ffc86f38d952786c());
+            WriteTextRun(host.FontPart, layout.GetBrushHost());
         }
         if (host.ExistingFillPart() != null)
         {
@@ -226,9 +226,9 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteCellFormat(CellFormulaSettings settings, SeriesBase series)
     {
-        series.__n5feceb66ffc86f38d952786c(Formatter.ToEdgeKind(settings.Kind));
-        series.__n5feceb66ffc86f38d952786c(settings.Width);
-        series.__n5feceb66ffc86f38d952786c(Formatter.ToAlignKind(settings.Alignment));
+        series.Bounds(Formatter.ToEdgeKind(settings.Kind));
+        series.SetScale(settings.Width);
+        series.Kind(Formatter.ToAlignKind(settings.Alignment));
         // Argument lists are written only when Kind is 0 and the alignment is 0 or 1. In that case
         // the array formula is written before the main formula.
         if ((int)settings.Kind == 0)
@@ -237,25 +237,25 @@ internal partial class EntryIndexer : IDisposable
             {
                 FormulaBase arrayFormula = settings.ArrayFormula;
                 // This check writes step kind 1 instead of the argument values.
-                if (arrayFormula.__nef2d127de37b942baad06145())
+                if (arrayFormula.HasExternalLinks)
                 {
-                    series.__n5feceb66ffc86f38d952786c((StepKind2)1);
+                    series.Bounds((StepKind2)1);
                 }
                 else
                 {
                     ArrayList arrayList = CollectArgumentValues(settings.Sheet, arrayFormula);
                     if (arrayList != null)
                     {
-                        series.__n5feceb66ffc86f38d952786c(arrayList.ToArray());
+                        series.SetItems(arrayList.ToArray());
                     }
                 }
             }
             if (settings.Alignment == (ValueKind9)0 || settings.Alignment == (ValueKind9)1)
             {
                 FormulaBase formula = settings.Formula;
-                if (formula.__nef2d127de37b942baad06145())
+                if (formula.HasExternalLinks)
                 {
-                    series.__n5feceb66ffc86f38d952786c((StepKind2)1);
+                    series.Bounds((StepKind2)1);
                 }
                 else
                 {
@@ -267,7 +267,7 @@ internal partial class EntryIndexer : IDisposable
                 }
             }
         }
-        series.__n5feceb66ffc86f38d952786c(settings.Enabled);
+        series.IsEmpty(settings.Enabled);
         WriteBorder((ElementRecord)settings, series.Border());
     }
 
@@ -289,29 +289,29 @@ internal partial class EntryIndexer : IDisposable
                     bool written = false;
                     if (cell.Children().Count > 1)
                     {
-                        written = WriteRichTextRuns(cell.Children(), cell.Digest(), stream.__nb17ef6d19c7a5b1ee83b907c());
+                        written = WriteRichTextRuns(cell.Children(), cell.Digest(), stream.Pages());
                     }
                     // The first child's font and colour apply when there is exactly one child, or
                     // when the rich-run write for several children reported success.
                     if (written || cell.Children().Count == 1)
                     {
                         CellReference cellReference = (CellReference)cell.Children()[0];
-                        stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellReference.Target()));
+                        stream.GetLayout().SetFont(CreateFont(cellReference.Target()));
                         Color empty = cellReference.Target().Color();
                         if (!empty.IsEmpty)
                         {
                             Color y = cellReference.Target().Color();
                             if (y.A != 0)
                             {
-                                stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(y);
+                                stream.GetLayout().SetColor(y);
                             }
                             else
                             {
-                                ITextLayout textLayout = stream.__n5feceb66ffc86f38d952786c();
+                                ITextLayout textLayout = stream.GetLayout();
                                 // A colour with zero alpha is forced to fully opaque by OR-ing in
                                 // 0xFF000000 (-16777216 as a signed int). Otherwise the text would
                                 // come out invisible even though the colour is set.
-                                textLayout.__n5feceb66ffc86f38d952786c(Color.FromArgb(y.ToArgb() | (-16777216)));
+                                textLayout.SetColor(Color.FromArgb(y.ToArgb() | (-16777216)));
                             }
                         }
                     }
@@ -322,12 +322,12 @@ internal partial class EntryIndexer : IDisposable
                 stream.SetCaption("");
             }
         }
-        stream.__n5feceb66ffc86f38d952786c(cell.abng());
-        stream.__n6b86b273ff34fce19d6b804e(cell.abol());
+        stream.SetIsModified(cell.abng());
+        stream.SetIsExpanded(cell.abol());
         stream.SetIsDirty(cell.ReadOnlyEffective());
         stream.SetIsBusy(cell.FrozenEffective());
-        stream.__n4e07408562bedb8b60ce05c1(cell.EnabledEffective());
-        stream.__nef2d127de37b942baad06145(cell.RequiredEffective());
+        stream.SetIsLocked(cell.EnabledEffective());
+        stream.SetIsHidden(cell.RequiredEffective());
         stream.SetMode(Formatter.ToLevelKind(cell.Border2()));
         // When abna is set, the shape kind comes from the function token instead of the cell's own
         // Kind.
@@ -339,7 +339,7 @@ internal partial class EntryIndexer : IDisposable
         {
             stream.SetAnchor(ClassifyToken(function));
         }
-        WriteStyleProperties(cell, stream.__n5feceb66ffc86f38d952786c());
+        WriteStyleProperties(cell, stream.GetLayout());
         // The shape has neither a display nor an index of its own and belongs to a tab, so font
         // and colour come from the owning entry's merge region.
         if (cell.ResolveDisplay() == null && cell.GetIndex() == -1 && cell.Owner3() is TabState)
@@ -348,22 +348,22 @@ internal partial class EntryIndexer : IDisposable
             CellEntry cellEntry = tabState.Context();
             if (cellEntry.MergeRegion().ResolveDisplay() != null || cellEntry.MergeRegion().GetIndex() != -1)
             {
-                stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellEntry.MergeRegion().BuildDisplay()));
+                stream.GetLayout().SetFont(CreateFont(cellEntry.MergeRegion().BuildDisplay()));
                 Color vjs = cellEntry.MergeRegion().BuildDisplay().Color();
                 if (!vjs.IsEmpty)
                 {
                     Color color = cellEntry.MergeRegion().BuildDisplay().Color();
                     if (color.A != 0)
                     {
-                        stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(color);
+                        stream.GetLayout().SetColor(color);
                     }
                     else
                     {
-                        ITextLayout textLayout2 = stream.__n5feceb66ffc86f38d952786c();
+                        ITextLayout textLayout2 = stream.GetLayout();
                         // This uses the same forcing to opaque as for the run font colour: a
                         // zero-alpha colour from the merge region keeps its RGB but gets full
                         // alpha.
-                        textLayout2.__n5feceb66ffc86f38d952786c(Color.FromArgb(color.ToArgb() | (-16777216)));
+                        textLayout2.SetColor(Color.FromArgb(color.ToArgb() | (-16777216)));
                     }
                 }
             }
@@ -375,11 +375,11 @@ internal partial class EntryIndexer : IDisposable
         {
             if (cell.Position() != 0)
             {
-                stream.__n5feceb66ffc86f38d952786c(RenderSettings.Document().Settings().GetFormat(cell.Position()));
+                stream.SetText(RenderSettings.Document().Settings().GetFormat(cell.Position()));
             }
             else if (cell.abon() != null && cell.abon() != "")
             {
-                stream.__n5feceb66ffc86f38d952786c(cell.abon());
+                stream.SetText(cell.abon());
             }
         }
         stream.SetIndex(cell.Index2());
@@ -389,19 +389,19 @@ internal partial class EntryIndexer : IDisposable
         // orders. Keep each order as it is when editing.
         if (cell.GetIsDirty())
         {
-            stream.__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f(true);
-            stream.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971(cell.GetLeft());
-            stream.__n5feceb66ffc86f38d952786c().__n4e07408562bedb8b60ce05c1(cell.GetTop());
-            stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(cell.GetBottom());
-            stream.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(cell.GetRight());
+            stream.GetLayout().SetChildContainer(true);
+            stream.GetLayout().SetLeft(cell.GetLeft());
+            stream.GetLayout().SetTop(cell.GetTop());
+            stream.GetLayout().SetBottom(cell.GetBottom());
+            stream.GetLayout().SetRight(cell.GetRight());
         }
         else if (cell.GetHasMargin())
         {
-            stream.__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f(false);
-            stream.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971(cell.GetMarginLeft());
-            stream.__n5feceb66ffc86f38d952786c().__n4e07408562bedb8b60ce05c1(cell.GetMarginTop());
-            stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(cell.GetMarginRight());
-            stream.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(cell.GetMarginBottom());
+            stream.GetLayout().SetChildContainer(false);
+            stream.GetLayout().SetLeft(cell.GetMarginLeft());
+            stream.GetLayout().SetTop(cell.GetMarginTop());
+            stream.GetLayout().SetBottom(cell.GetMarginRight());
+            stream.GetLayout().SetRight(cell.GetMarginBottom());
         }
     }
 }

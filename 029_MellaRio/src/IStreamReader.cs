@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Implementers must also provide Dispose. All four members are read-only accessors.
 /// </summary>
-internal interface IStreamReader : IDisposable
+internal partial interface IStreamReader : IDisposable
 {
     // Property getters and setters for various objects
     [System.Runtime.CompilerServices.SpecialName]

@@ -1,7 +1,7 @@
 using System;
 
 // Define the interface type named IWorkbookStream
-internal interface IWorkbookStream : IDisposable
+internal partial interface IWorkbookStream : IDisposable
 {
     // Property getters and setters for various objects
     [System.Runtime.CompilerServices.SpecialName]

@@ -266,7 +266,7 @@ internal partial struct LabelLayout
 				PointF point = new PointF(x, y);
 				if (points.Count != 0)
 				{
-					aykz(point, points, axis.FitToPage());
+					InsertByX(point, points, axis.FitToPage());
 				}
 				else
 				{

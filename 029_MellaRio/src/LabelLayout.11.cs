@@ -198,7 +198,7 @@ internal partial struct LabelLayout
         else
           top = baseline - top;
       }
-      if (sample.CommandQueue().avny())
+      if (sample.CommandQueue().HasMode())
         height--;
       System.Drawing.RectangleF rect = new System.Drawing.RectangleF(left, top, barWidth, height + 1f);
       // The rectangle is clipped to the plot bounds vertically, then horizontally only when it
@@ -225,7 +225,7 @@ internal partial struct LabelLayout
         if (rect.Width + 1f >= (barWidth - 1f) / 3f)
         {
           if (!isEmpty)
-            DrawLabelCell(canvas, sample, rect, view.GetPalette(group.IsSelected()).srm(seriesIndex), baseline, valueAxis);
+            DrawLabelCell(canvas, sample, rect, view.GetPalette(group.IsSelected()).GetColor(seriesIndex), baseline, valueAxis);
           object[] entry = new object[5];
           bool below;
           // The side flag follows the bar's midpoint relative to the baseline. A zero value falls
@@ -252,7 +252,7 @@ internal partial struct LabelLayout
         }
       }
       // This runs for every sample, including clipped ones, which pass an empty leader list.
-      aykz(canvas, group, ref placed, leaderRects);
+      DrawConnector(canvas, group, ref placed, leaderRects);
     }
     return result;
   }

@@ -22,7 +22,7 @@ internal partial struct LabelLayout {
 		float categoryWidth = view.GetGridStyle().OffsetY() / categoryCount;
 		float barWidth = view.GetGridStyle().ComputeScale(false, categoryCount, seriesCount);
 		float depth = view.GetGridStyle().PageWidth();
-		float gap = barWidth * view.GetTitleBoxView() / 100f;
+		float gap = barWidth * view.GetSeriesDepth() / 100f;
 		// One scale is shared by every point in the chart. BuildStackedLabels resets it per
 		// category instead.
 		double scale = 1d;
@@ -95,7 +95,7 @@ internal partial struct LabelLayout {
 		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, seriesCount);
 		float depth = view.GetGridStyle().PageWidth();
-		float gap = barWidth * view.GetTitleBoxView() / 100f;
+		float gap = barWidth * view.GetSeriesDepth() / 100f;
 		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
 		for (int category = 0; category < categoryCount; category++) {
@@ -169,7 +169,7 @@ internal partial struct LabelLayout {
 		// series.
 		float barWidth = view.GetGridStyle().ComputeScale(false, categoryCount, 1);
 		float depth = view.GetGridStyle().PageWidth();
-		float gap = barWidth * view.GetTitleBoxView() / 100f;
+		float gap = barWidth * view.GetSeriesDepth() / 100f;
 		for (int category = 0; category < categoryCount; category++) {
 			int position = category;
 			if (view.ShadowSize() > 180) {
@@ -249,7 +249,7 @@ internal partial struct LabelLayout {
 		float slotWidth = view.GetGridStyle().OffsetY() / slotCount;
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, 1);
 		float depth = view.GetGridStyle().PageWidth();
-		float gap = barWidth * view.GetTitleBoxView() / 100f;
+		float gap = barWidth * view.GetSeriesDepth() / 100f;
 		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
 		for (int category = 0; category < categoryCount; category++) {

@@ -42,7 +42,7 @@ internal partial struct LabelLayout {
 		.PageWidth();
 		// The gap is a percentage of the band width. Half of it is added to each band's left edge
 		// so the bar sits centred.
-		gap = bandWidth * view.GetTitleBoxView() / 100f;
+		gap = bandWidth * view.GetSeriesDepth() / 100f;
 		for (int index = 0; index < categoryCount; index++) {
 			int category = index;
 			// A ShadowSize above 180 walks the categories from last to first. This changes the
@@ -171,7 +171,7 @@ internal partial struct LabelLayout {
 		);
 		depth = view.GetGridStyle()
 		.PageWidth();
-		gap = bandWidth * view.GetTitleBoxView() / 100f;
+		gap = bandWidth * view.GetSeriesDepth() / 100f;
 		System.Collections.ArrayList categories;
 		categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryTotal = categories.Count;
@@ -288,7 +288,7 @@ internal partial struct LabelLayout {
 		float widthRatio, heightRatio, gapRatio;
 		widthRatio = view.ZoomWidth() / 100f;
 		heightRatio = view.ZoomHeight() / 100f;
-		gapRatio = view.GetTitleBoxView() / 100f;
+		gapRatio = view.GetSeriesDepth() / 100f;
 		System.Collections.ArrayList positions;
 		positions = new System.Collections.ArrayList();
 		float bandStep, barWidth, gap, barDepth;

@@ -12,7 +12,7 @@ internal partial struct LabelLayout
         ChartLayout dataLabels = view.GetDataLabels();
         float widthPercent = view.ZoomWidth() / 100f;
         float depthRatio = view.ZoomHeight() / 100f;
-        float gapRatio = view.GetTitleBoxView() / 100f;
+        float gapRatio = view.GetSeriesDepth() / 100f;
         ArrayList positions = new ArrayList();
         int firstCategory = (int)categoryAxis.LeftMargin();
         int lastCategory = (int)categoryAxis.BottomMargin();

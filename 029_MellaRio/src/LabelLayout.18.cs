@@ -251,7 +251,7 @@ internal partial struct LabelLayout
             object[] other = (object[])row[index];
             int otherKey = (int)((float)other[2] + (float)other[3] + 0.5);
 
-            if (view.GetRenderOptionsView() < 0)
+            if (view.GetLegendWidth() < 0)
             {
                 if (key < otherKey)
                 {

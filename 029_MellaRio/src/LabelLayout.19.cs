@@ -199,7 +199,7 @@ internal partial struct LabelLayout
         ry_width = dw_height * (float)Math.Sin(revAngle * Math.PI / 180);
         // Vertical offset of the back face from the tilt; a tilt of 0 collapses the box to a line
         // (offset 0).
-        ry_height = dw_height * (float)Math.Sin(A_0.GetRenderOptionsView() * Math.PI / 180);
+        ry_height = dw_height * (float)Math.Sin(A_0.GetLegendWidth() * Math.PI / 180);
         // Four corners, centred on the midpoint so that the front and back faces together straddle
         // it; the order of corners differs per octant.
         c = new PointF[4];

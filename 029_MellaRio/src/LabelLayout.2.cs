@@ -280,7 +280,7 @@ internal partial struct LabelLayout
 
             if (!isEmpty)
             {
-                LabelLayout.DrawLabelCell(canvas, shape, field, view.GetPalette(group.IsSelected()).srm(colorIndex), baseline, valueAxis);
+                LabelLayout.DrawLabelCell(canvas, shape, field, view.GetPalette(group.IsSelected()).GetColor(colorIndex), baseline, valueAxis);
             }
 
             // The flag records whether the bar lies above the baseline. For a zero value, the axis
@@ -318,9 +318,9 @@ internal partial struct LabelLayout
     {
         // The unclipped bar rectangle is stored on the shape before it is rounded and shrunk
         // below.
-        if ((int)shape.PageSetup().__n4b227777d4dd1fc61c6f884f() != 0 || shape.CommandQueue().avny())
+        if ((int)shape.PageSetup().Mode != 0 || shape.CommandQueue().HasMode())
         {
-            shape.__n5feceb66ffc86f38d952786c(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+            shape.SetBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
         }
 
         // Narrow bars get a whole-pixel X so that antialiasing does not blur or hide them.
@@ -330,7 +330,7 @@ internal partial struct LabelLayout
         }
 
         bool flag = shape.Owner().ncx().GetErrorBars().__n5feceb66ffc86f38d952786c();
-        if (!shape.PageSetup().gdl)
+        if (!shape.PageSetup().IsDefault)
         {
             flag = shape.PageSetup().__n5feceb66ffc86f38d952786c();
         }
@@ -347,7 +347,7 @@ internal partial struct LabelLayout
             flag2 = true;
         }
 
-        if ((int)shape.PageSetup().__n4b227777d4dd1fc61c6f884f() != 0)
+        if ((int)shape.PageSetup().Mode != 0)
         {
             Brush brush = BrushFactory3.CreateBrush(shape.PageSetup(), bounds, flag2);
             try
@@ -367,14 +367,14 @@ internal partial struct LabelLayout
 
         // Width and height shrink by half the line weight so the outline stays inside the bar's
         // rectangle.
-        if (bounds.Width > shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2.0)
+        if (bounds.Width > shape.CommandQueue().GetPageLayout().Offset() / 2.0)
         {
-            bounds.Width -= (float)(shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2.0);
+            bounds.Width -= (float)(shape.CommandQueue().GetPageLayout().Offset() / 2.0);
         }
 
-        if (bounds.Height > shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2.0)
+        if (bounds.Height > shape.CommandQueue().GetPageLayout().Offset() / 2.0)
         {
-            bounds.Height -= (float)shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f;
+            bounds.Height -= (float)shape.CommandQueue().GetPageLayout().Offset() / 2f;
         }
 
         LineStyleRenderer.DrawRectangleOutline(canvas, bounds, shape.CommandQueue());
@@ -389,7 +389,7 @@ internal partial struct LabelLayout
         }
 
         // A highlighted bar with neither fill nor line gets no highlight edge.
-        if ((int)shape.PageSetup().__n4b227777d4dd1fc61c6f884f() == 0 && (int)shape.CommandQueue().__nd4735e3a265e16eee03f5971() == 0)
+        if ((int)shape.PageSetup().Mode == 0 && (int)shape.CommandQueue().GetMode() == 0)
         {
             return;
         }
@@ -420,7 +420,7 @@ internal partial struct LabelLayout
 
     private static void DrawAxisFrame(Canvas canvas, TextBoxLayout format, RectangleF bounds)
     {
-        if ((int)format.GetTextFlow().__n4b227777d4dd1fc61c6f884f() != 0)
+        if ((int)format.GetTextFlow().Mode != 0)
         {
             Brush brush = BrushFactory3.CreateBrush(format.GetTextFlow(), bounds);
             try
@@ -436,16 +436,16 @@ internal partial struct LabelLayout
             }
         }
 
-        if (!format.GetFormatSettings().avny())
+        if (!format.GetFormatSettings().HasMode())
         {
             return;
         }
 
         // Only the width is shrunk by half the line weight. The height is instead kept at no less
         // than one pixel, so a flat frame still draws.
-        if (bounds.Width > format.GetFormatSettings().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2.0)
+        if (bounds.Width > format.GetFormatSettings().GetPageLayout().Offset() / 2.0)
         {
-            bounds.Width -= (float)format.GetFormatSettings().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f;
+            bounds.Width -= (float)format.GetFormatSettings().GetPageLayout().Offset() / 2f;
         }
 
         if (bounds.Height < 1f)

@@ -43,7 +43,7 @@ internal partial struct LabelLayout
                 Brush frontBrush;
                 // In the flat case a positive render option shades the face at 0.6666667, the
                 // factor used for back faces below. Any other value, including zero, uses 0.
-                if (view.GetRenderOptionsView() > 0)
+                if (view.GetLegendWidth() > 0)
                 {
                     frontBrush = BrushFactory3.CreateBrush(defaultAtt, GraphicsUtilities.GetPathBounds(frontPath), 0.6666667f);
                 }
@@ -300,7 +300,7 @@ internal partial struct LabelLayout
             // positive depth it fills face 0-3 instead. A negative option reverses this choice.
             // Zero fills neither face. Since zero depth has already returned, the depth <= 0
             // branches only run for negative depth.
-            if (view.GetRenderOptionsView() > 0)
+            if (view.GetLegendWidth() > 0)
             {
                 // This face is drawn last, after the side faces, so it sits on top of them. Face
                 // 4-7 always uses the 0.6666667 shading factor and face 0-3 always uses 0.
@@ -327,7 +327,7 @@ internal partial struct LabelLayout
                     canvas.DrawPath(pen, frontPath);
                 }
             }
-            else if (view.GetRenderOptionsView() < 0)
+            else if (view.GetLegendWidth() < 0)
             {
                 if (depth <= 0f)
                 {

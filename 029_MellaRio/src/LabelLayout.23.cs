@@ -275,7 +275,7 @@ internal partial struct LabelLayout
             // A positive view value fills the bottom face for negative thickness and the top face
             // otherwise. A negative value does the reverse, except at zero thickness, where the
             // top face is filled. A view value of zero draws only the two chord lines.
-            if (view.GetRenderOptionsView() > 0)
+            if (view.GetLegendWidth() > 0)
             {
                 if (thickness < 0f)
                 {
@@ -306,7 +306,7 @@ internal partial struct LabelLayout
                     canvas.DrawPath(pen, topPath);
                 }
             }
-            else if (view.GetRenderOptionsView() >= 0)
+            else if (view.GetLegendWidth() >= 0)
             {
                 canvas.DrawLine(pen, topLeft.X, topLeft.Y, topRight.X, topRight.Y);
                 canvas.DrawLine(pen, bottomLeft.X, bottomLeft.Y, bottomRight.X, bottomRight.Y);

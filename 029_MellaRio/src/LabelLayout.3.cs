@@ -17,7 +17,7 @@ internal partial struct LabelLayout
 		if (position == LabelPosition.Automatic)
 		{
 			// An automatic position is resolved from the group's chart kind.
-			position = CellRenderer2.GetValueGroup(elements.GroupAt(seriesIndex).NextToken());
+			position = CellRenderer2.GetValueGroup(elements.ElementAt(seriesIndex).NextToken());
 		}
 		switch (position)
 		{
@@ -80,7 +80,7 @@ internal partial struct LabelLayout
 				y += bounds.Y - y;
 			}
 		}
-		overlay.GetDocument().Bounds = new Rectangle(DrawingUtils.RoundHalfUp(x), DrawingUtils.RoundHalfUp(y), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
+		overlay.GetDocument().initialBounds = new Rectangle(DrawingUtils.RoundHalfUp(x), DrawingUtils.RoundHalfUp(y), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
 		overlay.GetDocument().Layout();
 		CellRenderer2.PaintCellBounds(canvas, layout, elements, seriesIndex, pointIndex, overlay.GetDocument().currentBounds);
 	}

@@ -28,7 +28,7 @@ internal partial struct LabelLayout
 		// A Default anchor falls back to the position chosen for the series' chart kind.
 		if (position == LabelPosition.Default)
 		{
-			position = CellRenderer2.GetValueGroup(seriesList.apdh(seriesIndex).NextToken());
+			position = CellRenderer2.GetValueGroup(seriesList.ElementAt(seriesIndex).NextToken());
 		}
 		switch (position)
 		{
@@ -255,7 +255,7 @@ internal partial struct LabelLayout
 				System.Drawing.PointF location = new System.Drawing.PointF(x, y);
 				if (points.Count != 0)
 				{
-					aykz(location, points, categoryAxis.FitToPage());
+					InsertByX(location, points, categoryAxis.FitToPage());
 				}
 				else
 				{

@@ -256,7 +256,7 @@ internal partial struct LabelLayout
 			{
 				top = value < 0d ? baseline + top - height : baseline - top;
 			}
-			if (point.CommandQueue().avny())
+			if (point.CommandQueue().HasMode())
 			{
 				height--;
 			}
@@ -291,7 +291,7 @@ internal partial struct LabelLayout
 					// for them.
 					if (!isEmpty)
 					{
-						DrawLabelCell(canvas, point, bounds, view.GetPalette(group.IsSelected()).srm(seriesIndex), baseline, valueAxis);
+						DrawLabelCell(canvas, point, bounds, view.GetPalette(group.IsSelected()).GetColor(seriesIndex), baseline, valueAxis);
 					}
 					object[] entry = new object[5];
 					bool connectAtTop;

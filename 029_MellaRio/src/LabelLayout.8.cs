@@ -242,7 +242,7 @@ internal partial struct LabelLayout
                     top = value < 0d ? baseline + top - height : baseline - top;
                 }
 
-                if (point.CommandQueue().avny())
+                if (point.CommandQueue().HasMode())
                 {
                     // Shrinks the segment by one pixel when the point's queue reports true. The +1
                     // below then leaves it at its bare height.
@@ -283,7 +283,7 @@ internal partial struct LabelLayout
                     {
                         if (!skipFill)
                         {
-                            DrawLabelCell(canvas, point, bounds, view.GetPalette(group.IsSelected()).srm(seriesIndex), baseline, scale);
+                            DrawLabelCell(canvas, point, bounds, view.GetPalette(group.IsSelected()).GetColor(seriesIndex), baseline, scale);
                         }
 
                         object[] entry = new object[5];
@@ -325,7 +325,7 @@ internal partial struct LabelLayout
 
             // Called for every category, even when there is no point, so leaderBounds accumulates
             // across the loop.
-            aykz(canvas, group, ref leaderBounds, leaderRects);
+            DrawConnector(canvas, group, ref leaderBounds, leaderRects);
         }
 
         return result;

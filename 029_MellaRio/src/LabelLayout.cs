@@ -199,7 +199,7 @@ internal partial struct LabelLayout
 			// A zero-height bar is not drawn but still gets a row, so its label can be placed.
 			if (!skipCell)
 			{
-				DrawLabelCell(canvas, sample, rectangleF, view.GetPalette(group.IsSelected()).ColorAt(groupIndex), baseline, valueAxis);
+				DrawLabelCell(canvas, sample, rectangleF, view.GetPalette(group.IsSelected()).GetColor(groupIndex), baseline, valueAxis);
 			}
 			object[] array = new object[5];
 			bool extendsUp;

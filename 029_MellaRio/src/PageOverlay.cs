@@ -5,7 +5,7 @@ using System.Drawing;
 /// Holds one data label's display flags, caption, separator, alignment, text runs and geometry, and
 /// owns its layout and text runs, which Dispose releases.
 /// </summary>
-internal class PageOverlay : IWorkbookStream
+internal partial class PageOverlay : IWorkbookStream
 {
     // Fields
     private TextBoxLayout layout;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-class RenderContext : IStreamReader
+partial class RenderContext : IStreamReader
 {
     TileStyle renderer;
     ElementStyle layout;

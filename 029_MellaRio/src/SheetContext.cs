@@ -203,7 +203,7 @@ internal partial class SheetContext
     {
         bool flag1 = false;
         StringBuilder value = new StringBuilder(50);
-        ArrayList otherConditionStrs = formula.Split(true, false, ref flag1);
+        ArrayList otherConditionStrs = formula.ReadValues(true, false, ref flag1);
         if (otherConditionStrs != null && otherConditionStrs.Count != 0)
         {
             bool isFirst = true;
@@ -230,18 +230,18 @@ internal partial class SheetContext
         string str = value.ToString();
         if (str.Length == 0)
         {
-            formula.Join(null);
+            formula.Load((ArrayList)null);
             return;
         }
         ArrayList otherRanges = new ArrayList();
         otherRanges.AddRange(str.Split(new char[] { ',' }));
-        formula.Join(otherRanges);
+        formula.Load(otherRanges);
     }
     private void RebuildRangeRows(bool includeHidden, FormulaBase formula)
     {
         int rowCount = 1;
         StringBuilder otherValue = new StringBuilder(50);
-        ArrayList otherConditionStrs = formula.Split(includeHidden, false, ref rowCount);
+        ArrayList otherConditionStrs = formula.CollectValues(includeHidden, false, ref rowCount);
         if (otherConditionStrs != null && otherConditionStrs.Count != 0)
         {
             if (rowCount == 1)
@@ -302,12 +302,12 @@ internal partial class SheetContext
         string str = otherValue.ToString();
         if (str.Length == 0)
         {
-            formula.Join(null);
+            formula.Load((ArrayList)null);
             return;
         }
         ArrayList ranges = new ArrayList();
         ranges.AddRange(str.Split(new char[] { ',' }));
-        formula.Join(ranges);
+        formula.Load(ranges);
     }
     private void TrimEnd(
         StringBuilder builder,

@@ -24,7 +24,7 @@ internal class SheetRecordWriter4 : BiffRecord
       if (format.amim((RecordKind4) 17))
         this.properties.Add((object) this.CreateProperty(25, (ushort) font.Weight));
       if (format.amim((RecordKind4) 19))
-        this.properties.Add((object) this.CreateProperty(26, (ushort) ContentTypeCatalog.LineStyleToCode(font.UnderlineKind())));
+        this.properties.Add((object) this.CreateProperty(26, (ushort) ContentTypeCatalog.ReferenceTypeToCode(font.UnderlineKind())));
       if (format.amim((RecordKind4) 23))
         this.properties.Add((object) this.CreateProperty(27, (ushort) font.ScriptDirection));
       if (format.Rules().StyleName != null)

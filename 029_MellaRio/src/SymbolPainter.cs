@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws one data-point marker centred on a point, filled by the area brush and outlined by the
 /// line format; size is in device pixels.
 /// </summary>
-internal class SymbolPainter : IStreamReader
+internal partial class SymbolPainter : IStreamReader
 {
 	private PagePreview preview;
 

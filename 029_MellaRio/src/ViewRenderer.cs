@@ -139,7 +139,7 @@ internal partial class ViewRenderer : ISessionHost
 	/// </summary>
 	internal float ComputeScale(bool useMargin, int divisor, int count)
 	{
-		float spacing = view.GetTitleBoxView() / 100f;
+		float spacing = view.GetSeriesDepth() / 100f;
 		float size = 0f;
 		if (useMargin)
 		{

@@ -1188,7 +1188,7 @@ internal struct ComStreamRef
 }
 
 // A series' format as its implementations (ChartSeries3, ChartSeries4) give it: getter methods, setters named Set...
-internal interface SeriesBase
+internal partial interface SeriesBase
 {
     BorderWriter Border();
 

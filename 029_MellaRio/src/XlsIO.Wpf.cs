@@ -197,7 +197,7 @@ internal partial class SharedFormulaRecord : BiffRecord
 		Array.Copy(BitConverter.GetBytes((ushort)num2), 0, data, 2, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)font.Weight), 0, data, 4, 2);
 		data[6] = font.ScriptDirection;
-		data[8] = (byte)ContentTypeCatalog.LineStyleToCode(font.UnderlineKind());
+		data[8] = (byte)ContentTypeCatalog.ReferenceTypeToCode(font.UnderlineKind());
 		data[9] = font.FontFamily;
 		data[10] = font.CharSet;
 		WriteCellValue(data, 12, font.formatData, 64, workbook);

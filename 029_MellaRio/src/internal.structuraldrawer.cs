@@ -18,7 +18,7 @@ internal partial struct ChartLayout3
         // Starts at 1 because each step joins segment d-1 to segment d.
         for (int d = 1; d < first.Count; d++)
         {
-            if (view.GetRenderOptionsView() < 0)
+            if (view.GetLegendWidth() < 0)
             {
                 view.GetTitleBox().GetBounds();
                 continue;

@@ -7,6 +7,10 @@ using System.Collections;
 internal partial interface FormulaBase
 {
     void GetBounds(out int bookIndex, out int sheetIndex);
+
+    // The value list split into row or column groups (SheetContext's range rebuild); FormulaBuilder.CollectValues,
+    // ParsedFormula.BuildValueList (same statements).
+    ArrayList CollectValues(bool byRows, bool split, ref int count);
 }
 
 // The callers' hashed names __n<k> (k = 0..16) are the interface's members by their order in FormulaBase.cs; the two
@@ -57,6 +61,11 @@ internal partial class ParsedFormula
     void FormulaBase.GetBounds(out int bookIndex, out int sheetIndex)
     {
         GetPosition(out bookIndex, out sheetIndex);
+    }
+
+    ArrayList FormulaBase.CollectValues(bool byRows, bool split, ref int count)
+    {
+        return BuildValueList(byRows, split, ref count);
     }
 
     bool FormulaBase.IsArray { get { return IsValidReference; } }
