@@ -210,7 +210,7 @@ internal partial struct ArrayConstantReader
         string numberFormat = node.GetSubtitleText();
         bool isLinked = node.GetIsEnabled();
         bool useNumberFormat = false;
-        if (format.__n4e07408562bedb8b60ce05c1() && node != null)
+        if (format.IsAutoText && node != null)
         {
             useNumberFormat = true;
         }
@@ -239,7 +239,7 @@ internal partial struct ArrayConstantReader
             }
         }
         Size area = new Size(bounds.Width, bounds.Height);
-        Size measured = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, longestText, format.__nef2d127de37b942baad06145(), format.Font, area, PatternKind.Center, PatternKind.Center);
+        Size measured = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, longestText, format.Depth(), format.Font(), area, PatternKind.Center, PatternKind.Center);
         float width;
         int count = axis.values.Count - 1;
         if (horizontal)

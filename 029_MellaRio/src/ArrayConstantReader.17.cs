@@ -133,7 +133,7 @@ internal partial struct ArrayConstantReader
 		string numberFormat = labelNode.GetSubtitleText();
 		bool linkedToSource = labelNode.GetIsEnabled();
 		bool useNumberFormat = false;
-		if (textFormat.__n4e07408562bedb8b60ce05c1() && labelNode != null)
+		if (textFormat.IsAutoText && labelNode != null)
 		{
 			useNumberFormat = true;
 		}
@@ -160,7 +160,7 @@ internal partial struct ArrayConstantReader
 			}
 
 			Size available = new Size(axis.Owner2().Width(), axis.Owner2().Height());
-			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
+			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.Depth(), textFormat.Font(), available, PatternKind.Center, PatternKind.Center);
 			if (textSize.Width < minimumWidth)
 			{
 				minimumWidth = textSize.Width;

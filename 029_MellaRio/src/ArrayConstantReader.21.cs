@@ -237,7 +237,7 @@ internal partial struct ArrayConstantReader
         string format = firstPoint.GetSubtitleText();
         bool linked = firstPoint.GetIsEnabled();
         bool useFormat = false;
-        if (textFormat.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
+        if (textFormat.IsAutoText && firstPoint != null)
         {
             useFormat = true;
         }
@@ -264,7 +264,7 @@ internal partial struct ArrayConstantReader
             }
 
             Size available = new Size(bounds.Width, bounds.Height);
-            textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
+            textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().Canvas, text, textFormat.Depth(), textFormat.Font(), available, PatternKind.Center, PatternKind.Center);
 
             bool isEdge = index == 0 || index == axis.values.Count - 1;
             if (horizontal)

@@ -20,18 +20,18 @@ internal partial class AxisScaleSolver
 			if (existing == null)
 			{
 				TextCell cell = new TextCell(A_0, layout, key);
-				cell.__n5feceb66ffc86f38d952786c(group.Name());
-				cell.__n5feceb66ffc86f38d952786c(BorderKind2.RNTEXT);
-				cell.__n5feceb66ffc86f38d952786c(group);
+				cell.set_Text(group.Name());
+				cell.set_Formatter(BorderKind2.RNTEXT);
+				cell.set_SeriesGroup(group);
 				pending.Append(cell);
 			}
-			else if (!existing.__nef2d127de37b942baad06145())
+			else if (!existing.get_Visible())
 			{
 				TextCell cell = new TextCell(A_0, layout, key);
-				cell.__n5feceb66ffc86f38d952786c(group.Name());
-				cell.__n5feceb66ffc86f38d952786c(BorderKind2.RNTEXT);
-				cell.__n5feceb66ffc86f38d952786c(group);
-				cell.__n5feceb66ffc86f38d952786c(existing.get_Font());
+				cell.set_Text(group.Name());
+				cell.set_Formatter(BorderKind2.RNTEXT);
+				cell.set_SeriesGroup(group);
+				cell.set_Font(existing.get_Font());
 				pending.Append(cell);
 			}
 		}
@@ -49,20 +49,20 @@ internal partial class AxisScaleSolver
 			if (existing == null)
 			{
 				TextCell cell = new TextCell(A_0, layout, key);
-				cell.__n5feceb66ffc86f38d952786c(page.GetText());
-				cell.__n5feceb66ffc86f38d952786c(BorderKind2.SheetValue);
+				cell.set_Text(page.GetText());
+				cell.set_Formatter(BorderKind2.SheetValue);
 				cell.__n5feceb66ffc86f38d952786c(page.GetWorksheet().aipq());
-				cell.__n5feceb66ffc86f38d952786c(page);
+				cell.set_Style(page);
 				InsertSorted(cell, pending, start);
 			}
-			else if (!existing.__nef2d127de37b942baad06145())
+			else if (!existing.get_Visible())
 			{
 				TextCell cell = new TextCell(A_0, layout, key);
-				cell.__n5feceb66ffc86f38d952786c(page.GetText());
-				cell.__n5feceb66ffc86f38d952786c(BorderKind2.SheetValue);
+				cell.set_Text(page.GetText());
+				cell.set_Formatter(BorderKind2.SheetValue);
 				cell.__n5feceb66ffc86f38d952786c(page.GetWorksheet().aipq());
-				cell.__n5feceb66ffc86f38d952786c(page);
-				cell.__n5feceb66ffc86f38d952786c(existing.get_Font());
+				cell.set_Style(page);
+				cell.set_Font(existing.get_Font());
 				InsertSorted(cell, pending, start);
 			}
 		}
@@ -82,7 +82,7 @@ internal partial class AxisScaleSolver
 		bool flag = false;
 		for (int num = A_2; num < A_1.Count; num++)
 		{
-			if (A_1.nct(num).__n4e07408562bedb8b60ce05c1() > A_0.__n4e07408562bedb8b60ce05c1())
+			if (A_1.nct(num).__n4e07408562bedb8b60ce05c1() > A_0.get_Index())
 			{
 				A_1.InsertAt(num, A_0);
 				flag = true;

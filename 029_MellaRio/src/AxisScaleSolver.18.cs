@@ -22,8 +22,8 @@ internal partial class AxisScaleSolver
 		spacing = 0f;
 		text = CellRenderer3.FormatAxisLabel(layout, (object)layout.LeftMargin());
 		area = new System.Drawing.SizeF((float)bounds.Width, (float)bounds.Height);
-		rotatable = layout.Renderer().__n7902699be42c8a8e46fbbb45();
-		textSize = TextMeasure.MeasureRotatedText(view.GetRenderContext(), text, 0, layout.Renderer().__n19581e27de7ced00ff1ce50b(), area, (PatternKind)1, (PatternKind)1);
+		rotatable = layout.Renderer().IsFocused();
+		textSize = TextMeasure.MeasureRotatedText(view.GetRenderContext(), text, 0, layout.Renderer().TextFont(), area, (PatternKind)1, (PatternKind)1);
 		if (vertical)
 		{
 			available = bounds.Height;
@@ -38,7 +38,7 @@ internal partial class AxisScaleSolver
 			}
 			else
 			{
-				switch (layout.Renderer().__nef2d127de37b942baad06145())
+				switch (layout.Renderer().GetDepth())
 				{
 					case 0:
 						itemExtent = textSize.Width;
@@ -50,7 +50,7 @@ internal partial class AxisScaleSolver
 					default:
 						// A label slanted at angle a needs height / sin(a) along a horizontal
 						// axis. For example, a height of 14 at 45 degrees takes about 19.8.
-						itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().__nef2d127de37b942baad06145()) * System.Math.PI / 180.0));
+						itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().GetDepth()) * System.Math.PI / 180.0));
 						break;
 				}
 			}
@@ -89,21 +89,21 @@ internal partial class AxisScaleSolver
 				}
 				// Rotation is only escalated from 0. If it already has a non-zero angle, or may
 				// not be changed, the method falls through to picking a label step.
-				if (!rotatable || keepRotation || layout.Renderer().__nef2d127de37b942baad06145() != 0)
+				if (!rotatable || keepRotation || layout.Renderer().GetDepth() != 0)
 				{
 					break;
 				}
-				layout.Renderer().__n6b86b273ff34fce19d6b804e(45);
-				itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().__nef2d127de37b942baad06145()) * System.Math.PI / 180.0));
+				layout.Renderer().Depth(45);
+				itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().GetDepth()) * System.Math.PI / 180.0));
 			}
 			// When 45 degrees still failed, go straight to vertical labels, whose footprint along
 			// the axis is just the text height.
-			if (rotatable && !keepRotation && layout.Renderer().__nef2d127de37b942baad06145() == 45)
+			if (rotatable && !keepRotation && layout.Renderer().GetDepth() == 45)
 			{
-				layout.Renderer().__n6b86b273ff34fce19d6b804e(90);
+				layout.Renderer().Depth(90);
 				itemExtent = textSize.Height;
 			}
-			if (rotatable && !keepRotation && layout.Renderer().__nef2d127de37b942baad06145() > 0)
+			if (rotatable && !keepRotation && layout.Renderer().GetDepth() > 0)
 			{
 				// Rotated labels are given twice their extent, which halves the labels per page.
 				// At 90 degrees with height 14 each label reserves 28.
@@ -224,19 +224,19 @@ internal partial class AxisScaleSolver
 					layout.LowerBound(layout.RightMargin());
 					return;
 				}
-				if (!rotatable || keepRotation || layout.Renderer().__nef2d127de37b942baad06145() != 0)
+				if (!rotatable || keepRotation || layout.Renderer().GetDepth() != 0)
 				{
 					break;
 				}
-				layout.Renderer().__n6b86b273ff34fce19d6b804e(45);
-				itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().__nef2d127de37b942baad06145()) * System.Math.PI / 180.0));
+				layout.Renderer().Depth(45);
+				itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().GetDepth()) * System.Math.PI / 180.0));
 			}
-			if (rotatable && !keepRotation && layout.Renderer().__nef2d127de37b942baad06145() == 45)
+			if (rotatable && !keepRotation && layout.Renderer().GetDepth() == 45)
 			{
-				layout.Renderer().__n6b86b273ff34fce19d6b804e(90);
+				layout.Renderer().Depth(90);
 				itemExtent = textSize.Height;
 			}
-			if (rotatable && !keepRotation && layout.Renderer().__nef2d127de37b942baad06145() > 0)
+			if (rotatable && !keepRotation && layout.Renderer().GetDepth() > 0)
 			{
 				itemExtent *= 2f;
 			}
@@ -431,14 +431,14 @@ internal partial class AxisScaleSolver
 			// method without rechecking the fit.
 			while (count * (itemExtent + spacing) > available)
 			{
-				if (layout.Renderer().__nef2d127de37b942baad06145() == 0)
+				if (layout.Renderer().GetDepth() == 0)
 				{
-					layout.Renderer().__n6b86b273ff34fce19d6b804e(45);
-					itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().__nef2d127de37b942baad06145()) * System.Math.PI / 180.0));
+					layout.Renderer().Depth(45);
+					itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().GetDepth()) * System.Math.PI / 180.0));
 				}
-				else if (layout.Renderer().__nef2d127de37b942baad06145() == 45)
+				else if (layout.Renderer().GetDepth() == 45)
 				{
-					layout.Renderer().__n6b86b273ff34fce19d6b804e(90);
+					layout.Renderer().Depth(90);
 					return;
 				}
 				else
@@ -470,14 +470,14 @@ internal partial class AxisScaleSolver
 			}
 			while (count * (itemExtent + spacing) > available)
 			{
-				if (layout.Renderer().__nef2d127de37b942baad06145() == 0)
+				if (layout.Renderer().GetDepth() == 0)
 				{
-					layout.Renderer().__n6b86b273ff34fce19d6b804e(45);
-					itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().__nef2d127de37b942baad06145()) * System.Math.PI / 180.0));
+					layout.Renderer().Depth(45);
+					itemExtent = (float)(textSize.Height / System.Math.Sin(System.Math.Abs(layout.Renderer().GetDepth()) * System.Math.PI / 180.0));
 				}
-				else if (layout.Renderer().__nef2d127de37b942baad06145() == 45)
+				else if (layout.Renderer().GetDepth() == 45)
 				{
-					layout.Renderer().__n6b86b273ff34fce19d6b804e(90);
+					layout.Renderer().Depth(90);
 					return;
 				}
 				else

@@ -230,7 +230,7 @@ internal partial class AxisScaleSolver
 		string format = shape.GetSubtitleText();
 		bool enabled = shape.GetIsEnabled();
 		bool useFormat = false;
-		if (style.__n4e07408562bedb8b60ce05c1() && shape != null)
+		if (style.IsActive() && shape != null)
 		{
 			useFormat = true;
 		}
@@ -253,7 +253,7 @@ internal partial class AxisScaleSolver
 				text = CellRenderer3.FormatAxisLabel(layout, value);
 			}
 			Size area = new Size(bounds.Width, bounds.Height);
-			Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetRenderContext(), text, style.__nef2d127de37b942baad06145(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
+			Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetRenderContext(), text, style.GetDepth(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
 			bool isEdge = i == 0 || i == layout.tickValues.Count - 1;
 			if (horizontal)
 			{

@@ -81,7 +81,7 @@ internal partial class AxisScaleSolver
         ChartSeriesGroup secondaryGroup = new ChartSeriesGroup(view, null, PatternKind2.Default);
         if (secondaryGroups.Count > 0)
         {
-            secondaryGroup = (ChartSeriesGroup)(object)secondaryGroups.ItemAt(0);
+            secondaryGroup = (ChartSeriesGroup)(object)secondaryGroups.ElementAt(0);
         }
 
         DrawingUtils.LayoutDataLabels(view.GetXAxis(), view.GetTitleBox(), primaryGroups, primaryGroup);
@@ -128,9 +128,9 @@ internal partial class AxisScaleSolver
                 {
                     for (int index = 1; index < view.GetDataSeries().Count; index++)
                     {
-                        if (view.GetDataSeries().ItemAt(index).PointsRef() != null
+                        if (view.GetDataSeries().ElementAt(index).PointsRef() != null
                             && largest.GetValues() != null
-                            && view.GetDataSeries().ItemAt(index).PointsRef().Count > largest.GetValues().Count)
+                            && view.GetDataSeries().ElementAt(index).PointsRef().Count > largest.GetValues().Count)
                         {
                             largest = view.GetDataSeries().ElementAt(index);
                         }

@@ -13,12 +13,12 @@ internal partial class AxisScaleSolver
             ChartSeriesGroup group = (ChartSeriesGroup)sorted[groupIndex];
             PatternKind2 pattern = group.Pattern();
             ChartSeries3 bars = horizontal ? group.HorizontalBars() : group.VerticalBars();
-            if (bars == null || bars.IncludeKind() == ChartKind.None)
+            if (bars == null || bars.Kind() == ChartKind.None)
                 continue;
 
             for (int pointIndex = 0; pointIndex < group.Points().Count; pointIndex++)
             {
-                ShapeElement point = group.Points().GetAt(pointIndex);
+                ShapeElement point = group.Points().GetElement(pointIndex);
                 // Horizontal axes read the width value and vertical ones the scale factor; only
                 // the horizontal branch below adjusts for stacking.
                 double value = horizontal ? point.GetWidthValue() : point.GetScaleFactor();
@@ -54,7 +54,7 @@ internal partial class AxisScaleSolver
                         // parts build separate stacks.
                         for (int previous = 0; previous < groupIndex; previous++)
                         {
-                            ShapeElement other = ((ChartSeriesGroup)sorted[previous]).Points().GetAt(pointIndex);
+                            ShapeElement other = ((ChartSeriesGroup)sorted[previous]).Points().GetElement(pointIndex);
                             if (other == null)
                                 continue;
                             double otherValue = other.GetWidthValue();
@@ -71,7 +71,7 @@ internal partial class AxisScaleSolver
                         double total = 0d;
                         for (int previous = 0; previous < groupIndex; previous++)
                         {
-                            ShapeElement other = ((ChartSeriesGroup)sorted[previous]).Points().GetAt(pointIndex);
+                            ShapeElement other = ((ChartSeriesGroup)sorted[previous]).Points().GetElement(pointIndex);
                             if (other == null)
                                 continue;
                             double otherValue = other.GetWidthValue();
@@ -84,7 +84,7 @@ internal partial class AxisScaleSolver
                         // values, so negative parts add to the column height.
                         for (int index = 0; index < sorted.Count; index++)
                         {
-                            ShapeElement other = ((ChartSeriesGroup)sorted[index]).Points().GetAt(pointIndex);
+                            ShapeElement other = ((ChartSeriesGroup)sorted[index]).Points().GetElement(pointIndex);
                             if (other == null)
                                 continue;
                             total += Math.Abs(other.GetWidthValue());
@@ -103,7 +103,7 @@ internal partial class AxisScaleSolver
                 // time from the limit until they pass the bar end by a step, and the limit moves
                 // to the newest tick.
                 if (plus > 0d && plus + value >= axis.LeftMargin()
-                    && (bars.IncludeKind() == ChartKind.Both || bars.IncludeKind() == ChartKind.Plus))
+                    && (bars.Kind() == ChartKind.Both || bars.Kind() == ChartKind.Plus))
                 {
                     double tick = axis.LeftMargin() + axis.TopMargin();
                     while (tick <= plus + value + axis.TopMargin())
@@ -119,7 +119,7 @@ internal partial class AxisScaleSolver
                 // A negative minus offset extends the bar the same way as a positive plus offset,
                 // so it widens the same end.
                 if (minus < 0d && -minus + value >= axis.LeftMargin()
-                    && (bars.IncludeKind() == ChartKind.Both || bars.IncludeKind() == ChartKind.Minus))
+                    && (bars.Kind() == ChartKind.Both || bars.Kind() == ChartKind.Minus))
                 {
                     double tick = axis.LeftMargin() + axis.TopMargin();
                     while (tick <= -minus + value + axis.TopMargin())
@@ -131,7 +131,7 @@ internal partial class AxisScaleSolver
                 }
 
                 if (minus > 0d && value - minus <= axis.BottomMargin()
-                    && (bars.IncludeKind() == ChartKind.Both || bars.IncludeKind() == ChartKind.Minus))
+                    && (bars.Kind() == ChartKind.Both || bars.Kind() == ChartKind.Minus))
                 {
                     double tick = axis.BottomMargin() - axis.TopMargin();
                     while (tick >= value - minus - axis.TopMargin())
@@ -145,7 +145,7 @@ internal partial class AxisScaleSolver
                 }
 
                 if (plus < 0d && value + plus <= axis.BottomMargin()
-                    && (bars.IncludeKind() == ChartKind.Both || bars.IncludeKind() == ChartKind.Plus))
+                    && (bars.Kind() == ChartKind.Both || bars.Kind() == ChartKind.Plus))
                 {
                     double tick = axis.BottomMargin() - axis.TopMargin();
                     while (tick >= value + plus - axis.TopMargin())

@@ -158,8 +158,8 @@ internal class CaptionLabel : ControlBase
     /// <summary>
     /// Rounded up so that the ratios above start from a whole height.
     /// </summary>
-    internal float FontHeight() => DrawingUtils.RoundUp(Owner().__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c()
-            .__n5feceb66ffc86f38d952786c(GetFont()));
+    internal float FontHeight() => DrawingUtils.RoundUp(Owner().GetRenderContext().Context()
+            .GetFontHeight(GetFont()));
     internal System.Drawing.Size Size() => size;
     internal void SetSize(System.Drawing.Size A_0)
     {

@@ -16,7 +16,7 @@ internal struct CategoryLabelPainter
         PagePreview sheet = style.GetSheet();
         System.Drawing.Text.TextRenderingHint savedHint = sheet.Canvas.TextRenderingHint();
         if (sheet.CanvasHost().Fill().aime())
-            sheet.Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Text.TextRenderingHint.AntiAlias);
+            sheet.Canvas.SetTextRenderingHint(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
         sheet.ViewModeValue();
         bool reversed = sheet.HorizontalBar().FitToPage();
@@ -56,7 +56,7 @@ internal struct CategoryLabelPainter
         ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets();
         ItemTextFormat painter = axis.Painter();
 
-        if (painter.__n4e07408562bedb8b60ce05c1() && items.Count > 0)
+        if (painter.IsAutoText && items.Count > 0)
             useFormattedValues = true;
         if (buckets != null && buckets.Length > 0 && items.Count > 0)
             useFormattedValues = true;
@@ -167,7 +167,7 @@ internal struct CategoryLabelPainter
             brush.Dispose();
 
         if (sheet.CanvasHost().Fill().aime())
-            sheet.Canvas.__n5feceb66ffc86f38d952786c(savedHint);
+            sheet.Canvas.SetTextRenderingHint(savedHint);
     }
 
     private static void DrawBucketHeaders(Canvas graphics, ArrayList[] buckets, float left, float top, float spacing, bool downwards,

@@ -523,7 +523,7 @@ internal class CellEntry
 				sourceFormula.Load((byte[])source.cellValue);
 
 				FormulaBase ptgs = WriterFactory.Create(OwnerWorkbook, OwnerContext);
-				ptgs.Load(sourceFormula, source.OwnerContext.Count, properties);
+				ptgs.Load(sourceFormula, source.OwnerContext.Count(), properties);
 				cellValue = ptgs.Data;
 			}
 		}
@@ -536,17 +536,17 @@ internal class CellEntry
 		if(source.cellFormula != null)
 		{
 			cellFormula = WriterFactory.Create(OwnerWorkbook, OwnerContext);
-			cellFormula.Load(source.cellFormula, OwnerContext.Count, properties);
+			cellFormula.Load(source.cellFormula, OwnerContext.Count(), properties);
 		}
 		if(source.lowerBoundFormula != null)
 		{
 			lowerBoundFormula = WriterFactory.Create(OwnerWorkbook, OwnerContext);
-			lowerBoundFormula.Load(source.lowerBoundFormula, OwnerContext.Count, properties);
+			lowerBoundFormula.Load(source.lowerBoundFormula, OwnerContext.Count(), properties);
 		}
 		if(source.upperBoundFormula != null)
 		{
 			upperBoundFormula = WriterFactory.Create(OwnerWorkbook, OwnerContext);
-			upperBoundFormula.Load(source.upperBoundFormula, OwnerContext.Count, properties);
+			upperBoundFormula.Load(source.upperBoundFormula, OwnerContext.Count(), properties);
 		}
 		
 		rowIndex = source.rowIndex;

@@ -293,7 +293,7 @@ internal class CellFormat3 : ViewNode
 
 	internal bool HasPendingChanges()
 	{
-		if (GetSurface().aolu() || GetLayer().ColorType() != ColorKind.None)
+		if (GetSurface().IsVisible() || GetLayer().ColorType() != ColorKind.None)
 		{
 			return true;
 		}

@@ -18,7 +18,7 @@ internal partial struct CellRenderer3
             return;
         }
 
-        if (!layout.PrimaryAxis().avny())
+        if (!layout.PrimaryAxis().HasMode())
         {
             return;
         }

@@ -101,7 +101,7 @@ internal partial struct CellRenderer3
         string format = firstShape.GetSubtitleText();
         bool linked = firstShape.GetIsEnabled();
         bool useFormat = false;
-        if (style.__n4e07408562bedb8b60ce05c1() && firstShape != null)
+        if (style.IsActive() && firstShape != null)
         {
             useFormat = true;
         }
@@ -182,7 +182,7 @@ internal partial struct CellRenderer3
                     Color color = style.ForeColor();
                     if (useFormat)
                     {
-                        text = CellRenderer2.FormatValue(layout.Model().__n0b918943df0962bc7a1824c0(), value, format, linked);
+                        text = CellRenderer2.FormatValue(layout.Model().RendererHost(), value, format, linked);
                         color = CellRenderer2.PickColor(value, format, color);
                     }
                     else
@@ -191,7 +191,7 @@ internal partial struct CellRenderer3
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
                     RectangleF labelRect = new RectangleF(labelX, y - halfHeight, layout.tickWidth - padding, layout.tickHeight);
-                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.__nef2d127de37b942baad06145(), style.TextFont(), color, alignment, PatternKind.Middle);
+                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, alignment, PatternKind.Middle);
                 }
                 DrawSegment(canvas, layout, isOpposite, axisX, y);
             }
@@ -230,7 +230,7 @@ internal partial struct CellRenderer3
                     Color color = style.ForeColor();
                     if (useFormat)
                     {
-                        text = CellRenderer2.FormatValue(layout.Model().__n0b918943df0962bc7a1824c0(), value, format, linked);
+                        text = CellRenderer2.FormatValue(layout.Model().RendererHost(), value, format, linked);
                         color = CellRenderer2.PickColor(value, format, color);
                     }
                     else
@@ -239,7 +239,7 @@ internal partial struct CellRenderer3
                         color = CellRenderer2.PickColor(value, style.Caption(), color);
                     }
                     RectangleF labelRect = new RectangleF(labelX, y - halfHeight, layout.tickWidth - padding, layout.tickHeight);
-                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.__nef2d127de37b942baad06145(), style.TextFont(), color, alignment, PatternKind.Middle);
+                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, alignment, PatternKind.Middle);
                 }
                 DrawSegment(canvas, layout, isOpposite, axisX, y);
             }

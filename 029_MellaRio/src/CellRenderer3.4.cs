@@ -15,7 +15,7 @@ internal partial struct CellRenderer3 {
         LineStyleRenderer.DrawLineCoords(canvas, bounds.X, axisY, bounds.Right, axisY, layout.PrimaryAxis());
         float labelY = 0f;
         PatternKind alignment = PatternKind.Bottom;
-        float offset = layout.Renderer().__n5feceb66ffc86f38d952786c();
+        float offset = layout.Renderer().MeasuredWidth();
         // selectedIndex 0 means no labels; any other value pushes the labels past the tick length
         // as well as the base offset.
         if (layout.selectedIndex != 0) {
@@ -56,7 +56,7 @@ internal partial struct CellRenderer3 {
             groups = view.GetDataSeries().apdk();
         }
         bool useCategoryNames = false;
-        if (textStyle.__n4e07408562bedb8b60ce05c1() && categories.Count > 0) {
+        if (textStyle.IsActive() && categories.Count > 0) {
             useCategoryNames = true;
         }
         // Grouped categories force name-based labels even when the text style does not ask for
@@ -129,7 +129,7 @@ internal partial struct CellRenderer3 {
                     color = CellRenderer2.PickColor(layout.tickValues[index], textStyle.Caption(), color);
                 }
                 float labelHeight = layout.gapX;
-                System.Drawing.Size measured = TextMeasure.MeasureRotatedSize(canvas, text, textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), labelBox, PatternKind.Center, PatternKind.Center);
+                System.Drawing.Size measured = TextMeasure.MeasureRotatedSize(canvas, text, textStyle.GetDepth(), textStyle.TextFont(), labelBox, PatternKind.Center, PatternKind.Center);
                 // The label box is shrunk to the measured text height when the text is shorter
                 // than the reserved gapX.
                 if (measured.Height < layout.gapX) {
@@ -138,25 +138,25 @@ internal partial struct CellRenderer3 {
                 System.Drawing.RectangleF labelRect = new System.Drawing.RectangleF((float)(cellStart + step / 2d - layout.gapY / 2f), labelY, layout.gapY, labelHeight);
                 // Angles 0, 90 and -90 use aligned drawing, 255 draws the characters stacked, and
                 // any other angle goes through DrawRotatedText.
-                if (textStyle.__nef2d127de37b942baad06145() == 0 || textStyle.__nef2d127de37b942baad06145() == 90 || textStyle.__nef2d127de37b942baad06145() == -90) {
+                if (textStyle.GetDepth() == 0 || textStyle.GetDepth() == 90 || textStyle.GetDepth() == -90) {
                     PatternKind horizontal = PatternKind.Center;
                     PatternKind vertical = PatternKind.Center;
-                    if (textStyle.__nef2d127de37b942baad06145() == 90 || textStyle.__nef2d127de37b942baad06145() == -90) {
-                        System.Drawing.Size rotatedSize = TextMeasure.MeasureRotatedSize(canvas, text, textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), labelRect.Size, horizontal, vertical);
+                    if (textStyle.GetDepth() == 90 || textStyle.GetDepth() == -90) {
+                        System.Drawing.Size rotatedSize = TextMeasure.MeasureRotatedSize(canvas, text, textStyle.GetDepth(), textStyle.TextFont(), labelRect.Size, horizontal, vertical);
                         System.Drawing.SizeF wrappedSize = TextMeasure.MeasureWrappedText(canvas, text, textStyle.TextFont(), new System.Drawing.SizeF(labelRect.Height, labelRect.Width));
                         System.Drawing.RectangleF rotatedRect = new System.Drawing.RectangleF((float)(cellStart + step / 2d - rotatedSize.Width / 2), labelY, rotatedSize.Width, rotatedSize.Height);
                         // Centres the rotated box vertically: it moves up by half the difference
                         // between the rotated height and the wrapped width. Example: height 60 and
                         // wrapped width 40 shift it up by 10.
                         rotatedRect.Y -= (rotatedSize.Height - wrappedSize.Width) / 2f;
-                        DrawAlignedText(canvas, System.Drawing.Rectangle.Round(rotatedRect), text, textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), color, horizontal, vertical);
+                        DrawAlignedText(canvas, System.Drawing.Rectangle.Round(rotatedRect), text, textStyle.GetDepth(), textStyle.TextFont(), color, horizontal, vertical);
                     } else {
-                        DrawAlignedText(canvas, System.Drawing.Rectangle.Round(labelRect), text, textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), color, horizontal, vertical);
+                        DrawAlignedText(canvas, System.Drawing.Rectangle.Round(labelRect), text, textStyle.GetDepth(), textStyle.TextFont(), color, horizontal, vertical);
                     }
-                } else if (textStyle.__nef2d127de37b942baad06145() == 255) {
+                } else if (textStyle.GetDepth() == 255) {
                     TextMeasure.DrawCharacters(canvas, text, textStyle.TextFont(), color, cellCenter, labelY, layout.gapY, layout.gapX);
                 } else {
-                    DrawRotatedText(canvas, text, new System.Drawing.PointF(cellCenter, labelTop), new System.Drawing.SizeF(layout.gapY, labelHeight), textStyle.__nef2d127de37b942baad06145(), textStyle.TextFont(), color, layout.Palette());
+                    DrawRotatedText(canvas, text, new System.Drawing.PointF(cellCenter, labelTop), new System.Drawing.SizeF(layout.gapY, labelHeight), textStyle.GetDepth(), textStyle.TextFont(), color, layout.Palette());
                 }
             }
             // The first category also draws the opening major tick at the start edge and a minor

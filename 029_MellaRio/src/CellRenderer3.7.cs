@@ -85,7 +85,7 @@ internal partial struct CellRenderer3
 		ChartView view = layout.Model();
 		LineStyleRenderer.DrawLineCoords(canvas, x, bounds.Y, x, bounds.Bottom, layout.PrimaryAxis());
 		float labelX = 0f;
-		float gap = layout.Renderer().__n5feceb66ffc86f38d952786c();
+		float gap = layout.Renderer().MeasuredWidth();
 		PatternKind alignment = PatternKind.Right;
 		// Selected index 0 hides labels; 1 puts them left of the plot, 2 right of it, 3 beside the
 		// axis line, on the right when reversed.
@@ -129,7 +129,7 @@ internal partial struct CellRenderer3
 		// Node names are only tried when there are nodes and either the style flag or a non-empty
 		// group list allows it.
 		bool hasNodes = false;
-		if (style.__n4e07408562bedb8b60ce05c1() && nodes.Count > 0)
+		if (style.IsActive() && nodes.Count > 0)
 		{
 			hasNodes = true;
 		}
@@ -228,7 +228,7 @@ internal partial struct CellRenderer3
 					color = CellRenderer2.PickColor(layout.tickValues[index], style.Caption(), color);
 				}
 				global::System.Drawing.RectangleF labelRect = new global::System.Drawing.RectangleF(labelX, labelY, layout.tickWidth, layout.tickHeight);
-				DrawAlignedText(canvas, global::System.Drawing.Rectangle.Round(labelRect), text, style.__nef2d127de37b942baad06145(), style.TextFont(), color, alignment, PatternKind.Center);
+				DrawAlignedText(canvas, global::System.Drawing.Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, alignment, PatternKind.Center);
 			}
 			if (index % layout.FirstPageNumber() == 0 && tickY >= bounds.Y && tickY <= bounds.Y + bounds.Height)
 			{

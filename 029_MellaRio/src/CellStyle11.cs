@@ -204,7 +204,7 @@ internal class CellStyle11 : ControlBase
 
 	internal float GetScaledWidth()
 	{
-		return RenderHelpers.CeilingToInt(GetSheet().Canvas.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(Font()));
+		return RenderHelpers.CeilingToInt(GetSheet().Canvas.Context().GetFontHeight(Font()));
 	}
 
 	internal System.Drawing.Size Size()

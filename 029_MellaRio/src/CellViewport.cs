@@ -531,7 +531,7 @@ internal partial class CellViewport : ITextLayout
 
     internal float GetFontHeight()
     {
-        return RenderHelpers.CeilingToInt(this.Preview().Canvas.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(this.Font));
+        return RenderHelpers.CeilingToInt(this.Preview().Canvas.Context().GetFontHeight(this.Font()));
     }
 
     internal bool IsBoundsEmpty()

@@ -586,7 +586,7 @@ internal struct ChartLabelLayout
 			PageOverlay overlay = series.ElementAt(i).GetOverlay();
 			overlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);
 			overlay.GetDocument().SetFallbackHeight(view.GetPlotArea().currentBounds.Height);
-			for (int j = 0; j < series.GroupAt(i).PointsRef().Count; j++)
+			for (int j = 0; j < series.ElementAt(i).PointsRef().Count; j++)
 			{
 				PageOverlay pointOverlay = series.ElementAt(i).GetPoints().ItemAt(j).GetOverlay();
 				pointOverlay.GetDocument().SetFallbackWidth(view.GetPlotArea().currentBounds.Width);

@@ -9,7 +9,7 @@ internal class ChartSeries5
     internal int Order;
     private string m_tag;
     private int m_offset;
-    private BorderStyle4 m_kind;
+    private CellKind4 m_kind;
     private string m_label;
     private bool m_hasLabel;
     private string m_caption;
@@ -126,12 +126,12 @@ internal class ChartSeries5
             return m_collection.ParentSheet.FirstColumn + Offset;
         }
 
-    public BorderStyle4 Kind()
+    public CellKind4 Kind()
     {
             return m_kind;
         }
 
-    public void Kind(BorderStyle4 value)
+    public void Kind(CellKind4 value)
     {
             if (m_kind == value)
                 return;
@@ -141,13 +141,13 @@ internal class ChartSeries5
                 return;
             Allocator allocator = region.Book.Document.Allocator;
             Cell cell = allocator.GetCellFlagged(region.LastRow, Position(), false);
-            if (value != BorderStyle4.None)
+            if (value != CellKind4.None)
                 cell.Text(BuildFormula(value));
             else
                 cell.SetObject(null);
         }
 
-    internal void AssignKind(BorderStyle4 value)
+    internal void AssignKind(CellKind4 value)
     {
         m_kind = value;
     }
@@ -156,7 +156,7 @@ internal class ChartSeries5
     {
     }
 
-    private string BuildFormula(BorderStyle4 kind)
+    private string BuildFormula(CellKind4 kind)
     {
         StringBuilder builder = new StringBuilder("");
         int number = GetFunctionNumber(kind);
@@ -172,25 +172,25 @@ internal class ChartSeries5
         return builder.ToString();
     }
 
-    private int GetFunctionNumber(BorderStyle4 kind)
+    private int GetFunctionNumber(CellKind4 kind)
     {
         switch (kind)
         {
-            case BorderStyle4.Average:
+            case CellKind4.Average:
                 return 101;
-            case BorderStyle4.Count:
+            case CellKind4.Count:
                 return 103;
-            case BorderStyle4.CountNums:
+            case CellKind4.CountNums:
                 return 102;
-            case BorderStyle4.Max:
+            case CellKind4.Max:
                 return 104;
-            case BorderStyle4.Min:
+            case CellKind4.Min:
                 return 105;
-            case BorderStyle4.Sum:
+            case CellKind4.Sum:
                 return 109;
-            case BorderStyle4.StdDev:
+            case CellKind4.StdDev:
                 return 107;
-            case BorderStyle4.Var:
+            case CellKind4.Var:
                 return 110;
         }
         return 109;

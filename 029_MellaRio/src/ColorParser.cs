@@ -1163,7 +1163,7 @@ internal partial class ColorParser
             else if (localName == "IfAlwaysShow" && !reader.IsEmptyElement)
             {
                 record.aoko(FillPatternMode.Gradient);
-                ReadSection(reader, record.aolx());
+                ReadSection(reader, record.GetGradient());
                 record.aole(true);
             }
             else if (localName == "IfReqInfoAndBlockUI")

@@ -11,7 +11,7 @@ internal class ComboBoxShapeSerializer : ShapeXmlWriter3 {
 			return;
 		}
 		writer.WriteStartElement("control", "urn:schemas-microsoft-com:office:office");
-		string str = '#' + string.Format("relId{0}", shape.InnerSpRecord.GetRelationId());
+		string str = '#' + string.Format("relId{0}", shape.InnerSpRecord.Instance);
 		string str2 = string.Format("_x0000_s{0}", shape.ShapeId);
 		writer.WriteAttributeString("name", str2);
 		writer.WriteAttributeString("r:id", str);
@@ -81,7 +81,7 @@ internal class ComboBoxShapeSerializer : ShapeXmlWriter3 {
 		{
 			writer.WriteElementString("Flat", "urn:schemas-microsoft-com:office:office", string.Empty);
 		}
-		writer.WriteElementString("DDVScroll", "urn:schemas-microsoft-com:office:office", ComboBoxKinds.SelectionTypes.Single.ToString());
+		writer.WriteElementString("DDVScroll", "urn:schemas-microsoft-com:office:office", MellaRio.ExcelListSelectionType.Single.ToString());
 		writer.WriteElementString("Colored", "urn:schemas-microsoft-com:office:office", "0");
 		writer.WriteElementString("TextStyle", "urn:schemas-microsoft-com:office:office", ComboBoxKinds.DropStyles.Combo.ToString());
 		writer.WriteElementString("DDLCount", "urn:schemas-microsoft-com:office:office", comboBox.DropDownLines.ToString());

@@ -1122,61 +1122,61 @@ internal class ContentTypeCatalog
     }
     #endregion
 
-    #region Convert to BorderStyle4
-    internal static BorderStyle4 LineStyleFromCode(int value)
+    #region Convert to CellKind4
+    internal static CellKind4 LineStyleFromCode(int value)
     {
         switch (value)
         {
             case 0:
-                return BorderStyle4.Style0;
+                return CellKind4.None;
             case 1:
-                return BorderStyle4.Style1;
+                return CellKind4.Average;
             case 2:
-                return BorderStyle4.Style2;
+                return CellKind4.Count;
             case 3:
-                return BorderStyle4.Style3;
+                return CellKind4.CountNums;
             case 4:
-                return BorderStyle4.Style4;
+                return CellKind4.Max;
             case 5:
-                return BorderStyle4.Style5;
+                return CellKind4.Min;
             case 6:
-                return BorderStyle4.Style6;
+                return CellKind4.Sum;
             case 7:
-                return BorderStyle4.Style7;
+                return CellKind4.StdDev;
             case 8:
-                return BorderStyle4.Style8;
+                return CellKind4.Var;
             case 9:
-                return BorderStyle4.Style9;
+                return CellKind4.Custom;
             default:
-                return BorderStyle4.Style0;
+                return CellKind4.None;
         }
     }
     #endregion
 
-    #region Convert from BorderStyle4
-    internal static int LineStyleToCode(BorderStyle4 style)
+    #region Convert from CellKind4
+    internal static int LineStyleToCode(CellKind4 style)
     {
         switch (style)
         {
-            case BorderStyle4.Style0:
+            case CellKind4.None:
                 return 0;
-            case BorderStyle4.Style1:
+            case CellKind4.Average:
                 return 1;
-            case BorderStyle4.Style2:
+            case CellKind4.Count:
                 return 2;
-            case BorderStyle4.Style3:
+            case CellKind4.CountNums:
                 return 3;
-            case BorderStyle4.Style4:
+            case CellKind4.Max:
                 return 4;
-            case BorderStyle4.Style5:
+            case CellKind4.Min:
                 return 5;
-            case BorderStyle4.Style6:
+            case CellKind4.Sum:
                 return 6;
-            case BorderStyle4.Style7:
+            case CellKind4.StdDev:
                 return 7;
-            case BorderStyle4.Style8:
+            case CellKind4.Var:
                 return 8;
-            case BorderStyle4.Style9:
+            case CellKind4.Custom:
                 return 9;
             default:
                 return 0;

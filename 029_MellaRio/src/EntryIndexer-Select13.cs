@@ -148,11 +148,11 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteRootInfo()
     {
-        WriteStyleProperties((ViewNode)Sheet.RootNode(), Output.RootView());
+        WriteStyleProperties((ViewNode)Sheet.RootNode(), Output.HeaderBandView());
         // Only the bottom and right edges come from the sheet extent; the other edges are left as
         // WriteStyleProperties set them.
-        Output.RootView().SetBottom(Sheet.Extent().GetBottom());
-        Output.RootView().SetRight(Sheet.Extent().GetRight());
+        Output.HeaderBandView().SetBottom(Sheet.Extent().GetBottom());
+        Output.HeaderBandView().SetRight(Sheet.Extent().GetRight());
     }
 
     private void WriteItemProperties()
@@ -188,7 +188,7 @@ internal partial class EntryIndexer : IDisposable
     {
         WriteElement(Sheet.PrimaryCategoryAxis(), Output.HorizontalBarView());
         WriteElement(Sheet.PrimaryValueAxis(), Output.ValueAxisView());
-        WriteElement(Sheet.SecondaryCategoryAxis(), Output.SecondaryBarView());
+        WriteElement(Sheet.SecondaryCategoryAxis(), Output.VerticalBarView());
         WriteElement(Sheet.SecondaryValueAxis(), Output.SecondaryValueView());
         // Only series whose kind passes IsOleObject affect axis alignment. An unshadowed one sets
         // the secondary bar view to Both if enabled, otherwise the horizontal one.
@@ -204,7 +204,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 if (!options.Shadow())
                 {
-                    Output.SecondaryBarView().SetAlignment(Alignment6.Both);
+                    Output.VerticalBarView().SetAlignment(Alignment6.Both);
                 }
             }
             else if (!options.Shadow())
@@ -235,7 +235,7 @@ internal partial class EntryIndexer : IDisposable
 
         if (element.BorderOrNull() != null)
         {
-            WriteFill(element.Border(), writer.BorderTarget());
+            WriteBorder(element.Border(), writer.BorderTarget());
         }
 
         writer.SetMarkerKind(Formatter.ToPhaseKind(element.Marker()));
@@ -323,7 +323,7 @@ internal partial class EntryIndexer : IDisposable
 
         if (element.SecondLineOrNull() == null)
         {
-            writer.SecondLineTarget().SetAlign(default(TextAlign));
+            writer.SecondLineTarget().Kind(default(TextAlign));
         }
         else
         {
@@ -344,7 +344,7 @@ internal partial class EntryIndexer : IDisposable
         {
             writer.SetFillKind(Formatter.ToStyleKind(element.FillType()));
             writer.SetLineKind(Formatter.ToStyleKind(element.LineType()));
-            writer.SetUnitKind(Formatter.ToFillKind(element.Unit()));
+            writer.SetAlignment(Formatter.ToFillKind(element.Unit()));
             writer.SetHasHeader(element.HasHeader());
             if (!element.HasHeader())
             {

@@ -298,7 +298,7 @@ internal partial class EntryIndexer : IDisposable
         }
         if (!node.GetIsAutoSized() || !node.GetIsFixedCore())
         {
-            layout.SetAutoLayout(false);
+            layout.SetChildContainer(false);
             layout.SetLeft(node.GetLeftRaw());
             layout.SetTop(node.GetTopRaw());
             layout.SetBottom(node.GetBottom());

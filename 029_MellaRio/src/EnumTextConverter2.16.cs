@@ -163,13 +163,13 @@ internal partial class EnumTextConverter2
         }
     }
 
-    internal static BorderStyle4 ParseNamedColor(string text)
+    internal static CellKind4 ParseNamedColor(string text)
     {
         int key = 5;
 
         if (text == null)
         {
-            return BorderStyle4.None;
+            return CellKind4.None;
         }
 
         if (LookupTables.LookupTable176 == null)
@@ -194,61 +194,61 @@ internal partial class EnumTextConverter2
 
         if (!LookupTables.LookupTable176.TryGetValue(text, out index))
         {
-            return BorderStyle4.None;
+            return CellKind4.None;
         }
 
         switch (index)
         {
             case 0:
-                return BorderStyle4.Thin;
+                return CellKind4.Average;
             case 1:
-                return BorderStyle4.Medium;
+                return CellKind4.Count;
             case 2:
-                return BorderStyle4.Dashed;
+                return CellKind4.CountNums;
             case 3:
-                return BorderStyle4.DashDot;
+                return CellKind4.Custom;
             case 4:
-                return BorderStyle4.Dotted;
+                return CellKind4.Max;
             case 5:
-                return BorderStyle4.Thick;
+                return CellKind4.Min;
             case 6:
-                return BorderStyle4.None;
+                return CellKind4.None;
             case 7:
-                return BorderStyle4.Hair;
+                return CellKind4.StdDev;
             case 8:
-                return BorderStyle4.Double;
+                return CellKind4.Sum;
             case 9:
-                return BorderStyle4.MediumDashed;
+                return CellKind4.Var;
             default:
-                return BorderStyle4.None;
+                return CellKind4.None;
         }
     }
 
-    internal static string ToDisplayText(BorderStyle4 borderStyle)
+    internal static string ToDisplayText(CellKind4 borderStyle)
     {
         int key = 17;
 
         switch (borderStyle)
         {
-            case BorderStyle4.None:
+            case CellKind4.None:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Thin:
+            case CellKind4.Average:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Medium:
+            case CellKind4.Count:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Dashed:
+            case CellKind4.CountNums:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Dotted:
+            case CellKind4.Max:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Thick:
+            case CellKind4.Min:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Double:
+            case CellKind4.Sum:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.Hair:
+            case CellKind4.StdDev:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.MediumDashed:
+            case CellKind4.Var:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
-            case BorderStyle4.DashDot:
+            case CellKind4.Custom:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
             default:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);

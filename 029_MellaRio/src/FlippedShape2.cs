@@ -11,7 +11,7 @@ internal class FlippedShape2 : ShapeRenderer7
     if (this.Shape.aora == 4)
     {
       Matrix mirror = new Matrix(-1f, 0f, 0f, 1f, this.Shape.aotf().Width, 0f);
-      this.Canvas.__n6b86b273ff34fce19d6b804e(mirror);
+      this.Canvas.MultiplyTransform(mirror);
     }
   }
 
@@ -68,7 +68,7 @@ internal class FlippedShape2 : ShapeRenderer7
 
     RectangleF bounds = new RectangleF(this.OriginalLeft, this.OriginalTop, this.Shape.aosi().Width, this.Shape.aosi().Height);
     SmoothingMode oldMode = this.Canvas.SmoothingMode();
-    this.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+    this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
     Pen pen = CapRenderer.CreatePen(this.Shape.aosk());
     GraphicsPath[] shapePaths = geometry.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
     if (shapePaths.Length == 0)
@@ -76,11 +76,11 @@ internal class FlippedShape2 : ShapeRenderer7
 
     Brush brush = CapRenderer.CreatePathBrush(this.Shape.aosj(), shapePaths[1]);
     if (!this.Shape.aosj().absu())
-      this.Canvas.__n5feceb66ffc86f38d952786c(brush, shapePaths[1]);
+      this.Canvas.FillPath(brush, shapePaths[1]);
     if (!this.Shape.aosk().aihl())
-      this.Canvas.__n5feceb66ffc86f38d952786c(pen, shapePaths[1]);
+      this.Canvas.DrawPath(pen, shapePaths[1]);
 
     base.DrawLabel();
-    this.Canvas.__n5feceb66ffc86f38d952786c(oldMode);
+    this.Canvas.SetSmoothingMode(oldMode);
   }
 }

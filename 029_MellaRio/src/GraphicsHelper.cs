@@ -13,7 +13,7 @@ internal struct GraphicsHelper
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(format.OutlineColor);
-        Brush current = format.Fill.CreateBrush(path, null, false, 1f);
+        Brush current = format.Fill.GetBrush(path, null, false, 1f);
         return current;
     }
 
@@ -23,7 +23,7 @@ internal struct GraphicsHelper
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(format.OutlineColor);
-        return format.Fill.CreateBrush(format, path, factor, offset);
+        return format.Fill.GetBrush(format, path, factor, offset);
     }
 
     internal static Brush CreateFillBrushForRect(ShapeFormat3 format, RectangleF rect)
@@ -32,7 +32,7 @@ internal struct GraphicsHelper
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(format.OutlineColor);
-        return format.Fill.CreateBrush(rect);
+        return format.Fill.GetBrush(rect);
     }
 
     internal static Brush CreateFillBrushForRectScaled(ShapeFormat3 format, RectangleF rect, float factor, float offset)
@@ -41,7 +41,7 @@ internal struct GraphicsHelper
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(GetShadedColor(format, factor, offset));
-        return format.Fill.CreateBrush(rect);
+        return format.Fill.GetBrush(rect);
     }
 
     private static Color GetShadedColor(ShapeFormat3 format, float factor, float offset)
@@ -63,7 +63,7 @@ internal struct GraphicsHelper
             return new Pen(Color.Empty);
         Color color = CapRenderer.BlendWithWhite(style.BorderColor());
         Pen pen = new Pen(color, style.BorderWidth());
-        if (style.Outline() == LineFillMode.Solid)
+        if (style.Outline() == Pen2.Style0)
         {
             switch (style.Kind())
             {

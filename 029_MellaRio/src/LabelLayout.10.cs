@@ -192,7 +192,7 @@ internal partial struct LabelLayout
 				// pixels. The span comes from LeftMargin minus BottomMargin.
 				float height = (float)Math.Abs(stacked) / (float)(layout.LeftMargin() - layout.BottomMargin()) * bounds.Height;
 				ChartSeries3 trend = group.GetFillSeries();
-				if (trend != null && trend.__n4e07408562bedb8b60ce05c1() != (ChartKind)2)
+				if (trend != null && trend.Kind() != (ChartKind)2)
 				{
 					PointF anchor = new PointF(x, origin);
 					double lowerError = 0d;

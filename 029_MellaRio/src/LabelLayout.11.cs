@@ -132,7 +132,7 @@ internal partial struct LabelLayout
       if (height == 0f)
         isEmpty = true;
       ChartSeries3 errorBars = group.GetFillSeries();
-      if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.Horizontal)
+      if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal)
       {
         System.Drawing.PointF anchor = new System.Drawing.PointF(left + barWidth / 2f, baseline);
         double plus = 0d;

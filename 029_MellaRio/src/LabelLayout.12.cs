@@ -189,7 +189,7 @@ internal partial struct LabelLayout
 				}
 
 				ChartSeries3 errorBars = group.GetFillSeries();
-				if (errorBars != null && errorBars.GetDisplayKind() != (ChartKind)2 && !point.IsBlank())
+				if (errorBars != null && errorBars.Kind() != (ChartKind)2 && !point.IsBlank())
 				{
 					PointF anchor = new PointF(left + barWidth / 2f, baseY);
 					double plusValue = 0d;

@@ -160,7 +160,7 @@ internal partial struct LabelLayout
                     offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
 
                 ChartSeries3 errorBars = series.GetFillSeries();
-                if (errorBars != null && errorBars.GetDirection() != ChartKind.Horizontal && !point.IsEmpty())
+                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && !point.IsEmpty())
                 {
                     PointF anchor = new PointF((float)x, baseline);
                     double minus = 0d;

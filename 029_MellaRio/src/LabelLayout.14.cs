@@ -208,7 +208,7 @@ internal partial struct LabelLayout
                 // stacked 30 of total 60 is 50, and on a 0..100 axis that is half the plot height.
                 float height = (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
                 ChartSeries3 errorBars = group.GetFillSeries();
-                if (errorBars != null && errorBars.Position() != ChartKind.Horizontal && current.Equals(group) && !point.IsEmpty())
+                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && current.Equals(group) && !point.IsEmpty())
                 {
                     PointF barOrigin = new PointF(x, origin);
                     double plus;

@@ -167,7 +167,7 @@ internal partial struct LabelLayout
             bool isEmpty = height == 0f;
 
             ChartSeries3 errorBars = group.GetFillSeries();
-            if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.None)
+            if (errorBars != null && errorBars.Kind() != ChartKind.None)
             {
                 PointF location = new PointF(x + barWidth / 2f, baseline);
                 double plus = 0.0;

@@ -205,7 +205,7 @@ internal partial struct LabelLayout
 				// plot height of 200 give 60 pixels.
 				float height = (float)((value - minValue) / (maxValue - minAxisValue) * plotArea.Height);
 				ChartSeries3 errorBars = group.GetFillSeries();
-				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.Hidden)
+				if (errorBars != null && errorBars.Kind() != ChartKind.Hidden)
 				{
 					System.Drawing.PointF errorPoint = new System.Drawing.PointF(x, baseY);
 					double plusValue = 0d;

@@ -199,7 +199,7 @@ internal partial struct LabelLayout
 			float top = (float)Math.Abs(stackedValue) / valueRange * plotArea.Height;
 			bool isEmpty = height == 0f;
 			ChartSeries3 series = group.GetFillSeries();
-			if (series != null && series.__n4e07408562bedb8b60ce05c1() != (ChartKind)2)
+			if (series != null && series.Kind() != (ChartKind)2)
 			{
 				// The error-bar anchor is placed at the outer end of the stacked bar, not at the
 				// end of this bar alone.

@@ -177,7 +177,7 @@ internal partial struct LabelLayout
                 }
 
                 ChartSeries3 errorBars = group.GetFillSeries();
-                if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.None)
+                if (errorBars != null && errorBars.Kind() != ChartKind.None)
                 {
                     PointF anchor = new PointF(left + barWidth / 2f, baseline);
                     double plus = 0d;

@@ -98,7 +98,7 @@ internal partial struct LabelRenderer
             return true;
         }
         if (axis.IsBetweenCategories()
-            || axis.Painter().__nef2d127de37b942baad06145() != 0
+            || axis.Painter().Depth() != 0
             || series.LastToken() == (PatternKind2)57
             || series.LastToken() == (PatternKind2)59)
         {
@@ -133,11 +133,11 @@ internal partial struct LabelRenderer
         {
             return false;
         }
-        if (System.Math.Abs(axis.Painter().__nef2d127de37b942baad06145()) == 90)
+        if (System.Math.Abs(axis.Painter().Depth()) == 90)
         {
             return false;
         }
-        if (axis.Painter().__nef2d127de37b942baad06145() == 0)
+        if (axis.Painter().Depth() == 0)
         {
             return false;
         }
@@ -180,7 +180,7 @@ internal partial struct LabelRenderer
         string numberFormat = firstPoint.GetSubtitleText();
         bool linked = firstPoint.GetIsEnabled();
         bool isDate = false;
-        if (format.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
+        if (format.IsAutoText && firstPoint != null)
         {
             isDate = true;
         }
@@ -206,7 +206,7 @@ internal partial struct LabelRenderer
                 }
                 text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)value, numberFormat, linked);
             }
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, format.__nef2d127de37b942baad06145(), format.Font, axis.Owner2().OverlayHost().OriginalBounds.Size, (PatternKind)1, (PatternKind)1);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, format.Depth(), format.Font(), axis.Owner2().OverlayHost().OriginalBounds.Size, (PatternKind)1, (PatternKind)1);
             if (index == 0)
             {
                 first = vertical ? size.Width / 2 : size.Height / 2;

@@ -37,7 +37,7 @@ internal partial struct LabelRenderer
         ItemTextFormat format = axis.Painter();
         System.Collections.ArrayList nodes = preview.PageListHost().nbz();
 
-        float margin = axis.Painter().__n5feceb66ffc86f38d952786c();
+        float margin = axis.Painter().GetPointSize();
         if (axis.Scaling() != (Alignment6)3) margin += axis.ColumnCount() + axis.RowCount();
 
         bool between;
@@ -86,7 +86,7 @@ internal partial struct LabelRenderer
                 text = sre(axis, axis.values[item]);
                 fontColor = CellTextRenderer.PickHighlightColor(axis.values[item], format.Caption(), fontColor);
 
-                if (format.__n4e07408562bedb8b60ce05c1()) {
+                if (format.IsAutoText) {
                     if (nodes.Count > 0) {
                         string id;
                         bool hasValue;
@@ -243,21 +243,21 @@ internal partial struct LabelRenderer
                 // Angled drawing needs an anchor point. It is only used for non-axial rotations
                 // where an anchor was computed. Everything else goes through rectangle-based
                 // rotated drawing.
-                if (format.__nef2d127de37b942baad06145() == 0 || format.__nef2d127de37b942baad06145() == 90 ||
-                    format.__nef2d127de37b942baad06145() == -90 || !anchored)
+                if (format.Depth() == 0 || format.Depth() == 90 ||
+                    format.Depth() == -90 || !anchored)
                 {
-                    System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.__nef2d127de37b942baad06145(),
-                        format.Font, rc.Size, (PatternKind)1, (PatternKind)1);
+                    System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.Depth(),
+                        format.Font(), rc.Size, (PatternKind)1, (PatternKind)1);
                     RotatedTextHelper.MeasureEllipsizedText(canvas, text, format.Font(), new System.Drawing.SizeF(rc.Height, rc.Width));
                     // The measured rotated height replaces the slot height before drawing. This
                     // lets tall rotated text extend past the nominal margin.
                     rc.Height = size.Height;
-                    DrawRotatedText(canvas, System.Drawing.Rectangle.Round(rc), text, format.__nef2d127de37b942baad06145(), format.Font, fontColor, (PatternKind)1, (PatternKind)1);
+                    DrawRotatedText(canvas, System.Drawing.Rectangle.Round(rc), text, format.Depth(), format.Font(), fontColor, (PatternKind)1, (PatternKind)1);
                 }
                 else
                 {
-                    DrawAngledText(canvas, text, pts, new System.Drawing.SizeF(axis.bottomMargin, axis.rightMargin), format.__nef2d127de37b942baad06145(),
-                        format.Font, fontColor, axis.Pane());
+                    DrawAngledText(canvas, text, pts, new System.Drawing.SizeF(axis.bottomMargin, axis.rightMargin), format.Depth(),
+                        format.Font(), fontColor, axis.Pane());
                 }
             }
         }

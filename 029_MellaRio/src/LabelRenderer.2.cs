@@ -153,7 +153,7 @@ internal partial struct LabelRenderer
         LayoutNode firstPoint = series.Points().fzp(0);
         string numberFormat = firstPoint.GetSubtitleText();
         bool linked = firstPoint.GetIsEnabled();
-        bool useSourceFormat = format.__n4e07408562bedb8b60ce05c1() && firstPoint != null;
+        bool useSourceFormat = format.IsAutoText && firstPoint != null;
 
         axis.MajorAxis().DrawLine(axisPosition, (float)bounds.Y, axisPosition, (float)bounds.Bottom);
         CellRenderer renderer = axis.Cursor();
@@ -197,7 +197,7 @@ internal partial struct LabelRenderer
         double majorUnit = axis.IsAutoScaled() ? axis.ToLog(axis.TopMargin()) : axis.TopMargin();
         double tolerance = 1e-10;
 
-        if (format.__nef2d127de37b942baad06145() == 1000)
+        if (format.Depth() == 1000)
         {
             format.Depth(0);
         }
@@ -249,7 +249,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.Font, color, alignment, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, alignment, PatternKind.Center);
                 }
                 DrawDecoration(canvas, axis, opposite, axisPosition, top);
             }
@@ -301,7 +301,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.Font, color, alignment, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, alignment, PatternKind.Center);
                 }
                 DrawDecoration(canvas, axis, opposite, axisPosition, top);
             }

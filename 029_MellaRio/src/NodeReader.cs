@@ -167,7 +167,7 @@ internal class NodeReader
 		ChartSeries5 item = new ChartSeries5(this.region.Cells(), name, index);
 		this.region.Cells().AddItem(item);
 		item.GroupId = BitConverter.ToInt32(this.buffer, 0);
-		BorderStyle4 kind = ContentTypeCatalog.LineStyleFromCode(BitConverter.ToInt32(this.buffer, 4));
+		CellKind4 kind = ContentTypeCatalog.LineStyleFromCode(BitConverter.ToInt32(this.buffer, 4));
 		item.AssignKind(kind);
 		item.ItemIndices[0] = BitConverter.ToInt32(this.buffer, 8);
 		item.ItemIndices[1] = BitConverter.ToInt32(this.buffer, 12);

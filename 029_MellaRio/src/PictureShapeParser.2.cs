@@ -156,11 +156,11 @@ internal class PictureShapeParser : ShapeParser
 			}
 			else if (localName == RecordTableEnumerator.b("", 1))
 			{
-				shape.IsMoveWithCell = !LineStyleLookup.gty(reader, true);
+				shape.IsMoveWithCell = !LineStyleLookup.ReadBoolValue(reader, true);
 			}
 			else if (localName == RecordTableEnumerator.b("", 1))
 			{
-				shape.IsSizeWithCell = !LineStyleLookup.gty(reader, true);
+				shape.IsSizeWithCell = !LineStyleLookup.ReadBoolValue(reader, true);
 			}
 			else if (localName == RecordTableEnumerator.b("", 1))
 			{

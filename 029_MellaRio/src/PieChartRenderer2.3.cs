@@ -464,11 +464,11 @@ internal partial struct PieChartRenderer2
             // The label font is 17.5% or 20% of the view value, chosen by whether the label frame has a border line.
             if (overlay.GetDocument().GetFormatSettings().HasMode())
             {
-                fontSize = view.__n5feceb66ffc86f38d952786c() * 0.175f;
+                fontSize = view.GetWidth() * 0.175f;
             }
             else
             {
-                fontSize = view.__n5feceb66ffc86f38d952786c() * 0.2f;
+                fontSize = view.GetWidth() * 0.2f;
             }
             double ratio = primaryValues[0];
             SizeF labelSize = new SizeF(0f, 0f);

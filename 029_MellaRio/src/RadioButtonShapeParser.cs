@@ -16,11 +16,11 @@ internal class RadioButtonShapeParser : LineStyleLookup
         if (null == shapes)
             throw new ArgumentNullException("shapes");
         reader.Skip();
-        RadioButton rButton = (shapes.AppImplementation.tfe(shapes as XlsShapesCollection) as RadioButton);
+        RadioButton rButton = (((AppHost)shapes.AppImplementation).CreateRadioButton(shapes as XlsShapesCollection) as RadioButton);
         return rButton;
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(XmlReader reader, TextBoxShapeBase shape)
+    protected override void ParseShapeContents(XmlReader reader, TextBoxShapeBase shape)
     {
         if (null == reader)
             throw new ArgumentNullException("reader");
@@ -68,12 +68,12 @@ internal class RadioButtonShapeParser : LineStyleLookup
         }
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(TextBoxShapeBase shape)
+    protected override void DoWithAddingShape(TextBoxShapeBase shape)
     {
         if (shape == null)
             throw new ArgumentNullException("shape");
 
-        base.gwp(shape);
+        base.DoWithAddingShape(shape);
 
         XlsWorksheet worksheet = (XlsWorksheet)shape.Worksheet;
         worksheet.TypedOptionButtons.AddRadioButton(shape as IRadioButton);

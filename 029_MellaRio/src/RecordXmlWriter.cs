@@ -48,7 +48,7 @@ internal class RecordXmlWriter
         }
         this.item.Refresh();
         bool hasFill = this.IsFillDefined(colorFormat);
-        bool hasLine = line != null && !line.aolw();
+        bool hasLine = line != null && !line.IsAutomatic();
         bool hasFormats = this.HasFormats();
         if (!hasFill && !hasLine && !hasFormats)
         {
@@ -88,7 +88,7 @@ internal class RecordXmlWriter
                 if (entry != null)
                 {
                     ElementRecord inheritedLine = entry.DependencyHandler.GetFormatValue();
-                    if (inheritedLine != null && !inheritedLine.aolw())
+                    if (inheritedLine != null && !inheritedLine.IsAutomatic())
                     {
                         this.WriteLine(writer, inheritedLine);
                     }
@@ -800,12 +800,12 @@ internal class RecordXmlWriter
     {
         writer.WriteStartElement("", null);
         object value = null;
-        if (line.aoln())
+        if (line.IsWidthSet())
         {
             string width = EnumTextConverter2.ToInvariantString(EnumTextConverter2.PointsToEmu(line.aolk()));
             writer.WriteAttributeString("", width);
         }
-        if (line.aolu())
+        if (line.IsVisible())
         {
             value = line.aokq().pnd((PropertyKey)2);
             if (value != null)
@@ -820,7 +820,7 @@ internal class RecordXmlWriter
                 writer.WriteAttributeString("", EnumTextConverter2.ToTypeName(compound));
             }
         }
-        if (!line.aolu())
+        if (!line.IsVisible())
         {
             writer.WriteElementString("", null);
         }
@@ -828,11 +828,11 @@ internal class RecordXmlWriter
         {
             this.WriteLinePattern(writer, line);
         }
-        else if (line.aolo())
+        else if (line.IsColorSet())
         {
             if (line.aoll() == (FillPatternMode)3)
             {
-                this.WriteGradientFill(writer, line.aolx());
+                this.WriteGradientFill(writer, line.GetGradient());
             }
             else if (line.aoll() == (FillPatternMode)1)
             {

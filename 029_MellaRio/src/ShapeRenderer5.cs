@@ -90,7 +90,7 @@ internal class ShapeRenderer5 : ShapeRenderer7
             // the rotated bounding box.
             graphicsPath.AddRectangle(shape.aosi());
             Brush brush = CapRenderer.CreatePathBrush(shape.aosj(), graphicsPath);
-            canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+            canvas.FillRectangle(brush, bounds);
         }
         if (shape.aosk().aihl())
         {
@@ -109,22 +109,22 @@ internal class ShapeRenderer5 : ShapeRenderer7
         {
             if (rotated)
             {
-                canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
             else
             {
-                canvas.__nd4735e3a265e16eee03f5971(pen, shape.aotf().X, shape.aotf().Y, shape.aosb(), shape.aosd());
+                canvas.DrawRectangle(pen, shape.aotf().X, shape.aotf().Y, shape.aosb(), shape.aosd());
             }
         }
         else
         {
             if (rotated)
             {
-                canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
             else
             {
-                canvas.__nd4735e3a265e16eee03f5971(pen, shape.aosf(), shape.aosg(), shape.aosb(), shape.aosd());
+                canvas.DrawRectangle(pen, shape.aosf(), shape.aosg(), shape.aosb(), shape.aosd());
             }
         }
         shape.aosk().aihm(savedStart);

@@ -368,7 +368,7 @@ internal class SheetRegion
 			ChartSeries5 lastItem = Cells().Item(Cells().Count - 1);
 			if (lastItem.Footer() == null && lastItem.Kind() == 0)
 			{
-				Cells().Item(Cells().Count - 1).Kind((BorderStyle4)6);
+				Cells().Item(Cells().Count - 1).Kind((CellKind4)6);
 			}
 			if (Revision() == 0)
 			{

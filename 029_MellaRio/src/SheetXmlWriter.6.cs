@@ -63,13 +63,13 @@ internal partial class SheetXmlWriter
         {
             WriteNode(writer, format.TextFormatOrNull(), false);
         }
-        if ((format.LineOrNull() != null && format.LineOrCreate().aolu()) || EnumTextConverter2.IsBasicToken(chartModel.puf()))
+        if ((format.LineOrNull() != null && format.LineOrCreate().IsVisible()) || EnumTextConverter2.IsBasicToken(chartModel.puf()))
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
             WriteExtensionLink(writer, format.EffectReflection());
             writer.WriteEndElement();
         }
-        if (format.SecondLineOrNull() != null && format.SecondLine().aolu())
+        if (format.SecondLineOrNull() != null && format.SecondLine().IsVisible())
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
             WriteExtensionLink(writer, format.EffectSoftEdge());

@@ -58,7 +58,7 @@ internal partial class SheetXmlWriter10
     {
         int key = 8;
 
-        if (element.aolu() || force)
+        if (element.IsVisible() || force)
         {
             switch (element.aoli())
             {

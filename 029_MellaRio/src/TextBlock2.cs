@@ -359,7 +359,7 @@ internal class TextBlock2 : ViewNode
 
 	internal bool CanEdit()
 	{
-		if (!GetSurface().aolu() && GetLayer().ColorType() == ColorKind.None)
+		if (!GetSurface().IsVisible() && GetLayer().ColorType() == ColorKind.None)
 		{
 			return false;
 		}

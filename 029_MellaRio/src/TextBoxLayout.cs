@@ -314,9 +314,9 @@ internal partial class TextBoxLayout : ITextLayout
                     x += ComputeLeft();
                 }
                 currentBounds.X = x >= gap ? x : gap;
-                if (currentBounds.Right + gap > chartView.__n5feceb66ffc86f38d952786c())
+                if (currentBounds.Right + gap > chartView.GetWidth())
                 {
-                    currentBounds.X = chartView.__n5feceb66ffc86f38d952786c() - gap - currentBounds.Width;
+                    currentBounds.X = chartView.GetWidth() - gap - currentBounds.Width;
                 }
             }
             else if ((areaKind == AreaKind.Legend || areaKind == AreaKind.AxisTitle || areaKind == AreaKind.PlotArea) && !UseChartUnits())
@@ -349,9 +349,9 @@ internal partial class TextBoxLayout : ITextLayout
                     x += ComputeLeft();
                 }
                 currentBounds.X = x >= gap ? x : gap;
-                if (currentBounds.Right + gap > chartView.__n5feceb66ffc86f38d952786c())
+                if (currentBounds.Right + gap > chartView.GetWidth())
                 {
-                    currentBounds.X = chartView.__n5feceb66ffc86f38d952786c() - gap - currentBounds.Width;
+                    currentBounds.X = chartView.GetWidth() - gap - currentBounds.Width;
                 }
             }
             else if (areaKind != AreaKind.ChartArea)
@@ -463,13 +463,13 @@ internal partial class TextBoxLayout : ITextLayout
         AreaKind kind = areaKind;
         if (kind == AreaKind.ChartArea || kind == AreaKind.Legend || kind == AreaKind.Shape)
         {
-            return chartView.__n5feceb66ffc86f38d952786c() - 2 * gap;
+            return chartView.GetWidth() - 2 * gap;
         }
         if (!UseChartUnits())
         {
             return fallbackWidth;
         }
-        return chartView.__n5feceb66ffc86f38d952786c() - 2 * gap;
+        return chartView.GetWidth() - 2 * gap;
     }
 
     private int AvailableHeight()
@@ -525,7 +525,7 @@ internal partial class TextBoxLayout : ITextLayout
 
         int range = 4000;
         int chartHeight = chartView.get_Height() - 2 * gap;
-        int chartWidth = chartView.__n5feceb66ffc86f38d952786c() - 2 * gap;
+        int chartWidth = chartView.GetWidth() - 2 * gap;
         PatternKind2 pattern = PatternKind2.Line;
         if (areaKind == AreaKind.DataLabel)
         {
@@ -576,7 +576,7 @@ internal partial class TextBoxLayout : ITextLayout
 
     internal float ComputeScale()
     {
-        return DrawingUtils.RoundUp(GetSheet().__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CellFont()));
+        return DrawingUtils.RoundUp(GetSheet().GetRenderContext().Context().GetFontHeight(CellFont()));
     }
 
     internal bool HasValidBounds()

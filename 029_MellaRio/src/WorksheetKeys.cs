@@ -1789,7 +1789,11 @@ internal enum DashStyleKind
     DashDotDot,
     LongDash,
     LongDashDot,
-    LongDashDotDot
+    LongDashDotDot,
+    // the callers' other names (GraphicsHelper.CreatePen, ShapeConverter.Map, as its twin ChartPainter3.CreatePen): the
+    // style is held in memory only (ShapeStyle3), no file numbers it, so fresh values after the others
+    SquareDot,
+    RoundDot
 }
 
 /// <summary>

@@ -6,7 +6,7 @@ using System.Drawing;
 /// flag. C# still calls them as plain methods, so BlackAndWhite() and BlackAndWhite(bool) are
 /// ordinary overloads, one to read and one to write.
 /// </summary>
-internal interface CellWriter2 : IDisposable
+internal partial interface CellWriter2 : IDisposable
 {
     [System.Runtime.CompilerServices.SpecialName]
     bool BlackAndWhite();

@@ -334,7 +334,7 @@ internal class ChartLabel : ViewNode
 
 	internal bool IsVisible()
 	{
-			if (GetSurface().aolu())
+			if (GetSurface().IsVisible())
 			{
 				return true;
 			}

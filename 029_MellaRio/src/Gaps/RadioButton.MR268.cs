@@ -15,6 +15,11 @@ namespace MellaRio
     {
         private bool m_display3DShading = true;
 
+        internal RadioButton(IApplicationContext application, object parent)
+            : base(application, parent)
+        {
+        }
+
         [CLSCompliant(false)]
         internal RadioButton(IApplicationContext application, object parent, SpContainerRecord container, ExcelParseOptions options)
             : base(application, parent, container, options)

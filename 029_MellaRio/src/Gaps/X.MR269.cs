@@ -272,3 +272,309 @@ internal partial class ElementStyle
         return GetMode();
     }
 }
+
+// The chart's axis views after HorizontalBarView (primary category) and VerticalBarView (secondary category): the
+// CellWriter2 getters 2 to 4 of both implementers, made for the axis kinds 1, 3 and 4 (ChartView's constructor passes
+// (ElementKind)0, 2, 1, 3, 4 in getter order; PagePreview's makes the same five with the same hidden ones, the secondary
+// axes 2 and 3 and the series axis 4). 1/3 are the value axes, 0/2 the category axes (ElementKind, LabelRenderer.11).
+internal partial interface IRecordReader
+{
+    CellWriter2 ValueAxisView();
+
+    CellWriter2 SecondaryValueView();
+
+    CellWriter2 SeriesView();
+}
+
+internal partial class ChartView
+{
+    CellWriter2 IRecordReader.ValueAxisView()
+    {
+        return GetTitleBoxView();
+    }
+
+    CellWriter2 IRecordReader.SecondaryValueView()
+    {
+        return GetLegendView();
+    }
+
+    CellWriter2 IRecordReader.SeriesView()
+    {
+        return GetDataLabelsView();
+    }
+}
+
+internal partial class PagePreview
+{
+    CellWriter2 IRecordReader.ValueAxisView()
+    {
+        return RulerTopView();
+    }
+
+    CellWriter2 IRecordReader.SecondaryValueView()
+    {
+        return RulerLeftView;
+    }
+
+    CellWriter2 IRecordReader.SeriesView()
+    {
+        return CornerBarView;
+    }
+}
+
+// The axis setters Select13 WriteElement calls. Each value setter is the one that clears the auto flag the writer sets
+// just before it (ChartLayout: LowerBound clears what FitToPageEnabled sets, UpperBound calls ShowGridlinesEnabled(false),
+// LowerLimit clears what ZoomEnabled sets, UpperLimit calls CenterVertically(false); LogarithmicAxis: Interval, Step,
+// Offset, BottomMargin(double) the same). The name, tick orientation, crossing mode and direction are the one setter of
+// their type on both implementers.
+internal partial interface CellWriter2
+{
+    void SetName(string value);
+
+    void SetMarkerKind(Orientation2 value);
+
+    void SetValueMode(AlignMode value);
+
+    void SetWidth(double value);
+
+    void SetMinimumSize(double value);
+
+    void SetAlternateValue(double value);
+
+    void SetNumericValue(double value);
+
+    void SetAlignment(Alignment6 value);
+}
+
+internal partial class ChartLayout
+{
+    void CellWriter2.SetName(string value)
+    {
+        Caption(value);
+    }
+
+    void CellWriter2.SetMarkerKind(Orientation2 value)
+    {
+        PrimaryScale(value);
+    }
+
+    void CellWriter2.SetValueMode(AlignMode value)
+    {
+        UpdateStatus(value);
+    }
+
+    void CellWriter2.SetWidth(double value)
+    {
+        LowerBound(value);
+    }
+
+    void CellWriter2.SetMinimumSize(double value)
+    {
+        UpperBound(value);
+    }
+
+    void CellWriter2.SetAlternateValue(double value)
+    {
+        LowerLimit(value);
+    }
+
+    void CellWriter2.SetNumericValue(double value)
+    {
+        UpperLimit(value);
+    }
+
+    void CellWriter2.SetAlignment(Alignment6 value)
+    {
+        Direction(value);
+    }
+}
+
+internal partial class LogarithmicAxis
+{
+    void CellWriter2.SetName(string value)
+    {
+        Caption(value);
+    }
+
+    void CellWriter2.SetMarkerKind(Orientation2 value)
+    {
+        Orientation(value);
+    }
+
+    void CellWriter2.SetValueMode(AlignMode value)
+    {
+        State(value);
+    }
+
+    void CellWriter2.SetWidth(double value)
+    {
+        Interval(value);
+    }
+
+    void CellWriter2.SetMinimumSize(double value)
+    {
+        Step(value);
+    }
+
+    void CellWriter2.SetAlternateValue(double value)
+    {
+        Offset(value);
+    }
+
+    void CellWriter2.SetNumericValue(double value)
+    {
+        BottomMargin(value);
+    }
+
+    void CellWriter2.SetAlignment(Alignment6 value)
+    {
+        Anchor(value);
+    }
+}
+
+// More of the axis setters and targets, proven from the first commit's reverse copy PageRenderer.ApplyFormat/ApplyBarFormat
+// (IsFilled <- ShowGridlines(), ColumnCount <- Copies(), Frame/SecondFrame/ThirdFrame <- the ValueRange getters 0/1/2), from
+// the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag; ChartElementFormat's
+// ColumnCount clears HasHeader as the renderers' auto label interval CenterHorizontally()/IntervalAuto goes with Copies), and
+// from the axis-line record ids 0/1/2 the .xls writer gives Border/Line/SecondLine (LogarithmicAxis: axis line, Header()'s
+// gridlines, minor gridlines). The title is the one IDocumentSession the axis holds (PageRenderer reads its text there).
+internal partial interface CellWriter2
+{
+    void SetFilled(bool value);
+
+    void SetFrameVisible(bool value);
+
+    void SetFrameKind(ValueRange value);
+
+    void SetSecondFrameKind(ValueRange value);
+
+    void SetThirdFrameKind(ValueRange value);
+
+    void SetHasHeader(bool value);
+
+    void SetColumnCount(int value);
+
+    void SetColumnIndex(int value);
+
+    BorderWriter BorderTarget();
+
+    BorderWriter SecondLineTarget();
+
+    IDocumentSession TitleTarget();
+}
+
+internal partial class ChartLayout
+{
+    void CellWriter2.SetFilled(bool value)
+    {
+        ShowGridlines(value);
+    }
+
+    void CellWriter2.SetFrameVisible(bool value)
+    {
+        IsInitialized(value);
+    }
+
+    void CellWriter2.SetFrameKind(ValueRange value)
+    {
+        PrimaryUnit(value);
+    }
+
+    void CellWriter2.SetSecondFrameKind(ValueRange value)
+    {
+        LowerUnit(value);
+    }
+
+    void CellWriter2.SetThirdFrameKind(ValueRange value)
+    {
+        UpperUnit(value);
+    }
+
+    void CellWriter2.SetHasHeader(bool value)
+    {
+        CenterHorizontally(value);
+    }
+
+    void CellWriter2.SetColumnCount(int value)
+    {
+        Copies(value);
+    }
+
+    void CellWriter2.SetColumnIndex(int value)
+    {
+        MaxSegments(value);
+    }
+
+    BorderWriter CellWriter2.BorderTarget()
+    {
+        return PrimaryAxisSource();
+    }
+
+    BorderWriter CellWriter2.SecondLineTarget()
+    {
+        return TertiaryAxisSource();
+    }
+
+    IDocumentSession CellWriter2.TitleTarget()
+    {
+        return ScrollerSource();
+    }
+}
+
+internal partial class LogarithmicAxis
+{
+    void CellWriter2.SetFilled(bool value)
+    {
+        ShowGridlines(value);
+    }
+
+    void CellWriter2.SetFrameVisible(bool value)
+    {
+        IsVisible(value);
+    }
+
+    void CellWriter2.SetFrameKind(ValueRange value)
+    {
+        Kind(value);
+    }
+
+    void CellWriter2.SetSecondFrameKind(ValueRange value)
+    {
+        Scale(value);
+    }
+
+    void CellWriter2.SetThirdFrameKind(ValueRange value)
+    {
+        Format(value);
+    }
+
+    void CellWriter2.SetHasHeader(bool value)
+    {
+        IsIntervalAuto(value);
+    }
+
+    void CellWriter2.SetColumnCount(int value)
+    {
+        Copies(value);
+    }
+
+    void CellWriter2.SetColumnIndex(int value)
+    {
+        MaxLabelCount(value);
+    }
+
+    BorderWriter CellWriter2.BorderTarget()
+    {
+        return MajorAxisView();
+    }
+
+    BorderWriter CellWriter2.SecondLineTarget()
+    {
+        return LabelAxisView();
+    }
+
+    IDocumentSession CellWriter2.TitleTarget()
+    {
+        return LegendInterface();
+    }
+}

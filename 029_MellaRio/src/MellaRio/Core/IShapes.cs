@@ -12,5 +12,8 @@ namespace MellaRio.Core
 
         // a new chart placed on the sheet (the sheet's chart collections add their charts through it)
         MellaRio.Core.Spreadsheet.Shapes.XlsShape Add();
+
+        // a new combo box form control placed on the sheet (the sheet's ComboBoxes add theirs through it)
+        MellaRio.Core.Spreadsheet.Shapes.XlsShape AddComboBox();
     }
 }

@@ -25,6 +25,14 @@ namespace MellaRio.Core.Spreadsheet.Collections
             return chart;
         }
 
+        // a new combo box on the sheet: ComboBoxCollection.AddComboBox
+        public XlsShape AddComboBox()
+        {
+            XlsShape comboBox = new XlsComboBoxShape(AppImplementation, this);
+            AddShape(comboBox);
+            return comboBox;
+        }
+
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < Count; i++)
