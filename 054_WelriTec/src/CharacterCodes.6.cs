@@ -55,7 +55,7 @@ internal partial class CharacterCodes
         DictionaryHelper.uih(namePairs, MappingTable05, MappingTable06);
         object[] outlineLevels = { WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level1, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level2, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level3, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level4, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level5, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level6, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level7, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level8, WelriTec.BookmarkStart.b("", stringKey), WelriTec.OutlineLevel.Level9 };
         DictionaryHelper.uih(outlineLevels, MappingTable23, MappingTable24);
-        object[] codeEntries = { "", (CodeEntry)2, WelriTec.BookmarkStart.b("", stringKey), (CodeEntry)0, WelriTec.BookmarkStart.b("", stringKey), (CodeEntry)1, WelriTec.BookmarkStart.b("", stringKey), (CodeEntry)3 };
+        object[] codeEntries = { "", (WelriTec.Fields.Shape.ConnectionSiteType)2, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.Fields.Shape.ConnectionSiteType)0, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.Fields.Shape.ConnectionSiteType)1, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.Fields.Shape.ConnectionSiteType)3 };
         DictionaryHelper.uih(codeEntries, NameToEntry, EntryToName);
     }
 }

@@ -156,12 +156,12 @@ internal partial class CharacterCodes
         return "";
     }
 
-    internal static CodeEntry GetEntryByName(string name)
+    internal static WelriTec.Fields.Shape.ConnectionSiteType GetEntryByName(string name)
     {
-        return (CodeEntry)DictionaryHelper.uii(NameToEntry, name, ShapeVerticalAlignment.None);
+        return (WelriTec.Fields.Shape.ConnectionSiteType)DictionaryHelper.uii(NameToEntry, name, ShapeVerticalAlignment.None);
     }
 
-    internal static string GetNameOf(CodeEntry entry)
+    internal static string GetNameOf(WelriTec.Fields.Shape.ConnectionSiteType entry)
     {
         return (string)DictionaryHelper.uii(EntryToName, entry, "");
     }

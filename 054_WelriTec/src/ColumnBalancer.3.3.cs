@@ -42,9 +42,9 @@ internal partial class ColumnBalancer : LayoutBase {
             location.Y += (float)GetLayoutInfo().GetWrapSpacing().GetTop();
             // Page margins decide whether the region touches the left or right edge of the
             // printable page, and that choice drives the Both branch below.
-            leftMargin = GetLayoutContext().GetSection().GetPageSetup().Margins.Left;
-            System.Drawing.SizeF pageSize = GetLayoutContext().GetSection().GetPageSetup().PageSize;
-            rightEdge = pageSize.Width - GetLayoutContext().GetSection().GetPageSetup().Margins.Right;
+            leftMargin = eiq().GetSection().PageSetup.Margins.Left;
+            System.Drawing.SizeF pageSize = eiq().GetSection().PageSetup.PageSize;
+            rightEdge = pageSize.Width - eiq().GetSection().PageSetup.Margins.Right;
             switch (region.GetStyle().WrapType) {
             case WelriTec.Documents.TextWrappingType.Both:
                 // The region sits at or left of the left margin, so text goes to its right. A zero
@@ -202,17 +202,17 @@ internal partial class ColumnBalancer : LayoutBase {
             }
             else
             {
-                ownerParagraphValue = textRange.GetOwnerParagraph();
+                ownerParagraphValue = textRange.OwnerParagraph;
                 ownerParagraphValue.DetectRestartLocation();
             }
             isSmallCaps = textRange.CharacterFormat.IsSmallCaps;
             if (isSmallCaps)
             {
-                result = GetLayoutContext().MeasureString(str, textRange.CharacterFormat.Font, null, isSmallCaps);
+                result = eiq().MeasureString(str, textRange.CharacterFormat.Font, null, isSmallCaps);
             }
             else
             {
-                result = GetLayoutContext().MeasureString(str, textRange.CharacterFormat.Font, null);
+                result = eiq().MeasureString(str, textRange.CharacterFormat.Font, null);
             }
             // Extra spacing is added once per character of Text. Text of length 4 with spacing 1.5
             // adds 6 to the width. The count comes from Text even when TextToSplit was measured.
@@ -235,17 +235,17 @@ internal partial class ColumnBalancer : LayoutBase {
             }
             else
             {
-                ownerParagraphValue = ownerRange.GetOwnerParagraph();
+                ownerParagraphValue = ownerRange.OwnerParagraph;
                 ownerParagraphValue.DetectRestartLocation();
             }
             bool isSmallCaps2 = ownerRange.CharacterFormat.IsSmallCaps;
             if (isSmallCaps2)
             {
-                result = GetLayoutContext().MeasureString(segment.GetText(), ownerRange.CharacterFormat.Font, null, isSmallCaps2);
+                result = eiq().MeasureString(segment.GetText(), ownerRange.CharacterFormat.Font, null, isSmallCaps2);
             }
             else
             {
-                result = GetLayoutContext().MeasureString(segment.GetText(), ownerRange.CharacterFormat.Font, null);
+                result = eiq().MeasureString(segment.GetText(), ownerRange.CharacterFormat.Font, null);
             }
             if (ownerRange.CharacterFormat.CharacterSpacing != 0f)
             {
@@ -258,9 +258,9 @@ internal partial class ColumnBalancer : LayoutBase {
         {
             // Any other element is taken as a ParagraphBase and as a LayoutElement, and it
             // measures itself.
-            ownerParagraphValue = (value.GetOwner() as WelriTec.Fields.ParagraphBase).GetOwnerParagraph();
+            ownerParagraphValue = (value.GetOwner() as WelriTec.Fields.ParagraphBase).OwnerParagraph;
             ownerParagraphValue.DetectRestartLocation();
-            result = (value.GetOwner() as LayoutElement).Measure(GetLayoutContext());
+            result = (value.GetOwner() as LayoutElement).Measure(eiq());
         }
         return result;
     }

@@ -165,11 +165,11 @@ internal partial class ColumnBalancer : LayoutBase
 
                 if (textRange.OwnerParagraph == null)
                 {
-                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(ejc().__n5feceb66ffc86f38d952786c());
+                    (item.GetLayoutInfo() as LayoutInfo).HasFixedHeight = ejc().HasFixedHeight;
                 }
                 else
                 {
-                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(((LayoutElement2)textRange.OwnerParagraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c());
+                    (item.GetLayoutInfo() as LayoutInfo).HasFixedHeight = (((LayoutElement2)textRange.OwnerParagraph).GetLayoutInfo() as LayoutInfo).HasFixedHeight;
                 }
             }
 

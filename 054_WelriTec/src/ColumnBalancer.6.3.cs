@@ -10,12 +10,12 @@ internal partial class ColumnBalancer : LayoutBase {
       if (item is WelriTec.Fields.Field) {
          WelriTec.Fields.Field field = item as WelriTec.Fields.Field;
          if (field.Type == WelriTec.FieldType.FieldHyperlink && field.Text.Length == 0) {
-            item.GetLayoutInfo().SetSkipped(true);
+            (item.GetLayoutInfo() as LayoutContainer2).noLineBreaks = true;
             return;
          }
       }
 
-      if (item is WelriTec.Documents.Paragraph && ShouldClipFrame(item as WelriTec.Documents.Paragraph)) {
+      if (item is WelriTec.Documents.Paragraph && IsFloatingFrameParagraph(item as WelriTec.Documents.Paragraph)) {
          ClipFrameToBottom();
       }
 
@@ -29,7 +29,7 @@ internal partial class ColumnBalancer : LayoutBase {
          } else if (IsStandaloneTable(table)) {
             ClipFrameToBottom();
             return;
-         } else if ((item as FrameLayoutItem).GetFrameFormat().UseAbsolutePosition) {
+         } else if (table.UseAbsolutePosition) {
             return;
          }
       }
@@ -39,19 +39,19 @@ internal partial class ColumnBalancer : LayoutBase {
          return;
       }
 
-      LineSpacingInfo margins = item.GetLayoutInfo().GetMargins();
+      BorderSpacing margins = (item.GetLayoutInfo() as LayoutContainer2).GetMargins();
       System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
-      LineSpacingInfo pageMargins = PageBounds.Owner().GetLayoutInfo().GetPageMargins();
+      BorderSpacing pageMargins = (PageBounds.Owner().GetLayoutInfo() as LayoutContainer2).GetPadding();
       bounds.X -= (float) margins.GetLeft();
 
       bool previousHasBorder;
-      if (GetPreviousWidget().GetItem() is WelriTec.Documents.Paragraph
-         && !(GetPreviousWidget().GetItem() as WelriTec.Documents.Paragraph).Format.Borders.NoBorder) {
+      if (PageBounds.Owner() is WelriTec.Documents.Paragraph
+         && !(PageBounds.Owner() as WelriTec.Documents.Paragraph).Format.Borders.NoBorder) {
          previousHasBorder = true;
       } else {
-         previousHasBorder = GetPreviousWidget().GetItem() is ChildWindow
-            && (GetPreviousWidget().GetItem() as ChildWindow).Parent is WelriTec.Documents.Paragraph
-            && !((GetPreviousWidget().GetItem() as ChildWindow).Parent as WelriTec.Documents.Paragraph).Format.Borders.NoBorder;
+         previousHasBorder = PageBounds.Owner() is ChildWindow
+            && (PageBounds.Owner() as ChildWindow).Parent is WelriTec.Documents.Paragraph
+            && !((PageBounds.Owner() as ChildWindow).Parent as WelriTec.Documents.Paragraph).Format.Borders.NoBorder;
       }
 
       if (previousHasBorder) {
@@ -62,7 +62,7 @@ internal partial class ColumnBalancer : LayoutBase {
 
       bounds.Width += (float) (margins.GetLeft() + margins.GetRight());
       bounds.Height += (float) (margins.GetTop() + margins.GetBottom());
-      Spire.Layouting.ChildrenLayoutDirection direction = GetParentContainer().GetLayoutDirection();
+      Spire.Layouting.ChildrenLayoutDirection direction = eio().Direction;
 
       if (direction == Spire.Layouting.ChildrenLayoutDirection.Horizontal) {
          System.Drawing.RectangleF freeArea = LayoutGeometry.GetFreeArea();
@@ -140,7 +140,7 @@ internal partial class ColumnBalancer : LayoutBase {
    }
 
    private void ClipFrameToBottom() {
-      LineSpacingInfo margins = CurrentBlock.Owner().GetLayoutInfo().GetMargins();
+      BorderSpacing margins = (CurrentBlock.Owner().GetLayoutInfo() as LayoutContainer2).GetMargins();
       System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
       bounds.X -= (float) margins.GetLeft();
       bounds.Y -= (float) margins.GetTop();
@@ -148,7 +148,7 @@ internal partial class ColumnBalancer : LayoutBase {
       bounds.Height += (float) (margins.GetTop() + margins.GetBottom());
       float top = bounds.Bottom;
 
-      SectionLayouter layouter = OwnerLayouter as SectionLayouter;
+      SectionLayouter layouter = LayoutContext as SectionLayouter;
       if (top < layouter.ClipBounds.Top) {
          top = layouter.ClipBounds.Top;
       } else if (top > layouter.ClipBounds.Bottom) {
@@ -164,7 +164,7 @@ internal partial class ColumnBalancer : LayoutBase {
    private Spire.Layouting.FrameLayoutState LayoutFrameParagraph(WelriTec.Documents.Paragraph paragraph) {
       Spire.Layouting.FrameLayoutState state = Spire.Layouting.FrameLayoutState.Layouting;
       System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
-      SectionLayouter layouter = OwnerLayouter as SectionLayouter;
+      SectionLayouter layouter = LayoutContext as SectionLayouter;
       if (layouter.ClipBounds.IsEmpty) {
          layouter.ClipBounds = bounds;
       }
@@ -207,7 +207,7 @@ internal partial class ColumnBalancer : LayoutBase {
    private Spire.Layouting.FrameLayoutState LayoutFrameTable(WelriTec.Table table) {
       Spire.Layouting.FrameLayoutState state = Spire.Layouting.FrameLayoutState.Layouting;
       System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
-      SectionLayouter layouter = OwnerLayouter as SectionLayouter;
+      SectionLayouter layouter = LayoutContext as SectionLayouter;
       if (layouter.ClipBounds.IsEmpty) {
          layouter.ClipBounds = bounds;
       }

@@ -59,7 +59,7 @@ internal partial class StyleNameCache
 
     private readonly Hashtable aliasesByIstd;
 
-    private readonly ObjectList usedNames;
+    private readonly ArrayList usedNames;
 
     private static readonly System.Text.RegularExpressions.Regex namePattern;
 
@@ -119,7 +119,7 @@ internal partial class StyleNameCache
         int num = 0;
         StringHelper.nno(name, BookmarkStart.b("", 15));
         string result = name + num;
-        while (usedNames.__n5feceb66ffc86f38d952786c(result))
+        while (usedNames.Contains(result))
         {
             result = name + num;
             num++;

@@ -179,14 +179,14 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedSize()
+        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedHeight
             && width > LayoutGeometry.GetLayoutArea().Width + (paragraph.Owner as TableCell).aec.Primary().GetRight()
             && !ejc().IsCollapsed)
         {
             return LayoutGeometry.GetClientArea().Width + (paragraph.Owner as TableCell).aec.Primary().GetRight();
         }
 
-        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedSize()
+        if (item is DocPicture && (item as DocPicture).LayoutInCell && ejc().HasFixedHeight
             && width > LayoutGeometry.GetLayoutArea().Height + (paragraph.Owner as TableCell).aec.Primary().GetBottom()
             && ejc().IsCollapsed)
         {

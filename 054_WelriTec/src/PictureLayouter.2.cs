@@ -61,7 +61,7 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        if (ejc().__n5feceb66ffc86f38d952786c() && LayoutGeometry.hvh() != 0d)
+        if (ejc().HasFixedHeight && LayoutGeometry.hvh() != 0d)
         {
             LayoutGeometry.hvg();
         }
@@ -261,7 +261,7 @@ internal partial class PictureLayouter : LayoutBase
 
             ISplittable content = Host() as ISplittable;
             bool hasContent = (Host() is TextRange || Host() is TextSegment)
-                && ((LayoutElement2)Host()).GetLayoutInfo().__n5feceb66ffc86f38d952786c();
+                && (((LayoutElement2)Host()).GetLayoutInfo() as LayoutInfo).HasFixedHeight;
             if (content != null
                 && (size.Height <= LayoutGeometry.hvo().Height
                     || Math.Abs(LayoutGeometry.hvo().Height - size.Height) <= 0.5

@@ -120,7 +120,7 @@ internal partial class PictureLayouter : LayoutBase
             item = Host() as WelriTec.DocumentObject;
         }
 
-        if (ejc().__n5feceb66ffc86f38d952786c()
+        if (ejc().HasFixedHeight
             && !(Host() is WelriTec.Fields.TextRange)
             && !(Host() is TextSegment)
             && LayoutGeometry.hvh() != 0d
@@ -144,7 +144,7 @@ internal partial class PictureLayouter : LayoutBase
                 // and width with the area height, treating the area as rotated.
                 if ((size.Height > LayoutGeometry.hvp().Height
                         && paragraph != null
-                        && ((LayoutElement2)paragraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c()
+                        && (((LayoutElement2)paragraph).GetLayoutInfo() as LayoutInfo).HasFixedHeight
                         && !ejc().__n2c624232cdd221771294dfbb())
                     || (ejc().__n2c624232cdd221771294dfbb() && size.Height > LayoutGeometry.hvp().Width))
                 {

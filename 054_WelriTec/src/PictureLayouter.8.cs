@@ -11,7 +11,7 @@ internal partial class PictureLayouter : LayoutBase
 	private bool FitsWithinParagraphFrame(SizeF A_0)
 	{
 		bool result = false;
-		if (ejc().__n5feceb66ffc86f38d952786c()
+		if (ejc().HasFixedHeight
 			&& NumericHelper.Compare(A_0.Width, LayoutGeometry.hvg()) <= 0
 			&& NumericHelper.Compare(A_0.Height, LayoutGeometry.hvh(), false) <= 0)
 		{

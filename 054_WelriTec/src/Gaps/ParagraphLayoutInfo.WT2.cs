@@ -39,8 +39,6 @@ internal partial class ParagraphLayoutInfo
 	/// </summary>
 	internal Spire.Layouting.HorizontalAlignment HorizontalAlignment { get; set; }
 
-	internal bool HasFixedHeight { get; set; }
-
 	internal bool IsAjustLayoutHeight { get; set; }
 
 	internal bool IsRestartPageLayout { get; set; }

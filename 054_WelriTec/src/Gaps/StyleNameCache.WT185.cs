@@ -12,7 +12,7 @@ internal partial class StyleNameCache
 		namesByIstd = new Hashtable();
 		namesByStyleId = new Hashtable();
 		aliasesByIstd = new Hashtable();
-		usedNames = new ObjectList(10);
+		usedNames = new ArrayList(10);
 		foreach (Style style in styles)
 		{
 			AddStyle(style);

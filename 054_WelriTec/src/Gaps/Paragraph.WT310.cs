@@ -1,0 +1,16 @@
+// Written from its callers for WT310 (S31): the column balancer (ColumnBalancer.6.3 LayoutFieldsAndFrames; its twin .6.2
+// reads the same test as IsCellEnd) leaves the bounds of a cell's closing paragraph as they are.
+namespace WelriTec.Documents
+{
+	public partial class Paragraph
+	{
+		/// <summary>
+		/// Whether the paragraph is the last paragraph of the table cell it stands in (false outside a cell).
+		/// </summary>
+		internal bool IsLastInCell()
+		{
+			WelriTec.TableCell cell = Owner as WelriTec.TableCell;
+			return cell != null && cell.LastParagraph == this;
+		}
+	}
+}
