@@ -35,13 +35,13 @@ internal partial struct ArrayConstantReader
 			for (int num7 = 0; num7 < arraylist.Count; num7++)
 			{
 				IValueHolder xldaterdata = (IValueHolder)arraylist[num7];
-				if (xldaterdata.__n5feceb66ffc86f38d952786c() != null && xldaterdata.__n5feceb66ffc86f38d952786c().ToString().Equals(RecordTableEnumerator.b("", stringKey)))
+				if (xldaterdata.GetValue() != null && xldaterdata.GetValue().ToString().Equals(RecordTableEnumerator.b("", stringKey)))
 				{
 					arraylist.RemoveAt(num7);
 					num7--;
 					continue;
 				}
-				int num3 = ToNumericValue(xldaterdata.__n5feceb66ffc86f38d952786c(), axis.Owner2().IsDirty());
+				int num3 = ToNumericValue(xldaterdata.GetValue(), axis.Owner2().IsDirty());
 				if (num3 >= 0)
 				{
 					arraylist2.Add(num3);
@@ -88,7 +88,7 @@ internal partial struct ArrayConstantReader
 				if (node != null)
 				{
 					ModelNode cachevalue = (ModelNode)arraylist[num8];
-					int num10 = ToNumericValue(cachevalue.__n5feceb66ffc86f38d952786c(), axis.Owner2().IsDirty());
+					int num10 = ToNumericValue(cachevalue.GetValue(), axis.Owner2().IsDirty());
 					node.SetScaleFactor((double)num10);
 				}
 			}

@@ -264,7 +264,7 @@ internal partial class AxisScaleSolver
             for (int index = 0; index < groups.Count && index < count; index++)
             {
                 TreeNode3 node = (TreeNode3)groups[index];
-                labels.Add(node.__n5feceb66ffc86f38d952786c());
+                labels.Add(node.Value);
             }
             for (int seriesIndex = 0; seriesIndex < primary.Count; seriesIndex++)
             {
@@ -373,7 +373,7 @@ internal partial class AxisScaleSolver
             {
                 continue;
             }
-            object value = node.__n5feceb66ffc86f38d952786c();
+            object value = node.Value;
             // An empty or missing label means the categories are not all numeric, so the scale
             // stays as it is.
             bool isEmpty = value == null || value.Equals("");

@@ -9,7 +9,7 @@ internal partial class AxisScaleSolver
 		ArrayList arrayList = new ArrayList();
 		for (int i = 0; i < nodes.Count; i++)
 		{
-			int value = ConvertToInt(((TreeNode3)nodes[i]).__n5feceb66ffc86f38d952786c(), option);
+			int value = ConvertToInt(((TreeNode3)nodes[i]).Value, option);
 			arrayList.Add(value);
 		}
 		return arrayList;

@@ -11,7 +11,7 @@ internal struct CategoryLabelPainter
         if (style.GetSheet().OverlayHost().gbe())
             return;
 
-        System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), style.__n5feceb66ffc86f38d952786c());
+        System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), style.Font());
         int headerOffset = markerSize.Width * style.GetSheet().HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
         PagePreview sheet = style.GetSheet();
         System.Drawing.Text.TextRenderingHint savedHint = sheet.Canvas.TextRenderingHint();
@@ -35,7 +35,7 @@ internal struct CategoryLabelPainter
 
         float rowHeight = (float)rowHeaderSize.Height / (float)rows.Count;
 
-        if (style.__nef2d127de37b942baad06145())
+        if (style.IsWrapped())
         {
             for (int i = 1; i < rows.Count; i++)
             {
@@ -47,7 +47,7 @@ internal struct CategoryLabelPainter
         }
 
         int columnCount = sheet.PageListHost().MaxSegmentCount();
-        Font font = style.__n5feceb66ffc86f38d952786c();
+        Font font = style.Font();
         System.Drawing.Brush brush = new System.Drawing.SolidBrush(style.ForeColor());
         float columnWidth = (float)width / (float)columnCount;
         bool useFormattedValues = false;
@@ -80,9 +80,9 @@ internal struct CategoryLabelPainter
             {
                 ModelNode item = (ModelNode)items[index];
                 if (useFormattedValues)
-                    text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
+                    text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
                 else
-                    text = LabelRenderer.FormatAxisValue(axis, item.__n5feceb66ffc86f38d952786c());
+                    text = LabelRenderer.FormatAxisValue(axis, item.GetValue());
             }
 
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + column * columnWidth, top + headerOffset, columnWidth, style.Indent() - headerOffset);
@@ -98,7 +98,7 @@ internal struct CategoryLabelPainter
             float bucketSpacing = headerOffset;
             IList firstBucket = buckets[0];
             ModelNode firstItem = (ModelNode)firstBucket[0];
-            string firstText = CellTextRenderer.FormatValue(sheet.RendererHost(), firstItem.__n5feceb66ffc86f38d952786c(), firstItem.GetName(), firstItem.HasValue());
+            string firstText = CellTextRenderer.FormatValue(sheet.RendererHost(), firstItem.GetValue(), firstItem.GetName(), firstItem.HasValue());
             RotatedTextHelper.MeasureRotatedText(bucketAxis.Owner2().Canvas, firstText, 0, font, new System.Drawing.Size(width, style.Spacing()), PatternKind.Center, PatternKind.Center);
             float lineTop = top;
             bool downwards = false;
@@ -120,7 +120,7 @@ internal struct CategoryLabelPainter
             float rowTop = rowBounds.Top + row * rowHeight;
             float nameOffset = 0f;
 
-            if (style.__n4e07408562bedb8b60ce05c1())
+            if (style.IsShown())
             {
                 System.Drawing.RectangleF markerBounds = new System.Drawing.RectangleF(rowBounds.Left + SheetLayout.CellPadding, rowTop, boxSize.Width, rowHeight);
                 SheetLayout.DrawLabelBox(graphics, sheet.ToolbarHost(), markerBounds, rowStyle);
@@ -188,7 +188,7 @@ internal struct CategoryLabelPainter
             for (int i = 0; i < bucket.Count; i++)
             {
                 ModelNode item = (ModelNode)bucket[i];
-                string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
+                string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
                 int span = LabelRenderer.CountLeaves((IValueHolder)item);
                 float spanWidth = (float)(span * unitWidth);
 
@@ -205,7 +205,7 @@ internal struct CategoryLabelPainter
                     textTop = levelTop - labelSize.Height;
 
                 System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(textLeft, textTop, (float)labelSize.Width, (float)labelSize.Height);
-                LabelRenderer.DrawRotatedTrimmedText(graphics, System.Drawing.Rectangle.Round(textBounds), text, angle, style.__n5feceb66ffc86f38d952786c(), style.ForeColor(),
+                LabelRenderer.DrawRotatedTrimmedText(graphics, System.Drawing.Rectangle.Round(textBounds), text, angle, style.Font(), style.ForeColor(),
                                                      PatternKind.Center, textRender);
 
                 if (axis.Owner2().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
@@ -218,7 +218,7 @@ internal struct CategoryLabelPainter
                         childBottom = levelTop + (spacing + labelSize.Height);
                     else
                         childBottom = levelTop - (spacing + labelSize.Height);
-                    DrawChildSeparators(graphics, item.__nef2d127de37b942baad06145(), position, lineTop, childBottom, downwards, axis, unitWidth);
+                    DrawChildSeparators(graphics, item.Children(), position, lineTop, childBottom, downwards, axis, unitWidth);
                 }
 
                 if (axis.FitToPage())
@@ -246,8 +246,8 @@ internal struct CategoryLabelPainter
         for (int i = 0; i < items.Count; i++)
         {
             ModelNode item = (ModelNode)items[i];
-            string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(graphics, text, angle, style.__n5feceb66ffc86f38d952786c(), cellSize, PatternKind.Center, PatternKind.Center);
+            string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(graphics, text, angle, style.Font(), cellSize, PatternKind.Center, PatternKind.Center);
 
             if (size.Width > width)
                 width = size.Width;
@@ -285,7 +285,7 @@ internal struct CategoryLabelPainter
         int width;
         int height;
 
-        if (style.__n4e07408562bedb8b60ce05c1())
+        if (style.IsShown())
         {
             System.Drawing.SizeF boxSize = SheetLayout.MeasureContentSize(graphics, style.GetSheet().ToolbarHost());
             width = (int)(boxSize.Width + namesSize.Width) + SheetLayout.CellPadding + 1;
@@ -303,7 +303,7 @@ internal struct CategoryLabelPainter
         }
         else
         {
-            System.Drawing.SizeF textSize = graphics.MeasureString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.__n5feceb66ffc86f38d952786c());
+            System.Drawing.SizeF textSize = graphics.MeasureString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.Font());
             height = (int)(textSize.Height + 0.5) + 1 + SheetLayout.CellPadding;
         }
 
@@ -324,7 +324,7 @@ internal struct CategoryLabelPainter
         for (int i = 0; i < seriesList.Count; i++)
         {
             ChartSeries2 series = seriesList.SegmentAt(i);
-            System.Drawing.SizeF size = graphics.MeasureString(series.Name(), style.__n5feceb66ffc86f38d952786c());
+            System.Drawing.SizeF size = graphics.MeasureString(series.Name(), style.Font());
 
             if (maxSize.Width < size.Width)
                 maxSize.Width = size.Width;
@@ -339,11 +339,11 @@ internal struct CategoryLabelPainter
     internal static int ComputeHeaderHeight(Canvas graphics, CellStyle11 style, System.Drawing.Rectangle bounds)
     {
         PagePreview sheet = style.GetSheet();
-        System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.__n5feceb66ffc86f38d952786c());
+        System.Drawing.Size markerSize = RotatedTextHelper.MeasureTextSize(graphics, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.Font());
         int headerOffset = markerSize.Width * sheet.HorizontalBar().Printer().__n4b227777d4dd1fc61c6f884f() / 300;
         int height = 0;
         height += headerOffset;
-        Font font = style.__n5feceb66ffc86f38d952786c();
+        Font font = style.Font();
         ArrayList items = sheet.PageListHost().PrimaryList();
         ArrayList[] buckets = sheet.PageListHost().PrimaryBuckets();
         float columnWidth = (float)bounds.Width / (float)items.Count;
@@ -359,7 +359,7 @@ internal struct CategoryLabelPainter
             for (int i = 0; i < items.Count; i++)
             {
                 ModelNode item = (ModelNode)items[i];
-                string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.__n5feceb66ffc86f38d952786c(), item.GetName(), item.HasValue());
+                string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
                 System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(graphics, text, 0, font, cellSize, PatternKind.Center, PatternKind.Center);
 
                 if (size.Width > labelSize.Width)

@@ -211,7 +211,7 @@ internal partial struct CellRenderer3 {
         float groupOffset = (groups.Length + 1) * offset;
         System.Collections.IList firstGroup = groups[0];
         TreeNode3 firstNode = (TreeNode3)firstGroup[0];
-        string sampleText = CellRenderer2.FormatValue(layout.Model().RendererHost(), firstNode.__n5feceb66ffc86f38d952786c(), firstNode.GetName(), firstNode.HasValue());
+        string sampleText = CellRenderer2.FormatValue(layout.Model().RendererHost(), firstNode.Value, firstNode.GetName(), firstNode.HasValue());
         Canvas measureCanvas = layout.Model().GetRenderContext();
         // Only the first node of the first group is measured; its height stands in for every group
         // label.

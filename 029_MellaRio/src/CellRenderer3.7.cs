@@ -212,7 +212,7 @@ internal partial struct CellRenderer3
 					// without a match the plain label text stays.
 					foreach (TreeNode3 node in nodes)
 					{
-						if (AxisScaleSolver.ConvertToInt(node.__n5feceb66ffc86f38d952786c(), view.IsDirty()) == global::System.Convert.ToInt32(layout.tickValues[index]))
+						if (AxisScaleSolver.ConvertToInt(node.Value, view.IsDirty()) == global::System.Convert.ToInt32(layout.tickValues[index]))
 						{
 							name = node.GetName();
 							hasValue = node.HasValue();

@@ -323,11 +323,11 @@ internal partial class EntryIndexer : IDisposable
 
         if (element.SecondLineOrNull() == null)
         {
-            writer.SecondLineTarget().Kind(default(TextAlign));
+            writer.Footer().Kind(default(TextAlign));
         }
         else
         {
-            WriteBorder(element.SecondLine(), writer.SecondLineTarget());
+            WriteBorder(element.SecondLine(), writer.Footer());
         }
 
         // A title is written only when it has non-empty plain text or rich text; a null or empty

@@ -151,7 +151,7 @@ internal partial struct LabelLayout
         ChartLayout categoryAxis = view.GetXAxis();
         // A vertical category axis is laid out by LayoutSeries instead, and none of the steps
         // below run.
-        if (categoryAxis.Orientation() == Orientation2.Vertical)
+        if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
         {
             LayoutSeries(canvas, view, depth, baseValue);
             return;

@@ -7,7 +7,7 @@ internal partial struct LabelLayout
 {
 	private static void PositionLabel(Canvas canvas, ChartLayout layout, int seriesIndex, int pointIndex, RectangleF bounds, bool isNegative, int measureWidth)
 	{
-		ElementList elements = layout.Model().Elements();
+		ElementList elements = layout.Model().GetDataSeries();
 		PageOverlay overlay = elements.ElementAt(seriesIndex).Points().PointAt(pointIndex).ChildShapes();
 		SizeF size = CellRenderer2.MeasureCell(canvas, layout, elements, seriesIndex, pointIndex, measureWidth);
 		// The label is centred horizontally on the bar whatever its vertical position.

@@ -34,7 +34,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < items.Count; index++)
         {
             ModelNode node = (ModelNode)items[index];
-            if (node.__n5feceb66ffc86f38d952786c() == null || node.__n5feceb66ffc86f38d952786c().Equals((object)""))
+            if (node.GetValue() == null || node.GetValue().Equals((object)""))
             {
                 if (isFirst)
                 {
@@ -153,7 +153,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < nodes.Count; index++)
         {
             ModelNode node = (ModelNode)nodes[index];
-            string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
+            string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
             System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, angle, format.Font(), area, (PatternKind)1, (PatternKind)1);
             if (size.Width > maxWidth)
             {
@@ -412,10 +412,10 @@ internal partial struct LabelRenderer
     private static int GetDepth(ModelNode node)
     {
         int depth = 0;
-        while (node.__nef2d127de37b942baad06145() != null)
+        while (node.Children() != null)
         {
             depth++;
-            node = (ModelNode)(object)node.__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(0);
+            node = (ModelNode)(object)node.Children().__n5feceb66ffc86f38d952786c(0);
         }
         return depth;
     }

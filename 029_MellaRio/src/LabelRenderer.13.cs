@@ -285,7 +285,7 @@ internal partial struct LabelRenderer
             // This assumes the first group holds at least one node. An empty first group would
             // throw here.
             ModelNode node = (ModelNode)first[0];
-            string caption = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
+            string caption = CellTextRenderer.FormatValue(preview.RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
 
             RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().Canvas, caption, 0, format.Font(), new System.Drawing.SizeF(bounds.Width, bounds.Height), (PatternKind)1, (PatternKind)1);
 

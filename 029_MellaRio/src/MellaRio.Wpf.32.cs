@@ -659,7 +659,9 @@ internal enum Pen2 : int
     Style46,
     Style47,
     Style48,
-    Style49
+    Style49,
+    // the caller's other name (ShapeStyle3.IsActive): nothing numbers it, so a fresh value after the placeholders
+    None = 50
 }
 
 internal enum FillKind3 : int

@@ -435,7 +435,7 @@ internal class PieChart : IDisposable
   for (int index = 0; index < points.Count; index++)
   {
    // Explode values come in as percentages. For example, 25 becomes 0.25 of the pie size.
-   explode[index] = points.__n5feceb66ffc86f38d952786c(index).__n785f3ec7eb32f30b90cd0fcf() / 100f;
+   explode[index] = points.GetSample(index).__n785f3ec7eb32f30b90cd0fcf() / 100f;
   }
   this.SetExplode(explode);
   DataLabelRenderer dataLabels = series.DataLabels();
@@ -471,7 +471,7 @@ internal class PieChart : IDisposable
   StringFormat format = new StringFormat();
   format.Alignment = StringAlignment.Center;
   format.LineAlignment = StringAlignment.Center;
-  PagePreview preview = Data.__n5feceb66ffc86f38d952786c();
+  PagePreview preview = Data.Sheet;
   double total = 0d;
   foreach (double value in this.ValueArray)
   {
@@ -641,17 +641,17 @@ internal class PieChart : IDisposable
     {
      point.Y -= height;
     }
-    else if (point.X + width < GetData().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c())
+    else if (point.X + width < GetData().Sheet.Width())
     {
      point.X += width;
     }
-    else if (point.Y + height < GetData().__n5feceb66ffc86f38d952786c().Height())
+    else if (point.Y + height < GetData().Sheet.Height())
     {
      point.Y += height;
     }
     else
     {
-     point.X = (float)GetData().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c();
+     point.X = (float)GetData().Sheet.Width();
      AvoidOverlap(ref point, false, size);
     }
     AvoidOverlap(ref point, true, size);
@@ -666,17 +666,17 @@ internal class PieChart : IDisposable
     {
      point.X -= width;
     }
-    else if (point.Y + height < GetData().__n5feceb66ffc86f38d952786c().Height())
+    else if (point.Y + height < GetData().Sheet.Height())
     {
      point.Y += height;
     }
-    else if (point.X + width < GetData().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c())
+    else if (point.X + width < GetData().Sheet.Width())
     {
      point.X += width;
     }
     else
     {
-     point.Y = (float)GetData().__n5feceb66ffc86f38d952786c().Height();
+     point.Y = (float)GetData().Sheet.Height();
      AvoidOverlap(ref point, true, size);
     }
     AvoidOverlap(ref point, false, size);

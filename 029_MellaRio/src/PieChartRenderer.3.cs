@@ -9,7 +9,7 @@ internal partial struct PieChartRenderer
         SampleCollection2 points = series.Points();
         for (int k = 0; k < points.Count; k++)
         {
-            total += System.Math.Abs(points.__n5feceb66ffc86f38d952786c(k).GetWidthValue());
+            total += System.Math.Abs(points.GetSample(k).GetWidthValue());
         }
 
         // A zero total would make every share a division by zero, so nothing is drawn when all
@@ -37,7 +37,7 @@ internal partial struct PieChartRenderer
         while (i < points.Count)
         {
             points.GetSample(i).GetFooterElement();
-            sweepAngle = ComputeArcAngle(points.__n5feceb66ffc86f38d952786c(i).GetWidthValue(), total);
+            sweepAngle = ComputeArcAngle(points.GetSample(i).GetWidthValue(), total);
             // Mid-angle runs opposite to GDI+ startAngle, which sweeps clockwise from the X axis,
             // hence 90 minus rotation and subtraction per slice.
             double wigCenter = (midAngleBase - sweepAngle / 2) * System.Math.PI / 180 % (System.Math.PI * 2);
@@ -84,7 +84,7 @@ internal partial struct PieChartRenderer
             if (total != 0)
                 dot = System.Math.Abs(point.GetWidthValue()) / total;
 
-            sweepAngle = ComputeArcAngle(points.__n5feceb66ffc86f38d952786c(j).GetWidthValue(), total);
+            sweepAngle = ComputeArcAngle(points.GetSample(j).GetWidthValue(), total);
             double wisCen = (labelAngleBase - sweepAngle / 2) % 360;
             double wigCenterToGet = wisCen * System.Math.PI / 180;
             renderer.Angle = wigCenterToGet;

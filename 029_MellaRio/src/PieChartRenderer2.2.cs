@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer2
         for (int k = 0; k < points.Count; k++)
         {
             // Slices are sized by magnitude, so negative values take space like positive ones.
-            total += Math.Abs(points.__n5feceb66ffc86f38d952786c(k).__n8527a891e224136950ff32ca());
+            total += Math.Abs(points.GetElement(k).GetWidthValue());
         }
 
         double centerX = bounds.X + bounds.Width / 2d;
@@ -35,7 +35,7 @@ internal partial struct PieChartRenderer2
         for (int t = 0; t < points.Count; t++)
         {
             points.ncx(t).ChildShapes();
-            sweepAngle = ComputeSweepAngle(points.__n5feceb66ffc86f38d952786c(t).__n8527a891e224136950ff32ca(), total);
+            sweepAngle = ComputeSweepAngle(points.GetElement(t).GetWidthValue(), total);
             double angle = (midAngle - sweepAngle / 2d) * Math.PI / 180d % (2d * Math.PI);
             ShapeElement point = points.ncx(t);
             double explosion = point.GetCachedHeight() / 100f;
@@ -78,7 +78,7 @@ internal partial struct PieChartRenderer2
             PageOverlay label = item.ChildShapes();
             // With a zero total, every share falls back to 0.01 instead of dividing by zero.
             double share = total == 0d ? 0.01 : Math.Abs(item.GetWidthValue()) / total;
-            sweepAngle = ComputeSweepAngle(points.__n5feceb66ffc86f38d952786c(index).__n8527a891e224136950ff32ca(), total);
+            sweepAngle = ComputeSweepAngle(points.GetElement(index).GetWidthValue(), total);
             double labelDegrees = (midAngle - sweepAngle / 2d) % 360d;
             double labelAngle = labelDegrees * Math.PI / 180d;
             label.Angle = labelAngle;

@@ -70,15 +70,15 @@ internal partial struct PieChartRenderer2
             // fill the secondary array from 0. Negative values count by their magnitude.
             if (index + 1 < primaryCount)
             {
-                primaryValues[index + 1] = Math.Abs(samples.__n5feceb66ffc86f38d952786c(index).__n8527a891e224136950ff32ca());
+                primaryValues[index + 1] = Math.Abs(samples.GetElement(index).GetWidthValue());
                 primaryTotal += primaryValues[index + 1];
             }
             else
             {
-                secondaryValues[index + 1 - primaryCount] = Math.Abs(samples.__n5feceb66ffc86f38d952786c(index).__n8527a891e224136950ff32ca());
+                secondaryValues[index + 1 - primaryCount] = Math.Abs(samples.GetElement(index).GetWidthValue());
                 secondaryTotal += secondaryValues[index + 1 - primaryCount];
             }
-            grandTotal += Math.Abs(samples.__n5feceb66ffc86f38d952786c(index).__n8527a891e224136950ff32ca());
+            grandTotal += Math.Abs(samples.GetElement(index).GetWidthValue());
         }
         // The aggregate slice is filled only after the loop, because its value is the secondary
         // total.
@@ -188,14 +188,14 @@ internal partial struct PieChartRenderer2
                 color = Color.Black;
                 if (groupShape != null)
                 {
-                    groupShape.CommandQueue().__n5feceb66ffc86f38d952786c(color);
+                    groupShape.CommandQueue().LineColor(color);
                     shape = groupShape;
                 }
             }
             else
             {
                 shape = samples.ncx(index - 1);
-                color = shape.CommandQueue().__n5feceb66ffc86f38d952786c();
+                color = shape.CommandQueue().GetColor();
             }
             Pen pen;
             if (shape != null)

@@ -269,7 +269,7 @@ internal class HatchFill : IHatchBrush
         switch (this.FillType())
         {
             case FillMode3.Gradient:
-                return this.PathBrush().CreateBrush(path, (Pen)null, flag, brightness);
+                return this.PathBrush().GetBrush(path, (Pen)null, flag, brightness);
             case FillMode3.Texture:
                 return this.TextureBrush().CreateBrush(path, brightness);
             case FillMode3.Hatch:
@@ -323,7 +323,7 @@ internal class HatchFill : IHatchBrush
         if (this.FillType() != other.FillType())
             return false;
         if (this.FillType() == FillMode3.Gradient)
-            return this.PathBrush().SameAs(other.PathBrush());
+            return this.PathBrush().IsEqual(other.PathBrush());
         if (this.FillType() == FillMode3.Hatch)
         {
             if (this.HatchBrush().HatchStyle != other.HatchBrush().HatchStyle)

@@ -2,9 +2,9 @@
 // form control shapes, PictureShapeParser reads the boolean elements of a ClientData with it; the out renderings
 // CheckBoxShapeReader and CommentShapeParser, as ShapeParserBase, derive from it too): the base of the VML parsers of
 // the text-holding shapes. A parser makes its shape in ParseShapeType; ParseShape then hands each child element of the
-// shape's x:ClientData to the parser (ParseShapeContents; MoveWithCells/SizeWithCells as PictureShapeParser reads
-// them) and lets the parser add the read shape to its sheet (DoWithAddingShape). Not read here: the shape's text box,
-// fill, stroke and x:Anchor (no caller settles them).
+// shape's x:ClientData to the parser (ParseShapeContents; MoveWithCells/SizeWithCells/Anchor read here as
+// PictureShapeParser reads them) and lets the parser add the read shape to its sheet (DoWithAddingShape).
+// Not read here: the shape's text box, fill and stroke (no caller settles them).
 using System;
 using System.Xml;
 using MellaRio.Core.Spreadsheet;
@@ -74,6 +74,8 @@ internal abstract class LineStyleLookup : ShapeParser
                 shape.IsMoveWithCell = !ReadBoolValue(reader, true);
             else if (localName == "SizeWithCells")
                 shape.IsSizeWithCell = !ReadBoolValue(reader, true);
+            else if (localName == "Anchor")
+                ParseAnchor(reader, shape);
             else
                 ParseShapeContents(reader, shape);
         }

@@ -437,7 +437,8 @@ internal partial class LogarithmicAxis
 // the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag; ChartElementFormat's
 // ColumnCount clears HasHeader as the renderers' auto label interval CenterHorizontally()/IntervalAuto goes with Copies), and
 // from the axis-line record ids 0/1/2 the .xls writer gives Border/Line/SecondLine (LogarithmicAxis: axis line, Header()'s
-// gridlines, minor gridlines). The title is the one IDocumentSession the axis holds (PageRenderer reads its text there).
+// gridlines, minor gridlines; the minor gridlines are the interface's Footer(), between Header() and TopMargin() in the
+// implementers' order). The title is the one IDocumentSession the axis holds (PageRenderer reads its text there).
 internal partial interface CellWriter2
 {
     void SetFilled(bool value);
@@ -457,8 +458,6 @@ internal partial interface CellWriter2
     void SetColumnIndex(int value);
 
     BorderWriter BorderTarget();
-
-    BorderWriter SecondLineTarget();
 
     IDocumentSession TitleTarget();
 }
@@ -510,7 +509,7 @@ internal partial class ChartLayout
         return PrimaryAxisSource();
     }
 
-    BorderWriter CellWriter2.SecondLineTarget()
+    BorderWriter CellWriter2.Footer()
     {
         return TertiaryAxisSource();
     }
@@ -568,7 +567,7 @@ internal partial class LogarithmicAxis
         return MajorAxisView();
     }
 
-    BorderWriter CellWriter2.SecondLineTarget()
+    BorderWriter CellWriter2.Footer()
     {
         return LabelAxisView();
     }
@@ -576,5 +575,28 @@ internal partial class LogarithmicAxis
     IDocumentSession CellWriter2.TitleTarget()
     {
         return LegendInterface();
+    }
+}
+
+// The data table the writer fills (Select13 WriteContent: the sheet's BinaryPart): the one IPropertyHolder each implementer
+// holds, the same part the first commit's PageRenderer sizes from ChartView.GetChartBorder() / PagePreview.ToolbarHost().
+internal partial interface IRecordReader
+{
+    IPropertyHolder DataTableView();
+}
+
+internal partial class ChartView
+{
+    IPropertyHolder IRecordReader.DataTableView()
+    {
+        return GetChartBorderView();
+    }
+}
+
+internal partial class PagePreview
+{
+    IPropertyHolder IRecordReader.DataTableView()
+    {
+        return ToolbarView;
     }
 }

@@ -331,12 +331,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				target = curr;
 				return;
 			}
-			if (curr.__nef2d127de37b942baad06145() != ErrorBarType.Custom)
+			if (((IChartErrorBars)curr).Type != ErrorBarType.Custom)
 			{
-				target.__n6b86b273ff34fce19d6b804e(ErrorBarIncludeType.Both);
+				((IChartErrorBars)target).Include = ErrorBarIncludeType.Both;
 				return;
 			}
-			if (target.__nef2d127de37b942baad06145() != ErrorBarType.Custom)
+			if (((IChartErrorBars)target).Type != ErrorBarType.Custom)
 			{
 				throw new System.ApplicationException();
 			}
@@ -352,16 +352,16 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				target.__nd4735e3a265e16eee03f5971(firstRange);
 			}
 
-			if ((curr.__nd4735e3a265e16eee03f5971() == ErrorBarIncludeType.Minus)
-						&& (target.__nd4735e3a265e16eee03f5971() == ErrorBarIncludeType.Plus))
+			if ((((IChartErrorBars)curr).Include == ErrorBarIncludeType.Minus)
+						&& (((IChartErrorBars)target).Include == ErrorBarIncludeType.Plus))
 			{
-				target.__n6b86b273ff34fce19d6b804e(ErrorBarIncludeType.Both);
+				((IChartErrorBars)target).Include = ErrorBarIncludeType.Both;
 				return;
 			}
-			if ((curr.__nd4735e3a265e16eee03f5971() == ErrorBarIncludeType.Plus)
-						&& (target.__nd4735e3a265e16eee03f5971() == ErrorBarIncludeType.Minus))
+			if ((((IChartErrorBars)curr).Include == ErrorBarIncludeType.Plus)
+						&& (((IChartErrorBars)target).Include == ErrorBarIncludeType.Minus))
 			{
-				target.__n6b86b273ff34fce19d6b804e(ErrorBarIncludeType.Both);
+				((IChartErrorBars)target).Include = ErrorBarIncludeType.Both;
 			}
 		}
 
