@@ -24,7 +24,7 @@ internal partial class ColumnBalancer : LayoutBase {
             // TopAndBottom moves the text below the region plus the top wrap spacing. The height
             // loses the region height and the bottom spacing, so with a 300-high frame, a 100-high
             // region and 5 bottom spacing it becomes 195.
-            location.Y = (float)GetLayoutInfo().GetWrapSpacing().GetTop() + region.GetBounds().Bottom;
+            location.Y = (float)eio().GetMargins().GetTop() + region.GetBounds().Bottom;
             // When the container's client area starts right of the frame, the text starts at the
             // client X and the width shrinks by that offset within area.
             if (GetContainer().GetClientBounds().X > location.X)
@@ -35,11 +35,11 @@ internal partial class ColumnBalancer : LayoutBase {
             float width = rectangleF4.Width;
             float height = rectangleF4.Height;
             float height2 = region.GetBounds().Height;
-            rectangleF4 = new System.Drawing.RectangleF(location, new System.Drawing.SizeF(width, height - height2 - (float)GetLayoutInfo().GetWrapSpacing().GetBottom()));
+            rectangleF4 = new System.Drawing.RectangleF(location, new System.Drawing.SizeF(width, height - height2 - (float)eio().GetMargins().GetBottom()));
         }
         else
         {
-            location.Y += (float)GetLayoutInfo().GetWrapSpacing().GetTop();
+            location.Y += (float)eio().GetMargins().GetTop();
             // Page margins decide whether the region touches the left or right edge of the
             // printable page, and that choice drives the Both branch below.
             leftMargin = eiq().GetSection().PageSetup.Margins.Left;

@@ -7,9 +7,9 @@ internal class TableLayout
 
 	private TableCell2[] cells;
 
-	private CellFormat2[] cellFormats;
+	private ShadingRecord[] cellFormats;
 
-	private CellFormat2 tableFormat;
+	private ShadingRecord tableFormat;
 
 	internal int cellRecordSize = 20; // (0x14) 
 
@@ -71,12 +71,12 @@ internal class TableLayout
 		}
 	}
 
-	internal CellFormat2 GetTableFormat()
+	internal ShadingRecord GetTableFormat()
 	{
 		return tableFormat;
 	}
 
-	internal CellFormat2[] GetCellFormats()
+	internal ShadingRecord[] GetCellFormats()
 	{
 		return cellFormats;
 	}
@@ -334,14 +334,14 @@ internal class TableLayout
 		}
 		columnCount = A_0;
 		cells = new TableCell2[columnCount];
-		cellFormats = new CellFormat2[columnCount];
-		tableFormat = new CellFormat2();
+		cellFormats = new ShadingRecord[columnCount];
+		tableFormat = new ShadingRecord();
 		rowFormats = new RowFormat2[columnCount];
 		defaultRowFormat = new RowFormat2();
 		for (int i = 0; i < columnCount; i++)
 		{
 			cells[i] = new TableCell2();
-			cellFormats[i] = new CellFormat2();
+			cellFormats[i] = new ShadingRecord();
 			rowFormats[i] = new RowFormat2();
 			rowFormats[i].pan(i);
 		}
@@ -379,7 +379,7 @@ internal class TableLayout
 		short[] array5 = new short[columnCount];
 		for (int i = 0; i < columnCount; i++)
 		{
-			array5[i] = cellFormats[i].hpz();
+			array5[i] = cellFormats[i].ToInt16();
 		}
 		byte[] array6 = new byte[columnCount * 2];
 		System.Buffer.BlockCopy((System.Array)array5, 0, (System.Array)array6, 0, array6.Length);
@@ -436,7 +436,7 @@ internal class TableLayout
 		WriteDefaultRowFormat(A_0);
 		if (tableFormat != null && tableFormat.hpy() != System.Drawing.Color.Empty)
 		{
-			byte[] array = tableFormat.hqb();
+			byte[] array = tableFormat.ToBytes();
 			A_0.__n5feceb66ffc86f38d952786c(54880, array);
 		}
 	}
@@ -528,20 +528,20 @@ internal class TableLayout
 		WordSprm wordSprm = A_0[54880];
 		if (wordSprm != null)
 		{
-			tableFormat = new CellFormat2();
+			tableFormat = new ShadingRecord();
 			if (wordSprm.GetOperandBytes().Length == 2)
 			{
-				tableFormat.hpx(wordSprm.GetOperandInt16());
+				tableFormat = new ShadingRecord(wordSprm.GetOperandInt16());
 			}
 			else if (wordSprm.GetOperandBytes().Length == 10)
 			{
-				tableFormat.hpx(wordSprm.GetOperandBytes(), 0);
+				tableFormat.Parse(wordSprm.GetOperandBytes(), 0);
 			}
 		}
-		cellFormats = new CellFormat2[columnCount];
+		cellFormats = new ShadingRecord[columnCount];
 		for (int i = 0; i < cellFormats.Length; i++)
 		{
-			cellFormats[i] = new CellFormat2();
+			cellFormats[i] = new ShadingRecord();
 		}
 		int num = 0;
 		byte[] array = A_0.vhi(54793);
@@ -549,7 +549,7 @@ internal class TableLayout
 		{
 			for (int num2 = 0; num2 < columnCount && array.Length >= num + 2; num2++)
 			{
-				cellFormats[num2] = new CellFormat2(BitConverter.ToInt16(array, num));
+				cellFormats[num2] = new ShadingRecord(BitConverter.ToInt16(array, num));
 				num += 2;
 			}
 		}
@@ -566,7 +566,7 @@ internal class TableLayout
 		num = 0;
 		for (int num3 = 0; num3 < columnCount && array.Length > num; num3++)
 		{
-			cellFormats[num3].hpx(array, num);
+			cellFormats[num3].Parse(array, num);
 			num += 10;
 		}
 	}
@@ -763,7 +763,7 @@ internal class TableLayout
 		int num3 = A_2;
 		while (num3 < num)
 		{
-			byte[] array2 = cellFormats[num3].hqb();
+			byte[] array2 = cellFormats[num3].ToBytes();
 			array2.CopyTo(array, num2);
 			num2 += 10;
 			num3++;
