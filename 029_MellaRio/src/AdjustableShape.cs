@@ -109,9 +109,9 @@ internal class AdjustableShape : ShapeRenderer4
         // A shape with no fill colour is filled white.
         if (!this.Shape.getSelectionHandler().hasColor())
         {
-            this.Shape.getSelectionHandler().setColor(Color.White);
+            this.Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout1, left, top, width, height, this.Shape.getLineFormat().getColor(), this.Shape.getLineFormat().getWeight(), this.Shape.getSelectionHandler().getColor(), geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout1, left, top, width, height, this.Shape.getLineFormat().getColor(), this.Shape.getLineFormat().getWeight(), this.Shape.getSelectionHandler().OutlineColor, geometry);
         renderer.SetRotation((float)this.Shape.getAngle());
         renderer.Render(this.Canvas, this.Shape, bounds);
         // Runs after the outline is rendered, so the content is painted over the shape.

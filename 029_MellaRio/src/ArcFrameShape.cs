@@ -27,7 +27,7 @@ internal class ArcFrameShape : ShapeRenderer4
 		// up.
 		System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
 		System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
-		if (!Shape.getSelectionHandler().IsNone())
+		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			// The right cap is filled as a full ellipse so its face shows. The body path then
 			// covers the left half of that ellipse along with the left cap's outer half.

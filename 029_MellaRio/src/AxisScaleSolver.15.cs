@@ -273,7 +273,7 @@ internal partial class AxisScaleSolver
                 {
                     // Points are given x positions from 1 in order, matching category labels
                     // numbered from 1.
-                    group.lcu().ncx(pointIndex).__nd4735e3a265e16eee03f5971((double)(pointIndex + 1));
+                    group.lcu().ncx(pointIndex).Weight((double)(pointIndex + 1));
                 }
             }
         }
@@ -299,7 +299,7 @@ internal partial class AxisScaleSolver
                 ChartSeriesGroup group = primary.ElementAt(seriesIndex);
                 for (int pointIndex = 0; pointIndex < group.lcu().Count; pointIndex++)
                 {
-                    group.lcu().ncx(pointIndex).__nd4735e3a265e16eee03f5971((double)(pointIndex + 1));
+                    group.lcu().ncx(pointIndex).Weight((double)(pointIndex + 1));
                 }
             }
         }

@@ -62,7 +62,7 @@ internal partial struct BarChartLayout
 				}
 				LayoutNode node = samples.GetSample(sampleIndex);
 				// A missing or flagged point draws nothing and adds no label placement.
-				if (node == null || node.__n5feceb66ffc86f38d952786c())
+				if (node == null || node.GetIsExpanded())
 				{
 					continue;
 				}
@@ -149,7 +149,7 @@ internal partial struct BarChartLayout
 					sampleIndex = count - 1 - row;
 				}
 				LayoutNode node = samples.GetSample(sampleIndex);
-				if (node == null || node.__n5feceb66ffc86f38d952786c())
+				if (node == null || node.GetIsExpanded())
 				{
 					continue;
 				}
@@ -234,7 +234,7 @@ internal partial struct BarChartLayout
 					sampleIndex = A_3 - 1 - row;
 				}
 				LayoutNode node = samples.GetSample(sampleIndex);
-				if (node == null || node.__n5feceb66ffc86f38d952786c())
+				if (node == null || node.GetIsExpanded())
 				{
 					continue;
 				}
@@ -340,7 +340,7 @@ internal partial struct BarChartLayout
 					sampleIndex = count - 1 - row;
 				}
 				LayoutNode node = samples.GetSample(sampleIndex);
-				if (node == null || node.__n5feceb66ffc86f38d952786c())
+				if (node == null || node.GetIsExpanded())
 				{
 					continue;
 				}

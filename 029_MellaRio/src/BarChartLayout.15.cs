@@ -59,7 +59,7 @@ internal partial struct BarChartLayout
         LayoutNode node = points.GetSample(pointIndex);
         // Missing points and points flagged by __n5feceb66ffc86f38d952786c are skipped. They get
         // neither a bar nor a label.
-        if (node == null || node.__n5feceb66ffc86f38d952786c())
+        if (node == null || node.GetIsExpanded())
           continue;
         double total = RenderHelpers.SumAbsoluteValues(seriesList, pointIndex);
         // A zero sum of absolute values would make every percentage below divide by zero, so that
@@ -168,7 +168,7 @@ internal partial struct BarChartLayout
         if (categoryAxis.FitToPage())
           pointIndex = categoryCount - 1 - slot;
         LayoutNode node = points.GetSample(pointIndex);
-        if (node == null || node.__n5feceb66ffc86f38d952786c())
+        if (node == null || node.GetIsExpanded())
           continue;
         double total = RenderHelpers.SumAbsoluteValues(seriesList, pointIndex);
         if (total == 0d)
@@ -279,7 +279,7 @@ internal partial struct BarChartLayout
           if (categoryAxis.FitToPage())
             pointIndex = categoryCount - 1 - slot;
           LayoutNode node = points.GetSample(pointIndex);
-          if (node == null || node.__n5feceb66ffc86f38d952786c())
+          if (node == null || node.GetIsExpanded())
             continue;
           double value = valueAxis.ToLog(node.GetWidthValue());
           // Unlike the stacked layouts, height here is the distance from baseValue to the
@@ -331,7 +331,7 @@ internal partial struct BarChartLayout
           if (categoryAxis.FitToPage())
             pointIndex = categoryCount - 1 - slot;
           LayoutNode node = points.GetSample(pointIndex);
-          if (node == null || node.__n5feceb66ffc86f38d952786c())
+          if (node == null || node.GetIsExpanded())
             continue;
           double value = valueAxis.ToLog(node.GetWidthValue());
           float height = (float) RenderHelpers.SubtractWithPrecision(baseValue, value) / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * preview.HeaderBandHost().aehk();

@@ -79,7 +79,7 @@ internal partial struct BarChartLayout {
 
                     LayoutNode node = samples.GetSample(sampleIndex);
                     // Missing samples, and samples the node flags, leave their slot empty.
-                    if (node == null || node.__n5feceb66ffc86f38d952786c()) {
+                    if (node == null || node.GetIsExpanded()) {
                         continue;
                     }
 
@@ -141,7 +141,7 @@ internal partial struct BarChartLayout {
                     }
 
                     LayoutNode node = samples.GetSample(sampleIndex);
-                    if (node == null || node.__n5feceb66ffc86f38d952786c()) {
+                    if (node == null || node.GetIsExpanded()) {
                         continue;
                     }
 

@@ -107,7 +107,7 @@ internal partial struct BarChartLayout
                 LayoutNode node = current.Points().fzp(index);
                 // An empty slot keeps points aligned with category indices, so points[index] in
                 // the high-low pass refers to the same category in every series.
-                if (node == null || node.__n5feceb66ffc86f38d952786c())
+                if (node == null || node.GetIsExpanded())
                 {
                     points.Add(null);
                     if (current.Equals(series))
@@ -185,7 +185,7 @@ internal partial struct BarChartLayout
                 ChartSeries4 errorBars = series.FillFormat();
                 // Error bars are recorded only for the series being drawn, starting from the same
                 // stacked position as its point.
-                if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ChartKind.None && current.Equals(series))
+                if (errorBars != null && errorBars.Kind() != ChartKind.None && current.Equals(series))
                 {
                     PointF origin = new PointF(x, baseline);
                     double plus = 0d;
@@ -203,9 +203,9 @@ internal partial struct BarChartLayout
                             {
                                 plus = 0d;
                             }
-                            if (errorBars.__nef2d127de37b942baad06145().Count > index)
+                            if (errorBars.Values().Count > index)
                             {
-                                minus = errorBars.ConvertToDouble(errorBars.__nef2d127de37b942baad06145()[index]);
+                                minus = errorBars.ConvertToDouble(errorBars.Values()[index]);
                             }
                             else
                             {

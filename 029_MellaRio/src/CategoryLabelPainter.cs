@@ -149,7 +149,7 @@ internal struct CategoryLabelPainter
                     pointIndex = series.Points().Count - column - 1;
 
                 LayoutNode point = series.Points().fzp(pointIndex);
-                if (point.__n5feceb66ffc86f38d952786c())
+                if (point.GetIsExpanded())
                     continue;
                 if (point.GetTagObject() != null && point.GetTagObject().ToString().Equals(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))
                     continue;

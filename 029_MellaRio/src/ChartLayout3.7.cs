@@ -124,7 +124,7 @@ internal partial struct ChartLayout3
                 double total = 0d;
 
                 //sum of this value and the values below it
-                if (shape != null && !shape.__n5feceb66ffc86f38d952786c())
+                if (shape != null && !shape.GetIsPinned())
                 {
                     shapes[seriesIndex] = shape;
                     // Absolute values are stacked, so negative values stack upward as well.
@@ -143,7 +143,7 @@ internal partial struct ChartLayout3
                 for (int other = 0; other < ordered.Count; other++)
                 {
                     ShapeElement item = ((ChartSeriesGroup)ordered[other]).lcu().ncx(point);
-                    if (item != null && !item.__n5feceb66ffc86f38d952786c())
+                    if (item != null && !item.GetIsPinned())
                     {
                         total += Math.Abs(item.GetWidthValue());
                     }
@@ -175,7 +175,7 @@ internal partial struct ChartLayout3
                 PointF[] top = ComputeSpanPoints(view, left, barWidth, origin - height, canvas);
                 current.Add(top);
 
-                if (shape == null || shape.__n5feceb66ffc86f38d952786c())
+                if (shape == null || shape.GetIsPinned())
                 {
                     continue;
                 }

@@ -198,9 +198,9 @@ internal partial struct ChartPointBuilder
                                 {
                                     plus = 0d;
                                 }
-                                if (errorBars.__nef2d127de37b942baad06145().Count > pointIndex)
+                                if (errorBars.Values().Count > pointIndex)
                                 {
-                                    minus = errorBars.ConvertToDouble(errorBars.__nef2d127de37b942baad06145()[pointIndex]);
+                                    minus = errorBars.ConvertToDouble(errorBars.Values()[pointIndex]);
                                 }
                                 else
                                 {
@@ -441,9 +441,9 @@ internal partial struct ChartPointBuilder
                                 {
                                     plus = 0d;
                                 }
-                                if (errorBars.__nef2d127de37b942baad06145().Count > pointIndex)
+                                if (errorBars.Values().Count > pointIndex)
                                 {
-                                    minus = errorBars.ConvertToDouble(errorBars.__nef2d127de37b942baad06145()[pointIndex]);
+                                    minus = errorBars.ConvertToDouble(errorBars.Values()[pointIndex]);
                                 }
                                 else
                                 {

@@ -77,7 +77,7 @@ internal partial struct ChartPointBuilder
 					int sampleIndex = categoryAxis.FitToPage() ? pointCount - 1 - category : category;
 					LayoutNode sample = samples.GetSample(sampleIndex);
 					double value = 0d;
-					if (sample != null && !sample.__n5feceb66ffc86f38d952786c())
+					if (sample != null && !sample.GetIsExpanded())
 					{
 						value = sample.GetWidthValue();
 						lastSample = sample;
@@ -95,7 +95,7 @@ internal partial struct ChartPointBuilder
 					points.Add(start);
 					PointF[] end = BarChartLayout.BuildLabelPoints(canvas, preview, depth, length, x, width, seriesIndex + 1, series.Count);
 					points.Add(end);
-					if (sample == null || sample.__n5feceb66ffc86f38d952786c())
+					if (sample == null || sample.GetIsExpanded())
 					{
 						// A missing or flagged sample still adds its start and end arrays, then a
 						// null, so SubdividePoints gets a break in the run instead of a skipped
@@ -180,7 +180,7 @@ internal partial struct ChartPointBuilder
 					// Unlike the first branch, a flagged sample still takes its own value here; it
 					// is only kept out of lastSample and the label list.
 					double value = sample != null ? sample.GetWidthValue() : 0d;
-					if (sample != null && !sample.__n5feceb66ffc86f38d952786c())
+					if (sample != null && !sample.GetIsExpanded())
 					{
 						value = sample.GetWidthValue();
 						lastSample = sample;
@@ -194,7 +194,7 @@ internal partial struct ChartPointBuilder
 					points.Add(start);
 					PointF[] end = BarChartLayout.BuildLabelPoints(canvas, preview, depth, length, x, width, seriesIndex + 1, series.Count);
 					points.Add(end);
-					if (sample == null || sample.__n5feceb66ffc86f38d952786c())
+					if (sample == null || sample.GetIsExpanded())
 					{
 						points.Add(null);
 						continue;

@@ -243,7 +243,7 @@ internal partial class EntryIndexer : IDisposable
         // is written only when the frame is hidden.
         if (element.Marker() != Precision2.Auto)
         {
-            writer.SetFrameVisible(element.FrameVisible());
+            writer.BlackAndWhite(element.FrameVisible());
             if (!element.FrameVisible())
             {
                 writer.SetFrameKind(Formatter.ToModeKind(element.Frame()));

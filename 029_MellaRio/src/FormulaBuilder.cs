@@ -1892,7 +1892,7 @@ internal partial class FormulaBuilder : FormulaBase
         }
         if (this.tokens != null)
         {
-            copy.Tokens(StreamEncoder.EncodeRecords(this.tokens, -1));
+            copy.Tokens = StreamEncoder.EncodeRecords(this.tokens, -1);
         }
         copy.ValueKind = this.kind;
         return copy;

@@ -435,7 +435,7 @@ internal class PieChart : IDisposable
   for (int index = 0; index < points.Count; index++)
   {
    // Explode values come in as percentages. For example, 25 becomes 0.25 of the pie size.
-   explode[index] = points.GetSample(index).__n785f3ec7eb32f30b90cd0fcf() / 100f;
+   explode[index] = points.GetSample(index).GetCachedHeight() / 100f;
   }
   this.SetExplode(explode);
   DataLabelRenderer dataLabels = series.DataLabels();

@@ -55,7 +55,7 @@ internal struct PolylineBuilder
 		for (int x = 0; x < count; x++)
 		{
 			LayoutNode node = samples.GetSample(x);
-			if (node == null || node.__n5feceb66ffc86f38d952786c() || node.GetIsDirty())
+			if (node == null || node.GetIsExpanded() || node.GetIsDirty())
 			{
 				// A null placeholder keeps list index equal to sample index, which
 				// ClipPointsToRect relies on.
@@ -97,7 +97,7 @@ internal struct PolylineBuilder
 					case StepKind2.Custom:
 						// Custom lists shorter than the point index contribute zero.
 						plus = xErrorBars.Items().Count > x ? xErrorBars.ConvertToDouble(xErrorBars.Items()[x]) : 0d;
-						minus = xErrorBars.__nef2d127de37b942baad06145().Count > x ? xErrorBars.ConvertToDouble(xErrorBars.__nef2d127de37b942baad06145()[x]) : 0d;
+						minus = xErrorBars.Values().Count > x ? xErrorBars.ConvertToDouble(xErrorBars.Values()[x]) : 0d;
 						break;
 					case StepKind2.FixedValue:
 						plus = xErrorBars.Weight();
@@ -135,7 +135,7 @@ internal struct PolylineBuilder
 				{
 					case StepKind2.Custom:
 						plus = yErrorBars.Items().Count > x ? yErrorBars.ConvertToDouble(yErrorBars.Items()[x]) : 0d;
-						minus = yErrorBars.__nef2d127de37b942baad06145().Count > x ? yErrorBars.ConvertToDouble(yErrorBars.__nef2d127de37b942baad06145()[x]) : 0d;
+						minus = yErrorBars.Values().Count > x ? yErrorBars.ConvertToDouble(yErrorBars.Values()[x]) : 0d;
 						break;
 					case StepKind2.FixedValue:
 						plus = yErrorBars.Weight();

@@ -102,13 +102,13 @@ internal class PresetShape : ShapeRenderer4
         PathGeometry2 geometry = new PathGeometry2(pathVertices, pathSegments, guides, this.adjustValues, textRectangles, 21600, 21600, MinValue, MinValue, connectionPoints);
         // An empty selection color becomes white before it is read, so the callout is always drawn
         // with a color.
-        if (Shape.getSelectionHandler().IsEmpty())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().SetColor(System.Drawing.Color.White);
+            Shape.getSelectionHandler().OutlineColor = System.Drawing.Color.White;
         }
         // Rotation is applied after construction and before Draw, so the outline is rotated as it
         // is drawn.
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CloudCallout, x, y, width, height, Shape.getLineFormat().GetLineColor(), Shape.getLineFormat().GetLineWeight(), Shape.getSelectionHandler().GetColor(), geometry);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CloudCallout, x, y, width, height, Shape.getLineFormat().GetLineColor(), Shape.getLineFormat().GetLineWeight(), Shape.getSelectionHandler().OutlineColor, geometry);
         renderer.SetRotation((float)Shape.getAngle());
         renderer.Draw(Canvas, Shape, bounds);
         // Base content is rendered last so it sits on top of the outline.

@@ -47,11 +47,11 @@ internal class PresetShape2 : ShapeRenderer4
         // shape's size.
         var concreteadjvs = new PathGeometry2(Vertices, Segments, Formulas, this.adjustValues, TextRects, 21600, 21600, int.MinValue, int.MinValue, ConnectionPoints);
         // An automatic fill is set to white on the shape itself, so the change outlives this call.
-        if (Shape.getSelectionHandler().isAutomatic())
+        if (Shape.getSelectionHandler().HasFill())
         {
-            Shape.getSelectionHandler().setColor(Color.White);
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracketPair, left, top, width, height, Shape.getLine().getColor(), Shape.getLine().getWeight(), Shape.getSelectionHandler().getColor(), concreteadjvs);
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracketPair, left, top, width, height, Shape.getLine().getColor(), Shape.getLine().getWeight(), Shape.getSelectionHandler().OutlineColor, concreteadjvs);
         renderer.SetRotation((float)Shape.getAngle());
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();

@@ -92,11 +92,11 @@ internal class PresetShape3 : ShapeRenderer4
 			};
 		}
 		PathGeometry2 textShapeGeometry = new PathGeometry2(PresetShape3.Vertices, PresetShape3.Segments, PresetShape3.Guides, this.adjustments, PresetShape3.TextRectangles, 21600, 21600, -2147483648, -2147483648, PresetShape3.ConnectionPoints);
-		if (this.Shape.getSelectionHandler().IsEmpty())
+		if (this.Shape.getSelectionHandler().HasFill())
 		{
-			this.Shape.getSelectionHandler().SetColor(Color.White);
+			this.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.NoSmoking, x, y, width, height, this.Shape.getLine().getColor(), this.Shape.getLine().getWidth(), this.Shape.getSelectionHandler().GetColor(), textShapeGeometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.NoSmoking, x, y, width, height, this.Shape.getLine().getColor(), this.Shape.getLine().getWidth(), this.Shape.getSelectionHandler().OutlineColor, textShapeGeometry);
 		renderer.SetRotation((float)this.Shape.getAngle());
 		renderer.SetHidden(this.Shape.getIsHidden());
 		renderer.SetLocked(this.Shape.getIsLocked());

@@ -130,8 +130,8 @@ internal class CalloutShape : ShapeRenderer4 {
 
         // An empty selection colour is set to white before it is read as the fill passed to the
         // renderer.
-        if (Shape.getSelectionHandler().IsEmpty()) {
-            Shape.getSelectionHandler().SetColor(Color.White);
+        if (Shape.getSelectionHandler().HasFill()) {
+            Shape.getSelectionHandler().OutlineColor = Color.White;
         }
 
         ShapeRenderer9 renderer = new ShapeRenderer9(
@@ -142,7 +142,7 @@ internal class CalloutShape : ShapeRenderer4 {
             heigth,
             Shape.getLine().getColor(),
             Shape.getLine().getWidth(),
-            Shape.getSelectionHandler().GetColor(),
+            Shape.getSelectionHandler().OutlineColor,
             geometry);
         // Rotation must be set before Render, since the renderer draws using it.
         renderer.SetRotation((float)Shape.getAngle());

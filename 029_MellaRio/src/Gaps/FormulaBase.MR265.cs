@@ -76,7 +76,7 @@ internal partial class ParsedFormula
 
     ArrayList FormulaBase.Tokens { get { return ArrayValues; } }
 
-    // m_data: the field of the Tokens property (ParsedFormula.2 also has a Tokens() method, so the name is ambiguous here).
+    // m_data: the field of the Tokens property.
     byte[] FormulaBase.Data { get { return m_data; } }
 
     bool FormulaBase.HasExternalLinks { get { return HasErrorReference; } }

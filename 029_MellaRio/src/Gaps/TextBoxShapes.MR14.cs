@@ -12,7 +12,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 namespace MellaRio.Core.Spreadsheet.Shapes
 {
-    public class TextBoxShapeBase : XlsShape
+    public class TextBoxShapeBase : XlsShape, ITextBox
     {
         private CommentHAlignType m_hAlignment = CommentHAlignType.Left;
         private CommentVAlignType m_vAlignment = CommentVAlignType.Top;
@@ -101,7 +101,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         }
     }
 
-    public class XlsTextBoxShape : TextBoxShapeBase
+    public class XlsTextBoxShape : TextBoxShapeBase, ITextBoxLinkShape
     {
         internal XlsTextBoxShape(IApplicationContext application, object parent)
             : base(application, parent)

@@ -434,7 +434,9 @@ internal partial class LogarithmicAxis
 
 // More of the axis setters and targets, proven from the first commit's reverse copy PageRenderer.ApplyFormat/ApplyBarFormat
 // (IsFilled <- ShowGridlines(), ColumnCount <- Copies(), Frame/SecondFrame/ThirdFrame <- the ValueRange getters 0/1/2), from
-// the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag; ChartElementFormat's
+// the setters' own statements (the first ValueRange setter clears bool 4, the writer's FrameVisible flag, which the interface
+// names BlackAndWhite: the hashed copier ArrayConstantReader.22 WriteRow, AxisScaleSolver.20 CopyProperties with the interface
+// names, copies parameterless member 10 = BlackAndWhite() into bool setter 4 before the ValueRange 0; ChartElementFormat's
 // ColumnCount clears HasHeader as the renderers' auto label interval CenterHorizontally()/IntervalAuto goes with Copies), and
 // from the axis-line record ids 0/1/2 the .xls writer gives Border/Line/SecondLine (LogarithmicAxis: axis line, Header()'s
 // gridlines, minor gridlines; the minor gridlines are the interface's Footer(), between Header() and TopMargin() in the
@@ -442,8 +444,6 @@ internal partial class LogarithmicAxis
 internal partial interface CellWriter2
 {
     void SetFilled(bool value);
-
-    void SetFrameVisible(bool value);
 
     void SetFrameKind(ValueRange value);
 
@@ -469,7 +469,12 @@ internal partial class ChartLayout
         ShowGridlines(value);
     }
 
-    void CellWriter2.SetFrameVisible(bool value)
+    bool CellWriter2.BlackAndWhite()
+    {
+        return IsInitialized();
+    }
+
+    void CellWriter2.BlackAndWhite(bool value)
     {
         IsInitialized(value);
     }
@@ -527,7 +532,12 @@ internal partial class LogarithmicAxis
         ShowGridlines(value);
     }
 
-    void CellWriter2.SetFrameVisible(bool value)
+    bool CellWriter2.BlackAndWhite()
+    {
+        return ShowGridLines();
+    }
+
+    void CellWriter2.BlackAndWhite(bool value)
     {
         IsVisible(value);
     }
@@ -598,5 +608,80 @@ internal partial class PagePreview
     IPropertyHolder IRecordReader.DataTableView()
     {
         return ToolbarView;
+    }
+}
+
+// The axis scaling the writer sets: the first commit's scaling writer SheetXmlWriter.6 WriteNode writes IsLocked as the
+// orientation and BlurRadius as the log base when IsHidden; the renderers take log10 of the limits when bool 1
+// (IsUpdating/IsAutoScaled) is set, reverse on bool 2 (FitToPage(), AxisScaleSolver.9 atMaximum) and log-transform double
+// 0 as the crossing value (ArrayConstantReader.7: Minimum); double 1 is LogarithmicAxis's log base (Zoom() returns it).
+// The crossing setter also switches the crossing mode the writer sets just before (UpdateStatus/State); bool 0 is the
+// axis's visible flag (the one left, both starting true as ChartElementFormat.IsVisible).
+internal partial interface CellWriter2
+{
+    void SetVisible(bool value);
+
+    void SetHidden(bool value);
+
+    void SetLocked(bool value);
+
+    void SetScale(double value);
+
+    void SetBlurRadius(double value);
+}
+
+internal partial class ChartLayout
+{
+    void CellWriter2.SetVisible(bool value)
+    {
+        IsVisible(value);
+    }
+
+    void CellWriter2.SetHidden(bool value)
+    {
+        IsUpdating(value);
+    }
+
+    void CellWriter2.SetLocked(bool value)
+    {
+        IsEnabled(value);
+    }
+
+    void CellWriter2.SetScale(double value)
+    {
+        ZoomLevel(value);
+    }
+
+    void CellWriter2.SetBlurRadius(double value)
+    {
+        Zoom(value);
+    }
+}
+
+internal partial class LogarithmicAxis
+{
+    void CellWriter2.SetVisible(bool value)
+    {
+        IsEnabled(value);
+    }
+
+    void CellWriter2.SetHidden(bool value)
+    {
+        IsAutoScaled(value);
+    }
+
+    void CellWriter2.SetLocked(bool value)
+    {
+        IsReversed(value);
+    }
+
+    void CellWriter2.SetScale(double value)
+    {
+        Minimum(value);
+    }
+
+    void CellWriter2.SetBlurRadius(double value)
+    {
+        LogBase(value);
     }
 }

@@ -15,5 +15,8 @@ namespace MellaRio.Core
 
         // a new combo box form control placed on the sheet (the sheet's ComboBoxes add theirs through it)
         MellaRio.Core.Spreadsheet.Shapes.XlsShape AddComboBox();
+
+        // a new text box placed on the sheet (the xlsx drawing reader reads a text box into it)
+        ITextBoxLinkShape AddTextBox();
     }
 }

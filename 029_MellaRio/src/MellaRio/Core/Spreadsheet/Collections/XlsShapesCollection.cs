@@ -33,6 +33,14 @@ namespace MellaRio.Core.Spreadsheet.Collections
             return comboBox;
         }
 
+        // a new text box on the sheet: the xlsx drawing reader (MellaRio.Wpf.24 ReadShape)
+        public ITextBoxLinkShape AddTextBox()
+        {
+            XlsTextBoxShape textBox = new XlsTextBoxShape(AppImplementation, this);
+            AddShape(textBox);
+            return textBox;
+        }
+
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < Count; i++)
