@@ -130,6 +130,21 @@ internal partial class PageOverlay
     {
         SetSeparator(value);
     }
+
+    bool IWorkbookStream.GetIsVisible()
+    {
+        return GetIsBusy();
+    }
+}
+
+// GetIsVisible: the interface lists its members in the implementers' order (SetIsDirty, GetIsLocked, GetIsVisible, SetIsBusy,
+// GetAnchor ...); the one bool getter between GetIsLocked and SetIsBusy is GetIsBusy. Nothing calls it through the interface.
+internal partial class DataLabelRenderer
+{
+    bool IWorkbookStream.GetIsVisible()
+    {
+        return GetIsBusy();
+    }
 }
 
 // The text box position: int setters 0 and 1 come after left (2) and top (3) in the writers (EntryIndexer.4 WriteDrawingObject,
