@@ -26,7 +26,7 @@ internal class ArcFrameShape : ShapeRenderer4
 		// The brush is sized from the full bounds so that the fill of the cap and the body lines
 		// up.
 		System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
-		System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getLineFormat());
+		System.Drawing.Pen pen = GraphicsHelper.CreatePen(Shape.getHandleStyle());
 		if (!Shape.getSelectionHandler().IsVisible)
 		{
 			// The right cap is filled as a full ellipse so its face shows. The body path then
@@ -42,7 +42,7 @@ internal class ArcFrameShape : ShapeRenderer4
 			graphicsPath2.CloseFigure();
 			Canvas.FillPath(brush, graphicsPath2);
 		}
-		if (!Shape.getLineFormat().IsNone())
+		if (!Shape.getHandleStyle().IsActive())
 		{
 			Canvas.DrawEllipse(pen, x + 2f * width / 3f, y, width / 3f, height);
 			Canvas.DrawArc(pen, x + 2f * width / 3f, y, width / 3f, height, 90f, 180f);

@@ -35,7 +35,7 @@ internal partial struct ArrayConstantReader
                             break;
                         }
                         LayoutNode point = current.Points().GetSample(index);
-                        if (point == null || point.IsBlank())
+                        if (point == null || point.GetIsExpanded())
                         {
                             continue;
                         }
@@ -84,7 +84,7 @@ internal partial struct ArrayConstantReader
                             break;
                         }
                         LayoutNode point = current.Points().GetSample(index);
-                        if (point == null || point.IsBlank())
+                        if (point == null || point.GetIsExpanded())
                         {
                             continue;
                         }
@@ -266,7 +266,7 @@ internal partial struct ArrayConstantReader
                 {
                     LayoutNode point = points.GetSample(j);
                     // Blank points are skipped. A null point is counted as the value 0.
-                    if (point != null && point.IsBlank())
+                    if (point != null && point.GetIsExpanded())
                     {
                         continue;
                     }

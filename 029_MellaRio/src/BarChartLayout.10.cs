@@ -337,7 +337,7 @@ internal partial struct BarChartLayout
                         labelInfo[4] = isAbove;
                         // Blank points get no label record but can still take part in connector
                         // lines.
-                        if (!point.IsBlank())
+                        if (!point.GetIsExpanded())
                         {
                             result.Add(labelInfo);
                         }

@@ -109,7 +109,7 @@ internal partial struct BarChartLayout
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {
                 LayoutNode sample = samples.GetSample(pointIndex);
-                if (sample == null || sample.IsBlank())
+                if (sample == null || sample.GetIsExpanded())
                 {
                     // A null entry keeps each list aligned by point index, so the later loops can
                     // still look up a point by pointIndex.

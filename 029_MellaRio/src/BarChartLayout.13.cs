@@ -96,7 +96,7 @@ internal partial struct BarChartLayout
                 LayoutNode point = current.Points().GetSample(index);
                 // A null entry keeps the slot so indices still line up with categories in the
                 // later cross-series pass.
-                if (point == null || point.IsEmpty())
+                if (point == null || point.GetIsExpanded())
                 {
                     linePoints.Add(null);
                     if (current.Equals(series))

@@ -82,7 +82,7 @@ internal partial struct BarChartLayout
 						pointIndex = pointCount - 1 - slot;
 					}
 					LayoutNode node = points.GetSample(pointIndex);
-					if (node == null || node.IsBlank())
+					if (node == null || node.GetIsExpanded())
 					{
 						// Blank points keep a null entry here so connector positions stay aligned
 						// with categories; the other quadrant branch skips them without a
@@ -154,7 +154,7 @@ internal partial struct BarChartLayout
 						pointIndex = pointCount - 1 - slot;
 					}
 					LayoutNode node = points.GetSample(pointIndex);
-					if (node == null || node.IsBlank())
+					if (node == null || node.GetIsExpanded())
 					{
 						continue;
 					}

@@ -94,7 +94,7 @@ internal partial struct BarChartLayout
 					sampleIndex = categoryCount - 1 - categoryPos;
 				}
 				LayoutNode node = samples.GetSample(sampleIndex);
-				if (node == null || node.IsBlank())
+				if (node == null || node.GetIsExpanded())
 				{
 					if (forward)
 					{

@@ -78,7 +78,7 @@ internal partial struct BarChartLayout
 			for (int pointIdx = 0; pointIdx < pointCount; pointIdx++)
 			{
 				LayoutNode sample = samples.GetSample(pointIdx);
-				if (sample == null || sample.IsBlank())
+				if (sample == null || sample.GetIsExpanded())
 				{
 					// A null entry keeps indices aligned with point positions, so the later column
 					// loops can index every row by point number.

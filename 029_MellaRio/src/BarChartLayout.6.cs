@@ -110,7 +110,7 @@ internal partial struct BarChartLayout
                 LayoutNode node = current.Points().GetSample(index);
                 // A null stays in the list so that list position matches the category index. The
                 // per-category pass below reads points[index] from every list.
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     points.Add(null);
                     if (current.Equals(series))

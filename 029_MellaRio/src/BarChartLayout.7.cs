@@ -312,7 +312,7 @@ internal partial struct BarChartLayout
 						item[3] = categoryAxis;
 						item[4] = isUpward;
 						// Blank points get no label item, but they can still add leader-line data.
-						if (!node.IsBlank())
+						if (!node.GetIsExpanded())
 						{
 							result.Add(item);
 						}

@@ -101,7 +101,7 @@ internal partial struct BarChartLayout
             for (int index = 0; index < pointCount; index++)
             {
                 LayoutNode sample = samples.GetSample(index);
-                if (sample == null || sample.IsEmpty())
+                if (sample == null || sample.GetIsExpanded())
                 {
                     // A null placeholder keeps list positions aligned with category indexes for
                     // the per-category pass below.

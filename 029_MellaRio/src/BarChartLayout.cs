@@ -98,7 +98,7 @@ internal partial struct BarChartLayout
 			}
 			// The position is still worked out for an empty point, but no bar, error bar or row is
 			// made for it.
-			if (point == null || point.IsEmpty())
+			if (point == null || point.GetIsExpanded())
 			{
 				continue;
 			}

@@ -245,7 +245,7 @@ internal partial class CellRecord
 
     public string FormulaText
     {
-        get { return this.book.rfq().abgl(-1, -1, this.data, 0, 0, true); }
+        get { return new TextEncoder(this.book).Encode(-1, -1, this.data, 0, 0, true); }
     }
 
     public bool ContainsText

@@ -124,7 +124,7 @@ internal partial struct ChartLayout3
                 // A missing or empty point takes the position already found for the nearest lower
                 // row at this index, so the outline follows the series beneath it. In the bottom
                 // row it stays on the baseline.
-                if (sample == null || sample.__n5feceb66ffc86f38d952786c())
+                if (sample == null || sample.GetIsPinned())
                 {
                     PointF point = new PointF((float)x, baseline);
                     int key = groupIndex;

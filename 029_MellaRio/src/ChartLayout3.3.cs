@@ -95,7 +95,7 @@ internal partial struct ChartLayout3
 				else
 					pointX = plotArea.X + plotArea.Width - distance;
 
-				if (dataPoint == null || dataPoint.IsBlank())
+				if (dataPoint == null || dataPoint.GetIsPinned())
 				{
 					PointF point = new PointF(pointX, baseLine);
 					int previous = groupIndex;

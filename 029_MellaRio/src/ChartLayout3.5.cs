@@ -99,7 +99,7 @@ internal partial struct ChartLayout3
 
 				ShapeElement point = samples.GetItem(sampleIndex);
 				double value = 0d;
-				if (point != null && !point.IsEmpty())
+				if (point != null && !point.GetIsPinned())
 				{
 					value = point.GetWidthValue();
 					lastPoint = point;
@@ -121,7 +121,7 @@ internal partial struct ChartLayout3
 
 				// A null placeholder keeps the faces list at three entries per category even when
 				// the point is empty or missing.
-				if (point == null || point.IsEmpty())
+				if (point == null || point.GetIsPinned())
 				{
 					faces.Add(null);
 					continue;

@@ -95,7 +95,7 @@ internal partial struct ChartLayout3
 				ShapeElement point = samples.GetPoint(pointIndex);
 				double stacked = 0d;
 				double total = 0d;
-				if (point != null && !point.IsBlank())
+				if (point != null && !point.GetIsPinned())
 				{
 					lastPoints[seriesIndex] = point;
 					// Magnitudes are stacked, so a negative value still adds height in the same
@@ -146,7 +146,7 @@ internal partial struct ChartLayout3
 				currentRow.Add(topPoints);
 				// A blank point still gets an outline so the next series stacks from it, but it
 				// gets no label.
-				if (point == null || point.IsBlank())
+				if (point == null || point.GetIsPinned())
 				{
 					continue;
 				}

@@ -137,7 +137,7 @@ internal partial struct ChartLayout3
                 // same index, so the area closes onto the series below; the bottom group always
                 // falls back to the baseline. Rows keep one entry per index so this lookup lines
                 // up.
-                if (point == null || point.IsEmpty())
+                if (point == null || point.GetIsPinned())
                 {
                     PointF stackPoint = new PointF((float)x, baseline);
                     int below = groupIndex;
@@ -360,7 +360,7 @@ internal partial struct ChartLayout3
                     x = bounds.X + bounds.Width - offsetX;
                 }
 
-                if (point == null || point.IsEmpty())
+                if (point == null || point.GetIsPinned())
                 {
                     PointF stackPoint = new PointF(x, baseline);
                     int below = groupIndex;

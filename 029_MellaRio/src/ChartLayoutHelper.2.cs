@@ -97,7 +97,7 @@ internal partial struct ChartLayoutHelper
 
             // Empty points still advance the index so later points keep their category, but they
             // produce no rectangle.
-            if (point == null || point.IsEmpty())
+            if (point == null || point.GetIsExpanded())
                 continue;
 
             double value = point.GetWidthValue();

@@ -419,7 +419,7 @@ internal partial struct ChartLayoutHelper
 
                 LayoutNode node = samples.GetSample(pointIndex);
                 // Missing or blank points get no bar and no label.
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }

@@ -64,7 +64,7 @@ internal partial struct ChartLayoutHelper
                 LayoutNode node = points.GetSample(pointIndex);
                 // Missing or blank points draw nothing and get no label anchor. In clustered mode
                 // the top position has still moved down, so a gap is left in the group.
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }
@@ -145,7 +145,7 @@ internal partial struct ChartLayoutHelper
 
                 LayoutNode node = points.GetSample(pointIndex);
                 int position = k;
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }
@@ -252,7 +252,7 @@ internal partial struct ChartLayoutHelper
 
                 LayoutNode node = points.GetSample(pointIndex);
                 int position = k;
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }
@@ -351,7 +351,7 @@ internal partial struct ChartLayoutHelper
 
                 LayoutNode node = points.GetSample(pointIndex);
                 int position = k;
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }

@@ -44,7 +44,7 @@ internal partial struct ChartLayoutHelper
                 }
 
                 var node = points.GetSample(pointIndex);
-                if (node == null || node.IsBlank())
+                if (node == null || node.GetIsExpanded())
                 {
                     continue;
                 }

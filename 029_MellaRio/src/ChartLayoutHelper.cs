@@ -91,7 +91,7 @@ internal partial struct ChartLayoutHelper {
 
             // The slot position is worked out before this check, but blank or missing points
             // produce no layout and no error-bar point.
-            if (point == null || point.IsBlank()) {
+            if (point == null || point.GetIsExpanded()) {
                 continue;
             }
 

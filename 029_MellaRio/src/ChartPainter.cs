@@ -54,7 +54,7 @@ internal struct ChartPainter
             LayoutNode point = points.GetSample(index);
             // Blank or dirty points and points outside the axis range are neither drawn nor
             // returned.
-            if (point == null || point.IsBlank() || point.GetIsDirty())
+            if (point == null || point.GetIsExpanded() || point.GetIsDirty())
                 continue;
             if (point.GetWidthValue() > maxY || point.GetWidthValue() < minY
                 || point.GetScaleFactor() > maxX || point.GetScaleFactor() < minX)
@@ -244,7 +244,7 @@ internal struct ChartPainter
             for (var index = 0; index < points.Count; index++)
             {
                 var point = points.GetSample(index);
-                if (point == null || point.IsBlank())
+                if (point == null || point.GetIsExpanded())
                     continue;
                 var size = point.GetMinimumValue();
                 if (useAbsolute)
@@ -303,7 +303,7 @@ internal struct ChartPainter
                     }
                 }
 
-                if (point != null && !point.IsBlank())
+                if (point != null && !point.GetIsExpanded())
                 {
                     if (hasY)
                     {

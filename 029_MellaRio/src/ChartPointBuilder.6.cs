@@ -100,7 +100,7 @@ internal partial struct ChartPointBuilder
                     }
                     LayoutNode node = samples.GetSample(sampleIndex);
                     double value = 0d;
-                    if (node != null && !node.IsBlank())
+                    if (node != null && !node.GetIsExpanded())
                     {
                         value = node.GetWidthValue();
                         // Only the last non-blank sample is kept and passed on when the series'
@@ -120,7 +120,7 @@ internal partial struct ChartPointBuilder
                     points.Add(topPoints);
                     // A null entry keeps the base, top and label triples aligned in the list for
                     // blank or missing samples.
-                    if (node == null || node.IsBlank())
+                    if (node == null || node.GetIsExpanded())
                     {
                         points.Add(null);
                     }
@@ -207,7 +207,7 @@ internal partial struct ChartPointBuilder
                     // Unlike the branch above, a blank node still contributes its own value to the
                     // height here.
                     double value = node != null ? node.GetWidthValue() : 0d;
-                    if (node != null && !node.IsBlank())
+                    if (node != null && !node.GetIsExpanded())
                     {
                         value = node.GetWidthValue();
                         lastNode = node;
@@ -221,7 +221,7 @@ internal partial struct ChartPointBuilder
                     points.Add(basePoints);
                     PointF[] topPoints = BarChartLayout.BuildLabelPoints(canvas, preview, depth, height, x, barWidth, seriesIndex + 1, seriesList.Count);
                     points.Add(topPoints);
-                    if (node == null || node.IsBlank())
+                    if (node == null || node.GetIsExpanded())
                     {
                         points.Add(null);
                     }

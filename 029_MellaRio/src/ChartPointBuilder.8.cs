@@ -109,7 +109,7 @@ internal partial struct ChartPointBuilder
 			    LayoutNode node = samples.GetSample(sampleIndex);
 			    double stacked = 0d;
 			    double total = 0d;
-			    if (node != null && !node.IsEmpty())
+			    if (node != null && !node.GetIsExpanded())
 			    {
 				    nodes[seriesIndex] = node;
 				    stacked = node.GetWidthValue();
@@ -177,7 +177,7 @@ internal partial struct ChartPointBuilder
 			    }
 			    PointF[] points = ComputeCurveControls(preview, pointX, radius, pointY, canvas);
 			    row.Add(points);
-			    if (node == null || node.IsEmpty())
+			    if (node == null || node.GetIsExpanded())
 			    {
 				    continue;
 			    }

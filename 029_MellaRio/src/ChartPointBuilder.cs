@@ -91,7 +91,7 @@ internal partial struct ChartPointBuilder
 			}
 			// An empty sample is drawn on the baseline, and its index is recorded so the fill can
 			// treat it apart.
-			if (sample == null || sample.IsEmpty())
+			if (sample == null || sample.GetIsExpanded())
 			{
 				points.Add(new PointF((float)x, baseline));
 				indices.Add(index);
@@ -213,7 +213,7 @@ internal partial struct ChartPointBuilder
 			{
 				x = bounds.X + offset;
 			}
-			if (sample == null || sample.IsEmpty())
+			if (sample == null || sample.GetIsExpanded())
 			{
 				points.Add(new PointF(x, baseline));
 				indices.Add(index);

@@ -46,7 +46,7 @@ internal partial struct ChartRenderer2
         for (int index = 0; index < pointCount; index++)
         {
             ShapeElement point = points.GetPoint(index);
-            if (point == null || point.IsBlank())
+            if (point == null || point.GetIsPinned())
             {
                 continue;
             }
@@ -305,7 +305,7 @@ internal partial struct ChartRenderer2
             for (int index = 0; index < points.Count; index++)
             {
                 ShapeElement point = points.GetPoint(index);
-                if (point == null || point.IsBlank())
+                if (point == null || point.GetIsPinned())
                 {
                     continue;
                 }
@@ -672,7 +672,7 @@ internal partial struct ChartRenderer2
                         }
                     }
                 }
-                if (point == null || point.IsBlank())
+                if (point == null || point.GetIsPinned())
                 {
                     continue;
                 }

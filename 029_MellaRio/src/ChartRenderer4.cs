@@ -649,7 +649,7 @@ internal partial struct ChartRenderer4
 		for (int i = index - period + 1; i <= index; i++)
 		{
 			ShapeElement point = (ShapeElement)points[i];
-			if (point == null || point.IsBlank())
+			if (point == null || point.GetIsPinned())
 			{
 				skipped++;
 			}
@@ -719,7 +719,7 @@ internal partial struct ChartRenderer4
 		for (int i = 0; i < group.GetSamples().Count; i++)
 		{
 			ShapeElement point = group.GetSamples().GetSample(i);
-			if (point == null || point.IsBlank() || point.GetIsDirty())
+			if (point == null || point.GetIsPinned() || point.GetIsDirty())
 			{
 				count--;
 			}
@@ -730,7 +730,7 @@ internal partial struct ChartRenderer4
 		for (int i = 0; i < group.GetSamples().Count; i++)
 		{
 			ShapeElement point = group.GetSamples().GetSample(i);
-			if (point == null || point.IsBlank() || point.GetIsDirty())
+			if (point == null || point.GetIsPinned() || point.GetIsDirty())
 			{
 				continue;
 			}

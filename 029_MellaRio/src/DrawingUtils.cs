@@ -368,7 +368,7 @@ internal struct DrawingUtils
 					}
 					else
 					{
-						element.SetIgnored(true);
+						element.SetIsPinned(true);
 					}
 				}
 			}
@@ -393,7 +393,7 @@ internal struct DrawingUtils
 				}
 				else
 				{
-					element.SetIgnored(true);
+					element.SetIsPinned(true);
 				}
 			}
 		}

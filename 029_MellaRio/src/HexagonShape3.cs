@@ -47,10 +47,10 @@ internal class HexagonShape3 : ShapeRenderer4
         Canvas.BeginRender();
         RectangleF bounds = Shape.getBoundsRect();
 
-        if (Shape.getLine().IsVisible() == false)
+        if (Shape.getHandleStyle().IsActive() == false)
         {
             // The bounds shrink by half the line weight on each side.
-            bounds.Inflate(-(Shape.getLine().GetWeight() / 2), -(Shape.getLine().GetWeight() / 2));
+            bounds.Inflate(-(Shape.getHandleStyle().BorderWidth() / 2), -(Shape.getHandleStyle().BorderWidth() / 2));
         }
 
         float offset = GraphicsHelper.GetFontScale(Shape.getFont());

@@ -197,7 +197,7 @@ internal partial struct LabelLayout
 					PointF anchor = new PointF(x, origin);
 					double lowerError = 0d;
 					double upperError = 0d;
-					if (!item.__n5feceb66ffc86f38d952786c())
+					if (!item.GetIsPinned())
 					{
 						StepKind2 errorKind = trend.Bounds();
 						switch (errorKind)
@@ -284,7 +284,7 @@ internal partial struct LabelLayout
 					LineStyleRenderer.DrawLineCoords(canvas, x, y, x, lineEndY, dropLineStyle);
 				}
 				connectorPoints.Add(point);
-				if (!item.__n5feceb66ffc86f38d952786c())
+				if (!item.GetIsPinned())
 				{
 					object[] record = new object[4];
 					record[0] = seriesIndex;

@@ -242,7 +242,7 @@ internal partial struct LabelLayout
           entry[3] = categoryAxis;
           entry[4] = (object) below;
           // Samples for which this check is true are still drawn but get no label entry.
-          if (!sample.__n5feceb66ffc86f38d952786c())
+          if (!sample.GetIsPinned())
             result.Add((object) entry);
           if (group.ShowLeaderLines())
           {

@@ -189,7 +189,7 @@ internal partial struct LabelLayout
 				}
 
 				ChartSeries3 errorBars = group.GetFillSeries();
-				if (errorBars != null && errorBars.Kind() != (ChartKind)2 && !point.IsBlank())
+				if (errorBars != null && errorBars.Kind() != (ChartKind)2 && !point.GetIsPinned())
 				{
 					PointF anchor = new PointF(left + barWidth / 2f, baseY);
 					double plusValue = 0d;
@@ -304,7 +304,7 @@ internal partial struct LabelLayout
 					// labelled.
 					if (bounds.Width + 1f >= (barWidth - 1f) / 3f)
 					{
-						if (!isZeroHeight && !point.IsBlank())
+						if (!isZeroHeight && !point.GetIsPinned())
 						{
 							DrawLabelCell(canvas, point, bounds, chart.GetPalette(group.IsSelected()).GetColor(seriesIndex), baseY, valueAxis);
 						}
@@ -331,7 +331,7 @@ internal partial struct LabelLayout
 						entry[2] = bounds;
 						entry[3] = categoryAxis;
 						entry[4] = isAboveBase;
-						if (!point.IsBlank())
+						if (!point.GetIsPinned())
 						{
 							result.Add(entry);
 						}

@@ -160,7 +160,7 @@ internal partial struct LabelLayout
                     offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Height;
 
                 ChartSeries3 errorBars = series.GetFillSeries();
-                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && !point.IsEmpty())
+                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && !point.GetIsPinned())
                 {
                     PointF anchor = new PointF((float)x, baseline);
                     double minus = 0d;
@@ -226,7 +226,7 @@ internal partial struct LabelLayout
 
                 ownPoints.Add(location);
                 // Empty points keep their position for the line but get no label.
-                if (point.IsEmpty())
+                if (point.GetIsPinned())
                     continue;
 
                 // Each label entry is series index, point index, location and category axis, in

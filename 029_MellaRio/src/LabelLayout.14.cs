@@ -208,7 +208,7 @@ internal partial struct LabelLayout
                 // stacked 30 of total 60 is 50, and on a 0..100 axis that is half the plot height.
                 float height = (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Height;
                 ChartSeries3 errorBars = group.GetFillSeries();
-                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && current.Equals(group) && !point.IsEmpty())
+                if (errorBars != null && errorBars.Kind() != ChartKind.Horizontal && current.Equals(group) && !point.GetIsPinned())
                 {
                     PointF barOrigin = new PointF(x, origin);
                     double plus;
@@ -300,7 +300,7 @@ internal partial struct LabelLayout
                     LineStyleRenderer.DrawLineCoords(canvas, x, y, x, dropLineBottom, dropLineStyle);
                 }
                 drawnPoints.Add(position);
-                if (!point.IsEmpty())
+                if (!point.GetIsPinned())
                 {
                     labels.Add(new object[] { seriesIndex, pointIndex, position, categoryAxis });
                 }

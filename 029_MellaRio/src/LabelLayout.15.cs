@@ -56,7 +56,7 @@ internal partial struct LabelLayout {
 				}
 				ShapeElement point = points.GetPoint(pointIndex);
 				// Missing, empty or content-bearing points get no label and no entry in labels.
-				if (point == null || point.IsEmpty() || point.HasContent()) {
+				if (point == null || point.GetIsPinned() || point.HasContent()) {
 					continue;
 				}
 				double value = valueAxis.ClampToRange(point.GetWidthValue());
@@ -129,7 +129,7 @@ internal partial struct LabelLayout {
 					pointIndex = categoryCount - 1 - position;
 				}
 				ShapeElement point = points.GetPoint(pointIndex);
-				if (point == null || point.IsEmpty() || point.HasContent()) {
+				if (point == null || point.GetIsPinned() || point.HasContent()) {
 					continue;
 				}
 				double value = valueAxis.ClampToRange(point.GetWidthValue());
@@ -189,7 +189,7 @@ internal partial struct LabelLayout {
 					pointIndex = categoryCount - 1 - pointIndex;
 				}
 				ShapeElement point = points.GetPoint(pointIndex);
-				if (point == null || point.IsEmpty() || point.HasContent()) {
+				if (point == null || point.GetIsPinned() || point.HasContent()) {
 					continue;
 				}
 				double bottomValue = point.GetWidthValue();
@@ -275,7 +275,7 @@ internal partial struct LabelLayout {
 					pointIndex = categoryCount - 1 - pointIndex;
 				}
 				ShapeElement point = points.GetPoint(pointIndex);
-				if (point == null || point.IsEmpty() || point.HasContent()) {
+				if (point == null || point.GetIsPinned() || point.HasContent()) {
 					continue;
 				}
 				double bottomValue = point.GetWidthValue();

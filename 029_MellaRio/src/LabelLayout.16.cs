@@ -74,7 +74,7 @@ internal partial struct LabelLayout {
 				}
 				ShapeElement element;
 				element = samples.GetElement(pointIndex);
-				if (element == null || element.IsExcluded() || element.HasContent()) {
+				if (element == null || element.GetIsPinned() || element.HasContent()) {
 					continue;
 				}
 				// A zero total means every series is zero at this point. That point gets no label,
@@ -213,7 +213,7 @@ internal partial struct LabelLayout {
 				}
 				ShapeElement element;
 				element = samples.GetElement(pointIndex);
-				if (element == null || element.IsExcluded() || element.HasContent()) {
+				if (element == null || element.GetIsPinned() || element.HasContent()) {
 					continue;
 				}
 				double total = DrawingUtils.SumAbsoluteValues(groups, pointIndex);
@@ -338,7 +338,7 @@ internal partial struct LabelLayout {
 					}
 					ShapeElement element;
 					element = samples.GetElement(pointIndex);
-					if (element == null || element.IsExcluded() || element.HasContent()) {
+					if (element == null || element.GetIsPinned() || element.HasContent()) {
 						continue;
 					}
 					double value;
@@ -403,7 +403,7 @@ internal partial struct LabelLayout {
 						element = samples.GetElement(pointIndex);
 						// Unlike the other loops, this one does not skip elements for which
 						// HasContent returns true.
-						if (element == null || element.IsExcluded()) {
+						if (element == null || element.GetIsPinned()) {
 							continue;
 						}
 						double value;

@@ -67,7 +67,7 @@ internal partial struct LabelLayout
                     int elementIndex = categoryAxis.FitToPage() ? count - 1 - categoryPos : categoryPos;
                     ShapeElement element = samples.GetElement(elementIndex);
                     // Missing and blank samples draw nothing and get no label.
-                    if (element == null || element.IsBlank())
+                    if (element == null || element.GetIsPinned())
                     {
                         continue;
                     }
@@ -119,7 +119,7 @@ internal partial struct LabelLayout
                     SampleCollection samples = group.GetSamples();
                     int elementIndex = categoryAxis.FitToPage() ? count - 1 - categoryPos : categoryPos;
                     ShapeElement element = samples.GetElement(elementIndex);
-                    if (element == null || element.IsBlank())
+                    if (element == null || element.GetIsPinned())
                     {
                         continue;
                     }
@@ -215,7 +215,7 @@ internal partial struct LabelLayout
                     }
                     int elementIndex = categoryAxis.FitToPage() ? categoryCount - 1 - categoryPos : categoryPos;
                     ShapeElement element = samples.GetElement(elementIndex);
-                    if (element == null || element.IsBlank())
+                    if (element == null || element.GetIsPinned())
                     {
                         // A null entry keeps one entry in the segment list for each category
                         // position that has been visited.
@@ -271,7 +271,7 @@ internal partial struct LabelLayout
                     }
                     int elementIndex = categoryAxis.FitToPage() ? categoryCount - 1 - categoryPos : categoryPos;
                     ShapeElement element = samples.GetElement(elementIndex);
-                    if (element == null || element.IsBlank())
+                    if (element == null || element.GetIsPinned())
                     {
                         continue;
                     }

@@ -100,7 +100,7 @@ internal partial struct LabelLayout
                     }
 
                     ShapeElement sample = samples.ncx(sampleIndex);
-                    if (sample == null || sample.__n5feceb66ffc86f38d952786c())
+                    if (sample == null || sample.GetIsPinned())
                     {
                         // In this band an empty or flagged sample still adds a null placeholder,
                         // so the segment list keeps one entry per category. The second band skips
@@ -189,7 +189,7 @@ internal partial struct LabelLayout
                     }
 
                     ShapeElement sample = samples.ncx(sampleIndex);
-                    if (sample == null || sample.__n5feceb66ffc86f38d952786c())
+                    if (sample == null || sample.GetIsPinned())
                     {
                         continue;
                     }

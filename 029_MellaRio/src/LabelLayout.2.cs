@@ -154,7 +154,7 @@ internal partial struct LabelLayout
 
             // Missing or skipped points still reach the offset arithmetic above but get no bar, no
             // error bar and no label row.
-            if (shape == null || shape.__n5feceb66ffc86f38d952786c())
+            if (shape == null || shape.GetIsPinned())
             {
                 continue;
             }

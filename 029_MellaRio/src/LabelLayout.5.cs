@@ -99,7 +99,7 @@ internal partial struct LabelLayout
 				ShapeElement sample = samples.GetItem(pointIndex);
 				// Missing or empty samples keep a null slot, so list index stays equal to point
 				// index for the cross-group pass.
-				if (sample == null || sample.IsEmpty() || sample.HasContent())
+				if (sample == null || sample.GetIsPinned() || sample.HasContent())
 				{
 					points.Add(null);
 					if (isOwn)

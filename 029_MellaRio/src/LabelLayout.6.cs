@@ -163,7 +163,7 @@ internal partial struct LabelLayout
 			for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
 			{
 				ShapeElement point = current.lcu().ncx(categoryIndex);
-				if (point == null || point.__n5feceb66ffc86f38d952786c() || point.HasContent())
+				if (point == null || point.GetIsPinned() || point.HasContent())
 				{
 					// Empty or hidden points keep a null placeholder so that list indexes stay
 					// aligned with category indexes.

@@ -316,7 +316,7 @@ internal partial struct LabelLayout
 					entry[2] = bounds;
 					entry[3] = categoryAxis;
 					entry[4] = connectAtTop;
-					if (!point.__n5feceb66ffc86f38d952786c())
+					if (!point.GetIsPinned())
 					{
 						result.Add(entry);
 					}

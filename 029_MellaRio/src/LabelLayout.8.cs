@@ -308,7 +308,7 @@ internal partial struct LabelLayout
                         entry[2] = bounds;
                         entry[3] = valueAxis;
                         entry[4] = isAbove;
-                        if (!point.__n5feceb66ffc86f38d952786c())
+                        if (!point.GetIsPinned())
                         {
                             result.Add(entry);
                         }

@@ -179,7 +179,7 @@ internal partial struct LabelLayout
 					double minus = 0d;
 					float plusHeight = 0f;
 					float minusHeight = 0f;
-					if (!point.IsEmpty())
+					if (!point.GetIsPinned())
 					{
 						switch (errorBars.Bounds())
 						{
@@ -223,7 +223,7 @@ internal partial struct LabelLayout
 					}
 					// Error bars are recorded only for this group, though the other series still
 					// reach this block.
-					if (current.Equals(group) && !point.IsEmpty())
+					if (current.Equals(group) && !point.GetIsPinned())
 					{
 						errorBars.AddPoint(origin, plusHeight, minusHeight);
 					}
@@ -246,7 +246,7 @@ internal partial struct LabelLayout
 						LineStyleRenderer.DrawLineCoords(canvas, (float)x, y, (float)x, dropLineBottom, dropLineStyle);
 					}
 					ownPoints.Add(location);
-					if (!point.IsEmpty())
+					if (!point.GetIsPinned())
 					{
 						labels.Add(new object[] { groupIndex, pointIndex, location, categoryAxis });
 					}

@@ -100,7 +100,7 @@ internal partial struct LabelLayout
 			{
 				left = plotArea.X + left;
 			}
-			if (sample == null || sample.IsEmpty())
+			if (sample == null || sample.GetIsPinned())
 			{
 				continue;
 			}

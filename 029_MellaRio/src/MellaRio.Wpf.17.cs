@@ -364,7 +364,7 @@ internal struct RenderHelpers
 					}
 					else
 					{
-						node.SetIsEmpty(true);
+						node.SetIsExpanded(true);
 					}
 				}
 			}
@@ -386,7 +386,7 @@ internal struct RenderHelpers
 					}
 					else
 					{
-						node.SetIsEmpty(true);
+						node.SetIsExpanded(true);
 					}
 				}
 			}

@@ -236,7 +236,7 @@ internal partial class AxisScaleSolver
                 var valObject = values.GetSample(i);
                 if (valObject != null)
                 {
-                    if (valObject.IsEmpty())
+                    if (valObject.GetIsPinned())
                         continue;
 
                     // This sample still sets hasBounds to true, but its value is left out of the

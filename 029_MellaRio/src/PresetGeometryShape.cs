@@ -64,12 +64,12 @@ internal class PresetGeometryShape : ShapeRenderer4
 		// The array is replaced on each render so the geometry sees the current adjustment value.
 		adjustValues = new int[1] { adjustValue };
 		PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, null, 21600, 21600, int.MinValue, int.MinValue, handles);
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector3, x, y, width, height, Shape.getLineFormat().GetColor(), Shape.getLineFormat().GetWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation, visibility and lock state are copied onto the renderer before drawing, since
 		// it receives only plain values in its constructor.
-		renderer.SetRotation((float)Shape.getAngle());
-		renderer.SetHidden(Shape.getIsHidden());
-		renderer.SetLocked(Shape.getIsLocked());
+		renderer.Rotation = (float)Shape.getAngle();
+		renderer.FlipHorizontal = Shape.getIsHidden();
+		renderer.FlipVertical = Shape.getIsLocked();
 		renderer.Draw(Canvas, Shape, bounds);
 	}
 }

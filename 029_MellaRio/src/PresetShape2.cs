@@ -51,8 +51,8 @@ internal class PresetShape2 : ShapeRenderer4
         {
             Shape.getSelectionHandler().OutlineColor = Color.White;
         }
-        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracketPair, left, top, width, height, Shape.getLine().getColor(), Shape.getLine().getWeight(), Shape.getSelectionHandler().OutlineColor, concreteadjvs);
-        renderer.SetRotation((float)Shape.getAngle());
+        ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracketPair, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, concreteadjvs);
+        renderer.Rotation = (float)Shape.getAngle();
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
     }

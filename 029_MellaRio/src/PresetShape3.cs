@@ -96,10 +96,10 @@ internal class PresetShape3 : ShapeRenderer4
 		{
 			this.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
-		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.NoSmoking, x, y, width, height, this.Shape.getLine().getColor(), this.Shape.getLine().getWidth(), this.Shape.getSelectionHandler().OutlineColor, textShapeGeometry);
-		renderer.SetRotation((float)this.Shape.getAngle());
-		renderer.SetHidden(this.Shape.getIsHidden());
-		renderer.SetLocked(this.Shape.getIsLocked());
+		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.NoSmoking, x, y, width, height, this.Shape.getHandleStyle().BorderColor(), this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, textShapeGeometry);
+		renderer.Rotation = (float)this.Shape.getAngle();
+		renderer.FlipHorizontal = this.Shape.getIsHidden();
+		renderer.FlipVertical = this.Shape.getIsLocked();
 		renderer.Draw(this.Canvas, this.Shape, bounds);
 		base.RenderContent();
 	}

@@ -64,7 +64,7 @@ internal struct RadialPlotter
 			ShapeElement sample = samples.GetItem(i);
 			// A missing or empty point breaks the line with a null. For the filled area it
 			// collapses to the centre, so the polygon keeps pointCount vertices.
-			if (sample == null || sample.IsBlank() || sample.HasContent())
+			if (sample == null || sample.GetIsPinned() || sample.HasContent())
 			{
 				linePoints.Add(null);
 				areaPoints.Add(new PointF((float)centerX, (float)centerY));
@@ -100,7 +100,7 @@ internal struct RadialPlotter
 			if (i == pointCount - 1)
 			{
 				ShapeElement first = samples.GetItem(0);
-				if (first == null || first.IsBlank())
+				if (first == null || first.GetIsPinned())
 				{
 					linePoints.Add(null);
 				}

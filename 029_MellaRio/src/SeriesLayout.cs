@@ -59,7 +59,7 @@ internal partial struct SeriesLayout
         for (int index = 0; index < count; index++)
         {
             ShapeElement point = samples.ncx(index);
-            if (point == null || point.__n5feceb66ffc86f38d952786c() || point.GetIsDirty() || point.HasContent())
+            if (point == null || point.GetIsPinned() || point.GetIsDirty() || point.HasContent())
             {
                 // A null entry holds the point's slot so later points keep their index in the
                 // drawn path.

@@ -671,7 +671,7 @@ internal partial struct SeriesRenderer
 		for (int index = end - period + 1; index <= end; index++)
 		{
 			LayoutNode point = (LayoutNode)points[index];
-			if (point == null || point.IsBlank())
+			if (point == null || point.GetIsExpanded())
 			{
 				missing++;
 			}
@@ -743,7 +743,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.Points().Count; index++)
 		{
 			LayoutNode point = series.Points().GetSample(index);
-			if (point == null || point.IsBlank() || point.GetIsDirty())
+			if (point == null || point.GetIsExpanded() || point.GetIsDirty())
 			{
 				continue;
 			}
@@ -756,7 +756,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.Points().Count; index++)
 		{
 			LayoutNode point = series.Points().GetSample(index);
-			if (point == null || point.IsBlank() || point.GetIsDirty())
+			if (point == null || point.GetIsExpanded() || point.GetIsDirty())
 			{
 				count--;
 			}
@@ -767,7 +767,7 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.Points().Count; index++)
 		{
 			LayoutNode point = series.Points().GetSample(index);
-			if (point == null || point.IsBlank() || point.GetIsDirty())
+			if (point == null || point.GetIsExpanded() || point.GetIsDirty())
 			{
 				continue;
 			}

@@ -109,7 +109,7 @@ internal struct SheetPrinter
 					}
 					int index2 = flag ? spr5.GetValues().Count - m - 1 : m;
 					ShapeElement spr6 = spr5.GetValues().ItemAt(index2);
-					if (spr6.IsBlank())
+					if (spr6.GetIsPinned())
 					{
 						continue;
 					}

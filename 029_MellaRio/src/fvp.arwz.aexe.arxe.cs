@@ -140,13 +140,13 @@ internal class CalloutShape : ShapeRenderer4 {
             y,
             width,
             heigth,
-            Shape.getLine().getColor(),
-            Shape.getLine().getWidth(),
+            Shape.getHandleStyle().BorderColor(),
+            Shape.getHandleStyle().BorderWidth(),
             Shape.getSelectionHandler().OutlineColor,
             geometry);
         // Rotation must be set before Render, since the renderer draws using it.
-        renderer.SetRotation((float)Shape.getAngle());
-        renderer.Render(Canvas, Shape, rect);
+        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
     }
 }

@@ -51,7 +51,7 @@ internal class MirroredShape : ShapeRenderer4 {
         // A zero head width happens only for zero width; the stem then shrinks to a quarter of the
         // line width.
         if (arrowHalfWidth == 0) {
-            stemLeft = Shape.getLine().getWidth() / 4f;
+            stemLeft = Shape.getHandleStyle().BorderWidth() / 4f;
             arrowHeight = 0;
         }
 
