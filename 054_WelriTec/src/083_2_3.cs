@@ -238,6 +238,7 @@ internal partial class CompoundFileHeader
     }
 }
 
+#if WELRITEC_FIELDBUILDER_UNUSED // FieldBuilder (field helpers over IDocument): named by no built file (WT313 S31)
 internal class FieldBuilder
 {
     private FieldBuilder() { }
@@ -257,3 +258,4 @@ internal class FieldBuilder
         return items;
     }
 }
+#endif

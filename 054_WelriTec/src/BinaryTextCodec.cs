@@ -206,11 +206,11 @@ internal class BinaryTextCodec
 		writer.Write(Encoding.GetEncoding(codePage).GetBytes(text));
 		writer.Write((byte)0);
 	}
-	internal static Language ToLanguage(int code)
+	internal static WelriTec.LocaleIDs ToLanguage(int code)
 	{
-		return (Language)DictionaryHelpers.__n5feceb66ffc86f38d952786c(BinaryTextCodec.languageByCode, code, Language.LanguageNotSet);
+		return (WelriTec.LocaleIDs)DictionaryHelpers.__n5feceb66ffc86f38d952786c(BinaryTextCodec.languageByCode, code, WelriTec.LocaleIDs.LanguageNotSet);
 	}
-	internal static int ToLanguageCode(Language language)
+	internal static int ToLanguageCode(WelriTec.LocaleIDs language)
 	{
 		return (int)DictionaryHelpers.__n5feceb66ffc86f38d952786c(BinaryTextCodec.codeByLanguage, language, 0);
 	}
@@ -222,11 +222,11 @@ internal class BinaryTextCodec
 		BinaryTextCodec.codeByLanguage = new Hashtable();
 		object[] pairs = new object[]
 		{
-			0, Language.LanguageNotSet,
-			1, Language.Japanese,
-			2, Language.ChineseSingapore,
-			3, Language.Korean,
-			4, Language.ChineseTaiwan
+			0, WelriTec.LocaleIDs.LanguageNotSet,
+			1, WelriTec.LocaleIDs.ja_JP,
+			2, WelriTec.LocaleIDs.zh_SG,
+			3, WelriTec.LocaleIDs.ko_KR,
+			4, WelriTec.LocaleIDs.zh_TW
 		};
 		DictionaryHelpers.__n6b86b273ff34fce19d6b804e(pairs, BinaryTextCodec.languageByCode, BinaryTextCodec.codeByLanguage);
 	}

@@ -166,7 +166,7 @@ internal partial class CharacterCodes
 		{
 			return;
 		}
-		LineStyle2 style = LineStyle2.Triangle;
+		ArrowType style = ArrowType.Arrow;
 		string text = string.Format(BookmarkStart.b("", 2), pair.FirstText, pair.SecondText);
 		if (LookupTables.ahzl == null)
 		{
@@ -196,25 +196,25 @@ internal partial class CharacterCodes
 			case 3:
 			case 4:
 			case 5:
-				style = LineStyle2.Triangle;
+				style = ArrowType.Arrow;
 				break;
 			case 6:
 			case 7:
-				style = LineStyle2.Diamond;
+				style = ArrowType.Diamond;
 				break;
 			case 8:
-				properties.SetAttr(isStart ? 467 : 469, Trigger.Short);
-				properties.SetAttr(isStart ? 466 : 468, ColumnKind.Wide);
-				style = LineStyle2.Oval;
+				properties.SetAttr(isStart ? 467 : 469, StrokeArrowLength.Short);
+				properties.SetAttr(isStart ? 466 : 468, StrokeArrowWidth.Wide);
+				style = ArrowType.Oval;
 				break;
 			case 9:
-				style = LineStyle2.Oval;
+				style = ArrowType.Oval;
 				break;
 			case 10:
-				style = LineStyle2.Open;
+				style = ArrowType.Open;
 				break;
 			case 11:
-				style = LineStyle2.Stealth;
+				style = ArrowType.Stealth;
 				break;
 			}
 		}

@@ -23,23 +23,23 @@ internal partial class CharacterCodes
         return null;
     }
 
-    internal static LanguageId ResolveResultCode(string value, LabelSet labels)
+    internal static WelriTec.Fields.Shape.FillType ResolveResultCode(string value, LabelSet labels)
     {
         if (value == "")
         {
-            return LanguageId.ComplexScript;
+            return WelriTec.Fields.Shape.FillType.Picture;
         }
         if (value == "")
         {
             return LookupResultCode(labels);
         }
-        return LanguageId.Default;
+        return WelriTec.Fields.Shape.FillType.Solid;
     }
 
-    private static LanguageId LookupResultCode(LabelSet labels)
+    private static WelriTec.Fields.Shape.FillType LookupResultCode(LabelSet labels)
     {
         string text;
-        if (labels != null && (text = labels.get_HeaderText()) != null)
+        if (labels != null && (text = labels.HeaderText) != null)
         {
             int num;
             if (LookupTables.resultCodeIndex == null)
@@ -77,52 +77,52 @@ internal partial class CharacterCodes
                 switch (num)
                 {
                     case 0:
-                        return LanguageId.Japanese;
+                        return WelriTec.Fields.Shape.FillType.ShadeScale;
                     case 1:
-                        return LanguageId.Japanese;
+                        return WelriTec.Fields.Shape.FillType.ShadeScale;
                     case 2:
-                        return LanguageId.Korean;
+                        return WelriTec.Fields.Shape.FillType.ShadeShape;
                     case 3:
-                        return LanguageId.Chinese;
+                        return WelriTec.Fields.Shape.FillType.ShadeCenter;
                     case 4:
-                        return LanguageId.Chinese;
+                        return WelriTec.Fields.Shape.FillType.ShadeCenter;
                     case 5:
-                        return LanguageId.Chinese;
+                        return WelriTec.Fields.Shape.FillType.ShadeCenter;
                 }
             }
         }
-        return LanguageId.EastAsian;
+        return WelriTec.Fields.Shape.FillType.Shade;
     }
 
-    internal static string ResultCodeToText(LanguageId code)
+    internal static string ResultCodeToText(WelriTec.Fields.Shape.FillType code)
     {
         switch (code)
         {
-            case LanguageId.Default:
+            case WelriTec.Fields.Shape.FillType.Solid:
                 return "";
-            case LanguageId.ComplexScript:
+            case WelriTec.Fields.Shape.FillType.Picture:
                 return "";
-            case LanguageId.EastAsian:
-            case LanguageId.Chinese:
-            case LanguageId.Korean:
-            case LanguageId.Japanese:
-            case LanguageId.EastAsianOther:
+            case WelriTec.Fields.Shape.FillType.Shade:
+            case WelriTec.Fields.Shape.FillType.ShadeCenter:
+            case WelriTec.Fields.Shape.FillType.ShadeShape:
+            case WelriTec.Fields.Shape.FillType.ShadeScale:
+            case WelriTec.Fields.Shape.FillType.ShadeTitle:
                 return "";
         }
         return null;
     }
 
-    internal static string ResultCodeToLabel(LanguageId code)
+    internal static string ResultCodeToLabel(WelriTec.Fields.Shape.FillType code)
     {
         switch (code)
         {
-            case LanguageId.EastAsian:
-            case LanguageId.Korean:
+            case WelriTec.Fields.Shape.FillType.Shade:
+            case WelriTec.Fields.Shape.FillType.ShadeShape:
                 return "";
-            case LanguageId.Chinese:
+            case WelriTec.Fields.Shape.FillType.ShadeCenter:
                 return "";
-            case LanguageId.Japanese:
-            case LanguageId.EastAsianOther:
+            case WelriTec.Fields.Shape.FillType.ShadeScale:
+            case WelriTec.Fields.Shape.FillType.ShadeTitle:
                 return "";
         }
         return null;

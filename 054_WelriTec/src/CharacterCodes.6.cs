@@ -47,7 +47,7 @@ internal partial class CharacterCodes
         DictionaryHelper.uih(footnotePositions, footnotePositionsByName, footnotePositionNames);
         object[] subSuperScripts = { "", WelriTec.Documents.SubSuperScript.None, WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.SubSuperScript.SuperScript, WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.SubSuperScript.SubScript };
         DictionaryHelper.uih(subSuperScripts, MappingTable07, MappingTable08);
-        object[] languages = { WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)2092, WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)1068, WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)2141, WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)1138, WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)1064, WelriTec.BookmarkStart.b("", stringKey), (LanguageId2)1024 };
+        object[] languages = { WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)2092, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)1068, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)2141, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)1138, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)1064, WelriTec.BookmarkStart.b("", stringKey), (WelriTec.LocaleIDs)1024 };
         DictionaryHelper.uih(languages, MappingTable01, MappingTable02);
         object[] styleTypes = { WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.StyleType.ParagraphStyle, WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.StyleType.CharacterStyle };
         DictionaryHelper.uih(styleTypes, MappingTable03, MappingTable04);

@@ -247,6 +247,7 @@ internal class ResourceEntry
 	private byte[] payload = ArrayComparer.ddh;
 }
 
+#if WELRITEC_ENTRYCOLLECTION2_UNUSED // EntryCollection2 (a list of CollectionItem, inaccessible here): named by no built file (WT313 S31)
 [DefaultMember("Item")]
 internal class EntryCollection2 : IEnumerable
 {
@@ -276,6 +277,7 @@ internal class EntryCollection2 : IEnumerable
 
 	private readonly ArrayList items = new ArrayList();
 }
+#endif
 
 internal class DocumentSettings
 {

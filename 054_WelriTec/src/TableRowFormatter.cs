@@ -351,6 +351,7 @@ internal class ObjectList {
         count--;
     }
 }
+#if WELRITEC_NAMEPATH_UNUSED // NamePath (a label/path entry over ArgumentDefinition): named by no built file; ArgumentDefinition.cs, named only here, is out (WT313 S31)
 internal class NamePath {
     internal string Label;
     internal ArgumentDefinition Parent;
@@ -381,3 +382,4 @@ internal class NamePath {
     public NamePath() {
     }
 }
+#endif

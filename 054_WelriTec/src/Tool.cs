@@ -56,6 +56,7 @@ class PathNode
     }
 }
 
+#if WELRITEC_TOOL_PATHDATA_UNUSED // PathData again (over BezierPoints, declared nowhere): PathData.cs holds the other copy; named by no built file (WT313 S31)
 /// <summary>
 /// Segments and flags of a path.
 /// </summary>
@@ -104,6 +105,7 @@ class PathData
         set { m_isClosed = value; }
     }
 }
+#endif
 
 /// <summary>
 /// Width and height.

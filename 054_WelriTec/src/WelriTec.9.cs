@@ -264,6 +264,7 @@ internal partial class FormatHelper
 		};
 	}
 }
+#if WELRITEC_DATATABLEROWSENUMERATOR_UNUSED // DataTableRowsEnumerator (mail-merge rows over a DataTable/DataRow): named by no built file (WT313 S31)
 internal partial class DataTableRowsEnumerator : IRowsEnumerator
 {
 	private DataTable table;
@@ -440,6 +441,7 @@ internal partial class DataTableRowsEnumerator : IRowsEnumerator
 		items.Reset();
 	}
 }
+#endif
 internal class MailMergeOptions
 {
 	private int recordIndex;

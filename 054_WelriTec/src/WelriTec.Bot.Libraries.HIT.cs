@@ -11,6 +11,7 @@ using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.IO;
 
 
+#if WELRITEC_HIT_DOCUMENTLAYOUTER_UNUSED // the metafile export-job half of DocumentLayouter (over LayoutBase2, declared nowhere); its other halves DocumentLayouter*.cs are out; named only by IHasSource.cs, out (WT313 S31)
 internal partial class DocumentLayouter : LayoutBase2, IDisposable
 {
 	internal class ExportJob : LayoutBase2
@@ -225,6 +226,7 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 		IsReady = true;
 	}
 }
+#endif
 
 internal class PageLayoutCache
 {

@@ -207,6 +207,7 @@ class HexConverter
 		return DoubleParser.__n4a44dc15364204a80fe80e90(A_0.Substring(num + 1));
 	}
 }
+#if WELRITEC_ZZZ_TEXTRECORD_UNUSED // TextRecord (a text field over BinaryFieldBase, declared nowhere): named by no built file (WT313 S31)
 class TextRecord : BinaryFieldBase
 {
 	private string text;
@@ -237,6 +238,7 @@ class TextRecord : BinaryFieldBase
 		return text;
 	}
 }
+#endif
 // Second copy of LicenseChecker (answers Free without a licence); the one built is src/SatcitumTernautOdules.cs.
 #if WELRITEC_ZZZ_LICENSECHECKER_COPY
 class LicenseChecker

@@ -367,6 +367,7 @@ internal class InfiniteLine
     #endregion
 }
 #endif
+#if WELRITEC_SPR3_BEZIERMATH_UNUSED // BezierMath (arc/bezier helpers over ArcData, declared nowhere): named by no built file (WT313 S31)
 internal class BezierMath
 {
     #region 双方程
@@ -458,6 +459,7 @@ internal class BezierMath
     }
     #endregion
 }
+#endif
 internal class TextBoxProperties
 {
     private readonly WelriTec.Fields.Shape.ShapeBase properties;
