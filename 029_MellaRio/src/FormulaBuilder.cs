@@ -1034,7 +1034,7 @@ internal partial class FormulaBuilder : FormulaBase
         double result;
         try
         {
-            switch (cell.ValueKind)
+            switch (cell.ValueKind())
             {
                 case ValueKind8.Boolean:
                     result = cell.ToBoolean() ? 1 : 0;
@@ -1060,7 +1060,7 @@ internal partial class FormulaBuilder : FormulaBase
         object result;
         try
         {
-            switch (cell.ValueKind)
+            switch (cell.ValueKind())
             {
                 case ValueKind8.Boolean:
                     result = cell.ComputedValue;
@@ -1545,7 +1545,7 @@ internal partial class FormulaBuilder : FormulaBase
             }
             else
             {
-                nameIndex = this.workbook.rft().ouq(text, this.sheet.RowCount);
+                nameIndex = this.workbook.rft().ouq(text, this.sheet.RowCount());
                 if (nameIndex == -1)
                 {
                     nameIndex = this.workbook.rft().ouq(text, -1);

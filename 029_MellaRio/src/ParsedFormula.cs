@@ -1190,7 +1190,7 @@ internal partial class ParsedFormula : FormulaBase
         double result = 0d;
         try
         {
-            switch (cell.ValueKind)
+            switch (cell.ValueKind())
             {
                 case ValueKind8.Boolean:
                     result = cell.ToBoolean() ? 1 : 0;
@@ -1216,7 +1216,7 @@ internal partial class ParsedFormula : FormulaBase
         object result = null;
         try
         {
-            switch (cell.ValueKind)
+            switch (cell.ValueKind())
             {
                 case ValueKind8.Boolean:
                     result = cell.ComputedValue;
@@ -1562,7 +1562,7 @@ internal partial class ParsedFormula : FormulaBase
             int nameIndex = -1;
             if (!hasSheet)
             {
-                nameIndex = m_book.rft().ouq(reference, m_sheet.RowCount);
+                nameIndex = m_book.rft().ouq(reference, m_sheet.RowCount());
                 if (nameIndex == -1)
                     nameIndex = m_book.rft().ouq(reference, -1);
             }
@@ -1787,12 +1787,12 @@ internal partial class ParsedFormula : FormulaBase
         FormulaBuilder builder = new FormulaBuilder(m_book, m_sheet);
         if (m_values != null)
         {
-            builder.WriteArguments = new ArrayList();
-            builder.WriteArguments.AddRange(m_values);
+            builder.WriteArguments(new ArrayList());
+            builder.ReadArguments().AddRange(m_values);
         }
         if (m_data != null)
-            builder.WriteTokens = RecordSerializer2.EncodeBlock(m_data, -1, 0, 0, false);
-        builder.SetOperandKind = m_nameType;
+            builder.WriteTokens(RecordSerializer2.EncodeBlock(m_data, -1, 0, 0, false));
+        builder.SetOperandKind(m_nameType);
         return builder;
     }
 

@@ -11,7 +11,7 @@ using RadioButton = MellaRio.RadioButton;
 
 #region RadioButtonWriter
 
-internal class RadioButtonWriter : ShapeXmlSerializer
+internal partial class RadioButtonWriter : ShapeXmlSerializer
 {
     protected override int ShapeType()
     {

@@ -18,7 +18,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 namespace MellaRio.Core.Spreadsheet.Shapes
 {
 #pragma warning disable 1591 // disable warning "Missing XML comment for visible type or member"
-    public class XlsShape : XlsObject, IShape, IDisposable, ICloneParent, INamedObject
+    public partial class XlsShape : XlsObject, IShape, IDisposable, ICloneParent, INamedObject
     {
         #region Const
         protected const int DEF_SIZETEXTTOFITSHAPE_FALSE_VALUE = 524296;
