@@ -55,7 +55,7 @@ internal partial class CharacterCodes
 	private static TextRecord2 FormatDashSpec(string name, int id, string firstValue, string secondValue, string thirdValue, string fourthValue, string fifthValue, string sixthValue)
 	{
 		TextRecord2 record = new TextRecord2();
-		record.dgs(string.Format(BookmarkStart.b("", 10), name, id));
+		record.dgr(string.Format(BookmarkStart.b("", 10), name, id));
 		record.dgu(firstValue);
 		record.SecondValue = secondValue;
 		record.ThirdValue = thirdValue;
@@ -167,7 +167,7 @@ internal partial class CharacterCodes
 			return;
 		}
 		ArrowType style = ArrowType.Arrow;
-		string text = string.Format(BookmarkStart.b("", 2), pair.FirstText, pair.SecondText);
+		string text = string.Format(BookmarkStart.b("", 2), pair.First(), pair.Second());
 		if (LookupTables.ahzl == null)
 		{
 			Dictionary<string, int> dictionary = new Dictionary<string, int>(12);
