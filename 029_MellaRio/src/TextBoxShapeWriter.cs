@@ -98,13 +98,13 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 		if (writer == null)
 			throw new ArgumentNullException("writer");
 
-		writer.WriteStartElement(format.GetElementName(), ns);
-		writer.WriteAttributeString("", format.GetIndex().ToString());
-		if (format.GetSchemeColor() != string.Empty)
+		writer.WriteStartElement(format.jjk(), ns);
+		writer.WriteAttributeString("", format.jjl().ToString());
+		if (format.jjn() != string.Empty)
 			ChartTextAreaWriter.WriteFillProperties(writer, format, "");
-		if (format.GetPresetColor() != PresetColors.Transparent)
+		if (format.jjm() != PresetColors.Transparent)
 			ChartTextAreaWriter.WriteFillProperties(writer, format, "");
-		if (format.GetHexColor() != string.Empty)
+		if (format.jjo() != string.Empty)
 			ChartTextAreaWriter.WriteFillProperties(writer, format, "");
 		writer.WriteEndElement();
 	}

@@ -120,6 +120,30 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         // The a:fld id and type of the linked text field, kept as read (new ones are made when written).
         public string TextFieldId { get; set; }
         public string TextFieldType { get; set; }
+
+        // The style references read with the box (TextBoxXmlParser), by element name, as XlsLineShape keeps its own.
+        private Dictionary<string, FillFormat> m_styleProperties;
+
+        internal new Dictionary<string, FillFormat> StyleProperties
+        {
+            get
+            {
+                if (m_styleProperties == null)
+                    m_styleProperties = new Dictionary<string, FillFormat>();
+                return m_styleProperties;
+            }
+            set { m_styleProperties = value; }
+        }
+
+        public bool HasStyleProperties
+        {
+            get
+            {
+                if (m_styleProperties != null && m_styleProperties.Count > 0)
+                    return true;
+                return false;
+            }
+        }
     }
 
     public class XlsOvalShape : XlsTextBoxShape
