@@ -16,7 +16,7 @@ internal partial struct ArrayConstantReader
         float height = 0.0f;
         string formatText = LabelRenderer.FormatAxisValue(axis, (object)axis.LeftMargin());
         SizeF size = new SizeF(rect.Width, rect.Height);
-        bool vert = axis.Painter().IsRotatable();
+        bool vert = axis.Painter().IsFocused();
         Size sz =
             RotatedTextHelper.
             MeasureRotatedArea(chartAxis.Canvas,

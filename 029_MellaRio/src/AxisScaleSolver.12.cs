@@ -249,7 +249,7 @@ internal partial class AxisScaleSolver
         string nf = element.GetSubtitleText();
         bool ne = element.GetIsEnabled();
         bool useSourceFormat = false;
-        if (textStyle.IsLinkedToSource() && element != null)
+        if (textStyle.IsActive() && element != null)
         {
             useSourceFormat = true;
         }

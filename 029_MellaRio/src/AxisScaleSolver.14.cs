@@ -251,7 +251,7 @@ internal partial class AxisScaleSolver
         ShapeElement label = group.GetDataLabels().ItemAt(0);
         string numberFormat = label != null ? label.GetSubtitleText() : null;
         bool sourceLinked = label != null && label.GetIsEnabled();
-        bool useLabelFormat = style.IsSourceLinked() && label != null;
+        bool useLabelFormat = style.IsActive() && label != null;
 
         float minWidth = 2.1474836E+09f;
         for (int index = 0; index < layout.tickValues.Count; index++)

@@ -182,7 +182,7 @@ internal partial struct CellRenderer3
 		string numberFormat = series.GetSubtitleText();
 		bool sourceLinked = series.GetIsEnabled();
 		bool useSeriesFormat = false;
-		if (style.IsSourceLinked() && series != null)
+		if (style.IsActive() && series != null)
 		{
 			useSeriesFormat = true;
 		}

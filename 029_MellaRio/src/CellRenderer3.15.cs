@@ -21,7 +21,7 @@ internal partial struct CellRenderer3
         string formatStr = format.GetSubtitleText();
         bool isRightToLeft = format.GetIsEnabled();
         bool useSourceFormat = false;
-        if (majorTick.IsSourceLinked() && format != null)
+        if (majorTick.IsActive() && format != null)
             useSourceFormat = true;
 
         PatternKind rot = PatternKind.Right;

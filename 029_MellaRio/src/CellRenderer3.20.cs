@@ -21,7 +21,7 @@ internal partial struct CellRenderer3
         string numberFormat = firstSeries.GetSubtitleText();
         bool sourceLinked = firstSeries.GetIsEnabled();
         bool useSeriesFormat = false;
-        if (labelStyle.IsSourceLinked() && firstSeries != null)
+        if (labelStyle.IsActive() && firstSeries != null)
             useSeriesFormat = true;
 
         float labelTop = corners[0].Y + A_1.LabelPrecision();
@@ -228,7 +228,7 @@ internal partial struct CellRenderer3
         TextStyle labelStyle = A_1.Renderer();
         ArrayList categories = A_1.Model().GetDataSeries().GetCategories();
         bool useCategoryFormat = false;
-        if (labelStyle.IsSourceLinked() && categories.Count > 0)
+        if (labelStyle.IsActive() && categories.Count > 0)
             useCategoryFormat = true;
 
         for (int index = 0; index < A_2; index++)

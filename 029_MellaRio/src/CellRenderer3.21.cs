@@ -87,7 +87,7 @@ internal partial struct CellRenderer3
             // The colour is first chosen from the axis caption format and then replaced by the
             // matching category label's format when labels come from the source.
             color = CellRenderer2.PickColor(value, style.Caption(), color);
-            if (style.IsLinkedToSource() && view.GetDataSeries().hasCategoryLabels)
+            if (style.IsActive() && view.GetDataSeries().hasCategoryLabels)
             {
                 foreach (TreeNode3 node in categoryLabels)
                 {

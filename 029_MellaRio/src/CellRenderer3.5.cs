@@ -57,7 +57,7 @@ internal partial struct CellRenderer3
         }
 
         bool useFormats = false;
-        if (style.IsSourceLinked() && formats.Count > 0)
+        if (style.IsActive() && formats.Count > 0)
             useFormats = true;
         if (levels != null && levels.Length > 0 && formats.Count > 0)
             useFormats = true;
@@ -192,7 +192,7 @@ internal partial struct CellRenderer3
         string numberFormat = series.GetSubtitleText();
         bool sourceLinked = series.GetIsEnabled();
         bool useSourceFormat = false;
-        if (style.IsSourceLinked() && series != null)
+        if (style.IsActive() && series != null)
             useSourceFormat = true;
 
         LineStyleRenderer.DrawLineCoords(canvas, bounds.X, axisY, bounds.Right, axisY, layout.PrimaryAxis());

@@ -212,7 +212,7 @@ internal partial struct CellRenderer3
         bool useSourceText = false;
         // Number formats come from the source cells only when the style links to source and labels
         // exist; otherwise the axis caption is the format.
-        if (style.IsSourceLinked() && labels.Count > 0)
+        if (style.IsActive() && labels.Count > 0)
         {
             useSourceText = true;
         }

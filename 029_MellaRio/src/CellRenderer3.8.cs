@@ -70,7 +70,7 @@ internal partial struct CellRenderer3
             useSourceFormat = false;
             // Linked formatting follows the first series item's number format, and the color is
             // picked by that same format so the two stay consistent.
-            if (style.IsSourceLinked() && firstItem != null)
+            if (style.IsActive() && firstItem != null)
             {
                 useSourceFormat = true;
             }
@@ -245,7 +245,7 @@ internal partial struct CellRenderer3
                     angle -= stepAngle;
                     color = style.ForeColor();
                     cellSize = new SizeF(A_2.tickWidth, A_2.tickHeight);
-                    if (style.IsSourceLinked() && (groups.Count > 0))
+                    if (style.IsActive() && (groups.Count > 0))
                     {
                         // When there are fewer groups than labels, the extra labels get an empty
                         // format and are marked as having no value.

@@ -19,7 +19,7 @@ internal partial struct CellRenderer3
 		TextStyle style = layout.Renderer();
 		ShapeElement firstPoint = firstGroup.Series().ItemAt(0);
 		bool useSourceFormat = false;
-		if (style.IsSourceLinked() && firstPoint != null)
+		if (style.IsActive() && firstPoint != null)
 		{
 			useSourceFormat = true;
 		}
@@ -169,7 +169,7 @@ internal partial struct CellRenderer3
 		string numberFormat = firstPoint.GetSubtitleText();
 		bool sourceLinked = firstPoint.GetIsEnabled();
 		bool useSourceFormat = false;
-		if (style.IsSourceLinked() && firstPoint != null)
+		if (style.IsActive() && firstPoint != null)
 		{
 			useSourceFormat = true;
 		}

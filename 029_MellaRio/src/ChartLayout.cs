@@ -683,7 +683,7 @@ internal partial class ChartLayout : CellWriter2
     }
 
     /// <summary>
-    /// This asks the model for its own instance of the same kind. ZAxis and any other kind return
+    /// This asks the model for the axis that crosses this one. ZAxis and any other kind return
     /// null, so callers must check for it.
     /// </summary>
     internal ChartLayout ResolveSeriesLayout()

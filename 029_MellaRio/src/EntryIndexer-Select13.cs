@@ -175,8 +175,8 @@ internal partial class EntryIndexer : IDisposable
         if (CanRender && Sheet.OverlayNode().GetIsCollapsed()
             && (!Sheet.OverlayNode().GetIsAutoSized() || !Sheet.OverlayNode().GetIsFixedCore()))
         {
-            // Top auto is cleared so that the explicit top value written next is the one used.
-            Output.OverlayView().SetTopAuto(false);
+            // The auto-layout flag is cleared so that the explicit position written next is the one used.
+            Output.OverlayView().SetChildContainer(false);
             Output.OverlayView().SetLeft(Sheet.OverlayNode().GetOffsetLeft());
             Output.OverlayView().SetTop(Sheet.OverlayNode().GetOffsetTop());
             Output.OverlayView().SetBottom(Sheet.OverlayNode().GetOffsetBottom());
@@ -393,7 +393,7 @@ internal partial class EntryIndexer : IDisposable
 
         BinaryPart table = Sheet.DataTable();
         IPropertyHolder holder = Output.DataTableView();
-        holder.SetLocked(table.IsLocked);
+        holder.SetVisible(table.IsLocked);
         WriteStyleProperties((ViewNode)table, holder.Layout());
         holder.SetMode(Formatter.ToSideKind(table.Mode));
         holder.Layout().SetFixed(table.GetIsFixedCore());

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ItemTextFormat : IDisplayItem
+internal partial class ItemTextFormat : IDisplayItem
 {
     private LogarithmicAxis context;
     private Font font;

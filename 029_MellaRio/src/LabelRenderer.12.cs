@@ -27,7 +27,7 @@ internal partial struct LabelRenderer
         string numberFormat = firstPoint.GetSubtitleText();
         bool isEnabled = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;
-        if (textFormat.IsSourceLinked() && firstPoint != null)
+        if (textFormat.IsAutoText && firstPoint != null)
         {
             useSourceFormat = true;
         }

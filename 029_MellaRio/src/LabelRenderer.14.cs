@@ -101,7 +101,7 @@ internal partial struct LabelRenderer
                 color = CellTextRenderer.PickHighlightColor(axis.values[valueIndex], format.Caption(), color);
                 // Linked formats take the number format from the matching page item; indexes past
                 // the item list fall back to an empty format and no value.
-                if (format.IsLinkedToSource() && items.Count > 0)
+                if (format.IsAutoText && items.Count > 0)
                 {
                     string numberFormat = ((valueIndex < items.Count) ? ((ModelNode)items[valueIndex]).GetName() : "");
                     bool hasValue = ((valueIndex < items.Count) ? ((ModelNode)items[valueIndex]).HasValue() : false);

@@ -19,7 +19,7 @@ internal partial struct LabelRenderer {
         string numberFormat = firstPoint.GetSubtitleText();
         bool sourceLinked = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;
-        if (format.IsLinkedToSource() && firstPoint != null) {
+        if (format.IsAutoText && firstPoint != null) {
             useSourceFormat = true;
         }
         float top = corners[0].Y + axis.ColumnCount();
@@ -184,7 +184,7 @@ internal partial struct LabelRenderer {
         ItemTextFormat format = axis.Painter();
         ArrayList categories = axis.Owner2().PageListHost().GetCategories();
         bool useSourceFormat = false;
-        if (format.IsLinkedToSource() && categories.Count > 0) {
+        if (format.IsAutoText && categories.Count > 0) {
             useSourceFormat = true;
         }
         for (int index = 0; index < levelCount; index++) {

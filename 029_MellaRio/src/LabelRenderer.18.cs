@@ -41,7 +41,7 @@ internal partial struct LabelRenderer
         float left = corners[0].X - axis.leftMargin - indent;
         ItemTextFormat format = axis.Painter();
         ArrayList nodes = axis.Owner2().PageListHost().GetItems();
-        bool useNodes = format.IsLinked() && nodes.Count > 0;
+        bool useNodes = format.IsAutoText && nodes.Count > 0;
 
         int maximum = (int)axis.LeftMargin();
         int minimum = (int)axis.BottomMargin();

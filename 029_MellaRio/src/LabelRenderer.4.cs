@@ -91,7 +91,7 @@ internal partial struct LabelRenderer
 		}
 
 		bool useItemText = false;
-		if (format.IsLinkedToSource() && items.Count > 0)
+		if (format.IsAutoText && items.Count > 0)
 		{
 			useItemText = true;
 		}

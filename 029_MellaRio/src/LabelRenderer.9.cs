@@ -18,7 +18,7 @@ internal partial struct LabelRenderer {
         PagePreview preview = axis.Owner2();
         ItemTextFormat textFormat = axis.Painter();
         LayoutNode firstPoint = series.Points().GetSample(0);
-        bool useSourceFormat = textFormat.IsLinkedToSource() && firstPoint != null;
+        bool useSourceFormat = textFormat.IsAutoText && firstPoint != null;
 
         int spokeCount = ArrayConstantReader.MaxGroupWidth(segments.Items());
         double step = 2 * Math.PI / spokeCount;
@@ -157,7 +157,7 @@ internal partial struct LabelRenderer {
         ItemTextFormat textFormat = axis.Painter();
         string numberFormat = firstPoint != null ? firstPoint.GetSubtitleText() : null;
         bool linkedFormat = firstPoint != null && firstPoint.GetIsEnabled();
-        bool useSourceFormat = textFormat.IsLinkedToSource() && firstPoint != null;
+        bool useSourceFormat = textFormat.IsAutoText && firstPoint != null;
 
         int width = 0;
         int height = 0;

@@ -15,7 +15,7 @@ internal partial struct LabelRenderer
         string numberFormat = firstPoint.GetSubtitleText();
         bool isEnabled = firstPoint.GetIsEnabled();
         bool useSourceFormat = false;
-        if (textFormat.IsSourceLinked() && firstPoint != null)
+        if (textFormat.IsAutoText && firstPoint != null)
             useSourceFormat = true;
 
         axis.MajorAxis().DrawLine((float)bounds.X, baseline, (float)bounds.Right, baseline);

@@ -95,13 +95,13 @@ internal partial struct LabelRenderer
     {
         switch (axis.Mode2())
         {
-            case ElementKind.RulerTop:
+            case ElementKind.PrimaryCategory:
                 return axis.Owner2().RulerTopHost();
-            case ElementKind.HorizontalBar:
+            case ElementKind.PrimaryValue:
                 return axis.Owner2().HorizontalBar();
-            case ElementKind.RulerLeft:
+            case ElementKind.SecondaryCategory:
                 return axis.Owner2().RulerLeftHost();
-            case ElementKind.VerticalBar:
+            case ElementKind.SecondaryValue:
                 return axis.Owner2().VerticalBar();
             default:
                 return null;

@@ -95,7 +95,7 @@ internal partial struct PieChartRenderer
         double sweepAngle = 0d;
         // The drawn radius shrinks by the explosion percentage so exploded slices still fit within
         // mainRadius. Example: radius 150 with explosion 25 gives 120.
-        double mainPieRadius = (double)mainRadius / (double)(1f + series.Explosion() / 100f);
+        double mainPieRadius = (double)mainRadius / (double)(1f + series.Width() / 100f);
         RectangleF mainBounds = new RectangleF((float)(mainCenterX - mainPieRadius), (float)(mainCenterY - mainPieRadius),
             (float)(2d * mainPieRadius), (float)(2d * mainPieRadius));
         double remaining = -startAngle;
@@ -202,7 +202,7 @@ internal partial struct PieChartRenderer
         {
             startAngle = 0d;
         }
-        double secondPieRadius = (double)secondRadius / (double)(1f + series.Explosion() / 100f);
+        double secondPieRadius = (double)secondRadius / (double)(1f + series.Width() / 100f);
         RectangleF secondBounds = new RectangleF((float)(secondCenterX - secondPieRadius), (float)(secondCenterY - secondPieRadius),
             (float)(2d * secondPieRadius), (float)(2d * secondPieRadius));
         remaining = -startAngle;

@@ -90,7 +90,7 @@ internal partial struct PieChartRenderer
         double sweep = 0d;
         // The radius is shrunk so the slice with the largest explosion still fits within
         // pieRadius. For example, a maximum explosion of 25 gives pieRadius / 1.25.
-        double radius = (double)pieRadius / (double)(1f + series.GetMaxExplosion() / 100f);
+        double radius = (double)pieRadius / (double)(1f + series.Width() / 100f);
         RectangleF pieRect = new RectangleF((float)(pieCenterX - radius), (float)(pieCenterY - radius),
             (float)(2d * radius), (float)(2d * radius));
         double rotation = -startAngle;

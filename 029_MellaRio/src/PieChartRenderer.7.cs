@@ -198,7 +198,7 @@ internal partial struct PieChartRenderer
 		// Shrinks the radius so a fully exploded outer slice still fits inside bounds. For
 		// example, a width of 200 with an explosion of 25 gives a radius of 80, and the slice can
 		// move out by up to 20 more.
-		double radius = bounds.Width / 2d / (1f + firstSeries.Explosion() / 100f);
+		double radius = bounds.Width / 2d / (1f + firstSeries.Width() / 100f);
 		double holeRadius = radius * holeSize / 100d;
 		double ringWidth = (radius - holeRadius) / seriesList.Count;
 		double centerX = bounds.X + bounds.Width / 2d;

@@ -30,7 +30,7 @@ internal partial struct PieChartRenderer2
         ArrayList slicePaths = new ArrayList();
         // Shrinks the radius so the most exploded slice still fits: width 200 with 25 gives radius
         // 80, and 80 × 1.25 = 100.
-        double radius = bounds.Width / 2d / (1f + group.__nd59eced1ded07f84c145592f() / 100f);
+        double radius = bounds.Width / 2d / (1f + group.Offset() / 100f);
 
         for (int t = 0; t < points.Count; t++)
         {

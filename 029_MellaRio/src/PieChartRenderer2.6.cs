@@ -291,7 +291,7 @@ internal partial struct PieChartRenderer2
         // Example: width 200 and a maximum explosion of 25 give radius 100 / 1.25 = 80. A slice
         // pulled out by 25% of 80 (20) then ends at 100.
         var radius = bounds.Width / 2.0 / 
-            (1f + firstGroup.GetMaxExplosion() / 100f);
+            (1f + firstGroup.Offset() / 100f);
         var holeRadius = radius * holeSize / 100.0;
         var ringWidth = (radius - holeRadius) / groups.Count;
         var centerX = bounds.X + bounds.Width / 2.0;

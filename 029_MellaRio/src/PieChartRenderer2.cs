@@ -141,7 +141,7 @@ internal partial struct PieChartRenderer2
       ArrayList slicePaths = new ArrayList();
       // The radius is reduced so pulled-out slices still fit. With an explosion of 25, the radius
       // is width/2/1.25.
-      double radius = (double) bounds.Width / 2d / (1f + group.GetExplosion() / 100f);
+      double radius = (double) bounds.Width / 2d / (1f + group.Offset() / 100f);
       double centerX = (double) bounds.X + (double) bounds.Width / 2d;
       double centerY = (double) bounds.Y + (double) bounds.Height / 2d;
       RectangleF pieRect = new RectangleF((float) (centerX - radius), (float) (centerY - radius), (float) (2d * radius), (float) (2d * radius));

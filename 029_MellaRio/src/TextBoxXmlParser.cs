@@ -221,7 +221,7 @@ internal class TextBoxXmlParser
 				if (localName == RecordTableEnumerator.b("強⌚ᱜᅞ①潢湤挦㑨㥪㱬㱮㹰", 14))
 				{
 					FillFormat4 fill = xlsTextBoxShape.Fill as FillFormat4;
-					ShapeXmlReader.ReadColor(reader, worksheetReader, fill.__n6b86b273ff34fce19d6b804e());
+					ShapeXmlReader.ReadColor(reader, worksheetReader, fill.GetForeColorObject());
 				}
 				else if (localName == RecordTableEnumerator.b("打✃䝅", 14))
 				{

@@ -355,39 +355,43 @@ internal enum ElementKind
     Element2,
     Element3,
     Element4,
-    // ChartView makes the x axis, title, y axis and legend layouts with (ElementKind)0 to 3; LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.11 names (0/2 category, 1/3 value)
-    XAxis = 0,
-    Title = 1,
-    YAxis = 2,
-    Legend = 3,
+    // LabelRenderer.11 tests by number the axis kinds its twin CellRenderer3.11 names (0/2 category, 1/3 value)
     PrimaryCategory = 0,
     PrimaryValue = 1,
     SecondaryCategory = 2,
     SecondaryValue = 3,
+    // ChartLayout's names: IsConnectionValid/ctor/HasNoItems twin LogarithmicAxis CanStart/ctor (Title, Legend = 0/2), the crossing-axis
+    // switches ResolveSeriesLayout/CellRenderer3.12 twin LogarithmicAxis.CreateRenderer (Title -> GetTitleBox as PrimaryCategory -> RulerTopHost)
+    Title = 0,
+    XAxis = 1,
+    Legend = 2,
+    YAxis = 3,
+    ZAxis = 4,
+    // PagePreview's axes by its constructor and getter order, as ChartView's (ElementKind)0, 2, 1, 3, 4: HorizontalBar() is the
+    // category axis and RulerTopHost() the value axis wherever both are read (BarChartLayout.9, ChartPointBuilder.8)
+    HorizontalBar = 0,
+    RulerTop = 1,
+    VerticalBar = 2,
+    RulerLeft = 3,
+    CornerBar = 4,
     // the callers' other names: no number of theirs reaches a file; fresh values after the placeholders
     Auto = 5,
     Automatic = 6,
     Bar = 7,
     Category = 8,
-    CornerBar = 9,
     Custom = 10,
     Edge = 11,
     Horizontal = 12,
-    HorizontalBar = 13,
     Line = 14,
     Origin = 15,
     PercentStacked = 16,
     Rotated270 = 17,
     Rotated90 = 18,
-    RulerLeft = 19,
-    RulerTop = 20,
     SecondaryHorizontal = 21,
     Series = 22,
     Stacked = 23,
     StackedBar = 24,
     Value = 25,
-    VerticalBar = 26,
-    ZAxis = 27,
     Zero = 28
 }
 

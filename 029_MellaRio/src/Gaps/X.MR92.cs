@@ -13,8 +13,6 @@ internal partial interface ITextLayout
     void SetTop(int value);
 
     System.Drawing.Font GetFont();
-
-    void SetTopAuto(bool value);
 }
 
 internal partial class TextBoxLayout
@@ -53,12 +51,6 @@ internal partial class TextBoxLayout
     System.Drawing.Font ITextLayout.GetFont()
     {
         return CellFont();
-    }
-
-    // autoTop: IsVisible() reads it.
-    void ITextLayout.SetTopAuto(bool value)
-    {
-        IsAutoHeight(value);
     }
 }
 
@@ -104,11 +96,5 @@ internal partial class CellViewport
     System.Drawing.Font ITextLayout.GetFont()
     {
         return Font();
-    }
-
-    // topAuto: IsVisible() reads it.
-    void ITextLayout.SetTopAuto(bool value)
-    {
-        IsVisible(value);
     }
 }

@@ -1,0 +1,27 @@
+// Written from its callers (MR276): the IDisplayItem members the two chart text formats leave out, forwarded to what each
+// holds under its own name. The interface, TextStyle and ItemTextFormat declare the same run of members (font, colour,
+// caption, one bool, width, depth, enabled, auto-rotation); the bool in the fourth place is the number-format source link
+// (ItemTextFormat.IsAutoText, TextStyle.IsActive/SetActive: MellaRio.Wpf.3 clears it when it sets a fixed format text,
+// EntryIndexer.5 sets it from the chart's SourceLinked and sets the format only when it is false).
+using System.Drawing;
+
+internal partial class TextStyle
+{
+    void IDisplayItem.Font(Font value)
+    {
+        SetTextFont(value);
+    }
+
+    bool IDisplayItem.IsSelected()
+    {
+        return IsActive();
+    }
+}
+
+internal partial class ItemTextFormat
+{
+    bool IDisplayItem.IsSelected()
+    {
+        return IsAutoText;
+    }
+}
