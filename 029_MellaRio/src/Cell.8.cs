@@ -124,7 +124,7 @@ internal partial class Cell {
         {
             return entry.Name;
         }
-        return (entry.Name = context.Context().rfp().Serialize(this));
+        return (entry.Name = context.Context().rfp().Encode(this));
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void Text(string A_0)
@@ -149,7 +149,7 @@ internal partial class Cell {
             var entry = (Entry2)Value;
             if (entry.Content != null)
             {
-                return context.Context().rfp().Serialize(this);
+                return context.Context().rfp().Encode(this);
             }
             return entry.Name;
         }
@@ -178,7 +178,7 @@ internal partial class Cell {
         if (IsRecord())
         {
             context.Context().Calculator().EnsureReady();
-            return StringSplitter.ToAddress(this);
+            return StringSplitter.SerializeCell(this);
         }
         return null;
     }
@@ -187,7 +187,7 @@ internal partial class Cell {
     public void Address(string A_0)
     {
         string num;
-        num = StringSplitter.ConvertAddress(A_0, rowIndex, (int)columnIndex);
+        num = StringSplitter.ConvertR1C1ToA1(A_0, rowIndex, (int)columnIndex);
         Text(num);
     }
 

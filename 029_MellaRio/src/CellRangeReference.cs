@@ -37,7 +37,7 @@ internal class CellRangeReference
         workbook = worksheet;
     }
 
-    internal String FormulaText { get { return workbook.Records().rfp().amfs(-1, -1, formulaTokens, 0, 0, false); } }
+    internal String FormulaText { get { return workbook.Records().rfp().EncodeSegment(-1, -1, formulaTokens, 0, 0, false); } }
 
     internal void ParseReference( String reference )
     {

@@ -193,7 +193,7 @@ internal partial class CellRecord
     {
         if (this.formula == null && this.data != null)
         {
-            this.formula = this.book.rfp().amfs(-1, -1, this.data, 0, 0, true);
+            this.formula = this.book.rfp().EncodeSegment(-1, -1, this.data, 0, 0, true);
         }
 
         return this.formula;

@@ -108,7 +108,7 @@ internal class CellValue3
             {
                 int row = position[0];
                 int column = position[1];
-                cachedValue = cell.GetContext().rfp().amfs(-1, rawData, row, column, true);
+                cachedValue = cell.GetContext().rfp().EncodeBytes(-1, rawData, row, column, true);
             }
         }
     }
@@ -126,7 +126,7 @@ internal class CellValue3
                 }
                 int row = position[0];
                 int column = position[1];
-                string formula = cell.GetContext().rfp().amfs(-1, rawData, row, column, true);
+                string formula = cell.GetContext().rfp().EncodeBytes(-1, rawData, row, column, true);
                 return formula.Substring(1);
             }
             if (cachedValue == null)

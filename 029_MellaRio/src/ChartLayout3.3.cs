@@ -274,7 +274,7 @@ internal partial struct ChartLayout3
 				labelPoint.X = (right.X + left.X) / 2f;
 				labelPoint.Y = ((right.Y + baseLine) / 2f + (left.Y + baseLine) / 2f) / 2f;
 			}
-			if (seriesGroup.PointsRef().GetItem(0) != null)
+			if (seriesGroup.PointsRef().GetPoint(0) != null)
 				labels.Add(new object[] { seriesGroup.GetIndex(), 0, labelPoint, layout });
 		}
 		else
@@ -283,7 +283,7 @@ internal partial struct ChartLayout3
 			{
 				PointF point = (PointF)points[index];
 				// Gap positions and missing data points get no label.
-				if (ContainsValue(index, gapIndices) || seriesGroup.PointsRef().GetItem(index) == null)
+				if (ContainsValue(index, gapIndices) || seriesGroup.PointsRef().GetPoint(index) == null)
 					continue;
 				labels.Add(new object[] { seriesGroup.GetIndex(), index, new PointF(point.X, (point.Y + baseLine) / 2f), layout });
 			}

@@ -309,7 +309,7 @@ internal partial struct ChartPointBuilder
 				labelPoint.X = (right.X + left.X) / 2f;
 				labelPoint.Y = ((right.Y + baseline) / 2f + (left.Y + baseline) / 2f) / 2f;
 			}
-			if (series.PointsRef().FindPoint(0) != null)
+			if (series.PointsRef().GetPoint(0) != null)
 			{
 				object[] value = new object[]
 				{
@@ -326,7 +326,7 @@ internal partial struct ChartPointBuilder
 			for (int i = 0; i < points.Count; i++)
 			{
 				PointF pointF = (PointF)points[i];
-				if (!ContainsValue(i, gaps) && series.PointsRef().FindPoint(i) != null)
+				if (!ContainsValue(i, gaps) && series.PointsRef().GetPoint(i) != null)
 				{
 					object[] value = new object[]
 					{

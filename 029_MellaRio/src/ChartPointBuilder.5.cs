@@ -82,7 +82,7 @@ internal partial struct ChartPointBuilder {
 							point = new PointF(middle.X, (middle.Y + A_3) / 2f);
 						}
 					}
-					if (series.PointsRef().__n5feceb66ffc86f38d952786c(0) != null)
+					if (series.PointsRef().GetPoint(0) != null)
 					{
 						// A single anchor for the whole band, keyed to point 0.
 						A_6.Add(new object[] { series.SeriesIndex(), 0, point, A_7 });
@@ -92,7 +92,7 @@ internal partial struct ChartPointBuilder {
 				{
 					for (int j = 0; j < arrayList.Count; j++)
 					{
-						if (series.PointsRef().__n5feceb66ffc86f38d952786c(j) != null)
+						if (series.PointsRef().GetPoint(j) != null)
 						{
 							PointF pointF2 = (PointF)arrayList[j];
 							// Per-point anchor halfway between the point and the matching

@@ -64,7 +64,7 @@ internal class DataItem : DrawingObject
                 return null;
             }
         }
-        string text = this.GetColumnInfo().rfp().amfs(0, propertyBytes.Length, propertyBytes, 0, 0, false);
+        string text = this.GetColumnInfo().rfp().EncodeSegment(0, propertyBytes.Length, propertyBytes, 0, 0, false);
         // Empty text is returned as it is, since indexing its first character would throw.
         if ((text == null) || (text == "") || (text[0] != '='))
         {

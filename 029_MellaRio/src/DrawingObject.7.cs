@@ -222,7 +222,7 @@ internal partial class DrawingObject
 		{
 			return null;
 		}
-		string text = GetColumnInfo().rfp().amfs(0, Data.Length, Data, 0, 0, false);
+		string text = GetColumnInfo().rfp().EncodeSegment(0, Data.Length, Data, 0, 0, false);
 		if (text == null || text == "" || text[0] != '=')
 		{
 			return text;

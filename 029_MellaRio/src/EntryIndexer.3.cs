@@ -293,7 +293,7 @@ internal partial class EntryIndexer : IDisposable {
             WriteDrawingObject(entry.MergeRegion(), item.Stream(), entry.ValueKind());
             if (!hasCustomPoints) {
                 for (int index = 0; index < item.PointsRef().Count; index++) {
-                    WriteDrawingObject(entry.MergeRegion(), item.PointsRef().GetPoint(index).GetShapeProperties(), entry.ValueKind());
+                    WriteDrawingObject(entry.MergeRegion(), item.PointsRef().GetPoint(index).GetDrawingTarget(), entry.ValueKind());
                 }
             }
         }

@@ -243,11 +243,11 @@ internal partial class EntryIndexer : IDisposable
     {
         if (editor.GetSelected() != null || editor.SelectedIndex() != -1)
         {
-            item.SetFont(this.CreateFont(editor.BuildRecords()));
+            item.Font(this.CreateFont(editor.BuildRecords()));
             Color color = editor.BuildRecords().GetColor();
             if (!color.IsEmpty)
             {
-                item.SetFontColor(this.ToOpaque(editor.BuildRecords().GetColor()));
+                item.ForeColor(this.ToOpaque(editor.BuildRecords().GetColor()));
             }
         }
         item.SetSourceLinked(editor.IsSourceLinked());
@@ -257,11 +257,11 @@ internal partial class EntryIndexer : IDisposable
             string numberFormat = editor.NumberFormat();
             if (numberFormat != null && numberFormat != "")
             {
-                item.SetNumberFormat(numberFormat);
+                item.Caption(numberFormat);
             }
             else if (formatIndex != 0)
             {
-                item.SetNumberFormat(this.RenderSettings.Document().Formats().GetFormatString(formatIndex));
+                item.Caption(this.RenderSettings.Document().Formats().GetFormatString(formatIndex));
             }
         }
         item.SetTextDirection(editor.TextDirection());

@@ -367,10 +367,10 @@ internal partial class FormulaBuilder : FormulaBase
             case ValueKind4.Cell:
             case ValueKind4.Area:
             case ValueKind4.Name:
-                return this.workbook.rfp().amfs(-1, -1, this.tokens, 0, 0, false);
+                return this.workbook.rfp().EncodeSegment(-1, -1, this.tokens, 0, 0, false);
             case ValueKind4.Union:
             {
-                string text = this.workbook.rfp().amfs(-1, -1, this.tokens, 0, 0, false);
+                string text = this.workbook.rfp().EncodeSegment(-1, -1, this.tokens, 0, 0, false);
                 result = text.Substring(1, text.Length - 1);
                 break;
             }

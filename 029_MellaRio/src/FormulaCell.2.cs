@@ -442,7 +442,7 @@ internal class FormulaCell
     if (tokens == null)
       return (string) null;
     bool flag = ArrayUtil.acti(this.ResolveBook(), tokens, position, true);
-    string str = this.ResolveBook().feb().SerializeRange(position, tokens, row, column, true);
+    string str = this.ResolveBook().feb().EncodeBytes(position, tokens, row, column, true);
     if (flag)
     {
       str = str.Substring(1);

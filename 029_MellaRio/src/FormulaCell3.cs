@@ -549,7 +549,7 @@ internal class FormulaCell3
             return null;
         }
         bool isText = SerializerDispatch.ReadFlag(this.GetContext(), data, offset, true);
-        string text = this.GetContext().rfp().amfs(offset, data, row, column, true);
+        string text = this.GetContext().rfp().EncodeBytes(offset, data, row, column, true);
         if (isText)
         {
             text = text.Substring(1);

@@ -184,7 +184,7 @@ internal class FormulaCell4
 				{
 					WorkbookContext context = Book.Workbook.Document;
 					context.SetFormulaSource(this);
-					string text = context.rfp().amfs(0, CompiledFormula, 0, 0, false);
+					string text = context.rfp().EncodeBytes(0, CompiledFormula, 0, 0, false);
 					context.SetFormulaSource(null);
 					result = text;
 				}

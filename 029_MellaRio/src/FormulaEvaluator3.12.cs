@@ -27,7 +27,7 @@ internal partial class FormulaEvaluator3 {
 
 			values.Add(value);
 			System.Text.StringBuilder text = new System.Text.StringBuilder();
-			Context.Sheets().rfp().amfs(text, child, cell.Row(), cell.Column(), false);
+			Context.Sheets().rfp().AppendTo(text, child, cell.Row(), cell.Column(), false);
 			texts.Add((object)text.ToString());
 			if (child.Payload() == null) {
 				references.Add((ReferenceKey)null);

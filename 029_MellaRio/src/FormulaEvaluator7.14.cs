@@ -11,7 +11,7 @@ internal partial class FormulaEvaluator7 {
             }
             values.Add(value);
             System.Text.StringBuilder text = new System.Text.StringBuilder();
-            Context.Sheets().rfp().amfs(text, child, cell.Row(), cell.Column(), false);
+            Context.Sheets().rfp().AppendTo(text, child, cell.Row(), cell.Column(), false);
             texts.Add(text.ToString());
             if (child.Payload() == null) {
                 references.Add(null);

@@ -513,7 +513,7 @@ internal partial class FormulaRecord2
         if (data == null)
             return null;
         bool isLiteral = SerializerDispatch.ReadFlag(FormatContext().adbc(), data, offset, true);
-        string text = FormatContext().adbc().rfp().amfs(offset, data, row, column, true);
+        string text = FormatContext().adbc().rfp().EncodeBytes(offset, data, row, column, true);
         if (isLiteral)
         {
             text = text.Substring(1);

@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// A display item is disposable, so whoever creates one must dispose it.
 /// </summary>
-internal interface IDisplayItem : IDisposable
+internal partial interface IDisplayItem : IDisposable
 {
 	/// <summary>
 	/// Font, Depth and IsVisible can be set but not read back through this interface.

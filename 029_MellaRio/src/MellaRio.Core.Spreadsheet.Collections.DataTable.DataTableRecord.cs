@@ -43,7 +43,7 @@ internal partial class FormulaRecord2 : DrawingObject
 		{
 			return null;
 		}
-		string text = GetColumnInfo().rfp().amfs(0, encodedFormula.Length, encodedFormula, 0, 0, false);
+		string text = GetColumnInfo().rfp().EncodeSegment(0, encodedFormula.Length, encodedFormula, 0, 0, false);
 		if (text != null && text != "" && text[0] == '=')
 		{
 			return text.Substring(1);

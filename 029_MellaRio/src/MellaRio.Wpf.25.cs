@@ -96,10 +96,10 @@ internal partial class ShapeLayout : IPropertyHolder
     {
         if (pendingShapes.Count == 0)
         {
-            return series.PointsRef().get_Count();
+            return series.PointsRef().Count;
         }
 
-        return series.PointsRef().get_Count() - pendingShapes.ActiveCount();
+        return series.PointsRef().Count - pendingShapes.ActiveCount();
     }
 
     internal bool IsHiddenAt(int key)

@@ -201,10 +201,10 @@ internal partial class AxisScaleSolver
             minimum = start;
             originalMin = start;
             layout.UpperLimit(0d);
-            if (isOperator && layout.Printer().GetText() == "")
+            if (isOperator && layout.Printer().Caption() == "")
             {
-                layout.Printer().SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", stringKey));
-                layout.Printer().SetAutoText(false);
+                layout.Printer().Caption(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", stringKey));
+                layout.Printer().SetSourceLinked(false);
             }
         }
         else if (minimum <= maximum)

@@ -4,7 +4,7 @@ using System.Collections;
 /// Holds the points of one series in insertion order; every point added here has its parent set to
 /// this collection.
 /// </summary>
-internal class SampleCollection : CollectionBase, IFormulaCollection
+internal partial class SampleCollection : CollectionBase, IFormulaCollection
 {
     private ChartSeriesGroup axis;
     private ChartView view;

@@ -364,9 +364,9 @@ internal partial class ParsedFormula : FormulaBase
                 case ValueKind4.Cell:
                 case ValueKind4.Area:
                 case ValueKind4.Name:
-                    return m_book.rfp().amfs(-1, -1, m_data, 0, 0, false);
+                    return m_book.rfp().EncodeSegment(-1, -1, m_data, 0, 0, false);
                 case ValueKind4.Union:
-                    string text = m_book.rfp().amfs(-1, -1, m_data, 0, 0, false);
+                    string text = m_book.rfp().EncodeSegment(-1, -1, m_data, 0, 0, false);
                     return text.Substring(1, text.Length - 1);
             }
             return "";

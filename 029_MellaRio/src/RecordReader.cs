@@ -779,7 +779,7 @@ internal class RecordReader
                     continue;
                 }
                 int textLength = BitConverter.ToUInt16(record, 6);
-                picture.Caption2(workbook.rfp().amfs(12, textLength, record, 0, 0, false));
+                picture.Caption2(workbook.rfp().EncodeSegment(12, textLength, record, 0, 0, false));
                 if (picture.Caption2() != null
                     && picture.Caption2().StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15)))
                 {

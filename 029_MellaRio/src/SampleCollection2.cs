@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SampleCollection2 : CollectionBase, IFormulaCollection
+internal partial class SampleCollection2 : CollectionBase, IFormulaCollection
 {
     private ChartSeries2 axis;
     private PagePreview sheet;

@@ -862,8 +862,8 @@ internal class SharedFormula {
 			return null;
 		}
 		try {
-			RecordSerializer sPR = context.rfp();
-			string text = sPR.SerializeRange(0, bytes, row, column, true);
+			EncodingRouter sPR = context.rfp();
+			string text = sPR.EncodeBytes(0, bytes, row, column, true);
 			switch (kind) {
 			case HorizontalAlign.List:
 				if (CodecSelector.VerifyData(context, bytes, offset)) {

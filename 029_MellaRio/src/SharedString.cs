@@ -30,7 +30,7 @@ internal class SharedString : DrawingObject
         {
             return null;
         }
-        text = GetColumnInfo().rfp().amfs(0, this.formulaData.Length, this.formulaData, 0, 0, false);
+        text = GetColumnInfo().rfp().EncodeSegment(0, this.formulaData.Length, this.formulaData, 0, 0, false);
         if (text == null || text == "" || text[0] != '=')
         {
             return text;

@@ -161,7 +161,7 @@ internal partial class SheetRecord
             {
                 WorkbookContext context = this.owner.Workbook.Document;
                 context.SetFormulaSource(this.owner);
-                string text = context.rfp().amfs(0, this.consolidatedData, 0, 0, false);
+                string text = context.rfp().EncodeBytes(0, this.consolidatedData, 0, 0, false);
                 context.SetFormulaSource(null);
                 result = text;
             }

@@ -93,7 +93,7 @@ internal partial struct ChartLayout3
 							cp = new PointF(pointF7.X, (pointF7.Y + A_3) / 2f);
 						}
 					}
-					if (spr.PointsRef().GetItem(0) != null)
+					if (spr.PointsRef().GetPoint(0) != null)
 					{
 						A_6.Add(new object[]
 						{
@@ -108,7 +108,7 @@ internal partial struct ChartLayout3
 				{
 					for (int j = 0; j < arrayList.Count; j++)
 					{
-						if (spr.PointsRef().GetItem(j) != null)
+						if (spr.PointsRef().GetPoint(j) != null)
 						{
 							PointF pointF9 = (PointF)arrayList[j];
 							A_6.Add(new object[]

@@ -218,7 +218,7 @@ internal partial class Workbook2
         return sheets.rft();
     }
 
-    internal RecordSerializer feb()
+    internal EncodingRouter feb()
     {
         return sheets.rfp();
     }

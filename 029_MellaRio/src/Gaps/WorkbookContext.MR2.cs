@@ -9,7 +9,7 @@ internal partial class WorkbookContext
     private int[] cellFontMetrics;
     private SheetReferenceTable externSheets = new SheetReferenceTable();
     private CellFormulaCodec cellFormulaCodec;
-    private RecordSerializer formulaTextSerializer;
+    private EncodingRouter formulaTextSerializer;
 
     internal Workbook2 rgl()
     {
@@ -179,10 +179,10 @@ internal partial class WorkbookContext
     }
 
     // Token bytes back to formula text.
-    internal RecordSerializer rfp()
+    internal EncodingRouter rfp()
     {
         if (formulaTextSerializer == null)
-            formulaTextSerializer = new RecordSerializer(this);
+            formulaTextSerializer = new EncodingRouter(this);
         return formulaTextSerializer;
     }
 

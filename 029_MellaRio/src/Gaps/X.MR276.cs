@@ -2,8 +2,14 @@
 // holds under its own name. The interface, TextStyle and ItemTextFormat declare the same run of members (font, colour,
 // caption, one bool, width, depth, enabled, auto-rotation); the bool in the fourth place is the number-format source link
 // (ItemTextFormat.IsAutoText, TextStyle.IsActive/SetActive: MellaRio.Wpf.3 clears it when it sets a fixed format text,
-// EntryIndexer.5 sets it from the chart's SourceLinked and sets the format only when it is false).
+// EntryIndexer.5 sets it from the chart's SourceLinked and sets the format only when it is false). The interface lists
+// only its getter (IsSelected); SetSourceLinked is its setter, under the loader's name.
 using System.Drawing;
+
+internal partial interface IDisplayItem
+{
+    void SetSourceLinked(bool value);
+}
 
 internal partial class TextStyle
 {
@@ -16,6 +22,11 @@ internal partial class TextStyle
     {
         return IsActive();
     }
+
+    void IDisplayItem.SetSourceLinked(bool value)
+    {
+        SetActive(value);
+    }
 }
 
 internal partial class ItemTextFormat
@@ -23,5 +34,10 @@ internal partial class ItemTextFormat
     bool IDisplayItem.IsSelected()
     {
         return IsAutoText;
+    }
+
+    void IDisplayItem.SetSourceLinked(bool value)
+    {
+        IsAutoText = value;
     }
 }
