@@ -227,7 +227,7 @@ internal partial class AxisScaleSolver
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.BarStacked }))
 			{
-				barRows.AddRange(BarChartRenderer.LayoutColumns(canvas, view, group, plotBounds, count));
+				barRows.AddRange(BarChartRenderer.LayoutHorizontalBars(canvas, view, group, plotBounds, count));
 			}
 			else if (group.IsAnyType(new PatternKind2[] { PatternKind2.BarStacked100 }))
 			{

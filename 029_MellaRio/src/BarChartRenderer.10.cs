@@ -111,7 +111,7 @@ internal partial struct BarChartRenderer
         {
             int startAngle = 90;
             int endAngle = 270;
-            int rotation = view.GetRenderOptionsView();
+            int rotation = view.ShadowSize();
             float step = 7.5f;
             float current = startAngle - rotation;
             // Each pass shades one quadrilateral between the outer and inner outlines, sweeping

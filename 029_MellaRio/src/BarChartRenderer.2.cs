@@ -29,9 +29,9 @@ internal partial struct BarChartRenderer
 		}
 		// On a log value axis the min, max and cross values are compared as base-10 logarithms, so
 		// all three are converted together.
-		double maxValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		crossValue = valueAxis.Fill() ? DrawingUtils.Log10Value(crossValue) : crossValue;
+		double maxValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		crossValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(crossValue) : crossValue;
 		float overlap = group.Overlap() / 100f;
 		float gapWidth = group.GapWidth() / 100f;
 		ArrayList labels = new ArrayList();
@@ -42,13 +42,13 @@ internal partial struct BarChartRenderer
 		int slotCount;
 		// When the axis crosses between categories, or when printing, one extra slot is reserved
 		// so each category sits inside a slot rather than on a slot edge.
-		if (categoryAxis.CrossesBetween() || view.IsPrinting())
+		if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
 		{
-			slotCount = CellRenderer3.CountUnits(unit, maxCategory, minCategory, view.IsDirty()) + 1;
+			slotCount = CellRenderer3.GetUnitDifference(unit, maxCategory, minCategory, view.IsDirty()) + 1;
 		}
 		else
 		{
-			slotCount = CellRenderer3.CountUnits(unit, maxCategory, minCategory, view.IsDirty());
+			slotCount = CellRenderer3.GetUnitDifference(unit, maxCategory, minCategory, view.IsDirty());
 			// Keeps at least one slot so the division into slotHeight never divides by zero.
 			if (slotCount == 0)
 			{
@@ -66,10 +66,10 @@ internal partial struct BarChartRenderer
 			float overlapHeight = barHeight * overlap;
 			float gapHeight = barHeight * gapWidth;
 			int category = int.Parse(categories[index].ToString());
-			category = CellRenderer3.AlignToUnit(unit, category, view.IsDirty());
-			int offset = CellRenderer3.CountUnits(unit, category, minCategory, view.IsDirty());
+			category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+			int offset = CellRenderer3.GetUnitDifference(unit, category, minCategory, view.IsDirty());
 			float slotOffset = (float)(slotHeight * offset);
-			if (!categoryAxis.CrossesBetween() && !view.IsPrinting())
+			if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
 			{
 				// Without an extra slot, categories sit on slot boundaries, so the bar group is
 				// shifted back by half a slot to center it there.
@@ -100,7 +100,7 @@ internal partial struct BarChartRenderer
 			}
 			// Empty points are skipped only after positioning, so later series keep their places
 			// in the slot.
-			if (point == null || point.IsEmpty())
+			if (point == null || point.GetIsPinned())
 			{
 				continue;
 			}
@@ -110,7 +110,7 @@ internal partial struct BarChartRenderer
 			float width = (float)(crossValue - value) / (float)(maxValue - minValue) * plotArea.Width;
 			bool isZero = width == 0f;
 			float left = originX;
-			ChartSeries3 errorBars = group.GetErrorBars();
+			ChartSeries3 errorBars = group.GetFillSeries();
 			PointF errorOrigin = new PointF(originX, top + barHeight / 2f);
 			double plus = 0d;
 			double minus = 0d;
@@ -122,7 +122,7 @@ internal partial struct BarChartRenderer
 				{
 				case StepKind2.Custom:
 					plus = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-					minus = errorBars.MinusItems().Count > index ? errorBars.ToDouble(errorBars.MinusItems()[index]) : 0d;
+					minus = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
 					break;
 				case StepKind2.FixedValue:
 					plus = errorBars.Weight();

@@ -44,7 +44,7 @@ internal partial struct BarChartRenderer
             origin = plotArea.Right - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
         }
 
-        if (categoryAxis.GetCrossMode() == Orientation2.Custom)
+        if (categoryAxis.PrimaryScale() == Orientation2.Custom)
         {
             return LayoutBars(canvas, view, group, plotArea, origin);
         }
@@ -55,7 +55,7 @@ internal partial struct BarChartRenderer
         int slotCount = 0;
         // Between-tick crossing gives every category its own slot; otherwise categories sit on the
         // ticks, so n categories span n - 1 slots, kept at least 1 to avoid dividing by zero.
-        if (categoryAxis.IsCrossBetween() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             slotCount = categoryCount;
         }
@@ -92,7 +92,7 @@ internal partial struct BarChartRenderer
             float gapHeight = barHeight * gapWidth;
             float shift = position * (barHeight - overlapHeight);
             float top = (float)slotSize * index + gapHeight / 2f + shift;
-            if (!categoryAxis.IsCrossBetween() && !view.IsPrinting())
+            if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
             {
                 // Tick-centred categories put the slot's middle on the tick, so the bar moves up
                 // half a slot.
@@ -154,7 +154,7 @@ internal partial struct BarChartRenderer
                 float left = (float)Math.Abs(offset) / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
                 bool isZeroWidth = barWidth == 0f;
 
-                ChartSeries3 errorBars = group.GetErrorBars();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 PointF anchor = new PointF(origin, top + barHeight / 2f);
                 double plusValue = 0d;
                 double minusValue = 0d;
@@ -168,7 +168,7 @@ internal partial struct BarChartRenderer
                             // Custom error values are read per category, and a missing entry
                             // counts as zero.
                             plusValue = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-                            minusValue = errorBars.MinusValues().Count > index ? errorBars.ToDouble(errorBars.MinusValues()[index]) : 0d;
+                            minusValue = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plusValue = errorBars.Weight();
@@ -272,7 +272,7 @@ internal partial struct BarChartRenderer
                     {
                         if (!isZeroWidth)
                         {
-                            DrawCaption(canvas, sample, bounds, view.GetPalette(group.IsSelected()).ColorAt(seriesIndex), origin, valueAxis);
+                            DrawCaption(canvas, sample, bounds, view.GetPalette(group.IsSelected()).GetColor(seriesIndex), origin, valueAxis);
                         }
 
                         object[] entry = new object[4];
@@ -298,7 +298,7 @@ internal partial struct BarChartRenderer
                         entry[3] = alignRight;
                         // Empty samples still take part in series lines but get no entry in the
                         // result.
-                        if (!sample.IsEmpty())
+                        if (!sample.GetIsPinned())
                         {
                             result.Add(entry);
                         }
@@ -354,7 +354,7 @@ internal partial struct BarChartRenderer
                     : new PointF(currentBounds.Left, currentBounds.Bottom);
             }
 
-            LineStyleRenderer.DrawLineBetween(canvas, start, end, group.GetSeriesLineFormat());
+            LineStyleRenderer.DrawLineBetween(canvas, start, end, group.GetSurfaceFormat());
         }
 
         // Categories that drew no bar keep the last drawn bar, so the line bridges gaps to the

@@ -45,13 +45,13 @@ internal partial struct BarChartRenderer
         // On this branch categories sit on slot boundaries, so one extra slot is needed. Otherwise
         // they are centred in slots, and at least one slot is kept so that slotHeight never
         // divides by zero.
-        if (axis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (axis.IsBetweenCategories() || view.IsPrinting())
         {
-            slotCount = CellRenderer3.avno(unit, maximum, minimum, view.IsDirty()) + 1;
+            slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty()) + 1;
         }
         else
         {
-            slotCount = CellRenderer3.avno(unit, maximum, minimum, view.IsDirty());
+            slotCount = CellRenderer3.GetUnitDifference(unit, maximum, minimum, view.IsDirty());
             if (slotCount == 0)
             {
                 slotCount = 1;
@@ -70,10 +70,10 @@ internal partial struct BarChartRenderer
             float overlapHeight = barHeight * overlap;
             float gapHeight = barHeight * gapWidth;
             int category = int.Parse(categories[index].ToString());
-            category = CellRenderer3.avnm(unit, category, view.IsDirty());
-            int slot = CellRenderer3.avno(unit, category, minimum, view.IsDirty());
+            category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+            int slot = CellRenderer3.GetUnitDifference(unit, category, minimum, view.IsDirty());
             float offset = (float)(slotHeight * slot);
-            if (!axis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+            if (!axis.IsBetweenCategories() && !view.IsPrinting())
             {
                 // Moves the bar from the slot edge back to the slot centre, matching the slot
                 // count chosen above.
@@ -161,7 +161,7 @@ internal partial struct BarChartRenderer
                 float left = (float)Math.Abs(start) / (float)(scale.LeftMargin() - scale.BottomMargin()) * bounds.Width;
                 bool empty = length == 0f;
 
-                ChartSeries3 errorBars = group.lco();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 if (errorBars != null)
                 {
                     PointF anchor = new PointF(origin, top + barHeight / 2f);
@@ -173,7 +173,7 @@ internal partial struct BarChartRenderer
                             // Custom error amounts are taken per category. When a list is shorter
                             // than the category count, the missing entries count as zero.
                             plus = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
-                            minus = errorBars.__nef2d127de37b942baad06145().Count > index ? errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[index]) : 0d;
+                            minus = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();
@@ -261,7 +261,7 @@ internal partial struct BarChartRenderer
                         // Zero-length bars are not drawn but still get a label entry.
                         if (!empty)
                         {
-                            DrawCaption(canvas, point, barBounds, view.GetPalette(group.IsSelected()).srm(groupIndex), origin, scale);
+                            DrawCaption(canvas, point, barBounds, view.GetPalette(group.IsSelected()).GetColor(groupIndex), origin, scale);
                         }
 
                         bool toRight;
@@ -287,7 +287,7 @@ internal partial struct BarChartRenderer
                         entry[3] = toRight;
                         // The entry holds the group index, category index, clipped bounds and
                         // label side.
-                        if (!point.__n5feceb66ffc86f38d952786c())
+                        if (!point.GetIsPinned())
                         {
                             result.Add(entry);
                         }
@@ -302,7 +302,7 @@ internal partial struct BarChartRenderer
             }
 
             // Called once per category, even when the point is null or the bar was skipped.
-            asgw(canvas, group, ref drawn, labels);
+            DrawSeriesLine(canvas, group, ref drawn, labels);
         }
 
         return result;

@@ -39,7 +39,7 @@ internal partial struct BarChartRenderer
             origin = plotArea.Right - (float)valueAxis.LeftMargin() / (float)(valueAxis.LeftMargin() - valueAxis.BottomMargin()) * plotArea.Width;
         }
 
-        if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+        if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
         {
             return LayoutSeries(canvas, view, group, plotArea, origin);
         }
@@ -51,7 +51,7 @@ internal partial struct BarChartRenderer
         // With FitToPage off on the category axis and not printing, categories sit on band edges
         // rather than in their middles, so there is one band fewer. A single category still keeps
         // one band to avoid dividing by zero.
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             slots = categoryCount;
         }
@@ -89,7 +89,7 @@ internal partial struct BarChartRenderer
             float gapHeight = barHeight * gapWidth;
             offset = seriesIndex * (barHeight - overlapHeight);
             float top = (float)bandHeight * category + gapHeight / 2f + offset;
-            if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+            if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
             {
                 // In edge mode each bar is shifted up half a band so that it is centred on its
                 // tick line.
@@ -169,7 +169,7 @@ internal partial struct BarChartRenderer
                 }
 
                 bool isEmpty = barWidth == 0f;
-                ChartSeries3 errorBars = group.lco();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 System.Drawing.PointF anchor = new System.Drawing.PointF(origin, top + barHeight / 2f);
                 double plus = 0d;
                 double minus = 0d;
@@ -193,9 +193,9 @@ internal partial struct BarChartRenderer
 
                         plus = plusValue;
                         double minusValue;
-                        if (errorBars.__nef2d127de37b942baad06145().Count > category)
+                        if (errorBars.Values().Count > category)
                         {
-                            minusValue = errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[category]);
+                            minusValue = errorBars.ToDouble(errorBars.Values()[category]);
                         }
                         else
                         {
@@ -314,7 +314,7 @@ internal partial struct BarChartRenderer
                     {
                         if (!isEmpty)
                         {
-                            DrawCaption(canvas, point, bar, view.GetPalette(group.IsSelected()).srm(groupIndex), origin, valueAxis);
+                            DrawCaption(canvas, point, bar, view.GetPalette(group.IsSelected()).GetColor(groupIndex), origin, valueAxis);
                         }
 
                         // Each slot holds the group index, category index, clipped rectangle and a
@@ -345,7 +345,7 @@ internal partial struct BarChartRenderer
                         slot[1] = category;
                         slot[2] = bar;
                         slot[3] = labelOnRight;
-                        if (!point.__n5feceb66ffc86f38d952786c())
+                        if (!point.GetIsPinned())
                         {
                             result.Add(slot);
                         }
@@ -363,7 +363,7 @@ internal partial struct BarChartRenderer
 
             // This call runs for every category, even one with no point, so leader rows stay in
             // step with the categories.
-            asgw(canvas, group, ref labelRows, leaderRects);
+            DrawSeriesLine(canvas, group, ref labelRows, leaderRects);
         }
 
         return result;

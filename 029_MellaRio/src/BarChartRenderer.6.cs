@@ -40,13 +40,13 @@ internal partial struct BarChartRenderer
         int slotCount;
         // Date axes and printing count both end units as slots. Otherwise the span is used as is,
         // with at least one slot so the height division stays valid.
-        if (axis.IsDateAxis() || view.IsPrinting())
+        if (axis.IsBetweenCategories() || view.IsPrinting())
         {
-            slotCount = CellRenderer3.UnitSpan(unit, axisStart, axisEnd, view.IsDirty()) + 1;
+            slotCount = CellRenderer3.GetUnitDifference(unit, axisStart, axisEnd, view.IsDirty()) + 1;
         }
         else
         {
-            slotCount = CellRenderer3.UnitSpan(unit, axisStart, axisEnd, view.IsDirty());
+            slotCount = CellRenderer3.GetUnitDifference(unit, axisStart, axisEnd, view.IsDirty());
             if (slotCount == 0)
             {
                 slotCount = 1;
@@ -64,12 +64,12 @@ internal partial struct BarChartRenderer
             float overlapHeight = barHeight * overlap;
             float gapHeight = barHeight * gapWidth;
             int category = int.Parse(categories[by].ToString());
-            category = CellRenderer3.AlignToUnit(unit, category, view.IsDirty());
-            int slotIndex = CellRenderer3.UnitSpan(unit, category, axisEnd, view.IsDirty());
+            category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+            int slotIndex = CellRenderer3.GetUnitDifference(unit, category, axisEnd, view.IsDirty());
             float offset = (float) (slotHeight * slotIndex);
             // On a plain category axis the bar is centred on its tick, so it is moved back by half
             // a slot.
-            if (!axis.IsDateAxis() && !view.IsPrinting())
+            if (!axis.IsBetweenCategories() && !view.IsPrinting())
             {
                 offset -= (float) (slotHeight / 2.0);
             }
@@ -165,7 +165,7 @@ internal partial struct BarChartRenderer
                     barEnd = (float) Math.Abs(stacked) * 100f / (float) total / (float) (valueAxis.LeftMargin() - valueAxis.BottomMargin()) * bounds.Width;
                 }
                 bool zeroLength = barLength == 0f;
-                ChartSeries3 errorBars = group.GetErrorBars();
+                ChartSeries3 errorBars = group.GetFillSeries();
                 PointF anchor = new PointF(origin, top + barHeight / 2f);
                 double plus = 0.0;
                 double minus = 0.0;
@@ -177,7 +177,7 @@ internal partial struct BarChartRenderer
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > by ? errorBars.ToDouble(errorBars.Items()[by]) : 0.0;
-                            minus = errorBars.MinusItems().Count > by ? errorBars.ToDouble(errorBars.MinusItems()[by]) : 0.0;
+                            minus = errorBars.Values().Count > by ? errorBars.ToDouble(errorBars.Values()[by]) : 0.0;
                             break;
                         case StepKind2.FixedValue:
                             plus = errorBars.Weight();
@@ -280,7 +280,7 @@ internal partial struct BarChartRenderer
                         // Each entry holds the group index, the point index, the clipped rectangle
                         // and the side flag. Excluded cells are left out.
                         object[] entry = new object[4] { groupIndex, by, barRect, rightSide };
-                        if (!cell.IsExcluded())
+                        if (!cell.GetIsPinned())
                         {
                             result.Add(entry);
                         }
@@ -294,7 +294,7 @@ internal partial struct BarChartRenderer
             }
             // This is called for every category, even when the cell is null and leaderLine stays
             // empty.
-            CollectLeaderLines(canvas, group, ref leaderLines, leaderLine);
+            DrawSeriesLine(canvas, group, ref leaderLines, leaderLine);
         }
         return result;
     }
@@ -311,7 +311,7 @@ internal partial struct BarChartRenderer
         ChartLayout valueAxis = view.GetTitleBox();
         ChartLayout axis = view.GetXAxis();
         // A reversed category axis is laid out per category value instead of per slot.
-        if (axis.Orientation() == Orientation2.Reversed)
+        if (axis.PrimaryScale() == Orientation2.Vertical)
         {
             LayoutLabels(canvas, view, origin, baseValue);
             return;
@@ -322,7 +322,7 @@ internal partial struct BarChartRenderer
         float slotHeight = view.GetGridStyle().Margin() / groupCount;
         float barHeight = view.GetGridStyle().ComputeScale(true, groupCount, seriesCount);
         float fitWidth = view.GetGridStyle().ComputeFitWidth();
-        float gap = barHeight * view.GetTitleBoxView() / 100f;
+        float gap = barHeight * view.GetSeriesDepth() / 100f;
         for (int slot = 0; slot < groupCount; ++slot)
         {
             ArrayList groups = series.SortedCopy();
@@ -343,7 +343,7 @@ internal partial struct BarChartRenderer
                 }
                 ShapeElement cell = samples.ItemAt(pointIndex);
                 // Cells that are missing, excluded or already have content get no label.
-                if (cell == null || cell.IsExcluded() || cell.HasContent())
+                if (cell == null || cell.GetIsPinned() || cell.HasContent())
                 {
                     continue;
                 }
@@ -376,18 +376,18 @@ internal partial struct BarChartRenderer
         ValueRange unit = axis.PrimaryUnit();
         // The slot count covers both end units of the span, so the first and last dates each get a
         // slot.
-        int slotCount = CellRenderer3.UnitSpan(unit, axisStart, axisEnd, view.IsDirty()) + 1;
+        int slotCount = CellRenderer3.GetUnitDifference(unit, axisStart, axisEnd, view.IsDirty()) + 1;
         float slotHeight = grid.Margin() / slotCount;
         float barHeight = view.GetGridStyle().ComputeScale(true, slotCount, seriesCount);
         float fitWidth = view.GetGridStyle().ComputeFitWidth();
-        float gap = barHeight * view.GetTitleBoxView() / 100f;
+        float gap = barHeight * view.GetSeriesDepth() / 100f;
         IList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
         int count = categories.Count;
         for (int index = 0; index < count; ++index)
         {
             int category = int.Parse(categories[index].ToString());
-            category = CellRenderer3.AlignToUnit(unit, category, view.IsDirty());
-            int slot = CellRenderer3.UnitSpan(unit, category, (int) axis.BottomMargin(), view.IsDirty());
+            category = CellRenderer3.TruncateToUnit(unit, category, view.IsDirty());
+            int slot = CellRenderer3.GetUnitDifference(unit, category, (int) axis.BottomMargin(), view.IsDirty());
             float offset = (float) (slotHeight * slot);
             float position = offset + gap / 2f;
             // One barHeight is added here because every group subtracts one before it is placed,
@@ -407,7 +407,7 @@ internal partial struct BarChartRenderer
                     pointIndex = count - 1 - pointIndex;
                 }
                 ShapeElement cell = samples.ItemAt(pointIndex);
-                if (cell == null || cell.IsExcluded() || cell.HasContent())
+                if (cell == null || cell.GetIsPinned() || cell.HasContent())
                 {
                     continue;
                 }

@@ -20,18 +20,18 @@ internal partial struct BarChartRenderer
             // at the left edge. All bar lengths below are added to or subtracted from this point.
             if( view . GetTitleBox ( ) . FitToPage ( ) )
                {
-                  baseline = view . GetGridStyle ( ) . GetPlotLeft ( )
+                  baseline = view . GetGridStyle ( ) . Zoom ( )
                              +
-                             view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                             view . GetGridStyle ( ) . OffsetY ( ) ;
                }
             else
                {
-                  baseline = view . GetGridStyle ( ) . GetPlotLeft ( ) ;
+                  baseline = view . GetGridStyle ( ) . Zoom ( ) ;
                }
 
             // Stacked grouping is handed off completely. The baseline is passed along, but the
             // category layout is worked out again from the category axis scale.
-            if( categoryAxis . GetGrouping ( ) == Orientation2 . Stacked )
+            if( categoryAxis . PrimaryScale ( ) == Orientation2 . TimeScale )
                {
                   DrawStackedBars ( canvas ,
                                     view ,
@@ -47,10 +47,10 @@ internal partial struct BarChartRenderer
             // Each category gets an equal share of the plot height. A category count of zero makes
             // this a float division by zero; the loop below then runs no times.
             float
-                  categoryHeight =         view . GetGridStyle ( ) . GetPlotHeight ( ) / categoryCount ,
-                  barHeight =              view . GetGridStyle ( ) . GetBarHeight ( true , categoryCount , 1 ) ,
-                  plotTop =                view . GetGridStyle ( ) . GetPlotTop ( ) ,
-                  gap =                    barHeight * view . GetTitleBoxView ( ) / 100f ;
+                  categoryHeight =         view . GetGridStyle ( ) . Margin ( ) / categoryCount ,
+                  barHeight =              view . GetGridStyle ( ) . ComputeScale ( true , categoryCount , 1 ) ,
+                  plotTop =                view . GetGridStyle ( ) . PageWidth ( ) ,
+                  gap =                    barHeight * view . GetSeriesDepth ( ) / 100f ;
 
             for( int category = 0 ; category < categoryCount ; category++ )
                {
@@ -67,7 +67,7 @@ internal partial struct BarChartRenderer
 
                         // The offset is measured from the plot bottom, so category 0 is drawn
                         // lowest and later categories stack upwards.
-                        top = view . GetGridStyle ( ) . GetPlotBottom ( ) - top ;
+                        top = view . GetGridStyle ( ) . OffsetX ( ) - top ;
 
                         SampleCollection   samples = group . GetSamples ( ) ;
                         int                pointIndex = category ;
@@ -86,7 +86,7 @@ internal partial struct BarChartRenderer
                         // are skipped. Such points give neither a label nor an anchor point.
                         if( element == null
                             ||
-                            element . IsEmpty ( )
+                            element . GetIsPinned ( )
                             ||
                             element . HasContent ( ) )
                            {
@@ -121,7 +121,7 @@ internal partial struct BarChartRenderer
                                             /
                                             ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                             *
-                                            view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                                            view . GetGridStyle ( ) . OffsetY ( ) ;
                            }
                         else
                            {
@@ -129,7 +129,7 @@ internal partial struct BarChartRenderer
                                             /
                                             ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                             *
-                                            view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                                            view . GetGridStyle ( ) . OffsetY ( ) ;
                            }
 
                         // End values are converted to pixels by their share of the axis span. For
@@ -140,7 +140,7 @@ internal partial struct BarChartRenderer
                                                        /
                                                        ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                        *
-                                                       view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                                                       view . GetGridStyle ( ) . OffsetY ( ) ;
                         float              left ;
 
                         // On a reversed value axis the bar grows leftwards from the baseline and
@@ -256,15 +256,15 @@ internal partial struct BarChartRenderer
             // The +1 counts both ends. For example, an axis from 1 to 5 stepping by 1 gives 4
             // steps and 5 slots.
             int
-                  slotCount =              CellRenderer3 . CountSteps ( unit ,
+                  slotCount =              CellRenderer3 . GetUnitDifference ( unit ,
                                                                         axisMaximum ,
                                                                         axisMinimum ,
                                                                         view . IsDirty ( ) ) + 1 ;
             float
-                  slotHeight =             view . GetGridStyle ( ) . GetPlotHeight ( ) / slotCount ,
-                  barHeight =              view . GetGridStyle ( ) . GetBarHeight ( true , slotCount , 1 ) ,
-                  plotTop =                view . GetGridStyle ( ) . GetPlotTop ( ) ,
-                  gap =                    barHeight * view . GetTitleBoxView ( ) / 100f ;
+                  slotHeight =             view . GetGridStyle ( ) . Margin ( ) / slotCount ,
+                  barHeight =              view . GetGridStyle ( ) . ComputeScale ( true , slotCount , 1 ) ,
+                  plotTop =                view . GetGridStyle ( ) . PageWidth ( ) ,
+                  gap =                    barHeight * view . GetSeriesDepth ( ) / 100f ;
             System.Collections.ArrayList
                   categories =             AxisScaleSolver . CollectChildLayouts
                                                              (
@@ -283,14 +283,14 @@ internal partial struct BarChartRenderer
                   int
                         value =            int . Parse ( categories [ category ] . ToString ( ) ) ;
 
-                  value = CellRenderer3 . NormalizeValue ( unit ,
+                  value = CellRenderer3 . TruncateToUnit ( unit ,
                                                            value ,
                                                            view . IsDirty ( ) ) ;
 
                   // The slot is how many unit steps the value lies from the axis minimum, so gaps
                   // in the categories leave empty rows.
                   int
-                        slot =             CellRenderer3 . CountSteps ( unit ,
+                        slot =             CellRenderer3 . GetUnitDifference ( unit ,
                                                                         value ,
                                                                         ( int ) categoryAxis . BottomMargin ( ) ,
                                                                         view . IsDirty ( ) ) ;
@@ -298,7 +298,7 @@ internal partial struct BarChartRenderer
                         offset =           ( float ) ( slotHeight * slot ) ,
                         top =              offset + gap / 2f ;
 
-                  top = view . GetGridStyle ( ) . GetPlotBottom ( ) - top ;
+                  top = view . GetGridStyle ( ) . OffsetX ( ) - top ;
 
                   System.Collections.IList
                         groups =           series . SortedCopy ( ) ;
@@ -320,7 +320,7 @@ internal partial struct BarChartRenderer
 
                         if( element == null
                             ||
-                            element . IsEmpty ( )
+                            element . GetIsPinned ( )
                             ||
                             element . HasContent ( ) )
                            {
@@ -347,12 +347,12 @@ internal partial struct BarChartRenderer
                                                          /
                                                          ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                          *
-                                                         view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                         view . GetGridStyle ( ) . OffsetY ( ) ,
                                            endOffset = ( float ) end
                                                        /
                                                        ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                        *
-                                                       view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                       view . GetGridStyle ( ) . OffsetY ( ) ,
                                            left ;
 
                         if( valueAxis . FitToPage ( ) )
@@ -449,7 +449,7 @@ internal partial struct BarChartRenderer
                   // Places zero inside the plot width. For example, with a minimum of -50, a
                   // maximum of 150 and a width of 200, the baseline lies 50 px from the left when
                   // the axis is not reversed.
-                  baseline = view . GetGridStyle ( ) . GetPlotLeft ( )
+                  baseline = view . GetGridStyle ( ) . Zoom ( )
                              +
                              ( float ) System . Math . Abs
                                               (
@@ -458,11 +458,11 @@ internal partial struct BarChartRenderer
                                                 ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                               )
                              *
-                             view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                             view . GetGridStyle ( ) . OffsetY ( ) ;
                }
             else
                {
-                  baseline = view . GetGridStyle ( ) . GetPlotLeft ( )
+                  baseline = view . GetGridStyle ( ) . Zoom ( )
                              +
                              ( float ) System . Math . Abs
                                               (
@@ -471,10 +471,10 @@ internal partial struct BarChartRenderer
                                                 ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                               )
                              *
-                             view . GetGridStyle ( ) . GetPlotWidth ( ) ;
+                             view . GetGridStyle ( ) . OffsetY ( ) ;
                }
 
-            if( categoryAxis . GetGrouping ( ) == Orientation2 . Stacked )
+            if( categoryAxis . PrimaryScale ( ) == Orientation2 . TimeScale )
                {
                   DrawStackedLabels ( canvas ,
                                       view ,
@@ -488,10 +488,10 @@ internal partial struct BarChartRenderer
             System.Collections.ArrayList
                   points =                 new System . Collections . ArrayList ( ) ;
             float
-                  categoryHeight =         view . GetGridStyle ( ) . GetPlotHeight ( ) / categoryCount ,
-                  barHeight =              view . GetGridStyle ( ) . GetBarHeight ( true , categoryCount , 1 ) ,
-                  plotTop =                view . GetGridStyle ( ) . GetPlotTop ( ) ,
-                  gap =                    barHeight * view . GetTitleBoxView ( ) / 100f ;
+                  categoryHeight =         view . GetGridStyle ( ) . Margin ( ) / categoryCount ,
+                  barHeight =              view . GetGridStyle ( ) . ComputeScale ( true , categoryCount , 1 ) ,
+                  plotTop =                view . GetGridStyle ( ) . PageWidth ( ) ,
+                  gap =                    barHeight * view . GetSeriesDepth ( ) / 100f ;
 
             for( int category = 0 ; category < categoryCount ; category++ )
                {
@@ -506,7 +506,7 @@ internal partial struct BarChartRenderer
                         int                seriesIndex = group . GetIndex ( ) ;
                         float              top = categoryHeight * category + gap / 2f ;
 
-                        top = view . GetGridStyle ( ) . GetPlotBottom ( ) - top ;
+                        top = view . GetGridStyle ( ) . OffsetX ( ) - top ;
 
                         SampleCollection   samples = group . GetSamples ( ) ;
                         int                pointIndex = category ;
@@ -521,7 +521,7 @@ internal partial struct BarChartRenderer
 
                         if( element == null
                             ||
-                            element . IsEmpty ( )
+                            element . GetIsPinned ( )
                             ||
                             element . HasContent ( ) )
                            {
@@ -561,14 +561,14 @@ internal partial struct BarChartRenderer
                                                          /
                                                          ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                          *
-                                                         view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                         view . GetGridStyle ( ) . OffsetY ( ) ,
                                            endOffset = ( float ) end * 100f
                                                        /
                                                        ( float ) sum
                                                        /
                                                        ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                        *
-                                                       view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                       view . GetGridStyle ( ) . OffsetY ( ) ,
                                            left ;
 
                         if( valueAxis . FitToPage ( ) )
@@ -664,15 +664,15 @@ internal partial struct BarChartRenderer
             ValueRange
                   unit =                   categoryAxis . PrimaryUnit ( ) ;
             int
-                  slotCount =              CellRenderer3 . CountSteps ( unit ,
+                  slotCount =              CellRenderer3 . GetUnitDifference ( unit ,
                                                                         axisMaximum ,
                                                                         axisMinimum ,
                                                                         view . IsDirty ( ) ) + 1 ;
             float
-                  slotHeight =             view . GetGridStyle ( ) . GetPlotHeight ( ) / slotCount ,
-                  barHeight =              view . GetGridStyle ( ) . GetBarHeight ( true , slotCount , 1 ) ,
-                  plotTop =                view . GetGridStyle ( ) . GetPlotTop ( ) ,
-                  gap =                    barHeight * view . GetTitleBoxView ( ) / 100f ;
+                  slotHeight =             view . GetGridStyle ( ) . Margin ( ) / slotCount ,
+                  barHeight =              view . GetGridStyle ( ) . ComputeScale ( true , slotCount , 1 ) ,
+                  plotTop =                view . GetGridStyle ( ) . PageWidth ( ) ,
+                  gap =                    barHeight * view . GetSeriesDepth ( ) / 100f ;
             System.Collections.ArrayList
                   categories =             AxisScaleSolver . CollectChildLayouts
                                                              (
@@ -689,12 +689,12 @@ internal partial struct BarChartRenderer
                   int
                         value =            int . Parse ( categories [ category ] . ToString ( ) ) ;
 
-                  value = CellRenderer3 . NormalizeValue ( unit ,
+                  value = CellRenderer3 . TruncateToUnit ( unit ,
                                                            value ,
                                                            view . IsDirty ( ) ) ;
 
                   int
-                        slot =             CellRenderer3 . CountSteps ( unit ,
+                        slot =             CellRenderer3 . GetUnitDifference ( unit ,
                                                                         value ,
                                                                         ( int ) categoryAxis . BottomMargin ( ) ,
                                                                         view . IsDirty ( ) ) ;
@@ -702,7 +702,7 @@ internal partial struct BarChartRenderer
                         offset =           ( float ) ( slotHeight * slot ) ,
                         top =              offset + gap / 2f ;
 
-                  top = view . GetGridStyle ( ) . GetPlotBottom ( ) - top ;
+                  top = view . GetGridStyle ( ) . OffsetX ( ) - top ;
 
                   System.Collections.IList
                         groups =           series . SortedCopy ( ) ;
@@ -724,7 +724,7 @@ internal partial struct BarChartRenderer
 
                         if( element == null
                             ||
-                            element . IsEmpty ( )
+                            element . GetIsPinned ( )
                             ||
                             element . HasContent ( ) )
                            {
@@ -759,14 +759,14 @@ internal partial struct BarChartRenderer
                                                          /
                                                          ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                          *
-                                                         view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                         view . GetGridStyle ( ) . OffsetY ( ) ,
                                            endOffset = ( float ) end * 100f
                                                        /
                                                        ( float ) sum
                                                        /
                                                        ( float ) ( valueAxis . LeftMargin ( ) - valueAxis . BottomMargin ( ) )
                                                        *
-                                                       view . GetGridStyle ( ) . GetPlotWidth ( ) ,
+                                                       view . GetGridStyle ( ) . OffsetY ( ) ,
                                            left ;
 
                         if( valueAxis . FitToPage ( ) )

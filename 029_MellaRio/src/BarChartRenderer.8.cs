@@ -38,7 +38,7 @@ internal partial struct BarChartRenderer
 
 		ret = LabelLayout.GetVertexPoint(view, left, extent, depth, direction);
 		PointF origin = LabelLayout.GetVertexPoint(view, left, 1f, depth, 0);
-		float slant = depth * (float)Math.Sin(view.GetRenderOptionsView() * Math.PI / 180d);
+		float slant = depth * (float)Math.Sin(view.GetLegendWidth() * Math.PI / 180d);
 		// Only X comes from the vertex. Y is centred on the bar's height plus the depth's vertical
 		// slant, measured from the vertex at extent 1 and direction 0.
 		return new PointF(ret.X, origin.Y - (height + slant) / 2f);
@@ -106,7 +106,7 @@ internal partial struct BarChartRenderer
 			// content.
 			dataSeriesCollection.ElementAt(idxSeries).Refresh();
 			SizeF boundsSize = CellRenderer2.MeasureCell(canvas,
-				view.GetXAxis(), dataSeriesCollection, idxSeries, indPoint, (int)view.GetGridStyle().LabelPosition());
+				view.GetXAxis(), dataSeriesCollection, idxSeries, indPoint, (int)view.GetGridStyle().OffsetY());
 			RectangleF rect = new RectangleF(
 				textCenter.X - boundsSize.Width / 2,
 				textCenter.Y - boundsSize.Height / 2,
@@ -138,14 +138,14 @@ internal partial struct BarChartRenderer
 
 		switch (source)
 		{
-			case DataSourceInfo.Clustered:
-			case DataSourceInfo.CurvedClustered:
+			case DataSourceInfo.ColumnClustered:
+			case DataSourceInfo.BarClustered:
 				break;
-			case DataSourceInfo.Stacked:
-			case DataSourceInfo.CurvedStacked:
-				if (group.IsReferenceType() || group.IsFormulaType())
+			case DataSourceInfo.ColumnStacked:
+			case DataSourceInfo.BarStacked:
+				if (group.IsStackedType() || group.IsFormulaType())
 				{
-					LabelLayout.GetStackedTotals(group.GetValues(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
+					LabelLayout.GetStackTotals(group.GetOwner(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
 					hasTotals = true;
 				}
 				else
@@ -153,21 +153,21 @@ internal partial struct BarChartRenderer
 					startRatio = 0d;
 				}
 				break;
-			case DataSourceInfo.PercentStacked:
-			case DataSourceInfo.CurvedPercentStacked:
-				if (group.IsReferenceType())
+			case DataSourceInfo.ColumnPercentStacked:
+			case DataSourceInfo.BarPercentStacked:
+				if (group.IsStackedType())
 				{
-					LabelLayout.GetPercentTotals(group.GetValues(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
+					LabelLayout.GetPercentTotals(group.GetOwner(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
 					hasTotals = true;
 				}
 				else if (group.IsFormulaType())
 				{
-					LabelLayout.GetStackedTotals(group.GetValues(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
+					LabelLayout.GetStackTotals(group.GetOwner(), shape.IndexInParent(), out positiveTotal, out negativeTotal);
 					hasTotals = true;
 				}
 				else
 				{
-					startRatio = (float)LabelLayout.GetPercentRatio(shape);
+					startRatio = (float)LabelLayout.ComputeOverlapRatio(shape);
 				}
 				break;
 			default:
@@ -184,9 +184,9 @@ internal partial struct BarChartRenderer
 			endRatio = total == 0d ? 1d : (total - (value - shape.GetWidthValue())) / total;
 		}
 
-		if (source == DataSourceInfo.CurvedClustered
-			|| source == DataSourceInfo.CurvedStacked
-			|| source == DataSourceInfo.CurvedPercentStacked)
+		if (source == DataSourceInfo.BarClustered
+			|| source == DataSourceInfo.BarStacked
+			|| source == DataSourceInfo.BarPercentStacked)
 		{
 			DrawCurvedRing(canvas, shape, view, left, top, width, height, depth, (float)startRatio, (float)endRatio);
 		}

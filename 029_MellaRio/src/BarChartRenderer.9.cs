@@ -68,7 +68,7 @@ internal partial struct BarChartRenderer
 				});
 				using (System.Drawing.Brush frontBrush = BrushFactory3.CreateBrush(fill, GraphicsUtilities.GetPathBounds(frontPath)))
 				{
-					canvas.aysh(frontBrush, frontPath);
+					canvas.FillPath(frontBrush, frontPath);
 				}
 				GraphicsPath topPath = new GraphicsPath();
 				topPath.AddPolygon(new PointF[4]
@@ -82,10 +82,10 @@ internal partial struct BarChartRenderer
 				// sides use 0.5 or 0.
 				using (System.Drawing.Brush topBrush = BrushFactory3.CreateBrush(fill, GraphicsUtilities.GetPathBounds(topPath), 0.6666667f))
 				{
-					canvas.aysh(topBrush, topPath);
+					canvas.FillPath(topBrush, topPath);
 				}
-				canvas.aysh(pen, frontPath);
-				canvas.aysh(pen, topPath);
+				canvas.DrawPath(pen, frontPath);
+				canvas.DrawPath(pen, topPath);
 			}
 			// The side face shown follows the direction of the delta: the end side (1, 2, 6, 5)
 			// when it rises, otherwise the start side (0, 3, 7, 4).
@@ -101,9 +101,9 @@ internal partial struct BarChartRenderer
 				});
 				using (System.Drawing.Brush sideBrush = BrushFactory3.CreateBrush(fill, GraphicsUtilities.GetPathBounds(sidePath), 0.5f))
 				{
-					canvas.aysh(sideBrush, sidePath);
+					canvas.FillPath(sideBrush, sidePath);
 				}
-				canvas.aysh(pen, sidePath);
+				canvas.DrawPath(pen, sidePath);
 			}
 			else if (valueDelta < 0f)
 			{
@@ -117,9 +117,9 @@ internal partial struct BarChartRenderer
 				});
 				using (System.Drawing.Brush sideBrush = BrushFactory3.CreateBrush(fill, GraphicsUtilities.GetPathBounds(sidePath), 0f))
 				{
-					canvas.aysh(sideBrush, sidePath);
+					canvas.FillPath(sideBrush, sidePath);
 				}
-				canvas.aysh(pen, sidePath);
+				canvas.DrawPath(pen, sidePath);
 			}
 			else
 			{
@@ -133,9 +133,9 @@ internal partial struct BarChartRenderer
 				});
 				using (System.Drawing.Brush sideBrush = BrushFactory3.CreateBrush(fill, GraphicsUtilities.GetPathBounds(sidePath), 0.5f))
 				{
-					canvas.aysh(sideBrush, sidePath);
+					canvas.FillPath(sideBrush, sidePath);
 				}
-				canvas.aysh(pen, sidePath);
+				canvas.DrawPath(pen, sidePath);
 			}
 		}
 	}

@@ -26,16 +26,16 @@ internal partial struct BarChartRenderer
             seriesCount = elements.CountByKindAndTag(AxisKind.Secondary, PatternKind2.Bar);
         }
 
-        if (categoryAxis.__n4e07408562bedb8b60ce05c1() == Orientation2.Vertical)
+        if (categoryAxis.PrimaryScale() == Orientation2.Vertical)
         {
             return CollectBarLabels(canvas, view, group, plotArea, baseX, crossValue);
         }
 
         // On a logarithmic value axis the range ends and the cross value are moved into log10
         // space, so the pixel length is linear in the logarithm.
-        double maxValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-        if (valueAxis.Fill())
+        double maxValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        if (valueAxis.IsUpdating())
         {
             crossValue = DrawingUtils.Log10Value(crossValue);
         }
@@ -44,7 +44,7 @@ internal partial struct BarChartRenderer
         float gapWidth = group.GapWidth() / 100f;
         ArrayList result = new ArrayList();
         int rowCount;
-        if (categoryAxis.__n5feceb66ffc86f38d952786c() || view.IsPrinting())
+        if (categoryAxis.IsBetweenCategories() || view.IsPrinting())
         {
             rowCount = categoryCount;
         }
@@ -77,7 +77,7 @@ internal partial struct BarChartRenderer
             // overlap 0 the bars sit edge to edge and with overlap 1 they all stack on one spot.
             float offset = seriesIndex * (barHeight - overlapHeight);
             float top = (float)rowHeight * i + gapHeight / 2f + offset;
-            if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !view.IsPrinting())
+            if (!categoryAxis.IsBetweenCategories() && !view.IsPrinting())
             {
                 // With categories on the ticks, each row is centred on its tick, so the bar is
                 // pulled back by half a row.
@@ -95,7 +95,7 @@ internal partial struct BarChartRenderer
                 top = plotArea.Y + plotArea.Height - top - barHeight;
             }
 
-            if (shape == null || shape.__n5feceb66ffc86f38d952786c())
+            if (shape == null || shape.GetIsPinned())
             {
                 continue;
             }
@@ -112,7 +112,7 @@ internal partial struct BarChartRenderer
                 isZero = true;
             }
 
-            ChartSeries3 errorBars = group.lco();
+            ChartSeries3 errorBars = group.GetFillSeries();
             PointF anchor = new PointF(baseX, top + barHeight / 2f);
             double plus = 0d;
             double minus = 0d;
@@ -133,9 +133,9 @@ internal partial struct BarChartRenderer
                         {
                             plus = 0d;
                         }
-                        if (errorBars.__nef2d127de37b942baad06145().Count > i)
+                        if (errorBars.Values().Count > i)
                         {
-                            minus = errorBars.ToDouble(errorBars.__nef2d127de37b942baad06145()[i]);
+                            minus = errorBars.ToDouble(errorBars.Values()[i]);
                         }
                         else
                         {
@@ -227,7 +227,7 @@ internal partial struct BarChartRenderer
 
             if (!isZero)
             {
-                DrawCaption(canvas, shape, bar, view.GetPalette(group.IsSelected()).srm(groupIndex), baseX, valueAxis);
+                DrawCaption(canvas, shape, bar, view.GetPalette(group.IsSelected()).GetColor(groupIndex), baseX, valueAxis);
             }
 
             // Each row is read by RenderRows as group index, point index, bar rectangle and label
@@ -261,9 +261,9 @@ internal partial struct BarChartRenderer
 
     private static void DrawCaption(Canvas canvas, ShapeElement shape, RectangleF bounds, Color color, float baseX, ChartLayout valueAxis)
     {
-        if (shape.PageSetup().__n4b227777d4dd1fc61c6f884f() != 0 || shape.CommandQueue().avny())
+        if (shape.PageSetup().Mode != 0 || shape.CommandQueue().HasMode())
         {
-            shape.__n5feceb66ffc86f38d952786c(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+            shape.SetBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
         }
 
         // Short bars are snapped to a whole-pixel top, which keeps thin bars from being blurred
@@ -273,10 +273,10 @@ internal partial struct BarChartRenderer
             bounds.Y = (int)bounds.Y;
         }
 
-        bool inverted = shape.Owner().ncx().lcr().__n5feceb66ffc86f38d952786c();
-        if (!shape.PageSetup().gdl)
+        bool inverted = shape.Owner().ncx().GetErrorBars().IsCustom;
+        if (!shape.PageSetup().IsDefault)
         {
-            inverted = shape.PageSetup().__n5feceb66ffc86f38d952786c();
+            inverted = shape.PageSetup().IsCustom;
         }
 
         bool flipFill = false;
@@ -291,23 +291,23 @@ internal partial struct BarChartRenderer
             flipFill = true;
         }
 
-        if (shape.PageSetup().__n4b227777d4dd1fc61c6f884f() != 0)
+        if (shape.PageSetup().Mode != 0)
         {
             using (Brush brush = BrushFactory3.CreateBrush(shape.PageSetup(), bounds, flipFill))
             {
-                canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+                canvas.FillRectangle(brush, bounds);
             }
         }
 
         // The outline is drawn centred on the edge, so the rectangle is shrunk by half the line
         // width; this happens only when the bar is wider or taller than that half.
-        if (bounds.Width > shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2d)
+        if (bounds.Width > shape.CommandQueue().GetPageLayout().Offset() / 2d)
         {
-            bounds.Width -= (float)shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f;
+            bounds.Width -= (float)shape.CommandQueue().GetPageLayout().Offset() / 2f;
         }
-        if (bounds.Height > shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2d)
+        if (bounds.Height > shape.CommandQueue().GetPageLayout().Offset() / 2d)
         {
-            bounds.Height -= (float)shape.CommandQueue().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c() / 2f;
+            bounds.Height -= (float)shape.CommandQueue().GetPageLayout().Offset() / 2f;
         }
 
         LineStyleRenderer.DrawRectangleOutline(canvas, bounds, shape.CommandQueue());
@@ -321,7 +321,7 @@ internal partial struct BarChartRenderer
         {
             return;
         }
-        if (shape.PageSetup().__n4b227777d4dd1fc61c6f884f() == 0 && shape.CommandQueue().__nd4735e3a265e16eee03f5971() == 0)
+        if (shape.PageSetup().Mode == 0 && shape.CommandQueue().GetMode() == 0)
         {
             return;
         }
@@ -338,7 +338,7 @@ internal partial struct BarChartRenderer
             {
                 path.AddLine(bounds.Right + offset, bounds.Bottom + offset, bounds.Right + offset, bounds.Y + inset);
             }
-            canvas.__n5feceb66ffc86f38d952786c(pen, path);
+            canvas.DrawPath(pen, path);
         }
     }
 
@@ -383,7 +383,7 @@ internal partial struct BarChartRenderer
         if (position == LabelPosition.Auto)
         {
             // An automatic position falls back to the default taken from the series group.
-            position = CellRenderer2.GetValueGroup(elements.apdh(groupIndex).NextToken());
+            position = CellRenderer2.GetValueGroup(elements.ElementAt(groupIndex).NextToken());
         }
 
         switch (position)
@@ -424,7 +424,7 @@ internal partial struct BarChartRenderer
         }
 
         ChartSeriesGroup group = elements.ElementAt(groupIndex);
-        if (group.__n6b86b273ff34fce19d6b804e(new PatternKind2[] { PatternKind2.Bar }))
+        if (group.IsAnyBaseType(new PatternKind2[] { PatternKind2.Bar }))
         {
             // For bar groups the label is kept inside the bar's extent on the side it is anchored
             // to, keeping a margin of CellMargin.
@@ -450,8 +450,8 @@ internal partial struct BarChartRenderer
             }
         }
 
-        label.GetDocument().aema = new Rectangle(DrawingUtils.RoundHalfUp(x), DrawingUtils.RoundHalfUp(y), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
-        label.GetDocument().aemv();
-        CellRenderer2.PaintCellBounds(canvas, axis, elements, groupIndex, pointIndex, label.GetDocument().aelz);
+        label.GetDocument().initialBounds = new Rectangle(DrawingUtils.RoundHalfUp(x), DrawingUtils.RoundHalfUp(y), DrawingUtils.RoundUp(size.Width), DrawingUtils.RoundUp(size.Height));
+        label.GetDocument().Layout();
+        CellRenderer2.PaintCellBounds(canvas, axis, elements, groupIndex, pointIndex, label.GetDocument().currentBounds);
     }
 }

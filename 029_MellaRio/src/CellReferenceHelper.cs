@@ -153,7 +153,7 @@ internal class CellReferenceHelper
             int row = 0;
             int column = 0;
             value.GetAnchor(out row, out column);
-            ReferenceFormatter2 formatter = new ReferenceFormatter2(context.jsn());
+            RecordSerializer formatter = new RecordSerializer(context.jsn().Sheets());
             int count = value.Rectangles.Count;
             if (count == 0)
             {
@@ -165,13 +165,13 @@ internal class CellReferenceHelper
             if (value.Data != null)
             {
                 byte[] data = value.Data;
-                result[0] = formatter.abdw(0, data, row, column, true);
+                result[0] = formatter.SerializeRange(0, data, row, column, true);
             }
 
             if (value.AltData != null)
             {
                 byte[] altData = value.AltData;
-                result[1] = formatter.abdw(0, altData, row, column, true);
+                result[1] = formatter.SerializeRange(0, altData, row, column, true);
             }
 
             return result;
@@ -179,10 +179,10 @@ internal class CellReferenceHelper
 
         public static string FormatNameReference(NameRecord name, Workbook2 workbook)
         {
-            ReferenceFormatter2 formatter = new ReferenceFormatter2(workbook);
+            RecordSerializer formatter = new RecordSerializer(workbook.Sheets());
             if (name.xtx() != null)
             {
-                return formatter.abdw(-1, -1, name.xtx(), 0, 0, true);
+                return formatter.SerializeSpan(-1, -1, name.xtx(), 0, 0, true);
             }
             return null;
         }

@@ -123,7 +123,7 @@ internal partial struct LabelLayout
         else if (percent)
         {
             // Without stacking, percent charts fall back to the element's default scale.
-            xelde = (float)GetDefaultScale(A_1);
+            xelde = (float)ComputeOverlapRatio(A_1);
             xelde_b = 1;
         }
         else

@@ -1,0 +1,50 @@
+// Written from its callers for MR279 (session 31): LabelLayout.19 ComputeLayoutRows and the bar halves BarChartRenderer.8 take
+// the base scale of a bar that is neither stacked nor percent-stacked from here. Declared nowhere in the ChartView rendering; the
+// PagePreview rendering holds the same statements as BarChartLayout.ComputeOverlapRatio (BarChartLayout.21), called at the same
+// places by BarChartLayout.19 (RulerTopHost/EffectiveMinimum/ToLog/PageListHost/SegmentAt/Points/GetSample here
+// GetTitleBox/EffectiveZoomLevel/ClampToRange/GetDataSeries/ElementAt/GetSamples/GetElement, as LabelLayout.17 = BarChartLayout.17).
+internal partial struct LabelLayout
+{
+	internal static double ComputeOverlapRatio(ShapeElement point)
+	{
+		double above = 0d;
+		double below = 0d;
+		ChartLayout axis = point.Workbook().GetTitleBox();
+		double baseline = axis.EffectiveZoomLevel();
+		ElementList series = point.Workbook().GetDataSeries();
+		for (int column = 0; column < point.Owner().Count; column++)
+		{
+			for (int row = 0; row < series.Count; row++)
+			{
+				ShapeElement item = series.ElementAt(row).GetSamples().GetElement(column);
+				if (item == null)
+				{
+					continue;
+				}
+				double value = item.GetWidthValue();
+				if (value > baseline && above < value - baseline)
+				{
+					above = value - baseline;
+				}
+				if (value < baseline && below < baseline - value)
+				{
+					below = baseline - value;
+				}
+			}
+		}
+		double scaled = axis.ClampToRange(point.GetWidthValue());
+		if (point.GetWidthValue() >= baseline)
+		{
+			if (above == 0d)
+			{
+				return 1d;
+			}
+			return (above - (scaled - baseline)) / above;
+		}
+		if (below == 0d)
+		{
+			return 1d;
+		}
+		return (below - (baseline - scaled)) / below;
+	}
+}
