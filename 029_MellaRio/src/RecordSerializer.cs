@@ -1,4 +1,4 @@
-internal partial class RecordSerializer
+internal class RecordSerializer
 {
 	private WorkbookContext workbook;
 
@@ -30,16 +30,6 @@ internal partial class RecordSerializer
 	{
 		// -1 is passed as the second index to mark that there is no second value.
 		return SerializeSpan(first, -1, data, offset, length, option);
-	}
-
-	internal string amfs(int first, byte[] data, int offset, int length, bool option)
-	{
-		return SerializeRange(first, data, offset, length, option);
-	}
-
-	internal string amfs(int first, int second, byte[] data, int offset, int length, bool option)
-	{
-		return SerializeSpan(first, second, data, offset, length, option);
 	}
 
 	internal string SerializeSpan(int first, int second, byte[] data, int offset, int length, bool option)
