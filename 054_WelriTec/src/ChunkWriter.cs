@@ -948,7 +948,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
             || shape.GetPicture() == null
             || (picture.IsMetaFile && shape.GetPicture().Blip() is BlipImageRecord)
             || shape.GetPicture().Blip().geb()
-            || picture.Document.aua)
+            || picture.Document.PreservePictureRecords)
         {
             shape = new ShapeRecordBuilder(picture.Document);
             shape.ApplyPictureWithOptions(picture, format);
