@@ -394,9 +394,9 @@ internal partial class FormulaPrinter
 							{
 								buffer.Append(RecordTableEnumerator.b("", stringKey));
 							}
-							else if (tokens.rgl().adbo() != null)
+							else if (tokens.rgl().GetFullPath() != null)
 							{
-								string fileName = PathUtil.GetFileName(tokens.rgl().adbo());
+								string fileName = PathUtil.GetFileName(tokens.rgl().GetFullPath());
 								if (SpreadsheetUtilities.IsValidSheetNameText(fileName))
 								{
 									buffer.Append('\'');

@@ -12,15 +12,15 @@ internal partial class FormulaPrinter {
 		if (kind == 29) {
 			int index = System.BitConverter.ToInt32(data, offset + 2);
 			offset += 6;
-			if (tokens.GetOwner() == null) {
+			if (tokens.rfn() == null) {
 				return System.String.Empty;
 			}
-			if (tokens.GetOwner() is FormulaCell4) {
-				FormulaCell4 cell = (FormulaCell4)tokens.GetOwner();
+			if (tokens.rfn() is FormulaCell4) {
+				FormulaCell4 cell = (FormulaCell4)tokens.rfn();
 				return cell.FormatReference(index, baseRow);
 			}
-			if (tokens.GetOwner() is PivotCache2) {
-				PivotCache2 cache = (PivotCache2)tokens.GetOwner();
+			if (tokens.rfn() is PivotCache2) {
+				PivotCache2 cache = (PivotCache2)tokens.rfn();
 				return cache.GetSheetName(index);
 			}
 			return System.String.Empty;

@@ -117,7 +117,7 @@ internal partial class FormulaPrinter
 			stringBuilder.Append(Environment.NewLine);
 			return stringBuilder.ToString();
 		}
-		return FormatFormula(-1, -1, data, cell.Row, cell.Column, false);
+		return FormatFormula(-1, -1, data, cell.Row(), cell.Column(), false);
 	}
 
 	internal void AppendToken(StringBuilder builder, DocumentNode node, int row, int column, bool isShared)

@@ -23,7 +23,7 @@ internal class RangeEvaluator
             }
             else
             {
-                address = source.rgl().adbo();
+                address = source.rgl().GetFullPath();
                 if (address == null || address == "")
                 {
                     string prefix = RecordTableEnumerator.b("", 12);
