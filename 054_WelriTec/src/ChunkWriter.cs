@@ -559,7 +559,7 @@ internal abstract partial class ChunkWriter : IDocumentEditor
         int[] keys = new int[GetDrawing().ShapeIndex().Count];
         GetDrawing().ShapeIndex().Keys.CopyTo(keys, 0);
 
-        if (picture.ael)
+        if (picture.IsShared)
         {
             //search same pictures
             for (int i = 0; i < keys.Length; i++)

@@ -32,11 +32,11 @@ internal class ColorBorder : WordAttrCollection, ICopyable
 
     public void Reset()
     {
-        TraceChange(Texture != TextureStyle.TextureNone, PropertyTag.Texture, Texture);
+        TraceChange(Texture != TextureStyle.TextureNone, WelriTec.Fields.Shape.PrId.Texture, Texture);
         Texture = TextureStyle.TextureNone;
-        TraceChange(!ForeColor.IsEmpty, PropertyTag.ForeColor, ForeColor);
+        TraceChange(!ForeColor.IsEmpty, WelriTec.Fields.Shape.PrId.ForegroundPatternColor, ForeColor);
         ForeColor = Color.Empty;
-        TraceChange(!BackColor.IsEmpty, PropertyTag.BackColor, BackColor);
+        TraceChange(!BackColor.IsEmpty, WelriTec.Fields.Shape.PrId.BackgroundPatternColor, BackColor);
         BackColor = Color.Empty;
         ThemeColor = null;
         ThemeTint = null;
@@ -83,7 +83,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
         return IsEqualTo((ColorBorder)obj);
     }
 
-    public override int GetHashCode3()
+    public override int GetHashCode()
     {
         unchecked
         {
@@ -144,7 +144,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
         set
         {
             CheckFrozen();
-            TraceChange((Color)this[BackColorKey] != value, PropertyTag.BackColor, (Color)this[BackColorKey]);
+            TraceChange((Color)this[BackColorKey] != value, WelriTec.Fields.Shape.PrId.BackgroundPatternColor, (Color)this[BackColorKey]);
             this[BackColorKey] = value;
         }
     }
@@ -167,7 +167,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
         set
         {
             CheckFrozen();
-            TraceChange((Color)this[ForeColorKey] != value, PropertyTag.ForeColor, (Color)this[ForeColorKey]);
+            TraceChange((Color)this[ForeColorKey] != value, WelriTec.Fields.Shape.PrId.ForegroundPatternColor, (Color)this[ForeColorKey]);
             this[ForeColorKey] = value;
         }
     }
@@ -178,7 +178,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
         set
         {
             CheckFrozen();
-            TraceChange((TextureStyle)this[TextureKey] != value, PropertyTag.Texture, (TextureStyle)this[TextureKey]);
+            TraceChange((TextureStyle)this[TextureKey] != value, WelriTec.Fields.Shape.PrId.Texture, (TextureStyle)this[TextureKey]);
             this[TextureKey] = value;
         }
     }
@@ -228,12 +228,14 @@ internal class ColorBorder : WordAttrCollection, ICopyable
     }
     #endregion
 
+#if WELRITEC_COLORBORDER_DUPLICATE_UNUSED // called by nothing built; its copy call Copy is declared nowhere and settled by no twin (ShadingInfo.Duplicate calls jco)
     internal ColorBorder Duplicate()
     {
         ColorBorder _copy = new ColorBorder();
         _copy.Copy(this);
         return _copy;
     }
+#endif
 
     protected override object GetDefValue(int index)
     {
@@ -276,6 +278,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
             shading.ThemeShade = this.ThemeShade;
     }
 
+#if WELRITEC_COLORBORDER_APPLYPROPERTY_UNUSED // nothing built calls ApplyProperty(); its per-key call RemoveValue is declared nowhere and settled by no twin (ShadingInfo dbf, spr_.7 ApplyProperty(key))
     internal override void ApplyProperty()
     {
         if (m_propsUpdateFlags != null)
@@ -291,6 +294,7 @@ internal class ColorBorder : WordAttrCollection, ICopyable
             RemoveValue(key);
         }
     }
+#endif
 
     internal static void TraceChange(params object[] args)
     {

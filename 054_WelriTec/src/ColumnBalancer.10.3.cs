@@ -170,7 +170,7 @@ internal partial class ColumnBalancer : LayoutBase
     return pitch * lineCount;
   }
 
-  private WelriTec.Fields.TextRange FindTextRange(LayoutItem item)
+  private WelriTec.Fields.TextRange FindTextRange(LayoutElement2 item)
   {
     if (item is WelriTec.Fields.TextRange)
     {
@@ -178,7 +178,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     if (item is TextSegment)
     {
-      return (item as TextSegment).GetSourceObject() as WelriTec.Fields.TextRange;
+      return (item as TextSegment).Source as WelriTec.Fields.TextRange;
     }
     return null;
   }

@@ -5,6 +5,7 @@ using WelriTec.Documents;
 
 internal partial class DocEnumConverter
 	{
+#if WELRITEC_UNCALLED_ENUM_NAMES // FormatConnectorCode: called by no built file (only the out ShapeWriter5); its SegmentType is a line-dash kind (Solid, Dot, PresetSysDash...), not the path segment kind the SegmentType alias names (WT321 S32)
 		internal static string FormatConnectorCode(SegmentType segmentType)
 		{
 			switch (segmentType)
@@ -46,7 +47,9 @@ internal partial class DocEnumConverter
 				return BookmarkStart.b("", 19);
 			}
 		}
+#endif
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // FormatAnchorKind/ParseAnchorKind: called by no built file (DocxPackageWriter.24 has its own); AnchorKind here has no Auto/Before/After (WT321 S32)
 		internal static string FormatAnchorKind(AnchorKind anchorKind)
 		{
 			switch (anchorKind)
@@ -83,6 +86,7 @@ internal partial class DocEnumConverter
 			}
 			return AnchorKind.None;
 		}
+#endif
 
 		internal static ShapeType ParseShapeType(string shapeType)
 		{
@@ -268,6 +272,7 @@ internal partial class DocEnumConverter
 			}
 		}
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // CreateLineDashPattern/BuildDashPattern: called by no built file (only the out ShapeWriter.3, ShapeWriter3.2); the dash-pattern entry they fill (SetName..SetLast) is not the built BorderSpec (WT321 S32)
 		internal static BorderSpec CreateLineDashPattern(WelriTec.Fields.Shape.ShapeBase shapeBase, int id)
 		{
 			BorderSpec l = new BorderSpec();
@@ -329,6 +334,7 @@ internal partial class DocEnumConverter
 			spr_.SetLast(A_7);
 			return spr_;
 		}
+#endif
 
 		private static string FormatOptionalName(string A_0)
 		{

@@ -38,6 +38,7 @@ internal partial class DocEnumConverter {
 		};
 	}
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // ParseCellVerticalAlignment/CellVerticalAlignmentToString: called by no built file (the caller 055 TablePropertyReader is out); WelriTec.Fields.Shape.CellVerticalAlignment is declared nowhere (WT321 S32)
 	internal static WelriTec.Fields.Shape.CellVerticalAlignment ParseCellVerticalAlignment(string value) {
 		if ((value = value.ToLower()) != null) {
 			if (value == "z")
@@ -57,6 +58,7 @@ internal partial class DocEnumConverter {
 		}
 		return "";
 	}
+#endif
 
 	internal static global::TableAlignment ParseTableAlignment(string value) {
 		if ((value = value) != null) {
@@ -78,6 +80,7 @@ internal partial class DocEnumConverter {
 		return "";
 	}
 
+#if WELRITEC_UNCALLED_ENUM_NAMES // ToLabelString: called by no file; AnchorKind2 is declared nowhere (WT321 S32)
 	internal static string ToLabelString(AnchorKind2 value) {
 		switch (value) {
 			case (AnchorKind2)0:
@@ -95,6 +98,7 @@ internal partial class DocEnumConverter {
 		}
 		return null;
 	}
+#endif
 
 	internal static string ListNumberAlignmentToString(WelriTec.Documents.ListNumberAlignment value) {
 		switch (value) {

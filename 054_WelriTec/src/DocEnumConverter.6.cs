@@ -306,7 +306,7 @@ internal partial class DocEnumConverter
 		if (StringHelper.HasText(text))
 		{
 			string name = (string)CollectionUtil.GetValueOrDefault(LookupTable06, text, text);
-			name = TextFormatHelper.ToTitleCase(name);
+			name = TextConversion.ToTitleCase(name);
 			return ResolveStyleName(name, style.StyleIdentifier);
 		}
 		if (style.StyleIdentifier == BuiltInStyleId.User && !StringHelper.HasText(style.Name))

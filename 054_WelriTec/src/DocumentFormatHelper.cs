@@ -28,6 +28,7 @@ internal class DocumentFormatHelper {
         return field.Type == WelriTec.FieldType.FieldIndex ||
             field.Type == WelriTec.FieldType.FieldTOC;
     }
+#if WELRITEC_DOCUMENTFORMATHELPER_BOOKMARKSTART_UNUSED // HasBookmarkStart: named by no built file (its callers TableReader, RtfSectionHandler are out); NodeCursor is declared nowhere (WT321 S32)
     internal static bool HasBookmarkStart(NodeCursor cursor) {
         return (cursor.GetName() == WelriTec.BookmarkStart.b("",1)) ||
             (cursor.GetName() == WelriTec.BookmarkStart.b("",1)) ||
@@ -37,6 +38,7 @@ internal class DocumentFormatHelper {
             (cursor.GetName() == WelriTec.BookmarkStart.b("",1)) ||
             (cursor.GetName() == WelriTec.BookmarkStart.b("",1));
     }
+#endif
     internal static int ScaleByFactor(int value) {
         return (int)(value * ScaleFactor);
     }
@@ -565,7 +567,7 @@ internal class DocumentFormatHelper {
             color = System.Drawing.Color.Black;
         }
         string colorText = FormatColorHex(color);
-        return string.Format(WelriTec.BookmarkStart.b("",17), FormatPointsAsInches(border.LineWidth), ValueConverter2.ToBorderName(border.BorderType), colorText);
+        return string.Format(WelriTec.BookmarkStart.b("",17), FormatPointsAsInches(border.LineWidth), DocEnumConverter.BorderStyleToName(border.BorderType), colorText);
     }
     internal static double ComputeBorderSpacing(WelriTec.Documents.BorderStyle style, int width) {
         double num;
@@ -679,6 +681,7 @@ internal class DocumentFormatHelper {
         }
         return shading;
     }
+#if WELRITEC_DOCUMENTFORMATHELPER_ARROW_UNUSED // BuildArrowStyle/CreateArrowInfo: named by no built file (the twin DocumentFormatHelper.2 is out); ArrowInfo and ToArrowName are declared nowhere (WT321 S32)
     internal static ArrowInfo BuildArrowStyle(ShapeAttributes properties, WelriTec.Fields.Shape.ArrowType arrowType, bool isStart) {
         WelriTec.StrokeArrowLength length = WelriTec.StrokeArrowLength.Medium;
         if (properties.HasValue(isStart ? 467 : 469)) {
@@ -842,9 +845,11 @@ internal class DocumentFormatHelper {
         obj.SetArrowShape(shape);
         return obj;
     }
+#endif
     internal static string FormatSinglePoints(object value) {
         return string.Format(WelriTec.BookmarkStart.b("",18), InvariantConverter.FormatDoubleInvariant((float)value));
     }
+#if WELRITEC_DOCUMENTFORMATHELPER_LENGTHATTRIBUTE_UNUSED // ApplyLengthAttribute: named by no built file; CharacterNode is declared nowhere (WT321 S32)
     internal static void ApplyLengthAttribute(string text, CharacterNode node, WelriTec.Formatting.CharacterFormat format, int attributeKey) {
         if (text.EndsWith(WelriTec.BookmarkStart.b("",10))) {
             node.SetScaleValue(InvariantConverter.ParseDoubleOrZero(text.Replace(WelriTec.BookmarkStart.b("",10), "")));
@@ -852,6 +857,7 @@ internal class DocumentFormatHelper {
             format.SetAttr(attributeKey, ParseFloatValue(text));
         }
     }
+#endif
     internal static bool TryParseNumber(string text) {
         return InvariantConverter.TryParseIntInvariant(text, out int _);
     }
@@ -1057,6 +1063,7 @@ internal class DocumentFormatHelper {
         int value = (byte)(max - difference * fraction);
         return InvariantConverter.ToHexString(value);
     }
+#if WELRITEC_DOCUMENTFORMATHELPER_RUNATTRIBUTE_UNUSED // ResolveRunAttribute(OrDefault): named by no built file (the twin 055 MeasurementHelper is out); OnOffState is the on/off enum, not the resolver class its twin names (RunAttributeResolver, declared nowhere) (WT321 S32)
     internal static string ResolveRunAttribute(bool defaultValue, WelriTec.Documents.IRunAttrSource source, int attributeKey, string trueText) {
         return ResolveRunAttributeOrDefault(defaultValue, source, attributeKey, trueText, null);
     }
@@ -1071,6 +1078,7 @@ internal class DocumentFormatHelper {
         }
         return null;
     }
+#endif
     internal static string SanitizeIdentifier(string text) {
         if (!CommonHelper.IsNotNullOrEmpty(text)) {
             return text;

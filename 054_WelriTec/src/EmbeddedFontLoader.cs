@@ -5,7 +5,9 @@ using System.Drawing.Text;
 
 internal class EmbeddedFontLoader
 {
+#if WELRITEC_EMBEDDEDFONTLOADER_RESOURCE_UNUSED // the parsed font of GetResource (below, under #if)
 	private FontResource2 resource;
+#endif
 
 	private PrivateFontCollection fontCollection;
 
@@ -64,6 +66,7 @@ internal class EmbeddedFontLoader
 		return null;
 	}
 
+#if WELRITEC_EMBEDDEDFONTLOADER_RESOURCE_UNUSED // GetResource/LoadResource: named by no file; FontResource2 is a LanvoDex internal type and FontDecoder a hashed name no named twin settles (WT321 S32)
 	internal FontResource2 GetResource()
 	{
 		if (!resourceLoaded)
@@ -98,6 +101,7 @@ internal class EmbeddedFontLoader
 			return null;
 		}
 	}
+#endif
 
 	internal void RegisterFont(PrivateFontCollection collection)
 	{

@@ -103,6 +103,7 @@ internal partial class EmptyMarker
         }
     }
 
+#if WELRITEC_EMPTYMARKER_SORTMETHOD_UNUSED // the style-pane sort method codes: called by nothing built; StylePaneSortMethod is declared nowhere
     internal static WelriTec.Fields.Shape.StylePaneSortMethod IntToSortMethod(int value)
     {
         switch (value)
@@ -142,4 +143,5 @@ internal partial class EmptyMarker
                 return 1;
         }
     }
+#endif
 }

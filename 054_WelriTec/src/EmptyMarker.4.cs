@@ -100,7 +100,7 @@ internal partial class EmptyMarker
          };
         DictionaryHelpers.__n6b86b273ff34fce19d6b804e(styleNamePairs, EmptyMarker.styleNameResolutions, EmptyMarker.styleAliasResolutions);
         object[] screenSizePairs = new object[] { 
-            ClipboardData.b("", seed), Shape.ScreenSize.Size1024x768, ClipboardData.b("", seed), Shape.ScreenSize.Size1152x882, ClipboardData.b("", seed), Shape.ScreenSize.Size1152x900, ClipboardData.b("", seed), Shape.ScreenSize.Size1280x1024, ClipboardData.b("", seed), Shape.ScreenSize.Size1600x1200, ClipboardData.b("", seed), Shape.ScreenSize.Size1800x1440, ClipboardData.b("", seed), Shape.ScreenSize.Size1920x1200, ClipboardData.b("", seed), Shape.ScreenSize.Size544x376, ClipboardData.b("", seed), Shape.ScreenSize.Size640x480, ClipboardData.b("", seed), Shape.ScreenSize.Size720x512, ClipboardData.b("", seed), Shape.ScreenSize.Size800x600
+            ClipboardData.b("", seed), ScreenSize.Size1024x768, ClipboardData.b("", seed), ScreenSize.Size1152x882, ClipboardData.b("", seed), ScreenSize.Size1152x900, ClipboardData.b("", seed), ScreenSize.Size1280x1024, ClipboardData.b("", seed), ScreenSize.Size1600x1200, ClipboardData.b("", seed), ScreenSize.Size1800x1440, ClipboardData.b("", seed), ScreenSize.Size1920x1200, ClipboardData.b("", seed), ScreenSize.Size544x376, ClipboardData.b("", seed), ScreenSize.Size640x480, ClipboardData.b("", seed), ScreenSize.Size720x512, ClipboardData.b("", seed), ScreenSize.Size800x600
          };
         DictionaryHelpers.__n6b86b273ff34fce19d6b804e(screenSizePairs, EmptyMarker.screenSizeByName, EmptyMarker.screenSizeNames);
     }

@@ -44,6 +44,7 @@ internal partial class EmptyMarker
 
     private static readonly Hashtable screenSizeNames;
 
+#if WELRITEC_EMPTYMARKER_FRAMESET_UNUSED // the frameset border and frame layout names: called by nothing built; their enums are declared nowhere (only the out spr_.28 and FrameBinaryCodec name them)
     internal static FramesetBorderType ParseFramesetBorderType(string A_0)
     {
         if (A_0 == ClipboardData.b("SBEAMA", 1))
@@ -87,6 +88,7 @@ internal partial class EmptyMarker
                 return "";
         }
     }
+#endif
 
     internal static TableStyleOverrideType ParseTableStyleOverrideType(string A_0)
     {
@@ -154,9 +156,9 @@ internal partial class EmptyMarker
         }
     }
 
-    internal static FontPitch ParseFontPitch(string A_0) => (FontPitch)DictionaryHelpers.__n5feceb66ffc86f38d952786c(fontPitchByName, A_0, FontPitch.Default);
+    internal static WelriTec.Documents.FontPitch ParseFontPitch(string A_0) => (WelriTec.Documents.FontPitch)DictionaryHelpers.__n5feceb66ffc86f38d952786c(fontPitchByName, A_0, WelriTec.Documents.FontPitch.Default);
 
-    internal static string FontPitchName(FontPitch A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(fontPitchNames, A_0, "");
+    internal static string FontPitchName(WelriTec.Documents.FontPitch A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(fontPitchNames, A_0, "");
 
     internal static RelativeHeight ParseRelativeHeight(string A_0) => (RelativeHeight)DictionaryHelpers.__n5feceb66ffc86f38d952786c(relativeHeightByName, A_0, RelativeHeight.Page);
 
@@ -178,11 +180,11 @@ internal partial class EmptyMarker
 
     internal static WelriTec.HorizontalPosition ParseHorizontalPosition(string A_0) => (WelriTec.HorizontalPosition)DictionaryHelpers.__n5feceb66ffc86f38d952786c(horizontalPositionByName, A_0, WelriTec.HorizontalPosition.None);
 
-    internal static string HorizontalAlignmentName(HorizontalAlignment A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(horizontalAlignmentNames, A_0, "");
+    internal static string HorizontalAlignmentName(WelriTec.HorizontalPosition A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(horizontalAlignmentNames, A_0, "");
 
     internal static WelriTec.VerticalPosition ParseVerticalPosition(string A_0) => (WelriTec.VerticalPosition)DictionaryHelpers.__n5feceb66ffc86f38d952786c(verticalPositionByName, A_0, WelriTec.VerticalPosition.None);
 
-    internal static string VerticalAlignmentName(VerticalAlignment A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(verticalAlignmentNames, A_0, "");
+    internal static string VerticalAlignmentName(WelriTec.VerticalPosition A_0) => (string)DictionaryHelpers.__n5feceb66ffc86f38d952786c(verticalAlignmentNames, A_0, "");
 
     internal static StyleIdentifier ParseStyleIdentifier(string A_0) => (StyleIdentifier)DictionaryHelpers.__n5feceb66ffc86f38d952786c(styleIdentifierByName, A_0, StyleIdentifier.User);
 

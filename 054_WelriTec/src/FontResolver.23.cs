@@ -22,7 +22,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			return false;
 		}
-		int index = cell.apm();
+		int index = cell.GetCellIndex();
 		Table ownerTable = cell.OwnerRow.OwnerTable;
 		TableRow lastRow = ownerTable.Rows.LastItem as TableRow;
 		// Rows whose cell is unmerged are skipped rather than ending the scan, so only a merged
@@ -119,6 +119,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		return 0;
 	}
 
+#if WELRITEC_FONTRESOLVER23_BORDERDOMINANCE_UNUSED // the four border-dominance tests: named by nothing (nor their twins in DocumentPainter, ParagraphLayouter.25, FontResolver.24.2/.22.3); their provider FontResolver.CellBorderProvider is declared nowhere (WT321 S32)
 	/// <summary>
 	/// Decides which of two touching borders wins: a missing side is compared through the
 	/// provider's default width. Left/top use a strict less-than and right/bottom use
@@ -229,6 +230,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		}
 		return result;
 	}
+#endif
 
 	internal void FillBackground(Color color, int width, int height)
 	{

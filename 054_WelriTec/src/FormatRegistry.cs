@@ -1,20 +1,20 @@
 internal class FormatRegistry
 {
     // Fields
-    private static readonly IndexedValueStore extensions;
-    private static readonly EntryMap formatsByMimeType;
-    private static readonly EntryMap formatsByImageExtension;
-    private static readonly IndexedValueStore mimeTypes;
-    private static readonly IndexedValueStore imageExtensions;
+    private static readonly IntSortedList extensions;
+    private static readonly AttributeMap formatsByMimeType;
+    private static readonly AttributeMap formatsByImageExtension;
+    private static readonly IntSortedList mimeTypes;
+    private static readonly IntSortedList imageExtensions;
 
     // Static constructor
     static FormatRegistry()
     {
-        extensions = new IndexedValueStore(50);
-        formatsByMimeType = new EntryMap(false);
-        formatsByImageExtension = new EntryMap(false);
-        mimeTypes = new IndexedValueStore();
-        imageExtensions = new IndexedValueStore();
+        extensions = new IntSortedList(50);
+        formatsByMimeType = new AttributeMap(false);
+        formatsByImageExtension = new AttributeMap(false);
+        mimeTypes = new IntSortedList();
+        imageExtensions = new IntSortedList();
         Register(WelriTec.FileFormat.Xml, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.FileFormat.Xml, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Txt, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Doc, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dot, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Docx, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Docm, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dotx, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dotm, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8));
     }
 
@@ -73,21 +73,21 @@ internal class FormatRegistry
 
     public static string GetMimeType(WelriTec.FileFormat format)
     {
-        string mimeType = (string)mimeTypes.mdz((int)format);
+        string mimeType = (string)mimeTypes.GetItem((int)format);
 
         return mimeType;
     }
 
     public static string GetImageExtension(WelriTec.Documents.ImageFormat format)
     {
-        string extension = (string)imageExtensions.mdz((int)format);
+        string extension = (string)imageExtensions.GetItem((int)format);
 
         return extension;
     }
 
     public static string GetExtension(WelriTec.FileFormat format)
     {
-        string extension = (string)extensions.mdz((int)format);
+        string extension = (string)extensions.GetItem((int)format);
 
         return extension;
     }
@@ -104,16 +104,16 @@ internal class FormatRegistry
             mimeType = (string)entries[index + 2];
             imageExtension = (string)entries[index + 3];
 
-            if (!extensions.meb((int)format))
+            if (!extensions.ContainsKey((int)format))
             {
-                extensions.mdw((int)format, extension);
+                extensions.Add((int)format, extension);
             }
 
             if (mimeType != null)
             {
-                if (!mimeTypes.meb((int)format))
+                if (!mimeTypes.ContainsKey((int)format))
                 {
-                    mimeTypes.mdw((int)format, mimeType);
+                    mimeTypes.Add((int)format, mimeType);
                 }
 
                 if (!formatsByMimeType.Contains((object)mimeType))
@@ -127,9 +127,9 @@ internal class FormatRegistry
                 continue;
             }
 
-            if (!imageExtensions.meb((int)format))
+            if (!imageExtensions.ContainsKey((int)format))
             {
-                imageExtensions.mdw((int)format, imageExtension);
+                imageExtensions.Add((int)format, imageExtension);
             }
 
             if (!formatsByImageExtension.Contains((object)imageExtension))

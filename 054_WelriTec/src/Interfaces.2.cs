@@ -25,10 +25,12 @@ internal interface IIndexedValueProvider {
     object GetValue(int index);
 }
 
+#if WELRITEC_IREPORTWRITER_UNUSED // IReportWriter: named only by RecordReader.cs and ShapePropertyList.cs (out); SignatureSettings is in no namespace it imports (WT321 S32)
 internal interface IReportWriter {
     void WriteReport(Mapping mapping, SignatureSettings settings, string text);
     void WriteReport(Mapping mapping, SignatureSettings settings, string text, object state);
 }
+#endif
 
 /// <summary>
 /// This COM interface carries the IPropertySetStorage GUID. Calls bind by vtable slot in
@@ -81,7 +83,7 @@ internal interface IComStorageAccess {
     void Enumerate(out ILegacyEnumerator enumerator);
     void SetTimes(ref System.Runtime.InteropServices.ComTypes.FILETIME created, ref System.Runtime.InteropServices.ComTypes.FILETIME accessed, ref System.Runtime.InteropServices.ComTypes.FILETIME modified);
     void SetClass(ref Guid classId);
-    void Stat(ref ICookie statistics);
+    void Stat(ref IStatStorage statistics);
     void ReadIndirect(uint count, ref PointerPair spec, IntPtr buffer);
     void WriteIndirect(uint count, ref PointerPair spec, IntPtr buffer, ColorMask mask);
     void SetFlags(ExportFlags flags);

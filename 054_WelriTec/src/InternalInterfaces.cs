@@ -14,10 +14,12 @@ internal interface IFlagged
 	IFlagged Chain();
 }
 
+#if WELRITEC_IVALUESOURCE_UNUSED // IValueSource: named only by TextLayouter.cs (out); ValueWrapper is declared nowhere (WT321 S32)
 internal interface IValueSource
 {
 	ValueWrapper Value { get; }
 }
+#endif
 
 /// <summary>
 /// Indexing returns surfaces by position. IndexOf locates an item within the same ordering.
@@ -127,6 +129,7 @@ internal interface IContentFormatter
 }
 #endif
 
+#if WELRITEC_IFLOATINGITEM_UNUSED // IFloatingItem: named only by FrameLayout.4 (out); its LayoutContext and FloatingContainer types are declared nowhere (WT321 S32)
 internal interface IFloatingItem
 {
 	LayoutContext Shape { get; }
@@ -135,3 +138,4 @@ internal interface IFloatingItem
 	int ZOrder { get; set; }
 	void Attach(LayoutElement element);
 }
+#endif

@@ -33,13 +33,13 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
     #region Methods
     public void InitializeDefaults()
     {
-        NotifyChange(Texture() != TextureStyle.TextureNone, (AttributeKey)36, Texture());
+        NotifyChange(Texture() != TextureStyle.TextureNone, WelriTec.Fields.Shape.PrId.Texture, Texture());
         SetTexture(TextureStyle.TextureNone);
 
-        NotifyChange(!ForeColor().IsEmpty, (AttributeKey)11, ForeColor());
+        NotifyChange(!ForeColor().IsEmpty, WelriTec.Fields.Shape.PrId.ForegroundPatternColor, ForeColor());
         SetForeColor(System.Drawing.Color.Empty);
 
-        NotifyChange(!PatternColor().IsEmpty, (AttributeKey)3, PatternColor());
+        NotifyChange(!PatternColor().IsEmpty, WelriTec.Fields.Shape.PrId.BackgroundPatternColor, PatternColor());
         SetPatternColor(System.Drawing.Color.Empty);
 
         SetCaption(null);
@@ -76,7 +76,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
             this.Note() == other.Note();
     }
 
-    public override bool Equals2(object obj)
+    public override bool Equals(object obj)
     {
         if (ReferenceEquals(null, obj))
         {
@@ -96,7 +96,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
         return IsEqualTo((ShadingInfo)obj);
     }
 
-    public override int GetHashCode2()
+    public override int GetHashCode()
     {
         unchecked
         {
@@ -127,7 +127,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    ICopyable ICopyable.Copy()
+    ICopyable ICopyable.Clone()
     {
         if (IsLocked())
         {
@@ -166,7 +166,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
     internal void ApplyPatternColor(System.Drawing.Color value)
     {
         CheckLocked();
-        NotifyChange((System.Drawing.Color)this[PatternColorKey] != value, (AttributeKey)3, (System.Drawing.Color)this[PatternColorKey]);
+        NotifyChange((System.Drawing.Color)this[PatternColorKey] != value, WelriTec.Fields.Shape.PrId.BackgroundPatternColor, (System.Drawing.Color)this[PatternColorKey]);
         this[PatternColorKey] = value;
     }
 
@@ -192,7 +192,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
     internal void ApplyForeColor(System.Drawing.Color value)
     {
         CheckLocked();
-        NotifyChange((System.Drawing.Color)this[ForeColorKey] != value, (AttributeKey)11, (System.Drawing.Color)this[ForeColorKey]);
+        NotifyChange((System.Drawing.Color)this[ForeColorKey] != value, WelriTec.Fields.Shape.PrId.ForegroundPatternColor, (System.Drawing.Color)this[ForeColorKey]);
         this[ForeColorKey] = value;
     }
 
@@ -206,7 +206,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
     public void SetTexture(TextureStyle value)
     {
         CheckLocked();
-        NotifyChange(!((TextureStyle)this[TextureKey] == value), (AttributeKey)36, (TextureStyle)this[TextureKey]);
+        NotifyChange(!((TextureStyle)this[TextureKey] == value), WelriTec.Fields.Shape.PrId.Texture, (TextureStyle)this[TextureKey]);
         this[TextureKey] = value;
     }
 
@@ -293,12 +293,14 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
         return !RawPatternColor().IsEmpty;
     }
 
+#if WELRITEC_SHADINGINFO_DUPLICATE_UNUSED // called by nothing built; its copy call jco is settled by no twin (ColorBorder.Duplicate calls an undeclared Copy)
     internal ShadingInfo Duplicate()
     {
         ShadingInfo clone = new ShadingInfo();
         clone.jco(this);
         return clone;
     }
+#endif
 
     protected override object GetDefValue(int A_0)
     {
@@ -368,6 +370,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
         }
     }
 
+#if WELRITEC_SHADINGINFO_APPLYPROPERTY_UNUSED // nothing built calls ApplyProperty(); its per-key call dbf is settled by no twin (ColorBorder RemoveValue, spr_.7 ApplyProperty(key))
     internal override void ApplyProperty()
     {
         if (m_propsUpdateFlags != null)
@@ -388,6 +391,7 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
             }
         }
     }
+#endif
 
     internal static void NotifyChange(params object[] A_0)
     {

@@ -99,7 +99,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
         }
 
         Document.afc(document, this);
-        isDirty = false;
+        IsShared = false;
     }
 
     protected override object CloneImpl()
@@ -113,7 +113,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
             obj.formatData = FormatData().Clone();
         }
 
-        obj.isDirty = true;
+        obj.IsShared = true;
         return obj;
     }
 

@@ -1284,7 +1284,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
                 typeName = BookmarkStart.b("", 18);
                 break;
             default:
-                typeName = DocEnumConverter2.GetStyleTypeName(style.StyleType);
+                typeName = DocEnumConverter.StyleTypeName(style.StyleType);
                 break;
         }
         return typeName;

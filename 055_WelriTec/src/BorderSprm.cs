@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential)]
 [CLSCompliant(false)]
-internal class BorderSprm : BinaryRecordBase
+internal class BorderSprm : WelriTec.BinaryRecord3
 {
     private const int RecordSize = 4;
     private byte m_code;
@@ -13,7 +13,7 @@ internal class BorderSprm : BinaryRecordBase
 
     public BorderSprm(byte[] data, int offset)
     {
-        ReadFrom(data, offset);
+        WriteFrom(data, offset);
     }
 
     public BorderSprm()
@@ -77,12 +77,12 @@ internal class BorderSprm : BinaryRecordBase
         set { m_packedByte = value; }
     }
 
-    internal override int GetSize
+    internal override int GetSize()
     {
-        get { return RecordSize; }
+        return RecordSize;
     }
 
-    internal override void ReadFrom(byte[] data, int offset)
+    internal override void WriteFrom(byte[] data, int offset)
     {
         m_code = data[offset];
         m_level = data[offset + 1];

@@ -6,7 +6,7 @@ using System.IO;
 
 internal abstract partial class BinaryIoHelper
 {
-    // bit fields (ShortStringRecord, FormField2)
+    // bit fields (FormField2)
     internal static int dvx(int value, int mask, int startBit) { return ExtractIntBits(value, mask, startBit); }
     internal static int dvw(int variable, int mask, int value) { return ReplaceIntBits(variable, mask, value); }
     internal static int dvw(int variable, int mask, int end, int value) { return InsertIntBits(variable, mask, end, value); }
@@ -24,10 +24,6 @@ internal abstract partial class BinaryIoHelper
     internal static void dvw(Stream stream, uint value) { WriteUInt32(stream, value); }
     internal static int ᜁ(Stream stream) { return ReadInt32(stream); }
     internal static void ᜁ(Stream stream, int value) { WriteInt32(stream, value); }
-
-    // Unicode text in a byte array (ShortStringRecord)
-    internal static string dvw(byte[] buffer, int index, ushort length) { return ReadUnicodeStringWithLength(buffer, index, length); }
-    internal static void dvw(byte[] buffer, string text, ref int index) { WriteUnicodeStringAt(buffer, text, ref index); }
 
     // values and bytes in a byte array at a moving offset (OleObjectData, DualEncodedText)
     internal static int ReadInt32(byte[] buffer, ref int offset)

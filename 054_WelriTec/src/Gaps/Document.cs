@@ -989,9 +989,10 @@ namespace WelriTec
 				new CharacterFormatSerializer().SaveToFile(this, fileName);
 				return;
 			}
-			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+			using (MemoryStream stream = new MemoryStream())
 			{
 				SaveToStream(stream, fileFormat);
+				File.WriteAllBytes(fileName, stream.ToArray());
 			}
 		}
 

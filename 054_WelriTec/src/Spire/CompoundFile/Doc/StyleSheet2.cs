@@ -337,18 +337,18 @@ namespace Spire.CompoundFile.Doc
             styles.Insert(index, style);
         }
 
-        internal void AddProperty(ShortStringRecord fonts)
+        internal void AddProperty(StringRecord fonts)
         {
-            if (fonts.SecondaryText == null || fonts.SecondaryText == string.Empty)
+            if (fonts.Suffix == null || fonts.Suffix == string.Empty)
             {
                 return;
             }
             if (GetProperties().ContainsKey(fonts.Text) == true)
             {
-                GetProperties()[fonts.Text] = fonts.SecondaryText;
+                GetProperties()[fonts.Text] = fonts.Suffix;
                 return;
             }
-            properties.Add(fonts.Text, fonts.SecondaryText);
+            properties.Add(fonts.Text, fonts.Suffix);
         }
 
         internal void AddName(string name)
