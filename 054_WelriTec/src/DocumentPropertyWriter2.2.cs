@@ -189,6 +189,7 @@ internal class DocumentPropertyWriter2
 		}
 	}
 
+#if WELRITEC_WRITELINKTARGETS_UNUSED // WriteLinkTargets: called by no built file; its DocumentSettings (HyperlinkInfo.cs) is out (WT319 S32)
 	internal static void WriteLinkTargets(DocumentSettings settings, Utf8RtfWriter writer, string target)
 	{
 		if (StringHelper.nns(settings.languageTag))
@@ -200,4 +201,5 @@ internal class DocumentPropertyWriter2
 			writer.WriteElement(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.fontFamily});
 		}
 	}
+#endif
 }
