@@ -156,6 +156,100 @@ internal sealed partial class DocExporter
     }
 
     /// <summary>
+    /// Writes the items of a structure tag as WriteRegionItems writes a region's; true when the last item is a paragraph
+    /// (DocumentExporter.2.3 WriteStructureTag).
+    /// </summary>
+    bool WriteStructureTag(StructureDocumentTag tag, bool inTable)
+    {
+        BodyRegionCollection items = tag.SDTContent.Items;
+        bool endsWithParagraph = items.LastItem is Paragraph;
+        IDocumentObject item = null;
+        IDocumentEditor context = Context();
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (i != 0)
+            {
+                if (inTable)
+                {
+                    Context().GetFormat().TabCount = bookmarkId;
+                }
+                if (item is IParagraph)
+                {
+                    Paragraph previous = item as Paragraph;
+                    if (!previous.RemoveEmpty || previous.Text != string.Empty)
+                    {
+                        context.InsertChunk(WordChunkType.ParagraphEnd);
+                    }
+                }
+                if (context is IDocumentEditorHost && item is IParagraph)
+                {
+                    if ((item as Paragraph).Format.PageBreakAfter)
+                    {
+                        WriteBreakAfter(item as Paragraph, BreakType.PageBreak);
+                    }
+                    if ((item as IParagraph).Format.IsColumnBreakAfter)
+                    {
+                        WriteBreakAfter(item as Paragraph, BreakType.ColumnBreak);
+                    }
+                }
+            }
+            if (inTable)
+            {
+                context.GetFormat().Bold = true;
+                Context().GetFormat().TabCount = bookmarkId;
+            }
+            item = items[i];
+            if (item is IParagraph)
+            {
+                Paragraph paragraph = item as Paragraph;
+                if (!paragraph.RemoveEmpty || paragraph.Text != string.Empty)
+                {
+                    WriteParagraph(item as IParagraph);
+                    if (paragraph.Format.PageBreakAfter && items.Count == i + 1)
+                    {
+                        context.InsertChunk(WordChunkType.ParagraphEnd);
+                        writer.WriteChunk(WordChunkType.PageBreak);
+                    }
+                }
+            }
+            else if (item is ITable)
+            {
+                ProcessTable(item as ITable);
+            }
+            else if (item is StructureDocumentTag)
+            {
+                endsWithParagraph = WriteStructureTag(item as StructureDocumentTag, inTable);
+                if (item.NextSibling != null && endsWithParagraph)
+                {
+                    context.InsertChunk(WordChunkType.ParagraphEnd);
+                    endsWithParagraph = false;
+                }
+            }
+        }
+        return endsWithParagraph;
+    }
+
+    /// <summary>
+    /// Writes a page or column break after a paragraph, with the next paragraph's format (DocumentExporter.7.2 WriteParagraphBreak).
+    /// </summary>
+    void WriteBreakAfter(Paragraph paragraph, BreakType breakType)
+    {
+        Paragraph next = paragraph.NextSibling as Paragraph;
+        if (next != null)
+        {
+            SprmWriter.WriteParagraphProperties(Context().GetFormat(), next.Format, paragraph);
+        }
+        if (breakType == BreakType.PageBreak)
+        {
+            writer.WriteChunk(WordChunkType.PageBreak);
+        }
+        else if (breakType == BreakType.ColumnBreak)
+        {
+            writer.WriteChunk(WordChunkType.ColumnBreak);
+        }
+    }
+
+    /// <summary>
     /// Remembers the name of a cell group bookmark end that is the only item of the paragraph.
     /// </summary>
     bool TryCollectBookmark(bool enabled, ParagraphCollection paragraphs, int index)
@@ -196,7 +290,7 @@ internal sealed partial class DocExporter
             WriteInlinePictures();
             WriteBookmarkEnd(new BookmarkEnd(document, Spire.CompoundFile.Doc.ClipboardData.b("", 18)));
         }
-        Context().Target().CurrentParagraph().Reset();
+        Context().Target().Entries.ClearEntries();
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ internal sealed partial class DocExporter
 		}
 		else
 		{
-			text = this.scw(field, fieldName, fieldValue, switches);
+			text = this.BuildFieldText(field, fieldName, fieldValue, switches);
 		}
 		if (field.Type == FieldType.FieldIndexEntry)
 		{
@@ -210,7 +210,7 @@ internal sealed partial class DocExporter
 			formFieldData = new FormFieldData(formField.Type);
 			FormFieldFiller.unv(formFieldData, formField);
 		}
-		string text = FieldTypeNames.edy(formField.Type);
+		string text = FieldTypeNames.ToStr(formField.Type);
 		CharacterSprmHelper.ExportCharacterProperties(formField.CharacterFormat, this.Context().Target());
 		string value = formField.ConvertSwitchesToString();
 		if (formField.Value != null && formField.Value.Length > 0)
@@ -364,5 +364,41 @@ internal sealed partial class DocExporter
 		{
 			this.WriteBodyItems(picture.EmbedBody, pictureFormat.GetId());
 		}
+	}
+	// The field code written when the field keeps none: its type name, then the hyperlink target, the name, the value and the switches
+	// (DocumentExporter.7.2 BuildFieldText; 055 DocumentExporter.7 BuildFieldString).
+	private string BuildFieldText(Field field, string fieldName, string fieldValue, string switches)
+	{
+		string text = ClipboardData.b("", 10) + FieldTypeNames.ToStr(field.Type) + ClipboardData.b("", 10);
+		if (field.Type == FieldType.FieldExpression)
+		{
+			text = "";
+		}
+		if (field.Type == FieldType.FieldHyperlink && switches.Length != 0)
+		{
+			if (field.LocalReference != null && field.LocalReference != string.Empty)
+			{
+				text = text + ClipboardData.b("", 10) + field.Value;
+				text = text + ClipboardData.b("", 10) + switches;
+				text = text + ClipboardData.b("", 10) + field.LocalReference;
+			}
+			else
+			{
+				text = text + ClipboardData.b("", 10) + switches;
+			}
+		}
+		if (fieldName.Length != 0)
+		{
+			text = text + ClipboardData.b("", 10) + fieldName;
+		}
+		if (field.Value != null && field.Value.Length != 0 && fieldName != field.Value)
+		{
+			text = text + ClipboardData.b("", 10) + field.Value;
+		}
+		if (field.Type != FieldType.FieldHyperlink && switches.Length != 0)
+		{
+			text = text + ClipboardData.b("", 10) + switches;
+		}
+		return text;
 	}
 }

@@ -47,28 +47,28 @@ internal sealed partial class DocExporter
 		{
 			return;
 		}
-		if (shape.GetShapeProperties().Properties().ContainsKey(267) && shape.GetShapeProperties().Properties()[267] is BlipReference)
+		if (shape.GetShapeProperties().GetProperties().ContainsKey(267) && shape.GetShapeProperties().GetProperties()[267] is FlaggedRecord)
 		{
-			(shape.GetShapeProperties().Properties()[267] as BlipReference).SetValue((uint)textBox.Format.TextBoxIdentificator);
+			(shape.GetShapeProperties().GetProperties()[267] as FlaggedRecord).FlagValue((uint)textBox.Format.TextBoxIdentificator);
 			return;
 		}
-		shape.GetShapeProperties().Properties().Add((BlipBase)new BlipReference(267, false, (uint)textBox.Format.TextBoxIdentificator));
+		shape.GetShapeProperties().GetProperties().AddEntry(new FlaggedRecord(267, false, (uint)textBox.Format.TextBoxIdentificator));
 	}
 
 	private void WritePicture(DocPicture picture, int width, int height)
 	{
 		WriteParagraphBase(picture);
 		CharacterSprmHelper.ExportCharacterProperties(picture.PictureCharacterFormat, Context().Target());
-		if (picture.PictureShape.ShapeBuilder() == null
-			|| picture.PictureShape.ShapeBuilder().GetShapeRecord() == null
-			|| picture.PictureShape.ShapeBuilder().GetPicture().GetBlip().IsLinked()
-			|| (picture.IsMetaFile && picture.PictureShape.ShapeBuilder().GetPicture().GetBlip() is BlipImageRecord)
+		if (picture.PictureShape.GetContainer() == null
+			|| picture.PictureShape.GetContainer().GetShapeRecord() == null
+			|| picture.PictureShape.GetContainer().GetPicture().Blip().IsLinked()
+			|| (picture.IsMetaFile && picture.PictureShape.GetContainer().GetPicture().Blip() is BlipImageRecord)
 			|| picture.Document.PreservePictureRecords)
 		{
 			Context().InsertPicture(picture, width, height);
 			return;
 		}
-		picture.PictureShape.ShapeBuilder().EnsurePictureFrame();
+		picture.PictureShape.GetContainer().EnsurePictureFrame();
 		PictureFormat e = new PictureFormat();
 		e.SetPictureName(picture.AlternativeText);
 		e.SetOutlineColor(picture.Chromakey);
@@ -80,7 +80,7 @@ internal sealed partial class DocExporter
 		e.SetHorizontalSpacing(picture.WrapDistanceLeft);
 		e.SetVerticalSpacing(picture.WrapDistanceRight);
 		e.SetScaleX(picture.WrapDistanceTop);
-		picture.PictureShape.ShapeBuilder().ApplyPictureOptions(e);
+		picture.PictureShape.GetContainer().ApplyPictureOptions(e);
 		picture.PictureShape.GetShapeFormat().SetSize(width, height, picture.HeightScale, picture.WidthScale);
 		(chunkTarget as ChunkWriter).SaveImage(picture.PictureShape);
 	}
@@ -190,16 +190,13 @@ internal sealed partial class DocExporter
 
 	private void WriteSymbol(Symbol symbol)
 	{
-		if (Context().Target().Fonts().IndexOf(symbol.FontName) == -1)
-		{
-			Context().Target().Fonts().Add(symbol.FontName);
-		}
+		Context().Target().AddFont(symbol.FontName);
 		WriteBookmark(symbol.CharacterFormat.CharStyleName, false);
 		CharacterSprmHelper.ExportCharacterProperties(symbol.CharacterFormat, Context().Target());
 		FrameHeader header = new FrameHeader();
 		header.Flags = symbol.CharacterCode;
 		header.Mode = symbol.CharCodeExt;
-		header.Identifier = (short)Context().GetPieces().IndexOf(symbol.FontName);
+		header.Identifier = (short)Context().GetPieces().GetNameIndex(symbol.FontName);
 		Context().Target().SetSymbol(header);
 		Context().InsertChunk(WordChunkType.Symbol);
 	}

@@ -60,7 +60,7 @@ internal sealed partial class DocExporter
             return;
         }
 
-        int styleIndex = editor.GetPieces().nhc(styleName, false);
+        int styleIndex = editor.GetPieces().IndexOfNamedStyle(styleName, false);
         // A name that is not in the style sheet leaves the current style index unchanged.
         if (styleIndex > -1)
         {
@@ -70,7 +70,7 @@ internal sealed partial class DocExporter
 
     private void WriteTableRow(IDocumentEditor editor, TableRow row, ITable table, bool reuseDescriptor)
     {
-        CharPosition position = null;
+        TableLayout position = null;
         if (reuseDescriptor)
         {
             // When the descriptor is reused, it is not rebuilt from the row or section, and only
@@ -89,30 +89,30 @@ internal sealed partial class DocExporter
         if (table is Table)
         {
             Table docTable = table as Table;
-            position.ebr(docTable.PreferredTableWidth.bij());
-            FtsWidth widthType = docTable.PreferredTableWidth.bij();
+            position.SetPreferredWidthUnit(docTable.PreferredTableWidth.GetWidthType());
+            FtsWidth widthType = docTable.PreferredTableWidth.GetWidthType();
             switch (widthType)
             {
                 case FtsWidth.None:
                 // An automatic or unset width sets the auto flag and stores a width of 0.
                 case FtsWidth.Auto:
-                    position.ebr(true);
-                    position.ebs((short)0);
+                    position.SetFixedWidth(true);
+                    position.SetPaddingWidth((short)0);
                     break;
 
                 case FtsWidth.Percentage:
                     // Percentage widths are stored in fiftieths of a percent, so 100% becomes
                     // 5000.
-                    position.ebs((short)(docTable.PreferredTableWidth.bih() * 50f));
+                    position.SetPaddingWidth((short)(docTable.PreferredTableWidth.GetWidthValue() * 50f));
                     break;
 
                 case FtsWidth.Point:
-                    position.ebs((short)docTable.PreferredTableWidth.bih());
+                    position.SetPaddingWidth((short)docTable.PreferredTableWidth.GetWidthValue());
                     break;
             }
         }
 
-        position.ebp((int)table.TableFormat.CellSpacing);
+        position.SetStyleIndex((int)table.TableFormat.CellSpacing);
         StyleSet borderSet = (editor as ChunkWriter).NewRevisionMarker();
         CollectRowSprms(editor.GetFormat(), row.RowFormat);
 
@@ -148,9 +148,9 @@ internal sealed partial class DocExporter
     private void CollectRowSprms(ParagraphProperties2 properties, RowFormat rowFormat)
     {
         // This single sprm is carried over only when the row's own sprm set contains it.
-        if (rowFormat.Sprms != null && rowFormat.Sprms.vgr(29801))
+        if (rowFormat.Sprms != null && rowFormat.Sprms.ContainsKey(29801))
         {
-            properties.Sprms().Add(rowFormat.Sprms[29801]);
+            properties.Sprms.Add(rowFormat.Sprms[29801]);
         }
     }
 
@@ -181,7 +181,7 @@ internal sealed partial class DocExporter
             }
             else
             {
-                styleIndex = styleSheet.nhd(style.Name, isCharacterStyle);
+                styleIndex = styleSheet.IndexOfStyle(style.Name, isCharacterStyle);
             }
 
             names.Add(style.Name);
@@ -200,18 +200,18 @@ internal sealed partial class DocExporter
                 // 107 to slot 12.
                 if (docId > 0 && docId < 10)
                 {
-                    styleSheet.nhb(entry.ef());
-                    styleSheet.nhb(entry.ef(), entry);
+                    styleSheet.RemoveStyle(entry.ef());
+                    styleSheet.InsertStyleAt(entry.ef(), entry);
                 }
                 else if (docId == 105)
                 {
-                    styleSheet.nhb(11);
-                    styleSheet.nhb(11, entry);
+                    styleSheet.RemoveStyle(11);
+                    styleSheet.InsertStyleAt(11, entry);
                 }
                 else if (docId == 107)
                 {
-                    styleSheet.nhb(12);
-                    styleSheet.nhb(12, entry);
+                    styleSheet.RemoveStyle(12);
+                    styleSheet.InsertStyleAt(12, entry);
                 }
 
                 styleDocIds.Add(docId);
@@ -238,7 +238,7 @@ internal sealed partial class DocExporter
                     else
                     {
                         entry = ListOverrideHandle.dr;
-                        styleSheet.nhb(13, entry);
+                        styleSheet.InsertStyleAt(13, entry);
                         styleIndex = styleSheet.nhb();
                         if (document.Styles.FixedIndex14HasStyle
                             && document.Styles.FixedIndex14StyleName != null
@@ -248,7 +248,7 @@ internal sealed partial class DocExporter
                         }
 
                         entry = ListOverrideHandle.dr;
-                        styleSheet.nhb(14, entry);
+                        styleSheet.InsertStyleAt(14, entry);
                         styleIndex = styleSheet.nhb();
                         entry = styleSheet.nhb(style.Name, isCharacterStyle);
                         entry.ec(docId);
@@ -274,7 +274,7 @@ internal sealed partial class DocExporter
                     else
                     {
                         entry = ListOverrideHandle.dr;
-                        styleSheet.nhb(14, entry);
+                        styleSheet.InsertStyleAt(14, entry);
                         styleIndex = styleSheet.nhb();
                         entry = styleSheet.nhb(style.Name, isCharacterStyle);
                         entry.ec(docId);
@@ -302,7 +302,7 @@ internal sealed partial class DocExporter
             if (style.CharacterFormat.HasKey(68)
                 || (style.CharacterFormat.Sprms != null && style.CharacterFormat.Sprms[19023] != null))
             {
-                entry.ej().eel().vgn(19023);
+                entry.ej().eel().Remove(19023);
             }
 
             CharacterSprmHelper.ExportCharacterProperties(style.CharacterFormat, entry.ej());
@@ -339,23 +339,23 @@ internal sealed partial class DocExporter
             }
 
             bool isCharStyle = style.StyleType == StyleType.CharacterStyle;
-            int ownIndex = styleSheet.nhd(style.Name, isCharStyle);
+            int ownIndex = styleSheet.IndexOfStyle(style.Name, isCharStyle);
 
             if (style.BaseStyle != null)
             {
-                int baseIndex = styleSheet.nhd(style.BaseStyle.Name, isCharStyle);
+                int baseIndex = styleSheet.IndexOfStyle(style.BaseStyle.Name, isCharStyle);
                 styleSheet.nhd(ownIndex).ef(baseIndex);
             }
 
             if (style.NextStyle != null)
             {
-                int nextIndex = styleSheet.nhd(style.NextStyle, isCharStyle);
+                int nextIndex = styleSheet.IndexOfStyle(style.NextStyle, isCharStyle);
                 styleSheet.nhd(ownIndex).ei(nextIndex);
             }
 
             if (!string.IsNullOrEmpty(style.LinkStyle))
             {
-                int linkIndex = styleSheet.nhc(style.LinkStyle);
+                int linkIndex = styleSheet.IndexOfStyleId(style.LinkStyle);
                 styleSheet.nhd(ownIndex).eh(linkIndex);
             }
         }

@@ -22,7 +22,7 @@ internal sealed partial class DocExporter
 
         if (document.atj != null)
         {
-            if ((style.ParagraphFormat.Sprms == null || style.ParagraphFormat.Sprms.vgq() == 0) && style.ParagraphFormat.IsDefault)
+            if ((style.ParagraphFormat.Sprms == null || style.ParagraphFormat.Sprms.Count == 0) && style.ParagraphFormat.IsDefault)
             {
                 style.ParagraphFormat.ImportContainer(document.DefParaFormat);
             }
@@ -30,7 +30,7 @@ internal sealed partial class DocExporter
             {
                 foreach (WordSprm sprm in document.atj.Sprms)
                 {
-                    if (style.ParagraphFormat.Sprms[sprm.RawWord()] == null)
+                    if (style.ParagraphFormat.Sprms[sprm.GetRawValue()] == null)
                         style.ParagraphFormat.Sprms.Add(sprm);
                 }
             }
@@ -39,7 +39,7 @@ internal sealed partial class DocExporter
         if (document.DefCharFormat == null || document.DefCharFormat.Sprms == null)
             return;
 
-        if ((style.CharacterFormat.Sprms == null || style.CharacterFormat.Sprms.vgq() == 0) && style.CharacterFormat.IsDefault)
+        if ((style.CharacterFormat.Sprms == null || style.CharacterFormat.Sprms.Count == 0) && style.CharacterFormat.IsDefault)
         {
             style.CharacterFormat.ImportContainer(document.DefCharFormat);
             return;
@@ -47,7 +47,7 @@ internal sealed partial class DocExporter
 
         foreach (WordSprm sprm in document.DefCharFormat.Sprms)
         {
-            if (style.CharacterFormat.Sprms[sprm.RawWord()] == null)
+            if (style.CharacterFormat.Sprms[sprm.GetRawValue()] == null)
                 style.CharacterFormat.Sprms.Add(sprm);
         }
 
@@ -247,7 +247,7 @@ internal sealed partial class DocExporter
             bookmark = Context().GetOtherProps();
         else
             bookmark = Context().Target();
-        bookmark.efh((ushort)bookmarkIds[name]);
+        bookmark.Category = (ushort)bookmarkIds[name];
     }
 
     string GetMergeFieldName(Field field)

@@ -123,7 +123,18 @@ internal sealed partial class DocExporter
 
     internal DocExporter()
     {
-        ConfigurationStore.myp().myq().Clear();
+        StringTable.Instance.PrimaryStrings.Clear();
+    }
+
+    // The list state of a previous save (DocumentExporter.7.2 ResetState; 055 DocumentExporter.7 ResetListState).
+    private void Initialize()
+    {
+        this.currentText = null;
+        StringTable.Instance.PrimaryStrings.Clear();
+        if (this.namedCache != null && this.namedCache.Count > 0)
+        {
+            this.namedCache.Clear();
+        }
     }
 
     public void Write(WordDocumentWriter documentWriter, Document sourceDocument)
@@ -144,7 +155,7 @@ internal sealed partial class DocExporter
 
         this.writer = documentWriter;
 
-        documentWriter.GetPieces().nhb(this.document.FontSubstitutionTable);
+        documentWriter.GetPieces().SetProperties(this.document.FontSubstitutionTable);
         this.currentParagraph = this.document.LastParagraph;
         this.writer.Target().ego(false);
         this.writer.GetFormat().IsEnabled = false;

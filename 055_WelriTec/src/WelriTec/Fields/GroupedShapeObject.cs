@@ -10,7 +10,10 @@ namespace WelriTec.Fields
     /// <summary>
     /// Represents a shape group in a document.
     /// </summary>
-    public partial class GroupedShapeObject : ParagraphBase, FieldSource
+    public partial class GroupedShapeObject : ParagraphBase
+#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // FieldSource: the leaf-widget interface of a layout rendering that is not built (declared nowhere); its Measure is below (WT319 S32)
+        , FieldSource
+#endif
     {
         #region Fields
         /// <summary>
@@ -50,6 +53,7 @@ namespace WelriTec.Fields
         /// Marks a group held inside another group rather than sitting directly in a paragraph.
         /// </summary>
         private bool m_bIsInGroup;
+        private ShapeObject2 m_shapeInfo;
         #endregion
 
         #region Properties
@@ -316,6 +320,7 @@ namespace WelriTec.Fields
 
         #endregion
 
+#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // drawing, measuring and text-box flattening over the unbuilt layout rendering (IDrawable, LayoutContext, LayoutedWidget, FieldSource) and the undeclared BAS_Ver2: nothing built constructs GroupedShapeObject (ColumnBalancer.4.3 only tests for it) (WT319 S32)
         #region Implementation
         void IDrawable.Draw(LayoutContext dc, LayoutedWidget ltWidget)
         {
@@ -492,6 +497,7 @@ namespace WelriTec.Fields
             textBox2.Format.IsInShape = true;
             return textBox2; 
         }
+#endif
     }
 
   
