@@ -39,8 +39,8 @@ internal class BinaryOperatorToken : FormulaTokenBase  {
             string text;
             FormulaTokenCode token;
             FormulaTokenAttribute attribute = s_tokenTable[index];
-            token = attribute.Token();
-            text = attribute.Label();
+            token = attribute.Token;
+            text = attribute.Label;
             TokenByText.Add(text, token);
             TextByToken.Add(token, text);
         }

@@ -1,14 +1,14 @@
 internal class EncoderSelector
 	{
 		private FormulaDecoder formulaDecoder;
-		private FormulaTextWriter formulaTextWriter;
+		private FormulaPrinter2 formulaTextWriter;
 		private Workbook2 workbook;
 
 		internal EncoderSelector(Workbook2 A_0)
 		{
 			workbook = A_0;
 			formulaDecoder = new FormulaDecoder(A_0);
-			formulaTextWriter = new FormulaTextWriter(A_0);
+			formulaTextWriter = new FormulaPrinter2(A_0.Sheets());
 		}
 
 		/// <summary>
@@ -17,7 +17,7 @@ internal class EncoderSelector
 		internal void SetFlag(bool A_0)
 		{
 			formulaDecoder.isEnabled = A_0;
-			formulaTextWriter.IsActive = A_0;
+			formulaTextWriter.useFastPath = A_0;
 		}
 
 		internal string Encode(int A_0, byte[] A_1, int A_2, int A_3, bool A_4)
@@ -31,9 +31,9 @@ internal class EncoderSelector
 		{
 			// The workbook setting is read on every call, so changing it switches converters
 			// without rebuilding this selector.
-			if (workbook.GetSettings().UseTextWriter())
+			if (workbook.adcb())
 			{
-				return formulaTextWriter.ReadRecordText(A_0, A_1, A_2, A_3, A_4, A_5);
+				return formulaTextWriter.DecodeFormula(A_0, A_1, A_2, A_3, A_4, A_5);
 			}
 			return formulaDecoder.ParseFormulaAt(A_0, A_1, A_2, A_3, A_4, A_5);
 		}

@@ -449,7 +449,7 @@ internal partial class FontRegistry
                 this.ReadCompressedStrings();
             }
 
-            bool shortOffsets = summary.aqxl == 0;
+            bool shortOffsets = summary.Descent == 0;
             WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
             ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 12)), this.GetTable(RecordTableEnumerator.b("", 12)), glyphs);
             if (glyphCount != glyphs.abbv())
@@ -502,7 +502,7 @@ internal partial class FontRegistry
                 stream.Seek(offset, SeekOrigin.Begin);
                 this.ReadTableDirectory();
                 this.ReadSummary();
-                bool shortOffsets = summary.aqxl == 0;
+                bool shortOffsets = summary.Descent == 0;
                 WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
                 return workbookWriter.BuildIndex(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
             }
@@ -525,7 +525,7 @@ internal partial class FontRegistry
                             stream.Seek(offset, SeekOrigin.Begin);
                             this.ReadTableDirectory();
                             this.ReadSummary();
-                            bool faceShortOffsets = summary.aqxl == 0;
+                            bool faceShortOffsets = summary.Descent == 0;
                             WorkbookWriter faceWriter = new WorkbookWriter(reader, faceShortOffsets, entryTable);
                             return faceWriter.BuildIndex(this.GetTable(RecordTableEnumerator.b("", 5)), this.GetTable(RecordTableEnumerator.b("", 5)), glyphs, options);
                         }
@@ -595,7 +595,7 @@ internal partial class FontRegistry
             this.ReadHeaderRecord();
             this.ReadFormatRecord();
             this.ReadEntryTable();
-            bool shortOffsets = summary.aqxl == 0;
+            bool shortOffsets = summary.Descent == 0;
             WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
             ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 14)), this.GetTable(RecordTableEnumerator.b("", 14)), glyphs);
             mainStream = workbookWriter.MainStream;
@@ -678,7 +678,7 @@ internal partial class FontRegistry
             this.ReadHeaderRecord();
             this.ReadFormatRecord();
             this.ReadEntryTable();
-            bool shortOffsets = summary.aqxl == 0;
+            bool shortOffsets = summary.Descent == 0;
             WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
             ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 16)), this.GetTable(RecordTableEnumerator.b("", 16)), glyphs);
             mainStream = workbookWriter.MainStream;
@@ -1020,11 +1020,11 @@ internal partial class FontRegistry
     internal TextMetrics CreateMetrics()
     {
         TextMetrics metrics = new TextMetrics();
-        metrics.EmSize2((int)summary.aqxd);
-        metrics.PaddingLeft((int)summary.aqxe);
-        metrics.PaddingTop((int)summary.aqxf);
-        metrics.PaddingRight((int)summary.aqxg);
-        metrics.PaddingBottom((int)summary.aqxh);
+        metrics.EmSize2((int)summary.Revision);
+        metrics.PaddingLeft((int)summary.MinX);
+        metrics.PaddingTop((int)summary.MinY);
+        metrics.PaddingRight((int)summary.MaxX);
+        metrics.PaddingBottom((int)summary.MaxY);
         metrics.FontName(this.GetRequiredName(ExportFormat2.FamilyName));
         metrics.StyleName(this.GetRequiredName(ExportFormat2.SubfamilyName));
         metrics.FamilyName(this.GetRequiredName(ExportFormat2.FullName));
@@ -1034,18 +1034,18 @@ internal partial class FontRegistry
         metrics.CellSize(metrics.Ascent() + metrics.Descent() + header.right);
         metrics.ScaleFactor((float)(-Math.Atan2(header.horizontalAlignment, header.lastRow) * 180d / Math.PI));
         metrics.CacheVersion((int)header.rowCount);
-        metrics.GlyphCount(summary.aqxc);
-        metrics.OriginX((int)fontFile.oze);
-        metrics.OriginY((int)fontFile.ozf);
-        metrics.ClipRight((int)fontFile.oyx);
-        metrics.ClipBottom((int)fontFile.oyz);
-        metrics.ClipLeft((int)fontFile.ozb);
-        metrics.ClipTop((int)fontFile.ozd);
-        metrics.Style(fontFile.pac());
-        metrics.Weight((int)fontFile.ozy);
+        metrics.GlyphCount(summary.Version);
+        metrics.OriginX((int)fontFile.TopMargin);
+        metrics.OriginY((int)fontFile.BottomMargin);
+        metrics.ClipRight((int)fontFile.Top);
+        metrics.ClipBottom((int)fontFile.Bottom);
+        metrics.ClipLeft((int)fontFile.Indent);
+        metrics.ClipTop((int)fontFile.RightMargin);
+        metrics.Style(fontFile.ComputeStyle);
+        metrics.Weight((int)fontFile.Descender);
         metrics.CmapTable(this.GetTable(RecordTableEnumerator.b("", 1)));
         metrics.KernTable(this.GetTable(RecordTableEnumerator.b("", 1)));
-        metrics.IsVertical(summary.aqxl == 0);
+        metrics.IsVertical(summary.Descent == 0);
         metrics.GlyphMapper(aobp.LookupPages(entryTable, metrics.FontName()));
         metrics.HeaderTable(aobp);
         metrics.LookupIndex(new LookupIndex(reader, this.GetTable(RecordTableEnumerator.b("", 1)), metrics.GlyphMapper().Count + 1));
@@ -1059,7 +1059,7 @@ internal partial class FontRegistry
             metrics.UsesSubpixel(sheetReader.HasResult());
         }
 
-        metrics.IsLoaded((fontFile.oyv & 4) != 0 && (fontFile.oyv & 8) == 0);
+        metrics.IsLoaded((fontFile.Underline & 4) != 0 && (fontFile.Underline & 8) == 0);
         return metrics;
     }
 

@@ -114,10 +114,10 @@ internal abstract class FormulaOperatorPtg : Ptg
         {
             for (i = 0, c = arrPtgs.Length; i < c; i++)
             {
-                if (arrPtgs[i].anxw() == TokenCode)
+                if (arrPtgs[i].Token == TokenCode)
                 {
-                    m_strCachedText = arrPtgs[i].anxx();
-                    m_blnSpace = arrPtgs[i].anxy();
+                    m_strCachedText = arrPtgs[i].Label;
+                    m_blnSpace = arrPtgs[i].IsReference;
                     return;
                 }
             }

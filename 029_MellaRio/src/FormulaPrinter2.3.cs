@@ -10,7 +10,7 @@ internal partial class FormulaPrinter2
         ushort functionIndex = BitConverter.ToUInt16(data, offset + 1);
         if (functionIndex == 255)
         {
-            ApplyExpressionStack(data, offset, positions);
+            JoinOperands(data, offset, positions);
             return;
         }
 

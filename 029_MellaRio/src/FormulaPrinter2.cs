@@ -207,7 +207,7 @@ internal partial class FormulaPrinter2
           break;
         case 25:
           ++position;
-          this.SkipExtraData(data, ref position, operandStarts);
+          this.ProcessAttribute(data, ref position, operandStarts);
           break;
         case 28:
           operandStarts.Add(this.formulaBuilder.Length);
@@ -244,7 +244,7 @@ internal partial class FormulaPrinter2
         case 96:
           if (this.offset == 0)
             this.offset = position + 4;
-          this.ReadArrayConstant(data, operandStarts);
+          this.AppendArrayConstant(data, operandStarts);
           position += 8;
           break;
         case 33:
@@ -275,9 +275,9 @@ internal partial class FormulaPrinter2
           operandStarts.Add(this.formulaBuilder.Length);
           ++position;
           if (this.useFastPath)
-            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.ReadStringToken(data, position) + RecordTableEnumerator.b("", stringKey));
+            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.FormatCell(data, position) + RecordTableEnumerator.b("", stringKey));
           else
-            this.formulaBuilder.Append(this.ReadStringToken(data, position));
+            this.formulaBuilder.Append(this.FormatCell(data, position));
           position += 6;
           break;
         case 37:
@@ -286,9 +286,9 @@ internal partial class FormulaPrinter2
           operandStarts.Add(this.formulaBuilder.Length);
           ++position;
           if (this.useFastPath)
-            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.ReadAreaReference(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
+            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.FormatArea(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
           else
-            this.formulaBuilder.Append(this.ReadAreaReference(data, position, row, column));
+            this.formulaBuilder.Append(this.FormatArea(data, position, row, column));
           position += 12;
           break;
         case 38:
@@ -327,9 +327,9 @@ internal partial class FormulaPrinter2
           operandStarts.Add(this.formulaBuilder.Length);
           ++position;
           if (this.useFastPath)
-            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.ReadRefToken(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
+            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.FormatShiftedCell(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
           else
-            this.formulaBuilder.Append(this.ReadRefToken(data, position, row, column));
+            this.formulaBuilder.Append(this.FormatShiftedCell(data, position, row, column));
           position += 6;
           break;
         case 45:
@@ -338,9 +338,9 @@ internal partial class FormulaPrinter2
           operandStarts.Add(this.formulaBuilder.Length);
           ++position;
           if (this.useFastPath)
-            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.ReadCellReference(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
+            this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey) + this.FormatShiftedArea(data, position, row, column) + RecordTableEnumerator.b("", stringKey));
           else
-            this.formulaBuilder.Append(this.ReadCellReference(data, position, row, column));
+            this.formulaBuilder.Append(this.FormatShiftedArea(data, position, row, column));
           position += 12;
           break;
         case 57:
@@ -380,7 +380,7 @@ internal partial class FormulaPrinter2
           ++position;
           if (this.useFastPath)
             this.formulaBuilder.Append(RecordTableEnumerator.b("", stringKey));
-          sheetName = this.ReadSheetName(data, position, out isInvalid);
+          sheetName = this.GetSheetReference(data, position, out isInvalid);
           if (isInvalid)
           {
             position += 2;
@@ -391,7 +391,7 @@ internal partial class FormulaPrinter2
             this.formulaBuilder.Append(sheetName);
             this.formulaBuilder.Append('.');
             position += 2;
-            this.formulaBuilder.Append(this.ReadStringToken(data, position));
+            this.formulaBuilder.Append(this.FormatCell(data, position));
           }
           if (this.useFastPath)
             this.formulaBuilder.Append(']');
@@ -404,7 +404,7 @@ internal partial class FormulaPrinter2
           ++position;
           if (this.useFastPath)
             this.formulaBuilder.Append('[');
-          sheetName = this.ReadSheetName(data, position, out isInvalid);
+          sheetName = this.GetSheetReference(data, position, out isInvalid);
           if (isInvalid)
           {
             position += 2;
@@ -415,7 +415,7 @@ internal partial class FormulaPrinter2
             this.formulaBuilder.Append(sheetName);
             this.formulaBuilder.Append('.');
             position += 2;
-            this.formulaBuilder.Append(this.ReadAreaReference(data, position, row, column));
+            this.formulaBuilder.Append(this.FormatArea(data, position, row, column));
           }
           if (this.useFastPath)
             this.formulaBuilder.Append(']');

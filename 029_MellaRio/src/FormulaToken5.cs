@@ -67,7 +67,7 @@ internal sealed class FormulaToken5
 		{
 			i++;
 		}
-		int value = FormulaToken5.Names.avjz(A_0.Substring(0, i));
+		int value = FormulaToken5.Names.IndexOf(A_0.Substring(0, i));
 		unchecked
 		{
 			A_3 = (SegmentKind)((byte)value);
@@ -114,7 +114,7 @@ internal sealed class FormulaToken5
 	internal string ToFormulaString(FormulaToken5[] A_0, NamedValue[] A_1)
 	{
 		StringBuilder stringBuilder = new StringBuilder(32);
-		stringBuilder.Append(FormulaToken5.Names.avjz((int)((byte)this.Kind)));
+		stringBuilder.Append(FormulaToken5.Names.NameAt((int)((byte)this.Kind)));
 		int num = FormulaToken5.ArgumentCounts[(int)((byte)this.Kind)];
 		stringBuilder.AppendFormat("", PresetGeometry.FormatValue(this.FirstValue, A_0, A_1));
 		if (num > 1)

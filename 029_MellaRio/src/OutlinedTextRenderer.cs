@@ -70,7 +70,7 @@ internal class OutlinedTextRenderer : TextEffectBase
     /// half. Only the margin of OutlineExtra / 2 on each side stays visible. The fill goes last so
     /// it covers the inner half of both pens. Always returns true.
     /// </summary>
-    public bool DrawOutlinedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool DrawText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Point origin, StringFormat format)
     {
         GraphicsPath path;
@@ -106,7 +106,7 @@ internal class OutlinedTextRenderer : TextEffectBase
     /// Same three passes as the Point overload, but the text is laid out inside the rectangle using
     /// the alignment and wrapping from the StringFormat.
     /// </summary>
-    public bool DrawOutlinedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool DrawText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Rectangle layout, StringFormat format)
     {
         GraphicsPath path;
@@ -141,7 +141,7 @@ internal class OutlinedTextRenderer : TextEffectBase
     /// measured extent. Returns false if either canvas conversion fails; the ref values may already
     /// have changed by then.
     /// </summary>
-    public bool MeasureOutlinedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool MeasureText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Point origin, StringFormat format,
         ref float extentX, ref float extentY)
     {
@@ -177,7 +177,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         return (false);
     }
 
-    public bool MeasureOutlinedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool MeasureText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Rectangle layout, StringFormat format,
         ref float extentX, ref float extentY)
     {

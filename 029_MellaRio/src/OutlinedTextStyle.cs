@@ -35,7 +35,7 @@ internal class OutlinedTextStyle : TextEffectBase
         outlineWidth = width;
     }
 
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)size, origin, format);
@@ -63,7 +63,7 @@ internal class OutlinedTextStyle : TextEffectBase
         return true;
     }
 
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)size, layout, format);
@@ -87,7 +87,7 @@ internal class OutlinedTextStyle : TextEffectBase
         return true;
     }
 
-    public bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)size, origin, format);
@@ -118,7 +118,7 @@ internal class OutlinedTextStyle : TextEffectBase
         return true;
     }
 
-    public bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)size, layout, format);

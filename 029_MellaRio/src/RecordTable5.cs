@@ -232,7 +232,7 @@ internal partial class RecordTable5 : RecordSerializerBase
     /// <summary>
     /// Writes the mapping table.
     /// </summary>
-    internal override void WriteStructure(EndianWriter writer)
+    internal override void Serialize(EndianWriter writer)
     {
         writer.WriteShort(0);
         writer.WriteShort(1);

@@ -57,7 +57,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         ShadowOffsetY = offsetY;
     }
 
-    public bool DrawShadowedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool DrawText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Point origin, StringFormat format)
     {
         int step;
@@ -162,7 +162,7 @@ internal class ShadowedTextRenderer : TextEffectBase
     /// Rectangle form of the stepped shadow. Only the layout position moves for each copy; the
     /// width and height stay fixed.
     /// </summary>
-    public bool DrawShadowedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool DrawText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Rectangle layout, StringFormat format)
     {
         int step;
@@ -262,7 +262,7 @@ internal class ShadowedTextRenderer : TextEffectBase
     /// Measures only the unshifted text plus the shadow outline pen width. The shadow offsets are
     /// not added to the extent.
     /// </summary>
-    public bool MeasureShadowedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool MeasureText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Point origin, StringFormat format,
         ref float extentX, ref float extentY)
     {
@@ -296,7 +296,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         return (false);
     }
 
-    public bool MeasureShadowedText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
+    public override bool MeasureText(Canvas canvas, FontFamily family, FontStyle style, int emSize,
         string text, Rectangle layout, StringFormat format,
         ref float extentX, ref float extentY)
     {

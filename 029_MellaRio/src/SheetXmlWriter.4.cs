@@ -107,7 +107,7 @@ internal partial class SheetXmlWriter
         }
 
         int dimensions = 0;
-        ArrayList values = record.Evaluate(record.GetContext(), false, ref dimensions);
+        ArrayList values = record.CollectValues(record.IsVolatile, false, ref dimensions);
         if (values == null || values.Count == 0)
         {
             return false;
@@ -253,14 +253,14 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        if (record.Tokens != null && this.chartModel.GetOwner() != null)
+        if (record.Tokens != null && this.chartModel.ReferenceText != null)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), suffix), (string)null);
             writer.WriteEndElement();
             return;
         }
 
-        if (record.GetItemCount() > 0 && record.IsLiteral())
+        if (record.Column > 0 && record.IsShared)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), suffix), (string)null);
             writer.WriteEndElement();
@@ -293,14 +293,14 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        if (record.Tokens != null && this.chartModel.GetOwner() != null)
+        if (record.Tokens != null && this.chartModel.ReferenceText != null)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17), suffix), (string)null);
             writer.WriteEndElement();
             return;
         }
 
-        if (record.GetItemCount() > 0 && record.IsLiteral())
+        if (record.Column > 0 && record.IsShared)
         {
             writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17), suffix), (string)null);
             writer.WriteEndElement();

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 
-internal class TextEffectRenderer : IGraphicsCanvas
+internal partial class TextEffectRenderer : IGraphicsCanvas
 {
 	public TextEffectRenderer()
 	{

@@ -47,7 +47,7 @@ internal partial class TextPainter : TextEffectBase
     /// <summary>
     /// Always returns true; any failure surfaces as an exception instead.
     /// </summary>
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, origin, format);
@@ -73,7 +73,7 @@ internal partial class TextPainter : TextEffectBase
     /// <summary>
     /// Same as the point overload, except the text wraps and aligns inside layoutRect.
     /// </summary>
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Rectangle layoutRect, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Rectangle layoutRect, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, layoutRect, format);
@@ -96,7 +96,7 @@ internal partial class TextPainter : TextEffectBase
     /// Seeds width and height with the origin, and returns false when measuring the path or
     /// converting the outline width fails.
     /// </summary>
-    public bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float width, ref float height)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float width, ref float height)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, origin, format);
@@ -119,7 +119,7 @@ internal partial class TextPainter : TextEffectBase
         return false;
     }
 
-    public bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Rectangle layoutRect, System.Drawing.StringFormat format, ref float width, ref float height)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int emSize, string text, System.Drawing.Rectangle layoutRect, System.Drawing.StringFormat format, ref float width, ref float height)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, layoutRect, format);

@@ -47,7 +47,7 @@ internal class TextPathPainter : TextEffectBase {
         Outlined = outlined;
     }
 
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, origin, format);
@@ -55,7 +55,7 @@ internal class TextPathPainter : TextEffectBase {
         return true;
     }
 
-    public bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, layout, format);
@@ -63,7 +63,7 @@ internal class TextPathPainter : TextEffectBase {
         return true;
     }
 
-    public bool TryGetPointOffset(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float x, ref float y)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float x, ref float y)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, origin, format);
@@ -74,7 +74,7 @@ internal class TextPathPainter : TextEffectBase {
         return ApplyOutlineOffset(canvas, path, ref x, ref y);
     }
 
-    public bool TryGetRectOffset(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float x, ref float y)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float x, ref float y)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, family, (int)style, (float)emSize, layout, format);

@@ -63,7 +63,7 @@ internal class TextPathRenderer : TextEffectBase
     }
 
     /// <summary>
-    /// Sets a solid colour fill and the shadow transform used by DrawTextPath; the shadow offset
+    /// Sets a solid colour fill and the shadow transform used by DrawText; the shadow offset
     /// here differs from ApplyBrushStyle.
     /// </summary>
     public void ApplyColorStyle(System.Drawing.Color color, System.Drawing.Color lineColor, int lineWidth)
@@ -102,7 +102,7 @@ internal class TextPathRenderer : TextEffectBase
     /// Always returns true; the canvas transform is reset partway through, so any transform the
     /// caller set on it is lost.
     /// </summary>
-    public bool DrawTextPath(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), origin, format);
@@ -149,10 +149,10 @@ internal class TextPathRenderer : TextEffectBase
     }
 
     /// <summary>
-    /// Like DrawTextPath but lays text out in the rectangle and draws no shadow, so the canvas
+    /// Like the Point DrawText but lays text out in the rectangle and draws no shadow, so the canvas
     /// transform is left untouched.
     /// </summary>
-    public bool DrawTextPathInRect(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format)
+    public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), bounds, format);
@@ -178,7 +178,7 @@ internal class TextPathRenderer : TextEffectBase
     /// Returns false if the path has no points or the page unit can't be converted; width and
     /// height may then hold partial values.
     /// </summary>
-    public bool MeasureTextAtPoint(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float width, ref float height)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float width, ref float height)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), origin, format);
@@ -204,7 +204,7 @@ internal class TextPathRenderer : TextEffectBase
         return true;
     }
 
-    public bool MeasureTextInRect(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format, ref float width, ref float height)
+    public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format, ref float width, ref float height)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         // The rectangle size goes in as x and y and is subtracted from the measured extent before

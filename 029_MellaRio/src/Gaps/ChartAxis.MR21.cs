@@ -173,10 +173,28 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
         public bool HasMinorGridLines { get; set; }
 
-        // Gridline formats: set by the gridline model (no gridline class is held yet).
-        public IChartGridLine MajorGridLines { get; set; }
+        // The gridline formats (the spPr of c:majorGridlines/c:minorGridlines), made on first use.
+        public IChartGridLine MajorGridLines
+        {
+            get
+            {
+                if (m_majorGridLines == null)
+                    m_majorGridLines = new XlsChartGridLine(ReservedHandle, this);
+                return m_majorGridLines;
+            }
+        }
+        private XlsChartGridLine m_majorGridLines;
 
-        public IChartGridLine MinorGridLines { get; set; }
+        public IChartGridLine MinorGridLines
+        {
+            get
+            {
+                if (m_minorGridLines == null)
+                    m_minorGridLines = new XlsChartGridLine(ReservedHandle, this);
+                return m_minorGridLines;
+            }
+        }
+        private XlsChartGridLine m_minorGridLines;
 
         internal TickMarkType MajorTickMark { get; set; }
 
@@ -574,6 +592,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
             clone.m_frameFormat = null;
             clone.m_shadow = null;
             clone.m_displayUnitLabel = null;
+            if (m_majorGridLines != null)
+                clone.m_majorGridLines = m_majorGridLines.Clone(clone);
+            if (m_minorGridLines != null)
+                clone.m_minorGridLines = m_minorGridLines.Clone(clone);
             if (m_title != null)
                 clone.m_title = (XlsChartTextArea)m_title.Clone(clone, dicFontIndexes, dicNewSheetNames);
             return clone;
@@ -632,6 +654,63 @@ namespace MellaRio.Core.Spreadsheet.Charts
         }
     }
 
+    // A major or minor gridline of an axis: the line, shadow and 3-D format of its xlsx spPr, as ChartAxisReader.ReadGridLine
+    // reads them and ChartAxisWriter.SerializeChartGridLine writes the line.
+    public class XlsChartGridLine : XlsObject, IChartGridLine
+    {
+        private XlsChartBorder m_border;
+        private MellaRio.ChartShadow m_shadow;
+        private MellaRio.Format3D m_format3D;
+
+        internal XlsChartGridLine(IApplicationContext application, object parent)
+            : base(application, parent)
+        {
+        }
+
+        public XlsChartBorder Border
+        {
+            get
+            {
+                if (m_border == null)
+                    m_border = new MellaRio.Charts.ChartBorder(ReservedHandle, this);
+                return m_border;
+            }
+        }
+
+        public MellaRio.ChartShadow Shadow
+        {
+            get
+            {
+                if (m_shadow == null)
+                    m_shadow = new MellaRio.ChartShadow(ReservedHandle, this);
+                return m_shadow;
+            }
+        }
+
+        public MellaRio.Format3D Format3D
+        {
+            get
+            {
+                if (m_format3D == null)
+                    m_format3D = new MellaRio.Format3D(ReservedHandle, this);
+                return m_format3D;
+            }
+        }
+
+        internal XlsChartGridLine Clone(object parent)
+        {
+            XlsChartGridLine result = (XlsChartGridLine)MemberwiseClone();
+            result.SetParent(parent);
+            if (m_border != null)
+                result.m_border = m_border.Clone(result);
+            if (m_shadow != null)
+                result.m_shadow = m_shadow.Clone(result);
+            if (m_format3D != null)
+                result.m_format3D = m_format3D.Clone(result);
+            return result;
+        }
+    }
+
     public class XlsChartSeriesAxis : XlsChartAxis, IChartSeriesAxis
     {
         internal XlsChartSeriesAxis(IApplicationContext application, object parent, AxisType axisType, bool isPrimary)
@@ -671,6 +750,15 @@ namespace MellaRio.Core
 
     public interface IChartSeriesAxis : IChartAxis
     {
+    }
+
+    // The format of an axis gridline as the xlsx chart reader and writer use it (ChartAxisReader.ReadGridLine,
+    // ChartAxisWriter.SerializeChartGridLine).
+    public interface IChartGridLine
+    {
+        MellaRio.Core.Spreadsheet.Charts.XlsChartBorder Border { get; }
+        MellaRio.ChartShadow Shadow { get; }
+        MellaRio.Format3D Format3D { get; }
     }
 }
 

@@ -10,6 +10,7 @@ internal partial class FormulaPrinter2
 	// The workbook the references are printed against (FormulaPrinter2.cs formulaContext).
 	private WorkbookContext kiv { get { return formulaContext; } set { formulaContext = value; } }
 
-	// Offset of the next token byte the helpers read (they advance it past each token).
-	private int kiy;
+	// Where the token run ends and the array constants are read from; AppendArrayConstant advances it
+	// (FormulaPrinter2.cs offset; twin FormulaPrinter.2.cs sets position, WriteArrayConstant reads it).
+	private int kiy { get { return offset; } set { offset = value; } }
 }

@@ -191,8 +191,8 @@ namespace MellaRio.Core.Spreadsheet
             Ptg ptgWithTypeInfo = ptgInfo.CreateDefault();
             for (int i = 0; i < ptgAttributes.Length; i++)
             {
-                FormulaToken token = ptgAttributes[i].Token();
-                bayl.Add(ptgAttributes[i].Token(), ptgInfo);
+                FormulaToken token = ptgAttributes[i].Token;
+                bayl.Add(ptgAttributes[i].Token, ptgInfo);
 
                 baym.Add(token, ptgWithTypeInfo);
             }
