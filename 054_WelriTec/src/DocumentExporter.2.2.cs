@@ -302,7 +302,7 @@ internal sealed partial class DocExporter
         for (int i = 0; i < count; i++)
         {
             DocPicture picture = Pictures()[i];
-            picture.PictureCharacterFormat.Hidden = true;
+            picture.CharacterFormat.Hidden = true;
             ProcessPicture((IPicture)picture);
         }
     }

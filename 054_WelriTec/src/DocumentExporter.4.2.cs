@@ -58,7 +58,7 @@ internal sealed partial class DocExporter
 	private void WritePicture(DocPicture picture, int width, int height)
 	{
 		WriteParagraphBase(picture);
-		CharacterSprmHelper.ExportCharacterProperties(picture.PictureCharacterFormat, Context().Target());
+		CharacterSprmHelper.ExportCharacterProperties(picture.CharacterFormat, Context().Target());
 		if (picture.PictureShape.GetContainer() == null
 			|| picture.PictureShape.GetContainer().GetShapeRecord() == null
 			|| picture.PictureShape.GetContainer().GetPicture().Blip().IsLinked()

@@ -255,9 +255,9 @@ internal partial class DocumentReader : ContentReaderBase
         }
     }
 
-    internal ColorBorder ReadShadingProperties()
+    internal ShadingInfo ReadShadingProperties()
     {
-        ColorBorder shading = new ColorBorder();
+        ShadingInfo shading = new ShadingInfo();
         while (jhw())
         {
             string name = jhl();
@@ -269,10 +269,10 @@ internal partial class DocumentReader : ContentReaderBase
                     shading.SetAttr(1, AttributeParser.jrj(jhn()));
                     break;
                 case RTFHelper.ShdColor:
-                    shading.SetColor(MeasureConverter.dip(jhn()));
+                    shading.SetForeColor(MeasureConverter.dip(jhn()));
                     break;
                 case RTFHelper.ShdFill:
-                    shading.adlv(MeasureConverter.dip(jhn()));
+                    shading.SetPatternColor(MeasureConverter.dip(jhn()));
                     break;
                 case RTFHelper.ShdThemeFill:
                     shading.adlv(jhn());

@@ -30,7 +30,7 @@ internal partial class DocumentReader
 		return this.ReadShadowBorder(A_0);
 	}
 
-	internal ColorBorder jjj()
+	internal ShadingInfo jjj()
 	{
 		return this.ReadShadingProperties();
 	}
