@@ -1,7 +1,7 @@
 /// <summary>
-/// Adds no behaviour beyond ModulusCheckDigitBase and passes the code through.
+/// Adds no behaviour beyond LuhnCheckDigit and passes the code through.
 /// </summary>
-internal class AlternateCheckDigitA : ModulusCheckDigitBase
+internal class AlternateCheckDigitA : LuhnCheckDigit
 {
     public AlternateCheckDigitA(string _dataBarStackedCode) : base(_dataBarStackedCode)
     {

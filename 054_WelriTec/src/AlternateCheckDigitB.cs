@@ -1,7 +1,7 @@
 /// <summary>
-/// Adds no behaviour beyond ModulusCheckDigitBase and passes the code through.
+/// Adds no behaviour beyond LuhnCheckDigit and passes the code through.
 /// </summary>
-internal class AlternateCheckDigitB : ModulusCheckDigitBase
+internal class AlternateCheckDigitB : LuhnCheckDigit
 {
     public AlternateCheckDigitB(string _dataBarRSSStackedCode) : base(_dataBarRSSStackedCode)
     {

@@ -41,9 +41,9 @@ internal class AttributeValue4 : WelriTec.Documents.Paragraph, WelriTec.Interfac
     }
 
     [SpecialName]
-    public override WelriTec.Documents.DocumentObjectType ObjectKind()
+    public override WelriTec.Documents.DocumentObjectType DocumentObjectType
     {
-        return WelriTec.Documents.DocumentObjectType.System;
+        get { return WelriTec.Documents.DocumentObjectType.System; }
     }
 
     [SpecialName]

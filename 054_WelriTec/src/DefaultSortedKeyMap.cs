@@ -1,6 +1,6 @@
 using System;
 
-internal class DefaultSortedKeyMap<TKey, TValue> : SortedDictionaryBase<TKey, TValue> where TKey : IComparable
+internal class DefaultSortedKeyMap<TKey, TValue> : SortedArrayDictionary<TKey, TValue> where TKey : IComparable
 {
 	public DefaultSortedKeyMap()
 	{

@@ -345,9 +345,9 @@ internal sealed partial class DocExporter
         {
             WriteTextBox(run as TextBox);
         }
-        else if (run is ShapeGroup2)
+        else if (run is ShapeObject)
         {
-            WriteFormattedItem(run as ShapeGroup2);
+            WriteFormattedItem(run as ShapeObject);
         }
         else if (run is FieldMark)
         {

@@ -204,10 +204,10 @@ internal sealed partial class DocExporter
 	private void ProcessFormField(FormField formField)
 	{
 		this.fieldStack.Push(formField);
-		FormFieldData formFieldData = null;
+		FormFieldRecord formFieldData = null;
 		if (formField.HasFFData)
 		{
-			formFieldData = new FormFieldData(formField.Type);
+			formFieldData = new FormFieldRecord(formField.Type);
 			FormFieldFiller.unv(formFieldData, formField);
 		}
 		string text = FieldTypeNames.ToStr(formField.Type);
@@ -230,9 +230,9 @@ internal sealed partial class DocExporter
 		if (formFieldData != null && formField.FormFieldType == FormFieldType.TextInput)
 		{
 			TextRange textRange = (formField as TextFormField).TextRange;
-			if ((textRange.Text.Length == 0 || textRange.Text == ClipboardData.b("", 8)) && formFieldData.qxt().Length > 0)
+			if ((textRange.Text.Length == 0 || textRange.Text == ClipboardData.b("", 8)) && formFieldData.DefaultText().Length > 0)
 			{
-				textRange.Text = formFieldData.qxt();
+				textRange.Text = formFieldData.DefaultText();
 			}
 		}
 	}

@@ -81,17 +81,17 @@ internal sealed partial class DocExporter
 		e.SetVerticalSpacing(picture.WrapDistanceRight);
 		e.SetScaleX(picture.WrapDistanceTop);
 		picture.PictureShape.GetContainer().ApplyPictureOptions(e);
-		picture.PictureShape.GetShapeFormat().SetSize(width, height, picture.HeightScale, picture.WidthScale);
+		picture.PictureShape.GetDescriptor().SetDimensions(width, height, picture.HeightScale, picture.WidthScale);
 		(chunkTarget as ChunkWriter).SaveImage(picture.PictureShape);
 	}
 
-	private void WriteFormattedItem(ShapeGroup2 item)
+	private void WriteFormattedItem(ShapeObject item)
 	{
 		WriteParagraphBase(item);
-		CharacterSprmHelper.ExportCharacterProperties(item.GetCharacterFormat(), Context().Target());
-		if (item is ImageLocator)
+		CharacterSprmHelper.ExportCharacterProperties(item.CharacterFormat, Context().Target());
+		if (item is IPictureShape)
 		{
-			(chunkTarget as ChunkWriter).Write(item as ImageLocator);
+			(chunkTarget as ChunkWriter).SaveImage(item as IPictureShape);
 		}
 		else
 		{
@@ -100,23 +100,23 @@ internal sealed partial class DocExporter
 		}
 	}
 
-	private void CollectTextBoxes(ShapeGroup2 item)
+	private void CollectTextBoxes(ShapeObject item)
 	{
 		if (chunkTarget is ChunkWriterBase)
 		{
 			int a = 0;
-			int b = item.GetTextBoxes().Count;
+			int b = item.AutoShapeTextCollection.Count;
 			for (; a < b; a++)
 			{
-				HeaderTextBoxes().Add(item.GetTextBoxes()[a] as TextBox);
+				HeaderTextBoxes().Add(item.AutoShapeTextCollection[a] as TextBox);
 			}
 			return;
 		}
 		int c = 0;
-		int d = item.GetTextBoxes().Count;
+		int d = item.AutoShapeTextCollection.Count;
 		for (; c < d; c++)
 		{
-			TextBoxes().Add(item.GetTextBoxes()[c] as TextBox);
+			TextBoxes().Add(item.AutoShapeTextCollection[c] as TextBox);
 		}
 	}
 
@@ -206,7 +206,7 @@ internal sealed partial class DocExporter
 		TextBoxFormat format = textBox.Format;
 		format.IsHeaderTextBox = Context() is ChunkWriterBase;
 		WriteParagraphBase(textBox);
-		new TextBoxContext();
+		new ShapeState();
 		textBox.Format.TextBoxShapeID = Context().InsertTextBox(textBox.Format);
 		RouteTextBox(textBox);
 	}

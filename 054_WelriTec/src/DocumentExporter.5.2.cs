@@ -40,9 +40,152 @@ internal sealed partial class DocExporter
     {
     }
 
+    // The list half (DocumentExporter.7.2 WriteListFormat..CreateListStyleEntry, WriteParagraphStyle(ChunkSink, ParagraphStyle);
+    // 055 DocumentExporter.7 ApplyList..CreateListStyleEntry, ApplyParagraphListFormat): the list writer is the editor's
+    // Selection() (ListStyleTracker), the style sheet its GetPieces(), the list id of a style its paragraph properties' FrameHeight (sprmPIlfo).
+    // A removed list drops sprmPIlfo/sprmPIlvl (ParagraphProperties2.RemoveTableSprms; 055 ClearList), an empty list sets both to 0 (EnsureRowSprms; 055 SetNoList).
+    private void WriteListFormat(ListFormat listFormat, IDocumentEditor editor)
+    {
+        if (listFormat.ListType == ListType.NoList)
+        {
+            WriteListState(listFormat, editor);
+        }
+        else if (listFormat.CustomStyleName != string.Empty)
+        {
+            WriteListStyleReference(listFormat, editor);
+        }
+    }
+
+    private void WriteListState(ListFormat listFormat, IDocumentEditor editor)
+    {
+        if (listFormat.IsListRemoved)
+        {
+            editor.GetFormat().RemoveTableSprms();
+        }
+        else if (listFormat.IsEmptyList)
+        {
+            editor.GetFormat().EnsureRowSprms();
+        }
+    }
+
+    private void WriteListStyleReference(ListFormat listFormat, IDocumentEditor editor)
+    {
+        bool isBuiltInStyle = listFormat.CurrentListStyle.IsBuiltInStyle;
+        if (isBuiltInStyle)
+        {
+            editor.GetFormat().RemoveTableSprms();
+            return;
+        }
+
+        if (currentText == listFormat.CustomStyleName && !listFormat.IsRestartNumbering)
+        {
+            WriteListOverride(editor, listFormat);
+            currentText = listFormat.CustomStyleName;
+            return;
+        }
+
+        string name = listFormat.CurrentListStyle.Name;
+        if (!listFormat.IsRestartNumbering && StringTable.Instance.ContainsValue(name))
+        {
+            WriteListOverride(editor, listFormat);
+        }
+        else
+        {
+            ResolveListStyle(editor, listFormat, isBuiltInStyle);
+        }
+    }
+
+    private void WriteListOverride(IDocumentEditor editor, ListFormat listFormat)
+    {
+        ListContext context = namedCache[listFormat.CustomStyleName];
+        editor.Selection().ApplyListStyle(context, listFormat, editor.GetPieces());
+        currentText = listFormat.CustomStyleName;
+    }
+
+    private void ResolveListStyle(IDocumentEditor editor, ListFormat listFormat, bool isBuiltInStyle)
+    {
+        ListStyle listStyle = document.ListStyles.FindByName(listFormat.CustomStyleName);
+        if (listStyle == null)
+        {
+            return;
+        }
+
+        ListContext context = CreateListStyleEntry(listStyle, editor.GetPieces(), listFormat);
+        if (namedCache.ContainsKey(listFormat.CustomStyleName))
+        {
+            namedCache[listFormat.CustomStyleName] = context;
+        }
+        else
+        {
+            namedCache.Add(listFormat.CustomStyleName, context);
+        }
+
+        if (isBuiltInStyle)
+        {
+            int listId = editor.Selection().CustomStyleIds()[listFormat.CustomStyleName];
+            ApplyListLevel(listId, editor);
+        }
+
+        editor.Selection().ResolveListId(context, listFormat, editor.GetPieces(), true);
+        currentText = listFormat.CustomStyleName;
+        listFormat.IsRestartNumbering = false;
+    }
+
+    private void ApplyListLevel(int listId, IDocumentEditor editor)
+    {
+        ListOverrideHandle style = editor.GetPieces().GetStyle(editor.Length());
+        short currentListId = style.ek().FrameHeight;
+        if (currentListId != listId && currentListId != -1)
+        {
+            style.ek().FrameHeight = (short)listId;
+        }
+    }
+
+    private ListContext CreateListStyleEntry(ListStyle listStyle, IParentNode styles, ListFormat listFormat)
+    {
+        ListContext context = new ListContext(formatSeed, listStyle.IsHybrid, listStyle.IsSimple);
+        StringTable.Instance.PrimaryStrings.Add(formatSeed, listStyle.Name);
+        ListStyleWriter.CopyListStyleLevels(listStyle, context, styles);
+        formatSeed++;
+        return context;
+    }
+
+    // The list of a paragraph style, written into the style's sprmPIlfo (17931).
+    private void WriteListLevelOfParagraph(IDocumentEditor editor, ParagraphStyle paragraphStyle)
+    {
+        if (paragraphStyle.ListFormat.ListType == ListType.NoList || paragraphStyle.ListFormat.CurrentListStyle == null)
+        {
+            return;
+        }
+
+        string name = paragraphStyle.ListFormat.CurrentListStyle.Name;
+        if (!StringTable.Instance.ContainsValue(name))
+        {
+            ListStyle currentListStyle = paragraphStyle.ListFormat.CurrentListStyle;
+            ListFormat listFormat = paragraphStyle.ListFormat;
+            ListContext context = CreateListStyleEntry(currentListStyle, editor.GetPieces(), listFormat);
+            namedCache.Add(listFormat.CustomStyleName, context);
+            int listId = editor.Selection().ResolveListId(context, listFormat, editor.GetPieces(), false);
+            if (paragraphStyle.ParagraphFormat.Sprms[17931] == null)
+            {
+                paragraphStyle.ParagraphFormat.Sprms.Add(new WordSprm(17931));
+            }
+            paragraphStyle.ParagraphFormat.Sprms[17931].SetOperandInt16((short)listId);
+        }
+        else
+        {
+            short listId = editor.Selection().CustomStyleIds()[name];
+            if (paragraphStyle.ParagraphFormat.Sprms[17931] == null)
+            {
+                paragraphStyle.ParagraphFormat.Sprms.Add(new WordSprm(17931));
+            }
+            paragraphStyle.ParagraphFormat.Sprms[17931].SetOperandInt16(listId);
+        }
+    }
+
     private void WriteParagraphFormat(IParagraph paragraph)
     {
-        sdr(paragraph.ListFormat, (IDocumentEditor)(Context() as ChunkWriter));
+        WriteListFormat(paragraph.ListFormat, (IDocumentEditor)(Context() as ChunkWriter));
         SprmWriter.WriteParagraphProperties(Context().GetFormat(), paragraph.Format, paragraph as Paragraph);
         Context().GetOtherProps().Entries.ClearEntries();
         WriteBookmark(paragraph.BreakCharacterFormat.CharStyleName, true);

@@ -90,7 +90,7 @@ internal sealed partial class DocExporter
         }
 
         if (document.AssociatedStrings != null)
-            writer.prb(document.AssociatedStrings);
+            writer.SetSignature(document.AssociatedStrings);
 
         writer.Holder().SetFacingPages(document.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter);
         writer.SetFileName(document.StandardAsciiFont);
@@ -105,7 +105,7 @@ internal sealed partial class DocExporter
             writer.Holder().SetZoomPercent((ushort)document.ViewSetup.ZoomPercent);
 
         if (document.Variables.Count > 0)
-            writer.pqx(document.Variables.bjv());
+            writer.SetTrailerBytes(document.Variables.bjv());
     }
 
     void WriteBackground()

@@ -2,7 +2,9 @@ using System;
 
 internal class DrawingState
 {
+#if WELRITEC_DRAWINGSTATE_OWNER_UNUSED // named by nothing built; DrawingObject is declared nowhere and settled by no twin (WT322 S32)
     internal DrawingObject Owner;
+#endif
     internal int Flags;
     internal int PositionX;
     internal int PositionY;

@@ -16,6 +16,7 @@ internal class EntityContextException : Exception
     internal EntityContextException(string s) : base(s)
     {
     }
+#if WELRITEC_ENTITYCONTEXTEXCEPTION_ENTITY_UNUSED // named by nothing built; Entity is declared nowhere and settled by no twin (WT322 S32)
     internal EntityContextException(string s, Entity z) : base(s)
     {
         // A null entity leaves the context null, which GetEntityContext then returns.
@@ -24,6 +25,7 @@ internal class EntityContextException : Exception
             _innerException = z.GetMessage();
         }
     }
+#endif
     internal EntityContextException(string s, Exception innerException) : base(s, innerException)
     {
     }

@@ -1,6 +1,8 @@
 internal class FieldData
 {
+#if WELRITEC_FIELDDATA_PROPERTIES_UNUSED // named by nothing built (a second rendering of ImportRecord); sprᲺ is declared nowhere and settled by no twin (WT322 S32)
 	internal sprᲺ Properties;
+#endif
 	internal string Text1;
 	internal string Text2;
 	internal string Text3;
@@ -12,8 +14,10 @@ internal class FieldData
 	internal string Text9;
 	internal string Text10;
 	internal string Text11;
+#if WELRITEC_FIELDDATA_PROPERTIES_UNUSED
 	internal FieldData()
 	{			
 		Properties = new sprᲺ();
 	}
+#endif
 }

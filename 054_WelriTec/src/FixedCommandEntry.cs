@@ -10,11 +10,15 @@ internal class FixedCommandEntry
 
 	internal int Position;
 
+#if WELRITEC_FIXEDCOMMANDENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out) (WT322 S32)
 	internal MapType Mapping;
+#endif
 
 	internal int Count;
 
+#if WELRITEC_FIXEDCOMMANDENTRY_KINDS_UNUSED
 	internal FixedCommandType CommandKind;
+#endif
 
 	internal int Flags;
 

@@ -10,12 +10,16 @@ internal class FixedMapEntry
     internal int EndOffset;
     internal int Length;
     internal int Depth;
+#if WELRITEC_FIXEDMAPENTRY_KINDS_UNUSED // read by nothing built; MapType and FixedCommandType are declared nowhere (their users KeyMapping, KeyBinding.2, KeyMapEntry are out) (WT322 S32)
     /// <summary>
     /// MapKind and CommandKind come from the converter's own enums.
     /// </summary>
     internal WelriTec.Documents.Converters.MapType MapKind;
+#endif
     internal int Sequence;
+#if WELRITEC_FIXEDMAPENTRY_KINDS_UNUSED
     internal WelriTec.Documents.Converters.FixedCommandType CommandKind;
+#endif
     internal int Flags;
     internal string Label;
     internal int Version;

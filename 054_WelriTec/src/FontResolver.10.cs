@@ -276,7 +276,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			format = new CharacterFormat(symbol.Document);
 			format.ImportContainer(symbol.CharacterFormat);
 			format.CopyFrom(symbol.CharacterFormat);
-			format.ApplyBase(symbol.GetOwnerParagraph().BreakCharacterFormat.BaseFormat);
+			format.ApplyBase(symbol.OwnerParagraph.BreakCharacterFormat.BaseFormat);
 			format.FontSize = symbol.CharacterFormat.FontSize;
 			format.FontName = symbol.FontName;
 		}
@@ -326,7 +326,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		{
 			string text = hyperlink.Field.Text;
 			CharacterFormat format = hyperlink.Field.CharacterFormat;
-			ParagraphFormat paragraphFormat = hyperlink.Field.GetOwnerParagraph().Format;
+			ParagraphFormat paragraphFormat = hyperlink.Field.OwnerParagraph.Format;
 
 			if (hyperlink.Type == HyperlinkType.Bookmark &&
 				hyperlink.BookmarkName.ToLower().StartsWith(BookmarkStart.GetBookmarkId("", 18).ToLower()))

@@ -192,9 +192,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if ((node.Owner().GetLayoutInfo() as LayoutInfo).IsInTableCell())
         {
             TableCell cell = (node.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
-            float cellLeft = (cell.CellLayout as CellLayout2).GetLeft();
-            float cellTop = (cell.CellLayout as CellLayout2).GetTop();
-            (cell.CellLayout as CellLayout2).GetRight();
+            float cellLeft = (cell.LayoutInfo as CellLayoutInfo).GetContentLeft();
+            float cellTop = (cell.LayoutInfo as CellLayoutInfo).GetContentTop();
+            (cell.LayoutInfo as CellLayoutInfo).GetRight();
             float indent = (float)cell.CellLayout.GetTableLayout().GetHorizontalIndent();
             float offsetY = cellTop - bounds.Y + (bounds.X - cellLeft) + indent;
             if (cell.CellFormat.TextDirection == TextDirection.TopToBottom)

@@ -14,7 +14,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         SetRotationAngles(A_1, ref unused_height, ref super_sub_extra_line_height);
 
-        SizeF ext = MeasureTextLayout(A_0, A_2, A_5, A_1.ese);
+        SizeF ext = MeasureTextWithWidth(A_0, A_2, A_5, A_1.ese);
         A_0 = StripControlChars(A_0);
         if (A_0.Length == 1 && A_6)
         {
@@ -39,7 +39,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 ResolvedFont font = A_2;
                 string s = c.ToString();
-                SizeF char_ext = MeasureTextLayout(s, font, A_5, A_1.ese);
+                SizeF char_ext = MeasureTextWithWidth(s, font, A_5, A_1.ese);
                 PointF point_super_sub = RotatePointQuarter(new PointF(total_width, total_height), 0, 0);
 
                 if (A_1.esb && (char.IsLower(c) || c == '\u00A0' || c == ' '))

@@ -171,7 +171,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     line.Children().ItemAt(i).IsPageBreak = true;
                 }
 
-                if (line.Children().Count > 0 && line.Children().ItemAt(0).Alignment == TableAlignment.Justify)
+                if (line.Children().Count > 0 && line.Children().ItemAt(0).Alignment == Spire.Layouting.HorizontalAlignment.Justify)
                 {
                     LayoutBlock first = line.Children().ItemAt(0);
                     RectangleF firstBounds = first.Bounds();
@@ -238,7 +238,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     private RectangleF ComputeParagraphBounds(Paragraph paragraph, LayoutBlock node)
     {
         RectangleF bounds = node.Bounds();
-        Section section = paragraph.adoe();
+        Section section = paragraph.GetOwnerSection();
         if (section == null)
         {
             return bounds;

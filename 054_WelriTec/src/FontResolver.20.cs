@@ -21,8 +21,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return;
         }
 
-        WelriTec.Formatting.ParagraphFormat ownFormat = paragraph.adnq();
-        WelriTec.Section section = paragraph.adoe();
+        WelriTec.Formatting.ParagraphFormat ownFormat = paragraph.GetEffectiveFormat();
+        WelriTec.Section section = paragraph.GetOwnerSection();
         bool alignBordersAndEdges = section.PageSetup.AlignBordersAndEdges;
         GraphicsState graphicsState = null;
 
@@ -100,7 +100,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             // right margin minus the right indent. Multi-column sections keep the laid-out width.
             if (!paragraph.IsInCell)
             {
-                WelriTec.Section ownerSection = paragraph.adoe();
+                WelriTec.Section ownerSection = paragraph.GetOwnerSection();
                 if (ownerSection != null && ownerSection.Columns.Count <= 1)
                 {
                     _ = ownerSection.PageSetup.ClientWidth;
@@ -178,12 +178,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 RectangleF firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                 // A frame is as wide as its first line and as tall as all of its lines. Its width
-                // is fixed by an exact rule, or under an auto rule grows to the widest line.
+                // is fixed by an exact rule, or under an at-least rule grows to the widest line.
                 // Indents are then taken off the width.
                 float frameWidth = firstBounds.Right - bounds.X;
                 firstBounds = layoutNode.Children().ItemAt(0).Bounds();
                 SizeF frameSize = new SizeF(frameWidth, firstBounds.Height);
-                if (format.FrameWidthRule == ScanMode.Exact)
+                if (format.FrameWidthRule == WelriTec.FrameSizeRule.Exact)
                 {
                     frameSize.Width = format.FrameWidthEx;
                 }
@@ -192,7 +192,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 for (int i = 1; i < count; i++)
                 {
                     RectangleF childBounds = layoutNode.Children().ItemAt(i).Bounds();
-                    if (format.FrameWidthRule == ScanMode.Auto)
+                    if (format.FrameWidthRule == WelriTec.FrameSizeRule.AtLeast)
                     {
                         frameSize.Width = Math.Max(frameSize.Width, childBounds.Right - bounds.X);
                     }
@@ -258,7 +258,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (nextObject is WelriTec.Documents.Paragraph)
             {
                 WelriTec.Documents.Paragraph nextParagraph = nextObject as WelriTec.Documents.Paragraph;
-                WelriTec.Formatting.ParagraphFormat nextFormat = nextParagraph.adnq();
+                WelriTec.Formatting.ParagraphFormat nextFormat = nextParagraph.GetEffectiveFormat();
 
                 WelriTec.Documents.Borders nextMergeBorders;
                 // There are two border sets. The NoBorder test selects the set used for merging,
@@ -339,7 +339,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             if (previousObject is WelriTec.Documents.Paragraph)
             {
                 WelriTec.Documents.Paragraph previousParagraph = previousObject as WelriTec.Documents.Paragraph;
-                WelriTec.Formatting.ParagraphFormat previousFormat = previousParagraph.adnq();
+                WelriTec.Formatting.ParagraphFormat previousFormat = previousParagraph.GetEffectiveFormat();
 
                 WelriTec.Documents.Borders previousBorders;
                 if (!previousParagraph.Format.Borders.NoBorder)

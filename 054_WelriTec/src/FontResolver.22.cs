@@ -50,8 +50,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     bool leftNeighbourCleared = false;
     bool rightSideOpen = false;
     bool hasCellSpacing = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing > 0f;
-    int cellIndex = ((object)((IHasIdentity)cell).Identity() as CellPropertyHolder).agye();
-    int rowIndex = ((object)((IHasIdentity)cell.OwnerRow).Identity() as CellLayout2).peg();
+    int cellIndex = ((object)((IHasIdentity)cell).Identity() as CellLayout).ColumnIndex;
+    int rowIndex = ((object)((IHasIdentity)cell.OwnerRow).Identity() as CellLayoutInfo).Index();
     int lastCellIndex = cell.OwnerRow.Cells.Count - 1;
     for (int i = lastCellIndex; i >= 0 && cell.OwnerRow.Cells[i].CellFormat.HorizontalMerge == CellMerge.Continue; i--)
       lastCellIndex--;
@@ -99,17 +99,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
 
     Border nextLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-    CellLayout2 layout = (object)node.Owner().GetLayoutInfo() as CellLayout2;
-    CellPropertyHolder props = (object)node.Owner().GetLayoutInfo() as CellPropertyHolder;
-    CellPropertyHolder layoutProps = (object)layout as CellPropertyHolder;
+    CellLayoutInfo layout = (object)node.Owner().GetLayoutInfo() as CellLayoutInfo;
+    CellLayout props = (object)node.Owner().GetLayoutInfo() as CellLayout;
+    CellLayout layoutProps = (object)layout as CellLayout;
     bool isSplitted = ((object)tableNode.Owner() as ITableModel).Layout().IsSplitted;
-    bool isRowHead = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfc();
-    bool isRowTail = ((object)rowNode.Owner().GetLayoutInfo() as CellLayout2).pfe();
+    bool isRowHead = ((object)rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsFirstRow();
+    bool isRowTail = ((object)rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsLastRow();
 
-    bool skipTop = props.agyg() && (!isRowHead || !isSplitted);
-    bool skipBottom = props.agyh() && (!isRowTail || isRowHead || !isSplitted);
-    bool skipLeft = props.agyi();
-    bool skipRight = props.agyk();
+    bool skipTop = props.IsMergedWithPrevious && (!isRowHead || !isSplitted);
+    bool skipBottom = props.IsSpanStart && (!isRowTail || isRowHead || !isSplitted);
+    bool skipLeft = props.IsHorizontalMergeStart;
+    bool skipRight = props.IsVerticalMergeStart;
     skipRight &= nextLeft.BorderType != BorderStyle.Cleared;
     if (nextCellIndex == cellIndex)
       skipRight = false;
@@ -165,8 +165,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
           this.DrawBorderLine(left, new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom));
         if (layoutProps != null)
         {
-          layoutProps.agyf(left.LineWidth);
-          layoutProps.agyf(true);
+          layoutProps.PaddingTop = left.LineWidth;
+          layoutProps.IsBorderCollapsed = true;
         }
       }
     }
@@ -185,8 +185,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         this.DrawBorderLine(top, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top));
         if (layoutProps != null)
         {
-          layoutProps.agyb(top.LineWidth);
-          layoutProps.agym(true);
+          layoutProps.PaddingLeft = top.LineWidth;
+          layoutProps.IsVerticalMergeContinue = true;
         }
       }
     }
@@ -226,8 +226,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
           this.DrawBorderLine(right, new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom));
         if (layoutProps != null)
         {
-          layoutProps.agyl(right.LineWidth);
-          layoutProps.agyv(true);
+          layoutProps.PaddingBottom = right.LineWidth;
+          layoutProps.IsBordersResolved = true;
         }
       }
     }
@@ -249,8 +249,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         this.DrawBorderLine(bottom, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Bottom));
         if (layoutProps != null)
         {
-          layoutProps.agyj(bottom.LineWidth);
-          layoutProps.agys(true);
+          layoutProps.PaddingRight = bottom.LineWidth;
+          layoutProps.IsHorizontalMergeContinue = true;
         }
       }
     }

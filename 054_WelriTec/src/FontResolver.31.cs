@@ -290,22 +290,22 @@ using WelriTec.Collections;
 			{
 				tableCell = paragraph.OwnerTextBody as TableCell;
 			}
-			CellPropertyHolder cellProperties = ((IHasIdentity)tableCell).Identity() as CellPropertyHolder;
+			CellLayout cellProperties = ((IHasIdentity)tableCell).Identity() as CellLayout;
 			float cellSpacing = 0f;
 			if (tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx > 0f)
 			{
 				cellSpacing = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx;
 			}
-			float num = cellProperties.GetCellWidth();
+			float num = cellProperties.LayoutHeight;
 			WelriTec.CellFormat2 cellFormat = ((IHasIdentity)tableCell).Identity();
 			float left = (float)(cellFormat.StartRange().GetLeft() + cellFormat.EndRange().GetLeft() - cellSpacing);
 			float right = (float)(cellFormat.StartRange().GetRight() + cellFormat.EndRange().GetRight() - cellSpacing);
 			float top = (float)(cellFormat.StartRange().GetTop() + cellFormat.EndRange().GetTop() - cellSpacing);
 			float bottom = (float)(cellFormat.StartRange().GetBottom() + cellFormat.EndRange().GetBottom() - cellSpacing);
 			num = num - left - right;
-			if (tableCell.CellFormat.TextDirection != TextDirection.LeftToRightTopToBottom && docObj is TextRange)
+			if (tableCell.CellFormat.TextDirection != TextDirection.TopToBottom && docObj is TextRange)
 			{
-				num = (float)(((IHasIdentity)tableCell).Identity() as CellLayout2).GetHeight() - top - bottom;
+				num = (float)(((IHasIdentity)tableCell).Identity() as CellLayoutInfo).GetHeight() - top - bottom;
 			}
 			ParagraphLayoutInfo layoutInfo = ((IHasIdentity)paragraph).Identity() as ParagraphLayoutInfo;
 			if (layoutInfo.IsSplit())

@@ -20,7 +20,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         WelriTec.Formatting.Border bottomBorder;
 
         format = paragraph.Format;
-        resolvedFormat = paragraph.adnq();
+        resolvedFormat = paragraph.GetEffectiveFormat();
         borders = format.Borders;
         styleBorders = paragraph.ParaStyle.ParagraphFormat.Borders;
 
@@ -115,7 +115,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
             }
             else
             {
-                section = paragraph.adoe();
+                section = paragraph.GetOwnerSection();
             }
             // The page margin limit applies only to single-column sections; with several columns
             // the limit stays at the box's own right edge.
@@ -149,10 +149,10 @@ partial class FontResolver : DocumentPaginator, IDisposable
         {
             RectangleF firstLine = node.Children().ItemAt(0).Bounds();
             SizeF frameSize = new SizeF(firstLine.Right - b.X, firstLine.Height);
-            // An exact frame width overrides the measured first line; with an auto rule each later
+            // An exact frame width overrides the measured first line; with an at-least rule each later
             // line can widen the frame to its right edge. Height is always the sum of the line
             // heights.
-            if (format.FrameWidthRule == ScanMode.Exact)
+            if (format.FrameWidthRule == WelriTec.FrameSizeRule.Exact)
             {
                 frameSize.Width = format.FrameWidthEx;
             }
@@ -160,7 +160,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
             for (int i = 1; i < count; i++)
             {
                 RectangleF lineBounds = node.Children().ItemAt(i).Bounds();
-                if (format.FrameWidthRule == ScanMode.Auto)
+                if (format.FrameWidthRule == WelriTec.FrameSizeRule.AtLeast)
                 {
                     frameSize.Width = Math.Max(frameSize.Width, lineBounds.Right - b.X);
                 }
@@ -212,7 +212,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         Paragraph nextParagraph = paragraph.NextSibling as Paragraph;
         if (nextParagraph != null)
         {
-            ParagraphFormat nextFormat = nextParagraph.adnq();
+            ParagraphFormat nextFormat = nextParagraph.GetEffectiveFormat();
             WelriTec.Documents.Borders nextBorders;
             if (!nextParagraph.Format.Borders.NoBorder)
             {
@@ -273,7 +273,7 @@ partial class FontResolver : DocumentPaginator, IDisposable
         Paragraph prevParagraph = paragraph.PreviousSibling as Paragraph;
         if (prevParagraph != null)
         {
-            ParagraphFormat prevFormat = prevParagraph.adnq();
+            ParagraphFormat prevFormat = prevParagraph.GetEffectiveFormat();
             WelriTec.Documents.Borders prevBorders;
             if (!prevParagraph.Format.Borders.NoBorder)
             {

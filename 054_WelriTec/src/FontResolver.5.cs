@@ -37,7 +37,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             WelriTec.Break lineBreak = item.Owner() as WelriTec.Break;
             // A non-line break (page or column) outside a table cell that comes before any visible
             // content marks the line as starting with a break.
-            if ((lineBreak != null) && (lineBreak.BreakType != WelriTec.Documents.BreakType.LineBreak) && !lineBreak.he().IsInCell)
+            if ((lineBreak != null) && (lineBreak.BreakType != WelriTec.Documents.BreakType.LineBreak) && !lineBreak.OwnerParagraph.IsInCell)
             {
                 return true;
             }
@@ -82,7 +82,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 {
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
                     float groupWidth = node.Children().ItemAt(lastIndex).Bounds().Right - node.Children().ItemAt(groupStart).Bounds().X;
-                    section = this.CurrentParagraph.adoe();
+                    section = this.CurrentParagraph.GetOwnerSection();
                     int compatibility = section.Document.Settings.zje();
                     float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
                     // From compatibility level 15 on, a tab stop past the right edge of the text
@@ -169,7 +169,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     if (halfWidth < space)
                     {
                         shift = space - halfWidth;
-                        section = this.CurrentParagraph.adoe();
+                        section = this.CurrentParagraph.GetOwnerSection();
                         float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
                         // For a stop left of the right edge, the limit is reduced by the value
                         // read from ipv().

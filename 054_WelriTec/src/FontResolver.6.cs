@@ -35,7 +35,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 && !(child.Owner() is WelriTec.BookmarkEnd)) {
                 continue;
             }
-            if (info.paw() == TableAlignment.Center || info.paw() == TableAlignment.Right) {
+            if (info.HorizontalAlignment == Spire.Layouting.HorizontalAlignment.Center || info.HorizontalAlignment == Spire.Layouting.HorizontalAlignment.Right) {
                 TabStopLayout tabStop = child.Owner().GetLayoutInfo() as TabStopLayout;
                 if (tabStop != null && (child.TabAlignment == WelriTec.Documents.TabJustification.Right || child.TabAlignment == WelriTec.Documents.TabJustification.Centered)) {
                     int lastIndex = i;
@@ -55,7 +55,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                         }
                     }
                 }
-            } else if (info.paw() == TableAlignment.Justify) {
+            } else if (info.HorizontalAlignment == Spire.Layouting.HorizontalAlignment.Justify) {
                 int lastNodeIndex = FindNodeIndex(line.Children(), line.Children().ItemAt(count - 1), false);
                 right = line.Children().ItemAt(lastNodeIndex).Bounds().Right;
                 break;

@@ -183,9 +183,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (inCell)
         {
             TableCell cell = paragraph.Owner as TableCell;
-            // The cell width minus the two values read from hk gives the room for text in the
-            // cell.
-            availableWidth = (float)(cell.LayoutWidth - (cell.hk.__ne29c9c180c6279b0b02abd6a().ipq() + cell.hk.__ne29c9c180c6279b0b02abd6a().ipv()));
+            // The cell width minus the cell's left and right paddings gives the room for text in
+            // the cell.
+            availableWidth = (float)(cell.LayoutWidth - (((IHasIdentity)cell).Identity().Paddings.Left + ((IHasIdentity)cell).Identity().Paddings.Right));
         }
         else
         {
@@ -255,7 +255,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // Only the text before the first separator in the number's run adds to the width, so the
         // tab lines up on the separator. Text with no separator adds its whole width.
         string[] parts = range.Text.Split(new char[] { (char)separatorChar });
-        SizeF size = elx(range, parts[0]);
+        SizeF size = MeasureText(range, parts[0]);
         width += size.Width;
         return width;
     }
@@ -276,7 +276,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             return width;
         }
         string[] parts = range.Text.Split(new char[] { (char)separatorChar });
-        SizeF size = elx(range, parts[0]);
+        SizeF size = MeasureText(range, parts[0]);
         width += size.Width;
         return width;
     }
@@ -332,7 +332,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 found = true;
                 break;
             }
-            SizeF size = elx(range, range.Text);
+            SizeF size = MeasureText(range, range.Text);
             width += size.Width;
         }
         // When nothing is found this gives 0 and found stays false. The callers check found before
@@ -407,7 +407,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 found = true;
                 break;
             }
-            SizeF size = elx(range, text);
+            SizeF size = MeasureText(range, text);
             width += size.Width;
         }
         return index;

@@ -126,8 +126,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         if (A_1.Owner() is TextSegment)
             format.esf = (A_1.Owner() as TextSegment).GetPunctuationMarks();
-        else if (((A_1.Owner() as TextRange).hk as BlockSpacing).evo())
-            format.esf = ((A_1.Owner() as TextRange).hk as BlockSpacing).evn();
+        else if (((A_1.Owner() as TextRange).LayoutInfo as BlockSpacing).evo())
+            format.esf = ((A_1.Owner() as TextRange).LayoutInfo as BlockSpacing).evn();
 
         if (A_0.Owner is Paragraph && (A_0.Owner as Paragraph).Owner is TableCell)
         {
@@ -223,7 +223,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         float left = t.Left;
         float top = t.Top;
         float height = t.Height;
-        TabStopLayout tab = A_0.hk as TabStopLayout;
+        TabStopLayout tab = A_0.LayoutInfo as TabStopLayout;
         float tab_margin = 0f;
         if (tab != null)
         {
@@ -277,14 +277,14 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             size.Width += space_width * a;
         }
 
-        bool justify = A_1.Alignment == TableAlignment.Distribute || A_1.Alignment == TableAlignment.Justify;
+        bool justify = A_1.Alignment == Spire.Layouting.HorizontalAlignment.Distributed || A_1.Alignment == Spire.Layouting.HorizontalAlignment.Justify;
 
         if (A_0.IsAddForEmptyPara)
             A_2 = string.Empty;
 
         if (!justify || A_1.IsPageBreak)
         {
-            if (A_1.Alignment != TableAlignment.Distribute && !IsEmptyBookmarkParagraph(A_2))
+            if (A_1.Alignment != Spire.Layouting.HorizontalAlignment.Distributed && !IsEmptyBookmarkParagraph(A_2))
             {
                 if (A_1.IsPageBreak && tab == null)
                     word_bounds = new RectangleF(left, top, size.Width, height);

@@ -8,10 +8,12 @@ internal interface ICellBoundsData
 
 	int Index { get; set; }
 
+#if WELRITEC_ICELLBOUNDSDATA_ATTACH_UNUSED // implemented and called by nothing built; BoundsBox is declared nowhere and settled by no twin (WT322 S32)
 	/// <summary>
 	/// Attaches these bounds to a box supplied by the caller.
 	/// </summary>
 	void Attach(BoundsBox box);
+#endif
 
 	float Height { get; set; }
 }

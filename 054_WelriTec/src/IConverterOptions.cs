@@ -5,10 +5,12 @@ using System;
 /// </summary>
 internal interface IConverterOptions
 {
+#if WELRITEC_ICONVERTEROPTIONS_KIND_UNUSED // implemented and called by nothing built; kz is declared nowhere and settled by no twin (WT322 S32)
 	[System.Runtime.CompilerServices.SpecialName]
 	kz GetKind();
 	[System.Runtime.CompilerServices.SpecialName]
 	void SetKind(kz value);
+#endif
 	[System.Runtime.CompilerServices.SpecialName]
 	String GetName();
 	[System.Runtime.CompilerServices.SpecialName]

@@ -2,6 +2,7 @@
 
 internal interface ISlotMap
 {
+#if WELRITEC_ISLOTMAP_UNUSED // implemented and called by nothing built; SlotValue is declared nowhere and settled by no twin (WT322 S32)
     /// <summary>
     /// <para>Get model row property.</para>
     /// </summary>
@@ -12,7 +13,9 @@ internal interface ISlotMap
     /// Value.
     /// </para></returns>
     SlotValue GetValue(int sprmCode);
+#endif
 
+#if WELRITEC_ISLOTMAP_UNUSED
     /// <summary>
     /// <para>Set model row property.</para>
     /// </summary>
@@ -23,4 +26,5 @@ internal interface ISlotMap
     /// Value.
     /// </para></param>
     void SetValue(int sprmCode, SlotValue value);
+#endif
 }

@@ -2,7 +2,9 @@ internal interface IStreamWrapper : System.IDisposable {
     IReader Reader {
         get;
     }
+#if WELRITEC_ISTREAMWRAPPER_GETWRITER_UNUSED // implemented and called by nothing built; spr6334 is declared nowhere and settled by no twin (WT322 S32)
     spr6334 GetWriter();
+#endif
     void Close();
     void Load(System.IO.Stream stream);
 }

@@ -1,8 +1,12 @@
 internal interface ITextInserter
 {
+#if WELRITEC_ITEXTINSERTER_BODY_UNUSED // implemented and called by nothing built; WelriTec.Interface.IBody is declared nowhere and settled by no twin (WT322 S32)
     void InsertText(WelriTec.Interface.IBody body, string text, int start, int count);
+#endif
 
+#if WELRITEC_ITEXTINSERTER_BODY_UNUSED
     void InsertListText(WelriTec.Interface.IBody body, string text, int start, int count, WelriTec.Interface.IParagraphStyle paragraphStyle, WelriTec.Documents.ListStyle listStyle);
+#endif
 
     /// <summary>
     /// This gives only a bool. TryValidateXhtml adds a message, and implementers must assign that

@@ -1,6 +1,8 @@
 internal class ImportRecord
 {
+#if WELRITEC_IMPORTRECORD_DATA_UNUSED // named by nothing built (a second rendering of FieldData); sprᲹ is declared nowhere and settled by no twin (WT322 S32)
 	internal sprᲹ Data;
+#endif
 
 	internal string Text1;
 
@@ -24,8 +26,10 @@ internal class ImportRecord
 
 	internal string Text11;
 
+#if WELRITEC_IMPORTRECORD_DATA_UNUSED
 	internal ImportRecord()
 	{
 		Data = new sprᲹ();
 	}
+#endif
 }

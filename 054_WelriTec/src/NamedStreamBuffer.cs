@@ -2,6 +2,7 @@ using System.IO;
 
 internal class NamedStreamBuffer : StreamBuffer
 {
+#if WELRITEC_NAMEDSTREAMBUFFER_HELPERS_UNUSED // named by nothing built; StreamHelpers is declared nowhere and settled by no twin (WT322 S32)
 	/// <summary>
 	/// Takes the content from obh and the name from obb.
 	/// </summary>
@@ -9,6 +10,7 @@ internal class NamedStreamBuffer : StreamBuffer
 	{
 		this.name = helpers.obb;
 	}
+#endif
 
 	internal NamedStreamBuffer(Stream stream, string streamName) : base(stream)
 	{

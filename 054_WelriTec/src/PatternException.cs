@@ -21,6 +21,7 @@ internal class PatternException : Exception
 	{
 	}
 
+#if WELRITEC_PATTERNEXCEPTION_ERRORINFO_UNUSED // named by nothing built; ErrorInfo is declared nowhere and settled by no twin (WT322 S32)
 	public PatternException(string message, ErrorInfo instance) : base(message)
 	{
 		if (instance != null)
@@ -28,6 +29,7 @@ internal class PatternException : Exception
 			this.errorDetails = instance.pnt();
 		}
 	}
+#endif
 
 	public PatternException(string message, Exception innerException) : base(message, innerException)
 	{

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// 去除字符串开头的指定前缀
 /// </summary>
-internal class PrefixRemover : sprᶀ
+internal class PrefixRemover : IStringTransformer
 {
     private string prefix;
 
@@ -12,7 +12,7 @@ internal class PrefixRemover : sprᶀ
         this.prefix = prefix;
     }
 
-    public string RemovePrefix(string value)
+    public string Transform(string value)
     {
         // With a non-null prefix, value must not be null, because StartsWith is called on it. The
         // prefix is removed only once: with prefix "ab", "abab" becomes "ab".

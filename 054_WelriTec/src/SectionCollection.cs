@@ -2,6 +2,7 @@ using System.Collections;
 
 internal class RunSectionCollection : ArrayList
 {
+#if WELRITEC_RUNSECTIONCOLLECTION_INDEXER_UNUSED // named by nothing built; Run is declared nowhere and settled by no twin (WT322 S32)
     internal Run this[string name]
     {
         get
@@ -16,4 +17,5 @@ internal class RunSectionCollection : ArrayList
             return null;
         }
     }
+#endif
 }

@@ -48,6 +48,7 @@ internal abstract class ShadowParameters
 		return offsetsY[index];
 	}
 
+#if WELRITEC_SHADOWPARAMETERS_GETCOLOR_UNUSED // named by nothing built; spr䎛 is declared nowhere and settled by no twin (WT322 S32)
 	/// <summary>
 	/// The cast assumes every entry in colors is an spr䎛.
 	/// </summary>
@@ -55,6 +56,7 @@ internal abstract class ShadowParameters
 	{
 		return (spr䎛)colors[index];
 	}
+#endif
 
 	[SpecialName]
 	public double GetScaleXToX()

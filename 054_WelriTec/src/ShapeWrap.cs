@@ -19,6 +19,7 @@ internal class ShapeWrap
 		}
 	}
 
+#if WELRITEC_SHAPEWRAP_POINTS_UNUSED // named by nothing built; PageContent is declared nowhere and settled by no twin (WT322 S32)
 	internal PageContent Points
 	{
 		get
@@ -30,8 +31,11 @@ internal class ShapeWrap
 			this.points = value;
 		}
 	}
+#endif
 
 	private TransformMatrix shape;
 
+#if WELRITEC_SHAPEWRAP_POINTS_UNUSED
 	private PageContent points;
+#endif
 }

@@ -2,7 +2,9 @@ using System;
 internal class SortableGroup : IComparable
 {
 	private int order;
+#if WELRITEC_SORTABLEGROUP_ITEMS_UNUSED // read by nothing built (its one user NodeGroup is out); GeometryHelper3 is declared nowhere since its LanvoDex copy went out, and the twin SortableGroup.2 names FitContext, declared nowhere too (WT322 S32)
 	private GeometryHelper3[] items;
+#endif
 	public int CompareTo(object obj)
 	{
 		int num = 1;
@@ -23,6 +25,7 @@ internal class SortableGroup : IComparable
 			this.order = value;
 		}
 	}
+#if WELRITEC_SORTABLEGROUP_ITEMS_UNUSED
 	internal GeometryHelper3[] Items
 	{
 		get
@@ -34,4 +37,5 @@ internal class SortableGroup : IComparable
 			this.items = value;
 		}
 	}
+#endif
 }

@@ -1,5 +1,6 @@
 internal class TableRecord
 {
+#if WELRITEC_TABLERECORD_READ_UNUSED // named by nothing built; BigEndianReader is LanvoDex-internal and WelriTec holds no copy (WT322 S32)
 	public static TableRecord Read(BigEndianReader reader)
 	{
 		return new TableRecord
@@ -10,6 +11,7 @@ internal class TableRecord
 			Length = reader.gnk()
 		};
 	}
+#endif
 
 	public static int Checksum2(byte[] data)
 	{

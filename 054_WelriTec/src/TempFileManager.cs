@@ -8,7 +8,9 @@ internal class TempFileManager
     private readonly string directory;
     private readonly ArrayList tempFiles = new ArrayList();
 
+#if WELRITEC_TEMPFILEMANAGER_REQUEST_UNUSED // named by nothing built; ResolveRequest is declared nowhere and settled by no twin (WT322 S32)
     internal TempFileManager(ResolveRequest request) => this.directory = request.aabh.fko();
+#endif
 
     internal Stream CreateTempStream()
     {

@@ -647,7 +647,9 @@ internal interface IBinaryRecord
 {
     void Write(System.IO.BinaryWriter writer);
 
+#if WELRITEC_IBINARYRECORD_NAME_UNUSED // implemented by no class (FlagRecord, ControlKey, ShapeFrame and the out records write only) and read by nothing built (WT322 S32)
     string Name { get; }
+#endif
 }
 internal interface IShapeSource
 {

@@ -14,6 +14,7 @@ internal class ColorCollection
 		InitializeDefaults();
 	}
 
+#if WELRITEC_COLORCOLLECTION_BYTESOURCE_UNUSED // named by nothing built; ByteSource is declared nowhere and settled by no twin (WT322 S32)
 	/// <summary>
 	/// Create colors using remaining bytes from array.
 	/// </summary>
@@ -31,6 +32,7 @@ internal class ColorCollection
 		else
 			InitializeDefaults();
 	}
+#endif
 
 	/// <summary>
 	/// Gets or sets color at position index.

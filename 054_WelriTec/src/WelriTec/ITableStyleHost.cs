@@ -21,13 +21,17 @@ namespace WelriTec
             get;
         }
 
+#if WELRITEC_ITABLESTYLEHOST_FORMATS_UNUSED // implemented only by DocTableStyle and TableStyleDefinition, both out, and called by nothing built; CharacterFormat2 and BorderFormat3 are declared nowhere (WT322 S32)
         [SpecialName]
         CharacterFormat2 GetListFormat();
+#endif
 
         [SpecialName]
         BorderFormat GetShading();
 
+#if WELRITEC_ITABLESTYLEHOST_FORMATS_UNUSED
         [SpecialName]
         BorderFormat3 GetBorders();
+#endif
     }
 }

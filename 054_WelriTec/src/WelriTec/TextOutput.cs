@@ -43,7 +43,9 @@ namespace WelriTec
 
         void StartField(CharacterFormat A_0, FieldType A_1);
 
+#if WELRITEC_TEXTOUTPUT_EMBEDDEDOBJECT_UNUSED // implemented and called by nothing built; EmbeddedObjectInfo is declared nowhere and settled by no twin (WT322 S32)
         void WriteEmbeddedObject(CharacterFormat A_0, EmbeddedObjectInfo A_1);
+#endif
 
         void WriteFieldMark(CharacterFormat A_0, bool A_1, bool A_2);
 
