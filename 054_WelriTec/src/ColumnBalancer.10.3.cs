@@ -41,7 +41,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
           return height;
         }
-        font = GetFontCache().GetRangeFont((block.Children()[0].Owner() as WelriTec.Break).TextRange);
+        font = eiq().GetFont((block.Children()[0].Owner() as WelriTec.Break).TextRange);
       }
     }
     if (paragraph.Format.LineSpacingRule == WelriTec.LineSpacingRule.Multiple)
@@ -65,11 +65,11 @@ internal partial class ColumnBalancer : LayoutBase
           if (range.OwnerParagraph != null)
           {
             firstRangeIndex = index;
-            font = GetFontCache().GetRangeFont(range);
+            font = eiq().GetFont(range);
           }
           else
           {
-            font = GetFontCache().GetFormatFont(paragraph.BreakCharacterFormat);
+            font = eiq().GetFont(paragraph.BreakCharacterFormat);
           }
           break;
         }
@@ -84,7 +84,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
           continue;
         }
-        candidateFont = GetFontCache().GetRangeFont(range);
+        candidateFont = eiq().GetFont(range);
         // The taller font wins and the shorter one is disposed, so only one font stays live. The
         // replaced font is not disposed here.
         if (candidateFont != null && GetFontCache().GetLineHeight(font) < GetFontCache().GetLineHeight(candidateFont))
@@ -109,7 +109,7 @@ internal partial class ColumnBalancer : LayoutBase
           && block.Owner().GetLayoutInfo() is ParagraphLayoutInfo
           && (block.Owner().GetLayoutInfo() as ParagraphLayoutInfo).IsSplit())
         {
-          listFont = GetFontCache().GetFormatFont(ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat);
+          listFont = eiq().GetFont(ownerParagraph.ListFormat.CurrentListLevel.CharacterFormat);
           if (font != null && GetFontCache().GetLineHeight(font) < GetFontCache().GetLineHeight(listFont))
           {
             font = listFont;
@@ -122,7 +122,7 @@ internal partial class ColumnBalancer : LayoutBase
       }
       if (font == null)
       {
-        font = GetFontCache().GetFormatFont(paragraph.BreakCharacterFormat);
+        font = eiq().GetFont(paragraph.BreakCharacterFormat);
       }
       lineHeight = GetFontCache().GetLineHeight(font);
       // Multiple spacing is stored in twelfths of a line, so 12 means single and 18 means one and

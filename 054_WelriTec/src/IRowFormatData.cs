@@ -35,7 +35,9 @@ internal interface IRowFormatData
 
 	RowFormat.TablePositioning Positioning { get; }
 
+#if WELRITEC_IROWFORMATDATA_BORDERS_UNUSED // implemented by nothing and read by nothing built (named only by ICellCollectionOwner, itself named by nothing); sprㅃ is declared nowhere and settled by no twin (WT322 S32)
 	sprㅃ Borders { get; set; }
+#endif
 
 	bool IsVisible { get; set; }
 
