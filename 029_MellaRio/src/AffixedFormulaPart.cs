@@ -11,9 +11,9 @@ internal abstract class AffixedFormulaPart : DateTimeFormatter
         this.prefix = prefix;
         this.suffix = suffix;
     }
-    internal override StyledText __n5feceb66ffc86f38d952786c(ParseSettings settings, DateTime dateTime, double value, bool resolve)
+    internal override StyledText FormatDateTime(ParseSettings settings, DateTime dateTime, double value, bool resolve)
     {
-        StyledText spr = base.__n5feceb66ffc86f38d952786c(settings, dateTime, value, false);
+        StyledText spr = base.FormatDateTime(settings, dateTime, value, false);
         if (spr.Mode() == ProtectionLevel.Deferred)
         {
             StringBuilder stringBuilder = new StringBuilder();

@@ -336,7 +336,7 @@ internal partial struct ArrayConstantReader
     {
         for (int index = 0; index < preview.PageListView().Count; index++)
         {
-            CellItem item = preview.PageListView().__n5feceb66ffc86f38d952786c(index);
+            CellItem item = preview.PageListView().GetItem(index);
             if (item.NextToken() == PatternKind2.NameX
                 || item.NextToken() == PatternKind2.Area3D
                 || item.NextToken() == PatternKind2.Ref3D)
@@ -347,7 +347,7 @@ internal partial struct ArrayConstantReader
 
         for (int index = 0; index < preview.PageListView().Count; index++)
         {
-            CellItem item = preview.PageListView().__n5feceb66ffc86f38d952786c(index);
+            CellItem item = preview.PageListView().GetItem(index);
             if (item.IsSmooth())
             {
                 return true;

@@ -16,7 +16,7 @@ internal partial struct ArrayConstantReader
         for (int seriesPosition = 0; seriesPosition < seriesCount; seriesPosition++)
         {
             ChartSeries2 series = seriesList.SegmentAt(seriesPosition);
-            int seriesIndex = series.__n5feceb66ffc86f38d952786c();
+            int seriesIndex = series.SeriesIndex();
             series.NextToken();
             Color baseColor = seriesColors[seriesIndex];
             Color markerColor = seriesColors[seriesIndex];
@@ -81,23 +81,23 @@ internal partial struct ArrayConstantReader
                 series.ShapeProperties().acit().aelk(lineColor);
                 if (preview.ActivePage() <= 8)
                 {
-                    series.ShapeProperties().__n6b86b273ff34fce19d6b804e(7);
+                    series.ShapeProperties().SetSize(7);
                 }
                 else if (preview.ActivePage() <= 24)
                 {
-                    series.ShapeProperties().__n6b86b273ff34fce19d6b804e(9);
+                    series.ShapeProperties().SetSize(9);
                 }
                 else if (preview.ActivePage() <= 32)
                 {
-                    series.ShapeProperties().__n6b86b273ff34fce19d6b804e(13);
+                    series.ShapeProperties().SetSize(13);
                 }
                 else if (preview.ActivePage() <= 48)
                 {
-                    series.ShapeProperties().__n6b86b273ff34fce19d6b804e(9);
+                    series.ShapeProperties().SetSize(9);
                 }
 
-                series.ShapeProperties().__n6b86b273ff34fce19d6b804e(SheetLayout.ResolveKind(series, seriesIndex));
-                int lineKind = (int)series.ShapeProperties().__n4e07408562bedb8b60ce05c1();
+                series.ShapeProperties().SetShape(SheetLayout.ResolveKind(series, seriesIndex));
+                int lineKind = (int)series.ShapeProperties().GetShape();
                 if (lineKind == 5 || lineKind == 6 || lineKind == 8)
                 {
                     series.ShapeProperties().acis().__n5feceb66ffc86f38d952786c(Color.Empty);
@@ -209,23 +209,23 @@ internal partial struct ArrayConstantReader
                 point.GetSecondaryHandler().acit().aelk(edgeColor);
                 if (preview.ActivePage() <= 8)
                 {
-                    point.GetSecondaryHandler().__n6b86b273ff34fce19d6b804e(7);
+                    point.GetSecondaryHandler().SetSize(7);
                 }
                 else if (preview.ActivePage() <= 24)
                 {
-                    point.GetSecondaryHandler().__n6b86b273ff34fce19d6b804e(9);
+                    point.GetSecondaryHandler().SetSize(9);
                 }
                 else if (preview.ActivePage() <= 32)
                 {
-                    point.GetSecondaryHandler().__n6b86b273ff34fce19d6b804e(13);
+                    point.GetSecondaryHandler().SetSize(13);
                 }
                 else if (preview.ActivePage() <= 48)
                 {
-                    point.GetSecondaryHandler().__n6b86b273ff34fce19d6b804e(9);
+                    point.GetSecondaryHandler().SetSize(9);
                 }
 
-                point.GetSecondaryHandler().__n6b86b273ff34fce19d6b804e(SheetLayout.ResolveKind(series, styleIndex));
-                int pointLineKind = (int)point.GetSecondaryHandler().__n4e07408562bedb8b60ce05c1();
+                point.GetSecondaryHandler().SetShape(SheetLayout.ResolveKind(series, styleIndex));
+                int pointLineKind = (int)point.GetSecondaryHandler().GetShape();
                 if (pointLineKind == 5 || pointLineKind == 6 || pointLineKind == 8)
                 {
                     point.GetSecondaryHandler().acis().__n5feceb66ffc86f38d952786c(Color.Empty);

@@ -172,7 +172,7 @@ internal partial class AxisScaleSolver
 		System.Collections.ArrayList arrayList3 = new System.Collections.ArrayList();
 		foreach (ChartSeriesGroup item in A_0)
 		{
-			if (item.__n6b86b273ff34fce19d6b804e(new PatternKind2[1] { spr.NextToken() }))
+			if (item.IsAnyType(new PatternKind2[1] { spr.NextToken() }))
 			{
 				arrayList3.Add(item);
 			}
@@ -194,7 +194,7 @@ internal partial class AxisScaleSolver
 			arrayList2.Clear();
 			foreach (ChartSeriesGroup item in remaining)
 			{
-				if (item.__n6b86b273ff34fce19d6b804e(new PatternKind2[1] { spr.NextToken() }))
+				if (item.IsAnyType(new PatternKind2[1] { spr.NextToken() }))
 				{
 					arrayList4.Add(item);
 				}

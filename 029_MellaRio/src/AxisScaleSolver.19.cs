@@ -330,7 +330,7 @@ internal partial class AxisScaleSolver
 	{
 		for (int i = 0; i < view.PageListView().Count; i++)
 		{
-			CellItem item = view.PageListView().__n5feceb66ffc86f38d952786c(i);
+			CellItem item = view.PageListView().GetItem(i);
 			if (item.NextToken() == PatternKind2.Outline || item.NextToken() == PatternKind2.Filled || item.NextToken() == PatternKind2.OutlineMarkers)
 			{
 				return false;
@@ -338,7 +338,7 @@ internal partial class AxisScaleSolver
 		}
 		for (int j = 0; j < view.PageListView().Count; j++)
 		{
-			CellItem item = view.PageListView().__n5feceb66ffc86f38d952786c(j);
+			CellItem item = view.PageListView().GetItem(j);
 			if (item.IsSmooth())
 			{
 				return true;

@@ -91,7 +91,7 @@ class SelectionRecord : BiffRecordRaw, ICloneable, IRecordStorage {
     public ushort GetRefIndex() { return this.m_irefActive; }
     public void SetRefIndex(ushort value) { this.m_irefActive = value; }
     public ushort GetRangeCount() { return this.m_cref; }
-    public override int __nef2d127de37b942baad06145() { return 9; }
+    public override int MinimumRecordSize { get { return 9; } }
 
     public SelectionRange[] GetRanges() { return this.m_refRcs.ToArray(); }
     public void SetRanges(SelectionRange[] value) {

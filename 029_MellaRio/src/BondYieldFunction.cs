@@ -50,7 +50,7 @@ internal class BondYieldFunction : NewtonRootSolver
 	{
 		int key = 19;
 		int status = 0;
-		object result = __n5feceb66ffc86f38d952786c(guess, 1E-07, 20, out status);
+		object result = Solve(guess, 1E-07, 20, out status);
 		if (status == 0)
 		{
 			return result;

@@ -40,7 +40,7 @@ internal class BondYieldSolver : NewtonRootSolver
     internal object Solve(double guess)
     {
         int status = 0;
-        object result = FindRoot(guess, 1e-07, 20, out status);
+        object result = Solve(guess, 1e-07, 20, out status);
         if (status == 0)
         {
             return result;

@@ -369,7 +369,7 @@ internal partial class BrushFactory : BrushHost {
         bool invert = ShouldInvert();
         Brush brush = null;
         if (IsGradient) {
-            brush = painter.__n5feceb66ffc86f38d952786c(path, invert, brightness);
+            brush = painter.CreateBrush(path, invert, brightness);
             return brush;
         }
         Color color = foreColor;
@@ -382,7 +382,7 @@ internal partial class BrushFactory : BrushHost {
 
     private void ReleaseBrush(Brush brush) {
         if (IsGradient) {
-            painter.__n5feceb66ffc86f38d952786c(brush);
+            painter.ReleaseBrush(brush);
             return;
         }
         brush.Dispose();

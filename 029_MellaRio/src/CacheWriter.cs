@@ -858,24 +858,24 @@ internal class CacheWriter
 			}
 		}
 		ScreenModel screenModel = worksheet.Filters().drawings;
-		if (screenModel == null || screenModel.Entries().Count <= 0)
+		if (screenModel == null || screenModel.Entries.Count <= 0)
 		{
 			return;
 		}
-		RangeBounds region = screenModel.CurrentRegion();
+		RangeBounds region = screenModel.CurrentRegion;
 		FormatRecord formatRecord = new FormatRecord();
 		formatRecord.WriteFormatData(screenModel, region);
 		formatRecord.WriteTo(writer);
-		foreach (FormulaCell2 formulaCell in screenModel.Entries())
+		foreach (FormulaCell2 formulaCell in screenModel.Entries)
 		{
 			RangeSpanWriter rangeSpanWriter = new RangeSpanWriter();
 			RangeBounds bounds = default(RangeBounds);
 			// When the model is locked, each entry spans a single column at its position across
 			// the region's rows. Otherwise it spans a single row across the region's columns.
-			if (screenModel.IsLocked())
+			if (screenModel.IsLocked)
 			{
-				bounds.FirstX = formulaCell.Position();
-				bounds.LastX = formulaCell.Position();
+				bounds.FirstX = formulaCell.Position;
+				bounds.LastX = formulaCell.Position;
 				bounds.FirstY = region.FirstY;
 				bounds.LastY = region.LastY;
 			}
@@ -883,8 +883,8 @@ internal class CacheWriter
 			{
 				bounds.FirstX = region.FirstX;
 				bounds.LastX = region.LastX;
-				bounds.FirstY = formulaCell.Position();
-				bounds.LastY = formulaCell.Position();
+				bounds.FirstY = formulaCell.Position;
+				bounds.LastY = formulaCell.Position;
 			}
 			rangeSpanWriter.amvu(formulaCell, bounds);
 			rangeSpanWriter.WriteTo(writer);

@@ -169,7 +169,7 @@ internal class CachedFont
 
 	public static SizeF MeasureText(string text, Font font)
 	{
-		TextMetrics format = FontRegistry.GetFont(font.Name, font.Style, false);
+		TextMetrics format = FontRegistry.GetFontOrDefault(font.Name, font.Style, false);
 		float height = format.ConvertUnits((float)format.LineHeight, font.SizeInPoints);
 		float width = format.ScaleStringWidth(text, font.SizeInPoints);
 		return new SizeF(width, height);

@@ -266,7 +266,7 @@ internal struct CategoryLabelPainter
 
         for (int i = 0; i < children.Count; i++)
         {
-            ModelNode child = (ModelNode)(object)children.__n5feceb66ffc86f38d952786c(i);
+            ModelNode child = (ModelNode)(object)children[i];
             int span = LabelRenderer.CountLeaves((IValueHolder)child);
             float spanWidth = (float)(span * unitWidth);
 

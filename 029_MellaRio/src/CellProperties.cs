@@ -16,7 +16,7 @@ internal class CellProperties
     private bool isFirstOption;
     private bool isHidden;
     private Coordinate2 extraPattern;
-    private ParentRecord parent;
+    private LegendPosition parent;
     private ShapeFormat2 comment;
     private TextBoxFormat shape;
     internal bool IsActive;
@@ -31,14 +31,14 @@ internal class CellProperties
     private StyleFormat sourceList;
     private StyleFormat filterList;
     internal string Name = "";
-    private WrapMode2 mode = WrapMode2.Standard;
+    private ImageFormat3 mode = ImageFormat3.Automatic;
     private bool isEmptyValue = true;
     private bool isNumericFlag = true;
     private bool isAutoFirstStep = true;
     private bool isAutoSecondStep = true;
     private BorderStyle7 fill = BorderStyle7.Outside;
     private BorderStyle7 pattern = BorderStyle7.None;
-    private CompareKind lineStyle = CompareKind.NextToAxis;
+    private SaveMode lineStyle = SaveMode.NextToAxis;
     private double tolerance = 10.0;
     private bool isSecondOption = true;
     private int priority = 1;
@@ -74,12 +74,12 @@ internal class CellProperties
         kind = newKind;
     }
 
-    internal WrapMode2 Mode()
+    internal ImageFormat3 Mode()
     {
         return mode;
     }
 
-    internal void SetMode(WrapMode2 newMode)
+    internal void SetMode(ImageFormat3 newMode)
     {
         mode = newMode;
     }
@@ -358,12 +358,12 @@ internal class CellProperties
         hasChanges = true;
     }
 
-    public CompareKind LineStyleValue()
+    public SaveMode LineStyleValue()
     {
         return lineStyle;
     }
 
-    public void SetLineStyle(CompareKind newLineStyle)
+    public void SetLineStyle(SaveMode newLineStyle)
     {
         lineStyle = newLineStyle;
         hasChanges = true;
@@ -543,23 +543,23 @@ internal class CellProperties
         }
     }
 
-    public ParentRecord Parent()
+    public LegendPosition Parent()
     {
         return parent;
     }
 
-    public void SetParent(ParentRecord newParent)
+    public void SetParent(LegendPosition newParent)
     {
         if (parent != newParent)
         {
-            if (newParent == ParentRecord.None)
+            if (newParent == LegendPosition.None)
             {
                 comment = null;
                 parent = newParent;
             }
             else
             {
-                if (parent == ParentRecord.None && isCommentHidden)
+                if (parent == LegendPosition.None && isCommentHidden)
                 {
                     comment = new ShapeFormat2(this);
                 }

@@ -14,7 +14,7 @@ internal partial struct CellRenderer3 {
         ArrayList[] groups = view.GetDataSeries().apdk();
         // Series names are used as number formats when the label style or data series groups call
         // for it and data nodes exist.
-        if (style.__n4e07408562bedb8b60ce05c1() && nodes.Count > 0) {
+        if (style.IsActive() && nodes.Count > 0) {
             useSeriesFormat = true;
         }
         if (groups != null && groups.Length > 0 && nodes.Count > 0) {

@@ -115,7 +115,7 @@ internal partial struct CellRenderer3
             color = CellRenderer2.PickColor(value2, horizonralLineInfo.Caption(), color);
             // A matching series entry, compared as integers against the label value, replaces both
             // the text and the colour. Only the first match is used.
-            if (horizonralLineInfo.__n4e07408562bedb8b60ce05c1() && activeGrid.GetDataSeries().apdb)
+            if (horizonralLineInfo.IsActive() && activeGrid.GetDataSeries().apdb)
             {
                 foreach (TreeNode3 current in gridLines)
                 {
@@ -283,7 +283,7 @@ internal partial struct CellRenderer3
             // Empty when no branch sets it.
             if (!rectangleF.IsEmpty && rectangleF.Width > 0f && rectangleF.Height > 0f)
             {
-                DrawAlignedText(canvas, System.Drawing.Rectangle.Round(rectangleF), text, horizonralLineInfo.__nef2d127de37b942baad06145(), horizonralLineInfo.TextFont(), color, hAlignStyle, vAlignStyle);
+                DrawAlignedText(canvas, System.Drawing.Rectangle.Round(rectangleF), text, horizonralLineInfo.GetDepth(), horizonralLineInfo.TextFont(), color, hAlignStyle, vAlignStyle);
             }
         }
         StrokeDashedPath(canvas, layout, crossOffset);

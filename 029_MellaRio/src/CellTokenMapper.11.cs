@@ -149,19 +149,19 @@ internal partial class CellTokenMapper {
         return AppendToList(font, book);
     }
     /// <summary>
-    /// Gets the customized string of a <see cref="T:Margin"/> value.
+    /// Gets the customized string of a <see cref="T:ViewMode4"/> value.
     /// </summary>
     /// <param name="margin">The value.</param>
     /// <returns>Customized string.</returns>
-    internal static string ToModeString(Margin margin) {
+    internal static string ToModeString(ViewMode4 margin) {
         switch (margin) {
-        case Margin.Left:
+        case ViewMode4.Value0:
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7);
-        case Margin.Top:
+        case ViewMode4.Value1:
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7);
-        case Margin.Right:
+        case ViewMode4.Value2:
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7);
-        case Margin.Bottom:
+        case ViewMode4.Value3:
             return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7);
         }
         throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
@@ -170,25 +170,25 @@ internal partial class CellTokenMapper {
     /// Gets CellType by a customized string.
     /// </summary>
     /// <param name="value">Customized string.</param>
-    /// <returns><see cref="T:Margin"/> object.</returns>
-    internal static Margin ParseMode2(string value) {
+    /// <returns><see cref="T:ViewMode4"/> object.</returns>
+    internal static ViewMode4 ParseMode2(string value) {
         if (value == null) {
             throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18));
         }
         if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-            return Margin.Left;
+            return ViewMode4.Value0;
         }
         if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-            return Margin.Bottom;
+            return ViewMode4.Value3;
         }
         if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-            return Margin.Right;
+            return ViewMode4.Value2;
         }
         if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-            return Margin.Left;
+            return ViewMode4.Value0;
         }
         if (value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-            return Margin.Top;
+            return ViewMode4.Value1;
         }
         throw new RecordException(ErrorCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18));
     }

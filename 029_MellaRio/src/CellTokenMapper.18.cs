@@ -1,47 +1,42 @@
 internal partial class CellTokenMapper
 {
-	internal static ParentRecord ParseTokenKind5(string A_0)
+	internal static LegendPosition ParseTokenKind5(string A_0)
 	{
 		string text = A_0;
 		if (text == null) {
-			return ParentRecord.None;
+			return LegendPosition.None;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)) {
-			return ParentRecord.Workbook;
+			return LegendPosition.Hundreds;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)) {
-			return ParentRecord.Worksheet;
+			return LegendPosition.Thousands;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)) {
-			return ParentRecord.Axis;
+			return LegendPosition.Millions;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)) {
-			return ParentRecord.PlotArea;
+			return LegendPosition.Billions;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)) {
-			return ParentRecord.DataLabel;
+			return LegendPosition.Trillions;
 		}
-		return ParentRecord.None;
+		return LegendPosition.None;
 	}
 
-	internal static string ToDisplayString(ParentRecord A_0)
+	internal static string ToDisplayString(LegendPosition A_0)
 	{
 		switch (A_0) {
-		case ParentRecord.Workbook:
+		case LegendPosition.Hundreds:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case ParentRecord.Worksheet:
+		case LegendPosition.Thousands:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case ParentRecord.Axis:
+		case LegendPosition.Millions:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case ParentRecord.PlotArea:
+		case LegendPosition.Billions:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case ParentRecord.DataLabel:
+		case LegendPosition.Trillions:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case ParentRecord.Chart:
-		case ParentRecord.Series:
-		case ParentRecord.Legend:
-		case ParentRecord.Title:
-			return "";
 		}
 		return "";
 	}

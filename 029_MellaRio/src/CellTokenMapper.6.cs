@@ -71,42 +71,42 @@ internal partial class CellTokenMapper
 		throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4));
 	}
 
-	internal static string ToDisplayName(BorderStyle7 value)
+	internal static string ToDisplayName(RowLayout2 value)
 	{
 		switch (value)
 		{
-		case BorderStyle7.Solid:
+		case RowLayout2.Compact:
 			return RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 4);
-		case BorderStyle7.Dash:
+		case RowLayout2.Outline:
 			return RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 4);
-		case BorderStyle7.Dot:
+		case RowLayout2.Tabular:
 			return RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 4);
-		case BorderStyle7.DashDot:
+		case RowLayout2.Custom:
 			return RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 4);
 		default:
 			throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 4));
 		}
 	}
 
-	internal static BorderStyle7 ParsePatternKind3(string text)
+	internal static RowLayout2 ParsePatternKind3(string text)
 	{
 		if (text != null)
 		{
 			if (text == RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10))
 			{
-				return BorderStyle7.Solid;
+				return RowLayout2.Compact;
 			}
 			if (text == RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10))
 			{
-				return BorderStyle7.Dash;
+				return RowLayout2.Outline;
 			}
 			if (text == RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10))
 			{
-				return BorderStyle7.Dot;
+				return RowLayout2.Tabular;
 			}
 			if (text == RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10))
 			{
-				return BorderStyle7.DashDot;
+				return RowLayout2.Custom;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10));

@@ -25,12 +25,12 @@ internal abstract class CellValueWriter : Evaluator2
         this.ParseFormat(chars, 0, chars.Length);
     }
 
-    public virtual StyledText FormatValue(FormatContext2 formatContext, object value)
+    public virtual StyledText FormatValue(ParseSettings formatContext, object value)
     {
         return this.FormatValue(formatContext, Type.GetTypeCode(value.GetType()), value);
     }
 
-    public virtual StyledText FormatValue(FormatContext2 formatContext, TypeCode typeCode, object value)
+    public virtual StyledText FormatValue(ParseSettings formatContext, TypeCode typeCode, object value)
     {
         Output.Reset();
         if (typeCode == TypeCode.String && DateConversion.IsErrorText((string)value))

@@ -41,7 +41,7 @@ internal class ChartFormat
 
 	private int scalePercent = 75;
 
-	private Margin colorScheme;
+	private ViewMode4 colorScheme;
 
 	private bool autoScale = true;
 
@@ -609,12 +609,12 @@ internal class ChartFormat
 		scalePercent = value;
 	}
 
-	public Margin GetColorScheme()
+	public ViewMode4 GetColorScheme()
 	{
 		return colorScheme;
 	}
 
-	public void SetColorScheme(Margin value)
+	public void SetColorScheme(ViewMode4 value)
 	{
 		colorScheme = value;
 	}

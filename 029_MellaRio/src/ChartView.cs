@@ -289,7 +289,7 @@ internal partial class ChartView : IRecordReader
         seriesDepth = value;
         foreach (ChartSeriesGroup series in dataSeries)
         {
-            series.__n7902699be42c8a8e46fbbb45(value);
+            series.GapWidth(value);
         }
     }
 

@@ -84,7 +84,7 @@ internal class CompressedStringTable : ReaderBase
         }
     }
 
-    internal override void Write(EndianWriter writer)
+    internal override void Serialize(EndianWriter writer)
     {
         int key = 12;
         writer.WriteInt32(Version);

@@ -6,7 +6,7 @@ internal class Coordinate2
 {
   private CellProperties properties;
   private FontFormat format;
-  private AnchorTarget anchor;
+  private CellStyle3 anchor;
   private int latitude;
   private string label;
   private int seconds;
@@ -84,13 +84,13 @@ internal class Coordinate2
 
   internal void SetEnabledQuiet(bool A_0) => this.enabled = A_0;
 
-  public AnchorTarget Anchor() => this.anchor;
+  public CellStyle3 Anchor() => this.anchor;
 
-  public void Anchor(AnchorTarget A_0) => this.anchor = A_0;
+  public void Anchor(CellStyle3 A_0) => this.anchor = A_0;
 
-  public AnchorTarget Owner() => this.anchor;
+  public CellStyle3 Owner() => this.anchor;
 
-  public void Owner(AnchorTarget A_0) => this.anchor = A_0;
+  public void Owner(CellStyle3 A_0) => this.anchor = A_0;
 
   public int Latitude() => this.latitude;
 

@@ -69,7 +69,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
     }
 
 
-    internal override StyledText __n5feceb66ffc86f38d952786c(ParseSettings highlight, DateTime time, double doubleTime, bool isDate)
+    internal override StyledText FormatDateTime(ParseSettings highlight, DateTime time, double doubleTime, bool isDate)
     {
         StyledText dateTimeInfo;
 
@@ -78,7 +78,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
         {
             if (time.CompareTo(DateTimeFormatter2.MaxTime) > 0)
             {
-                var info = base.__n5feceb66ffc86f38d952786c(highlight, time, doubleTime, isDate);
+                var info = base.FormatDateTime(highlight, time, doubleTime, isDate);
                 if (info.Mode() == ProtectionLevel.Raw)
                     info.SetSingleChar(highlight.Separator());
                 return info;
@@ -87,7 +87,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
             time = time.AddMilliseconds(500);
         }
 
-        dateTimeInfo = base.__n5feceb66ffc86f38d952786c(highlight, time, doubleTime, isDate);
+        dateTimeInfo = base.FormatDateTime(highlight, time, doubleTime, isDate);
         if (dateTimeInfo.Mode() != ProtectionLevel.Raw)
             return dateTimeInfo;
 

@@ -278,7 +278,7 @@ internal class DistributionMath
 			ChiSquareUpperTailFunction function = new ChiSquareUpperTailFunction(degreesOfFreedom);
 			// The solver receives the target probability, a start of half the degrees of freedom,
 			// and the degrees of freedom. A failed search returns NaN with error set.
-			if (function.__n5feceb66ffc86f38d952786c(ref root, probability, 0.5 * degreesOfFreedom, degreesOfFreedom))
+			if (function.TryBisect(ref root, probability, 0.5 * degreesOfFreedom, degreesOfFreedom))
 			{
 				error = false;
 				result = root;
@@ -1691,7 +1691,7 @@ internal class DistributionMath
 			this.degreesOfFreedom = degreesOfFreedom;
 		}
 
-		protected override void __n5feceb66ffc86f38d952786c(double x, double[] values)
+		protected override void EvaluateWithDerivative(double x, double[] values)
 		{
 			bool error = true;
 			// The objective is the two-tailed tail minus the target. Its derivative is -2 times
@@ -1711,7 +1711,7 @@ internal class DistributionMath
 			this.degreesOfFreedom = degreesOfFreedom;
 		}
 
-		protected override double __n5feceb66ffc86f38d952786c(double x)
+		protected override double Evaluate(double x)
 		{
 			bool error = true;
 			double result = DistributionMath.ChiSquareUpperTail(x, degreesOfFreedom, out error);
@@ -1731,7 +1731,7 @@ internal class DistributionMath
 			this.degreesOfFreedom2 = degreesOfFreedom2;
 		}
 
-		protected override void __n5feceb66ffc86f38d952786c(double x, double[] values)
+		protected override void EvaluateWithDerivative(double x, double[] values)
 		{
 			bool error = true;
 			values[0] = DistributionMath.FCdf(x, degreesOfFreedom1, degreesOfFreedom2, out error) - Resolution;

@@ -204,7 +204,7 @@ internal class SpokedShape : ShapeRenderer3 {
 	/// The adjustment is in 1/100000 of the shape size, and 38542 is used when none is given. For a
 	/// 200x100 box, R_adj = 100 * 38542 / 100000 = 38.542.
 	/// </summary>
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		float X=bounds.X;
 		float Y=bounds.Y;

@@ -9,7 +9,7 @@ internal class FoldedCornerShape : ShapeRenderer4
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
 		PointF[] array = new PointF[12];

@@ -23,7 +23,8 @@ internal partial class FontRegistry
     private MaxProfileTable format;
     private Hashtable names;
     private FontFile fontFile;
-    private EntryTable entryTable;
+    private CellFormatTable entryTable;
+    private RecordTable4 aobp;
     private CompressedStringTable stringTable;
     private EndianWriter writer;
     private MemoryStream mainStream;
@@ -199,7 +200,7 @@ internal partial class FontRegistry
                     FontCache cache = new FontCache(familyName);
                     string path = (string)FontFiles[key];
                     string extension = Path.GetExtension(path);
-                    if (!(BitDecoder.alyq(extension, RecordTableEnumerator.b("", 17)) || BitDecoder.alyq(extension, RecordTableEnumerator.b("", 17)) || BitDecoder.alyq(extension, RecordTableEnumerator.b("", 17))))
+                    if (!(ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 17)) || ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 17)) || ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 17))))
                     {
                         continue;
                     }
@@ -435,7 +436,7 @@ internal partial class FontRegistry
             this.ReadTableDirectory();
             if (copyWhole || metrics.HasHinting())
             {
-                BitDecoder.alyq(metrics.FilePath(), output);
+                ByteUtil.CopyFileToStream(metrics.FilePath(), output);
                 return;
             }
 
@@ -767,8 +768,8 @@ internal partial class FontRegistry
         {
             this.CopyTable(RecordTableEnumerator.b("", 0));
             this.CopyTable(RecordTableEnumerator.b("", 0));
-            this.WriteTable(RecordTableEnumerator.b("", 0), aobp.aden());
-            this.WriteTable(RecordTableEnumerator.b("", 0), stringTable.aden());
+            this.WriteTable(RecordTableEnumerator.b("", 0), aobp.SerializeToStream());
+            this.WriteTable(RecordTableEnumerator.b("", 0), stringTable.SerializeToStream());
         }
     }
 
@@ -791,7 +792,7 @@ internal partial class FontRegistry
 
             string path = (string)FontFiles[key];
             string extension = Path.GetExtension(path);
-            bool supported = BitDecoder.alyq(extension, RecordTableEnumerator.b("", 5)) || BitDecoder.alyq(extension, RecordTableEnumerator.b("", 5)) || BitDecoder.alyq(extension, RecordTableEnumerator.b("", 5));
+            bool supported = ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 5)) || ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 5)) || ByteUtil.EqualsIgnoreCase(extension, RecordTableEnumerator.b("", 5));
             if (!supported)
             {
                 continue;
@@ -967,7 +968,7 @@ internal partial class FontRegistry
         }
 
         this.SeekTable(RecordTableEnumerator.b("", 7));
-        entryTable = new EntryTable(reader, header.flags, format.Version);
+        entryTable = new CellFormatTable(reader, header.flags, format.Version);
     }
 
     internal void ReadRecordTable()
@@ -1168,7 +1169,7 @@ internal partial class FontRegistry
 
     internal void AlignOutput()
     {
-        BitDecoder.alyq(writer.OutputStream(), 4);
+        ByteUtil.AlignStreamPosition(writer.OutputStream(), 4);
     }
 
     internal uint GetFontCount(BinaryStreamReader2 source)

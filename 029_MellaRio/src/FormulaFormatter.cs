@@ -16,7 +16,7 @@ internal class FormulaFormatter
 		StringBuilder text = new StringBuilder();
 		text.Append('=');
 		byte[] data = name.Data();
-		string[] sheetNames = name.StringTable().alqd();
+		string[] sheetNames = name.StringTable().SubAddresses();
 		int offset = 4;
 		if (shortHeader)
 		{

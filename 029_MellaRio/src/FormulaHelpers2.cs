@@ -79,7 +79,7 @@ internal class FormulaHelpers2
 
 	internal static CellFormat7 FindCell(Allocator sheet, int iRow, int jCol)
 	{
-		int num = sheet.Cells().IndexOf(iRow);
+		int num = sheet.Cells().FindBlockIndex(iRow);
 		if (num == -1)
 		{
 			return null;
@@ -163,7 +163,7 @@ internal class FormulaHelpers2
 				continue;
 			}
 			string text = ExcelArray[i].ToString();
-			array[i] = TextHelpers.SplitCsvLine(text, '\n');
+			array[i] = TextHelpers.SplitRespectingQuotes(text, '\n');
 			if (array[i] != null && columns < array[i].Length)
 			{
 				columns = array[i].Length;

@@ -63,7 +63,7 @@ internal class FormulaRecord4 : PacketBase {
         string dataText = null;
         string valueText = null;
         if (!frame.HasPayload()) {
-            if (frame.ValueKind != FieldType.NULL && frame.Data is string) {
+            if (frame.ValueKind != AnchorType.None && frame.Data is string) {
                 dataText = (string)frame.Data;
                 if (dataText.Length > 0 && dataText[0] == '#') {
                     if (ColorIndexTable.baik == null) {
@@ -86,7 +86,7 @@ internal class FormulaRecord4 : PacketBase {
                     Size((short)(Size() + 2 * dataText.Length + 1));
                 }
             }
-            if (frame.ExtraKind != FieldType.NULL && frame.Value is string) {
+            if (frame.ExtraKind != AnchorType.None && frame.Value is string) {
                 valueText = (string)frame.Value;
                 if (valueText.Length > 0 && valueText[0] == '#') {
                     if (ColorIndexTable.bail == null) {
@@ -121,10 +121,10 @@ internal class FormulaRecord4 : PacketBase {
             }
             data[2] = 0x04;
             switch (frame.ValueKind) {
-                case FieldType.STRING:
+                case AnchorType.Equal:
                     data[4] = 0x0C;
                     break;
-                case FieldType.TEXT:
+                case AnchorType.NotEqual:
                     data[4] = 0x0E;
                     break;
             }
@@ -132,10 +132,10 @@ internal class FormulaRecord4 : PacketBase {
             return;
         }
 
-        if (frame.ValueKind != FieldType.NULL) {
+        if (frame.ValueKind != AnchorType.None) {
             WriteValue(4, frame.ValueKind, frame.Data, dataColor);
         }
-        if (frame.ExtraKind != FieldType.NULL) {
+        if (frame.ExtraKind != AnchorType.None) {
             WriteValue(14, frame.ExtraKind, frame.Value, valueColor);
         }
 
@@ -172,29 +172,29 @@ internal class FormulaRecord4 : PacketBase {
         }
     }
 
-    private void WriteValue(int offset, FieldType type, object value, int colorIndex) {
+    private void WriteValue(int offset, AnchorType type, object value, int colorIndex) {
         switch (type) {
-            case FieldType.FORMULA:
+            case AnchorType.LessOrEqual:
                 data[offset + 1] = 0x03;
                 break;
 
-            case FieldType.BOOLEAN:
+            case AnchorType.Less:
                 data[offset + 1] = 0x01;
                 break;
 
-            case FieldType.STRING:
+            case AnchorType.Equal:
                 data[offset + 1] = 0x02;
                 break;
 
-            case FieldType.NUMBER:
+            case AnchorType.Greater:
                 data[offset + 1] = 0x04;
                 break;
 
-            case FieldType.TEXT:
+            case AnchorType.NotEqual:
                 data[offset + 1] = 0x05;
                 break;
 
-            case FieldType.GENERATOR:
+            case AnchorType.GreaterOrEqual:
                 data[offset + 1] = 0x06;
                 break;
         }

@@ -765,20 +765,20 @@ result[1]=encoder.Encode(0, altData, row, column, true);
 return result;
 }
 
-public static string BuildFormulaString(Workbook2 A_0, NameRecord A_1)
+public static string BuildFormulaString(Workbook2 A_0, CellRecord A_1)
 {
-if (A_1.GetFormulaData() != null && A_1.GetFormulaData().Length > 2)
+if (A_1.Data() != null && A_1.Data().Length > 2)
 {
 EncoderSelector encoder=new EncoderSelector(A_0);
-byte[] data=A_1.GetFormulaData();
+byte[] data=A_1.Data();
 return encoder.Encode(-1, data, 0, 0, false);
 }
 return null;
 }
 
-public static int GetParsedIndex(NameRecord A_0)
+public static int GetParsedIndex(CellRecord A_0)
 {
-return A_0.GetIndex();
+return A_0.Index();
 }
 
 #if MELLARIO_PICTUREDATA_UNUSED // the PictureData/ResourceEntry cell-formula payload rendering: called by no file, reached by no built path (MR221)

@@ -50,9 +50,9 @@ internal class FormulaWriter2
         maxRow = 1048575;
         maxColumn = 16383;
         int num2 = 0;
-        for (int index = 0; index < cell.get_Ranges().Count; ++index)
+        for (int index = 0; index < cell.Ranges.Count; ++index)
         {
-            object obj = cell.get_Ranges()[index];
+            object obj = cell.Ranges[index];
             if (obj is RangeBounds)
             {
                 RangeBounds coordinate2d = (RangeBounds)obj;
@@ -71,11 +71,11 @@ internal class FormulaWriter2
         byte[] buffer = null;
         if (cell.ValueKind != HorizontalAlign.Any)
         {
-            if (!string.IsNullOrEmpty(cell.Text) || cell.get_TextBytes() != null)
+            if (!string.IsNullOrEmpty(cell.Text) || cell.TextBytes != null)
             {
-                if (cell.get_TextBytes() != null)
+                if (cell.TextBytes != null)
                 {
-                    buffer = cell.get_TextBytes();
+                    buffer = cell.TextBytes;
                 }
                 else if (cell.ValueKind != HorizontalAlign.List && cell.Text[0] == '=')
                 {
@@ -85,7 +85,7 @@ internal class FormulaWriter2
                 {
                     buffer = BuildValueBytes(cell, 1);
                 }
-                cell.set_TextBytes(buffer);
+                cell.TextBytes = buffer;
             }
         }
         byte[] rgce = null;
@@ -99,9 +99,9 @@ internal class FormulaWriter2
         {
             return;
         }
-        if (cell.get_FormulaBytes() != null)
+        if (cell.FormulaBytes != null)
         {
-            rgce = cell.get_FormulaBytes();
+            rgce = cell.FormulaBytes;
         }
         else if (cell.Formula != null)
         {
@@ -114,7 +114,7 @@ internal class FormulaWriter2
                 rgce = BuildValueBytes(cell, 2);
             }
         }
-        cell.set_FormulaBytes(rgce);
+        cell.FormulaBytes = rgce;
     }
 
     private byte[] BuildValueBytes(SharedFormula cell, int which)

@@ -24,8 +24,8 @@ internal class GradientShapeBuilder : CellContent
         ShapeGroup result;
         try
         {
-            double maximum = (double)CellContent.__n5feceb66ffc86f38d952786c(this.ValueSource, this.Gradient.MaximumRule(), this.Formatter, this.Context);
-            double minimum = (double)CellContent.__n5feceb66ffc86f38d952786c(this.ValueSource, this.Gradient.MinimumRule(), this.Formatter, this.Context);
+            double maximum = (double)CellContent.ResolveValue(this.ValueSource, this.Gradient.MaximumRule(), this.Formatter, this.Context);
+            double minimum = (double)CellContent.ResolveValue(this.ValueSource, this.Gradient.MinimumRule(), this.Formatter, this.Context);
             float ratio = 0f;
             if (maximum != minimum)
             {

@@ -38,7 +38,7 @@ internal class GrowingAnnuitySolver : NewtonRootSolver
         this.futureValue = futureValue;
         this.type = type;
         int status = 0;
-        object result = FindRoot(guess, 1e-07, 20, out status);
+        object result = Solve(guess, 1e-07, 20, out status);
         if (status == 0)
         {
             return result;

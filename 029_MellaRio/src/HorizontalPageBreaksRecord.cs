@@ -111,15 +111,15 @@ internal class HorizontalPageBreaksRecord : RawDataRecord
 
     public override void AfterDataLoaded()
     {
-        m_count = __n6b51d431df5d7f141cbececc(0);
+        m_count = ReadUInt16(0);
         m_breaks = new PageBreak[(int)m_count];
         int pos = 2;
         int index = 0;
         while (index < m_count)
         {
-            ushort row = __n6b51d431df5d7f141cbececc(pos);
-            ushort colFirst = __n6b51d431df5d7f141cbececc(pos + 2);
-            ushort colLast = __n6b51d431df5d7f141cbececc(pos + 4);
+            ushort row = ReadUInt16(pos);
+            ushort colFirst = ReadUInt16(pos + 2);
+            ushort colLast = ReadUInt16(pos + 4);
 
             m_breaks[index] = new PageBreak(row, colFirst, colLast);
             ++index;
@@ -133,16 +133,16 @@ internal class HorizontalPageBreaksRecord : RawDataRecord
 
     public override void InfillInternalData(ExcelVersion valueOf97To2003)
     {
-        eqs = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
+        Data = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
 
-        __n5feceb66ffc86f38d952786c(0, m_count);
+        WriteUInt16(0, m_count);
         m_iLength = 2;
         int i = 0;
         while (i < m_count)
         {
-            __n5feceb66ffc86f38d952786c(m_iLength, m_breaks[i].GetRow());
-            __n5feceb66ffc86f38d952786c(m_iLength + 2, m_breaks[i].GetColumnFirst());
-            __n5feceb66ffc86f38d952786c(m_iLength + 4, m_breaks[i].GetColumnLast());
+            WriteUInt16(m_iLength, m_breaks[i].GetRow());
+            WriteUInt16(m_iLength + 2, m_breaks[i].GetColumnFirst());
+            WriteUInt16(m_iLength + 4, m_breaks[i].GetColumnLast());
             ++i;
             m_iLength += 6;
         }

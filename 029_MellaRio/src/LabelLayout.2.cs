@@ -329,10 +329,10 @@ internal partial struct LabelLayout
             bounds.X = (int)bounds.X;
         }
 
-        bool flag = shape.Owner().ncx().GetErrorBars().__n5feceb66ffc86f38d952786c();
+        bool flag = shape.Owner().ncx().GetErrorBars().IsCustom;
         if (!shape.PageSetup().IsDefault)
         {
-            flag = shape.PageSetup().__n5feceb66ffc86f38d952786c();
+            flag = shape.PageSetup().IsCustom;
         }
 
         bool flag2 = false;

@@ -18,11 +18,11 @@ internal partial struct LabelLayout
 			// offset of 14.
 			offset += point.zoom / 2f;
 		}
-		else if (point.FormatCache().__n4e07408562bedb8b60ce05c1() != ImageFormat2.None)
+		else if (point.FormatCache().ImageFormat != ImageFormat2.None)
 		{
 			// Half the marker size is truncated to a whole number before being added to the
 			// offset.
-			offset += (int)(point.FormatCache().__nd4735e3a265e16eee03f5971() / 2f);
+			offset += (int)(point.FormatCache().Scale / 2f);
 		}
 		LabelPosition position = label.GetAnchor();
 		// A Default anchor falls back to the position chosen for the series' chart kind.

@@ -394,17 +394,17 @@ internal partial struct LabelRenderer
     internal static int CountLeaves(IValueHolder holder)
     {
         int count = 0;
-        if (holder.__nef2d127de37b942baad06145() == null)
+        if (holder.GetItems() == null)
         {
             return 1;
         }
-        if (holder.__nef2d127de37b942baad06145().get_Count() == 0)
+        if (holder.GetItems().Count == 0)
         {
             return 1;
         }
-        for (int index = 0; index < holder.__nef2d127de37b942baad06145().get_Count(); index++)
+        for (int index = 0; index < holder.GetItems().Count; index++)
         {
-            count += CountLeaves(holder.__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(index));
+            count += CountLeaves(holder.GetItems()[index]);
         }
         return count;
     }
@@ -415,7 +415,7 @@ internal partial struct LabelRenderer
         while (node.Children() != null)
         {
             depth++;
-            node = (ModelNode)(object)node.Children().__n5feceb66ffc86f38d952786c(0);
+            node = (ModelNode)(object)node.Children()[0];
         }
         return depth;
     }

@@ -59,7 +59,7 @@ internal class LayerState
 
     protected FontFormat Content;
 
-    protected AnchorTarget Handler;
+    protected CellStyle3 Handler;
 
     protected internal bool Queued = true;
 
@@ -419,30 +419,30 @@ internal class LayerState
     }
 
     [SpecialName]
-    public AnchorTarget GetHandler()
+    public CellStyle3 GetHandler()
     {
         return Handler;
     }
 
     [SpecialName]
-    public void SetHandler(AnchorTarget A_0)
+    public void SetHandler(CellStyle3 A_0)
     {
         Handler = A_0;
     }
 
     [SpecialName]
-    public AnchorTarget PeekHandler()
+    public CellStyle3 PeekHandler()
     {
         return Handler;
     }
 
     [SpecialName]
-    public void AssignHandler(AnchorTarget A_0)
+    public void AssignHandler(CellStyle3 A_0)
     {
         Handler = A_0;
     }
 
-    internal void SetHandlerOnce(AnchorTarget A_0)
+    internal void SetHandlerOnce(CellStyle3 A_0)
     {
         Handler = A_0;
     }

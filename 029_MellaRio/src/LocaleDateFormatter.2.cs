@@ -72,7 +72,7 @@ internal class LocaleDateFormatter : DateFormatBase
         return val.ToString();
     }
 
-    internal override StyledText FormatValue(FormatContext2 oleData, DateTime dtValue, double doubleValue, bool stringOnly)
+    internal override StyledText FormatValue(ParseSettings oleData, DateTime dtValue, double doubleValue, bool stringOnly)
     {
         if (stringOnly)
         {

@@ -29,7 +29,7 @@ internal class LocaleFormatter
 
 	private NumberFormatter2 defaultEvaluator;
 
-	private FormatContext2 registry = new FormatContext2();
+	private ParseSettings registry = new ParseSettings();
 
 	private int revision = 11;
 
@@ -413,7 +413,7 @@ internal class LocaleFormatter
 		return formatStrings[index];
 	}
 
-	internal FormatContext2 GetRegistry()
+	internal ParseSettings GetRegistry()
 	{
 		return registry;
 	}

@@ -16,7 +16,7 @@ internal class Cursor2
 
     private FontFormat m_font;
 
-    private AnchorTarget m_owner;
+    private CellStyle3 m_owner;
 
     private StyleSource2 m_shapes;
 
@@ -203,22 +203,22 @@ internal class Cursor2
         m_enabled = value;
     }
 
-    public AnchorTarget GetOwner()
+    public CellStyle3 GetOwner()
     {
         return m_owner;
     }
 
-    public void SetOwner(AnchorTarget value)
+    public void SetOwner(CellStyle3 value)
     {
         m_owner = value;
     }
 
-    public AnchorTarget GetParent()
+    public CellStyle3 GetParent()
     {
         return m_owner;
     }
 
-    public void SetParent(AnchorTarget value)
+    public void SetParent(CellStyle3 value)
     {
         m_owner = value;
     }

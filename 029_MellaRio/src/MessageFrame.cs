@@ -10,9 +10,9 @@ internal class MessageFrame
 
 	internal object Data;
 
-	internal FieldType ValueKind = (FieldType)6;
+	internal AnchorType ValueKind = (AnchorType)6;
 
-	internal FieldType ExtraKind = (FieldType)6;
+	internal AnchorType ExtraKind = (AnchorType)6;
 
 	internal MessageFrame(int key)
 	{
@@ -77,17 +77,17 @@ internal class MessageFrame
 		{
 			switch (ValueKind)
 			{
-			case (FieldType)2:
+			case (AnchorType)2:
 				element.qrx();
 				break;
-			case (FieldType)4:
+			case (AnchorType)4:
 				element.qrr();
 				break;
 			}
 			return element;
 		}
 		// Kind 6 on the second slot means only one value was stored.
-		if (ExtraKind == (FieldType)6)
+		if (ExtraKind == (AnchorType)6)
 		{
 			if (HasRetry)
 			{
@@ -95,7 +95,7 @@ internal class MessageFrame
 			}
 			else
 			{
-				element.qrs(ValueKind, Data, false, (FieldType)6, null);
+				element.qrs(ValueKind, Data, false, (AnchorType)6, null);
 			}
 			return element;
 		}
@@ -127,7 +127,7 @@ internal class MessageFrame
 				PieceCollection pieces = (PieceCollection)element.qrt();
 				if (pieces.Filtered)
 				{
-					ValueKind = (FieldType)2;
+					ValueKind = (AnchorType)2;
 					break;
 				}
 				if (pieces.Count > 0)
@@ -136,14 +136,14 @@ internal class MessageFrame
 					if (firstItem is BorderStyle2)
 					{
 						BorderStyle2 firstStyle = (BorderStyle2)firstItem;
-						ValueKind = (FieldType)5;
+						ValueKind = (AnchorType)5;
 						// Date items are converted through the workbook's date system before
 						// storing.
 						Data = DateConverter.anfe(firstStyle.ogj(), element.qrw().akui().awlz().ardr().fev().ahgo().abzi());
 					}
 					else
 					{
-						ValueKind = (FieldType)2;
+						ValueKind = (AnchorType)2;
 						Data = firstItem;
 						if (firstItem is string)
 						{
@@ -158,12 +158,12 @@ internal class MessageFrame
 					if (secondItem is BorderStyle2)
 					{
 						BorderStyle2 secondStyle = (BorderStyle2)secondItem;
-						ExtraKind = (FieldType)5;
+						ExtraKind = (AnchorType)5;
 						Value = DateConverter.anfe(secondStyle.ogj(), element.qrw().akui().awlz().ardr().fev().ahgo().abzi());
 					}
 					else
 					{
-						ExtraKind = (FieldType)2;
+						ExtraKind = (AnchorType)2;
 						Value = secondItem;
 						if (secondItem is string)
 						{
@@ -181,11 +181,11 @@ internal class MessageFrame
 				if (errorValue.afrj())
 				{
 					Flags = (ushort)(Flags | 0x20);
-					ValueKind = (FieldType)5;
+					ValueKind = (AnchorType)5;
 				}
 				else
 				{
-					ValueKind = (FieldType)0;
+					ValueKind = (AnchorType)0;
 				}
 				if (errorValue.afrl())
 				{

@@ -549,7 +549,7 @@ internal class BatteryShape : ShapeRenderer3
 	{
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c()
+	internal override void Render()
 	{
 		float num = StartX;
 		float num2 = StartY;

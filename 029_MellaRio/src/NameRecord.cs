@@ -290,7 +290,7 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 	public override void InfillInternalData(DataProvider iter, int iOffset, ExcelVersion version)
 	{
 		int arrLen;
-		bool isUnicode = !RawDataRecord.__n5feceb66ffc86f38d952786c(m_szName);
+		bool isUnicode = !RawDataRecord.IsAsciiString(m_szName);
 		if (!m_bIsSupported && m_RGCE != null && m_RGCE.Length > 0)
 		{
 			m_aRGCE = FormulaUtil.ToBytesWithLength(m_RGCE, out arrLen, version);
@@ -397,7 +397,7 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 		bool isCompressed;
 		Encoding enc;
 		result = DEF_RECORD_SIZE;
-		isCompressed = RawDataRecord.__n5feceb66ffc86f38d952786c(m_szName);
+		isCompressed = RawDataRecord.IsAsciiString(m_szName);
 		if (isCompressed)
 		{
 			enc = Encoding.UTF8;

@@ -1,6 +1,6 @@
 internal partial class NamedValue2
 {
-    private FieldType kind = FieldType.Text;
+    private AnchorType kind = AnchorType.Default;
 
     private object value;
 
@@ -11,13 +11,13 @@ internal partial class NamedValue2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public FieldType GetKind()
+    public AnchorType GetKind()
     {
         return this.kind;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetKind(FieldType kind)
+    public void SetKind(AnchorType kind)
     {
         this.kind = kind;
     }

@@ -70,7 +70,7 @@ internal class NumberFormatter2 : CellValueWriter
   {
   }
 
-  public override StyledText Format(FormatContext2 context, TypeCode typeCode, object value)
+  public override StyledText Format(ParseSettings context, TypeCode typeCode, object value)
   {
     StyledText result = base.Format(context, typeCode, value);
     if (result.Kind() != ValueKind4.Unresolved)
@@ -92,7 +92,7 @@ internal class NumberFormatter2 : CellValueWriter
     }
   }
 
-  private void FormatNumber(FormatContext2 context, double value, StyledText result)
+  private void FormatNumber(ParseSettings context, double value, StyledText result)
   {
     bool negative;
     if (value < 0.0)
@@ -110,7 +110,7 @@ internal class NumberFormatter2 : CellValueWriter
     {
       if (negative && (this.useZeroPadding || this.useSpacing))
       {
-        result.SetSingleChar(context.acse());
+        result.SetSingleChar(context.Separator);
         return;
       }
       if (this.primaryFormat != null)
@@ -118,7 +118,7 @@ internal class NumberFormatter2 : CellValueWriter
         primaryText = this.primaryFormat.Format(context, TypeCode.Double, (object) value);
         if (primaryText.IsFlagged())
         {
-          result.SetSingleChar(context.acse());
+          result.SetSingleChar(context.Separator);
           return;
         }
       }
@@ -127,13 +127,13 @@ internal class NumberFormatter2 : CellValueWriter
         fallbackText = this.fallbackFormat.Format(context, TypeCode.Double, (object) value);
         if (fallbackText.IsFlagged())
         {
-          result.SetSingleChar(context.acse());
+          result.SetSingleChar(context.Separator);
           return;
         }
       }
     }
     int width;
-    if (context.acsd() != null)
+    if (context.Parent != null)
     {
       StringBuilder surrounding = null;
       if (this.hasCustomFormat)
@@ -144,7 +144,7 @@ internal class NumberFormatter2 : CellValueWriter
         if (fallbackText != null)
           surrounding.Append(fallbackText.Render(0, false));
       }
-      width = context.acsd().GetAvailableWidth(surrounding == null ? null : surrounding.ToString(), negative);
+      width = context.Parent.GetCount(surrounding == null ? null : surrounding.ToString(), negative);
     }
     else
     {
@@ -152,7 +152,7 @@ internal class NumberFormatter2 : CellValueWriter
     }
     if (width < 1)
     {
-      result.SetSingleChar(context.acse());
+      result.SetSingleChar(context.Separator);
       return;
     }
     string digits = null;
@@ -165,7 +165,7 @@ internal class NumberFormatter2 : CellValueWriter
       digits = this.FormatDigits(context, value, width);
       if (digits == null)
       {
-        result.SetSingleChar(context.acse());
+        result.SetSingleChar(context.Separator);
         return;
       }
     }
@@ -234,7 +234,7 @@ internal class NumberFormatter2 : CellValueWriter
     result.SetKindAndChars(ValueKind4.Number, chars);
   }
 
-  private string FormatDigits(FormatContext2 context, double value, int width)
+  private string FormatDigits(ParseSettings context, double value, int width)
   {
     if (value == 0.0)
       return MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16);

@@ -131,12 +131,12 @@ internal class NumberFormatter4 : CellValueWriter
 		}
 	}
 
-	public override StyledText FormatValue(FormatContext2 context, TypeCode targetType, object data)
+	public override StyledText FormatValue(ParseSettings context, TypeCode targetType, object data)
 	{
 		return FormatValueCore(context, targetType, data, false);
 	}
 
-	internal StyledText FormatValueCore(FormatContext2 context, TypeCode targetType, object data, bool isTextField)
+	internal StyledText FormatValueCore(ParseSettings context, TypeCode targetType, object data, bool isTextField)
 	{
 		StyledText res = base.FormatValue(context, targetType, data);
 		if (res.Kind() != ValueKind4.Pending)
@@ -165,7 +165,7 @@ internal class NumberFormatter4 : CellValueWriter
 		return res;
 	}
 
-	private void SetCellColorAndFormat(FormatContext2 context, double data, StyledText result, bool isTextField)
+	private void SetCellColorAndFormat(ParseSettings context, double data, StyledText result, bool isTextField)
 	{
 		if (IsLiteralOnly())
 		{
@@ -176,7 +176,7 @@ internal class NumberFormatter4 : CellValueWriter
 		SetPlainText(result, isTextField ? "" : ((CellValueWriter)Context.wop().GetDefaultEvaluator()).FormatValue(context, TypeCode.Double, data).Text());
 	}
 
-	private void SetCellColorAndFormat(FormatContext2 context, string data, StyledText result, bool isTextField)
+	private void SetCellColorAndFormat(ParseSettings context, string data, StyledText result, bool isTextField)
 	{
 		if (IsLiteralOnly())
 		{

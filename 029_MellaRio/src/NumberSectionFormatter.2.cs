@@ -14,7 +14,7 @@ internal partial class NumberSectionFormatter : ISegment
 		this.gnd = false;
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(FormatContext2 A_0, DateTime A_1, double A_2, StringBuilder A_3)
+	protected override void __n5feceb66ffc86f38d952786c(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
 	{
 		StyledText text = this.gnc.__n5feceb66ffc86f38d952786c(A_0, A_1, A_2, false);
 		char[] array = text.Chars();

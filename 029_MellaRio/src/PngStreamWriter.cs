@@ -12,7 +12,7 @@ internal class PngStreamWriter : PngChunkReader
         this.output = output;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(System.IO.Stream source)
+    public override void chunk_handle_OnChunk(System.IO.Stream source)
     {
         this.HeaderBuffer[0] = 137;
         this.HeaderBuffer[1] = 80;
@@ -23,7 +23,7 @@ internal class PngStreamWriter : PngChunkReader
         this.HeaderBuffer[6] = 26;
         this.HeaderBuffer[7] = 10;
         this.output.Write(this.HeaderBuffer, 0, this.HeaderBuffer.Length);
-        base.__n5feceb66ffc86f38d952786c(source);
+        base.chunk_handle_OnChunk(source);
         switch (this.stage)
         {
             case 1:

@@ -46,10 +46,10 @@ internal class PolynomialRootFinder : NewtonRootSolver
 			guess = 0.1;
 		}
 		int status = 1;
-		double result = __n5feceb66ffc86f38d952786c(guess, 1E-05, 60, out status);
+		double result = Solve(guess, 1E-05, 60, out status);
 		if (status == 2)
 		{
-			result = __n5feceb66ffc86f38d952786c(guess / 2.0, 1E-05, 60, out status);
+			result = Solve(guess / 2.0, 1E-05, 60, out status);
 		}
 		if (status != 0 || result + 1.0 < 0.0)
 		{

@@ -55,7 +55,7 @@ internal class ProtectionRecord : RecordBase
 	/// <summary>
 	/// Gets the value of 'Size'.
 	/// </summary>
-	internal override int __n5feceb66ffc86f38d952786c
+	internal override int Size
 	{
 		get
 		{

@@ -23,7 +23,7 @@ internal class RboSubRecord : ObjSubRecordBase
     {
         provider.WriteInt16(offset, (short)eqg());
         offset += 2;
-        short length = (short)(__n5feceb66ffc86f38d952786c(MellaRio.ExcelVersion.Version97to2003) - 4);
+        short length = (short)(GetStoreSize(MellaRio.ExcelVersion.Version97to2003) - 4);
         provider.WriteInt16(offset, length);
         offset += 2;
         provider.WriteByte(offset, 0);

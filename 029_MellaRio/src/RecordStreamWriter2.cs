@@ -241,7 +241,7 @@ internal class RecordStreamWriter2
             {
                 contour++;
             }
-            holder.Scaler().aqyy(xs[i], ys[i], bits[0], isEnd);
+            holder.Scaler().AddPoint(xs[i], ys[i], bits[0], isEnd);
         }
     }
 
@@ -388,7 +388,7 @@ internal class RecordStreamWriter2
                     }
                 }
             }
-            ValuePair metrics = this.formatTable.aqzi(index);
+            ValuePair metrics = this.formatTable.GetEntry(index);
             metrics.WriteTo(extraWriter);
         }
 

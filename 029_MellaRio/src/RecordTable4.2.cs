@@ -118,7 +118,7 @@ internal partial class RecordTable4 : ReaderBase
         lookup[65535] = 0;
     }
 
-    internal IndexedCellTable LookupPages(EntryTable entries, string name)
+    internal IndexedCellTable LookupPages(CellFormatTable entries, string name)
     {
         IndexedCellTable result = new IndexedCellTable();
 
@@ -128,8 +128,8 @@ internal partial class RecordTable4 : ReaderBase
             {
                 int key = lookup.abby(index);
                 int value = (int)lookup.abbv(index);
-                ColumnInfo info = entries.GetEntry(value);
-                PageMargins margins = new PageMargins(key, value, info.tzg, info.tzh);
+                ValuePair info = entries.GetEntry(value);
+                PageMargins margins = new PageMargins(key, value, info.Row, info.Column);
                 result.Insert(margins);
                 if (margins.Top == 0)
                 {
@@ -175,14 +175,14 @@ internal partial class RecordTable4 : ReaderBase
                     }
                 }
 
-                ColumnInfo entry = entries.GetEntry(glyph);
+                ValuePair entry = entries.GetEntry(glyph);
                 int key = code;
                 if (entries.Entries.Length < 255 && code > 61440 && code != 65535)
                 {
                     key &= 4095;
                 }
 
-                PageMargins margins = new PageMargins(key, glyph, entry.tzg, entry.tzh);
+                PageMargins margins = new PageMargins(key, glyph, entry.Row, entry.Column);
                 result.Insert(margins);
                 if (margins.Top == 0)
                 {
@@ -233,7 +233,7 @@ internal partial class RecordTable4 : ReaderBase
         }
     }
 
-    internal override void WriteBody(EndianWriter writer)
+    internal override void Serialize(EndianWriter writer)
     {
         writer.WriteInt16(0);
         writer.WriteInt16(1);

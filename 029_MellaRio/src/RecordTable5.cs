@@ -142,7 +142,7 @@ internal partial class RecordTable5 : RecordSerializerBase
             {
                 int code = codeMap.aben(index);
                 int glyph = (int)codeMap.abek(index);
-                ValuePair pair = table.aqzi(glyph);
+                ValuePair pair = table.GetEntry(glyph);
                 Region2 region = new Region2(code, glyph, pair.Row, pair.Column);
                 result.Add(region);
                 if (region.FirstColumn() == 0)
@@ -178,9 +178,9 @@ internal partial class RecordTable5 : RecordSerializerBase
                         glyph = (glyph + keyDeltas[segment]) & 65535;
                 }
 
-                ValuePair pair = table.aqzi(glyph);
+                ValuePair pair = table.GetEntry(glyph);
                 int key = code;
-                if (table.aqzg.Length < 255 && code > 61440 && code != 65535)
+                if (table.Entries.Length < 255 && code > 61440 && code != 65535)
                     key &= 4095;
 
                 Region2 region = new Region2(key, glyph, pair.Row, pair.Column);

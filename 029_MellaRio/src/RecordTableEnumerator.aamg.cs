@@ -119,7 +119,7 @@ internal partial class BorderReader : XlsObject
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12)))
 		{
 			width = XmlConvert.ToDouble(reader.Value);
-			width = ReservedHandle.__n5feceb66ffc86f38d952786c((double)(float)width, MellaRio.MeasureUnits.Point, MellaRio.MeasureUnits.Pixel);
+			width = ReservedHandle.ConvertUnits((double)(float)width, MellaRio.MeasureUnits.Point, MellaRio.MeasureUnits.Pixel);
 			width = worksheet.PixelsToColumnWidth((int)width) * 256;
 		}
 

@@ -9,7 +9,7 @@ internal class RingShape : ShapeRenderer2
     {
     }
     internal override GraphicsPath
-__n5feceb66ffc86f38d952786c(RectangleF bounds)
+CreatePath(RectangleF bounds)
     {
         float left = CurrentX, top = CurrentY;
         float width = Item.Bounds.Width, height = Item.Bounds.Height;

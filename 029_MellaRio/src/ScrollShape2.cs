@@ -9,7 +9,7 @@ internal class ScrollShape2 : ShapeRenderer4
 	{
 	}
 
-	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF A_0)
+	internal override GraphicsPath CreatePath(RectangleF A_0)
 	{
 		float x = A_0.X;
 		float y = A_0.Y;

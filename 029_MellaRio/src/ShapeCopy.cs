@@ -5,7 +5,7 @@ internal partial class ShapeCopy : ExtendedFormat2
         A_0.CopyStyleFrom(this);
         // The copy gets its own font built from the source's font, so editing it leaves the source
         // untouched.
-        this.qqv = base.AppImplementation.tex(A_0.__n5feceb66ffc86f38d952786c());
+        this.qqv = base.AppImplementation.tex(A_0.Font);
         // Reset so the copy is not tied to the source's format index.
         this.SetFormatIndex(-1);
         this.InitializeOColors();
@@ -13,8 +13,8 @@ internal partial class ShapeCopy : ExtendedFormat2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override MellaRio.Core.IFont __n5feceb66ffc86f38d952786c()
+    public override MellaRio.Core.IFont Font
     {
-        return this.qqv;
+        get { return this.qqv; }
     }
 }

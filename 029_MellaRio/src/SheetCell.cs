@@ -919,11 +919,11 @@ internal class SheetCell {
         cellValue.SetScalePercent(value);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public Margin Margin() {
+    public ViewMode4 Margin() {
         return cellValue.GetColorScheme();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetMargin(Margin value) {
+    public void SetMargin(ViewMode4 value) {
         cellValue.SetColorScheme(value);
         cellValue.SetAutoScale(false);
     }

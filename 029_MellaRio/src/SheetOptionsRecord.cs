@@ -5,7 +5,7 @@ internal class SheetOptionsRecord : PacketBase
 		Tag(2135);
 	}
 
-	internal void WriteOptions(bool active, ParentRecord record)
+	internal void WriteOptions(bool active, LegendPosition record)
 	{
 		Size(16);
 		data = new byte[16];

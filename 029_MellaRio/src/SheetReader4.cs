@@ -25,4 +25,9 @@ internal partial class SheetReader4 : ReaderBase
 		m_wsReader.aqxo();
 		m_wsReader.aqxq();
 	}
+
+	internal override void Serialize(EndianWriter visitor)
+	{
+		throw new System.NotSupportedException("");
+	}
 }

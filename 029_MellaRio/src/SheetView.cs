@@ -10,12 +10,12 @@ internal class SheetView
     private bool isDirty;
     private CellFormat7 cellRange;
     internal Hashtable attributes;
-    private Band firstBand;
-    private Band secondBand;
-    private Band thirdBand;
-    private Band fourthBand;
-    public Band LeftPane;
-    public Band RightPane;
+    private BorderFormat firstBand;
+    private BorderFormat secondBand;
+    private BorderFormat thirdBand;
+    private BorderFormat fourthBand;
+    public BorderFormat LeftPane;
+    public BorderFormat RightPane;
     private CellItem parentSheet;
     private int index;
     private bool isReadOnly;
@@ -116,49 +116,49 @@ internal class SheetView
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Band FirstBand()
+    public BorderFormat FirstBand()
     {
         return this.firstBand;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetFirstBand(Band value)
+    public void SetFirstBand(BorderFormat value)
     {
         this.firstBand = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Band SecondBand()
+    public BorderFormat SecondBand()
     {
         return this.secondBand;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSecondBand(Band value)
+    public void SetSecondBand(BorderFormat value)
     {
         this.secondBand = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Band ThirdBand()
+    public BorderFormat ThirdBand()
     {
         return this.thirdBand;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetThirdBand(Band value)
+    public void SetThirdBand(BorderFormat value)
     {
         this.thirdBand = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Band FourthBand()
+    public BorderFormat FourthBand()
     {
         return this.fourthBand;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetFourthBand(Band value)
+    public void SetFourthBand(BorderFormat value)
     {
         this.fourthBand = value;
     }
@@ -178,9 +178,9 @@ internal class SheetView
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasAnyBand()
     {
-        if (this.firstBand != null && (int)this.firstBand.akqc() != 0 || this.secondBand != null && (int)this.secondBand.akqc() != 0 || this.fourthBand != null && (int)this.fourthBand.akqc() != 0)
+        if (this.firstBand != null && (int)this.firstBand.Style() != 0 || this.secondBand != null && (int)this.secondBand.Style() != 0 || this.fourthBand != null && (int)this.fourthBand.Style() != 0)
             return true;
-        return this.thirdBand != null && (int)this.thirdBand.akqc() != 0;
+        return this.thirdBand != null && (int)this.thirdBand.Style() != 0;
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -47,7 +47,7 @@ internal partial class SheetXmlWriter
         if (entry.PeekTextRun() != null)
         {
             ItemList4 items = entry.TextRun();
-            for (int num = 0; num < items.Count(); num++)
+            for (int num = 0; num < items.Count; num++)
             {
                 TabState item = items.GetAt(num);
                 if (item.IsDirty())

@@ -354,9 +354,9 @@ internal partial class SheetXmlWriter
             WriteValueElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), EnumTextConverter2.ToInvariantString(style.FontSize));
         }
 
-        if (!style.Shadow.IsInitialized())
+        if (!style.Shadow.HasFill)
         {
-            style.Shadow.Initialize(useDefaults);
+            style.Shadow.ApplyDefaultFill(useDefaults);
         }
         this.WriteExtensionLink(writer, style.Shadow);
         writer.WriteEndElement();
@@ -375,7 +375,7 @@ internal partial class SheetXmlWriter
         }
 
         ItemList4 runs = entry.TextRun();
-        for (int i = 0; i < runs.Count(); i++)
+        for (int i = 0; i < runs.Count; i++)
         {
             TabState state = runs.GetAt(i);
             if (state.CurrentAdapter() != null)

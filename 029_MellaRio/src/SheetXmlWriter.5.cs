@@ -37,7 +37,7 @@ internal partial class SheetXmlWriter
         if (entry.PeekTextRun() != null)
         {
             ItemList4 states = entry.TextRun();
-            for (int i = 0; i < states.Count(); ++i)
+            for (int i = 0; i < states.Count; ++i)
             {
                 TabState state = states.GetAt(i);
                 CellFormat3 item = state.CurrentAdapter();
@@ -165,7 +165,7 @@ internal partial class SheetXmlWriter
 
     private bool HasNestedItems(ItemList4 items)
     {
-        for (int i = 0; i < items.Count(); ++i)
+        for (int i = 0; i < items.Count; ++i)
         {
             TabState state = items.GetAt(i);
             if (state.CurrentAdapter() != null)

@@ -195,7 +195,7 @@ internal partial class SheetXmlWriter10
                 CellItem cellItem = null;
                 if (rtf.HasFormulaValue)
                 {
-                    cellItem = entries.PageListView().__n5feceb66ffc86f38d952786c(index);
+                    cellItem = entries.PageListView().GetItem(index);
                 }
                 if (cellItem != null)
                 {

@@ -156,13 +156,13 @@ internal partial class SheetXmlWriter10
     private void WriteCellContent(CellEntry cell)
     {
         ItemList4 runs = cell.TextRun();
-        if (runs == null || runs.TotalCount() < 1)
+        if (runs == null || runs.TotalCount < 1)
         {
             return;
         }
 
         TabState previous = null;
-        int count = runs.TotalCount();
+        int count = runs.TotalCount;
         int repeat = 1;
         for (int i = 0; i < count; i++)
         {

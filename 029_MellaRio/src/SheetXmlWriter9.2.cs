@@ -171,27 +171,27 @@ internal partial class SheetXmlWriter9
 	internal static void WriteSheetItem(XmlTextWriter writer, ScreenModel item)
 	{
 		writer.WriteStartElement("");
-		if (item.IsEnabled())
+		if (item.IsEnabled)
 		{
 			writer.WriteAttributeString("", "");
 		}
-		if (item.IsLocked())
+		if (item.IsLocked)
 		{
 			writer.WriteAttributeString("", "");
 		}
-		RangeBounds region = item.CurrentRegion();
+		RangeBounds region = item.CurrentRegion;
 		writer.WriteAttributeString("", EnumTextConverter2.FormatRangeAddress(region));
 		if (item.label != null && item.label != "")
 		{
 			writer.WriteAttributeString("", item.label);
 		}
-		foreach (FormulaCell2 entry in item.Entries())
+		foreach (FormulaCell2 entry in item.Entries)
 		{
 			RangeBounds bounds = default(RangeBounds);
-			if (item.IsLocked())
+			if (item.IsLocked)
 			{
-				bounds.FirstX = entry.Position();
-				bounds.LastX = entry.Position();
+				bounds.FirstX = entry.Position;
+				bounds.LastX = entry.Position;
 				bounds.FirstY = region.FirstY;
 				bounds.LastY = region.LastY;
 			}
@@ -199,8 +199,8 @@ internal partial class SheetXmlWriter9
 			{
 				bounds.FirstX = region.FirstX;
 				bounds.LastX = region.LastX;
-				bounds.FirstY = entry.Position();
-				bounds.LastY = entry.Position();
+				bounds.FirstY = entry.Position;
+				bounds.LastY = entry.Position;
 			}
 			WriteCellItem(writer, entry, bounds);
 		}
@@ -210,16 +210,16 @@ internal partial class SheetXmlWriter9
 	private static void WriteCellItem(XmlTextWriter writer, FormulaCell2 cell, RangeBounds bounds)
 	{
 		writer.WriteStartElement("");
-		if (cell.Area() == CellArea.Data)
+		if (cell.Area == CellArea.Data)
 		{
 			writer.WriteAttributeString("", "");
 		}
-		switch (cell.Kind())
+		switch (cell.Kind)
 		{
 		case CellType2.Named:
-			if (cell.Text() != null && cell.Text() != "")
+			if (cell.Text != null && cell.Text != "")
 			{
-				writer.WriteAttributeString("", cell.Text());
+				writer.WriteAttributeString("", cell.Text);
 			}
 			else
 			{
@@ -228,18 +228,18 @@ internal partial class SheetXmlWriter9
 			break;
 		case CellType2.Absolute:
 			writer.WriteAttributeString("", "");
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Rank()));
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Rank));
 			break;
 		case CellType2.Relative:
 			writer.WriteAttributeString("", "");
-			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Rank()));
+			writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Rank));
 			break;
 		case CellType2.Reference:
 			writer.WriteAttributeString("", "");
-			writer.WriteAttributeString("", EnumTextConverter2.FormatValueKind(cell.Row()));
-			if (cell.Column() != -1)
+			writer.WriteAttributeString("", EnumTextConverter2.FormatValueKind(cell.Row));
+			if (cell.Column != -1)
 			{
-				writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Column()));
+				writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString(cell.Column));
 			}
 			break;
 		}

@@ -24,7 +24,7 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
         textLength = value != null ? (ushort)value.Length : (ushort)0;
         // The flag is set when the helper reports the text cannot use the single-byte form; Parse
         // sets it the same way from the bytes read.
-        encodingFlag = !(RawDataRecord.__n5feceb66ffc86f38d952786c(value));
+        encodingFlag = !(RawDataRecord.IsAsciiString(value));
     }
     public override int MinimumRecordSize => FixedDataSize();
     [System.Runtime.CompilerServices.SpecialName]

@@ -13,7 +13,7 @@ internal class StyledRoundedShape : ShapeRenderer3
     /// Returns a closed path in the coordinates of bounds. Every size is scaled from the shorter
     /// side, so the shape keeps its proportions however the bounds are stretched.
     /// </summary>
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds)
+    internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
     {
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = null;
         float headSize = 0f;

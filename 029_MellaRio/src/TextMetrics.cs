@@ -36,7 +36,7 @@ internal class TextMetrics
 	private FileHeader2 kernTable;
 	private LookupIndex lookupIndex;
 	private bool isVertical;
-	private EntryTable glyphOutlines;
+	private CellFormatTable glyphOutlines;
 	private bool isLoaded;
 	private RecordTable4 headerTable;
 	private bool hasHinting;
@@ -295,10 +295,10 @@ internal class TextMetrics
 	public void GlyphCount(ushort value)
 	{ glyphCount = value; }
 
-	internal EntryTable GlyphOutlines()
+	internal CellFormatTable GlyphOutlines()
 	{ return glyphOutlines; }
 
-	internal void GlyphOutlines(EntryTable value)
+	internal void GlyphOutlines(CellFormatTable value)
 	{ glyphOutlines = value; }
 
 	internal LookupIndex LookupIndex()
@@ -510,12 +510,12 @@ internal class TextMetrics
 		}
 	}
 
-	private static ShapeAnchor2 CreateAnchor(GlyphOutline outline, ColumnInfo column)
+	private static ShapeAnchor2 CreateAnchor(TextRunBounds outline, ValuePair column)
 	{
 		ShapeAnchor2 anchor = new ShapeAnchor2();
-		anchor.TopLeft.X = outline.audq - column.tzh;
+		anchor.TopLeft.X = outline.Left - column.Column;
 		anchor.TopLeft.Y = 0;
-		anchor.TopRight.X = anchor.TopLeft.X + column.tzg;
+		anchor.TopRight.X = anchor.TopLeft.X + column.Row;
 		anchor.TopRight.Y = 0;
 		return anchor;
 	}
@@ -542,10 +542,10 @@ internal class TextMetrics
 		return -1;
 	}
 
-	private static int GetCompositeArgumentSize(CompositeFlags flags)
+	private static int GetCompositeArgumentSize(AccessFlags flags)
 	{
 		int result = 0;
-		if ((flags & CompositeFlags.ArgsAreWords) != 0)
+		if ((flags & AccessFlags.ArgsAreWords) != 0)
 		{
 			result = 4;
 		}
@@ -553,24 +553,24 @@ internal class TextMetrics
 		{
 			result = 2;
 		}
-		if ((flags & CompositeFlags.WeHaveAScale) != 0)
+		if ((flags & AccessFlags.HasScale) != 0)
 		{
 			result += 2;
 		}
-		else if ((flags & CompositeFlags.XAndYScale) != 0)
+		else if ((flags & AccessFlags.HasXYScale) != 0)
 		{
 			result += 4;
 		}
-		else if ((flags & CompositeFlags.TwoByTwo) != 0)
+		else if ((flags & AccessFlags.HasTwoByTwo) != 0)
 		{
 			result += 8;
 		}
 		return result;
 	}
 
-	private GlyphOutline LoadGlyphOutline(char ch, int xScale, int yScale)
+	private TextRunBounds LoadGlyphOutline(char ch, int xScale, int yScale)
 	{
-		GlyphOutline outline = default(GlyphOutline);
+		TextRunBounds outline = default(TextRunBounds);
 		Stream stream = File.OpenRead(FilePath());
 		try
 		{
@@ -600,29 +600,29 @@ internal class TextMetrics
 			short contourCount = reader.ReadShort();
 			if (remaining <= 0)
 			{
-				return default(GlyphOutline);
+				return default(TextRunBounds);
 			}
 			if (contourCount > 0)
 			{
 				reader.Source().Position -= 2L;
 				return ReadSimpleGlyph(reader, xScale, yScale);
 			}
-			outline.audq = reader.ReadShort();
-			outline.audr = reader.ReadShort();
-			outline.auds = reader.ReadShort();
-			outline.audt = reader.ReadShort();
-			CompositeFlags flags;
+			outline.Left = reader.ReadShort();
+			outline.Top = reader.ReadShort();
+			outline.Right = reader.ReadShort();
+			outline.Bottom = reader.ReadShort();
+			AccessFlags flags;
 			do
 			{
-				flags = (CompositeFlags)reader.ReadUShort();
+				flags = (AccessFlags)reader.ReadUShort();
 				remaining -= 2;
 				reader.ReadUShort();
 				byte[] arguments = reader.ReadBytes(GetCompositeArgumentSize(flags));
 				remaining -= 2;
 				remaining -= arguments.Length;
 			}
-			while ((flags & CompositeFlags.MoreComponents) != 0);
-			if ((flags & CompositeFlags.WeHaveInstructions) != 0)
+			while ((flags & AccessFlags.MoreComponents) != 0);
+			if ((flags & AccessFlags.HasInstructions) != 0)
 			{
 				int instructionLength = reader.ReadUShort();
 				reader.ReadBytes(instructionLength);
@@ -642,14 +642,14 @@ internal class TextMetrics
 		}
 	}
 
-	private GlyphOutline ReadSimpleGlyph(BinaryStreamReader2 reader, int xScale, int yScale)
+	private TextRunBounds ReadSimpleGlyph(BinaryStreamReader2 reader, int xScale, int yScale)
 	{
-		GlyphOutline result = default(GlyphOutline);
+		TextRunBounds result = default(TextRunBounds);
 		int contourCount = reader.ReadShort();
-		result.audq = reader.ReadShort();
-		result.audr = reader.ReadShort();
-		result.auds = reader.ReadShort();
-		result.audt = reader.ReadShort();
+		result.Left = reader.ReadShort();
+		result.Top = reader.ReadShort();
+		result.Right = reader.ReadShort();
+		result.Bottom = reader.ReadShort();
 		ushort[] endPoints = new ushort[contourCount];
 		for (int i = 0; i < contourCount; i++)
 		{
@@ -728,26 +728,26 @@ internal class TextMetrics
 			point++;
 		}
 		Point first = points[0];
-		result.audq = result.auds = first.X;
-		result.audr = result.audt = first.Y;
+		result.Left = result.Right = first.X;
+		result.Top = result.Bottom = first.Y;
 		for (int n = 0; n < points.Length; n++)
 		{
 			Point current = points[n];
-			if (current.X > result.auds)
+			if (current.X > result.Right)
 			{
-				result.auds = current.X;
+				result.Right = current.X;
 			}
-			if (current.X < result.audq)
+			if (current.X < result.Left)
 			{
-				result.audq = current.X;
+				result.Left = current.X;
 			}
-			if (current.Y > result.audt)
+			if (current.Y > result.Bottom)
 			{
-				result.audt = current.Y;
+				result.Bottom = current.Y;
 			}
-			if (current.Y < result.audr)
+			if (current.Y < result.Top)
 			{
-				result.audr = current.Y;
+				result.Top = current.Y;
 			}
 		}
 		int start = 0;

@@ -757,42 +757,42 @@ internal partial class ValueConverter2
         return 0;
     }
 
-    internal static FieldType ParseFillPattern(int code)
+    internal static AnchorType ParseFillPattern(int code)
     {
         switch (code)
         {
             case 1:
-                return FieldType.Value1;
+                return AnchorType.Anchor1;
             case 2:
-                return FieldType.Value2;
+                return AnchorType.Anchor2;
             case 3:
-                return FieldType.Value0;
+                return AnchorType.Anchor0;
             case 4:
-                return FieldType.Value3;
+                return AnchorType.Anchor3;
             case 5:
-                return FieldType.Value4;
+                return AnchorType.Anchor4;
             case 6:
-                return FieldType.Value5;
+                return AnchorType.Anchor5;
         }
 
-        return FieldType.Value2;
+        return AnchorType.Anchor2;
     }
 
-    internal static byte ToCode(FieldType type)
+    internal static byte ToCode(AnchorType type)
     {
         switch (type)
         {
-            case FieldType.Value0:
+            case AnchorType.Anchor0:
                 return 3;
-            case FieldType.Value1:
+            case AnchorType.Anchor1:
                 return 1;
-            case FieldType.Value2:
+            case AnchorType.Anchor2:
                 return 2;
-            case FieldType.Value3:
+            case AnchorType.Anchor3:
                 return 4;
-            case FieldType.Value4:
+            case AnchorType.Anchor4:
                 return 5;
-            case FieldType.Value5:
+            case AnchorType.Anchor5:
                 return 6;
         }
 

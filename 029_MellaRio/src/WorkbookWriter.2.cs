@@ -2,7 +2,7 @@ internal partial class WorkbookWriter
 {
     private BinaryStreamReader2 reader;
     private bool shortOffsets;
-    private EntryTable entries;
+    private CellFormatTable entries;
     internal GlyphVisitor Offsets;
     private int[] glyphOffsets;
     private System.Collections.ArrayList newOffsets;
@@ -26,7 +26,7 @@ internal partial class WorkbookWriter
         get { return tableStream; }
     }
 
-    internal WorkbookWriter(BinaryStreamReader2 reader, bool shortOffsets, EntryTable entries)
+    internal WorkbookWriter(BinaryStreamReader2 reader, bool shortOffsets, CellFormatTable entries)
     {
         this.reader = reader;
         this.shortOffsets = shortOffsets;
@@ -168,7 +168,7 @@ internal partial class WorkbookWriter
         {
             byte flag = reader.ReadByte();
             flags[i] = flag;
-            bool[] bits = BitDecoder.GetBits(flags[i]);
+            bool[] bits = ByteUtil.ByteToBits(flags[i]);
             if (bits[3])
             {
                 int repeatCount = reader.ReadByte();
@@ -183,7 +183,7 @@ internal partial class WorkbookWriter
         int[] xs = new int[pointCount];
         for (int i = 0; i < pointCount; i++)
         {
-            bool[] bits = BitDecoder.GetBits(flags[i]);
+            bool[] bits = ByteUtil.ByteToBits(flags[i]);
             if (bits[1])
             {
                 xs[i] = reader.ReadByte() * (bits[4] ? 1 : -1);
@@ -197,7 +197,7 @@ internal partial class WorkbookWriter
         int[] ys = new int[pointCount];
         for (int i = 0; i < pointCount; i++)
         {
-            bool[] bits = BitDecoder.GetBits(flags[i]);
+            bool[] bits = ByteUtil.ByteToBits(flags[i]);
             if (bits[2])
             {
                 ys[i] = reader.ReadByte() * (bits[5] ? 1 : -1);
@@ -211,13 +211,13 @@ internal partial class WorkbookWriter
         int contour = 0;
         for (int i = 0; i < pointCount; i++)
         {
-            bool[] bits = BitDecoder.GetBits(flags[i]);
+            bool[] bits = ByteUtil.ByteToBits(flags[i]);
             bool isEndPoint = contour < endPoints.Length && endPoints[contour] == i;
             if (isEndPoint)
             {
                 contour++;
             }
-            converter.Converter().AddPoint(xs[i], ys[i], bits[0], isEndPoint);
+            converter.Converter.AddPoint(xs[i], ys[i], bits[0], isEndPoint);
         }
     }
 
@@ -365,7 +365,7 @@ internal partial class WorkbookWriter
                     }
                 }
             }
-            ColumnInfo entry = entries.GetEntry(glyphIndex);
+            ValuePair entry = entries.GetEntry(glyphIndex);
             entry.WriteTo(tableWriter);
         }
 

@@ -117,11 +117,11 @@ internal partial class WorksheetReader6
         {
             if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
-                cell.Text(xmlReader.Value);
+                cell.Text = xmlReader.Value;
             }
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
-                cell.Area(EnumTextConverter2.IsBooleanText(xmlReader.Value) ? CellArea.All : CellArea.None);
+                cell.Area = EnumTextConverter2.IsBooleanText(xmlReader.Value) ? CellArea.All : CellArea.None;
             }
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
@@ -132,11 +132,11 @@ internal partial class WorksheetReader6
             }
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
-                cell.SetRowColumn(cell.Row(), EnumTextConverter2.ParseInt(xmlReader.Value));
+                cell.SetRowColumn(cell.Row, EnumTextConverter2.ParseInt(xmlReader.Value));
             }
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
-                cell.SetRowColumn(EnumTextConverter2.ParseValueKind2(xmlReader.Value), cell.Column());
+                cell.SetRowColumn(EnumTextConverter2.ParseValueKind2(xmlReader.Value), cell.Column);
             }
             else if (xmlReader.LocalName == RecordTableEnumerator.b("", 17))
             {
@@ -146,13 +146,13 @@ internal partial class WorksheetReader6
             {
                 string kind = xmlReader.Value;
                 if (kind == RecordTableEnumerator.b("", 17))
-                    cell.Kind(CellType2.Number);
+                    cell.Kind = CellType2.Number;
                 else if (kind == RecordTableEnumerator.b("", 17))
-                    cell.Kind(CellType2.String);
+                    cell.Kind = CellType2.String;
                 else if (kind == RecordTableEnumerator.b("", 17))
-                    cell.Kind(CellType2.Boolean);
+                    cell.Kind = CellType2.Boolean;
                 else if (kind == RecordTableEnumerator.b("", 17))
-                    cell.Kind(CellType2.Error);
+                    cell.Kind = CellType2.Error;
             }
         }
 
@@ -168,7 +168,7 @@ internal partial class WorksheetReader6
 
         int index;
         int last;
-        if (cell.Context().IsLocked())
+        if (cell.Context.IsLocked)
         {
             index = bounds.FirstX;
             last = bounds.LastX;
@@ -179,14 +179,14 @@ internal partial class WorksheetReader6
             last = bounds.LastY;
         }
 
-        cell.Position(index);
+        cell.Position = index;
 
         while (index < last)
         {
             index++;
             FormulaCell2 copy = new FormulaCell2(model);
             copy.CopyFrom(cell);
-            copy.Position(index);
+            copy.Position = index;
             model.AddEntry(copy);
         }
 

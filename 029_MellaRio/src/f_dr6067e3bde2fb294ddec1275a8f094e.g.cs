@@ -1,7 +1,7 @@
 internal class NotchedArrowShape2 : ShapeRenderer3 {
     internal NotchedArrowShape2(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item) {
     }
-    internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
+    internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds) {
         float ratio;
         int direction;
         float shaftHeight;

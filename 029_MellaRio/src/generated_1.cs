@@ -264,6 +264,8 @@ internal interface IRecordCollection
     /// </summary>
     CellItem GetItem(PatternKind2 kind);
 
+    CellItem GetItem(int index);
+
     void RemoveAt(int index);
 }
 

@@ -227,9 +227,9 @@ internal partial class BorderReader : XlsObject
         FormulaRecord           formulaRecord    = (FormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Formula);
         formula        = UtilityMethods.RemoveEqualSign(formula);
         formulaRecord.Tokens(aama.ParseFormula(formula, sheet, null, column - 1, row - 1, true));
-        formulaRecord.__n4e07408562bedb8b60ce05c1(column - 1);
-        formulaRecord.__n4b227777d4dd1fc61c6f884f(row - 1);
-        formulaRecord.__n6b86b273ff34fce19d6b804e((ushort)styleIndex);
+        formulaRecord.Priority = column - 1;
+        formulaRecord.FirstValue = row - 1;
+        formulaRecord.ShortValue = (ushort)styleIndex;
         cellRecords.SetCellRecord(column, row, formulaRecord);
         aamh(sheet, column, row, cachedValue, cellType);
     }

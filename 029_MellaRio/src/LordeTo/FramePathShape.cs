@@ -5,7 +5,7 @@ namespace LordeTo {
 		internal FramePathShape(Canvas context, float originX, float originY, ShapeNode node) : 
 				base(context, originX, originY, node) {
 		}
-		internal override System.Drawing.Drawing2D.GraphicsPath @__n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
+		internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds) {
 			float offsetX = 0f;
 			float offsetY = 0f;
 			// Style 1 is the fallback when neither afuw nor afuz gives a nonzero value. It is also

@@ -355,12 +355,12 @@ namespace MellaRio.Core.Spreadsheet
                 NameReferencePtg rToken = (NameReferencePtg)(object)p;
                 if (bayu.IsLocalReference(rToken.Identifier))
                 {
-                    int idx = rToken.NameIndex() - 1;
+                    int idx = rToken.NameIndex - 1;
                     int newIdx = indexes[idx];
 
                     if (newIdx != idx)
                     {
-                        rToken.NameIndex((ushort)(newIdx + 1));
+                        rToken.NameIndex = (ushort)(newIdx + 1);
                         isConverted = true;
                     }
                 }
@@ -392,12 +392,12 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (bayu.IsLocalReference(rToken.Identifier))
                 {
-                    int idx = rToken.NameIndex() - 1;
+                    int idx = rToken.NameIndex - 1;
                     int newIdx = indexes.ContainsKey(idx) ? indexes[idx] : idx;
 
                     if (newIdx != idx)
                     {
-                        rToken.NameIndex((ushort)(newIdx + 1));
+                        rToken.NameIndex = (ushort)(newIdx + 1);
                         isConverted = true;
                     }
                 }

@@ -245,8 +245,8 @@ namespace MellaRio.Core.Spreadsheet
             else if (IndexOfToken(bayp, ptgToUpdate.TokenCode) != -1)
             {
                 NameReferencePtg namePtg = (NameReferencePtg)ptgToUpdate;
-                if (namePtg.NameIndex() - 1 == iStart)
-                    namePtg.NameIndex((ushort)(iOffset + 1));
+                if (namePtg.NameIndex - 1 == iStart)
+                    namePtg.NameIndex = (ushort)(iOffset + 1);
             }
         }
         #endregion
