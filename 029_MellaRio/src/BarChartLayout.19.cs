@@ -30,11 +30,11 @@ internal partial struct BarChartLayout
 					double shift = 0.0;
 					if (kind == 1)
 					{
-						shift = preview.RulerTopView().__nf5ca38f748a1d6eaf726b8a4();
+						shift = preview.RulerTopView().BottomMargin();
 					}
 					else if (kind == 2)
 					{
-						shift = preview.RulerTopView().__nb17ef6d19c7a5b1ee83b907c();
+						shift = preview.RulerTopView().LeftMargin();
 					}
 					// Only item or item2 is used, picked by the sign of the node's width value; a
 					// zero width skips both and takes the caller's default scale.

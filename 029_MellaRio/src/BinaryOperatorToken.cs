@@ -72,14 +72,14 @@ internal class BinaryOperatorToken : FormulaTokenBase  {
         if (!TokenByText.ContainsKey(text)) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
         }
-        __n4b227777d4dd1fc61c6f884f(text);
+        SetText(text);
         TokenCode = TokenFromText(text);
     }
     public BinaryOperatorToken(FormulaTokenCode token) {
         if (!TextByToken.ContainsKey(token)) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
         }
-        __n4b227777d4dd1fc61c6f884f(TextFromToken(token));
+        SetText(TextFromToken(token));
         TokenCode = token;
     }
     public BinaryOperatorToken(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version) 
@@ -106,7 +106,7 @@ internal class BinaryOperatorToken : FormulaTokenBase  {
         stack.Push(string.Concat(leftOperand, operatorText, rightOperand));
     }
     public override string[] ParseOperands(string formula, ref int position, MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil) {
-        position += this.hgr().Length;
+        position += this.GetText().Length;
         string operand = formulaUtil.GetRightBinaryOperand(formula, position, ToString());
         position += operand.Length;
         string[] operands = {

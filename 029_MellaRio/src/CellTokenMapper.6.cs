@@ -22,50 +22,50 @@ internal partial class CellTokenMapper
 		return NumberFormatter3.ardm(argb).Substring(2);
 	}
 
-	internal static string ToDisplayName(BorderStyleKind value)
+	internal static string ToDisplayName(AlignmentKind value)
 	{
 		switch (value)
 		{
-		case BorderStyleKind.None:
+		case AlignmentKind.General:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
-		case BorderStyleKind.Thin:
+		case AlignmentKind.Left:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
-		case BorderStyleKind.Medium:
+		case AlignmentKind.Center:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
-		case BorderStyleKind.Dashed:
+		case AlignmentKind.Right:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
-		case BorderStyleKind.Dotted:
+		case AlignmentKind.Justify:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
-		case BorderStyleKind.Hair:
+		case AlignmentKind.CenterAcrossSelection:
 			return RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19);
 		default:
 			throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 19));
 		}
 	}
 
-	internal static BorderStyleKind ParseBorderStyle3(string text)
+	internal static AlignmentKind ParseBorderStyle3(string text)
 	{
 		if (text != null)
 		{
 			if (text == RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4))
 			{
-				return BorderStyleKind.Dashed;
+				return AlignmentKind.Right;
 			}
 			if (text == RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4))
 			{
-				return BorderStyleKind.None;
+				return AlignmentKind.General;
 			}
 			if (text == RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4))
 			{
-				return BorderStyleKind.Dotted;
+				return AlignmentKind.Justify;
 			}
 			if (text == RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4))
 			{
-				return BorderStyleKind.Medium;
+				return AlignmentKind.Center;
 			}
 			if (text == RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4))
 			{
-				return BorderStyleKind.Thin;
+				return AlignmentKind.Left;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("button|latte|macchiato|cappuccino|mochaccino|frappuccino|espresso|americano|ristretto|lungo|corretto|mocha", 4));
@@ -112,42 +112,42 @@ internal partial class CellTokenMapper
 		throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("trendline|linear|logarithmic|power|poly|exp|movingAvg", 10));
 	}
 
-	internal static string ToDisplayName(CompareKind value)
+	internal static string ToDisplayName(SaveMode value)
 	{
 		switch (value)
 		{
-		case CompareKind.Equal:
+		case SaveMode.Default:
 			return RecordTableEnumerator.b("auto|lbl|ctr|r", 17);
-		case CompareKind.NotEqual:
+		case SaveMode.Overwrite:
 			return RecordTableEnumerator.b("auto|lbl|ctr|r", 17);
-		case CompareKind.Greater:
+		case SaveMode.Append:
 			return RecordTableEnumerator.b("auto|lbl|ctr|r", 17);
-		case CompareKind.Less:
+		case SaveMode.Merge:
 			return RecordTableEnumerator.b("auto|lbl|ctr|r", 17);
 		default:
 			throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("auto|lbl|ctr|r", 17));
 		}
 	}
 
-	internal static CompareKind ParseAlignmentMode(string text)
+	internal static SaveMode ParseAlignmentMode(string text)
 	{
 		if (text != null)
 		{
 			if (text == RecordTableEnumerator.b("auto|lbl|ctr|r", 11))
 			{
-				return CompareKind.Equal;
+				return SaveMode.Default;
 			}
 			if (text == RecordTableEnumerator.b("auto|lbl|ctr|r", 11))
 			{
-				return CompareKind.NotEqual;
+				return SaveMode.Overwrite;
 			}
 			if (text == RecordTableEnumerator.b("auto|lbl|ctr|r", 11))
 			{
-				return CompareKind.Greater;
+				return SaveMode.Append;
 			}
 			if (text == RecordTableEnumerator.b("auto|lbl|ctr|r", 11))
 			{
-				return CompareKind.Less;
+				return SaveMode.Merge;
 			}
 		}
 		throw new RecordException(ErrorCode.InvalidValue, RecordTableEnumerator.b("auto|lbl|ctr|r", 11));

@@ -49,7 +49,7 @@ internal class ChartFormat
 
 	private int zoom = 100;
 
-	private Anchor2 styleInfo;
+	private GradientDirection styleInfo;
 
 	private bool tracking;
 
@@ -654,12 +654,12 @@ internal class ChartFormat
 		zoom = value;
 	}
 
-	public Anchor2 GetStyleInfo()
+	public GradientDirection GetStyleInfo()
 	{
 		return styleInfo;
 	}
 
-	public void SetStyleInfo(Anchor2 value)
+	public void SetStyleInfo(GradientDirection value)
 	{
 		styleInfo = value;
 	}

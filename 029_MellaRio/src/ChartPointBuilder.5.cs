@@ -103,7 +103,7 @@ internal partial struct ChartPointBuilder {
 				}
 				GraphicsPath graphicsPath = new GraphicsPath();
 				graphicsPath.AddPolygon(array);
-				series.ErrorBars().__n5feceb66ffc86f38d952786c(graphicsPath);
+				series.ErrorBars().FillArea(graphicsPath);
 				series.MarkerFormat().DrawPath(graphicsPath);
 			}
 			num--;

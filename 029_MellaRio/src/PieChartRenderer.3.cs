@@ -62,7 +62,7 @@ internal partial struct PieChartRenderer
 
             pathLegendKeys.AddPath(graphicsPath, false);
             arrayList.Add(graphicsPath);
-            point.GetChildLayoutField().__n5feceb66ffc86f38d952786c(graphicsPath);
+            point.GetChildLayoutField().FillArea(graphicsPath);
             point.GetMainController().DrawPath(graphicsPath);
 
             startAngle += sweepAngle;

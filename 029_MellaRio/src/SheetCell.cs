@@ -948,11 +948,11 @@ internal class SheetCell {
         cellValue.SetZoom(value);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public Anchor2 Anchor() {
+    public GradientDirection Anchor() {
         return cellValue.GetStyleInfo();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetAnchor(Anchor2 value) {
+    public void SetAnchor(GradientDirection value) {
         cellValue.SetStyleInfo(value);
     }
     [System.Runtime.CompilerServices.SpecialName]

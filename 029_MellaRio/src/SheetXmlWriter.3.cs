@@ -5,7 +5,7 @@ internal partial class SheetXmlWriter
 {
     private void WriteNode(XmlTextWriter writer, CellEntry entry, int refreshFlag)
     {
-        FunctionId functionId = entry.CurrentRecord().GetFunctionId();
+        FunctionId functionId = entry.CurrentRecord().Kind();
         bool isConnector = ShapeCollection2.IsConnector(functionId) || ShapeCollection2.IsPictureLike(functionId);
         bool isLegacy = ShapeCollection2.IsLegacyDrawing(functionId) || ShapeCollection2.IsTextBox(functionId);
         bool isText = ShapeCollection2.IsTextBased(functionId) || ShapeCollection2.IsCommentShape(functionId);
@@ -16,8 +16,8 @@ internal partial class SheetXmlWriter
         bool isForm = ShapeCollection2.IsFormType(functionId);
         ShapeCollection2.IsGroupType(functionId);
         writer.WriteStartElement("pivotCacheDefinition", null);
-        this.WriteValueElement(writer, "saveData", EnumTextConverter2.ToInvariantString(entry.RowIndex));
-        this.WriteValueElement(writer, "refreshOnLoad", EnumTextConverter2.ToInvariantString(refreshFlag));
+        WriteValueElement(writer, "saveData", EnumTextConverter2.ToInvariantString(entry.RowIndex));
+        WriteValueElement(writer, "refreshOnLoad", EnumTextConverter2.ToInvariantString(refreshFlag));
         this.WriteCell(writer, entry);
         if (functionId == FunctionId.ExternalSource || functionId == FunctionId.ExternalConnection)
         {
@@ -26,11 +26,11 @@ internal partial class SheetXmlWriter
         this.WriteExtensionLink(writer, entry.DependencyHandler);
         if (isText)
         {
-            this.WriteValueElement(writer, "level", EnumTextConverter2.ToInvariantString(entry.IndentLevel));
+            WriteValueElement(writer, "level", EnumTextConverter2.ToInvariantString(entry.IndentLevel));
         }
         if (isConnector || isAutoShape)
         {
-            this.WriteValueElement(writer, "enableRefresh", entry.FormatData().IsShared() ? "1" : "0");
+            WriteValueElement(writer, "enableRefresh", entry.FormatData().IsShared() ? "1" : "0");
             if (entry.FormatData().IsShared() && entry.extensionData.rawXml != null)
             {
                 writer.WriteRaw(entry.extensionData.rawXml);
@@ -55,14 +55,14 @@ internal partial class SheetXmlWriter
                     continue;
                 }
                 writer.WriteStartElement("cacheField", null);
-                this.WriteValueElement(writer, "name", EnumTextConverter2.ToInvariantString(item.Version));
+                WriteValueElement(writer, "name", EnumTextConverter2.ToInvariantString(item.Version));
                 if (isText && item.ItemCount() != entry.IndentLevel)
                 {
-                    this.WriteValueElement(writer, "autoGrouped", EnumTextConverter2.ToInvariantString(item.ItemCount()));
+                    WriteValueElement(writer, "autoGrouped", EnumTextConverter2.ToInvariantString(item.ItemCount()));
                 }
                 if (isConnector)
                 {
-                    this.WriteValueElement(writer, "databaseField", item.Anchor().IsShared() ? "1" : "0");
+                    WriteValueElement(writer, "databaseField", item.Anchor().IsShared() ? "1" : "0");
                 }
                 this.WriteExtensionLink(writer, item.Observers());
                 if ((isLegacy || isFormControl || isBasic) && item.FindAppearance() != null)
@@ -115,18 +115,18 @@ internal partial class SheetXmlWriter
             }
             if (entry.IsMergeTarget)
             {
-                this.WriteValueElement(writer, "upgradeOnRefresh", "1");
+                WriteValueElement(writer, "upgradeOnRefresh", "1");
             }
         }
         if (isLegacy || isFormControl)
         {
             if (entry.IsFilled)
             {
-                this.WriteValueElement(writer, "count", "0");
+                WriteValueElement(writer, "count", "0");
             }
             else
             {
-                this.WriteValueElement(writer, "count", "1");
+                WriteValueElement(writer, "count", "1");
             }
         }
         if (isConnector && isForm)
@@ -134,7 +134,7 @@ internal partial class SheetXmlWriter
             string text = EnumTextConverter2.ToText(entry.Alignment);
             if (text != null)
             {
-                this.WriteValueElement(writer, "type", text);
+                WriteValueElement(writer, "type", text);
             }
         }
         writer.WriteEndElement();
@@ -162,21 +162,21 @@ internal partial class SheetXmlWriter
         writer.WriteStartElement("cacheHierarchy", null);
         if (!current.IsItalic)
         {
-            this.WriteWrappedValueElement(writer, "set", "val", "0");
+            WriteWrappedValueElement(writer, "set", "val", "0");
         }
         if (!current.IsLocked)
         {
-            this.WriteWrappedValueElement(writer, "measure", "val", "0");
+            WriteWrappedValueElement(writer, "measure", "val", "0");
         }
         if (!current.IsWrapped)
         {
-            this.WriteWrappedValueElement(writer, "parentSet", "val", "0");
+            WriteWrappedValueElement(writer, "parentSet", "val", "0");
         }
         string fill = EnumTextConverter2.ToText(current.Fill);
-        this.WriteWrappedValueElement(writer, "uniqueName", "val", fill);
+        WriteWrappedValueElement(writer, "uniqueName", "val", fill);
         if (current.Fill == AlignmentMode2.Custom)
         {
-            this.WriteWrappedValueElement(writer, "caption", "val", EnumTextConverter2.ToInvariantString(current.Scale));
+            WriteWrappedValueElement(writer, "caption", "val", EnumTextConverter2.ToInvariantString(current.Scale));
         }
         writer.WriteEndElement();
     }

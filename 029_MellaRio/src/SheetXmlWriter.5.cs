@@ -31,7 +31,7 @@ internal partial class SheetXmlWriter
             return;
         }
 
-        FunctionId functionId = entry.CurrentRecord().GetFunctionId();
+        FunctionId functionId = entry.CurrentRecord().Kind();
         CellFormat3 mergeFormat = entry.PeekMergeRegion();
         writer.WriteStartElement(RecordTableEnumerator.b("{386.$&",4), (string) null);
         if (entry.PeekTextRun() != null)

@@ -107,8 +107,8 @@ internal partial class SheetXmlWriter
         }
         BinaryPart part = chartModel.put();
         writer.WriteStartElement("font", null);
-        string attvalue = EnumTextConverter2.FormulaTokenTypeToString(part.Mode());
-        if (part.Mode() == AlignmentKind.Superscript && part.RawHeader.Length >= 16)
+        string attvalue = EnumTextConverter2.FormulaTokenTypeToString(part.Mode);
+        if (part.Mode == AlignmentKind.Superscript && part.RawHeader.Length >= 16)
         {
             int num = part.RawHeader[16] >> 1;
             switch (num)
@@ -140,7 +140,7 @@ internal partial class SheetXmlWriter
         WriteShapeAnchor(writer, part, "fgColor", preserveColorType, stop, part.GetIsCollapsed());
         if (part.IsModified)
         {
-            if (part.IsVisible())
+            if (part.IsVisible)
             {
                 WriteValueElement(writer, "underline", "single");
             }

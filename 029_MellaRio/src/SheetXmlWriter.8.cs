@@ -99,14 +99,14 @@ internal partial class SheetXmlWriter
         {
             return;
         }
-        int count = part.Items().Count;
+        int count = part.Items.Count;
         if (count == 0)
         {
             return;
         }
         for (int index = 0; index < count; index++)
         {
-            CellRef item = part.Items().GetItem(index);
+            CellRef item = part.Items.GetAt(index);
             chartModel.GetRowCursor().SetRow(index);
             bool sameItem = IsSameRankedItem(part.ResolveDisplay(), item.FindCurrent());
             if (!item.Finished && sameItem)
