@@ -160,39 +160,39 @@ internal partial class CellTokenMapper
 		return FormulaKind.Normal;
 	}
 
-	internal static string ToDisplayString(PaperSize2 A_0)
+	internal static string ToDisplayString(ArrowStyle A_0)
 	{
 		switch (A_0) {
-		case PaperSize2.Letter:
+		case (ArrowStyle)1:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
-		case PaperSize2.Legal:
+		case (ArrowStyle)2:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
-		case PaperSize2.A4:
+		case (ArrowStyle)3:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
 		default:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
 		}
 	}
 
-	internal static PaperSize2 ParseCellDirection(string A_0)
+	internal static ArrowStyle ParseCellDirection(string A_0)
 	{
 		string text = A_0;
 		if (text == null) {
-			return PaperSize2.Default;
+			return (ArrowStyle)0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-			return PaperSize2.Letter;
+			return (ArrowStyle)1;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-			return PaperSize2.Legal;
+			return (ArrowStyle)2;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-			return PaperSize2.A4;
+			return (ArrowStyle)3;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-			return PaperSize2.Default;
+			return (ArrowStyle)0;
 		}
-		return PaperSize2.Default;
+		return (ArrowStyle)0;
 	}
 
 	internal static string ToDisplayString(DashKind A_0)
@@ -266,67 +266,67 @@ internal partial class CellTokenMapper
 		return DashKind.Solid;
 	}
 
-	internal static string ToDisplayString(SheetViewType A_0)
+	internal static string ToDisplayString(CalcMode A_0)
 	{
 		switch (A_0) {
-		case SheetViewType.Normal:
+		case (CalcMode)0:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
-		case SheetViewType.PageBreakPreview:
+		case (CalcMode)1:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
-		case SheetViewType.PageLayout:
+		case (CalcMode)2:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 		default:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 		}
 	}
 
-	internal static SheetViewType ParseTrendlineKind(string A_0)
+	internal static CalcMode ParseTrendlineKind(string A_0)
 	{
 		string text = A_0;
 		if (text == null) {
-			return SheetViewType.Normal;
+			return (CalcMode)0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
-			return SheetViewType.Normal;
+			return (CalcMode)0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
-			return SheetViewType.PageBreakPreview;
+			return (CalcMode)1;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
-			return SheetViewType.PageLayout;
+			return (CalcMode)2;
 		}
-		return SheetViewType.Normal;
+		return (CalcMode)0;
 	}
 
-	internal static string ToDisplayString(BorderStyle9 A_0)
+	internal static string ToDisplayString(BlendMode A_0)
 	{
 		switch (A_0) {
-		case BorderStyle9.Thin:
+		case (BlendMode)0:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
-		case BorderStyle9.Medium:
+		case (BlendMode)1:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
-		case BorderStyle9.Thick:
+		case (BlendMode)3:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
 		default:
 			return null;
 		}
 	}
 
-	internal static BorderStyle9 ParseErrorCode2(string A_0)
+	internal static BlendMode ParseErrorCode2(string A_0)
 	{
 		string text = A_0;
 		if (text == null) {
-			return BorderStyle9.None;
+			return (BlendMode)2;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)) {
-			return BorderStyle9.Thin;
+			return (BlendMode)0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)) {
-			return BorderStyle9.Medium;
+			return (BlendMode)1;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)) {
-			return BorderStyle9.Thick;
+			return (BlendMode)3;
 		}
-		return BorderStyle9.None;
+		return (BlendMode)2;
 	}
 }

@@ -29,7 +29,7 @@ internal partial struct PieChartRenderer
 
         // Shrinks the radius so an exploded slice still fits the bounds; with 25 the radius is
         // Width/2/1.25, for a width of 200 that is 80.
-        double radius = bounds.Width / 2d / (1f + series.__nd59eced1ded07f84c145592f() / 100f);
+        double radius = bounds.Width / 2d / (1f + series.Width() / 100f);
 
         const double defaultRatio = 0.01;
 

@@ -1707,7 +1707,7 @@ CollectEntries(System.Collections.ArrayList output)
             {
                 for (int j = 0; j < entry.StyleList().Count; j++)
                 {
-                    SpreadsheetShape shape = entry.StyleList().GetAt(j);
+                    SpreadsheetShape shape = entry.StyleList()[j];
                     AddToRowOrder((ViewNode)shape.CurrentShapeData, output);
                 }
             }

@@ -7,7 +7,7 @@ internal partial class SheetXmlWriter
     {
         for (int index = 0; index < entries.Count; index++)
         {
-            SpreadsheetShape shape = entries.GetEntry(index);
+            SpreadsheetShape shape = entries[index];
             writer.WriteStartElement(RecordTableEnumerator.b("", 11), null);
             if (!shape.IsActive())
             {

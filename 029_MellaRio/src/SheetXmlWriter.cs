@@ -16,7 +16,7 @@ internal partial class SheetXmlWriter
     {
         workbookContext =parent;
         chartModel =parent.Shape;
-        styleSheet =parent.Owner.Workbook;
+        styleSheet =parent.Writer.Workbook;
     }
 
     private void BuildCellIndex()
@@ -35,7 +35,7 @@ internal partial class SheetXmlWriter
             ChartOptions group = groups.GetItem(groupIndex);
             for (int entryIndex = 0; entryIndex < this.chartModel.GetEntries().Count; ++entryIndex)
             {
-                CellEntry entry = this.chartModel.GetEntries().GetEntry(entryIndex);
+                CellEntry entry = this.chartModel.GetEntries().GetAt(entryIndex);
                 if (entry.CurrentRecord() != group || entry.ValueKind() != group.Kind())
                     continue;
                 index.Add(entryIndex, position);
@@ -44,7 +44,7 @@ internal partial class SheetXmlWriter
                 if (entry.PeekStyleList() != null && entry.PeekStyleList().Count > 0)
                 {
                     for (int styleIndex = 0; styleIndex < entry.StyleList().Count; ++styleIndex)
-                        index.Add(entry.StyleList().GetStyle(styleIndex).GetIndex() + this.chartModel.GetEntries().Count, extraPosition++);
+                        index.Add(entry.StyleList()[styleIndex].Index() + this.chartModel.GetEntries().Count, extraPosition++);
                 }
             }
         }

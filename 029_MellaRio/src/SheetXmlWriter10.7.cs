@@ -76,7 +76,7 @@ internal partial class SheetXmlWriter10
 
         if (cell.StyleList() != null && cell.StyleList().Count > 0)
         {
-            this.WriteItemRecord(cell.StyleList().GetAt(0));
+            this.WriteItemRecord(cell.StyleList()[0]);
         }
 
         if (cell.FormulaSettings().Alignment() != ValueKind9.Default)
