@@ -38,7 +38,7 @@ internal partial class SheetXmlWriter {
 				WriteValueElement(writer, RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(options.ZoomPercent()));
 			}
 			if (!options.UseAutoScale()) {
-				string fill = EnumTextConverter2.ToInvariantString(options.FillFormat());
+				string fill = EnumTextConverter2.DescribeCategory(options.FillFormat());
 				WriteValueElement(writer, RecordTableEnumerator.b("", key), fill);
 				WriteValueElement(writer, RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(options.ScaleFactor()));
 			}

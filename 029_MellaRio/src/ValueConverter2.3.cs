@@ -312,70 +312,70 @@ internal partial class ValueConverter2
         return 0;
     }
 
-    internal static AlignmentKind4 ParseNumberFormat(int code)
+    internal static ImageLayer ParseNumberFormat(int code)
     {
         switch (code)
         {
             case 1:
-                return AlignmentKind4.Thin;
+                return ImageLayer.Thin;
             case 2:
-                return AlignmentKind4.Medium;
+                return ImageLayer.Medium;
             case 3:
-                return AlignmentKind4.Dashed;
+                return ImageLayer.Dashed;
             case 4:
-                return AlignmentKind4.Dotted;
+                return ImageLayer.Dotted;
             case 5:
-                return AlignmentKind4.Thick;
+                return ImageLayer.Thick;
             case 6:
-                return AlignmentKind4.Double;
+                return ImageLayer.Double;
             case 7:
-                return AlignmentKind4.Hair;
+                return ImageLayer.Hair;
             case 8:
-                return AlignmentKind4.MediumDashed;
+                return ImageLayer.MediumDashed;
             case 9:
-                return AlignmentKind4.DashDot;
+                return ImageLayer.DashDot;
             case 10:
-                return AlignmentKind4.MediumDashDot;
+                return ImageLayer.MediumDashDot;
             case 11:
-                return AlignmentKind4.DashDotDot;
+                return ImageLayer.DashDotDot;
             case 12:
-                return AlignmentKind4.MediumDashDotDot;
+                return ImageLayer.MediumDashDotDot;
             case 13:
-                return AlignmentKind4.SlantDashDot;
+                return ImageLayer.SlantedDashDot;
         }
 
-        return AlignmentKind4.None;
+        return ImageLayer.None;
     }
 
-    internal static int ToCode(AlignmentKind4 kind)
+    internal static int ToCode(ImageLayer kind)
     {
         switch (kind)
         {
-            case AlignmentKind4.Thin:
+            case ImageLayer.Thin:
                 return 1;
-            case AlignmentKind4.Medium:
+            case ImageLayer.Medium:
                 return 2;
-            case AlignmentKind4.Dashed:
+            case ImageLayer.Dashed:
                 return 3;
-            case AlignmentKind4.Dotted:
+            case ImageLayer.Dotted:
                 return 4;
-            case AlignmentKind4.Thick:
+            case ImageLayer.Thick:
                 return 5;
-            case AlignmentKind4.Double:
+            case ImageLayer.Double:
                 return 6;
-            case AlignmentKind4.Hair:
+            case ImageLayer.Hair:
                 return 7;
-            case AlignmentKind4.MediumDashed:
+            case ImageLayer.MediumDashed:
                 return 8;
-            case AlignmentKind4.DashDot:
+            case ImageLayer.DashDot:
                 return 9;
-            case AlignmentKind4.MediumDashDot:
+            case ImageLayer.MediumDashDot:
                 return 10;
-            case AlignmentKind4.DashDotDot:
+            case ImageLayer.DashDotDot:
                 return 11;
-            case AlignmentKind4.MediumDashDotDot:
+            case ImageLayer.MediumDashDotDot:
                 return 12;
-            case AlignmentKind4.SlantDashDot:
+            case ImageLayer.SlantedDashDot:
                 return 13;
         }
 
@@ -1029,32 +1029,32 @@ internal partial class ValueConverter2
         throw new FormulaException3(ErrorCode.InvalidData, CellsColor.GetColorRGB("", 1));
     }
 
-    internal static HyperlinkKind ParseHyperlink(int code)
+    internal static RecalcPolicy ParseHyperlink(int code)
     {
         switch (code)
         {
             case 0:
             case 1:
-                return HyperlinkKind.Value0;
+                return RecalcPolicy.Policy0;
             case 2:
-                return HyperlinkKind.Value2;
+                return RecalcPolicy.Policy2;
             case 3:
-                return HyperlinkKind.Value3;
+                return RecalcPolicy.Policy3;
         }
 
-        return HyperlinkKind.Value0;
+        return RecalcPolicy.Policy0;
     }
 
-    internal static int ToCode(HyperlinkKind kind)
+    internal static int ToCode(RecalcPolicy kind)
     {
         switch (kind)
         {
-            case HyperlinkKind.Value0:
-            case HyperlinkKind.Value1:
+            case RecalcPolicy.Policy0:
+            case RecalcPolicy.Policy1:
                 return 0;
-            case HyperlinkKind.Value2:
+            case RecalcPolicy.Policy2:
                 return 2;
-            case HyperlinkKind.Value3:
+            case RecalcPolicy.Policy3:
                 return 3;
         }
 
