@@ -94,11 +94,11 @@ internal class BorderCollection
 		this.InitializeBorders();
 	}
 
-	internal BorderCollection(PropertyStore store)
+	internal BorderCollection(PropertyCollection store)
 	{
 		if (store != null)
 		{
-			byte[] array = store.aeqs(54789);
+			byte[] array = store.GetBytes(54789);
 			if (array == null)
 			{
 				array = new byte[24];

@@ -18,6 +18,7 @@ internal class BorderFormat
         this.RightSide = new BorderRenderer();
     }
 
+#if WELRITEC_BORDERFORMAT_WRITEBORDERS_UNUSED // called by nothing built; its writer MarkupWriter2 is constructed only by files not built (WT327 S32)
     internal void WriteBorders(MarkupWriter2 writer)
     {
         this.TopSide.WriteBorderValues(writer, BookmarkStart.b("‮", 7));
@@ -30,6 +31,7 @@ internal class BorderFormat
             writer.WriteStringValue(BookmarkStart.b("‫", 7), string.Format(BookmarkStart.b("", 7), DocumentFormatHelper.FormatPointsAsInches(this.maxLineWidth), DocumentFormatHelper.FormatPointsAsInches(this.maxLineWidth)));
         }
     }
+#endif
 
     internal bool ApplyToAllSides(bool first, bool second)
     {

@@ -3,6 +3,7 @@ using WelriTec.Formatting;
 
 internal class BorderRenderer
 {
+#if WELRITEC_BORDERRENDERER_WRITEBORDERVALUES_UNUSED // called only by BorderFormat.WriteBorders (under #if, called by nothing built); its writer MarkupWriter2 is constructed only by files not built (WT327 S32)
 	internal void WriteBorderValues(MarkupWriter2 writer, string prefix)
 	{
 		int @int = 4;
@@ -11,6 +12,7 @@ internal class BorderRenderer
 		writer.WriteStringValue(string.Format(BookmarkStart.b("᭨搳䭹剪ⵟ㩚Ᵽ㕾/ᩀ䥂歄椆ੈ䅊", @int), prefix), this.bottomBorderText);
 		writer.WriteStringValue(string.Format(BookmarkStart.b("᭨搳䭹剪ⵟ㩚Ᵽ㕾/ᩀ䥂歄椆ੈ䅊", @int), prefix), this.rightBorderText);
 	}
+#endif
 
 	internal bool NeedsBorderLayout(bool formatOption, bool useBorderSpacing)
 	{

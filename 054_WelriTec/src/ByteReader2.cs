@@ -24,11 +24,11 @@ internal class ByteReader2
 		return value;
 	}
 
-	internal static string BuildListDefinition(FlagSource source)
+	internal static string BuildListDefinition(CountTarget source)
 	{
-		string text = source.nvb();
-		int[] starts = source.nve();
-		WelriTec.Documents.ListPatternType[] patterns = source.nvd();
+		string text = source.GetNumberText();
+		int[] starts = source.GetLevelNumbers();
+		WelriTec.Documents.ListPatternType[] patterns = source.GetPatternTypes();
 		StringBuilder builder = new StringBuilder();
 		int position = 0;
 		int level = 0;

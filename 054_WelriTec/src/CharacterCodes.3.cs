@@ -159,6 +159,7 @@ internal partial class CharacterCodes
 		return LineDashing.Solid;
 	}
 
+#if WELRITEC_CHARACTERCODES_DASHATTRIBUTES_UNUSED // called only by ShapeAttributeMapper (out); DocumentContext4 is declared nowhere (its twin DocEnumConverter.3.2 ApplyArrowHeads, out, names DocumentContext3, declared nowhere too) (WT326 S32)
 	internal static void ApplyDashAttributes(DocumentContext4 context, string name, ShapeAttributes properties, bool isStart)
 	{
 		TextPair pair = (TextPair)context.wwg().dgi(DocumentFormatHelper.SanitizeIdentifier(name), null, false, false);
@@ -220,4 +221,5 @@ internal partial class CharacterCodes
 		}
 		properties.SetAttr(isStart ? 464 : 465, style);
 	}
+#endif
 }

@@ -51,7 +51,7 @@ internal partial class ColumnBalancer : LayoutBase
             {
                 int index = frameParagraph.ChildObjects.IndexOf(lastItem as DocumentObject);
                 int lastIndex = frameParagraph.ChildObjects.Count - 1;
-                for (int i = index + 1; i < frameParagraph.ChildObjects.Count && (frameParagraph.ChildObjects[i] as LayoutElement2).GetLayoutInfo().IsHidden(); i++)
+                for (int i = index + 1; i < frameParagraph.ChildObjects.Count && ((frameParagraph.ChildObjects[i] as LayoutElement2).GetLayoutInfo() as LayoutInfo).IsSkipped(); i++)
                 {
                     lastIndex--;
                 }
@@ -153,8 +153,8 @@ internal partial class ColumnBalancer : LayoutBase
 
             if (wrapping != TextWrappingStyle.Inline)
             {
-                WrapBounds.Add(CurrentBlock.Bounds());
-                WrapStyles.Add(wrapping);
+                floatingBounds.Add(CurrentBlock.Bounds());
+                floatingWrapStyles.Add(wrapping);
             }
             if (pictureParagraph == null)
             {
@@ -279,7 +279,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (!(PageBounds.Owner() is Paragraph)
             && element.GetOwner() is Paragraph
             && (element.GetOwner() as Paragraph).Format.IsFrame
-            && ((LayoutElement2) element.GetOwner()).GetLayoutInfo().IsFloating()
+            && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as LayoutInfo).IsFloating
             && eje().IsCompactMode())
         {
             PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(frame.Width, 0f)));
@@ -358,7 +358,7 @@ internal partial class ColumnBalancer : LayoutBase
         float top = bounds.Top - table.TableFormat.Positioning.DistanceFromTop;
         float width = bounds.Width + table.TableFormat.Positioning.DistanceFromLeft + table.TableFormat.Positioning.DistanceFromRight;
         float height = bounds.Height + table.TableFormat.Positioning.DistanceFromTop + table.TableFormat.Positioning.DistanceFromBottom;
-        WrapBounds.Add(new RectangleF(left, top, width, height));
-        WrapStyles.Add(TextWrappingStyle.Square);
+        floatingBounds.Add(new RectangleF(left, top, width, height));
+        floatingWrapStyles.Add(TextWrappingStyle.Square);
     }
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Sorted dictionary whose keys are comparable.
 /// </summary>
-internal class ComparableKeyPair<TKey, TValue> : ArraySortedDictionary<TKey, TValue>
+internal class ComparableKeyPair<TKey, TValue> : SortedArrayDictionary<TKey, TValue>
     where TKey : System.IComparable
 {
     #region Constructors

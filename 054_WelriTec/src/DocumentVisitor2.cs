@@ -441,6 +441,7 @@ abstract partial class DocumentVisitor2
 		return VisitResult.Continue;
 	}
 
+#if WELRITEC_DOCUMENTVISITOR2_ELEMENT_UNUSED // called and overridden by nothing built; DocumentElement3 is declared nowhere (the twin DocumentVisitor.cs VisitNode names Node, declared nowhere too) (WT326 S32)
 	/// <summary>
 	/// Visit a document element.
 	/// </summary>
@@ -449,6 +450,7 @@ abstract partial class DocumentVisitor2
 	{
 		return VisitResult.Continue;
 	}
+#endif
 
 	internal void BeginScope()
 	{

@@ -5,12 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 internal interface IBarcodeWriter
 {
-#if WELRITEC_IBARCODEWRITER_UNUSED // implemented and called by nothing built; gx is declared nowhere and settled by no twin (WT322 S32)
 	gx Encode(string contents, ImageFormatFlag format, int width, int height);
 	/// <summary>
 	/// Hints map each EncodeHint to an untyped object, so the writer must cast each value to the
 	/// type it expects.
 	/// </summary>
 	gx Encode(string contents, ImageFormatFlag format, int width, int height, IDictionary<EncodeHint, object> hints);
-#endif
 }

@@ -3,7 +3,6 @@ using System.Drawing;
 
 internal interface IMeasurableShape : DocElement
 {
-#if WELRITEC_IMEASURABLESHAPE_MEASURE_UNUSED // implemented and called by nothing built (Gaps/DocElement names it only in a comment); TextMeasurer2 is declared nowhere and settled by no twin (WT322 S32)
     /// <summary>
     /// <para>
     /// Measures the string width and height using the specified font on
@@ -17,5 +16,4 @@ internal interface IMeasurableShape : DocElement
     /// Size of string.
     /// </para></returns>
     SizeF MeasureShape(TextMeasurer2 measurer);
-#endif
 }

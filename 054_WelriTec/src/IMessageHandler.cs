@@ -3,7 +3,5 @@
 /// </summary>
 internal interface IMessageHandler
 {
-#if WELRITEC_IMESSAGEHANDLER_UNUSED // implemented and called by nothing built; IssueRecord is declared nowhere and settled by no twin (WT322 S32)
     void Handle(IssueRecord issue);
-#endif
 }

@@ -2,7 +2,6 @@
 
 internal interface ISlotMap
 {
-#if WELRITEC_ISLOTMAP_UNUSED // implemented and called by nothing built; SlotValue is declared nowhere and settled by no twin (WT322 S32)
     /// <summary>
     /// <para>Get model row property.</para>
     /// </summary>
@@ -13,9 +12,7 @@ internal interface ISlotMap
     /// Value.
     /// </para></returns>
     SlotValue GetValue(int sprmCode);
-#endif
 
-#if WELRITEC_ISLOTMAP_UNUSED
     /// <summary>
     /// <para>Set model row property.</para>
     /// </summary>
@@ -26,5 +23,4 @@ internal interface ISlotMap
     /// Value.
     /// </para></param>
     void SetValue(int sprmCode, SlotValue value);
-#endif
 }

@@ -6,6 +6,7 @@ internal class LatentStyleSettings {
         return copy;
     }
 
+#if WELRITEC_LATENTSTYLESETTINGS_MATCHES_UNUSED // called by nothing built; its getters ᜆ/ᜂ/ᜀ/ᜃ of the latent style are hashed names no named twin settles (WT326 S32)
     internal bool MatchesStyle(sprᨛ style) {
         return style.ᜆ() == GetIsCustom()
             && style.ᜂ() == GetIsPrimary()
@@ -13,6 +14,7 @@ internal class LatentStyleSettings {
             && style.ᜅ() == GetPriority()
             && style.ᜃ() == GetIsSemiHidden();
     }
+#endif
 
     internal bool GetIsCustom() {
         return isCustom;
@@ -235,7 +237,7 @@ internal class LatentStyleSettings {
     }
 
     private void AddStyle(WelriTec.Documents.StyleIdentifier identifier, int stylePriority, bool semiHidden, bool unhideWhenUsed, bool primary) {
-        styles.Add(new sprᨛ(identifier, false, primary, semiHidden, stylePriority, unhideWhenUsed));
+        styles.Add(new LatentStyle(identifier, false, primary, semiHidden, stylePriority, unhideWhenUsed));
     }
 
     public LatentStyleSettings() {

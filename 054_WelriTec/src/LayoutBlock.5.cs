@@ -61,6 +61,7 @@ internal partial class LayoutBlock : IDisposable
         }
     }
 
+#if WELRITEC_LAYOUTBLOCK5_REGIONS_UNUSED // ComputeFrameRegion and ComputeHeaderRegion are called by nothing built, nor are their twins in any rendering (LayoutElement.5 MeasureParagraphs/MeasureHeader, 055 LayoutLine ComputeHeight/ApplyHeaderArea); the paginator (DocumentPaginator.7 LayoutHeader) calls ComputeFooterRegion only (WT327 S32)
     /// <summary>
     /// Calculates the boundary of framed content.
     /// </summary>
@@ -175,6 +176,7 @@ internal partial class LayoutBlock : IDisposable
             bounds.Height = ((!(num2 - num > 0f)) ? 0f : (num2 - num));
         }
     }
+#endif
 
     /// <summary>
     /// Returns whether the region's object makes surrounding text wrap.

@@ -2,7 +2,7 @@ using System.Collections;
 
 internal class NamedItemCollection : System.Collections.IEnumerable
 {
-    private readonly LookupTable items = new LookupTable();
+    private readonly AttributeMap items = new AttributeMap();
 
     internal NamedItemCollection()
     {

@@ -4,7 +4,7 @@ using System;
 #pragma warning disable RCS1036
 #pragma warning disable CS1591
 
-internal class OrderedPairCollection<TKey, TValue> : SortedCollectionBase<TKey, TValue>
+internal class OrderedPairCollection<TKey, TValue> : SortedArrayDictionary<TKey, TValue>
         where TKey : System.IComparable
 {
 	#region Constructors (1) 

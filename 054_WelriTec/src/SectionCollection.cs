@@ -2,7 +2,6 @@ using System.Collections;
 
 internal class RunSectionCollection : ArrayList
 {
-#if WELRITEC_RUNSECTIONCOLLECTION_INDEXER_UNUSED // named by nothing built; Run is declared nowhere and settled by no twin (WT322 S32)
     internal Run this[string name]
     {
         get
@@ -17,5 +16,4 @@ internal class RunSectionCollection : ArrayList
             return null;
         }
     }
-#endif
 }

@@ -401,7 +401,7 @@ internal class ShapeAttributes : FormatBase
             case 134:
                 return 0;
             case 135:
-                return TextAnchor.const_0;
+                return TextBoxAnchor.Top;
             case 136:
                 return WelriTec.Fields.Shape.LayoutFlow.Horizontal;
             case 137:
@@ -522,7 +522,7 @@ internal class ShapeAttributes : FormatBase
             case 383:
                 return true;
             case 384:
-                return GradientFillType.const_0;
+                return GradientFillType.Solid;
             case 385:
                 return Color.White;
             case 386:
@@ -605,7 +605,7 @@ internal class ShapeAttributes : FormatBase
             case 469:
                 return WrapMode.Value1;
             case 470:
-                return ImageKind.Value2;
+                return StrokeJoinStyle.Round;
             case 471:
                 return ColorMode2.Value0;
             case 507:
@@ -775,11 +775,11 @@ internal class ShapeAttributes : FormatBase
             case 771:
                 return Choice394.Value3;
             case 772:
-                return ShapeTextAnchor.const_1;
+                return BWMode.Automatic;
             case 773:
-                return ShapeTextAnchor.const_1;
+                return BWMode.Automatic;
             case 774:
-                return ShapeTextAnchor.const_1;
+                return BWMode.Automatic;
             case 777:
                 return Choice400.Value0;
             case 778:
@@ -899,7 +899,7 @@ internal class ShapeAttributes : FormatBase
             case 959:
                 return true;
             case 1280:
-                return ImageEffectKind.const_0;
+                return EditAs.Group;
             case 1281:
                 return 0;
             case 1284:
@@ -994,7 +994,7 @@ internal class ShapeAttributes : FormatBase
             case 4117:
                 return false;
             case 4118:
-                return Severity.const_0;
+                return ShapeOleLinkType.Picture;
             case 4119:
                 return 0;
             case 4120:

@@ -120,24 +120,24 @@ internal class EnvironmentHelper {
         return result;
     }
 
-    public static PlatformKind GetPlatformKind() {
+    public static Platform GetPlatformKind() {
         System.PlatformID platform = System.Environment.OSVersion.Platform;
         bool isWindowsFamily = platform == System.PlatformID.Win32NT
             || platform == System.PlatformID.Win32S
             || platform == System.PlatformID.Win32Windows
             || platform == System.PlatformID.WinCE;
         if (isWindowsFamily) {
-            return PlatformKind.Windows;
+            return Platform.Windows;
         }
         int platformCode = (int)System.Environment.OSVersion.Platform;
         if (platformCode == 4 || platformCode == 6 || platformCode == 128) {
-            return PlatformKind.Unix;
+            return Platform.Unix;
         }
-        return PlatformKind.Other;
+        return Platform.MacOS;
     }
 
     public static bool IsWindows() {
-        return GetPlatformKind() == PlatformKind.Unix;
+        return GetPlatformKind() == Platform.Unix;
     }
 
     public static bool IsWindows7OrLater() {
@@ -214,13 +214,13 @@ internal class EnvironmentHelper {
         System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
     }
 
-    public static void SetCultureForScope(string name, CultureScope scope) {
+    public static void SetCultureForScope(string name, CultureInfoType scope) {
         System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo(name);
         switch (scope) {
-        case CultureScope.Culture:
+        case CultureInfoType.CurrentCulture:
             System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             return;
-        case CultureScope.UICulture:
+        case CultureInfoType.CurrentUICulture:
             System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
             return;
         default:

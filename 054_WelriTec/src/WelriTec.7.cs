@@ -161,6 +161,7 @@ internal class ShapeExporter {
 }
 #endif
 
+#if WELRITEC_WELRITEC7_COMPRESSEDSTREAM_COPY // CompressedStream: repeat of the built CompressionStream (CompressionStream.2.cs: the same (level, output) constructor and WriteBlock = WriteChunk(buffer, count, flush) over a deflater); named by no built file; its deflater DeflateStreamWriter is declared nowhere (the built copy writes through System.IO.Compression.DeflateStream, WT1 S18g) (WT326 S32)
 internal class CompressedStream : System.IO.Stream {
     private readonly DeflateStreamWriter deflater;
 
@@ -209,6 +210,7 @@ internal class CompressedStream : System.IO.Stream {
         base.Close();
     }
 }
+#endif
 
 #if WELRITEC_WELRITEC7_DIFATTABLE_COPY // DifatTable: a rendering of BlockChain (the DIFAT: 109 header slots, then the DIFAT sector chain; ExpandTo = PrepareBlocks) with the header and the compound file under swapped names; named only by SectorTable.cs (out), the rendering of CompoundSectorTable (WT211 S27)
 internal class DifatTable {

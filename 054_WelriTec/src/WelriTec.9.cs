@@ -57,11 +57,11 @@ internal partial class FormatHelper
 		return A_0;
 	}
 
-	internal static string BuildListPattern(mf A_0)
+	internal static string BuildListPattern(CountTarget A_0)
 	{
-		string s = A_0.ᜄ();
-		int[] array = A_0.ᜈ();
-		ListPatternType[] array2 = A_0.ᜂ();
+		string s = A_0.GetNumberText();
+		int[] array = A_0.GetLevelNumbers();
+		ListPatternType[] array2 = A_0.GetPatternTypes();
 		StringBuilder stringBuilder = new StringBuilder();
 		int j = 0;
 		int num = 0;

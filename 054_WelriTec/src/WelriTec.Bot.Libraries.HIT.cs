@@ -228,6 +228,7 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 }
 #endif
 
+#if WELRITEC_HIT_PAGELAYOUTCACHE_UNUSED // the page-rendered event data again (page sizes, image, hotspot and bounds maps, page list): a repeat of Gaps/PageDescriptor.WT170 (twin DocumentLayouter.2.3 ItemEventArgs); named only by NotifyHandler.cs (out); its page list type BlockList is declared nowhere (WT326 S32)
 internal class PageLayoutCache
 {
 	private int lineCount;
@@ -286,6 +287,7 @@ internal class PageLayoutCache
 		set { options = value; }
 	}
 }
+#endif
 
 internal class LayoutFragment
 {

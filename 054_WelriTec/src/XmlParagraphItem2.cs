@@ -17,7 +17,7 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
 {
     private DocPicture m_picture;
     private ShapeObject2 m_drawing;
-    private Dictionary<string, ImageData2> m_relations;
+    private Dictionary<string, ImageData> m_relations;
     private Dictionary<string, DictionaryEntry> m_links;
     private Stream m_imageStream;
     private CharacterFormat m_itemCharFormat;
@@ -48,12 +48,12 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
         }
     }
 
-    internal Dictionary<string, ImageData2> Relations
+    internal Dictionary<string, ImageData> Relations
     {
         get
         {
             if (m_relations == null)
-                m_relations = new Dictionary<string, ImageData2>();
+                m_relations = new Dictionary<string, ImageData>();
             return m_relations;
         }
     }
@@ -99,13 +99,13 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
         : base(doc as Document)
     {
         m_imageStream = stream;
-        m_itemCharFormat = new CharacterFormat(doc);
+        m_itemCharFormat = new CharacterFormat(doc as Document);
     }
 
     internal void ApplyCharFormat(CharacterFormat value)
     {
         if (value != null)
-            this.m_itemCharFormat = value.ga() as CharacterFormat;
+            this.m_itemCharFormat = value.Clone() as CharacterFormat;
     }
 
     /// <summary>
@@ -158,18 +158,18 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
 
             for (int i = 0; i < keys.Length; i++)
             {
-                ImageData2 image = Relations[keys[i]];
-                if (image.urx())
-                    image = doc.Images.hjc(image.url, true);
+                ImageData image = Relations[keys[i]];
+                if (image.IsStored())
+                    image = doc.Images.Add(image.imageBytes, true);
                 else
-                    image = doc.Images.hje(image.uru());
+                    image = doc.Images.Add(image.LoadBytes());
                 Relations[keys[i]] = image;
             }
         }
 
         if (doc.DocxPackage == null && Document.DocxPackage != null)
         {
-            doc.DocxPackage = Document.DocxPackage.ikm();
+            doc.DocxPackage = Document.DocxPackage.Clone();
             return;
         }
         if (doc.DocxPackage != null && Document.DocxPackage != null)
@@ -188,15 +188,15 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
         {
             DictionaryEntry oleEntry = Links[keys[i]];
             string[] path = oleEntry.Value.ToString().Split('/');
-            DirectoryNode sourceRoot = Document.DocxPackage.ikm(ClipboardData.b("", 0));
-            DirectoryNode targetRoot = doc.DocxPackage.ikm(ClipboardData.b("", 0));
+            DocxPart sourceRoot = Document.DocxPackage.GetPart(ClipboardData.b("", 0));
+            DocxPart targetRoot = doc.DocxPackage.GetPart(ClipboardData.b("", 0));
             string newName = RecursiveProcess(sourceRoot, targetRoot, path, 0);
             oleEntry.Value = oleEntry.Value.ToString().Replace(path[path.Length - 1], newName);
             Links[keys[i]] = oleEntry;
         }
     }
 
-    private string RecursiveProcess(DirectoryNode source, DirectoryNode target, string[] path, int index)
+    private string RecursiveProcess(DocxPart source, DocxPart target, string[] path, int index)
     {
         string newName = string.Empty;
         for (int i = index; i < path.Length; i++)
@@ -208,15 +208,15 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
             else
             {
                 string oldName = path[i] + "\0";
-                if (!target.Subdirectories.ContainsKey(oldName))
+                if (!target.Parts.ContainsKey(oldName))
                 {
-                    DirectoryNode storage = source.Subdirectories[oldName].Clone();
-                    target.Subdirectories.Add(oldName, storage);
+                    DocxPart storage = source.Parts[oldName].Clone();
+                    target.Parts.Add(oldName, storage);
                 }
                 else
                 {
-                    target = target.Subdirectories[oldName];
-                    source = source.Subdirectories[oldName];
+                    target = target.Parts[oldName];
+                    source = source.Parts[oldName];
                     newName = RecursiveProcess(source, target, path, i + 1);
                     break;
                 }
@@ -225,12 +225,12 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
         return newName;
     }
 
-    private string CopyFile(DirectoryNode source, DirectoryNode target, string fileName)
+    private string CopyFile(DocxPart source, DocxPart target, string fileName)
     {
         string newName = string.Empty;
-        if (!target.Files.ContainsKey(fileName))
+        if (!target.Files().ContainsKey(fileName))
         {
-            target.Files.Add(fileName, source.Files[fileName].lyb());
+            target.Files().Add(fileName, source.Files()[fileName].Clone());
             return newName;
         }
 
@@ -241,15 +241,15 @@ internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
         int.TryParse(prefix.Length > 0 ? name.Replace(prefix, "") : name, out number);
         newName = prefix + number.ToString() + extension;
 
-        while (target.Files.ContainsKey(newName))
+        while (target.Files().ContainsKey(newName))
         {
             number++;
             newName = prefix + number.ToString() + extension;
         }
 
-        ContentPart part = source.Files[fileName].lyb();
-        part.lyf(newName);
-        target.Files.Add(newName, part);
+        PackagePart part = source.Files()[fileName].Clone();
+        part.Name = newName;
+        target.Files().Add(newName, part);
         return newName;
     }
     #endregion

@@ -9,10 +9,10 @@ internal static class XmlUtilities {
     ///<summary>
     ///Create a line writer for the specified stream.
     ///</summary>
-    public static StreamLineWriter CreateLineWriter(Stream A_0, Encoding A_1) {
+    public static XmlTextWriter CreateLineWriter(Stream A_0, Encoding A_1) {
         StreamWriter writer = new StreamWriter(A_0, A_1);
         writer.NewLine = "\n";
-        return new StreamLineWriter(A_0);
+        return new XmlTextWriter(writer);
     }
 
     ///<summary>
@@ -31,7 +31,7 @@ internal static class XmlUtilities {
         XmlNameTable nameTable;
         XmlNamespaceManager namespaceManager;
         XmlTextReader textReader;
-        nameTable = new NameTable();
+        nameTable = new System.Xml.NameTable();
         namespaceManager = new XmlNamespaceManager(nameTable);
         if (A_1 != null) {
             foreach (DictionaryEntry entry in A_1) {
@@ -112,7 +112,7 @@ internal static class XmlUtilities {
             nodes = A_0.SelectNodes(A_1);
         } else {
             namespaceManager = new XmlNamespaceManager(
-                                             new NameTable());
+                                             new System.Xml.NameTable());
             // Build the namespace manager.
             foreach (DictionaryEntry entry in A_2) {
                 namespaceManager.AddNamespace((string)entry.Key, (string)entry.Value);
@@ -138,7 +138,7 @@ internal static class XmlUtilities {
             node = A_0.SelectSingleNode(A_1);
         } else {
             namespaceManager = new XmlNamespaceManager(
-                                            new NameTable());
+                                            new System.Xml.NameTable());
             foreach (DictionaryEntry entry in A_2) {
                 namespaceManager.AddNamespace((string)entry.Key, (string)entry.Value);
             }

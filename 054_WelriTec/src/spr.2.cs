@@ -51,6 +51,7 @@ internal sealed class HeaderFooterEmitter
 }
 #endif
 
+#if WELRITEC_UNREACHED_SPR2 // MarkupWriter2 (a text writer over the undeclared DocumentPart3 and jgy/jhh): constructed only by files not built (OleObjectImporter; FieldWriter.2 and TableWriter.3 take it from DocumentContext2); built files name it only as the parameter of BorderFormat.WriteBorders and BorderRenderer.WriteBorderValues, which nothing calls (WT327 S32)
 internal class MarkupWriter2 : WelriTec.ContentWriter
 {
 	internal MarkupWriter2(DocumentPart3 part, bool flag)
@@ -159,6 +160,7 @@ internal class MarkupWriter2 : WelriTec.ContentWriter
 		}
 	}
 }
+#endif
 
 internal class PageMetrics
 {

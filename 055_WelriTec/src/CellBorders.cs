@@ -10,7 +10,7 @@ internal class CellBorders
         InitBorders();
     }
 
-    internal CellBorders(CellDataList br)
+    internal CellBorders(PropertyCollection br)
     {
         if (br != null)
         {

@@ -11,7 +11,7 @@ internal class CompressingStream : System.IO.Stream
         output = CreateOutStream(buffer);
     }
 
-    public CompressingStream(ArchiveWriter.StreamFactory factory)
+    public CompressingStream(ZipArchive.CompressorFactory factory)
     {
         output = factory(buffer);
     }
@@ -39,7 +39,7 @@ internal class CompressingStream : System.IO.Stream
     public override void Write(byte[] buffer, int offset, int count)
     {
         output.Write(buffer, offset, count);
-        checksum = ChecksumCalculator.Update(buffer, offset, count, checksum);
+        checksum = Crc32.ahkt(buffer, offset, count, checksum);
         bytesWritten += count;
     }
     public override bool CanRead

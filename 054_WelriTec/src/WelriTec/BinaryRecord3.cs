@@ -63,7 +63,7 @@ namespace WelriTec
 
 		internal virtual int GetSize()
 		{
-			BinaryRecord record = this.GetDataSource();
+			ByteBlock record = this.GetDataSource();
 			if (record != null)
 			{
 				return record.GetSize();
@@ -71,7 +71,7 @@ namespace WelriTec
 			return 0;
 		}
 
-		protected virtual BinaryRecord GetDataSource()
+		protected virtual ByteBlock GetDataSource()
 		{
 			throw new Exception(BookmarkStart.DecryptString("毪㰬駮㹰㑲嵴", 1));
 		}
@@ -461,7 +461,7 @@ namespace WelriTec
 
 		internal virtual void WriteRange(byte[] data, int offset, int count)
 		{
-			BinaryRecord record = this.GetDataSource();
+			ByteBlock record = this.GetDataSource();
 			if (record == null)
 			{
 				throw new ArgumentNullException(BookmarkStart.DecryptString("", 19));
@@ -518,7 +518,7 @@ namespace WelriTec
 				throw new ArgumentOutOfRangeException(BookmarkStart.DecryptString("", 5));
 			}
 			int num = data.Length - offset;
-			BinaryRecord record = this.GetDataSource();
+			ByteBlock record = this.GetDataSource();
 			if (record == null)
 			{
 				throw new ArgumentNullException(BookmarkStart.DecryptString("", 5));
